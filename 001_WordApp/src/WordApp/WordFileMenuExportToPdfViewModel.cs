@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using MiraLor;
+using MiraLor.Controls.FileMenuWindow.ViewModels;
+
+namespace WordApp
+{
+    public class WordFileMenuExportToPdfViewModel : WordFileMenuPrintViewModel
+    {
+        public WordFileMenuExportToPdfViewModel()
+        {
+            // Offers the print choices with export-specific labels; the entries are resource names
+            // resolved when shown.
+            List<PrintWhatItemViewModel> list = new List<PrintWhatItemViewModel>()
+            {
+                new PrintWhatItemViewModel(PrintWhatEnum.AllPages,
+                    nameof(Strings.Resources.ExportWhatAllPages)),
+                new PrintWhatItemViewModel(PrintWhatEnum.CurrentPage,
+                    nameof(Strings.Resources.ExportWhatCurrentPage)),
+                new PrintWhatItemViewModel(PrintWhatEnum.CustomPrint,
+                    nameof(Strings.Resources.ExportWhatCustomPrint)),
+
+            };
+            PrintWhatList = list;
+        }
+        /// <summary>
+        /// Returns the selected pages and the markup flag as the parameter for the PDF export.
+        /// </summary>
+        public override object CreateExportToPdfParameter()
+        {
+            return new ExportToPDFSettings(GetPrintWhatPages(), PrintMarkups);
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Timers;
+
+namespace GalreRex.Calendar.Core.CalDav.Polling
+{
+    /// <summary>
+    /// Runs synchronisation repeatedly with a 5 second gap, measured from the end of one sync to
+    /// the start of the next.
+    /// </summary>
+    public class CalDavPollingService : IDisposable
+    {
+        private readonly ICalendarSynchronizator synchronizator;
+
+        /// <summary>
+        /// AutoReset is false, so the timer fires once; the handler restarts it only after Poll
+        /// finishes, which keeps polls from overlapping.
+        /// </summary>
+        private readonly System.Timers.Timer syncTimer = new System.Timers.Timer
+        {
+            Enabled = true,
+            AutoReset = false,
+            Interval = 5000
+        };
+
+        private bool disposed;
+
+        private CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
+
+        public CalDavPollingService(ICalendarSynchronizator synchronizator)
+        {
+            this.synchronizator = synchronizator;
+
+            // Cancellation ends the loop silently. The timer is not restarted here, so only Start
+            // resumes polling. Other exceptions escape the async void handler.
+            this.syncTimer.Elapsed += async (s, o) =>
+            {
+                try
+                {
+                    await this.Poll();
+                    this.syncTimer.Start();
+                }
+                catch (OperationCanceledException)
+                {
+                }
+            };
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!this.disposed)
+            {
+                if (disposing)
+                {
+                    this.syncTimer.Dispose();
+                    this.cancellationTokenSource.Dispose();
+                }
+
+                this.disposed = true;
+            }
+        }
+
+        private async Task Poll()
+        {
+            await this.synchronizator.Sync(this.cancellationTokenSource.Token);
+        }
+
+        /// <summary>
+        /// Cancels any running timer-driven sync before polling, and restarts the timer afterwards.
+        /// </summary>
+        public async Task PollImmediately()
+        {
+            this.Stop();
+            await this.Poll();
+            this.Start();
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+        }
+
+        public void Start()
+        {
+            this.syncTimer.Enabled = true;
+            this.syncTimer.Start();
+        }
+
+        /// <summary>
+        /// The timer's handler may still be running when Stop returns. The source is replaced so
+        /// that later polls get an uncancelled token.
+        /// </summary>
+        public void Stop()
+        {
+            this.syncTimer.Enabled = false;
+            this.cancellationTokenSource.Cancel();
+            this.cancellationTokenSource.Token.WaitHandle.WaitOne();
+            this.cancellationTokenSource.Dispose();
+            this.cancellationTokenSource = new CancellationTokenSource();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using GalreRex.Storage.Data;
+using System;
+using System.Collections.Generic;
+
+namespace GalreRex.Calendar.Core.Dummy
+{
+    /// <summary>
+    /// Gives the server-side property names of a type and an entity's name/value pairs.
+    /// </summary>
+    public interface IServerEntityMapProvider
+    {
+        IEnumerable<string> GetServerPropertiesOfInterest(Type entityType);
+
+        IDictionary<string, string> GetPropertyValuePairs<TEntity>(TEntity entity) where TEntity : BaseDbEntity;
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using GalreRex.Calendar.Domain;
+
+namespace GalreRex.Calendar.Core.EventArguments
+{
+    /// <summary>
+    /// Carries the alarm that an alarm event refers to.
+    /// </summary>
+    public class CalendarAlarmEventArgs : EventArgs
+    {
+        public CalendarAlarm Alarm { get; set; }
+    }
+}

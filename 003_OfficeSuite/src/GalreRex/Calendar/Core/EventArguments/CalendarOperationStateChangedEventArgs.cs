@@ -1,0 +1,13 @@
+using GalreRex.Calendar.Core.Enums;
+using System;
+
+namespace GalreRex.Calendar.Core.EventArguments
+{
+    /// <summary>
+    /// Carries the new state of a calendar operation to its observers.
+    /// </summary>
+    public class CalendarOperationStateChangedEventArgs : EventArgs
+    {
+        public CalendarOperationState State { get; set; }
+    }
+}

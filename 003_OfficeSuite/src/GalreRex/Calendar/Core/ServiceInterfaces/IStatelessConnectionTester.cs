@@ -1,0 +1,12 @@
+using System.Threading;
+
+namespace GalreRex.Calendar.Core.ServiceInterfaces
+{
+    /// <summary>
+    /// Tests a connection without keeping state; cancellation goes through the token.
+    /// </summary>
+    public interface IStatelessConnectionTester
+    {
+        void Connect(CancellationToken cancellationToken);
+    }
+}

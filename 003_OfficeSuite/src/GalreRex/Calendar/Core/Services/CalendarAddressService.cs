@@ -1,0 +1,39 @@
+using System;
+
+using GalreRex.Calendar.Common;
+using GalreRex.Calendar.Core.ServiceInterfaces;
+using GalreRex.Framework.Extensions;
+using GalreRex.Organizer.Core.ServiceInterfaces;
+
+namespace GalreRex.Calendar.Core.Services;
+
+/// <summary>
+/// Turns server-relative resource paths into absolute addresses on the configured calendar server.
+/// </summary>
+internal class CalendarAddressService : ICalendarAddressService
+{
+    private readonly IAccountSettingsService accountSettingsService;
+
+    public CalendarAddressService(IAccountSettingsService accountSettingsService)
+    {
+        this.accountSettingsService = accountSettingsService;
+    }
+
+    /// <summary>
+    /// Throws UriFormatException if the stored server address is empty or not absolute.
+    /// </summary>
+    public Uri BuildResourceUri(string resourceRelativeUri)
+    {
+        string baseUri = accountSettingsService.GetValue<string>(CalendarAccountSettingsDefinitions.CalendarServerAddress);
+
+        Uri calendarHome = new Uri(baseUri);
+        if (resourceRelativeUri.StartsWith(calendarHome.LocalPath))
+        {
+            return new UriBuilder(baseUri) { Path = resourceRelativeUri }.Uri;
+        }
+        else
+        {
+            return new Uri(baseUri.UrlCombine(resourceRelativeUri));
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Ical.Net.DataTypes;
+
+namespace OfficeSuite.Calendar.Core.Helpers
+{
+	/// <summary>
+	/// Start and end bounds of a search window, in the event's zone when it has one.
+	/// </summary>
+	internal class DateTimePeriod
+	{
+		public IDateTime Start { get; set; }
+
+		public IDateTime End { get; set; }
+	}
+}

@@ -1,0 +1,69 @@
+using System.Text.RegularExpressions;
+using System.Xml;
+using System.Xml.Linq;
+using OfficeSuite.Calendar.Common.DataTransfer;
+using OfficeSuite.Calendar.Common.Enums;
+using OfficeSuite.Calendar.Core.Interfaces;
+using OfficeSuite.Organizer.Common.Interfaces;
+
+namespace OfficeSuite.Calendar.Core.Services;
+
+public class CalendarHostDataService : ICalendarHostDataService
+{
+	private readonly IResourceProvider resourceProvider;
+
+	public CalendarHostDataService(IResourceProvider resourceProvider)
+	{
+		QuareFen.Guard.ArgumentIsNotNull(resourceProvider);
+		this.resourceProvider = resourceProvider;
+	}
+
+	/// <summary>
+	/// Lazily streams the "MailHostsData" resource and yields each AutoSetupAccount whose
+	/// autoSetupDomainPattern regex matches the host and which has a caldav element; entries
+	/// without a pattern are skipped.
+	/// </summary>
+	private IEnumerable<CalendarHostDataXml> ExtractHostDataMatches(string host)
+	{
+		using (XmlReader reader = XmlReader.Create(new StringReader(resourceProvider.GetString("MailHostsData"))))
+		{
+			reader.MoveToContent();
+			while (reader.Read())
+			{
+				// XNode.ReadFrom advances the reader past the element, so the following Read moves
+				// on to the next sibling rather than descending into it.
+				if (reader.NodeType == XmlNodeType.Element && reader.Name == "AutoSetupAccount" && XNode.ReadFrom(reader) is XElement xelement)
+				{
+					XAttribute xattribute = xelement.Attribute("autoSetupDomainPattern");
+					if (!string.IsNullOrEmpty(xattribute?.Value))
+					{
+						if (new Regex(xattribute.Value).IsMatch(host) && xelement.Element("caldav") != null)
+						{
+							yield return new CalendarHostDataXml(xelement);
+						}
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Materialised with ToArray so the reader is disposed before the caller iterates; every match
+	/// is reported as a Dav server.
+	/// </summary>
+	public IEnumerable<CalendarHostData> GetHostDataMatches(string calendarHost)
+	{
+		return ExtractHostDataMatches(calendarHost).Select(delegate(CalendarHostDataXml data)
+		{
+			return new CalendarHostData
+			{
+				CalendarHost = data.HostName,
+				RequiresDomain = data.RequiresDomain,
+				SupportsOAuth = data.SupportsOAuth,
+				RequiresCredentials = data.RequiresCredentials,
+				SupportsFolderManipulation = data.SupportsFolderManipulation,
+				ServerType = CalendarAccountType.Dav
+			};
+		}).ToArray<CalendarHostData>();
+	}
+}

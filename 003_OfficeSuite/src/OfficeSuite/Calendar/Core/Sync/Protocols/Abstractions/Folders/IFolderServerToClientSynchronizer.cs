@@ -1,0 +1,13 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Folders
+{
+    /// <summary>
+    /// Pulls server changes into one local folder.
+    /// </summary>
+    public interface IFolderServerToClientSynchronizer
+    {
+        Task Synchronize(ulong folderId, CancellationToken cancellationToken);
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Wpf.CollectionView;
+
+namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
+{
+    /// <summary>
+    /// Hands out one SummaryGroup per distinct subject string.
+    /// </summary>
+    internal sealed class SummaryGrouping : Grouping<SummaryGroup>, IGrouping<SummaryGroup, AppointmentLight>,
+        IGroupObservable<SummaryGroup>
+    {
+        private readonly Dictionary<string, SummaryGroup> groups = new Dictionary<string, SummaryGroup>();
+
+        public SummaryGrouping()
+        {
+        }
+
+        public SummaryGroup Get(AppointmentLight item)
+        {
+            // A null subject maps to the empty key, since a Dictionary key cannot be null.
+            var subject = item.Summary ?? string.Empty;
+
+            // The key compares case-sensitively, so subjects that differ only in case get separate
+            // headers.
+            if (!groups.ContainsKey(subject))
+            {
+                groups.Add(subject, new SummaryGroup(this, subject));
+            }
+
+            return groups[subject];
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using OfficeSuite.Calendar.Wpf.ViewModels.MeetingsViewModels;
+using OfficeSuite.Organizer.Wpf.Themes;
+
+namespace OfficeSuite.Calendar.Wpf.Controls.FreeBusy
+{
+    /// <summary>
+    /// Interaction logic for FreeBusySettingsDropDownButton.xaml
+    /// </summary>
+    public partial class FreeBusySettingsDropDownButton
+    {
+        /// <summary>
+        /// Settings variant: its menu offers only required and optional attendees, with no resource
+        /// item.
+        /// </summary>
+        public FreeBusySettingsDropDownButton()
+        {
+            // Creates the named menu items from the XAML.
+            InitializeComponent();
+        }
+    }
+}

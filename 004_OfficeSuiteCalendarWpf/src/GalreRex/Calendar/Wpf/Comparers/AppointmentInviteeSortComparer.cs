@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using GalreRex.Calendar.Wpf.Enums;
+using GalreRex.Calendar.Wpf.ViewModels.Appointments;
+
+namespace GalreRex.Calendar.Wpf.Comparers
+{
+    /// <summary>
+    /// Orders invitee states so Organizer comes before every other state.
+    /// </summary>
+    public class AppointmentInviteeSortComparer : IComparer<AppointmentInviteeStateType>
+    {
+        public int Compare(AppointmentInviteeStateType x, AppointmentInviteeStateType y)
+        {
+            int equals;
+            if (x == y)
+            {
+                equals = 0;
+            }
+            else if (x == AppointmentInviteeStateType.Organizer && y != AppointmentInviteeStateType.Organizer)
+            {
+                equals = -1;
+            }
+            else
+            {
+                equals = 1;
+            }
+            return equals;
+        }
+    }
+}

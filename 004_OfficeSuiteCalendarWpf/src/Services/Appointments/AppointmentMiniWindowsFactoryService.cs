@@ -1,0 +1,56 @@
+using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
+using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
+using OfficeSuite.Calendar.Wpf.Windows.Appointments;
+using OfficeSuite.Organizer.Wpf.Commands;
+using OfficeSuite.Organizer.Wpf.Controls;
+using System.Windows;
+
+namespace OfficeSuite.Calendar.Wpf.Services.Appointments
+{
+    internal class AppointmentMiniWindowsFactoryService : IAppointmentMiniWindowsFactoryService
+    {
+        /// <summary>
+        /// Stays null until SetParentWindow is called, so dialogs opened before then have no owner.
+        /// </summary>
+        private Window parentWindow;
+        
+        /// <summary>
+        /// ShowDialog blocks until the dialog closes, and the owner keeps the dialog above the
+        /// parent window.
+        /// </summary>
+        public void ShowRemindersWindow(AppointmentRemindersViewModel dataContext)
+        {
+            new RemindersWindow
+            {
+                DataContext = dataContext,
+                Owner = parentWindow
+            }.ShowDialog();
+        }
+
+        public void ShowRecurrenceWindow(RecurrenceWindowViewModel dataContext)
+        {
+            new RecurrenceWindow
+            {
+                DataContext = dataContext,
+                Owner = parentWindow
+            }.ShowDialog();
+        }
+
+        public void ShowPeopleWindow(AppointmentPeopleViewModel dataContext)
+        {
+            new PeopleWindow
+            {
+                DataContext = dataContext,
+                Owner = parentWindow
+            }.ShowDialog();
+        }
+
+        /// <summary>
+        /// Only later dialogs use the new parent; a dialog already open keeps its owner.
+        /// </summary>
+        public void SetParentWindow(Window parentWindow)
+        {
+            this.parentWindow = parentWindow;
+        }
+    }
+}

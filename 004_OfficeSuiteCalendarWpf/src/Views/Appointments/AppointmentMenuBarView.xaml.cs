@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using OfficeSuite.Calendar.Wpf.Providers;
+using OfficeSuite.Organizer.Wpf.Providers;
+
+namespace OfficeSuite.Calendar.Wpf.Views.Appointments
+{
+    public partial class AppointmentMenuBarView : Menu
+    {
+        /// <summary>
+        /// Menu bar for appointment windows; its items are declared in markup.
+        /// </summary>
+        public AppointmentMenuBarView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace OfficeSuite.Calendar.Wpf.Views.Appointments
+{
+    /// <summary>
+    /// The calendar reading pane ribbon context menu type.
+    /// </summary>
+    public enum CalendarRibbonContextMenuType
+    {
+        /// <summary>
+        /// The link context menu.
+        /// </summary>
+        LinkContextMenu,
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Input;
+using QuareFen.Framework.Wpf;
+using OfficeSuite.Calendar.Wpf.Behaviors;
+using OfficeSuite.Calendar.Wpf.ViewModels;
+using OfficeSuite.Organizer.Wpf.Commands;
+using OfficeSuite.Organizer.Wpf.Core;
+using Prism.Commands;
+
+namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
+{
+    public partial class CalendarMainLayoutEventsSectionView
+    {
+        private readonly IReadOnlyDictionary<Shortcut, Action> shortcuts;
+
+        public CalendarMainLayoutEventsSectionView()
+        {
+            InitializeComponent();
+            Loaded += CalendarMainLayoutEventsSectionView_Loaded;
+
+            // Each view gets two shortcuts. The indexer initializer assigns rather than adds, so a
+            // duplicate shortcut silently replaces the earlier action. Every resource must exist
+            // before this view is constructed.
+            shortcuts = new Dictionary<Shortcut, Action>
+            {
+                [(Shortcut)Application.Current.Resources["ScheduleViewSetDayViewShortcut1"]] = SelectDayView,
+                [(Shortcut)Application.Current.Resources["ScheduleViewSetDayViewShortcut2"]] = SelectDayView,
+                [(Shortcut)Application.Current.Resources["ScheduleViewSetWorkWeekViewShortcut1"]] = SelectWorkWeekView,
+                [(Shortcut)Application.Current.Resources["ScheduleViewSetWorkWeekViewShortcut2"]] = SelectWorkWeekView,
+                [(Shortcut)Application.Current.Resources["ScheduleViewSetWeekViewShortcut1"]] = SelectWeekView,
+                [(Shortcut)Application.Current.Resources["ScheduleViewSetWeekViewShortcut2"]] = SelectWeekView,
+                [(Shortcut)Application.Current.Resources["ScheduleViewSetMonthViewShortcut1"]] = SelectMonthView,
+                [(Shortcut)Application.Current.Resources["ScheduleViewSetMonthViewShortcut2"]] = SelectMonthView,
+            };
+        }
+
+        /// <summary>
+        /// These handlers assume DataContext is a CalendarShellViewModel; otherwise ViewModel is
+        /// null and the call throws.
+        /// </summary>
+        private void SelectDayView()
+        {
+            ViewModel.SetDayViewCommand.Execute();
+        }
+
+        private void SelectWorkWeekView()
+        {
+            ViewModel.SetWorkWeekViewCommand.Execute();
+        }
+
+        private void SelectWeekView()
+        {
+            ViewModel.SetWeekViewCommand.Execute();
+        }
+
+        private void SelectMonthView()
+        {
+            ViewModel.SetMonthViewCommand.Execute();
+        }
+
+        private CalendarShellViewModel? ViewModel => DataContext as CalendarShellViewModel;
+
+        private void CalendarMainLayoutEventsSectionView_Loaded(object sender, RoutedEventArgs e)
+        {
+            IMainWindowCommands commands = WindowCommandsProvider.GetCommands(this);
+
+            // Loaded can run more than once, so clearing first avoids binding the same window
+            // commands twice.
+            CompositeCommandBindings.Clear(this);
+            // The cast requires each view-model command to be a DelegateCommand.
+            CompositeCommandBindings.Bind(this, commands.SetDayView, () => ViewModel.SetDayViewCommand, (DelegateCommand) ViewModel.SetDayViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetWorkWeekView, () => ViewModel.SetWorkWeekViewCommand, (DelegateCommand) ViewModel.SetWorkWeekViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetWeekView, () => ViewModel.SetWeekViewCommand, (DelegateCommand) ViewModel.SetWeekViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetMonthView, () => ViewModel.SetMonthViewCommand, (DelegateCommand) ViewModel.SetMonthViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetTodayView, () => ViewModel.SetTodayViewCommand, (DelegateCommand) ViewModel.SetTodayViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetNextSevenDaysView, () => ViewModel.SetNextSevenDaysViewCommand, (DelegateCommand) ViewModel.SetNextSevenDaysViewCommand);
+            CompositeCommandBindings.Bind(this, commands.MeetNowCommand, () => ViewModel.MeetNowCommand, (DelegateCommand) ViewModel.MeetNowCommand);
+        }
+
+        private void SearchBarView_AdvansedSearchPopupClosed(object? sender, EventArgs e)
+        {
+            // When the popup closes, focus returns to whichever content is active: the search
+            // results or the schedule.
+            if (ViewModel.CurrentViewModel is CalendarSearchLayoutViewModel)
+            {
+                var resultView = searchContentControl.FindChildByType<SearchResultGridView>();
+                resultView?.FocusSelectedItem(forceKeyboardFocus: true);
+            }
+            else
+            {
+                var scheduleView = this.FindChild<CalendarEventsView>("calendarEventsView");
+                scheduleView?.FocusScheduleView();
+            }
+        }
+
+        private void NavigationHeader_OnMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            // Marked handled so header clicks do not bubble to parent elements.
+            e.Handled = true;
+        }
+
+        private void UserControl_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            // Modifiers must match exactly, so Ctrl+Shift+key does not trigger a Ctrl+key
+            // shortcut. Because this is a tunnelling event, these shortcuts win over the focused
+            // child control.
+            Action? shortcutFunction = shortcuts
+                .Where(s => s.Key.Modifiers == e.KeyboardDevice.Modifiers && s.Key.Key == e.Key)
+                .Select(x => x.Value)
+                .FirstOrDefault();
+
+            if (shortcutFunction != null)
+            {
+                // Only matched keys are handled; all others continue to child controls.
+                e.Handled = true;
+                shortcutFunction();
+            }
+        }
+    }
+}

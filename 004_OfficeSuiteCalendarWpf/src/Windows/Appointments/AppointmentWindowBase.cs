@@ -1,0 +1,135 @@
+using QuareFen.Wpf.Dialogs;
+using QuareFen.Wpf.InteractionRequest;
+using OfficeSuite.Calendar.Wpf.Analytics;
+using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.EventArguments;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
+using OfficeSuite.Organizer.Wpf.Windows;
+using Prism.Commands;
+using System;
+using System.Windows;
+using OfficeSuite.Framework;
+using OfficeSuite.Localization.Resources;
+using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
+
+namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
+{
+	/// <summary>
+	/// Base for appointment windows: asks to save unsaved edits on close, reports abandoned meeting
+	/// edits and offers a compose-mail command.
+	/// </summary>
+	public abstract class AppointmentWindowBase : OfficeSuiteAsyncClosableWindow
+	{
+		private readonly IAppointmentEditorAnalyticsService analytics;
+
+		protected AppointmentWindowBase(ILocalizationService localizationService, ILogger logger, IAppointmentEditorAnalyticsService analytics)
+		{
+			this.analytics = analytics;
+			WindowClosing += AppointmentWindow_OnClosing;
+			LocalizationService = localizationService;
+			Logger = logger;
+
+			CreateComposeWindowCommand = new DelegateCommand(OnCreateComposeWindow)
+			{
+				IsActive = true,
+			};
+		}
+
+		public DelegateCommand CreateComposeWindowCommand { get; }
+
+		public DelegateCommand CreateEventWindowCommand { get; }
+
+		public DelegateCommand CreateMeetingWindowCommand { get; }
+
+		protected ILogger Logger { get; }
+
+		protected ILocalizationService LocalizationService { get; }
+
+		public AppointmentViewModel ViewModel { get; set; }
+
+		/// <summary>
+		/// ViewModel must be assigned before this call; DataContext is set from it here, and the
+		/// close handlers read both.
+		/// </summary>
+		public virtual void Show(bool isModal)
+		{
+			DataContext = ViewModel;
+
+			if (isModal)
+			{
+				ShowDialog();
+			}
+			else
+			{
+				Show();
+			}
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			// HasChanges is read before base.OnClosed runs, and Clean runs last. The
+			// canceled-meeting analytic fires only for an editable meeting closed with unsaved
+			// changes.
+			var hasChanges = ViewModel.HasChanges;
+			base.OnClosed(e);
+
+			if (hasChanges && !ViewModel.ChangesAreSaved && ViewModel.IsMeeting && ViewModel.CanEdit)
+			{
+				analytics.TrySendMeetingCanceledAnalytic();
+			}
+
+			ViewModel.Clean();
+		}
+
+		private async void AppointmentWindow_OnClosing(object sender, WindowClosingEventArgs args)
+		{
+			// Prompt only when the user can edit and there are unsaved changes; otherwise the
+			// window closes without asking.
+			if (DataContext is AppointmentViewModel viewModel && viewModel.CanEdit && !viewModel.ChangesAreSaved && viewModel.HasChanges)
+			{
+				var notification =
+					new Notification(OfficeStrings.OSM_CalendarSaveAppointmentTitle, OfficeStrings.OSM_CalendarSaveAppointmentMessage);
+
+				var result = await ViewModel.ConfirmationSaveInteraction.RaiseAsync(notification);
+				OnSaveDialogClosed(result, args, viewModel);
+			}
+		}
+
+		/// <summary>
+		/// Yes saves, Cancel keeps the window open, and No closes without saving; any other result
+		/// leaves args.Cancel unchanged.
+		/// </summary>
+		private void OnSaveDialogClosed(MessageBoxResult result, WindowClosingEventArgs args, AppointmentViewModel viewModel)
+		{
+			if (result == MessageBoxResult.Yes)
+			{
+				viewModel.SaveCommand.Execute(null);
+			}
+			else if (result == MessageBoxResult.Cancel)
+			{
+				args.Cancel = true;
+			}
+			else if (result == MessageBoxResult.No)
+			{
+				args.Cancel = false;
+			}
+		}
+
+		private void OnCreateComposeWindow()
+		{
+			// Stays null when DataContext is not an AppointmentViewModel, so NewMail then receives
+			// null.
+			Organizer.Common.Data.Account account = null;
+			if (DataContext is AppointmentViewModel viewModel)
+			{
+				account = viewModel.GeneralViewModel.Account;
+			}
+
+			// If the main window has no WindowCommands resource of this type, the command does
+			// nothing.
+			var windowCommands = ((FrameworkElement)Application.Current.MainWindow).Resources["WindowCommands"] as IMainWindowCommands;
+			windowCommands?.NewMail.Execute(account);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using QuareFen.Wpf.Dialogs;
+
+namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
+{
+    public partial class RecurrenceWindow : DialogWindow2
+    {
+        public RecurrenceWindow()
+        {
+            InitializeComponent();
+        }
+
+        private void DiscardButtonOnClick(object sender, RoutedEventArgs e)
+        {
+            // Discard just closes the dialog; nothing is saved here.
+            Close();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using GalreRex.Organizer.Core.Enums;
+using GalreRex.Organizer.Wpf.Models.Notifications;
+using GalreRex.Organizer.Wpf.Views;
+using GalreRex.Organizer.Wpf.Views.FileMenu;
+using Prism.Commands;
+using Prism.Mvvm;
+
+namespace GalreRex.Organizer.Wpf.ViewModels.Base
+{
+    public abstract class RibbonBarViewModelBase : BindableBase
+    {
+        public abstract CreateEventNotification NewEventNotification { get; }
+
+        public abstract CreateEventNotification NewMeetingNotification { get; }
+
+        /// <summary>
+        /// Returns a new instance on every read, so callers never share one.
+        /// </summary>
+        public CreateEventNotification NewTeamsMeetingNotification => new CreateEventNotification
+        {
+            HasAttendees = true,
+            IsOnlineMeeting = true
+        };
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalreRex.Organizer.Wpf.ViewModels
+{
+    /// <summary>
+    /// Defines a separator of different types of suggestions
+    /// </summary>
+    public class SuggestionSeparatorViewModel : SuggestionViewModelBase
+    {
+    }
+}

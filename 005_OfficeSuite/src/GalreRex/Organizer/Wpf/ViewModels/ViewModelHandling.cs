@@ -1,0 +1,23 @@
+using System;
+using Prism.Mvvm;
+using GalreRex.Organizer.Wpf.Utils;
+
+namespace GalreRex.Organizer.Wpf.ViewModels
+{
+    public class ViewModelHandling : BindableBase
+    {
+        protected IExceptionHelper ExceptionHelper;
+
+        public ViewModelHandling(IExceptionHelper exceptionHelper)
+        {
+            ExceptionHelper = exceptionHelper;
+        }
+
+        /// <summary>
+        /// Derived types call this with a failed operation. The body currently takes no action.
+        /// </summary>
+        protected void HandleServerOperationException(Exception exception, string operation)
+        {
+        }
+    }
+}

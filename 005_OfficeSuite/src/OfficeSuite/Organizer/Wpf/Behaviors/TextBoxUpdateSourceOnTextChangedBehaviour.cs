@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using Microsoft.Xaml.Behaviors;
+
+namespace OfficeSuite.Organizer.Wpf.Behaviors
+{
+    /// <summary>
+    /// Behaviour that updates the TextBox binding on TextChangedEvent.
+    /// It is useful when we want the binding to be updated when typing text instead of losing focus of the textbox to update its binding.
+    /// </summary>
+    public class TextBoxUpdateSourceOnTextChangedBehaviour : Behavior<TextBox>
+    {
+        /// <summary>
+        /// Adds the handler only when the Text binding already uses the PropertyChanged trigger.
+        /// Otherwise typing leaves the source untouched until the binding's own trigger fires.
+        /// </summary>
+        protected override void OnAttached()
+        {
+            BindingExpression binding = AssociatedObject.GetBindingExpression(TextBox.TextProperty);
+
+            if (binding?.ParentBinding?.UpdateSourceTrigger == UpdateSourceTrigger.PropertyChanged)
+            {
+                // The binding expression is captured once, at attach time.
+                AssociatedObject.TextChanged += (o, a) => binding.UpdateSource();
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OfficeSuite.Organizer.Wpf.Controls;
+
+/// <summary>
+/// Templates are expected to provide both named ContentPresenter parts.
+/// </summary>
+[TemplatePart(Name = "PART_ContentPresenter", Type = typeof(ContentPresenter))]
+[TemplatePart(Name = "PART_RightPresenter", Type = typeof(ContentPresenter))]
+public class MenuDialogControl : ContentControl
+{
+    /// <summary>
+    /// Defaults to an empty string rather than null.
+    /// </summary>
+    public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
+    "ProgressImageVisibility", typeof(string),
+    typeof(MenuDialogControl), new PropertyMetadata(string.Empty));
+
+    public static readonly DependencyProperty RightView = DependencyProperty.Register(
+   "Message", typeof(string),
+   typeof(MenuDialogControl));
+}

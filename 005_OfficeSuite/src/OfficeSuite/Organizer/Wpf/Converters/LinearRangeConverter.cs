@@ -1,0 +1,59 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace OfficeSuite.Organizer.Wpf.Converters
+{
+	/// <summary>
+	/// Converter that linearly transforms a range by another.
+	/// </summary>
+	public class LinearRangeConverter : IValueConverter
+	{
+		/// <summary>
+		/// Minimum Input value.
+		/// </summary>
+		public double MinInput { get; set; }
+
+		/// <summary>
+		/// Maximum Input value.
+		/// </summary>
+		public double MaxInput { get; set; }
+
+		/// <summary>
+		/// Minimum Output value.
+		/// </summary>
+		public double MinOutput { get; set; }
+
+		/// <summary>
+		/// Maximum Output value.
+		/// </summary>
+		public double MaxOutput { get; set; }
+
+		public LinearRangeConverter()
+		{
+			this.MaxInput = 1.0;
+			this.MaxOutput = 1.0;
+		}
+
+		public virtual object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			double val = System.Convert.ToDouble(value);
+
+			// Maps val from the input range onto the output range, e.g. input 0..10 onto output
+			// 0..100 turns 2.5 into 25.
+			double newVal = this.MinOutput + ((val - this.MinInput) * (this.MaxOutput - this.MinOutput) / (this.MaxInput - this.MinInput));
+
+			return newVal;
+		}
+
+		public virtual object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			double val = System.Convert.ToDouble(value);
+
+			// Inverse of Convert; equal output bounds likewise produce infinity or NaN.
+			double oldVal = this.MinInput + ((val - this.MinOutput) * (this.MaxInput - this.MinInput) / (this.MaxOutput - this.MinOutput));
+
+			return oldVal;
+		}
+	}
+}

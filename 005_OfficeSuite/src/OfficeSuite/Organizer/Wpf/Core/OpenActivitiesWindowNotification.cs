@@ -1,0 +1,17 @@
+using static OfficeSuite.Mail.Common.Models.ComponentEnums;
+
+namespace OfficeSuite.Organizer.Wpf.Core
+{
+    using QuareFen.Wpf.InteractionRequest;
+
+    /// <summary>
+    /// Carries no data; the type alone marks this request.
+    /// </summary>
+    public class OpenActivitiesWindowNotification : Notification
+    {
+        public OpenActivitiesWindowNotification() : base()
+        {
+
+        }
+    }
+}

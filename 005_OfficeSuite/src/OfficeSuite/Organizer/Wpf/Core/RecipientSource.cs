@@ -1,0 +1,11 @@
+namespace OfficeSuite.Organizer.Wpf.Core;
+
+/// <summary>
+/// None is 0 and is the default, meaning neither mail nor contacts.
+/// </summary>
+public enum RecipientSource
+{
+    None,
+    Mail,
+    Contacts
+}

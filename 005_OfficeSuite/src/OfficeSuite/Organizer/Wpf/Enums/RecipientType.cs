@@ -1,0 +1,15 @@
+using System;
+
+namespace OfficeSuite.Organizer.Wpf.Enums;
+
+/// <summary>
+/// All is Email | Group, which is 3.
+/// </summary>
+[Flags]
+public enum RecipientType
+{
+    None = 0,
+    Email = 1,
+    Group = 2,
+    All = Email | Group
+}

@@ -1,0 +1,12 @@
+using QuareFen.Wpf.InteractionRequest;
+using OfficeSuite.Organizer.Core.Contact;
+
+namespace OfficeSuite.Organizer.Wpf.Models.Notifications
+{
+    /// <summary>
+    /// This carries no extra data, and the type alone identifies the request.
+    /// </summary>
+    public class ShowAddressbookWindowNotification : Notification
+    {
+    }
+}

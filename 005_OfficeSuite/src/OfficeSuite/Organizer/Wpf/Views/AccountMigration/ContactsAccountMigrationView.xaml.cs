@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace OfficeSuite.Organizer.Wpf.Views.AccountMigration;
+
+public partial class ContactsAccountMigrationView
+{
+    public ContactsAccountMigrationView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using GalreRex.DependencyInjection;
+using GalreRex.Framework;
+using GalreRex.Framework.Extentions;
+using GalreRex.Protocols.Http.Contracts;
+using IServiceProvider = GalreRex.DependencyInjection.IServiceProvider;
+
+namespace GalreRex.Protocols.Http.Dav;
+
+internal class CalDavRequestExecutor(
+	IServiceProvider serviceProvider,
+	IHttpHandlerResponseMapContainer httpHandlerResponseMapContainer,
+	IAuthenticationProvider authenticationProvider,
+	ILogger logger) : HttpRequestExecutor(serviceProvider, httpHandlerResponseMapContainer, authenticationProvider, logger)
+{
+	/// <summary>
+	/// A new list is built on every read, so a caller that changes the returned list does not
+	/// affect later reads.
+	/// </summary>
+	protected override IEnumerable<Tuple<string, string>> Headers
+	{
+		get
+		{
+			return new List<Tuple<string, string>>()
+			{
+				new("User-Agent", $"ApplicationName/ApplicationVersion"),
+				new("Accept-Encoding", "gzip, deflate")
+			};
+		}
+	}
+}

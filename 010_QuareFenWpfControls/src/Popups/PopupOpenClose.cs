@@ -1,0 +1,11 @@
+namespace QuareFen.Wpf.Controls.Popups;
+
+/// <summary>
+/// How a popup is opened and closed.
+/// </summary>
+public enum PopupOpenClose
+{
+    Default,
+    MouseCapture,
+    MouseEnterLeave
+}

@@ -1,0 +1,8 @@
+using OfficeSuite.BrivoVia.Data;
+
+namespace OfficeSuite.BrivoVia.Contracts;
+
+/// <summary>
+/// Kind of document a collaboration session works on.
+/// </summary>
+public enum CollaborationMode { Document, Spreadsheet }

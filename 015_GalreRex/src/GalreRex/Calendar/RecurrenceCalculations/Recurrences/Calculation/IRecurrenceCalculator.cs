@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+
+namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Calculation;
+
+/// <summary>
+/// The output is lazy, so the work runs while the result is enumerated.
+/// </summary>
+public interface IRecurrenceCalculator<out TResult>
+{
+    IEnumerable<TResult> Calculate(RecurrenceInfo recurrenceInfo);
+}

@@ -1,0 +1,12 @@
+using System;
+using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+
+namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Calculation;
+
+/// <summary>
+/// Yields only the start ticks of each occurrence.
+/// </summary>
+class SimpleRecurrenceCalculator : RecurrenceCalculatorBase<long>
+{
+    protected override long GetResult(long ticks, TimeSpan duration, RecurrenceInfo info) => ticks;
+}

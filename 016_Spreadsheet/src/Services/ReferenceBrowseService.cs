@@ -1,0 +1,7 @@
+namespace Spreadsheet.Services
+{
+
+    class ReferenceBrowseService
+    {
+    }
+}

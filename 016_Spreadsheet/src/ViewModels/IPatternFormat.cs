@@ -1,0 +1,17 @@
+using ExcelLibInterop;
+using System.Windows.Media;
+using static Spreadsheet.ExcelView.DebugHelper;
+
+namespace Spreadsheet.ViewModels
+{
+    /// <summary>
+    /// Unlike the border and protection formats, this takes the full view-model lifecycle through
+    /// IBaseViewModel.
+    /// </summary>
+    public interface IPatternFormat : IBaseViewModel
+    {
+        EPatternType Type { get; set; }
+        Color ForeColor { get; set; }
+        Color BackColor { get; set; }
+    }
+}

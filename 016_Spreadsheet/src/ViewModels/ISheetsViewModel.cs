@@ -1,0 +1,15 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using static Spreadsheet.ExcelView.DebugHelper;
+
+namespace Spreadsheet.ViewModels
+{
+    /// <summary>
+    /// SelectedSheet is an index into SheetNames, so it must stay within that collection's range.
+    /// </summary>
+    public interface ISheetsViewModel : INotifyPropertyChanged
+    {
+        ObservableCollection<SheetTabItem> SheetNames { get; }
+        int SelectedSheet { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+global using System;
+global using System.Collections.Generic;
+global using System.Diagnostics;
+global using System.IO;
+global using System.Linq;
+global using System.Text;
+global using Ai = OfficeSuite.AIAssistant;
+global using System.Net;
+global using System.Text.Json;
+global using System.Threading;
+global using System.Threading.Tasks;

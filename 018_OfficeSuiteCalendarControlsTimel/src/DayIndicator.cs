@@ -1,0 +1,13 @@
+using System.Globalization;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OfficeSuite.Calendar.Controls.Timeline
+{
+    /// <summary>
+    /// A separate type lets an implicit style or template target it alone.
+    /// </summary>
+    public class DayIndicator : Control
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace OfficeSuite.Mail.Cef
+{
+    public class CanChangeTextOnLinkInsertResult
+    {
+        public bool CanChangeText { get; set; }
+    }
+}

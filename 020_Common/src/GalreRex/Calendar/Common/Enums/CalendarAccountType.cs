@@ -1,0 +1,13 @@
+namespace GalreRex.Calendar.Common.Enums;
+
+public enum CalendarAccountType
+{
+    None = 0,
+    CalDav = 1,
+    Exchange = 2,
+    Graph = 3,
+    /// <summary>
+    /// Local is 10, not 4; values are likely persisted, so keep existing numbers fixed.
+    /// </summary>
+    Local = 10
+}

@@ -1,0 +1,12 @@
+using GalreRex.Mail.Common.Enums;
+
+namespace GalreRex.Mail.Common.Contracts;
+
+public interface IHasFlags
+{
+	/// <summary>
+	/// Held as a raw int bitmask, separate from OriginalFlags.
+	/// </summary>
+	int ModifiedFlagsBits { get; set; }
+	MailMessageFlags OriginalFlags { get; set; }
+}

@@ -1,0 +1,8 @@
+using GalreRex.Organizer.Common.Enums;
+
+namespace GalreRex.Mail.Common.Contracts;
+
+public interface IHasImportance
+{
+	MailImportance Importance { get; }
+}

@@ -1,0 +1,6 @@
+namespace GalreRex.Mail.Common.Contracts;
+
+public interface IHasSubject
+{
+	string Subject { get; }
+}

@@ -1,0 +1,6 @@
+namespace GalreRex.Mail.Common.Contracts;
+
+public interface IHasToCache
+{
+	string ToCache { get; }
+}

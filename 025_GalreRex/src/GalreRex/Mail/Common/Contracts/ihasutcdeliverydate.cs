@@ -1,0 +1,8 @@
+using System;
+
+namespace GalreRex.Mail.Common.Contracts;
+
+public interface IHasUtcDeliveryDate
+{
+	DateTime UtcDeliveryDate { get; }
+}

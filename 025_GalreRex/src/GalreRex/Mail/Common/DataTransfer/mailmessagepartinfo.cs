@@ -1,0 +1,10 @@
+using System;
+
+namespace GalreRex.Mail.Common.DataTransfer;
+
+[Serializable]
+public class MailMessagePartInfo
+{
+	public int AccountId { get; set; }
+	public ulong MessagePartId { get; set; }
+}

@@ -1,0 +1,10 @@
+using GalreRex.Mail.Common.Enums;
+
+namespace GalreRex.Mail.Common.DataTransfer;
+
+internal class OutgoingConnectionSettings
+{
+	public string OutgoingServerAddress { get; set; }
+	public int OutgoingServerPort { get; set; }
+	public MailSecureSocketOptions OutgoingSecureConnection { get; set; }
+}

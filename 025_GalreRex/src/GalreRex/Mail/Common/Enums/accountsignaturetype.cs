@@ -1,0 +1,9 @@
+namespace GalreRex.Mail.Common.Enums;
+
+public enum AccountSignatureType
+{
+	None = 0,
+	NewMail = 1,
+	Reply = 2,
+	Forward = 3
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace GalreRex.Mail.Common.Enums;
+
+[Flags]
+public enum MailCapabilities
+{
+	None = 0,
+	IsGmail = 1
+}

@@ -1,0 +1,7 @@
+namespace GalreRex.Mail.Common.Enums;
+
+public enum MailConnectionDirection
+{
+	Incoming = 0,
+	Outgoing = 1
+}

@@ -1,0 +1,7 @@
+namespace GalreRex.Mail.Common.Enums;
+
+public enum OutboundProtocol
+{
+	None = 0,
+	Smtp = 1
+}

@@ -1,0 +1,11 @@
+namespace GalreRex.Mail.Common.Enums;
+
+public enum ServerType
+{
+	None = 0,
+	Imap = 1,
+	Pop3 = 2,
+	Smtp = 3,
+	Exchange = 4,
+	Graph = 5
+}

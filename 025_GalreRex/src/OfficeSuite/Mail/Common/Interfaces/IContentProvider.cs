@@ -1,0 +1,10 @@
+namespace OfficeSuite.Mail.Common.Interfaces
+{
+    /// <summary>
+    /// Supplies text content on demand.
+    /// </summary>
+    public interface IContentProvider
+    {
+        string GetContent();
+    }
+}

@@ -1,0 +1,24 @@
+namespace GalreRex.Dav.Domain.Enums
+{
+    using System;
+
+    /// <summary>
+    /// Values are single bits so a resource can carry several, e.g. Collection | Calendar = 3.
+    /// </summary>
+    [Flags]
+    public enum ResourceTypes
+    {
+        None = 0,
+        Collection = 1,
+        Calendar = 2,
+        ScheduleInbox = 4,
+        ScheduleOutbox = 8,
+        Notification = 16,
+        Principal = 32,
+        Shared = 64,
+        AddressBook = 0x80,
+        CalendarProxyRead = 0x100,
+        CalendarProxyWrite = 0x200,
+        SharedOwner = 0x400
+    }
+}

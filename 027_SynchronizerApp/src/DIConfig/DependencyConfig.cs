@@ -1,0 +1,360 @@
+using CommonServiceLocator;
+using Firebase.Cloud.Messaging;
+using Firebase.Cloud.Messaging.Base;
+using Firebase.Cloud.Messaging.Components.GcmDriver;
+using Firebase.Cloud.Messaging.Engine;
+using MiraLor;
+using MiraLor.Account;
+using MiraLor.AppMode;
+using MiraLor.AppMode.Purchases;
+using MiraLor.AppMode.ViewModeConfigProvider;
+using MiraLor.AppsFlyerTracker;
+using MiraLor.Cloud;
+using MiraLor.Controls.Dialogs.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
+using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;
+using MiraLor.Controls.Dialogs.Login.WebLogin;
+using MiraLor.Controls.Dialogs.MultiplePlans;
+using MiraLor.Controls.Dialogs.Payment;
+using MiraLor.Controls.Dialogs.PersonalPromo;
+using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
+using MiraLor.Controls.Dialogs.Trial.TrialConfigProvider;
+using MiraLor.BrivoVia;
+using MiraLor.BrivoVia.AppInfo;
+using MiraLor.BrivoVia.Features;
+using MiraLor.OfficeSuiteUrl;
+using MiraLor.OfficeSuiteUrl.PlansUrl;
+using MiraLor.Partners;
+using MiraLor.SingleSign;
+using MiraLor.TagManager;
+using MiraLor.TagManager.Providers;
+using MiraLor.TagManager.Providers.ABTests;
+using MiraLor.TagManager.Providers.ViewMode;
+using MiraLor.Utils.Analytics;
+using MiraLor.Utils.Analytics.Web;
+using MiraLor.Utils.ProductName;
+using MiraLor.WindowsStore;
+using MiraLor.WindowsStore.AppMode;
+using MiraLor.WindowsStore.InApps;
+using MiraLor.WindowsStore.Settings;
+using MiraLor.WindowsStore.SubscriptionFeaturesProvider;
+using QuareFen.Core.Contracts.Interfaces;
+using QuareFen.Storage.SQLite;
+using QuareFen.Storage.SQLite.Migrations;
+using OfficeSuite.BrivoVia.Contracts;
+using PubnubApi;
+using Synchronizer.Common.Events;
+using Synchronizer.Common.ReservedNames;
+using Synchronizer.Core;
+using Synchronizer.Core.Comparison;
+using Synchronizer.Core.NameAdjustment;
+using Synchronizer.Core.Notifications;
+using Synchronizer.Core.Pending;
+using Synchronizer.Core.ReservedNames;
+using Synchronizer.Core.Storage;
+using Synchronizer.Core.Synchronization;
+using Synchronizer.Core.Threading;
+using Synchronizer.Drive;
+using Synchronizer.Drive.Notification;
+using Synchronizer.FileSystem;
+using Synchronizer.FileSystem.CoreImplementation;
+using Synchronizer.Storage;
+using Synchronizer.Storage.Configuration;
+using Synchronizer.Storage.Contracts;
+using Synchronizer.Storage.Converters;
+using Synchronizer.Storage.Data;
+using Synchronizer.Storage.Migrations;
+using Synchronizer.Storage.Repository;
+using Synchronizer.WCF.Contracts;
+using Synchronizer.WCF.Services;
+using Synchronizer.WindowsIntegration.FileExplorer;
+using SynchronizerApp.Configurations;
+using SynchronizerApp.DialogServices;
+using SynchronizerApp.DriveNotifications.Firebase;
+using SynchronizerApp.Events;
+using SynchronizerApp.Log;
+using SynchronizerApp.Logging;
+using SynchronizerApp.Media;
+using SynchronizerApp.Services;
+using SynchronizerApp.SystemRegistry;
+using SynchronizerApp.UWP;
+using SynchronizerApp.Upgrade.ViewModels;
+using SynchronizerApp.ViewModels;
+using SynchronizerApp.Windows.Login;
+using System;
+using System.Windows;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
+using Unity.Resolution;
+using Unity.ServiceLocation;
+using Listener = Synchronizer.Drive.Notification.PubNubListener;
+
+namespace SynchronizerApp.DIConfig;
+
+public static class DependencyConfig
+{
+    public static void Setup(IUnityContainer container, bool runningAsUwp, bool isUwpOneOff, MessagingType messagingType)
+    {
+        // The service locator is pointed at this container first, so code that reads
+        // ServiceLocator sees every registration made below. It resolves lazily, so registrations
+        // added later in this method are still found.
+        ServiceLocator.SetLocatorProvider(() => new UnityServiceLocator(container));
+        // This uses Application.Current, so Setup must run after the WPF Application object
+        // exists. Otherwise the window service is built around a null application.
+        var widgetWindowService = new WidgetWindowService(Application.Current);
+        _ = container.RegisterInstance(widgetWindowService);
+        _ = container.RegisterSingleton<AppData>();
+        _ = container.RegisterType<IDbConfiguration, AppData>();
+        _ = container.RegisterType<IAppConfig, AppData>();
+        _ = container.RegisterSingleton<ILogFactory, LogFactory>();
+        _ = container.RegisterSingleton<ILogger, Logger>();
+        _ = container.RegisterType<IDriveDiscovery, DriveDiscovery>();
+        _ = container.RegisterType<ILocalDiscovery, LocalDiscovery>();
+        _ = container.RegisterType<IGoogleClientId, OfficeSuiteGoogleClientId>();
+        // The container hands out the existing static BrivoVia.Instance rather than building its
+        // own. Every consumer shares the object that code outside the container also uses.
+        _ = container.RegisterFactory(typeof(MiraLor.BrivoVia.BrivoVia), static _ => MiraLor.BrivoVia.BrivoVia.Instance, new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory(typeof(IBrivoViaService), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>(), new ContainerControlledLifetimeManager());
+        // Each of these interfaces resolves to the Api property of the one shared BrivoVia. They
+        // are all views onto the same object, not separate clients.
+        _ = container.RegisterFactory(typeof(IFiles), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory(typeof(IFilesSync), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory(typeof(IBrivoVia), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory(typeof(IConnect), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory(typeof(IProfile), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory(typeof(IApplications), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
+        _ = container.RegisterSingleton<IAnalytics, Analytics>();
+        _ = container.RegisterSingleton<IFileSystemFacade, FileSystemFacade>();
+        _ = container.RegisterSingleton<IConnectionChecker, GoogleConnectionChecker>();
+        _ = container.RegisterSingleton<FileShareService>();
+        _ = container.RegisterSingleton<IFileShareService, FileShareService>();
+        _ = container.RegisterSingleton<ToastNotificationsService>();
+        _ = container.RegisterType<IHttpFileTransfer, HttpFileTransfer>();
+        _ = container.RegisterType<IFileSystemWatcher, FileSystemWatcherWrapper>();
+        _ = container.RegisterSingleton<ICloudSynchronizationComparer, CloudSynchronizationComparer>();
+        _ = container.RegisterSingleton<IFileSystemSynchronizationComparer, FileSystemSynchronizationComparer>();
+        _ = container.RegisterSingleton<ICommandsExecutor, CommandsExecutor>();
+        _ = container.RegisterSingleton<NodeTreeGenerator>();
+        _ = container.RegisterSingleton<FileSystemCoreOperations>();
+        _ = container.RegisterType<WindowsFileNameAdjustment>();
+        _ = container.RegisterType<IMigrationsScriptLoader, SyncMigrationsScriptLoader>();
+        _ = container.RegisterType<IDbMigrationConnectionProvider, SQLiteDbMigrationConnectionProvider>();
+        _ = container.RegisterType<IMigrationService, MigrationService>();
+        _ = container.RegisterType<IDatabaseDefinitionsProvider, SynchronizerDatabaseDefinitionsProvider>();
+        _ = container.RegisterType<IMigrationsExecutor, MigrationsExecutor>();
+        _ = container.RegisterType<IDbContextFactory<SyncDbContext>, SyncDbContextFactory>();
+        _ = container.RegisterType<IDbContextFactory<SettingsDbContext>, SettingsDbContextFactory>();
+        _ = container.RegisterType<IDbContextFactory<GcmDbContext>, GcmDbContextFactory>();
+        _ = container.RegisterType<ISyncedNodeRepository, SyncedNodeObservableRepository>();
+        _ = container.RegisterType<IUploadSessionRepository, UploadSessionRepository>();
+        _ = container.RegisterType<ILimitedRecentRepository, LimitedRecentRepository>();
+        _ = container.RegisterType<IPendingNodeRepository, PendingNodeRepository>();
+        _ = container.RegisterType<IWriteOperationsCountRepository, WriteOperationsCountRepository>();
+        _ = container.RegisterType<ICloudStorageRepository, CloudStorageRepository>();
+        _ = container.RegisterType<IAccountInfoRepository, AccountInfoRepository>();
+        _ = container.RegisterType<IDBCleaner, DBCleaner>();
+        _ = container.RegisterType<ISettingsRepository, SettingsRepository>();
+        _ = container.RegisterType<IApplicationModeSettings, ApplicationModeSettings>();
+        _ = container.RegisterType<MiraLor.Utils.Pdf.PdfDetector.IPdfExtraDetector, MiraLor.Utils.Pdf.PdfDetector.PdfEditorIdentifier>();
+        _ = container.RegisterType<ILoginBag, LoginBag>();
+        _ = container.RegisterType<DbSyncedNodeConverter>();
+        _ = container.RegisterType<DbUploadSessionConverter>();
+        _ = container.RegisterType<IFileResultConverter, FileResultConverter>();
+        _ = container.RegisterType<IPlansUrlProvider, OfficeSuitePlansUrlProvider>();
+        // In both editions this registration is replaced by the identical one near the end of
+        // Setup. Unity keeps only the last mapping for a type.
+        _ = container.RegisterType<IInAppProvider, OfficeSuiteInAppProvider>();
+        _ = container.RegisterType<IViewModeConfigurationProvider, DisabledViewModeConfigProvider>();
+        _ = container.RegisterType<IMultiplePlansConfigProvider, DisabledMultiplePlansConfigProvider>();
+        // Each edition registers its own implementations of the same contracts. Everything
+        // registered before or after this block is shared by both editions.
+        if (runningAsUwp)
+        {
+            _ = container.RegisterType<IPartnerProvider, NullUwpPartnerProvider>();
+            _ = container.RegisterType<IWpfProductNameProvider, OfficeSuiteProductNameProvider>();
+            _ = container.RegisterType<IOfficeSuiteUrlBuilder, UwpOfficeSuiteUrlBuilder>();
+            // In the store edition this IAppInfo mapping is always overwritten by one of the two
+            // mappings in the isUwpOneOff branch below.
+            _ = container.RegisterType<IAppInfo, UwpOfficeSuiteAppInfo>();
+            _ = container.RegisterType<ISubscriptionLinker, UwpSubscriptionLinker>();
+            _ = container.RegisterType<ITagManagerSynchronizationInfo, TagManagerSynchronizationInfo>();
+            // UwpApplicationMode is registered under the ApplicationMode base type as a
+            // container-wide singleton. The IStorePurchaseUpdater factory below depends on that.
+            _ = container.RegisterFactory(typeof(ApplicationMode), c => new UwpApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<IPurchaseVerifier>()), new ContainerControlledLifetimeManager());
+            // The supported subscription ids come from AppConfiguration rather than the container.
+            // Changing that list changes which store in-apps are recognised.
+            _ = container.RegisterFactory(typeof(IInAppIdsProvider), c => new OfficeSuiteStoreInAppIds(c.Resolve<ISubscriptionInAppProvider>(), AppConfiguration.SupportedOfficeSuiteSubscriptionIds), new ContainerControlledLifetimeManager());
+            _ = container.RegisterFactory(typeof(IMicrosoftStore), c => c.Resolve<MicrosoftStore>(), new ContainerControlledLifetimeManager());
+            // Trial availability in the store edition is answered by the same singleton
+            // MicrosoftStore object that serves IMicrosoftStore.
+            _ = container.RegisterFactory(typeof(ITrialAvailability), c => c.Resolve<IMicrosoftStore>(), new ContainerControlledLifetimeManager());
+            _ = container.RegisterType<IWindowsStoreSettings, WindowsStoreSettings>();
+            _ = container.RegisterType<PaymentCreator, PaymentCreator>();
+            _ = container.RegisterSingleton<WindowsStoreConnect>();
+            // This factory has no lifetime manager, so it runs on every resolve. It still returns
+            // the singleton ApplicationMode. The cast succeeds only because this branch registered
+            // UwpApplicationMode as that singleton. Moving this line outside the store branch
+            // would make it throw InvalidCastException.
+            _ = container.RegisterFactory(typeof(IStorePurchaseUpdater), static c => (UwpApplicationMode)c.Resolve<ApplicationMode>());
+            _ = container.RegisterType<IAppsFlyerAppId, OfficeSuiteAppId>();
+            _ = container.RegisterType<UwpDriveGoPremiumWizardViewModel>();
+            // The store edition has no web analytics, so the second config is the null
+            // implementation. Without a lifetime manager, a new config pair is built on every
+            // resolve.
+            _ = container.RegisterFactory<IAnalyticsGeneralConfig>(static c => new AnalyticsGeneralConfig(new UwpOfficeSuiteMSAnalyticsConfig(), new NullMSAnalyticsConfig()));
+            _ = container.RegisterType<MainWindowViewModel, UwpMainWindowViewModel>();
+            _ = container.RegisterType<IServicesConfigurations, UwpServicesConfigurations>();
+            _ = container.RegisterType<IAutoStart, UwpAutoStart>();
+            // The concrete provider is a singleton. ISubscriptionInAppProvider and IABTestGroup
+            // are mapped onto that concrete type.
+            _ = container.RegisterFactory<UwpTagManagerConfigProvider>(c => new UwpTagManagerConfigProvider(c.Resolve<IDispatcher>()), new ContainerControlledLifetimeManager());
+            _ = container.RegisterType<ISubscriptionInAppProvider, UwpTagManagerConfigProvider>();
+            _ = container.RegisterType<IABTestGroup, UwpTagManagerConfigProvider>();
+            // One-off purchase builds replace the purchase verifier, the default features and the
+            // app info. These three must stay in step with each other.
+            if (isUwpOneOff)
+            {
+                _ = container.RegisterType<IPurchaseVerifier, UwpOfficeSuiteOneOffPurchaseVerifier>();
+                _ = container.RegisterType<IInAppDefaultFeatures, OneOffOfficeSuiteInAppDefaultFeatures>();
+                _ = container.RegisterType<IAppInfo, UwpOfficeSuiteOneOffAppInfo>();
+            }
+            else
+            {
+                _ = container.RegisterType<IPurchaseVerifier, UwpPurchaseVerifier>();
+                _ = container.RegisterType<IInAppDefaultFeatures, OfficeSuiteInAppDefaultFeatures>();
+                _ = container.RegisterType<IAppInfo, UwpOfficeSuiteAppInfo>();
+            }
+        }
+        else
+        {
+            _ = container.RegisterType<IPartnerProvider, PartnerRegistryProvider>();
+            _ = container.RegisterType<IWpfProductNameProvider, OfficeSuiteProductNameProvider>();
+            _ = container.RegisterType<IOfficeSuiteUrlBuilder, WpfOfficeSuiteUrlBuilder>();
+            _ = container.RegisterType<ITrialAvailability, WpfTrialAvailability>();
+            _ = container.RegisterType<IAppInfo, WpfOfficeSuiteAppInfo>();
+            _ = container.RegisterType<ISubscriptionLinker, NullSubscriptionLinker>();
+            _ = container.RegisterType<IPurchaseVerifier, PurchaseVerifier>();
+            // The desktop edition uses the base ApplicationMode. For that reason the
+            // IStorePurchaseUpdater cast exists only in the store branch.
+            _ = container.RegisterFactory(typeof(ApplicationMode), c => new ApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<IPurchaseVerifier>()), new ContainerControlledLifetimeManager());
+            _ = container.RegisterFactory<IAnalyticsGeneralConfig>(static c => new AnalyticsGeneralConfig(new WpfOfficeSuiteMSAnalyticsConfig(), new WpfOfficeSuiteWebAnalyticsConfig()));
+            _ = container.RegisterType<IServicesConfigurations, WpfServicesConfigurations>();
+            _ = container.RegisterType<IAutoStart, AutoStartRegistry>();
+            _ = container.RegisterType<IManageAccount, ManageAccount>();
+            _ = container.RegisterType<PaymentDialogViewModel>();
+            // The desktop provider also takes the EnableViewModeInDebug flag. Its four interfaces
+            // below map onto this singleton concrete type.
+            _ = container.RegisterFactory<WpfTagManagerConfigProvider>(c => new WpfTagManagerConfigProvider(c.Resolve<IDispatcher>(), AppConfiguration.EnableViewModeInDebug), new ContainerControlledLifetimeManager());
+            _ = container.RegisterType<IPersonalPromoConfigProvider, WpfTagManagerConfigProvider>();
+            _ = container.RegisterType<ITrialConfigurationProvider, WpfTagManagerConfigProvider>();
+            _ = container.RegisterType<IABTestGroup, WpfTagManagerConfigProvider>();
+            _ = container.RegisterType<IInAppBillingConfigProvider, WpfTagManagerConfigProvider>();
+        }
+        // The notification channel is chosen independently of the edition.
+        SetupCloudMessaging(container, messagingType);
+        _ = container.RegisterSingleton<IDispatcher, MainThreadDispatcher>();
+        _ = container.RegisterType<ISyncFolder, SyncFolder>();
+        _ = container.RegisterType<IConflictPathGenerator, ConflictPathGenerator>();
+        _ = container.RegisterType<IAutoResetPinger, AutoResetPinger>();
+        _ = container.RegisterType<IDiscovery, Discovery>();
+        _ = container.RegisterType<ISyncEngine, SyncEngine>();
+        _ = container.RegisterType<IClock, Clock>();
+        // Each call builds a child container holding the given sync user and its own
+        // ICommandsFactory. Every MainSyncFolder therefore gets commands bound to that user, while
+        // other services are inherited from the parent. The lambda captures the outer container,
+        // not c.
+        _ = container.RegisterFactory<Func<ISyncUser, MainSyncFolder>>(c => new Func<ISyncUser, MainSyncFolder>(syncUser =>
+        {
+            var subContainer = container.CreateChildContainer();
+            _ = subContainer.RegisterInstance(syncUser);
+            _ = subContainer.RegisterType<ICommandsFactory, CommandsFactory>();
+            return subContainer.Resolve<MainSyncFolder>();
+        }));
+        _ = container.RegisterSingleton<IEventPublisher, EventPublisher>();
+        // The ParameterOverride injects the given user into RecentFilesViewModel's ISyncUser
+        // constructor parameter for this one resolve only.
+        _ = container.RegisterFactory<Func<ISyncUser, RecentFilesViewModel>>(c => new Func<ISyncUser, RecentFilesViewModel>(syncUser
+            => c.Resolve<RecentFilesViewModel>(new ParameterOverride(typeof(ISyncUser), syncUser))));
+        _ = container.RegisterType<IPendingInspector, PendingInspector>();
+        _ = container.RegisterType<IFileAssociatedIconExtractor, FileAssociatedIconExtractor>();
+        _ = container.RegisterType<IProcessStarter, ProcessStarter>();
+        _ = container.RegisterType<AsyncProcessStarter>();
+        _ = container.RegisterType<INotificationDialogService, DialogService>();
+        _ = container.RegisterType<IDialogService, DialogService>();
+        _ = container.RegisterType<IProductId, OfficeSuiteProductId>();
+        _ = container.RegisterType<IWebUrlBuilder, WebUrlBuilder>();
+        // The scheduler is a singleton, so all synchronization work queued on it runs on one
+        // thread. The string is passed to its constructor as that thread's name.
+        _ = container.RegisterSingleton<SingleThreadTaskScheduler>(new InjectionConstructor("Main Synchronization Thread"));
+        // SynchronizerService is registered as a concrete singleton, and the two interfaces below
+        // are mapped onto it.
+        _ = container.RegisterSingleton<SynchronizerService>();
+        _ = container.RegisterType<INotificationServiceListener, SynchronizerService>();
+        _ = container.RegisterType<ITelreZoService, SynchronizerService>();
+        _ = container.RegisterType<IContextMenuService, ContextMenuService>();
+        _ = container.RegisterType<IFolderCustomSettings, FolderCustomSettings>();
+        _ = container.RegisterType<IReservedFileSystemNames, ReservedFileSystemNames>();
+        _ = container.RegisterType<IIconLoader, IconLoader>();
+        _ = container.RegisterType<ISingleSignStore, SingleSignStore>();
+        _ = container.RegisterType<IProductFeatures, OfficeSuiteFeatures>();
+        _ = container.RegisterType<IInAppProvider, OfficeSuiteInAppProvider>();
+        // The delegate resolves its dependencies each time it is invoked, not at registration.
+        // IAppInfo therefore reflects the final edition-specific mapping.
+        _ = container.RegisterFactory<Func<SingleSign>>(c => new Func<SingleSign>(() =>
+        {
+            var appInfo = container.Resolve<IAppInfo>();
+            var logger = container.Resolve<ILogger>();
+            // Every call to this factory creates a new SingleSignStore sharing the one logger
+            // resolved above.
+            Func<ISingleSignStore> factory = () => new SingleSignStore(logger);
+            var brivoViaApiMethods = container.Resolve<IBrivoViaService>();
+            var loginDataHandler = container.Resolve<LoginDataHandler>();
+            var analytics = container.Resolve<IAnalytics>();
+            return new SingleSign(factory, brivoViaApiMethods, loginDataHandler, analytics, logger, appInfo.AppId);
+        }));
+    }
+
+    /// <summary>
+    /// PubNub and Firebase each get only their own support types. Any other value, including values
+    /// added to MessagingType later, falls through to running both channels behind one composite
+    /// listener.
+    /// </summary>
+    private static void SetupCloudMessaging(IUnityContainer container, MessagingType messagingType)
+    {
+        switch (messagingType)
+        {
+            case MessagingType.PubNub:
+                SetupPubNub(container);
+                _ = container.RegisterSingleton<IMSCNotificationListener, Listener>();
+                return;
+            case MessagingType.Firebase:
+                SetupFirebase(container);
+                _ = container.RegisterSingleton<IMSCNotificationListener, FirebaseListener>();
+                return;
+            default:
+                SetupPubNub(container);
+                SetupFirebase(container);
+                // The composite listener needs both channels' dependencies, so both Setup calls
+                // above must come before it.
+                container.RegisterSingleton<IMSCNotificationListener, SynchronizerApp.DriveNotifications.CompositeListener>();
+                return;
+        }
+    }
+
+    private static void SetupFirebase(IUnityContainer container)
+    {
+        _ = container.RegisterSingleton<IFirebaseLog, FirebaseLogger>();
+        _ = container.RegisterType<IGCMTokenSender, FirebaseTokenSender>();
+        _ = container.RegisterType<IGCMClientConfiguration, FirebaseConfiguration>();
+        // A single SequencedTaskRunner is shared by every Firebase component that resolves it.
+        _ = container.RegisterSingleton<SequencedTaskRunner>();
+        _ = container.RegisterSingleton<IGCMStore, GCMStore>();
+    }
+
+    private static void SetupPubNub(IUnityContainer container)
+    {
+        _ = container.RegisterSingleton<IPubnubLog, PubNubLogger>();
+        _ = container.RegisterSingleton<IPubNubConfiguration, PubNubConfiguration>();
+    }
+}

@@ -1,0 +1,14 @@
+using SynchronizerApp.DialogServices;
+
+namespace SynchronizerApp.Extensions
+{
+    internal static class IDialogWindowExtensions
+    {
+        internal static IDialogAware GetDialogViewModel(this IDialogWindow dialogWindow)
+        {
+            // Throws when the window's data context does not implement the dialog view model
+            // interface.
+            return (IDialogAware)dialogWindow.DataContext;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using MiraLor.BrivoVia.Upgrade;
+
+namespace SynchronizerApp.Upgrade;
+
+internal class NullBackToAppProtocolService : IBackToAppProtocolService
+{
+    public string GetProtocolUri()
+    {
+        return string.Empty;
+    }
+}

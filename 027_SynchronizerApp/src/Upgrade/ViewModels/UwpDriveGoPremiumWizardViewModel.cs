@@ -1,0 +1,125 @@
+using QuareFen.Core.Contracts.Interfaces;
+using QuareFen.Framework.Wpf.DialogService;
+using MiraLor.Cloud;
+using MiraLor.Controls.Dialogs;
+using MiraLor.Controls.Dialogs.GoPremium.Features;
+using MiraLor.BrivoVia;
+using MiraLor.BrivoVia.Features;
+using MiraLor.OfficeSuiteUrl;
+using MiraLor.Utils.Analytics;
+using MiraLor.WindowsStore;
+using MiraLor.WindowsStore.GoPremiumUWP;
+using MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt;
+using MiraLor.WindowsStore.GoPremiumUWP.UwpPurchase;
+using MiraLor.WindowsStore.GoPremiumUWP.UwpTrial;
+using OfficeSuite.BrivoVia.Contracts;
+using SynchronizerApp.Dialogs.DialogParameters;
+using System;
+using System.Linq;
+using Windows.Services.Store;
+
+namespace SynchronizerApp.Upgrade.ViewModels
+{
+    /// <summary>
+    /// Wizard for buying or trialling through the Store; every step reads the first SKU of the
+    /// product passed in when the wizard opens.
+    /// </summary>
+    public class UwpDriveGoPremiumWizardViewModel : WizardViewModel
+    {
+        private readonly IOfficeSuiteUrlBuilder urlBuilder;
+        private readonly WindowsStoreConnect storeConnect;
+        private readonly IMicrosoftStore windowsStore;
+        private readonly IBrivoVia brivoViaApi;
+        private readonly BrivoVia brivoVia;
+        private readonly IProductId productId;
+        private readonly IAnalytics analytics;
+        private readonly ILogger logger;
+        private readonly OfficeSuiteFeatures productFeatures;
+        private readonly OfficeSuiteInAppProvider inAppProvider;
+
+        private StoreProduct storeProduct;
+        private string language;
+        private string clickedBy;
+
+        public UwpDriveGoPremiumWizardViewModel(
+            WindowsStoreConnect storeConnect,
+            IMicrosoftStore windowsStore,
+            IBrivoVia brivoViaApi,
+            BrivoVia brivoVia,
+            IOfficeSuiteUrlBuilder urlBuilder,
+            IProductId productId,
+            IAnalytics analytics,
+            ILogger logger)
+        {
+            this.urlBuilder = urlBuilder;
+            this.storeConnect = storeConnect;
+            this.windowsStore = windowsStore;
+            this.brivoViaApi = brivoViaApi;
+            this.brivoVia = brivoVia;
+            this.productId = productId;
+            this.analytics = analytics;
+            this.logger = logger;
+            productFeatures = new OfficeSuiteFeatures();
+            inAppProvider = new OfficeSuiteInAppProvider();
+        }
+
+        public void OnWizardOpened(IDialogParameters parameters)
+        {
+            // With any other parameter type storeProduct stays null, and building the first step
+            // then fails with a NullReferenceException.
+            if (parameters is UwpGoPremiumDialogParameters uwpGoPremiumDialogParameters)
+            {
+                storeProduct = uwpGoPremiumDialogParameters.Product;
+                language = uwpGoPremiumDialogParameters.Language;
+                clickedBy = uwpGoPremiumDialogParameters.ClickedBy;
+            }
+
+            // The wizard always starts at the prompt; the remaining steps are created on demand
+            // from their ids.
+            InitializeFirstStep("GoPremiumPrompt");
+        }
+
+        protected override IWizardStep CreateStepViewModel(string stepId)
+        {
+            IWizardStep resultStep = null;
+
+            switch (stepId)
+            {
+                // Each step gets a new UwpUpgrader, but all of them share productFeatures and
+                // inAppProvider.
+                case "GoPremiumPrompt":
+                    UwpUpgrader upgrader = new UwpUpgrader(storeConnect, windowsStore, productFeatures, inAppProvider);
+                    // First() throws if the product has no SKUs; the prompt shows that SKU's
+                    // formatted price and whether it offers a trial.
+                    resultStep = new UwpGoPremiumPromptViewModel(this, null, upgrader, storeProduct.Skus.First().Price.FormattedPrice, analytics, new GeneralPremiumFeatures(), null, "Go Premium.{0}", clickedBy, storeProduct.Skus.First().SubscriptionInfo.HasTrialPeriod);
+                    break;
+                case "StartTrial":
+                    upgrader = new UwpUpgrader(storeConnect, windowsStore, productFeatures, inAppProvider);
+                    // The trial step uses a separate analytics prefix, so its events stay distinct
+                    // from the prompt's.
+                    resultStep = new UwpStartTrialViewModel(this, null, storeProduct, upgrader, analytics, new GeneralPremiumFeatures(), null, "Go Premium Trial.{0}", clickedBy, storeProduct.Skus.First().SubscriptionInfo.HasTrialPeriod);
+
+                    break;
+                case "UwpPurchaseSucceeded":
+                    resultStep = new UwpPurchaseSucceededViewModel(this, null);
+                    break;
+                case "AssociateSubscriptionFailed":
+                    resultStep = new AssociateSubscriptionFailedViewModel(this, null, urlBuilder, brivoViaApi, logger, productId, language);
+                    break;
+                case "TrialStarted":
+                    // The trial length comes from the same first SKU, e.g. a TrialPeriod of 1 with
+                    // a TrialPeriodUnit of Month.
+                    StoreSubscriptionInfo info = storeProduct.Skus.First().SubscriptionInfo;
+                    resultStep = new UwpTrialStartedViewModel(this, null, info.TrialPeriodUnit, info.TrialPeriod);
+                    break;
+
+                default:
+                    // Step ids are plain strings, so an unknown or misspelled id only fails here,
+                    // when the step is built.
+                    throw new ArgumentException("Not supported Step");
+            }
+
+            return resultStep;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+#nullable disable
+
+namespace GalreRex.DependencyInjection;
+
+/// <summary>
+/// Disposing the container is expected to end the ServiceProvider it exposes.
+/// </summary>
+public interface IRegistrationContainer : IDisposable
+{
+    IServiceProvider ServiceProvider { get; }
+}

@@ -1,0 +1,30 @@
+using QuareFen.Core.Contracts.Interfaces;
+using System;
+using System.Threading.Tasks;
+
+namespace QuareFen.Configuration;
+
+/// <summary>
+/// Unified extensions for <see cref="Task"/>.
+/// </summary>
+internal static class TaskExtensions
+{
+    /// <summary>
+    /// Observes exceptions in the provided task.
+    /// </summary>
+    /// <param name="task">The task to observe.</param>
+    /// <param name="logger">The logger to log any exceptions to.</param>
+    public static async void Forget(this Task task, ILogger logger)
+    {
+        // The caller cannot await an async void method, so the catch logs any failure instead of
+        // letting it escape.
+        try
+        {
+            await task.ConfigureAwait(false);
+        }
+        catch (Exception ex)
+        {
+            logger.LogError(ex);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Data.SQLite;
+using GalreRex.Mail.Storage.Entities;
+using GalreRex.Storage.Data;
+
+namespace GalreRex.Mail.Storage
+{
+    /// <summary>
+    /// Source and target are both the connection's main schema, so rows are copied within the same
+    /// database.
+    /// </summary>
+    public class DefaultCopyCommandPreparer : BaseCopyCommandPreparer
+    {
+        public DefaultCopyCommandPreparer(IDbQueryExecutor db) 
+            :base(db.Connection, db.CurrentTransaction, string.Empty, string.Empty)
+        { }
+    }
+}

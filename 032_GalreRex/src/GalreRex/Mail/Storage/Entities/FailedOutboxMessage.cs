@@ -1,0 +1,12 @@
+using GalreRex.Storage.Data;
+
+namespace GalreRex.Mail.Storage.Entities
+{
+    /// <summary>
+    /// Entity holding the id of an outbox message that failed to send.
+    /// </summary>
+    public class FailedOutboxMessage : BaseDbEntity
+    {
+        public int MessageId { get; set; }
+    }
+}

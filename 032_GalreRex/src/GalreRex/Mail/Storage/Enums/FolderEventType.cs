@@ -1,0 +1,14 @@
+#nullable disable
+
+namespace GalreRex.Mail.Storage.Enums;
+
+/// <summary>
+/// None is zero, so an unset value reads as no event.
+/// </summary>
+public enum FolderEventType
+{
+   None = 0,
+   Deleted,
+   Created,
+   Updated
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using GalreRex.Mail.Storage.Entities;
+using GalreRex.Mail.Storage.Enums;
+
+namespace GalreRex.Mail.Storage.Events
+{
+    /// <summary>
+    /// Carries a folder change notification, the affected folders and the names of changed
+    /// properties.
+    /// </summary>
+    public class FoldersEventArgs : EventArgs
+    {
+        public FolderEventType EventType { get; set; }
+
+        public IEnumerable<Folder> Folders { get; set; }
+
+        public HashSet<string> UpdatedProperties { get; set; }
+    }
+}

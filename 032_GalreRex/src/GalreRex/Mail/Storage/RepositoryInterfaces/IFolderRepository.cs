@@ -1,0 +1,38 @@
+using GalreRex.Mail.Storage.Entities;
+using GalreRex.Organizer.Data;
+using GalreRex.Organizer.Storage.RepositoryInterfaces;
+
+namespace GalreRex.Mail.Storage.RepositoryInterfaces;
+
+/// <summary>
+/// Folder repository with fixed access to the special folders of an account.
+/// </summary>
+public interface IFolderRepository : IFolderRepository<Folder, FolderColumn>
+{
+   Folder NewMessagesStagingFolder { get; }
+
+   Folder RootFolder { get; }
+
+   Folder CompositionFolder { get; }
+
+   Folder TempFolder { get; }
+
+   Folder OutboxFolder { get; }
+
+   Folder InboxFolder { get; }
+
+   Folder ArchiveFolder { get; }
+
+   Folder DraftsFolder { get; }
+
+   Folder JunkFolder { get; }
+
+   Folder SentFolder { get; }
+
+   Folder TrashFolder { get; }
+
+   /// <summary>
+   /// Creates the local folders that the properties above rely on.
+   /// </summary>
+   void EnsureLocalFolders();
+}

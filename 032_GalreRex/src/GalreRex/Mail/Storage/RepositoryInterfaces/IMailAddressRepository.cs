@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using GalreRex.Mail.Storage.Entities;
+using GalreRex.Organizer.Data;
+
+namespace GalreRex.Mail.Storage.RepositoryInterfaces;
+
+/// <summary>
+/// Address repository with lookups by exact address and name or by free text.
+/// </summary>
+public interface IMailAddressRepository : IDataRepository<MailAddress, MailAddressColumn>
+{
+   /// <summary>
+   /// Returns a list, as several rows may share the same address and name.
+   /// </summary>
+   IReadOnlyList<MailAddress> FindByAddressAndName(string address, string name);
+
+   IReadOnlyList<MailAddress> Search(string searchText);
+}

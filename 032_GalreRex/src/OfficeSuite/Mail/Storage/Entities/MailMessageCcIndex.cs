@@ -1,0 +1,6 @@
+namespace OfficeSuite.Mail.Storage.Entities;
+
+/// <summary>
+/// Holds the index rows for Cc recipients and adds nothing to IndexEntity.
+/// </summary>
+public class MailMessageCcIndex : IndexEntity;

@@ -1,0 +1,7 @@
+namespace OfficeSuite.Mail.Storage.Migrations;
+
+/// <summary>
+/// Adds no behaviour of its own; the injected handlers are passed to the base class, which does the
+/// result handling.
+/// </summary>
+public class MailStoreMigrationResultHandler(ILogger logger, IEnumerable<IAccountStoreMigrationActionHandler> handlers) : MigrationResultHandlerBase(logger, handlers);

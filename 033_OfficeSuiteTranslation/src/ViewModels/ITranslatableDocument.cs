@@ -1,0 +1,19 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace OfficeSuite.Translation.ViewModels;
+
+public interface ITranslatableDocument
+{
+    string Title { get; }
+    string RealContentType { get; }
+    bool HasProtection { get; }
+    Task<int> GetWordsCount();
+    /// <summary>
+    /// The document saves itself into a file created by the supplied function and returns that
+    /// file's info.
+    /// </summary>
+    Task<FileInfo> SaveCopyForTranslation(Func<FileInfo> createTempFileFn);
+    string GetTranslatedFileName(SupportedLanguage sourceLanguage, SupportedLanguage destinationLanguage);
+}

@@ -1,0 +1,11 @@
+namespace OfficeSuite.Framework.Wpf;
+
+/// <summary>
+/// Display modes passed to ICompactControl.OnDisplayModeChanged.
+/// </summary>
+public enum DisplayMode
+{
+    Expanded,
+    Compact,
+    Floating,
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Windows;
+using System.Windows.Markup;
+using System.Windows.Media.Imaging;
+
+namespace OfficeSuite.Framework.Wpf
+{
+    [MarkupExtensionReturnType(typeof(BitmapImage))]
+    public class ImageSource : MarkupExtension
+    {
+        public IImageLoader ImageLoader { get; set; }
+
+        public FlowDirection FlowDirection { get; set; }
+
+        public String Name { get; set; }
+
+        public override Object ProvideValue(IServiceProvider serviceProvider)
+        {
+            if (ImageLoader != null)
+            {
+                // Right-to-left uses the mirrored asset, so "arrow" becomes "arrow_rtl".
+                if (FlowDirection == FlowDirection.RightToLeft) Name = Name + "_rtl";
+                return ImageLoader.LoadImage(Name);
+            }
+
+            // Without a loader the markup yields no image.
+            return null;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.ServiceModel;
+
+namespace OfficeSuite.Mail.Ipc {
+    public class ServiceManager {
+        List<ServiceHost> serviceHosts = new List<ServiceHost>();
+
+        public static Uri BaseAddress { get; } = new Uri("net.pipe://localhost/OfficeSuite");
+
+        public void StartService(IService service, Type serviceType, string serviceAddress) {
+            ServiceHost serviceHost = new ServiceHost(service, BaseAddress);
+            serviceHost.AddServiceEndpoint(serviceType, new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), serviceAddress);
+            serviceHost.Open();
+            serviceHosts.Add(serviceHost);
+        }
+
+        public void Shutdown() {
+            foreach (ServiceHost serviceHost in serviceHosts) {
+                serviceHost.Close();
+                ((IDisposable)serviceHost)?.Dispose();
+            }
+        }
+    }
+}

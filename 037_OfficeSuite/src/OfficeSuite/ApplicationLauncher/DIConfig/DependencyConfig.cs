@@ -1,0 +1,41 @@
+using MiraLor.Logging;
+using QuareFen.Wpf.Controls;
+using OfficeSuite.ApplicationLauncher.Logging;
+using OfficeSuite.ApplicationLauncher.ViewModels;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
+
+namespace OfficeSuite.ApplicationLauncher.DIConfig
+{
+	public static class DependencyConfig
+	{
+		public static void Setup()
+		{
+			var services = ServiceScope.CreateApplicationScope().Services;
+
+			services.AddTransient<QuareFen.Core.Contracts.Interfaces.ILogger, Logger>();
+			services.AddTransient<IWebViewFolder, WebViewFolder>();
+			// A singleton, because each Log4NetLogger adds another appender to the root logger and
+			// would duplicate every line.
+			services.AddSingleton<Logging.ILogger>(sp => CreateLogger());
+		}
+
+		private static Logging.ILogger CreateLogger()
+		{
+			var settings = new GlobalSettings();
+
+			// 1 MB per file with 5 backups keeps the logs at or below about 6 MB. Multi-process
+			// write lets concurrent processes share the file.
+			var loggerSettings = new LoggerSettings
+			{
+				ShowLogTypes = LogType.All,
+				MaxLogFileSizeInMBytes = 1,
+				LogFileName = settings.MainLogFilePath,
+				AllowMultiProcessWrite = true
+			};
+
+			Logging.ILogger log = new Log4NetLogger(loggerSettings);
+			return log;
+		}
+	}
+}

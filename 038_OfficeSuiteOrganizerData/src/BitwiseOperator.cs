@@ -1,0 +1,8 @@
+namespace OfficeSuite.Organizer.Data;
+
+public enum BitwiseOperator
+{
+	None,
+	And,
+	Or
+}

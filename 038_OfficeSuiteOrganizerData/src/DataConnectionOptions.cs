@@ -1,0 +1,14 @@
+using System;
+
+namespace OfficeSuite.Organizer.Data;
+
+[Flags]
+public enum DataConnectionOptions
+{
+	/// <summary>
+	/// Default is 0x1 rather than 0, so HasFlag(Default) is true only when that bit is set.
+	/// </summary>
+	Default = 0x1,
+	RaiseEvents = 0x2,
+	LoadFts5 = 0x4
+}

@@ -1,0 +1,7 @@
+namespace OfficeSuite.Organizer.Data;
+
+public enum ExecutionContextType
+{
+	Read,
+	ReadWrite
+}

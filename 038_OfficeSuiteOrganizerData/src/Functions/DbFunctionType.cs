@@ -1,0 +1,8 @@
+namespace OfficeSuite.Organizer.Data.Functions;
+
+public enum DbFunctionType
+{
+	Scalar,
+	Aggregate,
+	Collation
+}

@@ -1,0 +1,6 @@
+namespace OfficeSuite.Organizer.Data;
+
+public interface IAttachTarget : IRepository, IDataSource, INextUniqueIdProvider
+{
+	Transaction BeginTransaction();
+}

@@ -1,0 +1,10 @@
+namespace OfficeSuite.Organizer.Data;
+
+public interface IAttachedDbContext
+{
+	INextUniqueIdProvider NextIdProvider { get; }
+
+	DataContext SourceDataContext { get; }
+
+	string AttachedSchemaName { get; }
+}

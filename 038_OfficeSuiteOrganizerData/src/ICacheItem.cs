@@ -1,0 +1,8 @@
+namespace OfficeSuite.Organizer.Data;
+
+public interface ICacheItem
+{
+	void SetCacheRef(object obj);
+
+	object Clone();
+}

@@ -1,0 +1,6 @@
+namespace OfficeSuite.Organizer.Data;
+
+public interface IDataItem
+{
+	ulong Id { get; }
+}

@@ -1,0 +1,8 @@
+namespace OfficeSuite.Organizer.Data;
+
+public interface IDataSource
+{
+	string FileName { get; }
+
+	string SchemaName { get; }
+}

@@ -1,0 +1,6 @@
+namespace OfficeSuite.Organizer.Data;
+
+public interface INextUniqueIdProvider
+{
+	ulong GetNextUniqueId(DataContext currentDataContext, string schemaName, IExecutionContext executionContext);
+}

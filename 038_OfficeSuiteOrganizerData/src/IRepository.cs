@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace OfficeSuite.Organizer.Data;
+
+public interface IRepository
+{
+	void NotifyItemIdsAdded(IReadOnlyList<ulong> ids);
+}

@@ -1,0 +1,12 @@
+namespace OfficeSuite.Organizer.Data;
+
+public enum MatchOperator
+{
+	None,
+	Equal,
+	NotEqual,
+	GreaterThan,
+	GreaterThanEqual,
+	LessThan,
+	LessThanEqual
+}

@@ -1,0 +1,9 @@
+namespace OfficeSuite.Organizer.Data;
+
+public enum MemberAccess
+{
+	Public,
+	Protected,
+	Internal,
+	InternalProtected
+}

@@ -1,0 +1,10 @@
+namespace OfficeSuite.Organizer.Data;
+
+public enum TransactionNotificationEventType
+{
+	Commit,
+	Rollback,
+	Disposing,
+	BeforeReleaseWriteLock,
+	AfterReleaseWriteLock
+}

@@ -1,0 +1,14 @@
+namespace Synchronizer.Storage.Configuration
+{
+    /// <summary>
+    /// Connection strings for the three SQLite databases.
+    /// </summary>
+    public interface IDbConfiguration
+    {
+        string SyncDbConnectionString { get; }
+
+        string SettingsDbConnectionString { get; }
+
+        string GcmDBConnectionString { get; }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace Synchronizer.Storage.Contracts
+{
+    /// <summary>
+    /// Combines both pending stores.
+    /// </summary>
+    public interface IPendingNodeRepository : IPendingCloudNodeRepository, IPendingLocalNodeRepository
+    {
+        IReadOnlyList<string> GetAllPendingNodeNames();
+
+        int GetNumberOfPendingNodes();
+
+        /// <summary>
+        /// Marks the locked items under the given local relative path as resolved.
+        /// </summary>
+        void SetLockedNodesErrorResolved(string localRelativePath);
+
+        void DeleteAll();
+    }
+}

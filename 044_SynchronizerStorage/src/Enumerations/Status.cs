@@ -1,0 +1,19 @@
+namespace Synchronizer.Storage.Enumerations
+{
+    /// <summary>
+    /// Sync state stored for each local path.
+    /// </summary>
+    public enum Status
+    {
+        // no value set
+        None = 0,
+
+        Syncing = 1,
+
+        // up to date with the server
+        UpToDate = 2,
+
+        // sync error
+        Error = 3,
+    }
+}

@@ -1,0 +1,18 @@
+using GalreRex.Organizer.Data;
+
+namespace GalreRex.Contacts.Storage.Entities
+{
+    public enum ContactEmailColumn
+    {
+        [ColumnType(typeof(ulong), false)]
+        Id = 1,
+        [ColumnType(typeof(ulong), false)]
+        ContactId = 2,
+        [ColumnType(typeof(string), false)]
+        Email = 4,
+        [ColumnType(typeof(string), false)]
+        Purpose = 8,
+        [ColumnType(typeof(int), false)]
+        Preference = 16
+    }
+}

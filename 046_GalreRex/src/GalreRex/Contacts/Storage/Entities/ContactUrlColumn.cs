@@ -1,0 +1,17 @@
+using GalreRex.Contacts.Storage;
+using GalreRex.Organizer.Data;
+
+namespace GalreRex.Contacts.Storage.Entities
+{
+    public enum ContactUrlColumn
+    {
+        [ColumnType(typeof(ulong), false)]
+        Id = 1,
+        [ColumnType(typeof(ulong), false)]
+        ContactId = 2,
+        [ColumnType(typeof(string), false)]
+        Url = 4,
+        [ColumnType(typeof(string), false)]
+        Purpose = 8
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalreRex.Contacts.Storage.Entities
+{
+    /// <summary>
+    /// Implemented by entities that belong to a single contact.
+    /// </summary>
+    public interface IHasContactId
+    {
+        ulong ContactId { get; set; }
+    }
+}

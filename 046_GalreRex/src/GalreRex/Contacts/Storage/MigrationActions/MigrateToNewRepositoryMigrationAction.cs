@@ -1,0 +1,15 @@
+using GalreRex.Contacts.Storage.Persistence;
+using GalreRex.Contacts.Storage.Properties;
+
+namespace GalreRex.Contacts.Storage.MigrationActions
+{
+    internal class MigrateToNewRepositoryMigrationAction : IMigrateToNewRepositoryMigrationAction
+    {
+        public void Execute(IContactsAccountDbContext contactsAccountDbContext)
+        {
+            // Foreign-key checks are switched off only around the migration script and switched
+            // back on afterwards, so rows can move to the new layout in any order.
+            contactsAccountDbContext.ExecuteSqlWithPragma("PRAGMA foreign_keys=OFF;", Resources.MigrateToNewRepositoryMigrationAction, "PRAGMA foreign_keys=ON;");
+        }
+    }
+}

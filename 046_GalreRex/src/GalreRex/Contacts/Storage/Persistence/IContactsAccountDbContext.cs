@@ -1,0 +1,35 @@
+using GalreRex.Organizer.Data;
+using GalreRex.Contacts.Storage.Repositories;
+using GalreRex.Contacts.Storage.Entities;
+using GalreRex.Contacts.Storage.RepositoryInterfaces;
+
+namespace GalreRex.Contacts.Storage.Persistence
+{
+    public interface IContactsAccountDbContext : IDataContext
+    {
+        IFolderRepository Folders { get; }
+        IUserPrincipalRepository UserPrincipals { get; }
+        IContactMinDataRepository ContactsMinData { get; }
+        IGroupMinDataRepository GroupMinData { get; }
+        IContactEmailRepository ContactEmails { get; }
+        IContactAddressRepository ContactAddresses { get; }
+        IContactTelephoneRepository ContactTelephones { get; }
+        IContactUrlRepository ContactUrls { get; }
+        IContactRepository Contacts { get; }
+        IContactInstantMessengerRepository ContactInstantMessengers { get; }
+        IGroupRepository Groups { get; }
+        IGroupContactRepository GroupContacts { get; }
+        IOperationQueueRepository OperationQueue { get; }
+
+        void ExecuteSqlWithPragma(string pragmaBeforeSql, string sqlMigration, string pragmaAfterSql);
+
+        /// <summary>
+        /// Raised with the contacts that were deleted.
+        /// </summary>
+        event EventHandler<IReadOnlyList<Contact>> ContactsDeleted;
+        /// <summary>
+        /// Raised with the minimal data of the groups that were deleted.
+        /// </summary>
+        event EventHandler<IReadOnlyList<GroupMinData>> GroupsDeleted;
+    }
+}

@@ -1,0 +1,18 @@
+using GalreRex.Contacts.Storage.Persistence;
+using GalreRex.Organizer.Data;
+using GalreRex.Organizer.Storage.Repositories;
+namespace GalreRex.Contacts.Storage.Repositories;
+
+/// <summary>
+/// Index table for contact primary phones. Each row points back to its contact through the
+/// ContactId column.
+/// </summary>
+internal class ContactPrimaryPhoneIndexRepository : IndexEntityRepository<ContactPrimaryPhoneIndex>
+{
+    public ContactPrimaryPhoneIndexRepository(DataContext dataContext) : base(dataContext)
+    {
+    }
+
+    protected override string TableName => "ContactPrimaryPhoneIndex";
+    protected override string EntityIdColumnName => "ContactId";
+}

@@ -1,0 +1,120 @@
+namespace GalreRex.Contacts.Storage.Repositories;
+
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using GalreRex.Contacts.Storage.Entities;
+using GalreRex.Contacts.Storage.RepositoryInterfaces;
+using GalreRex.Organizer.Common.Data;
+using GalreRex.Organizer.Core;
+using GalreRex.Organizer.Core.Data;
+using GalreRex.Organizer.Data;
+
+public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepository
+{
+	private readonly Account account;
+
+	public GroupMinDataRepository(DataContext dataContext, Account account) : base(dataContext, false)
+	{
+		this.account = account;
+	}
+
+	protected override string TableName => "Group";
+
+	public Dictionary<ListItemId, GroupMinData> GetGroupMinData(IEnumerable<ulong> uniqueItemIds)
+	{
+		return Read((IExecutionContext executionContext) =>
+		{
+			Dictionary<ListItemId, GroupMinData> dictionary = new Dictionary<ListItemId, GroupMinData>();
+			using (DataCommand cmd = CreateCommand(executionContext, $"SELECT\r\ng.Id,\r\ng.FolderId,\r\ng.Name,\r\n(SELECT COUNT(Id) FROM GroupContact WHERE GroupId = g.Id)\r\nFROM \"{TableName}\" g\r\nWHERE g.Id IN({string.Join(",", uniqueItemIds)});"))
+			{
+				using IDataReader dataReader = executionContext.ExecuteReader(cmd);
+				while (dataReader.Read())
+				{
+					GroupMinData groupMinData = new GroupMinData
+					{
+						Id = (ulong)dataReader.GetInt64(0),
+						Account = account,
+						FolderId = (ulong)dataReader.GetInt64(1),
+						DisplayName = (dataReader.GetValue(2) as string),
+						ContactsCount = (ulong)dataReader.GetInt64(3)
+					};
+					dictionary.Add(new ListItemId(groupMinData.Account, (int)groupMinData.Id, 1), groupMinData);
+				}
+				return dictionary;
+			}
+		});
+	}
+
+	public List<IComparable[]> GetGroups(SortProperty[] sortProperties, string @where)
+	{
+		string sortPropertiesString = BuildSortPropertiesString(sortProperties);
+		return Read(delegate(IExecutionContext executionContext)
+		{
+			using (DataCommand cmd = CreateCommand(executionContext, $"\r\n                    SELECT {sortPropertiesString} FROM [{TableName}] g WHERE {@where};"))
+			{
+				List<IComparable[]> list = new List<IComparable[]>();
+				using (IDataReader dataReader = executionContext.ExecuteReader(cmd))
+				{
+					while (dataReader.Read())
+					{
+						IComparable[] item = ReadSortProperties(dataReader, account, sortProperties);
+						list.Add(item);
+					}
+				}
+				return list;
+			}
+		});
+	}
+
+	private string BuildSortPropertiesString(SortProperty[] sortProperties)
+	{
+		StringBuilder stringBuilder = new StringBuilder();
+		foreach (SortProperty sortProperty in sortProperties)
+		{
+			bool flag = false;
+			switch (sortProperty.Type)
+			{
+				case SortPropertyType.Id:
+					stringBuilder.Append("g.Id");
+					break;
+				case SortPropertyType.DisplayName:
+					stringBuilder.Append("g.Name");
+					break;
+				default:
+					flag = true;
+					break;
+			}
+			if (!flag && sortProperty != sortProperties.Last())
+			{
+				stringBuilder.Append(",");
+			}
+		}
+		return stringBuilder.ToString();
+	}
+
+	private IComparable[] ReadSortProperties(IDataReader reader, Account account, SortProperty[] sortProperties)
+	{
+		IComparable[] array = new IComparable[sortProperties.Length];
+		int num = 0;
+		for (int i = 0; i < sortProperties.Length; i++)
+		{
+			switch (sortProperties[i].Type)
+			{
+				case SortPropertyType.Id:
+					array[i] = new ListItemId(account, reader.GetInt32(i - num), 1);
+					break;
+				case SortPropertyType.DisplayName:
+					array[i] = (reader.GetValue(i - num) as string ?? string.Empty);
+					break;
+				case SortPropertyType.AlphabetGrouping:
+					array[i] = string.Empty;
+					num++;
+					break;
+			}
+		}
+		return array;
+	}
+}

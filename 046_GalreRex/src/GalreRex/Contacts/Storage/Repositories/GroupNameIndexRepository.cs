@@ -1,0 +1,18 @@
+using GalreRex.Contacts.Storage.Persistence;
+using GalreRex.Organizer.Data;
+using GalreRex.Organizer.Storage.Repositories;
+namespace GalreRex.Contacts.Storage.Repositories;
+
+/// <summary>
+/// Index table for group names. Rows are keyed by GroupId rather than ContactId, unlike the contact
+/// indexes.
+/// </summary>
+internal class GroupNameIndexRepository : IndexEntityRepository<GroupNameIndex>
+{
+    public GroupNameIndexRepository(DataContext dataContext) : base(dataContext)
+    {
+    }
+
+    protected override string TableName => "GroupNameIndex";
+    protected override string EntityIdColumnName => "GroupId";
+}

@@ -1,0 +1,12 @@
+using GalreRex.Contacts.Storage.Entities;
+using GalreRex.Organizer.Data;
+
+namespace GalreRex.Contacts.Storage.RepositoryInterfaces;
+
+/// <summary>
+/// Repository for the web links stored against contacts, adding a lookup by owning contact.
+/// </summary>
+public interface IContactUrlRepository : IDataRepository<ContactUrl, ContactUrlColumn>
+{
+    IReadOnlyList<ContactUrl> FindUrlsById(ulong contactId);
+}

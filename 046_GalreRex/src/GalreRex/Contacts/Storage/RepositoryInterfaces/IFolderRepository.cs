@@ -1,0 +1,24 @@
+using GalreRex.Contacts.Storage.Entities;
+using GalreRex.Dav.Domain.Enums;
+using GalreRex.Organizer.Data;
+using GalreRex.Organizer.Storage.RepositoryInterfaces;
+using GalreRex.Storage.Enums;
+
+namespace GalreRex.Contacts.Storage.RepositoryInterfaces;
+
+/// <summary>
+/// Contact folder storage that also raises change notifications through the observable repository
+/// contract.
+/// </summary>
+public interface IFolderRepository : IFolderRepository<Folder, FolderColumn>, IObservableDataRepository<Folder, FolderColumn>
+{
+    /// <summary>
+    /// Both filters apply together, so a folder must match the resource types and the sync status.
+    /// </summary>
+    IReadOnlyList<Folder> FindByResourceTypeAndSyncStatus(ResourceTypes resourceTypes, SyncStatus syncStatus);
+    /// <summary>
+    /// Removes the given folder together with every nested subfolder beneath it, not only direct
+    /// children.
+    /// </summary>
+    void DeleteFolderAndAllSubfoldersResursive(Folder folder);
+}

@@ -1,0 +1,210 @@
+using GalreRex.Organizer.Data;
+
+namespace GalreRex.Calendar.Storage.Entities;
+
+/// <summary>
+/// Reminder tracking record for one component; each property owns one bit in modificationBits, from
+/// 2 for ComponentIdentifier up to 64 for NextReminderEventOccurrence.
+/// </summary>
+public class CalendarEventReminderMetadata : DataItem
+{
+    private string componentIdentifier;
+    private string snoozedReminders;
+    private long? lastReminder;
+    private long? lastReminderEventOccurrence;
+    private long? nextReminder;
+    private long? nextReminderEventOccurrence;
+
+    public DateTime? LastReminderDateTime
+    {
+        // LastReminder holds raw ticks, so the value is read back as UTC; a missing LastReminder
+        // gives a null DateTime.
+        get => !this.LastReminder.HasValue
+            ? new DateTime?()
+            : new DateTime?(new DateTime(this.LastReminder.Value, DateTimeKind.Utc));
+        // Stores Ticks without converting the Kind, so a local-time value set here is later read
+        // back as UTC with the same clock reading.
+        set => this.LastReminder = value.HasValue ? new long?(value.Value.Ticks) : new long?();
+    }
+
+    public DateTime? NextReminderDateTime
+    {
+        // Same tick storage as LastReminderDateTime: null stays null, and ticks come back with
+        // DateTimeKind.Utc.
+        get => !this.NextReminder.HasValue
+            ? new DateTime?()
+            : new DateTime?(new DateTime(this.NextReminder.Value, DateTimeKind.Utc));
+        // Setting through this property goes via NextReminder, so it marks bit 32 modified like a
+        // direct tick write.
+        set => this.NextReminder = value.HasValue ? new long?(value.Value.Ticks) : new long?();
+    }
+
+    /// <summary>
+    /// Loads stored values straight into the fields, bypassing setters, so no modification bits are
+    /// set for them.
+    /// </summary>
+    internal CalendarEventReminderMetadata(
+        string componentIdentifier,
+        string snoozedReminders,
+        long? lastReminder,
+        long? lastReminderEventOccurrence,
+        long? nextReminder,
+        long? nextReminderEventOccurrence)
+    {
+        this.componentIdentifier = componentIdentifier;
+        this.snoozedReminders = snoozedReminders;
+        this.lastReminder = lastReminder;
+        this.lastReminderEventOccurrence = lastReminderEventOccurrence;
+        this.nextReminder = nextReminder;
+        this.nextReminderEventOccurrence = nextReminderEventOccurrence;
+    }
+
+    public CalendarEventReminderMetadata()
+    {
+    }
+
+    public string ComponentIdentifier
+    {
+        get
+        {
+            // Checks the property's bit against the partial-read state before returning the field.
+            this.VerifyPartialRead(2UL);
+            return this.componentIdentifier;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(2UL);
+            // A same-value write is skipped only when the property is already loaded; an unloaded
+            // property is always written and marked modified.
+            if (value == this.componentIdentifier && flag)
+                return;
+            this.modificationBits |= 2UL;
+            this.componentIdentifier = value;
+            if (flag)
+                return;
+            // A property written before loading now holds a value of its own, so it is no longer
+            // treated as partially read.
+            this.ClearPartialReadFlag(2UL);
+        }
+    }
+
+    public string SnoozedReminders
+    {
+        get
+        {
+            this.VerifyPartialRead(4UL);
+            return this.snoozedReminders;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(4UL);
+            if (value == this.snoozedReminders && flag)
+                return;
+            this.modificationBits |= 4UL;
+            this.snoozedReminders = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(4UL);
+        }
+    }
+
+    public long? LastReminder
+    {
+        get
+        {
+            this.VerifyPartialRead(8UL);
+            return this.lastReminder;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(8UL);
+            var nullable1 = value;
+            var lastReminder = this.lastReminder;
+            // Compares value and presence together so null and zero are different: null to 0 is a
+            // change.
+            if (nullable1.GetValueOrDefault() == lastReminder.GetValueOrDefault() &&
+                nullable1.HasValue == lastReminder.HasValue && flag)
+                return;
+            this.modificationBits |= 8UL;
+            this.lastReminder = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(8UL);
+        }
+    }
+
+    public long? LastReminderEventOccurrence
+    {
+        get
+        {
+            this.VerifyPartialRead(16UL);
+            return this.lastReminderEventOccurrence;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(16UL);
+            var nullable1 = value;
+            var occurrence = this.lastReminderEventOccurrence;
+            if (nullable1.GetValueOrDefault() == occurrence.GetValueOrDefault() &&
+                nullable1.HasValue == occurrence.HasValue && flag)
+                return;
+            this.modificationBits |= 16UL;
+            this.lastReminderEventOccurrence = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(16UL);
+        }
+    }
+
+    public long? NextReminder
+    {
+        get
+        {
+            this.VerifyPartialRead(32UL);
+            return this.nextReminder;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(32UL);
+            var nullable1 = value;
+            var nextReminder = this.nextReminder;
+            if (nullable1.GetValueOrDefault() == nextReminder.GetValueOrDefault() &&
+                nullable1.HasValue == nextReminder.HasValue && flag)
+                return;
+            this.modificationBits |= 32UL;
+            this.nextReminder = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(32UL);
+        }
+    }
+
+    public long? NextReminderEventOccurrence
+    {
+        get
+        {
+            this.VerifyPartialRead(64UL);
+            return this.nextReminderEventOccurrence;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(64UL);
+            var nullable1 = value;
+            var reminderEventOccurrence = this.nextReminderEventOccurrence;
+            if (nullable1.GetValueOrDefault() == reminderEventOccurrence.GetValueOrDefault() &&
+                nullable1.HasValue == reminderEventOccurrence.HasValue && flag)
+                return;
+            this.modificationBits |= 64UL;
+            this.nextReminderEventOccurrence = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(64UL);
+        }
+    }
+}

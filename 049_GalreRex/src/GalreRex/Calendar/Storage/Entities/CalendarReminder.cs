@@ -1,0 +1,281 @@
+using GalreRex.Organizer.Common.Enums;
+using GalreRex.Organizer.Data;
+using GalreRex.Organizer.Storage.Interfaces;
+
+namespace GalreRex.Calendar.Storage.Entities;
+
+/// <summary>
+/// Reminder attached to an event; each property owns one bit from 2 for EventId up to 256 for
+/// Description.
+/// </summary>
+public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
+{
+    /// <summary>
+    /// 96 is 32 plus 64, the TriggerDate and TriggerDuration bits, so only changes to the trigger
+    /// count as synchronization changes.
+    /// </summary>
+    public bool HasSynchronizationChanges =>
+        (this.modificationBits & 96UL) != 0UL;
+
+    private const CalendarReminderColumn SynchronizableProperties =
+        CalendarReminderColumn.TriggerDate |
+        CalendarReminderColumn.TriggerDuration;
+
+    private ulong eventId;
+    private SyncFlag syncFlag;
+    private ulong localVersion;
+    private string action;
+    private long? triggerDate;
+    private int? triggerDuration;
+    private int repeat;
+    private string description;
+
+    /// <summary>
+    /// Keeps the cached TriggerDateTime in step with TriggerDate, reading the ticks as UTC; the
+    /// previous value is not used.
+    /// </summary>
+    private void OnTriggerDatePropertyChanged(long? previousValue) =>
+        this.TriggerDateTime = !this.TriggerDate.HasValue
+            ? new DateTime?()
+            : new DateTime?(new DateTime(this.TriggerDate.Value, DateTimeKind.Utc));
+
+    public DateTime? TriggerDateTime { get; private set; }
+
+    /// <summary>
+    /// TriggerDuration is a count of seconds; for example 900 gives a 15-minute TimeSpan, and null
+    /// gives null.
+    /// </summary>
+    private void OnTriggerDurationPropertyChanged(int? previousValue) =>
+        this.TriggerDurationTimeSpan = !this.TriggerDuration.HasValue
+            ? new TimeSpan?()
+            : new TimeSpan?(TimeSpan.FromSeconds(this.TriggerDuration.Value));
+
+    public TimeSpan? TriggerDurationTimeSpan { get; private set; }
+
+    /// <summary>
+    /// Copies content fields only; EventId, SyncFlag and LocalVersion stay with the destination.
+    /// Each assignment goes through a setter, so only fields that differ or were unloaded get
+    /// marked modified.
+    /// </summary>
+    public void CopyTo(CalendarReminder destination)
+    {
+        destination.Action = this.Action;
+        destination.Description = this.Description;
+        destination.Repeat = this.Repeat;
+        destination.TriggerDate = this.TriggerDate;
+        destination.TriggerDuration = this.TriggerDuration;
+    }
+
+    internal CalendarReminder(
+        ulong eventId,
+        SyncFlag syncFlag,
+        ulong localVersion,
+        string action,
+        long? triggerDate,
+        int? triggerDuration,
+        int repeat,
+        string description)
+    {
+        this.eventId = eventId;
+        this.syncFlag = syncFlag;
+        this.localVersion = localVersion;
+        this.action = action;
+        this.triggerDate = triggerDate;
+        // Fields are set directly here, so the derived TriggerDateTime and TriggerDurationTimeSpan
+        // must be refreshed by hand, or they would stay null.
+        this.OnTriggerDatePropertyChanged(new long?());
+        this.triggerDuration = triggerDuration;
+        this.OnTriggerDurationPropertyChanged(new int?());
+        this.repeat = repeat;
+        this.description = description;
+    }
+
+    public CalendarReminder()
+    {
+    }
+
+    public ulong EventId
+    {
+        get
+        {
+            this.VerifyPartialRead(2UL);
+            return this.eventId;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(2UL);
+            // Compared as long for equality only; the same bit pattern gives the same result as a
+            // ulong comparison.
+            if ((long)value == (long)this.eventId && flag)
+                return;
+            this.modificationBits |= 2UL;
+            this.eventId = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(2UL);
+        }
+    }
+
+    public SyncFlag SyncFlag
+    {
+        get
+        {
+            this.VerifyPartialRead(4UL);
+            return this.syncFlag;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(4UL);
+            if (value == this.syncFlag && flag)
+                return;
+            this.modificationBits |= 4UL;
+            this.syncFlag = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(4UL);
+        }
+    }
+
+    public ulong LocalVersion
+    {
+        get
+        {
+            this.VerifyPartialRead(8UL);
+            return this.localVersion;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(8UL);
+            if ((long)value == (long)this.localVersion && flag)
+                return;
+            this.modificationBits |= 8UL;
+            this.localVersion = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(8UL);
+        }
+    }
+
+    public string Action
+    {
+        get
+        {
+            this.VerifyPartialRead(16UL);
+            return this.action;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(16UL);
+            if (value == this.action && flag)
+                return;
+            this.modificationBits |= 16UL;
+            this.action = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(16UL);
+        }
+    }
+
+    public long? TriggerDate
+    {
+        get
+        {
+            this.VerifyPartialRead(32UL);
+            return this.triggerDate;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(32UL);
+            var nullable1 = value;
+            var triggerDate = this.triggerDate;
+            if (nullable1.GetValueOrDefault() == triggerDate.GetValueOrDefault() &&
+                nullable1.HasValue == triggerDate.HasValue && flag)
+                return;
+            this.modificationBits |= 32UL;
+            // Old value is captured before the field is overwritten so the change handler receives
+            // it.
+            var nullable2 = this.triggerDate;
+            this.triggerDate = value;
+            // Runs after the field update so the derived TriggerDateTime reads the new ticks.
+            this.OnTriggerDatePropertyChanged(nullable2);
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(32UL);
+        }
+    }
+
+    public int? TriggerDuration
+    {
+        get
+        {
+            this.VerifyPartialRead(64UL);
+            return this.triggerDuration;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(64UL);
+            var nullable1 = value;
+            var triggerDuration = this.triggerDuration;
+            if (nullable1.GetValueOrDefault() == triggerDuration.GetValueOrDefault() &&
+                nullable1.HasValue == triggerDuration.HasValue && flag)
+                return;
+            this.modificationBits |= 64UL;
+            var nullable2 = this.triggerDuration;
+            this.triggerDuration = value;
+            // Updates the derived TimeSpan; skipping this would leave TriggerDurationTimeSpan
+            // stale.
+            this.OnTriggerDurationPropertyChanged(nullable2);
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(64UL);
+        }
+    }
+
+    public int Repeat
+    {
+        get
+        {
+            this.VerifyPartialRead(128UL);
+            return this.repeat;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(128UL);
+            if (value == this.repeat && flag)
+                return;
+            this.modificationBits |= 128UL;
+            this.repeat = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(128UL);
+        }
+    }
+
+    public string Description
+    {
+        get
+        {
+            this.VerifyPartialRead(256UL);
+            return this.description;
+        }
+        set
+        {
+            this.OnBeforeSetterInvoked();
+            var flag = this.IsPropertyLoaded(256UL);
+            if (value == this.description && flag)
+                return;
+            this.modificationBits |= 256UL;
+            this.description = value;
+            if (flag)
+                return;
+            this.ClearPartialReadFlag(256UL);
+        }
+    }
+}

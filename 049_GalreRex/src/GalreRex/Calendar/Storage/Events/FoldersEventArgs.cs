@@ -1,0 +1,19 @@
+using GalreRex.Calendar.Storage.Entities;
+using GalreRex.Calendar.Storage.Enums;
+using System;
+
+namespace GalreRex.Calendar.Storage.Events
+{
+    /// <summary>
+    /// Notification arguments for a change that affects one or more folders.
+    /// </summary>
+    public class FoldersEventArgs : EventArgs
+    {
+        public FolderEventType EventType { get; set; }
+        public IEnumerable<Folder> Folders { get; set; }
+        /// <summary>
+        /// Names of the folder properties that changed.
+        /// </summary>
+        public HashSet<string> UpdatedProperties { get; set; }
+    }
+}

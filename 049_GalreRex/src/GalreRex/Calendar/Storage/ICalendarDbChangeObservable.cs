@@ -1,0 +1,13 @@
+using System;
+using GalreRex.Organizer.Storage.Interfaces;
+namespace GalreRex.Calendar.Storage
+{
+    /// <summary>
+    /// Calendar-specific change events; the argument is a 64-bit value passed with each change.
+    /// </summary>
+    public interface ICalendarDbChangeObservable : IDbChangeObservable
+    {
+        event EventHandler<long> CalendarEventChanged;
+        event EventHandler<long> CalendarAttendeeChanged;
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using GalreRex.Calendar.Storage.Collections;
+using GalreRex.Storage.Mappings;
+
+namespace GalreRex.Calendar.Storage.Mappings
+{
+    /// <summary>
+    /// Maps a single text column to a day-of-week collection by converting the stored string.
+    /// </summary>
+    public class SingleDayOfWeekCollectionPropertyDescriptor<T> : PropertyDescriptor<T>
+    {
+        private Action<T, SingleDayOfWeekCollection> set;
+
+        public Action<T, SingleDayOfWeekCollection> Set
+        {
+            get => set;
+            set
+            {
+                set = value;
+                // Rebuilt each time Set changes; the value read is cast to string before the
+                // collection conversion.
+                SetValue = (e, d) =>
+                {
+                    set.Invoke(e, (SingleDayOfWeekCollection)(string)ReadValue(d));
+                };
+            }
+        }
+    }
+}

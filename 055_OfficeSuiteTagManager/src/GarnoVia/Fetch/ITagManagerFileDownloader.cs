@@ -1,0 +1,9 @@
+namespace OfficeSuite.TagManager.GarnoVia.Fetch;
+
+public interface ITagManagerFileDownloader
+{
+    /// <summary>
+    /// Downloads the given container version and can be cancelled through ct.
+    /// </summary>
+    Task Download(long containerVersion, CancellationToken ct);
+}

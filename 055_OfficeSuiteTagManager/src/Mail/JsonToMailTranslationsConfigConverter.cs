@@ -1,0 +1,20 @@
+using System;
+
+namespace OfficeSuite.TagManager.Mail
+{
+    public class JsonToMailTranslationsConfigConverter
+    {
+        /// <summary>
+        /// Copies the values one to one; a null config throws NullReferenceException.
+        /// </summary>
+        public MailTranslationsConfiguration Convert(MailTranslationsJsonConfig config)
+        {
+            return new MailTranslationsConfiguration()
+            {
+                ApiKey = config.ApiKey,
+                MaxSymbolsPerMail = config.MaxSymbolsPerMail,
+                MaxSymbolsPerUser = config.MaxSymbolsPerUser
+            };
+        }
+    }
+}

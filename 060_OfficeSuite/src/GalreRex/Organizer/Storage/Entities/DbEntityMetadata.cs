@@ -1,0 +1,16 @@
+using GalreRex.Storage.Data;
+
+namespace GalreRex.Organizer.Storage.Entities
+{
+
+  /// <summary>
+  /// A key-value record tied to one entity through EntityId.
+  /// </summary>
+  public abstract class DbEntityMetadata : KeyValueDbEntity
+  {
+
+    public int EntityId { get; set; }
+
+  }
+
+}

@@ -1,0 +1,61 @@
+using OfficeSuite.Organizer.Data;
+
+namespace OfficeSuite.Organizer.Storage.Entities
+{
+    /// <summary>
+    /// Sender address kept out of processing, with display name and email tracked as separate bits.
+    /// </summary>
+    public class IgnoredEmailAddress : DataItem, ICacheItem
+    {
+        private string displayName;
+
+        private string email;
+
+        internal IgnoredEmailAddress(string displayName, string email)
+        {
+            this.displayName = displayName;
+            this.email = email;
+        }
+
+        public IgnoredEmailAddress() { }
+
+        /// <summary>
+        /// Bit 2 tracks DisplayName and bit 4 tracks Email; each bit must stay unique within this
+        /// entity.
+        /// </summary>
+        public string DisplayName
+        {
+            get { VerifyPartialRead(2ul); return displayName; }
+            set
+            {
+                OnBeforeSetterInvoked();
+                bool __propertyInitialized = IsPropertyLoaded(2ul);
+                // An equal value on a property not yet loaded still marks it modified and loaded.
+                if (value != displayName || !__propertyInitialized)
+                {
+                    modificationBits |= 2ul;
+                    displayName = value;
+                    if (!__propertyInitialized)
+                        ClearPartialReadFlag(2ul);
+                }
+            }
+        }
+
+        public string Email
+        {
+            get { VerifyPartialRead(4ul); return email; }
+            set
+            {
+                OnBeforeSetterInvoked();
+                bool __propertyInitialized = IsPropertyLoaded(4ul);
+                if (value != email || !__propertyInitialized)
+                {
+                    modificationBits |= 4ul;
+                    email = value;
+                    if (!__propertyInitialized)
+                        ClearPartialReadFlag(4ul);
+                }
+            }
+        }
+    }
+}

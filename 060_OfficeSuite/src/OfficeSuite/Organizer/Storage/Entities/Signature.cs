@@ -1,0 +1,107 @@
+using System;
+
+namespace OfficeSuite.Organizer.Storage.Entities
+{
+	using OfficeSuite.Organizer.Storage.Enums;
+	
+	/// <summary>
+	/// Each property owns one bit: Name 2, Type 4, Content 8. Its getter and setter must use the
+	/// same bit.
+	/// </summary>
+	public class Signature : Organizer.Data.DataItem, Organizer.Data.ICacheItem
+	{
+		private string name;
+		
+		private SignatureFlags type;
+		
+		private string content;
+
+		/// <summary>
+		/// Assigns the fields directly, so no modification bits are set.
+		/// </summary>
+		internal Signature(string name, SignatureFlags type, string content)
+		{
+			this.name = name;
+			this.type = type;
+			this.content = content;
+		}
+		
+		public Signature()
+		{
+		}
+
+		public string Name
+		{
+			get
+			{
+				VerifyPartialRead(2UL);
+				return (name);
+			}
+
+			set
+			{
+				OnBeforeSetterInvoked();
+
+				const UInt64 propertyBits = 2UL;
+				bool propertyIsGood = IsPropertyLoaded(propertyBits);
+				// An unloaded property counts as modified even when the values match. Its
+				// partial-read flag is then cleared.
+				if (value != name || !propertyIsGood)
+				{
+					modificationBits |= propertyBits;
+					name = value;
+					if (!propertyIsGood)
+						ClearPartialReadFlag(propertyBits);
+				}
+			}
+		}
+
+		public SignatureFlags Type
+		{
+			get
+			{
+				VerifyPartialRead(4UL);
+				return (type);
+			}
+
+			set
+			{
+				OnBeforeSetterInvoked();
+
+				const UInt64 propertyBits = 4UL;
+				bool propertyIsGood = IsPropertyLoaded(propertyBits);
+				if (value != type || !propertyIsGood)
+				{
+					modificationBits |= propertyBits;
+					type = value;
+					if (!propertyIsGood)
+						ClearPartialReadFlag(propertyBits);
+				}
+			}
+		}
+
+		public string Content
+		{
+			get
+			{
+				VerifyPartialRead(8UL);
+				return (content);
+			}
+
+			set
+			{
+				OnBeforeSetterInvoked();
+
+				const UInt64 propertyBits = 8UL;
+				bool propertyIsGood = IsPropertyLoaded(propertyBits);
+				if (value != content || !propertyIsGood)
+				{
+					modificationBits |= propertyBits;
+					content = value;
+					if (!propertyIsGood)
+						ClearPartialReadFlag(propertyBits);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using OfficeSuite.Organizer.Storage.Enums;
+
+namespace OfficeSuite.Organizer.Storage.Migrations
+{
+    /// <summary>
+    /// A step tagged for the contacts index store, used only by that service.
+    /// </summary>
+    internal class ContactsAccountIndexStoreMigration : Migration
+    {
+        public ContactsAccountIndexStoreMigration(int sourceVersion, int targetVersion, string schema, string[] fileNames = null)
+            : base(sourceVersion, targetVersion, schema, fileNames)
+        {
+            this.contextType = DbContextType.ContactsAccountIndexStore;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace Synchronizer.Core.Comparison
+{
+    /// <summary>
+    /// Result of comparing a node with its base state.
+    /// </summary>
+    public enum NodeChangeType
+    {
+        None,
+        New,
+        ContentChange,
+        TypeChange,
+        MetadataChange,
+        Rename,
+
+        RenameAndContentChange,
+
+        Deleted,
+        Recreated,
+        LocalConflict,
+        LocalRenameConflict,
+
+        LocalCancelRename,
+        LocalCancelRenameAndContentChange
+    }
+}

@@ -1,0 +1,14 @@
+namespace Synchronizer.Core.Exceptions
+{
+    using System;
+    /// <summary>
+    /// ExceptionExtensions counts this as synchronization-safe.
+    /// </summary>
+    public class SyncCommandException : Exception
+    {
+        public SyncCommandException(string message)
+            : base(message)
+        {
+        }
+    }
+}

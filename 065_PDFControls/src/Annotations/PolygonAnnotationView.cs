@@ -1,0 +1,33 @@
+using System.Windows;
+namespace PDF.Controls.Annotations
+{
+    /// <summary>
+    /// Polygon view. Vertex handling is shared with polylines through the base class.
+    /// </summary>
+    public class PolygonAnnotationView : BasePolylineAnnotationView
+    {
+        /// <returns>A <see cref="Point"/> in device coordinates representing the first vertex of the polygon.</returns>
+        public Point InitialVertex
+        {
+            get
+            {
+                // Converted to device coordinates relative to this view, like every vertex the
+                // base class exposes.
+                return DevicePoint(PolygonAnnotation.InitialVertex);
+            }
+        }
+
+        protected override Core.Interactive.BasePolylineAnnotation BasePolylineAnnotation
+        {
+            get
+            {
+                return PolygonAnnotation;
+            }
+        }
+
+        private Core.Interactive.PolygonAnnotation PolygonAnnotation
+        {
+            get { return Annotation as Core.Interactive.PolygonAnnotation;}
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using PDF.Core.Layout;
+
+namespace PDF.Controls.Editing
+{
+    /// <summary>
+    /// Editor for a single path element.
+    /// </summary>
+    public class PathEditor : SingleElementEditor
+    {
+        internal PathEditor(PageEditorView view, PathLayout path) : base(view, path)
+        {
+        }
+    }
+}

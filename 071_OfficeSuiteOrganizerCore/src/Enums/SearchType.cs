@@ -1,0 +1,13 @@
+namespace OfficeSuite.Organizer.Core.Enums
+{
+    /// <summary>
+    /// Scope of a search, from the current folder up to every account.
+    /// </summary>
+    public enum SearchType
+    {
+        CurrentFolder,
+        CurrentFolderAndSubFolders,
+        Account,
+        AllAccounts
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalreRex.Organizer.Core.Sync.Dispatching;
+
+/// <summary>
+/// Declares no members and carries no state or behaviour.
+/// </summary>
+internal class CommandScheduler
+{
+
+}

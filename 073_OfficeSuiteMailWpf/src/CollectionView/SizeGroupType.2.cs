@@ -1,0 +1,17 @@
+namespace OfficeSuite.Mail.Wpf.CollectionView
+{
+    /// <summary>
+    /// Each value needs a matching entry in SizeGroupToTextConverter's header map.
+    /// </summary>
+    public enum SizeGroupType
+    {
+        None,
+        Tiny,
+        Small,
+        Medium,
+        Large,
+        VeryLarge,
+        Huge,
+        Enormous
+    }
+}

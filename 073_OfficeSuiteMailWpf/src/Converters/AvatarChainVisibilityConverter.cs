@@ -1,0 +1,50 @@
+namespace OfficeSuite.Mail.Wpf.Converters;
+
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using OfficeSuite.Mail.Wpf.Controls;
+using OfficeSuite.Mail.Wpf.Core;
+using OfficeSuite.Mail.Wpf.ViewModels;
+
+/// <summary>
+/// Expects view mode, item, and the threaded-items flag as values 0 to 2, and returns avatar and
+/// chain flags.
+/// </summary>
+internal class AvatarChainVisibilityConverter : IMultiValueConverter
+{
+    public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+    {
+        var result = AvatarChainVisibility.None;
+        // values[2] is not null-checked, so a null there throws on the bool unbox.
+        if (values[0] != null && values[1] != null)
+        {
+            var mode = (ViewMode)values[0];
+            var itemType = values[1].GetType();
+            var useThreadedItems = (bool)values[2];
+
+            // In thread mode a message shows the chain, and a thread does only when threaded items
+            // are in use.
+            if (mode == ViewMode.Threads
+                && (itemType == typeof(MailMessageListItemViewModel) || (itemType == typeof(MailThreadListItemViewModel) && useThreadedItems)))
+            {
+                result |= AvatarChainVisibility.Chain;
+            }
+
+            // The avatar appears on the thread row in thread mode and on each message in
+            // individual mode, never on a message inside a thread.
+            if ((mode == ViewMode.Threads && itemType == typeof(MailThreadListItemViewModel))
+            || (mode == ViewMode.Individual && itemType == typeof(MailMessageListItemViewModel)))
+            {
+                result |= AvatarChainVisibility.Avatar;
+            }
+        }
+
+        return result;
+    }
+
+    public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,95 @@
+namespace OfficeSuite.Mail.Wpf.Core;
+
+using System;
+using OfficeSuite.Mail.Common.Contracts;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
+
+internal static class ListDataManagerHelper
+{
+    /// <summary>
+    /// Builds one sort key per SortProperty, in the same order, so two messages compare key by key.
+    /// </summary>
+    public static IComparable[] GetComparables<T>( SortProperty[] sortProperties, T message )
+        where T : IHasUtcDeliveryDate,
+        IHasAccount,
+        IHasUid,
+        IHasSize,
+        IHasSubject,
+        IHasSenderCache,
+        IHasToCache,
+        IHasCombinedFlags,
+        IHasImportance,
+        ISupportAttachments
+    {
+        IComparable[] result = new IComparable[ sortProperties.Length ];
+        GetComparables( sortProperties, result, message );
+        return result;
+    }
+
+    /// <summary>
+    /// Fills a caller-owned array so it can be reused across messages; it must hold at least
+    /// sortProperties.Length items.
+    /// </summary>
+    public static void GetComparables<T>( SortProperty[] sortProperties, IComparable[] comparables, T message )
+        where T : IHasUtcDeliveryDate,
+        IHasAccount,
+        IHasUid,
+        IHasSize,
+        IHasSubject,
+        IHasSenderCache,
+        IHasToCache,
+        IHasCombinedFlags,
+        IHasImportance,
+        ISupportAttachments
+    {
+        for( int propertyIndex = 0; propertyIndex < sortProperties.Length; propertyIndex++ )
+        {
+            switch( sortProperties[ propertyIndex ].Type )
+            {
+                case SortPropertyType.DeliveryDate:
+                    comparables[ propertyIndex ] = message.UtcDeliveryDate;
+                    break;
+                case SortPropertyType.Id:
+                    // Uses the same account and int id pair as
+                    // MailMessageListItemViewModelFactory, so keys and rows match.
+                    comparables[ propertyIndex ] = new ListItemId( message.Account, (int)message.Id );
+                    break;
+                case SortPropertyType.Size:
+                    comparables[ propertyIndex ] = message.Size;
+                    break;
+                case SortPropertyType.Subject:
+                    comparables[ propertyIndex ] = message.Subject;
+                    break;
+                case SortPropertyType.SenderText:
+                    comparables[ propertyIndex ] = message.SenderCache;
+                    break;
+                case SortPropertyType.ToCc:
+                    comparables[ propertyIndex ] = message.ToCache;
+                    break;
+                case SortPropertyType.Read:
+                    // Inverted: unread gives true. Since false sorts before true, an ascending
+                    // sort puts read messages first.
+                    comparables[ propertyIndex ] = !message.CombinedFlags.HasFlag( MailMessageFlags.Seen );
+                    break;
+                case SortPropertyType.Flagged:
+                    comparables[ propertyIndex ] = message.CombinedFlags.HasFlag( MailMessageFlags.Flagged );
+                    break;
+                case SortPropertyType.Importance:
+                    // Cast so importance compares by its numeric value.
+                    comparables[ propertyIndex ] = (int)message.Importance;
+                    break;
+                case SortPropertyType.Attachment:
+                    comparables[ propertyIndex ] = message.HasAttachments;
+                    break;
+                case SortPropertyType.IsDraft:
+                    comparables[ propertyIndex ] = message.CombinedFlags.HasFlag( MailMessageFlags.Draft );
+                    break;
+                // Every new SortPropertyType must be handled here, or sorting throws.
+                default: throw new NotImplementedException();
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using OfficeSuite.Organizer.Core.Utils;
+using OfficeSuite.Organizer.Wpf.Validation;
+
+namespace OfficeSuite.Mail.Wpf.Validation
+{
+    /// <summary>
+    /// Defines no rules of its own; only the email address check is provided.
+    /// </summary>
+    public class ComposeValidator : LocalizedBaseValidator, IComposeValidator
+    {
+        public override void InitializeRules()
+        {
+        }
+
+        public bool IsValidEmailAddress(string emailAddress)
+        {
+            return MailValidation.IsValidEmailAddress(emailAddress);
+        }
+    }
+}

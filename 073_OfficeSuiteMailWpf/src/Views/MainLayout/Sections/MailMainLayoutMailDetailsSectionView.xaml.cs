@@ -1,0 +1,19 @@
+using System.Windows;
+using OfficeSuite.Organizer.Wpf.Controls;
+
+namespace OfficeSuite.Mail.Wpf.Views.MainLayout.Sections
+{
+    /// <summary>
+    /// Interaction logic for MailMainLayoutMailDetailsSectionView.xaml
+    /// </summary>
+    public partial class MailMainLayoutMailDetailsSectionView : UserControlBase
+    {
+        /// <summary>
+        /// The section declares no content yet.
+        /// </summary>
+        public MailMainLayoutMailDetailsSectionView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using OfficeSuite.Organizer.Common.Data;
+using QuareFen.Wpf.Dialogs;
+using OfficeSuite.Mail.Wpf.Extensions;
+using OfficeSuite.Mail.Wpf.ViewModels.SignatureManager;
+using CommonServiceLocator;
+using System;
+using System.Windows;
+
+namespace OfficeSuite.Mail.Wpf.Windows
+{
+    /// <summary>
+    /// Interaction logic for AccountSignatureWindow.xaml
+    /// </summary>
+    public partial class AccountSignatureWindow : DialogWindow2
+    {
+        public AccountSignatureWindow(
+            Account account)
+            : base()
+        {
+            InitializeComponent();
+            // The view model is resolved per window, and the account's signature is selected
+            // before it becomes the DataContext, so bindings first see the chosen account.
+            var dataContext = ServiceLocator.Current.GetInstance<AccountSignaturesViewModel>();
+            dataContext.SelectSignatureViewModel.SelectAccountSignature(account);
+            DataContext = dataContext;
+            Closed += AccountSignatureWindow_Closed;
+        }
+
+        private void AccountSignatureWindow_Closed(object sender, EventArgs e)
+        {
+            (this.DataContext as AccountSignaturesViewModel)?.SignatureEditorViewModel?.Cleanup();
+            this.DataContext = null;
+        }
+
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            // Close is queued on the dispatcher rather than called inside the click handler, so
+            // the button's event finishes before the window closes.
+            Application.Current.Dispatcher.InvokeAsync(() => { Close(); });
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MiraLor.Context
+{
+    public partial class AlignCenterButton : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent builds the tree from XAML; named elements stay null until it runs.
+        /// </summary>
+        public AlignCenterButton()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using DocumentLibrary;
+
+namespace MiraLor.Controls;
+
+public interface IShapeSheetEdit : IShapeGenericEditBase
+{
+    public ShapesSheetEditor SheetEditor { get; }
+}
+
+public interface IShapeGenericEditBase
+{
+    /// <summary>
+    /// ChangeShape runs changeFunc and passes its result back to the caller.
+    /// </summary>
+    R ChangeShape<R>(Func<R> changeFunc);
+    /// <summary>
+    /// ToColorItem and ToDrawMLColor convert between the panel colour type and the document colour
+    /// type.
+    /// </summary>
+    QuareFen.Wpf.Controls.ColorItem ToColorItem(DrawMLColor drawMLColor);
+    DrawMLColor ToDrawMLColor(QuareFen.Wpf.Controls.ColorItem colorItem);
+    ThemeColorsViewModel ThemeColorsViewModel { get; }
+    void CommitChange();
+}

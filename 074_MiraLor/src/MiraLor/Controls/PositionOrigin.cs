@@ -1,0 +1,7 @@
+namespace MiraLor.Controls;
+
+public enum PositionOrigin
+{
+    TopLeft,
+    Center
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using MiraLor.Controls.Palette;
+
+namespace MiraLor.Controls
+{
+    /// <summary>
+    /// Interaction logic for ShapeStrokePropertiesView.xaml
+    /// </summary>
+    public partial class ShapeStrokePropertiesView : UserControl
+    {
+        /// <summary>
+        /// Host view for the whole outline panel.
+        /// </summary>
+        public ShapeStrokePropertiesView()
+        {
+            InitializeComponent();
+        }
+    }
+}

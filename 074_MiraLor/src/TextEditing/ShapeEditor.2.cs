@@ -1,0 +1,20 @@
+using DocumentLibrary;
+
+namespace TextEditing;
+
+public interface ICommonTextEditor
+{
+    public DocumentLibrary.ShapesSheetEditor ShapesSheetEditor { get; }
+	QuareFen.Wpf.Controls.ColorItem ToColorItem(DrawMLColor c);
+	DrawMLColor ToDrawMLColor(QuareFen.Wpf.Controls.ColorItem colorItem);
+
+    MiraLor.Controls.ThemeColorsViewModel ThemeColorsViewModel { get; }
+}
+
+public interface ICommonShapeEditor : ICommonTextEditor
+{
+    /// <summary>
+    /// Idx is the only member this adds to the text editor contract.
+    /// </summary>
+    int Idx { get; }
+}

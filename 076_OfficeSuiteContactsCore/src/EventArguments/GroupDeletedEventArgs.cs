@@ -1,0 +1,8 @@
+namespace OfficeSuite.Contacts.Core.EventArguments;
+
+/// <summary>
+/// Raised after a group is deleted.
+/// </summary>
+public class GroupDeletedEventArgs : GroupEventArgsBase
+{
+}

@@ -1,0 +1,19 @@
+using Fluent;
+using OfficeSuite.Framework.Wpf.Localization;
+using OfficeSuite.Organizer.Wpf.ViewModels;
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+namespace OfficeSuite.Contacts.Wpf.Views.RibbonViews
+{
+    public partial class ContactRibbonBarView : Ribbon
+    {
+        /// <summary>
+        /// Ribbon for contacts; all content and bindings are defined in its XAML.
+        /// </summary>
+        public ContactRibbonBarView()
+        {
+            InitializeComponent();
+        }       
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace GalreRex.Organizer.Common.Interfaces
+{
+    public interface ICalendar
+    {
+        /// <summary>
+        /// Enumerable only, so callers should not assume the events are counted or indexed.
+        /// </summary>
+        IEnumerable<ICalendarEvent> Events { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.IO;
+
+namespace GalreRex.Organizer.Common.Interfaces
+{
+    public interface ICalendarFactory
+    {
+        /// <summary>
+        /// The reader's encoding is fixed by the caller; the factory only consumes the text.
+        /// </summary>
+        ICalendar Load(StreamReader reader);
+    }
+}

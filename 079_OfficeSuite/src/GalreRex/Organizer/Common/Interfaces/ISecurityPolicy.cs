@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace GalreRex.Organizer.Common.Interfaces
+{
+    public interface ISecurityPolicy
+    {
+        bool IsTrustedSender(string mailAddress);
+        /// <summary>
+        /// Asynchronous, so a newly added sender may not be trusted until the task completes.
+        /// </summary>
+        Task AddTrustedSendersAsync(IEnumerable<string> mailAddresses);
+    }
+}

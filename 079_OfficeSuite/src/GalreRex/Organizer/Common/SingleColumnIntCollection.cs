@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace GalreRex.Organizer.Common
+{
+    /// <summary>
+    /// A typed subclass is needed because the generic base is abstract and cannot map directly.
+    /// </summary>
+    [ComplexType]
+    public class SingleColumnIntCollection : SingleColumnCollection<int>
+    {
+        public static explicit operator SingleColumnIntCollection(string source)
+        {
+            return new SingleColumnIntCollection { SerializedValue = source };
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace OfficeSuite.Organizer.Common.Enums
+{
+    /// <summary>
+    /// Temp = 4 + 8 = 12, Composition = 68 and NewMessagesStaging = 132. All three include the
+    /// Hidden bit, so clearing any of them also clears Hidden.
+    /// </summary>
+    [Flags]
+    public enum FolderFlags
+    {
+        None = 0,
+        New = (1 << 0),
+        Deleted = (1 << 1),
+        Hidden = (1 << 2),
+        Temp = Hidden + (1 << 3),
+        Outbox = (1 << 4),
+        Modified = (1 << 5),
+        Composition = Hidden + (1 << 6),
+        NewMessagesStaging = Hidden + (1 << 7)
+    }
+}

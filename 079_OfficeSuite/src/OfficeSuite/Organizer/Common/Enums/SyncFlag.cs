@@ -1,0 +1,20 @@
+using System;
+
+namespace OfficeSuite.Organizer.Common.Enums
+{
+	/// <summary>
+	/// Bit flags that combine. Example: New | SendEmail = 1 | 8 = 9.
+	/// </summary>
+	[Flags]
+	public enum SyncFlag
+	{
+		None = 0,
+		New = 1 << 0,
+		Updated = 1 << 1,
+		Removed = 1 << 2,
+		SendEmail = 1 << 3,
+		Rescheduled = 1 << 4,
+		RemovedOccurrences = 1 << 5,
+		UpdatedInbox = 1 << 6
+	}
+}

@@ -1,0 +1,10 @@
+namespace OfficeSuite.Organizer.Common.Interfaces
+{
+    /// <summary>
+    /// Settable selection state, typically for bound list items.
+    /// </summary>
+    public interface ISelectable
+    {
+        bool IsSelected { get; set; }
+    }
+}

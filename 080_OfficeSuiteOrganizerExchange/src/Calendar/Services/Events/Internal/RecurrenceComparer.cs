@@ -1,0 +1,56 @@
+using System.Diagnostics.CodeAnalysis;
+using Microsoft.Exchange.WebServices.Data;
+
+namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
+{
+    /// <summary>
+    /// Compares server recurrences while treating an unset first day of week as Monday.
+    /// </summary>
+    internal class RecurrenceComparer : IEqualityComparer<Recurrence>
+    {
+        private bool RecurrenceEqual(Recurrence recurrence, Recurrence recurrence2)
+        {
+            DayOfWeek? defaultFirstDayOfWeek;
+            DayOfWeek? defaultFirstDayOfWeek2;
+            Recurrence.WeeklyPattern? weeklyR1 = null;
+            Recurrence.WeeklyPattern? weeklyR2 = null;
+
+
+            defaultFirstDayOfWeek = null;
+            defaultFirstDayOfWeek2 = null;
+            // The default is applied only for the comparison and restored afterwards, so the
+            // caller's patterns keep their original state.
+            if ((weeklyR1 = recurrence as Recurrence.WeeklyPattern) is not null && !weeklyR1.HasFirstDayOfWeek)
+            {
+                defaultFirstDayOfWeek = weeklyR1.FirstDayOfWeek;
+                weeklyR1.FirstDayOfWeek = DayOfWeek.Monday;
+            }
+            if ((weeklyR2 = recurrence2 as Recurrence.WeeklyPattern) is not null && !weeklyR2.HasFirstDayOfWeek)
+            {
+                defaultFirstDayOfWeek2 = weeklyR2.FirstDayOfWeek;
+                weeklyR2.FirstDayOfWeek = DayOfWeek.Monday;
+            }
+            var result = recurrence.IsSame(recurrence2);
+
+            if (weeklyR1 is not null && defaultFirstDayOfWeek is not null)
+                weeklyR1.FirstDayOfWeek = defaultFirstDayOfWeek.Value;
+            if (weeklyR2 is not null && defaultFirstDayOfWeek2 is not null)
+                weeklyR2.FirstDayOfWeek = defaultFirstDayOfWeek2.Value;
+
+            return result;
+        }
+
+        public bool Equals(Recurrence x, Recurrence y)
+        {
+            return RecurrenceEqual(x, y);
+        }
+
+        /// <summary>
+        /// Uses the pattern's own hash, not one based on the rule Equals applies.
+        /// </summary>
+        public int GetHashCode([DisallowNull] Recurrence obj)
+        {
+            return obj.GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,231 @@
+using System;
+using Microsoft.Exchange.WebServices.Data;
+using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions;
+using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Folders;
+using OfficeSuite.Calendar.Core.Sync.Services;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Contacts.Core;
+using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Folders;
+using OfficeSuite.Contacts.Core.Sync.Services;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.Mail.Common;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Core.Commands;
+using OfficeSuite.Mail.Core.Configuration;
+using OfficeSuite.Mail.Core.Imap.Commands;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Core.Mime;
+using OfficeSuite.Mail.Core.Smtp.Commands;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Sync.Commands;
+using OfficeSuite.Organizer.Core.Sync.Data;
+using OfficeSuite.Organizer.Core.Sync.Interfaces;
+using OfficeSuite.Organizer.Core.Sync.Protocols.Dav.Services;
+using OfficeSuite.Organizer.Exchange.AutoDiscover;
+using OfficeSuite.Organizer.Exchange.Calendar.Handlers;
+using OfficeSuite.Organizer.Exchange.Calendar.Services;
+using OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal;
+using OfficeSuite.Organizer.Exchange.Contacts.Handlers;
+using OfficeSuite.Organizer.Exchange.Contacts.Services;
+using OfficeSuite.Organizer.Exchange.ConnectionTesting;
+using OfficeSuite.Organizer.Exchange.Data;
+using OfficeSuite.Organizer.Exchange.EntityFactories;
+using OfficeSuite.Organizer.Exchange.Mail;
+using OfficeSuite.Organizer.Exchange.Mail.Commands;
+using OfficeSuite.Organizer.Exchange.Mail.Dispatching;
+using OfficeSuite.Organizer.Exchange.Mail.Handlers;
+using OfficeSuite.Organizer.Exchange.Mail.Mime;
+using OfficeSuite.Organizer.Exchange.Mail.Services;
+using OfficeSuite.Organizer.Exchange.Notifications;
+using OfficeSuite.Organizer.Exchange.Shared;
+using OfficeSuite.Organizer.Exchange.Synchronization;
+using OfficeSuite.Organizer.Exchange.Threading;
+
+namespace OfficeSuite.Organizer.Exchange;
+
+    /// <summary>
+    /// This class register dependency injection in the container.
+    /// </summary>
+    public static class RegistrationExtensions
+    {
+        /// <summary>
+        /// Key for the Exchange connection test client and connection tester, so they can be
+        /// resolved next to other protocols' implementations.
+        /// </summary>
+        private const string ExchangeRegistrationKeyName = "Exchange";
+
+    #region RegisterCommonExchangeServices
+
+    private static IServiceCollection RegisterCommonExchangeServices(this IServiceCollection services)
+    {
+        services
+            .AddTransient<IPullNotificationClient, PullNotificationClient>()
+            .AddSingleton<Func<ExchangeService, IPullNotificationClient>>(provider => { return (exchangeService) => provider.GetService<IPullNotificationClient>(DependencyOverride.With(exchangeService), DependencyOverride.With<IAuthenticationInfo>(provider.GetService<ExchangeAuthenticationInfo>())); });
+
+        return services;
+    }
+    #endregion
+
+    #region RegisterMailExchangeCommandHandlerMappings
+    /// <summary>
+    /// Idle, message part downloads and account change checks map to NullCommandHandler, so these
+    /// commands are accepted and do nothing for Exchange mail accounts.
+    /// </summary>
+    public static void RegisterMailExchangeCommandHandlerMappings(this ICommandHandlerMapRegistrator registrator)
+    {
+        registrator
+            .Map<OpenFolderCommand, OpenFolderCommandHandler>()
+            .Map<SyncFolderTreeCommand, Mail.Handlers.SyncFolderTreeCommandHandler>()
+            .Map<SyncFolderServerToClientCommand, Mail.Handlers.SyncFolderServerToClientCommandHandler>()
+            .Map<IdleCommand, NullCommandHandler<IdleCommand>>()
+            .Map<SyncFolderClientToServerCommand, SyncFolderClientToServerCommandHandler>()
+            .Map<ExecuteDependentQueueCommand, ExecuteDependentQueueCommandHandler>()
+            .Map<DownloadMessageCommand, DownloadMessageCommandHandler>()
+            .Map<DownloadMessagePartContentCommand, NullCommandHandler<DownloadMessagePartContentCommand>>()
+            .Map<GetQuotaCommand, GetQuotaCommandHandler>()
+            .Map<CopyMessageCommand, CopyMessageCommandHandler>()
+            .Map<MoveMessageCommand, MoveMessageCommandHandler>()
+            .Map<CreateFolderCommand, CreateFolderCommandHandler>()
+            .Map<DeleteFolderCommand, DeleteFolderCommandHandler>()
+            .Map<RenameOrMoveFolderCommand, RenameOrMoveFolderCommandHandler>()
+            .Map<CheckForAccountChangesCommand, NullCommandHandler<CheckForAccountChangesCommand>>()
+            .Map<SendOutboxMessagesCommand, SendOutboxMessagesCommandHandler>()
+            .Map<SearchMailAddressesCommand, SearchMailAddressesCommandHandler>()
+            .Map<SyncItemsServerToClientCommand, SyncItemsServerToClientCommandHandler>()
+            .Map<AuthenticateCommand, AuthenticateCommandHandler>();
+    }
+    #endregion
+
+    #region RegisterCalendarExchangeCommandHandlerMappings
+    /// <summary>
+    /// AuthenticateCommand maps to the same handler in mail, calendar and contacts. The calendar
+    /// and contacts sync commands are written out with full names because they share type names
+    /// with the mail commands.
+    /// </summary>
+    public static void RegisterCalendarExchangeCommandHandlerMappings(this ICommandHandlerMapRegistrator registrator)
+    {
+        registrator
+            .Map<OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderTreeCommand, Calendar.Handlers.SyncFolderTreeCommandHandler>()
+            .Map<OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderServerToClientCommand, Calendar.Handlers.SyncFolderServerToClientCommandHandler>()
+            .Map<OfficeSuite.Calendar.Core.Sync.Commands.QueryFreeBusyCommand, QueryFreeBusyCommandHandler>()
+            .Map<OfficeSuite.Calendar.Core.Sync.Commands.SyncClientToServerCommand, Calendar.Handlers.SyncClientToServerCommandHandler>()
+            .Map<AuthenticateCommand, AuthenticateCommandHandler>();
+    }
+    #endregion
+
+    #region RegisterContactsExchangeCommandHandlerMappings
+    public static void RegisterContactsExchangeCommandHandlerMappings(this ICommandHandlerMapRegistrator registrator)
+    {
+        registrator
+            .Map<OfficeSuite.Contacts.Core.Sync.Commands.SyncFolderTreeCommand, Contacts.Handlers.SyncFolderTreeCommandHandler>()
+            .Map<OfficeSuite.Contacts.Core.Sync.Commands.SyncFolderServerToClientCommand, Contacts.Handlers.SyncFolderServerToClientCommandHandler>()
+            .Map<OfficeSuite.Contacts.Core.Sync.Commands.SyncClientToServerCommand, Contacts.Handlers.SyncClientToServerCommandHandler>()
+            .Map<AuthenticateCommand, AuthenticateCommandHandler>();
+    }
+    #endregion
+
+    #region RegisterExchangeAccountServices
+    public static IServiceScope<IMailAccount> RegisterExchangeAccountServices(this IServiceScope<IMailAccount> accountScope)
+    {
+        // Resolves the notificator registered under the "Mail" key, so each account kind gets the
+        // notificator whose SubscriptionType matches it. The key strings must equal those used
+        // when the notificators are registered.
+        accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Mail.ToString()));
+
+        return accountScope;
+    }
+    public static IServiceScope<ICalendarAccount> RegisterExchangeAccountServices(this IServiceScope<ICalendarAccount> accountScope)
+    {
+        accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Calendar.ToString()));
+
+        return accountScope;
+    }
+    public static IServiceScope<IContactsAccount> RegisterExchangeAccountServices(this IServiceScope<IContactsAccount> accountScope)
+    {
+        accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Contacts.ToString()));
+
+        return accountScope;
+    }
+    #endregion
+
+    #region RegisterOrganizerAccountExchangeServices
+
+    private static IServiceCollection RegisterOrganizerAccountExchangeServicesInternal(this IServiceCollection services)
+    {
+        services
+            .AddTransient<IOrganizerAccountBehavior, ExchangeOrganizerAccountBehavior>()
+            .AddSingleton<IServerBusyWaitHandle, ServerBusyWaitHandle>()
+            .AddSingleton<IEwsHttpRequestSemaphore>(provider => new HttpRequestSemaphore(provider.GetService<AdjustableSemaphore>()))
+            .AddSingleton(provider => { return new AdjustableSemaphore(provider.GetService<IExchangeSettings>().MaxNumberOfParallelExchangeConnections, 2); })
+            .AddSingleton<IChangeNotificationService>(provider =>
+            {
+                ISettingsService accountSettingsService = provider.GetService<IAccountSettingsService>();
+                string name = accountSettingsService.GetValue<string>(MailAccountSettingsDefinitions.MailAddress);
+                // The name override must match the constructor parameter called "name" on
+                // ChangeNotificationService, because it is bound by parameter name. It takes the
+                // account mail address read when the singleton is first resolved.
+                return provider.GetService<ChangeNotificationService>(ConstructorParameterOverride.With(nameof(name), name));
+            })
+            .AddSingleton<StreamingNotificator>(provider => provider.GetService<StreamingNotificator>(DependencyOverride.With(SubscriptionType.Mail)), SubscriptionType.Mail.ToString())
+            .AddSingleton<StreamingNotificator>(provider => provider.GetService<StreamingNotificator>(DependencyOverride.With(SubscriptionType.Calendar)), SubscriptionType.Calendar.ToString())
+            .AddSingleton<StreamingNotificator>(provider => provider.GetService<StreamingNotificator>(DependencyOverride.With(SubscriptionType.Contacts)), SubscriptionType.Contacts.ToString())
+            .AddSingleton(provider => provider.GetAllServices<StreamingNotificator>())
+            .AddSingleton<IEwsHttpWebRequestFactory, EwsHttpWebRequestFactory>()
+            ;
+
+        services
+            .AddTransient(sp => new Func<string, IExchangeConnectionTestClient>(host =>
+            {
+                return sp.GetService<ExchangeConnectionTestClient>();
+            }))
+            .AddTransient<IExchangeConnectionTestClient, ExchangeConnectionTestClient>(ExchangeRegistrationKeyName)
+            .AddTransient<IConnectionTester, ExchangeConnectionTester>(ExchangeRegistrationKeyName)
+            .AddTransient<IExchangeAutoDiscoverService, ExchangeAutoDiscoverService>()
+            .AddTransient(provider => new Func<ExchangeService>(() =>
+            {
+                ISettingsService accountSettingsService = provider.GetService<IAccountSettingsService>();
+                string serverAddress = accountSettingsService.GetValue<string>(MailAccountSettingsDefinitions.IncomingServerAddress);
+                // The address is bound to the constructor parameter named "serverAddress", so
+                // renaming the local or the parameter breaks the binding. Each call builds a new
+                // client for Exchange 2013 in UTC, sharing the container's busy wait handle.
+                var client = provider.GetService<OrganizerExchangeService>(DependencyOverride.With(ExchangeVersion.Exchange2013), DependencyOverride.With(TimeZoneInfo.Utc), DependencyOverride.With<IAuthenticationInfo>(provider.GetService<ExchangeAuthenticationInfo>()), DependencyOverride.With(provider.GetService<IServerBusyWaitHandle>()), ConstructorParameterOverride.With(nameof(serverAddress), serverAddress));
+                // Client latency reporting and request tracing are turned off on every client this
+                // factory returns.
+                client.SendClientLatencies = false;
+                client.TraceEnabled = false;
+                return client;
+            }))
+            .AddTransient<IExchangeOccurrenceNumberCalculator, ExchangeOccurrenceNumberCalculator>()
+            ;
+        return services;
+    }
+    #endregion
+
+    public static IServiceScope<IOrganizerAccount> RegisterOrganizerExchangeAccountServices(this IServiceScope<IOrganizerAccount> organizerAccountScope)
+    {
+        IServiceCollection services = organizerAccountScope.Services;
+
+        // The per-account scope gets the shared Exchange registrations plus the synchronization
+        // executor below. The external scope at 205 gets only the shared registrations.
+        RegisterOrganizerAccountExchangeServicesInternal(services);
+
+        services
+            .AddSingleton<ISynchronizationOperationExecutor, ExchangeSynchronizationOperationExecutor>();
+
+        return organizerAccountScope;
+    }
+
+    public static IServiceScope RegisterExchangeServicesForExternalScope(this IServiceScope applicationScope)
+    {
+        IServiceCollection services = applicationScope.Services;
+
+        RegisterOrganizerAccountExchangeServicesInternal(services);
+
+        return applicationScope;
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+
+namespace PDF
+{
+    /// <summary>
+    /// Represents list of actions, i.e. /A action and /AA array of actions.
+    /// </summary>
+    public class ActionSequence : IDisposable
+    {
+        /// <summary>
+        /// Releases SDK object.
+        /// </summary>
+        private unsafe void Release()
+        {
+            // Copies the field to a local so it is read once; the field is nulled afterwards, so
+            // repeat calls do nothing.
+            CPdfActionSequence* tmpPtr = m_pActionSequence;
+            if (tmpPtr != null)
+            {
+                // The native destructor runs before the 24-byte block is freed; the size must
+                // match the native allocation.
+                Module1.ActionSequenceDestroy(tmpPtr);
+                Module1.delete(tmpPtr, 24ul);
+            }
+            // Clearing the pointer makes Dispose idempotent and turns later use into a null
+            // pointer.
+            m_pActionSequence = null;
+        }
+
+        /// <summary>
+        /// Dispose this object and its unmanaged resources.
+        /// </summary>
+        /// <param name="disposing">Determines whether to dispose it (when called from IDispose) or to call superclass Dispose().</param>
+        protected virtual void Dispose(bool disposing)
+        {
+            Release();
+        }
+
+        /// <summary>
+        /// Dispose this object and its unmanaged resources.
+        /// </summary>
+        public void Dispose()
+        {
+            // Releases the native sequence, then suppresses finalization so it is not released
+            // twice.
+            Dispose(true);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Appends an action. It is necessary to manually set trigger type before marking it as finished.
+        /// </summary>
+        /// <param name="action">Action object to be appended.</param>
+        [CLSCompliant(false)]
+        public unsafe void AddAction(Action action)
+        {
+            // The trailing false is passed to the native add unchanged; a failure code becomes an
+            // exception.
+            Error.ThrowIfError(Module1.ActionSequenceAddAction(m_pActionSequence, action.PdfAction, false));
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Inserts an action. It is necessary to manually set trigger type before marking it as finished.
+        /// </summary>
+        /// <param name="index">Index of the position where the action will be put.</param>
+        /// <param name="action">Action object to be inserted.</param>
+        [CLSCompliant(false)]
+        public unsafe void InsertAction( int index, Action action )
+        {
+            // A negative index becomes a very large ulong after the cast, so bounds checks are
+            // left to the native side.
+            Error.ThrowIfError(Module1.ActionSequenceInsertAction(m_pActionSequence, (ulong)index, action.PdfAction));
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Removes an action at the specified position.
+        /// </summary>
+        /// <param name="index">Index of the action to be removed.</param>
+        [CLSCompliant(false)]
+        public unsafe void RemoveAction(int index)
+        {
+            // The native result is ignored here, so an index out of range throws nothing at this
+            // level.
+            Module1.ActionSequenceRemoveAction(m_pActionSequence, (ulong)index);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// A pointer to SDK CPdfActionSequence object.
+        /// </summary>
+        [CLSCompliant(false)]
+        unsafe CPdfActionSequence* m_pActionSequence;
+
+        /// <summary>
+        /// Reference to document object to keep it alive when using only action object.
+        /// </summary>
+        Document mDocument;
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace PDF
+{
+    public class FileAttachmentAnnotation : MarkupAnnotation
+    {
+        /// <summary>
+        /// A null value passes a null specification to the engine; otherwise the value's native
+        /// specification is used.
+        /// </summary>
+        public FileSpecification FileSpecification
+        {
+            set {
+				unsafe {
+					var pfa = (CPdfFileAttachmentAnnotation*) m_pAnnotation;
+					if (value != null) {
+						Module1.iqv(pfa, value.PdfFileSpecification());
+					} else {
+						Module1.iqv(pfa, null);
+					}
+				}
+				// Keeps the annotation alive until the native call has finished.
+				GC.KeepAlive(this);
+			}
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace PDF;
+
+public interface ISigner
+{
+	byte[] SignHash(byte[] hashArray, EncryptAlgorithm encryptAlgorithm, DigestAlgorithm digestAlogrithm);
+
+	byte[] ExportCertificate();
+}
+
+/// <summary>
+/// Size must match the native class; the struct is only used through pointers.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 576)]
+[NativeCppClass]
+internal struct CPdfFormContentLayout
+{
+}
+
+public class FormContentLayout : LayoutRoot
+{
+	private Document mDocument;
+
+	internal unsafe CPdfFormContentLayout* PdfFormContentLayout => (CPdfFormContentLayout*)(void*)base.PdfLayoutElement;
+}

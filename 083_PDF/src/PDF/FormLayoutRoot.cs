@@ -1,0 +1,15 @@
+namespace PDF
+{
+    /// <summary>
+    /// Layout root for a form, holding a document reference.
+    /// </summary>
+    public class FormLayoutRoot : LayoutRoot
+    {
+        private Document mDocument;
+
+        internal unsafe CPdfFormLayoutRoot* PdfFormLayoutRoot
+        {
+            get { return (CPdfFormLayoutRoot*) PdfLayoutElement; }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.CompilerServices;
+
+namespace PDF
+{
+    /// <summary>
+    /// Polygon annotation; all its vertex handling comes from the base class.
+    /// </summary>
+    public class PolygonAnnotation : BasePolylineAnnotation
+    {
+        unsafe private CPdfPolygonAnnotation* GetPolygonAnnotation()
+        {
+            return (CPdfPolygonAnnotation*) m_pAnnotation;
+        }
+    }
+}

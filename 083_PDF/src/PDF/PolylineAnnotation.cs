@@ -1,0 +1,40 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace PDF
+{
+    using TLineEnding = CPdfAnnotation.TLineEnding;
+
+    /// <summary>
+    /// Polyline annotation with line endings that can only be set.
+    /// </summary>
+    public class PolylineAnnotation : BasePolylineAnnotation
+    {
+        unsafe private CPdfPolyLineAnnotation* Annotation
+        {
+            get { return (CPdfPolyLineAnnotation*) m_pAnnotation; }
+        }
+
+        /// <summary>
+        /// Write-only; the value is cast to TLineEnding, and native errors throw.
+        /// </summary>
+        public unsafe LineEnding LineEnding1
+        {
+            set {
+				Error.ThrowIfError(Module1.iup((CPdfPolyLineAnnotation*) m_pAnnotation, (CPdfAnnotation.TLineEnding) value));
+				GC.KeepAlive(this);
+			}
+        }
+
+        /// <summary>
+        /// Same as LineEnding1 but applied to the other end.
+        /// </summary>
+        public unsafe LineEnding LineEnding2
+        {
+            set {
+				Error.ThrowIfError(Module1.iuo((CPdfPolyLineAnnotation*) m_pAnnotation, (CPdfAnnotation.TLineEnding) value));
+				GC.KeepAlive(this);
+			}
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace PDF
+{    
+    public class StampAnnotation : MarkupAnnotation
+    {        
+        public unsafe string Name
+        {
+            get
+            {
+                IntPtr pStdString = new IntPtr(m_pAnnotation->m_pName);                
+                // A null native name pointer reads back as null, not an empty string.
+                if (pStdString.ToInt32() == 0)
+                    return null;
+                return new string((sbyte*)pStdString.ToPointer());
+            }            
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace vc.cppcli.modopts {
+	/// <summary>
+	/// Empty type with no members.
+	/// </summary>
+	internal class IsChar8_t {
+	}
+}

@@ -1,0 +1,9 @@
+namespace OfficeSuite.Contacts.Common
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class Test
+    {
+    }
+}

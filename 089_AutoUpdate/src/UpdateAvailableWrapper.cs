@@ -1,0 +1,10 @@
+using AutoUpdate;
+using NetSparkle;
+using OfficeSuite.Downloader;
+
+namespace AutoUpdate;
+
+/// <summary>
+/// Parameterless callback raised when the update type changes.
+/// </summary>
+public delegate void UpdateTypeChangedDelegate();

@@ -1,0 +1,29 @@
+using System.Linq.Expressions;
+using OfficeSuite.Framework;
+
+namespace OfficeSuite.Storage.Data
+{
+    public class Query
+    {
+        public static Query<T> All<T>() where T : IDbEntity
+        {
+            return AllQuery<T>.Instance;
+        }
+
+
+        /// <summary>
+        /// The nested holder creates one shared Query&lt;T&gt; per T, on the first call to
+        /// All&lt;T&gt;.
+        /// </summary>
+        private class AllQuery<T> where T : IDbEntity
+        {
+            public static readonly Query<T> Instance = new Query<T>();
+        }
+    }
+
+
+    public struct RepositoryOptions
+    {
+        public bool RaiseEvents { get; set; }
+    }
+}

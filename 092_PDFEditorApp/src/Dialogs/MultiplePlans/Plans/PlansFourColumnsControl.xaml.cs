@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace PDFEditorApp.Dialogs.MultiplePlans.Plans;
+
+/// <summary>
+/// Interaction logic for PlansFourColumnsControl.xaml
+/// </summary>
+public partial class PlansFourColumnsControl : UserControl
+{
+    public PlansFourColumnsControl()
+    {
+        InitializeComponent();
+    }
+}

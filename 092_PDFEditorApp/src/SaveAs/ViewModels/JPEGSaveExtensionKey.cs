@@ -1,0 +1,18 @@
+using QuareFen.Core.Contracts.Interfaces;
+using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
+using MiraLor.Controls.Settings;
+
+
+namespace PDFEditorApp.SaveAs.ViewModels
+{
+    /// <summary>
+    /// Supplies the settings key for the JPEG-only save filter.
+    /// </summary>
+    class JPEGSaveExtensionKey : ISaveExtensionKey
+    {
+        public string Key()
+        {
+            return "JPEGOnlyFilter";
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using System;
+using MiraLor.Controls.FileMenuWindow.About;
+
+namespace PDFEditorApp.Settings
+{
+    public class PdfExtraLibrariesUsedProvider : ILibrariesUsedProvider
+    {
+        /// <summary>
+        /// Common libraries are listed before PDF libraries, in that order.
+        /// </summary>
+        public IEnumerable<LibsUsed> Provide()
+        {
+            Uri commonLibsUri = new Uri("pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/CommonLibs.xml");
+            Uri pdfLibsUri = new Uri("pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/PDFLibs.xml");
+
+            return new List<LibsUsed>
+            {
+                LibrariesUsedGenerator.LoadLibrariesXmlResource(commonLibsUri),
+                LibrariesUsedGenerator.LoadLibrariesXmlResource(pdfLibsUri)
+            };
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using PDFEditorApp.InApps;
+
+namespace PDFEditorApp.Utils
+{
+    /// <summary>
+    /// Event payload carrying the cart action for a cart change.
+    /// </summary>
+    public class WebCartModeChangedArgs : EventArgs
+    {
+        public WebCartModeChangedArgs(CartAction action)
+        {
+            Action = action;
+        }
+
+        public CartAction Action { get; }
+    }
+}

@@ -1,0 +1,36 @@
+using PDF.Controls.Annotations;
+
+namespace PDFEditorApp.ViewModels
+{
+    /// <summary>
+    /// Radio button editor, adding the option for buttons with the same value to select together.
+    /// </summary>
+    public class WidgetOptionsRadioButtonViewModel : WidgetOptionsCheckableButtonsBase
+    {
+        private bool isSelectSameButton;
+
+        public WidgetOptionsRadioButtonViewModel(WidgetEditView widgetEditView)
+            : base(widgetEditView)
+        {
+        }
+
+        public bool IsSelectSameButton
+        {
+            get { return isSelectSameButton; }
+            set
+            {
+                if (SetProperty(ref isSelectSameButton, value))
+                {
+                    // Written to the widget without saving, unlike the other options.
+                    widgetEditView.IsRadiosInUnison = value;
+                }
+            }
+        }
+
+        public override void Init()
+        {
+            base.Init();
+            isSelectSameButton = widgetEditView.IsRadiosInUnison;
+        }
+    }
+}

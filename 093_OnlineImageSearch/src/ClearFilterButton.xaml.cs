@@ -1,0 +1,18 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using MiraLor.Annotations;
+namespace OnlineImageSearch
+{
+    public partial class ClearFilterButton : Button
+    {
+        /// <summary>
+        /// Button whose look and content come from its XAML.
+        /// </summary>
+        public ClearFilterButton()
+        {
+            InitializeComponent();
+        }
+    }
+
+}

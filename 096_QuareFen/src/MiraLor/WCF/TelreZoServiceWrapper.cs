@@ -1,0 +1,172 @@
+using MiraLor.Cloud;
+using QuareFen.Ipc;
+using System;
+using System.Threading.Tasks;
+using QuareFen.Logging;
+using System.Threading;
+using Synchronizer.Ipc.Contracts;
+using QuareFen.Windows;
+using Synchronizer.Ipc.Contracts.EndPoints;
+
+namespace MiraLor.WCF
+{
+    /// <summary>
+    /// Wraps each query to the local sync service in a fresh pipe client; a false result means the
+    /// call did not run, failed or was skipped because sync is paused, never that the service
+    /// answered "no".
+    /// </summary>
+    public class TelreZoServiceWrapper
+    {
+        /// <summary>
+        /// Blank account or path skips the call and returns an unsuccessful result with a null
+        /// response; unlike the key and last-known lookups, this one does not check the service
+        /// version first.
+        /// </summary>
+        public async Task<Result<SyncedFileResponce>> TryGetSyncedFileByPath(string account, string filePath, CancellationToken cancellationToken)
+        {
+            bool result = false;
+            SyncedFileResponce callResult = null;
+            if (!string.IsNullOrWhiteSpace(account) && !string.IsNullOrWhiteSpace(filePath))
+            {
+                result = await CallService<SyncedFileResponce>(async (client) => {
+                    callResult = await client.GetSyncedFileByPath(account, filePath, cancellationToken);
+                    }, cancellationToken);
+            }
+            return new Result<SyncedFileResponce>(result, callResult);
+        }
+
+        public async Task<Result<SyncedFileResponce>> TryGetLastKnownSyncedFileByPath(string account, string filePath, CancellationToken cancellationToken)
+        {
+            // The version check runs even when the arguments are blank, so it costs one extra pipe
+            // round trip per call.
+            var serviceIsCompatible = await IsServiceCompatible(cancellationToken);
+            bool result = false;
+            SyncedFileResponce callResult = null;
+            if (!string.IsNullOrWhiteSpace(account) && !string.IsNullOrWhiteSpace(filePath) && serviceIsCompatible)
+            {
+                result = await CallService<SyncedFileResponce>(async (client) => {
+                    callResult = await client.GetLastKnownSyncedFileByPath(account, filePath, cancellationToken);
+                    }, cancellationToken);
+            }
+            return new Result<SyncedFileResponce>(result, callResult);
+        }
+
+        public async Task<Result<SyncedFileResponce>> TryGetSyncedFileByKey(string account, string key, CancellationToken cancellationToken)
+        {
+            bool result = false;
+            SyncedFileResponce callResult = null;
+            var serviceIsCompatible = await IsServiceCompatible(cancellationToken);
+            if (!string.IsNullOrWhiteSpace(account) && !string.IsNullOrWhiteSpace(key) && serviceIsCompatible)
+            {
+                result = await CallService<SyncedFileResponce>(async (client) => {
+                    callResult = await client.GetSyncedFileByKey(account, key, cancellationToken);
+                    }, cancellationToken);
+            }
+            return new Result<SyncedFileResponce>(result, callResult);
+        }
+
+        public async Task<Result<ProfileResponce>> TryGetTelreZoProfile(CancellationToken cancellationToken)
+        {
+            ProfileResponce callResult = null;
+            bool result = await CallService<ProfileResponce>(async (client) => {
+                callResult = await client.GetUserData(cancellationToken);
+                },cancellationToken);
+            return new Result<ProfileResponce>(result, callResult);
+        }
+
+        public async Task<Result<SyncPausedResponce>> TryGetTelreZoIsPaused(CancellationToken cancellationToken)
+        {
+            // Starts with an empty response so a failed call still returns a non-null value; note
+            // CallService only runs the action when sync is not paused, so a paused service
+            // reports failure here.
+            SyncPausedResponce callResult = new SyncPausedResponce();
+            bool result = await CallService<SyncPausedResponce>(async (client) => {
+                callResult = await client.IsSyncPaused(cancellationToken);
+                },cancellationToken);
+            return new Result<SyncPausedResponce>(result, callResult);
+        }
+
+        public async Task<(bool IsSuccess, long Version)> TryGetVersion(CancellationToken cancellationToken)
+        {
+            // Version -1 stands for "unknown" and fails the compatibility check unless the call
+            // succeeds and overwrites it.
+            var serviceVersion = new VersionResponce(){Version=-1L};
+            bool isSuccess = await CallService<long>(async (client) => {
+                    serviceVersion = await client.GetVersion(cancellationToken);
+                },cancellationToken);
+            return (isSuccess, serviceVersion.Version);
+        }
+
+        public async Task<bool> IsServiceCompatible(CancellationToken cancellationToken)
+        {
+            var (isSuccess, version) = await TryGetVersion(cancellationToken);
+            // Versions 1 and above count as compatible; a failed call or a value of 0 or less does
+            // not.
+            if(isSuccess && 1L <= version)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Packaged and desktop installs of the drive app listen on different pipe names, so the
+        /// deployment type picks the name.
+        /// </summary>
+        protected virtual IServiceConfiguration GetServiceConfig()
+        {
+            IServiceConfiguration config;
+            if (DeploymentTypeDetector.DeploymentType.IsPackage())
+            {
+                config = new ServiceConfiguration("TelreZo_SyncedFilesPackagePipe");
+            }
+            else
+            {
+                config = new ServiceConfiguration("TelreZo_SyncedFilesDesktopPipe");
+            }
+            return config;
+        }
+
+        /// <summary>
+        /// The type argument is not used by the body. Every call connects, then asks whether sync
+        /// is paused, and skips the action while it is; exceptions are logged and swallowed,
+        /// including cancellation, so callers only see false.
+        /// </summary>
+        async Task<bool> CallService<T>(Func<TelreZoServiceClient, Task> action, CancellationToken cancellationToken)
+        {
+            using (var client = Create())
+            {
+                bool actionCalled = false;
+                try
+                {
+                    await client.ConnectAsync(cancellationToken);
+                    var pauseInfo = await client.IsSyncPaused(cancellationToken);
+
+                    if (!pauseInfo.SyncPaused)
+                    {
+                        await action(client);
+                        // Set only after the action completes, so an exception inside it still
+                        // yields false.
+                        actionCalled = true;
+                    }
+                }
+                catch (IpcException ex)
+                {
+                    Log.WriteDebug("TelreZoServiceWrapper", "Failed to call TelreZoService!",  ex);
+                }
+                catch (Exception)
+                {
+                    Log.WriteDebug("TelreZoServiceWrapper", "Failed to call TelreZoService!");
+                }
+                return actionCalled;
+            }
+        }
+
+        TelreZoServiceClient Create()
+        {
+            var config = GetServiceConfig();
+            var pipeNameProvider = new UserPipeNameProvider();
+            return new TelreZoServiceClient(config, pipeNameProvider);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace QuareFen.Windows
+{
+    public enum DeploymentType
+    {
+        /// <summary>
+        /// Explicit numbers fix each member's value regardless of declaration order.
+        /// </summary>
+        Desktop = 0,
+        SideLoading = 1,
+        MicrosoftStore = 2,
+    }
+}

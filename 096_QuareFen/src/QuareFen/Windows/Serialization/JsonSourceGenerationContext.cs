@@ -1,0 +1,7 @@
+using System.Text.Json.Serialization;
+
+// ReSharper disable once CheckNamespace
+namespace QuareFen.Windows.Serialization;
+
+[JsonSerializable(typeof(ApplicationRestartRegisterInfo))]
+public partial class JsonSourceGenerationContext : JsonSerializerContext;

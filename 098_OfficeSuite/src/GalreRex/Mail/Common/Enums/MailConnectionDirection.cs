@@ -1,0 +1,11 @@
+namespace GalreRex.Mail.Common.Enums
+{
+	/// <summary>
+	/// Incoming or outgoing side of a mail connection.
+	/// </summary>
+	public enum MailConnectionDirection
+	{
+		Incoming,
+		Outgoing
+	}
+}

@@ -1,0 +1,13 @@
+using GalreRex.Mail.Core.Imap;
+using System.Threading;
+
+namespace GalreRex.Mail.Core
+{
+    public interface IMessagePartDownloader
+    {
+        /// <summary>
+        /// Fetches content for one message part; uniqueId identifies its item within remoteFolder.
+        /// </summary>
+        void DownloadMessagePartContent(MailMessagePartMetadata partMetadata, RemoteFolder remoteFolder, long uniqueId, CancellationToken cancellationToken);
+    }
+}

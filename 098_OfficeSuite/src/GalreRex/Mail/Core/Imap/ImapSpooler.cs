@@ -1,0 +1,186 @@
+namespace GalreRex.Mail.Core.Imap
+{
+    using System;
+    using System.Threading;
+    using GalreRex.Framework;
+    using GalreRex.Mail.Core.Imap.Commands;
+    using GalreRex.Mail.Core.Interfaces;
+    using GalreRex.Mail.Core.Tasks;
+    using GalreRex.Organizer.Common.Interfaces;
+    using GalreRex.Organizer.Core.Enums;
+    using GalreRex.Organizer.Core.ServiceInterfaces;
+    using GalreRex.Organizer.Core.Tasks;
+
+    public class ImapSpooler : MailSpoolerBase
+    {
+        private CancellationTokenSource idleCancellationTokenSource;
+        private readonly IIdleListener idleListener;
+
+        public ImapSpooler(
+            IInboundConnectionConnector inboundConnectionConnector,
+            IDispatcher uiDispatcher,
+            IAccountSettingsService accountSettingsService,
+            ILogger logger,
+            IInboundConnection inboundConnection,
+            IIdleListener idleListener,
+            Func<RemoteFolder, ExecuteUnsolicitedMessageQueueCommand> commandFactory,
+            IObservable<MailOperationStateChangedEventArgs> stateChangedObservable,
+            IObservable<EventArguments.UnseenMessagesCreatedEventArgs> recentMessagesCreatedObservable,
+            IObservable<Messages.FolderSynchronizationCompletedEventArgs> folderSynchronizationCompletedObserver)
+            : base(
+                  inboundConnectionConnector,
+                  uiDispatcher,
+                  accountSettingsService,
+                  logger,
+                  inboundConnection,
+                  commandFactory,
+                  stateChangedObservable,
+                  recentMessagesCreatedObservable,
+                  folderSynchronizationCompletedObserver)
+        {
+            this.idleListener = idleListener;
+        }
+
+        /// <summary>
+        /// Spooler thread worker method. First Execute all mail specific tasks (<see cref="ITask"/>)
+        /// If no tasks forced wake up (<see cref="priorityQueue"/> is empty) then enter idle. Enqueue new
+        /// task or dequeue NewMessageArrived message will wake up from idle.
+        /// </summary>
+        /// <param name="data">thread data params, not used in this type</param>
+        protected override void ThreadWorker(object data)
+        {
+            logger.Log(LogType.Information, $"Spooler thread started");
+
+            try
+            {
+                while (!deactivationTokenSource.IsCancellationRequested)
+                {
+                    try
+                    {
+                        ExecuteQueueTasks();
+
+                        if (!deactivationTokenSource.IsCancellationRequested)
+                        {
+                            // client/account running and there is no more task to execute
+                            // then enter idle
+                            if (inboundConnection.Status == RemoteConnectionStatus.Authenticated && IdleFolderId > 0)
+                            {
+                                if (!EnterIdle())
+                                {
+                                    // Server does not support Idle. In order not to load network and CPU
+                                    // wait until spooler is woken up by external event (eg task added to queue)
+                                    WakeUpWhenSpoolerTaskIsAvailable();
+                                }
+                            }
+                            else if (inboundConnection.Status != RemoteConnectionStatus.Authenticated)
+                            {
+                                // some network error ocurred re-establish connection
+                                EnterReconnectionLoop();
+                            }
+                            else
+                            {
+                                // If there are not task and we are not in idle (IdleFolderId == 0)
+                                // then wait until spooler is woken up by external event (eg task added to queue)
+                                WakeUpWhenSpoolerTaskIsAvailable();
+                            }
+                        }
+                    }
+                    catch (Exception exc)
+                    {
+                        logger.LogException(exc);
+                    }
+                }
+            }
+            finally
+            {
+                logger.Log(LogType.Information, "Disconnecting Inbound Connection");
+                inboundConnection.Disconnect();
+            }
+
+            logger.Log(LogType.Information, $"Exit spooler thread");
+        }
+
+        /// <summary>
+        /// Enters IDLE, if server supports it. Idle ends when cancel idle token is cancelled,
+        /// or deactivation token is cancelled. Send DONE for all other reasons.
+        /// </summary>
+        /// <returns>false is server does not support IDLE</returns>
+        private bool EnterIdle()
+        {
+            // Each idle gets a fresh token source under the lock, so a cancel from Enqueue races
+            // neither with the dispose nor with a stale token.
+            lock (syncRoot)
+            {
+                idleCancellationTokenSource?.Dispose();
+                idleCancellationTokenSource = new CancellationTokenSource();
+            }
+
+            logger.Log(LogType.Development, $"ImapSpool enter idle");
+            var result = idleListener.StartListening(IdleFolderId, IdleCancellationToken, DeactivationToken);
+            logger.Log(LogType.Development, $"ImapSpool exit idle");
+            return result;
+        }
+
+        private void WakeUpWhenSpoolerTaskIsAvailable()
+        {
+            logger.Log(LogType.Development, $"Spooler thread Monitor.Wait");
+            lock (syncRoot)
+            {
+                // The loop guards against spurious wake-ups; it returns only once a task is queued
+                // or deactivation starts.
+                while (priorityQueue.Count == 0 && !deactivationTokenSource.IsCancellationRequested)
+                {
+                    System.Threading.Monitor.Wait(syncRoot);
+                }
+            }
+            logger.Log(LogType.Development, $"Spooler thread woked up");
+        }
+
+        /// <summary>
+        /// Cancelling the idle token ends IDLE so newly queued work runs without waiting for server
+        /// push.
+        /// </summary>
+        private void CancelIdle()
+        {
+            try
+            {
+                idleCancellationTokenSource?.Cancel();
+            }
+            catch (ObjectDisposedException)
+            {
+                // This exception can occur if deactivation ends for some reason and must be ignored
+                // because thread can by wake up from idle when it is not
+            }
+        }
+
+        private CancellationToken IdleCancellationToken
+        {
+            get
+            {
+                return idleCancellationTokenSource.Token;
+            }
+        }
+
+        /// <summary>
+        /// Every queue change also breaks idle, otherwise the task would wait until the server sent
+        /// something.
+        /// </summary>
+        internal override void Enqueue(SpoolerTask spoolerTask)
+        {
+            base.Enqueue(spoolerTask);
+            this.CancelIdle();
+        }
+
+        internal override void Prepend(SpoolerTask spoolerTask)
+        {
+            base.Prepend(spoolerTask);
+            this.CancelIdle();
+        }
+
+        internal override void InsertAfter(SpoolerTask spoolerTaskToInsertAfter, SpoolerTask spoolerTaskToInsert)
+        {
+            base.InsertAfter(spoolerTaskToInsertAfter, spoolerTaskToInsert);
+            this.CancelIdle();
+        }
+    }
+}

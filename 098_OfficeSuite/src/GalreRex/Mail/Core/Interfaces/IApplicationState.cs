@@ -1,0 +1,10 @@
+namespace GalreRex.Mail.Core.Interfaces
+{
+    /// <summary>
+    /// Lets long-running work check for shutdown before starting more.
+    /// </summary>
+    public interface IApplicationState
+    {
+        bool HasShutdownStarted { get; }
+    }
+}

@@ -1,0 +1,27 @@
+using GalreRex.Mail.Core.ServiceInterfaces;
+using GalreRex.Organizer.Core.Interfaces;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace GalreRex.Mail.Core.Interfaces
+{
+	/// <summary>
+	/// Mail command entry points, added to the generic executor.
+	/// </summary>
+	public interface IMailCommandsExecutor : ICommandsExecutor
+	{
+		/// <summary>
+		/// Downloads the content of one message part, chosen by its part id.
+		/// </summary>
+		Task ExecuteDownloadMessagePartContentAsync(int messagePartId, CancellationToken cancellationToken = default);
+
+		Task SyncDirtyFoldersClientToServerAsync();
+
+		Task ExecuteDownloadMessageAsync(int messageId, string fileName, CancellationToken cancellationToken = default);
+
+		/// <summary>
+		/// Blocking counterpart of ExecuteDownloadMessageAsync.
+		/// </summary>
+		void ExecuteDownloadMessage(int messageId, string fileName, CancellationToken cancellationToken = default);
+	}
+}

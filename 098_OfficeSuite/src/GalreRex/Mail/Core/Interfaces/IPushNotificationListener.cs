@@ -1,0 +1,12 @@
+using GalreRex.Organizer.Common.Interfaces;
+
+namespace GalreRex.Mail.Core.Interfaces
+{
+	/// <summary>
+	/// Listener that can be switched on or off and watches the folder with the id IdleFolderId.
+	/// </summary>
+	public interface IPushNotificationListener : IActivatable
+	{
+		int IdleFolderId { get; set; }
+	}
+}

@@ -1,0 +1,13 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace GalreRex.Mail.Core.ServiceInterfaces
+{
+	/// <summary>
+	/// Sends the messages waiting in the outbox.
+	/// </summary>
+	public interface IOutgoingMailService
+	{
+		Task SendOutboxMessages(CancellationToken cancellationToken = default);
+	}
+}

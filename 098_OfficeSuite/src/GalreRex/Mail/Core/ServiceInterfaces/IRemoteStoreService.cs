@@ -1,0 +1,13 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace GalreRex.Mail.Core.ServiceInterfaces
+{
+	/// <summary>
+	/// Syncs one whole account with the remote store.
+	/// </summary>
+	public interface IRemoteStoreService
+	{
+		Task SyncAccount(CancellationToken cancellationToken = default);
+	}
+}

@@ -1,0 +1,50 @@
+using System.Threading;
+using System.Threading.Tasks;
+using GalreRex.Organizer.Core.Enums;
+using GalreRex.Organizer.Core.Services;
+using GalreRex.Mail.Core.Interfaces;
+using GalreRex.Mail.Core.ServiceInterfaces;
+
+namespace GalreRex.Mail.Core.Services
+{
+	/// <summary>
+	/// Thin facade: every call is forwarded unchanged to the executor.
+	/// </summary>
+	public class MailCommandsService : CommandsServiceBase, IMailCommandsService
+	{
+		private readonly IMailCommandsExecutor mailCommandsExecutor;
+
+		public MailCommandsService(
+			IMailCommandsExecutor mailCommandsExecutor) : base(mailCommandsExecutor)
+		{
+			this.mailCommandsExecutor = mailCommandsExecutor;
+		}
+
+		/// <summary>
+		/// Queues both the dependent queue and this folder's client-to-server sync.
+		/// </summary>
+		public async Task SyncClientToServerAsync(int folderId,
+			CancellationToken cancellationToken = default(CancellationToken))
+		{
+			await mailCommandsExecutor.SyncClientToServerAsync(folderId, cancellationToken);
+		}
+
+		public async Task ExecuteDownloadMessagePartContentAsync(int messagePartId)
+		{
+			await mailCommandsExecutor.ExecuteDownloadMessagePartContentAsync(messagePartId);
+		}
+
+		/// <summary>
+		/// Returns the executor's task directly; no await is needed when nothing follows the call.
+		/// </summary>
+		public Task SyncDirtyFoldersClientToServerAsync()
+		{
+			return mailCommandsExecutor.SyncDirtyFoldersClientToServerAsync();
+		}
+
+		public Task ExecuteDownloadMessageAsync(int messageId, string fileName, CancellationToken cancellationToken = default(CancellationToken))
+		{
+			return mailCommandsExecutor.ExecuteDownloadMessageAsync(messageId, fileName, cancellationToken);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace OfficeSuite.Mail.Core {
+    using OfficeSuite.Mail.Core.Messages;
+
+    /// <summary>
+    /// Carries the activity that was added; does not derive from EventArgs.
+    /// </summary>
+    public class ActivityAddedEventArgs
+    {
+        public ActivityInfo ActivityInfo { get; set; }
+    }
+}

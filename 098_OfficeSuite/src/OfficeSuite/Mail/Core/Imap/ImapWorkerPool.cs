@@ -1,0 +1,29 @@
+using OfficeSuite.Framework.Core.EventManager;
+using OfficeSuite.Mail.Core.Imap.Error;
+using OfficeSuite.Mail.Core.Managers;
+using OfficeSuite.Mail.Core.SearchApi.Queries;
+using OfficeSuite.Mail.Core.SearchApi.Results;
+using OfficeSuite.Mail.Core.SearchApi.Results.Types;
+using OfficeSuite.Mail.Core.SearchApi.Types.ImapQueries;
+using OfficeSuite.Mail.Storage.MailDatabase;
+using OfficeSuite.Organizer.Common.Listeners;
+using OfficeSuite.Organizer.Storage;
+
+namespace OfficeSuite.Mail.Core.Imap
+{
+    /// <summary>
+    /// Implements IImapWorkerPool. No fields and no members beyond an empty constructor, so an
+    /// instance keeps no worker state on its own.
+    /// </summary>
+    internal class ImapWorkerPool : IImapWorkerPool
+    {
+        /// <summary>
+        /// Takes no arguments and does no setup; creating a pool never opens a connection or starts
+        /// a worker.
+        /// </summary>
+        public ImapWorkerPool()
+        {
+
+        }
+    }
+}

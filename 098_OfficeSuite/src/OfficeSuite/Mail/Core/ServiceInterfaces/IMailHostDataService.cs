@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using OfficeSuite.Mail.Core.DataTransfer;
+
+namespace OfficeSuite.Mail.Core.ServiceInterfaces;
+
+/// <summary>
+/// Finds known server settings for the host part of an address.
+/// </summary>
+public interface IMailHostDataService
+{
+    IEnumerable<MailHostData> GetMailHostDataMatches(string emailHost);
+}

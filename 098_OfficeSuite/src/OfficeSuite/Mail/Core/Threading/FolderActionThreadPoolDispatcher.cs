@@ -1,0 +1,17 @@
+using OfficeSuite.Mail.Common.Interfaces;
+using OfficeSuite.Mail.Core.Interfaces;
+
+namespace OfficeSuite.Mail.Core.Threading
+{
+    /// <summary>
+    /// Separate type so folder actions get their own one-at-a-time queue, independent of other
+    /// dispatchers.
+    /// </summary>
+    public class FolderActionThreadPoolDispatcher : SequentialThreadPoolDispatcher, IFolderActionThreadPoolDispatcher
+    {
+        public FolderActionThreadPoolDispatcher(IDispatcher ownerThreadDispatcher)
+            : base(ownerThreadDispatcher)
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace OfficeSuite.Organizer.App.Controls.MainLayout;
+
+/// <summary>
+/// Adds no members to LayoutPartDefinition.
+/// </summary>
+public class ExpandableLayoutPartDefinition : LayoutPartDefinition
+{
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using QuareFen.Wpf.Behaviors;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.App.ImportWizard.Data;
+using OfficeSuite.Organizer.App.ImportWizard.ViewModels;
+using OfficeSuite.Organizer.App.ImportWizard.Views.Events;
+using OfficeSuite.Organizer.Wpf.EventArguments;
+using OfficeSuite.Organizer.Wpf.Interfaces;
+using OfficeSuite.Organizer.Wpf.Windows;
+
+namespace OfficeSuite.Organizer.App.ImportWizard.Windows;
+
+/// <summary>
+/// Interaction logic for ImportWizardWindow.xaml
+/// </summary>
+[TemplatePart(Name = "PART_TitleBarPresenter", Type = typeof(ContentPresenter))]
+public partial class ImportWizardWindow
+{
+    private readonly ILogger logger;
+    private bool isClosed;
+
+    public ImportWizardWindow(ILogger logger)
+    {
+        InitializeComponent();
+        this.logger = logger;
+        WindowClosing += ImportWizardWindow_Closing;
+        Loaded += ImportWizardWindow_Loaded;
+
+        // A window taller than the work area is pinned to the top and shrunk to fit the screen.
+        if (Height > SystemParameters.WorkArea.Height)
+        {
+            Top = 0;
+            Height = SystemParameters.WorkArea.Height;
+        }
+
+        // Each page view raises this bubbling event when loaded, so the window hears pages as they
+        // change.
+        AddHandler(ImportWizardPageViewEvents.ImportWizardPageViewLoadedEvent, new RoutedEventHandler(OnImportWizardPageViewLoaded));
+    }
+
+    private void OnImportWizardPageViewLoaded(object sender, RoutedEventArgs e)
+    {
+        // Toggling off then on makes the behavior search the new page's buttons again; skipped if
+        // the behavior was disabled.
+        if (DefaultButtonBehavior.GetIsEnabled(this))
+        {
+            // Restart behavior to update IsDefault of found Buttons
+            DefaultButtonBehavior.SetIsEnabled(this, false);
+            DefaultButtonBehavior.SetIsEnabled(this, true);
+        }
+    }
+
+    private void ImportWizardWindow_Loaded(object sender, RoutedEventArgs e)
+    {
+
+    }
+
+    protected override void OnClosed(EventArgs e)
+    {
+        base.OnClosed(e);
+        isClosed = true;
+    }
+
+    public ImportWizardMainViewModel ViewModel => DataContext as ImportWizardMainViewModel;
+
+    /// <summary>
+    /// Forwards closing to the view model, which may do its cleanup or handle the close.
+    /// </summary>
+    private void ImportWizardWindow_Closing(object sender, WindowClosingEventArgs e)
+    {
+        if (DataContext is ICloseNotifiable closeNotifiable)
+        {
+            closeNotifiable.OnClosing(e);
+        }
+    }
+
+    /// <summary>
+    /// Raised with this window as sender, so listeners see the window instead of the view model.
+    /// </summary>
+    public event EventHandler<ImportWizardCompletedEventArgs> WizardCompleted;
+
+    public void OnWizardCompleted(object sender, ImportWizardCompletedEventArgs e)
+    {
+        WizardCompleted?.Invoke(this, e);
+    }
+}

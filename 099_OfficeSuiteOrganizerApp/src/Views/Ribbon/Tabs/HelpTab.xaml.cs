@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+using QuareFen.Wpf.Controls.MenuItems;
+
+namespace OfficeSuite.Organizer.App.Views.Ribbon.Tabs;
+
+public partial class HelpTab : LazyMenuItem
+{
+    /// <summary>
+    /// The tab's layout is defined entirely in its XAML.
+    /// </summary>
+    public HelpTab()
+    {
+        InitializeComponent();
+    }
+}

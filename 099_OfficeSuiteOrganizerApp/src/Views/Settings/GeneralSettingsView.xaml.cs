@@ -1,0 +1,28 @@
+namespace OfficeSuite.Organizer.App.Views.Settings;
+
+using System.Windows;
+using System.Windows.Controls;
+using OfficeSuite.Organizer.App.Windows;
+
+/// <summary>
+/// Interaction logic for GeneralSettingsView.xaml.
+/// Settings user control to configure general settings.
+/// </summary>
+public partial class GeneralSettingsView : UserControl
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="GeneralSettingsView"/> class.
+    /// </summary>
+    public GeneralSettingsView()
+    {
+        this.InitializeComponent();
+    }
+
+    private void ShortcutsButton_Click(object sender, RoutedEventArgs e)
+    {
+        var window = new ShortcutsSettingsWindow();
+        // Modal: the shortcuts window blocks input to the settings page until it is closed, and
+        // its result is not read.
+        window.ShowDialog();
+    }
+}

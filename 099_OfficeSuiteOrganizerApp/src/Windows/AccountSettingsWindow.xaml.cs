@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using QuareFen;
+using QuareFen.Wpf.Dialogs;
+using OfficeSuite.Organizer.App.Events;
+using OfficeSuite.Organizer.App.ViewModels;
+using OfficeSuite.Organizer.App.ViewModels.FileMenu;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Interfaces;
+
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Wpf;
+
+namespace OfficeSuite.Organizer.App.Windows
+{
+    public partial class AccountSettingsWindow : DialogWindow2
+    {
+        /// <summary>
+        /// Only loads the XAML. The data context is set by whoever shows this window.
+        /// </summary>
+        public AccountSettingsWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

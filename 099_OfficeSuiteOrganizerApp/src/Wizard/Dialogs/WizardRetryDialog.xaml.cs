@@ -1,0 +1,33 @@
+using QuareFen.Monetization;
+using QuareFen.Windows;
+using QuareFen.Wpf;
+using QuareFen.Wpf.Dialogs;
+using OfficeSuite.Organizer.App.Networking;
+using System.Windows;
+
+namespace OfficeSuite.Organizer.App.Wizard.Dialogs
+{
+    public partial class WizardRetryDialog : MessageBoxDialog2Base
+    {
+        /// <summary>
+        /// The property is registered as IsRightButtonDefault despite the field name; its default
+        /// of false leaves the right button non-default.
+        /// </summary>
+        public static readonly DependencyProperty IsOkDefaultProperty = DependencyProperty.Register("IsRightButtonDefault", typeof(bool), typeof(WizardRetryDialog), new PropertyMetadata(false));
+        
+        WizardRetryDialogResult retryResult;
+
+        public WizardRetryDialog()
+        {
+            InitializeComponent();
+            // Cancel is kept when the dialog is closed without a button.
+            Result = WizardRetryDialogResult.Cancel;
+        }
+
+        public bool IsRightButtonDefault
+        {
+            get { return (bool)GetValue(IsOkDefaultProperty); }
+            set { SetValue(IsOkDefaultProperty, value); }
+        }
+    }
+}

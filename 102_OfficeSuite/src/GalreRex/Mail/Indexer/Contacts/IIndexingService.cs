@@ -1,0 +1,33 @@
+using System.Runtime.Serialization;
+using System.ServiceModel;
+using GalreRex.Ipc;
+
+namespace GalreRex.Mail.Indexer.Contacts
+{
+    /// <summary>
+    /// Fault payload sent to callers when a request fails.
+    /// </summary>
+    [DataContract]
+    public class ServiceFault
+    {
+        public ServiceFault(string message)
+        {
+            Message = message;
+        }
+
+        [DataMember]
+        public string Message { get; }
+    }
+
+    [ServiceContract]
+    public interface IIndexingService : IService
+    {
+        /// <summary>
+        /// Declaring ServiceFault lets callers receive a typed fault carrying a message rather than
+        /// a generic one.
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(ServiceFault))]
+        string ProcessRequest(string request);
+    }
+}

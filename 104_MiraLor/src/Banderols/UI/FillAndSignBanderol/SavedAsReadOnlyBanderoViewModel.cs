@@ -1,0 +1,8 @@
+namespace MiraLor.Banderols.UI.FillAndSignBanderol;
+
+public class SavedAsReadOnlyBanderoViewModel : TextOnlyBanderolViewModel
+{
+    public SavedAsReadOnlyBanderoViewModel()
+    {
+    }
+}

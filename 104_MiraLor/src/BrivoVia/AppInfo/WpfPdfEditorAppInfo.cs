@@ -1,0 +1,16 @@
+using OfficeSuite.BrivoVia;
+
+namespace MiraLor.BrivoVia.AppInfo
+{
+    public class WpfPdfEditorAppInfo : IAppInfo
+    {
+        public string AppId { get; } = "YOUR_APP_ID";
+
+        /// <summary>
+        /// AppName and Sku share one value; keep them in step.
+        /// </summary>
+        public string AppName { get; } = "pdf-extra";
+
+        public string Sku { get; } = "pdf-extra";
+    }
+}

@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+using System;
+using System.Web;
+
+namespace MiraLor.BrivoVia.Data
+{
+    /// <summary>
+    /// Only the resource field is mapped from the JSON.
+    /// </summary>
+    [Serializable]
+    public class AszureTokenPayload
+    {
+        [JsonProperty(PropertyName = "resource")]
+        public string Resource { get; set; }
+    }
+}

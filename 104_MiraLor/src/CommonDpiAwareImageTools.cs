@@ -1,0 +1,72 @@
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Windows.Media;
+using QuareFen.Wpf;
+using QuareFen.Wpf.ResourceResolution;
+
+namespace MiraLor
+{
+    static class CommonDpiAwareImageTools
+    {
+        static string assemblyString = "MiraLor.Images.FileTypesIcons";
+        static string iconExtension = ".ico";
+        public static ImageSource LoadSizedIcon(string fileName, string defaultIconName, int size = 32)
+        {
+            ImageSource icon = null;
+            var iconSize = GetDpiSpecificIconSize(size);
+
+            var ext = Path.GetExtension(fileName).ToLower(CultureInfo.InvariantCulture);
+
+            // The extension keeps its leading dot and is lowercased, so "Report.DOCX" looks up the
+            // resource "MiraLor.Images.FileTypesIcons.docx.ico".
+            string path = assemblyString + ext + iconExtension;
+
+            try
+            {
+                icon = new System.Drawing.Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(path), new System.Drawing.Size(iconSize, iconSize)).ToImageSource();
+            }
+            catch
+            {
+                //ignored
+            }
+            finally
+            {
+                // Because this runs in finally, the default image is used whether loading threw or
+                // produced no icon.
+                if (icon == null)
+                {
+                    icon = DpiAwareImageTools.LoadImageWithExtension(defaultIconName);
+                }
+            }
+
+            return icon;
+        }
+
+        /// <summary>
+        /// Scales the base size by DPI band, so 32 stays 32, or becomes 40, 48 or 64. Fractions
+        /// truncate, and a DPI outside every band leaves the size unchanged.
+        /// </summary>
+        internal static int GetDpiSpecificIconSize(int size)
+        {
+            int dpi = Utils.UIHelper.GetCurrentDPI();
+            if (Utils.UIHelper.SmallLowerTreshold <= dpi && dpi <= Utils.UIHelper.SmallUpperTreshold)
+            {
+                size = size;
+            }
+            else if (Utils.UIHelper.MediumLowerTreshold <= dpi && dpi <= Utils.UIHelper.MediumUpperTreshold)
+            {
+                size = (int)(size * 1.25);
+            }
+            else if (Utils.UIHelper.LargeLowerTreshold <= dpi && dpi <= Utils.UIHelper.LargeUpperTreshold)
+            {
+                size = (int)(size * 1.5);
+            }
+            else if (Utils.UIHelper.XLargeLowerTreshold <= dpi && dpi <= Utils.UIHelper.XLargeUpperTreshold)
+            {
+                size = (int)(size * 2);
+            }
+            return size;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using MiraLor.Cloud;
+using System.Threading.Tasks;
+
+namespace MiraLor.Controls.Dialogs.AIAssistant;
+
+public class FixGrammarOperationViewModel : OperationViewModel
+{
+    private readonly AIAssistantViewModel viewModel;
+
+    public FixGrammarOperationViewModel(AIAssistantViewModel viewModel)
+    {
+        this.viewModel = viewModel;
+        // Progress is reported as indeterminate because the stream gives no total length.
+        IsIndeterminate = true;
+    }
+
+    public override async Task StartAsync()
+    {
+        await viewModel.FixGrammar(CreateNewCancellationToken().Token);
+    }
+}

@@ -1,0 +1,10 @@
+namespace MiraLor.Controls.Dialogs;
+
+public partial class ActivateWithKeyDialog : WizardDialogBase
+{
+    public ActivateWithKeyDialog()
+    {
+        // InitializeComponent loads the XAML-defined wizard content.
+        InitializeComponent();
+    }
+}

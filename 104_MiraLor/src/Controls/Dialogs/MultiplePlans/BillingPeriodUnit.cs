@@ -1,0 +1,13 @@
+namespace MiraLor.Controls.Dialogs.MultiplePlans
+{
+    public enum BillingPeriodUnit
+    {
+        /// <summary>
+        /// None is zero, so an uninitialised field or default(BillingPeriodUnit) means None.
+        /// </summary>
+        None,
+        Monthly,
+        Yearly,
+        OneOff
+    }
+}

@@ -1,0 +1,11 @@
+using OfficeSuite.TagManager.MultiplePlans;
+
+namespace MiraLor.Controls.Dialogs.MultiplePlans;
+
+/// <summary>
+/// Supplies the plan configuration shown in the multiple plans dialog.
+/// </summary>
+public interface IMultiplePlansConfigProvider
+{
+    MultiplePlansConfiguration GetMultiplePlansConfig();
+}

@@ -1,0 +1,13 @@
+using QuareFen.Configuration.Installer;
+
+namespace MiraLor.Controls.FileMenuWindow.Account.ViewModels
+{
+    public class EmptyBetaChannelViewModel : IBetaChannelViewModel
+    {
+        public UpdateChannel IsBetaUser { get => UpdateChannel.STABLE; set { } }
+
+        public void Dispose()
+        {
+        }
+    }
+}

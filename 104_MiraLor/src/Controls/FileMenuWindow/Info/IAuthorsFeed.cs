@@ -1,0 +1,10 @@
+namespace MiraLor.Controls.FileMenuWindow.Info
+{
+    /// <summary>
+    /// Gives the authors shown on the Info page.
+    /// </summary>
+    public interface IAuthorsFeed
+    {
+        AuthorsViewModel Authors { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels
+{
+    /// <summary>
+    /// Reloads content on request.
+    /// </summary>
+    public interface IRefreshable
+    {
+        void Refresh();
+    }
+}

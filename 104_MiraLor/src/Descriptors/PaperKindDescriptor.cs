@@ -1,0 +1,133 @@
+using System.Drawing.Printing;
+
+namespace MiraLor.Descriptors;
+
+/// <summary>
+/// Maps System.Drawing.Printing paper kinds to display names taken from the shared localized string
+/// resources, so the text follows the current UI culture.
+/// </summary>
+public static class PaperKindDescriptor
+{
+   /// <summary>
+   /// Returns the localized name for a paper kind, or null for any value not listed below,
+   /// including undefined numeric casts of the enum; callers must handle null and supply their own
+   /// fallback text.
+   /// </summary>
+   public static string GetDescription(PaperKind paperKind)
+   {
+      // Each arm reads its resource property at call time, so a culture change is picked up on the
+      // next call without caching. When adding a paper kind, add both the enum arm and a matching
+      // PaperSizeName_ resource entry, otherwise the compiler rejects the missing property.
+      return paperKind switch
+      {
+         PaperKind.Custom              => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Custom,
+         PaperKind.Letter              => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Letter,
+         PaperKind.Legal               => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Legal,
+         PaperKind.A4                  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A4,
+         PaperKind.CSheet              => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_CSheet,
+         PaperKind.DSheet              => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_DSheet,
+         PaperKind.ESheet              => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_ESheet,
+         PaperKind.LetterSmall         => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_LetterSmall,
+         PaperKind.Tabloid             => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Tabloid,
+         PaperKind.Ledger              => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Ledger,
+         PaperKind.Statement           => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Statement,
+         PaperKind.Executive           => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Executive,
+         PaperKind.A3                  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A3,
+         PaperKind.A4Small             => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A4Small,
+         PaperKind.A5                  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A5,
+         PaperKind.B4                  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B4,
+         PaperKind.B5                  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B5,
+         PaperKind.Folio               => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Folio,
+         PaperKind.Quarto              => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Quarto,
+         PaperKind.Standard10x14       => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Standard10x14,
+         PaperKind.Standard11x17       => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Standard11x17,
+         PaperKind.Note                => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Note,
+         PaperKind.Number9Envelope     => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Number9Envelope,
+         PaperKind.Number10Envelope    => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Number10Envelope,
+         PaperKind.Number11Envelope    => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Number11Envelope,
+         PaperKind.Number12Envelope    => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Number12Envelope,
+         PaperKind.Number14Envelope    => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Number14Envelope,
+         PaperKind.DLEnvelope          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_DLEnvelope,
+         PaperKind.C5Envelope          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_C5Envelope,
+         PaperKind.C3Envelope          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_C3Envelope,
+         PaperKind.C4Envelope          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_C4Envelope,
+         PaperKind.C6Envelope          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_C6Envelope,
+         PaperKind.C65Envelope         => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_C65Envelope,
+         PaperKind.B4Envelope          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B4Envelope,
+         PaperKind.B5Envelope          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B5Envelope,
+         PaperKind.B6Envelope          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B6Envelope,
+         PaperKind.ItalyEnvelope       => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_ItalyEnvelope,
+         PaperKind.MonarchEnvelope     => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_MonarchEnvelope,
+         PaperKind.PersonalEnvelope    => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PersonalEnvelope,
+         PaperKind.USStandardFanfold   => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_USStandardFanfold,
+         PaperKind.GermanStandardFanfold  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_GermanStandardFanfold,
+         PaperKind.GermanLegalFanfold  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_GermanLegalFanfold,
+         PaperKind.IsoB4               => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_IsoB4,
+         PaperKind.JapanesePostcard    => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapanesePostcard,
+         PaperKind.Standard9x11        => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Standard9x11,
+         PaperKind.Standard10x11       => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Standard10x11,
+         PaperKind.Standard15x11       => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Standard15x11,
+         PaperKind.InviteEnvelope      => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_InviteEnvelope,
+         PaperKind.LetterExtra         => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_LetterExtra,
+         PaperKind.LegalExtra          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_LegalExtra,
+         PaperKind.A4Extra             => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A4Extra,
+         PaperKind.LetterTransverse    => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_LetterTransverse,
+         PaperKind.A4Transverse        => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A4Transverse,
+         PaperKind.LetterExtraTransverse => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_LetterExtraTransverse,
+         PaperKind.APlus               => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_APlus,
+         PaperKind.BPlus               => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_BPlus,
+         PaperKind.LetterPlus          => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_LetterPlus,
+         PaperKind.A4Plus              => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A4Plus,
+         PaperKind.A5Transverse        => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A5Transverse,
+         PaperKind.B5Transverse        => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B5Transverse,
+         PaperKind.A3Extra             => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A3Extra,
+         PaperKind.A5Extra             => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A5Extra,
+         PaperKind.B5Extra             => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B5Extra,
+         PaperKind.A2                  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A2,
+         PaperKind.A3Transverse        => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A3Transverse,
+         PaperKind.A3ExtraTransverse   => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A3ExtraTransverse,
+         PaperKind.JapaneseDoublePostcard => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseDoublePostcard,
+         PaperKind.A6                  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A6,
+         PaperKind.JapaneseEnvelopeKakuNumber2 => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeKakuNumber2,
+         PaperKind.JapaneseEnvelopeKakuNumber3 => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeKakuNumber3,
+         PaperKind.JapaneseEnvelopeChouNumber3 => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeChouNumber3,
+         PaperKind.JapaneseEnvelopeChouNumber4 => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeChouNumber4,
+         PaperKind.LetterRotated       => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_LetterRotated,
+         PaperKind.A3Rotated           => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A3Rotated,
+         PaperKind.A4Rotated           => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A4Rotated,
+         PaperKind.A5Rotated           => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A5Rotated,
+         PaperKind.B4JisRotated        => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B4JisRotated,
+         PaperKind.B5JisRotated        => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B5JisRotated,
+         PaperKind.JapanesePostcardRotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapanesePostcardRotated,
+         PaperKind.JapaneseDoublePostcardRotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseDoublePostcardRotated,
+         PaperKind.A6Rotated           => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_A6Rotated,
+         PaperKind.JapaneseEnvelopeKakuNumber2Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeKakuNumber2Rotated,
+         PaperKind.JapaneseEnvelopeKakuNumber3Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeKakuNumber3Rotated,
+         PaperKind.JapaneseEnvelopeChouNumber3Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeChouNumber3Rotated,
+         PaperKind.JapaneseEnvelopeChouNumber4Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeChouNumber4Rotated,
+         PaperKind.B6Jis               => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B6Jis,
+         PaperKind.B6JisRotated        => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_B6JisRotated,
+         PaperKind.Standard12x11       => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_Standard12x11,
+         PaperKind.JapaneseEnvelopeYouNumber4 => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeYouNumber4,
+         PaperKind.JapaneseEnvelopeYouNumber4Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_JapaneseEnvelopeYouNumber4Rotated,
+         PaperKind.PrcEnvelopeNumber1  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber1,
+         PaperKind.PrcEnvelopeNumber3  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber3,
+         PaperKind.PrcEnvelopeNumber4  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber4,
+         PaperKind.PrcEnvelopeNumber5  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber5,
+         PaperKind.PrcEnvelopeNumber6  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber6,
+         PaperKind.PrcEnvelopeNumber7  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber7,
+         PaperKind.PrcEnvelopeNumber8  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber8,
+         PaperKind.PrcEnvelopeNumber9  => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber9,
+         PaperKind.PrcEnvelopeNumber10 => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber10,
+         PaperKind.PrcEnvelopeNumber1Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber1Rotated,
+         PaperKind.PrcEnvelopeNumber3Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber3Rotated,
+         PaperKind.PrcEnvelopeNumber4Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber4Rotated,
+         PaperKind.PrcEnvelopeNumber5Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber5Rotated,
+         PaperKind.PrcEnvelopeNumber6Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber6Rotated,
+         PaperKind.PrcEnvelopeNumber7Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber7Rotated,
+         PaperKind.PrcEnvelopeNumber8Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber8Rotated,
+         PaperKind.PrcEnvelopeNumber9Rotated => QuareFen.Localization.Resources.SharedStrings.PaperSizeName_PrcEnvelopeNumber9Rotated,
+         _                             => null
+      };
+   }
+}

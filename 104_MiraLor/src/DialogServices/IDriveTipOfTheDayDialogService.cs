@@ -1,0 +1,10 @@
+namespace MiraLor.DialogServices
+{
+    /// <summary>
+    /// Shows the tip about setting up the drive.
+    /// </summary>
+    public interface IDriveTipOfTheDayDialogService
+    {
+        void ShowSetupTelreZoTipOfTheDayDialog();
+    }
+}

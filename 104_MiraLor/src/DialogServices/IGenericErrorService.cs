@@ -1,0 +1,9 @@
+namespace MiraLor.DialogServices;
+
+/// <summary>
+/// Shows a generic error message.
+/// </summary>
+public interface IGenericErrorService
+{
+    void ShowGenericError();
+}

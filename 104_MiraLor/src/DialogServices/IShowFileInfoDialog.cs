@@ -1,0 +1,10 @@
+namespace MiraLor.DialogServices
+{
+    /// <summary>
+    /// Shows the file info dialog.
+    /// </summary>
+    public interface IShowFileInfoDialog
+    {
+        void ShowFileInfoDialog();
+    }
+}

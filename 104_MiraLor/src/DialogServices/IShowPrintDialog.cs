@@ -1,0 +1,10 @@
+namespace MiraLor.DialogServices
+{
+    /// <summary>
+    /// Shows the print dialog.
+    /// </summary>
+    public interface IShowPrintDialog
+    {
+        void ShowPrintDialog();
+    }
+}

@@ -1,0 +1,10 @@
+namespace MiraLor.DialogServices
+{
+    /// <summary>
+    /// Offers the drive setup tip.
+    /// </summary>
+    public interface ITelreZoSetupTipOffer
+    {
+        void Offer();
+    }
+}

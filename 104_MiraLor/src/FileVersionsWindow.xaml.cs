@@ -1,0 +1,13 @@
+namespace MiraLor {
+
+    public partial class FileVersionsWindow {
+
+        /// <summary>
+        /// InitializeComponent runs once per instance; later calls return early because
+        /// _contentLoaded is already set.
+        /// </summary>
+        public FileVersionsWindow() {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace MiraLor.LockedFeatures;
+
+public interface IContinuable
+{
+    /// <summary>
+    /// Determines if the flow has been continued.
+    /// </summary>
+    public bool IsContinued { get; }
+
+    /// <summary>
+    /// Upgrade flow that should be executed and finished before the showing anything from the flow is allowed to start.
+    /// </summary>
+    public Task UpgradeFlow => Task.CompletedTask;
+}

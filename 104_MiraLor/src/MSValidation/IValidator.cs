@@ -1,0 +1,10 @@
+namespace MiraLor.MSValidation
+{
+    /// <summary>
+    /// Returns true when all checks pass.
+    /// </summary>
+    public interface IValidator
+    {
+        bool Validate();
+    }
+}

@@ -1,0 +1,12 @@
+namespace MiraLor.MSValidation
+{
+    /// <summary>
+    /// Selects how validation errors are presented.
+    /// </summary>
+    public enum ValidationModes
+    {
+        None,
+        SidebarControl,
+        Dialog
+    }
+}

@@ -1,0 +1,13 @@
+namespace MiraLor {
+
+    public partial class NewFolderDialog {
+
+        /// <summary>
+        /// Builds the layout from XAML; no named elements are wired, so Connect only marks content
+        /// loaded.
+        /// </summary>
+        public NewFolderDialog() {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace OfficeWindowSpike.Toolbars
+{
+    public class MenuBar : ControlBase
+    {
+        public static readonly DependencyProperty MenuProperty = DependencyProperty.Register(
+            nameof(Menu), typeof(Menu), typeof(MenuBar), new PropertyMetadata(OnMenuPropertyChanged));
+
+        private Grid container;
+
+        public MenuBar()
+        {
+            DefaultStyleKey = typeof(MenuBar);
+        }
+
+        public Menu Menu
+        {
+            get { return (Menu)GetValue(MenuProperty); }
+            set { SetValue(MenuProperty, value); }
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            // A Menu set before this runs is never added, because the change handler ignores it
+            // while container is null.
+            this.container = GetRequiredTemplateChild<Grid>("PART_MenuContainer");
+        }
+
+        private static void OnMenuPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            // Before a template is applied there is no grid to host the menu.
+            if (d is MenuBar menuBar && menuBar.container is not null)
+            {
+                // The old menu is removed only if this grid still holds it.
+                if (e.OldValue is Menu oldMenu && menuBar.container.Children.Contains(oldMenu))
+                {
+                    menuBar.container.Children.Remove(oldMenu);
+                }
+
+                if (e.NewValue is Menu newMenu)
+                {
+                    // The new menu always goes in the first column of the container grid.
+                    Grid.SetColumn(newMenu, 0);
+                    menuBar.container.Children.Add(newMenu);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MiraLor.Printing
+{
+    public interface IXpsDocumentWriterFactory
+    {
+        /// <summary>
+        /// Returns a writer instance.
+        /// </summary>
+        IXpsDocumentWriter Create();
+    }
+}

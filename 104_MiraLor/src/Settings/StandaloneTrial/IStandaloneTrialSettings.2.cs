@@ -1,0 +1,13 @@
+using QuareFen.Configuration.LocalStorageSettings;
+
+namespace MiraLor.Settings.StandaloneTrial
+{
+    [GenerateSettingsRepositoryExtensionMethods("IStandaloneTrialSettings")]
+    public interface IStandaloneTrialSettings : ISettings
+    {
+        /// <summary>
+        /// Consumed InApp ids packed into a single string.
+        /// </summary>
+        string ConsumedInApps { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using OfficeSuite.TagManager.AppLinks;
+
+namespace MiraLor.TagManager.Providers.AppLinks;
+
+/// <summary>
+/// Supplies the remote configuration for the web paywall.
+/// </summary>
+public interface IWebPaywallConfigProvider
+{
+    WebPaywallConfig GetWebPaywallConfig();
+}

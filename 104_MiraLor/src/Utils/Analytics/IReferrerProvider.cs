@@ -1,0 +1,10 @@
+namespace MiraLor.Utils.Analytics
+{
+    /// <summary>
+    /// Supplies the referrer value that analytics can attach.
+    /// </summary>
+    public interface IReferrerProvider
+    {
+        string Referrer { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MiraLor.Utils.Pdf.PdfDetector
+{
+    /// <summary>
+    /// Single synchronous yes/no detection with no arguments.
+    /// </summary>
+    public interface IPdfExtraDetector
+    {
+        bool Detect();
+    }
+}

@@ -1,0 +1,94 @@
+using QuareFen.Framework.Wpf.DialogService;
+using System.ComponentModel;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Markup;
+using System.Windows.Media.Animation;
+
+namespace MiraLor.Views
+{
+    /// <summary>
+    /// Interaction logic for DownloadTelreZoTipOfTheDayDialog.xaml
+    /// </summary>
+    public partial class DownloadTelreZoTipOfTheDayDialog : TileWindow, IDialogWindow
+    {
+        /// <summary>
+        /// Window wrapper that forwards IDialogWindow members to the matching WPF Window members so
+        /// the dialog service can drive it.
+        /// </summary>
+        public DownloadTelreZoTipOfTheDayDialog()
+        {
+            this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// Explicit implementations let the interface expose Window events and properties without
+        /// hiding the public WPF members.
+        /// </summary>
+        event RoutedEventHandler IDialogWindow.Loaded
+        {
+            add { this.Loaded += value; }
+            remove { this.Loaded -= value; }
+        }
+
+        event EventHandler IDialogWindow.Closed
+        {
+            add { this.Closed += value; }
+            remove { this.Closed -= value; }
+        }
+
+
+        event CancelEventHandler IDialogWindow.Closing
+        {
+            add { this.Closing += value; }
+            remove { this.Closing -= value; }
+        }
+
+
+        object IDialogWindow.Content
+        {
+            get { return this.Content; }
+            set { this.Content = value; }
+        }
+
+        Window IDialogWindow.Owner
+        {
+            get { return this.Owner; }
+            set { this.Owner = value; }
+        }
+
+        object IDialogWindow.DataContext
+        {
+            get { return this.DataContext; }
+            set { this.DataContext = value; }
+        }
+
+
+        Style IDialogWindow.Style
+        {
+            get { return this.Style; }
+            set { this.Style = value; }
+        }
+
+        void IDialogWindow.Close()
+        {
+            this.Close();
+        }
+
+        void IDialogWindow.Show()
+        {
+            this.Show();
+        }
+
+        /// <summary>
+        /// Returns the modal result from WPF's ShowDialog, null when the window closes without a
+        /// result set.
+        /// </summary>
+        bool? IDialogWindow.ShowDialog()
+        {
+            return this.ShowDialog();
+        }
+    }
+}

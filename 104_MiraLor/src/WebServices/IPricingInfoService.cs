@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace MiraLor.WebServices
+{
+    public interface IPricingInfoService
+    {
+        /// <summary>
+        /// The discount code is optional. Null asks for prices without a discount.
+        /// </summary>
+        Task<PlansInfo> GetPlansInfo(IEnumerable<string> inApps, string discountCode = null);
+
+        /// <summary>
+        /// Single-plan form of GetPlansInfo for one in-app id.
+        /// </summary>
+        Task<Plan> GetPlanInfo(string inApp, string discountCode = null);
+    }
+}

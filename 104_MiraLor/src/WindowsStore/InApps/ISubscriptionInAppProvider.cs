@@ -1,0 +1,9 @@
+using MiraLor.TagManager.Providers;
+
+namespace MiraLor.WindowsStore.InApps
+{
+    public interface ISubscriptionInAppProvider : IChangeable
+    {
+        string GetSubscriptionId();
+    }
+}

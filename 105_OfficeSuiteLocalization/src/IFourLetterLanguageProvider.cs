@@ -1,0 +1,9 @@
+namespace OfficeSuite.Localization;
+
+public interface IFourLetterLanguageProvider
+{
+    /// <summary>
+    /// Implementations report a four-letter language code rather than a culture name.
+    /// </summary>
+    string Code { get; }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalreRex.DependencyInjection;
+using Microsoft.Toolkit.Uwp.Notifications;
+using Newtonsoft.Json;
+using Windows.Data.Xml.Dom;
+using Windows.UI.Notifications;
+
+public static class RegistrationExtensions
+{
+	public static IServiceCollection AddDesktopNotifications(this IServiceCollection services, Func<GalreRex.DependencyInjection.IServiceProvider, string> getApplicationId,
+		Func<bool> isWindows10OrHigher)
+	{
+		// The factory is registered rather than a notifier, so the Windows version check runs each
+		// time the delegate is invoked, not once at registration.
+		services.AddTransient<Func<GalreRex.DesktopNotifications.IDesktopNotifier>>(provider => () =>
+		{
+			if (isWindows10OrHigher())
+			{
+				return provider.GetService<GalreRex.DesktopNotifications.ToastDesktopNotifier>();
+			}
+			else
+			{
+				return provider.GetService<GalreRex.DesktopNotifications.NullDesktopNotification>();
+			}
+		}, null);
+
+		return services;
+	}
+}
+
+namespace GalreRex.DesktopNotifications
+{
+	public class ActivationEventArgs : EventArgs
+	{
+		public string AppUserModelId { get; set; }
+		public IEnumerable<KeyValuePair<string, string>> Data { get; set; }
+	}
+
+	public class DesktopNotificationContext
+	{
+		public string Title { get; set; }
+		public string Text { get; set; }
+		public IEnumerable<KeyValuePair<string, string>> Data { get; set; }
+	}
+
+	public interface IDesktopNotifier
+	{
+		void Show(DesktopNotificationContext context);
+	}
+
+	public class NullDesktopNotification : IDesktopNotifier
+	{
+		public void Show(DesktopNotificationContext context)
+		{
+		}
+	}
+
+	public class ToastDesktopNotifier : IDesktopNotifier
+	{
+		public ToastDesktopNotifier()
+		{
+		}
+
+		public void Show(DesktopNotificationContext context)
+		{
+			const string ImagePathKey = "ImagePath";
+
+			try
+			{
+				// Only the first "ImagePath" entry is used; if none exists the logo source is
+				// null. A null Data throws here and is swallowed below.
+				var imagePath = context.Data
+					.Where(keyValuePair => keyValuePair.Key == ImagePathKey)
+					.Select(keyValuePair => keyValuePair.Value)
+					.FirstOrDefault();
+
+				var toast = new ToastContent()
+				{
+					Launch = JsonConvert.SerializeObject(context.Data),
+					Visual = new ToastVisual()
+					{
+						BindingGeneric = new ToastBindingGeneric()
+						{
+							AppLogoOverride = new ToastGenericAppLogo()
+							{
+								Source = imagePath
+							},
+							Children =
+							{
+								new AdaptiveText()
+								{
+									Text = context.Title
+								},
+								new AdaptiveText()
+								{
+									Text = context.Text
+								}
+							}
+						}
+					}
+				};
+
+				// ToastContent yields an XML string, which must be parsed into a Windows
+				// XmlDocument before a ToastNotification can be built from it.
+				var xmlDocument = new XmlDocument();
+				xmlDocument.LoadXml(toast.GetContent());
+
+				var desktopToast = new ToastNotification(xmlDocument);
+
+				var toastNotifier = DesktopNotificationManagerCompat.CreateToastNotifier();
+				toastNotifier.Show(desktopToast);
+			}
+			catch (Exception)
+			{
+			}
+		}
+	}
+}

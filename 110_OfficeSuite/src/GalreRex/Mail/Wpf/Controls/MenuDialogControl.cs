@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace GalreRex.Mail.Wpf.Controls
+{
+    /// <summary>
+    /// Content control whose template is expected to supply a main and a right-hand content
+    /// presenter.
+    /// </summary>
+    [TemplatePart(Name = "PART_ContentPresenter", Type = typeof(ContentPresenter))]
+    [TemplatePart(Name = "PART_RightPresenter", Type = typeof(ContentPresenter))]
+    public class MenuDialogControl : ContentControl
+    {
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
+            "ProgressImageVisibility", typeof(string), typeof(MenuDialogControl), new PropertyMetadata(string.Empty));
+
+        public static readonly DependencyProperty RightView = DependencyProperty.Register("Message", typeof(string), typeof(MenuDialogControl));
+    }
+}

@@ -1,0 +1,34 @@
+using GalreRex.Mail.Common.Enums;
+using GalreRex.Mail.Storage.Entities;
+using GalreRex.Storage.Enums;
+using System;
+using System.Collections.Generic;
+
+namespace GalreRex.Mail.Wpf.Core.Comparers
+{
+    /// <summary>
+    /// Orders by the X_Flagged bit of the combined flags; ascending puts unflagged messages first,
+    /// since false compares below true, and other directions reverse it.
+    /// </summary>
+    public class IsFlaggedComparer : IComparer<IMailMessageSummaryLight>
+    {
+        private readonly SortDirection sortDirection;
+
+        public IsFlaggedComparer(SortDirection sortDirection)
+        {
+            this.sortDirection = sortDirection;
+        }
+
+        public int Compare(IMailMessageSummaryLight x, IMailMessageSummaryLight y)
+        {
+            var xHasBit = ((MailMessageFlags)x.CombinedFlags).HasFlag(MailMessageFlags.X_Flagged);
+            var yHasBit = ((MailMessageFlags)y.CombinedFlags).HasFlag(MailMessageFlags.X_Flagged);
+            var compare = xHasBit.CompareTo(yHasBit);
+            if (sortDirection != SortDirection.ASC)
+            {
+                return -compare;
+            }
+            return compare;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using GalreRex.Mail.Wpf.Controls.TreeView;
+
+namespace GalreRex.Mail.Wpf.Events
+{
+	/// <summary>
+	/// A plain data carrier; it does not derive from EventArgs.
+	/// </summary>
+	public class AccountItemsDataSourceEventArgs
+	{
+		public AccountItemsDataSource DataSource { get; set; }
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Windows;
+
+namespace GalreRex.Mail.Wpf.Events
+{
+	/// <summary>
+	/// Encapsulates window event.
+	/// </summary>
+	/// <seealso cref="System.EventArgs" />
+	public class WindowEventArgs : EventArgs
+	{
+		/// <summary>
+		/// Gets or sets the window.
+		/// </summary>
+		public Window Window { get; set; }
+	}
+}

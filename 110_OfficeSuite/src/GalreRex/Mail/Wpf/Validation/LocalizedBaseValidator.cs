@@ -1,0 +1,26 @@
+using MiraLor.Localization;
+using GalreRex.Framework.Wpf.Validation;
+
+namespace GalreRex.Mail.Wpf.Validation
+{
+    /// <summary>
+    /// Base for validators whose error messages come from localization resources.
+    /// </summary>
+    public abstract class LocalizedBaseValidator : BaseValidator
+    {
+        private readonly ILocalization localization;
+
+        protected LocalizedBaseValidator(ILocalization localization)
+        {
+            this.localization = localization;
+        }
+
+        /// <summary>
+        /// Returns the localized text for a resource key.
+        /// </summary>
+        protected string LStr(string resName)
+        {
+            return this.localization.Localize(resName);
+        }
+    }    
+}

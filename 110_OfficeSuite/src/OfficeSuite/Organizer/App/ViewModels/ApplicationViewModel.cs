@@ -1,0 +1,418 @@
+using CommonServiceLocator;
+using Microsoft.Win32;
+using QuareFen;
+using QuareFen.Wpf.Dialogs;
+using MiraLor.Localization;
+using OfficeSuite.Calendar.Common;
+using OfficeSuite.Calendar.Common.DataTransfer;
+using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.Interfaces;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Wpf.ViewModels;
+using OfficeSuite.Contacts.Core;
+using OfficeSuite.Contacts.Wpf.ViewModels;
+using OfficeSuite.Contracts;
+using OfficeSuite.Contracts.DependencyInjection;
+using OfficeSuite.Framework;
+using OfficeSuite.Framework.SettingsModel;
+using OfficeSuite.Framework.Wpf.Bindings;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Core.Settings;
+using OfficeSuite.Mail.Wpf.ViewModels;
+using OfficeSuite.Main.ViewModels;
+using OfficeSuite.Organizer.App.Core;
+using OfficeSuite.Organizer.App.Routing.DialogViews;
+using OfficeSuite.Organizer.App.Routing.ShellViews;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.EventArguments;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Common.Languages;
+using OfficeSuite.Organizer.Common.Net;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.EventArguments;
+using OfficeSuite.Organizer.Core.SmtpSettings;
+using OfficeSuite.Organizer.Shell.Wpf.Controls.Androidify;
+using OfficeSuite.Organizer.Shell.Wpf.DialogViews;
+using OfficeSuite.Organizer.Wpf.Commands;
+using OfficeSuite.Organizer.Wpf.Controls;
+using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.Extensions;
+using OfficeSuite.Organizer.Wpf.Interfaces;
+using OfficeSuite.Organizer.Wpf.Models;
+using OfficeSuite.Organizer.Wpf.Models.Notifications;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
+using OfficeSuite.Organizer.Wpf.ViewModels;
+using OfficeSuite.Organizer.Wpf.ViewModels.Base;
+using OfficeSuite.Organizer.Wpf.Windows.ServiceInterfaces;
+using OfficeSuite.Organizer.Wpf.Windows.Services;
+using OfficeSuite.Organizer.Wpf.Windows.Services.Interface;
+using Prism.Commands;
+using Prism.Mvvm;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Mail;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using Telerik.Windows.Controls;
+using Telerik.Windows.Controls.ScheduleView;
+
+namespace OfficeSuite.Organizer.App.ViewModels
+{
+    public class ApplicationViewModel : BindableBase, ICleanup
+    {
+        #region Readonly private fields
+
+        private readonly ILogger logger;
+        private readonly IMainLayoutViewModelProvider mainLayoutViewModelProvider;
+        private readonly IApplication application;
+        private readonly ICalendarHostDataService calendarHostDataService;
+        private readonly IChangeLoginWindowService changeLoginWindowService;
+
+        #endregion
+
+        #region Private fields
+
+        private ShellViewModelBase currentShellViewModel;
+        private readonly List<IBinding> bindings = new List<IBinding>();
+        private readonly SemaphoreSlim authenticationErrorLock = new SemaphoreSlim(1, 1);
+
+        #endregion
+
+        #region Constructors
+
+        public ApplicationViewModel(ILogger logger, ILayoutSettings layoutSettings, IMainLayoutViewModelProvider mainLayoutViewModelProvider, IApplication application, IAlarmsWindowService alarmsWindowService, ICalendarHostDataService calendarHostDataService, IChangeLoginWindowService changeLoginWindowService)
+        {
+            this.mainLayoutViewModelProvider = mainLayoutViewModelProvider;
+            this.application = application;
+            this.calendarHostDataService = calendarHostDataService;
+            this.changeLoginWindowService = changeLoginWindowService;
+
+            CurrentShellViewModel = mainLayoutViewModelProvider.GetShellViewModel(layoutSettings.MainLayoutType);
+
+            this.logger = logger;
+
+            LayoutSettings = layoutSettings;
+
+            // Keeps the shown shell in step with MainLayoutType, including changes made by
+            // ChangeMainLayoutTypeCommand. The binding is one-way, so setting
+            // CurrentShellViewModel directly does not change the saved layout.
+            bindings.Add(LayoutSettings.BindProperty(l => l.MainLayoutType).ToProperty(this, s => s.CurrentShellViewModel, Mode.OneWay).Convert(mainLayoutViewModelProvider.GetShellViewModel));
+
+            ChangeMainLayoutTypeCommand = new DelegateCommand<object>(mainLayoutType => LayoutSettings.MainLayoutType = (MainLayoutType)mainLayoutType);
+            SwitchMainLayoutTypeCommand = new DelegateCommand(OnSwitchMainLayoutTypeCommand) { IsActive = true };
+            ViewEventInCalendarCommand = new DelegateCommand<SelectEventNotification>(ViewEventInCalendarExecute) { IsActive = true };
+            ShowLoginWindowCommand = new DelegateCommand<AuthenticationFailedData>(OnShowLoginWindowExecuted) { IsActive = true };
+
+            alarmsWindowService.StartListeningForAlarms();
+
+            // A weak handler on shutdown saves the layout and detaches the account event handlers.
+            WeakEventManager<IApplication, EventArgs>.AddHandler(application, nameof(application.ShutdownStarting), (s, e) =>
+            {
+                LayoutSettings.Save();
+                Cleanup();
+            });
+
+            application.AccountAuthenticationError += OnAuthenticationError;
+            (application as IMailApplication).MailAccountCertificateValidationError += Application_MailAccountCertificateValidationError;
+        }
+
+        /// <summary>
+        /// Cycles through every MainLayoutType value in declaration order and wraps from the last
+        /// back to the first.
+        /// </summary>
+        private void OnSwitchMainLayoutTypeCommand()
+        {
+            var mainLayoutTypes = (MainLayoutType[])Enum.GetValues(typeof(MainLayoutType));
+            var currentIndex = Array.IndexOf(mainLayoutTypes, LayoutSettings.MainLayoutType);
+
+            if (currentIndex == mainLayoutTypes.Length - 1)
+            {
+                LayoutSettings.MainLayoutType = mainLayoutTypes[0];
+                return;
+            }
+
+            LayoutSettings.MainLayoutType = mainLayoutTypes[currentIndex + 1];
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        public ILayoutSettings LayoutSettings { get; set; }
+
+        public ShellViewModelBase CurrentShellViewModel
+        {
+            get
+            {
+                return currentShellViewModel;
+            }
+            set
+            {
+                SetProperty(ref currentShellViewModel, value);
+            }
+        }
+
+        public MailShellViewModel MailShellViewModel => mainLayoutViewModelProvider.GetShellViewModel(MainLayoutType.Mail) as MailShellViewModel;
+        public CalendarShellViewModel CalendarShellViewModel => mainLayoutViewModelProvider.GetShellViewModel(MainLayoutType.ShellCalendar) as CalendarShellViewModel;
+
+        /// <summary>
+        /// Switches to the calendar view and focuses the event named by the notification's first
+        /// entry. Nothing happens when that entry is not ManipulateEventData, or when either the
+        /// appointment or the account cannot be found.
+        /// </summary>
+        private void ViewEventInCalendarExecute(SelectEventNotification notification)
+        {
+            if (notification.Events.FirstOrDefault() is ManipulateEventData eventData)
+            {
+                ChangeMainLayoutTypeCommand.Execute(MainLayoutType.ShellCalendar);
+
+                CalendarAppointment appointment = null;
+
+                if (eventData.Criteria == FindAppointmentBy.EventCrossReferenceId && eventData.Identifier is string ueID)
+                {
+                    appointment = CalendarShellViewModel.CalendarScheduleViewModel.DataSource.GetByComponentId(eventData.Account, ueID, eventData.ExceptionDate.Ticks);
+                }
+                else if (eventData.Criteria == FindAppointmentBy.UniqueIdentifier && eventData.Identifier is string uI)
+                {
+                    appointment = CalendarShellViewModel.CalendarScheduleViewModel.DataSource.GetByUniqueIdentifier(eventData.Account, uI, eventData.ExceptionDate.Ticks);
+                }
+                else if (eventData.Criteria == FindAppointmentBy.EventId && eventData.Identifier is int eID)
+                {
+                    appointment = CalendarShellViewModel.CalendarScheduleViewModel.DataSource.GetByEventId(eventData.Account, eID);
+                }
+
+                var account = application.GetAccount<ICalendarAccount>(eventData.Account);
+
+                if (appointment != null && account != null)
+                {
+                    if (appointment.FolderId.HasValue)
+                    {
+                        // A folder that is not shown in the calendar is checked, so the focused
+                        // appointment is visible.
+                        if (account.Folders.GetFolder(appointment.FolderId.Value) is Folder appointmentFolder && appointmentFolder.IsChecked != true)
+                        {
+                            appointmentFolder.IsChecked = true;
+                            account.Folders.UpdateFolder(appointmentFolder, true);
+                        }
+                    }
+
+                    // A non-default exception date means one occurrence of a recurring event. If
+                    // no stored exception matches that date, one is created from the
+                    // notification's start date with RecurrenceId 0.
+                    if (eventData.ExceptionDate != default)
+                    {
+                        var exceptionOccurence = appointment.FirstOrDefault(a => a.RecurrenceIdDate == eventData.ExceptionDate);
+
+                        if (exceptionOccurence == null)
+                        {
+                            exceptionOccurence = appointment.CreateException(notification.StartDate);
+                            exceptionOccurence.RecurrenceId = 0;
+                        }
+
+                        appointment = exceptionOccurence;
+                    }
+
+                    CalendarShellViewModel.CalendarScheduleViewModel.FocusedAppointment = new FocusedAppointment(appointment);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Resolved from the service locator on each read, not through the layout provider.
+        /// </summary>
+        public ContactsShellViewModel ContactsShellViewModel
+        {
+            get
+            {
+                return ServiceLocator.Current.GetInstance<ContactsShellViewModel>();
+            }
+        }
+
+        #endregion
+
+        #region Authentication Error
+
+        private void OnAuthenticationError(object sender, AccountAuthenticationErrorEventArgs eventArgs)
+        {
+            // Errors raised by the application and the ShowLoginWindowCommand both go through the
+            // same async path. Failures are logged rather than thrown.
+            OnShowLoginWindowExecutedAsync(new AuthenticationFailedData(eventArgs.Account, eventArgs.AccountType, eventArgs.ConnectionType)).Forget(logger);
+        }
+
+        private void OnShowLoginWindowExecuted(AuthenticationFailedData eventArgs)
+        {
+            OnShowLoginWindowExecutedAsync(eventArgs).Forget(logger);
+        }
+
+        /// <summary>
+        /// Shows the sign-in dialog for an account whose credentials were refused, then brings the
+        /// affected accounts back online. Only Mail and Calendar account types are handled; any
+        /// other type leaves the account null and nothing happens. The dialog only opens while the
+        /// account is offline or was last taken offline as unauthorized.
+        /// </summary>
+        private async Task OnShowLoginWindowExecutedAsync(AuthenticationFailedData eventArgs)
+        {
+            bool? result = null;
+
+            IMailAccount mailAccount = application.GetAccount<IMailAccount>(eventArgs.Account);
+            ICalendarAccount calendarAccount = application.GetAccount<ICalendarAccount>(eventArgs.Account);
+            IContactsAccount contactsAccount = application.GetAccount<IContactsAccount>(eventArgs.Account);
+
+            IAccount account = null;
+            if (eventArgs.AccountType == OfficeSuite.Organizer.Common.Enums.AccountType.Mail)
+            {
+                account = mailAccount;
+            }
+            else if (eventArgs.AccountType == OfficeSuite.Organizer.Common.Enums.AccountType.Calendar)
+            {
+                account = calendarAccount;
+            }
+
+            if (account != null && (account.State == AccountState.Offline || account.OfflineReason == OfflineReason.Unauthorized))
+            {
+                var calendarRequiresDifferentCredentials = CalendarAccountRequiresDifferentCredentials(eventArgs.Account);
+
+                // A calendar account is handled on its own only when its host needs separate
+                // credentials. Otherwise only a mail account triggers the dialog, and mail and
+                // calendar are taken offline and back online together, because they share one
+                // sign-in.
+                if (calendarRequiresDifferentCredentials || account is IMailAccount)
+                {
+                    try
+                    {
+                        // Lets one sign-in or certificate dialog run at a time. A second error for
+                        // another account waits here until the first dialog closes.
+                        await authenticationErrorLock.WaitAsync();
+
+                        if (!calendarRequiresDifferentCredentials)
+                        {
+                            await mailAccount.GoOfflineAsync(OfflineReason.Unauthorized);
+                            await calendarAccount.GoOfflineAsync(OfflineReason.Unauthorized);
+                        }
+                        else
+                        {
+                            await account.GoOfflineAsync(OfflineReason.Unauthorized);
+                        }
+
+                        if (contactsAccount != null)
+                        {
+                            await contactsAccount.GoOfflineAsync(OfflineReason.Unauthorized);
+                        }
+
+                        // OAuth accounts get the browser-based sign-in dialog, which is given the
+                        // mail account even when the error came from the calendar account.
+                        if (account.IsOauth)
+                        {
+                            result = await changeLoginWindowService.ShowGmailDialog(mailAccount, eventArgs.ConnectionType);
+                        }
+                        else
+                        {
+                            result = await changeLoginWindowService.ShowDialog(account, eventArgs.ConnectionType);
+                        }
+                    }
+                    finally
+                    {
+                        // The lock is released before going back online and synchronizing, so a
+                        // slow sync does not hold back the next account's dialog.
+                        authenticationErrorLock.Release();
+                    }
+
+                    // Null or false (dialog cancelled) leaves the accounts offline as unauthorized
+                    // until the user signs in again.
+                    if (result == true)
+                    {
+                        if (!calendarRequiresDifferentCredentials)
+                        {
+                            await mailAccount.GoOnlineAsync();
+                            await mailAccount.SynchronizeAsync();
+
+                            await calendarAccount.GoOnlineAsync();
+                            await calendarAccount.SynchronizeAsync();
+                        }
+                        else
+                        {
+                            await account.GoOnlineAsync();
+                            await account.SynchronizeAsync();
+                        }
+
+                        if (contactsAccount != null)
+                        {
+                            await contactsAccount.GoOnlineAsync();
+                            await contactsAccount.SynchronizeAsync();
+                        }
+                    }
+                }
+            }
+        }
+
+        private bool CalendarAccountRequiresDifferentCredentials(Account account)
+        {
+            var result = false;
+
+            var mailAddress = application.GetMailAddress(account);
+
+            if (!string.IsNullOrEmpty(mailAddress))
+            {
+                MailAddress calendarMailAddress = new MailAddress(mailAddress);
+                var hostData = calendarHostDataService.GetHostDataMatches(calendarMailAddress.Host)?.FirstOrDefault();
+                var differentCredentialsForCalendarAccount = hostData?.RequiresCredentials ?? false;
+
+                if (differentCredentialsForCalendarAccount)
+                {
+                    result = true;
+                }
+            }
+
+            return result;
+        }
+        /// <summary>
+        /// Async void because it is an event handler. It shares the sign-in lock so a certificate
+        /// prompt never overlaps a sign-in dialog.
+        /// </summary>
+        private async void Application_MailAccountCertificateValidationError(object sender, CertificateValidationErrorEventArgs e)
+        {
+            await authenticationErrorLock.WaitAsync();
+            try
+            {
+                await MailShellViewModel.ShowUntrustedCertificateConfirmation(sender as IMailAccount, e.CertificateInfo);
+            }
+            finally
+            {
+                authenticationErrorLock.Release();
+            }
+        }
+
+        #endregion
+
+        #region ICleanup
+
+        /// <summary>
+        /// Detaches only the two account event handlers. The layout binding and the weak shutdown
+        /// handler are not touched here.
+        /// </summary>
+        public void Cleanup()
+        {
+            application.AccountAuthenticationError -= OnAuthenticationError;
+            (application as IMailApplication).MailAccountCertificateValidationError -= Application_MailAccountCertificateValidationError;
+        }
+
+        #endregion
+
+        #region Public Commands
+
+        public DelegateCommand<object> ChangeMainLayoutTypeCommand { get; set; }
+        public DelegateCommand<SelectEventNotification> ViewEventInCalendarCommand { get; set; }
+        public DelegateCommand SwitchMainLayoutTypeCommand { get; set; }
+        public DelegateCommand<AuthenticationFailedData> ShowLoginWindowCommand { get; set; }
+        #endregion
+
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace OfficeSuite.Organizer.App.Views.AccountSetup
+{
+    /// <summary>
+    ///     Interaction logic for AccountChooserView.xaml.
+    /// </summary>
+    public partial class AccountChooserView : UserControl
+    {
+        public AccountChooserView()
+        {
+            InitializeComponent();
+            Loaded += (sender, args) =>
+                      {
+                          // Puts this view in focus within its scope on load.
+                          FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this), this);
+                      };
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace OfficeSuite.Organizer.App.Views.Ribbon.Tabs
+{
+    public partial class HomeTab
+    {
+        /// <summary>
+        /// Ribbon tab view; its layout and bindings all come from its XAML.
+        /// </summary>
+        public HomeTab()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using OfficeSuite.Framework.Wpf.InteractionRequest;
+using OfficeSuite.Organizer.App.Wizard.Dialogs;
+using OfficeSuite.Organizer.Wpf.Actions;
+
+namespace OfficeSuite.Organizer.App.Wizard.Actions
+{
+	public class ShowManualSetupRetryDialogAction : ShowMessageBoxDialogAction<WizardManualSetupRetryDialog, WizardManualSetupRetryDialogResult>
+	{
+		/// <summary>
+		/// Title and text from a Notification context override the action's defaults, but only when
+		/// they are non-empty.
+		/// </summary>
+		protected override WizardManualSetupRetryDialog CreateDialog(InteractionRequestedEventArgs<WizardManualSetupRetryDialogResult> args)
+		{
+			string text = base.Title;
+			string text2 = base.Text;
+			Notification notification;
+			if ((notification = args.Context as Notification) != null)
+			{
+				if (!string.IsNullOrEmpty(notification.Title))
+				{
+					text = notification.Title;
+				}
+				if (!string.IsNullOrEmpty(notification.Content))
+				{
+					text2 = notification.Content;
+				}
+			}
+			return new WizardManualSetupRetryDialog
+			{
+				Title = text,
+				Text = text2,
+				MessageBoxImage = (base.MessageBoxImage ?? default(QuareFen.Wpf.Dialogs.MessageBoxImage))
+			};
+		}
+	}
+}

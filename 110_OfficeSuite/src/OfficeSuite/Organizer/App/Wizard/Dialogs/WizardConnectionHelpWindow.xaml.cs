@@ -1,0 +1,14 @@
+using System.Windows;
+using OfficeSuite.Organizer.App.Wizard;
+
+namespace OfficeSuite.Organizer.App.Wizard.Dialogs;
+
+public enum WizardHelpDialogResult
+{
+	/// <summary>
+	/// Cancel is the default value, so an unset result reads as cancelled.
+	/// </summary>
+	Cancel,
+	NeedHelp,
+	Retry
+}

@@ -1,0 +1,28 @@
+using System.Windows.Controls;
+using OfficeSuite.Organizer.App.Interfaces;
+using OfficeSuite.Organizer.App.Wizard.Mail.Dialogs.ManualServerSettingsDialog;
+using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages;
+using OfficeSuite.Organizer.Wpf.Extensions;
+using OfficeSuite.Organizer.Wpf.Views.ViewManager;
+using System.Windows;
+using OfficeSuite.Organizer.App.Wizard.Controls;
+
+
+namespace OfficeSuite.Organizer.App.Wizard.Views.Pages
+{
+    public partial class ChooseKnownServerPageView: UserControl
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Page view for choosing a known server. It holds no logic of its own.
+        /// </summary>
+        public ChooseKnownServerPageView()
+        {
+            InitializeComponent();
+        }
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace PDFApp.Converters
+{
+  class Zamzar
+  {
+  }
+}

@@ -1,0 +1,14 @@
+namespace PDFApp.Dialogs
+{
+    public partial class PageLabelsDialog : MiraLor.DialogWindowBase
+    {
+        /// <summary>
+        /// Code-behind only wires up the XAML; the dialog's behaviour lives in the markup and the
+        /// base window.
+        /// </summary>
+        public PageLabelsDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

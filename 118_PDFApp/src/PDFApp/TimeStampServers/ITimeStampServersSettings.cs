@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using MiraLor.Models;
+
+namespace PDFApp.TimeStampServers
+{
+    public interface ITimeStampServersSettings
+    {
+        List<TimeStampServer> Servers { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using MiraLor.Utils.Localization;
+
+namespace PDFCommon.Controls
+{
+    public partial class ActionsControl : UserControl
+    {
+
+        /// <summary>
+        /// Builds the combo box declared in the XAML.
+        /// </summary>
+        public ActionsControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace PDFCommon.Converters
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    class Zamzar
+    {
+        public Zamzar()
+        {
+
+        }
+    }
+}

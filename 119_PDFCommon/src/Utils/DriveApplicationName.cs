@@ -1,0 +1,10 @@
+namespace PDFCommon.Utils
+{
+    public class DriveApplicationName
+    {
+        /// <summary>
+        /// Application name string used for drive integration.
+        /// </summary>
+        public const string Name = "pdfs";
+    }
+}

@@ -1,0 +1,12 @@
+namespace PDFCommon.ViewModels
+{
+    /// <summary>
+    /// Stages of the compress dialog.
+    /// </summary>
+    internal enum CompressDialogState
+    {
+        NotStarted,
+        InProgress,
+        Finished
+    }
+}

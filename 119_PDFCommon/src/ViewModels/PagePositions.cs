@@ -1,0 +1,13 @@
+namespace PDFCommon.ViewModels
+{
+    /// <summary>
+    /// Where inserted pages go relative to the target.
+    /// </summary>
+    public enum PagePositions
+    {
+        Before,
+        After,
+        AsFirst,
+        AsLast
+    }
+}

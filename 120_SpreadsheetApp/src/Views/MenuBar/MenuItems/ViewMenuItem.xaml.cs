@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SpreadsheetApp.Views.MenuBar.MenuItems;
+
+public partial class ViewMenuItem
+{
+    /// <summary>
+    /// Builds the menu's content from its paired XAML markup.
+    /// </summary>
+    public ViewMenuItem()
+    {
+        InitializeComponent();
+    }
+}

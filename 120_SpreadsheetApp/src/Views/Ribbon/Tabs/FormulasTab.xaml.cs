@@ -1,0 +1,22 @@
+using ExcelApp;
+using MiraLor.Controls;
+using MiraLor.Controls.LayoutContainers;
+using MiraLor.Controls.Ribbon;
+using Spreadsheet.Defined_Names;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SpreadsheetApp.Views.Ribbon.Tabs
+{
+    /// <summary>
+    /// Interaction logic for FormulasTab.xaml
+    /// </summary>
+    public partial class FormulasTab : OfficeRadRibbonTab
+    {
+        public FormulasTab()
+        {
+            // Loads the tab from its XAML markup; named controls stay null before this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+
+namespace PowerPoint
+{
+    /// <summary>
+    /// Interaction logic for OfficeSuiteSlideLayoutMenuItem.xaml
+    /// </summary>
+    public partial class OfficeSuiteSlideLayoutMenuItem : MenuItem
+    {
+        /// <summary>
+        /// This is a layout entry for the new-slide menu. All of its content is defined in the
+        /// XAML.
+        /// </summary>
+        public OfficeSuiteSlideLayoutMenuItem()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows.Input;
+using MiraLor.Controls.Ribbon;
+using PowerPoint.Utils;
+
+namespace PowerPoint.View.Ribbon.Tabs
+{
+    /// <summary>
+    /// Interaction logic for DesignTab.xaml
+    /// </summary>
+    public partial class DesignTab : OfficeRadRibbonTab
+    {
+        public DesignTab()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Pressing the item goes through the premium check for the Themes feature before the item
+        /// acts.
+        /// </summary>
+        private void RadMenuItem_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+
+            OtherExtensions.HandlePremiumRadMenuItem(sender, nameof(PowerpointLockedFeatures.Themes));
+        }
+    }
+}
