@@ -101,7 +101,7 @@ namespace QuareFen.Core
 
         private string CreateInstanceMutexName(string instanceName)
         {
-            const string NamespaceInfix = "Global\\ ";
+            const string NamespaceInfix = "Global\\";
             if (!instanceName.StartsWith(NamespaceInfix))
             {
                 return NamespaceInfix + instanceName;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MimeTypes;
 
 namespace OfficeSuite.Framework.MimeTypes
 {

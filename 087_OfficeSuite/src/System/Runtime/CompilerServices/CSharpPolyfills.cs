@@ -6,6 +6,8 @@ namespace System.Runtime.CompilerServices
 	[AttributeUsage(AttributeTargets.Module, AllowMultiple = false, Inherited = false)]
 	internal sealed partial class RefSafetyRulesAttribute : Attribute
 	{
+		public readonly int Version;
+
 		/// <summary>
 		/// The compiler emits this on modules; netstandard2.0 lacks the type, so an internal copy
 		/// supplies it.
