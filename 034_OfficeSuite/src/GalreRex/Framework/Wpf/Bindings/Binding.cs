@@ -1,3 +1,4 @@
+using OfficeSuite.Framework.Wpf.Bindings;
 using System.Collections.Generic;
 
 namespace GalreRex.Framework.Wpf.Bindings

@@ -1,5 +1,5 @@
-using GalreRex.Framework.Wpf.Models;
-using GalreRex.Framework.Wpf.Enums;
+using OfficeSuite.Framework.Wpf.Models;
+using OfficeSuite.Framework.Wpf.Enums;
 using System.Windows;
 using System;
 

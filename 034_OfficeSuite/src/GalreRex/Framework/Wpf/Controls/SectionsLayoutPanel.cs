@@ -5,8 +5,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using GalreRex.Framework.Wpf.Enums;
-using GalreRex.Framework.Wpf.Models;
+using QuareFen;
+using OfficeSuite.Framework.Wpf.Enums;
+using OfficeSuite.Framework.Wpf.Models;
 
 namespace GalreRex.Framework.Wpf.Controls
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using GalaSoft.MvvmLight;
+using OfficeSuite.Framework.Wpf.Validation;
 
 namespace GalreRex.Framework.Wpf.Validation
 {

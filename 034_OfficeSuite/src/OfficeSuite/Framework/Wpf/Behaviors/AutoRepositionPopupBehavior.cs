@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;

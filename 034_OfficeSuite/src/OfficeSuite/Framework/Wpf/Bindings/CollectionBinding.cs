@@ -1,4 +1,3 @@
-using QuareFen.Wpf.Helpers;
 using Prism.Logging;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -40,7 +42,7 @@ public class PropertyBindingBuilder<TFromProperty>
     {
         // Two-way by default. The target property is looked up by name at runtime and must exist
         // on the subscriber's runtime type.
-        return ToProperty(subscriber, GetPropertyInfo(subscriber), Mode.TwoWay, Async, Priority);
+        return ToProperty<TFromProperty>(subscriber, GetPropertyInfo(subscriber), Mode.TwoWay, Async, Priority);
     }
 
     /// <summary>
@@ -55,21 +57,21 @@ public class PropertyBindingBuilder<TFromProperty>
         TSurbscriber subscriber, Expression<Func<TSurbscriber, TToProperty>> property)
         where TSurbscriber : INotifyPropertyChanged
     {
-        return ToProperty(subscriber, property.GetPropertyInfo(), Mode.TwoWay, Async, Priority);
+        return ToProperty<TToProperty>(subscriber, property.GetPropertyInfo(), Mode.TwoWay, Async, Priority);
     }
 
     public IConvertiblePropertyBinding<TFromProperty, TFromProperty> ToProperty<TSubscriber>(TSubscriber subscriber,
         Mode mode)
         where TSubscriber : INotifyPropertyChanged
     {
-        return ToProperty(subscriber, GetPropertyInfo(subscriber), mode, Async, Priority);
+        return ToProperty<TFromProperty>(subscriber, GetPropertyInfo(subscriber), mode, Async, Priority);
     }
 
     public IConvertiblePropertyBinding<TFromProperty, TToProperty> ToProperty<TSubscriber, TToProperty>(
         TSubscriber subscriber, Expression<Func<TSubscriber, TToProperty>> property, Mode mode)
         where TSubscriber : INotifyPropertyChanged
     {
-        return ToProperty(subscriber, property.GetPropertyInfo(), mode, Async, Priority);
+        return ToProperty<TToProperty>(subscriber, property.GetPropertyInfo(), mode, Async, Priority);
     }
 
     private PropertyBinding<TFromProperty, TToProperty> ToProperty<TToProperty>(INotifyPropertyChanged subscriber,
