@@ -85,7 +85,7 @@ namespace OfficeSuite.Tests.Framework.Wpf
 
             protected override Task<bool> OnTransitioningToNextPageAsync(Context context) => Task.FromResult(true);
 
-            protected override Task PageShownAsync(Context context) => Task.CompletedTask;
+            protected internal override Task PageShownAsync(Context context) => Task.CompletedTask;
         }
 
         [Fact]
