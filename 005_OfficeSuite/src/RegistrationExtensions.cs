@@ -83,6 +83,7 @@ public static class RegistrationExtensions
 
         services.AddSingleton<IApplicationActivityTracker, ApplicationActivityTracker>();
         services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
+        services.AddOAuth2Services();
         // The factory is a singleton, but each invocation resolves the proxy again from the
         // provider.
         services.AddSingleton<Func<IIndexingServiceProxy>>(provider => () => provider.GetService<IndexingServiceProxyImpl>());

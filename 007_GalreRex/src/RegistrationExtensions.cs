@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.DependencyInjection;
+using OfficeSuite.DependencyInjection;
 using GalreRex.Protocols.Http.Contracts;
 using GalreRex.Protocols.Http.Dav;
 using Get = GalreRex.Protocols.Http.Dav.Communication.Get;

@@ -1,9 +1,9 @@
 using System.ComponentModel;
-using GalreRex.Calendar.Common;
-using GalreRex.Calendar.Domain;
-using GalreRex.DependencyInjection;
+using OfficeSuite.Calendar.Common;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.DependencyInjection;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     /// <summary>
     /// Returns the same scope so registrations can be chained.

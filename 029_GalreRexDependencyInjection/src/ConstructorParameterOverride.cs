@@ -1,6 +1,6 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// Supplies a value for a constructor parameter, matched by parameter name rather than by type.

@@ -1,6 +1,8 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+using System;
+
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// Replaces whatever would be resolved for OverrideType while one object is being built.

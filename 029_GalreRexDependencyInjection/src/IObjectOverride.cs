@@ -1,6 +1,6 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// The common shape of every override passed at resolve time. Each variant carries its own matching

@@ -1,6 +1,8 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+using System;
+
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// Disposing the container is expected to end the ServiceProvider it exposes.

@@ -1,6 +1,9 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+using System;
+using System.Collections.Generic;
+
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// Add returns the collection so that registration calls can be chained.

@@ -1,6 +1,8 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+using System;
+
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// A read-only view of one registration. Name holds the key the registration was added under.

@@ -1,6 +1,9 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+using System;
+using System.Collections.Generic;
+
+namespace OfficeSuite.DependencyInjection;
 
 public interface IServiceProvider : System.IServiceProvider
 {

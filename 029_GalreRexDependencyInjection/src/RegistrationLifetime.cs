@@ -1,6 +1,6 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// The helpers map Hierarchical to the AddHierarchical overloads, Singleton to AddSingleton and

@@ -1,6 +1,8 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+using System;
+
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// Overloads without a separate service type pass a null abstraction, so the implementation type

@@ -1,6 +1,8 @@
 #nullable disable
 
-namespace GalreRex.DependencyInjection;
+using System;
+
+namespace OfficeSuite.DependencyInjection;
 
 /// <summary>
 /// Targets one constructor parameter type, but only when building TargetType.
@@ -26,7 +28,7 @@ public sealed class TypedParameterOverride : IObjectOverride
     public static TypedParameterOverride On<TTarget>(Type parameterType, object value)
     {
         // Fails before construction, because a null parameter type could never match.
-        ArgumentNullException.ThrowIfNull(parameterType, nameof(parameterType));
+        if (parameterType == null) throw new ArgumentNullException(nameof(parameterType));
         return new TypedParameterOverride(typeof (TTarget), parameterType, value);
     }
 

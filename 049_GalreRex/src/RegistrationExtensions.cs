@@ -4,7 +4,7 @@ using GalreRex.Calendar.Domain;
 using GalreRex.Calendar.Storage.Events;
 using GalreRex.Calendar.Storage.MigrationActions;
 using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.DependencyInjection;
+using OfficeSuite.DependencyInjection;
 using GalreRex.Organizer.Common.Data;
 using GalreRex.Organizer.Core;
 using GalreRex.Organizer.Data;

@@ -4,7 +4,7 @@ using OfficeSuite.Protocols.Http;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Protocols.Http.Communication.Delete;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     public static IServiceCollection AddHttpProtocolServices(this IServiceCollection services,
         Action<IHttpHandlerResponseMapContainer> registerMappings)

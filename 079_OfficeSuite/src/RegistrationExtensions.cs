@@ -1,6 +1,6 @@
 using OfficeSuite.DependencyInjection;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     public static IApplicationScope AddOrganizerCommonApplicationServices(this IApplicationScope rootScope)
     {

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalreRex.DependencyInjection;
+using OfficeSuite.DependencyInjection;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Newtonsoft.Json;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
-	public static IServiceCollection AddDesktopNotifications(this IServiceCollection services, Func<GalreRex.DependencyInjection.IServiceProvider, string> getApplicationId,
+	public static IServiceCollection AddDesktopNotifications(this IServiceCollection services, Func<OfficeSuite.DependencyInjection.IServiceProvider, string> getApplicationId,
 		Func<bool> isWindows10OrHigher)
 	{
 		// The factory is registered rather than a notifier, so the Windows version check runs each

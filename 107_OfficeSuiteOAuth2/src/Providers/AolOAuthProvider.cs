@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IdentityModel.Tokens.Jwt;
+using System.Linq;
 using OfficeSuite.Organizer.Common.Enums;
 
 namespace OfficeSuite.OAuth2.Providers;

@@ -1,11 +1,11 @@
-using GalreRex.Organizer.Common;
+using OfficeSuite.Organizer.Common;
 
-namespace GalreRex.Calendar.Common
+namespace OfficeSuite.Calendar.Common
 {
 	/// <summary>
 	/// Adds no members, so calendar accounts expose exactly the inherited settings.
 	/// </summary>
-	public class CalendarAccountSettingsDefinitions : AccountSettingsDefinitions
+	public partial class CalendarAccountSettingsDefinitions : AccountSettingsDefinitions
 	{
 	    public CalendarAccountSettingsDefinitions()
 	    {

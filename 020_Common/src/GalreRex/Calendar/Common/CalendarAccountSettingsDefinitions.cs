@@ -1,13 +1,14 @@
-using GalreRex.Organizer.Common.Configuration;
-using GalreRex.Calendar.Common.Enums;
+using System;
+using OfficeSuite.Organizer.Common.Configuration;
+using OfficeSuite.Calendar.Common.Enums;
 
-namespace GalreRex.Calendar.Common;
+namespace OfficeSuite.Calendar.Common;
 
 /// <summary>
 /// Each setting pairs a storage key with the default returned when nothing is stored; none of them
 /// use cloud config. Renaming a key string orphans values already saved under the old key.
 /// </summary>
-public class CalendarAccountSettingsDefinitions
+public partial class CalendarAccountSettingsDefinitions
 {
     public static readonly SettingDefinition<string> CalendarName = new("calendar_name", string.Empty, useCloudConfig: false);
 

@@ -1,8 +1,8 @@
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Common.Configuration;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Configuration;
 using System;
 
-namespace GalreRex.Mail.Common;
+namespace OfficeSuite.Mail.Common;
 
 /// <summary>
 /// Each definition pairs a persisted key with a default; the third argument is false for every

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 
-namespace GalreRex.Organizer.Common
+namespace OfficeSuite.Organizer.Common
 {
     /// <summary>
     /// Keeps unique values in a set and exposes them as one delimited string column via

@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace GalreRex.Organizer.Common
+namespace OfficeSuite.Organizer.Common
 {
     /// <summary>
     /// A typed subclass is needed because the generic base is abstract and cannot map directly.

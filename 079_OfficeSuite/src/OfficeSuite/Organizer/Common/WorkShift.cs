@@ -1,3 +1,5 @@
+using System;
+
 namespace OfficeSuite.Organizer.Common;
 
 public record struct WorkShift(TimeOnly Start, TimeSpan Duration)

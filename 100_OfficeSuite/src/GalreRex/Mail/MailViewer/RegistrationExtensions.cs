@@ -1,4 +1,4 @@
-using GalreRex.DependencyInjection;
+using OfficeSuite.DependencyInjection;
 using GalreRex.Mail.Cef;
 using GalreRex.Mail.Core;
 

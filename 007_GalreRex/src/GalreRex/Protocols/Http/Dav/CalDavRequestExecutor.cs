@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using GalreRex.DependencyInjection;
+using OfficeSuite.DependencyInjection;
 using GalreRex.Framework;
 using GalreRex.Framework.Extentions;
 using GalreRex.Protocols.Http.Contracts;
-using IServiceProvider = GalreRex.DependencyInjection.IServiceProvider;
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 
 namespace GalreRex.Protocols.Http.Dav;
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Calendar.Common.DataTransfer
+namespace OfficeSuite.Calendar.Common.DataTransfer
 {
     public class CalendarAlarm
     {

@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Common.DataTransfer;
+namespace OfficeSuite.Calendar.Common.DataTransfer;
 
 public class CalendarAlarmIdentifier
 {

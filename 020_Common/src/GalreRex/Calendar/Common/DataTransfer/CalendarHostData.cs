@@ -1,6 +1,6 @@
-using GalreRex.Calendar.Common.Enums;
+using OfficeSuite.Calendar.Common.Enums;
 
-namespace GalreRex.Calendar.Common.DataTransfer;
+namespace OfficeSuite.Calendar.Common.DataTransfer;
 
 /// <summary>
 /// Plain settable record with no validation; CalendarHost may be null when unset.

@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-namespace GalreRex.Calendar.Common.DataTransfer;
+namespace OfficeSuite.Calendar.Common.DataTransfer;
 
 public class CalendarHostDataXml
 {

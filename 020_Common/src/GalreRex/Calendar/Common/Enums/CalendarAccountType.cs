@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Common.Enums;
+namespace OfficeSuite.Calendar.Common.Enums;
 
 public enum CalendarAccountType
 {

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Common.Constants;
+namespace OfficeSuite.Mail.Common.Constants;
 
 public static class StringConstants
 {

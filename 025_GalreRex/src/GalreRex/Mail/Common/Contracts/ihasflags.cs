@@ -1,6 +1,6 @@
-using GalreRex.Mail.Common.Enums;
+using OfficeSuite.Mail.Common.Enums;
 
-namespace GalreRex.Mail.Common.Contracts;
+namespace OfficeSuite.Mail.Common.Contracts;
 
 public interface IHasFlags
 {

@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
 
-namespace GalreRex.Mail.Common.Contracts;
+namespace OfficeSuite.Mail.Common.Contracts;
 
 public interface IHasImportance
 {

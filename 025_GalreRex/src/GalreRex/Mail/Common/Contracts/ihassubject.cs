@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Common.Contracts;
+namespace OfficeSuite.Mail.Common.Contracts;
 
 public interface IHasSubject
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Common.Contracts;
+namespace OfficeSuite.Mail.Common.Contracts;
 
 public interface IHasUtcDeliveryDate
 {

@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Common.Interfaces;
 
-namespace GalreRex.Mail.Common.Contracts;
+namespace OfficeSuite.Mail.Common.Contracts;
 
 /// <summary>
 /// The message id, the related ids and the normalized subject are the inputs used to group messages

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 public class MailProviderData
 {

@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Common.DataTransfer;
+using OfficeSuite.Organizer.Common.DataTransfer;
 
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 /// <summary>
 /// Built only through the factory methods, so each instance is exactly one of successful, failed or

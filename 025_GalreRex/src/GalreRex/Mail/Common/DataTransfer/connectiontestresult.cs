@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Common.DataTransfer;
+using OfficeSuite.Organizer.Common.DataTransfer;
 
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 /// <summary>
 /// Like AutoDiscoverResult, except that the last three properties can still be set after creation.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
 
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 public class EmailHostDataXml
 {
@@ -64,7 +64,7 @@ public class EmailHostDataXml
 		// The name must match an enum member exactly, since parsing is case-sensitive; an unknown
 		// name throws.
 		Priority = priorityElement == null
-			? MailHostsDataPriority.Normal
+			? MailHostsDataPriority.Default
 			: (MailHostsDataPriority) System.Enum.Parse(typeof(MailHostsDataPriority), priorityElement.Value);
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 [Serializable]
 public class MailItemsInfo

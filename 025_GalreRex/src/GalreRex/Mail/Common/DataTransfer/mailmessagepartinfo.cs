@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 [Serializable]
 public class MailMessagePartInfo

@@ -1,7 +1,7 @@
 using System;
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
 
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 [Serializable]
 public class MailMessagesInfo

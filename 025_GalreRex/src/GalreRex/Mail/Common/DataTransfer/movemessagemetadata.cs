@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 public class MoveMessageMetadata
 {

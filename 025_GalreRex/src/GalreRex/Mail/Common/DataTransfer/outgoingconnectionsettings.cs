@@ -1,6 +1,6 @@
-using GalreRex.Mail.Common.Enums;
+using OfficeSuite.Mail.Common.Enums;
 
-namespace GalreRex.Mail.Common.DataTransfer;
+namespace OfficeSuite.Mail.Common.DataTransfer;
 
 internal class OutgoingConnectionSettings
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace GalreRex.Mail.Common.Enums;
+namespace OfficeSuite.Mail.Common.Enums;
 
 public enum MailAccountType
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Common.Enums;
+namespace OfficeSuite.Mail.Common.Enums;
 
 /// <summary>
 /// Backed by ulong so that more than 32 bits can be added; the shifts here are int and are only

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Common.Enums;
+namespace OfficeSuite.Mail.Common.Enums;
 
 [Flags]
 public enum MailCapabilities

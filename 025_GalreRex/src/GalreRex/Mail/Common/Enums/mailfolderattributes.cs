@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Common.Enums;
+namespace OfficeSuite.Mail.Common.Enums;
 
 /// <summary>
 /// Each value is its own power of two, so attributes can be combined; None is the only zero value.

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace GalreRex.Mail.Common.Enums;
+namespace OfficeSuite.Mail.Common.Enums;
 
 [Flags]
 public enum MailMessageFlags

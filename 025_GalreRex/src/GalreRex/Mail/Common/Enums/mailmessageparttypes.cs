@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace GalreRex.Mail.Common.Enums;
+namespace OfficeSuite.Mail.Common.Enums;
 
 /// <summary>
 /// Unknown is 0 and so cannot be tested with HasFlag, which is always true for 0. The descriptions

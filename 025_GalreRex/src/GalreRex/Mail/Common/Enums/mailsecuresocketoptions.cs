@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace GalreRex.Mail.Common.Enums;
+namespace OfficeSuite.Mail.Common.Enums;
 
 /// <summary>
 /// The numbers are not in declaration order, with Auto = 1, and stored settings depend on these

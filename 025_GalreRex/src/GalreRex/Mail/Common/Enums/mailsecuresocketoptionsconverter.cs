@@ -1,6 +1,6 @@
 using MailKit.Security;
 
-namespace GalreRex.Mail.Common.Enums;
+namespace OfficeSuite.Mail.Common.Enums;
 
 public static class MailSecureSocketOptionsConverter
 {

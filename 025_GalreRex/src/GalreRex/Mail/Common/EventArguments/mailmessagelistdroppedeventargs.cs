@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Mail.Common.DataTransfer;
+using OfficeSuite.Mail.Common.DataTransfer;
 
-namespace GalreRex.Mail.Common.EventArguments;
+namespace OfficeSuite.Mail.Common.EventArguments;
 
 public class MailMessageListDroppedEventArgs : EventArgs
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace GalreRex.Mail.Common.Extensions;
+namespace OfficeSuite.Mail.Common.Extensions;
 
 /// <summary>
 /// Sorts in place using IComparable, so every item must implement it or the cast throws.

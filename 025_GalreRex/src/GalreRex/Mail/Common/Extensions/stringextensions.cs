@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Common.Extensions;
+namespace OfficeSuite.Mail.Common.Extensions;
 
 public static class StringExtensions
 {

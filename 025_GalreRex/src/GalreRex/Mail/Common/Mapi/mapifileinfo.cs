@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Common.Mapi;
+namespace OfficeSuite.Mail.Common.Mapi;
 
 /// <summary>
 /// Marked Serializable because MAPI message data is passed around in serialized form.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Mail.Common.Mapi;
+namespace OfficeSuite.Mail.Common.Mapi;
 
 /// <summary>
 /// Every field is optional; DateReceived is nullable so that a missing date stays distinct from any

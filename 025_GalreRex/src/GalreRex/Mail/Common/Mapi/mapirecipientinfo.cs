@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Common.Mapi;
+namespace OfficeSuite.Mail.Common.Mapi;
 
 /// <summary>
 /// Public fields rather than properties, like MapiFileInfo, so both are serialized field by field.

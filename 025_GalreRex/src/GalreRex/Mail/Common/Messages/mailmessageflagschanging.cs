@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
 
-namespace GalreRex.Mail.Common.Messages;
+namespace OfficeSuite.Mail.Common.Messages;
 
 /// <summary>
 /// Carries one flag change for a set of messages; Operation says how Flags is applied to each id.

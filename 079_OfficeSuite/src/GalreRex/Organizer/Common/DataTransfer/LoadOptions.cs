@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Common.DataTransfer
+namespace OfficeSuite.Organizer.Common.DataTransfer
 {
     public class LoadOptions
     {

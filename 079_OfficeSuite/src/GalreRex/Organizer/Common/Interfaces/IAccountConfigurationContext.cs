@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
 
-namespace GalreRex.Organizer.Common.Interfaces
+namespace OfficeSuite.Organizer.Common.Interfaces
 {
     public interface IAccountConfigurationContext
     {

@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Common.Interfaces
+namespace OfficeSuite.Organizer.Common.Interfaces
 {
     public interface IAttendee
     {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace GalreRex.Organizer.Common.Interfaces
+namespace OfficeSuite.Organizer.Common.Interfaces
 {
     public interface ICalendar
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Organizer.Common.Interfaces
+namespace OfficeSuite.Organizer.Common.Interfaces
 {
     public interface ICalendarEvent
     {

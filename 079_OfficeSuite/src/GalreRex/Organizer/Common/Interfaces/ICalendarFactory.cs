@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace GalreRex.Organizer.Common.Interfaces
+namespace OfficeSuite.Organizer.Common.Interfaces
 {
     public interface ICalendarFactory
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Organizer.Common.Interfaces
+namespace OfficeSuite.Organizer.Common.Interfaces
 {
     public interface IDateChangedNotifier : IActivatable
     {

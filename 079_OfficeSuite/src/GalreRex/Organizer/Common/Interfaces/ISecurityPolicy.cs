@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace GalreRex.Organizer.Common.Interfaces
+namespace OfficeSuite.Organizer.Common.Interfaces
 {
     public interface ISecurityPolicy
     {

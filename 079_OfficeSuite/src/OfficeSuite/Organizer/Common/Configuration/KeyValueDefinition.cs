@@ -28,13 +28,15 @@ public class KeyValueDefinition<T>
 /// </summary>
 public class SettingDefinition<T> : KeyValueDefinition<T>
 {
-    public SettingDefinition(string name, T defaultValue, bool isSession = false, bool isEncrypted = false)
+    public SettingDefinition(string name, T defaultValue, bool isSession = false, bool isEncrypted = false, bool useCloudConfig = false)
         : base(name, isEncrypted)
     {
         this.DefaultValue = defaultValue;
         this.IsSession = isSession;
+        this.UseCloudConfig = useCloudConfig;
     }
 
     public T DefaultValue { get; }
     public bool IsSession { get; }
+    public bool UseCloudConfig { get; }
 }

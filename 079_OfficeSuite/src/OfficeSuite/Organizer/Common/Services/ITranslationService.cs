@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using QuareFen.Translation;
 
 namespace OfficeSuite.Organizer.Common.Services
 {

@@ -739,7 +739,7 @@ namespace GalreRex.Mail.Wpf.Config
             return scope;
         }
 
-        private static void RegisterPlatformSpecificDependencies(IUnityContainer container, GalreRex.DependencyInjection.IServiceCollection services)
+        private static void RegisterPlatformSpecificDependencies(IUnityContainer container, OfficeSuite.DependencyInjection.IServiceCollection services)
         {
             // The running environment decides which IGlobalSettings implementation and which set
             // of shared dependencies are used. Exactly one branch registers them.
@@ -755,7 +755,7 @@ namespace GalreRex.Mail.Wpf.Config
             }
         }
 
-        private static void RegisterCommonDependencies(GalreRex.DependencyInjection.IServiceCollection services)
+        private static void RegisterCommonDependencies(OfficeSuite.DependencyInjection.IServiceCollection services)
         {
             services.RegisterCommonDependencies();
         }

@@ -30,7 +30,7 @@ public class CommandBus : ICommandBus
   /// <summary>
   /// The service provider instance used to resolve dependencies to command handler instances.
   /// </summary>
-  private readonly GalreRex.DependencyInjection.IServiceProvider serviceProvider;
+  private readonly OfficeSuite.DependencyInjection.IServiceProvider serviceProvider;
 
   /// <summary>
   /// The logger.
@@ -48,7 +48,7 @@ public class CommandBus : ICommandBus
   /// <para>A service provider used to resolve dependencies to
   /// command handlers.</para>
   /// </param>
-  public CommandBus(ICommandHandlerMapProvider commandHandlerMapProvider, GalreRex.DependencyInjection.IServiceProvider serviceProvider, Framework.ILogger logger)
+  public CommandBus(ICommandHandlerMapProvider commandHandlerMapProvider, OfficeSuite.DependencyInjection.IServiceProvider serviceProvider, Framework.ILogger logger)
   {
     this.commandHandlerMapContainer = commandHandlerMapProvider;
     this.serviceProvider = serviceProvider;

@@ -1,0 +1,47 @@
+namespace System
+{
+    /// <summary>
+    /// A time of day from 00:00 up to, not including, 24:00, for the .NET Framework, which lacks
+    /// this type. Held as ticks since midnight.
+    /// </summary>
+    public readonly struct TimeOnly : IEquatable<TimeOnly>
+    {
+        private readonly long ticks;
+
+        private TimeOnly(long ticks)
+        {
+            this.ticks = ticks;
+        }
+
+        public static TimeOnly MinValue => new TimeOnly(0);
+
+        public static TimeOnly MaxValue => new TimeOnly(TimeSpan.TicksPerDay - 1);
+
+        public long Ticks => ticks;
+
+        /// <summary>
+        /// Throws ArgumentOutOfRangeException for a negative span or one of a day or more.
+        /// </summary>
+        public static TimeOnly FromTimeSpan(TimeSpan timeSpan)
+        {
+            if (timeSpan.Ticks < 0 || timeSpan.Ticks >= TimeSpan.TicksPerDay)
+            {
+                throw new ArgumentOutOfRangeException(nameof(timeSpan));
+            }
+
+            return new TimeOnly(timeSpan.Ticks);
+        }
+
+        public TimeSpan ToTimeSpan() => new TimeSpan(ticks);
+
+        public bool Equals(TimeOnly other) => ticks == other.ticks;
+
+        public override bool Equals(object obj) => obj is TimeOnly other && Equals(other);
+
+        public override int GetHashCode() => ticks.GetHashCode();
+
+        public static bool operator ==(TimeOnly left, TimeOnly right) => left.ticks == right.ticks;
+
+        public static bool operator !=(TimeOnly left, TimeOnly right) => left.ticks != right.ticks;
+    }
+}

@@ -1,0 +1,13 @@
+namespace OfficeSuite.Framework
+{
+    /// <summary>
+    /// The short forms that callers use for one kind of entry: each writes through
+    /// <see cref="ILogger.Log(LogType, string)"/>.
+    /// </summary>
+    public static class LoggerExtensions
+    {
+        public static void LogDebug(this ILogger logger, string message) => logger.Log(LogType.Debug, message);
+
+        public static void LogError(this ILogger logger, string message) => logger.Log(LogType.Error, message);
+    }
+}
