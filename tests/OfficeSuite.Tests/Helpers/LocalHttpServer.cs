@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace OfficeSuite.Tests.Helpers
+{
+    /// <summary>
+    /// A server on 127.0.0.1 for one test: answers each request with the status and body that the
+    /// test gives, and keeps "METHOD path body" of each request.
+    /// </summary>
+    public sealed class LocalHttpServer : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+
+        public LocalHttpServer(Func<string, (int Status, string Body)> respond)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            listener.Prefixes.Add(Url);
+            listener.Start();
+            Task.Run(async () =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = await listener.GetContextAsync(); }
+                    catch (Exception) { return; }
+                    string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                    string request = $"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} {body}";
+                    Requests.Enqueue(request);
+                    var (status, text) = respond(request);
+                    byte[] bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
+                    context.Response.StatusCode = status;
+                    context.Response.ContentType = "application/json";
+                    context.Response.ContentLength64 = bytes.Length;
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+            });
+        }
+
+        public string Url { get; }
+
+        public ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
+
+        public void Dispose() => listener.Close();
+    }
+
+    public sealed class TestLogger : OfficeSuite.Framework.ILogger
+    {
+        public void Log(OfficeSuite.Framework.LogType logtype, string message, params object[] details) { }
+        public void Log(OfficeSuite.Framework.LogType logtype, string message) { }
+        public void Log(string message) { }
+        public void LogException(Exception ex) { }
+    }
+}
