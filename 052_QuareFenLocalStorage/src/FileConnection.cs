@@ -6,7 +6,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Microsoft.Data.Sqlite;
+using System.Data.SQLite;
 
 using QuareFen.LocalStorage.SQLite;
 
@@ -52,7 +52,7 @@ sealed class FileConnection : IDisposable {
               var userVersion = GetUserVersion(sqliteWriteConnection);
               // A cheap first check avoids taking the named mutex when the schema is already
               // current.
-              if (SchemaMigration.LatestSchemaVersion > userVersion) {
+              if (SchemaMigration.CurrentShemaVersion > userVersion) {
                 // A named mutex keyed on the file name serialises migration across processes that
                 // open a file with the same name.
                 using (var mutex = new Mutex(false, @"Local\schema-migration" + Path.GetFileName(DataSource.FileName))) {
@@ -66,7 +66,7 @@ sealed class FileConnection : IDisposable {
                     // The version is read again under the mutex because another process may have
                     // migrated the file meanwhile.
                     userVersion = GetUserVersion(sqliteWriteConnection);
-                    if (SchemaMigration.LatestSchemaVersion > userVersion) {
+                    if (SchemaMigration.CurrentShemaVersion > userVersion) {
                       var migrations = SchemaMigration.GetMigrationForMigrationToLatestVersion(userVersion);
                       foreach (var migration in migrations) {
                         ExecuteMigrationScript(sqliteWriteConnection, migration.SqlScript);
@@ -107,7 +107,7 @@ sealed class FileConnection : IDisposable {
 
   /// <summary>
   /// Makes up to 5 attempts 100 ms apart, about 0.4 s of waiting in all, and rethrows the last
-  /// SqliteException.
+  /// SQLiteException.
   /// </summary>
   static void OpenConnectionWithRetry(SQLiteDataConnection connection) {
     const int retryCount = 5;
@@ -115,7 +115,7 @@ sealed class FileConnection : IDisposable {
     for (var i = 0; i < retryCount; i++) {
       try {
         connection.Open();
-      } catch (SqliteException) {
+      } catch (SQLiteException) {
         if (i == retryCount - 1) {
           throw;
         }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using QuareFen.Core.Contracts.Data;
 using System.Linq;
 

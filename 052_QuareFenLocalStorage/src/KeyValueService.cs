@@ -1,5 +1,11 @@
+using System.IO;
+using System.Linq;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Threading.Channels;
-using QuareFen.Extensions;
+using QuareFen.LocalStorage.SQLite;
 using QuareFen.Threading;
 using QuareFen.Core.Contracts;
 

@@ -1,3 +1,4 @@
+using System;
 namespace QuareFen.LocalStorage;
 
 internal sealed class KeyValueWriterWithoutConcurrencyControl : KeyValueWriter

@@ -1,3 +1,4 @@
+using System;
 namespace QuareFen.LocalStorage;
 
 internal class LastKnownVersionId

@@ -1,3 +1,5 @@
+using System.Threading;
+using System;
 namespace QuareFen.LocalStorage;
 
 internal struct LockHandle : IDisposable

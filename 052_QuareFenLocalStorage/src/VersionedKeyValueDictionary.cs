@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// Values keyed by Key, tracking the highest version. The object-typed enumerator skips deleted
 /// entries, while the indexers, TryGetValue and the StorageValue enumerator include them.
 /// </summary>
-class VersionedKeyValueDictionary : IVersionedKeyValueLookup {
+class VersionedKeyValueDictionary : IVersionedKeyValueLookup, IReadOnlyDictionary<Key, object> {
   Dictionary<Key, StorageValue> keyValues = new Dictionary<Key, StorageValue>();
 
   public object this[Key key] {

@@ -18,7 +18,7 @@ namespace QuareFen
         {
             // Levels are added in reverse declaration order, and Dequeue, ToArray and enumeration
             // scan in this insertion order, so the last declared enum value is served first.
-            var values = Enum.GetValues<TPriority>().Reverse();
+            var values = Enumerable.Reverse((TPriority[])Enum.GetValues(typeof(TPriority)));
 
             foreach (var val in values)
             {

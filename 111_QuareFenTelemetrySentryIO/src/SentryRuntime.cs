@@ -29,7 +29,7 @@ namespace QuareFen.Telemetry.SentryIO
 				opt.TracesSampleRate = options.TracesSampleRate;
 				opt.SendDefaultPii = options.SendPersonalInformation;
 				sendFilter = options.SendFilter ?? ((level) => { return true; });
-				opt.BeforeSend = OnBeforeSend;
+				opt.SetBeforeSend((sentryEvent, hint) => OnBeforeSend(sentryEvent));
 
 				if (!string.IsNullOrEmpty(options.ApplicationName))
 				{

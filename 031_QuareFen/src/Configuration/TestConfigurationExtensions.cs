@@ -59,8 +59,8 @@ namespace QuareFen.Configuration
                 {
                     // If the section cannot be read, test automation mode is reported as off.
                     if (!testConfiguration.TryReadValue<AutomationTestModeConfiguration>(
-                        name: AutomationTestModeElementName,
-                        converter: automationTestModeConfigurationConverter,
+                        key: AutomationTestModeElementName,
+                        valueConverter: automationTestModeConfigurationConverter,
                         value: out var ans))
                     {
                         ans = AutomationTestModeConfiguration.Disabled;
@@ -102,7 +102,7 @@ namespace QuareFen.Configuration
 
                     // The value is split on commas, and entries are trimmed with empty ones
                     // dropped, so " a, ,b " gives ["a", "b"]. A missing key gives an empty array.
-                    return rawValue.Split([','], StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                    return rawValue.Split(',').Select(entry => entry.Trim()).Where(entry => entry.Length > 0).ToArray();
                 }
             }
         }

@@ -1,3 +1,8 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Net;
 using System.Security.Cryptography;
@@ -42,7 +47,9 @@ namespace QuareFen.Authorization.BrivoViaApi
                 var redirectUri = server.GetAddress();
                 // 32 random bytes give a 64-character hex state, which must come back unchanged
                 // with the redirect.
-                var state = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
+                var stateBytes = new byte[32];
+                using (var random = RandomNumberGenerator.Create()) random.GetBytes(stateBytes);
+                var state = BitConverter.ToString(stateBytes).Replace("-", string.Empty);
                 var request = flow.CreateAuthorizationCodeRequest(redirectUri);
                 request.State = state;
                 var url = request.Build().ToString();

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.Auth.OAuth2.Flows;
 using Google.Apis.Auth.OAuth2.Requests;

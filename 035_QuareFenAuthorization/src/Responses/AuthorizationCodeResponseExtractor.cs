@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Google.Apis.Auth.OAuth2.Responses;
 
 namespace QuareFen.Authorization.Responses

@@ -1,3 +1,4 @@
+using System;
 namespace QuareFen.Authorization.Server
 {
     /// <summary>

@@ -1,3 +1,7 @@
+using System.Linq;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Net;
 
 namespace QuareFen.Authorization.Server

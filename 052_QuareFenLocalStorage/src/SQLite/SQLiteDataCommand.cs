@@ -1,4 +1,4 @@
-using Microsoft.Data.Sqlite;
+using System.Data.SQLite;
 using System;
 using System.Data.Common;
 
@@ -20,10 +20,10 @@ namespace QuareFen.LocalStorage.SQLite
 
         readonly int parametersCount;
         readonly SQLiteDataConnection dataConnection;
-        SqliteCommand command;
-        SqliteParameter[] sqlParams;
+        SQLiteCommand command;
+        SQLiteParameter[] sqlParams;
 
-        public SQLiteDataCommand(string sql, int parametersCount, bool prepared, SQLiteDataConnection dataConnection, Func<SqliteCommand> sqliteCommandFactory)
+        public SQLiteDataCommand(string sql, int parametersCount, bool prepared, SQLiteDataConnection dataConnection, Func<SQLiteCommand> sqliteCommandFactory)
         {
             this.parametersCount = parametersCount;
             this.dataConnection = dataConnection;
@@ -33,7 +33,7 @@ namespace QuareFen.LocalStorage.SQLite
             {
                 command.CommandText = sql;
 
-                sqlParams = new SqliteParameter[parametersCount];
+                sqlParams = new SQLiteParameter[parametersCount];
                 for (int i = 0; i < parametersCount; i++)
                 {
                     sqlParams[i] = command.CreateParameter();
@@ -93,7 +93,7 @@ namespace QuareFen.LocalStorage.SQLite
             }
             else
             {
-                command.Transaction = (SqliteTransaction)transaction.DbTransaction;
+                command.Transaction = (SQLiteTransaction)transaction.DbTransaction;
             }
         }
 

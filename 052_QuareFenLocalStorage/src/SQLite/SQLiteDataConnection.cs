@@ -1,4 +1,4 @@
-using Microsoft.Data.Sqlite;
+using System.Data.SQLite;
 using System;
 using System.Data;
 using System.Globalization;
@@ -13,13 +13,13 @@ namespace QuareFen.LocalStorage.SQLite
         /// Pooling is off so that disposing the connection releases the file. Foreign keys are
         /// turned on for every connection because SQLite has them off by default.
         /// </summary>
-        static readonly CompositeFormat connectionStringTemplate =
-            CompositeFormat.Parse("Data Source={0};Mode={1};Pooling=False;Foreign Keys=True");
+        static readonly string connectionStringTemplate =
+            "Data Source={0};Read Only={1};Pooling=False;Foreign Keys=True";
 
         readonly object syncRoot = new object();
-        volatile SqliteConnection sqliteConnection;
+        volatile SQLiteConnection sqliteConnection;
         int transactionLevel = 0;
-        SqliteTransaction currentTransaction;
+        SQLiteTransaction currentTransaction;
         bool isTransactionCompleted = false;
 
         public SQLiteDataConnection(DataSource dataSource, AccessType accessType)
@@ -30,27 +30,27 @@ namespace QuareFen.LocalStorage.SQLite
 
         public bool IsOpened => sqliteConnection?.State == ConnectionState.Open;
 
-        private SqliteConnection CreateConnection()
+        private SQLiteConnection CreateConnection()
         {
             // An empty file name opens a private in-memory database.
             string fileName = !string.IsNullOrEmpty(DataSource.FileName) ? DataSource.FileName : ":memory:";
             bool isReadOnly = AccessType == AccessType.ReadOnly;
-            return new SqliteConnection(BuildConnectionStringFast(fileName, isReadOnly));
+            return new SQLiteConnection(BuildConnectionStringFast(fileName, isReadOnly));
         }
 
         static string BuildConnectionStringSlow(string fileName, bool isReadOnly)
         {
-            return new SqliteConnectionStringBuilder
+            return new SQLiteConnectionStringBuilder
             {
                 DataSource = fileName,
-                Mode = isReadOnly ? SqliteOpenMode.ReadOnly : SqliteOpenMode.ReadWriteCreate,
+                ReadOnly = isReadOnly,
                 Pooling = false,
                 ForeignKeys = true
             }.ToString();
         }
 
         static string BuildConnectionStringFast(string fileName, bool isReadOnly)
-            => string.Format(CultureInfo.InvariantCulture, connectionStringTemplate, fileName, isReadOnly ? "ReadOnly" : "ReadWriteCreate");
+            => string.Format(CultureInfo.InvariantCulture, connectionStringTemplate, fileName, isReadOnly ? "True" : "False");
 
         internal void Open()
         {
@@ -81,7 +81,7 @@ namespace QuareFen.LocalStorage.SQLite
             }
         }
 
-        private void InitializeConnection(SqliteConnection connection)
+        private void InitializeConnection(SQLiteConnection connection)
         {
             using (var command = connection.CreateCommand())
             {
@@ -114,7 +114,7 @@ namespace QuareFen.LocalStorage.SQLite
 
         public AccessType AccessType { get; }
 
-        SqliteConnection SqliteConnection
+        SQLiteConnection SqliteConnection
         {
             get
             {
@@ -190,7 +190,7 @@ namespace QuareFen.LocalStorage.SQLite
 
         public DataSource DataSource { get; }
 
-        private SqliteCommand CreateSQLiteCommand() => new SqliteCommand()
+        private SQLiteCommand CreateSQLiteCommand() => new SQLiteCommand()
         {
             Connection = this.SqliteConnection
         };
@@ -208,7 +208,7 @@ namespace QuareFen.LocalStorage.SQLite
             return Monitor.IsEntered(syncRoot);
         }
 
-        void VerifyConnectionIsOpened(SqliteConnection connection)
+        void VerifyConnectionIsOpened(SQLiteConnection connection)
         {
             if (connection == null || connection.State != ConnectionState.Open)
                 throw new InvalidOperationException("Connection is not opened");

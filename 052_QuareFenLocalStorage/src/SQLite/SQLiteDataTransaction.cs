@@ -1,21 +1,21 @@
-using Microsoft.Data.Sqlite;
+using System.Data.SQLite;
 using System.Data.Common;
 
 namespace QuareFen.LocalStorage.SQLite
 {
     /// <summary>
-    /// Wraps a SqliteTransaction but routes commit, rollback and disposal through the owning
+    /// Wraps a SQLiteTransaction but routes commit, rollback and disposal through the owning
     /// SQLiteDataConnection, so the connection decides what actually reaches the database.
     /// </summary>
     internal sealed class SQLiteDataTransaction : Transaction
     {
-        private readonly SqliteTransaction sqliteTransaction;
+        private readonly SQLiteTransaction sqliteTransaction;
         private readonly SQLiteDataConnection dataConnection;
         private readonly bool isNested;
         private readonly AccessType accessType;
 
         public SQLiteDataTransaction(
-            SqliteTransaction sqliteTransaction,
+            SQLiteTransaction sqliteTransaction,
             SQLiteDataConnection dataConnection,
             bool isNested,
             AccessType accessType)
@@ -27,7 +27,7 @@ namespace QuareFen.LocalStorage.SQLite
         }
 
         /// <summary>
-        /// Exposes the underlying SqliteTransaction so commands created for this transaction can be
+        /// Exposes the underlying SQLiteTransaction so commands created for this transaction can be
         /// bound to it.
         /// </summary>
         internal override DbTransaction DbTransaction

@@ -77,7 +77,7 @@ namespace QuareFen.MeasurementUnits
             }
 
             // Infinity and NaN are rejected, so only a finite number ever reaches a conversion.
-            if (double.TryParse(numeric, NumberStyles.Float, culture, out value) && double.IsFinite(value))
+            if (double.TryParse(numeric, NumberStyles.Float, culture, out value) && !double.IsNaN(value) && !double.IsInfinity(value))
                 return true;
 
             // On failure both outputs are reset, so a caller never sees a unit without a number.
@@ -88,7 +88,7 @@ namespace QuareFen.MeasurementUnits
 
         /// <summary>Every spelling, localized and invariant, longest first.</summary>
         private static IEnumerable<(string Name, MeasureUnit Unit)> Names(IReadOnlyDictionary<MeasureUnit, string> localizedNames)
-            => localizedNames.Select(entry => (entry.Value, entry.Key))
+            => localizedNames.Select(entry => (Name: entry.Value, Unit: entry.Key))
                              .Concat(InvariantNames)
                              .Where(entry => entry.Name.Length > 0)
                              .OrderByDescending(entry => entry.Name.Length);
@@ -133,7 +133,7 @@ namespace QuareFen.MeasurementUnits
             MeasureUnit unit = (MeasureUnit)stored;
             // Enum.IsDefined rejects numbers with no named member, so a stale stored value falls
             // back to inches instead of leaking an undefined unit.
-            return Enum.IsDefined(unit) ? unit : MeasureUnit.Inch;
+            return Enum.IsDefined(typeof(MeasureUnit), unit) ? unit : MeasureUnit.Inch;
         }
 
         /// <summary>Converts a value between units via the common inch pivot.</summary>

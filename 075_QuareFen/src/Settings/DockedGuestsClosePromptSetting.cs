@@ -13,7 +13,7 @@ namespace QuareFen.Settings
         public DockedGuestsClosePromptSetting(string productRegistryPath)
         {
             // Reads as enabled while the registry value is absent.
-            this.flag = new RegistryFlagSetting(productRegistryPath, ValueName, defaultValue: true);
+            this.flag = new RegistryFlagSetting(productRegistryPath, ValueName, defaultWhenMissing: true);
         }
 
         public bool IsEnabled

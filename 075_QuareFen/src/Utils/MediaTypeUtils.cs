@@ -1,3 +1,4 @@
+using MimeTypes;
 namespace QuareFen.Utils
 {
     using System;

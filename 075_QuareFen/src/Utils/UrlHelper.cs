@@ -25,7 +25,7 @@ namespace QuareFen.Utils
 
             // Any '?' anywhere in the URL counts as an existing query, e.g. "a" gives '?' and
             // "a?x=1" gives '&'.
-            return url.Contains(QueryDelimiter) ? ParametersDelimiter : QueryDelimiter;
+            return url.IndexOf(QueryDelimiter) >= 0 ? ParametersDelimiter : QueryDelimiter;
         }
 
         /// <summary>

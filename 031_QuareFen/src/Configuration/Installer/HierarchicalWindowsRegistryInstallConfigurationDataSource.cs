@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace QuareFen.Configuration.Installer;
 
 using Data;

@@ -4,7 +4,7 @@ namespace QuareFen.Threading.Tasks
     using System.Runtime.CompilerServices;
     using System.Threading;
     using System.Threading.Tasks;
-    using QuareFen.Reactive;
+    using System.Reactive.Subjects;
 
     internal class TaskWithProgress<T> : IAsyncOperation<T>
     {

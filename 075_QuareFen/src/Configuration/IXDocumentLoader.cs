@@ -1,0 +1,9 @@
+using System.Xml.Linq;
+
+namespace QuareFen.Configuration
+{
+    public interface IXDocumentLoader
+    {
+        bool TryLoadDocument(string documentPath, out XDocument? xDocument);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Linq;
+
+namespace QuareFen.Configuration
+{
+    public interface IXDocumentProvider
+    {
+        XDocument? GetDocument();
+
+        bool FileExists();
+    }
+}

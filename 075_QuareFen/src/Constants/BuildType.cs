@@ -1,0 +1,11 @@
+namespace QuareFen.Constants.Environment
+{
+    public enum BuildType
+    {
+        Public,
+        PublicTests,
+        Trial,
+        Dev,
+        Alpha
+    }
+}

@@ -1,0 +1,42 @@
+// Polyfill: the static argument checks of newer .NET, which .NET Framework 4.8 lacks.
+using System.Runtime.CompilerServices;
+
+namespace System
+{
+    internal static class ArgumentExceptionPolyfills
+    {
+        extension(ArgumentNullException)
+        {
+            public static void ThrowIfNull(object? argument, [CallerArgumentExpression(nameof(argument))] string? paramName = null)
+            {
+                if (argument is null)
+                {
+                    throw new ArgumentNullException(paramName);
+                }
+            }
+        }
+
+        extension(ArgumentException)
+        {
+            public static void ThrowIfNullOrWhiteSpace(string? argument, [CallerArgumentExpression(nameof(argument))] string? paramName = null)
+            {
+                ArgumentNullException.ThrowIfNull(argument, paramName);
+                if (string.IsNullOrWhiteSpace(argument))
+                {
+                    throw new ArgumentException("The value cannot be an empty string or composed entirely of whitespace.", paramName);
+                }
+            }
+        }
+
+        extension(ObjectDisposedException)
+        {
+            public static void ThrowIf(bool condition, object instance)
+            {
+                if (condition)
+                {
+                    throw new ObjectDisposedException(instance?.GetType().FullName);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Polyfill: collection helpers of newer .NET that .NET Framework 4.8 lacks.
+using System.Collections.Generic;
+
+namespace System.Linq
+{
+    internal static class EnumerablePolyfills
+    {
+        /// <summary>
+        /// Splits the sequence into arrays of <paramref name="size"/> items; the last may be shorter.
+        /// </summary>
+        public static IEnumerable<TSource[]> Chunk<TSource>(this IEnumerable<TSource> source, int size)
+        {
+            var chunk = new List<TSource>(size);
+            foreach (TSource item in source)
+            {
+                chunk.Add(item);
+                if (chunk.Count == size)
+                {
+                    yield return chunk.ToArray();
+                    chunk.Clear();
+                }
+            }
+
+            if (chunk.Count > 0)
+            {
+                yield return chunk.ToArray();
+            }
+        }
+
+        public static void Deconstruct<TKey, TValue>(this KeyValuePair<TKey, TValue> pair, out TKey key, out TValue value)
+        {
+            key = pair.Key;
+            value = pair.Value;
+        }
+    }
+}
