@@ -1,9 +1,10 @@
+using System;
 using System.Collections.Generic;
 namespace QuareFen.Configuration.Installer;
 
 using Data;
 using Microsoft.Win32;
-using Core.Contracts.Interfaces;
+using QuareFen.Core.Contracts.Interfaces;
 using System.Linq;
 
 /// <summary>
@@ -155,7 +156,7 @@ public class HierarchicalWindowsRegistryInstallConfigurationDataSource : IInstal
         var readRegistry = ReadRegistryValue<string>(key, valueName);
 
         if (!string.IsNullOrEmpty(readRegistry))
-            return readRegistry.Split(',', StringSplitOptions.RemoveEmptyEntries);
+            return readRegistry.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
         return Enumerable.Empty<string>();
 

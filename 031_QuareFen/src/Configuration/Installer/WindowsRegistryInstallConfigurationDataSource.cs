@@ -120,7 +120,7 @@ public class WindowsRegistryInstallConfigurationDataSource : IInstallConfigurati
     /// </summary>
     private IEnumerable<string> ReadRegistryCommaSeparatedValues(RegistryKey key, string valueName)
         => this.ReadRegistryValue<string>(key, valueName) is string value && (!string.IsNullOrEmpty(value))
-            ? value.Split(',', StringSplitOptions.RemoveEmptyEntries)
+            ? value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
             : [];
 
     /// <summary>
