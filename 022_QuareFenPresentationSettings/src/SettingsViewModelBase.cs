@@ -1,4 +1,5 @@
 #nullable enable
+using System.Threading;
 using System.Threading.Tasks;
 using Prism.Mvvm;
 
@@ -20,7 +21,7 @@ namespace QuareFen.Presentation.Settings
             this.dirtySettingsTracker = new DirtySettingsTracker(this);
         }
 
-        public Task LoadAsync()
+        public Task LoadAsync(CancellationToken cancellationToken = default)
         {
             // The loaded flag is set as soon as loading starts, not when the task completes, so
             // validation may run against a half-loaded page.
