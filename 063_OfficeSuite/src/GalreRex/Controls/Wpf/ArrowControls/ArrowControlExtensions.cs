@@ -1,10 +1,9 @@
-using GalreRex.Framework.Wpf.Extensions;
 using System;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Shapes;
 
-namespace GalreRex.Controls.Wpf.ArrowControls
+namespace OfficeSuite.Controls.Wpf.ArrowControls
 {
     /// <summary>
     /// Placement logic shared by arrow popups and tooltips: picks a side around the target, flips

@@ -7,7 +7,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-namespace GalreRex.Controls.Wpf.ArrowControls
+namespace OfficeSuite.Controls.Wpf.ArrowControls
 {
     /// <summary>
     /// Interaction logic for ArrowPopup.xaml

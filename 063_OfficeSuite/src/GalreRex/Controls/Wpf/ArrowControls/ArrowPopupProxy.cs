@@ -1,9 +1,8 @@
-using GalreRex.Framework.Wpf.Extensions;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace GalreRex.Controls.Wpf.ArrowControls
+namespace OfficeSuite.Controls.Wpf.ArrowControls
 {
     /// <summary>
     /// Stands in for the popup so its template is built only on first hover or on OpenPopup, not

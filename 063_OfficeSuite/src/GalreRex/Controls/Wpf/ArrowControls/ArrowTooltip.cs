@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-namespace GalreRex.Controls.Wpf.ArrowControls
+namespace OfficeSuite.Controls.Wpf.ArrowControls
 {
     public class ArrowTooltip : ToolTip, IArrowControl
     {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls.Primitives;
 
-namespace GalreRex.Controls.Wpf.ArrowControls
+namespace OfficeSuite.Controls.Wpf.ArrowControls
 {
     /// <summary>
     /// Lets popups and tooltips share the placement code in ArrowControlExtensions.
