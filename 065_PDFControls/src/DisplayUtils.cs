@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Windows;
-using PDF.Core;
 
 namespace PDF.Controls
 {

@@ -1,3 +1,5 @@
+using System;
+
 namespace PDF.Controls.Events;
 
 /// <summary>
