@@ -21,7 +21,7 @@ public abstract class BootstrapperBase
     /// Stays zero unless IsAnotherProcessInstanceRunning hands back a handle, so CloseProcessMutex
     /// can tell whether there is anything to close.
     /// </summary>
-    private nint processMutexHandle = nint.Zero;
+    private nint processMutexHandle = IntPtr.Zero;
 
     /// <summary>
     /// Gets the unique identifier for the main thread in the current application context.
@@ -184,7 +184,7 @@ public abstract class BootstrapperBase
     private void CloseProcessMutex()
     {
         // A zero handle means no mutex was returned, so there is nothing to close.
-        if (processMutexHandle != nint.Zero) 
+        if (processMutexHandle != IntPtr.Zero) 
             CloseMutex(processMutexHandle);
     }
 
