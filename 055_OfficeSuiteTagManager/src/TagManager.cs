@@ -41,14 +41,12 @@ namespace OfficeSuite.TagManager
         /// </summary>
         public static RateProductConfiguration Convert(this RateProductJsonConfig source)
         {
-            return new RateProductConfiguration
-            {
-                RateDialogForcedVersion = source.RateDialogForcedVersion,
-                MaxViews = source.MaxRateDialogDisplays,
-                MinNumberOfDaysSinceFirstLaunch = source.MinimumNumberOfDaysSinceFirstLaunch,
-                MinNumberOfLaunches = source.MinimumNumberOfLaunches,
-                RatingDialogEnabled = source.IsRateDialogEnabled
-            };
+            return new RateProductConfiguration(
+                rateDialogForcedVersion: source.RateDialogForcedVersion,
+                maxViews: source.MaxRateDialogDisplays,
+                minNumberOfDaysSinceFirstLaunch: source.MinimumNumberOfDaysSinceFirstLaunch,
+                minNumberOfLaunches: source.MinimumNumberOfLaunches,
+                ratingDialogEnabled: source.IsRateDialogEnabled);
         }
         /// <summary>
         /// This is the reverse of the mapping above. Any field added to one direction must be added
@@ -800,7 +798,7 @@ namespace OfficeSuite.TagManager
         public PayProConfiguration PayProConfiguration { get; set; }
 
         [DataMember(Name = "WinBackConfiguration", IsRequired = false)]
-        public WinBackConfiguration WinBackConfiguration { get; set; }
+        public PDFExtra.WinBack.WinBackConfiguration WinBackConfiguration { get; set; }
 
         [DataMember(Name = "GoogleAnalyticsConfiguration", IsRequired = false)]
         public GoogleAnalyticsConfiguration GoogleAnalyticsConfiguration { get; set; }

@@ -1,3 +1,7 @@
+using System;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
@@ -64,7 +68,7 @@ public sealed class BrivoViaApiV2 : IDevices
 
             // The body is read only on failure, to tell a structured API error from a bare status
             // code.
-            string responseBody = await response.Content.ReadAsStringAsync(ct);
+            string responseBody = await response.Content.ReadAsStringAsync();
             if (TryReadError(responseBody, out ApiError? apiError))
                 throw new ErrorResponseException(response.StatusCode, apiError!);
 

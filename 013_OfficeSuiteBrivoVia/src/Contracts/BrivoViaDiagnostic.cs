@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using System.Threading;
 using System.Collections.Specialized;
 using System.Text;
 

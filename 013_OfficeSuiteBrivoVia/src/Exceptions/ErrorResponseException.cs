@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using OfficeSuite.BrivoVia.Data.Errors;
 
 namespace OfficeSuite.BrivoVia.Exceptions
@@ -8,6 +9,11 @@ namespace OfficeSuite.BrivoVia.Exceptions
 	/// </summary>
 	public class ErrorResponseException : BrivoViaHttpException
 	{
+		public ErrorResponseException(HttpStatusCode statusCode, ApiError error) : base(statusCode, error.Message)
+		{
+			Error = error;
+		}
+
 		public ApiError Error { get; }
 
 		public override string ToString()

@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 namespace OfficeSuite.BrivoVia.FileTransfer;
 
 public interface IHttpRequestHeaderUserAgent

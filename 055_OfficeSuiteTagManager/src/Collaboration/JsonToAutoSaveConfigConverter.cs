@@ -7,10 +7,8 @@ namespace OfficeSuite.TagManager.Collaboration
         /// </summary>
         public AutoSaveConfiguration Convert(AutoSaveJsonConfiguration config)
         {
-            return new AutoSaveConfiguration
-            {
-                AutoSaveEnabled = config.AutoSaveEnabled
-            };
+            return new AutoSaveConfiguration(
+                isAutoSaveEnabled: config.AutoSaveEnabled);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 namespace OfficeSuite.TagManager.GarnoVia;
 
 public interface ITagManagerMonitoring

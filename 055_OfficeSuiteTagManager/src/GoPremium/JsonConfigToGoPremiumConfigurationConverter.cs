@@ -8,12 +8,10 @@ namespace OfficeSuite.TagManager.GoPremium
         /// </summary>
         public GoPremiumConfiguration Convert(GoPremiumJsonConfig config)
         {
-            return new GoPremiumConfiguration
-            {
-                DisplayDialog = config.DisplayDialogVariable,
-                FrequencyPeriodInMinutes = config.FrequencyVariable,
-                MaxViews = config.ViewsVariable
-            };
+            return new GoPremiumConfiguration(
+                displayDialog: config.DisplayDialogVariable,
+                frequencyPeriodInMinutes: config.FrequencyVariable,
+                maxViews: config.ViewsVariable);
         }
     }
 }

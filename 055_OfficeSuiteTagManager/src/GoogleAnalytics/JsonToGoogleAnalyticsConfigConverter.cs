@@ -8,11 +8,9 @@ namespace OfficeSuite.TagManager.GoogleAnalytics
         /// </summary>
         public GoogleAnalyticsConfiguration Convert(GoogleAnalyticsJsonConfig config)
         {
-            return new GoogleAnalyticsConfiguration
-            {
-                MeasurementID = config.MeasurementId,
-                ApiSecret = config.ApiSecret
-            };
+            return new GoogleAnalyticsConfiguration(
+                measurementId: config.MeasurementId,
+                apiSecret: config.ApiSecret);
         }
     }
 }

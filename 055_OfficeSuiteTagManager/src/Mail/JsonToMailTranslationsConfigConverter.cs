@@ -9,12 +9,10 @@ namespace OfficeSuite.TagManager.Mail
         /// </summary>
         public MailTranslationsConfiguration Convert(MailTranslationsJsonConfig config)
         {
-            return new MailTranslationsConfiguration()
-            {
-                ApiKey = config.ApiKey,
-                MaxSymbolsPerMail = config.MaxSymbolsPerMail,
-                MaxSymbolsPerUser = config.MaxSymbolsPerUser
-            };
+            return new MailTranslationsConfiguration(
+                apiKey: config.ApiKey,
+                maxSymbolsPerMail: config.MaxSymbolsPerMail,
+                maxSymbolsPerUser: config.MaxSymbolsPerUser);
         }
     }
 }

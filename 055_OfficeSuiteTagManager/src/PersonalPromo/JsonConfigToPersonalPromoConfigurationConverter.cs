@@ -12,13 +12,11 @@ namespace OfficeSuite.TagManager.PersonalPromo
         /// </summary>
         public PersonalPromoConfiguration Convert(PersonalPromoJsonConfig config)
         {
-            var personalPromoConfiguration = new PersonalPromoConfiguration()
-            {
-                IsEnabled = config.IsEnabled,
-                DiscountCode = config.DiscountCode,
-                DiscountPercentage = int.Parse(config.DiscountPercentage),
-                PromotionalDays = this.ParsePromotionalDays(config.PromotionalDays)
-            };
+            var personalPromoConfiguration = new PersonalPromoConfiguration(
+                isEnabled: config.IsEnabled,
+                discountCode: config.DiscountCode,
+                discountPercentage: int.Parse(config.DiscountPercentage),
+                promotionalDays: this.ParsePromotionalDays(config.PromotionalDays));
 
             return personalPromoConfiguration;
         }

@@ -8,4 +8,6 @@ public enum ReviewProvider
     G2,
 
     Trustpilot,
+
+    OfficeHappyFlow,
 }

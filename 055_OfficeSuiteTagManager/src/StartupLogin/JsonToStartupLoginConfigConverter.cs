@@ -9,12 +9,10 @@ namespace OfficeSuite.TagManager.StartupLogin
         /// </summary>
         public StartupLoginConfiguration Convert(StartupLoginJsonConfiguration config)
         {
-            return new StartupLoginConfiguration()
-            {
-                IsEnabled = config.IsEnabled,
-                Frequency = config.Frequency,
-                MaxViews = config.MaxViews
-            };
+            return new StartupLoginConfiguration(
+                isEnabled: config.IsEnabled,
+                frequency: config.Frequency,
+                maxViews: config.MaxViews);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using OfficeSuite.TagManager.Data.Xml;
 
 namespace OfficeSuite.TagManager.Synchronizer

@@ -44,7 +44,7 @@ internal static class BlockingWait
             WAIT_EVENT.WAIT_OBJECT_0 or WAIT_EVENT.WAIT_ABANDONED => true,
             WAIT_EVENT.WAIT_TIMEOUT => false,
             _ => throw new System.ComponentModel.Win32Exception(
-                Marshal.GetLastPInvokeError()),
+                Marshal.GetLastWin32Error()),
         };
     }
 }

@@ -1,3 +1,6 @@
+using System.Threading;
+using System;
+using System.Threading.Tasks;
 using OfficeSuite.TagManager.GarnoVia;
 
 namespace OfficeSuite.TagManager.Threading

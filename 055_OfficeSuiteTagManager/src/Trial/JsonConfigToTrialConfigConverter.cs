@@ -7,11 +7,9 @@ namespace OfficeSuite.TagManager.Trial
         /// </summary>
         public TrialConfiguration Convert(TrialJsonConfig config)
         {
-            var trialConfiguration = new TrialConfiguration()
-            {
-                IsTrialEnabled = config.IsTrialEnabled_TrueOrFalse,
-                StartTrialFirstDisplay = config.StartTrialFirstDisplay_MinutesAfterStartUp
-            };
+            var trialConfiguration = new TrialConfiguration(
+                isTrialEnabled: config.IsTrialEnabled_TrueOrFalse,
+                startTrialFirstDisplay: config.StartTrialFirstDisplay_MinutesAfterStartUp);
 
             return trialConfiguration;
         }

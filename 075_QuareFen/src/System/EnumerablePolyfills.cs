@@ -26,5 +26,12 @@ namespace System.Linq
                 yield return chunk.ToArray();
             }
         }
+
+        /// <summary>
+        /// Sorts the items in ascending order, by their default comparer or the one given.
+        /// </summary>
+        public static IOrderedEnumerable<T> Order<T>(this IEnumerable<T> source) => source.OrderBy(item => item);
+
+        public static IOrderedEnumerable<T> Order<T>(this IEnumerable<T> source, IComparer<T> comparer) => source.OrderBy(item => item, comparer);
     }
 }

@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 namespace OfficeSuite.TagManager.GarnoVia.Fetch;
 
 public interface ITagManagerFileDownloader

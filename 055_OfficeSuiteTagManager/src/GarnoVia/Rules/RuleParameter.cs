@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Immutable;
 
 namespace OfficeSuite.TagManager.GarnoVia.Rules;

@@ -1,3 +1,7 @@
+using System.Linq;
+using System.Threading;
+using System;
+using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Collections.Frozen;
 using System.Collections.Immutable;
@@ -142,7 +146,7 @@ public sealed class RulesSnapshot
             RulesOrigin.File,
             variableIndexes.ToFrozenDictionary(StringComparer.Ordinal),
             candidates.Select(builder => builder.ToImmutable()).ToImmutableArray(),
-            triggerById.Keys.Select((id, index) => KeyValuePair.Create(id, index)).ToFrozenDictionary(),
+            triggerById.Keys.Select((id, index) => new KeyValuePair<long, int>(id, index)).ToFrozenDictionary(),
             triggerById.Values.ToImmutableArray());
     }
 

@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Collections.Immutable;
 using OfficeSuite.TagManager.IO;
 using OfficeSuite.TagManager.GarnoVia.Serialization;
@@ -485,7 +489,7 @@ public sealed class TagManagerRulesSource : ITagManagerRulesSource
         if (!content.Exists)
             return published.Origin == RulesOrigin.NoFile;
 
-        return published.Origin == RulesOrigin.Parsed
+        return published.Origin == RulesOrigin.File
             && content.Bytes.AsSpan().SequenceEqual(lastPublishedBytes);
     }
 
@@ -629,7 +633,7 @@ public sealed class TagManagerRulesSource : ITagManagerRulesSource
         {
             // NotOnCanceled skips the reload when a newer read or disposal cancelled the wait;
             // ExecuteSynchronously runs RequestReload on the timer's thread.
-            TaskFaults.LogFaults(Task.Delay(delay, timings.Clock, cancellationToken)
+            TaskFaults.LogFaults(timings.Clock.Delay(delay, cancellationToken)
                 .ContinueWith(static (_, state) => ((TagManagerRulesSource)state!).RequestReload(), this,
                     CancellationToken.None,
                     TaskContinuationOptions.NotOnFaulted | TaskContinuationOptions.NotOnCanceled |

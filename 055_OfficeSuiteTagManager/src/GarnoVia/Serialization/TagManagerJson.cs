@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.TagManager.GarnoVia.Types;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;

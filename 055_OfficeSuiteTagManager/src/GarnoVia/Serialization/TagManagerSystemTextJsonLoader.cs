@@ -1,3 +1,5 @@
+using System.IO;
+using System;
 using System.Text.Json;
 using OfficeSuite.TagManager.GarnoVia.Fetch;
 

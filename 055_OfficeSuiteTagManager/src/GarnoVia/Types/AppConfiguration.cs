@@ -52,9 +52,9 @@ public class AppConfiguration
 
     public void LoadFrom(TagManagerConfigJson jsonConfig)
     {
-        // Compiles with version id 0, so ContainerVersionId stays 0 after loading. The view is
+        // Compiles as generation 0; the container version comes from the json. The view is
         // rebuilt over the existing writes, so earlier writes are kept.
-        rules = RulesSnapshot.Compile(jsonConfig, containerVersionId: 0, logger);
+        rules = RulesSnapshot.Compile(jsonConfig, generation: 0, logger);
         view = new ConfigurationView(rules, dataLayer, monitoring);
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace OfficeSuite.TagManager.GarnoVia.Types;
 
 public interface ISetupVariables

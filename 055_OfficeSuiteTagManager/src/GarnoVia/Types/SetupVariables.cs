@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 namespace OfficeSuite.TagManager.GarnoVia.Types
 {
     // holds setup variables for Tag Manager Logic

@@ -1,3 +1,7 @@
+using System.Threading.Tasks;
+using System;
+using System.Collections.Generic;
+using System.Threading;
 using System.Diagnostics;
 using System.Globalization;
 using QuareFen.Core.Contracts;
@@ -293,7 +297,7 @@ public sealed partial class TagManagerProxy : ITagManagerProxy, ITagManagerReade
     {
         // This waits for the first release, like every other read through Settled.
         RulesSnapshot? rules = Settled(Volatile.Read(ref state)).Rules;
-        if (rules is not null && rules.Origin == RulesOrigin.Server)
+        if (rules is not null && rules.Origin == RulesOrigin.File)
         {
             versionId = rules.ContainerVersionId;
             return true;

@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.TagManager.GarnoVia.Serialization;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;

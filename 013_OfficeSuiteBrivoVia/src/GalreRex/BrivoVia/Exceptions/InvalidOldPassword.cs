@@ -1,3 +1,5 @@
+using OfficeSuite.BrivoVia.Exceptions;
+
 namespace GalreRex.BrivoVia.Exceptions
 {
     /// <summary>

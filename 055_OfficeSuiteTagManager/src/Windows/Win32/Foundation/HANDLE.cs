@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 namespace Windows.Win32.Foundation;
@@ -77,5 +78,5 @@ internal readonly unsafe struct HANDLE
 	/// <summary>
 	/// Reinterprets the integer as a pointer with no range or validity check.
 	/// </summary>
-	public static explicit operator HANDLE(nuint value) => new HANDLE(value.ToPointer());
+	public static explicit operator HANDLE(nuint value) => new HANDLE((void*)value);
 }

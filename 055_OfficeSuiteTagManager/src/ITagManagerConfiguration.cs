@@ -1,0 +1,9 @@
+namespace OfficeSuite.TagManager
+{
+    /// <summary>
+    /// Marks a product's tag manager configuration, the data contract that its store keeps.
+    /// </summary>
+    public interface ITagManagerConfiguration
+    {
+    }
+}
