@@ -1,20 +1,21 @@
 using System;
 using System.Collections.Generic;
 using OfficeSuite.DependencyInjection;
-using GalreRex.Protocols.Http.Contracts;
-using GalreRex.Protocols.Http.Dav;
-using Get = GalreRex.Protocols.Http.Dav.Communication.Get;
-using Delete = GalreRex.Protocols.Http.Dav.Communication.Delete;
-using MkCol = GalreRex.Protocols.Http.Dav.Communication.MkCol;
-using Post = GalreRex.Protocols.Http.Dav.Communication.Post;
-using PropFind = GalreRex.Protocols.Http.Dav.Communication.PropFind;
-using PropPatch = GalreRex.Protocols.Http.Dav.Communication.PropPatch;
-using Put = GalreRex.Protocols.Http.Dav.Communication.Put;
-using Report = GalreRex.Protocols.Http.Dav.Communication.Report;
-using MkCalendar = GalreRex.Protocols.Http.Dav.Communication.MkCalendar;
-using Options = GalreRex.Protocols.Http.Dav.Communication.Options;
+using OfficeSuite.Protocols.Http.Contracts;
+using OfficeSuite.Protocols.Http.Dav;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
+using Get = OfficeSuite.Protocols.Http.Dav.Communication.Get;
+using Delete = OfficeSuite.Protocols.Http.Dav.Communication.Delete;
+using MkCol = OfficeSuite.Protocols.Http.Dav.Communication.MkCol;
+using Post = OfficeSuite.Protocols.Http.Dav.Communication.Post;
+using PropFind = OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
+using PropPatch = OfficeSuite.Protocols.Http.Dav.Communication.PropPatch;
+using Put = OfficeSuite.Protocols.Http.Dav.Communication.Put;
+using Report = OfficeSuite.Protocols.Http.Dav.Communication.Report;
+using MkCalendar = OfficeSuite.Protocols.Http.Dav.Communication.MkCalendar;
+using Options = OfficeSuite.Protocols.Http.Dav.Communication.Options;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     /// <summary>
     /// Wires the calendar and address book requests into the container; despite the name it
@@ -23,7 +24,7 @@ public static class RegistrationExtensions
     public static void RegisterCardDav(this IServiceCollection services)
     {
         services
-            .RegisterInstance(sp =>
+            .AddSingleton(sp =>
             {
                 // Hands out a factory rather than a single executor so that each authentication
                 // provider gets its own executor instance.
@@ -35,10 +36,14 @@ public static class RegistrationExtensions
                 });
             });
 
+        services.AddTransient<IResponseParser<PropfindResponse>, PropfindResponseParser>();
+        services.AddTransient<IResponseParser<ProppatchResponse>, ProppatchResponseParser>();
+        services.AddTransient<IResponseParser<FreeBusyResponse>, FreeBusyResponseParser>();
+        services.AddTransient<IResponseParser<MakeCalendarResponse>, MakeCalendarResponseParser>();
+
         // Each entry maps a request type to the handler that parses its response and to the result
         // type that handler returns; the three types must agree or resolving the request fails.
-        services.RegisterObjectMap()
-            .Build(map =>
+        services.AddHttpProtocolServices(map =>
             {
                 // The first group covers discovery: the current user's principal, then the address
                 // book home, then the address books under it.
@@ -47,13 +52,13 @@ public static class RegistrationExtensions
                    .Register<PropFind.AddressbookHomeSetRequest, PropFind.AddressbookHomeSetRequestHandler,
                                                    PropFind.AddressbookHomeSet>()
                    .Register<PropFind.AddressbooksRequest, PropFind.AddressbooksRequestHandler,
-                                                   ICollection<GalreRex.Protocols.Http.Dav.Communication.PropFind.Addressbook>>()
+                                                   ICollection<OfficeSuite.Protocols.Http.Dav.Communication.PropFind.Addressbook>>()
                    .Register<Get.iCalendarFileDownloadRequest, Get.iCalendarFileDownloadRequestHandler,
                                                    Get.iCalendarFile>()
                    .Register<Options.ResourceOptionsRequest, Options.ResourceOptionsRequestHandler,
                                                    Options.ResourceOptions>()
                    .Register<PropFind.CalendarEventsMetadataRequest, PropFind.CalendarEventsMetadataRequestHandler,
-                                                   IEnumerable<GalreRex.Protocols.Http.Dav.Data.CalendarEventMetadata>>()
+                                                   IEnumerable<OfficeSuite.Protocols.Http.Dav.Data.CalendarEventMetadata>>()
                    .Register<PropFind.RootCalendarRequest, PropFind.RootCalendarRequestHandler,
                                                    PropFind.RootCalendar>()
                    .Register<PropFind.ChildCalendarsRequest, PropFind.ChildCalendarsRequestHandler,

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using OfficeSuite.DependencyInjection;
-using GalreRex.Framework;
-using GalreRex.Framework.Extentions;
-using GalreRex.Protocols.Http.Contracts;
+using OfficeSuite.Framework;
+using OfficeSuite.Protocols.Http.Contracts;
 using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 
-namespace GalreRex.Protocols.Http.Dav;
+namespace OfficeSuite.Protocols.Http.Dav;
 
 internal class CalDavRequestExecutor(
 	IServiceProvider serviceProvider,
@@ -19,7 +18,7 @@ internal class CalDavRequestExecutor(
 	/// A new list is built on every read, so a caller that changes the returned list does not
 	/// affect later reads.
 	/// </summary>
-	protected override IEnumerable<Tuple<string, string>> Headers
+	protected internal override IEnumerable<Tuple<string, string>> Headers
 	{
 		get
 		{

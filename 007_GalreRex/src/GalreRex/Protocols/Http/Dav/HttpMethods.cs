@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Protocols.Http.Dav;
+namespace OfficeSuite.Protocols.Http.Dav;
 
 /// <summary>
 /// One bit per verb so a server's allowed methods fit in one value; None is zero and holds no bit,

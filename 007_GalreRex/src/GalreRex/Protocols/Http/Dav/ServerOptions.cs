@@ -1,4 +1,4 @@
-namespace GalreRex.Protocols.Http.Dav;
+namespace OfficeSuite.Protocols.Http.Dav;
 
 using System;
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Protocols.Http.Dav.Contracts;
+namespace OfficeSuite.Protocols.Http.Dav.Contracts;
 
 public interface ICalDavSrvRecordSearchService
 {

@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Xml.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Domain;
+namespace OfficeSuite.Protocols.Http.Dav.Domain;
 
 /// <summary>
 /// Fixed XML names, attributes and HTTP verbs for building requests and reading responses; element

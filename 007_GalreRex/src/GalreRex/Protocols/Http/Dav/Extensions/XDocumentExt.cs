@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Extensions;
+namespace OfficeSuite.Protocols.Http.Dav.Extensions;
 
 internal static class XDocumentExt
 {

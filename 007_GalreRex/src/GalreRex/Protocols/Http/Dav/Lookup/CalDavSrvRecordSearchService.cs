@@ -1,7 +1,7 @@
 using System;
-using GalreRex.Protocols.Http.Dav.Contracts;
+using OfficeSuite.Protocols.Http.Dav.Contracts;
 
-namespace GalreRex.Protocols.Http.Dav.Lookup;
+namespace OfficeSuite.Protocols.Http.Dav.Lookup;
 
 internal class CalDavSrvRecordSearchService(IWebDavSrvRecordSearchService srvSearchService) : ICalDavSrvRecordSearchService
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using GalreRex.Protocols.AutoDiscovery;
-using GalreRex.Protocols.Http.Dav.Contracts;
+using OfficeSuite.Protocols.Http.Dav.Contracts;
 
-namespace GalreRex.Protocols.Http.Dav.Lookup;
+namespace OfficeSuite.Protocols.Http.Dav.Lookup;
 
 internal class WebDavSrvRecordSearchService(IDnsQueryService queryService) : IWebDavSrvRecordSearchService
 {

@@ -1,6 +1,6 @@
 using System.Net.Http;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Delete;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Delete;
 
 /// <summary>
 /// Deletes the resource at the given URI; the body is empty and setup is left to the base class.

@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Delete;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Delete;
 
 /// <summary>
 /// The response body is ignored; only reaching this handler counts as the result of a delete.

@@ -1,4 +1,4 @@
-namespace GalreRex.Protocols.Http.Dav.Communication.Delete;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Delete;
 
 /// <summary>
 /// Holds no data, so callers learn only that the delete request completed.

@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Get;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Get;
 
 using System.Text;
 

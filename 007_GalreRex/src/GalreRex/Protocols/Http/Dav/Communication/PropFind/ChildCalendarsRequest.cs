@@ -1,15 +1,15 @@
-using GalreRex.Calendar.Domain;
+using CalendarComponents = OfficeSuite.Calendar.Domain.CalendarComponents;
 using GalreRex.Dav.Domain.Enums;
-using GalreRex.Organizer.Common;
-using GalreRex.Protocols.Http.Dav.Domain;
-using GalreRex.Protocols.Http.Dav.Domain.Parsers;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Xml.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.PropFind;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 public class ChildCalendar
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using GalreRex.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.PropFind;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 public class ContactMetaData
 {

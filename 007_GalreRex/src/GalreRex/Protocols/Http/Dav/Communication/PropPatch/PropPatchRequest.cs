@@ -1,13 +1,12 @@
-using GalreRex.Protocols.Http.Dav.Domain;
-using GalreRex.Protocols.Http.Dav.Domain.Extensions;
-using GalreRex.Protocols.Http.Dav.Domain.Parsers;
+using System.Net.Http;
+using OfficeSuite.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using UriExtensions = GalreRex.Protocols.Http.Dav.Domain.Extensions.UriExtensions;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.PropPatch
+namespace OfficeSuite.Protocols.Http.Dav.Communication.PropPatch
 {
     public abstract class PropPatchRequest<T> : CalDavRequest<T>
     {

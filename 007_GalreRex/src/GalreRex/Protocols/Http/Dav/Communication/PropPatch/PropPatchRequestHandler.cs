@@ -1,10 +1,10 @@
-using GalreRex.Protocols.Http.Dav.Domain;
-using GalreRex.Protocols.Http.Dav.Domain.Parsers;
+using OfficeSuite.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.PropPatch
+namespace OfficeSuite.Protocols.Http.Dav.Communication.PropPatch
 {
     public abstract class PropPatchRequestHandler<T> : CalDavRequestHandler<T>
     {

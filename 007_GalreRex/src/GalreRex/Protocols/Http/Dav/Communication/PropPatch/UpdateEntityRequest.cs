@@ -1,12 +1,12 @@
-using GalreRex.Protocols.Http.Dav.Domain;
-using GalreRex.Protocols.Http.Dav.Domain.Parsers;
+using OfficeSuite.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Xml.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.PropPatch;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.PropPatch;
 
 /// <summary>
 /// PROPPATCH that only sets properties; nothing is removed and no properties are requested back.

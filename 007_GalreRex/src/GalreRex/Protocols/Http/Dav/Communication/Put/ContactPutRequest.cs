@@ -1,7 +1,8 @@
+using System;
 using System.Net.Http;
 using System.Text;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Put;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Put;
 
 public class ContactPutRequest : HttpRequest<PutResponse>
 {

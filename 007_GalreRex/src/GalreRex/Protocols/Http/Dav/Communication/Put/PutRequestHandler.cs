@@ -1,9 +1,11 @@
+using System;
+using System.Threading.Tasks;
 using System.Net.Http;
-using GalreRex.Protocols.Http.Dav.Domain;
-using GalreRex.Protocols.Http.Dav.Domain.Parsers;
+using OfficeSuite.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 using System.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Put
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Put
 {
     /// <remarks>
     /// For a new event PUT with hashcode returns 201 created without an etag. ETag should be part of the

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Put
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Put
 {
     public class PutResponse
     {

@@ -1,9 +1,12 @@
-using GalreRex.Protocols.Http.Dav.Domain;
-using GalreRex.Protocols.Http.Dav.Domain.Parsers;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using OfficeSuite.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 using System.Net.Http;
 using System.Xml.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Report;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Report;
 
 /// <summary>
 /// Fetches the stored data and ETag for a given list of event hrefs in one calendar-multiget

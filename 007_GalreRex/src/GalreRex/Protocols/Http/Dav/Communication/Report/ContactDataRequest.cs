@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Xml.Linq;
-using GalreRex.Protocols.Http.Dav.Domain;
-using GalreRex.Protocols.Http.Dav.Domain.Parsers;
+using OfficeSuite.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Report;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Report;
 
 public class ContactData
 {

@@ -1,11 +1,12 @@
-using GalreRex.Protocols.Http.Dav.Domain;
-using GalreRex.Protocols.Http.Dav.Domain.Extensions;
-using GalreRex.Protocols.Http.Dav.Domain.Parsers;
+using System;
+using System.Threading.Tasks;
+using OfficeSuite.Protocols.Http.Dav.Domain;
+using OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 using System.Net.Http;
 using System.Text;
 using System.Xml.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Communication.Report;
+namespace OfficeSuite.Protocols.Http.Dav.Communication.Report;
 
 /// <summary>
 /// Default REPORT is a calendar-query restricted to events; multiget subclasses replace both the

@@ -1,4 +1,4 @@
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 /// <summary>
 /// Scopes of how far a method reaches; only the propfind scope includes children.

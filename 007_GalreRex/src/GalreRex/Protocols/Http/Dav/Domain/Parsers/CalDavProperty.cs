@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 /// <summary>
 /// One XML property name with its text value, both fixed at construction.

@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 public class CalDavPropertyStatus(XName name, int statusCode, string description)
 {

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Domain.Extensions;
+using CalendarComponents = OfficeSuite.Calendar.Domain.CalendarComponents;
 using GalreRex.Dav.Domain.Enums;
-using GalreRex.Organizer.Common;
+using OfficeSuite.Organizer.Common;
 
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 /// <summary>
 /// Built only through Builder, since the constructor is private. Properties with private setters

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 /// <summary>
 /// Adds no members of its own; each constructor only forwards status, description and resources to

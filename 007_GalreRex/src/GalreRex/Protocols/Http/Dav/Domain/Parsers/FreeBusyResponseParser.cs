@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using GalreRex.Protocols.Http.Dav.Extensions;
+using OfficeSuite.Protocols.Http.Dav.Extensions;
 
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 internal class FreeBusyResponseParser(LockResponseParser lockResponseParser) : IResponseParser<FreeBusyResponse>
 {

@@ -1,4 +1,4 @@
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 /// <summary>
 /// Covariant in TResponse, so a parser of a derived result can serve as a parser of its base type.

@@ -1,4 +1,4 @@
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 /// <summary>
 /// Subclasses decide how a lock owner is rendered as a string.

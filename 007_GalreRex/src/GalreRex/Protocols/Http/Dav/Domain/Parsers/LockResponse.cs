@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 public class LockResponse : CalDavResponse
 {

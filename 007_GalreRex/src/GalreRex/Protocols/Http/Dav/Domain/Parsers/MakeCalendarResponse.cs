@@ -1,4 +1,4 @@
-namespace GalreRex.Protocols.Http.Dav.Domain.Parsers;
+namespace OfficeSuite.Protocols.Http.Dav.Domain.Parsers;
 
 /// <summary>
 /// When present, the error message is the raw response body set by MakeCalendarResponseParser.

@@ -1,8 +1,11 @@
+using System;
+using System.Collections.Generic;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.MkCalendar;
 
 using System.Net.Http;
 using System.Xml.Linq;
-using Domain.Protocol;
+using static Domain.Protocol;
 
 /// <summary>
 /// MKCALENDAR request that creates a calendar limited to event components.

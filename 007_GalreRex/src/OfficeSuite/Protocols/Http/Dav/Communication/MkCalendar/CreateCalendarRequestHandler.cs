@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.MkCalendar;
 
 using System.Net.Http;

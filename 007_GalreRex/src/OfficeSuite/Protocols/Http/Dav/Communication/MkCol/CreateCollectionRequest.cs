@@ -1,8 +1,11 @@
+using System;
+using System.Collections.Generic;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.MkCol;
 
 using System.Net.Http;
 using System.Xml.Linq;
-using Domain.Protocol;
+using static Domain.Protocol;
 
 /// <summary>
 /// MKCOL request that creates an address book collection with the given display name.

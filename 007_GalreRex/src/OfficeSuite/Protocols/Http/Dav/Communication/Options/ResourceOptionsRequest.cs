@@ -1,3 +1,5 @@
+using System;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.Options;
 
 using System.Net.Http;

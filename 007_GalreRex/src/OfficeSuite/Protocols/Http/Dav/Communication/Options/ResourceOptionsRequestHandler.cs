@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.Options;
 
 using System.Net.Http;

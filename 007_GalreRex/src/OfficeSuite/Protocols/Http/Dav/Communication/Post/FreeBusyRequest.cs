@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.Post;
 
 using System.Net.Http;

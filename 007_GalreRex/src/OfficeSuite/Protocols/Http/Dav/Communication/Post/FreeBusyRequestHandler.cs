@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.Post;
 
 using System.Net.Http;

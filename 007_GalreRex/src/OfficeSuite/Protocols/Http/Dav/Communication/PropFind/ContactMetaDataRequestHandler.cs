@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 using System.Net.Http;

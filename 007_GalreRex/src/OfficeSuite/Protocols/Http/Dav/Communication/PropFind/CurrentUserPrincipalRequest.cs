@@ -1,7 +1,10 @@
+using System;
+using System.Collections.Generic;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 using System.Xml.Linq;
-using Domain.Protocol;
+using static Domain.Protocol;
 
 public class CurrentUserPrincipalRequest : PropFindRequest<IEnumerable<CurrentUserPrincipal>>
 {

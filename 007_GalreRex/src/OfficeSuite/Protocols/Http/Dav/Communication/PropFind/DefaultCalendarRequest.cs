@@ -1,7 +1,10 @@
+using System;
+using System.Collections.Generic;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 using System.Xml.Linq;
-using Domain.Protocol;
+using static Domain.Protocol;
 
 /// <summary>
 /// Asks only for the target resource itself (depth 0) and its schedule-default-calendar-URL.

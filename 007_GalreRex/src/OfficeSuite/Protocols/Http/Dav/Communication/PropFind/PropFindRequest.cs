@@ -1,8 +1,10 @@
+using System;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 using System.Net.Http;
 using System.Xml.Linq;
-using Domain.Protocol;
+using static Domain.Protocol;
 
 /// <summary>
 /// Base for PROPFIND requests; the method is sealed so a subclass cannot send a different verb, and

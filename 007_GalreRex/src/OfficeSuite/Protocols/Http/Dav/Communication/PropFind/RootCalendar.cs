@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 /// <summary>

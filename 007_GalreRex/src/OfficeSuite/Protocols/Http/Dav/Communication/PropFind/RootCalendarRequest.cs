@@ -1,7 +1,10 @@
+using System;
+using System.Collections.Generic;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 using System.Xml.Linq;
-using Domain.Protocol;
+using static Domain.Protocol;
 
 /// <summary>
 /// Same depth rule as the current-user-principal request: depth 0 for iCloud hosts, depth 1

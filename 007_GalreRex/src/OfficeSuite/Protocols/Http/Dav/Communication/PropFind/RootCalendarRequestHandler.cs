@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 
 using System.Net.Http;
