@@ -1,6 +1,7 @@
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+using System;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
-namespace GalreRex.Calendar.RecurrenceCalculations;
+namespace OfficeSuite.Calendar.RecurrenceCalculations;
 
 /// <summary>
 /// Pairs the start times of two occurrences found to overlap.

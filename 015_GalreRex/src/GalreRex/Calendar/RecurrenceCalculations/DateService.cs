@@ -1,6 +1,8 @@
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+using System.Linq;
+using System;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
-namespace GalreRex.Calendar.RecurrenceCalculations;
+namespace OfficeSuite.Calendar.RecurrenceCalculations;
 
 public class DateService
 {

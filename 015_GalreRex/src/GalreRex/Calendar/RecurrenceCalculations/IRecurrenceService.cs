@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
+using Occurrence = OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data.Occurrence2;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
-namespace GalreRex.Calendar.RecurrenceCalculations
+namespace OfficeSuite.Calendar.RecurrenceCalculations
 {
     public interface IRecurrenceService
     {

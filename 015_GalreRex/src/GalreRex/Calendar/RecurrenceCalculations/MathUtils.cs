@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.RecurrenceCalculations;
+namespace OfficeSuite.Calendar.RecurrenceCalculations;
 
 public static class MathUtils
 {

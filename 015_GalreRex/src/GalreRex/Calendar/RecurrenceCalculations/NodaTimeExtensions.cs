@@ -1,7 +1,7 @@
 using NodaTime;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
-namespace GalreRex.Calendar.RecurrenceCalculations;
+namespace OfficeSuite.Calendar.RecurrenceCalculations;
 
 public static class NodaTimeExtensions
 {
@@ -41,8 +41,7 @@ public static class NodaTimeExtensions
 
     public static long GetUtcOffsetTicks(this DateTimeZone dateTimeZone, long ticks)
     {
-        // BCL ticks count from year 1; subtracting the Unix-epoch ticks converts them to
-        // NodaTime's reference point.
-        return dateTimeZone.GetUtcOffset(Instant.FromUnixTimeTicks(ticks - NodaConstants.BclTicksAtUnixEpoch)).Ticks;
+        // BCL ticks count from year 1, NodaTime's BclEpoch.
+        return dateTimeZone.GetUtcOffset(NodaConstants.BclEpoch.PlusTicks(ticks)).Ticks;
     }
 }

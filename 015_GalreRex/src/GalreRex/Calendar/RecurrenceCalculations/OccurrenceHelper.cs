@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-namespace GalreRex.Calendar.RecurrenceCalculations;
+namespace OfficeSuite.Calendar.RecurrenceCalculations;
 
 internal static class OccurrenceHelper
 {

@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences;
 
 public interface IRecurrenceInformationProvider
 {

@@ -2,10 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
+using Occurrence = OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data.Occurrence2;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Calculation;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Calculation;
 
 /// <summary>
 /// Merges the occurrences computed from the pattern with its overridden occurrences, yielding one

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Calculation;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Calculation;
 
 /// <summary>
 /// The output is lazy, so the work runs while the result is enumerated.

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NodaTime;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Calculation;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Calculation;
 
 /// <summary>
 /// Walks the precomputed intervals, shifting them one period at a time, and yields each occurrence

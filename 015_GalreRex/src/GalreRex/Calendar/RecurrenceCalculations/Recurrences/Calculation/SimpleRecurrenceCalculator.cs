@@ -1,7 +1,7 @@
 using System;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Calculation;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Calculation;
 
 /// <summary>
 /// Yields only the start ticks of each occurrence.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
 /// <summary>
 /// Properties are settable, so changing one after adding the instance to a hash-based collection

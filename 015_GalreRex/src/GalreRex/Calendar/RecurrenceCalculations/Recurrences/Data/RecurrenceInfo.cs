@@ -1,6 +1,6 @@
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data
 {
     /// <summary>
     /// Immutable input for one calculator run. Reverse selects the listing order between From and

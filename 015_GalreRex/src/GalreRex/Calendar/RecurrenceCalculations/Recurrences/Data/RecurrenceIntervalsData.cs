@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data
 {
     /// <summary>
     /// Record equality compares Intervals with its own Equals, which for lists and arrays is

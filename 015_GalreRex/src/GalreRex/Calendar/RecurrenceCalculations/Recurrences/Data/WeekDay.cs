@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
 /// <summary>
 /// The values are sequential, not bit flags, so combining them with | gives another member, not a

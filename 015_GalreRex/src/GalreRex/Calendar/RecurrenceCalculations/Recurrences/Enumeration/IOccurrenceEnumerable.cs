@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Enumeration;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Enumeration;
 
 public interface IOccurrenceEnumerable<out TResult> : IEnumerable<TResult>
 {

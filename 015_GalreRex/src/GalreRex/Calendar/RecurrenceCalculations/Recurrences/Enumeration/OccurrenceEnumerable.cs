@@ -1,9 +1,10 @@
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Calculation;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using System.Collections.Generic;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Calculation;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 using System.Collections;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Enumeration
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Enumeration
 {
     /// <summary>
     /// Each call asks the provider for fresh recurrence data and hands it to the calculator. This

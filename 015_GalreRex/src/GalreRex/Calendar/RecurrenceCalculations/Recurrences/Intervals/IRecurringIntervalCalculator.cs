@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals;
 
 public interface IRecurringIntervalCalculator
 {

@@ -1,3 +1,4 @@
+using System;
 namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
 /// <summary>Abstract base class for <see cref="RecurringPattern"/>s which have a fixed day.</summary>

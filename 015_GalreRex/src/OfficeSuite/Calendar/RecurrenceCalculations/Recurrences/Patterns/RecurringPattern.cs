@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Collections.Generic;
+using System;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
 namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;

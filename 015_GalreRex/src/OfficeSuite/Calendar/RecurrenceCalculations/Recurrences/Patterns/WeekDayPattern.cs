@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 
 namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;

@@ -1,3 +1,5 @@
+using System.Linq;
+using System;
 namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
 /// <summary>

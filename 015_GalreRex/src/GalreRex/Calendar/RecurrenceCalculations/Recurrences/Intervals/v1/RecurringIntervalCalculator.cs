@@ -1,9 +1,11 @@
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Data;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.Data;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.iterators;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using System.Collections.Generic;
+using System;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.iterators;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1;
 
 /// <summary>
 /// Lists occurrence start times of a pattern inside a window, either forward from the window start

@@ -1,9 +1,8 @@
+using System.Collections.Generic;
+using System;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v2.indexers;
-using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Indexers.New.Indices;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
-using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns.Interfaces;
-using OfficeSuite.Calendar.WorkingWithRecurrences.Recurrences.Indexers.New;
 
 namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v2
 {

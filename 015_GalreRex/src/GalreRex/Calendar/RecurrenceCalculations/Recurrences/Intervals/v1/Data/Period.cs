@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.Data;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.Data;
 
 /// <summary>
 /// Holds both calendar fields and Ticks, and every mutator must keep the two in step. Ordering and

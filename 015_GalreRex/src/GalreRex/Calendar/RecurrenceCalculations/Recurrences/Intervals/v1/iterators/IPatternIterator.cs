@@ -1,6 +1,7 @@
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.Data;
+using System;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.Data;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.iterators;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.iterators;
 
 internal interface IPatternIterator
 {

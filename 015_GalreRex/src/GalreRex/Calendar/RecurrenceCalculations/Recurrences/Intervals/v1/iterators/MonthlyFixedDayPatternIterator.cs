@@ -1,7 +1,8 @@
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.Data;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using System;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.Data;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.iterators;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v1.iterators;
 
 /// <summary>
 ///     Iterator over <see cref="MonthlyFixedDayPattern" />, but can be used for

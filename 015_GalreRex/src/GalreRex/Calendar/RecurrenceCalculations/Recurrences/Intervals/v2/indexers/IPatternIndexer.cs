@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences.Intervals.v2.indexers;
+namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v2.indexers;
 
 internal interface IPatternIndexer
 {

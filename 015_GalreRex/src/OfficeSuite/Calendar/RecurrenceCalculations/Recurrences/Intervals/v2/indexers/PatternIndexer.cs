@@ -1,6 +1,5 @@
-using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Indexers.New.Indices;
+using System;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
-using OfficeSuite.Calendar.WorkingWithRecurrences.Recurrences.Indexers.New;
 
 namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v2.indexers
 {

@@ -1,3 +1,5 @@
+using System.Linq;
+using System;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
 namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v2.indexers

@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 
 namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v2.indexers
