@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.QueryLanguage;
+namespace OfficeSuite.Mail.QueryLanguage;
 
 /// <summary>
 /// Keywords the query language treats specially; only Email is defined here.

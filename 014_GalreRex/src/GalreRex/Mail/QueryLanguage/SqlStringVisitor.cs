@@ -1,14 +1,14 @@
 using Antlr4.Runtime;
 using Antlr4.Runtime.Misc;
 using Antlr4.Runtime.Tree;
-using GalreRex.Mail.QueryLanguage.Mail;
-using GalreRex.Mail.QueryLanguage.Utils;
+using OfficeSuite.Mail.QueryLanguage.Mail;
+using OfficeSuite.Mail.QueryLanguage.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace GalreRex.Mail.QueryLanguage
+namespace OfficeSuite.Mail.QueryLanguage
 {
     /// <summary>
     /// Outcome of one parse. Metadata is never null: when none is passed, an empty instance is

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Antlr4.Runtime;
 using Antlr4.Runtime.Misc;
 
-namespace GalreRex.Mail.QueryLanguage.Calendar
+namespace OfficeSuite.Mail.QueryLanguage.Calendar
 {
     public class SqlQueryVisitor : ISqlQueryVisitor
     {

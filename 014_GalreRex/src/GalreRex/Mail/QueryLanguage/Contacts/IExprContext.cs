@@ -1,6 +1,5 @@
-using static GalreRex.Mail.QueryLanguage.SqlQueryVisitor;
 
-namespace GalreRex.Mail.QueryLanguage.Contacts
+namespace OfficeSuite.Mail.QueryLanguage.Contacts
 {
     /// <summary>
     /// One expression part; IgnoreField lets it render text without its field name.

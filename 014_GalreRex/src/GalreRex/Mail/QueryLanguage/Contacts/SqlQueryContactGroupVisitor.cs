@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Antlr4.Runtime;
-using GalreRex.Mail.QueryLanguage.Utils;
+using OfficeSuite.Mail.QueryLanguage.Utils;
 
 
-namespace GalreRex.Mail.QueryLanguage.Contacts
+namespace OfficeSuite.Mail.QueryLanguage.Contacts
 {
     public class SqlQueryContactGroupVisitor : ISqlQueryVisitor
     {

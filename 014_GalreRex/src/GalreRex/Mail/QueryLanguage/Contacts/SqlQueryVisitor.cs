@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Antlr4.Runtime;
 
 
-namespace GalreRex.Mail.QueryLanguage.Contacts
+namespace OfficeSuite.Mail.QueryLanguage.Contacts
 {
     public class SqlQueryVisitor : ISqlQueryVisitor
     {

@@ -4,9 +4,9 @@ using System.Linq;
 using System.Text;
 using Antlr4.Runtime.Misc;
 using Antlr4.Runtime.Tree;
-using GalreRex.Mail.QueryLanguage.Utils;
+using OfficeSuite.Mail.QueryLanguage.Utils;
 
-namespace GalreRex.Mail.QueryLanguage.Contacts
+namespace OfficeSuite.Mail.QueryLanguage.Contacts
 {
     public class SqlStringVisitor : ContactsQueryLanguageParserBaseVisitor<string>
     {

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json;
 
-namespace GalreRex.Mail.QueryLanguage.Mail
+namespace OfficeSuite.Mail.QueryLanguage.Mail
 {
     public class SqlQueryVisitor : ISqlQueryVisitor
     {

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.QueryLanguage.Utils
+namespace OfficeSuite.Mail.QueryLanguage.Utils
 {
     /// <summary>
     /// Maps a field to a column on the searched table itself, with no join.

@@ -1,7 +1,8 @@
+using System;
 using System.Globalization;
-using GalreRex.Mail.QueryLanguage.Mail;
+using OfficeSuite.Mail.QueryLanguage.Mail;
 
-namespace GalreRex.Mail.QueryLanguage.Utils;
+namespace OfficeSuite.Mail.QueryLanguage.Utils;
 
 internal static class DateUtils
 {

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.QueryLanguage.Utils;
+namespace OfficeSuite.Mail.QueryLanguage.Utils;
 
 /// <summary>
 /// Relative date names, each covering last, this or next period, or a single day.

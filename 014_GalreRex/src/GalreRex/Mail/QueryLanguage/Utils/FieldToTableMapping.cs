@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.QueryLanguage.Utils
+namespace OfficeSuite.Mail.QueryLanguage.Utils
 {
     /// <summary>
     /// IsIndex is set only by IndexTableField, which is also a join.

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.QueryLanguage.Utils
+namespace OfficeSuite.Mail.QueryLanguage.Utils
 {
     /// <summary>
     /// Join mapping fixed to the "Content" column and flagged as an index.

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.QueryLanguage.Utils
+namespace OfficeSuite.Mail.QueryLanguage.Utils
 {
     /// <summary>
     /// Mapping whose column lives in a joined table.

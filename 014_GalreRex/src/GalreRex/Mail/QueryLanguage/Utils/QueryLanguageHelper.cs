@@ -1,9 +1,9 @@
-using GalreRex.Mail.QueryLanguage.Mail;
-using GalreRex.Mail.QueryLanguage.Utils;
+using OfficeSuite.Mail.QueryLanguage.Mail;
+using OfficeSuite.Mail.QueryLanguage.Utils;
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Mail.QueryLanguage.Utils
+namespace OfficeSuite.Mail.QueryLanguage.Utils
 {
     internal static class QueryLanguageHelper
     {

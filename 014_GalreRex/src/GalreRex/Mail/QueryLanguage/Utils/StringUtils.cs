@@ -1,4 +1,5 @@
-namespace GalreRex.Mail.QueryLanguage.Utils
+using System;
+namespace OfficeSuite.Mail.QueryLanguage.Utils
 {
     internal static class StringUtils
     {

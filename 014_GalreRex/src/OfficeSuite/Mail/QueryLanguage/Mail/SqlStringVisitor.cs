@@ -6,7 +6,7 @@ using System.Text;
 using Antlr4.Runtime.Misc;
 using Antlr4.Runtime.Tree;
 using OfficeSuite.Mail.QueryLanguage.Utils;
-using static OfficeSuite.Mail.QueryLanguage.MailQueryLanguageParser;
+using static MailQueryLanguageParser;
 namespace OfficeSuite.Mail.QueryLanguage.Mail
 {
     /// <summary>
