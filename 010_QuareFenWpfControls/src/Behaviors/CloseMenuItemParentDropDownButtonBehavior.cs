@@ -3,6 +3,7 @@ using Microsoft.Xaml.Behaviors;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace QuareFen.Wpf.Controls.Behaviors
 {

@@ -1,7 +1,6 @@
 using CommonServiceLocator;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Utils;
-using QuareFen.Wpf.Controls.Extensions;
 using QuareFen.Wpf.Controls.Popups;
 using QuareFen.Wpf.Controls.Popups.Helpers;
 using QuareFen.Wpf.Controls.Callouts;
@@ -85,7 +84,7 @@ namespace QuareFen.Wpf.Controls.Behaviors
 		{
 			// Any stored state other than Unknown suppresses the callout, so it is shown at most
 			// until it has been seen once.
-			if (infoPopupSettingsService.ReadPopupState(PopupId) == InfoPopupState.Unknown)
+			if (infoPopupSettingsService.ReadPopupState(PopupId) == InfoPopupState.Unseen)
 			{
 				return base.ShowCallout();
 			}

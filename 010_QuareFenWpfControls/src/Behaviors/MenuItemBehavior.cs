@@ -2,6 +2,7 @@ using Fluent;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace QuareFen.Wpf.Controls.Behaviors
 {

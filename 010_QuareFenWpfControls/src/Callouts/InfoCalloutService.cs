@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.ErrorHandling;
 using QuareFen.Wpf.Controls.Popups;
 using QuareFen.Wpf.Controls.Popups.Helpers;
 
@@ -199,7 +198,7 @@ public class InfoCalloutService : IInfoCalloutService, ICalloutService<InfoCallo
         {
             popup.Closed -= CalloutPopup_Closed;
 
-            OnCalloutPopupClosed(popup, e).Forget(NullErrorHandler.Instance);
+            OnCalloutPopupClosed(popup, e).Forget(ErrorHandler.DoNothing);
         }
     }
 

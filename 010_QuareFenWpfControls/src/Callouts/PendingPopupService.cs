@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using QuareFen;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.ErrorHandling;
 using QuareFen.Wpf.Controls.Popups;
 
 namespace QuareFen.Wpf.Controls.Callouts
@@ -226,7 +225,7 @@ namespace QuareFen.Wpf.Controls.Callouts
                 popup.Closed -= CalloutPopup_Closed;
 
                 // Errors from the async close handling are discarded.
-                OnCalloutPopupClosed(e).Forget(NullErrorHandler.Instance);
+                OnCalloutPopupClosed(e).Forget(ErrorHandler.DoNothing);
             }
         }
 

@@ -1,6 +1,4 @@
 using System;
-using QuareFen.Localization;
-using QuareFen.Localization.Enumerations;
 using QuareFen.Wpf.Controls.Popups;
 using Prism.Commands;
 

@@ -1,6 +1,5 @@
 using System;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Localization.Enumerations;
 using Prism.Commands;
 
 namespace QuareFen.Wpf.Controls.Callouts

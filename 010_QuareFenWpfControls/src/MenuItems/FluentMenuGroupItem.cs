@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using Fluent;

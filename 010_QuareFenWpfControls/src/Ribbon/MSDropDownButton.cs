@@ -1,5 +1,4 @@
 using System;
-using QuareFen.OfficeSuite.Controls;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;

@@ -2,12 +2,10 @@ using QuareFen.Core.Contracts.Interfaces;
 using System;
 using System.Threading.Tasks;
 
-namespace QuareFen.Configuration;
-
 /// <summary>
 /// Unified extensions for <see cref="Task"/>.
 /// </summary>
-internal static class TaskExtensions
+public static class TaskExtensions
 {
     /// <summary>
     /// Observes exceptions in the provided task.

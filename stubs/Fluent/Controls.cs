@@ -1,0 +1,137 @@
+// Stand-in for Fluent.Ribbon (not served here): the ribbon controls that the suite derives from or
+// looks for, each on the WPF control it extends, with only the members the suite calls.
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace Fluent
+{
+    public class ToggleButton : System.Windows.Controls.Primitives.ToggleButton
+    {
+    }
+
+    public class MenuItem : System.Windows.Controls.MenuItem
+    {
+    }
+
+    public class DropDownButton : ItemsControl
+    {
+        static DropDownButton()
+        {
+            // A dismiss request raised inside the drop-down closes it.
+            EventManager.RegisterClassHandler(typeof(DropDownButton), PopupService.DismissPopupEvent,
+                new RoutedEventHandler((sender, e) => ((DropDownButton)sender).IsDropDownOpen = false));
+        }
+
+        public static readonly DependencyProperty IsDropDownOpenProperty = DependencyProperty.Register(
+            nameof(IsDropDownOpen), typeof(bool), typeof(DropDownButton),
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnIsDropDownOpenChanged));
+
+        public bool IsDropDownOpen
+        {
+            get => (bool)GetValue(IsDropDownOpenProperty);
+            set => SetValue(IsDropDownOpenProperty, value);
+        }
+
+        /// <summary>
+        /// The template's popup (part PART_Popup); null before the template is applied.
+        /// </summary>
+        public Popup DropDownPopup { get; private set; }
+
+        public event EventHandler DropDownOpened;
+
+        public event EventHandler DropDownClosed;
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            DropDownPopup = GetTemplateChild("PART_Popup") as Popup;
+        }
+
+        protected virtual void OnDropDownOpened()
+        {
+            DropDownOpened?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnDropDownClosed()
+        {
+            DropDownClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        private static void OnIsDropDownOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var button = (DropDownButton)d;
+
+            if ((bool)e.NewValue)
+            {
+                button.OnDropDownOpened();
+            }
+            else
+            {
+                button.OnDropDownClosed();
+            }
+        }
+    }
+
+    public enum RibbonGroupBoxState
+    {
+        Large,
+        Middle,
+        Small,
+        Collapsed
+    }
+
+    public class RibbonGroupBox : HeaderedItemsControl
+    {
+        public static readonly DependencyProperty StateProperty = DependencyProperty.Register(
+            nameof(State), typeof(RibbonGroupBoxState), typeof(RibbonGroupBox), new PropertyMetadata(RibbonGroupBoxState.Large));
+
+        /// <summary>
+        /// How much room the group has: the ribbon sets it as its width changes.
+        /// </summary>
+        public RibbonGroupBoxState State
+        {
+            get => (RibbonGroupBoxState)GetValue(StateProperty);
+            set => SetValue(StateProperty, value);
+        }
+    }
+
+    public class SplitButton : DropDownButton
+    {
+    }
+
+    public class RibbonTabControl : Selector
+    {
+    }
+
+    public class InRibbonGallery : Selector
+    {
+    }
+
+    public class IconPresenter : FrameworkElement
+    {
+    }
+}
+
+namespace Fluent
+{
+    public enum DismissPopupMode
+    {
+        Always
+    }
+
+    /// <summary>
+    /// Closes the drop-downs that hold an element: the request bubbles up from it to each of them.
+    /// </summary>
+    public static class PopupService
+    {
+        public static readonly RoutedEvent DismissPopupEvent = EventManager.RegisterRoutedEvent(
+            "DismissPopup", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(PopupService));
+
+        public static void RaiseDismissPopupEvent(object sender, DismissPopupMode mode)
+        {
+            (sender as UIElement)?.RaiseEvent(new RoutedEventArgs(DismissPopupEvent, sender));
+        }
+    }
+}
