@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.Organizer.Common;
 
 namespace OfficeSuite.Organizer.Controls.ScheduleView
