@@ -50,6 +50,22 @@ public static partial class DependencyObjectExtensions
         return null;
     }
 
+    /// <summary>
+    /// The nearest T among the element (unless includingSelf is false) and its ancestors.
+    /// </summary>
+    public static T FindParent<T>(this DependencyObject child, bool includingSelf = true) where T : DependencyObject
+    {
+        for (DependencyObject current = includingSelf ? child : GetParentObject(child); current != null; current = GetParentObject(current))
+        {
+            if (current is T found)
+            {
+                return found;
+            }
+        }
+
+        return null;
+    }
+
     private static DependencyObject GetParentObject(DependencyObject child)
     {
         DependencyObject parent = child is Visual || child is Visual3D ? VisualTreeHelper.GetParent(child) : null;
