@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Synchronizer.Storage.Data;
 using Synchronizer.Storage.Enumerations;
 

@@ -10,5 +10,9 @@ namespace Synchronizer.Storage.Configuration
         string SettingsDbConnectionString { get; }
 
         string GcmDBConnectionString { get; }
+
+        string CacheDbConnectionString { get; }
+
+        string RecentFilesDbConnectionString { get; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using LinqToDB.Mapping;
 using Synchronizer.Storage.Enumerations;
 

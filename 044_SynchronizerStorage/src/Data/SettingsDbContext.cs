@@ -14,6 +14,6 @@ namespace Synchronizer.Storage.Data
         {
         }
 
-        public ITable<Setting> Setting => GetTable<Setting>();
+        public ITable<Setting> Setting => this.GetTable<Setting>();
     }
 }

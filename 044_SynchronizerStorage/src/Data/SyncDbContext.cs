@@ -30,5 +30,9 @@ namespace Synchronizer.Storage.Data
         public ITable<PendingCloudNode> PendingCloudNode => this.GetTable<PendingCloudNode>();
 
         public ITable<DbAccountInfo> AccountInfo => this.GetTable<DbAccountInfo>();
+
+        public ITable<CloudDirectory> CloudDirectories => this.GetTable<CloudDirectory>();
+
+        public ITable<SelectiveSyncDirectory> SelectiveSyncDirectories => this.GetTable<SelectiveSyncDirectory>();
     }
 }

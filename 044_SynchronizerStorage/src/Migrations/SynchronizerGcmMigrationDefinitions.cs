@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using QuareFen.Storage.SQLite.Migrations;
 using Synchronizer.Storage.Migrations;
 

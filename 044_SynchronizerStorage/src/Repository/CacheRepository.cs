@@ -1,3 +1,4 @@
+using System.Linq;
 using QuareFen.Storage.SQLite;
 using LinqToDB;
 using Synchronizer.Storage.Contracts;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using QuareFen.Storage.SQLite;
 using LinqToDB;
 using Synchronizer.Storage.Contracts;

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Synchronizer.Storage.Contracts;
 using Synchronizer.Storage.Data;
 

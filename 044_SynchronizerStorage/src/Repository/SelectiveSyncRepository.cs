@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using QuareFen.Storage.SQLite;
 using LinqToDB;
 using LinqToDB.Data;
