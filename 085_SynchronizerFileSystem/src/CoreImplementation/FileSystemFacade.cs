@@ -21,6 +21,7 @@ namespace Synchronizer.FileSystem.CoreImplementation
 	{
 		private const int ErrorHandleDiskFull = 39;
 		private const int ErrorDiskFull = 112;
+		private const uint FileReadAttributes = 0x80;
 		private const uint OpenExisting = 3;
 		private const uint FileFlagBackupSemantics = 0x02000000;
 
@@ -52,7 +53,7 @@ namespace Synchronizer.FileSystem.CoreImplementation
 		/// </summary>
 		public FileInformation GetFileInformationByPath(string path, bool isDirectory)
 		{
-			using (SafeFileHandle handle = OpenHandle(path, 0, ShareModeFlags.FILE_SHARE_READ | ShareModeFlags.FILE_SHARE_WRITE | ShareModeFlags.FILE_SHARE_DELETE, isDirectory))
+			using (SafeFileHandle handle = OpenHandle(path, FileReadAttributes, ShareModeFlags.FILE_SHARE_READ | ShareModeFlags.FILE_SHARE_WRITE | ShareModeFlags.FILE_SHARE_DELETE, isDirectory))
 			{
 				if (!GetFileInformationByHandle(handle, out ByHandleFileInformation info))
 				{
