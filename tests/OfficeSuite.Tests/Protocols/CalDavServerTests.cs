@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Framework;
 using OfficeSuite.Protocols.Http;
 using OfficeSuite.Protocols.Http.Contracts;
@@ -30,6 +31,7 @@ namespace OfficeSuite.Tests.Protocols
     /// The CalDAV and CardDAV requests sent, through the executor that RegisterCardDav wires, to a
     /// radicale server that the test run starts on 127.0.0.1.
     /// </summary>
+    [Collection(nameof(CommonServiceLocator.ServiceLocator))]
     public class CalDavServerTests : IClassFixture<RadicaleServer>
     {
         private const string Event = "BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//OfficeSuite//Tests//EN\r\nBEGIN:VEVENT\r\nUID:review-1\r\n" +
@@ -41,10 +43,10 @@ namespace OfficeSuite.Tests.Protocols
         public CalDavServerTests(RadicaleServer server)
         {
             this.server = server;
-            var container = new TestContainer();
-            container.AddSingleton<ILogger>(new TestLogger());
-            container.RegisterCardDav();
-            executor = container.GetService<Func<IAuthenticationProvider, IHttpRequestExecutor>>()(new BasicAuthenticationProvider("anna", "secret"));
+            var scope = ServiceScope.CreateApplicationScope();
+            scope.Services.AddSingleton<ILogger>(new TestLogger());
+            scope.Services.RegisterCardDav();
+            executor = scope.BuildServiceProvider().GetService<Func<IAuthenticationProvider, IHttpRequestExecutor>>()(new BasicAuthenticationProvider("anna", "secret"));
         }
 
         private Task<T> Send<T>(IHttpRequest<T> request) => executor.ExecuteAsync(request, CancellationToken.None);
