@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using QuareFen.Threading.Tasks;
+using OfficeSuite.BrivoVia.Extensions;
 using OfficeSuite.Localization;
 using Prism.Mvvm;
 

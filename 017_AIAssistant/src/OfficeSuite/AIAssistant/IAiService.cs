@@ -1,5 +1,7 @@
 using Newtonsoft.Json.Linq;
 using SharpToken;
+using System.Collections.Generic;
+using System.Threading;
 
 namespace OfficeSuite.AIAssistant;
 

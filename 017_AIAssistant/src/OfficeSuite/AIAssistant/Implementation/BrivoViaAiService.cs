@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using System;
 using System.Linq;
 using QuareFen.Serialization;
+using JsonSourceGenerationContext = AIAssistantJsonContext;
 
 public class BrivoViaAiService : IAiService
 {
