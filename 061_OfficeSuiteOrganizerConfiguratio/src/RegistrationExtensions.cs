@@ -1,6 +1,6 @@
 using OfficeSuite.DependencyInjection;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     /// <summary>
     /// Returns the same scope unchanged so registration calls can be chained.

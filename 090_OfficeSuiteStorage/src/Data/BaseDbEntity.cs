@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using OfficeSuite.Organizer.Common.Interfaces;
-using OfficeSuite.Storage.Collections;
+using OfficeSuite.Organizer.Common;
 
 namespace OfficeSuite.Storage.Data
 {

@@ -30,6 +30,11 @@ namespace OfficeSuite.Storage.Data
                 readOnly);
         }
 
+        public Blob(SQLiteBlob blob)
+        {
+            this.blob = blob;
+        }
+
         public int GetCount()
         {
             return blob.GetCount();

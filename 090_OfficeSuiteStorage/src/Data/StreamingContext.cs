@@ -15,7 +15,7 @@ namespace OfficeSuite.Storage.Data
             this.columnNames = columnNames;
         }
 
-        public SQLiteBlobReadonlyStream GetReadOnlyStream(string blobColumnName) => new SQLiteBlobReadonlyStream(dataReader.GetBlob(GetIndexForColumnName(blobColumnName), true));
+        public SQLiteBlobReadonlyStream GetReadOnlyStream(string blobColumnName) => new SQLiteBlobReadonlyStream(new Blob(dataReader.GetBlob(GetIndexForColumnName(blobColumnName), true)));
 
         public SQLiteBlobWriteableStream GetWriteableStream(string blobColumnName) => GetWriteableStreamInternal(blobColumnName);
 
@@ -45,7 +45,7 @@ namespace OfficeSuite.Storage.Data
         }
 
         private SQLiteBlobWriteableStream CreateSQLiteBlobWriteableStream(string blobColumnName)
-            => new SQLiteBlobWriteableStream(dataReader.GetBlob(GetIndexForColumnName(blobColumnName), false));
+            => new SQLiteBlobWriteableStream(new Blob(dataReader.GetBlob(GetIndexForColumnName(blobColumnName), false)));
 
         /// <summary>
         /// Names match ignoring case; with duplicates the first wins, and an unknown name throws.

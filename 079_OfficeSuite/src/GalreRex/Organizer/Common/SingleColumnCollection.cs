@@ -15,6 +15,8 @@ namespace OfficeSuite.Organizer.Common
     {
         private const string DefaultValueSeparator = "|";
         private HashSet<T> data { get; set; }
+        /// <summary>Raised after the values change, so an owner can mark the column as modified.</summary>
+        public event EventHandler CollectionChanged;
         private readonly string[] DefaultValueSeparators = { DefaultValueSeparator };
 
         public SingleColumnCollection()
@@ -68,17 +70,20 @@ namespace OfficeSuite.Organizer.Common
                 // Each piece goes through the converter, so an empty segment, such as in "1||2",
                 // reaches it as an empty string. Duplicates in the text collapse into one value.
                 data = new HashSet<T>(value.Split(ValueSeparators, StringSplitOptions.None).Select(x => ConvertSingleValueToRuntime(x)));
+                CollectionChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
         public void Add(T item)
         {
             data.Add(item);
+            CollectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public void Clear()
         {
             data.Clear();
+            CollectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public bool Contains(T item)
@@ -96,7 +101,9 @@ namespace OfficeSuite.Organizer.Common
 
         public bool Remove(T item)
         {
-            return data.Remove(item);
+            bool removed = data.Remove(item);
+            CollectionChanged?.Invoke(this, EventArgs.Empty);
+            return removed;
         }
 
         public IEnumerator<T> GetEnumerator()
