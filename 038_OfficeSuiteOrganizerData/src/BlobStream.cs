@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Buffers;
 using static QuareFen.Guard;
 

@@ -235,12 +235,12 @@ namespace OfficeSuite.Organizer.Data
             // Reads the handler field once, so a subscriber removed on another thread can't make
             // the null check and the invocation see different values. The sender is this object,
             // not the inner connection.
-            Volatile.Read(in Update)?.Invoke(this, e);
+            Volatile.Read(ref Update)?.Invoke(this, e);
         }
 
         private void WriteConnection_Commit(object sender, bool e)
         {
-            Volatile.Read(in Commit)?.Invoke(this, e);
+            Volatile.Read(ref Commit)?.Invoke(this, e);
         }
 
         /// <summary>

@@ -11,5 +11,20 @@ public enum DataRepositoryOptions
 	None = 0x1,
 	DisableCache = 0x2,
 	AutoIncrementedPrimaryKey = 0x4,
-	Default = 0x1
+	Default = 0x1,
+	/// <summary>
+	/// The database gives inserted items their ids.
+	/// </summary>
+	InsertIdentity = AutoIncrementedPrimaryKey,
+	/// <summary>
+	/// Items read are cached, as they are unless DisableCache is given.
+	/// </summary>
+	Cached = 0x8,
+	CashingEnabled = Cached,
+	/// <summary>
+	/// Writes join the transaction that the calling thread has open on the data context.
+	/// </summary>
+	Transactionable = 0x10,
+	AccessRestricted = 0x20,
+	PreserveNextId = 0x40
 }

@@ -94,7 +94,7 @@ namespace OfficeSuite.Organizer.Data
             bool isAllowed = true;
 
             // Read-Only Context
-            if (this.executionContextType == ExecutionContextType.ReadOnly)
+            if (this.executionContextType == ExecutionContextType.Read)
             {
                 if (!command.IsReadOnlyConnection)
                 {

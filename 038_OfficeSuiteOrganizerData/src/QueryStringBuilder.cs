@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using OfficeSuite.Organizer.Common;
-using OfficeSuite.Organizer.Common.Settings;
 using OfficeSuite.Organizer.Common.Enums;
 using System.Data.SQLite;
 using System.Linq;
-using OfficeSuite.Organizer.Framework;
 
 namespace OfficeSuite.Organizer.Data;
 

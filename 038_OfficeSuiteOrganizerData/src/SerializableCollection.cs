@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Collections;
 using OfficeSuite.Organizer.Common;

@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Collections.Generic;
-using OfficeSuite.Organizer.Framework;
 using System;
 
 namespace OfficeSuite.Organizer.Data;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -13,6 +14,18 @@ namespace OfficeSuite.Organizer.Data
     /// </summary>
     public static class SqlStringFactory
     {
+        // The names QueryStringBuilder reads the SQL words and characters of SqlStringConstants under.
+        public const char Space = SqlStringConstants.WhiteSpace;
+        public const char OpeningBracket = SqlStringConstants.OpenBracket;
+        public const char ClosingBracket = SqlStringConstants.CloseBracket;
+        public const char SingleQuote = SqlStringConstants.Quote;
+        public const string From = SqlStringConstants.From;
+        public const string Where = SqlStringConstants.Where;
+        public const string Lower = SqlStringConstants.Lower;
+        public const string Not = SqlStringConstants.Not;
+        public const string In = SqlStringConstants.In;
+        public const string Limit = SqlStringConstants.Limit;
+
         /// <summary>
         /// Maps a comparison enum to its SQL operator; any value not listed throws
         /// NotSupportedException instead of yielding partial SQL.

@@ -1,4 +1,3 @@
-using OfficeSuite.Framework.Data;
 
 
 namespace OfficeSuite.Organizer.Data

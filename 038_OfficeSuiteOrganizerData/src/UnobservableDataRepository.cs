@@ -36,7 +36,7 @@ public abstract class UnobservableDataRepository<T, TColumn> : DataRepository<T,
 		SqlStringFactory.AppendWhere(stringBuilder);
 		SqlStringFactory.AppendColumnName(stringBuilder, FieldsToColumnNameMap[IdColumn], false, true);
 		stringBuilder.Append("IN");
-		SqlStringFactory.AppendInValues(stringBuilder, ids, withParameters: true);
+		SqlStringFactory.AppendInValues(stringBuilder, ids, leadingWhiteSpace: true);
 		stringBuilder.Append(';');
 		return stringBuilder.ToString();
 	}
@@ -49,8 +49,7 @@ public abstract class UnobservableDataRepository<T, TColumn> : DataRepository<T,
 	{
 		Write(delegate(IExecutionContext executionContext)
 		{
-			// The command is created with 0 parameters even though the IN list is built with
-			// parameters; how the id values get bound is not shown here.
+			// The ids are written into the IN list, so the command takes no parameters.
 			using (DataCommand dataCommand = CreateCommand(executionContext, CreateDeleteWhereInCommand(ids), 0))
 			{
 				executionContext.ExecuteNonQuery(dataCommand);
