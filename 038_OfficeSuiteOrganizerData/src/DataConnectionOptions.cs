@@ -10,5 +10,9 @@ public enum DataConnectionOptions
 	/// </summary>
 	Default = 0x1,
 	RaiseEvents = 0x2,
-	LoadFts5 = 0x4
+	LoadFts5 = 0x4,
+	/// <summary>
+	/// Waits for a locked database instead of failing, as every connection does (its busy timeout is unbounded).
+	/// </summary>
+	Blocking = 0x8
 }

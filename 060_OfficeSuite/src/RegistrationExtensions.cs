@@ -6,7 +6,7 @@ using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Storage.Cache;
 
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
    #region Public Methods
 

@@ -9,5 +9,9 @@ namespace OfficeSuite.Framework
         public static void LogDebug(this ILogger logger, string message) => logger.Log(LogType.Debug, message);
 
         public static void LogError(this ILogger logger, string message) => logger.Log(LogType.Error, message);
+
+        public static void LogError(this ILogger logger, System.Exception exception) => logger.LogException(exception);
+
+        public static void LogInfo(this ILogger logger, string message) => logger.Log(LogType.Info, message);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Data.Common;
 using System.Data.SQLite;

@@ -36,7 +36,7 @@ class SQLiteConnectionStringProvider(IStorageFileProvider storageFileProvider) :
    {
       var connStrBuilder = GetConnectionStringBuilder();
       connStrBuilder.DataSource = path;
-      connStrBuilder.ReadOnly = connParams.ReadOnly;
+      connStrBuilder.ReadOnly = connParams?.ReadOnly == true;
       // The caller's callback runs last, so it can override any of the defaults set above,
       // including ReadOnly.
       options.Invoke(connStrBuilder);
@@ -52,7 +52,7 @@ class SQLiteConnectionStringProvider(IStorageFileProvider storageFileProvider) :
    {
       var connStrBuilder = GetConnectionStringBuilder();
       connStrBuilder.DataSource = storageFileProvider.GetApplicationStoreFileName();
-      connStrBuilder.ReadOnly = connParams.ReadOnly;
+      connStrBuilder.ReadOnly = connParams?.ReadOnly == true;
       return connStrBuilder.ToString();
    }
 
@@ -60,7 +60,7 @@ class SQLiteConnectionStringProvider(IStorageFileProvider storageFileProvider) :
    {
       var connStrBuilder = GetConnectionStringBuilder();
       connStrBuilder.DataSource = storageFileProvider.GetAccountStoreFileName(account, accountStore);
-      connStrBuilder.ReadOnly = connParams.ReadOnly;
+      connStrBuilder.ReadOnly = connParams?.ReadOnly == true;
       options.Invoke(connStrBuilder);
       return connStrBuilder.ToString();
    }
@@ -74,7 +74,7 @@ class SQLiteConnectionStringProvider(IStorageFileProvider storageFileProvider) :
    {
       var connStrBuilder = GetConnectionStringBuilder();
       connStrBuilder.DataSource = storageFileProvider.GetAccountStoreFileName(account, DbContextType.MailAccountIndexStore);
-      connStrBuilder.ReadOnly = connParams.ReadOnly;
+      connStrBuilder.ReadOnly = connParams?.ReadOnly == true;
       return connStrBuilder.ToString();
    }
 

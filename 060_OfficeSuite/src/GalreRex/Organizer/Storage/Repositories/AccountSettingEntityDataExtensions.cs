@@ -1,9 +1,9 @@
 using System;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Entities;
-using GalreRex.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.Enums;
 
-namespace GalreRex.Organizer.Storage.Repositories;
+namespace OfficeSuite.Organizer.Storage.Repositories;
 
 public static class AccountSettingEntityDataExtensions
 {

@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Entities;
 
-namespace GalreRex.Organizer.Storage.Repositories;
+namespace OfficeSuite.Organizer.Storage.Repositories;
 
 public static class IgnoredEmailAddressEntityDataExtensions
 {

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Entities;
-using GalreRex.Organizer.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.RepositoryInterfaces;
 
-namespace GalreRex.Organizer.Storage.Repositories;
+namespace OfficeSuite.Organizer.Storage.Repositories;
 
 [AutoGenerateRepository("IgnoredEmailAddress")]
 internal class IgnoredEmailAddressRepository

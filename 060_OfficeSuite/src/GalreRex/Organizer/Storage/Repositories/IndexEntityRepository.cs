@@ -1,12 +1,12 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Entities;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-namespace GalreRex.Organizer.Storage.Repositories;
+namespace OfficeSuite.Organizer.Storage.Repositories;
 
 public abstract class IndexEntityRepository<T> : BaseDataRepository, IIndexEntityRepository<T>
     where T : IndexEntity

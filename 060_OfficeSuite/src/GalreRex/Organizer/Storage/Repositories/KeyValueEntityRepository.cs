@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Entities;
-using GalreRex.Organizer.Storage.Enums;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
 
-namespace GalreRex.Organizer.Storage.Repositories;
+namespace OfficeSuite.Organizer.Storage.Repositories;
 
 /// <summary>
 /// This repository keeps every setting in memory, keyed by Key, and all public access is serialized

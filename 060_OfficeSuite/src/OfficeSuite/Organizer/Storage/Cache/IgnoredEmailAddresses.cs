@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using OfficeSuite.Organizer.Storage.Entities;
 using OfficeSuite.Organizer.Storage.Interfaces;
 

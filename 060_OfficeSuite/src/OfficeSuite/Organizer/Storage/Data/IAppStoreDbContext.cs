@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Organizer.Storage.RepositoryInterfaces;

@@ -11,9 +11,9 @@ namespace OfficeSuite.Organizer.Storage.Interfaces
     /// </summary>
     public interface IDbConnectionProvider
     {
-        DbConnection GetAccountStoreConnection(Account account, DbContextType dbContextType, DbConnectionParams connParams);
+        DbConnection GetAccountStoreConnection(Account account, DbContextType dbContextType, DbConnectionParams connParams = null);
 
-        DbConnection GetConnection(string path, DbConnectionParams connParams);
+        DbConnection GetConnection(string path, DbConnectionParams connParams = null);
 
         DbConnection GetApplicationStoreConnection(DbConnectionParams connParams);
     }

@@ -1,6 +1,5 @@
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Data;
-using OfficeSuite.Organizer.Data.Services;
 using OfficeSuite.Organizer.Storage.Data;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Interfaces;

@@ -1,5 +1,4 @@
 using OfficeSuite.Framework;
-using OfficeSuite.Organizer.Data.Services;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Interfaces;

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Data;

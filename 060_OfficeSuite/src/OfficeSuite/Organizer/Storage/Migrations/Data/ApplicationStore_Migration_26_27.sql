@@ -1,0 +1,1 @@
+-- No change to the tables that the application store's repositories use.
