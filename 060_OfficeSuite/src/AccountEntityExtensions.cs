@@ -1,5 +1,6 @@
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Storage.Entities;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
 
 
 public static class AccountEntityExtensions

@@ -4,14 +4,14 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Organizer.Storage.Enums;
-using GalreRex.Organizer.Storage.Interfaces;
-using GalreRex.Storage.Data;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Organizer.Storage
+namespace OfficeSuite.Organizer.Storage
 {
 
   /// <summary>

@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Storage
+namespace OfficeSuite.Organizer.Storage
 {
     /// <summary>
     /// Factory for database contexts, with a separate read-only variant.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 
-namespace GalreRex.Organizer.Storage
+namespace OfficeSuite.Organizer.Storage
 {
     public interface ILinqToDbContext
     {

@@ -1,10 +1,10 @@
 using System;
 using System.Data.SQLite;
 
-using GalreRex.Framework;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Storage.Interfaces;
 
-namespace GalreRex.Organizer.Storage
+namespace OfficeSuite.Organizer.Storage
 {
 
   /// <summary>

@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Storage
+namespace OfficeSuite.Organizer.Storage
 {
     using LinqToDB;
     using System;

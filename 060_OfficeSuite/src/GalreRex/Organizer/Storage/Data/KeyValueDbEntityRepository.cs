@@ -1,9 +1,9 @@
 using System;
 
-using GalreRex.Organizer.Storage.Entities;
-using GalreRex.Storage.Data;
+using OfficeSuite.Organizer.Storage.Entities;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Organizer.Storage.Data
+namespace OfficeSuite.Organizer.Storage.Data
 {
     /// <summary>
     /// Base for tables holding one value per key; subclasses supply the upsert because it needs

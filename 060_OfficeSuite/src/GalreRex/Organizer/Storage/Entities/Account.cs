@@ -1,7 +1,7 @@
-using GalreRex.Storage.Data;
+using OfficeSuite.Storage.Data;
 using System;
 
-namespace GalreRex.Organizer.Storage.Entities
+namespace OfficeSuite.Organizer.Storage.Entities
 {
     /// <summary>
     /// Provides base account class implementation.

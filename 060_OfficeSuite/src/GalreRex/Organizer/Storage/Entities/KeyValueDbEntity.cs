@@ -1,6 +1,6 @@
-using GalreRex.Storage.Data;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Organizer.Storage.Entities
+namespace OfficeSuite.Organizer.Storage.Entities
 {
 
   public class KeyValueDbEntity : BaseDbEntity

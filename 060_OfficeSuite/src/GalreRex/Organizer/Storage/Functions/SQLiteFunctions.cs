@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Storage.Functions
+namespace OfficeSuite.Organizer.Storage.Functions
 {
     using System.Data.SQLite;
 

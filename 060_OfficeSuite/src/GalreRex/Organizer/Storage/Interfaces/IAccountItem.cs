@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.Entities;
 
-namespace GalreRex.Organizer.Storage.Interfaces
+namespace OfficeSuite.Organizer.Storage.Interfaces
 {
     /// <summary>
     /// Defines the interface which must be implemented by any object part of an account.

@@ -1,9 +1,9 @@
 using System;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Storage.Enums;
-using GalreRex.Storage.Data;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Organizer.Storage.Interfaces
+namespace OfficeSuite.Organizer.Storage.Interfaces
 {
   /// <summary>
   /// Attaches an account's databases for a context type; the returned handle detaches them.

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Organizer.Storage.Interfaces
+namespace OfficeSuite.Organizer.Storage.Interfaces
 {
   /// <summary>
   /// Raised with the SubfoldersCache row id of each change.

@@ -1,6 +1,6 @@
 using System.Data.SQLite;
 
-namespace GalreRex.Organizer.Storage.Interfaces
+namespace OfficeSuite.Organizer.Storage.Interfaces
 {
 
   /// <summary>

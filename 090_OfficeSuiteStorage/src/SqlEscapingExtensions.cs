@@ -3,7 +3,7 @@ namespace OfficeSuite.Storage
     /// <summary>
     /// Escaping of names and text that the storage writes into SQL.
     /// </summary>
-    public static class SqlStringExtensions
+    public static class SqlEscapingExtensions
     {
         /// <summary>
         /// A column name as a quoted SQL identifier: Key gives "Key".
