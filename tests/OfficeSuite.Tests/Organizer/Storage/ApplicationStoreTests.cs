@@ -71,5 +71,66 @@ namespace OfficeSuite.Tests.Organizer.Storage
                 Assert.False(store.ApplicationSettings.TryFindByKey("Language", out _));
             }
         }
-    }
+    
+        [Fact]
+        public void SignaturesAreFoundByTheirFlagsAndKeepTheirChanges()
+        {
+            Migrate();
+            using (var store = Open())
+            {
+                store.Signatures.Insert(new[]
+                {
+                    new Signature { Name = "Work", Type = SignatureFlags.UserDefined, Content = "<p>Regards</p>" },
+                    new Signature { Name = "Default", Type = SignatureFlags.SystemDefault, Content = "<p>Sent</p>" },
+                });
+            }
+
+            using (var store = Open())
+            {
+                Signature work = Assert.Single(store.Signatures.FindByFlags(SignatureFlags.UserDefined | SignatureFlags.Deleted));
+                Assert.Equal("<p>Regards</p>", work.Content);
+                work.Type = SignatureFlags.UserDefined | SignatureFlags.Deleted;
+                store.Signatures.Update(work);
+                store.Signatures.Delete(store.Signatures.FindByFlags(SignatureFlags.SystemDefault));
+            }
+
+            using (var store = Open())
+            {
+                Signature work = Assert.Single(store.Signatures.AsEnumerable());
+                Assert.Equal(SignatureFlags.UserDefined | SignatureFlags.Deleted, work.Type);
+                Assert.Equal("Work", work.Name);
+            }
+        }
+
+        [Fact]
+        public void IgnoredAddressIsFoundByNameAndEmailOrByEmailAlone()
+        {
+            Migrate();
+            using var store = Open();
+            store.IgnoredEmailAddresses.Insert(new[]
+            {
+                new IgnoredEmailAddress { DisplayName = "News", Email = "news@example.org" },
+                new IgnoredEmailAddress { Email = "noreply@example.org" },
+            });
+
+            Assert.Single(store.IgnoredEmailAddresses.FindByDisplayNameAndEmail("News", "news@example.org"));
+            Assert.Empty(store.IgnoredEmailAddresses.FindByDisplayNameAndEmail("Other", "news@example.org"));
+            Assert.Single(store.IgnoredEmailAddresses.FindByDisplayNameAndEmail(null, "noreply@example.org"));
+        }
+
+        [Fact]
+        public void AccountsGetTheirIdsFromTheStoreAndAreFoundByGuid()
+        {
+            Migrate();
+            using var store = Open();
+            var first = new AccountEntity { Guid = "6c1f8d0e-0000-0000-0000-000000000001" };
+            var second = new AccountEntity { Guid = "6c1f8d0e-0000-0000-0000-000000000002" };
+            store.Accounts.Insert(new[] { first, second });
+
+            Assert.NotEqual(0ul, first.Id);
+            Assert.NotEqual(first.Id, second.Id);
+            Assert.Equal(second.Id, Assert.Single(store.Accounts.Find(AccountEntityColumn.Guid, second.Guid)).Id);
+            Assert.Equal(first.Guid, store.Accounts.Find(first.Id).ToAccount().Guid);
+        }
+}
 }
