@@ -26,6 +26,15 @@ namespace System
                     throw new ArgumentException("The value cannot be an empty string or composed entirely of whitespace.", paramName);
                 }
             }
+
+            public static void ThrowIfNullOrEmpty(string? argument, [CallerArgumentExpression(nameof(argument))] string? paramName = null)
+            {
+                ArgumentNullException.ThrowIfNull(argument, paramName);
+                if (argument.Length == 0)
+                {
+                    throw new ArgumentException("The value cannot be an empty string.", paramName);
+                }
+            }
         }
 
         extension(ObjectDisposedException)

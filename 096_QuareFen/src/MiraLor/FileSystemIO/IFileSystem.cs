@@ -1,3 +1,4 @@
+using System.IO;
 namespace MiraLor.FileSystemIO;
 
 /// <summary>

@@ -6,7 +6,7 @@ namespace MiraLor.TagManager;
 /// <summary>
 /// Tag manager monitoring client.
 /// </summary>
-public class TagManagerMonitoring : GarnoVia.ITagManagerMonitoring
+public class TagManagerMonitoring : OfficeSuite.TagManager.GarnoVia.ITagManagerMonitoring
 {
     private readonly ITelemetry telemetry;
 

@@ -1,4 +1,4 @@
-namespace QuareFen.Windows
+namespace QuareFen.Platform
 {
     public enum DeploymentType
     {

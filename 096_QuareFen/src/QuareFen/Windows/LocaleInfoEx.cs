@@ -15,7 +15,7 @@ public static class LocaleInfoEx
 		var length = PInvoke.GetLocaleInfoEx(null, LOCALE_IPAPERSIZE, buffer);
 		// The returned length counts the null, so it is dropped before parsing; 0 means the call
 		// failed or the value did not parse.
-		if (length > 1 && uint.TryParse(buffer[..(length - 1)], NumberStyles.None, CultureInfo.InvariantCulture, out var result))
+		if (length > 1 && uint.TryParse(buffer[..(length - 1)].ToString(), NumberStyles.None, CultureInfo.InvariantCulture, out var result))
 		{
 			return result;
 		}

@@ -27,7 +27,7 @@ namespace QuareFen.Windows
             if (error == WIN32_ERROR.NO_ERROR)
             {
                 // 'length' includes the trailing null terminator, so skip it here.
-                return new string(stackBuffer[..(int)(length - 1)]);
+                return stackBuffer[..(int)(length - 1)].ToString();
             }
 
             // Any error other than a buffer that is too small gives an empty string, for example

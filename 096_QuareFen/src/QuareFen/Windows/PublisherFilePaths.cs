@@ -1,3 +1,4 @@
+using System.IO;
 using QuareFen.Windows.WinRT;
 
 namespace QuareFen.Windows;

@@ -1,3 +1,5 @@
+using QuareFen.Core.Contracts.Interfaces;
+
 namespace QuareFen.Windows;
 
 /// <summary>

@@ -30,10 +30,10 @@ internal static class TaskbarPinFeature
 		// The order of the parts and the '!' separators decide the token, so changing either
 		// changes it.
 		var combined = $"{featureId}!{featureKey}!{packageFamilyName}";
-		var hash = SHA256.HashData(Encoding.UTF8.GetBytes(combined));
+		var hash = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(combined));
 		// Only the first 16 bytes of the SHA-256 hash are kept, which encodes to a 24-character
 		// Base64 string.
-		return Convert.ToBase64String(hash.AsSpan(0, TokenByteLength));
+		return Convert.ToBase64String(hash, 0, TokenByteLength);
 	}
 
 	private static string BuildAttestation(string featureId, string packageFamilyName)

@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using QuareFen.Windows.Constants;
+using QuareFen.Platform;
 using System;
 using System.IO;
 

@@ -1,4 +1,5 @@
 using QuareFen.Core.Contracts;
+using QuareFen.Configuration;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Diagnostics;
 

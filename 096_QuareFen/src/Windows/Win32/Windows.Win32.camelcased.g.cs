@@ -1,7 +1,7 @@
 namespace Windows.Win32
 {
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.CsWin32", "0.3.183+73e6125f79.RR")]
-	internal static class PInvoke
+	internal static partial class PInvoke
 	{
 		internal const uint LOCALE_IPAPERSIZE = 4106u;
 

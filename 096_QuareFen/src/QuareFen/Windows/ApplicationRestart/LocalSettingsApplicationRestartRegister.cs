@@ -30,13 +30,13 @@ public class LocalSettingsApplicationRestartRegister : IApplicationRestartRegist
     {
         var info = new ApplicationRestartRegisterInfo(currentProcess.ProcessName, CommandLine.ArgumentsBuilder.GetApplicationRestoreArguments(currentProcess.Id));
         // The stored value is the JSON of the process name and arguments, not the bare arguments.
-        localAppSettings.Set(appSettingsKey, JsonSerializer.Serialize(info, JsonSourceGenerationContext.Default.ApplicationRestartRegisterInfo));
+        localAppSettings.Set(appSettingsKey, JsonSerializer.Serialize(info, WindowsJsonSourceGenerationContext.Default.ApplicationRestartRegisterInfo));
     }
 
     public void Register(string commandLineArguments)
     {
         var info = new ApplicationRestartRegisterInfo(currentProcess.ProcessName, commandLineArguments);
-        localAppSettings.Set(appSettingsKey, JsonSerializer.Serialize(info, JsonSourceGenerationContext.Default.ApplicationRestartRegisterInfo));
+        localAppSettings.Set(appSettingsKey, JsonSerializer.Serialize(info, WindowsJsonSourceGenerationContext.Default.ApplicationRestartRegisterInfo));
     }
 
     public void Unregister()

@@ -1,3 +1,4 @@
+using System.IO;
 namespace QuareFen.Windows.Appx;
 
 public class WindowsShortcutExtension

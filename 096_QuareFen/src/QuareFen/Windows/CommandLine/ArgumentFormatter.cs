@@ -39,7 +39,7 @@ public static class ArgumentFormatter
     /// </summary>
     /// <param name="argumentPairs">The argument pairs.</param>
     /// <returns>The argument line string.</returns>
-    public static string Format(params string[] argumentPairs) => string.Join(' ', argumentPairs);
+    public static string Format(params string[] argumentPairs) => string.Join(" ", argumentPairs);
 
     /// <summary>
     /// Formats the specified <paramref name="argumentName"/> inferring that the value is null.

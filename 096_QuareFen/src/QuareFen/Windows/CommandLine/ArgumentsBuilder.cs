@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using QuareFen.CommandLine;
 
 namespace QuareFen.Windows.CommandLine
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using QuareFen.CommandLine;
 using QuareFen.Core.Contracts.Interfaces;
 
 namespace QuareFen.Windows.CommandLine

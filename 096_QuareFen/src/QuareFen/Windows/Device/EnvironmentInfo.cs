@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Windows.Security.Cryptography.Core;
 using Windows.System.Profile.SystemManufacturers;
 using Windows.Win32;
-using Windows.Win32.Security.Cryptography;
 using QuareFen.Logging;
 
 namespace QuareFen.Windows.Device

@@ -28,7 +28,7 @@ namespace QuareFen.Windows.Identity
                 // On success size is the character count without the terminator, so the slice
                 // leaves out the trailing null. An empty display name also falls back.
                 if (size > 0)
-                    return new string(userName[..(int)size]);
+                    return userName[..(int)size].ToString();
             }
 
             return Environment.UserName;

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net.Http.Headers;
 
 namespace QuareFen.Windows.Packages;

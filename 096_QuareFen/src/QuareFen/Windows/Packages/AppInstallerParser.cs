@@ -1,3 +1,4 @@
+using System.IO;
 using System.Xml.Linq;
 
 namespace QuareFen.Windows.Packages

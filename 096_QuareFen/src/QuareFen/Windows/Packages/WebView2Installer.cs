@@ -1,3 +1,4 @@
+using System.IO;
 using System.Diagnostics;
 using QuareFen.Core.Contracts.Interfaces;
 

@@ -4,4 +4,4 @@ using System.Text.Json.Serialization;
 namespace QuareFen.Windows.Serialization;
 
 [JsonSerializable(typeof(ApplicationRestartRegisterInfo))]
-public partial class JsonSourceGenerationContext : JsonSerializerContext;
+public partial class WindowsJsonSourceGenerationContext : JsonSerializerContext;

@@ -1,3 +1,4 @@
+using System.IO;
 using QuareFen.Core.Contracts.Interfaces;
 using System.Globalization;
 using System.Runtime.InteropServices;

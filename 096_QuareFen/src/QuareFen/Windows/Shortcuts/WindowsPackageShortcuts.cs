@@ -1,3 +1,4 @@
+using System.IO;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Telemetry;
 using QuareFen.Windows.Appx;

@@ -30,7 +30,7 @@ public sealed class CrossProcessEventHandler: IDisposable, ICrossProcessEventHan
     /// <param name="processRegistry"><see cref="IProcessRegistry"/> instance.</param>
     public CrossProcessEventHandler(string eventName, IProcessRegistry processRegistry)
     {
-        sharedEventWaitHandle = new(eventName, processRegistry);
+        sharedEventWaitHandle = new(eventName);
 
         // schedule a wait operation on the ThreadPool. When signaled it will will fire the custom Windows event (see 'Signaled').
         RegisterSharedWaitHandleToThreadPool();

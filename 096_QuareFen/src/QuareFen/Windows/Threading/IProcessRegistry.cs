@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace QuareFen.Windows.Threading;
+namespace QuareFen.Diagnostics;
 
 public readonly struct ProcessRegistration:IEquatable<ProcessRegistration>
 {

@@ -1,3 +1,4 @@
+using System.IO;
 using QuareFen.Core.Contracts.Interfaces;
 
 namespace QuareFen.Windows.WinRT;

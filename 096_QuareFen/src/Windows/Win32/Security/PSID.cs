@@ -54,8 +54,8 @@ namespace Windows.Win32.Security
 
 		public static unsafe implicit operator nint(PSID value) => new global::System.IntPtr(value.Value);
 
-		public static unsafe explicit operator PSID(nint value) => new PSID(value.ToPointer());
+		public static unsafe explicit operator PSID(nint value) => new PSID(((global::System.IntPtr)value).ToPointer());
 
-		public static unsafe explicit operator PSID(nuint value) => new PSID(value.ToPointer());
+		public static unsafe explicit operator PSID(nuint value) => new PSID(((global::System.UIntPtr)value).ToPointer());
 	}
 }

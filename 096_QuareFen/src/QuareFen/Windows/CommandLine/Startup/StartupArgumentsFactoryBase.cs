@@ -1,4 +1,3 @@
-using QuareFen.CommandLine;
 using System;
 using System.Collections.Generic;
 

@@ -1,0 +1,65 @@
+using System;
+using Microsoft.Win32;
+
+namespace QuareFen.Core
+{
+    /// <summary>
+    /// Reads and writes single registry values; a missing key or value, a value of another kind or
+    /// a denied access gives false instead of an exception.
+    /// </summary>
+    public static class RegistryStore
+    {
+        public static bool TryReadRegistry(RegistryHive hive, string keyPath, string valueName, out string value)
+        {
+            value = TryRead(hive, keyPath, valueName) as string;
+            return value != null;
+        }
+
+        public static bool TryReadRegistry(RegistryHive hive, string keyPath, string valueName, out int value)
+        {
+            object stored = TryRead(hive, keyPath, valueName);
+            value = stored is int number ? number : 0;
+            return stored is int;
+        }
+
+        public static bool TryWriteRegistry(RegistryHive hive, string keyPath, string valueName, string value)
+            => TryWrite(hive, keyPath, valueName, value, RegistryValueKind.String);
+
+        public static bool TryWriteRegistry(RegistryHive hive, string keyPath, string valueName, int value)
+            => TryWrite(hive, keyPath, valueName, value, RegistryValueKind.DWord);
+
+        private static object TryRead(RegistryHive hive, string keyPath, string valueName)
+        {
+            try
+            {
+                using RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, RegistryView.Default);
+                using RegistryKey key = baseKey.OpenSubKey(keyPath);
+                return key?.GetValue(valueName);
+            }
+            catch (Exception e) when (e is System.Security.SecurityException || e is UnauthorizedAccessException || e is System.IO.IOException)
+            {
+                return null;
+            }
+        }
+
+        private static bool TryWrite(RegistryHive hive, string keyPath, string valueName, object value, RegistryValueKind kind)
+        {
+            if (value == null)
+            {
+                return false;
+            }
+
+            try
+            {
+                using RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, RegistryView.Default);
+                using RegistryKey key = baseKey.CreateSubKey(keyPath);
+                key.SetValue(valueName, value, kind);
+                return true;
+            }
+            catch (Exception e) when (e is System.Security.SecurityException || e is UnauthorizedAccessException || e is System.IO.IOException)
+            {
+                return false;
+            }
+        }
+    }
+}

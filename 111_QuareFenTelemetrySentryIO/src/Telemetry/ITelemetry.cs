@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+
+namespace QuareFen.Telemetry
+{
+    /// <summary>
+    /// Reports errors, messages and timed operations to error tracking.
+    /// </summary>
+    public interface ITelemetry
+    {
+        EventId SendException(Exception exception, bool sendMultiple = true);
+
+        EventId SendException(Exception exception, IDictionary<string, string> errorInfo, bool sendMultiple = true);
+
+        EventId SendException(string message, Exception exception);
+
+        EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information);
+
+        /// <summary>
+        /// Starts a timed operation; it is reported when finished.
+        /// </summary>
+        ITransaction StartTransaction(string name, string operation);
+
+        /// <summary>
+        /// Runs configureScope on a scope that applies to what is sent until the returned object is disposed.
+        /// </summary>
+        IDisposable WithScope(Action<IScope> configureScope);
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+
+namespace QuareFen.Telemetry
+{
+    /// <summary>
+    /// The do-nothing reporter: nothing is sent, every event id is Empty.
+    /// </summary>
+    public class NullTelemetry : ITelemetry
+    {
+        public EventId SendException(Exception exception, bool sendMultiple = true) => EventId.Empty;
+
+        public EventId SendException(Exception exception, IDictionary<string, string> errorInfo, bool sendMultiple = true) => EventId.Empty;
+
+        public EventId SendException(string message, Exception exception) => EventId.Empty;
+
+        public EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information) => EventId.Empty;
+
+        public ITransaction StartTransaction(string name, string operation) => new NullTransaction();
+
+        public IDisposable WithScope(Action<IScope> configureScope)
+        {
+            configureScope(new NullScope());
+            return new NullScope();
+        }
+
+        private sealed class NullTransaction : ITransaction
+        {
+            public ISpan StartChild(string operation) => new NullTransaction();
+
+            public void SetTag(string key, string value) { }
+
+            public void Finish() { }
+
+            public void Finish(SpanStatus status) { }
+
+            public void Finish(Exception exception, SpanStatus status) { }
+        }
+
+        private sealed class NullScope : IScope, IDisposable
+        {
+            public ITransaction Transaction { get; set; }
+
+            public void Dispose() { }
+        }
+    }
+}
