@@ -10,7 +10,7 @@ namespace OfficeSuite.Tests.Helpers
 {
     /// <summary>
     /// A server on 127.0.0.1 for one test: answers each request with the status and body that the
-    /// test gives, and keeps "METHOD path body" of each request.
+    /// test gives (a 302's body is its Location), and keeps "METHOD path body" of each request.
     /// </summary>
     public sealed class LocalHttpServer : IDisposable
     {
@@ -35,6 +35,11 @@ namespace OfficeSuite.Tests.Helpers
                     string request = $"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery} {body}";
                     Requests.Enqueue(request);
                     var (status, text) = respond(request);
+                    if (status == 302)
+                    {
+                        context.Response.RedirectLocation = text;
+                    }
+
                     byte[] bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
                     context.Response.StatusCode = status;
                     context.Response.ContentType = "application/json";

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.AutoConfiguration
+namespace OfficeSuite.Mail.AutoConfiguration
 {
     internal class ExchangeMxRecordXmlConfigurationUrl : ServerConfigurationUrl
     {

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.AutoConfiguration
+namespace OfficeSuite.Mail.AutoConfiguration
 {
     /// <summary>
     /// Builds the HTTPS autodiscover address on the "autodiscover." subdomain of the e-mail domain.

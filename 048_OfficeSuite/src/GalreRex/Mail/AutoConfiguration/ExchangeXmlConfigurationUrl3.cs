@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.AutoConfiguration
+namespace OfficeSuite.Mail.AutoConfiguration
 {
     /// <summary>
     /// Builds the plain-HTTP variant of the "autodiscover." subdomain address.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using GalreRex.Mail.Common.Enums;
+using OfficeSuite.Mail.Common.Enums;
 
-namespace GalreRex.Mail.AutoConfiguration
+namespace OfficeSuite.Mail.AutoConfiguration
 {
     /// <summary>
     /// SSL and STARTTLS share the same port lists for each server type; only Plain differs.
@@ -13,13 +13,13 @@ namespace GalreRex.Mail.AutoConfiguration
         /// </summary>
         public static SocketType[] KnownSocketTypes = {SocketType.SSL, SocketType.STARTTLS, SocketType.Plain};
 
-        public static ServerType[] KnownServerTypes = {ServerType.IMAP, ServerType.SMTP, ServerType.POP3};
+        public static ServerType[] KnownServerTypes = {ServerType.Imap, ServerType.Smtp, ServerType.Pop3};
 
         public static Dictionary<ServerType, Dictionary<SocketType, int[]>> KnownPorts =
             new Dictionary<ServerType, Dictionary<SocketType, int[]>>
             {
                 {
-                    ServerType.IMAP, new Dictionary<SocketType, int[]>
+                    ServerType.Imap, new Dictionary<SocketType, int[]>
                     {
                         {SocketType.SSL, new[] {993}},
                         {SocketType.STARTTLS, new[] {993}},
@@ -27,7 +27,7 @@ namespace GalreRex.Mail.AutoConfiguration
                     }
                 },
                 {
-                    ServerType.SMTP, new Dictionary<SocketType, int[]>
+                    ServerType.Smtp, new Dictionary<SocketType, int[]>
                     {
                         {SocketType.SSL, new[] {465, 587, 2525}},
                         {SocketType.STARTTLS, new[] {465, 587, 2525}},
@@ -35,7 +35,7 @@ namespace GalreRex.Mail.AutoConfiguration
                     }
                 },
                 {
-                    ServerType.POP3, new Dictionary<SocketType, int[]>
+                    ServerType.Pop3, new Dictionary<SocketType, int[]>
                     {
                         {SocketType.SSL, new[] {995}},
                         {SocketType.STARTTLS, new[] {995}},
@@ -49,9 +49,9 @@ namespace GalreRex.Mail.AutoConfiguration
         /// </summary>
         public static Dictionary<ServerType, string[]> KnownHostnames = new Dictionary<ServerType, string[]>
         {
-            {ServerType.IMAP, new[] {"mail", "imap"}},
-            {ServerType.SMTP, new[] {"mail", "smtp"}},
-            {ServerType.POP3, new[] {"mail", "pop3"}},
+            {ServerType.Imap, new[] {"mail", "imap"}},
+            {ServerType.Smtp, new[] {"mail", "smtp"}},
+            {ServerType.Pop3, new[] {"mail", "pop3"}},
         };
     }
 }

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.AutoConfiguration.ConnectionTesting;
 using OfficeSuite.Mail.AutoConfiguration.Factories;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using OfficeSuite.Mail.Common.Enums;
 
 namespace OfficeSuite.Mail.AutoConfiguration;

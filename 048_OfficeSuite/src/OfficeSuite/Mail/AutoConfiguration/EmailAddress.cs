@@ -1,3 +1,4 @@
+using System.Linq;
 namespace OfficeSuite.Mail.AutoConfiguration;
 
 public class EmailAddress

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using MailKit;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Configuration;

@@ -1,3 +1,4 @@
+using System;
 using MailKit;
 using MailKit.Net.Imap;
 using MailKit.Net.Pop3;
@@ -35,45 +36,45 @@ public static class RegistrationExtensions
         collection.AddTransient<IExchangeXmlConfigurationUrlFactory>(
             sp => sp.GetService<ExchangeXmlConfigurationUrlFactory>(
                 DependencyOverride.With<IServerConfigurationUrl>(new ExchangeXmlConfigurationUrl1())),
-            objectName: "ExchangeXmlConfigurationUrl1Factory");
+            key: "ExchangeXmlConfigurationUrl1Factory");
 
         collection.AddTransient<IExchangeXmlConfigurationUrlFactory>(
             sp => sp.GetService<ExchangeXmlConfigurationUrlFactory>(
                 DependencyOverride.With<IServerConfigurationUrl>(new ExchangeXmlConfigurationUrl2())),
-            objectName: "ExchangeXmlConfigurationUrl2Factory");
+            key: "ExchangeXmlConfigurationUrl2Factory");
 
         // The four URL factories share one service type and differ only by object name, so
         // GetAllServices returns them all. Keep this registration order if the sources are tried
         // in enumeration order.
         collection.AddTransient<IExchangeXmlConfigurationUrlFactory, ExchangeMxRecordXmlConfigurationUrlFactory>(
-            objectName: nameof(ExchangeMxRecordXmlConfigurationUrlFactory));
+            key: nameof(ExchangeMxRecordXmlConfigurationUrlFactory));
 
         collection.AddTransient<IExchangeXmlConfigurationUrlFactory>(
             sp => sp.GetService<ExchangeXmlConfigurationUrlFactory>(
                 DependencyOverride.With<IServerConfigurationUrl>(new ExchangeXmlConfigurationUrl3())),
-            objectName: "ExchangeXmlConfigurationUrl3Factory");
+            key: "ExchangeXmlConfigurationUrl3Factory");
 
         // Each source is registered under its own class name. The factories and the
         // AutoConfiguration singleton resolve sources by that name, so renaming a class changes
         // the key they look up.
-        collection.AddTransient<IIspdbAutoConfigurationSource, IspdbAutoConfigurationSource>(objectName: nameof(IspdbAutoConfigurationSource));
-        collection.AddTransient<IAutoConfigurationSource, MxRecordAutoConfigurationSource>(objectName: nameof(MxRecordAutoConfigurationSource));
-        collection.AddTransient<IAutoConfigurationSource, SrvRecordAutoConfigurationSource>(objectName: nameof(SrvRecordAutoConfigurationSource));
-        collection.AddTransient<IAutoConfigurationSource, HeuristicAutoConfigurationSource>(objectName: nameof(HeuristicAutoConfigurationSource));
-        collection.AddTransient<IAutoConfigurationSource, ExchangeOffice365AutoConfigurationSource>(objectName: nameof(ExchangeOffice365AutoConfigurationSource));
-        collection.AddTransient<IAutoConfigurationSource, GraphOffice365AutoConfigurationSource>(objectName: nameof(GraphOffice365AutoConfigurationSource));
-        collection.AddTransient<IExchangeXmlAutoConfigurationSource, ExchangeXmlAutoConfigurationSource>(objectName: nameof(ExchangeXmlAutoConfigurationSource));
+        collection.AddTransient<IIspdbAutoConfigurationSource, IspdbAutoConfigurationSource>(key: nameof(IspdbAutoConfigurationSource));
+        collection.AddTransient<IAutoConfigurationSource, MxRecordAutoConfigurationSource>(key: nameof(MxRecordAutoConfigurationSource));
+        collection.AddTransient<IAutoConfigurationSource, SrvRecordAutoConfigurationSource>(key: nameof(SrvRecordAutoConfigurationSource));
+        collection.AddTransient<IAutoConfigurationSource, HeuristicAutoConfigurationSource>(key: nameof(HeuristicAutoConfigurationSource));
+        collection.AddTransient<IAutoConfigurationSource, ExchangeOffice365AutoConfigurationSource>(key: nameof(ExchangeOffice365AutoConfigurationSource));
+        collection.AddTransient<IAutoConfigurationSource, GraphOffice365AutoConfigurationSource>(key: nameof(GraphOffice365AutoConfigurationSource));
+        collection.AddTransient<IExchangeXmlAutoConfigurationSource, ExchangeXmlAutoConfigurationSource>(key: nameof(ExchangeXmlAutoConfigurationSource));
 
         // The factory returns a fresh ISPDB source for each URL, so the same source class can
         // query several configuration URLs.
         collection.AddTransient<Func<IServerConfigurationUrl, IIspdbAutoConfigurationSource>>(sp =>
             serverConfigurationUrl => sp.GetService<IIspdbAutoConfigurationSource>(
-                objectName: nameof(IspdbAutoConfigurationSource),
+                key: nameof(IspdbAutoConfigurationSource),
                 DependencyOverride.With(serverConfigurationUrl)));
 
         collection.AddTransient<Func<IExchangeXmlConfigurationUrlFactory, IExchangeXmlAutoConfigurationSource>>(sp =>
             serverConfigurationUrlFactory => sp.GetService<IExchangeXmlAutoConfigurationSource>(
-                objectName: nameof(ExchangeXmlAutoConfigurationSource),
+                key: nameof(ExchangeXmlAutoConfigurationSource),
                 DependencyOverride.With(serverConfigurationUrlFactory)));
 
         collection.AddTransient<IServerConfigurationTester, ServerConfigurationTester>();
@@ -122,11 +123,11 @@ public static class RegistrationExtensions
                 return sp.GetService<SmtpConnectionTestClient>(DependencyOverride.With(smtpClient.Invoke(protocolLogger)));
             });
 
-        collection.AddTransient<ITestConnection, ImapTestConnection>(objectName: "ImapTestConnection");
-        collection.AddTransient<ITestConnection, Pop3TestConnection>(objectName: "Pop3TestConnection");
-        collection.AddTransient<ITestConnection, SmtpTestConnection>(objectName: "SmtpTestConnection");
-        collection.AddTransient<ITestConnection, ExchangeTestConnection>(objectName: "ExchangeTestConnection");
-        collection.AddTransient<ITestConnection, GraphTestConnection>(objectName: "GraphTestConnection");
+        collection.AddTransient<ITestConnection, ImapTestConnection>(key: "ImapTestConnection");
+        collection.AddTransient<ITestConnection, Pop3TestConnection>(key: "Pop3TestConnection");
+        collection.AddTransient<ITestConnection, SmtpTestConnection>(key: "SmtpTestConnection");
+        collection.AddTransient<ITestConnection, ExchangeTestConnection>(key: "ExchangeTestConnection");
+        collection.AddTransient<ITestConnection, GraphTestConnection>(key: "GraphTestConnection");
 
         // Maps a server type to the named test connection registered above. Any ServerType value
         // without a case here throws NotSupportedException, so a new type needs both a
@@ -140,7 +141,7 @@ public static class RegistrationExtensions
                     ServerType.Pop3 => sp.GetService<ITestConnection>("Pop3TestConnection"),
                     ServerType.Smtp => sp.GetService<ITestConnection>("SmtpTestConnection"),
                     ServerType.Exchange => sp.GetService<ITestConnection>("ExchangeTestConnection"),
-                    ServerType.MicrosoftGraph => sp.GetService<ITestConnection>("GraphTestConnection"),
+                    ServerType.Graph => sp.GetService<ITestConnection>("GraphTestConnection"),
                     _ => throw new NotSupportedException($"serverType '{serverType}' is not supported."),
                 };
             });

@@ -51,7 +51,7 @@ public class GraphServerConfiguration : ServerConfiguration
         string host,
         bool supportsOAuth,
         string? autoDiscoverUrl = null)
-        : base(ServerType.MicrosoftGraph, host, port: 0, SocketType.SSL)
+        : base(ServerType.Graph, host, port: 0, SocketType.SSL)
     {
         SupportsOAuth = supportsOAuth;
         AutoDiscoverUrl = autoDiscoverUrl;

@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.Mail.AutoConfiguration.Interfaces;
 
 namespace OfficeSuite.Mail.AutoConfiguration;

@@ -18,5 +18,7 @@ public enum MailSecureSocketOptions
 	StartTls = 3,
 
 	[Description("OSM_MailSecureOptionAuto")]
-	Auto = 1
+	Auto = 1,
+
+	StartTlsWhenAvailable = 4
 }

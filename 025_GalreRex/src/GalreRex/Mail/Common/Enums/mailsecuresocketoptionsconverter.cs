@@ -18,6 +18,8 @@ public static class MailSecureSocketOptionsConverter
 				return SecureSocketOptions.SslOnConnect;
 			case MailSecureSocketOptions.StartTls:
 				return SecureSocketOptions.StartTls;
+			case MailSecureSocketOptions.StartTlsWhenAvailable:
+				return SecureSocketOptions.StartTlsWhenAvailable;
 			default:
 				return SecureSocketOptions.Auto;
 		}

@@ -5,10 +5,10 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using GalreRex.Framework;
-using GalreRex.Mail.AutoConfiguration.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.AutoConfiguration.Interfaces;
 
-namespace GalreRex.Mail.AutoConfiguration.Sources
+namespace OfficeSuite.Mail.AutoConfiguration.Sources
 {
     /// <summary>
     /// Queries one autodiscover URL and follows redirects by hand so each hop can be checked for

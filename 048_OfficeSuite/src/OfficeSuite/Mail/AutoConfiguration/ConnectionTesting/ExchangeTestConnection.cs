@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using MailKit.Net.Imap;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Framework;

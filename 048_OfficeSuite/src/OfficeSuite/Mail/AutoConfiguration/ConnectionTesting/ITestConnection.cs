@@ -1,3 +1,4 @@
+using System.Threading;
 namespace OfficeSuite.Mail.AutoConfiguration.ConnectionTesting;
 
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+using System;
 using MailKit;
 using MailKit.Net.Imap;
 using OfficeSuite.Mail.Common.Enums;

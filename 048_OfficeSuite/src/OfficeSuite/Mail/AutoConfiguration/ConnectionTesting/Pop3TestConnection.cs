@@ -1,3 +1,4 @@
+using System;
 using MailKit;
 using MailKit.Net.Pop3;
 using OfficeSuite.Mail.Common.Enums;

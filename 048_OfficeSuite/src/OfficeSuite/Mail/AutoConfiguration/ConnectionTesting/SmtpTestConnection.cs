@@ -1,3 +1,4 @@
+using System;
 using MailKit;
 using MailKit.Net.Smtp;
 using OfficeSuite.Mail.Common.Enums;

@@ -1,3 +1,4 @@
+using System;
 using MailKit.Security;
 
 namespace OfficeSuite.Mail.AutoConfiguration.ConnectionTesting;

@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using OfficeSuite.Mail.AutoConfiguration.Interfaces;
 using OfficeSuite.Mail.AutoConfiguration.Sources;
 

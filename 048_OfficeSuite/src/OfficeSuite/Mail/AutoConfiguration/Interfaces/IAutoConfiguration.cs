@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace OfficeSuite.Mail.AutoConfiguration.Interfaces;
 
 /// <summary>

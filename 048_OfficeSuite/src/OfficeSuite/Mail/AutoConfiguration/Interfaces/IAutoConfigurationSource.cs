@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using OfficeSuite.Mail.Common.Enums;
 
 namespace OfficeSuite.Mail.AutoConfiguration.Interfaces;

@@ -170,7 +170,7 @@ namespace OfficeSuite.Mail.AutoConfiguration.Sources
                                 {
                                     // The result always points at the fixed worldwide Graph
                                     // endpoint; the EWS URL only decides whether this applies.
-                                    configuration = new GraphServerConfiguration(GraphEndpointWorldwide, tenantSpecific: true);
+                                    configuration = new GraphServerConfiguration(GraphEndpointWorldwide, supportsOAuth: true);
                                     hasParsedConfiguration = true;
                                 }
                                 else

@@ -92,7 +92,7 @@ namespace OfficeSuite.Mail.AutoConfiguration.Sources
 
             try
             {
-                ServerType serverType = ServerType.IMAP;
+                ServerType serverType = ServerType.Imap;
                 // A missing type attribute throws NullReferenceException, caught below, so the
                 // entry is skipped.
                 string typeValue = server.Attribute("type").Value;
@@ -100,15 +100,15 @@ namespace OfficeSuite.Mail.AutoConfiguration.Sources
                 switch (typeValue)
                 {
                     case "imap":
-                        serverType = ServerType.IMAP;
+                        serverType = ServerType.Imap;
                         break;
                         
                     case "pop3":
-                        serverType = ServerType.POP3;
+                        serverType = ServerType.Pop3;
                         break;
                         
                     case "smtp":
-                        serverType = ServerType.SMTP;
+                        serverType = ServerType.Smtp;
                         break;
 
                     default:

@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using MailKit;
 using MailKit.Security;
 

@@ -1,0 +1,8 @@
+namespace OfficeSuite.Mail.AutoConfiguration.Interfaces;
+
+/// <summary>
+/// The ISPDB source's own service type, so that its factory can resolve it apart from the other sources.
+/// </summary>
+internal interface IIspdbAutoConfigurationSource : IAutoConfigurationSource
+{
+}

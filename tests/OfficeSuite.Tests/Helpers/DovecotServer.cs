@@ -1,0 +1,105 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace OfficeSuite.Tests.Helpers
+{
+    /// <summary>
+    /// Debian's dovecot on 127.0.0.1: IMAP, POP3 and SMTP submission on free ports, without TLS, in a
+    /// folder of its own. Stopped, and its folder removed, on Dispose.
+    /// </summary>
+    public sealed class DovecotServer : IDisposable
+    {
+        private readonly Process process;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "dovecot-" + Guid.NewGuid().ToString("N"));
+        private readonly string config;
+
+        public DovecotServer()
+        {
+            var probes = Enumerable.Range(0, 3).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
+            probes.ForEach(p => p.Start());
+            (ImapPort, Pop3Port, SubmissionPort) = (Port(probes[0]), Port(probes[1]), Port(probes[2]));
+            probes.ForEach(p => p.Stop());
+
+            Directory.CreateDirectory(folder);
+            config = Path.Combine(folder, "dovecot.conf");
+            File.WriteAllText(config, $@"base_dir = {folder}/run
+state_dir = {folder}/state
+log_path = {folder}/log
+protocols = imap pop3 submission
+listen = 127.0.0.1
+ssl = no
+disable_plaintext_auth = no
+passdb {{
+  driver = static
+  args = password=secret
+}}
+userdb {{
+  driver = static
+  args = uid=dovecot gid=dovecot home={folder}/home/%u
+}}
+submission_relay_host = 127.0.0.1
+service imap-login {{
+  inet_listener imap {{
+    port = {ImapPort}
+  }}
+  inet_listener imaps {{
+    port = 0
+  }}
+}}
+service pop3-login {{
+  inet_listener pop3 {{
+    port = {Pop3Port}
+  }}
+  inet_listener pop3s {{
+    port = 0
+  }}
+}}
+service submission-login {{
+  inet_listener submission {{
+    port = {SubmissionPort}
+  }}
+}}
+");
+            process = Process.Start(new ProcessStartInfo("dovecot", $"-F -c \"{config}\"") { UseShellExecute = false });
+
+            foreach (int port in new[] { ImapPort, Pop3Port, SubmissionPort })
+            {
+                for (int attempt = 0; ; attempt++)
+                {
+                    try
+                    {
+                        using (new TcpClient("127.0.0.1", port)) { break; }
+                    }
+                    catch (SocketException) when (attempt < 100 && !process.HasExited)
+                    {
+                        Thread.Sleep(100);
+                    }
+                }
+            }
+        }
+
+        public int ImapPort { get; }
+
+        public int Pop3Port { get; }
+
+        public int SubmissionPort { get; }
+
+        public void Dispose()
+        {
+            Process.Start(new ProcessStartInfo("dovecot", $"-c \"{config}\" stop") { UseShellExecute = false }).WaitForExit();
+            if (!process.WaitForExit(5000))
+            {
+                process.Kill();
+            }
+
+            Directory.Delete(folder, true);
+        }
+
+        private static int Port(TcpListener listener) => ((IPEndPoint)listener.LocalEndpoint).Port;
+    }
+}
