@@ -2,7 +2,6 @@ using QuareFen.Telemetry;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Common.System.Dates;
 using System;
 
 namespace OfficeSuite.Organizer.Core

@@ -21,7 +21,7 @@ public static class ServiceCollectionExtensions
             null,
             typeof(TService),
             null,
-            RegistrationLifetime.ServiceScope,
+            RegistrationLifetime.Hierarchical,
             null,
             key
         );
@@ -37,7 +37,7 @@ public static class ServiceCollectionExtensions
             null,
             typeof(TService),
             null,
-            RegistrationLifetime.ServiceScope,
+            RegistrationLifetime.Hierarchical,
             sp => implementation(sp),
             key
         );

@@ -25,4 +25,19 @@ public static class TaskExtensions
             logger.LogError(ex);
         }
     }
+
+    /// <summary>
+    /// The same for the suite's own logger.
+    /// </summary>
+    public static async void Forget(this Task task, OfficeSuite.Framework.ILogger logger)
+    {
+        try
+        {
+            await task.ConfigureAwait(false);
+        }
+        catch (Exception ex)
+        {
+            OfficeSuite.Framework.LoggerExtensions.LogError(logger, ex);
+        }
+    }
 }

@@ -5,12 +5,10 @@ using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core.EventArguments;
-using OfficeSuite.Organizer.Core.Helpers;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Storage;
-using OfficeSuite.Organizer.Storage.DataModel;
 using OfficeSuite.Storage;
 using System;
 using System.Collections.Generic;
@@ -19,7 +17,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using OfficeSuite.Organizer.Common.EventArguments;
-using OfficeSuite.Organizer.Core.Events.Argument;
 
 namespace OfficeSuite.Organizer.Core.Accounts
 {

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
 namespace OfficeSuite.Organizer.Core.Colors;
 
 public static class AppealingColors

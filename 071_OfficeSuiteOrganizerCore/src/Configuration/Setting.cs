@@ -1,4 +1,3 @@
-using OfficeSuite.Framework.Providers;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Storage.Entities;
 

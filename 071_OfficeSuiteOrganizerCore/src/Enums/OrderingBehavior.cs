@@ -6,7 +6,7 @@ namespace OfficeSuite.Organizer.Core.Enums
     /// </summary>
     public enum OrderingBehavior
     {
-        Append,
+        AddLast,
         Prepend,
         PrependAndCancelExecutingWithTheSamePriority
     }

@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Data;

@@ -1,3 +1,4 @@
+using System;
 namespace OfficeSuite.Organizer.Core.EventArguments;
 
 public class EventsBufferDataAvailableEventArgs : EventArgs

@@ -1,3 +1,4 @@
+using System;
 namespace OfficeSuite.Organizer.Core.EventArguments;
 
 public class FolderSynchronizationCompleted(ulong folderId, DateTime? oldSyncDate) : EventArgs

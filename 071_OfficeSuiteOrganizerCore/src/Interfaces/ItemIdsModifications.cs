@@ -1,3 +1,6 @@
+using System.Linq;
+using System;
+using System.Collections.Generic;
 using OfficeSuite.Organizer.Data;
 
 namespace OfficeSuite.Organizer.Core.Interfaces;

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using OfficeSuite.Organizer.Data;
 
 namespace OfficeSuite.Organizer.Core.Interfaces;

@@ -1,3 +1,6 @@
+using System.Linq;
+using System;
+using System.Collections.Generic;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core.Enums;
 

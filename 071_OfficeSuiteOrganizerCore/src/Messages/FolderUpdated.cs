@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using OfficeSuite.Organizer.Common.Interfaces;
 
 namespace OfficeSuite.Organizer.Core.Messages;

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using OfficeSuite.Organizer.Common.Interfaces;
 
 namespace OfficeSuite.Organizer.Core.Messages;

@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.Organizer.Common.Data;
 
 namespace OfficeSuite.Organizer.Core.Messages;

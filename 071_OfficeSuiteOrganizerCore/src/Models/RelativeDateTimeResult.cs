@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.Organizer.Core.Enums;
 
 namespace OfficeSuite.Organizer.Core.Models;

@@ -1,3 +1,4 @@
+using System;
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Framework;
 using System.Threading.Tasks;

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces.Workers;
 

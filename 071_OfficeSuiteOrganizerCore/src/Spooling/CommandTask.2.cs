@@ -1,9 +1,7 @@
 using OfficeSuite.Organizer.Core.Enums;
-using OfficeSuite.Organizer.Core.Payloads;
 using OfficeSuite.Organizer.Core.Sync.Commands;
 using OfficeSuite.Organizer.Core.Sync.Data;
 using OfficeSuite.Organizer.Core.Sync.Execution;
-using OfficeSuite.Organizer.Core.Sync.Handlers;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

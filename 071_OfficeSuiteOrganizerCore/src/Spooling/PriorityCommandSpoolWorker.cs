@@ -1,3 +1,4 @@
+using System.Linq;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Spooling;

@@ -1,4 +1,3 @@
-using QuareFen.Translation;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

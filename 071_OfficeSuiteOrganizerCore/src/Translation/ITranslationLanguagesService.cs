@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using OfficeSuite.Organizer.Common.Services;
 
 namespace OfficeSuite.Organizer.Core.Translation;

@@ -1,4 +1,3 @@
-using OfficeSuite.Organizer.Core.Payloads;
 using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
 
 namespace OfficeSuite.Organizer.Core.Sync.Commands

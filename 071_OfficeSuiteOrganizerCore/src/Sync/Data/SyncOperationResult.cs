@@ -1,6 +1,5 @@
 using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
 using OfficeSuite.Organizer.Core.Sync.Enums;
-using OfficeSuite.Organizer.Storage.Storage.EntityRowModels;
 
 namespace OfficeSuite.Organizer.Core.Sync.Data
 {

@@ -10,9 +10,6 @@ using System.Threading.Tasks;
 using OfficeSuite.Organizer.Common.EventArguments;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Protocols.Http.Exceptions;
-using OfficeSuite.Organizer.Core.Sync.Dispatching.Configuration.Data;
-using OfficeSuite.Organizer.Core.Sync.Execution.Commands;
-using OfficeSuite.Organizer.Core.Sync.Execution.Data;
 using OfficeSuite.Organizer.Core.Sync.Priority;
 
 namespace OfficeSuite.Organizer.Core.Sync.Dispatching
@@ -144,7 +141,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Dispatching
       try
       {
         // ShutdownToken lets the command itself observe deactivation.
-        queuedTask.Execute(this.commandBus, new CommandExecutionContext() { ShutdownToken = this.DeactivationToken });
+        queuedTask.Execute(this.commandBus, new CommandExecutionContext() { ShutdownToken = this.DeactivationToken }, this.DeactivationToken, this.DeactivationToken);
       }
       catch (OperationCanceledException exc)
       {
@@ -247,7 +244,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Dispatching
     /// <summary>
     /// Activate the dispatcher asynchronously.
     /// </summary>
-    public Task ActivateAsync()
+    public Task ActivateAsync(CancellationToken cancellationToken = default)
     {
       return this.ActivateInternalAsync(runAsync: true);
     }
@@ -275,7 +272,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Dispatching
     /// Deactivates the dispatcher asynchronously.
     /// </summary>
     /// <returns></returns>
-    public Task DeactivateAsync()
+    public Task DeactivateAsync(CancellationToken cancellationToken = default)
     {
       return this.DeactivateInternalAsync(runAsync: true);
     }
@@ -287,7 +284,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Dispatching
       // A second call while inactive does nothing.
       if (this.activated.Value)
       {
-        this.logger.Log(LogType.Informational, $"{name}: Deactivate...");
+        this.logger.Log(LogType.Info, $"{name}: Deactivate...");
 
         lock (syncRoot)
         {
@@ -318,7 +315,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Dispatching
         // activation replaces the source.
         this.deactivationTokenSource?.Dispose();
 
-        this.logger.Log(LogType.Informational, $"{name}: Deactivate completed");
+        this.logger.Log(LogType.Info, $"{name}: Deactivate completed");
       }
     }
 
@@ -381,7 +378,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Dispatching
         // Set before the thread starts, so posts are accepted as soon as the worker can run.
         this.activated.SetValue(true);
 
-        this.logger.Log(LogType.Informational, this.name.Value + ": Activating...");
+        this.logger.Log(LogType.Info, this.name.Value + ": Activating...");
         // Runs before the worker thread exists.
         this.OnActivation();
 
@@ -393,7 +390,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Dispatching
         // Set after Start, so the thread may briefly run at normal priority.
         this.workerThread.Priority = ThreadPriority.Lowest;
 
-        this.logger.Log(LogType.Informational, this.name.Value + ": Activation Completed");
+        this.logger.Log(LogType.Info, this.name.Value + ": Activation Completed");
       }
 
       // parameter runAsync is for future use when the method will become asynchronous

@@ -13,5 +13,7 @@ namespace OfficeSuite.Framework
         public static void LogError(this ILogger logger, System.Exception exception) => logger.LogException(exception);
 
         public static void LogInfo(this ILogger logger, string message) => logger.Log(LogType.Info, message);
+
+        public static void LogWarn(this ILogger logger, string message) => logger.Log(LogType.Warning, message);
     }
 }

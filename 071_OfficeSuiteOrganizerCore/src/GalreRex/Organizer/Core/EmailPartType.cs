@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace GalreRex.Organizer.Core
+namespace OfficeSuite.Organizer.Core
 {
     /*
      https://tools.ietf.org/html/rfc2045

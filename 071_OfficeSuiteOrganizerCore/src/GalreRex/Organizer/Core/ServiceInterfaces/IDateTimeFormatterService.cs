@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Organizer.Core.ServiceInterfaces
+namespace OfficeSuite.Organizer.Core.ServiceInterfaces
 {
     /// <summary>
     /// Formats dates relative to the current local time, using localized labels.

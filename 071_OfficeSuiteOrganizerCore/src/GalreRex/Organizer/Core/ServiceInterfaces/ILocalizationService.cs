@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace GalreRex.Organizer.Core.ServiceInterfaces
+namespace OfficeSuite.Organizer.Core.ServiceInterfaces
 {
     /// <summary>
     /// Localize turns a resource key such as OSM_Calendar_Alarm_Now into display text.

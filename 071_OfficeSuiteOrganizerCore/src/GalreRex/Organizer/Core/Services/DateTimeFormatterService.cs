@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Organizer.Core.Models;
-using GalreRex.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Models;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
-namespace GalreRex.Organizer.Core.Services
+namespace OfficeSuite.Organizer.Core.Services
 {
     /// <summary>
     /// Turns dates and spans into localized relative texts. Every label word comes from an

@@ -1,11 +1,10 @@
-using QuareFen.LanguageIdentification;
-using GalreRex.Framework;
+using OfficeSuite.Framework;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.Organizer.Core.SpellCheck
+namespace OfficeSuite.Organizer.Core.SpellCheck
 {
     internal class LanguageIdentification : ILanguageIdentification
     {

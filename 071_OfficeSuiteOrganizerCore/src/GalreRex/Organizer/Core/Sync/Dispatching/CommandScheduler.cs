@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Core.Sync.Dispatching;
+namespace OfficeSuite.Organizer.Core.Sync.Dispatching;
 
 /// <summary>
 /// Declares no members and carries no state or behaviour.

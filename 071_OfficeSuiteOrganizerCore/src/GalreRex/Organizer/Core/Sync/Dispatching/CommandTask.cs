@@ -1,9 +1,12 @@
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Organizer.Core.Sync.Commands;
-using GalreRex.Organizer.Core.Sync.Execution;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.Sync.Commands;
+using OfficeSuite.Organizer.Core.Sync.Execution;
 using System.Runtime.CompilerServices;
 
-namespace GalreRex.Organizer.Core.Sync.Dispatching;
+namespace OfficeSuite.Organizer.Core.Sync.Dispatching;
 
 /// <summary>
 /// Base for a queued command. It owns the priority and the cancellation sources, while subclasses

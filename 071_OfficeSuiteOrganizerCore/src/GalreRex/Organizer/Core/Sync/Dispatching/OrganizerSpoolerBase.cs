@@ -1,19 +1,22 @@
-using QuareFen.Core.Contracts.MultiKeyCollection;
+using OfficeSuite.Framework;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using QuareFen.Telemetry;
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.EventArguments;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Core.EventArguments;
-using GalreRex.Organizer.Core.Sync.Commands;
-using GalreRex.Organizer.Core.Sync.Execution;
-using GalreRex.Organizer.Core.Spooling;
-using GalreRex.Organizer.Core.ServiceInterfaces;
-using GalreRex.Organizer.Core.Tasks;
-using GalreRex.Organizer.Core.Threading;
-using GalreRex.Protocols.Http.Exceptions;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.EventArguments;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core.EventArguments;
+using OfficeSuite.Organizer.Core.Sync.Commands;
+using OfficeSuite.Organizer.Core.Sync.Execution;
+using OfficeSuite.Organizer.Core.Spooling;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Core.Threading;
+using OfficeSuite.Protocols.Http.Exceptions;
 
-namespace GalreRex.Organizer.Core.Sync.Dispatching;
+namespace OfficeSuite.Organizer.Core.Sync.Dispatching;
 
 /// <summary>
 /// A base implementation for Spooler
@@ -85,7 +88,7 @@ public abstract class OrganizerSpoolerBase : StatefullSpoolWorker<OperationStatu
     NetworkStatus = NetworkStatus.Disconnected;
   }
 
-  protected override async Task Execute(GalreRex.Organizer.Core.Spooling.ICommandTask spoolerTask, CancellationToken priorityCancellationToken, CancellationToken shutdownCancellationToken)
+  protected override async Task Execute(OfficeSuite.Organizer.Core.Spooling.ICommandTask spoolerTask, CancellationToken priorityCancellationToken, CancellationToken shutdownCancellationToken)
   {
     try
     {

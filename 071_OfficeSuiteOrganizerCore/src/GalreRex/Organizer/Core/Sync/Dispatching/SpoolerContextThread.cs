@@ -1,7 +1,11 @@
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Core.Threading;
+using OfficeSuite.Framework;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core.Threading;
 
-namespace GalreRex.Organizer.Core.Sync.Dispatching;
+namespace OfficeSuite.Organizer.Core.Sync.Dispatching;
 
 /// <summary>
 /// Managed dispatcher thread that contains a <see cref="TaskFactory"/> instance.

@@ -1,4 +1,5 @@
-namespace GalreRex.Organizer.Core.Sync.Dispatching;
+using System;
+namespace OfficeSuite.Organizer.Core.Sync.Dispatching;
 
 /// <summary>
 /// Carries a message and, optionally, the underlying exception as InnerException.

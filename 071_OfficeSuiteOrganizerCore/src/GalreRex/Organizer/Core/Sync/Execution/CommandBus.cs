@@ -1,9 +1,13 @@
-using GalreRex.Organizer.Core.Sync.CommandHandlers;
-using GalreRex.Organizer.Core.Sync.Commands;
-using GalreRex.Organizer.Core.Sync.Data;
-using GalreRex.Organizer.Core.Threading;
+using OfficeSuite.Framework;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
+using OfficeSuite.Organizer.Core.Sync.Commands;
+using OfficeSuite.Organizer.Core.Sync.Data;
+using OfficeSuite.Organizer.Core.Threading;
 
-namespace GalreRex.Organizer.Core.Sync.Execution;
+namespace OfficeSuite.Organizer.Core.Sync.Execution;
 
 /// <summary>
 /// Runs each command through the one handler type mapped to its command type and resolved from the

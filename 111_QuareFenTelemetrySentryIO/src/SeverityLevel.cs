@@ -1,0 +1,10 @@
+namespace QuareFen.Telemetry
+{
+    /// <summary>
+    /// How serious a message sent to the telemetry service is.
+    /// </summary>
+    public enum SeverityLevel
+    {
+        Warning
+    }
+}
