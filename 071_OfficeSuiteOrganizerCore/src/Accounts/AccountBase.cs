@@ -8,6 +8,8 @@ using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.EventArguments;
+using OfficeSuite.Organizer.Core.Events.Argument;
+using OfficeSuite.Organizer.Core.Helpers;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Storage;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using OfficeSuite.Storage.Collections;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;

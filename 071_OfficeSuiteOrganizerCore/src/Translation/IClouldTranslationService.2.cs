@@ -1,3 +1,4 @@
+using QuareFen.Translation;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
