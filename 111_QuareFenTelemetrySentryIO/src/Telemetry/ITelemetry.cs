@@ -14,6 +14,11 @@ namespace QuareFen.Telemetry
 
         EventId SendException(string message, Exception exception);
 
+        /// <summary>
+        /// The message says where the exception came from; the tags let reports be filtered apart.
+        /// </summary>
+        EventId SendException(string message, Exception exception, IDictionary<string, string> errorInfo, IDictionary<string, string> tags, bool sendMultiple);
+
         EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information);
 
         /// <summary>
