@@ -14,5 +14,10 @@ public enum DataConnectionOptions
 	/// <summary>
 	/// Waits for a locked database instead of failing, as every connection does (its busy timeout is unbounded).
 	/// </summary>
-	Blocking = 0x8
+	Blocking = 0x8,
+	/// <summary>
+	/// The journal is written ahead of the database, as every connection of a data context writes it.
+	/// </summary>
+	UseWalJournalMode = 0x10,
+	UseLiteDataConnection = 0x20
 }

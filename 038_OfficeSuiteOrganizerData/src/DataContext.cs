@@ -12,7 +12,7 @@ namespace OfficeSuite.Organizer.Data;
 /// transaction that holds the write lock; a transaction begun again on the thread that holds it is
 /// nested in it. Reads on that thread go through the open transaction, so they see its changes.
 /// </summary>
-public class DataContext : IDataContext
+public partial class DataContext : IDataContext
 {
     private readonly DataConnection connection;
     private readonly ILogger logger;

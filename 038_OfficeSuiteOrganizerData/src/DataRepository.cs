@@ -14,7 +14,7 @@ namespace OfficeSuite.Organizer.Data;
 /// unless <see cref="DataRepositoryOptions.DisableCache"/> is given. Every value goes to SQLite as a
 /// parameter.
 /// </summary>
-public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepository<T, TColumn>
+public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, IDataRepository<T, TColumn>
     where T : DataItem where TColumn : Enum
 {
     /// <summary>

@@ -26,5 +26,13 @@ public enum DataRepositoryOptions
 	/// </summary>
 	Transactionable = 0x10,
 	AccessRestricted = 0x20,
-	PreserveNextId = 0x40
+	PreserveNextId = 0x40,
+	/// <summary>
+	/// The database gives inserted items their ids, as InsertIdentity.
+	/// </summary>
+	ReturnGeneratedIds = AutoIncrementedPrimaryKey,
+	UseReadCache = Cached,
+	NoChangeTracking = 0x80,
+	ForceNText = 0x100,
+	ForceInteger = 0x200
 }

@@ -355,7 +355,7 @@ namespace OfficeSuite.Organizer.Data
         /// <summary>
         /// Brackets let reserved words and names with spaces be used as column names.
         /// </summary>
-        public static void AppendColumnName(this StringBuilder builder, string columnName, bool leadingWhiteSpace, bool trailingWhitespace)
+        public static void AppendColumnName(this StringBuilder builder, string columnName, bool leadingWhiteSpace = true, bool trailingWhitespace = true)
         {
             if (leadingWhiteSpace)
             {
@@ -400,7 +400,7 @@ namespace OfficeSuite.Organizer.Data
             builder.Append(' ');
         }
 
-        public static void AppendTableName(this StringBuilder builder, string tableName, bool leadingWhiteSpace, bool trailingWhitespace)
+        public static void AppendTableName(this StringBuilder builder, string tableName, bool leadingWhiteSpace = true, bool trailingWhitespace = true)
         {
             if (leadingWhiteSpace)
             {
@@ -472,7 +472,7 @@ namespace OfficeSuite.Organizer.Data
         /// Columns are joined with ", " and no comma follows the last; an empty list writes only
         /// the optional spaces.
         /// </summary>
-        public static void AppendColumnNames(this StringBuilder builder, IReadOnlyList<string> columnNames, bool leadingWhiteSpace, bool trailingWhitespace)
+        public static void AppendColumnNames(this StringBuilder builder, IReadOnlyList<string> columnNames, bool leadingWhiteSpace = true, bool trailingWhitespace = true)
         {
             int columnCount = columnNames.Count;
 
@@ -587,7 +587,7 @@ namespace OfficeSuite.Organizer.Data
             return builder.ToString();
         }
 
-        public static void AppendColumnEqualsParameter(this StringBuilder builder, string columnName, int parameterIndex, bool leadingWhiteSpace, bool trailingWhitespace)
+        public static void AppendColumnEqualsParameter(this StringBuilder builder, string columnName, int parameterIndex, bool leadingWhiteSpace = true, bool trailingWhitespace = true)
         {
             AppendColumnMatchesParameter(builder, columnName, parameterIndex, MatchOperator.Equal, leadingWhiteSpace, trailingWhitespace);
         }
@@ -658,7 +658,7 @@ namespace OfficeSuite.Organizer.Data
             builder.AppendIsNull();
         }
 
-        public static void AppendLowerColumnName(this StringBuilder builder, string columnName, bool leadingWhiteSpace, bool trailingWhitespace)
+        public static void AppendLowerColumnName(this StringBuilder builder, string columnName, bool leadingWhiteSpace = true, bool trailingWhitespace = true)
         {
             if (leadingWhiteSpace)
             {
@@ -676,7 +676,7 @@ namespace OfficeSuite.Organizer.Data
             }
         }
 
-        public static void AppendLowerParameter(this StringBuilder builder, int parameterIndex, bool leadingWhiteSpace, bool trailingWhitespace)
+        public static void AppendLowerParameter(this StringBuilder builder, int parameterIndex, bool leadingWhiteSpace = true, bool trailingWhitespace = true)
         {
             if (leadingWhiteSpace)
             {
@@ -773,7 +773,7 @@ namespace OfficeSuite.Organizer.Data
         /// Only the parameter is lowered, not the column; the caller puts any wildcards and escapes
         /// into the bound value.
         /// </summary>
-        public static void AppendLikeLower(this StringBuilder builder, string columnName, int parameterIndex, bool leadingWhiteSpace, bool trailingWhitespace)
+        public static void AppendLikeLower(this StringBuilder builder, string columnName, int parameterIndex, bool leadingWhiteSpace = true, bool trailingWhitespace = true)
         {
             if (leadingWhiteSpace)
             {

@@ -32,4 +32,12 @@ public static class EnumerableExtensions
 		}
 		return false;
 	}
+
+	public static void AddRange<T>(this ISet<T> set, IEnumerable<T> items)
+	{
+		foreach (T item in items)
+		{
+			set.Add(item);
+		}
+	}
 }

@@ -1,8 +1,8 @@
 using System.Data.SQLite;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage
+namespace OfficeSuite.Mail.Storage
 {
     /// <summary>
     /// Reads from the "attached_account_part_content" schema and writes to the connection's main

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
 using System.Reflection;
-using GalreRex.Framework;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Mail.Storage.Interfaces;
-using GalreRex.Storage.Data;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Interfaces;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage
+namespace OfficeSuite.Mail.Storage
 {
     /// <summary>
     /// Builds one SQLiteCommand per copy kind and keeps it for reuse. Each later call only rebinds

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using GalreRex.Mail.Common.DataTransfer;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Core;
+using OfficeSuite.Mail.Common.DataTransfer;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core;
 
-namespace GalreRex.Mail.Storage
+namespace OfficeSuite.Mail.Storage
 {
     /// <summary>
     /// Holds the mail-specific settings entered while creating an account and links them to the

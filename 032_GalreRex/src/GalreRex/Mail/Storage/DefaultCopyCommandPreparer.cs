@@ -1,8 +1,8 @@
 using System.Data.SQLite;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage
+namespace OfficeSuite.Mail.Storage
 {
     /// <summary>
     /// Source and target are both the connection's main schema, so rows are copied within the same

@@ -1,8 +1,8 @@
 using System.Data.SQLite;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage
+namespace OfficeSuite.Mail.Storage
 {
     /// <summary>
     /// Copies rows from the "mail_temp" schema into the connection's main schema.

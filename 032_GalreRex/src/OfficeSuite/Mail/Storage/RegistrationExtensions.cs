@@ -36,7 +36,7 @@ public static class RegistrationExtensions
             var storageFileProvider = provider.GetService<Organizer.Storage.Interfaces.IStorageFileProvider>();
             // Main mail store file for this account; the index context below attaches the same
             // file under the same name.
-            var mailDataFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.Organizer, "main");
+            var mailDataFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.MailAccountStore, "main");
 
             return provider.GetService<MailAccountDbContext>(
                 ConstructorParameterOverride.With("dataSource", new Organizer.Data.DataSource(mailDataFileName, "MailAccountStore")), 
@@ -49,7 +49,7 @@ public static class RegistrationExtensions
         {
             var account = provider.GetService<Organizer.Common.Data.Account>();
             var storageFileProvider = provider.GetService<Organizer.Storage.Interfaces.IStorageFileProvider>();
-            var partContentDataFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.Organizer, "part_content");
+            var partContentDataFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.MailAccountStore, "part_content");
 
             return provider.GetService<MailAccountPartContentDbContext>(
                 ConstructorParameterOverride.With("dataSource", new Organizer.Data.DataSource(partContentDataFileName, "MailAccountPartContent")),
@@ -62,8 +62,8 @@ public static class RegistrationExtensions
         {
             var account = provider.GetService<Organizer.Common.Data.Account>();
             var storageFileProvider = provider.GetService<Organizer.Storage.Interfaces.IStorageFileProvider>();
-            var mailIndexDataFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.Index, "main");
-            var mailDataFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.Organizer, "main");
+            var mailIndexDataFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.MailAccountIndexStore, "main");
+            var mailDataFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.MailAccountStore, "main");
 
             // Uses the lighter connection options instead of WAL journal mode, unlike the two
             // stores above.

@@ -8,7 +8,7 @@ using OfficeSuite.Storage;
 
 namespace OfficeSuite.Organizer.Storage;
 
-class SQLiteConnectionStringProvider(IStorageFileProvider storageFileProvider) : IDbConnectionStringProvider
+public class SQLiteConnectionStringProvider(IStorageFileProvider storageFileProvider) : IDbConnectionStringProvider
 {
    #region Protected Methods
 

@@ -1,9 +1,9 @@
 using System;
-using GalreRex.Mail.Storage.Events;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Events;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     /// <summary>
     /// Copy repository variant for accounts. It differs from the base only in the preparer it

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Mail.Storage.Events;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Events;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     /// <summary>
     /// An abstract base class for the repositories that copy sets of records between tables. 

@@ -1,9 +1,9 @@
-using GalreRex.Mail.Storage.Events;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Events;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Storage.Data;
 using System;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     /// <summary>
     /// A <see cref="BaseCopyRepository" />, used for copying the <see cref="MailMessageSummary" />, <see cref="MailMessageSummaryAddress" />, <see cref="MailMessagePart" /> and <see cref="MailMessagePartHeader" />.

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     /// <summary>
     /// Repository for failed outbox messages; only insert, query and delete are supported here.

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Mail.Storage.Events;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Events;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     public partial class FolderRepository : BaseDbRepository<Folder>
     {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Interfaces;
-using GalreRex.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Mail.Storage.Entities;
 
-namespace GalreRex.Mail.Storage.Data;
+namespace OfficeSuite.Mail.Storage.Data;
 
 /// <summary>
 /// Index database of one mail account, exposing one search index repository per indexed field of a
@@ -36,5 +36,5 @@ public interface IMailAccountIndexDbContext : IDataContext
     /// <summary>
     /// Runs raw SQL and builds an id set from its rows, so duplicate rows collapse into one entry.
     /// </summary>
-    HashSet<ListItemId> ExecuteGetIdsCommand(string sqlCommand, Func<GalreRex.Organizer.Common.Data.Account, ulong, ListItemId> accountItemFactory);
+    HashSet<ListItemId> ExecuteGetIdsCommand(string sqlCommand, Func<OfficeSuite.Organizer.Common.Data.Account, ulong, ListItemId> accountItemFactory);
 }

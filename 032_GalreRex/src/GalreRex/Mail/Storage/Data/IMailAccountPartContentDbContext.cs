@@ -1,9 +1,9 @@
 using System;
 using System.IO;
-using GalreRex.Mail.Storage.RepositoryInterfaces;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Mail.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Mail.Storage.Data;
+namespace OfficeSuite.Mail.Storage.Data;
 
 /// <summary>
 /// Part content database of one account, holding part bodies, part headers and content

@@ -1,8 +1,8 @@
-using GalreRex.Mail.Storage.Data;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     public class MailAddressRepository : BaseDbRepository<MailAddress>
     {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Text;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     public class MailMessagePartRepository : BaseDbRepository<MailMessagePart>
     {

@@ -1,9 +1,9 @@
 using System;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     /// <summary>
     /// Read-only repository; all writes and Get by id throw, so entries are only read through

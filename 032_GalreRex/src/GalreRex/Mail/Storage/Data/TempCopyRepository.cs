@@ -1,10 +1,10 @@
 using System;
 using System.Data.SQLite;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Mail.Storage.Events;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Events;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     /// <summary>
     /// Copy repository whose copies read from the "mail_temp" schema.

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Storage.Data;
-using GalreRex.Storage.Events;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Storage.Data;
+using OfficeSuite.Storage.Events;
+using OfficeSuite.Storage.Interfaces;
 
-namespace GalreRex.Mail.Storage.Data
+namespace OfficeSuite.Mail.Storage.Data
 {
     /// <summary>
     /// Gives access to temporary message tables through repositories that are created on first use

@@ -1,6 +1,6 @@
-using GalreRex.Storage.Data;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Entities
+namespace OfficeSuite.Mail.Storage.Entities
 {
     /// <summary>
     /// Entity holding the id of an outbox message that failed to send.

@@ -1,9 +1,9 @@
 using System;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Entities;
 
 #nullable disable
 

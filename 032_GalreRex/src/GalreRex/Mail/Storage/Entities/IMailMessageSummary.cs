@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Mail.Common.Contracts;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
+using OfficeSuite.Mail.Common.Contracts;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
 
-namespace GalreRex.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Entities;
 
 /// <summary>
 /// Full summary view, adding address, part and remote identity members on top of the light view.

@@ -1,10 +1,10 @@
 using System;
-using GalreRex.Mail.Common.Contracts;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
+using OfficeSuite.Mail.Common.Contracts;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
 
-namespace GalreRex.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Entities;
 
 /// <summary>
 /// Light view of a message summary holding the fields shown in message lists, without addresses or

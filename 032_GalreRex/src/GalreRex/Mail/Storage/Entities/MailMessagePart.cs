@@ -1,10 +1,13 @@
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MailAttachmentItemProperties = OfficeSuite.Mail.Storage.Entities.MailMessagePartColumn;
+using MailMessageBodyProperties = OfficeSuite.Mail.Storage.Entities.MailMessagePartBodyColumn;
+using MailMessageHeaderProperties = OfficeSuite.Mail.Storage.Entities.MailMessagePartHeaderColumn;
 
-namespace GalreRex.Mail.Storage.Entities
+namespace OfficeSuite.Mail.Storage.Entities
 {
     /// <summary>
     /// Stored record for one MIME part of a message. It holds the part's content headers, its
@@ -39,8 +42,8 @@ namespace GalreRex.Mail.Storage.Entities
             {  MailMessagePartTypes.Text,                    "text" },
             {  MailMessagePartTypes.TextPlain,               "text/plain" },
             {  MailMessagePartTypes.TextHtml,                "text/html" },
-            {  MailMessagePartTypes.Rfc822,                  "message/rfc822" },
-            {  MailMessagePartTypes.MeetingRequest,          "text/calendar" },
+            {  MailMessagePartTypes.MessageRfc822,                  "message/rfc822" },
+            {  MailMessagePartTypes.TextCalendar,          "text/calendar" },
             {  MailMessagePartTypes.Multipart,               "multipart" }
         };
         private string contentLocation;
@@ -420,7 +423,7 @@ namespace GalreRex.Mail.Storage.Entities
                 if (!types.HasFlag(MailMessagePartTypes.Multipart) &&
                     !types.HasFlag(MailMessagePartTypes.TextPlain) &&
                     !types.HasFlag(MailMessagePartTypes.TextHtml) &&
-                    !types.HasFlag(MailMessagePartTypes.MeetingRequest) &&
+                    !types.HasFlag(MailMessagePartTypes.TextCalendar) &&
                     string.IsNullOrEmpty(this.ContentId))
                     types |= MailMessagePartTypes.Attachment;
 

@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Entities;
 
 #nullable disable
 

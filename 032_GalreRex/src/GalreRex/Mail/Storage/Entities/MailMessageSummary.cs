@@ -1,19 +1,19 @@
-using GalreRex.Mail.Common.CommandLineOptions;
-using GalreRex.Mail.Common.Contracts;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Mail.Common.Extensions;
-using GalreRex.Mail.Storage.Migrations;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Entities;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Mail.Common.Contracts;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Common.Extensions;
+using OfficeSuite.Mail.Storage.Migrations;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
 
-namespace GalreRex.Mail.Storage.Entities
+namespace OfficeSuite.Mail.Storage.Entities
 {
 	/// <summary>
 	/// Stored message summary; every scalar field has its own bit, shared by the partial-read flags
@@ -153,14 +153,14 @@ namespace GalreRex.Mail.Storage.Entities
 		public MailMessagePart Body => HtmlBody ?? PlainTextBody;
 		public MailMessagePart PlainTextBody => PlainTextBodies.FirstOrDefault();
 		public MailMessagePart HtmlBody => HtmlBodies.FirstOrDefault();
-		private IEnumerable<MailMessagePart> PlainTextBodies => Bodies.Where(p => p.Types.HasFlag(MailMessagePartTypes.IsPlainText));
-		private IEnumerable<MailMessagePart> HtmlBodies => Bodies.Where(p => p.Types.HasFlag(MailMessagePartTypes.IsHtml));
+		private IEnumerable<MailMessagePart> PlainTextBodies => Bodies.Where(p => p.Types.HasFlag(MailMessagePartTypes.TextPlain));
+		private IEnumerable<MailMessagePart> HtmlBodies => Bodies.Where(p => p.Types.HasFlag(MailMessagePartTypes.TextHtml));
 		/// <summary>
 		/// Attachment parts are excluded even when marked as body, and ordering by Id makes the
 		/// first HTML or plain-text body stable.
 		/// </summary>
 		public IEnumerable<MailMessagePart> Bodies => MessageParts
-			.Where(p => p.Types.HasFlag(MailMessagePartTypes.IsBody) && !p.Types.HasFlag(MailMessagePartTypes.IsAttachment))
+			.Where(p => p.Types.HasFlag(MailMessagePartTypes.Text) && !p.Types.HasFlag(MailMessagePartTypes.Attachment))
 			.OrderBy(p => p.Id);
 		
 		/// <summary>
@@ -196,7 +196,7 @@ namespace GalreRex.Mail.Storage.Entities
 		/// secondary bodies are then added without duplicates.
 		/// </summary>
 		public IEnumerable<MailMessagePart>? Attachments => MessageParts?
-			.Where(p => p.Types.HasFlag(MailMessagePartTypes.IsAttachment) || string.Compare(p.ContentMediaType, "image", StringComparison.InvariantCultureIgnoreCase) != 0 && (p.Types == MailMessagePartTypes.IsUndefined || p.Types == MailMessagePartTypes.IsAlternativeBody))
+			.Where(p => p.Types.HasFlag(MailMessagePartTypes.Attachment) || string.Compare(p.ContentMediaType, "image", StringComparison.InvariantCultureIgnoreCase) != 0 && (p.Types == MailMessagePartTypes.Unknown || p.Types == MailMessagePartTypes.Multipart))
 			.Union(NonDisplayedBodies);
 
 		/// <summary>

@@ -1,9 +1,9 @@
 using System;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Interfaces;
 
-namespace GalreRex.Mail.Storage.Entities
+namespace OfficeSuite.Mail.Storage.Entities
 {
 	/// <summary>
 	/// Address of one message in one role, linked to its summary by SummaryId.

@@ -1,7 +1,7 @@
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Entities;
 
 #nullable disable
 

@@ -1,13 +1,13 @@
 using System;
 using System.Runtime.CompilerServices;
-using GalreRex.Mail.Common.Contracts;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Storage.Data;
+using OfficeSuite.Mail.Common.Contracts;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Mail.Storage.Entities
+namespace OfficeSuite.Mail.Storage.Entities
 {
     /// <summary>
     /// Lightweight message record. Most setters record the property name as dirty only when the

@@ -1,7 +1,7 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Interfaces;
 
-namespace GalreRex.Mail.Storage.Entities
+namespace OfficeSuite.Mail.Storage.Entities
 {
 	/// <summary>
 	/// Key/value pair attached to the entity with the given EntityId.

@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.Entities;
 
-namespace GalreRex.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Entities;
 
 /// <summary>
 /// All columns and behavior come from IndexEntity.

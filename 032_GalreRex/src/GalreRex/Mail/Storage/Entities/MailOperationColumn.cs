@@ -1,7 +1,7 @@
-using GalreRex.Mail.Storage.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Mail.Storage.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Entities;
 
 /// <summary>
 /// Queued folder or message operation; which fields are filled depends on OperationType.

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Storage.Entities
+namespace OfficeSuite.Mail.Storage.Entities
 {
     /// <summary>
     /// Cached unread count, keyed by Id.

@@ -1,6 +1,6 @@
 #nullable disable
 
-namespace GalreRex.Mail.Storage.Enums;
+namespace OfficeSuite.Mail.Storage.Enums;
 
 /// <summary>
 /// None is zero, so an unset value reads as no event.

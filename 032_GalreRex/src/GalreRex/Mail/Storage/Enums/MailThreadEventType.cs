@@ -1,6 +1,6 @@
 #nullable disable
 
-namespace GalreRex.Mail.Storage.Enums;
+namespace OfficeSuite.Mail.Storage.Enums;
 
 /// <summary>
 /// Same layout as the other event kinds, with None as the zero default.

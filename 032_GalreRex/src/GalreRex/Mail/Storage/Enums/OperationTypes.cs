@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Storage.Enums;
+namespace OfficeSuite.Mail.Storage.Enums;
 
 /// <summary>
 /// Flags, so one value can hold several kinds; each kind needs its own bit.

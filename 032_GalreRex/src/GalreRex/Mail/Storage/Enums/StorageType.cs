@@ -1,6 +1,6 @@
 #nullable disable
 
-namespace GalreRex.Mail.Storage.Enums;
+namespace OfficeSuite.Mail.Storage.Enums;
 
 /// <summary>
 /// Members past None count up from one, so their order sets their values.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Mail.Storage.Enums;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Enums;
 
-namespace GalreRex.Mail.Storage.Events
+namespace OfficeSuite.Mail.Storage.Events
 {
     /// <summary>
     /// Carries a folder change notification, the affected folders and the names of changed

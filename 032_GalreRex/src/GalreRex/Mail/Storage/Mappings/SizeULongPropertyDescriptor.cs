@@ -1,7 +1,7 @@
 using System;
-using GalreRex.Storage.Mappings;
+using OfficeSuite.Storage.Mappings;
 
-namespace GalreRex.Mail.Storage.Mappings
+namespace OfficeSuite.Mail.Storage.Mappings
 {
     /// <summary>
     /// Descriptor that maps a nullable 64-bit database column onto a ulong property.

@@ -1,6 +1,6 @@
-using GalreRex.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Data;
 
-namespace GalreRex.Mail.Storage.MigrationActions;
+namespace OfficeSuite.Mail.Storage.MigrationActions;
 
 /// <summary>
 /// Step that moves part content into the new repositories of the part content database.

@@ -1,20 +1,20 @@
-using GalreRex.Mail.Storage.Intefaces;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Organizer.Storage.Enums;
-using GalreRex.Organizer.Storage.Interfaces;
-using GalreRex.Organizer.Storage.Pooling;
+using OfficeSuite.Mail.Storage.Intefaces;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Pooling;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data.Functions;
-using GalreRex.Storage;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data.Functions;
+using OfficeSuite.Storage;
+using OfficeSuite.Storage.Interfaces;
 
-namespace GalreRex.Mail.Storage.Pooling
+namespace OfficeSuite.Mail.Storage.Pooling
 {
     /// <summary>
     /// Connection pool for one account's mail databases. Its file names and directory are resolved
@@ -58,7 +58,7 @@ namespace GalreRex.Mail.Storage.Pooling
             {
                 // Every mail database except "main" is detached, because SQLite cannot detach its
                 // main database.
-                foreach (var dbItem in GalreRex.Organizer.Storage.DatabaseDefinitions.MailAccountDatabases.Keys)
+                foreach (var dbItem in OfficeSuite.Organizer.Storage.DatabaseDefinitions.MailAccountDatabases.Keys)
                 {
                     if (dbItem != "main")
                     {

@@ -2,32 +2,32 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using GalreRex.Mail.Storage.Entities;
-namespace GalreRex.Mail.Storage.Repositories
+using OfficeSuite.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Repositories
 {
-    using GalreRex.Mail.Common;
-    using GalreRex.Mail.Storage.RepositoryInterfaces;
-    using GalreRex.Organizer.Data;
+    using OfficeSuite.Mail.Common;
+    using OfficeSuite.Mail.Storage.RepositoryInterfaces;
+    using OfficeSuite.Organizer.Data;
     /// <summary>
     /// Auto generated repo client for <see cref="MailMessagePartBody"/>
     /// </summary>
-    [global::GalreRex.Organizer.Data.AutoGenerateRepository("MailMessagePartBody")]
+    [global::OfficeSuite.Organizer.Data.AutoGenerateRepository("MailMessagePartBody")]
     internal class MailMessagePartBodyRepository :
-        global::GalreRex.Organizer.Data.StreamingDataRepository<global::GalreRex.Mail.Storage.Entities.MailMessagePartBody, global::GalreRex.Mail.Storage.Entities.MailMessagePartBodyColumn>, global::GalreRex.Mail.Storage.RepositoryInterfaces.IMailMessagePartBodyRepository
+        global::OfficeSuite.Organizer.Data.StreamingDataRepository<global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBody, global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBodyColumn>, global::OfficeSuite.Mail.Storage.RepositoryInterfaces.IMailMessagePartBodyRepository
     {
         /// <summary>
         /// Built on first read of ColumnToIndexMap and reused after that; the positions in it must
         /// match the ordinals used in CreateItem.
         /// </summary>
-        private Dictionary<global::GalreRex.Mail.Storage.Entities.MailMessagePartBodyColumn, int>? columnToIndexMap;
+        private Dictionary<global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBodyColumn, int>? columnToIndexMap;
         /// <summary>
         /// ForceInteger is passed to the base repository; this is the only place it differs from
         /// the header repository, which passes ForceNText.
         /// </summary>
-        public MailMessagePartBodyRepository(global::GalreRex.Organizer.Data.DataContext dataContext) : base(dataContext, DataRepositoryOptions.ForceInteger)
+        public MailMessagePartBodyRepository(global::OfficeSuite.Organizer.Data.DataContext dataContext) : base(dataContext, DataRepositoryOptions.ForceInteger)
         {
         }
-        protected override global::GalreRex.Mail.Storage.Entities.MailMessagePartBodyColumn ContentColumn => MailMessagePartBodyColumn.Content;
+        protected override global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBodyColumn ContentColumn => MailMessagePartBodyColumn.Content;
         /// <summary>
         /// Inserts a row for the part whose content is a zero-filled blob of the given length, so
         /// it can later be filled through OpenWriteableStream.
@@ -59,11 +59,11 @@ namespace GalreRex.Mail.Storage.Repositories
         /// <summary>
         /// The value is matched against PartId, not Id, so callers pass a message part id here.
         /// </summary>
-        public void OpenReadOnlyStream(object value, Action<global::GalreRex.Organizer.Data.BlobStream> streamAction)
+        public void OpenReadOnlyStream(object value, Action<global::OfficeSuite.Organizer.Data.BlobStream> streamAction)
         {
             OpenReadOnlyStream(MailMessagePartBodyColumn.PartId, value, streamAction);
         }
-        public void OpenWriteableStream(object value, Action<global::GalreRex.Organizer.Data.BlobStream> streamAction)
+        public void OpenWriteableStream(object value, Action<global::OfficeSuite.Organizer.Data.BlobStream> streamAction)
         {
             OpenWriteableStream(MailMessagePartBodyColumn.PartId, value, streamAction);
         }
@@ -118,10 +118,10 @@ namespace GalreRex.Mail.Storage.Repositories
         /// Column enum values are used directly as flag bits; IsModified below relies on PartId
         /// being 2 and Content being 4.
         /// </summary>
-        protected override UInt64 GetColumnValue(global::GalreRex.Mail.Storage.Entities.MailMessagePartBodyColumn column) => (UInt64)column;
-        protected override global::GalreRex.Mail.Storage.Entities.MailMessagePartBodyColumn GetColumnByValue(UInt64 column) => (MailMessagePartBodyColumn)column;
+        protected override UInt64 GetColumnValue(global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBodyColumn column) => (UInt64)column;
+        protected override global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBodyColumn GetColumnByValue(UInt64 column) => (MailMessagePartBodyColumn)column;
         protected override string TableName => "MailMessagePartBody";
-        protected override global::GalreRex.Mail.Storage.Entities.MailMessagePartBody CreateItem<TDataReader>(UInt64 id, TDataReader dataReader)
+        protected override global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBody CreateItem<TDataReader>(UInt64 id, TDataReader dataReader)
         {
             // Ordinal 1 is PartId and 2 is Content, per ColumnToIndexMap; PartId is stored signed
             // and cast back, so values above long.MaxValue come back through the bit pattern
@@ -140,7 +140,7 @@ namespace GalreRex.Mail.Storage.Repositories
             }
             ;
         }
-        protected override Object GetValue(global::GalreRex.Mail.Storage.Entities.MailMessagePartBody item, global::GalreRex.Mail.Storage.Entities.MailMessagePartBodyColumn field)
+        protected override Object GetValue(global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBody item, global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBodyColumn field)
         {
             // Id has no case and falls through to the throw, so callers must never ask for it
             // here.
@@ -154,11 +154,11 @@ namespace GalreRex.Mail.Storage.Repositories
             }
             ;
         }
-        protected override void Set(global::GalreRex.Mail.Storage.Entities.MailMessagePartBody item, in global::GalreRex.Organizer.Data.ColumnValue<MailMessagePartBodyColumn> value)
+        protected override void Set(global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBody item, in global::OfficeSuite.Organizer.Data.ColumnValue<MailMessagePartBodyColumn> value)
         {
             MailMessagePartBodyEntityDataExtensions.Set(item, value);
         }
-        protected override void AddToModificationGroups(global::GalreRex.Mail.Storage.Entities.MailMessagePartBody item, ModificationGrouping<MailMessagePartBodyColumn> modificationGrouping)
+        protected override void AddToModificationGroups(global::OfficeSuite.Mail.Storage.Entities.MailMessagePartBody item, ModificationGrouping<MailMessagePartBodyColumn> modificationGrouping)
         {
             // Only modified columns are queued, so unchanged columns are left out of the update.
             if (IsModified(item, 2UL/* PartId */))

@@ -2,32 +2,32 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using GalreRex.Mail.Storage.Entities;
-namespace GalreRex.Mail.Storage.Repositories
+using OfficeSuite.Mail.Storage.Entities;
+namespace OfficeSuite.Mail.Storage.Repositories
 {
-    using GalreRex.Mail.Common;
-    using GalreRex.Mail.Storage.RepositoryInterfaces;
-    using GalreRex.Organizer.Data;
+    using OfficeSuite.Mail.Common;
+    using OfficeSuite.Mail.Storage.RepositoryInterfaces;
+    using OfficeSuite.Organizer.Data;
     /// <summary>
     /// Auto generated repo client for <see cref="MailMessagePartHeader"/>
     /// </summary>
-    [global::GalreRex.Organizer.Data.AutoGenerateRepository("MailMessagePartHeader")]
+    [global::OfficeSuite.Organizer.Data.AutoGenerateRepository("MailMessagePartHeader")]
     internal class MailMessagePartHeaderRepository :
-        global::GalreRex.Organizer.Data.StreamingDataRepository<global::GalreRex.Mail.Storage.Entities.MailMessagePartHeader, global::GalreRex.Mail.Storage.Entities.MailMessagePartHeaderColumn>, global::GalreRex.Mail.Storage.RepositoryInterfaces.IMailMessagePartHeaderRepository
+        global::OfficeSuite.Organizer.Data.StreamingDataRepository<global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeader, global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeaderColumn>, global::OfficeSuite.Mail.Storage.RepositoryInterfaces.IMailMessagePartHeaderRepository
     {
         /// <summary>
         /// Cached column positions, filled on first read of ColumnToIndexMap; they must agree with
         /// the ordinals read in CreateItem.
         /// </summary>
-        private Dictionary<global::GalreRex.Mail.Storage.Entities.MailMessagePartHeaderColumn, int>? columnToIndexMap;
+        private Dictionary<global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeaderColumn, int>? columnToIndexMap;
         /// <summary>
         /// ForceNText is the only option that differs from the body repository, which passes
         /// ForceInteger; both hand it to the base repository.
         /// </summary>
-        public MailMessagePartHeaderRepository(global::GalreRex.Organizer.Data.DataContext dataContext) : base(dataContext, DataRepositoryOptions.ForceNText)
+        public MailMessagePartHeaderRepository(global::OfficeSuite.Organizer.Data.DataContext dataContext) : base(dataContext, DataRepositoryOptions.ForceNText)
         {
         }
-        protected override global::GalreRex.Mail.Storage.Entities.MailMessagePartHeaderColumn ContentColumn => MailMessagePartHeaderColumn.Content;
+        protected override global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeaderColumn ContentColumn => MailMessagePartHeaderColumn.Content;
         /// <summary>
         /// Creates the header row for a part with a zero-filled content blob of the given length,
         /// ready to be filled through a writeable stream.
@@ -58,11 +58,11 @@ namespace GalreRex.Mail.Storage.Repositories
         /// <summary>
         /// The lookup key is PartId, so value must be a message part id rather than the row Id.
         /// </summary>
-        public void OpenReadOnlyStream(object value, Action<global::GalreRex.Organizer.Data.BlobStream> streamAction)
+        public void OpenReadOnlyStream(object value, Action<global::OfficeSuite.Organizer.Data.BlobStream> streamAction)
         {
             OpenReadOnlyStream(MailMessagePartHeaderColumn.PartId, value, streamAction);
         }
-        public void OpenWriteableStream(object value, Action<global::GalreRex.Organizer.Data.BlobStream> streamAction)
+        public void OpenWriteableStream(object value, Action<global::OfficeSuite.Organizer.Data.BlobStream> streamAction)
         {
             OpenWriteableStream(MailMessagePartHeaderColumn.PartId, value, streamAction);
         }
@@ -115,10 +115,10 @@ namespace GalreRex.Mail.Storage.Repositories
         /// Columns map one to one onto ulong flags, which is why IsModified checks 2UL for PartId
         /// and 4UL for Content.
         /// </summary>
-        protected override UInt64 GetColumnValue(global::GalreRex.Mail.Storage.Entities.MailMessagePartHeaderColumn column) => (UInt64)column;
-        protected override global::GalreRex.Mail.Storage.Entities.MailMessagePartHeaderColumn GetColumnByValue(UInt64 column) => (MailMessagePartHeaderColumn)column;
+        protected override UInt64 GetColumnValue(global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeaderColumn column) => (UInt64)column;
+        protected override global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeaderColumn GetColumnByValue(UInt64 column) => (MailMessagePartHeaderColumn)column;
         protected override string TableName => "MailMessagePartHeader";
-        protected override global::GalreRex.Mail.Storage.Entities.MailMessagePartHeader CreateItem<TDataReader>(UInt64 id, TDataReader dataReader)
+        protected override global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeader CreateItem<TDataReader>(UInt64 id, TDataReader dataReader)
         {
             // Reads PartId at ordinal 1 as a signed 64-bit value and casts it to ulong, keeping
             // the bits; Content at ordinal 2 is null when the column is NULL.
@@ -136,7 +136,7 @@ namespace GalreRex.Mail.Storage.Repositories
             }
             ;
         }
-        protected override Object GetValue(global::GalreRex.Mail.Storage.Entities.MailMessagePartHeader item, global::GalreRex.Mail.Storage.Entities.MailMessagePartHeaderColumn field)
+        protected override Object GetValue(global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeader item, global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeaderColumn field)
         {
             // Id is deliberately absent, so requesting it reaches the default arm and throws.
             return field switch
@@ -149,11 +149,11 @@ namespace GalreRex.Mail.Storage.Repositories
             }
             ;
         }
-        protected override void Set(global::GalreRex.Mail.Storage.Entities.MailMessagePartHeader item, in global::GalreRex.Organizer.Data.ColumnValue<MailMessagePartHeaderColumn> value)
+        protected override void Set(global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeader item, in global::OfficeSuite.Organizer.Data.ColumnValue<MailMessagePartHeaderColumn> value)
         {
             MailMessagePartHeaderEntityDataExtensions.Set(item, value);
         }
-        protected override void AddToModificationGroups(global::GalreRex.Mail.Storage.Entities.MailMessagePartHeader item, ModificationGrouping<MailMessagePartHeaderColumn> modificationGrouping)
+        protected override void AddToModificationGroups(global::OfficeSuite.Mail.Storage.Entities.MailMessagePartHeader item, ModificationGrouping<MailMessagePartHeaderColumn> modificationGrouping)
         {
             // Each column is queued only when its modified flag is set, leaving untouched columns
             // out of the write.

@@ -1,8 +1,8 @@
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.RepositoryInterfaces;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.RepositoryInterfaces;
 
-namespace GalreRex.Mail.Storage.RepositoryInterfaces;
+namespace OfficeSuite.Mail.Storage.RepositoryInterfaces;
 
 /// <summary>
 /// Folder repository with fixed access to the special folders of an account.

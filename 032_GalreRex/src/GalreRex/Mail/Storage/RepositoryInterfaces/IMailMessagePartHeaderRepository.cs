@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Mail.Storage.RepositoryInterfaces;
+namespace OfficeSuite.Mail.Storage.RepositoryInterfaces;
 
 /// <summary>
 /// Header repository with the same blob and copy members as the body repository.

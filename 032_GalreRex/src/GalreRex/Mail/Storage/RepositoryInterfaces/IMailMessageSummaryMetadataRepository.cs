@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Mail.Storage.RepositoryInterfaces;
+namespace OfficeSuite.Mail.Storage.RepositoryInterfaces;
 
 /// <summary>
 /// Metadata repository with a batch write.

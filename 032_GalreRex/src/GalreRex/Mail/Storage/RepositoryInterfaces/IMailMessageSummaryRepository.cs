@@ -1,11 +1,11 @@
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Data;
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Mail.Storage.RepositoryInterfaces;
+namespace OfficeSuite.Mail.Storage.RepositoryInterfaces;
 
 /// <summary>
 /// Storage contract for message summaries, adding folder-level counts, sync bookkeeping and

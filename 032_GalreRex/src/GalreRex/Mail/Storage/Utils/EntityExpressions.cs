@@ -1,10 +1,10 @@
 using System;
 using System.Linq.Expressions;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Common.Enums;
 
-namespace GalreRex.Mail.Storage.Utils
+namespace OfficeSuite.Mail.Storage.Utils
 {
     /// <summary>
     /// Reusable filter expressions over folders and messages. They are built as expression trees,

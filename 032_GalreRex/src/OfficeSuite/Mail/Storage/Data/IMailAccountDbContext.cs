@@ -1,6 +1,7 @@
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Storage.RepositoryInterfaces;
 using OfficeSuite.Organizer.Data;
+using System.IO;
 
 namespace OfficeSuite.Mail.Storage.Data
 {

@@ -5,6 +5,8 @@ using OfficeSuite.Mail.Storage.RepositoryInterfaces;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Data.Functions;
 using OfficeSuite.Organizer.Common.Data;
+using System.IO;
+using OfficeSuite.Mail.Storage.Events;
 
 namespace OfficeSuite.Mail.Storage.Data;
 

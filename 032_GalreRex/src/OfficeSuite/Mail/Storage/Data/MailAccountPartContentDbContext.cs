@@ -4,6 +4,8 @@ using OfficeSuite.Mail.Storage.RepositoryInterfaces;
 using OfficeSuite.Mail.Storage.Repositories;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Data.Functions;
+using System.IO;
+using MimeKit.IO;
 
 namespace OfficeSuite.Mail.Storage.Data;
 

@@ -1,3 +1,7 @@
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Data;
 namespace OfficeSuite.Mail.Storage.Entities;
 
 /// <summary>

@@ -10,7 +10,7 @@ public static class FolderExntensions
         // A folder that does not exist or cannot be selected counts as a placeholder; either flag
         // is enough.
         return folder.FolderAttributes.HasFlag(MailFolderAttributes.NonExistent) || 
-               folder.FolderAttributes.HasFlag(MailFolderAttributes.Noselect);
+               folder.FolderAttributes.HasFlag(MailFolderAttributes.NoSelect);
     }
 
     public static bool IsSubFolderOf(this Folder folder, ulong parentId)
@@ -70,7 +70,7 @@ public static class FolderExntensions
 
     public static bool IsTempFolder(this Folder folder)
     { 
-        return folder.FolderFlags.HasFlag(FolderFlags.TempFolder);
+        return folder.FolderFlags.HasFlag(FolderFlags.Temp);
     }
 
     public static bool IsOutbox(this Folder folder)
@@ -94,11 +94,11 @@ public static class FolderExntensions
 
     public static bool IsCompositionFolder(this Folder folder)
     {
-        return folder.FolderFlags.HasFlag(FolderFlags.FolderForComposition);
+        return folder.FolderFlags.HasFlag(FolderFlags.Composition);
     }
 
     public static bool IsNewMessagesStagingFolder(this Folder folder)
     {
-        return folder.FolderFlags.HasFlag(FolderFlags.FolderForNewMessagesStaging);
+        return folder.FolderFlags.HasFlag(FolderFlags.NewMessagesStaging);
     }
 }

@@ -1,3 +1,5 @@
+using OfficeSuite.Mail.Common.Contracts;
+using OfficeSuite.Organizer.Common.Interfaces;
 namespace OfficeSuite.Mail.Storage.Entities;
 
 public class ImmutableMailMessageSummary : IThreadable, IHasUid

@@ -1,3 +1,4 @@
+using OfficeSuite.Organizer.Data;
 namespace OfficeSuite.Mail.Storage.Entities;
 
 /// <summary>

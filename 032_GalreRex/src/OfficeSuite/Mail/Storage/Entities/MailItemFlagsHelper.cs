@@ -1,3 +1,6 @@
+using OfficeSuite.Mail.Common.Contracts;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
 namespace OfficeSuite.Mail.Storage.Entities;
 
 public static class MailItemFlagsHelper

@@ -1,3 +1,4 @@
+using OfficeSuite.Organizer.Storage.Entities;
 namespace OfficeSuite.Mail.Storage.Entities;
 
 /// <summary>

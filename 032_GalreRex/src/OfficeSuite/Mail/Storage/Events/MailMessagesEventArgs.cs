@@ -1,3 +1,5 @@
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Enums;
 namespace OfficeSuite.Mail.Storage.Events;
 
 public class MailMessagesEventArgs : EventArgs

@@ -1,3 +1,5 @@
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Properties;
 namespace OfficeSuite.Mail.Storage.MigrationActions;
 
 class MailDataMigrateToNewRepositoryMigrationAction : IMailDataMigrateToNewRepositoryMigrationAction

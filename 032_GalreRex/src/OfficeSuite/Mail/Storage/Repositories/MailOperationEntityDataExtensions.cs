@@ -1,3 +1,6 @@
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Mail.Storage.Enums;
 namespace OfficeSuite.Mail.Storage.Repositories;
 
 public static class MailOperationEntityDataExtensions
