@@ -51,7 +51,7 @@ public class MailMessageSummaryRepository : ObservableDataRepository<MailMessage
 
     public new bool CacheEnabled => base.CacheEnabled;
 
-    public void RemoveFromCache(IEnumerable<ulong> ids) => RemoveFromCache(ids.ToList());
+    public void RemoveFromCache(IEnumerable<ulong> ids) => base.RemoveFromCache(ids.ToList());
 
     #region Unread counts
 
