@@ -22,7 +22,6 @@ public abstract partial class DataRepository<T, TColumn>
     /// </summary>
     protected IReadOnlyList<T> ExecuteReadCommand(DataCommand command, IExecutionContext executionContext, object[] parameters = null, IReadOnlyList<TColumn> readColumns = null)
     {
-        OnBeforeReadExecuted();
         List<TColumn> columns = readColumns == null ? null : GetReadColumns(readColumns);
         List<int> indexMappings = columns?.SelectMany((column, position) => new[] { ColumnToIndexMap[column], position }).ToList();
         ulong partialLoadFlags = columns == null ? 0 : AllFields.Where(column => !columns.Contains(column)).Aggregate(0ul, (flags, column) => flags | GetColumnValue(column));

@@ -470,30 +470,15 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
     private List<T> Select(string sql, IReadOnlyList<object> parameters, IReadOnlyList<TColumn> readColumns)
     {
         OnBeforeReadExecuted();
-        List<TColumn> columns = readColumns == null ? null : GetReadColumns(readColumns);
-        List<int> indexMappings = columns?.SelectMany((column, position) => new[] { ColumnToIndexMap[column], position }).ToList();
-        ulong partialLoadFlags = columns == null ? 0 : AllFields.Where(column => !columns.Contains(column)).Aggregate(0ul, (flags, column) => flags | GetColumnValue(column));
-
         List<T> items = Read(executionContext =>
         {
-            var result = new List<T>();
             using DataCommand command = CreateCommand(executionContext, sql, parameters.Count);
-            SetParameters(command, parameters);
-            using IDataReader dbDataReader = executionContext.ExecuteReader(command, CommandBehavior.Default, indexMappings);
-            IDataReader dataReader = CreateDataReader(dbDataReader, columns?.ToArray() ?? AllFields.ToArray());
-            int idIndex = ColumnToIndexMap[IdColumn];
-            while (dataReader.Read())
-            {
-                T item = CreateItem((ulong)dataReader.GetInt64(idIndex), dataReader);
-                item.PartialLoadFlags = partialLoadFlags;
-                result.Add(item);
-            }
-            return result;
+            return ExecuteReadCommand(command, executionContext, parameters.ToArray(), readColumns).ToList();
         });
 
         for (int i = 0; i < items.Count; i++)
         {
-            if (CacheEnabled && partialLoadFlags == 0)
+            if (CacheEnabled && items[i].PartialLoadFlags == 0)
             {
                 if (cache.TryGet(items[i].Id, out object cached))
                 {
