@@ -1,6 +1,6 @@
 using System;
 
-namespace QuareFen.Packages
+namespace QuareFen.Windows.Packages
 {
     public record AppxManifestDependency(DependencyType Type, string Name, string Publisher, bool Optional, Version MinVersion)
     {

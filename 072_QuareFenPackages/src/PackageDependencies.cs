@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace QuareFen.Packages;
+namespace QuareFen.Windows.Packages;
 
 /// <summary>
 /// Keeps dependencies declared in the descriptor apart from those read from the package manifest.

@@ -1,4 +1,5 @@
 using QuareFen.Core.Contracts.Interfaces;
+using System.IO;
 
 namespace QuareFen.Windows.Packages;
 

@@ -1,8 +1,8 @@
 using System.ServiceModel;
-using GalreRex.Ipc;
-using GalreRex.Mail.Indexer.Contacts;
+using OfficeSuite.Ipc;
+using OfficeSuite.Mail.Indexer.Contacts;
 
-namespace GalreRex.Mail.Indexer
+namespace OfficeSuite.Mail.Indexer
 {
     /// <summary>
     /// Each client session gets its own instance, so the HtmlTidy field is never shared between

@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
 using System.ServiceModel;
-using GalreRex.Ipc;
+using OfficeSuite.Ipc;
 
-namespace GalreRex.Mail.Indexer.Contacts
+namespace OfficeSuite.Mail.Indexer.Contacts
 {
     /// <summary>
     /// Fault payload sent to callers when a request fails.
