@@ -6,8 +6,8 @@ namespace OfficeSuite.Html.Tidy
 {
     /// <summary>
     /// Turns a mail body written in HTML into the plain text that the indexer stores: the text of
-    /// the document with its character references decoded, a line break for each line break tag and
-    /// each ended block, and no script or style content. Reads the HTML with MimeKit's tokenizer.
+    /// the document with its character references decoded, a line break for each line break tag and at
+    /// each start and end of a block, and no script or style content. Reads the HTML with MimeKit's tokenizer.
     /// </summary>
     public class HtmlTidy
     {
@@ -28,7 +28,7 @@ namespace OfficeSuite.Html.Tidy
                     {
                         inStyle = !tag.IsEndTag && !tag.IsEmptyElement;
                     }
-                    else if (tag.Id == HtmlTagId.Br || (tag.IsEndTag && IsBlock(tag.Id)))
+                    else if (tag.Id == HtmlTagId.Br || IsBlock(tag.Id))
                     {
                         text.AppendLine();
                     }
