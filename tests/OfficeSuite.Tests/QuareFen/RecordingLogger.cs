@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using QuareFen.Core.Contracts.Interfaces;
 
 namespace OfficeSuite.Tests.QuareFen
@@ -9,12 +11,15 @@ namespace OfficeSuite.Tests.QuareFen
     /// </summary>
     internal sealed class RecordingLogger : ILogger
     {
-        public List<(LogLevel Level, string Message)> Entries { get; } = new List<(LogLevel, string)>();
+        // Code under test may log from background tasks, so entries are kept thread-safe and read as a snapshot.
+        private readonly ConcurrentQueue<(LogLevel Level, string Message)> entries = new ConcurrentQueue<(LogLevel, string)>();
+
+        public List<(LogLevel Level, string Message)> Entries => entries.ToList();
 
         public bool IsEnabled(LogLevel logLevel) => true;
 
         private void Add(LogLevel level, string message, Exception exception = null) =>
-            Entries.Add((level, exception == null ? message : message + " " + exception.Message));
+            entries.Enqueue((level, exception == null ? message : message + " " + exception.Message));
 
         public void LogDebug(string message) => Add(LogLevel.Debug, message);
         public void LogDebug(Exception exception) => Add(LogLevel.Debug, string.Empty, exception);
