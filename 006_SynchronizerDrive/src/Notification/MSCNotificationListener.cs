@@ -100,12 +100,12 @@ namespace Synchronizer.Drive.Notification
 
                     switch (fileBasedPushInfo.Action)
                     {
-                        case "create": notification = fileBasedPushInfo.File ? NotificationAction.FileCreated : NotificationAction.DirCreated; break;
-                        case "share": notification = fileBasedPushInfo.File ? NotificationAction.FileShared : NotificationAction.DirShared; break;
-                        case "delete": notification = fileBasedPushInfo.File ? NotificationAction.FileDeleted : NotificationAction.DirDeleted; break;
-                        case "rename": notification = fileBasedPushInfo.File ? NotificationAction.FileRenamed : NotificationAction.DirRenamed; break;
-                        case "copy": notification = fileBasedPushInfo.File ? NotificationAction.FileCopied : NotificationAction.DirCopied; break;
-                        case "move": notification = fileBasedPushInfo.File ? NotificationAction.FileMoved : NotificationAction.DirMoved; break;
+                        case "create": notification = fileBasedPushInfo.File ? NotificationAction.FileCreatedOrChanged : NotificationAction.DirectoryCreated; break;
+                        case "share": notification = fileBasedPushInfo.File ? NotificationAction.FileShareChanged : NotificationAction.DirectoryShareChanged; break;
+                        case "delete": notification = fileBasedPushInfo.File ? NotificationAction.FileDeleted : NotificationAction.DirectoryDeleted; break;
+                        case "rename": notification = fileBasedPushInfo.File ? NotificationAction.FileRenamed : NotificationAction.DirectoryRenamed; break;
+                        case "copy": notification = fileBasedPushInfo.File ? NotificationAction.FileCopied : NotificationAction.DirectoryCopied; break;
+                        case "move": notification = fileBasedPushInfo.File ? NotificationAction.FileMoved : NotificationAction.DirectoryMoved; break;
                         // restoreVersion always maps to a file action regardless of File.
                         case "restoreVersion": notification = NotificationAction.FileVersionRestored; break;
                         // Thumbnail creation, and any unknown action, leaves notification unset

@@ -1,5 +1,6 @@
 using OfficeSuite.BrivoVia.Data;
 using System.Threading.Tasks;
+using SyncFiles = OfficeSuite.BrivoVia.Data.SyncFiles;
 
 namespace OfficeSuite.BrivoVia.Contracts
 {

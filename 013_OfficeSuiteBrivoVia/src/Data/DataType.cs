@@ -11,6 +11,8 @@ namespace OfficeSuite.BrivoVia.Data
         [JsonStringEnumMemberName("file")]
         File,
         [JsonStringEnumMemberName("thumb")]
-        Thumb
+        Thumb,
+        [JsonStringEnumMemberName("clouds")]
+        Clouds
     }
 }

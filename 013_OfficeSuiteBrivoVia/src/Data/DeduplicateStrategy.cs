@@ -16,6 +16,10 @@ namespace OfficeSuite.BrivoVia.Data
         /// Keeps both entries, so the new one presumably gets a different name.
         /// </summary>
         [JsonStringEnumMemberName("duplicate")]
-        Duplicate
+        Duplicate,
+        [JsonStringEnumMemberName("failIfExists")]
+        FailIfExists,
+        [JsonStringEnumMemberName("renameFile")]
+        RenameFile
     }
 }

@@ -44,6 +44,8 @@ public enum ResolveConflicts
     SkipConflictingFilesOrFolders,
     [JsonStringEnumMemberName("failOnConflictingFilesOrFolders")]
     FailOnConflictingFilesOrFolders,
+    [JsonStringEnumMemberName("revisionIsGenerated")]
+    RevisionIsGenerated,
 }
 
 [JsonConverter(typeof(JsonStringEnumConverter<ShareAccess>))]

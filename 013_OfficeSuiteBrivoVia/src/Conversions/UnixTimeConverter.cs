@@ -1,0 +1,16 @@
+using System;
+
+namespace OfficeSuite.BrivoVia.Conversions;
+
+/// <summary>
+/// Unix timestamps in seconds, as the service sends them, to UTC times.
+/// </summary>
+public static class UnixTimeConverter
+{
+    private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+    /// <summary>
+    /// Throws ArgumentOutOfRangeException for a timestamp outside DateTime's range.
+    /// </summary>
+    public static DateTime FromUnixTimestamp(long unixTimestamp) => Epoch.AddSeconds(unixTimestamp);
+}
