@@ -6,7 +6,6 @@ using Synchronizer.Drive.Notification;
 using Synchronizer.Drive.Notification.EventArguments;
 using Synchronizer.Common.EventArguments;
 using Synchronizer.Core.Synchronization;
-using Synchronizer.FileSystem.Watchers;
 using Synchronizer.Core.Notifications;
 using Synchronizer.Core.Pending;
 using Synchronizer.Core.Threading;
@@ -231,14 +230,13 @@ namespace Synchronizer.Core
                     {
                         if (this.SameAccount(this.syncUser.User.Account, e.Entry.Account))
                         {
-                            // Reset and RemoveAppInvitation actions produce no cloud notification
-                            // here.
-                            if (e.Action != NotificationAction.Reset && e.Action != NotificationAction.RemoveAppInvitation)
+                            // Every push action names a file or folder, so each one produces a cloud
+                            // notification here.
                             {
                                 // Renames carry the old name, relocations carry the source and
                                 // destination parents, and all other actions carry only a folder
                                 // flag.
-                                var isCurrentPathChanged = e.Action == NotificationAction.Rename || e.Action == NotificationAction.RenameDirectory;
+                                var isCurrentPathChanged = e.Action == NotificationAction.FileRenamed || e.Action == NotificationAction.DirectoryRenamed;
                                 CloudInfoEventArgs notificationArguments;
                                 var name = NameCleaner.Clean(e.Entry.Name);
                                 if (isCurrentPathChanged)
@@ -246,14 +244,14 @@ namespace Synchronizer.Core
                                     var oldName = NameCleaner.Clean(e.OldName);
                                     notificationArguments = new CloudInfoEventArgs(e.Entry.Account, e.Entry.Key, name, e.WriteOperationsCount, oldName);
                                 }
-                                else if (e.Action == NotificationAction.RelocateTo || e.Action == NotificationAction.RelocateDirectoryTo)
+                                else if (e.Action == NotificationAction.FileMoved || e.Action == NotificationAction.DirectoryMoved)
                                 {
                                     notificationArguments = new CloudInfoEventArgs(e.Entry.Account, e.Entry.Key, name, e.WriteOperationsCount, e.SourceParent, e.DestinationParent);
                                 }
                                 else
                                 {
-                                    // Action None is treated as a folder.
-                                    var isFolder = e.Action == NotificationAction.CreateFolder || e.Action == NotificationAction.None;
+                                    var isFolder = e.Action is NotificationAction.DirectoryCreated or NotificationAction.DirectoryDeleted
+                                        or NotificationAction.DirectoryCopied or NotificationAction.DirectoryShareChanged;
                                     notificationArguments = new CloudInfoEventArgs(e.Entry.Account, e.Entry.Key, name, e.WriteOperationsCount, isFolder);
                                 }
 

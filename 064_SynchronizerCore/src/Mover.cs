@@ -11,7 +11,6 @@ using Synchronizer.Core.Exceptions;
 using Synchronizer.Core.ReservedNames;
 using Synchronizer.FileSystem;
 using Synchronizer.FileSystem.Extensions;
-using Synchronizer.FileSystem.Watchers;
 using Synchronizer.Storage;
 using Synchronizer.Storage.Contracts;
 

@@ -116,5 +116,15 @@ namespace Synchronizer.FileSystem
 		[NotNull]
 		[ItemNotNull]
 		IEnumerable<DirectoryData> EnumerateDirectoriesData(string searchPath, string searchPattern, Func<string, bool> ignoreFilter);
+
+		/// <summary>
+		/// The files directly in the folder whose names match the pattern, read as they are enumerated.
+		/// </summary>
+		IEnumerable<string> EnumerateFiles(string path, string searchPattern);
+
+		/// <summary>
+		/// Tells the shell that the item changed, so that Explorer redraws it (its sync state overlay).
+		/// </summary>
+		void UpdateShellItem(string path);
 	}
 }

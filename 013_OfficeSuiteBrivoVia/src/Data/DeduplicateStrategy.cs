@@ -20,6 +20,12 @@ namespace OfficeSuite.BrivoVia.Data
         [JsonStringEnumMemberName("failIfExists")]
         FailIfExists,
         [JsonStringEnumMemberName("renameFile")]
-        RenameFile
+        RenameFile,
+        [JsonStringEnumMemberName("rename")]
+        Rename,
+        [JsonStringEnumMemberName("mergeAlways")]
+        MergeAlways,
+        [JsonStringEnumMemberName("refuseAlways")]
+        RefuseAlways
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Synchronizer.Storage.Data;
 
 namespace Synchronizer.Storage.Contracts
 {
@@ -17,5 +18,15 @@ namespace Synchronizer.Storage.Contracts
         void SetLockedNodesErrorResolved(string localRelativePath);
 
         void DeleteAll();
+
+        IReadOnlyList<PendingLocalNode> GetAccessDeniedPendingLocalNodes();
+
+        IReadOnlyList<string> GetAllUnresolvedFullAccessDeniedPaths();
+
+        IReadOnlyList<string> GetAllUnresolvedListDirectoryAccessDeniedPaths();
+
+        void DeletePendingLocalNodes(IEnumerable<PendingLocalNode> pendingLocalNodes);
+
+        void AddPendingCloudNodeForAccessDeniedParentDir(string cloudKey, string name, string notAccessibleLocalRelativePath);
     }
 }

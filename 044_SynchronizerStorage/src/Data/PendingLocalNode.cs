@@ -34,6 +34,9 @@ namespace Synchronizer.Storage.Data
         [Column(Name = "OnlyReadAccessRequired")]
         public bool OnlyReadAccessRequired { get; set; }
 
+        [Column(Name = "AccessRequired")]
+        public PendingLocalAccess AccessRequired { get; set; }
+
         [Column(Name = "SyncedCloudKey"), Nullable]
         public string SyncedCloudKey { get; set; }
     }

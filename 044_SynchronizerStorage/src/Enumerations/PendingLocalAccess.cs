@@ -9,5 +9,7 @@ namespace Synchronizer.Storage.Enumerations
         Write = 1,
         Modify = 2,
         IndexNode = 3,
+        None = 4,
+        FullControl = 5,
     }
 }

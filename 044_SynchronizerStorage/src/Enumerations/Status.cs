@@ -15,5 +15,10 @@ namespace Synchronizer.Storage.Enumerations
 
         // sync error
         Error = 3,
+
+        // changed on this side since the synchronizer last wrote it
+        Other = 4,
+
+        IsSynced = UpToDate,
     }
 }

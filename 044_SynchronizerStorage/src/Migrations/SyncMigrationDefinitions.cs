@@ -26,6 +26,9 @@ namespace Synchronizer.Storage.Migrations
             migrations.Add(new Migration(1, 2, MigrationResourcesPath,
                 "sync_data_Migration_1_2.sql", Schema));
 
+            migrations.Add(new Migration(2, 3, MigrationResourcesPath,
+                "sync_data_Migration_2_3.sql", Schema));
+
             return migrations;
         }
     }

@@ -219,6 +219,55 @@ namespace Synchronizer.Storage.Repository
         /// key, so the same file is not listed twice. Example: 3 local items plus 2 cloud items,
         /// one of them matched by a local item's synced cloud key, gives 4 names.
         /// </summary>
+        public IReadOnlyList<PendingLocalNode> GetAccessDeniedPendingLocalNodes()
+        {
+            using SyncDbContext dbContext = CreateContext();
+            return dbContext.PendingLocalNode.Where(x => x.Reason == PendingLocalReason.AccessDeniedLocalFile || x.Reason == PendingLocalReason.AccessDeniedLocalDirectory).ToList();
+        }
+
+        /// <summary>
+        /// Unresolved items that need full control of a file.
+        /// </summary>
+        public IReadOnlyList<string> GetAllUnresolvedFullAccessDeniedPaths()
+        {
+            using SyncDbContext dbContext = CreateContext();
+            return dbContext.PendingLocalNode.Where(x => !x.IsErrorResolved && x.Reason == PendingLocalReason.AccessDeniedLocalFile && x.AccessRequired == PendingLocalAccess.FullControl)
+                .Select(x => x.LocalRelativePath).ToList();
+        }
+
+        /// <summary>
+        /// Unresolved directories that cannot be listed.
+        /// </summary>
+        public IReadOnlyList<string> GetAllUnresolvedListDirectoryAccessDeniedPaths()
+        {
+            using SyncDbContext dbContext = CreateContext();
+            return dbContext.PendingLocalNode.Where(x => !x.IsErrorResolved && x.Reason == PendingLocalReason.AccessDeniedLocalDirectory)
+                .Select(x => x.LocalRelativePath).ToList();
+        }
+
+        public void DeletePendingLocalNodes(IEnumerable<PendingLocalNode> pendingLocalNodes)
+        {
+            List<string> paths = pendingLocalNodes.Select(x => x.LocalRelativePath).ToList();
+            using SyncDbContext dbContext = CreateContext();
+            _ = dbContext.PendingLocalNode.Where(x => paths.Contains(x.LocalRelativePath)).Delete();
+        }
+
+        /// <summary>
+        /// Parks a cloud item under the local folder that cannot be listed; an earlier entry for the
+        /// same key is replaced.
+        /// </summary>
+        public void AddPendingCloudNodeForAccessDeniedParentDir(string cloudKey, string name, string notAccessibleLocalRelativePath)
+        {
+            InsertOrReplace(new PendingCloudNode
+            {
+                CloudNodeKey = cloudKey,
+                Name = name,
+                NotAccessibleLocalRelativePath = notAccessibleLocalRelativePath,
+                Reason = PendingCloudReason.NotAccessibleLocalPath,
+                IsErrorResolved = false
+            });
+        }
+
         private List<string> GetAllPendingNodeNamesCore()
         {
             IReadOnlyList<PendingCloudNode> pendingCloudNodes = GetAllPendingCloudNodes();

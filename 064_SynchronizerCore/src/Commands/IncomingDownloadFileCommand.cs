@@ -6,6 +6,7 @@ using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Data.SyncFiles;
 using Synchronizer.Common;
+using Synchronizer.Core.Data;
 using Synchronizer.Core.Enums;
 using Synchronizer.Core.Exceptions;
 using Synchronizer.Core.NameAdjustment;
@@ -150,7 +151,7 @@ namespace Synchronizer.Core.Commands
                             var oldReplacedFullPath = Path.Combine(syncUser.RootPath, replacedNodeLocalPath);
                             if (fileSystemFacade.FileExists(oldReplacedFullPath))
                             {
-                                var replacedNodeFileInfo = fileSystemFacade.GetFileInformationByPath(oldReplacedFullPath);
+                                var replacedNodeFileInfo = fileSystemFacade.GetFileInformationByPath(oldReplacedFullPath, false);
                                 if (!DeleteLocalCore(oldReplacedFullPath, replacedFileCloudKey, replacedNodeFileInfo.IndexNode))
                                 {
                                     AddPendingCloudNodeNotAccessibleLocalPath(cloudNode, replacedNodeLocalPath);

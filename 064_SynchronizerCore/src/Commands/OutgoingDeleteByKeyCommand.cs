@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data.SyncFiles;
 using Synchronizer.Core.Exceptions;
+using Synchronizer.Core.Synchronization;
 using Synchronizer.Drive;
 using Synchronizer.FileSystem;
 using Synchronizer.Storage.Contracts;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Data.SyncFiles;
+using Synchronizer.Common;
 using Synchronizer.Core.Data;
 using Synchronizer.Core.Exceptions;
 using Synchronizer.Core.NameAdjustment;

@@ -7,7 +7,6 @@ using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Data.SyncFiles;
 using Synchronizer.Common;
-using Synchronizer.Common.Identification;
 using Synchronizer.Core.Data;
 using Synchronizer.Core.Exceptions;
 using Synchronizer.Core.Synchronization;

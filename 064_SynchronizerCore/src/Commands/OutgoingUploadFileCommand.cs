@@ -17,7 +17,6 @@ using Synchronizer.Drive;
 using Synchronizer.FileSystem;
 using Synchronizer.FileSystem.Abstractions;
 using Synchronizer.FileSystem.Extensions;
-using Synchronizer.FileSystem.Extensions.DosDevicePath;
 using Synchronizer.Storage.Contracts;
 using Synchronizer.Storage.Data;
 using Synchronizer.Storage.Enumerations;

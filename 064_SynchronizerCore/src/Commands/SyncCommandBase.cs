@@ -21,8 +21,6 @@ using Synchronizer.Core.Data;
 using Synchronizer.Storage.Data;
 using Synchronizer.Storage.Enumerations;
 using Synchronizer.Drive;
-using Synchronizer.Common.Holders;
-using OfficeSuite.BrivoVia.Data.SyncFolders;
 
 namespace Synchronizer.Core.Commands
 {
@@ -229,7 +227,7 @@ namespace Synchronizer.Core.Commands
             }
         }
 
-        protected void RemoveFromPendingLocalNode(string fullPath, bool onlyLocked)
+        protected void RemoveFromPendingLocalNode(string fullPath, bool onlyLocked = false)
         {
             string localRelativePath = syncUser.GetRelativePath(fullPath);
             if (onlyLocked)

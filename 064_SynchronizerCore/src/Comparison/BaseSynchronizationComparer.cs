@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using Synchronizer.Common;
 
 namespace Synchronizer.Core.Comparison
@@ -19,6 +22,74 @@ namespace Synchronizer.Core.Comparison
         protected abstract bool IsNodeContentUpdated(T oldState, T newState);
 
         protected abstract bool IsNodeMetadataChanged(T oldState, T newState);
+
+        /// <summary>
+        /// Gives every current node its change against the stored state. A node is matched with its
+        /// stored state by key; a node whose key is new is matched by path with a stored node that is
+        /// gone under its own key (the item was replaced at that path), and is New otherwise. Stored
+        /// nodes that are gone are left out: the other side's arbitration finds them missing.
+        /// </summary>
+        public Dictionary<T, NodeState<T>> Compare(IEnumerable<T> current, IReadOnlyDictionary<string, T> baseByPath, IReadOnlyDictionary<TKey, T> baseByKey, CancellationToken ct)
+        {
+            var currentNodes = current.ToList();
+            var currentKeys = new HashSet<TKey>(currentNodes.Select(GetKey));
+            var result = new Dictionary<T, NodeState<T>>();
+
+            foreach (var node in currentNodes)
+            {
+                ct.ThrowIfCancellationRequested();
+
+                NodeState<T> state;
+                if (baseByKey.TryGetValue(GetKey(node), out var baseNode))
+                {
+                    state = CompareWithBase(baseNode, node, byKey: true);
+                }
+                else if (node.CloudRelativePath != null && baseByPath.TryGetValue(node.CloudRelativePath, out baseNode) && !currentKeys.Contains(GetKey(baseNode)))
+                {
+                    state = CompareWithBase(baseNode, node, byKey: false);
+                }
+                else
+                {
+                    state = new NodeState<T>(NodeChangeType.New, null);
+                }
+
+                result.Add(node, state);
+            }
+
+            return result;
+        }
+
+        private NodeState<T> CompareWithBase(T baseNode, T node, bool byKey)
+        {
+            if (TryHandleSpecialCases(baseNode, node, out var specialState))
+            {
+                return specialState;
+            }
+
+            if (baseNode.IsDirectory != node.IsDirectory)
+            {
+                return new NodeState<T>(NodeChangeType.TypeChange, baseNode);
+            }
+
+            bool isRenamed = byKey && IsNodeRenamedOrMoved(node, baseNode);
+            bool isContentUpdated = IsNodeContentUpdated(baseNode, node);
+
+            NodeChangeType changeType;
+            if (isRenamed)
+            {
+                changeType = isContentUpdated ? NodeChangeType.RenameAndContentChange : NodeChangeType.Rename;
+            }
+            else if (isContentUpdated)
+            {
+                changeType = NodeChangeType.ContentChange;
+            }
+            else
+            {
+                changeType = IsNodeMetadataChanged(baseNode, node) ? NodeChangeType.MetadataChange : NodeChangeType.None;
+            }
+
+            return new NodeState<T>(changeType, baseNode);
+        }
 
         /// <summary>
         /// A node counts as renamed or moved when its parent key differs, or when its parent is the

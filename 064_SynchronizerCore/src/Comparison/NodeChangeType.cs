@@ -20,6 +20,9 @@ namespace Synchronizer.Core.Comparison
         LocalRenameConflict,
 
         LocalCancelRename,
-        LocalCancelRenameAndContentChange
+        LocalCancelRenameAndContentChange,
+
+        // The arbiter's name for a local rename onto a path that the other side also took.
+        RenameConflict = LocalRenameConflict
     }
 }

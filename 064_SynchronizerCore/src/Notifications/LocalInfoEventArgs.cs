@@ -44,6 +44,11 @@ namespace Synchronizer.Core.Notifications
 
         public ulong? IndexNode => this.index;
 
+        /// <summary>
+        /// Created and changed items share one constructor, so both read as Changed.
+        /// </summary>
+        public LocalChangeType ChangeType => this.IsDeleted ? LocalChangeType.Deleted : this.IsRenamed ? LocalChangeType.Renamed : LocalChangeType.Changed;
+
         public string OldFullPath { get; }
 
         /// <summary>

@@ -5,7 +5,6 @@ using Synchronizer.Common;
 using Synchronizer.Common.Events;
 using Synchronizer.Core.Messages;
 using Synchronizer.FileSystem;
-using Synchronizer.FileSystem.Interop.Native;
 using Synchronizer.Storage.Contracts;
 using Synchronizer.Storage.Converters;
 using Synchronizer.Storage.Data;

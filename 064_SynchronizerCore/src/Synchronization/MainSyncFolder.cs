@@ -22,9 +22,9 @@ namespace Synchronizer.Core.Synchronization
     using OfficeSuite.BrivoVia.Exceptions;
     using Notifications;
     using Pending;
-    using Storage.Contracts;
-    using Storage.Data;
-    using Storage.Enumerations;
+    using Synchronizer.Storage.Contracts;
+    using Synchronizer.Storage.Data;
+    using Synchronizer.Storage.Enumerations;
     using ILogger = QuareFen.Core.Contracts.Interfaces.ILogger;
 
     /// <summary>
@@ -511,7 +511,7 @@ namespace Synchronizer.Core.Synchronization
                         this.ServerDisconnected();
                     }
                 }
-                catch (HttpTransferException e)
+                catch (Drive.Exceptions.HttpTransferException e)
                 {
                     this.logger.LogError("Sync failed because of Http transfer error", e);
                     if (this.started)

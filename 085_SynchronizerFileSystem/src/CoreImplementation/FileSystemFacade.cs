@@ -24,6 +24,8 @@ namespace Synchronizer.FileSystem.CoreImplementation
 		private const uint FileReadAttributes = 0x80;
 		private const uint OpenExisting = 3;
 		private const uint FileFlagBackupSemantics = 0x02000000;
+		private const int ShellChangeUpdateItem = 0x2000;
+		private const uint ShellChangePathW = 0x0005;
 
 		public bool DirectoryExists(string path) => Directory.Exists(path);
 
@@ -211,6 +213,10 @@ namespace Synchronizer.FileSystem.CoreImplementation
 
 		public string GetFileName(string path) => Path.GetFileName(path);
 
+		public IEnumerable<string> EnumerateFiles(string path, string searchPattern) => Directory.EnumerateFiles(path, searchPattern);
+
+		public void UpdateShellItem(string path) => SHChangeNotify(ShellChangeUpdateItem, ShellChangePathW, path, IntPtr.Zero);
+
 		/// <summary>
 		/// Every file and folder below searchPath; an entry whose name ignoreFilter accepts is left
 		/// out together with its contents.
@@ -305,6 +311,9 @@ namespace Synchronizer.FileSystem.CoreImplementation
 
 		[DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
 		private static extern SafeFileHandle CreateFile(string fileName, uint desiredAccess, uint shareMode, IntPtr securityAttributes, uint creationDisposition, uint flagsAndAttributes, IntPtr templateFile);
+
+		[DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+		private static extern void SHChangeNotify(int eventId, uint flags, string path, IntPtr unused);
 
 		[DllImport("kernel32.dll", SetLastError = true)]
 		private static extern bool GetFileInformationByHandle(SafeFileHandle file, out ByHandleFileInformation fileInformation);

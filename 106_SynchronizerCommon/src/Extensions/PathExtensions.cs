@@ -5,7 +5,7 @@ namespace Synchronizer.Common.Extensions
 
     public static class PathExtensions
     {
-        public static string GetRelativePath(string rootPath, string fullPath)
+        public static string GetRelativePath(this string rootPath, string fullPath)
         {
             // Plain ordinal-culture prefix check with no separator handling, so "C:\ab" matches
             // root "C:\a".
@@ -18,7 +18,7 @@ namespace Synchronizer.Common.Extensions
             return fullPath.Substring(rootPath.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         }
 
-        public static string GetDirectoryName(string path)
+        public static string GetDirectoryName(this string path)
         {
             var dirname = Path.GetDirectoryName(CleanDirSuffix(path));
             // Root-level paths give an empty string; others keep a trailing separator, e.g. "a\b\"
@@ -38,7 +38,7 @@ namespace Synchronizer.Common.Extensions
             return relativePath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? relativePath.Substring(0, relativePath.Length - 1) : relativePath;
         }
 
-        public static string GenerateTempName(string fileName)
+        public static string GenerateTempName(this string fileName)
         {
             var name = Path.GetFileNameWithoutExtension(fileName);
             var result = name + $" ({Guid.NewGuid()})";
