@@ -6,6 +6,7 @@ using Synchronizer.Storage.Contracts;
 using Synchronizer.WCF.Contracts;
 using Synchronizer.WCF.Contracts.DataContracts;
 using System.IO;
+using FileInfoNotification = Synchronizer.WCF.Contracts.DataContracts.FileInfoNotification;
 
 namespace Synchronizer.WCF.Services
 {
@@ -16,6 +17,12 @@ namespace Synchronizer.WCF.Services
         private const string InvalidAccount = "invalid account";
         private const string InvalidRoot = "invalid root";
         private const string NotSyncedFile = "not synced file";
+
+        /// <summary>
+        /// Clients take a version of 1 or more as compatible.
+        /// </summary>
+        private const long ServiceVersion = 1;
+        private const long ServiceApiVersion = 1;
 
         private readonly IAccountInfoRepository accountInfoRepository;
         private readonly ISyncedNodeRepository syncedNodeRepository;
@@ -63,6 +70,23 @@ namespace Synchronizer.WCF.Services
                 Key = syncedNode.Cloud.Key,
                 Path = filePath
             };
+        }
+
+        /// <summary>
+        /// The stored synced record of a path is the last one known, so this answers as GetSyncedFileByPath.
+        /// </summary>
+        public SyncedFile GetLastKnownSyncedFileByPath(string account, string filePath) => GetSyncedFileByPath(account, filePath);
+
+        public long GetVersion() => ServiceVersion;
+
+        public long GetApiVersion() => ServiceApiVersion;
+
+        /// <summary>
+        /// The recent files list belongs to the synchroniser app (027), which is not in the build.
+        /// </summary>
+        public void RecentFileRequest(string filePath, string recentFileCategory)
+        {
+            throw new NotSupportedException("Recent file requests are handled by the synchroniser app.");
         }
 
         public SyncedFile GetSyncedFileByKey(string account, string key)
