@@ -195,10 +195,8 @@ namespace Synchronizer.Core.Commands
                                     throw new NodeSpoiledException("Node's content was unexpectedly changed");
                                 }
                             }
-                            else
-                            {
-                                CopyOrMoveTempAndUpdateMetadata(downloadCloudNode, storedNode, tempFilePath, destinationFileFullPath, true, cancellationToken);
-                            }
+
+                            CopyOrMoveTempAndUpdateMetadata(downloadCloudNode, storedNode, tempFilePath, destinationFileFullPath, true, cancellationToken);
                         }
                         else
                         {
