@@ -226,7 +226,7 @@ namespace OfficeSuite.Tests.Synchronizer
                 new[] { new Migration(0, 1, "Synchronizer.Storage.Migrations.Definitions", "no_such_script.sql") };
         }
 
-        private sealed class Configuration : IDbConfiguration
+        internal sealed class Configuration : IDbConfiguration
         {
             private readonly string folder;
 

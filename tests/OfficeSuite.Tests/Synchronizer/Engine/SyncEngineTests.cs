@@ -48,7 +48,7 @@ namespace OfficeSuite.Tests.Synchronizer.Engine
         {
             root = Path.Combine(folder, "Drive");
             Directory.CreateDirectory(root);
-            var configuration = new Configuration(folder);
+            var configuration = new StorageRepositoryTests.Configuration(folder);
             new MigrationsExecutor(new MigrationService(new SQLiteDbMigrationConnectionProvider(), null),
                 new SynchronizerDatabaseDefinitionsProvider(new SyncMigrationsScriptLoader(), configuration)).Migrate();
             db = new SyncDbContextFactory(configuration);
@@ -180,21 +180,6 @@ namespace OfficeSuite.Tests.Synchronizer.Engine
             public void Publish<TEvent>(TEvent sampleEvent) { }
 
             public IObservable<TEvent> GetEvent<TEvent>() => Observable.Empty<TEvent>();
-        }
-
-        private sealed class Configuration : IDbConfiguration
-        {
-            private readonly string folder;
-
-            public Configuration(string folder) => this.folder = folder;
-
-            public string SyncDbConnectionString => Source("sync.db");
-            public string SettingsDbConnectionString => Source("settings.db");
-            public string GcmDBConnectionString => Source("gcm.db");
-            public string CacheDbConnectionString => Source("cache.db");
-            public string RecentFilesDbConnectionString => Source("recent.db");
-
-            private string Source(string file) => "Data Source=" + Path.Combine(folder, file);
         }
     }
 }
