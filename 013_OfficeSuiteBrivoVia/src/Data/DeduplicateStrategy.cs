@@ -16,6 +16,16 @@ namespace OfficeSuite.BrivoVia.Data
         /// Keeps both entries, so the new one presumably gets a different name.
         /// </summary>
         [JsonStringEnumMemberName("duplicate")]
-        Duplicate
+        Duplicate,
+        [JsonStringEnumMemberName("failIfExists")]
+        FailIfExists,
+        [JsonStringEnumMemberName("renameFile")]
+        RenameFile,
+        [JsonStringEnumMemberName("rename")]
+        Rename,
+        [JsonStringEnumMemberName("mergeAlways")]
+        MergeAlways,
+        [JsonStringEnumMemberName("refuseAlways")]
+        RefuseAlways
     }
 }
