@@ -14,5 +14,10 @@ public enum DataConnectionOptions
 	/// <summary>
 	/// Waits for a locked database instead of failing, as every connection does (its busy timeout is unbounded).
 	/// </summary>
-	Blocking = 0x8
+	Blocking = 0x8,
+	/// <summary>
+	/// An account's main store, and its full-text index store, which needs FTS5.
+	/// </summary>
+	MainStorage = Default,
+	IndexStorage = LoadFts5
 }

@@ -17,6 +17,8 @@ public class DataContext : IDataContext
     private readonly DataConnection connection;
     private readonly ILogger logger;
     private Transaction currentTransaction;
+    // The read that the thread has open, which reads nested in it join
+    private readonly ThreadLocal<ExecutionContext> currentRead = new ThreadLocal<ExecutionContext>();
 
     /// <summary>
     /// The application's main thread, which the connections tell apart from the others.
@@ -93,7 +95,7 @@ public class DataContext : IDataContext
     internal DataCommand GetPreparedCommand(string name, IExecutionContext executionContext)
         => connection.GetPreparedCommand(name, executionContext);
 
-    internal DataCommand CreateCommand(IExecutionContext executionContext, string sql, int numParameters)
+    internal DataCommand CreateCommand(IExecutionContext executionContext, string sql, int numParameters = 0)
         => connection.CreateCommand(executionContext, sql, numParameters);
 
     /// <summary>
@@ -109,8 +111,33 @@ public class DataContext : IDataContext
         return result;
     }
 
+    internal void Write(Action<IExecutionContext> action) => Write<object>(executionContext =>
+    {
+        action(executionContext);
+        return null;
+    });
+
+    /// <summary>
+    /// Runs the action on the write connection outside any transaction (as statements that SQLite
+    /// refuses inside one need), holding the write lock.
+    /// </summary>
+    internal void WriteNoTransaction(Action<IExecutionContext> action)
+    {
+        lock (connection.WriteLock)
+        {
+            var executionContext = new ExecutionContext(null, ExecutionContextType.ReadWrite);
+            action(executionContext);
+            executionContext.Dispose();
+        }
+    }
+
     internal TResult Read<TResult>(Func<IExecutionContext, TResult> action)
     {
+        if (currentRead.Value != null)
+        {
+            return action(currentRead.Value);
+        }
+
         Transaction transaction = currentTransaction;
         if (transaction != null && Monitor.IsEntered(connection.WriteLock))
         {
@@ -124,7 +151,16 @@ public class DataContext : IDataContext
         {
             using DbTransaction readTransaction = connection.BeginReadTransaction();
             var executionContext = new ExecutionContext(readTransaction, ExecutionContextType.Read);
-            TResult result = action(executionContext);
+            currentRead.Value = executionContext;
+            TResult result;
+            try
+            {
+                result = action(executionContext);
+            }
+            finally
+            {
+                currentRead.Value = null;
+            }
             executionContext.Dispose();
             readTransaction.Commit();
             return result;
@@ -134,6 +170,7 @@ public class DataContext : IDataContext
     public void Dispose()
     {
         connection.Dispose();
+        currentRead.Dispose();
     }
 
     private sealed class Detacher(Action detach) : IDisposable

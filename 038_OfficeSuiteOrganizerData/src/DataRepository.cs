@@ -67,6 +67,11 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
     protected TColumn IdColumn => AllFields[0];
 
     /// <summary>
+    /// The columns that the prepared reads of the repository select: all of them.
+    /// </summary>
+    protected IReadOnlyList<TColumn> SelectPreparedCommandFields => AllFields;
+
+    /// <summary>
     /// The database gives new items their ids instead of the repository.
     /// </summary>
     protected bool IsAutoIncrement => options.HasFlag(DataRepositoryOptions.AutoIncrementedPrimaryKey);
@@ -122,6 +127,13 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
     {
     }
 
+    /// <summary>
+    /// Called with the items that a read returns, before they are handed out.
+    /// </summary>
+    protected virtual void OnItemsMaterialized(IReadOnlyList<T> items)
+    {
+    }
+
     internal virtual void OnAddedItemIdsAsAttached(IReadOnlyList<ulong> ids)
     {
     }
@@ -140,12 +152,17 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
         }
     }
 
+    /// <summary>
+    /// The copy of the item that the cache keeps; the cache hands out copies of it in turn.
+    /// </summary>
+    protected virtual object PrepareItemForCache(T item) => item.Clone();
+
     private void AddToCache(T item)
     {
         if (CacheEnabled && item.PartialLoadFlags == 0)
         {
             cache.Remove(item.Id);
-            cache.Add(item.Id, item);
+            cache.Add(item.Id, PrepareItemForCache(item));
         }
     }
 
@@ -155,7 +172,7 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
 
     public void Insert(T item) => Insert(new[] { item });
 
-    public void Insert(IReadOnlyList<T> items)
+    public virtual void Insert(IReadOnlyList<T> items)
     {
         if (items.Count == 0)
         {
@@ -228,7 +245,7 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
     /// <summary>
     /// Writes the changed columns of each item; items without changes are left alone.
     /// </summary>
-    public void Update(IReadOnlyList<T> items)
+    public virtual void Update(IReadOnlyList<T> items)
     {
         var grouping = new ModificationGrouping<TColumn>();
         foreach (T item in items)
@@ -288,6 +305,16 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
     /// <summary>
     /// Inserts the new items (those without an id) and updates the others.
     /// </summary>
+    /// <summary>
+    /// Inserts the new items of a collection, updates the others and deletes the removed ones.
+    /// </summary>
+    public void ApplyCollectionState(CollectionState<T> collectionState)
+    {
+        Insert(collectionState.NewEntities);
+        Update(collectionState.UpdatedEntities);
+        Delete(collectionState.DeletedEntities);
+    }
+
     public void InsertOrUpdate(IReadOnlyList<T> items)
     {
         List<T> newItems = items.Where(item => item.IsNew).ToList();
@@ -354,12 +381,16 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
         {
             if (CacheEnabled && cache.TryGet(id, out object cached))
             {
-                found.Add((T)cached);
+                found.Add((T)((T)cached).Clone());
             }
             else
             {
                 missing.Add(id);
             }
+        }
+        if (found.Count > 0)
+        {
+            OnItemsMaterialized(found.ToList());
         }
 
         foreach (IReadOnlyList<ulong> chunk in Chunk(missing))
@@ -470,41 +501,70 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
     private List<T> Select(string sql, IReadOnlyList<object> parameters, IReadOnlyList<TColumn> readColumns)
     {
         OnBeforeReadExecuted();
+        return Read(executionContext =>
+        {
+            using DataCommand command = CreateCommand(executionContext, sql, parameters.Count);
+            return ExecuteReadCommand(command, executionContext, parameters, readColumns);
+        });
+    }
+
+    private string BuildQueryString(Query<TColumn> query) => new QueryStringBuilder<TColumn>(TableName, FieldsToColumnNameMap).Build(query);
+
+    protected void AddPreparedCommand(string name, Query<TColumn> query)
+        => AddPreparedCommand(name, BuildQueryString(query), query.ParametersCount);
+
+    protected DataCommand CreateCommand(IExecutionContext executionContext, Query<TColumn> query)
+        => CreateCommand(executionContext, BuildQueryString(query), query.ParametersCount);
+
+    protected List<T> ExecuteReadPreparedCommand(string name, IExecutionContext executionContext, IReadOnlyList<object> parameters = null, IReadOnlyList<TColumn> readColumns = null)
+        => ExecuteReadCommand(GetPreparedCommand(executionContext, name), executionContext, parameters, readColumns);
+
+    protected IReadOnlyList<ulong> ExecuteReadIdsPreparedCommand(string name, IExecutionContext executionContext, IReadOnlyList<object> parameters = null)
+    {
+        DataCommand command = GetPreparedCommand(executionContext, name);
+        SetParameters(command, parameters ?? Array.Empty<object>());
+        var ids = new List<ulong>();
+        using IDataReader dataReader = executionContext.ExecuteReader(command);
+        while (dataReader.Read())
+        {
+            ids.Add((ulong)dataReader.GetInt64(0));
+        }
+        return ids;
+    }
+
+    /// <summary>
+    /// Reads the items that the command selects: the given columns, the id always first, or all of
+    /// them when none are given. Items selected by their id alone are loaded in full.
+    /// </summary>
+    protected List<T> ExecuteReadCommand(DataCommand command, IExecutionContext executionContext, IReadOnlyList<object> parameters = null, IReadOnlyList<TColumn> readColumns = null)
+    {
         List<TColumn> columns = readColumns == null ? null : GetReadColumns(readColumns);
         List<int> indexMappings = columns?.SelectMany((column, position) => new[] { ColumnToIndexMap[column], position }).ToList();
         ulong partialLoadFlags = columns == null ? 0 : AllFields.Where(column => !columns.Contains(column)).Aggregate(0ul, (flags, column) => flags | GetColumnValue(column));
 
-        List<T> items = Read(executionContext =>
+        var items = new List<T>();
+        SetParameters(command, parameters ?? Array.Empty<object>());
+        using (IDataReader dbDataReader = executionContext.ExecuteReader(command, CommandBehavior.Default, indexMappings))
         {
-            var result = new List<T>();
-            using DataCommand command = CreateCommand(executionContext, sql, parameters.Count);
-            SetParameters(command, parameters);
-            using IDataReader dbDataReader = executionContext.ExecuteReader(command, CommandBehavior.Default, indexMappings);
             IDataReader dataReader = CreateDataReader(dbDataReader, columns?.ToArray() ?? AllFields.ToArray());
             int idIndex = ColumnToIndexMap[IdColumn];
             while (dataReader.Read())
             {
                 T item = CreateItem((ulong)dataReader.GetInt64(idIndex), dataReader);
                 item.PartialLoadFlags = partialLoadFlags;
-                result.Add(item);
-            }
-            return result;
-        });
-
-        for (int i = 0; i < items.Count; i++)
-        {
-            if (CacheEnabled && partialLoadFlags == 0)
-            {
-                if (cache.TryGet(items[i].Id, out object cached))
-                {
-                    items[i] = (T)cached;
-                }
-                else
-                {
-                    cache.Add(items[i].Id, items[i]);
-                }
+                items.Add(item);
             }
         }
+
+        if (columns?.Count == 1)
+        {
+            return Find(items.Select(item => item.Id).ToList()).ToList();
+        }
+        for (int i = 0; i < items.Count; i++)
+        {
+            AddToCache(items[i]);
+        }
+        OnItemsMaterialized(items);
         return items;
     }
 

@@ -26,5 +26,15 @@ public enum DataRepositoryOptions
 	/// </summary>
 	Transactionable = 0x10,
 	AccessRestricted = 0x20,
-	PreserveNextId = 0x40
+	PreserveNextId = 0x40,
+	CacheValues = Cached,
+	AllowCaching = Cached,
+	ReadOnly = 0x80,
+	CreateUniqueIdProvider = 0x100,
+	DefaultCommandTimeout = 0x200,
+	ThrowExceptionOnParsingError = 0x400,
+	ThrowExceptionOnMissingEntity = 0x800,
+	DisableNotifyChangeCaching = 0x1000,
+	All = DisableCache | AutoIncrementedPrimaryKey | Cached | Transactionable | AccessRestricted | PreserveNextId | ReadOnly
+		| CreateUniqueIdProvider | DefaultCommandTimeout | ThrowExceptionOnParsingError | ThrowExceptionOnMissingEntity | DisableNotifyChangeCaching
 }

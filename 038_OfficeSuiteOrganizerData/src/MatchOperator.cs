@@ -8,5 +8,12 @@ public enum MatchOperator
 	GreaterThan,
 	GreaterThanEqual,
 	LessThan,
-	LessThanEqual
+	LessThanEqual,
+	// The names that the callers use for the same operators
+	Equals = Equal,
+	NotEquals = NotEqual,
+	NonEqual = NotEqual,
+	IsNot = NotEqual,
+	GreaterThanOrEquals = GreaterThanEqual,
+	LessThanOrEqual = LessThanEqual
 }

@@ -1,6 +1,6 @@
 using LinqToDB;
 using LinqToDB.DataProvider.SQLite;
-using GalreRex.Storage;
+using OfficeSuite.Storage;
 using System.Linq;
 
 public static class Extensions

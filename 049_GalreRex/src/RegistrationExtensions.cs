@@ -1,17 +1,17 @@
 using System.ComponentModel;
-using GalreRex.Calendar.Common;
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Events;
-using GalreRex.Calendar.Storage.MigrationActions;
-using GalreRex.Calendar.Storage.Persistance;
+using OfficeSuite.Calendar.Common;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Events;
+using OfficeSuite.Calendar.Storage.MigrationActions;
+using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.DependencyInjection;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Enums;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     public static IApplicationScope AddCalendarStorageDataServices(this IApplicationScope scope)
     {
@@ -33,7 +33,7 @@ public static class RegistrationExtensions
         {
             var account = provider.GetService<Account>();
             var storageFileProvider = provider.GetService<IStorageFileProvider>();
-            var mainStore = storageFileProvider.GetAccountStoreFileName(account, DbContextType.AccountStorage, "main");
+            var mainStore = storageFileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountStore, "main");
             return provider.GetService<CalendarAccountDbContext>(
                 DependencyOverride.With<IDataSource>(new DataSource(mainStore, "CalendarAccountStore")),
                 DependencyOverride.With<DataConnectionOptions>(DataConnectionOptions.MainStorage));
@@ -45,8 +45,8 @@ public static class RegistrationExtensions
          {
              var account = provider.GetService<Account>();
              var storageFileProvider = provider.GetService<IStorageFileProvider>();
-             var indexStore = storageFileProvider.GetAccountStoreFileName(account, DbContextType.AccountStorageIndex, "main");
-             var mainStore = storageFileProvider.GetAccountStoreFileName(account, DbContextType.AccountStorage, "main");
+             var indexStore = storageFileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountIndexStore, "main");
+             var mainStore = storageFileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountStore, "main");
              return provider.GetService<CalendarAccountIndexDbContext>(
                  ConstructorParameterOverride.With("dataSource", new DataSource(indexStore, "CalendarAccountIndexStore")),
                  ConstructorParameterOverride.With("dataSourceToAttach", new DataSource(mainStore, "CalendarAccountStore")),

@@ -32,4 +32,20 @@ public static class EnumerableExtensions
 		}
 		return false;
 	}
+
+	public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+	{
+		foreach (T item in items)
+		{
+			collection.Add(item);
+		}
+	}
+
+	public static void ForEach<T>(this IEnumerable<T> sequence, System.Action<T> action)
+	{
+		foreach (T item in sequence)
+		{
+			action(item);
+		}
+	}
 }

@@ -1,11 +1,11 @@
-using GalreRex.Calendar.Common.Enums;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Core;
-using GalreRex.OAuth2;
+using OfficeSuite.Calendar.Common.Enums;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.OAuth2;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Storage
+namespace OfficeSuite.Calendar.Storage
 {
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
-using GalreRex.Organizer.Storage.Interfaces;
-namespace GalreRex.Calendar.Storage
+using OfficeSuite.Organizer.Storage.Interfaces;
+namespace OfficeSuite.Calendar.Storage
 {
     /// <summary>
     /// Calendar-specific change events; the argument is a 64-bit value passed with each change.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Storage.Collections;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Organizer.Common;
 
-namespace GalreRex.Calendar.Storage.Collections;
+namespace OfficeSuite.Calendar.Storage.Collections;
 
 /// <summary>
 /// Snoozed reminders kept as text in one column, each written as

@@ -1,7 +1,7 @@
-using GalreRex.Calendar.Domain;
-using GalreRex.Storage.Collections;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Organizer.Common;
 
-namespace GalreRex.Calendar.Storage.Collections
+namespace OfficeSuite.Calendar.Storage.Collections
 {
     /// <summary>
     /// Weekdays kept as text in one column. The string cast only wraps the stored text.

@@ -1,15 +1,14 @@
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Common;
-using GalreRex.Calendar.Storage.Enums;
-using GalreRex.Calendar.Storage.Interfaces;
-using GalreRex.Calendar.Storage.Utils;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Calendar.Storage.Enums;
+using OfficeSuite.Calendar.Storage.Utils;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
 using System;
 using System.Runtime.CompilerServices;
 
-namespace GalreRex.Calendar.Storage.Entities
+namespace OfficeSuite.Calendar.Storage.Entities
 {
     /// <summary>
     /// Lightweight appointment record. StartDate and EndDate are stored as UTC ticks, and the

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.CompilerServices;
-using GalreRex.Calendar.Domain;
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Organizer.Common.Enums;
 
-namespace GalreRex.Calendar.Storage.Entities
+namespace OfficeSuite.Calendar.Storage.Entities
 {
     /// <summary>
     /// Reduced appointment row. Start and end are stored as tick counts and mirrored as UTC

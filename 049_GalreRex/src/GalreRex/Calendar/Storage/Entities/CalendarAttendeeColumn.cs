@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Possible names of columns defined in <see cref="ICalendarAttendeeData"/> entity.

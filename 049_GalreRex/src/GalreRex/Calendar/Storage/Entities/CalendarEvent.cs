@@ -1,14 +1,14 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using GalreRex.Organizer.Storage.Interfaces;
-using GalreRex.Calendar.Domain;
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Entities
+namespace OfficeSuite.Calendar.Storage.Entities
 {
     /// <summary>
     /// A calendar event row with per-column loaded and modified tracking kept in bitmasks on

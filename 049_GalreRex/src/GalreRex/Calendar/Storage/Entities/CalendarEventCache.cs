@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Holds an event id together with its attendee count.

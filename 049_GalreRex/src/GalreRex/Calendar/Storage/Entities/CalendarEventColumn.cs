@@ -1,10 +1,10 @@
 using System;
-using GalreRex.Calendar.Domain;
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Possible names of columns defined in the ICalendarEventData entity. Each member is a distinct

@@ -1,6 +1,6 @@
-using GalreRex.Storage.Data;
-using GalreRex.Organizer.Common.Enums;
-namespace GalreRex.Calendar.Storage.Entities
+using OfficeSuite.Storage.Data;
+using OfficeSuite.Organizer.Common.Enums;
+namespace OfficeSuite.Calendar.Storage.Entities
 {
 	/// <summary>
 	/// Light event row used for sync bookkeeping. Every setter goes through SetProperty, so base

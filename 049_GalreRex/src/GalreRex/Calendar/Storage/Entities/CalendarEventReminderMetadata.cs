@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Reminder tracking record for one component; each property owns one bit in modificationBits, from

@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Interfaces;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Reminder attached to an event; each property owns one bit from 2 for EventId up to 256 for

@@ -1,12 +1,14 @@
-using GalreRex.Calendar.Domain;
+using OfficeSuite.Calendar.Domain;
 using GalreRex.Dav.Domain.Enums;
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Data;
-using GalreRex.Storage.Enums;
+using ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes;
+using UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Storage.Enums;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Calendar folder record; each property owns one bit in modificationBits, from 2 for SyncStatus up

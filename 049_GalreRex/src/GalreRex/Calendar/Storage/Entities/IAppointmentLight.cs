@@ -1,10 +1,10 @@
 using System;
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Enums;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Enums;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Reduced appointment shape. StartDate and EndDate are writable longs, while StartDateTime and

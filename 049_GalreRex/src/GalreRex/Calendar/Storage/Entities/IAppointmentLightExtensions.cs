@@ -1,7 +1,7 @@
-using GalreRex.Calendar.Storage.Enums;
-using GalreRex.Calendar.Storage.Utils;
+using OfficeSuite.Calendar.Storage.Enums;
+using OfficeSuite.Calendar.Storage.Utils;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Extension helpers for IAppointmentLight.

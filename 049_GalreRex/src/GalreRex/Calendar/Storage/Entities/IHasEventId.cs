@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Exposes the parent event's identifier, settable as well as readable.

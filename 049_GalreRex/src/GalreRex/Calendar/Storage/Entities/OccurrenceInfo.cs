@@ -1,9 +1,10 @@
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Calendar.Domain;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Organizer.Core;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 public record OccurrenceInfo(
     Account Account,
@@ -38,7 +39,7 @@ public record OccurrenceInfo(
 
         // A null Summary falls back to the organizer name.
         string subject = Summary ?? OrganizerName;
-        if (RecurrenceType == EventRecurrenceType.Custom)
+        if (RecurrenceType == EventRecurrenceType.Recurring)
         {
             // Occurrence values are UTC ticks shown as local short dates; an empty list gives
             // "subject at ".

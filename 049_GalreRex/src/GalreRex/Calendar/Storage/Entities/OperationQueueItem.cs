@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Each property owns one bit: EntityId 2, Key 4, Value 8, used by the getter check and the

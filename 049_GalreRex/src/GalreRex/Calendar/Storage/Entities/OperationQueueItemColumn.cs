@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Entities;
+namespace OfficeSuite.Calendar.Storage.Entities;
 
 /// <summary>
 /// Possible names of columns defined in the IOperationQueueItemData entity. Each member is one bit,

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Calendar.Storage.Entities
+namespace OfficeSuite.Calendar.Storage.Entities
 {
     /// <summary>
     /// Immutable pair of tick values; the DateTime views are computed on every read and treat the

@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Storage.Enums;
+namespace OfficeSuite.Calendar.Storage.Enums;
 
 /// <summary>
 /// Kind reported by IAppointmentLight.AppointmentType. Event is value 0, the default.

@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Storage.Enums
+namespace OfficeSuite.Calendar.Storage.Enums
 {
 	/// <summary>
 	/// Possible action types when an event is received from webdav/ical

@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Storage.Enums;
+namespace OfficeSuite.Calendar.Storage.Enums;
 
 /// <summary>
 /// None is value 0, so a default FolderEventType is None.

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Calendar.Storage.Enums
+namespace OfficeSuite.Storage.Enums
 {
     /// <summary>
     /// Possible status of sync

@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Enums;
 using System;
-using GalreRex.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Data;
 
-namespace GalreRex.Calendar.Storage.Events
+namespace OfficeSuite.Calendar.Storage.Events
 {
     /// <summary>
     /// Notification arguments for a change to an event dataset; OriginalDataset holds the state

@@ -1,8 +1,8 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Storage.Enums;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Enums;
 using System;
 
-namespace GalreRex.Calendar.Storage.Events
+namespace OfficeSuite.Calendar.Storage.Events
 {
     /// <summary>
     /// Notification arguments for a change that affects one or more folders.

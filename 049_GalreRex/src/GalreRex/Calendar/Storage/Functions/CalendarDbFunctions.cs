@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Storage.Functions;
+namespace OfficeSuite.Calendar.Storage.Functions;
 
 /// <summary>
 /// Database function names for recurring events. Each string equals its constant's name.

@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Calendar.Storage.Collections;
-using GalreRex.Storage.Mappings;
+using OfficeSuite.Calendar.Storage.Collections;
+using OfficeSuite.Storage.Mappings;
 
-namespace GalreRex.Calendar.Storage.Mappings
+namespace OfficeSuite.Calendar.Storage.Mappings
 {
     /// <summary>
     /// Maps a single text column to a snoozed reminder collection by converting the stored string.

@@ -1,6 +1,6 @@
-using GalreRex.Calendar.Storage.Persistance;
+using OfficeSuite.Calendar.Storage.Persistance;
 
-namespace GalreRex.Calendar.Storage.MigrationActions
+namespace OfficeSuite.Calendar.Storage.MigrationActions
 {
     /// <summary>
     /// Migration step that works on the given calendar account database context.

@@ -1,7 +1,7 @@
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Calendar.Storage.Utils;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Calendar.Storage.Utils;
 
-namespace GalreRex.Calendar.Storage.MigrationActions
+namespace OfficeSuite.Calendar.Storage.MigrationActions
 {
     internal class MigrateToNewRepositoryMigrationAction : IMigrateToNewRepositoryMigrationAction
     {

@@ -1,15 +1,15 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Data.Functions;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Data.Functions;
 using System.Data;
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Calendar.Storage.Repositories;
-using GalreRex.Organizer.Core.ServiceInterfaces;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Storage.RepositoryInterfaces;
-using GalreRex.Calendar.Common.DataTransfer;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Calendar.Storage.Repositories;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.RepositoryInterfaces;
+using OfficeSuite.Calendar.Common.DataTransfer;
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Data context for one calendar account; builds every repository once at construction and

@@ -1,14 +1,14 @@
-using GalreRex.Calendar.Storage.RepositoryInterfaces;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Core.ServiceInterfaces;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Data.Functions;
-using GalreRex.Organizer.Storage.Enums;
+using OfficeSuite.Calendar.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Data.Functions;
+using OfficeSuite.Organizer.Storage.Enums;
 using System.Collections.Generic;
-using GalreRex.Calendar.Storage.Repositories;
-using ILogger = GalreRex.Framework.ILogger;
+using OfficeSuite.Calendar.Storage.Repositories;
+using ILogger = OfficeSuite.Framework.ILogger;
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Account-scoped data context that exposes only the light appointment repository.

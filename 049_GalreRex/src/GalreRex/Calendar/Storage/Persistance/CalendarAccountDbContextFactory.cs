@@ -1,7 +1,7 @@
-using GalreRex.Organizer.Storage;
+using OfficeSuite.Organizer.Storage;
 using System;
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Thin adapter that lets callers open account database sessions without knowing how the

@@ -1,14 +1,15 @@
-using GalreRex.Calendar.Storage.Repositories;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Data.Functions;
-using GalreRex.Framework;
+using OfficeSuite.Calendar.Storage.Repositories;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Data.Functions;
+using OfficeSuite.Framework;
 using System.Data;
-using GalreRex.Organizer.Storage.Entities;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Marker entity types, one for each indexed field of an event, used to pick the index

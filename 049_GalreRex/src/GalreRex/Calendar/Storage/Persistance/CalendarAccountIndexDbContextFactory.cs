@@ -1,7 +1,7 @@
-using GalreRex.Organizer.Storage;
+using OfficeSuite.Organizer.Storage;
 using System;
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Same pattern as the account factory, but for the search index database.

@@ -1,17 +1,17 @@
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Storage.Enums;
-using GalreRex.Organizer.Storage.Functions;
-using GalreRex.Organizer.Storage.Interfaces;
-using GalreRex.Organizer.Storage.Pooling;
-using GalreRex.Storage;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Functions;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Pooling;
+using OfficeSuite.Storage;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Pool of SQLite connections to one account's calendar search index.

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data.Functions;
-using GalreRex.Organizer.Storage.Enums;
-using GalreRex.Organizer.Storage.Interfaces;
-using GalreRex.Organizer.Storage.Pooling;
-using GalreRex.Storage;
-using ILogger = GalreRex.Framework.ILogger;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data.Functions;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Pooling;
+using OfficeSuite.Storage;
+using ILogger = OfficeSuite.Framework.ILogger;
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Connection pool for one account's calendar database; every connection, directory and file

@@ -1,11 +1,11 @@
-using GalreRex.Calendar.Common.DataTransfer;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Storage.Repositories;
-using GalreRex.Calendar.Storage.RepositoryInterfaces;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Common.DataTransfer;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Repositories;
+using OfficeSuite.Calendar.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Data;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Data context for one calendar account; each property reaches one repository over the

@@ -1,12 +1,12 @@
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Storage.Interfaces;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Data;
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// Separate context holding search indexes, one repository per indexed event field.

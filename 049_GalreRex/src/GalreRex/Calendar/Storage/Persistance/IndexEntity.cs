@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Storage.Persistance
+namespace OfficeSuite.Calendar.Storage.Persistance
 {
     /// <summary>
     /// One row of the search index, linking an event by id to its indexed text.

@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Storage.Properties {
+namespace OfficeSuite.Calendar.Storage.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

@@ -1,22 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Domain;
 using System.Data;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.ServiceInterfaces;
-using GalreRex.Organizer.Data;
-using GalreRex.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Framework;
 using System.Text;
-using GalreRex.Organizer.Utils;
-using GalreRex.Calendar.Storage.RepositoryInterfaces;
-using GalreRex.Calendar.Storage.Utils;
+using OfficeSuite.Calendar.Storage.RepositoryInterfaces;
+using OfficeSuite.Calendar.Storage.Utils;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 internal class AppointmentLightRepository : BaseDataRepository, IAppointmentLightRepository
 {
@@ -177,7 +176,7 @@ AND {where};"))
         foreach (var sortProperty in sortProperties)
         {
             skipAppending = false;
-            if (sortProperty.Type == SortPropertyType.SubjectTop)
+            if (sortProperty.Type == SortPropertyType.EventSummary)
             {
                 queryStringBuilder.Append("[app].[Id]");
             }
@@ -185,27 +184,27 @@ AND {where};"))
             {
                 queryStringBuilder.Append("[app].[Summary]");
             }
-            else if (sortProperty.Type == SortPropertyType.Location)
+            else if (sortProperty.Type == SortPropertyType.EventLocation)
             {
                 queryStringBuilder.Append("[app].[Location]");
             }
-            else if (sortProperty.Type == SortPropertyType.Type)
+            else if (sortProperty.Type == SortPropertyType.AppointmentType)
             {
                 queryStringBuilder.Append("[app].[Frequency], [c_1].[AttendeesCount]");
             }
-            else if (sortProperty.Type == SortPropertyType.Start)
+            else if (sortProperty.Type == SortPropertyType.EventStartDate)
             {
                 queryStringBuilder.Append("[app].[StartDate], [app].[StartDateTimeZoneId], [app].[EndDateTimeZoneId]");
             }
-            else if (sortProperty.Type == SortPropertyType.End)
+            else if (sortProperty.Type == SortPropertyType.EventEndDate)
             {
                 queryStringBuilder.Append("[app].[EndDate], [app].[StartDateTimeZoneId], [app].[EndDateTimeZoneId]");
             }
-            else if (sortProperty.Type == SortPropertyType.Attendees)
+            else if (sortProperty.Type == SortPropertyType.AttendeeStatus)
             {
                 queryStringBuilder.Append("[x].[ParticipationStatus], [x].[Role]");
             }
-            else if (sortProperty.Type == SortPropertyType.Folder)
+            else if (sortProperty.Type == SortPropertyType.CalendarFolder)
             {
                 queryStringBuilder.Append("[app].[FolderId]");
             }
@@ -237,24 +236,24 @@ AND {where};"))
             var readPositionAndIndex = i + readPosition;
             switch (sortProperties[i].Type)
             {
-                case SortPropertyType.SubjectTop:
+                case SortPropertyType.EventSummary:
                     sortPropertiesValues[i] = new ListItemId(account, reader.GetInt32(readPositionAndIndex));
                     break;
                 case SortPropertyType.Subject:
                     // A NULL summary becomes an empty string, so the values stay comparable.
                     sortPropertiesValues[i] = reader[readPositionAndIndex] as string ?? string.Empty;
                     break;
-                case SortPropertyType.Location:
+                case SortPropertyType.EventLocation:
                     sortPropertiesValues[i] = reader[readPositionAndIndex] as string ?? string.Empty;
                     break;
-                case SortPropertyType.Type:
+                case SortPropertyType.AppointmentType:
                     var frequency = (RecurrenceFrequency)reader.GetInt32(readPositionAndIndex);
                     var attendeesCount = reader.GetInt32(readPositionAndIndex + 1);
                     sortPropertiesValues[i] = (int)(AppointmentLightHelper.GetAppointmentLightType(frequency, attendeesCount));
                     readPosition++;
                     break;
-                case SortPropertyType.Start:
-                case SortPropertyType.End:
+                case SortPropertyType.EventStartDate:
+                case SortPropertyType.EventEndDate:
                     // The two time zone columns that follow the date decide whether the event is
                     // all-day. All-day dates stay in UTC, and other dates are converted to local
                     // time.
@@ -264,13 +263,13 @@ AND {where};"))
                     sortPropertiesValues[i] = isAllDateEvent ? new DateTime(reader.GetInt64(readPositionAndIndex), DateTimeKind.Utc) : new DateTime(reader.GetInt64(readPositionAndIndex), DateTimeKind.Utc).FromUtcToLocalTimeZone();
                     readPosition += 2;
                     break;
-                case SortPropertyType.Attendees:
+                case SortPropertyType.AttendeeStatus:
                     var status = reader[readPositionAndIndex] as string;
                     var role = reader[readPositionAndIndex + 1] as string;
                     sortPropertiesValues[i] = (int)ParticipationStatusLightExtensions.ToParticipationStatusLight(EnumHelper.FromDescription<ParticipationStatus>(status), role);
                     readPosition++;
                     break;
-                case SortPropertyType.Folder:
+                case SortPropertyType.CalendarFolder:
                     sortPropertiesValues[i] = reader.GetInt32(readPositionAndIndex);
                     break;
                 default:

@@ -1,7 +1,7 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Storage.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Storage.Data;
 
-namespace GalreRex.Calendar.Storage.Repositories
+namespace OfficeSuite.Calendar.Storage.Repositories
 {
     /// <summary>
     /// Attendee repository that deletes and loads rows by primary key only.

@@ -1,8 +1,8 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 using System;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 public static class CalendarAttendeeEntityDataExtensions
 {
@@ -23,7 +23,7 @@ public static class CalendarAttendeeEntityDataExtensions
                 item.EventId = (ulong)value.Value!;
                 break;
             case CalendarAttendeeColumn.SyncFlag:
-                item.SyncFlag = (GalreRex.Organizer.Common.Enums.SyncFlag)value.Value!;
+                item.SyncFlag = (OfficeSuite.Organizer.Common.Enums.SyncFlag)value.Value!;
                 break;
             case CalendarAttendeeColumn.LocalVersion:
                 item.LocalVersion = (ulong)value.Value!;

@@ -1,9 +1,9 @@
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Applies one column change to an in-memory calendar event, so that each enum member of
@@ -80,13 +80,13 @@ public static class CalendarEventEntityDataExtensions
 			case CalendarEventColumn.Transparency:
 				// Transparency and IntendedTransparency share one enum type but remain independent
 				// properties. Setting one never touches the other.
-				item.Transparency = (GalreRex.Organizer.Common.EventTransparency)value.Value!;
+				item.Transparency = (OfficeSuite.Organizer.Common.EventTransparency)value.Value!;
 				break;
 			case CalendarEventColumn.IntendedTransparency:
-				item.IntendedTransparency = (GalreRex.Organizer.Common.EventTransparency)value.Value!;
+				item.IntendedTransparency = (OfficeSuite.Organizer.Common.EventTransparency)value.Value!;
 				break;
 			case CalendarEventColumn.EventStatus:
-				item.EventStatus = (GalreRex.Organizer.Common.Enums.ParticipationStatus)value.Value!;
+				item.EventStatus = (OfficeSuite.Organizer.Common.Enums.ParticipationStatus)value.Value!;
 				break;
 			case CalendarEventColumn.Duration:
 				item.Duration = (long)value.Value!;

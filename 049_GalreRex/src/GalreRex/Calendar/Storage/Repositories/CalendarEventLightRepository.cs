@@ -1,6 +1,6 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Storage.Data;
-namespace GalreRex.Calendar.Storage.Repositories
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Storage.Data;
+namespace OfficeSuite.Calendar.Storage.Repositories
 {
     /// <summary>
     /// Repository for the reduced event row, which carries identity, version and sync state but no

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// A repository for the event reminders metadata table.

@@ -1,15 +1,15 @@
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Core.ServiceInterfaces;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Data;
 using System.Collections;
 using System.Data;
-using Account = GalreRex.Organizer.Common.Data.Account;
-using EventTransparency = GalreRex.Organizer.Common.EventTransparency;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
+using EventTransparency = OfficeSuite.Organizer.Common.EventTransparency;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 [AutoGenerateRepository("CalendarEvent")]
 public class CalendarEventRepository
@@ -482,10 +482,10 @@ public class CalendarEventRepository
 
 		for (var i = 0; i < items.Count; i++)
 		{
-			var attendeeState = CreateCollectionState(items[i].Id, items[i].Attendees!);
+			var attendeeState = CreateCollectionState(items[i].Id, (IDataCollection<CalendarAttendee>)items[i].Attendees!);
 			attendeeCollectionState.Merge(attendeeState);
 
-			var reminderState = CreateCollectionState(items[i].Id, items[i].Reminders!);
+			var reminderState = CreateCollectionState(items[i].Id, (IDataCollection<CalendarReminder>)items[i].Reminders!);
 			reminderCollectionState.Merge(reminderState);
 		}
 
@@ -837,21 +837,21 @@ public class CalendarEventRepository
 	{
 		return field switch
 		{
-			CalendarEventColumn.RemoteId => item.RemoteId ?? DBNull.Value,
-			CalendarEventColumn.RemoteVersionId => item.RemoteVersionId ?? DBNull.Value,
+			CalendarEventColumn.RemoteId => (object)item.RemoteId ?? DBNull.Value,
+			CalendarEventColumn.RemoteVersionId => (object)item.RemoteVersionId ?? DBNull.Value,
 			CalendarEventColumn.SyncFlag => item.SyncFlag,
 			CalendarEventColumn.LocalVersion => item.LocalVersion,
 			CalendarEventColumn.FolderId => item.FolderId,
 			CalendarEventColumn.CreationDate => item.CreationDate,
 			CalendarEventColumn.StartDate => item.StartDate,
-			CalendarEventColumn.StartDateTimeZoneId => item.StartDateTimeZoneId ?? DBNull.Value,
+			CalendarEventColumn.StartDateTimeZoneId => (object)item.StartDateTimeZoneId ?? DBNull.Value,
 			CalendarEventColumn.EndDate => item.EndDate,
-			CalendarEventColumn.EndDateTimeZoneId => item.EndDateTimeZoneId ?? DBNull.Value,
+			CalendarEventColumn.EndDateTimeZoneId => (object)item.EndDateTimeZoneId ?? DBNull.Value,
 			CalendarEventColumn.RecurrenceType => item.RecurrenceType,
-			CalendarEventColumn.Summary => item.Summary ?? DBNull.Value,
-			CalendarEventColumn.Description => item.Description ?? DBNull.Value,
-			CalendarEventColumn.Location => item.Location ?? DBNull.Value,
-			CalendarEventColumn.Categories => item.Categories ?? DBNull.Value,
+			CalendarEventColumn.Summary => (object)item.Summary ?? DBNull.Value,
+			CalendarEventColumn.Description => (object)item.Description ?? DBNull.Value,
+			CalendarEventColumn.Location => (object)item.Location ?? DBNull.Value,
+			CalendarEventColumn.Categories => (object)item.Categories ?? DBNull.Value,
 			CalendarEventColumn.ScheduleType => item.ScheduleType,
 			CalendarEventColumn.Transparency => item.Transparency,
 			CalendarEventColumn.IntendedTransparency => item.IntendedTransparency,
@@ -861,31 +861,31 @@ public class CalendarEventRepository
 			CalendarEventColumn.Until => item.Until,
 			CalendarEventColumn.RecurrenceCount => item.RecurrenceCount,
 			CalendarEventColumn.RecurrenceInterval => item.RecurrenceInterval,
-			CalendarEventColumn.BySecond => item.BySecond ?? DBNull.Value,
-			CalendarEventColumn.ByMinute => item.ByMinute ?? DBNull.Value,
-			CalendarEventColumn.ByHour => item.ByHour ?? DBNull.Value,
-			CalendarEventColumn.ByDay => item.ByDay ?? DBNull.Value,
-			CalendarEventColumn.ByMonthDay => item.ByMonthDay ?? DBNull.Value,
-			CalendarEventColumn.ByYearDay => item.ByYearDay ?? DBNull.Value,
-			CalendarEventColumn.ByWeekNo => item.ByWeekNo ?? DBNull.Value,
-			CalendarEventColumn.ByMonth => item.ByMonth ?? DBNull.Value,
-			CalendarEventColumn.BySetPos => item.BySetPos ?? DBNull.Value,
+			CalendarEventColumn.BySecond => (object)item.BySecond ?? DBNull.Value,
+			CalendarEventColumn.ByMinute => (object)item.ByMinute ?? DBNull.Value,
+			CalendarEventColumn.ByHour => (object)item.ByHour ?? DBNull.Value,
+			CalendarEventColumn.ByDay => (object)item.ByDay ?? DBNull.Value,
+			CalendarEventColumn.ByMonthDay => (object)item.ByMonthDay ?? DBNull.Value,
+			CalendarEventColumn.ByYearDay => (object)item.ByYearDay ?? DBNull.Value,
+			CalendarEventColumn.ByWeekNo => (object)item.ByWeekNo ?? DBNull.Value,
+			CalendarEventColumn.ByMonth => (object)item.ByMonth ?? DBNull.Value,
+			CalendarEventColumn.BySetPos => (object)item.BySetPos ?? DBNull.Value,
 			CalendarEventColumn.WeekStart => item.WeekStart,
 			CalendarEventColumn.RecurrenceId => item.RecurrenceId,
-			CalendarEventColumn.RecurrenceIdTimeZoneId => item.RecurrenceIdTimeZoneId ?? DBNull.Value,
-			CalendarEventColumn.DeletedOcurrences => item.DeletedOcurrences ?? DBNull.Value,
-			CalendarEventColumn.OverridenRecurrenceIds => item.OverridenRecurrenceIds ?? DBNull.Value,
-			CalendarEventColumn.ComponentIdentifier => item.ComponentIdentifier ?? DBNull.Value,
+			CalendarEventColumn.RecurrenceIdTimeZoneId => (object)item.RecurrenceIdTimeZoneId ?? DBNull.Value,
+			CalendarEventColumn.DeletedOcurrences => (object)item.DeletedOcurrences ?? DBNull.Value,
+			CalendarEventColumn.OverridenRecurrenceIds => (object)item.OverridenRecurrenceIds ?? DBNull.Value,
+			CalendarEventColumn.ComponentIdentifier => (object)item.ComponentIdentifier ?? DBNull.Value,
 			CalendarEventColumn.ComponentSequence => item.ComponentSequence,
 			CalendarEventColumn.ComponentLastModified => item.ComponentLastModified,
-			CalendarEventColumn.OrganizerDisplayName => item.OrganizerDisplayName ?? DBNull.Value,
-			CalendarEventColumn.OrganizerAddress => item.OrganizerAddress ?? DBNull.Value,
-			CalendarEventColumn.Comment => item.Comment ?? DBNull.Value,
+			CalendarEventColumn.OrganizerDisplayName => (object)item.OrganizerDisplayName ?? DBNull.Value,
+			CalendarEventColumn.OrganizerAddress => (object)item.OrganizerAddress ?? DBNull.Value,
+			CalendarEventColumn.Comment => (object)item.Comment ?? DBNull.Value,
 			CalendarEventColumn.Priority => item.Priority,
-			CalendarEventColumn.OnlineMeetingJoinUrl => item.OnlineMeetingJoinUrl ?? DBNull.Value,
-			CalendarEventColumn.OnlineMeetingProperties => item.OnlineMeetingProperties ?? DBNull.Value,
-			CalendarEventColumn.OnlineMeetingUpdateUrl => item.OnlineMeetingUpdateUrl ?? DBNull.Value,
-			CalendarEventColumn.OnlineMeetingConfLink => item.OnlineMeetingConfLink ?? DBNull.Value,
+			CalendarEventColumn.OnlineMeetingJoinUrl => (object)item.OnlineMeetingJoinUrl ?? DBNull.Value,
+			CalendarEventColumn.OnlineMeetingProperties => (object)item.OnlineMeetingProperties ?? DBNull.Value,
+			CalendarEventColumn.OnlineMeetingUpdateUrl => (object)item.OnlineMeetingUpdateUrl ?? DBNull.Value,
+			CalendarEventColumn.OnlineMeetingConfLink => (object)item.OnlineMeetingConfLink ?? DBNull.Value,
 			_ => throw new NotImplementedException($"Unsupported type {nameof(CalendarEventColumn)}.{field}")
 		};
 	}

@@ -1,8 +1,8 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Applies one column change to an in-memory reminder. Id is rejected, and an unknown column

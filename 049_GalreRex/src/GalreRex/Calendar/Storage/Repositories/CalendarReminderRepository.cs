@@ -2,13 +2,12 @@
 
 using System;
 using System.Collections.Generic;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Diagnostics;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 [AutoGenerateRepository("CalendarReminder")]
 public class CalendarReminderRepository

@@ -1,12 +1,14 @@
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Entities;
 using GalreRex.Dav.Domain.Enums;
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
-using GalreRex.Storage.Enums;
+using ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes;
+using UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Storage.Enums;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Applies one column change to an in-memory folder. Nullable casts accept null to clear a

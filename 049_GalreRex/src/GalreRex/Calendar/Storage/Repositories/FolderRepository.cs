@@ -1,15 +1,15 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using GalreRex.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Entities;
 using GalreRex.Dav.Domain.Enums;
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.RepositoryInterfaces;
-using GalreRex.Storage.Enums;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.RepositoryInterfaces;
+using OfficeSuite.Storage.Enums;
 
-namespace GalreRex.Calendar.Storage.Repositories
+namespace OfficeSuite.Calendar.Storage.Repositories
 {
     [AutoGenerateRepository("Folder")]
     public class FolderRepository : Organizer.Storage.Repositories.FolderRepositoryBase<Folder, FolderColumn>, IFolderRepository
@@ -31,12 +31,12 @@ namespace GalreRex.Calendar.Storage.Repositories
         {
             // A legacy inbox is an inbox-typed folder with no remote id. Any set Inbox bit
             // qualifies, and the first match in enumeration order wins, or null.
-            return AsEnumerable().Where(f => (f.ResourceTypes & ResourceTypes.Inbox) > 0 && f.RemoteId == null).FirstOrDefault();
+            return AsEnumerable().Where(f => (f.ResourceTypes & ResourceTypes.ScheduleInbox) > 0 && f.RemoteId == null).FirstOrDefault();
         }
 
         public Folder FindLegacyOutbox()
         {
-            return AsEnumerable().Where(f => (f.ResourceTypes & ResourceTypes.Outbox) > 0 && f.RemoteId == null).FirstOrDefault();
+            return AsEnumerable().Where(f => (f.ResourceTypes & ResourceTypes.ScheduleOutbox) > 0 && f.RemoteId == null).FirstOrDefault();
         }
 
         /// <summary>
@@ -45,12 +45,12 @@ namespace GalreRex.Calendar.Storage.Repositories
         /// </summary>
         public Folder FindOutbox()
         {
-            return AsEnumerable().Where(f => (f.ResourceTypes & ResourceTypes.Outbox) > 0).FirstOrDefault();
+            return AsEnumerable().Where(f => (f.ResourceTypes & ResourceTypes.ScheduleOutbox) > 0).FirstOrDefault();
         }
 
         public Folder FindInboxByUserPrincipal(string principalName)
         {
-            return AsEnumerable().Where(f => (f.ResourceTypes & ResourceTypes.Inbox) > 0 && f.UserPrincipal == principalName).FirstOrDefault();
+            return AsEnumerable().Where(f => (f.ResourceTypes & ResourceTypes.ScheduleInbox) > 0 && f.UserPrincipal == principalName).FirstOrDefault();
         }
 
         public IReadOnlyList<string> GetUserPrincipals()

@@ -1,9 +1,9 @@
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Attendee rows are stored per event, so lookups return event ids.

@@ -1,9 +1,9 @@
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Events are keyed by component id, folder and optional recurrence id.

@@ -1,11 +1,11 @@
-using GalreRex.Organizer.Storage.RepositoryInterfaces;
-using GalreRex.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Storage.RepositoryInterfaces;
+using OfficeSuite.Calendar.Storage.Entities;
 using GalreRex.Dav.Domain.Enums;
-using GalreRex.Organizer.Data;
-using GalreRex.Storage.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Storage.Enums;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Folder repository that is also observable for changes.

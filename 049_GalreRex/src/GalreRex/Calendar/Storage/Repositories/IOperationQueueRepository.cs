@@ -1,8 +1,8 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Pending operations grouped by key, with increasing ids.

@@ -1,7 +1,7 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Applies one column change to an in-memory operation queue item. Id is rejected, and an unknown

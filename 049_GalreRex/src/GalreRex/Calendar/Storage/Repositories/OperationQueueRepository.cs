@@ -1,13 +1,13 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Storage.Repositories;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Repositories;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// The attribute names the "OperationQueue" table, which must agree with TableName below.
@@ -144,9 +144,9 @@ public class OperationQueueRepository : DataRepository<OperationQueueItem, Opera
                 return item.EntityId;
             case OperationQueueItemColumn.Key:
                 // A null key or value is written as DBNull, not passed as a CLR null.
-                return item.Key ?? DBNull.Value;
+                return (object)item.Key ?? DBNull.Value;
             case OperationQueueItemColumn.Value:
-                return item.Value ?? DBNull.Value;
+                return (object)item.Value ?? DBNull.Value;
             default:
                 // Id is never written through GetValue; it is set only via SetId.
                 throw new NotImplementedException($"Unsupported type OperationQueueItemColumn.{field}");

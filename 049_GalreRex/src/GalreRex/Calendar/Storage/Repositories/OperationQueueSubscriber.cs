@@ -1,9 +1,9 @@
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Calendar.Storage.Repositories;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Repositories;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Calendar.Storage.Repositories;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Repositories;
 
-namespace GalreRex.Calendar.Storage.Repositories;
+namespace OfficeSuite.Calendar.Storage.Repositories;
 
 /// <summary>
 /// Maps event summary index rows to the "CalendarEventSummaryIndex" table; the base class does all

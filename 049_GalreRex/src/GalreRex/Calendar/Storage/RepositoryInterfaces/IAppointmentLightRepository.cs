@@ -1,10 +1,10 @@
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Calendar.Storage.Entities;
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Storage.RepositoryInterfaces;
+namespace OfficeSuite.Calendar.Storage.RepositoryInterfaces;
 
 /// <summary>
 /// Light appointment reads with no full event entity.

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using GalreRex.Calendar.RecurrenceCalculations;
-using GalreRex.Calendar.RecurrenceCalculations.Recurrences;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.RecurrenceCalculations;
+using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Entities;
 
-namespace GalreRex.Calendar.Storage.Services
+namespace OfficeSuite.Calendar.Storage.Services
 {
     /// <summary>
     /// Turns stored events into recurrence-calculation objects.

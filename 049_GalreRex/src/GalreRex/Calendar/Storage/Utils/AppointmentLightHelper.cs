@@ -1,8 +1,8 @@
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Enums;
-using GalreRex.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Enums;
+using OfficeSuite.Calendar.Storage.Entities;
 
-namespace GalreRex.Calendar.Storage.Utils;
+namespace OfficeSuite.Calendar.Storage.Utils;
 
 public static class AppointmentLightHelper
 {

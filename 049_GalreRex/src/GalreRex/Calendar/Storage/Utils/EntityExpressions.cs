@@ -1,9 +1,9 @@
 using System;
 using System.Linq.Expressions;
-using GalreRex.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Entities;
 using GalreRex.Dav.Domain.Enums;
 
-namespace GalreRex.Calendar.Storage.Utils
+namespace OfficeSuite.Calendar.Storage.Utils
 {
     /// <summary>
     /// Filters kept as expression trees rather than delegates, so a query provider can translate

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Calendar.Storage.Utils;
+namespace OfficeSuite.Calendar.Storage.Utils;
 
 public class LocalUtils
 {

@@ -8,7 +8,6 @@ using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Storage.Interfaces;
-using OfficeSuite.Storage.Entities.Methods;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Storage.Collections;
 
@@ -103,7 +102,7 @@ namespace OfficeSuite.Calendar.Storage.Data
 
         public string VersionIdentifier => Events.Select(e => e.RemoteVersionId).FirstOrDefault();
 
-        public bool IsRecurrence => HasRoot && Root.RecurrenceType == EventRecurrenceType.Recurrence;
+        public bool IsRecurrence => HasRoot && Root.RecurrenceType == EventRecurrenceType.Recurring;
 
         /// <summary>
         /// Deep-copies an event with its recurrence and protocol fields, dropping attendees and

@@ -54,7 +54,7 @@ public class CalendarAttendeeRepository : DataRepository<CalendarAttendee, Calen
             // The flag is passed as an int and combined with SyncFlag using bitwise AND. Any event
             // with at least one matching bit set is returned, so a flag made of several bits
             // matches events that have any one of them.
-            return ExecuteReadIdsPreparedCommand("FindEventIdsBySyncFlag", executionContext, new object[] { (int)flag }, null);
+            return ExecuteReadIdsPreparedCommand("FindEventIdsBySyncFlag", executionContext, new object[] { (int)flag });
         });
     }
 

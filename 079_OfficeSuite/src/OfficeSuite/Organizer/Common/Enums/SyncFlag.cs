@@ -15,6 +15,9 @@ namespace OfficeSuite.Organizer.Common.Enums
 		SendEmail = 1 << 3,
 		Rescheduled = 1 << 4,
 		RemovedOccurrences = 1 << 5,
-		UpdatedInbox = 1 << 6
+		UpdatedInbox = 1 << 6,
+		// The names that the calendar and contacts stores use for Removed
+		Deleted = Removed,
+		MarkedForRemoval = Removed
 	}
 }
