@@ -207,8 +207,9 @@ internal class SQLiteDataConnection : IDisposable
 			}
 			using (SQLiteCommand sQLiteCommand = new SQLiteCommand(sQLiteConnection))
 			{
-				// auto_vacuum is set on writable connections only.
-				sQLiteCommand.CommandText = "PRAGMA auto_vacuum=incremental;";
+				// auto_vacuum is set on writable connections only. Foreign keys are switched on here as
+				// well, as the served System.Data.SQLite does not apply the ForeignKeys keyword.
+				sQLiteCommand.CommandText = "PRAGMA auto_vacuum=incremental; PRAGMA foreign_keys=ON;";
 				sQLiteCommand.ExecuteNonQuery();
 			}
 		}

@@ -1,0 +1,1 @@
+-- No change to the calendar store: CalendarAccountStore_main_Migration_0_24.sql creates its tables as this version has them.

@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using System.Linq;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Migrations;
+using OfficeSuite.Tests.Organizer.Storage;
+using Xunit;
+
+namespace OfficeSuite.Tests.Calendar.Storage
+{
+    /// <summary>
+    /// The calendar store of one account on a SQLite file that the calendar migration makes, reached
+    /// through the context that the account scope registers.
+    /// </summary>
+    public class CalendarStoreTests : IDisposable
+    {
+        private static readonly DateTime Monday = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);
+
+        private readonly StorageFixture fixture = new StorageFixture();
+        private readonly Account account = new Account(3, "c1a7e5d2-0000-4000-8000-000000000003");
+        private readonly ICalendarAccountDbContext store;
+
+        public CalendarStoreTests()
+        {
+            string file = fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountStore);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            var migration = new CalendarAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider);
+            Assert.True(Assert.Single(migration.MigrateToLatest()).IsSuccessful);
+
+            var scope = ServiceScope.CreateApplicationScope();
+            scope.Services.AddSingleton<ILogger>(fixture.Logger);
+            scope.Services.AddSingleton<IStorageFileProvider>(fixture.FileProvider);
+            scope.Services.AddSingleton<IAccountEmailAddressService>(new AccountAddress());
+            scope.Services.AddSingleton<Account>(account);
+            var accountScope = scope.CreateChildScope<IOrganizerAccount>(s => s.AddCalendarStorageOrganizerAccountServices());
+            store = accountScope.GetService<ICalendarAccountDbContext>();
+        }
+
+        public void Dispose()
+        {
+            store.Dispose();
+            fixture.Dispose();
+        }
+
+        private sealed class AccountAddress : IAccountEmailAddressService
+        {
+            public string GetCurrentAccountEmailAddress() => "me@example.org";
+
+            public string GetCurrentAccountDisplayName() => "Me";
+        }
+
+        private Folder AddFolder(string name, ulong? parentId = null)
+        {
+            var folder = new Folder { Name = name, Local = true, ParentFolderId = parentId, IsChecked = true, Components = CalendarComponents.VEvent };
+            store.Folders.Insert(folder);
+            return folder;
+        }
+
+        private static CalendarEvent NewEvent(Folder folder, string uid, DateTime start)
+        {
+            return new CalendarEvent
+            {
+                FolderId = folder.Id,
+                ComponentIdentifier = uid,
+                Summary = "Stand-up",
+                StartDate = start.Ticks,
+                StartDateTimeZoneId = "UTC",
+                EndDate = start.AddMinutes(15).Ticks,
+                EndDateTimeZoneId = "UTC",
+            };
+        }
+
+        [Fact]
+        public void RecurringEventWithAlarm_IsStoredReadBackUpdatedAndDeleted()
+        {
+            Folder folder = AddFolder("Calendar");
+            CalendarEvent standUp = NewEvent(folder, "uid-standup", Monday);
+            standUp.RecurrenceType = EventRecurrenceType.Recurring;
+            standUp.Frequency = RecurrenceFrequency.Weekly;
+            standUp.RecurrenceInterval = 1;
+            standUp.ByDay = "MO";
+            standUp.RecurrenceCount = 10;
+            standUp.Reminders.Add(new CalendarReminder { Action = "DISPLAY", TriggerDuration = -900 });
+            standUp.Attendees.Add(new CalendarAttendee { Address = "mailto:ann@example.org", ParticipationStatus = "NEEDS-ACTION" });
+
+            store.Events.Insert(standUp);
+
+            CalendarEvent read = store.Events.FindEventsByComponentIdAndFolder("uid-standup", folder.Id).Single();
+            Assert.Equal(RecurrenceFrequency.Weekly, read.Frequency);
+            Assert.Equal("MO", read.ByDay);
+            Assert.Equal(10, read.RecurrenceCount);
+            CalendarReminder alarm = Assert.Single(read.Reminders);
+            Assert.Equal(TimeSpan.FromMinutes(-15), alarm.TriggerDurationTimeSpan);
+            Assert.Equal(standUp.Id, alarm.EventId);
+            Assert.Equal("mailto:ann@example.org", Assert.Single(read.Attendees).Address);
+
+            read.Summary = "Daily stand-up";
+            read.Frequency = RecurrenceFrequency.Daily;
+            read.Reminders.Single().TriggerDuration = -300;
+            read.Reminders.Add(new CalendarReminder { Action = "AUDIO", TriggerDuration = 0 });
+            read.Attendees.Remove(read.Attendees.Single());
+            store.Events.Update(read);
+
+            CalendarEvent updated = store.Events.Find(standUp.Id);
+            Assert.Equal("Daily stand-up", updated.Summary);
+            Assert.Equal(RecurrenceFrequency.Daily, updated.Frequency);
+            Assert.Equal(new[] { -300, 0 }, updated.Reminders.Select(r => r.TriggerDuration.Value).OrderBy(d => d));
+            Assert.Empty(updated.Attendees);
+
+            store.Events.Delete(updated);
+            Assert.Null(store.Events.Find(standUp.Id));
+            Assert.Empty(store.Reminders.Find(CalendarReminderColumn.EventId, standUp.Id));
+        }
+
+        [Fact]
+        public void Alarms_DueRemindersAndSnoozesAreFoundThroughTheEventsReminderState()
+        {
+            Folder folder = AddFolder("Calendar");
+            CalendarEvent due = NewEvent(folder, "uid-due", Monday);
+            CalendarEvent quiet = NewEvent(folder, "uid-quiet", Monday);
+            store.Events.Insert(new[] { due, quiet });
+
+            CalendarEventReminderMetadata metadata = store.ReminderMetadatas.Find(due.Id);
+            metadata.NextReminder = DateTime.UtcNow.AddMinutes(-1).Ticks;
+            store.ReminderMetadatas.Update(metadata);
+
+            var alarm = Assert.Single(store.GetCalendarAlarmIdentifiersForEventsWithNextReminderInThePast());
+            Assert.Equal(("uid-due", folder.Id, due.Id), (alarm.ComponentIdentifier, alarm.FolderId, alarm.EventId));
+            var pair = Assert.Single(store.GetEventsWithLastReminderNextReminderOrSnoozed());
+            Assert.Equal(due.Id, pair.Value.Id);
+        }
+
+        [Fact]
+        public void InsertingAnEventWithAChildOfAnotherEvent_IsRefused()
+        {
+            Folder folder = AddFolder("Calendar");
+            CalendarEvent first = NewEvent(folder, "uid-first", Monday);
+            first.Reminders.Add(new CalendarReminder { Action = "DISPLAY", TriggerDuration = -60 });
+            store.Events.Insert(first);
+
+            CalendarEvent second = NewEvent(folder, "uid-second", Monday);
+            second.Reminders.Add(first.Reminders.Single());
+
+            Assert.Throws<InvalidOperationException>(() => store.Events.Insert(second));
+            Assert.Empty(store.Events.FindEventsByComponentIdAndFolder("uid-second", folder.Id));
+        }
+
+        [Fact]
+        public void SyncFlagLookups_MatchAnyBitOfTheFlag()
+        {
+            Folder folder = AddFolder("Calendar");
+            CalendarEvent updated = NewEvent(folder, "uid-updated", Monday);
+            updated.SyncFlag = SyncFlag.Updated | SyncFlag.SendEmail;
+            updated.Reminders.Add(new CalendarReminder { Action = "DISPLAY", SyncFlag = SyncFlag.New | SyncFlag.Updated });
+            CalendarEvent clean = NewEvent(folder, "uid-clean", Monday);
+            clean.Reminders.Add(new CalendarReminder { Action = "DISPLAY", SyncFlag = SyncFlag.New });
+            store.Events.Insert(new[] { updated, clean });
+
+            Assert.Equal(new[] { updated.Id }, store.Events.FindEventsBySyncFlag(SyncFlag.Updated | SyncFlag.Removed).Select(e => e.Id));
+            Assert.Equal(new[] { updated.Id }, store.Reminders.FindEventIdsBySyncFlag(SyncFlag.Updated));
+            Assert.Equal(new[] { updated.Id, clean.Id }, store.Reminders.FindEventIdsBySyncFlag(SyncFlag.New).OrderBy(id => id));
+        }
+
+        [Fact]
+        public void Folders_CountTheirSubfoldersAndLetThemGoWhenDeleted()
+        {
+            Folder root = AddFolder("Account");
+            Folder work = AddFolder("Work", root.Id);
+            AddFolder("Home", root.Id);
+            Assert.Equal(2ul, store.Folders.Find(root.Id).SubfoldersCount);
+
+            Folder project = AddFolder("Project", work.Id);
+            store.Folders.Delete(store.Folders.Find(work.Id));
+
+            Assert.Equal(1ul, store.Folders.Find(root.Id).SubfoldersCount);
+            Assert.Null(store.Folders.Find(project.Id).ParentFolderId);
+        }
+    }
+}
