@@ -43,7 +43,7 @@ public abstract class BaseDataRepository : IAttachTarget, IRepository, IDataSour
 
     private string GetCommandName(string name) => TableName + "." + name;
 
-    protected void AddPreparedCommand(string name, string sql, int numParameters)
+    protected void AddPreparedCommand(string name, string sql, int numParameters = 0)
         => DataContext.AddPreparedCommand(GetCommandName(name), sql, numParameters);
 
     protected DataCommand GetPreparedCommand(IExecutionContext executionContext, string name)

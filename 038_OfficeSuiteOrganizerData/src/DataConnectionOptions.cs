@@ -14,5 +14,7 @@ public enum DataConnectionOptions
 	/// <summary>
 	/// Waits for a locked database instead of failing, as every connection does (its busy timeout is unbounded).
 	/// </summary>
-	Blocking = 0x8
+	Blocking = 0x8,
+	ReadWrite = Default,
+	AttachDataSource = 0x10
 }

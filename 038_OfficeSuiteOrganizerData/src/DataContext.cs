@@ -93,8 +93,31 @@ public class DataContext : IDataContext
     internal DataCommand GetPreparedCommand(string name, IExecutionContext executionContext)
         => connection.GetPreparedCommand(name, executionContext);
 
-    internal DataCommand CreateCommand(IExecutionContext executionContext, string sql, int numParameters)
+    internal DataCommand CreateCommand(IExecutionContext executionContext, string sql, int numParameters = 0)
         => connection.CreateCommand(executionContext, sql, numParameters);
+
+    protected DataCommand CreateCommand(IExecutionContext executionContext, string sql, DataFunctionOptions options)
+        => connection.CreateCommand(executionContext, sql);
+
+    protected void Write(Action<IExecutionContext> action) => Write<object>(executionContext =>
+    {
+        action(executionContext);
+        return null;
+    });
+
+    /// <summary>
+    /// Runs the action on the write connection, holding the write lock, outside any transaction
+    /// (as statements such as PRAGMA foreign_keys need).
+    /// </summary>
+    protected void WriteNoTransaction(Action<IExecutionContext> action)
+    {
+        lock (connection.WriteLock)
+        {
+            var executionContext = new ExecutionContext(null, ExecutionContextType.ReadWrite);
+            action(executionContext);
+            executionContext.Dispose();
+        }
+    }
 
     /// <summary>
     /// Runs the action in a write transaction, which is committed when the action returns.

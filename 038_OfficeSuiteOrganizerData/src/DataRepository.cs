@@ -126,6 +126,13 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
     {
     }
 
+    /// <summary>
+    /// Runs on the items a read hands out, after they are read or taken from the cache.
+    /// </summary>
+    protected virtual void OnItemsMaterialized(IReadOnlyList<T> items)
+    {
+    }
+
     public override void NotifyItemIdsAdded(IReadOnlyList<ulong> ids) => OnAddedItemIdsAsAttached(ids);
 
     #endregion
@@ -140,12 +147,17 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
         }
     }
 
+    /// <summary>
+    /// The copy of an item that the cache keeps; reads hand out copies of it.
+    /// </summary>
+    protected virtual object PrepareItemForCache(T item) => ((ICacheItem)item).Clone();
+
     private void AddToCache(T item)
     {
         if (CacheEnabled && item.PartialLoadFlags == 0)
         {
             cache.Remove(item.Id);
-            cache.Add(item.Id, item);
+            cache.Add(item.Id, PrepareItemForCache(item));
         }
     }
 
@@ -155,7 +167,7 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
 
     public void Insert(T item) => Insert(new[] { item });
 
-    public void Insert(IReadOnlyList<T> items)
+    public virtual void Insert(IReadOnlyList<T> items)
     {
         if (items.Count == 0)
         {
@@ -228,7 +240,7 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
     /// <summary>
     /// Writes the changed columns of each item; items without changes are left alone.
     /// </summary>
-    public void Update(IReadOnlyList<T> items)
+    public virtual void Update(IReadOnlyList<T> items)
     {
         var grouping = new ModificationGrouping<TColumn>();
         foreach (T item in items)
@@ -354,7 +366,7 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
         {
             if (CacheEnabled && cache.TryGet(id, out object cached))
             {
-                found.Add((T)cached);
+                found.Add((T)((T)cached).Clone());
             }
             else
             {
@@ -366,6 +378,7 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
         {
             found.AddRange(Select(SqlStringFactory.CreateSelectWhereIn(TableName, AllColumnNames, FieldsToColumnNameMap[IdColumn], chunk.Count), chunk.Cast<object>().ToList(), null));
         }
+        OnItemsMaterialized(found.Take(ids.Count - missing.Count).ToList());
         return found;
     }
 
@@ -491,21 +504,81 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
             return result;
         });
 
-        for (int i = 0; i < items.Count; i++)
+        OnItemsMaterialized(items);
+        foreach (T item in items)
         {
-            if (CacheEnabled && partialLoadFlags == 0)
-            {
-                if (cache.TryGet(items[i].Id, out object cached))
-                {
-                    items[i] = (T)cached;
-                }
-                else
-                {
-                    cache.Add(items[i].Id, items[i]);
-                }
-            }
+            AddToCache(item);
         }
         return items;
+    }
+
+    #endregion
+
+    #region Prepared queries
+
+    /// <summary>
+    /// The columns that the prepared queries read: all of them, in the order of <see cref="ColumnToIndexMap"/>.
+    /// </summary>
+    protected IReadOnlyList<TColumn> SelectPreparedCommandFields => AllFields;
+
+    private string BuildSql(Query<TColumn> query) => new QueryStringBuilder<TColumn>(TableName, FieldsToColumnNameMap).Build(query);
+
+    protected void AddPreparedCommand(string name, Query<TColumn> query) => AddPreparedCommand(name, BuildSql(query), query.ParametersCount);
+
+    protected DataCommand CreateCommand(IExecutionContext executionContext, Query<TColumn> query)
+        => CreateCommand(executionContext, BuildSql(query), query.ParametersCount);
+
+    /// <summary>
+    /// Runs the named prepared query with the values as its parameters and reads whole items.
+    /// </summary>
+    protected List<T> ExecuteReadPreparedCommand(string name, IExecutionContext executionContext, object[] parameters)
+    {
+        DataCommand command = GetPreparedCommand(executionContext, name);
+        SetParameters(command, parameters);
+        return ExecuteReadCommand(command, executionContext);
+    }
+
+    /// <summary>
+    /// Runs the command and reads whole items.
+    /// </summary>
+    protected List<T> ExecuteReadCommand(DataCommand command, IExecutionContext executionContext)
+    {
+        var items = new List<T>();
+        using (IDataReader dataReader = executionContext.ExecuteReader(command))
+        {
+            MaterializeItems(dataReader, executionContext, items);
+        }
+        return items;
+    }
+
+    /// <summary>
+    /// Reads whole items, their columns in the order of <see cref="ColumnToIndexMap"/>, into the results.
+    /// </summary>
+    protected void MaterializeItems(IDataReader dbDataReader, IExecutionContext executionContext, List<T> results)
+    {
+        IDataReader dataReader = CreateDataReader(dbDataReader, AllFields.ToArray());
+        int idIndex = ColumnToIndexMap[IdColumn];
+        var items = new List<T>();
+        while (dataReader.Read())
+        {
+            items.Add(CreateItem((ulong)dataReader.GetInt64(idIndex), dataReader));
+        }
+        OnItemsMaterialized(items);
+        foreach (T item in items)
+        {
+            AddToCache(item);
+        }
+        results.AddRange(items);
+    }
+
+    /// <summary>
+    /// Deletes the removed items of a collection, inserts the new ones and updates the changed ones.
+    /// </summary>
+    public void ApplyCollectionState(CollectionState<T> collectionState)
+    {
+        Delete(collectionState.DeletedEntities);
+        Insert(collectionState.NewEntities);
+        Update(collectionState.UpdatedEntities);
     }
 
     private IReadOnlyList<ulong> SelectIds(string sql, IReadOnlyList<object> parameters)

@@ -21,10 +21,19 @@ public enum DataRepositoryOptions
 	/// </summary>
 	Cached = 0x8,
 	CashingEnabled = Cached,
+	Caching = Cached,
+	ItemCaching = Cached,
+	CacheItems = Cached,
 	/// <summary>
 	/// Writes join the transaction that the calling thread has open on the data context.
 	/// </summary>
 	Transactionable = 0x10,
 	AccessRestricted = 0x20,
-	PreserveNextId = 0x40
+	PreserveNextId = 0x40,
+	Ordered = 0x80,
+	OneParentFolder = 0x100,
+	Logging = 0x200,
+	EnableModificationTracking = 0x400,
+	Synchronize = 0x800,
+	DoNotCacheAllData = 0x1000
 }

@@ -8,5 +8,7 @@ public enum MatchOperator
 	GreaterThan,
 	GreaterThanEqual,
 	LessThan,
-	LessThanEqual
+	LessThanEqual,
+	EqualTo = Equal,
+	NotEqualTo = NotEqual
 }

@@ -5,5 +5,6 @@ public enum MemberAccess
 	Public,
 	Protected,
 	Internal,
-	InternalProtected
+	InternalProtected,
+	Private
 }

@@ -24,6 +24,12 @@ namespace OfficeSuite.Organizer.Core
         AttendeeStatus,
         CalendarFolder,
         ContactName,
-        ContactEmail
+        ContactEmail,
+        Id,
+        DisplayName,
+        AlphabetGrouping,
+        Account_ListItemId,
+        Contacts_ContactMin_DisplayName,
+        Contacts_ContactMin_DisplayNameEmail
     }
 }

@@ -1,10 +1,9 @@
 using OfficeSuite.Contacts.Common;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.VCardParser.Types;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Storage.Mappings;
-using OfficeSuite.Storage.Collections;
 using OfficeSuite.Storage.Data;
 using OfficeSuite.Storage.Enums;
 using OfficeSuite.Storage.Mappings;

@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Contacts.VCardParser.Types;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Contacts.VCardParser.Types;
 
-namespace GalreRex.Contacts.Storage.Entities
+namespace OfficeSuite.Contacts.Storage.Entities
 {
     /// <summary>
     /// These are power-of-two column flags. The highest, Categories, is 2^27, so a new column would

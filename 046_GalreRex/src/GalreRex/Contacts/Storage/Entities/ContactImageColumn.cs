@@ -1,7 +1,7 @@
-using GalreRex.Contacts.Storage;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Contacts.Storage;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Contacts.Storage.Entities
+namespace OfficeSuite.Contacts.Storage.Entities
 {
     public enum ContactImageColumn
     {

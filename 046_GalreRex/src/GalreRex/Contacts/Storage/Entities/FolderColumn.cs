@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Common.Enums;
 using GalreRex.Dav.Domain.Enums;
 
-namespace GalreRex.Contacts.Storage.Entities
+namespace OfficeSuite.Contacts.Storage.Entities
 {
     /// <summary>
     /// Folder column flags. Each value is a distinct power of two.
@@ -16,7 +16,7 @@ namespace GalreRex.Contacts.Storage.Entities
         /// </summary>
         [ColumnType(typeof(ulong?), false)]
         UserPrincipalId = 2,
-        [ColumnType(typeof(GalreRex.Storage.Enums.SyncStatus), false)]
+        [ColumnType(typeof(OfficeSuite.Storage.Enums.SyncStatus), false)]
         SyncStatus = 4,
         /// <summary>
         /// Nullable, so a folder may have no parent.

@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Contacts.Storage.Entities
+namespace OfficeSuite.Contacts.Storage.Entities
 {
     /// <summary>
     /// Group column flags. A new column must take the next power of two, which is 16.

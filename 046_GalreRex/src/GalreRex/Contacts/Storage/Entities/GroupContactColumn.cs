@@ -1,7 +1,7 @@
-using GalreRex.Organizer.Data;
+using OfficeSuite.Organizer.Data;
 using System.Data.Common;
 
-namespace GalreRex.Contacts.Storage.Entities
+namespace OfficeSuite.Contacts.Storage.Entities
 {
     /// <summary>
     /// Links a group to a member. Because ContactId is nullable, a member row can stand without a

@@ -1,4 +1,4 @@
-namespace GalreRex.Contacts.Storage.Entities
+namespace OfficeSuite.Contacts.Storage.Entities
 {
     /// <summary>
     /// Implemented by entities that belong to a single contact.

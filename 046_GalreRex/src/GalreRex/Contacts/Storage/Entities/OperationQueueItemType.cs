@@ -1,6 +1,6 @@
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.Entities
+namespace OfficeSuite.Contacts.Storage.Entities
 {
     /// <summary>
     /// The default value is Contact, so an item whose type is never set is treated as a contact.

@@ -1,4 +1,4 @@
-namespace GalreRex.Contacts.Storage.Enums
+namespace OfficeSuite.Contacts.Storage.Enums
 {
     /// <summary>
     /// The default value is None.

@@ -1,9 +1,9 @@
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Contacts.Storage.Enums;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Enums;
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Contacts.Storage.EventArgs
+namespace OfficeSuite.Contacts.Storage.EventArgs
 {
     public class FoldersEventArgs : System.EventArgs
     {

@@ -1,6 +1,6 @@
-using GalreRex.Contacts.Storage.Persistence;
+using OfficeSuite.Contacts.Storage.Persistence;
 
-namespace GalreRex.Contacts.Storage.MigrationActions
+namespace OfficeSuite.Contacts.Storage.MigrationActions
 {
     public interface IMigrateToNewRepositoryMigrationAction
     {

@@ -1,7 +1,7 @@
-using GalreRex.Contacts.Storage.Persistence;
-using GalreRex.Contacts.Storage.Properties;
+using OfficeSuite.Contacts.Storage.Persistence;
+using OfficeSuite.Contacts.Storage.Properties;
 
-namespace GalreRex.Contacts.Storage.MigrationActions
+namespace OfficeSuite.Contacts.Storage.MigrationActions
 {
     internal class MigrateToNewRepositoryMigrationAction : IMigrateToNewRepositoryMigrationAction
     {

@@ -1,14 +1,14 @@
-using GalreRex.Contacts.Storage.Interfaces;
-using GalreRex.Contacts.Storage.Repositories;
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Data.Functions;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Repositories;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Data.Functions;
+using OfficeSuite.Organizer.Storage.Interfaces;
 using System.Data;
 
-namespace GalreRex.Contacts.Storage.Persistence
+namespace OfficeSuite.Contacts.Storage.Persistence
 {
     /// <summary>
     /// Index store for one account: one lookup repository per indexed contact field, plus one for

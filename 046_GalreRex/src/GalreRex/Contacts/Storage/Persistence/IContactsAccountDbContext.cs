@@ -1,9 +1,9 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Contacts.Storage.Repositories;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Contacts.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Repositories;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
 
-namespace GalreRex.Contacts.Storage.Persistence
+namespace OfficeSuite.Contacts.Storage.Persistence
 {
     public interface IContactsAccountDbContext : IDataContext
     {

@@ -1,8 +1,9 @@
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Interfaces;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Interfaces;
 
-namespace GalreRex.Contacts.Storage.Persistence
+namespace OfficeSuite.Contacts.Storage.Persistence
 {
     /// <summary>
     /// A separate context that holds the search index tables, one repository per indexed field.
@@ -49,6 +50,6 @@ namespace GalreRex.Contacts.Storage.Persistence
         /// Runs raw SQL that returns ids and builds a ListItemId from each through the factory.
         /// Because the result is a set, duplicate ids collapse into one entry.
         /// </summary>
-        HashSet<ListItemId> ExecuteGetIdsCommand(string sqlCommand, Func<GalreRex.Organizer.Common.Data.Account, ulong, ListItemId> accountItemFactory);
+        HashSet<ListItemId> ExecuteGetIdsCommand(string sqlCommand, Func<OfficeSuite.Organizer.Common.Data.Account, ulong, ListItemId> accountItemFactory);
     }
 }

@@ -1,4 +1,4 @@
-namespace GalreRex.Contacts.Storage.Properties {
+namespace OfficeSuite.Contacts.Storage.Properties {
     
     
     /// <summary>

@@ -1,15 +1,15 @@
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     using System.Collections.Generic;
     using System.Data;
-    using GalreRex.Contacts.Storage.Entities;
-    using GalreRex.Organizer.Data;
+    using OfficeSuite.Contacts.Storage.Entities;
+    using OfficeSuite.Organizer.Data;
 
     /// <summary>
     /// Maps the ContactCustomExtension table. It exposes no lookup of its own beyond the base
     /// repository.
     /// </summary>
-    [AutoGenerateRepository(sourceType: "ContactCustomExtension")]
+    [AutoGenerateRepository("ContactCustomExtension")]
     internal class ContactCustomExtensionRepository : DataRepository<ContactCustomExtension, ContactCustomExtensionColumn>
     {
         /// <summary>

@@ -1,16 +1,16 @@
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     using System.Collections.Generic;
     using System.Data;
-    using GalreRex.Contacts.Storage.Entities;
-    using GalreRex.Contacts.Storage.RepositoryInterfaces;
-    using GalreRex.Organizer.Data;
+    using OfficeSuite.Contacts.Storage.Entities;
+    using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
+    using OfficeSuite.Organizer.Data;
 
     /// <summary>
     /// Maps the ContactEmail table to ContactEmail records and adds a lookup by contact and
     /// preference.
     /// </summary>
-    [AutoGenerateRepository(sourceType: "ContactEmail")]
+    [AutoGenerateRepository("ContactEmail")]
     public class ContactEmailRepository : DataRepository<ContactEmail, ContactEmailColumn>, IContactEmailRepository
     {
         /// <summary>
@@ -32,9 +32,9 @@ namespace GalreRex.Contacts.Storage.Repositories
             // then the preference.
             var findEmailsByIdAndPreference = new QueryBuilder<ContactEmailColumn>()
                 .Select(this.SelectPreparedCommandFields)
-                .Where(ContactEmailColumn.ContactId, MatchOperator.Equals, SqlParameter.Next)
+                .Where(ContactEmailColumn.ContactId, MatchOperator.Equal, SqlParameter.Next)
                 .And()
-                .Where(ContactEmailColumn.Preference, MatchOperator.Equals, SqlParameter.Next)
+                .Where(ContactEmailColumn.Preference, MatchOperator.Equal, SqlParameter.Next)
                 .Build();
 
             // This name must match the string used in FindEmailsByIdAndPreference.

@@ -1,14 +1,14 @@
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     using System.Collections.Generic;
     using System.Data;
-    using GalreRex.Contacts.Storage.Entities;
-    using GalreRex.Organizer.Data;
+    using OfficeSuite.Contacts.Storage.Entities;
+    using OfficeSuite.Organizer.Data;
 
     /// <summary>
     /// Maps the ContactImage table. Content is stored and read as a string, not as bytes.
     /// </summary>
-    [AutoGenerateRepository(sourceType: "ContactImage")]
+    [AutoGenerateRepository("ContactImage")]
     internal class ContactImageRepository : DataRepository<ContactImage, ContactImageColumn>
     {
         /// <summary>

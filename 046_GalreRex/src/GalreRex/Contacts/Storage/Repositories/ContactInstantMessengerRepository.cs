@@ -1,15 +1,15 @@
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     using System.Collections.Generic;
     using System.Data;
-    using GalreRex.Contacts.Storage.Entities;
-    using GalreRex.Contacts.Storage.RepositoryInterfaces;
-    using GalreRex.Organizer.Data;
+    using OfficeSuite.Contacts.Storage.Entities;
+    using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
+    using OfficeSuite.Organizer.Data;
 
     /// <summary>
     /// Maps the ContactInstantMessenger table to ContactInstantMessenger records.
     /// </summary>
-    [AutoGenerateRepository(sourceType: "ContactInstantMessenger")]
+    [AutoGenerateRepository("ContactInstantMessenger")]
     internal class ContactInstantMessengerRepository : DataRepository<ContactInstantMessenger, ContactInstantMessengerColumn>, IContactInstantMessengerRepository
     {
         /// <summary>

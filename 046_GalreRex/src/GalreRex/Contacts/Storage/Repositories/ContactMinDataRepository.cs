@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Contacts.Storage.RepositoryInterfaces;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     public class ContactMinDataRepository : BaseDataRepository, IContactMinDataRepository
     {

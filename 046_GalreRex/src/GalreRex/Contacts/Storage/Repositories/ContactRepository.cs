@@ -1,14 +1,14 @@
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Contacts.Storage.RepositoryInterfaces;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Extensions;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Storage;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-namespace GalreRex.Contacts.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 [AutoGenerateRepository("Contact")]
 public class ContactRepository : DataRepository<Contact, ContactColumn>, IContactRepository
@@ -188,8 +188,9 @@ public class ContactRepository : DataRepository<Contact, ContactColumn>, IContac
     /// The state is taken before ClearRemovedItems, so the removals in it are applied once and not
     /// carried into the next save.
     /// </summary>
-    private CollectionState<TEntity> CreateCollectionState<TEntity>(ulong contactId, IDataCollection<TEntity> collection) where TEntity : DataItem, IHasContactId
+    private CollectionState<TEntity> CreateCollectionState<TEntity>(ulong contactId, ICollection<TEntity> items) where TEntity : DataItem, IHasContactId
     {
+        var collection = (IDataCollection<TEntity>)items;
         foreach (TEntity item in collection.Where(x => x.Id == 0))
         {
             item.ContactId = contactId;
@@ -209,12 +210,12 @@ public class ContactRepository : DataRepository<Contact, ContactColumn>, IContac
         List<ContactCard> cardDeletes = [];
         List<ContactImage> imageInserts = [];
         List<ContactImage> imageDeletes = [];
-        CollectionState<ContactEmail> emailState = [];
-        CollectionState<ContactAddress> addressState = [];
-        CollectionState<ContactTelephone> telephoneState = [];
-        CollectionState<ContactUrl> urlState = [];
-        CollectionState<ContactCustomExtension> extensionState = [];
-        CollectionState<ContactInstantMessenger> messengerState = [];
+        CollectionState<ContactEmail> emailState = new();
+        CollectionState<ContactAddress> addressState = new();
+        CollectionState<ContactTelephone> telephoneState = new();
+        CollectionState<ContactUrl> urlState = new();
+        CollectionState<ContactCustomExtension> extensionState = new();
+        CollectionState<ContactInstantMessenger> messengerState = new();
 
         // Each contact's Id must already be set at this point, because it is copied into every new
         // child row.

@@ -1,7 +1,8 @@
-using GalreRex.Contacts.Storage.Persistence;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Repositories;
-namespace GalreRex.Contacts.Storage.Repositories;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Persistence;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 /// <summary>
 /// Index table for contact web pages. Each row points back to its contact through the ContactId

@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Contacts.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 /// <summary>
 /// Applies one stored column value to a Folder read back from storage.
@@ -25,7 +25,7 @@ public static class FolderEntityDataExtensions
                 item.UserPrincipalId = (ulong?)value.Value;
                 break;
             case FolderColumn.SyncStatus:
-                item.SyncStatus = (global::GalreRex.Storage.Enums.SyncStatus)value.Value;
+                item.SyncStatus = (global::OfficeSuite.Storage.Enums.SyncStatus)value.Value;
                 break;
             // A null ParentFolderId leaves the folder without a parent.
             case FolderColumn.ParentFolderId:
@@ -58,7 +58,7 @@ public static class FolderEntityDataExtensions
             // Flag enums accept any combination of bits from the underlying number without
             // validation.
             case FolderColumn.ResourceTypes:
-                item.ResourceTypes = (Dav.Domain.Enums.ResourceTypes)value.Value;
+                item.ResourceTypes = (GalreRex.Dav.Domain.Enums.ResourceTypes)value.Value;
                 break;
             case FolderColumn.FolderFlags:
                 item.FolderFlags = (Organizer.Common.Enums.FolderFlags)value.Value;
@@ -70,7 +70,7 @@ public static class FolderEntityDataExtensions
                 item.SupportedReportSet = (string)value.Value;
                 break;
             case FolderColumn.UserPrivileges:
-                item.UserPrivileges = (Dav.Domain.Enums.UserPrivileges)value.Value;
+                item.UserPrivileges = (GalreRex.Dav.Domain.Enums.UserPrivileges)value.Value;
                 break;
             case FolderColumn.SubfoldersCount:
                 item.SubfoldersCount = (ulong)value.Value;

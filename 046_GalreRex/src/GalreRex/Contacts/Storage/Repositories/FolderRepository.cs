@@ -1,17 +1,16 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Contacts.Storage.RepositoryInterfaces;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
 using GalreRex.Dav.Domain.Enums;
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Data.Helpers;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.Repositories;
-using GalreRex.Storage.Enums;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Repositories;
+using OfficeSuite.Storage.Enums;
 
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     [AutoGenerateRepository(nameof(Folder))]
     public class FolderRepository : FolderRepositoryBase<Folder, FolderColumn>, IFolderRepository

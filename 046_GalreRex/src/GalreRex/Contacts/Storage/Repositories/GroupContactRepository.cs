@@ -1,13 +1,13 @@
-namespace GalreRex.Contacts.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 using System;
 using System.Collections.Generic;
 using System.Data;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Data;
 
 [AutoGenerateRepository("GroupContact")]
 public class GroupContactRepository : DataRepository<GroupContact, GroupContactColumn>, IGroupContactRepository

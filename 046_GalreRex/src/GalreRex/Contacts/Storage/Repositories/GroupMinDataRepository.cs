@@ -1,16 +1,16 @@
-namespace GalreRex.Contacts.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Contacts.Storage.RepositoryInterfaces;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Data;
 
 public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepository
 {

@@ -1,6 +1,6 @@
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     /// <summary>
     /// Has no base repository; it only resolves e-mail addresses to EmailContact records.

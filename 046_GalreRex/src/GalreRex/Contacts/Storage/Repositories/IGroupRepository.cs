@@ -1,7 +1,7 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     /// <summary>
     /// Groups are stored with the columns named in GroupColumn, and the base repository is keyed on

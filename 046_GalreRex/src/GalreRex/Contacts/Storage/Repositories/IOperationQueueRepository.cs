@@ -1,7 +1,7 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.Repositories
+namespace OfficeSuite.Contacts.Storage.Repositories
 {
     /// <summary>
     /// A queue of pending operations, stored one row per item with the OperationQueueItemColumn

@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Contacts.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 /// <summary>
 /// Applies one stored column value to an OperationQueueItem read back from storage.

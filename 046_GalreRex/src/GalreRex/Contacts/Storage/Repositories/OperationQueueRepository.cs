@@ -1,8 +1,8 @@
 using System.Data;
-using GalreRex.Organizer.Data;
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 [AutoGenerateRepository("OperationQueue")]
 internal class OperationQueueRepository : DataRepository<OperationQueueItem, OperationQueueItemColumn>, IOperationQueueRepository
@@ -20,7 +20,7 @@ internal class OperationQueueRepository : DataRepository<OperationQueueItem, Ope
 		// FindByKeyAndAboveId must keep that order.
 		var command1 = new QueryBuilder<OperationQueueItemColumn>()
 			.Select(SelectPreparedCommandFields)
-			.Where(OperationQueueItemColumn.Key, MatchOperator.Equals, SqlParameter.Next)
+			.Where(OperationQueueItemColumn.Key, MatchOperator.Equal, SqlParameter.Next)
 			.And()
 			.Where(OperationQueueItemColumn.Id, MatchOperator.GreaterThan, SqlParameter.Next)
 			.Build();
@@ -46,9 +46,9 @@ internal class OperationQueueRepository : DataRepository<OperationQueueItem, Ope
 			// of being prepared once. Each id is boxed to object for the builder.
 			var command = new QueryBuilder<OperationQueueItemColumn>()
 				.Select(AllFields)
-				.Where(OperationQueueItemColumn.Key, MatchOperator.Equals, key)
+				.Where(OperationQueueItemColumn.Key, MatchOperator.Equal, key)
 				.And().WhereIn(OperationQueueItemColumn.EntityId, entityIds.Select(x=>(object)x).ToList())
-				.And().Where(OperationQueueItemColumn.ItemType, MatchOperator.Equals, (int)itemType)
+				.And().Where(OperationQueueItemColumn.ItemType, MatchOperator.Equal, (int)itemType)
 				.Build();
 
 			// The command is disposed as soon as the read returns.
@@ -137,9 +137,9 @@ protected override Dictionary<OperationQueueItemColumn, int> ColumnToIndexMap
 			case OperationQueueItemColumn.ItemType:
 				return item.ItemType;
 			case OperationQueueItemColumn.Key:
-				return item.Key ?? DBNull.Value;
+				return item.Key ?? (object)DBNull.Value;
 			case OperationQueueItemColumn.Value:
-				return item.Value ?? DBNull.Value;
+				return item.Value ?? (object)DBNull.Value;
 			default:
 				throw new NotImplementedException($"Unsupported type {nameof(OperationQueueItemColumn)}.{field}");
 		}

@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Contacts.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 /// <summary>
 /// UserPrincipal columns cannot be set through this path: every branch throws, so the item is never

@@ -1,9 +1,9 @@
 using System.Data;
-using GalreRex.Organizer.Data;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Contacts.Storage.RepositoryInterfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
 
-namespace GalreRex.Contacts.Storage.Repositories;
+namespace OfficeSuite.Contacts.Storage.Repositories;
 
 [AutoGenerateRepository("UserPrincipal")]
 public class UserPrincipalRepository : DataRepository<UserPrincipal, UserPrincipalColumn>, IUserPrincipalRepository
@@ -23,7 +23,7 @@ public class UserPrincipalRepository : DataRepository<UserPrincipal, UserPrincip
 		// The single parameter is the principal URI, matched exactly against the Principal column.
 		var command1 = new QueryBuilder<UserPrincipalColumn>()
 			.Select(AllFields)
-			.Where(UserPrincipalColumn.Principal, MatchOperator.Equals, SqlParameter.Next)
+			.Where(UserPrincipalColumn.Principal, MatchOperator.Equal, SqlParameter.Next)
 			.Build();
 
 		AddPreparedCommand(nameof(FindUserPrincipalByPrincipalUri), command1);
@@ -110,9 +110,9 @@ protected override Dictionary<UserPrincipalColumn, int> ColumnToIndexMap
 		switch (field)
 		{
 			case UserPrincipalColumn.Principal:
-				return item.Principal ?? DBNull.Value;
+				return item.Principal ?? (object)DBNull.Value;
 			case UserPrincipalColumn.PrincipalRoot:
-				return item.PrincipalRoot ?? DBNull.Value;
+				return item.PrincipalRoot ?? (object)DBNull.Value;
 			case UserPrincipalColumn.IsCurrentPrincipal:
 				return item.IsCurrentPrincipal;
 			default:

@@ -1,7 +1,7 @@
-using GalreRex.Organizer.Data;
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.RepositoryInterfaces
+namespace OfficeSuite.Contacts.Storage.RepositoryInterfaces
 {
     /// <summary>
     /// E-mail addresses are child rows of a contact, linked through ContactEmailColumn.ContactId.

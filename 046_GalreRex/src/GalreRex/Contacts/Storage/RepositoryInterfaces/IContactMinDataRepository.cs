@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.RepositoryInterfaces
+namespace OfficeSuite.Contacts.Storage.RepositoryInterfaces
 {
     /// <summary>
     /// Reads a reduced projection of contacts, for lists and lookups that do not need the full

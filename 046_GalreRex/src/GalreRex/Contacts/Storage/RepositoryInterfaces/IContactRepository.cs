@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Data;
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.RepositoryInterfaces
+namespace OfficeSuite.Contacts.Storage.RepositoryInterfaces
 {
     /// <summary>
     /// Full contact records, stored with the ContactColumn fields.

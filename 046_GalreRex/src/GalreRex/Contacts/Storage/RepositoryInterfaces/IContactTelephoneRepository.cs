@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Data;
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
 
-namespace GalreRex.Contacts.Storage.RepositoryInterfaces
+namespace OfficeSuite.Contacts.Storage.RepositoryInterfaces
 {
     /// <summary>
     /// Telephone numbers are child rows of a contact, linked through ContactId.

@@ -1,10 +1,10 @@
-using GalreRex.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Entities;
 using GalreRex.Dav.Domain.Enums;
-using GalreRex.Organizer.Data;
-using GalreRex.Organizer.Storage.RepositoryInterfaces;
-using GalreRex.Storage.Enums;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.RepositoryInterfaces;
+using OfficeSuite.Storage.Enums;
 
-namespace GalreRex.Contacts.Storage.RepositoryInterfaces;
+namespace OfficeSuite.Contacts.Storage.RepositoryInterfaces;
 
 /// <summary>
 /// Contact folder storage that also raises change notifications through the observable repository

@@ -1,8 +1,8 @@
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
 
-namespace GalreRex.Contacts.Storage.RepositoryInterfaces;
+namespace OfficeSuite.Contacts.Storage.RepositoryInterfaces;
 
 public interface IGroupMinDataRepository
 {

@@ -1,7 +1,7 @@
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Organizer.Data;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
-namespace GalreRex.Contacts.Storage.RepositoryInterfaces;
+namespace OfficeSuite.Contacts.Storage.RepositoryInterfaces;
 
 public interface IUserPrincipalRepository : IDataRepository<UserPrincipal, UserPrincipalColumn>
 {

@@ -1,4 +1,4 @@
-namespace GalreRex.Contacts.Storage.Services;
+namespace OfficeSuite.Contacts.Storage.Services;
 
 public interface IContactsAccountSettingsService
 {

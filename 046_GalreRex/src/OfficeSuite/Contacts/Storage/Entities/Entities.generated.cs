@@ -556,11 +556,11 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     private string remoteVersionId;
     private string cardVersion;
     private string name;
-    private OfficeSuite.Dav.Domain.Enums.ResourceTypes resourceTypes;
+    private GalreRex.Dav.Domain.Enums.ResourceTypes resourceTypes;
     private OfficeSuite.Organizer.Common.Enums.FolderFlags folderFlags;
     private string resourceClass;
     private string supportedReportSet;
-    private OfficeSuite.Dav.Domain.Enums.UserPrivileges userPrivileges;
+    private GalreRex.Dav.Domain.Enums.UserPrivileges userPrivileges;
     private ulong subfoldersCount;
 
 
@@ -599,7 +599,7 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     /// Fills all 17 fields directly, so a folder built this way starts with no modification bits
     /// from these values.
     /// </summary>
-    internal Folder(ulong? userPrincipalId, OfficeSuite.Storage.Enums.SyncStatus syncStatus, ulong? parentFolderId, bool isReadOnly, bool? isChecked, bool isExpanded, bool local, string remoteId, string remoteVersionId, string cardVersion, string name, OfficeSuite.Dav.Domain.Enums.ResourceTypes resourceTypes, OfficeSuite.Organizer.Common.Enums.FolderFlags folderFlags, string resourceClass, string supportedReportSet, OfficeSuite.Dav.Domain.Enums.UserPrivileges userPrivileges, ulong subfoldersCount)
+    internal Folder(ulong? userPrincipalId, OfficeSuite.Storage.Enums.SyncStatus syncStatus, ulong? parentFolderId, bool isReadOnly, bool? isChecked, bool isExpanded, bool local, string remoteId, string remoteVersionId, string cardVersion, string name, GalreRex.Dav.Domain.Enums.ResourceTypes resourceTypes, OfficeSuite.Organizer.Common.Enums.FolderFlags folderFlags, string resourceClass, string supportedReportSet, GalreRex.Dav.Domain.Enums.UserPrivileges userPrivileges, ulong subfoldersCount)
     {
         this.userPrincipalId = userPrincipalId;
         this.syncStatus = syncStatus;
@@ -912,7 +912,7 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     /// Enum values compare by their underlying number, so assigning a combined value equal to the
     /// current one raises no bit.
     /// </summary>
-    public OfficeSuite.Dav.Domain.Enums.ResourceTypes ResourceTypes
+    public GalreRex.Dav.Domain.Enums.ResourceTypes ResourceTypes
     {
         get
         {
@@ -1016,7 +1016,7 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
         }
     }
 
-    public OfficeSuite.Dav.Domain.Enums.UserPrivileges UserPrivileges
+    public GalreRex.Dav.Domain.Enums.UserPrivileges UserPrivileges
     {
         get
         {

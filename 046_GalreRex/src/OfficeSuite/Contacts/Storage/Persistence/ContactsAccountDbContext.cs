@@ -10,7 +10,6 @@ using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Data.Functions;
 using OfficeSuite.Organizer.Storage.RepositoryInterfaces;
-using OfficeSuite.Organizer.Storage.RepositoryInterfaces.Creators;
 
 namespace OfficeSuite.Contacts.Storage.Persistence;
 

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Storage.TypeHandlers;
 
 namespace OfficeSuite.Contacts.Storage.Repositories;
 
@@ -88,7 +87,7 @@ internal class ContactAddressRepository :
     {
         // ContactId is stored as a signed 64-bit value and converted back to ulong.
         var item = new ContactAddress(
-            dataReader.GetInt64(1).ToUInt64(),
+            (ulong)dataReader.GetInt64(1),
             dataReader.IsDBNull(2) ? null : dataReader.GetString(2),
             dataReader.IsDBNull(3) ? null : dataReader.GetString(3),
             dataReader.IsDBNull(4) ? null : dataReader.GetString(4),

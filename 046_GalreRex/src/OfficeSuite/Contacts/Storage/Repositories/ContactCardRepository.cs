@@ -4,7 +4,6 @@ using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Storage.TypeHandlers;
 
 namespace OfficeSuite.Contacts.Storage.Repositories;
 
@@ -63,7 +62,7 @@ internal class ContactCardRepository : DataRepository<ContactCard, ContactCardCo
     protected override ContactCard CreateItem<TDataReader>(ulong id, TDataReader dataReader)
     {
         var item = new ContactCard(
-            dataReader.GetInt64(1).ToUInt64(),
+            (ulong)dataReader.GetInt64(1),
             dataReader.IsDBNull(2) ? null : dataReader.GetString(2),
             dataReader.IsDBNull(3) ? null : dataReader.GetString(3)
         );

@@ -1,6 +1,5 @@
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
-using OfficeSuite.Dav.Domain.Mappable;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Storage;
 using System;

@@ -16,6 +16,8 @@ namespace OfficeSuite.Organizer.Storage.Enums
         CalendarAccountIndexStore = 12,        
 
         ContactsAccountStore = 20,
-        ContactsAccountIndexStore = 21
+        ContactsAccountIndexStore = 21,
+        Contacts = ContactsAccountStore,
+        ContactsIndex = ContactsAccountIndexStore
     }
 }

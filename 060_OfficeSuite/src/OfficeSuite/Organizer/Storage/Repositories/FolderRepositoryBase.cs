@@ -130,7 +130,7 @@ namespace OfficeSuite.Organizer.Storage.Repositories
 
                     foreach (var kv in folders)
                     {
-                        ids.AddRange(kv.Value);
+                        ids.UnionWith(kv.Value);
                     }
                 }
             }
@@ -294,12 +294,12 @@ namespace OfficeSuite.Organizer.Storage.Repositories
         /// </summary>
         protected virtual IReadOnlyList<CachedFolder> GetCachedFoldersRegister()
         {
-            return Framework.Collections.ReadOnlyList.Empty<CachedFolder>();
+            return Array.Empty<CachedFolder>();
         }
 
         protected virtual IReadOnlyList<TColumn> GetCacheFolderSpecificColumns()
         {
-            return Framework.Collections.ReadOnlyList.Empty<TColumn>();
+            return Array.Empty<TColumn>();
         }
 
         /// <summary>

@@ -17,6 +17,7 @@ namespace OfficeSuite.Organizer.Common.Enums
         Outbox = (1 << 4),
         Modified = (1 << 5),
         Composition = Hidden + (1 << 6),
-        NewMessagesStaging = Hidden + (1 << 7)
+        NewMessagesStaging = Hidden + (1 << 7),
+        Recyclebin = (1 << 8)
     }
 }
