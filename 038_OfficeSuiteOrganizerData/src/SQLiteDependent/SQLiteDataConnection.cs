@@ -193,6 +193,11 @@ internal class SQLiteDataConnection : IDisposable
 			DateTimeFormat = SQLiteDateFormats.Ticks
 		}.ToString());
 		sQLiteConnection.Open();
+		using (SQLiteCommand foreignKeysCommand = new SQLiteCommand("PRAGMA foreign_keys=ON;", sQLiteConnection))
+		{
+			// The served System.Data.SQLite leaves the ForeignKeys setting of the connection string unapplied.
+			foreignKeysCommand.ExecuteNonQuery();
+		}
 		if (options.HasFlag(DataConnectionOptions.LoadFts5))
 		{
 			// The FTS5 extension is loaded only when the LoadFts5 option is set.

@@ -245,13 +245,13 @@ public class ContactRepository : DataRepository<Contact, ContactColumn>, IContac
             {
                 cardDeletes.Add(items[i].cardTableRef.DeletedItem!);
             }
-            cardInserts.Add(items[i].ContactCard!);
+            if (items[i].ContactCard != null) { cardInserts.Add(items[i].ContactCard!); }
 
             if (items[i].imageTableRef.DeletedItem != null)
             {
                 imageDeletes.Add(items[i].imageTableRef.DeletedItem!);
             }
-            imageInserts.Add(items[i].Image!);
+            if (items[i].Image != null) { imageInserts.Add(items[i].Image!); }
         }
 
         contactEmails.ApplyCollectionState(emailState);

@@ -1,0 +1,25 @@
+-- The search index of one account's contacts: one table a field, each row the text of one contact (or group).
+CREATE TABLE [ContactFirstNameIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactLastNameIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactFullNameIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactEmailIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactCompanyIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactDepartmentIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactHomeAddressIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactPhoneIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactHomePhoneIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactInstantMessengerIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactJobTitleIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactCityIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactMailingAddressIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactPostalCodeIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactMobilePhoneIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactOtherAddressIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactPrimaryPhoneIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactStateOrProvinceIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactPersonalTitleIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactNickNameIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactWebPageIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactBusinessPhoneIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [ContactBusinessAddressIndex] ([ContactId] INTEGER NOT NULL, [Content] TEXT);
+CREATE TABLE [GroupNameIndex] ([GroupId] INTEGER NOT NULL, [Content] TEXT);

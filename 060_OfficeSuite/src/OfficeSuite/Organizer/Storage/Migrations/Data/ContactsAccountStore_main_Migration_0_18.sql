@@ -1,0 +1,46 @@
+-- The contacts store of one account: folders, contacts with their details, groups and their members,
+-- the operation queue and the user principals, as the repositories of the contacts account context map them.
+-- Details and group members go with the row that owns them.
+CREATE TABLE [UserPrincipal] ([Id] INTEGER PRIMARY KEY, [Principal] TEXT, [PrincipalRoot] TEXT, [IsCurrentPrincipal] INTEGER NOT NULL);
+CREATE TABLE [Folder] ([Id] INTEGER PRIMARY KEY, [UserPrincipalId] INTEGER, [SyncStatus] INTEGER NOT NULL, [ParentFolderId] INTEGER,
+    [IsReadOnly] INTEGER NOT NULL, [IsChecked] INTEGER, [IsExpanded] INTEGER NOT NULL, [Local] INTEGER NOT NULL, [RemoteId] TEXT,
+    [RemoteVersionId] TEXT, [CardVersion] TEXT, [Name] TEXT, [ResourceTypes] INTEGER NOT NULL, [FolderFlags] INTEGER NOT NULL,
+    [ResourceClass] TEXT, [SupportedReportSet] TEXT, [UserPrivileges] INTEGER NOT NULL, [SubfoldersCount] INTEGER NOT NULL);
+CREATE TABLE [Contact] ([Id] INTEGER PRIMARY KEY, [FolderId] INTEGER NOT NULL, [RemoteId] TEXT, [ComponentIdentifier] TEXT,
+    [RemoteVersionId] TEXT, [SyncFlag] INTEGER NOT NULL, [LocalVersion] INTEGER NOT NULL, [Type] INTEGER NOT NULL,
+    [Class] INTEGER NOT NULL, [Prefix] TEXT, [FirstName] TEXT, [MiddleName] TEXT, [LastName] TEXT, [Suffix] TEXT, [DisplayName] TEXT,
+    [NickName] TEXT, [Birthday] DATETIME, [Gender] INTEGER NOT NULL, [FileAs] TEXT, [Comment] TEXT, [Description] TEXT,
+    [Organization] TEXT, [Title] TEXT, [Anniversary] DATETIME, [Department] TEXT, [TimeZone] TEXT, [FbUrl] TEXT, [Categories] TEXT);
+CREATE INDEX [Contact_FolderId] ON [Contact] ([FolderId]);
+CREATE TABLE [ContactEmail] ([Id] INTEGER PRIMARY KEY, [ContactId] INTEGER NOT NULL REFERENCES [Contact] ([Id]) ON DELETE CASCADE,
+    [Email] TEXT, [Purpose] INTEGER, [Preference] INTEGER);
+CREATE TABLE [ContactAddress] ([Id] INTEGER PRIMARY KEY, [ContactId] INTEGER NOT NULL REFERENCES [Contact] ([Id]) ON DELETE CASCADE,
+    [MailingName] TEXT, [Street] TEXT, [City] TEXT, [County] TEXT, [Country] TEXT, [Zip] TEXT, [Purpose] INTEGER,
+    [ExtendedAddress] TEXT, [GEO] TEXT, [Preference] INTEGER);
+CREATE TABLE [ContactTelephone] ([Id] INTEGER PRIMARY KEY, [ContactId] INTEGER NOT NULL REFERENCES [Contact] ([Id]) ON DELETE CASCADE,
+    [Telephone] TEXT, [Purpose] INTEGER, [Preference] INTEGER);
+CREATE TABLE [ContactUrl] ([Id] INTEGER PRIMARY KEY, [ContactId] INTEGER NOT NULL REFERENCES [Contact] ([Id]) ON DELETE CASCADE,
+    [Url] TEXT, [Purpose] INTEGER);
+CREATE TABLE [ContactCustomExtension] ([Id] INTEGER PRIMARY KEY,
+    [ContactId] INTEGER NOT NULL REFERENCES [Contact] ([Id]) ON DELETE CASCADE, [CustomExtension] TEXT);
+CREATE TABLE [ContactInstantMessenger] ([Id] INTEGER PRIMARY KEY,
+    [ContactId] INTEGER NOT NULL REFERENCES [Contact] ([Id]) ON DELETE CASCADE, [DisplayName] TEXT, [Uin] TEXT, [Purpose] INTEGER);
+CREATE TABLE [ContactCard] ([Id] INTEGER PRIMARY KEY, [ContactId] INTEGER NOT NULL REFERENCES [Contact] ([Id]) ON DELETE CASCADE,
+    [Content] TEXT, [Version] TEXT);
+CREATE TABLE [ContactImage] ([Id] INTEGER PRIMARY KEY, [ContactId] INTEGER NOT NULL REFERENCES [Contact] ([Id]) ON DELETE CASCADE,
+    [Content] TEXT, [Extension] TEXT, [IsEmbedded] INTEGER NOT NULL);
+CREATE INDEX [ContactEmail_ContactId] ON [ContactEmail] ([ContactId]);
+CREATE INDEX [ContactAddress_ContactId] ON [ContactAddress] ([ContactId]);
+CREATE INDEX [ContactTelephone_ContactId] ON [ContactTelephone] ([ContactId]);
+CREATE INDEX [ContactUrl_ContactId] ON [ContactUrl] ([ContactId]);
+CREATE INDEX [ContactCustomExtension_ContactId] ON [ContactCustomExtension] ([ContactId]);
+CREATE INDEX [ContactInstantMessenger_ContactId] ON [ContactInstantMessenger] ([ContactId]);
+CREATE INDEX [ContactCard_ContactId] ON [ContactCard] ([ContactId]);
+CREATE INDEX [ContactImage_ContactId] ON [ContactImage] ([ContactId]);
+CREATE TABLE [Group] ([Id] INTEGER PRIMARY KEY, [FolderId] INTEGER NOT NULL, [Name] TEXT, [Notes] TEXT);
+CREATE TABLE [GroupContact] ([Id] INTEGER PRIMARY KEY, [GroupId] INTEGER NOT NULL REFERENCES [Group] ([Id]) ON DELETE CASCADE,
+    [ContactId] INTEGER REFERENCES [Contact] ([Id]) ON DELETE CASCADE, [ContactAccountId] INTEGER, [ContactEmail] TEXT,
+    [ContactDisplayName] TEXT, [ContactOrganization] TEXT, [ContactTitle] TEXT);
+CREATE INDEX [GroupContact_GroupId] ON [GroupContact] ([GroupId]);
+CREATE TABLE [OperationQueue] ([Id] INTEGER PRIMARY KEY, [EntityId] INTEGER NOT NULL, [ItemType] INTEGER NOT NULL, [Key] TEXT,
+    [Value] TEXT);

@@ -1,0 +1,1 @@
+-- No change to the contacts store: ContactsAccountStore_main_Migration_0_18.sql creates it as it now stands.
