@@ -19,5 +19,7 @@ public enum DataConnectionOptions
 	/// An account's main store, and its full-text index store, which needs FTS5.
 	/// </summary>
 	MainStorage = Default,
-	IndexStorage = LoadFts5
+	IndexStorage = LoadFts5,
+	ReadWrite = Default,
+	AttachDataSource = 0x10
 }

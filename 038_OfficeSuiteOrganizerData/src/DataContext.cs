@@ -98,6 +98,9 @@ public class DataContext : IDataContext
     internal DataCommand CreateCommand(IExecutionContext executionContext, string sql, int numParameters = 0)
         => connection.CreateCommand(executionContext, sql, numParameters);
 
+    protected DataCommand CreateCommand(IExecutionContext executionContext, string sql, DataFunctionOptions options)
+        => connection.CreateCommand(executionContext, sql);
+
     /// <summary>
     /// Runs the action in a write transaction, which is committed when the action returns.
     /// </summary>

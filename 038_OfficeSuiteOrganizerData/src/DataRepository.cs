@@ -157,6 +157,26 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
     /// </summary>
     protected virtual object PrepareItemForCache(T item) => item.Clone();
 
+    /// <summary>
+    /// Reads the items of a query's result, caches them and adds them to results.
+    /// </summary>
+    protected void MaterializeItems(IDataReader dbDataReader, IExecutionContext executionContext, List<T> results)
+    {
+        IDataReader dataReader = CreateDataReader(dbDataReader, AllFields.ToArray());
+        int idIndex = ColumnToIndexMap[IdColumn];
+        var items = new List<T>();
+        while (dataReader.Read())
+        {
+            items.Add(CreateItem((ulong)dataReader.GetInt64(idIndex), dataReader));
+        }
+        OnItemsMaterialized(items);
+        foreach (T item in items)
+        {
+            AddToCache(item);
+        }
+        results.AddRange(items);
+    }
+
     private void AddToCache(T item)
     {
         if (CacheEnabled && item.PartialLoadFlags == 0)

@@ -21,6 +21,9 @@ public enum DataRepositoryOptions
 	/// </summary>
 	Cached = 0x8,
 	CashingEnabled = Cached,
+	Caching = Cached,
+	ItemCaching = Cached,
+	CacheItems = Cached,
 	/// <summary>
 	/// Writes join the transaction that the calling thread has open on the data context.
 	/// </summary>
@@ -35,6 +38,13 @@ public enum DataRepositoryOptions
 	ThrowExceptionOnParsingError = 0x400,
 	ThrowExceptionOnMissingEntity = 0x800,
 	DisableNotifyChangeCaching = 0x1000,
+	Ordered = 0x2000,
+	OneParentFolder = 0x4000,
+	Logging = 0x8000,
+	EnableModificationTracking = 0x10000,
+	Synchronize = 0x20000,
+	DoNotCacheAllData = 0x40000,
 	All = DisableCache | AutoIncrementedPrimaryKey | Cached | Transactionable | AccessRestricted | PreserveNextId | ReadOnly
 		| CreateUniqueIdProvider | DefaultCommandTimeout | ThrowExceptionOnParsingError | ThrowExceptionOnMissingEntity | DisableNotifyChangeCaching
+		| Ordered | OneParentFolder | Logging | EnableModificationTracking | Synchronize | DoNotCacheAllData
 }

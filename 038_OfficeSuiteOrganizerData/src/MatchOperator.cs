@@ -15,5 +15,7 @@ public enum MatchOperator
 	NonEqual = NotEqual,
 	IsNot = NotEqual,
 	GreaterThanOrEquals = GreaterThanEqual,
-	LessThanOrEqual = LessThanEqual
+	LessThanOrEqual = LessThanEqual,
+	EqualTo = Equal,
+	NotEqualTo = NotEqual
 }
