@@ -16,8 +16,15 @@ public enum DataConnectionOptions
 	/// </summary>
 	Blocking = 0x8,
 	/// <summary>
+	/// An account's main store, and its full-text index store, which needs FTS5.
+	/// </summary>
+	MainStorage = Default,
+	IndexStorage = LoadFts5,
+	ReadWrite = Default,
+	AttachDataSource = 0x10,
+	/// <summary>
 	/// The journal is written ahead of the database, as every connection of a data context writes it.
 	/// </summary>
-	UseWalJournalMode = 0x10,
-	UseLiteDataConnection = 0x20
+	UseWalJournalMode = 0x20,
+	UseLiteDataConnection = 0x40
 }

@@ -12,11 +12,13 @@ namespace OfficeSuite.Organizer.Data;
 /// transaction that holds the write lock; a transaction begun again on the thread that holds it is
 /// nested in it. Reads on that thread go through the open transaction, so they see its changes.
 /// </summary>
-public partial class DataContext : IDataContext
+public class DataContext : IDataContext
 {
     private readonly DataConnection connection;
     private readonly ILogger logger;
     private Transaction currentTransaction;
+    // The read that the thread has open, which reads nested in it join
+    private readonly ThreadLocal<ExecutionContext> currentRead = new ThreadLocal<ExecutionContext>();
 
     /// <summary>
     /// The application's main thread, which the connections tell apart from the others.
@@ -93,8 +95,11 @@ public partial class DataContext : IDataContext
     internal DataCommand GetPreparedCommand(string name, IExecutionContext executionContext)
         => connection.GetPreparedCommand(name, executionContext);
 
-    internal DataCommand CreateCommand(IExecutionContext executionContext, string sql, int numParameters)
+    internal DataCommand CreateCommand(IExecutionContext executionContext, string sql, int numParameters = 0)
         => connection.CreateCommand(executionContext, sql, numParameters);
+
+    protected DataCommand CreateCommand(IExecutionContext executionContext, string sql, DataFunctionOptions options)
+        => connection.CreateCommand(executionContext, sql);
 
     /// <summary>
     /// Runs the action in a write transaction, which is committed when the action returns.
@@ -109,8 +114,33 @@ public partial class DataContext : IDataContext
         return result;
     }
 
+    internal void Write(Action<IExecutionContext> action) => Write<object>(executionContext =>
+    {
+        action(executionContext);
+        return null;
+    });
+
+    /// <summary>
+    /// Runs the action on the write connection outside any transaction (as statements that SQLite
+    /// refuses inside one need), holding the write lock.
+    /// </summary>
+    internal void WriteNoTransaction(Action<IExecutionContext> action)
+    {
+        lock (connection.WriteLock)
+        {
+            var executionContext = new ExecutionContext(null, ExecutionContextType.ReadWrite);
+            action(executionContext);
+            executionContext.Dispose();
+        }
+    }
+
     internal TResult Read<TResult>(Func<IExecutionContext, TResult> action)
     {
+        if (currentRead.Value != null)
+        {
+            return action(currentRead.Value);
+        }
+
         Transaction transaction = currentTransaction;
         if (transaction != null && Monitor.IsEntered(connection.WriteLock))
         {
@@ -124,7 +154,16 @@ public partial class DataContext : IDataContext
         {
             using DbTransaction readTransaction = connection.BeginReadTransaction();
             var executionContext = new ExecutionContext(readTransaction, ExecutionContextType.Read);
-            TResult result = action(executionContext);
+            currentRead.Value = executionContext;
+            TResult result;
+            try
+            {
+                result = action(executionContext);
+            }
+            finally
+            {
+                currentRead.Value = null;
+            }
             executionContext.Dispose();
             readTransaction.Commit();
             return result;
@@ -134,6 +173,7 @@ public partial class DataContext : IDataContext
     public void Dispose()
     {
         connection.Dispose();
+        currentRead.Dispose();
     }
 
     private sealed class Detacher(Action detach) : IDisposable

@@ -7,7 +7,7 @@ using System.Text;
 namespace OfficeSuite.Organizer.Data;
 
 /// <summary>
-/// Reading through commands that a repository writes itself, and copying rows (insert-select).
+/// The column list of the repositories' own SELECTs, and copying rows (insert-select).
 /// </summary>
 public abstract partial class DataRepository<T, TColumn>
 {
@@ -15,34 +15,6 @@ public abstract partial class DataRepository<T, TColumn>
     /// The column names of a full row, in the order that CreateItem reads them.
     /// </summary>
     protected IReadOnlyList<string> SelectPreparedCommandColumns => AllColumnNames;
-
-    /// <summary>
-    /// Runs a SELECT of full rows (or of <paramref name="readColumns"/>, in their order) with the given values as its
-    /// parameters.
-    /// </summary>
-    protected IReadOnlyList<T> ExecuteReadCommand(DataCommand command, IExecutionContext executionContext, object[] parameters = null, IReadOnlyList<TColumn> readColumns = null)
-    {
-        List<TColumn> columns = readColumns == null ? null : GetReadColumns(readColumns);
-        List<int> indexMappings = columns?.SelectMany((column, position) => new[] { ColumnToIndexMap[column], position }).ToList();
-        ulong partialLoadFlags = columns == null ? 0 : AllFields.Where(column => !columns.Contains(column)).Aggregate(0ul, (flags, column) => flags | GetColumnValue(column));
-        SetParameters(command, parameters ?? Array.Empty<object>());
-
-        var items = new List<T>();
-        using IDataReader dbDataReader = executionContext.ExecuteReader(command, CommandBehavior.Default, indexMappings);
-        IDataReader dataReader = CreateDataReader(dbDataReader, columns?.ToArray() ?? AllFields.ToArray());
-        int idIndex = ColumnToIndexMap[IdColumn];
-        while (dataReader.Read())
-        {
-            T item = CreateItem((ulong)dataReader.GetInt64(idIndex), dataReader);
-            item.PartialLoadFlags = partialLoadFlags;
-            items.Add(item);
-        }
-
-        return items;
-    }
-
-    protected IReadOnlyList<T> ExecuteReadPreparedCommand(string name, IExecutionContext executionContext, object[] parameters)
-        => ExecuteReadCommand(GetPreparedCommand(executionContext, name), executionContext, parameters);
 
     /// <summary>
     /// Copies the rows whose <paramref name="whereColumn"/> is one of <paramref name="values"/> as new rows and returns

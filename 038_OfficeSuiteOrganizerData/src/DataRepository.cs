@@ -67,6 +67,11 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
     protected TColumn IdColumn => AllFields[0];
 
     /// <summary>
+    /// The columns that the prepared reads of the repository select: all of them.
+    /// </summary>
+    protected IReadOnlyList<TColumn> SelectPreparedCommandFields => AllFields;
+
+    /// <summary>
     /// The database gives new items their ids instead of the repository.
     /// </summary>
     protected bool IsAutoIncrement => options.HasFlag(DataRepositoryOptions.AutoIncrementedPrimaryKey);
@@ -122,6 +127,13 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
     {
     }
 
+    /// <summary>
+    /// Called with the items that a read returns, before they are handed out.
+    /// </summary>
+    protected virtual void OnItemsMaterialized(IReadOnlyList<T> items)
+    {
+    }
+
     internal virtual void OnAddedItemIdsAsAttached(IReadOnlyList<ulong> ids)
     {
     }
@@ -140,12 +152,37 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
         }
     }
 
+    /// <summary>
+    /// The copy of the item that the cache keeps; the cache hands out copies of it in turn.
+    /// </summary>
+    protected virtual object PrepareItemForCache(T item) => item.Clone();
+
+    /// <summary>
+    /// Reads the items of a query's result, caches them and adds them to results.
+    /// </summary>
+    protected void MaterializeItems(IDataReader dbDataReader, IExecutionContext executionContext, List<T> results)
+    {
+        IDataReader dataReader = CreateDataReader(dbDataReader, AllFields.ToArray());
+        int idIndex = ColumnToIndexMap[IdColumn];
+        var items = new List<T>();
+        while (dataReader.Read())
+        {
+            items.Add(CreateItem((ulong)dataReader.GetInt64(idIndex), dataReader));
+        }
+        OnItemsMaterialized(items);
+        foreach (T item in items)
+        {
+            AddToCache(item);
+        }
+        results.AddRange(items);
+    }
+
     private void AddToCache(T item)
     {
         if (CacheEnabled && item.PartialLoadFlags == 0)
         {
             cache.Remove(item.Id);
-            cache.Add(item.Id, item);
+            cache.Add(item.Id, PrepareItemForCache(item));
         }
     }
 
@@ -155,7 +192,7 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
 
     public void Insert(T item) => Insert(new[] { item });
 
-    public void Insert(IReadOnlyList<T> items)
+    public virtual void Insert(IReadOnlyList<T> items)
     {
         if (items.Count == 0)
         {
@@ -228,7 +265,7 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
     /// <summary>
     /// Writes the changed columns of each item; items without changes are left alone.
     /// </summary>
-    public void Update(IReadOnlyList<T> items)
+    public virtual void Update(IReadOnlyList<T> items)
     {
         var grouping = new ModificationGrouping<TColumn>();
         foreach (T item in items)
@@ -248,6 +285,8 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
             {
                 UpdateItem(itemValues.Key, itemValues.Value, executionContext);
             }
+            // Reads in the rest of the transaction see the rows as written, not the cached copies.
+            RemoveFromCache(grouping.GroupValuesById.Keys.ToList());
             OnModifedItemsInTransaction(grouping.GroupValuesById, grouping.GroupValuesByColumn, grouping.GroupIdsByColumn, context);
         });
 
@@ -288,6 +327,16 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
     /// <summary>
     /// Inserts the new items (those without an id) and updates the others.
     /// </summary>
+    /// <summary>
+    /// Inserts the new items of a collection, updates the others and deletes the removed ones.
+    /// </summary>
+    public void ApplyCollectionState(CollectionState<T> collectionState)
+    {
+        Insert(collectionState.NewEntities);
+        Update(collectionState.UpdatedEntities);
+        Delete(collectionState.DeletedEntities);
+    }
+
     public void InsertOrUpdate(IReadOnlyList<T> items)
     {
         List<T> newItems = items.Where(item => item.IsNew).ToList();
@@ -354,12 +403,16 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
         {
             if (CacheEnabled && cache.TryGet(id, out object cached))
             {
-                found.Add((T)cached);
+                found.Add((T)((T)cached).Clone());
             }
             else
             {
                 missing.Add(id);
             }
+        }
+        if (found.Count > 0)
+        {
+            OnItemsMaterialized(found.ToList());
         }
 
         foreach (IReadOnlyList<ulong> chunk in Chunk(missing))
@@ -470,26 +523,70 @@ public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, I
     private List<T> Select(string sql, IReadOnlyList<object> parameters, IReadOnlyList<TColumn> readColumns)
     {
         OnBeforeReadExecuted();
-        List<T> items = Read(executionContext =>
+        return Read(executionContext =>
         {
             using DataCommand command = CreateCommand(executionContext, sql, parameters.Count);
-            return ExecuteReadCommand(command, executionContext, parameters.ToArray(), readColumns).ToList();
+            return ExecuteReadCommand(command, executionContext, parameters, readColumns);
         });
+    }
 
-        for (int i = 0; i < items.Count; i++)
+    private string BuildQueryString(Query<TColumn> query) => new QueryStringBuilder<TColumn>(TableName, FieldsToColumnNameMap).Build(query);
+
+    protected void AddPreparedCommand(string name, Query<TColumn> query)
+        => AddPreparedCommand(name, BuildQueryString(query), query.ParametersCount);
+
+    protected DataCommand CreateCommand(IExecutionContext executionContext, Query<TColumn> query)
+        => CreateCommand(executionContext, BuildQueryString(query), query.ParametersCount);
+
+    protected List<T> ExecuteReadPreparedCommand(string name, IExecutionContext executionContext, IReadOnlyList<object> parameters = null, IReadOnlyList<TColumn> readColumns = null)
+        => ExecuteReadCommand(GetPreparedCommand(executionContext, name), executionContext, parameters, readColumns);
+
+    protected IReadOnlyList<ulong> ExecuteReadIdsPreparedCommand(string name, IExecutionContext executionContext, IReadOnlyList<object> parameters = null)
+    {
+        DataCommand command = GetPreparedCommand(executionContext, name);
+        SetParameters(command, parameters ?? Array.Empty<object>());
+        var ids = new List<ulong>();
+        using IDataReader dataReader = executionContext.ExecuteReader(command);
+        while (dataReader.Read())
         {
-            if (CacheEnabled && items[i].PartialLoadFlags == 0)
+            ids.Add((ulong)dataReader.GetInt64(0));
+        }
+        return ids;
+    }
+
+    /// <summary>
+    /// Reads the items that the command selects: the given columns, the id always first, or all of
+    /// them when none are given. Items selected by their id alone are loaded in full.
+    /// </summary>
+    protected List<T> ExecuteReadCommand(DataCommand command, IExecutionContext executionContext, IReadOnlyList<object> parameters = null, IReadOnlyList<TColumn> readColumns = null)
+    {
+        List<TColumn> columns = readColumns == null ? null : GetReadColumns(readColumns);
+        List<int> indexMappings = columns?.SelectMany((column, position) => new[] { ColumnToIndexMap[column], position }).ToList();
+        ulong partialLoadFlags = columns == null ? 0 : AllFields.Where(column => !columns.Contains(column)).Aggregate(0ul, (flags, column) => flags | GetColumnValue(column));
+
+        var items = new List<T>();
+        SetParameters(command, parameters ?? Array.Empty<object>());
+        using (IDataReader dbDataReader = executionContext.ExecuteReader(command, CommandBehavior.Default, indexMappings))
+        {
+            IDataReader dataReader = CreateDataReader(dbDataReader, columns?.ToArray() ?? AllFields.ToArray());
+            int idIndex = ColumnToIndexMap[IdColumn];
+            while (dataReader.Read())
             {
-                if (cache.TryGet(items[i].Id, out object cached))
-                {
-                    items[i] = (T)cached;
-                }
-                else
-                {
-                    cache.Add(items[i].Id, items[i]);
-                }
+                T item = CreateItem((ulong)dataReader.GetInt64(idIndex), dataReader);
+                item.PartialLoadFlags = partialLoadFlags;
+                items.Add(item);
             }
         }
+
+        if (columns?.Count == 1)
+        {
+            return Find(items.Select(item => item.Id).ToList()).ToList();
+        }
+        for (int i = 0; i < items.Count; i++)
+        {
+            AddToCache(items[i]);
+        }
+        OnItemsMaterialized(items);
         return items;
     }
 

@@ -33,11 +33,19 @@ public static class EnumerableExtensions
 		return false;
 	}
 
-	public static void AddRange<T>(this ISet<T> set, IEnumerable<T> items)
+	public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
 	{
 		foreach (T item in items)
 		{
-			set.Add(item);
+			collection.Add(item);
+		}
+	}
+
+	public static void ForEach<T>(this IEnumerable<T> sequence, System.Action<T> action)
+	{
+		foreach (T item in sequence)
+		{
+			action(item);
 		}
 	}
 }

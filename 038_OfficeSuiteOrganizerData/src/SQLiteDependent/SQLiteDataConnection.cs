@@ -193,6 +193,11 @@ internal class SQLiteDataConnection : IDisposable
 			DateTimeFormat = SQLiteDateFormats.Ticks
 		}.ToString());
 		sQLiteConnection.Open();
+		using (SQLiteCommand foreignKeysCommand = new SQLiteCommand("PRAGMA foreign_keys=ON;", sQLiteConnection))
+		{
+			// The served System.Data.SQLite leaves the ForeignKeys setting of the connection string unapplied.
+			foreignKeysCommand.ExecuteNonQuery();
+		}
 		if (options.HasFlag(DataConnectionOptions.LoadFts5))
 		{
 			// The FTS5 extension is loaded only when the LoadFts5 option is set.
@@ -207,8 +212,9 @@ internal class SQLiteDataConnection : IDisposable
 			}
 			using (SQLiteCommand sQLiteCommand = new SQLiteCommand(sQLiteConnection))
 			{
-				// auto_vacuum is set on writable connections only.
-				sQLiteCommand.CommandText = "PRAGMA auto_vacuum=incremental;";
+				// auto_vacuum is set on writable connections only. Foreign keys are switched on here as
+				// well, as the served System.Data.SQLite does not apply the ForeignKeys keyword.
+				sQLiteCommand.CommandText = "PRAGMA auto_vacuum=incremental; PRAGMA foreign_keys=ON;";
 				sQLiteCommand.ExecuteNonQuery();
 			}
 		}

@@ -18,8 +18,8 @@ namespace OfficeSuite.Organizer.Common.Enums
         Modified = (1 << 5),
         Composition = Hidden + (1 << 6),
         NewMessagesStaging = Hidden + (1 << 7),
-        FolderForCreate = (1 << 8),
-        FolderForDelete = (1 << 9),
-        Recyclebin = (1 << 10)
+        Recyclebin = (1 << 8),
+        FolderForCreate = (1 << 9),
+        FolderForDelete = (1 << 10)
     }
 }
