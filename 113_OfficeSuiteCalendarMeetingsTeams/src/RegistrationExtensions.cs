@@ -5,7 +5,7 @@ using OfficeSuite.Calendar.Meetings.Teams.Utils;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Organizer.Core.ServiceInterfaces.Workers;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     public static IApplicationScope AddTeamsServices(this IApplicationScope scope)
     {

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using QuareFen.Core.Contracts.Interfaces;
 using Newtonsoft.Json;

@@ -2,7 +2,6 @@ using OfficeSuite.Calendar.Meetings.Teams.Authentication;
 using OfficeSuite.Calendar.Meetings.Teams.Exceptions;
 using System;
 using System.Net.Http;
-using OfficeSuite.Calendar.Meetings.Teams.Entities;
 using OfficeSuite.Calendar.Meetings.Teams.Settings;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
@@ -206,7 +205,7 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Authentication
             this.logger.LogInfo($"{nameof(ActiveDirectoryAuthenticator)}.{nameof(this.AddAuthorizationInternal)}: Received access token for resource, {ResourceUri}, with adalCoorelationID: {adalCoorelationID}");
 
             // set the header...
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(this.bearerHeader, adalAccessToken);
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(bearerHeader, adalAccessToken);
             this.logger.LogDebug($"{nameof(ActiveDirectoryAuthenticator)}.{nameof(this.AddAuthorizationInternal)}: Exit");
         }
 

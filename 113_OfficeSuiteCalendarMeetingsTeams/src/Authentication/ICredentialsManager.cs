@@ -1,4 +1,4 @@
-using CredentialManager;
+using static OfficeSuite.Calendar.Meetings.Teams.Authentication.CredentialManager;
 
 namespace OfficeSuite.Calendar.Meetings.Teams.Authentication
 {

@@ -147,6 +147,11 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Authentication
             throw new OAuthException(oneAuthError);
         }
 
+        protected override Task ProvideSyncAuthValidationDerived(string userObjectId, string resourceUri)
+        {
+            return this.AddAuthorizationDerived(new HttpClient(), userObjectId, resourceUri);
+        }
+
         protected override Task<string> GetAccessTokenDerived(string userOid, string resourceUri)
         {
             // An empty or null user id falls back to the account configured in settings.

@@ -1,8 +1,5 @@
-using OfficeSuite.Calendar.Meetings.Teams.IntuneConfigurations;
 using OfficeSuite.Calendar.Meetings.Teams.Settings;
-using OfficeSuite.Organizer.Common.Logger;
 using OfficeSuite.Organizer.Configuration;
-using OfficeSuite.Organizer.Core.Domain;
 using System.Collections.Generic;
 using System.Net.Http.Headers;
 

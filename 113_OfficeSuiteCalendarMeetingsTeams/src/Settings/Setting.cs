@@ -911,5 +911,8 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
         /// </summary>
         [DefaultValue(true)]
         DisableMeetingCreationFromMeetingModelConstructor,
+
+        [DefaultValue(false)]
+        TeamsUserRemovedFromSettingsFile,
     }
 }

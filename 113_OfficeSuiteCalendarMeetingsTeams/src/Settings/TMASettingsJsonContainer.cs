@@ -3,7 +3,6 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
     using QuareFen.Core.Contracts.Interfaces;
     using OfficeSuite.Calendar.Meetings.Teams.Discovery;
     using OfficeSuite.Calendar.Meetings.Teams.Discovery.Validation;
-    using OfficeSuite.Calendar.Meetings.Teams.Utilities;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -54,7 +53,7 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
             // load.
             var previousUserOids = GetPreviousSignedInUsers();
 
-            var isConfigValid = teamsSettingsValidator.Validate(config);
+            var isConfigValid = teamsSettingsValidator.Validate(config, int.TryParse(config?.defaultTeamsApp, out var defaultTeamsApp) ? defaultTeamsApp : null);
 
             if (isConfigValid != TeamsSettingsValidationResult.None)
             {

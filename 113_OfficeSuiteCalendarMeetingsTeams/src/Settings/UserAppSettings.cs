@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using OfficeSuite.Calendar.Meetings.Teams.Discovery;
 using OfficeSuite.Calendar.Meetings.Teams.Exceptions;
-using OfficeSuite.Calendar.Meetings.Teams.Utilities;
 using QuareFen.Core.Contracts.Interfaces;
 
 namespace OfficeSuite.Calendar.Meetings.Teams.Settings

@@ -2,7 +2,6 @@
 
 using System;
 using QuareFen.Core.Contracts.Interfaces;
-using OfficeSuite.DependencyInjection.Interfaces;
 
 #endregion
 
