@@ -42,6 +42,11 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
             }
         }
 
+        /// <summary>
+        /// The cache folders are those of the signed-in Teams user.
+        /// </summary>
+        private IAppSettings TeamsUserSettings => CreateOrGetSettingsInstanceForUser(TeamsUserOID);
+
         private T ReadTeamsRegistryValue<T>(string name) => registryEditorService.TryReadHKCURegistryValue<T>(RegistryContainer.TeamsHive, name);
 
         public bool IsTeamsProviderAllowed => true;
@@ -105,56 +110,15 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
         public bool EnableUsingEndpointFromAuthService => Lookup<bool>(Setting.EnableUsingEndpointFromAuthService);
 
         public bool EnableArtifactsEndpointFromAuthService => Lookup<bool>(Setting.EnableArtifactsEndpointFromAuthService);
-        string CacheFolderPath => string.Format(FileLocationConstants.CacheFolder, TeamsUserOID);
-        public string FileCacheDirectory
-        {
-            get
-            {
-                if (!EnableEmblemSupport)
-                {
-                    return System.IO.Path.Combine(FileLocationConstants.T1RootLocation, CacheFolderPath,
-                    FileLocationConstants.MeetingAddinCacheFolder);
-                }
-                return System.IO.Path.Combine(MeetingAddinRootCacheDirectory, FileLocationConstants.MeetingAddinCacheFolder);
-            }
-        }
-        public string DelegateMeetingCacheBaseLocation
-        {
-            get
-            {
-                if (!EnableEmblemSupport)
-                {
-                    return System.IO.Path.Combine(FileLocationConstants.T1RootLocation, CacheFolderPath,
-                    FileLocationConstants.MeetingAddinCacheFolder);
-                }
 
-                return System.IO.Path.Combine(MeetingAddinRootCacheDirectory, FileLocationConstants.DelegationCacheFolder);
-            }
-        }
-        public string MeetNowCacheDirectory
-        {
-            get
-            {
-                if (!EnableEmblemSupport)
-                {
-                    return System.IO.Path.Combine(FileLocationConstants.T1RootLocation, CacheFolderPath,
-                    FileLocationConstants.MeetNowCacheFolder);
-                }
+        public string FileCacheDirectory => TeamsUserSettings.FileCacheDirectory;
 
-                return System.IO.Path.Combine(MeetingAddinRootCacheDirectory, FileLocationConstants.MeetNowCacheFolder);
-            }
-        }
-        public string MeetingAddinRootCacheDirectory
-        {
-            get
-            {
-                if (!EnableEmblemSupport)
-                {
-                    return System.IO.Path.Combine(FileLocationConstants.T1RootLocation, CacheFolderPath);
-                }
-                return System.IO.Path.Combine(teamsState.TeamsRootLocation, CacheFolderPath);
-            }
-        }
+        public string DelegateMeetingCacheBaseLocation => TeamsUserSettings.DelegateMeetingCacheBaseLocation;
+
+        public string MeetNowCacheDirectory => TeamsUserSettings.MeetNowCacheDirectory;
+
+        public string MeetingAddinRootCacheDirectory => TeamsUserSettings.MeetingAddinRootCacheDirectory;
+
         public string ConfigCacheName => Lookup<string>(Setting.ConfigCacheName);
         public string MeetingTemplatesCacheName => Lookup<string>(Setting.MeetingTemplatesCacheName);
 

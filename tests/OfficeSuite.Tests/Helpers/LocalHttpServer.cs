@@ -43,6 +43,7 @@ namespace OfficeSuite.Tests.Helpers
                     byte[] bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
                     context.Response.StatusCode = status;
                     context.Response.ContentType = "application/json";
+                    context.Response.AddHeader("ETag", "\"1\"");
                     context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
