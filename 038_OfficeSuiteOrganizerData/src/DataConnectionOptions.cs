@@ -21,5 +21,10 @@ public enum DataConnectionOptions
 	MainStorage = Default,
 	IndexStorage = LoadFts5,
 	ReadWrite = Default,
-	AttachDataSource = 0x10
+	AttachDataSource = 0x10,
+	/// <summary>
+	/// The journal is written ahead of the database, as every connection of a data context writes it.
+	/// </summary>
+	UseWalJournalMode = 0x20,
+	UseLiteDataConnection = 0x40
 }

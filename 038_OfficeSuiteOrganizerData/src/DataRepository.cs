@@ -14,7 +14,7 @@ namespace OfficeSuite.Organizer.Data;
 /// unless <see cref="DataRepositoryOptions.DisableCache"/> is given. Every value goes to SQLite as a
 /// parameter.
 /// </summary>
-public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepository<T, TColumn>
+public abstract partial class DataRepository<T, TColumn> : BaseDataRepository, IDataRepository<T, TColumn>
     where T : DataItem where TColumn : Enum
 {
     /// <summary>
@@ -285,6 +285,8 @@ public abstract class DataRepository<T, TColumn> : BaseDataRepository, IDataRepo
             {
                 UpdateItem(itemValues.Key, itemValues.Value, executionContext);
             }
+            // Reads in the rest of the transaction see the rows as written, not the cached copies.
+            RemoveFromCache(grouping.GroupValuesById.Keys.ToList());
             OnModifedItemsInTransaction(grouping.GroupValuesById, grouping.GroupValuesByColumn, grouping.GroupIdsByColumn, context);
         });
 

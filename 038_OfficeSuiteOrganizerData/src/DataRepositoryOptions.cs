@@ -46,5 +46,13 @@ public enum DataRepositoryOptions
 	DoNotCacheAllData = 0x40000,
 	All = DisableCache | AutoIncrementedPrimaryKey | Cached | Transactionable | AccessRestricted | PreserveNextId | ReadOnly
 		| CreateUniqueIdProvider | DefaultCommandTimeout | ThrowExceptionOnParsingError | ThrowExceptionOnMissingEntity | DisableNotifyChangeCaching
-		| Ordered | OneParentFolder | Logging | EnableModificationTracking | Synchronize | DoNotCacheAllData
+		| Ordered | OneParentFolder | Logging | EnableModificationTracking | Synchronize | DoNotCacheAllData,
+	/// <summary>
+	/// The database gives inserted items their ids, as InsertIdentity.
+	/// </summary>
+	ReturnGeneratedIds = AutoIncrementedPrimaryKey,
+	UseReadCache = Cached,
+	NoChangeTracking = 0x80000,
+	ForceNText = 0x100000,
+	ForceInteger = 0x200000
 }

@@ -18,6 +18,8 @@ namespace OfficeSuite.Organizer.Common.Enums
         Modified = (1 << 5),
         Composition = Hidden + (1 << 6),
         NewMessagesStaging = Hidden + (1 << 7),
-        Recyclebin = (1 << 8)
+        Recyclebin = (1 << 8),
+        FolderForCreate = (1 << 9),
+        FolderForDelete = (1 << 10)
     }
 }
