@@ -152,25 +152,25 @@ namespace OfficeSuite.Organizer.Core
         {
             EnsureDbFilesAreNotInUse();
 
-            int mailStoreVersion = storageVersioningProvider.GetAccountStoreVersion(account, DbContextType.AccountStore, "main");
+            int mailStoreVersion = storageVersioningProvider.GetAccountStoreVersion(account, DbContextType.MailAccountStore, "main");
             // Mail store schemas at version 1 to 16 are removed; for example version 16 is
             // deleted, version 17 is kept for migration.
             if (mailStoreVersion > 0 && mailStoreVersion <= 16)
             {
-                DeleteAccountDatabaseFileForSchema(account, DbContextType.AccountStore, "main");
+                DeleteAccountDatabaseFileForSchema(account, DbContextType.MailAccountStore, "main");
             }
 
-            int mailStoreContentVersion = storageVersioningProvider.GetAccountStoreVersion(account, DbContextType.AccountStore, "part_content");
+            int mailStoreContentVersion = storageVersioningProvider.GetAccountStoreVersion(account, DbContextType.MailAccountStore, "part_content");
             if (mailStoreContentVersion > 0 && mailStoreContentVersion <= 16)
             {
-                DeleteAccountDatabaseFileForSchema(account, DbContextType.AccountStore, "part_content");
+                DeleteAccountDatabaseFileForSchema(account, DbContextType.MailAccountStore, "part_content");
             }
 
-            int accountStore = storageVersioningProvider.GetAccountStoreVersion(account, DbContextType.AccountIndexStore, "main");
+            int accountStore = storageVersioningProvider.GetAccountStoreVersion(account, DbContextType.MailAccountIndexStore, "main");
             // The index store uses a higher cut-off: versions 1 to 18 are removed.
             if (accountStore > 0 && accountStore <= 18)
             {
-                DeleteAccountDatabaseFileForSchema(account, DbContextType.AccountIndexStore, "main");
+                DeleteAccountDatabaseFileForSchema(account, DbContextType.MailAccountIndexStore, "main");
             }
         }
 
@@ -198,7 +198,7 @@ namespace OfficeSuite.Organizer.Core
         private void DeleteMailAccountIndexDatabase(Account account)
         {
             EnsureDbFilesAreNotInUse();
-            string indexStoreFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.AccountIndexStore);
+            string indexStoreFileName = storageFileProvider.GetAccountStoreFileName(account, DbContextType.MailAccountIndexStore);
             RetryDeleteFile(indexStoreFileName);
 
             DeleteTransactionFiles(indexStoreFileName);
@@ -208,9 +208,9 @@ namespace OfficeSuite.Organizer.Core
         {
             EnsureDbFilesAreNotInUse();
 
-            DeleteAccountDatabaseFileForSchema(account, DbContextType.AccountStore, "main");
+            DeleteAccountDatabaseFileForSchema(account, DbContextType.MailAccountStore, "main");
 
-            DeleteAccountDatabaseFileForSchema(account, DbContextType.AccountStore, "part_content");
+            DeleteAccountDatabaseFileForSchema(account, DbContextType.MailAccountStore, "part_content");
 
             DeleteMailAccountIndexDatabase(account);
         }

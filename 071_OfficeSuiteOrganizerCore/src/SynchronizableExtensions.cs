@@ -17,7 +17,7 @@ public static class SynchronizableExtensions
         }
         else if (entity.RemoteId != null)
         {
-            syncFlag = SyncFlag.SyncNone;
+            syncFlag = SyncFlag.None;
         }
         else if (entity.SyncFlag.HasFlag(SyncFlag.SendToServer))
         {
@@ -25,7 +25,7 @@ public static class SynchronizableExtensions
         }
         else
         {
-            syncFlag = SyncFlag.SyncNone;
+            syncFlag = SyncFlag.None;
         }
 
         return syncFlag;

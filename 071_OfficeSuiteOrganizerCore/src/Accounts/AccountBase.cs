@@ -8,8 +8,6 @@ using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.EventArguments;
-using OfficeSuite.Organizer.Core.Events.Argument;
-using OfficeSuite.Organizer.Core.Helpers;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Storage;
@@ -160,7 +158,7 @@ namespace OfficeSuite.Organizer.Core.Accounts
                     // error is not reported once the status moves on; other failure reasons are
                     // kept.
                     if (networkStatus == NetworkStatus.HostUnreachable &&
-                        LastNetworkFailureReason == NetworkFailureReason.Authentication)
+                        LastNetworkFailureReason == NetworkFailureReason.AuthenticationFailed)
                     {
                         LastNetworkFailureReason = NetworkFailureReason.None;
                     }
@@ -196,13 +194,13 @@ namespace OfficeSuite.Organizer.Core.Accounts
         /// </summary>
         protected void OnAuthenticationError(AuthenticationErrorEventArgs e)
         {
-            LastNetworkFailureReason = NetworkFailureReason.Authentication;
+            LastNetworkFailureReason = NetworkFailureReason.AuthenticationFailed;
             AuthenticationError?.Invoke(this, e);
         }
 
         protected void OnCertificateValidationError(CertificateValidationErrorEventArgs e)
         {
-            LastNetworkFailureReason = NetworkFailureReason.CertificateValidation;
+            LastNetworkFailureReason = NetworkFailureReason.CertificateValidationFailed;
             CertificateValidationError?.Invoke(this, e);
         }
         #endregion

@@ -12,19 +12,19 @@ namespace OfficeSuite.Organizer.Core.Services
             // none of them is Other. Matching is case-sensitive and throws on null.
             var serverProviderType = ServerProviderType.Other;
             if (emailAddress.Contains("@gmail"))
-                serverProviderType = ServerProviderType.GMail;
+                serverProviderType = ServerProviderType.Gmail;
             else if (emailAddress.Contains("@icloud"))
-                serverProviderType = ServerProviderType.ICloud;
+                serverProviderType = ServerProviderType.Icloud;
             else if (emailAddress.Contains("@aol"))
-                serverProviderType = ServerProviderType.AOL;
+                serverProviderType = ServerProviderType.Aol;
             else if (emailAddress.Contains("@yahoo"))
                 serverProviderType = ServerProviderType.Yahoo;
             else if (emailAddress.Contains("@quarefen"))
                 serverProviderType = ServerProviderType.QuareFen;
             else if (emailAddress.Contains("@outlook") || emailAddress.Contains("hotmail") || emailAddress.Contains("@live.com"))
-                serverProviderType = ServerProviderType.Hotmail;
+                serverProviderType = ServerProviderType.OutlookHotmail;
             else if (emailAddress.Contains("office365"))
-                serverProviderType = ServerProviderType.Office365;
+                serverProviderType = ServerProviderType.Microsoft365Exchange;
             return serverProviderType;
         }
 
@@ -34,13 +34,13 @@ namespace OfficeSuite.Organizer.Core.Services
             // Types with no listed case, such as Other, return null.
             switch (serverProviderType)
             {
-                case ServerProviderType.AOL:
+                case ServerProviderType.Aol:
                     domain = "aol.com";
                     break;
-                case ServerProviderType.Hotmail or ServerProviderType.ExchangeOnline:
+                case ServerProviderType.OutlookHotmail or ServerProviderType.ExchangeOnline:
                     domain = "outlook.com";
                     break;
-                case ServerProviderType.ICloud:
+                case ServerProviderType.Icloud:
                     domain = "icloud.com";
                     break;
                 case ServerProviderType.QuareFen:
@@ -49,10 +49,10 @@ namespace OfficeSuite.Organizer.Core.Services
                 case ServerProviderType.Yahoo:
                     domain = "yahoo.com";
                     break;
-                case ServerProviderType.GMail:
+                case ServerProviderType.Gmail:
                     domain = "gmail.com";
                     break;
-                case ServerProviderType.Office365:
+                case ServerProviderType.Microsoft365Exchange:
                     domain = "office365.com";
                     break;
             }

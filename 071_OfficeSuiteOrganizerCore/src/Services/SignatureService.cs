@@ -82,11 +82,11 @@ namespace OfficeSuite.Organizer.Core.Services
             {
                 // User signatures are removed; a system default is only flagged UserDeleted so the
                 // row stays. A signature with neither flag is left unchanged.
-                if (signature.Type.HasFlag(SignatureFlags.UserSignature))
+                if (signature.Type.HasFlag(SignatureFlags.UserDefined))
                     storageContext.Signatures.Delete(new[] { signature });
                 else if (signature.Type.HasFlag(SignatureFlags.SystemDefault))
                 {
-                    signature.Type |= SignatureFlags.UserDeleted;
+                    signature.Type |= SignatureFlags.Deleted;
                     storageContext.Signatures.Update(new[] { signature });
                 }
             }

@@ -7,5 +7,6 @@ public enum NetworkStatus
 {
     Disconnected,
     Connecting,
-    Authenticated
+    Authenticated,
+    HostUnreachable
 }

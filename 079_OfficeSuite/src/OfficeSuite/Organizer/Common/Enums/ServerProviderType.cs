@@ -15,6 +15,7 @@ namespace OfficeSuite.Organizer.Common.Enums
         Aol,
         QuareFen,
         Microsoft365Exchange,
-        Microsoft365Graph
+        Microsoft365Graph,
+        ExchangeOnline
     }
 }

@@ -15,6 +15,8 @@ namespace OfficeSuite.Organizer.Common.Enums
 		SendEmail = 1 << 3,
 		Rescheduled = 1 << 4,
 		RemovedOccurrences = 1 << 5,
-		UpdatedInbox = 1 << 6
+		UpdatedInbox = 1 << 6,
+		SyncSkip = 1 << 7,
+		SendToServer = 1 << 8
 	}
 }
