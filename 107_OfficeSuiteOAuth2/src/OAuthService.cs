@@ -210,6 +210,7 @@ internal class OAuthService : IOAuthService
                 result = new OAuthResult(serverProviderType)
                 {
                     Token = responseObject["access_token"],
+                    RefreshToken = responseObject.TryGetValue("refresh_token", out var refreshTokenReceived) ? refreshTokenReceived : null,
                     ExpiresIn = int.Parse(responseObject["expires_in"])
                 };
             }
@@ -273,6 +274,7 @@ internal class OAuthService : IOAuthService
                 result = new OAuthResult(oAuthProvider.ServerProviderType)
                 {
                     Token = responseObject["access_token"],
+                    RefreshToken = responseObject.TryGetValue("refresh_token", out var refreshTokenReceived) ? refreshTokenReceived : null,
                     ExpiresIn = int.Parse(responseObject["expires_in"])
                 };
             }
