@@ -72,20 +72,13 @@ namespace OfficeSuite.Tests.Organizer.Core
 
         private readonly StorageFixture fixture = new StorageFixture();
         private readonly Account account = new Account(2, "6a1f0c2e-3b4c-4d5e-8f70-000000000002");
-        private readonly LocalHttpServer tokenServer;
+        private LocalHttpServer tokenServer;
         private readonly List<IRegistrationContainer> containers = new List<IRegistrationContainer>();
-
-        public AccountManagementTests()
-        {
-            tokenServer = new LocalHttpServer(request => request.Contains("refresh_token=rt-1")
-                ? (200, "{\"access_token\":\"at-2\",\"refresh_token\":\"rt-2\",\"expires_in\":3600}")
-                : (400, "{\"error\":\"invalid_grant\"}"));
-        }
 
         public void Dispose()
         {
             Stop();
-            tokenServer.Dispose();
+            tokenServer?.Dispose();
             fixture.Dispose();
         }
 
@@ -101,7 +94,7 @@ namespace OfficeSuite.Tests.Organizer.Core
         /// The application scope with the parts' registrations, and the account's settings store and
         /// services as the shell registers them for an organizer account.
         /// </summary>
-        private IServiceProvider Start()
+        private IServiceProvider Start(bool signInProvider = false)
         {
             var scope = ServiceScope.CreateApplicationScope();
             IServiceCollection services = scope.Services;
@@ -128,7 +121,14 @@ namespace OfficeSuite.Tests.Organizer.Core
             var container = scope.BuildContainer();
             containers.Add(container);
             IServiceProvider provider = container.ServiceProvider;
-            provider.GetService<IOAuthProviderService>().GetProvider(ServerProviderType.Microsoft365Graph).TokenEndpoint = tokenServer.Url + "token";
+            if (signInProvider)
+            {
+                tokenServer = new LocalHttpServer(request => request.Contains("refresh_token=rt-1")
+                    ? (200, "{\"access_token\":\"at-2\",\"refresh_token\":\"rt-2\",\"expires_in\":3600}")
+                    : (400, "{\"error\":\"invalid_grant\"}"));
+                provider.GetService<IOAuthProviderService>().GetProvider(ServerProviderType.Microsoft365Graph).TokenEndpoint = tokenServer.Url + "token";
+            }
+
             // The settings store is the first that the storage manager migrates for an account (the mail,
             // calendar and contacts stores follow with their parts).
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
@@ -167,7 +167,7 @@ namespace OfficeSuite.Tests.Organizer.Core
         [Fact]
         public async Task ExpiredAccessToken_IsRefreshedAtTheProviderAndStored_ThenUsedUntilItExpires()
         {
-            IServiceProvider provider = Start();
+            IServiceProvider provider = Start(signInProvider: true);
             provider.GetService<IOrganizerAccountConfigurator>().Configure(MailAccount(0));
             var settings = provider.GetService<IAccountSettingsService>();
 
@@ -183,7 +183,7 @@ namespace OfficeSuite.Tests.Organizer.Core
         [Fact]
         public async Task AccessToken_ExpiryTooFarAheadIsRefreshed_ARefusedGrantLeavesAnEmptyTokenAndKeepsTheRefreshToken()
         {
-            IServiceProvider provider = Start();
+            IServiceProvider provider = Start(signInProvider: true);
             provider.GetService<IOrganizerAccountConfigurator>().Configure(MailAccount(3600));
             var settings = provider.GetService<IAccountSettingsService>();
 
