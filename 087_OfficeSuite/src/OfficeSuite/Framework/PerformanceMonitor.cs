@@ -4,18 +4,21 @@ using System.Diagnostics;
 namespace OfficeSuite.Framework
 {
     /// <summary>
-    /// Measures the time from its creation to its disposal and writes it to the log as a debug line.
+    /// Times the work done between its creation and its disposal, and logs how long the described
+    /// work took when it took at least thresholdMilliseconds.
     /// </summary>
     public sealed class PerformanceMonitor : IDisposable
     {
         private readonly ILogger logger;
         private readonly string description;
+        private readonly int thresholdMilliseconds;
         private readonly Stopwatch stopwatch = Stopwatch.StartNew();
 
-        public PerformanceMonitor(ILogger logger, string description)
+        public PerformanceMonitor(ILogger logger, string description, int thresholdMilliseconds = 0)
         {
             this.logger = logger;
             this.description = description;
+            this.thresholdMilliseconds = thresholdMilliseconds;
         }
 
         public void Dispose()
@@ -23,7 +26,10 @@ namespace OfficeSuite.Framework
             if (stopwatch.IsRunning)
             {
                 stopwatch.Stop();
-                logger.LogDebug($"{description}: {stopwatch.ElapsedMilliseconds} ms");
+                if (stopwatch.ElapsedMilliseconds >= thresholdMilliseconds)
+                {
+                    logger.LogDebug($"{description}: {stopwatch.ElapsedMilliseconds} ms");
+                }
             }
         }
     }

@@ -16,6 +16,8 @@ namespace OfficeSuite.Organizer.Common.Enums
 		Rescheduled = 1 << 4,
 		RemovedOccurrences = 1 << 5,
 		UpdatedInbox = 1 << 6,
+		SyncSkip = 1 << 7,
+		SendToServer = 1 << 8,
 		// The names that the calendar and contacts stores use for Removed
 		Deleted = Removed,
 		MarkedForRemoval = Removed
