@@ -23,8 +23,6 @@ namespace OfficeSuite.Tests.Helpers
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Url = $"http://127.0.0.1:{port}/";
-            // radicale closes each connection after its answer; a pooled one reused after that fails under Mono.
-            ServicePointManager.FindServicePoint(new Uri(Url)).MaxIdleTime = 0;
 
             process = Process.Start(new ProcessStartInfo("radicale",
                 $"--config \"\" --logging-level error --server-hosts 127.0.0.1:{port} --storage-filesystem-folder \"{folder}\" --auth-type none")
