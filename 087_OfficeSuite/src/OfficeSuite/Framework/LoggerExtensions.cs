@@ -12,6 +12,12 @@ namespace OfficeSuite.Framework
 
         public static void LogError(this ILogger logger, System.Exception exception) => logger.LogException(exception);
 
+        public static void LogError(this ILogger logger, string message, System.Exception exception)
+        {
+            logger.Log(LogType.Error, message);
+            logger.LogException(exception);
+        }
+
         public static void LogInfo(this ILogger logger, string message) => logger.Log(LogType.Info, message);
 
         public static void LogWarn(this ILogger logger, string message) => logger.Log(LogType.Warning, message);
