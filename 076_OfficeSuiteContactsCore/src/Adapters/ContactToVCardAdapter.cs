@@ -7,6 +7,7 @@ using OfficeSuite.Contacts.VCardParser.Models;
 using OfficeSuite.Contacts.VCardParser.Serializer;
 using OfficeSuite.Contacts.VCardParser.Types;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Data;
 
 namespace OfficeSuite.Contacts.Core.Adapters
 {
@@ -46,12 +47,12 @@ namespace OfficeSuite.Contacts.Core.Adapters
             TimeZoneString = contact.TimeZone;
             // Categories, emails, urls and the rest are copied into new lists, so later changes to
             // the contact do not reach this card.
-            Categories = contact.Categories.ToList();
+            Categories = new SerializableCollection<string>(contact.Categories).ToList();
             FbUrl = contact.FbUrl;
 
             if (contact.Image != null)
             {
-                Photo = new Models.Photo(contact.Image.IsEmbedded, contact.Image.Extension, contact.Image.Content);
+                Photo = new Photo(contact.Image.IsEmbedded, contact.Image.Extension, contact.Image.Content);
             }
 
             Emails = contact.Emails.Select(e => new Email { EmailAddress = e.Email, Type = e.Purpose })

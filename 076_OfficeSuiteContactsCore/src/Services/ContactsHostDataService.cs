@@ -65,6 +65,6 @@ internal class ContactsHostDataService : IContactsHostDataService
     {
         // ToList enumerates at once, so the XML reader is closed before returning; every match is
         // tagged as a CardDAV account.
-        return ExtractHostDataMatches(contactsHost).Select(data => new ContactsHostData(data.HostName, data.NeedsPurposeForAddress, data.NeedsPurposeForPhone, data.SupportsOAuth, data.SupportsFolderManipulation, data.CustomInstantMessengerExtension, data.ReadonlyFolders, data.MaxEmailsCount, data.MaxAddressesCount, data.MaxPhonesCount, data.NeedsVcfInUniqueIdentifier, ContactsAccountType.Carddav)).ToList();
+        return ExtractHostDataMatches(contactsHost).Select(data => new ContactsHostData(data.HostName, data.NeedsPurposeForAddress, data.NeedsPurposeForPhone, data.SupportsOAuth, data.SupportsFolderManipulation, data.CustomInstantMessengerExtension, data.ReadonlyFolders, data.MaxEmailsCount, data.MaxAddressesCount, data.MaxPhonesCount, data.NeedsVcfInUniqueIdentifier, ContactsAccountType.CardDav)).ToList();
     }
 }

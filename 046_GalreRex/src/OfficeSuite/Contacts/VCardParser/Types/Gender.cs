@@ -1,8 +1,11 @@
 namespace OfficeSuite.Contacts.VCardParser.Types;
 
-/// <summary>
-/// The vCard value that a contact stores as a number in its Gender column.
-/// </summary>
 public enum Gender
 {
+    Unspecified,
+    Male,
+    Female,
+    Other,
+    None,
+    Unknown
 }
