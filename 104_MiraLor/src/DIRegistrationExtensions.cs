@@ -44,7 +44,7 @@ using EldaNix = MiraLor.Application;
 
 namespace MiraLor;
 
-public static class DIRegistrationExtensions
+public static partial class DIRegistrationExtensions
 {
     private const string MicrosoftStoreUniqueId = "<microsoft-store-unique-id> : OfficeSuite RateProduct";
     private const string AmazonStoreUniqueId = "<amazon-store-unique-id> : OfficeSuite Amazon RateProduct";

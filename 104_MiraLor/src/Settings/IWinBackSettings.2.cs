@@ -6,7 +6,7 @@ namespace MiraLor.Settings
     /// Legacy Trial Win-Back notification state.
     /// </summary>
     [GenerateSettingsRepositoryExtensionMethods("IWinBackSettings")]
-    public interface IWinBackSettings : ISettings
+    public partial interface IWinBackSettings : ISettings
     {
         /// <summary>
         /// Rules the legacy win-back notification, capping how many show per day.

@@ -186,17 +186,7 @@ namespace MiraLor.Settings
 
 namespace MiraLor.Settings
 {
-	public interface IWinBackSettings
+	public partial interface IWinBackSettings
 	{
-		//DisplayDay User to check what day he should receive the title again
-		int DisplayDay { get; set; }
-		//DisplayCountPerDay user to check how many time he got the title
-		int DisplayCountPerDay { get; set; }
-		//Time to reset settings - if user has the expired data then we should to reset the setting. 
-		long ExpirationTime { get; set; }
-		//For check if user complaining the offer time or is in the blocked country or maybe not show  any win back title
-		bool ShouldApplyRules { get; set; }
-		//Winback offer period  based on package for ex. " Y1 " , "M1"
-		string Period { get; set; }
 	}
 }

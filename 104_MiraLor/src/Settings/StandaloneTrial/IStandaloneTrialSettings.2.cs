@@ -3,7 +3,7 @@ using QuareFen.Configuration.LocalStorageSettings;
 namespace MiraLor.Settings.StandaloneTrial
 {
     [GenerateSettingsRepositoryExtensionMethods("IStandaloneTrialSettings")]
-    public interface IStandaloneTrialSettings : ISettings
+    public partial interface IStandaloneTrialSettings : ISettings
     {
         /// <summary>
         /// Consumed InApp ids packed into a single string.

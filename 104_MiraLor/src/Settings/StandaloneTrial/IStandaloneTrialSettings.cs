@@ -152,9 +152,7 @@ namespace MiraLor.Settings.StandaloneTrial
 
 namespace MiraLor.Settings.StandaloneTrial
 {
-	public interface IStandaloneTrialSettings
+	public partial interface IStandaloneTrialSettings
 	{
-		// Enumerable containing consumed in-app product IDs.
-		string? ConsumedInApps { get; set; }
 	}
 }
