@@ -67,7 +67,7 @@ public static class ICalendarSettingsExtensions
     /// The key and property-name dictionaries must list the same properties, or lookups throw
     /// KeyNotFoundException.
     /// </summary>
-    private class ICalendarSettingsImpl : Settings, ICalendarSettings
+    private class ICalendarSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, ICalendarSettings
     {
         #region Private fields
 

@@ -66,7 +66,7 @@ namespace OfficeSuite.Organizer.Configuration
       repository.LoadAndStoreAtomic(action, settingsFactory);
     }
 
-    private class IEmojiSettingsImpl : Settings, IEmojiSettings
+    private class IEmojiSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IEmojiSettings
     {
       public static string CategoryName = "IEmojiSettings";
       /// <summary>

@@ -71,7 +71,7 @@ public static class IGeneralSettingsExtensions
     /// Each key name equals its property name. A property must appear in both key dictionaries, or
     /// GetKey and GetPropertyName throw KeyNotFoundException.
     /// </summary>
-    private class IGeneralSettingsImpl : Settings, IGeneralSettings
+    private class IGeneralSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IGeneralSettings
     {
         #region Private fields
 

@@ -66,7 +66,7 @@ public static class IMailSettingsExtensions
     /// WaitBeforeSetUnseenDelay is stored under a key whose name equals the property name. Any new
     /// property must be added to both key dictionaries.
     /// </summary>
-    private class IMailSettingsImpl : Settings, IMailSettings
+    private class IMailSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IMailSettings
     {
         #region Private fields
 

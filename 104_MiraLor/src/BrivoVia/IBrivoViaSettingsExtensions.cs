@@ -77,7 +77,7 @@ internal static class IBrivoViaSettingsExtensions
         }
     }
 
-    private class IBrivoViaSettingsImpl : Settings, IBrivoViaSettings
+    private class IBrivoViaSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IBrivoViaSettings
     {
         public static readonly string CategoryName = "IBrivoViaSettings";
 

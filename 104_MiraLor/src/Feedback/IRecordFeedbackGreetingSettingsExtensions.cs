@@ -17,7 +17,7 @@ namespace MiraLor.Feedback
 		/// Each property maps to a key of the same name in the RecordFeedback category; a property
 		/// added here needs an entry in all three dictionaries.
 		/// </summary>
-		private class IRecordFeedbackGreetingSettingsImpl : Settings, IRecordFeedbackGreetingSettings
+		private class IRecordFeedbackGreetingSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IRecordFeedbackGreetingSettings
 		{
 			public static string CategoryName = "RecordFeedback";
 			/// <summary>

@@ -22,7 +22,7 @@ internal static class IOpenFileConverterSettingsExtensions
 		}
 	}
 
-	private class IOpenFileConverterSettingsImpl : Settings, IOpenFileConverterSettings
+	private class IOpenFileConverterSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IOpenFileConverterSettings
 	{
 		public const string CategoryName = "FileOpening";
 

@@ -81,7 +81,7 @@ namespace MiraLor.IssueReporting
             repository.LoadAndStoreAtomic(action, settingsFactory);
         }
 
-        private class IIssueReportThrottleSettingsImpl : Settings, IIssueReportThrottleSettings
+        private class IIssueReportThrottleSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IIssueReportThrottleSettings
         {
             public static string CategoryName = "IssueReport";
 

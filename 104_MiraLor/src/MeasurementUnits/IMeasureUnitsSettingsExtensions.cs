@@ -171,7 +171,7 @@ namespace MiraLor.MeasurementUnits
         /// <remarks><para>The class is both read-only and write.<br/>
         /// On read, if the properties are null, unassigned or have an <see cref="Exception"/>, the default values will be returned.<br/>
         /// On write, no conversion will be done on enums or decimal/ double.</para></remarks>
-        private class IMeasureUnitsSettingsImpl : Settings, IMeasureUnitsSettings
+        private class IMeasureUnitsSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IMeasureUnitsSettings
         {
             #region Definitions between ISettings
 

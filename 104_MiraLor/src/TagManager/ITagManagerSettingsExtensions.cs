@@ -84,7 +84,7 @@ namespace MiraLor.TagManager
             }
         }
 
-        private class ITagManagerSettingsImpl : Settings, ITagManagerSettings
+        private class ITagManagerSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, ITagManagerSettings
         {
             public static string CategoryName = "ITagManagerSettings";
             private static Dictionary<string, object> defaultValues = new Dictionary<string, object>();

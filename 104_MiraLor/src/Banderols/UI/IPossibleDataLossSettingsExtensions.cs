@@ -23,7 +23,7 @@ internal static class IPossibleDataLossSettingsExtensions
         }
     }
 
-    private class IPossibleDataLossSettingsImpl : Settings, IPossibleDataLossSettings, ISettings
+    private class IPossibleDataLossSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IPossibleDataLossSettings, ISettings
     {
         public static string CategoryName = "Banderols";
 

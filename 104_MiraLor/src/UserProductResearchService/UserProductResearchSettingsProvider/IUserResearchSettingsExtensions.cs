@@ -22,7 +22,7 @@ namespace MiraLor.UserProductResearchService.UserProductResearchSettingsProvider
 			}
 		}
 
-		private class IUserResearchSettingsImpl : Settings, IUserResearchSettings, ISettings
+		private class IUserResearchSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IUserResearchSettings, ISettings
 		{
 			/// <summary>
 			/// Every key below is created in this category, so it names where the values live in

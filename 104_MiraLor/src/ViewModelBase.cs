@@ -1,0 +1,15 @@
+using Prism.Mvvm;
+
+namespace MiraLor
+{
+    /// <summary>
+    /// Base of the framework's view models: property change notification by name.
+    /// </summary>
+    public abstract class ViewModelBase : BindableBase
+    {
+        protected void NotifyPropertyChanged(string propertyName)
+        {
+            RaisePropertyChanged(propertyName);
+        }
+    }
+}
