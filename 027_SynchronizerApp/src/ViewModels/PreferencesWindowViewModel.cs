@@ -9,7 +9,7 @@ using SynchronizerApp.Messages;
 using SynchronizerApp.SystemRegistry;
 using Synchronizer.Common.Events;
 using System.Windows.Input;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.Localization;
 using System;
 

@@ -1,4 +1,4 @@
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using MiraLor.BrivoVia.Data.Promotions;
 using MiraLor.BrivoVia.Data.SavePayment;
 using MiraLor.BrivoVia.Errors;

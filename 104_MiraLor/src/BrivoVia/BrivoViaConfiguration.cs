@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using QuareFen.Serialization;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using MiraLor.Serialization;
 using OfficeSuite.Settings;
 

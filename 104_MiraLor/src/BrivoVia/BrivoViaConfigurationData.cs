@@ -1,4 +1,4 @@
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 
 namespace MiraLor.BrivoVia;
 

@@ -42,7 +42,7 @@ namespace MiraLor.BrivoVia
         public DateTime LastCheckForFeatures { get; }
 
         public MiraLor.AppMode.ApplicationMode ApplicationMode { get; }
-        public MiraLor.BrivoVia.Data.ChannelProductData ChannelProduct { get; }
+        public OfficeSuite.BrivoVia.Data.ChannelProductData ChannelProduct { get; }
         public int MaxAccounts { get; }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using MiraLor.BrivoVia;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 
 namespace MiraLor.Cloud
 {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Markup;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using Newtonsoft.Json;
 using PDFApp.Stamps;
 using PDFApp.Stamps.Data;

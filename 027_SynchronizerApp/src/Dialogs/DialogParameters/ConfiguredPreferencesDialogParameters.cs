@@ -1,6 +1,6 @@
 using QuareFen.Framework.Wpf.DialogService;
 
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using SynchronizerApp.ViewModels;
 
 namespace SynchronizerApp.Dialogs.DialogParameters

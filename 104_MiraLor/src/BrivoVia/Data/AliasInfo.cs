@@ -1,6 +1,6 @@
 using System;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Binary-serializable. Equality by Alias and Status comes from AliasInfoEqualityComparer.

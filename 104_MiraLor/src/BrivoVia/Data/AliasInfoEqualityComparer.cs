@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Two aliases match only when both the alias text and the status match; two nulls match, and

@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Web;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Only the resource field is mapped from the JSON.

@@ -1,7 +1,7 @@
 using QuareFen.Serialization;
 using MiraLor.Utils;
 
-namespace MiraLor.BrivoVia.Data;
+namespace OfficeSuite.BrivoVia.Data;
 
 /// <summary>
 /// Two instances are equal when both Channel and RateProductUrl match, with null equal to null.

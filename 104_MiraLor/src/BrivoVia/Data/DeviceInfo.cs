@@ -7,7 +7,7 @@ using System.Management;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Every field is readonly and set only by the private constructors, so an instance cannot

@@ -9,7 +9,7 @@ using QuareFen.Logging;
 using MiraLor.Device;
 
 
-namespace MiraLor.BrivoVia.Data;
+namespace OfficeSuite.BrivoVia.Data;
 
 /// <summary>
 /// Snapshot of device and installation details sent to the account service. Every string starts

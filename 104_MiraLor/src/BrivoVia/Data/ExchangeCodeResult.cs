@@ -1,4 +1,4 @@
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Code from the provider together with the redirect URI it was issued for; AccountType is not

@@ -1,6 +1,6 @@
 using OfficeSuite.BrivoVia.Data;
 
-namespace MiraLor.BrivoVia.Data;
+namespace OfficeSuite.BrivoVia.Data;
 
 /// <summary>
 /// Compares expired subscriptions by their terms and expired feature map. Any other members of the

@@ -1,6 +1,6 @@
 using OfficeSuite.BrivoVia.Data;
 
-namespace MiraLor.BrivoVia.Data;
+namespace OfficeSuite.BrivoVia.Data;
 
 /// <summary>
 /// Compares expiring subscriptions, including auto-renew eligibility and the benefits left after

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Identifies a file by account and key; Parent chains up through the folders.

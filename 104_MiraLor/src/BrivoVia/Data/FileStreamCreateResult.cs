@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Web;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Result of creating a file stream: the URL to use, the file id and its revision.

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Paging request: the cursor from the previous page, a sort order and the page size.

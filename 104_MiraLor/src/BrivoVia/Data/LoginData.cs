@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Web;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Server reply to a login, with the token, account and profile.

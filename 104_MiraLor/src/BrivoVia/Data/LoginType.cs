@@ -1,4 +1,4 @@
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Values start at 1, so default(LoginType) matches no member.

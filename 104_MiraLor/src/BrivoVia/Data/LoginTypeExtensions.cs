@@ -1,4 +1,4 @@
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     internal static class LoginTypeExtensions
     {

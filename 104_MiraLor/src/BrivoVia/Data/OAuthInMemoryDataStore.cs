@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// In-memory IDataStore for OAuth tokens; all work runs synchronously and hands back tasks that

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Owner of a file as sent by the server, with name, id, contact details and photo.

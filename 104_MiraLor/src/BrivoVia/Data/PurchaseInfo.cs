@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using OfficeSuite.BrivoVia.Data;
 
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     [Serializable]
     [Obsolete("Old settings used for binary serialization/deserialization. Use PurchaseInfo2")]

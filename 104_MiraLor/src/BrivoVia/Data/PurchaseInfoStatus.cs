@@ -1,4 +1,4 @@
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Values are explicit; reordering would change the meaning of existing numbers.

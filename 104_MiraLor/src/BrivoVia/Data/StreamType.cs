@@ -1,4 +1,4 @@
-namespace MiraLor.BrivoVia.Data
+namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
     /// Values are explicit; File must stay 0 and Thumb 1.

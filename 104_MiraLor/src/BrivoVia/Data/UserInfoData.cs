@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace MiraLor.BrivoVia.Data {
+namespace OfficeSuite.BrivoVia.Data {
   [Serializable]
   [Obsolete("Old settings used for binary serialization/deserialization. Use UserInfoData2")]
   internal class UserInfoData {

@@ -2,7 +2,7 @@ using QuareFen.Logging;
 using MiraLor;
 using MiraLor.Auth.ResourceManagement;
 using MiraLor.Controls.Dialogs;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using MiraLor.BrivoVia.Errors;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Premium;

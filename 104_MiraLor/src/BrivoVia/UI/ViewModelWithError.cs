@@ -1,5 +1,5 @@
 using MiraLor.Exceptions;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Data;
 using System;
 using System.Windows;

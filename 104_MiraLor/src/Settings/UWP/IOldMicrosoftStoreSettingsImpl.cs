@@ -2,7 +2,7 @@
 using QuareFen.Configuration;
 using QuareFen.Configuration.Core;
 using QuareFen.Configuration.Core.Box;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

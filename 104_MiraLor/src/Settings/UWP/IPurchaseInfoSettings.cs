@@ -1,5 +1,5 @@
 using QuareFen.Configuration;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using MiraLor.WindowsStore.Settings;
 using System;
 

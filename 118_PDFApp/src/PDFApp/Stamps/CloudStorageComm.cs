@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using MiraLor.BrivoVia;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 
 namespace PDFApp.Stamps
 {

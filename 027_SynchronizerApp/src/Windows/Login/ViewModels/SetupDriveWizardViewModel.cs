@@ -7,7 +7,7 @@ using MiraLor.Controls.Dialogs.Login;
 using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.Controls.Dialogs.Login.WebLogin;
 using MiraLor.BrivoVia;
-using MiraLor.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
 using MiraLor.SingleSign;
