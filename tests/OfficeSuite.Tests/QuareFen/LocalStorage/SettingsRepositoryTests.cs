@@ -119,7 +119,7 @@ namespace OfficeSuite.Tests.QuareFen.LocalStorage
         /// <summary>
         /// A settings class written the way the suite writes its own: keys by property name under one category.
         /// </summary>
-        private sealed class ViewerSettings : Settings, ISettings
+        private sealed class ViewerSettings : global::QuareFen.Configuration.LocalStorageSettings.Settings, ISettings
         {
             private static readonly Dictionary<string, Key> keys = new Dictionary<string, Key>
             {
