@@ -79,7 +79,7 @@ namespace MiraLor.Controls.LanguageDialog
             }
         }
 
-        private class ILanguageSettingsImpl : Settings, ILanguageSettings
+        private class ILanguageSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, ILanguageSettings
         {
             /// <summary>
             /// Used to group keys and to filter change notifications; changing it separates these

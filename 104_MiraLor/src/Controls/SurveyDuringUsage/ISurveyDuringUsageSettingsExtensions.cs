@@ -82,7 +82,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
             }
         }
 
-        private class ISurveyDuringUsageSettingsImpl : Settings, ISurveyDuringUsageSettings
+        private class ISurveyDuringUsageSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, ISurveyDuringUsageSettings
         {
             public static string CategoryName = "SurveyDuringUsage";
             /// <summary>

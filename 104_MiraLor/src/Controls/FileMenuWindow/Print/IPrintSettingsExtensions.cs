@@ -66,7 +66,7 @@ namespace MiraLor.Controls.FileMenuWindow.Print
 
         private static ISettingsFactory<IPrintSettings> settingsFactory = new IPrintSettingsFactoryImpl();
 
-        private class IPrintSettingsImpl : Settings, IPrintSettings
+        private class IPrintSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IPrintSettings
         {
             #region ISettings
 
