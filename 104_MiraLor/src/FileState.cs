@@ -1,4 +1,4 @@
-namespace MiraLor.FileSystemInteractions.XmlSerialization
+namespace MiraLor
 {
     /// <summary>
     /// State of a file that a document program has open, kept in the open files list by name.
