@@ -5,25 +5,6 @@ using System.Text.Json.Serialization;
 namespace OfficeSuite.BrivoVia.Data
 {
     /// <summary>
-    /// Identifies a file by account and key; Parent chains up through the folders to the nameless root.
-    /// </summary>
-    [Serializable]
-    public class FileId
-    {
-        [JsonPropertyName("account")]
-        public string Account { get; set; }
-
-        [JsonPropertyName("key")]
-        public string Key { get; set; }
-
-        [JsonPropertyName("name")]
-        public string Name { get; set; }
-
-        [JsonPropertyName("parent")]
-        public FileId Parent { get; set; }
-    }
-
-    /// <summary>
     /// A file or folder as the store reports it. Times are Unix timestamps in seconds; MD5 is Base64.
     /// </summary>
     [Serializable]
@@ -76,51 +57,6 @@ namespace OfficeSuite.BrivoVia.Data
         /// The server marks the last page with the cursor "stop", in any letter case, as it does for bin pages.
         /// </summary>
         public bool IsLastPageReached() => string.Equals(Cursor, "stop", StringComparison.OrdinalIgnoreCase);
-    }
-
-    /// <summary>
-    /// Paging request: the cursor from the previous page (null for the first), a sort order and the page size.
-    /// </summary>
-    [Serializable]
-    public class ListOptions
-    {
-        [JsonPropertyName("cursor")]
-        public string Cursor { get; set; }
-
-        [JsonPropertyName("order")]
-        public string Order { get; set; }
-
-        [JsonPropertyName("size")]
-        public int Size { get; set; }
-    }
-
-    [Serializable]
-    public class OwnerProfile
-    {
-        [JsonPropertyName("name")]
-        public string Name { get; set; }
-
-        [JsonPropertyName("id")]
-        public string Id { get; set; }
-
-        [JsonPropertyName("email")]
-        public string Email { get; set; }
-    }
-
-    /// <summary>
-    /// Result of creating a file stream: the URL that takes the bytes, the file id and the new revision.
-    /// </summary>
-    [Serializable]
-    public class FileStreamCreateResult
-    {
-        [JsonPropertyName("url")]
-        public string Url { get; set; }
-
-        [JsonPropertyName("id")]
-        public FileId Id { get; set; }
-
-        [JsonPropertyName("revisionId")]
-        public string RevisionId { get; set; }
     }
 
     /// <summary>
