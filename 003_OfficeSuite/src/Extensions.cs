@@ -3,7 +3,7 @@ using System.Linq;
 using NodaTime;
 using NodaTime.TimeZones;
 
-public static class Extensions
+public static partial class Extensions
 {
     public static DateTime FromUtc(this DateTime dateTime, string timeZoneId)
     {

@@ -3,7 +3,7 @@ using LinqToDB.DataProvider.SQLite;
 using OfficeSuite.Storage;
 using System.Linq;
 
-public static class Extensions
+public static partial class Extensions
 {
     /// <summary>
     /// Runs a SQLite full-text MATCH against the whole table, so the table must be a full-text

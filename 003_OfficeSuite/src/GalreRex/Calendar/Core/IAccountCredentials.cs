@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Core
+namespace OfficeSuite.Calendar.Core
 {
     /// <summary>
     ///     Provides credentials management for a calendar account.

@@ -1,6 +1,6 @@
 using System.Net;
 
-namespace GalreRex.Calendar.Core
+namespace OfficeSuite.Calendar.Core
 {
     /// <summary>
     ///     Provides methods to get and set credentials for a remote account

@@ -1,13 +1,13 @@
 using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Storage.Collections;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Storage.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CalendarEvent = GalreRex.Calendar.Storage.Entities.CalendarEvent;
+using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
 
-namespace GalreRex.Calendar.Core.Adapters
+namespace OfficeSuite.Calendar.Core.Adapters
 {
     /// <summary>
     /// Maps one Ical.Net event component onto a stored event record; the same adapter builds both

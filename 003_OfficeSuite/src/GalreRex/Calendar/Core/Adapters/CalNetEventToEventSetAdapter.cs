@@ -1,17 +1,17 @@
 using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Storage.Collections;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Storage.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WeekDay = GalreRex.Calendar.Domain.WeekDay;
-using SingleDayOfWeekCollection = GalreRex.Calendar.Storage.Collections.SingleDayOfWeekCollection;
-using CalendarEvent = GalreRex.Calendar.Storage.Entities.CalendarEvent;
+using WeekDay = OfficeSuite.Calendar.Domain.WeekDay;
+using SingleDayOfWeekCollection = OfficeSuite.Calendar.Storage.Collections.SingleDayOfWeekCollection;
+using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
 
-namespace GalreRex.Calendar.Core.Adapters
+namespace OfficeSuite.Calendar.Core.Adapters
 {
     /// <summary>
     /// Builds a master record plus one child per changed occurrence from all components sharing one

@@ -4,11 +4,11 @@ using Ical.Net;
 using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
 using Ical.Net.Serialization;
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Data;
 using TimeZone = Ical.Net.CalendarComponents.TimeZone;
 
-namespace GalreRex.Calendar.Core.Adapters
+namespace OfficeSuite.Calendar.Core.Adapters
 {
     /// <summary>
     /// Builds an iCalendar document from one event dataset: the root event first, then each child

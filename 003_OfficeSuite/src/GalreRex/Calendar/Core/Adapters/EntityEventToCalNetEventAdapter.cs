@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
-using GalreRex.Calendar.Domain;
-using GalreRex.Calendar.Storage.Entities;
-using CalendarEvent = GalreRex.Calendar.Storage.Entities.CalendarEvent;
+using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Entities;
+using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
 
-namespace GalreRex.Calendar.Core.Adapters
+namespace OfficeSuite.Calendar.Core.Adapters
 {
     /// <summary>
     /// Maps one stored calendar event, whether a series root or an exception, onto an Ical.Net

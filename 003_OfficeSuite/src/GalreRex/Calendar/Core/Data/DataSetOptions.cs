@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Core.Data
+namespace OfficeSuite.Calendar.Core.Data
 {
     /// <summary>
     /// Tells the loaders which related collections to fill; both flags are fixed at construction.

@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Core.Data
+namespace OfficeSuite.Calendar.Core.Data
 {
     /// <summary>
     /// Both flags start false, so a builder that is not configured loads events without attendees

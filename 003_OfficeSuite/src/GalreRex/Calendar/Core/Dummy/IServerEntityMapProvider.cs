@@ -1,8 +1,8 @@
-using GalreRex.Storage.Data;
+using OfficeSuite.Storage.Data;
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Core.Dummy
+namespace OfficeSuite.Calendar.Core.Dummy
 {
     /// <summary>
     /// Gives the server-side property names of a type and an entity's name/value pairs.

@@ -1,7 +1,7 @@
 using System;
-using GalreRex.Calendar.Domain;
+using OfficeSuite.Calendar.Domain;
 
-namespace GalreRex.Calendar.Core.EventArguments
+namespace OfficeSuite.Calendar.Core.EventArguments
 {
     /// <summary>
     /// Carries the alarm that an alarm event refers to.

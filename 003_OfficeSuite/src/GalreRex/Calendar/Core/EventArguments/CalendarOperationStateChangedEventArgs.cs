@@ -1,7 +1,7 @@
-using GalreRex.Calendar.Core.Enums;
+using OfficeSuite.Calendar.Core.Enums;
 using System;
 
-namespace GalreRex.Calendar.Core.EventArguments
+namespace OfficeSuite.Calendar.Core.EventArguments
 {
     /// <summary>
     /// Carries the new state of a calendar operation to its observers.

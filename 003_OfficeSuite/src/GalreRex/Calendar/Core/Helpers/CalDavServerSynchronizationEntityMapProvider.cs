@@ -1,10 +1,10 @@
-using GalreRex.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Data;
 
-using GalreRex.Storage.Data;
+using OfficeSuite.Storage.Data;
 using System;
 using System.Linq;
 
-namespace GalreRex.Calendar.Core.Helpers
+namespace OfficeSuite.Calendar.Core.Helpers
 {
     /// <summary>
     /// Reports whether an entity has dirty properties that are synced to the CalDAV server.

@@ -1,10 +1,10 @@
-using GalreRex.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Entities;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace GalreRex.Calendar.Core.Helpers
+namespace OfficeSuite.Calendar.Core.Helpers
 {
     /// <summary>
     /// Maps entity types to the property names that are synced to the server; lookups match exact
@@ -18,7 +18,7 @@ namespace GalreRex.Calendar.Core.Helpers
         {
             synchronizableProperties = new Dictionary<Type, HashSet<string>>()
             {
-                { typeof(global::GalreRex.Calendar.Storage.Entities.Folder), Folder.SyncProperties },
+                { typeof(global::OfficeSuite.Calendar.Storage.Entities.Folder), Folder.SyncProperties },
                 { typeof(CalendarEvent), Event.SyncProperties }
             };
         }

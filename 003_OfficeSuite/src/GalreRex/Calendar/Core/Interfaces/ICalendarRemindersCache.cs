@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Storage.Events;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Events;
 
-namespace GalreRex.Calendar.Core.Interfaces
+namespace OfficeSuite.Calendar.Core.Interfaces
 {
     /// <summary>
     ///     A cache containing all upcoming reminders.

@@ -1,7 +1,7 @@
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Core.Interfaces;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Core.Interfaces;
 
-namespace GalreRex.Calendar.Core.Interfaces
+namespace OfficeSuite.Calendar.Core.Interfaces
 {
     /// <summary>
     /// Calendar folder operations added on top of the generic folder service.

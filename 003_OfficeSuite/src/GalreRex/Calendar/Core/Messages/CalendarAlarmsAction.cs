@@ -1,8 +1,8 @@
-using GalreRex.Calendar.Core.EventArguments;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Organizer.Common.Data;
+using OfficeSuite.Calendar.Core.EventArguments;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Organizer.Common.Data;
 
-namespace GalreRex.Calendar.Core.Messages
+namespace OfficeSuite.Calendar.Core.Messages
 {
     /// <summary>
     /// Alarm event arguments that also carry the account they belong to.

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
-using GalreRex.Calendar.Storage.DataTypes;
+using OfficeSuite.Calendar.Storage.DataTypes;
 
-namespace GalreRex.Calendar.Core.Messages
+namespace OfficeSuite.Calendar.Core.Messages
 {
     /// <summary>
-    /// The <see cref="GalreRex.Calendar.Core.Reactive.Message{T}" /> action pushing an item that was updated.
+    /// The <see cref="OfficeSuite.Calendar.Core.Reactive.Message{T}" /> action pushing an item that was updated.
     /// </summary>
-    /// <seealso cref="GalreRex.Calendar.Core.Messages.CalendarEventDatasetAction" />
+    /// <seealso cref="OfficeSuite.Calendar.Core.Messages.CalendarEventDatasetAction" />
     public class CalendarEventUpdatedAction : CalendarEventDatasetAction
     {
         /// <summary>

@@ -1,8 +1,8 @@
-using GalreRex.Storage.Data;
+using OfficeSuite.Storage.Data;
 using System;
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Core.ServiceInterfaces
+namespace OfficeSuite.Calendar.Core.ServiceInterfaces
 {
     /// <summary>
     /// Turns an entity's pending changes into an escaped line for storage and parses such a line

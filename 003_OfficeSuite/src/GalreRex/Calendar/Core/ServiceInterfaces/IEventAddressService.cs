@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Calendar.Core.ServiceInterfaces
+namespace OfficeSuite.Calendar.Core.ServiceInterfaces
 {
     /// <summary>
     ///     Provides a method to build an address for a specific event folder.

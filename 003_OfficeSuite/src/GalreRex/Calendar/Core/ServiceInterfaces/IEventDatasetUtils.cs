@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using GalreRex.Calendar.Core.Data;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Organizer.Common.Enums;
+using OfficeSuite.Calendar.Core.Data;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Organizer.Common.Enums;
 
-namespace GalreRex.Calendar.Core.ServiceInterfaces
+namespace OfficeSuite.Calendar.Core.ServiceInterfaces
 {
     /// <summary>
     ///     Provides methods to access and modify full event datasets.

@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace GalreRex.Calendar.Core.ServiceInterfaces
+namespace OfficeSuite.Calendar.Core.ServiceInterfaces
 {
     /// <summary>
     /// Tests a connection without keeping state; cancellation goes through the token.

@@ -1,12 +1,12 @@
-using GalreRex.Calendar.Common;
-using GalreRex.Calendar.Common.Enums;
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Core.Interfaces;
-using GalreRex.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Common;
+using OfficeSuite.Calendar.Common.Enums;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
-namespace GalreRex.Calendar.Core.Services;
+namespace OfficeSuite.Calendar.Core.Services;
 
 /// <summary>
 /// Stores the calendar part of an account's settings and, unless the configuration says there are

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
-namespace GalreRex.Calendar.Core.Services;
+namespace OfficeSuite.Calendar.Core.Services;
 
 /// <summary>
 /// Maps a local event id to its remote id, reading only those two columns.

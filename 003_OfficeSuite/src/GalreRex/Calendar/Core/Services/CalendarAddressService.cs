@@ -1,11 +1,11 @@
 using System;
 
-using GalreRex.Calendar.Common;
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Framework.Extensions;
-using GalreRex.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Common;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Framework.Extensions;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
-namespace GalreRex.Calendar.Core.Services;
+namespace OfficeSuite.Calendar.Core.Services;
 
 /// <summary>
 /// Turns server-relative resource paths into absolute addresses on the configured calendar server.

@@ -3,19 +3,19 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
-using GalreRex.Calendar.Common.DataTransfer;
-using GalreRex.Calendar.Core.Data;
-using GalreRex.Calendar.Core.Interfaces;
-using GalreRex.Calendar.Core.Sync.Commands;
-using GalreRex.Calendar.Core.Sync.Protocols.Abstractions.Dispatching;
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Dav.Domain.Enums;
-using GalreRex.Framework;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Protocols.Http.Exceptions;
-using GalreRex.Storage.Enums;
+using OfficeSuite.Calendar.Common.DataTransfer;
+using OfficeSuite.Calendar.Core.Data;
+using OfficeSuite.Calendar.Core.Interfaces;
+using OfficeSuite.Calendar.Core.Sync.Commands;
+using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Dispatching;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Dav.Domain.Enums;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Protocols.Http.Exceptions;
+using OfficeSuite.Storage.Enums;
 
-namespace GalreRex.Calendar.Core.Services;
+namespace OfficeSuite.Calendar.Core.Services;
 
 /// <summary>
 /// Turns sync and free/busy requests into spooler commands; cancellation is swallowed so callers

@@ -1,11 +1,11 @@
 using System.Threading.Tasks;
 
-using GalreRex.Calendar.Core.Interfaces;
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Organizer.Core.Services;
+using OfficeSuite.Calendar.Core.Interfaces;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.Services;
 
-namespace GalreRex.Calendar.Core.Services;
+namespace OfficeSuite.Calendar.Core.Services;
 
 /// <summary>
 /// Adds the calendar sync entry points to the shared command service, swallowing cancellation in

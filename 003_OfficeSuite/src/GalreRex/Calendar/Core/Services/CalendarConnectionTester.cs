@@ -3,15 +3,15 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 
-using GalreRex.Calendar.Common.DataTransfer;
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Framework;
-using GalreRex.Protocols.Http;
-using GalreRex.Protocols.Http.Contracts;
-using GalreRex.Protocols.Http.Dav.Communication.PropFind;
-using GalreRex.Protocols.Http.Exceptions;
+using OfficeSuite.Calendar.Common.DataTransfer;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Protocols.Http;
+using OfficeSuite.Protocols.Http.Contracts;
+using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
+using OfficeSuite.Protocols.Http.Exceptions;
 
-namespace GalreRex.Calendar.Core.Services;
+namespace OfficeSuite.Calendar.Core.Services;
 
 /// <summary>
 /// Checks a login by requesting the current user principal from the server, sorting failures into

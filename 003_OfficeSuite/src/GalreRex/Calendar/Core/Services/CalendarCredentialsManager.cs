@@ -1,8 +1,8 @@
 using System.Net;
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Credentials;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Credentials;
 
-namespace GalreRex.Calendar.Core.Services;
+namespace OfficeSuite.Calendar.Core.Services;
 
 /// <summary>
 /// Keeps each account's login in the credential store under a target derived from its guid.

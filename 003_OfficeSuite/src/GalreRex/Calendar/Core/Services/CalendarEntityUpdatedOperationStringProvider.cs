@@ -1,12 +1,12 @@
-using GalreRex.Calendar.Core.Extensions;
-using GalreRex.Calendar.Core.Helpers;
-using GalreRex.Storage.Data;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Calendar.Core.Extensions;
+using OfficeSuite.Calendar.Core.Helpers;
+using OfficeSuite.Storage.Data;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace GalreRex.Calendar.Core.Services
+namespace OfficeSuite.Calendar.Core.Services
 {
     /// <summary>
     /// Builds one text line of name*value pairs joined by '|' from an entity's dirty syncable

@@ -1,20 +1,20 @@
 using NodaTime;
-using GalreRex.Calendar.Core.Data;
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Storage.Events;
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Framework;
-using GalreRex.Storage;
-using GalreRex.Storage.Data;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Calendar.Core.Data;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Events;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Framework;
+using OfficeSuite.Storage;
+using OfficeSuite.Storage.Data;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalreRex.Calendar.Storage.Enums;
+using OfficeSuite.Calendar.Storage.Enums;
 
-namespace GalreRex.Calendar.Core.Services
+namespace OfficeSuite.Calendar.Core.Services
 {
     /// <summary>
     /// Loads, saves, updates and deletes an event together with its recurrence overrides, attendees
@@ -193,12 +193,12 @@ namespace GalreRex.Calendar.Core.Services
             }
         }
 
-        public void Update(EventDataset originalDataset, EventDataset updatedDataset, GalreRex.Organizer.Common.Enums.SyncFlag syncFlag)
+        public void Update(EventDataset originalDataset, EventDataset updatedDataset, OfficeSuite.Organizer.Common.Enums.SyncFlag syncFlag)
         {
             this.Update(originalDataset, updatedDataset, syncFlag, false);
         }
 
-        public void UpdateIfUnchanged(EventDataset originalDataset, EventDataset updatedDataset, GalreRex.Organizer.Common.Enums.SyncFlag syncFlag)
+        public void UpdateIfUnchanged(EventDataset originalDataset, EventDataset updatedDataset, OfficeSuite.Organizer.Common.Enums.SyncFlag syncFlag)
         {
             this.Update(originalDataset, updatedDataset, syncFlag, true);
         }
@@ -208,7 +208,7 @@ namespace GalreRex.Calendar.Core.Services
         /// differs from the original's, so local edits made since loading are not overwritten. A
         /// missing root throws.
         /// </summary>
-        private void Update(EventDataset originalDataset, EventDataset updatedDataset, GalreRex.Organizer.Common.Enums.SyncFlag syncFlag, bool updateIfUnchanged = false)
+        private void Update(EventDataset originalDataset, EventDataset updatedDataset, OfficeSuite.Organizer.Common.Enums.SyncFlag syncFlag, bool updateIfUnchanged = false)
         {
             using (var storageContext = this.accountDbContextFactory.Create())
             {

@@ -1,15 +1,15 @@
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Framework.Extensions;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Framework.Extensions;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using System;
-using GalreRex.Calendar.Common.Enums;
-using GalreRex.Organizer.Core.Extensions;
-using GalreRex.Calendar.Core.Dependencies;
+using OfficeSuite.Calendar.Common.Enums;
+using OfficeSuite.Organizer.Core.Extensions;
+using OfficeSuite.Calendar.Core.Dependencies;
 
-namespace GalreRex.Calendar.Core.Services
+namespace OfficeSuite.Calendar.Core.Services
 {
     /// <summary>
     /// Builds the resource name of an event file, ending in ".ics".

@@ -1,8 +1,8 @@
 using System;
-using GalreRex.Calendar.Core.EventArguments;
-using GalreRex.Organizer.Core.Tasks;
+using OfficeSuite.Calendar.Core.EventArguments;
+using OfficeSuite.Organizer.Core.Tasks;
 
-namespace GalreRex.Calendar.Core.Spooling
+namespace OfficeSuite.Calendar.Core.Spooling
 {
     /// <summary>
     ///     An organization mechanism to schedule tasks for synchronization to happen at a later date.

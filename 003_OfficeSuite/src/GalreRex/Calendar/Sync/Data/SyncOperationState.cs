@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Sync.Data
+namespace OfficeSuite.Calendar.Sync.Data
 {
     /// <summary>
     ///     Describes the successfulness of a sync operation.

@@ -1,4 +1,4 @@
-namespace GalreRex.Calendar.Sync.Data
+namespace OfficeSuite.Calendar.Sync.Data
 {
     /// <summary>
     ///     Describes the type of update done to a remote collection of <see cref="ICSResource" />.

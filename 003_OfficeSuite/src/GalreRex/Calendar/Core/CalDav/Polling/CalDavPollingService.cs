@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 
-namespace GalreRex.Calendar.Core.CalDav.Polling
+namespace OfficeSuite.Calendar.Core.CalDav.Polling
 {
     /// <summary>
     /// Runs synchronisation repeatedly with a 5 second gap, measured from the end of one sync to

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace GalreRex.Calendar.Core.Sync.Data
+namespace OfficeSuite.Calendar.Core.Sync.Data
 {
     public class CalendarEventResourceMetadata
     {
@@ -10,7 +10,7 @@ namespace GalreRex.Calendar.Core.Sync.Data
 
     public class SyncDatasetToServerResult
     {
-        public GalreRex.Organizer.Core.Sync.Enums.SyncOperationState OperationResult { get; set; }
+        public OfficeSuite.Organizer.Core.Sync.Enums.SyncOperationState OperationResult { get; set; }
         /// <summary>
         /// Starts as an empty dictionary, not null, though the public setter can still replace it.
         /// </summary>

@@ -1,30 +1,30 @@
-using GalreRex.Calendar.Core.EventArguments;
-using GalreRex.Calendar.Core.Sync.Services.ServerToClient;
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Framework;
+using OfficeSuite.Calendar.Core.EventArguments;
+using OfficeSuite.Calendar.Core.Sync.Services.ServerToClient;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Framework;
 
-using GalreRex.Organizer.Core.Sync;
-using GalreRex.Organizer.Core.Sync.CommandHandlers;
-using GalreRex.Organizer.Core.Sync.Commands;
-using GalreRex.Organizer.Core.Sync.Execution;
-using GalreRex.Protocols.Http.Contracts;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Organizer.Core.Sync;
+using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
+using OfficeSuite.Organizer.Core.Sync.Commands;
+using OfficeSuite.Organizer.Core.Sync.Execution;
+using OfficeSuite.Protocols.Http.Contracts;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Threading.Tasks;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.ServiceInterfaces;
-using GalreRex.Organizer.Core.Sync.Enums;
-using GalreRex.Calendar.Core.DataProviders;
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Calendar.Core.Sync.Services.ClientToServer;
-using GalreRex.Calendar.Core.Sync.ProtocolCommands;
-using GalreRex.Calendar.Core.Sync.Data;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Sync.Enums;
+using OfficeSuite.Calendar.Core.DataProviders;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Core.Sync.Services.ClientToServer;
+using OfficeSuite.Calendar.Core.Sync.ProtocolCommands;
+using OfficeSuite.Calendar.Core.Sync.Data;
 using Ical.Net;
-using GalreRex.Calendar.Core.Sync.Commands.Events;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Calendar.Core.Helpers;
+using OfficeSuite.Calendar.Core.Sync.Commands.Events;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Core.Helpers;
 
-namespace GalreRex.Calendar.Core.Sync.CommandHandlers.CalDav.Base
+namespace OfficeSuite.Calendar.Core.Sync.CommandHandlers.CalDav.Base
 {
     /// <summary>
     /// Shared base for CalDAV command handlers: it only holds the services a concrete handler

@@ -1,27 +1,27 @@
-using GalreRex.Calendar.Core.Sync.Services.ServerToClient;
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Framework;
+using OfficeSuite.Calendar.Core.Sync.Services.ServerToClient;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Framework;
 
-using GalreRex.Organizer.Core.Sync;
-using GalreRex.Organizer.Core.Sync.CommandHandlers;
-using GalreRex.Organizer.Core.Sync.Execution;
-using GalreRex.Protocols.Http.Contracts;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Organizer.Core.Sync;
+using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
+using OfficeSuite.Organizer.Core.Sync.Execution;
+using OfficeSuite.Protocols.Http.Contracts;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using GalreRex.Organizer.Core.Sync.Enums;
-using GalreRex.Calendar.Core.Sync.Commands.Events;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Calendar.Storage.Entities;
-using GalreRex.Calendar.Core.Domain;
-using GalreRex.Calendar.Core.Sync.Services.ClientToServer;
-using GalreRex.Calendar.Core.DataProviders;
-using GalreRex.Calendar.Core.ResultTypes;
-using GalreRex.Calendar.Core.EventArguments;
+using OfficeSuite.Organizer.Core.Sync.Enums;
+using OfficeSuite.Calendar.Core.Sync.Commands.Events;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Core.Domain;
+using OfficeSuite.Calendar.Core.Sync.Services.ClientToServer;
+using OfficeSuite.Calendar.Core.DataProviders;
+using OfficeSuite.Calendar.Core.ResultTypes;
+using OfficeSuite.Calendar.Core.EventArguments;
 
-namespace GalreRex.Calendar.Core.Sync.CommandHandlers.CalDav.Events
+namespace OfficeSuite.Calendar.Core.Sync.CommandHandlers.CalDav.Events
 {
     /// <summary>
     /// Pushes a locally created event to the server, refreshes the local copy from the server, and

@@ -1,24 +1,24 @@
-using GalreRex.Calendar.Core.EventArguments;
-using GalreRex.Calendar.Core.Sync.Services.ServerToClient;
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Framework;
+using OfficeSuite.Calendar.Core.EventArguments;
+using OfficeSuite.Calendar.Core.Sync.Services.ServerToClient;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Framework;
 
-using GalreRex.Organizer.Core.Sync;
-using GalreRex.Organizer.Core.Sync.CommandHandlers;
-using GalreRex.Organizer.Core.Sync.Execution;
-using GalreRex.Protocols.Http.Contracts;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Organizer.Core.Sync;
+using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
+using OfficeSuite.Organizer.Core.Sync.Execution;
+using OfficeSuite.Protocols.Http.Contracts;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Core.Sync.Enums;
-using GalreRex.Calendar.Core.Sync.Commands.Events;
-using GalreRex.Calendar.Core.Sync.Services.Options;
-using GalreRex.Calendar.Core.ResultTypes;
-using GalreRex.Calendar.Core.DataProviders;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.Sync.Enums;
+using OfficeSuite.Calendar.Core.Sync.Commands.Events;
+using OfficeSuite.Calendar.Core.Sync.Services.Options;
+using OfficeSuite.Calendar.Core.ResultTypes;
+using OfficeSuite.Calendar.Core.DataProviders;
 
-namespace GalreRex.Calendar.Core.Sync.CommandHandlers.CalDav.Events
+namespace OfficeSuite.Calendar.Core.Sync.CommandHandlers.CalDav.Events
 {
     /// <summary>
     /// Deletes an event on the server, then removes it locally and cancels invitations when the

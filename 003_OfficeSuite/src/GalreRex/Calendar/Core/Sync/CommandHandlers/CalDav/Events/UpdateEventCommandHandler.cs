@@ -1,29 +1,29 @@
 using Ical.Net;
-using GalreRex.Calendar.Core.DataProviders;
-using GalreRex.Calendar.Core.EventArguments;
-using GalreRex.Calendar.Core.ServiceInterfaces;
-using GalreRex.Calendar.Core.Sync.Commands.Events;
-using GalreRex.Calendar.Core.Sync.Data;
-using GalreRex.Calendar.Core.Sync.ProtocolCommands;
-using GalreRex.Calendar.Core.Sync.Services;
-using GalreRex.Calendar.Core.Sync.Services.ClientToServer;
-using GalreRex.Calendar.Storage.Data;
-using GalreRex.Calendar.Storage.Persistance;
-using GalreRex.Framework;
+using OfficeSuite.Calendar.Core.DataProviders;
+using OfficeSuite.Calendar.Core.EventArguments;
+using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Core.Sync.Commands.Events;
+using OfficeSuite.Calendar.Core.Sync.Data;
+using OfficeSuite.Calendar.Core.Sync.ProtocolCommands;
+using OfficeSuite.Calendar.Core.Sync.Services;
+using OfficeSuite.Calendar.Core.Sync.Services.ClientToServer;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Framework;
 
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Core.Sync;
-using GalreRex.Organizer.Core.Sync.CommandHandlers;
-using GalreRex.Organizer.Core.Sync.Enums;
-using GalreRex.Organizer.Core.Sync.Execution;
-using GalreRex.Protocols.Http.Contracts;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.Sync;
+using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
+using OfficeSuite.Organizer.Core.Sync.Enums;
+using OfficeSuite.Organizer.Core.Sync.Execution;
+using OfficeSuite.Protocols.Http.Contracts;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace GalreRex.Calendar.Core.Sync.CommandHandlers.CalDav.Events
+namespace OfficeSuite.Calendar.Core.Sync.CommandHandlers.CalDav.Events
 {
     /// <summary>
     /// Updates an event on the server, reconciling it with the server copy first, and then sends

@@ -17,7 +17,20 @@ namespace System
 
         public static TimeOnly MaxValue => new TimeOnly(TimeSpan.TicksPerDay - 1);
 
+        public TimeOnly(int hour, int minute, int second)
+            : this(new TimeSpan(hour, minute, second).Ticks)
+        {
+        }
+
         public long Ticks => ticks;
+
+        public int Hour => ToTimeSpan().Hours;
+
+        public int Minute => ToTimeSpan().Minutes;
+
+        public int Second => ToTimeSpan().Seconds;
+
+        public static TimeOnly FromDateTime(DateTime dateTime) => new TimeOnly(dateTime.TimeOfDay.Ticks);
 
         /// <summary>
         /// Throws ArgumentOutOfRangeException for a negative span or one of a day or more.

@@ -24,6 +24,12 @@ namespace System
 
         public int DayNumber => dayNumber;
 
+        public int Year => ToDateTime(default).Year;
+
+        public int Month => ToDateTime(default).Month;
+
+        public int Day => ToDateTime(default).Day;
+
         public static DateOnly FromDateTime(DateTime dateTime) => new DateOnly((int)(dateTime.Ticks / TimeSpan.TicksPerDay));
 
         /// <summary>
@@ -39,6 +45,14 @@ namespace System
 
             return new DateOnly((int)result);
         }
+
+        public DateOnly AddMonths(int value) => FromDateTime(ToDateTime(default).AddMonths(value));
+
+        public DateOnly AddYears(int value) => FromDateTime(ToDateTime(default).AddYears(value));
+
+        public string ToString(string format, IFormatProvider provider) => ToDateTime(default).ToString(format ?? "d", provider);
+
+        public override string ToString() => ToString(null, null);
 
         public DateTime ToDateTime(TimeOnly time) => new DateTime(dayNumber * TimeSpan.TicksPerDay + time.Ticks);
 
