@@ -2,6 +2,7 @@ using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Collections;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Storage.Collections;
+using OfficeSuite.Organizer.Common;
 
 namespace OfficeSuite.Calendar.Core
 {
@@ -24,15 +25,15 @@ namespace OfficeSuite.Calendar.Core
                 calendarEvent.StartDateTimeZoneId,
                 calendarEvent.EndDateTimeZoneId,
                 calendarEvent.Frequency,
-                calendarEvent.ByDay,
+                (SingleDayOfWeekCollection)calendarEvent.ByDay,
                 calendarEvent.WeekStart,
-                calendarEvent.ByMonthDay,
-                calendarEvent.ByMonth,
-                calendarEvent.BySetPos,
+                (SingleColumnIntCollection)calendarEvent.ByMonthDay,
+                (SingleColumnIntCollection)calendarEvent.ByMonth,
+                (SingleColumnIntCollection)calendarEvent.BySetPos,
                 calendarEvent.RecurrenceInterval,
                 calendarEvent.Until,
                 calendarEvent.RecurrenceCount,
-                calendarEvent.DeletedOcurrences);
+                (SingleColumnLongCollection)calendarEvent.DeletedOcurrences);
         }
         
         /// <summary>

@@ -5,6 +5,7 @@ using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.RecurrenceCalculations;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
+using OfficeSuite.Organizer.Core;
 using WeekDay = OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data.WeekDay;
 
 namespace OfficeSuite.Calendar.Core.Extensions
@@ -25,13 +26,13 @@ namespace OfficeSuite.Calendar.Core.Extensions
 		{
 			WeekDay day;
 			if (weekDays.Count == 7)
-				day = WeekDay.EveryDay;
+				day = WeekDay.Day;
 			else if (weekDays.Count == 5)
-				day = WeekDay.Workdays;
+				day = WeekDay.Weekday;
 			else if (weekDays.Count == 2)
-				day = WeekDay.WeekendDays;
+				day = WeekDay.WeekendDay;
 			else
-				day = weekDays.First().DayOfWeek;
+				day = (WeekDay)weekDays.First().DayOfWeek;
 
 			return day;
 		}
@@ -41,7 +42,7 @@ namespace OfficeSuite.Calendar.Core.Extensions
 			RecurringPattern result;
 			switch (pattern.Frequency)
 			{
-				case RecurrenceFrequency.SECONDLY:
+				case RecurrenceFrequency.Secondly:
 					result = new SecondlyPattern
 					{
 						Interval = pattern.RecurrenceInterval,
@@ -51,7 +52,7 @@ namespace OfficeSuite.Calendar.Core.Extensions
 						EndTimeZone = pattern.EndDateTimeZoneId
 					};
 					break;
-				case RecurrenceFrequency.MINUTELY:
+				case RecurrenceFrequency.Minutely:
 					result = new MinutelyPattern
 					{
 						Interval = pattern.RecurrenceInterval,
@@ -61,7 +62,7 @@ namespace OfficeSuite.Calendar.Core.Extensions
 						EndTimeZone = pattern.EndDateTimeZoneId
 					};
 					break;
-				case RecurrenceFrequency.HOURLY:
+				case RecurrenceFrequency.Hourly:
 					result = new HourlyPattern
 					{
 						Interval = pattern.RecurrenceInterval,
@@ -71,7 +72,7 @@ namespace OfficeSuite.Calendar.Core.Extensions
 						EndTimeZone = pattern.EndDateTimeZoneId
 					};
 					break;
-				case RecurrenceFrequency.DAILY:
+				case RecurrenceFrequency.Daily:
 					result = new DailyPattern
 					{
 						Interval = pattern.RecurrenceInterval,
@@ -81,7 +82,7 @@ namespace OfficeSuite.Calendar.Core.Extensions
 						EndTimeZone = pattern.EndDateTimeZoneId
 					};
 					break;
-				case RecurrenceFrequency.WEEKLY:
+				case RecurrenceFrequency.Weekly:
 					// With no BYDAY, a weekly rule repeats on the weekday of the start in its own
 					// zone, not in UTC.
 					var daysOfWeek = pattern.ByDay?.Any() ?? false ? pattern?.ByDay.Select(bd => bd.DayOfWeek).ToArray() : new[] { DateTimeExtensions.FromUtc(pattern.StartDateTime, pattern.StartDateTimeZoneId).DayOfWeek };
@@ -96,7 +97,7 @@ namespace OfficeSuite.Calendar.Core.Extensions
 						EndTimeZone = pattern.EndDateTimeZoneId
 					};
 					break;
-				case RecurrenceFrequency.MONTHLY:
+				case RecurrenceFrequency.Monthly:
 					if (pattern.ByDay?.Any() ?? false)
 					{
 						var weekDay = pattern.ByDay.First();
@@ -142,7 +143,7 @@ namespace OfficeSuite.Calendar.Core.Extensions
 						};
 					}
 					break;
-				case RecurrenceFrequency.YEARLY:
+				case RecurrenceFrequency.Yearly:
 					if (pattern.ByDay?.Any() ?? false)
 					{
 						var weekDay = pattern.ByDay.First();
@@ -194,7 +195,7 @@ namespace OfficeSuite.Calendar.Core.Extensions
 						};
 					}
 					break;
-				case RecurrenceFrequency.NONE:
+				case RecurrenceFrequency.None:
 					throw new InvalidOperationException("Not a recurrence");
 				default:
 					throw new NotSupportedException($"{pattern.Frequency} is not supported yet.");

@@ -9,6 +9,7 @@ using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 using OfficeSuite.Calendar.Storage.Collections;
 using OfficeSuite.Organizer.Data.Functions;
 using OfficeSuite.Storage.Collections;
+using OfficeSuite.Organizer.Common;
 using WeekDay = OfficeSuite.Calendar.Domain.WeekDay;
 
 namespace OfficeSuite.Calendar.Core.Functions

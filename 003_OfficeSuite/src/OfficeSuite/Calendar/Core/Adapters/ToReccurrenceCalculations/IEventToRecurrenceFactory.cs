@@ -1,12 +1,9 @@
 using NodaTime;
 using OfficeSuite.Calendar.Common;
-using OfficeSuite.Calendar.Common.Extensions;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Enumeration;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
-using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Properties;
 using OfficeSuite.Calendar.Storage.Data;
-using EventDateTime = OfficeSuite.Calendar.Storage.Entities.EventDateTime;
 using OfficeSuite.Calendar.Domain;
 using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
 using RecurrencePattern = OfficeSuite.Calendar.Domain.RecurrencePattern;
