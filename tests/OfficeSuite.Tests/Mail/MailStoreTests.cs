@@ -33,6 +33,8 @@ namespace OfficeSuite.Tests.Mail
     /// The mail store of an account on SQLite files made by the test: migrated by the store's migration services and
     /// opened through the account scope that AddMailStorageOrganizerAccountServices registers.
     /// </summary>
+    // CreateApplicationScope sets the process-wide ServiceLocator: these tests share its collection.
+    [Collection("ServiceLocator")]
     public class MailStoreTests : IDisposable
     {
         private readonly StorageFixture fixture = new StorageFixture();

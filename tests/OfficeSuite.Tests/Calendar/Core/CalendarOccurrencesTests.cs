@@ -32,6 +32,8 @@ namespace OfficeSuite.Tests.Calendar.Core
     /// account's context as the calendar core's registrations hand it (AddCalendarCoreOrganizerAccountServices and the
     /// application services' recurrence factories).
     /// </summary>
+    // CreateApplicationScope sets the process-wide ServiceLocator: these tests share its collection.
+    [Collection("ServiceLocator")]
     public class CalendarOccurrencesTests : IDisposable
     {
         private static readonly DateTime Monday = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);

@@ -23,6 +23,8 @@ namespace OfficeSuite.Tests.Calendar.Storage
     /// The calendar store of one account on a SQLite file that the calendar migration makes, reached
     /// through the context that the account scope registers.
     /// </summary>
+    // CreateApplicationScope sets the process-wide ServiceLocator: these tests share its collection.
+    [Collection("ServiceLocator")]
     public class CalendarStoreTests : IDisposable
     {
         private static readonly DateTime Monday = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);
