@@ -1,6 +1,5 @@
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Mail.Core.DataTransfer;
 
 public static class MailHostDataExtensions
 {

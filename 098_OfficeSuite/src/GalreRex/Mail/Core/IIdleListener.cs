@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace GalreRex.Mail.Core
+namespace OfficeSuite.Mail.Core
 {
 	/// <summary>
 	/// Starts server push listening on one folder, chosen by its local database id.

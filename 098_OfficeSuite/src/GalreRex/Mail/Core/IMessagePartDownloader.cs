@@ -1,7 +1,7 @@
-using GalreRex.Mail.Core.Imap;
+using OfficeSuite.Mail.Core.Imap;
 using System.Threading;
 
-namespace GalreRex.Mail.Core
+namespace OfficeSuite.Mail.Core
 {
     public interface IMessagePartDownloader
     {

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core
+namespace OfficeSuite.Mail.Core
 {
     using System;
     using System.Collections.Generic;
@@ -10,21 +10,21 @@ namespace GalreRex.Mail.Core
     using MailKit.Net.Pop3;
     using MailKit.Net.Smtp;
     using MimeKit;
-    using GalreRex.Framework;
-    using GalreRex.Mail.Common;
-    using GalreRex.Mail.Common.Enums;
-    using GalreRex.Mail.Core.Enums;
-    using GalreRex.Mail.Core.Imap;
-    using GalreRex.Mail.Core.Interfaces;
-    using GalreRex.Mail.Core.Messages;
-    using GalreRex.Mail.Core.Mime;
-    using GalreRex.Mail.Storage.Data;
-    using GalreRex.Mail.Storage.Entities;
-    using GalreRex.Mail.Storage.Utils;
-    using GalreRex.Organizer.Core.ServiceInterfaces;
-    using GalreRex.Storage.Data;
-    using GalreRex.Storage.Interfaces;
-    using Folder = GalreRex.Mail.Storage.Entities.Folder;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Mail.Common;
+    using OfficeSuite.Mail.Common.Enums;
+    using OfficeSuite.Mail.Core.Enums;
+    using OfficeSuite.Mail.Core.Imap;
+    using OfficeSuite.Mail.Core.Interfaces;
+    using OfficeSuite.Mail.Core.Messages;
+    using OfficeSuite.Mail.Core.Mime;
+    using OfficeSuite.Mail.Storage.Data;
+    using OfficeSuite.Mail.Storage.Entities;
+    using OfficeSuite.Mail.Storage.Utils;
+    using OfficeSuite.Organizer.Core.ServiceInterfaces;
+    using OfficeSuite.Storage.Data;
+    using OfficeSuite.Storage.Interfaces;
+    using Folder = OfficeSuite.Mail.Storage.Entities.Folder;
 
     #region Interface
 

@@ -1,11 +1,11 @@
 using MimeKit;
 using MimeKit.Text;
-using GalreRex.Framework;
-using GalreRex.Mail.Common.Extensions;
-using GalreRex.Mail.Common.Interfaces;
-using GalreRex.Mail.Common.Messages;
-using GalreRex.Mail.Storage.Data;
-using GalreRex.Mail.Storage.Entities;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common.Extensions;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Mail.Common.Messages;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
 using System;
 using System.IO;
 using System.Linq;
@@ -13,7 +13,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.Mail.Core
+namespace OfficeSuite.Mail.Core
 {
     /// <summary>
     /// Serves messages cached in temp storage. Their parts are already stored locally, so nothing
@@ -23,10 +23,10 @@ namespace GalreRex.Mail.Core
     {
         private readonly ILogger logger;
         private readonly IMailMessageContentDecoder mailMessageContentDecoder;
-        private readonly GalreRex.Storage.Interfaces.IDbContextFactory<TempDbContext> tempDbContextFactory;
+        private readonly OfficeSuite.Storage.Interfaces.IDbContextFactory<TempDbContext> tempDbContextFactory;
 
         public TempMailMessageLoader(ILogger logger, IMailMessageContentDecoder mailMessageContentDecoder,
-            GalreRex.Storage.Interfaces.IDbContextFactory<TempDbContext> tempDbContextFactory)
+            OfficeSuite.Storage.Interfaces.IDbContextFactory<TempDbContext> tempDbContextFactory)
         {
             this.logger = logger;
             this.mailMessageContentDecoder = mailMessageContentDecoder;

@@ -1,14 +1,14 @@
-using GalreRex.Mail.Storage.Data;
-using GalreRex.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
 using System.Collections.Generic;
 
-namespace GalreRex.Mail.Core
+namespace OfficeSuite.Mail.Core
 {
     public class TempMessageUtils
     {
-        private readonly GalreRex.Storage.Interfaces.IDbContextFactory<TempDbContext> tempStorageFactory;
+        private readonly OfficeSuite.Storage.Interfaces.IDbContextFactory<TempDbContext> tempStorageFactory;
 
-        public TempMessageUtils(GalreRex.Storage.Interfaces.IDbContextFactory<TempDbContext> tempStorageFactory)
+        public TempMessageUtils(OfficeSuite.Storage.Interfaces.IDbContextFactory<TempDbContext> tempStorageFactory)
         {
             this.tempStorageFactory = tempStorageFactory;
         }

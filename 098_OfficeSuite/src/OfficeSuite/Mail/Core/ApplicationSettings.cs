@@ -1,7 +1,7 @@
 namespace OfficeSuite.Mail.Core
 {
     using Common;
-    using Common.Interfaces;
+    using OfficeSuite.Organizer.Common.Interfaces;
     using Organizer.Core.ServiceInterfaces;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.WindowsCredentials;
 using System;
 using System.Net;
 

@@ -1,7 +1,6 @@
 namespace OfficeSuite.Mail.Core;
 
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Core.DataTransfer;
 
 public static class EnumExtensions
 {

@@ -1,5 +1,4 @@
 using System;
-using OfficeSuite.Mail.Common.Events;
 using OfficeSuite.Mail.Core.Messages;
 
 namespace OfficeSuite.Mail.Core

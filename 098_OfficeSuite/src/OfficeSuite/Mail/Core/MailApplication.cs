@@ -9,7 +9,7 @@ namespace OfficeSuite.Mail.Core
     using OfficeSuite.Framework;
     using OfficeSuite.Mail.Common;
     using OfficeSuite.Mail.Common.EventArguments;
-    using OfficeSuite.Mail.Common.Interfaces;
+    using OfficeSuite.Organizer.Common.Interfaces;
     using OfficeSuite.Mail.Core.Enums;
     using OfficeSuite.Mail.Core.EventArguments;
     using OfficeSuite.Mail.Core.Interfaces;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using OfficeSuite.Mail.Core.Entities.MessageBody;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Exceptions;

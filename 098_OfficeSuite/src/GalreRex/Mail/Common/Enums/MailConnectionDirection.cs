@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Common.Enums
+namespace OfficeSuite.Mail.Common.Enums
 {
 	/// <summary>
 	/// Incoming or outgoing side of a mail connection.

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Commands
+namespace OfficeSuite.Mail.Core.Commands
 {
 	/// <summary>
 	/// Identifies the kind of a queued mail command.

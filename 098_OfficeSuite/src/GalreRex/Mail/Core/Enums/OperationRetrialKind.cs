@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Enums
+namespace OfficeSuite.Mail.Core.Enums
 {
     /// <summary>
     /// Each member's Description holds a resource key for the report text, not display text itself,

@@ -1,9 +1,9 @@
-namespace GalreRex.Mail.Core.EventArguments
+namespace OfficeSuite.Mail.Core.EventArguments
 {
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using GalreRex.Mail.Storage.Entities;
+    using OfficeSuite.Mail.Storage.Entities;
 
     public class UnreadMessagesCreatedEventArgs : EventArgs
     {

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Exceptions
+namespace OfficeSuite.Mail.Core.Exceptions
 {
     using System;
 

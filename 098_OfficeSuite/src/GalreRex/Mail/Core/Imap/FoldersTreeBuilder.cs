@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
     using System;
     using System.Collections.Generic;

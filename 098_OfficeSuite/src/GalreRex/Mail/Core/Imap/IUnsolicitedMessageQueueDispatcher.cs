@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
 	/// <summary>
 	/// Queues a remote folder so its unsolicited server messages are handled.

@@ -1,17 +1,17 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
     using System;
     using System.Threading;
     using MailKit.Net.Imap;
     using MailKit.Security;
-    using GalreRex.Framework;
-    using GalreRex.Mail.Common;
-    using GalreRex.Mail.Common.Enums;
-    using GalreRex.Mail.Core.Interfaces;
-    using GalreRex.Organizer.Configuration;
-    using GalreRex.Organizer.Core.Enums;
-    using GalreRex.Organizer.Core.EventArguments;
-    using GalreRex.Organizer.Core.ServiceInterfaces;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Mail.Common;
+    using OfficeSuite.Mail.Common.Enums;
+    using OfficeSuite.Mail.Core.Interfaces;
+    using OfficeSuite.Organizer.Configuration;
+    using OfficeSuite.Organizer.Core.Enums;
+    using OfficeSuite.Organizer.Core.EventArguments;
+    using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
     public abstract class ImapConnectionBase : ImapClient, IInboundConnection, IConnectionStatus
     {

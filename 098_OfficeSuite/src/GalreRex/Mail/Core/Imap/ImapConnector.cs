@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
     using System;
     using System.Net;
@@ -6,14 +6,14 @@ namespace GalreRex.Mail.Core.Imap
     using System.Threading;
     using MailKit;
     using MailKit.Security;
-    using GalreRex.Framework;
-    using GalreRex.Mail.Common;
-    using GalreRex.Mail.Common.Enums;
-    using GalreRex.Mail.Core.Exceptions;
-    using GalreRex.Mail.Core.Interfaces;
-    using GalreRex.Mail.Storage.Data;
-    using GalreRex.Organizer.Core.ServiceInterfaces;
-    using GalreRex.Storage.Interfaces;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Mail.Common;
+    using OfficeSuite.Mail.Common.Enums;
+    using OfficeSuite.Mail.Core.Exceptions;
+    using OfficeSuite.Mail.Core.Interfaces;
+    using OfficeSuite.Mail.Storage.Data;
+    using OfficeSuite.Organizer.Core.ServiceInterfaces;
+    using OfficeSuite.Storage.Interfaces;
 
     public class ImapConnector : IInboundConnectionConnector
     {

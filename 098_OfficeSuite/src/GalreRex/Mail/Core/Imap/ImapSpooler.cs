@@ -1,15 +1,15 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
     using System;
     using System.Threading;
-    using GalreRex.Framework;
-    using GalreRex.Mail.Core.Imap.Commands;
-    using GalreRex.Mail.Core.Interfaces;
-    using GalreRex.Mail.Core.Tasks;
-    using GalreRex.Organizer.Common.Interfaces;
-    using GalreRex.Organizer.Core.Enums;
-    using GalreRex.Organizer.Core.ServiceInterfaces;
-    using GalreRex.Organizer.Core.Tasks;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Mail.Core.Imap.Commands;
+    using OfficeSuite.Mail.Core.Interfaces;
+    using OfficeSuite.Mail.Core.Tasks;
+    using OfficeSuite.Organizer.Common.Interfaces;
+    using OfficeSuite.Organizer.Core.Enums;
+    using OfficeSuite.Organizer.Core.ServiceInterfaces;
+    using OfficeSuite.Organizer.Core.Tasks;
 
     public class ImapSpooler : MailSpoolerBase
     {

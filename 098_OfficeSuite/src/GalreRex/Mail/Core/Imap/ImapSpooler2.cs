@@ -1,23 +1,23 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
     using QuareFen;
     using QuareFen.Core.Contracts.Interfaces;
-    using GalreRex.Mail.Core.EventArguments;
-    using GalreRex.Mail.Core.Interfaces;
-    using GalreRex.Mail.Core.Threading;
-    using GalreRex.Framework;
-    using GalreRex.Organizer.Common;
-    using GalreRex.Organizer.Common.EventArguments;
-    using GalreRex.Organizer.Common.Interfaces;
-    using GalreRex.Organizer.Core.EventArguments;
-    using GalreRex.Organizer.Core.Enums;
-    using GalreRex.Organizer.Core.Sync.Commands;
-    using GalreRex.Organizer.Core.Sync.Dispatching;
-    using GalreRex.Organizer.Core.Tasks;
+    using OfficeSuite.Mail.Core.EventArguments;
+    using OfficeSuite.Mail.Core.Interfaces;
+    using OfficeSuite.Mail.Core.Threading;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Organizer.Common;
+    using OfficeSuite.Organizer.Common.EventArguments;
+    using OfficeSuite.Organizer.Common.Interfaces;
+    using OfficeSuite.Organizer.Core.EventArguments;
+    using OfficeSuite.Organizer.Core.Enums;
+    using OfficeSuite.Organizer.Core.Sync.Commands;
+    using OfficeSuite.Organizer.Core.Sync.Dispatching;
+    using OfficeSuite.Organizer.Core.Tasks;
     using System;
     using System.Threading;
     using System.Threading.Tasks;
-    using ILogger = GalreRex.Framework.ILogger;
+    using ILogger = OfficeSuite.Framework.ILogger;
 
     /// <summary>
     /// Runs one account's IImapAccountSpooler on its own spooler thread. Folder ids are owned by

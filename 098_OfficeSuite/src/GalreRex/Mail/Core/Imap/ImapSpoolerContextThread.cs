@@ -1,8 +1,8 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
-    using GalreRex.Framework;
-    using GalreRex.Organizer.Core.Sync.Dispatching;
-    using GalreRex.Organizer.Core.Threading;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Organizer.Core.Sync.Dispatching;
+    using OfficeSuite.Organizer.Core.Threading;
     using System;
     using System.Threading;
     using System.Threading.Tasks;

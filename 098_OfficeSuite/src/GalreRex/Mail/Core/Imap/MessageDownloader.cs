@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
     using System;
     using System.Collections.Generic;
@@ -6,12 +6,12 @@ namespace GalreRex.Mail.Core.Imap
     using System.Linq;
     using System.Threading;
     using MailKit;
-    using GalreRex.Framework;
-    using GalreRex.Mail.Core.Mime;
-    using GalreRex.Mail.Storage.Data;
-    using GalreRex.Mail.Storage.Entities;
-    using GalreRex.Mail.Storage.Utils;
-    using GalreRex.Storage.Interfaces;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Mail.Core.Mime;
+    using OfficeSuite.Mail.Storage.Data;
+    using OfficeSuite.Mail.Storage.Entities;
+    using OfficeSuite.Mail.Storage.Utils;
+    using OfficeSuite.Storage.Interfaces;
 
     /// <summary>
     /// For each requested index whose local message has no parts yet, this saves part metadata,

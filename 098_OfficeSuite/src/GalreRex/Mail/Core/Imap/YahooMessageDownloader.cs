@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Imap
+namespace OfficeSuite.Mail.Core.Imap
 {
     using System;
     using System.Collections.Generic;
@@ -6,8 +6,8 @@ namespace GalreRex.Mail.Core.Imap
     using System.Threading;
     using MailKit;
     using MimeKit;
-    using GalreRex.Framework;
-    using GalreRex.Organizer.Core.ServiceInterfaces;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
     /// <summary>
     ///     Handler for body download errors on Yahoo.
@@ -29,7 +29,7 @@ namespace GalreRex.Mail.Core.Imap
         /// FetchMessageRetryAction. Only part metadata is saved here; no part headers or bodies are
         /// stored.
         /// </summary>
-        public void FetchMessageBodies(List<GalreRex.Mail.Storage.Entities.MailMessageSummary> localMessages, List<IMessageSummary> remoteMessages,
+        public void FetchMessageBodies(List<OfficeSuite.Mail.Storage.Entities.MailMessageSummary> localMessages, List<IMessageSummary> remoteMessages,
             List<int> indexes, RemoteFolder remoteFolder, Dictionary<int, uint> indexToUniqueIdMap, Action<IEnumerable<int>> messageDownloadCompletedCallback,
             CancellationToken cancellationToken = default, CancellationToken shutdownToken = default)
         {

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Interfaces
+namespace OfficeSuite.Mail.Core.Interfaces
 {
     /// <summary>
     /// Lets long-running work check for shutdown before starting more.

@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace GalreRex.Mail.Core.Interfaces
+namespace OfficeSuite.Mail.Core.Interfaces
 {
 	/// <summary>
 	/// Command that runs after another one, with its own cancellation and shutdown tokens.

@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Interfaces
+namespace OfficeSuite.Mail.Core.Interfaces
 {
 	/// <summary>
 	/// Keeps local and special folders in place for an account.

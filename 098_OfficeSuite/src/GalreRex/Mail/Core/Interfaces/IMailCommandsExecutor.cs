@@ -1,9 +1,9 @@
-using GalreRex.Mail.Core.ServiceInterfaces;
-using GalreRex.Organizer.Core.Interfaces;
+using OfficeSuite.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Interfaces;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.Mail.Core.Interfaces
+namespace OfficeSuite.Mail.Core.Interfaces
 {
 	/// <summary>
 	/// Mail command entry points, added to the generic executor.

@@ -1,12 +1,12 @@
-using GalreRex.Mail.Common.Enums;
+using OfficeSuite.Mail.Common.Enums;
 
-namespace GalreRex.Mail.Core.Interfaces
+namespace OfficeSuite.Mail.Core.Interfaces
 {
     /// <summary>
     /// Adds mail folder attributes to the shared organizer folder structure, so special folder
     /// changes such as Sent are guarded once per account.
     /// </summary>
-    public interface IMailFolderStructure : GalreRex.Organizer.Core.Interfaces.IFolderStructure
+    public interface IMailFolderStructure : OfficeSuite.Organizer.Core.Interfaces.IFolderStructure
     {
         /// <summary>
         /// Sets the folder attributes with special folder checks.
@@ -15,6 +15,6 @@ namespace GalreRex.Mail.Core.Interfaces
         /// </summary>
         /// <param name="cacheFolder">The cache folder.</param>
         /// <param name="newAttributes">The new attributes.</param>
-        void SetFolderAttributesWithSpecialFolderCheck(GalreRex.Mail.Storage.Entities.Folder cacheFolder, MailFolderAttributes newAttributes);
+        void SetFolderAttributesWithSpecialFolderCheck(OfficeSuite.Mail.Storage.Entities.Folder cacheFolder, MailFolderAttributes newAttributes);
     }
 }

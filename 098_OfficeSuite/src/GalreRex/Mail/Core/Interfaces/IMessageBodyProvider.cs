@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Interfaces
+namespace OfficeSuite.Mail.Core.Interfaces
 {
 	/// <summary>
 	/// Builds the body of a new message from the given text.

@@ -1,6 +1,6 @@
-using GalreRex.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Common.Interfaces;
 
-namespace GalreRex.Mail.Core.Interfaces
+namespace OfficeSuite.Mail.Core.Interfaces
 {
 	/// <summary>
 	/// Listener that can be switched on or off and watches the folder with the id IdleFolderId.

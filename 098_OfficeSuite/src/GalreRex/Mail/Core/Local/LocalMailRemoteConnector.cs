@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Local
+namespace OfficeSuite.Mail.Core.Local
 {
     using System.Threading.Tasks;
 

@@ -1,7 +1,7 @@
-namespace GalreRex.Mail.Core.Messages
+namespace OfficeSuite.Mail.Core.Messages
 {
-    using GalreRex.Mail.Core.Messages;
-    using GalreRex.Mail.Storage.Entities;
+    using OfficeSuite.Mail.Core.Messages;
+    using OfficeSuite.Mail.Storage.Entities;
 
     /// <summary>
     ///     Unread messages created during major changes.

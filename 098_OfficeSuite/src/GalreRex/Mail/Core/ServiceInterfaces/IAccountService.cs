@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.ServiceInterfaces
+namespace OfficeSuite.Mail.Core.ServiceInterfaces
 {
     /// <summary>
     /// Single entry point for the user asking for account help.

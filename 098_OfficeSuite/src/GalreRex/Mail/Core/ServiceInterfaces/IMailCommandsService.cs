@@ -1,8 +1,8 @@
-using GalreRex.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.Mail.Core.ServiceInterfaces
+namespace OfficeSuite.Mail.Core.ServiceInterfaces
 {
 	/// <summary>
 	/// Mail command operations at the service level.

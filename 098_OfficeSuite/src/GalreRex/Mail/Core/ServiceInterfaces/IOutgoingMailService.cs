@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.Mail.Core.ServiceInterfaces
+namespace OfficeSuite.Mail.Core.ServiceInterfaces
 {
 	/// <summary>
 	/// Sends the messages waiting in the outbox.

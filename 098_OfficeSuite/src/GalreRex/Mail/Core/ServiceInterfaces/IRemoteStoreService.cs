@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.Mail.Core.ServiceInterfaces
+namespace OfficeSuite.Mail.Core.ServiceInterfaces
 {
 	/// <summary>
 	/// Syncs one whole account with the remote store.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace GalreRex.Mail.Core.ServiceInterfaces
+namespace OfficeSuite.Mail.Core.ServiceInterfaces
 {
     public interface ISearchService
     {

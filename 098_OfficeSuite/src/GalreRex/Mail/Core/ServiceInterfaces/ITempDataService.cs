@@ -1,11 +1,11 @@
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Mail.Core.Enums;
-using GalreRex.Mail.Storage.Entities;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core.Enums;
+using OfficeSuite.Mail.Storage.Entities;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 
-namespace GalreRex.Mail.Core.ServiceInterfaces
+namespace OfficeSuite.Mail.Core.ServiceInterfaces
 {
 	/// <summary>
 	/// Creates, reads and changes temporary draft messages and their content files.

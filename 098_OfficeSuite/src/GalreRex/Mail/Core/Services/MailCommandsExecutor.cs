@@ -3,16 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using GalreRex.Framework;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Storage;
-using GalreRex.Storage.Interfaces;
-using GalreRex.Mail.Core.Commands;
-using GalreRex.Mail.Core.Interfaces;
-using GalreRex.Mail.Storage.Data;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Storage;
+using OfficeSuite.Storage.Interfaces;
+using OfficeSuite.Mail.Core.Commands;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Storage.Data;
 
 
-namespace GalreRex.Mail.Core.Services
+namespace OfficeSuite.Mail.Core.Services
 {
 	/// <summary>
 	/// Turns requests into commands and posts them to the spooler with a priority; cancellation

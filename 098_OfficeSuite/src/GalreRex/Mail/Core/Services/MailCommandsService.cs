@@ -1,11 +1,11 @@
 using System.Threading;
 using System.Threading.Tasks;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Organizer.Core.Services;
-using GalreRex.Mail.Core.Interfaces;
-using GalreRex.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Core.ServiceInterfaces;
 
-namespace GalreRex.Mail.Core.Services
+namespace OfficeSuite.Mail.Core.Services
 {
 	/// <summary>
 	/// Thin facade: every call is forwarded unchanged to the executor.

@@ -1,15 +1,15 @@
-using GalreRex.Framework;
-using GalreRex.Mail.Core.Commands;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Mail.Core.ServiceInterfaces;
-using GalreRex.Organizer.Core.Interfaces;
-using GalreRex.Organizer.Core.Tasks;
-using GalreRex.Organizer.Core.Extensions;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Core.Commands;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Core.Extensions;
 using System;
 using System.Threading.Tasks;
 using System.Threading;
 
-namespace GalreRex.Mail.Core.Services
+namespace OfficeSuite.Mail.Core.Services
 {
 	public class OutgoingMailService : IOutgoingMailService
 	{

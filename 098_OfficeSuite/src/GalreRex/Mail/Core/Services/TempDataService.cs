@@ -4,20 +4,20 @@ using System.Linq;
 using System.Threading.Tasks;
 using MimeKit;
 using MimeKit.Utils;
-using GalreRex.Framework;
-using GalreRex.Mail.Common.Enums;
-using GalreRex.Mail.Core.Enums;
-using GalreRex.Mail.Core.Interfaces;
-using GalreRex.Mail.Core.Mime;
-using GalreRex.Mail.Core.ServiceInterfaces;
-using GalreRex.Mail.Storage.Data;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Organizer.Core;
-using GalreRex.Storage.Data;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core.Enums;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Core.Mime;
+using OfficeSuite.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Storage.Data;
+using OfficeSuite.Storage.Interfaces;
 
-namespace GalreRex.Mail.Core.Services
+namespace OfficeSuite.Mail.Core.Services
 {
     /// <summary>
     /// Draft store kept in the temporary database; every method opens and disposes its own context,
@@ -194,9 +194,9 @@ namespace GalreRex.Mail.Core.Services
             {
                 if (mailComposeType == MailComposeType.Reply)
                 {
-                    foreach (var address in originalMessageSummary?.From ?? Enumerable.Empty<GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress>())
+                    foreach (var address in originalMessageSummary?.From ?? Enumerable.Empty<OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress>())
                     {
-                        messageSummary.Addresses.Add(new GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = address.Name, Address = address.Address });
+                        messageSummary.Addresses.Add(new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = address.Name, Address = address.Address });
                     }
                 }
                 else
@@ -204,9 +204,9 @@ namespace GalreRex.Mail.Core.Services
                 {
                     // Reply-all drops the account's own address from the original senders so the
                     // user is not writing to themselves.
-                    foreach (var address in originalMessageSummary?.From?.Where(a => a.Address != accountMailAddress) ?? Enumerable.Empty<GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress>())
+                    foreach (var address in originalMessageSummary?.From?.Where(a => a.Address != accountMailAddress) ?? Enumerable.Empty<OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress>())
                     {
-                        messageSummary.Addresses.Add(new GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = address.Name, Address = address.Address });
+                        messageSummary.Addresses.Add(new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = address.Name, Address = address.Address });
                     }
                     // A message the user sent only to themselves (one sender, one recipient, both
                     // the account address) would leave reply-all with no recipient, so the account
@@ -216,7 +216,7 @@ namespace GalreRex.Mail.Core.Services
                         if (new[] { originalMessageSummary?.From.First()?.Address, originalMessageSummary?.To.First()?.Address }.All(a => accountMailAddress == a))
                         {
                             var sender = originalMessageSummary?.From.First();
-                            messageSummary.Addresses.Add(new GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = displayName, Address = accountMailAddress });
+                            messageSummary.Addresses.Add(new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = displayName, Address = accountMailAddress });
                         }
                     }
                 }
@@ -226,14 +226,14 @@ namespace GalreRex.Mail.Core.Services
             {
                 // Original To recipients other than the account become To; below, Cc recipients
                 // other than the account stay Cc.
-                foreach (var address in originalMessageSummary?.To?.Where(a => a.Address != accountMailAddress) ?? Enumerable.Empty<GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress>())
+                foreach (var address in originalMessageSummary?.To?.Where(a => a.Address != accountMailAddress) ?? Enumerable.Empty<OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress>())
                 {
-                    messageSummary.Addresses.Add(new GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = address.Name, Address = address.Address });
+                    messageSummary.Addresses.Add(new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = address.Name, Address = address.Address });
                 }
 
-                foreach (var address in originalMessageSummary?.Cc?.Where(a => a.Address != accountMailAddress) ?? Enumerable.Empty<GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress>())
+                foreach (var address in originalMessageSummary?.Cc?.Where(a => a.Address != accountMailAddress) ?? Enumerable.Empty<OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress>())
                 {
-                    messageSummary.Addresses.Add(new GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.Cc, Name = address.Name, Address = address.Address });
+                    messageSummary.Addresses.Add(new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.Cc, Name = address.Name, Address = address.Address });
                 }
             }
             // Edit keeps the original subject and MessageId and copies To, Cc and Bcc unchanged,
@@ -243,17 +243,17 @@ namespace GalreRex.Mail.Core.Services
                 messageSummary.Subject = originalMessageSummary.Subject;
                 messageSummary.MessageId = originalMessageSummary.MessageId;
                 //copy addresses
-                foreach (var address in originalMessageSummary?.To ?? Enumerable.Empty<GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress>())
+                foreach (var address in originalMessageSummary?.To ?? Enumerable.Empty<OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress>())
                 {
-                    messageSummary.Addresses.Add(new GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = address.Name, Address = address.Address });
+                    messageSummary.Addresses.Add(new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.To, Name = address.Name, Address = address.Address });
                 }
-                foreach (var address in originalMessageSummary?.Cc ?? Enumerable.Empty<GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress>())
+                foreach (var address in originalMessageSummary?.Cc ?? Enumerable.Empty<OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress>())
                 {
-                    messageSummary.Addresses.Add(new GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.Cc, Name = address.Name, Address = address.Address });
+                    messageSummary.Addresses.Add(new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.Cc, Name = address.Name, Address = address.Address });
                 }
-                foreach (var address in originalMessageSummary?.Bcc ?? Enumerable.Empty<GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress>())
+                foreach (var address in originalMessageSummary?.Bcc ?? Enumerable.Empty<OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress>())
                 {
-                    messageSummary.Addresses.Add(new GalreRex.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.Bcc, Name = address.Name, Address = address.Address });
+                    messageSummary.Addresses.Add(new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.Bcc, Name = address.Name, Address = address.Address });
                 }
             }
             messageSummary.ToCache = string.Join("; ", messageSummary.To?.Select(a => !string.IsNullOrEmpty(a.Name) ? a.Name : a.Address));

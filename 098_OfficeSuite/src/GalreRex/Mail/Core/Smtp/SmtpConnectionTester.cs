@@ -5,11 +5,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using MailKit.Net.Smtp;
 using MailKit.Security;
-using GalreRex.Framework;
-using GalreRex.Mail.Common.DataTransfer;
-using GalreRex.Mail.Core.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common.DataTransfer;
+using OfficeSuite.Mail.Core.Interfaces;
 
-namespace GalreRex.Mail.Core.Smtp
+namespace OfficeSuite.Mail.Core.Smtp
 {
 	/// <summary>
 	/// Tests an outgoing server by connecting as this SMTP client itself, so one instance runs one

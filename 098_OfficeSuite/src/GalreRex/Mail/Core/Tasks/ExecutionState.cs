@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Tasks
+namespace OfficeSuite.Mail.Core.Tasks
 {
 	/// <summary>
 	/// CancelledAndRequeued marks a task stopped and put back to run again, unlike Cancelled.

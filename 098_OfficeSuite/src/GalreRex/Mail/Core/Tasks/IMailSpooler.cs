@@ -1,10 +1,10 @@
-using GalreRex.Mail.Core.Commands;
-using GalreRex.Organizer.Common.EventArguments;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Core.Tasks;
+using OfficeSuite.Mail.Core.Commands;
+using OfficeSuite.Organizer.Common.EventArguments;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core.Tasks;
 using System;
 
-namespace GalreRex.Mail.Core.Tasks
+namespace OfficeSuite.Mail.Core.Tasks
 {
 	/// <summary>
 	/// Spooler for mail commands, with events for operation state and certificate errors.

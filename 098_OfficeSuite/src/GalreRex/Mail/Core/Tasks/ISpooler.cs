@@ -1,12 +1,12 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using GalreRex.Mail.Common.EventArguments;
-using GalreRex.Mail.Common.Interfaces;
-using GalreRex.Mail.Core.Commands;
-using GalreRex.Mail.Core.Enums;
+using OfficeSuite.Mail.Common.EventArguments;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Mail.Core.Commands;
+using OfficeSuite.Mail.Core.Enums;
 
-namespace GalreRex.Mail.Core.Tasks
+namespace OfficeSuite.Mail.Core.Tasks
 {
     /// <summary>
     /// Queues mail commands by priority and raises sign-in and certificate errors as events.

@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.Mail.Core.Threading
+namespace OfficeSuite.Mail.Core.Threading
 {
     /// <summary>
     /// Every delegate gets a cancellation token, so Cancel can stop posted work.

@@ -1,4 +1,3 @@
-using OfficeSuite.Mail.Core.Sync;
 using OfficeSuite.Organizer.Core.Sync;
 using OfficeSuite.Organizer.Core.Sync.Commands;
 

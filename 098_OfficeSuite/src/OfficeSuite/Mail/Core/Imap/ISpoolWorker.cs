@@ -1,15 +1,12 @@
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Common.Imap.ICalendar;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Storage.Enums;
-using OfficeSuite.Mail.Storage.Extensions;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Core.Sync.Commands;
 using OfficeSuite.Organizer.Core.Sync.Dispatching;
 using OfficeSuite.Organizer.Media;
 using OfficeSuite.Organizer.Storage.Data;
-using OfficeSuite.Organizer.Storage.Extensions;
 
 namespace OfficeSuite.Mail.Core.Imap;
 

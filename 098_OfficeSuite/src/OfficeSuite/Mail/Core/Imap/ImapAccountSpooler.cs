@@ -9,7 +9,6 @@ using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Core.Imap.Commands;
 using OfficeSuite.Mail.Core.Imap.ImapSpoolWorkersBehavior;
 using OfficeSuite.Mail.Storage;
-using OfficeSuite.Mail.Storage.Repository;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.EventArguments;
 using OfficeSuite.Organizer.Core.Enums;

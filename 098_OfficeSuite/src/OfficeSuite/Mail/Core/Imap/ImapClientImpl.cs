@@ -10,7 +10,6 @@ using OfficeSuite.Mail.Core.Configuration;
 using OfficeSuite.Mail.Core.Exceptions;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
-using OfficeSuite.Organizer.Common.Contracts;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;

@@ -2,7 +2,6 @@ using MailKit;
 using MailKit.Net.Imap;
 using QuareFen;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Common.TLS;
 using OfficeSuite.Mail.Core.Exceptions;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.EventArguments;

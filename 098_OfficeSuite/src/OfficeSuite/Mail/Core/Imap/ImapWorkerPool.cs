@@ -1,12 +1,3 @@
-using OfficeSuite.Framework.Core.EventManager;
-using OfficeSuite.Mail.Core.Imap.Error;
-using OfficeSuite.Mail.Core.Managers;
-using OfficeSuite.Mail.Core.SearchApi.Queries;
-using OfficeSuite.Mail.Core.SearchApi.Results;
-using OfficeSuite.Mail.Core.SearchApi.Results.Types;
-using OfficeSuite.Mail.Core.SearchApi.Types.ImapQueries;
-using OfficeSuite.Mail.Storage.MailDatabase;
-using OfficeSuite.Organizer.Common.Listeners;
 using OfficeSuite.Organizer.Storage;
 
 namespace OfficeSuite.Mail.Core.Imap

@@ -1,4 +1,3 @@
-using OfficeSuite.Mail.Common.Logger;
 using System;
 
 namespace OfficeSuite.Mail.Core.Imap

@@ -1,4 +1,3 @@
-using OfficeSuite.Framework.Containers;
 using OfficeSuite.Mail.Core.Imap.Commands;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Core.Sync.Commands;

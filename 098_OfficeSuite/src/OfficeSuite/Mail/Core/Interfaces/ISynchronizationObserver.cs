@@ -1,5 +1,4 @@
 using OfficeSuite.Mail.Core.EventArguments;
-using OfficeSuite.Mail.Core.Models;
 
 namespace OfficeSuite.Mail.Core.Interfaces
 {

@@ -1,7 +1,6 @@
 using OfficeSuite.Mail.Core.ServiceInterfaces;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Data.Web;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using System.Threading.Tasks;
 using System.Threading;

@@ -1,5 +1,4 @@
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Core.ChatView.Models;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Data;

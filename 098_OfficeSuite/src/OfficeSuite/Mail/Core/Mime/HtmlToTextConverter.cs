@@ -1,6 +1,5 @@
 using MimeKit.Text;
 using OfficeSuite.Organizer.Core.Interfaces;
-using OfficeSuite.Organizer.Core.Models.Menus;
 
 namespace OfficeSuite.Mail.Core.Mime
 {

@@ -1,6 +1,5 @@
 using MimeKit;
 using MimeKit.Cryptography;
-using OfficeSuite.Mail.Common.Models.Message;
 using System;
 using System.Collections.Generic;
 

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using MimeKit;
 
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Common.Attachments;
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Common.Mime;
 
 namespace OfficeSuite.Mail.Core.Mime
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MimeKit;
-using OfficeSuite.Mail.Common.Mime;
 
 namespace OfficeSuite.Mail.Core.Mime
 {

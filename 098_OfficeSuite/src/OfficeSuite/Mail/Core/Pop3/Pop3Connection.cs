@@ -7,7 +7,6 @@ using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core.Interfaces;
-using OfficeSuite.Mail.Core.Log;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Enums;

@@ -1,7 +1,6 @@
 using MailKit;
 using MimeKit;
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Messaging;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Configuration;

@@ -2,7 +2,6 @@ using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core.Interfaces;
-using OfficeSuite.Mail.Core.Mail;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Common.Enums;

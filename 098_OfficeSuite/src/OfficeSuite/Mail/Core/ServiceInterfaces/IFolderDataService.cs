@@ -1,13 +1,9 @@
 using OfficeSuite.Mail.Storage.Entities;
 using System.Collections.Generic;
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Core.DataTransfer;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
-using OfficeSuite.Organizer.Common.Requests;
-using OfficeSuite.Organizer.Core.Requests;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Storage.Extensions;
 
 namespace OfficeSuite.Mail.Core.ServiceInterfaces;
 

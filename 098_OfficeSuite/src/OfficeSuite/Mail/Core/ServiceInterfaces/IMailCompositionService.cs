@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using OfficeSuite.Mail.Core.DataTransfer;
 using OfficeSuite.Mail.Core.Enums;
 using OfficeSuite.Mail.Core.Interfaces;
 using OfficeSuite.Mail.Storage.Entities;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using OfficeSuite.Mail.Core.DataTransfer;
 
 namespace OfficeSuite.Mail.Core.ServiceInterfaces;
 

@@ -1,6 +1,5 @@
 using MimeKit;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.AutoConfiguration.Common.Data;
 using OfficeSuite.Mail.Common.Constants;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core.Interfaces;

@@ -1,6 +1,5 @@
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Common.ExtensionMethods;
 using OfficeSuite.Mail.Core.Interfaces;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
 using OfficeSuite.Mail.Storage.Data;
@@ -10,7 +9,6 @@ using OfficeSuite.Mail.Storage.Events;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.Threading;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Storage.Mail;
 using System.Linq;
 
 namespace OfficeSuite.Mail.Core.Services

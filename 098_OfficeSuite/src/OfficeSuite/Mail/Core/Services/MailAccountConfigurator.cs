@@ -3,7 +3,6 @@ using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Common.InternalStorage;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 

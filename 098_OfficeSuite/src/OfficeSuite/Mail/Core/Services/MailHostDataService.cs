@@ -10,7 +10,6 @@ using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Common.Interfaces;
 using QuareFen;
-using OfficeSuite.Mail.Core.DataTransfer;
 
 namespace OfficeSuite.Mail.Core.Services
 {

@@ -1,20 +1,10 @@
-using QuareFen.Core.Helpers;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.AutoConfiguration.Models;
 using OfficeSuite.Mail.Common.DataTransfer;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core.Exceptions;
 using OfficeSuite.Mail.Core.Mime;
-using OfficeSuite.Mail.Core.Network;
-using OfficeSuite.Mail.Core.Network.Oauth2;
-using OfficeSuite.Mail.Core.Network.Outlook;
-using OfficeSuite.Mail.Core.Network.Synchronization;
-using OfficeSuite.Mail.Core.Network.Synchronization.Utils;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
-using OfficeSuite.Mail.Core.Services.MailOperations;
 using OfficeSuite.Mail.Storage;
-using OfficeSuite.Mail.Storage.Comparers;
-using OfficeSuite.Mail.Storage.Configuration;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Storage.Enums;
@@ -22,7 +12,6 @@ using OfficeSuite.Mail.Storage.Events;
 using OfficeSuite.Organizer.Core.Data;
 using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Storage.Configuration;
 using System.Reactive.Subjects;
 using System.Security.Cryptography.X509Certificates;
 

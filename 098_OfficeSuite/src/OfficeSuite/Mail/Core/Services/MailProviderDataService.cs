@@ -1,6 +1,5 @@
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.DataTransfer;
-using OfficeSuite.Mail.Core.DataTransfer;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;

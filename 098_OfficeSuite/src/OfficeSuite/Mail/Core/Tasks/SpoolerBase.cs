@@ -3,7 +3,7 @@ using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Common.EventArguments;
-using OfficeSuite.Mail.Common.Interfaces;
+using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Mail.Core.Commands;
 using OfficeSuite.Mail.Core.EventArguments;
 using OfficeSuite.Mail.Core.Exceptions;

@@ -1,4 +1,4 @@
-using OfficeSuite.Mail.Common.Interfaces;
+using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Mail.Core.Interfaces;
 
 namespace OfficeSuite.Mail.Core.Threading

@@ -1,4 +1,4 @@
-using OfficeSuite.Mail.Common.Interfaces;
+using OfficeSuite.Organizer.Common.Interfaces;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -2,25 +2,25 @@ using MailKit;
 using MailKit.Net.Imap;
 using MailKit.Search;
 using MimeKit;
-using GalreRex.Framework;
-using GalreRex.Mail.Core.Imap.Utils;
-using GalreRex.Mail.Core.Interfaces;
-using GalreRex.Mail.Core.Mime;
-using GalreRex.Mail.Storage.Data;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Mail.Storage.Utils;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Organizer.Core.Interfaces;
-using GalreRex.Organizer.Core.Messages;
-using GalreRex.Storage.Data;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Core.Imap.Utils;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Core.Mime;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Utils;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.Messages;
+using OfficeSuite.Storage.Data;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 
-namespace GalreRex.Mail.Core.Imap.Commands
+namespace OfficeSuite.Mail.Core.Imap.Commands
 {
     /// <summary>
     /// Pushes local changes of one cached folder to the matching IMAP folder: appended messages,

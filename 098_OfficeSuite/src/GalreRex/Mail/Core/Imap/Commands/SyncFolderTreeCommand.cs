@@ -1,26 +1,26 @@
 using MailKit;
 using MailKit.Net.Imap;
-using GalreRex.Framework;
-using GalreRex.Mail.Common.DataTransfer;
-using GalreRex.Mail.Core.Commands;
-using GalreRex.Mail.Core.Interfaces;
-using GalreRex.Mail.Core.ServiceInterfaces;
-using GalreRex.Mail.Storage.Data;
-using GalreRex.Mail.Storage.Entities;
-using GalreRex.Mail.Storage.Utils;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Organizer.Core.Interfaces;
-using GalreRex.Organizer.Core.Messages;
-using GalreRex.Organizer.Storage.Entities;
-using GalreRex.Storage.Data;
-using GalreRex.Storage.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common.DataTransfer;
+using OfficeSuite.Mail.Core.Commands;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Utils;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.Messages;
+using OfficeSuite.Organizer.Storage.Entities;
+using OfficeSuite.Storage.Data;
+using OfficeSuite.Storage.Interfaces;
 using System;
 using System.Linq;
 using System.Threading;
 using System.Collections.Generic;
 
-namespace GalreRex.Mail.Core.Imap.Commands
+namespace OfficeSuite.Mail.Core.Imap.Commands
 {
 	/// <summary>
 	/// Reads the server's folder tree under the first personal namespace, mirrors it into the

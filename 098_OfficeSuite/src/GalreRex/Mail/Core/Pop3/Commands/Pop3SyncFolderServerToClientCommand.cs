@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Core.Pop3.Commands
+namespace OfficeSuite.Mail.Core.Pop3.Commands
 {
     using System;
     using System.Collections.Generic;
@@ -6,14 +6,14 @@ namespace GalreRex.Mail.Core.Pop3.Commands
     using System.Threading;
     using MailKit;
     using MimeKit;
-    using GalreRex.Framework;
-    using GalreRex.Mail.Common.Enums;
-    using GalreRex.Mail.Core.Interfaces;
-    using GalreRex.Mail.Storage.Data;
-    using GalreRex.Mail.Storage.Entities;
-    using GalreRex.Mail.Storage.Utils;
-    using GalreRex.Storage.Data;
-    using GalreRex.Storage.Interfaces;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Mail.Common.Enums;
+    using OfficeSuite.Mail.Core.Interfaces;
+    using OfficeSuite.Mail.Storage.Data;
+    using OfficeSuite.Mail.Storage.Entities;
+    using OfficeSuite.Mail.Storage.Utils;
+    using OfficeSuite.Storage.Data;
+    using OfficeSuite.Storage.Interfaces;
 
     public class Pop3SyncFolderServerToClientCommand : Pop3Command
     {

@@ -1,6 +1,6 @@
-using GalreRex.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Core.Interfaces;
 
-namespace GalreRex.Mail.Core.Smtp.Commands
+namespace OfficeSuite.Mail.Core.Smtp.Commands
 {
 	/// <summary>
 	/// Base for commands that run over an outbound connection, keeping it typed for SMTP work.

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Core.Commands;
-using OfficeSuite.Mail.Core.Imap.Interfaces;
 using OfficeSuite.Mail.Core.Imap.Utils;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
