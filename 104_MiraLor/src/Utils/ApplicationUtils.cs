@@ -1,0 +1,16 @@
+using System;
+using QuareFen.Windows;
+
+namespace MiraLor.Utils
+{
+    /// <summary>
+    /// Window and process helpers of the suite's applications.
+    /// </summary>
+    public static class ApplicationUtils
+    {
+        public static bool IsIconic(IntPtr windowHandle)
+        {
+            return WindowsUtils.IsIconic(windowHandle);
+        }
+    }
+}
