@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using Prism.Mvvm;
 
 namespace MiraLor
@@ -7,7 +8,7 @@ namespace MiraLor
     /// </summary>
     public abstract class ViewModelBase : BindableBase
     {
-        protected void NotifyPropertyChanged(string propertyName)
+        protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
         {
             RaisePropertyChanged(propertyName);
         }
