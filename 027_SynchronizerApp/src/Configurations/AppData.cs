@@ -26,13 +26,17 @@ namespace SynchronizerApp.Configurations
         public string FirebaseLogFileName => Path.Combine(EnsureRootDirectory(), "firebase.log");
 
         /// <summary>
-        /// All three databases use the default connection options.
+        /// All the databases use the default connection options.
         /// </summary>
         public string SyncDbConnectionString => dbConnectionStringBuilder.GetConnectionString(SyncDbFile, ConnectionOptions.Default);
 
         public string SettingsDbConnectionString => dbConnectionStringBuilder.GetConnectionString(SettingsDbFile, ConnectionOptions.Default);
 
         public string GcmDBConnectionString => dbConnectionStringBuilder.GetConnectionString(GcmDbFile, ConnectionOptions.Default);
+
+        public string CacheDbConnectionString => dbConnectionStringBuilder.GetConnectionString(CacheDbFile, ConnectionOptions.Default);
+
+        public string RecentFilesDbConnectionString => dbConnectionStringBuilder.GetConnectionString(RecentFilesDbFile, ConnectionOptions.Default);
 
         public string SharedSettingsDataFile => PathConstants.SharedSettingDataFile;
 
@@ -43,6 +47,10 @@ namespace SynchronizerApp.Configurations
         private string SettingsDbFile => Path.Combine(EnsureRootDirectory(), "settings.db");
 
         private string GcmDbFile => Path.Combine(EnsureRootDirectory(), "gcm.db");
+
+        private string CacheDbFile => Path.Combine(EnsureRootDirectory(), "cache.db");
+
+        private string RecentFilesDbFile => Path.Combine(EnsureRootDirectory(), "recent_files.db");
 
         /// <summary>
         /// Returns the same directory after making sure it exists; creating it again is a no-op.
