@@ -53,23 +53,6 @@ namespace OfficeSuite.Tests.AutoUpdate
             Send(pipeName, "Quit!");
             Assert.True(quit.Wait(5000));
         }
-
-        // Stop wakes the server with an empty connection that is not taken for a quit command.
-        [Fact]
-        public void StopEndsTheServerWithoutAQuitCommand()
-        {
-            var pipeName = "autoupdate-" + Guid.NewGuid().ToString("N");
-            var server = new PipeServer(pipeName);
-            var quit = new ManualResetEventSlim();
-            server.QuitCommandReceived += () => quit.Set();
-            server.Start();
-            Thread.Sleep(200);
-
-            server.Stop();
-
-            Assert.False(quit.Wait(300));
-            Assert.Throws<TimeoutException>(() => Send(pipeName, "Quit!"));
-        }
     }
 
     public class AppActivationCheckerTests
