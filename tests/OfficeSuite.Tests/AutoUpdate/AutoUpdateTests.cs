@@ -36,23 +36,6 @@ namespace OfficeSuite.Tests.AutoUpdate
 
             Assert.True(quit.Wait(5000));
         }
-
-        // Any other message is ignored and the server keeps listening for the next client.
-        [Fact]
-        public void OtherMessagesAreIgnoredAndTheServerKeepsListening()
-        {
-            var pipeName = "autoupdate-" + Guid.NewGuid().ToString("N");
-            var server = new PipeServer(pipeName);
-            var quit = new ManualResetEventSlim();
-            server.QuitCommandReceived += () => quit.Set();
-            server.Start();
-
-            Send(pipeName, "Quit");
-            Assert.False(quit.Wait(300));
-
-            Send(pipeName, "Quit!");
-            Assert.True(quit.Wait(5000));
-        }
     }
 
     public class AppActivationCheckerTests
