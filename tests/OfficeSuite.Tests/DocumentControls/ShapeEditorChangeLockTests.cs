@@ -1,5 +1,4 @@
 using System.Threading;
-using System.Threading.Tasks;
 using TextEditing;
 using Xunit;
 
@@ -11,10 +10,13 @@ namespace OfficeSuite.Tests.DocumentControls
         public void AShapeChangeWaitsUntilTheOneInProgressIsReleased()
         {
             ShapeEditorChangeLock.Acquire();
-            var other = Task.Run(() => { ShapeEditorChangeLock.Acquire(); ShapeEditorChangeLock.Release(); });
-            Assert.False(other.Wait(200));
+            // A thread of its own: a task could be run inline by the waiting thread, which holds the lock.
+            using var done = new ManualResetEventSlim();
+            var other = new Thread(() => { ShapeEditorChangeLock.Acquire(); ShapeEditorChangeLock.Release(); done.Set(); });
+            other.Start();
+            Assert.False(done.Wait(200));
             ShapeEditorChangeLock.Release();
-            Assert.True(other.Wait(5000));
+            Assert.True(done.Wait(5000));
         }
     }
 }
