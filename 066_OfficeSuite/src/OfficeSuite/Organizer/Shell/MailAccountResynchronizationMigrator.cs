@@ -18,7 +18,7 @@ namespace OfficeSuite.Organizer.Shell
             {
                 var successfulMigrationResults = migrationResults.Where(x => x.IsSuccessful).ToList();
                 var contactsMigrationResults = successfulMigrationResults.Where(m => m.DatabaseType == DbContextType.Contacts).ToList();
-                var mailMigrationResults = successfulMigrationResults.Where(m => m.DatabaseType == DbContextType.Mail).ToList();
+                var mailMigrationResults = successfulMigrationResults.Where(m => m.DatabaseType == DbContextType.MailAccountStore).ToList();
 
                 if (mailMigrationResults.Any())
                 {

@@ -83,9 +83,9 @@ namespace OfficeSuite.Organizer.Shell
         public bool IsTemp => globalSettings.TempAccountGuid == Account.Guid;
 
         /// <summary>
-        /// Combines the type flags of all loaded parts; with no parts it is AccountType.Void.
+        /// Combines the type flags of all loaded parts; with no parts it is AccountType.None.
         /// </summary>
-        public AccountType AccountType => accountsMap.Values.Select(x => x.AccountType).Aggregate(AccountType.Void, (x, y) => x | y);
+        public AccountType AccountType => accountsMap.Values.Select(x => x.AccountType).Aggregate(AccountType.None, (x, y) => x | y);
 
         public int AccountOrder
         {
@@ -169,7 +169,7 @@ namespace OfficeSuite.Organizer.Shell
             foreach (var constructor in accountFactories.Keys)
             {
                 // Void is skipped because, as a zero flag, HasFlag(Void) is true for any value.
-                if (constructor != AccountType.Void && accountType.HasFlag(constructor))
+                if (constructor != AccountType.None && accountType.HasFlag(constructor))
                 {
                     IAccount account = LoadAccountInternal(constructor);
                     result.Add(account);

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Threading;
-using GalreRex.Organizer.Core.Services.Workers;
-using GalreRex.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Services.Workers;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
 namespace GalreRex.Organizer.Shell.Services
 {

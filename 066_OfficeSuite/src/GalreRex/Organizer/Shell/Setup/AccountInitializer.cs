@@ -1,5 +1,5 @@
 using System;
-using GalreRex.Organizer.Core;
+using OfficeSuite.Organizer.Core;
 
 namespace GalreRex.Organizer.Shell.Setup
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using OfficeSuite.DependencyInjection;
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 
 namespace OfficeSuite.Organizer.Shell.Data;
 

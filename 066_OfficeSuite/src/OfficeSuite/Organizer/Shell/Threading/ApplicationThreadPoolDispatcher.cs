@@ -1,5 +1,6 @@
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core.Threading;
+using OfficeSuite.Mail.Core.Threading;
 
 namespace OfficeSuite.Organizer.Shell.Threading
 {
