@@ -1,6 +1,6 @@
 using System.IO;
 using MimeKit;
-using GalreRex.Framework.MimeTypes;
+using OfficeSuite.Framework.MimeTypes;
 
 namespace GalreRex.Mail.Mapi
 {

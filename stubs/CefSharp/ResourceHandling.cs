@@ -29,6 +29,21 @@ namespace CefSharp
     /// </summary>
     public interface IRequest
     {
+        string Url { get; }
+
+        ResourceType ResourceType { get; }
+    }
+
+    /// <summary>
+    /// What a request loads; the suite tells images apart from the rest.
+    /// </summary>
+    public enum ResourceType
+    {
+        MainFrame,
+        SubFrame,
+        Stylesheet,
+        Script,
+        Image,
     }
 
     /// <summary>
