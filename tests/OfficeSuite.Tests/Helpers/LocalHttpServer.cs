@@ -42,6 +42,9 @@ namespace OfficeSuite.Tests.Helpers
 
                     byte[] bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
                     context.Response.StatusCode = status;
+                    // Each answer closes its connection: a kept-alive one, reused by the client after Mono's
+                    // listener has let it go, leaves the next request unanswered.
+                    context.Response.KeepAlive = false;
                     context.Response.ContentType = "application/json";
                     context.Response.AddHeader("ETag", "\"1\"");
                     context.Response.ContentLength64 = bytes.Length;
