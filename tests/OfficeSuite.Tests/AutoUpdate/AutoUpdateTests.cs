@@ -46,7 +46,13 @@ namespace OfficeSuite.Tests.AutoUpdate
         {
             var current = Process.GetCurrentProcess();
 
-            var apps = AppActivationChecker.GetRunningOfficeSuiteApps(new[] { current.ProcessName, "NoSuchApp" });
+            // Under Mono a process's name is read when asked for, so one that ends during the scan throws: scan again.
+            Process[] apps = null;
+            for (var attempt = 0; apps == null; attempt++)
+            {
+                try { apps = AppActivationChecker.GetRunningOfficeSuiteApps(new[] { current.ProcessName, "NoSuchApp" }).ToArray(); }
+                catch (InvalidOperationException) when (attempt < 5) { }
+            }
 
             Assert.Contains(apps, p => p.Id == current.Id);
             Assert.All(apps, p => Assert.Equal(current.ProcessName, p.ProcessName));
