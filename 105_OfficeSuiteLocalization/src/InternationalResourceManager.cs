@@ -1,5 +1,4 @@
 using System.Globalization;
-using QuareFen.Core.DataManagementCR2;
 using QuareFen.Core;
 using QuareFen.Localization.Resources;
 using System.Resources;
