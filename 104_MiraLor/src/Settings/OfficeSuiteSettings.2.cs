@@ -4,97 +4,10 @@ using System.ComponentModel;
 using QuareFen.Configuration;
 using QuareFen.Configuration.Core;
 using QuareFen.Configuration.Core.Box;
-using MiraLor.AI.Settings;
-using MiraLor.CrossPromo.Settings;
-using MiraLor.DependencyInjection.Settings;
-using MiraLor.Fax.Settings;
-using MiraLor.Credentials.Cud;
-using MiraLor.Google.Settings;
-using MiraLor.MicrosoftTeams.Settings;
-using MiraLor.MSGraph.Settings;
-using MiraLor.MsPPTAM.Settings;
-using MiraLor.Facebook.Settings;
-using MiraLor.ProtectedApiCalls.Settings;
-using MiraLor.RecentFiles.Settings;
-using MiraLor.Settings.ApplicationConfigurations.Power;
-using MiraLor.Settings.Legal;
 using MiraLor.Settings.UWP;
-using MiraLor.Utils.Analytics;
-using MiraLor.Settings.Firebase;
-using MiraLor.Settings.GA4;
-using MiraLor.SharedConfiguration.Settings;
-using MiraLor.Startup.Settings;
-using MiraLor.Settings.WorkflowIntegration;
-using Prism;
 
 namespace MiraLor.Settings
 {
-    /// <summary>
-    /// Legacy settings root that data is migrated from. Each group below is a nested proxy read
-    /// through the interceptor.
-    /// </summary>
-    [InterfaceProxy]
-    public interface IOfficeSuiteSettings : IPresentationSettings
-    {
-        /// <summary>
-        /// OLD WELCOME DIALOG SETTINGS, USE Onboarding.Welcome instead
-        /// </summary>
-        IOldWelcomeDialogSettings WelcomeDialog { get; set; }
-
-        /// <summary>
-        /// OLD GO PREMIUM DIALOG SETTINGS, USE IPC instead
-        /// </summary>
-        IOldGoPremiumDialogSettings GoPremium { get; set; }
-
-        /// <summary>
-        /// OLD PROMOTIONS SETTINGS, USE CrossPromo instead
-        /// </summary>
-        IOldPromotionsSettings Promotions { get; set; }
-
-        /// <summary>
-        /// OLD TRIAL SETTINGS, USE trial reminder instead
-        /// </summary>
-        IOldTrialDialogSettings TrialDialog { get; set; }
-
-        /// <summary>
-        /// OLD GENERAL OFFICE SETTINGS, USE SimpleExcel,etc instead
-        /// </summary>
-        IOldGeneralOfficeSettings GeneralOfficeSettings { get; set; }
-
-        IOldMicrosoftStoreSettings MicrosoftStoreSettings { get; set; }
-
-        /// <summary>
-        /// OLD COLLABORATION SETTINGS, USE ExeShared
-        /// </summary>
-        IOldCollaborationSettings Collaboration { get; set; }
-
-        /// <summary>
-        /// OLD TRIAL SETTINGS, USE Trial Availability
-        /// </summary>
-        IOldTrialAvailabilitiesSettings TrialSettings { get; set; }
-
-        IOldWinBackSettings WinBackSettings { get; set; }
-
-        IDisplaySettings Display { get; set; }
-
-        /// <summary>
-        /// This is a plain int with no default attribute in GetPropertyInfo, so its initial value
-        /// comes from the configuration layer.
-        /// </summary>
-        int MigrateVersion { get; set; }
-
-        IOldStartupLoginSettings StartupLoginSettings { get; set; }
-
-        IOldCrossPromoSettings CrossPromoSettings { get; set; }
-
-        IOldTagManagerSettings TagManagerSettings { get; set; }
-
-        IOldTranslationSettings TranslationSettings { get; set; }
-
-        IOldPlatformWarningSettings PlatformWarningSettings { get; set; }
-
-        IOldRateUsSettings RateUsSettings { get; set; }
-    }
 
     /// <summary>
     /// A proxy implementation. Every accessor forwards to the interceptor by property name, so each
@@ -379,18 +292,6 @@ namespace MiraLor.Settings
         }
     }
 
-    /// <summary>
-    /// Unlike the other legacy groups, this one derives from ISettings.
-    /// </summary>
-    [InterfaceProxy]
-    public interface IOldWelcomeDialogSettings : ISettings
-    {
-        /// <summary>
-        /// Welcome dialog
-        /// </summary>
-        bool IsWelcomeDialogDisplayed { get; set; }
-    }
-
     internal class IOldWelcomeDialogSettingsImpl : InterfaceProxyBase, IOldWelcomeDialogSettings
     {
         private static List<PropertyInfo> propertyInfos;
@@ -427,20 +328,6 @@ namespace MiraLor.Settings
 
             return propertyInfos;
         }
-    }
-
-    [InterfaceProxy]
-    public interface IOldGoPremiumDialogSettings
-    {
-        /// <summary>
-        /// Last time the GoPremium dialog was opened
-        /// </summary>
-        DateTime LastTimeDisplay { get; set; }
-
-        /// <summary>
-        /// Number of times the GoPromium dialog was opened
-        /// </summary>
-        int CountOfViews { get; set; }
     }
 
     internal class IOldGoPremiumDialogSettingsImpl : InterfaceProxyBase, IOldGoPremiumDialogSettings
@@ -499,15 +386,6 @@ namespace MiraLor.Settings
         }
     }
 
-    [InterfaceProxy]
-    public interface IOldPromotionsSettings
-    {
-        /// <summary>
-        /// Last time the promotion was downloaded
-        /// </summary>
-        DateTime LastPromotionDownloadTime { get; set; }
-    }
-
     internal class IOldPromotionsSettingsImpl : InterfaceProxyBase, IOldPromotionsSettings
     {
         private static List<PropertyInfo> propertyInfos;
@@ -546,15 +424,6 @@ namespace MiraLor.Settings
         }
     }
 
-    [InterfaceProxy]
-    public interface IOldTrialDialogSettings
-    {
-        /// <summary>
-        /// When did the trial save when the app first started
-        /// </summary>
-        DateTime FirstStartWithTrialIncludedUtc { get; set; }
-    }
-
     internal class IOldTrialDialogSettingsImpl : InterfaceProxyBase, IOldTrialDialogSettings
     {
         private static List<PropertyInfo> propertyInfos;
@@ -591,30 +460,6 @@ namespace MiraLor.Settings
 
             return propertyInfos;
         }
-    }
-
-    /// <summary>
-    /// Contains all the settings that are useful in Excel, Presentation for Android,
-    /// Word and PDF viewer applications.
-    /// </summary>
-    [InterfaceProxy]
-    public interface IOldGeneralOfficeSettings : INotifyPropertyChanged
-    {
-        /// <summary>
-        /// On start, the application will enable or disable hardware acceleration
-        /// for views which support it, depending on the value of 
-        /// IsHardwareAccelerationEnabled. This setting has effect on views only in
-        /// Android N.
-        /// 
-        /// Note that the GPU is set globally for the entire app, and can be turned
-        /// off and on separately for each view in an activity.
-        /// </summary>
-        HardwareAccelerationSetting IsHardwareAccelerationEnabled { get; set; }
-
-        /// <summary>
-        /// If yes then the user received notifications by the application for files that he/she downloads.
-        /// </summary>
-        bool ReceiveNotificationForDownloadedFiles { get; set; }
     }
 
     internal class IOldGeneralOfficeSettingsImpl : InterfaceProxyBase, INotifyPropertyChanged, IOldGeneralOfficeSettings
@@ -696,17 +541,6 @@ namespace MiraLor.Settings
         }
     }
 
-    [InterfaceProxy]
-    public interface IOldCollaborationSettings : INotifyPropertyChanged
-    {
-        int ProxyPort { get; set; }
-
-        /// <summary>
-        /// Get-only, so callers change the collection's contents but never replace it.
-        /// </summary>
-        IItemCollection<string> FileIdsWithEnabledAutoSave { get; }
-    }
-
     internal class IOldCollaborationSettingsImpl : InterfaceProxyBase, INotifyPropertyChanged, IOldCollaborationSettings
     {
         private static List<PropertyInfo> propertyInfos;
@@ -769,27 +603,6 @@ namespace MiraLor.Settings
 
             return propertyInfos;
         }
-    }
-
-    [InterfaceProxy]
-    public interface IOldTrialAvailabilitiesSettings
-    {
-        /// <summary>
-        /// From where you make trial? (e.g. can be word, excel, pdf...),  all apps shares the same settings and id
-        /// </summary>
-        string Id { get; set; }
-
-        /// <summary>
-        /// The name marks this as UTC. Neither the getter nor the setter converts or checks
-        /// DateTimeKind.
-        /// </summary>
-        DateTime LastRefreshUtc { get; set; }
-
-        /// <summary>
-        /// Get-only. Entries are added to or removed from the collection returned by the
-        /// interceptor.
-        /// </summary>
-        IItemCollection<IInAppTrialAvailabilitySettings> InAppsTrialAvailabilities { get; }
     }
 
     internal class IOldTrialAvailabilitiesSettingsImpl : InterfaceProxyBase, IOldTrialAvailabilitiesSettings

@@ -207,7 +207,7 @@ namespace MiraLor.Settings
                 return new QuareFen.Configuration.Core.TypeInfo(type, typeof(IPurchaseInfoSettings), true, true, false);
             // This enum comes from another namespace and still needs an entry here, like any other
             // stored value type.
-            if (type == typeof(BrivoVia.Data.PurchaseInfoStatus))
+            if (type == typeof(OfficeSuite.BrivoVia.Data.PurchaseInfoStatus))
                 return new QuareFen.Configuration.Core.TypeInfo(type);
             if (type == typeof(long))
                 return new QuareFen.Configuration.Core.TypeInfo(type);

@@ -1,4 +1,3 @@
-using OfficeSuite.Settings.LocalStorageSettings.Updater;
 using MiraLor.TagManager;
 using QuareFen.Configuration;
 using PropertyNameAttribute = QuareFen.Configuration.PropertyNameAttribute;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using QuareFen.Configuration;
 using QuareFen.Configuration.Core;
 using QuareFen.Configuration.Core.Box;
-using QuareFen.Configuration.Core.Cluster;
 using PropertyInfo = QuareFen.Configuration.Core.Box.PropertyInfo;
 
 namespace MiraLor.WindowsStore.Settings
