@@ -2,7 +2,7 @@ using Microsoft.Exchange.WebServices.Data;
 
 using OfficeSuite.Contacts.VCardParser.Types;
 
-public static class EnumExtensions
+public static partial class EnumExtensions
 {
 	/// <summary>
 	/// Personal maps to Public, and unknown values fall back to None.

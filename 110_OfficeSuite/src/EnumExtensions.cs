@@ -1,7 +1,7 @@
 using OfficeSuite.Mail.AutoConfiguration;
 using OfficeSuite.Mail.Common.Enums;
 
-public static class EnumExtensions
+public static partial class EnumExtensions
 {
     /// <summary>
     /// Maps the autoconfiguration socket type to connection security. Tls maps to StartTls, meaning
