@@ -1,0 +1,17 @@
+using System.Windows.Input;
+
+namespace MiraLor.Controls.FileMenuWindow
+{
+    /// <summary>
+    /// What the file menu's pages may ask of the menu that holds them: close it, run an application
+    /// command on the main window, or switch to another page.
+    /// </summary>
+    public interface IFileMenu
+    {
+        void Close();
+
+        void RunAppCommand(RoutedCommand command, object parameter = null);
+
+        void ActivateFileMenu(string menuItem, IFileMenuItemParameters parametrs = null);
+    }
+}
