@@ -1,0 +1,32 @@
+namespace PDF
+{
+	/// <summary>
+	/// Work that the engine hands to the host's UI thread.
+	/// </summary>
+	public interface IAction
+	{
+		void Run();
+	}
+
+	/// <summary>
+	/// The host of the engine: a subclass runs the engine's actions on its UI thread.
+	/// </summary>
+	public abstract class Environment
+	{
+		private readonly bool mSingleThreaded;
+
+		private readonly bool mBackgroundTasks;
+
+		protected Environment(bool singleThreaded, bool backgroundTasks)
+		{
+			mSingleThreaded = singleThreaded;
+			mBackgroundTasks = backgroundTasks;
+		}
+
+		public bool SingleThreaded => mSingleThreaded;
+
+		public bool BackgroundTasks => mBackgroundTasks;
+
+		protected abstract void RunOnUIThread(IAction action);
+	}
+}

@@ -1,0 +1,826 @@
+// Stand-in for the PDF engine's native half, the C++ library that 083_PDF's wrapper calls: its
+// types (CPdf..., CXps..., NativeCppBlock..., Handle...) as unsafe structs and its global functions
+// (PDFEngine.Module1, the base of the wrapper's Module1), with exactly the members and signatures
+// that the wrapper uses. The engine is a renderer and is not rebuilt: nothing here parses, renders
+// or keeps a document. A document has no pages, text and rendering calls give empty results, and a
+// call whose result the wrapper checks answers -989, the engine's code for an unsupported
+// operation, so that the wrapper's own error path runs.
+using tesseract;
+
+public unsafe struct abm { }
+public unsafe struct ActionArrayHandle { }
+public unsafe struct adg { }
+public unsafe struct adh { }
+public unsafe struct adj { }
+public unsafe struct adm { }
+public unsafe struct adn { }
+public unsafe struct ado { }
+public unsafe struct adp { }
+public unsafe struct ads { }
+public unsafe struct ae {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct af {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct ag {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct aj {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct an {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct ao {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct ap {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct aq {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct at {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct au {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct bc { }
+public unsafe struct BitmapHandle { }
+public unsafe struct bl {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct BlockArray { }
+public unsafe struct bo {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct bq {
+    public unsafe struct __clr_placement_new_t { }
+}
+public unsafe struct ByteBuffer { }
+public unsafe struct CertificateStore { }
+public unsafe struct CEventHandler { }
+public unsafe struct CEventHandlerJSPlugin { }
+public unsafe struct CEventHandlerXfaPlugin { }
+public unsafe struct CharHandle { }
+public unsafe struct CompressionOptions { }
+public unsafe struct CPdfAction {
+    public enum TType {    }
+}
+public unsafe struct CPdfActionNamed { }
+public unsafe struct CPdfActionSequence { }
+public unsafe struct CPdfAnnotation {
+    public enum TBorderStyle {    }
+    public enum TJustification {    }
+    public enum TLineEnding {    }
+    public enum TType {    }
+    public long m_pName;
+}
+public unsafe struct CPdfAnnotationAppearance { }
+public unsafe struct CPdfAnnotationAppearanceBase {
+    public enum THighlightMode {    }
+}
+public unsafe struct CPdfArray { }
+public unsafe struct CPdfAsciiStringBuffer { }
+public unsafe struct CPdfAsyncTask { }
+public unsafe struct CPdfAsyncTaskObserver { }
+public unsafe struct CPdfBasePolyLineAnnotation { }
+public unsafe struct CPdfBitmapImpl { }
+public unsafe struct CPdfButtonField { }
+public unsafe struct CPdfCancellationSignal { }
+public unsafe struct CPdfCancellationSignalImpl { }
+public unsafe struct CPdfCertBasicConstraints { }
+public unsafe struct CPdfCertificate { }
+public unsafe struct CPdfCertificateImpl { }
+public unsafe struct CPdfCertificateName { }
+public unsafe struct CPdfCertKeyUsage { }
+public unsafe struct CPdfCertXKeyUsage { }
+public unsafe struct CPdfChoiceField { }
+public unsafe struct CPdfColorSpace { }
+public unsafe struct CPdfCompressionOptions { }
+public unsafe struct CPdfConsoleExecEvent { }
+public unsafe struct CPdfContentStreamElement { }
+public unsafe struct CPdfDateTime { }
+public unsafe struct CPdfDestination {
+    public enum TType {    }
+}
+public unsafe struct CPdfDeviceGray { }
+public unsafe struct CPdfDeviceRGB { }
+public unsafe struct CPdfDictionary { }
+public unsafe struct CPdfDimensionAnnotation { }
+public unsafe struct CPdfDocument {
+    public unsafe struct PageRange { }
+    public bool CanSaveWritableForm() { return default; }
+    public void ClearFocus() { }
+    public static void Close(CPdfDocument* a0, bool a1) { }
+    public void DisableInteractiveFeatures() { }
+    public void DisableModifications() { }
+    public void EnableInteractiveFeatures() { }
+    public void EnableModifications() { }
+    public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { return -989; }
+    public int GetCurrentStateId() { return default; }
+    public int GetForm() { return default; }
+    public ulong GetFullAccessPermissions() { return default; }
+    public int GetPageCount() { return default; }
+    public int GetPageLabelStyle(uint a0) { return default; }
+    public int GetPasswordString() { return default; }
+    public ulong GetPermissions() { return default; }
+    public int HasAnyIdsMarkedAsQuickSign() { return default; }
+    public bool InteractiveFeaturesEnabled() { return default; }
+    public int IsBeingSaved() { return default; }
+    public int IsClosed() { return default; }
+    public int IsDocumentModified() { return default; }
+    public bool IsEventQueueEmpty() { return default; }
+    public bool IsProcessingScript() { return default; }
+    public int IsReadOnly() { return default; }
+    public int IsSigned() { return default; }
+    public int IsTagged() { return default; }
+    public int OnSaveSuccess() { return -989; }
+    public void PauseScripts() { }
+    public int PostEvent(CPdfEvent* a0) { return -989; }
+    public int RequiresPassword() { return default; }
+    public int RestoreLastStableState() { return -989; }
+    public void ResumeScripts() { }
+    public void SetCurrentPage(CPdfPage* a0) { }
+    public void SetCurrentPage(ulong a0) { }
+    public int SetRotation(int a0) { return -989; }
+}
+public unsafe struct CPdfDocumentBase { }
+public unsafe struct CPdfDocumentEnvironment { }
+public unsafe struct CPdfDocumentEnvironmentImpl { }
+public unsafe struct CPdfDocumentInfo { }
+public unsafe struct CPdfDocumentObserverImpl { }
+public unsafe struct CPdfEnvironment { }
+public unsafe struct CPdfEvent { }
+public unsafe struct CPdfEventHandlerBase { }
+public unsafe struct CPdfEventHandlerJSPlugin { }
+public unsafe struct CPdfFile { }
+public unsafe struct CPdfFileAttachmentAnnotation { }
+public unsafe struct CPdfFileSpecification { }
+public unsafe struct CPdfFileWin { }
+public unsafe struct CPdfFilter { }
+public unsafe struct CPdfFontDescriptor { }
+public unsafe struct CPdfForm { }
+public unsafe struct CPdfFormField { }
+public unsafe struct CPdfFormLayoutRoot { }
+public unsafe struct CPdfFreeTextAnnotation { }
+public unsafe struct CPdfFTFace { }
+public unsafe struct CPdfGraphics {
+    public enum TPathFillingRule {    }
+}
+public unsafe struct CPdfHash { }
+public unsafe struct CPdfHttpRequest { }
+public unsafe struct CPdfImageLayout { }
+public unsafe struct CPdfImportPagesTask { }
+public unsafe struct CPdfIndirectObject { }
+public unsafe struct CPdfIndirectObjectWithData { }
+public unsafe struct CPdfInkAnnotation { }
+public unsafe struct CPdfJSValue { }
+public unsafe struct CPdfLayoutBlock { }
+public unsafe struct CPdfLayoutElement { }
+public unsafe struct CPdfLayoutRoot { }
+public unsafe struct CPdfLineAnnotation {
+    public unsafe struct CaptionPosition { }
+}
+public unsafe struct CPdfLinkAnnotation { }
+public unsafe struct CPdfLoadDocumentObserver { }
+public unsafe struct CPdfLoadPageLayoutTask { }
+public unsafe struct CPdfLoadPageObserver { }
+public unsafe struct CPdfLock { }
+public unsafe struct CPdfLogicalStructureFragment {
+    public unsafe struct Range { }
+}
+public unsafe struct CPdfMatrix { }
+public unsafe struct CPdfMeasure { }
+public unsafe struct CPdfNameDictionary { }
+public unsafe struct CPdfNumberFormat { }
+public unsafe struct CPdfObject { }
+public unsafe struct CPdfObjectIdentifier { }
+public unsafe struct CPdfOCGTree { }
+public unsafe struct CPdfOperatorExecutor { }
+public unsafe struct CPdfOperatorExecutorBase { }
+public unsafe struct CPdfOptionalContent { }
+public unsafe struct CPdfOptionalContentConfiguration { }
+public unsafe struct CPdfOptionalContentGroup { }
+public unsafe struct CPdfOptionalContentObserver { }
+public unsafe struct CPdfOutline { }
+public unsafe struct CPdfOutlineContainer { }
+public unsafe struct CPdfOutlineItem { }
+public unsafe struct CPdfPage { }
+public unsafe struct CPdfPageImporter { }
+public unsafe struct CPdfPageLayoutRoot { }
+public unsafe struct CPdfPageModificationsDispatcher { }
+public unsafe struct CPdfPageRichText { }
+public unsafe struct CPdfParser { }
+public unsafe struct CPdfPathLayout { }
+public unsafe struct CPdfPattern { }
+public unsafe struct CPdfPoint { }
+public unsafe struct CPdfPolygonAnnotation { }
+public unsafe struct CPdfPolyLineAnnotation { }
+public unsafe struct CPdfPrivateKey { }
+public unsafe struct CPdfPrivateKeyImpl { }
+public unsafe struct CPdfProgressListenerImpl { }
+public unsafe struct CPdfPSInterpreter { }
+public unsafe struct CPdfQuadrilateral { }
+public unsafe struct CPdfReadOnlyPageLayoutHost { }
+public unsafe struct CPdfRect { }
+public unsafe struct CPdfRectilinearMeasure { }
+public unsafe struct CPdfRedactAnnotation { }
+public unsafe struct CPdfRefObjectBase { }
+public unsafe struct CPdfRemoteIdentity { }
+public unsafe struct CPdfRemoteIdentityStore { }
+public unsafe struct CPdfRemoteIdentityStoreEnum { }
+public unsafe struct CPdfResourceCache { }
+public unsafe struct CPdfRichTextElementExtension { }
+public unsafe struct CPdfRichTextStyle {
+    public enum TAlign {    }
+    public enum Unit { Normal, Percent, Points }
+}
+public unsafe struct CPdfSecurityHandler { }
+public unsafe struct CPdfShadingLayout { }
+public unsafe struct CPdfShapeAnnotation { }
+public unsafe struct CPdfSignature { }
+public unsafe struct CPdfSignatureCapabilities {
+    public enum TDigestAlgorithm {    }
+}
+public unsafe struct CPdfSignatureFormField { }
+public unsafe struct CPdfSignatureReference {
+    public enum TFieldLockAction {    }
+}
+public unsafe struct CPdfSignatureValue { }
+public unsafe struct CPdfSimpleObject { }
+public unsafe struct CPdfStandardSecurityHandler { }
+public unsafe struct CPdfStream { }
+public unsafe struct CPdfStringBuffer { }
+public unsafe struct CPdfSystemFontLocator { }
+public unsafe struct CPdfSystemIcons { }
+public unsafe struct CPdfTaskHandle { }
+public unsafe struct CPdfTempEnvironment { }
+public unsafe struct CPdfText { }
+public unsafe struct CPdfTextFormField { }
+public unsafe struct CPdfTextMarkupAnnotation { }
+public unsafe struct CPdfTextRecognizerImpl { }
+public unsafe struct CPdfTimeStamp { }
+public unsafe struct CPdfVariableTextBlock { }
+public unsafe struct CPdfWidgetAnnotation { }
+public unsafe struct CPdfXObjectImage { }
+public unsafe struct CPdfXObjectLayout { }
+public unsafe struct CPdfXObjectStream {
+    public unsafe struct CDataHandler { }
+}
+public unsafe struct CXpsCharProcOperatorExecutor { }
+public unsafe struct CXpsGraphics {
+    public enum TGraphicsState {    }
+    public enum TPathElement {    }
+}
+public unsafe struct CXpsOperatorExecutor { }
+public unsafe struct DerivedTreeA { }
+public unsafe struct DerivedTreeB { }
+public unsafe struct di { }
+public unsafe struct Dictionary { }
+public unsafe struct DocumentObserverHandle { }
+public unsafe struct DoubleArrayHandle { }
+public unsafe struct ElementArray { }
+public unsafe struct EnvironmentHandle { }
+public unsafe struct ErrorMessageHandle { }
+public unsafe struct EventHandlerHandle { }
+public unsafe struct EventHandleStruct { }
+public unsafe struct FnArrayHandle { }
+public unsafe struct FormFieldArrayHandle { }
+public unsafe struct HandleDj { }
+public unsafe struct HandleDk { }
+public unsafe struct HandleDl { }
+public unsafe struct HandleEi { }
+public unsafe struct HandleEj { }
+public unsafe struct HandleEk { }
+public unsafe struct HandleEl { }
+public unsafe struct HandleEz { }
+public unsafe struct HandleFa { }
+public unsafe struct HandleFz {
+    public unsafe struct ConstNodeIterator { }
+    public unsafe struct NodeIterator { }
+    public enum TNode {    }
+}
+public unsafe struct HandleTx { }
+public unsafe struct HandleTy { }
+public unsafe struct HandleUf {
+    public unsafe struct ConstNodeIterator { }
+    public unsafe struct NodeIterator { }
+    public enum TNode {    }
+}
+public unsafe struct HttpClientHolder { }
+public unsafe struct HttpRequestMessageHolder { }
+public unsafe struct HttpSupport {
+    public unsafe struct Detail {
+        public unsafe struct Request { }
+    }
+}
+public unsafe struct IPdfAsyncTaskInternal { }
+public unsafe struct IPdfCancellationSignal { }
+public unsafe struct IPdfDocumentObserver { }
+public unsafe struct IPdfEnvironment { }
+public unsafe struct IPdfImageData { }
+public unsafe struct IPdfRefObject { }
+public unsafe struct IPdfSyncLock { }
+public unsafe struct LanguageSupport { }
+public unsafe struct LayoutBlockArray { }
+public unsafe struct LayoutChildArray { }
+public unsafe struct LayoutNodeTree {
+    public enum TNode {    }
+}
+public unsafe struct LayoutNodeTreeA { }
+public unsafe struct LayoutNodeTreeB { }
+public unsafe struct LayoutNodeTreeC { }
+public unsafe struct LayoutNodeValue { }
+public unsafe struct LayoutRootHandle { }
+public unsafe struct LogicalRangeList {
+    public unsafe struct ConstIterator { }
+    public unsafe struct Iterator { }
+    public unsafe struct Node { }
+}
+public unsafe struct lv { }
+public unsafe struct mc { }
+public unsafe struct md { }
+public unsafe struct me { }
+public unsafe struct mf { }
+namespace ModuleLoader {
+    public unsafe struct ThisModule { }
+}
+public unsafe struct ModuleLoadException { }
+public unsafe struct ModuleLoadExceptionHandlerException { }
+namespace msdraw {
+    public unsafe struct IncrementalIterationHandle { }
+}
+public unsafe struct NativeCppBlock001 { }
+public unsafe struct NativeCppBlock002 { }
+public unsafe struct NativeCppBlock003 { }
+public unsafe struct NativeCppBlock004 { }
+public unsafe struct NativeCppBlock005 { }
+public unsafe struct NativeCppBlock006 { }
+public unsafe struct NativeCppBlock009 { }
+public unsafe struct NativeCppBlock010 { }
+public unsafe struct NativeCppBlock011 { }
+public unsafe struct NativeCppBlock012 { }
+public unsafe struct NativeCppBlock013 { }
+public unsafe struct NativeCppBlock014 { }
+public unsafe struct NativeCppBlock015 { }
+public unsafe struct NativeCppBlock016 { }
+public unsafe struct NativeCppBlock019 { }
+public unsafe struct NativeCppBlock020 { }
+public unsafe struct NativeCppBlock023 { }
+public unsafe struct NativeCppBlock026 { }
+public unsafe struct NativeCppBlock027 { }
+public unsafe struct NativeCppBlock029 { }
+public unsafe struct NativeCppBlock030 { }
+public unsafe struct NativeCppBlock031 { }
+public unsafe struct NativeCppBlock032 { }
+public unsafe struct NativeCppBlock033 { }
+public unsafe struct NativeCppBlock036 { }
+public unsafe struct NativeCppBlock037 { }
+public unsafe struct NativeCppBlock038 { }
+public unsafe struct NativeCppBlock039 { }
+public unsafe struct NativeCppBlock040 { }
+public unsafe struct NativeCppBlock041 { }
+public unsafe struct NativeCppBlock042 { }
+public unsafe struct NativeCppBlock045 { }
+public unsafe struct NativeCppBlock046 { }
+public unsafe struct NativeCppBlock047 { }
+public unsafe struct NativeCppBlock048 { }
+public unsafe struct NativeCppBlock050 { }
+public unsafe struct NativeCppBlock051 { }
+public unsafe struct NativeCppBlock057 { }
+public unsafe struct NativeCppBlock058 { }
+public unsafe struct NativeCppBlock059 { }
+public unsafe struct NativeCppBlock060 { }
+public unsafe struct NativeCppBlock061 { }
+public unsafe struct NativeCppBlock062 { }
+public unsafe struct NativeCppBlock063 { }
+public unsafe struct NativeCppBlock064 { }
+public unsafe struct NativeCppBlock065 { }
+public unsafe struct NativeCppBlock066 { }
+public unsafe struct NativeCppBlock067 { }
+public unsafe struct NativeCppBlock068 { }
+public unsafe struct NativeCppBlock070 { }
+public unsafe struct NativeCppBlock074 { }
+public unsafe struct NativeCppBlock075 { }
+public unsafe struct NativeCppBlock078 { }
+public unsafe struct NativeCppBlock079 { }
+public unsafe struct NativeCppBlock081 { }
+public unsafe struct NativeCppBlock082 { }
+public unsafe struct NativeCppBlock083 { }
+public unsafe struct NativeCppBlock084 { }
+public unsafe struct NativeCppBlock092 { }
+public unsafe struct NativeCppBlock093 { }
+public unsafe struct NativeCppBlock094 { }
+public unsafe struct NativeCppBlock098 { }
+public unsafe struct NativeCppBlock099 { }
+public unsafe struct NativeCppBlock100 { }
+public unsafe struct NativeCppBlock101 { }
+public unsafe struct NativeCppBlock102 { }
+public unsafe struct NativeCppBlock103 { }
+public unsafe struct NativeCppBlock104 { }
+public unsafe struct NativeCppBlock105 { }
+public unsafe struct NativeCppBlock106 { }
+public unsafe struct NativeCppBlock109 { }
+public unsafe struct NativeCppBlock110 { }
+public unsafe struct NativeCppBlock113 { }
+public unsafe struct NativeCppBlock117 { }
+public unsafe struct NativeCppBlock118 { }
+public unsafe struct NativeCppBlock119 { }
+public unsafe struct NativeCppBlock120 { }
+public unsafe struct NativeCppBlock122 { }
+public unsafe struct NativeCppBlock123 { }
+public unsafe struct NativeCppBlock124 { }
+public unsafe struct NativeCppBlock129 { }
+public unsafe struct NativeTextBuffer { }
+public unsafe struct nk { }
+public unsafe struct nl { }
+public unsafe struct ObjectHandleAlt { }
+public unsafe struct ObjectIdentifierArrayHandle { }
+public unsafe struct OcgTreeArray { }
+public unsafe struct OptionalContentWeakHandle { }
+public unsafe struct OutlineItemArray { }
+public unsafe struct oy {
+    public unsafe struct Iterator { }
+}
+public unsafe struct PageArray { }
+public unsafe struct PageRangeHandle { }
+public unsafe struct PageReferenceHandle { }
+public unsafe struct Progress { }
+public unsafe struct PathString { }
+namespace PDF {
+    public unsafe struct CertificateStore { }
+}
+public unsafe struct PluginHandle { }
+public unsafe struct PointArrayHandle { }
+public unsafe struct PrivateKeyArray { }
+public unsafe struct ProgressHandle { }
+public unsafe struct QaArrayHandle { }
+public unsafe struct QbArrayHandle { }
+public unsafe struct qj { }
+public unsafe struct QkHandle { }
+public unsafe struct QuadrilateralArrayHandle { }
+public unsafe struct QuadrilateralList {
+    public unsafe struct ConstIterator { }
+    public unsafe struct Iterator { }
+    public unsafe struct Node { }
+}
+public unsafe struct RandomNumberGeneratorHolder { }
+public unsafe struct RectArray { }
+public unsafe struct RedBlackTree {
+    public unsafe struct Iterator { }
+    public enum TNode {    }
+}
+public unsafe struct ReferencedBlock { }
+public unsafe struct RefPointer { }
+public unsafe struct RefPointerA { }
+public unsafe struct RefPointerB { }
+public unsafe struct RemoteIdentityArray { }
+public unsafe struct RequestHolder { }
+public unsafe struct sb { }
+public unsafe struct ScriptEngineHandle { }
+namespace std {
+    public unsafe struct _Iterator_base12 { }
+    public unsafe struct EmptyBaseA { }
+    public unsafe struct EmptyBaseB { }
+    public unsafe struct exception_ptr { }
+}
+public unsafe struct StreamHandle { }
+public unsafe struct StringHandle { }
+public unsafe struct TaskHandle { }
+public unsafe struct TaskHolder { }
+namespace tesseract {
+    public unsafe struct LTRResultIterator { }
+    public unsafe struct ResultIterator { }
+    public unsafe struct TessBaseAPI { } }
+public unsafe struct TextHandle { }
+public unsafe struct TPdfBitmap { }
+public unsafe struct TPdfPixelFormat { }
+public unsafe struct TreeHandle {
+    public enum TNode {    }
+    public unsafe struct TreeCursorHandle { }
+    public unsafe struct TreeKeyHandle { }
+}
+public unsafe struct TreeLy { }
+public unsafe struct TreeLz { }
+public unsafe struct TreeMa { }
+public unsafe struct TreeNodeEntry { }
+public unsafe struct UintHandle { }
+public unsafe struct UriHolder { }
+public unsafe struct ValueTypeHandle { }
+public unsafe struct WeakNameDictionaryHandle { }
+public unsafe struct WeakNameEntry { }
+public unsafe struct X509CertificateHolder { }
+namespace xfa {
+    public unsafe struct Xfa { }
+}
+namespace PDFEngine {
+public unsafe class Module1 {
+    public static ulong __exit_list_size_app_domain;
+    public static delegate*<void>* __onexitbegin_app_domain;
+    public static long __onexitend_app_domain;
+    public static long __scrt_current_native_startup_state;
+    public static int __scrt_native_dllmain_reason;
+    public static int fkm;
+    public static Progress fko;
+    public static Progress fkq;
+    public static bool fkr;
+    public static bool fkt;
+    public static long fku;
+    public static int fkv;
+    public static bool fkw;
+    public static bool fkx;
+    public static Progress fky;
+    public static bool fkz;
+    public static Progress fla;
+    public static delegate*<void>* fmw;
+    public static ulong fmx;
+    public static long fmy;
+    public static int fmz;
+    public static long fna;
+    public static long ModuleUninitializer;
+    public static long OcrEngineMode;
+    public static void __ExceptionPtrDestroy(void* a0) { }
+    public static void _app_exit_callback() { }
+    public static void _cexit() { }
+    public static void _exit_callback() { }
+    public static int ActionSequenceAddAction(CPdfActionSequence* a0, CPdfAction* a1, bool a2) { return -989; }
+    public static void ActionSequenceDestroy(CPdfActionSequence* a0) { }
+    public static int ActionSequenceInsertAction(CPdfActionSequence* a0, ulong a1, CPdfAction* a2) { return -989; }
+    public static void ActionSequenceRemoveAction(CPdfActionSequence* a0, ulong a1) { }
+    public static int CertificateGetChainStatus(CPdfCertificate* a0) { return default; }
+    public static int CertificateGetStatus(CPdfCertificate* a0) { return default; }
+    public static bool CertificateIsTrusted(CPdfCertificate* a0) { return default; }
+    public static void cjv(void* a0, uint a1) { }
+    public static int CompareCaseSensitive(TextHandle* a0, TextHandle* a1) { return default; }
+    public static int CompareCaseSensitive(di* a0, di* a1) { return default; }
+    public static CPdfProgressListenerImpl* ConstructProgressListener(CPdfProgressListenerImpl* a0, System.IProgress<float> a1, int a2) { return default; }
+    public static CPdfLock* CreateLock() { return default; }
+    public static void delete(void* a0, int a1) { }
+    public static void delete(CPdfActionSequence* a0, ulong a1) { }
+    public static void delete(CPdfRichTextStyle* a0, ulong a1) { }
+    public static void DestroyLayoutNodeValue(LayoutNodeValue* a0) { }
+    public static void DestroyTreeNodes(HandleUf* a0) { }
+    public static void DestroyWeakNameEntry(WeakNameEntry* a0) { }
+    public static void DestructLtrResultIterator(LTRResultIterator* a0) { }
+    public static void DestructRichTextStyle(CPdfRichTextStyle* a0) { }
+    public static int dkr(object a0, IPdfEnvironment* a1, void* a2) { return default; }
+    public static int dkx(object a0, IPdfEnvironment* a1, void* a2) { return default; }
+    public static string edu(string a0, string a1, uint a2, uint a3, ulong a4) { return default; }
+    public static string edy() { return default; }
+    public static delegate*<void>* EncodePointer(void* a0) { return default; }
+    public static void* FileSpecificationGetFileSystem(CPdfFileSpecification* a0) { return default; }
+    public static void* FileSpecificationGetName(CPdfFileSpecification* a0) { return default; }
+    public static void FinalizeDestination(CPdfDestination* a0) { }
+    public static void FinalizeLock(CPdfLock* a0) { }
+    public static int FindIdentity(CPdfRemoteIdentityStore* a0, CPdfRemoteIdentity* a1, void* a2, void* a3) { return default; }
+    public static CPdfLayoutRoot* FindLayoutRoot(CPdfLayoutElement* a0) { return default; }
+    public static int FormFieldGetFlags(CPdfFormField* a0, int a1) { return default; }
+    public static int FormFieldGetTextAlignment(CPdfFormField* a0) { return default; }
+    public static int FormFieldResetValue(CPdfFormField* a0) { return -989; }
+    public static int FormFieldSetFlags(CPdfFormField* a0, int a1, int a2) { return -989; }
+    public static int FormFieldSetTextAlignment(CPdfFormField* a0, int a1) { return -989; }
+    public static bool FormIsEmpty(CPdfForm* a0) { return default; }
+    public static int FormLockFields(CPdfForm* a0) { return -989; }
+    public static int FormRemoveField(CPdfForm* a0, CPdfFormField* a1) { return -989; }
+    public static bool fvm(CPdfWidgetAnnotation* a0) { return default; }
+    public static bool fvn(CPdfWidgetAnnotation* a0) { return default; }
+    public static bool fvq(CPdfDimensionAnnotation* a0) { return default; }
+    public static void fzf(TreeHandle* a0) { }
+    public static void fzm(HandleFz* a0) { }
+    public static int gam(object a0, CPdfCertificateName* a1, bool a2, IPdfCancellationSignal* a3, sb* a4) { return default; }
+    public static int gam(System.Security.Cryptography.X509Certificates.StoreName a0, System.Security.Cryptography.X509Certificates.StoreLocation a1, IPdfEnvironment* a2, CPdfCertificateName* a3, bool a4, IPdfCancellationSignal* a5, sb* a6) { return -989; }
+    public static int GetBlockRange(CPdfVariableTextBlock* a0, ulong a1, ulong a2, bool a3, ObjectHandleAlt** a4) { return default; }
+    public static int GetBlockTextLength(CPdfVariableTextBlock* a0) { return default; }
+    public static int GetRichTextBaseline(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
+    public static int GetRichTextHeight(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
+    public static int GetRichTextIndent(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
+    public static int GetRichTextLength(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
+    public static int GetRichTextOffset(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
+    public static int GetRichTextSpacing(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
+    public static int GetRichTextWidth(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
+    public static int gft(CPdfJSValue* a0, bool a1, CPdfAsciiStringBuffer* a2) { return default; }
+    public static void gjf(HandleEz* a0) { }
+    public static void gjg(HandleFa* a0) { }
+    public static void gpc(HandleUf* a0) { }
+    public static void hzj(nk* a0) { }
+    public static void hzk(nl* a0) { }
+    public static int iao(void* a0, CPdfLayoutElement* a1) { return -989; }
+    public static void iba(adj* a0) { }
+    public static void idn(adp* a0, ulong a1) { }
+    public static void ifm(CXpsOperatorExecutor* a0) { }
+    public static void igu(CXpsOperatorExecutor* a0, lv* a1) { }
+    public static int igx(CPdfText* a0, ulong a1) { return default; }
+    public static int igy(CPdfText* a0, ulong a1) { return default; }
+    public static int igz(CPdfText* a0, ulong a1) { return default; }
+    public static int ihc(CPdfText* a0) { return default; }
+    public static int ihe(CPdfText* a0) { return default; }
+    public static int ihl(CXpsOperatorExecutor* a0, lv* a1) { return default; }
+    public static bool imf() { return default; }
+    public static bool img() { return default; }
+    public static void imj() { }
+    public static void imx(LanguageSupport* a0) { }
+    public static void ina() { }
+    public static void inm(object a0) { }
+    public static object inn() { return default; }
+    public static void ino() { }
+    public static void ipk(CPdfActionSequence* a0) { }
+    public static int ipq(CPdfNumberFormat* a0) { return -989; }
+    public static int ips(CPdfNumberFormat* a0) { return -989; }
+    public static int ipu(CPdfDimensionAnnotation* a0, CPdfMeasure* a1) { return -989; }
+    public static int iqf(CPdfRedactAnnotation* a0, CPdfAnnotation.TJustification a1) { return -989; }
+    public static int iqg(CPdfRedactAnnotation* a0) { return -989; }
+    public static void iqh(CPdfRedactAnnotation* a0, CPdfRichTextStyle* a1) { }
+    public static int iql(CPdfWidgetAnnotation* a0, bool a1) { return -989; }
+    public static bool iqm(CPdfWidgetAnnotation* a0) { return default; }
+    public static void iqv(CPdfFileAttachmentAnnotation* a0, CPdfFileSpecification* a1) { }
+    public static int iqz(CPdfWidgetAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
+    public static int ira(CPdfWidgetAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
+    public static bool irb(CPdfWidgetAnnotation* a0) { return default; }
+    public static int irc(CPdfWidgetAnnotation* a0, ulong a1, bool a2) { return -989; }
+    public static int irg(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int irh(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int iri(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
+    public static bool irj(CPdfWidgetAnnotation* a0, ulong a1) { return default; }
+    public static int irl(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
+    public static int irm(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int irn(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
+    public static int irp(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
+    public static int isa(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int isc(CPdfWidgetAnnotation* a0, CPdfAction* a1) { return -989; }
+    public static int ise(CPdfFreeTextAnnotation* a0, bool a1) { return -989; }
+    public static bool isf(CPdfFreeTextAnnotation* a0) { return default; }
+    public static int isg(CPdfFreeTextAnnotation* a0) { return default; }
+    public static int ish(CPdfFreeTextAnnotation* a0, uint a1) { return -989; }
+    public static int isi(CPdfFreeTextAnnotation* a0, ulong a1, ulong a2, CPdfRichTextStyle* a3) { return -989; }
+    public static int isk(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1, bool a2) { return -989; }
+    public static int isl(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
+    public static int ism(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
+    public static int isy(CPdfFreeTextAnnotation* a0) { return -989; }
+    public static void itf(CPdfTextMarkupAnnotation* a0) { }
+    public static bool ith(CPdfTextMarkupAnnotation* a0) { return default; }
+    public static int itj(CPdfLinkAnnotation* a0, CPdfAction* a1) { return -989; }
+    public static bool itl(CPdfDocumentBase* a0, HandleDj* a1, CPdfObject* a2) { return default; }
+    public static int its(CPdfAnnotation* a0, CPdfPage* a1) { return -989; }
+    public static int iun(CPdfLayoutElement* a0) { return -989; }
+    public static int iuo(CPdfPolyLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
+    public static int iup(CPdfPolyLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
+    public static void iur(CPdfBasePolyLineAnnotation* a0) { }
+    public static int ius(CPdfBasePolyLineAnnotation* a0) { return -989; }
+    public static void iuw(CPdfRedactAnnotation* a0, bool a1) { }
+    public static bool iux(CPdfRedactAnnotation* a0) { return default; }
+    public static void iuy(CPdfRedactAnnotation* a0) { }
+    public static int iuz(CPdfRedactAnnotation* a0, byte a1, byte a2, byte a3) { return -989; }
+    public static void ivb(CPdfRedactAnnotation* a0) { }
+    public static void ivc(CPdfRedactAnnotation* a0, byte a1, byte a2, byte a3) { }
+    public static int ive(CPdfLineAnnotation* a0, double a1) { return -989; }
+    public static double ivf(CPdfLineAnnotation* a0) { return default; }
+    public static int ivg(CPdfLineAnnotation* a0, double a1) { return -989; }
+    public static double ivh(CPdfLineAnnotation* a0) { return default; }
+    public static int ivi(CPdfLineAnnotation* a0, CPdfLineAnnotation.CaptionPosition a1) { return -989; }
+    public static int ivj(CPdfLineAnnotation* a0) { return -989; }
+    public static int ivk(CPdfLineAnnotation* a0, bool a1) { return -989; }
+    public static bool ivl(CPdfLineAnnotation* a0) { return default; }
+    public static int ivm(CPdfLineAnnotation* a0, double a1) { return -989; }
+    public static double ivn(CPdfLineAnnotation* a0) { return default; }
+    public static int ivo(CPdfLineAnnotation* a0, double a1) { return -989; }
+    public static double ivp(CPdfLineAnnotation* a0) { return default; }
+    public static int ivq(CPdfLineAnnotation* a0, double a1) { return -989; }
+    public static double ivr(CPdfLineAnnotation* a0) { return default; }
+    public static int ivs(CPdfLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
+    public static int ivt(CPdfLineAnnotation* a0) { return -989; }
+    public static int ivu(CPdfLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
+    public static int ivv(CPdfLineAnnotation* a0) { return -989; }
+    public static void iwc(CPdfNumberFormat* a0, bool a1) { }
+    public static bool iwd(CPdfNumberFormat* a0) { return default; }
+    public static void iwe(CPdfNumberFormat* a0, int a1) { }
+    public static int iwf(CPdfNumberFormat* a0) { return -989; }
+    public static double iwg(CPdfNumberFormat* a0) { return default; }
+    public static int iwh(CPdfShapeAnnotation* a0) { return -989; }
+    public static int iwi(CPdfShapeAnnotation* a0, byte a1, byte a2, byte a3) { return -989; }
+    public static int iwk(CPdfInkAnnotation* a0) { return -989; }
+    public static bool iwn(CPdfInkAnnotation* a0) { return default; }
+    public static int iwo(CPdfLinkAnnotation* a0) { return -989; }
+    public static void iwp(CPdfLinkAnnotation* a0, CPdfAnnotationAppearanceBase.THighlightMode a1) { }
+    public static CPdfAnnotationAppearanceBase.THighlightMode iwq(CPdfLinkAnnotation* a0) { return default; }
+    public static int iwr(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int iws(CPdfWidgetAnnotation* a0, object a1) { return -989; }
+    public static int iwu(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int iwv(CPdfWidgetAnnotation* a0, object a1) { return -989; }
+    public static int iwx(CPdfWidgetAnnotation* a0) { return -989; }
+    public static double iwy(CPdfWidgetAnnotation* a0) { return default; }
+    public static double iwz(CPdfWidgetAnnotation* a0) { return default; }
+    public static int ixa(CPdfWidgetAnnotation* a0) { return -989; }
+    public static void ixb(CPdfWidgetAnnotation* a0, CPdfAnnotationAppearanceBase.THighlightMode a1) { }
+    public static CPdfAnnotationAppearanceBase.THighlightMode ixc(CPdfWidgetAnnotation* a0) { return default; }
+    public static int ixf(CPdfWidgetAnnotation* a0, object a1) { return -989; }
+    public static void ixh(CPdfAnnotation* a0, byte a1) { }
+    public static byte ixi(CPdfAnnotation* a0) { return default; }
+    public static void ixj(CPdfAnnotation* a0, byte a1) { }
+    public static byte ixk(CPdfAnnotation* a0) { return default; }
+    public static bool ixl(CPdfAnnotation* a0) { return default; }
+    public static int ixm(CPdfAnnotation* a0, CPdfAnnotation.TBorderStyle a1) { return -989; }
+    public static CPdfAnnotation.TBorderStyle ixn(CPdfAnnotation* a0) { return default; }
+    public static void ixp(CPdfAnnotation* a0, int a1) { }
+    public static int ixq(CPdfAnnotation* a0) { return -989; }
+    public static void ixr(CPdfAnnotation* a0) { }
+    public static void ixs(CPdfAnnotation* a0, byte a1, byte a2, byte a3) { }
+    public static int ixu(CPdfAnnotation* a0) { return -989; }
+    public static int ixv(CPdfAnnotation* a0) { return -989; }
+    public static void ixw(CPdfAnnotation* a0, bool a1) { }
+    public static bool ixx(CPdfAnnotation* a0) { return default; }
+    public static bool ixy(CPdfAnnotation* a0) { return default; }
+    public static bool ixz(CPdfAnnotation* a0) { return default; }
+    public static bool iya(CPdfAnnotation* a0) { return default; }
+    public static void iyb(CPdfAnnotation* a0) { }
+    public static bool iyc(CPdfAnnotation* a0) { return default; }
+    public static bool iyd(CPdfAnnotation* a0) { return default; }
+    public static int iyg(CPdfSignatureFormField* a0, CPdfSignatureReference.TFieldLockAction a1) { return -989; }
+    public static CPdfSignatureReference.TFieldLockAction iyh(CPdfSignatureFormField* a0) { return default; }
+    public static void ize(CPdfFormField* a0, int a1, int a2) { }
+    public static int izf(CPdfFormField* a0, int a1) { return default; }
+    public static void izi(CPdfParser* a0, int a1) { }
+    public static bool jch(CPdfChoiceField* a0, ulong a1) { return default; }
+    public static int jck(CPdfChoiceField* a0) { return -989; }
+    public static int jcl(CPdfChoiceField* a0, ulong a1, ulong a2) { return -989; }
+    public static int jcr(CPdfChoiceField* a0, ulong a1) { return -989; }
+    public static int jed(CPdfOutline* a0) { return -989; }
+    public static int jee(CPdfOutline* a0, CPdfOutlineContainer* a1, ulong a2) { return -989; }
+    public static int jef(CPdfOutline* a0) { return -989; }
+    public static int jeg(CPdfOutline* a0, CPdfOutlineItem* a1) { return -989; }
+    public static int jeh(CPdfOutlineItem* a0) { return -989; }
+    public static int jei(CPdfOutlineItem* a0, uint a1) { return -989; }
+    public static int jej(CPdfOutlineItem* a0, bool a1) { return -989; }
+    public static int jek(CPdfOutlineItem* a0, bool a1) { return -989; }
+    public static int jel(CPdfOutlineItem* a0, CPdfAction* a1) { return -989; }
+    public static int jeo(CPdfPathLayout* a0, bool a1, bool a2, CPdfGraphics.TPathFillingRule a3, bool a4, bool a5) { return -989; }
+    public static int jep(CPdfPathLayout* a0) { return -989; }
+    public static int jet(CPdfPathLayout* a0) { return -989; }
+    public static int jfp(CPdfXObjectLayout* a0) { return default; }
+    public static int jfw(CPdfPageLayoutRoot* a0, bool a1) { return -989; }
+    public static int jfx(CPdfPageLayoutRoot* a0) { return -989; }
+    public static int jfy(CPdfPageLayoutRoot* a0) { return -989; }
+    public static int jfz(CPdfPageLayoutRoot* a0) { return -989; }
+    public static int jgb(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
+    public static int jgc(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
+    public static int jgd(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
+    public static int jge(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
+    public static int jgf(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
+    public static bool jgg(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return default; }
+    public static bool jgh(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return default; }
+    public static int jgk(CPdfLayoutRoot* a0, object a1, CPdfLayoutBlock* a2) { return -989; }
+    public static int jgl(CPdfLayoutRoot* a0, object a1, CPdfLayoutBlock* a2) { return -989; }
+    public static int jgm(CPdfLayoutRoot* a0, double a1, CPdfLayoutBlock* a2) { return -989; }
+    public static int jgn(CPdfLayoutRoot* a0, double a1, CPdfLayoutBlock* a2) { return -989; }
+    public static int jgo(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
+    public static int jhq(CPdfPageRichText* a0) { return -989; }
+    public static void jls() { }
+    public static int LayoutPageAtPoint(CPdfPageLayoutRoot* a0, CPdfPoint a1, CPdfRichTextStyle* a2, void* a3, void* a4, CPdfVariableTextBlock** a5) { return default; }
+    public static int LayoutToStyledBlock(CPdfLayoutRoot* a0, CPdfRichTextStyle* a1, void* a2, void* a3, CPdfVariableTextBlock** a4) { return default; }
+    public static bool MatrixEquals(CPdfMatrix* a0, CPdfMatrix* a1) { return default; }
+    public static int @new(ulong a0) { return default; }
+    public static void NotifyOptionalContentItems(CPdfOptionalContentObserver* a0, object a1) { }
+    public static int OpenCachedDocument(object a0, char* a1, bool a2, CPdfDocumentEnvironmentImpl** a3) { return default; }
+    public static int OpenDocumentFile(CPdfDocumentEnvironment* a0, CPdfFile* a1, ulong a2, bool a3, bool a4, CPdfDocument** a5) { return default; }
+    public static int OpenDocumentFromOffset(CPdfDocumentEnvironment* a0, PathString* a1, ulong a2, bool a3, CPdfDocument** a4) { return default; }
+    public static int OpenFileFromPath(PathString* a0, int a1, CPdfFile** a2) { return default; }
+    public static void ReleaseIndirectObject(CPdfIndirectObjectWithData* a0) { }
+    public static void ReleaseLayoutTree(LayoutNodeTree* a0) { }
+    public static void ReleaseOperatorExecutorBase(CPdfOperatorExecutorBase* a0) { }
+    public static void ReleaseRefObject(CPdfRefObjectBase* a0) { }
+    public static void ReleaseRefPointer(RefPointer* a0) { }
+    public static void ReleaseTree(RedBlackTree* a0) { }
+    public static int RemoteIdentityStoreFind(CPdfRemoteIdentityStore* a0, CPdfRemoteIdentity* a1, CPdfRemoteIdentityStoreEnum* a2, void* a3) { return default; }
+    public static int RemoteIdentityStoreRemove(CPdfRemoteIdentityStore* a0, CPdfRemoteIdentity* a1) { return -989; }
+    public static int RenderInkAnnotationCore(CPdfInkAnnotation* a0, bool a1, CPdfGraphics* a2, msdraw.IncrementalIterationHandle* a3, uint* a4) { return default; }
+    public static int ReplaceBlockText(CPdfVariableTextBlock* a0, ulong a1, int a2, NativeTextBuffer* a3, void* a4, bool a5) { return default; }
+    public static LayoutRootHandle* ResolveLayoutRoot(LayoutRootHandle* a0) { return default; }
+    public static CPdfRichTextStyle* RichTextStyleConstruct(CPdfRichTextStyle* a0) { return default; }
+    public static int RichTextStyleCopy(CPdfRichTextStyle* a0, CPdfRichTextStyle* a1, bool a2) { return -989; }
+    public static void RichTextStyleDestroy(CPdfRichTextStyle* a0) { }
+    public static int RichTextStyleMerge(CPdfRichTextStyle* a0, CPdfRichTextStyle* a1) { return -989; }
+    public static int RichTextStyleSetFontSize(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int RichTextStyleSetFontStretch(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static void RichTextStyleSetItalic(CPdfRichTextStyle* a0, bool a1) { }
+    public static int RichTextStyleSetLetterSpacing(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int RichTextStyleSetLineHeight(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int RichTextStyleSetMarginBottom(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int RichTextStyleSetMarginLeft(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int RichTextStyleSetMarginRight(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int RichTextStyleSetMarginTop(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int RichTextStyleSetTextAlign(CPdfRichTextStyle* a0, CPdfRichTextStyle.TAlign a1) { return -989; }
+    public static int RichTextStyleSetVerticalAlign(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int RichTextStyleSetXfaHorizontalScale(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
+    public static int SetImageBitmap(CPdfImageLayout* a0, TPdfPixelFormat a1, TPdfBitmap* a2) { return default; }
+    public static int SetXObjectLayoutObject(CPdfXObjectLayout* a0, CPdfObjectIdentifier* a1) { return default; }
+    public static int SignatureGetPermissions(CPdfSignature* a0) { return default; }
+    public static int TextFormFieldGetMaxLength(CPdfTextFormField* a0) { return default; }
+    public static void TextFormFieldSetMaxLength(CPdfTextFormField* a0, int a1) { }
+    public static int TimeStampGetDigestAlgorithm(CPdfTimeStamp* a0) { return default; }
+    public static int TimeStampGetEncryptAlgorithm(CPdfTimeStamp* a0) { return default; }
+    public static int TimeStampGetStatus(CPdfTimeStamp* a0) { return default; }
+    public static int WriteRichTextStyle(CPdfRichTextStyle* a0, bool a1, CPdfAsciiStringBuffer* a2) { return default; }
+}
+}
