@@ -109,22 +109,22 @@ public class BrivoViaNotificationListener : IBrivoViaNotificationListener
                 {
                     case "create":
                         // The File flag picks between the file and folder variant of each action.
-                        actionParsed = filePushInfo.File ? NotificationAction.FileCreated : NotificationAction.FolderCreated;
+                        actionParsed = filePushInfo.File ? NotificationAction.FileCreatedOrChanged : NotificationAction.DirectoryCreated;
                         break;
                     case "share":
-                        actionParsed = filePushInfo.File ? NotificationAction.FileShared : NotificationAction.FolderShared;
+                        actionParsed = filePushInfo.File ? NotificationAction.FileShareChanged : NotificationAction.DirectoryShareChanged;
                         break;
                     case "delete":
-                        actionParsed = filePushInfo.File ? NotificationAction.FileDeleted : NotificationAction.FolderDeleted;
+                        actionParsed = filePushInfo.File ? NotificationAction.FileDeleted : NotificationAction.DirectoryDeleted;
                         break;
                     case "rename":
-                        actionParsed = filePushInfo.File ? NotificationAction.FileRenamed : NotificationAction.FolderRenamed;
+                        actionParsed = filePushInfo.File ? NotificationAction.FileRenamed : NotificationAction.DirectoryRenamed;
                         break;
                     case "copy":
-                        actionParsed = filePushInfo.File ? NotificationAction.FileCopied : NotificationAction.FolderCopied;
+                        actionParsed = filePushInfo.File ? NotificationAction.FileCopied : NotificationAction.DirectoryCopied;
                         break;
                     case "move":
-                        actionParsed = filePushInfo.File ? NotificationAction.FileMoved : NotificationAction.FolderMoved;
+                        actionParsed = filePushInfo.File ? NotificationAction.FileMoved : NotificationAction.DirectoryMoved;
                         break;
                     case "restoreVersion":
                         // Always reported as a file action, whatever the File flag says.
