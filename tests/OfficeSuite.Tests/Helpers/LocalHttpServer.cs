@@ -16,7 +16,7 @@ namespace OfficeSuite.Tests.Helpers
     {
         private readonly HttpListener listener = new HttpListener();
 
-        public LocalHttpServer(Func<string, (int Status, string Body)> respond)
+        public LocalHttpServer(Func<string, (int Status, string Body)> respond, string contentType = "application/json")
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -45,7 +45,7 @@ namespace OfficeSuite.Tests.Helpers
                     // Each answer closes its connection: a kept-alive one, reused by the client after Mono's
                     // listener has let it go, leaves the next request unanswered.
                     context.Response.KeepAlive = false;
-                    context.Response.ContentType = "application/json";
+                    context.Response.ContentType = contentType;
                     context.Response.AddHeader("ETag", "\"1\"");
                     context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);

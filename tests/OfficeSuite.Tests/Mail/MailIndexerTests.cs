@@ -21,6 +21,23 @@ namespace OfficeSuite.Tests.Mail
             Assert.Equal(response.Result, new IndexingService().ProcessRequest(Body));
         }
 
+        // The indexer program serves the mail window's requests on the user's pipe, as its Main starts the server.
+        [Fact]
+        public async Task TheIndexerAnswersARequestOverTheUsersPipe()
+        {
+            var names = new OfficeSuite.Tests.Organizer.RpcTests.PipeNames();
+            using (var server = new IndexingServiceServer(() => new IndexingServiceImpl(), new OfficeSuite.Framework.NullLogger(), names))
+            using (var client = new OfficeSuite.Tests.Organizer.RpcTests.IndexingClient(names))
+            {
+                _ = server.RunAsync();
+                await client.ConnectAsync(default);
+
+                var response = await client.ProcessRequestAsync(new IndexingRequest { Payload = Body });
+
+                Assert.Equal("Meeting at 10\n\nRoom\u00a04 & 5", response.Result.Replace("\r\n", "\n"));
+            }
+        }
+
         [Fact]
         public async Task AnExitSignalReleasesTheIndexerAndEveryLaterWait()
         {

@@ -14,7 +14,7 @@ namespace OfficeSuite.Tests.Organizer
 {
     public class RpcTests
     {
-        private sealed class PipeNames : IUserPipeNameProvider
+        internal sealed class PipeNames : IUserPipeNameProvider
         {
             private readonly string suffix = Guid.NewGuid().ToString("N");
 
@@ -53,7 +53,7 @@ namespace OfficeSuite.Tests.Organizer
             }
         }
 
-        private sealed class IndexingClient : PipeClientBase<IIndexingService>
+        internal sealed class IndexingClient : PipeClientBase<IIndexingService>
         {
             public IndexingClient(IUserPipeNameProvider names)
                 : base(names.GetUserPipeName(IndexingServiceServer.Uri), IndexingServiceServer.CreateMessageSerializer())

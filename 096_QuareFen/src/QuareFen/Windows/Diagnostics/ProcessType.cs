@@ -21,5 +21,6 @@ public enum ProcessType
     Notifier,
     DraraTorLauncher,
     PdfTabsHost,
-    ElranexPhotos
+    ElranexPhotos,
+    MailIndexer
 }

@@ -72,8 +72,8 @@ public class AppInstallerDownloader : IAppInstallerDownloader
 					$"This usually means the request was intercepted by a captive portal, corporate proxy, or web filter.");
 		}
 
-		// Buffers the whole body into a read-only stream for the parser.
-		var responseBuffer = await response.Content.ReadAsByteArrayAsync(cancellationToken).ConfigureAwait(false);
+		// Buffers the whole body into a read-only stream for the parser (.NET Framework's read takes no token).
+		var responseBuffer = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 		using var stream = new MemoryStream(responseBuffer, writable: false);
 		var result = new AppInstallerParser().Parse(stream);
 

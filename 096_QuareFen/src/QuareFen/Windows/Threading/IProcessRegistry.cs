@@ -62,7 +62,7 @@ public readonly struct ProcessRegistration:IEquatable<ProcessRegistration>
     }
 }
 
-public interface IProcessRegistry
+public interface IProcessRegistry : IDisposable
 {
     public ProcessRegistration CurrentProcessRegistration { get; }
     public IEnumerable<ProcessRegistration> GetProcesses();
