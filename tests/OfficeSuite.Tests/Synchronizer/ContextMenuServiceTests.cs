@@ -1,9 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.ServiceModel;
 using System.Threading;
 using Synchronizer.Storage.Contracts;
 using Synchronizer.WCF.Services;
+using Synchronizer.WCF.Services.DataContracts;
+using Synchronizer.WCF.Services.Exceptions;
 using Xunit;
 
 namespace OfficeSuite.Tests.Synchronizer
@@ -26,7 +29,8 @@ namespace OfficeSuite.Tests.Synchronizer
 
         private sealed class NoSharing : IFileShareService
         {
-            public void ShareFile(string fullPath, CancellationToken ct) => throw new InvalidOperationException();
+            public Exception Error = new InvalidOperationException();
+            public void ShareFile(string fullPath, CancellationToken ct) => throw Error;
         }
 
         public ContextMenuServiceTests()
@@ -64,9 +68,24 @@ namespace OfficeSuite.Tests.Synchronizer
             var service = new ContextMenuService(new Account { Info = new AccountInfo { Account = "ann" } }, new NoSharing());
 
             Assert.False(service.CanShowContextMenu(new[] { outside }));
-            var fault = Assert.Throws<System.ServiceModel.FaultException<global::Synchronizer.WCF.Services.DataContracts.ErrorInfo>>(
-                () => service.GetMenuItems(new[] { outside }));
+            var fault = Assert.Throws<FaultException<ErrorInfo>>(() => service.GetMenuItems(new[] { outside }));
             Assert.Equal("OSS_ErrorTelreZoIsNotStarted", fault.Detail.Message);
+        }
+
+        [Fact]
+        public void CopyingTheLinkOfAFileTheDriveDoesNotKnowFaultsWithItsOwnMessage()
+        {
+            var sharing = new NoSharing { Error = new FileNotSyncedException() };
+            var service = new ContextMenuService(new Account { Info = new AccountInfo { Account = "ann", Path = root } }, sharing);
+            var synced = new[] { Path.Combine(root, "synced.txt") };
+
+            var notSynced = Assert.Throws<FaultException<ErrorInfo>>(() => service.ClickMenuItem(synced, 1));
+            sharing.Error = new InvalidOperationException();
+            var failed = Assert.Throws<FaultException<ErrorInfo>>(() => service.ClickMenuItem(synced, 1));
+
+            Assert.Equal("OSS_FileNotSyncedError", notSynced.Detail.Message);
+            Assert.Equal("OSS_ShareFileFailed", failed.Detail.Message);
+            Assert.Equal("ErrorTitle", failed.Detail.Title);
         }
     }
 }
