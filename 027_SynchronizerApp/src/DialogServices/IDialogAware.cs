@@ -1,6 +1,6 @@
 using System;
 
-namespace SynchronizerApp.DialogServices
+namespace QuareFen.Framework.Wpf.DialogService
 {
     public interface IDialogAware
     {

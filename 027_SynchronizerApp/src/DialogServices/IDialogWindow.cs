@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 
-namespace SynchronizerApp.DialogServices
+namespace QuareFen.Framework.Wpf.DialogService
 {
     /// <summary>
     /// Provides an way to show an dialog, that is abstracted from the one in wpf.

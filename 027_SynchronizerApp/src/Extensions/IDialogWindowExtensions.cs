@@ -1,4 +1,4 @@
-using SynchronizerApp.DialogServices;
+using QuareFen.Framework.Wpf.DialogService;
 
 namespace SynchronizerApp.Extensions
 {
