@@ -7,7 +7,7 @@ namespace Windows.Data.Xml.Dom
 {
     public sealed class XmlDocument
     {
-        private readonly System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+        private readonly global::System.Xml.XmlDocument document = new global::System.Xml.XmlDocument();
 
         /// <summary>
         /// Throws System.Xml.XmlException for text that is not well-formed XML.

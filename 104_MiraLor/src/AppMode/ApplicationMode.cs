@@ -8,6 +8,7 @@ using MiraLor.TagManager.Providers.Save;
 using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.Utils;
 using OfficeSuite.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.TagManager.Save;
 using OfficeSuite.TagManager.ViewMode;
 using Prism.Mvvm;
@@ -732,7 +733,7 @@ namespace MiraLor.AppMode
                 canUpgradeSubscription: CanUpgradeSubscription,
                 isUltimate: IsUltimate,
                 canUpgrade: CanUpgrade,
-                aiAssistantSupported: HasAnyProductPremiumFeature,
+                hasAnyProductPremiumFeature: HasAnyProductPremiumFeature,
                 inTrial: InTrial,
                 isStandaloneTrial: IsStandaloneTrial,
                 isInWinback: IsInWinback,
@@ -740,7 +741,7 @@ namespace MiraLor.AppMode
                 isRedactSupported: IsRedactSupported,
                 isEvrotrustSupported: IsEvrotrustSupported,
                 isExportToPdfSupported: IsExportToPdfSupported,
-                ownedAddons: OwnedAddOns);
+                ownedAddOns: OwnedAddOns);
         }
 
         /// <summary>

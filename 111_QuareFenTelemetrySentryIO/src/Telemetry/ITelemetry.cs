@@ -19,7 +19,7 @@ namespace QuareFen.Telemetry
         /// </summary>
         EventId SendException(string message, Exception exception, IDictionary<string, string> errorInfo, IDictionary<string, string> tags, bool sendMultiple);
 
-        EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information);
+        EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information, bool sendMultiple = true);
 
         /// <summary>
         /// Starts a timed operation; it is reported when finished.

@@ -16,7 +16,7 @@ namespace QuareFen.Telemetry
 
         public EventId SendException(string message, Exception exception, IDictionary<string, string> errorInfo, IDictionary<string, string> tags, bool sendMultiple) => EventId.Empty;
 
-        public EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information) => EventId.Empty;
+        public EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information, bool sendMultiple = true) => EventId.Empty;
 
         public ITransaction StartTransaction(string name, string operation) => new NullTransaction();
 

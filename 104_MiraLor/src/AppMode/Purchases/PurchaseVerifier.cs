@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using QuareFen.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Data;
+using PurchaseInfoStatus = QuareFen.BrivoVia.Data.PurchaseInfoStatus;
 
 namespace MiraLor.AppMode.Purchases
 {

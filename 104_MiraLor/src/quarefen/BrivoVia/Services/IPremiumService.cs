@@ -1,0 +1,7 @@
+namespace QuareFen.BrivoVia.Services
+{
+    public interface IPremiumService
+    {
+        bool IsPremium { get; }
+    }
+}

@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using MiraLor.AppMode;
+using MiraLor.AppMode.ViewModeConfigProvider;
+using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
+using MiraLor.TagManager.Providers;
+using MiraLor.TagManager.Providers.Save;
+using MiraLor.TagManager.Providers.ViewMode;
+using OfficeSuite.TagManager.ViewMode;
+using QuareFen.BrivoVia.Data;
+using QuareFen.Core.Contracts.Interfaces;
+using Synchronizer.Apps.Common;
+using Xunit;
+
+namespace OfficeSuite.Tests.AppMode
+{
+    public class ApplicationModeTests
+    {
+        private static ApplicationMode Mode(IViewModeConfigurationProvider viewMode = null) =>
+            new ApplicationMode(new Settings(), viewMode ?? new DisabledViewModeConfigProvider(), new TagManager(),
+                new SynchronizerPurchaseVerifier(), new InlineDispatcher(), new Clock(), new DefaultSaveConfigurationProvider());
+
+        private static PurchaseInfoModel Purchase(PurchaseInfoStatus status, params string[] features)
+        {
+            var granted = new Dictionary<string, string>();
+            foreach (string feature in features)
+                granted[feature] = "yes";
+            return new PurchaseInfoModel(status, "plan", DateTime.UtcNow.AddDays(30), granted);
+        }
+
+        [Fact]
+        public void ASignedOutUserWithoutAPurchaseIsFreeAndOfferedTheUpgrade()
+        {
+            ApplicationMode mode = Mode();
+
+            mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
+
+            Assert.True(mode.IsFree);
+            Assert.False(mode.IsPremium);
+            Assert.True(mode.CanUpgrade);
+            Assert.False(mode.IsPdfConvertSupported);
+            Assert.Empty(mode.OwnedAddOns);
+            var support = new FunctionalitySupport(mode);
+            Assert.True(support.SupportsConvert);
+            Assert.True(support.IsMonetizationEnabled);
+        }
+
+        [Fact]
+        public void EditingIsRefusedToAFreeUserInViewModeAndAllowedOnceThePurchaseIsPremium()
+        {
+            ApplicationMode mode = Mode(new ViewModeOn());
+
+            mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
+            Assert.True(mode.ViewMode.IsViewMode);
+            Assert.False(mode.ViewMode.IsEditingEnabled);
+
+            mode.UpdateBrivoViaPurchase(Purchase(PurchaseInfoStatus.Ok, "MDP-W"), true, null);
+            Assert.True(mode.IsPremium);
+            Assert.False(mode.ViewMode.IsViewMode);
+            Assert.True(mode.ViewMode.IsEditingEnabled);
+        }
+
+        [Theory]
+        [InlineData(PurchaseInfoStatus.Expired, "MDP-W")]
+        [InlineData(PurchaseInfoStatus.DeviceLimit, "MDP-W")]
+        [InlineData(PurchaseInfoStatus.Ok, "OSP-W")]
+        public void AnExpiredOrDeviceLimitedPurchaseOrOneWithoutTheProductsFeatureIsNotPremium(PurchaseInfoStatus status, string feature)
+        {
+            ApplicationMode mode = Mode();
+
+            mode.UpdateBrivoViaPurchase(Purchase(status, feature), true, null);
+
+            Assert.False(mode.IsPremium);
+            Assert.Equal(status == PurchaseInfoStatus.Expired, mode.IsPremiumExpired);
+            Assert.Equal(status == PurchaseInfoStatus.DeviceLimit, mode.IsRestrictedByDeviceLimit);
+        }
+
+        [Fact]
+        public void AStorePurchaseJoinedWithAFreeAccountPurchaseIsPremiumAndTheFlipIsStored()
+        {
+            var settings = new Settings();
+            var mode = new ApplicationMode(settings, new DisabledViewModeConfigProvider(), new TagManager(),
+                new SynchronizerPurchaseVerifier(), new InlineDispatcher(), new Clock(), new DefaultSaveConfigurationProvider());
+            var changes = new List<ApplicationModeChangedEventArgs>();
+            mode.ModeChanged += (_, e) => changes.Add(e);
+
+            mode.Update(new PurchaseInfoModel(), Purchase(PurchaseInfoStatus.Ok, "MDP-W"), true, null, true);
+            Assert.True(mode.IsPremium);
+            Assert.True(changes[0].NewMode.IsPremium);
+
+            mode.Update(new PurchaseInfoModel(), null, true, null, true);
+            Assert.True(mode.IsFree);
+            Assert.True(settings.IsPremiumExpired);
+        }
+
+        private sealed class Settings : IApplicationModeSettings
+        {
+            public bool IsOneOff => false;
+            public string OneOffEdition => string.Empty;
+            public bool IsPremiumExpired { get; set; }
+            public void UpdateOneOffSettings(bool isOneOff, string oneOffEdition) { }
+        }
+
+        private sealed class ViewModeOn : IViewModeConfigurationProvider
+        {
+            public event EventHandler Changed { add { } remove { } }
+            public IViewModeConfiguration GetViewModeConfig() => new ViewModeConfiguration(true, false, false);
+        }
+
+        private sealed class TagManager : ITagManagerSetup
+        {
+            public void UpdateReferrer(string referrer) { }
+            public void UpdateCountryCode(string countryCode) { }
+            public void UpdateAppMode(bool isPremiumUser) { }
+            public void UpdateIsBetaUser(bool isBetaUser) { }
+            public void UpdateLanguage(string language) { }
+        }
+
+        private sealed class Clock : IDateTimeProvider
+        {
+            public DateTime UtcNow => DateTime.UtcNow;
+            public DateTime Now => DateTime.Now;
+            public DateTime Today => DateTime.Today;
+        }
+
+        private sealed class InlineDispatcher : IDispatcher
+        {
+            public void Invoke<T>(Action callback) => callback();
+            public T InvokeFunc<T>(Func<T> callback) => callback();
+            public Task InvokeAsync(Action callback) { callback(); return Task.CompletedTask; }
+            public Task InvokeAsync(Action callback, DispatcherPriority priority) => InvokeAsync(callback);
+            public Task<T> InvokeFuncAsync<T>(Func<T> callback) => Task.FromResult(callback());
+            public bool CheckAccess() => true;
+            public void VerifyAccess() { }
+        }
+    }
+}
