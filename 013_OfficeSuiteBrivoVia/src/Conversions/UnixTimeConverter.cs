@@ -3,7 +3,7 @@ using System;
 namespace OfficeSuite.BrivoVia.Conversions;
 
 /// <summary>
-/// Unix timestamps in seconds, as the service sends them, to UTC times.
+/// Unix timestamps in seconds, as the service sends them, to UTC times and back.
 /// </summary>
 public static class UnixTimeConverter
 {
@@ -13,4 +13,9 @@ public static class UnixTimeConverter
     /// Throws ArgumentOutOfRangeException for a timestamp outside DateTime's range.
     /// </summary>
     public static DateTime FromUnixTimestamp(long unixTimestamp) => Epoch.AddSeconds(unixTimestamp);
+
+    /// <summary>
+    /// Whole seconds since 1970 of a time, read as UTC.
+    /// </summary>
+    public static long ToUnixTimestamp(DateTime time) => (long)(time.ToUniversalTime() - Epoch).TotalSeconds;
 }

@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using System.Text.Json.Serialization;
 
 namespace OfficeSuite.BrivoVia.Data
@@ -22,8 +23,32 @@ namespace OfficeSuite.BrivoVia.Data
     [Serializable]
     public class FileVersion { }
 
+    /// <summary>
+    /// Request to open a file stream, naming the file and its parent folder.
+    /// </summary>
     [Serializable]
-    public class FileStreamRequest { }
+    public class FileStreamRequest
+    {
+        [JsonProperty(PropertyName = "parent")]
+        [JsonPropertyName("parent")]
+        public FileId Parent { get; set; }
+
+        [JsonProperty(PropertyName = "id")]
+        [JsonPropertyName("id")]
+        public FileId Id { get; set; }
+
+        [JsonProperty(PropertyName = "type")]
+        [JsonPropertyName("type")]
+        public string Type { get; set; }
+
+        [JsonProperty(PropertyName = "name")]
+        [JsonPropertyName("name")]
+        public String Name { get; set; }
+
+        [JsonProperty(PropertyName = "contentType")]
+        [JsonPropertyName("contentType")]
+        public String ContentType { get; set; }
+    }
 
     [Serializable]
     public class RecentFileResult { }

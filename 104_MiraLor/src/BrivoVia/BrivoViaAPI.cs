@@ -3,6 +3,7 @@ using MiraLor.BrivoVia.Data.Promotions;
 using MiraLor.BrivoVia.Data.SavePayment;
 using MiraLor.BrivoVia.Errors;
 using MiraLor.Utils;
+using OfficeSuite.BrivoVia.Conversions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -217,7 +218,7 @@ namespace MiraLor.BrivoVia
         public Task<LoginData> SignWithCode(string code, string redirectUri, LoginType type, CancellationToken ct)
         {
             var lt = (int)type;
-            if (type != LoginType.Google && type != LoginType.Facebook)
+            if (type != LoginType.google && type != LoginType.facebook)
                 throw new BrivoViaException("Wrong login type.");
 
             var data = new NameValueCollection(2);
@@ -327,7 +328,7 @@ namespace MiraLor.BrivoVia
             var dataToSend = new NameValueCollection(2);
             // The payload is the JSON from info.ToJson(), stored as given without Stringify. A
             // null info throws NullReferenceException here.
-            dataToSend["payload"] = info.ToJson();
+            dataToSend["payload"] = System.Text.Json.JsonSerializer.Serialize(info);
             dataToSend["nozip"] = "true";
 
             var uploadData = CreateUploadData("applications", "save-device-info", dataToSend);

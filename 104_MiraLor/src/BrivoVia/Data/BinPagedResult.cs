@@ -43,35 +43,6 @@ namespace OfficeSuite.BrivoVia.Data
     }
 
     /// <summary>
-    /// Result of a blob update: a result code and the server timestamp.
-    /// </summary>
-    [Serializable]
-    public class BinUpdateResult             
-    {
-        [JsonProperty(PropertyName = "resultCode")]
-        public ResultCode ResultCode { get; set; }
-
-        [JsonProperty(PropertyName = "timestamp")]
-        public long Timestamp { get; set; }
-    }
-
-    /// <summary>
-    /// Stored key/value pair; the timestamp comes from the server as a long.
-    /// </summary>
-    [Serializable]
-    public class Blob
-    {
-        [JsonProperty(PropertyName = "key")]
-        public String Key { get; set; }
-
-        [JsonProperty(PropertyName = "value")]
-        public String Value { get; set; }
-
-        [JsonProperty(PropertyName = "timestamp")]
-        public long Timestamp { get; set; }
-    }
-
-    /// <summary>
     /// Cloud file metadata; Parent nests the same type to walk up the folder chain.
     /// </summary>
     [Serializable]
@@ -144,27 +115,5 @@ namespace OfficeSuite.BrivoVia.Data
 
         [JsonProperty(PropertyName = "publiclyShared")]
         public Boolean PubliclyShared { get; set; }
-    }
-
-    /// <summary>
-    /// Request to open a file stream, naming the file and its parent folder.
-    /// </summary>
-    [Serializable]
-    public class FileStreamRequest
-    {
-        [JsonProperty(PropertyName = "parent")]
-        public FileId Parent { get; set; }
-
-        [JsonProperty(PropertyName = "id")]
-        public FileId Id { get; set; }
-
-        [JsonProperty(PropertyName = "type")]
-        public string Type { get; set; }
-
-        [JsonProperty(PropertyName = "name")]
-        public String Name { get; set; }
-
-        [JsonProperty(PropertyName = "contentType")]
-        public String ContentType { get; set; }
     }
 }

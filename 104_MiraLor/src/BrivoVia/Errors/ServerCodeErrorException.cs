@@ -1,0 +1,36 @@
+using System;
+
+namespace MiraLor.BrivoVia.Errors
+{
+    /// <summary>
+    /// The account service answered a call with an error code. Code is the service's code; a code that this
+    /// client does not know is kept in CodeName and reads as serverError.
+    /// </summary>
+    public class ServerCodeErrorException : BrivoViaException
+    {
+        public enum ApiErrorCode
+        {
+            serverError,
+            identityNotFound,
+            passwordDoesNotMatch,
+            identityNotValidatedYet,
+            pendingVerification,
+            invalidToken,
+            accountNotFound,
+        }
+
+        public ServerCodeErrorException(string code, string command)
+            : base($"The account service refused {command}: {code}")
+        {
+            CodeName = code;
+            Command = command;
+            Code = Enum.TryParse(code, out ApiErrorCode known) ? known : ApiErrorCode.serverError;
+        }
+
+        public ApiErrorCode Code { get; }
+
+        public string CodeName { get; }
+
+        public string Command { get; }
+    }
+}
