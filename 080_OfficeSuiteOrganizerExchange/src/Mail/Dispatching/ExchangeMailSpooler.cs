@@ -115,7 +115,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
         }
     }
 
-    public event EventHandler<CalendarItemReceived> CalendarItemReceived;
+    public event EventHandler<CalendarItemReceivedEventArgs> CalendarItemReceived;
 
     public event EventHandler<MessageSentEventArgs> MessageSent;
 
@@ -182,7 +182,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
         }
     }
 
-    public void RaiseCalendarReceived(CalendarItemReceived eventArgs)
+    public void RaiseCalendarReceived(CalendarItemReceivedEventArgs eventArgs)
     {
         CalendarItemReceived?.Invoke(this, eventArgs);
     }

@@ -1,6 +1,7 @@
 namespace OfficeSuite.Mail.Core.Imap
 {
-    using QuareFen;
+    using System.Reactive.Disposables;
+using QuareFen;
     using QuareFen.Core.Contracts.Interfaces;
     using OfficeSuite.Mail.Core.EventArguments;
     using OfficeSuite.Mail.Core.Interfaces;
@@ -484,12 +485,12 @@ namespace OfficeSuite.Mail.Core.Imap
 
         public event EventHandler<SpoolerFolderSynchronizationCompleted> FolderSynchronizationCompleted;
 
-        public event EventHandler<CalendarItemReceived> CalendarItemReceived;
+        public event EventHandler<CalendarItemReceivedEventArgs> CalendarItemReceived;
 
         /// <summary>
         /// Raised synchronously on the caller's thread.
         /// </summary>
-        public void RaiseCalendarReceived(CalendarItemReceived eventArgs)
+        public void RaiseCalendarReceived(CalendarItemReceivedEventArgs eventArgs)
         {
             this.CalendarItemReceived?.Invoke(this, eventArgs);
         }

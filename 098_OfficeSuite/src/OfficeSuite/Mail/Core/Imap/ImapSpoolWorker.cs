@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using MailKit;
 using MailKit.Net.Imap;
 using QuareFen;

@@ -44,7 +44,7 @@ internal class LocalMailSpooler : IInboundSpooler
     public event EventHandler<AuthenticationErrorEventArgs>? AuthenticationError;
     public event EventHandler<CertificateValidationErrorEventArgs>? CertificateValidationError;
     public event EventHandler<SpoolerFolderSynchronizationCompleted>? FolderSynchronizationCompleted;
-    public event EventHandler<CalendarItemReceived>? CalendarItemReceived;
+    public event EventHandler<CalendarItemReceivedEventArgs>? CalendarItemReceived;
     public event EventHandler<EventArgs>? NetworkStatusChanged;
     public event EventHandler<EventArgs>? OperationStatusChanged;
     public event EventHandler<SpoolerErrorEventArgs>? Error;
@@ -67,7 +67,7 @@ internal class LocalMailSpooler : IInboundSpooler
         return Task.CompletedTask;
     }
 
-    public void RaiseCalendarReceived(CalendarItemReceived eventArgs)
+    public void RaiseCalendarReceived(CalendarItemReceivedEventArgs eventArgs)
     {
     }
 

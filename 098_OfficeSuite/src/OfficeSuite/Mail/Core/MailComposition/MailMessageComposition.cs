@@ -1,3 +1,4 @@
+using System.IO;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common.Enums;

@@ -1,3 +1,4 @@
+using System.IO;
 using MimeKit;
 using MimeKit.Text;
 using System.Text;

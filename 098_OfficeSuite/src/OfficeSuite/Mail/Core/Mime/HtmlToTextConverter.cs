@@ -1,3 +1,4 @@
+using System.IO;
 using MimeKit.Text;
 using OfficeSuite.Organizer.Core.Interfaces;
 

@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using MailKit;
 using MailKit.Security;
 using QuareFen;
@@ -117,7 +118,7 @@ internal class Pop3Spooler : IInboundSpooler
     public event EventHandler<SpoolerFolderSynchronizationCompleted> FolderSynchronizationCompleted;
     public event EventHandler<AuthenticationErrorEventArgs> AuthenticationError;
     public event EventHandler<CertificateValidationErrorEventArgs> CertificateValidationError;
-    public event EventHandler<CalendarItemReceived> CalendarItemReceived;
+    public event EventHandler<CalendarItemReceivedEventArgs> CalendarItemReceived;
     public event EventHandler<EventArgs> NetworkStatusChanged;
     public event EventHandler<EventArgs> OperationStatusChanged;
     public event EventHandler<SpoolerErrorEventArgs> Error;
@@ -141,7 +142,7 @@ internal class Pop3Spooler : IInboundSpooler
         NetworkStatus = NetworkStatus.Offline;
         CertificateValidationError?.Invoke(this, new CertificateValidationErrorEventArgs(eventArgs.CertificateInfo));
     }
-    public void RaiseCalendarReceived(CalendarItemReceived eventArgs)
+    public void RaiseCalendarReceived(CalendarItemReceivedEventArgs eventArgs)
     {
         CalendarItemReceived?.Invoke(this, eventArgs);
     }

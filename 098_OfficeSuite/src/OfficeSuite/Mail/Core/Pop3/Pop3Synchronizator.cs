@@ -1,3 +1,4 @@
+using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core.Interfaces;
 
 namespace OfficeSuite.Mail.Core.Pop3;

@@ -1,3 +1,4 @@
+using System.IO;
 using MimeKit;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common.Constants;

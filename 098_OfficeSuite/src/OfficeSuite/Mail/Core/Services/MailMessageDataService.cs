@@ -1,3 +1,4 @@
+using System.IO;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common.DataTransfer;
 using OfficeSuite.Mail.Common.Enums;

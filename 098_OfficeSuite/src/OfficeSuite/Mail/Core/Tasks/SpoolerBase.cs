@@ -1,3 +1,4 @@
+using System.Reactive.Disposables;
 using MailKit.Security;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;

@@ -1,3 +1,4 @@
+using OfficeSuite.Framework;
 using MailKit;
 using MimeKit;
 using OfficeSuite.Mail.Core.Mime;
