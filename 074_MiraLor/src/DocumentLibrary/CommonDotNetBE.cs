@@ -21,6 +21,14 @@ public class CommonDotNetBE {
     }
   }
 
+  public static ShapeIdType MAX_SHAPE_ID {
+    get {
+      IntPtr cPtr = CommonDotNetBEPINVOKE.MAX_SHAPE_ID_get();
+      ShapeIdType ret = (cPtr == IntPtr.Zero) ? null : new ShapeIdType(cPtr, false);
+      return ret;
+    }
+  }
+
   public static string generateNumberingText(NumberingScheme scheme, int number, bool rtl) {
     string ret = CommonDotNetBEPINVOKE.generateNumberingText((int)scheme, number, rtl);
     if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();

@@ -3078,6 +3078,39 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_generateNumberingText")]
   public static extern string generateNumberingText(int jarg1, int jarg2, bool jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_MAX_SHAPE_ID_get")]
+  public static extern IntPtr MAX_SHAPE_ID_get();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_ShapeIdType")]
+  public static extern void delete_ShapeIdType(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_Color")]
+  public static extern IntPtr new_Color(int jarg1, int jarg2, int jarg3, int jarg4);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_Color")]
+  public static extern void delete_Color(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Color_getRed")]
+  public static extern int Color_getRed(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Color_getGreen")]
+  public static extern int Color_getGreen(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Color_getBlue")]
+  public static extern int Color_getBlue(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Color_getAlpha")]
+  public static extern int Color_getAlpha(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_DrawMLColor")]
+  public static extern void delete_DrawMLColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DrawMLColor_equalsTo")]
+  public static extern bool DrawMLColor_equalsTo(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DrawMLColor_createFromColor")]
+  public static extern IntPtr DrawMLColor_createFromColor(HandleRef jarg1);
 }
 
 }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Media;
 using QuareFen.Wpf.Controls;
-using OfficeSuite.Managers;
 
 namespace MiraLor
 {
