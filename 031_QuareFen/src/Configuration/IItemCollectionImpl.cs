@@ -45,17 +45,17 @@ internal class IItemCollectionImpl<T> : InterfaceProxyBase, IItemCollection<T>
 
     public bool Contains(T item)
     {
-        return Enumerable.Contains(this, item);
+        return Read().Contains(item);
     }
 
     public void CopyTo(T[] array, int arrayIndex)
     {
-        this.ToList().CopyTo(array, arrayIndex);
+        Read().ToList().CopyTo(array, arrayIndex);
     }
 
     public bool Remove(T item)
     {
-        int index = this.ToList().IndexOf(item);
+        int index = Read().ToList().IndexOf(item);
         if (index < 0)
         {
             return false;
@@ -68,7 +68,12 @@ internal class IItemCollectionImpl<T> : InterfaceProxyBase, IItemCollection<T>
 
     public IEnumerator<T> GetEnumerator()
     {
-        return Items.ToList().Select(token => (T)Interceptor.ReadItem(token, typeof(T))).GetEnumerator();
+        return Read().GetEnumerator();
+    }
+
+    private IEnumerable<T> Read()
+    {
+        return Items.ToList().Select(token => (T)Interceptor.ReadItem(token, typeof(T)));
     }
 
     IEnumerator IEnumerable.GetEnumerator()
