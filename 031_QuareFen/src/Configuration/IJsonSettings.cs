@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 namespace QuareFen.Configuration;
 
@@ -22,4 +23,9 @@ public interface IJsonSettings<T> : IDisposable
     /// As <see cref="Open(Action{T})"/>; the factory makes new items for the settings' item collections.
     /// </summary>
     void Open(Action<IProxyFactory, T> action);
+
+    /// <summary>
+    /// As <see cref="Open(Action{T})"/>, writing the file on a worker thread.
+    /// </summary>
+    Task OpenAsync(Action<T> action);
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using QuareFen.Configuration.Core;
@@ -23,6 +24,7 @@ public abstract class JsonSettings<T> : IJsonSettings<T>, IJsonStore, IProxyFact
     private readonly ConditionalWeakTable<JContainer, object> proxies = new ConditionalWeakTable<JContainer, object>();
     private readonly Dictionary<Type, TypeInfo> typeInfos = new Dictionary<Type, TypeInfo>();
     private readonly Dictionary<Type, Dictionary<string, PropertyInfo>> properties = new Dictionary<Type, Dictionary<string, PropertyInfo>>();
+    private readonly object writeLock = new object();
     private bool changed;
 
     protected JsonSettings(ILogger logger, string fileName)
@@ -46,6 +48,13 @@ public abstract class JsonSettings<T> : IJsonSettings<T>, IJsonStore, IProxyFact
     {
         action(this, ReadOnly);
         Save();
+    }
+
+    public Task OpenAsync(Action<T> action)
+    {
+        action(ReadOnly);
+        string text = TakeChanges();
+        return Task.Run(() => Write(text));
     }
 
     public void Dispose()
@@ -126,14 +135,34 @@ public abstract class JsonSettings<T> : IJsonSettings<T>, IJsonStore, IProxyFact
 
     private void Save()
     {
+        Write(TakeChanges());
+    }
+
+    /// <summary>
+    /// The settings as they stand, when they changed since they were last written; otherwise null.
+    /// </summary>
+    private string TakeChanges()
+    {
         if (!changed)
+        {
+            return null;
+        }
+
+        changed = false;
+        return root.ToString();
+    }
+
+    private void Write(string text)
+    {
+        if (text == null)
         {
             return;
         }
 
-        string directory = Path.GetDirectoryName(Path.GetFullPath(fileName));
-        Directory.CreateDirectory(directory);
-        File.WriteAllText(fileName, root.ToString());
-        changed = false;
+        lock (writeLock)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(fileName)));
+            File.WriteAllText(fileName, text);
+        }
     }
 }

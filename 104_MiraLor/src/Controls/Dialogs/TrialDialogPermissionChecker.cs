@@ -1,5 +1,4 @@
 using System;
-using QuareFen.Configuration.Surrogates;
 using MiraLor;
 using OfficeSuite.TagManager.Trial;
 

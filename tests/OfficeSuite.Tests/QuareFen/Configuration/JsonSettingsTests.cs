@@ -44,6 +44,9 @@ namespace OfficeSuite.Tests.QuareFen.Configuration
             Assert.Equal(HardwareAccelerationSetting.Disabled, reread.GeneralOfficeSettings.IsHardwareAccelerationEnabled);
             Assert.True(reread.GeneralOfficeSettings.ReceiveNotificationForDownloadedFiles);
             Assert.Equal(1, reread.MigrateVersion);
+
+            Store().OpenAsync(s => s.MigrateVersion = 2).Wait();
+            Assert.Equal(2, Store().ReadOnly.MigrateVersion);
         }
 
         [Fact]
