@@ -32,11 +32,14 @@ public sealed class InterfaceInterceptor
     {
         var property = store.FindProperty(Type, name);
         var node = (JObject)Node;
-        if (store.GetTypeInfo(property.Type).IsInterface)
+        var typeInfo = store.GetTypeInfo(property.Type);
+        if (typeInfo.IsInterface)
         {
-            if (node[property.JsonName] is not JContainer child)
+            // A nested settings object or collection that is missing, or stored in another form, starts empty.
+            var child = node[property.JsonName] as JContainer;
+            if (child == null || child is JArray != typeInfo.IsCollection)
             {
-                child = store.GetTypeInfo(property.Type).IsCollection ? new JArray() : new JObject();
+                child = typeInfo.IsCollection ? new JArray() : new JObject();
                 node[property.JsonName] = child;
             }
 

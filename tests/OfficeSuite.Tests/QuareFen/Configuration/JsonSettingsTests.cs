@@ -92,12 +92,15 @@ namespace OfficeSuite.Tests.QuareFen.Configuration
         public void AStoredValueOfTheWrongTypeOrAnUnreadableFileReadsAsTheDefault()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(fileName));
-            File.WriteAllText(fileName, "{ \"MigrateVersion\": \"two\", \"GeneralOfficeSettings\": { \"ReceiveNotificationForDownloadedFiles\": [ 1 ] } }");
+            File.WriteAllText(fileName, "{ \"MigrateVersion\": \"two\", \"GeneralOfficeSettings\": { \"ReceiveNotificationForDownloadedFiles\": [ 1 ] }, "
+                + "\"Collaboration\": [ 8080 ], \"TrialSettings\": { \"InAppsTrialAvailabilities\": { \"InApp\": \"premium\" } } }");
 
             IOfficeSuiteSettings settings = Store().ReadOnly;
             Assert.Equal(0, settings.MigrateVersion);
             Assert.True(settings.GeneralOfficeSettings.ReceiveNotificationForDownloadedFiles);
             Assert.Contains(logger.Entries, entry => entry.Level == LogLevel.Warning && entry.Message.Contains("MigrateVersion"));
+            Assert.Equal(0, settings.Collaboration.ProxyPort);
+            Assert.Empty(settings.TrialSettings.InAppsTrialAvailabilities);
 
             File.WriteAllText(fileName, "{ not json");
             Assert.Equal(HardwareAccelerationSetting.Auto, Store().ReadOnly.GeneralOfficeSettings.IsHardwareAccelerationEnabled);
