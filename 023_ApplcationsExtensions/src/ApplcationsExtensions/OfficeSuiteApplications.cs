@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using QuareFen.Modules;
-using System.Runtime.InteropServices.JavaScript;
 using PDFCommon.Utils;
 using PowerPoint.Utils;
 using Spreadsheet.Utils;
@@ -13,7 +12,7 @@ namespace ApplcationsExtensions
     {
 
         /// <summary>
-        /// Expects the extension with its dot, e.g. ".DOCX" gives WordApp. PDF must be tested
+        /// Expects the extension with its dot, e.g. ".DOCX" gives Documents. PDF must be tested
         /// first, since ".pdf" is also in the word and sheet lists. Throws
         /// InvalidOperationException for anything unlisted, including an empty string.
         /// </summary>
@@ -21,22 +20,22 @@ namespace ApplcationsExtensions
         {
             if (PdfSupportedExtensions.AllSupportedExtensions.Contains(fileExtension, StringComparer.OrdinalIgnoreCase))
             {
-                return Modules.PDFApp;
+                return Modules.Pdf;
             }
 
             if (DocumentsSupportedExtensions.AllSupportedExtensions.Contains(fileExtension, StringComparer.OrdinalIgnoreCase))
             {
-                return Modules.WordApp;
+                return Modules.Documents;
             }
 
             if (SheetsSupportedExtensions.AllSupportedExtensions.Contains(fileExtension, StringComparer.OrdinalIgnoreCase))
             {
-                return Modules.SpreadsheetApp;
+                return Modules.Sheets;
             }
 
             if (SlidesSupportedExtensions.AllSupportedExtensions.Contains(fileExtension, StringComparer.OrdinalIgnoreCase))
             {
-                return Modules.PowerPointApp;
+                return Modules.Slides;
             }
 
             throw new InvalidOperationException("Unknow file extension");

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-using MiraLor.InstanceRunner;
+using QuareFen.Modules;
 using MiraLor.Utils;
 
 namespace OfficeSuite.ApplicationLauncher.CommandLine

@@ -2,6 +2,7 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
 {
     using System;
     using System.Linq;
+    using QuareFen.Modules;
     using PDFApp.Utils;
     using Spreadsheet.Utils;
     using PowerPoint.Utils;
@@ -9,10 +10,27 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
 
     public class OfficeSuiteApplications
     {
-        string DocumentsExe = "Documents.exe";
-        string PDFExe = "PDF.exe";
-        string SheetsExe = "Sheets.exe";
-        string SlidesExe = "Slides.exe";
+        const string DocumentsExe = "Documents.exe";
+        const string PDFExe = "PDF.exe";
+        const string SheetsExe = "Sheets.exe";
+        const string SlidesExe = "Slides.exe";
+        const string MailExe = "Mail.exe";
+
+        /// <summary>
+        /// The program of a module, or null for a module that has none beside the launcher.
+        /// </summary>
+        public static string GetExeFileName(Modules module)
+        {
+            switch (module)
+            {
+                case Modules.Documents: return DocumentsExe;
+                case Modules.Sheets: return SheetsExe;
+                case Modules.Slides: return SlidesExe;
+                case Modules.Pdf: return PDFExe;
+                case Modules.Mail: return MailExe;
+                default: return null;
+            }
+        }
 
         /// <summary>
         /// Returns the program that opens files with the given extension, e.g. ".PDF" gives

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MiraLor.InstanceRunner;
+using QuareFen.Modules;
 using PDFCommon.Utils;
 using WordApp.Utils;
 using Spreadsheet.Utils;
@@ -70,9 +70,9 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
                 case Modules.Documents: return DocumentsApplicationName;
                 case Modules.Sheets: return SheetsApplicationName;
                 case Modules.Slides: return SlidesApplicationName;
-                case Modules.PDF: return PDFApplicationName;
+                case Modules.Pdf: return PDFApplicationName;
                 case Modules.Mail: return MailApplicationName;
-                case Modules.TelreZo: return DriveApplicationName;
+                case Modules.Drive: return DriveApplicationName;
                 // Any enum value added later lands here until it gets its own case.
                 default: throw new InvalidOperationException("Unsuported module type.");
             }

@@ -1,7 +1,8 @@
-using MiraLor.CommandLine;
+using QuareFen.Windows.CommandLine;
 using OfficeSuite.ApplicationLauncher.Logging;
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using LogType = OfficeSuite.ApplicationLauncher.Logging.LogType;
 
 namespace OfficeSuite.ApplicationLauncher.CommandLine
@@ -33,16 +34,15 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
             this._logger = logger;
         }
 
-        public void Execute()
+        public Task Execute(IModuleRunner moduleRunner)
         {
             string arguments = ArgumentsBuilder.GetOpenCloudFileArguments(
                     _fileKey, _account, _fileName, _filePath, _fileAccount, _xchangeCode);
 
-            var resolver = new OfficeSuiteApplicationPathResolver();
             // The app is chosen only from the file name's extension; a name without one yields an
             // empty extension, and resolution throws.
             string fileExtension = Path.GetExtension(_fileName);
-            string applicationFullPath = resolver.ResolveByFileExtension(fileExtension);
+            var module = ApplcationsExtensions.OfficeSuiteApplications.GetModuleByExtension(fileExtension);
 
             if (_logger != null)
             {
@@ -52,13 +52,13 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
                 string loggedArguments = string.IsNullOrEmpty(_xchangeCode) || arguments == null
                     ? arguments
                     : arguments.Replace(_xchangeCode, "***");
-                _logger.Log(LogType.Info, "Exe full path: {0}", applicationFullPath);
+                _logger.Log(LogType.Info, "Module: {0}", module);
                 _logger.Log(LogType.Info, "Arguments: {0}", loggedArguments);
             }
 
             // Any resolution failure has already thrown above, so no process starts for an
             // unsupported file.
-            ProcessStarter.StartUnparantedProcess(applicationFullPath, arguments);
+            return moduleRunner.Run(module, arguments);
         }
     }
 }

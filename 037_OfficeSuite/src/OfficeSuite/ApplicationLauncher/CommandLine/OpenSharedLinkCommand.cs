@@ -1,7 +1,8 @@
-using MiraLor.CommandLine;
+using QuareFen.Windows.CommandLine;
 using OfficeSuite.ApplicationLauncher.Logging;
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using LogType = OfficeSuite.ApplicationLauncher.Logging.LogType;
 
 namespace OfficeSuite.ApplicationLauncher.CommandLine
@@ -26,24 +27,23 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
             this._logger = logger;
         }
 
-        public void Execute()
+        public Task Execute(IModuleRunner moduleRunner)
         {
             string arguments = ArgumentsBuilder.GetOpenSharedLinkArguments(_fileAccount, _fileKey, _fileName);
 
-            var resolver = new OfficeSuiteApplicationPathResolver();
             // A name without an extension gives an empty string, which no app list matches, so
             // resolution throws before anything is logged or started.
             string fileExtension = Path.GetExtension(_fileName);
-            string applicationFullPath = resolver.ResolveByFileExtension(fileExtension);
+            var module = ApplcationsExtensions.OfficeSuiteApplications.GetModuleByExtension(fileExtension);
 
             if (_logger!=null)
             {
-                _logger.Log(LogType.Info, "Exe full path: {0}", applicationFullPath);
+                _logger.Log(LogType.Info, "Module: {0}", module);
                 // These arguments are logged exactly as they are passed to the process.
                 _logger.Log(LogType.Info, "Arguments: {0}", arguments);
             }
 
-            ProcessStarter.StartUnparantedProcess(applicationFullPath, arguments);
+            return moduleRunner.Run(module, arguments);
         }
     }
 }

@@ -4,16 +4,16 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
     using System.Web;
     using Logging;
 
-    public class StarupCommandFactory
+    public class StartupCommandFactory
     {
         private readonly ILogger logger;
 
-        public StarupCommandFactory(ILogger logger)
+        public StartupCommandFactory(ILogger logger)
         {
             this.logger = logger;
         }
 
-        public StarupCommandFactory() : this(null)
+        public StartupCommandFactory() : this(null)
         {
         }
 
@@ -22,7 +22,7 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
         /// any letter case, or an ArgumentException is thrown. The first path segment picks the
         /// command, and an unrecognised value also throws.
         /// </summary>
-        public ICommandLineCommand CreateStarupCommand(string url)
+        public ICommandLineCommand CreateStartupCommand(string url)
         {
             var uri = new Uri(url);
             if (!string.Equals("OfficeSuiteProtocol", uri.Scheme, StringComparison.OrdinalIgnoreCase))
@@ -43,8 +43,9 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
                     var fileAccount = Uri.UnescapeDataString(q["file-account"]);
                     var driveFolderPath = Uri.UnescapeDataString(q["file-path"]);
                     var fileName = Uri.UnescapeDataString(q["file-name"]);
+                    var xchangeCode = q["xchange"] ?? string.Empty;
 
-                    return CreateOpenDriveFileCommand(account, fileName, fileKey, driveFolderPath, fileAccount);
+                    return CreateOpenDriveFileCommand(uri.Scheme, account, fileName, fileKey, driveFolderPath, fileAccount, xchangeCode);
                 }
             case "open-shared-link":
                 {
@@ -53,7 +54,7 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
                     var key = Uri.UnescapeDataString(q["file-key"]);
                     var fileName = Uri.UnescapeDataString(q["file-name"]);
 
-                    return this.CreateOpenSharedLinkCommand(sourceAccount, key, fileName);
+                    return this.CreateOpenSharedLinkCommand(uri.Scheme, sourceAccount, key, fileName);
                 }
             default:
                 throw new ArgumentException("Unknow arguments");
@@ -64,14 +65,14 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
         /// Virtual so subclasses can supply a different command. The parameter order differs from
         /// the call site, so pass arguments by position with care.
         /// </summary>
-        protected virtual ICommandLineCommand CreateOpenDriveFileCommand(string account, string fileName, string fileKey, string filePath, string fileAccount)
+        protected virtual ICommandLineCommand CreateOpenDriveFileCommand(string protocol, string account, string fileName, string fileKey, string filePath, string fileAccount, string xchangeCode)
         {
-            return new OpenDriveFileCommand(account, fileName, fileKey, filePath, fileAccount, this.logger);
+            return new OpenDriveFileCommand(protocol, account, fileName, fileKey, filePath, fileAccount, xchangeCode, this.logger);
         }
 
-        protected virtual ICommandLineCommand CreateOpenSharedLinkCommand(string fileAccount, string fileKey, string fileName)
+        protected virtual ICommandLineCommand CreateOpenSharedLinkCommand(string protocol, string fileAccount, string fileKey, string fileName)
         {
-            return new OpenSharedLinkCommand(fileAccount, fileKey, fileName, this.logger);
+            return new OpenSharedLinkCommand(protocol, fileAccount, fileKey, fileName, this.logger);
         }
     }
 }
