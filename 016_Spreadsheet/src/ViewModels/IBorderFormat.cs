@@ -1,7 +1,7 @@
 using ExcelLibInterop;
 using System.ComponentModel;
 using System.Windows.Media;
-using static Spreadsheet.ExcelView.DebugHelper;
+using static QuareFen.Diagnostics.DebugHelper;
 
 namespace Spreadsheet.ViewModels
 {

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using static Spreadsheet.ExcelView.DebugHelper;
+using static QuareFen.Diagnostics.DebugHelper;
 
 namespace Spreadsheet.ViewModels
 {

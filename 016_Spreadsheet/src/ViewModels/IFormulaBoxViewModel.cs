@@ -1,4 +1,4 @@
-using static Spreadsheet.ExcelView.DebugHelper;
+using static QuareFen.Diagnostics.DebugHelper;
 
 namespace Spreadsheet.ViewModels
 {

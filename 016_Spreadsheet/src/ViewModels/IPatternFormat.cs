@@ -1,6 +1,6 @@
 using ExcelLibInterop;
 using System.Windows.Media;
-using static Spreadsheet.ExcelView.DebugHelper;
+using static QuareFen.Diagnostics.DebugHelper;
 
 namespace Spreadsheet.ViewModels
 {

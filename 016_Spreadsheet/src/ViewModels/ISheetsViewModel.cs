@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using static Spreadsheet.ExcelView.DebugHelper;
+using static QuareFen.Diagnostics.DebugHelper;
 
 namespace Spreadsheet.ViewModels
 {
