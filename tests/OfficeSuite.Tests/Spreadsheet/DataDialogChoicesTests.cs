@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using ExcelLibInterop;
+using OfficeSuite.Localization.Resources;
+using Spreadsheet.ViewModels.Dialogs;
+using Xunit;
+
+namespace OfficeSuite.Tests.Spreadsheet
+{
+    public class DataDialogChoicesTests
+    {
+        [Fact]
+        public void TheTextImportSeparatorsGoByTheirNamesAndBack()
+        {
+            var separators = new TextDataSeparators();
+
+            Assert.Equal(OfficeStrings.ExportTextSemicolon, separators.SeparatorCharToString(';'));
+            Assert.Equal("\t", separators.StringToSeparator(separators.ColumnSeparators[0]));
+            Assert.Equal("\r\n", separators.StringToLineEnding(OfficeStrings.WindowsLineEndings));
+        }
+
+        [Fact]
+        public void ASeparatorOrLineEndingWithoutANamePassesThroughUnchanged()
+        {
+            var separators = new TextDataSeparators();
+
+            Assert.Equal("|", separators.SeparatorCharToString('|'));
+            Assert.Equal("|", separators.StringToSeparator("|"));
+            Assert.Equal("\u2028", separators.StringToLineEnding("\u2028"));
+        }
+
+        [Fact]
+        public void ThePivotDateGroupingKeepsItsNumericRangeWhenThePartsChange()
+        {
+            var options = new PivotDateGroupOptions { GroupingParts = new List<PivotGroupByPart> { PivotGroupByPart.Months, PivotGroupByPart.Range } };
+            var dialog = new PivotFieldGroupDialogViewModel(options);
+
+            Assert.Equal(new[] { 4 }, dialog.SelectedItems);
+
+            dialog.SelectedItems = new List<int> { 0, 6 };
+
+            Assert.Equal(new List<PivotGroupByPart> { PivotGroupByPart.Seconds, PivotGroupByPart.Years, PivotGroupByPart.Range }, options.GroupingParts);
+        }
+    }
+}
