@@ -12,16 +12,16 @@ namespace SpreadsheetApp
     /// </summary>
     internal class MainViewModelsManager
     {
-        private SpreadsheetApplicationViewModel activeViewModel;
+        private SpreadsheetDocumentViewModel activeViewModel;
 
-        private HashSet<SpreadsheetApplicationViewModel> viewmodels;
+        private HashSet<SpreadsheetDocumentViewModel> viewmodels;
 
         internal MainViewModelsManager()
         {
-            this.viewmodels = new HashSet<SpreadsheetApplicationViewModel>();
+            this.viewmodels = new HashSet<SpreadsheetDocumentViewModel>();
         }
 
-        internal SpreadsheetApplicationViewModel ActiveViewModel
+        internal SpreadsheetDocumentViewModel ActiveViewModel
         {
             get
             {
@@ -48,7 +48,7 @@ namespace SpreadsheetApp
             }
         }
 
-        internal void Register(SpreadsheetApplicationViewModel model)
+        internal void Register(SpreadsheetDocumentViewModel model)
         {
             // Registering the same model twice keeps a single entry.
             if (!this.viewmodels.Contains(model))
@@ -57,7 +57,7 @@ namespace SpreadsheetApp
             }
         }
 
-        internal void UnRegister(SpreadsheetApplicationViewModel model)
+        internal void UnRegister(SpreadsheetDocumentViewModel model)
         {
             // Unregistering a model that was never registered is ignored.
             if (this.viewmodels.Contains(model))

@@ -63,7 +63,7 @@ public static class DependencyConfig
         // file path.
         services.RegisterApplicationSettingsDependencies(Path.Combine(
             PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
-        services.RegisterCommonDependencies(ProcessType.SpreadsheetsApp);
+        services.RegisterCommonDependencies(ProcessType.Sheets);
     }
 
     private static void RegisterPlatformSpecificDependencies(IServiceCollection services)
