@@ -8,7 +8,7 @@ namespace ExcelApp
     /// and the resource keys for its tooltip ("tt"), description ("td"), label ("bt" or "mi"), menu
     /// ("mi"), small and large icons, and access key ("at").
     /// </summary>
-    public class ExcelCommands : OfficeCommandsBase
+    public partial class ExcelCommands : OfficeCommandsBase
     {
         #region Commands
 

@@ -6,7 +6,7 @@ namespace ExcelApp;
 /// Collects the spreadsheet command identifiers in one type so that menus, toolbars and shortcuts
 /// refer to the same names; each command is known only by the string passed to EnsureCommandId.
 /// </summary>
-public class ExcelCommands : OfficeCommandsBase
+public partial class ExcelCommands : OfficeCommandsBase
 {
     /// <summary>
     /// Registers every identifier by its exact string, so a binding has to use the same spelling
