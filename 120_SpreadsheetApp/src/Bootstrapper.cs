@@ -34,7 +34,7 @@ namespace SpreadsheetApp
             var app = new Application();
             DependencyConfig.Setup();
             ViewModelsManager = new MainViewModelsManager();
-            var window = new ExcelWindow { DataContext = ExcelWindowViewModel.ViewModelsFactory };
+            var window = new ExcelWindow { DataContext = new ExcelWindowViewModel() };
             window.Loaded += (sender, e) => OnLoadingCompleted();
             app.Run(window);
         }
