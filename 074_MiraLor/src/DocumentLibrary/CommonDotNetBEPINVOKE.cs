@@ -3111,6 +3111,312 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DrawMLColor_createFromColor")]
   public static extern IntPtr DrawMLColor_createFromColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_isPerformingChanges")]
+  public static extern bool IShapeEditor_isPerformingChanges(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_beginChanges")]
+  public static extern void IShapeEditor_beginChanges(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_commitChanges")]
+  public static extern bool IShapeEditor_commitChanges(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_supportsFill")]
+  public static extern bool IShapeEditor_supportsFill(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_supportsNoFill")]
+  public static extern bool IShapeEditor_supportsNoFill(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getFillType")]
+  public static extern int IShapeEditor_getFillType(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setFillType")]
+  public static extern void IShapeEditor_setFillType(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_hasGroupFill")]
+  public static extern bool IShapeEditor_hasGroupFill(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_selectionHasSameKindOfFill")]
+  public static extern bool IShapeEditor_selectionHasSameKindOfFill(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_canSetGradientFill")]
+  public static extern bool IShapeEditor_canSetGradientFill(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_canSetPatternFill")]
+  public static extern bool IShapeEditor_canSetPatternFill(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_canSetPictureFill")]
+  public static extern bool IShapeEditor_canSetPictureFill(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getFillColor")]
+  public static extern IntPtr IShapeEditor_getFillColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setFillColor__SWIG_0")]
+  public static extern void IShapeEditor_setFillColor__SWIG_0(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setFillColor__SWIG_1")]
+  public static extern void IShapeEditor_setFillColor__SWIG_1(HandleRef jarg1, HandleRef jarg2, uint jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getFillColorOpacity")]
+  public static extern uint IShapeEditor_getFillColorOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setFillColorOpacity")]
+  public static extern void IShapeEditor_setFillColorOpacity(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_selectionHasSameFillColorOpacity")]
+  public static extern bool IShapeEditor_selectionHasSameFillColorOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getLastFillColor")]
+  public static extern IntPtr IShapeEditor_getLastFillColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_removeFill")]
+  public static extern void IShapeEditor_removeFill(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPatternForegroundColor")]
+  public static extern IntPtr IShapeEditor_getPatternForegroundColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPatternBackgroundColor")]
+  public static extern IntPtr IShapeEditor_getPatternBackgroundColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setForegroundColor")]
+  public static extern void IShapeEditor_setForegroundColor(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setBackgroundColor")]
+  public static extern void IShapeEditor_setBackgroundColor(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPresetPattern")]
+  public static extern int IShapeEditor_getPresetPattern(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setPresetPattern")]
+  public static extern void IShapeEditor_setPresetPattern(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPresetGradientFillCount")]
+  public static extern uint IShapeEditor_getPresetGradientFillCount(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setGradientFillPreset")]
+  public static extern void IShapeEditor_setGradientFillPreset(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setGradientType")]
+  public static extern void IShapeEditor_setGradientType(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getGradientColorTransparency")]
+  public static extern uint IShapeEditor_getGradientColorTransparency(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getGradientColorBrightness")]
+  public static extern int IShapeEditor_getGradientColorBrightness(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setGradientStopColor")]
+  public static extern void IShapeEditor_setGradientStopColor(HandleRef jarg1, uint jarg2, HandleRef jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setGradientStopTransparency")]
+  public static extern void IShapeEditor_setGradientStopTransparency(HandleRef jarg1, uint jarg2, uint jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setGradientStopBrightness")]
+  public static extern void IShapeEditor_setGradientStopBrightness(HandleRef jarg1, uint jarg2, int jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_moveGradientStop")]
+  public static extern uint IShapeEditor_moveGradientStop(HandleRef jarg1, uint jarg2, float jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_addGradientStopNextToSelected")]
+  public static extern uint IShapeEditor_addGradientStopNextToSelected(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_addGradientStop")]
+  public static extern uint IShapeEditor_addGradientStop(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_removeGradientStop")]
+  public static extern void IShapeEditor_removeGradientStop(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setLinearGradDirection")]
+  public static extern void IShapeEditor_setLinearGradDirection(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setCircleOrRectGradDirection")]
+  public static extern void IShapeEditor_setCircleOrRectGradDirection(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getFillAngle")]
+  public static extern float IShapeEditor_getFillAngle(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setGradientFillAngle")]
+  public static extern void IShapeEditor_setGradientFillAngle(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getRotateWithShape")]
+  public static extern bool IShapeEditor_getRotateWithShape(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setRotateWithShape")]
+  public static extern void IShapeEditor_setRotateWithShape(HandleRef jarg1, bool jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_canEditRotateWithShape")]
+  public static extern bool IShapeEditor_canEditRotateWithShape(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setPictureFill")]
+  public static extern void IShapeEditor_setPictureFill(HandleRef jarg1, byte[] jarg2, uint jarg3, string jarg4, int jarg5);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPictureFillOffset")]
+  public static extern int IShapeEditor_getPictureFillOffset(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setPictureFillOffset")]
+  public static extern void IShapeEditor_setPictureFillOffset(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPictureFillOpacity")]
+  public static extern uint IShapeEditor_getPictureFillOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setPictureFillOpacity")]
+  public static extern void IShapeEditor_setPictureFillOpacity(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPictureOpacity")]
+  public static extern uint IShapeEditor_getPictureOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setPictureOpacity")]
+  public static extern void IShapeEditor_setPictureOpacity(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_selectionHasSamePictureFillOffsets")]
+  public static extern bool IShapeEditor_selectionHasSamePictureFillOffsets(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_selectionHasSamePictureOpacity")]
+  public static extern bool IShapeEditor_selectionHasSamePictureOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_selectionHasSameTileOptions")]
+  public static extern bool IShapeEditor_selectionHasSameTileOptions(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getTileFlipMode")]
+  public static extern int IShapeEditor_getTileFlipMode(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setTileFlipMode")]
+  public static extern void IShapeEditor_setTileFlipMode(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getTileOffsetX")]
+  public static extern float IShapeEditor_getTileOffsetX(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setTileOffsetX")]
+  public static extern void IShapeEditor_setTileOffsetX(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getTileOffsetY")]
+  public static extern float IShapeEditor_getTileOffsetY(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setTileOffsetY")]
+  public static extern void IShapeEditor_setTileOffsetY(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getTileRectAlignment")]
+  public static extern int IShapeEditor_getTileRectAlignment(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setTileRectAlignment")]
+  public static extern void IShapeEditor_setTileRectAlignment(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getTileScaleX")]
+  public static extern float IShapeEditor_getTileScaleX(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setTileScaleX")]
+  public static extern void IShapeEditor_setTileScaleX(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getTileScaleY")]
+  public static extern float IShapeEditor_getTileScaleY(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setTileScaleY")]
+  public static extern void IShapeEditor_setTileScaleY(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setTiled")]
+  public static extern void IShapeEditor_setTiled(HandleRef jarg1, bool jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getLineColor")]
+  public static extern IntPtr IShapeEditor_getLineColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setLineColor")]
+  public static extern void IShapeEditor_setLineColor(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getLineWidth")]
+  public static extern float IShapeEditor_getLineWidth(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setLineWidth")]
+  public static extern void IShapeEditor_setLineWidth(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getLineDashing")]
+  public static extern int IShapeEditor_getLineDashing(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setLineDashing")]
+  public static extern void IShapeEditor_setLineDashing(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_hasNoLine")]
+  public static extern bool IShapeEditor_hasNoLine(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_removeLine")]
+  public static extern void IShapeEditor_removeLine(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_addLine")]
+  public static extern void IShapeEditor_addLine(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_canHaveLine")]
+  public static extern bool IShapeEditor_canHaveLine(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_IShapeEditor")]
+  public static extern void delete_IShapeEditor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_supportsArrows")]
+  public static extern bool IShapeLineEditor_supportsArrows(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_selectionHasSameLineDashing")]
+  public static extern bool IShapeLineEditor_selectionHasSameLineDashing(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_selectionHasSameLineWidth")]
+  public static extern bool IShapeLineEditor_selectionHasSameLineWidth(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineArrowStartType")]
+  public static extern int IShapeLineEditor_getLineArrowStartType(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineArrowStartType")]
+  public static extern void IShapeLineEditor_setLineArrowStartType(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineArrowStartWidth")]
+  public static extern int IShapeLineEditor_getLineArrowStartWidth(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineArrowStartWidth")]
+  public static extern void IShapeLineEditor_setLineArrowStartWidth(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineArrowStartLength")]
+  public static extern int IShapeLineEditor_getLineArrowStartLength(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineArrowStartLength")]
+  public static extern void IShapeLineEditor_setLineArrowStartLength(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineArrowEndType")]
+  public static extern int IShapeLineEditor_getLineArrowEndType(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineArrowEndType")]
+  public static extern void IShapeLineEditor_setLineArrowEndType(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineArrowEndWidth")]
+  public static extern int IShapeLineEditor_getLineArrowEndWidth(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineArrowEndWidth")]
+  public static extern void IShapeLineEditor_setLineArrowEndWidth(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineArrowEndLength")]
+  public static extern int IShapeLineEditor_getLineArrowEndLength(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineArrowEndLength")]
+  public static extern void IShapeLineEditor_setLineArrowEndLength(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineCap")]
+  public static extern int IShapeLineEditor_getLineCap(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineCap")]
+  public static extern void IShapeLineEditor_setLineCap(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineJoin")]
+  public static extern int IShapeLineEditor_getLineJoin(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineJoin")]
+  public static extern void IShapeLineEditor_setLineJoin(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_getLineStyle")]
+  public static extern int IShapeLineEditor_getLineStyle(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_setLineStyle")]
+  public static extern void IShapeLineEditor_setLineStyle(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_IShapeLineEditor")]
+  public static extern void delete_IShapeLineEditor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_SWIGUpcast")]
+  public static extern IntPtr IShapeLineEditor_SWIGUpcast(IntPtr jarg1);
 }
 
 }
