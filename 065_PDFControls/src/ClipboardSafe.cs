@@ -4,6 +4,8 @@ using System.Windows.Media.Imaging;
 
 namespace PDF.Controls
 {
+    using Action = System.Action;
+
     /// <summary>
     /// Thread-safe wrappers around WPF <see cref="System.Windows.Clipboard"/>.
     /// 

@@ -4,6 +4,8 @@ using System.Windows.Media;
 
 namespace PDF.Controls
 {
+    using Point = System.Windows.Point;
+
     /// <summary>
     /// Shared pens and drawings for selection visuals; the setters are static, so a change applies
     /// to every selection drawn afterwards.

@@ -5,6 +5,8 @@ using System.Windows.Media;
 
 namespace PDF.Controls
 {
+    using Rect = System.Windows.Rect;
+
     /// <summary>
     /// Stacks every child over the full panel area and hands all scrolling to the first child that
     /// implements IScrollInfo.

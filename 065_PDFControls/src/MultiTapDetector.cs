@@ -5,6 +5,8 @@ using System.Windows.Input;
 
 namespace PDF.Controls
 {
+    using Point = System.Windows.Point;
+
     /// <summary>
     /// Counts repeated stylus taps that fall within the system double-click time and a small
     /// distance of the first tap.

@@ -7,6 +7,8 @@ using System.Windows.Media;
 
 namespace PDF.Controls
 {
+    using Point = System.Windows.Point;
+
     /// <summary>
     /// Carries the point in the handle owner's coordinates so handlers can translate it into any
     /// element.

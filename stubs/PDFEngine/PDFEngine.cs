@@ -7,6 +7,7 @@
 // operation, so that the wrapper's own error path runs.
 using tesseract;
 
+public enum __scrt_native_startup_state { __scrt_native_startup_not_started }
 public unsafe struct abm { }
 public unsafe struct ActionArrayHandle { }
 public unsafe struct adg { }
@@ -65,9 +66,12 @@ public unsafe struct CEventHandler { }
 public unsafe struct CEventHandlerJSPlugin { }
 public unsafe struct CEventHandlerXfaPlugin { }
 public unsafe struct CharHandle { }
-public unsafe struct CompressionOptions { }
 public unsafe struct CPdfAction {
     public enum TType {    }
+    public void Release() { }
+}
+public unsafe struct CPdfActionLaunch {
+    public CPdfFileSpecification* GetFileSpecification() { return default; }
 }
 public unsafe struct CPdfActionNamed { }
 public unsafe struct CPdfActionSequence { }
@@ -77,6 +81,7 @@ public unsafe struct CPdfAnnotation {
     public enum TLineEnding {    }
     public enum TType {    }
     public long m_pName;
+    public void Release() { }
 }
 public unsafe struct CPdfAnnotationAppearance { }
 public unsafe struct CPdfAnnotationAppearanceBase {
@@ -92,12 +97,16 @@ public unsafe struct CPdfButtonField { }
 public unsafe struct CPdfCancellationSignal { }
 public unsafe struct CPdfCancellationSignalImpl { }
 public unsafe struct CPdfCertBasicConstraints { }
-public unsafe struct CPdfCertificate { }
+public unsafe struct CPdfCertificate {
+    public void Release() { }
+}
 public unsafe struct CPdfCertificateImpl { }
 public unsafe struct CPdfCertificateName { }
 public unsafe struct CPdfCertKeyUsage { }
 public unsafe struct CPdfCertXKeyUsage { }
-public unsafe struct CPdfChoiceField { }
+public unsafe struct CPdfChoiceField {
+    public int AddOption(char* a0, char* a1, ulong* a2) { return -989; }
+}
 public unsafe struct CPdfColorSpace { }
 public unsafe struct CPdfCompressionOptions { }
 public unsafe struct CPdfConsoleExecEvent { }
@@ -105,6 +114,7 @@ public unsafe struct CPdfContentStreamElement { }
 public unsafe struct CPdfDateTime { }
 public unsafe struct CPdfDestination {
     public enum TType {    }
+    public void Release() { }
 }
 public unsafe struct CPdfDeviceGray { }
 public unsafe struct CPdfDeviceRGB { }
@@ -117,17 +127,25 @@ public unsafe struct CPdfDocument {
     public static void Close(CPdfDocument* a0, bool a1) { }
     public void DisableInteractiveFeatures() { }
     public void DisableModifications() { }
+    public int EmbedAnnotation(uint a0, uint a1) { return -989; }
+    public int EmbedAnnotations(bool a0) { return -989; }
     public void EnableInteractiveFeatures() { }
     public void EnableModifications() { }
+    public int EvaluateScript(char* a0, char* a1) { return -989; }
+    public int ExportXFA(char* a0, char* a1) { return -989; }
     public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { return -989; }
     public int GetCurrentStateId() { return default; }
-    public int GetForm() { return default; }
+    public CPdfForm* GetForm() { return default; }
     public ulong GetFullAccessPermissions() { return default; }
+    public CPdfOutline* GetOutline() { return default; }
     public int GetPageCount() { return default; }
     public int GetPageLabelStyle(uint a0) { return default; }
-    public int GetPasswordString() { return default; }
+    public char* GetPasswordString() { return default; }
     public ulong GetPermissions() { return default; }
     public int HasAnyIdsMarkedAsQuickSign() { return default; }
+    public int ImportPages(CPdfDocument* a0, uint a1, uint a2, uint a3, bool a4) { return -989; }
+    public int ImportXFA(char* a0, char* a1) { return -989; }
+    public int InsertPages(uint a0, uint a1, CPdfRect* a2, double a3, bool a4) { return -989; }
     public bool InteractiveFeaturesEnabled() { return default; }
     public int IsBeingSaved() { return default; }
     public int IsClosed() { return default; }
@@ -137,14 +155,19 @@ public unsafe struct CPdfDocument {
     public int IsReadOnly() { return default; }
     public int IsSigned() { return default; }
     public int IsTagged() { return default; }
+    public int LockFile(char* a0, CPdfFile** a1) { return -989; }
     public int OnSaveSuccess() { return -989; }
     public void PauseScripts() { }
     public int PostEvent(CPdfEvent* a0) { return -989; }
+    public int PushState(CPdfDictionary* a0, bool a1) { return -989; }
+    public void Release() { }
     public int RequiresPassword() { return default; }
     public int RestoreLastStableState() { return -989; }
     public void ResumeScripts() { }
+    public int SaveOptimized(char* a0, bool a1, int a2, double a3) { return -989; }
     public void SetCurrentPage(CPdfPage* a0) { }
     public void SetCurrentPage(ulong a0) { }
+    public int SetPassword(char* a0) { return default; }
     public int SetRotation(int a0) { return -989; }
 }
 public unsafe struct CPdfDocumentBase { }
@@ -156,14 +179,26 @@ public unsafe struct CPdfEnvironment { }
 public unsafe struct CPdfEvent { }
 public unsafe struct CPdfEventHandlerBase { }
 public unsafe struct CPdfEventHandlerJSPlugin { }
-public unsafe struct CPdfFile { }
+public unsafe struct CPdfFile {
+    public void Release() { }
+}
 public unsafe struct CPdfFileAttachmentAnnotation { }
-public unsafe struct CPdfFileSpecification { }
+public unsafe struct CPdfFileSpecification {
+    public void Release() { }
+}
 public unsafe struct CPdfFileWin { }
 public unsafe struct CPdfFilter { }
 public unsafe struct CPdfFontDescriptor { }
-public unsafe struct CPdfForm { }
-public unsafe struct CPdfFormField { }
+public unsafe struct CPdfForm {
+    public int AddButtonField(char* a0, CPdfButtonField** a1) { return -989; }
+    public int AddChoiceField(char* a0, CPdfChoiceField** a1) { return -989; }
+    public int AddSignatureField(char* a0, CPdfSignatureFormField** a1) { return -989; }
+    public int AddTextField(char* a0, CPdfTextFormField** a1) { return -989; }
+    public void Release() { }
+}
+public unsafe struct CPdfFormField {
+    public void Release() { }
+}
 public unsafe struct CPdfFormLayoutRoot { }
 public unsafe struct CPdfFreeTextAnnotation { }
 public unsafe struct CPdfFTFace { }
@@ -173,30 +208,46 @@ public unsafe struct CPdfGraphics {
 public unsafe struct CPdfHash { }
 public unsafe struct CPdfHttpRequest { }
 public unsafe struct CPdfImageLayout { }
-public unsafe struct CPdfImportPagesTask { }
+public unsafe struct CPdfImportPagesTask {
+    public void Release() { }
+}
 public unsafe struct CPdfIndirectObject { }
 public unsafe struct CPdfIndirectObjectWithData { }
 public unsafe struct CPdfInkAnnotation { }
 public unsafe struct CPdfJSValue { }
 public unsafe struct CPdfLayoutBlock { }
-public unsafe struct CPdfLayoutElement { }
+public unsafe struct CPdfLayoutElement {
+    public void Release() { }
+}
 public unsafe struct CPdfLayoutRoot { }
 public unsafe struct CPdfLineAnnotation {
-    public unsafe struct CaptionPosition { }
+    public enum CaptionPosition {    }
 }
 public unsafe struct CPdfLinkAnnotation { }
-public unsafe struct CPdfLoadDocumentObserver { }
+public unsafe struct CPdfLoadDocumentObserver {
+    public void Release() { }
+}
 public unsafe struct CPdfLoadPageLayoutTask { }
-public unsafe struct CPdfLoadPageObserver { }
+public unsafe struct CPdfLoadPageObserver {
+    public void Release() { }
+}
 public unsafe struct CPdfLock { }
 public unsafe struct CPdfLogicalStructureFragment {
     public unsafe struct Range { }
 }
 public unsafe struct CPdfMatrix { }
-public unsafe struct CPdfMeasure { }
+public unsafe struct CPdfMeasure {
+    public void Release() { }
+}
 public unsafe struct CPdfNameDictionary { }
-public unsafe struct CPdfNumberFormat { }
-public unsafe struct CPdfObject { }
+public unsafe struct CPdfNumberFormat {
+    public enum DisplayFraction {    }
+    public enum UnitLabelPosition {    }
+    public void Release() { }
+}
+public unsafe struct CPdfObject {
+    public void Release() { }
+}
 public unsafe struct CPdfObjectIdentifier { }
 public unsafe struct CPdfOCGTree { }
 public unsafe struct CPdfOperatorExecutor { }
@@ -205,21 +256,36 @@ public unsafe struct CPdfOptionalContent { }
 public unsafe struct CPdfOptionalContentConfiguration { }
 public unsafe struct CPdfOptionalContentGroup { }
 public unsafe struct CPdfOptionalContentObserver { }
-public unsafe struct CPdfOutline { }
+public unsafe struct CPdfOutline {
+    public CPdfOutlineItem* GetItem(ulong a0) { return default; }
+    public ulong GetItemCount() { return default; }
+}
 public unsafe struct CPdfOutlineContainer { }
-public unsafe struct CPdfOutlineItem { }
+public unsafe struct CPdfOutlineItem {
+    public CPdfOutlineItem* GetChild(ulong a0) { return default; }
+    public ulong GetChildCount() { return default; }
+}
 public unsafe struct CPdfPage { }
-public unsafe struct CPdfPageImporter { }
-public unsafe struct CPdfPageLayoutRoot { }
+public unsafe struct CPdfPageImporter {
+    public void Release() { }
+}
+public unsafe struct CPdfPageLayoutRoot {
+    public int InsertImage(CPdfMatrix* a0, uint a1, uint a2, CPdfLayoutBlock* a3, CPdfLayoutElement* a4, CPdfImageLayout** a5) { return -989; }
+    public int InsertImage(CPdfPoint* a0, double a1, uint a2, uint a3, CPdfLayoutBlock* a4, CPdfLayoutElement* a5, CPdfImageLayout** a6) { return -989; }
+}
 public unsafe struct CPdfPageModificationsDispatcher { }
-public unsafe struct CPdfPageRichText { }
+public unsafe struct CPdfPageRichText {
+    public void Release() { }
+}
 public unsafe struct CPdfParser { }
 public unsafe struct CPdfPathLayout { }
 public unsafe struct CPdfPattern { }
 public unsafe struct CPdfPoint { }
 public unsafe struct CPdfPolygonAnnotation { }
 public unsafe struct CPdfPolyLineAnnotation { }
-public unsafe struct CPdfPrivateKey { }
+public unsafe struct CPdfPrivateKey {
+    public void Release() { }
+}
 public unsafe struct CPdfPrivateKeyImpl { }
 public unsafe struct CPdfProgressListenerImpl { }
 public unsafe struct CPdfPSInterpreter { }
@@ -229,8 +295,12 @@ public unsafe struct CPdfRect { }
 public unsafe struct CPdfRectilinearMeasure { }
 public unsafe struct CPdfRedactAnnotation { }
 public unsafe struct CPdfRefObjectBase { }
-public unsafe struct CPdfRemoteIdentity { }
-public unsafe struct CPdfRemoteIdentityStore { }
+public unsafe struct CPdfRemoteIdentity {
+    public void Release() { }
+}
+public unsafe struct CPdfRemoteIdentityStore {
+    public void Release() { }
+}
 public unsafe struct CPdfRemoteIdentityStoreEnum { }
 public unsafe struct CPdfResourceCache { }
 public unsafe struct CPdfRichTextElementExtension { }
@@ -238,14 +308,22 @@ public unsafe struct CPdfRichTextStyle {
     public enum TAlign {    }
     public enum Unit { Normal, Percent, Points }
 }
-public unsafe struct CPdfSecurityHandler { }
+public unsafe struct CPdfSecurityHandler {
+    public void Release() { }
+}
 public unsafe struct CPdfShadingLayout { }
 public unsafe struct CPdfShapeAnnotation { }
-public unsafe struct CPdfSignature { }
+public unsafe struct CPdfSignature {
+    public void Release() { }
+}
 public unsafe struct CPdfSignatureCapabilities {
     public enum TDigestAlgorithm {    }
 }
-public unsafe struct CPdfSignatureFormField { }
+public unsafe struct CPdfSignatureFormField {
+    public ulong GetLockFieldCount() { return default; }
+    public char* GetLockFieldName(ulong a0) { return default; }
+    public bool HasLockAction() { return default; }
+}
 public unsafe struct CPdfSignatureReference {
     public enum TFieldLockAction {    }
 }
@@ -258,12 +336,21 @@ public unsafe struct CPdfSystemFontLocator { }
 public unsafe struct CPdfSystemIcons { }
 public unsafe struct CPdfTaskHandle { }
 public unsafe struct CPdfTempEnvironment { }
-public unsafe struct CPdfText { }
+public unsafe struct CPdfText {
+    public void Release() { }
+    public void SetCursor(ulong a0, bool a1, bool a2) { }
+}
 public unsafe struct CPdfTextFormField { }
 public unsafe struct CPdfTextMarkupAnnotation { }
 public unsafe struct CPdfTextRecognizerImpl { }
-public unsafe struct CPdfTimeStamp { }
-public unsafe struct CPdfVariableTextBlock { }
+public unsafe struct CPdfTimeStamp {
+    public void Release() { }
+}
+public unsafe struct CPdfVariableTextBlock {
+    public int Format(ulong a0, ulong a1, CPdfRichTextStyle* a2, bool a3) { return -989; }
+    public int Replace(ulong a0, ulong a1, ObjectHandleAlt* a2, int a3, ulong* a4) { return -989; }
+    public int Replace(ulong a0, ulong a1, char* a2, bool a3, ulong* a4) { return -989; }
+}
 public unsafe struct CPdfWidgetAnnotation { }
 public unsafe struct CPdfXObjectImage { }
 public unsafe struct CPdfXObjectLayout { }
@@ -279,7 +366,6 @@ public unsafe struct CXpsOperatorExecutor { }
 public unsafe struct DerivedTreeA { }
 public unsafe struct DerivedTreeB { }
 public unsafe struct di { }
-public unsafe struct Dictionary { }
 public unsafe struct DocumentObserverHandle { }
 public unsafe struct DoubleArrayHandle { }
 public unsafe struct ElementArray { }
@@ -317,7 +403,9 @@ public unsafe struct HttpSupport {
         public unsafe struct Request { }
     }
 }
-public unsafe struct IPdfAsyncTaskInternal { }
+public unsafe struct IPdfAsyncTaskInternal {
+    public void Release() { }
+}
 public unsafe struct IPdfCancellationSignal { }
 public unsafe struct IPdfDocumentObserver { }
 public unsafe struct IPdfEnvironment { }
@@ -345,11 +433,6 @@ public unsafe struct mc { }
 public unsafe struct md { }
 public unsafe struct me { }
 public unsafe struct mf { }
-namespace ModuleLoader {
-    public unsafe struct ThisModule { }
-}
-public unsafe struct ModuleLoadException { }
-public unsafe struct ModuleLoadExceptionHandlerException { }
 namespace msdraw {
     public unsafe struct IncrementalIterationHandle { }
 }
@@ -437,7 +520,9 @@ public unsafe struct NativeCppBlock129 { }
 public unsafe struct NativeTextBuffer { }
 public unsafe struct nk { }
 public unsafe struct nl { }
-public unsafe struct ObjectHandleAlt { }
+public unsafe struct ObjectHandleAlt {
+    public void Release() { }
+}
 public unsafe struct ObjectIdentifierArrayHandle { }
 public unsafe struct OcgTreeArray { }
 public unsafe struct OptionalContentWeakHandle { }
@@ -448,7 +533,6 @@ public unsafe struct oy {
 public unsafe struct PageArray { }
 public unsafe struct PageRangeHandle { }
 public unsafe struct PageReferenceHandle { }
-public unsafe struct Progress { }
 public unsafe struct PathString { }
 namespace PDF {
     public unsafe struct CertificateStore { }
@@ -456,6 +540,7 @@ namespace PDF {
 public unsafe struct PluginHandle { }
 public unsafe struct PointArrayHandle { }
 public unsafe struct PrivateKeyArray { }
+public unsafe struct Progress { }
 public unsafe struct ProgressHandle { }
 public unsafe struct QaArrayHandle { }
 public unsafe struct QbArrayHandle { }
@@ -494,9 +579,13 @@ public unsafe struct TaskHolder { }
 namespace tesseract {
     public unsafe struct LTRResultIterator { }
     public unsafe struct ResultIterator { }
-    public unsafe struct TessBaseAPI { } }
+    public unsafe struct TessBaseAPI { }
+    public enum OcrEngineMode { OEM_DEFAULT }
+}
 public unsafe struct TextHandle { }
-public unsafe struct TPdfBitmap { }
+public unsafe struct TPdfBitmap {
+    public void Release() { }
+}
 public unsafe struct TPdfPixelFormat { }
 public unsafe struct TreeHandle {
     public enum TNode {    }
@@ -508,6 +597,16 @@ public unsafe struct TreeLz { }
 public unsafe struct TreeMa { }
 public unsafe struct TreeNodeEntry { }
 public unsafe struct UintHandle { }
+public unsafe struct UnsafeNativeMethods {
+    public static int AppendToPdfArray(CPdfArray* a0, uint a1, uint a2) { return -989; }
+    public static int AppendToPdfArray(CPdfArray* a0, int a1) { return -989; }
+    public static int AppendToPdfArray(CPdfArray* a0, float a1) { return -989; }
+    public static int AppendToPdfArray(CPdfArray* a0, sbyte* a1) { return -989; }
+    public static CPdfArray* CreatePdfArray() { return default; }
+    public static CPdfDictionary* CreatePdfDictionary() { return default; }
+    public static int GetPdfArraySize(CPdfArray* a0) { return default; }
+    public static void ReleasePdfArray(CPdfArray* a0) { }
+}
 public unsafe struct UriHolder { }
 public unsafe struct ValueTypeHandle { }
 public unsafe struct WeakNameDictionaryHandle { }
@@ -516,13 +615,26 @@ public unsafe struct X509CertificateHolder { }
 namespace xfa {
     public unsafe struct Xfa { }
 }
+/// <summary>
+/// The C++ runtime's list of what runs when the module's application domain unloads.
+/// </summary>
+public class ModuleUninitializer
+{
+        public static readonly ModuleUninitializer _ModuleUninitializer = new ModuleUninitializer();
+
+        public void AddHandler(System.EventHandler handler)
+        {
+                System.AppDomain.CurrentDomain.DomainUnload += handler;
+        }
+}
+
 namespace PDFEngine {
 public unsafe class Module1 {
     public static ulong __exit_list_size_app_domain;
     public static delegate*<void>* __onexitbegin_app_domain;
-    public static long __onexitend_app_domain;
-    public static long __scrt_current_native_startup_state;
-    public static int __scrt_native_dllmain_reason;
+    public static delegate*<void>* __onexitend_app_domain;
+    public static __scrt_native_startup_state __scrt_current_native_startup_state;
+    public static uint __scrt_native_dllmain_reason;
     public static int fkm;
     public static Progress fko;
     public static Progress fkq;
@@ -539,14 +651,13 @@ public unsafe class Module1 {
     public static ulong fmx;
     public static long fmy;
     public static int fmz;
-    public static long fna;
-    public static long ModuleUninitializer;
-    public static long OcrEngineMode;
+    public static delegate*<void>* fna;
     public static void __ExceptionPtrDestroy(void* a0) { }
     public static void _app_exit_callback() { }
     public static void _cexit() { }
     public static void _exit_callback() { }
     public static int ActionSequenceAddAction(CPdfActionSequence* a0, CPdfAction* a1, bool a2) { return -989; }
+    public static int ActionSequenceCreateCompositeAction(CPdfActionSequence* a0, CPdfDocument* a1, CPdfAction** a2) { return -989; }
     public static void ActionSequenceDestroy(CPdfActionSequence* a0) { }
     public static int ActionSequenceInsertAction(CPdfActionSequence* a0, ulong a1, CPdfAction* a2) { return -989; }
     public static void ActionSequenceRemoveAction(CPdfActionSequence* a0, ulong a1) { }
@@ -558,21 +669,19 @@ public unsafe class Module1 {
     public static int CompareCaseSensitive(di* a0, di* a1) { return default; }
     public static CPdfProgressListenerImpl* ConstructProgressListener(CPdfProgressListenerImpl* a0, System.IProgress<float> a1, int a2) { return default; }
     public static CPdfLock* CreateLock() { return default; }
-    public static void delete(void* a0, int a1) { }
-    public static void delete(CPdfActionSequence* a0, ulong a1) { }
-    public static void delete(CPdfRichTextStyle* a0, ulong a1) { }
+    public static void delete(void* a0, ulong a1) { }
     public static void DestroyLayoutNodeValue(LayoutNodeValue* a0) { }
     public static void DestroyTreeNodes(HandleUf* a0) { }
     public static void DestroyWeakNameEntry(WeakNameEntry* a0) { }
     public static void DestructLtrResultIterator(LTRResultIterator* a0) { }
     public static void DestructRichTextStyle(CPdfRichTextStyle* a0) { }
-    public static int dkr(object a0, IPdfEnvironment* a1, void* a2) { return default; }
-    public static int dkx(object a0, IPdfEnvironment* a1, void* a2) { return default; }
+    public static int dkr(object a0, IPdfEnvironment* a1, void* a2) { return -989; }
+    public static int dkx(object a0, IPdfEnvironment* a1, void* a2) { return -989; }
     public static string edu(string a0, string a1, uint a2, uint a3, ulong a4) { return default; }
     public static string edy() { return default; }
     public static delegate*<void>* EncodePointer(void* a0) { return default; }
-    public static void* FileSpecificationGetFileSystem(CPdfFileSpecification* a0) { return default; }
-    public static void* FileSpecificationGetName(CPdfFileSpecification* a0) { return default; }
+    public static char* FileSpecificationGetFileSystem(CPdfFileSpecification* a0) { return default; }
+    public static char* FileSpecificationGetName(CPdfFileSpecification* a0) { return default; }
     public static void FinalizeDestination(CPdfDestination* a0) { }
     public static void FinalizeLock(CPdfLock* a0) { }
     public static int FindIdentity(CPdfRemoteIdentityStore* a0, CPdfRemoteIdentity* a1, void* a2, void* a3) { return default; }
@@ -590,9 +699,9 @@ public unsafe class Module1 {
     public static bool fvq(CPdfDimensionAnnotation* a0) { return default; }
     public static void fzf(TreeHandle* a0) { }
     public static void fzm(HandleFz* a0) { }
-    public static int gam(object a0, CPdfCertificateName* a1, bool a2, IPdfCancellationSignal* a3, sb* a4) { return default; }
+    public static int gam(PDF.CertificateStore* a0, CPdfCertificateName* a1, bool a2, IPdfCancellationSignal* a3, sb* a4) { return default; }
     public static int gam(System.Security.Cryptography.X509Certificates.StoreName a0, System.Security.Cryptography.X509Certificates.StoreLocation a1, IPdfEnvironment* a2, CPdfCertificateName* a3, bool a4, IPdfCancellationSignal* a5, sb* a6) { return -989; }
-    public static int GetBlockRange(CPdfVariableTextBlock* a0, ulong a1, ulong a2, bool a3, ObjectHandleAlt** a4) { return default; }
+    public static int GetBlockRange(CPdfVariableTextBlock* a0, ulong a1, ulong a2, bool a3, ObjectHandleAlt** a4) { return -989; }
     public static int GetBlockTextLength(CPdfVariableTextBlock* a0) { return default; }
     public static int GetRichTextBaseline(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
     public static int GetRichTextHeight(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1, void* a2, double* a3) { return default; }
@@ -623,12 +732,15 @@ public unsafe class Module1 {
     public static void imj() { }
     public static void imx(LanguageSupport* a0) { }
     public static void ina() { }
+    public static int InitTesseract(TessBaseAPI* a0, sbyte* a1, sbyte* a2, tesseract.OcrEngineMode a3, void* a4, int a5, void* a6, void* a7, bool a8) { return default; }
     public static void inm(object a0) { }
     public static object inn() { return default; }
     public static void ino() { }
     public static void ipk(CPdfActionSequence* a0) { }
-    public static int ipq(CPdfNumberFormat* a0) { return -989; }
-    public static int ips(CPdfNumberFormat* a0) { return -989; }
+    public static void ipp(CPdfNumberFormat* a0, CPdfNumberFormat.DisplayFraction a1) { }
+    public static CPdfNumberFormat.DisplayFraction ipq(CPdfNumberFormat* a0) { return default; }
+    public static void ipr(CPdfNumberFormat* a0, CPdfNumberFormat.UnitLabelPosition a1) { }
+    public static CPdfNumberFormat.UnitLabelPosition ips(CPdfNumberFormat* a0) { return default; }
     public static int ipu(CPdfDimensionAnnotation* a0, CPdfMeasure* a1) { return -989; }
     public static int iqf(CPdfRedactAnnotation* a0, CPdfAnnotation.TJustification a1) { return -989; }
     public static int iqg(CPdfRedactAnnotation* a0) { return -989; }
@@ -652,7 +764,7 @@ public unsafe class Module1 {
     public static int isc(CPdfWidgetAnnotation* a0, CPdfAction* a1) { return -989; }
     public static int ise(CPdfFreeTextAnnotation* a0, bool a1) { return -989; }
     public static bool isf(CPdfFreeTextAnnotation* a0) { return default; }
-    public static int isg(CPdfFreeTextAnnotation* a0) { return default; }
+    public static uint isg(CPdfFreeTextAnnotation* a0) { return default; }
     public static int ish(CPdfFreeTextAnnotation* a0, uint a1) { return -989; }
     public static int isi(CPdfFreeTextAnnotation* a0, ulong a1, ulong a2, CPdfRichTextStyle* a3) { return -989; }
     public static int isk(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1, bool a2) { return -989; }
@@ -715,7 +827,7 @@ public unsafe class Module1 {
     public static int ixa(CPdfWidgetAnnotation* a0) { return -989; }
     public static void ixb(CPdfWidgetAnnotation* a0, CPdfAnnotationAppearanceBase.THighlightMode a1) { }
     public static CPdfAnnotationAppearanceBase.THighlightMode ixc(CPdfWidgetAnnotation* a0) { return default; }
-    public static int ixf(CPdfWidgetAnnotation* a0, object a1) { return -989; }
+    public static int ixf(CPdfWidgetAnnotation* a0, CPdfFormField* a1) { return -989; }
     public static void ixh(CPdfAnnotation* a0, byte a1) { }
     public static byte ixi(CPdfAnnotation* a0) { return default; }
     public static void ixj(CPdfAnnotation* a0, byte a1) { }
@@ -758,7 +870,7 @@ public unsafe class Module1 {
     public static int jeo(CPdfPathLayout* a0, bool a1, bool a2, CPdfGraphics.TPathFillingRule a3, bool a4, bool a5) { return -989; }
     public static int jep(CPdfPathLayout* a0) { return -989; }
     public static int jet(CPdfPathLayout* a0) { return -989; }
-    public static int jfp(CPdfXObjectLayout* a0) { return default; }
+    public static char* jfp(CPdfXObjectLayout* a0) { return default; }
     public static int jfw(CPdfPageLayoutRoot* a0, bool a1) { return -989; }
     public static int jfx(CPdfPageLayoutRoot* a0) { return -989; }
     public static int jfy(CPdfPageLayoutRoot* a0) { return -989; }
@@ -777,15 +889,15 @@ public unsafe class Module1 {
     public static int jgo(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
     public static int jhq(CPdfPageRichText* a0) { return -989; }
     public static void jls() { }
-    public static int LayoutPageAtPoint(CPdfPageLayoutRoot* a0, CPdfPoint a1, CPdfRichTextStyle* a2, void* a3, void* a4, CPdfVariableTextBlock** a5) { return default; }
-    public static int LayoutToStyledBlock(CPdfLayoutRoot* a0, CPdfRichTextStyle* a1, void* a2, void* a3, CPdfVariableTextBlock** a4) { return default; }
+    public static int LayoutPageAtPoint(CPdfPageLayoutRoot* a0, CPdfPoint a1, CPdfRichTextStyle* a2, void* a3, void* a4, CPdfVariableTextBlock** a5) { return -989; }
+    public static int LayoutToStyledBlock(CPdfLayoutRoot* a0, CPdfRichTextStyle* a1, void* a2, void* a3, CPdfVariableTextBlock** a4) { return -989; }
     public static bool MatrixEquals(CPdfMatrix* a0, CPdfMatrix* a1) { return default; }
     public static int @new(ulong a0) { return default; }
     public static void NotifyOptionalContentItems(CPdfOptionalContentObserver* a0, object a1) { }
-    public static int OpenCachedDocument(object a0, char* a1, bool a2, CPdfDocumentEnvironmentImpl** a3) { return default; }
-    public static int OpenDocumentFile(CPdfDocumentEnvironment* a0, CPdfFile* a1, ulong a2, bool a3, bool a4, CPdfDocument** a5) { return default; }
-    public static int OpenDocumentFromOffset(CPdfDocumentEnvironment* a0, PathString* a1, ulong a2, bool a3, CPdfDocument** a4) { return default; }
-    public static int OpenFileFromPath(PathString* a0, int a1, CPdfFile** a2) { return default; }
+    public static int OpenCachedDocument(object a0, char* a1, bool a2, CPdfDocumentEnvironmentImpl** a3) { return -989; }
+    public static int OpenDocumentFile(CPdfDocumentEnvironment* a0, CPdfFile* a1, ulong a2, bool a3, bool a4, CPdfDocument** a5) { return -989; }
+    public static int OpenDocumentFromOffset(CPdfDocumentEnvironment* a0, PathString* a1, ulong a2, bool a3, CPdfDocument** a4) { return -989; }
+    public static int OpenFileFromPath(PathString* a0, int a1, CPdfFile** a2) { return -989; }
     public static void ReleaseIndirectObject(CPdfIndirectObjectWithData* a0) { }
     public static void ReleaseLayoutTree(LayoutNodeTree* a0) { }
     public static void ReleaseOperatorExecutorBase(CPdfOperatorExecutorBase* a0) { }

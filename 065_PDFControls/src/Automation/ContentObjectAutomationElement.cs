@@ -5,6 +5,9 @@ using System.Windows.Media;
 
 namespace PDF.Controls.Automation;
 
+using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
+
 /// <summary>
 /// Invisible overlay that exposes a page content object to UI Automation; it takes no focus or
 /// clicks, so editing underneath still works.

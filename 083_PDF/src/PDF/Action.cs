@@ -146,6 +146,14 @@ namespace PDF
     /// </summary>
     public class ActionLaunch : Action
     {
+        public unsafe ActionLaunch( CPdfAction* action ) : base(action)
+        {
+            // The file to launch, where the action names one.
+            CPdfFileSpecification* fileSpecification = ((CPdfActionLaunch*)action)->GetFileSpecification();
+            if (fileSpecification != null)
+                m_pFileSpecification = FileSpecification.Create(null, fileSpecification);
+        }
+
         /// <summary>
         /// Returns FileSpecification object.
         /// </summary>

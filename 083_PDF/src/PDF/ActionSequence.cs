@@ -89,6 +89,17 @@ namespace PDF
         }
 
         /// <summary>
+        /// Joins the sequence's actions into one action of the document; null for an empty sequence.
+        /// </summary>
+        public unsafe Action CreateCompositeAction(Document document)
+        {
+            CPdfAction* action = null;
+            Error.ThrowIfError(Module1.ActionSequenceCreateCompositeAction(m_pActionSequence, document.PdfDocument(), &action));
+            GC.KeepAlive(this);
+            return action != null ? new Action(action) : null;
+        }
+
+        /// <summary>
         /// A pointer to SDK CPdfActionSequence object.
         /// </summary>
         [CLSCompliant(false)]

@@ -323,12 +323,12 @@ public class WidgetAnnotation : Annotation
 	{
 		set
 		{
-			CPdfFormField* field = null;
+			CPdfFormField* pField = null;
 			if (value != null)
 			{
-				field = value.PdfFormField();
+				pField = value.PdfFormField();
 			}
-			Error.ThrowIfError(Module1.ixf((CPdfWidgetAnnotation*)m_pAnnotation, field));
+			Error.ThrowIfError(Module1.ixf((CPdfWidgetAnnotation*)m_pAnnotation, pField));
 			GC.KeepAlive(this);
 		}
 	}
@@ -633,6 +633,11 @@ public class LinkAnnotation : Annotation
 }
 public class FreeTextAnnotation : MarkupAnnotation
 {
+	public unsafe FreeTextAnnotation(Document document, CPdfAnnotation* annotation)
+		: base(document, annotation)
+	{
+	}
+
 	public unsafe int ContentLength
 	{
 		get
@@ -711,6 +716,11 @@ public class FreeTextAnnotation : MarkupAnnotation
 }
 public class InkAnnotation : MarkupAnnotation
 {
+	public unsafe InkAnnotation(Document document, CPdfAnnotation* annotation)
+		: base(document, annotation)
+	{
+	}
+
 	public unsafe bool IsEmpty
 	{
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -730,6 +740,11 @@ public class InkAnnotation : MarkupAnnotation
 }
 public class ShapeAnnotation : MarkupAnnotation
 {
+	public unsafe ShapeAnnotation(Document document, CPdfAnnotation* annotation)
+		: base(document, annotation)
+	{
+	}
+
 	public unsafe void SetInteriorColor(byte r, byte g, byte b)
 	{
 		Error.ThrowIfError(Module1.iwi((CPdfShapeAnnotation*)m_pAnnotation, r, g, b));
@@ -896,6 +911,11 @@ public class RectilinearMeasure : Measure
 }
 public class DimensionAnnotation : ShapeAnnotation
 {
+	public unsafe DimensionAnnotation(Document document, CPdfAnnotation* annotation)
+		: base(document, annotation)
+	{
+	}
+
 	protected unsafe CPdfDimensionAnnotation* PdfDimensionAnnotation()
 	{
 		return (CPdfDimensionAnnotation*)m_pAnnotation;

@@ -8,6 +8,11 @@ namespace PDF
     /// </summary>
     public abstract class BasePolylineAnnotation : DimensionAnnotation
     {
+        protected unsafe BasePolylineAnnotation(Document document, CPdfAnnotation* annotation)
+            : base(document, annotation)
+        {
+        }
+
         /// <summary>
         /// Adds the pending vertex and reports native failures as exceptions.
         /// </summary>

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using Permissions = PDF.Controls.Permissions;
 
 namespace PDF
 {
@@ -20,7 +21,7 @@ namespace PDF
 		protected DocumentInfo mDocumentInfo = null;
 		protected unsafe CPdfFile* m_pLockFile = null;
 
-		protected TaskCompletionSource mCloseTaskCompletionSource = null;
+		protected TaskCompletionSource<object> mCloseTaskCompletionSource = null;
 
 		protected EventHandler mClosedEventHandler = null;
 
@@ -726,13 +727,13 @@ namespace PDF
 				return task;
 			}
 
-			mCloseTaskCompletionSource = new TaskCompletionSource();
+			mCloseTaskCompletionSource = new TaskCompletionSource<object>();
 
 			// While a save is running the native close is not started and the task completes at
 			// once.
 			if (m_pDocument->IsBeingSaved() != 0)
 			{
-				mCloseTaskCompletionSource.SetResult();
+				mCloseTaskCompletionSource.SetResult(null);
 			}
 			else
 			{

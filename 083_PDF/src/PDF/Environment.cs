@@ -27,6 +27,11 @@ namespace PDF
 
 		public bool BackgroundTasks => mBackgroundTasks;
 
+		/// <summary>
+		/// The bytes that the engine may keep of decoded XObjects; 256 MiB, as the resource manager's.
+		/// </summary>
+		public virtual int XObjectCacheSize => 0x10000000;
+
 		protected abstract void RunOnUIThread(IAction action);
 	}
 }

@@ -5,6 +5,11 @@ namespace PDF
 {
     public class FileAttachmentAnnotation : MarkupAnnotation
     {
+        public unsafe FileAttachmentAnnotation(Document document, CPdfAnnotation* annotation)
+            : base(document, annotation)
+        {
+        }
+
         /// <summary>
         /// A null value passes a null specification to the engine; otherwise the value's native
         /// specification is used.

@@ -21,6 +21,11 @@ internal struct CPdfFormContentLayout
 
 public class FormContentLayout : LayoutRoot
 {
+	internal unsafe FormContentLayout(CPdfFormContentLayout* layout)
+		: base((CPdfLayoutRoot*)layout)
+	{
+	}
+
 	private Document mDocument;
 
 	internal unsafe CPdfFormContentLayout* PdfFormContentLayout => (CPdfFormContentLayout*)(void*)base.PdfLayoutElement;

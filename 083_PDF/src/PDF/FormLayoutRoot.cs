@@ -5,6 +5,11 @@ namespace PDF
     /// </summary>
     public class FormLayoutRoot : LayoutRoot
     {
+        internal unsafe FormLayoutRoot(CPdfFormLayoutRoot* layout)
+            : base((CPdfLayoutRoot*)layout)
+        {
+        }
+
         private Document mDocument;
 
         internal unsafe CPdfFormLayoutRoot* PdfFormLayoutRoot

@@ -2,6 +2,11 @@ namespace PDF
 {
     public class ImageLayout : XObjectLayout
     {
+        internal unsafe ImageLayout(CPdfImageLayout* layout)
+            : base((CPdfXObjectLayout*)layout)
+        {
+        }
+
         /// <summary>
         /// Reinterprets the same native element as an image layout.
         /// </summary>

@@ -7,6 +7,11 @@ namespace PDF
     /// </summary>
     public class LayoutRoot : BlockLayoutElement
     {
+        internal unsafe LayoutRoot(CPdfLayoutRoot* layout)
+            : base((CPdfLayoutBlock*)layout)
+        {
+        }
+
         internal unsafe CPdfLayoutRoot* PdfLayoutRoot
         {
             get { return (CPdfLayoutRoot*) PdfLayoutElement; }

@@ -11,6 +11,11 @@ namespace PDF
     /// </summary>
     public class LineAnnotation : DimensionAnnotation
     {
+        public unsafe LineAnnotation(Document document, CPdfAnnotation* annotation)
+            : base(document, annotation)
+        {
+        }
+
         public unsafe LineEnding LineEnding1
         {
             get {

@@ -551,17 +551,17 @@ internal partial class Module1
 
     internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
     {
-        throw new ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new i.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadFailure(string errorMessage)
     {
-        throw new ModuleLoadException(errorMessage);
+        throw new i.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadFailureWithInner(string errorMessage, Exception innerException)
     {
-        throw new ModuleLoadException(errorMessage, innerException);
+        throw new i.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterUninitializer(EventHandler handler)

@@ -1,3 +1,5 @@
+using System.ComponentModel;
+
 namespace PDF
 {
 	/// <summary>
@@ -5,8 +7,17 @@ namespace PDF
 	/// </summary>
 	public partial class OptionalContent
 	{
-		public partial class Item
+		public partial class Item : INotifyPropertyChanged
 		{
+			public event PropertyChangedEventHandler PropertyChanged;
+
+			/// <summary>
+			/// The document's layer configuration changed: any of the item's properties may have.
+			/// </summary>
+			internal void OnConfigurationChanged()
+			{
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(null));
+			}
 		}
 	}
 }

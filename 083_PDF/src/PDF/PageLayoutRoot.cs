@@ -4,6 +4,11 @@ namespace PDF
 {
     public partial class PageLayoutRoot : LayoutRoot
     {
+        internal unsafe PageLayoutRoot(CPdfPageLayoutRoot* layout)
+            : base((CPdfLayoutRoot*)layout)
+        {
+        }
+
         /// <summary>
         /// Reinterprets the root pointer as a page layout root.
         /// </summary>

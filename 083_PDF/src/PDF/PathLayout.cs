@@ -4,6 +4,11 @@ namespace PDF
 {
     public class PathLayout : BlockLayoutElement
     {
+        internal unsafe PathLayout(CPdfPathLayout* layout)
+            : base((CPdfLayoutBlock*)layout)
+        {
+        }
+
         internal unsafe CPdfPathLayout* PdfPathLayout
         {
             get { return (CPdfPathLayout*) PdfLayoutElement; }

@@ -7,6 +7,11 @@ namespace PDF
     /// </summary>
     public class PolygonAnnotation : BasePolylineAnnotation
     {
+        public unsafe PolygonAnnotation(Document document, CPdfAnnotation* annotation)
+            : base(document, annotation)
+        {
+        }
+
         unsafe private CPdfPolygonAnnotation* GetPolygonAnnotation()
         {
             return (CPdfPolygonAnnotation*) m_pAnnotation;

@@ -10,6 +10,11 @@ namespace PDF
     /// </summary>
     public class PolylineAnnotation : BasePolylineAnnotation
     {
+        public unsafe PolylineAnnotation(Document document, CPdfAnnotation* annotation)
+            : base(document, annotation)
+        {
+        }
+
         unsafe private CPdfPolyLineAnnotation* Annotation
         {
             get { return (CPdfPolyLineAnnotation*) m_pAnnotation; }

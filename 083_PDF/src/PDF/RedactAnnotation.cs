@@ -8,6 +8,11 @@ namespace PDF
     /// </summary>
     public class RedactAnnotation : TextMarkupAnnotation
     {
+        public unsafe RedactAnnotation(Document document, CPdfAnnotation* annotation)
+            : base(document, annotation)
+        {
+        }
+
         /// <summary>
         /// Only the highlight colour setter checks the native result; this interior colour call and
         /// both clear calls never throw.

@@ -1,4 +1,5 @@
 using System;
+using Permissions = PDF.Controls.Permissions;
 
 namespace PDF
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 namespace PDF;
@@ -17,6 +18,35 @@ public class SignatureFormField : FormField
 	public unsafe SignatureFormField(Document document, CPdfSignatureFormField* field)
 		: base(document, (CPdfFormField*)field)
 	{
+	}
+
+	public unsafe bool HasLockAction
+	{
+		get
+		{
+			bool result = PdfSignatureFormField()->HasLockAction();
+			GC.KeepAlive(this);
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// The names of the fields that the lock action names.
+	/// </summary>
+	public unsafe IList<string> LockFieldNames
+	{
+		get
+		{
+			var names = new List<string>();
+			CPdfSignatureFormField* pField = PdfSignatureFormField();
+			ulong count = pField->GetLockFieldCount();
+			for (ulong i = 0; i < count; i++)
+			{
+				names.Add(new string(pField->GetLockFieldName(i)));
+			}
+			GC.KeepAlive(this);
+			return names;
+		}
 	}
 
 	public unsafe FieldsLockAction LockAction

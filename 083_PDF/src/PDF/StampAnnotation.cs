@@ -4,6 +4,11 @@ namespace PDF
 {    
     public class StampAnnotation : MarkupAnnotation
     {        
+        public unsafe StampAnnotation(Document document, CPdfAnnotation* annotation)
+            : base(document, annotation)
+        {
+        }
+
         public unsafe string Name
         {
             get

@@ -2,6 +2,11 @@ namespace PDF
 {
     public class TextBlock : LayoutGroup
     {
+        internal unsafe TextBlock(CPdfTextBlock* layout)
+            : base((CPdfLayoutGroup*)layout)
+        {
+        }
+
         // return pointer to unmanaged object
         internal unsafe CPdfTextBlock* PdfTextBlock
         {

@@ -8,6 +8,11 @@ namespace PDF
     /// </summary>
     public class TextMarkupAnnotation : MarkupAnnotation
     {
+        public unsafe TextMarkupAnnotation(Document document, CPdfAnnotation* annotation)
+            : base(document, annotation)
+        {
+        }
+
         public unsafe bool ContainsQuadrilaterals
         {
             get {

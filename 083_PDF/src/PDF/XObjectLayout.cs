@@ -4,6 +4,11 @@ namespace PDF
 {
     public class XObjectLayout : BlockLayoutElement
     {
+        internal unsafe XObjectLayout(CPdfXObjectLayout* layout)
+            : base((CPdfLayoutBlock*)layout)
+        {
+        }
+
         public unsafe string Name
         {
             get {

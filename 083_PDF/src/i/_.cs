@@ -24,4 +24,17 @@ class ModuleLoadException : System.Exception {
 	public ModuleLoadException(string message, System.Exception innerException) : base(message, innerException) {}
 	public ModuleLoadException(string message) : base(message) {}
 }
+
+/// <summary>
+/// Raised when a second failure follows the one that stopped the C++ module from loading; it
+/// carries both.
+/// </summary>
+[Serializable]
+class ModuleLoadExceptionHandlerException : ModuleLoadException {
+	public ModuleLoadExceptionHandlerException(string message, System.Exception innerException, System.Exception nestedException) : base(message, innerException) {
+		NestedException = nestedException;
+	}
+
+	public System.Exception NestedException { get; }
+}
 }

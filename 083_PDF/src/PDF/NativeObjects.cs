@@ -1,0 +1,362 @@
+namespace PDF
+{
+	// The halves of the wrapper's classes that take their native objects from the engine (the
+	// constructors that their subclasses and factories call) and give them back (the releases
+	// that their Dispose methods and finalizers call). A release clears its pointer, so a second
+	// call does nothing.
+
+	public partial class Object
+	{
+		private unsafe void ReleaseObject()
+		{
+			if (m_pObject != null)
+			{
+				m_pObject->Release();
+				m_pObject = null;
+			}
+		}
+	}
+
+	public partial class Array
+	{
+		private unsafe void ReleaseNativeArray()
+		{
+			if (m_pArray != null)
+			{
+				UnsafeNativeMethods.ReleasePdfArray(m_pArray);
+				m_pArray = null;
+			}
+		}
+	}
+
+	public partial class LayoutElement
+	{
+		internal unsafe LayoutElement(CPdfLayoutElement* element)
+		{
+			m_pLayoutElement = element;
+		}
+
+		private unsafe void ReleaseElement()
+		{
+			if (m_pLayoutElement != null)
+			{
+				m_pLayoutElement->Release();
+				m_pLayoutElement = null;
+			}
+		}
+	}
+
+	public partial class RichTextElement
+	{
+		private unsafe void FreeElement()
+		{
+			if (m_pElement != null)
+			{
+				m_pElement->Release();
+				m_pElement = null;
+			}
+		}
+	}
+
+	public partial class PageRichText
+	{
+		private unsafe void ReleaseText()
+		{
+			if (m_text != null)
+			{
+				m_text->Release();
+				m_text = null;
+			}
+		}
+	}
+
+	public partial class Text
+	{
+		internal unsafe Text(CPdfText* text)
+		{
+			m_pText = text;
+		}
+
+		private unsafe void Release()
+		{
+			if (m_pText != null)
+			{
+				m_pText->Release();
+				m_pText = null;
+			}
+		}
+	}
+
+	internal partial class PageTextWrapper
+	{
+		private unsafe void Release()
+		{
+			if (m_pText != null)
+			{
+				m_pText->Release();
+				m_pText = null;
+			}
+		}
+	}
+
+	public partial class PrivateKey
+	{
+		private unsafe void Release()
+		{
+			if (mPrivateKey != null)
+			{
+				mPrivateKey->Release();
+				mPrivateKey = null;
+			}
+		}
+	}
+
+	public partial class RemoteIdentity
+	{
+		private unsafe void Release()
+		{
+			if (mIdentity != null)
+			{
+				mIdentity->Release();
+				mIdentity = null;
+			}
+		}
+	}
+
+	public partial class RemoteIdentityStore
+	{
+		private unsafe void Release()
+		{
+			if (mStore != null)
+			{
+				mStore->Release();
+				mStore = null;
+			}
+		}
+	}
+
+	public partial class Destination
+	{
+		private unsafe void Release()
+		{
+			if (m_pDestination != null)
+			{
+				m_pDestination->Release();
+				m_pDestination = null;
+			}
+		}
+	}
+
+	public partial class FormField
+	{
+		public unsafe FormField(Document document, CPdfFormField* field)
+		{
+			mDocument = document;
+			m_pField = field;
+		}
+
+		private unsafe void Release()
+		{
+			if (m_pField != null)
+			{
+				m_pField->Release();
+				m_pField = null;
+			}
+		}
+	}
+
+	public partial class Annotation
+	{
+		public unsafe Annotation(Document document, CPdfAnnotation* annotation)
+		{
+			m_document = document;
+			m_pAnnotation = annotation;
+		}
+
+		private unsafe void FreeAnnotation()
+		{
+			if (m_pAnnotation != null)
+			{
+				m_pAnnotation->Release();
+				m_pAnnotation = null;
+			}
+		}
+	}
+
+	public partial class NumberFormat
+	{
+		private unsafe void FreeNumberFormat()
+		{
+			if (m_pNumberFormat != null)
+			{
+				m_pNumberFormat->Release();
+				m_pNumberFormat = null;
+			}
+		}
+	}
+
+	public partial class Measure
+	{
+		protected unsafe Measure(CPdfMeasure* measure)
+		{
+			m_pMeasure = measure;
+		}
+
+		private unsafe void FreeMeasure()
+		{
+			if (m_pMeasure != null)
+			{
+				m_pMeasure->Release();
+				m_pMeasure = null;
+			}
+		}
+	}
+
+	public partial class Bitmap
+	{
+		private unsafe void ReleaseBitmap()
+		{
+			if (m_pBitmap != null)
+			{
+				m_pBitmap->Release();
+				m_pBitmap = null;
+			}
+		}
+	}
+
+	public partial class SecurityHandler
+	{
+		internal unsafe SecurityHandler(Document document, CPdfSecurityHandler* handler)
+		{
+			mDocument = document;
+			m_pSecurityHandler = handler;
+		}
+
+		private unsafe void lde()
+		{
+			if (m_pSecurityHandler != null)
+			{
+				m_pSecurityHandler->Release();
+				m_pSecurityHandler = null;
+			}
+		}
+	}
+
+	public partial class PagesImporter
+	{
+		private unsafe void lbg()
+		{
+			if (m_task != null)
+			{
+				m_task->Release();
+				m_task = null;
+			}
+		}
+	}
+
+	public partial class PageImporter
+	{
+		private unsafe void lim()
+		{
+			if (m_pPageImporter != null)
+			{
+				m_pPageImporter->Release();
+				m_pPageImporter = null;
+			}
+		}
+	}
+
+	public partial class Signature
+	{
+		private unsafe Signature(CPdfSignature* signature)
+		{
+			m_pSignature = signature;
+		}
+
+		private unsafe void Release()
+		{
+			if (m_pSignature != null)
+			{
+				m_pSignature->Release();
+				m_pSignature = null;
+			}
+		}
+	}
+
+	public partial class Form
+	{
+		internal unsafe Form(Document document, CPdfForm* form)
+		{
+			m_document = document;
+			m_pForm = form;
+		}
+
+		private unsafe void Release()
+		{
+			if (m_pForm != null)
+			{
+				m_pForm->Release();
+				m_pForm = null;
+			}
+		}
+	}
+
+	public partial class Certificate
+	{
+		private unsafe void Release()
+		{
+			if (m_pCertificate != null)
+			{
+				m_pCertificate->Release();
+				m_pCertificate = null;
+			}
+		}
+	}
+
+	public partial class TimeStamp
+	{
+		private unsafe void Release()
+		{
+			if (m_pTimeStamp != null)
+			{
+				m_pTimeStamp->Release();
+				m_pTimeStamp = null;
+			}
+		}
+	}
+
+	public partial class Action
+	{
+		public unsafe Action(CPdfAction* action)
+		{
+			m_pAction = action;
+		}
+
+		private unsafe void Release()
+		{
+			if (m_pAction != null)
+			{
+				m_pAction->Release();
+				m_pAction = null;
+			}
+		}
+	}
+
+	public partial class FileSpecification
+	{
+		private unsafe int Init(CPdfDocument* document, CPdfFileSpecification* fileSpecification)
+		{
+			m_pFS = fileSpecification;
+			return 0;
+		}
+
+		private unsafe void Release()
+		{
+			if (m_pFS != null)
+			{
+				m_pFS->Release();
+				m_pFS = null;
+			}
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using Xunit;
+using ContentRange = global::PDF.ContentRange;
+using DocumentEnvironment = global::PDF.DocumentEnvironment;
+using Error = global::PDF.Error;
+using ErrorCode = global::PDF.ErrorCode;
+using LinkAnnotation = global::PDF.LinkAnnotation;
+using PopupAnnotation = global::PDF.PopupAnnotation;
+using Utils = global::PDF.Utils;
+
+namespace OfficeSuite.Tests.PDF
+{
+    // The wrapper of the PDF engine (083), on the engine's stand-in: it answers each call that the
+    // wrapper checks with -989, the engine's code for an unsupported operation.
+    public class PdfWrapperTests
+    {
+        [Fact]
+        public void OpeningADocumentEnvironmentEndsInTheEnginesUnsupportedError()
+        {
+            var error = Assert.Throws<Error>(() => DocumentEnvironment.CreateEnvironment(new SimpleSinglethreadedEnvironment(), Path.GetTempPath(), false));
+
+            Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
+        }
+
+        [Fact]
+        public void CancellationCodeIsNoErrorButACancellation()
+        {
+            Error.ThrowIfError(0);
+            Error.ThrowIfError(-984);
+            Error.ThrowIfCancelled(-989);
+
+            Assert.Throws<OperationCanceledException>(() => Error.ThrowIfCancelled(-984));
+            Assert.Equal(-989, Assert.Throws<Error>(() => Error.ThrowIfError(-989)).Code);
+        }
+
+        [Fact]
+        public void NegativeContentRangeIsRejectedAndEmptyOneAccepted()
+        {
+            var range = new ContentRange();
+            range.Length = 0;
+
+            Assert.Equal(-996, Assert.Throws<Error>(() => range.Offset = -1).Code);
+            Assert.Equal(-996, Assert.Throws<Error>(() => range.Length = -1).Code);
+        }
+
+        [Fact]
+        public void UriFragmentIsReadAsANumberOrZero()
+        {
+            Assert.Equal(12, Utils.ParseIntFromUriFragment(new Uri("file:///a.pdf#12")));
+            Assert.Equal(0, Utils.ParseIntFromUriFragment(new Uri("file:///a.pdf#x")));
+            Assert.Equal(0, Utils.ParseIntFromUriFragment(new Uri("file:///a.pdf")));
+        }
+
+        [Fact]
+        public void EncodedStringEndsInOneZeroByte()
+        {
+            byte[] bytes = Utils.EncodeStringWithDefaultEncoding("ab");
+
+            Assert.Equal(new byte[] { (byte)'a', (byte)'b', 0 }, bytes);
+        }
+
+        [Fact]
+        public unsafe void AnnotationWrappersAreEqualOnlyOverTheSameAnnotationAndType()
+        {
+            var popup = new PopupAnnotation(null, null);
+
+            Assert.True(popup.Equals(new PopupAnnotation(null, null)));
+            Assert.False(popup.Equals(new LinkAnnotation(null, null)));
+        }
+    }
+}
