@@ -1,5 +1,7 @@
 using PDF;
 
+using Action = PDF.Action;
+
 namespace PDFCommon.Bookmarks.ViewModels
 {
     /// <summary>

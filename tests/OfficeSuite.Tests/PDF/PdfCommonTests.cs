@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json;
+using PDFCommon.NewFile;
+using PDFCommon.Stamps.Data;
+using PDFCommon.ViewModels;
+using Xunit;
+using Document = global::PDF.Document;
+using IndexPathEventArgs = global::PDF.IndexPathEventArgs;
+using IndexPathMoveEventArgs = global::PDF.IndexPathMoveEventArgs;
+using Outline = global::PDF.Outline;
+
+namespace OfficeSuite.Tests.PDF
+{
+    public class PdfCommonTests
+    {
+        [Fact]
+        public void OutlineFollowsTheEnginesInsertMoveAndDeleteEvents()
+        {
+            // A document over the stand-in: its outline starts empty and the engine's events,
+            // handed on by the document's observer, edit the tree by index paths.
+            var document = new Document();
+            Outline outline = document.Outline;
+            var observer = new Document.Observer(document);
+
+            observer.RaiseOutlineItemInserted(new IndexPathEventArgs(new[] { 0 }));
+            observer.RaiseOutlineItemInserted(new IndexPathEventArgs(new[] { 1 }));
+            observer.RaiseOutlineItemInserted(new IndexPathEventArgs(new[] { 0, 0 }));
+            var first = outline.Cast<Outline.Item>().First();
+            var second = outline.Cast<Outline.Item>().Last();
+            var child = first.Cast<Outline.Item>().Single();
+
+            observer.RaiseOutlineItemMoved(new IndexPathMoveEventArgs(new[] { 0, 0 }, new[] { 1 }));
+            Assert.Equal(new[] { first, child, second }, outline.Cast<Outline.Item>());
+            Assert.Empty(first.Cast<Outline.Item>());
+
+            observer.RaiseOutlineItemMoved(new IndexPathMoveEventArgs(new[] { 2 }, new[] { 0, 0 }));
+            observer.RaiseOutlineItemDeleted(new IndexPathEventArgs(new[] { 1 }));
+            Assert.Equal(new[] { first }, outline.Cast<Outline.Item>());
+            Assert.Equal(new[] { second }, first.Cast<Outline.Item>());
+        }
+
+        [Fact]
+        public void NewFileNamesAreNumberedFromTheSecondAndAlwaysEndInPdf()
+        {
+            var formatter = new NewPDFFileNameFormatter("Report.docx");
+
+            Assert.Equal("Report.pdf", formatter.Format(1));
+            Assert.Equal("Report(2).pdf", formatter.Format(3));
+            Assert.Throws<ArgumentException>(() => new NewPDFFileNameFormatter(""));
+        }
+
+        [Fact]
+        public void OnlyTheFirstPageOfAnExpandedRangeCollapsesAndOnlyWideRangesExpand()
+        {
+            var range = new CombineFilesPageRange { ExpandableFirstPage = 3, ExpandablePagesCount = 5, FirstPage = 3, PagesCount = 5 };
+            Assert.True(range.CanExpand);
+            Assert.False(range.CanCollapse);
+
+            range.PagesCount = 1;
+            Assert.False(range.CanExpand);
+            Assert.True(range.CanCollapse);
+
+            range.FirstPage = 4;
+            Assert.False(range.CanCollapse);
+        }
+
+        [Fact]
+        public void StampHexPropertiesReadAsNumbersAndOpacityIsCapped()
+        {
+            Assert.Equal(0xFF8000u, new ContentObjectHexProperty { Value = "0x00FF8000" }.UIntValue);
+            Assert.Equal(128.0 / 255, new ContentObjectHexProperty { Value = "0x80" }.AsOpacityValue, 6);
+            Assert.Equal(1.0, new ContentObjectHexProperty { Value = "0x1FF" }.AsOpacityValue);
+
+            var opacity = new ContentObjectHexProperty { AsOpacityValue = 0.5 };
+            Assert.Equal("0x80", opacity.Value);
+        }
+
+        [Fact]
+        public void SignaturesAreStoredUnderTheirOneLetterKeys()
+        {
+            var signature = JsonConvert.DeserializeObject<AndroidSignature>(
+                "{\"a\":3,\"d\":\"ink\",\"e\":{\"x\":1.5,\"y\":2},\"f\":{\"x\":10,\"y\":20},\"h\":90}");
+
+            Assert.Equal(3, signature.SeqNumber);
+            Assert.Equal("ink", signature.ContentType);
+            Assert.Equal(1.5, signature.LowerLeft.X);
+            Assert.Equal(20, signature.UpperRight.Y);
+            Assert.Equal(90, signature.Rotation);
+            Assert.DoesNotContain("type", JsonConvert.SerializeObject(signature.LowerLeft));
+        }
+    }
+}
