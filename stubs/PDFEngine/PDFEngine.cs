@@ -743,7 +743,7 @@ public unsafe class Module1 {
     public static CPdfNumberFormat.UnitLabelPosition ips(CPdfNumberFormat* a0) { return default; }
     public static int ipu(CPdfDimensionAnnotation* a0, CPdfMeasure* a1) { return -989; }
     public static int iqf(CPdfRedactAnnotation* a0, CPdfAnnotation.TJustification a1) { return -989; }
-    public static int iqg(CPdfRedactAnnotation* a0) { return -989; }
+    public static int iqg(CPdfRedactAnnotation* a0) { return default; }
     public static void iqh(CPdfRedactAnnotation* a0, CPdfRichTextStyle* a1) { }
     public static int iql(CPdfWidgetAnnotation* a0, bool a1) { return -989; }
     public static bool iqm(CPdfWidgetAnnotation* a0) { return default; }
@@ -752,15 +752,15 @@ public unsafe class Module1 {
     public static int ira(CPdfWidgetAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
     public static bool irb(CPdfWidgetAnnotation* a0) { return default; }
     public static int irc(CPdfWidgetAnnotation* a0, ulong a1, bool a2) { return -989; }
-    public static int irg(CPdfWidgetAnnotation* a0) { return -989; }
-    public static int irh(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int irg(CPdfWidgetAnnotation* a0) { return default; }
+    public static int irh(CPdfWidgetAnnotation* a0) { return default; }
     public static int iri(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
     public static bool irj(CPdfWidgetAnnotation* a0, ulong a1) { return default; }
     public static int irl(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
     public static int irm(CPdfWidgetAnnotation* a0) { return -989; }
     public static int irn(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
     public static int irp(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
-    public static int isa(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int isa(CPdfWidgetAnnotation* a0) { return default; }
     public static int isc(CPdfWidgetAnnotation* a0, CPdfAction* a1) { return -989; }
     public static int ise(CPdfFreeTextAnnotation* a0, bool a1) { return -989; }
     public static bool isf(CPdfFreeTextAnnotation* a0) { return default; }
@@ -770,7 +770,7 @@ public unsafe class Module1 {
     public static int isk(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1, bool a2) { return -989; }
     public static int isl(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
     public static int ism(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
-    public static int isy(CPdfFreeTextAnnotation* a0) { return -989; }
+    public static int isy(CPdfFreeTextAnnotation* a0) { return default; }
     public static void itf(CPdfTextMarkupAnnotation* a0) { }
     public static bool ith(CPdfTextMarkupAnnotation* a0) { return default; }
     public static int itj(CPdfLinkAnnotation* a0, CPdfAction* a1) { return -989; }
@@ -792,7 +792,7 @@ public unsafe class Module1 {
     public static int ivg(CPdfLineAnnotation* a0, double a1) { return -989; }
     public static double ivh(CPdfLineAnnotation* a0) { return default; }
     public static int ivi(CPdfLineAnnotation* a0, CPdfLineAnnotation.CaptionPosition a1) { return -989; }
-    public static int ivj(CPdfLineAnnotation* a0) { return -989; }
+    public static int ivj(CPdfLineAnnotation* a0) { return default; }
     public static int ivk(CPdfLineAnnotation* a0, bool a1) { return -989; }
     public static bool ivl(CPdfLineAnnotation* a0) { return default; }
     public static int ivm(CPdfLineAnnotation* a0, double a1) { return -989; }
@@ -802,13 +802,13 @@ public unsafe class Module1 {
     public static int ivq(CPdfLineAnnotation* a0, double a1) { return -989; }
     public static double ivr(CPdfLineAnnotation* a0) { return default; }
     public static int ivs(CPdfLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
-    public static int ivt(CPdfLineAnnotation* a0) { return -989; }
+    public static int ivt(CPdfLineAnnotation* a0) { return default; }
     public static int ivu(CPdfLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
-    public static int ivv(CPdfLineAnnotation* a0) { return -989; }
+    public static int ivv(CPdfLineAnnotation* a0) { return default; }
     public static void iwc(CPdfNumberFormat* a0, bool a1) { }
     public static bool iwd(CPdfNumberFormat* a0) { return default; }
     public static void iwe(CPdfNumberFormat* a0, int a1) { }
-    public static int iwf(CPdfNumberFormat* a0) { return -989; }
+    public static int iwf(CPdfNumberFormat* a0) { return default; }
     public static double iwg(CPdfNumberFormat* a0) { return default; }
     public static int iwh(CPdfShapeAnnotation* a0) { return -989; }
     public static int iwi(CPdfShapeAnnotation* a0, byte a1, byte a2, byte a3) { return -989; }
@@ -821,7 +821,7 @@ public unsafe class Module1 {
     public static int iws(CPdfWidgetAnnotation* a0, object a1) { return -989; }
     public static int iwu(CPdfWidgetAnnotation* a0) { return -989; }
     public static int iwv(CPdfWidgetAnnotation* a0, object a1) { return -989; }
-    public static int iwx(CPdfWidgetAnnotation* a0) { return -989; }
+    public static int iwx(CPdfWidgetAnnotation* a0) { return default; }
     public static double iwy(CPdfWidgetAnnotation* a0) { return default; }
     public static double iwz(CPdfWidgetAnnotation* a0) { return default; }
     public static int ixa(CPdfWidgetAnnotation* a0) { return -989; }
@@ -836,7 +836,7 @@ public unsafe class Module1 {
     public static int ixm(CPdfAnnotation* a0, CPdfAnnotation.TBorderStyle a1) { return -989; }
     public static CPdfAnnotation.TBorderStyle ixn(CPdfAnnotation* a0) { return default; }
     public static void ixp(CPdfAnnotation* a0, int a1) { }
-    public static int ixq(CPdfAnnotation* a0) { return -989; }
+    public static int ixq(CPdfAnnotation* a0) { return default; }
     public static void ixr(CPdfAnnotation* a0) { }
     public static void ixs(CPdfAnnotation* a0, byte a1, byte a2, byte a3) { }
     public static int ixu(CPdfAnnotation* a0) { return -989; }
@@ -887,7 +887,7 @@ public unsafe class Module1 {
     public static int jgm(CPdfLayoutRoot* a0, double a1, CPdfLayoutBlock* a2) { return -989; }
     public static int jgn(CPdfLayoutRoot* a0, double a1, CPdfLayoutBlock* a2) { return -989; }
     public static int jgo(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
-    public static int jhq(CPdfPageRichText* a0) { return -989; }
+    public static int jhq(CPdfPageRichText* a0) { return default; }
     public static void jls() { }
     public static int LayoutPageAtPoint(CPdfPageLayoutRoot* a0, CPdfPoint a1, CPdfRichTextStyle* a2, void* a3, void* a4, CPdfVariableTextBlock** a5) { return -989; }
     public static int LayoutToStyledBlock(CPdfLayoutRoot* a0, CPdfRichTextStyle* a1, void* a2, void* a3, CPdfVariableTextBlock** a4) { return -989; }
