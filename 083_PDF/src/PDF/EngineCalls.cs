@@ -213,4 +213,18 @@ namespace PDF
 			return before != null ? before.PdfLayoutElement : null;
 		}
 	}
+
+	public partial class PageLayout
+	{
+		/// <summary>
+		/// Places the image XObject id on the page at pt, scaled by scale (its own size where 0).
+		/// </summary>
+		public unsafe ImageLayout InsertImage(Point pt, ObjectId id, double scale)
+		{
+			CPdfImageLayout* image = null;
+			Error.ThrowIfError(NativeMethods.PageLayoutInsertImage(PdfPageLayout, (CPdfPoint*)&pt, scale, id.mObject, id.mGeneration, &image));
+			GC.KeepAlive(this);
+			return new ImageLayout(image);
+		}
+	}
 }

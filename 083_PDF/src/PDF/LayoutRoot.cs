@@ -148,7 +148,7 @@ namespace PDF
         /// <summary>
         /// A null element passes a null pointer to the engine.
         /// </summary>
-        public unsafe void SetForegroundElement(LayoutElement editedElement)
+        public virtual unsafe void SetForegroundElement(LayoutElement editedElement)
         {
             CPdfLayoutElement* pEdited = null;
             if (editedElement != null)

@@ -16,6 +16,11 @@ internal struct CPdfPageLayout
 
 public partial class PageLayout : LayoutRoot
 {
+	internal unsafe PageLayout(CPdfPageLayout* layout)
+		: base((CPdfLayoutRoot*)layout)
+	{
+	}
+
 	internal unsafe CPdfPageLayout* PdfPageLayout => (CPdfPageLayout*)(void*)base.PdfLayoutElement;
 
 	public ImageLayout InsertImage(Point pt, ObjectId id)
