@@ -7,6 +7,11 @@ namespace PDF
     /// </summary>
     public class LayoutRoot : BlockLayoutElement
     {
+        internal unsafe LayoutRoot(CPdfLayoutRoot* layout)
+            : base((CPdfLayoutBlock*)layout)
+        {
+        }
+
         internal unsafe CPdfLayoutRoot* PdfLayoutRoot
         {
             get { return (CPdfLayoutRoot*) PdfLayoutElement; }
@@ -143,7 +148,7 @@ namespace PDF
         /// <summary>
         /// A null element passes a null pointer to the engine.
         /// </summary>
-        public unsafe void SetForegroundElement(LayoutElement editedElement)
+        public virtual unsafe void SetForegroundElement(LayoutElement editedElement)
         {
             CPdfLayoutElement* pEdited = null;
             if (editedElement != null)
