@@ -46,7 +46,7 @@ namespace QuareFen.Wpf.Controls.Callouts
                         // When query parameters cannot be fetched the error is logged and the
                         // plain URL is opened.
                         var exchangeCodeParameters = await loginDataProvider.GetExchangeCodeParameters();
-                        url = Utils.UrlHelper.AppendQueryString(helpUrl, exchangeCodeParameters);
+                        url = QuareFen.Utils.UrlHelper.AppendQueryString(helpUrl, exchangeCodeParameters);
                     }
                     catch (Exception ex)
                     {

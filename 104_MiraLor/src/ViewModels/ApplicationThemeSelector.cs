@@ -122,8 +122,8 @@ namespace MiraLor.ViewModels
         private void InitializeThemes()
         {
             // Default and Unspecified are placeholder values and are never offered as choices.
-            this.themes = Enum.GetValues<UserPreferenceThemeMode>().Where(theme => theme != UserPreferenceThemeMode.Default);
-            this.documentThemes = Enum.GetValues<ApplicationTheme>().Where(theme => theme != ApplicationTheme.Unspecified);
+            this.themes = Enum.GetValues(typeof(UserPreferenceThemeMode)).Cast<UserPreferenceThemeMode>().Where(theme => theme != UserPreferenceThemeMode.Default);
+            this.documentThemes = Enum.GetValues(typeof(ApplicationTheme)).Cast<ApplicationTheme>().Distinct().Where(theme => theme != ApplicationTheme.Unspecified);
         }
 
         private void InitializeSelectedThemes()
