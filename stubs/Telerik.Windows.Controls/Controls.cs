@@ -1,0 +1,162 @@
+// Stand-in for Telerik UI for WPF (Telerik.Windows.Controls): the tab control, menu items, context menu, drop-down
+// buttons and the VisualStudio2013 palette that the suite derives from or sets; only the members the suite calls.
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+
+namespace Telerik.Windows
+{
+    public class RadRoutedEventArgs : RoutedEventArgs
+    {
+        public RadRoutedEventArgs(RoutedEvent routedEvent, object source)
+            : base(routedEvent, source)
+        {
+        }
+    }
+}
+
+namespace Telerik.Windows.Controls
+{
+    public class RadTabControl : TabControl
+    {
+    }
+
+    /// <summary>
+    /// A menu item that is current while the keyboard is on it.
+    /// </summary>
+    public class RadMenuItem : MenuItem
+    {
+        public static readonly DependencyProperty IsCurrentProperty = DependencyProperty.Register(
+            nameof(IsCurrent), typeof(bool), typeof(RadMenuItem), new PropertyMetadata(false));
+
+        public bool IsCurrent
+        {
+            get => (bool)GetValue(IsCurrentProperty);
+            set => SetValue(IsCurrentProperty, value);
+        }
+    }
+
+    /// <summary>
+    /// A context menu whose opening reaches OnOpened(RadRoutedEventArgs).
+    /// </summary>
+    public class RadContextMenu : ContextMenu
+    {
+        protected override void OnOpened(RoutedEventArgs e)
+        {
+            OnOpened(new RadRoutedEventArgs(e.RoutedEvent, this));
+        }
+
+        protected virtual void OnOpened(RadRoutedEventArgs e)
+        {
+            base.OnOpened(e);
+        }
+    }
+
+    /// <summary>
+    /// A button that opens its DropDownContent in a popup below it: a click raises DropDownOpening, then opens it.
+    /// </summary>
+    public class RadDropDownButton : Button
+    {
+        public static readonly DependencyProperty DropDownContentProperty = DependencyProperty.Register(
+            nameof(DropDownContent), typeof(object), typeof(RadDropDownButton), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register(
+            nameof(IsOpen), typeof(bool), typeof(RadDropDownButton), new PropertyMetadata(false, OnIsOpenChanged));
+
+        public static readonly DependencyProperty DropDownWidthProperty = DependencyProperty.Register(
+            nameof(DropDownWidth), typeof(double), typeof(RadDropDownButton), new PropertyMetadata(double.NaN));
+
+        private readonly Popup popup;
+
+        public RadDropDownButton()
+        {
+            popup = new Popup { PlacementTarget = this, Placement = PlacementMode.Bottom, StaysOpen = false };
+            popup.Closed += (sender, e) => IsOpen = false;
+        }
+
+        public event RoutedEventHandler DropDownOpening;
+
+        public object DropDownContent
+        {
+            get => GetValue(DropDownContentProperty);
+            set => SetValue(DropDownContentProperty, value);
+        }
+
+        public bool IsOpen
+        {
+            get => (bool)GetValue(IsOpenProperty);
+            set => SetValue(IsOpenProperty, value);
+        }
+
+        public double DropDownWidth
+        {
+            get => (double)GetValue(DropDownWidthProperty);
+            set => SetValue(DropDownWidthProperty, value);
+        }
+
+        protected override void OnClick()
+        {
+            base.OnClick();
+            IsOpen = !IsOpen;
+        }
+
+        private static void OnIsOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var button = (RadDropDownButton)d;
+            if ((bool)e.NewValue)
+            {
+                button.DropDownOpening?.Invoke(button, new RoutedEventArgs(ButtonBase.ClickEvent, button));
+                button.popup.Child = button.DropDownContent as UIElement ?? new ContentControl { Content = button.DropDownContent };
+                button.popup.Width = button.DropDownWidth;
+            }
+
+            button.popup.IsOpen = (bool)e.NewValue;
+        }
+    }
+
+    public class RadSplitButton : RadDropDownButton
+    {
+    }
+
+    public class RadRibbonDropDownButton : RadDropDownButton
+    {
+    }
+
+    /// <summary>
+    /// The colours and font of the VisualStudio2013 theme, and its light, dark and blue presets.
+    /// </summary>
+    public class VisualStudio2013Palette
+    {
+        public enum ColorVariation
+        {
+            Light,
+            Dark,
+            Blue
+        }
+
+        public static VisualStudio2013Palette Palette { get; } = new VisualStudio2013Palette();
+
+        public Color AccentColor { get; set; }
+        public Color AccentDarkColor { get; set; }
+        public Color MouseOverColor { get; set; }
+        public Color BasicColor { get; set; }
+        public Color SemiBasicColor { get; set; }
+        public Color SelectedColor { get; set; }
+        public Color AlternativeColor { get; set; }
+        public FontFamily FontFamily { get; set; } = new FontFamily("Segoe UI");
+
+        public static void LoadPreset(ColorVariation variation)
+        {
+            bool dark = variation == ColorVariation.Dark;
+            Palette.AccentColor = Color.FromRgb(0x00, 0x7A, 0xCC);
+            Palette.BasicColor = dark ? Color.FromRgb(0x3F, 0x3F, 0x46) : Color.FromRgb(0xCC, 0xCE, 0xDB);
+            Palette.SemiBasicColor = dark ? Color.FromRgb(0x43, 0x43, 0x46) : Color.FromRgb(0xF5, 0xF5, 0xF5);
+            Palette.AlternativeColor = dark ? Color.FromRgb(0x25, 0x25, 0x26) : Color.FromRgb(0xFF, 0xFF, 0xFF);
+            Palette.SelectedColor = dark ? Color.FromRgb(0xFF, 0xFF, 0xFF) : Color.FromRgb(0x1E, 0x1E, 0x1E);
+            Palette.MouseOverColor = dark ? Color.FromRgb(0x3E, 0x3E, 0x40) : Color.FromRgb(0xC9, 0xDE, 0xF5);
+            Palette.AccentDarkColor = Color.FromRgb(0x00, 0x6C, 0xB4);
+        }
+    }
+}
