@@ -1,3 +1,4 @@
+using OfficeSuite.Mail.Common.DataTransfer;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 

@@ -1,5 +1,5 @@
 namespace OfficeSuite.Mail.Core {
-    using OfficeSuite.Mail.Core.Messages;
+    using OfficeSuite.Organizer.Core.Messages;
 
     /// <summary>
     /// Carries the activity that was added; does not derive from EventArgs.

@@ -1,3 +1,4 @@
+using OfficeSuite.Organizer.Common;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using OfficeSuite.Storage.Collections;

@@ -18,6 +18,7 @@ using OfficeSuite.Organizer.Core.Sync.Dispatching;
 using OfficeSuite.Organizer.Data;
 using System.Reactive.Disposables;
 using System.Threading;
+using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Mail.Core.Imap
 {

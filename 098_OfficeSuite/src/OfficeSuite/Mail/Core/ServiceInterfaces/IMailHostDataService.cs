@@ -1,3 +1,4 @@
+using OfficeSuite.Mail.Common.DataTransfer;
 using System.Collections.Generic;
 
 namespace OfficeSuite.Mail.Core.ServiceInterfaces;

@@ -38,7 +38,7 @@ abstract class TwoModifyCommandSpoolWorkerBehavior : BaseSpoolWorkersBehavior
                     // Unlike the single-worker variant, any busy folder command on another folder
                     // can be stopped, not only an idle.
                     if (spoolWorkers[i].Command is IFolderCommand folderCommand &&
-                        folderCommand.FolderId != selectedFolderId)
+                        folderCommand.FolderId != (ulong)selectedFolderId)
                     {
                         workerToStop = spoolWorkers[i];
                         break;

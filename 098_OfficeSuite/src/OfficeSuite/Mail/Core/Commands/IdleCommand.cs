@@ -1,0 +1,13 @@
+namespace OfficeSuite.Mail.Core.Commands
+{
+    /// <summary>
+    /// Keeps a folder open in IDLE so that the server reports its changes as they happen.
+    /// </summary>
+    public class IdleCommand : FolderCommand
+    {
+        public IdleCommand(int folderId)
+            : base(folderId)
+        {
+        }
+    }
+}
