@@ -46,7 +46,7 @@ namespace OfficeSuite.Mail.Core
             Organizer.Core.Threading.IThreadPoolDispatcher flagChangeDispatcher,
             Organizer.Core.Interfaces.IEventsBuffer eventsBuffer,
             IGlobalSettings globalSettings,
-            Organizer.Storage.Interfaces.IMigrationResultHandler migrationResultHandler,
+            Organizer.Storage.IMigrationResultHandler migrationResultHandler,
             IMailMetadataService mailMetadataService,
             IMailSynchronizator synchronizator,
             IMailMessagePartDownloader mailMessagePartDownloader,

@@ -10,6 +10,7 @@ using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Threading;
+using OfficeSuite.Organizer.Storage;
 using OfficeSuite.Organizer.Storage.Interfaces;
 using System;
 

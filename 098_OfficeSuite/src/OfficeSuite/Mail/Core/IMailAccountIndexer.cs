@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using OfficeSuite.Mail.Core.Messages;
 
-namespace OfficeSuite.Mail.Core.Indexing;
+namespace OfficeSuite.Mail.Core;
 
 /// <summary>
 /// Indexes an account's messages for search; woken when messages arrive or change.
