@@ -3,7 +3,7 @@ using System.Threading;
 
 namespace OfficeSuite.Mail.Core
 {
-    public interface IMessagePartDownloader
+    internal interface IMessagePartDownloader
     {
         /// <summary>
         /// Fetches content for one message part; uniqueId identifies its item within remoteFolder.

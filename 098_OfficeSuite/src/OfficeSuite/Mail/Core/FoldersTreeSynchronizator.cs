@@ -21,7 +21,7 @@ namespace OfficeSuite.Mail.Core
     /// Keeps state between calls: the remote-path map is never cleared, so one instance accumulates
     /// mappings across every Build on it.
     /// </summary>
-    public class FoldersTreeSynchronizator
+    internal class FoldersTreeSynchronizator
     {
         private readonly IDictionary<string, Folder> remotePathToCacheFolder;
         private readonly ILogger logger;

@@ -1,7 +1,7 @@
 namespace OfficeSuite.Mail.Core.Imap
 {
     using System.Reactive.Disposables;
-using QuareFen;
+    using QuareFen;
     using QuareFen.Core.Contracts.Interfaces;
     using OfficeSuite.Mail.Core.EventArguments;
     using OfficeSuite.Mail.Core.Interfaces;
@@ -19,6 +19,7 @@ using QuareFen;
     using System.Threading;
     using System.Threading.Tasks;
     using ILogger = OfficeSuite.Framework.ILogger;
+    using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
 
     /// <summary>
     /// Runs one account's IImapAccountSpooler on its own spooler thread. Folder ids are owned by

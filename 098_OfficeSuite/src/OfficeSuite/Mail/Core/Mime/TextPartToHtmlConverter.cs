@@ -36,7 +36,7 @@ public class TextPartToHtmlConverter : ITextPartToHtmlConverter
 
                     // With delsp=yes the space before a soft line break is removed when lines are
                     // joined; without the parameter the converter's default applies.
-                    if (textPart.ContentType.Parameters.TryGetValue("delsp", out var format))
+                    if (textPart.ContentType.Parameters.TryGetValue("delsp", out string format))
                     {
                         // https://tools.ietf.org/html/rfc3676#section-4.2
                         converter.DeleteSpace = format.ToLowerInvariant() == "yes";

@@ -8,7 +8,7 @@ using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core.Commands;
 using OfficeSuite.Mail.Core.EventArguments;
-using OfficeSuite.Mail.Core.Extensions;
+using static OfficeSuite.Mail.Core.Extensions;
 using OfficeSuite.Mail.Core.Interfaces;
 using OfficeSuite.Mail.Core.Messages;
 using OfficeSuite.Mail.Storage.Data;

@@ -13,7 +13,7 @@ namespace OfficeSuite.Mail.Core.Mime.MimeEntityData
 
       // A null subject is stored as an empty string.
       Subject = emailData.Subject ?? string.Empty;
-      Importance = emailData.Importance;
+      Importance = (MessageImportance)emailData.Importance;
 
       foreach (var header in emailData.AdditionalHeaders)
       {

@@ -34,7 +34,7 @@ namespace OfficeSuite.Mail.Core.Mime.MimeEntityData
             // References are stored as one '|'-joined string. For example, "<a@x>|<b@y>" gives two
             // entries. A null value gives an empty list.
             References = mailMessageSummary.References?.Split('|')?.ToList() ?? new List<string>();
-            Importance = mailMessageSummary.Importance;
+            Importance = (MessageImportance)mailMessageSummary.Importance;
 
             if (additionalHeaders != null)
             {
