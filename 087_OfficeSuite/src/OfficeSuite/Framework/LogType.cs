@@ -12,6 +12,8 @@ namespace OfficeSuite.Framework
         Debug = 1,
         Info = 2,
         Warning = 4,
-        Error = 8
+        Error = 8,
+        Information = 16,
+        Development = 32
     }
 }

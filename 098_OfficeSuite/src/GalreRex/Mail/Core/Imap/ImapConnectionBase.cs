@@ -163,9 +163,9 @@ namespace OfficeSuite.Mail.Core.Imap
         {
             var newServerCapabilities = MailCapabilities.None;
 
-            if (this.Capabilities.HasFlag(MailKit.Net.Imap.ImapCapabilities.School))
+            if (this.Capabilities.HasFlag(MailKit.Net.Imap.ImapCapabilities.GMailExt1))
             {
-                newServerCapabilities |= MailCapabilities.School;
+                newServerCapabilities |= MailCapabilities.IsGmail;
             }
 
             this.ServerCapabilities = newServerCapabilities;

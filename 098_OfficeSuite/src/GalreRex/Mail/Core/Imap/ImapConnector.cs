@@ -15,7 +15,7 @@ namespace OfficeSuite.Mail.Core.Imap
     using OfficeSuite.Organizer.Core.ServiceInterfaces;
     using OfficeSuite.Storage.Interfaces;
 
-    public class ImapConnector : IInboundConnectionConnector
+    internal class ImapConnector : IInboundConnectionConnector
     {
         protected readonly ILogger logger;
         protected readonly ImapConnection imapConnection;
@@ -69,9 +69,9 @@ namespace OfficeSuite.Mail.Core.Imap
                 imapConnection.ServerCertificateValidationCallback = certValidator.ServerCertificateValidationCallback;
                 try
                 {
-                    imapConnection.Connect(imapHost, imapPort, secureConnection, shutdownToken);
+                    imapConnection.Connect(imapHost, imapPort, secureConnection.ToSecureSocketOptions(), shutdownToken);
                 }
-                catch (MailKit.Security.SslHandshakeException exc) when (exc?.InnerException is AuthenticationException)
+                catch (MailKit.Security.SslHandshakeException exc) when (exc?.InnerException is System.Security.Authentication.AuthenticationException)
                 {
                     throw new CertificateValidationException(certValidator.CertificateInfo, exc);
                 }

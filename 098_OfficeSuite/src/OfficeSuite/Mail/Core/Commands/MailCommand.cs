@@ -30,7 +30,10 @@ namespace OfficeSuite.Mail.Core.Commands
 
         public abstract object ExecuteInternal(CancellationToken gracefulToken, CancellationToken shutdownToken);
 
-        public abstract ISpoolerCommand Clone();
+        /// <summary>
+        /// A fresh copy to queue again after a cancellation; commands with per-run state give their own.
+        /// </summary>
+        public virtual ISpoolerCommand Clone() => (ISpoolerCommand)MemberwiseClone();
 
         IMailCommand IMailCommand.Clone() => (IMailCommand)Clone();
     }

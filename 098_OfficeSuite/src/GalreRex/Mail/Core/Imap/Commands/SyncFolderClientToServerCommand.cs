@@ -27,7 +27,7 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
     /// flag changes, then deletions. It acts only when the folder is marked dirty and its
     /// UIDVALIDITY still matches the server.
     /// </summary>
-    public class SyncFolderClientToServerCommand : ImapCommand
+    internal class SyncFolderClientToServerCommand : ImapCommand
     {
         private readonly ILogger logger;
         private readonly ImapFolderUtils imapFolderUtils;

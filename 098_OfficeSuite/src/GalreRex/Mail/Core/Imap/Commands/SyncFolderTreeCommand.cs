@@ -27,7 +27,7 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
 	/// account database, deletes local copies of folders the server no longer lists, then relinks
 	/// orphaned parents by remote path.
 	/// </summary>
-	public class SyncFolderTreeCommand : ImapCommand
+	internal class SyncFolderTreeCommand : ImapCommand
 	{
 		public SyncFolderTreeCommand(IInboundConnection inboundConnection,
 			IObserver<MailOperationStateChangedEventArgs> stateChangedObserver,

@@ -20,7 +20,7 @@ using OfficeSuite.Storage.Interfaces;
 
 namespace OfficeSuite.Mail.Core.Imap.Commands
 {
-    public class SyncFolderServerToClientCommand : ImapCommand
+    internal class SyncFolderServerToClientCommand : ImapCommand
     {
         private const int defaultFetchNewMessagesBatchSize = 100; 
         private const int fetchFlagsMessagesBatchSize = 500; 

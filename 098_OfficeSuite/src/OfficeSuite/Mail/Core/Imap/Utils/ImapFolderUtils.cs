@@ -119,7 +119,7 @@ public class ImapFolderUtils
     /// </summary>
     internal Folder? GetFolder(IMailFolder remoteFolder)
         => mailAccountDbContext.Folders
-            .Find(FolderColumn.Uidvalidity, remoteFolder.UidValidity)
+            .Find(FolderColumn.UidValidity, remoteFolder.UidValidity)
             .Where(f => f.RemoteName == remoteFolder.FullName)
             .FirstOrDefault();
 }
