@@ -10,7 +10,7 @@ namespace OfficeSuite.Tests.Helpers
 {
     /// <summary>
     /// Debian's dovecot on 127.0.0.1: IMAP, POP3 and SMTP submission on free ports, without TLS, in a
-    /// folder of its own. Stopped, and its folder removed, on Dispose.
+    /// folder of its own, a maildir for each user. Stopped, and its folder removed, on Dispose.
     /// </summary>
     public sealed class DovecotServer : IDisposable
     {
@@ -34,6 +34,8 @@ protocols = imap pop3 submission
 listen = 127.0.0.1
 ssl = no
 disable_plaintext_auth = no
+first_valid_uid = 1
+mail_location = maildir:~/Maildir
 passdb {{
   driver = static
   args = password=secret
@@ -65,6 +67,9 @@ service submission-login {{
   }}
 }}
 ");
+            // The mailboxes live in the users' homes, which dovecot makes as its own user.
+            Directory.CreateDirectory(Path.Combine(folder, "home"));
+            Process.Start(new ProcessStartInfo("chmod", $"777 \"{Path.Combine(folder, "home")}\"") { UseShellExecute = false }).WaitForExit();
             process = Process.Start(new ProcessStartInfo("dovecot", $"-F -c \"{config}\"") { UseShellExecute = false });
 
             foreach (int port in new[] { ImapPort, Pop3Port, SubmissionPort })

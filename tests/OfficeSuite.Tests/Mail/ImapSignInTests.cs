@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Threading;
+using OfficeSuite.Credentials;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Core.Imap;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.OAuth2;
+using OfficeSuite.OAuth2.Providers;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Organizer.Storage.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Migrations;
+using OfficeSuite.Tests.Helpers;
+using OfficeSuite.Tests.Organizer.Storage;
+using QuareFen.Telemetry;
+using Xunit;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
+
+namespace OfficeSuite.Tests.Mail
+{
+    /// <summary>
+    /// The IMAP sign-in of a mail account at Debian's dovecot on 127.0.0.1: the server and its security come from the
+    /// account's settings store, the user name and password from the account's mail credentials.
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class ImapSignInTests : IDisposable
+    {
+        private readonly StorageFixture fixture = new StorageFixture();
+        private readonly Account account = new Account(4, "5f0c2d1e-0000-4000-8000-000000000004");
+        private readonly List<MailOperationState> states = new List<MailOperationState>();
+
+        /// <summary>
+        /// The Windows credential vault is not there under Mono: the credentials live in memory for the test.
+        /// </summary>
+        private sealed class MemoryCredentialsStore : ICredentialsStore
+        {
+            private readonly Dictionary<string, NetworkCredential> credentials = new Dictionary<string, NetworkCredential>();
+
+            public bool SaveCredentials(string username, string password, string credentialId)
+            {
+                credentials[credentialId] = new NetworkCredential(username, password);
+                return true;
+            }
+
+            public bool DeleteCredentials(string credentialId) => credentials.Remove(credentialId);
+
+            public NetworkCredential GetCredentials(string credentialId) => credentials.TryGetValue(credentialId, out var credential) ? credential : null;
+        }
+
+        public void Dispose() => fixture.Dispose();
+
+        private (ImapConnector Connector, ImapConnection Connection) SignInServices(DovecotServer mail, string password)
+        {
+            var scope = ServiceScope.CreateApplicationScope();
+            IServiceCollection services = scope.Services;
+            services.AddSingleton<ILogger>(fixture.Logger);
+            services.AddSingleton<IGlobalSettings>(fixture.Settings);
+            services.AddSingleton<ITelemetry, NullTelemetry>();
+            services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
+            services.AddOAuth2Services();
+            services.AddApplicationOrganizerStorageServices();
+            services.AddSingleton<Account>(account);
+            services.AddSingleton<IAccountSettingsDbContext>(sp => new AccountSettingsDbContext(
+                new DataSource(sp.GetService<IStorageFileProvider>().GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
+                DataConnectionOptions.Blocking, sp.GetService<ILogger>()));
+            services.AddSingleton<IAccountSettingsService, AccountSettingsService>();
+            services.AddSingleton<IOAuthAccessTokenProvider, OAuthAccessTokenProvider>();
+            services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
+            services.AddTransient<IMailCredentialsManager, MailCredentialsManager>();
+            services.AddTransient<IAccountCredentials, AccountCredentials>();
+            services.AddTransient<ICertificatesSettingsHelper, CertificatesSettingsHelper>();
+            services.AddSingleton<ImapConnection>();
+            IServiceProvider provider = scope.BuildContainer().ServiceProvider;
+
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new AccountSettingsStoreMigrationService(account, provider.GetService<IDbConnectionProvider>(), fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var settings = provider.GetService<IAccountSettingsService>();
+            settings.SetValue(MailAccountSettingsDefinitions.IncomingServerAddress, "127.0.0.1");
+            settings.SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.ImapPort);
+            settings.SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, MailSecureSocketOptions.None);
+            provider.GetService<IAccountCredentials>().SaveIncomingCredentials("ann", password);
+
+            var connection = provider.GetService<ImapConnection>();
+            var connector = new ImapConnector(fixture.Logger, connection, null, settings, provider.GetService<IOAuthAccessTokenProvider>(),
+                provider.GetService<ICertificatesSettingsHelper>(), provider.GetService<IAccountCredentials>(), System.Reactive.Observer.Create<MailOperationStateChangedEventArgs>(e => states.Add(e.State)));
+            return (connector, connection);
+        }
+
+        [Fact]
+        public void SignIn_WithTheAccountsServerAndCredentials_AuthenticatesAndOpensTheInbox()
+        {
+            using var mail = new DovecotServer();
+            var (connector, connection) = SignInServices(mail, "secret");
+
+            connector.ConnectAndAuthenticate(CancellationToken.None);
+
+            Assert.Equal(RemoteConnectionStatus.Authenticated, connection.Status);
+            Assert.Equal("Connecting, Authenticating, Authenticated", string.Join(", ", states));
+            // The connection's folders are the suite's RemoteFolders, which follow the server's changes while open.
+            Assert.IsType<RemoteFolder>(connection.GetFolder("INBOX"));
+            connection.Disconnect();
+            Assert.Equal(RemoteConnectionStatus.Disconnected, connection.Status);
+        }
+
+        [Fact]
+        public void SignIn_WithAWrongPassword_FailsAsAnAuthenticationErrorAndStaysUnauthenticated()
+        {
+            using var mail = new DovecotServer();
+            var (connector, connection) = SignInServices(mail, "wrong");
+
+            Assert.Throws<MailKit.Security.AuthenticationException>(() => connector.ConnectAndAuthenticate(CancellationToken.None));
+
+            Assert.Equal(RemoteConnectionStatus.Connected, connection.Status);
+            Assert.DoesNotContain(MailOperationState.Authenticated, states);
+        }
+    }
+}
