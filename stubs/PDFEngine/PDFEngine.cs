@@ -673,8 +673,11 @@ public unsafe class Module1 {
     public static int CompareCaseSensitive(TextHandle* a0, TextHandle* a1) { return default; }
     public static int CompareCaseSensitive(di* a0, di* a1) { return default; }
     public static CPdfProgressListenerImpl* ConstructProgressListener(CPdfProgressListenerImpl* a0, System.IProgress<float> a1, int a2) { return default; }
+    public static int CreateEnvironmentWrapper(object a0, IPdfEnvironment** a1) { return -989; }
+    public static int CreateJSEventQueue(IPdfEnvironment* a0, void* a1, bool a2, void* a3) { return -989; }
     public static CPdfLock* CreateLock() { return default; }
     public static void delete(void* a0, ulong a1) { }
+    public static void DestroyJSEventQueue(void* a0) { }
     public static void DestroyLayoutNodeValue(LayoutNodeValue* a0) { }
     public static void DestroyTreeNodes(HandleUf* a0) { }
     public static void DestroyWeakNameEntry(WeakNameEntry* a0) { }
@@ -894,6 +897,7 @@ public unsafe class Module1 {
     public static int jgo(CPdfLayoutRoot* a0, CPdfLayoutElement* a1) { return -989; }
     public static int jhq(CPdfPageRichText* a0) { return default; }
     public static void jls() { }
+    public static int JSEventQueueAddSetupScript(void* a0, char* a1) { return -989; }
     public static int LayoutPageAtPoint(CPdfPageLayoutRoot* a0, CPdfPoint a1, CPdfRichTextStyle* a2, void* a3, void* a4, CPdfVariableTextBlock** a5) { return -989; }
     public static int LayoutToStyledBlock(CPdfLayoutRoot* a0, CPdfRichTextStyle* a1, void* a2, void* a3, CPdfVariableTextBlock** a4) { return -989; }
     public static bool MatrixEquals(CPdfMatrix* a0, CPdfMatrix* a1) { return default; }

@@ -227,4 +227,48 @@ namespace PDF
 			return new ImageLayout(image);
 		}
 	}
+
+	public partial class JSEventQueue
+	{
+		/// <summary>
+		/// Builds the engine's JavaScript event queue: an environment over the resource manager,
+		/// a JavaScript engine from CreateJSEngine, and the queue over both, which then runs the
+		/// setup scripts in order. The first error code stops it.
+		/// </summary>
+		protected unsafe int Init(ResourceManager resourceManager, string[] setupScriptPaths, IJSEngineCallback callback, bool postponeInitEvents)
+		{
+			IPdfEnvironment* environment = null;
+			int error = Module1.CreateEnvironmentWrapper(resourceManager, &environment);
+			if (error != 0)
+				return error;
+			CPdfJSEngine* engine = null;
+			error = CreateJSEngine(callback, environment, &engine);
+			if (error != 0)
+				return error;
+			CPdfJSEventQueue* queue = null;
+			error = Module1.CreateJSEventQueue(environment, engine, postponeInitEvents, &queue);
+			if (error != 0)
+				return error;
+			m_pEventQueue = queue;
+			foreach (string path in setupScriptPaths ?? new string[0])
+			{
+				fixed (char* pPath = path)
+				{
+					error = Module1.JSEventQueueAddSetupScript(queue, pPath);
+				}
+				if (error != 0)
+					return error;
+			}
+			return 0;
+		}
+
+		private unsafe void gia()
+		{
+			if (m_pEventQueue != null)
+			{
+				Module1.DestroyJSEventQueue(m_pEventQueue);
+				m_pEventQueue = null;
+			}
+		}
+	}
 }

@@ -5,6 +5,7 @@ using ContentRange = global::PDF.ContentRange;
 using DocumentEnvironment = global::PDF.DocumentEnvironment;
 using Error = global::PDF.Error;
 using ErrorCode = global::PDF.ErrorCode;
+using JSEventQueue = global::PDF.JSEventQueue;
 using LinkAnnotation = global::PDF.LinkAnnotation;
 using PopupAnnotation = global::PDF.PopupAnnotation;
 using Utils = global::PDF.Utils;
@@ -19,6 +20,14 @@ namespace OfficeSuite.Tests.PDF
         public void OpeningADocumentEnvironmentEndsInTheEnginesUnsupportedError()
         {
             var error = Assert.Throws<Error>(() => DocumentEnvironment.CreateEnvironment(new SimpleSinglethreadedEnvironment(), Path.GetTempPath(), false));
+
+            Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
+        }
+
+        [Fact]
+        public void StartingTheJavaScriptQueueEndsInTheEnginesUnsupportedError()
+        {
+            var error = Assert.Throws<Error>(() => JSEventQueue.Create(null, new string[0], null, false));
 
             Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
         }
