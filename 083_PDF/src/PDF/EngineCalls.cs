@@ -42,7 +42,9 @@ namespace PDF
 
 		private unsafe void EmbedAnnotations(ISet<ObjectId> annotations, bool embedAll, CancellationToken cancellationToken, IProgress<float> progress)
 		{
-			Error.ThrowIfCancelled(m_pDocument->EmbedAnnotations(embedAll));
+			int error = m_pDocument->EmbedAnnotations(embedAll);
+			Error.ThrowIfCancelled(error);
+			Error.ThrowIfError(error);
 			foreach (var id in annotations)
 			{
 				cancellationToken.ThrowIfCancellationRequested();
