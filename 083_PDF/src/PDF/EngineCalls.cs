@@ -42,7 +42,9 @@ namespace PDF
 
 		private unsafe void EmbedAnnotations(ISet<ObjectId> annotations, bool embedAll, CancellationToken cancellationToken, IProgress<float> progress)
 		{
-			Error.ThrowIfCancelled(m_pDocument->EmbedAnnotations(embedAll));
+			int error = m_pDocument->EmbedAnnotations(embedAll);
+			Error.ThrowIfCancelled(error);
+			Error.ThrowIfError(error);
 			foreach (var id in annotations)
 			{
 				cancellationToken.ThrowIfCancellationRequested();
@@ -225,6 +227,50 @@ namespace PDF
 			Error.ThrowIfError(NativeMethods.PageLayoutInsertImage(PdfPageLayout, (CPdfPoint*)&pt, scale, id.mObject, id.mGeneration, &image));
 			GC.KeepAlive(this);
 			return new ImageLayout(image);
+		}
+	}
+
+	public partial class JSEventQueue
+	{
+		/// <summary>
+		/// Builds the engine's JavaScript event queue: an environment over the resource manager,
+		/// a JavaScript engine from CreateJSEngine, and the queue over both, which then runs the
+		/// setup scripts in order. The first error code stops it.
+		/// </summary>
+		protected unsafe int Init(ResourceManager resourceManager, string[] setupScriptPaths, IJSEngineCallback callback, bool postponeInitEvents)
+		{
+			IPdfEnvironment* environment = null;
+			int error = Module1.CreateEnvironmentWrapper(resourceManager, &environment);
+			if (error != 0)
+				return error;
+			CPdfJSEngine* engine = null;
+			error = CreateJSEngine(callback, environment, &engine);
+			if (error != 0)
+				return error;
+			CPdfJSEventQueue* queue = null;
+			error = Module1.CreateJSEventQueue(environment, engine, postponeInitEvents, &queue);
+			if (error != 0)
+				return error;
+			m_pEventQueue = queue;
+			foreach (string path in setupScriptPaths ?? new string[0])
+			{
+				fixed (char* pPath = path)
+				{
+					error = Module1.JSEventQueueAddSetupScript(queue, pPath);
+				}
+				if (error != 0)
+					return error;
+			}
+			return 0;
+		}
+
+		private unsafe void gia()
+		{
+			if (m_pEventQueue != null)
+			{
+				Module1.DestroyJSEventQueue(m_pEventQueue);
+				m_pEventQueue = null;
+			}
 		}
 	}
 }
