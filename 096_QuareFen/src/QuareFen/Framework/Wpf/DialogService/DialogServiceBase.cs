@@ -37,9 +37,12 @@ namespace QuareFen.Framework.Wpf.DialogService
             return Application.Current?.Windows.OfType<Window>().FirstOrDefault(window => window.IsActive);
         }
 
+        /// <summary>
+        /// The main window once it is shown; a window that was never shown cannot own a dialog.
+        /// </summary>
         protected static Window GetMainWindow()
         {
-            return Application.Current?.MainWindow;
+            return Application.Current?.MainWindow is { IsVisible: true } mainWindow ? mainWindow : null;
         }
 
         private static void Attach(IDialogWindow window, object viewModel, IDialogParameters parameters,
