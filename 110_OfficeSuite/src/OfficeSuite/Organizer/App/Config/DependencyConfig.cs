@@ -6,7 +6,7 @@ namespace OfficeSuite.Organizer.App.Config
     /// <summary>
     /// Static holder; Dispose has an empty body, so calling it repeatedly changes nothing.
     /// </summary>
-    public static class DependencyConfig
+    public static partial class DependencyConfig
     {
         public static void Dispose()
         {
