@@ -1,0 +1,18 @@
+using OfficeSuite.Organizer.Configuration;
+
+namespace MiraLor
+{
+    /// <summary>
+    /// The program's switches from the appSettings of its configuration file, read through the
+    /// suite's <see cref="AppConfig"/>; a missing or unparsable entry gives the default.
+    /// </summary>
+    public static class AppConfiguration
+    {
+        private static readonly IAppConfig config = new AppConfig();
+
+        /// <summary>
+        /// Off in automated test runs, so that no dialog opens by itself.
+        /// </summary>
+        public static bool AutoDialogsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutoDialogsEnabled), DefaultValue = true });
+    }
+}
