@@ -87,7 +87,8 @@ namespace OfficeSuite.BrivoVia.Data
         /// maxCollabModelVersion in UrlRevisionAndSession.
         /// </summary>
         collaborationIncompatibleAppVersion,
-        accountAlreadyExists
+        accountAlreadyExists,
+        TwoFactorAuthenticationTheCodeVerificationFailed
 
     }
 }

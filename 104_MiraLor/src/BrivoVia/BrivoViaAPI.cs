@@ -196,7 +196,7 @@ namespace MiraLor.BrivoVia
             {
                 // Only a wrong old password becomes InvalidOldPassword; every other server code is
                 // rethrown with "throw;", which keeps the original stack trace.
-                if (httpEx.Code == ServerCodeErrorException.ApiErrorCode.passwordDoesNotMatch)
+                if (httpEx.Code == ApiErrorCode.passwordDoesNotMatch)
                 {
                     throw new InvalidOldPassword();
                 }

@@ -1,6 +1,5 @@
-using QuareFen.BrivoVia.Exceptions;
+using MiraLor.BrivoVia.Errors;
 using MiraLor.Localization;
-using OfficeSuite.BrivoVia.Exceptions;
 using SharedStrings = QuareFen.Localization.Resources.SharedStrings;
 
 namespace MiraLor.BrivoVia;
@@ -15,10 +14,8 @@ internal static class BrivoViaExceptionExtensions {
     public static string GetLocalizedErrorMessage(this BrivoViaException error) {
         return error switch {
             NotLoggedError => SharedStrings.BrivoViaNotLoggedError,
-            ServerCodeErrorException ex => ex.Code == OfficeSuite.BrivoVia.Data.ApiErrorCode.InvalidOldPassword
-                                               ? SharedStrings.InvalidOldPasswordError
-                                               : ex.Code.GetErrorDescription(),
-            ServerUnavailableException => SharedStrings.NoConnectionError,
+            InvalidOldPassword => SharedStrings.InvalidOldPasswordError,
+            ServerCodeErrorException ex => ex.Code.GetErrorDescription(),
             BadResponseException => SharedStrings.BrivoViaServerError,
             BrivoViaCanceled => SharedStrings.BrivoViaServerError,
             _ => error.Message

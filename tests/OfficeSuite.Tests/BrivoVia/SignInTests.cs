@@ -1,25 +1,32 @@
-using System.Threading;
 using System.Threading.Tasks;
 using BrivoViaServer;
-using MiraLor.BrivoVia;
 using MiraLor.BrivoVia.Errors;
+using MiraLor.BrivoVia.UI;
+using OfficeSuite.BrivoVia.Data;
+using QuareFen.Localization.Resources;
 using Xunit;
+using AccountService = MiraLor.BrivoVia.BrivoVia;
 
 namespace OfficeSuite.Tests.BrivoVia
 {
     public class SignInTests
     {
         [Fact]
-        public async Task SignInOnAnAccountServiceWithoutTheAccountFailsWithTheServicesOwnError()
+        public async Task AFailedSignInShowsTheServicesErrorAndTheUserStaysSignedOut()
         {
-            using var service = new AccountServiceStandIn();
-            var api = new BrivoViaAPI("app-id", "device-1", service.Url, "en");
+            using var server = new AccountServiceStandIn();
+            AccountService service = AccountService.Instance;
+            service.ApiUrl = server.Url;
+            var screen = new ViewModelWithError();
 
-            var error = await Assert.ThrowsAsync<ServerCodeErrorException>(() => api.Login("someone@example.com", "secret", CancellationToken.None));
+            var error = await Assert.ThrowsAsync<ServerCodeErrorException>(() => service.Login("someone@example.com", "secret", LoginType.email));
+            screen.Error = error;
 
-            Assert.Equal(ServerCodeErrorException.ApiErrorCode.identityNotFound, error.Code);
+            Assert.Equal(ApiErrorCode.identityNotFound, error.Code);
             Assert.Equal("auth/sign-in", error.Command);
-            Assert.Contains("identityNotFound", error.Message);
+            Assert.Equal(SharedStrings.MSCEidentityNotFound, screen.ErrorMessage);
+            Assert.False(service.CurrentUser.IsLogged);
+            Assert.Null(service.UserToken);
         }
     }
 }

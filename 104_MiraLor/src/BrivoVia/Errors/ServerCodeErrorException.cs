@@ -1,4 +1,5 @@
 using System;
+using OfficeSuite.BrivoVia.Data;
 
 namespace MiraLor.BrivoVia.Errors
 {
@@ -8,17 +9,6 @@ namespace MiraLor.BrivoVia.Errors
     /// </summary>
     public class ServerCodeErrorException : BrivoViaException
     {
-        public enum ApiErrorCode
-        {
-            serverError,
-            identityNotFound,
-            passwordDoesNotMatch,
-            identityNotValidatedYet,
-            pendingVerification,
-            invalidToken,
-            accountNotFound,
-        }
-
         public ServerCodeErrorException(string code, string command)
             : base($"The account service refused {command}: {code}")
         {

@@ -1,6 +1,5 @@
 using MiraLor.Exceptions;
 using OfficeSuite.BrivoVia.Data;
-using OfficeSuite.BrivoVia.Data;
 using System;
 using System.Windows;
 
@@ -77,7 +76,7 @@ namespace MiraLor.BrivoVia.UI
             {
                 // The error is still stored for BrivoViaCanceled, but no message is shown for it.
                 ErrorMessage = Error is BrivoViaCanceled ? null : BrivoVia.Instance.GetMessageForError(Error);
-                if (Error is OfficeSuite.BrivoVia.Exceptions.ServerCodeErrorException ex)
+                if (Error is MiraLor.BrivoVia.Errors.ServerCodeErrorException ex)
                 {
                     if (ex.Code == ApiErrorCode.TwoFactorAuthenticationTheCodeVerificationFailed)
                     {

@@ -1,0 +1,22 @@
+using OfficeSuite.BrivoVia.Data;
+
+namespace MiraLor.Controls.Dialogs.Login.Bag
+{
+    /// <summary>
+    /// The account-service user as the programs see it; one with no token is signed out.
+    /// </summary>
+    public class User
+    {
+        public string Account { get; set; }
+
+        public string Token { get; set; }
+
+        public string Name { get; set; }
+
+        public string Email { get; set; }
+
+        public LoginType LoginType { get; set; }
+
+        public bool IsLogged => !string.IsNullOrEmpty(Token);
+    }
+}
