@@ -75,8 +75,8 @@ public class IClientFontProvider : IDisposable {
     return hasDerivedMethod;
   }
 
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  private string SwigDirectorgetFontPath([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string fontName, IntPtr fontWeight, IntPtr arg2, IntPtr slant) {
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  private string SwigDirectorgetFontPath([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string fontName, IntPtr fontWeight, IntPtr arg2, IntPtr slant) {
     // The style arguments arrive as raw pointers and are wrapped without ownership, so disposing
     // those wrappers does not free the caller's values.
     return getFontPath(fontName, new SWIGTYPE_p_SkFontStyle__Weight(fontWeight, false), new SWIGTYPE_p_SkFontStyle__Width(arg2, false), new SWIGTYPE_p_SkFontStyle__Slant(slant, false));
@@ -86,6 +86,6 @@ public class IClientFontProvider : IDisposable {
   /// These types must match getFontPath's parameters exactly for the override lookup to find it.
   /// </summary>
   private static global::System.Type[] swigMethodTypes0 = new global::System.Type[] { typeof(string), typeof(SWIGTYPE_p_SkFontStyle__Weight), typeof(SWIGTYPE_p_SkFontStyle__Width), typeof(SWIGTYPE_p_SkFontStyle__Slant) };
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  public delegate string SwigDelegateIClientFontProvider_0([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string fontName, IntPtr fontWeight, IntPtr arg2, IntPtr slant);
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  public delegate string SwigDelegateIClientFontProvider_0([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string fontName, IntPtr fontWeight, IntPtr arg2, IntPtr slant);
 }

@@ -149,7 +149,7 @@ public class ILocalizer : IDisposable {
     return String.getCPtr(getCurrentUILanguageIdentifier()).Handle;
   }
 
-  private IntPtr SwigDirectorgetLocalizedDateTimeFromTemplate([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string templateStr, long dateTime, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string localeCode) {
+  private IntPtr SwigDirectorgetLocalizedDateTimeFromTemplate([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string templateStr, long dateTime, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string localeCode) {
     return String.getCPtr(getLocalizedDateTimeFromTemplate(templateStr, dateTime, localeCode)).Handle;
   }
 
@@ -174,7 +174,7 @@ public class ILocalizer : IDisposable {
   public delegate IntPtr SwigDelegateILocalizer_0(IntPtr lstr);
   public delegate IntPtr SwigDelegateILocalizer_1(IntPtr lstr, IntPtr language);
   public delegate IntPtr SwigDelegateILocalizer_2();
-  public delegate IntPtr SwigDelegateILocalizer_3([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string templateStr, long dateTime, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string localeCode);
+  public delegate IntPtr SwigDelegateILocalizer_3([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string templateStr, long dateTime, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string localeCode);
   public delegate IntPtr SwigDelegateILocalizer_4(IntPtr locale);
   public delegate IntPtr SwigDelegateILocalizer_5(IntPtr locale);
 }

@@ -338,18 +338,18 @@ public class ISystemClipboard : IDisposable {
   /// Strings crossing the boundary in either direction use the UTF8Marshaler named in the
   /// attribute, so native code sees UTF-8.
   /// </summary>
-  private bool SwigDirectorhasType([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string mimeType) {
+  private bool SwigDirectorhasType([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string mimeType) {
     return hasType(mimeType);
   }
 
-  private int SwigDirectortypeAvailable([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string mimeType) {
+  private int SwigDirectortypeAvailable([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string mimeType) {
     return (int)typeAvailable(mimeType);
   }
 
   /// <summary>
   /// A null result from getFileForType goes back to native code as a zero pointer.
   /// </summary>
-  private IntPtr SwigDirectorgetFileForType([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string type) {
+  private IntPtr SwigDirectorgetFileForType([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string type) {
     return File.getCPtr(getFileForType(type)).Handle;
   }
 
@@ -360,8 +360,8 @@ public class ISystemClipboard : IDisposable {
     return CharSequence.getCPtr(getText()).Handle;
   }
 
-  [return: global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  private string SwigDirectorgetStringForType([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string type) {
+  [return: global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  private string SwigDirectorgetStringForType([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string type) {
     return getStringForType(type);
   }
 
@@ -374,25 +374,25 @@ public class ISystemClipboard : IDisposable {
   /// disposing or finalizing it never deletes the native object. A zero pointer reaches the
   /// override as null.
   /// </summary>
-  private void SwigDirectorupdateItemWithFile([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string forType, IntPtr file) {
+  private void SwigDirectorupdateItemWithFile([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string forType, IntPtr file) {
     updateItemWithFile(forType, (file == IntPtr.Zero) ? null : new File(file, false));
   }
 
   /// <summary>
   /// Built with owner false, as for updateItemWithFile; a zero pointer becomes null.
   /// </summary>
-  private void SwigDirectorupdateItemWithStream([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string forType, IntPtr stream) {
+  private void SwigDirectorupdateItemWithStream([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string forType, IntPtr stream) {
     updateItemWithStream(forType, (stream == IntPtr.Zero) ? null : new InputStream(stream, false));
   }
 
   /// <summary>
   /// Built with owner false, as for updateItemWithFile; a zero pointer becomes null.
   /// </summary>
-  private void SwigDirectorupdateItemWithImageStream([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string forType, IntPtr stream, bool forTextPreview) {
+  private void SwigDirectorupdateItemWithImageStream([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string forType, IntPtr stream, bool forTextPreview) {
     updateItemWithImageStream(forType, (stream == IntPtr.Zero) ? null : new InputStream(stream, false), forTextPreview);
   }
 
-  private void SwigDirectorupdateItemWithString([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string forType, [global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string arg1) {
+  private void SwigDirectorupdateItemWithString([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string forType, [global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string arg1) {
     updateItemWithString(forType, arg1);
   }
 
@@ -407,7 +407,7 @@ public class ISystemClipboard : IDisposable {
     finishItem();
   }
 
-  private bool SwigDirectorwantItemForType([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string mimeType) {
+  private bool SwigDirectorwantItemForType([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string mimeType) {
     return wantItemForType(mimeType);
   }
 
@@ -420,20 +420,20 @@ public class ISystemClipboard : IDisposable {
   }
 
   public delegate bool SwigDelegateISystemClipboard_0();
-  public delegate bool SwigDelegateISystemClipboard_1([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string mimeType);
-  public delegate int SwigDelegateISystemClipboard_2([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string mimeType);
-  public delegate IntPtr SwigDelegateISystemClipboard_3([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string type);
+  public delegate bool SwigDelegateISystemClipboard_1([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string mimeType);
+  public delegate int SwigDelegateISystemClipboard_2([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string mimeType);
+  public delegate IntPtr SwigDelegateISystemClipboard_3([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string type);
   public delegate IntPtr SwigDelegateISystemClipboard_4();
-  [return: global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  public delegate string SwigDelegateISystemClipboard_5([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string type);
+  [return: global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  public delegate string SwigDelegateISystemClipboard_5([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string type);
   public delegate void SwigDelegateISystemClipboard_6();
-  public delegate void SwigDelegateISystemClipboard_7([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string forType, IntPtr file);
-  public delegate void SwigDelegateISystemClipboard_8([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string forType, IntPtr stream);
-  public delegate void SwigDelegateISystemClipboard_9([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string forType, IntPtr stream, bool forTextPreview);
-  public delegate void SwigDelegateISystemClipboard_10([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string forType, [global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string arg1);
+  public delegate void SwigDelegateISystemClipboard_7([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string forType, IntPtr file);
+  public delegate void SwigDelegateISystemClipboard_8([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string forType, IntPtr stream);
+  public delegate void SwigDelegateISystemClipboard_9([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string forType, IntPtr stream, bool forTextPreview);
+  public delegate void SwigDelegateISystemClipboard_10([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string forType, [global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string arg1);
   public delegate void SwigDelegateISystemClipboard_11(IntPtr text);
   public delegate void SwigDelegateISystemClipboard_12();
-  public delegate bool SwigDelegateISystemClipboard_13([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string mimeType);
+  public delegate bool SwigDelegateISystemClipboard_13([global::System.Runtime.InteropServices.MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string mimeType);
   public delegate void SwigDelegateISystemClipboard_14(bool arg0);
   public delegate void SwigDelegateISystemClipboard_15(bool arg0);
 

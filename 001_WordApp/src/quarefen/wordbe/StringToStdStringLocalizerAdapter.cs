@@ -130,36 +130,36 @@ public class StringToStdStringLocalizerAdapter : IDisposable {
     return hasDerivedMethod;
   }
 
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  private string SwigDirectorlocalizeString__SWIG_0([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string lstr) {
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  private string SwigDirectorlocalizeString__SWIG_0([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string lstr) {
     // The marshaler has already turned the native caller's UTF-8 text into a managed string, and
     // it converts the result back on return.
     return localizeString(lstr);
   }
 
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  private string SwigDirectorlocalizeString__SWIG_1([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string lstr, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string language) {
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  private string SwigDirectorlocalizeString__SWIG_1([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string lstr, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string language) {
     return localizeString(lstr, language);
   }
 
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
   private string SwigDirectorgetCurrentUILanguage() {
     return getCurrentUILanguage();
   }
 
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  private string SwigDirectorgetLocalizedDateTimeFromTemplateInString([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string templateStr, long dateTime, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string localeCode) {
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  private string SwigDirectorgetLocalizedDateTimeFromTemplateInString([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string templateStr, long dateTime, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string localeCode) {
     // Arguments go to the virtual method, so a subclass override is what answers the native call.
     return getLocalizedDateTimeFromTemplateInString(templateStr, dateTime, localeCode);
   }
 
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  private string SwigDirectorgetDecimalSeparatorInString([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string localeCode) {
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  private string SwigDirectorgetDecimalSeparatorInString([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string localeCode) {
     return getDecimalSeparatorInString(localeCode);
   }
 
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  private string SwigDirectorgetGroupingSeparatorInString([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string localeCode) {
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  private string SwigDirectorgetGroupingSeparatorInString([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string localeCode) {
     return getGroupingSeparatorInString(localeCode);
   }
 
@@ -174,16 +174,16 @@ public class StringToStdStringLocalizerAdapter : IDisposable {
   private static global::System.Type[] swigMethodTypes3 = new global::System.Type[] { typeof(string), typeof(long), typeof(string) };
   private static global::System.Type[] swigMethodTypes4 = new global::System.Type[] { typeof(string) };
   private static global::System.Type[] swigMethodTypes5 = new global::System.Type[] { typeof(string) };
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_0([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string lstr);
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_1([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string lstr, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string language);
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_0([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string lstr);
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_1([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string lstr, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string language);
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
   public delegate string SwigDelegateStringToStdStringLocalizerAdapter_2();
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_3([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string templateStr, long dateTime, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string localeCode);
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_4([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string localeCode);
-  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")]
-  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_5([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, commonDotNet, Version=9.0.7530.1, Culture=neutral, PublicKeyToken=null")] string localeCode);
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_3([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string templateStr, long dateTime, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string localeCode);
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_4([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string localeCode);
+  [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")]
+  public delegate string SwigDelegateStringToStdStringLocalizerAdapter_5([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="UTF8Marshaler, OfficeSuite")] string localeCode);
 }
