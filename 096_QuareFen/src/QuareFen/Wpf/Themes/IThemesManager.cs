@@ -5,20 +5,39 @@ namespace QuareFen.Wpf.Themes
     /// <summary>
     /// The themes now applied, and the ways to change them.
     /// </summary>
-    public interface IThemesManager
+    public interface IThemesManager : IApplicationThemesManager, IDocumentThemesManager, IUserPreferenceThemesManager
+    {
+    }
+
+    /// <summary>
+    /// The application's theme.
+    /// </summary>
+    public interface IApplicationThemesManager
     {
         ApplicationTheme ApplicationTheme { get; }
 
-        ApplicationTheme DocumentTheme { get; }
-
         event EventHandler<ApplicationThemeAppliedEventArgs> ApplicationThemeApplied;
+
+        void ChangeApplicationTheme(ApplicationTheme newTheme);
+    }
+
+    /// <summary>
+    /// The documents' theme.
+    /// </summary>
+    public interface IDocumentThemesManager
+    {
+        ApplicationTheme DocumentTheme { get; }
 
         event EventHandler<DocumentThemeAppliedEventArgs> DocumentThemeApplied;
 
         void ChangeDocumentTheme(ApplicationTheme newTheme);
+    }
 
-        void ChangeApplicationTheme(ApplicationTheme newTheme);
-
+    /// <summary>
+    /// The user's choice of theme, which decides the application's.
+    /// </summary>
+    public interface IUserPreferenceThemesManager
+    {
         void ChangeUserPreferenceThemeMode(UserPreferenceThemeMode newTheme);
     }
 
