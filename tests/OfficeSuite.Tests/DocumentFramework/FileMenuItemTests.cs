@@ -32,7 +32,7 @@ namespace OfficeSuite.Tests.DocumentFramework
         }
 
         [Fact]
-        public void AnActionEntryRunsOnlyWhileItsCommandIsAllowedAndIsNeverSelected()
+        public void AnActionEntryCanRunOnlyWhileAllowedAndIsNeverSelected()
         {
             var save = new ActionItem();
             Assert.False(save.IsSelectable);
