@@ -1,0 +1,15 @@
+using MiraLor.Utils.Products;
+
+namespace MiraLor
+{
+    /// <summary>
+    /// What the running application is called where its settings and data are kept.
+    /// </summary>
+    public static class ApplicationEx
+    {
+        /// <summary>
+        /// The registry name of the product that <see cref="ProductIdentifier"/> names.
+        /// </summary>
+        public static string AppRegistryName => new ProductIdentifier().Identify().RegistryName;
+    }
+}

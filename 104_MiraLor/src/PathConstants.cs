@@ -1,0 +1,20 @@
+using QuareFen.Windows;
+using QuareFen.Windows.FileSystemInteractions;
+using MiraLor.Constants;
+using MiraLor.Utils.Products;
+
+namespace MiraLor
+{
+    /// <summary>
+    /// The data folders of the running product: its own (<see cref="ProductDataLocation"/> of the
+    /// product that <see cref="ProductIdentifier"/> names) and the suite's.
+    /// </summary>
+    public static class PathConstants
+    {
+        private static readonly ProductDataLocation location = new ProductDataLocation(new ProductIdentifier().Identify().AppDataName, null);
+
+        public static string ApplicationDataDirectory => location.ApplicationDataDirectory;
+
+        public static string OfficeSuiteDataDirectory => MSEnvironment.GetProductDirectory(ProductsNames.DraraTorAppDataDirectory);
+    }
+}
