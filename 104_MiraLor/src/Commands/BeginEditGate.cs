@@ -46,8 +46,18 @@ public class EditCommandBinding : GatedCommandBinding
     protected override bool IsExecutionAllowed(ExecutedRoutedEventArgs e) => BeginEditGate.TryPassEditGate();
 }
 
-public class EditCommandFactory(AppMode.IApplicationMode applicationMode, ISignInToEditInteractionService signInToEditInteractionService) : IEditCommandFactory
+public class EditCommandFactory : IEditCommandFactory
 {
+    private readonly AppMode.IApplicationMode applicationMode;
+    private readonly ISignInToEditInteractionService signInToEditInteractionService;
+
+    public EditCommandFactory(AppMode.IApplicationMode applicationMode, ISignInToEditInteractionService signInToEditInteractionService)
+    {
+        this.applicationMode = applicationMode;
+        this.signInToEditInteractionService = signInToEditInteractionService;
+        SignInToEditGate.Use(applicationMode, signInToEditInteractionService);
+    }
+
     public ICommand Create(ICommand command)
     {
         return new EditCommand(command, applicationMode, signInToEditInteractionService);

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Windows.Input;
+using MiraLor.Commands;
+using MiraLor.SignInToEdit;
+using Prism.Commands;
 using MiraLor.AppMode;
 using MiraLor.AppMode.ViewModeConfigProvider;
 using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
@@ -50,15 +54,24 @@ namespace OfficeSuite.Tests.AppMode
         public void EditingIsRefusedToAFreeUserInViewModeAndAllowedOnceThePurchaseIsPremium()
         {
             ApplicationMode mode = Mode(new ViewModeOn());
+            var signIn = new SignInToEdit();
+            var edited = new List<object>();
+            ICommand edit = new EditCommandFactory(mode, signIn).Create(new DelegateCommand<object>(edited.Add));
 
             mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
             Assert.True(mode.ViewMode.IsViewMode);
-            Assert.False(mode.ViewMode.IsEditingEnabled);
+            Assert.False(edit.CanExecute("cell"));
+            Assert.False(BeginEditGate.IsEditingEnabled);
 
             mode.UpdateBrivoViaPurchase(Purchase(PurchaseInfoStatus.Ok, "MDP-W"), true, null);
             Assert.True(mode.IsPremium);
             Assert.False(mode.ViewMode.IsViewMode);
-            Assert.True(mode.ViewMode.IsEditingEnabled);
+            Assert.True(edit.CanExecute("cell"));
+            edit.Execute("cell");
+            Assert.Empty(edited);
+            signIn.SignedIn = true;
+            edit.Execute("cell");
+            Assert.Equal(new object[] { "cell" }, edited);
         }
 
         [Theory]
@@ -92,6 +105,13 @@ namespace OfficeSuite.Tests.AppMode
             mode.Update(new PurchaseInfoModel(), null, true, null, true);
             Assert.True(mode.IsFree);
             Assert.True(settings.IsPremiumExpired);
+        }
+
+        private sealed class SignInToEdit : ISignInToEditInteractionService
+        {
+            public bool SignedIn { get; set; }
+            public bool OnEditCommand() => SignedIn;
+            public bool OnTextEditAttempt() => SignedIn;
         }
 
         private sealed class Settings : IApplicationModeSettings
