@@ -41,6 +41,26 @@ public static class EnumerableExtensions
 		}
 	}
 
+	/// <summary>
+	/// Removes every item that matches, as List's RemoveAll does, from any collection; returns how many went.
+	/// </summary>
+	public static int RemoveAll<T>(this ICollection<T> collection, System.Func<T, bool> match)
+	{
+		var matching = new List<T>();
+		foreach (T item in collection)
+		{
+			if (match(item))
+			{
+				matching.Add(item);
+			}
+		}
+		foreach (T item in matching)
+		{
+			collection.Remove(item);
+		}
+		return matching.Count;
+	}
+
 	public static void ForEach<T>(this IEnumerable<T> sequence, System.Action<T> action)
 	{
 		foreach (T item in sequence)

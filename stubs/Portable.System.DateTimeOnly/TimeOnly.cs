@@ -17,6 +17,11 @@ namespace System
 
         public static TimeOnly MaxValue => new TimeOnly(TimeSpan.TicksPerDay - 1);
 
+        public TimeOnly(int hour, int minute)
+            : this(hour, minute, 0)
+        {
+        }
+
         public TimeOnly(int hour, int minute, int second)
             : this(new TimeSpan(hour, minute, second).Ticks)
         {

@@ -8,7 +8,7 @@ using OfficeSuite.Organizer.Wpf.CollectionView;
 
 namespace OfficeSuite.Mail.Wpf.CollectionView
 {
-    internal sealed class SizeGrouping : Grouping<SizeGroup>, IGrouping<SizeGroup, MailMessageSummaryLight>, IGroupObservable<SizeGroup>
+    internal sealed class SizeGrouping : Grouping<SizeGroup>, Organizer.Wpf.CollectionView.IGrouping<SizeGroup, MailMessageSummaryLight>, IGroupObservable<SizeGroup>
     {
         private const int kbByte = 1024;
         private const int mbByte = 1024 * 1024;

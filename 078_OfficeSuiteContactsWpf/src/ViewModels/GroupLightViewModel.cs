@@ -1,3 +1,4 @@
+using Prism.Mvvm;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Interfaces;

@@ -1,3 +1,4 @@
+using Prism.Mvvm;
 using OfficeSuite.Contacts.Wpf.WindowServices;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Controls.ViewModels;

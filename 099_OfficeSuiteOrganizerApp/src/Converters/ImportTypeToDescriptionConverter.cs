@@ -25,9 +25,9 @@ namespace OfficeSuite.Organizer.App.Converters
 			// Unlisted import types throw, so each new ImportType needs a case here.
 			string importType = source switch
 			{
-				ImportType.ICalendar => OfficeStrings.OSM_ImportWizard_ICSFileSourceDescriptionText,
-				ImportType.VCard => OfficeStrings.OSM_ImportWizard_VCFFileSourceDescriptionText,
-				ImportType.PSTOST => OfficeStrings.OSM_ImportWizard_PSTOSTFileSourceDescriptionText,
+				ImportType.IcsFile => OfficeStrings.OSM_ImportWizard_ICSFileSourceDescriptionText,
+				ImportType.VcfFile => OfficeStrings.OSM_ImportWizard_VCFFileSourceDescriptionText,
+				ImportType.PstOstFile => OfficeStrings.OSM_ImportWizard_PSTOSTFileSourceDescriptionText,
 				_ => throw new ArgumentException($"Key {source} not supported yet.")
 			};
 

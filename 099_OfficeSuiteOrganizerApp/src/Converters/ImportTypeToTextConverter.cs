@@ -24,9 +24,9 @@ namespace OfficeSuite.Organizer.App.Converters
 
 			string importType = source switch
 			{
-				ImportType.ICalendar => OfficeStrings.OSM_ImportWizard_ICSFileSourceText,
-				ImportType.VCard => OfficeStrings.OSM_ImportWizard_VCFFileSourceText,
-				ImportType.PSTOST => OfficeStrings.OSM_ImportWizard_PSTOSTFileSourceText,
+				ImportType.IcsFile => OfficeStrings.OSM_ImportWizard_ICSFileSourceText,
+				ImportType.VcfFile => OfficeStrings.OSM_ImportWizard_VCFFileSourceText,
+				ImportType.PstOstFile => OfficeStrings.OSM_ImportWizard_PSTOSTFileSourceText,
 				_ => throw new ArgumentException($"Key {source} not supported yet.")
 			};
 

@@ -14,7 +14,7 @@ public static class MailSecureSocketOptionsExtensions
         return socketOptions switch
         {
             MailSecureSocketOptions.None => InternationalStrings.OSM_MailSecureOptionNone,
-            MailSecureSocketOptions.SslOnConnect => InternationalStrings.OSM_MailSecureOptionSslOnConnect,
+            MailSecureSocketOptions.SslTlsOnConnect => InternationalStrings.OSM_MailSecureOptionSslOnConnect,
             MailSecureSocketOptions.StartTls => InternationalStrings.OSM_MailSecureOptionStartTls,
             MailSecureSocketOptions.Auto => InternationalStrings.OSM_MailSecureOptionAuto,
             _ => throw new ArgumentException($"Unsupported value MailSecureSocketOptions value '{socketOptions}'"),

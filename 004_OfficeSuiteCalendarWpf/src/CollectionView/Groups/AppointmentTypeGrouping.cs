@@ -9,7 +9,7 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
     /// Keeps one group per appointment type, creating each group the first time an item of that
     /// type is seen.
     /// </summary>
-    internal sealed class AppointmentTypeGrouping : Grouping<AppointmentTypeGroup>, IGrouping<AppointmentTypeGroup, AppointmentLight>, IGroupObservable<AppointmentTypeGroup>
+    internal sealed class AppointmentTypeGrouping : Grouping<AppointmentTypeGroup>, Organizer.Wpf.CollectionView.IGrouping<AppointmentTypeGroup, AppointmentLight>, IGroupObservable<AppointmentTypeGroup>
     {
         private readonly Dictionary<AppointmentLightType, AppointmentTypeGroup> groups = new Dictionary<AppointmentLightType, AppointmentTypeGroup>();
 

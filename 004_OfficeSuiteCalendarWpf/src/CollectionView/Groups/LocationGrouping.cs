@@ -7,7 +7,7 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
     /// <summary>
     /// Hands out one LocationGroup per distinct location string, reusing a group once it exists.
     /// </summary>
-    internal sealed class LocationGrouping : Grouping<LocationGroup>, IGrouping<LocationGroup, AppointmentLight>,
+    internal sealed class LocationGrouping : Grouping<LocationGroup>, Organizer.Wpf.CollectionView.IGrouping<LocationGroup, AppointmentLight>,
         IGroupObservable<LocationGroup>
     {
         private readonly Dictionary<string, LocationGroup> groups = new Dictionary<string, LocationGroup>();

@@ -8,7 +8,7 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
     /// Hands out one StatusGroup per status value, creating it on first use and reusing it after.
     /// </summary>
     internal sealed class StatusGrouping : Grouping<StatusGroup>,
-        IGrouping<StatusGroup, AppointmentLight>, IGroupObservable<StatusGroup>
+        Organizer.Wpf.CollectionView.IGrouping<StatusGroup, AppointmentLight>, IGroupObservable<StatusGroup>
     {
         private readonly Dictionary<Organizer.Common.Enums.ParticipationStatusLight, StatusGroup> groups =
             new Dictionary<Organizer.Common.Enums.ParticipationStatusLight, StatusGroup>();

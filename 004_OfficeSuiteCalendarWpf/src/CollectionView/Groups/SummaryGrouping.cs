@@ -7,7 +7,7 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
     /// <summary>
     /// Hands out one SummaryGroup per distinct subject string.
     /// </summary>
-    internal sealed class SummaryGrouping : Grouping<SummaryGroup>, IGrouping<SummaryGroup, AppointmentLight>,
+    internal sealed class SummaryGrouping : Grouping<SummaryGroup>, Organizer.Wpf.CollectionView.IGrouping<SummaryGroup, AppointmentLight>,
         IGroupObservable<SummaryGroup>
     {
         private readonly Dictionary<string, SummaryGroup> groups = new Dictionary<string, SummaryGroup>();

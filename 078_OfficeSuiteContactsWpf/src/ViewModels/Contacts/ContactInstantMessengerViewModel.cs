@@ -1,3 +1,5 @@
+using OfficeSuite.Contacts.Core;
+
 namespace OfficeSuite.Contacts.Wpf.ViewModels.Contacts;
 
 public class ContactInstantMessengerViewModel

@@ -1,3 +1,4 @@
+using Prism.Mvvm;
 using System.Windows;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Core.Enums;

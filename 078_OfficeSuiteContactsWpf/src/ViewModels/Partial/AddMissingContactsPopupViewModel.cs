@@ -1,3 +1,4 @@
+using Prism.Mvvm;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
 using System.Windows.Input;

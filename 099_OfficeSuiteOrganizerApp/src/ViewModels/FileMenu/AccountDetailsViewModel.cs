@@ -1,3 +1,4 @@
+using Prism.Mvvm;
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;
 
 /// <summary>

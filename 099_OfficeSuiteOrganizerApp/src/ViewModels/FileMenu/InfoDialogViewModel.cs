@@ -1,3 +1,4 @@
+using Prism.Mvvm;
 using System.Linq;
 using System.Windows.Input;
 using OfficeSuite.Organizer.App.Models.Notifications;

@@ -1,3 +1,4 @@
+using Prism.Mvvm;
 using System.Collections.ObjectModel;
 
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;

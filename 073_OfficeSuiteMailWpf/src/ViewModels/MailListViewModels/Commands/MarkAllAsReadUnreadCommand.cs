@@ -34,7 +34,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 		protected override void Execute(object parameter)
 		{
-			IEnumerable<IGrouping<Account, MailMessageSummaryViewModel>> accountGroups = null;
+			IEnumerable<System.Linq.IGrouping<Account, MailMessageSummaryViewModel>> accountGroups = null;
 
 			SelectionInfo.ExpandSelectedGroups();
 			if (flagAll)
@@ -53,7 +53,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 #pragma warning restore 4014
 		}
 
-		private async Task ExecuteAsync(IEnumerable<IGrouping<Account, MailMessageSummaryViewModel>> accountGroups)
+		private async Task ExecuteAsync(IEnumerable<System.Linq.IGrouping<Account, MailMessageSummaryViewModel>> accountGroups)
 		{
 			var accountTasks = new List<Task>();
 			foreach (var accountGroup in accountGroups)

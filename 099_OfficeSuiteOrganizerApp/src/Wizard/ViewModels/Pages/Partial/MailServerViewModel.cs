@@ -38,7 +38,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
         {
             MailSecureSocketOptions.None,
             MailSecureSocketOptions.StartTlsWhenAvailable,
-            MailSecureSocketOptions.SslOnConnect,
+            MailSecureSocketOptions.SslTlsOnConnect,
             MailSecureSocketOptions.StartTls,
         };
 
