@@ -11,13 +11,13 @@ namespace PDFViewerApp.Dialogs.Welcome
     {
         public WelcomeDialogInfo DialogInfo { get; } = new WelcomeDialogInfo
         (
-            titleKey: "PdfWelcomeOBTitle",
-            titleImage: "OB_PDF",
-            paidFeatures: new List<PaidFeature>
+            "PdfWelcomeOBTitle",
+            "OB_PDF",
+            new List<PaidFeature>
             {
-                new PaidFeature(titleKey: "PdfWelcomeOBFeature1", imageKey: "PdfWelcomeOBDescription1"),
-                new PaidFeature(titleKey: "PdfWelcomeOBFeature2", imageKey: "PdfWelcomeOBDescription2"),
-                new PaidFeature(titleKey: "PdfWelcomeOBFeature3", imageKey: "PdfWelcomeOBDescription3"),
+                new PaidFeature("PdfWelcomeOBFeature1", "PdfWelcomeOBDescription1"),
+                new PaidFeature("PdfWelcomeOBFeature2", "PdfWelcomeOBDescription2"),
+                new PaidFeature("PdfWelcomeOBFeature3", "PdfWelcomeOBDescription3"),
             }
         );
     }
