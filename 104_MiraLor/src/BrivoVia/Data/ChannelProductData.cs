@@ -29,6 +29,6 @@ public class ChannelProductData
 	public override int GetHashCode()
 	{
 		// Null fields add 0 to the hash, which matches Equals treating two nulls as equal.
-		return HashCode.Combine((this.RateProductUrl?.GetHashCode() ?? 0), (this.Channel?.GetHashCode() ?? 0));
+		return MiraLor.Utils.HashCode.Combine((this.RateProductUrl?.GetHashCode() ?? 0), (this.Channel?.GetHashCode() ?? 0));
 	}
 }
