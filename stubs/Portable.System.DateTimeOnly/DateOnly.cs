@@ -30,6 +30,8 @@ namespace System
 
         public int Day => ToDateTime(default).Day;
 
+        public DayOfWeek DayOfWeek => ToDateTime(default).DayOfWeek;
+
         public static DateOnly FromDateTime(DateTime dateTime) => new DateOnly((int)(dateTime.Ticks / TimeSpan.TicksPerDay));
 
         /// <summary>
