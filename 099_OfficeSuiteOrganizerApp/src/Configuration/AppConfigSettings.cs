@@ -14,7 +14,7 @@ namespace OfficeSuite.Organizer.App.Configuration;
 /// all settings from the file will be included here even if they are not used by the Organizer.App.
 /// </remarks>
 internal class AppConfigSettings : IAppConfigSettings, IImapSettings, IExchangeSettings, IGraphSettings,
-    IPop3Settings, ISmtpSettings, IAutoConfigurationSettings, ICalendarSettings
+    IPop3Settings, ISmtpSettings, IAutoConfigurationSettings, OfficeSuite.Calendar.Core.Configuration.ICalendarSettings
 {
     private readonly IAppConfig appConfig;
 
