@@ -4,6 +4,7 @@ using System;
 using System.Net;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using OfficeSuite.TagManager;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Logging;

@@ -7,6 +7,7 @@ using QuareFen.BrivoVia;
 using QuareFen.Platform;
 using QuareFen.Telemetry;
 using QuareFen.Utils;
+using MiraLor;
 using MiraLor.Utils;
 using System;
 using System.Globalization;
