@@ -13,6 +13,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace MiraLor;
 

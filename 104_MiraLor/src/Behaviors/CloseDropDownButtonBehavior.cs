@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Fluent;
 using Microsoft.Xaml.Behaviors;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace MiraLor.Behaviors
 {

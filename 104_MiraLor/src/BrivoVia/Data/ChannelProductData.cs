@@ -1,5 +1,6 @@
 using QuareFen.Serialization;
 using MiraLor.Utils;
+using HashCode = MiraLor.Utils.HashCode;
 
 namespace OfficeSuite.BrivoVia.Data;
 
