@@ -1,6 +1,7 @@
 using System;
 
 namespace DocumentLibrary {
+  using String = quarefen.wordbe.String;
   /// <summary>
   /// Managed face of the native localizer. Subclasses built with the parameterless constructor can
   /// override the six virtual methods, and the native side then calls those overrides back.
