@@ -1,0 +1,7 @@
+namespace QuareFen.Platform
+{
+    public interface IDeploymentContext
+    {
+        DeploymentType DeploymentType { get; }
+    }
+}

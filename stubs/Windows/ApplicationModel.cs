@@ -1,0 +1,205 @@
+// Stand-in for the Windows Runtime's package and app-data API (Windows.ApplicationModel, Windows.Storage,
+// Windows.Foundation): the operating system's package manager is not rebuilt. The process runs as an
+// unpackaged app, so, as on Windows for a process without package identity, Package.Current and
+// ApplicationData.Current throw InvalidOperationException.
+using System;
+using System.Collections.Generic;
+
+namespace Windows.Foundation
+{
+    public interface IAsyncOperation<TResult>
+    {
+    }
+}
+
+namespace Windows.Foundation.Collections
+{
+    public interface IPropertySet : IDictionary<string, object>
+    {
+    }
+}
+
+namespace Windows.Foundation.Metadata
+{
+    public static class ApiInformation
+    {
+        /// <summary>
+        /// True for a Windows Runtime type that this API holds.
+        /// </summary>
+        public static bool IsTypePresent(string typeName) => typeof(ApiInformation).Assembly.GetType(typeName) != null;
+    }
+}
+
+namespace Windows.System
+{
+    public enum ProcessorArchitecture
+    {
+        X86 = 0,
+        Arm = 5,
+        X64 = 9,
+        Neutral = 11,
+        Arm64 = 12,
+        X86OnArm64 = 14,
+        Unknown = 65535,
+    }
+}
+
+namespace Windows.ApplicationModel.Core
+{
+    public sealed class AppListEntry
+    {
+        private AppListEntry()
+        {
+        }
+    }
+}
+
+namespace Windows.ApplicationModel
+{
+    using Windows.ApplicationModel.Core;
+    using Windows.Foundation;
+    using Windows.System;
+
+    public enum PackageSignatureKind
+    {
+        None,
+        Developer,
+        Enterprise,
+        Store,
+        System,
+    }
+
+    public struct PackageVersion
+    {
+        public ushort Major;
+        public ushort Minor;
+        public ushort Build;
+        public ushort Revision;
+    }
+
+    /// <summary>
+    /// A package; none is installed for this process, so no instance is handed out.
+    /// </summary>
+    public sealed class Package
+    {
+        private Package()
+        {
+        }
+
+        public static Package Current => throw new InvalidOperationException("The process has no package identity.");
+
+        public IReadOnlyList<Package> Dependencies { get; } = new Package[0];
+        public string Description { get; }
+        public string DisplayName { get; }
+        public PackageId Id { get; }
+        public DateTimeOffset InstalledDate { get; }
+        public string InstalledPath { get; }
+        public bool IsBundle { get; }
+        public bool IsDevelopmentMode { get; }
+        public bool IsFramework { get; }
+        public bool IsOptional { get; }
+        public bool IsResourcePackage { get; }
+        public Uri Logo { get; }
+        public string PublisherDisplayName { get; }
+        public PackageSignatureKind SignatureKind { get; }
+        public PackageStatus Status { get; }
+
+        public AppInstallerInfo GetAppInstallerInfo() => null;
+
+        public IAsyncOperation<IReadOnlyList<AppListEntry>> GetAppListEntriesAsync() => throw new NotSupportedException("No package is installed.");
+    }
+
+    public sealed class PackageId
+    {
+        private PackageId()
+        {
+        }
+
+        public ProcessorArchitecture Architecture { get; }
+        public string FamilyName { get; }
+        public string FullName { get; }
+        public string Name { get; }
+        public string Publisher { get; }
+        public string PublisherId { get; }
+        public string ResourceId { get; }
+        public PackageVersion Version { get; }
+    }
+
+    public sealed class PackageStatus
+    {
+        private PackageStatus()
+        {
+        }
+
+        public bool DataOffline { get; }
+        public bool DependencyIssue { get; }
+        public bool DeploymentInProgress { get; }
+        public bool Disabled { get; }
+        public bool IsPartiallyStaged { get; }
+        public bool LicenseIssue { get; }
+        public bool Modified { get; }
+        public bool NeedsRemediation { get; }
+        public bool NotAvailable { get; }
+        public bool PackageOffline { get; }
+        public bool Servicing { get; }
+        public bool Tampered { get; }
+    }
+
+    public sealed class AppInstallerInfo
+    {
+        private AppInstallerInfo()
+        {
+        }
+
+        public Uri Uri { get; }
+    }
+}
+
+namespace Windows.Storage
+{
+    using Windows.Foundation.Collections;
+
+    /// <summary>
+    /// The app data of a package; this process has none, so no instance is handed out.
+    /// </summary>
+    public sealed class ApplicationData
+    {
+        private ApplicationData()
+        {
+        }
+
+        public static ApplicationData Current => throw new InvalidOperationException("The process has no package identity.");
+
+        public StorageFolder LocalCacheFolder { get; }
+        public StorageFolder LocalFolder { get; }
+        public ApplicationDataContainer LocalSettings { get; }
+        public StorageFolder RoamingFolder { get; }
+        public ApplicationDataContainer RoamingSettings { get; }
+        public StorageFolder SharedLocalFolder { get; }
+        public StorageFolder TemporaryFolder { get; }
+        public uint Version { get; }
+
+        public StorageFolder GetPublisherCacheFolder(string folderName) => throw new InvalidOperationException("The process has no package identity.");
+    }
+
+    public sealed class StorageFolder
+    {
+        private StorageFolder()
+        {
+        }
+
+        public string DisplayName { get; }
+        public string Name { get; }
+        public string Path { get; }
+    }
+
+    public sealed class ApplicationDataContainer
+    {
+        private ApplicationDataContainer()
+        {
+        }
+
+        public string Name { get; }
+        public IPropertySet Values { get; }
+    }
+}
