@@ -1,4 +1,5 @@
 using System;
+using Spreadsheet.Utils;
 
 namespace Spreadsheet
 {
