@@ -1,9 +1,9 @@
-using QuareFen.Configuration.LocalStorageSettings;
 using MiraLor.Localization;
-using GalreRex.Framework;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Organizer.Wpf.ServiceInterfaces;
-using GalreRex.Settings;
+using OfficeSuite.Framework;
+using OfficeSuite.Localization;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
+using OfficeSuite.Settings;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
@@ -122,5 +122,7 @@ namespace GalreRex.Organizer.Wpf.Services
         public string LanguageCode { get; }
 
         public CultureInfo CultureInfo { get; }
+
+        public string Localize(string key) => LocalizersRegistry.Localize(key);
     }
 }

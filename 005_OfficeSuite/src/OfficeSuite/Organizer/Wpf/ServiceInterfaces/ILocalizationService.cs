@@ -22,5 +22,7 @@ namespace OfficeSuite.Organizer.Wpf.ServiceInterfaces
         CalendarWeekRule FirstWeekOfYear { get; }
 
         CultureInfo CultureInfo { get; }
+
+        string Localize(string key);
     }
 }
