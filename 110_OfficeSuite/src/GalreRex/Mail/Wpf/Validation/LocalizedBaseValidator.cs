@@ -1,7 +1,7 @@
 using MiraLor.Localization;
-using GalreRex.Framework.Wpf.Validation;
+using OfficeSuite.Framework.Wpf.Validation;
 
-namespace GalreRex.Mail.Wpf.Validation
+namespace OfficeSuite.Organizer.Wpf.Validation
 {
     /// <summary>
     /// Base for validators whose error messages come from localization resources.
