@@ -11,7 +11,7 @@ namespace MiraLor
         private static readonly IAppConfig config = new AppConfig();
 
         /// <summary>
-        /// Off in automated test runs, so that no dialog opens by itself.
+        /// When off, no dialog opens by itself (the research invite, rating and consent prompts).
         /// </summary>
         public static bool AutoDialogsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutoDialogsEnabled), DefaultValue = true });
     }
