@@ -14,5 +14,20 @@ namespace MiraLor
         /// When off, no dialog opens by itself (the research invite, rating and consent prompts).
         /// </summary>
         public static bool AutoDialogsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutoDialogsEnabled), DefaultValue = true });
+
+        /// <summary>
+        /// The kind of build (production, test, experimental, nightly); also the telemetry environment.
+        /// </summary>
+        public static BuildType BuildType => config.GetEnum(new AppConfigKey<BuildType> { Key = nameof(BuildType), DefaultValue = BuildType.Production });
+
+        /// <summary>
+        /// When on, the window content is drawn in software whatever the video card.
+        /// </summary>
+        public static bool DisableAutoHardwareAcceleration => config.Get(new AppConfigKey<bool> { Key = nameof(DisableAutoHardwareAcceleration), DefaultValue = false });
+
+        /// <summary>
+        /// Minutes an upload session of the synchroniser stays open on the drive.
+        /// </summary>
+        public static int TelreZoUploadSessionExpires => config.Get(new AppConfigKey<int> { Key = nameof(TelreZoUploadSessionExpires), DefaultValue = 60 });
     }
 }

@@ -16,5 +16,15 @@ namespace MiraLor
         public static string ApplicationDataDirectory => location.ApplicationDataDirectory;
 
         public static string OfficeSuiteDataDirectory => MSEnvironment.GetProductDirectory(ProductsNames.DraraTorAppDataDirectory);
+
+        /// <summary>
+        /// The synchroniser's own data folder (its databases and logs), whichever program reads it.
+        /// </summary>
+        public static string SynchronizerDataDirectory => MSEnvironment.GetProductDirectory(ProductsNames.TelreZoAppDataDirectory);
+
+        /// <summary>
+        /// The suite's settings file that all of its programs share.
+        /// </summary>
+        public static string SharedSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "settings.dat");
     }
 }

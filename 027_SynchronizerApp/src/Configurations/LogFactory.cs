@@ -34,7 +34,7 @@ namespace SynchronizerApp.Configurations
             syncLogger.AddAppender(syncAppender);
 
             // Only Error and above reach Sentry, and only in non-release builds.
-            if (appConfig.BuildType != MiraLor.BuildType.Release)
+            if (appConfig.BuildType != MiraLor.BuildType.Production)
             {
                 var sentryAppender = CreateSentryAppender();
                 syncLogger.AddAppender(sentryAppender);
@@ -46,7 +46,7 @@ namespace SynchronizerApp.Configurations
             var firebaseAppender = CreateAppender(appConfig.FirebaseLogFileName);
             firebaseLogger.AddAppender(firebaseAppender);
 
-            if (appConfig.BuildType != MiraLor.BuildType.Release)
+            if (appConfig.BuildType != MiraLor.BuildType.Production)
             {
                 var sentryAppender = CreateSentryAppender();
                 firebaseLogger.AddAppender(sentryAppender);

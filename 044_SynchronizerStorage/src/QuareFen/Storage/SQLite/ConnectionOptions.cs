@@ -1,0 +1,10 @@
+namespace QuareFen.Storage.SQLite
+{
+    /// <summary>
+    /// How a database file is opened.
+    /// </summary>
+    public enum ConnectionOptions
+    {
+        Default = 0
+    }
+}
