@@ -10,7 +10,7 @@ using LoggerType = SynchronizerApp.Log.LoggerType;
 namespace OfficeSuite.Tests.SynchronizerApp
 {
     /// <summary>
-    /// The synchroniser program's three logs (LogFactory). AppData's paths stand on the Windows package API
+    /// The synchroniser program's three logs (LogFactory) and its ILogger over the first. AppData's paths stand on the Windows package API
     /// (GetCurrentPackageFullName, through PathConstants), which Mono lacks, so they have no run-time test here.
     /// </summary>
     public class SynchronizerAppConfigurationTests : IDisposable
@@ -45,7 +45,7 @@ namespace OfficeSuite.Tests.SynchronizerApp
             var config = new LogConfig(folder, BuildType.Test);
             var factory = new LogFactory(config);
 
-            factory.GetLogger(LoggerType.Synchronizer).Info("sync started");
+            new global::SynchronizerApp.Logging.Logger(factory).LogInfo("sync started");
             factory.GetLogger(LoggerType.PubNub).Info("channel joined");
 
             Assert.Contains("sync started", ReadShared(config.SynchronizerLogFileName));
