@@ -29,5 +29,10 @@ namespace MiraLor
         /// Minutes an upload session of the synchroniser stays open on the drive.
         /// </summary>
         public static int TelreZoUploadSessionExpires => config.Get(new AppConfigKey<int> { Key = nameof(TelreZoUploadSessionExpires), DefaultValue = 60 });
+
+        /// <summary>
+        /// The Firebase sender whose push messages the synchroniser registers for.
+        /// </summary>
+        public static string FcmSenderId => config.Get(new AppConfigKey<string> { Key = nameof(FcmSenderId), DefaultValue = null });
     }
 }
