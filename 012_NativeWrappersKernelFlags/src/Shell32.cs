@@ -1,4 +1,6 @@
+using System;
 using System.Runtime.InteropServices;
+using System.Text;
 using NativeWrappers.Shell.Structs;
 
 namespace NativeWrappers
@@ -13,5 +15,14 @@ namespace NativeWrappers
         /// </summary>
         [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
         public static extern int SHGetSetFolderCustomSettings(ref LPSHFOLDERCUSTOMSETTINGS pfcs, string pszPath, uint dwReadWrite);
+
+        /// <summary>
+        /// The icon of the file, or of the program that opens it; the caller frees it with DestroyIcon.
+        /// </summary>
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        public static extern IntPtr ExtractAssociatedIconW(IntPtr hInst, StringBuilder pszIconPath, ref uint piIcon);
+
+        [DllImport("user32.dll")]
+        public static extern bool DestroyIcon(IntPtr hIcon);
     }
 }
