@@ -34,5 +34,10 @@ namespace MiraLor
         /// The Firebase sender whose push messages the synchroniser registers for.
         /// </summary>
         public static string FcmSenderId => config.Get(new AppConfigKey<string> { Key = nameof(FcmSenderId), DefaultValue = null });
+
+        /// <summary>
+        /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
+        /// </summary>
+        public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });
     }
 }
