@@ -1,4 +1,4 @@
-using PDF.Core.Interactive;
+using PDF;
 using System.Collections.Generic;
 
 namespace PDF.Controls;

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 
-using PDF.Core.Layout;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Security;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Collections
 {

@@ -1,5 +1,5 @@
 using System;
-using PDF.Annotations;
+using PDF;
 
 namespace PDF.Controls.Events
 {

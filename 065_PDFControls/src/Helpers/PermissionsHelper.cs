@@ -9,7 +9,7 @@ internal static class PermissionsHelper
     /// If the document lacks the permissions, asks handlers up the tree to grant them, then checks
     /// again.
     /// </summary>
-    internal static bool EnsurePermissions(UIElement sender, PDF.Core.Document document, Permissions permissions)
+    internal static bool EnsurePermissions(UIElement sender, PDF.Document document, Permissions permissions)
     {
         if (!document.HasPermissions(permissions))
         {
