@@ -1,0 +1,120 @@
+using CommonServiceLocator;
+using OfficeSuite.Settings;
+using PDF;
+using PDFCommon.Settings;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace PDFCommon.Utils
+{
+    /// <summary>
+    /// Static access to the PDF application settings (IApplicationSettings) in the application
+    /// settings repository; each read loads them and each write stores one value.
+    /// </summary>
+    public class SettingsHelper
+    {
+        public static bool UseLogicalPageNumbers
+        {
+            get => Read().UseLogicalPageNumbers;
+            set => GetApplicationSettingsRepository().Write(settings => settings.UseLogicalPageNumbers = value);
+        }
+
+        public static SignatureValidationTime SignaturesValidationTime
+        {
+            get => Read().SignaturesValidationTime;
+            set => GetApplicationSettingsRepository().Write(settings => settings.SignaturesValidationTime = value);
+        }
+
+        public static bool VerifySignaturesOnDocumentOpen
+        {
+            get => Read().VerifySignaturesOnDocumentOpen;
+            set => GetApplicationSettingsRepository().Write(settings => settings.VerifySignaturesOnDocumentOpen = value);
+        }
+
+        public static bool PerformRevocationChecks
+        {
+            get => Read().PerformRevocationChecks;
+            set => GetApplicationSettingsRepository().Write(settings => settings.PerformRevocationChecks = value);
+        }
+
+        public static bool IsThumbnailsViewExpanded
+        {
+            get => Read().IsThumbnailsViewExpanded;
+            set => GetApplicationSettingsRepository().Write(settings => settings.IsThumbnailsViewExpanded = value);
+        }
+
+        public static bool IsCommentsViewExpanded
+        {
+            get => Read().IsCommentsViewExpanded;
+            set => GetApplicationSettingsRepository().Write(settings => settings.IsCommentsViewExpanded = value);
+        }
+
+        public static bool DontShowFlattenWarning
+        {
+            get => Read().DontShowFlattenWarning;
+            set => GetApplicationSettingsRepository().Write(settings => settings.DontShowFlattenWarning = value);
+        }
+
+        /// <summary>
+        /// Kept as a JSON array in one string, the form the settings migration writes; a missing
+        /// value reads as an empty list.
+        /// </summary>
+        public static IEnumerable<string> BookmarksUriHistoryList
+        {
+            get
+            {
+                string json = Read().BookmarksUriHistoryList;
+                return string.IsNullOrEmpty(json) ? Enumerable.Empty<string>() : JsonSerializer.Deserialize<List<string>>(json);
+            }
+            set => GetApplicationSettingsRepository().Write(settings => settings.BookmarksUriHistoryList = JsonSerializer.Serialize(value ?? Enumerable.Empty<string>()));
+        }
+
+        public static bool IsCompressImagesEnabled
+        {
+            get => Read().IsCompressImagesEnabled;
+            set => GetApplicationSettingsRepository().Write(settings => settings.IsCompressImagesEnabled = value);
+        }
+
+        public static int CompressImagesPercentage
+        {
+            get => Read().CompressImagesPercentage;
+            set => GetApplicationSettingsRepository().Write(settings => settings.CompressImagesPercentage = value);
+        }
+
+        public static bool IsCompressImagesDpiEnabled
+        {
+            get => Read().IsCompressImagesDpiEnabled;
+            set => GetApplicationSettingsRepository().Write(settings => settings.IsCompressImagesDpiEnabled = value);
+        }
+
+        public static int CompressImagesDpi
+        {
+            get => Read().CompressImagesDpi;
+            set => GetApplicationSettingsRepository().Write(settings => settings.CompressImagesDpi = value);
+        }
+
+        public static int GetSignaturesCount()
+        {
+            return Read().SignaturesCount;
+        }
+
+        /// <summary>
+        /// Read and write run as one step, so two signings at once both count.
+        /// </summary>
+        public static void IncrementSignaturesCount()
+        {
+            GetApplicationSettingsRepository().ReadWriteAtomic(settings => settings.SignaturesCount++);
+        }
+
+        static IApplicationSettings Read()
+        {
+            return GetApplicationSettingsRepository().Read<IApplicationSettings>();
+        }
+
+        static IApplicationSettingsRepository GetApplicationSettingsRepository()
+        {
+            return ServiceLocator.Current.GetInstance<IApplicationSettingsRepository>();
+        }
+    }
+}
