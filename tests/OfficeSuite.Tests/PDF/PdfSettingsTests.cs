@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using CommonServiceLocator;
+using OfficeSuite.Settings;
+using PDFCommon.Bookmarks;
+using PDFCommon.ViewModels;
+using QuareFen.Configuration.LocalStorageSettings;
+using Unity;
+using Unity.ServiceLocation;
+using Xunit;
+using SignatureValidationTime = global::PDF.SignatureValidationTime;
+
+namespace OfficeSuite.Tests.PDF
+{
+    // The PDF settings are reached through the process-wide ServiceLocator: these tests share its collection.
+    [Collection(nameof(ServiceLocator))]
+    public class PdfSettingsTests : IDisposable
+    {
+        private class ApplicationSettingsRepository : SettingsRepository, IApplicationSettingsRepository
+        {
+            public ApplicationSettingsRepository(string fileName) : base(fileName, true, null) { }
+        }
+
+        private readonly string file = Path.Combine(Path.GetTempPath(), "officesuite-pdf-settings-" + Guid.NewGuid().ToString("N") + ".db");
+        private readonly ApplicationSettingsRepository repository;
+
+        public PdfSettingsTests()
+        {
+            repository = new ApplicationSettingsRepository(file);
+            var container = new UnityContainer();
+            container.RegisterInstance<IApplicationSettingsRepository>(repository);
+            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocator(container));
+        }
+
+        public void Dispose()
+        {
+            repository.Dispose();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void FileMenuPdfSettingsStartFromTheirDefaultsAndAreStored()
+        {
+            var settings = new PdfFileMenuSettingsViewModel();
+            Assert.True(settings.UseLogicalPageNumbers);
+            Assert.True(settings.VerifySignaturesOnDocumentOpen);
+            Assert.Equal(SignatureValidationTime.Signing, settings.SignaturesValidationTime);
+
+            settings.UseLogicalPageNumbers = false;
+            settings.SignaturesValidationTime = SignatureValidationTime.Current;
+
+            Assert.False(new PdfFileMenuSettingsViewModel().UseLogicalPageNumbers);
+            Assert.Equal(SignatureValidationTime.Current, new PdfFileMenuSettingsViewModel().SignaturesValidationTime);
+            Assert.True(settings.PerformRevocationChecks);
+        }
+
+        [Fact]
+        public void BookmarkWebLinkHistoryIsEmptyAtFirstAndKeepsItsOrder()
+        {
+            Assert.Empty(BookmarksSettings.URIHistoryList);
+
+            BookmarksSettings.URIHistoryList = new[] { "https://b.example/", "https://a.example/" };
+
+            Assert.Equal(new[] { "https://b.example/", "https://a.example/" }, BookmarksSettings.URIHistoryList);
+        }
+    }
+}
