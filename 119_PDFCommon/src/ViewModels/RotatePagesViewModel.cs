@@ -13,20 +13,6 @@ using System.Windows.Input;
 
 namespace PDFCommon.ViewModels
 {
-    //Rotation Directions
-    public enum RotationDirections
-    {
-        Clockwise,
-        Degrees180,
-        CounterClockwise
-    }
-    //Ranges
-    public enum Ranges
-    {
-        All,
-        Selection,
-        Custom
-    }
     public class RotatePagesViewModel : ViewModelBase
     {
         #region Propraties
