@@ -3,6 +3,8 @@ using System.Windows.Media;
 
 namespace PDF.Controls.Annotations
 {
+  using Rect = System.Windows.Rect;
+
   /// <summary>
   /// Draws this border into the given rectangle, with a separate look when the annotation has
   /// focus.

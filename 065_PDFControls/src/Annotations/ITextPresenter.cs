@@ -5,6 +5,8 @@ using PDF;
 
 namespace PDF.Controls.Annotations
 {
+  using Point = System.Windows.Point;
+
   /// <summary>
   /// Text editing surface addressed by content offsets, which are character positions into the
   /// presented content.
