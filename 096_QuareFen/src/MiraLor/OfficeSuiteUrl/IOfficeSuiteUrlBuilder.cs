@@ -4,11 +4,6 @@ using MiraLor.OfficeSuiteUrl.WebParams;
 
 namespace MiraLor.OfficeSuiteUrl;
 
-public interface IHelpCenterUrlBuilder
-{
-    string BuildHelpCenterUrl(string domain, string exchangeCodeParameters);
-}
-
 /// <summary>
 /// Builds web URLs; methods taking an exchange code produce links that sign the user in.
 /// </summary>
@@ -34,13 +29,4 @@ public interface IOfficeSuiteUrlBuilder : IHelpCenterUrlBuilder, ICheckoutServic
     /// The subscription id here is a long, while other methods take it as a string.
     /// </summary>
     string BuildEnableAutoRenewUrl(string url, string account, string token, long subscriptionId);
-}
-
-/// <summary>
-/// Account and exchange code carried into drive links for sign-in.
-/// </summary>
-public interface IUserData
-{
-    string ExchangeCode { get; }
-    string AccountId { get; }
 }
