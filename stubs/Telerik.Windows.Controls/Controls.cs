@@ -1,5 +1,6 @@
 // Stand-in for Telerik UI for WPF (Telerik.Windows.Controls): the tab control, menu items, context menu, drop-down
-// buttons and the VisualStudio2013 palette that the suite derives from or sets; only the members the suite calls.
+// buttons, the VisualStudio2013 palette and the visual-tree look-ups (ParentOfType, ChildrenOfType) that the suite derives
+// from, sets or calls; only the members the suite calls.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -157,6 +158,55 @@ namespace Telerik.Windows.Controls
             Palette.SelectedColor = dark ? Color.FromRgb(0xFF, 0xFF, 0xFF) : Color.FromRgb(0x1E, 0x1E, 0x1E);
             Palette.MouseOverColor = dark ? Color.FromRgb(0x3E, 0x3E, 0x40) : Color.FromRgb(0xC9, 0xDE, 0xF5);
             Palette.AccentDarkColor = Color.FromRgb(0x00, 0x6C, 0xB4);
+        }
+    }
+}
+
+namespace Telerik.Windows.Controls
+{
+    /// <summary>The visual-tree look-ups of the library: an element's nearest ancestor, and its descendants, of a type.</summary>
+    public static class ParentOfTypeExtensions
+    {
+        public static T ParentOfType<T>(this DependencyObject element) where T : DependencyObject
+        {
+            for (DependencyObject parent = GetParent(element); parent != null; parent = GetParent(parent))
+            {
+                if (parent is T match)
+                {
+                    return match;
+                }
+            }
+
+            return null;
+        }
+
+        public static System.Collections.Generic.IEnumerable<T> ChildrenOfType<T>(this DependencyObject element) where T : DependencyObject
+        {
+            int count = element is Visual || element is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetChildrenCount(element) : 0;
+            for (int i = 0; i < count; i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(element, i);
+                if (child is T match)
+                {
+                    yield return match;
+                }
+
+                foreach (T descendant in ChildrenOfType<T>(child))
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
+        private static DependencyObject GetParent(DependencyObject element)
+        {
+            if (element == null)
+            {
+                return null;
+            }
+
+            DependencyObject parent = element is Visual || element is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(element) : null;
+            return parent ?? LogicalTreeHelper.GetParent(element);
         }
     }
 }
