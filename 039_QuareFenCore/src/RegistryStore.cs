@@ -10,9 +10,19 @@ namespace QuareFen.Core
     public static class RegistryStore
     {
         public static bool TryReadRegistry(RegistryHive hive, string keyPath, string valueName, out string value)
+            => TryReadRegistry(hive, keyPath, valueName, out value, RegistryView.Default);
+
+        public static bool TryReadRegistry(RegistryHive hive, string keyPath, string valueName, out string value, RegistryView view)
         {
-            value = TryRead(hive, keyPath, valueName) as string;
+            value = TryRead(hive, keyPath, valueName, view) as string;
             return value != null;
+        }
+
+        public static bool TryReadRegistry<T>(RegistryHive hive, string keyPath, string valueName, out T value)
+        {
+            object stored = TryRead(hive, keyPath, valueName);
+            value = stored is T typed ? typed : default;
+            return stored is T;
         }
 
         public static bool TryReadRegistry(RegistryHive hive, string keyPath, string valueName, out int value)
@@ -28,11 +38,20 @@ namespace QuareFen.Core
         public static bool TryWriteRegistry(RegistryHive hive, string keyPath, string valueName, int value)
             => TryWrite(hive, keyPath, valueName, value, RegistryValueKind.DWord);
 
-        private static object TryRead(RegistryHive hive, string keyPath, string valueName)
+        /// <summary>
+        /// Stored as text, so the string reader reads it back.
+        /// </summary>
+        public static bool TryWriteRegistry(RegistryHive hive, string keyPath, string valueName, long value)
+            => TryWriteRegistry(hive, keyPath, valueName, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+
+        public static bool TryWriteRegistry(RegistryHive hive, string keyPath, string valueName, bool value)
+            => TryWriteRegistry(hive, keyPath, valueName, value.ToString());
+
+        private static object TryRead(RegistryHive hive, string keyPath, string valueName, RegistryView view = RegistryView.Default)
         {
             try
             {
-                using RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, RegistryView.Default);
+                using RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, view);
                 using RegistryKey key = baseKey.OpenSubKey(keyPath);
                 return key?.GetValue(valueName);
             }

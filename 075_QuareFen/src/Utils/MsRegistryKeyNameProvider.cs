@@ -5,6 +5,9 @@ namespace QuareFen.Utils
 
     public static class MsRegistryKeyNameProvider
     {
+        public const string QuareFen = "QuareFen";
+        public const string QuareFenSideLoading = "QuarefenSideLoading";
+
         public static string GetQuareFenRootKeyName(DeploymentType deploymentType)
         {
             string prefix;
@@ -13,7 +16,7 @@ namespace QuareFen.Utils
             switch (deploymentType)
             {
                 case DeploymentType.SideLoading:
-                    prefix = "QuarefenSideLoading";
+                    prefix = QuareFenSideLoading;
                     break;
 
                 case DeploymentType.MicrosoftStore:
@@ -21,7 +24,7 @@ namespace QuareFen.Utils
                     break;
 
                 default:
-                    prefix = "QuareFen";
+                    prefix = QuareFen;
                     break;
             }
 

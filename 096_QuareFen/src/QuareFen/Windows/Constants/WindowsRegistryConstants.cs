@@ -2,6 +2,7 @@ namespace QuareFen.Windows.Constants
 {
     public class WindowsRegistryConstants
     {
+        public const string Software = "Software";
         /// <summary>
         /// One registry key name per install type: unpackaged, packaged and sideloaded.
         /// </summary>

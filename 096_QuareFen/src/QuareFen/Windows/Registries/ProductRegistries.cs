@@ -7,6 +7,8 @@ using QuareFen.BrivoVia;
 using QuareFen.Platform;
 using QuareFen.Telemetry;
 using QuareFen.Utils;
+using QuareFen.Windows.Constants;
+using OfficeSuite.BrivoVia.Conversions;
 using MiraLor;
 using MiraLor.Utils;
 using System;
