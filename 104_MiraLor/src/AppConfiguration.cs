@@ -14,5 +14,10 @@ namespace MiraLor
         /// When off, no dialog opens by itself (the research invite, rating and consent prompts).
         /// </summary>
         public static bool AutoDialogsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutoDialogsEnabled), DefaultValue = true });
+
+        /// <summary>
+        /// The base address of the tag-manager configuration service; none is set by default.
+        /// </summary>
+        public static string TagManagerUrl => config.Get(new AppConfigKey<string> { Key = nameof(TagManagerUrl) });
     }
 }

@@ -16,6 +16,8 @@ namespace MiraLor
 
         public void Invoke(Action callback) => Application.Current?.Dispatcher.Invoke(callback);
 
+        public void Invoke<T>(Action callback) => Invoke(callback);
+
         public Task InvokeAsync(Action callback) => Application.Current?.Dispatcher.InvokeAsync(callback).Task ?? Task.CompletedTask;
 
         /// <summary>

@@ -11,7 +11,7 @@ using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 
-namespace MiraLor.BrivoVia
+namespace QuareFen.BrivoVia
 {
     /// <summary>
     /// Combines the account service with the user and login-data contracts, so one instance serves

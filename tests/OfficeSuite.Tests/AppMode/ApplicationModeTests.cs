@@ -21,7 +21,7 @@ namespace OfficeSuite.Tests.AppMode
 {
     public class ApplicationModeTests
     {
-        private static ApplicationMode Mode(IViewModeConfigurationProvider viewMode = null) =>
+        internal static ApplicationMode Mode(IViewModeConfigurationProvider viewMode = null) =>
             new ApplicationMode(new Settings(), viewMode ?? new DisabledViewModeConfigProvider(), new TagManager(),
                 new SynchronizerPurchaseVerifier(), new InlineDispatcher(), new Clock(), new DefaultSaveConfigurationProvider());
 

@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using MiraLor.AppMode;
+using MiraLor.BrivoVia.Features;
+using MiraLor.EventArguments;
+using OfficeSuite.BrivoVia.Data;
+using OfficeSuite.Tests.AppMode;
+using QuareFen.BrivoVia;
+using Xunit;
+
+namespace OfficeSuite.Tests.BrivoVia
+{
+    public class BrivoViaServiceTests
+    {
+        private static ExtendedFeaturesResult Features(string status) => new ExtendedFeaturesResult
+        {
+            UserFeatures = new FeaturesResult
+            {
+                Status = status,
+                PricingPlanName = "plan",
+                Features = new Dictionary<string, string> { ["MDP-W"] = FeaturesResultStatuses.Yes },
+            },
+        };
+
+        [Theory]
+        [InlineData(FeaturesResultStatuses.Yes, true, false)]
+        [InlineData(FeaturesResultStatuses.Expired, false, true)]
+        [InlineData(FeaturesResultStatuses.No, false, false)]
+        public async Task TheAccountsFeaturesReadAtSignInDecideThePremiumMode(string status, bool premium, bool expired)
+        {
+            ApplicationMode mode = ApplicationModeTests.Mode();
+            var service = new BrivoViaService(null, null, null, mode, new ProductFeatures(), new NoActivationKey(), "device");
+            var signedIn = new List<UserInfoArgs>();
+            service.SignedIn += (_, e) => signedIn.Add(e);
+
+            Assert.False(service.User.IsLogged);
+            await service.HandleLoginData(new LoginData { AccountId = "account", Token = "token" }, Features(status),
+                LoginKind.email, false, false, new List<ChannelProductActivation>());
+
+            Assert.True(service.User.IsLogged);
+            Assert.Equal("account", signedIn[0].NewUser.Account);
+            Assert.Equal(premium, mode.IsPremium);
+            Assert.Equal(expired, mode.IsPremiumExpired);
+        }
+
+        private sealed class ProductFeatures : IProductRelevantFeatures
+        {
+            public IEnumerable<string> Features { get; } = new[] { "MDP-W" };
+            public IEnumerable<string> MainFeatures { get; } = new[] { "MDP-W" };
+        }
+
+        private sealed class NoActivationKey : IActivationKeyProvider
+        {
+            public bool TryGetActivationKey(out string activationKey)
+            {
+                activationKey = null;
+                return false;
+            }
+        }
+    }
+}
