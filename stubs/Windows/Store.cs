@@ -26,6 +26,7 @@ namespace Windows.Services.Store
         NotPurchased,
         NetworkError,
         ServerError,
+        GeneralError,
     }
 
     public sealed class StoreContext

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using MiraLor.BrivoVia.Data.SavePayment;
+using OfficeSuite.BrivoVia.Data.SavePayment;
 using OfficeSuite.BrivoVia.Data;
 
 namespace OfficeSuite.BrivoVia.Contracts

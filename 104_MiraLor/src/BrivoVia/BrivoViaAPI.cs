@@ -1,6 +1,6 @@
 using OfficeSuite.BrivoVia.Data;
 using MiraLor.BrivoVia.Data.Promotions;
-using MiraLor.BrivoVia.Data.SavePayment;
+using OfficeSuite.BrivoVia.Data.SavePayment;
 using MiraLor.BrivoVia.Errors;
 using MiraLor.Utils;
 using OfficeSuite.BrivoVia.Conversions;

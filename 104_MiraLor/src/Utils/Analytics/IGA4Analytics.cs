@@ -1,4 +1,4 @@
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using OfficeSuite.AIAssistant;
 
 using MiraLor.WindowsStore.GoPremiumUWP;
@@ -36,7 +36,7 @@ namespace MiraLor.Utils.Analytics
         /// upgrade result instead of separate strings.
         /// </summary>
         void TrackPurchaseSuccess(
-            GoPremiumUWPPrompt.UwpUpgradeResult upgradeResult,
+            MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt.UwpUpgradeResult upgradeResult,
             string inApp,
             bool isTrialAvailable,
             GA4UserFlowData userFlowData);

@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace  MiraLor.BrivoVia.Data.SavePayment
+namespace OfficeSuite.BrivoVia.Data.SavePayment
 {
     /// <summary>
     /// A stored payment as returned by the service; the long fields keep their raw values.

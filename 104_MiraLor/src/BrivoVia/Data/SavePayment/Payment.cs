@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace  MiraLor.BrivoVia.Data.SavePayment
+namespace OfficeSuite.BrivoVia.Data.SavePayment
 {
     /// <summary>
     /// Payment record sent to the service; it mirrors LoadPaymentInfoResult without Created and

@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace  MiraLor.BrivoVia.Data.SavePayment
+namespace OfficeSuite.BrivoVia.Data.SavePayment
 {
     /// <summary>
     /// Product details nested inside a payment.

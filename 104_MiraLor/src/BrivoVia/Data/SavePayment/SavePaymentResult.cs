@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace  MiraLor.BrivoVia.Data.SavePayment
+namespace OfficeSuite.BrivoVia.Data.SavePayment
 {
     [Serializable]
     public class SavePaymentResult
@@ -15,18 +15,5 @@ namespace  MiraLor.BrivoVia.Data.SavePayment
         /// </summary>
         [JsonProperty(PropertyName = "anotherUserId", Required = Required.Default)]
         public string AnotherUserId { get; set; }
-    }
-
-
-    /// <summary>
-    /// Status strings compared against SavePaymentResult.Status; they are mutable static fields, so
-    /// any code can reassign them.
-    /// </summary>
-    public static class SavePaymentStatusConstants
-    {
-        public static string OK = "ok";
-        public static string PaymentAlreadyExistsForThisUser = "paymentAlreadyExistsForThisUser";
-        public static string PaymentAlreadyExistsForAnotherUser = "paymentAlreadyExistsForAnotherUser";
-        public static string InvalidPayment = "invalidPayment";
     }
 }

@@ -1,6 +1,7 @@
 using QuareFen;
 using QuareFen.Core.Contracts.Interfaces;
 using MiraLor.Utils;
+using OfficeSuite.BrivoVia.Conversions;
 using System;
 
 namespace MiraLor.Controls.Dialogs.Trial
