@@ -1,7 +1,7 @@
 using QuareFen.Framework.Wpf.Commands.PrismCommands;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.EventArguments;
-using QuareFen.BrivoVia.Login;
+using MiraLor.EventArguments;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Wpf.Windows;
 using MiraLor.AppMode;
 using MiraLor.AutoUpdate;

@@ -13,7 +13,7 @@ using CommonServiceLocator;
 using QuareFen.IO;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.EventArguments;
+using MiraLor.EventArguments;
 using QuareFen.Telemetry;
 using QuareFen.Translation;
 using QuareFen.Windows.ApplicationRestart;

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using QuareFen.Account.Login;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using OfficeSuite.BrivoVia.Contracts;
 
 namespace MiraLor.Automation

@@ -1,7 +1,7 @@
 using MiraLor.Cloud;
 using MiraLor.EventArguments;
 using MiraLor.ViewModels;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 

@@ -4,7 +4,7 @@ using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Feedback;
 using QuareFen.IssueReporting;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Presentation.Dialogs;
 using QuareFen.Presentation.IssueReporting;
 using MiraLor.Controls.Dialogs.Views;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Telemetry;
 using MiraLor.Utils;
 using Newtonsoft.Json;

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using MiraLor.Utils;
 using OfficeSuite.BrivoVia.Data;
 using Quarefen.PublisherStorage.Settings;

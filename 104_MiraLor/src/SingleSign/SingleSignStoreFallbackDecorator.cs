@@ -1,5 +1,5 @@
 using System;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using OfficeSuite.BrivoVia.Data;
 
 namespace MiraLor.SingleSign;

@@ -6,7 +6,7 @@ using System.Windows.Media;
 using QuareFen;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using Prism.Mvvm;
 using MiraLor.AppMode;
 using MiraLor.Cloud;

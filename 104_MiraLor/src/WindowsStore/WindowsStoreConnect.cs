@@ -3,7 +3,7 @@ using QuareFen.Logging;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Data;
 using QuareFen.BrivoVia.Data.Extensions;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Telemetry;
 using MiraLor.AppMode.Purchases;
 using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;

@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.EventArguments;
+using MiraLor.EventArguments;
 using MiraLor.AppMode;
 using MiraLor.Banderols.UI;
 using MiraLor.Banderols.UI.FillAndSignBanderol;

@@ -1,7 +1,7 @@
 using Microsoft.Win32;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.EventArguments;
+using MiraLor.EventArguments;
 using MiraLor.Account;
 using MiraLor.AppMode;
 using MiraLor.AutoUpdate;

@@ -1,7 +1,7 @@
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.TagManager.Providers.ABTests;

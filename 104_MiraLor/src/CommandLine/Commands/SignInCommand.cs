@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Telemetry;
 
 namespace MiraLor.CommandLine.Commands

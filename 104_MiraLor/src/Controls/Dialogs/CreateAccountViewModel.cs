@@ -8,7 +8,7 @@ using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Contracts;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Monetization.Premium;
 using QuareFen.Monetization.Purchases;
 using MiraLor.AppMode;

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using QuareFen.Account.Login;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Authorization.Data;
 using QuareFen.Authorization.Responses;

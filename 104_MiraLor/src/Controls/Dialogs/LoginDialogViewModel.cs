@@ -18,7 +18,7 @@ using QuareFen.Framework.Wpf.ViewModels.Dialogs;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Data;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Monetization.Purchases;
 using MiraLor.AppMode;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;

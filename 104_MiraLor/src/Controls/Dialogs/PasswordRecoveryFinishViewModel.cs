@@ -7,7 +7,7 @@ namespace MiraLor.Controls.Dialogs
     using QuareFen.Account.Login;
     using QuareFen.Core.Contracts.Interfaces;
     using QuareFen.BrivoVia;
-    using QuareFen.BrivoVia.SingleSign;
+    using MiraLor.SingleSign;
     using QuareFen.Monetization.Purchases;
     using MiraLor.AppMode;
     using MiraLor.Controls.Dialogs.DialogStepTransitions;

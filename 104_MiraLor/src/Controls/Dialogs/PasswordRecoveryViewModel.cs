@@ -5,7 +5,7 @@ using MiraLor.Controls.Dialogs.DialogStepTransitions;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Localization.Resources;
 using Prism.Commands;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.BrivoVia;
 using QuareFen.Account.Login;
 using QuareFen.Monetization.Purchases;

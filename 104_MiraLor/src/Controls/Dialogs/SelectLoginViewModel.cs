@@ -6,7 +6,7 @@ using QuareFen.Account.Login;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Localization.Resources;
 using QuareFen.Monetization.Purchases;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using MiraLor.AppMode;
 using MiraLor.Controls.Dialogs.EmailConsent;
 using MiraLor.Controls.Dialogs.TransitionArguments;

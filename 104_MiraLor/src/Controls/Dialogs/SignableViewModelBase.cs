@@ -7,7 +7,7 @@ using QuareFen.Account.Login;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Data.Extensions;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Monetization.Premium;
 using QuareFen.Monetization.Purchases;
 using MiraLor.Utils.Analytics;

@@ -1,8 +1,8 @@
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.EventArguments;
-using QuareFen.BrivoVia.Login;
+using MiraLor.EventArguments;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Telemetry;
 using QuareFen.Windows;
 using MiraLor.Controls.Dialogs.ViewModels;

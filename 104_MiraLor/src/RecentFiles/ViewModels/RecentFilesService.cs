@@ -2,7 +2,7 @@ using QuareFen;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.RecentFiles.DataFilters;
 using MiraLor.RecentFiles.RecentFileStorages;
 using MiraLor.RecentFiles.RecentFileStorages.CloudStorage;

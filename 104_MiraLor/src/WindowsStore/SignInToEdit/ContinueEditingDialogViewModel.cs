@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.EventArguments;
+using MiraLor.EventArguments;
 using MiraLor.DialogServices.Results;
 using MiraLor.TagManager.Providers.ViewMode;
 using Prism.Commands;

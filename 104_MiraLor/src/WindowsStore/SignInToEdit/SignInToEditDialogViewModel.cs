@@ -1,5 +1,5 @@
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.EventArguments;
+using MiraLor.EventArguments;
 using MiraLor.DialogServices.Results;
 using QuareFen.Framework.Wpf.DialogService;
 using Prism.Commands;

@@ -16,7 +16,7 @@ using MiraLor.WindowsStore.GoPremiumUWP.UwpPurchase;
 using MiraLor.WindowsStore.GoPremiumUWP.UwpTrial;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using Prism.Commands;
 using Windows.Services.Store;
 

@@ -4,7 +4,7 @@ using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using Prism.Commands;
 
 namespace MiraLor.Banderols.UI.SingleSignBanderols;

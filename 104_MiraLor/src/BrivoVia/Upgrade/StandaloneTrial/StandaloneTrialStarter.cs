@@ -6,7 +6,7 @@ using QuareFen.Constants;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Monetization.Premium;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data.SavePayment;
 using MiraLor.ABTests;

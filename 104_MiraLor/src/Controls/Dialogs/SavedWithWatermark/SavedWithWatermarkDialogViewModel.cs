@@ -4,7 +4,7 @@ using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Framework.Wpf.PropertyNotifier;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.EventArguments;
+using MiraLor.EventArguments;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia.Upgrade;

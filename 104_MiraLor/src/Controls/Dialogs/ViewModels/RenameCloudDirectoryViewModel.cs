@@ -1,7 +1,7 @@
 using QuareFen;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Presentation.FileNames;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;

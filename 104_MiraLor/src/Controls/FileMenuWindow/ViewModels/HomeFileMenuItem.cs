@@ -8,7 +8,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
-using QuareFen.BrivoVia.EventArguments;
+using MiraLor.EventArguments;
 using QuareFen.Presentation.RecentFiles;
 using QuareFen.Wpf.Utils;
 using MiraLor.AppMode;

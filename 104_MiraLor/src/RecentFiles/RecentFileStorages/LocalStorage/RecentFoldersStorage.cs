@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using CommonServiceLocator;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.RecentFiles.JsonSerialization;
 using MiraLor.Exceptions;
 using MiraLor.FileSystemInteractions;

@@ -1,7 +1,7 @@
 using QuareFen.Localization.Resources;
 using QuareFen.Logging;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Telemetry;
 using MiraLor.AppMode;
 using MiraLor.Controls.Dialogs;

@@ -8,7 +8,7 @@ using OfficeSuite.BrivoVia.Data;
 using QuareFen.Account.Login;
 using QuareFen.Constants.AppInfo;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Monetization.Purchases;
 using QuareFen.BrivoVia;
 using MiraLor.Utils.Analytics;

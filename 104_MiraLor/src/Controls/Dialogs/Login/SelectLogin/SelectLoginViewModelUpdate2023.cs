@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using QuareFen.Account.Login;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Monetization.Purchases;
 using QuareFen.BrivoVia;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;

@@ -5,7 +5,7 @@ using QuareFen.Account.Login;
 using QuareFen.Authorization.Data;
 using QuareFen.Core.Contracts;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Monetization.Purchases;
 using QuareFen.BrivoVia;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;

@@ -8,7 +8,7 @@ using QuareFen.Logging;
 using QuareFen.Monetization.Premium;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Settings;
 using QuareFen.Wpf.Windows;
 using MiraLor.Cloud;

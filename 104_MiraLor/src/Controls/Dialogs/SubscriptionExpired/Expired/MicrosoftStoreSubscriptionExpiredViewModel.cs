@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.Modules.BrivoVia.Login.Core.Fusion;

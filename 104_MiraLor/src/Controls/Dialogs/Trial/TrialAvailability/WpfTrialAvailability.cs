@@ -1,8 +1,8 @@
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
-using QuareFen.BrivoVia.EventArguments;
-using QuareFen.BrivoVia.Login;
+using MiraLor.EventArguments;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Threading.Tasks;
 using MiraLor.AppMode;
 using MiraLor.Controls.Dialogs.PersonalPromo;

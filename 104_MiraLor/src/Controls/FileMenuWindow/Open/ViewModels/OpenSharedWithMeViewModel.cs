@@ -4,7 +4,7 @@ using OfficeSuite.BrivoVia.Data;
 using Prism.Commands;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.OfficeSuiteNowCommon.Metrics;
 using QuareFen.OfficeSuiteNowCommon.Utils;
 using MiraLor.Cloud;

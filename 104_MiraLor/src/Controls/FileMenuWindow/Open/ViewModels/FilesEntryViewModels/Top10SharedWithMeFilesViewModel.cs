@@ -10,7 +10,7 @@ using MiraLor.DialogServices;
 using MiraLor.BrivoVia;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Properties;
 using QuareFen.Wpf;
 using QuareFen.Wpf.Commands;
