@@ -1,8 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
+using System.Threading.Tasks;
+using OfficeSuite.Mail.Core.Imap.Commands;
+using OfficeSuite.Mail.Core.EventArguments;
+using OfficeSuite.Mail.Core.Messages;
+using OfficeSuite.Mail.Storage;
+using OfficeSuite.Mail.Storage.Migrations;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core;
 using OfficeSuite.Credentials;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
@@ -65,6 +75,19 @@ namespace OfficeSuite.Tests.Mail
 
         private (ImapConnector Connector, ImapConnection Connection) SignInServices(DovecotServer mail, string password)
         {
+            var provider = AccountServices(mail, password, null);
+            var connection = provider.GetService<ImapConnection>();
+            var connector = new ImapConnector(fixture.Logger, connection, null, provider.GetService<IAccountSettingsService>(), provider.GetService<IOAuthAccessTokenProvider>(),
+                provider.GetService<ICertificatesSettingsHelper>(), provider.GetService<IAccountCredentials>(), System.Reactive.Observer.Create<MailOperationStateChangedEventArgs>(e => states.Add(e.State)));
+            return (connector, connection);
+        }
+
+        /// <summary>
+        /// The account's services in its own scope below the application's, its settings at the local dovecot; with
+        /// <paramref name="accountServices"/>, what a test adds to the account's scope.
+        /// </summary>
+        private IServiceProvider AccountServices(DovecotServer mail, string password, Action<IServiceScope<IOrganizerAccount>> accountServices)
+        {
             var scope = ServiceScope.CreateApplicationScope();
             IServiceCollection services = scope.Services;
             services.AddSingleton<ILogger>(fixture.Logger);
@@ -84,7 +107,7 @@ namespace OfficeSuite.Tests.Mail
             services.AddTransient<IAccountCredentials, AccountCredentials>();
             services.AddTransient<ICertificatesSettingsHelper, CertificatesSettingsHelper>();
             services.AddSingleton<ImapConnection>();
-            IServiceProvider provider = scope.BuildContainer().ServiceProvider;
+            IServiceProvider provider = accountServices == null ? scope.BuildContainer().ServiceProvider : scope.CreateChildScope(accountServices);
 
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new AccountSettingsStoreMigrationService(account, provider.GetService<IDbConnectionProvider>(), fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
@@ -93,11 +116,44 @@ namespace OfficeSuite.Tests.Mail
             settings.SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.ImapPort);
             settings.SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, MailSecureSocketOptions.None);
             provider.GetService<IAccountCredentials>().SaveIncomingCredentials("ann", password);
+            return provider;
+        }
 
-            var connection = provider.GetService<ImapConnection>();
-            var connector = new ImapConnector(fixture.Logger, connection, null, settings, provider.GetService<IOAuthAccessTokenProvider>(),
-                provider.GetService<ICertificatesSettingsHelper>(), provider.GetService<IAccountCredentials>(), System.Reactive.Observer.Create<MailOperationStateChangedEventArgs>(e => states.Add(e.State)));
-            return (connector, connection);
+        /// <summary>
+        /// The account's IMAP spooler as its scope joins it: its connector signs in on the spooler's thread and reports
+        /// its states to the spooler.
+        /// </summary>
+        private ImapSpooler Spooler(DovecotServer mail, string password)
+        {
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var provider = AccountServices(mail, password, scope =>
+            {
+                scope.AddMailStorageOrganizerAccountServices();
+                var services = scope.Services;
+                services.AddSingletonObservableSubjectRegistration<MailOperationStateChangedEventArgs>();
+                services.AddSingletonObservableSubjectRegistration<UnseenMessagesCreatedEventArgs>();
+                services.AddSingletonObservableSubjectRegistration<FolderSynchronizationCompletedEventArgs>();
+                services.AddSingleton<IDispatcher, InlineDispatcher>();
+                services.AddSingleton<IInboundConnection>(sp => sp.GetService<ImapConnection>());
+                services.AddSingleton<IInboundConnectionConnector>(sp => new ImapConnector(fixture.Logger, sp.GetService<IInboundConnection>(), null, sp.GetService<IAccountSettingsService>(),
+                    sp.GetService<IOAuthAccessTokenProvider>(), sp.GetService<ICertificatesSettingsHelper>(), sp.GetService<IAccountCredentials>(), sp.GetService<IObserver<MailOperationStateChangedEventArgs>>()));
+                services.AddSingleton<ImapSpooler>();
+                services.AddSingleton<IUnsolicitedMessageQueueDispatcher>(sp => sp.GetService<ImapSpooler>());
+                services.AddTransient<IIdleListener, ImapIdleListener>();
+                services.AddTransient<Func<RemoteFolder, ExecuteUnsolicitedMessageQueueCommand>>(sp => folder => new ExecuteUnsolicitedMessageQueueCommand(folder, sp.GetService<IInboundConnection>()));
+            });
+            return provider.GetService<ImapSpooler>();
+        }
+
+        private sealed class InlineDispatcher : IDispatcher
+        {
+            public Task InvokeAsync(Action callback) { callback(); return Task.CompletedTask; }
+            public Task InvokeAsync(Action callback, DispatcherPriority priority) => InvokeAsync(callback);
+            public Task<T> InvokeAsync<T>(Func<T> callback) => Task.FromResult(callback());
+            public Task<T> InvokeAsyncIfNecessary<T>(Func<T> callback) => Task.FromResult(callback());
+            public bool CheckAccess() => true;
+            public void VerifyAccess() { }
         }
 
         [Fact]
@@ -126,6 +182,25 @@ namespace OfficeSuite.Tests.Mail
 
             Assert.Equal(RemoteConnectionStatus.Connected, connection.Status);
             Assert.DoesNotContain(MailOperationState.Authenticated, states);
+        }
+
+        [Fact]
+        public void Spooler_WithAWrongPassword_EndsInTheAuthenticationErrorStateAndStops()
+        {
+            using var mail = new DovecotServer();
+            var spooler = Spooler(mail, "wrong");
+            var spoolerStates = new List<MailOperationState>();
+            var authenticationError = new ManualResetEventSlim();
+            spooler.StateChanged += (sender, e) => spoolerStates.Add(e.State);
+            spooler.AuthenticationError += (sender, e) => authenticationError.Set();
+
+            spooler.Activate();
+
+            Assert.True(authenticationError.Wait(TimeSpan.FromSeconds(30)));
+            // The spooler's thread ends by itself after the refusal, closing the connection: deactivation only joins it.
+            spooler.Deactivate();
+            Assert.Equal("AuthenticationFailed, Disconnected", string.Join(", ", spoolerStates.Skip(spoolerStates.Count - 2)));
+            Assert.DoesNotContain(MailOperationState.Authenticated, spoolerStates);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace OfficeSuite.Mail.Core.Imap
     using OfficeSuite.Organizer.Core.ServiceInterfaces;
     using OfficeSuite.Organizer.Core.Tasks;
 
-    public class ImapSpooler : MailSpoolerBase
+    internal class ImapSpooler : SpoolerBase, IUnsolicitedMessageQueueDispatcher
     {
         private CancellationTokenSource idleCancellationTokenSource;
         private readonly IIdleListener idleListener;
@@ -69,7 +69,7 @@ namespace OfficeSuite.Mail.Core.Imap
                                 {
                                     // Server does not support Idle. In order not to load network and CPU
                                     // wait until spooler is woken up by external event (eg task added to queue)
-                                    WakeUpWhenSpoolerTaskIsAvailable();
+                                    WakeUpWhenMailTaskIsAvailable();
                                 }
                             }
                             else if (inboundConnection.Status != RemoteConnectionStatus.Authenticated)
@@ -81,7 +81,7 @@ namespace OfficeSuite.Mail.Core.Imap
                             {
                                 // If there are not task and we are not in idle (IdleFolderId == 0)
                                 // then wait until spooler is woken up by external event (eg task added to queue)
-                                WakeUpWhenSpoolerTaskIsAvailable();
+                                WakeUpWhenMailTaskIsAvailable();
                             }
                         }
                     }
@@ -121,7 +121,7 @@ namespace OfficeSuite.Mail.Core.Imap
             return result;
         }
 
-        private void WakeUpWhenSpoolerTaskIsAvailable()
+        private void WakeUpWhenMailTaskIsAvailable()
         {
             logger.Log(LogType.Development, $"Spooler thread Monitor.Wait");
             lock (syncRoot)
@@ -165,19 +165,19 @@ namespace OfficeSuite.Mail.Core.Imap
         /// Every queue change also breaks idle, otherwise the task would wait until the server sent
         /// something.
         /// </summary>
-        internal override void Enqueue(SpoolerTask spoolerTask)
+        internal override void Enqueue(MailTask spoolerTask)
         {
             base.Enqueue(spoolerTask);
             this.CancelIdle();
         }
 
-        internal override void Prepend(SpoolerTask spoolerTask)
+        internal override void Prepend(MailTask spoolerTask)
         {
             base.Prepend(spoolerTask);
             this.CancelIdle();
         }
 
-        internal override void InsertAfter(SpoolerTask spoolerTaskToInsertAfter, SpoolerTask spoolerTaskToInsert)
+        internal override void InsertAfter(MailTask spoolerTaskToInsertAfter, MailTask spoolerTaskToInsert)
         {
             base.InsertAfter(spoolerTaskToInsertAfter, spoolerTaskToInsert);
             this.CancelIdle();

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using OfficeSuite.Mail.Common.EventArguments;
+using OfficeSuite.Organizer.Common.EventArguments;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Mail.Core.Commands;
 using OfficeSuite.Mail.Core.Enums;

@@ -3,7 +3,10 @@ using MailKit.Security;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Common.EventArguments;
+using OfficeSuite.Organizer.Common.EventArguments;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.EventArguments;
+using RemoteConnectionStatus = OfficeSuite.Organizer.Core.Enums.RemoteConnectionStatus;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Mail.Core.Commands;
 using OfficeSuite.Mail.Core.EventArguments;
@@ -22,7 +25,7 @@ using OfficeSuite.Mail.Core.Enums;
 
 namespace OfficeSuite.Mail.Core.Tasks
 {
-	public abstract class SpoolerBase : IInboundSpooler
+	internal abstract class SpoolerBase : ISpooler
 	{
 		#region Properties
 		private Thread workerThread;
@@ -140,11 +143,7 @@ namespace OfficeSuite.Mail.Core.Tasks
 		private void OnAuthenticationError(AuthenticationErrorEventArgs eventArgs)
 		{
 			ChangeState(MailOperationState.AuthenticationFailed);
-			ThreadSafeInvoke(authenticationError, new AuthenticationErrorEventArgs()
-			{
-				Message = eventArgs.Message,
-				ConnectionType = eventArgs.ConnectionType
-			});
+			ThreadSafeInvoke(authenticationError, new AuthenticationErrorEventArgs(eventArgs.Message, eventArgs.ConnectionType));
 		}
 
 		private void OnCertificateValidationError(CertificateValidationErrorEventArgs eventArgs)
@@ -263,7 +262,7 @@ namespace OfficeSuite.Mail.Core.Tasks
 					{
 						// Authentication and certificate failures are not retried. Cancelling the
 						// deactivation token ends this loop and tells the worker to stop.
-						OnAuthenticationError(new AuthenticationErrorEventArgs { Message = ex.Message, ConnectionType = ConnectionType.Inbound });
+						OnAuthenticationError(new AuthenticationErrorEventArgs(ex.Message, ConnectionType.Inbound));
 						deactivationTokenSource?.Cancel();
 						throw;
 					}
@@ -422,12 +421,12 @@ namespace OfficeSuite.Mail.Core.Tasks
 			DeactivateInternalAsync(false).GetAwaiter().GetResult();
 		}
 
-		public Task ActivateAsync()
+		public Task ActivateAsync(CancellationToken cancellationToken = default)
 		{
 			return ActivateInternalAsync(true);
 		}
 
-		public Task DeactivateAsync()
+		public Task DeactivateAsync(CancellationToken cancellationToken = default)
 		{
 			return DeactivateInternalAsync(true);
 		}
