@@ -18,7 +18,8 @@ namespace OfficeSuite.Tests.Helpers
         private readonly string folder = Path.Combine(Path.GetTempPath(), "dovecot-" + Guid.NewGuid().ToString("N"));
         private readonly string config;
 
-        public DovecotServer()
+        /// <param name="submissionRelayPort">where the submission service hands on what it is given (an SMTP server on 127.0.0.1)</param>
+        public DovecotServer(int submissionRelayPort = 25)
         {
             var probes = Enumerable.Range(0, 3).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
             probes.ForEach(p => p.Start());
@@ -45,6 +46,7 @@ userdb {{
   args = uid=dovecot gid=dovecot home={folder}/home/%u
 }}
 submission_relay_host = 127.0.0.1
+submission_relay_port = {submissionRelayPort}
 service imap-login {{
   inet_listener imap {{
     port = {ImapPort}

@@ -5,14 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
-using OfficeSuite.Mail.Core.Imap.Commands;
-using OfficeSuite.Mail.Core.EventArguments;
-using OfficeSuite.Mail.Core.Messages;
-using OfficeSuite.Mail.Storage;
-using OfficeSuite.Mail.Storage.Migrations;
-using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Common.Interfaces;
-using OfficeSuite.Organizer.Core;
 using OfficeSuite.Credentials;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
@@ -20,15 +12,24 @@ using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Core.EventArguments;
 using OfficeSuite.Mail.Core.Imap;
+using OfficeSuite.Mail.Core.Imap.Commands;
 using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Core.Messages;
+using OfficeSuite.Mail.Core.Smtp;
+using OfficeSuite.Mail.Storage;
+using OfficeSuite.Mail.Storage.Migrations;
 using OfficeSuite.OAuth2;
 using OfficeSuite.OAuth2.Providers;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Configuration;
-using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Storage.Data;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Interfaces;
@@ -201,6 +202,39 @@ namespace OfficeSuite.Tests.Mail
             spooler.Deactivate();
             Assert.Equal("AuthenticationFailed, Disconnected", string.Join(", ", spoolerStates.Skip(spoolerStates.Count - 2)));
             Assert.DoesNotContain(MailOperationState.Authenticated, spoolerStates);
+        }
+
+        [Fact]
+        public void Send_ThroughTheAccountsSmtpConnection_ReachesTheServer()
+        {
+            using var sink = new SmtpSink();
+            using var mail = new DovecotServer(sink.Port);
+            var provider = AccountServices(mail, "secret", scope =>
+            {
+                scope.Services.AddSingleton<IAccessToken, AccessTokenSource>();
+                scope.Services.AddSingleton<IOutboundConnection, SmtpConnection>();
+                scope.Services.AddSingleton<IOutboundConnectionConnector>(sp => sp.GetService<SmtpConnector>(DependencyOverride.With<IAuthenticationInfo>(
+                    sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Outgoing)))));
+            });
+            var settings = provider.GetService<IAccountSettingsService>();
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerAddress, "127.0.0.1");
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, mail.SubmissionPort);
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection, MailSecureSocketOptions.None);
+            provider.GetService<IAccountCredentials>().SaveOutgoingCredentials("ann", "secret");
+            var message = new MimeKit.MimeMessage();
+            message.From.Add(new MimeKit.MailboxAddress("Ann", "ann@example.org"));
+            message.To.Add(new MimeKit.MailboxAddress("Bob", "bob@example.org"));
+            message.Subject = "Hello from the Organizer";
+            message.Body = new MimeKit.TextPart("plain") { Text = "See you at noon." };
+
+            provider.GetService<IOutboundConnectionConnector>().ConnectAndAuthenticate(CancellationToken.None);
+            var connection = provider.GetService<IOutboundConnection>();
+            Assert.Equal(RemoteConnectionStatus.Authenticated, connection.Status);
+            connection.Send(message, CancellationToken.None);
+            connection.Disconnect();
+
+            Assert.Contains("Subject: Hello from the Organizer", sink.WaitForMessage(TimeSpan.FromSeconds(10)));
+            Assert.Equal(RemoteConnectionStatus.Disconnected, connection.Status);
         }
     }
 }
