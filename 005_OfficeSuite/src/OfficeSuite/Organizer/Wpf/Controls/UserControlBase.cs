@@ -1,3 +1,4 @@
+using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Interfaces;
 using QuareFen.Core.Contracts.Interfaces;
 using CommonServiceLocator;

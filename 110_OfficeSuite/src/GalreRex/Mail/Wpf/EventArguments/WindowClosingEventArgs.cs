@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Wpf.EventArguments
+namespace OfficeSuite.Organizer.Wpf.EventArguments
 {
 	/// <summary>
 	/// Encapsulates the options of window closing event.

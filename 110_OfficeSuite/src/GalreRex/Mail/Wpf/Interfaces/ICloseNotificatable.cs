@@ -1,4 +1,4 @@
-using GalreRex.Mail.Wpf.EventArguments;
+using OfficeSuite.Organizer.Wpf.EventArguments;
 
 namespace GalreRex.Mail.Wpf.Interfaces
 {

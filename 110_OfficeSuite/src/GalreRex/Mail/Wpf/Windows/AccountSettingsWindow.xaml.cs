@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using GalreRex.Mail.Wpf.Core;
-using GalreRex.Mail.Wpf.EventArguments;
+using OfficeSuite.Organizer.Wpf.EventArguments;
 
 namespace GalreRex.Mail.Wpf.Windows
 {
