@@ -1,6 +1,5 @@
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Mail.Core.Enums;
-using OfficeSuite.Mail.Core.SMTP;
 using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Organizer.Common.Data;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Windows.Input;
-using OfficeSuite.Framework.Wpf.Navigation;
 using Prism.Commands;
 using Prism.Mvvm;
 

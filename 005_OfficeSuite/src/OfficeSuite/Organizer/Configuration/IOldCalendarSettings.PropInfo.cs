@@ -1,5 +1,4 @@
 using QuareFen.Configuration;
-using QuareFen.Configuration.Attributes;
 using QuareFen.Configuration.Core.Box;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,5 @@
 using QuareFen.Configuration;
-using QuareFen.Configuration.Attributes;
 using QuareFen.Configuration.Core.Box;
-using QuareFen.Configuration.Events;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Configuration;

@@ -1,7 +1,5 @@
 using QuareFen.Configuration;
-using QuareFen.Configuration.Attributes;
 using QuareFen.Configuration.Core.Box;
-using QuareFen.Configuration.Events;
 using System.Runtime.CompilerServices;
 
 namespace OfficeSuite.Organizer.Configuration

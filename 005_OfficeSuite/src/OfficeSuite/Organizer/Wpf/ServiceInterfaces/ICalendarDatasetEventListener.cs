@@ -1,8 +1,6 @@
 using OfficeSuite.Calendar.Core.Messages;
-using OfficeSuite.Calendar.Core.Sync.AuxiliaryTypes;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
 using OfficeSuite.Calendar.Storage.Entities;
-using OfficeSuite.Organizer.Calendar.Core.AuxiliaryMethodsClasses;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Core;

@@ -1,4 +1,3 @@
-using QuareFen.Translation;
 
 namespace OfficeSuite.Organizer.Wpf.Threading
 {

@@ -4,7 +4,6 @@ using QuareFen;
 using OfficeSuite.Framework.Wpf.Models;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.Common.Data;
-using OfficeSuite.Organizer.Common.Infrastructure;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Extensions;

@@ -1,4 +1,3 @@
-using GalreRex.Mail.Wpf.EmailManagers;
 
 namespace GalreRex.Mail.Wpf.Models
 {

@@ -1,4 +1,3 @@
-using MiraLor.ApplicationCommercilization.Report;
 using MiraLor.LockedFeatures;
 
 namespace OfficeSuite.Organizer.App.Commands

@@ -1,5 +1,4 @@
 using QuareFen.Wpf.InteractionRequest;
-using OfficeSuite.Organizer.Core.Contact;
 
 namespace OfficeSuite.Organizer.Wpf.Models.Notifications
 {

@@ -1,6 +1,4 @@
 using QuareFen.Wpf.InteractionRequest;
-using OfficeSuite.Organizer.Core.Calendar.Entities;
-using OfficeSuite.Organizer.Storage.Calendar;
 
 namespace OfficeSuite.Organizer.Wpf.Models.Notifications.Dialogs
 {
