@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using QuareFen.Localization.Resources;
-using QuareFen.Timing;
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Organizer.Core;
@@ -10,7 +9,6 @@ using OfficeSuite.Organizer.Storage;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Interfaces;
-using OfficeSuite.Organizer.Wpf.Properties;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 
