@@ -74,6 +74,7 @@ public static class RegistrationExtensions
                 ConstructorParameterOverride.With("isSingleAccount", isSingleAccount)));
 
         services.AddTransient<IHtmlEditorDialogService, HtmlEditorDialogService>();
+        services.AddTransient<IComposeEmailValidator, ComposeEmailValidator>();
 
         services.AddTransient<ICalendarEventDescriptor, CalendarEventDescriptor>();
 
