@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows;
 using MiraLor;
 using QuareFen.Diagnostics;
-using QuareFen.Infrastructure;
 using OfficeSuite.Bootstrapper;
 using OfficeSuite.Organizer.Rpc;
 
