@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using OfficeSuite.Calendar.Wpf.Providers;
-using OfficeSuite.Organizer.Wpf.Providers;
 
 namespace OfficeSuite.Calendar.Wpf.Views.Appointments
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Microsoft.Practices.ServiceLocation;
 
 namespace OfficeSuite.Organizer.App.Views.AccountSetup
 {

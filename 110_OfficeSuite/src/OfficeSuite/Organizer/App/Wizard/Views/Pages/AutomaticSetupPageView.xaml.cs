@@ -1,14 +1,7 @@
 using System.Windows.Controls;
 using OfficeSuite.Organizer.Wpf.Extensions;
-using OfficeSuite.Organizer.Wpf.Views.ViewManager;
 using System.Windows;
-using MiraLor.Controls.Dialogs.TrackingWaitingDialog;
-using OfficeSuite.Organizer.App.Interfaces;
 using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages;
-using OfficeSuite.Organizer.App.Dialogs.BrandingDialog;
-using OfficeSuite.Organizer.App.Dialogs.BrandingWaitingDialog;
-using OfficeSuite.Organizer.Common.Exceptions;
-using OfficeSuite.Organizer.App.Wizard.Controls;
 
 namespace OfficeSuite.Organizer.App.Wizard.Views.Pages
 {

@@ -1,11 +1,7 @@
 using System.Windows.Controls;
-using OfficeSuite.Organizer.App.Interfaces;
-using OfficeSuite.Organizer.App.Wizard.Mail.Dialogs.ManualServerSettingsDialog;
 using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages;
 using OfficeSuite.Organizer.Wpf.Extensions;
-using OfficeSuite.Organizer.Wpf.Views.ViewManager;
 using System.Windows;
-using OfficeSuite.Organizer.App.Wizard.Controls;
 
 
 namespace OfficeSuite.Organizer.App.Wizard.Views.Pages

@@ -1,10 +1,5 @@
 using System.Windows.Controls;
-using MiraLor.Controls.Dialogs.TrackingWaitingDialog;
-using OfficeSuite.Organizer.App.Interfaces;
 using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages;
-using OfficeSuite.Organizer.Common.Exceptions;
-using OfficeSuite.Organizer.Wpf.Views.ViewManager;
-using OfficeSuite.Organizer.App.Wizard.Controls;
 
 namespace OfficeSuite.Organizer.App.Wizard.Views.Pages
 {
