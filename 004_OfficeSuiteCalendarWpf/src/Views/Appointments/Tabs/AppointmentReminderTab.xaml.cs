@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using OfficeSuite.Organizer.Common.Managers;
 using OfficeSuite.Organizer.Wpf.Controls;
-using OfficeSuite.Organizer.Wpf.Appearance;
-using OfficeSuite.Organizer.Wpf.Managers;
 using QuareFen.Wpf.Controls;
 
 namespace OfficeSuite.Calendar.Wpf.Views.Appointments.Tabs;
