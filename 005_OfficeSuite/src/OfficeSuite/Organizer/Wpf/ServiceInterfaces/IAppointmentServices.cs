@@ -1,6 +1,6 @@
-using OfficeSuite.Calendar.Core.Sync.AuxiliaryTypes;
+using System.Collections.Generic;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
-using OfficeSuite.Organizer.Calendar.Core.AuxiliaryMethodsClasses;
+using OfficeSuite.Organizer.Core;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Common;
