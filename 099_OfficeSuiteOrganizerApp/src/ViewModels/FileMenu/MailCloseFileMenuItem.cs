@@ -1,4 +1,5 @@
 using OfficeSuite.Organizer.Wpf.Core;
+using MiraLor.Controls.FileMenuWindow.ViewModels;
 
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;
 

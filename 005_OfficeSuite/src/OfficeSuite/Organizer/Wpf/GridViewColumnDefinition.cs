@@ -1,3 +1,4 @@
+using OfficeSuite.Organizer.Wpf.Core;
 namespace OfficeSuite.Organizer.Wpf;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using System.Collections;
 using System.Collections.Generic;
+using OfficeSuite.Organizer.Wpf.Core;
 
 namespace OfficeSuite.Organizer.Wpf;
 

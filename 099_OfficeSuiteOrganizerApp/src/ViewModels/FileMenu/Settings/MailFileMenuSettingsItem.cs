@@ -1,3 +1,4 @@
+using MiraLor.Controls.FileMenuWindow.ViewModels;
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu.Settings;
 
 /// <summary>

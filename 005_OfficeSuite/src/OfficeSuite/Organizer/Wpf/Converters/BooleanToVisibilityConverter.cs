@@ -1,4 +1,5 @@
 using System.Windows;
+using OfficeSuite.Framework.Wpf.Converters;
 
 namespace OfficeSuite.Organizer.Wpf.Converters
 {

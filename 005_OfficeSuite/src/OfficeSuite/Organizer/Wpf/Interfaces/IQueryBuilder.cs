@@ -1,4 +1,5 @@
 using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Mail.Core;
 
 namespace OfficeSuite.Organizer.Wpf.Interfaces;
 

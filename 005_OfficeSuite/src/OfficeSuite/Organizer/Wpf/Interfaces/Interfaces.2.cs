@@ -11,6 +11,7 @@ using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Windows;
 using System.Windows;
+using OfficeSuite.Mail.Core;
 
 namespace OfficeSuite.Organizer.Wpf.Interfaces
 {

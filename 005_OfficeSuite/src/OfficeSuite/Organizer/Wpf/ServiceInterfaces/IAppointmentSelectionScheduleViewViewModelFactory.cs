@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Telerik.Windows.Controls.ScheduleView;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
 
 namespace OfficeSuite.Organizer.Wpf.ServiceInterfaces {
     public interface IAppointmentSelectionScheduleViewViewModelFactory {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Wpf.Data;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
 
 namespace OfficeSuite.Organizer.Wpf.ServiceInterfaces {
     public interface IAppointmentSelectionViewModelFactory {

@@ -1,6 +1,7 @@
 using MiraLor.Localization;
 using System.IO;
 using OfficeSuite.Mail.Core;
+using OfficeSuite.Organizer.Core;
 
 namespace OfficeSuite.Mail.Wpf.Core
 {
