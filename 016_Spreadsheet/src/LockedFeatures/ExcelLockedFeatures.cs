@@ -188,7 +188,7 @@ namespace Spreadsheet.LockedFeatures
                 PrintImageSource,
                 relatedFeatures.GetRelatedFeatures("Print"),
                 QuareFen.Localization.Resources.SharedStrings.ContinueWithWatermark,
-                isContinueEnabled: true);
+                continueOnCancel: true);
 
             AddFeature("Insert Online Picture",
                 "InsertOnlinePicturePremiumFeatureDialogTitle",
@@ -227,7 +227,7 @@ namespace Spreadsheet.LockedFeatures
                 ConvertFromPdfImageSource,
                 relatedFeatures.GetRelatedFeatures("Export To PDF"),
                 QuareFen.Localization.Resources.SharedStrings.ContinueWithWatermark,
-                isContinueEnabled: true);
+                continueOnCancel: true);
 
             // Related features come from GetConvertAppleiWorkFilesRelatedFeatures rather than the
             // injected relatedFeatures source.

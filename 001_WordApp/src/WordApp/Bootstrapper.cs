@@ -1,0 +1,64 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+using CommonServiceLocator;
+using MiraLor.ViewModels;
+using OfficeSuite.Bootstrapper;
+using WordApp.DIConfig;
+
+namespace WordApp
+{
+    /// <summary>
+    /// Starts the word processor: registers its services and shows the main window on its window view model.
+    /// </summary>
+    class Bootstrapper : BootstrapperBase
+    {
+        private const string NativeBootstrapperLibraryName = "OfficeSuite.Documents.Bootstrapper.dll";
+
+        [DllImport(NativeBootstrapperLibraryName, EntryPoint = "ShowSplashScreen")]
+        public static extern int ShowSplashScreenNative();
+
+        [DllImport(NativeBootstrapperLibraryName, EntryPoint = "HideSplashScreen")]
+        public static extern int HideSplashScreenNative();
+
+        [DllImport(NativeBootstrapperLibraryName, EntryPoint = "IsAnotherProcessInstanceRunning", CharSet = CharSet.Unicode)]
+        private static extern bool IsAnotherProcessInstanceRunningNative(string str, out IntPtr mutexHandle);
+
+        [DllImport(NativeBootstrapperLibraryName, EntryPoint = "CloseMutex")]
+        public static extern void CloseMutexNative(IntPtr mutexHandle);
+
+        protected override string ProcessMutexName => "OfficeSuite_Documents_ProcessMutex";
+
+        protected override void RunApp()
+        {
+            var app = new Application();
+            DependencyConfig.Setup();
+            var window = new WordWindow
+            {
+                DataContext = new WordWindowViewModel(ServiceLocator.Current.GetInstance<IWindowViewModelParams>())
+            };
+            window.Loaded += (sender, e) => OnLoadingCompleted();
+            app.Run(window);
+        }
+
+        protected override int ShowSplashScreen()
+        {
+            return ShowSplashScreenNative();
+        }
+
+        protected override int HideSplashScreen()
+        {
+            return HideSplashScreenNative();
+        }
+
+        protected override bool IsAnotherProcessInstanceRunning(string str, out IntPtr mutexHandle)
+        {
+            return IsAnotherProcessInstanceRunningNative(str, out mutexHandle);
+        }
+
+        protected override void CloseMutex(IntPtr mutexHandle)
+        {
+            CloseMutexNative(mutexHandle);
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System.IO;
+using QuareFen.Windows;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.Settings;
+using MiraLor;
+using WordApp.Settings.Migrations;
+
+namespace WordApp.DIConfig;
+
+/// <summary>
+/// Registers the word processor's services, in the form of the spreadsheet's registration.
+/// </summary>
+public static class DependencyConfig
+{
+    /// <summary>
+    /// Relative file name, joined under ApplicationDataDirectory when settings are registered.
+    /// </summary>
+    private const string ApplicationSettingsPath = "documents-settings.dat";
+
+    public static void Setup()
+    {
+        IServiceScope scope = ServiceScope.CreateApplicationScope();
+        var services = scope.Services;
+
+        RegisterCommonDependencies(services);
+        RegisterPlatformSpecificDependencies(services);
+
+        services.RegisterRecentFilesRepository();
+    }
+
+    private static void RegisterCommonDependencies(IServiceCollection services)
+    {
+        services.AddSingleton<IApplicationSettingsMigrator>(provider =>
+            new DocumentsSettingsMigrator(PathConstants.SharedSettingDataFile, PathConstants.DocumentsSettingDataFile,
+                PathConstants.SharedSettingFile, PathConstants.DocumentsSettingFile));
+        services.RegisterApplicationSettingsDependencies(Path.Combine(
+            PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
+        services.RegisterCommonDependencies(ProcessType.Documents);
+    }
+
+    private static void RegisterPlatformSpecificDependencies(IServiceCollection services)
+    {
+        var deploymentType = DeploymentTypeDetector.DeploymentType;
+        if (deploymentType.IsMicrosoftStore())
+        {
+            services.RegisterCommonPackageDependencies();
+            services.RegisterCommonMicrosoftStoreDependencies(true, true, "OS-Windows-Uwp");
+        }
+        else
+        {
+            services.RegisterCommonDesktopAndSideLoadingDependencies(true, true);
+            if (deploymentType.IsSideLoading())
+            {
+                services.RegisterCommonSideLoadingDependencies("OS-Windows-Wpf");
+                services.RegisterCommonPackageDependencies();
+            }
+            else if (deploymentType.IsDesktop())
+            {
+                services.RegisterCommonDesktopDependencies();
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace WordApp
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Bootstrapper bootstrapper = new Bootstrapper();
+            bootstrapper.Run();
+        }
+    }
+}

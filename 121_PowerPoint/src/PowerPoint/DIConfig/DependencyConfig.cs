@@ -1,0 +1,53 @@
+using System.IO;
+using QuareFen.Windows;
+using OfficeSuite.DependencyInjection;
+using MiraLor;
+
+namespace PowerPoint.DIConfig;
+
+/// <summary>
+/// Registers the presentations program's services, in the form of the spreadsheet's registration.
+/// </summary>
+public static class DependencyConfig
+{
+    /// <summary>
+    /// Relative file name, joined under ApplicationDataDirectory when settings are registered.
+    /// </summary>
+    private const string ApplicationSettingsPath = "slides-settings.dat";
+
+    public static void Setup()
+    {
+        IServiceScope scope = ServiceScope.CreateApplicationScope();
+        var services = scope.Services;
+
+        services.RegisterApplicationSettingsDependencies(Path.Combine(
+            PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
+        services.RegisterCommonDependencies(ProcessType.Slides);
+        RegisterPlatformSpecificDependencies(services);
+
+        services.RegisterRecentFilesRepository();
+    }
+
+    private static void RegisterPlatformSpecificDependencies(IServiceCollection services)
+    {
+        var deploymentType = DeploymentTypeDetector.DeploymentType;
+        if (deploymentType.IsMicrosoftStore())
+        {
+            services.RegisterCommonPackageDependencies();
+            services.RegisterCommonMicrosoftStoreDependencies(true, true, "OS-Windows-Uwp");
+        }
+        else
+        {
+            services.RegisterCommonDesktopAndSideLoadingDependencies(true, true);
+            if (deploymentType.IsSideLoading())
+            {
+                services.RegisterCommonSideLoadingDependencies("OS-Windows-Wpf");
+                services.RegisterCommonPackageDependencies();
+            }
+            else if (deploymentType.IsDesktop())
+            {
+                services.RegisterCommonDesktopDependencies();
+            }
+        }
+    }
+}
