@@ -1,5 +1,5 @@
 using CommonServiceLocator;
-using quarefen.MeasureTypes;
+using static quarefen.MeasureTypes;
 using QuareFen;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.IssueReporting;

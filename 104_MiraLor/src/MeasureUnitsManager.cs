@@ -4,7 +4,7 @@ using QuareFen.Localization.Resources;
 using OfficeSuite.Settings;
 using CommonServiceLocator;
 using quarefen;
-using quarefen.MeasureTypes;
+using static quarefen.MeasureTypes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -529,8 +529,8 @@ namespace MiraLor
                 if (string.IsNullOrEmpty(name))
                 {
                     // Only reached when the cached unit has an empty name; falls back to the
-                    // stored name, read cache-first.
-                    name = SettingsRepository.Read<IMeasureUnitsSettings>(DataLoadingMode.CachedFirst).UnitName;
+                    // stored name, read lazily through the settings service.
+                    name = SettingsRepository.Read<IMeasureUnitsSettings>(DataLoadingMode.Lazy).UnitName;
                 }
 
                 if (!string.IsNullOrEmpty(name))

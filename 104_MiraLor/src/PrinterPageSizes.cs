@@ -7,7 +7,7 @@ using System.Windows.Media;
 using QuareFen.Localization.Resources;
 using MiraLor.Descriptors;
 using MiraLor.MeasurementUnits;
-using quarefen.MeasureTypes;
+using static quarefen.MeasureTypes;
 
 namespace MiraLor
 {
