@@ -3417,6 +3417,12 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeLineEditor_SWIGUpcast")]
   public static extern IntPtr IShapeLineEditor_SWIGUpcast(IntPtr jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IntVector_getitem")]
+  public static extern int IntVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_IntVector")]
+  public static extern void delete_IntVector(HandleRef jarg1);
 }
 
 }

@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace DocumentLibrary {
+public class SWIGTYPE_p_quarefen__Deserializer {
+  private HandleRef swigCPtr;
+
+  /// <summary>
+  /// The HandleRef holds this wrapper, keeping it reachable while native calls use the pointer.
+  /// </summary>
+  public SWIGTYPE_p_quarefen__Deserializer(IntPtr cPtr, bool futureUse) {
+    swigCPtr = new HandleRef(this, cPtr);
+  }
+
+  public SWIGTYPE_p_quarefen__Deserializer() {
+    swigCPtr = new HandleRef(null, IntPtr.Zero);
+  }
+
+  public static HandleRef getCPtr(SWIGTYPE_p_quarefen__Deserializer obj) {
+    return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
+  }
+}
+}
