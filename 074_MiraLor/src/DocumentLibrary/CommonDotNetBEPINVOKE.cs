@@ -3423,6 +3423,9 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_IntVector")]
   public static extern void delete_IntVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_PointF")]
+  public static extern void delete_PointF(HandleRef jarg1);
 }
 
 }
