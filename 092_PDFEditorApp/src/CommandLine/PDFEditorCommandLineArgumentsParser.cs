@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MiraLor;
 using MiraLor.CommandLine;
+using ArgumentsBuilder = QuareFen.Windows.CommandLine.ArgumentsBuilder;
 
 namespace PDFEditorApp.CommandLine
 {
