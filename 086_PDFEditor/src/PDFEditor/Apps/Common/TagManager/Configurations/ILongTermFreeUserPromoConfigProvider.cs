@@ -1,0 +1,10 @@
+namespace PDFEditor.Apps.Common.TagManager.Configurations
+{
+    /// <summary>
+    /// The remote configuration of the long-term free user promo.
+    /// </summary>
+    public interface ILongTermFreeUserPromoConfigProvider
+    {
+        LongTermFreeUserPromoConfiguration GetLongTermFreeUserPromoConfig();
+    }
+}
