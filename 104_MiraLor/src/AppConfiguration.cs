@@ -39,5 +39,10 @@ namespace MiraLor
         /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
         /// </summary>
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });
+
+        /// <summary>
+        /// The base address of the tag-manager configuration service; none is set by default.
+        /// </summary>
+        public static string TagManagerUrl => config.Get(new AppConfigKey<string> { Key = nameof(TagManagerUrl) });
     }
 }
