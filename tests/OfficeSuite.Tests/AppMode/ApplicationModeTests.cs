@@ -11,6 +11,7 @@ using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
 using MiraLor.TagManager.Providers;
 using MiraLor.TagManager.Providers.Save;
 using MiraLor.TagManager.Providers.ViewMode;
+using MiraLor.WindowsStore.AppMode;
 using OfficeSuite.TagManager.ViewMode;
 using QuareFen.BrivoVia.Data;
 using QuareFen.Core.Contracts.Interfaces;
@@ -105,6 +106,22 @@ namespace OfficeSuite.Tests.AppMode
             mode.Update(new PurchaseInfoModel(), null, true, null, true);
             Assert.True(mode.IsFree);
             Assert.True(settings.IsPremiumExpired);
+        }
+
+        [Fact]
+        public void TheStoreEditionKeepsAStorePurchaseWhenTheAccountAnswersFreeLater()
+        {
+            var mode = new UwpApplicationMode(new Settings(), new DisabledViewModeConfigProvider(), new TagManager(),
+                new SynchronizerPurchaseVerifier(), new InlineDispatcher());
+
+            mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
+            Assert.False(mode.IsPremium);
+
+            mode.UpdateStorePurchase(Purchase(PurchaseInfoStatus.Ok, "MDP-W"), false);
+            Assert.True(mode.IsPremium);
+
+            mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
+            Assert.True(mode.IsPremium);
         }
 
         private sealed class SignInToEdit : ISignInToEditInteractionService
