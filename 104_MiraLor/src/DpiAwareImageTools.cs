@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Media;
+using System.Windows.Media.Imaging;
 
 namespace MiraLor
 {
@@ -26,10 +26,10 @@ namespace MiraLor
         public static Uri GetImageSourceUri(string imageName, string extension) =>
             QuareFen.Wpf.ResourceResolution.DpiAwareImageTools.GetImageSourceUri(imageName, extension);
 
-        public static ImageSource LoadImage(string imageName, string extension = "png") =>
+        public static BitmapImage LoadImage(string imageName, string extension = "png") =>
             QuareFen.Wpf.ResourceResolution.DpiAwareImageTools.LoadImage(imageName, extension);
 
-        public static ImageSource LoadImageWithExtension(string fileName) =>
+        public static BitmapImage LoadImageWithExtension(string fileName) =>
             QuareFen.Wpf.ResourceResolution.DpiAwareImageTools.LoadImageWithExtension(fileName);
     }
 }

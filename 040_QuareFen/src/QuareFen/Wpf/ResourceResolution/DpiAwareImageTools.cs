@@ -45,7 +45,7 @@ namespace QuareFen.Wpf.ResourceResolution
         }
 
         /// <summary>The image, or null when no assembly holds it.</summary>
-        public static ImageSource LoadImage(string imageName, string extension = "png")
+        public static BitmapImage LoadImage(string imageName, string extension = "png")
         {
             Uri uri = GetImageSourceUri(imageName, extension);
             if (uri == null)
@@ -59,7 +59,7 @@ namespace QuareFen.Wpf.ResourceResolution
         }
 
         /// <summary>Loads "NAME.EXT" as LoadImage loads NAME with EXT.</summary>
-        public static ImageSource LoadImageWithExtension(string fileName)
+        public static BitmapImage LoadImageWithExtension(string fileName)
         {
             string extension = Path.GetExtension(fileName);
             return LoadImage(Path.GetFileNameWithoutExtension(fileName), string.IsNullOrEmpty(extension) ? "png" : extension.Substring(1));
