@@ -15,10 +15,13 @@ using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.EventArguments;
 using OfficeSuite.Mail.Core.Imap;
 using OfficeSuite.Mail.Core.Imap.Commands;
+using OfficeSuite.Mail.Core.Imap.Handlers;
 using OfficeSuite.Mail.Core.Interfaces;
 using OfficeSuite.Mail.Core.Messages;
 using OfficeSuite.Mail.Core.Smtp;
 using OfficeSuite.Mail.Storage;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Storage.Migrations;
 using OfficeSuite.OAuth2;
 using OfficeSuite.OAuth2.Providers;
@@ -29,6 +32,7 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Organizer.Core.Sync.Dispatching;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Storage.Data;
 using OfficeSuite.Organizer.Storage.Enums;
@@ -155,6 +159,95 @@ namespace OfficeSuite.Tests.Mail
             public Task<T> InvokeAsyncIfNecessary<T>(Func<T> callback) => Task.FromResult(callback());
             public bool CheckAccess() => true;
             public void VerifyAccess() { }
+        }
+
+        /// <summary>
+        /// The account's IMAP client, signed in, its store migrated, with an Inbox folder that names the server's INBOX.
+        /// </summary>
+        private (IServiceProvider Provider, IImapClient Client, Folder Inbox) SyncServices(DovecotServer mail)
+        {
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var provider = AccountServices(mail, "secret", scope =>
+            {
+                scope.AddMailStorageOrganizerAccountServices();
+                scope.Services.AddTransient<Func<string, MailKit.IProtocolLogger>>(sp => name => new MailKit.NullProtocolLogger());
+                scope.Services.AddTransient<Func<MailKit.Net.Imap.ImapFolderConstructorArgs, MailKit.Net.Imap.ImapFolder>>(sp => args => new RemoteFolder(fixture.Logger, args));
+            });
+            var client = provider.GetService<ImapClientImpl>(DependencyOverride.With<IThreadIdentity>(new SpoolerContextThread("ann", fixture.Logger, null)),
+                DependencyOverride.With<IAuthenticationInfo>(provider.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming))));
+            client.Connect(CancellationToken.None);
+            client.AuthenticateAsync(CancellationToken.None).Wait();
+            var inbox = new Folder { Name = "Inbox", RemoteName = "INBOX", FolderAttributes = MailFolderAttributes.Inbox };
+            provider.GetService<IMailAccountDbContext>().Folders.Insert(inbox);
+            return (provider, client, inbox);
+        }
+
+        /// <summary>
+        /// Delivers a message to ann's INBOX as another client would, and gives a client for looking at the server.
+        /// </summary>
+        private static MailKit.Net.Imap.ImapClient Deliver(DovecotServer mail, string subject)
+        {
+            var client = new MailKit.Net.Imap.ImapClient();
+            client.Connect("127.0.0.1", mail.ImapPort, MailKit.Security.SecureSocketOptions.None);
+            client.Authenticate("ann", "secret");
+            var message = new MimeKit.MimeMessage();
+            message.From.Add(new MimeKit.MailboxAddress("Bob", "bob@example.org"));
+            message.To.Add(new MimeKit.MailboxAddress("Ann", "ann@example.org"));
+            message.Subject = subject;
+            message.Body = new MimeKit.TextPart("plain") { Text = "The minutes are attached in the next mail." };
+            client.Inbox.Append(message);
+            return client;
+        }
+
+        /// <summary>
+        /// Runs a command through its handler as the account's container makes it.
+        /// </summary>
+        private static void Run<THandler, TCommand>(IServiceProvider provider, IImapClient client, TCommand command)
+            where THandler : OfficeSuite.Organizer.Core.Sync.CommandHandlers.ICommandHandler<TCommand, ImapCommandExecutionContext>
+            => provider.GetService<THandler>()
+                .Execute(command, new ImapCommandExecutionContext(client), CancellationToken.None, CancellationToken.None).Wait();
+
+        [Fact]
+        public void SyncServerToClient_StoresTheMessagesDeliveredToTheServerWithTheirParts()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            var (provider, client, inbox) = SyncServices(mail);
+
+            Run<SyncFolderServerToClientCommandHandler, SyncFolderServerToClientCommand>(provider, client, new SyncFolderServerToClientCommand((int)inbox.Id, true));
+
+            var store = provider.GetService<IMailAccountDbContext>();
+            var summary = Assert.Single(store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
+            Assert.Equal("Minutes of Monday", summary.Subject);
+            Assert.Equal("1", summary.RemoteId);
+            Assert.Equal(MailMessageFlags.None, summary.OriginalFlags);
+            var part = Assert.Single(store.MailMessageParts.Find(MailMessagePartColumn.SummaryId, summary.Id));
+            Assert.Equal("plain", part.ContentMediaSubType);
+            client.Disconnect(true);
+        }
+
+        [Fact]
+        public void SyncClientToServer_CarriesALocallySetFlagToTheServer()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            var (provider, client, inbox) = SyncServices(mail);
+            Run<SyncFolderServerToClientCommandHandler, SyncFolderServerToClientCommand>(provider, client, new SyncFolderServerToClientCommand((int)inbox.Id, true));
+            var store = provider.GetService<IMailAccountDbContext>();
+            var summary = store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id).Single();
+            MailMessageSummaryFlagsHelper.SetFlags(summary, MailMessageFlags.Seen | MailMessageFlags.Flagged);
+            store.MailMessageSummaries.Update(summary);
+
+            Run<SyncFolderClientToServerCommandHandler, SyncFolderClientToServerCommand>(provider, client, new SyncFolderClientToServerCommand((int)inbox.Id));
+
+            other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
+            var flags = other.Inbox.Fetch(0, -1, MailKit.MessageSummaryItems.Flags).Single().Flags;
+            Assert.Equal(MailKit.MessageFlags.Seen | MailKit.MessageFlags.Flagged, flags & ~MailKit.MessageFlags.Recent);
+            var stored = store.MailMessageSummaries.Find(summary.Id);
+            Assert.Equal(0, stored.ModifiedFlagsBits);
+            Assert.Equal(MailMessageFlags.Seen | MailMessageFlags.Flagged, stored.OriginalFlags);
+            client.Disconnect(true);
         }
 
         [Fact]

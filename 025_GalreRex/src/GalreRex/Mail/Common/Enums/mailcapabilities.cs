@@ -6,5 +6,6 @@ namespace OfficeSuite.Mail.Common.Enums;
 public enum MailCapabilities
 {
 	None = 0,
-	IsGmail = 1
+	IsGmail = 1,
+	UnSelectCapability = 2
 }

@@ -90,7 +90,7 @@ internal class ImapClientImpl : ImapClient, IImapClient
 	public void Connect(CancellationToken shutdownToken)
 	{
 		workerThreadIdentity.VerifyAccess();
-		((ILogger)logger).LogInfo("OsmImapClient: connecting...");
+		logger.LogInfo("OsmImapClient: connecting...");
 		// Calling Connect on an already connected client does nothing.
 		if (!base.IsConnected)
 		{
@@ -104,7 +104,7 @@ internal class ImapClientImpl : ImapClient, IImapClient
 				int value = accountSettingsService.GetValue<int>(MailAccountSettingsDefinitions.IncomingServerPort);
 				MailSecureSocketOptions value2 = accountSettingsService.GetValue<MailSecureSocketOptions>(MailAccountSettingsDefinitions.IncomingSecureConnection);
 				Connect(text, value, MailSecureSocketOptionsConverter.ToSecureSocketOptions(value2), shutdownToken);
-				((ILogger)logger).LogInfo("OsmImapClient: connected");
+				logger.LogInfo("OsmImapClient: connected");
 			}
 			catch (SslHandshakeException ex) when (ex.InnerException is System.Security.Authentication.AuthenticationException)
 			{
@@ -118,7 +118,7 @@ internal class ImapClientImpl : ImapClient, IImapClient
 	public async Task AuthenticateAsync(CancellationToken shutdownToken)
 	{
 		workerThreadIdentity.VerifyAccess();
-		((ILogger)logger).LogInfo("OsmImapClient: authenticating...");
+		logger.LogInfo("OsmImapClient: authenticating...");
 		// Cleared first so a failed sign-in never leaves capabilities from an earlier session
 		// visible.
 		ResetClientCapabilities();
@@ -143,7 +143,7 @@ internal class ImapClientImpl : ImapClient, IImapClient
 				Authenticate(networkCredential, shutdownToken);
 			}
 		}, shutdownToken);
-		((ILogger)logger).LogInfo("OsmImapClient: authenticated");
+		logger.LogInfo("OsmImapClient: authenticated");
 	}
 
 	public MailCapabilities ServerCapabilities { get; private set; }
@@ -209,7 +209,7 @@ internal class ImapClientImpl : ImapClient, IImapClient
 					ExceptionDispatchInfo.Capture(ex).Throw();
 					break;
 				}
-				((ILogger)logger).LogWarn($"OsmImapClient.AuthenticateAsync failed: {ex.Message}. Retrying after {3000} ms...");
+				logger.LogWarn($"OsmImapClient.AuthenticateAsync failed: {ex.Message}. Retrying after {3000} ms...");
 				// Cancelling the token during the wait ends the retry loop with a cancellation
 				// exception instead of the authentication error.
 				await Task.Delay(3000, cancellationToken);
