@@ -12,6 +12,7 @@ using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Core.Commands;
 using OfficeSuite.Mail.Core.EventArguments;
 using OfficeSuite.Mail.Core.Imap;
 using OfficeSuite.Mail.Core.Imap.Commands;
@@ -171,6 +172,7 @@ namespace OfficeSuite.Tests.Mail
             var provider = AccountServices(mail, "secret", scope =>
             {
                 scope.AddMailStorageOrganizerAccountServices();
+                scope.Services.AddSingleton<IAccessToken, AccessTokenSource>();
                 scope.Services.AddTransient<Func<string, MailKit.IProtocolLogger>>(sp => name => new MailKit.NullProtocolLogger());
                 scope.Services.AddTransient<Func<MailKit.Net.Imap.ImapFolderConstructorArgs, MailKit.Net.Imap.ImapFolder>>(sp => args => new RemoteFolder(fixture.Logger, args));
             });
@@ -196,7 +198,7 @@ namespace OfficeSuite.Tests.Mail
             message.To.Add(new MimeKit.MailboxAddress("Ann", "ann@example.org"));
             message.Subject = subject;
             message.Body = new MimeKit.TextPart("plain") { Text = "The minutes are attached in the next mail." };
-            client.Inbox.Append(message);
+            client.Inbox.Append(new MailKit.AppendRequest(message));
             return client;
         }
 
@@ -205,6 +207,7 @@ namespace OfficeSuite.Tests.Mail
         /// </summary>
         private static void Run<THandler, TCommand>(IServiceProvider provider, IImapClient client, TCommand command)
             where THandler : OfficeSuite.Organizer.Core.Sync.CommandHandlers.ICommandHandler<TCommand, ImapCommandExecutionContext>
+            where TCommand : OfficeSuite.Organizer.Core.Sync.Commands.ICommand
             => provider.GetService<THandler>()
                 .Execute(command, new ImapCommandExecutionContext(client), CancellationToken.None, CancellationToken.None).Wait();
 
@@ -242,7 +245,7 @@ namespace OfficeSuite.Tests.Mail
             Run<SyncFolderClientToServerCommandHandler, SyncFolderClientToServerCommand>(provider, client, new SyncFolderClientToServerCommand((int)inbox.Id));
 
             other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
-            var flags = other.Inbox.Fetch(0, -1, MailKit.MessageSummaryItems.Flags).Single().Flags;
+            var flags = other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags;
             Assert.Equal(MailKit.MessageFlags.Seen | MailKit.MessageFlags.Flagged, flags & ~MailKit.MessageFlags.Recent);
             var stored = store.MailMessageSummaries.Find(summary.Id);
             Assert.Equal(0, stored.ModifiedFlagsBits);
