@@ -1,10 +1,12 @@
 using System.Windows;
 using System.Windows.Media;
 
-using PDF.Core.Layout;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {
+  using Point = System.Windows.Point;
+
   /// <summary>
   /// Text editing surface addressed by content offsets, which are character positions into the
   /// presented content.
