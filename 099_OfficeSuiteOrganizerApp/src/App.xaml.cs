@@ -56,7 +56,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using MiraLor = QuareFen;
+
 
 namespace OfficeSuite.Organizer.App
 {
