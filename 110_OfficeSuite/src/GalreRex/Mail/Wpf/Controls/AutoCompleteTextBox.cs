@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using Telerik.Windows.Controls;
 
 namespace GalreRex.Mail.Wpf.Controls

@@ -12,7 +12,7 @@ using Microsoft.Practices.ServiceLocation;
 using GalreRex.Mail.Common.Interfaces;
 using GalreRex.Mail.Wpf.Behaviors;
 using GalreRex.Mail.Wpf.Core;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using GalreRex.Mail.Wpf.ViewModels;
 using System.Reactive.Linq;
 using System.Windows.Threading;

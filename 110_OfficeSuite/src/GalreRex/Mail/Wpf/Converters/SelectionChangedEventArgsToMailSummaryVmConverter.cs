@@ -1,4 +1,4 @@
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using GalreRex.Mail.Wpf.ViewModels;
 using System.Linq;
 using System.Windows.Controls;

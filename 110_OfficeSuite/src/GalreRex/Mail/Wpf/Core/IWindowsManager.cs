@@ -1,5 +1,5 @@
 using GalreRex.Mail.Core;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using System;
 using System.Windows;
 

@@ -10,7 +10,7 @@ using GalaSoft.MvvmLight.Messaging;
 using GalreRex.Framework;
 using GalreRex.Mail.Common.Enums;
 using GalreRex.Mail.Common.Interfaces;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using GalreRex.Mail.Wpf.Extensions;
 using GalreRex.Organizer.Common.Enums;
 using Prism.Commands;

@@ -1,5 +1,5 @@
 using System;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using GalreRex.Mail.Wpf.ViewModels;
 
 namespace GalreRex.Mail.Wpf.Data

@@ -11,7 +11,7 @@ using GalreRex.Mail.Core;
 using GalreRex.Mail.Storage.Entities;
 using GalreRex.Organizer.Storage.Entities;
 using GalreRex.Mail.Wpf.Common;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using GalreRex.Mail.Wpf.Messages;
 using GalreRex.Mail.Wpf.Presentation;
 using GalreRex.Mail.Wpf.Resources;

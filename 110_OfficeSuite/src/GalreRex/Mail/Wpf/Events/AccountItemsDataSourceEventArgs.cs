@@ -1,6 +1,6 @@
 using GalreRex.Mail.Wpf.Controls.TreeView;
 
-namespace GalreRex.Mail.Wpf.Events
+namespace OfficeSuite.Organizer.Wpf.Events
 {
 	/// <summary>
 	/// A plain data carrier; it does not derive from EventArgs.

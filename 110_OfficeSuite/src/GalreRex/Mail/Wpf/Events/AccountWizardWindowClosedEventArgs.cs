@@ -1,7 +1,7 @@
 using System;
 using GalreRex.Mail.Wpf.Enums;
 
-namespace GalreRex.Mail.Wpf.Events
+namespace OfficeSuite.Organizer.Wpf.Events
 {
 	/// <summary>
 	/// Event arguments for on window closed for the <see cref="GalreRex.Mail.Wpf.Views.AccountWizard" />

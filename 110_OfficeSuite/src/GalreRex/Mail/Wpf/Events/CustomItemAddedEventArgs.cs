@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Mail.Wpf.Events
+namespace OfficeSuite.Organizer.Wpf.Events
 {
 	/// <summary>
 	/// Encapsulates event where custom item has been added.

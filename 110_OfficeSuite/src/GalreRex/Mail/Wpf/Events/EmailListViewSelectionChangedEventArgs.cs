@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GalreRex.Mail.Wpf.ViewModels;
 
-namespace GalreRex.Mail.Wpf.Events
+namespace OfficeSuite.Organizer.Wpf.Events
 {
 	/// <summary>
 	/// Encapsulates selection changed event arguments for Email List View.

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace GalreRex.Mail.Wpf.Events
+namespace OfficeSuite.Organizer.Wpf.Events
 {
 	/// <summary>
 	/// Describes the event data passed when a request to focus a selected folder (if any) has occured.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GalreRex.Mail.Core;
 using GalreRex.Mail.Wpf.ViewModels;
 
-namespace GalreRex.Mail.Wpf.Events
+namespace OfficeSuite.Organizer.Wpf.Events
 {
 	/// <summary>
 	/// An object to encapsulate the properties of Contextual Move or Copy events for Mail Messages.

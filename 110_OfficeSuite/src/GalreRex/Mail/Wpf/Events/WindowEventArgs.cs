@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace GalreRex.Mail.Wpf.Events
+namespace OfficeSuite.Organizer.Wpf.Events
 {
 	/// <summary>
 	/// Encapsulates window event.

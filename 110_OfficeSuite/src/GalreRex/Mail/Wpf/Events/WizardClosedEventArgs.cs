@@ -1,4 +1,4 @@
-namespace GalreRex.Mail.Wpf.Events
+namespace OfficeSuite.Organizer.Wpf.Events
 {
 	/// <summary>
 	/// Encapsulates wizard closed event.

@@ -9,7 +9,7 @@ using GalreRex.Mail.Common.Interfaces;
 using GalreRex.Mail.Storage.Entities;
 using GalreRex.Mail.Wpf.Core;
 using GalreRex.Mail.Wpf.Utils;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using GalreRex.Mail.Wpf.Extensions;
 using GalreRex.Organizer.Storage.Interfaces;
 using GalreRex.Organizer.Storage.Entities;

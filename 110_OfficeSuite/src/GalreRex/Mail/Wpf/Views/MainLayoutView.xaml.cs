@@ -1,7 +1,7 @@
 using MiraLor.Banderols.UI;
 using GalreRex.Mail.Wpf.Controls;
 using GalreRex.Mail.Wpf.Core;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using GalreRex.Framework.Wpf;
 using System.Windows;
 using System.Windows.Controls;

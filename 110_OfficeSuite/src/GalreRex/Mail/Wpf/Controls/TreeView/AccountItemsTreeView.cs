@@ -16,7 +16,7 @@ using GalreRex.Framework;
 using GalreRex.Framework.Wpf.Prism;
 using GalreRex.Mail.Wpf.Commands;
 using GalreRex.Mail.Wpf.Core;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using Prism.Commands;
 
 namespace GalreRex.Mail.Wpf.Controls.TreeView

@@ -1,6 +1,6 @@
 using GalreRex.Controls.Wpf.SharpTreeView;
 using GalreRex.Mail.Core;
-using GalreRex.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using System;
 
 
