@@ -16,6 +16,31 @@ namespace MiraLor
         public static bool AutoDialogsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutoDialogsEnabled), DefaultValue = true });
 
         /// <summary>
+        /// The kind of build (production, test, experimental, nightly); also the telemetry environment.
+        /// </summary>
+        public static BuildType BuildType => config.GetEnum(new AppConfigKey<BuildType> { Key = nameof(BuildType), DefaultValue = BuildType.Production });
+
+        /// <summary>
+        /// When on, the window content is drawn in software whatever the video card.
+        /// </summary>
+        public static bool DisableAutoHardwareAcceleration => config.Get(new AppConfigKey<bool> { Key = nameof(DisableAutoHardwareAcceleration), DefaultValue = false });
+
+        /// <summary>
+        /// Minutes an upload session of the synchroniser stays open on the drive.
+        /// </summary>
+        public static int TelreZoUploadSessionExpires => config.Get(new AppConfigKey<int> { Key = nameof(TelreZoUploadSessionExpires), DefaultValue = 60 });
+
+        /// <summary>
+        /// The Firebase sender whose push messages the synchroniser registers for.
+        /// </summary>
+        public static string FcmSenderId => config.Get(new AppConfigKey<string> { Key = nameof(FcmSenderId), DefaultValue = null });
+
+        /// <summary>
+        /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
+        /// </summary>
+        public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });
+
+        /// <summary>
         /// The base address of the tag-manager configuration service; none is set by default.
         /// </summary>
         public static string TagManagerUrl => config.Get(new AppConfigKey<string> { Key = nameof(TagManagerUrl) });
