@@ -1,5 +1,4 @@
 using MiraLor;
-using OfficeSuite.Localization.Attributes;
 using System.Windows.Media;
 using OfficeSuite.Localization;
 
