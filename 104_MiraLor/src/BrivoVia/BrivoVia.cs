@@ -36,6 +36,11 @@ namespace MiraLor.BrivoVia
 
         public string UserToken => CurrentUser.Token;
 
+        /// <summary>
+        /// The account server's client, at the API address, app, device and language set here.
+        /// </summary>
+        public OfficeSuite.BrivoVia.Contracts.IBrivoViaAPI Api => new BrivoViaAPI(AppId, DeviceId, ApiUrl, Language);
+
         public event EventHandler<UserInfoArgs> UserInfoChanged;
 
         public async Task Login(string id, string password, LoginType loginType)

@@ -19,7 +19,7 @@ namespace MiraLor.BrivoVia
     /// NameValueCollection, wraps it with a module and an action name through CreateUploadData, and
     /// hands it to CallApi or GetServerResponseAsync.
     /// </summary>
-    internal class BrivoViaAPI : BrivoViaApiBase
+    internal partial class BrivoViaAPI : BrivoViaApiBase
     {
         /// <summary>
         /// All four values go straight to the base class; nothing is checked here.

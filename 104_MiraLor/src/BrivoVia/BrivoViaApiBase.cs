@@ -16,7 +16,7 @@ namespace MiraLor.BrivoVia
         private readonly string _appId;
 
         private readonly string _apiUrl;
-        private readonly string _apiLang;
+        protected string _apiLang;
         private readonly bool _isGDPRCompliant;
 
         protected static readonly string TAG = "BrivoViaAPI";
@@ -322,7 +322,7 @@ namespace MiraLor.BrivoVia
         /// The registration is disposed right after the await, so a cancel that comes after
         /// completion no longer reaches the client.
         /// </summary>
-        private async Task<string> GetResponseStringAsync(WebClient client, NameValueCollection uploadData, CancellationToken cancelationToken)
+        protected async Task<string> GetResponseStringAsync(WebClient client, NameValueCollection uploadData, CancellationToken cancelationToken)
         {
             client.Encoding = Encoding.UTF8;
 

@@ -1,15 +1,19 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using BrivoViaServer;
 using MiraLor.AppMode;
+using MiraLor.BrivoVia.Errors;
 using MiraLor.BrivoVia.Features;
 using MiraLor.EventArguments;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.Tests.AppMode;
 using QuareFen.BrivoVia;
 using Xunit;
+using AccountService = MiraLor.BrivoVia.BrivoVia;
 
 namespace OfficeSuite.Tests.BrivoVia
 {
+    [Collection("account service")]
     public class BrivoViaServiceTests
     {
         private static ExtendedFeaturesResult Features(string status) => new ExtendedFeaturesResult
@@ -41,6 +45,23 @@ namespace OfficeSuite.Tests.BrivoVia
             Assert.Equal("account", signedIn[0].NewUser.Account);
             Assert.Equal(premium, mode.IsPremium);
             Assert.Equal(expired, mode.IsPremiumExpired);
+        }
+
+        [Fact]
+        public async Task ASignInThroughTheAccountServersClientFailsWithItsErrorAndTheModeStaysFree()
+        {
+            using var server = new AccountServiceStandIn();
+            AccountService.Instance.ApiUrl = server.Url;
+            ApplicationMode mode = ApplicationModeTests.Mode();
+            var service = new BrivoViaService(AccountService.Instance.Api, null, null, mode, new ProductFeatures(), new NoActivationKey(), "device");
+            await service.InitAsync("en");
+
+            var error = await Assert.ThrowsAsync<ServerCodeErrorException>(() => service.LogInWithExchangeCode("code", "account"));
+
+            Assert.Equal(ApiErrorCode.identityNotFound, error.Code);
+            Assert.False(service.User.IsLogged);
+            Assert.True(service.IsInitialized);
+            Assert.True(mode.IsFree);
         }
 
         private sealed class ProductFeatures : IProductRelevantFeatures

@@ -9,6 +9,7 @@ using AccountService = MiraLor.BrivoVia.BrivoVia;
 
 namespace OfficeSuite.Tests.BrivoVia
 {
+    [Collection("account service")]
     public class SignInTests
     {
         [Fact]
