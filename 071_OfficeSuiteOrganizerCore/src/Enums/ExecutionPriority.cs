@@ -15,9 +15,13 @@ namespace OfficeSuite.Organizer.Core.Enums
         /// </summary>
         Foreground,
 
+        HighUI,
+
         /// <summary>
         /// Immediate execution
         /// </summary>
-        Immediate
+        Immediate,
+
+        Critical
     }
 }

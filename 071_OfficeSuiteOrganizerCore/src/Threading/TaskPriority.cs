@@ -7,6 +7,7 @@ namespace OfficeSuite.Organizer.Core.Threading
     {
         Low = 0,
         Normal = 1,
-        High = 2
+        High = 2,
+        Medium = 3
     }
 }

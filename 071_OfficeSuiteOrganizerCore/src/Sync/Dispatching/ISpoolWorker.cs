@@ -19,7 +19,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Dispatching
         event EventHandler<EventArgs> NetworkStatusChanged;
         event EventHandler<EventArgs> OperationStatusChanged;
 
-        NetworkStatus NetworkStatus { get; }
+        OfficeSuite.Organizer.Common.NetworkStatus NetworkStatus { get; }
 
         OperationStatus OperationStatus { get; }
 

@@ -8,5 +8,9 @@ public enum NetworkStatus
     Disconnected,
     Connecting,
     Authenticated,
-    HostUnreachable
+    HostUnreachable,
+    Offline,
+    Online,
+    Connected,
+    NotConnected
 }

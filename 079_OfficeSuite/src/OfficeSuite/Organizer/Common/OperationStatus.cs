@@ -8,5 +8,6 @@ public enum OperationStatus
     None,
     Idle,
     SyncingData,
-    ServerBusy
+    ServerBusy,
+    Working
 }

@@ -6,6 +6,7 @@ namespace OfficeSuite.Organizer.Common.Enums
     public enum ConnectionType
     {
         Inbound = 1,
-        Outbound = 2
+        Outbound = 2,
+        Imap = 3
     }
 }

@@ -1,4 +1,6 @@
-namespace OfficeSuite.Mail.Core.Commands
+using OfficeSuite.Mail.Core.Commands;
+
+namespace OfficeSuite.Mail.Core.Imap.Commands
 {
     /// <summary>
     /// Keeps a folder open in IDLE so that the server reports its changes as they happen.

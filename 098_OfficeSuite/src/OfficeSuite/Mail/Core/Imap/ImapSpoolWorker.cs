@@ -21,7 +21,7 @@ using System.Threading.Tasks;
 
 namespace OfficeSuite.Mail.Core.Imap;
 
-internal class ImapSpoolWorker : IImapSpoolWorker
+internal class ImapSpoolWorker : IImapSpoolWorker, IThreadIdentity
 {
 	private readonly string workerId;
 

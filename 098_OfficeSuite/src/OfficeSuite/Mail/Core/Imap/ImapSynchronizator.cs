@@ -5,6 +5,7 @@ using OfficeSuite.Mail.Core.ServiceInterfaces;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Core.Enums;
+using ExecutionPriority = OfficeSuite.Organizer.Core.Enums.ExecutionPriority;
 
 namespace OfficeSuite.Mail.Core.Imap;
 
