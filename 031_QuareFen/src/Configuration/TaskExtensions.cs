@@ -40,4 +40,38 @@ public static class TaskExtensions
             OfficeSuite.Framework.LoggerExtensions.LogError(logger, ex);
         }
     }
+
+    /// <summary>
+    /// The same, logging no exception of the types that <paramref name="configure"/> ignores.
+    /// </summary>
+    public static async void Forget(this Task task, OfficeSuite.Framework.ILogger logger, Action<ForgetOptions> configure)
+    {
+        var options = new ForgetOptions();
+        configure(options);
+        try
+        {
+            await task.ConfigureAwait(false);
+        }
+        catch (Exception ex)
+        {
+            if (!options.IsIgnored(ex))
+                OfficeSuite.Framework.LoggerExtensions.LogError(logger, ex);
+        }
+    }
+}
+
+/// <summary>
+/// The exceptions that a forgotten task may end with and that are not logged.
+/// </summary>
+public sealed class ForgetOptions
+{
+    private readonly System.Collections.Generic.List<Type> ignored = new System.Collections.Generic.List<Type>();
+
+    public ForgetOptions Ignore<TException>() where TException : Exception
+    {
+        ignored.Add(typeof(TException));
+        return this;
+    }
+
+    internal bool IsIgnored(Exception exception) => ignored.Exists(type => type.IsInstanceOfType(exception));
 }
