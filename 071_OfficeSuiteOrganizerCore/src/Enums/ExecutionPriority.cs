@@ -15,12 +15,14 @@ namespace OfficeSuite.Organizer.Core.Enums
         /// </summary>
         Foreground,
 
-        HighUI,
-
         /// <summary>
         /// Immediate execution
         /// </summary>
         Immediate,
+
+        Interactive,
+
+        HighUI,
 
         Critical
     }

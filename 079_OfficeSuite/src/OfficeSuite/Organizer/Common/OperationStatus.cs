@@ -9,5 +9,6 @@ public enum OperationStatus
     Idle,
     SyncingData,
     ServerBusy,
-    Working
+    Working,
+    InProgress
 }

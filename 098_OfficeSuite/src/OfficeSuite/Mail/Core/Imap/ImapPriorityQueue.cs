@@ -181,7 +181,7 @@ internal class ImapPriorityQueue : IDisposable
 			{
 				foreach (IBaseCommandTask<ICommand> item in queue)
 				{
-					item.TrySetCanceled();
+					item.TrySetCanceled(default);
 				}
 			}
 			disposed = true;

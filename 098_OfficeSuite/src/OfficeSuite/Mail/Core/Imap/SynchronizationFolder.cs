@@ -4,6 +4,7 @@ using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Sync.Commands;
 using OfficeSuite.Organizer.Core.Sync.Dispatching;
 using OfficeSuite.Organizer.Core.Sync.Priority;
+using OfficeSuite.Framework;
 using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Mail.Core.Imap;

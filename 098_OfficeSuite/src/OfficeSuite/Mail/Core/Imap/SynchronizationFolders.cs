@@ -193,7 +193,7 @@ internal class SynchronizationFolders : ISynchronizationFolders, ICommandTypesCo
     {
         CheckDisposed();
 
-        var f = this.Get(task.Command.FolderId);
+        var f = this.Get((int)task.Command.FolderId);
 
         f.Enqueue(task, task.Priority);
     }
