@@ -18,6 +18,12 @@ namespace OfficeSuite.Organizer.Core.Enums
         /// <summary>
         /// Immediate execution
         /// </summary>
-        Immediate
+        Immediate,
+
+        Interactive,
+
+        HighUI,
+
+        Critical
     }
 }

@@ -8,5 +8,7 @@ public enum OperationStatus
     None,
     Idle,
     SyncingData,
-    ServerBusy
+    ServerBusy,
+    Working,
+    InProgress
 }
