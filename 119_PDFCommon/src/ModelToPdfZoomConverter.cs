@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Data;
 using MiraLor.Utils;
+using QuareFen.Wpf.Utils;
 
 namespace PDFCommon
 {
