@@ -1,5 +1,6 @@
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using OfficeSuite.Translation.ViewModels;
 
 namespace PDFCommon.DialogServices.Parameters
