@@ -73,10 +73,9 @@ namespace OfficeSuite.Organizer.Core.Spooling
         {
             private readonly object locker;
             /// <summary>
-            /// One slot per ExecutionPriority value; the cast in Record assumes the enum values are
-            /// 0, 1 and 2.
+            /// One slot per ExecutionPriority value; the cast in Record assumes the enum values run from 0.
             /// </summary>
-            private readonly int[] numCommands = new int[3];
+            private readonly int[] numCommands = new int[Enum.GetValues(typeof(ExecutionPriority)).Length];
 
             public NumCommandsQueuedAfterCancellationRequest(object locker)
             {
