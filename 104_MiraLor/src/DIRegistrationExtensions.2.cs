@@ -41,6 +41,7 @@ using MiraLor.Dependencies;
 using MiraLor.DialogServices.UrlOpeningService;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Api;
+using QuareFen.BrivoVia.DeviceIdentification;
 using QuareFen.BrivoVia.InAppEvents;
 using OfficeSuite;
 using OfficeSuite.Footer;
@@ -235,6 +236,8 @@ namespace MiraLor
             // passed in is what analytics reports.
             services.AddSingleton(new EldaNixIdentity(analyticsModuleName));
             services.AddSingleton<IFileFirstOpenEventSender, FileFirstOpenEventSender>();
+            services.AddSingleton<IDeviceIdService, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();
+            services.AddSingleton<IDeviceIdProvider, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();
 
             // Logger and NetworkMonitor are looked up when the factory first runs, not here. That
             // is why NetworkMonitor can be registered further down.

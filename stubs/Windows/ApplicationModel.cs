@@ -27,6 +27,12 @@ namespace Windows.Foundation.Metadata
         /// True for a Windows Runtime type that this API holds.
         /// </summary>
         public static bool IsTypePresent(string typeName) => typeof(ApiInformation).Assembly.GetType(typeName) != null;
+
+        /// <summary>
+        /// True for a method of a Windows Runtime type that this API holds.
+        /// </summary>
+        public static bool IsMethodPresent(string typeName, string methodName) =>
+            typeof(ApiInformation).Assembly.GetType(typeName)?.GetMethod(methodName) != null;
     }
 }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Windows Runtime web account types (Windows.Security.*): the suite's calls only.
+// Stand-in for the Windows Runtime web account, buffer and system-identification types (Windows.Security.*,
+// Windows.Storage.Streams, Windows.System.Profile): the suite's calls only.
 // The operating system's account broker is a sign-in service and is not rebuilt: it knows no
 // account provider, so no account is ever found.
 using System.Collections.Generic;
@@ -41,5 +42,75 @@ namespace Windows.Security.Authentication.Web.Core
 
         public static Task<WebAccount> FindAccountAsync(WebAccountProvider provider, string webAccountId) =>
             Task.FromResult<WebAccount>(null);
+    }
+}
+
+namespace Windows.Storage.Streams
+{
+    public interface IBuffer
+    {
+        uint Capacity { get; }
+        uint Length { get; set; }
+    }
+
+    public sealed class Buffer : IBuffer
+    {
+        internal readonly byte[] Data;
+
+        public Buffer(uint capacity)
+        {
+            Data = new byte[capacity];
+        }
+
+        public uint Capacity => (uint)Data.Length;
+        public uint Length { get; set; }
+    }
+}
+
+namespace Windows.Security.Cryptography
+{
+    using global::System.Text;
+    using Windows.Storage.Streams;
+
+    public static class CryptographicBuffer
+    {
+        /// <summary>
+        /// The buffer's bytes up to its length as lowercase hex.
+        /// </summary>
+        public static string EncodeToHexString(IBuffer buffer)
+        {
+            var data = ((Buffer)buffer).Data;
+            var hex = new StringBuilder((int)buffer.Length * 2);
+            for (int i = 0; i < buffer.Length; i++)
+            {
+                hex.Append(data[i].ToString("x2"));
+            }
+
+            return hex.ToString();
+        }
+    }
+}
+
+namespace Windows.System.Profile
+{
+    using Windows.Storage.Streams;
+
+    public sealed class SystemIdentificationInfo
+    {
+        private SystemIdentificationInfo()
+        {
+        }
+
+        public IBuffer Id { get; }
+    }
+
+    /// <summary>
+    /// The operating system's hardware-based identifier is a device's and is not rebuilt: without the
+    /// Windows Runtime none can be read, and callers fall back to an identifier of their own.
+    /// </summary>
+    public static class SystemIdentification
+    {
+        public static SystemIdentificationInfo GetSystemIdForPublisher() =>
+            throw new global::System.PlatformNotSupportedException("The system identifier needs the Windows Runtime.");
     }
 }

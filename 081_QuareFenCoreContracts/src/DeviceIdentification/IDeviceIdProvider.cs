@@ -1,0 +1,7 @@
+namespace QuareFen.Core.Contracts.DeviceIdentification
+{
+    public interface IDeviceIdProvider
+    {
+        string GetDeviceId();
+    }
+}
