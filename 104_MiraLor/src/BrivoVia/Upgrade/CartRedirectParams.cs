@@ -1,5 +1,7 @@
 using QuareFen.Core;
+using MiraLor.Controls.Dialogs.MultiplePlans;
 using System;
+using System.Collections.Generic;
 using System.Xml;
 
 namespace MiraLor.BrivoVia.Upgrade
@@ -38,6 +40,9 @@ namespace MiraLor.BrivoVia.Upgrade
 		public long StorageSize { get; }
 		public bool SupportMobileDevices { get; }
 		public int Quantity { get; }
+		public IReadOnlyList<string> AddOns { get; init; } = [];
+		public IReadOnlyList<string> SelectedAddOns { get; init; } = [];
+		public bool IgnoresGlobalDiscounts { get; init; }
 
 		/// <summary>
 		/// Example: 7 days gives "P7D". Zero, or a value TimeSpan.FromDays rejects, gives "P0D".

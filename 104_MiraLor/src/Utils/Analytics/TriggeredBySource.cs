@@ -32,6 +32,7 @@ namespace MiraLor.Utils.Analytics
         custom_promo_sidebar,
         comparison_table_per_module,
         toast,
-        promo_click
+        promo_click,
+        GoPremiumButton
     }
 }

@@ -12,4 +12,6 @@ public class BillingPeriodConstants
 
     public const string  OneOff = "oneoff";
 
+    public const string Weekly = "weekly";
+
 }

@@ -18,6 +18,11 @@ public class BillingPeriodHelper
     {
         return string.Equals(billingPeriod, BillingPeriodConstants.OneOff, StringComparison.OrdinalIgnoreCase);
     }
+
+    public static bool IsWeekly(string billingPeriod)
+    {
+        return string.Equals(billingPeriod, BillingPeriodConstants.Weekly, StringComparison.OrdinalIgnoreCase);
+    }
     /// <summary>
     /// True for any value that is not one-off, including null, empty or unknown strings.
     /// </summary>
