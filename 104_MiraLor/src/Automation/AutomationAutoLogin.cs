@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using QuareFen.Account.Login;
+using MiraLor.Controls.Dialogs.Login;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using MiraLor.SingleSign;

@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using QuareFen.Account.Login;
+using MiraLor.Controls.Dialogs.Login;
 using QuareFen.BrivoVia;
 using MiraLor.SingleSign;
 using QuareFen.Core.Contracts.Interfaces;
@@ -8,7 +8,7 @@ using QuareFen.Authorization.Data;
 using QuareFen.Authorization.Responses;
 using QuareFen.Authorization.GoogleApi;
 using System.Threading.Tasks;
-using QuareFen.Monetization.Purchases;
+using MiraLor.AppMode.Purchases;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.BrivoVia.Data;
 using MiraLor.BrivoViaExtensions;

@@ -4,11 +4,11 @@ namespace MiraLor.Controls.Dialogs
     using System.Threading;
     using System.Windows.Input;
     using QuareFen.Localization.Resources;
-    using QuareFen.Account.Login;
+    using MiraLor.Controls.Dialogs.Login;
     using QuareFen.Core.Contracts.Interfaces;
     using QuareFen.BrivoVia;
     using MiraLor.SingleSign;
-    using QuareFen.Monetization.Purchases;
+    using MiraLor.AppMode.Purchases;
     using MiraLor.AppMode;
     using MiraLor.Controls.Dialogs.DialogStepTransitions;
     using MiraLor.Controls.Dialogs.EmailConsent;

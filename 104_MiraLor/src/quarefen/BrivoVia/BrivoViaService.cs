@@ -14,6 +14,7 @@ using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Data;
 using QuareFen.BrivoVia.Data;
+using QuareFen.BrivoVia.Data.Extensions;
 using PurchaseInfoStatus = QuareFen.BrivoVia.Data.PurchaseInfoStatus;
 
 namespace QuareFen.BrivoVia
@@ -136,7 +137,7 @@ namespace QuareFen.BrivoVia
                 : new ChannelProductData { Channel = channelProduct.Channel, RateProductUrl = channelProduct.RateProductUrl };
 
             FeaturesResult keyFeatures = features?.Keys?.Values.FirstOrDefault();
-            ApplicationMode.Update(ToPurchaseInfo(userFeatures), keyFeatures == null ? null : ToPurchaseInfo(keyFeatures),
+            ApplicationMode.Update(userFeatures.ToPurchaseInfo().ToPurchaseInfoModel(), keyFeatures?.ToPurchaseInfo().ToPurchaseInfoModel(),
                 User.IsLogged, features?.Subscriptions, true);
 
             PurchaseRefreshed?.Invoke(this, EventArgs.Empty);
@@ -262,38 +263,6 @@ namespace QuareFen.BrivoVia
         private string[] GetActivationKeys()
         {
             return activationKeyProvider.TryGetActivationKey(out string key) ? new[] { key } : new string[0];
-        }
-
-        /// <summary>
-        /// The service's status words to the purchase states; a purchase without an end date runs
-        /// until further notice.
-        /// </summary>
-        private static PurchaseInfoModel ToPurchaseInfo(FeaturesResult features)
-        {
-            if (features == null)
-            {
-                return new PurchaseInfoModel();
-            }
-
-            PurchaseInfoStatus status = features.Status switch
-            {
-                FeaturesResultStatuses.Yes => PurchaseInfoStatus.Ok,
-                FeaturesResultStatuses.Expired => PurchaseInfoStatus.Expired,
-                FeaturesResultStatuses.TooManyDevices => PurchaseInfoStatus.DeviceLimit,
-                _ => PurchaseInfoStatus.Free,
-            };
-            DateTime expires = features.Expires is long unixTimestamp
-                ? UnixTimeConverter.FromUnixTimestamp(unixTimestamp)
-                : status == PurchaseInfoStatus.Ok || status == PurchaseInfoStatus.DeviceLimit ? DateTime.MaxValue : DateTime.MinValue;
-
-            return new PurchaseInfoModel(status, features.PricingPlanName, expires, features.Features)
-            {
-                Available = new Dictionary<string, string>(features.Available ?? new Dictionary<string, string>()),
-                StorageSize = features.StorageSize,
-                ExpiringSubscriptions = features.ExpiringSubscriptions ?? new ExpiringSubscription[0],
-                ExpiredSubscriptions = features.ExpiredSubscriptions ?? new ExpiredSubscription[0],
-                SubscriptionsWithFullSlots = features.SubscriptionsWithFullSlots ?? new FullSlotsSubscription[0],
-            };
         }
     }
 }

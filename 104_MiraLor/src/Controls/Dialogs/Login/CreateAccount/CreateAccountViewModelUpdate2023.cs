@@ -5,11 +5,11 @@ using MiraLor.Controls.Dialogs.EmailConsent;
 using MiraLor.Utils;
 using Prism.Commands;
 using OfficeSuite.BrivoVia.Data;
-using QuareFen.Account.Login;
+using MiraLor.Controls.Dialogs.Login;
 using QuareFen.Constants.AppInfo;
 using QuareFen.Core.Contracts.Interfaces;
 using MiraLor.SingleSign;
-using QuareFen.Monetization.Purchases;
+using MiraLor.AppMode.Purchases;
 using QuareFen.BrivoVia;
 using MiraLor.Utils.Analytics;
 

@@ -1,12 +1,12 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using QuareFen.Account.Login;
+using MiraLor.Controls.Dialogs.Login;
 using QuareFen.Authorization.Data;
 using QuareFen.Core.Contracts;
 using QuareFen.Core.Contracts.Interfaces;
 using MiraLor.SingleSign;
-using QuareFen.Monetization.Purchases;
+using MiraLor.AppMode.Purchases;
 using QuareFen.BrivoVia;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
 using MiraLor.Controls.Dialogs.EmailConsent;

@@ -1,0 +1,21 @@
+using MiraLor.Controls.Dialogs.DialogStepTransitions;
+using OfficeSuite.BrivoVia.Data.SavePayment;
+
+namespace MiraLor.Controls.Dialogs.Login.AssociateSubscription
+{
+    /// <summary>
+    /// Hands the next step the service's answer to tying a purchase to the signed-in account.
+    /// </summary>
+    public class AssociationResultArguments : ITransitionArguments
+    {
+        public AssociationResultArguments(SavePaymentResult savePaymentResult, string alias)
+        {
+            SavePaymentResult = savePaymentResult;
+            Alias = alias;
+        }
+
+        public SavePaymentResult SavePaymentResult { get; }
+
+        public string Alias { get; }
+    }
+}
