@@ -7,6 +7,10 @@ using MiraLor.SignInToEdit;
 using Prism.Commands;
 using MiraLor.AppMode;
 using MiraLor.AppMode.ViewModeConfigProvider;
+using MiraLor.BrivoVia.Upgrade;
+using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
+using MiraLor.Utils.Analytics;
+using MiraLor.ViewModels;
 using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
 using MiraLor.TagManager.Providers;
 using MiraLor.TagManager.Providers.Save;
@@ -122,6 +126,47 @@ namespace OfficeSuite.Tests.AppMode
 
             mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
             Assert.True(mode.IsPremium);
+        }
+
+        [Fact]
+        public void TheUpgradeButtonIsOfferedToAFreeUserWithoutATrialAndWithdrawnOnceThePurchaseIsPremium()
+        {
+            ApplicationMode mode = Mode();
+            mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
+            var upgrader = new Upgrader();
+            var button = new UpgradeButtonViewModel(new NoTrial(), upgrader, mode);
+            var changed = new List<string>();
+            button.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+            Assert.True(button.IsUpgradeAllowed);
+            Assert.False(button.IsTrialAvailable);
+            Assert.Same(upgrader.GoPremiumCommand, button.GoPremiumCommand);
+
+            mode.UpdateBrivoViaPurchase(Purchase(PurchaseInfoStatus.Ok, "MDP-W"), true, null);
+
+            Assert.False(button.IsUpgradeAllowed);
+            Assert.Contains(nameof(UpgradeButtonViewModel.IsUpgradeAllowed), changed);
+        }
+
+        private sealed class NoTrial : ITrialAvailability
+        {
+            public event EventHandler TrialAvailabilityChanged { add { } remove { } }
+            public bool IsInitialized => true;
+            public bool IsTrialAvailable => false;
+            public IReadOnlyDictionary<string, bool> TrialAvailabilities { get; } = new Dictionary<string, bool>();
+            public bool CanStartTrial(string inApp) => false;
+            public IEnumerable<string> GetInAppsWithAvailableTrial() => new string[0];
+            public Task Init() => Task.CompletedTask;
+            public Task Refresh() => Task.CompletedTask;
+        }
+
+        private sealed class Upgrader : IUpgrader
+        {
+            public ICommand GoPremiumCommand { get; } = new DelegateCommand(() => { });
+            public Task Upgrade(string clickedBy, string inApp, string discountCode, GA4UserFlowData userFlowData, CartRedirectParams cartRedirectParams) => Task.CompletedTask;
+            public Task Extend(string clickedBy, GA4UserFlowData userFlowData) => Task.CompletedTask;
+            public Task BuyAddOn(string clickedBy, string inApp, GA4UserFlowData userFlowData) => Task.CompletedTask;
+            public Task ShowPremiumOffers(bool isAutoPrompted, string clickedBy, GA4UserFlowData userFlowData) => Task.CompletedTask;
         }
 
         private sealed class SignInToEdit : ISignInToEditInteractionService
