@@ -67,6 +67,7 @@ public static class RegistrationExtensions
         services.AddSingleton<Interfaces.IIgnoredEmailAddressesService, Services.IgnoredEmailAddressesService>();
         services.AddTransient<ServiceInterfaces.IOrganizerAccountConfigurator, Services.OrganizerAccountConfigurator>();
         services.AddTransient<Threading.IThreadPoolDispatcher, Threading.SequentialThreadPoolDispatcher>();
+        services.AddTransient<Func<string, Threading.IDispatcherThread>>(sp => name => new Threading.DispatcherThread(name));
         services.AddTransient<Threading.IUnreadCountThreadPoolDispatcher, Threading.FolderActionThreadPoolDispatcher>();
         services.AddSingleton<ServiceInterfaces.IEmailAddressWhitelistService, Services.EmailAddressWhitelistService>();
         services.AddSingleton<ServiceInterfaces.IApplicationSettingsService, Services.ApplicationSettingsService>();
