@@ -230,6 +230,71 @@ namespace OfficeSuite.Tests.Mail
             client.Disconnect(true);
         }
 
+        /// <summary>
+        /// The account's IMAP spooler chain as the account's scope joins it: the spooler's own thread, one spool worker
+        /// with its IMAP client on a dispatcher thread of its own, the folder and account queues, and the IMAP command
+        /// handlers.
+        /// </summary>
+        private (IServiceProvider Provider, IImapSpooler Spooler, Folder Inbox) SpoolerChain(DovecotServer mail)
+        {
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var provider = AccountServices(mail, "secret", scope =>
+            {
+                scope.AddMailStorageOrganizerAccountServices();
+                var services = scope.Services;
+                services.AddSingleton<IAccessToken, AccessTokenSource>();
+                services.AddSingleton<IDispatcher, InlineDispatcher>();
+                services.AddTransient<Func<string, MailKit.IProtocolLogger>>(sp => name => new MailKit.NullProtocolLogger());
+                services.AddTransient<Func<MailKit.Net.Imap.ImapFolderConstructorArgs, MailKit.Net.Imap.ImapFolder>>(sp => args => new RemoteFolder(fixture.Logger, args));
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.EventArguments.SpoolerFolderSynchronizationCompleted>();
+                services.AddTransient<Func<string, OfficeSuite.Organizer.Core.Threading.IDispatcherThread>>(sp => name => new OfficeSuite.Organizer.Core.Threading.DispatcherThread(name));
+                services.AddSingleton<IImapSpoolerContextThread>(sp => sp.GetService<ImapSpoolerContextThread>(ConstructorParameterOverride.With("name", "ann")));
+                services.AddSingleton<IImapSpoolerDispatcher>(sp => sp.GetService<IImapSpoolerContextThread>());
+                services.AddSingleton<IImapSpoolerThreadIdentity>(sp => sp.GetService<IImapSpoolerContextThread>());
+                services.AddSingleton<IImapCommandMetadata, ImapCommandMetadata>();
+                var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
+                handlers.Map<SyncFolderServerToClientCommand, SyncFolderServerToClientCommandHandler>();
+                services.AddSingleton(handlers.BuildProvider());
+                services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
+                services.AddTransient<ISynchronizationFolders, SynchronizationFolders>();
+                services.AddTransient<ISynchronizationAccount, SynchronizationAccount>();
+                services.AddTransient<IImapSpoolWorker, ImapSpoolWorker>();
+                services.AddTransient(sp => new Func<int, SynchronizationFolder>(folderId =>
+                    sp.GetService<SynchronizationFolder>(ConstructorParameterOverride.With(nameof(folderId), folderId))));
+                services.AddTransient(sp => new Func<string, int, IImapSpoolWorker>((workerId, keepAliveTimerInterval) =>
+                    sp.GetService<IImapSpoolWorker>(ConstructorParameterOverride.With(nameof(workerId), workerId),
+                        ConstructorParameterOverride.With(nameof(keepAliveTimerInterval), keepAliveTimerInterval))));
+                services.AddTransient<Func<IReadOnlyList<IImapSpoolWorker>, OfficeSuite.Mail.Core.Imap.ImapSpoolWorkersBehavior.IImapSpoolWorkersBehavior>>(sp => workers =>
+                    sp.GetService<OfficeSuite.Mail.Core.Imap.ImapSpoolWorkersBehavior.OneSpoolWorkersBehavior>(DependencyOverride.With(workers)));
+                services.AddTransient(sp => new Func<IThreadIdentity, IImapClient>(workerThreadIdentity =>
+                    sp.GetService<ImapClientImpl>(ConstructorParameterOverride.With(nameof(workerThreadIdentity), workerThreadIdentity),
+                        DependencyOverride.With<IAuthenticationInfo>(sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming))))));
+                services.AddSingleton(sp => new Func<CancellationToken, IImapAccountSpooler>(shutdownToken =>
+                    sp.GetService<ImapAccountSpooler>(DependencyOverride.With(shutdownToken), DependencyOverride.With(1))));
+                services.AddSingleton<IImapSpooler>(sp => sp.GetService<ImapSpooler2>(ConstructorParameterOverride.With("name", "ImapSpooler ann")));
+            });
+            var inbox = new Folder { Name = "Inbox", RemoteName = "INBOX", FolderAttributes = MailFolderAttributes.Inbox };
+            provider.GetService<IMailAccountDbContext>().Folders.Insert(inbox);
+            return (provider, provider.GetService<IImapSpooler>(), inbox);
+        }
+
+        [Fact]
+        public void Spooler_SyncsTheInboxThroughItsWorker_AndTheDeliveredMessageIsInTheStore()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            var (provider, spooler, inbox) = SpoolerChain(mail);
+            spooler.ActivateAsync(CancellationToken.None).Wait();
+
+            var sync = spooler.ExecuteCommandAsync(new SyncFolderServerToClientCommand((int)inbox.Id, true), OfficeSuite.Organizer.Core.Enums.ExecutionPriority.Foreground);
+
+            Assert.True(sync.Wait(TimeSpan.FromSeconds(60)));
+            var summary = Assert.Single(provider.GetService<IMailAccountDbContext>().MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
+            Assert.Equal("Minutes of Monday", summary.Subject);
+            spooler.DeactivateAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(30));
+        }
+
         [Fact]
         public void SyncClientToServer_CarriesALocallySetFlagToTheServer()
         {

@@ -115,7 +115,7 @@ namespace OfficeSuite.Mail.Core.Imap
 
         private void Worker_CertificateValidationError(object sender, CertificateValidationErrorEventArgs e)
         {
-            if (!allSpoolWorkers.Any(w => w.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Connected))
+            if (!allSpoolWorkers.Any(w => w.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online))
             {
                 telemetry.SendMessage("CertificateValidationError", SeverityLevel.Information, false);
                 CertificateValidationError?.Invoke(this, e);
@@ -124,7 +124,7 @@ namespace OfficeSuite.Mail.Core.Imap
 
         private void Worker_AuthenticationError(object sender, AuthenticationErrorEventArgs e)
         {
-            var anyConnected = allSpoolWorkers.Any(w => w.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Connected);
+            var anyConnected = allSpoolWorkers.Any(w => w.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online);
 
             if (!anyConnected)
             {
@@ -148,16 +148,16 @@ namespace OfficeSuite.Mail.Core.Imap
         {
             imapSpoolerDispatcher.VerifyAccess();
 
-            var connectedWorkersCount = allSpoolWorkers.Count(w => w.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Connected);
+            var connectedWorkersCount = allSpoolWorkers.Count(w => w.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online);
 
-            if (connectedWorkersCount == 1 && imapSpoolWorker.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Connected
-                || connectedWorkersCount == 0 && imapSpoolWorker.NetworkStatus != OfficeSuite.Organizer.Common.NetworkStatus.Connected)
+            if (connectedWorkersCount == 1 && imapSpoolWorker.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online
+                || connectedWorkersCount == 0 && imapSpoolWorker.NetworkStatus != OfficeSuite.Organizer.Common.NetworkStatus.Online)
             {
                 NetworkStatus = imapSpoolWorker.NetworkStatus;
             }
 
-            if (imapSpoolWorker.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Connected ||
-                imapSpoolWorker.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.NotConnected)
+            if (imapSpoolWorker.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online ||
+                imapSpoolWorker.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Offline)
             {
                 await OnWorkerConnectedOrDisconnected(imapSpoolWorker);
             }
@@ -190,7 +190,7 @@ namespace OfficeSuite.Mail.Core.Imap
                 {
                     worker.SupportedCommands = new HashSet<ImapCommandTypes>();
 
-                    if (worker.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Connected)
+                    if (worker.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online)
                         authenticatedWorkers.Add(worker);
                 }
 

@@ -1,0 +1,23 @@
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core;
+
+namespace OfficeSuite.Mail.Core
+{
+    /// <summary>
+    /// Mail-side account: the mail address it sends and receives as, its kind of mail server, and the services over
+    /// its store that the Organizer reads messages, parts and addresses through.
+    /// </summary>
+    public interface IMailAccount : IAccount
+    {
+        string MailAddress { get; }
+
+        MailAccountType MailAccountType { get; }
+
+        IMailMessageLoader MailMessageLoader { get; }
+
+        IMessagePartDataService MessageParts { get; }
+
+        IMailAddressDataService MailAddresses { get; }
+    }
+}
