@@ -7,7 +7,7 @@ using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
 using OfficeSuite.Calendar.Wpf.Windows.Appointments;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Organizer.Common.Checkers;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Data.FolderManager;

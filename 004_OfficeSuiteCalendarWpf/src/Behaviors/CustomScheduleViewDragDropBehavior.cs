@@ -11,7 +11,7 @@ using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.ViewModels;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Organizer.Wpf.Actions;
 using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
 using OfficeSuite.Storage.Collections;

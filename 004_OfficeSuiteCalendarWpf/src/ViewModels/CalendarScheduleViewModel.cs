@@ -1,6 +1,6 @@
 using QuareFen.Wpf.Dialogs;
 using OfficeSuite.Calendar.Storage.Enums;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;

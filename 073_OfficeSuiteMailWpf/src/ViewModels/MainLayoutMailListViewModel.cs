@@ -12,7 +12,7 @@ using QuareFen.Wpf.Dialogs;
 using MiraLor.Localization;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf.Bindings;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Enums;
 using OfficeSuite.Mail.Storage.Entities;

@@ -1,7 +1,7 @@
 using Microsoft.WindowsAPICodePack.Dialogs;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf.Bindings;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.ResourcesCommon;
 using OfficeSuite.Organizer.Wpf.CollectionView;

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Interactivity;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Organizer.App.Models.Notifications;
 using OfficeSuite.Organizer.App.Windows.Services;
 using OfficeSuite.Organizer.App.Wizard.Windows;

@@ -1,6 +1,6 @@
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;

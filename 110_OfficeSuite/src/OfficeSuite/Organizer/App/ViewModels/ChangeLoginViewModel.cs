@@ -10,7 +10,7 @@ using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Common.Enums;

@@ -1,5 +1,5 @@
 using Microsoft.Xaml.Behaviors;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using System.Windows;
 
 namespace OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration

@@ -3,7 +3,7 @@ using QuareFen.Configuration;
 using QuareFen.Presentation.Settings;
 using QuareFen.Wpf.Dialogs;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.Utils;
 using OfficeSuite.Organizer.Configuration;

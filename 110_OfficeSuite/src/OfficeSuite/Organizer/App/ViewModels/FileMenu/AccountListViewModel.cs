@@ -8,7 +8,7 @@ using MiraLor.Localization;
 using MiraLor.ViewModels;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf.ViewModels.FileMenu;
 using OfficeSuite.Organizer.Common.Data;

@@ -15,7 +15,7 @@ using MiraLor;
 using MiraLor.BrivoVia;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Framework.ExtensionMethods;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Enums;

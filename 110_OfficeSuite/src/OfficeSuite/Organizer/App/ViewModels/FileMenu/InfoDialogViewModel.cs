@@ -36,7 +36,7 @@ using MiraLor.Localization;
 using System.Web;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Wpf.Core;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using MiraLor.Controls.Dialogs;
 using OfficeSuite.Mail.Storage.Conversations.NotificationService;
 using OfficeSuite.Organizer.Wpf.ViewModels;

@@ -3,7 +3,7 @@ using MiraLor.Controls.Shortcuts.Models;
 using MiraLor.Localization;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Collections.ObjectModel;

@@ -1,4 +1,4 @@
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Organizer.App.Wizard.Dialogs;
 using OfficeSuite.Organizer.Wpf.Actions;
 

@@ -1,6 +1,6 @@
 using MiraLor;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Framework.Wpf.Wizard.Interfaces;
 using OfficeSuite.Framework.Wpf.Wizard.ViewModels;
 using OfficeSuite.Mail.Common.IoC;

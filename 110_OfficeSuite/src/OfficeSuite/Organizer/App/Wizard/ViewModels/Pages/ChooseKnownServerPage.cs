@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Framework.Wpf.Wizard.Interfaces;
 using OfficeSuite.Mail.AutoConfiguration.Data;
 using OfficeSuite.Mail.AutoConfiguration;

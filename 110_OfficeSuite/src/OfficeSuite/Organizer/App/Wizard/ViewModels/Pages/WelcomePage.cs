@@ -1,6 +1,6 @@
 using QuareFen;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.InteractionRequest;
+using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Framework.Wpf.Wizard.Interfaces;
 using OfficeSuite.Mail.AutoConfiguration;
 using OfficeSuite.Mail.AutoConfiguration.Interfaces;
