@@ -22,6 +22,15 @@ namespace QuareFen.Telemetry
         }
 
         /// <summary>
+        /// Reports a named event with its properties to the registered reporter; the third argument, which the
+        /// callers pass as null, is not read.
+        /// </summary>
+        public static EventId SendEvent(string eventName, IDictionary<string, object> properties, object context = null)
+        {
+            return Instance.SendEvent(eventName, properties);
+        }
+
+        /// <summary>
         /// Reports a named event with its properties, as an information message.
         /// </summary>
         public static EventId SendEvent(this ITelemetry telemetry, string eventName, IDictionary<string, object> properties)
