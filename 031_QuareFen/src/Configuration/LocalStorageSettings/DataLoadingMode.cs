@@ -8,5 +8,10 @@ namespace QuareFen.Configuration.LocalStorageSettings;
 public enum DataLoadingMode
 {
     Lazy,
-    Eager
+    Eager,
+    /// <summary>
+    /// Reads the values as the file holds them now (as Lazy does: through the store on each read), for a reader
+    /// such as the settings migrator that must see what another process has written.
+    /// </summary>
+    FromDisk
 }
