@@ -12,6 +12,27 @@ public partial class ExcelLib {
     ExcelLibPINVOKE.SetOperationCancelled();
   }
 
+  public static ExcelRange ActiveRange {
+    set {
+      ExcelLibPINVOKE.ActiveRange_set(ExcelRange.getCPtr(value));
+    }
+    get {
+      global::System.IntPtr cPtr = ExcelLibPINVOKE.ActiveRange_get();
+      ExcelRange ret = (cPtr == global::System.IntPtr.Zero) ? null : new ExcelRange(cPtr, true);
+      return ret;
+    }
+  }
+
+  public static string GetSortHeading(int index, bool hasHeaders, bool byRows) {
+    string ret = ExcelLibPINVOKE.GetSortHeading(index, hasHeaders, byRows);
+    return ret;
+  }
+
+  public static void SaveForCopy(string filePath, global::System.Collections.Generic.List<string> sheetNames) {
+    string[] names = sheetNames.ToArray();
+    ExcelLibPINVOKE.SaveForCopy(filePath, names, names.Length);
+  }
+
 }
 
 }

@@ -14,6 +14,24 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetOperationCancelled")]
   public static extern void SetOperationCancelled();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ActiveRange_set")]
+  public static extern void ActiveRange_set(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ActiveRange_get")]
+  public static extern IntPtr ActiveRange_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSortHeading", CharSet=CharSet.Unicode)]
+  public static extern string GetSortHeading(int jarg1, bool jarg2, bool jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SaveForCopy", CharSet=CharSet.Unicode)]
+  public static extern void SaveForCopy(string jarg1, [MarshalAs(UnmanagedType.LPArray, ArraySubType=UnmanagedType.LPWStr)] string[] jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_ExcelRange")]
+  public static extern void delete_ExcelRange(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_ColumnsCount_get")]
+  public static extern int ExcelRange_ColumnsCount_get(HandleRef jarg1);
 }
 
 }
