@@ -264,6 +264,12 @@ public unsafe struct CPdfOutlineContainer { }
 public unsafe struct CPdfOutlineItem {
     public CPdfOutlineItem* GetChild(ulong a0) { return default; }
     public ulong GetChildCount() { return default; }
+    public char* GetTitle() { return default; }
+    public int SetTitle(char* a0) { return -989; }
+    public bool IsBold() { return default; }
+    public bool IsItalic() { return default; }
+    public uint GetColor() { return default; }
+    public bool IsOpen() { return default; }
 }
 public unsafe struct CPdfPage { }
 public unsafe struct CPdfPageImporter {

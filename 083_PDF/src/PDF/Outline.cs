@@ -295,6 +295,12 @@ namespace PDF
 				}
 			}
 			public unsafe bool Bold {
+				[return:MarshalAs(UnmanagedType.U1)]
+				get {
+					bool result = m_pItem->IsBold();
+					GC.KeepAlive(this);
+					return result;
+				}
 				[param:MarshalAs(UnmanagedType.U1)]
 				set {
 					Error.ThrowIfError(Module1.jek(m_pItem, value));
@@ -302,6 +308,12 @@ namespace PDF
 				}
 			}
 			public unsafe bool Italic {
+				[return:MarshalAs(UnmanagedType.U1)]
+				get {
+					bool result = m_pItem->IsItalic();
+					GC.KeepAlive(this);
+					return result;
+				}
 				[param:MarshalAs(UnmanagedType.U1)]
 				set {
 					Error.ThrowIfError(Module1.jej(m_pItem, value));
@@ -309,6 +321,11 @@ namespace PDF
 				}
 			}
 			public unsafe uint Color {
+				get {
+					uint result = m_pItem->GetColor();
+					GC.KeepAlive(this);
+					return result;
+				}
 				set {
 					Error.ThrowIfError(Module1.jei(m_pItem, value));
 					GC.KeepAlive(this);

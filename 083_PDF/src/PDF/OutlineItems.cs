@@ -79,6 +79,34 @@ namespace PDF
 			}
 
 			/// <summary>
+			/// The item's title as the outline shows it.
+			/// </summary>
+			public unsafe string Text {
+				get {
+					string result = new string(m_pItem->GetTitle());
+					System.GC.KeepAlive(this);
+					return result;
+				}
+				set {
+					fixed (char* title = value) {
+						Error.ThrowIfError(m_pItem->SetTitle(title));
+					}
+					System.GC.KeepAlive(this);
+				}
+			}
+
+			/// <summary>
+			/// Whether the document opens this item with its children shown.
+			/// </summary>
+			public unsafe bool IsExpanded {
+				get {
+					bool result = m_pItem->IsOpen();
+					System.GC.KeepAlive(this);
+					return result;
+				}
+			}
+
+			/// <summary>
 			/// Walks the path from indexLevel down and inserts at the last entry, under this item's
 			/// descendant there; a null item is read from the engine.
 			/// </summary>

@@ -2,6 +2,7 @@ using MiraLor;
 using MiraLor.Models;
 using OfficeSuite.Localization;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using PDF.Outline;
+using static PDF.Outline;
 using PDFCommon.ViewModels;
 using System;
 using System.Collections.ObjectModel;

@@ -1,4 +1,5 @@
 using CommonServiceLocator;
+using MiraLor.Models;
 using OfficeSuite.Settings;
 using PDF;
 using PDFCommon.Settings;
@@ -68,6 +69,20 @@ namespace PDFCommon.Utils
                 return string.IsNullOrEmpty(json) ? Enumerable.Empty<string>() : JsonSerializer.Deserialize<List<string>>(json);
             }
             set => GetApplicationSettingsRepository().Write(settings => settings.BookmarksUriHistoryList = JsonSerializer.Serialize(value ?? Enumerable.Empty<string>()));
+        }
+
+        /// <summary>
+        /// Kept as a JSON array in one string, the form the settings migration writes; a missing
+        /// value reads as an empty list.
+        /// </summary>
+        public static IEnumerable<TimeStampServer> TimeStampServers
+        {
+            get
+            {
+                string json = Read().TimeStampServers;
+                return string.IsNullOrEmpty(json) ? Enumerable.Empty<TimeStampServer>() : JsonSerializer.Deserialize<List<TimeStampServer>>(json);
+            }
+            set => GetApplicationSettingsRepository().Write(settings => settings.TimeStampServers = JsonSerializer.Serialize(value ?? Enumerable.Empty<TimeStampServer>()));
         }
 
         public static bool IsCompressImagesEnabled

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using PDFCommon.NewFile;
@@ -38,6 +39,34 @@ namespace OfficeSuite.Tests.PDF
             observer.RaiseOutlineItemDeleted(new IndexPathEventArgs(new[] { 1 }));
             Assert.Equal(new[] { first }, outline.Cast<Outline.Item>());
             Assert.Equal(new[] { second }, first.Cast<Outline.Item>());
+        }
+
+        [Fact]
+        public void BookmarkTreeOpensANewBookmarkForEditingAndSelectsAMovedOne()
+        {
+            var document = new Document();
+            Outline outline = document.Outline;
+            var observer = new Document.Observer(document);
+            observer.RaiseOutlineItemInserted(new IndexPathEventArgs(new[] { 0 }));
+            observer.RaiseOutlineItemInserted(new IndexPathEventArgs(new[] { 1 }));
+            var edited = new List<OutlineItemViewModel>();
+            var first = new OutlineItemViewModel(null, outline.Cast<Outline.Item>().First(), edited.Add);
+            var second = new OutlineItemViewModel(null, outline.Cast<Outline.Item>().Last(), edited.Add);
+
+            observer.RaiseOutlineItemInserted(new IndexPathEventArgs(new[] { 0, 0 }));
+            var added = Assert.Single(first.Children);
+            Assert.Same(first.Item.Cast<Outline.Item>().Single(), added.Item);
+            Assert.Equal(new[] { added }, edited);
+            Assert.True(first.IsExpanded);
+
+            // Moved under another parent: a remove and an add of the same item, which is selected
+            // and not opened for editing again.
+            observer.RaiseOutlineItemMoved(new IndexPathMoveEventArgs(new[] { 0, 0 }, new[] { 1, 0 }));
+            Assert.Empty(first.Children);
+            var moved = Assert.Single(second.Children);
+            Assert.Same(added.Item, moved.Item);
+            Assert.True(moved.IsSelected);
+            Assert.Single(edited);
         }
 
         [Fact]

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using CommonServiceLocator;
+using MiraLor.Models;
 using OfficeSuite.Settings;
 using PDFCommon.Bookmarks;
+using PDFCommon.TimeStampServers;
 using PDFCommon.ViewModels;
 using QuareFen.Configuration.LocalStorageSettings;
 using Unity;
@@ -54,6 +57,25 @@ namespace OfficeSuite.Tests.PDF
             Assert.False(new PdfFileMenuSettingsViewModel().UseLogicalPageNumbers);
             Assert.Equal(SignatureValidationTime.Current, new PdfFileMenuSettingsViewModel().SignaturesValidationTime);
             Assert.True(settings.PerformRevocationChecks);
+        }
+
+        [Fact]
+        public void TimeStampServersAreStoredAsOneListWithItsDefault()
+        {
+            var settings = new TimeStampServersSettings();
+            Assert.Empty(settings.Servers);
+            Assert.Null(settings.DefaultServer);
+
+            settings.Servers = new[]
+            {
+                new TimeStampServer { Name = "First", URL = "http://127.0.0.1:8080/tsa" },
+                new TimeStampServer { Name = "Second", URL = "http://127.0.0.1:8081/tsa", IsDefault = true, RequiresLogon = true },
+            };
+
+            var stored = new TimeStampServersSettings();
+            Assert.Equal(new[] { "First", "Second" }, stored.Servers.Select(s => s.Name));
+            Assert.Equal("http://127.0.0.1:8081/tsa", stored.DefaultServer.URL);
+            Assert.True(stored.DefaultServer.RequiresLogon);
         }
 
         [Fact]
