@@ -675,6 +675,7 @@ public unsafe class Module1 {
     public static int CertificateGetChainStatus(CPdfCertificate* a0) { return default; }
     public static int CertificateGetStatus(CPdfCertificate* a0) { return default; }
     public static bool CertificateIsTrusted(CPdfCertificate* a0) { return default; }
+    public static bool CertificateIsRevocationCheckPerformed(CPdfCertificate* a0) { return default; }
     public static void cjv(void* a0, uint a1) { }
     public static int CompareCaseSensitive(TextHandle* a0, TextHandle* a1) { return default; }
     public static int CompareCaseSensitive(di* a0, di* a1) { return default; }
@@ -943,6 +944,7 @@ public unsafe class Module1 {
     public static int SetImageBitmap(CPdfImageLayout* a0, TPdfPixelFormat a1, TPdfBitmap* a2) { return default; }
     public static int SetXObjectLayoutObject(CPdfXObjectLayout* a0, CPdfObjectIdentifier* a1) { return default; }
     public static int SignatureGetPermissions(CPdfSignature* a0) { return default; }
+    public static int SignatureGetStatus(CPdfSignature* a0) { return default; }
     public static int TextFormFieldGetMaxLength(CPdfTextFormField* a0) { return default; }
     public static void TextFormFieldSetMaxLength(CPdfTextFormField* a0, int a1) { }
     public static int TimeStampGetDigestAlgorithm(CPdfTimeStamp* a0) { return default; }
