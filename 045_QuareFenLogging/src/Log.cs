@@ -5,7 +5,8 @@ namespace QuareFen.Logging
 {
     /// <summary>
     /// The suite's tagged log: each entry is written as one line, with its time, level and tag,
-    /// through the <see cref="Logger"/> output (the trace listeners of the process).
+    /// through the <see cref="Logger"/> output (the trace listeners of the process) and the loggers
+    /// registered for its level in <see cref="LoggersRegistry"/>.
     /// </summary>
     public static class Log
     {
@@ -23,7 +24,9 @@ namespace QuareFen.Logging
         {
             // Without arguments the text is written as it is, so braces in it need no escaping.
             string text = args == null || args.Length == 0 ? format : string.Format(format, args);
-            output($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} [{tag}] {text}");
+            string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} [{tag}] {text}";
+            output(line);
+            LoggersRegistry.Write(level, line);
         }
     }
 }

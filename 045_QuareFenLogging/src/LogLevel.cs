@@ -9,6 +9,12 @@ namespace QuareFen.Logging
         DebugInfo,
         Info,
 
+        /// <summary>
+        /// The names that the log's setup (MSLog) gives the two lower levels.
+        /// </summary>
+        Debug = DebugInfo,
+        Release = Info,
+
         Error
     }
 }

@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
 using OfficeSuite.Organizer.Configuration;
+using QuareFen.Logging;
+using QuareFen.Wpf.Themes;
 
 namespace MiraLor
 {
@@ -44,5 +50,46 @@ namespace MiraLor
         /// The base address of the tag-manager configuration service; none is set by default.
         /// </summary>
         public static string TagManagerUrl => config.Get(new AppConfigKey<string> { Key = nameof(TagManagerUrl) });
+
+        /// <summary>
+        /// Where telemetry is sent; none is set by default, which leaves telemetry off.
+        /// </summary>
+        public static string TelemetryHost => config.Get(new AppConfigKey<string> { Key = nameof(TelemetryHost), DefaultValue = null });
+
+        /// <summary>
+        /// When on, a release build also writes the debug entries to its log.
+        /// </summary>
+        public static bool WriteDebugLogsInRelease => config.Get(new AppConfigKey<bool> { Key = nameof(WriteDebugLogsInRelease), DefaultValue = false });
+
+        /// <summary>
+        /// When on, the startup steps' durations go to a log of their own.
+        /// </summary>
+        public static bool LogTimeMeasurement => config.Get(new AppConfigKey<bool> { Key = nameof(LogTimeMeasurement), DefaultValue = false });
+
+        /// <summary>
+        /// When on, the program starts in <see cref="AutomationAppTheme"/> (for the automated UI tests).
+        /// </summary>
+        public static bool OverrideThemeOnStartup => config.Get(new AppConfigKey<bool> { Key = nameof(OverrideThemeOnStartup), DefaultValue = false });
+
+        public static ApplicationTheme AutomationAppTheme => config.GetEnum(new AppConfigKey<ApplicationTheme> { Key = nameof(AutomationAppTheme), DefaultValue = default(ApplicationTheme) });
+
+        /// <summary>
+        /// Tags added to every telemetry event, written as "name=value;name=value"; none by default.
+        /// </summary>
+        public static IReadOnlyDictionary<string, string> SentryTagsFromConfig =>
+            (config.Get(new AppConfigKey<string> { Key = "SentryTags", DefaultValue = string.Empty }) ?? string.Empty)
+                .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(pair => pair.Split(new[] { '=' }, 2))
+                .Where(pair => pair.Length == 2)
+                .ToDictionary(pair => pair[0].Trim(), pair => pair[1].Trim());
+
+        /// <summary>
+        /// Writes every appSettings entry of the configuration file to the release log.
+        /// </summary>
+        public static void PrintConfigurationInLog()
+        {
+            foreach (string key in ConfigurationManager.AppSettings.AllKeys)
+                Log.WriteRelease(nameof(AppConfiguration), $"{key} = {ConfigurationManager.AppSettings[key]}");
+        }
     }
 }

@@ -26,5 +26,32 @@ namespace MiraLor
         /// The suite's settings file that all of its programs share.
         /// </summary>
         public static string SharedSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "settings.dat");
+
+        /// <summary>
+        /// The suite's shared settings in their JSON file, which took the place of <see cref="SharedSettingDataFile"/>.
+        /// </summary>
+        public static string SharedSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "settings.json");
+
+        /// <summary>
+        /// What the suite's dialogs remember (sizes, choices), shared by its programs.
+        /// </summary>
+        public static string DialogSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "dialogSettings.json");
+
+        /// <summary>
+        /// The running product's log folder.
+        /// </summary>
+        public static string LogFilesDirectory => System.IO.Path.Combine(ApplicationDataDirectory, "Logs");
+
+        /// <summary>
+        /// This process's log file: the program's name and the process id, e.g. TelreZo_pid42.txt.
+        /// </summary>
+        public static string LogFileName
+        {
+            get
+            {
+                using var process = System.Diagnostics.Process.GetCurrentProcess();
+                return System.IO.Path.Combine(LogFilesDirectory, $"{process.ProcessName}_pid{process.Id}.txt");
+            }
+        }
     }
 }

@@ -19,11 +19,26 @@ using QuareFen.Telemetry.SentryIO;
 using MiraLor.Deployment;
 using QuareFen.Windows;
 using QuareFen.Diagnostics;
+using MiraLor.Utils.SharedSettings;
+using OfficeSuite.Organizer.Common;
 
 namespace MiraLor
 {
     public class RenriNia : System.Windows.Application
     {
+        private static readonly object settingsLock = new object();
+        private static SharedSettings settings;
+
+        /// <summary>
+        /// A program that keeps settings of its own (beside the suite's shared ones) names their
+        /// file here.
+        /// </summary>
+        public RenriNia(string jsonModuleSettingsPath, string name, string telemetryHost)
+            : this(name, telemetryHost)
+        {
+            JsonModuleSettingsPath = jsonModuleSettingsPath;
+        }
+
         public RenriNia(string name, string telemetryHost)
         {
             // Installed first in the constructor, ahead of telemetry, crash-reporter and logger
@@ -68,7 +83,7 @@ namespace MiraLor
             {
                 // The queue directory is keyed by this process id, so each guest tab process gets
                 // its own directory.
-                string queueDirectory = CrashReportQueuePaths.GetProcessQueueDirectory(new ProductIdentifier().Identify().AppDataName, Environment.ProcessId);
+                string queueDirectory = CrashReportQueuePaths.GetProcessQueueDirectory(new ProductIdentifier().Identify().AppDataName, System.Diagnostics.Process.GetCurrentProcess().Id);
                 ErrorReporting.InstallEmbeddedGuestCrashReporter(queueDirectory, name);
             }
             else
@@ -139,6 +154,36 @@ namespace MiraLor
 
         #region Properties
         public bool IsFirstAppLaunch { get; protected set; }
+
+        /// <summary>
+        /// The file of the running program's own settings; null for a program that has none.
+        /// </summary>
+        public static string JsonModuleSettingsPath { get; private set; }
+
+        /// <summary>
+        /// The suite's shared settings (its settings data file), read as groups and values.
+        /// </summary>
+        public static dynamic Settings
+        {
+            get
+            {
+                lock (settingsLock)
+                    return settings ??= new SharedSettings(PathConstants.SharedSettingDataFile);
+            }
+        }
+
+        /// <summary>
+        /// Runs change on the shared settings and saves them when it returns true (something changed).
+        /// </summary>
+        public static void ChangeSettings(Func<dynamic, bool> change)
+        {
+            lock (settingsLock)
+            {
+                SharedSettings current = settings ??= new SharedSettings(PathConstants.SharedSettingDataFile);
+                if (change(current))
+                    current.Save();
+            }
+        }
 
         #endregion
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using QuareFen.Logging;
 using QuareFen.Telemetry;
 
@@ -33,7 +34,7 @@ namespace MiraLor.Automation
             if (tags is null || tags.Count is 0)
                 return new Dictionary<string, string>(0);
 
-            var copy = new Dictionary<string, string>(tags);
+            var copy = tags.ToDictionary(tag => tag.Key, tag => tag.Value);
 
             foreach (var tag in copy)
             {

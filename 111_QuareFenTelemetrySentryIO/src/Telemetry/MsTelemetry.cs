@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -19,6 +20,11 @@ namespace QuareFen.Telemetry
         public static EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information)
         {
             return Instance.SendMessage(message, severityLevel);
+        }
+
+        public static EventId SendException(Exception exception)
+        {
+            return Instance.SendException(exception);
         }
 
         /// <summary>

@@ -43,6 +43,8 @@ namespace QuareFen.Telemetry
         {
             public ITransaction Transaction { get; set; }
 
+            public void AddAttachment(string filePath) { }
+
             public void Dispose() { }
         }
     }

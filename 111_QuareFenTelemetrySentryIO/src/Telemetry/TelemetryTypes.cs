@@ -54,5 +54,10 @@ namespace QuareFen.Telemetry
     public interface IScope
     {
         ITransaction Transaction { get; set; }
+
+        /// <summary>
+        /// Sends the file along with what is reported in this scope.
+        /// </summary>
+        void AddAttachment(string filePath);
     }
 }

@@ -10,6 +10,8 @@ using System.IO.Compression;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
+using LogLevel = QuareFen.Logging.LogLevel;
 
 namespace MiraLor.Utils.Logger
 {
