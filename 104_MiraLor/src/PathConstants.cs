@@ -26,5 +26,10 @@ namespace MiraLor
         /// The suite's settings file that all of its programs share.
         /// </summary>
         public static string SharedSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "settings.dat");
+
+        /// <summary>
+        /// The suite's shared settings store, which SharedSettingsRepository opens in every program of the suite.
+        /// </summary>
+        public static string SharedSettingsFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "shared-settings.dat");
     }
 }

@@ -19,7 +19,7 @@ public class LanguageSettings : ILanguageSettings
     public IUILanguageDetails LanguageDetails
     {
         // Reads the cached copy. The setter writes back the whole details object.
-        get => settingsRepository.Read<IUILanguageDetails>(DataLoadingMode.Cached);
+        get => settingsRepository.Read<IUILanguageDetails>(DataLoadingMode.Lazy);
         set => settingsRepository.Write(value);
     }
 }

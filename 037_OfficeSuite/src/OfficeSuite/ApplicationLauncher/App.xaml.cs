@@ -3,7 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using CommonServiceLocator;
+using QuareFen.Telemetry;
 using QuareFen.Windows;
+using QuareFen.Windows.Diagnostics;
 using QuareFen.Windows.Threading;
 using MiraLor;
 using MiraLor.Localization;
@@ -62,8 +64,8 @@ namespace OfficeSuite.ApplicationLauncher
 
 			// Both objects are disposed when RunApp ends. The settings field keeps a reference to
 			// the disposed repository, so MergeDictionaries must only be called inside this block.
-			using (var processRegistry = ProcessRegistryFactory.CreateProcessRegistry(ProcessIdentificationFactory.CreateProcessIdentification(ProductType.OfficeSuite)))
-			using (officeSuiteSettingsRepository = new SharedSettingsRepository(PathConstants.SharedSettingsFile, null, processRegistry))
+			using (var processRegistry = new ProcessRegistryFactory().CreateProcessRegistry(ProcessIdentificationFactory.CreateProcessIdentification(ProcessType.ApplicationLauncher)))
+			using (officeSuiteSettingsRepository = new SharedSettingsRepository(PathConstants.SharedSettingsFile, name => Owned(new CrossProcessEventHandler(name, processRegistry))))
 			{
 				if (DeploymentTypeDetector.DeploymentType.IsPackage())
 				{
@@ -73,6 +75,11 @@ namespace OfficeSuite.ApplicationLauncher
 
 				await RunAsWpfApp(logger, e);
 			}
+		}
+
+		private static QuareFen.Core.Contracts.Owned<QuareFen.Threading.ICrossProcessEventHandler> Owned(CrossProcessEventHandler handler)
+		{
+			return new QuareFen.Core.Contracts.Owned<QuareFen.Threading.ICrossProcessEventHandler>(handler, handler);
 		}
 
 		private Task RunAsWpfApp(ILogger logger, StartupEventArgs e)
@@ -191,9 +198,10 @@ namespace OfficeSuite.ApplicationLauncher
 			var languageSettings = new LanguageSettings(officeSuiteSettingsRepository);
 
 			var languageDefinitions = new UILanguageDefinitions();
-			var selector = new CultureSelector(new UILanguageStore(languageDefinitions, languageSettings), languageDefinitions);
+			var selector = new CultureSelector(new UILanguageStore(languageDefinitions, languageSettings), languageDefinitions,
+				ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>(), ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.ILogger>(), ServiceLocator.Current.GetInstance<ITelemetry>());
 
-			return selector.Select(Current.Resources.MergedDictionaries);
+			return selector.Select();
 		}
 	}
 }

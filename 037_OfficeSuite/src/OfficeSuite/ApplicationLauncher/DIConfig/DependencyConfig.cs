@@ -1,9 +1,12 @@
 using MiraLor.Logging;
+using QuareFen.Core;
+using QuareFen.Telemetry;
 using QuareFen.Wpf.Controls;
 using OfficeSuite.ApplicationLauncher.Logging;
 using OfficeSuite.ApplicationLauncher.ViewModels;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
+using OfficeSuite.Localization;
 
 namespace OfficeSuite.ApplicationLauncher.DIConfig
 {
@@ -15,6 +18,9 @@ namespace OfficeSuite.ApplicationLauncher.DIConfig
 
 			services.AddTransient<QuareFen.Core.Contracts.Interfaces.ILogger, Logger>();
 			services.AddTransient<IWebViewFolder, WebViewFolder>();
+			// The culture selector of the app picker sets the culture of the suite's string tables.
+			services.AddLocalizations(new IResourceManager[] { new SharedResourceManager(), new InternationalResourceManager() });
+			services.AddSingleton<ITelemetry>(_ => MsTelemetry.Instance);
 			// A singleton, because each Log4NetLogger adds another appender to the root logger and
 			// would duplicate every line.
 			services.AddSingleton<Logging.ILogger>(sp => CreateLogger());

@@ -177,7 +177,7 @@ namespace MiraLor.Dialogs.ViewModels.LanguageChange
 
         private void SetResourceIdsToInstall(System.Collections.Generic.List<string> resourceIds)
         {
-            string value = string.Join(',', resourceIds.Distinct());
+            string value = string.Join(",", resourceIds.Distinct());
             localAppSettings.Set("InstallResourcePackageLanguagesKey", value);
         }
 
