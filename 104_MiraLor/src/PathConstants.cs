@@ -53,5 +53,10 @@ namespace MiraLor
                 return System.IO.Path.Combine(LogFilesDirectory, $"{process.ProcessName}_pid{process.Id}.txt");
             }
         }
+
+        /// <summary>
+        /// The suite's shared settings store, which SharedSettingsRepository opens in every program of the suite.
+        /// </summary>
+        public static string SharedSettingsFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "shared-settings.dat");
     }
 }
