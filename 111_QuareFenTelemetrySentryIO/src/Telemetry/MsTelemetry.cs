@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -19,6 +20,20 @@ namespace QuareFen.Telemetry
         public static EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information)
         {
             return Instance.SendMessage(message, severityLevel);
+        }
+
+        public static EventId SendException(Exception exception)
+        {
+            return Instance.SendException(exception);
+        }
+
+        /// <summary>
+        /// Reports a named event with its properties to the registered reporter; the third argument, which the
+        /// callers pass as null, is not read.
+        /// </summary>
+        public static EventId SendEvent(string eventName, IDictionary<string, object> properties, object context = null)
+        {
+            return Instance.SendEvent(eventName, properties);
         }
 
         /// <summary>
