@@ -11,11 +11,11 @@ namespace MiraLor.Controls.Dialogs.Login.AssociateSubscription
         public AssociationResultArguments(SavePaymentResult savePaymentResult, string alias)
         {
             SavePaymentResult = savePaymentResult;
-            Alias = alias;
+            ProfileAlias = alias;
         }
 
         public SavePaymentResult SavePaymentResult { get; }
 
-        public string Alias { get; }
+        public string ProfileAlias { get; }
     }
 }
