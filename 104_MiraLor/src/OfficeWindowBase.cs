@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace MiraLor
+{
+    /// <summary>
+    /// The base of the document windows (MSWindow and the programs' main windows): the layout root
+    /// and main content grid of its template, and the actions that wait until the template is
+    /// applied (a bar that a window attaches before it has a layout root, for instance).
+    /// </summary>
+    public class OfficeWindowBase : WindowBase
+    {
+        private readonly Queue<Func<bool>> pendingActions = new Queue<Func<bool>>();
+
+        /// <summary>The template's root element; null until the template is applied.</summary>
+        public FrameworkElement LayoutRoot { get; private set; }
+
+        /// <summary>The grid that holds the document view, over which side-bar popups are adorned.</summary>
+        public Grid MainContentGrid => GetTemplateChild("PART_MainContentGrid") as Grid;
+
+        /// <summary>
+        /// Queues an action that could not run yet; it runs once the template is applied, and an
+        /// action that still returns false stays queued for the next template.
+        /// </summary>
+        public void EnqueueAction(Func<bool> action)
+        {
+            pendingActions.Enqueue(action);
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            LayoutRoot = GetTemplateChild("PART_LayoutRoot") as FrameworkElement;
+            int count = pendingActions.Count;
+            for (int i = 0; i < count; i++)
+            {
+                Func<bool> action = pendingActions.Dequeue();
+                if (!action())
+                {
+                    pendingActions.Enqueue(action);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace MiraLor.ViewModels
+{
+    /// <summary>Takes a file download's progress, in percent.</summary>
+    public interface IDownloadProgress : IProgress<int>
+    {
+    }
+}
