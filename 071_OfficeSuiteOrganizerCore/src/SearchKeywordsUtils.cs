@@ -7,7 +7,7 @@ namespace OfficeSuite.Organizer.Core
     /// <summary>
     /// Turns search text into keywords and keywords into one case-insensitive match pattern.
     /// </summary>
-    public class SearchKeywordsUtils
+    public static class SearchKeywordsUtils
     {
         /// <summary>
         /// Quoted phrases come first, then single words. For example, budget "q3 report" draft
@@ -136,7 +136,7 @@ namespace OfficeSuite.Organizer.Core
         /// <summary>
         /// Returns null, not an empty collection, when the text is empty or there are no keywords.
         /// </summary>
-        public static MatchCollection GetMatches(string text, IEnumerable<string> keywords)
+        public static MatchCollection GetMatches(this string text, IEnumerable<string> keywords)
         {
             MatchCollection matches = null;
 

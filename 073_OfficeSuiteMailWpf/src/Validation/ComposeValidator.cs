@@ -1,3 +1,4 @@
+using MiraLor.Localization;
 using OfficeSuite.Organizer.Core.Utils;
 using OfficeSuite.Organizer.Wpf.Validation;
 
@@ -8,6 +9,10 @@ namespace OfficeSuite.Mail.Wpf.Validation
     /// </summary>
     public class ComposeValidator : LocalizedBaseValidator, IComposeValidator
     {
+        public ComposeValidator(ILocalization localization) : base(localization)
+        {
+        }
+
         public override void InitializeRules()
         {
         }

@@ -22,5 +22,14 @@ namespace OfficeSuite.Framework
         {
             Interlocked.Exchange(ref this.value, value ? 1 : 0);
         }
+
+        /// <summary>
+        /// Sets the value to newValue only when it is expected; true when it was set.
+        /// </summary>
+        public bool CompareAndSet(bool expected, bool newValue)
+        {
+            var expectedValue = expected ? 1 : 0;
+            return Interlocked.CompareExchange(ref this.value, newValue ? 1 : 0, expectedValue) == expectedValue;
+        }
     }
 }
