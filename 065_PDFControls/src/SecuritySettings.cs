@@ -1,4 +1,4 @@
-using PDFCore;
+using PDF;
 
 namespace PDF.Controls
 {

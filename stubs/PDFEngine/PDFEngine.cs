@@ -82,6 +82,8 @@ public unsafe struct CPdfAnnotation {
     public enum TType {    }
     public long m_pName;
     public void Release() { }
+    public uint GetObjectNumber() { return default; }
+    public uint GetGenerationNumber() { return default; }
 }
 public unsafe struct CPdfAnnotationAppearance { }
 public unsafe struct CPdfAnnotationAppearanceBase {

@@ -57,6 +57,21 @@ public partial class Annotation : IComparable, IDisposable
 	{
 	}
 
+	/// <summary>
+	/// The reference of the annotation's object in the document.
+	/// </summary>
+	public unsafe ObjectId Id
+	{
+		get
+		{
+			ObjectId id;
+			id.mObject = m_pAnnotation->GetObjectNumber();
+			id.mGeneration = m_pAnnotation->GetGenerationNumber();
+			GC.KeepAlive(this);
+			return id;
+		}
+	}
+
 	public unsafe bool HasReservedId
 	{
 		[return: MarshalAs(UnmanagedType.U1)]
