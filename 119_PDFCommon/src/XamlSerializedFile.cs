@@ -8,18 +8,6 @@ using System.Xml.Linq;
 
 namespace PDFCommon
 {
-    #region Public Types
-    /// <summary>
-    /// Exposes an entry point for setting arbitrary state during deserialization.
-    /// </summary>
-    [TypeConverter(typeof(XamlSerializableConverter))]
-    public interface IXamlSerializable
-    {
-        void StoreXamlFilePath(string path);
-        string GetXamlFilePath();
-    }
-    #endregion
-
     /// <summary>
     /// Serialize classes data to and from xaml files
     /// </summary>
