@@ -296,6 +296,44 @@ namespace OfficeSuite.Tests.Mail
         }
 
         [Fact]
+        public void Pop3Sync_DownloadsTheServersMessagesIntoTheInboxWithTheirParts_AndOnlyOnce()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var provider = AccountServices(mail, "secret", scope =>
+            {
+                scope.AddMailStorageOrganizerAccountServices();
+                var services = scope.Services;
+                services.AddSingleton<IAccessToken, AccessTokenSource>();
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.EventArguments.SpoolerFolderSynchronizationCompleted>();
+                services.AddSingleton<IMailMessageContentDecoder, MailMessageContentDecoder>();
+                services.AddSingleton<MailMessageUtils>();
+                services.AddSingleton<IMailFolderStructure, OfficeSuite.Mail.Core.Pop3.Pop3FolderStructure>();
+                services.AddSingleton<IInboundConnection, OfficeSuite.Mail.Core.Pop3.Pop3Connection>();
+                services.AddSingleton<IInboundConnectionConnector>(sp => sp.GetService<OfficeSuite.Mail.Core.Pop3.Pop3Connector>(DependencyOverride.With<IAuthenticationInfo>(
+                    sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming)))));
+            });
+            provider.GetService<IAccountSettingsService>().SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.Pop3Port);
+            provider.GetService<IInboundConnectionConnector>().ConnectAndAuthenticate(CancellationToken.None);
+            var context = new OfficeSuite.Mail.Core.Pop3.Pop3CommandExecutionContext((OfficeSuite.Mail.Core.Pop3.Pop3Connection)provider.GetService<IInboundConnection>());
+            var handler = provider.GetService<OfficeSuite.Mail.Core.Pop3.Handlers.Pop3SyncFolderServerToClientCommandHandler>();
+
+            handler.Execute(new SyncFolderServerToClientCommand(0, true), context, CancellationToken.None, CancellationToken.None).Wait();
+            handler.Execute(new SyncFolderServerToClientCommand(0, true), context, CancellationToken.None, CancellationToken.None).Wait();
+
+            var store = provider.GetService<IMailAccountDbContext>();
+            var summary = Assert.Single(store.MailMessageSummaries.AsEnumerable());
+            Assert.Equal("Minutes of Monday", summary.Subject);
+            Assert.Equal(store.Folders.InboxFolder.Id, summary.FolderId);
+            Assert.Contains(store.MailMessageAddresses.AsEnumerable(), a => a.SummaryId == summary.Id && a.Address == "bob@example.org");
+            var part = Assert.Single(store.MailMessageParts.Find(MailMessagePartColumn.SummaryId, summary.Id));
+            Assert.Equal("plain", part.ContentMediaSubType);
+            Assert.NotNull(store.Folders.Find(summary.FolderId).LastSyncDateUtc);
+        }
+
+        [Fact]
         public void SyncClientToServer_CarriesALocallySetFlagToTheServer()
         {
             using var mail = new DovecotServer();

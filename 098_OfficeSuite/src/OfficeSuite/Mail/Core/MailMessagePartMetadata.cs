@@ -74,7 +74,7 @@ namespace OfficeSuite.Mail.Core
                     {
                         result = "TEXT";
                     }
-                    else if (!this.MessagePart.Types.HasFlag(MailMessagePartTypes.Calendar))
+                    else if (!this.MessagePart.Types.HasFlag(MailMessagePartTypes.TextCalendar))
                     {
                         //// 1 is the default attachment part name.
                         result = "1";

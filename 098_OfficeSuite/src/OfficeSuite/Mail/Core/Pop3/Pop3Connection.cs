@@ -29,6 +29,14 @@ namespace OfficeSuite.Mail.Core.Pop3
 		private readonly IAccountSettingsService accountSettingsService;
 		private Task? connectionTask;
 
+		public Pop3Connection(ILogger logger, IGlobalSettings settings, IAccountSettingsService accountSettingsService)
+		{
+			this.logger = logger;
+			this.settings = settings;
+			this.accountSettingsService = accountSettingsService;
+			syncRoot = new object();
+		}
+
 		/// <inheritdoc />
 		public override void Connect(string host, int port = 0, SecureSocketOptions options = SecureSocketOptions.Auto, CancellationToken cancellationToken = default)
 		{

@@ -51,7 +51,7 @@ public class Pop3EntityFactory
 		{
 			if (mimeEntity.MatchAnyMimeType(settings.CalendarContentTypes))
 			{
-				mailMessageSummary.ClientFlags |= ClientFlags.IcsFile;
+				mailMessageSummary.ClientFlags |= ClientFlags.ContainsCalendar;
 			}
 		}
 

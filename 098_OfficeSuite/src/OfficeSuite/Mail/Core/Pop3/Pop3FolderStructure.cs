@@ -58,7 +58,7 @@ internal class Pop3FolderStructure : BaseFolderStructure, IMailFolderStructure
                 Name = "INBOX",
                 Local = true,
                 ParentFolderId = rootFolder.Id,
-                FolderAttributes = MailFolderAttributes.InboxFolder
+                FolderAttributes = MailFolderAttributes.Inbox
             };
 
             MailAccountDbContext.Folders.Insert(inbox);
@@ -72,7 +72,7 @@ internal class Pop3FolderStructure : BaseFolderStructure, IMailFolderStructure
                     Name = "Trash",
                     Local = true,
                     ParentFolderId = rootFolder.Id,
-                    FolderAttributes = MailFolderAttributes.TrashFolder
+                    FolderAttributes = MailFolderAttributes.Trash
                 };
 
             MailAccountDbContext.Folders.Insert(trash);
@@ -102,7 +102,7 @@ internal class Pop3FolderStructure : BaseFolderStructure, IMailFolderStructure
                     Name = "Sent",
                     Local = true,
                     ParentFolderId = rootFolder.Id,
-                    FolderAttributes = MailFolderAttributes.SentFolder
+                    FolderAttributes = MailFolderAttributes.Sent
                 };
 
             MailAccountDbContext.Folders.Insert(sent);
@@ -117,7 +117,7 @@ internal class Pop3FolderStructure : BaseFolderStructure, IMailFolderStructure
                     Name = "Drafts",
                     Local = true,
                     ParentFolderId = rootFolder.Id,
-                    FolderAttributes = MailFolderAttributes.DraftFolder
+                    FolderAttributes = MailFolderAttributes.Drafts
                 };
 
             MailAccountDbContext.Folders.Insert(drafts);
@@ -131,7 +131,7 @@ internal class Pop3FolderStructure : BaseFolderStructure, IMailFolderStructure
                     Name = "Archive",
                     Local = true,
                     ParentFolderId = rootFolder.Id,
-                    FolderAttributes = MailFolderAttributes.ArchiveFolder
+                    FolderAttributes = MailFolderAttributes.Archive
                 };
 
             MailAccountDbContext.Folders.Insert(archive);
@@ -145,7 +145,7 @@ internal class Pop3FolderStructure : BaseFolderStructure, IMailFolderStructure
                     Name = "Spam",
                     Local = true,
                     ParentFolderId = rootFolder.Id,
-                    FolderAttributes = MailFolderAttributes.JunkFolder
+                    FolderAttributes = MailFolderAttributes.Junk
                 };
 
             MailAccountDbContext.Folders.Insert(spam);

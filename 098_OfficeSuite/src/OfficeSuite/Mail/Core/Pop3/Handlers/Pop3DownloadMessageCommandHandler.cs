@@ -1,3 +1,11 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using OfficeSuite.Mail.Core.Commands;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Framework;
 using MailKit;
 using MimeKit;
