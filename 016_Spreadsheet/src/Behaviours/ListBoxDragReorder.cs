@@ -258,7 +258,7 @@ public static class ListBoxDragReorder
 
         // The insertion index can equal Count, meaning append. Clamping keeps a stale or
         // out-of-range index from reaching Insert.
-        insertionIndex = Math.Clamp(insertionIndex, 0, itemsList.Count);
+        insertionIndex = Math.Min(Math.Max(insertionIndex, 0), itemsList.Count);
         // Removing the item first shifts every later index down by one, so an insertion point past
         // the old position is reduced by one. Example: moving index 1 to insertion index 4 in a
         // list of 5 gives target 3, and the item lands just before the item that was at 4.
@@ -404,7 +404,7 @@ public static class ListBoxDragReorder
         // The Y value is mapped into presenter coordinates so the adorner draws at the item's
         // edge. It is clamped so a partly scrolled-off item still yields a visible line.
         Point point = targetItem.TransformToAncestor(scrollContentPresenter).Transform(new Point(0, y));
-        return Math.Clamp(point.Y, 0, scrollContentPresenter.ActualHeight);
+        return Math.Min(Math.Max(point.Y, 0), scrollContentPresenter.ActualHeight);
     }
 
     private static void ClearDragState(FrameworkElement dragHandle)
@@ -486,7 +486,7 @@ public static class ListBoxDragReorder
             // off at the edges. Max guards the case where the height is smaller than the line
             // thickness.
             double lowerBound = Math.Max(halfThickness, RenderSize.Height - halfThickness);
-            double y = Math.Clamp(Y, halfThickness, lowerBound);
+            double y = Math.Min(Math.Max(Y, halfThickness), lowerBound);
             drawingContext.DrawLine(new Pen(IndicatorBrush, thickness), new Point(0, y), new Point(RenderSize.Width, y));
         }
     }
