@@ -48,5 +48,18 @@ namespace OfficeSuite.Tests.Spreadsheet
             Assert.Null(feature);
             Assert.Throws<ArgumentNullException>(() => features.TryGetFeature(string.Empty, out _));
         }
+
+        [Fact]
+        public void TheRelatedFeaturesLeaveOutTheFeatureItselfAndAnUnmappedIdIsRefused()
+        {
+            var related = new ExcelRelatedFeatures();
+            Assert.True(new ExcelLockedFeatures(related).TryGetFeature("Data Validation", out var validation));
+
+            Assert.NotEmpty(validation.RelatedFeatures);
+            Assert.DoesNotContain("SheetsDataValidationRelatedFeatureText", validation.RelatedFeatures);
+            Assert.DoesNotContain("SheetsConditionalFormatingAndValidationRelatedFeatureText", validation.RelatedFeatures);
+            Assert.Equal(related.GetRelatedFeatures("Print"), related.GetRelatedFeatures("RemoveWatermark"));
+            Assert.Throws<ArgumentException>(() => related.GetRelatedFeatures("No such feature"));
+        }
     }
 }
