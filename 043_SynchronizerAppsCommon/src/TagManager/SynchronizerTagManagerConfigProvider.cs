@@ -9,7 +9,7 @@ namespace Synchronizer.Apps.Common.TagManager;
 public class SynchronizerTagManagerConfigProvider(
     Func<Owned<ITagManagerProxy>> createGarnoVia,
     IDispatcher dispatcher)
-    : TagManagerConfigProvider(createGarnoVia, dispatcher, includeCrossPlatformVariation: false)
+    : TagManagerConfigProvider(createGarnoVia, dispatcher, updateCurrentDate: false)
 {
     /// <summary>
     /// Reads plans indexed 0 to maxPlans - 1 from keys such as "planLevel0" and "planYearlyInApp0".

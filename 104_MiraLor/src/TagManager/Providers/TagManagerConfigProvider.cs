@@ -448,7 +448,7 @@ public abstract class TagManagerConfigProvider : ITagManagerBoolProvider, IChang
                 forcedSpecificVersion = null;
             }
 
-            if (Enum.TryParse(customerTypeText, ignoreCase: true, out CustomerType customerType))
+            if (Enum.TryParse(customerTypeText, ignoreCase: true, out OfficeSuite.TagManager.RateUs.CustomerType customerType))
             {
                 return new StoreRateUsConfiguration(
                     isEnabled,
