@@ -1,4 +1,5 @@
 using MiraLor.Cloud;
+using FileId = OfficeSuite.BrivoVia.Data.FileId;
 using MiraLor.EventArguments;
 using MiraLor.ViewModels;
 using MiraLor.Controls.Dialogs.Login.Bag;
