@@ -230,6 +230,109 @@ namespace OfficeSuite.Tests.Mail
             client.Disconnect(true);
         }
 
+        /// <summary>
+        /// The account's IMAP spooler chain as the account's scope joins it: the spooler's own thread, one spool worker
+        /// with its IMAP client on a dispatcher thread of its own, the folder and account queues, and the IMAP command
+        /// handlers.
+        /// </summary>
+        private (IServiceProvider Provider, IImapSpooler Spooler, Folder Inbox) SpoolerChain(DovecotServer mail)
+        {
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var provider = AccountServices(mail, "secret", scope =>
+            {
+                scope.AddMailStorageOrganizerAccountServices();
+                var services = scope.Services;
+                services.AddSingleton<IAccessToken, AccessTokenSource>();
+                services.AddSingleton<IDispatcher, InlineDispatcher>();
+                services.AddTransient<Func<string, MailKit.IProtocolLogger>>(sp => name => new MailKit.NullProtocolLogger());
+                services.AddTransient<Func<MailKit.Net.Imap.ImapFolderConstructorArgs, MailKit.Net.Imap.ImapFolder>>(sp => args => new RemoteFolder(fixture.Logger, args));
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.EventArguments.SpoolerFolderSynchronizationCompleted>();
+                services.AddTransient<Func<string, OfficeSuite.Organizer.Core.Threading.IDispatcherThread>>(sp => name => new OfficeSuite.Organizer.Core.Threading.DispatcherThread(name));
+                services.AddSingleton<IImapSpoolerContextThread>(sp => sp.GetService<ImapSpoolerContextThread>(ConstructorParameterOverride.With("name", "ann")));
+                services.AddSingleton<IImapSpoolerDispatcher>(sp => sp.GetService<IImapSpoolerContextThread>());
+                services.AddSingleton<IImapSpoolerThreadIdentity>(sp => sp.GetService<IImapSpoolerContextThread>());
+                services.AddSingleton<IImapCommandMetadata, ImapCommandMetadata>();
+                var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
+                handlers.Map<SyncFolderServerToClientCommand, SyncFolderServerToClientCommandHandler>();
+                services.AddSingleton(handlers.BuildProvider());
+                services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
+                services.AddTransient<ISynchronizationFolders, SynchronizationFolders>();
+                services.AddTransient<ISynchronizationAccount, SynchronizationAccount>();
+                services.AddTransient<IImapSpoolWorker, ImapSpoolWorker>();
+                services.AddTransient(sp => new Func<int, SynchronizationFolder>(folderId =>
+                    sp.GetService<SynchronizationFolder>(ConstructorParameterOverride.With(nameof(folderId), folderId))));
+                services.AddTransient(sp => new Func<string, int, IImapSpoolWorker>((workerId, keepAliveTimerInterval) =>
+                    sp.GetService<IImapSpoolWorker>(ConstructorParameterOverride.With(nameof(workerId), workerId),
+                        ConstructorParameterOverride.With(nameof(keepAliveTimerInterval), keepAliveTimerInterval))));
+                services.AddTransient<Func<IReadOnlyList<IImapSpoolWorker>, OfficeSuite.Mail.Core.Imap.ImapSpoolWorkersBehavior.IImapSpoolWorkersBehavior>>(sp => workers =>
+                    sp.GetService<OfficeSuite.Mail.Core.Imap.ImapSpoolWorkersBehavior.OneSpoolWorkersBehavior>(DependencyOverride.With(workers)));
+                services.AddTransient(sp => new Func<IThreadIdentity, IImapClient>(workerThreadIdentity =>
+                    sp.GetService<ImapClientImpl>(ConstructorParameterOverride.With(nameof(workerThreadIdentity), workerThreadIdentity),
+                        DependencyOverride.With<IAuthenticationInfo>(sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming))))));
+                services.AddSingleton(sp => new Func<CancellationToken, IImapAccountSpooler>(shutdownToken =>
+                    sp.GetService<ImapAccountSpooler>(DependencyOverride.With(shutdownToken), DependencyOverride.With(1))));
+                services.AddSingleton<IImapSpooler>(sp => sp.GetService<ImapSpooler2>(ConstructorParameterOverride.With("name", "ImapSpooler ann")));
+            });
+            var inbox = new Folder { Name = "Inbox", RemoteName = "INBOX", FolderAttributes = MailFolderAttributes.Inbox };
+            provider.GetService<IMailAccountDbContext>().Folders.Insert(inbox);
+            return (provider, provider.GetService<IImapSpooler>(), inbox);
+        }
+
+        [Fact]
+        public void Spooler_SyncsTheInboxThroughItsWorker_AndTheDeliveredMessageIsInTheStore()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            var (provider, spooler, inbox) = SpoolerChain(mail);
+            spooler.ActivateAsync(CancellationToken.None).Wait();
+
+            var sync = spooler.ExecuteCommandAsync(new SyncFolderServerToClientCommand((int)inbox.Id, true), OfficeSuite.Organizer.Core.Enums.ExecutionPriority.Foreground);
+
+            Assert.True(sync.Wait(TimeSpan.FromSeconds(60)));
+            var summary = Assert.Single(provider.GetService<IMailAccountDbContext>().MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
+            Assert.Equal("Minutes of Monday", summary.Subject);
+            spooler.DeactivateAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(30));
+        }
+
+        [Fact]
+        public void Pop3Sync_DownloadsTheServersMessagesIntoTheInboxWithTheirParts_AndOnlyOnce()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var provider = AccountServices(mail, "secret", scope =>
+            {
+                scope.AddMailStorageOrganizerAccountServices();
+                var services = scope.Services;
+                services.AddSingleton<IAccessToken, AccessTokenSource>();
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.EventArguments.SpoolerFolderSynchronizationCompleted>();
+                services.AddSingleton<IMailMessageContentDecoder, MailMessageContentDecoder>();
+                services.AddSingleton<MailMessageUtils>();
+                services.AddSingleton<IMailFolderStructure, OfficeSuite.Mail.Core.Pop3.Pop3FolderStructure>();
+                services.AddSingleton<IInboundConnection, OfficeSuite.Mail.Core.Pop3.Pop3Connection>();
+                services.AddSingleton<IInboundConnectionConnector>(sp => sp.GetService<OfficeSuite.Mail.Core.Pop3.Pop3Connector>(DependencyOverride.With<IAuthenticationInfo>(
+                    sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming)))));
+            });
+            provider.GetService<IAccountSettingsService>().SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.Pop3Port);
+            provider.GetService<IInboundConnectionConnector>().ConnectAndAuthenticate(CancellationToken.None);
+            var context = new OfficeSuite.Mail.Core.Pop3.Pop3CommandExecutionContext((OfficeSuite.Mail.Core.Pop3.Pop3Connection)provider.GetService<IInboundConnection>());
+            var handler = provider.GetService<OfficeSuite.Mail.Core.Pop3.Handlers.Pop3SyncFolderServerToClientCommandHandler>();
+
+            handler.Execute(new SyncFolderServerToClientCommand(0, true), context, CancellationToken.None, CancellationToken.None).Wait();
+            handler.Execute(new SyncFolderServerToClientCommand(0, true), context, CancellationToken.None, CancellationToken.None).Wait();
+
+            var store = provider.GetService<IMailAccountDbContext>();
+            var summary = Assert.Single(store.MailMessageSummaries.AsEnumerable());
+            Assert.Equal("Minutes of Monday", summary.Subject);
+            Assert.Equal(store.Folders.InboxFolder.Id, summary.FolderId);
+            Assert.Contains(store.MailMessageAddresses.AsEnumerable(), a => a.SummaryId == summary.Id && a.Address == "bob@example.org");
+            var part = Assert.Single(store.MailMessageParts.Find(MailMessagePartColumn.SummaryId, summary.Id));
+            Assert.Equal("plain", part.ContentMediaSubType);
+            Assert.NotNull(store.Folders.Find(summary.FolderId).LastSyncDateUtc);
+        }
+
         [Fact]
         public void SyncClientToServer_CarriesALocallySetFlagToTheServer()
         {
