@@ -44,5 +44,15 @@ namespace MiraLor
         /// The base address of the tag-manager configuration service; none is set by default.
         /// </summary>
         public static string TagManagerUrl => config.Get(new AppConfigKey<string> { Key = nameof(TagManagerUrl) });
+
+        /// <summary>
+        /// The address of the server that the programs' telemetry goes to; none is set by default.
+        /// </summary>
+        public static string TelemetryHost => config.Get(new AppConfigKey<string> { Key = nameof(TelemetryHost) });
+
+        /// <summary>
+        /// The collaboration server that the collaboration proxy connects the documents to; none is set by default.
+        /// </summary>
+        public static string CollaborationServerUrl => config.Get(new AppConfigKey<string> { Key = nameof(CollaborationServerUrl) });
     }
 }
