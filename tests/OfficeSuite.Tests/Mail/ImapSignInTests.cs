@@ -235,11 +235,11 @@ namespace OfficeSuite.Tests.Mail
         /// with its IMAP client on a dispatcher thread of its own, the folder and account queues, and the IMAP command
         /// handlers.
         /// </summary>
-        private (IServiceProvider Provider, IImapSpooler Spooler, Folder Inbox) SpoolerChain(DovecotServer mail)
+        private (IServiceProvider Provider, IImapSpooler Spooler, Folder Inbox) SpoolerChain(DovecotServer mail, string password = "secret")
         {
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
-            var provider = AccountServices(mail, "secret", scope =>
+            var provider = AccountServices(mail, password, scope =>
             {
                 scope.AddMailStorageOrganizerAccountServices();
                 var services = scope.Services;
@@ -292,6 +292,22 @@ namespace OfficeSuite.Tests.Mail
             Assert.True(sync.Wait(TimeSpan.FromSeconds(60)));
             var summary = Assert.Single(provider.GetService<IMailAccountDbContext>().MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
             Assert.Equal("Minutes of Monday", summary.Subject);
+            spooler.DeactivateAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(30));
+        }
+
+        [Fact]
+        public void Spooler_WithAWrongPassword_ReportsTheAuthenticationErrorAndGoesOffline()
+        {
+            using var mail = new DovecotServer();
+            var (_, spooler, _) = SpoolerChain(mail, "wrong");
+            var authenticationError = new ManualResetEventSlim();
+            spooler.AuthenticationError += (sender, e) => authenticationError.Set();
+
+            spooler.ActivateAsync(CancellationToken.None).Wait();
+
+            // The client tries the sign-in four times, three seconds apart, before the refusal reaches the spooler.
+            Assert.True(authenticationError.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Equal(OfficeSuite.Organizer.Common.NetworkStatus.Offline, spooler.NetworkStatus);
             spooler.DeactivateAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(30));
         }
 
