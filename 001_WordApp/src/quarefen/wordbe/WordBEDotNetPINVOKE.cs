@@ -585,6 +585,23 @@ class WordBEDotNetPINVOKE {
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_TwipsRect_center")]
   public static extern IntPtr TwipsRect_center(HandleRef jarg1);
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_TableBorderInfo")]
+  public static extern void delete_TableBorderInfo(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_TableBorderInfo__border_get")]
+  public static extern int TableBorderInfo__border_get(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_TableBorderInfo__borderX_get")]
+  public static extern int TableBorderInfo__borderX_get(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_TableBorderInfo__borderY_get")]
+  public static extern int TableBorderInfo__borderY_get(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_TableBorderInfo__borderMarginBeforeTw_get")]
+  public static extern int TableBorderInfo__borderMarginBeforeTw_get(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_TableBorderInfo__borderMarginAfterTw_get")]
+  public static extern int TableBorderInfo__borderMarginAfterTw_get(HandleRef jarg1);
 }
 
 }
