@@ -57,6 +57,11 @@ namespace MiraLor
         public static string TelemetryHost => config.Get(new AppConfigKey<string> { Key = nameof(TelemetryHost), DefaultValue = null });
 
         /// <summary>
+        /// The collaboration server that the collaboration proxy connects the documents to; none is set by default.
+        /// </summary>
+        public static string CollaborationServerUrl => config.Get(new AppConfigKey<string> { Key = nameof(CollaborationServerUrl) });
+
+        /// <summary>
         /// When on, a release build also writes the debug entries to its log.
         /// </summary>
         public static bool WriteDebugLogsInRelease => config.Get(new AppConfigKey<bool> { Key = nameof(WriteDebugLogsInRelease), DefaultValue = false });
