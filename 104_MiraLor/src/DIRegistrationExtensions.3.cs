@@ -7,6 +7,7 @@ using QuareFen.Constants;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Data;
 using QuareFen.Logging;
+using QuareFen.Platform;
 using QuareFen.Services.Configuration;
 using QuareFen.Telemetry;
 using QuareFen.Windows;
@@ -35,11 +36,11 @@ namespace MiraLor
             services.AddSingleton(_ => ProcessIdentificationFactory.CreateProcessIdentification(productType));
 
             services.RegisterElranexSystemCoreDependencies();
-            services.RegisterWindowsDependencies(new RegistrationInfo() 
+            services.RegisterOfficeSuiteDependencies(new RegistrationInfo() 
             {
                 SharedSettingsFilePath = PathConstants.SharedSettingsFile,
                 ImageStoreFilePath = PathConstants.ImageStoreFileName,
-                DialogSettingsFilePath = PathConstants.DialogSettingsFile
+                DialogSettingsFilePath = PathConstants.DialogSettingFile
             });
 
             services.AddSingleton<LanguageSettings>();
