@@ -58,5 +58,10 @@ namespace MiraLor
         /// The suite's shared settings store, which SharedSettingsRepository opens in every program of the suite.
         /// </summary>
         public static string SharedSettingsFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "shared-settings.dat");
+
+        /// <summary>
+        /// The suite's image store, which ImageRepository opens as a key-value file.
+        /// </summary>
+        public static string ImageStoreFileName => System.IO.Path.Combine(OfficeSuiteDataDirectory, "image-store.dat");
     }
 }

@@ -8,5 +8,6 @@ namespace QuareFen.Platform
         Desktop = 0,
         SideLoading = 1,
         MicrosoftStore = 2,
+        QuareFenPortableSideloading = 3,
     }
 }
