@@ -254,7 +254,7 @@ namespace PDF.Controls
             {
                 // The listener is read on the UI thread when the call runs, so a listener swapped
                 // in the meantime is the one called.
-                Dispatcher.Invoke((Action)delegate
+                Dispatcher.Invoke((System.Action)delegate
                 {
                     if (m_fieldListener != null)
                         m_fieldListener.OnJSEditWidget(pageNumber, widgetId);
@@ -275,7 +275,7 @@ namespace PDF.Controls
             }
             try
             {
-                Dispatcher.Invoke((Action)delegate
+                Dispatcher.Invoke((System.Action)delegate
                 {
                     if (m_docListener != null)
                         m_docListener.OnJSGoToPage(pageNumber);
@@ -343,7 +343,7 @@ namespace PDF.Controls
             }
             try
             {
-                Dispatcher.Invoke((Action)delegate
+                Dispatcher.Invoke((System.Action)delegate
                 {
                     if (m_consoleListener != null)
                         m_consoleListener.OnJSConsoleResultChanged(result);

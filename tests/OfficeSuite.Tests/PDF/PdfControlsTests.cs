@@ -1,5 +1,10 @@
 using global::PDF.Controls;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using Xunit;
+using Document = global::PDF.Document;
+using PageRangeEventArgs = global::PDF.PageRangeEventArgs;
+using PageRangeIdsEventArgs = global::PDF.PageRangeIdsEventArgs;
 using Destination = global::PDF.Destination;
 using Matrix = global::PDF.Matrix;
 using Point = global::PDF.Point;
@@ -46,6 +51,28 @@ namespace OfficeSuite.Tests.PDF
             Assert.Equal(point.y, byOperator.y);
             Assert.Equal(-3, vector.x);
             Assert.Equal(2, vector.y);
+        }
+
+        [Fact]
+        public void ThePagesOfAPagedDocumentFollowThePageChangesTheEngineReports()
+        {
+            // A document over the stand-in has no pages; the page events that its observer hands
+            // on reach the viewer's page list, which the view and the page bindings listen to.
+            var paged = new PagedDocument(new Document());
+            var observer = new Document.Observer(paged.Document);
+            var changes = new List<NotifyCollectionChangedAction>();
+            var labels = new List<PageRangeEventArgs>();
+            paged.Pages.CollectionChanged += (s, e) => changes.Add(e.Action);
+            paged.Pages.LabelsChanged += (s, e) => labels.Add(e);
+
+            Assert.Equal(0, paged.Pages.Count);
+            observer.RaisePagesInserted(new PageRangeEventArgs(0, 2));
+            observer.RaisePagesRemoved(new PageRangeIdsEventArgs(1, 1));
+            var range = new PageRangeEventArgs(0, 1);
+            observer.RaisePageLabelsChanged(range);
+
+            Assert.Equal(new[] { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Reset }, changes.ToArray());
+            Assert.Same(range, Assert.Single(labels));
         }
     }
 }
