@@ -16,11 +16,14 @@ namespace PDF.Controls
 		{
 			Document = document ?? throw new ArgumentNullException(nameof(document));
 			mPages = new PagesCollection(document);
-			document.PropertyChanged += (sender, e) => PropertyChanged?.Invoke(this, e);
+			document.PropertyChanged += OnDocumentPropertyChanged;
 			document.SignaturesChanged += (sender, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsSigned)));
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;
+
+		/// <summary>Raised when the engine reports that the document's info dictionary changed.</summary>
+		public event EventHandler DocumentInfoChanged;
 
 		public Document Document { get; }
 
@@ -39,5 +42,12 @@ namespace PDF.Controls
 		public Permissions Permissions => Document.Permissions;
 
 		public Permissions EffectivePermissions => Document.EffectivePermissions;
+
+		private void OnDocumentPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == nameof(Document.DocumentInfo))
+				DocumentInfoChanged?.Invoke(this, EventArgs.Empty);
+			PropertyChanged?.Invoke(this, e);
+		}
 	}
 }

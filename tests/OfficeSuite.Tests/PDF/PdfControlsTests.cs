@@ -54,25 +54,30 @@ namespace OfficeSuite.Tests.PDF
         }
 
         [Fact]
-        public void ThePagesOfAPagedDocumentFollowThePageChangesTheEngineReports()
+        public void APagedDocumentFollowsThePageAndInfoChangesTheEngineReports()
         {
             // A document over the stand-in has no pages; the page events that its observer hands
-            // on reach the viewer's page list, which the view and the page bindings listen to.
+            // on reach the viewer's page list, which the view and the page bindings listen to, and a
+            // change of the info dictionary reaches the document's listeners.
             var paged = new PagedDocument(new Document());
             var observer = new Document.Observer(paged.Document);
             var changes = new List<NotifyCollectionChangedAction>();
             var labels = new List<PageRangeEventArgs>();
             paged.Pages.CollectionChanged += (s, e) => changes.Add(e.Action);
             paged.Pages.LabelsChanged += (s, e) => labels.Add(e);
+            int infoChanges = 0;
+            paged.DocumentInfoChanged += (s, e) => infoChanges++;
 
             Assert.Equal(0, paged.Pages.Count);
             observer.RaisePagesInserted(new PageRangeEventArgs(0, 2));
             observer.RaisePagesRemoved(new PageRangeIdsEventArgs(1, 1));
             var range = new PageRangeEventArgs(0, 1);
             observer.RaisePageLabelsChanged(range);
+            observer.RaiseDocumentInfoChanged();
 
             Assert.Equal(new[] { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Reset }, changes.ToArray());
             Assert.Same(range, Assert.Single(labels));
+            Assert.Equal(1, infoChanges);
         }
     }
 }
