@@ -11,7 +11,7 @@ namespace OfficeSuite.Mail.Core
       /// <summary>
       /// Constructor
       /// </summary>
-      public ExchangeServerSettings(string serverAddress, string autoDiscoverUrl) : base(ServerType.EWS, serverAddress)
+      public ExchangeServerSettings(string serverAddress, string autoDiscoverUrl) : base(ServerType.Exchange, serverAddress)
       {
          AutoDiscoverUrl = autoDiscoverUrl;
       }

@@ -88,10 +88,10 @@ namespace OfficeSuite.Mail.Core
 		}
 
 		static readonly MailMessageFlags SettableFlags =
-			MailMessageFlags.AnsweredFlag |
-			MailMessageFlags.DeletedFlag |
-			MailMessageFlags.DraftFlag |
-			MailMessageFlags.FlaggedFlag |
-			MailMessageFlags.SeenFlag;
+			MailMessageFlags.Answered |
+			MailMessageFlags.Deleted |
+			MailMessageFlags.Draft |
+			MailMessageFlags.Flagged |
+			MailMessageFlags.Seen;
 	}
 }

@@ -442,8 +442,8 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
             // A status failure is reported as a warning rather than thrown, so one unreadable
             // folder does not stop the rest of the synchronization.
             activityObserver.OnNext(new ActivityInfo(
-                Activity.AccountSynchronization,
-                ActivityType.Warn,
+                Activity.FolderFetchStatusFailed,
+                ActivityType.Warning,
                 [remoteFolder?.Name ?? ""],
                 ex.Message ?? ""));
         }

@@ -74,6 +74,6 @@ namespace OfficeSuite.Mail.Core
       /// Default stands for an unknown server with no address and port 0; being a public static
       /// field, it can be reassigned from anywhere.
       /// </summary>
-      public static MailServerSettings Default = new MailServerSettings(ServerType.Unknown, null, 0, MailSecureSocketOptions.None, true);
+      public static MailServerSettings Default = new MailServerSettings(ServerType.None, null, 0, MailSecureSocketOptions.None, true);
    }
 }

@@ -12,7 +12,7 @@ namespace OfficeSuite.Mail.Core
          MailFolderAttributes.Drafts,
          MailFolderAttributes.Junk,
          MailFolderAttributes.Sent,
-         MailFolderAttributes.Deleted
+         MailFolderAttributes.Trash
       };
 
       private static readonly Dictionary<MailFolderAttributes, string[]> SpecialFolderNames = new Dictionary<MailFolderAttributes, string[]>
@@ -21,7 +21,7 @@ namespace OfficeSuite.Mail.Core
          { MailFolderAttributes.Drafts, new[] { "Drafts", "Draft", "DraftBox" } },
          { MailFolderAttributes.Junk, new[] { "Junk", "Spam", "Junk Mail", "Bulk Mail", "Junk Email" } },
          { MailFolderAttributes.Sent, new[] { "Sent", "Sent Items", "Sent Messages", "SentBox" } },
-         { MailFolderAttributes.Deleted, new[] { "Trash", "Deleted", "Deleted Items", "Deleted Messages" } },
+         { MailFolderAttributes.Trash, new[] { "Trash", "Deleted", "Deleted Items", "Deleted Messages" } },
       };
 
       /// <summary>

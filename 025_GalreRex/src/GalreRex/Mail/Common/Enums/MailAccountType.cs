@@ -29,4 +29,6 @@ public enum MailAccountType
 	/// </summary>
 	[Description("OSM_AccountAdvancedLocal")]
 	Local = 10,
+
+	Optimized = 11,
 }

@@ -20,6 +20,8 @@ namespace OfficeSuite.Organizer.Common.Enums
         NewMessagesStaging = Hidden + (1 << 7),
         Recyclebin = (1 << 8),
         FolderForCreate = (1 << 9),
-        FolderForDelete = (1 << 10)
+        FolderForDelete = (1 << 10),
+        SyncFailed = (1 << 11),
+        LocalOnly = (1 << 12)
     }
 }
