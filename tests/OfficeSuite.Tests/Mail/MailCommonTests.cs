@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using MailKit;
 using MailKit.Security;
 using OfficeSuite.Mail.Common.DataTransfer;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Common.Extensions;
+using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.Common.Enums;
 using Xunit;
 
@@ -12,6 +15,17 @@ namespace OfficeSuite.Tests.Mail
 {
     public class MailCommonTests
     {
+        [Fact]
+        public void ImapFlags_TheSettableOnesGoAsFlagsTheOthersAsKeywordsAndComeBack()
+        {
+            var (flags, keywords) = FlagsHelper.ConvertToMailKitFlags(MailMessageFlags.Seen | MailMessageFlags.Answered | MailMessageFlags.Forwarded);
+
+            Assert.Equal(MessageFlags.Seen | MessageFlags.Answered, flags);
+            Assert.Equal(new[] { "$Forwarded" }, keywords);
+            Assert.Equal(MailMessageFlags.Seen | MailMessageFlags.Answered | MailMessageFlags.Forwarded,
+                ((MessageFlags?)flags).ConvertToOsmFlags(new HashSet<string>(keywords) { "$Unknown" }));
+        }
+
         [Fact]
         public void HostData_ReadsTheServersAndFillsTheMissingValues()
         {

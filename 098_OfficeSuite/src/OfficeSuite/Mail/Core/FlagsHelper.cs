@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace OfficeSuite.Mail.Core
 {
-	public class FlagsHelper
+	public static class FlagsHelper
 	{
 		static Dictionary<string, MailMessageFlags> mailMessageFlagsMap;
 		static Dictionary<string, MailMessageFlags> MailMessageFlagsMap
@@ -34,7 +34,7 @@ namespace OfficeSuite.Mail.Core
 		/// <param name="messageFlags">MailKit MessageFlags</param>
 		/// <param name="keywords">The mime keywords of the email.</param>
 		/// <returns>OSM Flags</returns>
-		public static MailMessageFlags ConvertToOsmFlags(MessageFlags? messageFlags, ISet<string> keywords)
+		public static MailMessageFlags ConvertToOsmFlags(this MessageFlags? messageFlags, ISet<string> keywords)
 		{
 			MailMessageFlags mailMessageFlags = MailMessageFlags.None;
 

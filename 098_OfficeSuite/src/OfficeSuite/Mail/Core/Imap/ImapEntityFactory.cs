@@ -72,7 +72,7 @@ public class ImapEntityFactory
 		{
 			if (part.MatchAnyMimeType(settings.CalendarContentTypes))
 			{
-				mailMessage.ClientFlags |= ClientFlags.HasCalendar;
+				mailMessage.ClientFlags |= ClientFlags.ContainsCalendar;
 				break;
 			}
 		}
