@@ -97,6 +97,28 @@ namespace OfficeSuite.BrivoVia.Data
 
 		[JsonPropertyName("sessionId")]
 		public string SessionId { get; set; }
+
+		[JsonPropertyName("accountInfo")]
+		public AccountInfo AccountInfo { get; set; }
+	}
+
+	/// <summary>
+	/// How a collaborator is shown: initials, name, e-mail and photo.
+	/// </summary>
+	[Serializable]
+	public class AccountInfo
+	{
+		[JsonPropertyName("initials")]
+		public string Initials { get; set; }
+
+		[JsonPropertyName("fullName")]
+		public string FullName { get; set; }
+
+		[JsonPropertyName("email")]
+		public string Email { get; set; }
+
+		[JsonPropertyName("photoUrl")]
+		public string PhotoUrl { get; set; }
 	}
 
 	/// <summary>

@@ -19,7 +19,8 @@ namespace OfficeSuite.BrivoVia.Exceptions
 			LockedByExpired,
 			LockedByOnlinelibrary,
 			ExpiredToken,
-			ApikeyHasExpired
+			ApikeyHasExpired,
+			UnsupportedClient
 		}
 
 		public ServerCodeErrorException(ApiErrorCode code, string message) : base(message)

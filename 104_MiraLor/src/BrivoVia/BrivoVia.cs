@@ -53,6 +53,7 @@ namespace MiraLor.BrivoVia
                 Token = data.Token,
                 Name = data.Profile?.Name,
                 Email = data.Profile?.Email,
+                ProfileImageUrl = data.Profile?.ProfilePic,
                 LoginType = loginType,
             };
             User oldUser = CurrentUser;

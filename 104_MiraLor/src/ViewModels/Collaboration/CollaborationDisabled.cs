@@ -1,5 +1,4 @@
 using System;
-using MiraLor.Services;
 
 namespace MiraLor.ViewModels.Collaboration
 {

@@ -69,7 +69,7 @@ namespace MiraLor.ViewModels.Collaboration
 
         public ShareAccess ShareAccess
         {
-            get => ShareAccess.View;
+            get => ShareAccess.Read;
             set
             {
             }
@@ -181,7 +181,7 @@ namespace MiraLor.ViewModels.Collaboration
 
                 case ServerCodeErrorException serverCodeError:
                 {
-                    if (serverCodeError.Code == ApiErrorCode.UnsupportedClient)
+                    if (serverCodeError.Code == ServerCodeErrorException.ApiErrorCode.UnsupportedClient)
                     {
                         this._ui.ShowUpdateClientMessage();
                     }

@@ -32,7 +32,7 @@ class NoCollaborationViewModel(ICollaborationUIInteractions ui) : BindableBase, 
     public bool IsAutoSaveEnabled => false;
     public bool IsOnline => false;
     public bool PendingServerChanges => false;
-    public ShareAccess ShareAccess { get => ShareAccess.ReadOnly; set { } }
+    public ShareAccess ShareAccess { get => ShareAccess.Read; set { } }
     public UserRegistryViewModel UserRegistryViewModel => null;
     public bool HasUsersToDisplay { get; }
     public int InitialPendingOperations { get; set; }

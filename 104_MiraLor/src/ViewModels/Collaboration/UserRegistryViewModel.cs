@@ -131,7 +131,7 @@ public class UserRegistryViewModel(string fileAccount, string fileId, IBrivoViaS
             // The null check collapses many adds in one pass into a single background refresh; the
             // field is cleared before RefreshInfos runs so an add made during the refresh
             // schedules a new one.
-            lastRefreshInfoOperation = Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, () =>
+            lastRefreshInfoOperation = Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, () =>
             {
                 lastRefreshInfoOperation = null;
                 RefreshInfos();

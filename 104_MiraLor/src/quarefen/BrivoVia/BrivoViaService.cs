@@ -108,6 +108,7 @@ namespace QuareFen.BrivoVia
                 Token = loginData.Token,
                 Name = loginData.Profile?.Name,
                 Email = loginData.Profile?.Email,
+                ProfileImageUrl = loginData.Profile?.ProfilePic,
                 LoginType = (LoginType)(int)loginType,
             });
             (isSingleSign ? SingleSignedIn : SignedIn)?.Invoke(this, args);
@@ -168,6 +169,7 @@ namespace QuareFen.BrivoVia
                 Token = loginData.Token,
                 Name = loginData.Profile?.Name ?? User.Name,
                 Email = loginData.Profile?.Email ?? User.Email,
+                ProfileImageUrl = loginData.Profile?.ProfilePic ?? User.ProfileImageUrl,
                 LoginType = User.LoginType,
             });
         }
