@@ -166,7 +166,7 @@ using QuareFen.Diagnostics;
 using QuareFen.Wpf.Controls.Callouts;
 using QuareFen.Wpf.Controls.Themes.Tracking;
 using QuareFen.Wpf.Dialogs;
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using QuareFen.Utils;
 using QuareFen.WebView;
 using QuareFen.Windows.Installations;
@@ -517,8 +517,8 @@ namespace MiraLor
             services.AddTransient<MiraLor.ApplicationLifetime.IMainWindowActivity, MiraLor.ApplicationLifetime.EldaNixLifetime>();
 
 
-            services.AddSingleton<QuareFen.Translation.ITranslator>(sp =>
-                new QuareFen.Translation.BrivoViaTranslator(
+            services.AddSingleton<OfficeSuite.Translation.ITranslator>(sp =>
+                new OfficeSuite.Translation.BrivoViaTranslator(
                     sp.GetService<OfficeSuite.BrivoVia.Contracts.EldaNixsApi>(),
                     sp.GetService<IHttpFileTransfer>()));
             services.AddSingleton<ISessionEndManager, SessionEndManager>();

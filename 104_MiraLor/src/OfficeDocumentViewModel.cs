@@ -15,7 +15,7 @@ using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
 using MiraLor.EventArguments;
 using QuareFen.Telemetry;
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using QuareFen.Windows.ApplicationRestart;
 using QuareFen.Windows.CommandLine;
 using QuareFen.Wpf;
@@ -65,7 +65,7 @@ namespace MiraLor
     /// <summary>
     /// Common part of document creator for Office
     /// </summary>
-    public abstract class OfficeDocumentViewModel : ViewModelBase, ICollaborationDocumentViewModel, QuareFen.Translation.ViewModels.ITranslatableDocument, QuareFen.Wpf.IDocumentViewModel, IDisposable, IAuthorsFeed, IDocumentPropertiesFeed
+    public abstract class OfficeDocumentViewModel : ViewModelBase, ICollaborationDocumentViewModel, OfficeSuite.Translation.ViewModels.ITranslatableDocument, QuareFen.Wpf.IDocumentViewModel, IDisposable, IAuthorsFeed, IDocumentPropertiesFeed
     {
         private const int atLeastOnePendingOperation = 1;
 

@@ -4,13 +4,18 @@ using System.Text.Json.Serialization.Metadata;
 namespace QuareFen.Serialization
 {
     /// <summary>
-    /// Reads JSON through the source-generated type information that each caller's context supplies.
+    /// Reads and writes JSON through the source-generated type information that each caller's context supplies.
     /// </summary>
     public static class ObjectSerializer
     {
         public static T DeserializeFromJson<T>(this string json, JsonTypeInfo<T> jsonTypeInfo)
         {
             return JsonSerializer.Deserialize(json, jsonTypeInfo);
+        }
+
+        public static string SerializeToJson<T>(this T value, JsonTypeInfo<T> jsonTypeInfo)
+        {
+            return JsonSerializer.Serialize(value, jsonTypeInfo);
         }
     }
 }

@@ -1,7 +1,7 @@
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Serialization;
-using QuareFen.Translation;
-using QuareFen.Translation.Serialization;
+using OfficeSuite.Translation;
+using OfficeSuite.Translation.Serialization;
 
 using OfficeSuite.Settings;
 
@@ -14,7 +14,7 @@ namespace MiraLor.Settings;
 /// Exposes translation preferences on top of the shared settings repository; language display names
 /// are recomputed on every read rather than persisted.
 /// </summary>
-public class TranslationSettings : QuareFen.Translation.ITranslationSettings
+public class TranslationSettings : OfficeSuite.Translation.ITranslationSettings
 {
     private readonly ISharedSettingsRepository sharedSettingsRepository;
     private readonly Func<LanguageSettings> languageSettingsFactory;
@@ -65,7 +65,7 @@ public class TranslationSettings : QuareFen.Translation.ITranslationSettings
 
     private void SetDefaultDestinationLanguageId(string defaultDestinationLanguageId)
     {
-        sharedSettingsRepository.Write<ITranslationSettings>(settings => settings.DefaultDestinationLanguageId = defaultDestinationLanguageId);
+        sharedSettingsRepository.Write((ITranslationSettings settings) => settings.DefaultDestinationLanguageId = defaultDestinationLanguageId);
     }
 
     private List<Language> ReadShortlistOfDestinationLanguages()
@@ -78,7 +78,7 @@ public class TranslationSettings : QuareFen.Translation.ITranslationSettings
             return new List<Language>();
         }
 
-        return ObjectSerializer.DeserializeFromJson(shortlistOfDestinationLanguagesJsonText, JsonSourceGenerationContext.Default.ListLanguage)
+        return ObjectSerializer.DeserializeFromJson(shortlistOfDestinationLanguagesJsonText, TranslationJsonSourceGenerationContext.Default.ListLanguage)
             .Select(WithLocalizedName)
             .ToList();
     }
@@ -95,6 +95,6 @@ public class TranslationSettings : QuareFen.Translation.ITranslationSettings
     {
         // The whole list is stored as one JSON string, so each write replaces the previous
         // shortlist entirely.
-        sharedSettingsRepository.Write<ITranslationSettings>(settings => settings.ShortlistOfDestinationLanguages = ObjectSerializer.SerializeToJson(shortlistOfDestinationLanguages, JsonSourceGenerationContext.Default.ListLanguage));
+        sharedSettingsRepository.Write((ITranslationSettings settings) => settings.ShortlistOfDestinationLanguages = ObjectSerializer.SerializeToJson(shortlistOfDestinationLanguages, TranslationJsonSourceGenerationContext.Default.ListLanguage));
     }
 }

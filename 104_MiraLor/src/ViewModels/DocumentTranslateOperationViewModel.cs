@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using QuareFen;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using System;
 using System.IO;
 using MiraLor.Cloud;

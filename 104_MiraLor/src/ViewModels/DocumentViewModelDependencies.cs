@@ -1,6 +1,6 @@
 #nullable enable
 using QuareFen.Telemetry;
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using QuareFen.Utils.Products;
 using QuareFen.Wpf.Themes;
 using QuareFen.Wpf.Utils;
@@ -131,7 +131,7 @@ namespace MiraLor.ViewModels
         /// Translator and CollaborationManager can be reassigned after construction; every other
         /// service stays fixed once the bundle is built.
         /// </summary>
-        public QuareFen.Translation.ITranslator Translator { get; set; }
+        public OfficeSuite.Translation.ITranslator Translator { get; set; }
         /// <summary>
         /// Nullable because no collaboration manager is supplied at construction; callers must
         /// check it before use.

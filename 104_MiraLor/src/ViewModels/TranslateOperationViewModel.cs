@@ -1,8 +1,9 @@
-using QuareFen.Translation;
-using QuareFen.Translation.ViewModels;
+using OfficeSuite.Translation;
+using OfficeSuite.Translation.ViewModels;
 using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using OfficeSuite;
 using System;
 using System.Threading.Tasks;
@@ -21,8 +22,8 @@ namespace MiraLor.ViewModels
         {
             this.viewModel = viewModel;
             this.userProvider = userProvider;
-            Title = Localization.LocalizersRegistry.Localize("TranslationView_Translate");
-            Text = Localization.LocalizersRegistry.Localize("TranslationView_Translating");
+            Title = OfficeSuite.Localization.LocalizersRegistry.Localize("TranslationView_Translate");
+            Text = OfficeSuite.Localization.LocalizersRegistry.Localize("TranslationView_Translating");
         }
 
         public TranslationErrorException TranslationError { get; private set; }

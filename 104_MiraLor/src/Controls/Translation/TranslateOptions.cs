@@ -1,4 +1,4 @@
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using System.Collections;
 using System.Windows;
 using System.Windows.Controls;

@@ -110,19 +110,19 @@ namespace MiraLor.Dialogs.Utils
             // The translation-specific reasons are checked in a fixed order: file protected, then
             // file too large, then transient, then quota, then out of tokens. A reason earlier in
             // the chain takes precedence over a server error that would match a later one.
-            if (exception is QuareFen.Translation.TranslationErrorException translationException)
+            if (exception is OfficeSuite.Translation.TranslationErrorException translationException)
             {
                 msgBoxImage = GaldeTixImage.Hand;
-                if (translationException.Reason == QuareFen.Translation.TranslationErrorReason.FileIsProtected)
+                if (translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.FileIsProtected)
                 {
                     message = QuareFen.Localization.Resources.SharedStrings.TranslationView_TranslateErrorFileIsProtected;
                 }
-                else if (translationException.Reason == QuareFen.Translation.TranslationErrorReason.ServerMaxFileSizeReached
-                    || translationException.Reason == QuareFen.Translation.TranslationErrorReason.ClientMaxFileSizeReached)
+                else if (translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.ServerMaxFileSizeReached
+                    || translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.ClientMaxFileSizeReached)
                 {
                     message = QuareFen.Localization.Resources.SharedStrings.TranslationView_TranslateErrorFileTooLarge;
                 }
-                else if (QuareFen.Translation.TranslationFailure.IsTransient(translationException))
+                else if (OfficeSuite.Translation.TranslationFailure.IsTransient(translationException))
                 {
                     // The message uses the markup the message box renders, so the exception text
                     // appended in debug mode is HTML-encoded to keep it from being read as markup.
@@ -153,7 +153,7 @@ namespace MiraLor.Dialogs.Utils
             {
                 return false;
             }
-            else if (QuareFen.Translation.TranslationFailure.IsTransient(exception))
+            else if (OfficeSuite.Translation.TranslationFailure.IsTransient(exception))
             {
                 message = "<Bold>" + QuareFen.Localization.Resources.SharedStrings.DocumentTranslationHttpError + "</Bold>\n"
                     + QuareFen.Localization.Resources.SharedStrings.DocumentTranslationHttpErrorDesc;

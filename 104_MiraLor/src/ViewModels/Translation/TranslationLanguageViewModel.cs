@@ -1,6 +1,6 @@
 namespace MiraLor.ViewModels.Translation
 {
-    using QuareFen.Translation;
+    using OfficeSuite.Translation;
     using Prism.Mvvm;
     using System;
 

@@ -1,7 +1,7 @@
 namespace MiraLor.ViewModels.Translation
 {
     using MiraLor.Localization;
-    using QuareFen.Translation;
+    using OfficeSuite.Translation;
     using Prism.Mvvm;
     using System;
     using System.Collections.Generic;
