@@ -24,6 +24,7 @@ using MiraLor.Partners;
 using MiraLor.Utils.Products;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;

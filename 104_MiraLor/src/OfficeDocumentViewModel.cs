@@ -53,6 +53,7 @@ using Newtonsoft.Json;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using OfficeSuite.BrivoVia.Extensions;
 using OfficeSuite.BrivoVia.FileTransfer;
 using OfficeSuite.Settings;

@@ -19,8 +19,7 @@ namespace OfficeSuite.BrivoVia.Exceptions
 			LockedByExpired,
 			LockedByOnlinelibrary,
 			ExpiredToken,
-			ApikeyHasExpired,
-			UnsupportedClient
+			ApikeyHasExpired
 		}
 
 		public ServerCodeErrorException(ApiErrorCode code, string message) : base(message)

@@ -95,6 +95,7 @@ using OfficeSuite.BrivoVia;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using OfficeSuite.BrivoVia.FileTransfer;
 using OfficeSuite.BrivoVia.Functionalities.Connectivity;
 using OfficeSuite.Settings;

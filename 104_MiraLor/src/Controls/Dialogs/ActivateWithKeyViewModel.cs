@@ -15,6 +15,7 @@ using MiraLor.Utils.Analytics;
 
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 
 using Prism.Commands;
 

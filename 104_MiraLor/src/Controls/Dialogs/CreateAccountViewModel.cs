@@ -244,7 +244,7 @@ public class CreateAccountViewModel : SignableViewModelBase
             // Runs after the next step is shown, so the consent prompt appears on top of it.
             await emailConsentDialogProvider.ExecuteEmailConsent();
         }
-        catch (OfficeSuite.BrivoVia.Exceptions.ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.AccountNotVerified)
+        catch (MiraLor.BrivoVia.Errors.ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.AccountNotVerified)
         {
             // An unverified account leaves the form for a step that gets the entered address.
             var accountNotVerifiedContext = new EmailContext(Email);

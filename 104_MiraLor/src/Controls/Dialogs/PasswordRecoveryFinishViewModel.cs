@@ -17,6 +17,7 @@ namespace MiraLor.Controls.Dialogs
     using Prism.Commands;
     using OfficeSuite.BrivoVia.Data;
     using OfficeSuite.BrivoVia.Exceptions;
+    using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 
     /// <summary>
     /// Step shown after a reset email is sent. The user signs in with the new password or asks for

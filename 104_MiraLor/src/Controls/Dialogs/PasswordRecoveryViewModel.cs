@@ -13,6 +13,7 @@ using MiraLor.Controls.Dialogs.EmailConsent;
 using MiraLor.BrivoVia;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 
 namespace MiraLor.Controls.Dialogs
 {

@@ -1,6 +1,7 @@
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using Prism.Commands;
 using MiraLor.Controls.Dialogs.Login;
 using QuareFen.Core.Contracts.Interfaces;

@@ -81,7 +81,7 @@ public abstract class SignableViewModelBase : WizardStepViewModel
       LoginData loginData = await this.brivoViaService.Api.Login(id, password, token);
       await HandleLogin(loginData, loginKind, token, clickedBy);
     }
-    catch (OfficeSuite.BrivoVia.Exceptions.ServerCodeErrorException e)
+    catch (MiraLor.BrivoVia.Errors.ServerCodeErrorException e)
     {
       // Server-side failures also report the server's error code.
       this.ga4Analytics.TrackLoginFailed(e.Code.ToString(), loginKind.ToString(), clickedBy);

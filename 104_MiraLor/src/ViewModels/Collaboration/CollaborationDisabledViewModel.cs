@@ -7,6 +7,7 @@ namespace MiraLor.ViewModels.Collaboration
     using MiraLor.Cloud;
     using OfficeSuite.BrivoVia.Data;
     using OfficeSuite.BrivoVia.Exceptions;
+    using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
     using Prism.Mvvm;
 
     public class CollaborationDisabledViewModel : BindableBase, ICollaborationViewModel
@@ -181,7 +182,7 @@ namespace MiraLor.ViewModels.Collaboration
 
                 case ServerCodeErrorException serverCodeError:
                 {
-                    if (serverCodeError.Code == ServerCodeErrorException.ApiErrorCode.UnsupportedClient)
+                    if (serverCodeError.Code == ApiErrorCode.collaborationIncompatibleAppVersion)
                     {
                         this._ui.ShowUpdateClientMessage();
                     }

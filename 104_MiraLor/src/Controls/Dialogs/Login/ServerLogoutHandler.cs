@@ -4,6 +4,7 @@ using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia;
 using MiraLor.DialogServices;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using System;
 using System.Threading.Tasks;
 

@@ -15,6 +15,7 @@ using MiraLor.Help;
 using MiraLor.BrivoVia.ClientApi.Account;
 using MiraLor.PubSubEvents;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using Prism.Commands;
 using Prism.Events;
 

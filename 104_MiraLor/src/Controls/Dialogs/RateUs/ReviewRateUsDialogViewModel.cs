@@ -13,6 +13,7 @@ using MiraLor.Utils.Analytics;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using OfficeSuite.Settings;
 using OfficeSuite.TagManager.RateUs;
 

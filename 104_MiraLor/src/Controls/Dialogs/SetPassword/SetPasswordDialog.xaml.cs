@@ -18,6 +18,7 @@ using QuareFen.Account;
 using QuareFen.Logging;
 using MiraLor.BrivoVia;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using OfficeSuite.BrivoVia.Data;
 
 namespace MiraLor.Controls.Dialogs.SetPassword;

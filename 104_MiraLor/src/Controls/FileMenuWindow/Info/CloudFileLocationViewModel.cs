@@ -9,6 +9,7 @@ using MiraLor.DialogServices;
 using MiraLor.BrivoVia;
 using MiraLor.OfficeSuiteUrl;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using Prism.Commands;
 
 namespace MiraLor.Controls.FileMenuWindow.Info;

@@ -17,6 +17,7 @@ using MiraLor.Utils.Analytics;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 
 namespace MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey
 {

@@ -13,6 +13,7 @@ using MiraLor.Controls.Dialogs.EmailConsent;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 
 namespace MiraLor.Controls.Dialogs.Login.WebLogin;
 

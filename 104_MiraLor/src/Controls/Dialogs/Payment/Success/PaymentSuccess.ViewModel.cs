@@ -167,7 +167,7 @@ namespace MiraLor.Controls.Dialogs.Payment.Success
 				// message box.
 				winParent.Finish();
 			}
-			catch (Exceptions.ServerCodeErrorException serverCodeErrorEx) when (serverCodeErrorEx.Code == OfficeSuite.BrivoVia.Data.ApiErrorCode.InvalidCredentials)
+			catch (MiraLor.BrivoVia.Errors.ServerCodeErrorException serverCodeErrorEx) when (serverCodeErrorEx.Code == OfficeSuite.BrivoVia.Data.ApiErrorCode.InvalidCredentials)
 			{
 				string exMessage = serverCodeErrorEx.GetLocalizedErrorMessage();
 				ShowErrorMessage(exMessage);
@@ -175,7 +175,7 @@ namespace MiraLor.Controls.Dialogs.Payment.Success
 				// starts signed out.
 				await brivoViaService.TryLogout();
 			}
-			catch (Exceptions.ServerCodeErrorException serverCodeErrorEx)
+			catch (MiraLor.BrivoVia.Errors.ServerCodeErrorException serverCodeErrorEx)
 			{
 				string exMessage = serverCodeErrorEx.GetLocalizedErrorMessage();
 				ShowErrorMessage(exMessage);

@@ -13,6 +13,7 @@ using OfficeSuite.Localization;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using Prism.Commands;
 using System;
 using System.Threading;

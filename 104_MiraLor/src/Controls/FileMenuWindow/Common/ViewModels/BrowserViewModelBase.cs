@@ -12,6 +12,7 @@ using System.Windows.Input;
 using MiraLor.Controls.FileMenuWindow.Common.Models;
 using MiraLor.BrivoVia;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using QuareFen.BrivoVia;
 
 namespace MiraLor.Controls.FileMenuWindow.Common.ViewModels

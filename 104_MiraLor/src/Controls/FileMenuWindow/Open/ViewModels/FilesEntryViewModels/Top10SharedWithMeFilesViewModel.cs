@@ -17,6 +17,7 @@ using QuareFen.Wpf.Commands;
 using OfficeSuite.BrivoVia;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using OfficeSuite.BrivoVia.Extensions;
 using System.Windows.Data;
 using System.Windows.Input;
