@@ -1,5 +1,5 @@
 using QuareFen.Telemetry;
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Cef;

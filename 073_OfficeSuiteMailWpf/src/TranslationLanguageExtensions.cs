@@ -1,7 +1,7 @@
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using MiraLor;
 using MiraLor.ViewModels.Translation;
-using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf;
 
 public static class TranslationLanguageExtensions
 {

@@ -14,7 +14,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using QuareFen.ComponentModel;
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using MiraLor.ViewModels.Translation;
 using OfficeSuite.Organizer.Common.Interfaces;
 using QuareFen.Wpf.InteractionRequest;

@@ -1,6 +1,6 @@
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Presentation.Settings;
-using QuareFen.Translation;
+using OfficeSuite.Translation;
 using MiraLor.ViewModels.Translation;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Settings;
