@@ -11,7 +11,7 @@ public static class FolderExtensions
     {
         FolderOptions options = FolderOptions.None;
 
-        // A null folder yields None, so neither ShowToAddress nor ShowFromAddress is set.
+        // A null folder yields None, so neither ShowRecipients nor ShowSenders is set.
         if (folder == null)
             return options;
 
@@ -23,8 +23,8 @@ public static class FolderExtensions
         if (folder.FolderAttributes.HasFlag(OfficeSuite.Mail.Common.Enums.MailFolderAttributes.Trash))
             options |= FolderOptions.Trash;
 
-        if (folder.FolderAttributes.HasFlag(OfficeSuite.Mail.Common.Enums.MailFolderAttributes.Spam))
-            options |= FolderOptions.Spam;
+        if (folder.FolderAttributes.HasFlag(OfficeSuite.Mail.Common.Enums.MailFolderAttributes.Junk))
+            options |= FolderOptions.Junk;
 
         if (folder.FolderAttributes.HasFlag(OfficeSuite.Mail.Common.Enums.MailFolderAttributes.Drafts))
             options |= FolderOptions.Drafts;
@@ -39,14 +39,14 @@ public static class FolderExtensions
             options |= FolderOptions.Outbox;
 
         if (folder.Local)
-            options |= FolderOptions.LocalFolder;
+            options |= FolderOptions.Local;
 
-        // Exactly one of the two address flags is always set for a non-null folder: To for sent,
-        // drafts and outbox, From otherwise.
+        // Exactly one of the two address flags is always set for a non-null folder: ShowRecipients for sent,
+        // drafts and outbox, ShowSenders otherwise.
         if (folder.IsSent() || folder.IsDrafts() || folder.IsOutbox())
-            options |= FolderOptions.ShowToAddress;
+            options |= FolderOptions.ShowRecipients;
         else
-            options |= FolderOptions.ShowFromAddress;
+            options |= FolderOptions.ShowSenders;
 
         return options;
     }

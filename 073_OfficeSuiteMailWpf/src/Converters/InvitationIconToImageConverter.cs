@@ -16,9 +16,9 @@ public class InvitationIconToImageConverter : IValueConverter
         {
             { InfoIcon.None, string.Empty },
             { InfoIcon.Accepted, "m_accept_response" },
-            { InfoIcon.Updated, "m_update_response" },
+            { InfoIcon.Info, "m_update_response" },
             { InfoIcon.Declined, "m_decline_response" },
-            { InfoIcon.Pending, "m_tentative_response" },
+            { InfoIcon.Tentative, "m_tentative_response" },
         };
 
     private string GetImage(InfoIcon icon)
@@ -39,7 +39,7 @@ public class InvitationIconToImageConverter : IValueConverter
     {
         var icon = (InfoIcon)value;
 
-        var imageLoader = parameter as QuareFen.Wpf.IImageLoader;
+        var imageLoader = parameter as OfficeSuite.Framework.Wpf.IImageLoader;
         if (imageLoader != null)
         {
             var image = this.GetImage(icon);

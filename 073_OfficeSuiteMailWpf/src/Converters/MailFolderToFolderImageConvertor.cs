@@ -20,9 +20,9 @@ public class MailFolderToFolderImageConvertor : IValueConverter
             { FolderType.Trash, "trash_grey" },
             { FolderType.Archive, "archive_grey" },
             { FolderType.Sent, "sent_grey" },
-            { FolderType.Spam, "slash_grey" },
-            { FolderType.Draft, "drafts_grey" },
-            { FolderType.GenericFolder, "folder_grey" },
+            { FolderType.Junk, "slash_grey" },
+            { FolderType.Drafts, "drafts_grey" },
+            { FolderType.Normal, "folder_grey" },
         };
 
     private Dictionary<FolderType, string> selectedImageMap = new Dictionary<FolderType, string>
@@ -31,9 +31,9 @@ public class MailFolderToFolderImageConvertor : IValueConverter
             { FolderType.Trash, "trash_blue" },
             { FolderType.Archive, "archive_blue" },
             { FolderType.Sent, "sent_blue" },
-            { FolderType.Spam, "slash_blue" },
-            { FolderType.Draft, "drafts_blue" },
-            { FolderType.GenericFolder, "folder_blue" },
+            { FolderType.Junk, "slash_blue" },
+            { FolderType.Drafts, "drafts_blue" },
+            { FolderType.Normal, "folder_blue" },
         };
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
@@ -41,7 +41,7 @@ public class MailFolderToFolderImageConvertor : IValueConverter
         // A null value throws on the unbox.
         var folderType = (FolderType)value;
 
-        var imageLoader = parameter as QuareFen.Wpf.IImageLoader;
+        var imageLoader = parameter as OfficeSuite.Framework.Wpf.IImageLoader;
         if (imageLoader != null)
         {
             var image = this.GetImage(folderType);

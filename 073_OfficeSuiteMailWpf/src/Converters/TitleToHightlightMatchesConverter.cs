@@ -29,8 +29,8 @@ public class TitleToHightlightMatchesConverter : IMultiValueConverter
                 if (vm is not null)
                 {
                     var highlightedText = new HighlightMatches();
-                    // Every mode other than SenderFullName is treated as showing recipients.
-                    highlightedText.Collection = title.GetMatches(titleDisplayMode == TitleDisplayMode.SenderFullName ? vm?.GetHighlights("from") : vm?.GetHighlights("to"));
+                    // Every mode other than Senders is treated as showing recipients.
+                    highlightedText.Collection = title.GetMatches(titleDisplayMode == TitleDisplayMode.Senders ? vm?.GetHighlights("from") : vm?.GetHighlights("to"));
                     highlightedText.HighlightedText = title;
 
                     result = highlightedText;

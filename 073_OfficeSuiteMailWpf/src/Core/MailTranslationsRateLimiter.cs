@@ -40,14 +40,14 @@ namespace OfficeSuite.Mail.Wpf.Core
             {
                 var config = organizerConfigurationProvider.GetMailTranslationsConfig();
 
-                MailTranslationsRateLimiterResult result = MailTranslationsRateLimiterResult.Normal;
+                MailTranslationsRateLimiterResult result = MailTranslationsRateLimiterResult.Success;
 
                 // The per-user limit is checked first, so a request over both limits reports
-                // UserLimitReached. Example: 900 already translated, 200 requested, cap 1000 gives
+                // MaxSymbolsPerUserLimitReached. Example: 900 already translated, 200 requested, cap 1000 gives
                 // 1100 > 1000.
                 if (applicationSettingsRepository.Read<IOrganizerWpfSettings>().TranslatedSymbolsPerUser + symbolsToTranslateCount > config.MaxSymbolsPerUser)
                 {
-                    result = MailTranslationsRateLimiterResult.UserLimitReached;
+                    result = MailTranslationsRateLimiterResult.MaxSymbolsPerUserLimitReached;
 
                     // The per-user limit analytics are sent at most once. The flag is set only
                     // when the send succeeds, so a failed send is retried on the next over-limit
@@ -63,7 +63,7 @@ namespace OfficeSuite.Mail.Wpf.Core
                 }
                 else if (symbolsToTranslateCount > config.MaxSymbolsPerMail)
                 {
-                    result = MailTranslationsRateLimiterResult.MailLimitReached;
+                    result = MailTranslationsRateLimiterResult.MaxSymbolsPerMailLimitReached;
 
                     translationAnalyticsService.TrySendTranslationLimitPerEmailReachedAnalytics();
                 }

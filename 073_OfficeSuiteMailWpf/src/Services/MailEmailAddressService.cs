@@ -25,7 +25,7 @@ namespace OfficeSuite.Mail.Wpf.Services
             this.dispatcher = dispatcher;
         }
 
-        public RecipientType RecipientSourceType { get; } = RecipientType.Mail;
+        public RecipientType RecipientSourceType { get; } = RecipientType.Email;
 
         public Task<IEnumerable<AccountRecipient>> SearchAsync(Organizer.Common.Data.Account account, string text,
             CancellationToken cancellationToken)

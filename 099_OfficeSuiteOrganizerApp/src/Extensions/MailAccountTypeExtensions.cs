@@ -7,7 +7,7 @@ namespace OfficeSuite.Organizer.App.Extensions;
 public static class MailAccountTypeExtensions
 {
     /// <summary>
-    /// Returns an empty string for None and Native, and throws ArgumentException for any other
+    /// Returns an empty string for None and Temp, and throws ArgumentException for any other
     /// value not listed.
     /// </summary>
     public static string ToDescription(this MailAccountType accountType)
@@ -17,7 +17,7 @@ public static class MailAccountTypeExtensions
             MailAccountType.None => string.Empty,
             MailAccountType.Imap => InternationalStrings.OSM_AccountAdvancedIMAP,
             MailAccountType.Pop3 => InternationalStrings.OSM_AccountAdvancedPop3,
-            MailAccountType.Native => string.Empty,
+            MailAccountType.Temp => string.Empty,
             MailAccountType.Exchange => InternationalStrings.OSM_AccountAdvancedExchange,
             MailAccountType.Graph => InternationalStrings.OSM_AccountAdvancedGraph,
             MailAccountType.Local => InternationalStrings.OSM_AccountAdvancedLocal,

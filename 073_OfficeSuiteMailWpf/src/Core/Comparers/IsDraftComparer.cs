@@ -18,9 +18,9 @@ namespace OfficeSuite.Mail.Wpf.Core.Comparers
 
     public int Compare(IMailMessageSummaryLight x, IMailMessageSummaryLight y)
     {
-      // HasFlag checks only the IsDraft bit, so other combined flags do not affect the order.
-      var xHasDraftFlag = x.CombinedFlags.HasFlag(Mail.Common.Enums.MailMessageFlags.IsDraft);
-      var yHasDraftFlag = y.CombinedFlags.HasFlag(Mail.Common.Enums.MailMessageFlags.IsDraft);
+      // HasFlag checks only the Draft bit, so other combined flags do not affect the order.
+      var xHasDraftFlag = x.CombinedFlags.HasFlag(Mail.Common.Enums.MailMessageFlags.Draft);
+      var yHasDraftFlag = y.CombinedFlags.HasFlag(Mail.Common.Enums.MailMessageFlags.Draft);
       var compared = xHasDraftFlag == yHasDraftFlag ? 0 : xHasDraftFlag ? 1 : -1;
       return sortDirection == SortDirection.Ascending ? compared : -compared;
     }

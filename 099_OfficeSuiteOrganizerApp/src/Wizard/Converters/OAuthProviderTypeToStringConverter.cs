@@ -7,8 +7,8 @@ using OfficeSuite.Localization.Resources;
 namespace OfficeSuite.Organizer.App.Wizard.Converters
 {
     /// <summary>
-    /// Maps a provider type to the name shown in the setup wizard. Microsoft and
-    /// ExchangeMicrosoftGraph share one label, "Microsoft 365".
+    /// Maps a provider type to the name shown in the setup wizard. Microsoft365Exchange and
+    /// Microsoft365Graph share one label, "Microsoft 365".
     /// </summary>
     public class OAuthProviderTypeToStringConverter : IValueConverter
     {
@@ -22,18 +22,18 @@ namespace OfficeSuite.Organizer.App.Wizard.Converters
             {
                 switch (type)
                 {
-                    case ServerProviderType.Google:
+                    case ServerProviderType.Gmail:
                         return "Gmail";
-                    case ServerProviderType.Microsoft:
-                    case ServerProviderType.ExchangeMicrosoftGraph:
+                    case ServerProviderType.Microsoft365Exchange:
+                    case ServerProviderType.Microsoft365Graph:
                         return "Microsoft 365";
-                    case ServerProviderType.Outlook:
+                    case ServerProviderType.OutlookHotmail:
                         return "Outlook/Hotmail";
                     case ServerProviderType.Yahoo:
                         return "Yahoo";
-                    case ServerProviderType.AOL:
+                    case ServerProviderType.Aol:
                         return "Aol";
-                    case ServerProviderType.Exchange:
+                    case ServerProviderType.OnPremiseExchange:
                         return "Exchange";
                 }
             }

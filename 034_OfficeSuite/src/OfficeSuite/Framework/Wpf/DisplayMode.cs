@@ -8,4 +8,5 @@ public enum DisplayMode
     Expanded,
     Compact,
     Floating,
+    MultiCompact,
 }

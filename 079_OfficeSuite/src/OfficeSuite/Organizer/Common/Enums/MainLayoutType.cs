@@ -7,6 +7,7 @@ namespace OfficeSuite.Organizer.Common.Enums
 	{
 		Mail = 1, 
 		Calendar = 2, 
-		Contacts = 4
+		Contacts = 4,
+		Ribbon = 8
 	}
 }
