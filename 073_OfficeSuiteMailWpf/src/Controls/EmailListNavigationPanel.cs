@@ -17,7 +17,7 @@ internal class EmailListNavigationPanel : Panel
     public static readonly DependencyProperty MailLayoutTypeProperty =
         DependencyProperty.Register(nameof(MailLayoutType), typeof(MailLayoutType), typeof(EmailListNavigationPanel), new FrameworkPropertyMetadata(default(MailLayoutType), FrameworkPropertyMetadataOptions.AffectsMeasure));
     public static readonly DependencyProperty ListViewTypeProperty =
-        DependencyProperty.Register(nameof(ListViewType), typeof(ListViewType), typeof(EmailListNavigationPanel), new FrameworkPropertyMetadata(ListViewType.MediumMessagesList, FrameworkPropertyMetadataOptions.AffectsMeasure));
+        DependencyProperty.Register(nameof(ListViewType), typeof(ListViewType), typeof(EmailListNavigationPanel), new FrameworkPropertyMetadata(ListViewType.List, FrameworkPropertyMetadataOptions.AffectsMeasure));
 
     /// <summary>
     /// Set in measure and read in arrange, so arrange must follow a measure with the same layout
@@ -55,9 +55,9 @@ internal class EmailListNavigationPanel : Panel
 
         // Vertical split puts everything on one row; otherwise the search bar takes a full row and
         // the shortcuts and paging share a second.
-        if (MailLayoutType == MailLayoutType.VerticalSplitView)
+        if (MailLayoutType == MailLayoutType.Vertical)
         {
-            if (ListViewType == ListViewType.MediumMessagesList)
+            if (ListViewType == ListViewType.List)
             {
                 // The medium list hides the filter shortcuts and gives their width to the search
                 // bar.
@@ -106,7 +106,7 @@ internal class EmailListNavigationPanel : Panel
 
         double left = 0.0;
 
-        if (MailLayoutType == MailLayoutType.VerticalSplitView)
+        if (MailLayoutType == MailLayoutType.Vertical)
         {
             double height = Math.Max(searchBar.DesiredSize.Height, pagingComponent.DesiredSize.Height);
 

@@ -40,19 +40,19 @@ namespace OfficeSuite.Mail.Wpf.Core
 					// one more condition.
 					foreach (var searchColumn in this.Columns.GetFlagValues())
 					{
-						if (searchColumn == SearchColumns.DisplayName)
+						if (searchColumn == SearchColumns.Name)
 						{
 							// The search text is lowercased but the stored name is not, so the
 							// prefix only matches names stored in lowercase.
 							mailAddressQuery.Where(m => m.Name.StartsWith(this.SearchText.ToLower()));
 						}
-						else if (searchColumn == SearchColumns.Email)
+						else if (searchColumn == SearchColumns.Address)
 						{
 							mailAddressQuery.Where(m => m.Address.StartsWith(this.SearchText.ToLower()));
 						}
 						else
 						{
-							// Any selected column other than DisplayName or Email makes the whole
+							// Any selected column other than Name or Address makes the whole
 							// query fail.
 							throw new NotSupportedException("Column '" + searchColumn.ToString() + "' is not supported.");
 						}
@@ -64,11 +64,11 @@ namespace OfficeSuite.Mail.Wpf.Core
 
 					foreach (var searchColumn in this.Columns.GetFlagValues())
 					{
-						if (searchColumn == SearchColumns.DisplayName)
+						if (searchColumn == SearchColumns.Name)
 						{
 							expressions.Add(m => m.Name.StartsWith(this.SearchText.ToLower()));
 						}
-						else if (searchColumn == SearchColumns.Email)
+						else if (searchColumn == SearchColumns.Address)
 						{
 							expressions.Add(m => m.Address.StartsWith(this.SearchText.ToLower()));
 						}

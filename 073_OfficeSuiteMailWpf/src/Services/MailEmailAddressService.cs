@@ -42,7 +42,7 @@ namespace OfficeSuite.Mail.Wpf.Services
                 // Select is deferred, so recipients are built when the caller enumerates, not on
                 // the pool thread.
                 r = Task.Run(() => emailAccount.SearchMailAddresses(text)
-                    .Select((addr) => new AccountRecipient(account, addr.Id, RecipientSource.Local, addr.Name,
+                    .Select((addr) => new AccountRecipient(account, addr.Id, RecipientSource.Mail, addr.Name,
                         addr.Address, RecipientSourceType, null, null)));
             }
 

@@ -107,7 +107,7 @@ public abstract class MailListItemViewModel : BindableBase,
 
     public Account Account => AccountItem.Account;
 
-    public bool HasCalendar => ClientFlags.HasFlag(ClientFlags.HasCalendar);
+    public bool HasCalendar => ClientFlags.HasFlag(ClientFlags.ContainsCalendar);
 
     /// <summary>
     /// Null is stored as an empty string. No change notification is raised.
@@ -195,7 +195,7 @@ public abstract class MailListItemViewModel : BindableBase,
             var oldValue = clientFlags;
             if (SetProperty(ref clientFlags, value))
             {
-                if (value.HasFlag(ClientFlags.HasCalendar) != oldValue.HasFlag(ClientFlags.HasCalendar))
+                if (value.HasFlag(ClientFlags.ContainsCalendar) != oldValue.HasFlag(ClientFlags.ContainsCalendar))
                 {
                     RaisePropertyChanged(nameof(HasCalendar));
                 }

@@ -45,7 +45,7 @@ public class SignatureViewModel : BindableBase, ISignatureEntry
     public bool IsDeleted => Flags.HasFlag(SignatureFlags.Deleted);
 
     /// <summary>
-    /// Only Mobile (custom) signatures can be renamed; system ones cannot.
+    /// Only user-defined (custom) signatures can be renamed; system ones cannot.
     /// </summary>
-    public bool CanEdit => Flags.HasFlag(SignatureFlags.Mobile);
+    public bool CanEdit => Flags.HasFlag(SignatureFlags.UserDefined);
 }

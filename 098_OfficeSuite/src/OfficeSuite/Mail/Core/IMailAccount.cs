@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Core;
 
 namespace OfficeSuite.Mail.Core
@@ -19,5 +21,7 @@ namespace OfficeSuite.Mail.Core
         IMessagePartDataService MessageParts { get; }
 
         IMailAddressDataService MailAddresses { get; }
+
+        IEnumerable<MailAddress> SearchMailAddresses(string searchText);
     }
 }
