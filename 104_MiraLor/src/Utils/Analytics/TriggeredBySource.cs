@@ -33,6 +33,9 @@ namespace MiraLor.Utils.Analytics
         comparison_table_per_module,
         toast,
         promo_click,
-        GoPremiumButton
+        GoPremiumButton,
+        Premium_Offers_Button,
+        Direct_Entry,
+        FreeTrialFeature
     }
 }

@@ -60,7 +60,7 @@ public class ExtendLicenseBanderolViewModel : WinbackBanderolViewModelBase
 
     string GetBanderolTitle(int daysUntilExpiration)
     {
-        if (Severity == WinBackSeverity.Critical)
+        if (Severity == WinBackSeverity.High)
         {
             return QuareFen.Localization.Resources.SharedStrings.ExtendLicenseBanderolMessage;
         }

@@ -42,6 +42,6 @@ public class ViewModeBanderolViewModel : BanderolViewModel
     private void EnableEditing()
     {
         // The source tells the upgrade flow that it was started from view-only mode.
-        upgrader.GoPremiumCommand.Execute(TriggeredBySource.ViewMode);
+        upgrader.GoPremiumCommand.Execute(TriggeredBySource.viewmode_banderol);
     }
 }

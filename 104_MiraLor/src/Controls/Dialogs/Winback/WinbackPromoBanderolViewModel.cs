@@ -28,14 +28,14 @@ namespace MiraLor.Controls.Dialogs.Winback
             this.isTrialAvailable = isTrialAvailable;
             userFlowData = new GA4UserFlowData(
                 "winback promo banderol",
-                TriggeredBySource.Unknown);
+                TriggeredBySource.not_set);
             // Creation time is taken here so the click event reports how long the banner was
             // visible before it was clicked.
             timeOfCreationUtc = DateTime.UtcNow;
 
             BanderolTitle = SharedStrings.WinbackPromoBanderolMessage;
             UpgradeMessage = SharedStrings.SubscriptionExpiredDialogRenewButton;
-            Severity = WinBackSeverity.Medium;
+            Severity = WinBackSeverity.Normal;
             
             // The shown event fires from the constructor, so every instance created counts as one
             // impression.
