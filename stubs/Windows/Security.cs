@@ -1,5 +1,5 @@
 // Stand-in for the Windows Runtime web account, buffer and system-identification types (Windows.Security.*,
-// Windows.Storage.Streams, Windows.System.Profile): the suite's calls only.
+// Windows.Storage.Streams, Windows.System.Profile, Windows.System.Profile.SystemManufacturers): the suite's calls only.
 // The operating system's account broker is a sign-in service and is not rebuilt: it knows no
 // account provider, so no account is ever found.
 using System.Collections.Generic;
@@ -112,5 +112,29 @@ namespace Windows.System.Profile
     {
         public static SystemIdentificationInfo GetSystemIdForPublisher() =>
             throw new global::System.PlatformNotSupportedException("The system identifier needs the Windows Runtime.");
+    }
+}
+
+namespace Windows.System.Profile.SystemManufacturers
+{
+    /// <summary>
+    /// The firmware's manufacturer and product names are a device's and are not rebuilt: without the
+    /// Windows Runtime none can be read, and callers fall back to "Unknown".
+    /// </summary>
+    public static class SystemSupportInfo
+    {
+        public static SystemSupportDeviceInfo LocalDeviceInfo =>
+            throw new global::System.PlatformNotSupportedException("The device information needs the Windows Runtime.");
+    }
+
+    public sealed class SystemSupportDeviceInfo
+    {
+        private SystemSupportDeviceInfo()
+        {
+        }
+
+        public string SystemManufacturer { get; }
+
+        public string SystemProductName { get; }
     }
 }

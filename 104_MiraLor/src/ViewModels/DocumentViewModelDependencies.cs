@@ -1,7 +1,6 @@
 #nullable enable
 using QuareFen.Telemetry;
 using OfficeSuite.Translation;
-using QuareFen.Utils.Products;
 using QuareFen.Wpf.Themes;
 using QuareFen.Wpf.Utils;
 using Prism.Events;

@@ -150,6 +150,11 @@ namespace QuareFen.Configuration.Installer
         string ReadInstallationSource();
 
         /// <summary>
+        /// Reads the primary analytics nickname of the product from registry.
+        /// </summary>
+        string GetProductPrimaryNickName();
+
+        /// <summary>
         /// Reads the partner from registry.
         /// </summary>
         /// <returns>True if the value is found otherwise false.</returns>

@@ -6,10 +6,10 @@ using System.Threading.Tasks;
 using QuareFen.Configuration.Installer;
 using QuareFen.Logging;
 
-using MiraLor.Device;
+using QuareFen.Windows.Device;
 
 
-namespace OfficeSuite.BrivoVia.Data;
+namespace QuareFen.BrivoVia.Data;
 
 /// <summary>
 /// Snapshot of device and installation details sent to the account service. Every string starts

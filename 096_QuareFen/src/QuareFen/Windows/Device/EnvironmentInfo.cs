@@ -5,7 +5,6 @@ using QuareFen.BrivoVia;
 using QuareFen.Utils;
 using System;
 using System.Threading.Tasks;
-using Windows.Security.Cryptography.Core;
 using Windows.System.Profile.SystemManufacturers;
 using Windows.Win32;
 using QuareFen.Logging;
