@@ -468,7 +468,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     EldaNix.SideBarWindow = startupWindow;
   }
 
-  private void BrivoVia_UserInfoChanged(object sender, QuareFen.BrivoVia.EventArguments.UserInfoArgs userChangedInfo)
+  private void BrivoVia_UserInfoChanged(object sender, MiraLor.EventArguments.UserInfoArgs userChangedInfo)
   {
     MiraLor.Utils.ErrorReporting.UpdateUserEmail(userChangedInfo.NewUser.Email);
   }

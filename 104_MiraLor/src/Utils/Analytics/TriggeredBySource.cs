@@ -36,6 +36,8 @@ namespace MiraLor.Utils.Analytics
         GoPremiumButton,
         Premium_Offers_Button,
         Direct_Entry,
-        FreeTrialFeature
+        FreeTrialFeature,
+        PremiumFeature,
+        FromFrameworkIsLocked
     }
 }
