@@ -5,4 +5,4 @@ namespace OfficeSuite.BrivoVia.Contracts;
 /// <summary>
 /// Kind of document a collaboration session works on.
 /// </summary>
-public enum CollaborationMode { Document, Spreadsheet }
+public enum CollaborationMode { Document, Spreadsheet, Origin }

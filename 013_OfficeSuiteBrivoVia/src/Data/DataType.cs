@@ -13,6 +13,8 @@ namespace OfficeSuite.BrivoVia.Data
         [JsonStringEnumMemberName("thumb")]
         Thumb,
         [JsonStringEnumMemberName("clouds")]
-        Clouds
+        Clouds,
+        [JsonStringEnumMemberName("office")]
+        Office
     }
 }

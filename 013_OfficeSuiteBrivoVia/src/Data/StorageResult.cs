@@ -39,7 +39,7 @@ namespace OfficeSuite.BrivoVia.Data
 
         [JsonProperty(PropertyName = "type")]
         [JsonPropertyName("type")]
-        public string Type { get; set; }
+        public DataType Type { get; set; }
 
         [JsonProperty(PropertyName = "name")]
         [JsonPropertyName("name")]
@@ -48,6 +48,18 @@ namespace OfficeSuite.BrivoVia.Data
         [JsonProperty(PropertyName = "contentType")]
         [JsonPropertyName("contentType")]
         public String ContentType { get; set; }
+
+        [JsonProperty(PropertyName = "strategy")]
+        [JsonPropertyName("strategy")]
+        public DeduplicateStrategy Strategy { get; set; }
+
+        [JsonProperty(PropertyName = "revsGen")]
+        [JsonPropertyName("revsGen")]
+        public bool RevsGen { get; set; }
+
+        [JsonProperty(PropertyName = "recentMetadata")]
+        [JsonPropertyName("recentMetadata")]
+        public System.Collections.Generic.Dictionary<string, string> RecentMetadata { get; set; }
     }
 
     [Serializable]
@@ -65,11 +77,43 @@ namespace OfficeSuite.BrivoVia.Data
     [Serializable]
     public class MakeFavoriteResult { }
 
+    /// <summary>
+    /// Where a file's revision can be downloaded.
+    /// </summary>
     [Serializable]
-    public class UrlAndRevision { }
+    public class UrlAndRevision
+    {
+        [JsonPropertyName("url")]
+        public string Url { get; set; }
 
+        [JsonPropertyName("revision")]
+        public string Revision { get; set; }
+    }
+
+    /// <summary>
+    /// Where a file's revision can be downloaded, with the collaboration session started on it.
+    /// </summary>
     [Serializable]
-    public class UrlRevisionAndSession { }
+    public class UrlRevisionAndSession
+    {
+        [JsonPropertyName("url")]
+        public string Url { get; set; }
+
+        [JsonPropertyName("revision")]
+        public string Revision { get; set; }
+
+        [JsonPropertyName("session")]
+        public string Session { get; set; }
+
+        [JsonPropertyName("collabModelVersion")]
+        public int CollabModelVersion { get; set; }
+
+        [JsonPropertyName("shareAccess")]
+        public string ShareAccess { get; set; }
+
+        [JsonPropertyName("operations")]
+        public int Operations { get; set; }
+    }
 
     [Serializable]
     public class ChangedListPager<T> : Pager<T> { }

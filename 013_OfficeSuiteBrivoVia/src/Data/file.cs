@@ -114,3 +114,17 @@ public enum FileConvertStatus
     [JsonStringEnumMemberName("error")]
     Error
 }
+
+/// <summary>
+/// Reads a share access under the name that the account service gives it ("none", "read" or
+/// "write"); any other name gives no access.
+/// </summary>
+public static class ShareAccessFactory
+{
+    public static ShareAccess FromBrivoViaString(string value) => value switch
+    {
+        "read" => ShareAccess.Read,
+        "write" => ShareAccess.Write,
+        _ => ShareAccess.None,
+    };
+}

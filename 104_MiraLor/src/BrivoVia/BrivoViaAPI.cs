@@ -429,7 +429,7 @@ namespace MiraLor.BrivoVia
             var file = CreateFileId(fileId, fileAccount);
             file.Name = fileName;
 
-            var request = CreateStreamRequest(null, file, "file", fileName, contentType);
+            var request = CreateStreamRequest(null, file, DataType.File, fileName, contentType);
 
             var dataToSend = new NameValueCollection();
             dataToSend["request"] = Stringify(request);
@@ -444,7 +444,7 @@ namespace MiraLor.BrivoVia
             // The parent folder is always taken from the caller's own account.
             var parent = CreateFileId(parentId, account);
 
-            var request = CreateStreamRequest(parent, null, "file", fileName, contentType);
+            var request = CreateStreamRequest(parent, null, DataType.File, fileName, contentType);
 
             var dataToSend = new NameValueCollection();
             dataToSend["request"] = Stringify(request);
@@ -781,7 +781,7 @@ namespace MiraLor.BrivoVia
             };
         }
 
-        private FileStreamRequest CreateStreamRequest(FileId parent, FileId id, string type, string fileName, string contentType)
+        private FileStreamRequest CreateStreamRequest(FileId parent, FileId id, DataType type, string fileName, string contentType)
         {
             return new FileStreamRequest()
             {

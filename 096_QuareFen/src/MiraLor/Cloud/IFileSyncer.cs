@@ -10,6 +10,6 @@ public interface IFileSyncer
     Task<FileResult> Sync(string account, string token, string parentId,
       string path, string fileName, FileSession session, CancellationToken cancellationToken);
 
-    Task<FileResult> Sync(string account, string token, FileId fileId,
+    Task<FileResult> Sync(string account, string token, OfficeSuite.BrivoVia.Data.FileId fileId,
       string path, FileSession session, CancellationToken cancellationToken);
 }

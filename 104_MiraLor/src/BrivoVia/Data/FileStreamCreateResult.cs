@@ -18,5 +18,11 @@ namespace OfficeSuite.BrivoVia.Data
 
         [JsonProperty(PropertyName = "revisionId")]
         public String RevisionId { get; set; }
+
+        [JsonProperty(PropertyName = "chunk")]
+        public long Chunk { get; set; }
+
+        [JsonProperty(PropertyName = "method")]
+        public String Method { get; set; }
     }
 }
