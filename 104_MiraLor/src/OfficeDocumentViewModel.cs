@@ -51,7 +51,9 @@ using MiraLor.ViewModels.Collaboration;
 using MiraLor.ViewModels.Translation;
 using Newtonsoft.Json;
 using OfficeSuite.BrivoVia.Contracts;
+using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Data;
+using FileId = OfficeSuite.BrivoVia.Data.FileId;
 using OfficeSuite.BrivoVia.Exceptions;
 using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using OfficeSuite.BrivoVia.Extensions;
@@ -59,6 +61,7 @@ using OfficeSuite.BrivoVia.FileTransfer;
 using OfficeSuite.Settings;
 using Prism.Commands;
 using Prism.Events;
+using Synchronizer.FileSystem.FilesHashing;
 using Application = System.Windows.Application;
 
 namespace MiraLor
@@ -652,7 +655,7 @@ namespace MiraLor
             }
         }
 
-        protected virtual ITranslationSettings TranslationSettings =>
+        protected virtual TranslationSettings TranslationSettings =>
             translationSettings ??= new TranslationSettings(sharedSettingsRepository, global::CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<Localization.LanguageSettings>>());
 
         protected virtual string NewFileFormat => "New Office Document {0}";
@@ -681,6 +684,8 @@ namespace MiraLor
             // Falls back to DefaultContentType only when no real type has been set.
             await SaveCopyAsync(fileName, RealContentType ?? DefaultContentType);
         }
+
+        Task<FileInfo> OfficeSuite.Translation.ViewModels.ITranslatableDocument.SaveCopyForTranslation(Func<FileInfo> createTempFileFn) => SaveCopyForExternalService(createTempFileFn, true);
 
         public virtual async Task<FileInfo> SaveCopyForExternalService(Func<FileInfo> createTempFileFn, bool validateFile)
         {
@@ -1020,7 +1025,7 @@ namespace MiraLor
             {
                 try
                 {
-                    var details = await brivoViaService.Api.FileDetails(brivoViaService.User.Account, brivoViaService.User.Token, cloudKey.FileId.Account, cloudKey.FileId.FileKey);
+                    var details = await brivoViaService.Api.FileDetails(brivoViaService.User.Account, brivoViaService.User.Token, cloudKey.FileId.Account, cloudKey.FileId.FileKey, CancellationToken.None);
                     ReloadTraceItems(details);
 
                     RaisePropertyChanged(nameof(IsDriveFile));
@@ -1354,7 +1359,7 @@ namespace MiraLor
 
                 var user = brivoViaService.User;
 
-                var result = await brivoViaService.Api.RestoreRevision(user.Account, user.Token, fileId, currentFile.Version);
+                var result = await brivoViaService.Api.RestoreRevision(user.Account, user.Token, fileId, currentFile.Version, CancellationToken.None);
                 var details = await brivoViaService.Api.FileDetails(user.Account, user.Token, user.Account, result.Key);
                 var newKey = new CloudFileKey(user.Account, result.Account, result.Key);
                 var cloudPath = DriveFilePath.GetCloudPath(details);
@@ -1436,7 +1441,7 @@ namespace MiraLor
                     logger.LogInfo($"Downloaded file for collaboration: {localFilePath} id: {id.Key} with revision: {collab.RevisionId} and session: {collab.SessionId} and modelVersion: {collab.CollabModelVersion}");
                 }
             }
-            catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.ClientObsolescence)
+            catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.collaborationIncompatibleAppVersion)
             {
                 logger.LogInfo($"Failed to download file for collaboration: {localFilePath} id: {id.Key} because of incompatible app version");
                 collab = collaborationManager.CreateCollaborationDisabledViewModel(ex);
@@ -1490,7 +1495,7 @@ namespace MiraLor
                     logger.LogInfo($"Failed to start collaboration for local cached file: {fileId.Key} due to web exception: {ex.Message}");
                     return collaborationManager.CreateCollaborationDisabledViewModel(ex);
                 }
-                catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.ClientObsolescence)
+                catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.collaborationIncompatibleAppVersion)
                 {
                     logger.LogInfo($"Failed to start collaboration for local cached file: {fileId.Key} due to app incompatible version");
                     return collaborationManager.CreateCollaborationDisabledViewModel(ex);

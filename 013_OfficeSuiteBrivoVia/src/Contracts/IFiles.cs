@@ -69,6 +69,12 @@ namespace OfficeSuite.BrivoVia.Contracts
         Task<FileResult> Mkdir(string account, string token, string parentId, string folderName, System.Threading.CancellationToken ct);
 
         /// <summary>
+        /// Creates the folders of a path under the account's root where they are missing; gives
+        /// them from the root to the deepest one.
+        /// </summary>
+        Task<System.Collections.Generic.IEnumerable<FileResult>> MakePath(string account, string token, System.Collections.Generic.IEnumerable<string> path, System.Threading.CancellationToken ct);
+
+        /// <summary>
         /// Find the file details of the given file
         /// </summary>
         /// <param name="account">account id for the file</param>

@@ -12,6 +12,11 @@ namespace Synchronizer.FileSystem.FilesHashing
         public string Compute(string path)
         {
             using var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
+            return Compute(stream);
+        }
+
+        public string Compute(Stream stream)
+        {
             using var md5 = MD5.Create();
             var builder = new StringBuilder();
             foreach (byte b in md5.ComputeHash(stream))

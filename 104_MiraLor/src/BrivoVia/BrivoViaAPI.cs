@@ -477,6 +477,18 @@ namespace MiraLor.BrivoVia
         }
         #endregion
 
+        #region make-path
+        public Task<IEnumerable<FileResult>> MakePath(string account, string token, IEnumerable<string> path, CancellationToken ct)
+        {
+            var dataToSend = new NameValueCollection();
+            dataToSend["path"] = Stringify(path);
+
+            var uploadData = CreateUploadData("files", "make-path", account, token, dataToSend);
+
+            return GetServerResponseAsync<IEnumerable<FileResult>>(uploadData, ct);
+        }
+        #endregion
+
         #region mkdir
         public Task<FileResult> Mkdir(string account, string token, string parentId, string folderName, CancellationToken ct)
         {

@@ -69,6 +69,17 @@ namespace MiraLor.Utils
         /// <summary>
         /// Keeps the telemetry session that a report belongs to, so the two can be matched.
         /// </summary>
+        /// <summary>
+        /// Asks Windows to start the application again with these arguments when it crashes or
+        /// stops responding.
+        /// </summary>
+        public static void RegisterApplicationRestart(string arguments)
+        {
+            uint result = new QuareFen.Windows.ApplicationRecoveryAndRestart().RegisterApplicationRestartMode(arguments, QuareFen.Windows.IApplicationRecoveryAndRestart.RestartFlags.None);
+            if (result != 0)
+                Log.WriteError(LogTag, $"Registering the application restart failed: {result}");
+        }
+
         public static void AddSentrySessionProperties(SessionUpdate session, string telemetryHost)
         {
             lock (sync)

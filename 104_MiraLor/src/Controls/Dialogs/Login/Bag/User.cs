@@ -20,5 +20,10 @@ namespace MiraLor.Controls.Dialogs.Login.Bag
         public LoginType LoginType { get; set; }
 
         public bool IsLogged => !string.IsNullOrEmpty(Token);
+
+        /// <summary>
+        /// Whether the account is this user's.
+        /// </summary>
+        public bool IsSame(string account) => string.Equals(Account, account, System.StringComparison.OrdinalIgnoreCase);
     }
 }
