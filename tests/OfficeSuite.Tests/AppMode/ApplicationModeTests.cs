@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MiraLor.Commands;
@@ -16,6 +17,7 @@ using MiraLor.TagManager.Providers;
 using MiraLor.TagManager.Providers.Save;
 using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.WindowsStore.AppMode;
+using OfficeSuite.Settings;
 using OfficeSuite.TagManager.ViewMode;
 using QuareFen.BrivoVia.Data;
 using QuareFen.Core.Contracts.Interfaces;
@@ -97,19 +99,35 @@ namespace OfficeSuite.Tests.AppMode
         [Fact]
         public void AStorePurchaseJoinedWithAFreeAccountPurchaseIsPremiumAndTheFlipIsStored()
         {
-            var settings = new Settings();
-            var mode = new ApplicationMode(settings, new DisabledViewModeConfigProvider(), new TagManager(),
-                new SynchronizerPurchaseVerifier(), new InlineDispatcher(), new Clock(), new DefaultSaveConfigurationProvider());
-            var changes = new List<ApplicationModeChangedEventArgs>();
-            mode.ModeChanged += (_, e) => changes.Add(e);
+            string folder = Path.Combine(Path.GetTempPath(), "officesuite-appmode-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string file = Path.Combine(folder, "shared.db");
+                using (var repository = new SharedSettingsRepository(file, null))
+                {
+                    var mode = new ApplicationMode(new ApplicationModeSettings(repository), new DisabledViewModeConfigProvider(), new TagManager(),
+                        new SynchronizerPurchaseVerifier(), new InlineDispatcher(), new Clock(), new DefaultSaveConfigurationProvider());
+                    var changes = new List<ApplicationModeChangedEventArgs>();
+                    mode.ModeChanged += (_, e) => changes.Add(e);
 
-            mode.Update(new PurchaseInfoModel(), Purchase(PurchaseInfoStatus.Ok, "MDP-W"), true, null, true);
-            Assert.True(mode.IsPremium);
-            Assert.True(changes[0].NewMode.IsPremium);
+                    mode.Update(new PurchaseInfoModel(), Purchase(PurchaseInfoStatus.Ok, "MDP-W"), true, null, true);
+                    Assert.True(mode.IsPremium);
+                    Assert.True(changes[0].NewMode.IsPremium);
 
-            mode.Update(new PurchaseInfoModel(), null, true, null, true);
-            Assert.True(mode.IsFree);
-            Assert.True(settings.IsPremiumExpired);
+                    mode.Update(new PurchaseInfoModel(), null, true, null, true);
+                    Assert.True(mode.IsFree);
+                }
+
+                using (var reopened = new SharedSettingsRepository(file, null))
+                {
+                    Assert.True(new ApplicationModeSettings(reopened).IsPremiumExpired);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

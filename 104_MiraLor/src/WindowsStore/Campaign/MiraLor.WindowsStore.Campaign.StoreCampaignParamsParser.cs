@@ -72,13 +72,13 @@ namespace MiraLor.WindowsStore.Campaign
             if (parameters.StartsWith(ParamsSeparator.ToString()))
             {
                 var pairs = parameters.Split(
-                    ParamsSeparator,
+                    new[] { ParamsSeparator },
                     StringSplitOptions.None);
 
                 foreach (var pair in pairs)
                 {
                     var keyValue = pair.Split(
-                        PairSeparator,
+                        new[] { PairSeparator },
                         StringSplitOptions.None);
 
                     if (keyValue.Length == 2)
