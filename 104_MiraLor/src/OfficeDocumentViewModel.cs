@@ -1360,7 +1360,7 @@ namespace MiraLor
                 var user = brivoViaService.User;
 
                 var result = await brivoViaService.Api.RestoreRevision(user.Account, user.Token, fileId, currentFile.Version, CancellationToken.None);
-                var details = await brivoViaService.Api.FileDetails(user.Account, user.Token, user.Account, result.Key);
+                var details = await brivoViaService.Api.FileDetails(user.Account, user.Token, user.Account, result.Key, CancellationToken.None);
                 var newKey = new CloudFileKey(user.Account, result.Account, result.Key);
                 var cloudPath = DriveFilePath.GetCloudPath(details);
                 var fileName = details.Name;

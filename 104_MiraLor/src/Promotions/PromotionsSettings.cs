@@ -35,6 +35,6 @@ public class PromotionsSettings
 	/// </summary>
 	private static ISharedSettingsRepository GetSharedSettingsRepository()
 	{
-		return CommonServiceLocator.ServiceLocator.Current.GetInstance<ISharedSettingsRepository>();
+		return global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ISharedSettingsRepository>();
 	}
 }

@@ -1,0 +1,13 @@
+using MiraLor.Utils.Analytics;
+
+namespace MiraLor
+{
+    /// <summary>
+    /// Services of the suite that code without a container of its own reads from the application's
+    /// service locator.
+    /// </summary>
+    public static class CommonServiceLocator
+    {
+        public static IGA4Analytics GA4Analytics => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IGA4Analytics>();
+    }
+}
