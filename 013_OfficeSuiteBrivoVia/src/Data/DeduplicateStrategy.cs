@@ -26,6 +26,10 @@ namespace OfficeSuite.BrivoVia.Data
         [JsonStringEnumMemberName("mergeAlways")]
         MergeAlways,
         [JsonStringEnumMemberName("refuseAlways")]
-        RefuseAlways
+        RefuseAlways,
+        [JsonStringEnumMemberName("askUser")]
+        AskUser,
+        [JsonStringEnumMemberName("grabServerFile")]
+        GrabServerFile
     }
 }

@@ -69,7 +69,7 @@ public class AvatarViewModel : BindableBase, IDisposable
         }
     }
 
-    private void BrivoViaServiceUserInfoChanged(object? sender, QuareFen.BrivoVia.EventArguments.UserInfoArgs e)
+    private void BrivoViaServiceUserInfoChanged(object? sender, MiraLor.EventArguments.UserInfoArgs e)
     {
         // Changes before the window loads are ignored, because OnWindowLoaded loads the current
         // user anyway.

@@ -18,7 +18,8 @@ using QuareFen.TagManager.Configurations.Interfaces;
 using QuareFen.Telemetry;
 using QuareFen.Windows;
 using QuareFen.Windows.ApplicationRestart;
-using QuareFen.Windows.DeploymentContext;
+using IApplicationRestartRegister = QuareFen.Windows.ApplicationRestart.IApplicationRestartRegister;
+using QuareFen.Platform;
 using QuareFen.Windows.Registries;
 using QuareFen.Windows.SessionManagement;
 using QuareFen.Wpf;
@@ -94,6 +95,7 @@ using OfficeSuite.DependencyInjection;
 using OfficeSuite.BrivoVia;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
+using FileId = OfficeSuite.BrivoVia.Data.FileId;
 using OfficeSuite.BrivoVia.Exceptions;
 using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using OfficeSuite.BrivoVia.FileTransfer;
@@ -832,7 +834,7 @@ namespace MiraLor.ViewModels
                                                              saveAsType, string.Empty, cancellationToken);
                         finalFilePath = savedDriveFile.Key;
                     }
-                    catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.FileAlreadyExistsForAccount)
+                    catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.faeEntryAlreadyExists)
                     {
                         throw new FileAlreadyExistException("File already exist!", ex);
                     }
@@ -854,8 +856,8 @@ namespace MiraLor.ViewModels
         /// </summary>
         internal async Task ShareDocumentViaEmail()
         {
-            Guard.ThrowIf<InvalidOperationException>(IsSharingDocument, "Sharing already underway!");
-            Guard.ThrowIf<InvalidOperationException>(IsBusy, "Another operation has not been completed yet!");
+            Guard.Against<InvalidOperationException>(IsSharingDocument, "Sharing already underway!");
+            Guard.Against<InvalidOperationException>(IsBusy, "Another operation has not been completed yet!");
 
             IsSharingDocument = true;
             try
@@ -888,8 +890,8 @@ namespace MiraLor.ViewModels
         /// </summary>
         internal async Task ShareZipedDocumentViaEmail()
         {
-            Guard.ThrowIf<InvalidOperationException>(IsSharingDocument, "Sharing already underway!");
-            Guard.ThrowIf<InvalidOperationException>(IsBusy, "Another operation has not been completed yet!");
+            Guard.Against<InvalidOperationException>(IsSharingDocument, "Sharing already underway!");
+            Guard.Against<InvalidOperationException>(IsBusy, "Another operation has not been completed yet!");
 
             IsSharingDocument = true;
             try
@@ -930,7 +932,7 @@ namespace MiraLor.ViewModels
         /// </summary>
         private async void SignAsPdf()
         {
-            Guard.ThrowIf<InvalidOperationException>(IsBusy, "Another operation has not been completed yet!");
+            Guard.Against<InvalidOperationException>(IsBusy, "Another operation has not been completed yet!");
             if (installationChecker.IsGalleTraInstalled() == false)
             {
                 UriUtils.OpenSafe(officeSuiteAppsLinks.GetPdfExtraDownloadUrl());
@@ -970,8 +972,8 @@ namespace MiraLor.ViewModels
         /// </summary>
         internal async Task ShareDocumentAsPDF()
         {
-            Guard.ThrowIf<InvalidOperationException>(IsSharingDocument, "Sharing already underway!");
-            Guard.ThrowIf<InvalidOperationException>(IsBusy, "Another operation has not been completed yet!");
+            Guard.Against<InvalidOperationException>(IsSharingDocument, "Sharing already underway!");
+            Guard.Against<InvalidOperationException>(IsBusy, "Another operation has not been completed yet!");
 
             IsSharingDocument = true;
             try
@@ -1235,8 +1237,8 @@ namespace MiraLor.ViewModels
 
             if (updateChannelStore.GetUpdateChannel().IsBetaChannel() == false)
             {
-                if (infoPopupSettingsService.ReadPopupState("BetaChannelInfoCallout860") == InfoPopupState.NotTouched ||
-                    infoPopupSettingsService.ReadPopupState("BetaChannelInfoCalloutHomeScreen860") == InfoPopupState.NotTouched)
+                if (infoPopupSettingsService.ReadPopupState("BetaChannelInfoCallout860") == InfoPopupState.Unseen ||
+                    infoPopupSettingsService.ReadPopupState("BetaChannelInfoCalloutHomeScreen860") == InfoPopupState.Unseen)
                 {
                     if (deploymentContext.DeploymentType.IsDesktop())
                     {
@@ -1255,15 +1257,15 @@ namespace MiraLor.ViewModels
         /// </summary>
         private async void OnUpdateChannelSettingsChanged(object sender, EventArgs e)
         {
-            if (infoPopupSettingsService.ReadPopupState("BetaChannelInfoCallout860") == InfoPopupState.Touched
-                || infoPopupSettingsService.ReadPopupState("BetaChannelInfoCalloutHomeScreen860") == InfoPopupState.Touched)
+            if (infoPopupSettingsService.ReadPopupState("BetaChannelInfoCallout860") == InfoPopupState.Seen
+                || infoPopupSettingsService.ReadPopupState("BetaChannelInfoCalloutHomeScreen860") == InfoPopupState.Seen)
             {
                 updateChannelStore.UpdateChannelChanged -= OnUpdateChannelSettingsChanged;
             }
 
-            await infoPopupSettingsService.SavePopupState("BetaChannelInfoCallout860", InfoPopupState.Touched);
+            await infoPopupSettingsService.SavePopupState("BetaChannelInfoCallout860", InfoPopupState.Seen);
 
-            await infoPopupSettingsService.SavePopupState("BetaChannelInfoCalloutHomeScreen860", InfoPopupState.Touched);
+            await infoPopupSettingsService.SavePopupState("BetaChannelInfoCalloutHomeScreen860", InfoPopupState.Seen);
 
             RaisePropertyChanged(nameof(ShowBetaChannelNotification));
         }
@@ -1334,13 +1336,13 @@ namespace MiraLor.ViewModels
         /// <summary>
         /// UI work from sign-in events is queued on the main dispatcher rather than run inline.
         /// </summary>
-        private void BrivoViaServiceSignedIn(object sender, QuareFen.BrivoVia.EventArguments.UserInfoArgs e)
+        private void BrivoViaServiceSignedIn(object sender, MiraLor.EventArguments.UserInfoArgs e)
         {
             mainDispatcher.InvokeAsync(() => { BanderolsViewModel.RemoveBanderol<SingleSignBanderolViewModel>(); });
             mainDispatcher.InvokeAsync(() => { Document?.InitializeTranslation(); });
         }
 
-        private void BrivoViaServiceSignedOut(object sender, QuareFen.BrivoVia.EventArguments.UserInfoArgs e)
+        private void BrivoViaServiceSignedOut(object sender, MiraLor.EventArguments.UserInfoArgs e)
         {
             mainDispatcher.InvokeAsync(() => { BanderolsViewModel.RemoveBanderol<SingleSignBanderolViewModel>(); });
             mainDispatcher.InvokeAsync(() => { Document?.InitializeTranslation(); });
@@ -1349,7 +1351,7 @@ namespace MiraLor.ViewModels
         /// <summary>
         /// The banderol records whether the association happened on this login.
         /// </summary>
-        private void BrivoViaServiceSingleSignedIn(object sender, QuareFen.BrivoVia.EventArguments.UserInfoArgs e)
+        private void BrivoViaServiceSingleSignedIn(object sender, MiraLor.EventArguments.UserInfoArgs e)
         {
             mainDispatcher.InvokeAsync(() =>
             {
@@ -1357,7 +1359,7 @@ namespace MiraLor.ViewModels
             });
         }
 
-        private void BrivoViaServiceSingleSignedOut(object sender, QuareFen.BrivoVia.EventArguments.UserInfoArgs e)
+        private void BrivoViaServiceSingleSignedOut(object sender, MiraLor.EventArguments.UserInfoArgs e)
         {
             mainDispatcher.InvokeAsync(() =>
             {
@@ -1780,7 +1782,7 @@ namespace MiraLor.ViewModels
         /// </summary>
         private void SessionEndTracker_EndSessionMessageReceived(object sender, EndSessionMessageEventArgs e)
         {
-            if (e.SessionEnding && e.EndSessionFlags.HasFlag(EndSessionFlags.CloseApplication))
+            if (e.SessionEnding && e.EndSessionFlags.HasFlag(EndSessionFlags.ENDSESSION_CLOSEAPP))
             {
                 if (Document?.IsModified ?? false)
                 {

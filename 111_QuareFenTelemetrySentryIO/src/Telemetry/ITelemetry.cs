@@ -17,7 +17,7 @@ namespace QuareFen.Telemetry
         /// <summary>
         /// The message says where the exception came from; the tags let reports be filtered apart.
         /// </summary>
-        EventId SendException(string message, Exception exception, IDictionary<string, string> errorInfo, IDictionary<string, string> tags, bool sendMultiple);
+        EventId SendException(string message, Exception exception, IDictionary<string, string> errorInfo, IDictionary<string, string> tags, bool sendMultiple = true);
 
         EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information, bool sendMultiple = true);
 

@@ -243,7 +243,7 @@ namespace MiraLor.Utils.Analytics
         void TrackMigrationCleanupDecline(string trackingId, string screenName);
         void TrackMigrationCleanupStart(string trackingId, string screenName);
 
-        void TrackPageView(string location);
+        void TrackPageView(string pageName);
 
         /// <summary>
         /// The map is keyed by extension name and holds the default executable for each.

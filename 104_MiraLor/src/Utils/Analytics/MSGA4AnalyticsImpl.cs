@@ -100,7 +100,7 @@ namespace MiraLor.Utils.Analytics
         public void TrackMigrationCleanupOffer(string trackingId, string screenName) { }
         public void TrackMigrationCleanupDecline(string trackingId, string screenName) { }
         public void TrackMigrationCleanupStart(string trackingId, string screenName) { }
-        public void TrackPageView(string location) { }
+        public void TrackPageView(string pageName) { }
         public void TrackDefaultAppExtension(IReadOnlyDictionary<string, string> extensionNameDefaultExeMap, bool isFirstOpen) { }
         public void TrackApplicationThemeApplied(QuareFen.Wpf.Themes.ApplicationTheme theme, QuareFen.Wpf.Themes.UserPreferenceThemeMode userPreferenceThemeMode, QuareFen.Wpf.Themes.ThemeChangeTrigger source) { }
         public void TrackDocumentThemeApplied(QuareFen.Wpf.Themes.ApplicationTheme themeDocument, QuareFen.Wpf.Themes.ApplicationTheme themeApplication, QuareFen.Wpf.Themes.DocumentThemeChangeTrigger source) { }

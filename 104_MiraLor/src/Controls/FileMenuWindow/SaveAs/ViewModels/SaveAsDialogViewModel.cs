@@ -158,7 +158,7 @@ public class SaveAsDialogViewModel : SaveAsOptionVisitorViewModel, IDialogAware
         RequestClose?.Invoke(dialogResult);
     }
 
-    protected override bool ShouldUpdateSelectedViewModel(QuareFen.BrivoVia.EventArguments.UserInfoArgs e)
+    protected override bool ShouldUpdateSelectedViewModel(MiraLor.EventArguments.UserInfoArgs e)
     {
         // The selected view model is only rebuilt on a user change while the drive option is
         // showing.
