@@ -71,7 +71,7 @@ namespace MiraLor.Services
 				if (brivoVia.User.IsLogged && brivoVia.User.IsSame(account))
 				{
 					var imageData = storage.GetImage(account);
-					if (brivoVia.User.LoginType == LoginType.Facebook)
+					if (brivoVia.User.LoginType == OfficeSuite.BrivoVia.Data.LoginType.facebook)
 					{
 						// For Facebook logins, freshness comes from the Last-Modified header, not
 						// from the URL.

@@ -35,7 +35,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
         private readonly IDeviceIdService deviceIdService;
         private readonly IOfficeSuiteUrlBuilder urlBuilder;
 
-        private Timer remindMeLaterTimer;
+        private System.Timers.Timer remindMeLaterTimer;
 
         #region Public Properties
 
@@ -81,7 +81,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
 
             this.ga4Analytics = ga4Analytics;
             // Logged at construction, so each created view model counts as one automatic showing.
-            this.ga4Analytics.TrackSurveyDuringUsageShown(TriggeredBySource.Automatic.ToString());
+            this.ga4Analytics.TrackSurveyDuringUsageShown(TriggeredBySource.auto.ToString());
 
             this.brivoViaService = brivoViaService;
             this.logger = logger;
@@ -113,7 +113,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
             {
                 string installerAnalyticsId = string.Empty;
                 // Left empty when the installer analytics ID cannot be read.
-                installRegistries.TryReadInstallerAnalyticsId(ref installerAnalyticsId);
+                installRegistries.TryReadInstallerAnalyticsId(out installerAnalyticsId);
 
                 var appId = appInfo.AppId;
 
@@ -130,11 +130,11 @@ namespace MiraLor.Controls.SurveyDuringUsage
                 {
                     fullSurveyUrl = urlBuilder.BuildSurveyUsageUrl(
                         surveyUsagePremiumUrl,
-                        installerAnalyticsId: installerAnalyticsId,
-                        appId: appId,
-                        brivoviaId: brivoViaUserId,
-                        deviceId: deviceId,
-                        lang: lang);
+                        user_pseudo_id: installerAnalyticsId,
+                        application_id: appId,
+                        account_id: brivoViaUserId,
+                        device_id: deviceId,
+                        language: lang);
 
                     baseSurveyUrl = surveyUsagePremiumUrl;
                 }
@@ -142,11 +142,11 @@ namespace MiraLor.Controls.SurveyDuringUsage
                 {
                     fullSurveyUrl = urlBuilder.BuildSurveyUsageUrl(
                         surveyUsageFreeUrl,
-                        installerAnalyticsId: installerAnalyticsId,
-                        appId: appId,
-                        brivoviaId: brivoViaUserId,
-                        deviceId: deviceId,
-                        lang: lang);
+                        user_pseudo_id: installerAnalyticsId,
+                        application_id: appId,
+                        account_id: brivoViaUserId,
+                        device_id: deviceId,
+                        language: lang);
 
                     baseSurveyUrl = surveyUsageFreeUrl;
                 }
@@ -206,7 +206,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
             {
                 // AutoReset false fires once; the reminder shows again one day later only while
                 // the app keeps running.
-                remindMeLaterTimer = new Timer(RemindMeLaterIntervalMs) { AutoReset = false };
+                remindMeLaterTimer = new System.Timers.Timer(RemindMeLaterIntervalMs) { AutoReset = false };
                 remindMeLaterTimer.Elapsed += RemindMeLaterTimer_Elapsed;
                 remindMeLaterTimer.Start();
             }

@@ -4,7 +4,6 @@ using Prism.Commands;
 using System;
 using System.Windows.Input;
 using MiraLor.Cloud;
-using MiraLor.Extensions;
 using MiraLor.OfficeSuiteUrl;
 
 namespace MiraLor.Banderols.UI.InstallTelreZoBanderol;
