@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using QuareFen.Core.Contracts.Enums;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using MiraLor.DialogServices;

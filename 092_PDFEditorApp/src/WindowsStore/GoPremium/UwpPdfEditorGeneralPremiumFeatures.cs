@@ -14,28 +14,28 @@ namespace PDFEditorApp.WindowsStore.GoPremium
         {
             List<FeatureViewModel> features = new List<FeatureViewModel>();
 
-            features.Add(new PdfExtraFeatureViewModel("ReadAndAnnotateFeature", isFree: true, isPremium: true, featureInfoIds: new[]
+            features.Add(new PdfExtraFeatureViewModel("ReadAndAnnotateFeature", isFree: true, isInPremium: true, infoKeys: new[]
             {
                 "ReadAndAnnotateFeatureInfo1",
                 "ReadAndAnnotateFeatureInfo2",
                 "ReadAndAnnotateFeatureInfo3",
                 "ReadAndAnnotateFeatureInfo4"
             }));
-            features.Add(new PdfExtraFeatureViewModel("EditAndCreateFeature", isFree: false, isPremium: true, featureInfoIds: new[]
+            features.Add(new PdfExtraFeatureViewModel("EditAndCreateFeature", isFree: false, isInPremium: true, infoKeys: new[]
             {
                 "EditAndCreateFeatureInfo1",
                 "EditAndCreateFeatureInfo2",
                 "EditAndCreateFeatureInfo3",
                 "EditAndCreateFeatureInfo4"
             }));
-            features.Add(new PdfExtraFeatureViewModel("CombineAndOrganizeFeature", isFree: false, isPremium: true, featureInfoIds: new[]
+            features.Add(new PdfExtraFeatureViewModel("CombineAndOrganizeFeature", isFree: false, isInPremium: true, infoKeys: new[]
             {
                 "CombineAndOrganizeFeatureInfo1",
                 "CombineAndOrganizeFeatureInfo2"
             }));
             // This row's info ids mix sign, convert, compress and protect keys. The row label and
             // its keys are not named the same.
-            features.Add(new PdfExtraFeatureViewModel("SignCompressProtectFeature", isFree: false, isPremium: true, featureInfoIds: new[]
+            features.Add(new PdfExtraFeatureViewModel("SignCompressProtectFeature", isFree: false, isInPremium: true, infoKeys: new[]
             {
                 "ConvertCompressProtectFeatureInfo2",
                 "QuickSignFeatureInfo",
@@ -44,17 +44,17 @@ namespace PDFEditorApp.WindowsStore.GoPremium
             }));
             // The rows from here on are not ticked for free or premium, so only the top tier gets
             // them.
-            features.Add(new PdfExtraFeatureViewModel("ConvertPdfFeature", isFree: false, isPremium: false, featureInfoIds: new[]
+            features.Add(new PdfExtraFeatureViewModel("ConvertPdfFeature", isFree: false, isInPremium: false, infoKeys: new[]
             {
                 "ConvertPdfToFormatsFeatureInfo",
                 "ConvertPdfFromOfficeFeatureInfo",
                 "ConvertImagesToPdfFeatureInfo",
                 "RecognizeTextFeatureInfo"
             }));
-            features.Add(new PdfExtraFeatureViewModel("CreateAndEditFormsFeature", isFree: false, isPremium: false, null));
-            features.Add(new PdfExtraFeatureViewModel("MobileAndroidIosVersionFeature", isFree: false, isPremium: false, null));
+            features.Add(new PdfExtraFeatureViewModel("CreateAndEditFormsFeature", isFree: false, isInPremium: false, null));
+            features.Add(new PdfExtraFeatureViewModel("MobileAndroidIosVersionFeature", isFree: false, isInPremium: false, null));
             // Cloud storage shows a separate label for each tier instead of a tick.
-            features.Add(new PdfExtraFeatureViewModel("TelreZoCloudFeature", isFree: false, isPremium: false, "TelreZoBackupFeatureFreeLabel", "TelreZoBackupFeaturePremiumLabel", "TelreZoBackupFeatureUltimateLabel"));
+            features.Add(new PdfExtraFeatureViewModel("TelreZoCloudFeature", isFree: false, isInPremium: false, "TelreZoBackupFeatureFreeLabel", "TelreZoBackupFeaturePremiumLabel", "TelreZoBackupFeatureUltimateLabel"));
 
             return features;
         }

@@ -12,6 +12,6 @@ public class AppSeparator : AppItemBase
 
 	public override PlanFeatureBase ToPremiumPlanFeature()
 	{
-		return new PlanSeparator(isSelected: true);
+		return new PlanSeparator(partOfPremium: true);
 	}
 }

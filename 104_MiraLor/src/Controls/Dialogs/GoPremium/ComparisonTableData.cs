@@ -18,13 +18,13 @@ namespace MiraLor.Controls.Dialogs.GoPremium
                 new AppSeparator(),
                 new AppFeature("ConvertPdfFilesToOtherFeature", false),
                 new AppSeparator(),
-                new SingleApp(OfficeSuite.Localization.Module.DOCS, "ElranexDocsAppDescription"),
+                new SingleApp(OfficeSuite.Localization.Module.Documents, "ElranexDocsAppDescription"),
                 new AppSeparator(),
-                new SingleApp(OfficeSuite.Localization.Module.SHEETS, "TaldeTraAppDescription"),
+                new SingleApp(OfficeSuite.Localization.Module.Sheets, "TaldeTraAppDescription"),
                 new AppSeparator(),
-                new SingleApp(OfficeSuite.Localization.Module.SLIDES, "ElranexSlidesAppDescription"),
+                new SingleApp(OfficeSuite.Localization.Module.Slides, "ElranexSlidesAppDescription"),
                 new AppSeparator(),
-                new SingleApp(OfficeSuite.Localization.Module.MAIL_AND_CALENDAR, "ElranexMailAppDescription"),
+                new SingleApp(OfficeSuite.Localization.Module.Mail, "ElranexMailAppDescription"),
             ];
         }
     }

@@ -108,7 +108,7 @@ namespace MiraLor.WindowsStore.Banderols.UwpTrialBanderol
             {
                 // Every banner click is attributed to the comparison-table flow triggered from the
                 // top bite.
-                var parameter = new MicrosoftStoreGoPremiumParameters("Banderol", new GA4UserFlowData("Comparison table", TriggeredBySource.TopBite));
+                var parameter = new MicrosoftStoreGoPremiumParameters("Banderol", new GA4UserFlowData("Comparison table", TriggeredBySource.banderol));
                 dialogsService.ShowUwpGoPremiumDialog(parameter);
             }
             finally

@@ -4,7 +4,7 @@ namespace MiraLor.Controls.FileMenuWindow.Account.ViewModels
 {
     public class EmptyBetaChannelViewModel : IBetaChannelViewModel
     {
-        public UpdateChannel IsBetaUser { get => UpdateChannel.STABLE; set { } }
+        public UpdateChannel IsBetaUser { get => UpdateChannel.Release; set { } }
 
         public void Dispose()
         {

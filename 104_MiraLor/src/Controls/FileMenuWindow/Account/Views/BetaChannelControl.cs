@@ -23,7 +23,7 @@ namespace MiraLor.Controls.FileMenuWindow.Account.Views
         }
 
         /// <summary>
-        /// Defaults to STABLE and binds two-way, so a toggle in the template writes back to the
+        /// Defaults to Release and binds two-way, so a toggle in the template writes back to the
         /// view model.
         /// </summary>
         public static readonly DependencyProperty IsBetaUserProperty =
@@ -32,7 +32,7 @@ namespace MiraLor.Controls.FileMenuWindow.Account.Views
                  typeof(UpdateChannel),
                  typeof(BetaChannelControl),
                  new FrameworkPropertyMetadata(
-                     UpdateChannel.STABLE,
+                     UpdateChannel.Release,
                      FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public static readonly DependencyProperty GoToCommandProperty =
