@@ -11,7 +11,7 @@ namespace OfficeSuite.Storage.Translators
         /// Folds predicates left to right with the given operator, for example AndAlso: p1
         /// &amp;&amp; p2 &amp;&amp; p3. Returns null for an empty sequence.
         /// </summary>
-        public static Expression<Func<TSource, bool>> CombinePredicates<TSource>(IEnumerable<Expression<Func<TSource, bool>>> predicates, Func<Expression, Expression, BinaryExpression> logicalOperator)
+        public static Expression<Func<TSource, bool>> CombinePredicates<TSource>(this IEnumerable<Expression<Func<TSource, bool>>> predicates, Func<Expression, Expression, BinaryExpression> logicalOperator)
         {
             Expression<Func<TSource, bool>> result = null;
             

@@ -77,7 +77,11 @@ namespace OfficeSuite.Tests.Mail
             public NetworkCredential GetCredentials(string credentialId) => credentials.TryGetValue(credentialId, out var credential) ? credential : null;
         }
 
-        public void Dispose() => fixture.Dispose();
+        public void Dispose()
+        {
+            mainThread.Dispose();
+            fixture.Dispose();
+        }
 
         private (ImapConnector Connector, ImapConnection Connection) SignInServices(DovecotServer mail, string password)
         {
@@ -309,6 +313,53 @@ namespace OfficeSuite.Tests.Mail
             Assert.True(authenticationError.Wait(TimeSpan.FromSeconds(60)));
             Assert.Equal(OfficeSuite.Organizer.Common.NetworkStatus.Offline, spooler.NetworkStatus);
             spooler.DeactivateAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// The program's main thread: callbacks run on a thread of its own, and awaits there come back to it.
+        /// </summary>
+        private sealed class MainThreadDispatcher : IDispatcher, IDisposable
+        {
+            private readonly Nito.AsyncEx.AsyncContextThread thread = new Nito.AsyncEx.AsyncContextThread();
+            public Task InvokeAsync(Action callback) => thread.Factory.StartNew(callback);
+            public Task InvokeAsync(Action callback, DispatcherPriority priority) => InvokeAsync(callback);
+            public Task<T> InvokeAsync<T>(Func<T> callback) => thread.Factory.StartNew(callback);
+            public Task<T> InvokeAsyncIfNecessary<T>(Func<T> callback) => CheckAccess() ? Task.FromResult(callback()) : InvokeAsync(callback);
+            public bool CheckAccess() => Nito.AsyncEx.AsyncContext.Current == thread.Context;
+            public void VerifyAccess() { if (!CheckAccess()) throw new InvalidOperationException("Not on the main thread."); }
+            public void Dispose() => thread.Dispose();
+        }
+
+        private readonly MainThreadDispatcher mainThread = new MainThreadDispatcher();
+
+        /// <summary>
+        /// The account's IMAP mail account over its spooler chain and store; what its sign-in path doesn't reach is left out.
+        /// </summary>
+        private ImapMailAccount ImapAccount(DovecotServer mail, string password)
+        {
+            var (provider, spooler, _) = SpoolerChain(mail, password);
+            return new ImapMailAccount(account, null, null, provider.GetService<IAccountSettingsService>(), fixture.Logger, spooler, new NullOutboundSpooler(),
+                null, mainThread, null, null, null, null, null, null, null, null, provider.GetService<IMailAccountIndexDbContext>(),
+                provider.GetService<IAccountCredentials>(), null, null, null, new OfficeSuite.Organizer.Core.EventsBuffer(), fixture.Settings, null, null, null, null,
+                null, null, null, provider.GetService<IMailAccountPartContentDbContext>(), provider.GetService<IMailAccountDbContext>(), null, null);
+        }
+
+        [Fact]
+        public void ImapAccount_WithAWrongPassword_GoesOfflineForTheFailedSignInAndReportsIt()
+        {
+            using var mail = new DovecotServer();
+            var mailAccount = ImapAccount(mail, "wrong");
+            var authenticationError = new ManualResetEventSlim();
+            mailAccount.AuthenticationError += (sender, e) => authenticationError.Set();
+
+            mainThread.InvokeAsync(() => mailAccount.GoOnlineAsync(CancellationToken.None)).Result.Wait();
+
+            // The account goes offline before it raises the error, so a listener sees the offline state.
+            Assert.True(authenticationError.Wait(TimeSpan.FromSeconds(60)));
+            Assert.False(mailAccount.IsOnline);
+            Assert.Equal(OfflineReason.AuthenticationFailed, mailAccount.OfflineReason);
+            Assert.Equal(OfficeSuite.Organizer.Common.NetworkFailureReason.AuthenticationFailed, mainThread.InvokeAsync(() => mailAccount.LastNetworkFailureReason).Result);
+            mailAccount.Dispose();
         }
 
         [Fact]

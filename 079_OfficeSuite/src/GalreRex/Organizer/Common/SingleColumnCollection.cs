@@ -80,6 +80,15 @@ namespace OfficeSuite.Organizer.Common
             CollectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        public void AddRange(IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                data.Add(item);
+            }
+            CollectionChanged?.Invoke(this, EventArgs.Empty);
+        }
+
         public void Clear()
         {
             data.Clear();

@@ -18,6 +18,8 @@ namespace OfficeSuite.Mail.Core
 
         IMailMessageLoader MailMessageLoader { get; }
 
+        IMailMessageDataService MailMessages { get; }
+
         IMessagePartDataService MessageParts { get; }
 
         IMailAddressDataService MailAddresses { get; }

@@ -19,7 +19,7 @@ namespace OfficeSuite.Mail.Core
     {
         private readonly Imap.IImapSpooler imapSpooler;
 
-        public override ProtocolType ProtocolType => ProtocolType.IMAP;
+        public override ProtocolType ProtocolType => ProtocolType.Imap;
 
         public ImapMailAccount(
             Account account,
@@ -111,7 +111,7 @@ namespace OfficeSuite.Mail.Core
                 // carries on to the next round after the sleep.
                 try
                 {
-                    var result = await this.imapSpooler.ExecuteCommandAsync<Commands.CheckForAccountChangesCommand, Commands.CheckForAccountChangesResult>(new Commands.CheckForAccountChangesCommand(), Organizer.Core.Enums.ExecutionPriority.High, cancellationToken);
+                    var result = await this.imapSpooler.ExecuteCommandAsync<Commands.CheckForAccountChangesCommand, Commands.CheckForAccountChangesResult>(new Commands.CheckForAccountChangesCommand(), Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken);
                     // A null result skips syncing and leaves the last sync time unchanged.
                     if (result != null)
                     {
@@ -121,14 +121,14 @@ namespace OfficeSuite.Mail.Core
                         {
                             // The folder tree sync runs alongside the folder syncs below, not
                             // before them.
-                            tasks.Add(this.imapSpooler.ExecuteCommandAsync(new Commands.SyncFolderTreeCommand(true), Organizer.Core.Enums.ExecutionPriority.High, cancellationToken));
+                            tasks.Add(this.imapSpooler.ExecuteCommandAsync(new Commands.SyncFolderTreeCommand(true), Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken));
                         }
 
                         // Each changed folder gets its own sync command at high priority. All are
                         // queued before any is awaited.
                         foreach (var folderId in result.FolderIdsForSync)
                         {
-                            tasks.Add(this.imapSpooler.ExecuteCommandAsync(new Commands.SyncFolderServerToClientCommand((ulong)folderId, true), Organizer.Core.Enums.ExecutionPriority.High, cancellationToken));
+                            tasks.Add(this.imapSpooler.ExecuteCommandAsync(new Commands.SyncFolderServerToClientCommand((int)folderId, true), Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken));
                         }
 
                         using (var tokenTaskSource = new QuareFen.Threading.Tasks.CancellationTokenTaskSource(cancellationToken))

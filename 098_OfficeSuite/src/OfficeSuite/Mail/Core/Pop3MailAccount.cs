@@ -28,7 +28,7 @@ namespace OfficeSuite.Mail.Core
          IMailMessageLoader mailMessageLoader, IAccountSettingsService accountSettingsService, ILogger logger,
          IInboundSpooler mailTaskDispatcher, IOutboundSpooler outboundSpooler,
          IMailAccountSettings mailAccountSettings, IDispatcher uiDispatcher, IFolderDataService folderDataService,
-         IMailFolderStructure folderStructure, IMailMessageDataService mailMessageDataService,
+         Interfaces.IMailFolderStructure folderStructure, IMailMessageDataService mailMessageDataService,
          IRemoteService commandsService, ISearchService searchService, IMailAddressDataService mailAddressDataService,
          IMessagePartDataService messagePartDataService, IObservable<ActivityInfo> activityObservable,
          IMailAccountIndexDbContext mailAccountIndexDbContext, IAccountCredentials accountCredentials,
@@ -54,6 +54,6 @@ namespace OfficeSuite.Mail.Core
       /// <summary>
       /// Marks this account as using POP3.
       /// </summary>
-      public override ProtocolType ProtocolType => ProtocolType.POP3;
+      public override Organizer.Common.Enums.ProtocolType ProtocolType => Organizer.Common.Enums.ProtocolType.Pop3;
    }
 }

@@ -11,6 +11,7 @@ namespace OfficeSuite.Organizer.Common.Enums
 		Exchange,
 		CalDav,
 		CardDav,
-		Graph
+		Graph,
+		LocalMail
     }
 }

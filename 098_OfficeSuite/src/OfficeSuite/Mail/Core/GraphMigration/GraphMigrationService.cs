@@ -63,7 +63,7 @@ public class GraphMigrationService : IGraphMigrationService
     {
         return account != null &&
                account.MailAccountType == MailAccountType.Optimized &&
-               account.ServerProviderType == ServerProviderType.Exchange;
+               account.ServerProviderType == ServerProviderType.Microsoft365Exchange;
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ namespace OfficeSuite.Mail.Core.Local
             ICertificatesSettingsHelper certificatesSettingsHelper,
             IMailAccountIndexer mailAccountIndexer,
             IThreadPoolDispatcher flagChangeDispatcher,
-            IEventsBuffer eventsBuffer,
+            Organizer.Core.Interfaces.IEventsBuffer eventsBuffer,
             Organizer.Configuration.IGlobalSettings globalSettings,
             IMigrationResultHandler migrationResultHandler,
             IMailMetadataService mailMetadataService,

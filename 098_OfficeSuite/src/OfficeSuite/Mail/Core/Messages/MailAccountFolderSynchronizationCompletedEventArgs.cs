@@ -9,7 +9,7 @@ namespace OfficeSuite.Mail.Core.Messages
     /// handlers can read them directly.
     /// </summary>
     public class MailAccountFolderSynchronizationCompletedEventArgs :
-        AccountFolderSynchronizationCompletedEventArgs
+        Organizer.Core.EventArguments.AccountFolderSynchronizationCompletedEventArgs
     {
         public MailAccountFolderSynchronizationCompletedEventArgs(
             Account account,

@@ -20,9 +20,9 @@ namespace OfficeSuite.Mail.Core.Imap.Handlers
         /// Called once per Execute with the context's client, so each sync gets a fresh
         /// synchronizer bound to that connection.
         /// </summary>
-        private readonly Func<MailKit.Net.Imap.IImapClient, IFolderHierarchySynchronizer<Folder>> foldersTreeSynchronizatorFactory;
+        private readonly Func<IImapClient, IFolderHierarchySynchronizer<Folder>> foldersTreeSynchronizatorFactory;
 
-        public SyncFolderTreeCommandHandler(Func<MailKit.Net.Imap.IImapClient, IFolderHierarchySynchronizer<Folder>> foldersTreeSynchronizatorFactory)
+        public SyncFolderTreeCommandHandler(Func<IImapClient, IFolderHierarchySynchronizer<Folder>> foldersTreeSynchronizatorFactory)
         {
             this.foldersTreeSynchronizatorFactory = foldersTreeSynchronizatorFactory;
         }

@@ -1,0 +1,426 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.EventArguments;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Accounts;
+using OfficeSuite.Organizer.Core.EventArguments;
+using OfficeSuite.Organizer.Core.Messages;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage;
+using ColumnValue = OfficeSuite.Organizer.Data.ColumnValue<OfficeSuite.Mail.Storage.Entities.FolderColumn>;
+using DataItem = OfficeSuite.Organizer.Common.Interfaces.IFolder;
+using ExecutionPriority = OfficeSuite.Organizer.Core.Enums.ExecutionPriority;
+using OfflineReason = OfficeSuite.Organizer.Core.Enums.OfflineReason;
+
+namespace OfficeSuite.Mail.Core
+{
+    /// <summary>
+    /// A mail account: its store, its inbound spooler (IMAP, POP3, Exchange, or the local one) and its outbound spooler,
+    /// which run while the account is online. Its settings come from the account's settings store; storage changes of
+    /// its folders are raised as events once the store's write lock is released.
+    /// </summary>
+    internal class MailAccount : AccountBase, IMailAccount
+    {
+        protected readonly IInboundSpooler inboundSpooler;
+        protected readonly IOutboundSpooler outboundSpooler;
+        private readonly IDatabaseCleaner databaseCleaner;
+        private readonly Interfaces.IMailFolderStructure folderStructure;
+        private readonly IRemoteService commandsService;
+        private readonly IMailAccountIndexDbContext mailAccountIndexDbContext;
+        private readonly IMailAccountIndexer mailAccountIndexer;
+        private readonly IMigrationResultHandler migrationResultHandler;
+        private readonly IMailSynchronizator synchronizator;
+        private readonly IMailAccountPartContentDbContext mailAccountPartContentDbContext;
+        private readonly IMailAccountDbContext mailAccountDbContext;
+        private readonly IDisposable activitySubscription;
+        private bool isSynchronizing;
+
+        public MailAccount(
+            Account account,
+            IDatabaseCleaner databaseCleaner,
+            IMailMessageLoader mailMessageLoader,
+            IAccountSettingsService accountSettingsService,
+            ILogger logger,
+            IInboundSpooler inboundSpooler,
+            IOutboundSpooler outboundSpooler,
+            IMailAccountSettings mailAccountSettings,
+            IDispatcher uiDispatcher,
+            IFolderDataService folderDataService,
+            Interfaces.IMailFolderStructure folderStructure,
+            IMailMessageDataService mailMessageDataService,
+            IRemoteService commandsService,
+            ISearchService searchService,
+            IMailAddressDataService mailAddressDataService,
+            IMessagePartDataService messagePartDataService,
+            IObservable<ActivityInfo> activityObservable,
+            IMailAccountIndexDbContext mailAccountIndexDbContext,
+            IAccountCredentials accountCredentials,
+            ICertificatesSettingsHelper certificatesSettingsHelper,
+            IMailAccountIndexer mailAccountIndexer,
+            Organizer.Core.Threading.IThreadPoolDispatcher flagChangeDispatcher,
+            Organizer.Core.Interfaces.IEventsBuffer eventsBuffer,
+            IGlobalSettings globalSettings,
+            IMigrationResultHandler migrationResultHandler,
+            IMailMetadataService mailMetadataService,
+            IMailSynchronizator synchronizator,
+            IMailMessagePartDownloader mailMessagePartDownloader,
+            IMailMessageThreadProcessor mailMessageThreadProcessor,
+            IMailMessageThreadService mailMessageThreadService,
+            ITranslationDataService translationDataService,
+            IMailAccountPartContentDbContext mailAccountPartContentDbContext,
+            IMailAccountDbContext mailAccountDbContext,
+            IAccessToken accessToken,
+            IAccountRemoteItemIdMapProvider remoteItemIdMapProvider)
+            : base(logger, uiDispatcher, globalSettings, account, accountSettingsService, eventsBuffer, remoteItemIdMapProvider)
+        {
+            this.databaseCleaner = databaseCleaner;
+            this.inboundSpooler = inboundSpooler;
+            this.outboundSpooler = outboundSpooler;
+            this.folderStructure = folderStructure;
+            this.commandsService = commandsService;
+            this.mailAccountIndexDbContext = mailAccountIndexDbContext;
+            this.mailAccountIndexer = mailAccountIndexer;
+            this.migrationResultHandler = migrationResultHandler;
+            this.synchronizator = synchronizator;
+            this.mailAccountPartContentDbContext = mailAccountPartContentDbContext;
+            this.mailAccountDbContext = mailAccountDbContext;
+            MailMessageLoader = mailMessageLoader;
+            Folders = folderDataService;
+            MailMessages = mailMessageDataService;
+            Search = searchService;
+            MailAddresses = mailAddressDataService;
+            MessageParts = messagePartDataService;
+
+            inboundSpooler.NetworkStatusChanged += Spooler_NetworkStatusChanged;
+            inboundSpooler.OperationStatusChanged += Spooler_OperationStatusChanged;
+            inboundSpooler.AuthenticationError += Spooler_AuthenticationError;
+            inboundSpooler.FolderSynchronizationCompleted += Spooler_FolderSynchronizationCompleted;
+            inboundSpooler.Error += Spooler_Error;
+
+            // Storage changes go into the events buffer and are raised once the write that made them releases its lock.
+            mailAccountDbContext.Folders.AddedItemIds += FolderRepository_AddedItems;
+            mailAccountDbContext.Folders.ModifiedItemIds += Folders_ModifiedItemIds;
+            mailAccountDbContext.Folders.RemovedItems += FolderRepository_RemovedItems;
+            mailAccountDbContext.WriteLockReleased += MailAccountDbContext_WriteLockReleased;
+
+            activitySubscription = activityObservable?.Subscribe(OnActivityEvent);
+        }
+
+        public override ProtocolType ProtocolType => ProtocolType.None;
+
+        public AccountType AccountType => AccountType.Mail;
+
+        public string Name => DisplayName;
+
+        public override string DisplayName
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.DisplayName);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.DisplayName, value);
+        }
+
+        public string MailAddress => accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAddress);
+
+        public MailAccountType MailAccountType => accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType);
+
+        public IMailMessageLoader MailMessageLoader { get; }
+
+        public IFolderDataService Folders { get; }
+
+        IFolderDataService<IFolder> IAccount.Folders => Folders;
+
+        public IMailMessageDataService MailMessages { get; }
+
+        public ISearchService Search { get; }
+
+        IItemSearchService IAccount.Search => Search as IItemSearchService;
+
+        public IMailAddressDataService MailAddresses { get; }
+
+        public IMessagePartDataService MessageParts { get; }
+
+        public bool IsOauth => !string.IsNullOrEmpty(accountSettingsService.GetValue<string>(AccountSettingsDefinitions.RefreshToken));
+
+        public string OutgoingServerAddress
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.OutgoingServerAddress);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingServerAddress, value);
+        }
+
+        public int OutgoingServerPort
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.OutgoingServerPort);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, value);
+        }
+
+        public DateTime? LastSyncDateUtc => accountSettingsService.GetValue(MailAccountSettingsDefinitions.LastSyncDateTimeUTC);
+
+        public bool LocalServicesRunning { get; private set; }
+
+        public bool IsSynchronizing
+        {
+            get => isSynchronizing;
+            private set
+            {
+                isSynchronizing = value;
+                IsSynchronizingChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler<EventArgs> IsSynchronizingChanged;
+        public event EventHandler<FolderCreated<IFolder>> FolderCreated;
+        public event EventHandler<FoldersDeleted<IFolder>> FoldersDeleted;
+        public event EventHandler<FolderUpdated<IFolder>> FolderUpdated;
+        public event EventHandler<FolderSynchronizationCompleted> FolderSynchronizationCompleted;
+        public event EventHandler<ActivityInfo> ActivityEvent;
+
+        public IEnumerable<Storage.Entities.MailAddress> SearchMailAddresses(string searchText) =>
+            mailAccountDbContext.MailAddresses.Search(searchText);
+
+        public void EnsureLocalFolders() => folderStructure.EnsureLocalFolders();
+
+        public void CleanDatabase()
+        {
+            databaseCleaner.CleanupMessageParts();
+            databaseCleaner.CleanupTempFolder();
+        }
+
+        public Task DisconnectFromDatabaseAsync() =>
+            Task.WhenAll(
+                Task.Run(() => mailAccountDbContext.Dispose()),
+                Task.Run(() => mailAccountIndexDbContext.Dispose()),
+                Task.Run(() => mailAccountPartContentDbContext.Dispose()));
+
+        public void ProcessMigrationResults(IEnumerable<MigrationResult> migrationResults) =>
+            migrationResultHandler.Execute(migrationResults);
+
+        public async Task StartLocalServicesAsync(CancellationToken cancellationToken)
+        {
+            if (!LocalServicesRunning)
+            {
+                await mailAccountIndexer.ActivateAsync();
+                LocalServicesRunning = true;
+            }
+        }
+
+        public async Task StopLocalServicesAsync(CancellationToken cancellationToken)
+        {
+            if (LocalServicesRunning)
+            {
+                await mailAccountIndexer.DeactivateAsync();
+                LocalServicesRunning = false;
+            }
+        }
+
+        /// <summary>
+        /// Runs the account's synchronizator (outbox, queued commands, folder tree and folders) while the inbound spooler
+        /// is online; a call while a synchronization runs returns at once.
+        /// </summary>
+        public async Task SynchronizeAsync(CancellationToken cancellationToken)
+        {
+            if (NetworkStatus != NetworkStatus.Online || IsSynchronizing)
+                return;
+
+            try
+            {
+                IsSynchronizing = true;
+                await synchronizator.SynchronizeAsync(cancellationToken);
+            }
+            finally
+            {
+                IsSynchronizing = false;
+            }
+        }
+
+        public Task SyncFolderTreeAsync() =>
+            commandsService.SyncFolderTreeAsync(ExecutionPriority.Foreground, false, CancellationToken.None);
+
+        protected override Task SyncFolderServerToClient(ulong folderId, ExecutionPriority executionPriority, CancellationToken cancellationToken) =>
+            commandsService.SyncFolderServerToClientAsync(folderId, executionPriority, cancellationToken);
+
+        /// <summary>
+        /// The inbound spooler starts before the outbound one, and stops after it.
+        /// </summary>
+        protected override async Task OnStartingRemoteServicesAsync(CancellationToken cancellationToken)
+        {
+            await base.OnStartingRemoteServicesAsync(cancellationToken);
+            await inboundSpooler.ActivateAsync(cancellationToken);
+            await outboundSpooler.ActivateAsync(cancellationToken);
+        }
+
+        protected override async Task OnStoppingRemoteServicesAsync(CancellationToken cancellationToken)
+        {
+            await base.OnStoppingRemoteServicesAsync(cancellationToken);
+            await outboundSpooler.DeactivateAsync(cancellationToken);
+            await inboundSpooler.DeactivateAsync(cancellationToken);
+        }
+
+        /// <summary>
+        /// Stamps the activity with this account and raises it on the main thread.
+        /// </summary>
+        protected virtual void OnActivityEvent(ActivityInfo activity)
+        {
+            activity.Account = Account;
+            activity.MailAddress = MailAddress;
+            DispatcherInvokeIfNecessary(() => ActivityEvent?.Invoke(this, activity));
+        }
+
+        protected virtual void OnFoldersAdded(IEnumerable<Folder> folders)
+        {
+        }
+
+        protected virtual void OnFolderDeleted(IEnumerable<Folder> folders)
+        {
+        }
+
+        protected virtual void OnFoldersModified(IEnumerable<Folder> folders, IReadOnlyDictionary<ulong, List<ColumnValue>> modifications)
+        {
+        }
+
+        private void Spooler_NetworkStatusChanged(object sender, EventArgs e)
+        {
+            // The status is read on the spooler's thread, so the main thread applies the value seen when the event fired.
+            var spoolerNetworkStatus = inboundSpooler.NetworkStatus;
+
+            mainThreadDispatcher.InvokeAsync(() =>
+            {
+                if (!IsDisposed)
+                    NetworkStatus = spoolerNetworkStatus;
+            });
+        }
+
+        private void Spooler_OperationStatusChanged(object sender, EventArgs e)
+        {
+            var operationStatus = inboundSpooler.OperationStatus;
+
+            mainThreadDispatcher.InvokeAsync(() =>
+            {
+                if (IsDisposed)
+                    return;
+                if (operationStatus != OperationStatus.ServerBusy)
+                    ServerBusy = null;
+                OperationStatus = operationStatus;
+            });
+        }
+
+        /// <summary>
+        /// A rejected sign-in takes the account offline until its credentials are updated, then tells the listeners.
+        /// </summary>
+        private void Spooler_AuthenticationError(object sender, AuthenticationErrorEventArgs e)
+        {
+            DispatcherInvokeIfNecessary(async () =>
+            {
+                OfflineReason = OfflineReason.AuthenticationFailed;
+
+                try
+                {
+                    await GoOfflineAsync(OfflineReason.AuthenticationFailed, CancellationToken.None);
+                    OnAuthenticationError(e);
+                }
+                catch (Exception ex)
+                {
+                    logger.LogError(ex);
+                }
+            });
+        }
+
+        private void Spooler_FolderSynchronizationCompleted(object sender, SpoolerFolderSynchronizationCompleted e) =>
+            AddToEventsBuffer(new FolderSynchronizationCompleted(e.FolderId, e.OldSyncDate));
+
+        private void MailAccountDbContext_WriteLockReleased(object sender, bool e) => ExecuteBufferedEvents();
+
+        private void FolderRepository_AddedItems(object sender, DataItemIdsEventArgs e)
+        {
+            var folders = mailAccountDbContext.Folders.Find(e.Ids);
+            OnFoldersAdded(folders);
+
+            foreach (var newFolder in folders)
+            {
+                AddToEventsBuffer(new FolderCreated<DataItem> { Folder = newFolder });
+            }
+        }
+
+        private void FolderRepository_RemovedItems(object sender, IReadOnlyList<Folder> e)
+        {
+            AddToEventsBuffer(new FoldersDeleted<DataItem> { Folders = e });
+            OnFolderDeleted(e);
+        }
+
+        private void Folders_ModifiedItemIds(object sender, DataItemsChangedEventArgs<FolderColumn> e)
+        {
+            List<Folder> folders = null;
+
+            foreach (var item in e.GroupValuesById)
+            {
+                var folder = mailAccountDbContext.Folders.Find(item.Key);
+                if (folder is null)
+                {
+                    continue;
+                }
+
+                folders ??= new List<Folder>(e.GroupValuesById.Count);
+                folders.Add(folder);
+
+                var updatedProperties = new HashSet<string>(item.Value.Select(c => mailAccountDbContext.Folders.GetColumnName(c.Column)));
+                AddToEventsBuffer(new FolderUpdated<DataItem> { Folder = folder, UpdatedProperties = updatedProperties });
+            }
+
+            if (folders != null)
+            {
+                OnFoldersModified(folders, e.GroupValuesById);
+            }
+        }
+
+        protected override void RaiseEvent(object currentEvent)
+        {
+            switch (currentEvent)
+            {
+                case FolderCreated<DataItem> c:
+                    FolderCreated?.Invoke(this, c);
+                    break;
+                case FolderUpdated<DataItem> c:
+                    FolderUpdated?.Invoke(this, c);
+                    break;
+                case FoldersDeleted<DataItem> c:
+                    FoldersDeleted?.Invoke(this, c);
+                    break;
+                case FolderSynchronizationCompleted c:
+                    FolderSynchronizationCompleted?.Invoke(this, c);
+                    break;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (!IsDisposed && disposing)
+            {
+                inboundSpooler.NetworkStatusChanged -= Spooler_NetworkStatusChanged;
+                inboundSpooler.OperationStatusChanged -= Spooler_OperationStatusChanged;
+                inboundSpooler.AuthenticationError -= Spooler_AuthenticationError;
+                inboundSpooler.FolderSynchronizationCompleted -= Spooler_FolderSynchronizationCompleted;
+                inboundSpooler.Error -= Spooler_Error;
+                mailAccountDbContext.Folders.AddedItemIds -= FolderRepository_AddedItems;
+                mailAccountDbContext.Folders.ModifiedItemIds -= Folders_ModifiedItemIds;
+                mailAccountDbContext.Folders.RemovedItems -= FolderRepository_RemovedItems;
+                mailAccountDbContext.WriteLockReleased -= MailAccountDbContext_WriteLockReleased;
+                activitySubscription?.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
+    }
+}
