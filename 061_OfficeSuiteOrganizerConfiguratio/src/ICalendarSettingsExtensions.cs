@@ -47,6 +47,9 @@ public static class ICalendarSettingsExtensions
     public static void Write(this ISettingsRepository repository, Action<ICalendarSettings> action) =>
         repository.LoadAndStore(action, settingsFactory);
 
+    public static void Write<T>(this ISettingsRepository repository, Action<T> action) where T : class, ICalendarSettings =>
+        repository.LoadAndStore<ICalendarSettings>(settings => action(settings as T), settingsFactory);
+
     public static void ReadWriteAtomic(this ISettingsRepository repository, Action<ICalendarSettings> action) =>
         repository.LoadAndStoreAtomic(action, settingsFactory);
 

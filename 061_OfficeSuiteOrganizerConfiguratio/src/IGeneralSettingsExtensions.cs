@@ -47,6 +47,9 @@ public static class IGeneralSettingsExtensions
     public static void Write(this ISettingsRepository repository, Action<IGeneralSettings> action) =>
         repository.LoadAndStore(action, settingsFactory);
 
+    public static void Write<T>(this ISettingsRepository repository, Action<T> action) where T : class, IGeneralSettings =>
+        repository.LoadAndStore<IGeneralSettings>(settings => action(settings as T), settingsFactory);
+
     public static void ReadWriteAtomic(this ISettingsRepository repository, Action<IGeneralSettings> action) =>
         repository.LoadAndStoreAtomic(action, settingsFactory);
 

@@ -9,11 +9,13 @@ using QuareFen.Presentation.Settings;
 
 namespace OfficeSuite.Organizer.App.ViewModels
 {
+    using Validation = OfficeSuite.Organizer.Wpf.Validation.Validation;
+
     /// <summary>
     /// The Validation helper reaches back into this page through IValidationSource to set
     /// properties and raise ErrorsChanged.
     /// </summary>
-    public abstract class ValidationSettingsViewModelBase : BindableBase, ISettingsPageViewModel, IValidationSource
+    public abstract class ValidationSettingsViewModelBase : BindableBase, ISettingsPageViewModel, IValidationSource, IPropertySetter
     {
         bool isEnabled = true;
 

@@ -379,19 +379,19 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             get => uri.Value;
             // Writes into the tracked value through ref, so the change flag compares against the
             // value loaded in LoadAsync.
-            set => Validation.ValidateAndSet(this, ref uri.Value, value);
+            set => this.ValidateAndSet(Validation, ref uri.Value, value);
         }
 
         public string Username
         {
             get => username.Value;
-            set => Validation.ValidateAndSet(this, ref username.Value, value);
+            set => this.ValidateAndSet(Validation, ref username.Value, value);
         }
 
         public string Password
         {
             get => password.Value;
-            set => Validation.ValidateAndSet(this, ref password.Value, value);
+            set => this.ValidateAndSet(Validation, ref password.Value, value);
         }
 
         public bool IsOAuth { get; private set; }

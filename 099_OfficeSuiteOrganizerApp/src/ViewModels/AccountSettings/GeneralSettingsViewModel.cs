@@ -78,19 +78,19 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
         public string DisplayName
         {
             get => displayName.Value;
-            set => Validation.ValidateAndSet(this, ref displayName.Value, value);
+            set => this.ValidateAndSet(Validation, ref displayName.Value, value);
         }
 
         public string ReplyToAddress
         {
             get => replyToAddress.Value;
-            set => Validation.ValidateAndSet(this, ref replyToAddress.Value, value);
+            set => this.ValidateAndSet(Validation, ref replyToAddress.Value, value);
         }
 
         public bool AppendToSentFolder
         {
             get => appendToSentFolder.Value;
-            set => Validation.ValidateAndSet(this, ref appendToSentFolder.Value, value);
+            set => this.ValidateAndSet(Validation, ref appendToSentFolder.Value, value);
         }
 
         public ProtocolType ProtocolType => mailAccount.ProtocolType;

@@ -5,7 +5,6 @@ using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Presentation.Settings;
 using QuareFen.Wpf.Dialogs;
 using QuareFen.Wpf.InteractionRequest;
-using OfficeSuite.Configuration;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
@@ -122,7 +121,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.ApplicationSettings
         public Task LoadAsync(CancellationToken cancellationToken)
         {
             var settings = applicationSettingsRepository
-                .Read<ICalendarSettings>(DataLoadingMode.SkipSaveDefaults);
+                .Read<ICalendarSettings>(DataLoadingMode.Lazy);
 
             var sourceFirstDayOfWeek = settings.FirstDayOfWeek;
             // -1 means unset. Falling back to the current culture's first day means the page

@@ -1,3 +1,4 @@
+using QuareFen;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Presentation.Settings;
 using OfficeSuite.Translation;
