@@ -32,11 +32,11 @@ namespace OfficeSuite.Organizer.Wpf.Converters
 
                 switch (AggregateOperator.Value)
                 {
-                    case BooleanOperator.AND:
+                    case BooleanOperator.And:
                         returnVal = boolValues.Aggregate((aggregated, nextValue) => aggregated && nextValue);
 
                         break;
-                    case BooleanOperator.OR:
+                    case BooleanOperator.Or:
                         returnVal = boolValues.Aggregate((aggregated, nextValue) => aggregated || nextValue);
 
                         break;
@@ -89,11 +89,11 @@ namespace OfficeSuite.Organizer.Wpf.Converters
 
                 switch (AggregateOperator.Value)
                 {
-                    case BooleanOperator.AND:
+                    case BooleanOperator.And:
                         returnVal = boolValues.Aggregate((aggregated, nextValue) => aggregated && nextValue);
 
                         break;
-                    case BooleanOperator.OR:
+                    case BooleanOperator.Or:
                         returnVal = boolValues.Aggregate((aggregated, nextValue) => aggregated || nextValue);
 
                         break;
