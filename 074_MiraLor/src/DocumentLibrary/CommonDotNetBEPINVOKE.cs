@@ -3426,6 +3426,72 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_PointF")]
   public static extern void delete_PointF(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_RectF")]
+  public static extern void delete_RectF(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_RectFVector")]
+  public static extern void delete_RectFVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_PointFVector")]
+  public static extern void delete_PointFVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_Matrix3")]
+  public static extern void delete_Matrix3(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SerieFormula")]
+  public static extern void delete_SerieFormula(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SerieFormulaGroup")]
+  public static extern void delete_SerieFormulaGroup(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SkBitmapWrapper")]
+  public static extern void delete_SkBitmapWrapper(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_StringVector")]
+  public static extern void delete_StringVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TrendlineTypeVector")]
+  public static extern void delete_TrendlineTypeVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_DataLabelsPartsVector")]
+  public static extern void delete_DataLabelsPartsVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_DataLabelsPositionsVector")]
+  public static extern void delete_DataLabelsPositionsVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_PredefinedColorPreviewVector")]
+  public static extern void delete_PredefinedColorPreviewVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SelectableElementsInformationVector")]
+  public static extern void delete_SelectableElementsInformationVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_EditorAxisInfo")]
+  public static extern void delete_EditorAxisInfo(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_IUIAsyncCallback")]
+  public static extern void delete_IUIAsyncCallback(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IUIAsyncCallback_onStart")]
+  public static extern bool IUIAsyncCallback_onStart(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IUIAsyncCallback_onEnd")]
+  public static extern void IUIAsyncCallback_onEnd(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IUIAsyncCallback_isDrawingCanceled")]
+  public static extern bool IUIAsyncCallback_isDrawingCanceled(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_IUIAsyncCallback")]
+  public static extern IntPtr new_IUIAsyncCallback();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IUIAsyncCallback_director_connect")]
+  public static extern void IUIAsyncCallback_director_connect(HandleRef jarg1, IUIAsyncCallback.SwigDelegateIUIAsyncCallback_0 delegate0, IUIAsyncCallback.SwigDelegateIUIAsyncCallback_1 delegate1, IUIAsyncCallback.SwigDelegateIUIAsyncCallback_2 delegate2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_EditorAxisInfo__pos_get")]
+  public static extern int EditorAxisInfo__pos_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_EditorAxisInfo__type_get")]
+  public static extern int EditorAxisInfo__type_get(HandleRef jarg1);
 }
 
 }

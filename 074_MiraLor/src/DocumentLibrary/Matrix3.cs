@@ -1,0 +1,40 @@
+namespace DocumentLibrary {
+
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The engine's 3x3 transform matrix, handed between the wrappers and their callers: only the members that they use.
+/// </summary>
+public class Matrix3 : IDisposable {
+  private HandleRef swigCPtr;
+  protected bool swigCMemOwn;
+
+  public Matrix3(IntPtr cPtr, bool cMemoryOwn) {
+    swigCMemOwn = cMemoryOwn;
+    swigCPtr = new HandleRef(this, cPtr);
+  }
+
+  public static HandleRef getCPtr(Matrix3 obj) {
+    return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
+  }
+
+  ~Matrix3() {
+    Dispose();
+  }
+
+  public virtual void Dispose() {
+    lock(this) {
+      if(swigCPtr.Handle != IntPtr.Zero) {
+        if (swigCMemOwn) {
+          swigCMemOwn = false;
+          CommonDotNetBEPINVOKE.delete_Matrix3(swigCPtr);
+        }
+        swigCPtr = new HandleRef(null, IntPtr.Zero);
+      }
+      GC.SuppressFinalize(this);
+    }
+  }
+}
+
+}

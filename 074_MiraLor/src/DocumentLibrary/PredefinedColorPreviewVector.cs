@@ -1,0 +1,40 @@
+namespace DocumentLibrary {
+
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The engine's std::vector of predefined chart colour previews, as SWIG wraps it: only the members that its callers use.
+/// </summary>
+public class PredefinedColorPreviewVector : IDisposable {
+  private HandleRef swigCPtr;
+  protected bool swigCMemOwn;
+
+  public PredefinedColorPreviewVector(IntPtr cPtr, bool cMemoryOwn) {
+    swigCMemOwn = cMemoryOwn;
+    swigCPtr = new HandleRef(this, cPtr);
+  }
+
+  public static HandleRef getCPtr(PredefinedColorPreviewVector obj) {
+    return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
+  }
+
+  ~PredefinedColorPreviewVector() {
+    Dispose();
+  }
+
+  public virtual void Dispose() {
+    lock(this) {
+      if(swigCPtr.Handle != IntPtr.Zero) {
+        if (swigCMemOwn) {
+          swigCMemOwn = false;
+          CommonDotNetBEPINVOKE.delete_PredefinedColorPreviewVector(swigCPtr);
+        }
+        swigCPtr = new HandleRef(null, IntPtr.Zero);
+      }
+      GC.SuppressFinalize(this);
+    }
+  }
+}
+
+}
