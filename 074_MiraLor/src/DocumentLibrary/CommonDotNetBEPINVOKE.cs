@@ -3492,6 +3492,21 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_EditorAxisInfo__type_get")]
   public static extern int EditorAxisInfo__type_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SkBitmapWrapper_width")]
+  public static extern int SkBitmapWrapper_width(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SkBitmapWrapper_height")]
+  public static extern int SkBitmapWrapper_height(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SkBitmapWrapper_getPixels")]
+  public static extern IntPtr SkBitmapWrapper_getPixels(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_StringVector_size")]
+  public static extern uint StringVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_StringVector_getitem", CharSet=CharSet.Unicode)]
+  public static extern string StringVector_getitem(HandleRef jarg1, int jarg2);
 }
 
 }

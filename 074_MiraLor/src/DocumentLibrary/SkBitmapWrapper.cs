@@ -35,6 +35,21 @@ public class SkBitmapWrapper : IDisposable {
       GC.SuppressFinalize(this);
     }
   }
+
+  public int width() {
+    int ret = CommonDotNetBEPINVOKE.SkBitmapWrapper_width(swigCPtr);
+    return ret;
+  }
+
+  public int height() {
+    int ret = CommonDotNetBEPINVOKE.SkBitmapWrapper_height(swigCPtr);
+    return ret;
+  }
+
+  public IntPtr getPixels() {
+    IntPtr ret = CommonDotNetBEPINVOKE.SkBitmapWrapper_getPixels(swigCPtr);
+    return ret;
+  }
 }
 
 }

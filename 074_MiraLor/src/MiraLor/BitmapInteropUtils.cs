@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DocumentLibrary;
 using MiraLor.Utils;
+using QuareFen.Wpf.Utils;
 
 namespace MiraLor
 {
@@ -40,6 +41,14 @@ namespace MiraLor
             result.AddDirtyRect(new System.Windows.Int32Rect(0, 0, result.PixelWidth, result.PixelHeight));
             result.Unlock();
             return result;
+        }
+
+        /// <summary>
+        /// The extension form of DrawSkBitmapWrapper, as the chart galleries call it.
+        /// </summary>
+        internal static ImageSource ToImageSource(this SkBitmapWrapper bitmap, ImageSource cache = null)
+        {
+            return DrawSkBitmapWrapper(bitmap, cache);
         }
     }
 }

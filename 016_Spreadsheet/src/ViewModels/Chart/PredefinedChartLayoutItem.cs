@@ -109,7 +109,7 @@ namespace Spreadsheet.ViewModels.Chart
             // The flag is cleared before posting, so repeated reads queue only one generation.
             _invalid = false;
             // Post the preview generation to come after WPF finishes up existing tasks
-            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(delegate()
+            Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new Action(delegate()
             {
                 // These checks run when the work executes, not when it is posted. If they fail,
                 // _invalid stays false and no preview is made until the next Invalidate.
