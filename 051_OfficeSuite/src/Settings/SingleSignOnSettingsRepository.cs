@@ -1,5 +1,6 @@
 using System;
 using QuareFen.Configuration.LocalStorageSettings;
+using QuareFen.Core.Contracts;
 using QuareFen.Threading;
 
 namespace OfficeSuite.Settings
@@ -9,7 +10,7 @@ namespace OfficeSuite.Settings
     /// </summary>
     public class SingleSignOnSettingsRepository : SettingsRepository, ISingleSignOnSettingsRepository
     {
-        public SingleSignOnSettingsRepository(string fileName, Func<string, ICrossProcessEventHandler> crossProcessEventHandlerFactory) : base(fileName, true, crossProcessEventHandlerFactory)
+        public SingleSignOnSettingsRepository(string fileName, Func<string, Owned<ICrossProcessEventHandler>> crossProcessEventHandlerFactory) : base(fileName, true, crossProcessEventHandlerFactory)
         {
         }
     }

@@ -6,6 +6,7 @@ using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.LocalStorage;
 using QuareFen.Logging;
 using QuareFen.Telemetry;
+using QuareFen.Core.Contracts;
 using QuareFen.Threading;
 
 namespace OfficeSuite.Settings.Migrations
@@ -29,7 +30,7 @@ namespace OfficeSuite.Settings.Migrations
         /// Migration runs synchronously here, so the completion event is already set when the
         /// constructor returns.
         /// </summary>
-        public SettingsRepositoryWithMigrations(string fileName, ISettingsMigrator settingsMigrator, Func<string, ICrossProcessEventHandler> crossProcessEventHandlerFactory)
+        public SettingsRepositoryWithMigrations(string fileName, ISettingsMigrator settingsMigrator, Func<string, Owned<ICrossProcessEventHandler>> crossProcessEventHandlerFactory)
         {
             FileName = fileName;
 
