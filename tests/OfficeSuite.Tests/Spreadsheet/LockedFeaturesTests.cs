@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MiraLor.Controls.Dialogs.TipOfTheDay;
 using MiraLor.LockedFeatures;
 using QuareFen.Localization.Resources;
 using Spreadsheet.LockedFeatures;
@@ -60,6 +61,22 @@ namespace OfficeSuite.Tests.Spreadsheet
             Assert.DoesNotContain("SheetsConditionalFormatingAndValidationRelatedFeatureText", validation.RelatedFeatures);
             Assert.Equal(related.GetRelatedFeatures("Print"), related.GetRelatedFeatures("RemoveWatermark"));
             Assert.Throws<ArgumentException>(() => related.GetRelatedFeatures("No such feature"));
+        }
+
+        [Fact]
+        public void EveryTipOfTheDayBuildsWithTheSpreadsheetsRelatedFeaturesAndAStepPastTheLastHasNone()
+        {
+            var tips = new ExcelTipsOfTheDay(new ExcelRelatedFeatures());
+
+            for (int step = 1; step <= 13; step++)
+            {
+                Assert.True(tips.TryGetTipOfTheDay(step, out TipOfTheDayViewModel tip));
+                Assert.NotEmpty(tip.RelatedFeatures);
+            }
+
+            Assert.False(tips.TryGetTipOfTheDay(14, out var none));
+            Assert.Null(none);
+            Assert.Throws<ArgumentNullException>(() => new ExcelTipsOfTheDay(null));
         }
     }
 }
