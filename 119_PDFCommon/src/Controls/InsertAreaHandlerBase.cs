@@ -11,6 +11,7 @@ using OfficeSuite.Localization;
 
 using PDF;
 using PDF.Controls;
+using Point = System.Windows.Point;
 
 namespace PDFCommon.Controls
 {

@@ -3,6 +3,7 @@ using PDF;
 using PDF.Controls;
 using PDF.Controls.Annotations;
 using System.Windows;
+using Point = System.Windows.Point;
 
 namespace PDFCommon.Controls
 {

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using PDF;
+using Point = System.Windows.Point;
 
 namespace PDFCommon.Controls
 {

@@ -4,6 +4,7 @@ using PDF.Controls.Annotations;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Point = System.Windows.Point;
 
 namespace PDFCommon.Controls
 {

@@ -2,6 +2,7 @@ using OfficeSuite.Localization;
 using PDF;
 using PDF.Controls.Annotations;
 using System.Windows;
+using Point = System.Windows.Point;
 
 namespace PDFCommon.Controls
 {

@@ -7,6 +7,7 @@ using MiraLor;
 using PDF;
 using PDF.Controls;
 using PDF.Controls.Annotations;
+using Point = System.Windows.Point;
 
 namespace PDFCommon.Controls
 {

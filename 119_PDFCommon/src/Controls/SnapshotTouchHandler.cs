@@ -10,6 +10,8 @@ using System.Windows.Media.Animation;
 using System.Windows.Input;
 using OfficeSuite;
 using OfficeSuite.Localization;
+using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
 
 namespace PDFCommon.Controls
 {

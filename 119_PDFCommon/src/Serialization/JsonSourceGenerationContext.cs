@@ -5,6 +5,6 @@ using PDFCommon.Settings;
 namespace PDFCommon.Serialization;
 
 [JsonSerializable(typeof(PdfExtraWinBackDisplaySettings))]
-public partial class JsonSourceGenerationContext : JsonSerializerContext
+public partial class PdfJsonSourceGenerationContext : JsonSerializerContext
 {
 }

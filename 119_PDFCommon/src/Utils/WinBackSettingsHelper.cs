@@ -43,7 +43,7 @@ namespace PDFCommon.Utils
 
                         settings.DialogSettings = ObjectSerializer.SerializeToJson(
                         defaultSettings,
-                        JsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
+                        PdfJsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
 
                         result = defaultSettings;
                     }
@@ -51,7 +51,7 @@ namespace PDFCommon.Utils
                     {
                         result = ObjectSerializer.DeserializeFromJson(
                         settings.DialogSettings,
-                        JsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
+                        PdfJsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
                     }
                 }
 
@@ -70,7 +70,7 @@ namespace PDFCommon.Utils
                     value == null ?
                     null : ObjectSerializer.SerializeToJson(
                         value,
-                        JsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
+                        PdfJsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
 
                 GetApplicationSettingsRepository().Write(settings);
             }
@@ -94,7 +94,7 @@ namespace PDFCommon.Utils
 
                         settings.BanderolSettings = ObjectSerializer.SerializeToJson(
                         defaultSettings,
-                        JsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
+                        PdfJsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
 
                         result = defaultSettings;
                     }
@@ -102,7 +102,7 @@ namespace PDFCommon.Utils
                     {
                         result = ObjectSerializer.DeserializeFromJson(
                         settings.BanderolSettings,
-                        JsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
+                        PdfJsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
                     }
                 }
 
@@ -118,7 +118,7 @@ namespace PDFCommon.Utils
                     value == null ?
                     null : ObjectSerializer.SerializeToJson(
                         value,
-                        JsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
+                        PdfJsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
 
                 GetApplicationSettingsRepository().Write(settings);
             }

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Windows.Input;
 
 using ActionGoTo = PDF.ActionGoTo;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using ActionURI = PDF.ActionURI;
 using ActionSequence = PDF.ActionSequence;
 

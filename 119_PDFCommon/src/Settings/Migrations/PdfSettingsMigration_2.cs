@@ -155,7 +155,7 @@ namespace PDFCommon.Settings.Migrations
 
 				// This uses the PDFCommon source-generation context, because
 				// PdfExtraWinBackDisplaySettings has its metadata there.
-				settings.DialogSettings = pdfExtraWinBackDisplaySettings.SerializeToJson(PDFCommon.Serialization.JsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
+				settings.DialogSettings = pdfExtraWinBackDisplaySettings.SerializeToJson(PDFCommon.Serialization.PdfJsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
 			}
 
 			// The same rule applies to the banderol settings: when they are null, the stored value
@@ -169,7 +169,7 @@ namespace PDFCommon.Settings.Migrations
 					DisplayCountPerDay = oldWinBackSettings.BanderolSettings.DisplayCountPerDay
 				};
 
-				settings.BanderolSettings = pdfExtraWinBackDisplaySettings.SerializeToJson(PDFCommon.Serialization.JsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
+				settings.BanderolSettings = pdfExtraWinBackDisplaySettings.SerializeToJson(PDFCommon.Serialization.PdfJsonSourceGenerationContext.Default.PdfExtraWinBackDisplaySettings);
 			}
 
 			settingsRepository.Write(settings);
