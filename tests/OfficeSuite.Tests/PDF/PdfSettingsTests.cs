@@ -5,7 +5,9 @@ using CommonServiceLocator;
 using MiraLor.Models;
 using OfficeSuite.Settings;
 using PDFCommon.Bookmarks;
+using PDFCommon.Settings;
 using PDFCommon.TimeStampServers;
+using PDFCommon.Utils;
 using PDFCommon.ViewModels;
 using QuareFen.Configuration.LocalStorageSettings;
 using Unity;
@@ -86,6 +88,24 @@ namespace OfficeSuite.Tests.PDF
             BookmarksSettings.URIHistoryList = new[] { "https://b.example/", "https://a.example/" };
 
             Assert.Equal(new[] { "https://b.example/", "https://a.example/" }, BookmarksSettings.URIHistoryList);
+        }
+
+        [Fact]
+        public void WinBackDisplaySettingsAreWrittenAsDefaultsOnFirstReadAndKeptApart()
+        {
+            Assert.Null(repository.Read<IPdfExtraWinBackSettings>().DialogSettings);
+
+            PdfExtraWinBackDisplaySettings dialog = WinBackSettingsHelper.DialogSettings;
+            Assert.Equal(int.MaxValue, dialog.DisplayDay);
+            Assert.Equal(0, dialog.DisplayCount);
+            Assert.False(string.IsNullOrWhiteSpace(repository.Read<IPdfExtraWinBackSettings>().DialogSettings));
+
+            WinBackSettingsHelper.BanderolSettings = new PdfExtraWinBackDisplaySettings { DisplayDay = 5, DisplayCount = 2, DisplayCountPerDay = 1 };
+            PdfExtraWinBackDisplaySettings banderol = WinBackSettingsHelper.BanderolSettings;
+            Assert.Equal(5, banderol.DisplayDay);
+            Assert.Equal(2, banderol.DisplayCount);
+            Assert.Equal(1, banderol.DisplayCountPerDay);
+            Assert.Equal(int.MaxValue, WinBackSettingsHelper.DialogSettings.DisplayDay);
         }
     }
 }
