@@ -131,7 +131,7 @@ namespace PDFCommon.LockedFeatures
             // Only Print passes the extra true flag. RemoveWatermark, below, shows the same dialog
             // without it.
             AddFeature("Print", "PrintDocumentPremiumFeatureDialogTitle", PrintDocumentMsgKey,
-                PDFWatermarkImageSource, relatedFeatures.GetRelatedFeatures("Print"), true);
+                PDFWatermarkImageSource, relatedFeatures.GetRelatedFeatures("Print"), continueOnCancel: true);
 
             AddFeature("Insert Online Picture", "InsertOnlinePicturePremiumFeatureDialogTitle",
                 InsertOnlinePictureMsgKey, PdfOnlinePictureSource,
