@@ -1198,6 +1198,20 @@ namespace PDF
 
         public static Matrix Identity => new Matrix(1.0, 0.0, 0.0, 1.0, 0.0, 0.0);
 
+        /// <summary>
+        /// The transformation that applies l first and then r, as a point on the left (Point * Matrix) meets them.
+        /// </summary>
+        public static Matrix operator *(Matrix l, Matrix r)
+        {
+            return new Matrix(
+                l.ScaleX * r.ScaleX + l.ShearY * r.ShearX,
+                l.ScaleX * r.ShearY + l.ShearY * r.ScaleY,
+                l.ShearX * r.ScaleX + l.ScaleY * r.ShearX,
+                l.ShearX * r.ShearY + l.ScaleY * r.ScaleY,
+                l.TranslateX * r.ScaleX + l.TranslateY * r.ShearX + r.TranslateX,
+                l.TranslateX * r.ShearY + l.TranslateY * r.ScaleY + r.TranslateY);
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         public static bool operator !=(Matrix l, Matrix r)
         {
@@ -1220,6 +1234,12 @@ namespace PDF
         private Point mLowerLeft;
 
         private Point mUpperRight;
+
+        public Rect(Point lowerLeft, Point upperRight)
+        {
+            mLowerLeft = lowerLeft;
+            mUpperRight = upperRight;
+        }
 
         public double Top => mUpperRight.y;
 
