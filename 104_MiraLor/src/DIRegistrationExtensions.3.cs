@@ -1,4 +1,3 @@
-using Common;
 using QuareFen;
 using QuareFen.Configuration;
 using QuareFen.Configuration.Analytics;
@@ -19,7 +18,6 @@ using MiraLor.TagManager;
 using MiraLor.TagManager.Providers.GoogleAnalytics;
 using OfficeSuite;
 using OfficeSuite.DependencyInjection;
-using OfficeSuite.Extensions;
 
 namespace MiraLor
 {
@@ -132,6 +130,16 @@ namespace MiraLor
             RegisterPackageFileAssociationChecker(services);
             services.AddSingleton<IProcessLauncher, ProcessLauncher>();
             return services;
+        }
+
+        private static void RegisterPackagesAutoUpdater(IServiceCollection services)
+        {
+            services.AddSingleton<MiraLor.AutoUpdate.Launcher.IAutoUpdaterLauncher, MiraLor.AutoUpdate.Launcher.PackageAutoUpdaterLauncher>();
+        }
+
+        private static void RegisterPackageFileAssociationChecker(IServiceCollection services)
+        {
+            services.AddSingleton<MiraLor.Utils.IFileAssociationChecker, MiraLor.WindowsStore.PackageFileAssociationChecker>();
         }
     }
 }

@@ -4,11 +4,37 @@
 // ApplicationData.Current throw InvalidOperationException.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 
 namespace Windows.Foundation
 {
     public interface IAsyncOperation<TResult>
     {
+    }
+
+    /// <summary>
+    /// An operation of this stand-in: the task that gives its result.
+    /// </summary>
+    internal sealed class TaskAsyncOperation<TResult> : IAsyncOperation<TResult>
+    {
+        public TaskAsyncOperation(Task<TResult> task) => Task = task;
+
+        public Task<TResult> Task { get; }
+    }
+}
+
+namespace System
+{
+    using global::Windows.Foundation;
+
+    public static class WindowsRuntimeSystemExtensions
+    {
+        public static Task<TResult> AsTask<TResult>(this IAsyncOperation<TResult> source) =>
+            ((TaskAsyncOperation<TResult>)source).Task;
+
+        public static TaskAwaiter<TResult> GetAwaiter<TResult>(this IAsyncOperation<TResult> source) =>
+            source.AsTask().GetAwaiter();
     }
 }
 
@@ -48,6 +74,21 @@ namespace Windows.System
         X86OnArm64 = 14,
         Unknown = 65535,
     }
+
+    /// <summary>
+    /// Opens a URI with the program that the system associates with its scheme.
+    /// </summary>
+    public static class Launcher
+    {
+        public static Windows.Foundation.IAsyncOperation<bool> LaunchUriAsync(Uri uri) =>
+            new Windows.Foundation.TaskAsyncOperation<bool>(Task.Run(() =>
+            {
+                using (global::System.Diagnostics.Process.Start(new global::System.Diagnostics.ProcessStartInfo(uri.ToString()) { UseShellExecute = true }))
+                {
+                    return true;
+                }
+            }));
+    }
 }
 
 namespace Windows.ApplicationModel.Core
@@ -57,13 +98,17 @@ namespace Windows.ApplicationModel.Core
         private AppListEntry()
         {
         }
+
+        public string AppUserModelId { get; }
+
+        public Windows.Foundation.IAsyncOperation<bool> LaunchAsync() => throw new NotSupportedException("No package is installed.");
     }
 }
 
 namespace Windows.ApplicationModel
 {
     using Windows.ApplicationModel.Core;
-    using Windows.Foundation;
+    using global::Windows.Foundation;
     using Windows.System;
 
     public enum PackageSignatureKind

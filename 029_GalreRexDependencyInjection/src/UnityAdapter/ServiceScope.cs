@@ -25,8 +25,9 @@ public class ServiceScope : IServiceScope
         this.Services = new UnityServiceCollection(container);
         this.ParentProvider = parentProvider;
         // Constructors and factories that take the provider get the one of the scope they are
-        // resolved in.
-        container.RegisterInstance<IServiceProvider>(this.serviceProvider, new ExternallyControlledLifetimeManager());
+        // resolved in; the container holds it, as nothing else may keep the scope.
+        var provider = this.serviceProvider;
+        container.RegisterFactory<IServiceProvider>(_ => provider);
     }
 
     public IServiceCollection Services { get; }

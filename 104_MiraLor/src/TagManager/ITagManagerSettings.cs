@@ -1,6 +1,5 @@
 using System;
 using QuareFen.Configuration.LocalStorageSettings;
-using QuareFen.Configuration.Properties.Types;
 
 namespace MiraLor.TagManager
 {

@@ -32,13 +32,13 @@ namespace MiraLor.TagManager
             get => officeSuiteSettingsRepository.Read<ITagManagerSettings>().LastSynchronizationUtc;
             // Each assignment writes straight to shared settings, so updating both properties
             // means two separate writes.
-            set => officeSuiteSettingsRepository.Write<ITagManagerSettings>(settings => settings.LastSynchronizationUtc = value);
+            set => officeSuiteSettingsRepository.Write(settings => settings.LastSynchronizationUtc = value);
         }
 
         public long TagManagerVersion
         {
             get => officeSuiteSettingsRepository.Read<ITagManagerSettings>().TagManagerVersion;
-            set => officeSuiteSettingsRepository.Write<ITagManagerSettings>(settings => settings.TagManagerVersion = value);
+            set => officeSuiteSettingsRepository.Write(settings => settings.TagManagerVersion = value);
         }
 
         #endregion

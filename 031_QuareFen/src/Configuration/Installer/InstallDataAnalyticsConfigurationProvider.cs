@@ -27,7 +27,7 @@ namespace QuareFen.Configuration.Installer
         {
             IReadOnlyDictionary<EnvironmentType, GA4Configuration> ga4ConfigurationMapForNickname =
                 GA4Configurations.GA4ConfigurationMap["quarefen"];
-            EnvironmentType activeEnvironment = IsSendToTestEnabled() ? EnvironmentType.test : environmentContext.GetEnvironment();
+            EnvironmentType activeEnvironment = IsSendToTestEnabled() ? EnvironmentType.Test : environmentContext.GetEnvironment();
 
             if (!ga4ConfigurationMapForNickname.TryGetValue(activeEnvironment, out var configuration))
             {

@@ -1,3 +1,5 @@
+using QuareFen.Core.Contracts.Interfaces;
+using QuareFen.Diagnostics;
 using QuareFen.Windows.Appx;
 using QuareFen.Windows.Diagnostics;
 using Windows.ApplicationModel.Core;

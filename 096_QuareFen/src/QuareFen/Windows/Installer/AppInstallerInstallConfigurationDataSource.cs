@@ -21,7 +21,7 @@ public class AppInstallerInstallConfigurationDataSource(ILogger logger, ITelemet
         {
             // Reading App Installer info needs Windows 10 build 17763 or later; on older builds
             // the check reports absent.
-            if (OperatingSystem.IsWindowsVersionAtLeast(10, 0, 17763))
+            if (Environment.OSVersion.Version >= new Version(10, 0, 17763))
             {
                 var appInstallerInfo = package.GetAppInstallerInfo();
                 if (appInstallerInfo is not null)
@@ -78,7 +78,7 @@ public class AppInstallerInstallConfigurationDataSource(ILogger logger, ITelemet
         try
         {
             // The version check is repeated here because TryRead is callable on its own.
-            if (OperatingSystem.IsWindowsVersionAtLeast(10, 0, 17763))
+            if (Environment.OSVersion.Version >= new Version(10, 0, 17763))
             {
                 if (this.Exists())
                 {

@@ -1,0 +1,6 @@
+namespace MiraLor
+{
+    public class BrivoViaBaseUrlProvider : QuareFen.Core.Contracts.Interfaces.IBrivoViaBaseUrlProvider
+    {
+    }
+}

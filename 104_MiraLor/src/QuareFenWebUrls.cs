@@ -1,0 +1,6 @@
+namespace MiraLor
+{
+    public class QuareFenWebUrls : QuareFen.Core.Contracts.Interfaces.IQuareFenWebUrls
+    {
+    }
+}
