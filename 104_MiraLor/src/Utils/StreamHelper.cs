@@ -1,4 +1,5 @@
 using System.IO;
+using Polly;
 using Polly.Contrib.WaitAndRetry;
 
 namespace MiraLor.Utils

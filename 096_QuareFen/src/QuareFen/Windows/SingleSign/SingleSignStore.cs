@@ -1,11 +1,13 @@
+using System;
+using System.IO;
 using Quarefen.PublisherStorage.Settings;
-using QuareFen.Core.Contracts.Helpers;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Telemetry;
 using QuareFen.Windows.Security;
 using OfficeSuite.BrivoVia.Data;
 using System.Text.Json;
 using MiraLor.Utils;
+using StringCipher = QuareFen.Windows.Security.StringCipher;
 
 namespace QuareFen.Windows.SingleSign;
 

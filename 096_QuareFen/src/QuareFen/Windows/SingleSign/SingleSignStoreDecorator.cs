@@ -1,6 +1,7 @@
+using System;
 using Quarefen.PublisherStorage.Data;
 using Quarefen.PublisherStorage.Settings;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.SingleSign;
 using QuareFen.Windows.Security;
 using OfficeSuite.BrivoVia.Data;
 using System.Collections.Concurrent;
@@ -50,6 +51,12 @@ public class SingleSignStoreDecorator : IObservableSingleSignStore
     public void Clear()
     {
         singleSignStore.Clear();
+    }
+
+    public void Dispose()
+    {
+        singleSignStore.Changed -= OnSingleSignStoreChanged;
+        singleSignStore.Dispose();
     }
 
     public SingleSignInfo? Read()

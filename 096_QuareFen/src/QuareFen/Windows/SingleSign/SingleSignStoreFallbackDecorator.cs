@@ -1,3 +1,4 @@
+using System;
 using OfficeSuite.BrivoVia.Data;
 
 namespace QuareFen.Windows.SingleSign;
@@ -11,6 +12,10 @@ public class SingleSignStoreFallbackDecorator : IObservableSingleSignStore
     public event EventHandler? Changed;
 
     public void Clear()
+    {
+    }
+
+    public void Dispose()
     {
     }
 
