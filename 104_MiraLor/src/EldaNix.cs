@@ -6,6 +6,7 @@ using QuareFen.Constants;
 using QuareFen.Constants.AppInfo;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Diagnostics;
+using OfficeSuite.Organizer.Common;
 using QuareFen.Logging;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;

@@ -110,9 +110,9 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
   {
     // This runs first so that every later startup step runs with the global handler installed.
     this.SetupGlobalExceptionHandler();
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("OfficeDocumentApplication OnStartup begin");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("OfficeDocumentApplication OnStartup begin");
     MiraLor.Utils.QuarefenRegistries quarefenRegistries = new MiraLor.Utils.QuarefenRegistries();
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("QuarefenRegistries created");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("QuarefenRegistries created");
     global::CommonServiceLocator.IServiceLocator serviceLocator = global::CommonServiceLocator.ServiceLocator.Current;
 
     this.startupSignal = serviceLocator.GetInstance<QuareFen.Diagnostics.IStartupSignal>();
@@ -124,7 +124,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     // The result of writing the startup date decides whether this is the first launch. It must be
     // known before the activation record and InitAnalytics, both of which read it.
     this.IsFirstAppLaunch = quarefenRegistries.TryWriteStartupDate(firstStartupSeed.GetUtc());
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("WriteStartupDate end");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("WriteStartupDate end");
 
     this.RecordActivationNotificationLaunch(this.IsFirstAppLaunch);
 
@@ -144,7 +144,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
 
     this._synchronizer.Wire(this._recoveryFilesManager, cloudDataManager);
 
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("_synchronizer.Wire(_recoveryFilesManager, cloudDataManager)");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("_synchronizer.Wire(_recoveryFilesManager, cloudDataManager)");
 
     this.Messenger = serviceLocator.GetInstance<Prism.Events.IEventAggregator>();
 
@@ -177,7 +177,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     );
 
     this.InitializeLanguageDependentUIFont(OfficeSuite.Localization.FourLetterLanguageProvider.Instance.Code);
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("InitializeLanguageDependentUIFont end");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("InitializeLanguageDependentUIFont end");
     QuareFen.BrivoVia.BrivoViaService brivoViaService = serviceLocator.GetInstance<
       QuareFen.BrivoVia.BrivoViaService
     >();
@@ -191,7 +191,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     // Not awaited here. It is awaited with the other preload tasks in the idle-time callback.
     System.Threading.Tasks.Task brivoViaInit = brivoViaService.InitAsync(currentBrivoViaLanguageCode);
     preloadActions.Add(brivoViaInit);
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("BrivoVia.Instance.InitAsync task created");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("BrivoVia.Instance.InitAsync task created");
 
     MiraLor.Controls.Dialogs.Trial.TrialAvailability.ITrialAvailability trialAvailability = serviceLocator.GetInstance<
       MiraLor.Controls.Dialogs.Trial.TrialAvailability.ITrialAvailability
@@ -211,7 +211,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     }
 
     this.InitAnalytics(this.IsFirstAppLaunch, isMsiRedirect);
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("InitAnalytics end");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("InitAnalytics end");
     string? userEmail = brivoViaService.User.Email;
     if (!string.IsNullOrEmpty(userEmail))
     {
@@ -219,21 +219,21 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     }
 
     this.Factory = this.CreateMSFactoryCreater();
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("MSFactory created");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("MSFactory created");
 
     MiraLor.Migrators.UsersDataMigrator usersDataMigrator = new MiraLor.Migrators.UsersDataMigrator();
     usersDataMigrator.Migrate();
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("UsersData migrated");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("UsersData migrated");
 
     this.SessionEnding += new System.Windows.SessionEndingCancelEventHandler(this.EldaNix_SessionEnding);
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("Cef setup end");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("Cef setup end");
 
     // A failure to create SingleSign is logged and startup continues. singleSign then stays null,
     // and Manage is skipped later.
     try
     {
       this.singleSign = this.CreateSingleSign(global::CommonServiceLocator.ServiceLocator.Current);
-      QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("SingleSign created");
+      OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("SingleSign created");
     }
     catch (System.Exception ex)
     {
@@ -280,7 +280,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
       return;
     }
 
-    QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("PrepareAndSetWindow end");
+    OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("PrepareAndSetWindow end");
 
     if (this.IsEvdeRel() && !this.LogIn(brivoViaService))
     {
@@ -323,7 +323,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
             if (!hasFilesForRecovery)
             {
               ((MSWindow)this.MainWindow).ShowFileMenu(true, this.OnStartupFileMenuItem, this.DisableFileMenuBackCommandOnStartup);
-              QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("window.ShowFileMenu end");
+              OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("window.ShowFileMenu end");
             }
           }
         };
@@ -333,10 +333,10 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
       }
 
       this.ShowMainWindow();
-      QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("ShowMainWindow end");
+      OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("ShowMainWindow end");
       this.KillSplashScreen();
 
-      QuareFen.Diagnostics.AppStartupInfo.RecordCheckpoint("KillSplashScreen");
+      OfficeSuite.Organizer.Common.AppStartupInfo.RecordCheckpoint("KillSplashScreen");
       serviceLocator.GetInstance<QuareFen.Diagnostics.IPerformanceLogger>().LogStartupCheckpointsAsync().Forget(logger);
       // Deferred to ApplicationIdle so the window shows before this work starts. The finally block
       // completes startupWorkCompleted even when a step throws.
@@ -398,7 +398,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
               MiraLor.PostLoadActions.IPostLoadActionsDirectorFactory
             >();
 
-            MiraLor.PostLoadActions.IPostLoadActionsDirector postLoadActionsDirector = postLoadActionsDirectorFactory.Create(
+            MiraLor.PostLoadActions.IPostLoadActionDirector postLoadActionsDirector = postLoadActionsDirectorFactory.Create(
               OfficeSuite.Localization.FourLetterLanguageProvider.Instance.Code,
               isFirstModuleLaunch
             );
