@@ -1807,7 +1807,7 @@ namespace MiraLor.ViewModels
         {
             if (e.ThemeChangeSource != ThemeChangeTrigger.Startup)
             {
-                gA4Analytics.TrackApplicationThemeApplied(e.Theme, e.UserPreferenceThemeMode, e.ThemeChangeSource);
+                gA4Analytics.TrackApplicationThemeApplied(e.ApplicationTheme, e.UserPreferenceThemeMode, e.ThemeChangeSource);
             }
         }
 

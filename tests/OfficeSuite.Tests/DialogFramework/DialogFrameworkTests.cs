@@ -95,8 +95,27 @@ namespace OfficeSuite.Tests.DialogFramework
                     using var selector = new ApplicationThemeSelector(new ApplicationThemesManagerWrapper(), settings, support);
                     Assert.Equal(UserPreferenceThemeMode.Light, selector.SelectedTheme);
 
-                    selector.SelectedTheme = UserPreferenceThemeMode.Dark;
+                    ApplicationThemeAppliedEventArgs applied = null;
+                    DocumentThemeAppliedEventArgs documentApplied = null;
+                    EventHandler<ApplicationThemeAppliedEventArgs> onApplied = (sender, e) => applied = e;
+                    EventHandler<DocumentThemeAppliedEventArgs> onDocumentApplied = (sender, e) => documentApplied = e;
+                    ApplicationThemeManager.ApplicationThemeApplied += onApplied;
+                    ApplicationThemeManager.DocumentThemeApplied += onDocumentApplied;
+                    try
+                    {
+                        selector.SelectedTheme = UserPreferenceThemeMode.Dark;
+                    }
+                    finally
+                    {
+                        ApplicationThemeManager.ApplicationThemeApplied -= onApplied;
+                        ApplicationThemeManager.DocumentThemeApplied -= onDocumentApplied;
+                    }
 
+                    // The window's analytics report the user's choice and what made the change (they skip the startup's).
+                    Assert.Equal(ThemeChangeTrigger.ApplicationSettings, applied.ThemeChangeSource);
+                    Assert.Equal(UserPreferenceThemeMode.Dark, applied.UserPreferenceThemeMode);
+                    Assert.Equal(DocumentThemeChangeTrigger.Application_Theme_Change, documentApplied.ThemeChangeSource);
+                    Assert.Equal(ApplicationTheme.Dark, documentApplied.ApplicationTheme);
                     Assert.Equal(ApplicationTheme.Dark, ApplicationThemeManager.ApplicationTheme);
                     Assert.True(selector.IsDocumentThemeAvailable);
                 }

@@ -39,11 +39,11 @@ namespace MiraLor.Installations
         {
             bool isInstalled = false;
 
-            if (module == Modules.ModuleGalleTra)
+            if (module == Modules.PdfExtra)
             {
                 isInstalled = IsGalleTraInstalled();
             }
-            else if (module == Modules.ModuleTelreZo)
+            else if (module == Modules.Drive)
             {
                 isInstalled = IsTelreZoInstalled();
             }
@@ -60,11 +60,11 @@ namespace MiraLor.Installations
         {
             bool isInstalled;
 
-            if (module == Modules.ModuleGalleTra)
+            if (module == Modules.PdfExtra)
             {
                 isInstalled = IsAnyPDFExtraInstalled();
             }
-            else if (module == Modules.ModuleTelreZo)
+            else if (module == Modules.Drive)
             {
                 isInstalled = IsTelreZoAppInstalled();
             }

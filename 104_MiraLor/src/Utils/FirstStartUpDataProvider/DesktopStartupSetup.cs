@@ -54,7 +54,7 @@ namespace MiraLor.Utils.FirstStartUpDataProvider
             var registries = new QuarefenRegistries();
             if (registries.GetEnforceBetaChannel())
             {
-                updateChannelStore.SetUpdateChannel(QuareFen.Configuration.Installer.UpdateChannel.BetaUpdates);
+                updateChannelStore.SetUpdateChannel(QuareFen.Configuration.Installer.UpdateChannel.Beta);
                 // Clears the request once applied, so the channel is set only once and a later
                 // choice by the user is not overwritten.
                 registries.StopBetaChannelEnforcement();

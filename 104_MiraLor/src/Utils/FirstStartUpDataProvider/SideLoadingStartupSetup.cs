@@ -54,7 +54,7 @@ namespace MiraLor.Utils.FirstStartUpDataProvider
             // again on each start.
             if (!registries.IsBetaChannelAlreadyEnforced() && IsBetaAutoEnrollEnabled(registries))
             {
-                updateChannelStore.SetUpdateChannel(QuareFen.Configuration.Installer.UpdateChannel.BetaUpdates);
+                updateChannelStore.SetUpdateChannel(QuareFen.Configuration.Installer.UpdateChannel.Beta);
                 // Marks enforcement done, so the check above skips it on later starts.
                 registries.StopBetaChannelEnforcement();
             }

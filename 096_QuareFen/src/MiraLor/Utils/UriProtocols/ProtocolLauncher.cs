@@ -23,19 +23,19 @@ namespace MiraLor.Utils.UriProtocols
             // here throws.
             switch (module)
             {
-                case Modules.PDF:
+                case Modules.PdfExtra:
                     return LaunchWithResult("galletra-protocol", args);
-                case Modules.PDFPRO:
+                case Modules.Pdf:
                     return LaunchWithResult("officesuitepdfprotocol", args);
-                case Modules.Word:
+                case Modules.Documents:
                     return LaunchWithResult("mobidocs-protocol", args);
-                case Modules.Powerpoint:
+                case Modules.Slides:
                     return LaunchWithResult("mobislides-protocol", args);
-                case Modules.Excel:
+                case Modules.Sheets:
                     return LaunchWithResult("taldetra-protocol", args);
-                case Modules.ElranexMail:
+                case Modules.Mail:
                     return LaunchWithResult("mobimail-protocol", args);
-                case Modules.TelreZo:
+                case Modules.Drive:
                     return LaunchWithResult("telrezo-protocol", args);
                 default:
                     throw new ArgumentException("Not supported module.");

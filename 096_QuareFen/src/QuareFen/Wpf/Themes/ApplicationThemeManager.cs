@@ -18,6 +18,7 @@ namespace QuareFen.Wpf.Themes
         private static IThemesSettings settings;
         private static IApplicationResources applicationResources;
         private static IWaitCursor waitCursor;
+        private static UserPreferenceThemeMode userPreference = UserPreferenceThemeMode.Default;
 
         public static event EventHandler<ApplicationThemeAppliedEventArgs> ApplicationThemeApplied;
 
@@ -37,7 +38,8 @@ namespace QuareFen.Wpf.Themes
             waitCursor = cursor;
 
             UserPreferenceThemeMode preference = settings.MultipleThemesSupportEnabled ? settings.UserPreferenceTheme : UserPreferenceThemeMode.Light;
-            ApplyApplicationTheme(Resolve(preference), force: true);
+            userPreference = preference;
+            ApplyApplicationTheme(Resolve(preference), force: true, ThemeChangeTrigger.Startup);
         }
 
         public static void ChangeUserPreferenceThemeMode(UserPreferenceThemeMode newTheme)
@@ -47,12 +49,13 @@ namespace QuareFen.Wpf.Themes
                 settings.UserPreferenceTheme = newTheme;
             }
 
-            ApplyApplicationTheme(Resolve(newTheme), force: false);
+            userPreference = newTheme;
+            ApplyApplicationTheme(Resolve(newTheme), force: false, ThemeChangeTrigger.ApplicationSettings);
         }
 
         public static void ChangeApplicationTheme(ApplicationTheme newTheme)
         {
-            ApplyApplicationTheme(newTheme, force: false);
+            ApplyApplicationTheme(newTheme, force: false, ThemeChangeTrigger.ThemeChange);
         }
 
         /// <summary>
@@ -65,7 +68,7 @@ namespace QuareFen.Wpf.Themes
                 settings.DocumentTheme = newTheme;
             }
 
-            ApplyDocumentTheme(DocumentThemeFor(ApplicationTheme), force: false);
+            ApplyDocumentTheme(DocumentThemeFor(ApplicationTheme), force: false, DocumentThemeChangeTrigger.Document_Theme_Change);
         }
 
         /// <summary>
@@ -85,7 +88,7 @@ namespace QuareFen.Wpf.Themes
             }
         }
 
-        private static void ApplyApplicationTheme(ApplicationTheme newTheme, bool force)
+        private static void ApplyApplicationTheme(ApplicationTheme newTheme, bool force, ThemeChangeTrigger trigger)
         {
             if (newTheme != ApplicationTheme || force)
             {
@@ -95,13 +98,14 @@ namespace QuareFen.Wpf.Themes
                     ApplicationTheme = newTheme;
                 }
 
-                ApplicationThemeApplied?.Invoke(null, new ApplicationThemeAppliedEventArgs(newTheme));
+                ApplicationThemeApplied?.Invoke(null, new ApplicationThemeAppliedEventArgs(newTheme, userPreference, trigger));
             }
 
-            ApplyDocumentTheme(DocumentThemeFor(newTheme), force);
+            ApplyDocumentTheme(DocumentThemeFor(newTheme), force,
+                trigger == ThemeChangeTrigger.Startup ? DocumentThemeChangeTrigger.App_Start : DocumentThemeChangeTrigger.Application_Theme_Change);
         }
 
-        private static void ApplyDocumentTheme(ApplicationTheme newTheme, bool force)
+        private static void ApplyDocumentTheme(ApplicationTheme newTheme, bool force, DocumentThemeChangeTrigger trigger)
         {
             if (newTheme == DocumentTheme && !force)
             {
@@ -110,7 +114,7 @@ namespace QuareFen.Wpf.Themes
 
             applicationResources?.ReloadDocumentThemeResources(newTheme);
             DocumentTheme = newTheme;
-            DocumentThemeApplied?.Invoke(null, new DocumentThemeAppliedEventArgs(newTheme));
+            DocumentThemeApplied?.Invoke(null, new DocumentThemeAppliedEventArgs(newTheme, ApplicationTheme, trigger));
         }
 
         private static ApplicationTheme DocumentThemeFor(ApplicationTheme applicationTheme)
