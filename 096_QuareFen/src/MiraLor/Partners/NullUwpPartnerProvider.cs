@@ -1,5 +1,4 @@
 using MiraLor.Partners;
-using MiraLor.Utils.Platforms;
 
 namespace MiraLor.Partners
 {

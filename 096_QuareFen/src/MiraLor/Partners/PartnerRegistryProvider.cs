@@ -1,6 +1,5 @@
 using QuareFen.Configuration.Installer;
 using MiraLor.Partners;
-using MiraLor.Utils.Platforms;
 using System;
 
 namespace MiraLor.Partners

@@ -30,7 +30,7 @@ namespace MiraLor.Utils.Analytics
             {
                 // Returns null when neither source yields a value; an empty partner string is
                 // returned as is.
-                if (partnerProvider.TryProvide(out var partner))
+                if (partnerProvider.TryProvide(out string partner))
                 {
                     channelName = partner;
                 }

@@ -75,7 +75,7 @@ namespace MiraLor.Utils.FirstStartUpDataProvider
                     {
                         string installId = GetInstallationId();
                         ClientInstalledPayload payloadResult = await GetPayload();
-                        await brivoViaService.Api.ClientInstalled(installId, payloadResult.Payload);
+                        await brivoViaService.Api.ClientInstalled(installId, payloadResult.Payload, System.Threading.CancellationToken.None);
                         // The flag is set only after the server call returns, so a failed call
                         // leaves it unset and a later start tries again.
                         installDataRegistries.SetClientInstalledCalled();
