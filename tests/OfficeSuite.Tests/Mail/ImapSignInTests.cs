@@ -239,7 +239,7 @@ namespace OfficeSuite.Tests.Mail
         /// with its IMAP client on a dispatcher thread of its own, the folder and account queues, and the IMAP command
         /// handlers.
         /// </summary>
-        private (IServiceProvider Provider, IImapSpooler Spooler, Folder Inbox) SpoolerChain(DovecotServer mail, string password = "secret")
+        private (IServiceProvider Provider, IImapSpooler Spooler, Folder Inbox) SpoolerChain(DovecotServer mail, string password = "secret", Action<IServiceCollection> accountServices = null)
         {
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
@@ -259,6 +259,7 @@ namespace OfficeSuite.Tests.Mail
                 services.AddSingleton<IImapCommandMetadata, ImapCommandMetadata>();
                 var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
                 handlers.Map<SyncFolderServerToClientCommand, SyncFolderServerToClientCommandHandler>();
+                handlers.Map<SyncFolderTreeCommand, SyncFolderTreeCommandHandler>();
                 services.AddSingleton(handlers.BuildProvider());
                 services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
                 services.AddTransient<ISynchronizationFolders, SynchronizationFolders>();
@@ -277,6 +278,7 @@ namespace OfficeSuite.Tests.Mail
                 services.AddSingleton(sp => new Func<CancellationToken, IImapAccountSpooler>(shutdownToken =>
                     sp.GetService<ImapAccountSpooler>(DependencyOverride.With(shutdownToken), DependencyOverride.With(1))));
                 services.AddSingleton<IImapSpooler>(sp => sp.GetService<ImapSpooler2>(ConstructorParameterOverride.With("name", "ImapSpooler ann")));
+                accountServices?.Invoke(services);
             });
             var inbox = new Folder { Name = "Inbox", RemoteName = "INBOX", FolderAttributes = MailFolderAttributes.Inbox };
             provider.GetService<IMailAccountDbContext>().Folders.Insert(inbox);
@@ -333,22 +335,76 @@ namespace OfficeSuite.Tests.Mail
         private readonly MainThreadDispatcher mainThread = new MainThreadDispatcher();
 
         /// <summary>
+        /// The known mail hosts' settings, which the folder tree sync reads for folders to leave out: none for the local server.
+        /// </summary>
+        private sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
+        {
+            public string GetString(string key) => key == "MailHostsData" ? "<AutoSetupAccounts />" : null;
+        }
+
+        /// <summary>
         /// The account's IMAP mail account over its spooler chain and store; what its sign-in path doesn't reach is left out.
         /// </summary>
-        private ImapMailAccount ImapAccount(DovecotServer mail, string password)
+        private (IServiceProvider Provider, ImapMailAccount Account) ImapAccount(DovecotServer mail, string password)
         {
-            var (provider, spooler, _) = SpoolerChain(mail, password);
-            return new ImapMailAccount(account, null, null, provider.GetService<IAccountSettingsService>(), fixture.Logger, spooler, new NullOutboundSpooler(),
-                null, mainThread, null, null, null, null, null, null, null, null, provider.GetService<IMailAccountIndexDbContext>(),
-                provider.GetService<IAccountCredentials>(), null, null, null, new OfficeSuite.Organizer.Core.EventsBuffer(), fixture.Settings, null, null, null, null,
-                null, null, null, provider.GetService<IMailAccountPartContentDbContext>(), provider.GetService<IMailAccountDbContext>(), null, null);
+            var (provider, spooler, _) = SpoolerChain(mail, password, services =>
+            {
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.Messages.ActivityInfo>();
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Mail.Storage.Events.MailMessagesEventArgs>();
+                services.AddSingleton<IMailOperations, NullMailOperations>();
+                services.AddSingleton<OfficeSuite.Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
+                services.AddSingleton<OfficeSuite.Mail.Core.ServiceInterfaces.IFolderDataService, OfficeSuite.Mail.Core.Services.FolderDataService>();
+                services.AddSingleton<IMailFolderStructure, ImapFolderStructure>();
+                services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IResourceProvider>(new NoKnownMailHosts());
+                services.AddSingleton<OfficeSuite.Mail.Core.ServiceInterfaces.IMailHostDataService, OfficeSuite.Mail.Core.Services.MailHostDataService>();
+                services.AddSingleton<OfficeSuite.Mail.Core.ServiceInterfaces.IMailProviderDataService, OfficeSuite.Mail.Core.Services.MailProviderDataService>();
+                services.AddSingleton<Func<IImapClient, OfficeSuite.Organizer.Core.Interfaces.IFolderHierarchySynchronizer<Folder>>>(sp =>
+                    imapClient => sp.GetService<FolderHierarchySynchronizer>(DependencyOverride.With<IImapClient>(imapClient)));
+                services.AddSingleton<IInboundSpooler>(sp => sp.GetService<IImapSpooler>());
+                services.AddSingleton<IOutboundSpooler, NullOutboundSpooler>();
+                services.AddTransient<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService, OfficeSuite.Mail.Core.Services.MailRemoteService>();
+                services.AddTransient<IMailSynchronizator, ImapSynchronizator>();
+            });
+            var mailAccount = new ImapMailAccount(account, null, null, provider.GetService<IAccountSettingsService>(), fixture.Logger, spooler, provider.GetService<IOutboundSpooler>(),
+                null, mainThread, provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IFolderDataService>(), provider.GetService<IMailFolderStructure>(), null,
+                provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>(), null, null, null, provider.GetService<IObservable<OfficeSuite.Organizer.Core.Messages.ActivityInfo>>(),
+                provider.GetService<IMailAccountIndexDbContext>(), provider.GetService<IAccountCredentials>(), null, null, null, new OfficeSuite.Organizer.Core.EventsBuffer(),
+                fixture.Settings, null, null, provider.GetService<IMailSynchronizator>(), null, null, null, null, provider.GetService<IMailAccountPartContentDbContext>(),
+                provider.GetService<IMailAccountDbContext>(), null, null);
+            return (provider, mailAccount);
+        }
+
+        [Fact]
+        public void ImapAccount_Synchronize_BringsTheServersFoldersAndTheDeliveredMessageIntoTheStore()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            var (provider, mailAccount) = ImapAccount(mail, "secret");
+            var online = new ManualResetEventSlim();
+            mailAccount.NetworkStatusChanged += (sender, e) =>
+            {
+                if (mailAccount.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online)
+                    online.Set();
+            };
+            mainThread.InvokeAsync(() => mailAccount.GoOnlineAsync(CancellationToken.None)).Result.Wait();
+            Assert.True(online.Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.True(mainThread.InvokeAsync(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Result.Wait(TimeSpan.FromSeconds(60)));
+
+            // The folder tree sync names the server's folders with their UIDVALIDITY; the folder sync then fetches the INBOX.
+            var store = provider.GetService<IMailAccountDbContext>();
+            var inbox = store.Folders.AsEnumerable().Single(f => f.RemoteName == "INBOX" && f.UidValidity > 0);
+            var summary = Assert.Single(store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
+            Assert.Equal("Minutes of Monday", summary.Subject);
+            mainThread.InvokeAsync(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Result.Wait(TimeSpan.FromSeconds(30));
+            mailAccount.Dispose();
         }
 
         [Fact]
         public void ImapAccount_WithAWrongPassword_GoesOfflineForTheFailedSignInAndReportsIt()
         {
             using var mail = new DovecotServer();
-            var mailAccount = ImapAccount(mail, "wrong");
+            var (_, mailAccount) = ImapAccount(mail, "wrong");
             var authenticationError = new ManualResetEventSlim();
             mailAccount.AuthenticationError += (sender, e) => authenticationError.Set();
 

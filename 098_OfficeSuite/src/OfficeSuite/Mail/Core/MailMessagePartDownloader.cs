@@ -35,7 +35,7 @@ internal class MailMessagePartDownloader : IMailMessagePartDownloader
         {
             // The cancellation token is checked only by the local calls before this point; it is
             // not passed to the remote download.
-            await this.remoteService.DownloadMessagePartContentAsync(messagePartId, folderId.Value, executionPriority);
+            await this.remoteService.DownloadMessagePartContentAsync(folderId.Value, messagePartId, executionPriority, CancellationToken.None);
         }
     }
 }

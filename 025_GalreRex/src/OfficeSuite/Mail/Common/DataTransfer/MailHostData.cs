@@ -10,10 +10,12 @@ namespace OfficeSuite.Mail.Common.DataTransfer
 
         public string IncomingServerAddress { get; set; }
         public int IncomingServerPort { get; set; }
+        public bool IncomingServerRequiresDomain { get; set; }
         public MailSecureSocketOptions IncomingSecureConnection { get; set; }
 
         public string OutgoingServerAddress { get; set; }
         public int OutgoingServerPort { get; set; }
+        public bool OutgoingServerRequiresDomain { get; set; }
         public MailSecureSocketOptions OutgoingSecureConnection { get; set; }
 
         public MailAccountType AccountType { get; set; }
@@ -27,5 +29,6 @@ namespace OfficeSuite.Mail.Common.DataTransfer
         /// this to false.
         /// </summary>
         public bool SaveSent { get; set; } = true;
+        public Organizer.Common.Enums.MailHostsDataPriority Priority { get; set; }
     }
 }

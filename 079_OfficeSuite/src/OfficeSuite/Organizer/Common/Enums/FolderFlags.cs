@@ -22,6 +22,7 @@ namespace OfficeSuite.Organizer.Common.Enums
         FolderForCreate = (1 << 9),
         FolderForDelete = (1 << 10),
         SyncFailed = (1 << 11),
-        LocalOnly = (1 << 12)
+        LocalOnly = (1 << 12),
+        Public = (1 << 13)
     }
 }

@@ -217,7 +217,7 @@ public class HtmlToPrettyTextConverter : TextConverter
                         continue;
                     case HtmlTagId.Meta:
                         continue;
-                    case HtmlTagId.TFoot:
+                    case HtmlTagId.Tfoot:
                         continue;
                     case HtmlTagId.Title:
                         continue;

@@ -51,10 +51,10 @@ namespace OfficeSuite.Mail.Core.Mime
                     case MailMessageSummaryAddressTypes.To:
                         list = mimeMessage.To;
                         break;
-                    case MailMessageSummaryAddressTypes.CcRecipients:
+                    case MailMessageSummaryAddressTypes.Cc:
                         list = mimeMessage.Cc;
                         break;
-                    case MailMessageSummaryAddressTypes.BccRecipients:
+                    case MailMessageSummaryAddressTypes.Bcc:
                         list = mimeMessage.Bcc;
                         break;
                     case MailMessageSummaryAddressTypes.ReplyTo:

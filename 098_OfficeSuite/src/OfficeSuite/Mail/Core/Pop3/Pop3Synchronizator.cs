@@ -1,5 +1,9 @@
 using OfficeSuite.Framework;
+using OfficeSuite.Mail.Core.Interfaces;
+using OfficeSuite.Mail.Core.ServiceInterfaces;
+using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
 namespace OfficeSuite.Mail.Core.Pop3;
 
@@ -44,7 +48,7 @@ internal class Pop3Synchronizator : IMailSynchronizator
                 // that and the sync time is not updated.
                 var inboxFolder = mailAccountDbContext.Folders.AsEnumerable().Where(f => f.IsInbox()).FirstOrDefault();
 
-                await remoteService.SyncFolderServerToClientAsync(inboxFolder.Id, ExecutionPriority.High, cancellationToken);
+                await remoteService.SyncFolderServerToClientAsync(inboxFolder.Id, ExecutionPriority.HighUI, cancellationToken);
 
                 // Runs only when both the send and the inbox sync finished without throwing.
                 accountSettingsService.SetValue(MailAccountSettingsDefinitions.LastSyncDateTimeUTC, DateTime.UtcNow);

@@ -141,7 +141,7 @@ namespace OfficeSuite.Mail.Core.Services
 				mailOperationQueue.Enqueue(new MailOperation
 				{
 					FolderId = folder.Id,
-					OperationType = OperationTypes.RenameFolder,
+					OperationType = OperationTypes.FolderRenameMove,
 					DestinationFolderId = newParentFolderId,
 					OldName = folderName,
 					OldParentId = parentFolderId
@@ -171,7 +171,7 @@ namespace OfficeSuite.Mail.Core.Services
 
 				// Existing trash children that are live and not public; names in this list are the
 				// ones a moved folder must not collide with.
-				var folders = new List<Folder>(allFolders.Where(f => f.IsSubFolderOf(trashFolder.Id) && !f.FolderFlags.HasFlag(FolderFlags.LocallyDeleted) && !f.FolderFlags.HasFlag(FolderFlags.Public)));
+				var folders = new List<Folder>(allFolders.Where(f => f.IsSubFolderOf(trashFolder.Id) && !f.FolderFlags.HasFlag(FolderFlags.FolderForDelete) && !f.FolderFlags.HasFlag(FolderFlags.Public)));
 				foreach (var folder in foldersForMove)
 				{
 					// Set on the loaded instance before the branch; the helpers below reload the
@@ -249,7 +249,7 @@ namespace OfficeSuite.Mail.Core.Services
 			mailOperationQueue.Enqueue(new MailOperation
 			{
 				FolderId = folder.Id,
-				OperationType = OperationTypes.RenameFolder,
+				OperationType = OperationTypes.FolderRenameMove,
 				Name = newName,
 				DestinationFolderId = destinationFolderId,
 				OldName = folderName,
@@ -259,11 +259,11 @@ namespace OfficeSuite.Mail.Core.Services
 
 		public void CreateNewFolder(Folder folder)
 		{
-			folder.FolderFlags |= FolderFlags.LocallyAdded;
+			folder.FolderFlags |= FolderFlags.FolderForCreate;
 			// The duplicate check ignores case and skips deleted or public siblings. The operation
 			// is queued even when a duplicate exists and the insert is skipped.
 			if (!mailAccountDbContext.Folders.Find(FolderColumn.ParentFolderId, folder.ParentFolderId)
-				.Where(f => f.Name.Equals(folder.Name.ToLower(), StringComparison.OrdinalIgnoreCase) && !f.FolderFlags.HasFlag(FolderFlags.LocallyDeleted) && !f.FolderFlags.HasFlag(FolderFlags.Public)).Any())
+				.Where(f => f.Name.Equals(folder.Name.ToLower(), StringComparison.OrdinalIgnoreCase) && !f.FolderFlags.HasFlag(FolderFlags.FolderForDelete) && !f.FolderFlags.HasFlag(FolderFlags.Public)).Any())
 			{
 				mailAccountDbContext.Folders.Insert(folder);
 			}
@@ -273,7 +273,7 @@ namespace OfficeSuite.Mail.Core.Services
 				FolderId = folder.Id,
 				DestinationFolderId = folder.ParentFolderId,
 				Name = folder.Name,
-				OperationType = OperationTypes.CreateFolder,
+				OperationType = OperationTypes.FolderCreate,
 			});
 		}
 
@@ -283,7 +283,7 @@ namespace OfficeSuite.Mail.Core.Services
 			{
 				ParentFolderId = parentFolderId,
 				Name = folderName,
-				FolderFlags = FolderFlags.LocallyAdded
+				FolderFlags = FolderFlags.FolderForCreate
 			};
 			CreateNewFolder(newFolder);
 			return newFolder.Id;
@@ -315,13 +315,13 @@ namespace OfficeSuite.Mail.Core.Services
 					// Messages are flagged before the folder so that observers receive the deleted
 					// messages while the folder still exists locally.
 					MarkAllMessagesAsDeleted(folder.Id);
-					folder.SetFolderFlags(FolderFlags.LocallyDeleted);
+					folder.SetFolderFlags(FolderFlags.FolderForDelete);
 					mailAccountDbContext.Folders.Update(folder);
 
 					mailOperationQueue.Enqueue(new MailOperation
 					{
 						FolderId = folder.Id,
-						OperationType = OperationTypes.DeleteFolder
+						OperationType = OperationTypes.FolderDelete
 					});
 				}
 			}
@@ -336,13 +336,13 @@ namespace OfficeSuite.Mail.Core.Services
 			foreach (var folder in mailAccountDbContext.Folders.Find(FolderColumn.ParentFolderId, folderId))
 			{
 				MarkAllMessagesAsDeleted(folder.Id);
-				folder.SetFolderFlags(FolderFlags.LocallyDeleted);
+				folder.SetFolderFlags(FolderFlags.FolderForDelete);
 				mailAccountDbContext.Folders.Update(folder);
 
 				mailOperationQueue.Enqueue(new MailOperation
 				{
 					FolderId = folder.Id,
-					OperationType = OperationTypes.DeleteFolder
+					OperationType = OperationTypes.FolderDelete
 				});
 
 				// Recursion follows ParentFolderId links; a cycle in those links would not
@@ -366,7 +366,7 @@ namespace OfficeSuite.Mail.Core.Services
 					.MailMessageSummaries
 					.Find(MailMessageSummaryColumn.FolderId, folderId);
 
-				messages.ForEach(message => message.SetFlags(MailMessageFlags.LocallyDeleted));
+				messages.ForEach(message => message.SetFlags(MailMessageFlags.Deleted));
 
 				mailAccountDbContext
 					.MailMessageSummaries
@@ -399,7 +399,7 @@ namespace OfficeSuite.Mail.Core.Services
 				mailOperationQueue.Enqueue(new MailOperation
 				{
 					FolderId = folder.Id,
-					OperationType = OperationTypes.RenameFolder,
+					OperationType = OperationTypes.FolderRenameMove,
 					DestinationFolderId = folder.ParentFolderId,
 					Name = newName,
 					OldParentId = folder.ParentFolderId,

@@ -7,7 +7,7 @@ namespace OfficeSuite.Mail.Core.Threading
     /// Separate type so folder actions get their own one-at-a-time queue, independent of other
     /// dispatchers.
     /// </summary>
-    public class FolderActionThreadPoolDispatcher : SequentialThreadPoolDispatcher, IFolderActionThreadPoolDispatcher
+    public class FolderActionThreadPoolDispatcher : SequentialThreadPoolDispatcher, Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher
     {
         public FolderActionThreadPoolDispatcher(IDispatcher ownerThreadDispatcher)
             : base(ownerThreadDispatcher)

@@ -1,3 +1,4 @@
+using System.IO;
 using MimeKit;
 
 using OfficeSuite.Mail.Common.Enums;
@@ -97,7 +98,7 @@ public abstract class BaseMimeEntityData(IMailMessageContentDecoder mailMessageC
 
         // Forwarded messages are rebuilt as a MessagePart holding the parsed message; any other
         // attachment gets its decoded bytes as raw content.
-        if (!attachment.Types.HasFlag(MailMessagePartTypes.ForwardedMessage))
+        if (!attachment.Types.HasFlag(MailMessagePartTypes.MessageRfc822))
         {
             if (attachment.Header != null)
             {

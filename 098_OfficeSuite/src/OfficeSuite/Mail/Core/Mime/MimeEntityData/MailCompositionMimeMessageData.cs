@@ -61,7 +61,7 @@ namespace OfficeSuite.Mail.Core.Mime.MimeEntityData
             bodies.Add(bodyPlain);
 
             // Calendar
-            foreach (MailMessagePart calendarPart in mailMessageSummary.Bodies.Where(x => x.Types.HasFlag(MailMessagePartTypes.CalendarBody)))
+            foreach (MailMessagePart calendarPart in mailMessageSummary.Bodies.Where(x => x.Types.HasFlag(MailMessagePartTypes.TextCalendar)))
             {
                 // Only parts flagged CalendarBody are copied back as calendar bodies. No
                 // invite.ics attachment copy is added on this path.
