@@ -418,6 +418,69 @@ namespace OfficeSuite.Tests.Mail
             mailAccount.Dispose();
         }
 
+        /// <summary>
+        /// The account's POP3 mail account over its spooler, its synchronizator and its store.
+        /// </summary>
+        private (IServiceProvider Provider, Pop3MailAccount Account) Pop3Account(DovecotServer mail)
+        {
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var provider = AccountServices(mail, "secret", scope =>
+            {
+                scope.AddMailStorageOrganizerAccountServices();
+                var services = scope.Services;
+                services.AddSingleton<IAccessToken, AccessTokenSource>();
+                services.AddSingleton<IDispatcher, InlineDispatcher>();
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.EventArguments.SpoolerFolderSynchronizationCompleted>();
+                services.AddSingleton<IMailMessageContentDecoder, MailMessageContentDecoder>();
+                services.AddSingleton<MailMessageUtils>();
+                services.AddSingleton<IMailFolderStructure, OfficeSuite.Mail.Core.Pop3.Pop3FolderStructure>();
+                services.AddSingleton<IInboundConnection, OfficeSuite.Mail.Core.Pop3.Pop3Connection>();
+                services.AddSingleton<IInboundConnectionConnector>(sp => sp.GetService<OfficeSuite.Mail.Core.Pop3.Pop3Connector>(DependencyOverride.With<IAuthenticationInfo>(
+                    sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming)))));
+                var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
+                handlers.Map<SyncFolderServerToClientCommand, OfficeSuite.Mail.Core.Pop3.Handlers.Pop3SyncFolderServerToClientCommandHandler>();
+                services.AddSingleton(handlers.BuildProvider());
+                services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
+                services.AddSingleton<IInboundSpooler, OfficeSuite.Mail.Core.Pop3.Pop3Spooler>();
+                services.AddSingleton<IOutboundSpooler, NullOutboundSpooler>();
+                services.AddTransient<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService, OfficeSuite.Mail.Core.Services.MailRemoteService>();
+                services.AddTransient<IMailSynchronizator, OfficeSuite.Mail.Core.Pop3.Pop3Synchronizator>();
+            });
+            provider.GetService<IAccountSettingsService>().SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.Pop3Port);
+            var mailAccount = new Pop3MailAccount(account, null, null, provider.GetService<IAccountSettingsService>(), fixture.Logger, provider.GetService<IInboundSpooler>(),
+                provider.GetService<IOutboundSpooler>(), null, mainThread, null, provider.GetService<IMailFolderStructure>(), null,
+                provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>(), null, null, null, null, provider.GetService<IMailAccountIndexDbContext>(),
+                provider.GetService<IAccountCredentials>(), null, null, null, new OfficeSuite.Organizer.Core.EventsBuffer(), fixture.Settings, null, null,
+                provider.GetService<IMailSynchronizator>(), null, null, null, null, provider.GetService<IMailAccountPartContentDbContext>(), provider.GetService<IMailAccountDbContext>(), null, null);
+            return (provider, mailAccount);
+        }
+
+        [Fact]
+        public void Pop3Account_Synchronize_DownloadsTheDeliveredMessageIntoTheInbox()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            var (provider, mailAccount) = Pop3Account(mail);
+            var online = new ManualResetEventSlim();
+            mailAccount.NetworkStatusChanged += (sender, e) =>
+            {
+                if (mailAccount.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online)
+                    online.Set();
+            };
+            mainThread.InvokeAsync(() => mailAccount.GoOnlineAsync(CancellationToken.None)).Result.Wait();
+            Assert.True(online.Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.True(mainThread.InvokeAsync(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Result.Wait(TimeSpan.FromSeconds(60)));
+
+            var store = provider.GetService<IMailAccountDbContext>();
+            var summary = Assert.Single(store.MailMessageSummaries.AsEnumerable());
+            Assert.Equal("Minutes of Monday", summary.Subject);
+            Assert.Equal(store.Folders.InboxFolder.Id, summary.FolderId);
+            mainThread.InvokeAsync(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Result.Wait(TimeSpan.FromSeconds(30));
+            mailAccount.Dispose();
+        }
+
         [Fact]
         public void Pop3Sync_DownloadsTheServersMessagesIntoTheInboxWithTheirParts_AndOnlyOnce()
         {

@@ -33,6 +33,8 @@ using System.Reactive;
 using System.Threading;
 using System.Threading.Tasks;
 
+using OfficeSuite.Framework;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
 using ILogger = OfficeSuite.Framework.ILogger;
 using IMailFolder = MailKit.IMailFolder;
 using MimeMessage = MimeKit.MimeMessage;
@@ -56,7 +58,7 @@ internal class Pop3Spooler : IInboundSpooler
     internal readonly SpoolerTaskQueue priorityQueue = new SpoolerTaskQueue();
     private Thread workerThread;
     private string name;
-    private AtomicBoolean activated = new AtomicBoolean(false);
+    private OfficeSuite.Framework.AtomicBoolean activated = new OfficeSuite.Framework.AtomicBoolean(false);
     private readonly IInboundConnectionConnector inboundConnectionConnector;
     protected readonly IAccountSettingsService accountSettingsService;
     private readonly IDispatcher uiDispatcher;
@@ -175,7 +177,7 @@ internal class Pop3Spooler : IInboundSpooler
                     // This blocks until connected or deactivated. Authentication and certificate
                     // failures cancel the deactivation token, which ends this loop.
                     EnterReconnectionLoop();
-                    if (pop3Connection.Status == RemoteConnectionStatus.Connected && !deactivationTokenSource.IsCancellationRequested)
+                    if (pop3Connection.Status == RemoteConnectionStatus.Authenticated && !deactivationTokenSource.IsCancellationRequested)
                     {
                         NetworkStatus = NetworkStatus.Online;
                         ExecuteQueueTasks();
@@ -238,7 +240,7 @@ internal class Pop3Spooler : IInboundSpooler
 
             try
             {
-                OperationStatus = OperationStatus.Active;
+                OperationStatus = OperationStatus.Working;
                 currentExecutionTask.Execute(commandBus, new Pop3CommandExecutionContext(pop3Connection), this.DeactivationToken, this.DeactivationToken);
             }
             catch (OperationCanceledException)
@@ -254,7 +256,7 @@ internal class Pop3Spooler : IInboundSpooler
             finally
             {
                 // Finished is reported even when the command failed or was canceled.
-                OperationStatus = OperationStatus.Finished;
+                OperationStatus = OperationStatus.Idle;
             }
 
             lock (syncRoot)
@@ -384,7 +386,7 @@ internal class Pop3Spooler : IInboundSpooler
         lock (syncRoot)
         {
             // High-priority tasks go in through Prepend, ahead of the tasks already waiting.
-            if (taskToExecute.Priority == ExecutionPriority.High)
+            if (taskToExecute.Priority == ExecutionPriority.HighUI)
             {
                 Prepend(taskToExecute);
             }
@@ -401,8 +403,8 @@ internal class Pop3Spooler : IInboundSpooler
 
     private async Task SynchronizeFolder(ulong folderId)
     {
-        var command = new SyncFolderServerToClientCommand(folderId, true);
-        await ExecuteCommandAsync(command, ExecutionPriority.Normal, DeactivationToken);
+        var command = new SyncFolderServerToClientCommand((int)folderId, true);
+        await ExecuteCommandAsync(command, ExecutionPriority.Foreground, DeactivationToken);
         // Reached only if the command completed. A canceled or failed sync throws from the await
         // and leaves the last sync time unchanged.
         accountSettingsService.SetValue(MailAccountSettingsDefinitions.LastSyncDateTimeUTC, DateTime.UtcNow);

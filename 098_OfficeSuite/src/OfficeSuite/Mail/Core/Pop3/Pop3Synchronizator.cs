@@ -1,7 +1,10 @@
 using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Core.Interfaces;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
 using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
