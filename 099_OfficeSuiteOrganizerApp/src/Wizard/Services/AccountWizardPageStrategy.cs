@@ -29,7 +29,7 @@ public class AccountWizardPageStrategy : IWizardPageStrategy<AccountWizardPage, 
 			{
 				result = AccountWizardPage.ChooseKnownServer;
 			}
-			else if (context.ServerProviderType == ServerProviderType.MicrosoftExchange)
+			else if (context.ServerProviderType == ServerProviderType.OnPremiseExchange)
 			{
 				result = AccountWizardPage.ExchangeSetup;
 			}
@@ -53,7 +53,7 @@ public class AccountWizardPageStrategy : IWizardPageStrategy<AccountWizardPage, 
 			{
 				result = AccountWizardPage.OAuthSetup;
 			}
-			else if (context.ServerProviderType == ServerProviderType.MicrosoftExchange)
+			else if (context.ServerProviderType == ServerProviderType.OnPremiseExchange)
 			{
 				result = AccountWizardPage.ExchangeSetup;
 			}
@@ -150,7 +150,7 @@ public class AccountWizardPageStrategy : IWizardPageStrategy<AccountWizardPage, 
 		case AccountWizardPage.ExchangeSetup:
 			// Mirrors GetNextPage: only a detected Exchange provider without manual setup reaches
 			// ExchangeSetup directly from Welcome.
-			if (context.ManualSetup || context.ServerProviderType != ServerProviderType.MicrosoftExchange)
+			if (context.ManualSetup || context.ServerProviderType != ServerProviderType.OnPremiseExchange)
 			{
 				result = AccountWizardPage.ChooseKnownServer;
 			}
