@@ -74,7 +74,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 
         #region IImportWizardPage
 
-        protected override Task PageShownAsync(ImportWizardContext context)
+        protected internal override Task PageShownAsync(ImportWizardContext context)
         {
             var initialImportGroupType = context.InitialImportGroupType;
             if (initialImportGroupType != ImportGroupType.None)

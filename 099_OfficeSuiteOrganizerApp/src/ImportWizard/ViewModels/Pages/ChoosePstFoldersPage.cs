@@ -51,7 +51,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 
         #region IImportWizardPage
 
-        protected override Task PageShownAsync(ImportWizardContext context)
+        protected internal override Task PageShownAsync(ImportWizardContext context)
         {
             try
             {

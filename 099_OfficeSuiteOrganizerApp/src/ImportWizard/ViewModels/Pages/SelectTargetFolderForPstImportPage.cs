@@ -191,7 +191,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
         /// Narrows the three checkboxes to the group the wizard was started for; with None all
         /// three stay as set.
         /// </summary>
-        protected override Task PageShownAsync(ImportWizardContext context)
+        protected internal override Task PageShownAsync(ImportWizardContext context)
         {
             if (context.InitialImportGroupType != ImportGroupType.None)
             {

@@ -229,7 +229,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             return canTransition;
         }
         
-        protected override void OnTransitioningToPreviousPage(AccountWizardContext context)
+        protected internal override void OnTransitioningToPreviousPage(AccountWizardContext context)
         {
             // Cancelling makes any awaiting test see IsCancellationRequested and report failure
             // instead of moving forward.
@@ -361,7 +361,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             return transitioning;
         }
 
-        protected override Task PageShownAsync(AccountWizardContext context)
+        protected internal override Task PageShownAsync(AccountWizardContext context)
         {
             // A known server means MailSettings was filled before this page was shown.
             IsKnownServer = context.MailSettings is not null;

@@ -120,7 +120,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
                     {
                         hostData = new()
                         {
-                            CalendarHost = ServerUrl, RequiresCredentials = true, SupportsFolderManipulation = true, ServerType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Caldav
+                            CalendarHost = ServerUrl, RequiresCredentials = true, SupportsFolderManipulation = true, ServerType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav
                         };
                     }
 
@@ -188,7 +188,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             return authenticated;
         }
         
-        protected override void OnTransitioningToPreviousPage(AccountWizardContext context)
+        protected internal override void OnTransitioningToPreviousPage(AccountWizardContext context)
         {
             // Going back cancels both the explicit calendar account and any running test.
             context.AddExplicitCalendarAccount = false;
@@ -198,7 +198,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
 
         protected override Task<bool> TryTransitionToPageAsync(AccountWizardContext context, AccountWizardPage next) => Task.FromResult(true);
 
-        protected override Task PageShownAsync(AccountWizardContext context)
+        protected internal override Task PageShownAsync(AccountWizardContext context)
         {
             SkipCalendarAccount = false;
             Username = context.CalendarPersonalData.UserName?.Split('@')[0];

@@ -121,7 +121,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             return Task.FromResult(true);
         }
 
-        protected override void OnTransitioningToPreviousPage(AccountWizardContext context)
+        protected internal override void OnTransitioningToPreviousPage(AccountWizardContext context)
         {
             // Going back clears the manual-choice flag so that automatic detection can apply
             // again.

@@ -51,7 +51,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             return Task.FromResult(true);
         }
 
-        protected override Task PageShownAsync(AccountWizardContext context)
+        protected internal override Task PageShownAsync(AccountWizardContext context)
         {
             ServerProviderType = context.ServerProviderType;
 

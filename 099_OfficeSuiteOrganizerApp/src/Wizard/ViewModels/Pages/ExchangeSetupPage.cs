@@ -113,7 +113,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             }
         }
 
-        protected override Task PageShownAsync(AccountWizardContext context)
+        protected internal override Task PageShownAsync(AccountWizardContext context)
         {
             Username = context.MailPersonalData.EmailAddress;
             // Null when no credentials or incoming credentials are stored yet, which leaves the

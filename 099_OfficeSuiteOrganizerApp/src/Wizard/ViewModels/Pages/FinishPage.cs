@@ -133,7 +133,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             return Task.FromResult(true);
         }
 
-        protected override void OnTransitioningToPreviousPage(AccountWizardContext context)
+        protected internal override void OnTransitioningToPreviousPage(AccountWizardContext context)
         {
             // Going back from this page is refused outright; CanGoBack also returns false.
             throw new System.NotSupportedException("Not allowed");
@@ -166,7 +166,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             await base.PageShownAsync(context);
         }
 
-        protected override void OnTransitioningBackToThisPage(AccountWizardContext context)
+        protected internal override void OnTransitioningBackToThisPage(AccountWizardContext context)
         {
             CalendarAccountAddedExplicitly = context.AddExplicitCalendarAccount && context.CalendarHostData != null;
             AddCalendarAccount = false;

@@ -78,7 +78,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             return base.NextExecuted();
         }
 
-        protected override Task PageShownAsync(AccountWizardContext context)
+        protected internal override Task PageShownAsync(AccountWizardContext context)
         {
             // Marks the following assignments as internal updates while the form is filled in; the
             // flags are cleared again further down.
@@ -235,7 +235,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             return successful;
         }
 
-        protected override void OnTransitioningToPreviousPage(AccountWizardContext context)
+        protected internal override void OnTransitioningToPreviousPage(AccountWizardContext context)
         {
             // Stops a running test so its result is dropped once the user leaves the page.
             tokenSource?.Cancel();

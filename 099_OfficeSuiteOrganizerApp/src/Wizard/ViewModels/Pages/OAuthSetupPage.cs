@@ -165,7 +165,7 @@ public class OAuthSetupPage: AccountPageViewModel, IDisposable
         return Task.FromResult(result);
     }
 
-    protected override void OnTransitioningToPreviousPage(AccountWizardContext context)
+    protected internal override void OnTransitioningToPreviousPage(AccountWizardContext context)
     {
         // Cancelling the pending test makes the awaiting method in PageShownAsync exit through its
         // OperationCanceledException handler.

@@ -80,7 +80,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages.Base
             IsClosed = true;
         }
 
-        protected override Task PageShownAsync(ImportWizardContext context)
+        protected internal override Task PageShownAsync(ImportWizardContext context)
         {
             return Task.CompletedTask;
         }

@@ -8,7 +8,6 @@ using OfficeSuite.Framework.Wpf.Wizard.Services;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Mail.Common.DataTransfer;
 using OfficeSuite.Organizer.App.Wizard.Dialogs;
-using OfficeSuite.Organizer.App.Wizard.ViewModels.Steps;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
@@ -231,7 +230,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base
             await UnsupportedServerErrorInteraction.RaiseAsync(null);
         }
 
-        protected override Task PageShownAsync(AccountWizardContext context)
+        protected internal override Task PageShownAsync(AccountWizardContext context)
         {
             // Hides validation errors on each fresh display until Validate is requested.
             RunValidation = false;
@@ -243,7 +242,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base
             lastEmailAddress = context.MailPersonalData.EmailAddress; 
         }
 
-        protected override void OnTransitioningToPreviousPage(AccountWizardContext context)
+        protected internal override void OnTransitioningToPreviousPage(AccountWizardContext context)
         {
             lastEmailAddress = context.MailPersonalData.EmailAddress;
             base.OnTransitioningToPreviousPage(context);
