@@ -37,7 +37,7 @@ namespace Spreadsheet
               img,
               (int)Math.Round(img.Source.Width),
               (int)Math.Round(img.Source.Height),
-              QuareFen.Wpf.Display.DpiHelper.GetCurrentDPIScaleFactor());
+              QuareFen.Wpf.Utils.UIHelper.GetCurrentDPIScaleFactor());
             bitmapSource.Freeze();
             return bitmapSource;
         }
