@@ -33,6 +33,10 @@ public partial class ExcelLib {
     ExcelLibPINVOKE.SaveForCopy(filePath, names, names.Length);
   }
 
+  public static bool Goto(string address) {
+    bool ret = ExcelLibPINVOKE.Goto__SWIG_0(address);
+    return ret;
+  }
 }
 
 }

@@ -32,6 +32,12 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_ColumnsCount_get")]
   public static extern int ExcelRange_ColumnsCount_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_ExcelRange__SWIG_0")]
+  public static extern IntPtr new_ExcelRange__SWIG_0();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Goto__SWIG_0", CharSet=CharSet.Unicode)]
+  public static extern bool Goto__SWIG_0(string jarg1);
 }
 
 }

@@ -47,6 +47,8 @@ public class ExcelRange : IDisposable {
     }
   }
 
+  public ExcelRange() : this(ExcelLibPINVOKE.new_ExcelRange__SWIG_0(), true) {
+  }
 }
 
 }
