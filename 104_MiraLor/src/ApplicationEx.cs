@@ -11,5 +11,10 @@ namespace MiraLor
         /// The registry name of the product that <see cref="ProductIdentifier"/> names.
         /// </summary>
         public static string AppRegistryName => new ProductIdentifier().Identify().RegistryName;
+
+        /// <summary>
+        /// The folder of the application's own data files under the application data directory (LocalAppData's).
+        /// </summary>
+        public static string ConfigurationUserDataPath => new FileSystemInteractions.LocalAppData(AppRegistryName).ConfigurationUserDataPath;
     }
 }

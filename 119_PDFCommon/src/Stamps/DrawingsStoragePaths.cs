@@ -33,7 +33,7 @@ namespace PDFCommon.Stamps
                     return DefaultPath;
                 }
 
-                return Path.Combine(DefaultPath, BrivoVia.Instance.CurrentUser.AccountId);
+                return Path.Combine(DefaultPath, BrivoVia.Instance.CurrentUser.Account);
             }
         }
 
@@ -50,7 +50,7 @@ namespace PDFCommon.Stamps
                     return DefaultLocation;
                 }
 
-                var accountId = BrivoVia.Instance.CurrentUser.AccountId;
+                var accountId = BrivoVia.Instance.CurrentUser.Account;
                 var location = new DirectoryInfo(Path.Combine(DefaultLocation.FullName, accountId));
                 if (!location.Exists)
                 {

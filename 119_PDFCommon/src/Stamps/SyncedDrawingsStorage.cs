@@ -66,7 +66,7 @@ namespace PDFCommon.Stamps
 
         public string AccountId
         {
-            get { return MiraLor.BrivoVia.BrivoVia.Instance.CurrentUser.AccountId; }
+            get { return MiraLor.BrivoVia.BrivoVia.Instance.CurrentUser.Account; }
         }
 
         public CrossProcessSynchronizationMutex SyncMutex
