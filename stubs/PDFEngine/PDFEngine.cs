@@ -67,7 +67,8 @@ public unsafe struct CEventHandlerJSPlugin { }
 public unsafe struct CEventHandlerXfaPlugin { }
 public unsafe struct CharHandle { }
 public unsafe struct CPdfAction {
-    public enum TType {    }
+    public enum TType { Unknown, GoTo, GoToR, Launch, URI, Named, JavaScript, ResetForm }
+    public TType GetActionType() { return TType.Unknown; }
     public void Release() { }
 }
 public unsafe struct CPdfActionLaunch {
@@ -272,6 +273,7 @@ public unsafe struct CPdfOutlineItem {
     public bool IsItalic() { return default; }
     public uint GetColor() { return default; }
     public bool IsOpen() { return default; }
+    public CPdfAction* GetAction() { return default; }
 }
 public unsafe struct CPdfPage { }
 public unsafe struct CPdfPageImporter {
@@ -673,6 +675,11 @@ public unsafe class Module1 {
     public static int ActionSequenceCreateCompositeAction(CPdfActionSequence* a0, CPdfDocument* a1, CPdfAction** a2) { return -989; }
     public static void ActionSequenceDestroy(CPdfActionSequence* a0) { }
     public static int ActionSequenceInsertAction(CPdfActionSequence* a0, ulong a1, CPdfAction* a2) { return -989; }
+    public static CPdfDestination* ActionGoToGetDestination(CPdfAction* a0) { return default; }
+    public static CPdfActionSequence* ActionSequenceConstruct(CPdfActionSequence* a0) { return a0; }
+    public static CPdfAction* ActionSequenceGetAction(CPdfActionSequence* a0, ulong a1) { return default; }
+    public static ulong ActionSequenceGetCount(CPdfActionSequence* a0) { return default; }
+    public static int ActionSequenceLoad(CPdfActionSequence* a0, CPdfDocument* a1, CPdfAction* a2) { return -989; }
     public static void ActionSequenceRemoveAction(CPdfActionSequence* a0, ulong a1) { }
     public static int CertificateGetChainStatus(CPdfCertificate* a0) { return default; }
     public static int CertificateGetStatus(CPdfCertificate* a0) { return default; }
@@ -699,6 +706,7 @@ public unsafe class Module1 {
     public static delegate*<void>* EncodePointer(void* a0) { return default; }
     public static char* FileSpecificationGetFileSystem(CPdfFileSpecification* a0) { return default; }
     public static char* FileSpecificationGetName(CPdfFileSpecification* a0) { return default; }
+    public static int DestinationGetPage(CPdfDestination* a0, CPdfDocument* a1, int* a2) { return -989; }
     public static void FinalizeDestination(CPdfDestination* a0) { }
     public static void FinalizeLock(CPdfLock* a0) { }
     public static int FindIdentity(CPdfRemoteIdentityStore* a0, CPdfRemoteIdentity* a1, void* a2, void* a3) { return default; }

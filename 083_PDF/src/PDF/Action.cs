@@ -83,6 +83,19 @@ namespace PDF
         public unsafe ActionGoTo( CPdfAction* action ) : base(action)
         {
         }
+
+        /// <summary>
+        /// Where the action goes; null when the action names no destination.
+        /// </summary>
+        public unsafe Destination Destination
+        {
+            get
+            {
+                CPdfDestination* destination = Module1.ActionGoToGetDestination(m_pAction);
+                GC.KeepAlive(this);
+                return Destination.FromNative(destination);
+            }
+        }
     }
 
     /// <summary>

@@ -8,6 +8,43 @@ namespace PDF
     public class ActionSequence : IDisposable
     {
         /// <summary>
+        /// The action and the actions that follow it (its /Next chain) as one sequence of the document's actions; a
+        /// null action gives an empty sequence.
+        /// </summary>
+        public unsafe ActionSequence(Document document, Action action)
+        {
+            mDocument = document;
+            // The same 24-byte block that Release destroys and frees.
+            CPdfActionSequence* sequence = (CPdfActionSequence*)Module1.@new(24ul);
+            if (sequence != null)
+            {
+                m_pActionSequence = Module1.ActionSequenceConstruct(sequence);
+                Error.ThrowIfError(Module1.ActionSequenceLoad(m_pActionSequence, document.PdfDocument(), action != null ? action.PdfAction : null));
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The number of actions in the sequence.
+        /// </summary>
+        public unsafe int Count()
+        {
+            int count = (int)Module1.ActionSequenceGetCount(m_pActionSequence);
+            GC.KeepAlive(this);
+            return count;
+        }
+
+        /// <summary>
+        /// The action at the index, as the wrapper class of its type.
+        /// </summary>
+        public unsafe Action GetAction(int index)
+        {
+            CPdfAction* action = Module1.ActionSequenceGetAction(m_pActionSequence, (ulong)index);
+            GC.KeepAlive(this);
+            return Action.FromNative(action);
+        }
+
+        /// <summary>
         /// Releases SDK object.
         /// </summary>
         private unsafe void Release()

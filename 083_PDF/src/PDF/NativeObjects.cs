@@ -137,6 +137,25 @@ namespace PDF
 
 	public partial class Destination
 	{
+		/// <summary>
+		/// Wraps the engine's destination; null for none.
+		/// </summary>
+		internal static unsafe Destination FromNative(CPdfDestination* destination)
+		{
+			return destination != null ? new Destination { m_pDestination = destination } : null;
+		}
+
+		/// <summary>
+		/// The index of the document's page that the destination points at.
+		/// </summary>
+		public unsafe int GetPage(Document document)
+		{
+			int page = -1;
+			Error.ThrowIfError(Module1.DestinationGetPage(m_pDestination, document.PdfDocument(), &page));
+			System.GC.KeepAlive(this);
+			return page;
+		}
+
 		private unsafe void Release()
 		{
 			if (m_pDestination != null)
@@ -330,6 +349,26 @@ namespace PDF
 		public unsafe Action(CPdfAction* action)
 		{
 			m_pAction = action;
+		}
+
+		/// <summary>
+		/// The wrapper class of the native action's type (a plain Action for a type that has none); null for none.
+		/// </summary>
+		internal static unsafe Action FromNative(CPdfAction* action)
+		{
+			if (action == null)
+				return null;
+			switch (action->GetActionType())
+			{
+				case CPdfAction.TType.GoTo: return new ActionGoTo(action);
+				case CPdfAction.TType.GoToR: return new ActionGoToRemote(action);
+				case CPdfAction.TType.Launch: return new ActionLaunch(action);
+				case CPdfAction.TType.URI: return new ActionURI(action);
+				case CPdfAction.TType.Named: return new ActionNamed(action);
+				case CPdfAction.TType.JavaScript: return new ActionJS(action);
+				case CPdfAction.TType.ResetForm: return new ActionResetForm(action);
+				default: return new Action(action);
+			}
 		}
 
 		private unsafe void Release()

@@ -287,6 +287,11 @@ namespace PDF
 				return enumerator;
 			}
 			public unsafe PDF.Action Action {
+				get {
+					PDF.Action result = PDF.Action.FromNative(m_pItem->GetAction());
+					GC.KeepAlive(this);
+					return result;
+				}
 				set {
 					CPdfAction* pdfAction;
 					pdfAction = ((value != null) ? value.PdfAction : null);
