@@ -1,3 +1,4 @@
+using MiraLor.Controls.Dialogs.TipOfTheDay;
 using MiraLor.LockedFeatures;
 using PDFCommon.LockedFeatures;
 using PDFViewerApp.LockedFeatures;
@@ -32,6 +33,21 @@ namespace OfficeSuite.Tests.PDF
 
             Assert.False(new PdfLockedFeatures(new PdfViewerRelatedFeatures()).TryGetFeature("Zoom", out var zoom));
             Assert.Null(zoom);
+        }
+
+        [Fact]
+        public void EveryTipOfTheDayNamesAFeatureThatTheViewerHasRelatedFeaturesFor()
+        {
+            var tips = new PdfTipsOfTheDay(new PdfViewerRelatedFeatures());
+
+            for (int step = 1; step <= 9; step++)
+            {
+                Assert.True(tips.TryGetTipOfTheDay(step, out TipOfTheDayViewModel tip));
+                Assert.NotEmpty(tip.RelatedFeatures);
+            }
+
+            Assert.False(tips.TryGetTipOfTheDay(10, out var none));
+            Assert.Null(none);
         }
     }
 }
