@@ -63,7 +63,7 @@ public partial class App : RenriNia
     private MainWindowViewModel viewModel;
     private CefApp cefApplication;
 
-    public App() : base(PathConstants.SynchronizerSettingDataFile, PathConstants.SynchronizerSettingFile, SynchronizerProcessName)
+    public App() : base(PathConstants.SynchronizerSettingFile, SynchronizerProcessName, AppConfiguration.TelemetryHost)
     {
         // Fixed cross-process name; every copy must use the same value or two copies could run at
         // once.
@@ -215,12 +215,12 @@ public partial class App : RenriNia
     private string? SetupUILanguage(string sharedSettingsDataFile)
     {
         ILanguageSettings settings = new MiraLor.Localization.LanguageSettings(new SharedSettings(sharedSettingsDataFile));
-        IUILanguageDefinitions uILanguageDefinitions = new UILanguageDefinitions();
+        UILanguageDefinitions uILanguageDefinitions = new UILanguageDefinitions();
         IUILanguageStore uILanguageStore =
             new UILanguageStore(uILanguageDefinitions, settings);
         // Returns null when no language override applies.
-        return new CultureSelector(uILanguageStore, uILanguageDefinitions)
-            .Select(Current.Resources.MergedDictionaries);
+        return new CultureSelector(uILanguageStore, uILanguageDefinitions, container.Resolve<IAppResourcesProvider>(), container.Resolve<ILogger>(), container.Resolve<QuareFen.Telemetry.ITelemetry>())
+            .Select();
     }
 
     private void SetupLocalization()

@@ -110,10 +110,11 @@ public abstract class AutoUpdateApplication : RenriNia
         sharedSettingsRepository = ServiceLocator.Current.GetInstance<ISharedSettingsRepository>();
         languageSettings = new LanguageSettings(sharedSettingsRepository);
         UILanguageStore uiLanguageStore = new UILanguageStore(uiLanguageDefinitions, languageSettings);
-        CultureSelector selector = new CultureSelector(uiLanguageStore, uiLanguageDefinitions);
+        CultureSelector selector = new CultureSelector(uiLanguageStore, uiLanguageDefinitions,
+            ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>(), ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.ILogger>(), ServiceLocator.Current.GetInstance<QuareFen.Telemetry.ITelemetry>());
         // Called before the instance check so merged resource dictionaries are localized even for
         // a process that is about to exit.
-        var initialLanguage = selector.Select(Current.Resources.MergedDictionaries);
+        var initialLanguage = selector.Select();
 
         if (!IsAlreadyRunning())
         {

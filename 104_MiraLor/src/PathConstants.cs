@@ -23,6 +23,11 @@ namespace MiraLor
         public static string SynchronizerDataDirectory => MSEnvironment.GetProductDirectory(ProductsNames.TelreZoAppDataDirectory);
 
         /// <summary>
+        /// The synchroniser's own settings (beside the suite's shared ones), in its JSON file.
+        /// </summary>
+        public static string SynchronizerSettingFile => System.IO.Path.Combine(SynchronizerDataDirectory, "settings.json");
+
+        /// <summary>
         /// The suite's settings file that all of its programs share.
         /// </summary>
         public static string SharedSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "settings.dat");

@@ -18,9 +18,9 @@ namespace SynchronizerApp.SystemIntegration
         {
             var userSID = this.GetWindowsUserSID();
             var versionTag =
-                deploymentType == DeploymentType.Sideloading
+                deploymentType == DeploymentType.SideLoading
                     ? "sideloading"
-                    : deploymentType == DeploymentType.Store
+                    : deploymentType == DeploymentType.MicrosoftStore
                         ? "msstore"
                         : "personal";
 

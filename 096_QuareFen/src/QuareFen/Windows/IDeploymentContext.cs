@@ -1,4 +1,6 @@
-namespace QuareFen.Platform
+using QuareFen.Platform;
+
+namespace QuareFen.Windows
 {
     public interface IDeploymentContext
     {

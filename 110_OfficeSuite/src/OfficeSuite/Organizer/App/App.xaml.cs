@@ -374,11 +374,12 @@ namespace OfficeSuite.Organizer.App
 
             this.SetSecurityProtocolType();
 
-            CultureSelector cultureSelector = new CultureSelector(this.serviceProvider.GetService<IUILanguageStore>(), new UILanguageDefinitions());
+            CultureSelector cultureSelector = new CultureSelector(this.serviceProvider.GetService<IUILanguageStore>(), new UILanguageDefinitions(),
+                this.serviceProvider.GetService<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>(), this.serviceProvider.GetService<QuareFen.Core.Contracts.Interfaces.ILogger>(), this.serviceProvider.GetService<QuareFen.Telemetry.ITelemetry>());
             FourLetterLanguageProvider languageProvider = this.serviceProvider.GetService<FourLetterLanguageProvider>()!;
             // The language is chosen before the UI application runs. The font, the BrivoVia
             // language and the post-load actions depend on this code.
-            languageProvider.Code = cultureSelector.Select(Application.Current.Resources.MergedDictionaries);
+            languageProvider.Code = cultureSelector.Select();
 
             this.uiApplication.Run();
             this.InitializeLanguageDependentUIFont(languageProvider.Code);
