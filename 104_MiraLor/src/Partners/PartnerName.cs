@@ -1,17 +1,15 @@
 namespace MiraLor.Partners;
 
 /// <summary>
-/// The partners that distribute the programs, as their names are stored (read ignoring case);
-/// None when the program came from no partner. BRIVERIA is the other spelling of Briveria that
-/// some programs use.
+/// The partners whose installs the suite tells apart; a partner is read by this name from the
+/// install data, and None stands for no partner or one that is not known.
 /// </summary>
 public enum PartnerName
 {
     None,
-    EvdeRel,
-    Dalmeza,
-    MVM,
-    KeyRequiredRetail,
     Briveria,
-    BRIVERIA = Briveria
+    Dalmeza,
+    EvdeRel,
+    KeyRequiredRetail,
+    MVM
 }
