@@ -39,8 +39,8 @@ namespace MiraLor.Controls.Dialogs
     {
       try
       {
-        this.sharedSettingsRepository.Write<ITrialDialogSettings>(
-          settings => settings.FirstStartWithTrialIncludedUtc = firstStartWithTrialIncludedUtc);
+        this.sharedSettingsRepository.Write(
+          (ITrialDialogSettings settings) => settings.FirstStartWithTrialIncludedUtc = firstStartWithTrialIncludedUtc);
       }
       catch (Exception ex)
       {
