@@ -37,6 +37,14 @@ public partial class ExcelLib {
     bool ret = ExcelLibPINVOKE.Goto__SWIG_0(address);
     return ret;
   }
+
+  public static void AddLog(LogWriter writer) {
+    ExcelLibPINVOKE.AddLog(LogWriter.getCPtr(writer));
+  }
+
+  public static void RemoveLog(LogWriter writer) {
+    ExcelLibPINVOKE.RemoveLog(LogWriter.getCPtr(writer));
+  }
 }
 
 }

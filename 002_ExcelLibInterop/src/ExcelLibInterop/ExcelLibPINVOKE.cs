@@ -38,6 +38,24 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Goto__SWIG_0", CharSet=CharSet.Unicode)]
   public static extern bool Goto__SWIG_0(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddLog")]
+  public static extern void AddLog(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemoveLog")]
+  public static extern void RemoveLog(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_LogWriter")]
+  public static extern void delete_LogWriter(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_LogWriter")]
+  public static extern IntPtr new_LogWriter();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_LogWriter_WriteLog", CharSet=CharSet.Unicode)]
+  public static extern void LogWriter_WriteLog(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_LogWriter_director_connect")]
+  public static extern void LogWriter_director_connect(HandleRef jarg1, LogWriter.SwigDelegateLogWriter_0 delegate0);
 }
 
 }
