@@ -1,6 +1,5 @@
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
-using MiraLor = QuareFen;
 
 namespace PDFEditorApp.Controls
 {

@@ -1,4 +1,5 @@
 using QuareFen.Wpf.Converters;
+using MiraLor;
 using QuareFen.Wpf.Controls;
 using System;
 using System.Globalization;
