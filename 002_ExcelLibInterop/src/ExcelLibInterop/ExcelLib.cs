@@ -33,6 +33,18 @@ public partial class ExcelLib {
     ExcelLibPINVOKE.SaveForCopy(filePath, names, names.Length);
   }
 
+  public static bool Goto(string address) {
+    bool ret = ExcelLibPINVOKE.Goto__SWIG_0(address);
+    return ret;
+  }
+
+  public static void AddLog(LogWriter writer) {
+    ExcelLibPINVOKE.AddLog(LogWriter.getCPtr(writer));
+  }
+
+  public static void RemoveLog(LogWriter writer) {
+    ExcelLibPINVOKE.RemoveLog(LogWriter.getCPtr(writer));
+  }
 }
 
 }
