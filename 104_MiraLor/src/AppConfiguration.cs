@@ -27,6 +27,11 @@ namespace MiraLor
         public static BuildType BuildType => config.GetEnum(new AppConfigKey<BuildType> { Key = nameof(BuildType), DefaultValue = BuildType.Production });
 
         /// <summary>
+        /// A production build: its analytics go to the production projects.
+        /// </summary>
+        public static bool IsProductionEnvironment => BuildType == BuildType.Production;
+
+        /// <summary>
         /// When on, the window content is drawn in software whatever the video card.
         /// </summary>
         public static bool DisableAutoHardwareAcceleration => config.Get(new AppConfigKey<bool> { Key = nameof(DisableAutoHardwareAcceleration), DefaultValue = false });

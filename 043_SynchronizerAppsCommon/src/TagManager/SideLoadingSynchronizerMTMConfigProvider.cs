@@ -100,7 +100,7 @@ public class SideLoadingSynchronizerMTMConfigProvider(
     public new GoogleAnalyticsConfiguration GetAnalyticsConfig() =>
         GetAnalyticsConfigOrDefault(() =>
             new GA4DefaultConfigFactory()
-                .GetWpfTelreZoDefaultAnalyticsConfig(AppConfiguration.IsProductionEnvironment));
+                .GetWpfTelreZoDefaultAnalyticsConfig(MiraLor.AppConfiguration.IsProductionEnvironment));
 
     public new AbandonedPurchaseConfiguration GetAbandonedPurchaseConfig() => new(false);
 
@@ -111,6 +111,8 @@ public class SideLoadingSynchronizerMTMConfigProvider(
     public string GetTelreZoPlansUrl() => GetTelreZoPlansUrlOrDefault();
 
     public string GetTelreZoDownloadUrl() => GetTelreZoDownloadUrlOrDefault();
+
+    public string GetWhatIsNewUrl() => GetWhatIsNewUrlOrDefault();
 
     public string GetOfficeSuiteDownloadUrl() => GetOfficeSuiteDownloadUrlOrDefault();
 
