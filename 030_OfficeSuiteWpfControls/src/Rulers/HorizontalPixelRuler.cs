@@ -1,4 +1,4 @@
-using quarefen.MeasureTypes;
+using static quarefen.MeasureTypes;
 using QuareFen.Localization.Resources;
 using System;
 using System.Collections.Generic;

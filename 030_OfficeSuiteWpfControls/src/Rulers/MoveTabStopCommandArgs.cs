@@ -1,4 +1,4 @@
-using quarefen.MeasureTypes;
+using static quarefen.MeasureTypes;
 
 namespace OfficeSuite.Wpf.Controls.Rulers;
 

@@ -1,8 +1,4 @@
-using QuareFen.Framework.Wpf.WPF;
 using QuareFen.Localization.Resources;
-using QuareFen.measure;
-using QuareFen.mscommon;
-using QuareFen.BrivoVia._object;
 using QuareFen.Wpf;
 using QuareFen.Wpf.Controls;
 using QuareFen.Wpf.Utils;
@@ -635,12 +631,12 @@ namespace OfficeSuite.Wpf.Controls.Rulers
             var width = TopGutter;
             if (IsHorizontal)
             {
-                pageMargin = MiraLor.MeasureUnitsManager.Convert(MiraLor.UnitType.Millimeters, ValueConverter.ValueType, 15f);
+                pageMargin = MiraLor.MeasureUnitsManager.Convert(MiraLor.UnitType.Millimeter, ValueConverter.ValueType, 15f);
                 width = LeftGutter + RightGutter;
             }
             else
             {
-                pageMargin = MiraLor.MeasureUnitsManager.Convert(MiraLor.UnitType.Millimeters, ValueConverter.ValueType, 5f);
+                pageMargin = MiraLor.MeasureUnitsManager.Convert(MiraLor.UnitType.Millimeter, ValueConverter.ValueType, 5f);
             }
 
             if (UseTextBox)
@@ -1393,25 +1389,25 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                 }
                 EndMarginUserUnits = (double)ValueConverter.Convert(EndMargin + EndGutter, typeof(double), null, null);
 
-                if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Centimeters)
+                if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Centimeter)
                 {
                     NumbersStep = 1;
                     Step = 0.5;
                     SmallStep = 0.1;
                 }
-                else if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Inches)
+                else if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Inch)
                 {
                     NumbersStep = 1;
                     Step = 0.5;
                     SmallStep = 0.25;
                 }
-                else if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Millimeters)
+                else if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Millimeter)
                 {
                     NumbersStep = 10;
                     Step = 5;
                     SmallStep = 1;
                 }
-                else if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Points)
+                else if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Point)
                 {
                     NumbersStep = 36;
                     Step = 36;
@@ -1443,7 +1439,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                 {
                     SmallStep = Step;
                 }
-                else if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Millimeters && Length < 1510)
+                else if (ValueConverter.UserDisplayValueType == MiraLor.UnitType.Millimeter && Length < 1510)
                 {
                     SmallStep = Step;
                 }

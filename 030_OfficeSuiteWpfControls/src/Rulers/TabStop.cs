@@ -6,6 +6,7 @@ using QuareFen.Localization.Resources;
 using QuareFen.Wpf.ResourceResolution;
 
 using MiraLor;
+using DpiAwareImageTools = QuareFen.Wpf.ResourceResolution.DpiAwareImageTools;
 
 namespace OfficeSuite.Wpf.Controls.Rulers;
 
@@ -187,14 +188,14 @@ public class TabStop : ViewModelBase
 	}
 
 	/// <summary>
-	/// A fresh converter on each call with a pixel value type. AppendUnitName controls whether the
+	/// A fresh converter on each call with a twips value type. AppendUnitName controls whether the
 	/// unit name follows the number, formatted with the current UI culture.
 	/// </summary>
 	public static string TwipsToUserUnit(int twips, bool appendUnit)
 	{
 		UnitConverter olu = new UnitConverter();
 
-		olu.ValueType = UnitType.Px;
+		olu.ValueType = UnitType.Twips;
 		olu.AppendUnitName = appendUnit;
 
 		return olu.Convert(twips, typeof(string), null, CultureInfo.CurrentUICulture).ToString();

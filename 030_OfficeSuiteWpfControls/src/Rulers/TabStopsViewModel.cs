@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using quarefen.MeasureTypes;
+using static quarefen.MeasureTypes;
 
 namespace OfficeSuite.Wpf.Controls.Rulers
 {
@@ -215,12 +215,12 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                 return false;
 
             float xrounded = MiraLor.MeasureUnitsManager.Convert(
-                MiraLor.UnitType.twip,
+                MiraLor.UnitType.Twips,
                 MiraLor.MeasureUnitsManager.CurrentUserMeasureUnit,
                 x.Value);
 
             float yrounded = MiraLor.MeasureUnitsManager.Convert(
-                MiraLor.UnitType.twip,
+                MiraLor.UnitType.Twips,
                 MiraLor.MeasureUnitsManager.CurrentUserMeasureUnit,
                 y.Value);
 

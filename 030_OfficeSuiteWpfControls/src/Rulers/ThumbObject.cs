@@ -5,7 +5,7 @@ using System.Windows.Automation;
 using System.Windows.Automation.Peers;
 using System.Windows.Media;
 using QuareFen.Wpf.Utils;
-using quarefen.MeasureTypes;
+using static quarefen.MeasureTypes;
 
 namespace OfficeSuite.Wpf.Controls.Rulers
 {
@@ -40,10 +40,10 @@ namespace OfficeSuite.Wpf.Controls.Rulers
         /// Decided by index alone. The type is not checked.
         /// </summary>
         public static bool IsParagraphItem(this ThumbObject thumbObject) =>
-            thumbObject.index == (int)ThumbIndexes.ParagraphFirstLine ||
-            thumbObject.index == (int)ThumbIndexes.ParagraphHangingIndent ||
-            thumbObject.index == (int)ThumbIndexes.ParagraphLeftIndent ||
-            thumbObject.index == (int)ThumbIndexes.ParagraphRightIndent;
+            thumbObject.index == (int)ThumbItem.FirstLineIndentThumb ||
+            thumbObject.index == (int)ThumbItem.HangingIndentThumb ||
+            thumbObject.index == (int)ThumbItem.LeftIndentThumb ||
+            thumbObject.index == (int)ThumbItem.RightIndentThumb;
 
         /// <summary>
         /// Any index other than the four paragraph indexes counts as a section item.

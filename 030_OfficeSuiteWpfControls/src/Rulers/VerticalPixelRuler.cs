@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using MiraLor;
-using quarefen.MeasureTypes;
+using static quarefen.MeasureTypes;
 
 
 namespace OfficeSuite.Wpf.Controls.Rulers

@@ -1,0 +1,14 @@
+namespace System
+{
+    /// <summary>
+    /// Range checks on numbers: both bounds count as inside.
+    /// </summary>
+    public static class MathExtensions
+    {
+        public static bool IsBetween(this double value, double min, double max) => value >= min && value <= max;
+
+        public static bool IsBetween(this int value, int min, int max) => value >= min && value <= max;
+
+        public static double Clamp(this double value, double min, double max) => value < min ? min : value > max ? max : value;
+    }
+}
