@@ -4,11 +4,18 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("urn:fluent-ribbon", "Fluent")]
 
 namespace Fluent
 {
     public class ToggleButton : System.Windows.Controls.Primitives.ToggleButton
     {
+        /// <summary>
+        /// The size the ribbon lays the button out at ("Large", "Middle", "Small"); kept as given.
+        /// </summary>
+        public string SizeDefinition { get; set; }
     }
 
     public class MenuItem : System.Windows.Controls.MenuItem

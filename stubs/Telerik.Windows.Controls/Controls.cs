@@ -24,6 +24,14 @@ namespace Telerik.Windows.Controls
     {
     }
 
+    public class RadTabItem : TabItem
+    {
+    }
+
+    public class RadButton : Button
+    {
+    }
+
     /// <summary>
     /// A menu item that is current while the keyboard is on it.
     /// </summary>
