@@ -3184,6 +3184,12 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_setBackgroundColor")]
   public static extern void IShapeEditor_setBackgroundColor(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPresetPatternList")]
+  public static extern IntPtr IShapeEditor_getPresetPatternList(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_createPatternPresetImage")]
+  public static extern IntPtr IShapeEditor_createPatternPresetImage(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPresetPattern")]
   public static extern int IShapeEditor_getPresetPattern(HandleRef jarg1);
 
@@ -3501,6 +3507,15 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SkBitmapWrapper_getPixels")]
   public static extern IntPtr SkBitmapWrapper_getPixels(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_PresetPatternVector")]
+  public static extern void delete_PresetPatternVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PresetPatternVector_size")]
+  public static extern uint PresetPatternVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PresetPatternVector_getitem")]
+  public static extern int PresetPatternVector_getitem(HandleRef jarg1, int jarg2);
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_StringVector_size")]
   public static extern uint StringVector_size(HandleRef jarg1);

@@ -185,6 +185,18 @@ public class IShapeEditor : IDisposable {
     return ret;
   }
 
+  public virtual PresetPatternVector getPresetPatternList() {
+    PresetPatternVector ret = new PresetPatternVector(CommonDotNetBEPINVOKE.IShapeEditor_getPresetPatternList(swigCPtr), true);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual SkBitmapWrapper createPatternPresetImage(PresetPattern pattern, int width, int height) {
+    SkBitmapWrapper ret = new SkBitmapWrapper(CommonDotNetBEPINVOKE.IShapeEditor_createPatternPresetImage(swigCPtr, (int)pattern, width, height), true);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public virtual void setPresetPattern(PresetPattern pattern) {
     CommonDotNetBEPINVOKE.IShapeEditor_setPresetPattern(swigCPtr, (int)pattern);
     if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
