@@ -9,7 +9,7 @@ namespace Spreadsheet.Utils
     /// <summary>
     /// Bridges the library's analytics events to the tracker registered in the service locator.
     /// </summary>
-    public class ExcelLibAnalytics : IAnalytics
+    public class ExcelLibAnalytics : ExcelLibInterop.IAnalytics
     {
         /// <summary>
         /// Resolved lazily so the service locator only has to be configured before the first event.

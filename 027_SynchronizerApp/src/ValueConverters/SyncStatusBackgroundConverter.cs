@@ -21,14 +21,14 @@ namespace SynchronizerApp.ValueConverters
             {
                 Brush brush;
 
-                // Disconnected and Paused share the inactive brush; only syncing and up-to-date
+                // Offline and Paused share the inactive brush; only syncing and up-to-date
                 // have their own brushes.
                 switch (status)
                 {
-                    case SyncStatus.Disconnected:
+                    case SyncStatus.Offline:
                         brush = this.InActiveBrush;
                         break;
-                    case SyncStatus.InProgress:
+                    case SyncStatus.Syncing:
                         brush = this.SyncingBrush;
                         break;
                     case SyncStatus.UpToDate:

@@ -22,10 +22,10 @@ namespace SynchronizerApp.ValueConverters
 
                 switch (status)
                 {
-                    case SyncStatus.Disconnected:
+                    case SyncStatus.Offline:
                         imageSource = DpiAwareImageTools.LoadImage("StatusNoInternetConnection", "png");
                         break;
-                    case SyncStatus.InProgress:                        
+                    case SyncStatus.Syncing:                        
                         imageSource = DpiAwareImageTools.LoadImage("StatusSyncing", "png");
                         break;
                     case SyncStatus.UpToDate:

@@ -22,10 +22,10 @@ namespace SynchronizerApp.ValueConverters
 
                 switch (status)
                 {
-                    case SyncStatus.Disconnected:
+                    case SyncStatus.Offline:
                         messageParameter = LocalizersRegistry.Localize("OSS_StatusNoConnection");
                         break;
-                    case SyncStatus.InProgress:
+                    case SyncStatus.Syncing:
                         // A missing, non-list or empty pending list falls back to the generic
                         // syncing text.
                         if (!(values[1] is IReadOnlyList<string> pendingFiles) || pendingFiles.Count == 0)

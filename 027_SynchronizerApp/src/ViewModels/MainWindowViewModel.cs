@@ -796,7 +796,7 @@ namespace SynchronizerApp.ViewModels
                 && SynchronizerStarted
                 && !starting
                 && !pausing
-                && (SyncStatus == SyncStatus.Synced || PendingFileNames?.Count > 0);
+                && (SyncStatus == SyncStatus.UpToDate || PendingFileNames?.Count > 0);
         }
 
         private async void OpenNewDocument()
@@ -1042,7 +1042,7 @@ namespace SynchronizerApp.ViewModels
             // Nothing is fetched while paused, offline or not configured.
             if (IsConfigured
                 && SyncStatus != SyncStatus.Paused
-                && SyncStatus != SyncStatus.NoConnection)
+                && SyncStatus != SyncStatus.Offline)
             {
                 try
                 {
@@ -1092,7 +1092,7 @@ namespace SynchronizerApp.ViewModels
             {
                 // updating the drive state following offline-event is necessary
                 // drive might still initiate some actions initiated by the web changes
-                mainDispatcher.InvokeAsync(() => SyncStatus = SyncStatus.NoConnection);
+                mainDispatcher.InvokeAsync(() => SyncStatus = SyncStatus.Offline);
             }
         }
 
@@ -1104,10 +1104,10 @@ namespace SynchronizerApp.ViewModels
                 // SynchronizerStarted keeps a late result from overwriting Paused.
                 if (SynchronizerStarted)
                 {
-                    // Synced needs both a successful run and zero pending files. A successful run
+                    // UpToDate needs both a successful run and zero pending files. A successful run
                     // that leaves 3 files pending still shows Syncing.
                     if (e.Successful && e.NumberOfPendingFiles == 0)
-                        SyncStatus = SyncStatus.Synced;
+                        SyncStatus = SyncStatus.UpToDate;
                     else
                         SyncStatus = SyncStatus.Syncing;
 
@@ -1527,7 +1527,7 @@ namespace SynchronizerApp.ViewModels
         private void UpdateTrayIcon()
         {
             // When the drive is not configured, a fixed icon is shown whatever the sync status is.
-            // The default branch covers Synced.
+            // The default branch covers UpToDate.
             if (IsConfigured)
             {
                 switch (SyncStatus)
@@ -1538,7 +1538,7 @@ namespace SynchronizerApp.ViewModels
                     case SyncStatus.Syncing:
                         SetTrayIcon("/Images/Icons/StatusSyncing.ico");
                         break;
-                    case SyncStatus.NoConnection:
+                    case SyncStatus.Offline:
                         SetTrayIcon("/Images/Icons/StatusNoConnection.ico");
                         break;
                     default:

@@ -36,13 +36,13 @@ namespace SynchronizerApp.Windows.Login.ViewModels
         private void SwitchAccount()
         {
             analytics.TrackDriveSwitchAccount();
-            _stepTransition.GoToState("SelectLogin");
+            stepTransition.GoToState("SelectLogin");
         }
 
         private void Continue()
         {
             // Continuing keeps the signed-in account and moves to folder selection.
-            _stepTransition.GoToState("SetupSyncFolder");
+            stepTransition.GoToState("SetupSyncFolder");
         }
     }
 }
