@@ -1,6 +1,6 @@
 namespace SynchronizerApp.Extensions
 {
-    using Synchronizer.Storage;
+    using Synchronizer.Storage.Contracts;
 
     public static class InfoExtension
     {

@@ -118,7 +118,7 @@ namespace SynchronizerApp.Windows.Login.ViewModels
             // closes.
             if (!loginBag.User.IsLogged)
             {
-                _stepTransition.GoToState("Close");
+                stepTransition.GoToState("Close");
                 return;
             }
 
@@ -183,7 +183,7 @@ namespace SynchronizerApp.Windows.Login.ViewModels
                 var mssgDenided = string.Format(LocalizersRegistry.Localize("OSS_NoAccessToFolderErrorMessage"),
                     SyncFolderPath);
                 dialogService.ShowErrorNotification(mssgDenided, LocalizersRegistry.Localize("OSS_MessageBoxTitle"));
-                _stepTransition.GoToState("SetupSyncFolder");
+                stepTransition.GoToState("SetupSyncFolder");
             }
             catch (SystemException)
             {
@@ -192,7 +192,7 @@ namespace SynchronizerApp.Windows.Login.ViewModels
                     string.Format(LocalizersRegistry.Localize("OSS_ErrorCreatingSelectedRootPath"), rootPath);
                 dialogService.ShowErrorNotification(createDirectoryRestricted,
                     LocalizersRegistry.Localize("OSS_MessageBoxTitle"));
-                _stepTransition.GoToState("SetupSyncFolder");
+                stepTransition.GoToState("SetupSyncFolder");
             }
         }
 
@@ -212,7 +212,7 @@ namespace SynchronizerApp.Windows.Login.ViewModels
                 analytics.TrackDriveSetupFailed(ex.Message);
             }
 
-            _stepTransition.GoToState("Close");
+            stepTransition.GoToState("Close");
         }
 
         /// <summary>
