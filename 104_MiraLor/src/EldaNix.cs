@@ -12,7 +12,6 @@ using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
 using QuareFen.BrivoVia.InAppEvents;
 using QuareFen.Platform;
-using QuareFen.Presentation.RecentFiles;
 using QuareFen.Telemetry;
 using QuareFen.UetAnalytics;
 using QuareFen.Windows;
@@ -24,11 +23,9 @@ using QuareFen.Windows.SingleSign;
 using QuareFen.Wpf.Controls.Callouts;
 using QuareFen.Wpf.Themes;
 using QuareFen.Wpf.Windows;
-using QuareFen.WebView;
 using OfficeSuite;
 using OfficeSuite.BrivoVia.FileTransfer;
 using OfficeSuite.Settings;
-using MiraLor.Analytics.MOTW;
 using MiraLor.AppMode;
 using MiraLor.AutoUpdate;
 using MiraLor.Banderols.UI;
@@ -60,12 +57,10 @@ using MiraLor.Referral;
 using MiraLor.SessionManagement;
 using MiraLor.Settings;
 using MiraLor.SingleSign;
-using MiraLor.SurveyDuringUsage;
 using MiraLor.TagManager.Providers.AppLinks;
 using MiraLor.TagManager.Providers.Collaboration;
 using MiraLor.TagManager.Providers.RateUs;
 using MiraLor.TagManager.Providers.ViewMode;
-using MiraLor.UserProduct;
 using MiraLor.UserProductResearchService;
 using MiraLor.UserProductResearchService.UserProductResearchSettingsProvider;
 using MiraLor.Utils;
@@ -763,7 +758,7 @@ namespace MiraLor
             return ServiceLocator.Current.GetInstance<IEventAggregator>();
         }
 
-        protected ISingleSign CreateSingleSign(CommonServiceLocator.IServiceLocator serviceLocator)
+        protected ISingleSign CreateSingleSign(global::CommonServiceLocator.IServiceLocator serviceLocator)
         {
             var loginDataHandler = serviceLocator.GetInstance<QuareFen.Account.Login.LoginDataHandler>();
             BrivoViaAppInfo brivoViaAppInfo = serviceLocator.GetInstance<BrivoViaAppInfo>();
