@@ -1,6 +1,7 @@
 using OfficeSuite.Mail.Common.Contracts;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf.ViewModels;
+using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core.Data;
 using OfficeSuite.Organizer.Wpf.ViewModels.Base;
 

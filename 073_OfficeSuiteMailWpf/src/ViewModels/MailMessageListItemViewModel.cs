@@ -20,7 +20,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         private readonly IMailApplication mailApplication;
 
         public MailMessageListItemViewModel(ILogger logger, IMailApplication mailApplication, TitleDisplayMode titleDisplayMode, ListItemId id, string subject, string toCache, string senderCache, DateTime utcDeliveryDate, Boolean hasAttachments, ulong size, Organizer.Common.Enums.MailImportance Importance, int modifiedFlagsBits, MailMessageFlags originalFlags, ClientFlags clientFlags, ulong folderId)
-            : base(titleDisplayMode, id, subject, (titleDisplayMode == TitleDisplayMode.From) ? senderCache : toCache, senderCache, toCache, folderId, utcDeliveryDate, hasAttachments, size, Importance, clientFlags, logger)
+            : base(titleDisplayMode, id, subject, (titleDisplayMode == TitleDisplayMode.Senders) ? senderCache : toCache, senderCache, toCache, folderId, utcDeliveryDate, hasAttachments, size, Importance, clientFlags, logger)
         {
             this.mailApplication = mailApplication;
 
