@@ -31,7 +31,7 @@ namespace OfficeSuite.Translation
             this.httpFileTransfer = httpFileTransfer;
         }
 
-        public async Task<IEnumerable<SupportedLanguage>> GetSupportedLanguagesAsync(string account, string token,
+        public async Task<IEnumerable<SupportedLanguage>> GetSupportedDocumentLanguagesAsync(string account, string token,
             string sourceExtension, CancellationToken ct)
         {
             // Because this list is cached, only the first call's extension decides which languages
@@ -55,11 +55,22 @@ namespace OfficeSuite.Translation
             return supportedLanguages;
         }
 
+        public async Task<IEnumerable<SupportedLanguage>> GetSupportedTextLanguagesAsync(CancellationToken ct)
+        {
+            IDictionary<string, string> targetLanguages = await translation.ListTextTargetLanguages(ct);
+            var languages = new List<SupportedLanguage>();
+            foreach (KeyValuePair<string, string> kvp in targetLanguages)
+            {
+                languages.Add(new SupportedLanguage(kvp.Key, kvp.Value));
+            }
+            return languages;
+        }
+
         /// <summary>
         /// Progress runs in fixed bands: create 0.10–0.12, wait 0.12–0.15, upload 0.15–0.35,
         /// confirm 0.35–0.37, translate 0.37–0.87, download 0.87–1.00.
         /// </summary>
-        public async Task<TranslationResult> TranslateFileAsync(string account, string token, FileInfo sourceFile,
+        public async Task<DocumentTranslationResult> TranslateFileAsync(string account, string token, FileInfo sourceFile,
             FileInfo destinationFile, IProgress<float> progressFrom0To1, CancellationToken cancellationToken,
             string targetLanguageCode, string sourceLanguageCode = Constants.AutoDetectLanguage)
         {
@@ -115,7 +126,7 @@ namespace OfficeSuite.Translation
             }
 
             // This is reached only after a successful download, because every other branch throws.
-            return new TranslationResult(destinationFile, translationResponse.CharacterCharged);
+            return new DocumentTranslationResult(destinationFile, translationResponse.CharacterCharged);
         }
 
         private async Task<DocumentTranslationResponse> GetTranslationStatus(DocumentTranslationResponse translationResponse,

@@ -6,8 +6,8 @@ namespace OfficeSuite.Translation
         /// <summary>
         /// A file size of -1 means the check was rejected before any copy was saved.
         /// </summary>
-        void TrackTranslateClicked(int wordCount, long fileSizeBytes, bool overLimit);
-        void TrackTranslateResult(bool success, string errorCode, int chargedCharacters, int exceededWords, bool exceededLimit);
-        void TrackTranslateResult(bool success, string errorCode, int chargedCharacters);
+        void TrackTranslateClicked(int wordCount, long fileSizeBytes, bool wordShortage);
+        void TrackTranslateResult(bool success, string errorMessage, int chargedCharacters, int totalCharacters, bool missingConnection);
+        void TrackTranslateResult(bool success, string errorMessage, int chargedCharacters);
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace OfficeSuite.Translation
 {
     public interface ITranslationSettings
@@ -12,5 +14,6 @@ namespace OfficeSuite.Translation
         /// Checked against the saved copy's size in bytes, and only a larger size is refused.
         /// </summary>
         long MaxFileSizeBytes { get; }
+        List<Language> ShortlistOfDestinationLanguages { get; set; }
     }
 }

@@ -12,13 +12,18 @@ namespace OfficeSuite.Translation
         /// Progress is reported from 0 to 1, and the source language defaults to null, which means
         /// auto-detect.
         /// </summary>
-        Task<TranslationResult> TranslateFileAsync(string account, string token, FileInfo sourceFile, FileInfo destinationFile,
+        Task<DocumentTranslationResult> TranslateFileAsync(string account, string token, FileInfo sourceFile, FileInfo destinationFile,
             IProgress<float> progressFrom0To1, CancellationToken cancellationToken, string targetLanguageCode,
             string sourceLanguageCode = Constants.AutoDetectLanguage);
         
         /// <summary>
         /// The list returned may be cached from the first call, depending on the implementation.
         /// </summary>
-        Task<IEnumerable<SupportedLanguage>> GetSupportedLanguagesAsync(string account, string token, string sourceExtension, CancellationToken ct);
+        Task<IEnumerable<SupportedLanguage>> GetSupportedDocumentLanguagesAsync(string account, string token, string sourceExtension, CancellationToken ct);
+
+        /// <summary>
+        /// The languages that text, not documents, may be translated into.
+        /// </summary>
+        Task<IEnumerable<SupportedLanguage>> GetSupportedTextLanguagesAsync(CancellationToken ct);
     }
 }

@@ -175,7 +175,7 @@ namespace OfficeSuite.Translation
             TranslationClient = new DocumentTranslationClient(new Uri(translationEndpoint), new AzureKeyCredential(translationKey));
         }
 
-        public async Task<TranslationResult> TranslateFileAsync(FileInfo sourceFile, FileInfo destinationFile, IProgress<float> progressFrom0To1, CancellationToken cancellationToken, string targetLanguageCode, string sourceLanguageCode = null)
+        public async Task<DocumentTranslationResult> TranslateFileAsync(FileInfo sourceFile, FileInfo destinationFile, IProgress<float> progressFrom0To1, CancellationToken cancellationToken, string targetLanguageCode, string sourceLanguageCode = null)
         {
             // The GUID suffix gives each call its own containers, so concurrent translations do
             // not see each other's blobs.
@@ -240,7 +240,7 @@ namespace OfficeSuite.Translation
                 // download happened, and it still returns destinationFile.
                 var translatedFile = destinationFile;
                 int chargedCharacters = await GetChargedCharacters(translateOp);
-                return new TranslationResult(translatedFile, chargedCharacters);
+                return new DocumentTranslationResult(translatedFile, chargedCharacters);
             }
             finally
             {

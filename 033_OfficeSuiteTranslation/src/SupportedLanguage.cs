@@ -8,6 +8,10 @@ public class SupportedLanguage
         LanguageName = languageName;
     }
 
+    public SupportedLanguage(Language language) : this(language.TwoLetterISOLanguageName, language.DisplayName)
+    {
+    }
+
     public string ISOCode { get; }
     public string LanguageName { get; }
 

@@ -12,6 +12,12 @@ namespace OfficeSuite.Translation
             Reason = reason;
         }
 
+        public TranslationErrorException(TranslationErrorReason reason, Exception innerException)
+            : base(innerException?.Message, innerException)
+        {
+            Reason = reason;
+        }
+
         /// <summary>
         /// Message prefixes the reason, so callers that log e.Message also see it.
         /// </summary>

@@ -10,6 +10,11 @@ namespace OfficeSuite.Translation
         FileSizeTooLargeError,
         DocumentIsProtected,
         ServerError,
-        ClientError
+        ClientError,
+        Other,
+        DocumentAccessIsDenied,
+        DocumentExceedsTheLimitOfWords,
+        DocumentExceedsTheFileSizeLimit,
+        EmptyResult
     }
 }

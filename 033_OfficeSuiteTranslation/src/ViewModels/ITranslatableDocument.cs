@@ -8,6 +8,7 @@ public interface ITranslatableDocument
 {
     string Title { get; }
     string RealContentType { get; }
+    string DefaultContentType { get; }
     bool HasProtection { get; }
     Task<int> GetWordsCount();
     /// <summary>
@@ -15,5 +16,6 @@ public interface ITranslatableDocument
     /// file's info.
     /// </summary>
     Task<FileInfo> SaveCopyForTranslation(Func<FileInfo> createTempFileFn);
+    Task<FileInfo> SaveCopyForExternalService(Func<FileInfo> createTempFileFn, bool validateFile);
     string GetTranslatedFileName(SupportedLanguage sourceLanguage, SupportedLanguage destinationLanguage);
 }

@@ -81,7 +81,7 @@ public class TranslationViewModel : BindableBase
 
         // The document's content type is sent without its leading dot, the form the service
         // expects as a source extension.
-        IEnumerable<SupportedLanguage> languages = await translator.GetSupportedLanguagesAsync(account, token,
+        IEnumerable<SupportedLanguage> languages = await translator.GetSupportedDocumentLanguagesAsync(account, token,
             document.RealContentType.TrimStart('.'), ct);
 
         // Languages are sorted by display name, then copied into separate lists for destination
@@ -99,7 +99,7 @@ public class TranslationViewModel : BindableBase
         InitializeDestinationLanguage(orderedLanguages);
     }
 
-    public async Task<TranslationResult> Translate(string account, string token, IProgress<float> progress, CancellationToken cancellationToken)
+    public async Task<DocumentTranslationResult> Translate(string account, string token, IProgress<float> progress, CancellationToken cancellationToken)
     {
         // The word count is taken before the protection check so that every rejected attempt can
         // still report it to analytics.
@@ -150,7 +150,7 @@ public class TranslationViewModel : BindableBase
 
             // The translator's 0–1 progress fills the outer range 0.1–1.0, after the save band.
             var nestedProgress = new NestedProgress(0.1f, 1.0f, progress);
-            TranslationResult result = await translator.TranslateFileAsync(account, token, sourceFileInfo, destinationFile,
+            DocumentTranslationResult result = await translator.TranslateFileAsync(account, token, sourceFileInfo, destinationFile,
                 nestedProgress, cancellationToken,
                 SelectedDestinationLanguage.ISOCode, SelectedSourceLanguage.ISOCode);
 

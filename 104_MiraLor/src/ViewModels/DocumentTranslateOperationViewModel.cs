@@ -6,6 +6,7 @@ using OfficeSuite.Translation;
 using System;
 using System.IO;
 using MiraLor.Cloud;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.ViewModels.Translation;
 
 namespace MiraLor.ViewModels

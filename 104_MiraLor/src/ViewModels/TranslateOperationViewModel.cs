@@ -28,7 +28,7 @@ namespace MiraLor.ViewModels
 
         public TranslationErrorException TranslationError { get; private set; }
 
-        public TranslationResult TranslationResult { get; private set; }
+        public DocumentTranslationResult TranslationResult { get; private set; }
 
         public void Report(float value)
         {

@@ -149,7 +149,7 @@ namespace OfficeSuite.Tests.Translation
             public void Report(float value) { lock (values) values.Add(value); }
         }
 
-        private sealed class Document : ITranslatableDocument
+        internal sealed class Document : ITranslatableDocument
         {
             public bool HasProtection { get; set; }
             public int Words { get; set; } = 120;
@@ -157,6 +157,7 @@ namespace OfficeSuite.Tests.Translation
             public FileInfo SavedCopy { get; private set; }
             public string Title => "Report";
             public string RealContentType => ".docx";
+            public string DefaultContentType => ".docx";
             public Task<int> GetWordsCount() => Task.FromResult(Words);
 
             public Task<FileInfo> SaveCopyForTranslation(Func<FileInfo> createTempFileFn)
@@ -168,17 +169,19 @@ namespace OfficeSuite.Tests.Translation
                 return Task.FromResult(SavedCopy);
             }
 
+            public Task<FileInfo> SaveCopyForExternalService(Func<FileInfo> createTempFileFn, bool validateFile) => SaveCopyForTranslation(createTempFileFn);
+
             public string GetTranslatedFileName(SupportedLanguage sourceLanguage, SupportedLanguage destinationLanguage) =>
                 $"{Title} ({(sourceLanguage.ISOCode == "" ? "auto" : sourceLanguage.ISOCode)} -> {destinationLanguage.ISOCode}){RealContentType}";
         }
 
-        private sealed class Translator : ITranslator
+        internal sealed class Translator : ITranslator
         {
             public string SourceExtension, TargetLanguage, SourceLanguage, SentContent;
             public FileInfo SentFile;
             public Exception Failure;
 
-            public Task<IEnumerable<SupportedLanguage>> GetSupportedLanguagesAsync(string account, string token, string sourceExtension, CancellationToken ct)
+            public Task<IEnumerable<SupportedLanguage>> GetSupportedDocumentLanguagesAsync(string account, string token, string sourceExtension, CancellationToken ct)
             {
                 SourceExtension = sourceExtension;
                 return Task.FromResult<IEnumerable<SupportedLanguage>>(new[]
@@ -187,7 +190,10 @@ namespace OfficeSuite.Tests.Translation
                 });
             }
 
-            public Task<TranslationResult> TranslateFileAsync(string account, string token, FileInfo sourceFile, FileInfo destinationFile,
+            public Task<IEnumerable<SupportedLanguage>> GetSupportedTextLanguagesAsync(CancellationToken ct) =>
+                Task.FromResult<IEnumerable<SupportedLanguage>>(new[] { new SupportedLanguage("fr", "French"), new SupportedLanguage("en", "English") });
+
+            public Task<DocumentTranslationResult> TranslateFileAsync(string account, string token, FileInfo sourceFile, FileInfo destinationFile,
                 IProgress<float> progressFrom0To1, CancellationToken cancellationToken, string targetLanguageCode, string sourceLanguageCode = null)
             {
                 if (Failure != null)
@@ -196,19 +202,20 @@ namespace OfficeSuite.Tests.Translation
                 }
                 (SentFile, SentContent, TargetLanguage, SourceLanguage) = (sourceFile, File.ReadAllText(sourceFile.FullName), targetLanguageCode, sourceLanguageCode);
                 progressFrom0To1?.Report(0.5f);
-                return Task.FromResult(new TranslationResult(destinationFile, 42));
+                return Task.FromResult(new DocumentTranslationResult(destinationFile, 42));
             }
         }
 
-        private sealed class Settings : ITranslationSettings
+        internal sealed class Settings : ITranslationSettings
         {
             public string DefaultDestinationLanguageId { get; set; }
             public string ApplicationLanguageId { get; set; } = "en";
             public int MaxTranslateWords => 1000;
             public long MaxFileSizeBytes { get; set; } = 1000;
+            public List<Language> ShortlistOfDestinationLanguages { get; set; } = new List<Language>();
         }
 
-        private sealed class Analytics : ITranslationAnalytics
+        internal sealed class Analytics : ITranslationAnalytics
         {
             public List<string> Events { get; } = new List<string>();
             public void TrackTranslateViewShown() => Events.Add("shown");

@@ -3,7 +3,7 @@ namespace QuareFen.Threading.Tasks
     using System;
     using System.Threading.Tasks;
 
-    public class TaskWithProgressExecutor
+    public static class TaskWithProgressExecutor
     {
         public static async Task ExecuteTaskWithIncrementalProgressReporting(Task task, IProgress<float>? progressFrom0To1, float initialProgress, float endProgress, TimeSpan expectedTime, int steps = 5)
         {
@@ -15,7 +15,7 @@ namespace QuareFen.Threading.Tasks
             progressFrom0To1?.Report(endProgress);
         }
 
-        public static async Task<TResult> ExecuteTaskWithResultWithIncrementalProgressReporting<TResult>(Task<TResult> task, IProgress<float>? progressFrom0To1, float initialProgress, float endProgress, TimeSpan expectedTime, int steps = 5)
+        public static async Task<TResult> ExecuteTaskWithResultWithIncrementalProgressReporting<TResult>(this Task<TResult> task, IProgress<float>? progressFrom0To1, float initialProgress, float endProgress, TimeSpan expectedTime, int steps = 5)
         {
             UpdateProgressForTask(task, progressFrom0To1, initialProgress, endProgress, expectedTime, steps);
             TResult result = await task;

@@ -236,9 +236,9 @@ namespace MiraLor.ViewModels.Translation
                 // Uses the stored default destination when it is in the shortlist. Otherwise it
                 // builds a language from the application language and its localized name.
                 DefaultLanguage = selectedLanguages.FirstOrDefault(
-                    l => l.TwoLetterISOLanguageName == translationSettings.DefaultDestinationLanguageId,
-                    new Language(translationSettings.ApplicationLanguageId,
-                    TranslateLanguageLocalizationHelper.GetDisplayName(translationSettings.ApplicationLanguageId)));
+                    l => l.TwoLetterISOLanguageName == translationSettings.DefaultDestinationLanguageId)
+                    ?? new Language(translationSettings.ApplicationLanguageId,
+                    TranslateLanguageLocalizationHelper.GetDisplayName(translationSettings.ApplicationLanguageId));
                 
                 // An empty shortlist is seeded with the default language, and this time it is
                 // saved through the setter. Any failure while reading settings is swallowed,

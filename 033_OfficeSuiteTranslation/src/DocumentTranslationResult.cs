@@ -2,9 +2,9 @@ using System.IO;
 
 namespace OfficeSuite.Translation
 {
-    public class TranslationResult
+    public class DocumentTranslationResult
     {
-        public TranslationResult(FileInfo file, int chargedChars)
+        public DocumentTranslationResult(FileInfo file, int chargedChars)
         {
             TranslatedFile = file;
             ChargedCharacters = chargedChars;
