@@ -45,7 +45,7 @@ namespace MiraLor.Cloud
         /// Each directory is preceded by the separator, so the result never ends with one. It is
         /// just the cloud name when SkipLast leaves nothing.
         /// </summary>
-        internal string GetDirectoryPath(FileId fileId)
+        internal string GetDirectoryPath(OfficeSuite.BrivoVia.Data.FileId fileId)
         {
             var ids = CloudPathBuilder.GetAsPath(fileId);
 
