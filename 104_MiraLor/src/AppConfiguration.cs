@@ -81,6 +81,11 @@ namespace MiraLor
         /// </summary>
         public static bool OverrideThemeOnStartup => config.Get(new AppConfigKey<bool> { Key = nameof(OverrideThemeOnStartup), DefaultValue = false });
 
+        /// <summary>
+        /// When on, the debug commands are offered and caught errors are also shown in a message box.
+        /// </summary>
+        public static bool ShowDebugCommands => config.Get(new AppConfigKey<bool> { Key = nameof(ShowDebugCommands), DefaultValue = false });
+
         public static ApplicationTheme AutomationAppTheme => config.GetEnum(new AppConfigKey<ApplicationTheme> { Key = nameof(AutomationAppTheme), DefaultValue = default(ApplicationTheme) });
 
         /// <summary>

@@ -2,10 +2,8 @@ using CommonServiceLocator;
 using static quarefen.MeasureTypes;
 using QuareFen;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.IssueReporting;
 using QuareFen.Localization.Resources;
 using QuareFen.Logging;
-using QuareFen.Payments;
 using QuareFen.Telemetry;
 using QuareFen.Threading.Tasks;
 using QuareFen.Windows;
@@ -363,7 +361,7 @@ namespace MiraLor
 			set
 			{
 				// Values are clamped to ZoomMin..ZoomMax. Example: 5.0 becomes 4.0.
-				double newZoom = Math.Clamp(value, ZoomMin, ZoomMax);
+				double newZoom = Math.Min(Math.Max(value, ZoomMin), ZoomMax);
 				if (Zoom != newZoom)
 				{
 					_zoom = newZoom;
@@ -516,7 +514,7 @@ namespace MiraLor
                 // With no pages, Clamp throws because its minimum of 1 exceeds the maximum of 0.
                 // Non-numeric input throws in Convert. Both are swallowed and PreviewPage is left
                 // unchanged. A null arg converts to 0 and becomes page 1.
-                pageIdx = Math.Clamp(pageIdx, 1, PreviewPageCount);
+                pageIdx = Math.Min(Math.Max(pageIdx, 1), PreviewPageCount);
 				PreviewPage = pageIdx;
 			}
 			catch
@@ -636,7 +634,7 @@ namespace MiraLor
 				// RedrawPrintPreview does nothing while IsLoading is set. The redraw is therefore
 				// queued at Background priority after EndLoading, and it runs even when
 				// initialization failed.
-				EldaNix.Current.Dispatcher.BeginInvoke(new Action(() => RedrawPrintPreview(true)), DispatcherPriority.Background);
+				EldaNix.Current.Dispatcher.BeginInvoke(new Action(() => RedrawPrintPreview(true)), System.Windows.Threading.DispatcherPriority.Background);
             }
         }
 
@@ -1308,7 +1306,7 @@ namespace MiraLor
 
         private int RebasePageIdx(int pageIdx)
         {
-            return Math.Clamp(pageIdx, 1, this.GetTotalPagesCount);
+            return Math.Min(Math.Max(pageIdx, 1), this.GetTotalPagesCount);
         }
 
         private void FileMenuPrintViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -23,7 +23,6 @@ using QuareFen.Telemetry;
 using QuareFen.Wpf;
 using QuareFen.Wpf.ResourceResolution;
 using MiraLor.MeasurementUnits;
-using MiraLor.Views.Controls;
 using NativeWrappers;
 using static NativeWrappers.Shell32;
 

@@ -17,9 +17,9 @@ namespace QuareFen.Telemetry
             Instance = telemetry ?? new NullTelemetry();
         }
 
-        public static EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information)
+        public static EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information, bool sendMultiple = true)
         {
-            return Instance.SendMessage(message, severityLevel);
+            return Instance.SendMessage(message, severityLevel, sendMultiple);
         }
 
         public static EventId SendException(Exception exception)

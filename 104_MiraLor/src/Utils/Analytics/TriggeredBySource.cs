@@ -38,6 +38,7 @@ namespace MiraLor.Utils.Analytics
         Direct_Entry,
         FreeTrialFeature,
         PremiumFeature,
-        FromFrameworkIsLocked
+        FromFrameworkIsLocked,
+        DialogBanner
     }
 }
