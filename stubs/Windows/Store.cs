@@ -168,6 +168,7 @@ namespace Windows.Services.Store
         }
 
         public string CampaignId { get; }
+        public bool IsTrial => false;
     }
 
     public sealed class StorePurchaseResult

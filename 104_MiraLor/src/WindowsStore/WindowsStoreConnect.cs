@@ -13,12 +13,8 @@ using MiraLor.SingleSign;
 using MiraLor.TagManager.Providers.ABTests;
 using MiraLor.WindowsStore.AppMode;
 using MiraLor.WindowsStore.Settings;
-using OfficeSuite.BrivoVia.Clients;
 using OfficeSuite.BrivoVia.Data;
-using OfficeSuite.BrivoVia.Data.Response;
 using OfficeSuite.BrivoVia.Data.SavePayment;
-using OfficeSuite.BrivoVia.Data.SavePayment.Extensions;
-using OfficeSuite.BrivoVia.Data.SingleSign;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -27,7 +23,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Windows.Services.Store;
-using Windows.UI.Popups;
 using Contracts = OfficeSuite.BrivoVia.Contracts;
 
 namespace MiraLor.WindowsStore

@@ -7,5 +7,7 @@ namespace QuareFen.UetAnalytics
     public interface IUetTracker
     {
         void Initialize();
+
+        void TrackConversion(UetConversion conversion);
     }
 }

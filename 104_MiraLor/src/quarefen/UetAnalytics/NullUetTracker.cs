@@ -6,5 +6,9 @@ namespace QuareFen.UetAnalytics
         public void Initialize()
         {
         }
+
+        public void TrackConversion(UetConversion conversion)
+        {
+        }
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
@@ -175,7 +176,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt
                     if (savePaymentData.SavePaymentResult.Status == "ok")
                     {
                         ExtendedFeaturesResult extendedFeaturesResult =
-                            await brivoViaService.Api.GetExtendedFeatures(account, token, productFeatures);
+                            await brivoViaService.Api.GetExtendedFeatures(account, token, productFeatures, null, CancellationToken.None);
 
                         await brivoViaService.HandlePurchaseData(extendedFeaturesResult, Enumerable.Empty<ChannelProductActivation>());
                     }
@@ -187,7 +188,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt
                     if (savePaymentData.SavePaymentResult.Status == "ok")
                     {
                         ExtendedFeaturesResult extendedFeaturesResult =
-                            await brivoViaService.Api.GetExtendedFeatures(productFeatures);
+                            await brivoViaService.Api.GetExtendedFeatures(productFeatures, null, CancellationToken.None);
 
                         await brivoViaService.HandlePurchaseData(extendedFeaturesResult, Enumerable.Empty<ChannelProductActivation>());
                     }

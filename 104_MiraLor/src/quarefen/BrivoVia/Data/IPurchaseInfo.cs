@@ -15,6 +15,7 @@ namespace QuareFen.BrivoVia.Data
         IReadOnlyDictionary<string, string> Features { get; }
         IReadOnlyDictionary<string, string> Available { get; }
         long StorageSize { get; }
+        int StorageTier { get; }
         IEnumerable<ExpiringSubscription> ExpiringSubscriptions { get; }
         IEnumerable<ExpiredSubscription> ExpiredSubscriptions { get; }
         IEnumerable<FullSlotsSubscription> SubscriptionsWithFullSlots { get; }

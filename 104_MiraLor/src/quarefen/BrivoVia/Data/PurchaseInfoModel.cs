@@ -28,6 +28,7 @@ namespace QuareFen.BrivoVia.Data
         public Dictionary<string, string> Features { get; set; } = new Dictionary<string, string>();
         public Dictionary<string, string> Available { get; set; } = new Dictionary<string, string>();
         public long StorageSize { get; set; }
+        public int StorageTier { get; set; }
         public ExpiringSubscription[] ExpiringSubscriptions { get; set; } = new ExpiringSubscription[0];
         public ExpiredSubscription[] ExpiredSubscriptions { get; set; } = new ExpiredSubscription[0];
         public FullSlotsSubscription[] SubscriptionsWithFullSlots { get; set; } = new FullSlotsSubscription[0];

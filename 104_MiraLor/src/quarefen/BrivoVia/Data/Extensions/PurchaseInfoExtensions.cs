@@ -34,6 +34,7 @@ namespace QuareFen.BrivoVia.Data.Extensions
             {
                 Available = new Dictionary<string, string>(features.Available ?? new Dictionary<string, string>()),
                 StorageSize = features.StorageSize,
+                StorageTier = features.StorageTier,
                 ExpiringSubscriptions = features.ExpiringSubscriptions ?? new ExpiringSubscription[0],
                 ExpiredSubscriptions = features.ExpiredSubscriptions ?? new ExpiredSubscription[0],
                 SubscriptionsWithFullSlots = features.SubscriptionsWithFullSlots ?? new FullSlotsSubscription[0],
@@ -57,6 +58,7 @@ namespace QuareFen.BrivoVia.Data.Extensions
             {
                 Available = purchase.Available.ToDictionary(feature => feature.Key, feature => feature.Value),
                 StorageSize = purchase.StorageSize,
+                StorageTier = purchase.StorageTier,
                 ExpiringSubscriptions = purchase.ExpiringSubscriptions.ToArray(),
                 ExpiredSubscriptions = purchase.ExpiredSubscriptions.ToArray(),
                 SubscriptionsWithFullSlots = purchase.SubscriptionsWithFullSlots.ToArray(),
