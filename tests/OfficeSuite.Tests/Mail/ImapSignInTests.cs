@@ -421,7 +421,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The account's POP3 mail account over its spooler, its synchronizator and its store.
         /// </summary>
-        private (IServiceProvider Provider, Pop3MailAccount Account) Pop3Account(DovecotServer mail)
+        private (IServiceProvider Provider, Pop3MailAccount Account) Pop3Account(DovecotServer mail, Action<IServiceCollection> accountServices = null)
         {
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
@@ -446,6 +446,7 @@ namespace OfficeSuite.Tests.Mail
                 services.AddSingleton<IOutboundSpooler, NullOutboundSpooler>();
                 services.AddTransient<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService, OfficeSuite.Mail.Core.Services.MailRemoteService>();
                 services.AddTransient<IMailSynchronizator, OfficeSuite.Mail.Core.Pop3.Pop3Synchronizator>();
+                accountServices?.Invoke(services);
             });
             provider.GetService<IAccountSettingsService>().SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.Pop3Port);
             var mailAccount = new Pop3MailAccount(account, null, null, provider.GetService<IAccountSettingsService>(), fixture.Logger, provider.GetService<IInboundSpooler>(),
@@ -479,6 +480,112 @@ namespace OfficeSuite.Tests.Mail
             Assert.Equal(store.Folders.InboxFolder.Id, summary.FolderId);
             mainThread.InvokeAsync(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Result.Wait(TimeSpan.FromSeconds(30));
             mailAccount.Dispose();
+        }
+
+        /// <summary>
+        /// The account's SMTP spooler as its scope joins it: its own handler map, which holds the send command alone.
+        /// </summary>
+        private static void SmtpServices(IServiceCollection services)
+        {
+            services.AddSingleton<IOutboundConnection, SmtpConnection>();
+            services.AddSingleton<IOutboundConnectionConnector>(sp => sp.GetService<SmtpConnector>(DependencyOverride.With<IAuthenticationInfo>(
+                sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Outgoing)))));
+            services.AddSingletonObservableSubjectRegistration<MessageSentEventArgs>();
+            services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.Messages.ActivityInfo>();
+            services.AddSingleton<IFailedOutboxMessagesService, FailedOutboxMessagesService>();
+            var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
+            handlers.Map<OfficeSuite.Mail.Core.Smtp.Commands.SendOutboxMessagesCommand, SendOutboxMessagesCommandHandler>();
+            services.AddSingleton(handlers.BuildProvider(), "SmtpCommandHandlerMapProvider");
+            services.AddSingleton<IOutboundSpooler>(sp => sp.GetService<SmtpSpooler>(DependencyOverride.With(
+                sp.GetService<OfficeSuite.Organizer.Core.Sync.Data.ICommandHandlerMapProvider>("SmtpCommandHandlerMapProvider"))));
+        }
+
+        /// <summary>
+        /// A message in the account's outbox, stored as the composition stores it: its summary, addresses and parts.
+        /// </summary>
+        private ulong PutInOutbox(IServiceProvider provider, string subject)
+        {
+            provider.GetService<IMailFolderStructure>().EnsureLocalFolders();
+            var outbox = provider.GetService<IMailAccountDbContext>().Folders.AsEnumerable().Single(f => f.IsOutbox());
+            var message = new MimeKit.MimeMessage();
+            message.From.Add(new MimeKit.MailboxAddress("Ann", "ann@example.org"));
+            message.To.Add(new MimeKit.MailboxAddress("Bob", "bob@example.org"));
+            message.Subject = subject;
+            message.Body = new MimeKit.Multipart("alternative")
+            {
+                new MimeKit.TextPart("plain") { Text = "See you at noon." },
+                new MimeKit.TextPart("html") { Text = "<p>See you at <b>noon</b>.</p>" },
+            };
+            var summary = BaseEntityFactory.CreateMailMessageSummary(account, message, new string[0][]);
+            summary.FolderId = outbox.Id;
+            var utils = provider.GetService<MailMessageUtils>();
+            utils.SaveCacheMessagesWithAddressesAndParts(new[] { summary });
+            utils.SaveMessageParts(provider.GetService<OfficeSuite.Mail.Core.Mime.MimeMessageUtils>().CreateMessagePartMetadatas(message).ToList(), summary);
+            return outbox.Id;
+        }
+
+        private static void SetOutgoingServer(IServiceProvider provider, DovecotServer mail, string password)
+        {
+            var settings = provider.GetService<IAccountSettingsService>();
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerAddress, "127.0.0.1");
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, mail.SubmissionPort);
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection, MailSecureSocketOptions.None);
+            provider.GetService<IAccountCredentials>().SaveOutgoingCredentials("ann", password);
+        }
+
+        [Fact]
+        public void Pop3Account_Synchronize_SendsTheOutboxThroughItsSmtpSpooler_AndTheMessageReachesTheServer()
+        {
+            using var sink = new SmtpSink();
+            using var mail = new DovecotServer(sink.Port);
+            var (provider, mailAccount) = Pop3Account(mail, SmtpServices);
+            SetOutgoingServer(provider, mail, "secret");
+            var outboxId = PutInOutbox(provider, "Lunch on Friday");
+            var sent = new ManualResetEventSlim();
+            provider.GetService<IOutboundSpooler>().MessageSent += (sender, e) => sent.Set();
+            var online = new ManualResetEventSlim();
+            mailAccount.NetworkStatusChanged += (sender, e) =>
+            {
+                if (mailAccount.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online)
+                    online.Set();
+            };
+            mainThread.InvokeAsync(() => mailAccount.GoOnlineAsync(CancellationToken.None)).Result.Wait();
+            Assert.True(online.Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.True(mainThread.InvokeAsync(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Result.Wait(TimeSpan.FromSeconds(60)));
+
+            var received = sink.WaitForMessage(TimeSpan.FromSeconds(10));
+            Assert.Contains("Subject: Lunch on Friday", received);
+            Assert.Contains("See you at noon.", received);
+            Assert.Contains("multipart/alternative", received);
+            Assert.True(sent.Wait(TimeSpan.FromSeconds(10)));
+            Assert.DoesNotContain(provider.GetService<IMailAccountDbContext>().MailMessageSummaries.AsEnumerable(), m => m.FolderId == outboxId);
+            mainThread.InvokeAsync(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Result.Wait(TimeSpan.FromSeconds(30));
+            mailAccount.Dispose();
+        }
+
+        [Fact]
+        public void SmtpSpooler_WithAWrongPassword_ReportsTheAuthenticationError_FailsTheSendAndKeepsTheMessage()
+        {
+            using var sink = new SmtpSink();
+            using var mail = new DovecotServer(sink.Port);
+            var (provider, _) = Pop3Account(mail, SmtpServices);
+            SetOutgoingServer(provider, mail, "wrong");
+            var outboxId = PutInOutbox(provider, "Lunch on Friday");
+            var spooler = provider.GetService<IOutboundSpooler>();
+            var authenticationError = new ManualResetEventSlim();
+            spooler.AuthenticationError += (sender, e) => authenticationError.Set();
+            spooler.ActivateAsync(CancellationToken.None).Wait();
+
+            var send = provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>().SendOutboxMessagesAsync(CancellationToken.None);
+
+            Assert.Throws<AggregateException>(() => send.Wait(TimeSpan.FromSeconds(60)));
+            Assert.IsType<MailKit.Security.AuthenticationException>(send.Exception.InnerException);
+            Assert.True(authenticationError.IsSet);
+            Assert.Equal(OfficeSuite.Organizer.Common.NetworkStatus.Offline, spooler.NetworkStatus);
+            Assert.Single(provider.GetService<IMailAccountDbContext>().MailMessageSummaries.AsEnumerable(), m => m.FolderId == outboxId);
+            Assert.Null(sink.WaitForMessage(TimeSpan.FromMilliseconds(200)));
+            spooler.DeactivateAsync(CancellationToken.None).Wait(TimeSpan.FromSeconds(30));
         }
 
         [Fact]

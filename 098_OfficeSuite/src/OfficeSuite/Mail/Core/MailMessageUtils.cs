@@ -1,22 +1,71 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using OfficeSuite.Mail.Core.Mime;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Data;
 
 namespace OfficeSuite.Mail.Core
 {
     /// <summary>
     /// Stores downloaded messages in the account's store: each summary with its addresses and parts, and the parts
-    /// of a stored message with their encoded headers and bodies.
+    /// of a stored message with their encoded headers and bodies; and writes a stored message out as MIME again.
     /// </summary>
     public class MailMessageUtils
     {
         private readonly IMailAccountDbContext mailAccountDbContext;
+        private readonly IMailAccountPartContentDbContext mailAccountPartContentDbContext;
+        private readonly MimeMessageUtils mimeMessageUtils;
 
-        public MailMessageUtils(IMailAccountDbContext mailAccountDbContext)
+        public MailMessageUtils(IMailAccountDbContext mailAccountDbContext, IMailAccountPartContentDbContext mailAccountPartContentDbContext, MimeMessageUtils mimeMessageUtils)
         {
             this.mailAccountDbContext = mailAccountDbContext;
+            this.mailAccountPartContentDbContext = mailAccountPartContentDbContext;
+            this.mimeMessageUtils = mimeMessageUtils;
+        }
+
+        /// <summary>
+        /// The stored message rebuilt from its parts' headers and bodies, in a temporary .eml file that the caller
+        /// deletes.
+        /// </summary>
+        public string WriteToFile(ulong messageId)
+        {
+            var mappings = new List<MessagePartToStreamMapping>();
+            try
+            {
+                foreach (var part in mailAccountDbContext.MailMessageParts.Find(MailMessagePartColumn.SummaryId, messageId))
+                {
+                    mappings.Add(new MessagePartToStreamMapping(part,
+                        ReadContent(mailAccountPartContentDbContext.MailMessagePartHeader.OpenReadOnlyStream, part.Id),
+                        ReadContent(mailAccountPartContentDbContext.MailMessagePartBody.OpenReadOnlyStream, part.Id)));
+                }
+
+                var filePath = Path.GetTempFileName();
+                // The message reads its contents from the mappings' streams, so it is written before they close.
+                mimeMessageUtils.BuildMimeMessage(mappings).WriteTo(filePath);
+                return filePath;
+            }
+            finally
+            {
+                mappings.ForEach(mapping => mapping.Dispose());
+            }
+        }
+
+        /// <summary>
+        /// A copy of the stored content, or null where the part has none.
+        /// </summary>
+        private static Stream ReadContent(Action<object, Action<BlobStream>> openReadOnlyStream, ulong messagePartId)
+        {
+            MemoryStream content = null;
+            openReadOnlyStream(messagePartId, blob =>
+            {
+                content = new MemoryStream();
+                blob.CopyTo(content);
+                content.Position = 0;
+            });
+            return content;
         }
 
         /// <summary>
