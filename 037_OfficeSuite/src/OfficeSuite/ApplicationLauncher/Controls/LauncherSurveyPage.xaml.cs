@@ -13,7 +13,7 @@ namespace OfficeSuite.ApplicationLauncher.Controls
         /// 120000 ms is two minutes, counted from WebView initialization until it is shown.
         /// </summary>
         private const double SurveyTimeoutIntervalMs = 120000;
-        private Timer timeoutTimer;
+        private System.Timers.Timer timeoutTimer;
 
         public LauncherSurveyPage()
         {
@@ -23,7 +23,7 @@ namespace OfficeSuite.ApplicationLauncher.Controls
         private void StartTimeoutTimer()
         {
             // AutoReset false makes the timer fire once.
-            timeoutTimer = new Timer(SurveyTimeoutIntervalMs) { AutoReset = false };
+            timeoutTimer = new System.Timers.Timer(SurveyTimeoutIntervalMs) { AutoReset = false };
             timeoutTimer.Elapsed += Timeout_Elapsed;
             timeoutTimer.Start();
         }
