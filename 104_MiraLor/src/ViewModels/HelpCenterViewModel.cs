@@ -5,7 +5,6 @@ using QuareFen.Feedback;
 using QuareFen.IssueReporting;
 using MiraLor.DialogServices;
 using MiraLor.Feedback;
-using MiraLor.GDPR;
 using MiraLor.Help;
 using MiraLor.IssueReporting;
 using MiraLor.RecentFiles;
@@ -58,7 +57,7 @@ public class HelpCenterViewModel : ViewModelBase
 
         DefaultAppCommand = new DelegateCommand(GoToDefaultApp);
         OpenLinkCommand = new DelegateCommand<string>(async url => await helpCenter.OpenUrl(url));
-        OpenHelpCenterLinkCommand = new DelegateCommand(() => helpCenter.OpenHelpCenterUrl());
+        OpenHelpCenterLinkCommand = new DelegateCommand(() => helpCenter.Open());
         // Reads Urls when the command runs, not when it is built, so it follows any later config
         // change.
         WriteFeedbackCommand = new DelegateCommand(() => uriOpener.OpenSafe(Urls.ProvideFeedbackUrl));
@@ -67,7 +66,7 @@ public class HelpCenterViewModel : ViewModelBase
         SendDiagnosticLogsCommand = new DelegateCommand(() => issueReportDialogService.ShowSendDiagnosticLogsDialog(IssueReportEntryPoint.HelpMenu));
         // The can-execute check reads IsUserResearchInviteAvailable, but nothing here raises
         // CanExecuteChanged when that value changes.
-        JoinUserResearchCommand = new DelegateCommand(() => userResearchService.ActivationButtonCaption(), () => IsUserResearchInviteAvailable);
+        JoinUserResearchCommand = new DelegateCommand(() => userResearchService.AcceptInvite(), () => IsUserResearchInviteAvailable);
 
         // Initial values are read before the Changed handlers are attached, so a change in between
         // is not seen until the next event.
@@ -144,11 +143,11 @@ public class HelpCenterViewModel : ViewModelBase
         // throws, so this command only suits the five listed apps.
         var fileExtension = EldaNix.ApplicationID switch
         {
-            ApplicationID.Word => ".docx",
-            ApplicationID.Excel => ".xlsx",
-            ApplicationID.PowerPoint => ".pptx",
+            ApplicationID.Documents => ".docx",
+            ApplicationID.Sheets => ".xlsx",
+            ApplicationID.Slides => ".pptx",
             ApplicationID.PDF => ".pdf",
-            ApplicationID.Outlook => ".eml",
+            ApplicationID.Mail => ".eml",
             _ => throw new InvalidOperationException($"Invalid {nameof(ApplicationID)}: {EldaNix.ApplicationID}")
         };
 

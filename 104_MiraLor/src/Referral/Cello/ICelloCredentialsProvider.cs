@@ -24,7 +24,7 @@ public class BrivoViaCelloCredentialsProvider(IBrivoViaService brivoViaService) 
         string productUserId = brivoViaService.User.Account;
         // The account is passed both as the user id and as the last argument, alongside the user's
         // token.
-        var result = await brivoViaService.Api.GenerateCelloJwt(productUserId, brivoViaService.User.Token, productUserId);
+        var result = await brivoViaService.Api.GenerateCelloJwt(productUserId, brivoViaService.User.Token, productUserId, System.Threading.CancellationToken.None);
 
         // A missing result or an empty JWT or product id throws, so callers never get partial
         // credentials.

@@ -10,5 +10,6 @@ public enum AppSwitcherAppStateEnum
     NotInstalled,
     Preparing,
     Installing,
-    ErrorInstalling
+    ErrorInstalling,
+    Uninstalling
 }

@@ -137,8 +137,8 @@ public class InstallablePackage : BindableBase
 				MsTelemetry.Instance.SendException(
 					$"App Switcher: installation failed for module '{installModule}'.",
 					e,
-					customDictionary: null,
-					customTags: InstallFailureTags);
+					errorInfo: null,
+					tags: InstallFailureTags);
 			}
 		}
 		finally

@@ -7,5 +7,8 @@ public enum AppAcquireResult
 {
     Installed,
     Failed,
-    HandedOff
+    HandedOff,
+    Success,
+    Canceled,
+    OtherError
 }

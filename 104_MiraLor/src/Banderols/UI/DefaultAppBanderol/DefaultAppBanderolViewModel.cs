@@ -1,5 +1,5 @@
 using QuareFen.Configuration.LocalStorageSettings;
-using QuareFen.Monetization.Premium;
+using MiraLor.AppMode;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Settings;
@@ -17,7 +17,7 @@ public class DefaultAppBanderolViewModel : BanderolViewModel
     private readonly IBanderolsViewModel banderolsViewModel;
     private readonly IApplicationSettingsRepository applicationSettingsRepository;
     private readonly IGA4Analytics gA4Analytics;
-    private readonly IPremiumState premiumState;
+    private readonly IApplicationMode premiumState;
     private readonly PopupShownUserFlowData userFlowData;
 
     /// <summary>
@@ -40,7 +40,7 @@ public class DefaultAppBanderolViewModel : BanderolViewModel
         IBanderolsViewModel banderolsViewModel,
         IApplicationSettingsRepository applicationSettingsRepository,
         IGA4Analytics gA4Analytics,
-        IPremiumState premiumState)
+        IApplicationMode premiumState)
     {
         BanderolMessage = banderolMessage ?? throw new ArgumentNullException(nameof(banderolMessage));
         DefaultExtension = fileExtension ?? throw new ArgumentNullException(nameof(fileExtension));
@@ -98,7 +98,7 @@ public class DefaultAppBanderolViewModel : BanderolViewModel
 
     private void DoNotShowAgain()
     {
-        ((ISettingsRepository)applicationSettingsRepository).Write<IFileAssociationSettings>(settings =>
+        ((ISettingsRepository)applicationSettingsRepository).Write((IFileAssociationSettings settings) =>
         {
             settings.SuppressFileAssociationsPrompt = true;
         });

@@ -15,6 +15,8 @@ namespace MiraLor.Controls.Dialogs.Login.Bag
 
         public string Email { get; set; }
 
+        public string CurrentAlias { get; set; }
+
         public string ProfileImageUrl { get; set; }
 
         public LoginType LoginType { get; set; }

@@ -1,0 +1,12 @@
+namespace MiraLor.Banderols.UI.PossibleDataLossBanderol;
+
+/// <summary>
+/// Warns that saving in the opened file's format (a CSV file) may lose data; the banderols view
+/// model that shows it is handed in.
+/// </summary>
+public class PossibleDataLossBanderolViewModel : BanderolViewModel
+{
+    public PossibleDataLossBanderolViewModel(IBanderolsViewModel banderolsViewModel)
+    {
+    }
+}
