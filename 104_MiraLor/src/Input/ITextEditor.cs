@@ -7,7 +7,6 @@ using MiraLor.Localization;
 using QuareFen;
 using System.Windows.Threading;
 using OfficeSuite.Settings;
-using MiraLor.Logs;
 using NativeWrappers;
 
 namespace MiraLor.Input

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using System.Windows.Documents;
 using System.Windows.Input;
 using MiraLor.ResourceManagement.ControlEnhancers;
 using MiraLor.Input;
