@@ -169,7 +169,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The account's IMAP client, signed in, its store migrated, with an Inbox folder that names the server's INBOX.
         /// </summary>
-        private (IServiceProvider Provider, IImapClient Client, Folder Inbox) SyncServices(DovecotServer mail)
+        private (IServiceProvider Provider, IImapClient Client, Folder Inbox) SyncServices(DovecotServer mail, Action<IServiceCollection> accountServices = null)
         {
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
@@ -179,6 +179,7 @@ namespace OfficeSuite.Tests.Mail
                 scope.Services.AddSingleton<IAccessToken, AccessTokenSource>();
                 scope.Services.AddTransient<Func<string, MailKit.IProtocolLogger>>(sp => name => new MailKit.NullProtocolLogger());
                 scope.Services.AddTransient<Func<MailKit.Net.Imap.ImapFolderConstructorArgs, MailKit.Net.Imap.ImapFolder>>(sp => args => new RemoteFolder(fixture.Logger, args));
+                accountServices?.Invoke(scope.Services);
             });
             var client = provider.GetService<ImapClientImpl>(DependencyOverride.With<IThreadIdentity>(new SpoolerContextThread("ann", fixture.Logger, null)),
                 DependencyOverride.With<IAuthenticationInfo>(provider.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming))));
@@ -646,6 +647,54 @@ namespace OfficeSuite.Tests.Mail
             var stored = store.MailMessageSummaries.Find(summary.Id);
             Assert.Equal(0, stored.ModifiedFlagsBits);
             Assert.Equal(MailMessageFlags.Seen | MailMessageFlags.Flagged, stored.OriginalFlags);
+            client.Disconnect(true);
+        }
+
+        [Fact]
+        public void DependentQueue_CarriesAFolderCreatedRenamedAndDeletedLocallyToTheServer()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            var (provider, client, _) = SyncServices(mail, services =>
+            {
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.Messages.ActivityInfo>();
+                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Mail.Storage.Events.MailMessagesEventArgs>();
+                services.AddSingleton<IMailOperations, MailOperations>();
+                services.AddSingleton<IDispatcher, InlineDispatcher>();
+                services.AddSingleton<OfficeSuite.Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
+                var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
+                handlers.Map<CreateFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.CreateFolderCommandHandler>();
+                handlers.Map<RenameOrMoveFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.RenameOrMoveFolderCommandHandler>();
+                handlers.Map<DeleteFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.DeleteFolderCommandHandler>();
+                services.AddSingleton(handlers.BuildProvider());
+                services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
+            });
+            var store = provider.GetService<IMailAccountDbContext>();
+            // The account's top folder, which names the server's personal namespace.
+            var root = new Folder { Name = "Root", RemoteName = "" };
+            store.Folders.Insert(root);
+            var folders = provider.GetService<OfficeSuite.Mail.Core.Services.FolderDataService>();
+            string[] ServerFolders() => other.GetFolder(other.PersonalNamespaces[0]).GetSubfolders(false).Select(f => f.Name).ToArray();
+            void RunQueue() => Run<ExecuteDependentQueueCommandHandler, ExecuteDependentQueueCommand>(provider, client, new ExecuteDependentQueueCommand());
+
+            var folderId = folders.CreateNewFolder("Projects", root.Id);
+            RunQueue();
+            Assert.Contains("Projects", ServerFolders());
+            var created = store.Folders.Find(folderId);
+            Assert.Equal("Projects", created.RemoteName);
+            Assert.False(created.FolderFlags.HasFlag(OfficeSuite.Organizer.Common.Enums.FolderFlags.FolderForCreate));
+
+            Assert.True(folders.RenameFolder(folderId, "Plans"));
+            RunQueue();
+            Assert.Contains("Plans", ServerFolders());
+            Assert.DoesNotContain("Projects", ServerFolders());
+            Assert.Equal("Plans", store.Folders.Find(folderId).RemoteName);
+
+            folders.MarkFolderAndDescendantFoldersAsDeleted(folderId);
+            RunQueue();
+            Assert.DoesNotContain("Plans", ServerFolders());
+            Assert.Null(store.Folders.Find(folderId));
+            Assert.Empty(store.MailOperations.AsEnumerable());
             client.Disconnect(true);
         }
 

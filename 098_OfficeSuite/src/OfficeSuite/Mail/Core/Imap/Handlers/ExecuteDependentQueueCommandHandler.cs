@@ -64,28 +64,28 @@ internal class ExecuteDependentQueueCommandHandler : ICommandHandler<ExecuteDepe
 			{
 				switch (mailOp.OperationType)
 				{
-					case OperationTypes.CreateFolder:
+					case OperationTypes.FolderCreate:
 						commandBus.Execute<CreateFolderCommand, ImapCommandExecutionContext>(
 							new CreateFolderCommand(mailOp), context, gracefulCancellationToken, shutdownCancellationToken).GetAwaiter().GetResult();
 						break;
 
-					case OperationTypes.UpdateFolder:
+					case OperationTypes.FolderRenameMove:
 						commandBus.Execute<RenameOrMoveFolderCommand, ImapCommandExecutionContext>(
 							new RenameOrMoveFolderCommand(mailOp), context, gracefulCancellationToken, shutdownCancellationToken).GetAwaiter().GetResult();
 						break;
 
-					case OperationTypes.DeleteFolder:
+					case OperationTypes.FolderDelete:
 						commandBus.Execute<DeleteFolderCommand, ImapCommandExecutionContext>(
 							new DeleteFolderCommand(mailOp), context, gracefulCancellationToken, shutdownCancellationToken).GetAwaiter().GetResult();
 						break;
 
-					case OperationTypes.UpdateMessageLocation:
+					case OperationTypes.MessageMove:
 						commandBus.Execute<MoveMessageCommand, ImapCommandExecutionContext>(
 							new MoveMessageCommand(mailOp), context, gracefulCancellationToken, shutdownCancellationToken).GetAwaiter().GetResult();
 						break;
 
 					// An UpdateMessage operation is replayed as a copy on the server.
-					case OperationTypes.UpdateMessage:
+					case OperationTypes.MessageCopy:
 						commandBus.Execute<CopyMessageCommand, ImapCommandExecutionContext>(
 							new CopyMessageCommand(mailOp), context, gracefulCancellationToken, shutdownCancellationToken).GetAwaiter().GetResult();
 						break;
@@ -101,7 +101,7 @@ internal class ExecuteDependentQueueCommandHandler : ICommandHandler<ExecuteDepe
 			{
 				operationException = true;
 				logger.LogError(e);
-				activityObserver?.OnNext(new ActivityInfo(Activity.Connection, ActivityType.Error, e.Message));
+				activityObserver?.OnNext(new ActivityInfo(Activity.OperationFailedBecauseOfNetworkError, ActivityType.Error, e.Message));
 				throw;
 			}
 			catch (Exception e)

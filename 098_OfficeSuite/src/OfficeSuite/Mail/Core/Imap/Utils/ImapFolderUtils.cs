@@ -57,12 +57,12 @@ public class ImapFolderUtils
             logger.LogInfo($"Folder with Remote Path={folderRemoteName} was not found on the server");
             // Reports the missing folder to observers so it can be handled elsewhere; the folder
             // name goes in as an empty string when the remote name is null.
-            activityObserver.OnNext(new ActivityInfo(Activity.FolderNotFound, ActivityType.Folder, new[] { folderRemoteName ?? "" }, e.Message ?? ""));
+            activityObserver.OnNext(new ActivityInfo(Activity.RemoteFolderNotFound, ActivityType.Error, new[] { folderRemoteName ?? "" }, e.Message ?? ""));
         }
         catch (ImapCommandException e)
         {
             logger.LogWarn($"GetRemoteFolder:{e.Message}");
-            activityObserver.OnNext(new ActivityInfo(Activity.InvalidMailbox, ActivityType.Folder, e.Message ?? ""));
+            activityObserver.OnNext(new ActivityInfo(Activity.FolderOpenFailed, ActivityType.Error, e.Message ?? ""));
         }
         catch (ServiceNotConnectedException e)
         {
@@ -112,6 +112,18 @@ public class ImapFolderUtils
     /// </summary>
     internal IRemoteFolder? GetRemoteFolder(IImapClient imapClient, Folder? cachedFolder, CancellationToken cancellationToken = default)
         => GetRemoteFolder(imapClient as ImapClient, cachedFolder, cancellationToken) as IRemoteFolder;
+
+    /// <summary>
+    /// The server folder of a local folder, where a new or moved folder goes: the account's top level (its first
+    /// personal namespace) where there is no local folder or it has no server name of its own, as the root has.
+    /// </summary>
+    internal IMailFolder GetRemoteParentFolder(OfficeSuite.Mail.Core.Imap.IImapClient imapClient, ulong? folderId, CancellationToken cancellationToken)
+    {
+        var folder = folderId == null ? null : mailAccountDbContext.Folders.Find(folderId.Value);
+        return string.IsNullOrEmpty(folder?.RemoteName)
+            ? imapClient.GetFolder(imapClient.PersonalNamespaces[0])
+            : imapClient.GetFolder(folder.RemoteName, cancellationToken);
+    }
 
     /// <summary>
     /// Matches on both UidValidity and full name, because a UidValidity value on its own can be
