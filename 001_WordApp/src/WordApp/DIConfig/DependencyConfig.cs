@@ -1,7 +1,10 @@
 using System.IO;
 using QuareFen.Windows;
+using QuareFen.Windows.Diagnostics;
 using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Settings;
+using OfficeSuite.Settings.Migrations;
 using MiraLor;
 using WordApp.Settings.Migrations;
 

@@ -1,6 +1,8 @@
 using System.IO;
 using QuareFen.Windows;
+using QuareFen.Windows.Diagnostics;
 using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
 using MiraLor;
 
 namespace PowerPoint.DIConfig;
