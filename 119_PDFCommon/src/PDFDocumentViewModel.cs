@@ -941,7 +941,7 @@ namespace PDFCommon
 					{
 						if (document.SetPassword(passwordWindow.UserPassword))
 							break;
-						GaldeTix.Show(LocalizersRegistry.Localize("PasswordDialog_WrongPassword") + Environment.NewLine + CurrentFile.FileName,
+						GaldeTix.Show(LocalizersRegistry.Localize("PasswordDialog_WrongPassword") + System.Environment.NewLine + CurrentFile.FileName,
 							LocalizersRegistry.Localize("PasswordDialog_WrongPasswordTitle"),
 							GaldeTixButton.Ok, GaldeTixImage.Error);
 					}

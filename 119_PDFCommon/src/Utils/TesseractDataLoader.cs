@@ -159,7 +159,7 @@ namespace PDFCommon.Utils
             string relativePath = ProductIdentifier.IsPdfEditor ?
                 pdfExtraLanguagesRelativePath : pdfModulelanguagesRelativePath;
 
-            var ocrDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), relativePath);
+            var ocrDir = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), relativePath);
             return ocrDir;
         }
 

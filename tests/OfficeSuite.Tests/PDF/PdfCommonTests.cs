@@ -118,5 +118,16 @@ namespace OfficeSuite.Tests.PDF
             Assert.Equal(90, signature.Rotation);
             Assert.DoesNotContain("type", JsonConvert.SerializeObject(signature.LowerLeft));
         }
+
+        [Fact]
+        public void TheEditorAndTheModuleReadTheirOcrDataFromSeparateFolders()
+        {
+            var local = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+            var environment = new PDFCommon.Environment(null, 0, "PDF") { IsEditor = true };
+            Assert.Equal(System.IO.Path.Combine(local, @"Quarefen\PDFExtra\tessdata"), environment.TesseractDir);
+
+            environment.IsEditor = false;
+            Assert.Equal(System.IO.Path.Combine(local, @"Quarefen\OfficeSuite\tessdata"), environment.TesseractDir);
+        }
     }
 }
