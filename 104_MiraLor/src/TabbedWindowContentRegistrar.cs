@@ -149,7 +149,7 @@ namespace MiraLor
 		/// Every level is enabled and every level writes through WriteRelease, so filtering by
 		/// level happens nowhere in this class.
 		/// </summary>
-		public bool IsEnabled(LogLevel logLevel) => true;
+		public bool IsEnabled(QuareFen.Core.Contracts.Interfaces.LogLevel logLevel) => true;
 
 		public void LogDebug(string message) => Log.WriteRelease(Tag, message);
 		/// <summary>

@@ -25,6 +25,7 @@ namespace MiraLor.Utils
         private static readonly Dictionary<string, string> sessionProperties = new Dictionary<string, string>();
         private static string guestQueueDirectory;
         private static string applicationName;
+        private static IntPtr screenshotWindow;
         private static bool installed;
 
         /// <summary>
@@ -40,6 +41,16 @@ namespace MiraLor.Utils
         public static void InstallEmbeddedGuestCrashReporter(string queueDirectory, string name)
         {
             Install(queueDirectory, name);
+        }
+
+        /// <summary>
+        /// The window that a report shows: an embedded guest's own content rather than the host's
+        /// window around it.
+        /// </summary>
+        public static void SetEmbeddedGuestScreenshotWindow(IntPtr windowHandle)
+        {
+            lock (sync)
+                screenshotWindow = windowHandle;
         }
 
         public static void UninstallCrashReporter()
@@ -140,6 +151,8 @@ namespace MiraLor.Utils
             lock (sync)
             {
                 details = new Dictionary<string, string>(sessionProperties) { ["Application"] = applicationName };
+                if (screenshotWindow != IntPtr.Zero)
+                    details["Window"] = $"0x{screenshotWindow.ToInt64():X}";
                 foreach (var file in files.OrderBy(file => file.Order))
                     details[file.Description] = file.Path;
                 queueDirectory = guestQueueDirectory;

@@ -1,3 +1,5 @@
+using System;
+
 namespace QuareFen.Wpf.Windows
 {
     /// <summary>
@@ -7,5 +9,23 @@ namespace QuareFen.Wpf.Windows
     public static class EmbeddedTabContent
     {
         public static bool IsEmbeddedTabLaunch { get; set; }
+
+        /// <summary>
+        /// The handle of the content shown in the host's tab, once the host has taken it.
+        /// </summary>
+        public static IntPtr ContentHandle { get; set; }
+
+        /// <summary>
+        /// The registered window messages by which the host tells the tab that it is shown or hidden,
+        /// and asks it to take the focus.
+        /// </summary>
+        public static string GuestPresentationMessageName { get; set; }
+
+        public static string GuestFocusRequestMessageName { get; set; }
+
+        /// <summary>
+        /// Tells the host that a modal dialog of the tab opened (true) or closed (false).
+        /// </summary>
+        public static Action<bool> ModalReporter { get; set; }
     }
 }
