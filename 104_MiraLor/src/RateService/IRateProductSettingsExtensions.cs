@@ -29,9 +29,9 @@ namespace MiraLor.RateService
             where T : class, IRateProductSettings
 		{
 			return repository.SubscribeForValueChanges(
-				settingsCategoryName: IRateProductSettingsImpl.CategoryName,
+				name: IRateProductSettingsImpl.CategoryName,
 				observeOnSynchronizationContext: observeOnSynchronizationContext,
-				selector: changedKeyNames =>
+				keyNamesChangedAction: changedKeyNames =>
 				{
 					List<string> changedPropertyNames = changedKeyNames
 						.Where(IRateProductSettingsImpl.DeclaresKey)

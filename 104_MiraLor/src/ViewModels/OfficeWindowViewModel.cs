@@ -235,9 +235,8 @@ namespace MiraLor.ViewModels
             }
 
             // The copy's name is the base name followed directly by DefaultContentType, or
-            // "document" when there is no file name. Collaboration reload is not requested for
-            // this copy.
-            return await activeDocument.SaveCopyForExternalService(() => new FileInfo(Path.Combine(targetFolder, name + activeDocument.DefaultContentType)), reloadCollab: false).ConfigureAwait(true);
+            // "document" when there is no file name.
+            return await activeDocument.SaveCopyForExternalService(() => new FileInfo(Path.Combine(targetFolder, name + activeDocument.DefaultContentType)), validateFile: false).ConfigureAwait(true);
         }
 
         private const string DefaultCopyName = "document";
@@ -1012,7 +1011,7 @@ namespace MiraLor.ViewModels
                 EnsureExportPremiumFeature(shouldExportAsPdf);
 
                 FileSyncer fileSyncer = GetFileSyncer();
-                await Document.SaveAsLocalFile(fileSyncer, saveFileEntry, fileType, selectedSaveExtension, shouldExportAsPdf);
+                await Document.SaveAsLocalFile(fileSyncer, saveFileEntry, fileType, selectedSaveExtension, shouldExportAsPdf, CancellationToken.None);
                 AddToRecentFiles(saveFileEntry);
             }
             catch (OperationCanceledException)
@@ -1371,7 +1370,7 @@ namespace MiraLor.ViewModels
 
                 IDialogParameters dialogParameters;
 
-                QuareFen.BrivoVia.Login.User currentUser = brivoViaService.User;
+                var currentUser = brivoViaService.User;
                 if (currentUser.IsLogged && TryGetFileId(Document, out var driveFileId) && currentUser.IsSame(driveFileId.Account))
                 {
                     dialogParameters = new ShareDriveFileParameters(SupportsExportToPDF, driveFileId);
@@ -1687,7 +1686,7 @@ namespace MiraLor.ViewModels
                     break;
                 case nameof(OfficeDocumentViewModel.IsReadOnly):
                 case nameof(OfficeDocumentViewModel.IsCreatedInThisSession):
-                    mainDispatcher.Invoke(() =>
+                    mainDispatcher.Invoke<object>(() =>
                     {
                         if (Document != null)
                         {

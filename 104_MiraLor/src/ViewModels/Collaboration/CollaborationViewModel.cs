@@ -1,8 +1,6 @@
 using QuareFen.Core;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Framework.PresentationModel;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Core;
 using OfficeSuite.BrivoVia.Data;
 using QuareFen.BrivoVia.DeviceIdentification;
 using QuareFen.Logging;
@@ -465,7 +463,7 @@ namespace MiraLor.ViewModels.Collaboration
                     catch (TimeoutException)
                     {
                         QuareFen.Logging.Log.WriteRelease(TAG, "Waiting for proxy port timeout.");
-                        SendTelemetryEventWithLogs("CollabProxyTimeout", level: SeverityLevel.Info);
+                        SendTelemetryEventWithLogs("CollabProxyTimeout", level: SeverityLevel.Information);
                         throw;
                     }
                 }
@@ -597,7 +595,7 @@ namespace MiraLor.ViewModels.Collaboration
             return syncResult;
         }
 
-        void SendTelemetryEventWithLogs(string message, IDictionary<string, object> data = null, IDictionary<string, string> tags = null, SeverityLevel level = SeverityLevel.Info, bool sendMultiple = false)
+        void SendTelemetryEventWithLogs(string message, IDictionary<string, object> data = null, IDictionary<string, string> tags = null, SeverityLevel level = SeverityLevel.Information, bool sendMultiple = false)
         {
             // With no telemetry service, nothing is sent.
             if (_telemetry != null)
