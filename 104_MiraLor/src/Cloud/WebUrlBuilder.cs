@@ -188,7 +188,9 @@ namespace MiraLor.Cloud
 				RegionalFormat = regionalFormat,
 				AppLanguage = appLanguage,
 				ScreenName = screenName,
-				BackToAppProtocolName = backToAppProtocolService.GetProtocolUri()
+				BackToAppProtocolName = backToAppProtocolService.GetProtocolUri(),
+				// These calls name no tag-manager container, so no MTM parameters are added.
+				MtmSetup = new MtmSetup(null, null, new Dictionary<string, string>())
 			};
 
 			return builder.BuildWebPaywallUrl(webPaywallParams);
@@ -218,7 +220,9 @@ namespace MiraLor.Cloud
 				ExchangeCode = exchangeCodeTask.Result,
 				AppLanguage = appLanguage,
 				ScreenName = screenName,
-				BackToAppProtocolName = backToAppProtocolService.GetProtocolUri()
+				BackToAppProtocolName = backToAppProtocolService.GetProtocolUri(),
+				// These calls name no tag-manager container, so no MTM parameters are added.
+				MtmSetup = new MtmSetup(null, null, new Dictionary<string, string>())
 			};
 
 			return builder.BuildWebPaywallUrl(webPaywallParams);
