@@ -6,6 +6,47 @@ using System.ComponentModel;
 namespace Spreadsheet.EventSources
 {
 
+    internal delegate void ActiveCellCommentChangedHandler(object sender, EventArgs e);
+    internal delegate void ActiveSheetColorChangedHandler(object sender, EventArgs e);
+    internal delegate void ActiveSheetProtectionChangedHandler(object sender, EventArgs e);
+    internal delegate void ActiveSheetRtlChangedHandler(object sender, EventArgs e);
+    internal delegate void AsyncTaskFinishedEventHandler(object sender, AsyncTaskFinishedEventArgs args);
+    internal delegate void AutoFillStartedEventHandler(object sender, EventArgs e);
+    internal delegate void AutoFilterChangedEventHandler(object sender, EventArgs e);
+    internal delegate void BadFormulaHandler(object sender, EventArgs e);
+    internal delegate void BrowseForArgFinishedEventHandler(object sender, EventArgs e);
+    internal delegate void BrowseForArgFinishingEventHandler(object sender, EventArgs e);
+    internal delegate void BrowseForArgStartedEventHandler(object sender, EventArgs e);
+    internal delegate void BrowseForArgStartingEventHandler(object sender, EventArgs e);
+    internal delegate void CanCloseApplicationEventHandler(object sender, BooleanEventArgs args);
+    internal delegate void CancelModeRequestedHandler(object sender, ModeEventArgs args);
+    internal delegate void CellCheckBoxPressedHandler(object sender, EventArgs e);
+    internal delegate void CellsDragAndDropEndedEventHandler(object sender, CellsDragAndDropEventArgs args);
+    internal delegate void CellsDragAndDropPositionChangedEventHandler(object sender, RectEventArgs args);
+    internal delegate void CellsDragAndDropStartedEventHandler(object sender, EventArgs e);
+    internal delegate void CellsNeedRedrawEventHandler(object sender, EventArgs args);
+    internal delegate void ChartDataRangeChangedHandler(object sender, EventArgs e);
+    internal delegate void ChartPreviewCanceledHandler(object sender, EventArgs e);
+    internal delegate void ChartPreviewRequestedHandler(object sender, ChartPreviewEventArgs args);
+    internal delegate void ChartRefsChangedHandler(object sender, EventArgs e);
+    /// <summary>
+    /// Like FiltersChangedHandler, it carries no args.
+    /// </summary>
+    internal delegate void ClipboardChangedHandler(object sender);
+    internal delegate void CloseFunctionsHandler(object sender, EventArgs e);
+    internal delegate void CommandDidExecuteEventHandler(object sender, IntEventArgs args);
+    internal delegate void CommentChangedHandler(object sender, CommentChangedEventArgs args);
+    internal delegate void ConditionalFormatsChangedHandler(object sender, EventArgs e);
+    internal delegate void ContextControlsRequestedEventHandler(object sender, ContextControlsEventArgs args);
+    internal delegate void CopyCutRangeChangedHandler(object sender);
+    internal delegate void DefinedNamesChangedEventHandler(object sender, EventArgs e);
+    internal delegate void DocumentClosedEventHandler(object sender, EventArgs e);
+    internal delegate void DocumentLoadedEventHandler(object sender, EventArgs e);
+    internal delegate void DocumentModifiedEventHandler(object sender, DocumentModifiedEventArgs args);
+    internal delegate void EndScrollDragEventHandler(object sender, System.Windows.Input.MouseButtonEventArgs e);
+    internal delegate void EnterModeRequestedHandler(object sender, ModeEventArgs args);
+    internal delegate void ExcelErrorHandler(object sender, ExcelErrorEventArgs args);
+    internal delegate void ExternalFilesChangedHandler(object sender, EventArgs e);
     /// <summary>
     /// Delegates here are declared only; raise and subscribe sites decide ordering, and none of
     /// these signatures return a value to the sender.
@@ -21,6 +62,15 @@ namespace Spreadsheet.EventSources
     /// </summary>
     internal delegate void FinishedCellEditingEventHandler(object sender, BooleanEventArgs args);
     internal delegate void FormulaErrorEventHandler(object sender, EventArgs args);
+    internal delegate void FormulaBoxEditingStarted(object sender, EventArgs e);
+    internal delegate void FormulaBoxEditorUpdate(object sender, FormulaBoxEditorUpdateEventArgs args);
+    internal delegate void FormulaBoxFontUpdate(object sender, FormulaBoxFontUpdateEventArgs args);
+    internal delegate void FormulaBoxRequestFontFormatDialog(object sender, FormulaBoxRequestFontFormatDialogEventArgs args);
+    internal delegate void FormulaBoxRequestPaste(object sender, FormulaBoxRequestPasteEventArgs args);
+    internal delegate void FormulaBoxSelectedFontChanged(object sender, FormulaBoxSelectedFontChangedEventArgs args);
+    internal delegate void FormulaBoxSelectionChanged(object sender, FormulaBoxSelectionChangedEventArgs args);
+    internal delegate void FormulaBoxUndoRedo(object sender, UndoRedoEventArgs args);
+    internal delegate void FormulaBoxUndoRedoState(object sender, UndoRedoStateEventArgs args);
     /// <summary>
     /// Public, unlike most handlers here, so renaming or changing it affects callers outside this
     /// assembly.
@@ -29,6 +79,7 @@ namespace Spreadsheet.EventSources
     internal delegate void FormulaUpdatedEventHandler(object sender, EventArgs args);
     internal delegate void HideCommentPopupsRequestedHandler(object sender, EventArgs e);
     internal delegate void LastFormulaBoxShouldTakeFocusHandler(object sender, EventArgs e);
+    internal delegate void LongOperationEndedHandler(object sender, EventArgs e);
     /// <summary>
     /// The boolean argument toggles the focus restriction, so each raise with true needs a matching
     /// raise with false.
@@ -49,6 +100,8 @@ namespace Spreadsheet.EventSources
     internal delegate void OutlineGroupButtonPressed(object sender, OutlineSelectionEventArgs e);
     internal delegate void OutlineHeaderSelected(object sender, OutlineSelectionEventArgs e);
     internal delegate void OverlayStateChangedEventHandler(object sender, BooleanEventArgs e);
+    internal delegate void PivotExpandButtonPressed(object sender, EventArgs e);
+    internal delegate void PreFinishCellEditingEventHandler(object sender, BooleanEventArgs args);
     internal delegate void PrinterChangedHandler(object sender, EventArgs e);
     internal delegate void PrintOptionsChangedHandler(object sender, EventArgs e);
     /// <summary>
@@ -77,9 +130,16 @@ namespace Spreadsheet.EventSources
     internal delegate void ReferencesStateChangedHandler(object sender, ReferencesStateChangedArgs e);
     public delegate void RequestCellEditingEventHandler(object sender, RequestCellEditingEventArgs e);
     internal delegate void RequestDragAndDropSheetsHandler(object sender, RequestDragAndDropSheetsArgs args);
+    internal delegate void RequestInsertAutoSumFunctionEventHandler(object sender, RequestInsertFunctionEventArgs args);
     internal delegate void RequestInsertFunctionEventHandler(object sender, RequestInsertFunctionEventArgs args);
+    internal delegate void RequestMovePageBreakHandler(object sender, RequestMovePageBreakArg args);
+    internal delegate void RequestResizePrintAreaHandler(object sender, RequestResizePrintAreaArg args);
     internal delegate void RequestResizeRowColumnHandler(object sender, RequestRowColumnResizeArg args);
     internal delegate void RequestSheetNameEditingHandler(object sender, EventArgs args);
+    /// <summary>
+    /// Public, as the event GlobalControlEvents.ReturnFocus that it types.
+    /// </summary>
+    public delegate void ReturnFocus(object sender, EventArgs e);
     /// <summary>
     /// Passes the new offset as a point rather than separate row and column values.
     /// </summary>
@@ -104,6 +164,8 @@ namespace Spreadsheet.EventSources
     public delegate void SheetInsertedEventHandler(object sender, SheetInsertedEventArgs args);
     internal delegate void SheetRenamedHandler(object sender, IntEventArgs e);
     public delegate void SheetsChangedEventHandler(object sender, EventArgs e);
+    internal delegate void SideBarClosedHandler(object sender, PropertyChangedEventArgs e);
+    internal delegate void SideBarOpenHandler(object sender, PropertyChangedEventArgs e);
     internal delegate void StartSaveFileEventHandler(object sender, EventArgs e);
     internal delegate void StructuredTableChangedEventHandler(object sender, IntEventArgs args);
     internal delegate void TopFormulaBoxShouldTakeFocusHandler(object sender, EventArgs e);

@@ -416,12 +416,12 @@ namespace DocumentLibrary
         /// Null arguments reach native code as zero handles, and failures come back through the
         /// pending-exception check.
         /// </summary>
-        public void setCharacterProperties(SWIGTYPE_p_boost__shared_ptrT_quarefen__shapes__CharacterProperties_t properties, SchemeProvider colorSchemeProvider, DrawMLColor fontParameterColor)
+        public void setCharacterProperties(SWIGTYPE_p_boost__shared_ptrT_quarefen__shapes__CharacterProperties_t properties, SWIGTYPE_p_quarefen__drawml__SchemeProvider colorSchemeProvider, DrawMLColor fontParameterColor)
         {
             PowerPointMidPINVOKE.PowerPointTextSelectionProperties_setCharacterProperties(
                 swigCPtr,
                 SWIGTYPE_p_boost__shared_ptrT_quarefen__shapes__CharacterProperties_t.getCPtr(properties),
-                SchemeProvider.getCPtr(colorSchemeProvider),
+                SWIGTYPE_p_quarefen__drawml__SchemeProvider.getCPtr(colorSchemeProvider),
                 DrawMLColor.getCPtr(fontParameterColor));
             ThrowPendingException();
         }
