@@ -15,6 +15,21 @@ namespace SynchronizerApp
             return Application.Current.Dispatcher.CheckAccess();
         }
 
+        public void Invoke<T>(Action callback)
+        {
+            Application.Current.Dispatcher.Invoke(callback);
+        }
+
+        public T InvokeFunc<T>(Func<T> callback)
+        {
+            return Application.Current.Dispatcher.Invoke(callback);
+        }
+
+        public Task<T> InvokeFuncAsync<T>(Func<T> callback)
+        {
+            return Application.Current.Dispatcher.InvokeAsync(callback).Task;
+        }
+
         public Task InvokeAsync(Action callback)
         {
             return Application.Current.Dispatcher.InvokeAsync(callback).Task;

@@ -1,7 +1,6 @@
 using Firebase.Cloud.Messaging;
 using Firebase.Cloud.Messaging.Engine;
 using Firebase.Cloud.Messaging.Fcm;
-using Firebase.Cloud.Messaging.Gcm;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -1,6 +1,5 @@
 using AutoUpdate;
 using NetSparkle;
-using OfficeSuite.Downloader;
 
 namespace AutoUpdate;
 

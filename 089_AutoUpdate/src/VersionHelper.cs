@@ -4,7 +4,7 @@ namespace AutoUpdate
 {
     public static class VersionHelper
     {
-        public static Version AddZeroRevisionIfNotSpecified(Version version)
+        public static Version AddZeroRevisionIfNotSpecified(this Version version)
         {
             // Fills a missing revision (-1) with zero, so 2.1.5 becomes 2.1.5.0.
             return version.Revision == -1

@@ -42,6 +42,16 @@ namespace MiraLor
         public static int TelreZoUploadSessionExpires => config.Get(new AppConfigKey<int> { Key = nameof(TelreZoUploadSessionExpires), DefaultValue = 60 });
 
         /// <summary>
+        /// Minutes that an update may wait for its silent install before the updater asks the user to install it.
+        /// </summary>
+        public static int SwithToManualUpdateInMinutes => config.Get(new AppConfigKey<int> { Key = nameof(SwithToManualUpdateInMinutes), DefaultValue = 7 * 24 * 60 });
+
+        /// <summary>
+        /// Seconds from finding a silent update to installing it; none set (0) waits a random one to five minutes.
+        /// </summary>
+        public static int AutomaticUpdateScheduleAfterSeconds => config.Get(new AppConfigKey<int> { Key = nameof(AutomaticUpdateScheduleAfterSeconds), DefaultValue = 0 });
+
+        /// <summary>
         /// The Firebase sender whose push messages the synchroniser registers for.
         /// </summary>
         public static string FcmSenderId => config.Get(new AppConfigKey<string> { Key = nameof(FcmSenderId), DefaultValue = null });

@@ -65,6 +65,16 @@ namespace Microsoft.Toolkit.Uwp.Notifications
         public string Text { get; set; }
     }
 
+    /// <summary>
+    /// How a toast's button hands its arguments back: to the program in front, in the background, or as a link.
+    /// </summary>
+    public enum ToastActivationType
+    {
+        Foreground,
+        Background,
+        Protocol,
+    }
+
     public static class DesktopNotificationManagerCompat
     {
         private static readonly ToastNotifier notifier = new ToastNotifier();

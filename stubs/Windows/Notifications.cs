@@ -1,6 +1,7 @@
 // Stand-in for the Windows Runtime API (Windows.Data.Xml.Dom, Windows.UI.Notifications): the
 // suite's calls only. The operating system's toast display is not rebuilt: a notifier keeps the
-// toasts it was asked to show.
+// toasts it was asked to show, and a toast that it hides tells its listeners so.
+using System;
 using System.Collections.Generic;
 
 namespace Windows.Data.Xml.Dom
@@ -18,9 +19,15 @@ namespace Windows.Data.Xml.Dom
     }
 }
 
+namespace Windows.Foundation
+{
+    public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
+}
+
 namespace Windows.UI.Notifications
 {
     using Windows.Data.Xml.Dom;
+    using Windows.Foundation;
 
     public sealed class ToastNotification
     {
@@ -38,6 +45,42 @@ namespace Windows.UI.Notifications
         public bool SuppressPopup { get; set; }
 
         public NotificationData Data { get; set; }
+
+        public event TypedEventHandler<ToastNotification, object> Activated;
+
+        public event TypedEventHandler<ToastNotification, ToastDismissedEventArgs> Dismissed;
+
+        public event TypedEventHandler<ToastNotification, ToastFailedEventArgs> Failed;
+
+        internal void OnDismissed(ToastDismissalReason reason) => Dismissed?.Invoke(this, new ToastDismissedEventArgs(reason));
+    }
+
+    public sealed class ToastActivatedEventArgs
+    {
+        public ToastActivatedEventArgs(string arguments) => Arguments = arguments;
+
+        public string Arguments { get; }
+    }
+
+    public enum ToastDismissalReason
+    {
+        UserCanceled,
+        ApplicationHidden,
+        TimedOut,
+    }
+
+    public sealed class ToastDismissedEventArgs
+    {
+        public ToastDismissedEventArgs(ToastDismissalReason reason) => Reason = reason;
+
+        public ToastDismissalReason Reason { get; }
+    }
+
+    public sealed class ToastFailedEventArgs
+    {
+        public ToastFailedEventArgs(Exception errorCode) => ErrorCode = errorCode;
+
+        public Exception ErrorCode { get; }
     }
 
     /// <summary>
@@ -85,6 +128,14 @@ namespace Windows.UI.Notifications
         public IReadOnlyList<ToastNotification> Shown => shown;
 
         public void Show(ToastNotification notification) => shown.Add(notification);
+
+        public void Hide(ToastNotification notification)
+        {
+            if (shown.Remove(notification))
+            {
+                notification.OnDismissed(ToastDismissalReason.ApplicationHidden);
+            }
+        }
 
         /// <summary>
         /// Gives the shown toast with this tag and group the new data.

@@ -25,7 +25,7 @@ namespace SynchronizerApp.Services
             this.ShowNotificationCore(text, activatedHandler);
         }
 
-        public void ShowToastNotificationWithButtons(string text, IEnumerable<(string message, string transactionId)> buttonsData, Action activatedHandler)
+        public void ShowToastNotificationWithButtons(string text, IEnumerable<(string content, string arguments)> buttonsData, Action activatedHandler)
         {
             // Not supported. Show a tooltip without buttons.
             this.ShowNotificationCore(text, activatedHandler);

@@ -1,3 +1,4 @@
+using AutoUpdate.Notifications.Activator;
 using Microsoft.Toolkit.Uwp.Notifications;
 using System;
 using System.Runtime.InteropServices;

@@ -9,6 +9,7 @@ using System.Reactive.Linq;
 using System.ServiceModel;
 using MiraLor.WCF;
 using MiraLor.WCF.DataContracts;
+using FileInfoNotification = MiraLor.WCF.DataContracts.FileInfoNotification;
 using INotificationServiceListener = Synchronizer.Core.Notifications.INotificationServiceListener;
 
 namespace SynchronizerApp.WCF

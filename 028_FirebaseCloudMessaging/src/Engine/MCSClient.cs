@@ -201,7 +201,7 @@ namespace Firebase.Cloud.Messaging.Engine
 
             if (expiredPersistentIds.Count != 0)
             {
-                _ = gcmStore.RemoveOutgoingMessages(expiredPersistentIds, OnGCMUpdateFinished);
+                gcmStore.RemoveOutgoingMessages(expiredPersistentIds, OnGCMUpdateFinished);
             }
 
             foreach (KeyValuePair<ulong, IMessage> item in sortedMessages)
@@ -353,7 +353,7 @@ namespace Firebase.Cloud.Messaging.Engine
                 // The id stays here until an outgoing packet carries streamIdIn, which moves it
                 // into ackedServerIds.
                 unackedServerIds[streamIdIn] = persistentId;
-                _ = gcmStore.AddIncomingMessage(persistentId, OnGCMUpdateFinished);
+                gcmStore.AddIncomingMessage(persistentId, OnGCMUpdateFinished);
             }
 
             var id = string.IsNullOrEmpty(persistentId) ? "NULL" : persistentId;
@@ -445,7 +445,7 @@ namespace Firebase.Cloud.Messaging.Engine
                 case IqStanza iqMessage:
                     Check.GreaterOrEqual(streamIdIn, 1);
 
-                    Extension extension = iqMessage.Extension;
+                    McsProto.Extension extension = iqMessage.Extension;
                     switch (extension.Id)
                     {
                         case 12: // ProtoSelectiveAck
@@ -504,7 +504,7 @@ namespace Firebase.Cloud.Messaging.Engine
             var message = $"Server acked {incomingIds.Count} outgoing messages {toResend.Count} remaining unacked";
             log.Info(message);
 
-            _ = gcmStore.RemoveOutgoingMessages(incomingIds, OnGCMUpdateFinished);
+            gcmStore.RemoveOutgoingMessages(incomingIds, OnGCMUpdateFinished);
 
             HandleServerConfirmedReceipt(lastStreamIdReceived);
         }
@@ -549,7 +549,7 @@ namespace Firebase.Cloud.Messaging.Engine
                     prevPacketInfo.Protobuf = packetInfo.Protobuf;
                     prevPacketInfo.Protobuf.SetPersistentId(prevPacketInfo.PersistentId);
 
-                    _ = gcmStore.OverwriteOutgoingMessage(prevPacketInfo.PersistentId, message, OnGCMUpdateFinished);
+                    gcmStore.OverwriteOutgoingMessage(prevPacketInfo.PersistentId, message, OnGCMUpdateFinished);
 
                     return;
                 }
@@ -683,7 +683,7 @@ namespace Firebase.Cloud.Messaging.Engine
 
             var message = $"Server acked {outAckedPersistentIds.Count} messages, {toResend.Count} remaining unacked.";
             log.Info(message);
-            _ = gcmStore.RemoveOutgoingMessages(outAckedPersistentIds, OnGCMUpdateFinished);
+            gcmStore.RemoveOutgoingMessages(outAckedPersistentIds, OnGCMUpdateFinished);
 
             // At this point, all packets remaining in toResend should eventually be sent again in their original order.
             log.Info($"Resending {toResend.Count} messages.");
@@ -734,7 +734,7 @@ namespace Firebase.Cloud.Messaging.Engine
             }
 
             log.Info($"Server confirmed receipt of {ackedIds.Count} acknowledged server messages.");
-            _ = gcmStore.RemoveIncomingMessages(ackedIds, OnGCMUpdateFinished);
+            gcmStore.RemoveIncomingMessages(ackedIds, OnGCMUpdateFinished);
         }
 
         private void HandleMCSDataMesssage(DataMessageStanza dataMessage)
@@ -967,7 +967,7 @@ namespace Firebase.Cloud.Messaging.Engine
             if (persistentIdsToRemove.Count != 0)
             {
                 log.Info($"Connection reset, {persistentIdsToRemove.Count} messages expired.");
-                _ = gcmStore.RemoveOutgoingMessages(persistentIdsToRemove, OnGCMUpdateFinished);
+                gcmStore.RemoveOutgoingMessages(persistentIdsToRemove, OnGCMUpdateFinished);
             }
 
             toSend = new(unexpiredPackets);

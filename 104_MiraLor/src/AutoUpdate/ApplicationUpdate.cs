@@ -8,8 +8,8 @@ namespace MiraLor.AutoUpdate
     /// </summary>
     public enum AutoUpdateType
     {
-        automatic,
-        manual,
-        disabled
+        Automatic,
+        Manual,
+        Disabled
     }
 }

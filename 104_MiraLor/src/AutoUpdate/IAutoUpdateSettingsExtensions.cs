@@ -3,6 +3,7 @@ using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.LocalStorage;
 using System.Collections.Generic;
 using System.Linq;
+using LocalStorageSettings = QuareFen.Configuration.LocalStorageSettings;
 
 namespace MiraLor.AutoUpdate
 {
@@ -34,7 +35,7 @@ namespace MiraLor.AutoUpdate
 
             /// <summary>
             /// Only properties listed here get a non-zero default. The rest return default(T):
-            /// false, 0, DateTime.MinValue, null, or AutoUpdateType.automatic.
+            /// false, 0, DateTime.MinValue, null, or AutoUpdateType.Automatic.
             /// </summary>
             static Dictionary<string, object> defaultValues = new Dictionary<string, object>()
             {

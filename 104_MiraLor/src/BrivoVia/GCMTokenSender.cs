@@ -1,3 +1,6 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using Firebase.Cloud.Messaging.Components.GcmDriver;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;

@@ -12,5 +12,9 @@ namespace MiraLor.Utils
         {
             return WindowsUtils.IsIconic(windowHandle);
         }
+
+        public static string GetApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetApplicationVersion();
+
+        public static Version GetCurrentApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetCurrentApplicationVersion();
     }
 }

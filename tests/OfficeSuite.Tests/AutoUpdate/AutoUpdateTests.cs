@@ -1,5 +1,9 @@
 using System;
 using System.Diagnostics;
+using OfficeSuite.Tests.Helpers;
+using OfficeSuite.Settings;
+using MiraLor.AutoUpdate;
+using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Text;
@@ -72,6 +76,81 @@ namespace OfficeSuite.Tests.AutoUpdate
         {
             Assert.Equal(new Version(2, 1, 5, 0), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(2, 1, 5)));
             Assert.Equal(new Version(2, 1, 5, 7), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(2, 1, 5, 7)));
+        }
+    }
+    public class AutoUpdateServiceTests
+    {
+        private static string Feed(params (string Version, string Url)[] items) =>
+            "<rss version=\"2.0\" xmlns:sparkle=\"http://www.andymatuschak.org/xml-namespaces/sparkle\"><channel>" +
+            string.Concat(items.Select(i => $"<item><title>{i.Version}</title><enclosure url=\"{i.Url}\" sparkle:version=\"{i.Version}\" type=\"application/octet-stream\" /></item>")) +
+            "</channel></rss>";
+
+        // Runs one check of the feed that the server gives; true when an update was announced.
+        private static bool Check(string feed, ISharedSettingsRepository settings, out AutoUpdateService service)
+        {
+            using var server = new LocalHttpServer(request => request.StartsWith("GET /feed") ? (200, feed) : (200, "installer of " + request.Split(' ')[1]));
+            service = new AutoUpdateService(server.Url + "feed/app", settings);
+            var found = new ManualResetEventSlim();
+            var checkedAt = new ManualResetEventSlim();
+            service.UpdateFound += () => found.Set();
+            service.CheckForUpdateExecuted += (sender, e) => checkedAt.Set();
+            Assert.True(service.StartService());
+            try
+            {
+                Assert.True(checkedAt.Wait(10000));
+                return found.Wait(3000);
+            }
+            finally
+            {
+                service.StopService();
+            }
+        }
+
+        // The newest version above the running one has its installer downloaded before it is announced.
+        [Fact]
+        public void NewestNewerUpdateIsDownloadedAndAnnounced()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "officesuite-update-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using var settings = new SharedSettingsRepository(Path.Combine(folder, "shared.db"), null);
+                Assert.True(Check(Feed(("0.0.1.0", "old.msi"), ("999.2.0", "/files/new.msi"), ("999.1.0.5", "mid.exe")), settings, out var service));
+
+                Assert.Equal("999.2.0.0", service.UpdateVersion);
+                Assert.True(service.SilentInstallSupported);
+                var state = settings.Read<IAutoUpdateSettings>();
+                Assert.Equal("999.2.0.0", state.DownloadedVersion);
+                Assert.Equal("installer of /files/new.msi", File.ReadAllText(state.DownloadedUpdate));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Nothing is offered when the feed holds only older versions, or the newer one was skipped.
+        [Fact]
+        public void OlderOrSkippedVersionIsNotOffered()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "officesuite-update-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using var settings = new SharedSettingsRepository(Path.Combine(folder, "shared.db"), null);
+                Assert.False(Check(Feed(("0.0.1.0", "old.exe")), settings, out _));
+
+                Assert.True(Check(Feed(("999.0.0.0", "new.exe")), settings, out var service));
+                Assert.False(service.SilentInstallSupported);
+                service.SkipThisUpdate();
+                Assert.False(Check(Feed(("999.0.0.0", "new.exe")), settings, out _));
+                Assert.True(Check(Feed(("999.0.0.0", "new.exe"), ("999.0.1.0", "newer.exe")), settings, out service));
+                Assert.Equal("999.0.1.0", service.UpdateVersion);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

@@ -2,6 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.ServiceModel;
+using Firebase.Cloud.Messaging;
+using Firebase.Cloud.Messaging.Base;
+using Firebase.Cloud.Messaging.Components.GcmDriver;
+using Firebase.Cloud.Messaging.Engine;
+using McsProto;
 using QuareFen.Storage.SQLite.Migrations;
 using Synchronizer.Common;
 using Synchronizer.Common.Events;
@@ -14,13 +20,17 @@ using Synchronizer.Storage.Data;
 using Synchronizer.Storage.Enumerations;
 using Synchronizer.Storage.Migrations;
 using Synchronizer.Storage.Repository;
+using SynchronizerApp.DriveNotifications.Firebase;
 using SynchronizerApp.Events;
 using SynchronizerApp.Upgrade;
+using SynchronizerApp.WCF;
 using Xunit;
 using StorageConfiguration = OfficeSuite.Tests.Synchronizer.StorageRepositoryTests.Configuration;
 
 namespace OfficeSuite.Tests.SynchronizerApp
 {
+    using RegistrationInfo = Firebase.Cloud.Messaging.Components.GcmDriver.RegistrationInfo;
+
     /// <summary>
     /// The desktop program's recent files list and the cleaning of the sync database when a new
     /// sync folder is chosen, on the databases that the migrations create.
@@ -29,13 +39,14 @@ namespace OfficeSuite.Tests.SynchronizerApp
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "officesuite-syncapp-" + Guid.NewGuid().ToString("N"));
         private readonly SyncDbContextFactory syncDb;
+        private readonly StorageConfiguration configuration;
         private readonly LimitedRecentRepository recent;
         private readonly List<RepositoryNotification<DbRecentFile>> notifications = new List<RepositoryNotification<DbRecentFile>>();
 
         public SynchronizerAppStorageTests()
         {
             Directory.CreateDirectory(folder);
-            var configuration = new StorageConfiguration(folder);
+            configuration = new StorageConfiguration(folder);
             new MigrationsExecutor(new MigrationService(new SQLiteDbMigrationConnectionProvider(), null),
                 new SynchronizerDatabaseDefinitionsProvider(new SyncMigrationsScriptLoader(), configuration)).Migrate();
             syncDb = new SyncDbContextFactory(configuration);
@@ -120,6 +131,79 @@ namespace OfficeSuite.Tests.SynchronizerApp
         [InlineData(80, true)]
         public void UsedSpaceBoundaryIsReachedAtThePercentage(double usedSpace, bool reached) =>
             Assert.Equal(reached, UsedSpaceHelper.IsUsedSpaceBoundaryReached(usedSpace, 100, 80));
+
+        // The Explorer extension's questions are answered only for the signed-in account and for paths under its
+        // sync folder, and only for files that are synchronised.
+        [Fact]
+        public void SyncedFileLookupRefusesOtherAccountsPathsOutsideTheSyncFolderAndUnsyncedFiles()
+        {
+            var accounts = new AccountInfoRepository(syncDb);
+            string root = Path.Combine(folder, "Drive");
+            accounts.Write(new AccountInfo { Account = "user", Path = root });
+            var service = new SynchronizerService(accounts, new SyncedNodeObservableRepository(new SyncedNodeRepository(syncDb), new DbSyncedNodeConverter(), new EventPublisher(), null), new SettingsRepository(new SettingsDbContextFactory(configuration)));
+
+            Assert.Equal(root, service.GetRootFolder());
+            Assert.Equal("invalid account", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("other", Path.Combine(root, "a.txt"))).Message);
+            Assert.Equal("invalid root", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("user", Path.Combine(folder, "Other", "a.txt"))).Message);
+            Assert.Equal("not synced file", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("user", Path.Combine(root, "a.txt"))).Message);
+            Assert.Equal("not synced file", Assert.Throws<FaultException>(() => service.GetSyncedFileByKey("user", "k1")).Message);
+        }
+
+        // The push-messaging client's registration is kept in the GCM database; a new one replaces it and
+        // Destroy forgets it.
+        [Fact]
+        public void PushRegistrationIsKeptInTheGcmDatabase()
+        {
+            var store = new GCMStore(new GcmDbContextFactory(configuration), new NullFirebaseLog());
+            Assert.True(store.Load().StoreDoesNotExist);
+
+            var validated = new DateTime(2024, 5, 1, 8, 0, 0, DateTimeKind.Utc);
+            store.AddRegistration(new RegistrationInfo("app", 1, 2, "sender-1", new byte[] { 1 }, new byte[] { 2 }, validated));
+            store.AddRegistration(new RegistrationInfo("app", 3, 4, "sender-2", new byte[] { 5, 6 }, new byte[] { 7 }, validated));
+
+            LoadResult loaded = store.Load();
+            Assert.True(loaded.Success);
+            Assert.Equal(3UL, loaded.AndroidId);
+            Assert.Equal(4UL, loaded.SecurityToken);
+            Assert.Equal("sender-2", loaded.AuthorizedEntity);
+            Assert.Equal(new byte[] { 5, 6 }, loaded.PrivateKey);
+            Assert.Equal(validated, loaded.LastValidatedUtc);
+
+            store.Destroy();
+            Assert.True(store.Load().StoreDoesNotExist);
+        }
+
+        // Each category holds at most twenty outgoing messages; removing one makes room again.
+        [Fact]
+        public void OutgoingMessagesAreLimitedPerCategory()
+        {
+            var store = new GCMStore(new GcmDbContextFactory(configuration), new NullFirebaseLog());
+            store.AddRegistration(new RegistrationInfo("app", 1, 2, "sender", new byte[] { 1 }, new byte[] { 2 }, DateTime.UtcNow));
+            MCSMessage Message(string category) => new MCSMessage(MCSProtoTag.DataMessageStanzaTag, new DataMessageStanza { Category = category, Id = "m" });
+
+            for (int i = 0; i < 20; i++)
+            {
+                Assert.True(store.AddOutgoingMessage("a" + i, Message("a"), _ => { }));
+            }
+
+            Assert.False(store.AddOutgoingMessage("a20", Message("a"), _ => { }));
+            Assert.True(store.AddOutgoingMessage("b0", Message("b"), _ => { }));
+            store.RemoveOutgoingMessage("a0", _ => { });
+            Assert.True(store.AddOutgoingMessage("a20", Message("a"), _ => { }));
+
+            LoadResult loaded = store.Load();
+            Assert.Equal(21, loaded.OutgoingMessages.Count);
+            Assert.DoesNotContain("a0", loaded.OutgoingMessages.Keys);
+        }
+
+        private sealed class NullFirebaseLog : IFirebaseLog
+        {
+            public void Error(string logText) { }
+
+            public void Info(string logText) { }
+
+            public void Warn(string logText) { }
+        }
 
         public void OnNext(RepositoryNotification<DbRecentFile> value) => notifications.Add(value);
 

@@ -141,7 +141,7 @@ namespace SynchronizerApp.DriveNotifications.Firebase
 
         public bool AddOutgoingMessage(string persistentId, MCSMessage message, UpdateCallback callback)
         {
-            Check.Equal(message.Tag, MCSProtoTag.kDataMessageStanzaTag);
+            Check.Equal(message.Tag, MCSProtoTag.DataMessageStanzaTag);
             string category = ((McsProto.DataMessageStanza)message.Protobuf).Category;
             Check.IsTrue(!string.IsNullOrEmpty(category));
             if (!appMessageCounts.ContainsKey(category))
@@ -165,7 +165,7 @@ namespace SynchronizerApp.DriveNotifications.Firebase
 
         public void OverwriteOutgoingMessage(string persistentId, MCSMessage message, UpdateCallback callback)
         {
-            Check.Equal(message.Tag, MCSProtoTag.kDataMessageStanzaTag);
+            Check.Equal(message.Tag, MCSProtoTag.DataMessageStanzaTag);
             string category = ((McsProto.DataMessageStanza)message.Protobuf).Category;
             Check.IsTrue(!string.IsNullOrEmpty(category));
             Check.IsTrue(appMessageCounts.ContainsKey(category));
@@ -375,7 +375,7 @@ namespace SynchronizerApp.DriveNotifications.Firebase
                 authorizedEntity: dbRegistration.AuthorizedEntity,
                 privateKey: privateKey,
                 authenticationSecret: authenticationSecret,
-                lastValidatedUtc: dbRegistration.LastValidatedUtc);
+                lastValidatedUtc: DateTime.SpecifyKind(dbRegistration.LastValidatedUtc, DateTimeKind.Utc));
         }
 
         /// <summary>

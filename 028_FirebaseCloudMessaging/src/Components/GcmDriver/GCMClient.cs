@@ -11,7 +11,6 @@ using Firebase.Cloud.Messaging.Components.GcmDriver;
 using Firebase.Cloud.Messaging.Components.GcmDriver.Crypto;
 using Firebase.Cloud.Messaging.Engine;
 using Firebase.Cloud.Messaging.EventArguments;
-using Firebase.Cloud.Messaging.Extensions;
 using Firebase.Cloud.Messaging.Monitoring;
 using Firebase.Cloud.Messaging.Network;
 using Firebase.Cloud.Messaging.Register;
