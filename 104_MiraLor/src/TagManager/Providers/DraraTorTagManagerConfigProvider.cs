@@ -11,7 +11,6 @@ using MiraLor.Controls.Dialogs.GoPremium;
 using MiraLor.Controls.Dialogs.PersonalPromo;
 using MiraLor.Controls.Dialogs.Trial;
 using MiraLor.Controls.Dialogs.Winback;
-using MiraLor.Modules.Web;
 using MiraLor.Partners;
 using MiraLor.RateService;
 using MiraLor.TagManager.Providers.ABTests;
@@ -27,9 +26,7 @@ using MiraLor.TagManager.Providers.InApps;
 using MiraLor.TagManager.Providers.LoyaltyPromo;
 using MiraLor.TagManager.Providers.MailTranslations;
 using MiraLor.TagManager.Providers.MonetizationPlans;
-using MiraLor.TagManager.Providers.MsiMigration;
 using MiraLor.TagManager.Providers.PartnerMonetization;
-using MiraLor.TagManager.Providers.PersonalPromo;
 using MiraLor.TagManager.Providers.Promotions;
 using MiraLor.TagManager.Providers.ProofingOptions;
 using MiraLor.TagManager.Providers.PurchaseNotification;
@@ -40,9 +37,7 @@ using MiraLor.TagManager.Providers.Save;
 using MiraLor.TagManager.Providers.StartupLogin;
 using MiraLor.TagManager.Providers.SurveyDuringUsage;
 using MiraLor.TagManager.Providers.Translation;
-using MiraLor.TagManager.Providers.Trial;
 using MiraLor.TagManager.Providers.UserResearch;
-using MiraLor.TagManager.Providers.Utils;
 using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.TagManager.Providers.Word;
 using MiraLor.Utils;
@@ -251,7 +246,7 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
 
     public OfficeSuite.TagManager.GoogleAnalytics.GoogleAnalyticsConfiguration GetAnalyticsConfig() =>
         GetAnalyticsConfigOrDefault(() => new GA4DefaultConfigFactory().GetWpfOfficeSuiteDefaultAnalyticsConfig(
-            QuareFen.Configuration.AppConfiguration.IsProductionEnvironment));
+            MiraLor.AppConfiguration.IsProductionEnvironment));
 
     public OfficeSuite.TagManager.PurchaseNotification.AbandonedPurchaseConfiguration GetAbandonedPurchaseConfig()
     {
@@ -539,10 +534,10 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
             GarnoVia.TryGetString("rateUsPositiveAnonymousUrl", out string anonymousUrl) &&
             GarnoVia.TryGetInt("rateUsProductLaunches", out int productLaunches) &&
             productLaunches > 0 &&
-            Enum.TryParse(customerType, ignoreCase: true, out OfficeSuite.TagManager.CustomerType customerTypeEnum))
+            Enum.TryParse(customerType, ignoreCase: true, out OfficeSuite.TagManager.RateUs.CustomerType customerTypeEnum))
         {
             return new OfficeSuite.TagManager.RateUs.RateUsConfiguration(isEnabled, customerTypeEnum, surveyVersion,
-                delayDays, negativeUrl, anonymousUrl, productLaunches);
+                delayDays, negativeUrl, OfficeSuite.TagManager.RateUs.ReviewProvider.G2, anonymousUrl, productLaunches);
         }
 
         return OfficeSuite.TagManager.RateUs.RateUsConfiguration.Default;

@@ -2,17 +2,11 @@ using System;
 using QuareFen.Core.Contracts;
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.TagManager.Mail;
-using OfficeSuite.TagManager.AppLock;
 using OfficeSuite.TagManager.ProofingOptions;
 using OfficeSuite.TagManager.GarnoVia.Types;
 using OfficeSuite.TagManager;
-using OfficeSuite.TagManager.AIToolbar;
-using OfficeSuite.TagManager.CloudDupPostpone;
 using OfficeSuite.TagManager.PersonalPromo;
-using OfficeSuite.TagManager.NoAdsPromoScreen;
-using OfficeSuite.TagManager.BasicPopups;
 using OfficeSuite.TagManager.HelpCenter;
-using OfficeSuite.TagManager.TranslateTextField;
 using MiraLor.TagManager.Providers.HelpCenter;
 
 namespace MiraLor.TagManager.Providers;

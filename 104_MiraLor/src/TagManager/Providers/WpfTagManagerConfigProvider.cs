@@ -490,7 +490,7 @@ namespace MiraLor.TagManager.Providers
                 // to the default.
                 if (Enum.TryParse<CustomerType>(rateUsCustomerTypeValue, ignoreCase: true, out var customerType))
                 {
-                    return new RateUsConfiguration(rateUsIsEnabled, customerType, rateUsSurveyVersion, rateUsDelayDaysValue, rateUsNegativeUrl, rateUsPositiveAnonymousUrl, rateUsProductLaunches);
+                    return new RateUsConfiguration(rateUsIsEnabled, customerType, rateUsSurveyVersion, rateUsDelayDaysValue, rateUsNegativeUrl, ReviewProvider.G2, rateUsPositiveAnonymousUrl, rateUsProductLaunches);
                 }
             }
 
