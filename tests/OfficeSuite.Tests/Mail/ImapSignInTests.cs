@@ -650,25 +650,63 @@ namespace OfficeSuite.Tests.Mail
             client.Disconnect(true);
         }
 
+        /// <summary>
+        /// The account's queue of local changes as its scope joins it: the stored operations and the IMAP handlers that
+        /// carry them to the server.
+        /// </summary>
+        private static void DependentQueueServices(IServiceCollection services)
+        {
+            services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.Messages.ActivityInfo>();
+            services.AddSingletonObservableSubjectRegistration<OfficeSuite.Mail.Storage.Events.MailMessagesEventArgs>();
+            services.AddSingleton<IMailOperations, MailOperations>();
+            services.AddSingleton<IDispatcher, InlineDispatcher>();
+            services.AddSingleton<OfficeSuite.Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
+            var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
+            handlers.Map<CreateFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.CreateFolderCommandHandler>();
+            handlers.Map<MoveMessageCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.MoveMessageCommandHandler>();
+            handlers.Map<RenameOrMoveFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.RenameOrMoveFolderCommandHandler>();
+            handlers.Map<DeleteFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.DeleteFolderCommandHandler>();
+            services.AddSingleton(handlers.BuildProvider());
+            services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
+            services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+            services.AddSingleton<IMailMessageContentDecoder, MailMessageContentDecoder>();
+            services.AddSingleton<IFailedOutboxMessagesService, FailedOutboxMessagesService>();
+        }
+
+        [Fact]
+        public void DependentQueue_CarriesAMessageMovedLocallyToTheServersFolder()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            other.GetFolder(other.PersonalNamespaces[0]).Create("Archive", true);
+            var (provider, client, inbox) = SyncServices(mail, DependentQueueServices);
+            Run<SyncFolderServerToClientCommandHandler, SyncFolderServerToClientCommand>(provider, client, new SyncFolderServerToClientCommand((int)inbox.Id, true));
+            var store = provider.GetService<IMailAccountDbContext>();
+            var archive = new Folder { Name = "Archive", RemoteName = "Archive" };
+            store.Folders.Insert(archive);
+            var message = store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id).Single();
+
+            provider.GetService<OfficeSuite.Mail.Core.Services.MailMessageDataService>().MoveMessagesTo(inbox.Id, archive.Id, new[] { message.Id });
+            Run<ExecuteDependentQueueCommandHandler, ExecuteDependentQueueCommand>(provider, client, new ExecuteDependentQueueCommand());
+
+            other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
+            Assert.Equal(0, other.Inbox.Count);
+            var remoteArchive = other.GetFolder("Archive");
+            remoteArchive.Open(MailKit.FolderAccess.ReadOnly);
+            Assert.Equal("Minutes of Monday", remoteArchive.GetMessage(0).Subject);
+            var moved = store.MailMessageSummaries.Find(message.Id);
+            Assert.Equal(archive.Id, moved.RemoteFolderId);
+            Assert.Equal(remoteArchive.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.UniqueId)).Single().UniqueId.Id.ToString(), moved.RemoteId);
+            Assert.Empty(store.MailOperations.AsEnumerable());
+            client.Disconnect(true);
+        }
+
         [Fact]
         public void DependentQueue_CarriesAFolderCreatedRenamedAndDeletedLocallyToTheServer()
         {
             using var mail = new DovecotServer();
             using var other = Deliver(mail, "Minutes of Monday");
-            var (provider, client, _) = SyncServices(mail, services =>
-            {
-                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.Messages.ActivityInfo>();
-                services.AddSingletonObservableSubjectRegistration<OfficeSuite.Mail.Storage.Events.MailMessagesEventArgs>();
-                services.AddSingleton<IMailOperations, MailOperations>();
-                services.AddSingleton<IDispatcher, InlineDispatcher>();
-                services.AddSingleton<OfficeSuite.Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
-                var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
-                handlers.Map<CreateFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.CreateFolderCommandHandler>();
-                handlers.Map<RenameOrMoveFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.RenameOrMoveFolderCommandHandler>();
-                handlers.Map<DeleteFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.DeleteFolderCommandHandler>();
-                services.AddSingleton(handlers.BuildProvider());
-                services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
-            });
+            var (provider, client, _) = SyncServices(mail, DependentQueueServices);
             var store = provider.GetService<IMailAccountDbContext>();
             // The account's top folder, which names the server's personal namespace.
             var root = new Folder { Name = "Root", RemoteName = "" };

@@ -32,6 +32,28 @@ namespace OfficeSuite.Mail.Core
         /// </summary>
         public string WriteToFile(ulong messageId)
         {
+            var filePath = Path.GetTempFileName();
+            using (var file = File.Create(filePath))
+            {
+                WriteMimeMessage(messageId, file);
+            }
+
+            return filePath;
+        }
+
+        /// <summary>
+        /// The stored message rebuilt as MIME, from the start of the stream.
+        /// </summary>
+        public Stream BuildMimeMessageStream(ulong messageId)
+        {
+            var stream = new MemoryStream();
+            WriteMimeMessage(messageId, stream);
+            stream.Position = 0;
+            return stream;
+        }
+
+        private void WriteMimeMessage(ulong messageId, Stream output)
+        {
             var mappings = new List<MessagePartToStreamMapping>();
             try
             {
@@ -42,15 +64,46 @@ namespace OfficeSuite.Mail.Core
                         ReadContent(mailAccountPartContentDbContext.MailMessagePartBody.OpenReadOnlyStream, part.Id)));
                 }
 
-                var filePath = Path.GetTempFileName();
                 // The message reads its contents from the mappings' streams, so it is written before they close.
-                mimeMessageUtils.BuildMimeMessage(mappings).WriteTo(filePath);
-                return filePath;
+                mimeMessageUtils.BuildMimeMessage(mappings).WriteTo(output);
             }
             finally
             {
                 mappings.ForEach(mapping => mapping.Dispose());
             }
+        }
+
+        /// <summary>
+        /// The encoded headers and bodies of parts already stored with their message go to the part-content store.
+        /// </summary>
+        public void SaveMessagePartContents(IReadOnlyList<MailMessagePart> messageParts, MailMessageSummary summary)
+        {
+            using var transaction = mailAccountPartContentDbContext.BeginTransaction();
+            foreach (var part in messageParts)
+            {
+                var header = part.Header?.Content;
+                var body = part.Body?.Content;
+                if (header == null && body == null)
+                {
+                    continue;
+                }
+
+                mailAccountPartContentDbContext.MailMessagePartHeader.DeleteByPartId(part.Id);
+                mailAccountPartContentDbContext.MailMessagePartBody.DeleteByPartId(part.Id);
+                mailAccountPartContentDbContext.MailMessagePartHeader.InsertZeroBlob(part.Id, header?.Length);
+                mailAccountPartContentDbContext.MailMessagePartBody.InsertZeroBlob(part.Id, body?.Length);
+                if (header != null)
+                {
+                    mailAccountPartContentDbContext.MailMessagePartHeader.OpenWriteableStream(part.Id, stream => stream.Write(header, 0, header.Length));
+                }
+
+                if (body != null)
+                {
+                    mailAccountPartContentDbContext.MailMessagePartBody.OpenWriteableStream(part.Id, stream => stream.Write(body, 0, body.Length));
+                }
+            }
+
+            transaction.Commit();
         }
 
         /// <summary>

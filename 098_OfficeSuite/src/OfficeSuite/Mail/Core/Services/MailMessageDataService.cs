@@ -10,6 +10,8 @@ using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Storage.Enums;
 using OfficeSuite.Mail.Storage.Events;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Data;
 using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Organizer.Data;
@@ -171,7 +173,7 @@ namespace OfficeSuite.Mail.Core.Services
 				using var bp = new PerformanceMonitor(logger, "Copy operation monitor batch items");
 				var batch = new MailOperation()
 				{
-					OperationType = OperationTypes.Copy,
+					OperationType = OperationTypes.MessageCopy,
 					SourceFolderId = sourceFolderId,
 					DestinationFolderId = destinationFolderId
 				};
@@ -231,7 +233,7 @@ namespace OfficeSuite.Mail.Core.Services
 				{
 					SourceFolderId = sourceFolderId,
 					DestinationFolderId = destinationFolderId,
-					OperationType = OperationTypes.Move
+					OperationType = OperationTypes.MessageMove
 				};
 				batch.MessageIds = string.Join("|", messageIds);
 				using (var t = mailAccountDbContext.BeginTransaction())
@@ -421,8 +423,8 @@ namespace OfficeSuite.Mail.Core.Services
 			if (summary != null)
 			{
 				var messageParts = mailAccountDbContext.MailMessageParts.Find(MailMessagePartColumn.SummaryId, summaryId)
-										.Where(part => part.Types.HasFlag(MailMessagePartTypes.Plain) ||
-														part.Types.HasFlag(MailMessagePartTypes.Html));
+										.Where(part => part.Types.HasFlag(MailMessagePartTypes.TextPlain) ||
+														part.Types.HasFlag(MailMessagePartTypes.TextHtml));
 
 				if (messageParts.Any())
 				{
