@@ -1,6 +1,7 @@
 using MiraLor.ViewModels;
 using OfficeSuite.Localization;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using OfficeSuite.Translation.ViewModels;
 
 namespace PDFCommon.ViewModels

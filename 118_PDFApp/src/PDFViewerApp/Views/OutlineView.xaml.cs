@@ -29,7 +29,7 @@ namespace PDFViewerApp.Views
             new PropertyMetadata(null, OnOutlineChanged));
         private DateTime touchDownTime;
         private ObservableCollection<OutlineItemViewModel> rootItems;
-        public event EventHandler<PDF.ActionEventArgs> ExecuteAction;
+        public event EventHandler<PDF.Controls.Events.ActionEventArgs> ExecuteAction;
 
         private static void OnOutlineChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -76,7 +76,7 @@ namespace PDFViewerApp.Views
                 for (int i = 0; i < actions.Count(); ++i)
                 {
                     var action = actions.GetAction(i);
-                    this.ExecuteAction.Invoke(this, new PDF.ActionEventArgs(action));
+                    this.ExecuteAction.Invoke(this, new PDF.Controls.Events.ActionEventArgs(action));
                 }
             }
         }
