@@ -1,3 +1,4 @@
+using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Utils.Analytics;
 
 namespace MiraLor
@@ -9,5 +10,7 @@ namespace MiraLor
     public static class CommonServiceLocator
     {
         public static IGA4Analytics GA4Analytics => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IGA4Analytics>();
+
+        public static ITrialAvailability TrialAvailability => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ITrialAvailability>();
     }
 }

@@ -1609,7 +1609,7 @@ namespace MiraLor
 		{
 			EldaNix.Current.LockedFeaturesDialogService.ShowLockedFeatureDialogIfNeeded(
 				"RemoveWatermark",
-				triggeredBySource: TriggeredBySource.DialogBanner);
+				triggeredBy: TriggeredBySource.DialogBanner);
 		}
 
 		private void FileMenuPrintViewModel_Deactivated(object sender, EventArgs e)

@@ -103,7 +103,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
       return false;
     }
 
-    return System.MemoryExtensions.Contains((System.ReadOnlySpan<string>)templateExtensions, System.IO.Path.GetExtension(fileName));
+    return System.Linq.Enumerable.Contains(templateExtensions, System.IO.Path.GetExtension(fileName));
   }
 
   protected override void OnStartup(System.Windows.StartupEventArgs e)
@@ -247,7 +247,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     _ = MiraLor.Author.WindowsAccountNameCash.GetWindowsAccountName(System.Threading.CancellationToken.None);
 
     this._upgradeButtonVM = new MiraLor.ViewModels.UpgradeButtonViewModel(
-      this.CommonServiceLocator.TrialAvailability,
+      CommonServiceLocator.TrialAvailability,
       serviceLocator.GetInstance<MiraLor.BrivoVia.Upgrade.IUpgrader>(),
       serviceLocator.GetInstance<MiraLor.AppMode.IApplicationMode>()
     );

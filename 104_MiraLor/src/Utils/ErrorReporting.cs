@@ -91,6 +91,20 @@ namespace MiraLor.Utils
                 Log.WriteError(LogTag, $"Registering the application restart failed: {result}");
         }
 
+        /// <summary>
+        /// The signed-in user's email, sent with each report; none once the user signs out.
+        /// </summary>
+        public static void UpdateUserEmail(string email)
+        {
+            lock (sync)
+            {
+                if (string.IsNullOrEmpty(email))
+                    sessionProperties.Remove("UserEmail");
+                else
+                    sessionProperties["UserEmail"] = email;
+            }
+        }
+
         public static void AddSentrySessionProperties(SessionUpdate session, string telemetryHost)
         {
             lock (sync)
