@@ -10,7 +10,7 @@ namespace MiraLor.DialogServices
     /// <summary>
     /// The suite's dialogs, each shown for its view model with the parameters the caller hands on; CommonDialogService shows them.
     /// </summary>
-    public interface IDialogsService
+    public interface IDialogsService : IMessageBoxDialogService
     {
         void ShowLoginDialog(IDialogParameters parameters);
 
