@@ -1,27 +1,40 @@
 using System.IO;
-using System.Windows;
 using Microsoft.Win32;
 
-namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels
+namespace MiraLor.FileDialogs
 {
     /// <summary>
     /// Shows the open-file dialog and returns the chosen path.
     /// </summary>
     internal class OpenFileSelector
     {
-        public bool TryGetFileName(string initialDirectory, out string fileName)
+        private readonly FileDialogStore store;
+
+        public OpenFileSelector(FileDialogStore store)
         {
-            return TryGetFileNameCore(initialDirectory, out fileName);
+            this.store = store;
         }
 
-        public bool TryGetFileName(out string fileName)
+        /// <summary>
+        /// Opens in the folder of the store's last used file, and keeps the chosen file there.
+        /// </summary>
+        public bool TryGetFileName(string filter, out string fileName)
         {
-            return TryGetFileNameCore(null, out fileName);
+            string lastUsed = store?.LastUsedFilePath;
+            string initialDirectory = string.IsNullOrEmpty(lastUsed) || Directory.Exists(lastUsed) ? lastUsed : Path.GetDirectoryName(lastUsed);
+            bool result = TryGetFileNamesCore(filter, initialDirectory, false, out string[] fileNames);
+            fileName = result ? fileNames[0] : null;
+            return result;
         }
 
-        private bool TryGetFileNameCore(string initialDirectory, out string fileName)
+        public bool TryGetFileNamesFromInitialDirectory(string filter, string initialDirectory, out string[] fileNames)
         {
-            var dialog = new OpenFileDialog();
+            return TryGetFileNamesCore(filter, initialDirectory, true, out fileNames);
+        }
+
+        private bool TryGetFileNamesCore(string filter, string initialDirectory, bool multiselect, out string[] fileNames)
+        {
+            var dialog = new OpenFileDialog { Filter = filter, Multiselect = multiselect };
             // Directory.Exists returns false for null or missing paths, so the dialog then falls
             // back to its own default folder.
             if (Directory.Exists(initialDirectory))
@@ -29,22 +42,19 @@ namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels
                 dialog.InitialDirectory = initialDirectory;
             }
 
-			// The as-cast allows a main window whose DataContext is some other type; the dialog
-			// then opens with no filter.
-			OfficeDocumentViewModel viewModel = Application.Current.MainWindow.DataContext as OfficeDocumentViewModel;
-			if (viewModel != null)
-			{
-				dialog.Filter = viewModel.FileOpenExtensions();
-			} 
-
             if (dialog.ShowDialog() == true)
             {
-                fileName = dialog.FileName;
+                fileNames = dialog.FileNames;
+                if (store != null)
+                {
+                    store.LastUsedFilePath = dialog.FileName;
+                }
+
                 return true;
             }
 
             // On cancel the out value is null and the method returns false.
-            fileName = null;
+            fileNames = null;
             return false;
         }
     }
