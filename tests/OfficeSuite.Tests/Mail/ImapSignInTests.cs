@@ -664,6 +664,7 @@ namespace OfficeSuite.Tests.Mail
             var handlers = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
             handlers.Map<CreateFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.CreateFolderCommandHandler>();
             handlers.Map<MoveMessageCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.MoveMessageCommandHandler>();
+            handlers.Map<CopyMessageCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.CopyMessageCommandHandler>();
             handlers.Map<RenameOrMoveFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.RenameOrMoveFolderCommandHandler>();
             handlers.Map<DeleteFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.DeleteFolderCommandHandler>();
             services.AddSingleton(handlers.BuildProvider());
@@ -698,6 +699,33 @@ namespace OfficeSuite.Tests.Mail
             Assert.Equal(archive.Id, moved.RemoteFolderId);
             Assert.Equal(remoteArchive.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.UniqueId)).Single().UniqueId.Id.ToString(), moved.RemoteId);
             Assert.Empty(store.MailOperations.AsEnumerable());
+            client.Disconnect(true);
+        }
+
+        [Fact]
+        public void DependentQueue_CarriesAMessageCopiedLocallyToTheServersFolder_AndTheCopyKeepsItsServerIdentifier()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            other.GetFolder(other.PersonalNamespaces[0]).Create("Archive", true);
+            var (provider, client, inbox) = SyncServices(mail, DependentQueueServices);
+            Run<SyncFolderServerToClientCommandHandler, SyncFolderServerToClientCommand>(provider, client, new SyncFolderServerToClientCommand((int)inbox.Id, true));
+            var store = provider.GetService<IMailAccountDbContext>();
+            var archive = new Folder { Name = "Archive", RemoteName = "Archive" };
+            store.Folders.Insert(archive);
+            var message = store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id).Single();
+
+            provider.GetService<OfficeSuite.Mail.Core.Services.MailMessageDataService>().CopyMessagesTo(inbox.Id, archive.Id, new[] { message.Id }, true);
+            Run<ExecuteDependentQueueCommandHandler, ExecuteDependentQueueCommand>(provider, client, new ExecuteDependentQueueCommand());
+
+            other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
+            Assert.Equal(1, other.Inbox.Count);
+            var remoteArchive = other.GetFolder("Archive");
+            remoteArchive.Open(MailKit.FolderAccess.ReadOnly);
+            Assert.Equal("Minutes of Monday", remoteArchive.GetMessage(0).Subject);
+            var copy = Assert.Single(store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, archive.Id));
+            Assert.Equal(message.Id, copy.CopyOf);
+            Assert.Equal(remoteArchive.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.UniqueId)).Single().UniqueId.Id.ToString(), copy.RemoteId);
             client.Disconnect(true);
         }
 
