@@ -4,6 +4,7 @@ using QuareFen;
 using QuareFen.Configuration;
 using QuareFen.Configuration.Installer;
 using QuareFen.Constants.AppInfo;
+using QuareFen.Core;
 using QuareFen.Core.AppService;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Extensions;
@@ -14,7 +15,6 @@ using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
 using QuareFen.BrivoVia.InAppEvents;
 using QuareFen.Presentation.RecentFiles;
-using QuareFen.TagManager.Configurations.Interfaces;
 using QuareFen.Telemetry;
 using QuareFen.Windows;
 using QuareFen.Windows.ApplicationRestart;
@@ -35,18 +35,14 @@ using MiraLor.AutoUpdate;
 using MiraLor.Banderols.UI;
 using MiraLor.Banderols.UI.ReadOnlyModeBanderol;
 using MiraLor.Banderols.UI.SingleSignBanderols;
-using MiraLor.ChooseFormat;
 using MiraLor.Cloud;
 using MiraLor.Cloud.DataStorage;
-using MiraLor.Collections;
 using MiraLor.Controls;
 using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
 using MiraLor.Controls.Dialogs.Payment;
 using MiraLor.Controls.Dialogs.Payment.Debug;
 using MiraLor.Controls.Dialogs.Winback;
 using MiraLor.Controls.SurveyDuringUsage;
-using MiraLor.Converters;
-using MiraLor.DTO;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.DialogServices.Results;
@@ -56,11 +52,9 @@ using MiraLor.FileSavers;
 using MiraLor.FileSavers.Exeptions;
 using MiraLor.FileSystemIO;
 using MiraLor.FileSystemInteractions;
-using MiraLor.FileSystemInteractions.Exceptions;
 using MiraLor.FileSystemInteractions.Extensions;
 using MiraLor.FileSystemInteractions.XmlSerialization;
 using MiraLor.HappyFlow;
-using MiraLor.InstanceRunner;
 using MiraLor.Installations;
 using MiraLor.LockedFeatures;
 using MiraLor.BrivoVia;
@@ -77,10 +71,7 @@ using MiraLor.TagManager.Providers;
 using MiraLor.TagManager.Providers.AppLinks;
 using MiraLor.TagManager.Providers.Collaboration;
 using MiraLor.TagManager.Providers.RateUs;
-using MiraLor.TagManager.Providers.SimplifiedDocumentSelector;
-using MiraLor.TagManager.Providers.Themes;
 using MiraLor.TagManager.Providers.ViewMode;
-using MiraLor.Telemetry;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using MiraLor.Utils.EmailAttachment;
@@ -88,7 +79,6 @@ using MiraLor.UserProductResearchService;
 using MiraLor.UserProductResearchService.UserProductResearchSettingsProvider;
 using MiraLor.ViewModels.AppSwitcher;
 using MiraLor.ViewModels.Collaboration;
-using MiraLor.ViewModels.DocumentsThemes;
 
 using OfficeSuite;
 using OfficeSuite.DependencyInjection;
@@ -99,18 +89,14 @@ using FileId = OfficeSuite.BrivoVia.Data.FileId;
 using OfficeSuite.BrivoVia.Exceptions;
 using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
 using OfficeSuite.BrivoVia.FileTransfer;
-using OfficeSuite.BrivoVia.Functionalities.Connectivity;
 using OfficeSuite.Settings;
-using OfficeSuite.TagManager.CompanyProfile;
 using OfficeSuite.TagManager.ViewMode;
-using OfficeSuite.Utils;
 
 using PDFEditorApp.ViewModels;
 
 using Prism.Commands;
 using Prism.Mvvm;
 
-using Synchronizer.WCF.Contracts.DataContracts.IssueReporting;
 
 using System;
 using System.Collections.Generic;
@@ -249,9 +235,8 @@ namespace MiraLor.ViewModels
             }
 
             // The copy's name is the base name followed directly by DefaultContentType, or
-            // "document" when there is no file name. Collaboration reload is not requested for
-            // this copy.
-            return await activeDocument.SaveCopyForExternalService(() => new FileInfo(Path.Combine(targetFolder, name + activeDocument.DefaultContentType)), reloadCollab: false).ConfigureAwait(true);
+            // "document" when there is no file name.
+            return await activeDocument.SaveCopyForExternalService(() => new FileInfo(Path.Combine(targetFolder, name + activeDocument.DefaultContentType)), validateFile: false).ConfigureAwait(true);
         }
 
         private const string DefaultCopyName = "document";
@@ -1026,7 +1011,7 @@ namespace MiraLor.ViewModels
                 EnsureExportPremiumFeature(shouldExportAsPdf);
 
                 FileSyncer fileSyncer = GetFileSyncer();
-                await Document.SaveAsLocalFile(fileSyncer, saveFileEntry, fileType, selectedSaveExtension, shouldExportAsPdf);
+                await Document.SaveAsLocalFile(fileSyncer, saveFileEntry, fileType, selectedSaveExtension, shouldExportAsPdf, CancellationToken.None);
                 AddToRecentFiles(saveFileEntry);
             }
             catch (OperationCanceledException)
@@ -1385,7 +1370,7 @@ namespace MiraLor.ViewModels
 
                 IDialogParameters dialogParameters;
 
-                QuareFen.BrivoVia.Login.User currentUser = brivoViaService.User;
+                var currentUser = brivoViaService.User;
                 if (currentUser.IsLogged && TryGetFileId(Document, out var driveFileId) && currentUser.IsSame(driveFileId.Account))
                 {
                     dialogParameters = new ShareDriveFileParameters(SupportsExportToPDF, driveFileId);
@@ -1701,7 +1686,7 @@ namespace MiraLor.ViewModels
                     break;
                 case nameof(OfficeDocumentViewModel.IsReadOnly):
                 case nameof(OfficeDocumentViewModel.IsCreatedInThisSession):
-                    mainDispatcher.Invoke(() =>
+                    mainDispatcher.Invoke<object>(() =>
                     {
                         if (Document != null)
                         {
