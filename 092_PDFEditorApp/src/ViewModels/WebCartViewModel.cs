@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Input;
 using MiraLor.Utils.Analytics;
+using PDFEditorApp.Controls.PdfViewer;
 using PDFEditorApp.Utils;
 using Prism.Commands;
 using Prism.Mvvm;
