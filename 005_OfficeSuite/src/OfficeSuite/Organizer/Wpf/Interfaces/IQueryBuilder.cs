@@ -1,5 +1,4 @@
 using OfficeSuite.Organizer.Wpf.Core;
-using OfficeSuite.Mail.Core;
 
 namespace OfficeSuite.Organizer.Wpf.Interfaces;
 

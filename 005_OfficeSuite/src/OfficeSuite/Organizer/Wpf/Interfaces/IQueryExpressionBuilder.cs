@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using OfficeSuite.Organizer.Wpf.Core;
-using OfficeSuite.Mail.Core;
 
 namespace OfficeSuite.Organizer.Wpf.Interfaces
 {

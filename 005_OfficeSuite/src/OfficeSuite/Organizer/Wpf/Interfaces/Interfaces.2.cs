@@ -11,7 +11,6 @@ using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Windows;
 using System.Windows;
-using OfficeSuite.Mail.Core;
 
 namespace OfficeSuite.Organizer.Wpf.Interfaces
 {
