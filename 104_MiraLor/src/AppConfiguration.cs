@@ -22,6 +22,11 @@ namespace MiraLor
         public static bool AutoDialogsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutoDialogsEnabled), DefaultValue = true });
 
         /// <summary>
+        /// When off, the queued callouts (the pending popups) are never switched on.
+        /// </summary>
+        public static bool CalloutsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(CalloutsEnabled), DefaultValue = true });
+
+        /// <summary>
         /// The kind of build (production, test, experimental, nightly); also the telemetry environment.
         /// </summary>
         public static BuildType BuildType => config.GetEnum(new AppConfigKey<BuildType> { Key = nameof(BuildType), DefaultValue = BuildType.Production });
@@ -85,6 +90,11 @@ namespace MiraLor
         /// When on, the startup steps' durations go to a log of their own.
         /// </summary>
         public static bool LogTimeMeasurement => config.Get(new AppConfigKey<bool> { Key = nameof(LogTimeMeasurement), DefaultValue = false });
+
+        /// <summary>
+        /// When on, the analytics events are marked for the analytics service's debug view.
+        /// </summary>
+        public static bool GA4DebugView => config.Get(new AppConfigKey<bool> { Key = nameof(GA4DebugView), DefaultValue = false });
 
         /// <summary>
         /// When on, the program starts in <see cref="AutomationAppTheme"/> (for the automated UI tests).

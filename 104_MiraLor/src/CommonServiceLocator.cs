@@ -12,5 +12,7 @@ namespace MiraLor
         public static IGA4Analytics GA4Analytics => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IGA4Analytics>();
 
         public static ITrialAvailability TrialAvailability => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ITrialAvailability>();
+
+        public static QuareFen.Constants.AppInfo.BrivoViaAppInfo AppInfo => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Constants.AppInfo.BrivoViaAppInfo>();
     }
 }

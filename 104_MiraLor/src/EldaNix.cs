@@ -454,7 +454,7 @@ namespace MiraLor
             // rate-us settings and the shared user-research settings. Each is its own update, so a
             // failure part-way leaves the earlier ones incremented.
             ServiceLocator.Current.GetInstance<IRateProductSettingsProvider>().ProductLaunches++;
-            var sharedSettings = CommonServiceLocator.ServiceLocator.Current.GetInstance<ISharedSettingsRepository>();
+            var sharedSettings = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ISharedSettingsRepository>();
             sharedSettings.ReadWriteAtomic((IRateUsSettings settings) =>
             {
                 settings.ProductLaunches++;
@@ -760,7 +760,7 @@ namespace MiraLor
 
         protected ISingleSign CreateSingleSign(global::CommonServiceLocator.IServiceLocator serviceLocator)
         {
-            var loginDataHandler = serviceLocator.GetInstance<QuareFen.Account.Login.LoginDataHandler>();
+            var loginDataHandler = serviceLocator.GetInstance<MiraLor.Controls.Dialogs.Login.ILoginDataHandler>();
             BrivoViaAppInfo brivoViaAppInfo = serviceLocator.GetInstance<BrivoViaAppInfo>();
             var singleSignStore = serviceLocator.GetInstance<Func<IObservableSingleSignStore>>();
             var dispatcher = serviceLocator.GetInstance<IDispatcher>();
@@ -796,8 +796,8 @@ namespace MiraLor
         protected virtual bool IsMsiDetected()
         {
             InstallationChecker installationChecker = new InstallationChecker(new QuarefenRegistries());
-            // Only an MSI deployment counts here.
-            return installationChecker.IsOfficeSuiteInstalled(DeploymentType.MSI);
+            // Only the desktop (MSI) deployment counts here.
+            return installationChecker.IsOfficeSuiteInstalled(DeploymentType.Desktop);
         }
     }
 }

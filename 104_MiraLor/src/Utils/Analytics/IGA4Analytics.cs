@@ -202,6 +202,11 @@ namespace MiraLor.Utils.Analytics
         void TrackTimeSinceProcessStart(string action);
 
         /// <summary>
+        /// Null when the program leaves unsaid whether it opens documents in tabs.
+        /// </summary>
+        void TrackMainWindowOpened(bool? opensDocumentsInTabs);
+
+        /// <summary>
         /// Durations are in milliseconds. Size, page and paragraph counts are nullable because they
         /// may not be known when loading ends.
         /// </summary>

@@ -81,6 +81,7 @@ namespace MiraLor.Utils.Analytics
         public void TrackWebCardShown(string triggeredBy, Guid trackingId) { }
         public void TrackWebCardClosed(string triggeredBy, Guid trackingId) { }
         public void TrackTimeSinceProcessStart(string action) { }
+        public void TrackMainWindowOpened(bool? opensDocumentsInTabs) { }
         public void TrackWordDocumentLoadCompleted(long documentLoadDurationMs, long firstPageShownDurationMs, long? documentSizeBytes, int? pageCount, int? paragraphCount) { }
         public void TrackReadModeLaunched(string triggeredBy) { }
         public void TrackAddLinkBegin(AddLinkUserFlowData userFlowData) { }

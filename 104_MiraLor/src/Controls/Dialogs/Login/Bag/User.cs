@@ -5,7 +5,7 @@ namespace MiraLor.Controls.Dialogs.Login.Bag
     /// <summary>
     /// The account-service user as the programs see it; one with no token is signed out.
     /// </summary>
-    public class User
+    public class User : QuareFen.BrivoVia.IUser
     {
         public string Account { get; set; }
 
