@@ -66,6 +66,23 @@ public static partial class DependencyObjectExtensions
         return null;
     }
 
+    /// <summary>
+    /// The nearest element of the given type (or one derived from it) among the element and its
+    /// ancestors, for types that are not public, such as a popup's root.
+    /// </summary>
+    public static DependencyObject FindParent(this DependencyObject child, System.Type parentType)
+    {
+        for (DependencyObject current = child; current != null; current = GetParentObject(current))
+        {
+            if (parentType.IsInstanceOfType(current))
+            {
+                return current;
+            }
+        }
+
+        return null;
+    }
+
     private static DependencyObject GetParentObject(DependencyObject child)
     {
         DependencyObject parent = child is Visual || child is Visual3D ? VisualTreeHelper.GetParent(child) : null;

@@ -2,6 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Threading;
 using System.Timers;
+using Timer = System.Timers.Timer;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 using System.Threading.Tasks;
 using QuareFen.Core.Contracts.Interfaces;
 

@@ -249,7 +249,7 @@ public class InfoCalloutService : IInfoCalloutService, ICalloutService<InfoCallo
     {
         PendingPopup result = null;
 
-        foreach (PendingPopup pendingPopup in pendingPopups.ToArray())
+        foreach ((InfoCalloutPriority _, PendingPopup pendingPopup) in pendingPopups.ToArray())
         {
             if (pendingPopup != null)
             {

@@ -6,7 +6,6 @@ using QuareFen.Wpf.Controls;
 using QuareFen.Wpf.Controls.Callouts;
 using QuareFen.Wpf.Controls.Popups;
 using System.Windows.Markup;
-using OfficeSuite.Framework.Wpf.Controls.Popups;
 
 namespace QuareFen.Wpf.Controls.Popups
 {
@@ -36,7 +35,7 @@ namespace QuareFen.Wpf.Controls.Popups
             // Every instance gets the same automation id, "CalloutMenu".
             System.Windows.Automation.AutomationProperties.SetAutomationId(this, "CalloutMenu");
 
-            Callout = new Callout();
+            Callout = CreateCallout();
             
 
             // configure Callout
@@ -85,7 +84,15 @@ namespace QuareFen.Wpf.Controls.Popups
         /// Copies the popup's current state onto the callout. Template and style are copied only
         /// when set, otherwise the callout keeps its own.
         /// </summary>
-        public void ConfigureCallout()
+        /// <summary>
+        /// The callout the popup shows; a derived popup gives its own kind of callout.
+        /// </summary>
+        public virtual Callout CreateCallout()
+        {
+            return new Callout();
+        }
+
+        public virtual void ConfigureCallout()
         {
             Callout.Content = Content;
             Callout.ArrowPosition = CurrentPlacement.ToArrowPosition();

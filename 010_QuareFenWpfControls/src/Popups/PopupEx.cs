@@ -991,7 +991,7 @@ namespace QuareFen.Wpf.Controls.Popups
 			{
 				return InterestPointsFromRect(default(Rect));
 			}
-			Point[] childPoints = InterestPointsFromRect(new Rect(default(Point), child.RenderSize));
+			Point[] childPoints = InterestPointsFromRect(new Rect(default(Point), GetChildSize(placement)));
 			if (GetTarget() is UIElement targetElement && !IsAbsolutePlacementMode(placement) && (FlowDirection)targetElement.GetValue(FrameworkElement.FlowDirectionProperty) != (FlowDirection)child.GetValue(FrameworkElement.FlowDirectionProperty))
 			{
 				SwapPoints(ref childPoints[0], ref childPoints[1]);
@@ -1006,6 +1006,15 @@ namespace QuareFen.Wpf.Controls.Popups
 				generalTransform.TryTransform(childPoints[i] - animationOffset, out childPoints[i]);
 			}
 			return childPoints;
+		}
+
+		/// <summary>
+		/// The size the child is placed with while a placement is probed; a derived popup whose child
+		/// changes shape with the placement (a callout's arrow) gives that shape's size.
+		/// </summary>
+		protected virtual Size GetChildSize(PlacementMode probingPlacement)
+		{
+			return base.Child?.RenderSize ?? default(Size);
 		}
 
 		protected virtual Vector GetPlacementOffset(double referenceWidth, double referenceHeight, PlacementMode probingPlacement)

@@ -45,7 +45,7 @@ internal class PopupSecurityHelperWrapper
     /// <summary>
     /// Falls back to a zero handle instead of throwing when no window exists.
     /// </summary>
-    public nint Handle => Window?.Handle ?? nint.Zero;
+    public nint Handle => Window?.Handle ?? System.IntPtr.Zero;
 
     [SecurityCritical]
     [SecuritySafeCritical]

@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
+using QuareFen.Wpf.Windows.FrameworkFork;
 
 namespace OfficeSuite.Framework.Wpf
 {
@@ -19,13 +20,13 @@ namespace OfficeSuite.Framework.Wpf
         {
             // The popup is moved or resized without taking focus or changing its place in the
             // window stacking order.
-            NativeMethods.SWP flags = NativeMethods.SWP.NOACTIVATE
-                                    | NativeMethods.SWP.NOZORDER;
+            SWP flags = SWP.NOACTIVATE
+                                    | SWP.NOZORDER;
 
             // When position or size is false, the matching flag makes SetWindowPos ignore x/y or
             // width/height.
-            if (!position) { flags |= NativeMethods.SWP.NOMOVE; }
-            if (!size) { flags |= NativeMethods.SWP.NOSIZE; };
+            if (!position) { flags |= SWP.NOMOVE; }
+            if (!size) { flags |= SWP.NOSIZE; };
 
             NativeMethods.SetWindowPos(handle, IntPtr.Zero, x, y, width, height, flags);
         }

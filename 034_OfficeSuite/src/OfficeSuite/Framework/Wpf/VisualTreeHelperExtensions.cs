@@ -9,7 +9,7 @@ public static class VisualTreeHelperExtensions
     /// Returns the reference itself if it is a Visual, otherwise its nearest Visual ancestor.
     /// Returns null for a null reference or when no ancestor is a Visual.
     /// </summary>
-    internal static Visual GetContainingVisual2D(DependencyObject reference)
+    internal static Visual GetContainingVisual2D(this DependencyObject reference)
     {
         Visual visual = null;
         while (reference != null)
@@ -24,5 +24,23 @@ public static class VisualTreeHelperExtensions
         }
 
         return visual;
+    }
+
+    /// <summary>
+    /// The topmost Visual above the element (the element itself when it has no visual parent);
+    /// null for a null element.
+    /// </summary>
+    internal static Visual GetVisualRoot(this DependencyObject reference)
+    {
+        Visual root = null;
+        for (DependencyObject current = reference; current != null; current = VisualTreeHelper.GetParent(current))
+        {
+            if (current is Visual visual)
+            {
+                root = visual;
+            }
+        }
+
+        return root;
     }
 }

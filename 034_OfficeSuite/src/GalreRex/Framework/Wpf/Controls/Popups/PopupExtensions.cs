@@ -1,10 +1,10 @@
-using GalreRex.Framework.Wpf.Controls.Callouts;
+using QuareFen.Wpf.Controls.Callouts;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-namespace GalreRex.Framework.Wpf.Controls.Popups
+namespace QuareFen.Wpf.Controls.Popups
 {
     #region - Internal Classes -
 
