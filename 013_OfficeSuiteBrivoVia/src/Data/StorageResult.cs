@@ -62,11 +62,31 @@ namespace OfficeSuite.BrivoVia.Data
         public System.Collections.Generic.Dictionary<string, string> RecentMetadata { get; set; }
     }
 
+    /// <summary>
+    /// A file in the account's recents, with when it was last used (a Unix timestamp).
+    /// </summary>
     [Serializable]
-    public class RecentFileResult { }
+    public class RecentFileResult
+    {
+        [JsonProperty(PropertyName = "result")]
+        [JsonPropertyName("result")]
+        public FileResult Result { get; set; }
 
+        [JsonProperty(PropertyName = "date")]
+        [JsonPropertyName("date")]
+        public long Date { get; set; }
+    }
+
+    /// <summary>
+    /// A file in the account's favourites.
+    /// </summary>
     [Serializable]
-    public class FavoriteFileResult { }
+    public class FavoriteFileResult
+    {
+        [JsonProperty(PropertyName = "result")]
+        [JsonPropertyName("result")]
+        public FileResult Result { get; set; }
+    }
 
     [Serializable]
     public class SharedFileResult { }
@@ -115,6 +135,14 @@ namespace OfficeSuite.BrivoVia.Data
         public int Operations { get; set; }
     }
 
+    /// <summary>
+    /// A page of a listing with the list's change stamp, which stays the same while the list does.
+    /// </summary>
     [Serializable]
-    public class ChangedListPager<T> : Pager<T> { }
+    public class ChangedListPager<T> : Pager<T>
+    {
+        [JsonProperty(PropertyName = "changed")]
+        [JsonPropertyName("changed")]
+        public long? Changed { get; set; }
+    }
 }

@@ -26,5 +26,10 @@ namespace QuareFen
                 throw new ArgumentNullException(argumentName);
             }
         }
+
+        public static void ThrowExceptionIfNull(object argument, string argumentName)
+        {
+            ArgumentIsNotNull(argument, argumentName);
+        }
     }
 }

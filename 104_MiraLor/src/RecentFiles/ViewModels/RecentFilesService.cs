@@ -10,6 +10,7 @@ using MiraLor.RecentFiles.RecentFileStorages.LocalStorage;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage.JsonSerialization;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage.XmlSerialization;
 using MiraLor.Utils;
+using QuareFen.RecentFiles.JsonSerialization;
 using Newtonsoft.Json;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
