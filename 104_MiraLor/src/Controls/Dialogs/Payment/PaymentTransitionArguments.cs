@@ -1,6 +1,5 @@
 using System;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
-using MiraLor.Controls.Dialogs.Payment.Checkout;
 
 namespace MiraLor.Controls.Dialogs.Payment
 {

@@ -1,14 +1,11 @@
 using System;
 using System.Windows;
-using QuareFen.Authentication;
 using Exceptions = OfficeSuite.BrivoVia.Exceptions;
 using DialogTransitions = MiraLor.Controls.Dialogs.DialogStepTransitions;
 using Prism.Commands;
 using QuareFen.Localization.Resources;
 using MiraLor.Account;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
-using MiraLor.Controls.Payment.Common.Request;
-using MiraLor.Controls.Payment.Common.Response;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.Installations;
@@ -142,14 +139,14 @@ namespace MiraLor.Controls.Dialogs.Payment.Success
 		private void SignIn()
 		{
 			// The wizard closes before the login dialog opens.
-			winParent.Finish();
+			stepTransition.Finish();
 			var loginDialogParameters = new LoginDialogParameters("Success page", addShowNotLoggedPopup: !IsAddOn);
 			dialogsService.ShowLoginDialog(loginDialogParameters);
 		}
 
 		private void Continue()
 		{
-			winParent.Finish();
+			stepTransition.Finish();
 		}
 		#endregion
 
@@ -165,9 +162,9 @@ namespace MiraLor.Controls.Dialogs.Payment.Success
 				await manageAccount.Manage();
 				// The dialog closes only if Manage succeeds. On any error it stays open behind the
 				// message box.
-				winParent.Finish();
+				stepTransition.Finish();
 			}
-			catch (MiraLor.BrivoVia.Errors.ServerCodeErrorException serverCodeErrorEx) when (serverCodeErrorEx.Code == OfficeSuite.BrivoVia.Data.ApiErrorCode.InvalidCredentials)
+			catch (MiraLor.BrivoVia.Errors.ServerCodeErrorException serverCodeErrorEx) when (serverCodeErrorEx.Code == OfficeSuite.BrivoVia.Data.ApiErrorCode.invalidToken)
 			{
 				string exMessage = serverCodeErrorEx.GetLocalizedErrorMessage();
 				ShowErrorMessage(exMessage);
@@ -180,7 +177,7 @@ namespace MiraLor.Controls.Dialogs.Payment.Success
 				string exMessage = serverCodeErrorEx.GetLocalizedErrorMessage();
 				ShowErrorMessage(exMessage);
 			}
-			catch (Exceptions.ServerUnavailableException)
+			catch (OfficeSuite.BrivoVia.Exceptions.ServerUnavailableException)
 			{
 				string exMessage = SharedStrings.NoConnectionError;
 				ShowErrorMessage(exMessage);
