@@ -1324,7 +1324,7 @@ namespace MiraLor
                 throw new FileAlreadyOpenedInAnotherInstanceExeption("The file has been opened in another instance!");
         }
 
-        internal async Task ExportToPdfInternal(string filepath, object parameter)
+        internal async Task ExportToPdfInternal(string filepath, object parameter = null)
         {
             using var cursorScope = waitCursor.Begin();
             if (parameter == null)

@@ -58,6 +58,11 @@ namespace MiraLor.DialogServices
 
         void ShowSignInToEditDialog(Action<IDialogResult> closedCallback);
 
+        /// <summary>
+        /// Asks where to save the document; false when the user cancels.
+        /// </summary>
+        bool ShowSaveAsDialog(out string fileName, out string fileType, out string selectedSaveExtension);
+
         void ShowWpfSubscriptionExpiredDialog();
 
         void ShowWpfOnboardingPlansDialog(string clickedBy, bool signInToEdit, bool isClosable, bool showPaywallActivate, GA4UserFlowData userFlowData);

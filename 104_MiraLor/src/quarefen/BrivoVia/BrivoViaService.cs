@@ -110,6 +110,7 @@ namespace QuareFen.BrivoVia
                 Email = loginData.Profile?.Email,
                 ProfileImageUrl = loginData.Profile?.ProfilePic,
                 LoginType = (LoginType)(int)loginType,
+                AssociationHappendOnCurrentLogin = isPurchaseAssociated,
             });
             (isSingleSign ? SingleSignedIn : SignedIn)?.Invoke(this, args);
 

@@ -21,6 +21,11 @@ namespace MiraLor.Controls.Dialogs.Login.Bag
 
         public LoginType LoginType { get; set; }
 
+        /// <summary>
+        /// Whether a purchase was tied to the account by the sign-in that made this user.
+        /// </summary>
+        public bool AssociationHappendOnCurrentLogin { get; set; }
+
         public bool IsLogged => !string.IsNullOrEmpty(Token);
 
         /// <summary>
