@@ -1,8 +1,18 @@
 using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Input;
 using CommonServiceLocator;
+using MiraLor.ResourceManagement;
+using MiraLor.Utils.Analytics;
+using MiraLor.Utils.FilesConversion;
+using MiraLor.FileSystemInteractions.NewFileNameFormatters;
+using OfficeSuite.Localization;
+using QuareFen.Logging;
 using MiraLor.Cloud.DataStorage;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.FileOpening;
@@ -18,10 +28,27 @@ namespace MiraLor
     /// The main window of a document program: it holds the program's OfficeWindowViewModel as its
     /// data context, shows and hides the file menu, and opens or recovers local, cloud and
     /// shared-link files into its document through that view model. A program's window derives
-    /// from it and supplies the file menu view.
+    /// from it and supplies the file menu view. It owns the document commands (save, save as, print,
+    /// protect, close document, file menu) and their shortcuts, keeps the one running task that
+    /// holds the window open, asks to save a modified document before the window closes, and opens
+    /// the files dropped on it.
     /// </summary>
     public class MSWindow : OfficeWindowBase
     {
+        private Task runningTask;
+        private string runningTaskReason;
+        private bool closeConfirmed;
+        private static WeakReference<UIElement> lastClickedElement = new WeakReference<UIElement>(null);
+
+        /// <summary>The view model that the window's events are hooked to (its DataContext).</summary>
+        protected OfficeWindowViewModel windowViewModel;
+
+        public MSWindow()
+        {
+            DataContextChanged += OnDataContextChanged;
+            Loaded += OnLoaded;
+        }
+
         /// <summary>Raised after each OnApplyTemplate, once the template's parts exist.</summary>
         public event EventHandler TemplateApplied;
 
@@ -138,6 +165,495 @@ namespace MiraLor
             else
             {
                 await ViewModel.Document.OpenSharedLink(fileKey, sharedFile.FileName, new HostReportedOpenFileProgress(Dispatcher), CancellationToken.None);
+            }
+        }
+
+        #region Document commands and their shortcuts
+
+        /// <summary>The extensions (with their dot) of the files that a drop on the window opens.</summary>
+        protected virtual string[] DragDropFileOpenExtensions => new string[0];
+
+        /// <summary>The extensions of the Apple iWork files that the window converts when they are dropped.</summary>
+        protected virtual string[] AppleiWorkFileExtensions => new string[0];
+
+        /// <summary>True while the window's running task (a save, a conversion, …) has not ended.</summary>
+        protected virtual bool HasRunningTask => runningTask != null && !runningTask.IsCompleted;
+
+        /// <summary>True when the window shows a document with a file (whose information the file menu's Info page shows).</summary>
+        public virtual bool IsDocumentInfoAccessible => ViewModel?.Document?.HasCurrentFile == true;
+
+        /// <summary>The program's own shortcuts, added before the window's common ones.</summary>
+        protected virtual InputBindingCollection GetModuleInputBindings => null;
+
+        /// <summary>The shortcuts that the ribbon's tooltips name.</summary>
+        protected virtual InputBindingCollection GetTooltipInputBindings => new InputBindingCollection
+        {
+            new KeyBinding(ApplicationCommands.Save, Key.S, ModifierKeys.Control),
+            new KeyBinding(ApplicationCommands.SaveAs, Key.F12, ModifierKeys.None),
+        };
+
+        /// <summary>
+        /// The other common shortcuts; the print gesture stands second to last (a window without
+        /// printing removes it there).
+        /// </summary>
+        protected virtual InputBindingCollection GetNoTooltipInputBindings => new InputBindingCollection
+        {
+            new KeyBinding(ApplicationCommands.Save, Key.F12, ModifierKeys.Shift),
+            new KeyBinding(ApplicationCommands.Print, Key.P, ModifierKeys.Control),
+            new KeyBinding(OfficeCommandsBase.CloseDocument, Key.F4, ModifierKeys.Control),
+        };
+
+        /// <summary>A window that supports no file recovery (nothing to recover) says so here.</summary>
+        protected virtual bool SupportFileRecovery => true;
+
+        protected virtual bool CanSaveExecute()
+        {
+            return ViewModel?.Document?.CanExecuteSave() == true && !HasRunningTask && !ViewModel.IsBusy;
+        }
+
+        protected virtual bool CanSaveAsExecute()
+        {
+            return ViewModel?.Document?.CanExecuteSaveAs() == true && !HasRunningTask && !ViewModel.IsBusy;
+        }
+
+        protected virtual bool CanExecutePrint()
+        {
+            return ViewModel?.Document?.HasCurrentFile == true && !HasRunningTask;
+        }
+
+        protected virtual bool CanExecuteProtectDocument()
+        {
+            return ViewModel?.Document != null && !HasRunningTask && !ViewModel.Document.IsReadOnly;
+        }
+
+        /// <summary>The file menu's print page shows the print settings and the preview.</summary>
+        protected virtual void FileMenuPrintExecuted(object sender, EventArgs args)
+        {
+            ShowFileMenu(true, "Print");
+        }
+
+        /// <summary>
+        /// Asks for the password (typed twice) that protects the document; true when the document
+        /// is protected with it.
+        /// </summary>
+        protected virtual bool ProtectDocumentExecuted()
+        {
+            PasswordBetaDialog passwordDialog = new PasswordBetaDialog(true)
+            {
+                Owner = this,
+                Title = LocalizersRegistry.Localize("ProtectDocumentDialog_Title"),
+                PasswordLabel = LocalizersRegistry.Localize("EnterPassword"),
+            };
+            if (passwordDialog.ShowDialog() != true)
+            {
+                return false;
+            }
+
+            ViewModel.Document.ProtectDocument(passwordDialog.UserPassword);
+            return true;
+        }
+
+        /// <summary>
+        /// Asks for the document's password with the given label and removes the protection with
+        /// it; a wrong password is told. False when the document has no protection, the dialog is
+        /// cancelled or the password is wrong.
+        /// </summary>
+        public bool TryRemoveDocumentProtectionWithDialog(string passwordLabel)
+        {
+            OfficeDocumentViewModel document = ViewModel?.Document;
+            if (document == null || !document.HasProtection)
+            {
+                return false;
+            }
+
+            PasswordBetaDialog passwordDialog = new PasswordBetaDialog(false)
+            {
+                Owner = this,
+                Title = LocalizersRegistry.Localize("RemoveProtectionDialog_Title"),
+                PasswordLabel = passwordLabel,
+            };
+            if (passwordDialog.ShowDialog() != true)
+            {
+                return false;
+            }
+
+            if (document.RemoveProtection(passwordDialog.UserPassword))
+            {
+                return true;
+            }
+
+            GaldeTix.Show(LocalizersRegistry.Localize("RemoveProtectionDialog_WrongPassword"), LocalizersRegistry.Localize("RemoveProtectionDialog_Title"),
+                GaldeTixButton.OK, GaldeTixImage.Warning);
+            return false;
+        }
+
+        /// <summary>Tells the file menu item that started a command (its parameter) whether it succeeded.</summary>
+        protected static void CloseFileMenuCallback(object parameter, bool succeeded)
+        {
+            (parameter as CallbackWithResultCommand)?.Execute(succeeded);
+        }
+
+        /// <summary>
+        /// The number of clicks of a multi-click on the element: a click on another element than
+        /// the last one starts counting again.
+        /// </summary>
+        public static int GetClickCountForElement(UIElement element, MouseButtonEventArgs e)
+        {
+            int count = lastClickedElement.TryGetTarget(out UIElement last) && ReferenceEquals(last, element) ? e.ClickCount : 1;
+            lastClickedElement.SetTarget(element);
+            return count;
+        }
+
+        /// <summary>
+        /// The window's own bindings come after those that the program's window added in its
+        /// constructor, so the program's handler of a command runs first.
+        /// </summary>
+        protected override void OnSourceInitialized(EventArgs e)
+        {
+            base.OnSourceInitialized(e);
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Save, (s, a) => SaveExecuted(), (s, a) => a.CanExecute = CanSaveExecute()));
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.SaveAs, (s, a) => ShowFileMenu(true, "SaveAs"), (s, a) => a.CanExecute = CanSaveAsExecute()));
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Print, (s, a) => FileMenuPrintExecuted(s, a), (s, a) => a.CanExecute = CanExecutePrint()));
+            CommandBindings.Add(new CommandBinding(OfficeCommandsBase.ProtectDocument, (s, a) => CloseFileMenuCallback(a.Parameter, ProtectDocumentExecuted()),
+                (s, a) => a.CanExecute = CanExecuteProtectDocument()));
+            CommandBindings.Add(new CommandBinding(OfficeCommandsBase.CloseDocument, (s, a) => SetRunningTask(CloseDocumentAsync(), "MSWindow.CloseDocument"),
+                (s, a) => a.CanExecute = ViewModel?.HasDocument == true && !HasRunningTask));
+            CommandBindings.Add(new CommandBinding(OfficeCommandsBase.FileMenu, (s, a) => ShowFileMenu(true)));
+            CommandBindings.Add(new CommandBinding(OfficeCommandsBase.OpenFileMenuSection, (s, a) => ShowFileMenu(true, a.Parameter as string)));
+
+            foreach (InputBindingCollection bindings in new[] { GetModuleInputBindings, GetTooltipInputBindings, GetNoTooltipInputBindings })
+            {
+                if (bindings != null)
+                {
+                    InputBindings.AddRange(bindings.Cast<InputBinding>().ToList());
+                }
+            }
+        }
+
+        private void SaveExecuted()
+        {
+            SetRunningTask(Save(), "MSWindow.Save", "SaveFailedError", ViewModel.Document.CurrentFile?.FileName);
+        }
+
+        /// <summary>Saves the document where it belongs (its file, the drive, or a new name).</summary>
+        protected Task Save()
+        {
+            return ViewModel.Save();
+        }
+
+        /// <summary>True when a save must ask for a new name (a new document, a format the window can't write, …).</summary>
+        public virtual bool ShouldSaveAs()
+        {
+            return ViewModel.ShouldSaveAs();
+        }
+
+        /// <summary>Saves the document under a new local name (the file type by its extension).</summary>
+        public Task SaveAsLocalFile(string filePath, string fileType, string selectedSaveExtension)
+        {
+            Task saveTask = ViewModel.SaveAsLocalFile(filePath, fileType, selectedSaveExtension);
+            SetRunningTask(saveTask, "MSWindow.SaveAs", "SaveAsFailedError", filePath);
+            return saveTask;
+        }
+
+        /// <summary>Saves the document's changes before it is opened again (for collaboration, say).</summary>
+        public async Task SaveDocumentBeforeReopen()
+        {
+            if (ViewModel?.Document?.NeedsSave == true)
+            {
+                await Save();
+            }
+        }
+
+        /// <summary>Closes the window's document; the window stays, empty.</summary>
+        public Task CloseDocumentAsync()
+        {
+            return ViewModel?.Document?.CloseAsync() ?? Task.CompletedTask;
+        }
+
+        #endregion
+
+        #region Running task
+
+        /// <summary>
+        /// Makes the task the window's running task: the window does not close while it runs (the
+        /// reason is logged), and when it fails its error is shown with the message of the given
+        /// id (a cancel is quiet). The returned task ends with it and never fails.
+        /// </summary>
+        public async Task SetRunningTask(Task task, string disableWindowCloseReason, string messageId = null, string messageParam = null)
+        {
+            runningTask = task;
+            runningTaskReason = disableWindowCloseReason;
+            CommandManager.InvalidateRequerySuggested();
+            try
+            {
+                await task;
+            }
+            catch (OperationCanceledException)
+            {
+            }
+            catch (Exception ex)
+            {
+                Log.WriteError(nameof(MSWindow), "{0} failed: {1}", disableWindowCloseReason, ex);
+                ShowErrorForException(this, ex, messageId, messageParam);
+            }
+            finally
+            {
+                if (runningTask == task)
+                {
+                    ClearRunningTask();
+                }
+            }
+        }
+
+        public void ClearRunningTask()
+        {
+            runningTask = null;
+            runningTaskReason = null;
+            CommandManager.InvalidateRequerySuggested();
+        }
+
+        #endregion
+
+        #region Closing
+
+        /// <summary>False while the document may not be closed (an edit that must end first).</summary>
+        protected virtual bool CanClose()
+        {
+            return true;
+        }
+
+        protected virtual void LogCanCloseDisabledReason()
+        {
+        }
+
+        /// <summary>Runs once the window is sure to close, before it is closed.</summary>
+        protected virtual void OnBeforeClosing()
+        {
+        }
+
+        /// <summary>
+        /// Asks whether to save a document that needs it: Yes saves it (a failed save throws), No
+        /// leaves it, Cancel throws OperationCanceledException.
+        /// </summary>
+        protected virtual async Task SaveDocumentBeforeClose()
+        {
+            OfficeDocumentViewModel document = ViewModel?.Document;
+            if (document == null || !document.NeedsSave)
+            {
+                return;
+            }
+
+            Activate();
+            string text = $"{LocalizersRegistry.Localize("SaveChangesText")} {document.CurrentFile?.FileName}?";
+            switch (GaldeTix.Show(text, EldaNix.ApplicationName, GaldeTixButton.YesNoCancel, GaldeTixImage.Exclamation, "dialogSaveCancel"))
+            {
+                case GaldeTixResult.Yes:
+                    await Save();
+                    break;
+                case GaldeTixResult.No:
+                    break;
+                default:
+                    throw new OperationCanceledException();
+            }
+        }
+
+        /// <summary>
+        /// The window does not close while a task runs or while the document cannot close; else
+        /// it asks to save the document first and closes when that ends (not when it is cancelled
+        /// or fails).
+        /// </summary>
+        protected override async void OnClosing(CancelEventArgs e)
+        {
+            base.OnClosing(e);
+            if (e.Cancel)
+            {
+                return;
+            }
+
+            if (closeConfirmed)
+            {
+                OnBeforeClosing();
+                return;
+            }
+
+            e.Cancel = true;
+            if (HasRunningTask)
+            {
+                Log.WriteRelease(nameof(MSWindow), "Close refused while running: {0}", runningTaskReason);
+                return;
+            }
+
+            if (!CanClose())
+            {
+                LogCanCloseDisabledReason();
+                return;
+            }
+
+            try
+            {
+                await SaveDocumentBeforeClose();
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
+            catch (Exception ex)
+            {
+                ShowErrorForException(this, ex, "SaveFailedError", ViewModel?.Document?.CurrentFile?.FileName);
+                return;
+            }
+
+            closeConfirmed = true;
+            Close();
+        }
+
+        #endregion
+
+        #region Opening
+
+        /// <summary>A window with a document opens another file in another instance.</summary>
+        public bool ShouldRunAnotherInstance()
+        {
+            return ViewModel?.HasDocument == true && ViewModel.Document.HasCurrentFile;
+        }
+
+        /// <summary>The extensions of the window's own templates (a template opens as a new document).</summary>
+        protected virtual string[] GetUserTemplateFileExtensions()
+        {
+            return new string[0];
+        }
+
+        /// <summary>The format that a dropped PDF is converted to, where the window converts PDF files.</summary>
+        protected virtual PDFExportFormat? GetConvertFromPDFFormat()
+        {
+            return null;
+        }
+
+        protected virtual bool ShouldConvertPdf()
+        {
+            return false;
+        }
+
+        /// <summary>Asks to make the program the default one for the opened file's type; a program that asks overrides it.</summary>
+        protected virtual void OnVerifyFileAssociations()
+        {
+        }
+
+        protected virtual void TrackOpenFile(string triggeredBy, string location)
+        {
+            ServiceLocator.Current.GetInstance<IGA4Analytics>().TrackOpenFile(triggeredBy, ViewModel?.Document?.RealContentType, location, null);
+        }
+
+        /// <summary>Recovers the unsaved new document of that name from its recovery copy.</summary>
+        public Task RecoverNewFile(string fileName)
+        {
+            return ViewModel.RecoverNewFile(fileName);
+        }
+
+        /// <summary>Opens a copy of the file as a new document, named by tempFileName where one is given.</summary>
+        public Task OpenTemporaryFile(string filePath, string tempFileName)
+        {
+            return OpenTemplateFileInSameInstance(filePath,
+                string.IsNullOrEmpty(tempFileName) ? null : new NewFileNameFormatter(tempFileName, Path.GetExtension(tempFileName)));
+        }
+
+        protected Task OpenTemplateFileInSameInstance(string filePath, IFileNameFormatter fileNameFormatter = null)
+        {
+            return ViewModel.Document.OpenTemporaryFile(filePath, fileNameFormatter);
+        }
+
+        protected override void AddDragDropHandlers()
+        {
+            AllowDrop = true;
+            PreviewDragOver += OnFileDragOver;
+            Drop += OnFileDrop;
+        }
+
+        private string GetDroppedFile(IDataObject data)
+        {
+            string[] files = data.GetDataPresent(DataFormats.FileDrop) ? data.GetData(DataFormats.FileDrop) as string[] : null;
+            string file = files?.FirstOrDefault();
+            if (file == null)
+            {
+                return null;
+            }
+
+            string extension = Path.GetExtension(file);
+            bool supported = DragDropFileOpenExtensions.Concat(AppleiWorkFileExtensions)
+                .Any(e => string.Equals(e, extension, StringComparison.OrdinalIgnoreCase));
+            return supported ? file : null;
+        }
+
+        private void OnFileDragOver(object sender, DragEventArgs e)
+        {
+            e.Effects = GetDroppedFile(e.Data) != null && !HasRunningTask ? DragDropEffects.Copy : DragDropEffects.None;
+            e.Handled = true;
+        }
+
+        /// <summary>A dropped file of the window's types opens here (or is recovered) and is tracked.</summary>
+        private void OnFileDrop(object sender, DragEventArgs e)
+        {
+            string file = GetDroppedFile(e.Data);
+            if (file == null || HasRunningTask)
+            {
+                return;
+            }
+
+            e.Handled = true;
+            SetRunningTask(OpenDroppedFile(file), "MSWindow.Drop", "OpenFailedError", Path.GetFileName(file));
+        }
+
+        private async Task OpenDroppedFile(string file)
+        {
+            await OpenOrRecoverLocalFile(file);
+            TrackOpenFile("drag_drop", "local");
+        }
+
+        #endregion
+
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (windowViewModel != null)
+            {
+                windowViewModel.RequestShowBackStage -= OnRequestShowBackStage;
+                windowViewModel.RequestCloseBackStage -= OnRequestCloseBackStage;
+                windowViewModel.DocumentOpened -= OnDocumentOpened;
+            }
+
+            windowViewModel = e.NewValue as OfficeWindowViewModel;
+            if (windowViewModel != null)
+            {
+                windowViewModel.RequestShowBackStage += OnRequestShowBackStage;
+                windowViewModel.RequestCloseBackStage += OnRequestCloseBackStage;
+                windowViewModel.DocumentOpened += OnDocumentOpened;
+            }
+        }
+
+        private void OnRequestShowBackStage(string fileMenuItemId) => ShowFileMenu(true, fileMenuItemId);
+
+        private void OnRequestCloseBackStage() => ShowFileMenu(false);
+
+        private void OnDocumentOpened(object sender, QuareFen.Wpf.DocumentOpenedEventArgs e)
+        {
+            if (ViewModel?.Document?.LocalFilePath != null)
+            {
+                OnVerifyFileAssociations();
+            }
+        }
+
+        private async void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= OnLoaded;
+            if (ViewModel != null)
+            {
+                try
+                {
+                    await ViewModel.OnWindowLoaded();
+                }
+                catch (Exception ex)
+                {
+                    Log.WriteError(nameof(MSWindow), "Window load work failed: {0}", ex);
+                }
             }
         }
 
