@@ -364,6 +364,25 @@ namespace MiraLor
             }
         }
 
+        /// <summary>
+        /// Uploads the document (a local or new one) to the root of the signed-in user's drive and
+        /// opens that drive file again, so that its collaboration (and auto-save) starts; the steps
+        /// are reported to progress.
+        /// </summary>
+        public async Task SaveDocumentAndReopenWithCollaboration(CancellationToken cancellationToken, IProgress<string> progress)
+        {
+            OfficeDocumentViewModel document = ViewModel.Document;
+            string fileName = document.CurrentFile.FileName;
+            string account = ServiceLocator.Current.GetInstance<QuareFen.BrivoVia.IBrivoViaService>().User.Account;
+
+            progress?.Report(SharedStrings.CloudFileUploading);
+            string fileKey = await ViewModel.SaveInDriveRoot(account, document.LocalFilePath, fileName, document.RealContentType, cancellationToken);
+            cancellationToken.ThrowIfCancellationRequested();
+
+            progress?.Report(SharedStrings.OpeningDocument);
+            await OpenOrRecoverCloudFile(new DriveFile(account, account, fileKey, fileName, document.CurrentFile.FilePath));
+        }
+
         /// <summary>Closes the window's document; the window stays, empty.</summary>
         public Task CloseDocumentAsync()
         {
