@@ -7,20 +7,20 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using CommonServiceLocator;
-using MiraLor.ResourceManagement;
-using MiraLor.Utils.Analytics;
-using MiraLor.Utils.FilesConversion;
-using MiraLor.FileSystemInteractions.NewFileNameFormatters;
-using OfficeSuite.Localization;
-using QuareFen.Logging;
 using MiraLor.Cloud.DataStorage;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.FileOpening;
 using MiraLor.FileSystemInteractions;
+using MiraLor.FileSystemInteractions.NewFileNameFormatters;
 using MiraLor.FileSystemInteractions.XmlSerialization;
+using MiraLor.ResourceManagement;
+using MiraLor.Utils.Analytics;
+using MiraLor.Utils.FilesConversion;
 using MiraLor.ViewModels;
 using MiraLor.ViewModels.Collaboration;
+using OfficeSuite.Localization;
 using QuareFen.Localization.Resources;
+using QuareFen.Logging;
 
 namespace MiraLor
 {
@@ -522,8 +522,9 @@ namespace MiraLor
                 return;
             }
 
+            // A window can't be closed again from its own Closing event: the close is posted.
             closeConfirmed = true;
-            Close();
+            Dispatcher.BeginInvoke(new Action(Close));
         }
 
         #endregion

@@ -19,6 +19,8 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
 
         void OnUserInteraction();
 
+        void FileMenuActivated();
+
         void FileMenuDeactivated();
     }
 }
