@@ -42,6 +42,9 @@ namespace MiraLor
 
         int GetProcessId(FileKey key);
 
+        /// <summary>The file that another process of this program holds open, or null.</summary>
+        FileKey GetFileKeyByProcessId(int processId);
+
         IEnumerable<(FileKey FileKey, Process Process)> GetLatestOpenedFileVersionProcesses(string account, string key);
 
         bool CanSaveAs(FileKey key);

@@ -52,6 +52,9 @@ namespace MiraLor
         /// <summary>Raised after each OnApplyTemplate, once the template's parts exist.</summary>
         public event EventHandler TemplateApplied;
 
+        /// <summary>Raised each time the file menu is shown (true) or hidden (false).</summary>
+        public event EventHandler<bool> ShowHideFileMenu;
+
         /// <summary>The window's view model, kept as its DataContext.</summary>
         public OfficeWindowViewModel ViewModel
         {
@@ -82,6 +85,8 @@ namespace MiraLor
             {
                 HideFileMenuWindow();
             }
+
+            ShowHideFileMenu?.Invoke(this, show);
         }
 
         /// <summary>The program's window shows its file menu view here; a plain window has none.</summary>

@@ -1,6 +1,4 @@
-using MiraLor.Controls.FileMenu;
 using MiraLor.Controls.FileMenuWindow;
-using MiraLor.Controls.Popups;
 using System.Threading.Tasks;
 
 namespace MiraLor.CommandLine.Commands

@@ -47,7 +47,7 @@ namespace MiraLor.CommandLine.Commands
 			IBrivoViaService brivoViaService,
 			ITelreZoIntegration telreZoIntegration,
 			Func<IGA4Analytics> analyticsFactory,
-			IUserTemplateDocumentManager userTemplateDocumentManager)
+			QuareFen.Windows.CommandLine.IUserTemplateDocumentManager userTemplateDocumentManager)
 			: base(userTemplateDocumentManager)
 		{
 			_window = window;
