@@ -32,6 +32,10 @@ namespace OfficeSuite.Tests.AppMode
             new ApplicationMode(new Settings(), viewMode ?? new DisabledViewModeConfigProvider(), new TagManager(),
                 new SynchronizerPurchaseVerifier(), new InlineDispatcher(), new Clock(), new DefaultSaveConfigurationProvider());
 
+        internal static UwpApplicationMode StoreMode() =>
+            new UwpApplicationMode(new Settings(), new DisabledViewModeConfigProvider(), new TagManager(),
+                new SynchronizerPurchaseVerifier(), new InlineDispatcher());
+
         private static PurchaseInfoModel Purchase(PurchaseInfoStatus status, params string[] features)
         {
             var granted = new Dictionary<string, string>();
@@ -133,8 +137,7 @@ namespace OfficeSuite.Tests.AppMode
         [Fact]
         public void TheStoreEditionKeepsAStorePurchaseWhenTheAccountAnswersFreeLater()
         {
-            var mode = new UwpApplicationMode(new Settings(), new DisabledViewModeConfigProvider(), new TagManager(),
-                new SynchronizerPurchaseVerifier(), new InlineDispatcher());
+            UwpApplicationMode mode = StoreMode();
 
             mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
             Assert.False(mode.IsPremium);

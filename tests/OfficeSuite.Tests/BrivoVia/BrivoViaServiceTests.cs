@@ -64,13 +64,13 @@ namespace OfficeSuite.Tests.BrivoVia
             Assert.True(mode.IsFree);
         }
 
-        private sealed class ProductFeatures : IProductRelevantFeatures
+        internal sealed class ProductFeatures : IProductRelevantFeatures
         {
             public IEnumerable<string> Features { get; } = new[] { "MDP-W" };
             public IEnumerable<string> MainFeatures { get; } = new[] { "MDP-W" };
         }
 
-        private sealed class NoActivationKey : IActivationKeyProvider
+        internal sealed class NoActivationKey : IActivationKeyProvider
         {
             public bool TryGetActivationKey(out string activationKey)
             {

@@ -30,7 +30,7 @@ namespace MiraLor.Settings.UWP
         public static T Read<T>(this ISettingsRepository repository, DataLoadingMode dataLoadingMode)
             where T : class, IMicrosoftStoreSettings
         {
-            return repository.Load(settingsFactory, loadMode: dataLoadingMode) as T;
+            return repository.Load(settingsFactory, dataLoadingMode) as T;
         }
 
         public static IDisposable SubscribeForNotifications<T>(this ISettingsRepository repository, Action<IEnumerable<string>> action, SynchronizationContext? observeOnSynchronizationContext = null)
