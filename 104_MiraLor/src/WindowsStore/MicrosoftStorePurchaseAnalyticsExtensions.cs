@@ -16,7 +16,7 @@ public static class MicrosoftStorePurchaseAnalyticsExtensions
     /// </summary>
     public static void TrackPurchaseSuccess(
         this IGA4Analytics ga4Analytics,
-        MicrosoftStoreUpgradeResult upgradeResult,
+        UwpUpgradeResult upgradeResult,
         string inApp,
         bool isTrialAvailable,
         GA4UserFlowData userFlowData)

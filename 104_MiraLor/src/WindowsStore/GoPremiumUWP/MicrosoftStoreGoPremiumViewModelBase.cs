@@ -2,6 +2,7 @@ using QuareFen;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Localization;
 using MiraLor.Utils.Analytics;
+using MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt;
 using System;
 using System.Collections.Generic;
 using MiraLor.Controls.Dialogs;
@@ -19,7 +20,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP
     public abstract class MicrosoftStoreGoPremiumViewModelBase : WizardStepViewModel
     {
         protected readonly DateTime timeOfCreationUtc;
-        protected readonly MicrosoftStoreUpgrader upgrader;
+        protected readonly UwpUpgrader upgrader;
         protected readonly string dialogTypeFormat;
         protected readonly string feature;
         protected readonly bool isTrialAvailable;
@@ -55,7 +56,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP
 
         public MicrosoftStoreGoPremiumViewModelBase(
             IStepTransition stepTransition, string defaultNavigateBackStep,
-            MicrosoftStoreUpgrader microsoftStoreUpgrader, IGA4Analytics ga4Analytics,
+            UwpUpgrader microsoftStoreUpgrader, IGA4Analytics ga4Analytics,
             IGeneralPremiumFeatures goPremiumFeatures, Action<string> activateWithKeyCallback,
             string dialogTypeFormat, string feature, bool isTrialAvailable, GA4UserFlowData userFlowData) : base(stepTransition, defaultNavigateBackStep)
         {

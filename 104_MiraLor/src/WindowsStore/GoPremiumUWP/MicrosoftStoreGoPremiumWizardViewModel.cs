@@ -35,7 +35,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP
         private readonly IApplicationMode applicationMode;
         private readonly MicrosoftStoreMultiInAppsConfiguration multiInAppsConfig;
         private readonly TagManager.Providers.ViewMode.IViewModeConfigurationProvider viewModeConfigProvider;
-        private MicrosoftStoreUpgrader upgrader;
+        private UwpUpgrader upgrader;
         private readonly Controls.Dialogs.GoPremium.Features.IGeneralPremiumFeatures generalPremiumFeatures;
         private readonly IGA4Analytics ga4Analytics;
         private readonly ILogger logger;
@@ -51,7 +51,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP
             IMicrosoftStore store,
             IBrivoViaService brivoViaService,
             ITelemetry telemetry,
-            MicrosoftStoreUpgrader microsoftStoreUpgrader,
+            UwpUpgrader microsoftStoreUpgrader,
             Controls.Dialogs.GoPremium.Features.IGeneralPremiumFeatures generalPremiumFeatures,
             TagManager.Providers.InApps.IFeaturedInApp featuredInApp,
             ITrialAvailability trialAvailability,

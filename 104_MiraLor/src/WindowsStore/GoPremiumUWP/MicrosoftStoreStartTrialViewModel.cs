@@ -20,7 +20,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP
             IStepTransition stepTransition,
             string defaultNavigateBackStep,
             string inApp,
-            MicrosoftStoreUpgrader microsoftStoreUpgrader,
+            UwpUpgrader microsoftStoreUpgrader,
             IGA4Analytics ga4Analytics,
             IGeneralPremiumFeatures goPremiumFeatures,
             Action<string> activateWithKeyCallback,

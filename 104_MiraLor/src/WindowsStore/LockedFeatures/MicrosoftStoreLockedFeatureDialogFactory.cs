@@ -21,7 +21,7 @@ public class MicrosoftStoreLockedFeatureDialogFactory : ILockedFeatureDialogFact
     private readonly ITelemetry telemetry;
     private readonly IFeaturedInApp featuredInApp;
     private readonly IMicrosoftStore store;
-    private readonly MicrosoftStoreUpgrader upgrader;
+    private readonly UwpUpgrader upgrader;
     private readonly ITrialAvailability trialAvailability;
     private readonly IGA4Analytics ga4Analytics;
     private readonly IBrivoViaService brivoViaService;
@@ -31,7 +31,7 @@ public class MicrosoftStoreLockedFeatureDialogFactory : ILockedFeatureDialogFact
     private readonly IApplicationMode applicationMode;
 
     public MicrosoftStoreLockedFeatureDialogFactory(IMicrosoftStoreMultiInAppsConfigProvider multiInAppsConfigProvider, ITelemetry telemetry,
-        IFeaturedInApp featuredInApp, IMicrosoftStore store, MicrosoftStoreUpgrader upgrader, ITrialAvailability trialAvailability,
+        IFeaturedInApp featuredInApp, IMicrosoftStore store, UwpUpgrader upgrader, ITrialAvailability trialAvailability,
         IGA4Analytics ga4Analytics, IBrivoViaService brivoViaService, IViewModeConfigurationProvider viewModeConfigurationProvider,
         IDialogsService dialogsService, HelpCenter helpCenter, IApplicationMode applicationMode)
     {

@@ -30,7 +30,7 @@ public class MicrosoftStoreLockedFeatureWizardViewModel : WizardViewModel, ICont
     private readonly ITelemetry telemetry;
     private readonly string featuredInApp;
     private readonly IMicrosoftStore store;
-    private readonly MicrosoftStoreUpgrader upgrader;
+    private readonly UwpUpgrader upgrader;
     private readonly ITrialAvailability trialAvailability;
     private readonly IGA4Analytics ga4Analytics;
     private readonly IBrivoViaService brivoViaService;
@@ -43,7 +43,7 @@ public class MicrosoftStoreLockedFeatureWizardViewModel : WizardViewModel, ICont
 
     public MicrosoftStoreLockedFeatureWizardViewModel(LockedFeatureViewModel lockedFeature,
         MicrosoftStoreMultiInAppsConfiguration multiInAppsConfig, ITelemetry telemetry,
-        string featuredInApp, IMicrosoftStore store, MicrosoftStoreUpgrader upgrader, ITrialAvailability trialAvailability,
+        string featuredInApp, IMicrosoftStore store, UwpUpgrader upgrader, ITrialAvailability trialAvailability,
         IGA4Analytics ga4Analytics, IBrivoViaService brivoViaService,
         IViewModeConfigurationProvider viewModeConfigurationProvider, IDialogsService dialogsService,
         TriggeredBySource triggeredBy, HelpCenter helpCenter, IApplicationMode applicationMode)

@@ -28,7 +28,7 @@ public class MicrosoftStoreTipOfTheDayViewModel : WizardStepViewModel
 {
     private readonly IGA4Analytics ga4Analytics;
     private readonly bool hasMultiplePlans;
-    private readonly MicrosoftStoreUpgrader microsoftStoreUpgrader;
+    private readonly UwpUpgrader microsoftStoreUpgrader;
     private readonly string inApp;
     private readonly IBrivoViaService brivoViaService;
     private DateTime timeOfCreationUtc;
@@ -39,7 +39,7 @@ public class MicrosoftStoreTipOfTheDayViewModel : WizardStepViewModel
         string defaultNavigateBackStep,
         TipOfTheDayViewModel tipOfTheDay,
         bool isTrialAvailable,
-        MicrosoftStoreUpgrader microsoftStoreUpgrader,
+        UwpUpgrader microsoftStoreUpgrader,
         string inApp,
         StoreDurationUnit durationUnit,
         uint trialPeriod,

@@ -33,7 +33,7 @@ public class MicrosoftStoreTipOfTheDayWizardViewModel : WizardViewModel
     private readonly ITelemetry telemetry;
     private readonly MicrosoftStoreMultiInAppsConfiguration multiInAppsConfig;
     private readonly IMicrosoftStore store;
-    private readonly MicrosoftStoreUpgrader upgrader;
+    private readonly UwpUpgrader upgrader;
     private readonly IGA4Analytics ga4Analytics;
     private readonly ILogger logger;
     private readonly IViewModeConfigurationProvider? viewModeConfigurationProvider;
@@ -49,7 +49,7 @@ public class MicrosoftStoreTipOfTheDayWizardViewModel : WizardViewModel
         ITelemetry telemetry,
         IMicrosoftStoreMultiInAppsConfigProvider multiInAppsConfigProvider,
         IMicrosoftStore store,
-        MicrosoftStoreUpgrader upgrader,
+        UwpUpgrader upgrader,
         IGA4Analytics ga4Analytics,
         ILogger logger,
         IViewModeConfigurationProvider viewModeConfigurationProvider,

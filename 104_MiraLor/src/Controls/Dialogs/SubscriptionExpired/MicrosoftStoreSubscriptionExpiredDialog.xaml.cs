@@ -50,7 +50,7 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired
         private readonly MiraLor.TagManager.Providers.InApps.IFeaturedInApp featuredInApp;
         private readonly OfficeSuite.TagManager.StoreInApp.MicrosoftStoreMultiInAppsConfiguration multiInAppsConfig;
         private readonly MiraLor.WindowsStore.IMicrosoftStore store;
-        private readonly MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt.MicrosoftStoreUpgrader upgrader;
+        private readonly MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt.UwpUpgrader upgrader;
         private readonly MiraLor.Controls.Dialogs.GoPremium.Features.IGeneralPremiumFeatures premiumFeatures;
         private readonly MiraLor.DialogServices.IDialogsService dialogsService;
         private readonly MiraLor.Utils.Analytics.IGA4Analytics ga4Analytics;
@@ -61,7 +61,7 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired
         private readonly MiraLor.Help.HelpCenter helpCenter;
         private readonly ILogger logger = new MiraLor.Logging.Logger();
 
-        public MicrosoftStoreSubscriptionExpiredWizardViewModel(ITelemetry telemetry, MiraLor.TagManager.Providers.InApps.IFeaturedInApp featuredInApp, MiraLor.TagManager.Providers.InApps.IMicrosoftStoreMultiInAppsConfigProvider multiInAppsConfigProvider, MiraLor.WindowsStore.IMicrosoftStore store, MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt.MicrosoftStoreUpgrader upgrader, MiraLor.Controls.Dialogs.GoPremium.Features.IGeneralPremiumFeatures premiumFeatures, MiraLor.DialogServices.IDialogsService dialogsService, MiraLor.Utils.Analytics.IGA4Analytics ga4Analytics, QuareFen.BrivoVia.IBrivoViaService brivoViaService, MiraLor.Controls.Dialogs.Trial.TrialAvailability.ITrialAvailability trialAvailability, IViewModeConfigurationProvider viewModeConfigProvider, MiraLor.Help.HelpCenter helpCenter, IApplicationMode applicationMode)
+        public MicrosoftStoreSubscriptionExpiredWizardViewModel(ITelemetry telemetry, MiraLor.TagManager.Providers.InApps.IFeaturedInApp featuredInApp, MiraLor.TagManager.Providers.InApps.IMicrosoftStoreMultiInAppsConfigProvider multiInAppsConfigProvider, MiraLor.WindowsStore.IMicrosoftStore store, MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt.UwpUpgrader upgrader, MiraLor.Controls.Dialogs.GoPremium.Features.IGeneralPremiumFeatures premiumFeatures, MiraLor.DialogServices.IDialogsService dialogsService, MiraLor.Utils.Analytics.IGA4Analytics ga4Analytics, QuareFen.BrivoVia.IBrivoViaService brivoViaService, MiraLor.Controls.Dialogs.Trial.TrialAvailability.ITrialAvailability trialAvailability, IViewModeConfigurationProvider viewModeConfigProvider, MiraLor.Help.HelpCenter helpCenter, IApplicationMode applicationMode)
         {
             this.telemetry = telemetry;
             this.featuredInApp = featuredInApp;

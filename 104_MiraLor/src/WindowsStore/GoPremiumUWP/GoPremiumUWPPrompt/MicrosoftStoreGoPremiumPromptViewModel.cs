@@ -19,7 +19,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt
         private readonly IBrivoViaService brivoViaService;
 
         public MicrosoftStoreGoPremiumPromptViewModel(IStepTransition stepTransition, string defaultNavigateBackStep,
-            MicrosoftStoreUpgrader microsoftStoreUpgrader, string inApp, IGA4Analytics ga4Analytics,
+            UwpUpgrader microsoftStoreUpgrader, string inApp, IGA4Analytics ga4Analytics,
             IGeneralPremiumFeatures goPremiumFeatures, Action<string> activateWithKeyCallback,
             string dialogTypeFormat, string feature, bool hasMultiplePlans, GA4UserFlowData userFlowData,
             IBrivoViaService brivoViaService)

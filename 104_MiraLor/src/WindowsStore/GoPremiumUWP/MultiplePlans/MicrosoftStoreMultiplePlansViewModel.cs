@@ -44,7 +44,7 @@ public class MicrosoftStoreMultiplePlansViewModel : WizardStepViewModel
     private readonly ITelemetry telemetry;
     private readonly IDialogsService dialogsService;
     private readonly IGA4Analytics ga4Analytics;
-    private readonly MicrosoftStoreUpgrader upgrader;
+    private readonly UwpUpgrader upgrader;
     private readonly IBrivoViaService brivoViaService;
     private readonly bool isTrialAvailable;
     private readonly DateTime timeOfCreationUtc;
@@ -68,7 +68,7 @@ public class MicrosoftStoreMultiplePlansViewModel : WizardStepViewModel
         ITelemetry telemetry,
         IDialogsService dialogsService,
         IGA4Analytics ga4Analytics,
-        MicrosoftStoreUpgrader upgrader,
+        UwpUpgrader upgrader,
         bool isTrialAvailable,
         IViewModeConfigurationProvider viewModeConfigProvider,
         IApplicationMode applicationMode)
@@ -175,7 +175,7 @@ public class MicrosoftStoreMultiplePlansViewModel : WizardStepViewModel
         TimeSpan elapsedSinceCreation = timeOfCreationUtc.SinceUtcNow();
         ga4Analytics.TrackPremiumClicked(userFlowData, ScreenName, SelectedPlan.HasTrial, elapsedSinceCreation);
 
-        MicrosoftStoreUpgradeResult result = await upgrader.Upgrade(SelectedPlan.InApp, clickedBy);
+        UwpUpgradeResult result = await upgrader.Upgrade(SelectedPlan.InApp, clickedBy);
         // Any status other than Succeeded closes the wizard without showing a result.
         if (result.StorePurchaseStatus == StorePurchaseStatus.Succeeded)
         {

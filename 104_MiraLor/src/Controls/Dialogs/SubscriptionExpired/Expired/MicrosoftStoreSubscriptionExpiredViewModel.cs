@@ -33,7 +33,7 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired.Expired
     public class MicrosoftStoreSubscriptionExpiredViewModel : WizardStepViewModel
     {
         private readonly IGA4Analytics ga4Analytics;
-        private readonly MicrosoftStoreUpgrader upgrader;
+        private readonly UwpUpgrader upgrader;
         private readonly bool hasMultiplePlans;
         private readonly string inApp;
         private readonly IDialogsService dialogsService;
@@ -44,7 +44,7 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired.Expired
         private bool isTrialAvailable;
         private DateTime timeOfCreationUtc;
 
-        public MicrosoftStoreSubscriptionExpiredViewModel(IStepTransition stepTransition, string defaultNavigateBackStep, IGeneralPremiumFeatures goPremiumFeatures, IGA4Analytics ga4Analytics, MicrosoftStoreUpgrader upgrader, bool hasMultiplePlans, string inApp, IDialogsService dialogsService, ITrialAvailability trialAvailability, IBrivoViaService brivoViaService) : base(stepTransition, defaultNavigateBackStep)
+        public MicrosoftStoreSubscriptionExpiredViewModel(IStepTransition stepTransition, string defaultNavigateBackStep, IGeneralPremiumFeatures goPremiumFeatures, IGA4Analytics ga4Analytics, UwpUpgrader upgrader, bool hasMultiplePlans, string inApp, IDialogsService dialogsService, ITrialAvailability trialAvailability, IBrivoViaService brivoViaService) : base(stepTransition, defaultNavigateBackStep)
         {
             this.ga4Analytics = ga4Analytics;
             Features = goPremiumFeatures.GetFeatures();
@@ -94,7 +94,7 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired.Expired
             }
             else
             {
-                MicrosoftStoreUpgradeResult result = await upgrader.Upgrade(inApp, "GoPremiumExpired");
+                UwpUpgradeResult result = await upgrader.Upgrade(inApp, "GoPremiumExpired");
                 if (result.StorePurchaseStatus == StorePurchaseStatus.Succeeded)
                 {
                     // Without a trial the purchase is reported as an upgrade.
