@@ -8,5 +8,10 @@ namespace MiraLor
     {
         public static string ToKBytesString(this long bytes, int decimals = 1) =>
             SynchronizerApp.Conversations.BytesToString.Convert(bytes, decimals);
+
+        /// <summary>
+        /// The count in whole gigabytes (1024-based), e.g. 53687091200 gives "50 GB".
+        /// </summary>
+        public static string ToGBytesString(this long bytes) => string.Format("{0:n0} GB", bytes / (decimal)(1L << 30));
     }
 }
