@@ -20,9 +20,13 @@ namespace OfficeSuite.Mail.Core
 
         IMailMessageDataService MailMessages { get; }
 
+        new IFolderDataService Folders { get; }
+
         IMessagePartDataService MessageParts { get; }
 
         IMailAddressDataService MailAddresses { get; }
+
+        IMailMetadataService Metadata { get; }
 
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
     }

@@ -105,6 +105,7 @@ namespace OfficeSuite.Mail.Core
             Search = searchService;
             MailAddresses = mailAddressDataService;
             MessageParts = messagePartDataService;
+            Metadata = mailMetadataService;
 
             inboundSpooler.NetworkStatusChanged += Spooler_NetworkStatusChanged;
             inboundSpooler.OperationStatusChanged += Spooler_OperationStatusChanged;
@@ -138,6 +139,8 @@ namespace OfficeSuite.Mail.Core
         public MailAccountType MailAccountType => accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType);
 
         public IMailMessageLoader MailMessageLoader { get; }
+
+        public IMailMetadataService Metadata { get; }
 
         public IFolderDataService Folders { get; }
 

@@ -4,7 +4,14 @@ using QuareFen;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Mail.Core.Commands;
 using OfficeSuite.Mail.Core.Exceptions;
-using OfficeSuite.Mail.Core.Extensions;
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
+using IImapClient = OfficeSuite.Mail.Core.Imap.IImapClient;
+using NewDependentCommandHandlers = OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers;
+using OfficeSuite.Mail.Common;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core.Configuration;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Mail.Core.Imap;
 using OfficeSuite.Mail.Core.Imap.Commands;
 using OfficeSuite.Mail.Core.Imap.Handlers;
@@ -55,16 +62,16 @@ public static class RegistrationExtensions
         var accountSettingsService = mailAccountServices.GetService<IAccountSettingsService>();
         var accountType = accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType);
 
-        if (accountType == MailAccountType.IMAP)
+        if (accountType == MailAccountType.Imap)
             return mailAccountServices.GetService<ImapMailAccount>(DependencyOverride.With(appAccount));
 
-        if (accountType == MailAccountType.POP)
+        if (accountType == MailAccountType.Pop3)
             return mailAccountServices.GetService<Pop3MailAccount>(DependencyOverride.With(appAccount));
 
         if (accountType == MailAccountType.Local)
             return mailAccountServices.GetService<LocalMailAccount>(DependencyOverride.With(appAccount));
 
-        if (accountType == MailAccountType.Temporary)
+        if (accountType == MailAccountType.Temp)
             return mailAccountServices.GetService<TempMailAccount>(DependencyOverride.With(appAccount));
 
         if (accountType == MailAccountType.Exchange)
@@ -164,7 +171,7 @@ public static class RegistrationExtensions
         // in. It uses inbound credentials, never the outbound ones.
         services.AddTransient(sp => new Func<IThreadIdentity, IImapClient>(workerThreadIdentity =>
         {
-            var mailAuthenticationInfo = sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.In));
+            var mailAuthenticationInfo = sp.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming));
 
             return sp.GetService<ImapClientImpl>(
                 ConstructorParameterOverride.With(nameof(workerThreadIdentity), workerThreadIdentity),
@@ -198,7 +205,7 @@ public static class RegistrationExtensions
 
             // The registration name must match the one the SMTP spooler asks for at resolution
             // time.
-            services.AddSingleton(provider, name: smtpCommandHandlerMapProviderName);
+            services.AddSingleton(provider, key: smtpCommandHandlerMapProviderName);
         }
 
         services.AddTransient<Func<IReadOnlyList<IImapSpoolWorker>, IImapSpoolWorkersBehavior>>(
@@ -288,10 +295,10 @@ public static class RegistrationExtensions
 
             switch (mailAccountType)
             {
-                case MailAccountType.IMAP:
+                case MailAccountType.Imap:
                     return sp.GetService<IImapSpooler>();
 
-                case MailAccountType.POP:
+                case MailAccountType.Pop3:
                     return sp.GetService<Pop3Spooler>();
 
                 case MailAccountType.Exchange:
@@ -301,7 +308,7 @@ public static class RegistrationExtensions
                     return sp.GetService<IInboundSpooler>(nameof(MailAccountType.Graph));
 
                 case MailAccountType.Local:
-                case MailAccountType.Temporary:
+                case MailAccountType.Temp:
                     return sp.GetService<LocalMailSpooler>();
 
                 default:
@@ -314,13 +321,13 @@ public static class RegistrationExtensions
         services.AddSingleton<ISmtpSpooler>(provider => provider.GetService<SmtpSpooler>(DependencyOverride.With(provider.GetService<ICommandHandlerMapProvider>(smtpCommandHandlerMapProviderName))));
         // The IMAP and POP names are aliases of the one unnamed SMTP spooler, so both names
         // resolve to the same instance.
-        services.AddSingleton<ISmtpSpooler>(provider => provider.GetService<ISmtpSpooler>(), nameof(MailAccountType.IMAP));
-        services.AddSingleton<ISmtpSpooler>(provider => provider.GetService<ISmtpSpooler>(), nameof(MailAccountType.POP));
+        services.AddSingleton<ISmtpSpooler>(provider => provider.GetService<ISmtpSpooler>(), nameof(MailAccountType.Imap));
+        services.AddSingleton<ISmtpSpooler>(provider => provider.GetService<ISmtpSpooler>(), nameof(MailAccountType.Pop3));
 
         // Outbound mail for IMAP and POP goes through SMTP. Exchange and Graph forward to spoolers
         // registered under their own names. Local and temporary accounts send nothing.
-        if (context.MailAccountType == MailAccountType.IMAP ||
-            context.MailAccountType == MailAccountType.POP)
+        if (context.MailAccountType == MailAccountType.Imap ||
+            context.MailAccountType == MailAccountType.Pop3)
         {
             services.AddSingleton<IOutboundSpooler>(sp => sp.GetService<ISmtpSpooler>());
         }
@@ -334,7 +341,7 @@ public static class RegistrationExtensions
             services.AddSingleton<IOutboundSpooler>(sp =>
                 sp.GetService<IOutboundSpooler>(nameof(MailAccountType.Graph)));
         }
-        else if (context.MailAccountType == MailAccountType.Local || context.MailAccountType == MailAccountType.Temporary)
+        else if (context.MailAccountType == MailAccountType.Local || context.MailAccountType == MailAccountType.Temp)
         {
             services.AddSingleton<IOutboundSpooler>(sp => sp.GetService<NullOutboundSpooler>());
         }
@@ -347,15 +354,15 @@ public static class RegistrationExtensions
 
         // Temporary accounts get a cleaner that does nothing. Every other listed type cleans its
         // database.
-        if (context.MailAccountType == MailAccountType.IMAP
-            || context.MailAccountType == MailAccountType.POP
+        if (context.MailAccountType == MailAccountType.Imap
+            || context.MailAccountType == MailAccountType.Pop3
             || context.MailAccountType == MailAccountType.Exchange
             || context.MailAccountType == MailAccountType.Graph
             || context.MailAccountType == MailAccountType.Local)
         {
             services.AddSingleton<IDatabaseCleaner>(sp => sp.GetService<DatabaseCleaner>());
         }
-        else if (context.MailAccountType == MailAccountType.Temporary)
+        else if (context.MailAccountType == MailAccountType.Temp)
         {
             services.AddSingleton<IDatabaseCleaner>(sp => sp.GetService<NullDatabaseCleaner>());
         }
@@ -366,15 +373,15 @@ public static class RegistrationExtensions
 
         // Only IMAP, Exchange and Graph get real mail operations. POP and local types get the null
         // version.
-        if (context.MailAccountType == MailAccountType.IMAP
+        if (context.MailAccountType == MailAccountType.Imap
             || context.MailAccountType == MailAccountType.Exchange
             || context.MailAccountType == MailAccountType.Graph)
         {
             services.AddSingleton<IMailOperations>(sp => sp.GetService<MailOperations>());
         }
-        else if (context.MailAccountType == MailAccountType.POP
+        else if (context.MailAccountType == MailAccountType.Pop3
                  || context.MailAccountType == MailAccountType.Local
-                 || context.MailAccountType == MailAccountType.Temporary)
+                 || context.MailAccountType == MailAccountType.Temp)
         {
             services.AddSingleton<IMailOperations>(sp => sp.GetService<NullMailOperations>());
         }
@@ -396,7 +403,7 @@ public static class RegistrationExtensions
             // Gmail-style threading is used only when the account has a refresh token and the
             // provider is GoogleMail. All other accounts thread by message references.
             var isGmail = !string.IsNullOrEmpty(accountSettings.GetValue(AccountSettingsDefinitions.RefreshToken)) &&
-                   accountSettings.GetValue(AccountSettingsDefinitions.ServerProviderType) == ServerProviderType.GoogleMail;
+                   accountSettings.GetValue(AccountSettingsDefinitions.ServerProviderType) == ServerProviderType.Gmail;
             if (isGmail)
             {
                 return sp.GetService<GmailThreaderStorage>();
@@ -413,11 +420,11 @@ public static class RegistrationExtensions
         {
             return services.GetService<MailAccountType>() switch
             {
-                MailAccountType.IMAP => services.GetService<MailMessageThreadService>(),
-                MailAccountType.POP => services.GetService<MailMessageThreadService>(),
+                MailAccountType.Imap => services.GetService<MailMessageThreadService>(),
+                MailAccountType.Pop3 => services.GetService<MailMessageThreadService>(),
                 MailAccountType.Exchange => services.GetService<MailMessageThreadService>(),
                 MailAccountType.Graph => services.GetService<MailMessageThreadService>(),
-                MailAccountType.Temporary => services.GetService<NullMailMessageThreadProcessor>(),
+                MailAccountType.Temp => services.GetService<NullMailMessageThreadProcessor>(),
                 MailAccountType.Local => services.GetService<NullMailMessageThreadProcessor>(),
                 _ => throw new NotSupportedException()
             };
@@ -427,11 +434,11 @@ public static class RegistrationExtensions
         {
             return services.GetService<MailAccountType>() switch
             {
-                MailAccountType.IMAP => services.GetService<MailMessageThreadService>(),
-                MailAccountType.POP => services.GetService<MailMessageThreadService>(),
+                MailAccountType.Imap => services.GetService<MailMessageThreadService>(),
+                MailAccountType.Pop3 => services.GetService<MailMessageThreadService>(),
                 MailAccountType.Exchange => services.GetService<MailMessageThreadService>(),
                 MailAccountType.Graph => services.GetService<MailMessageThreadService>(),
-                MailAccountType.Temporary => services.GetService<NullMailMessageThreadService>(),
+                MailAccountType.Temp => services.GetService<NullMailMessageThreadService>(),
                 MailAccountType.Local => services.GetService<NullMailMessageThreadService>(),
                 _ => throw new NotSupportedException()
             };
@@ -455,10 +462,10 @@ public static class RegistrationExtensions
 
         // Local and temporary accounts share one folder structure type. Exchange and Graph have no
         // named entry here, so they must be registered elsewhere.
-        services.AddSingleton<IMailFolderStructure, ImapFolderStructure>(MailAccountType.IMAP.ToString());
-        services.AddSingleton<IMailFolderStructure, Pop3FolderStructure>(MailAccountType.POP.ToString());
+        services.AddSingleton<IMailFolderStructure, ImapFolderStructure>(MailAccountType.Imap.ToString());
+        services.AddSingleton<IMailFolderStructure, Pop3FolderStructure>(MailAccountType.Pop3.ToString());
         services.AddSingleton<IMailFolderStructure, LocalAccountFolderStructure>(MailAccountType.Local.ToString());
-        services.AddSingleton<IMailFolderStructure, LocalAccountFolderStructure>(MailAccountType.Temporary.ToString());
+        services.AddSingleton<IMailFolderStructure, LocalAccountFolderStructure>(MailAccountType.Temp.ToString());
 
         // The unnamed structure forwards to the entry named after this account's type, using the
         // enum name as the key.
@@ -471,14 +478,14 @@ public static class RegistrationExtensions
         // Only POP registers a named inbound connection here. The unnamed IInboundConnection in
         // the application services looks it up by account type, so other types need their own
         // named entry.
-        services.AddSingleton<IInboundConnection, Pop3Connection>(MailAccountType.POP.ToString());
+        services.AddSingleton<IInboundConnection, Pop3Connection>(MailAccountType.Pop3.ToString());
         services.AddSingleton<IMailProviderDataService, MailProviderDataService>();
 
         // The connector always builds a POP3 connector with inbound credentials, whatever the
         // account type.
         services.AddSingleton<IInboundConnectionConnector>(provider =>
         {
-            var authenticationInfo = provider.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.In));
+            var authenticationInfo = provider.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Incoming));
             return provider.GetService<Pop3Connector>(DependencyOverride.With<IAuthenticationInfo>(authenticationInfo));
         });
 
@@ -486,7 +493,7 @@ public static class RegistrationExtensions
         // different authentication than the inbound server.
         services.AddSingleton<IOutboundConnectionConnector>(provider =>
         {
-            var authenticationInfo = provider.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Out));
+            var authenticationInfo = provider.GetService<MailAuthenticationInfo>(DependencyOverride.With(MailConnectionDirection.Outgoing));
             return provider.GetService<SmtpConnector>(DependencyOverride.With<IAuthenticationInfo>(authenticationInfo));
         });
 
@@ -559,10 +566,10 @@ public static class RegistrationExtensions
                 .GetService<IInboundConnection>(
                     provider.GetService<MailAccountType>().ToString()));
 
-        services.AddTransient<IMailSynchronizator, ImapSynchronizator>(MailAccountType.IMAP.ToString());
-        services.AddTransient<IMailSynchronizator, Pop3Synchronizator>(MailAccountType.POP.ToString());
+        services.AddTransient<IMailSynchronizator, ImapSynchronizator>(MailAccountType.Imap.ToString());
+        services.AddTransient<IMailSynchronizator, Pop3Synchronizator>(MailAccountType.Pop3.ToString());
         services.AddTransient<IMailSynchronizator, LocalSynchronizator>(MailAccountType.Local.ToString());
-        services.AddTransient<IMailSynchronizator, LocalSynchronizator>(MailAccountType.Temporary.ToString());
+        services.AddTransient<IMailSynchronizator, LocalSynchronizator>(MailAccountType.Temp.ToString());
 
         services.AddTransient<IMailSynchronizator>(
             provider => provider
@@ -571,11 +578,11 @@ public static class RegistrationExtensions
 
         // Dependent commands are keyed by the operation type's enum name. A stored operation whose
         // type has no entry here cannot be rebuilt by the factory below.
-        services.AddTransient<IDependentCommand, MoveMessageCommand>(Mail.Storage.Enums.OperationTypes.MoveMessage.ToString());
-        services.AddTransient<IDependentCommand, CopyMessageCommand>(Mail.Storage.Enums.OperationTypes.CopyMessage.ToString());
-        services.AddTransient<IDependentCommand, CreateFolderCommand>(Mail.Storage.Enums.OperationTypes.CreateFolder.ToString());
-        services.AddTransient<IDependentCommand, DeleteFolderCommand>(Mail.Storage.Enums.OperationTypes.DeleteFolder.ToString());
-        services.AddTransient<IDependentCommand, RenameOrMoveFolderCommand>(Mail.Storage.Enums.OperationTypes.RenameOrMoveFolder.ToString());
+        services.AddTransient<IDependentCommand, MoveMessageCommand>(Mail.Storage.Enums.OperationTypes.MessageMove.ToString());
+        services.AddTransient<IDependentCommand, CopyMessageCommand>(Mail.Storage.Enums.OperationTypes.MessageCopy.ToString());
+        services.AddTransient<IDependentCommand, CreateFolderCommand>(Mail.Storage.Enums.OperationTypes.FolderCreate.ToString());
+        services.AddTransient<IDependentCommand, DeleteFolderCommand>(Mail.Storage.Enums.OperationTypes.FolderDelete.ToString());
+        services.AddTransient<IDependentCommand, RenameOrMoveFolderCommand>(Mail.Storage.Enums.OperationTypes.FolderRenameMove.ToString());
 
         // Rebuilds a queued dependent command from a stored mail operation, selecting the command
         // type by the operation's type.
@@ -597,12 +604,12 @@ public static class RegistrationExtensions
         services.AddTransient<IMailMessageDataService, MailMessageDataService>();
         // IMAP, POP, Exchange and Graph share the real remote service. Local and temporary
         // accounts get the null version.
-        services.AddTransient<IRemoteService, MailRemoteService>(MailAccountType.IMAP.ToString());
-        services.AddTransient<IRemoteService, MailRemoteService>(MailAccountType.POP.ToString());
+        services.AddTransient<IRemoteService, MailRemoteService>(MailAccountType.Imap.ToString());
+        services.AddTransient<IRemoteService, MailRemoteService>(MailAccountType.Pop3.ToString());
         services.AddTransient<IRemoteService, MailRemoteService>(MailAccountType.Exchange.ToString());
         services.AddTransient<IRemoteService, MailRemoteService>(MailAccountType.Graph.ToString());
         services.AddTransient<IRemoteService, NullMailCommandsService>(MailAccountType.Local.ToString());
-        services.AddTransient<IRemoteService, NullMailCommandsService>(MailAccountType.Temporary.ToString());
+        services.AddTransient<IRemoteService, NullMailCommandsService>(MailAccountType.Temp.ToString());
 
         services.AddTransient<IRemoteService>(
             provider => provider
@@ -648,9 +655,9 @@ public static class RegistrationExtensions
         services.AddTransient<Func<ServerType, IConnectionTester>>(sp =>
             serverType => serverType switch
             {
-                ServerType.IMAP => sp.GetService<IConnectionTester>(nameof(ImapConnectionTester)),
-                ServerType.POP => sp.GetService<IConnectionTester>(nameof(Pop3ConnectionTester)),
-                ServerType.SMTP => sp.GetService<IConnectionTester>(nameof(SmtpConnectionTester)),
+                ServerType.Imap => sp.GetService<IConnectionTester>(nameof(ImapConnectionTester)),
+                ServerType.Pop3 => sp.GetService<IConnectionTester>(nameof(Pop3ConnectionTester)),
+                ServerType.Smtp => sp.GetService<IConnectionTester>(nameof(SmtpConnectionTester)),
                 ServerType.Exchange => sp.GetService<IConnectionTester>(nameof(ServerType.Exchange)),
                 ServerType.Graph => sp.GetService<IConnectionTester>(nameof(ServerType.Graph)),
                 _ => throw new NotSupportedException($"serverType '{serverType}' is not supported."),

@@ -13,7 +13,7 @@ namespace OfficeSuite.Mail.Core.ServiceInterfaces;
 /// </summary>
 public interface IMessagePartDataService
 {
-    bool HasContent(ulong summaryId);
+    bool HasContent(ulong messagePartId);
 
     void Insert(MailMessagePart part);
 

@@ -1,5 +1,6 @@
 using System.IO;
 using MimeKit;
+using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common.Constants;
 using OfficeSuite.Mail.Common.Enums;
@@ -12,6 +13,7 @@ using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Media;
 
@@ -397,7 +399,7 @@ internal class MailCompositionService : IMailCompositionService
 
             // Only the first part flagged as Body gets the new text. A message without one keeps
             // its summary changes but no body update.
-            var mailMessagePart = account.MessageParts.GetMessageParts((ulong)tempAccountMessage.Id).Where(p => p.Types.HasFlag(MailMessagePartTypes.Body))
+            var mailMessagePart = account.MessageParts.GetMessageParts((ulong)tempAccountMessage.Id).Where(p => p.Types.HasFlag(MailMessagePartTypes.Text))
                 .FirstOrDefault();
             if (mailMessagePart != null)
             {
@@ -536,7 +538,7 @@ internal class MailCompositionService : IMailCompositionService
 
         // Parts flagged as Message hold a whole message, so the stream is parsed as a MimeMessage.
         // All other parts take the raw bytes as content.
-        if (!messagePart.Types.HasFlag(MailMessagePartTypes.Message))
+        if (!messagePart.Types.HasFlag(MailMessagePartTypes.MessageRfc822))
         {
             (mimePart as MimePart).Content = new MimeContent(stream);
         }
@@ -1052,7 +1054,7 @@ internal class MailCompositionService : IMailCompositionService
         {
             if (part.MatchAnyMimeType(settings.CalendarContentTypes!))
             {
-                mailMessage.ClientFlags |= ClientFlags.Calendar;
+                mailMessage.ClientFlags |= ClientFlags.ContainsCalendar;
                 // One matching part is enough to set the flag.
                 break;
             }

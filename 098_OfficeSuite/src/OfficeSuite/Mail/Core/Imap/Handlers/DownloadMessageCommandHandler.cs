@@ -13,7 +13,7 @@ namespace OfficeSuite.Mail.Core.Imap.Handlers;
 /// Saves one message from the server to a local file at the path given in the command.
 /// </summary>
 internal class DownloadMessageCommandHandler :
-	FolderCommandHandlerBase<DownloadMessageCommand, ImapCommandExecutionContext>
+	ICommandHandler<DownloadMessageCommand, ImapCommandExecutionContext>
 {
 	private readonly ILogger logger;
 	private readonly IMailAccountDbContext mailAccountDbContext;
@@ -27,7 +27,7 @@ internal class DownloadMessageCommandHandler :
 		this.imapFolderUtils = imapFolderUtils;
 	}
 
-	public override Task ExecuteInternal(DownloadMessageCommand command,
+	public Task Execute(DownloadMessageCommand command,
 		ImapCommandExecutionContext context,
 		CancellationToken gracefulCancellationToken,
 		CancellationToken shutdownCancellationToken)
@@ -49,7 +49,7 @@ internal class DownloadMessageCommandHandler :
 			if (messageSummary is not null && folder is not null)
 			{
 				var remoteFolder =
-					imapFolderUtils.GetRemoteFolder(context.ImapClient, folder, shutdownCancellationToken);
+					imapFolderUtils.GetRemoteFolder(context.ImapClient as MailKit.Net.Imap.ImapClient, folder, shutdownCancellationToken);
 
 				if (remoteFolder is not null)
 				{

@@ -22,7 +22,7 @@ namespace OfficeSuite.Mail.Core.Mime.MimeEntityData
             MessageId = SafeMessageId.Generate();
             // A null subject becomes an empty string.
             Subject = emailData.Subject ?? string.Empty;
-            Importance = emailData.Importance;
+            Importance = (MessageImportance)emailData.Importance;
 
             foreach (var header in emailData.AdditionalHeaders)
             {
@@ -130,7 +130,7 @@ namespace OfficeSuite.Mail.Core.Mime.MimeEntityData
 
             if (calendarPart.Charset != null)
             {
-                calendarTextPart.ContentType.Charset = CharsetUtils.GetMimeCharset(calendarPart.Charset);
+                calendarTextPart.ContentType.CharsetEncoding = calendarPart.Charset;
             }
 
             calendarTextPart.ContentType.Parameters.Add("method", calendarPart.Method);
@@ -155,7 +155,7 @@ namespace OfficeSuite.Mail.Core.Mime.MimeEntityData
                 ContentTransferEncoding = ContentEncoding.Base64,
                 FileName = "invite.ics"
             };
-            mimePart.ContentType.Charset = CharsetUtils.GetMimeCharset(calendarPart.Charset);
+            mimePart.ContentType.CharsetEncoding = calendarPart.Charset;
 
             if (calendarPart.Content != null)
             {

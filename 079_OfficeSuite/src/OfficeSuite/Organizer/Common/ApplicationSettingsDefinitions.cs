@@ -1,0 +1,22 @@
+using System;
+using OfficeSuite.Organizer.Common.Configuration;
+
+namespace OfficeSuite.Organizer.Common;
+
+/// <summary>
+/// The settings of the application as a whole (not of one account), read and written through
+/// IApplicationSettingsService. It holds the definitions that the suite's built code reads from it.
+/// </summary>
+public class ApplicationSettingsDefinitions
+{
+    /// <summary>
+    /// When a mail or calendar operation last succeeded (UTC); DateTime.MinValue until one has.
+    /// </summary>
+    public static readonly SettingDefinition<DateTime> LastSuccessfullMailOperationDateTime = new("last_successfull_mail_operation_date_time", DateTime.MinValue);
+    public static readonly SettingDefinition<DateTime> LastSuccessfullCalendarOperationDateTime = new("last_successfull_calendar_operation_date_time", DateTime.MinValue);
+
+    public static readonly SettingDefinition<bool> DoNotAskSetDefaultFileAssociations = new("do_not_ask_set_default_file_associations", false);
+    public static readonly SettingDefinition<bool> DoNotAskExpandGroupRecipients = new("do_not_ask_expand_group_recipients", false);
+    public static readonly SettingDefinition<bool> DisableConfirmationForCommandExecutionOnGroupItems = new("disable_confirmation_for_command_execution_on_group_items", false);
+    public static readonly SettingDefinition<bool> OfflineMode = new("offline_mode", false);
+}
