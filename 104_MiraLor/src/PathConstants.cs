@@ -38,6 +38,20 @@ namespace MiraLor
         public static string SharedSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "settings.json");
 
         /// <summary>
+        /// The spreadsheet's settings in the suite's folder, in their older binary file and in their JSON file.
+        /// </summary>
+        public static string SheetsSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "sheetsSettings.dat");
+
+        public static string SheetsSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "sheetsSettings.json");
+
+        /// <summary>
+        /// The word processor's settings in the suite's folder, in their older binary file and in their JSON file.
+        /// </summary>
+        public static string DocumentsSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "documentsSettings.dat");
+
+        public static string DocumentsSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "documentsSettings.json");
+
+        /// <summary>
         /// What the suite's dialogs remember (sizes, choices), shared by its programs.
         /// </summary>
         public static string DialogSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "dialogSettings.json");

@@ -4,6 +4,10 @@ using System.Text.Json.Serialization;
 
 namespace Spreadsheet.Serialization
 {
+    /// <summary>
+    /// The spreadsheet's settings objects as JSON. Named apart from the other parts' contexts: the source generator
+    /// drops every context when two share a class name.
+    /// </summary>
     [JsonSerializable(typeof(MarginSettings))]
     [JsonSerializable(typeof(PrintScaleSettings))]
     [JsonSerializable(typeof(PageSettings))]
@@ -19,7 +23,7 @@ namespace Spreadsheet.Serialization
     [JsonSerializable(typeof(ScaleContentToLocalePaperSettings))]
     [JsonSerializable(typeof(ErrorCheckingSettings))]
     [JsonSerializable(typeof(KeepDatesBetweenWorkbooksSettings))]
-    public partial class JsonSourceGenerationContext : JsonSerializerContext
+    public partial class SheetsJsonSourceGenerationContext : JsonSerializerContext
     {
     }
 }

@@ -74,9 +74,9 @@ namespace Spreadsheet.Services
                 if (!string.IsNullOrEmpty(valueJson))
                 {
                     // Uses the source-generated type info for MarginSettings, so the type must
-                    // stay registered in JsonSourceGenerationContext for this to serialize and
+                    // stay registered in SheetsJsonSourceGenerationContext for this to serialize and
                     // deserialize.
-                    returnValue = ObjectSerializer.DeserializeFromJson<MarginSettings>(valueJson, JsonSourceGenerationContext.Default.MarginSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<MarginSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.MarginSettings);
                 }
                 return returnValue;
             }
@@ -84,7 +84,7 @@ namespace Spreadsheet.Services
             {
                 // Assigning null stores a null string, which later reads back as null and clears
                 // the saved value.
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.MarginSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.MarginSettings);
                 // Each setter is a separate repository write that replaces only this one field.
                 applicationSettingsRepository.Write(settings => settings.LastUserMargins = valueJson);
             }
@@ -102,13 +102,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().LastUserPrintScaling;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<PrintScaleSettings>(valueJson, JsonSourceGenerationContext.Default.PrintScaleSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<PrintScaleSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.PrintScaleSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.PrintScaleSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.PrintScaleSettings);
                 applicationSettingsRepository.Write(settings => settings.LastUserPrintScaling = valueJson);
             }
         }
@@ -125,13 +125,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().LastUserPageSettings;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<PageSettings>(valueJson, JsonSourceGenerationContext.Default.PageSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<PageSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.PageSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.PageSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.PageSettings);
                 applicationSettingsRepository.Write(settings => settings.LastUserPageSettings = valueJson);
             }
         }
@@ -149,13 +149,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().KeyEnterDirection;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<EnterKeyDirectionSetting>(valueJson, JsonSourceGenerationContext.Default.EnterKeyDirectionSetting);
+                    returnValue = ObjectSerializer.DeserializeFromJson<EnterKeyDirectionSetting>(valueJson, SheetsJsonSourceGenerationContext.Default.EnterKeyDirectionSetting);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.EnterKeyDirectionSetting);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.EnterKeyDirectionSetting);
                 applicationSettingsRepository.Write(settings => settings.KeyEnterDirection = valueJson);
             }
         }
@@ -173,13 +173,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().InsertPasteSettings;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<CanInsertPasteCellsSetting>(valueJson, JsonSourceGenerationContext.Default.CanInsertPasteCellsSetting);
+                    returnValue = ObjectSerializer.DeserializeFromJson<CanInsertPasteCellsSetting>(valueJson, SheetsJsonSourceGenerationContext.Default.CanInsertPasteCellsSetting);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.CanInsertPasteCellsSetting);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.CanInsertPasteCellsSetting);
                 applicationSettingsRepository.Write(settings => settings.InsertPasteSettings = valueJson);
             }
         }
@@ -197,13 +197,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().AutoComplete;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<AutoCompleteSettings>(valueJson, JsonSourceGenerationContext.Default.AutoCompleteSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<AutoCompleteSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.AutoCompleteSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.AutoCompleteSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.AutoCompleteSettings);
                 applicationSettingsRepository.Write(settings => settings.AutoComplete = valueJson);
             }
         }
@@ -221,13 +221,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().UseLocalizedFunctions;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<UseLocalizedFunctionsSettings>(valueJson, JsonSourceGenerationContext.Default.UseLocalizedFunctionsSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<UseLocalizedFunctionsSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.UseLocalizedFunctionsSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.UseLocalizedFunctionsSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.UseLocalizedFunctionsSettings);
                 applicationSettingsRepository.Write(settings => settings.UseLocalizedFunctions = valueJson);
             }
         }
@@ -263,13 +263,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().ShowLocalizationSettingsBanderol;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<ShowLocalizationSettingsBanderolSettings>(valueJson, JsonSourceGenerationContext.Default.ShowLocalizationSettingsBanderolSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<ShowLocalizationSettingsBanderolSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.ShowLocalizationSettingsBanderolSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.ShowLocalizationSettingsBanderolSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.ShowLocalizationSettingsBanderolSettings);
                 applicationSettingsRepository.Write(settings => settings.ShowLocalizationSettingsBanderol = valueJson);
             }
         }
@@ -287,13 +287,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().ShowFocusCell;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<ShowFocusCellSettings>(valueJson, JsonSourceGenerationContext.Default.ShowFocusCellSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<ShowFocusCellSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.ShowFocusCellSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.ShowFocusCellSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.ShowFocusCellSettings);
                 applicationSettingsRepository.Write(settings => settings.ShowFocusCell = valueJson);
             }
         }
@@ -307,13 +307,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().FocusCellColor;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<FocusCellColorSettings>(valueJson, JsonSourceGenerationContext.Default.FocusCellColorSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<FocusCellColorSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.FocusCellColorSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.FocusCellColorSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.FocusCellColorSettings);
                 applicationSettingsRepository.Write(settings => settings.FocusCellColor = valueJson);
             }
         }
@@ -327,13 +327,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().FindAndReplace;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<FindAndReplaceSettings>(valueJson, JsonSourceGenerationContext.Default.FindAndReplaceSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<FindAndReplaceSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.FindAndReplaceSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.FindAndReplaceSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.FindAndReplaceSettings);
                 applicationSettingsRepository.Write(settings => settings.FindAndReplace = valueJson);
             }
         }
@@ -351,13 +351,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().ScaleContentToLocalePaper;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<ScaleContentToLocalePaperSettings>(valueJson, JsonSourceGenerationContext.Default.ScaleContentToLocalePaperSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<ScaleContentToLocalePaperSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.ScaleContentToLocalePaperSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.ScaleContentToLocalePaperSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.ScaleContentToLocalePaperSettings);
                 applicationSettingsRepository.Write(settings => settings.ScaleContentToLocalePaper = valueJson);
             }
         }
@@ -371,13 +371,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().ErrorChecking;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<ErrorCheckingSettings>(valueJson, JsonSourceGenerationContext.Default.ErrorCheckingSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<ErrorCheckingSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.ErrorCheckingSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.ErrorCheckingSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.ErrorCheckingSettings);
                 applicationSettingsRepository.Write(settings => settings.ErrorChecking = valueJson);
             }
         }
@@ -391,13 +391,13 @@ namespace Spreadsheet.Services
                 string valueJson = applicationSettingsRepository.Read().KeepDatesBetweenWorkbooks;
                 if (!string.IsNullOrEmpty(valueJson))
                 {
-                    returnValue = ObjectSerializer.DeserializeFromJson<KeepDatesBetweenWorkbooksSettings>(valueJson, JsonSourceGenerationContext.Default.KeepDatesBetweenWorkbooksSettings);
+                    returnValue = ObjectSerializer.DeserializeFromJson<KeepDatesBetweenWorkbooksSettings>(valueJson, SheetsJsonSourceGenerationContext.Default.KeepDatesBetweenWorkbooksSettings);
                 }
                 return returnValue;
             }
             set
             {
-                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, JsonSourceGenerationContext.Default.KeepDatesBetweenWorkbooksSettings);
+                string valueJson = value == null ? null : ObjectSerializer.SerializeToJson(value, SheetsJsonSourceGenerationContext.Default.KeepDatesBetweenWorkbooksSettings);
                 applicationSettingsRepository.Write(settings => settings.KeepDatesBetweenWorkbooks = valueJson);
             }
         }
