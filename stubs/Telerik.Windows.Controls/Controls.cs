@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for WPF (Telerik.Windows.Controls): the tab control, menu items, context menu, drop-down
+// Stand-in for Telerik UI for WPF (Telerik.Windows.Controls): the tab control, list box, menu items, context menu, drop-down
 // buttons, the VisualStudio2013 palette and the visual-tree look-ups (ParentOfType, ChildrenOfType) that the suite derives
 // from, sets or calls; only the members the suite calls.
 using System;
@@ -29,6 +29,10 @@ namespace Telerik.Windows.Controls
     }
 
     public class RadButton : Button
+    {
+    }
+
+    public class RadListBox : ListBox
     {
     }
 
