@@ -68,5 +68,21 @@ namespace MiraLor
         /// The suite's image store, which ImageRepository opens as a key-value file.
         /// </summary>
         public static string ImageStoreFileName => System.IO.Path.Combine(OfficeSuiteDataDirectory, "image-store.dat");
+
+        /// <summary>
+        /// The PDF programs' settings in the suite's folder, in their older binary file and in their JSON file (what
+        /// the PDF settings migrator reads).
+        /// </summary>
+        public static string PdfSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "pdfSettings.dat");
+
+        public static string PdfSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "pdfSettings.json");
+
+        /// <summary>
+        /// The tag manager's configuration as the updater saves it and the programs read it (XML): the suite's, and the
+        /// PDF editor's own.
+        /// </summary>
+        public static string TagManagerConfigurationFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "tagManagerConfiguration.xml");
+
+        public static string PdfExtraTagManagerConfigurationFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "pdfExtraTagManagerConfiguration.xml");
     }
 }

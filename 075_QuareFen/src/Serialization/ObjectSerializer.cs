@@ -17,5 +17,13 @@ namespace QuareFen.Serialization
         {
             return JsonSerializer.Serialize(value, jsonTypeInfo);
         }
+
+        /// <summary>
+        /// For a value whose type no context lists: its JSON through the serializer's own reading of the type.
+        /// </summary>
+        public static string SerializeToJson<T>(this T value)
+        {
+            return JsonSerializer.Serialize(value);
+        }
     }
 }

@@ -1,11 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CommonServiceLocator;
+using MiraLor.Controls.FileMenuWindow.Banners;
 using MiraLor.Models;
+using MiraLor.Utils.SharedSettings;
 using OfficeSuite.Settings;
 using PDFCommon.Bookmarks;
 using PDFCommon.Settings;
+using PDFCommon.Settings.Migrations;
 using PDFCommon.TimeStampServers;
 using PDFCommon.Utils;
 using PDFCommon.ViewModels;
@@ -106,6 +110,45 @@ namespace OfficeSuite.Tests.PDF
             Assert.Equal(2, banderol.DisplayCount);
             Assert.Equal(1, banderol.DisplayCountPerDay);
             Assert.Equal(int.MaxValue, WinBackSettingsHelper.DialogSettings.DisplayDay);
+        }
+
+        // The time-stamp servers' step goes through 104's JSON context, which also lists a WPF type (the window
+        // placement's WindowState): under Mono, which has no WPF, that context can't load, so the step isn't followed here.
+        private dynamic OldSettings() => new SharedSettings(Path.Combine(Path.GetTempPath(), "officesuite-pdf-old-" + Guid.NewGuid().ToString("N") + ".dat"));
+
+        [Fact]
+        public void TheFirstMigrationCarriesTheOldPdfSettingsOverAndAMissingFlagBecomesItsDefault()
+        {
+            dynamic old = OldSettings();
+            old.PDF.IsUseLogicalPageNumbers = false;
+            old.PDF.SignaturesValidationTime = SignatureValidationTime.Current;
+            old.PDF.Bookmarks.URIHistoryList = new List<string> { "https://a.example/" };
+            old.WIA.LastUsedScanner = "Scanner 1";
+            old.PdfExtraBanner.BannerClosedDateTime = new DateTime(2026, 1, 2);
+
+            new PdfSettingsMigration_1 { DynamicSettings = old }.Execute(repository);
+
+            Assert.False(SettingsHelper.UseLogicalPageNumbers);
+            Assert.True(SettingsHelper.VerifySignaturesOnDocumentOpen);
+            Assert.Equal(SignatureValidationTime.Current, SettingsHelper.SignaturesValidationTime);
+            Assert.Equal(new[] { "https://a.example/" }, SettingsHelper.BookmarksUriHistoryList);
+            Assert.Equal("Scanner 1", repository.Read<IApplicationSettings>().LastUsedScanner);
+            Assert.Equal(new DateTime(2026, 1, 2), repository.Read<IBannerSettings>().BannerClosedDateTime);
+        }
+
+        [Fact]
+        public void AStepThatFailsOnAnOldValueIsSkippedAndTheOthersStillRun()
+        {
+            dynamic old = OldSettings();
+            old.PDF.Bookmarks.URIHistoryList = "not a list";
+            old.PDF.IsCommentsViewExpanded = false;
+            old.WIA.LastUsedScanner = "Scanner 1";
+
+            new PdfSettingsMigration_1 { DynamicSettings = old }.Execute(repository);
+
+            Assert.Null(repository.Read<IApplicationSettings>().BookmarksUriHistoryList);
+            Assert.False(SettingsHelper.IsCommentsViewExpanded);
+            Assert.Equal("Scanner 1", repository.Read<IApplicationSettings>().LastUsedScanner);
         }
     }
 }

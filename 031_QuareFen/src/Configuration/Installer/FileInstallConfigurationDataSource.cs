@@ -59,7 +59,7 @@ public class FileInstallConfigurationDataSource : IInstallConfigurationDataSourc
             {
                 jsonContent = reader.ReadToEnd();
             }
-            installData = JsonSerializer.Deserialize(jsonContent, JsonSourceGenerationContext.Default.InstallConfigurationData);
+            installData = JsonSerializer.Deserialize(jsonContent, InstallerJsonSourceGenerationContext.Default.InstallConfigurationData);
             if (installData == null)
             {
                 logger.LogWarn("Deserialized configuration data is null.");

@@ -119,7 +119,7 @@ public class FileInstallConfigurationDataStore : IFileInstallConfigurationDataSt
                             fileContent = reader.ReadToEnd();
                         }
 
-                        installConfigurationData = JsonSerializer.Deserialize<InstallConfigurationData>(fileContent, JsonSourceGenerationContext.Default.InstallConfigurationData);
+                        installConfigurationData = JsonSerializer.Deserialize<InstallConfigurationData>(fileContent, InstallerJsonSourceGenerationContext.Default.InstallConfigurationData);
                         logger.LogInfo($"Configuration data retrieved from file: {filePath}");
                     }
                     catch (JsonException e)
@@ -170,7 +170,7 @@ public class FileInstallConfigurationDataStore : IFileInstallConfigurationDataSt
                 }
 
                 // Overwrite the file with the new configuration data
-                var jsonString = JsonSerializer.Serialize(installConfigurationData, JsonSourceGenerationContext.Default.InstallConfigurationData);
+                var jsonString = JsonSerializer.Serialize(installConfigurationData, InstallerJsonSourceGenerationContext.Default.InstallConfigurationData);
                 File.WriteAllText(filePath, jsonString);
 
                 logger.LogInfo($"FileInstallConfigurationDataStore: Configuration data stored in file: '{filePath}'.");

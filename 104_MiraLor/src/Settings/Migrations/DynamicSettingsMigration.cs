@@ -2,8 +2,8 @@ namespace MiraLor.Settings.Migrations
 {
 	public abstract class DynamicSettingsMigration : SettingsMigrationBase
 	{
-		public object? DynamicSettings { get; set; }
+		public dynamic? DynamicSettings { get; set; }
 
-		public object? ModuleSettings { get; set; }
+		public dynamic? ModuleSettings { get; set; }
 	}
 }

@@ -1,5 +1,6 @@
 using QuareFen;
 using QuareFen.Configuration.LocalStorageSettings;
+using LocalStorage = QuareFen.LocalStorage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
