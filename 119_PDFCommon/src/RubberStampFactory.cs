@@ -1,4 +1,3 @@
-using MiraLor.Drawings;
 using OfficeSuite.Localization;
 using System;
 using System.Windows;

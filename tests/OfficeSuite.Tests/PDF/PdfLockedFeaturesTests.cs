@@ -1,7 +1,11 @@
+using System;
+using System.Collections.Generic;
+using MiraLor.AppMode;
 using MiraLor.Controls.Dialogs.TipOfTheDay;
 using MiraLor.LockedFeatures;
 using PDFCommon.LockedFeatures;
 using PDFViewerApp.LockedFeatures;
+using QuareFen.BrivoVia.Data;
 using Xunit;
 
 namespace OfficeSuite.Tests.PDF
@@ -48,6 +52,31 @@ namespace OfficeSuite.Tests.PDF
 
             Assert.False(tips.TryGetTipOfTheDay(10, out var none));
             Assert.Null(none);
+        }
+            private static PurchaseInfoModel Purchase(params string[] features)
+        {
+            var granted = new Dictionary<string, string>();
+            foreach (string feature in features)
+                granted[feature] = "yes";
+            return new PurchaseInfoModel(PurchaseInfoStatus.Ok, "plan", DateTime.UtcNow.AddDays(30), granted);
+        }
+
+        [Fact]
+        public void AFreeUserFindsPremiumFeaturesLockedAndAPremiumOneStillNeedsTheConversionInThePlanToExport()
+        {
+            ApplicationMode mode = OfficeSuite.Tests.AppMode.ApplicationModeTests.Mode();
+            var locker = new PdfFeatureLocker(mode);
+
+            mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
+            Assert.True(locker.ShouldLock(PdfPremiumFeatures.SignDocument));
+            Assert.True(locker.ShouldLock(PdfPremiumFeatures.ExportToWord));
+
+            mode.UpdateBrivoViaPurchase(Purchase("MDP-W"), true, null);
+            Assert.False(locker.ShouldLock(PdfPremiumFeatures.SignDocument));
+            Assert.True(locker.ShouldLock(PdfPremiumFeatures.ExportToWord));
+
+            mode.UpdateBrivoViaPurchase(Purchase("MDP-W", new global::Synchronizer.Apps.Common.SynchronizerPurchaseVerifier().PdfConvertFeature), true, null);
+            Assert.False(locker.ShouldLock(PdfPremiumFeatures.ExportToWord));
         }
     }
 }
