@@ -87,6 +87,11 @@ namespace MiraLor
         public static bool LogTimeMeasurement => config.Get(new AppConfigKey<bool> { Key = nameof(LogTimeMeasurement), DefaultValue = false });
 
         /// <summary>
+        /// When on, the analytics events are marked for the analytics service's debug view.
+        /// </summary>
+        public static bool GA4DebugView => config.Get(new AppConfigKey<bool> { Key = nameof(GA4DebugView), DefaultValue = false });
+
+        /// <summary>
         /// When on, the program starts in <see cref="AutomationAppTheme"/> (for the automated UI tests).
         /// </summary>
         public static bool OverrideThemeOnStartup => config.Get(new AppConfigKey<bool> { Key = nameof(OverrideThemeOnStartup), DefaultValue = false });

@@ -5,7 +5,7 @@ namespace MiraLor.Utils.Analytics
     /// Immutable pairing of a tracking property id with the display name reported to it; values are
     /// stored as given, with no null or format check.
     /// </summary>
-    public class AnalyticsConfig : IAnalyticsConfig
+    public class AnalyticsConfig : IMSAnalyticsConfig
     {
         public bool AreAnalyticsEnabled { get; }
         public string AccountId { get; }
@@ -122,7 +122,7 @@ namespace MiraLor.Utils.Analytics
         /// UWP variants take only the test flag and have no build-type check, so a non-production
         /// UWP build with the flag false reports to the production property.
         /// </summary>
-        public static IAnalyticsConfig GetUwpOfficeSuiteMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject)
+        public static IMSAnalyticsConfig GetUwpOfficeSuiteMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject)
         {
             if (shouldSendAnalyticsToTestProject)
             {
@@ -140,7 +140,7 @@ namespace MiraLor.Utils.Analytics
         /// Web tracking property for the WPF PDF editor; same routing rule as the in-app config
         /// below.
         /// </summary>
-        public static IAnalyticsConfig GetWpfPdfEditorWebAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
+        public static IMSAnalyticsConfig GetWpfPdfEditorWebAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
         {
             // Either flag sends to the test property: a non-production build reports to test even
             // when shouldSendAnalyticsToTestProject is false, so only a production build with the
@@ -158,7 +158,7 @@ namespace MiraLor.Utils.Analytics
         /// <summary>
         /// In-app tracking property for the WPF PDF editor.
         /// </summary>
-        public static IAnalyticsConfig GetWpfPdfEditorMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
+        public static IMSAnalyticsConfig GetWpfPdfEditorMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
         {
             if (shouldSendAnalyticsToTestProject || !isBuildTypeProduction)
             {
@@ -176,7 +176,7 @@ namespace MiraLor.Utils.Analytics
         /// In-app tracking property for the UWP PDF editor; only the test flag selects the test
         /// property.
         /// </summary>
-        public static IAnalyticsConfig GetUwpPdfEditorMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject)
+        public static IMSAnalyticsConfig GetUwpPdfEditorMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject)
         {
             if (shouldSendAnalyticsToTestProject)
             {
@@ -193,7 +193,7 @@ namespace MiraLor.Utils.Analytics
         /// <summary>
         /// Web tracking property for WPF OfficeSuite.
         /// </summary>
-        public static IAnalyticsConfig GetWpfOfficeSuiteWebAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
+        public static IMSAnalyticsConfig GetWpfOfficeSuiteWebAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
         {
             if (shouldSendAnalyticsToTestProject || !isBuildTypeProduction)
             {
@@ -208,7 +208,7 @@ namespace MiraLor.Utils.Analytics
         /// <summary>
         /// In-app tracking property for WPF OfficeSuite.
         /// </summary>
-        public static IAnalyticsConfig GetWpfOfficeSuiteMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
+        public static IMSAnalyticsConfig GetWpfOfficeSuiteMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
         {
             if (shouldSendAnalyticsToTestProject || !isBuildTypeProduction)
             {
@@ -225,7 +225,7 @@ namespace MiraLor.Utils.Analytics
         /// <summary>
         /// Has no test branch: every build, test or production, reports to the launcher property.
         /// </summary>
-        public static IAnalyticsConfig GetUwpLauncherAnalyticsConfig()
+        public static IMSAnalyticsConfig GetUwpLauncherAnalyticsConfig()
         {
             return new AnalyticsConfig(accountId: UwpLauncherAccountId,
                 appName: UwpLauncherAppName);
@@ -234,7 +234,7 @@ namespace MiraLor.Utils.Analytics
         /// <summary>
         /// In-app tracking property for WPF TelreZo.
         /// </summary>
-        public static IAnalyticsConfig GetWpfTelreZoMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
+        public static IMSAnalyticsConfig GetWpfTelreZoMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
         {
             if (shouldSendAnalyticsToTestProject || !isBuildTypeProduction)
             {
@@ -252,7 +252,7 @@ namespace MiraLor.Utils.Analytics
         /// In-app tracking property for UWP TelreZo; only the test flag selects the test
         /// property.
         /// </summary>
-        public static IAnalyticsConfig GetUwpTelreZoMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject)
+        public static IMSAnalyticsConfig GetUwpTelreZoMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject)
         {
             if (shouldSendAnalyticsToTestProject)
             {
@@ -270,7 +270,7 @@ namespace MiraLor.Utils.Analytics
         /// Property for the platform-neutral TelreZo; test is used unless the build is
         /// production and the flag is false.
         /// </summary>
-        public static IAnalyticsConfig GetNewTelreZoMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
+        public static IMSAnalyticsConfig GetNewTelreZoMSAnalyticsConfig(bool shouldSendAnalyticsToTestProject, bool isBuildTypeProduction)
         {
             if (shouldSendAnalyticsToTestProject || !isBuildTypeProduction)
             {

@@ -6,14 +6,14 @@ namespace MiraLor.Utils.Analytics
     /// </summary>
     public class AnalyticsGeneralConfig : IAnalyticsGeneralConfig
     {
-        public AnalyticsGeneralConfig(IAnalyticsConfig msAnalyticsConfig, IAnalyticsConfig webAnalyticsConfig)
+        public AnalyticsGeneralConfig(IMSAnalyticsConfig msAnalyticsConfig, IMSAnalyticsConfig webAnalyticsConfig)
         {
             MSAnalyticsConfig = msAnalyticsConfig;
             WebAnalyticsConfig = webAnalyticsConfig;
         }
 
-        public IAnalyticsConfig MSAnalyticsConfig { get; }
+        public IMSAnalyticsConfig MSAnalyticsConfig { get; }
 
-        public IAnalyticsConfig WebAnalyticsConfig { get; }
+        public IMSAnalyticsConfig WebAnalyticsConfig { get; }
     }
 }

@@ -8,11 +8,11 @@ namespace MiraLor.Utils.Analytics
 {
     public class GoogleAnalytics
     {
-        private readonly IAnalyticsConfig config;
+        private readonly IMSAnalyticsConfig config;
         private readonly ILogger logger;
         private WpfAutoMeasurement wpfAutoMeasurement;
 
-        public GoogleAnalytics(IAnalyticsConfig config, ILogger logger, string sessionStorageName, string queueStorageName)
+        public GoogleAnalytics(IMSAnalyticsConfig config, ILogger logger, string sessionStorageName, string queueStorageName)
         {
             this.wpfAutoMeasurement = new WpfAutoMeasurement(sessionStorageName, queueStorageName);
             this.config = config;

@@ -20,48 +20,16 @@ using MiraLor.TagManager.Providers.GoogleAnalytics;
 using MiraLor.TagManager.Providers.ABTests;
 using MiraLor.ABTests;
 using MiraLor.AppMode;
-using MiraLor.AgitationBar;
-using MiraLor.AgitationInfo;
-using MiraLor.BlockingApp;
 using QuareFen.Configuration;
 using QuareFen.Configuration.Installer;
-using QuareFen.ConvertPDFDialog;
-using QuareFen.DialogService;
-using QuareFen.Expiration;
-using MiraLor.Survey;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Data;
-using QuareFen.BrivoVia.MobileLogin;
-using QuareFen.Widget.WidgetAnnualUsageProvider;
-using QuareFen.Win32.AppStore;
-using QuareFen.Winback;
 using QuareFen.Windows;
 using QuareFen.Windows.Network;
-using MiraLor.Banner.MemoryBanner;
 using MiraLor.Cloud;
-using MiraLor.Cloud.Connect.WebLogin;
-using MiraLor.DataCollection;
-using MiraLor.DataLoader;
 using MiraLor.Dialogs;
 using MiraLor.DialogServices.Parameters;
-using MiraLor.DialogServices.SPA.Dialogs.SignInPrompt;
-using MiraLor.FileMenu;
-using MiraLor.Home;
-using MiraLor.LicenseConfiguration;
-using MiraLor.MainWindow;
-using MiraLor.Navigation;
-using MiraLor.Notification.CustomPromoNotification;
-using MiraLor.PaidFeature;
-using MiraLor.Presentation;
-using MiraLor.Shared;
-using MiraLor.Spreadsheets;
-using MiraLor.SysModules.Browser;
-using MiraLor.Update;
-using MiraLor.Upsell;
-using MiraLor.Word;
-using MiraLor.WordHangles;
 using Newtonsoft.Json;
-using SystemEvents;
 using Event = QuareFen.GA4Analytics2.Event;
 using EventRequest = QuareFen.GA4Analytics2.EventRequest;
 using AnalyticsService = QuareFen.GA4Analytics2.AnalyticsService;
@@ -277,6 +245,8 @@ namespace MiraLor.Utils.Analytics
         private static DeviceInfo2 DeviceInfo => LazyDeviceInfo.Value;
 
         private static string AccountId => brivoViaService!.User.Account;
+
+        private static MiraLor.BrivoVia.AppInfo.IAppInfo AppInfo => ServiceLocator.Current.GetInstance<MiraLor.BrivoVia.AppInfo.IAppInfo>();
 
         /// <summary>
         /// True only on the WPF dispatcher thread. With no Application the main id is null and the

@@ -3,7 +3,7 @@ namespace MiraLor.Utils.Analytics
     /// <summary>
     /// Analytics config that disables analytics and supplies empty account and application names.
     /// </summary>
-    public class NullMSAnalyticsConfig : IAnalyticsConfig
+    public class NullMSAnalyticsConfig : IMSAnalyticsConfig
     {
         public string AccountId { get; } = string.Empty;
 

@@ -1,0 +1,246 @@
+// Stand-in for the GA4 analytics client QuareFen.GA4Analytics2, which no registry serves here. Analytics is an
+// outside service and is not rebuilt: an event is built with its parameters, a request joins it with the client, the
+// user and the user properties, and AnalyticsService keeps the requests it is given (held while tracking is paused or
+// the network is down) without sending them anywhere. NetworkMonitor (QuareFen.Windows.Network), which the suite hands
+// to the service, follows the machine's network availability.
+using System;
+using System.Collections.Generic;
+using System.Net.NetworkInformation;
+
+namespace QuareFen.GA4Analytics2
+{
+    /// <summary>
+    /// Where a request goes: the measurement (property), its secret, and whether the debug view is asked for.
+    /// </summary>
+    public sealed class TransportConfig
+    {
+        public TransportConfig(string measurementId, string apiSecret, bool debugView)
+        {
+            MeasurementId = measurementId;
+            ApiSecret = apiSecret;
+            DebugView = debugView;
+        }
+
+        public string MeasurementId { get; }
+
+        public string ApiSecret { get; }
+
+        public bool DebugView { get; }
+    }
+
+    /// <summary>
+    /// One analytics event: its name and its parameters.
+    /// </summary>
+    public sealed class Event
+    {
+        private Event(string name, IReadOnlyDictionary<string, object> parameters)
+        {
+            Name = name;
+            Parameters = parameters;
+        }
+
+        public string Name { get; }
+
+        public IReadOnlyDictionary<string, object> Parameters { get; }
+
+        /// <summary>
+        /// A later value of the same name replaces the earlier one; a null value leaves the parameter out.
+        /// </summary>
+        public sealed class Builder
+        {
+            private readonly string name;
+            private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+            public Builder(string name)
+            {
+                this.name = name;
+            }
+
+            public Builder SetParameter(string parameterName, object value)
+            {
+                if (value == null)
+                {
+                    parameters.Remove(parameterName);
+                }
+                else
+                {
+                    parameters[parameterName] = value;
+                }
+
+                return this;
+            }
+
+            public Event Build()
+            {
+                return new Event(name, new Dictionary<string, object>(parameters));
+            }
+        }
+    }
+
+    /// <summary>
+    /// What is sent for one event: the client (installation), the user, the user properties and the event.
+    /// </summary>
+    public sealed class EventRequest
+    {
+        private EventRequest(string clientId, string userId, IReadOnlyDictionary<string, string> userProperties, Event @event)
+        {
+            ClientId = clientId;
+            UserId = userId;
+            UserProperties = userProperties;
+            Event = @event;
+        }
+
+        public string ClientId { get; }
+
+        public string UserId { get; }
+
+        public IReadOnlyDictionary<string, string> UserProperties { get; }
+
+        public Event Event { get; }
+
+        public sealed class Factory
+        {
+            private readonly string clientId;
+            private readonly string userId;
+            private readonly IReadOnlyDictionary<string, string> userProperties;
+
+            private Factory(string clientId, string userId, IReadOnlyDictionary<string, string> userProperties)
+            {
+                this.clientId = clientId;
+                this.userId = userId;
+                this.userProperties = userProperties;
+            }
+
+            public EventRequest Build(Event @event)
+            {
+                return new EventRequest(clientId, userId, userProperties, @event);
+            }
+
+            /// <summary>
+            /// A user property with no value is left out; an empty user id is sent as none.
+            /// </summary>
+            public sealed class FactoryBuilder
+            {
+                private readonly Dictionary<string, string> userProperties = new Dictionary<string, string>();
+                private string clientId;
+                private string userId;
+
+                public FactoryBuilder SetClientId(string value)
+                {
+                    clientId = value;
+                    return this;
+                }
+
+                public FactoryBuilder SetUserId(string value)
+                {
+                    userId = string.IsNullOrEmpty(value) ? null : value;
+                    return this;
+                }
+
+                public FactoryBuilder AddUserProperty(string name, string value)
+                {
+                    if (value != null)
+                    {
+                        userProperties[name] = value;
+                    }
+
+                    return this;
+                }
+
+                public Factory Build()
+                {
+                    return new Factory(clientId, userId, new Dictionary<string, string>(userProperties));
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Takes the requests for the analytics service. The service is not reached: a request is kept until it would
+    /// be sent (tracking on and the network up) and is then dropped.
+    /// </summary>
+    public sealed class AnalyticsService : IDisposable
+    {
+        private readonly Queue<KeyValuePair<EventRequest, TransportConfig>> pending = new Queue<KeyValuePair<EventRequest, TransportConfig>>();
+        private readonly QuareFen.Windows.Network.NetworkMonitor networkMonitor;
+        private bool paused;
+
+        /// <summary>
+        /// The data directory and the logger are those of the real client (its offline store and its log); the
+        /// stand-in keeps nothing on disk and logs nothing.
+        /// </summary>
+        public AnalyticsService(string dataDirectory, object logger, QuareFen.Windows.Network.NetworkMonitor networkMonitor)
+        {
+            this.networkMonitor = networkMonitor;
+        }
+
+        public void SendEvent(EventRequest request, TransportConfig transportConfig)
+        {
+            lock (pending)
+            {
+                pending.Enqueue(new KeyValuePair<EventRequest, TransportConfig>(request, transportConfig));
+                Flush();
+            }
+        }
+
+        public void PauseTracking()
+        {
+            lock (pending)
+            {
+                paused = true;
+            }
+        }
+
+        public void ResumeTracking()
+        {
+            lock (pending)
+            {
+                paused = false;
+                Flush();
+            }
+        }
+
+        public void Dispose()
+        {
+            lock (pending)
+            {
+                pending.Clear();
+            }
+        }
+
+        private void Flush()
+        {
+            if (!paused && (networkMonitor == null || networkMonitor.IsNetworkAvailable))
+            {
+                pending.Clear();
+            }
+        }
+    }
+}
+
+namespace QuareFen.Windows.Network
+{
+    /// <summary>
+    /// Follows whether the machine has a network connection.
+    /// </summary>
+    public sealed class NetworkMonitor : IDisposable
+    {
+        public NetworkMonitor()
+        {
+            IsNetworkAvailable = NetworkInterface.GetIsNetworkAvailable();
+            NetworkChange.NetworkAvailabilityChanged += OnNetworkAvailabilityChanged;
+        }
+
+        public bool IsNetworkAvailable { get; private set; }
+
+        public void Dispose()
+        {
+            NetworkChange.NetworkAvailabilityChanged -= OnNetworkAvailabilityChanged;
+        }
+
+        private void OnNetworkAvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
+        {
+            IsNetworkAvailable = e.IsAvailable;
+        }
+    }
+}
