@@ -133,6 +133,10 @@ namespace Telerik.Windows.Controls
     {
     }
 
+    public class RadRibbonButton : RadButton
+    {
+    }
+
     /// <summary>
     /// The colours and font of the VisualStudio2013 theme, and its light, dark and blue presets.
     /// </summary>

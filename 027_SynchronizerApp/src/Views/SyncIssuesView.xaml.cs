@@ -1,4 +1,3 @@
-using Prism.Ioc;
 using Synchronizer.WCF.Services;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,9 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using QuareFen.Framework.Wpf.Chrome;
-using QuareFen.Framework.Wpf.MVVM.Commands;
-using RibbonView = Telerik.Windows.Controls.RibbonView;
 using QuareFen.Wpf.Windows;
 using WindowState = System.Windows.WindowState;
 

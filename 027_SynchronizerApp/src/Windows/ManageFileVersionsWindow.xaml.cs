@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using QuareFen.Framework.Wpf.Chrome;
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor;
-using RibbonView = Telerik.Windows.Controls.RibbonView;
 
 namespace SynchronizerApp.Windows
 {
