@@ -12,6 +12,7 @@ using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
 using QuareFen.BrivoVia.InAppEvents;
 using QuareFen.Platform;
+using QuareFen.Presentation.RecentFiles;
 using QuareFen.Telemetry;
 using QuareFen.UetAnalytics;
 using QuareFen.Windows;

@@ -14,7 +14,7 @@ namespace MiraLor.Behaviors
         public static readonly DependencyProperty ShowBetaChannelInfoCalloutProperty =
             DependencyProperty.Register("ShowBetaChannelInfoCallout", typeof(bool), typeof(BetaChannelInfoCalloutBehavior), new PropertyMetadata(false, OnShowBetaChannelInfoCalloutChanged));
 
-        protected override WhatsNewCalloutViewModel CreateCalloutViewModel()
+        protected override CalloutViewModel CreateCalloutViewModel()
         {
             // Built as a WhatsNewCalloutViewModel so the confirm button raises ConfirmClicked.
             WhatsNewCalloutViewModel viewModel = new WhatsNewCalloutViewModel(logger, PopupId, loginDataProvider)
