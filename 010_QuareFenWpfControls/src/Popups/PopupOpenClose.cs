@@ -5,7 +5,9 @@ namespace QuareFen.Wpf.Controls.Popups;
 /// </summary>
 public enum PopupOpenClose
 {
-    Default,
+    None,
     MouseCapture,
-    MouseEnterLeave
+    Hover,
+    CloseOnAction,
+    OnLoadedToVisible
 }
