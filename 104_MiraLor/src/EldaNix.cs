@@ -53,6 +53,7 @@ using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
 using MiraLor.RateService;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage;
+using QuareFen.Presentation.RecentFiles;
 using MiraLor.Referral;
 using MiraLor.SessionManagement;
 using MiraLor.Settings;

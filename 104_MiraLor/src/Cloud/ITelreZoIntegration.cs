@@ -13,7 +13,7 @@ namespace MiraLor.Cloud
 
         Task<Result<SyncedFileResponce>> TryGetLastKnownSyncedFileByPath(string account, string path, CancellationToken cancellationToken);
 
-        Task<Result<ProfileResponce>> IsFileInsideTelreZoSyncFolder(string filePath, CancellationToken cancellationToken);
+        Task<Result<ProfileResponce>> IsFileInsideTelreZoSyncFolder(string filePath, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Synchronous check, usable before any asynchronous call to the client.

@@ -22,6 +22,11 @@ namespace QuareFen.Telemetry
         EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information, bool sendMultiple = true);
 
         /// <summary>
+        /// Sends a named event with its data and tags at the given level.
+        /// </summary>
+        EventId SendEvent(string message, IDictionary<string, object> data, IDictionary<string, string> tags, SeverityLevel level, bool sendMultiple = true);
+
+        /// <summary>
         /// Starts a timed operation; it is reported when finished.
         /// </summary>
         ITransaction StartTransaction(string name, string operation);

@@ -18,6 +18,8 @@ namespace QuareFen.Telemetry
 
         public EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Information, bool sendMultiple = true) => EventId.Empty;
 
+        public EventId SendEvent(string message, IDictionary<string, object> data, IDictionary<string, string> tags, SeverityLevel level, bool sendMultiple = true) => EventId.Empty;
+
         public ITransaction StartTransaction(string name, string operation) => new NullTransaction();
 
         public IDisposable WithScope(Action<IScope> configureScope)
@@ -44,6 +46,8 @@ namespace QuareFen.Telemetry
             public ITransaction Transaction { get; set; }
 
             public void AddAttachment(string filePath) { }
+
+            public void SetTag(string key, string value) { }
 
             public void Dispose() { }
         }

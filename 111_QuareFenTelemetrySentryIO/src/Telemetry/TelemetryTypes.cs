@@ -59,5 +59,10 @@ namespace QuareFen.Telemetry
         /// Sends the file along with what is reported in this scope.
         /// </summary>
         void AddAttachment(string filePath);
+
+        /// <summary>
+        /// Tags what is sent from this scope, so reports can be filtered by the value.
+        /// </summary>
+        void SetTag(string key, string value);
     }
 }

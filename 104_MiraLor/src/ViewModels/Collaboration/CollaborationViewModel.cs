@@ -514,7 +514,7 @@ namespace MiraLor.ViewModels.Collaboration
             {
                 // Background priority keeps the one-second tick behind input and rendering on the
                 // dispatcher thread.
-                _syncTimer = new DispatcherTimer(DispatcherPriority.Background);
+                _syncTimer = new DispatcherTimer(System.Windows.Threading.DispatcherPriority.Background);
                 _syncTimer.Tick += SyncTick;
                 _syncTimer.Interval = TimeSpan.FromSeconds(1);
             }
@@ -624,11 +624,11 @@ namespace MiraLor.ViewModels.Collaboration
             Exception reason;
             switch (errCode)
             {
-                case CollaborationSyncResult.ErrorResponseCode.InvalidRequest:
+                case CollaborationSyncResult.ErrorResponseCode.BadFormedRequest:
                     reason = new ServerCommunicationException();
                     break;
-                case CollaborationSyncResult.ErrorResponseCode.NoCollaboration:
-                case CollaborationSyncResult.ErrorResponseCode.NoRevision:
+                case CollaborationSyncResult.ErrorResponseCode.NoCollaborationOnThisFile:
+                case CollaborationSyncResult.ErrorResponseCode.NoCollaborationOnThisVersion:
                     reason = new NoCollaborationForTheFileException();
                     break;
                 default:
@@ -767,7 +767,7 @@ namespace MiraLor.ViewModels.Collaboration
             {
                 case CollaborationSyncResult.ShareAccessRights.Read:
                 case CollaborationSyncResult.ShareAccessRights.ReadFallback:
-                    if (ShareAccess == ShareAccess.ReadWrite)
+                    if (ShareAccess == ShareAccess.Write)
                     {
                         ShareAccess = ShareAccess.Read;
                         _ui.AccessRightsBecomeReadOnly();
@@ -891,7 +891,7 @@ namespace MiraLor.ViewModels.Collaboration
                         fileIdsWithDisabledAutoSave.Remove(_fileKey);
                     }
 
-                    settings.FileIdsWithDisabledAutoSave = ObjectSerializer.SerializeToJson(fileIdsWithDisabledAutoSave);
+                    settings.FileIdsWithDisabledAutoSave = ObjectSerializer.SerializeToJson(fileIdsWithDisabledAutoSave, QuareFenJsonSourceGenerationContext.Default.ListString);
                 }
             });
         }
@@ -916,7 +916,7 @@ namespace MiraLor.ViewModels.Collaboration
             {
                 return new List<string>();
             }
-            return ObjectSerializer.DeserializeFromJson<List<string>>(settings.FileIdsWithDisabledAutoSave, JsonSourceGenerationContext.Default.ListString);
+            return ObjectSerializer.DeserializeFromJson<List<string>>(settings.FileIdsWithDisabledAutoSave, QuareFenJsonSourceGenerationContext.Default.ListString);
         }
 
         private void NotifyHasUsersToDisplayChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

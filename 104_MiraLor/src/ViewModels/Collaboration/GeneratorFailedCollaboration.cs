@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using QuareFen.Connect.Client.Collaboration;
 using MiraLor.Services;
-using QuareFen.Wpf.Tasks;
 
 namespace MiraLor.ViewModels.Collaboration
 {

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+
+namespace QuareFen.Serialization
+{
+    /// <summary>
+    /// Source-generated JSON type information for the shared settings that ObjectSerializer reads
+    /// and writes.
+    /// </summary>
+    [JsonSerializable(typeof(List<string>))]
+    public partial class QuareFenJsonSourceGenerationContext : JsonSerializerContext
+    {
+    }
+}
