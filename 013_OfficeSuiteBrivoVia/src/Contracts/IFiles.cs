@@ -170,7 +170,7 @@ namespace OfficeSuite.BrivoVia.Contracts
         /// <summary>
         /// Add a file to the recent file list
         /// </summary>
-        Task MakeRecent(string account, string token, FileId fileId, string category, System.Threading.CancellationToken ct);
+        Task MakeRecent(string account, string token, FileId fileId, string category, System.Threading.CancellationToken ct = default);
 
         /// <summary>
         /// Remove a file from the recent file list

@@ -9,7 +9,7 @@ namespace MiraLor.Cloud
     /// </summary>
     public interface ITelreZoIntegration
     {
-        Task<Result<SyncedFileResponce>> TryGetSyncedFileByPath(string account, string path, CancellationToken cancellationToken);
+        Task<Result<SyncedFileResponce>> TryGetSyncedFileByPath(string account, string path, CancellationToken cancellationToken = default);
 
         Task<Result<SyncedFileResponce>> TryGetLastKnownSyncedFileByPath(string account, string path, CancellationToken cancellationToken);
 

@@ -3,7 +3,7 @@ using MiraLor.Cloud;
 using MiraLor.RecentFiles.ViewModels;
 using System;
 using System.Threading.Tasks;
-using QuareFen.RecentFiles.DataFilters;
+using MiraLor.RecentFiles.DataFilters;
 using MiraLor.Exceptions;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
@@ -11,6 +11,7 @@ using MiraLor.Controls.Dialogs.Login.Bag;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
+using FileId = OfficeSuite.BrivoVia.Data.FileId;
 
 namespace MiraLor.RecentFiles
 {

@@ -109,7 +109,7 @@ namespace MiraLor.RecentFiles.ViewModels
         /// Favorites and recents are fetched at the same time. Any failure, including cancellation,
         /// is logged and reported as "no change", so callers never see an exception from here.
         /// </summary>
-        internal async Task<bool> SyncData(long? favoritesLastUpdate, long? recentsLastUpdate, CancellationToken ct)
+        internal async Task<bool> SyncData(long? favoritesLastUpdate, long? recentsLastUpdate, CancellationToken ct = default)
         {
             bool changed = false;
             try

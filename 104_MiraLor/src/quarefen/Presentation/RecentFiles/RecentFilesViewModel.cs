@@ -113,7 +113,7 @@ namespace QuareFen.Presentation.RecentFiles
         private RecentFilesService ServiceOfCurrentUser()
         {
             User user = brivoViaService.User;
-            if (service is null || !service.User.IsSame(user.Account) || service.User.Token != user.Token)
+            if (service is null || !service.User.IsSame(user.Account, user.Token))
             {
                 service = serviceFactory(user);
             }

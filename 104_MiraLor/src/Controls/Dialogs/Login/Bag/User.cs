@@ -32,5 +32,10 @@ namespace MiraLor.Controls.Dialogs.Login.Bag
         /// Whether the account is this user's.
         /// </summary>
         public bool IsSame(string account) => string.Equals(Account, account, System.StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Whether this is the same account signed in with the same token.
+        /// </summary>
+        public bool IsSame(string account, string token) => IsSame(account) && Token == token;
     }
 }
