@@ -1,4 +1,4 @@
-using MiraLor.Device;
+using QuareFen.Windows.Device;
 using QuareFen.Configuration.Installer;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
