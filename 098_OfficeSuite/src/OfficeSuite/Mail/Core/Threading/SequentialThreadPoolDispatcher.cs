@@ -10,7 +10,7 @@ namespace OfficeSuite.Mail.Core.Threading
     /// Runs posted work one item at a time in post order; Cancel affects queued and running items
     /// that read the token.
     /// </summary>
-    public class SequentialThreadPoolDispatcher : IThreadPoolDispatcher
+    public class SequentialThreadPoolDispatcher : Organizer.Core.Threading.IThreadPoolDispatcher
     {
         private CancellationTokenSource cts;
         private CancellationToken cancellationToken;

@@ -1,0 +1,286 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using OfficeSuite.Credentials;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Core.Configuration;
+using OfficeSuite.Mail.Storage;
+using OfficeSuite.Mail.Storage.Data;
+using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Storage.Migrations;
+using OfficeSuite.OAuth2;
+using OfficeSuite.OAuth2.Providers;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Organizer.Core.Sync.Data;
+using OfficeSuite.Organizer.Core.Sync.Dispatching;
+using OfficeSuite.Organizer.Storage.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Migrations;
+using OfficeSuite.Tests.Helpers;
+using OfficeSuite.Tests.Organizer.Storage;
+using QuareFen.Telemetry;
+using Xunit;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
+
+namespace OfficeSuite.Tests.Mail
+{
+    /// <summary>
+    /// A mail account as the Organizer's container makes it: the application's mail services
+    /// (AddMailCoreApplicationServices), the account's scope (AddCoreMailAccountServices with the IMAP
+    /// command handlers) and the account resolved for its stored kind (CreateMailAccount), against Debian's
+    /// dovecot on 127.0.0.1. The test adds what the program's own registrations give (settings, logger,
+    /// storage, the main thread).
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class MailAccountRegistrationTests : IDisposable
+    {
+        private readonly StorageFixture fixture = new StorageFixture();
+        private readonly Account account = new Account(6, "5f0c2d1e-0000-4000-8000-000000000006");
+        private readonly Nito.AsyncEx.AsyncContextThread mainThread = new Nito.AsyncEx.AsyncContextThread();
+
+        public void Dispose()
+        {
+            mainThread.Dispose();
+            fixture.Dispose();
+        }
+
+        private sealed class MemoryCredentialsStore : ICredentialsStore
+        {
+            private readonly Dictionary<string, NetworkCredential> credentials = new Dictionary<string, NetworkCredential>();
+
+            public bool SaveCredentials(string username, string password, string credentialId)
+            {
+                credentials[credentialId] = new NetworkCredential(username, password);
+                return true;
+            }
+
+            public bool DeleteCredentials(string credentialId) => credentials.Remove(credentialId);
+
+            public NetworkCredential GetCredentials(string credentialId) => credentials.TryGetValue(credentialId, out var credential) ? credential : null;
+        }
+
+        /// <summary>
+        /// The user of the free tier: the tests stay behind the premium checks.
+        /// </summary>
+        private sealed class FreeUserManager : IUserManager, IUser
+        {
+            public IUser User => this;
+            public SubscriptionType SubscriptionType => SubscriptionType.Free;
+            public event EventHandler<SubscriptionTypeChangedEventArgs> SubscriptionTypeChanged { add { } remove { } }
+        }
+
+        private sealed class ImapSettings : IImapSettings
+        {
+            public bool EnableImapProtocolLog => false;
+            public bool UseLegacyImapSpooler => false;
+            public int NumberOfImapWorkers => 1;
+        }
+
+        /// <summary>
+        /// The program's main thread: callbacks run on a thread of its own.
+        /// </summary>
+        private sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
+        {
+            public Task InvokeAsync(Action callback) => thread.Factory.StartNew(callback);
+            public Task InvokeAsync(Action callback, DispatcherPriority priority) => InvokeAsync(callback);
+            public Task<T> InvokeAsync<T>(Func<T> callback) => thread.Factory.StartNew(callback);
+            public Task<T> InvokeAsyncIfNecessary<T>(Func<T> callback) => CheckAccess() ? Task.FromResult(callback()) : InvokeAsync(callback);
+            public bool CheckAccess() => Nito.AsyncEx.AsyncContext.Current == thread.Context;
+            public void VerifyAccess() { if (!CheckAccess()) throw new InvalidOperationException("Not on the main thread."); }
+        }
+
+        /// <summary>
+        /// The known mail hosts' settings: none for the local server.
+        /// </summary>
+        private sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
+        {
+            public string GetString(string key) => key == "MailHostsData" ? "<AutoSetupAccounts />" : null;
+        }
+
+        /// <summary>
+        /// The IMAP account of ann at the local dovecot, made by the registration.
+        /// </summary>
+        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password)
+        {
+            var scope = ServiceScope.CreateApplicationScope();
+            IServiceCollection services = scope.Services;
+            services.AddSingleton<ILogger>(fixture.Logger);
+            services.AddSingleton<IGlobalSettings>(fixture.Settings);
+            services.AddSingleton<ITelemetry, NullTelemetry>();
+            services.AddSingleton<IImapSettings>(new ImapSettings());
+            services.AddSingleton<IDispatcher>(new MainThreadDispatcher(mainThread));
+            services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IResourceProvider>(new NoKnownMailHosts());
+            services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
+            services.AddOAuth2Services();
+            services.AddApplicationOrganizerStorageServices();
+            services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
+            services.AddSingleton<IUserManager>(new FreeUserManager());
+            // What 071's organizer registration (out of the build) gives every account.
+            services.AddTransient<OfficeSuite.Organizer.Core.Threading.IThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.SequentialThreadPoolDispatcher>();
+            services.AddTransient<Func<string, OfficeSuite.Organizer.Core.Threading.IDispatcherThread>>(sp => name => new OfficeSuite.Organizer.Core.Threading.DispatcherThread(name));
+            services.AddTransient<OfficeSuite.Organizer.Core.Interfaces.IEventsBuffer, OfficeSuite.Organizer.Core.EventsBuffer>();
+            scope.AddMailCoreApplicationServices();
+
+            IServiceProvider provider = null;
+            scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
+            {
+                organizerScope.AddMailStorageOrganizerAccountServices();
+                var accountServices = organizerScope.Services;
+                accountServices.AddSingleton<Account>(account);
+                accountServices.AddSingleton<IAccountSettingsDbContext>(sp => new AccountSettingsDbContext(
+                    new DataSource(sp.GetService<IStorageFileProvider>().GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
+                    DataConnectionOptions.Blocking, sp.GetService<ILogger>()));
+                accountServices.AddSingleton<IAccountSettingsService, AccountSettingsService>();
+                accountServices.AddSingleton<IOAuthAccessTokenProvider, OAuthAccessTokenProvider>();
+                accountServices.AddSingleton<IAccessToken, AccessTokenSource>();
+                accountServices.AddSingleton<OfficeSuite.Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
+                accountServices.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.Messages.ActivityInfo>();
+                provider = organizerScope.CreateChildScope<IMailAccount>(mailScope =>
+                {
+                    mailScope.AddCoreMailAccountServices(new MailAccountScopeRegistrationContext(MailAccountType.Imap));
+                    var handlers = new CommandHandlerMapRegistrator();
+                    handlers.RegisterImapCommandHandlerMappings();
+                    mailScope.Services.AddSingleton(handlers.BuildProvider());
+                    // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
+                    mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+                });
+            });
+
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new AccountSettingsStoreMigrationService(account, provider.GetService<IDbConnectionProvider>(), fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var settings = provider.GetService<IAccountSettingsService>();
+            settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Imap);
+            settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
+            settings.SetValue(MailAccountSettingsDefinitions.IncomingServerAddress, "127.0.0.1");
+            settings.SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.ImapPort);
+            settings.SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, MailSecureSocketOptions.None);
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerAddress, "127.0.0.1");
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, mail.SubmissionPort);
+            settings.SetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection, MailSecureSocketOptions.None);
+            provider.GetService<IAccountCredentials>().SaveIncomingCredentials("ann", password);
+            provider.GetService<IAccountCredentials>().SaveOutgoingCredentials("ann", password);
+
+            // The program makes its accounts on its main thread, which their dispatchers belong to.
+            return (provider, mainThread.Factory.StartNew(() => provider.CreateMailAccount(account)).Result);
+        }
+
+        private static MailKit.Net.Imap.ImapClient Deliver(DovecotServer mail, string subject)
+        {
+            var client = new MailKit.Net.Imap.ImapClient();
+            client.Connect("127.0.0.1", mail.ImapPort, MailKit.Security.SecureSocketOptions.None);
+            client.Authenticate("ann", "secret");
+            var message = new MimeKit.MimeMessage();
+            message.From.Add(new MimeKit.MailboxAddress("Bob", "bob@example.org"));
+            message.To.Add(new MimeKit.MailboxAddress("Ann", "ann@example.org"));
+            message.Subject = subject;
+            message.Body = new MimeKit.TextPart("plain") { Text = "The minutes are attached in the next mail." };
+            client.Inbox.Append(new MailKit.AppendRequest(message));
+            return client;
+        }
+
+        private void GoOnline(IMailAccount mailAccount)
+        {
+            var online = new ManualResetEventSlim();
+            mailAccount.NetworkStatusChanged += (sender, e) =>
+            {
+                if (mailAccount.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Online)
+                    online.Set();
+            };
+            mainThread.Factory.StartNew(() => mailAccount.GoOnlineAsync(CancellationToken.None)).Unwrap().Wait();
+            Assert.True(online.Wait(TimeSpan.FromSeconds(60)));
+        }
+
+        [Fact]
+        public void ImapAccount_FromTheRegistration_SynchronizesAndReadsTheDeliveredMessage()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            var (provider, mailAccount) = ImapAccount(mail, "secret");
+            Assert.IsType<ImapMailAccount>(mailAccount);
+            GoOnline(mailAccount);
+
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            var store = provider.GetService<IMailAccountDbContext>();
+            var inbox = store.Folders.AsEnumerable().Single(f => f.RemoteName == "INBOX" && f.UidValidity > 0);
+            var summary = Assert.Single(store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
+            var message = mailAccount.MailMessageLoader.LoadAsync(summary.Id).Result;
+            Assert.Equal("Minutes of Monday", message.Subject);
+            Assert.Contains("The minutes are attached", mailAccount.MailMessageLoader.LoadHtmlBody(message));
+
+            var found = ((ImapMailAccount)mailAccount).Search.SearchEmailsAsync(new SearchOptions { SearchText = "monday", Columns = OfficeSuite.Mail.Core.Enums.SearchColumns.Subject }).Result;
+            Assert.Equal(new[] { (int)summary.Id }, found);
+
+            // A flag set locally reaches the server at the next synchronisation.
+            mailAccount.MailMessages.SetFlags(new[] { summary.Id }, MailMessageFlags.Flagged);
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
+            var flags = other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags;
+            Assert.True(flags.Value.HasFlag(MailKit.MessageFlags.Flagged));
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+            mailAccount.Dispose();
+        }
+
+        [Fact]
+        public void ImapAccount_FromTheRegistration_WithAWrongPassword_EndsOfflineForTheFailedSignIn()
+        {
+            using var mail = new DovecotServer();
+            var (_, mailAccount) = ImapAccount(mail, "wrong");
+            var authenticationError = new ManualResetEventSlim();
+            mailAccount.AuthenticationError += (sender, e) => authenticationError.Set();
+
+            mainThread.Factory.StartNew(() => mailAccount.GoOnlineAsync(CancellationToken.None)).Unwrap().Wait();
+
+            Assert.True(authenticationError.Wait(TimeSpan.FromSeconds(60)));
+            Assert.False(mailAccount.IsOnline);
+            Assert.Equal(OfflineReason.AuthenticationFailed, mailAccount.OfflineReason);
+            mailAccount.Dispose();
+        }
+
+        /// <summary>
+        /// The account settings' server test, through the testers the registration maps by server kind.
+        /// </summary>
+        [Fact]
+        public void ConnectionTesters_SignInAtTheServer_AndTellAWrongPasswordFromAnUnreachableServer()
+        {
+            using var mail = new DovecotServer();
+            var (provider, mailAccount) = ImapAccount(mail, "secret");
+            var testers = provider.GetService<Func<ServerType, OfficeSuite.Mail.Core.Interfaces.IConnectionTester>>();
+            MailConnectionSettings Settings(ServerType type, int port) =>
+                new MailConnectionSettings(new MailServerSettings(type, "127.0.0.1", port, MailSecureSocketOptions.None), true, false, Enumerable.Empty<string>(), true);
+            var none = Enumerable.Empty<string>();
+
+            Assert.True(testers(ServerType.Imap).TestAuthenticateAsync(Settings(ServerType.Imap, mail.ImapPort), "ann", "secret", none, CancellationToken.None).Result.IsSuccessful);
+            Assert.True(testers(ServerType.Pop3).TestAuthenticateAsync(Settings(ServerType.Pop3, mail.Pop3Port), "ann", "secret", none, CancellationToken.None).Result.IsSuccessful);
+            Assert.True(testers(ServerType.Smtp).TestAuthenticateAsync(Settings(ServerType.Smtp, mail.SubmissionPort), "ann", "secret", none, CancellationToken.None).Result.IsSuccessful);
+
+            var refused = testers(ServerType.Imap).TestAuthenticateAsync(Settings(ServerType.Imap, mail.ImapPort), "ann", "wrong", none, CancellationToken.None).Result;
+            Assert.False(refused.IsSuccessful);
+            Assert.True(refused.IsAuthenticationError);
+
+            var unreachable = testers(ServerType.Pop3).TestConnectAsync(Settings(ServerType.Pop3, 1), none, CancellationToken.None).Result;
+            Assert.False(unreachable.IsSuccessful);
+            Assert.False(unreachable.IsAuthenticationError);
+            mailAccount.Dispose();
+        }
+    }
+}
