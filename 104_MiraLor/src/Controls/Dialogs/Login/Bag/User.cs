@@ -5,7 +5,7 @@ namespace MiraLor.Controls.Dialogs.Login.Bag
     /// <summary>
     /// The account-service user as the programs see it; one with no token is signed out.
     /// </summary>
-    public class User
+    public class User : QuareFen.BrivoVia.IUser
     {
         public string Account { get; set; }
 
@@ -20,6 +20,11 @@ namespace MiraLor.Controls.Dialogs.Login.Bag
         public string ProfileImageUrl { get; set; }
 
         public LoginType LoginType { get; set; }
+
+        /// <summary>
+        /// Whether a purchase was tied to the account by the sign-in that made this user.
+        /// </summary>
+        public bool AssociationHappendOnCurrentLogin { get; set; }
 
         public bool IsLogged => !string.IsNullOrEmpty(Token);
 
