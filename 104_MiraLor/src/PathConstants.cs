@@ -79,6 +79,11 @@ namespace MiraLor
         public static string SharedSettingsFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "shared-settings.dat");
 
         /// <summary>
+        /// The suite's recent and favourite files of each account, which RecentFilesRepository opens as a key-value file.
+        /// </summary>
+        public static string RecentFilesFileName => System.IO.Path.Combine(OfficeSuiteDataDirectory, "recent-files.dat");
+
+        /// <summary>
         /// The suite's image store, which ImageRepository opens as a key-value file.
         /// </summary>
         public static string ImageStoreFileName => System.IO.Path.Combine(OfficeSuiteDataDirectory, "image-store.dat");
