@@ -1,4 +1,3 @@
-using Spreadsheet.Functions;
 using Spreadsheet.Utils;
 
 namespace Spreadsheet.EventSources

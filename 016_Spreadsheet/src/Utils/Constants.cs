@@ -1,5 +1,4 @@
 using System.Windows;
-using ExcelDocument;
 
 namespace Spreadsheet.Utils
 {

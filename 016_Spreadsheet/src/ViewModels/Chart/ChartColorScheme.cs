@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using MiraLor;
-using QuareFen.Framework.Wpf.Extensions;
 
 namespace Spreadsheet.ViewModels.Chart;
 
