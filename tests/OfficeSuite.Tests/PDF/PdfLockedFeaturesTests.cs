@@ -78,5 +78,21 @@ namespace OfficeSuite.Tests.PDF
             mode.UpdateBrivoViaPurchase(Purchase("MDP-W", new global::Synchronizer.Apps.Common.SynchronizerPurchaseVerifier().PdfConvertFeature), true, null);
             Assert.False(locker.ShouldLock(PdfPremiumFeatures.ExportToWord));
         }
+            [Fact]
+        public void TheEditorKeepsFormsAndTextRecognitionLockedForAPremiumUserWhosePlanLacksThemAndOpensItsOtherFeatures()
+        {
+            ApplicationMode mode = OfficeSuite.Tests.AppMode.ApplicationModeTests.Mode();
+            var locker = new PDFEditorApp.LockedFeatures.PdfExtraFeatureLocker(mode);
+
+            mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
+            Assert.True(locker.ShouldLock(PDFCommon.LockedFeatures.Feature.CreateBlankDocument));
+
+            mode.UpdateBrivoViaPurchase(Purchase("MDP-W"), true, null);
+            Assert.False(locker.ShouldLock(PDFCommon.LockedFeatures.Feature.CreateBlankDocument));
+            Assert.False(locker.ShouldLock(PdfPremiumFeatures.SignDocument));
+            Assert.True(locker.ShouldLock(PDFCommon.LockedFeatures.Feature.Forms));
+            Assert.True(locker.ShouldLock(PDFCommon.LockedFeatures.Feature.RecognizeText));
+            Assert.True(locker.ShouldLock(PDFCommon.LockedFeatures.Feature.ExportToImage));
+        }
     }
 }
