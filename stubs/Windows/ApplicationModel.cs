@@ -128,6 +128,33 @@ namespace Windows.ApplicationModel
         public ushort Revision;
     }
 
+    public enum StartupTaskState
+    {
+        Disabled,
+        DisabledByUser,
+        Enabled,
+        DisabledByPolicy,
+        EnabledByPolicy,
+    }
+
+    /// <summary>
+    /// A start-up task of the package's manifest; the process has no package, so no task is handed out.
+    /// </summary>
+    public sealed class StartupTask
+    {
+        private StartupTask()
+        {
+        }
+
+        public StartupTaskState State { get; }
+
+        public static IAsyncOperation<StartupTask> GetAsync(string taskId) => throw new InvalidOperationException("The process has no package identity.");
+
+        public IAsyncOperation<StartupTaskState> RequestEnableAsync() => throw new NotSupportedException("No package is installed.");
+
+        public void Disable() => throw new NotSupportedException("No package is installed.");
+    }
+
     /// <summary>
     /// A package; none is installed for this process, so no instance is handed out.
     /// </summary>

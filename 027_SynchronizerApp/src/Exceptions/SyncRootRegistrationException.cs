@@ -1,4 +1,3 @@
-using Synchronizer.Core.Errors;
 using System;
 
 namespace SynchronizerApp.Exceptions;

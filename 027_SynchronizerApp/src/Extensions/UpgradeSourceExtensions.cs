@@ -1,4 +1,3 @@
-using OfficeSuite.BrivoVia.Constants;
 using OfficeSuite.BrivoVia.Data;
 using SynchronizerApp.Analytics;
 

@@ -3,7 +3,7 @@ namespace SynchronizerApp.UWP
     using System;
     using System.Threading.Tasks;
     using SynchronizerApp.SystemRegistry;
-    using Windows.ApplicationModel;
+    using global::Windows.ApplicationModel;
 
     /// <summary>
     /// Startup registration through the packaged Windows StartupTask API; the id must match a

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using Firebase.Cloud.Messaging;
 using Firebase.Cloud.Messaging.Base;
 using Firebase.Cloud.Messaging.Components.GcmDriver;
@@ -13,6 +14,7 @@ using Synchronizer.Common;
 using Synchronizer.Common.Events;
 using Synchronizer.Core.Storage;
 using Synchronizer.Core.Messages;
+using Synchronizer.Core.Synchronization;
 using Synchronizer.Storage;
 using Synchronizer.Storage.Contracts;
 using Synchronizer.Storage.Converters;
@@ -20,8 +22,10 @@ using Synchronizer.Storage.Data;
 using Synchronizer.Storage.Enumerations;
 using Synchronizer.Storage.Migrations;
 using Synchronizer.Storage.Repository;
+using Synchronizer.WCF.Services.Exceptions;
 using SynchronizerApp.DriveNotifications.Firebase;
 using SynchronizerApp.Events;
+using SynchronizerApp.Services;
 using SynchronizerApp.Upgrade;
 using SynchronizerApp.WCF;
 using Xunit;
@@ -147,6 +151,19 @@ namespace OfficeSuite.Tests.SynchronizerApp
             Assert.Equal("invalid root", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("user", Path.Combine(folder, "Other", "a.txt"))).Message);
             Assert.Equal("not synced file", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("user", Path.Combine(root, "a.txt"))).Message);
             Assert.Equal("not synced file", Assert.Throws<FaultException>(() => service.GetSyncedFileByKey("user", "k1")).Message);
+        }
+
+        // Copying a file's share link from Explorer: before the sync folder's user is known, and for a file that the
+        // drive has not synchronised, the app refuses without asking the account service.
+        [Fact]
+        public void SharingAFileTheDriveHasNotSyncedIsRefused()
+        {
+            string file = Path.Combine(folder, "Drive", "a.txt");
+            var share = new FileShareService(null, new SyncedNodeObservableRepository(new SyncedNodeRepository(syncDb), new DbSyncedNodeConverter(), new EventPublisher(), null), null, null, null);
+
+            Assert.Throws<InvalidOperationException>(() => share.ShareFile(file, CancellationToken.None));
+            share.SyncUser = new SyncUser("user", "token", "User", Path.Combine(folder, "Drive"));
+            Assert.Throws<FileNotSyncedException>(() => share.ShareFile(file, CancellationToken.None));
         }
 
         // The push-messaging client's registration is kept in the GCM database; a new one replaces it and
