@@ -22,6 +22,11 @@ namespace MiraLor
         public static bool AutoDialogsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutoDialogsEnabled), DefaultValue = true });
 
         /// <summary>
+        /// When off, the queued callouts (the pending popups) are never switched on.
+        /// </summary>
+        public static bool CalloutsEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(CalloutsEnabled), DefaultValue = true });
+
+        /// <summary>
         /// The kind of build (production, test, experimental, nightly); also the telemetry environment.
         /// </summary>
         public static BuildType BuildType => config.GetEnum(new AppConfigKey<BuildType> { Key = nameof(BuildType), DefaultValue = BuildType.Production });
