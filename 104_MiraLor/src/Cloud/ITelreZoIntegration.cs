@@ -9,11 +9,11 @@ namespace MiraLor.Cloud
     /// </summary>
     public interface ITelreZoIntegration
     {
-        Task<Result<SyncedFileResponce>> TryGetSyncedFileByPath(string account, string path, CancellationToken cancellationToken);
+        Task<Result<SyncedFileResponce>> TryGetSyncedFileByPath(string account, string path, CancellationToken cancellationToken = default);
 
         Task<Result<SyncedFileResponce>> TryGetLastKnownSyncedFileByPath(string account, string path, CancellationToken cancellationToken);
 
-        Task<Result<ProfileResponce>> IsFileInsideTelreZoSyncFolder(string filePath, CancellationToken cancellationToken);
+        Task<Result<ProfileResponce>> IsFileInsideTelreZoSyncFolder(string filePath, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Synchronous check, usable before any asynchronous call to the client.
