@@ -14,5 +14,6 @@ namespace OfficeSuite.BrivoVia.Contracts
         Task ClientInstalled(string installationId, Dictionary<string, string> payload, CancellationToken ct);
         Task<IEnumerable<MiraLor.BrivoVia.Data.Promotions.PromotionData>> PollMessagesMultiGroups(IEnumerable<string> groups, int limit, CancellationToken ct);
         Task<string> GetAzureAdAccessToken(AzureTokenPayload payload, CancellationToken ct);
+        Task SaveDeviceInfo(FirebaseTokenPayload info, CancellationToken ct);
     }
 }

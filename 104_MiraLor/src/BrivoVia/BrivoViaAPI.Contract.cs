@@ -50,6 +50,15 @@ namespace MiraLor.BrivoVia
             return GetServerResponseAsync<string>(uploadData, ct);
         }
 
+        public Task SaveDeviceInfo(FirebaseTokenPayload info, CancellationToken ct)
+        {
+            var requestParams = new NameValueCollection(2);
+            requestParams["payload"] = Stringify(info);
+            requestParams["nozip"] = "true";
+            var uploadData = CreateUploadData("applications", "save-device-info", requestParams);
+            return CallApi(uploadData, ct);
+        }
+
         public Task<IdentityInfo> FindIdentityInfo(string id, System.Threading.CancellationToken ct)
         {
             var uploadData = CreateIdentityInfoUploadData(id);
@@ -979,7 +988,7 @@ namespace MiraLor.BrivoVia
         /// </summary>
         private async Task<T> GetOptionalServerResponseAsync<T>(NameValueCollection parameters, CancellationToken ct)
         {
-            return await CallApi(parameters, ct).ConfigureAwait(false) is JToken result ? result.ToObject<T>() : default;
+            return await CallApi(parameters, ct).ConfigureAwait(false) is JToken result ? result.ToObject<T>(Newtonsoft.Json.JsonSerializer.Create(SystemTextJsonContractResolver.Settings)) : default;
         }
 
         private async Task<WebHeaderCollection> GetServerResponseHeadersAsync(NameValueCollection parameters, CancellationToken ct)

@@ -41,12 +41,13 @@ namespace MiraLor.BrivoVia
         public bool IsGDPRCompliant => _isGDPRCompliant;
 
         /// <summary>
-        /// Serializes with Json.NET defaults; a bool becomes "true" or "false", which is what the
+        /// Serializes with Json.NET, under the wire names of the account service's data classes
+        /// (SystemTextJsonContractResolver); a bool becomes "true" or "false", which is what the
         /// "gdpr" parameter carries.
         /// </summary>
         protected string Stringify(object obj)
         {
-            return JsonConvert.SerializeObject(obj);
+            return JsonConvert.SerializeObject(obj, SystemTextJsonContractResolver.Settings);
         }
 
         protected JToken ParseObject(string resultStr)
@@ -199,7 +200,7 @@ namespace MiraLor.BrivoVia
 
         protected TResult GetResult<TResult>(JToken jresult)
         {
-            return JsonConvert.DeserializeObject<TResult>(jresult["result"].Value<string>());
+            return JsonConvert.DeserializeObject<TResult>(jresult["result"].Value<string>(), SystemTextJsonContractResolver.Settings);
         }
 
         /// <summary>

@@ -1,12 +1,17 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using BrivoViaServer;
 using MiraLor.AppMode;
+using MiraLor.BrivoVia;
 using MiraLor.BrivoVia.Errors;
 using MiraLor.BrivoVia.Features;
 using MiraLor.EventArguments;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.Tests.AppMode;
+using OfficeSuite.Tests.Helpers;
 using QuareFen.BrivoVia;
 using Xunit;
 using AccountService = MiraLor.BrivoVia.BrivoVia;
@@ -62,6 +67,37 @@ namespace OfficeSuite.Tests.BrivoVia
             Assert.False(service.User.IsLogged);
             Assert.True(service.IsInitialized);
             Assert.True(mode.IsFree);
+        }
+
+        [Fact]
+        public async Task APremiumAccountSignedInThroughTheAccountServersClientIsReadUnderTheServicesFieldNames()
+        {
+            const string premium = "{\\\"user\\\":{\\\"status\\\":\\\"yes\\\",\\\"pricingPlanName\\\":\\\"plan\\\",\\\"features\\\":{\\\"MDP-W\\\":\\\"yes\\\"}}}";
+            using var server = new LocalHttpServer(request =>
+                request.Contains("command=sign-in-by-xchange-code") ? (200, "{\"result\":\"{\\\"accountId\\\":\\\"account\\\",\\\"token\\\":\\\"token\\\"}\"}")
+                : request.Contains("command=get-extended-features") ? (200, "{\"result\":\"" + premium + "\"}")
+                : (200, "{\"result\":\"[]\"}"));
+            AccountService.Instance.ApiUrl = server.Url;
+            ApplicationMode mode = ApplicationModeTests.Mode();
+            var service = new BrivoViaService(AccountService.Instance.Api, null, null, mode, new ProductFeatures(), new NoActivationKey(), "device");
+
+            await service.LogInWithExchangeCode("code", "account");
+
+            Assert.True(service.User.IsLogged);
+            Assert.True(mode.IsPremium);
+        }
+
+        [Fact]
+        public async Task ThePushTokenReachesTheAccountServicesDeviceInfoUnderItsFieldName()
+        {
+            using var server = new LocalHttpServer(_ => (200, "{}"));
+            AccountService.Instance.ApiUrl = server.Url;
+
+            await new GCMTokenSender(AccountService.Instance.Api).Send("push-token", CancellationToken.None);
+
+            string request = Uri.UnescapeDataString(server.Requests.Single());
+            Assert.Contains("command=save-device-info", request);
+            Assert.Contains("payload={\"firebaseToken\":\"push-token\"}", request);
         }
 
         internal sealed class ProductFeatures : IProductRelevantFeatures
