@@ -38,6 +38,20 @@ namespace MiraLor
         public static string SharedSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "settings.json");
 
         /// <summary>
+        /// The spreadsheet's settings in the suite's folder, in their older binary file and in their JSON file.
+        /// </summary>
+        public static string SheetsSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "sheetsSettings.dat");
+
+        public static string SheetsSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "sheetsSettings.json");
+
+        /// <summary>
+        /// The word processor's settings in the suite's folder, in their older binary file and in their JSON file.
+        /// </summary>
+        public static string DocumentsSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "documentsSettings.dat");
+
+        public static string DocumentsSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "documentsSettings.json");
+
+        /// <summary>
         /// What the suite's dialogs remember (sizes, choices), shared by its programs.
         /// </summary>
         public static string DialogSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "dialogSettings.json");
@@ -65,8 +79,29 @@ namespace MiraLor
         public static string SharedSettingsFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "shared-settings.dat");
 
         /// <summary>
+        /// The suite's recent and favourite files of each account, which RecentFilesRepository opens as a key-value file.
+        /// </summary>
+        public static string RecentFilesFileName => System.IO.Path.Combine(OfficeSuiteDataDirectory, "recent-files.dat");
+
+        /// <summary>
         /// The suite's image store, which ImageRepository opens as a key-value file.
         /// </summary>
         public static string ImageStoreFileName => System.IO.Path.Combine(OfficeSuiteDataDirectory, "image-store.dat");
+
+        /// <summary>
+        /// The PDF programs' settings in the suite's folder, in their older binary file and in their JSON file (what
+        /// the PDF settings migrator reads).
+        /// </summary>
+        public static string PdfSettingDataFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "pdfSettings.dat");
+
+        public static string PdfSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "pdfSettings.json");
+
+        /// <summary>
+        /// The tag manager's configuration as the updater saves it and the programs read it (XML): the suite's, and the
+        /// PDF editor's own.
+        /// </summary>
+        public static string TagManagerConfigurationFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "tagManagerConfiguration.xml");
+
+        public static string PdfExtraTagManagerConfigurationFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "pdfExtraTagManagerConfiguration.xml");
     }
 }
