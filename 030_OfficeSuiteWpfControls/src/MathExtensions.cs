@@ -10,5 +10,7 @@ namespace System
         public static bool IsBetween(this int value, int min, int max) => value >= min && value <= max;
 
         public static double Clamp(this double value, double min, double max) => value < min ? min : value > max ? max : value;
+
+        public static decimal Clamp(this decimal value, decimal min, decimal max) => value < min ? min : value > max ? max : value;
     }
 }

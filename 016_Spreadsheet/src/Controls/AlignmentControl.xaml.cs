@@ -1,7 +1,5 @@
 using DocumentLibrary;
 using OfficeSuite.Localization.Resources;
-using Spreadsheet.Helpers;
-using Spreadsheet.SSConstants;
 using System.Windows.Controls;
 using Fluent;
 using OfficeSuite.Localization;
