@@ -11,6 +11,14 @@ namespace MiraLor.ABTests
         private readonly IInstallDataRegistries registries;
         private Lazy<string> product = new(() => new ProductIdentifier().Identify().RegistryName);
 
+        /// <summary>
+        /// With the install's registries that the program registered.
+        /// </summary>
+        public PermileProvider()
+            : this(global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IInstallDataRegistries>())
+        {
+        }
+
         public PermileProvider(IInstallDataRegistries registries)
         {
             this.registries = registries;

@@ -5,17 +5,17 @@ public static class BuildTypeExtensions
     /// <summary>
     /// Any value without its own case, including undefined casts, is named "Production".
     /// </summary>
-    public static string Stringify(this BuildType type)
+    public static string Stringify(this MiraLor.BuildType type)
     {
         switch (type)
         {
-            case BuildType.Production:
+            case MiraLor.BuildType.Production:
             return "Production";
-            case BuildType.Test:
+            case MiraLor.BuildType.Test:
             return "Test";
-            case BuildType.Night:
+            case MiraLor.BuildType.Night:
             return "Night";
-            case BuildType.Experimental:
+            case MiraLor.BuildType.Experimental:
             return "Experimental";
             default:
             return "Production";

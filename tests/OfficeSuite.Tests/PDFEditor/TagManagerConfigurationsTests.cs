@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using MiraLor.TagManager;
+using OfficeSuite.TagManager;
 using PDFEditor.Apps.Common.TagManager.Configurations;
 using PDFEditorApp.TagManager.Configurations;
 using Xunit;
@@ -59,6 +63,25 @@ namespace OfficeSuite.Tests.PDFEditor
             Assert.Equal(0, config.DaysBetweenViews);
             Assert.Equal(50, config.MaxViews);
             Assert.Equal(3, config.MaxViewsPerDay);
+        }
+
+        [Fact]
+        public void A_missing_or_unreadable_configuration_file_ends_in_the_tag_managers_loading_error()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "officesuite-tag-manager-" + Guid.NewGuid().ToString("N"), "pdfExtraTagManagerConfiguration.xml");
+            var serializer = new TagManagerXmlSerializer<WpfPdfExtraTagManagerConfiguration>(file);
+            try
+            {
+                Assert.Throws<TagManagerLoadingException>(() => serializer.Load());
+
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, "not the configuration");
+                Assert.NotNull(Assert.Throws<TagManagerLoadingException>(() => serializer.Load()).InnerException);
+            }
+            finally
+            {
+                Directory.Delete(Path.GetDirectoryName(file), true);
+            }
         }
     }
 }
