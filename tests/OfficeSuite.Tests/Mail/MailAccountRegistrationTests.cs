@@ -241,6 +241,35 @@ namespace OfficeSuite.Tests.Mail
         }
 
         [Fact]
+        public void ImapAccount_FromTheRegistration_SendsTheMessageInItsOutbox_AndItReachesTheServer()
+        {
+            using var sink = new SmtpSink();
+            using var mail = new DovecotServer(sink.Port);
+            var (provider, mailAccount) = ImapAccount(mail, "secret");
+            GoOnline(mailAccount);
+            // The first synchronisation brings the server's folders and makes the account's outbox.
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            var message = new MimeKit.MimeMessage();
+            message.From.Add(new MimeKit.MailboxAddress("Ann", "ann@example.org"));
+            message.To.Add(new MimeKit.MailboxAddress("Bob", "bob@example.org"));
+            message.Subject = "Lunch on Friday";
+            message.Body = new MimeKit.TextPart("plain") { Text = "See you at noon." };
+            var stream = new MemoryStream();
+            message.WriteTo(stream);
+            stream.Position = 0;
+            var composed = mailAccount.MailMessages.SaveStreamAsSummary(stream);
+            Assert.NotEqual(0UL, mailAccount.MailMessages.MoveToOutbox(composed.Id));
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            var received = sink.WaitForMessage(TimeSpan.FromSeconds(10));
+            Assert.Contains("Subject: Lunch on Friday", received);
+            Assert.Contains("See you at noon.", received);
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+            mailAccount.Dispose();
+        }
+
+        [Fact]
         public void ImapAccount_FromTheRegistration_WithAWrongPassword_EndsOfflineForTheFailedSignIn()
         {
             using var mail = new DovecotServer();
