@@ -72,6 +72,11 @@ namespace MiraLor
         public static string TagManagerUrl => config.Get(new AppConfigKey<string> { Key = nameof(TagManagerUrl) });
 
         /// <summary>
+        /// How long a downloaded tag manager container is kept before the server is asked for a newer one.
+        /// </summary>
+        public static int SyncTagManagerInMinutes => config.Get(new AppConfigKey<int> { Key = nameof(SyncTagManagerInMinutes), DefaultValue = 60 });
+
+        /// <summary>
         /// Where telemetry is sent; none is set by default, which leaves telemetry off.
         /// </summary>
         public static string TelemetryHost => config.Get(new AppConfigKey<string> { Key = nameof(TelemetryHost), DefaultValue = null });
