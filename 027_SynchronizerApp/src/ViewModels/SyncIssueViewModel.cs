@@ -1,5 +1,4 @@
 using Prism.Mvvm;
-using SynchronizerApp.DataContract;
 using System;
 using System.Windows.Media;
 

@@ -8,8 +8,6 @@ using QuareFen.Framework.Wpf.DialogService;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.TagManager.Data.Xml;
 using Prism.Commands;
-using Synchronizer.Financial.FinancialManager.Data;
-using SynchronizerApp.Domain.Interfaces.Purchases.Promotions;
 using SynchronizerApp.Dialogs.DialogParameters;
 using System;
 using System.Collections.Generic;
