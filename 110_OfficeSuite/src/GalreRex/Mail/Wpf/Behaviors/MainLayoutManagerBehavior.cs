@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace GalreRex.Mail.Wpf.Behaviors
 {
