@@ -12,6 +12,7 @@ namespace OfficeSuite.BrivoVia.Contracts
     public interface IApplications
     {
         Task ClientInstalled(string installationId, Dictionary<string, string> payload, CancellationToken ct);
+        Task<IEnumerable<MiraLor.BrivoVia.Data.Promotions.PromotionData>> PollMessages(string group, int limit, CancellationToken ct);
         Task<IEnumerable<MiraLor.BrivoVia.Data.Promotions.PromotionData>> PollMessagesMultiGroups(IEnumerable<string> groups, int limit, CancellationToken ct);
         Task<string> GetAzureAdAccessToken(AzureTokenPayload payload, CancellationToken ct);
         Task SaveDeviceInfo(FirebaseTokenPayload info, CancellationToken ct);

@@ -1,53 +1,83 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Threading;
 using System.Threading.Tasks;
-using MiraLor.BrivoVia.Errors;
+using CommonServiceLocator;
+using MiraLor.AppMode;
+using MiraLor.BrivoVia.Features;
 using MiraLor.Controls.Dialogs.Login.Bag;
-using MiraLor.EventArguments;
+using MiraLor.Registries;
+using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
+using QuareFen.BrivoVia;
 
 namespace MiraLor.BrivoVia
 {
     /// <summary>
-    /// The account service as the programs use it, one instance for the process: signs the user in
-    /// through the account server's API, whose address is the BrivoViaApiUrl setting, and holds the
-    /// signed-in user. A failed sign-in throws the service's own error and leaves the user as it was.
+    /// The account service as the programs use it, one instance for the process: the full
+    /// BrivoViaService on the account server's API, whose address is the BrivoViaApiUrl setting,
+    /// and on the application mode that the program registers. A failed sign-in throws the
+    /// service's own error and leaves the user as it was.
     /// </summary>
-    public class BrivoVia
+    public class BrivoVia : BrivoViaService
     {
         private static readonly Lazy<BrivoVia> instance = new Lazy<BrivoVia>(() => new BrivoVia());
 
         private CancellationTokenSource operation = new CancellationTokenSource();
+        private string apiUrl = ConfigurationManager.AppSettings["BrivoViaApiUrl"];
+        private IBrivoViaAPI api;
+
+        private BrivoVia()
+            : base(null, null, null, null, new OfficeSuiteRelevantFeatures(), new StoredActivationKey(), Environment.MachineName)
+        {
+        }
 
         public static BrivoVia Instance => instance.Value;
 
-        public string ApiUrl { get; set; } = ConfigurationManager.AppSettings["BrivoViaApiUrl"];
+        public string ApiUrl
+        {
+            get => apiUrl;
+            set
+            {
+                apiUrl = value;
+                api = null;
+            }
+        }
 
         public string AppId { get; set; } = ConfigurationManager.AppSettings["BrivoViaAppId"];
 
-        public string DeviceId { get; set; } = Environment.MachineName;
-
         public string Language { get; set; } = Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
 
-        public User CurrentUser { get; private set; } = new User();
+        public User CurrentUser => User;
 
-        public string UserAccount => CurrentUser.Account;
+        public string UserAccount => User.Account;
 
-        public string UserToken => CurrentUser.Token;
+        public string UserToken => User.Token;
 
         /// <summary>
         /// The account server's client, at the API address, app, device and language set here.
         /// </summary>
-        public OfficeSuite.BrivoVia.Contracts.IBrivoViaAPI Api => new BrivoViaAPI(AppId, DeviceId, ApiUrl, Language);
+        public override IBrivoVia Api => api ??= new BrivoViaAPI(AppId, DeviceId, ApiUrl, Language);
 
-        public event EventHandler<UserInfoArgs> UserInfoChanged;
+        /// <summary>
+        /// The program's one application mode, from its container.
+        /// </summary>
+        public override ApplicationMode ApplicationMode => ServiceLocator.Current.GetInstance<ApplicationMode>();
+
+        /// <summary>
+        /// Reads what this user or device has bought of the given product features.
+        /// </summary>
+        public Task InitAsync(string language, IEnumerable<string> features)
+        {
+            productFeatures = features;
+            return InitAsync(language);
+        }
 
         public async Task Login(string id, string password, LoginType loginType)
         {
-            var api = new BrivoViaAPI(AppId, DeviceId, ApiUrl, Language);
-            LoginData data = await api.Login(id, password, operation.Token);
-            var user = new User
+            LoginData data = await Api.Login(id, password, operation.Token);
+            SetUser(new User
             {
                 Account = data.AccountId,
                 Token = data.Token,
@@ -55,10 +85,7 @@ namespace MiraLor.BrivoVia
                 Email = data.Profile?.Email,
                 ProfileImageUrl = data.Profile?.ProfilePic,
                 LoginType = loginType,
-            };
-            User oldUser = CurrentUser;
-            CurrentUser = user;
-            UserInfoChanged?.Invoke(this, new UserInfoArgs(user, oldUser));
+            });
         }
 
         /// <summary>
@@ -70,9 +97,13 @@ namespace MiraLor.BrivoVia
             aborted.Cancel();
         }
 
-        public string GetMessageForError(Exception e)
+        /// <summary>
+        /// The product's stored activation key, read from the registry when a purchase is read: the
+        /// registry's names depend on how the program was deployed, which is known only once it starts.
+        /// </summary>
+        private sealed class StoredActivationKey : IActivationKeyProvider
         {
-            return e is BrivoViaException error ? error.GetLocalizedErrorMessage() : e.Message;
+            public bool TryGetActivationKey(out string activationKey) => new ActivationKeyProvider().TryGetActivationKey(out activationKey);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace QuareFen.BrivoVia
     {
         private const string WebAppId = "com.quarefen.web";
 
-        private readonly IEnumerable<string> productFeatures;
+        protected IEnumerable<string> productFeatures;
         private readonly IActivationKeyProvider activationKeyProvider;
 
         public BrivoViaService(IBrivoVia api, IMSEvents eventApi, IEldaNixs applicationsApi, ApplicationMode applicationMode,
@@ -54,7 +54,7 @@ namespace QuareFen.BrivoVia
 
         public bool IsInitialized { get; private set; }
 
-        public IBrivoVia Api { get; }
+        public virtual IBrivoVia Api { get; }
         public IEldaNixs ApplicationsApi { get; }
         public IMSEvents EventApi { get; }
 
@@ -63,7 +63,7 @@ namespace QuareFen.BrivoVia
         public long UploadFileSizeLimit { get; private set; }
         public DateTime LastCheckForFeatures { get; private set; }
 
-        public ApplicationMode ApplicationMode { get; }
+        public virtual ApplicationMode ApplicationMode { get; }
         public ChannelProductData ChannelProduct { get; private set; }
         public int MaxAccounts { get; private set; }
 
@@ -254,7 +254,7 @@ namespace QuareFen.BrivoVia
             return true;
         }
 
-        private UserInfoArgs SetUser(User user)
+        protected UserInfoArgs SetUser(User user)
         {
             User oldUser = User;
             User = user;
