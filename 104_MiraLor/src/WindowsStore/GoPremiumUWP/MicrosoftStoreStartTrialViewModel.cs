@@ -30,7 +30,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP
             GA4UserFlowData userFlowData)
             : base(stepTransition, defaultNavigateBackStep, microsoftStoreUpgrader, ga4Analytics,
                   goPremiumFeatures, activateWithKeyCallback, dialogTypeFormat, feature,
-                  isTrial:true, userFlowData)
+                  isTrialAvailable: true, userFlowData)
         {
             this.inApp = inApp;
             this.hasMultiplePlans = hasMultiplePlans;
@@ -49,7 +49,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP
             IsBusy = true;
 
             var timeFromCreation = timeOfCreationUtc.SinceUtcNow();
-            ga4Analytics.TrackPremiumHintClicked(userFlowData,isTrial: true, timeFromCreation);
+            ga4Analytics.TrackPremiumHintClicked(userFlowData, isTrialAvailable: true, timeFromCreation);
             // This is the same "Go Premium Trial.{0}" format the wizard hands the base class. It
             // yields "Go Premium Trial.TrialStartDialog".
             string clickedBy = string.Format("Go Premium Trial.{0}", ClickedBy);

@@ -98,7 +98,7 @@ public class MicrosoftStoreTipOfTheDayViewModel : WizardStepViewModel
         if (this.hasMultiplePlans)
         {
             var nextStepQueryArgs = new UserFlowArguments(this.userFlowData, continueWizardNextStepId);
-            this.StepTransition.GoToState("MultiplePlans", nextStepQueryArgs);
+            this.stepTransition.GoToState("MultiplePlans", nextStepQueryArgs);
         }
         else
         {
@@ -108,20 +108,18 @@ public class MicrosoftStoreTipOfTheDayViewModel : WizardStepViewModel
             // Any status other than Succeeded closes the wizard.
             if (upgradeResult.StorePurchaseStatus == StorePurchaseStatus.Succeeded)
             {
-                // This mirrors MicrosoftStorePurchaseAnalyticsExtensions.TrackPurchaseSuccess, so
-                // the two must be kept in line when the event changes.
                 string offerType = this.IsTrialAvailable ? "regular" : "upgrade";
                 string offerTypeDetails = new GA4OfferTypeEvaluator().Evaluate(this.IsTrialAvailable);
 
                 OfficeSuite.BrivoVia.Data.SavePayment.PaymentPayload paymentPayload = upgradeResult.PaymentData.Payment.Payload;
 
                 this.ga4Analytics.TrackPurchaseSuccess(
-                    offerType: offerType,
-                    membershipSource: string.Empty,
-                    purchaseProduct: paymentPayload.PurchaseProduct,
-                    storeProduct: this.inApp,
-                    billingPeriod: paymentPayload.BillingPeriod,
-                    trialPeriod: paymentPayload.TrialPeriod,
+                    offerType,
+                    string.Empty,
+                    paymentPayload.PurchaseProduct,
+                    this.inApp,
+                    paymentPayload.BillingPeriod,
+                    paymentPayload.TrialPeriod,
                     this.userFlowData,
                     offerTypeDetails,
                     upgradeResult.StoreProduct.IsSubscription(),
@@ -134,7 +132,7 @@ public class MicrosoftStoreTipOfTheDayViewModel : WizardStepViewModel
                     var trialStartedArguments = new TrialStartedArguments(
                         upgradeResult.StoreProduct.GetTrialPeriodUnit(),
                         upgradeResult.StoreProduct.GetTrialPeriod());
-                    this.StepTransition.GoToState("TrialStarted", trialStartedArguments);
+                    this.stepTransition.GoToState("TrialStarted", trialStartedArguments);
                 }
                 else
                 {
@@ -143,12 +141,12 @@ public class MicrosoftStoreTipOfTheDayViewModel : WizardStepViewModel
 
                     var associationResultArguments =
                         new AssociationResultArguments(upgradeResult.PaymentData.SavePaymentResult, alias);
-                    this.StepTransition.GoToState("UwpPurchaseSucceeded", associationResultArguments);
+                    this.stepTransition.GoToState("UwpPurchaseSucceeded", associationResultArguments);
                 }
             }
             else
             {
-                this.StepTransition.Finish();
+                this.stepTransition.Finish();
             }
         }
 

@@ -48,7 +48,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt
             // Elapsed time is measured from view model construction, not from when the dialog
             // became visible.
             var timeElapsedSinceDialogOpen = timeOfCreationUtc.SinceUtcNow();
-            ga4Analytics.TrackPremiumHintClicked(userFlowData, isTrial: false, timeElapsedSinceDialogOpen);
+            ga4Analytics.TrackPremiumHintClicked(userFlowData, isTrialAvailable: false, timeElapsedSinceDialogOpen);
 
             var clickedByFeature = $"Go Premium.{ClickedBy}";
             // With several plans no purchase is made here; the next step receives the flow data

@@ -157,7 +157,7 @@ public class MicrosoftStoreMultiplePlansViewModel : WizardStepViewModel
     private void SignIn()
     {
         // The wizard is closed before the login dialog is opened.
-        Host.Finish();
+        stepTransition.Finish();
 
         var parameters = new LoginDialogParameters(clickedBy, SharedStrings.SignInButtonText, SharedStrings.LoginDialogBasicEditingDescription);
 
@@ -204,7 +204,7 @@ public class MicrosoftStoreMultiplePlansViewModel : WizardStepViewModel
                     result.StoreProduct.GetTrialPeriodUnit(),
                     result.StoreProduct.GetTrialPeriod());
 
-                Host.GoToState("TrialStarted", trialStartedArguments);
+                stepTransition.GoToState("TrialStarted", trialStartedArguments);
             }
             else
             {
@@ -214,12 +214,12 @@ public class MicrosoftStoreMultiplePlansViewModel : WizardStepViewModel
 
                 var associationResultArguments = new AssociationResultArguments(result.PaymentData.SavePaymentResult, alias);
 
-                Host.GoToState("UwpPurchaseSucceeded", associationResultArguments);
+                stepTransition.GoToState("UwpPurchaseSucceeded", associationResultArguments);
             }
         }
         else
         {
-            Host.Finish();
+            stepTransition.Finish();
         }
 
         IsBusy = false;
@@ -300,7 +300,7 @@ public class MicrosoftStoreMultiplePlansViewModel : WizardStepViewModel
                     telemetry.SendException("Cannot parse price per month.", e);
                 }
                 var plan = new MicrosoftStoreOfficeSuitePlanInfo(planId, inApp, pricingPlanResult.PricingPlanShortTitle, pricingPlanResult.NumberOfAccounts.GetValueOrDefault(),
-                    pricingPlanResult.NumDevices.Desktop.GetValueOrDefault(), pricingPlanResult.NumDevices.Mobile.GetValueOrDefault(), pricingPlanResult.StorageSize,
+                    pricingPlanResult.NumDevices.Desktop, pricingPlanResult.NumDevices.Mobile, pricingPlanResult.StorageSize,
                     inAppDataByInApp[inApp].IsHighlighted, highlightText, inAppDataByInApp[inApp].IsSelected, trialPeriod, pricePerMonth, price);
 
                 Plans.Add(plan);
@@ -315,7 +315,7 @@ public class MicrosoftStoreMultiplePlansViewModel : WizardStepViewModel
         {
             string _tag = nameof(MicrosoftStoreMultiplePlansViewModel);
             Log.WriteError(_tag, $"Failed to show plans with ex: {ex}");
-            Host.Finish();
+            stepTransition.Finish();
         }
         finally
         {
