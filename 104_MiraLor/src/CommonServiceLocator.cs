@@ -13,6 +13,8 @@ namespace MiraLor
 
         public static ITrialAvailability TrialAvailability => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ITrialAvailability>();
 
+        public static MiraLor.OfficeSuiteUrl.IOfficeSuiteUrlBuilder OfficeSuiteBuilder => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.OfficeSuiteUrl.IOfficeSuiteUrlBuilder>();
+
         public static QuareFen.Constants.AppInfo.BrivoViaAppInfo AppInfo => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Constants.AppInfo.BrivoViaAppInfo>();
     }
 }
