@@ -7,6 +7,7 @@ using MiraLor.Commands;
 using MiraLor.SignInToEdit;
 using Prism.Commands;
 using MiraLor.AppMode;
+using MiraLor.AppMode.Purchases;
 using MiraLor.AppMode.ViewModeConfigProvider;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
@@ -98,6 +99,24 @@ namespace OfficeSuite.Tests.AppMode
             Assert.False(mode.IsPremium);
             Assert.Equal(status == PurchaseInfoStatus.Expired, mode.IsPremiumExpired);
             Assert.Equal(status == PurchaseInfoStatus.DeviceLimit, mode.IsRestrictedByDeviceLimit);
+        }
+
+        [Fact]
+        public void TheSuitesStoreEditionsCountOnlyTheirOwnPurchasesAsPremium()
+        {
+            var subscriptionEdition = new UwpPurchaseVerifier();
+            var oneOffEdition = new UwpOfficeSuiteOneOffPurchaseVerifier();
+            PurchaseInfoModel plan = Purchase(PurchaseInfoStatus.Ok, "OSP-W");
+            PurchaseInfoModel lifetime = Purchase(PurchaseInfoStatus.Ok, OneOffPremiumFeatures.CurrentOneOffFeature);
+
+            Assert.True(subscriptionEdition.IsPremium(plan));
+            Assert.True(subscriptionEdition.IsPremium(lifetime));
+            Assert.False(oneOffEdition.IsPremium(plan));
+            Assert.False(oneOffEdition.HasAnyProductPremiumFeature(plan));
+            Assert.True(oneOffEdition.IsPremium(lifetime));
+            Assert.True(oneOffEdition.HasAnyProductPremiumFeature(lifetime));
+            Assert.False(subscriptionEdition.IsPdfConvertSupported(plan));
+            Assert.True(subscriptionEdition.IsPdfConvertSupported(Purchase(PurchaseInfoStatus.Ok, "OSP-W", "OSP-W-PDF-CONVERT")));
         }
 
         [Fact]

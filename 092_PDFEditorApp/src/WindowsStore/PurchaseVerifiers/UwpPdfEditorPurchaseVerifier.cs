@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using MiraLor.AppMode.Purchases;
-using PDFEditor.Apps.Common.AppMode;
 
 namespace PDFEditorApp.WindowsStore.PurchaseVerifiers
 {

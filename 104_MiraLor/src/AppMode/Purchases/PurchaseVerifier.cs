@@ -18,7 +18,11 @@ namespace MiraLor.AppMode.Purchases
         public abstract string PdfConvertFeature { get; }
         protected virtual IEnumerable<string> AddOnFeatures { get; } = new List<string>();
         protected abstract IEnumerable<string> PremiumFeatures { get; }
-        protected abstract IEnumerable<string> ProductPremiumFeatures { get; }
+        /// <summary>
+        /// The features that make this product itself premium: its premium features, unless a product
+        /// names others.
+        /// </summary>
+        protected virtual IEnumerable<string> ProductPremiumFeatures => PremiumFeatures;
         protected abstract IEnumerable<string> PreviousOneOffs { get; }
         /// <summary>
         /// A blank OneOffEdition turns off matching of the product's own one-off feature.

@@ -1,4 +1,3 @@
-using QuareFen.Core.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,6 +9,8 @@ namespace MiraLor.AppMode.Purchases;
 public class UwpOfficeSuiteOneOffPurchaseVerifier : PurchaseVerifier
 {
     public override string OneOffEdition { get; } = OneOffPremiumFeatures.CurrentOneOffFeature;
+
+    public override string PdfConvertFeature { get; } = "OSP-W-PDF-CONVERT";
 
     protected override IEnumerable<string> PremiumFeatures { get; } =
         new List<string>() { OneOffPremiumFeatures.CurrentOneOffFeature };

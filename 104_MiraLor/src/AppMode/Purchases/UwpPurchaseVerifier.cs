@@ -49,6 +49,8 @@ namespace MiraLor.AppMode.Purchases
 
 		public override string OneOffEdition { get; } = OneOffPremiumFeatures.CurrentOneOffFeature;
 
+		public override string PdfConvertFeature { get; } = "OSP-W-PDF-CONVERT";
+
 		protected override IEnumerable<string> PremiumFeatures { get; } = new List<string>()
 		{
 			"OSP-W",
