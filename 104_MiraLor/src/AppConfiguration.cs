@@ -62,6 +62,16 @@ namespace MiraLor
         public static string FcmSenderId => config.Get(new AppConfigKey<string> { Key = nameof(FcmSenderId), DefaultValue = null });
 
         /// <summary>
+        /// The Microsoft Store's id of the suite's one-off (lifetime) product; none is set by default.
+        /// </summary>
+        public static string OfficeSuiteOneOffStoreProductId => config.Get(new AppConfigKey<string> { Key = nameof(OfficeSuiteOneOffStoreProductId), DefaultValue = null });
+
+        /// <summary>
+        /// The Microsoft Store's id of the PDF editor's one-off (lifetime) product; none is set by default.
+        /// </summary>
+        public static string PdfExtraOneOffStoreProductId => config.Get(new AppConfigKey<string> { Key = nameof(PdfExtraOneOffStoreProductId), DefaultValue = null });
+
+        /// <summary>
         /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
         /// </summary>
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });

@@ -1,5 +1,3 @@
-using QuareFen.OfficeSuite.BrivoVia;
-
 namespace MiraLor.BrivoVia
 {
     /// <summary>

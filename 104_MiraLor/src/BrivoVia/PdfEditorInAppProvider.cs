@@ -1,5 +1,3 @@
-using OfficeSuite.BrivoVia.EditionManager;
-
 namespace MiraLor.BrivoVia
 {
     public class PdfEditorInAppProvider : IInAppProvider

@@ -3,7 +3,7 @@ using MiraLor.TagManager.Providers.InApps;
 
 namespace MiraLor.WindowsStore.InApps
 {
-    public class OfficeSuiteStoreInAppIds : IMicrosoftStoreInAppIdsProvider
+    public class OfficeSuiteStoreInAppIds : IUwpInAppIdsProvider
     {
         /// <summary>
         /// The one-off in-app id is fixed here, while the store product id comes from app
