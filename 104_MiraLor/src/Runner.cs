@@ -1,11 +1,12 @@
+using System.Threading.Tasks;
 using MiraLor.Utils.UriProtocols;
 using QuareFen.Modules;
 using QuareFen.Windows.CommandLine;
 
-namespace MiraLor
+namespace MiraLor.InstanceRunner
 {
     /// <summary>
-    /// Starts the suite's PDF editor through its protocol with a file that the caller made for it.
+    /// Starts one of the suite's apps through its protocol with a file that the caller hands it.
     /// </summary>
     public static class Runner
     {
@@ -19,6 +20,14 @@ namespace MiraLor
             _ = new ProtocolLauncher().Launch(Modules.PdfExtra,
                 ArgumentsBuilder.GetOpenTemporaryFileArguments(filePath),
                 ArgumentFormatter.FormatWithQuotes("extra-action", extraAction));
+        }
+
+        /// <summary>
+        /// Opens the local file in the app of the module; the task ends once the protocol is launched.
+        /// </summary>
+        public static Task OpenLocalFileAsync(string filePath, Modules module)
+        {
+            return new ProtocolLauncher().Launch(module, ArgumentsBuilder.GetOpenLocalFileArguments(filePath));
         }
     }
 }

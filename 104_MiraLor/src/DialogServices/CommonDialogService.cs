@@ -13,6 +13,9 @@ using MiraLor.Cloud;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.DialogServices.Results;
 using MiraLor.Controls.Dialogs;
+using MiraLor.Controls.Dialogs.AIAnnouncement;
+using MiraLor.Controls.Dialogs.AIAssistant;
+using MiraLor.Controls.Dialogs.Consumables;
 using MiraLor.Controls.Dialogs.GoPremium;
 using MiraLor.Controls.Dialogs.Login;
 using MiraLor.Controls.Dialogs.Login.SwitchAccount;
@@ -33,6 +36,8 @@ using MiraLor.Controls.Dialogs.SetPassword;
 using MiraLor.Controls.Dialogs.SubscriptionExpired;
 using MiraLor.Controls.Dialogs.SubscriptionExpired.Expired;
 using MiraLor.Controls.Dialogs.TipOfTheDay;
+using MiraLor.Controls.Dialogs.TorlatixConsumables;
+using MiraLor.Controls.Dialogs.Trial.TrialWithoutCard;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Controls.Dialogs.UserResearch;
 using MiraLor.Controls.Dialogs.ViewModels;
@@ -133,7 +138,7 @@ namespace MiraLor.DialogServices
         /// showing the dialog or running the action, is reported through ReportExportedFileFailure
         /// instead of propagating to the awaiting caller.
         /// </summary>
-        public async Task ShowDocumentExportedDialogAsync(string filePath, Modules? module = Modules.PDF, bool savedInCloud = false)
+        public async Task ShowDocumentExportedDialogAsync(string filePath, Modules? module = Modules.PdfExtra, bool savedInCloud = false)
         {
             ExportedFileAction? action = null;
             try
@@ -1176,6 +1181,82 @@ namespace MiraLor.DialogServices
             return false;
         }
 
+
+        public virtual void ShowUpdatedLoginDialog(IDialogParameters parameters) => this.ShowLoginDialog(parameters);
+
+        public virtual Task ShowWpfMultiplePlansDialog(string clickedBy, GA4UserFlowData userFlowData) => this.ShowPlansDialog(clickedBy, userFlowData);
+
+        /// <summary>
+        /// The plans dialog, signed in to edit when asked, always closable, no paywall activation.
+        /// </summary>
+        public virtual Task ShowWpfUpgradeOfferDialog(bool signInToEdit, string clickedBy, GA4UserFlowData userFlowData)
+        {
+            userFlowData.TryAddHintType("Multiple plans");
+            this.ShowMultiplePlansCore(clickedBy, signInToEdit, false, true, false, userFlowData);
+            return Task.CompletedTask;
+        }
+
+        public void ShowAIAnnouncementDialog(IDialogParameters parameters)
+        {
+            var dialog = new AIAnnouncementDialog();
+            var viewModel = GetInstance<AIAnnouncementDialogViewModel>();
+
+            this.ShowDialog(dialog, viewModel, parameters, dialogResult =>
+            {
+            });
+        }
+
+        /// <summary>
+        /// The wizard gives no result: the callback gets null once it has closed.
+        /// </summary>
+        public void ShowAITokensDialog(IDialogParameters parameters, Action<IDialogResult> closedCallback)
+        {
+            var viewModel = GetInstance<AITokensDialogViewModel>();
+
+            this.ShowWizard(new AITokensDialog(), viewModel, parameters);
+            closedCallback?.Invoke(null);
+        }
+
+        /// <summary>
+        /// The wizard gives no result: the callback gets null once it has closed.
+        /// </summary>
+        public void ShowTorlatixTokensDialog(IDialogParameters parameters, Action<IDialogResult> closedCallback)
+        {
+            var viewModel = GetInstance<ConsumablesDialogWizardViewModel>();
+
+            this.ShowWizard(new TorlatixConsumablesDialog(), viewModel, parameters);
+            closedCallback?.Invoke(null);
+        }
+
+        public void ShowTrialWithoutCardStartedDialog(IDialogParameters parameters)
+        {
+            var dialog = new TrialWithNoCardStartedDialog();
+            var viewModel = GetInstance<TrialWithoutCardStartedViewModel>();
+
+            this.ShowDialog(dialog, viewModel, parameters, dialogResult =>
+            {
+            });
+        }
+
+        public void ShowTrialWithoutCardExpiredDialog(IDialogParameters parameters)
+        {
+            var dialog = new TrialWithNoCardExpiredDialog();
+            var viewModel = GetInstance<TrialWithoutCardReminderViewModel>();
+
+            this.ShowDialog(dialog, viewModel, parameters, dialogResult =>
+            {
+            });
+        }
+
+        public void ShowEmailRegistrationDialog(IDialogParameters parameters)
+        {
+            var dialog = new EmailRegistrationDialog();
+            var viewModel = GetInstance<EmailRegistrationViewModel>();
+
+            this.ShowDialog(dialog, viewModel, parameters, dialogResult =>
+            {
+            });
+        }
 
         /// <summary>
         /// Empty by default. Subclasses that support this dialog override it.

@@ -69,7 +69,7 @@ namespace MiraLor.DialogServices
 
         Task ShowWpfMultiplePlansDialog(string clickedBy, GA4UserFlowData userFlowData);
 
-        void ShowWpfUpgradeOfferDialog(bool signInToEdit, string clickedBy, GA4UserFlowData userFlowData);
+        Task ShowWpfUpgradeOfferDialog(bool signInToEdit, string clickedBy, GA4UserFlowData userFlowData);
 
         void ShowSetupTelreZoTipOfTheDayDialog();
 

@@ -1,4 +1,3 @@
-using MiraLor.Cloud.MSEdit;
 using MiraLor.DialogServices;
 using MiraLor.Utils.FilesConversion;
 
@@ -21,7 +20,7 @@ namespace MiraLor.ViewModels
         void ShowTagManagerConfig();
         void ShowSignInToEditDialog(Action<IDialogResult> closedCallback);
         void ShowContinueEditingDialog(Action<IDialogResult> closedCallback);
-        (bool convert, bool useCurrentOpenAppForAny) ShowConvertAndOpenConfirmation(string sourceFileFormat);
+        (bool IsAccepted, bool Except) ShowConvertAndOpenConfirmation(string sourceFileFormat);
         /// <summary>
         /// Completes with the string result of the conversion.
         /// </summary>

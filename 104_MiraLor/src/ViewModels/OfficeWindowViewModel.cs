@@ -56,6 +56,7 @@ using MiraLor.FileSystemInteractions.Extensions;
 using MiraLor.FileSystemInteractions.XmlSerialization;
 using MiraLor.HappyFlow;
 using MiraLor.Installations;
+using MiraLor.InstanceRunner;
 using MiraLor.LockedFeatures;
 using MiraLor.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using QuareFen.Core.ExtensionMethods;
-using QuareFen.Extentions;
 using QuareFen.Framework.Wpf.DialogService;
 
 namespace MiraLor.Dialogs.ViewModels.ConvertPdf
@@ -303,13 +301,12 @@ namespace MiraLor.Dialogs.ViewModels.ConvertPdf
 
             ExportFormat = parameters.ExportFormat;
 
-            // Only Xlsx and Pptx are accepted. Any other format throws before ApplyCommand is
+            // Only Excel is accepted. Any other format throws before ApplyCommand is
             // created, so the dialog is never left with a usable Apply action for a format it does
             // not handle.
             switch (ExportFormat)
             {
-                case ConvertExportFormat.Xlsx:
-                case ConvertExportFormat.Pptx:
+                case ConvertExportFormat.Excel:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(ExportFormat), ExportFormat, "Unsupported export format.");

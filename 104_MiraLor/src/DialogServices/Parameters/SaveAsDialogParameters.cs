@@ -1,0 +1,25 @@
+using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
+using QuareFen.Framework.Wpf.DialogService;
+
+namespace MiraLor.DialogServices.Parameters
+{
+    /// <summary>
+    /// What the Save As dialog starts with: the file name it proposes, the one extension it offers
+    /// (null: every type the document can be saved as) and its title.
+    /// </summary>
+    public class SaveAsDialogParameters : IDialogParameters
+    {
+        public SaveAsDialogParameters(string forcedFileName, ISaveExtension saveExtension, string title = null)
+        {
+            ForcedFileName = forcedFileName;
+            SaveExtension = saveExtension;
+            Title = title;
+        }
+
+        public string ForcedFileName { get; }
+
+        public ISaveExtension SaveExtension { get; }
+
+        public string Title { get; }
+    }
+}
