@@ -39,6 +39,7 @@ namespace MiraLor.Utils.Analytics
         FreeTrialFeature,
         PremiumFeature,
         FromFrameworkIsLocked,
-        DialogBanner
+        DialogBanner,
+        TopBarPremiumButton
     }
 }

@@ -22,7 +22,7 @@ public class LogInAgainDialog : MiraLor.TileWindow, IDialogWindow, IComponentCon
             return;
         }
         _contentLoaded = true;
-        System.Uri resourceLocater = new System.Uri("/commonDotNet;V11.90.18542.0;component/controls/dialogs/login/loginagaindialog.xaml", System.UriKind.Relative);
+        System.Uri resourceLocater = new System.Uri("/OfficeSuite;component/loginagaindialog.xaml", System.UriKind.Relative);
 
         System.Windows.Application.LoadComponent(this, resourceLocater);
     }

@@ -3,6 +3,7 @@ namespace MiraLor.Controls.Dialogs.Login;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data;
 using Prism.Commands;
 using System.Windows.Input;
 

@@ -32,7 +32,7 @@ namespace MiraLor.Controls.Dialogs.PlatformWarning
 
             // Increment DisplayCount and record last-display in one pass so a
             // concurrent update cannot be dropped.
-            sharedSettingsRepository.ReadWriteAtomic<IPlatformWarningSettings>(settings =>
+            sharedSettingsRepository.ReadWriteAtomic(settings =>
             {
                 settings.DisplayCount++;
                 settings.LastDisplay = DateTime.UtcNow;
@@ -55,7 +55,7 @@ namespace MiraLor.Controls.Dialogs.PlatformWarning
             set
             {
                 SetProperty(ref skipWarning, value);
-                sharedSettingsRepository.Write<IPlatformWarningSettings>(settings =>
+                sharedSettingsRepository.Write(settings =>
                 {
                     settings.SkipWarning = value;
                 });

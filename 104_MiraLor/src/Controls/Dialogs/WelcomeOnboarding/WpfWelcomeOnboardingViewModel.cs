@@ -72,7 +72,7 @@ namespace MiraLor.Controls.Dialogs.WelcomeOnboarding
                 // config, which may differ from when the screen was first shown.
                 if (webPaywallConfigProvider.GetWebPaywallConfig().UseWebPaywall)
                 {
-                    webPaywallService.Open(clickedBy, userFlowData);
+                    webPaywallService.Open(clickedBy, userFlowData, webPaywallConfigProvider.GetWebPaywallConfig());
                 }
                 else
                 {

@@ -139,7 +139,7 @@ namespace MiraLor.Controls.Dialogs.Login.SwitchAccount
 			if (!_contentLoaded)
 			{
 				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/commonDotNet;V11.90.18542.0;component/controls/dialogs/login/switchaccount/switchaccountdialog.xaml", UriKind.Relative);
+				Uri resourceLocator = new Uri("/OfficeSuite;component/switchaccountdialog.xaml", UriKind.Relative);
 				Application.LoadComponent(this, resourceLocator);
 			}
 		}
