@@ -1,6 +1,6 @@
 namespace MiraLor {
 
-    public partial class FileVersionsWindow {
+    public partial class FileVersionsWindow : QuareFen.Framework.Wpf.DialogService.IDialogWindow {
 
         /// <summary>
         /// InitializeComponent runs once per instance; later calls return early because

@@ -1,6 +1,6 @@
 namespace MiraLor {
 
-    public partial class NewFolderDialog {
+    public partial class NewFolderDialog : QuareFen.Framework.Wpf.DialogService.IDialogWindow {
 
         /// <summary>
         /// Builds the layout from XAML; no named elements are wired, so Connect only marks content

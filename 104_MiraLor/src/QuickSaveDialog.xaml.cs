@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Wpf.Dialogs;
 using MiraLor;
-using MiraLor.Tools;
 using OfficeSuite;
 
 namespace MiraLor

@@ -1,6 +1,6 @@
 namespace MiraLor {
 
-    public partial class RenameFolderDialog {
+    public partial class RenameFolderDialog : QuareFen.Framework.Wpf.DialogService.IDialogWindow {
 
         /// <summary>
         /// Loads the layout once; a second InitializeComponent call does nothing since

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Wpf.Dialogs;
-using MiraLor.Helpers;
-using MiraLor.ViewModels.IapLifecycleVms;
 
 namespace MiraLor
 {

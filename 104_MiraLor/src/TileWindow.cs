@@ -28,6 +28,14 @@ namespace MiraLor
 
         private void OnCloseWindow(object sender, ExecutedRoutedEventArgs e)
         {
+            OnCloseClicked();
+        }
+
+        /// <summary>
+        /// The close button's action; a dialog whose view model decides how it closes overrides it.
+        /// </summary>
+        protected virtual void OnCloseClicked()
+        {
             CloseClicked?.Invoke(this, EventArgs.Empty);
             Close();
         }

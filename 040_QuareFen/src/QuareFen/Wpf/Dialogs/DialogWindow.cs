@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 
 namespace QuareFen.Wpf.Dialogs
@@ -14,6 +15,22 @@ namespace QuareFen.Wpf.Dialogs
         public DialogWindow()
         {
             AddHandler(ButtonClickedEvent, new RoutedEventHandler(OnButtonClickedEvent));
+        }
+
+        /// <summary>
+        /// Runs once the window is going to close (no Closing handler cancelled it).
+        /// </summary>
+        protected virtual void OnBeforeClosing()
+        {
+        }
+
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            base.OnClosing(e);
+            if (!e.Cancel)
+            {
+                OnBeforeClosing();
+            }
         }
 
         protected virtual void OnButtonClicked(object messageBoxResult)

@@ -1,4 +1,3 @@
-using QuareFen.CrossPlatform.UI.WPF.Dialogs;
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -1,7 +1,6 @@
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.BrivoVia;
 using QuareFen.Presentation.FileNames;
-using QuareFen.Presentation.FileNames.CloudFileManager;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.DialogServices.Results;

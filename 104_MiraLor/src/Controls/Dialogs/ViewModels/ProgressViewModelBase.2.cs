@@ -17,6 +17,8 @@ namespace MiraLor.Controls.Dialogs.ViewModels
 
         private bool isIndeterminate;
 
+        private string title;
+
         public ProgressViewModelBase()
         {
             CancelCommand = new DelegateCommand(Cancel);
@@ -34,6 +36,12 @@ namespace MiraLor.Controls.Dialogs.ViewModels
         {
             get => isIndeterminate;
             protected set => SetProperty(ref isIndeterminate, value);
+        }
+
+        public string Title
+        {
+            get => title;
+            protected set => SetProperty(ref title, value);
         }
 
         public string Text
