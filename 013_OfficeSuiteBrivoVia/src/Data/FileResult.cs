@@ -39,6 +39,28 @@ namespace OfficeSuite.BrivoVia.Data
 
         [JsonPropertyName("publiclyShared")]
         public bool PubliclyShared { get; set; }
+
+        /// <summary>
+        /// The access that the public link gives: "read", "write" or none (ShareAccessFactory reads it).
+        /// </summary>
+        [JsonPropertyName("publicAccess")]
+        public string PublicAccess { get; set; }
+
+        [JsonPropertyName("shareInformation")]
+        public ShareInformation ShareInformation { get; set; }
+    }
+
+    /// <summary>
+    /// How a file is shared: whether it is, and its public link when it has one.
+    /// </summary>
+    [Serializable]
+    public class ShareInformation
+    {
+        [JsonPropertyName("isShared")]
+        public bool IsShared { get; set; }
+
+        [JsonPropertyName("publicShareLink")]
+        public string PublicShareLink { get; set; }
     }
 
     /// <summary>

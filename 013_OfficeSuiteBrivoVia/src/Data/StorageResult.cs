@@ -20,8 +20,21 @@ namespace OfficeSuite.BrivoVia.Data
     // The results and requests below are named by IFiles, whose calls that take them have no caller in the
     // build yet: their members come with those callers.
 
+    /// <summary>
+    /// One stored version of a file, as list-revisions reports it; Modified is a Unix timestamp in seconds.
+    /// </summary>
     [Serializable]
-    public class FileVersion { }
+    public class FileVersion
+    {
+        [JsonPropertyName("id")]
+        public string Id { get; set; }
+
+        [JsonPropertyName("modified")]
+        public long Modified { get; set; }
+
+        [JsonPropertyName("size")]
+        public long Size { get; set; }
+    }
 
     /// <summary>
     /// Request to open a file stream, naming the file and its parent folder.

@@ -38,4 +38,41 @@ namespace MiraLor.DialogServices.Parameters
 
         public SaveFileInDriveRootCallback SaveInDriveRoot { get; }
     }
+
+    /// <summary>
+    /// Opens the link-sharing dialog on a drive file or folder: the signed-in account and its
+    /// token, the file's key and name, its owner's name, its public link (empty when it is not
+    /// shared) with the access that link gives, and whether it is a folder.
+    /// </summary>
+    public class ShareFileParameters : IDialogParameters
+    {
+        public ShareFileParameters(string account, string token, string key, string documentName, string userName,
+            string shareLink, string publicAccess, bool isDirectory)
+        {
+            Account = account;
+            Token = token;
+            Key = key;
+            DocumentName = documentName;
+            UserName = userName;
+            ShareLink = shareLink;
+            PublicAccess = publicAccess;
+            IsDirectory = isDirectory;
+        }
+
+        public string Account { get; }
+
+        public string Token { get; }
+
+        public string Key { get; }
+
+        public string DocumentName { get; }
+
+        public string UserName { get; }
+
+        public string ShareLink { get; }
+
+        public string PublicAccess { get; }
+
+        public bool IsDirectory { get; }
+    }
 }

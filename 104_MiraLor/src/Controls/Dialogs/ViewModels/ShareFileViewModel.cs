@@ -3,6 +3,7 @@ using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Localization.Resources;
 using QuareFen.Wpf.Utils;
+using PDF.Controls;
 using MiraLor.DialogServices;
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Data;
@@ -29,7 +30,7 @@ namespace MiraLor.Controls.Dialogs.ViewModels
         /// <summary>
         /// Access used when the user first asks for a link.
         /// </summary>
-        private readonly ShareAccess defaultAccess = ShareAccess.View;
+        private readonly ShareAccess defaultAccess = ShareAccess.Read;
 
         private string account;
         private string key;
@@ -81,7 +82,7 @@ namespace MiraLor.Controls.Dialogs.ViewModels
 
             // Order here is the order the access choices appear in the list; None is left out
             // because turning sharing off goes through StopSharing.
-            AccessTypes = new System.Collections.ObjectModel.Collection<ShareAccess> { ShareAccess.Edit, ShareAccess.View };
+            AccessTypes = new System.Collections.ObjectModel.Collection<ShareAccess> { ShareAccess.Write, ShareAccess.Read };
         }
 
         #region Commands
