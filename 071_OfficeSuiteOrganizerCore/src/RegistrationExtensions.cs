@@ -52,12 +52,18 @@ public static class RegistrationExtensions
 
         // One implementation serves mail, calendar and contacts. Each interface is its own
         // singleton, so each gets a separate dispatcher instance.
-        services.AddSingleton<Threading.IMailFolderActionThreadPoolDispatcher, Threading.FolderActionThreadPoolDispatcher>();
-        services.AddSingleton<Threading.ICalendarFolderActionThreadPoolDispatcher, Threading.FolderActionThreadPoolDispatcher>();
-        services.AddSingleton<Threading.IContactsFolderActionThreadPoolDispatcher, Threading.FolderActionThreadPoolDispatcher>();
+        services.AddSingleton<Threading.IMailFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
+        services.AddSingleton<Threading.ICalendarFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
+        services.AddSingleton<Threading.IContactsFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
         // Unkeyed ActivityInfo channel shared as a singleton within this account scope.
         services.AddSingletonObservableSubjectRegistration<Messages.ActivityInfo>();
 
+        return scope;
+    }
+
+    public static IApplicationScope AddOrganizerCoreApplicationServices(this IApplicationScope scope)
+    {
+        scope.Services.AddOrganizerCoreApplicationServices();
         return scope;
     }
 
@@ -66,9 +72,9 @@ public static class RegistrationExtensions
         services.AddTransient<Interfaces.IOrganizerAccountBehavior, NullOrganizerAccountBehavior>();
         services.AddSingleton<Interfaces.IIgnoredEmailAddressesService, Services.IgnoredEmailAddressesService>();
         services.AddTransient<ServiceInterfaces.IOrganizerAccountConfigurator, Services.OrganizerAccountConfigurator>();
-        services.AddTransient<Threading.IThreadPoolDispatcher, Threading.SequentialThreadPoolDispatcher>();
+        services.AddTransient<Threading.IThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.SequentialThreadPoolDispatcher>();
         services.AddTransient<Func<string, Threading.IDispatcherThread>>(sp => name => new Threading.DispatcherThread(name));
-        services.AddTransient<Threading.IUnreadCountThreadPoolDispatcher, Threading.FolderActionThreadPoolDispatcher>();
+        services.AddTransient<Threading.IUnreadCountThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
         services.AddSingleton<ServiceInterfaces.IEmailAddressWhitelistService, Services.EmailAddressWhitelistService>();
         services.AddSingleton<ServiceInterfaces.IApplicationSettingsService, Services.ApplicationSettingsService>();
         services.AddSingleton<Interfaces.IStorageManager, StorageManager>();

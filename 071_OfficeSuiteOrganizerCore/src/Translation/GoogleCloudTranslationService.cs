@@ -1,5 +1,6 @@
 using QuareFen;
 using QuareFen.Core.Contracts.Interfaces;
+using ILogger = OfficeSuite.Framework.ILogger;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using OfficeSuite.Organizer.Common;
 
@@ -9,5 +10,11 @@ namespace OfficeSuite.Storage.Collections
     [ComplexType]
     public class SingleColumnStringCollection : SingleColumnCollection<string>
     {
+        public static explicit operator SingleColumnStringCollection(List<string> source)
+        {
+            var collection = new SingleColumnStringCollection();
+            source.ForEach(collection.Add);
+            return collection;
+        }
     }
 }

@@ -43,8 +43,9 @@ using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 namespace OfficeSuite.Tests.Mail
 {
     /// <summary>
-    /// A mail account as the Organizer's container makes it: the application's mail services
-    /// (AddMailCoreApplicationServices), the account's scope (AddCoreMailAccountServices with the IMAP
+    /// A mail account as the Organizer's container makes it: the application's core and mail services
+    /// (AddOrganizerCoreApplicationServices, AddMailCoreApplicationServices), the organizer account's core
+    /// services (AddOrganizerCoreOrganizerAccountServices), the account's scope (AddCoreMailAccountServices with the IMAP
     /// command handlers) and the account resolved for its stored kind (CreateMailAccount), against Debian's
     /// dovecot on 127.0.0.1. The test adds what the program's own registrations give (settings, logger,
     /// storage, the main thread).
@@ -121,6 +122,7 @@ namespace OfficeSuite.Tests.Mail
         private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password)
         {
             var scope = ServiceScope.CreateApplicationScope();
+            scope.AddOrganizerCoreApplicationServices();
             IServiceCollection services = scope.Services;
             services.AddSingleton<ILogger>(fixture.Logger);
             services.AddSingleton<IGlobalSettings>(fixture.Settings);
@@ -133,15 +135,12 @@ namespace OfficeSuite.Tests.Mail
             services.AddApplicationOrganizerStorageServices();
             services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
             services.AddSingleton<IUserManager>(new FreeUserManager());
-            // What 071's organizer registration (out of the build) gives every account.
-            services.AddTransient<OfficeSuite.Organizer.Core.Threading.IThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.SequentialThreadPoolDispatcher>();
-            services.AddTransient<Func<string, OfficeSuite.Organizer.Core.Threading.IDispatcherThread>>(sp => name => new OfficeSuite.Organizer.Core.Threading.DispatcherThread(name));
-            services.AddTransient<OfficeSuite.Organizer.Core.Interfaces.IEventsBuffer, OfficeSuite.Organizer.Core.EventsBuffer>();
             scope.AddMailCoreApplicationServices();
 
             IServiceProvider provider = null;
             scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
             {
+                organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: false);
                 organizerScope.AddMailStorageOrganizerAccountServices();
                 var accountServices = organizerScope.Services;
                 accountServices.AddSingleton<Account>(account);
@@ -151,8 +150,6 @@ namespace OfficeSuite.Tests.Mail
                 accountServices.AddSingleton<IAccountSettingsService, AccountSettingsService>();
                 accountServices.AddSingleton<IOAuthAccessTokenProvider, OAuthAccessTokenProvider>();
                 accountServices.AddSingleton<IAccessToken, AccessTokenSource>();
-                accountServices.AddSingleton<OfficeSuite.Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
-                accountServices.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.Messages.ActivityInfo>();
                 provider = organizerScope.CreateChildScope<IMailAccount>(mailScope =>
                 {
                     mailScope.AddCoreMailAccountServices(new MailAccountScopeRegistrationContext(MailAccountType.Imap));

@@ -19,4 +19,9 @@ public class ApplicationSettingsDefinitions
     public static readonly SettingDefinition<bool> DoNotAskExpandGroupRecipients = new("do_not_ask_expand_group_recipients", false);
     public static readonly SettingDefinition<bool> DisableConfirmationForCommandExecutionOnGroupItems = new("disable_confirmation_for_command_execution_on_group_items", false);
     public static readonly SettingDefinition<bool> OfflineMode = new("offline_mode", false);
+
+    /// <summary>
+    /// The searches typed in the search bar, oldest first, as one serialized SingleColumnStringCollection.
+    /// </summary>
+    public static readonly SettingDefinition<string> SearchSuggestions = new("search_suggestions", string.Empty);
 }

@@ -7,7 +7,9 @@ namespace OfficeSuite.Mail.Core.Threading
     /// Separate type so folder actions get their own one-at-a-time queue, independent of other
     /// dispatchers.
     /// </summary>
-    public class FolderActionThreadPoolDispatcher : SequentialThreadPoolDispatcher, Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher
+    public class FolderActionThreadPoolDispatcher : SequentialThreadPoolDispatcher, Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher,
+        Organizer.Core.Threading.ICalendarFolderActionThreadPoolDispatcher, Organizer.Core.Threading.IContactsFolderActionThreadPoolDispatcher,
+        Organizer.Core.Threading.IUnreadCountThreadPoolDispatcher
     {
         public FolderActionThreadPoolDispatcher(IDispatcher ownerThreadDispatcher)
             : base(ownerThreadDispatcher)

@@ -1,0 +1,9 @@
+namespace OfficeSuite.Organizer.Core.Threading
+{
+    /// <summary>
+    /// The calendar account's own dispatcher for folder actions: they run one at a time, in the order they were posted.
+    /// </summary>
+    public interface ICalendarFolderActionThreadPoolDispatcher : IThreadPoolDispatcher
+    {
+    }
+}
