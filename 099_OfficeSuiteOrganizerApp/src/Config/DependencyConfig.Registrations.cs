@@ -1,15 +1,29 @@
 using OfficeSuite.DependencyInjection.Registrations;
+using OfficeSuite.Contacts.Storage;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Organizer.Core;
 
 namespace OfficeSuite.Organizer.App.Config
 {
 	public static partial class DependencyConfig
 	{
 		/// <summary>
-		/// The Organizer's composition root: the application scope gets the registrations of every part through
-		/// 099's RegistrationExtensions before CreateServiceProvider builds the container from it.
+		/// The Organizer's composition root: the application scope gets the registrations of every part (the
+		/// common, configuration and storage services, the core and mail core, calendar, contacts and meetings)
+		/// and then 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
 		/// </summary>
 		private static void AddRegistrations(ApplicationServiceScope serviceScope)
 		{
+			serviceScope
+				.AddOrganizerCommonApplicationServices()
+				.AddOrganizerConfigurationServices()
+				.AddOrganizerStorageServices()
+				.AddOrganizerCoreApplicationServices()
+				.AddMailCoreApplicationServices()
+				.AddCalendarCommonApplicationServices()
+				.AddCalendarStorageDataServices()
+				.AddContactsStorageDataServices()
+				.AddTeamsServices();
 			serviceScope.AddOrganizerAppApplicationServices();
 		}
 	}

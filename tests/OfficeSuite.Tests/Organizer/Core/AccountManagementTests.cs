@@ -97,6 +97,7 @@ namespace OfficeSuite.Tests.Organizer.Core
         private IServiceProvider Start(bool signInProvider = false)
         {
             var scope = ServiceScope.CreateApplicationScope();
+            scope.AddOrganizerCoreApplicationServices();
             IServiceCollection services = scope.Services;
             services.AddSingleton<ILogger>(fixture.Logger);
             services.AddSingleton<IGlobalSettings>(fixture.Settings);
@@ -104,7 +105,6 @@ namespace OfficeSuite.Tests.Organizer.Core
             services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
             services.AddOAuth2Services();
             services.AddApplicationOrganizerStorageServices();
-            services.AddSingleton<IStorageManager, StorageManager>();
             services.AddSingleton<IAccountSettingsDbContext>(sp => new AccountSettingsDbContext(
                 new DataSource(sp.GetService<IStorageFileProvider>().GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
                 DataConnectionOptions.Blocking, sp.GetService<ILogger>()));
@@ -116,7 +116,6 @@ namespace OfficeSuite.Tests.Organizer.Core
             {
                 [AccountType.Mail] = new MailConfigurator(sp.GetService<IAccountSettingsService>()),
             });
-            services.AddTransient<IOrganizerAccountConfigurator, OrganizerAccountConfigurator>();
 
             var container = scope.BuildContainer();
             containers.Add(container);
@@ -250,6 +249,25 @@ namespace OfficeSuite.Tests.Organizer.Core
             Assert.Equal(
                 new[] { "outlook.com", "outlook.com", "office365.com", "gmail.com", null },
                 new[] { ServerProviderType.OutlookHotmail, ServerProviderType.ExchangeOnline, ServerProviderType.Microsoft365Exchange, ServerProviderType.Gmail, ServerProviderType.Other }.Select(service.GetDomainByServerProviderType).ToArray());
+        }
+
+        [Fact]
+        public void SearchSuggestions_FromTheRegistration_AreKeptInTheApplicationStore_NewestFirst()
+        {
+            IServiceProvider provider = Start();
+            Assert.All(provider.GetService<IStorageManager>().MigrateApplicationStorage(), result => Assert.True(result.IsSuccessful));
+            var suggestions = provider.GetService<ISearchSuggestionsService>();
+
+            suggestions.AddSuggestion("invoice march");
+            suggestions.AddSuggestion("Lunch");
+            // A search typed again, in any case, moves to the newest place.
+            suggestions.AddSuggestion("INVOICE March");
+
+            Assert.Equal(new[] { "INVOICE March", "Lunch" }, suggestions.GetSuggestions(null).ToArray());
+            Assert.Equal(new[] { "INVOICE March" }, suggestions.GetSuggestions("invoice").ToArray());
+            Assert.True(provider.GetService<IAppStoreDbContext>().ApplicationSettings.TryFindByKey(ApplicationSettingsDefinitions.SearchSuggestions.Name, out string stored));
+            Assert.Contains("Lunch", stored);
+            Assert.DoesNotContain("invoice march", stored);
         }
 
         [Fact]
