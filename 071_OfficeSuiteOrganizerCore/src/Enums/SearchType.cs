@@ -7,7 +7,10 @@ namespace OfficeSuite.Organizer.Core.Enums
     {
         CurrentFolder,
         CurrentFolderAndSubFolders,
-        Account,
-        AllAccounts
+        CurrentAccount,
+        AllAccounts,
+        Start,
+        CurrentNoun,
+        AllFolders
     }
 }

@@ -11,15 +11,15 @@ using System.Windows.Input;
 using QuareFen;
 using QuareFen.Core;
 using QuareFen.Wpf.InteractionRequest;
-using GalreRex.Mail.QueryLanguage;
-using GalreRex.Mail.QueryLanguage.Mail;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Organizer.Core.Interfaces;
+using OfficeSuite.Mail.QueryLanguage;
+using OfficeSuite.Mail.QueryLanguage.Mail;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.Interfaces;
 using Prism.Commands;
 using Prism.Mvvm;
 
-namespace GalreRex.Organizer.Wpf.ViewModels
+namespace OfficeSuite.Organizer.Wpf.ViewModels
 {
     /// <summary>
     /// Base for the search bar. Typed text is throttled into suggestion lists, and the query is

@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Wpf.ViewModels
+namespace OfficeSuite.Organizer.Wpf.ViewModels
 {
     /// <summary>
     /// Defines a separator of different types of suggestions

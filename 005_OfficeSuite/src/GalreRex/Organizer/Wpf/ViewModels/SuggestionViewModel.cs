@@ -1,8 +1,8 @@
 using System.Text.RegularExpressions;
-using GalreRex.Framework.Wpf.Models;
+using OfficeSuite.Framework.Wpf.Models;
 using Prism.Mvvm;
 
-namespace GalreRex.Organizer.Wpf.ViewModels
+namespace OfficeSuite.Organizer.Wpf.ViewModels
 {
     /// <summary>
     /// One suggestion row. FullText is the field prefix followed by the suggestion text, for

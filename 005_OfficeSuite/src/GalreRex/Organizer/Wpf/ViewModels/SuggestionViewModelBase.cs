@@ -1,6 +1,6 @@
 using Prism.Mvvm;
 
-namespace GalreRex.Organizer.Wpf.ViewModels
+namespace OfficeSuite.Organizer.Wpf.ViewModels
 {
     /// <summary>
     /// Defines a suggestion that can be selected by user
