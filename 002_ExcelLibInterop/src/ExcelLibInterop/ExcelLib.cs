@@ -45,6 +45,16 @@ public partial class ExcelLib {
   public static void RemoveLog(LogWriter writer) {
     ExcelLibPINVOKE.RemoveLog(LogWriter.getCPtr(writer));
   }
+
+  public static DataValidationValidity CanSetDataValidation(DataValidationUIOptions options) {
+    DataValidationValidity ret = (DataValidationValidity)ExcelLibPINVOKE.CanSetDataValidation(DataValidationUIOptions.getCPtr(options));
+    return ret;
+  }
+
+  public static string GetPreviewForNumberFormatAndActiveCell(NumberFormat format) {
+    string ret = ExcelLibPINVOKE.GetPreviewForNumberFormatAndActiveCell(NumberFormat.getCPtr(format));
+    return ret;
+  }
 }
 
 }

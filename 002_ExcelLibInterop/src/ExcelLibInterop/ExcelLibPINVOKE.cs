@@ -56,6 +56,42 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_LogWriter_director_connect")]
   public static extern void LogWriter_director_connect(HandleRef jarg1, LogWriter.SwigDelegateLogWriter_0 delegate0);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanSetDataValidation")]
+  public static extern int CanSetDataValidation(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPreviewForNumberFormatAndActiveCell", CharSet=CharSet.Unicode)]
+  public static extern string GetPreviewForNumberFormatAndActiveCell(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_DataValidationUIOptions")]
+  public static extern void delete_DataValidationUIOptions(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Value1_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_Value1_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Value1_get", CharSet=CharSet.Unicode)]
+  public static extern string DataValidationUIOptions_Value1_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Value2_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_Value2_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Value2_get", CharSet=CharSet.Unicode)]
+  public static extern string DataValidationUIOptions_Value2_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Clone")]
+  public static extern IntPtr DataValidationUIOptions_Clone(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_DataValidationUIOptions")]
+  public static extern IntPtr new_DataValidationUIOptions();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_NumberFormat")]
+  public static extern void delete_NumberFormat(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_DateValue", CharSet=CharSet.Unicode)]
+  public static extern double NumberFormat_DateValue(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_TimeValue", CharSet=CharSet.Unicode)]
+  public static extern double NumberFormat_TimeValue(string jarg1);
 }
 
 }
