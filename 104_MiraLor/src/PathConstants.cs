@@ -103,5 +103,15 @@ namespace MiraLor
         public static string TagManagerConfigurationFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "tagManagerConfiguration.xml");
 
         public static string PdfExtraTagManagerConfigurationFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "pdfExtraTagManagerConfiguration.xml");
+
+        /// <summary>
+        /// The downloaded promotions (a file for the signed-out user, and one in a folder per signed-in account).
+        /// </summary>
+        public static string PromotionsDirectory => System.IO.Path.Combine(OfficeSuiteDataDirectory, "Promotions");
+
+        /// <summary>
+        /// The promotions' toast images, each under its promotion's id.
+        /// </summary>
+        public static string ToastImageLocalDirectory => System.IO.Path.Combine(PromotionsDirectory, "ToastImages");
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for the GA4 analytics client QuareFen.GA4Analytics2, which no registry serves here. Analytics is an
 // outside service and is not rebuilt: an event is built with its parameters, a request joins it with the client, the
 // user and the user properties, and AnalyticsService keeps the requests it is given (held while tracking is paused or
-// the network is down) without sending them anywhere. NetworkMonitor (QuareFen.Windows.Network), which the suite hands
-// to the service, follows the machine's network availability.
+// the network is down) without sending them anywhere. The suite hands the service its NetworkMonitor
+// (QuareFen.Windows.Network, in the suite's library); the stand-in reads the network's availability from .NET itself.
 using System;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
@@ -162,16 +162,14 @@ namespace QuareFen.GA4Analytics2
     public sealed class AnalyticsService : IDisposable
     {
         private readonly Queue<KeyValuePair<EventRequest, TransportConfig>> pending = new Queue<KeyValuePair<EventRequest, TransportConfig>>();
-        private readonly QuareFen.Windows.Network.NetworkMonitor networkMonitor;
         private bool paused;
 
         /// <summary>
         /// The data directory and the logger are those of the real client (its offline store and its log); the
         /// stand-in keeps nothing on disk and logs nothing.
         /// </summary>
-        public AnalyticsService(string dataDirectory, object logger, QuareFen.Windows.Network.NetworkMonitor networkMonitor)
+        public AnalyticsService(string dataDirectory, object logger, object networkMonitor)
         {
-            this.networkMonitor = networkMonitor;
         }
 
         public void SendEvent(EventRequest request, TransportConfig transportConfig)
@@ -210,37 +208,10 @@ namespace QuareFen.GA4Analytics2
 
         private void Flush()
         {
-            if (!paused && (networkMonitor == null || networkMonitor.IsNetworkAvailable))
+            if (!paused && NetworkInterface.GetIsNetworkAvailable())
             {
                 pending.Clear();
             }
-        }
-    }
-}
-
-namespace QuareFen.Windows.Network
-{
-    /// <summary>
-    /// Follows whether the machine has a network connection.
-    /// </summary>
-    public sealed class NetworkMonitor : IDisposable
-    {
-        public NetworkMonitor()
-        {
-            IsNetworkAvailable = NetworkInterface.GetIsNetworkAvailable();
-            NetworkChange.NetworkAvailabilityChanged += OnNetworkAvailabilityChanged;
-        }
-
-        public bool IsNetworkAvailable { get; private set; }
-
-        public void Dispose()
-        {
-            NetworkChange.NetworkAvailabilityChanged -= OnNetworkAvailabilityChanged;
-        }
-
-        private void OnNetworkAvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
-        {
-            IsNetworkAvailable = e.IsAvailable;
         }
     }
 }

@@ -3,7 +3,7 @@ using MiraLor.Promotions;
 
 namespace AutoUpdate.Promotions
 {
-    internal class PromotionEqualityComparer : IEqualityComparer<Promotion>
+    public class PromotionEqualityComparer : IEqualityComparer<Promotion>
     {
         /// <summary>
         /// Matches by Id only; two null promotions count as equal.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MiraLor.BrivoVia;
-using OfficeSuite.BrivoVia.Data.Promotions;
+using MiraLor.BrivoVia.Data.Promotions;
 
 namespace AutoUpdate.Promotions
 {

@@ -15,7 +15,7 @@ namespace MiraLor.Promotions
         {
             // A missing build number or no operator means there is no version restriction.
             if (promotion.Payload.BuildNumber == null ||
-                promotion.Payload.VisibleIf == PromotionOperator.None)
+                promotion.Payload.VisibleIf == ComparisonOperator.None)
             {
                 return true;
             }
