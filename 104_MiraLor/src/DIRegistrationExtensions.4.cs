@@ -103,7 +103,7 @@ namespace MiraLor
 
             // The subscription IDs are read from AppConfiguration when the singleton is first
             // built and do not change for the rest of the process.
-            services.AddSingleton<IMicrosoftStoreInAppIdsProvider>(
+            services.AddSingleton<IUwpInAppIdsProvider>(
                 sp => new OfficeSuiteStoreInAppIds(AppConfiguration.SupportedOfficeSuiteSubscriptionIds));
 
             services.AddTransient<IGeneralPremiumFeatures, MicrosoftStoreGeneralPremiumFeatures>();
