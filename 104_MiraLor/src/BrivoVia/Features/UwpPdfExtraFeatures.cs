@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MiraLor.AppMode.BrivoViaFeatures;
 using MiraLor.AppMode.Purchases;
 using OfficeSuite.BrivoVia;
 
@@ -6,6 +7,10 @@ namespace MiraLor.BrivoVia.Features
 {
     public class UwpPdfExtraFeatures : IProductFeatures
     {
+        public string MainFeature { get; } = GalleTraFeatureConstants.PdfExtraPremiumFeature;
+
+        public string TranslationFeature { get; } = GalleTraFeatureConstants.PdfExtraTranslateFeature;
+
         /// <summary>
         /// The one-off feature id comes from PdfEditorOneOffFeatures, so it changes with that
         /// constant rather than here.
