@@ -615,7 +615,7 @@ namespace MiraLor.DialogServices
             string discountCode = personalPromoConfigProvider.GetPersonalPromoConfig().DiscountCode;
             string featuredId = featuredInAppProvider.GetFeaturedInApp();
 
-            PlansInfo plansInfo = await offerService.GetPlansInfo(new List<string> { featuredId }, discountCode, false);
+            PlansInfo plansInfo = await offerService.GetPlansInfo(new List<string> { featuredId }, discountCode);
             // Only the first plan in the response is used, because exactly one id was requested.
             Plan? planInfo = plansInfo?.Plans.Values.FirstOrDefault();
             if (featuredId is not null)

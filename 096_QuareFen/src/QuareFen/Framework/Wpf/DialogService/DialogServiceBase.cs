@@ -32,7 +32,7 @@ namespace QuareFen.Framework.Wpf.DialogService
             window.Show();
         }
 
-        protected static Window GetActiveWindow()
+        protected Window GetActiveWindow()
         {
             return Application.Current?.Windows.OfType<Window>().FirstOrDefault(window => window.IsActive);
         }
@@ -40,7 +40,7 @@ namespace QuareFen.Framework.Wpf.DialogService
         /// <summary>
         /// The main window once it is shown; a window that was never shown cannot own a dialog.
         /// </summary>
-        protected static Window GetMainWindow()
+        protected Window GetMainWindow()
         {
             return Application.Current?.MainWindow is { IsVisible: true } mainWindow ? mainWindow : null;
         }
