@@ -845,7 +845,7 @@ namespace MiraLor.DialogServices
         public void ShowTagManagerConfig()
         {
             var view = new TestTagManagerConfigDialog();
-            var viewModel = ServiceLocator.Current.GetInstance<OfficeSuiteTestTagManagerConfigViewModel>();
+            var viewModel = ServiceLocator.Current.GetInstance<OfficeSuiteTagManagerConfigViewModel>();
             this.ShowDialog(view, viewModel, null, dialogResult =>
             {
             });
