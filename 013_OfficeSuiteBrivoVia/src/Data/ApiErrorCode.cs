@@ -88,7 +88,9 @@ namespace OfficeSuite.BrivoVia.Data
         /// </summary>
         collaborationIncompatibleAppVersion,
         accountAlreadyExists,
-        TwoFactorAuthenticationTheCodeVerificationFailed
+        TwoFactorAuthenticationTheCodeVerificationFailed,
+        ADD_PASSWORD_EXPIRED,
+        LOGOUT_SESSION
 
     }
 }

@@ -40,6 +40,7 @@ namespace MiraLor.Utils.Analytics
         PremiumFeature,
         FromFrameworkIsLocked,
         DialogBanner,
-        TopBarPremiumButton
+        TopBarPremiumButton,
+        Other
     }
 }

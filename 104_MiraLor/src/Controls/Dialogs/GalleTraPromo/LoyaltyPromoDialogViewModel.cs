@@ -15,7 +15,6 @@ using MiraLor.Settings;
 using OfficeSuite.TagManager.LoyaltyPromo;
 using OfficeSuite.Settings;
 
-using static QuareFen.Framework.Wpf.DialogService.ShowResult;
 
 namespace MiraLor.Controls.Dialogs.GalleTraPromo
 {

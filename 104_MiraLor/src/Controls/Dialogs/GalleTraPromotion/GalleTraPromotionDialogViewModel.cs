@@ -12,7 +12,6 @@ using OfficeSuite.Settings;
 
 using Prism.Commands;
 
-using static QuareFen.Framework.Wpf.DialogService.ShowResult;
 
 namespace MiraLor.Controls.Dialogs.GalleTraPromotion
 {
@@ -56,7 +55,7 @@ namespace MiraLor.Controls.Dialogs.GalleTraPromotion
 		{
 			// The dialog is closed first, then the standalone PDF product is launched.
 			RaiseRequestClose(null);
-			new ProtocolLauncher().Launch(QuareFen.Modules.Modules.PdfStandaloneWeb);
+			new ProtocolLauncher().Launch(QuareFen.Modules.Modules.PdfExtra);
 		}
 	}
 }

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using QuareFen.Core.Contracts;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Core.DependencyInjection;
 using Microsoft.Win32;
 
 namespace MiraLor.Controls.Dialogs.MsiToMsixMigration

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Input;
 using QuareFen.Framework.Wpf.DialogService;
-using QuareFen.Framework.Wpf.PropertyNotifier;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
 using MiraLor.EventArguments;
@@ -9,7 +8,6 @@ using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Utils.Analytics;
-using Prism.Ioc;
 using Prism.Commands;
 
 namespace MiraLor.Controls.Dialogs.SavedWithWatermark;
@@ -79,7 +77,7 @@ public class SavedWithWatermarkDialogViewModel : DialogAware
 
         // Offers are skipped for users who are already premium; TriggeredBy records this dialog as
         // the source.
-        upgrader.ShowPremiumOffers(openEvenIfAlreadyPremium: false, TriggeredBy,
+        upgrader.ShowPremiumOffers(false, TriggeredBy,
             new GA4UserFlowData("Multiple plans", TriggeredBySource.Other));
     }
 

@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Wpf.Dialogs;
-using Prism.Ioc;
-using Prism.Services.Dialogs;
 using QuareFen.Localization.Resources;
 using MiraLor.DialogServices;
 using Prism.Commands;
@@ -12,13 +10,13 @@ using QuareFen.BrivoVia;
 using Prism.Events;
 using System.Windows.Input;
 using System.Runtime.CompilerServices;
-using QuareFen.Framework.Wpf.PropertyNotifier;
 using System.Threading;
 using QuareFen.Account;
 using QuareFen.Logging;
 using MiraLor.BrivoVia;
 using OfficeSuite.BrivoVia.Exceptions;
 using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
+using BrivoViaException = MiraLor.BrivoVia.Errors.BrivoViaException;
 using OfficeSuite.BrivoVia.Data;
 
 namespace MiraLor.Controls.Dialogs.SetPassword;
@@ -34,7 +32,7 @@ public partial class SetPasswordDialog : DialogWindow2, IDialogWindow
 public class SetPasswordViewModel : DialogAware
 {
     private readonly IBrivoViaService brivoViaService;
-    private readonly Session.ServerLogoutHandler serverLogoutHandler;
+    private readonly Login.ServerLogoutHandler serverLogoutHandler;
 
     private string errorText = null;
     private string newPassword = null;
@@ -43,7 +41,7 @@ public class SetPasswordViewModel : DialogAware
 
     public SetPasswordViewModel(
         IBrivoViaService brivoViaService,
-        Session.ServerLogoutHandler serverLogoutHandler)
+        Login.ServerLogoutHandler serverLogoutHandler)
     {
         this.brivoViaService = brivoViaService;
         this.serverLogoutHandler = serverLogoutHandler;
@@ -132,13 +130,13 @@ public class SetPasswordViewModel : DialogAware
         {
             RaiseRequestClose();
 
-            await serverLogoutHandler.LogoutOnServerExceptionAsync(serverCodeErrorEx, CancellationToken.None);
+            await serverLogoutHandler.LogoutOnServerException(serverCodeErrorEx);
         }
         catch (ServerCodeErrorException serverCodeErrorEx) when (serverCodeErrorEx.Code == ApiErrorCode.LOGOUT_SESSION)
         {
             RaiseRequestClose();
 
-            await serverLogoutHandler.LogoutOnServerExceptionAndPromptSignInAsync(serverCodeErrorEx, CancellationToken.None);
+            await serverLogoutHandler.LogoutOnServerExceptionAndPromptLogin(serverCodeErrorEx);
         }
         catch (ServerUnavailableException)
         {

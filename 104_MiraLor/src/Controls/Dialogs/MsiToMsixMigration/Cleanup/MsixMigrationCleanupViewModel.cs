@@ -97,7 +97,7 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration.Cleanup
 
 			// The step finishes whether or not this process started the uninstall, so the wizard
 			// never waits on it.
-			FinishingIteration.Finish();
+			stepTransition.Finish();
 		}
 
 		private async Task Uninstall()
@@ -150,7 +150,7 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration.Cleanup
 		{
 			// Declining is tracked before the step finishes so the event is not lost.
 			analytics.TrackMigrationCleanupDecline(trackingId, Id);
-			FinishingIteration.Finish();
+			stepTransition.Finish();
 		}
 	}
 }

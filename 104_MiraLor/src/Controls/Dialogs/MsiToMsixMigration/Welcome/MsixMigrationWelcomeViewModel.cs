@@ -49,7 +49,7 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration.Welcome
         /// </summary>
         private void Continue(object obj)
         {
-            StepTransition.GoToState(MsiToMsixMigrationWizardSteps.Cleanup);
+            stepTransition.GoToState(MsiToMsixMigrationWizardSteps.Cleanup);
         }
     }
 }

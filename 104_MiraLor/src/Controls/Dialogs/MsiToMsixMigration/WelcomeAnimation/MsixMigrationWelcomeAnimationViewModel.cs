@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using QuareFen.Core.Localization;
 using QuareFen.Framework.Wpf;
 using QuareFen.Localization.Resources;
 
@@ -37,7 +36,7 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration.WelcomeAnimation
         {
             // nameof yields "Welcome", the same value as the constant. The welcome step counts its
             // own view when reached.
-            StepTransition.GoToState(nameof(MsiToMsixMigrationWizardSteps.Welcome));
+            stepTransition.GoToState(nameof(MsiToMsixMigrationWizardSteps.Welcome));
         }
     }
 }
