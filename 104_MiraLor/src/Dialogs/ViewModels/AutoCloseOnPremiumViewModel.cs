@@ -12,6 +12,7 @@ namespace MiraLor.Dialogs.ViewModels
     {
         private readonly IApplicationMode applicationMode;
         private bool performClose;
+        private string title;
 
         protected AutoCloseOnPremiumViewModel(IApplicationMode applicationMode)
         {
@@ -22,6 +23,15 @@ namespace MiraLor.Dialogs.ViewModels
         {
             get => performClose;
             protected set => SetProperty(ref performClose, value);
+        }
+
+        /// <summary>
+        /// The dialog's title, as the view model words it.
+        /// </summary>
+        public string Title
+        {
+            get => title;
+            protected set => SetProperty(ref title, value);
         }
 
         public override void OnDialogOpened(IDialogParameters parameters)

@@ -19,7 +19,7 @@ namespace MiraLor.Controls.Dialogs.Trial
             // any other implementation throws InvalidCastException here.
             IPricingInfoService pricingInfoService = (IPricingInfoService)checkoutService;
             PlansInfo plansInfo = await pricingInfoService.GetPlansInfo(inApps);
-            PlanInfo planWithTrialOrFirst = plansInfo.GetPlanWithTrialOrFirst();
+            Plan planWithTrialOrFirst = plansInfo.GetPlanWithTrialOrFirst();
 
             return planWithTrialOrFirst.TrialPeriod;
         }
