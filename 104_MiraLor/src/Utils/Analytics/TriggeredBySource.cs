@@ -40,6 +40,8 @@ namespace MiraLor.Utils.Analytics
         PremiumFeature,
         FromFrameworkIsLocked,
         DialogBanner,
-        TopBarPremiumButton
+        TopBarPremiumButton,
+        Other,
+        Wizard
     }
 }
