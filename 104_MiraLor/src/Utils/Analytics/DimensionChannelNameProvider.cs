@@ -3,7 +3,7 @@ using MiraLor.Partners;
 
 namespace MiraLor.Utils.Analytics;
 
-public class DimensionChannelNameProvider
+public class DimensionChannelNameProvider : IDimensionChannelNameProvider
 {
     private readonly IPartnerProvider partnerProvider;
     private readonly IBrivoViaService brivoViaService;

@@ -15,7 +15,7 @@ using MiraLor.WindowsStore.GoPremiumUWP.UwpTrial;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Data.SavePayment;
+using OfficeSuite.BrivoVia.Data.SavePayment;
 using QuareFen.Telemetry;
 using OfficeSuite.TagManager.StoreInApp;
 

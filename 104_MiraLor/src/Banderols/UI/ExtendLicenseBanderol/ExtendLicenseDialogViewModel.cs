@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using QuareFen.Framework.Core.Logging;
 using QuareFen.Framework.Wpf.DialogService;
-using QuareFen.Framework.Wpf.Ioc;
 using QuareFen.IssueReporting;
 using QuareFen.Localization.Resources;
 using MiraLor.AppMode;
