@@ -41,7 +41,7 @@ namespace MiraLor.Controls.Dialogs.RateProduct
         /// </summary>
         protected override void UpdateSettingsOnRate()
         {
-            sharedSettingsRepository.Write<IRateProductSettings>(settings =>
+            sharedSettingsRepository.Write((IRateProductSettings settings) =>
             {
                 settings.VersionAlreadyRated = true;
             });
@@ -52,7 +52,7 @@ namespace MiraLor.Controls.Dialogs.RateProduct
         /// </summary>
         protected override void UpdateSettingsOnOpen()
         {
-            sharedSettingsRepository.Write<IRateProductSettings>(settings =>
+            sharedSettingsRepository.Write((IRateProductSettings settings) =>
             {
                 settings.LastDisplay = DateTime.UtcNow;
             });
