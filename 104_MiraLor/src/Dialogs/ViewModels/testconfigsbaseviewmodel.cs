@@ -78,7 +78,7 @@ namespace MiraLor.Dialogs.ViewModels
             Output.Add(item);
         }
 
-        protected void SendToOutput(object obj, bool? isDefault)
+        protected void SendToOutput(object obj, bool? isDefault = null)
         {
             Output.Clear();
             // Enums are written as names, not numbers, in indented JSON, so values read by name.
