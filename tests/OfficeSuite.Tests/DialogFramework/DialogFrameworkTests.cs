@@ -3,6 +3,7 @@ using System.IO;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
 using MiraLor.Controls.Dialogs.OneStep.Error;
+using MiraLor.DialogServices.Parameters;
 using MiraLor.DialogServices.Results;
 using MiraLor.Settings;
 using MiraLor.ViewModels;
@@ -46,6 +47,27 @@ namespace OfficeSuite.Tests.DialogFramework
             second.Finish(result);
 
             Assert.Same(result, handedBack);
+        }
+
+        [Fact]
+        public void LicenceAgreementTellsItsCallerWhetherTheTermsWereAccepted()
+        {
+            var service = new HeadlessDialogService();
+            var agreement = new EulaDialogViewModel();
+            IDialogResult closedWith = null;
+
+            service.Show(agreement, new EulaDialogParameters(true), result => closedWith = result);
+
+            Assert.True(agreement.IsUpdate);
+            agreement.AcceptCommand.Execute(null);
+            Assert.True(Assert.IsType<EulaDialogResult>(closedWith).IsEulaAccepted);
+
+            var declined = new EulaDialogViewModel();
+            service.Show(declined, new EulaDialogParameters(false), result => closedWith = result);
+            Assert.False(declined.IsUpdate);
+            declined.DeclineCommand.Execute(null);
+            Assert.False(Assert.IsType<EulaDialogResult>(closedWith).IsEulaAccepted);
+            Assert.Equal(2, service.ViewsClosed);
         }
 
         [Fact]
