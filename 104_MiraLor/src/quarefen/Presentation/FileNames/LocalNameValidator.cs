@@ -19,6 +19,12 @@ namespace QuareFen.Presentation.FileNames
             "LPT1", "LPT2", "LPT3", "LPT4", "LPT5", "LPT6", "LPT7", "LPT8", "LPT9",
         };
 
+        /// <summary>
+        /// The characters Windows refuses in a file name (control characters aside), whatever the
+        /// system the code runs on.
+        /// </summary>
+        private static readonly char[] InvalidChars = { '<', '>', ':', '"', '/', '\\', '|', '?', '*' };
+
         private readonly string rootDirectory;
         private readonly string extension;
 
@@ -56,7 +62,7 @@ namespace QuareFen.Presentation.FileNames
         /// </summary>
         internal static bool IsLegalName(string name)
         {
-            if (string.IsNullOrWhiteSpace(name) || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+            if (string.IsNullOrWhiteSpace(name) || name.IndexOfAny(InvalidChars) >= 0 || name.Any(char.IsControl))
             {
                 return false;
             }
