@@ -1,7 +1,6 @@
 using QuareFen.Wpf.Themes;
 using MiraLor.NewFeatures;
 using MiraLor.TagManager.Providers.AppLinks;
-using MiraLor.TagManager.Providers.WebUrls;
 
 namespace Spreadsheet.Settings;
 

@@ -68,7 +68,8 @@ namespace MiraLor.NewFeatures
                 string whatIsNewUrl = string.Format(HaveWhatIsNewUrlTemplateFormat, this.webUrls.WebPagesUrl, this.ModuleName, version, language);
                 // A cancelled token also ends up in the catch below, so cancellation is reported
                 // as a plain failure, not rethrown.
-                var response = await client.GetByteArrayAsync(whatIsNewUrl, cancellationToken);
+                using var reply = await client.GetAsync(whatIsNewUrl, cancellationToken);
+                var response = await reply.EnsureSuccessStatusCode().Content.ReadAsByteArrayAsync();
                 // Only the exact body "1" counts; whitespace, a newline or a byte order mark makes
                 // the comparison fail and yields no page.
                 if (System.Text.Encoding.UTF8.GetString(response) == "1")
