@@ -1,5 +1,4 @@
-using PDF.Core;
-using PDF.Core.Layout;
+using PDF;
 
 namespace PDF.Controls
 {

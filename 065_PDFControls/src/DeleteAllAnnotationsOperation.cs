@@ -1,5 +1,4 @@
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 using PDF.Controls.Collections;
 using System.Linq;
 

@@ -1,8 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Threading;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 using System.Runtime.Versioning;
 
 namespace PDF.Controls
@@ -169,17 +168,17 @@ namespace PDF.Controls
             return (document.Permissions & (ulong)permissions) == (ulong)permissions;
         }
         
-        public static async Task RemovePagesAsync(this PDF.Core.Document document, PDF.Core.PageRange range)
+        public static async Task RemovePagesAsync(this PDF.Document document, PDF.PageRange range)
         {
-            await document.RemovePagesAsync(new System.Collections.Generic.List<PDF.Core.PageRange>() { range });
+            await document.RemovePagesAsync(new System.Collections.Generic.List<PDF.PageRange>() { range });
         }
 
-        public static async Task RotatePagesAsync(this PDF.Core.Document document, PDF.Core.PageRange range, int degrees)
+        public static async Task RotatePagesAsync(this PDF.Document document, PDF.PageRange range, int degrees)
         {
-            await document.RotatePagesAsync(new System.Collections.Generic.List<PDF.Core.PageRange>() { range }, degrees);
+            await document.RotatePagesAsync(new System.Collections.Generic.List<PDF.PageRange>() { range }, degrees);
         }
 
-        public static int? TryGetPageNumberById(this PDF.Core.Document document, PDF.Core.ObjectId id)
+        public static int? TryGetPageNumberById(this PDF.Document document, PDF.ObjectId id)
         {
             try
             {
@@ -191,34 +190,34 @@ namespace PDF.Controls
             return null;
         }
 
-        public static void InsertPage(this PDF.Core.Document document, int index, double width, double height)
+        public static void InsertPage(this PDF.Document document, int index, double width, double height)
         {
-            var cropBox = new PDF.Core.Rect(new PDF.Core.Point(0, 0),
-                new PDF.Core.Point(width, height));
+            var cropBox = new PDF.Rect(new PDF.Point(0, 0),
+                new PDF.Point(width, height));
 
             // Inserts one page with user unit 1.0 and extends an ending page-label range.
             document.InsertPages(index, 1, cropBox, 1.0, true);
         }
 
-        public static void InsertPage(this PDF.Core.Document document, int index, PDF.Core.Rect cropBox)
+        public static void InsertPage(this PDF.Document document, int index, PDF.Rect cropBox)
         {
             document.InsertPages(index, 1, cropBox, 1.0, true);
         }
 
-        public static void InsertPage(this PDF.Core.Document document, int index,
-            PDF.Core.Rect cropBox, double userUnit )
+        public static void InsertPage(this PDF.Document document, int index,
+            PDF.Rect cropBox, double userUnit )
         {
             document.InsertPages(index, 1, cropBox, userUnit, true);
         }
 
-        public static void InsertPage(this PDF.Core.Document document, int index,
-            PDF.Core.Rect cropBox, double userUnit, bool extendEndingPageLabelsRange)
+        public static void InsertPage(this PDF.Document document, int index,
+            PDF.Rect cropBox, double userUnit, bool extendEndingPageLabelsRange)
         {
             document.InsertPages(index, 1, cropBox, userUnit, extendEndingPageLabelsRange);
         }
 
-        public static void InsertPages(this PDF.Core.Document document, int index,
-            int count, PDF.Core.Rect cropBox, bool extendEndingPageLabelsRange)
+        public static void InsertPages(this PDF.Document document, int index,
+            int count, PDF.Rect cropBox, bool extendEndingPageLabelsRange)
         {
             document.InsertPages(index, count, cropBox, 1.0, extendEndingPageLabelsRange);
         }

@@ -1,4 +1,4 @@
-using PDF.Core;
+using PDF;
 
 using System;
 using System.Threading;

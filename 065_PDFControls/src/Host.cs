@@ -1,6 +1,6 @@
 using Microsoft.ClearScript;
 using Microsoft.ClearScript.V8;
-using PDF.Core;
+using PDF;
 using PDF.Core.JS;
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ using System.Windows.Media;
 
 namespace PDF.Controls
 {
-    public class Host : PDF.Core.Host
+    public class Host : PDF.Host
     {
         /// <summary>
         /// Exposed to scripts as "msApp"; script calls to callback are routed to whatever handler
@@ -41,7 +41,7 @@ namespace PDF.Controls
         /// <summary>
         /// Returns null when no system font matches, so the caller can try another fallback level.
         /// </summary>
-        protected override PDF.Core.SystemFont OnFindSystemFont(PDF.Core.FontDescriptor descriptor, string cidFontCollection, int fallbackLevel, PDF.Core.RichTextStyle style)
+        protected override PDF.SystemFont OnFindSystemFont(PDF.FontDescriptor descriptor, string cidFontCollection, int fallbackLevel, PDF.RichTextStyle style)
         {
             var glyphTypeface = SystemFontSelector.SelectFont(descriptor, cidFontCollection, fallbackLevel, style);
             if (glyphTypeface == null)

@@ -1,4 +1,4 @@
-using PDF.Core;
+using PDF;
 using PDF.Controls.Collections;
 using System;
 using System.Collections.Specialized;

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 #if !NET_CORE
 #endif
 
-using PDF.Core;
+using PDF;
 using PDF.Core.Projection;
 
 namespace PDF.Controls

@@ -7,9 +7,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using PDF.Core;
-using Page = PDF.Core.Page;
-using Matrix = PDF.Core.Matrix;
+using PDF;
+using Page = PDF.Page;
+using Matrix = PDF.Matrix;
 
 namespace PDF.Controls
 {

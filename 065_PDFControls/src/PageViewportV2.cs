@@ -14,7 +14,7 @@ namespace PDF.Controls
     public class PageViewportV2 : Control
     {
         public static readonly DependencyProperty PageProperty =
-            DependencyProperty.Register(nameof(Page), typeof(Core.Page), typeof(PageViewportV2), new PropertyMetadata(null, OnPagePropertyChanged));
+            DependencyProperty.Register(nameof(Page), typeof(PDF.Page), typeof(PageViewportV2), new PropertyMetadata(null, OnPagePropertyChanged));
 
         private static int TilePixelLength => 512;
         /// <summary>
@@ -68,7 +68,7 @@ namespace PDF.Controls
                     // The Preview element's Width and Height stretch it over the content.
                     int dim = 500;
                     var img = Preview;
-                    var source = await LoadFragmentAsync(Page, 0, 0, dim, dim, dim, dim, Core.LoadContentFlags.Background | Core.LoadContentFlags.OptionalContents | Core.LoadContentFlags.Annotations, CancellationTokenSource.Token);
+                    var source = await LoadFragmentAsync(Page, 0, 0, dim, dim, dim, dim, PDF.LoadContentFlags.Background | PDF.LoadContentFlags.OptionalContents | PDF.LoadContentFlags.Annotations, CancellationTokenSource.Token);
 
                     img.Source = source;
 
@@ -102,7 +102,7 @@ namespace PDF.Controls
                         var img = await LoadFragmentAsync(Page, 
                                     ContentPixelLength(offset.X), ContentPixelLength(offset.Y), ContentPixelLength(RenderSize.Width), ContentPixelLength(RenderSize.Height),
                                     contentPixelWidth, contentPixelHeight,
-                                    Core.LoadContentFlags.Foreground | Core.LoadContentFlags.Annotations | Core.LoadContentFlags.FormFields, 
+                                    PDF.LoadContentFlags.Foreground | PDF.LoadContentFlags.Annotations | PDF.LoadContentFlags.FormFields, 
                                     CancellationTokenSource.Token);
 
                         // The viewport moved or zoomed during the render, so this image belongs to
@@ -406,7 +406,7 @@ namespace PDF.Controls
 
             if (e.OldValue != null)
             {
-                var page = (Core.Page)e.OldValue;
+                var page = (PDF.Page)e.OldValue;
                 page.Document.RotationChanged -= viewport.OnDocumentRotationChanged;
                 page.OptionalContentVisibilityChanged -= viewport.OnOptionalContnetVisibilityChanged;
                 page.ContentChanged -= viewport.OnContentChanged;
@@ -456,7 +456,7 @@ namespace PDF.Controls
         /// A foreground-only change leaves the tiles and the preview valid. Only the foreground
         /// overlay is re-rendered.
         /// </summary>
-        private void OnContentChanged(object sender, Core.PageContentChangedEventArgs e)
+        private void OnContentChanged(object sender, PDF.PageContentChangedEventArgs e)
         {
             if (e.IsBackgroundChanged)
             {
@@ -501,11 +501,11 @@ namespace PDF.Controls
         {
             InvalidateContent(false);
         }
-        public PDF.Core.Page Page
+        public PDF.Page Page
         {
             get
             {
-                return (PDF.Core.Page)GetValue(PageProperty);
+                return (PDF.Page)GetValue(PageProperty);
             }
             set
             {
@@ -758,16 +758,16 @@ namespace PDF.Controls
         /// Renders a rectangle of the page, with the page scaled to pageWidth x pageHeight pixels,
         /// into a new Bgra32 image.
         /// </summary>
-        public static async Task<BitmapSource> LoadFragmentAsync(Core.Page page, int fragmentOriginX, int fragmentOriginY, int fragmentWidth, int fragmentHeight, int pageWidth, int pageHeight, Core.LoadContentFlags flags, CancellationToken cancellationToken)
+        public static async Task<BitmapSource> LoadFragmentAsync(PDF.Page page, int fragmentOriginX, int fragmentOriginY, int fragmentWidth, int fragmentHeight, int pageWidth, int pageHeight, PDF.LoadContentFlags flags, CancellationToken cancellationToken)
         {
             var dpiX = Utils.DisplayUtils.Dpi;
             var dpiY = Utils.DisplayUtils.Dpi;
 
-            Core.Bitmap bitmap = new Core.Bitmap(fragmentWidth, fragmentHeight);
+            PDF.Bitmap bitmap = new PDF.Bitmap(fragmentWidth, fragmentHeight);
 
             // The origin is negated, so the fragment's top-left corner lands at bitmap pixel (0,
             // 0).
-            Core.Matrix t = page.MakeTransformMappingContentToRect(-fragmentOriginX, -fragmentOriginY, pageWidth, pageHeight);
+            PDF.Matrix t = page.MakeTransformMappingContentToRect(-fragmentOriginX, -fragmentOriginY, pageWidth, pageHeight);
             if (OperatingSystem.IsWindowsVersionAtLeast(10, 0, 10240, 0))
             {
                 await page.LoadBitmapAsync(t, bitmap, flags).AsTask(cancellationToken);
@@ -822,19 +822,19 @@ namespace PDF.Controls
 
             Queue<BitmapSource> sources = new();
 
-            var bmp = new Core.Bitmap(bmpWidth, bmpHeight);
-            Core.Matrix t = Page.MakeTransformMappingContentToRect(-firstColumn * TilePixelLength, -firstRow * TilePixelLength, pageWidth, pageHeight);
+            var bmp = new PDF.Bitmap(bmpWidth, bmpHeight);
+            PDF.Matrix t = Page.MakeTransformMappingContentToRect(-firstColumn * TilePixelLength, -firstRow * TilePixelLength, pageWidth, pageHeight);
             try
             {
                 if (OperatingSystem.IsWindowsVersionAtLeast(10, 0, 10240, 0))
                 {
-                    var operation = Page.LoadBitmapAsync(t, bmp, Core.LoadContentFlags.Background | Core.LoadContentFlags.OptionalContents | Core.LoadContentFlags.AnnotHidden | Core.LoadContentFlags.AnnotForms).AsTask(cancellationToken);
+                    var operation = Page.LoadBitmapAsync(t, bmp, PDF.LoadContentFlags.Background | PDF.LoadContentFlags.OptionalContents | PDF.LoadContentFlags.AnnotHidden | PDF.LoadContentFlags.AnnotForms).AsTask(cancellationToken);
                     await operation;
 
                 }
                 else
                 {
-                    await Page.LoadBitmapAsync(t, bmp, Core.LoadContentFlags.Background | Core.LoadContentFlags.OptionalContents | Core.LoadContentFlags.AnnotHidden | Core.LoadContentFlags.AnnotForms);
+                    await Page.LoadBitmapAsync(t, bmp, PDF.LoadContentFlags.Background | PDF.LoadContentFlags.OptionalContents | PDF.LoadContentFlags.AnnotHidden | PDF.LoadContentFlags.AnnotForms);
                 }
 
                 await Task.Run(() =>

@@ -10,6 +10,10 @@ using PDF.Controls.Events;
 
 namespace PDF.Controls
 {
+    using Action = System.Action;
+    using Array = System.Array;
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     public class PagesContainer : Panel, IScrollInfo
     {
         public event EventHandler CurrentPageChanged;

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using PDF.Core;
+using PDF;
 using PDF.Core.Projection;
 
 using Point = System.Windows.Point;
@@ -34,8 +34,8 @@ namespace PDF.Controls
 		{
 			public int Page;
 			public int Offset;
-			public PDF.Core.Point Top;
-			public PDF.Core.Point Bottom;
+			public PDF.Point Top;
+			public PDF.Point Bottom;
 
 			/// <summary>
 			/// Swaps this cursor position with another.
@@ -50,7 +50,7 @@ namespace PDF.Controls
 				Offset = other.Offset;
 				other.Offset = offset;
 
-				PDF.Core.Point pos = Top;
+				PDF.Point pos = Top;
 				Top = other.Top;
 				other.Top = pos;
 
@@ -554,7 +554,7 @@ namespace PDF.Controls
 		/// Caret geometry can throw for some offsets; the failure is reported as false with both
 		/// points at (0, 0) and does not stop the selection update.
 		/// </summary>
-		private static bool TryGetCaretPosition(PageRichText text, int offset, bool atLineEnd, out PDF.Core.Point top, out PDF.Core.Point bottom)
+		private static bool TryGetCaretPosition(PageRichText text, int offset, bool atLineEnd, out PDF.Point top, out PDF.Point bottom)
 		{
 			try
 			{
@@ -563,7 +563,7 @@ namespace PDF.Controls
 			}
 			catch
 			{
-				top = bottom = new PDF.Core.Point(0, 0);
+				top = bottom = new PDF.Point(0, 0);
 				return false;
 			}
 		}

@@ -11,7 +11,7 @@ namespace PDF.Controls
         /// Returns false with a default iconId on null document, blank path or an image with no
         /// pixels.
         /// </summary>
-        public static bool Import(PDF.Core.Document targetDocument, string path, out PDF.Core.ObjectId iconId)
+        public static bool Import(PDF.Document targetDocument, string path, out PDF.ObjectId iconId)
         {
             iconId = default;
 
@@ -32,15 +32,15 @@ namespace PDF.Controls
             }
 
             var imageId = writer.Commit();
-            var builder = PDF.Core.Layout.FormLayoutRoot.Create(targetDocument);
+            var builder = PDF.FormLayoutRoot.Create(targetDocument);
             // The bounding box is in pixel units, one unit per pixel, so the icon keeps the
             // image's size and aspect.
-            builder.BoundingBox = new PDF.Core.Rect(new PDF.Core.Point(0, 0), new PDF.Core.Point(width, height));
+            builder.BoundingBox = new PDF.Rect(new PDF.Point(0, 0), new PDF.Point(width, height));
 
             var imageLayout = builder.AddImage(imageId);
             // Image space is a unit square, so scaling by width and height stretches it over the
             // whole bounding box.
-            builder.Transform(imageLayout, new PDF.Core.Matrix(width, 0, 0, height, 0, 0));
+            builder.Transform(imageLayout, new PDF.Matrix(width, 0, 0, height, 0, 0));
 
             iconId = builder.Commit();
             return true;

@@ -1,6 +1,6 @@
 namespace PDF.Controls
 {
-    using PDF.Core;
+using PDF;
     using PDF.Controls.Collections;
     using System;
     using System.Collections.Generic;

@@ -96,7 +96,7 @@ namespace PDF.Controls
 
                 try
                 {
-                    string name = PDF.Core.Utils.GetFontPostscriptName(uri.LocalPath, GetFaceIndex(uri));
+                    string name = PDF.Utils.GetFontPostscriptName(uri.LocalPath, GetFaceIndex(uri));
                     // Add throws on a duplicate PostScript name, and the catch keeps the first
                     // file found for that name.
                     names.Add(name, uri);
@@ -153,7 +153,7 @@ namespace PDF.Controls
         /// fallbacks 0 means the document's own font; 1 and up pick mFallbackFamilies[fallbacks -
         /// 1], and null once the list runs out, which ends the caller's fallback chain.
         /// </summary>
-        public static GlyphTypeface SelectFont(PDF.Core.FontDescriptor descriptor, string cidFontCollection, int fallbacks, PDF.Core.RichTextStyle style)
+        public static GlyphTypeface SelectFont(PDF.FontDescriptor descriptor, string cidFontCollection, int fallbacks, PDF.RichTextStyle style)
         {
             if (fallbacks > 0)
             {
@@ -175,7 +175,7 @@ namespace PDF.Controls
             return SelectFont(descriptor, cidFontCollection, style);
         }
 
-        private static GlyphTypeface SelectFont(PDF.Core.FontDescriptor descriptor, string cidFontCollection, PDF.Core.RichTextStyle style)
+        private static GlyphTypeface SelectFont(PDF.FontDescriptor descriptor, string cidFontCollection, PDF.RichTextStyle style)
         {
             bool needFieldFonts = style != null && style.FontFamilies.Count > 0;
             // Any field style setting skips the exact PostScript match, since that file has one
@@ -200,18 +200,18 @@ namespace PDF.Controls
             string descriptorFamily = descriptor?.FontFamily;
             if (descriptor != null)
             {
-                if ((descriptor.Flags & PDF.Core.FontFlags.Serif) != 0)
+                if ((descriptor.Flags & PDF.FontFlags.Serif) != 0)
                     fallbackFamily = SerifSystemFontName;
 
                 // Checked after Serif, so a font flagged both serif and fixed pitch falls back to
                 // the monospace font.
-                if ((descriptor.Flags & PDF.Core.FontFlags.FixedPitch) != 0)
+                if ((descriptor.Flags & PDF.FontFlags.FixedPitch) != 0)
                     fallbackFamily = FixedPitchSystemFontName;
             }
 
             // Italic / Oblique
             if (descriptor != null)
-                if ((descriptor.Flags & PDF.Core.FontFlags.Italic) != 0)
+                if ((descriptor.Flags & PDF.FontFlags.Italic) != 0)
                     fstyle = FontStyles.Italic;
 
             // Font Weight
@@ -246,7 +246,7 @@ namespace PDF.Controls
                     fweight = FontWeight.FromOpenTypeWeight(style.FontWeight);
 
                 if (style.ContainsFontStyle)
-                    fstyle = (style.FontStyle == PDF.Core.FontStyle.Italic) ?
+                    fstyle = (style.FontStyle == PDF.FontStyle.Italic) ?
                         FontStyles.Italic : FontStyles.Normal;
             }
 

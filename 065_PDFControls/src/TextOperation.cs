@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 using PDF.Controls.Collections;
 using System.Threading.Tasks;
 

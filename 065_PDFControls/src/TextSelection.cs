@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using PDF.Core;
+using PDF;
 using PDF.Controls.Annotations;
 using PDF.Controls.Collections;
 
@@ -112,7 +112,7 @@ namespace PDF.Controls
         public string Text => mText.ToString();
     }
 
-    public class TextMarkupOperation<MarkupT> : SelectionOperation where MarkupT : Core.Interactive.TextMarkupAnnotation
+    public class TextMarkupOperation<MarkupT> : SelectionOperation where MarkupT : PDF.TextMarkupAnnotation
     {
         public TextMarkupOperation(PagesCollection pages, int anchorPage, int anchorOffset, int cursorPage, int cursorOffset) : base(pages, anchorPage, anchorOffset, cursorPage, cursorOffset)
         {
@@ -156,23 +156,23 @@ namespace PDF.Controls
         /// <summary>
         /// Maps the generic type to the annotation kind; any other type throws.
         /// </summary>
-        private PDF.Core.Interactive.AnnotationType GetAnnotationType()
+        private PDF.AnnotationType GetAnnotationType()
         {
-            if (typeof(MarkupT) == typeof(PDF.Core.Interactive.HighlightAnnotation))
+            if (typeof(MarkupT) == typeof(PDF.HighlightAnnotation))
             {
-                return PDF.Core.Interactive.AnnotationType.Highlight;
+                return PDF.AnnotationType.Highlight;
             }
-            else if (typeof(MarkupT) == typeof(PDF.Core.Interactive.UnderlineAnnotation))
+            else if (typeof(MarkupT) == typeof(PDF.UnderlineAnnotation))
             {
-                return PDF.Core.Interactive.AnnotationType.Underline;
+                return PDF.AnnotationType.Underline;
             }
-            else if (typeof(MarkupT) == typeof(PDF.Core.Interactive.StrikeOutAnnotation))
+            else if (typeof(MarkupT) == typeof(PDF.StrikeOutAnnotation))
             {
-                return PDF.Core.Interactive.AnnotationType.StrikeOut;
+                return PDF.AnnotationType.StrikeOut;
             }
-            else if (typeof(MarkupT) == typeof(PDF.Core.Interactive.RedactAnnotation))
+            else if (typeof(MarkupT) == typeof(PDF.RedactAnnotation))
             {
-                return PDF.Core.Interactive.AnnotationType.Redact;
+                return PDF.AnnotationType.Redact;
             }
 
             throw new NotSupportedException("Unsupported annotation type");

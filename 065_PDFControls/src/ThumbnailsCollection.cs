@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Collections.Specialized;
 using PDF.Controls.Collections;
-using PDF.Core;
+using PDF;
 
 namespace PDF.Controls
 {

@@ -1,4 +1,4 @@
-using PDF.Core;
+using PDF;
 using PDF.Tools;
 using System;
 using System.Windows;

@@ -20,7 +20,7 @@ namespace PDF.Controls.Annotations
     /// </summary>
     public class AnnotationView : AnnotationEditor
     {
-        private PDF.Core.Interactive.Annotation mAnnotation = null;
+        private PDF.Annotation mAnnotation = null;
         private bool IsSpaceKeyDown;
         private bool mPressed;
 
@@ -48,28 +48,28 @@ namespace PDF.Controls.Annotations
         /// Yields the default id when there is no annotation or it has no reserved id yet.
         /// UpdateAnbnotationId treats that as invalid and clears the automation id.
         /// </summary>
-        public PDF.Core.ObjectId AnnotationId
+        public PDF.ObjectId AnnotationId
         {
             get
             {
                 if (this.Annotation != null && this.Annotation.HasReservedId)
                     return this.Annotation.Id;
                 else
-                    return default(PDF.Core.ObjectId);
+                    return default(PDF.ObjectId);
             }
         }
 
         /// <summary>
         /// Without a page view the id is built as (0, 0) rather than taken from a page.
         /// </summary>
-        public PDF.Core.ObjectId PageId
+        public PDF.ObjectId PageId
         {
             get
             {
                 if (this.PagePresentationView != null)
                     return this.PagePresentationView.Page.Id;
                 else
-                    return new PDF.Core.ObjectId(0, 0);
+                    return new PDF.ObjectId(0, 0);
             }
         }
 
@@ -107,7 +107,7 @@ namespace PDF.Controls.Annotations
         /// Setting a new annotation updates IsEnabled through OnAnnotationChanged before the
         /// automation id is refreshed. Assigning the same instance does neither.
         /// </summary>
-        internal PDF.Core.Interactive.Annotation Annotation
+        internal PDF.Annotation Annotation
         {
             get
             {
@@ -197,7 +197,7 @@ namespace PDF.Controls.Annotations
             }
         }
 
-        public virtual PDF.Core.Interactive.AnnotationBorderStyle BorderStyle
+        public virtual PDF.AnnotationBorderStyle BorderStyle
         {
             get
             {
@@ -296,12 +296,12 @@ namespace PDF.Controls.Annotations
         {
             get
             {
-                if (!(Annotation is PDF.Core.Interactive.MarkupAnnotation)) return false;
+                if (!(Annotation is PDF.MarkupAnnotation)) return false;
 
-                if ((Annotation.Flags & PDF.Core.Interactive.AnnotationFlags.Locked) == PDF.Core.Interactive.AnnotationFlags.Locked)
+                if ((Annotation.Flags & PDF.AnnotationFlags.Locked) == PDF.AnnotationFlags.Locked)
                     return false;
 
-                if (Annotation is PDF.Core.Interactive.TextMarkupAnnotation) return false;
+                if (Annotation is PDF.TextMarkupAnnotation) return false;
 
                 return true;
             }
@@ -317,13 +317,13 @@ namespace PDF.Controls.Annotations
             {
                 if (!IsAnnotationMovable) return false;
 
-                if (Annotation is PDF.Core.Interactive.TextAnnotation) return false;
+                if (Annotation is PDF.TextAnnotation) return false;
 
-                if (Annotation is PDF.Core.Interactive.SoundAnnotation) return false;
+                if (Annotation is PDF.SoundAnnotation) return false;
 
-                if (Annotation is PDF.Core.Interactive.FileAttachmentAnnotation) return false;
+                if (Annotation is PDF.FileAttachmentAnnotation) return false;
 
-                return (Annotation.Flags & PDF.Core.Interactive.AnnotationFlags.NoZoom) == 0;
+                return (Annotation.Flags & PDF.AnnotationFlags.NoZoom) == 0;
             }
         }
 
@@ -351,7 +351,7 @@ namespace PDF.Controls.Annotations
                 if (value is null)
                     Annotation.Color = null;
                 else
-                    Annotation.Color = new PDF.Core.Rgb(value.Value.R, value.Value.G, value.Value.B);
+                    Annotation.Color = new PDF.Rgb(value.Value.R, value.Value.G, value.Value.B);
 
                 InvalidateContent();
             }
@@ -522,15 +522,15 @@ namespace PDF.Controls.Annotations
         /// <summary>
         /// Pressed takes priority over hover, and hover over normal.
         /// </summary>
-        public virtual PDF.Core.AnnotationAppearanceMode GetAppearanceMode()
+        public virtual PDF.AnnotationAppearanceMode GetAppearanceMode()
         {
             if (IsPressed)
-                return PDF.Core.AnnotationAppearanceMode.Down;
+                return PDF.AnnotationAppearanceMode.Down;
 
             if (IsMouseOver)
-                return PDF.Core.AnnotationAppearanceMode.Rollover;
+                return PDF.AnnotationAppearanceMode.Rollover;
 
-            return PDF.Core.AnnotationAppearanceMode.Normal;
+            return PDF.AnnotationAppearanceMode.Normal;
         }
 
         protected override void OnMouseEnter(MouseEventArgs e)
@@ -677,12 +677,12 @@ namespace PDF.Controls.Annotations
         {
             get
             {
-                if ((Annotation.Flags & (PDF.Core.Interactive.AnnotationFlags.Hidden
-                             | PDF.Core.Interactive.AnnotationFlags.NoView)) != 0)
+                if ((Annotation.Flags & (PDF.AnnotationFlags.Hidden
+                             | PDF.AnnotationFlags.NoView)) != 0)
                     return false;
 
-                if ((Annotation.Flags & PDF.Core.Interactive.AnnotationFlags.Invisible) != 0 &&
-                            Annotation.GetType() == typeof(PDF.Core.Interactive.Annotation))
+                if ((Annotation.Flags & PDF.AnnotationFlags.Invisible) != 0 &&
+                            Annotation.GetType() == typeof(PDF.Annotation))
                     return false;
 
                 return true;
@@ -731,7 +731,7 @@ namespace PDF.Controls.Annotations
                 // annotations too. Movable ones get an empty background.
                 if (IsAnnotationMovable == false)
                 {
-                    if (Annotation is PDF.Core.Interactive.MarkupAnnotation)
+                    if (Annotation is PDF.MarkupAnnotation)
                         background = PagePresentationView.AnnotationBackground.ContentAndAnnotations;
                     else
                         background = PagePresentationView.AnnotationBackground.Content;
@@ -811,7 +811,7 @@ namespace PDF.Controls.Annotations
         /// Returns the Private entry of the product's piece info, or null if it is missing or the
         /// lookup throws.
         /// </summary>
-        public PDF.Core.Dictionary LoadPieceInfo(string productName)
+        public PDF.Dictionary LoadPieceInfo(string productName)
         {
             try
             {

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {

@@ -1,7 +1,6 @@
 namespace PDF.Controls.Annotations;
 
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 using System;
 using System.Collections.Generic;
 using System.Linq;

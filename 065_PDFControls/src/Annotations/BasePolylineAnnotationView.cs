@@ -26,12 +26,12 @@ namespace PDF.Controls.Annotations
 
         }
 
-        protected abstract Core.Interactive.BasePolylineAnnotation BasePolylineAnnotation
+        protected abstract PDF.BasePolylineAnnotation BasePolylineAnnotation
         {
             get;
         }
 
-        protected Point DevicePoint(Core.Point userPoint)
+        protected Point DevicePoint(PDF.Point userPoint)
         {
             // Two steps: user space to page device space, then page space to this view's local
             // coordinates.

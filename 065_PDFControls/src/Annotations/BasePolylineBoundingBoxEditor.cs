@@ -17,7 +17,7 @@ namespace PDF.Controls.Annotations
         static extern uint GetDoubleClickTime();
 
 
-        protected abstract Core.Interactive.BasePolylineAnnotation BasePolylineAnnotation
+        protected abstract PDF.BasePolylineAnnotation BasePolylineAnnotation
         {
             get;
         }
@@ -220,7 +220,7 @@ namespace PDF.Controls.Annotations
             InitVertices();
             mMovingVertexIndex = -1;
             // If the annotation is a dimension it needs to update its text.
-            var dimension = Annotation as Core.Interactive.BasePolylineAnnotation;
+            var dimension = Annotation as PDF.BasePolylineAnnotation;
             if (dimension != null && dimension.IsDimension)
             {
                 dimension.Contents = dimension.GetDimension();
@@ -241,8 +241,8 @@ namespace PDF.Controls.Annotations
 
         protected double GetMaxDist()
         {
-            var p0 = PageView.DevicePoint(new Core.Point(0, 0));
-            var p1 = PageView.DevicePoint(new Core.Point(0, Annotation.BorderWidth));
+            var p0 = PageView.DevicePoint(new PDF.Point(0, 0));
+            var p1 = PageView.DevicePoint(new PDF.Point(0, Annotation.BorderWidth));
             // Converts the border width to device length by measuring a vertical segment of that
             // length in user space.
             var correctBorderWidth = Math.Sqrt(Math.Pow(p0.X - p1.X, 2) + Math.Pow(p0.Y - p1.Y, 2));

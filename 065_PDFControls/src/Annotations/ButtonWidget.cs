@@ -16,12 +16,12 @@ namespace PDF.Controls.Annotations
             KeyboardNavigation.SetAcceptsReturn(this, true);
         }
 
-        public override PDF.Core.AnnotationAppearanceMode GetAppearanceMode()
+        public override PDF.AnnotationAppearanceMode GetAppearanceMode()
         {
             if (IsPressed)
-                return PDF.Core.AnnotationAppearanceMode.Down;
+                return PDF.AnnotationAppearanceMode.Down;
 
-            return PDF.Core.AnnotationAppearanceMode.Normal;
+            return PDF.AnnotationAppearanceMode.Normal;
         }
 
         public override bool IsHighlighted
@@ -31,7 +31,7 @@ namespace PDF.Controls.Annotations
                 if (!base.IsHighlighted)
                     return false;
 
-                return (Widget.Field as PDF.Core.Interactive.ButtonFormField).IsPushButton == false;
+                return (Widget.Field as PDF.ButtonFormField).IsPushButton == false;
             }
         }
 

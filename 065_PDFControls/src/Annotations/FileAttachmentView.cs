@@ -7,10 +7,10 @@ namespace PDF.Controls.Annotations
 {
     public class FileAttachmentView : NamedAnnotationView
     {
-        public PDF.Core.FileSpecification FileSpecification
+        public PDF.FileSpecification FileSpecification
         {
-            get { return (this.Annotation as PDF.Core.Interactive.FileAttachmentAnnotation).FileSpecification; }
-            set { (this.Annotation as PDF.Core.Interactive.FileAttachmentAnnotation).FileSpecification = value; }
+            get { return (this.Annotation as PDF.FileAttachmentAnnotation).FileSpecification; }
+            set { (this.Annotation as PDF.FileAttachmentAnnotation).FileSpecification = value; }
         }
 
         public override String IconCategory => "FileAttachment";
@@ -20,10 +20,10 @@ namespace PDF.Controls.Annotations
         /// </summary>
         public override String IconName
         {
-            get { return (this.Annotation as PDF.Core.Interactive.FileAttachmentAnnotation).Name; }
+            get { return (this.Annotation as PDF.FileAttachmentAnnotation).Name; }
             set
             {
-                (this.Annotation as PDF.Core.Interactive.FileAttachmentAnnotation).Name = value;
+                (this.Annotation as PDF.FileAttachmentAnnotation).Name = value;
                 InvalidateContent();
             }
         }
@@ -36,11 +36,11 @@ namespace PDF.Controls.Annotations
         [SupportedOSPlatform("windows10.0.10240")]
         public async Task AttachFileAsync(String path, CancellationToken cancellationToken, IProgress<double> progress = null)
         {
-            PDF.Core.Document document = this.Page.Document;
-            PDF.Core.Interactive.FileAttachmentAnnotation annotation = this.Annotation as PDF.Core.Interactive.FileAttachmentAnnotation;
+            PDF.Document document = this.Page.Document;
+            PDF.FileAttachmentAnnotation annotation = this.Annotation as PDF.FileAttachmentAnnotation;
             // Progress is reported as a double from the embed operation; the assignment runs only
             // after the awaited task completes.
-            annotation.FileSpecification = await document.EmbedFileAsync(path).AsTask<PDF.Core.FileSpecification, double>(cancellationToken, progress);
+            annotation.FileSpecification = await document.EmbedFileAsync(path).AsTask<PDF.FileSpecification, double>(cancellationToken, progress);
         }
     }
 }

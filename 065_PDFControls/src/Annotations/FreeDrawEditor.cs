@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {

@@ -1,11 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using PDF.Core;
+using PDF;
 using PDF.Core.Forms;
 using PDF.Core.Graphics;
 using PDF.Core.Graphics.Transformation;
-using PDF.Core.Interactive;
 using PDF.Core.Rendering;
 using PDF.Controls.Transformation;
 using System.Windows.Controls.Primitives;

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using PDF.Core;
-using PDF.Core.Interactive;
-using PDF.Core.Layout;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {
@@ -168,7 +166,7 @@ namespace PDF.Controls.Annotations
         public void SetDefaultTextSize(double textSize)
         {
             // Get the current text origin to compute the change
-            PDF.Core.Point textOrigin = Page.TextOrigin(FreeTextAnnotation);
+            PDF.Point textOrigin = Page.TextOrigin(FreeTextAnnotation);
             // Alter the style
             RichTextStyle style = FreeTextAnnotation.GetDefaultStyle();
             // The text origin was read before the style changed, so AdjustRect can shift the
@@ -192,7 +190,7 @@ namespace PDF.Controls.Annotations
         {
             // Same order as SetDefaultTextSize: read the origin, change the style, shift the
             // rectangle, then clamp it to the page and lay it out again.
-            PDF.Core.Point textOrigin = Page.TextOrigin(FreeTextAnnotation);
+            PDF.Point textOrigin = Page.TextOrigin(FreeTextAnnotation);
             RichTextStyle style = FreeTextAnnotation.GetDefaultStyle();
             style.FontFamily = family;
             FreeTextAnnotation.SetDefaultStyle(style);
@@ -232,7 +230,7 @@ namespace PDF.Controls.Annotations
         public void ApplyStyle(RichTextStyle style)
         {
             // Get the current alignment to compute the change
-            PDF.Core.Point textOrigin = Page.TextOrigin(FreeTextAnnotation);
+            PDF.Point textOrigin = Page.TextOrigin(FreeTextAnnotation);
             // Alter the style
             FreeTextAnnotation.SetStyle(Editor.SelectionStart, Editor.SelectionLength, style);
             // Adjust the position
@@ -289,9 +287,9 @@ namespace PDF.Controls.Annotations
                 // Any alignment value other than Right or Center reads as Left.
                 switch (FreeTextAnnotation.GetDefaultStyle().TextAlign)
                 {
-                    case PDF.Core.TextAlign.Right:
+                    case PDF.TextAlign.Right:
                         return TextAlignment.Right;
-                    case PDF.Core.TextAlign.Center:
+                    case PDF.TextAlign.Center:
                         return TextAlignment.Center;
                     default:
                         return TextAlignment.Left;
@@ -305,13 +303,13 @@ namespace PDF.Controls.Annotations
                 switch (value)
                 {
                     case TextAlignment.Right:
-                        style.TextAlign = PDF.Core.TextAlign.Right;
+                        style.TextAlign = PDF.TextAlign.Right;
                         break;
                     case TextAlignment.Center:
-                        style.TextAlign = PDF.Core.TextAlign.Center;
+                        style.TextAlign = PDF.TextAlign.Center;
                         break;
                     default:
-                        style.TextAlign = PDF.Core.TextAlign.Left;
+                        style.TextAlign = PDF.TextAlign.Left;
                         break;
                 }
                 FreeTextAnnotation.UpdateDefaultStyle(style, true);
@@ -327,13 +325,13 @@ namespace PDF.Controls.Annotations
         {
             get
             {
-                PDF.Core.Rgb color = FreeTextAnnotation.BorderColor;
+                PDF.Rgb color = FreeTextAnnotation.BorderColor;
                 // The annotation stores RGB only, so the colour returned is always fully opaque.
                 return Color.FromRgb(color.R, color.G, color.B);
             }
             set
             {
-                FreeTextAnnotation.BorderColor = new PDF.Core.Rgb(value.R, value.G, value.B);
+                FreeTextAnnotation.BorderColor = new PDF.Rgb(value.R, value.G, value.B);
                 InvalidateContent();
             }
         }
@@ -348,7 +346,7 @@ namespace PDF.Controls.Annotations
             set
             {
                 // Get the current alignment to compute the change
-                PDF.Core.Point textOrigin = Page.TextOrigin(FreeTextAnnotation);
+                PDF.Point textOrigin = Page.TextOrigin(FreeTextAnnotation);
                 // Alter the width
                 base.BorderWidth = value;
                 // Adjust the position
@@ -454,14 +452,14 @@ namespace PDF.Controls.Annotations
         {
             // Three conversions happen here: annotation space to page space, then page to device
             // pixels, then device pixels to the relativeTo element.
-            PDF.Core.Point pointTop, pointBottom;
+            PDF.Point pointTop, pointBottom;
             // 1. DocumentSpace -> UserSpace
             // Text layout is in a document space so convert the points to a user space
             FreeTextAnnotation.GetCaretPosition(contentOffset, dontMoveOnNextLine, out pointTop, out pointBottom);
             // 2. UserSpace -> DeviceSpace            
             // Get the transformation matrix
             // 1. Page -> User
-            PDF.Core.Matrix matrix = PagePresentationView.Page.AnnotationToPageTransformation(FreeTextAnnotation);
+            PDF.Matrix matrix = PagePresentationView.Page.AnnotationToPageTransformation(FreeTextAnnotation);
             // Transform coordinates
             pointTop = PDF.Core.Math.Multiply(pointTop, matrix);
             pointBottom = PDF.Core.Math.Multiply(pointBottom, matrix);
@@ -510,7 +508,7 @@ namespace PDF.Controls.Annotations
         int? ITextPresenter.GetContentOffset(System.Windows.Point pt, UIElement relativeTo, bool approximate, out bool atLineEnd)
         {
             // TargetSpace -> UserSpace
-            PDF.Core.Point pagePt = PagePresentationView.UserPoint(relativeTo.TranslatePoint(pt, PagePresentationView));
+            PDF.Point pagePt = PagePresentationView.UserPoint(relativeTo.TranslatePoint(pt, PagePresentationView));
             // The point is first brought into view coordinates and then into page user space,
             // which is the opposite path to GetCaretPosition.
             return FreeTextAnnotation.GetContentOffset(pagePt, approximate, out atLineEnd);
@@ -520,7 +518,7 @@ namespace PDF.Controls.Annotations
         int ITextPresenter.ContentOffset(System.Windows.Point pt, UIElement relativeTo, int line, out bool atLineEnd)
         {
             // TargetSpace -> UserSpace
-            PDF.Core.Point pagePt = PagePresentationView.UserPoint(relativeTo.TranslatePoint(pt, PagePresentationView));
+            PDF.Point pagePt = PagePresentationView.UserPoint(relativeTo.TranslatePoint(pt, PagePresentationView));
             return FreeTextAnnotation.ContentOffset(pagePt, line, out atLineEnd);
         }
 
@@ -651,13 +649,13 @@ namespace PDF.Controls.Annotations
                 RichTextStyle style = new RichTextStyle();
                 var currentStyle = CurrentStyle;
                 // Any font style other than Normal, such as oblique, toggles to Normal.
-                if (currentStyle.FontStyle == PDF.Core.FontStyle.Normal)
+                if (currentStyle.FontStyle == PDF.FontStyle.Normal)
                 {
-                    style.FontStyle = PDF.Core.FontStyle.Italic;
+                    style.FontStyle = PDF.FontStyle.Italic;
                 }
                 else
                 {
-                    style.FontStyle = PDF.Core.FontStyle.Normal;
+                    style.FontStyle = PDF.FontStyle.Normal;
                 }
                 ApplyStyle(style);
             }
@@ -704,7 +702,7 @@ namespace PDF.Controls.Annotations
         }
 
         // Offsets the whole rectangle by text movement
-        private void AdjustRect(PDF.Core.Point previousTextOrigin)
+        private void AdjustRect(PDF.Point previousTextOrigin)
         {
             // With auto-resizing off the rectangle is left alone, and text that moves simply
             // shifts inside it.
@@ -712,7 +710,7 @@ namespace PDF.Controls.Annotations
             {
                 return;
             }
-            PDF.Core.Rect rect = Page.AnnotationRect(FreeTextAnnotation);
+            PDF.Rect rect = Page.AnnotationRect(FreeTextAnnotation);
             // The first time a new annotation is adjusted, its top-left corner is used instead of
             // the earlier origin, so the rectangle snaps to where the text actually is.
             if (ForceAdjustRect && IsNewAnnotation)
@@ -722,7 +720,7 @@ namespace PDF.Controls.Annotations
                 previousTextOrigin.Y = rect.Top();
                 ForceAdjustRect = false;
             }
-            PDF.Core.Point newTextOrigin = Page.TextOrigin(FreeTextAnnotation);
+            PDF.Point newTextOrigin = Page.TextOrigin(FreeTextAnnotation);
             // The rectangle moves opposite to the text shift. For example, if the text origin
             // moves by (3, -2), the rectangle moves by (-3, 2) and the text stays in place on the
             // page.
@@ -732,7 +730,7 @@ namespace PDF.Controls.Annotations
             {
                 return;
             }
-            Page.SetAnnotationRect(FreeTextAnnotation, new PDF.Core.Rect(new PDF.Core.Point(rect.Left() - dx, rect.Top() - dy), new PDF.Core.Point(rect.Right() - dx, rect.Bottom() - dy)));
+            Page.SetAnnotationRect(FreeTextAnnotation, new PDF.Rect(new PDF.Point(rect.Left() - dx, rect.Top() - dy), new PDF.Point(rect.Right() - dx, rect.Bottom() - dy)));
         }               
 
         // During full page loading, the properties, such as selection sizes, cannot be adjusted properly

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {
@@ -56,7 +55,7 @@ namespace PDF.Controls.Annotations
         }
 
         // Gets the line point in device space
-        private System.Windows.Point DevicePoint(PDF.Core.Point userPoint)
+        private System.Windows.Point DevicePoint(PDF.Point userPoint)
         {
             // UserSpace -> PageSpace -> ViewSpace -> Public ControlSpace
             System.Windows.Point viewPt = PagePresentationView.DevicePoint(userPoint);

@@ -1,5 +1,4 @@
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 using System;
 using System.Linq;
 using System.Windows;
@@ -66,8 +65,8 @@ namespace PDF.Controls.Annotations
 
             // Converting a zero-length and a BorderWidth-long vector to device space gives the
             // on-screen border width at the current zoom.
-            var annotPoint = PageView.DevicePoint(new Core.Point(0, 0));
-            var borderPoint = PageView.DevicePoint(new Core.Point(0, LineAnnotation.BorderWidth));
+            var annotPoint = PageView.DevicePoint(new PDF.Point(0, 0));
+            var borderPoint = PageView.DevicePoint(new PDF.Point(0, LineAnnotation.BorderWidth));
 
             double borderWidth = Math.Sqrt(Math.Pow(annotPoint.X - borderPoint.X, 2) + Math.Pow(annotPoint.Y - borderPoint.Y, 2));
 
@@ -147,7 +146,7 @@ namespace PDF.Controls.Annotations
         /// </summary>
         /// <param name="point">PDF point</param>
         /// <returns>Windows point</returns>
-        private Point GetWindowsPoint(Core.Point point)
+        private Point GetWindowsPoint(PDF.Point point)
         {
             // Coordinates are copied unchanged; only the type changes.
             return new Point(point.X, point.Y);
@@ -234,9 +233,9 @@ namespace PDF.Controls.Annotations
             }
             else if (mDraggingFlags == DraggingFlags.MovePoint3 || mDraggingFlags == DraggingFlags.MovePoint4)
             {
-                PDF.Core.Point endPoint = PageView.UserPoint(point);
-                PDF.Core.Point annotPoint = PageView.UserPoint(mInintialPoint3);
-                PDF.Core.Point leaderPoint = PageView.UserPoint(mInintialPoint4);
+                PDF.Point endPoint = PageView.UserPoint(point);
+                PDF.Point annotPoint = PageView.UserPoint(mInintialPoint3);
+                PDF.Point leaderPoint = PageView.UserPoint(mInintialPoint4);
                 Point windowEndPoint = GetWindowsPoint(endPoint);
                 Point windowLeaderPoint = GetWindowsPoint(annotPoint);
                 Point windowAnnotPoint = GetWindowsPoint(leaderPoint);

@@ -2,11 +2,10 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Ink;
-using PDF.Core.Interactive;
+using PDF;
 using PDF.Core.Resources;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PDF.Core;
 
 namespace PDF.Controls.Annotations
 {
@@ -48,7 +47,7 @@ namespace PDF.Controls.Annotations
         /// <summary>
         /// Gets Annotation's action
         /// </summary>
-        public PDF.Core.Interactive.Action Action
+        public PDF.Action Action
         {
             get
             {
@@ -84,7 +83,7 @@ namespace PDF.Controls.Annotations
             LinkAnnotation annot = (Annotation as LinkAnnotation);
             // The target is the page view's device origin turned into user space, so the jump
             // lands at the top-left of the current view.
-            Core.Point pt = PagePresentationView.UserPoint(new Point(0, 0));
+            PDF.Point pt = PagePresentationView.UserPoint(new Point(0, 0));
             annot.Action = ActionGoTo.CreateXYZ(Document, Document.GetPageId(page), pt.X, pt.Y, null);
         }
         /// <summary>
@@ -96,7 +95,7 @@ namespace PDF.Controls.Annotations
             ((Annotation as LinkAnnotation)).Click();
         }
 
-        public void SetAction(ActionSequence actionSequence, PDF.Core.Document document)
+        public void SetAction(ActionSequence actionSequence, PDF.Document document)
         {
             LinkAnnotation annot = (Annotation as LinkAnnotation);
             // A null or empty sequence clears the action instead of storing an empty composite.

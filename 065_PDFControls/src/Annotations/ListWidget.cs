@@ -4,8 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {
@@ -79,7 +78,7 @@ namespace PDF.Controls.Annotations
             // index.
             if (IsEditing && Widget.OptionsCount > mCurrentItem)
             {
-                PDF.Core.Quadrilateral q = Widget.OptionBox(mCurrentItem);
+                PDF.Quadrilateral q = Widget.OptionBox(mCurrentItem);
                 PathFigure geom = new PathFigure();
                 geom.StartPoint = PagePresentationView.TranslatePoint(PagePresentationView.DevicePoint(q.Point1), this);
                 Point pt = PagePresentationView.TranslatePoint(PagePresentationView.DevicePoint(q.Point2), this);

@@ -1,4 +1,4 @@
-using PDF.Core.Interactive;
+using PDF;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -17,7 +17,7 @@ namespace PDF.Controls.Annotations
             }
         }
 
-        protected override Core.Interactive.BasePolylineAnnotation BasePolylineAnnotation
+        protected override PDF.BasePolylineAnnotation BasePolylineAnnotation
         {
             get
             {
@@ -25,9 +25,9 @@ namespace PDF.Controls.Annotations
             }
         }
 
-        private Core.Interactive.PolygonAnnotation PolygonAnnotation
+        private PDF.PolygonAnnotation PolygonAnnotation
         {
-            get { return Annotation as Core.Interactive.PolygonAnnotation;}
+            get { return Annotation as PDF.PolygonAnnotation;}
         }
     }
 }

@@ -16,7 +16,7 @@ namespace PDF.Controls.Annotations
             get { return ResizeMode == ResizeMode.Free && NumberOfVertices > 3; }
         }
 
-        protected override Core.Interactive.BasePolylineAnnotation BasePolylineAnnotation
+        protected override PDF.BasePolylineAnnotation BasePolylineAnnotation
         {
             get { return PolygonAnnotation;}
         }
@@ -34,9 +34,9 @@ namespace PDF.Controls.Annotations
             get { return AnnotationView as PolygonAnnotationView;}
         }
 
-        private Core.Interactive.PolygonAnnotation PolygonAnnotation
+        private PDF.PolygonAnnotation PolygonAnnotation
         {
-            get { return Annotation as Core.Interactive.PolygonAnnotation;}
+            get { return Annotation as PDF.PolygonAnnotation;}
         }
 
         public void DrawInitialVertexRectangle(DrawingContext drawingContext)

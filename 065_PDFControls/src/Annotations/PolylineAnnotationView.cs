@@ -1,4 +1,4 @@
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {
@@ -7,7 +7,7 @@ namespace PDF.Controls.Annotations
     /// </summary>
     public class PolylineAnnotationView : BasePolylineAnnotationView, ILineEndingsContainer
     {
-        protected override Core.Interactive.BasePolylineAnnotation BasePolylineAnnotation
+        protected override PDF.BasePolylineAnnotation BasePolylineAnnotation
         {
             get
             {
@@ -15,9 +15,9 @@ namespace PDF.Controls.Annotations
             }
         }
 
-        private Core.Interactive.PolylineAnnotation PolylineAnnotation
+        private PDF.PolylineAnnotation PolylineAnnotation
         {
-            get { return Annotation as Core.Interactive.PolylineAnnotation; }
+            get { return Annotation as PDF.PolylineAnnotation; }
         }
 
         public LineEnding LineEnding1

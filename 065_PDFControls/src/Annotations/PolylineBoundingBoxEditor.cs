@@ -5,9 +5,9 @@ namespace PDF.Controls.Annotations
     /// </summary>
     internal class PolylineBoundingBoxEditor : BasePolylineBoundingBoxEditor
     {
-        protected override Core.Interactive.BasePolylineAnnotation BasePolylineAnnotation
+        protected override PDF.BasePolylineAnnotation BasePolylineAnnotation
         {
-            get { return Annotation as Core.Interactive.PolylineAnnotation; }
+            get { return Annotation as PDF.PolylineAnnotation; }
         }
 
         protected override BasePolylineAnnotationView BasePolylineAnnotationView

@@ -32,7 +32,7 @@ namespace PDF.Controls.Annotations
 
         #region Properties
 
-        internal Core.Interactive.PopupAnnotation PopoutAnnotation
+        internal PDF.PopupAnnotation PopoutAnnotation
         {
             get
             {
@@ -40,11 +40,11 @@ namespace PDF.Controls.Annotations
                 if (MarkupView.Annotation == null)
                     return null;
 
-                var id = (MarkupView.Annotation as Core.Interactive.MarkupAnnotation).Popup;
+                var id = (MarkupView.Annotation as PDF.MarkupAnnotation).Popup;
                 if (!id.IsValid())
                     return null;
 
-                var annotation = MarkupView.PagePresentationView.Page.AnnotationWithId(id) as Core.Interactive.PopupAnnotation;
+                var annotation = MarkupView.PagePresentationView.Page.AnnotationWithId(id) as PDF.PopupAnnotation;
 
                 return annotation;
             }

@@ -1,4 +1,4 @@
-using PDF.Core.Interactive;
+using PDF;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,9 +25,9 @@ namespace PDF.Controls.Annotations
             EditView = editView;
         }
 
-        internal Core.Interactive.WidgetAnnotation Annotation
+        internal PDF.WidgetAnnotation Annotation
         {
-            get { return EditView.Annotation as Core.Interactive.WidgetAnnotation; }
+            get { return EditView.Annotation as PDF.WidgetAnnotation; }
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)

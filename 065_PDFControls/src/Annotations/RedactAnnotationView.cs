@@ -1,4 +1,4 @@
-using PDF.Core.Interactive;
+using PDF;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
@@ -11,19 +11,19 @@ namespace PDF.Controls.Annotations {
       CommandBindings.Add(new CommandBinding(EditingCommands.ToggleItalic, OnToggleItalic));
     }
 
-    public RedactAnnotation RedactAnnotation => (PDF.Core.Interactive.RedactAnnotation)Annotation;
+    public RedactAnnotation RedactAnnotation => (PDF.RedactAnnotation)Annotation;
 
     /// <summary>
     /// Only RGB survives the round trip; alpha is dropped when the colour is stored on the
     /// annotation.
     /// </summary>
     public System.Windows.Media.Color? FillColor {
-      get => RedactAnnotation.HighlightColor is PDF.Core.Rgb color ? System.Windows.Media.Color.FromRgb(color.R, color.G, color.B) : null;
+      get => RedactAnnotation.HighlightColor is PDF.Rgb color ? System.Windows.Media.Color.FromRgb(color.R, color.G, color.B) : null;
       set {
         // Transparent counts as no fill, so choosing it clears the highlight colour instead of
         // storing black with lost alpha.
         if (value is System.Windows.Media.Color color && color != System.Windows.Media.Colors.Transparent)
-          RedactAnnotation.HighlightColor = new PDF.Core.Rgb(color.R, color.G, color.B);
+          RedactAnnotation.HighlightColor = new PDF.Rgb(color.R, color.G, color.B);
         else
           RedactAnnotation.HighlightColor = null;
         // Every setter invalidates content so the rendered appearance is rebuilt from the changed
@@ -37,10 +37,10 @@ namespace PDF.Controls.Annotations {
     /// black.
     /// </summary>
     public System.Windows.Media.Color? AppliedFillColor {
-      get => RedactAnnotation.InteriorColor is PDF.Core.Rgb color ? System.Windows.Media.Color.FromRgb(color.R, color.G, color.B) : null;
+      get => RedactAnnotation.InteriorColor is PDF.Rgb color ? System.Windows.Media.Color.FromRgb(color.R, color.G, color.B) : null;
       set {
         if (value is System.Windows.Media.Color color)
-          RedactAnnotation.InteriorColor = new PDF.Core.Rgb(color.R, color.G, color.B);
+          RedactAnnotation.InteriorColor = new PDF.Rgb(color.R, color.G, color.B);
         else
           RedactAnnotation.InteriorColor = null;
         InvalidateContent();
@@ -55,7 +55,7 @@ namespace PDF.Controls.Annotations {
       }
     }
 
-    public PDF.Core.RichTextStyle DefaultStyle => RedactAnnotation.GetDefaultStyle();
+    public PDF.RichTextStyle DefaultStyle => RedactAnnotation.GetDefaultStyle();
 
     public AnnotationJustification TextAlignment {
       get => RedactAnnotation.Justification;
@@ -66,9 +66,9 @@ namespace PDF.Controls.Annotations {
     }
 
     public byte StrokeOpacity {
-      get => ((PDF.Core.Interactive.Annotation)RedactAnnotation).StrokeOpacity;
+      get => ((PDF.Annotation)RedactAnnotation).StrokeOpacity;
       set {
-        ((PDF.Core.Interactive.Annotation)RedactAnnotation).StrokeOpacity = value;
+        ((PDF.Annotation)RedactAnnotation).StrokeOpacity = value;
         InvalidateContent();
       }
     }
@@ -82,10 +82,10 @@ namespace PDF.Controls.Annotations {
         var style = DefaultStyle;
         // The style is read twice; the toggle relies on DefaultStyle giving the same state both
         // times.
-        if (DefaultStyle.FontStyle == PDF.Core.FontStyle.Normal) {
-          style.FontStyle = PDF.Core.FontStyle.Italic;
+        if (DefaultStyle.FontStyle == PDF.FontStyle.Normal) {
+          style.FontStyle = PDF.FontStyle.Italic;
         } else
-          style.FontStyle = PDF.Core.FontStyle.Normal;
+          style.FontStyle = PDF.FontStyle.Normal;
         // The edited copy has to be written back, since changing the local style alone does not
         // update the annotation.
         RedactAnnotation.SetDefaultStyle(style);

@@ -1,4 +1,4 @@
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Annotations {
   public class ShapeAnnotationView : MarkupAnnotationView {
@@ -7,16 +7,16 @@ namespace PDF.Controls.Annotations {
       AnnotationInset = 10;
     }
 
-    PDF.Core.Interactive.ShapeAnnotation ShapeAnnotation => (PDF.Core.Interactive.ShapeAnnotation)Annotation;
+    PDF.ShapeAnnotation ShapeAnnotation => (PDF.ShapeAnnotation)Annotation;
 
     /// <summary>
     /// A null value clears the interior fill; a colour keeps only its RGB channels.
     /// </summary>
     public System.Windows.Media.Color? InteriorColor {
-      get => ShapeAnnotation.InteriorColor is PDF.Core.Rgb color ? System.Windows.Media.Color.FromRgb(color.R, color.G, color.B) : null;
+      get => ShapeAnnotation.InteriorColor is PDF.Rgb color ? System.Windows.Media.Color.FromRgb(color.R, color.G, color.B) : null;
       set {
         if (value is System.Windows.Media.Color color)
-          ShapeAnnotation.InteriorColor = new PDF.Core.Rgb(color.R, color.G, color.B);
+          ShapeAnnotation.InteriorColor = new PDF.Rgb(color.R, color.G, color.B);
         else
           ShapeAnnotation.InteriorColor = null;
         InvalidateContent();

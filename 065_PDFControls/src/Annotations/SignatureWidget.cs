@@ -1,6 +1,4 @@
-using PDF.Core;
-using PDF.Core.Interactive;
-using PDF.Core.Layout;
+using PDF;
 using System.Windows;
 
 namespace PDF.Controls.Annotations {
@@ -15,15 +13,15 @@ namespace PDF.Controls.Annotations {
       // A layout is only created while editing; otherwise the caller gets null.
       if (!IsEditing)
         return null;
-      var root = PDF.Core.Layout.FormLayoutRoot.Create(PagePresentationView.Page.Document);
+      var root = PDF.FormLayoutRoot.Create(PagePresentationView.Page.Document);
       root.Matrix = PDF.Core.Math.RotationMatrix(PagePresentationView.Page.Rotation);
       var rect = PagePresentationView.Page.AnnotationRect(Annotation);
       // At 90 or 270 degrees the box swaps width and height so it matches the rotated layout
       // space, for example a 100x40 rect becomes 40x100.
-      root.BoundingBox = PagePresentationView.Page.Rotation % 180 == 0 ? new PDF.Core.Rect(new PDF.Core.Point(0, 0), new PDF.Core.Point(rect.Width(), rect.Height())) : new PDF.Core.Rect(new PDF.Core.Point(0, 0), new PDF.Core.Point(rect.Height(), rect.Width()));
+      root.BoundingBox = PagePresentationView.Page.Rotation % 180 == 0 ? new PDF.Rect(new PDF.Point(0, 0), new PDF.Point(rect.Width(), rect.Height())) : new PDF.Rect(new PDF.Point(0, 0), new PDF.Point(rect.Height(), rect.Width()));
       return root;
     }
-    public void SetAppearanceStream(PDF.Core.ObjectId id) {
+    public void SetAppearanceStream(PDF.ObjectId id) {
       Widget.SetAppearanceStream(id);
       InvalidateVisual();
     }
@@ -40,6 +38,6 @@ namespace PDF.Controls.Annotations {
     /// </summary>
     public override bool IsHighlighted => base.IsHighlighted && Signature == null;
 
-    public PDF.Core.SigningInfo LoadSigningInfo() { return new PDF.Core.SigningInfo(Widget.Field as SignatureFormField); }
+    public PDF.SigningInfo LoadSigningInfo() { return new PDF.SigningInfo(Widget.Field as SignatureFormField); }
   }
 }

@@ -10,9 +10,9 @@ namespace PDF.Controls.Annotations {
     public override string? IconCategory => "Sound";
 
     public override string? IconName {
-      get => (Annotation as PDF.Core.Interactive.SoundAnnotation).Name;
+      get => (Annotation as PDF.SoundAnnotation).Name;
       set {
-        (Annotation as PDF.Core.Interactive.SoundAnnotation).Name = value;
+        (Annotation as PDF.SoundAnnotation).Name = value;
         InvalidateContent();
       }
     }

@@ -1,12 +1,11 @@
 using System.Windows;
-using PDF.Core.Interactive;
+using PDF;
 using System.Windows.Media;
 using PDF.Controls.Packaging;
-using PDF.Core;
 
 namespace PDF.Controls.Annotations {
   public class StampEditor : MarkupAnnotationView {
-    PDF.Core.Interactive.StampAnnotation StampAnnotation => Annotation as PDF.Core.Interactive.StampAnnotation;
+    PDF.StampAnnotation StampAnnotation => Annotation as PDF.StampAnnotation;
 
     public string StampName {
       get => StampAnnotation.Name;
@@ -22,7 +21,7 @@ namespace PDF.Controls.Annotations {
     /// The id starts as (0, 0) and then holds the id returned by Commit, so each call passes the
     /// previous stream's id back to the writer.
     /// </summary>
-    ObjectId AppearanceStreamId = new PDF.Core.ObjectId(0, 0);
+    ObjectId AppearanceStreamId = new PDF.ObjectId(0, 0);
 
     public void SetDrawing(Drawing drawing) {
       SetDrawing(drawing, null, null);
@@ -33,16 +32,16 @@ namespace PDF.Controls.Annotations {
       SetAnnotationSize(drawing, scale);
 
     }
-    public void SetDrawing(Drawing drawing, string? productName, PDF.Core.Dictionary? privateData, double scale) {
+    public void SetDrawing(Drawing drawing, string? productName, PDF.Dictionary? privateData, double scale) {
       SetDrawing(drawing, productName, privateData);
       SetAnnotationSize(drawing, scale);
     }
 
-    public void SetDrawing(Drawing drawing, string? productName, PDF.Core.Dictionary? privateData, double width, double height) {
+    public void SetDrawing(Drawing drawing, string? productName, PDF.Dictionary? privateData, double width, double height) {
       SetDrawing(drawing, productName, privateData);
       SetAnnotationSize(width, height);
     }
-    public void SetDrawing(Drawing drawing, string? productName, PDF.Core.Dictionary? privateData) {
+    public void SetDrawing(Drawing drawing, string? productName, PDF.Dictionary? privateData) {
       var writer = new PDF.Controls.Packaging.PdfFormXObjectWriter(PagePresentationView.Page.Document);
       writer.Drawing = drawing;
       writer.Id = AppearanceStreamId;
@@ -51,9 +50,9 @@ namespace PDF.Controls.Annotations {
       // The drawing is rotated to match the page rotation so the stamp appears upright; any angle
       // other than 0, 90, 180 or 270 leaves the matrix unset.
       switch (PagePresentationView.Page.Rotation) {
-        case 90: writer.Matrix = new PDF.Core.Matrix(0, 1, -1, 0, 0, 0); break;
-        case 180: writer.Matrix = new PDF.Core.Matrix(-1, 0, 0, -1, 0, 0); break;
-        case 270: writer.Matrix = new PDF.Core.Matrix(0, -1, 1, 0, 0, 0); break;
+        case 90: writer.Matrix = new PDF.Matrix(0, 1, -1, 0, 0, 0); break;
+        case 180: writer.Matrix = new PDF.Matrix(-1, 0, 0, -1, 0, 0); break;
+        case 270: writer.Matrix = new PDF.Matrix(0, -1, 1, 0, 0, 0); break;
         case 0: break;
       }
       // The committed id is kept and applied as the stamp's appearance stream.

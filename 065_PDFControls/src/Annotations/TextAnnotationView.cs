@@ -10,9 +10,9 @@ namespace PDF.Controls.Annotations {
     public override string? IconCategory => "Text";
 
     public override string? IconName {
-      get => (Annotation as PDF.Core.Interactive.TextAnnotation).Name;
+      get => (Annotation as PDF.TextAnnotation).Name;
       set {
-        (Annotation as PDF.Core.Interactive.TextAnnotation).Name = value;
+        (Annotation as PDF.TextAnnotation).Name = value;
         InvalidateContent();
       }
     }

@@ -1,4 +1,4 @@
-using PDF.Core.Layout;
+using PDF;
 using PDF.Controls.Editing;
 using System;
 using System.Windows;

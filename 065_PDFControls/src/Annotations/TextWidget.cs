@@ -6,12 +6,9 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using PDF.Core;
-using PDF.Core.Actions;
-using PDF.Core.Interactive;
-using Point = PDF.Core.Point;
+using PDF;
+using Point = PDF.Point;
 using Colors = System.Windows.Media.Colors;
-using PDF.Core.Layout;
 using Dispatcher = System.Windows.Threading.Dispatcher;
 using Image = System.Windows.Controls.Image;
 using PDF.Controls.Helpers;
@@ -311,7 +308,7 @@ namespace PDF.Controls.Annotations
             base.OnRenderSizeChanged(sizeInfo);
 
             // Without a page there is no rotation to lay out against, so nothing is placed.
-            PDF.Core.Page page = this.PagePresentationView?.Page;
+            PDF.Page page = this.PagePresentationView?.Page;
             if (page == null)
             {
                 return;
@@ -403,7 +400,7 @@ namespace PDF.Controls.Annotations
             // Caret points go from annotation space to page space, then to device space, and
             // finally into relativeTo's coordinates.
             Widget.GetCaretPosition(contentOffset, keepAtLineEnd, out Point t, out Point b);
-            PDF.Core.Matrix m = this.PagePresentationView.Page.AnnotationToPageTransformation(Widget);
+            PDF.Matrix m = this.PagePresentationView.Page.AnnotationToPageTransformation(Widget);
             t = PDF.Core.Math.Multiply(t, m);
             b = PDF.Core.Math.Multiply(b, m);
             top = this.PagePresentationView.TranslatePoint(this.PagePresentationView.DevicePoint(t), relativeTo);

@@ -1,5 +1,4 @@
-using PDF.Core.Actions;
-using PDF.Core.Interactive;
+using PDF;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -7,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Colors = System.Windows.Media.Colors;
 using PDF.Controls.Helpers;
-using PDF.Core;
 
 namespace PDF.Controls.Annotations
 {
@@ -214,7 +212,7 @@ namespace PDF.Controls.Annotations
             }
         }
 
-        public PDF.Core.Interactive.Action Action
+        public PDF.Action Action
         {
             get { return Widget.Action; }
             set { Widget.Action = value; }
@@ -247,7 +245,7 @@ namespace PDF.Controls.Annotations
                     return;
                 }
                 var c = value.Value;
-                Widget.BackgroundColor = new PDF.Core.Rgb(c.R, c.G, c.B);
+                Widget.BackgroundColor = new PDF.Rgb(c.R, c.G, c.B);
             }
         }
 

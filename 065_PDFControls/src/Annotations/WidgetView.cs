@@ -1,6 +1,4 @@
-using PDF.Core.Actions;
-using PDF.Core.Interactive;
-using PDF.Core.Layout;
+using PDF;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Colors = System.Windows.Media.Colors;
 using PDF.Controls.Helpers;
-using PDF.Core;
 
 namespace PDF.Controls.Annotations
 {
@@ -29,7 +26,7 @@ namespace PDF.Controls.Annotations
 
         protected WidgetAnnotation Widget => Annotation as WidgetAnnotation;
 
-        public PDF.Core.Interactive.FormField Field
+        public PDF.FormField Field
         {
             get
             {

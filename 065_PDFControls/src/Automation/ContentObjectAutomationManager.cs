@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using PDF.Controls.ContentEditors;
-using PDF.Core.Layout;
+using PDF;
 
 namespace PDF.Controls.Automation;
 

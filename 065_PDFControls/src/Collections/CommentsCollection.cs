@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using PDF.Core;
+using PDF;
 using System.Linq;
-using PDF.Core.Interactive;
 
 namespace PDF.Controls.Collections
 {
@@ -198,7 +197,7 @@ namespace PDF.Controls.Collections
 
         private void OnPageContentChanged(object sender, object e)
         {
-            Core.Page page = (Core.Page)sender;
+            PDF.Page page = (PDF.Page)sender;
             UpdatePageComments(mPages.IndexOf(page));
         }
 

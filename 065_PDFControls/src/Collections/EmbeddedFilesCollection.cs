@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Collections
 {
@@ -129,7 +128,7 @@ namespace PDF.Controls.Collections
 
 		private void OnDocumentPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == nameof(PDF.Core.Document.NameDictionary))
+			if (e.PropertyName == nameof(PDF.Document.NameDictionary))
 			{
 				NameDictionary = Document.NameDictionary;
 				return;

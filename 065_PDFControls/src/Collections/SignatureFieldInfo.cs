@@ -1,6 +1,5 @@
 using System;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Collections
 {

@@ -2,8 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Collections;
 

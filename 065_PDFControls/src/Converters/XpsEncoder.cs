@@ -1,5 +1,4 @@
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -200,7 +199,7 @@ namespace PDF.Controls.Converters
                 private set;
             }
 
-            public Core.Environment Environment
+            public PDF.Environment Environment
             {
                 get;
                 private set;
@@ -323,7 +322,7 @@ namespace PDF.Controls.Converters
                 }
             }
 
-            public Core.Environment Environment
+            public PDF.Environment Environment
             {
                 get
                 {
@@ -563,9 +562,9 @@ namespace PDF.Controls.Converters
 
         /// <summary>
         /// Converts to Bgra32 if needed so the copy matches the 4-bytes-per-pixel layout of
-        /// Core.Bitmap.
+        /// PDF.Bitmap.
         /// </summary>
-        private static Core.Bitmap CreateCoreBitmap(BitmapSource source)
+        private static PDF.Bitmap CreateCoreBitmap(BitmapSource source)
         {
             if (source is null)
                 return null;
@@ -575,7 +574,7 @@ namespace PDF.Controls.Converters
                 bitmap = new FormatConvertedBitmap(bitmap, System.Windows.Media.PixelFormats.Bgra32, null, 0);
 
             int stride = bitmap.PixelWidth * 4;
-            var coreBitmap = new Core.Bitmap(bitmap.PixelWidth, bitmap.PixelHeight);
+            var coreBitmap = new PDF.Bitmap(bitmap.PixelWidth, bitmap.PixelHeight);
 
             bitmap.CopyPixels(new Int32Rect(0, 0, bitmap.PixelWidth, bitmap.PixelHeight), (IntPtr)coreBitmap.Pixels, bitmap.PixelHeight * stride, stride);
             return coreBitmap;

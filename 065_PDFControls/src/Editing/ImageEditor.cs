@@ -1,7 +1,6 @@
 using PDF.Controls.Packaging;
 using System.Windows.Media.Imaging;
-using PDF.Core;
-using PDF.Core.Layout;
+using PDF;
 
 namespace PDF.Controls.Editing;
 

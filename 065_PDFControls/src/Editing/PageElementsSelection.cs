@@ -1,5 +1,4 @@
-using PDF.Core;
-using PDF.Core.Layout;
+using PDF;
 using System.Collections.Generic;
 
 namespace PDF.Controls.Editing

@@ -1,4 +1,4 @@
-using PDF.Core.Layout;
+using PDF;
 
 namespace PDF.Controls.Editing
 {

@@ -1,4 +1,4 @@
-using PDF.Core;
+using PDF;
 
 namespace PDF.Controls.Packaging
 {

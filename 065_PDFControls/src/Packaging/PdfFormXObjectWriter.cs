@@ -1,4 +1,4 @@
-using PDF.Core;
+using PDF;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,7 +24,7 @@ namespace PDF.Controls.Packaging
 
         public Drawing Drawing { get; set; }
 
-        public PDF.Core.Matrix? Matrix { get; set; }
+        public PDF.Matrix? Matrix { get; set; }
 
         public ObjectId Id { get; set; }
 
@@ -58,7 +58,7 @@ namespace PDF.Controls.Packaging
 
             // BBox corners are taken from the unflipped bounds, which the flip above maps back
             // into the same range.
-            PDF.Core.Array rect = new PDF.Core.Array();
+            PDF.Array rect = new PDF.Array();
             rect.Append(bounds.X);
             rect.Append(bounds.Y);
             rect.Append(bounds.X + bounds.Width);
@@ -67,7 +67,7 @@ namespace PDF.Controls.Packaging
 
             if (Matrix.HasValue)
             {
-                PDF.Core.Array matrix = new PDF.Core.Array();
+                PDF.Array matrix = new PDF.Array();
                 matrix.Append(Matrix.Value.A);
                 matrix.Append(Matrix.Value.B);
                 matrix.Append(Matrix.Value.C);

@@ -1,8 +1,8 @@
-using PDF.Core;
+using PDF;
 using System.IO;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Array = PDF.Core.Array;
+using Array = PDF.Array;
 
 namespace PDF.Controls.Packaging;
 

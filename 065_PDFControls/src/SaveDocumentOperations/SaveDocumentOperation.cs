@@ -8,7 +8,7 @@ namespace PDF.Controls.SaveDocumentOperations;
 [SupportedOSPlatform("windows10.0.10240")]
 public class SaveDocumentOperation
 {
-    public Core.Document Document { get; private set; }
+    public PDF.Document Document { get; private set; }
     public int ProgressFractions { get; private set; }
     public bool EmbedAllAnnotations { get; private set; }
 
@@ -16,7 +16,7 @@ public class SaveDocumentOperation
     /// progressFractions is the span the OnSaveAsync progress covers; the base scales the total to
     /// 0..1.
     /// </summary>
-    public SaveDocumentOperation(Core.Document document, int progressFractions, bool embedAllAnnotations = false)
+    public SaveDocumentOperation(PDF.Document document, int progressFractions, bool embedAllAnnotations = false)
     {
         if (progressFractions < 1) throw new ArgumentOutOfRangeException(nameof(progressFractions));
 
@@ -25,7 +25,7 @@ public class SaveDocumentOperation
         EmbedAllAnnotations = embedAllAnnotations;
     }
 
-    public SaveDocumentOperation(Core.Document document, bool embedAllAnnotations = false) : this(document, 1,
+    public SaveDocumentOperation(PDF.Document document, bool embedAllAnnotations = false) : this(document, 1,
         embedAllAnnotations)
     {
     }
@@ -35,7 +35,7 @@ public class SaveDocumentOperation
         await Document.SaveAsync(path, DoSaveAsync, cancellationToken, progress);
     }
 
-    private async Task DoSaveAsync(Core.Document document, string path, CancellationToken cancellationToken,
+    private async Task DoSaveAsync(PDF.Document document, string path, CancellationToken cancellationToken,
         IProgress<double> progress)
     {
         // Fields are locked before the save is written, so the saved form cannot be edited where
@@ -69,7 +69,7 @@ public class SaveDocumentOperation
         }));
     }
 
-    protected virtual async Task OnSaveAsync(Core.Document document, string path, CancellationToken cancellationToken,
+    protected virtual async Task OnSaveAsync(PDF.Document document, string path, CancellationToken cancellationToken,
         IProgress<double> progress)
     {
         await document.SaveAsync(path, false).AsTask(cancellationToken, progress);

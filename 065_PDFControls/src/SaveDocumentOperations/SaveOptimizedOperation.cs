@@ -12,10 +12,10 @@ namespace PDF.Controls.SaveDocumentOperations;
 [SupportedOSPlatform("windows10.0.10240")]
 public class SaveOptimizedOperation : SaveDocumentOperation
 {
-    private Core.CompressionOptions CompressionOptions { get; set; }
+    private PDF.CompressionOptions CompressionOptions { get; set; }
     private bool DecodeContentStreams { get; set; }
 
-    public SaveOptimizedOperation(Core.Document document, Core.CompressionOptions options,
+    public SaveOptimizedOperation(PDF.Document document, PDF.CompressionOptions options,
         bool decodeContentStreams = false) : base(document, false)
     {
         CompressionOptions = options;
@@ -25,12 +25,12 @@ public class SaveOptimizedOperation : SaveDocumentOperation
     /// <summary>
     /// Leaves CompressionOptions null, so the optimized save runs with no compression options.
     /// </summary>
-    public SaveOptimizedOperation(Core.Document document) : base(document, false)
+    public SaveOptimizedOperation(PDF.Document document) : base(document, false)
     {
         DecodeContentStreams = false;
     }
 
-    protected override async Task OnSaveAsync(Core.Document document, string path, CancellationToken cancellationToken,
+    protected override async Task OnSaveAsync(PDF.Document document, string path, CancellationToken cancellationToken,
         IProgress<double> progress)
     {
         // Progress 0..1 here fills the single base fraction.

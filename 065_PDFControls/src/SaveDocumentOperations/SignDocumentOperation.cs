@@ -1,5 +1,4 @@
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 using System;
 using System.Runtime.Versioning;
 using System.Threading;

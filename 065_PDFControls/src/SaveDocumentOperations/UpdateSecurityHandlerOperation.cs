@@ -1,4 +1,4 @@
-using PDF.Core;
+using PDF;
 using System;
 using System.Runtime.Versioning;
 using System.Threading;
@@ -62,7 +62,7 @@ namespace PDF.Controls.SaveDocumentOperations
         /// <summary>
         /// Create the security handler based on the settings in the operation.
         /// </summary>
-        /// <param name="document">The PDF.Core.Document that the handler will be for.</param>
+        /// <param name="document">The PDF.Document that the handler will be for.</param>
         protected SecurityHandler CreateSecurityHandler(Document document)
         {
             // When neither password is set, the handler comes from

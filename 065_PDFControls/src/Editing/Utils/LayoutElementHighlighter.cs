@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using PDF.Core;
+using PDF;
 using PDF.Core.PageContent;
 using PDF.DevUI.Controls;
 using PDF.DevUI.Pdf.Edit.PageContent;
@@ -19,16 +19,16 @@ namespace PDF.Controls.Editing.Utils
     /// </summary>
     internal static class LayoutElementHighlighter
     {
-        public static void Highlight(DrawingContext context, PDF.Core.Rect boundingBox, PDF.Core.Matrix transform, System.Windows.Media.Pen primaryPen,
+        public static void Highlight(DrawingContext context, PDF.Rect boundingBox, PDF.Matrix transform, System.Windows.Media.Pen primaryPen,
                             System.Windows.Media.Pen? secondaryPen,
                             bool drawHorizontalResizingHandles, bool drawVerticalResizingHandles, bool drawRotationHandle, PageElementDragHandler.DragMode dragMode)
         {
             // Corners are taken in device space. dpt00 and dpt12 share the left edge, and dpt11
             // and dpt21 share the right edge.
-            var dpt00 = transform.ConvertPoint(new PDF.Core.Point(boundingBox.Left(), boundingBox.Bottom()));
-            var dpt11 = transform.ConvertPoint(new PDF.Core.Point(boundingBox.Right(), boundingBox.Bottom()));
-            var dpt12 = transform.ConvertPoint(new PDF.Core.Point(boundingBox.Left(), boundingBox.Top()));
-            var dpt21 = transform.ConvertPoint(new PDF.Core.Point(boundingBox.Right(), boundingBox.Top()));
+            var dpt00 = transform.ConvertPoint(new PDF.Point(boundingBox.Left(), boundingBox.Bottom()));
+            var dpt11 = transform.ConvertPoint(new PDF.Point(boundingBox.Right(), boundingBox.Bottom()));
+            var dpt12 = transform.ConvertPoint(new PDF.Point(boundingBox.Left(), boundingBox.Top()));
+            var dpt21 = transform.ConvertPoint(new PDF.Point(boundingBox.Right(), boundingBox.Top()));
 
             // Measures only the two edges that meet at dpt00. An element scaled far beyond the
             // view is skipped rather than drawn with huge coordinates.
@@ -62,8 +62,8 @@ namespace PDF.Controls.Editing.Utils
             // The unit vectors of the element's local y and x axes in device space. They push the
             // corners outward along the element's own axes, which also works when it is rotated or
             // skewed.
-            var v = transform.ConvertVector(new PDF.Core.Point(0, 1));
-            var p = transform.ConvertVector(new PDF.Core.Point(1, 0));
+            var v = transform.ConvertVector(new PDF.Point(0, 1));
+            var p = transform.ConvertVector(new PDF.Point(1, 0));
             Vector perpVector = new Vector(v.X, v.Y);
             Vector parVector = new Vector(p.X, p.Y);
 

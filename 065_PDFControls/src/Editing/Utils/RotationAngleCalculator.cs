@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using PDF.Core;
+using PDF;
 using PDF.Core.PageContent;
 using PDF.DevUI.Controls;
 using PDF.DevUI.Pdf.Edit.PageContent;
@@ -21,12 +21,12 @@ namespace PDF.Controls.Editing.Utils
         /// Angle in whole degrees, from 0 to 359, of the element's up axis after applying CTM and
         /// then the viewer transform. Returns null when the left edge has zero length.
         /// </summary>
-        public static int? Calculate(PageElementEditor elementEditor, PDF.Core.Matrix transform)
+        public static int? Calculate(PageElementEditor elementEditor, PDF.Matrix transform)
         {
             transform = PDF.Core.Math.Multiply(elementEditor.CTM, transform);
 
-            var p01 = transform.ConvertPoint(new PDF.Core.Point(elementEditor.BoundingBox.Left(), elementEditor.BoundingBox.Bottom()));
-            var p02 = transform.ConvertPoint(new PDF.Core.Point(elementEditor.BoundingBox.Left(), elementEditor.BoundingBox.Top()));
+            var p01 = transform.ConvertPoint(new PDF.Point(elementEditor.BoundingBox.Left(), elementEditor.BoundingBox.Bottom()));
+            var p02 = transform.ConvertPoint(new PDF.Point(elementEditor.BoundingBox.Left(), elementEditor.BoundingBox.Top()));
 
             var dpt0 = new System.Windows.Point(p01.X, p01.Y);
             var vec = new System.Windows.Point(p02.X, p02.Y) - dpt0;
