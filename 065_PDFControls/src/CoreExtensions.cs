@@ -18,7 +18,7 @@ namespace PDF.Controls
         public static bool IsValid(this ObjectId objectId)
         {
             // An object number of zero is treated as "no object".
-            return objectId.ObjectNumber != 0;
+            return objectId.mObject != 0;
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace PDF.Controls
         {
             // Exact comparison, so a matrix that differs only by rounding is not treated as
             // identity.
-            return matrix.A == 1 && matrix.B == 0 && matrix.C == 0 && matrix.D == 1 && matrix.E == 0 && matrix.F == 0;
+            return matrix.ScaleX == 1 && matrix.ShearY == 0 && matrix.ShearX == 0 && matrix.ScaleY == 1 && matrix.TranslateX == 0 && matrix.TranslateY == 0;
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using System.Windows;
 
 namespace PDF.Controls
 {
+  using Point = System.Windows.Point;
   /// <summary>
   /// Enumerates values for the PageScrollMode property in DocumentView
   /// </summary>

@@ -5,6 +5,7 @@ using PDF.Controls.Annotations;
 
 namespace PDF.Controls
 {
+  using Point = System.Windows.Point;
   /// <summary>
   /// Handles a pointer drag on a page. DragStart comes before Drag, and DragStop ends the drag.
   /// </summary>

@@ -8,6 +8,7 @@ using System.Windows.Media.Imaging;
 
 namespace PDF.Controls
 {
+    using Rect = System.Windows.Rect;
     public class PageFragment
     {
         private BitmapSource mImageSource;

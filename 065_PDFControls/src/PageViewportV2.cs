@@ -6,6 +6,8 @@ using System.Windows.Shapes;
 
 namespace PDF.Controls
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Shows one page as a grid of screen-resolution tiles over a low-resolution preview, with a
     /// separate foreground image on top. Tiles from the previous zoom level are kept and scaled

@@ -11,6 +11,8 @@ using Point = System.Windows.Point;
 
 namespace PDF.Controls
 {
+	using Point = System.Windows.Point;
+	using Rect = System.Windows.Rect;
 	/// <summary>
 	/// <see cref="PagesContainer"/> requests pages via a pages provider
 	/// </summary>

@@ -3,6 +3,7 @@ using System.Windows.Input;
 
 namespace PDF.Controls
 {
+    using Point = System.Windows.Point;
     /// <summary>
     /// Pages view where a left-button drag either selects page objects or, in touch mode, scrolls
     /// the content.

@@ -19,7 +19,7 @@ namespace PDF.Controls {
 			// If the widget cannot be read, PageId and IsWidgetVisible keep their defaults and the
 			// signature is still described by its field.
 			try {
-				using (var widget = Annotation.Create(document, WidgetId.Object, WidgetId.Generation)){
+				using (var widget = Annotation.Create(document, WidgetId.mObject, WidgetId.mGeneration)){
 					PageId = widget.PageId;
 					IsWidgetVisible = widget.IsVisible;
 				}

@@ -13,6 +13,8 @@ using System.Windows.Media.Animation;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Overlay control for one annotation on a page view. Draws the annotation as a bitmap only
     /// while editing, tracks press and hover state for the appearance mode, and routes mouse, key,
@@ -69,7 +71,7 @@ namespace PDF.Controls.Annotations
                 if (this.PagePresentationView != null)
                     return this.PagePresentationView.Page.Id;
                 else
-                    return new PDF.ObjectId(0, 0);
+                    return PDF.ObjectId.InvalidObjectId;
             }
         }
 
@@ -522,15 +524,15 @@ namespace PDF.Controls.Annotations
         /// <summary>
         /// Pressed takes priority over hover, and hover over normal.
         /// </summary>
-        public virtual PDF.AnnotationAppearanceMode GetAppearanceMode()
+        public virtual PDF.Annotation.AppearanceMode GetAppearanceMode()
         {
             if (IsPressed)
-                return PDF.AnnotationAppearanceMode.Down;
+                return PDF.Annotation.AppearanceMode.Down;
 
             if (IsMouseOver)
-                return PDF.AnnotationAppearanceMode.Rollover;
+                return PDF.Annotation.AppearanceMode.Rollover;
 
-            return PDF.AnnotationAppearanceMode.Normal;
+            return PDF.Annotation.AppearanceMode.Normal;
         }
 
         protected override void OnMouseEnter(MouseEventArgs e)
@@ -1060,7 +1062,7 @@ namespace PDF.Controls.Annotations
         {
             if (AnnotationId.IsValid())
             {
-                string automationName = "annotation-" + AnnotationId.ObjectNumber + "-" + AnnotationId.Generation;
+                string automationName = "annotation-" + AnnotationId.mObject + "-" + AnnotationId.mGeneration;
                 if (automationName != (GetValue(AutomationProperties.AutomationIdProperty) as string))
                 {
                     SetValue(AutomationProperties.AutomationIdProperty, automationName);

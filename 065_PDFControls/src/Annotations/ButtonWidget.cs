@@ -16,12 +16,12 @@ namespace PDF.Controls.Annotations
             KeyboardNavigation.SetAcceptsReturn(this, true);
         }
 
-        public override PDF.AnnotationAppearanceMode GetAppearanceMode()
+        public override PDF.Annotation.AppearanceMode GetAppearanceMode()
         {
             if (IsPressed)
-                return PDF.AnnotationAppearanceMode.Down;
+                return PDF.Annotation.AppearanceMode.Down;
 
-            return PDF.AnnotationAppearanceMode.Normal;
+            return PDF.Annotation.AppearanceMode.Normal;
         }
 
         public override bool IsHighlighted

@@ -6,6 +6,8 @@ using System.Windows.Media.Imaging;
 
 namespace PDF.Controls.Annotations
 {
+	using Point = System.Windows.Point;
+	using Rect = System.Windows.Rect;
 	public partial class Caret : UserControl
 	{
 		#region Dependency Properties

@@ -716,16 +716,16 @@ namespace PDF.Controls.Annotations
             if (ForceAdjustRect && IsNewAnnotation)
             {
                 // For newly created annotation the origin of the text can be different
-                previousTextOrigin.X = rect.Left();
-                previousTextOrigin.Y = rect.Top();
+                previousTextOrigin.x = rect.Left();
+                previousTextOrigin.y = rect.Top();
                 ForceAdjustRect = false;
             }
             PDF.Point newTextOrigin = Page.TextOrigin(FreeTextAnnotation);
             // The rectangle moves opposite to the text shift. For example, if the text origin
             // moves by (3, -2), the rectangle moves by (-3, 2) and the text stays in place on the
             // page.
-            double dx = newTextOrigin.X - previousTextOrigin.X;
-            double dy = newTextOrigin.Y - previousTextOrigin.Y;
+            double dx = newTextOrigin.x - previousTextOrigin.x;
+            double dy = newTextOrigin.y - previousTextOrigin.y;
             if (dx == 0 && dy == 0)
             {
                 return;

@@ -9,6 +9,7 @@ using System.Windows.Input;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
     /// <summary>
     /// Represents the drawing of Link annotation
     /// </summary>
@@ -84,7 +85,7 @@ namespace PDF.Controls.Annotations
             // The target is the page view's device origin turned into user space, so the jump
             // lands at the top-left of the current view.
             PDF.Point pt = PagePresentationView.UserPoint(new Point(0, 0));
-            annot.Action = ActionGoTo.CreateXYZ(Document, Document.GetPageId(page), pt.X, pt.Y, null);
+            annot.Action = ActionGoTo.CreateXYZ(Document, Document.GetPageId(page), pt.x, pt.y, null);
         }
         /// <summary>
         /// The base handling runs first, then the link action fires.

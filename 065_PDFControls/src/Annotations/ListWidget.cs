@@ -8,6 +8,8 @@ using PDF;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Represents the drawing of a list box widget
     /// </summary>

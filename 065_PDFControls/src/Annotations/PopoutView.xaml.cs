@@ -5,6 +5,8 @@ using System.Windows.Media;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     public partial class PopoutView : UserControl
     {
         /// <summary>

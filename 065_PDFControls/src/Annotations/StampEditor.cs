@@ -21,7 +21,7 @@ namespace PDF.Controls.Annotations {
     /// The id starts as (0, 0) and then holds the id returned by Commit, so each call passes the
     /// previous stream's id back to the writer.
     /// </summary>
-    ObjectId AppearanceStreamId = new PDF.ObjectId(0, 0);
+    ObjectId AppearanceStreamId = PDF.ObjectId.InvalidObjectId;
 
     public void SetDrawing(Drawing drawing) {
       SetDrawing(drawing, null, null);

@@ -12,6 +12,7 @@ using System.Media;
 using System.Collections.Generic;
 
 namespace PDF.Controls.Annotations {
+	using Point = System.Windows.Point;
 	public class TextEditorBase : Canvas {
 		private Line mCaret;
 		private int mCaretOffset;

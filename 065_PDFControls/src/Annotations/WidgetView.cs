@@ -9,6 +9,7 @@ using PDF.Controls.Helpers;
 
 namespace PDF.Controls.Annotations
 {
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Base view for form field widgets. It posts mouse down and up events to the document and
     /// draws the fill-in highlight.
@@ -69,9 +70,9 @@ namespace PDF.Controls.Annotations
             base.OnMouseLeftButtonUp(e);
         }
 
-        public override AnnotationAppearanceMode GetAppearanceMode()
+        public override PDF.Annotation.AppearanceMode GetAppearanceMode()
         {
-            return AnnotationAppearanceMode.Normal;
+            return PDF.Annotation.AppearanceMode.Normal;
         }
 
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)

@@ -68,12 +68,12 @@ namespace PDF.Controls.Packaging
             if (Matrix.HasValue)
             {
                 PDF.Array matrix = new PDF.Array();
-                matrix.Append(Matrix.Value.A);
-                matrix.Append(Matrix.Value.B);
-                matrix.Append(Matrix.Value.C);
-                matrix.Append(Matrix.Value.D);
-                matrix.Append(Matrix.Value.E);
-                matrix.Append(Matrix.Value.F);
+                matrix.Append(Matrix.Value.ScaleX);
+                matrix.Append(Matrix.Value.ShearY);
+                matrix.Append(Matrix.Value.ShearX);
+                matrix.Append(Matrix.Value.ScaleY);
+                matrix.Append(Matrix.Value.TranslateX);
+                matrix.Append(Matrix.Value.TranslateY);
                 header.SetValue("Matrix", matrix);
             }
 

@@ -7,11 +7,11 @@ using PDF;
 using PDF.Core.PageContent;
 using PDF.DevUI.Controls;
 using PDF.DevUI.Pdf.Edit.PageContent;
-using Rect = System.Windows.Rect;
 using Size = System.Windows.Size;
 
 namespace PDF.Controls.Editing.Utils
 {
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Returns element's rotation angle in viewer transform
     /// </summary>
@@ -28,8 +28,8 @@ namespace PDF.Controls.Editing.Utils
             var p01 = transform.ConvertPoint(new PDF.Point(elementEditor.BoundingBox.Left(), elementEditor.BoundingBox.Bottom()));
             var p02 = transform.ConvertPoint(new PDF.Point(elementEditor.BoundingBox.Left(), elementEditor.BoundingBox.Top()));
 
-            var dpt0 = new System.Windows.Point(p01.X, p01.Y);
-            var vec = new System.Windows.Point(p02.X, p02.Y) - dpt0;
+            var dpt0 = new System.Windows.Point(p01.x, p01.y);
+            var vec = new System.Windows.Point(p02.x, p02.y) - dpt0;
 
             // A zero-length vector turns into NaN here, and the check below catches it.
             vec.Normalize();
