@@ -39,6 +39,8 @@ namespace MiraLor.Utils.Analytics
         FreeTrialFeature,
         PremiumFeature,
         FromFrameworkIsLocked,
-        DialogBanner
+        DialogBanner,
+        TopBarPremiumButton,
+        Wizard
     }
 }
