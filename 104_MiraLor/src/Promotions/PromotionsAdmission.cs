@@ -3,6 +3,7 @@ using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Logging;
 using QuareFen.Wpf.Utils;
 using MiraLor.Settings;
+using MiraLor.Utils;
 using OfficeSuite.Settings;
 using System.Threading.Tasks;
 
