@@ -1,4 +1,4 @@
-using PDF.Core;
+using PDF;
 
 using System;
 using System.Threading;
@@ -7,6 +7,7 @@ using System.Windows;
 
 namespace PDF.Controls
 {
+  using Point = System.Windows.Point;
   /// <summary>
   /// Enumerates values for the PageScrollMode property in DocumentView
   /// </summary>

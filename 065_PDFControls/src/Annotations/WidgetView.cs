@@ -1,6 +1,4 @@
-using PDF.Core.Actions;
-using PDF.Core.Interactive;
-using PDF.Core.Layout;
+using PDF;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,10 +6,10 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Colors = System.Windows.Media.Colors;
 using PDF.Controls.Helpers;
-using PDF.Core;
 
 namespace PDF.Controls.Annotations
 {
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Base view for form field widgets. It posts mouse down and up events to the document and
     /// draws the fill-in highlight.
@@ -29,7 +27,7 @@ namespace PDF.Controls.Annotations
 
         protected WidgetAnnotation Widget => Annotation as WidgetAnnotation;
 
-        public PDF.Core.Interactive.FormField Field
+        public PDF.FormField Field
         {
             get
             {
@@ -72,9 +70,9 @@ namespace PDF.Controls.Annotations
             base.OnMouseLeftButtonUp(e);
         }
 
-        public override AnnotationAppearanceMode GetAppearanceMode()
+        public override PDF.Annotation.AppearanceMode GetAppearanceMode()
         {
-            return AnnotationAppearanceMode.Normal;
+            return PDF.Annotation.AppearanceMode.Normal;
         }
 
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
