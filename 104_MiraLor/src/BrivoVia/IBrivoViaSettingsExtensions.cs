@@ -127,11 +127,11 @@ internal static class IBrivoViaSettingsExtensions
         /// </summary>
         protected static readonly Dictionary<string, object?> defaultValues = new();
 
-        protected override T? GetDefaultValue<T>(string propertyName)
+        protected override T GetDefaultValue<T>(string propertyName)
         {
             if (defaultValues.TryGetValue(propertyName, out object? value))
             {
-                return (T?)value;
+                return (T)value;
             }
 
             return default;
