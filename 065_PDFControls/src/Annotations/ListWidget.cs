@@ -4,11 +4,12 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using PDF.Core;
-using PDF.Core.Interactive;
+using PDF;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Represents the drawing of a list box widget
     /// </summary>
@@ -79,7 +80,7 @@ namespace PDF.Controls.Annotations
             // index.
             if (IsEditing && Widget.OptionsCount > mCurrentItem)
             {
-                PDF.Core.Quadrilateral q = Widget.OptionBox(mCurrentItem);
+                PDF.Quadrilateral q = Widget.OptionBox(mCurrentItem);
                 PathFigure geom = new PathFigure();
                 geom.StartPoint = PagePresentationView.TranslatePoint(PagePresentationView.DevicePoint(q.Point1), this);
                 Point pt = PagePresentationView.TranslatePoint(PagePresentationView.DevicePoint(q.Point2), this);

@@ -41,6 +41,7 @@ namespace MiraLor.Utils.Analytics
         FromFrameworkIsLocked,
         DialogBanner,
         TopBarPremiumButton,
+        Other,
         Wizard
     }
 }
