@@ -42,6 +42,7 @@ namespace MiraLor.Utils.Analytics
         DialogBanner,
         TopBarPremiumButton,
         Other,
-        Wizard
+        Wizard,
+        WYE
     }
 }

@@ -6,7 +6,6 @@ using QuareFen.BrivoVia;
 using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
-using MiraLor.Modules.BrivoVia.Login.Core.Fusion;
 using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt;
 using MiraLor.WindowsStore.GoPremiumUWP.MultiplePlans;
@@ -90,7 +89,7 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired.Expired
             if (hasMultiplePlans)
             {
                 var args = new UserFlowArguments(userFlowData, clickedBy: "GoPremiumExpired");
-                StepTransition.GoToState("MultiplePlans", args);
+                stepTransition.GoToState("MultiplePlans", args);
             }
             else
             {
@@ -123,7 +122,7 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired.Expired
                     if (result.StoreProduct.IsTrial())
                     {
                         var args = new TrialStartedArguments(result.StoreProduct.GetTrialPeriodUnit(), result.StoreProduct.GetTrialPeriod());
-                        StepTransition.GoToState("TrialStarted", args);
+                        stepTransition.GoToState("TrialStarted", args);
                     }
                     else
                     {
@@ -131,13 +130,13 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired.Expired
                         // An empty alias is passed when no user is logged in.
                         string alias = user.IsLogged ? user.CurrentAlias : string.Empty;
                         var args = new AssociationResultArguments(result.PaymentData.SavePaymentResult, alias);
-                        StepTransition.GoToState("UwpPurchaseSucceeded", args);
+                        stepTransition.GoToState("UwpPurchaseSucceeded", args);
                     }
                 }
                 else
                 {
                     // Any status other than Succeeded, including cancel, closes the wizard.
-                    StepTransition.Finish();
+                    stepTransition.Finish();
                 }
             }
 
@@ -148,7 +147,7 @@ namespace MiraLor.Controls.Dialogs.SubscriptionExpired.Expired
         {
             // The wizard closes before the activation dialog opens, so the two dialogs are never
             // shown together.
-            StepTransition.Finish();
+            stepTransition.Finish();
             ActivateKeyDialogParameters activateKeyDialogParameters = new ActivateKeyDialogParameters("GoPremiumExpired");
             dialogsService.ShowActivateWithKeyDialog(activateKeyDialogParameters);
         }
