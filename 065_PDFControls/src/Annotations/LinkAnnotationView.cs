@@ -2,14 +2,14 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Ink;
-using PDF.Core.Interactive;
+using PDF;
 using PDF.Core.Resources;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PDF.Core;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
     /// <summary>
     /// Represents the drawing of Link annotation
     /// </summary>
@@ -48,7 +48,7 @@ namespace PDF.Controls.Annotations
         /// <summary>
         /// Gets Annotation's action
         /// </summary>
-        public PDF.Core.Interactive.Action Action
+        public PDF.Action Action
         {
             get
             {
@@ -84,8 +84,8 @@ namespace PDF.Controls.Annotations
             LinkAnnotation annot = (Annotation as LinkAnnotation);
             // The target is the page view's device origin turned into user space, so the jump
             // lands at the top-left of the current view.
-            Core.Point pt = PagePresentationView.UserPoint(new Point(0, 0));
-            annot.Action = ActionGoTo.CreateXYZ(Document, Document.GetPageId(page), pt.X, pt.Y, null);
+            PDF.Point pt = PagePresentationView.UserPoint(new Point(0, 0));
+            annot.Action = ActionGoTo.CreateXYZ(Document, Document.GetPageId(page), pt.x, pt.y, null);
         }
         /// <summary>
         /// The base handling runs first, then the link action fires.
@@ -96,7 +96,7 @@ namespace PDF.Controls.Annotations
             ((Annotation as LinkAnnotation)).Click();
         }
 
-        public void SetAction(ActionSequence actionSequence, PDF.Core.Document document)
+        public void SetAction(ActionSequence actionSequence, PDF.Document document)
         {
             LinkAnnotation annot = (Annotation as LinkAnnotation);
             // A null or empty sequence clears the action instead of storing an empty composite.

@@ -1,4 +1,4 @@
-using PDF.Core.Layout;
+using PDF;
 using PDF.Controls.Editing;
 using System;
 using System.Windows;
@@ -12,6 +12,7 @@ using System.Media;
 using System.Collections.Generic;
 
 namespace PDF.Controls.Annotations {
+	using Point = System.Windows.Point;
 	public class TextEditorBase : Canvas {
 		private Line mCaret;
 		private int mCaretOffset;
