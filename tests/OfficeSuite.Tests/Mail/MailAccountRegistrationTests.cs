@@ -227,12 +227,17 @@ namespace OfficeSuite.Tests.Mail
             var found = ((ImapMailAccount)mailAccount).Search.SearchEmailsAsync(new SearchOptions { SearchText = "monday", Columns = OfficeSuite.Mail.Core.Enums.SearchColumns.Subject }).Result;
             Assert.Equal(new[] { (int)summary.Id }, found);
 
-            // A flag set locally reaches the server at the next synchronisation.
+            // A flag set locally reaches the server at the next synchronisation (a call while another
+            // synchronisation runs returns at once, so the test asks again until one has run).
             mailAccount.MailMessages.SetFlags(new[] { summary.Id }, MailMessageFlags.Flagged);
-            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
-            other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
-            var flags = other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags;
-            Assert.True(flags.Value.HasFlag(MailKit.MessageFlags.Flagged));
+            var flagged = false;
+            for (var deadline = DateTime.UtcNow.AddSeconds(60); !flagged && DateTime.UtcNow < deadline; Thread.Sleep(200))
+            {
+                Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+                other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
+                flagged = other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags.Value.HasFlag(MailKit.MessageFlags.Flagged);
+            }
+            Assert.True(flagged);
             mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
             mailAccount.Dispose();
         }
