@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Media;
 using QuareFen.Wpf;
 using QuareFen.Wpf.ResourceResolution;
+using DpiHelper = OfficeSuite.Framework.Wpf.DpiHelper;
 
 namespace MiraLor
 {
@@ -49,20 +50,20 @@ namespace MiraLor
         /// </summary>
         internal static int GetDpiSpecificIconSize(int size)
         {
-            int dpi = Utils.UIHelper.GetCurrentDPI();
-            if (Utils.UIHelper.SmallLowerTreshold <= dpi && dpi <= Utils.UIHelper.SmallUpperTreshold)
+            int dpi = DpiHelper.GetCurrentDPI();
+            if (DpiHelper.SmallLowerTreshold <= dpi && dpi <= DpiHelper.SmallUpperTreshold)
             {
                 size = size;
             }
-            else if (Utils.UIHelper.MediumLowerTreshold <= dpi && dpi <= Utils.UIHelper.MediumUpperTreshold)
+            else if (DpiHelper.MediumLowerTreshold <= dpi && dpi <= DpiHelper.MediumUpperTreshold)
             {
                 size = (int)(size * 1.25);
             }
-            else if (Utils.UIHelper.LargeLowerTreshold <= dpi && dpi <= Utils.UIHelper.LargeUpperTreshold)
+            else if (DpiHelper.LargeLowerTreshold <= dpi && dpi <= DpiHelper.LargeUpperTreshold)
             {
                 size = (int)(size * 1.5);
             }
-            else if (Utils.UIHelper.XLargeLowerTreshold <= dpi && dpi <= Utils.UIHelper.XLargeUpperTreshold)
+            else if (DpiHelper.XLargeLowerTreshold <= dpi && dpi <= DpiHelper.XLargeUpperTreshold)
             {
                 size = (int)(size * 2);
             }

@@ -24,7 +24,7 @@ namespace MiraLor.Cloud
 
         Task StartTelreZo();
 
-        Task<Result<ProfileResponce>> TryGetTelreZoProfile(CancellationToken cancellationToken);
+        Task<Result<ProfileResponce>> TryGetTelreZoProfile(CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Returns false when the session could not be added or updated.

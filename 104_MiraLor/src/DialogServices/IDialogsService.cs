@@ -97,5 +97,15 @@ namespace MiraLor.DialogServices
 
         void ShowAutomaticHappyFlowRateUsDialog(string triggeredBy, RateUsConfiguration configuration, string approvedAccountId,
             bool requiresApprovedAccount, Action<HappyFlowDialogOutcome> outcomeReported);
+
+        void ShowCreateNewLocalFolderDialog(IDialogParameters parameters, Action<IDialogResult> closedCallback);
+
+        void ShowRenameLocalFileDialog(IDialogParameters parameters, Action<IDialogResult> closedCallback);
+
+        void ShowRenameLocalFolderDialog(IDialogParameters parameters, Action<IDialogResult> closedCallback);
+
+        void ShowRenameNotAllowedMessageBox();
+
+        void ShowShareFileDialog(IDialogParameters parameters, Action<IDialogResult> closedCallback);
     }
 }

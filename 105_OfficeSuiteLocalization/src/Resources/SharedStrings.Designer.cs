@@ -730,6 +730,12 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
+        public static string FileAlreadyExistChangeFileName {
+            get {
+                return ResourceManager.GetString("FileAlreadyExistChangeFileName", resourceCulture);
+            }
+        }
+        
         public static string FileAlreadyOpenedMessage {
             get {
                 return ResourceManager.GetString("FileAlreadyOpenedMessage", resourceCulture);

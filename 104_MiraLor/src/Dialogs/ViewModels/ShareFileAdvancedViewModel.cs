@@ -247,9 +247,8 @@ namespace MiraLor.Dialogs.ViewModels
             }
             else if (fileKey != null)
             {
-                // The reload is fire-and-forget, so Save returns without waiting for the share
-                // data.
-                _ = LoadSharedData(user.Account, user.Token, fileKey, newFileName, user.Name);
+                // A file saved just now is not shared yet, so its share state starts off.
+                LoadSharedData(user.Account, user.Token, fileKey, newFileName, user.Name);
             }
         }
 

@@ -11,7 +11,7 @@ namespace MiraLor.Controls.Dialogs.ViewModels
     /// opener reads CancellationToken to stop the work.
     /// </summary>
     public class OpenFileProgressViewModel
-        : ProgressViewModelBase, IOpenFileProgress
+        : ProgressViewModelBase, IOpenFileProgress, IDownloadProgress, IInitialCollaborationSyncProgress
     {
         public IDownloadProgress DownloadProgress => this;
 

@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using MiraLor.Utils;
+using QuareFen.Core;
 
 namespace MiraLor.Controls.FileMenuWindow.Common
 {
@@ -15,14 +15,14 @@ namespace MiraLor.Controls.FileMenuWindow.Common
 
             // The 64-bit registry view is tried first; the 32-bit view is read only when that
             // lookup fails.
-            if (!RegistryStore.TryReadRegistry<string>(
+            if (!RegistryStore.TryReadRegistry(
                 RegistryHive.CurrentUser,
                 currentUserSubKey,
                 yandexDiskRootLocationRegistryName,
                 out yandexDiskRootLocation,
                 RegistryView.Registry64))
             {
-                if (!RegistryStore.TryReadRegistry<string>(
+                if (!RegistryStore.TryReadRegistry(
                 RegistryHive.CurrentUser,
                 currentUserSubKey,
                 yandexDiskRootLocationRegistryName,

@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Input;
-using MiraLor.Controls.FileMenuWindow.Common.Models;
 using MiraLor.BrivoVia;
 using OfficeSuite.BrivoVia.Exceptions;
 using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
@@ -97,7 +96,7 @@ namespace MiraLor.Controls.FileMenuWindow.Common.ViewModels
                 var code = await brivoViaService.GetExchangeCodeForWeb(CancellationToken.None);
                 var account = brivoViaService.User.Account;
                 var userData = new UserData(code, account);
-                var url = urlBuilder.BuildBrowserDriveUrl(urlNavigationParameters: string.Empty, userData);
+                var url = urlBuilder.BuildBrowserDriveUrl(string.Empty, userData);
 
                 // UseShellExecute is required on .NET to open a URL in the default browser.
                 // Without it Process.Start treats the URL as an executable and throws.

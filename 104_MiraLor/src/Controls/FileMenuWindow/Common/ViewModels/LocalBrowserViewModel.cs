@@ -9,7 +9,6 @@ using MiraLor.Controls.FileMenuWindow.Open.Comparers;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.DialogServices.Results;
-using MiraLor.Extensions;
 using MiraLor.OfficeSuiteUrl;
 using Prism.Commands;
 using System;
@@ -577,7 +576,7 @@ public abstract class LocalBrowserViewModel : BrowserViewModelBase
             SharingFileUnderway = true;
             try
             {
-                var file = await brivoVia.Api.FileDetails(user.Account, user.Token, user.Account, syncedFileResult.Response.Key);
+                var file = await brivoVia.Api.FileDetails(user.Account, user.Token, user.Account, syncedFileResult.Response.Key, CancellationToken.None);
                 var parameters = new ShareFileParameters(user.Account, user.Token, syncedFileResult.Response.Key,
                     vm.Name, user.Name, file.ShareInformation?.PublicShareLink, file.PublicAccess, file.IsDirectory);
 

@@ -1,4 +1,3 @@
-using OfficeSuite.Modules.SaveAs.Contracts;
 
 namespace MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
 

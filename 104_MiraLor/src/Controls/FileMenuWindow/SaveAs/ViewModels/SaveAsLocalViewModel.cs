@@ -15,7 +15,6 @@ using QuareFen.Localization.Resources;
 using QuareFen.Logging;
 using QuareFen.Presentation.FileNames;
 using Prism.Commands;
-using MiraLor.Coms;
 
 namespace MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
 

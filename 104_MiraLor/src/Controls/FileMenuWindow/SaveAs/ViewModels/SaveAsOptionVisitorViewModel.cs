@@ -3,8 +3,6 @@ using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Localization.Resources;
 using Prism.Mvvm;
 using MiraLor.Controls.FileMenuWindow.Common.ViewModels;
-using MiraLor.Controls.FileMenuWindow.Common.ViewModels.Contracts;
-using MiraLor.Controls.FileMenuWindow.SaveAs.Dialogs;
 using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
 using MiraLor.Cloud;
 using MiraLor.DialogServices;

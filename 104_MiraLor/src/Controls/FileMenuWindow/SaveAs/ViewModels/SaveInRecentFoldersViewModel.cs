@@ -1,7 +1,5 @@
 using QuareFen.RecentFiles.JsonSerialization;
 using Prism.Mvvm;
-using MiraLor.Controls.FileMenuWindow.Common.ViewModels.Contracts;
-using MiraLor.Controls.FileMenuWindow.SaveAs.Dialogs;
 using MiraLor.Controls.FileMenuWindow.SaveAs.Views;
 using MiraLor.FileDialogs;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage;

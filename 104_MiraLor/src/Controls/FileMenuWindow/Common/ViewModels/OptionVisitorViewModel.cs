@@ -1,0 +1,64 @@
+using MiraLor.EventArguments;
+using Prism.Mvvm;
+using QuareFen.BrivoVia;
+
+namespace MiraLor.Controls.FileMenuWindow.Common.ViewModels
+{
+    /// <summary>
+    /// Owner of a list of file-menu places. Each place's Accept calls the Visit overload for its
+    /// type; an overload that is not overridden does nothing. Given the account service, a change of
+    /// the signed-in user selects the shown view model again when ShouldUpdateSelectedViewModel says
+    /// so.
+    /// </summary>
+    public abstract class OptionVisitorViewModel : BindableBase
+    {
+        /// <summary>
+        /// Set while SelectViewModel runs, so a second call during its awaits is dropped.
+        /// </summary>
+        protected bool _selectingViewModel;
+
+        protected OptionVisitorViewModel()
+        {
+        }
+
+        protected OptionVisitorViewModel(IBrivoViaService brivoViaService)
+        {
+            brivoViaService.UserInfoChanged += OnUserChanged;
+            brivoViaService.SignedIn += OnUserChanged;
+            brivoViaService.SignedOut += OnUserChanged;
+        }
+
+        public virtual void Visit(RecentFoldersOptionViewModel recentFoldersOption) { }
+
+        public virtual void Visit(OfficeSuiteDriveOptionViewModel officeSuiteDriveOption) { }
+
+        public virtual void Visit(DirectoryBrowseOptionViewModel directoryBrowseOption) { }
+
+        public virtual void Visit(DropboxOptionViewModel dropBoxOption) { }
+
+        public virtual void Visit(GoogleDriveOpitonViewModel googleDriveOption) { }
+
+        public virtual void Visit(OneDriveOptionViewModel oneDriveOption) { }
+
+        public virtual void Visit(BoxDriveOptionViewModel boxDriveOption) { }
+
+        public virtual void Visit(YandexDiskOptionViewModel yandexDiskDriveOption) { }
+
+        public virtual void Visit(MyWorkDriveOptionViewModel myWorkDriveDriveOption) { }
+
+        /// <summary>
+        /// Shows the view model of the drive place (or the sign-in view).
+        /// </summary>
+        protected virtual void SelectViewModel() { }
+
+        protected virtual bool ShouldUpdateSelectedViewModel(UserInfoArgs e) => false;
+
+        private void OnUserChanged(object sender, UserInfoArgs e)
+        {
+            if (ShouldUpdateSelectedViewModel(e))
+            {
+                SelectViewModel();
+            }
+        }
+    }
+}
