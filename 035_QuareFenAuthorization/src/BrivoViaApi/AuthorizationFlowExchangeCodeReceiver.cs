@@ -9,6 +9,7 @@ using System.Security.Cryptography;
 using Google.Apis.Auth.OAuth2.Flows;
 using Google.Apis.Auth.OAuth2.Responses;
 using QuareFen.Authorization.Data;
+using QuareFen.Authorization.Responses;
 using QuareFen.Authorization.Server;
 
 namespace QuareFen.Authorization.BrivoViaApi
@@ -28,9 +29,26 @@ namespace QuareFen.Authorization.BrivoViaApi
             flow = codeFlow;
         }
 
-        public async Task<AutorizationResult> ReceiveCodeAsync(
+        public Task<AutorizationResult> ReceiveCodeAsync(
             CancellationToken cancellationToken,
             string responseMessage)
+        {
+            return ReceiveCodeAsync(cancellationToken, hasCode => responseMessage);
+        }
+
+        /// <summary>
+        /// As above, with the reply page chosen by whether the redirect brought a code.
+        /// </summary>
+        public Task<AutorizationResult> ReceiveCodeAsync(
+            CancellationToken cancellationToken,
+            FormattedTemplateHttpServerResponseProvider responseProvider)
+        {
+            return ReceiveCodeAsync(cancellationToken, responseProvider.GetResponse);
+        }
+
+        private async Task<AutorizationResult> ReceiveCodeAsync(
+            CancellationToken cancellationToken,
+            Func<bool, string> responseFor)
         {
             HttpServer? server = null;
 
@@ -68,18 +86,17 @@ namespace QuareFen.Authorization.BrivoViaApi
                 }
 
                 var queryString = context.Request.QueryString;
+                var redirectResponse =
+                    new AuthorizationCodeResponseUrl(queryString.AllKeys.ToDictionary(k => k, k => queryString[k]));
 
                 // The reply page is written before the query is checked, so the browser gets it
                 // even when the login failed.
                 using (var responseOutput = context.Response.OutputStream)
                 using (var writer = new StreamWriter(responseOutput))
                 {
-                    writer.WriteLine(responseMessage);
+                    writer.WriteLine(responseFor(!string.IsNullOrEmpty(redirectResponse.Code)));
                     writer.Flush();
                 }
-
-                var redirectResponse =
-                    new AuthorizationCodeResponseUrl(queryString.AllKeys.ToDictionary(k => k, k => queryString[k]));
                 if (string.IsNullOrEmpty(redirectResponse.Code))
                 {
                     // No code means the provider sent error parameters, which are passed on in the

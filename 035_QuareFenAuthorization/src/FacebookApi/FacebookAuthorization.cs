@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.Auth.OAuth2.Flows;
 using Google.Apis.Auth.OAuth2.Requests;
 using QuareFen.Authorization.Data;
+using QuareFen.Authorization.Responses;
 using QuareFen.Authorization.BrivoViaApi;
 using QuareFen.Authorization.Server;
 
@@ -30,6 +33,20 @@ namespace QuareFen.Authorization.FacebookApi
                 .CreateAuthorizationCodeRequest(WebLoginConstants.FacebookRedirectUrl)
                 .Build()
                 .ToString();
+        }
+
+        /// <summary>
+        /// Opens the Facebook login in the browser with the loopback listener as redirect and waits
+        /// for the code; the browser gets the provider's success or error page.
+        /// </summary>
+        public async Task<AutorizationResult> ReceiveCodeAsync(FormattedTemplateHttpServerResponseProvider responseProvider, CancellationToken cancellationToken)
+        {
+            var initializer = new FacebookAuthorizationCodeFlow.Initializer();
+            initializer.ClientSecrets = new ClientSecrets { ClientId = MSFacebookClientId, ClientSecret = string.Empty };
+            initializer.Scopes = new[] { "public_profile", "email" };
+
+            var receiver = new AuthorizationFlowExchangeCodeReceiver(new FacebookAuthorizationCodeFlow(initializer));
+            return await receiver.ReceiveCodeAsync(cancellationToken, responseProvider);
         }
     }
 

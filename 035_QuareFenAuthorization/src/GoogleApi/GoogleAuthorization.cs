@@ -5,6 +5,7 @@ using Google.Apis.Auth.OAuth2;
 using Google.Apis.Auth.OAuth2.Flows;
 using Google.Apis.Auth.OAuth2.Requests;
 using QuareFen.Authorization.Data;
+using QuareFen.Authorization.Responses;
 using QuareFen.Authorization.BrivoViaApi;
 using QuareFen.Authorization.Server;
 
@@ -16,6 +17,15 @@ namespace QuareFen.Authorization.GoogleApi
         {
             var receiver = new AuthorizationFlowExchangeCodeReceiver(CreateFlow(clientId));
             return await receiver.ReceiveCodeAsync(cancellationToken, responseMessage);
+        }
+
+        /// <summary>
+        /// As above, answering the browser with the provider's success or error page.
+        /// </summary>
+        public async Task<AutorizationResult> ReceiveCodeAsync(string clientId, FormattedTemplateHttpServerResponseProvider responseProvider, CancellationToken cancellationToken)
+        {
+            var receiver = new AuthorizationFlowExchangeCodeReceiver(CreateFlow(clientId));
+            return await receiver.ReceiveCodeAsync(cancellationToken, responseProvider);
         }
 
         /// <summary>

@@ -164,7 +164,7 @@ public class CreateAccountViewModel : SignableViewModelBase
             var logInTransitionType = "Finish";
             ITransitionArguments logInTransitionArguments = null;
 
-            Action<SavePayment.SavePaymentResult> subscriptionSuccessAction = paymentResult =>
+            Action<OfficeSuite.BrivoVia.Data.SavePayment.SavePaymentResult> subscriptionSuccessAction = paymentResult =>
             {
                 switch (paymentResult.Status)
                 {
@@ -201,7 +201,7 @@ public class CreateAccountViewModel : SignableViewModelBase
             // Purchase links and activation keys come back on the handling result and only steer
             // which step opens next.
             var loginHandlingResult = await loginDataHandler.HandleAsync(
-                new SignInAttempt(result, LoginKind.Password, false, clickedBy), default);
+                new SignInAttempt(result, LoginKind.email, false, clickedBy), default);
 
             if (loginHandlingResult.SubscriptionLink is not null)
             {
@@ -231,7 +231,7 @@ public class CreateAccountViewModel : SignableViewModelBase
             // as signed up.
             try
             {
-                singleSignStoreFactory().Save(result.AccountId, result.Token, LoginKind.Password);
+                singleSignStoreFactory().Save(result.AccountId, result.Token, LoginKind.email);
             }
             catch (Exception ex)
             {
@@ -244,7 +244,7 @@ public class CreateAccountViewModel : SignableViewModelBase
             // Runs after the next step is shown, so the consent prompt appears on top of it.
             await emailConsentDialogProvider.ExecuteEmailConsent();
         }
-        catch (MiraLor.BrivoVia.Errors.ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.AccountNotVerified)
+        catch (MiraLor.BrivoVia.Errors.ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.identityNotValidatedYet)
         {
             // An unverified account leaves the form for a step that gets the entered address.
             var accountNotVerifiedContext = new EmailContext(Email);
@@ -253,7 +253,7 @@ public class CreateAccountViewModel : SignableViewModelBase
         catch (OperationCanceledException)
         {
         }
-        catch (OfficeSuite.BrivoVia.Exceptions.BrivoViaException ex)
+        catch (MiraLor.BrivoVia.Errors.BrivoViaException ex)
         {
             ErrorMessage = ex.GetLocalizedErrorMessage();
             logger.LogError($"Sign up failed with exception: {ex}");

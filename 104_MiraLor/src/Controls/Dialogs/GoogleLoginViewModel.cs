@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using MiraLor.AppMode.Purchases;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.BrivoVia.Data;
-using MiraLor.BrivoViaExtensions;
 using MiraLor.Controls.Dialogs.Login.WebLogin;
 using MiraLor.Controls.Dialogs.EmailConsent;
 using MiraLor.AppMode;
@@ -58,7 +57,7 @@ public class GoogleLoginViewModel : WebLoginViewModel
   }
 
   public override string Id => "GoogleLogin";
-  protected override LoginKind LoginType => LoginKind.Google;
+  protected override LoginKind LoginType => LoginKind.google;
 
   /// <summary>
   /// Builds the page the local HTTP listener returns to the browser after Google redirects back.

@@ -3,8 +3,6 @@ namespace MiraLor.Controls.Dialogs;
 using System;
 using QuareFen;
 using QuareFen.Account;
-using QuareFen.Account.Analytics;
-using QuareFen.Account.Login;
 using QuareFen.Account.Product;
 using QuareFen.Authorization;
 using QuareFen.Authorization.AppleApi;
@@ -13,16 +11,16 @@ using QuareFen.Constants.AppInfo;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf;
 using QuareFen.Framework.Wpf.DialogService;
-using QuareFen.Framework.Wpf.DialogService.DataModels;
-using QuareFen.Framework.Wpf.ViewModels.Dialogs;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Data;
 using MiraLor.SingleSign;
-using QuareFen.Monetization.Purchases;
+using MiraLor.AppMode.Purchases;
 using MiraLor.AppMode;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
 using MiraLor.Controls.Dialogs.EmailConsent;
+using MiraLor.Controls.Dialogs.Login;
+using MiraLor.Controls.Dialogs.Login.AssociateSubscription;
 using MiraLor.Controls.Dialogs.Login.OneOff;
 using MiraLor.Controls.Dialogs.Login.WebLogin;
 using MiraLor.DialogServices.Parameters;
@@ -188,7 +186,7 @@ public class LoginDialogViewModel : WizardViewModel
 
                 // The email is prefilled only for email logins. Users of a social provider get an
                 // empty field, which also moves initial focus to the email box in the view.
-                if (this.brivoVia.User.LoginType == LoginType.Email)
+                if (this.brivoVia.User.LoginType == LoginType.email)
                 {
                     viewModel.Email = this.brivoVia.User.Email;
                 }

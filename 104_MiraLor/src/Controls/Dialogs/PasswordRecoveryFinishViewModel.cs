@@ -110,9 +110,9 @@ namespace MiraLor.Controls.Dialogs
                     // the view model.
                     var password = passwordFeed.GetPassword();
 
-                    await this.Login(this.Email, password, LoginKind.BrivoVia, this.clickedBy, CancellationToken.None);
+                    await this.Login(this.Email, password, LoginKind.email, this.clickedBy, CancellationToken.None);
                 }
-                catch (ServerCodeErrorException exception) when (exception.Code == ApiErrorCode.ACCOUNT_NOT_ACTIVE)
+                catch (ServerCodeErrorException exception) when (exception.Code == ApiErrorCode.identityNotValidatedYet)
                 {
                     var data = new TransitionArguments.EmailContext(this.Email);
                     this.stepTransition.GoToState("AccountNotVerified", data);
@@ -122,7 +122,7 @@ namespace MiraLor.Controls.Dialogs
             {
                 // Do nothing 
             }
-            catch (BrivoViaException exception)
+            catch (MiraLor.BrivoVia.Errors.BrivoViaException exception)
             {
                 this.ErrorMessage = exception.GetLocalizedErrorMessage();
                 this.logger.LogError("Sign In failed!", exception);

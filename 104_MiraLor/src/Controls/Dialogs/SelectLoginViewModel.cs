@@ -163,7 +163,7 @@ namespace MiraLor.Controls.Dialogs
             if (HasCustomAccount)
             {
                 var loginData = await brivoViaService.Api.Login(Email, password, default).ConfigureAwait(true);
-                await HandleLogin(loginData, LoginKind.Native, default, clickedBy).ConfigureAwait(true);
+                await HandleLogin(loginData, LoginKind.email, default, clickedBy).ConfigureAwait(true);
             }
 
             // Also runs after a successful login, so the flag stays true afterwards.
@@ -219,7 +219,7 @@ namespace MiraLor.Controls.Dialogs
                     if (identityInfo.Custom && explicitSocial == false)
                         await HandleCustomAccount(password);
                 }
-                catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.NotVerified)
+                catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.identityNotValidatedYet)
                 {
                     // Only NotVerified is handled here. WrongPassword and other errors propagate
                     // to the outer catches, whose finally still clears IsBusy.
@@ -227,12 +227,12 @@ namespace MiraLor.Controls.Dialogs
                     stepTransition.GoToState("AccountNotVerified", emailContext);
                 }
             }
-            catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.WrongPassword)
+            catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.passwordDoesNotMatch)
             {
                 // Identification state is kept, so the user can retype the password and continue.
                 HandlePasswordDoesNotMatch();
             }
-            catch (BadResponseException ex)
+            catch (MiraLor.BrivoVia.Errors.BadResponseException ex)
             {
                 // An unreadable reply is treated like an unknown identity: password mode is
                 // dropped and the typed password is wiped.
@@ -251,7 +251,7 @@ namespace MiraLor.Controls.Dialogs
                 ErrorMessage = SharedStrings.NoConnectionError;
                 logger.LogError("Sign in failed", ex);
             }
-            catch (BrivoViaException ex)
+            catch (MiraLor.BrivoVia.Errors.BrivoViaException ex)
             {
                 ErrorMessage = ex.GetLocalizedErrorMessage();
                 logger.LogError("Sign in failed", ex);

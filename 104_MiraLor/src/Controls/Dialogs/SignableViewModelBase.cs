@@ -190,7 +190,7 @@ public abstract class SignableViewModelBase : WizardStepViewModel
     this.ga4Analytics.TrackLoginSuccess(loginType.ToString(), clickedBy);
 
     // Navigation is started before the email consent prompt is awaited.
-    this.BackgroundTransitionHelper.GoToState(nextState, arguments);
+    this.stepTransition.GoToState(nextState, arguments);
 
     await this.emailConsentDialogProvider.ExecuteEmailConsent();
   }

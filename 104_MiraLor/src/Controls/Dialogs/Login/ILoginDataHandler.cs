@@ -28,5 +28,10 @@ namespace MiraLor.Controls.Dialogs.Login
         /// </summary>
         Task<ExtendedFeaturesResult> Handle(LoginData loginData, LoginKind loginType, bool isSingleSign, CancellationToken cancellationToken,
            Action<SavePaymentResult> postSubscriptionLinkAction, Action<CreateSubscriptionWithKeyResult> postKeyLinkAction, string clickeBy);
+        /// <summary>
+        /// Handles one sign-in and returns the link and key outcomes with the features, for the
+        /// caller to choose its next step from.
+        /// </summary>
+        Task<LoginHandlingResult> HandleAsync(SignInAttempt signInAttempt, CancellationToken cancellationToken);
     }
 }

@@ -46,6 +46,15 @@ namespace MiraLor.Controls.Dialogs.Login
             return await HandleCore(loginData, loginType, isSingleSign, cancellationToken, postSubscriptionLinkAction, postKeyLinkAction, clickedBy);
         }
 
+        public async Task<LoginHandlingResult> HandleAsync(SignInAttempt signInAttempt, CancellationToken cancellationToken)
+        {
+            SavePaymentResult subscriptionLink = null;
+            CreateSubscriptionWithKeyResult keyActivation = null;
+            var features = await HandleCore(signInAttempt.LoginData, signInAttempt.LoginKind, signInAttempt.IsSingleSign, cancellationToken,
+                result => subscriptionLink = result, result => keyActivation = result, signInAttempt.ClickedBy);
+            return new LoginHandlingResult(subscriptionLink, keyActivation, features);
+        }
+
         /// <summary>
         /// Failures in either link step, including a throwing callback, are logged and sign-in
         /// continues. The features, channel-products and HandleLoginData calls are not caught, so
