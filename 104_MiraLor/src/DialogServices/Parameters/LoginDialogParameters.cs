@@ -25,6 +25,7 @@ namespace MiraLor.DialogServices.Parameters
         public LoginDialogParameters(string clickedBy, string header = null, string description = null, bool addShowNotLoggedPopup = false)
         {
             ClickedBy = clickedBy;
+            FirstStep = "SelectLogin";
             Header = header;
             Description = description;
             AddShowNotLoggedPopup = addShowNotLoggedPopup;

@@ -168,7 +168,7 @@ namespace MiraLor.Controls.Dialogs.EmailConsent
             // This replaces the whole stored dictionary. Callers must read it, change one entry
             // and write it back, or the other accounts' times are lost.
             string shownDictSerialized = ObjectSerializer.SerializeToJson(shownDict, JsonSourceGenerationContext.Default.DictionaryStringDateTime);
-            settings.Write<IEmailConsentCheckPeriodSettings>(s => s.LastShownUTC = shownDictSerialized);
+            settings.Write((IEmailConsentCheckPeriodSettings s) => s.LastShownUTC = shownDictSerialized);
         }
 
         /// <summary>

@@ -123,7 +123,7 @@ public class SelectLoginViewModelUpdate2023 : SelectLoginViewModel
 	{
 		HasCustomAccount = true;
 		LoginData loginData = await brivoViaService.Api.Login(Email, password, CancellationToken.None);
-		await HandleLogin(loginData, LoginKind.Email, CancellationToken.None, clickedBy);
+		await HandleLogin(loginData, LoginKind.email, CancellationToken.None, clickedBy);
 	}
 
 	protected override void Continue(IPasswordFeed passwordFeed)
