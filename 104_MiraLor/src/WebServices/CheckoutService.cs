@@ -56,7 +56,7 @@ namespace MiraLor.WebServices
 		/// <summary>
 		/// Throws InvalidOperationException for an empty in-app list before any request is sent.
 		/// </summary>
-		public async Task<PlansInfo> GetPlansInfo(IEnumerable<string> inApps, string discountCode = null)
+		public async Task<PlansInfo> GetPlansInfo(IEnumerable<string> inApps, string discountCode = null, bool ignoresGlobalDiscounts = false)
         {
             using (var httpClient = new HttpClient())
             {
@@ -79,7 +79,8 @@ namespace MiraLor.WebServices
                         ApplicationVersion.GetApplicationVersion(),
                         discountCode,
                         SystemSettings.GetRegion(),
-                        SystemSettings.GetRegionalFormat());
+                        SystemSettings.GetRegionalFormat(),
+                        ignoresGlobalDiscounts);
 
                     Log.WriteRelease(nameof(CheckoutService), $"Pricing info URL: {pricingInfoUrl}");
 

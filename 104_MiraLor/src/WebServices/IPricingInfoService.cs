@@ -8,7 +8,7 @@ namespace MiraLor.WebServices
         /// <summary>
         /// The discount code is optional. Null asks for prices without a discount.
         /// </summary>
-        Task<PlansInfo> GetPlansInfo(IEnumerable<string> inApps, string discountCode = null);
+        Task<PlansInfo> GetPlansInfo(IEnumerable<string> inApps, string discountCode = null, bool ignoresGlobalDiscounts = false);
 
         /// <summary>
         /// Single-plan form of GetPlansInfo for one in-app id.

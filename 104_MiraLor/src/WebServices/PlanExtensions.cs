@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace MiraLor.WebServices
@@ -49,6 +50,23 @@ namespace MiraLor.WebServices
 		/// <summary>
 		/// A null IntroPrice falls back to Sell; an intro price of 0 is returned as is.
 		/// </summary>
+		/// <summary>
+		/// The amount written in place of the number in the plan's sell price, keeping its currency
+		/// symbol, layout and decimal separator: "€69,99" and 79.98 give "€79,98".
+		/// </summary>
+		public static string FormatLikeSellPrice(this Plan planInfo, decimal amount)
+		{
+			string sellPrice = planInfo.Price.SellPriceFormated ?? string.Empty;
+			Match number = FormattedAmount.Match(sellPrice);
+			Match fraction = Regex.Match(number.Value, @"([.,])(\d{1,2})$");
+			string text = fraction.Success
+				? amount.ToString("F" + fraction.Groups[2].Length, CultureInfo.InvariantCulture).Replace(".", fraction.Groups[1].Value)
+				: decimal.Round(amount).ToString(CultureInfo.InvariantCulture);
+			return number.Success
+				? sellPrice.Substring(0, number.Index) + text + sellPrice.Substring(number.Index + number.Length)
+				: text;
+		}
+
 		public static decimal GetDiscountedPrice(this Plan planInfo)
 		{
 			if(!planInfo.Price.IntroPrice.HasValue)

@@ -32,6 +32,13 @@ namespace MiraLor.BrivoVia.Upgrade
 		public CartRedirectParams(string purchaseProduct, string billingPeriod, int trialPeriod, string currency, decimal price, long storageSize, bool supportMobileDevices)
 			: this(purchaseProduct, billingPeriod, trialPeriod, currency, price, storageSize, supportMobileDevices, 1) { }
 
+		/// <summary>
+		/// The cart parameters of one plan as the pricing service gave it, in the given currency.
+		/// </summary>
+		public static CartRedirectParams Of(MiraLor.WebServices.Plan plan, MiraLor.WebServices.Currency currency, int quantity) =>
+			new CartRedirectParams(plan.AdditionalInfo.PurchaseProduct, plan.BillingPeriod, plan.TrialPeriod, currency.Code, plan.Price.Sell,
+				plan.AdditionalInfo.StorageInBytes, plan.AdditionalInfo.DevicesMobile > 0, quantity);
+
 		public string PurchaseProduct { get; }
 		public string BillingPeriod { get; }
 		public string TrialPeriod { get; }

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Logging;
 using QuareFen.Localization.Resources;
-using QuareFen.Monetization.Activation;
 
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
 using MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey;
@@ -125,15 +124,15 @@ namespace MiraLor.Controls.Dialogs
                     switch (result.Type)
                     {
                         case ActivationResultType.Success:
-                            stepTransition.GoToState(GoPremiumWizardViewModel.Steps.GoPremiumFinish.ToString(), ToFinishArguments(result.Success));
+                            stepTransition.GoToState(GoPremiumWizardViewModel.Steps.GoPremiumFinish.ToString(), ToFinishArguments(result.SuccessData));
                             break;
-                        case ActivationResultType.PremiumFeaturesAlreadyActive:
+                        case ActivationResultType.InvalidOneOff:
                             // The previous edition goes to the InvalidOneOff step. Result types
                             // not handled here leave the step as it is, with no error shown.
                             stepTransition.GoToState(GoPremiumWizardViewModel.Steps.InvalidOneOff.ToString(), new TransitionArguments.InvalidOneOffArguments(result.PreviousOneOffEdition));
                             break;
                         case ActivationResultType.Error:
-                            SetError(ActivationErrorMessages.For(result));
+                            SetError(result.ErrorMessage);
                             break;
                     }
                 }
@@ -149,11 +148,11 @@ namespace MiraLor.Controls.Dialogs
             }
         }
 
-        private static TransitionArguments.AssociationWithKeyArguments ToFinishArguments(ActivationSuccess success)
+        private static TransitionArguments.AssociationWithKeyArguments ToFinishArguments(TransitionArguments.AssociationWithKeyArguments success)
         {
             // The features are copied into a new dictionary, so the finish step holds its own
             // instance.
-            return new TransitionArguments.AssociationWithKeyArguments(success.PlanName, success.StorageSize, new System.Collections.Generic.Dictionary<string, string>(success.Features));
+            return new TransitionArguments.AssociationWithKeyArguments(success.PricingPlanName, success.StorageSize, new System.Collections.Generic.Dictionary<string, string>(success.Features));
         }
 
         private void SetError(string error)
@@ -186,7 +185,7 @@ namespace MiraLor.Controls.Dialogs
             {
                 await helpCenter.Open();
             }
-            catch (ServerCodeErrorException ex) when (ex.Code == ApiErrorCode.No_Connection)
+            catch (ServerUnavailableException)
             {
                 // no connectivity
                 return;

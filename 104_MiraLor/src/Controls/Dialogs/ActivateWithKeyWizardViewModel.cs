@@ -3,7 +3,7 @@ using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using QuareFen.Account.Product;
 using QuareFen.BrivoVia;
-using QuareFen.Monetization.Activation;
+using MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey;
 using MiraLor.Help;
 using MiraLor.Logging;
 using MiraLor.Utils.Analytics;

@@ -78,7 +78,7 @@ namespace MiraLor.Controls.Dialogs
                 }
 
                 // The other benefit flags are fixed for key activation.
-                PremiumBenefits = new PremiumBenefits(associationArguments.StorageSize, isRemoveAdsReady: false, includeOfflineAccess: includeOfflineAccess, showOffers: -1, isWinToGo: false);
+                PremiumBenefits = new PremiumBenefits(associationArguments.StorageSize, isTrialAvailable: false, isSubscriptionSupportingMobileDevices: includeOfflineAccess);
             }
         }
 

@@ -37,6 +37,7 @@ using MiraLor.TagManager.Providers.Save;
 using MiraLor.TagManager.Providers.StartupLogin;
 using MiraLor.TagManager.Providers.SurveyDuringUsage;
 using MiraLor.TagManager.Providers.Translation;
+using MiraLor.TagManager.Providers.AutoTrial;
 using MiraLor.TagManager.Providers.UserResearch;
 using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.TagManager.Providers.Word;
@@ -99,7 +100,8 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
     IFileMenuConfigurationProvider,
     IPromotionsVersionConfigProvider,
     IUserResearchConfigurationProvider,
-    IQuickInvoiceConfigProvider
+    IQuickInvoiceConfigProvider,
+    IOneOffUpsellConfigProvider
 {
     // Only promoFilter is checked for null here. The winback status factory and partner provider
     // are used later without a check.
@@ -341,6 +343,24 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
         }
 
         return OfficeSuite.TagManager.LoyaltyPromo.LoyaltyPromoConfiguration.DefaultDraraTor;
+    }
+
+    public OfficeSuite.TagManager.AutoTrial.OneOffUpsellConfiguration GetOneOffUpsellConfiguration()
+    {
+        // The switch and the three in-apps are required together; without any of them the upsell
+        // stays off. The full-price days are optional.
+        if (GarnoVia.TryGetBool("oneOffUpsellIsEnabled", out bool isEnabled) &&
+            GarnoVia.TryGetString("oneOffUpsellTrialInApp", out string trialInApp) &&
+            GarnoVia.TryGetString("oneOffUpsellOneOffInApp", out string oneOffInApp) &&
+            GarnoVia.TryGetString("oneOffUpsellAddOnInApp", out string addOnInApp))
+        {
+            int fullPriceDays = GarnoVia.TryGetInt("oneOffUpsellFullPriceDays", out int days)
+                ? days
+                : OfficeSuite.TagManager.AutoTrial.OneOffUpsellConfiguration.DefaultFullPriceDays;
+            return new OfficeSuite.TagManager.AutoTrial.OneOffUpsellConfiguration(isEnabled, trialInApp, oneOffInApp, addOnInApp, fullPriceDays);
+        }
+
+        return OfficeSuite.TagManager.AutoTrial.OneOffUpsellConfiguration.Default;
     }
 
     // languageCode is not used; every language gets the same configuration.

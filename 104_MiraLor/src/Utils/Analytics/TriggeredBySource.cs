@@ -43,6 +43,7 @@ namespace MiraLor.Utils.Analytics
         TopBarPremiumButton,
         Other,
         Wizard,
-        WYE
+        WYE,
+        AutoTrial
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using QuareFen.Constants.Monetization;
 
 namespace MiraLor.Controls.Dialogs.MultiplePlans;
 
@@ -38,6 +39,7 @@ public class BillingPeriodHelper
         if (IsMonthly(billingPeriod)) return BillingPeriodUnit.Monthly;
         if (IsYearly(billingPeriod)) return BillingPeriodUnit.Yearly;
         if (IsOneOff(billingPeriod)) return BillingPeriodUnit.OneOff;
+        if (IsWeekly(billingPeriod)) return BillingPeriodUnit.Weekly;
 
         return BillingPeriodUnit.None;
     }

@@ -1,4 +1,4 @@
-namespace MiraLor.Controls.Dialogs.MultiplePlans
+namespace QuareFen.Constants.Monetization
 {
     public enum BillingPeriodUnit
     {
@@ -8,6 +8,7 @@ namespace MiraLor.Controls.Dialogs.MultiplePlans
         None,
         Monthly,
         Yearly,
-        OneOff
+        OneOff,
+        Weekly
     }
 }

@@ -348,12 +348,12 @@ namespace MiraLor.Controls.Dialogs.MultiplePlans
 
             // ToDictionary throws if two monthly or weekly plans share a name.
             var shorterPeriodByPlanName = alternativePlans
-                .Where(p => p.BillingPeriod == BillingPeriodUnit.month || p.BillingPeriod == BillingPeriodUnit.week)
+                .Where(p => p.BillingPeriod == BillingPeriodUnit.Monthly || p.BillingPeriod == BillingPeriodUnit.Weekly)
                 .ToDictionary(p => p.AdditionalInfo.Name);
 
             var savingsPercentages = new List<double>();
 
-            foreach (var primaryPlan in primaryPlans.Where(p => p.BillingPeriod == BillingPeriodUnit.year))
+            foreach (var primaryPlan in primaryPlans.Where(p => p.BillingPeriod == BillingPeriodUnit.Yearly))
             {
                 if (shorterPeriodByPlanName.TryGetValue(primaryPlan.AdditionalInfo.Name, out var shorterPeriodPlan))
                 {
@@ -367,7 +367,7 @@ namespace MiraLor.Controls.Dialogs.MultiplePlans
                         // Example: yearly 60 against monthly 10 gives 60/12 = 5 per month, so the
                         // saving is (10-5)/10 = 50%. With weekly 2 it gives 60/52 ≈ 1.154, a
                         // saving of about 42%.
-                        var yearsPerMonthOrWeek = shorterPeriodPlan.BillingPeriod == BillingPeriodUnit.week
+                        var yearsPerMonthOrWeek = shorterPeriodPlan.BillingPeriod == BillingPeriodUnit.Weekly
                             ? WeeksPerYear
                             : MonthsPerYear;
                         var yearlyAmountPerMonthOrWeek = yearlyPrice / yearsPerMonthOrWeek;
@@ -398,7 +398,7 @@ namespace MiraLor.Controls.Dialogs.MultiplePlans
         {
             // Any weekly alternative switches the tab label to weekly; null or all-monthly lists
             // keep monthly.
-            return alternativePlans?.Any(p => p.BillingPeriod == BillingPeriodUnit.week) ?? false
+            return alternativePlans?.Any(p => p.BillingPeriod == BillingPeriodUnit.Weekly) ?? false
                 ? SharedStrings.MonetizationTabWeekly
                 : SharedStrings.MonetizationTabMonthly;
         }

@@ -3,7 +3,6 @@ using Prism.Mvvm;
 using MiraLor.WebServices;
 using QuareFen.Constants.Monetization;
 using QuareFen.Core;
-using QuareFen.Core.Localization;
 using QuareFen.Localization.Resources;
 
 namespace MiraLor.Controls.Dialogs.MultiplePlans
@@ -42,9 +41,9 @@ namespace MiraLor.Controls.Dialogs.MultiplePlans
             // A plan counts as multi-platform when it allows at least one mobile device.
             this.SupportMultiPlatform = AdditionalInfo.DevicesMobile > 0;
 
-            BillingPeriod = plan.BillingPeriod.ToBillingPeriod();
-            IsOneOff = BillingPeriod == BillingPeriodUnit.OneOffPayment;
-            bool isBillingPeriodYearly = BillingPeriod == BillingPeriodUnit.Year;
+            BillingPeriod = BillingPeriodHelper.ToBillingPeriod(plan.BillingPeriod);
+            IsOneOff = BillingPeriod == BillingPeriodUnit.OneOff;
+            bool isBillingPeriodYearly = BillingPeriod == BillingPeriodUnit.Yearly;
 
             // Yearly plans show the discounted total as is. Every other billing period shows the
             // monthly discounted figure.

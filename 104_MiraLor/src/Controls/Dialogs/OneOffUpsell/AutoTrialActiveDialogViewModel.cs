@@ -9,7 +9,6 @@ using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Localization.Resources;
 using MiraLor.AppMode;
 using MiraLor.DialogServices.Parameters;
-using MiraLor.BrivoVia.ClientApi.Account;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.PubSubEvents;
 using MiraLor.TagManager.Providers.AutoTrial;

@@ -6,7 +6,6 @@ using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Utils.Analytics;
 using MiraLor.Settings;
-using MiraLor.BrivoVia.ClientApi.Account;
 
 namespace MiraLor.Controls.Dialogs.OneOffUpsell;
 

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using QuareFen.Core;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
+using MiraLor.Controls.Dialogs.MultiplePlans;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia.Upgrade;

@@ -11,7 +11,6 @@ using MiraLor.Controls.Dialogs.GoPremium;
 using MiraLor.Dialogs.ViewModels;
 using MiraLor.DialogServices;
 using MiraLor.Help;
-using MiraLor.BrivoVia.ClientApi.Account;
 using MiraLor.PubSubEvents;
 using OfficeSuite.BrivoVia.Exceptions;
 using Prism.Commands;

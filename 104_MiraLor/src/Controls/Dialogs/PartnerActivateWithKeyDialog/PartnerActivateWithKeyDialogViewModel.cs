@@ -4,7 +4,6 @@ using System.Windows.Input;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Localization.Resources;
 using QuareFen.Logging;
-using QuareFen.Monetization.Activation;
 using MiraLor.AppMode;
 using MiraLor.ApplicationLifetime;
 using MiraLor.Controls.Dialogs.GoPremium;
@@ -12,7 +11,6 @@ using MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey;
 using MiraLor.Dialogs.ViewModels;
 using MiraLor.DialogServices;
 using MiraLor.Help;
-using MiraLor.BrivoVia.ClientApi.Account;
 using MiraLor.PubSubEvents;
 using OfficeSuite.BrivoVia.Exceptions;
 using ServerCodeErrorException = MiraLor.BrivoVia.Errors.ServerCodeErrorException;
@@ -134,18 +132,9 @@ namespace MiraLor.Controls.Dialogs.PartnerActivateWithKeyDialog
                     
                         break;
                     }
-                    case ActivationResultType.Failed:
+                    case ActivationResultType.Error:
                     {
-                        Error = ActivationErrorMessages.For(result);
-                        break;
-                    }
-
-                    // Offline failures get the generic key error rather than a result-specific
-                    // message.
-                    case ActivationResultType.OfflineFailed:
-                    {
-                        Error = SharedStrings.SubscriptionWithKeyError;
-
+                        Error = result.ErrorMessage;
                         break;
                     }
                 }
@@ -177,7 +166,7 @@ namespace MiraLor.Controls.Dialogs.PartnerActivateWithKeyDialog
                 // so the user sees no error either way.
                 await helpCenter.Open();
             }
-            catch (ServerCodeErrorException e) when (e.Code == OfficeSuite.BrivoVia.Data.ApiErrorCode.NotFound)
+            catch (ServerCodeErrorException e) when (e.Code == OfficeSuite.BrivoVia.Data.ApiErrorCode.accountNotFound)
             {
             }
             catch (Exception e)

@@ -4,7 +4,7 @@ using QuareFen.Core.Contracts.Debugging;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Localization.Resources;
-using MiraLor.ByteToKBExt;
+using static MiraLor.ByteToKBExt;
 using MiraLor.Controls.Dialogs.Payment.Checkout;
 using MiraLor.Controls.Dialogs.Payment.Success;
 using MiraLor.Controls.Dialogs.Payment.WebCheckout;

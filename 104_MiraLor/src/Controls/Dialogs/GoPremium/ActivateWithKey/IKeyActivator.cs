@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey
@@ -16,6 +17,6 @@ namespace MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey
     /// </summary>
     public interface IKeyActivator
     { 
-        Task<ActivationResult> ActivateWithKeyAsync(string activationKey, string triggeredBy);
+        Task<ActivationResult> ActivateWithKeyAsync(string activationKey, string triggeredBy, CancellationToken cancellationToken = default);
     }
 }

@@ -58,14 +58,15 @@ namespace MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey
         /// </summary>
         private static readonly TimeSpan ActivationTimeout = TimeSpan.FromSeconds(60);
 
-        public async Task<ActivationResult> ActivateWithKeyAsync(string activationKey, string triggeredBy)
+        public async Task<ActivationResult> ActivateWithKeyAsync(string activationKey, string triggeredBy, CancellationToken cancellationToken = default)
         {
             // Starts empty rather than null so the fail event in the finally block gets a reason;
             // only the generic exception path leaves it unset.
             string? failureReason = string.Empty;
             // Disposed when the method returns, so the fallback lookup for TelreZo restrictions
             // must finish before then.
-            using var timeoutCts = new CancellationTokenSource(ActivationTimeout);
+            using var timeoutCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            timeoutCts.CancelAfter(ActivationTimeout);
             try
             {
                 var cancellationToken = timeoutCts.Token;

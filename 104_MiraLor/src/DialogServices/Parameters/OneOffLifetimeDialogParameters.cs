@@ -1,0 +1,21 @@
+using QuareFen.Framework.Wpf.DialogService;
+using MiraLor.Utils.Analytics;
+
+namespace MiraLor.DialogServices.Parameters
+{
+    /// <summary>
+    /// Opens the lifetime licence offer: what opened it and the analytics flow it belongs to.
+    /// </summary>
+    public class OneOffLifetimeDialogParameters : IDialogParameters
+    {
+        public OneOffLifetimeDialogParameters(string clickedBy, GA4UserFlowData userFlowData)
+        {
+            ClickedBy = clickedBy;
+            UserFlowData = userFlowData;
+        }
+
+        public string ClickedBy { get; }
+
+        public GA4UserFlowData UserFlowData { get; }
+    }
+}
