@@ -97,6 +97,11 @@ namespace MiraLor
         public static string CollaborationServerUrl => config.Get(new AppConfigKey<string> { Key = nameof(CollaborationServerUrl) });
 
         /// <summary>
+        /// When on, the in-app cart's address goes to the log; off by default.
+        /// </summary>
+        public static bool LogCartUrl => config.Get(new AppConfigKey<bool> { Key = nameof(LogCartUrl), DefaultValue = false });
+
+        /// <summary>
         /// When on, a release build also writes the debug entries to its log.
         /// </summary>
         public static bool WriteDebugLogsInRelease => config.Get(new AppConfigKey<bool> { Key = nameof(WriteDebugLogsInRelease), DefaultValue = false });

@@ -10,6 +10,9 @@ namespace OfficeSuite.BrivoVia.Data
 	[Serializable]
 	public class SubscriptionResult
 	{
+		[JsonPropertyName("id")]
+		public long Id { get; set; }
+
 		[JsonPropertyName("originId")]
 		public string OriginId { get; set; }
 
@@ -24,5 +27,8 @@ namespace OfficeSuite.BrivoVia.Data
 
 		[JsonPropertyName("validTo")]
 		public long? ValidTo { get; set; }
+
+		[JsonPropertyName("lastPaymentPayload")]
+		public SubscriptionPaymentPayload LastPaymentPayload { get; set; }
 	}
 }

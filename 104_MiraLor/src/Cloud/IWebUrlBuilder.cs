@@ -1,5 +1,6 @@
 namespace MiraLor.Cloud
 {
+    using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
 
@@ -25,8 +26,11 @@ namespace MiraLor.Cloud
             string flow,
             string subscriptionId,
             string screenName,
-            CancellationToken ct,
-            int quantity = 1);
+            CancellationToken ct = default,
+            int quantity = 1,
+            IReadOnlyList<string> addOns = null,
+            bool ignoreDiscounts = false,
+            IReadOnlyList<string> selectedAddOns = null);
 
         Task<string> BuildCartUrl(
             string checkoutUrl,
@@ -39,8 +43,11 @@ namespace MiraLor.Cloud
             string flow,
             string subscriptionId,
             string screenName,
-            CancellationToken ct,
-            int quantity = 1);
+            CancellationToken ct = default,
+            int quantity = 1,
+            IReadOnlyList<string> addOns = null,
+            bool ignoreDiscounts = false,
+            IReadOnlyList<string> selectedAddOns = null);
 
         /// <summary>
         /// Web cart variant that also carries a cart version.
@@ -59,8 +66,11 @@ namespace MiraLor.Cloud
             string subscriptionId,
             string screenName,
             string cartVersion,
-            CancellationToken ct,
-            int quantity = 1);
+            CancellationToken ct = default,
+            int quantity = 1,
+            IReadOnlyList<string> addOns = null,
+            bool ignoreDiscounts = false,
+            IReadOnlyList<string> selectedAddOns = null);
 
         Task<string> BuildWebCartUrl(
             string checkoutUrl,
@@ -74,8 +84,11 @@ namespace MiraLor.Cloud
             string subscriptionId,
             string screenName,
             string cartVersion,
-            CancellationToken ct,
-            int quantity = 1);
+            CancellationToken ct = default,
+            int quantity = 1,
+            IReadOnlyList<string> addOns = null,
+            bool ignoreDiscounts = false,
+            IReadOnlyList<string> selectedAddOns = null);
 
         /// <summary>
         /// Paywall links carry the app language and have no in-app or quantity values.

@@ -34,7 +34,8 @@ namespace MiraLor.Cloud
 		}
 
 		public async Task<string> BuildCartUrl(string account, string token, string checkoutUrl, string clickedBy, string discountCode, string deviceId, 
-			string abTestGroup, string inApp, bool isTrialAvailable, string flow, string subscriptionId, string screenName, CancellationToken ct, int quantity = 1)
+			string abTestGroup, string inApp, bool isTrialAvailable, string flow, string subscriptionId, string screenName, CancellationToken ct = default, int quantity = 1,
+			IReadOnlyList<string> addOns = null, bool ignoreDiscounts = false, IReadOnlyList<string> selectedAddOns = null)
 		{
 			// Device info and the exchange code are fetched in parallel. Reading Result afterwards
 			// does not block because WhenAll has already completed both tasks.
@@ -61,7 +62,10 @@ namespace MiraLor.Cloud
 				Account = account,
 				ExchangeCode = exchangeCodeTask.Result,
 				ScreenName = screenName,
-				Quantity = quantity
+				Quantity = quantity,
+				AddOns = addOns ?? [],
+				SelectedAddOns = selectedAddOns ?? [],
+				IgnoreGlobalDiscounts = ignoreDiscounts
 			};
 
 			return builder.BuildCartUrl(cartUpgradeParams);
@@ -71,7 +75,8 @@ namespace MiraLor.Cloud
 		/// Anonymous variant: no exchange code is requested, so the cart link carries no sign-in.
 		/// </summary>
 		public async Task<string> BuildCartUrl(string checkoutUrl, string clickedBy, string discountCode, string deviceId, 
-			string abTestGroup, string inApp, bool isTrialAvailable, string flow, string subscriptionId, string screenName, CancellationToken ct, int quantity = 1)
+			string abTestGroup, string inApp, bool isTrialAvailable, string flow, string subscriptionId, string screenName, CancellationToken ct = default, int quantity = 1,
+			IReadOnlyList<string> addOns = null, bool ignoreDiscounts = false, IReadOnlyList<string> selectedAddOns = null)
 		{
 			DeviceInfo2 deviceInfo = await deviceInfoLoader.LoadAsync();
 			GetRegionalParams(out string region, out string regionalFormat);
@@ -90,7 +95,10 @@ namespace MiraLor.Cloud
 				Region = region,
 				RegionalFormat = regionalFormat,
 				ScreenName = screenName,
-				Quantity = quantity
+				Quantity = quantity,
+				AddOns = addOns ?? [],
+				SelectedAddOns = selectedAddOns ?? [],
+				IgnoreGlobalDiscounts = ignoreDiscounts
 			};
 
 			return builder.BuildCartUrl(cartUpgradeParams);
@@ -101,7 +109,8 @@ namespace MiraLor.Cloud
 		/// web cart.
 		/// </summary>
 		public async Task<string> BuildWebCartUrl(string account, string token, string checkoutUrl, string clickedBy, string discountCode, string deviceId, 
-			string abTestGroup, string inApp, bool isTrialAvailable, string flow, string subscriptionId, string screenName, string cartVersion, CancellationToken ct, int quantity = 1)
+			string abTestGroup, string inApp, bool isTrialAvailable, string flow, string subscriptionId, string screenName, string cartVersion, CancellationToken ct = default, int quantity = 1,
+			IReadOnlyList<string> addOns = null, bool ignoreDiscounts = false, IReadOnlyList<string> selectedAddOns = null)
 		{
 			var deviceInfoTask = deviceInfoLoader.LoadAsync();
 			var exchangeCodeTask = GetExchangeCodeForWeb(account, token, ct);
@@ -127,7 +136,10 @@ namespace MiraLor.Cloud
 				ExchangeCode = exchangeCodeTask.Result,
 				BackToAppProtocolName = backToAppProtocolService.GetProtocolUri(),
 				CartVersion = cartVersion,
-				Quantity = quantity
+				Quantity = quantity,
+				AddOns = addOns ?? [],
+				SelectedAddOns = selectedAddOns ?? [],
+				IgnoreGlobalDiscounts = ignoreDiscounts
 			};
 
 			return builder.BuildWebCartUrl(cartUpgradeParams);
@@ -138,7 +150,8 @@ namespace MiraLor.Cloud
 		/// </summary>
 		public async Task<string> BuildWebCartUrl(string checkoutUrl, string clickedBy, string discountCode, string deviceId, 
 			string abTestGroup, string inApp, bool isTrialAvailable, string flow, string subscriptionId, string screenName, string cartVersion, 
-			CancellationToken ct, int quantity = 1)
+			CancellationToken ct = default, int quantity = 1,
+			IReadOnlyList<string> addOns = null, bool ignoreDiscounts = false, IReadOnlyList<string> selectedAddOns = null)
 		{
 			DeviceInfo2 deviceInfo = await deviceInfoLoader.LoadAsync();
 			GetRegionalParams(out string region, out string regionalFormat);
@@ -159,7 +172,10 @@ namespace MiraLor.Cloud
 				ScreenName = screenName,
 				BackToAppProtocolName = backToAppProtocolService.GetProtocolUri(),
 				CartVersion = cartVersion,
-				Quantity = quantity
+				Quantity = quantity,
+				AddOns = addOns ?? [],
+				SelectedAddOns = selectedAddOns ?? [],
+				IgnoreGlobalDiscounts = ignoreDiscounts
 			};
 
 			return builder.BuildWebCartUrl(cartUpgradeParams);

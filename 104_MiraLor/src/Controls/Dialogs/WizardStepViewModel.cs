@@ -62,6 +62,17 @@ namespace MiraLor.Controls.Dialogs
 
         }
 
+        /// <summary>
+        /// Moves the wizard on to another step, handing it the arguments.
+        /// </summary>
+        protected void GoToState(string stepId, Controls.Dialogs.DialogStepTransitions.ITransitionArguments parameter = null) =>
+            stepTransition.GoToState(stepId, parameter);
+
+        /// <summary>
+        /// Ends the wizard without a result.
+        /// </summary>
+        protected void Finish() => stepTransition.Finish();
+
         public virtual void OnWizardExplicitClose()
         {
         }

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Web.WebView2.Core;
-using QuareFen.Core.Contracts.Debugging;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Localization.Resources;
@@ -12,7 +11,6 @@ using MiraLor.Controls.Dialogs.PersonalPromo;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.TagManager.Providers.ABTests;
 using MiraLor.TagManager.Providers.AppLinks;
-using MiraLor.TagManager.Providers.Plans;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Settings;
 using Prism.Commands;

@@ -150,13 +150,13 @@ public class PaymentCheckoutVMFactory
     private readonly ICheckoutService checkoutService;
     private readonly IBrivoViaService brivoViaService;
     private readonly IWebUrlBuilder webUrlBuilder;
-    private readonly IDialogsService dialogService;
+    private readonly IActivateKeyDialogService dialogService;
     private readonly ILogger logger;
     private readonly IDeviceIdService deviceIdService;
 
     public PaymentCheckoutVMFactory(IGA4Analytics ga4Analytics, ICartLinksConfigProvider cartLinksConfigProvider,
         ICheckoutService checkoutService, IBrivoViaService brivoViaService, IWebUrlBuilder webUrlBuilder,
-        IDialogsService dialogService, ILogger logger, IDeviceIdService deviceIdService)
+        IActivateKeyDialogService dialogService, ILogger logger, IDeviceIdService deviceIdService)
     {
         this.ga4Analytics = ga4Analytics;
         this.cartLinksConfigProvider = cartLinksConfigProvider;

@@ -4,6 +4,7 @@ using QuareFen.Monetization.Purchases;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
 using MiraLor.Cloud;
+using MiraLor.Controls.Dialogs.MultiplePlans;
 using MiraLor.Controls.Dialogs.Trial;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
@@ -146,7 +147,7 @@ public class PaymentCheckoutViewModel : PaymentCheckoutViewModelBase
         // The refresh completes before the purchase is tracked.
         await brivoViaService.RefreshPurchase();
 
-        var hasRecurrence = (cartParams.CartRedirectParams?.BillingPeriod).IsSubscription();
+        var hasRecurrence = BillingPeriodHelper.IsSubscription(cartParams.CartRedirectParams?.BillingPeriod);
 
         var evaluator = new GA4OfferTypeEvaluator();
         var offerType = evaluator.Evaluate(cartParams.IsTrialAvailable);

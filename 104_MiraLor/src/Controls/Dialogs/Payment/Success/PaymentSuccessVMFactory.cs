@@ -3,7 +3,6 @@ using MiraLor.DialogServices;
 using MiraLor.Installations;
 using MiraLor.BrivoVia.Upgrade;
 using QuareFen.BrivoVia;
-using QuareFen.Presentation.Wizard;
 
 namespace MiraLor.Controls.Dialogs.Payment.Success;
 

@@ -1,6 +1,6 @@
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
-using QuareFen.Monetization.Premium;
+using MiraLor.AppMode;
 using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs.FallbackPromo;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
@@ -26,7 +26,7 @@ namespace MiraLor.Controls.Dialogs.Payment.WebCheckout
         private readonly ICartLinksConfigProvider cartLinksConfigProvider;
         private readonly IBrivoViaService brivoViaService;
         private readonly IWebUrlBuilder webUrlBuilder;
-        private readonly IPremiumState premiumState;
+        private readonly IApplicationMode premiumState;
         private readonly HelpCenter helpCenter;
         private readonly ISharedSettingsRepository sharedSettingsRepository;
         private readonly IWebCartWaitingConfig webCartWaitingConfig;
@@ -43,7 +43,7 @@ namespace MiraLor.Controls.Dialogs.Payment.WebCheckout
             ICartLinksConfigProvider cartLinksConfigProvider,
             IBrivoViaService brivoViaService,
             IWebUrlBuilder webUrlBuilder,
-            IPremiumState premiumState,
+            IApplicationMode premiumState,
             HelpCenter helpCenter,
             ISharedSettingsRepository sharedSettingsRepository,
             IWebCartWaitingConfig webCartWaitingConfig,

@@ -1,11 +1,10 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using QuareFen;
 using QuareFen.Account;
-using QuareFen.Account.Types;
 using QuareFen.Core;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Logging;
-using QuareFen.Monetization.Premium;
+using MiraLor.AppMode;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
 using MiraLor.Controls.Dialogs.Login.Bag;
@@ -13,6 +12,7 @@ using QuareFen.Settings;
 using QuareFen.Wpf.Windows;
 using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs.FallbackPromo;
+using MiraLor.Controls.Dialogs.MultiplePlans;
 using MiraLor.Controls.Dialogs.Trial;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.DialogServices.Results;
@@ -22,13 +22,10 @@ using MiraLor.Settings;
 using MiraLor.TagManager.Providers.AppLinks;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
-using MiraLor.Utils.Analytics.Office;
 using MiraLor.WebServices;
-using MiraLor.WebServices.AbTest;
-using MiraLor.WebServices.ServerTimeProvider;
-using MiraLor.Winstore;
 using OfficeSuite;
 using OfficeSuite.BrivoVia;
+using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Exceptions;
 using OfficeSuite.Settings;
 using OfficeSuite.TagManager;
@@ -64,7 +61,7 @@ namespace MiraLor.Controls.Dialogs.Payment.WebCheckout
         private readonly IBrivoViaService brivoViaService;
         private readonly IWebUrlBuilder webUrlBuilder;
         private readonly string abTestGroup;
-        private readonly IPremiumState premiumState;
+        private readonly IApplicationMode premiumState;
         private readonly ILogger logger;
         private readonly ICheckoutService checkoutService;
         private readonly IDeviceIdService deviceIdService;
@@ -93,7 +90,7 @@ namespace MiraLor.Controls.Dialogs.Payment.WebCheckout
 
         public WebCheckoutViewModel(IStepTransition stepTransition, string defaultNavigateBackStep,
             WebCartLinksConfig cartLinks, CartParams cartParams, IBrivoViaService brivoViaService,
-            IWebUrlBuilder webUrlBuilder, string abTestGroup, IPremiumState premiumState, HelpCenter helpCenter,
+            IWebUrlBuilder webUrlBuilder, string abTestGroup, IApplicationMode premiumState, HelpCenter helpCenter,
             Action abandonCartAction, ISharedSettingsRepository sharedSettingsRepository,
             IWebCartWaitingConfig webCartWaitingConfig, GA4UserFlowData userFlowData, IGA4Analytics ga4Analytics,
             ILogger logger, ICheckoutService checkoutService, IWindowFlashingService windowFlashingService,
@@ -466,8 +463,8 @@ namespace MiraLor.Controls.Dialogs.Payment.WebCheckout
         {
             const long noSubscriptionId = -1;
             long subscriptionId = 0;
-            sharedSettingsRepository.ReadWriteAtomic<ISubscriptionCreatedNotificationSettings>(
-                notificationSettings =>
+            sharedSettingsRepository.ReadWriteAtomic(
+                (ISubscriptionCreatedNotificationSettings notificationSettings) =>
                 {
                     subscriptionId = notificationSettings.SubscriptionId;
                     if (notificationSettings.SubscriptionId != noSubscriptionId)
@@ -521,7 +518,7 @@ namespace MiraLor.Controls.Dialogs.Payment.WebCheckout
                 // The trial end is only meaningful for an in-trial subscription with a ValidTo,
                 // which is a Unix timestamp.
                 trialEndDate = subscription.InTrial == true && subscription.ValidTo != null
-                    ? subscription.ValidTo.Value.FromUnixTimestamp()
+                    ? UnixTimeConverter.FromUnixTimestamp(subscription.ValidTo.Value)
                     : DateTime.MinValue;
 
                 cartEmail = subscription.LastPaymentPayload?.CustomerEmail ?? string.Empty;
