@@ -10,5 +10,7 @@ namespace OfficeSuite.BrivoVia.Contracts
     {
         Task<long> GetAvailableConsumables(string type, System.Threading.CancellationToken ct);
         Task<long> GetAvailableConsumables(string account, string token, string type, System.Threading.CancellationToken ct);
+        Task<Data.ConsumableSettings> GetConsumableSettings(Data.ConsumableSettingsRequest request, System.Threading.CancellationToken ct);
+        Task<Data.ConsumableSettings> GetConsumableSettings(string account, string token, Data.ConsumableSettingsRequest request, System.Threading.CancellationToken ct);
     }
 }

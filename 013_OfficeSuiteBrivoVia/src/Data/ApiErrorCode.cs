@@ -90,7 +90,9 @@ namespace OfficeSuite.BrivoVia.Data
         accountAlreadyExists,
         TwoFactorAuthenticationTheCodeVerificationFailed,
         ADD_PASSWORD_EXPIRED,
-        LOGOUT_SESSION
+        LOGOUT_SESSION,
+        EMAIL_ALREADY_EXISTS,
+        CONTACT_ALREADY_EXISTS
 
     }
 }

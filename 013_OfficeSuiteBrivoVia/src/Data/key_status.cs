@@ -47,5 +47,11 @@ public enum LoginKind
     [JsonStringEnumMemberName("apple")]
     apple = 5,
     [JsonStringEnumMemberName("exchangeCode")]
-    exchangeCode = 6
+    exchangeCode = 6,
+    /// <summary>
+    /// Signed in with the account service's own account (e-mail and password, or a registration
+    /// by e-mail alone).
+    /// </summary>
+    [JsonStringEnumMemberName("brivoVia")]
+    BrivoVia = 7
 }

@@ -455,6 +455,9 @@ namespace MiraLor.AppMode
         /// </summary>
         public bool HasExpiringSubscriptions => Purchase?.ExpiringSubscriptions?.Any() ?? default;
 
+        public bool HasTrialWithoutCardExpiringSubscription =>
+            Purchase?.ExpiringSubscriptions?.Any(subscription => subscription.Origin == "TRIAL_WITH_REGISTRATION") ?? default;
+
         /// <summary>
         /// A null purchase or a null list counts as no expired subscriptions.
         /// </summary>

@@ -72,6 +72,12 @@ namespace MiraLor.AppMode
 
         bool HasExpiringSubscriptions { get; }
 
+        /// <summary>
+        /// True when an expiring subscription is the trial started without a card (its origin is
+        /// the registration trial's).
+        /// </summary>
+        bool HasTrialWithoutCardExpiringSubscription { get; }
+
         bool HasExpiredSubscriptions { get; }
 
         /// <summary>

@@ -222,6 +222,26 @@ namespace MiraLor.BrivoVia
             return GetServerResponseAsync<long>(uploadData, ct);
         }
 
+        public Task<ConsumableSettings> GetConsumableSettings(ConsumableSettingsRequest request, System.Threading.CancellationToken ct)
+        {
+            var requestParams = new NameValueCollection();
+            requestParams["request"] = Stringify(request);
+
+            var uploadData = CreateUploadData("consumables", "get-consumable-settings", requestParams);
+
+            return GetServerResponseAsync<ConsumableSettings>(uploadData, ct);
+        }
+
+        public Task<ConsumableSettings> GetConsumableSettings(string account, string token, ConsumableSettingsRequest request, System.Threading.CancellationToken ct)
+        {
+            var requestParams = new NameValueCollection();
+            requestParams["request"] = Stringify(request);
+
+            var uploadData = CreateUploadData("consumables", "get-consumable-settings", account, token, requestParams);
+
+            return GetServerResponseAsync<ConsumableSettings>(uploadData, ct);
+        }
+
         public Task<FileResult> CommitFileStream(string account, string token, string fileAccount, string fileKey, string revision, System.Threading.CancellationToken ct)
         {
             return CommitStream(account, token, fileAccount, fileKey, revision, FileStreamType, ct);

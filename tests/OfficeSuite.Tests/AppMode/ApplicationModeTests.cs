@@ -102,6 +102,23 @@ namespace OfficeSuite.Tests.AppMode
         }
 
         [Fact]
+        public void OnlyAnExpiringSubscriptionOfTheRegistrationTrialIsATrialStartedWithoutACard()
+        {
+            ApplicationMode mode = Mode();
+            PurchaseInfoModel purchase = Purchase(PurchaseInfoStatus.Ok, "MDP-W");
+            purchase.ExpiringSubscriptions = new[] { new global::OfficeSuite.BrivoVia.Data.ExpiringSubscription { Origin = "GOOGLE_PLAY" } };
+
+            mode.UpdateBrivoViaPurchase(purchase, true, null);
+            Assert.True(mode.HasExpiringSubscriptions);
+            Assert.False(mode.HasTrialWithoutCardExpiringSubscription);
+
+            purchase = Purchase(PurchaseInfoStatus.Ok, "MDP-W");
+            purchase.ExpiringSubscriptions = new[] { new global::OfficeSuite.BrivoVia.Data.ExpiringSubscription { Origin = "TRIAL_WITH_REGISTRATION" } };
+            mode.UpdateBrivoViaPurchase(purchase, true, null);
+            Assert.True(mode.HasTrialWithoutCardExpiringSubscription);
+        }
+
+        [Fact]
         public void TheSuitesStoreEditionsCountOnlyTheirOwnPurchasesAsPremium()
         {
             var subscriptionEdition = new UwpPurchaseVerifier();

@@ -42,6 +42,26 @@ namespace MiraLor.Utils.Analytics
             GA4UserFlowData userFlowData);
 
         /// <summary>
+        /// A purchase told in the GA4 purchase event's own fields (the consumable packs' form);
+        /// value is the price in the currency given.
+        /// </summary>
+        void TrackPurchaseSuccess(
+            string lastFreeTrialPeriodType,
+            string paymentMethod,
+            string item_name,
+            string item_id,
+            string subscriptionPeriod,
+            string freeTrialPeriod,
+            string currencyCode,
+            double value,
+            int quantity,
+            GA4UserFlowData userFlowData,
+            string source,
+            bool isSubscription = false,
+            bool hasTrial = false,
+            string description = null);
+
+        /// <summary>
         /// Reports a trial that started without a payment card, tagged with the offer type and the
         /// screen it came from.
         /// </summary>
@@ -249,6 +269,13 @@ namespace MiraLor.Utils.Analytics
         void TrackMigrationCleanupStart(string trackingId, string screenName);
 
         void TrackPageView(string pageName);
+
+        /// <summary>
+        /// The free AI promotion dialog, shown and its "Try now" clicked, with what opened it.
+        /// </summary>
+        void TrackAIPromoFreeShown(string triggeredBy);
+
+        void TrackAIPromoFreeClicked(string triggeredBy);
 
         /// <summary>
         /// The map is keyed by extension name and holds the default executable for each.

@@ -24,6 +24,7 @@ namespace MiraLor.Utils.Analytics
 
         public void TrackPurchaseSuccess(string flow, string discountCode, string product, string inApp, string billingPeriod, string trialPeriod, GA4UserFlowData userFlowData, string offerType, bool isSubscription, bool hasTrial) { }
         public void TrackPurchaseSuccess(MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt.UwpUpgradeResult upgradeResult, string inApp, bool isTrialAvailable, GA4UserFlowData userFlowData) { }
+        public void TrackPurchaseSuccess(string lastFreeTrialPeriodType, string paymentMethod, string item_name, string item_id, string subscriptionPeriod, string freeTrialPeriod, string currencyCode, double value, int quantity, GA4UserFlowData userFlowData, string source, bool isSubscription = false, bool hasTrial = false, string description = null) { }
         public void TrackTrialWithoutCardStarted(GA4UserFlowData userFlowData, string offerType, string screenName) { }
         public void TrackPremiumHintShown(GA4UserFlowData userFlowData, bool isTrialAvailable) { }
         public void TrackPremiumHintShown(GA4UserFlowData userFlowData) { }
@@ -102,6 +103,8 @@ namespace MiraLor.Utils.Analytics
         public void TrackMigrationCleanupDecline(string trackingId, string screenName) { }
         public void TrackMigrationCleanupStart(string trackingId, string screenName) { }
         public void TrackPageView(string pageName) { }
+        public void TrackAIPromoFreeShown(string triggeredBy) { }
+        public void TrackAIPromoFreeClicked(string triggeredBy) { }
         public void TrackDefaultAppExtension(IReadOnlyDictionary<string, string> extensionNameDefaultExeMap, bool isFirstOpen) { }
         public void TrackApplicationThemeApplied(QuareFen.Wpf.Themes.ApplicationTheme theme, QuareFen.Wpf.Themes.UserPreferenceThemeMode userPreferenceThemeMode, QuareFen.Wpf.Themes.ThemeChangeTrigger source) { }
         public void TrackDocumentThemeApplied(QuareFen.Wpf.Themes.ApplicationTheme themeDocument, QuareFen.Wpf.Themes.ApplicationTheme themeApplication, QuareFen.Wpf.Themes.DocumentThemeChangeTrigger source) { }

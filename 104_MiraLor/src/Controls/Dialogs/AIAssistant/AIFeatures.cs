@@ -12,7 +12,7 @@ namespace MiraLor.Controls.Dialogs.AIAssistant
         {
             // Converter called outside a binding, so target type and parameter are null; a
             // non-string result leaves the description null.
-            string costDescription = new TokensToSpecificFormatConverter()
+            string costDescription = new AITokensToSpecificFormatConverter()
             {
                 Key = "AIFeatureEnhancedWritingDescription"
             }.Convert(tokens, null, null, CultureInfo.InvariantCulture) as string;

@@ -2,6 +2,7 @@ using MiraLor.Controls.Dialogs.DialogStepTransitions;
 using MiraLor.Controls.Dialogs.TransitionArguments;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
@@ -231,7 +232,7 @@ namespace MiraLor.Controls.Dialogs.AIAssistant
             RaisePropertyChanged(nameof(SelectedConsumable));
         }
 
-        private async Task InitConsumables(IEnumerable<AIConsumableConfig> consumableConfigs)
+        private async Task InitConsumables(IEnumerable<OfficeSuite.TagManager.Consumables.ConsumableConfig> consumableConfigs)
         {
             // Assigned before any await, so SelectedConsumable sees an empty collection rather
             // than null while loading.
@@ -294,10 +295,7 @@ namespace MiraLor.Controls.Dialogs.AIAssistant
             {
                 QuareFen.Logging.Log.WriteError(nameof(BuyAITokensViewModel), "Failed to init consumables with ex: {0}", ex);
 
-                telemetry.SendException(
-                    message: "Failed to init AI consumables.",
-                    ex: ex,
-                    lowImportance: false);
+                telemetry.SendException("Failed to init AI consumables.", ex);
 
                 // The wizard is closed here, and the rethrow lets OnNavigatedTo log the failure
                 // and show the error dialog.

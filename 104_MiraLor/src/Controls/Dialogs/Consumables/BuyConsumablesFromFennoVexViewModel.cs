@@ -12,6 +12,7 @@ using MiraLor.Controls.Dialogs.TransitionArguments;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Results;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
@@ -66,7 +67,7 @@ namespace MiraLor.Controls.Dialogs.Consumables
 
         protected override void BuyConsumables()
         {
-            ga4Analytics.TrackPremiumClicked(userFlowData, ConsumableID.AnalyticsScreenName, "add-on", sinceCreation: timeOfCreationUtc.SinceUtcNow());
+            ga4Analytics.TrackPremiumClicked(userFlowData, ConsumableID.AnalyticsScreenName, "add-on", timeOfCreationUtc.SinceUtcNow());
             try
             {
                 // Throws if the selected in-app has no cart parameters; the catch then ends the

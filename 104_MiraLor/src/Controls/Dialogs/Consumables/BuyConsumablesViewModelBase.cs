@@ -12,6 +12,7 @@ using MiraLor.Controls.Dialogs.Login;
 using MiraLor.Controls.Dialogs.MultiplePlans;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
@@ -139,7 +140,7 @@ namespace MiraLor.Controls.Dialogs.Consumables
             {
                 InAppIds = consumableInApps
             };
-            Bag.User user = brivoViaService.User;
+            Login.Bag.User user = brivoViaService.User;
             Task<ConsumableSettings> consumableSettingsTask;
             // Signed-in users query settings with their account and token; others use the
             // anonymous request.

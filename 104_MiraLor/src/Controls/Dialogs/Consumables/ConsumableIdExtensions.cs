@@ -14,9 +14,9 @@ namespace MiraLor.Controls.Dialogs.Consumables
             switch (consumableId.BrivoViaId)
             {
                 case "torlatix":
-                    return (long)CrossProcessEventType.Torlatix;
+                    return OfficeSuite.InterProcessCommunication.CrossProcessEventTypes.TorlatixConsumableUpdate;
                 case "text_ai":
-                    return (long)CrossProcessEventType.AI;
+                    return OfficeSuite.InterProcessCommunication.CrossProcessEventTypes.TextAIConsumableUpdate;
                 default:
                     throw new ArgumentException("Unknown consumable id.");
             }

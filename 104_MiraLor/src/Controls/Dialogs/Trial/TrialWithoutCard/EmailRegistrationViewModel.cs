@@ -6,6 +6,7 @@ using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.Exceptions.Extensions;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.BrivoVia.AppInfo;
 using MiraLor.SingleSign;
 using MiraLor.Utils.Analytics;
@@ -267,7 +268,7 @@ namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard
                 // the trial is started, because starting the trial needs a signed-in user.
                 var response = await brivoViaService.Api.RegisterOrSignInNoPassword(Email, CancellationToken.None);
 
-                await loginDataHandler.Handle(response, LoginType, CancellationToken.None, clickedBy: ClickedBy);
+                await loginDataHandler.Handle(response, LoginType, CancellationToken.None, null, null, ClickedBy);
 
                 SaveUserData(response);
 
@@ -294,9 +295,9 @@ namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard
             {
                 ErrorText = LocalizersRegistry.Localize("EmailRegistration_AccountAlreadyExist");
             }
-            catch (BrivoViaException ex)
+            catch (MiraLor.BrivoVia.Errors.BrivoViaException ex)
             {
-                ErrorText = ex.Localize();
+                ErrorText = ex.GetLocalizedErrorMessage();
             }
             catch (Exception ex)
             {

@@ -3,10 +3,8 @@ using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Localization;
 using OfficeSuite.BrivoVia.Data.SavePayment;
-using OfficeSuite.BrivoVia.Types;
 using OfficeSuite.BrivoVia.Contracts;
 using System;
-using System.Ext;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,6 +12,7 @@ using MiraLor.BrivoVia.Features;
 using MiraLor.ABTests;
 using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 
 namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard;
 
@@ -24,7 +23,7 @@ namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard;
 public class TrialSubscriptionProcessor(IBrivoViaService brivoViaService,
     IProductFeatures productFeatures,
     AppMode.IApplicationMode applicationMode,
-    QuarefenRegistries registries,
+    QuareFen.Configuration.Installer.IInstallDataRegistries registries,
     IABTestGroup abTestGroup,
     FirstStartUpDateProvider firstStartUpDateProvider,
     CountryCodeProvider countryCodeProvider,
@@ -37,7 +36,7 @@ public class TrialSubscriptionProcessor(IBrivoViaService brivoViaService,
     private readonly FirstStartUpDateProvider firstStartUpDateProvider = firstStartUpDateProvider;
     private readonly CountryCodeProvider countryCodeProvider = countryCodeProvider;
     private readonly Func<ApplicationID> moduleIdProvider = moduleIdProvider;
-    private readonly QuarefenRegistries registries = registries;
+    private readonly QuareFen.Configuration.Installer.IInstallDataRegistries registries = registries;
 
     public async Task<TrialProcessResult> Process(string inApp, GA4UserFlowData userFlowData, CancellationToken ct)
     {
@@ -70,7 +69,7 @@ public class TrialSubscriptionProcessor(IBrivoViaService brivoViaService,
         // Features and channel products are refreshed and passed to HandlePurchaseData before the
         // checks, so IsPremium and the expiring-subscription flag reflect the server state.
         var userExtendedFeatures = await brivoViaService.Api.GetExtendedFeatures(brivoViaService.User.Account,
-            brivoViaService.User.Token, productFeatures.Features, CancellationToken.None);
+            brivoViaService.User.Token, productFeatures.Features, null, CancellationToken.None);
 
         var channelProducts = await brivoViaService.Api.GetChannelProducts(brivoViaService.User.Account,
             brivoViaService.User.Token,
@@ -97,7 +96,7 @@ public class TrialSubscriptionProcessor(IBrivoViaService brivoViaService,
         return new TrialProcessResult(false, LocalizersRegistry.Localize("OSM_GenericErrorMessage"));
     }
 
-    private async Task<Payment> CreatePayment(string inApp, GA4UserFlowData userFlowData)
+    private async Task<OfficeSuite.BrivoVia.Data.SavePayment.Payment> CreatePayment(string inApp, GA4UserFlowData userFlowData)
     {
         // Retrieve additional information for the payment payload
         registries.TryReadInstallerId(out string installerId);
@@ -108,7 +107,7 @@ public class TrialSubscriptionProcessor(IBrivoViaService brivoViaService,
         ApplicationID moduleId = moduleIdProvider();
 
         // Create the payment object
-        return new Payment
+        return new OfficeSuite.BrivoVia.Data.SavePayment.Payment
         {
             InAppItemId = inApp,
             Origin = "TRIAL_WITH_REGISTRATION",
