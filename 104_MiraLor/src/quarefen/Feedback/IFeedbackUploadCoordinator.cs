@@ -1,3 +1,5 @@
+using System;
+
 namespace QuareFen.Feedback;
 
 /// <summary>
@@ -7,4 +9,14 @@ public interface IFeedbackUploadCoordinator
 {
     /// <summary>True while a feedback package is on its way.</summary>
     bool IsSending { get; }
+
+    /// <summary>What the upload is doing now, or null.</summary>
+    string StatusText { get; }
+
+    /// <summary>The share of the package sent, from 0 to 1.</summary>
+    event EventHandler<double> ProgressChanged;
+
+    event EventHandler<FeedbackUploadFinishedEventArgs> Finished;
+
+    void Cancel();
 }

@@ -10,6 +10,7 @@ using QuareFen.ScreenRecording;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.Feedback;
+using MiraLor.Controls.RecordFeedback;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using Prism.Commands;
