@@ -50,7 +50,7 @@ namespace MiraLor.Dialogs.ViewModels
         /// Only one of the two provider fields is assigned per run. Lambdas that read the other
         /// field must only be registered on the matching branch.
         /// </summary>
-        private WpfTagManagerConfigProvider _wpfProvider;
+        private DraraTorTagManagerConfigProvider _wpfProvider;
         private UwpTagManagerConfigProvider _uwpProvider;
 
         public OfficeSuiteTagManagerConfigViewModel(IUwpIdentifier uwpIdentifier)
@@ -69,7 +69,7 @@ namespace MiraLor.Dialogs.ViewModels
             // field, and that field is filled only in this branch.
             if (_uwpIdentifier.IsRunningAsUwp())
             {
-                _uwpProvider = CommonServiceLocator.ServiceLocator.Current
+                _uwpProvider = global::CommonServiceLocator.ServiceLocator.Current
                     .GetInstance<UwpTagManagerConfigProvider>();
                 provider = _uwpProvider;
 
@@ -100,8 +100,8 @@ namespace MiraLor.Dialogs.ViewModels
             }
             else
             {
-                _wpfProvider = CommonServiceLocator.ServiceLocator.Current
-                    .GetInstance<WpfTagManagerConfigProvider>();
+                _wpfProvider = global::CommonServiceLocator.ServiceLocator.Current
+                    .GetInstance<DraraTorTagManagerConfigProvider>();
                 provider = _wpfProvider;
 
                 AddConfiguration(new NameActionPair("GetAbandonedPurchaseConfig",
@@ -195,7 +195,7 @@ namespace MiraLor.Dialogs.ViewModels
                 Append(sb, nameof(config.AIAssistantEnabled), config.AIAssistantEnabled);
                 // Only the enabled flag is printed, but the default check compares the whole
                 // configuration object.
-                SendToOutput(sb, config == AIAssistantConfiguration.Default);
+                SendToOutput(sb, config == AIAssistantConfiguration.DefaultWpf);
             };
         }
 
@@ -333,7 +333,7 @@ namespace MiraLor.Dialogs.ViewModels
         {
             return () =>
             {
-                var config = provider.TranslationConfiguration;
+                var config = new TranslationConfiguration(provider.GetIsTranslationEnabled());
                 SendToOutput(config, config == TranslationConfiguration.Default);
             };
         }

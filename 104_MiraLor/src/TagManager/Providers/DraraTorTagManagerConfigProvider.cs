@@ -39,9 +39,14 @@ using MiraLor.TagManager.Providers.SurveyDuringUsage;
 using MiraLor.TagManager.Providers.Translation;
 using MiraLor.TagManager.Providers.UserResearch;
 using MiraLor.TagManager.Providers.ViewMode;
+using MiraLor.TagManager.Providers.WinBack;
+using MiraLor.TagManager.Providers.AIAssistant;
 using MiraLor.TagManager.Providers.Word;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
+using OfficeSuite.TagManager.AIAssistant;
+using OfficeSuite.TagManager.OneStep;
+using OfficeSuite.TagManager.WinBack;
 
 namespace MiraLor.TagManager.Providers;
 
@@ -96,6 +101,9 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
     IWinbackAdmission,
     IWebPaywallConfigProvider,
     IWordPageLayoutConfigProvider,
+    IWinBackConfigurationProvider,
+    IAIAssistantConfigProvider,
+    IOneStepConfigProvider,
     IFileMenuConfigurationProvider,
     IPromotionsVersionConfigProvider,
     IUserResearchConfigurationProvider,
@@ -604,4 +612,81 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
     public int GetWordPageLayoutVersion() => GetWordPageLayoutVersionOrDefault();
 
     public uint GetBrivoViaPromotionsVersion() => GetBrivoViaPromotionsVersionOrDefault();
+
+    // No part holds the tag keys of the AI assistant or of the one-step offer: the desktop defaults.
+    public AIAssistantConfiguration AIAssistantConfiguration => AIAssistantConfiguration.DefaultWpf;
+
+    public OneStepConfiguration GetOneStepConfig() => OneStepConfiguration.Default;
+
+    public WinBackConfiguration GetWinBackConfig()
+    {
+        var tagManager = GarnoVia;
+        var severities = new Dictionary<WinBackSeverity, int>();
+        if (tagManager.TryGetInt("winBackSeverityHigh", out int severityHigh))
+        {
+            severities.Add(WinBackSeverity.High, severityHigh);
+        }
+
+        if (tagManager.TryGetInt("winBackSeverityNormal", out int severityNormal))
+        {
+            severities.Add(WinBackSeverity.Normal, severityNormal);
+        }
+
+        if (tagManager.TryGetInt("winBackSeverityLow", out int severityLow))
+        {
+            severities.Add(WinBackSeverity.Low, severityLow);
+        }
+
+        // Custom rules apply only when at least one severity is set and the rule count is
+        // positive; otherwise the whole default is returned.
+        if (severities.Any() &&
+            tagManager.TryGetInt("winBackDisplayRulesCount", out int displayRulesCount) &&
+            displayRulesCount > 0)
+        {
+            var displayRulesConfigs = new List<DisplayRuleConfig>();
+            string displayRulePeriodSymbol = "winBackDisplayRule{0}Period";
+            string displayRuleMaxViewsSymbol = "winBackDisplayRule{0}MaxViews";
+            string displayRuleFrequencySymbol = "winBackDisplayRule{0}Frequency";
+            string displayRuleMaxViewsPerDaySymbol = "winBackDisplayRule{0}MaxViewsPerDay";
+            // Rules are indexed from 0, for example a count of 2 reads
+            // winBackDisplayRule0Period and winBackDisplayRule1Period. An incomplete rule is
+            // skipped, not defaulted, so fewer rules than the count can come back.
+            for (int i = 0; i < displayRulesCount; i++)
+            {
+                if (tagManager.TryGetString(string.Format(displayRulePeriodSymbol, i), out string periodAsString) &&
+                    TryParseWinBackPeriod(periodAsString, out DisplayRulePeriod period) &&
+                    tagManager.TryGetInt(string.Format(displayRuleMaxViewsSymbol, i), out int maxViews) &&
+                    tagManager.TryGetInt(string.Format(displayRuleFrequencySymbol, i), out int frequency) &&
+                    tagManager.TryGetInt(string.Format(displayRuleMaxViewsPerDaySymbol, i), out int maxViewsPerDay))
+                {
+                    displayRulesConfigs.Add(new DisplayRuleConfig(period, maxViews, maxViewsPerDay, frequency));
+                }
+            }
+
+            return new WinBackConfiguration(severities, displayRulesConfigs);
+        }
+
+        return WinBackConfiguration.Default;
+    }
+
+    private bool TryParseWinBackPeriod(string periodAsString, out DisplayRulePeriod period)
+    {
+        try
+        {
+            // Expects "a-b", as in "1-30" giving 1 and 30; any extra parts are ignored, and a
+            // missing part or non-number makes the parse fail.
+            int[] splitValues = periodAsString
+                .Split('-')
+                .Select(int.Parse)
+                .ToArray();
+
+            period = new DisplayRulePeriod(splitValues[0], splitValues[1]);
+            return true;
+        }
+        catch
+        {
+            period = null!;
+            return false;
+        }
+    }
 }

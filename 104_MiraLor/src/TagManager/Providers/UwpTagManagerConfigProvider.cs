@@ -89,7 +89,8 @@ namespace MiraLor.TagManager.Providers
         IPromotionsVersionConfigProvider,
         IFileMenuConfigurationProvider,
         IUserResearchConfigurationProvider,
-        IQuickInvoiceConfigProvider
+        IQuickInvoiceConfigProvider,
+        IOneStepConfigProvider
     {
         /// <summary>
         /// Passed through to the view mode lookup only, so the debug switch reaches that one
@@ -279,6 +280,9 @@ namespace MiraLor.TagManager.Providers
         /// slot 1 malformed gives 2 parsed plans, 2 != 3, so the default is returned. Max 4 always
         /// falls back to the default.
         /// </summary>
+        // No part holds the tag keys of the one-step offer: the store default.
+        public OfficeSuite.TagManager.OneStep.OneStepConfiguration GetOneStepConfig() => OfficeSuite.TagManager.OneStep.OneStepConfiguration.DefaultUwp;
+
         public UwpMultiInAppsConfiguration GetUwpMultiInAppsConfig()
         {
             if (GarnoVia.TryGetInt("multiplePlansMaxInApps", out int multiplePlansMaxInApps))
