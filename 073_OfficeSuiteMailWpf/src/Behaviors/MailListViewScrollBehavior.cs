@@ -1,4 +1,5 @@
 using OfficeSuite.Framework;
+using QuareFen;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -34,7 +34,7 @@ internal class AvatarChainVisibilityConverter : IMultiValueConverter
             // The avatar appears on the thread row in thread mode and on each message in
             // individual mode, never on a message inside a thread.
             if ((mode == ViewMode.Threads && itemType == typeof(MailThreadListItemViewModel))
-            || (mode == ViewMode.Individual && itemType == typeof(MailMessageListItemViewModel)))
+            || (mode == ViewMode.Messages && itemType == typeof(MailMessageListItemViewModel)))
             {
                 result |= AvatarChainVisibility.Avatar;
             }

@@ -6,7 +6,7 @@ using System.Windows.Data;
 using OfficeSuite.Organizer.Wpf.Core;
 
 /// <summary>
-/// Picks the sender label for folders flagged UseSent and the recipient label for every other
+/// Picks the sender label for folders flagged ShowSenders and the recipient label for every other
 /// folder.
 /// </summary>
 public class FolderToTextConverter : IValueConverter
@@ -20,7 +20,7 @@ public class FolderToTextConverter : IValueConverter
         // A null value throws on the unbox.
         var folderOptions = (FolderOptions)value;
 
-        if (folderOptions.HasFlag(FolderOptions.UseSent))
+        if (folderOptions.HasFlag(FolderOptions.ShowSenders))
         {
             return this.SenderText;
         }

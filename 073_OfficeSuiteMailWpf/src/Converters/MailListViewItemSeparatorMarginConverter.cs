@@ -34,7 +34,7 @@ internal class MailListViewItemSeparatorMarginConverter : IMultiValueConverter
         if (mode == ViewMode.Threads
             && ((itemType == typeof(MailThreadListItemViewModel) && !useThreadedItems)
                 || (itemType == typeof(MailMessageListItemViewModel) && chainPosition == ChainPosition.Last))
-            || (mode == ViewMode.Individual && itemType == typeof(MailMessageListItemViewModel)))
+            || (mode == ViewMode.Messages && itemType == typeof(MailMessageListItemViewModel)))
         {
             return new Thickness(0, 0, 0, 0);
         }

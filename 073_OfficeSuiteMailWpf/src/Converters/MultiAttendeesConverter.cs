@@ -63,8 +63,6 @@ public class MultiAttendeesConverter : IMultiValueConverter
                     return OfficeStrings.OSM_ParticipantRole_Chair;
                 case ParticipationRole.NonParticipant:
                     return OfficeStrings.OSM_ParticipantRole_NonParticipant;
-                case ParticipationRole.Other:
-                    return OfficeStrings.OSM_ParticipantRole_Other;
             }
         }
         else if (obj is ParticipationStatus participationStatus)

@@ -49,7 +49,7 @@ internal static class ListDataManagerHelper
         {
             switch( sortProperties[ propertyIndex ].Type )
             {
-                case SortPropertyType.DeliveryDate:
+                case SortPropertyType.ReceivedDate:
                     comparables[ propertyIndex ] = message.UtcDeliveryDate;
                     break;
                 case SortPropertyType.Id:
@@ -63,13 +63,13 @@ internal static class ListDataManagerHelper
                 case SortPropertyType.Subject:
                     comparables[ propertyIndex ] = message.Subject;
                     break;
-                case SortPropertyType.SenderText:
+                case SortPropertyType.From:
                     comparables[ propertyIndex ] = message.SenderCache;
                     break;
-                case SortPropertyType.ToCc:
+                case SortPropertyType.To:
                     comparables[ propertyIndex ] = message.ToCache;
                     break;
-                case SortPropertyType.Read:
+                case SortPropertyType.Unread:
                     // Inverted: unread gives true. Since false sorts before true, an ascending
                     // sort puts read messages first.
                     comparables[ propertyIndex ] = !message.CombinedFlags.HasFlag( MailMessageFlags.Seen );
@@ -81,7 +81,7 @@ internal static class ListDataManagerHelper
                     // Cast so importance compares by its numeric value.
                     comparables[ propertyIndex ] = (int)message.Importance;
                     break;
-                case SortPropertyType.Attachment:
+                case SortPropertyType.HasAttachments:
                     comparables[ propertyIndex ] = message.HasAttachments;
                     break;
                 case SortPropertyType.IsDraft:

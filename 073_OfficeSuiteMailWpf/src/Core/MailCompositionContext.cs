@@ -21,7 +21,7 @@ public class MailCompositionContext
 	/// </summary>
 	public IEnumerable<AccountItem> Rfc822Messages { get; set; } = Enumerable.Empty<AccountItem>();
 
-	public MailComposeType MailComposeType { get; set; } = MailComposeType.NewMail;
+	public MailComposeType MailComposeType { get; set; } = MailComposeType.New;
 
 	public bool ShouldAskToSaveWithoutChanges { get; set; } = false;
 	// These metadata are set from an already saved draft from an open in design action

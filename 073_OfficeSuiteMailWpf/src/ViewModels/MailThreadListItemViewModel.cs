@@ -350,7 +350,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 Subject = subject;
                 SenderCache = string.Join("; ", senders);
                 ToCache = string.Join("; ", to);
-                Title = TitleDisplayMode == TitleDisplayMode.FromTitle ? SenderCache : ToCache;
+                Title = TitleDisplayMode == TitleDisplayMode.Senders ? SenderCache : ToCache;
                 // These .Value calls cannot fail: the loop ran at least once, so each nullable was
                 // assigned.
                 UtcDeliveryDate = utcDeliveryDate.Value;

@@ -54,7 +54,7 @@ namespace OfficeSuite.Mail.Wpf.Windows.Services
 
                 this.ShowWindow(new MailCompositionContext
                 {
-                    MailComposeType = MailComposeType.NewMail,
+                    MailComposeType = MailComposeType.New,
                     OutgoingAccount = outgoingAccount,
                     NewMessage = newMessage,
                     InReplyOfMessage = null,
