@@ -17,132 +17,125 @@ namespace Spreadsheet.Descriptors
         {
             switch (insertType)
             {
-                case InsertType.ColumnClustered:
+                case InsertType.COLUMN_CLUSTERED:
                     return OfficeStrings.COLUMN_CLUSTERED;
-                case InsertType.ColumnStacked:
+                case InsertType.COLUMN_STACKED:
                     return OfficeStrings.COLUMN_STACKED;
-                case InsertType.ColumnStackedPercent:
+                case InsertType.COLUMN_STACKED_PERCENT:
                     return OfficeStrings.COLUMN_STACKED_PERCENT;
-                case InsertType.Column3DClustered:
+                case InsertType.COLUMN_CLUSTERED_3D:
                     return OfficeStrings.COLUMN_CLUSTERED_3D;
-                case InsertType.Column3DStacked:
+                case InsertType.COLUMN_STACKED_3D:
                     return OfficeStrings.COLUMN_STACKED_3D;
-                case InsertType.Column3DStackedPercent:
+                case InsertType.COLUMN_STACKED_PERCENT_3D:
                     return OfficeStrings.COLUMN_STACKED_PERCENT_3D;
-                case InsertType.Column3D:
+                case InsertType.COLUMN_3D:
                     return OfficeStrings.COLUMN_3D;
                 // Line, Pie, Area, Map and Histogram read from SharedStrings rather than
                 // OfficeStrings, so renaming or moving those keys must be done in that resource
                 // set.
-                case InsertType.Line:
+                case InsertType.LINE:
                     return QuareFen.Localization.Resources.SharedStrings.LINE;
-                case InsertType.LineStacked:
+                case InsertType.LINE_STACKED:
                     return OfficeStrings.LINE_STACKED;
-                case InsertType.LineStackedPercent:
+                case InsertType.LINE_STACKED_PERCENT:
                     return OfficeStrings.LINE_STACKED_PERCENT;
-                case InsertType.LineMarkers:
+                case InsertType.LINE_MARKERS:
                     return OfficeStrings.LINE_MARKERS;
-                case InsertType.LineStackedMarkers:
+                case InsertType.LINE_STACKED_MARKERS:
                     return OfficeStrings.LINE_STACKED_MARKERS;
-                case InsertType.LineStackedPercentMarkers:
+                case InsertType.LINE_STACKED_PERCENT_MARKERS:
                     return OfficeStrings.LINE_STACKED_PERCENT_MARKERS;
-                case InsertType.Line3D:
+                case InsertType.LINE_3D:
                     return OfficeStrings.LINE_3D;
-                case InsertType.Pie:
+                case InsertType.PIE:
                     return QuareFen.Localization.Resources.SharedStrings.PIE;
-                case InsertType.Pie3D:
+                case InsertType.PIE_3D:
                     return OfficeStrings.PIE_3D;
-                case InsertType.PiePieOf:
+                case InsertType.PIE_PIE_OF:
                     return OfficeStrings.PIE_PIE_OF;
-                case InsertType.PieBarOf:
+                case InsertType.PIE_BAR_OF:
                     return OfficeStrings.PIE_BAR_OF;
-                case InsertType.Doughnut:
+                case InsertType.DOUGHNUT:
                     return OfficeStrings.DOUGHNUT;
-                case InsertType.BarClustered:
+                case InsertType.BAR_CLUSTERED:
                     return OfficeStrings.BAR_CLUSTERED;
-                case InsertType.BarStacked:
+                case InsertType.BAR_STACKED:
                     return OfficeStrings.BAR_STACKED;
-                case InsertType.BarStackedPercent:
+                case InsertType.BAR_STACKED_PERCENT:
                     return OfficeStrings.BAR_STACKED_PERCENT;
-                case InsertType.Bar3DClustered:
+                case InsertType.BAR_CLUSTERED_3D:
                     return OfficeStrings.BAR_CLUSTERED_3D;
-                case InsertType.Bar3DStacked:
+                case InsertType.BAR_STACKED_3D:
                     return OfficeStrings.BAR_STACKED_3D;
-                case InsertType.Bar3DStackedPercent:
+                case InsertType.BAR_STACKED_PERCENT_3D:
                     return OfficeStrings.BAR_STACKED_PERCENT_3D;
-                case InsertType.Area:
+                case InsertType.AREA:
                     return QuareFen.Localization.Resources.SharedStrings.AREA;
-                case InsertType.AreaStacked:
+                case InsertType.AREA_STACKED:
                     return OfficeStrings.AREA_STACKED;
-                case InsertType.AreaStackedPercent:
+                case InsertType.AREA_STACKED_PERCENT:
                     return OfficeStrings.AREA_STACKED_PERCENT;
-                case InsertType.Area3D:
+                case InsertType.AREA_3D:
                     return OfficeStrings.AREA_3D;
-                case InsertType.Area3DStacked:
+                case InsertType.AREA_STACKED_3D:
                     return OfficeStrings.AREA_STACKED_3D;
-                case InsertType.Area3DStackedPercent:
+                case InsertType.AREA_STACKED_PERCENT_3D:
                     return OfficeStrings.AREA_STACKED_PERCENT_3D;
-                case InsertType.Scatter:
+                case InsertType.SCATTER:
                     return OfficeStrings.SCATTER;
-                case InsertType.ScatterLineSmoothMarkers:
+                case InsertType.SCATTER_LINE_SMOOTH_MARKERS:
                     return OfficeStrings.SCATTER_LINE_SMOOTH_MARKERS;
-                case InsertType.ScatterLineSmooth:
+                case InsertType.SCATTER_LINE_SMOOTH:
                     return OfficeStrings.SCATTER_LINE_SMOOTH;
-                case InsertType.ScatterLineStraightMarkers:
+                case InsertType.SCATTER_LINE_STRAIGHT_MARKERS:
                     return OfficeStrings.SCATTER_LINE_STRAIGHT_MARKERS;
-                case InsertType.ScatterLineStraight:
+                case InsertType.SCATTER_LINE_STRAIGHT:
                     return OfficeStrings.SCATTER_LINE_STRAIGHT;
-                case InsertType.Bubble:
+                case InsertType.BUBBLE:
                     return OfficeStrings.BUBBLE;
-                case InsertType.Bubble3D:
+                case InsertType.BUBBLE_3D:
                     return OfficeStrings.BUBBLE_3D;
                 // Stock variants differ only by which series they need: high-low-close,
                 // open-high-low-close, and the same two with a leading volume series.
-                case InsertType.StockHLC:
+                case InsertType.STOCK_HLC:
                     return OfficeStrings.STOCK_HLC;
-                case InsertType.StockOHLC:
+                case InsertType.STOCK_OHLC:
                     return OfficeStrings.STOCK_OHLC;
-                case InsertType.StockVHLC:
+                case InsertType.STOCK_VHLC:
                     return OfficeStrings.STOCK_VHLC;
-                case InsertType.StockVOHLC:
+                case InsertType.STOCK_VOHLC:
                     return OfficeStrings.STOCK_VOHLC;
-                case InsertType.Surface3D:
+                case InsertType.SURFACE_3D:
                     return OfficeStrings.SURFACE_3D;
-                case InsertType.SurfaceWireframe3D:
+                case InsertType.SURFACE_WIREFRAME_3D:
                     return OfficeStrings.SURFACE_WIREFRAME_3D;
-                case InsertType.SurfaceContour:
+                case InsertType.SURFACE_CONTOUR:
                     return OfficeStrings.SURFACE_CONTOUR;
-                case InsertType.SurfaceWireframeContour:
+                case InsertType.SURFACE_WIREFRAME_CONTOUR:
                     return OfficeStrings.SURFACE_WIREFRAME_CONTOUR;
-                case InsertType.Radar:
+                case InsertType.RADAR:
                     return OfficeStrings.RADAR;
-                case InsertType.RadarMarker:
+                case InsertType.RADAR_MARKER:
                     return OfficeStrings.RADAR_MARKER;
-                case InsertType.RadarFilled:
+                case InsertType.RADAR_FILLED:
                     return OfficeStrings.RADAR_FILLED;
-                case InsertType.Map:
+                case InsertType.MAP:
                     return QuareFen.Localization.Resources.SharedStrings.MAP;
-                case InsertType.Treemap:
+                case InsertType.TREEMAP:
                     return OfficeStrings.TREEMAP;
-                case InsertType.Sunburst:
+                case InsertType.SUNBURST:
                     return OfficeStrings.SUNBURST;
-                case InsertType.Histogram:
+                case InsertType.HISTOGRAM:
                     return QuareFen.Localization.Resources.SharedStrings.HISTOGRAM;
-                case InsertType.Pareto:
+                case InsertType.PARETO:
                     return OfficeStrings.PARETO;
-                case InsertType.BoxAndWhisker:
+                case InsertType.BOX_AND_WHISKER:
                     return OfficeStrings.BOX_AND_WHISKER;
-                case InsertType.Waterfall:
+                case InsertType.WATERFALL:
                     return OfficeStrings.WATERFALL;
-                case InsertType.Funnel:
+                case InsertType.FUNNEL:
                     return OfficeStrings.FUNNEL;
-                // OpenHighLowClose and SparkLine deliberately get no name here, which matches the
-                // default branch; adding a label for either means adding its own return before the
-                // default.
-                case InsertType.OpenHighLowClose:
-                    return string.Empty;
-                case InsertType.SparkLine:
-                    return string.Empty;
                 // Any enum value added later without a case here falls through to an empty name
                 // rather than throwing, so a missing entry shows up as a blank label, not an
                 // error.

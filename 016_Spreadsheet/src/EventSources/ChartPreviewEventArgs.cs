@@ -10,6 +10,6 @@ namespace Spreadsheet.EventSources
         public uint? LayoutIndex { get; set; }
         public int? StyleId { get; set; }
         public uint? ColorIndex { get; set; }
-        public ChartType? ChartType { get; set; }
+        public DocumentLibrary.InsertType? ChartType { get; set; }
     }
 }

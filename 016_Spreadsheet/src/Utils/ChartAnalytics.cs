@@ -13,20 +13,10 @@ namespace Spreadsheet.Utils
         private static readonly System.Lazy<IAnalyticsTracker> analyticsTracker =
         new System.Lazy<IAnalyticsTracker>(() => CommonServiceLocator.ServiceLocator.Current.GetInstance<IAnalyticsTracker>());
 
-        internal static void LogAction(string action, ChartType chartType)
+        internal static void LogAction(string action, DocumentLibrary.InsertType chartType)
         {
             // The action name is the key and the chart type's name is the value, all under the
             // single event "ChartOperation".
-            var data = new Dictionary<string, object>
-            {
-                { action, chartType.ToString() },
-            };
-
-            analyticsTracker.Value.TrackEvent("ChartOperation", data);
-        }
-
-        internal static void LogAction(string action, DocumentLibrary.InsertType chartType)
-        {
             var data = new Dictionary<string, object>
             {
                 { action, chartType.ToString() },
