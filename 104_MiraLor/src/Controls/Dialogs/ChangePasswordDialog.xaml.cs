@@ -92,7 +92,7 @@ namespace MiraLor.Controls.Dialogs
                 // Display a message to the user
                 PasswordError.Text = SharedStrings.NoConnectionError;
             }
-            catch (OfficeSuite.BrivoVia.Exceptions.BrivoViaException ex)
+            catch (MiraLor.BrivoVia.Errors.BrivoViaException ex)
             {
                 PasswordError.Text = ex.GetLocalizedErrorMessage();
             }
