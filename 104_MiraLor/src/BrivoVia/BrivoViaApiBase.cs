@@ -250,7 +250,10 @@ namespace MiraLor.BrivoVia
             var code = result["code"];
             if (code != null)
             {
-                throw new ServerCodeErrorException(code.Value<string>(), command);
+                throw new ServerCodeErrorException(code.Value<string>(), command)
+                {
+                    Payload = (result["payload"] as JObject)?.ToObject<ServerCodeErrorPayload>()
+                };
             }
         }
 

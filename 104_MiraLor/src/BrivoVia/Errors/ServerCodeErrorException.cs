@@ -22,5 +22,11 @@ namespace MiraLor.BrivoVia.Errors
         public string CodeName { get; }
 
         public string Command { get; }
+
+        /// <summary>
+        /// What the service added to the error, such as the account that already used a key; null
+        /// when it added nothing.
+        /// </summary>
+        public ServerCodeErrorPayload Payload { get; init; }
     }
 }

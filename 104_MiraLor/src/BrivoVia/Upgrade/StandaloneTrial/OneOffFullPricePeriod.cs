@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Monetization.Premium;
+using MiraLor.AppMode;
+using OfficeSuite.BrivoVia.Conversions;
 using MiraLor.TagManager.Providers.AutoTrial;
 using MiraLor.Utils;
 
@@ -9,12 +10,12 @@ namespace MiraLor.BrivoVia.Upgrade.StandaloneTrial;
 
 public class OneOffFullPricePeriod : IOneOffFullPricePeriod
 {
-    private readonly IPremiumState premiumState;
+    private readonly IApplicationMode premiumState;
     private readonly IOneOffUpsellConfigProvider oneOffUpsellConfigProvider;
     private readonly IDateTimeProvider dateTimeProvider;
 
     public OneOffFullPricePeriod(
-        IPremiumState premiumState,
+        IApplicationMode premiumState,
         IOneOffUpsellConfigProvider oneOffUpsellConfigProvider,
         IDateTimeProvider dateTimeProvider)
     {
@@ -53,14 +54,14 @@ public class OneOffFullPricePeriod : IOneOffFullPricePeriod
     private long? GetTrialEnd()
     {
         // A standalone trial without ValidTo falls through to the expired subscriptions.
-        if (premiumState.TryGetStandaloneTrial(out QuareFen.BrivoVia.Data.SubscriptionData standaloneTrial) &&
+        if (premiumState.TryGetStandaloneTrial(out OfficeSuite.BrivoVia.Data.SubscriptionResult standaloneTrial) &&
             standaloneTrial.ValidTo.HasValue)
         {
             return standaloneTrial.ValidTo;
         }
 
         QuareFen.BrivoVia.Data.IPurchaseInfo purchase = premiumState.Purchase;
-        QuareFen.BrivoVia.Data.ExpiredSubscriptionData[] expiredSubscriptions = purchase?.ExpiredSubscriptions;
+        System.Collections.Generic.IEnumerable<OfficeSuite.BrivoVia.Data.ExpiredSubscription> expiredSubscriptions = purchase?.ExpiredSubscriptions;
         if (expiredSubscriptions == null)
         {
             return null;

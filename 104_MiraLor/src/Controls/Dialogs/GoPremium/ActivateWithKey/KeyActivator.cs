@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using QuareFen.InAppPurchase;
 using QuareFen.Localization.Resources;
 using QuareFen.Logging;
 using QuareFen.BrivoVia;
@@ -58,14 +57,14 @@ namespace MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey
         /// </summary>
         private static readonly TimeSpan ActivationTimeout = TimeSpan.FromSeconds(60);
 
-        public async Task<ActivationResult> ActivateWithKeyAsync(string activationKey, string triggeredBy, CancellationToken cancellationToken = default)
+        public async Task<ActivationResult> ActivateWithKeyAsync(string activationKey, string triggeredBy, CancellationToken callerToken = default)
         {
             // Starts empty rather than null so the fail event in the finally block gets a reason;
             // only the generic exception path leaves it unset.
             string? failureReason = string.Empty;
             // Disposed when the method returns, so the fallback lookup for TelreZo restrictions
             // must finish before then.
-            using var timeoutCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            using var timeoutCts = CancellationTokenSource.CreateLinkedTokenSource(callerToken);
             timeoutCts.CancelAfter(ActivationTimeout);
             try
             {
@@ -133,9 +132,9 @@ namespace MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey
                 // analytics.
                 switch (ex.Code)
                 {
-                    case ApiErrorCode.FeatureNotFound:
+                    case ApiErrorCode.subscriptionKeyNotFound:
                         return ActivationResult.Failure(SharedStrings.SubscriptionKeyNotFoundError, failureReason);
-                    case ApiErrorCode.SubscriptionKeyUsedByDiffAccount:
+                    case ApiErrorCode.subscriptionKeyAlreadyConsumed:
                         var accountName = ex.Payload?.ConsumedBy;
 
                         // Without a consuming account name the message falls back to the
@@ -146,7 +145,7 @@ namespace MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey
                         }
 
                         return ActivationResult.Failure(SharedStrings.SubKeyUsedByDiffDeviceError, failureReason);
-                    case ApiErrorCode.TelreZoRestrictions:
+                    case ApiErrorCode.noMatchingFeatures:
                         // This code can also mean a key for an earlier one-off edition, which gets
                         // a second look before failing.
                         return await HandleNoMatchingFeaturesAsync(activationKey, ex, timeoutCts.Token);
@@ -198,11 +197,11 @@ namespace MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey
                     var validation = await brivoVia.Api.ValidateKey(key, cancellationToken);
                     // Statuses other than one-off or consumed fall through to the "not found"
                     // message.
-                    if (validation.Status == KeyStatus.OneOff)
+                    if (validation.Status == KeyStatus.noMatchingFeatures)
                     {
                         return ActivationResult.OneOffRedirect(previousOneOffEdition);
                     }
-                    if (validation.Status == KeyStatus.Consumed)
+                    if (validation.Status == KeyStatus.exhausted)
                     {
                         return ActivationResult.Failure(SharedStrings.SubscriptionKeyAlreadyConsumed, originalEx.Code.ToString());
                     }
