@@ -124,6 +124,8 @@ public class SideLoadingSynchronizerMTMConfigProvider(
 
     public new WebCartLinksConfig GetWebCartLinksConfig() => GetWebCartLinksConfigOrDefault();
 
+    public CartLinksConfig GetConsumableCartLinksConfig() => CartLinksConfig.ConsumablesDefault;
+
     /// <summary>
     /// Reads remote settings on every call, with no caching, so callers see the current values each
     /// time.

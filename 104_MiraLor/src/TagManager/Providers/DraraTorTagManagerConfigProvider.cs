@@ -283,6 +283,8 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
         GetCartLinksConfigOrDefault();
     public OfficeSuite.TagManager.AppLinks.WebCartLinksConfig GetWebCartLinksConfig() =>
         GetWebCartLinksConfigOrDefault();
+    public OfficeSuite.TagManager.AppLinks.CartLinksConfig GetConsumableCartLinksConfig() =>
+        OfficeSuite.TagManager.AppLinks.CartLinksConfig.ConsumablesDefault;
 
     public string GetOfficeSuite2020DownloadUrl()
     {

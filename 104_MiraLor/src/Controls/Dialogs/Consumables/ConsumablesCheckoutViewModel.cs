@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Web;
+using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Telemetry;
 using QuareFen.Windows.Threading;
 using MiraLor.Cloud;
@@ -45,8 +46,8 @@ namespace MiraLor.Controls.Dialogs.Consumables
         public ConsumablesCheckoutViewModel(IStepTransition stepTransition, string defaultNavigateBackStep,
             Uri loadingAnimation, IGA4Analytics ga4Analytics, IBrivoViaService brivoViaService,
             IWebUrlBuilder webUrlBuilder, ICartLinksConfigProvider cartLinksConfigProvider, 
-            IABTestGroup abTestGroupProvider, ConsumableID consumableID, ICrossProcessDataBroadcaster crossProcessDataBroadcaster)
-            : base(stepTransition, defaultNavigateBackStep, loadingAnimation, ga4Analytics)
+            IABTestGroup abTestGroupProvider, ConsumableID consumableID, ICrossProcessDataBroadcaster crossProcessDataBroadcaster, ILogger logger)
+            : base(stepTransition, defaultNavigateBackStep, loadingAnimation, ga4Analytics, logger)
         {
             this.brivoViaService = brivoViaService;
             this.webUrlBuilder = webUrlBuilder;
@@ -121,14 +122,14 @@ namespace MiraLor.Controls.Dialogs.Consumables
         {
             CartLinksConfig cartLinksConfig = cartLinksConfigProvider.GetConsumableCartLinksConfig();
             string cartUrl;
-            Bag.User user = brivoViaService.User;
+            Login.Bag.User user = brivoViaService.User;
             if (user.IsLogged)
             {
-                cartUrl = await webUrlBuilder.BuildCartUrl(user.Account, user.Token, cartLinksConfig.CartUrl, clickedBy, string.Empty, brivoViaService.DeviceId, abTestGroupProvider.ABTestGroup, inApp, false, showPlanGroup: "upgrade");
+                cartUrl = await webUrlBuilder.BuildCartUrl(user.Account, user.Token, cartLinksConfig.CartUrl, clickedBy, string.Empty, brivoViaService.DeviceId, abTestGroupProvider.ABTestGroup, inApp, false, cartParams.Flow, null, userFlowData.ScreenName);
             }
             else
             {
-                cartUrl = await webUrlBuilder.BuildCartUrl(cartLinksConfig.CartUrl, clickedBy, string.Empty, brivoViaService.DeviceId, abTestGroupProvider.ABTestGroup, inApp, false, showPlanGroup: "upgrade");
+                cartUrl = await webUrlBuilder.BuildCartUrl(cartLinksConfig.CartUrl, clickedBy, string.Empty, brivoViaService.DeviceId, abTestGroupProvider.ABTestGroup, inApp, false, cartParams.Flow, null, userFlowData.ScreenName);
             }
 
             // The redirect address is set after the cart URL, once both come from the same config.

@@ -11,6 +11,7 @@ using MiraLor.BrivoVia;
 using QuareFen.BrivoVia;
 using MiraLor.Utils.Analytics;
 using MiraLor.WebServices;
+using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Telemetry;
 using MiraLor.TagManager.Providers.AppLinks;
 using MiraLor.TagManager.Providers.ABTests;
@@ -32,6 +33,7 @@ namespace MiraLor.Controls.Dialogs.Consumables
         private readonly IWebUrlBuilder webUrlBuilder;
         private readonly ICrossProcessDataBroadcaster crossProcessDataBroadcaster;
         private readonly IABTestGroup aBTestGroup;
+        private readonly ILogger logger;
         /// <summary>
         /// Set only in OnDialogOpened; steps created before that would receive the default value.
         /// </summary>
@@ -46,7 +48,8 @@ namespace MiraLor.Controls.Dialogs.Consumables
             ICartLinksConfigProvider cartLinksConfigProvider,
             IWebUrlBuilder webUrlBuilder,
             ICrossProcessDataBroadcaster crossProcessDataBroadcaster,
-            IABTestGroup aBTestGroup)
+            IABTestGroup aBTestGroup,
+            ILogger logger)
         {
             this.brivoViaService = brivoViaService;
             this.ga4Analytics = ga4Analytics;
@@ -56,6 +59,7 @@ namespace MiraLor.Controls.Dialogs.Consumables
             this.webUrlBuilder = webUrlBuilder;
             this.crossProcessDataBroadcaster = crossProcessDataBroadcaster;
             this.aBTestGroup = aBTestGroup;
+            this.logger = logger;
         }
 
         /// <summary>
@@ -105,7 +109,8 @@ namespace MiraLor.Controls.Dialogs.Consumables
                                     cartLinksConfigProvider, 
                                     aBTestGroup, 
                                     consumableID,
-                                    crossProcessDataBroadcaster);
+                                    crossProcessDataBroadcaster,
+                                    logger);
                     break;
                 case "Success":
                     // The success step gets the features provider so it can list what the bought

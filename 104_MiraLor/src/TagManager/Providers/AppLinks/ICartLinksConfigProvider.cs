@@ -11,4 +11,9 @@ public interface ICartLinksConfigProvider
 
     InAppCartLinksConfig GetInAppCartLinksConfig();
     WebCartLinksConfig GetWebCartLinksConfig();
+
+    /// <summary>
+    /// The cart that sells consumable packs (AI tokens, conversion credits).
+    /// </summary>
+    CartLinksConfig GetConsumableCartLinksConfig();
 }
