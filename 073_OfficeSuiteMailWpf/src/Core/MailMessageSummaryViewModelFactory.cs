@@ -31,11 +31,11 @@ public class MailMessageSummaryViewModelFactory : IMailMessageSummaryViewModelFa
 	{
 		// Built eagerly: one view model per summary, in input order.
 		return mailMessageSummary.Select( ( IMailMessageSummaryLight msg ) => new MailMessageSummaryViewModel( application as OfficeSuite.Mail.Core.IMailApplication,
-			logger, profileUtils, msg, folderOptions ) ).ToArray();
+			logger, profileUtils, msg, folderOptions, null ) ).ToArray();
 	}
 
 	public MailMessageSummaryViewModel Create( FolderOptions folderOptions, IMailMessageSummaryLight mailMessageSummary )
 	{
-		return new MailMessageSummaryViewModel( application as OfficeSuite.Mail.Core.IMailApplication, logger, profileUtils, mailMessageSummary, folderOptions );
+		return new MailMessageSummaryViewModel( application as OfficeSuite.Mail.Core.IMailApplication, logger, profileUtils, mailMessageSummary, folderOptions, null );
 	}
 }

@@ -5,6 +5,7 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Utils;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using ISupportHighlights = OfficeSuite.Organizer.Wpf.ViewModels.ISupportHighlights;
 
 namespace OfficeSuite.Mail.Wpf.Core;
 

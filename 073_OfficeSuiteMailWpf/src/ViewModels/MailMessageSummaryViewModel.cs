@@ -13,6 +13,8 @@ using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Utils;
+using OfficeSuite.Mail.Wpf.Utils;
+using SearchKeywordsUtils = OfficeSuite.Mail.Core.SearchKeywordsUtils;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Core;
 
@@ -95,7 +97,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             IProfileUtils profileUtils,
             IMailMessageSummaryLight mailMessageSummary,
             FolderOptions folderOptions,
-            ISupportHighlights highlights)
+            OfficeSuite.Organizer.Wpf.ViewModels.ISupportHighlights highlights)
             : base(mailMessageSummary)
         {
             this.Account = mailMessageSummary.Account;
@@ -115,9 +117,9 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             modifiedFlagsBits = mailMessageSummary.ModifiedFlagsBits;
 
             Subject = mailMessageSummary?.Subject;
-            // Items in a folder viewed with ViewSentFolder show the sender. All others show the
+            // Items in a folder viewed with ShowSenders show the sender. All others show the
             // recipients.
-            Title = folderOptions.HasFlag(FolderOptions.ViewSentFolder) ? mailMessageSummary.SenderCache : mailMessageSummary.ToCache;
+            Title = folderOptions.HasFlag(FolderOptions.ShowSenders) ? mailMessageSummary.SenderCache : mailMessageSummary.ToCache;
 
             FolderId = mailMessageSummary.FolderId;
             Date = mailMessageSummary.LocalDeliveryDate;
@@ -175,7 +177,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                     // sender, "to" when it is the recipients.
                     matchesTitle = new HighlightMatches
                     {
-                        Collection = SearchKeywordsUtils.GetMatches(Title, folderOptions.HasFlag(FolderOptions.ViewSentFolder) ? highlights?.GetHighlights("from") : highlights?.GetHighlights("to")),
+                        Collection = SearchKeywordsUtils.GetMatches(Title, folderOptions.HasFlag(FolderOptions.ShowSenders) ? highlights?.GetHighlights("from") : highlights?.GetHighlights("to")),
                         HighlightedText = Title
                     };
                 }
@@ -434,7 +436,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
         public bool HasCalendar
         {
-            get => ClientFlags.HasFlag(ClientFlags.ContainsInvite);
+            get => ClientFlags.HasFlag(ClientFlags.ContainsCalendar);
         }
 
         public string ThreadUid
