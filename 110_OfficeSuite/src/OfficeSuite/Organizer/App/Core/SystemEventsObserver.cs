@@ -30,7 +30,7 @@ namespace OfficeSuite.Organizer.App.Core
         /// </summary>
         private void OnPowerChange(object sender, PowerModeChangedEventArgs e)
         {
-            this.PowerModeChanged?.Invoke(this, new OfficeSuite.Organizer.Core.EventArguments.PowerModeChangedEventArgs(e.Mode));
+            this.PowerModeChanged?.Invoke(this, new OfficeSuite.Organizer.Core.EventArguments.PowerModeChangedEventArgs((OfficeSuite.Organizer.Core.EventArguments.PowerModes)e.Mode));
         }
 
         public void Deactivate()
