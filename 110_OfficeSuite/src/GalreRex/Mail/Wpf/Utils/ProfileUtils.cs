@@ -1,11 +1,11 @@
-using GalreRex.Framework;
+using OfficeSuite.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Media;
 
-namespace GalreRex.Mail.Wpf.Utils
+namespace OfficeSuite.Organizer.Wpf.Utils
 {
     public class ProfileUtils : IProfileUtils
     {
