@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using OfficeSuite.Contacts.Core.Services;
-using OfficeSuite.Contacts.Core.Extension;
 using OfficeSuite.Contacts.Core.Interfaces;
-using OfficeSuite.Contacts.Core.Utils;
-using OfficeSuite.Contacts.Storage.EntityDataMappers;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Storage.Persistence;
 

@@ -1,12 +1,8 @@
 using OfficeSuite.Organizer.Configuration;
-using QuareFen.OfficeSuiteAccount;
-using QuareFen.Office;
-using QuareFen.UserServices;
 using OfficeSuite.Calendar.Common.DataTransfer;
 using OfficeSuite.Contacts.Common.DataTransfer;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Core.Definitions;
 
 namespace OfficeSuite.Organizer.App.Wizard.Interfaces;
 

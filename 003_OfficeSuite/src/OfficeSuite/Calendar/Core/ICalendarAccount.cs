@@ -12,8 +12,9 @@ using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.OAuth2;
 using OfficeSuite.Storage.Data;
+using System.IO;
 using System.Text;
-using Account = OfficeSuite.Calendar.Storage.Entities.Account;
+using ICalendarEvent = OfficeSuite.Organizer.Core.Interfaces.ICalendarEvent;
 
 namespace OfficeSuite.Calendar.Core;
 

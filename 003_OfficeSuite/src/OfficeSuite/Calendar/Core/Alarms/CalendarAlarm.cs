@@ -1,6 +1,5 @@
 using QuareFen.Core.Contracts;
 using OfficeSuite.Calendar.Core.Interfaces;
-using OfficeSuite.Calendar.RecurrenceCalculations.Calculation;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using System;
@@ -70,7 +69,7 @@ namespace OfficeSuite.Calendar.Core.Alarms
                 lastReminderEventOccurrence,
                 nextReminder,
                 nextReminderEventOccurrence,
-                reminderMetadata.SnoozedReminders,
+                (Storage.Collections.SingleColumnSnoozedReminderCollection)reminderMetadata.SnoozedReminders,
                 eventEntity.Summary,
                 new DateTime(eventEntity.EndDate, DateTimeKind.Utc) - new DateTime(eventEntity.StartDate, DateTimeKind.Utc),
                 eventEntity.IsAllDay,

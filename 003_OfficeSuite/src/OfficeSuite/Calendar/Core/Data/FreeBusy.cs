@@ -1,4 +1,4 @@
-using Ical.Net.Extensions;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Organizer.Core;
 using System;
 using System.Collections.Generic;

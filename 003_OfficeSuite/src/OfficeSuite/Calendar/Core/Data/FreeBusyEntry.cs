@@ -1,4 +1,3 @@
-using Ical.Net.Extensions;
 using System;
 
 namespace OfficeSuite.Calendar.Core.Data
@@ -15,7 +14,7 @@ namespace OfficeSuite.Calendar.Core.Data
         {
             StartDateTimeUtc = freeBusyEntry.StartTime.AsUtc;
             EndDateTimeUtc = freeBusyEntry.EndTime.AsUtc;
-            Status = freeBusyEntry.Status;
+            Status = (FreeBusyStatus)freeBusyEntry.Status;
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.Tasks;
+using System.IO;
 
 namespace OfficeSuite.Calendar.Core.Interfaces;
 

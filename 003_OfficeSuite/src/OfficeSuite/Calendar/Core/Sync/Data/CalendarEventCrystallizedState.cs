@@ -1,3 +1,4 @@
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Storage.Entities;
 using System.Collections.Generic;
 using System.Linq;

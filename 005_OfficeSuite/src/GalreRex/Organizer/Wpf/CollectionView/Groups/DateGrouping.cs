@@ -1,11 +1,12 @@
-using GalreRex.Framework;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Wpf.CollectionView;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace GalreRex.Organizer.Wpf.CollectionView.Groups
+namespace OfficeSuite.Organizer.Wpf.CollectionView.Groups
 {
-	public abstract class DateGrouping<TGroup, TEntity> : Grouping<TGroup>, IGrouping<TGroup, TEntity>
+	public abstract class DateGrouping<TGroup, TEntity> : Grouping<TGroup>, CollectionView.IGrouping<TGroup, TEntity>
 		where TGroup : TEntity, IGroup<TEntity>
 		where TEntity : class
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Organizer.Wpf.CollectionView.Groups
+namespace OfficeSuite.Organizer.Wpf.CollectionView.Groups
 {
 	[System.Diagnostics.DebuggerDisplay("{" + nameof(Start) + "} - {" + nameof(End) + "}")]
 	public class TimeRange
