@@ -36,7 +36,7 @@ namespace OfficeSuite.Organizer.App.Core
         /// </summary>
         private void OnPowerChange(object sender, PowerModeChangedEventArgs e)
         {
-            this.PowerModeChanged?.Invoke(this, new Organizer.Core.EventArguments.PowerModeChangedEventArgs(e.Mode));
+            this.PowerModeChanged?.Invoke(this, new Organizer.Core.EventArguments.PowerModeChangedEventArgs((Organizer.Core.EventArguments.PowerModes)e.Mode));
         }
 
         public void Deactivate()

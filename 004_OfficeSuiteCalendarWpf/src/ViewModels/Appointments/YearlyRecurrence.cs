@@ -34,7 +34,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 					month = monthNames[Month - 1];
 				}
 				
-				if (RecurrenceType == YearlyRecurrenceType.DayOfMonth)
+				if (RecurrenceType == MonthlyRecurrenceType.DayOfMonth)
 				{
 					return string.Format(OfficeStrings.OSM_CalendarDayOfMonthYearlyRecurrence,
 						DayOfMonth, month);
