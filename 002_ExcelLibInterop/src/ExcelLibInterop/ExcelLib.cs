@@ -55,6 +55,30 @@ public partial class ExcelLib {
     string ret = ExcelLibPINVOKE.GetPreviewForNumberFormatAndActiveCell(NumberFormat.getCPtr(format));
     return ret;
   }
+
+  public static string[] getThemeColorNames() {
+    string[] ret = ExcelLibPINVOKE.getThemeColorNames();
+    return ret;
+  }
+
+  public static uint getThemeColorRGB(string themeColorName) {
+    uint ret = ExcelLibPINVOKE.getThemeColorRGB(themeColorName);
+    return ret;
+  }
+
+  public static uint[] getColorShadesRGB(string themeColorName) {
+    uint[] ret = ExcelLibPINVOKE.getColorShadesRGB(themeColorName);
+    return ret;
+  }
+
+  public static void GetPreviewData(int firstRow, int rowsCount, TextExportOptions options) {
+    ExcelLibPINVOKE.GetPreviewData(firstRow, rowsCount, TextExportOptions.getCPtr(options));
+  }
+
+  public static bool SupportsEncoding(string encodingName) {
+    bool ret = ExcelLibPINVOKE.SupportsEncoding(encodingName);
+    return ret;
+  }
 }
 
 }

@@ -92,6 +92,122 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_TimeValue", CharSet=CharSet.Unicode)]
   public static extern double NumberFormat_TimeValue(string jarg1);
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_getThemeColorNames")]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)]
+  public static extern string[] getThemeColorNames();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_getThemeColorRGB", CharSet=CharSet.Unicode)]
+  public static extern uint getThemeColorRGB(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_getColorShadesRGB", CharSet=CharSet.Unicode)]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_UI4)]
+  public static extern uint[] getColorShadesRGB(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPreviewData")]
+  public static extern void GetPreviewData(int jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_TextExportOptions")]
+  public static extern void delete_TextExportOptions(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_ColumnsSeparator_set", CharSet=CharSet.Unicode)]
+  public static extern void TextExportOptions_ColumnsSeparator_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_ColumnsSeparator_get", CharSet=CharSet.Unicode)]
+  public static extern string TextExportOptions_ColumnsSeparator_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_DecimalSeparator_set", CharSet=CharSet.Unicode)]
+  public static extern void TextExportOptions_DecimalSeparator_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_DecimalSeparator_get", CharSet=CharSet.Unicode)]
+  public static extern string TextExportOptions_DecimalSeparator_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_ThousandsSeparator_set", CharSet=CharSet.Unicode)]
+  public static extern void TextExportOptions_ThousandsSeparator_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_ThousandsSeparator_get", CharSet=CharSet.Unicode)]
+  public static extern string TextExportOptions_ThousandsSeparator_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_TextQualifier_set", CharSet=CharSet.Unicode)]
+  public static extern void TextExportOptions_TextQualifier_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_TextQualifier_get", CharSet=CharSet.Unicode)]
+  public static extern string TextExportOptions_TextQualifier_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_Eol_set", CharSet=CharSet.Unicode)]
+  public static extern void TextExportOptions_Eol_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_Eol_get", CharSet=CharSet.Unicode)]
+  public static extern string TextExportOptions_Eol_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_Encoding_set", CharSet=CharSet.Unicode)]
+  public static extern void TextExportOptions_Encoding_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_Encoding_get", CharSet=CharSet.Unicode)]
+  public static extern string TextExportOptions_Encoding_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextExportOptions_ExportPreview_get")]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)]
+  public static extern string[] TextExportOptions_ExportPreview_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_TextExportOptions")]
+  public static extern IntPtr new_TextExportOptions();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_NBIntAsyncResult")]
+  public static extern void delete_NBIntAsyncResult(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NBIntAsyncResult_SetResult")]
+  public static extern void NBIntAsyncResult_SetResult(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_NBBoolAsyncResult")]
+  public static extern void delete_NBBoolAsyncResult(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NBBoolAsyncResult_SetResult")]
+  public static extern void NBBoolAsyncResult_SetResult(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_NBStringAsyncResult")]
+  public static extern void delete_NBStringAsyncResult(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NBStringAsyncResult_SetResult", CharSet=CharSet.Unicode)]
+  public static extern void NBStringAsyncResult_SetResult(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_MainThreadTask")]
+  public static extern void delete_MainThreadTask(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_MainThreadTask_Run")]
+  public static extern void MainThreadTask_Run(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_LoadedDocumentData")]
+  public static extern void delete_LoadedDocumentData(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SupportsEncoding", CharSet=CharSet.Unicode)]
+  public static extern bool SupportsEncoding(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_DocEventData")]
+  public static extern void delete_DocEventData(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_errCode_set")]
+  public static extern void DocEventData_errCode_set(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_errCode_get")]
+  public static extern int DocEventData_errCode_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_sh1_set")]
+  public static extern void DocEventData_sh1_set(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_sh1_get")]
+  public static extern int DocEventData_sh1_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_row1_set")]
+  public static extern void DocEventData_row1_set(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_row1_get")]
+  public static extern int DocEventData_row1_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_col1_set")]
+  public static extern void DocEventData_col1_set(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_col1_get")]
+  public static extern int DocEventData_col1_get(HandleRef jarg1);
 }
 
 }

@@ -4,14 +4,10 @@ using ExcelLibInterop;
 using Spreadsheet.ViewModels;
 using System.Windows.Controls;
 using Spreadsheet.Controls;
-using Spreadsheet.Controls.SheetsFormulaTextbox;
-using Spreadsheet.Resources;
 using System.Windows;
 using Spreadsheet.Utils;
-using QuareFen.ElranexDispatcher;
 using System.Windows.Threading;
 using MiraLor.ViewModels;
-using Spreadsheet.Constants;
 using Spreadsheet.Views;
 using MiraLor;
 

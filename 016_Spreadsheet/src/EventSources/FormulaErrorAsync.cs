@@ -4,7 +4,6 @@ using System.Windows.Threading;
 using DocumentLibrary;
 using ExcelLibInterop;
 using OfficeSuite.Localization.Resources;
-using MiraLor.Controls.Dialogs.Progress;
 using Spreadsheet.EventSources;
 using Spreadsheet.ViewModels;
 

@@ -3,7 +3,6 @@ using System.Windows.Threading;
 using DocumentLibrary;
 using ExcelLibInterop;
 using OfficeSuite.Localization.Resources;
-using MiraLor.Controls.Dialogs.Progress;
 using Spreadsheet.ViewModels;
 using System.Threading.Tasks;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using MiraLor.Localization;
 using QuareFen.Wpf.Controls;
 using System.Windows.Media;
+using ColorItem = MiraLor.ColorItem;
 
 namespace Spreadsheet.ViewModels
 {

@@ -5,8 +5,8 @@ namespace TextEditing;
 public interface ICommonTextEditor
 {
     public DocumentLibrary.ShapesSheetEditor ShapesSheetEditor { get; }
-	QuareFen.Wpf.Controls.ColorItem ToColorItem(DrawMLColor c);
-	DrawMLColor ToDrawMLColor(QuareFen.Wpf.Controls.ColorItem colorItem);
+	MiraLor.ColorItem ToColorItem(DrawMLColor c);
+	DrawMLColor ToDrawMLColor(MiraLor.ColorItem colorItem);
 
     MiraLor.Controls.ThemeColorsViewModel ThemeColorsViewModel { get; }
 }

@@ -34,37 +34,37 @@ namespace Spreadsheet.ViewModels.Dialogs
             sumarizing_functions.Add(new SummarizingFunction()
             {
                 DisplayName = OfficeSuite.Localization.Resources.OfficeStrings.pivotSum,
-                SubtotalType = ExcelLibInterop.SubtotalType.SUM
+                SubtotalType = ExcelLibInterop.SubtotalType.xlSum
             });
             sumarizing_functions.Add(new SummarizingFunction()
             {
                 DisplayName = OfficeSuite.Localization.Resources.OfficeStrings.pivotCount,
-                SubtotalType = ExcelLibInterop.SubtotalType.COUNT
+                SubtotalType = ExcelLibInterop.SubtotalType.xlCount
             });
             sumarizing_functions.Add(new SummarizingFunction()
             {
                 DisplayName = OfficeSuite.Localization.Resources.OfficeStrings.pivotAverage,
-                SubtotalType = ExcelLibInterop.SubtotalType.AVERAGE
+                SubtotalType = ExcelLibInterop.SubtotalType.xlAverage
             });
             sumarizing_functions.Add(new SummarizingFunction()
             {
                 DisplayName = OfficeSuite.Localization.Resources.OfficeStrings.pivotMax,
-                SubtotalType = ExcelLibInterop.SubtotalType.MAX
+                SubtotalType = ExcelLibInterop.SubtotalType.xlMax
             });
             sumarizing_functions.Add(new SummarizingFunction()
             {
                 DisplayName = OfficeSuite.Localization.Resources.OfficeStrings.pivotMin,
-                SubtotalType = ExcelLibInterop.SubtotalType.MIN
+                SubtotalType = ExcelLibInterop.SubtotalType.xlMin
             });
             sumarizing_functions.Add(new SummarizingFunction()
             {
                 DisplayName = OfficeSuite.Localization.Resources.OfficeStrings.pivotProduct,
-                SubtotalType = ExcelLibInterop.SubtotalType.PRODUCT
+                SubtotalType = ExcelLibInterop.SubtotalType.xlProduct
             });
             sumarizing_functions.Add(new SummarizingFunction()
             {
                 DisplayName = OfficeSuite.Localization.Resources.OfficeStrings.pivotCountNumbers,
-                SubtotalType = ExcelLibInterop.SubtotalType.COUNT_NUMBERS
+                SubtotalType = ExcelLibInterop.SubtotalType.xlCountNums
             });
 
             number_format_command = new MiraLor.DelegateCommand((arg) => { DoFormatNumber(); });

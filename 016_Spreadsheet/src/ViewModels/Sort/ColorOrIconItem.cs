@@ -46,6 +46,18 @@ namespace Spreadsheet.ViewModels.Sort
 	/// </summary>
 	class ColorOrIconItem : INotifyPropertyChanged
 	{
+		public ColorOrIconItem(Color color, string text)
+		{
+			Color = new SolidColorBrush(color);
+			Text = text;
+		}
+
+		public ColorOrIconItem(ColorListEntry entry)
+		{
+			Color = entry.Brush;
+			Gradient = entry.Gradient;
+		}
+
 		public string Text { get; set; }
 		public Brush Color { get; set; }
 		public ExcelLibInterop.Gradient Gradient { get; }

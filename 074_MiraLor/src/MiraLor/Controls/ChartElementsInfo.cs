@@ -23,7 +23,7 @@ namespace MiraLor.Controls
             if (string.IsNullOrEmpty(localized)) return;
             string o = OrientationName.GetName((ChartElementInformation.Orientation)sel.getOrientation());
             string t = AxisTypeName.GetName((ChartElementInformation.AxisType)sel.getAxisType());
-            string p = AxisOrderName.GetName((ChartElementInformation.Order)sel.getAxisOrder(), false); // false: In name, use "primary" and "secondary", not the placement
+            string p = AxisOrderName.GetName(sel.getAxisOrder(), false); // false: In name, use "primary" and "secondary", not the placement
             // The format receives orientation, type and order as {0}, {1} and {2}; a translation
             // may reorder or omit them.
             Name = string.Format(localized, o, t, p);

@@ -18,8 +18,8 @@ public interface IShapeGenericEditBase
     /// ToColorItem and ToDrawMLColor convert between the panel colour type and the document colour
     /// type.
     /// </summary>
-    QuareFen.Wpf.Controls.ColorItem ToColorItem(DrawMLColor drawMLColor);
-    DrawMLColor ToDrawMLColor(QuareFen.Wpf.Controls.ColorItem colorItem);
+    MiraLor.ColorItem ToColorItem(DrawMLColor drawMLColor);
+    DrawMLColor ToDrawMLColor(MiraLor.ColorItem colorItem);
     ThemeColorsViewModel ThemeColorsViewModel { get; }
     void CommitChange();
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using QuareFen.Wpf.Controls;
+using ColorItem = MiraLor.ColorItem;
 
 namespace Spreadsheet.ViewModels.Dialogs.DataValidations;
 

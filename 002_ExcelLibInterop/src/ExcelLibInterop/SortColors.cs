@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Windows.Media;
+
+namespace ExcelLibInterop
+{
+  /// <summary>
+  /// One cell fill found in the line being sorted: a solid Color, or a Gradient (then Color is null).
+  /// </summary>
+  public class SortFill
+  {
+    public Color? Color { get; set; }
+
+    public Gradient Gradient { get; set; }
+  }
+
+  /// <summary>
+  /// The colours that a sort by colour can put first or last in one row or column: the distinct fills (or font
+  /// colours), and whether some cells have none.
+  /// </summary>
+  public class ColorsForSort
+  {
+    public bool HasNoColor { get; set; }
+
+    public List<SortFill> Fills { get; set; } = new List<SortFill>();
+
+    public List<Color> Colors { get; set; } = new List<Color>();
+  }
+
+  /// <summary>
+  /// The colour that a sort level puts first or last: no colour (IsNoColor), a solid Color, or a Gradient.
+  /// </summary>
+  public class SortCriteria
+  {
+    public bool IsNoColor { get; set; }
+
+    public Color? Color { get; set; }
+
+    public Gradient Gradient { get; set; }
+  }
+}
