@@ -53,12 +53,12 @@ namespace MiraLor.Automation
             // handler step; a cancel cannot abort the credential request itself.
             var loginData = await brivoViaService.Api.Login(account, password, CancellationToken.None);
 
-            // LoginKind.Dialog and the "automation tests" source make this attempt run through the
+            // LoginKind.email and the "automation tests" source make this attempt run through the
             // handler exactly as a manual dialog login would.
             await loginDataHandler.HandleAsync(new SignInAttempt
             (
                 loginData,
-                OfficeSuite.BrivoVia.Data.LoginKind.Dialog,
+                OfficeSuite.BrivoVia.Data.LoginKind.email,
                 false,
                 "automation tests"
             ),
@@ -70,7 +70,7 @@ namespace MiraLor.Automation
             {
                 // A failed save is only logged, so the session stays logged in even when the
                 // single-sign state was not persisted.
-                singleSignStoreFactory().Save(loginData.AccountId, loginData.Token, OfficeSuite.BrivoVia.Data.LoginKind.Dialog);
+                singleSignStoreFactory().Save(loginData.AccountId, loginData.Token, OfficeSuite.BrivoVia.Data.LoginKind.email);
             }
             catch (Exception ex)
             {
