@@ -50,10 +50,6 @@ namespace Spreadsheet.ProgressTrackers
         public string Title { get { return _title; } }
         public ICommand CancelCommand { get { return _cancel_cmd; } }
 
-        /// <summary>
-        /// Hides the base Start with new, so it runs only when called through this type, not
-        /// through an ExcelLibInterop.ProgressBar reference.
-        /// </summary>
         public new bool Start(string operation)
         {
             _m.WaitOne();
@@ -62,7 +58,7 @@ namespace Spreadsheet.ProgressTrackers
 
             // Waits up to about one second (10 checks of 100 ms) before showing the dialog, so
             // short operations finish without it ever appearing.
-            App.Current.Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new Action(() =>
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new Action(() =>
             {
                 // This loop sleeps on the dispatcher thread, so the UI does not respond during the
                 // delay.
