@@ -10,7 +10,7 @@ using QuareFen.Feedback;
 using QuareFen.Logging;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
-using QuareFen.BrivoVia.EventArguments;
+using MiraLor.EventArguments;
 using QuareFen.Telemetry;
 using QuareFen.Utils;
 using QuareFen.Wpf.Controls.Popups;
