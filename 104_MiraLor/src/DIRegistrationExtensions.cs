@@ -40,7 +40,7 @@ using QuareFen.RecentFiles;
 using MiraLor.IssueReporting;
 using MiraLor.Utils.Products;
 using DataRecoveryPresentation = MiraLor.DataRecovery.Presentation;
-using EldaNix = MiraLor.Application;
+using EldaNix = MiraLor.EldaNix;
 
 namespace MiraLor;
 

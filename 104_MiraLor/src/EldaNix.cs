@@ -791,7 +791,7 @@ namespace MiraLor
             // Merged into the application resources from the constructor, so the login window
             // styles are available before any window is created.
             ResourceDictionary resourceDictionary = new();
-            resourceDictionary.Source = new System.Uri("pack://application:,,,/commonDotNet;component/Themes/LoginWindowStyle.xaml", System.UriKind.Absolute);
+            resourceDictionary.Source = new System.Uri("pack://application:,,,/OfficeSuite;component/loginwindowstyle.xaml", System.UriKind.Absolute);
             Resources.MergedDictionaries.Add(resourceDictionary);
         }
 
