@@ -56,6 +56,9 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
+using OfficeSuite.Framework;
+using DefaultMailClientCheckEventArgs = GalreRex.Mail.Wpf.Utils.DefaultMailClientCheckEventArgs;
+using ILogger = QuareFen.Core.Contracts.Interfaces.ILogger;
 
 
 namespace OfficeSuite.Organizer.App
@@ -88,9 +91,8 @@ namespace OfficeSuite.Organizer.App
             // later starts the application, so data code can tell calls made on the main thread.
             DataContext.MainThreadId = Thread.CurrentThread.ManagedThreadId;
 
-            // Makes System.Data.SQLite not throw when a disposed connection or command is used
-            // again, so late calls during shutdown do not raise exceptions.
-            System.Data.SQLite.SQLiteConfig.ThrowOnDisposed = false;
+            // The served System.Data.SQLite (2.0.4) has no SQLiteConfig.ThrowOnDisposed switch: a
+            // disposed connection or command used again during shutdown throws as the package does.
 
             // Turn off binding failures
             System.Diagnostics.PresentationTraceSources.DataBindingSource.Switch.Level = System.Diagnostics.SourceLevels.Off;
@@ -107,7 +109,7 @@ namespace OfficeSuite.Organizer.App
         {
             AppStartupInfo.RecordCheckpoint("Application constructor started");
             // The application ID is set before the dependency container is built.
-            SetApplicationID(ApplicationID.ORGANIZER);
+            SetApplicationID(MiraLor.ApplicationID.Mail);
             preloadActions = new List<Task>();
 
             AppStartupInfo.RecordCheckpoint("DependencyConfig.Setup started");
@@ -130,7 +132,7 @@ namespace OfficeSuite.Organizer.App
             // and OnExit unloads it.
             CefLoader.Setup(new CefAppSettings
             {
-                CachePath = PathConstants.CefCachePath,
+                CachePath = MiraLor.PathConstants.CefCachePath,
                 RemoteDebuggingPort = appConfigSettings.CefRemoteDebuggingPort,
                 LogFile = globalSettings.BrowserProcessLogFilePath,
                 LogSeverity = appConfigSettings.CefLogSeverity,
@@ -257,10 +259,10 @@ namespace OfficeSuite.Organizer.App
             await serviceProvider.GetService<MiraLor.PostLoadActions.IPostLoadActionsDirectorFactory>().Create(FourLetterLanguageProvider.Instance.Code, isFirstModuleLaunch).Supervise();
             // Queued at ApplicationIdle so account migration and the calendar popup wait until the
             // dispatcher has finished other pending work.
-            await Dispatcher.InvokeAsync(MigrateAccountsAndShowCalendarPopup, DispatcherPriority.ApplicationIdle);
+            await Dispatcher.InvokeAsync(MigrateAccountsAndShowCalendarPopup, System.Windows.Threading.DispatcherPriority.ApplicationIdle);
 
             // The default mail client prompt appears only when automatic dialogs are enabled.
-            if (AppConfiguration.AutoDialogsEnabled)
+            if (MiraLor.AppConfiguration.AutoDialogsEnabled)
             {
                 ShowDefaultMailClientDialogIfNecessary();
             }
@@ -416,7 +418,7 @@ namespace OfficeSuite.Organizer.App
         /// </summary>
         private void StartWindowManager_AccountWizardWindowClosed(object? sender, AccountWizardWindowClosedEventArgs e)
         {
-            if (e.WizardCompletionsType == AccountWizardCompletionType.AccountCreationSuccessful)
+            if (e.WizardCompletionsType == AccountWizardCompletionType.AccountSuccessfullyCreated)
             {
                 windowManager.ShowMainWindow(
                    GetDefaultMailAccount(),
@@ -433,6 +435,12 @@ namespace OfficeSuite.Organizer.App
             // The application ends only on an explicit Shutdown call, never just because its last
             // window closed, since windows are opened and closed in turn during startup.
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
+        }
+
+        protected override MiraLor.MSWindow CreateWindow()
+        {
+            // The Organizer's windows come from IWindowsManager; EldaNix's PrepareMainWindow is not used here.
+            throw new NotSupportedException();
         }
 
         protected override MiraLor.ViewModels.OfficeWindowViewModel CreateViewModel(MiraLor.ViewModels.IWindowViewModelParams windowViewModelParams)
@@ -474,7 +482,7 @@ namespace OfficeSuite.Organizer.App
 
             // The write succeeds only when no startup date was stored before, so its result marks
             // the first start.
-            bool firstStartupDateWriteResult = new QuarefenRegistries()
+            bool firstStartupDateWriteResult = new MiraLor.Utils.QuarefenRegistries()
                 .TryWriteStartupDate(serviceProvider.GetService<MiraLor.Utils.FirstStartUpDataProvider.IFirstStartupDateTimeSeed>().GetUtc());
 
             bool isFirstStartup = firstStartupDateWriteResult;
@@ -539,7 +547,7 @@ namespace OfficeSuite.Organizer.App
                 uiLanguageStore,
                 new MiraLor.Localization.UILanguageDefinitions(),
                 appResourcesProvider,
-                Logger,
+                serviceProvider.GetService<ILogger>(),
                 telemetry);
             var languageProvider = serviceProvider.GetService<FourLetterLanguageProvider>();
             // The chosen four-letter code feeds the tag manager, the UI font, the sign-in service
@@ -957,7 +965,7 @@ namespace OfficeSuite.Organizer.App
 
                     dialog.ShowDialog();
 
-                    var dialogResult = dialog.GetResult();
+                    var dialogResult = (CheckboxMessageBoxDialogResult)dialog.GetResult();
 
                     if (dialogResult.MessageBoxResult == QuareFen.Wpf.Dialogs.MessageBoxResult.Yes)
                     {

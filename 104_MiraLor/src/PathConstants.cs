@@ -57,6 +57,11 @@ namespace MiraLor
         public static string DialogSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "dialogSettings.json");
 
         /// <summary>
+        /// The embedded browser's cache, under the running product's data folder.
+        /// </summary>
+        public static string CefCachePath => System.IO.Path.Combine(ApplicationDataDirectory, "CefCache");
+
+        /// <summary>
         /// The running product's log folder.
         /// </summary>
         public static string LogFilesDirectory => System.IO.Path.Combine(ApplicationDataDirectory, "Logs");

@@ -10,12 +10,90 @@ using System.Windows.Markup;
 
 namespace Fluent
 {
+    /// <summary>
+    /// The size a ribbon control is laid out at.
+    /// </summary>
+    public enum RibbonControlSize
+    {
+        Large,
+        Middle,
+        Small
+    }
+
+    /// <summary>
+    /// A ribbon button: its header, small and large icon, key tip and size, which the suite's ribbon
+    /// descriptors fill in.
+    /// </summary>
+    public class Button : System.Windows.Controls.Button
+    {
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(
+            nameof(Header), typeof(object), typeof(Button));
+
+        public static readonly DependencyProperty IconProperty = DependencyProperty.Register(
+            nameof(Icon), typeof(object), typeof(Button));
+
+        public static readonly DependencyProperty LargeIconProperty = DependencyProperty.Register(
+            nameof(LargeIcon), typeof(object), typeof(Button));
+
+        public static readonly DependencyProperty KeyTipProperty = DependencyProperty.Register(
+            nameof(KeyTip), typeof(string), typeof(Button));
+
+        public static readonly DependencyProperty SizeProperty = DependencyProperty.Register(
+            nameof(Size), typeof(RibbonControlSize), typeof(Button), new PropertyMetadata(RibbonControlSize.Large));
+
+        public object Header
+        {
+            get => GetValue(HeaderProperty);
+            set => SetValue(HeaderProperty, value);
+        }
+
+        public object Icon
+        {
+            get => GetValue(IconProperty);
+            set => SetValue(IconProperty, value);
+        }
+
+        public object LargeIcon
+        {
+            get => GetValue(LargeIconProperty);
+            set => SetValue(LargeIconProperty, value);
+        }
+
+        public string KeyTip
+        {
+            get => (string)GetValue(KeyTipProperty);
+            set => SetValue(KeyTipProperty, value);
+        }
+
+        public RibbonControlSize Size
+        {
+            get => (RibbonControlSize)GetValue(SizeProperty);
+            set => SetValue(SizeProperty, value);
+        }
+    }
+
     public class ToggleButton : System.Windows.Controls.Primitives.ToggleButton
     {
+        public static readonly DependencyProperty HeaderProperty = Button.HeaderProperty.AddOwner(typeof(ToggleButton));
+
+        public static readonly DependencyProperty IconProperty = Button.IconProperty.AddOwner(typeof(ToggleButton));
+
+        public static readonly DependencyProperty LargeIconProperty = Button.LargeIconProperty.AddOwner(typeof(ToggleButton));
+
+        public static readonly DependencyProperty KeyTipProperty = Button.KeyTipProperty.AddOwner(typeof(ToggleButton));
+
+        public static readonly DependencyProperty SizeProperty = Button.SizeProperty.AddOwner(typeof(ToggleButton));
+
         /// <summary>
         /// The size the ribbon lays the button out at ("Large", "Middle", "Small"); kept as given.
         /// </summary>
         public string SizeDefinition { get; set; }
+
+        public RibbonControlSize Size
+        {
+            get => (RibbonControlSize)GetValue(SizeProperty);
+            set => SetValue(SizeProperty, value);
+        }
     }
 
     public class MenuItem : System.Windows.Controls.MenuItem
@@ -24,6 +102,22 @@ namespace Fluent
 
     public class DropDownButton : ItemsControl
     {
+        public static readonly DependencyProperty HeaderProperty = Button.HeaderProperty.AddOwner(typeof(DropDownButton));
+
+        public static readonly DependencyProperty IconProperty = Button.IconProperty.AddOwner(typeof(DropDownButton));
+
+        public static readonly DependencyProperty LargeIconProperty = Button.LargeIconProperty.AddOwner(typeof(DropDownButton));
+
+        public static readonly DependencyProperty KeyTipProperty = Button.KeyTipProperty.AddOwner(typeof(DropDownButton));
+
+        public static readonly DependencyProperty SizeProperty = Button.SizeProperty.AddOwner(typeof(DropDownButton));
+
+        public RibbonControlSize Size
+        {
+            get => (RibbonControlSize)GetValue(SizeProperty);
+            set => SetValue(SizeProperty, value);
+        }
+
         static DropDownButton()
         {
             // A dismiss request raised inside the drop-down closes it.
@@ -106,6 +200,37 @@ namespace Fluent
 
     public class SplitButton : DropDownButton
     {
+        public static readonly DependencyProperty CommandProperty = ButtonBase.CommandProperty.AddOwner(typeof(SplitButton));
+
+        /// <summary>
+        /// What the button half runs when it is clicked.
+        /// </summary>
+        public System.Windows.Input.ICommand Command
+        {
+            get => (System.Windows.Input.ICommand)GetValue(CommandProperty);
+            set => SetValue(CommandProperty, value);
+        }
+    }
+
+    /// <summary>
+    /// The ribbon itself; the suite looks for it among an element's ancestors.
+    /// </summary>
+    public class Ribbon : Control
+    {
+    }
+
+    /// <summary>
+    /// A ribbon tooltip: a title over a description and an image, aligned under the ribbon or at the pointer.
+    /// </summary>
+    public class ScreenTip : ToolTip
+    {
+        public string Title { get; set; }
+
+        public string Text { get; set; }
+
+        public System.Windows.Media.ImageSource Image { get; set; }
+
+        public bool IsRibbonAligned { get; set; } = true;
     }
 
     public class RibbonTabControl : Selector

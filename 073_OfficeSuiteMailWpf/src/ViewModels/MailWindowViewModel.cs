@@ -23,7 +23,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 			OnRequestShowBackStage("Info");
 		}
 
-		protected override string DriveRecentFilesApplicationName => string.Empty;
+		protected internal override string DriveRecentFilesApplicationName => string.Empty;
 
 		protected override OfficeDocumentViewModel CreateDocumentViewModel(DocumentViewModelDependencies dependencies)
 		{
@@ -39,7 +39,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 			return "Image Files (*.bmp, *.jpg)|*.bmp;*.jpg";
 		}
 
-		protected override IEnumerable<string> SaveExtensions()
+		protected internal override IEnumerable<string> SaveExtensions()
 		{
 			return null;
 		}

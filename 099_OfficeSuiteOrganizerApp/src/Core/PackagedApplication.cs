@@ -11,7 +11,7 @@ namespace OfficeSuite.Organizer.App.Core
     /// <summary>
     /// Application variant whose working folder is the folder holding the executable.
     /// </summary>
-    internal class PackagedApplication : UIApplicaiton
+    internal class PackagedApplication : UIApplication
     {
         public PackagedApplication(Func<IApplication> applicationFactory, ILogger logger, IFirstStartUpDateProvider firstStartUpDateProvider,
             IGlobalSettings settings, IAnalyticsTracker analyticsTracker)

@@ -11,7 +11,7 @@ namespace OfficeSuite.Organizer.App.Core;
 /// <summary>
 /// Start-up variant for the packaged app.
 /// </summary>
-internal class UwpApplication : UIApplicaiton
+internal class UwpApplication : UIApplication
 {
     public UwpApplication(
         Func<IApplication> applicationFactory,

@@ -10,7 +10,7 @@ namespace OfficeSuite.Organizer.App.Core
 	/// Application host for the WPF client; all constructor arguments pass straight to the base
 	/// class.
 	/// </summary>
-	internal class WpfApplication : UIApplicaiton
+	internal class WpfApplication : UIApplication
 	{
 		public WpfApplication(System.Func<IApplication> applicationFactory, ILogger logger, IFirstStartUpDateProvider firstStartUpDateProvider, IGlobalSettings settings, IAnalyticsTracker analyticsTracker)
 			: base(applicationFactory, logger, firstStartUpDateProvider, settings, analyticsTracker)

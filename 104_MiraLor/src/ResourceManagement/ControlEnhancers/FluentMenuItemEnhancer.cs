@@ -48,7 +48,7 @@ namespace MiraLor.ResourceManagement.ControlEnhancers
 							return;
 						}
 
-						ScreenTipEnhancer.EnhanceToolTip(control, descriptor);
+						ScreenTipEnhancer.EnhanceToolTip(control, descriptor, false);
 					});
 				}
 			}

@@ -21,6 +21,11 @@ public class ApplicationSettingsDefinitions
     public static readonly SettingDefinition<bool> OfflineMode = new("offline_mode", false);
 
     /// <summary>
+    /// Set when the calendar is first introduced to an existing user; the Organizer shows its welcome popup once and clears it.
+    /// </summary>
+    public static readonly SettingDefinition<bool> ShouldShowCalendarPopup = new("should_show_calendar_popup", false);
+
+    /// <summary>
     /// The searches typed in the search bar, oldest first, as one serialized SingleColumnStringCollection.
     /// </summary>
     public static readonly SettingDefinition<string> SearchSuggestions = new("search_suggestions", string.Empty);

@@ -1,5 +1,5 @@
 using System;
-using GalreRex.Mail.Wpf.Enums;
+using OfficeSuite.Organizer.Wpf.Enums;
 
 namespace OfficeSuite.Organizer.Wpf.Events
 {

@@ -7,6 +7,8 @@ using MiraLor;
 using QuareFen.Diagnostics;
 using OfficeSuite.Bootstrapper;
 using OfficeSuite.Organizer.Rpc;
+using OfficeSuite.Organizer.Common;
+using QuareFen.Ipc;
 
 namespace OfficeSuite.Organizer.App.Executable
 {

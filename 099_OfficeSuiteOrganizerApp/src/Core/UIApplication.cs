@@ -12,13 +12,13 @@ using MiraLor.Utils.Analytics;
 
 namespace OfficeSuite.Organizer.App.Core
 {
-	internal abstract class UIApplicaiton : ApplicationBootstrapper, IUIApplication
+	internal abstract class UIApplication : ApplicationBootstrapper, IUIApplication
 	{
 		private readonly ILogger logger;
 		private readonly IFirstStartUpDateProvider firstStartUpDateProvider;
 		private readonly IAnalyticsTracker analyticsTracker;
 
-		public UIApplicaiton(Func<IApplication> applicationFactory, ILogger logger,
+		public UIApplication(Func<IApplication> applicationFactory, ILogger logger,
 			IFirstStartUpDateProvider firstStartUpDateProvider, IGlobalSettings settings, IAnalyticsTracker analyticsTracker)
 			: base(applicationFactory, settings)
 		{

@@ -1,0 +1,47 @@
+using System.Windows;
+using System.Windows.Automation.Peers;
+
+namespace QuareFen.Wpf.Controls
+{
+    /// <summary>
+    /// Whether the suite's layout containers (panels, pickers, overlays) show up in UI automation as
+    /// containers of their own. Off, each keeps the peer that WPF gives its base class.
+    /// </summary>
+    public static class AutomatableContainers
+    {
+        public static bool Enabled { get; set; }
+    }
+
+    /// <summary>
+    /// The automation peer of a container: a pane that lists its children and is reached by the
+    /// element's automation id or, without one, its name.
+    /// </summary>
+    public class AutomatableContainerPeer : FrameworkElementAutomationPeer
+    {
+        public AutomatableContainerPeer(FrameworkElement owner)
+            : base(owner)
+        {
+        }
+
+        protected override AutomationControlType GetAutomationControlTypeCore()
+        {
+            return AutomationControlType.Pane;
+        }
+
+        protected override string GetClassNameCore()
+        {
+            return Owner.GetType().Name;
+        }
+
+        protected override string GetAutomationIdCore()
+        {
+            string automationId = base.GetAutomationIdCore();
+            return string.IsNullOrEmpty(automationId) ? ((FrameworkElement)Owner).Name : automationId;
+        }
+
+        protected override bool IsControlElementCore()
+        {
+            return true;
+        }
+    }
+}
