@@ -29,5 +29,19 @@ namespace WordApp
         public static RoutedCommand ColumnEditDialog { get { return EnsureCommand(); } }
         public static RoutedCommand OpenParagraphDialog { get { return EnsureCommand(); } }
         public static RoutedCommand OpenPageSetupDialogContextMenu { get { return EnsureCommand(); } }
+
+        public override string ApplicationCommandsName => "Word";
+
+        /// <summary>
+        /// Where the code generator writes this class, beside this file.
+        /// </summary>
+        public override string CodeFilePrefix => "WordCommands";
+
+        /// <summary>
+        /// No descriptor is added: the word processor's control resources are in no part.
+        /// </summary>
+        public override void InitializeCommandDescriptors()
+        {
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using MiraLor;
 using MiraLor.ViewModels;
 using OfficeSuite.Localization;
 using WordApp.Utils;

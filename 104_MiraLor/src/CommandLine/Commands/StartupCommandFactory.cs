@@ -40,6 +40,19 @@ namespace MiraLor.CommandLine.Commands
 
 		private readonly Func<IGA4Analytics> analyticsFactory;
 
+		/// <summary>
+		/// The programs' form: the other services come from the service locator, as the ones below do.
+		/// </summary>
+		public StartupCommandFactory(MSWindow window, IEventAggregator messenger)
+			: this(window, messenger,
+				ServiceLocator.Current.GetInstance<ILogger>(),
+				ServiceLocator.Current.GetInstance<IBrivoViaService>(),
+				ServiceLocator.Current.GetInstance<ITelreZoIntegration>(),
+				() => ServiceLocator.Current.GetInstance<IGA4Analytics>(),
+				ServiceLocator.Current.GetInstance<QuareFen.Windows.CommandLine.IUserTemplateDocumentManager>())
+		{
+		}
+
 		public StartupCommandFactory(
 			MSWindow window,
 			IEventAggregator messenger,
