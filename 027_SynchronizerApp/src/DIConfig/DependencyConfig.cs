@@ -31,7 +31,6 @@ using MiraLor.TagManager.Providers;
 using MiraLor.TagManager.Providers.ABTests;
 using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.Utils.Analytics;
-using MiraLor.Utils.Analytics.Web;
 using MiraLor.Utils.ProductName;
 using MiraLor.WindowsStore;
 using MiraLor.WindowsStore.AppMode;
@@ -73,6 +72,7 @@ using SynchronizerApp.DialogServices;
 using SynchronizerApp.DriveNotifications.Firebase;
 using SynchronizerApp.Events;
 using SynchronizerApp.Log;
+using SynchronizerApp.Login;
 using SynchronizerApp.Logging;
 using SynchronizerApp.Media;
 using SynchronizerApp.Services;
@@ -111,11 +111,11 @@ public static class DependencyConfig
         _ = container.RegisterSingleton<ILogger, Logger>();
         _ = container.RegisterType<IDriveDiscovery, DriveDiscovery>();
         _ = container.RegisterType<ILocalDiscovery, LocalDiscovery>();
-        _ = container.RegisterType<IGoogleClientId, OfficeSuiteGoogleClientId>();
+        _ = container.RegisterType<IGoogleClientId, SynchronizerGoogleClientId>();
         // The container hands out the existing static BrivoVia.Instance rather than building its
         // own. Every consumer shares the object that code outside the container also uses.
         _ = container.RegisterFactory(typeof(MiraLor.BrivoVia.BrivoVia), static _ => MiraLor.BrivoVia.BrivoVia.Instance, new ContainerControlledLifetimeManager());
-        _ = container.RegisterFactory(typeof(IBrivoViaService), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>(), new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory(typeof(QuareFen.BrivoVia.IBrivoViaService), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>(), new ContainerControlledLifetimeManager());
         // Each of these interfaces resolves to the Api property of the one shared BrivoVia. They
         // are all views onto the same object, not separate clients.
         _ = container.RegisterFactory(typeof(IFiles), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
@@ -124,7 +124,7 @@ public static class DependencyConfig
         _ = container.RegisterFactory(typeof(IConnect), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
         _ = container.RegisterFactory(typeof(IProfile), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
         _ = container.RegisterFactory(typeof(IApplications), static c => c.Resolve<MiraLor.BrivoVia.BrivoVia>().Api, new ContainerControlledLifetimeManager());
-        _ = container.RegisterSingleton<IAnalytics, Analytics>();
+        _ = container.RegisterSingleton<IAnalytics, MiraLor.Utils.Analytics.Analytics>();
         _ = container.RegisterSingleton<IFileSystemFacade, FileSystemFacade>();
         _ = container.RegisterSingleton<IConnectionChecker, GoogleConnectionChecker>();
         _ = container.RegisterSingleton<FileShareService>();
@@ -172,11 +172,11 @@ public static class DependencyConfig
         if (runningAsUwp)
         {
             _ = container.RegisterType<IPartnerProvider, NullUwpPartnerProvider>();
-            _ = container.RegisterType<IWpfProductNameProvider, OfficeSuiteProductNameProvider>();
+            _ = container.RegisterType<IProductNameProvider, SynchronizerProductNameProvider>();
             _ = container.RegisterType<IOfficeSuiteUrlBuilder, UwpOfficeSuiteUrlBuilder>();
             // In the store edition this IAppInfo mapping is always overwritten by one of the two
             // mappings in the isUwpOneOff branch below.
-            _ = container.RegisterType<IAppInfo, UwpOfficeSuiteAppInfo>();
+            _ = container.RegisterType<IAppInfo, MicrosoftStoreSynchronizerAppInfo>();
             _ = container.RegisterType<ISubscriptionLinker, UwpSubscriptionLinker>();
             _ = container.RegisterType<ITagManagerSynchronizationInfo, TagManagerSynchronizationInfo>();
             // UwpApplicationMode is registered under the ApplicationMode base type as a
@@ -202,7 +202,7 @@ public static class DependencyConfig
             // The store edition has no web analytics, so the second config is the null
             // implementation. Without a lifetime manager, a new config pair is built on every
             // resolve.
-            _ = container.RegisterFactory<IAnalyticsGeneralConfig>(static c => new AnalyticsGeneralConfig(new UwpOfficeSuiteMSAnalyticsConfig(), new NullMSAnalyticsConfig()));
+            _ = container.RegisterFactory<IAnalyticsGeneralConfig>(static c => new AnalyticsGeneralConfig(AnalyticsConfigFactory.GetUwpOfficeSuiteMSAnalyticsConfig(false), new NullMSAnalyticsConfig()));
             _ = container.RegisterType<MainWindowViewModel, UwpMainWindowViewModel>();
             _ = container.RegisterType<IServicesConfigurations, UwpServicesConfigurations>();
             _ = container.RegisterType<IAutoStart, UwpAutoStart>();
@@ -217,28 +217,28 @@ public static class DependencyConfig
             {
                 _ = container.RegisterType<IPurchaseVerifier, UwpOfficeSuiteOneOffPurchaseVerifier>();
                 _ = container.RegisterType<IInAppDefaultFeatures, OneOffOfficeSuiteInAppDefaultFeatures>();
-                _ = container.RegisterType<IAppInfo, UwpOfficeSuiteOneOffAppInfo>();
+                _ = container.RegisterType<IAppInfo, MicrosoftStoreSynchronizerAppInfo>();
             }
             else
             {
                 _ = container.RegisterType<IPurchaseVerifier, UwpPurchaseVerifier>();
                 _ = container.RegisterType<IInAppDefaultFeatures, OfficeSuiteInAppDefaultFeatures>();
-                _ = container.RegisterType<IAppInfo, UwpOfficeSuiteAppInfo>();
+                _ = container.RegisterType<IAppInfo, MicrosoftStoreSynchronizerAppInfo>();
             }
         }
         else
         {
             _ = container.RegisterType<IPartnerProvider, PartnerRegistryProvider>();
-            _ = container.RegisterType<IWpfProductNameProvider, OfficeSuiteProductNameProvider>();
+            _ = container.RegisterType<IProductNameProvider, SynchronizerProductNameProvider>();
             _ = container.RegisterType<IOfficeSuiteUrlBuilder, WpfOfficeSuiteUrlBuilder>();
             _ = container.RegisterType<ITrialAvailability, WpfTrialAvailability>();
-            _ = container.RegisterType<IAppInfo, WpfOfficeSuiteAppInfo>();
+            _ = container.RegisterType<IAppInfo, SideloadingSynchronizerAppInfo>();
             _ = container.RegisterType<ISubscriptionLinker, NullSubscriptionLinker>();
             _ = container.RegisterType<IPurchaseVerifier, PurchaseVerifier>();
             // The desktop edition uses the base ApplicationMode. For that reason the
             // IStorePurchaseUpdater cast exists only in the store branch.
             _ = container.RegisterFactory(typeof(ApplicationMode), c => new ApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<IPurchaseVerifier>()), new ContainerControlledLifetimeManager());
-            _ = container.RegisterFactory<IAnalyticsGeneralConfig>(static c => new AnalyticsGeneralConfig(new WpfOfficeSuiteMSAnalyticsConfig(), new WpfOfficeSuiteWebAnalyticsConfig()));
+            _ = container.RegisterFactory<IAnalyticsGeneralConfig>(static c => new AnalyticsGeneralConfig(AnalyticsConfigFactory.GetWpfOfficeSuiteMSAnalyticsConfig(false, AppConfiguration.IsProductionEnvironment), AnalyticsConfigFactory.GetWpfOfficeSuiteWebAnalyticsConfig(false, AppConfiguration.IsProductionEnvironment)));
             _ = container.RegisterType<IServicesConfigurations, WpfServicesConfigurations>();
             _ = container.RegisterType<IAutoStart, AutoStartRegistry>();
             _ = container.RegisterType<IManageAccount, ManageAccount>();
@@ -286,7 +286,7 @@ public static class DependencyConfig
         _ = container.RegisterType<IWebUrlBuilder, WebUrlBuilder>();
         // The scheduler is a singleton, so all synchronization work queued on it runs on one
         // thread. The string is passed to its constructor as that thread's name.
-        _ = container.RegisterSingleton<SingleThreadTaskScheduler>(new InjectionConstructor("Main Synchronization Thread"));
+        _ = container.RegisterSingleton<Synchronizer.Core.Threading.SingleThreadTaskScheduler>(new InjectionConstructor("Main Synchronization Thread"));
         // SynchronizerService is registered as a concrete singleton, and the two interfaces below
         // are mapped onto it.
         _ = container.RegisterSingleton<SynchronizerService>();
@@ -308,7 +308,7 @@ public static class DependencyConfig
             // Every call to this factory creates a new SingleSignStore sharing the one logger
             // resolved above.
             Func<ISingleSignStore> factory = () => new SingleSignStore(logger);
-            var brivoViaApiMethods = container.Resolve<IBrivoViaService>();
+            var brivoViaApiMethods = container.Resolve<QuareFen.BrivoVia.IBrivoViaService>();
             var loginDataHandler = container.Resolve<LoginDataHandler>();
             var analytics = container.Resolve<IAnalytics>();
             return new SingleSign(factory, brivoViaApiMethods, loginDataHandler, analytics, logger, appInfo.AppId);

@@ -1,6 +1,3 @@
-using QuareFen.IssueReporting;
-using QuareFen.Telemetry.ApplicationContext;
-
 namespace MiraLor.Utils.ProductName;
 
 public class SynchronizerProductNameProvider : IProductNameProvider
