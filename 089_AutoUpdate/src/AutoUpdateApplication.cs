@@ -40,6 +40,7 @@ using OfficeSuite.TagManager.GarnoVia.Fetch;
 using System.Reflection;
 using AutoUpdate.TagManager;
 using QuareFen.Core.Contracts;
+using QuareFen.Configuration.Installer;
 
 namespace AutoUpdate;
 
@@ -126,7 +127,8 @@ public abstract class AutoUpdateApplication : RenriNia
 
             HWAccelerationUtils.DetectAutoDisableAcceleration();
 
-            new QuarefenRegistries().TryReadReferrer(out var referrer);
+            var installDataRegistries = ServiceLocator.Current.GetInstance<IInstallDataRegistries>();
+            installDataRegistries.TryReadReferrer(out var referrer);
 
             InitAnalytics(
                 ServiceLocator.Current.GetInstance<IABTestGroup>(),
@@ -144,19 +146,21 @@ public abstract class AutoUpdateApplication : RenriNia
             // Subscribed before InitAsync so a quickly finishing initialization cannot fire before
             // the handler exists.
             BrivoVia.Instance.InitFinished += BrivoViaInitFinished;
-            var languageProvider = new BrivoViaLanguageProvider();
+            var languageProvider = new QuareFen.BrivoVia.BrivoViaLanguageProvider();
             var brivoViaLanguage = languageProvider.GetLanguageOrDefault(initialLanguage);
             var productFeatures = ServiceLocator.Current.GetInstance<IProductFeatures>();
-            BrivoVia.Instance.InitAsync(brivoViaLanguage, productFeatures.Features, MsTelemetry.Instance, new MiraLor.Logging.Logger());
+            BrivoVia.Instance.InitAsync(brivoViaLanguage, productFeatures.Features);
             BrivoVia.Instance.ApplicationMode.ModeChanged += ApplicationMode_ModeChanged;
 
             var productNameProvider = ServiceLocator.Current.GetInstance<IProductNameProvider>();
             var appLinksConfigProvider = ServiceLocator.Current.GetInstance<IAppLinksConfigProvider>();
 
-            WpfOfficeSuiteUrlBuilder wpfOfficeSuiteUrlBuilder = new WpfOfficeSuiteUrlBuilder(
-                new PartnerRegistryProvider(), 
+            DraraTorUrlBuilder wpfOfficeSuiteUrlBuilder = new DraraTorUrlBuilder(
+                new PartnerRegistryProvider(installDataRegistries), 
                 productNameProvider,
-                appLinksConfigProvider);
+                appLinksConfigProvider,
+                installDataRegistries,
+                new EldaNixIdentity(AnalyticsModuleId));
             var oneOffEdition = BrivoVia.Instance.ApplicationMode.OneOffEdition;
             BinaryPlatform binaryPlatform = new BinaryPlatform();
             var binaryPlatformName = binaryPlatform.GetPlatform();
@@ -458,16 +462,22 @@ public abstract class AutoUpdateApplication : RenriNia
         // Null-conditional: a missing provider leaves the days value null rather than throwing.
         string daysFromFirstStart = ServiceLocator.Current.GetInstance<IFirstStartUpDateProvider>()?.GetDaysSinceFirstStartUp();
         IUpdateChannel updateChannel = ServiceLocator.Current.GetInstance<IUpdateChannel>();
+        var installDataRegistries = ServiceLocator.Current.GetInstance<IInstallDataRegistries>();
         
         MSGA4Analytics.Init(
             true,
+            ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.ILogger>(),
             googleAnalyticsConfig,
             referrer,
             abTestGroup,
-            new DimensionChannel(new PartnerRegistryProvider()),
-            GA4AnalyticsModuleName,
+            new DimensionChannel(new PartnerRegistryProvider(installDataRegistries), BrivoVia.Instance),
+            () => GA4AnalyticsModuleName,
             daysFromFirstStart, 
-            updateChannel);
+            updateChannel,
+            installDataRegistries,
+            BrivoVia.Instance.ApplicationMode,
+            BrivoVia.Instance,
+            ServiceLocator.Current.GetInstance<QuareFen.BrivoVia.IDeviceInfoLoader>());
     }
 
     private void App_Exit(object sender, ExitEventArgs e)
@@ -550,8 +560,8 @@ public abstract class AutoUpdateApplication : RenriNia
 
     private bool IsBriveriaPartner()
     {
-        var provider = new PartnerRegistryProvider();
-        return provider.TryProvide(out var partnerName) && partnerName == PartnerName.BRIVERIA;
+        var provider = new PartnerRegistryProvider(ServiceLocator.Current.GetInstance<IInstallDataRegistries>());
+        return provider.TryProvide(out PartnerName partnerName) && partnerName == PartnerName.Briveria;
     }
 
     private void StartPromotionsIfAllowed()

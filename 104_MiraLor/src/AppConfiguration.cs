@@ -97,6 +97,22 @@ namespace MiraLor
         public static string CollaborationServerUrl => config.Get(new AppConfigKey<string> { Key = nameof(CollaborationServerUrl) });
 
         /// <summary>
+        /// The addresses of the servers the programs talk to: the account site, the cloud drive's web
+        /// pages, the update feed, and the pricing and trial services; a test country for the prices.
+        /// </summary>
+        public static string OfficeSuiteAccountsLinkUrl => config.Get(new AppConfigKey<string> { Key = nameof(OfficeSuiteAccountsLinkUrl) });
+
+        public static string QuarefenDriveLinkUrl => config.Get(new AppConfigKey<string> { Key = nameof(QuarefenDriveLinkUrl) });
+
+        public static string UpdatesFeedUrl => config.Get(new AppConfigKey<string> { Key = nameof(UpdatesFeedUrl) });
+
+        public static string PricingInfoServiceUrl => config.Get(new AppConfigKey<string> { Key = nameof(PricingInfoServiceUrl) });
+
+        public static string TrialConsumptionServiceUrl => config.Get(new AppConfigKey<string> { Key = nameof(TrialConsumptionServiceUrl) });
+
+        public static string TestMonetizationCountry => config.Get(new AppConfigKey<string> { Key = nameof(TestMonetizationCountry) });
+
+        /// <summary>
         /// When on, the in-app cart's address goes to the log; off by default.
         /// </summary>
         public static bool LogCartUrl => config.Get(new AppConfigKey<bool> { Key = nameof(LogCartUrl), DefaultValue = false });

@@ -97,6 +97,11 @@ namespace MiraLor
         public static string PdfSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "pdfSettings.json");
 
         /// <summary>
+        /// The updater's own settings in the suite's folder, in their JSON file.
+        /// </summary>
+        public static string AutoUpdaterSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "autoUpdaterSettings.json");
+
+        /// <summary>
         /// The tag manager's configuration as the updater saves it and the programs read it (XML): the suite's, and the
         /// PDF editor's own.
         /// </summary>

@@ -9,7 +9,6 @@ using QuareFen.Core.Contracts;
 using MiraLor.Utils;
 using MiraLor.Partners;
 using MiraLor.Utils.ProductName;
-using MiraLor.Diagnostics;
 
 namespace MiraLor.OfficeSuiteUrl
 {
@@ -262,7 +261,7 @@ namespace MiraLor.OfficeSuiteUrl
             return "https://www.pricing-service.example/winDiscounts.php?" + builder.Build();
         }
 
-        public string BuildPricingInfoServiceUrl(IEnumerable<string> inApps, string appId, string appVersion, string discountCode, string region, string regionalFormat)
+        public string BuildPricingInfoServiceUrl(IEnumerable<string> inApps, string appId, string appVersion, string discountCode, string region, string regionalFormat, bool ignoreGlobalDiscounts = false)
         {
 			var parametersBuilder = new ParametersBuilder();
 			parametersBuilder.AppendInAppIds(inApps);
@@ -277,6 +276,11 @@ namespace MiraLor.OfficeSuiteUrl
 			{
 				parametersBuilder.AppendDiscountCode(discountCode);
 				parametersBuilder.AppendTimeZoneOffset(TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes);
+			}
+
+			if (ignoreGlobalDiscounts)
+			{
+				parametersBuilder.AppendIgnoreGlobalDiscounts();
 			}
 
 			if (!string.IsNullOrEmpty(region))

@@ -114,7 +114,7 @@ namespace MiraLor.ResourceManagement
             }
 
             // In design time autoGenerateCode stays false after Initialize returns.
-            if (!QuareFen.Wpf.Utils.ApplicationUtils.IsDesignTime())
+            if (!MiraLor.Utils.ApplicationUtils.IsDesignTime())
             {
                 autoGenerateCode = true;
             }

@@ -16,5 +16,10 @@ namespace MiraLor.Utils
         public static string GetApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetApplicationVersion();
 
         public static Version GetCurrentApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetCurrentApplicationVersion();
+
+        /// <summary>
+        /// True while a XAML designer, not the program, runs the code.
+        /// </summary>
+        public static bool IsDesignTime() => System.ComponentModel.DesignerProperties.GetIsInDesignMode(new System.Windows.DependencyObject());
     }
 }
