@@ -26,7 +26,7 @@ namespace QuareFen.Wpf.Controls
         /// Whether the element has a Ribbon ancestor is known only once it is in the tree, so the
         /// check waits for Loaded. Elements that are not FrameworkElements are ignored.
         /// </summary>
-        public static void AdjustNoRibbonPlacement(DependencyObject d)
+        public static void AdjustNoRibbonPlacement(this DependencyObject d)
         {
             if (d is FrameworkElement element)
             {
@@ -41,7 +41,7 @@ namespace QuareFen.Wpf.Controls
             // reloads.
             element.Loaded -= ElementLoaded;
 
-            if (element.ParentOfType<Ribbon>() == null)
+            if (element.ParentOfType<Fluent.Ribbon>() == null)
             {
                 // Outside a Ribbon, the tooltip is placed at the mouse pointer.
                 element.SetValue(ToolTip.PlacementProperty, PlacementMode.MousePoint);

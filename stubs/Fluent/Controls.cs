@@ -10,8 +10,53 @@ using System.Windows.Markup;
 
 namespace Fluent
 {
+    public enum RibbonControlSize
+    {
+        Large,
+        Middle,
+        Small
+    }
+
+    /// <summary>
+    /// The ribbon's button: the header, icons, key tip and size that the suite's command descriptors fill in.
+    /// </summary>
+    public class Button : System.Windows.Controls.Button
+    {
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(object), typeof(Button));
+
+        public static readonly DependencyProperty IconProperty = DependencyProperty.Register("Icon", typeof(object), typeof(Button));
+
+        public static readonly DependencyProperty LargeIconProperty = DependencyProperty.Register("LargeIcon", typeof(object), typeof(Button));
+
+        public static readonly DependencyProperty KeyTipProperty = DependencyProperty.Register("KeyTip", typeof(string), typeof(Button));
+
+        public static readonly DependencyProperty SizeProperty = DependencyProperty.Register(nameof(Size), typeof(RibbonControlSize), typeof(Button), new PropertyMetadata(RibbonControlSize.Large));
+
+        public RibbonControlSize Size
+        {
+            get => (RibbonControlSize)GetValue(SizeProperty);
+            set => SetValue(SizeProperty, value);
+        }
+    }
+
     public class ToggleButton : System.Windows.Controls.Primitives.ToggleButton
     {
+        public static readonly DependencyProperty HeaderProperty = Button.HeaderProperty.AddOwner(typeof(ToggleButton));
+
+        public static readonly DependencyProperty IconProperty = Button.IconProperty.AddOwner(typeof(ToggleButton));
+
+        public static readonly DependencyProperty LargeIconProperty = Button.LargeIconProperty.AddOwner(typeof(ToggleButton));
+
+        public static readonly DependencyProperty KeyTipProperty = Button.KeyTipProperty.AddOwner(typeof(ToggleButton));
+
+        public static readonly DependencyProperty SizeProperty = Button.SizeProperty.AddOwner(typeof(ToggleButton));
+
+        public RibbonControlSize Size
+        {
+            get => (RibbonControlSize)GetValue(SizeProperty);
+            set => SetValue(SizeProperty, value);
+        }
+
         /// <summary>
         /// The size the ribbon lays the button out at ("Large", "Middle", "Small"); kept as given.
         /// </summary>
@@ -24,6 +69,22 @@ namespace Fluent
 
     public class DropDownButton : ItemsControl
     {
+        public static readonly DependencyProperty HeaderProperty = Button.HeaderProperty.AddOwner(typeof(DropDownButton));
+
+        public static readonly DependencyProperty IconProperty = Button.IconProperty.AddOwner(typeof(DropDownButton));
+
+        public static readonly DependencyProperty LargeIconProperty = Button.LargeIconProperty.AddOwner(typeof(DropDownButton));
+
+        public static readonly DependencyProperty KeyTipProperty = Button.KeyTipProperty.AddOwner(typeof(DropDownButton));
+
+        public static readonly DependencyProperty SizeProperty = Button.SizeProperty.AddOwner(typeof(DropDownButton));
+
+        public RibbonControlSize Size
+        {
+            get => (RibbonControlSize)GetValue(SizeProperty);
+            set => SetValue(SizeProperty, value);
+        }
+
         static DropDownButton()
         {
             // A dismiss request raised inside the drop-down closes it.
@@ -106,6 +167,28 @@ namespace Fluent
 
     public class SplitButton : DropDownButton
     {
+        /// <summary>
+        /// What the button's own part runs when it is clicked.
+        /// </summary>
+        public System.Windows.Input.ICommand Command { get; set; }
+    }
+
+    public class Ribbon : Control
+    {
+    }
+
+    /// <summary>
+    /// The ribbon's tooltip: a title over a description, with an image.
+    /// </summary>
+    public class ScreenTip : ToolTip
+    {
+        public string Title { get; set; }
+
+        public string Text { get; set; }
+
+        public System.Windows.Media.ImageSource Image { get; set; }
+
+        public bool IsRibbonAligned { get; set; }
     }
 
     public class RibbonTabControl : Selector

@@ -7,7 +7,7 @@ namespace OfficeSuite.ApplicationLauncher
 	/// </summary>
 	internal class NullDimensionChannel : DimensionChannel
 	{
-		public NullDimensionChannel() : base(null)
+		public NullDimensionChannel() : base(null, null)
 		{
 		}
 

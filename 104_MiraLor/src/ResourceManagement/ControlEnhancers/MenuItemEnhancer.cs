@@ -136,8 +136,7 @@ internal class MenuItemEnhancer : RibbonControlEnhancerBase
             bool useToolTip = true;
             if (parent != null)
             {
-                useToolTip = (parent.GetValue(ItemsControlDisplayTooltipBehavior.HasToolTipProperty) as bool?)
-                    ?.GetValueOrDefault() ?? useToolTip;
+                useToolTip = (parent.GetValue(ItemsControlDisplayTooltipBehavior.HasToolTipProperty) as bool?) ?? useToolTip;
             }
 
             if (useToolTip)

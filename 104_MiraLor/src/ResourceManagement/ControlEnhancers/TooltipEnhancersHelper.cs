@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Linq;
 using System.Windows.Input;
 
 namespace MiraLor.ResourceManagement.ControlEnhancers
@@ -15,6 +16,15 @@ namespace MiraLor.ResourceManagement.ControlEnhancers
         {
             string shortcut = gesture?.GetDisplayStringForCulture(CultureInfo.CurrentUICulture);
             return string.IsNullOrEmpty(shortcut) ? title : $"{title} ({shortcut})";
+        }
+
+        /// <summary>
+        /// The title with the shortcut of the first key gesture among a command's input bindings.
+        /// </summary>
+        public static string GenerateTooltipTitle(string title, InputBindingCollection inputBindings)
+        {
+            KeyGesture gesture = inputBindings?.OfType<InputBinding>().Select(binding => binding.Gesture).OfType<KeyGesture>().FirstOrDefault();
+            return GetTooltipTitleForGesture(title, gesture);
         }
     }
 }
