@@ -5,11 +5,12 @@ namespace QuareFen.Wpf.Controls
 {
     /// <summary>
     /// Whether the suite's layout containers (panels, pickers, overlays) show up in UI automation as
-    /// containers of their own. Off, each keeps the peer that WPF gives its base class.
+    /// containers of their own: on in the automation test mode of the program's configuration. Off, each
+    /// keeps the peer that WPF gives its base class.
     /// </summary>
     public static class AutomatableContainers
     {
-        public static bool Enabled { get; set; }
+        public static bool Enabled => MiraLor.AppConfiguration.AutomationTestModeEnabled;
     }
 
     /// <summary>
