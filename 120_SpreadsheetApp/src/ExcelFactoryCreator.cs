@@ -18,7 +18,7 @@ namespace SpreadsheetApp
             return new PrintSettingsFileMenu();
         }
 
-        public override FileMenuPrintViewModel CreateFileMenuPrintViewModel()
+        public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode)
         {
             PagesetupOptions.IsExporting = false;
             return new PrintSettingsFileMenuViewModel(PagesetupOptions);
@@ -50,7 +50,7 @@ namespace SpreadsheetApp
             return new ExportToPDFSettings();
         }
 
-        public override FileMenuPrintViewModel CreateFileMenuExportToPDFSettingsViewModel()
+        public override FileMenuPrintViewModel CreateFileMenuExportToPDFSettingsViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode)
         {
             // Sets the exporting flag, which the print view model clears.
             PagesetupOptions.IsExporting = true;

@@ -406,7 +406,7 @@ namespace SpreadsheetApp
         /// </summary>
         protected override string NewFileFormat => "New Spreadsheet {0}.xlsx";
 
-        protected override Task SaveCopyAsync(string fileName, string fileType)
+        protected override Task SaveCopyCoreAsync(string fileName, string fileType)
         {
             return excelModel.SaveCopyAsync(fileName, fileType);
         }

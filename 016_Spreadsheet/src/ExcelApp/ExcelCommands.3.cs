@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using MiraLor.DI;
 using MiraLor.ResourceManagement;
 
 namespace ExcelApp
