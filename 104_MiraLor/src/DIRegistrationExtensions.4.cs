@@ -109,6 +109,7 @@ namespace MiraLor
             services.AddTransient<IGeneralPremiumFeatures, MicrosoftStoreGeneralPremiumFeatures>();
             services.AddSingleton<MicrosoftStore>();
             services.AddSingleton<IMicrosoftStore, MicrosoftStore>();
+            services.AddTransient<MiraLor.BrivoVia.Upgrade.IConsumableStore, MicrosoftStoreConsumableStore>();
             services.AddSingleton<IStoreProductNotFoundNotice, MessageBoxStoreProductNotFoundNotice>();
             services.AddSingleton<ITrialAvailability, MicrosoftStoreTrialAvailability>();
             services.AddSingleton<IPromotionsPanelViewModel, MicrosoftStorePromotionsPanelViewModel>();

@@ -116,6 +116,7 @@ namespace Windows.Services.Store
 
         public string StoreId { get; }
         public string InAppOfferToken { get; }
+        public string Title { get; }
         public string ProductKind { get; }
         public StorePrice Price { get; }
         public IReadOnlyList<StoreSku> Skus { get; } = new StoreSku[0];

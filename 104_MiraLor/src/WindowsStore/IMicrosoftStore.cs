@@ -17,6 +17,7 @@ namespace MiraLor.WindowsStore
         Task<StoreProduct?> GetSellableProductAsync(nint ownerWindowHandle, string inAppId);
         Task<StoreProduct?> GetSellableProductAsync(string inAppId);
         Task<IEnumerable<StoreProduct>?> GetSellableProductsAsync(IEnumerable<string> inAppsIds);
+        Task<IEnumerable<StoreProduct>> GetSellableConsumablesAsync(IEnumerable<string> inAppsIds);
         Task<StoreProduct> GetProductAppInfoAsync();
         Task<StorePurchaseResult> PromptUserToPurchaseAsync(StoreProduct subscriptionStoreProduct);
         Task<string?> GetCustomerPurchaseStoreId(string azureAccessToken);

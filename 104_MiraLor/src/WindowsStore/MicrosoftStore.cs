@@ -105,6 +105,15 @@ namespace MiraLor.WindowsStore
             return await GetSellableProductsCoreAsync(context, inAppsIds, subscriptionKinds);
         }
 
+        /// <summary>
+        /// The consumable packs (credits, tokens) among the app's add-ons that the store sells.
+        /// </summary>
+        public async Task<IEnumerable<StoreProduct>> GetSellableConsumablesAsync(IEnumerable<string> inAppsIds)
+        {
+            var context = GetContext();
+            return await GetSellableProductsCoreAsync(context, inAppsIds, consumableKinds);
+        }
+
         public async Task<StoreProduct> GetProductAppInfoAsync()
         {
             var context = GetContext();

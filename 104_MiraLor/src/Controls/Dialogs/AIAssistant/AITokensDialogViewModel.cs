@@ -330,7 +330,7 @@ namespace MiraLor.Controls.Dialogs.AIAssistant
 
             ga4Analytics.TrackPremiumClicked(userFlowData, ScreenName, "add-on", timeOfCreationUtc.SinceUtcNow());
 
-            ConsumablePurchaseResult result = await consumableStore.BuyConsumable(clickedBy, SelectedConsumable.InApp);
+            ConsumablePurchaseResult result = await consumableStore.BuyConsumable(SelectedConsumable.InApp, clickedBy);
 
             if (result.IsPurchaseSuccessful)
             {

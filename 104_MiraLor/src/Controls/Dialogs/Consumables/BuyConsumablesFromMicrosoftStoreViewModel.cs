@@ -8,6 +8,7 @@ using MiraLor.Controls.Dialogs.TransitionArguments;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Results;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
@@ -59,7 +60,7 @@ namespace MiraLor.Controls.Dialogs.Consumables
             // IsBusy disables BuyTokensCommand while the purchase runs, so a second click cannot
             // start another purchase.
             IsBusy = true;
-            ga4Analytics.TrackPremiumClicked(userFlowData, ConsumableID.AnalyticsScreenName, "add-on", sinceCreation: timeOfCreationUtc.SinceUtcNow());
+            ga4Analytics.TrackPremiumClicked(userFlowData, ConsumableID.AnalyticsScreenName, "add-on", timeOfCreationUtc.SinceUtcNow());
             MiraLor.BrivoVia.Upgrade.ConsumablePurchaseResult purchaseResult = await upgrader.BuyConsumable(clickedBy, SelectedConsumable.InApp);
             if (purchaseResult.IsPurchaseSuccessful)
             {

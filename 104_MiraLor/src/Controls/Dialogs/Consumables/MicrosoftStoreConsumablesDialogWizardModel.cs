@@ -7,6 +7,7 @@ using MiraLor.Controls.Dialogs.Consumables;
 using MiraLor.Controls.Loading;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.Utils.Analytics;
 using MiraLor.WebServices;
 using QuareFen.Telemetry;

@@ -137,6 +137,47 @@ namespace MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt
             return new UwpUpgradeResult(null, StorePurchaseStatus.GeneralError, null);
         }
 
+        /// <summary>
+        /// Buys a consumable pack and records the payment as any store purchase is recorded. A pack
+        /// that the store does not sell, a purchase that is not completed and any failure come back
+        /// as an unsuccessful result.
+        /// </summary>
+        public async Task<MiraLor.BrivoVia.Upgrade.ConsumablePurchaseResult> BuyConsumable(string clickedBy, string inAppId)
+        {
+            try
+            {
+                IntPtr windowHandle = GetActiveWindowHandle();
+
+                StoreProduct? product = (await store.GetSellableConsumablesAsync(new[] { inAppId })).FirstOrDefault();
+                if (product == null)
+                {
+                    return new MiraLor.BrivoVia.Upgrade.ConsumablePurchaseResult(false);
+                }
+
+                StorePurchaseResult purchaseResult = await store.PromptUserToPurchaseAsync(product);
+                UwpUpgradeResult result = await HandleStorePurchase(purchaseResult, product, string.Empty, clickedBy, windowHandle);
+
+                var payload = result.PaymentData?.Payment?.Payload;
+                // The payment carries the price in millionths of the currency unit.
+                return new MiraLor.BrivoVia.Upgrade.ConsumablePurchaseResult(
+                    result.StorePurchaseStatus == StorePurchaseStatus.Succeeded,
+                    payload?.PurchaseProduct,
+                    payload?.BillingPeriod,
+                    payload?.TrialPeriod,
+                    payload?.CurrencyCode,
+                    (payload?.PriceMicros ?? 0D) / 1000000,
+                    product.IsSubscription(),
+                    payload?.IsTrial ?? false);
+            }
+            catch (Exception ex)
+            {
+                telemetry.SendException("Consumable purchase failed for in app: ", ex);
+                logger.LogError("Consumable purchase failed for in app: ", ex);
+            }
+
+            return new MiraLor.BrivoVia.Upgrade.ConsumablePurchaseResult(false);
+        }
+
         private static IntPtr GetActiveWindowHandle()
         {
             Window? activeWindow = Application.Current?.Windows.OfType<Window>().FirstOrDefault(x => x.IsActive);
