@@ -49,6 +49,18 @@ namespace Telerik.Windows.Controls
             get => (bool)GetValue(IsCurrentProperty);
             set => SetValue(IsCurrentProperty, value);
         }
+
+        public static readonly DependencyProperty IconColumnWidthProperty = DependencyProperty.Register(
+            nameof(IconColumnWidth), typeof(double), typeof(RadMenuItem), new PropertyMetadata(double.NaN));
+
+        /// <summary>
+        /// The width of the column the item's icon stands in; 0 leaves no room for one.
+        /// </summary>
+        public double IconColumnWidth
+        {
+            get => (double)GetValue(IconColumnWidthProperty);
+            set => SetValue(IconColumnWidthProperty, value);
+        }
     }
 
     /// <summary>
