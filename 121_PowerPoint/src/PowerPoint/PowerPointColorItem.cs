@@ -1,6 +1,7 @@
 using DocumentLibrary;
-using QuareFen.Wpf.Controls;
+using MiraLor;
 using System.Windows.Media;
+using Color = System.Windows.Media.Color;
 
 namespace PowerPoint
 {
