@@ -76,7 +76,7 @@ namespace SynchronizerApp.UWP
             ILogger logger,
             IMicrosoftStore store,
             ServicesHost serviceHost,
-            HelpCenterUrl helpCenter,
+            MiraLor.Help.HelpCenter helpCenter,
             OfficeSuiteAppLinksService linksService,
             FileShareService fileShareService,
             UwpTagManagerSynchronizer tagManager,

@@ -77,7 +77,7 @@ namespace SynchronizerApp.ViewModels
         private readonly IEventPublisher eventPublisher;
         private readonly Synchronizer.Common.ReservedNames.IReservedFileSystemNames reservedFileSystemNames;
         private readonly ILogger logger;
-        private readonly MiraLor.OfficeSuiteUrl.HelpCenterUrl helpCenter;
+        private readonly MiraLor.Help.HelpCenter helpCenter;
         private readonly NotifyIcon notifyIcon;
         private readonly MiraLor.AppLinksService.OfficeSuiteAppLinksService linksService;
         private readonly ExplorerIntegration explorerIntegration;
@@ -142,7 +142,7 @@ namespace SynchronizerApp.ViewModels
             IEventPublisher eventPublisher,
             ILogger logger,
             ServicesHost serviceHost,
-            MiraLor.OfficeSuiteUrl.HelpCenterUrl helpCenter,
+            MiraLor.Help.HelpCenter helpCenter,
             MiraLor.AppLinksService.OfficeSuiteAppLinksService appLinksService,
             FileShareService fileShare,
             Func<MiraLor.SingleSign.SingleSign> singleSignFactory)
@@ -532,7 +532,7 @@ namespace SynchronizerApp.ViewModels
 
             mainSyncFolder = mainSyncFolderFactory(syncUser);
             RecentFilesViewModel = recentFilesViewModelFactory(syncUser);
-            UserProfileViewModel = new UserProfileViewModel(brivoVia.CurrentUser.Name, brivoVia.CurrentUser.CurrentAlias, brivoVia.CurrentUser.ProfilePictureUrl);
+            UserProfileViewModel = new UserProfileViewModel(brivoVia.CurrentUser.Name, brivoVia.CurrentUser.CurrentAlias, brivoVia.CurrentUser.ProfileImageUrl);
 
             bool? syncPaused = settingsRepository.GetSyncPaused();
 
@@ -550,7 +550,7 @@ namespace SynchronizerApp.ViewModels
 
             timeNotifier.Start();
 
-            new MiraLor.FirstStartup.StartupDateRegistryStore().TryWriteStartupDate(DateTime.UtcNow);
+            new MiraLor.Utils.QuarefenRegistries().TryWriteStartupDate(DateTime.UtcNow);
         }
 
         private async void Upgrade(string clickedBy)
@@ -873,10 +873,10 @@ namespace SynchronizerApp.ViewModels
             showingPreferencesWindow = true;
 
             manageAccountRequestedSubscription = eventPublisher.GetEvent<ManageAccountRequestedEvent>()
-                .ObserveOnDispatcher()
+                .ObserveOn(SynchronizationContext.Current)
                 .Subscribe(ManageAccountRequested);
             moveRootFolderRequestedSubscription = eventPublisher.GetEvent<MoveRootFolderRequestedEvent>()
-                .ObserveOnDispatcher()
+                .ObserveOn(SynchronizationContext.Current)
                 .Subscribe(MoveRootFolderRequested);
 
             QuareFen.Framework.Wpf.DialogService.IDialogParameters dialogParameters;
@@ -889,7 +889,7 @@ namespace SynchronizerApp.ViewModels
                     brivoVia.CurrentUser.Name,
                     brivoVia.CurrentUser.CurrentAlias,
                     AppMode.IsPremium,
-                    AppMode.IsViewMode,
+                    AppMode.ViewMode.IsViewMode,
                     SyncUser?.RootPath);
             }
             else
@@ -968,8 +968,8 @@ namespace SynchronizerApp.ViewModels
                     messageText += Environment.NewLine + errorMessage;
                 }
 
-                // when MoveFailReason is Fatal we cannot access the storage db rows anymore
-                if (ex.FailReason == MoveFailReason.Fatal)
+                // when the system data could not be updated we cannot access the storage db rows anymore
+                if (ex.FailReason == MoveFailReason.UpdateSystemDataFailed)
                 {
                     logger.LogError("Error updating InfoStorage in DB after folder is moved!");
                     SignOut();
@@ -994,24 +994,24 @@ namespace SynchronizerApp.ViewModels
         {
             switch (reason)
             {
-                case MoveFailReason.Cancel:
+                case MoveFailReason.Cancelled:
                     return "OSS_MoveCancelled";
-                case MoveFailReason.LongPath:
-                case MoveFailReason.EmptyInfoStorage:
+                case MoveFailReason.FileIsOpenenedByOtherProcess:
+                case MoveFailReason.FileCannotBeCopied:
                     return "OSS_FilesCannotBeMoved";
                 case MoveFailReason.NotEnoughSpace:
                     return "OSS_NotEnoughSpaceForMove";
-                case MoveFailReason.Fatal:
+                case MoveFailReason.UpdateSystemDataFailed:
                     return "OSS_FatalErrorOnMove";
-                case MoveFailReason.NewPathExists:
+                case MoveFailReason.NewDirectoryExists:
                     return "OSS_SelectedFolderAlreadyExist";
-                case MoveFailReason.NoAccessToDirectoryToMove:
+                case MoveFailReason.NoAccessToNewDirectory:
                     return "OSS_NoAccessToDirectoryToMove";
-                case MoveFailReason.ChangesDetected:
+                case MoveFailReason.NewFileAppearedWhileMoving:
                     return "OSS_ChangesDetectedWhileMoving";
-                case MoveFailReason.NoAccessToExistingFiles:
+                case MoveFailReason.NoAccessToExisting:
                     return "OSS_NoAccessToExistingFilesWhenMoving";
-                case MoveFailReason.NonFatal:
+                case MoveFailReason.UnexpectedNotFatalError:
                     return "OSS_NonFatalErrorOnMove";
                 default:
                     return null;
@@ -1022,13 +1022,7 @@ namespace SynchronizerApp.ViewModels
         {
             try
             {
-                string helpCenterUrl;
-                if (brivoVia.CurrentUser.IsLogged)
-                    helpCenterUrl = await helpCenter.Build(brivoVia.UserAccount, brivoVia.UserToken, CancellationToken.None);
-                else
-                    helpCenterUrl = await helpCenter.Build(CancellationToken.None);
-
-                Process.Start(helpCenterUrl);
+                await helpCenter.Open();
             }
             catch (Exception ex)
             {
@@ -1362,7 +1356,7 @@ namespace SynchronizerApp.ViewModels
         {
             if (dialogResult is GoPremiumDialogResult goPremiumResult && goPremiumResult.UpgradeNow)
             {
-                bool availabilityTrial = trialAvailability.IsTrialAvailable();
+                bool availabilityTrial = trialAvailability.IsTrialAvailable;
 
                 var tagManagerConfigProvider = new MiraLor.TagManager.Providers.WpfTagManagerConfigProvider(mainDispatcher);
                 var personalPromoConfig = new MiraLor.Controls.Dialogs.PersonalPromo.PersonalPromoAdmission(tagManagerConfigProvider);
@@ -1402,13 +1396,13 @@ namespace SynchronizerApp.ViewModels
                         goPremiumResult.ClickedBy,
                         true);
 
-                    paymentWindow = dialogService.ShowPaymentWindow(paymentWindowParameters, async (paymentWindowResult =>
+                    paymentWindow = dialogService.ShowPaymentWindow(paymentWindowParameters, async paymentWindowResult =>
                     {
                         paymentWindow = null;
                         // The purchase is reloaded whenever the payment window closes, whatever
                         // its result.
                         await brivoVia.RefreshPurchase();
-                    }));
+                    });
                 }
                 catch (WebException exceptionWeb)
                 {
@@ -1557,7 +1551,7 @@ namespace SynchronizerApp.ViewModels
             try
             {
                 var iconStream = System.Windows.Application.GetResourceStream(new Uri(icon, UriKind.Relative)).Stream;
-                double dpiScale = MiraLor.Utils.UIHelper.GetCurrentDPIScaleFactor();
+                double dpiScale = QuareFen.Wpf.Utils.UIHelper.GetCurrentDPIScaleFactor();
                 // The icon size follows the display scale. A 16-pixel small icon at a scale of 1.5
                 // is loaded as 24 by 24, and the cast drops any fraction.
                 int w = (int)(SystemParameters.SmallIconWidth * dpiScale);
@@ -1596,7 +1590,7 @@ namespace SynchronizerApp.ViewModels
             // the premium state.
             logger.LogInfo($"Keep alive GA event sent at {DateTime.Now}");
             string daysSinceStartup = new MiraLor.Utils.FirstStartUpDateProvider().GetDaysSinceFirstStartUp();
-            analytics.TrackKeepAliveSession(AppMode.IsPremium, daysSinceStartup);
+            analytics.TrackKeepAliveSession(daysSinceStartup);
         }
 
         private void RequestShowCore()
