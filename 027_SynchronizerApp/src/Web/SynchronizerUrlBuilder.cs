@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using QuareFen.Utils;
 using QuareFen.Windows;
-using MiraLor.Device;
+using QuareFen.Windows.Device;
 using MiraLor.BrivoVia.AppInfo;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.TagManager.Providers.AppLinks;
@@ -85,17 +85,17 @@ public class SynchronizerUrlBuilder : ISynchronizerUrlBuilder, IHelpCenterUrlBui
 
         // The builder appends each value in this order, and AppendInApp marks the request as
         // coming from inside the app.
-        var innerParameters = new ParametersBuilder()
-            .AppendAccountId(account)
-            .AppendExchangeCode(exchangeCode)
-            .AppendModel(deviceInfo.Model)
-            .AppendManufacturer(deviceInfo.Manufacturer)
-            .AppendVersion(deviceInfo.BuildNumber)
-            .AppendVersionName(deviceInfo.AppVersion)
-            .AppendTriggeredBy(triggeredBy)
-            .AppendDeviceId(deviceId)
-            .AppendInApp()
-            .Build();
+        var parametersBuilder = new ParametersBuilder();
+        parametersBuilder.AppendAccountId(account);
+        parametersBuilder.AppendExchangeCode(exchangeCode);
+        parametersBuilder.AppendModel(deviceInfo.Model);
+        parametersBuilder.AppendManufacturer(deviceInfo.Manufacturer);
+        parametersBuilder.AppendVersion(deviceInfo.BuildNumber);
+        parametersBuilder.AppendVersionName(deviceInfo.AppVersion);
+        parametersBuilder.AppendTriggeredBy(triggeredBy);
+        parametersBuilder.AppendDeviceId(deviceId);
+        parametersBuilder.AppendInApp();
+        var innerParameters = parametersBuilder.Build();
         
         var upgradeUrl    = synchronizerAppLinksProvider.GetTelreZoPlansUrl();
 
@@ -112,11 +112,11 @@ public class SynchronizerUrlBuilder : ISynchronizerUrlBuilder, IHelpCenterUrlBui
         }
         var appInfo     = new SideloadingSynchronizerAppInfo();
         var appVersion  = ApplicationVersion.GetCurrentExecutingVersion().ToString();
-        string innerParameters = new ParametersBuilder()
-            .AppendApp(appInfo.AppId)
-            .AppendVersion(appVersion)
-            .AppendLanguage(FourLetterLanguageProvider.Instance.Code)
-            .Build();
+        var parametersBuilder = new ParametersBuilder();
+        parametersBuilder.AppendApp(appInfo.AppId);
+        parametersBuilder.AppendVersion(appVersion);
+        parametersBuilder.AppendLanguage(FourLetterLanguageProvider.Instance.Code);
+        string innerParameters = parametersBuilder.Build();
         var downloadPageLink =  synchronizerAppLinksProvider.GetOfficeSuiteDownloadUrl();
         // Joined with "&", so the configured download URL must already contain a query string.
         return downloadPageLink + "&" + innerParameters;
