@@ -51,7 +51,6 @@ public partial class App : RenriNia
     private readonly IUnityContainer container;
     private readonly CrossProcessSynchronizationMutex instanceMutex;
     private MainWindowViewModel viewModel;
-    private CefApp cefApplication;
 
     public App() : base(PathConstants.SynchronizerSettingFile, SynchronizerProcessName, AppConfiguration.TelemetryHost)
     {
@@ -189,7 +188,7 @@ public partial class App : RenriNia
         base.OnExit(e);
         viewModel?.Dispose();
         instanceMutex.Dispose();
-        cefApplication?.Shutdown();
+        CefLoader.Unload();
         AutoUpdateSettings.NotifyApplicationClosing();
         Analytics analytics = new Analytics();
         analytics.TrackEndSession(BrivoVia.Instance.CurrentUser.IsLogged);
@@ -197,9 +196,8 @@ public partial class App : RenriNia
 
     private void InitCef()
     {
-        cefApplication = new CefApp(new CefAppSettings());
-        cefApplication.Load();
-        cefApplication.Run();
+        CefLoader.Setup(new CefAppSettings());
+        CefLoader.EnsureInitialized();
     }
 
     private string? SetupUILanguage(string sharedSettingsDataFile)
