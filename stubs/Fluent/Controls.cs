@@ -10,6 +10,9 @@ using System.Windows.Markup;
 
 namespace Fluent
 {
+    /// <summary>
+    /// The size a ribbon control is laid out at.
+    /// </summary>
     public enum RibbonControlSize
     {
         Large,
@@ -18,19 +21,49 @@ namespace Fluent
     }
 
     /// <summary>
-    /// The ribbon's button: the header, icons, key tip and size that the suite's command descriptors fill in.
+    /// A ribbon button: its header, small and large icon, key tip and size, which the suite's ribbon
+    /// descriptors fill in.
     /// </summary>
     public class Button : System.Windows.Controls.Button
     {
-        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(object), typeof(Button));
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(
+            nameof(Header), typeof(object), typeof(Button));
 
-        public static readonly DependencyProperty IconProperty = DependencyProperty.Register("Icon", typeof(object), typeof(Button));
+        public static readonly DependencyProperty IconProperty = DependencyProperty.Register(
+            nameof(Icon), typeof(object), typeof(Button));
 
-        public static readonly DependencyProperty LargeIconProperty = DependencyProperty.Register("LargeIcon", typeof(object), typeof(Button));
+        public static readonly DependencyProperty LargeIconProperty = DependencyProperty.Register(
+            nameof(LargeIcon), typeof(object), typeof(Button));
 
-        public static readonly DependencyProperty KeyTipProperty = DependencyProperty.Register("KeyTip", typeof(string), typeof(Button));
+        public static readonly DependencyProperty KeyTipProperty = DependencyProperty.Register(
+            nameof(KeyTip), typeof(string), typeof(Button));
 
-        public static readonly DependencyProperty SizeProperty = DependencyProperty.Register(nameof(Size), typeof(RibbonControlSize), typeof(Button), new PropertyMetadata(RibbonControlSize.Large));
+        public static readonly DependencyProperty SizeProperty = DependencyProperty.Register(
+            nameof(Size), typeof(RibbonControlSize), typeof(Button), new PropertyMetadata(RibbonControlSize.Large));
+
+        public object Header
+        {
+            get => GetValue(HeaderProperty);
+            set => SetValue(HeaderProperty, value);
+        }
+
+        public object Icon
+        {
+            get => GetValue(IconProperty);
+            set => SetValue(IconProperty, value);
+        }
+
+        public object LargeIcon
+        {
+            get => GetValue(LargeIconProperty);
+            set => SetValue(LargeIconProperty, value);
+        }
+
+        public string KeyTip
+        {
+            get => (string)GetValue(KeyTipProperty);
+            set => SetValue(KeyTipProperty, value);
+        }
 
         public RibbonControlSize Size
         {
@@ -51,16 +84,16 @@ namespace Fluent
 
         public static readonly DependencyProperty SizeProperty = Button.SizeProperty.AddOwner(typeof(ToggleButton));
 
+        /// <summary>
+        /// The size the ribbon lays the button out at ("Large", "Middle", "Small"); kept as given.
+        /// </summary>
+        public string SizeDefinition { get; set; }
+
         public RibbonControlSize Size
         {
             get => (RibbonControlSize)GetValue(SizeProperty);
             set => SetValue(SizeProperty, value);
         }
-
-        /// <summary>
-        /// The size the ribbon lays the button out at ("Large", "Middle", "Small"); kept as given.
-        /// </summary>
-        public string SizeDefinition { get; set; }
     }
 
     public class MenuItem : System.Windows.Controls.MenuItem
@@ -167,18 +200,27 @@ namespace Fluent
 
     public class SplitButton : DropDownButton
     {
+        public static readonly DependencyProperty CommandProperty = ButtonBase.CommandProperty.AddOwner(typeof(SplitButton));
+
         /// <summary>
-        /// What the button's own part runs when it is clicked.
+        /// What the button half runs when it is clicked.
         /// </summary>
-        public System.Windows.Input.ICommand Command { get; set; }
+        public System.Windows.Input.ICommand Command
+        {
+            get => (System.Windows.Input.ICommand)GetValue(CommandProperty);
+            set => SetValue(CommandProperty, value);
+        }
     }
 
+    /// <summary>
+    /// The ribbon itself; the suite looks for it among an element's ancestors.
+    /// </summary>
     public class Ribbon : Control
     {
     }
 
     /// <summary>
-    /// The ribbon's tooltip: a title over a description, with an image.
+    /// A ribbon tooltip: a title over a description and an image, aligned under the ribbon or at the pointer.
     /// </summary>
     public class ScreenTip : ToolTip
     {
@@ -188,7 +230,7 @@ namespace Fluent
 
         public System.Windows.Media.ImageSource Image { get; set; }
 
-        public bool IsRibbonAligned { get; set; }
+        public bool IsRibbonAligned { get; set; } = true;
     }
 
     public class RibbonTabControl : Selector

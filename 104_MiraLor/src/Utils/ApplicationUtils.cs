@@ -17,9 +17,7 @@ namespace MiraLor.Utils
 
         public static Version GetCurrentApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetCurrentApplicationVersion();
 
-        /// <summary>
-        /// True while a XAML designer, not the program, runs the code.
-        /// </summary>
+        /// <summary>True while a XAML designer, not the program, hosts the code.</summary>
         public static bool IsDesignTime() => System.ComponentModel.DesignerProperties.GetIsInDesignMode(new System.Windows.DependencyObject());
     }
 }

@@ -19,11 +19,12 @@ namespace MiraLor.ResourceManagement.ControlEnhancers
         }
 
         /// <summary>
-        /// The title with the shortcut of the first key gesture among a command's input bindings.
+        /// The title with the shortcut of the first key binding among a control's input bindings; none
+        /// leaves the title as it is.
         /// </summary>
         public static string GenerateTooltipTitle(string title, InputBindingCollection inputBindings)
         {
-            KeyGesture gesture = inputBindings?.OfType<InputBinding>().Select(binding => binding.Gesture).OfType<KeyGesture>().FirstOrDefault();
+            KeyGesture gesture = inputBindings?.OfType<KeyBinding>().Select(binding => binding.Gesture).OfType<KeyGesture>().FirstOrDefault();
             return GetTooltipTitleForGesture(title, gesture);
         }
     }
