@@ -7,7 +7,7 @@ using System.Windows.Controls;
 
 internal class ScreenTipEnhancer
 {
-    internal static void EnhanceToolTip(DependencyObject control, RibbonControlDescriptor controlDescriptor, bool shouldAdjustNoRibbonPlacement, bool isRibbonAligned = true)
+    internal static void EnhanceToolTip(DependencyObject control, RibbonControlDescriptor controlDescriptor, bool shouldAdjustNoRibbonPlacement = false, bool isRibbonAligned = true)
     {
         string formattedTitle = controlDescriptor.ToolTipTitle;
         // An empty title is stored as is, without key gesture text, so no title-only shortcut text
