@@ -8,6 +8,7 @@ namespace QuareFen.Serialization
     /// and writes.
     /// </summary>
     [JsonSerializable(typeof(List<string>))]
+    [JsonSerializable(typeof(IEnumerable<string>))]
     public partial class QuareFenJsonSourceGenerationContext : JsonSerializerContext
     {
     }

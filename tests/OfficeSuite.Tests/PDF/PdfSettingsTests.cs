@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CommonServiceLocator;
+using MiraLor.Controls.Dialogs.TipOfTheDay;
 using MiraLor.Controls.FileMenuWindow.Banners;
 using MiraLor.Models;
 using MiraLor.Utils.SharedSettings;
@@ -110,6 +111,30 @@ namespace OfficeSuite.Tests.PDF
             Assert.Equal(2, banderol.DisplayCount);
             Assert.Equal(1, banderol.DisplayCountPerDay);
             Assert.Equal(int.MaxValue, WinBackSettingsHelper.DialogSettings.DisplayDay);
+        }
+
+        // The PDF programs' tip of the day (the editor's post-load step claims it; the second settings migration
+        // carries the old count over into the same settings group).
+        [Fact]
+        public void TipsOfTheDayAreClaimedOneADelayApartAndStopAfterTheLast()
+        {
+            var tips = new TipOfTheDayDialogSettings(repository);
+            var start = new DateTime(2026, 3, 1, 9, 0, 0, DateTimeKind.Utc);
+
+            Assert.True(tips.TryClaimNextTip(start, 60, out int first));
+            Assert.Equal(1, first);
+            Assert.Equal(start, new TipOfTheDayDialogSettings(repository).LastTimeDisplayed);
+
+            Assert.False(tips.TryClaimNextTip(start.AddMinutes(59), 60, out int tooSoon));
+            Assert.Equal(0, tooSoon);
+            Assert.True(tips.TryGetNextTip(start.AddMinutes(60), 60, out int peeked));
+            Assert.Equal(2, peeked);
+            Assert.Equal(1, tips.TipNumber);
+
+            MiraLor.Settings.ITipOfTheDayDialogSettingsExtensions.Write(repository, settings => settings.TipNumber = TipOfTheDayDialogSettings.MaxTipNumber);
+            Assert.True(tips.TryClaimNextTip(start.AddDays(1), 60, out int last));
+            Assert.Equal(TipOfTheDayDialogSettings.MaxTipNumber + 1, last);
+            Assert.False(tips.TryClaimNextTip(start.AddDays(2), 60, out _));
         }
 
         // The time-stamp servers' step goes through 104's JSON context, which also lists a WPF type (the window

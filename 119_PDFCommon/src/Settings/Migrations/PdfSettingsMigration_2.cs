@@ -42,11 +42,11 @@ namespace PDFCommon.Settings.Migrations
 			// the signatures count is not migrated.
 			MiraLor.Settings.IPDFSettings? pdfSettings = null;
 			var currentAppID = MiraLor.EldaNix.ApplicationID;
-			if (currentAppID == MiraLor.ApplicationID.PDFApp)
+			if (currentAppID == MiraLor.ApplicationID.PDF)
 			{
 				pdfSettings = OfficeSuiteConfiguration.Module.ReadOnly.PDFApp;
 			}
-			else if (currentAppID == MiraLor.ApplicationID.PDFExtraApp)
+			else if (currentAppID == MiraLor.ApplicationID.PDF_Extra)
 			{
 				pdfSettings = OfficeSuiteConfiguration.Module.ReadOnly.PDFExtraApp;
 			}
@@ -59,7 +59,7 @@ namespace PDFCommon.Settings.Migrations
 			}
 
 			// Win-back and rate-us settings are migrated only when running as PDFExtraApp.
-			if (currentAppID == MiraLor.ApplicationID.PDFExtraApp)
+			if (currentAppID == MiraLor.ApplicationID.PDF_Extra)
 			{
 				RunSafelyAndLogOnFail(
 					() => MigratePdfExtraWinBackSettings(settingsRepository, OfficeSuiteConfiguration.Module.ReadOnly.PDFExtraApp.WinBackSettings),
@@ -83,7 +83,7 @@ namespace PDFCommon.Settings.Migrations
 				"() => MigratePromotionsAdmissionSettings(settingsRepository, OfficeSuiteConfiguration.Module.ReadOnly.PromotionsAdmission)");
 
 			// Welcome onboarding is migrated only when running as PDFApp.
-			if (currentAppID == MiraLor.ApplicationID.PDFApp)
+			if (currentAppID == MiraLor.ApplicationID.PDF)
 			{
 				RunSafelyAndLogOnFail(
 					() => MigrateWelcomeOnboardingDialogSettings(settingsRepository, OfficeSuiteConfiguration.Module.ReadOnly.WelcomeOnboarding),
@@ -109,7 +109,7 @@ namespace PDFCommon.Settings.Migrations
 			// A null language list is stored as an empty JSON array, so the new setting always
 			// holds a serialized array. The value is stored as a JSON string and uses the QuareFen
 			// serialization context.
-			settings.OCRLanguages = ((IEnumerable<string>?)pdfSettings.OCRLanguages ?? Enumerable.Empty<string>()).SerializeToJson(QuareFen.Serialization.JsonSourceGenerationContext.Default.IEnumerableString);
+			settings.OCRLanguages = ((IEnumerable<string>?)pdfSettings.OCRLanguages ?? Enumerable.Empty<string>()).SerializeToJson(QuareFen.Serialization.QuareFenJsonSourceGenerationContext.Default.IEnumerableString);
 			settings.IsCompressImagesEnabled = pdfSettings.IsCompressImagesEnabled;
 			settings.CompressImagesPercentage = pdfSettings.CompressImagesPercentage;
 			settings.IsCompressImagesDpiEnabled = pdfSettings.IsCompressImagesDpiEnabled;
@@ -129,7 +129,7 @@ namespace PDFCommon.Settings.Migrations
 			settings.Paper = pdfSettings.Paper;
 
 			// As with the OCR languages, a null list becomes an empty JSON array string.
-			settings.PinnedHomeScreenFeatures = ((IEnumerable<string>?)pdfSettings.PinnedHomeScreenFeatures ?? Enumerable.Empty<string>()).SerializeToJson(QuareFen.Serialization.JsonSourceGenerationContext.Default.IEnumerableString);
+			settings.PinnedHomeScreenFeatures = ((IEnumerable<string>?)pdfSettings.PinnedHomeScreenFeatures ?? Enumerable.Empty<string>()).SerializeToJson(QuareFen.Serialization.QuareFenJsonSourceGenerationContext.Default.IEnumerableString);
 			settings.OnboardingStarted = pdfSettings.OnboardingStarted;
 			settings.IsLeftPaneCollapsed = pdfSettings.IsLeftPaneCollapsed;
 			settings.IsRightPaneCollapsed = pdfSettings.IsRightPaneCollapsed;

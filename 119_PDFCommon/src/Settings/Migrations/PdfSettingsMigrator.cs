@@ -1,6 +1,5 @@
 using MiraLor.Settings.Migrations;
 using OfficeSuite.Settings.Migrations;
-using PDFCommon.Settings.Migrations.Dependencies;
 
 namespace PDFCommon.Settings.Migrations
 {
@@ -8,7 +7,7 @@ namespace PDFCommon.Settings.Migrations
     /// Passes the fixed, ordered list of settings migrations to the base migrator along with the
     /// legacy and JSON settings file paths.
     /// </summary>
-    internal class PdfSettingsMigrator : DynamicSettingsMigrator
+    internal class PdfSettingsMigrator : DynamicSettingsMigrator, IApplicationSettingsMigrator
     {
         private static readonly IMigrationDefinition[] migrations;
 

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using QuareFen.Configuration.LocalStorageSettings;
+using QuareFen.LocalStorage;
+namespace MiraLor.Settings
+{
+	/// <summary>
+	/// Extension methods for the tip-of-the-day settings (the number of the tip last shown and when), in the form
+	/// that GenerateSettingsRepositoryExtensionMethods gives the other settings groups here.
+	/// </summary>
+	public static class ITipOfTheDayDialogSettingsExtensions
+	{
+		private class ITipOfTheDayDialogSettingsFactoryImpl : ISettingsFactory<ITipOfTheDayDialogSettings>
+		{
+			public ITipOfTheDayDialogSettings CreateSettings()
+			{
+				return new ITipOfTheDayDialogSettingsImpl();
+			}
+		}
+
+		private class ITipOfTheDayDialogSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, ITipOfTheDayDialogSettings, ISettings
+		{
+			/// <summary>
+			/// Keys and subscriptions are scoped by this name; changing it loses access to stored
+			/// values.
+			/// </summary>
+			public static string CategoryName;
+
+			private static Dictionary<string, object> defaultValues;
+
+			private static Dictionary<string, Key> propertyNameToKey;
+
+			private static Dictionary<string, string> keyNameToPropertyName;
+
+			private static Key CreateNewKey(string name)
+			{
+				return new Key(name, CategoryName);
+			}
+
+			static ITipOfTheDayDialogSettingsImpl()
+			{
+				// This is set first because CreateNewKey, used below, reads CategoryName.
+				CategoryName = "ITipOfTheDayDialogSettings";
+				// No defaults are declared: a first read gives tip 0, last shown at DateTime.MinValue.
+				defaultValues = new Dictionary<string, object>();
+				keyNameToPropertyName = new Dictionary<string, string>
+				{
+					{ "TipNumber", "TipNumber" },
+					{ "LastTimeDisplayed", "LastTimeDisplayed" }
+				};
+				propertyNameToKey = new Dictionary<string, Key>
+				{
+					{ "TipNumber", CreateNewKey("TipNumber") },
+					{ "LastTimeDisplayed", CreateNewKey("LastTimeDisplayed") }
+				};
+			}
+
+			public int TipNumber
+			{
+				get
+				{
+					return GetProperty<int>("TipNumber");
+				}
+				set
+				{
+					SetProperty(value, "TipNumber");
+				}
+			}
+
+			public DateTime LastTimeDisplayed
+			{
+				get
+				{
+					return GetProperty<DateTime>("LastTimeDisplayed");
+				}
+				set
+				{
+					SetProperty(value, "LastTimeDisplayed");
+				}
+			}
+
+			/// <summary>
+			/// Missing defaults resolve to default(T); a mistyped declared default would make the
+			/// cast throw.
+			/// </summary>
+			protected override T GetDefaultValue<T>(string propertyName)
+			{
+				if (defaultValues.TryGetValue(propertyName, out object value))
+				{
+					return (T)value;
+				}
+				return default(T);
+			}
+
+			protected override IReadOnlyCollection<Key> GetKeys()
+			{
+				return propertyNameToKey.Values;
+			}
+
+			public static bool DeclaresKey(string keyName)
+			{
+				return keyNameToPropertyName.ContainsKey(keyName);
+			}
+
+			public static string GetPropertyName(string keyName)
+			{
+				// Throws for keys not declared here; notification code filters with DeclaresKey
+				// beforehand.
+				return keyNameToPropertyName[keyName];
+			}
+
+			protected override Key GetKey(string propertyName)
+			{
+				return propertyNameToKey[propertyName];
+			}
+		}
+
+		private static ISettingsFactory<ITipOfTheDayDialogSettings> settingsFactory = new ITipOfTheDayDialogSettingsFactoryImpl();
+
+		public static T Read<T>(this ISettingsRepository repository) where T : class, ITipOfTheDayDialogSettings
+		{
+			// Returns null if the loaded instance is not a T.
+			return repository.Load(settingsFactory) as T;
+		}
+
+		public static T Read<T>(this ISettingsRepository repository, DataLoadingMode dataLoadingMode) where T : class, ITipOfTheDayDialogSettings
+		{
+			return repository.Load(settingsFactory, dataLoadingMode) as T;
+		}
+
+		public static IDisposable SubscribeForNotifications<T>(this ISettingsRepository repository, Action<IEnumerable<string>> action, SynchronizationContext observeOnSynchronizationContext = null) where T : class, ITipOfTheDayDialogSettings
+		{
+			return repository.SubscribeForValueChanges(ITipOfTheDayDialogSettingsImpl.CategoryName, delegate(IEnumerable<string> changedKeyNames)
+			{
+				// Undeclared keys are discarded and the rest are converted to property names.
+				List<string> list = changedKeyNames.Where(ITipOfTheDayDialogSettingsImpl.DeclaresKey).Select(ITipOfTheDayDialogSettingsImpl.GetPropertyName).ToList();
+				// An empty result means no callback is made.
+				if (list.Count > 0)
+				{
+					action(list);
+				}
+			}, observeOnSynchronizationContext);
+		}
+
+		public static void Write(this ISettingsRepository repository, ITipOfTheDayDialogSettings settings)
+		{
+			repository.Store(settings, settingsFactory);
+		}
+
+		public static void Write(this ISettingsRepository repository, Action<ITipOfTheDayDialogSettings> action, DataLoadingMode dataLoadingMode)
+		{
+			repository.LoadAndStore(action, settingsFactory, dataLoadingMode);
+		}
+
+		public static void Write(this ISettingsRepository repository, Action<ITipOfTheDayDialogSettings> action)
+		{
+			repository.LoadAndStore(action, settingsFactory);
+		}
+
+		/// <summary>
+		/// Uses the atomic load-and-store, unlike the Write overloads.
+		/// </summary>
+		public static void ReadWriteAtomic(this ISettingsRepository repository, Action<ITipOfTheDayDialogSettings> action)
+		{
+			repository.LoadAndStoreAtomic(action, settingsFactory);
+		}
+	}
+}
