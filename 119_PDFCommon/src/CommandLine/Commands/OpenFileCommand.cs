@@ -34,7 +34,7 @@ namespace PDFCommon.CommandLine.Commands
             {
                 await this.window.OpenOrRecoverLocalFile(this.filePath, true);
             }
-            catch (RecoveryFilesManagerLoadingException exception)
+            catch (OpenFilesManagerException exception)
             {
                 new RecoveryFilesManagerLoadingFailedHandler(this.recoveryFilesManager).Handle(exception);
 

@@ -1,7 +1,7 @@
 namespace MiraLor.Controls.FileMenuWindow.Settings.ViewModels;
 
 /// <summary>
-/// Settings entry that can be selected; always passes itemEnabled true and true for the next flag.
+/// Settings entry that can be selected; always selectable and interactable.
 /// </summary>
 public class SelectableItemViewModel : SettingsViewModelBase
 {
@@ -9,7 +9,7 @@ public class SelectableItemViewModel : SettingsViewModelBase
         string name,
         string image,
         string automationId)
-        : base(name, image, itemEnabled: true, true, automationId)
+        : base(name, image, isSelectable: true, true, automationId)
     {
     }
 }
