@@ -1,6 +1,5 @@
 using QuareFen.Core.Contracts.Interfaces;
 using MiraLor.RateService;
-using PDFCommon.RateService;
 
 
 namespace MiraLor

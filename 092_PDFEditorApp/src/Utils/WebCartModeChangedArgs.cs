@@ -1,5 +1,4 @@
 using System;
-using PDFEditorApp.InApps;
 
 namespace PDFEditorApp.Utils
 {

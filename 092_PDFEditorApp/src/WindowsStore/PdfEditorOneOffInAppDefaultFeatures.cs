@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using MiraLor.WindowsStore.SubscriptionFeaturesProvider;
-using PDFEditor.Apps.Common.AppMode;
+using MiraLor.AppMode.Purchases;
 
 namespace PDFEditorApp.WindowsStore
 {

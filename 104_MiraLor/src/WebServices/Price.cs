@@ -29,6 +29,12 @@ namespace MiraLor.WebServices
         public string SellPriceFormated { get; set; }
 
         /// <summary>
+        /// The sell price (the full price less the discount) under the name the plan pages and the PayPro checkout use.
+        /// </summary>
+        [JsonIgnore]
+        public string FullPriceWithDiscount { get => SellPriceFormated; set => SellPriceFormated = value; }
+
+        /// <summary>
         /// Null here marks a discount code the plan is not configured for, which GetPlansInfo
         /// reports for Briveria.
         /// </summary>

@@ -1,6 +1,5 @@
 using QuareFen.Core.Contracts.Interfaces;
 using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
-using MiraLor.Controls.Settings;
 
 
 namespace PDFEditorApp.SaveAs.ViewModels

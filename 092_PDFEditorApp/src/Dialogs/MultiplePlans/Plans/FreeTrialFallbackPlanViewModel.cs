@@ -4,7 +4,6 @@ using System.Windows.Input;
 using QuareFen.Core.Contracts.Interfaces;
 
 using MiraLor.Controls.Dialogs;
-using MiraLor.Controls.Dialogs.WebDialog;
 using MiraLor.Localization;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.TagManager.Providers;
@@ -52,7 +51,7 @@ namespace PDFEditorApp.Dialogs.MultiplePlans.Plans
             // "m" is the month/day pattern, so the year is never shown.
             TrialEndDate = now.ToString("m", (IFormatProvider)currentUiCulture);
 
-            this.ga4Analytics.TrackPremiumShownStep2(userFlowData, dialogName: "TrialOfferDialog",
+            this.ga4Analytics.TrackPremiumShownStep2(userFlowData, screenName: "TrialOfferDialog",
                 Plan.IsTrialAvailable);
         }
 

@@ -1,4 +1,3 @@
-using MiraLor.Controls.Dialogs.WebDialog;
 using MiraLor.Utils.Analytics;
 
 using Prism.Commands;

@@ -6,9 +6,7 @@ using PDFEditorApp.Dialogs.MultiplePlans.Features;
 using Prism.Commands;
 
 using MiraLor.Controls.Dialogs;
-using MiraLor.Controls.Dialogs.WebDialog;
 using MiraLor.TagManager;
-using MiraLor.TagManager.Models.Experiments;
 using MiraLor.TagManager.Providers;
 using MiraLor.Utils.Analytics;
 
@@ -36,7 +34,7 @@ namespace PDFEditorApp.Dialogs.MultiplePlans.Plans
             ContinueCommand = new DelegateCommand(Continue);
 
             // Dereferences the plan, so a null plan throws during construction.
-            ga4Analytics.TrackPremiumShownStep2(userFlowData, dialogName: "CrossOfferDialog",
+            ga4Analytics.TrackPremiumShownStep2(userFlowData, screenName: "CrossOfferDialog",
                 OneOff.IsTrialAvailable);
         }
 

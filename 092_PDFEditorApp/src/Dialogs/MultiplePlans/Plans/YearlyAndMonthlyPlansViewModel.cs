@@ -4,7 +4,6 @@ using QuareFen.Core.Contracts.Interfaces;
 
 using MiraLor;
 using MiraLor.Controls.Dialogs;
-using MiraLor.Controls.Dialogs.WebDialog;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.TagManager.Providers;
 using MiraLor.Utils.Analytics;
@@ -12,6 +11,7 @@ using MiraLor.Utils.Analytics;
 using OfficeSuite.Localization;
 
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace PDFEditorApp.Dialogs.MultiplePlans.Plans
 {
