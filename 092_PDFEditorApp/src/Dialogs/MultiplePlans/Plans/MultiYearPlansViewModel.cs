@@ -3,12 +3,12 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using MiraLor;
 using MiraLor.Controls.Dialogs;
-using MiraLor.BrivoVia.Modules.DiscountManager.Entities;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Localization;
-using PDFEditorApp.Dialogs.GoPremium;
 using Prism.Commands;
+using OfficeSuite.BrivoVia.Extensions;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace PDFEditorApp.Dialogs.MultiplePlans.Plans;
 
