@@ -390,7 +390,7 @@ namespace MiraLor
                 new RecoveryFilesManager(PathConstants.OpenFilesStorePaths,
                     sp.GetService<ILocalAppData>().AppRegistryName, QuareFen.Wpf.Windows.EmbeddedTabContent.IsEmbeddedTabLaunch,
                     sp.GetService<ILogger>(),
-                     QuareFen.Wpf.Utils.ApplicationUtils.IsCurrentAppProcess,
+                     MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess,
                     FindApplicationProcess)
             );
 

@@ -15,6 +15,20 @@ namespace MiraLor
 
         public static string ApplicationDataDirectory => location.ApplicationDataDirectory;
 
+        /// <summary>
+        /// Where the running product keeps the list of its open files, for recovery after a crash.
+        /// </summary>
+        public static string OpenFilesDirectory => location.OpenFilesDirectory;
+
+        /// <summary>
+        /// The lock and the temporary file beside the list, and the list itself in its XML form (v3).
+        /// </summary>
+        public static string OpenFilesLock => location.OpenFilesLockPath;
+
+        public static string OpenFilesTmp => location.OpenFilesTempPath;
+
+        public static string OpenFilesPath_v3 => System.IO.Path.Combine(OpenFilesDirectory, "openfiles_v3.xml");
+
         public static string OfficeSuiteDataDirectory => MSEnvironment.GetProductDirectory(ProductsNames.DraraTorAppDataDirectory);
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using Polly;
 
 namespace MiraLor
 {
@@ -18,7 +19,7 @@ namespace MiraLor
 
         protected virtual bool IsAppProcessAlive(int processId)
         {
-            return QuareFen.Wpf.Utils.ApplicationUtils.IsCurrentAppProcess(processId);
+            return MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess(processId);
         }
 
         public RecoveryFilesManager(MiraLor.FileSystemInteractions.ILocalAppData localAppData)
@@ -274,7 +275,7 @@ namespace MiraLor
                         openFile.ApplicationName is not null &&
                         openFile.ApplicationName == this.localAppData.AppRegistryName &&
                         (openFile.State == FileState.Opened || openFile.State == FileState.Opening) &&
-                        !QuareFen.Wpf.Utils.ApplicationUtils.IsCurrentAppProcess(openFile.ProcessId);
+                        !MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess(openFile.ProcessId);
                 }
 
                 return openFilesManager.GetOpenFiles().Where(SelectionPredicate);
@@ -293,7 +294,7 @@ namespace MiraLor
                         openFile.ApplicationName is not null &&
                         openFile.ApplicationName == this.localAppData.AppRegistryName &&
                         (openFile.State == FileState.OpenedModified || openFile.State == FileState.OpenedModifiedWithCollaboration || openFile.State == FileState.Recover) &&
-                        !QuareFen.Wpf.Utils.ApplicationUtils.IsCurrentAppProcess(openFile.ProcessId);
+                        !MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess(openFile.ProcessId);
                 }
 
                 System.Tuple<FileSystemInteractions.XmlSerialization.FileKey, System.DateTime?> SelectionFunction(FileSystemInteractions.XmlSerialization.OpenFile row)
@@ -362,7 +363,7 @@ namespace MiraLor
                 openFilesManager => openFilesManager.GetOpenFiles().FirstOrDefault(openFile =>
                 openFile.ProcessId == processId
                 && openFile.ApplicationName == this.localAppData.AppRegistryName
-                && !QuareFen.Wpf.Utils.ApplicationUtils.IsCurrentAppProcess(processId))?.FileKey);
+                && !MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess(processId))?.FileKey);
         }
 
         public int GetProcessId(FileSystemInteractions.XmlSerialization.FileKey key)
@@ -394,7 +395,7 @@ namespace MiraLor
             {
                 // Only processes that are still running under this app's process name are
                 // returned, and never this process itself.
-                if (QuareFen.Wpf.Utils.ApplicationUtils.FindProcessWithCurrentProcessName(item.ProcessId, out System.Diagnostics.Process process) &&
+                if (MiraLor.Utils.ApplicationUtils.FindProcessWithCurrentProcessName(item.ProcessId, out System.Diagnostics.Process process) &&
                     process.Id != currentProcessId)
                 {
                     yield return (item.FileKey, process);
@@ -535,7 +536,7 @@ namespace MiraLor
                 // this instance
                 return true;
             }
-            else if (QuareFen.Wpf.Utils.ApplicationUtils.IsCurrentAppProcess(processId))
+            else if (MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess(processId))
             {
                 // another instance, same app version
                 return false;
@@ -959,7 +960,7 @@ namespace MiraLor
 
         private bool IsFileOpened(FileSystemInteractions.XmlSerialization.OpenFile openFile)
         {
-            return QuareFen.Wpf.Utils.ApplicationUtils.IsCurrentAppProcess(openFile.ProcessId);
+            return MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess(openFile.ProcessId);
         }
 
         /// <summary>

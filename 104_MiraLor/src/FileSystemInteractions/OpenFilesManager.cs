@@ -66,7 +66,7 @@ namespace MiraLor.FileSystemInteractions
 
         public void Load(IOpenFilesLoader loader)
         {
-            OpenFile[] openFiles = loader.Load();
+            IEnumerable<OpenFile> openFiles = loader.Load();
 
             foreach (OpenFile openFile in openFiles)
             {

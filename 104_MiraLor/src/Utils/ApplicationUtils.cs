@@ -17,6 +17,25 @@ namespace MiraLor.Utils
 
         public static Version GetCurrentApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetCurrentApplicationVersion();
 
+        /// <summary>
+        /// True when the process of that id is running and is another instance of this program.
+        /// </summary>
+        public static bool IsCurrentAppProcess(int processId)
+        {
+            using var current = System.Diagnostics.Process.GetCurrentProcess();
+            return RunningProcess.IsRunning(processId, current.ProcessName);
+        }
+
+        /// <summary>
+        /// The running process of that id when it runs under this program's process name; the caller disposes it.
+        /// </summary>
+        public static bool FindProcessWithCurrentProcessName(int processId, out System.Diagnostics.Process process)
+        {
+            using var current = System.Diagnostics.Process.GetCurrentProcess();
+            process = RunningProcess.Find(processId, current.ProcessName);
+            return process != null;
+        }
+
         /// <summary>True while a XAML designer, not the program, hosts the code.</summary>
         public static bool IsDesignTime() => System.ComponentModel.DesignerProperties.GetIsInDesignMode(new System.Windows.DependencyObject());
     }
