@@ -383,16 +383,10 @@ namespace MiraLor
             services.AddTransient<ITelreZoIntegration, TelreZoIntegration>();
             services.AddSingleton<ITelreZoLocations, TelreZoLocations>();
 
-            // The path and registry name identify this app's recovery files. The two process
-            // predicates let the manager tell processes of the current app from other processes
-            // when deciding which recovery files belong to it.
+            // The manager keeps this app's recovery files under its open-files folder and tells
+            // processes of the current app from other processes when deciding which belong to it.
             services.AddSingleton<IRecoveryFilesManager>(sp =>
-                new RecoveryFilesManager(PathConstants.OpenFilesStorePaths,
-                    sp.GetService<ILocalAppData>().AppRegistryName, QuareFen.Wpf.Windows.EmbeddedTabContent.IsEmbeddedTabLaunch,
-                    sp.GetService<ILogger>(),
-                     MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess,
-                    FindApplicationProcess)
-            );
+                new RecoveryFilesManager(sp.GetService<ILocalAppData>()));
 
             services.AddSingleton<IFileSystem, FileSystem>();
             RegisterConvertOnOpen(services);
@@ -418,9 +412,7 @@ namespace MiraLor
             services.AddSingleton<ILoginAgainDialogService, CommonDialogService>();
             services.AddTransient<BrivoViaReauthenticationService>();
             services.AddSingleton<MiraLor.Cloud.DataStorage.ICloudDataManager>(sp =>
-               new MiraLor.Cloud.DataStorage.CloudDataManager(
-                   PathConstants.CloudFilesStorePaths,
-                   sp.GetService<ILogger>()));
+               new MiraLor.Cloud.DataStorage.CloudDataManager());
             services.AddSingleton<IPendingPopupService, PendingPopupService>();
             services.AddSingleton<IPopupService<CalloutPopupSettings>, PopupService>();
 
@@ -458,7 +450,7 @@ namespace MiraLor
                 }
                 else
                 {
-                    return new QuareFen.Core.AutoSaveSessionFallbackStorage();
+                    return new AutoSaveSessionFallbackStorage();
                 }
             });
 
@@ -487,7 +479,7 @@ namespace MiraLor
             services.AddTransient<QuareFen.Wpf.Windows.IWindowFlashingService, QuareFen.Wpf.Windows.WindowFlashingService>();
             services.AddTransient<QuareFen.Wpf.Windows.IWindowActivatingService, QuareFen.Wpf.Windows.WindowActivatingService>();
 
-            services.AddTransient<IFileDownloader, FileDownloader>();
+            services.AddTransient<IFileDownloader, MiraLor.Cloud.FileDownloader>();
             // ApplicationThemesManagerWrapper is transient for IThemesManager but singleton for
             // the three interfaces after it. The two lifetimes do not share instances.
             services.AddTransient<QuareFen.Wpf.Themes.IThemesManager, ApplicationThemesManagerWrapper>();
@@ -544,7 +536,7 @@ namespace MiraLor
 
             services.AddSingleton<QuareFen.Windows.ITaskbarPinningService, QuareFen.Windows.TaskbarPinningService>();
 
-            services.AddSingleton<QuareFen.Windows.IPinToTaskbarOnClosePrompter, QuareFen.Windows.PinToTaskbarOnClosePrompter>();
+            services.AddSingleton<MiraLor.PinToTaskbar.IPinToTaskbarOnClosePrompter, MiraLor.PinToTaskbar.PinToTaskbarOnClosePrompter>();
 
             services.AddTransient<QuareFen.Windows.ABTests.IPermileProvider, QuareFen.Windows.ABTests.PermileProvider>();
             services.AddTransient<QuareFen.Windows.IClientVersionProvider, QuareFen.Windows.ClientVersionProvider>();

@@ -29,12 +29,26 @@ namespace MiraLor
 
         public static string OpenFilesPath_v3 => System.IO.Path.Combine(OpenFilesDirectory, "openfiles_v3.xml");
 
+        /// <summary>
+        /// The downloaded copies of cloud files and their index (XML, v2), under the running product's data folder.
+        /// </summary>
+        public static string CloudDataDirectory => location.CloudDataDirectory;
+
+        public static string CloudFilesDirectory => location.DownloadedCloudFilesDirectory;
+
+        public static string CloudFiles_v2 => location.CloudFilesLegacyStorePath;
+
         public static string OfficeSuiteDataDirectory => MSEnvironment.GetProductDirectory(ProductsNames.DraraTorAppDataDirectory);
 
         /// <summary>
         /// The synchroniser's own data folder (its databases and logs), whichever program reads it.
         /// </summary>
         public static string SynchronizerDataDirectory => MSEnvironment.GetProductDirectory(ProductsNames.TelreZoAppDataDirectory);
+
+        /// <summary>
+        /// The synchroniser's older data folder inside the suite's folder, which the store version cleans up.
+        /// </summary>
+        public static string OfficeSuiteSynchronizerDataDirectory => System.IO.Path.Combine(OfficeSuiteDataDirectory, ProductsNames.TelreZoAppDataDirectory);
 
         /// <summary>
         /// The synchroniser's own settings (beside the suite's shared ones), in its JSON file.
@@ -137,5 +151,24 @@ namespace MiraLor
         /// The promotions' toast images, each under its promotion's id.
         /// </summary>
         public static string ToastImageLocalDirectory => System.IO.Path.Combine(PromotionsDirectory, "ToastImages");
+
+        /// <summary>
+        /// The auto-save sessions of files in the synchroniser's folders, in the suite's folder; false when that folder
+        /// cannot be made.
+        /// </summary>
+        public static bool TryGetAutoSaveSessionsFilePath(out string filePath)
+        {
+            try
+            {
+                System.IO.Directory.CreateDirectory(OfficeSuiteDataDirectory);
+                filePath = System.IO.Path.Combine(OfficeSuiteDataDirectory, "autoSaveSessions.json");
+                return true;
+            }
+            catch (System.Exception ex) when (ex is System.IO.IOException || ex is System.UnauthorizedAccessException || ex is System.ArgumentException)
+            {
+                filePath = null;
+                return false;
+            }
+        }
     }
 }

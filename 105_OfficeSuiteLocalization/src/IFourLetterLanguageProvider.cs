@@ -1,4 +1,4 @@
-namespace OfficeSuite.Localization;
+namespace QuareFen.Core.Contracts.Interfaces;
 
 public interface IFourLetterLanguageProvider
 {

@@ -27,6 +27,14 @@ namespace QuareFen
             }
         }
 
+        public static void ArgumentIsNotNullOrEmpty(string argument, string argumentName = null)
+        {
+            if (string.IsNullOrEmpty(argument))
+            {
+                throw new ArgumentException("The value cannot be null or empty.", argumentName);
+            }
+        }
+
         public static void ThrowExceptionIfNull(object argument, string argumentName)
         {
             ArgumentIsNotNull(argument, argumentName);

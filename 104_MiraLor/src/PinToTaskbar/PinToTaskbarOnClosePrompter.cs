@@ -2,7 +2,6 @@ using System;
 using QuareFen.Configuration;
 using QuareFen.Constants;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Core.Tools;
 using QuareFen.Telemetry;
 using QuareFen.Windows;
 using MiraLor.Utils;

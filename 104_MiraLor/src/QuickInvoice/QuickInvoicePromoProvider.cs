@@ -52,10 +52,10 @@ public sealed class QuickInvoicePromoProvider : IQuickInvoicePromoProvider, IExt
         return [
             new ExternalFileMenuTemplate(
                 title: SharedStrings.QuickInvoiceTemplateTitle,
-                subtitle: SharedStrings.QuickInvoiceTemplateDescription,
-                openTemplateAction: OpenAsync,
-                templateTypeImage: DpiAwareImageTools.LoadImageWithExtension("QuickInvoiceTemplate.png"),
-                iconKey: @"QuickInvoiceItem"
+                description: SharedStrings.QuickInvoiceTemplateDescription,
+                openAsync: OpenAsync,
+                image: DpiAwareImageTools.LoadImageWithExtension("QuickInvoiceTemplate.png"),
+                automationId: @"QuickInvoiceItem"
             ),
         ];
     }

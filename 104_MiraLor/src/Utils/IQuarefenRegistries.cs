@@ -1,7 +1,8 @@
 using System;
 using QuareFen.Constants;
+using MiraLor;
 
-namespace MiraLor.Utils;
+namespace QuareFen.Core.Contracts.Interfaces;
 
 /// <summary>
 /// Registry reads and writes. The Try methods return false on failure instead of throwing.

@@ -1,4 +1,4 @@
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using OfficeSuite.BrivoVia.Data;
 
 namespace MiraLor.ShareFiles;

@@ -1,9 +1,10 @@
-using QuareFen.BrivoVia.Login;
+using MiraLor.Controls.Dialogs.Login.Bag;
 using QuareFen.Windows;
 using MiraLor.Exceptions;
 using MiraLor.Utils;
 using MiraLor.Utils.EmailAttachment;
 using Polly;
+using System.IO;
 using FileId = OfficeSuite.BrivoVia.Data.FileId;
 
 namespace MiraLor.ShareFiles
@@ -114,7 +115,7 @@ namespace MiraLor.ShareFiles
             using var destinationStream = new FileStream(
                 destinationFile, FileMode.Create, FileAccess.Write, FileShare.None);
 
-            await sourceStream.CopyToAsync(destinationStream, token);
+            await sourceStream.CopyToAsync(destinationStream, CopyBufferSize, token);
         }
 
         private string GetOrCreateTempPath()

@@ -1,3 +1,6 @@
+using QuareFen.Core.Contracts.Interfaces;
+using QuareFen.Telemetry;
+
 namespace QuareFen.Windows;
 
 public class DataShareService(IOwnerWindowHandle ownerWindow, ILogger logger, ITelemetry telemetry) : IDataShareService

@@ -39,13 +39,13 @@ public class UpdateUriProvider : IUpdateUriProvider
         const string testBaseUrl = "https://test.applications.updates.example/api/v1/installs";
         const string expBaseUrl = "https://exp.applications.updates.example/api/v1/installs";
 
-        // Any environment other than Stable, Test or EXP stops here before the application name is
+        // Any environment other than Production, Test or Experimental stops here before the application name is
         // checked.
         var selectedBaseUrl = environmentType switch
         {
-            EnvironmentType.Stable => stableBaseUrl,
+            EnvironmentType.Production => stableBaseUrl,
             EnvironmentType.Test => testBaseUrl,
-            EnvironmentType.EXP => expBaseUrl,
+            EnvironmentType.Experimental => expBaseUrl,
             _ => throw new NotSupportedException($"EnvironmentType {environmentType} is not supported")
         };
 

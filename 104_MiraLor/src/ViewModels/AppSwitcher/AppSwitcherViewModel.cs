@@ -74,69 +74,69 @@ public class AppSwitcherViewModel : BindableBase, IAppSwitcher
 		// list and a missing row would pass null into a constructor that throws.
 		this.appsDetails = new List<AppSwitchDetailsViewModel>
 		{
-			new(CreateInstallablePackageIfNotPresent(Modules.WordNX), logger)
+			new(CreateInstallablePackageIfNotPresent(Modules.Documents), logger)
 			{
 				AppIdentifier = InternationalStrings.DocumentsApplicationName,
 				AppIconMoniker = "Docs_Icon_comparison_TWCC",
-				Module = Modules.WordNX
+				Module = Modules.Documents
 			},
-			new(CreateInstallablePackageIfNotPresent(Modules.ExcelNX), logger)
+			new(CreateInstallablePackageIfNotPresent(Modules.Sheets), logger)
 			{
 				AppIdentifier = InternationalStrings.SheetsApplicationName,
 				AppIconMoniker = "Sheets_Icon_comparison_TWCC",
-				Module = Modules.ExcelNX
+				Module = Modules.Sheets
 			},
-			new(CreateInstallablePackageIfNotPresent(Modules.PowerPointNX), logger)
+			new(CreateInstallablePackageIfNotPresent(Modules.Slides), logger)
 			{
 				AppIdentifier = InternationalStrings.SlidesApplicationName,
 				AppIconMoniker = "Slides_Icon_comparison_TWCC",
-				Module = Modules.PowerPointNX
+				Module = Modules.Slides
 			},
-			new(CreateInstallablePackageIfNotPresent(Modules.PdfXtraNX), logger)
+			new(CreateInstallablePackageIfNotPresent(Modules.PdfExtra), logger)
 			{
 				AppIdentifier = InternationalStrings.PdfApplicationName,
 				AppIconMoniker = "PDFExtra_app",
-				Module = Modules.PdfXtraNX
+				Module = Modules.PdfExtra
 			},
-			new(CreateInstallablePackageIfNotPresent(Modules.MailNX), logger)
+			new(CreateInstallablePackageIfNotPresent(Modules.Mail), logger)
 			{
 				AppIdentifier = InternationalStrings.MailApplicationName,
 				AppIconMoniker = "Mail",
-				Module = Modules.MailNX
+				Module = Modules.Mail
 			},
-			new(CreateInstallablePackageIfNotPresent(Modules.TelrezoNX), logger)
+			new(CreateInstallablePackageIfNotPresent(Modules.Drive), logger)
 			{
 				AppIdentifier = InternationalStrings.TelreZoShortApplicationName,
 				AppIconMoniker = "TelreZo",
-				Module = Modules.TelrezoNX
+				Module = Modules.Drive
 			}
 		};
 
 		this.createNewDocs = new List<CreateNewDocDetailsViewModel>
 		{
-			new(FindAppsDetails(Modules.WordNX))
+			new(FindAppsDetails(Modules.Documents))
 			{
 				DocumentType = SharedStrings.AppSwitcherCreateDocumentLabel,
 				IconMoniker = "CreateDocs",
-				Module = Modules.WordNX
+				Module = Modules.Documents
 			},
-			new(FindAppsDetails(Modules.ExcelNX))
+			new(FindAppsDetails(Modules.Sheets))
 			{
 				DocumentType = SharedStrings.AppSwitcherCreateSpreadsheetLabel,
 				IconMoniker = "CreateSheets",
-				Module = Modules.ExcelNX
+				Module = Modules.Sheets
 			},
-			new(FindAppsDetails(Modules.PowerPointNX))
+			new(FindAppsDetails(Modules.Slides))
 			{
 				DocumentType = SharedStrings.AppSwitcherCreatePresentationLabel,
 				IconMoniker = "CreateSlides",
-				Module = Modules.PowerPointNX
+				Module = Modules.Slides
 			},
-			new CreateNewPdfDocDetailsViewModel(FindAppsDetails(Modules.PdfXtraNX))
+			new CreateNewPdfDocDetailsViewModel(FindAppsDetails(Modules.PdfExtra))
 			{
 				DocumentType = SharedStrings.AppSwitcherCreatePdfLabel,
 				IconMoniker = "CreateGalleTra",
-				Module = Modules.PdfXtraNX
+				Module = Modules.PdfExtra
 			}
 		};
 

@@ -77,7 +77,7 @@ public class AppInstallerResourcePackagesProvider : IAppInstallerResourcePackage
                 // The trailing separator makes the prefix check below exact, so a sibling
                 // directory such as "abc-evil" cannot pass as being inside "abc".
                 var tempDirectoryFullPath =
-                    Path.TrimEndingDirectorySeparator(Path.GetFullPath(tempDirectoryPath)) + Path.DirectorySeparatorChar;
+                    Path.GetFullPath(tempDirectoryPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 var resourcePackageAbsoluteFilePath =
                     Path.GetFullPath(Path.Combine(tempDirectoryFullPath, packageInfo.FileName));
                 // FileName comes from the manifest and may hold ".." segments or a rooted path.

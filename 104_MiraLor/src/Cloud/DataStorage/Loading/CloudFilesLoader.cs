@@ -33,7 +33,7 @@ namespace MiraLor.Cloud.DataStorage.Loading
                 {
                     foreach (var cloudFile in cloudFilesData.Files)
                     {
-                        cloudFiles.Add(cloudFile);
+                        cloudFiles.Add(cloudFile.FileKey, cloudFile);
                     }
                 }
             }
