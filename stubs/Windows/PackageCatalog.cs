@@ -1,7 +1,31 @@
 // Stand-in for the Windows Runtime's package catalog (Windows.ApplicationModel.PackageCatalog): the operating
-// system's package manager is not rebuilt. No package is installed for this process, so the catalog opens but no
-// package is ever uninstalled or updated in it.
+// system's package manager is not rebuilt. No package is installed for this process, so the user's catalog opens but no
+// package is ever uninstalled or updated in it, and the current package's catalog (resource packages) cannot be opened.
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using global::Windows.Foundation;
+
+namespace Windows.Foundation
+{
+    public delegate void AsyncOperationProgressHandler<TResult, TProgress>(IAsyncOperationWithProgress<TResult, TProgress> asyncInfo, TProgress progressInfo);
+
+    public interface IAsyncOperationWithProgress<TResult, TProgress>
+    {
+        AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
+
+        void Cancel();
+    }
+}
+
+namespace System
+{
+    public static class WindowsRuntimeProgressExtensions
+    {
+        public static Task<TResult> AsTask<TResult, TProgress>(this IAsyncOperationWithProgress<TResult, TProgress> source, CancellationToken cancellationToken) =>
+            throw new NotSupportedException("No package operation runs in this process.");
+    }
+}
 
 namespace Windows.ApplicationModel
 {
@@ -12,6 +36,12 @@ namespace Windows.ApplicationModel
         }
 
         public static PackageCatalog OpenForCurrentUser() => new PackageCatalog();
+
+        public static PackageCatalog OpenForCurrentPackage() => throw new InvalidOperationException("The process has no package identity.");
+
+        public IAsyncOperationWithProgress<PackageCatalogAddResourcePackageResult, PackageInstallProgress> AddResourcePackageAsync(
+            string resourcePackageFamilyName, string resourceId, AddResourcePackageOptions options) =>
+            throw new InvalidOperationException("The process has no package identity.");
 
         public event TypedEventHandler<PackageCatalog, PackageUninstallingEventArgs> PackageUninstalling;
 
@@ -34,5 +64,27 @@ namespace Windows.ApplicationModel
         }
 
         public Package SourcePackage { get; }
+    }
+
+    [Flags]
+    public enum AddResourcePackageOptions : uint
+    {
+        None = 0,
+        ForceTargetAppShutdown = 1,
+        ApplyUpdateIfAvailable = 2,
+    }
+
+    public sealed class PackageCatalogAddResourcePackageResult
+    {
+        private PackageCatalogAddResourcePackageResult()
+        {
+        }
+
+        public Exception ExtendedError { get; }
+    }
+
+    public struct PackageInstallProgress
+    {
+        public uint PercentComplete;
     }
 }

@@ -131,14 +131,14 @@ public class AppInstallerResourcePackagesProvider : IAppInstallerResourcePackage
              * read file content into the memory buffer
              * read size - buffer.Length, increasing buffer size will reduce the number of loop iterations. 
              */
-            var read = await source.ReadAsync(buffer.AsMemory(0, buffer.Length), ct);
+            var read = await source.ReadAsync(buffer, 0, buffer.Length, ct);
             if (read <= 0)
             {
                 break;
             }
 
             /* write from memory buffer to the target stream. */
-            await destination.WriteAsync(buffer.AsMemory(0, read), ct);
+            await destination.WriteAsync(buffer, 0, read, ct);
             copied += read;
 
             /* calculate and report the progress */

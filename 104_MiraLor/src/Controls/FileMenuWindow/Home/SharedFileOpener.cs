@@ -1,7 +1,6 @@
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using MiraLor.Controls.FileMenuWindow;
-using MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels;
 using MiraLor.Cloud;
 using MiraLor.FileOpening;
 using OfficeSuite.BrivoVia;
