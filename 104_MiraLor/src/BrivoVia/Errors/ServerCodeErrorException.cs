@@ -28,5 +28,11 @@ namespace MiraLor.BrivoVia.Errors
         /// when it added nothing.
         /// </summary>
         public ServerCodeErrorPayload Payload { get; init; }
+
+        /// <summary>
+        /// How long the service asked the client to wait before calling again (its Retry-After), in milliseconds;
+        /// null when it did not say.
+        /// </summary>
+        public int? RetryAfterMs { get; init; }
     }
 }

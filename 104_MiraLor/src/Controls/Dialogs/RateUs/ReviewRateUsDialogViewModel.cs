@@ -73,7 +73,7 @@ namespace MiraLor.Controls.Dialogs.RateUs
 
         protected override void UpdateSettingsOnOpen()
         {
-            sharedSettingsRepository.Write<IRateUsSettings>(settings =>
+            sharedSettingsRepository.Write((IRateUsSettings settings) =>
             {
                 settings.LastDisplay = DateTime.UtcNow;
             });
@@ -85,7 +85,7 @@ namespace MiraLor.Controls.Dialogs.RateUs
         /// </summary>
         protected override void UpdateSettingsOnRate()
         {
-            sharedSettingsRepository.Write<IRateUsSettings>(settings =>
+            sharedSettingsRepository.Write((IRateUsSettings settings) =>
             {
                 settings.LastRatedSurveyVersion = rateUsConfig.SurveyVersion;
             });
@@ -248,7 +248,7 @@ namespace MiraLor.Controls.Dialogs.RateUs
             var key = CompletedReviewKey(accountId, provider);
             // Resolve under the repository lock so concurrent callbacks
             // cannot overwrite each other's provider/account pairs.
-            settingsRepository.ReadWriteAtomic<IRateUsSettings>(settings =>
+            settingsRepository.ReadWriteAtomic((IRateUsSettings settings) =>
             {
                 var completed = CachedCompletedAccounts(settings.HappyFlowCompletedReviewAccountIds);
                 if (completed.Contains(key))
@@ -285,8 +285,11 @@ namespace MiraLor.Controls.Dialogs.RateUs
         /// </summary>
         private static string CompletedReviewKey(string accountId, ReviewProvider provider)
         {
-            var accountIdHash = System.Convert.ToHexString(
-                System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(accountId)));
+            string accountIdHash;
+            using (var sha256 = System.Security.Cryptography.SHA256.Create())
+            {
+                accountIdHash = BitConverter.ToString(sha256.ComputeHash(System.Text.Encoding.UTF8.GetBytes(accountId))).Replace("-", string.Empty);
+            }
 
             // Keys carry the provider that was actually checked.
             return $"{ToWireProvider(provider)}:{accountIdHash}";
