@@ -44,7 +44,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
     {
       get
       {
-        return StatusBarStatus.SyncingCalendarData;
+        return StatusBarStatus.SyncingEvents;
       }
     }
 

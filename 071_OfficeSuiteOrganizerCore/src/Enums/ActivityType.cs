@@ -29,6 +29,9 @@ namespace OfficeSuite.Organizer.Core.Enums
         /// Describes an error activity.
         /// </summary>
         [Description("Error")]
-        Error
+        Error,
+
+        [Description("Sync")]
+        Sync
     }
 }

@@ -1,6 +1,13 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using OfficeSuite.Cef;
+using OfficeSuite.Organizer.App.Core;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Wpf.ViewModels.Base;
+using OfficeSuite.Organizer.Shell;
+using OfficeSuite.Tests.Organizer.Storage;
 using Xunit;
 
 namespace OfficeSuite.Tests.Organizer
@@ -42,5 +49,87 @@ namespace OfficeSuite.Tests.Organizer
                 }
             }
         }
+
+        /// <summary>
+        /// The App's constructor initializes its IUIApplication, whose ApplicationBootstrapper lays out the data, log, cache
+        /// and account folders before the application factory runs; only the first start finds the temporary account's folder
+        /// missing.
+        /// </summary>
+        [Fact]
+        public void Initialize_CreatesTheFolderLayoutBeforeTheApplication_AndTellsTheFirstStartByItsTempAccountFolder()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "officesuite-start-" + Guid.NewGuid().ToString("N"));
+            var settings = new StorageFixture.FolderSettings(root);
+            try
+            {
+                string[] folders =
+                {
+                    settings.DataDirectory, settings.ImapLogsDirectory, settings.Pop3LogsDirectory, settings.SmtpLogsDirectory,
+                    settings.BrowserCacheDirectory, settings.AttachmentsCacheDirectory, settings.ResourcesCacheDirectory,
+                    settings.LocalAccountFullPath, settings.TempAccountFullPath
+                };
+                int factoryCalls = 0;
+                Func<IApplication> factory = () =>
+                {
+                    factoryCalls++;
+                    Assert.All(folders, folder => Assert.True(Directory.Exists(folder), folder));
+                    return null;
+                };
+
+                var firstStart = new ApplicationBootstrapper(factory, settings);
+                firstStart.Initialize();
+                Assert.Equal(1, factoryCalls);
+                Assert.True(firstStart.TempDirectoryWasCreatedOnStartup);
+
+                var secondStart = new ApplicationBootstrapper(factory, settings);
+                secondStart.Initialize();
+                Assert.Equal(2, factoryCalls);
+                Assert.False(secondStart.TempDirectoryWasCreatedOnStartup);
+            }
+            finally
+            {
+                // The cache root is joined with a backslash, so off Windows it stands beside the data folder.
+                foreach (string folder in new[] { root, settings.RootCacheDirectory })
+                {
+                    if (Directory.Exists(folder))
+                    {
+                        Directory.Delete(folder, true);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The main window shows the shell view model that the layout provider holds for the chosen layout: each layout's
+        /// type is resolved once when the provider is built, a later registration of a layout replaces the earlier one,
+        /// a layout whose shell cannot be resolved gives null and an unregistered layout is refused.
+        /// </summary>
+        [Fact]
+        public void LayoutProvider_ResolvesEachRegisteredShellOnce_KeepsTheLastRegistration_AndRefusesAnUnregisteredLayout()
+        {
+            var asked = new List<Type>();
+            var layouts = new MainLayoutViewModelCollection();
+            layouts.RegisterLayoutViewModel<FirstShell>(MainLayoutType.Mail)
+                .RegisterLayoutViewModel<SecondShell>(MainLayoutType.Mail)
+                .RegisterLayoutViewModel<SecondShell>(MainLayoutType.Calendar);
+            IMainLayoutViewModelProvider provider = layouts.BuildProvider(new RecordingServiceProvider(asked));
+
+            Assert.Equal(new[] { typeof(SecondShell), typeof(SecondShell) }, asked);
+            Assert.Null(provider.GetShellViewModel(MainLayoutType.Mail));
+            Assert.Throws<ArgumentException>(() => provider.GetShellViewModel(MainLayoutType.Contacts));
+        }
+
+        private sealed class RecordingServiceProvider(List<Type> asked) : IServiceProvider
+        {
+            public object GetService(Type serviceType)
+            {
+                asked.Add(serviceType);
+                return null;
+            }
+        }
+
+        private abstract class FirstShell() : ShellViewModelBase(null, null, null, null, null, null, null);
+
+        private abstract class SecondShell() : ShellViewModelBase(null, null, null, null, null, null, null);
     }
 }

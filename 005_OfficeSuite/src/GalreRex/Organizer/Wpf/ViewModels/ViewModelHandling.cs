@@ -1,8 +1,8 @@
 using System;
 using Prism.Mvvm;
-using GalreRex.Organizer.Wpf.Utils;
+using OfficeSuite.Organizer.Wpf.Utils;
 
-namespace GalreRex.Organizer.Wpf.ViewModels
+namespace OfficeSuite.Organizer.Wpf.ViewModels
 {
     public class ViewModelHandling : BindableBase
     {

@@ -1,5 +1,3 @@
-using static OfficeSuite.Mail.Common.Models.ComponentEnums;
-
 namespace OfficeSuite.Organizer.Wpf.Core
 {
     using QuareFen.Wpf.InteractionRequest;

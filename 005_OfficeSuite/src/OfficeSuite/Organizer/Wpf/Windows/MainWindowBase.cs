@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using QuareFen.Presentation.Ribbon;
 using MiraLor;
 using OfficeSuite.Organizer.Wpf.ViewModels.Base;
 

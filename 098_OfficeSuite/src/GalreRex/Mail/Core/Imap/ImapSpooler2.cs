@@ -1,6 +1,7 @@
 namespace OfficeSuite.Mail.Core.Imap
 {
     using System.Reactive.Disposables;
+using CompositeDisposable = System.Reactive.Disposables.CompositeDisposable;
     using QuareFen;
     using QuareFen.Core.Contracts.Interfaces;
     using OfficeSuite.Mail.Core.EventArguments;

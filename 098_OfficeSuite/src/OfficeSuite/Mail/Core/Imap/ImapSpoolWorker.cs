@@ -1,4 +1,5 @@
 using System.Reactive.Disposables;
+using CompositeDisposable = System.Reactive.Disposables.CompositeDisposable;
 using MailKit;
 using MailKit.Net.Imap;
 using QuareFen;

@@ -1,11 +1,8 @@
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Organizer.Wpf.Models.Notifications;
-using GalreRex.Organizer.Wpf.Views;
-using GalreRex.Organizer.Wpf.Views.FileMenu;
+using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using Prism.Commands;
 using Prism.Mvvm;
 
-namespace GalreRex.Organizer.Wpf.ViewModels.Base
+namespace OfficeSuite.Organizer.Wpf.ViewModels.Base
 {
     public abstract class RibbonBarViewModelBase : BindableBase
     {

@@ -3,12 +3,10 @@ using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Framework;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Common.Extensions;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.EventArguments;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Enums;
-using OfficeSuite.Organizer.Wpf.EventHandling;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Utils;
 using Prism.Commands;
@@ -24,6 +22,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using Account = OfficeSuite.Organizer.Common.Data.Account;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace OfficeSuite.Organizer.Wpf.ViewModels.Base;
 
@@ -465,7 +464,7 @@ public abstract class StatusBarViewModelBase : ViewModelHandling
         // Recomputed from the tracker instead of counted, so it stays right whatever the event
         // order.
         this.HasActivities = this.activityTracker.GetActivitiesCount() > 0;
-        if (e.ActivityInfo.Activity == Core.Enums.Activity.MailSendError)
+        if (e.ActivityInfo.Activity == Organizer.Core.Enums.Activity.MessageSendFailed)
         {
             this.FailedOutboxMessagesCount++;
         }
@@ -473,7 +472,7 @@ public abstract class StatusBarViewModelBase : ViewModelHandling
     private void ActivityTracker_ActivityRemoved(object sender, ActivityAddedEventArgs e)
     {
         this.HasActivities = this.activityTracker.GetActivitiesCount() > 0;
-        if (e.ActivityInfo.Activity == Core.Enums.Activity.MailSendError)
+        if (e.ActivityInfo.Activity == Organizer.Core.Enums.Activity.MessageSendFailed)
         {
             this.FailedOutboxMessagesCount--;
         }
