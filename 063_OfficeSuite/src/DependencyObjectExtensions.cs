@@ -33,6 +33,12 @@ public static partial class DependencyObjectExtensions
         return null;
     }
 
+    /// <summary>The first descendant of type T, depth first.</summary>
+    public static T FindChildByType<T>(this DependencyObject parent) where T : DependencyObject => parent.FindChild<T>(null);
+
+    /// <summary>The first descendant of type T, depth first, whose Name is childName.</summary>
+    public static T FindChildByName<T>(this DependencyObject parent, string childName) where T : DependencyObject => parent.FindChild<T>(childName);
+
     /// <summary>
     /// The nearest ancestor of type T whose Name is parentName, walking visual parents and, where
     /// there is none (as at a popup's content), logical ones.

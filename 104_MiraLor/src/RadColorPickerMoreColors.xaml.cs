@@ -15,29 +15,29 @@ using Telerik.Windows.Controls;
 
 namespace MiraLor
 {
-    public partial class RadColorPickerMoreColors : RadColorPicker
+    public partial class ColorPickerMoreColors : RadColorPicker
     {
         public static readonly DependencyProperty MoreColorsLabelProperty =
-            DependencyProperty.Register(nameof(MoreColorsLabel), typeof(string), typeof(RadColorPickerMoreColors),
+            DependencyProperty.Register(nameof(MoreColorsLabel), typeof(string), typeof(ColorPickerMoreColors),
                 new PropertyMetadata(string.Empty));
         public static readonly DependencyProperty MoreColorsImageSourceProperty =
-            DependencyProperty.Register(nameof(MoreColorsImageSource), typeof(ImageSource), typeof(RadColorPickerMoreColors),
+            DependencyProperty.Register(nameof(MoreColorsImageSource), typeof(ImageSource), typeof(ColorPickerMoreColors),
                 new PropertyMetadata(null));
         public static readonly DependencyProperty MoreColorsCommandProperty =
-            DependencyProperty.Register(nameof(MoreColorsCommand), typeof(ICommand), typeof(RadColorPickerMoreColors),
+            DependencyProperty.Register(nameof(MoreColorsCommand), typeof(ICommand), typeof(ColorPickerMoreColors),
                 new PropertyMetadata(null));
         public static readonly DependencyProperty MoreColorsCommandParameterProperty =
-            DependencyProperty.Register(nameof(MoreColorsCommandParameter), typeof(object), typeof(RadColorPickerMoreColors),
+            DependencyProperty.Register(nameof(MoreColorsCommandParameter), typeof(object), typeof(ColorPickerMoreColors),
                 new PropertyMetadata(null));
         /// <summary>
         /// Collapsed by default, so the button shows only its label until a caller sets an image
         /// and makes it visible.
         /// </summary>
         public static readonly DependencyProperty MoreColorsImageVisibilityProperty =
-            DependencyProperty.Register(nameof(MoreColorsImageVisibility), typeof(Visibility), typeof(RadColorPickerMoreColors),
+            DependencyProperty.Register(nameof(MoreColorsImageVisibility), typeof(Visibility), typeof(ColorPickerMoreColors),
                 new PropertyMetadata(Visibility.Collapsed));
         public static readonly DependencyProperty ClickCommandProperty = DependencyProperty.Register(nameof(ClickCommand), typeof(ICommand),
-                typeof(RadColorPickerMoreColors));
+                typeof(ColorPickerMoreColors));
 
         [Description("MoreColorsLabel")]
         [Browsable(true)]
@@ -104,7 +104,7 @@ namespace MiraLor
         private RadButton _noColorButton;
         private Brush _noColorButtonRectBrush;
 
-        public RadColorPickerMoreColors()
+        public ColorPickerMoreColors()
         {
             InitializeComponent();
             // Bindings inside the button resolve against this control, whatever DataContext it
@@ -210,7 +210,7 @@ namespace MiraLor
                 // Closes the drop-down before the modal dialog opens. Handled stops the click from
                 // reaching the picker's other handlers.
                 IsDropDownOpen = false;
-                _moreColorsCommand.Execute(null);
+                ((ICommand)_moreColorsCommand).Execute(null);
                 e.Handled = true;
             }
         }

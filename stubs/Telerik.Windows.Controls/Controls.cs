@@ -80,7 +80,7 @@ namespace Telerik.Windows.Controls
     }
 
     /// <summary>
-    /// A button that opens its DropDownContent in a popup below it: a click raises DropDownOpening, then opens it.
+    /// A button that opens its DropDownContent in a popup below it: a click raises DropDownOpening, opens it, then raises DropDownOpened.
     /// </summary>
     public class RadDropDownButton : Button
     {
@@ -102,6 +102,8 @@ namespace Telerik.Windows.Controls
         }
 
         public event RoutedEventHandler DropDownOpening;
+
+        public event RoutedEventHandler DropDownOpened;
 
         public object DropDownContent
         {
@@ -138,6 +140,10 @@ namespace Telerik.Windows.Controls
             }
 
             button.popup.IsOpen = (bool)e.NewValue;
+            if ((bool)e.NewValue)
+            {
+                button.DropDownOpened?.Invoke(button, new RoutedEventArgs(ButtonBase.ClickEvent, button));
+            }
         }
     }
 
