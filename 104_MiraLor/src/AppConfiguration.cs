@@ -77,6 +77,11 @@ namespace MiraLor
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });
 
         /// <summary>
+        /// On in test builds: the dialogs offer their test switches (e.g. the issue report's slow or failed send); off by default.
+        /// </summary>
+        public static bool ShowTestButtons => config.Get(new AppConfigKey<bool> { Key = nameof(ShowTestButtons), DefaultValue = false });
+
+        /// <summary>
         /// The base address of the tag-manager configuration service; none is set by default.
         /// </summary>
         public static string TagManagerUrl => config.Get(new AppConfigKey<string> { Key = nameof(TagManagerUrl) });

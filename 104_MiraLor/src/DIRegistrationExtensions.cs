@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using DataRecoveryFiles = MiraLor.DataRecovery.Files;
 using QuareFen;
 using QuareFen.Core.Contracts;
 using QuareFen.Core.Contracts.Interfaces;
@@ -10,36 +9,24 @@ using QuareFen.IssueReporting.Upload;
 using QuareFen.Feedback;
 using QuareFen.ScreenRecording;
 using QuareFen.Logging;
-using QuareFen.Theme;
 using QuareFen.Threading;
 using QuareFen.Utils;
 using QuareFen.Wpf.Themes;
-using QuareFen.Wpf.Controls.Content;
 using QuareFen.Wpf.Controls.Themes;
 using QuareFen.Wpf.Imaging;
 using QuareFen.Wpf.Utils;
-using QuareFen.Wpf.ViewModels;
 using MiraLor.Controls.Dialogs.ViewModels;
-using MiraLor.Controls.PreviewProvider;
-using MiraLor.DataBase.ViewModel;
-using MiraLor.DataBase.ViewModel.Filters;
 using MiraLor.DialogServices;
-using MiraLor.Listing.Filters;
-using MiraLor.Listing.Listing.ViewModels;
-using MiraLor.Filter;
-using MiraLor.Presentation;
-using MiraLor.Threading;
-using MiraLor.Wpf.ViewModels;
 using MiraLor;
 using OfficeSuite;
 using OfficeSuite.Settings;
+using OfficeSuite.DependencyInjection;
 using System.Net.Http;
 using System.Windows.Threading;
 using QuareFen.Presentation.IssueReporting;
 using QuareFen.RecentFiles;
 using MiraLor.IssueReporting;
 using MiraLor.Utils.Products;
-using DataRecoveryPresentation = MiraLor.DataRecovery.Presentation;
 using EldaNix = MiraLor.EldaNix;
 
 namespace MiraLor;
@@ -173,22 +160,18 @@ public static partial class DIRegistrationExtensions
         this OfficeSuite.DependencyInjection.IServiceCollection services, bool offersPopOver = true)
     {
         services.AddSingleton<IRecordFeedbackWindowService, CommonDialogService>();
-        // One session for the whole application. The capture scope and recorder are passed as
-        // factories, and the recorder is transient, so each factory call can yield a new recorder.
+        // One session for the whole application. The view model is passed as a factory, and it is
+        // transient, so each recorder window gets a new one.
         services.AddSingleton<Feedback.RecordFeedbackSession>(provider => new Feedback.RecordFeedbackSession(
+            provider.GetService<TagManager.Providers.HelpCenter.IHelpCenterConfigProvider>(),
+            provider.GetService<Localization.IUILanguageStore>(),
+            provider.GetService<ISharedSettingsRepository>(),
             provider.GetService<IRecordFeedbackWindowService>(),
-            provider.GetService<Func<IDataRecoveryPicker>>(),
-            provider.GetService<DataRecoveryFiles.IRawFileArchiver>(),
-            provider.GetService<QuareFen.IssueReporting.IIssueReportLogWriter>(),
-            provider.GetService<DataRecoveryFiles.IRecoveryExporter>(),
-            provider.GetService<Func<QuareFen.ScreenRecording.ICaptureScope>>(),
-            provider.GetService<Func<QuareFen.ScreenRecording.IScreenRecorder>>(),
-            provider.GetService<QuareFen.ScreenRecording.RecordingLimits>(),
-            provider.GetService<IFeedbackSubmissionService>(),
-            provider.GetService<QuareFen.Feedback.FeedbackProduct>(),
-            PathConstants.TempDirectory,
-            createTimer: null,
-            offersPopOver: offersPopOver));
+            provider.GetService<IMessageBoxDialogService>(),
+            provider.GetService<IFeedbackUploadCoordinator>(),
+            provider.GetService<Utils.Analytics.IGA4Analytics>(),
+            provider.GetService<Func<RecordFeedbackViewModel>>(),
+            offersPopOver));
         // Forwards to the single RecordFeedbackSession instance, so this interface and the dialog
         // service below share one session. Registering the concrete type here would create a
         // second, separate session.

@@ -240,4 +240,18 @@ namespace QuareFen.ScreenRecording
         {
         }
     }
+
+    /// <summary>
+    /// What a take captures. The suite registers one (the display) and asks it nothing.
+    /// </summary>
+    public interface ICaptureScope
+    {
+    }
+
+    /// <summary>
+    /// The whole display as the capture scope.
+    /// </summary>
+    public sealed class DisplayCaptureScope : ICaptureScope
+    {
+    }
 }

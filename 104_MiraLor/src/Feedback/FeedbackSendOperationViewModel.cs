@@ -39,6 +39,19 @@ namespace MiraLor.Feedback
 
 		public bool HasFinished { get; private set; }
 
+		/// <summary>
+		/// Follows the coordinator's progress and finish, starts the send and completes when it has
+		/// finished.
+		/// </summary>
+		public override System.Threading.Tasks.Task StartAsync()
+		{
+			completion = new TaskCompletionSource<bool>();
+			uploads.ProgressChanged += OnProgressChanged;
+			uploads.Finished += OnFinished;
+			uploads.Start(take, resend);
+			return completion.Task;
+		}
+
 		private void OnProgressChanged(object sender, double fraction)
 		{
 			// A fraction in 0..1 becomes a whole percentage, so 0.456 shows as 46.

@@ -10,7 +10,6 @@ using MiraLor.DialogServices.Parameters;
 using MiraLor.Localization;
 using MiraLor.TagManager.Providers;
 using MiraLor.TagManager.Providers.HelpCenter;
-using MiraLor.UserControls.Windows;
 using MiraLor.Utils.Analytics;
 
 using OfficeSuite.Settings;

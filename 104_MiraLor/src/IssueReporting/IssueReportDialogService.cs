@@ -9,7 +9,6 @@ using QuareFen.Presentation.Dialogs;
 using QuareFen.Presentation.IssueReporting;
 using MiraLor.Controls.Dialogs.Views;
 using MiraLor.DialogServices;
-using MiraLor.Resources.Localization;
 using System.Windows;
 
 namespace MiraLor.IssueReporting;

@@ -1,6 +1,7 @@
-// Stand-in for the feedback upload coordinator. The feedback server that takes the recorded packages cannot be had,
-// and no file in the build hands the coordinator a package, so it has nothing to send: it is never sending, reports
-// no progress, and a cancel has nothing to stop. The program's windows ask for it (EldaNix) and read IsSending.
+// Stand-in for the feedback upload coordinator. The feedback server that takes the recorded packages cannot be had:
+// a take handed to Start is not sent, and the upload finishes at once as a failure, so the recorder offers to retry or
+// to save the video. It is never sending, reports no progress, and a cancel has nothing to stop. The program's windows
+// ask for it (EldaNix) and read IsSending.
 using System;
 
 namespace QuareFen.Feedback;
@@ -13,7 +14,12 @@ public sealed class FeedbackUploadCoordinator : IFeedbackUploadCoordinator
 
     public event EventHandler<double> ProgressChanged { add { } remove { } }
 
-    public event EventHandler<FeedbackUploadFinishedEventArgs> Finished { add { } remove { } }
+    public event EventHandler<FeedbackUploadFinishedEventArgs> Finished;
+
+    public void Start(FeedbackSubmission take, bool resend)
+    {
+        Finished?.Invoke(this, new FeedbackUploadFinishedEventArgs(FeedbackUploadFinish.Failure));
+    }
 
     public void Cancel()
     {

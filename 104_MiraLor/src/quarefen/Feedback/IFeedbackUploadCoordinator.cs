@@ -18,5 +18,8 @@ public interface IFeedbackUploadCoordinator
 
     event EventHandler<FeedbackUploadFinishedEventArgs> Finished;
 
+    /// <summary>Starts sending a take; a resend is a take that failed before.</summary>
+    void Start(FeedbackSubmission take, bool resend);
+
     void Cancel();
 }
