@@ -7,6 +7,7 @@ using QuareFen.Windows.Diagnostics;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Settings;
+using OfficeSuite.Settings.Migrations;
 using MiraLor;
 using MiraLor.NewFeatures;
 using Spreadsheet;

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Ext;
 using System.Linq;
-using ViewModelBase = QuareFen.Framework.Wpf.DialogService.DialogAware;
+using QuareFen.Framework.Wpf.DialogService;
 
 namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard;
 /// <summary>
@@ -10,7 +9,7 @@ namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard;
 /// order as AppFeatures, so row N of each column describes the same app item.
 /// </summary>
 public class GoPremiumWithoutCardDialogBaseViewModel(
-    ITrialDialogData trialDialogData) : ViewModelBase
+    ITrialDialogData trialDialogData) : DialogAware
 {
     private bool isBusy;
     public IEnumerable<AppItemBase> AppFeatures { get; } = trialDialogData.Features;

@@ -1,4 +1,3 @@
-using System.Ext;
 using OfficeSuite.Localization;
 
 namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard;

@@ -1,4 +1,3 @@
-using System.Ext;
 using OfficeSuite.Localization;
 
 namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard;
@@ -26,7 +25,7 @@ public class SingleApp(Module applicationId, string descriptionKey): AppItemBase
     {
         return ApplicationId switch
         {
-            Module.OfficeSuite_TelreZo => new StorageFeature(FreeStorageBytes, false),
+            Module.Synchronizer => new StorageFeature(FreeStorageBytes, false),
             _ => new AccessFeature(false)
         };
     }
@@ -35,7 +34,7 @@ public class SingleApp(Module applicationId, string descriptionKey): AppItemBase
     {
         return ApplicationId switch
         {
-            Module.OfficeSuite_TelreZo => new StorageFeature(PremiumStorageBytes, true),
+            Module.Synchronizer => new StorageFeature(PremiumStorageBytes, true),
             _ => new AccessFeature(true)
         };
     }

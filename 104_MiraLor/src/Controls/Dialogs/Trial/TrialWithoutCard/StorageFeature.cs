@@ -1,4 +1,3 @@
-using System.Ext;
 
 namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard;
 

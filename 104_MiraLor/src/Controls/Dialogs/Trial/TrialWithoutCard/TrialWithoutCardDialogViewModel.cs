@@ -8,7 +8,7 @@ namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard
 	/// </summary>
 	public class TrialWithoutCardDialogViewModel : GoPremiumWithoutCardDialogBaseViewModel
     {
-        private readonly MiraLor.BrivoVia.IBrivoViaService brivoViaService;
+        private readonly QuareFen.BrivoVia.IBrivoViaService brivoViaService;
         private readonly MiraLor.DialogServices.IDialogsService dialogsService;
         private readonly TrialSubscriptionProcessor trialSubscriptionProcessor;
         private readonly MiraLor.Controls.Dialogs.Trial.TrialConfigProvider.ITrialWithoutCardConfigProvider trialWithoutCardConfigProvider;
@@ -22,7 +22,7 @@ namespace MiraLor.Controls.Dialogs.Trial.TrialWithoutCard
 
         public TrialWithoutCardDialogViewModel(
             ITrialDialogData trialDialogData,
-            MiraLor.BrivoVia.IBrivoViaService brivoViaService,
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService,
             MiraLor.DialogServices.IDialogsService dialogsService,
             TrialSubscriptionProcessor trialSubscriptionProcessor,
             MiraLor.Controls.Dialogs.Trial.TrialConfigProvider.ITrialWithoutCardConfigProvider trialWithoutCardConfigProvider,
