@@ -12,39 +12,22 @@ using QuareFen.Account.Settings;
 using MiraLor.Cloud;
 using QuareFen.Constants;
 using QuareFen.Constants.AppInfo;
-using QuareFen.Configuration.Dictionary;
-using QuareFen.Convertors;
 using QuareFen.Core;
 using QuareFen.Core.Contracts;
 using QuareFen.Core.Contracts.DeviceIdentification;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.IssueReporting;
 using QuareFen.Configuration.Installer;
-using QuareFen.Convertors.CSV;
-using QuareFen.Convertors.HTML;
-using QuareFen.Convertors.PDF;
-using QuareFen.Culture.CultureProvider;
-using QuareFen.Culture.Localization;
-using QuareFen.Culture;
 using OfficeSuite.Localization;
-using QuareFen.Infrastructure.HttpClientFactory;
-using QuareFen.Infrastructure.Serializer;
-using QuareFen.Localization.Culture;
 using QuareFen.Localization;
 using QuareFen.Logging;
 using QuareFen.Modules;
-using MiraLor.AppListener;
 using MiraLor.AutoUpdate;
-using QuareFen.Wpf.Windows.MSDialogs;
-using MiraLor.MSDialog;
-using MiraLor.Dependencies;
-using MiraLor.DialogServices.UrlOpeningService;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.Api;
 using QuareFen.BrivoVia.DeviceIdentification;
 using QuareFen.BrivoVia.InAppEvents;
 using OfficeSuite;
-using OfficeSuite.Footer;
 using QuareFen.Monetization;
 using QuareFen.Monetization.GoPremium;
 using QuareFen.Monetization.Premium;
@@ -61,102 +44,56 @@ using MiraLor.TagManager.Providers.InAppPurchase;
 using MiraLor.TagManager.Providers.MonetizationOffers;
 using MiraLor.TagManager.Providers.TagProvider;
 using MiraLor.TagManager.Providers.ABTests;
-using MiraLor.Controls.WebViewDialog;
 using MiraLor.AppMode;
 using MiraLor.Authentication;
 using MiraLor.Banderols;
 using MiraLor.Controls;
 using MiraLor.Controls.Dialogs.Login.OneOff;
 using QuareFen.Wpf.AccentMarks;
-using QuareFen.Wpf.Controls.CheckBoxFramework;
-using QuareFen.Wpf.Controls.Dialogs.LanguageChange;
 using QuareFen.Wpf.Controls.Popups;
 using QuareFen.Wpf.Controls.Themes;
 using MiraLor.Settings;
-using MiraLor.Settings.Popups;
 using MiraLor.Controls.Dialogs.EmailConsent;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.Login;
-using MiraLor.Controls.Dialogs.LowDiskSpace;
-using MiraLor.Controls.Dialogs.GalleTraPromo.BrivoVia.RetailKey;
-using MiraLor.Controls.Dialogs.OpenFileDialog;
-using MiraLor.Controls.Dialogs.Referral.Attachments;
-using MiraLor.Controls.Dialogs.Referral.Buddy;
-using MiraLor.Controls.Dialogs.RulersDialog;
-using MiraLor.Controls.Dialogs.UninstallOtherApps;
 using MiraLor.Controls.Dialogs.UserResearch;
-using MiraLor.Controls.Dialogs.Upsell;
-using MiraLor.Controls.DropDown;
 using MiraLor.Controls.Dialogs.MsiToMsixMigration;
-using MiraLor.Controls.C2r.CheckCloseProtect;
-using MiraLor.Controls.C2r.DocumentPasswordPromt;
-using MiraLor.Controls.C2r.PasswordProtectPromp;
-using MiraLor.Controls.C2r.SaveAsPdf;
 using MiraLor.Controls.Dialogs.RateUs;
-using MiraLor.Controls.Dialogs.TransferPanel;
-using MiraLor.Controls.FeedbackUserControl;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.Controls.FileMenuWindow.About;
 using MiraLor.Controls.FileMenuWindow.FileNew;
-using MiraLor.Controls.FileMenuWindow.FileSettings;
 using MiraLor.Controls.FileMenuWindow.Home;
 using MiraLor.Controls.FileMenuWindow.Info;
 using MiraLor.Controls.FileMenuWindow.Print;
-using MiraLor.Controls.MSExportExcel;
-using MiraLor.Controls.Pdf;
 using MiraLor.Controls.SurveyDuringUsage;
 using MiraLor.Dialogs;
 using MiraLor.Dialogs.ViewModels.LanguageChange;
-using FluentFileDialogs;
 using MiraLor.FileDialogs;
-using MiraLor.FileDialogs.Dialogs;
 using MiraLor.FileSystemInteractions;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using MiraLor.Utils.Products;
 using MiraLor.FileSystemIO;
-using MiraLor.Forcecorrectmode;
 using QuareFen.GA4Analytics;
 using MiraLor.InAppPurchase;
-using MiraLor.Language;
-using MiraLor.Liveediting;
 using QuareFen.BrivoVia.Features;
 using Office.Monetization.Features;
 using MiraLor.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;
-using MiraLor.MsExportExcelFilter;
 using Microsoft.Win32;
 using QuareFen.UetAnalytics;
-using MiraLor.Microsoft;
-using MiraLor.Multiplereshare;
 using MiraLor.Partners.EvdeRel;
 using MiraLor.Printing;
 using MiraLor.QuickInvoice;
 using MiraLor.Referral;
 using MiraLor.Referral.Cello;
-using MiraLor.RemoteNotification;
-using MiraLor.Renderers.Pdf;
-using MiraLor.Renderers.Word;
-using MiraLor.Services.Rendering.Pdf;
 using MiraLor.ShareFiles;
 using MiraLor.Storages;
-using MiraLor.Testability;
 using MiraLor.Themes;
-using MiraLor.ToMobile;
-using MiraLor.Trackcontrol;
-using MiraLor.Trackcontrol.Detailed;
 using MiraLor.UserProductResearchService;
 using MiraLor.UserProductResearchService.UserProductResearchSettingsProvider;
 using MiraLor.ViewModels;
-using MiraLor.ViewModels.About;
-using MiraLor.ViewModels.About.UiSettings;
 using MiraLor.ViewModels.AppSwitcher;
-using MiraLor.Windows.DialogServices;
-using MiraLor.Windows.Navigation;
-using MiraLor.Windows.Navigation.AvalonDock;
-using MiraLor.Windows.Tracking;
-using MiraLor.X2PDF;
-using MiraLor.HelpVideos;
 using MiraLor.ApplicationLifetime;
 using MiraLor.SessionManagement;
 using MiraLor.SingleSign;
@@ -164,7 +101,6 @@ using MiraLor.Localization;
 using MiraLor.RateService;
 using QuareFen.Diagnostics;
 using QuareFen.Wpf.Controls.Callouts;
-using QuareFen.Wpf.Controls.Themes.Tracking;
 using QuareFen.Wpf.Dialogs;
 using OfficeSuite.Translation;
 using QuareFen.Utils;
@@ -176,22 +112,14 @@ using OfficeSuite.BrivoVia.FileTransfer;
 using IServiceCollection = OfficeSuite.DependencyInjection.IServiceCollection;
 using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 using QuareFen.Windows.Diagnostics;
-using MSDependencyRegistration;
 using MiraLor.DialogServices;
 using MiraLor.SignInToEdit;
 using MiraLor.Commands;
-using MiraLor.FileSaving.SaveValidation;
 using MiraLor.LockedFeatures;
 using MiraLor.TagManager.Providers.Collaboration;
 using QuareFen.Windows.SessionManagement;
-using MiraLor.Utils.Notification;
 using MiraLor.Utils.ProductName;
 using MiraLor.EULA;
-using MiraLor.GalleTra.Notifications;
-using MiraLor.GalleTra.ViewModels;
-using MiraLor.GalleTra.ViewModels.MainPage;
-using MiraLor.GalleTra.ViewModels.Messages;
-using MiraLor.GalleTra.WindowServices;
 using MiraLor.QuickSignIn;
 using MiraLor.QuickSignIn.Services;
 using MiraLor.ReAuthentication;
@@ -383,16 +311,10 @@ namespace MiraLor
             services.AddTransient<ITelreZoIntegration, TelreZoIntegration>();
             services.AddSingleton<ITelreZoLocations, TelreZoLocations>();
 
-            // The path and registry name identify this app's recovery files. The two process
-            // predicates let the manager tell processes of the current app from other processes
-            // when deciding which recovery files belong to it.
+            // The manager keeps this app's recovery files under its open-files folder and tells
+            // processes of the current app from other processes when deciding which belong to it.
             services.AddSingleton<IRecoveryFilesManager>(sp =>
-                new RecoveryFilesManager(PathConstants.OpenFilesStorePaths,
-                    sp.GetService<ILocalAppData>().AppRegistryName, QuareFen.Wpf.Windows.EmbeddedTabContent.IsEmbeddedTabLaunch,
-                    sp.GetService<ILogger>(),
-                     MiraLor.Utils.ApplicationUtils.IsCurrentAppProcess,
-                    FindApplicationProcess)
-            );
+                new RecoveryFilesManager(sp.GetService<ILocalAppData>()));
 
             services.AddSingleton<IFileSystem, FileSystem>();
             RegisterConvertOnOpen(services);
@@ -418,9 +340,7 @@ namespace MiraLor
             services.AddSingleton<ILoginAgainDialogService, CommonDialogService>();
             services.AddTransient<BrivoViaReauthenticationService>();
             services.AddSingleton<MiraLor.Cloud.DataStorage.ICloudDataManager>(sp =>
-               new MiraLor.Cloud.DataStorage.CloudDataManager(
-                   PathConstants.CloudFilesStorePaths,
-                   sp.GetService<ILogger>()));
+               new MiraLor.Cloud.DataStorage.CloudDataManager());
             services.AddSingleton<IPendingPopupService, PendingPopupService>();
             services.AddSingleton<IPopupService<CalloutPopupSettings>, PopupService>();
 
@@ -458,7 +378,7 @@ namespace MiraLor
                 }
                 else
                 {
-                    return new QuareFen.Core.AutoSaveSessionFallbackStorage();
+                    return new AutoSaveSessionFallbackStorage();
                 }
             });
 
@@ -487,7 +407,7 @@ namespace MiraLor
             services.AddTransient<QuareFen.Wpf.Windows.IWindowFlashingService, QuareFen.Wpf.Windows.WindowFlashingService>();
             services.AddTransient<QuareFen.Wpf.Windows.IWindowActivatingService, QuareFen.Wpf.Windows.WindowActivatingService>();
 
-            services.AddTransient<IFileDownloader, FileDownloader>();
+            services.AddTransient<IFileDownloader, MiraLor.Cloud.FileDownloader>();
             // ApplicationThemesManagerWrapper is transient for IThemesManager but singleton for
             // the three interfaces after it. The two lifetimes do not share instances.
             services.AddTransient<QuareFen.Wpf.Themes.IThemesManager, ApplicationThemesManagerWrapper>();
@@ -544,7 +464,7 @@ namespace MiraLor
 
             services.AddSingleton<QuareFen.Windows.ITaskbarPinningService, QuareFen.Windows.TaskbarPinningService>();
 
-            services.AddSingleton<QuareFen.Windows.IPinToTaskbarOnClosePrompter, QuareFen.Windows.PinToTaskbarOnClosePrompter>();
+            services.AddSingleton<MiraLor.PinToTaskbar.IPinToTaskbarOnClosePrompter, MiraLor.PinToTaskbar.PinToTaskbarOnClosePrompter>();
 
             services.AddTransient<QuareFen.Windows.ABTests.IPermileProvider, QuareFen.Windows.ABTests.PermileProvider>();
             services.AddTransient<QuareFen.Windows.IClientVersionProvider, QuareFen.Windows.ClientVersionProvider>();
