@@ -72,6 +72,11 @@ namespace MiraLor
         public static string PdfExtraOneOffStoreProductId => config.Get(new AppConfigKey<string> { Key = nameof(PdfExtraOneOffStoreProductId), DefaultValue = null });
 
         /// <summary>
+        /// Handed to the tag manager providers' view mode lookup; off by default.
+        /// </summary>
+        public static bool EnableViewModeInDebug => config.Get(new AppConfigKey<bool> { Key = nameof(EnableViewModeInDebug), DefaultValue = false });
+
+        /// <summary>
         /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
         /// </summary>
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });

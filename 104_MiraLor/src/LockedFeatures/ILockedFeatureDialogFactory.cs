@@ -1,10 +1,8 @@
 using CommunityToolkit.Mvvm.Input;
 using QuareFen;
 using MiraLor.Localization;
-using MiraLor.Logs;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.TagManager;
-using MiraLor.User;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Settings;

@@ -44,6 +44,9 @@ namespace MiraLor.Utils.Analytics
         Other,
         Wizard,
         WYE,
-        AutoTrial
+        AutoTrial,
+        DialogBox,
+        AppFlow,
+        OfficeApp
     }
 }
