@@ -28,7 +28,6 @@ using MiraLor.Promotions.UI;
 using MiraLor.RateService;
 using MiraLor.RateService.AmazonStore;
 using MiraLor.TagManager.Providers;
-using MiraLor.TagManager.Providers.AbandonedCart;
 using MiraLor.TagManager.Providers.ABTests;
 using MiraLor.TagManager.Providers.ActivationNotifications;
 using MiraLor.TagManager.Providers.AppLinks;
@@ -36,7 +35,6 @@ using MiraLor.TagManager.Providers.AutoTrial;
 using MiraLor.TagManager.Providers.BetaUsers;
 using MiraLor.TagManager.Providers.Collaboration;
 using MiraLor.TagManager.Providers.EmailConsent;
-using MiraLor.TagManager.Providers.ExportPdf;
 using MiraLor.TagManager.Providers.FallbackPromo;
 using MiraLor.TagManager.Providers.GoogleAnalytics;
 using MiraLor.TagManager.Providers.GraphMigration;
@@ -92,15 +90,12 @@ namespace MiraLor
                 // winback status comes in as a Func so it is looked up each time it is invoked,
                 // not when this singleton is built.
                 services.AddSingleton(sp => new DraraTorTagManagerConfigProvider(
+                    new PromoFilter(),
                     AppConfiguration.EnableViewModeInDebug,
                     sp.GetService<Func<Owned<ITagManagerProxy>>>(),
                     sp.GetService<QuareFen.Core.Contracts.Interfaces.IDispatcher>(),
-                    sp.GetService<QuareFen.Core.Contracts.Interfaces.IQuarefenRegistries>(),
-                    sp.GetService<QuareFen.Core.Contracts.Interfaces.IFourLetterLanguageProvider>(),
-                    sp.GetService<QuareFen.Core.Contracts.Interfaces.ILogger>(),
                     sp.GetService<Func<AppMode.IWinbackStatus>>(),
-                    sp.GetService<IPartnerProvider>(),
-                    AppConfiguration.IsProductionEnvironment));
+                    sp.GetService<IPartnerProvider>()));
 
                 // Each interface below is mapped to the concrete type, not to the singleton
                 // factory above. A transient mapping lets the container build a new
@@ -220,7 +215,7 @@ namespace MiraLor
                 // other deployment type reads it from the tag manager provider. The detector here
                 // is static, while the container id provider above reads the deployment type from
                 // IDeploymentContext.
-                if (DeploymentTypeDetector.DeploymentType == QuareFen.Platform.DeploymentType.Sideloading)
+                if (DeploymentTypeDetector.DeploymentType == QuareFen.Platform.DeploymentType.SideLoading)
                 {
                     RegisterSideLoadingGoogleAnalytics(services);
                 }

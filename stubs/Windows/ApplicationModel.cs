@@ -22,6 +22,26 @@ namespace Windows.Foundation
 
         public Task<TResult> Task { get; }
     }
+
+    public delegate void AsyncOperationProgressHandler<TResult, TProgress>(
+        IAsyncOperationWithProgress<TResult, TProgress> asyncInfo, TProgress progressInfo);
+
+    public interface IAsyncOperationWithProgress<TResult, TProgress>
+    {
+        AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
+    }
+
+    /// <summary>
+    /// An operation with progress of this stand-in: the task that gives its result; it reports no progress.
+    /// </summary>
+    internal sealed class TaskAsyncOperationWithProgress<TResult, TProgress> : IAsyncOperationWithProgress<TResult, TProgress>
+    {
+        public TaskAsyncOperationWithProgress(Task<TResult> task) => Task = task;
+
+        public Task<TResult> Task { get; }
+
+        public AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
+    }
 }
 
 namespace System
@@ -35,6 +55,10 @@ namespace System
 
         public static TaskAwaiter<TResult> GetAwaiter<TResult>(this IAsyncOperation<TResult> source) =>
             source.AsTask().GetAwaiter();
+
+        public static Task<TResult> AsTask<TResult, TProgress>(
+            this IAsyncOperationWithProgress<TResult, TProgress> source, System.Threading.CancellationToken cancellationToken) =>
+            ((TaskAsyncOperationWithProgress<TResult, TProgress>)source).Task;
     }
 }
 

@@ -1,7 +1,11 @@
 // Stand-in for the Windows Runtime's package manager (Windows.Management.Deployment): the operating
-// system's package store is not rebuilt. The process runs outside it, so no package is found for any user.
+// system's package store is not rebuilt. The process runs outside it, so no package is found for any user
+// and none can be added.
+using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Windows.ApplicationModel;
+using Windows.Foundation;
 
 namespace Windows.Management.Deployment
 {
@@ -21,5 +25,41 @@ namespace Windows.Management.Deployment
         {
             return new Package[0];
         }
+
+        public PackageVolume GetDefaultPackageVolume() => new PackageVolume();
+
+        /// <summary>
+        /// Adding the package that an App Installer file describes: there is no package store to add it
+        /// to, so the operation ends with the package not registered.
+        /// </summary>
+        public IAsyncOperationWithProgress<DeploymentResult, DeploymentProgress> AddPackageByAppInstallerFileAsync(
+            Uri appInstallerFileUri, AddPackageByAppInstallerOptions options, PackageVolume targetVolume)
+        {
+            return new TaskAsyncOperationWithProgress<DeploymentResult, DeploymentProgress>(
+                Task.FromResult(new DeploymentResult("No package store is available to this process.")));
+        }
+    }
+
+    public enum AddPackageByAppInstallerOptions
+    {
+        None = 0,
+    }
+
+    public sealed class PackageVolume
+    {
+    }
+
+    public struct DeploymentProgress
+    {
+        public uint percentage;
+    }
+
+    public sealed class DeploymentResult
+    {
+        internal DeploymentResult(string errorText) => ErrorText = errorText;
+
+        public string ErrorText { get; }
+
+        public bool IsRegistered => false;
     }
 }

@@ -1,5 +1,5 @@
 using MiraLor.AppMode;
-using OfficeSuite.TagManager;
+using OfficeSuite.TagManager.RateUs;
 using System;
 
 namespace MiraLor.RateService

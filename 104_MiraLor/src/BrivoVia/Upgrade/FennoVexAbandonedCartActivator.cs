@@ -1,5 +1,4 @@
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Monetization.Premium;
 using MiraLor.AppMode;
 using MiraLor.BrivoVia.Upgrade.StandaloneTrial;
 using MiraLor.Utils.Analytics;
@@ -33,7 +32,7 @@ public class FennoVexAbandonedCartActivator : IAbandonedCartActivator {
             if (this.applicationMode.CanUpgrade) {
                 IAbandonedPurchaseSettings settings = this.settingsRepository.Read<IAbandonedPurchaseSettings>();
 
-                CartParams cartParams = new CartParams(clickedBy: TriggeredBySource.AbandonedCart.ToString(),
+                CartParams cartParams = new CartParams(clickedBy: TriggeredBySource.abondoned_purchase_notification.ToString(),
                                                        discountCode: settings.DiscountCode,
                                                        isTrialAvailable: settings.HasTrial,
                                                        inApp: settings.InApp,
@@ -46,7 +45,7 @@ public class FennoVexAbandonedCartActivator : IAbandonedCartActivator {
                 };
 
                 GA4UserFlowData userFlowData =
-                    new GA4UserFlowData(triggerEntrypoint: "Notification complete order", TriggeredBySource.AbandonedCart);
+                    new GA4UserFlowData(triggerEntrypoint: "Notification complete order", TriggeredBySource.abondoned_purchase_notification);
 
                 IPurchaseNotificationSettings notifSettings = this.settingsRepository.Read<IPurchaseNotificationSettings>();
                 // The Guid constructor throws if the stored tracking id is not a valid Guid

@@ -57,7 +57,7 @@ namespace MiraLor.RateService.TrustPilot
             {
                 // Rechecked inside the atomic update because another writer may have set the
                 // version since the read above.
-                settingsRepository.ReadWriteAtomic<IRateUsSettings>(settings =>
+                settingsRepository.ReadWriteAtomic(settings =>
                 {
                     if (settings.CurrentSurveyVersion != config.SurveyVersion)
                     {
@@ -73,7 +73,7 @@ namespace MiraLor.RateService.TrustPilot
 
         private void RestartRateCounters(int surveyVersion)
         {
-            settingsRepository.Write<IRateUsSettings>(settings =>
+            settingsRepository.Write(settings =>
             {
                 settings.CurrentSurveyVersion = surveyVersion;
                 settings.ProductLaunches = 0;

@@ -109,7 +109,11 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
     IPromotionsVersionConfigProvider,
     IUserResearchConfigurationProvider,
     IQuickInvoiceConfigProvider,
-    IOneOffUpsellConfigProvider
+    IOneOffUpsellConfigProvider,
+    ISendDiagnosticLogsConfigProvider,
+    ActivationNotifications.IFileNeverOpenedNotificationConfigProvider,
+    ActivationNotifications.IFileNeverSavedNotificationConfigProvider,
+    ActivationNotifications.IHabitNotificationConfigProvider
 {
     // Only promoFilter is checked for null here. The winback status factory and partner provider
     // are used later without a check.
@@ -376,6 +380,10 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
     // languageCode is not used; every language gets the same configuration.
     public OfficeSuite.TagManager.HelpCenter.HelpCenterConfiguration GetHelpCenterConfig(string languageCode) =>
         GetHelpCenterConfigOrDefault();
+
+    // Sending diagnostic logs from the help menu stays off unless the remote configuration turns it on.
+    public bool IsSendDiagnosticLogsEnabled() =>
+        GarnoVia.TryGetBool("sendDiagnosticLogsIsEnabled", out bool isEnabled) && isEnabled;
 
     public OfficeSuite.TagManager.PartnerMonetization.PartnerMonetizationWithTrialConfiguration
         GetPartnerMonetizationConfiguration()

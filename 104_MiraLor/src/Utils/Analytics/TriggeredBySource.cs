@@ -44,6 +44,7 @@ namespace MiraLor.Utils.Analytics
         Other,
         Wizard,
         WYE,
-        AutoTrial
+        AutoTrial,
+        WinbackDialog
     }
 }

@@ -20,8 +20,8 @@ public abstract class AppModuleInstallerBase(IAppInstallStateChecker installStat
     /// </summary>
     protected static string GetApplicationName(Modules module) => module switch
     {
-        Modules.GalleTra => "com.quarefen.windows.appx.galletra",
-        Modules.TelreZo => "com.quarefen.windows.appx.telrezo",
+        Modules.PdfExtra => "com.quarefen.windows.appx.galletra",
+        Modules.Drive => "com.quarefen.windows.appx.telrezo",
         _ => "com.quarefen.windows.appx.drarator",
     };
 }

@@ -2,8 +2,6 @@ using QuareFen.Configuration.Installer;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
-using QuareFen.OfficeSuiteNowCommon.Metrics;
-using QuareFen.OfficeSuiteNowCommon.Utils;
 using QuareFen.Utils;
 using MiraLor.AutoUpdate;
 using MiraLor.DialogServices;
@@ -68,7 +66,7 @@ namespace MiraLor.Controls.FileMenuWindow.Account.ViewModels
                 // the message.
                 SetProperty(ref isBetaUser, value);
                 updateChannelStore.SetUpdateChannel(IsBetaUser);
-                ShowMessageBox(IsBetaUser == UpdateChannel.BETA);
+                ShowMessageBox(IsBetaUser == UpdateChannel.Beta);
             }
         }
 

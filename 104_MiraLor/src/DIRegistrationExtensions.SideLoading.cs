@@ -1,0 +1,62 @@
+using System;
+using QuareFen.BrivoVia;
+using MiraLor.AppMode;
+using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;
+using MiraLor.OfficeSuiteUrl;
+using MiraLor.Partners;
+using OfficeSuite.DependencyInjection;
+
+namespace MiraLor
+{
+    public static partial class DIRegistrationExtensions
+    {
+        private const string AmazonChannel = "amazon";
+
+        /// <summary>
+        /// True when the account service reports this install as one from the Amazon channel; the
+        /// channel name is matched ignoring case, as the rating services match it.
+        /// </summary>
+        private static bool IsChannelAmazon(OfficeSuite.DependencyInjection.IServiceProvider sp)
+        {
+            return string.Equals(
+                sp.GetService<IBrivoViaService>().ChannelProduct?.Channel,
+                AmazonChannel,
+                StringComparison.InvariantCultureIgnoreCase);
+        }
+
+        /// <summary>
+        /// The desktop and sideloaded editions read their partner from the install data registries.
+        /// </summary>
+        private static void RegisterWpfPartnerProvider(IServiceCollection services)
+        {
+            services.AddTransient<IPartnerProvider, PartnerRegistryProvider>();
+        }
+
+        private static void RegisterWpfOfficeUriBuilder(IServiceCollection services)
+        {
+            services.AddTransient<IOfficeSuiteUrlBuilder, DraraTorUrlBuilder>();
+            services.AddTransient<IHelpCenterUrlBuilder, DraraTorUrlBuilder>();
+            services.AddTransient<ICheckoutServiceUrls, DraraTorUrlBuilder>();
+        }
+
+        /// <summary>
+        /// One application mode for the process, served under each of its interfaces. The
+        /// application mode of this version reads no upsell policy, so offersOneOffUpsell only
+        /// decides the full-price period registered beside it.
+        /// </summary>
+        private static void RegisterApplicationMode(IServiceCollection services, bool offersOneOffUpsell)
+        {
+            services.AddSingleton<ApplicationMode>();
+            services.AddSingleton<IApplicationModeViewModel>(sp => sp.GetService<ApplicationMode>());
+            services.AddSingleton<IApplicationMode>(sp => sp.GetService<ApplicationMode>());
+        }
+
+        /// <summary>
+        /// Outside the store there is no store account to link a subscription to.
+        /// </summary>
+        private static void RegisterWpfSubscriptionLinker(IServiceCollection services)
+        {
+            services.AddTransient<ISubscriptionLinker, NullSubscriptionLinker>();
+        }
+    }
+}

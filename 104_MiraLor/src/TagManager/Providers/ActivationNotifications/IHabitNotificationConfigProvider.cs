@@ -1,0 +1,9 @@
+namespace MiraLor.TagManager.Providers.ActivationNotifications;
+
+/// <summary>
+/// The remote configuration of the app-habit reminder shown before the trial ends (the times it
+/// was shown are kept in IActivationNotificationSettings). No caller reads a value of it yet.
+/// </summary>
+public interface IHabitNotificationConfigProvider
+{
+}
