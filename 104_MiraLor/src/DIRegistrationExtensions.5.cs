@@ -307,7 +307,7 @@ namespace MiraLor
             // The subscribeForPromotions flag is passed through only here. It controls whether the
             // post-load actions director subscribes to promotions.
             RegisterSideloadingPostLoadActionsDirectorFactory(services, subscribeForPromotions);
-            services.AddTransient<QuareFen.Monetization.Purchases.IPurchaseVerifier, OfficePurchaseVerifier>();
+            services.AddTransient<MiraLor.AppMode.Purchases.IPurchaseVerifier, OfficePurchaseVerifier>();
             services.AddTransient<ICheckoutService, CheckoutService>();
 
             // This delegate maps each plan key to its full price. It ignores any discounted price.

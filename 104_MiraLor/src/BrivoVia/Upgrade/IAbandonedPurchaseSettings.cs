@@ -19,6 +19,16 @@ namespace MiraLor.BrivoVia.Upgrade
 
         string? InApp { get; set; }
 
+        /// <summary>
+        /// The cart's add-ons, comma-separated.
+        /// </summary>
+        string? AddOns { get; set; }
+
+        /// <summary>
+        /// The add-ons the user had selected in the cart, comma-separated.
+        /// </summary>
+        string? SelectedAddOns { get; set; }
+
         bool HasTrial { get; set; }
 
         /// <summary>

@@ -13,6 +13,13 @@ namespace MiraLor.BrivoVia.Upgrade
     /// </summary>
     public static class IAbandonedPurchaseSettingsExtensions
     {
+        public static IReadOnlyList<string> GetAddOns(this IAbandonedPurchaseSettings settings) => SplitAddOns(settings.AddOns);
+
+        public static IReadOnlyList<string> GetSelectedAddOns(this IAbandonedPurchaseSettings settings) => SplitAddOns(settings.SelectedAddOns);
+
+        private static IReadOnlyList<string> SplitAddOns(string addOns) =>
+            string.IsNullOrEmpty(addOns) ? Array.Empty<string>() : addOns.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+
         private class IAbandonedPurchaseSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IAbandonedPurchaseSettings
         {
             public static string CategoryName;
@@ -49,6 +56,14 @@ namespace MiraLor.BrivoVia.Upgrade
                     {
                         "InApp",
                         "InApp"
+                    },
+                    {
+                        "AddOns",
+                        "AddOns"
+                    },
+                    {
+                        "SelectedAddOns",
+                        "SelectedAddOns"
                     },
                     {
                         "HasTrial",
@@ -93,6 +108,18 @@ namespace MiraLor.BrivoVia.Upgrade
                         "InApp",
                         CreateNewKey(
                             "InApp")
+
+                    },
+                    {
+                        "AddOns",
+                        CreateNewKey(
+                            "AddOns")
+
+                    },
+                    {
+                        "SelectedAddOns",
+                        CreateNewKey(
+                            "SelectedAddOns")
 
                     },
                     {
@@ -145,6 +172,18 @@ namespace MiraLor.BrivoVia.Upgrade
             {
                 get => GetProperty<String>(nameof(InApp));
                 set => SetProperty(value, nameof(InApp));
+            }
+
+            public String AddOns
+            {
+                get => GetProperty<String>(nameof(AddOns));
+                set => SetProperty(value, nameof(AddOns));
+            }
+
+            public String SelectedAddOns
+            {
+                get => GetProperty<String>(nameof(SelectedAddOns));
+                set => SetProperty(value, nameof(SelectedAddOns));
             }
 
             public Boolean HasTrial

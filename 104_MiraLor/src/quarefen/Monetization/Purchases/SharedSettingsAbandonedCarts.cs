@@ -34,6 +34,8 @@ namespace QuareFen.Monetization.Purchases
             settingsRepository.ReadWriteAtomic((IAbandonedPurchaseSettings settings) =>
             {
                 settings.InApp = cart.InApp;
+                settings.AddOns = string.Join(",", cart.AddOns);
+                settings.SelectedAddOns = string.Join(",", cart.SelectedAddOns);
                 settings.Flow = cart.Flow;
                 settings.DiscountCode = cart.DiscountCode;
                 settings.HasTrial = cart.HasTrial;
