@@ -97,6 +97,8 @@ namespace MiraLor
 
         private IGA4Analytics gA4Analytics;
 
+        private RecentFilesViewModel recentFilesViewModel;
+
         protected readonly FileDialogStore lastUsedDocumentStore = new OpenDocumentStore();
 
         protected readonly FileDialogStore lastOpenedPictureStore = new OpenPictureStore();
@@ -113,13 +115,18 @@ namespace MiraLor
 
         protected abstract IStartupCommand CreateStartupCommand(Dictionary<string, string> arguments, MSWindow window, ILogger logger, IBrivoViaService brivoViaService, ITelreZoIntegration telreZoIntegration, Func<IGA4Analytics> analyticsFactory);
 
+        protected EldaNix(string name) : this(null, name)
+        {
+        }
+
         /// <summary>
         /// Steps run in this order: background services are warmed up first, then the name is
         /// stored, then the UI overrides, shutdown mode and shared styles are set. SetShutdownMode
         /// is virtual and is called from this base constructor, so a derived override runs before
-        /// the derived constructor body has run.
+        /// the derived constructor body has run. A program that keeps settings of its own names
+        /// their file (RenriNia's JsonModuleSettingsPath).
         /// </summary>
-        protected EldaNix(string name) : base(name, MiraLor.AppConfiguration.TelemetryHost)
+        protected EldaNix(string jsonModuleSettingsPath, string name) : base(jsonModuleSettingsPath, name, MiraLor.AppConfiguration.TelemetryHost)
         {
             WarmupBackgroundServices();
             EldaNix.SetApplicationName(name);
@@ -241,6 +248,12 @@ namespace MiraLor
             }
         }
 
+        /// <summary>
+        /// The recent files list of the window and its file menu: one for the application, made on
+        /// first use by CreateRecentFilesViewModel.
+        /// </summary>
+        public RecentFilesViewModel RecentFilesViewModel => this.recentFilesViewModel ??= this.CreateRecentFilesViewModel();
+
         public UpgradeButtonViewModel UpgradeButtonVM
         {
             get
@@ -260,6 +273,11 @@ namespace MiraLor
                 }
                 return this.gA4Analytics;
             }
+        }
+
+        protected virtual RecentFilesViewModel CreateRecentFilesViewModel()
+        {
+            return ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
         }
 
         protected override void OnStartup(StartupEventArgs e)
@@ -523,7 +541,7 @@ namespace MiraLor
             }
         }
 
-        protected void ShowMainWindow()
+        protected virtual void ShowMainWindow()
         {
             // The derived show step runs before the bring-to-front and activation below.
             this.ShowMainWindowOverride();
@@ -667,7 +685,7 @@ namespace MiraLor
             var getThemeSelector = ServiceLocator.Current.GetInstance<Func<IApplicationThemeSelector>>();
             var getAppSwitcher = ServiceLocator.Current.GetInstance<Func<IAppSwitcher>>();
             var getCelloViewModel = ServiceLocator.Current.GetInstance<Func<CelloReferralViewModel>>();
-            var recentFilesVM = ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
+            var recentFilesVM = this.RecentFilesViewModel;
             var feedbackUploads = ServiceLocator.Current.GetInstance<QuareFen.Feedback.IFeedbackUploadCoordinator>();
 
             // Positional arguments must follow the constructor's parameter order. Swapping two of

@@ -5,7 +5,7 @@ namespace MiraLor;
 /// sign-in, opens the command-line file, and then runs the post-launch prompts on the dispatcher at
 /// idle priority.
 /// </summary>
-public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.CommandLine.IUserTemplateDocumentManager
+public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.CommandLine.IUserTemplateDocumentManager, IUserTemplateDocumentManager
 {
   protected IRecoveryFilesManager _recoveryFilesManager;
 
@@ -62,11 +62,26 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
 
   protected virtual bool DisableFileMenuBackCommandOnStartup { get; } = true;
 
-  protected virtual System.Collections.Generic.IEnumerable<string> StartupProtocolsNames { get; } = System.Array.Empty<string>();
+  /// <summary>
+  /// The protocol (a link scheme) whose links start this application with arguments; null for none.
+  /// </summary>
+  protected virtual string StartupProtocolName { get; } = null;
+
+  /// <summary>
+  /// The name under which the product keeps its registry entries.
+  /// </summary>
+  protected virtual string RegistryProductName => new MiraLor.Utils.Products.ProductIdentifier().Identify().RegistryName;
 
   protected virtual string[] TemplateExtensions { get; } = System.Array.Empty<string>();
 
-  public OfficeDocumentApplication(string name) : base(name)
+  public OfficeDocumentApplication(string name) : this(null, name)
+  {
+  }
+
+  /// <summary>
+  /// settingsFile: the file of the program's own settings (beside the suite's shared ones).
+  /// </summary>
+  public OfficeDocumentApplication(string settingsFile, string name) : base(settingsFile, name)
   {
     this._synchronizer = new MiraLor.FileSystemInteractions.RecoverySynchronizer();
   }
@@ -200,7 +215,7 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     QuareFen.Windows.IDeploymentContext deploymentContext = serviceLocator.GetInstance<QuareFen.Windows.IDeploymentContext>();
     QuareFen.Platform.DeploymentType deploymentType = deploymentContext.DeploymentType;
 
-    QuareFen.Windows.CommandLine.ArgumentsParser commandLineArgumentParser = this.CreateCommandLineArgumentParser(this.StartupProtocolsNames);
+    QuareFen.Windows.CommandLine.ArgumentsParser commandLineArgumentParser = this.CreateCommandLineArgumentParser(this, this.StartupProtocolName);
     // A null StartupEventArgs is treated as an empty argument list.
     System.Collections.Generic.Dictionary<string, string> parsedArgs = commandLineArgumentParser.Parse(e?.Args ?? System.Array.Empty<string>());
     bool isMsiRedirect = parsedArgs.ContainsKey("msi-app-redirect");
@@ -492,6 +507,37 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     // list without them.
     this._recoveryFilesManager.ClearOpenedUnModifiedFiles();
     await startupCommand.Execute();
+  }
+
+  /// <summary>
+  /// The document programs' start commands need only the arguments and the main window.
+  /// </summary>
+  protected abstract MiraLor.CommandLine.Commands.IStartupCommand CreateStartupCommand(
+    System.Collections.Generic.Dictionary<string, string> arguments,
+    MSWindow window);
+
+  protected override MiraLor.CommandLine.Commands.IStartupCommand CreateStartupCommand(
+    System.Collections.Generic.Dictionary<string, string> arguments,
+    MSWindow window,
+    QuareFen.Core.Contracts.Interfaces.ILogger logger,
+    QuareFen.BrivoVia.IBrivoViaService brivoViaService,
+    MiraLor.Cloud.ITelreZoIntegration telreZoIntegration,
+    System.Func<MiraLor.Utils.Analytics.IGA4Analytics> analyticsFactory)
+  {
+    return this.CreateStartupCommand(arguments, window);
+  }
+
+  /// <summary>
+  /// The startup arguments' parser: links of the start protocol are read as arguments, and a
+  /// user template named as the file to open is opened as a template.
+  /// </summary>
+  protected virtual MiraLor.CommandLine.CommandLineArgumentsParser CreateCommandLineArgumentParser(
+    IUserTemplateDocumentManager userTemplateDocumentManager,
+    string startupProtocolName)
+  {
+    return startupProtocolName == null
+      ? new MiraLor.CommandLine.CommandLineArgumentsParser(userTemplateDocumentManager)
+      : new MiraLor.CommandLine.CommandLineArgumentsParser(userTemplateDocumentManager, startupProtocolName);
   }
 
   private bool IsMsiRedirectWithoutArgs(System.Collections.Generic.Dictionary<string, string> parsedArgs)
