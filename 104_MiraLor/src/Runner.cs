@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Threading.Tasks;
 using MiraLor.Utils.UriProtocols;
 using QuareFen.Modules;
@@ -28,6 +30,84 @@ namespace MiraLor.InstanceRunner
         public static Task OpenLocalFileAsync(string filePath, Modules module)
         {
             return new ProtocolLauncher().Launch(module, ArgumentsBuilder.GetOpenLocalFileArguments(filePath));
+        }
+
+        /// <summary>
+        /// As OpenLocalFileAsync, without waiting for the launch.
+        /// </summary>
+        public static void OpenLocalFile(string filePath, Modules module)
+        {
+            _ = OpenLocalFileAsync(filePath, module);
+        }
+
+        /// <summary>
+        /// Opens the file in a new instance of the running program (OpenInSameModule), as the
+        /// methods below do with theirs.
+        /// </summary>
+        public static void OpenLocalFile(string filePath)
+        {
+            OpenInSameModule(ArgumentsBuilder.GetOpenLocalFileArguments(filePath));
+        }
+
+        /// <summary>
+        /// extraAction: the name of an ExtraAction that the new instance runs once the file is open.
+        /// </summary>
+        public static void OpenLocalFile(string filePath, string extraAction)
+        {
+            OpenInSameModule(ArgumentsBuilder.GetOpenLocalFileArguments(filePath, extraAction));
+        }
+
+        /// <summary>
+        /// tempFileName: the name the document shows; null keeps the file's own.
+        /// </summary>
+        public static void OpenTemporaryFile(string filePath, string tempFileName)
+        {
+            OpenInSameModule(tempFileName == null
+                ? ArgumentsBuilder.GetOpenTemporaryFileArguments(filePath)
+                : ArgumentsBuilder.GetOpenTemporaryFileArguments(filePath, tempFileName));
+        }
+
+        /// <summary>
+        /// A revision of a document (e.g. the part a signature covers), opened as a file that is
+        /// deleted when its window closes.
+        /// </summary>
+        public static void OpenDocumentRevision(string filePath)
+        {
+            OpenInSameModule(ArgumentsBuilder.GetOpenDocumentRevisionArguments(filePath));
+        }
+
+        public static void OpenCloudFileRevision(string account, string fileAccount, string fileKey, string version, string fileName)
+        {
+            OpenInSameModule(ArgumentsBuilder.GetOpenCloudFileRevisionArguments(account, fileAccount, fileKey, version, fileName));
+        }
+
+        public static void OpenSharedLink(string fileAccount, string fileKey, string fileName)
+        {
+            OpenInSameModule(ArgumentsBuilder.GetOpenSharedLinkArguments(fileAccount, fileKey, fileName));
+        }
+
+        public static void CreateNewFileFromClipboard()
+        {
+            OpenInSameModule(ArgumentsBuilder.GetCreateNewFileFromClipboardArguments());
+        }
+
+        public static void CreateNewFileWithBlankPage(double width, double height)
+        {
+            OpenInSameModule(ArgumentsBuilder.GetCreateNewFileWithBlankPageArguments(width, height));
+        }
+
+        public static void CreateNewFileFromScanner(IEnumerable<string> sourceFiles, double horizontalDpi, double verticalDpi, bool shouldRecognizeText, IEnumerable<string> recognizeTextLanguages)
+        {
+            OpenInSameModule(ArgumentsBuilder.GetCreateNewFileFromScannerArguments(sourceFiles, horizontalDpi, verticalDpi, shouldRecognizeText, recognizeTextLanguages));
+        }
+
+        /// <summary>
+        /// Starts the running program's executable again with the given command line.
+        /// </summary>
+        public static void OpenInSameModule(string arguments)
+        {
+            string executable = Process.GetCurrentProcess().MainModule.FileName;
+            Process.Start(new ProcessStartInfo(executable, arguments) { UseShellExecute = false });
         }
     }
 }

@@ -13,7 +13,7 @@ namespace PDFCommon.CommandLine.Commands
         }
         public async Task Execute()
         {
-            ((FileMenuWindowBase)_window).ShowFileMenu(true, "Open");
+            _window.ShowFileMenu(true, "Open");
             // Without a loaded document there are no authors to load, so only the menu opens.
             if (_window.ViewModel.Document != null)
             {
