@@ -510,6 +510,16 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
   }
 
   /// <summary>
+  /// The file menu's settings page of the program; a program adds its own preferences.
+  /// </summary>
+  public virtual MiraLor.Controls.FileMenuWindow.Settings.ViewModels.FileMenuSettingsViewModel GetFileMenuSettings(
+    bool enableUpdateOptions,
+    bool enableReceiveNotificationsOption)
+  {
+    return new MiraLor.Controls.FileMenuWindow.Settings.ViewModels.FileMenuSettingsViewModel(enableUpdateOptions, enableReceiveNotificationsOption);
+  }
+
+  /// <summary>
   /// The document programs' start commands need only the arguments and the main window.
   /// </summary>
   protected abstract MiraLor.CommandLine.Commands.IStartupCommand CreateStartupCommand(

@@ -36,7 +36,7 @@ namespace PDFEditorApp.ViewModels
             }
         }
 
-        public FontStyle FontStyle
+        public System.Windows.FontStyle FontStyle
         {
             get
             {

@@ -109,6 +109,154 @@ namespace PDFCommon.Utils
             set => GetApplicationSettingsRepository().Write(settings => settings.CompressImagesDpi = value);
         }
 
+        public static bool UseLastTextEditorSettings
+        {
+            get => Read().UseLastTextEditorSettings;
+            set => GetApplicationSettingsRepository().Write(settings => settings.UseLastTextEditorSettings = value);
+        }
+
+        public static double TextSize
+        {
+            get => Read().TextSize;
+            set => GetApplicationSettingsRepository().Write(settings => settings.TextSize = value);
+        }
+
+        public static string TextColor
+        {
+            get => Read().TextColor;
+            set => GetApplicationSettingsRepository().Write(settings => settings.TextColor = value);
+        }
+
+        public static string FontFamilyName
+        {
+            get => Read().FontFamilyName;
+            set => GetApplicationSettingsRepository().Write(settings => settings.FontFamilyName = value);
+        }
+
+        public static string FontStyle
+        {
+            get => Read().FontStyle;
+            set => GetApplicationSettingsRepository().Write(settings => settings.FontStyle = value);
+        }
+
+        public static int FontWeight
+        {
+            get => Read().FontWeight;
+            set => GetApplicationSettingsRepository().Write(settings => settings.FontWeight = value);
+        }
+
+        public static int FontStretch
+        {
+            get => Read().FontStretch;
+            set => GetApplicationSettingsRepository().Write(settings => settings.FontStretch = value);
+        }
+
+        public static string TextAlign
+        {
+            get => Read().TextAlign;
+            set => GetApplicationSettingsRepository().Write(settings => settings.TextAlign = value);
+        }
+
+        public static double LineHeight
+        {
+            get => Read().LineHeight;
+            set => GetApplicationSettingsRepository().Write(settings => settings.LineHeight = value);
+        }
+
+        public static double BottomMargin
+        {
+            get => Read().BottomMargin;
+            set => GetApplicationSettingsRepository().Write(settings => settings.BottomMargin = value);
+        }
+
+        public static double CharSpacing
+        {
+            get => Read().CharSpacing;
+            set => GetApplicationSettingsRepository().Write(settings => settings.CharSpacing = value);
+        }
+
+        public static double HorizontalTextScaling
+        {
+            get => Read().HorizontalTextScaling;
+            set => GetApplicationSettingsRepository().Write(settings => settings.HorizontalTextScaling = value);
+        }
+
+        public static string LastUsedScanner
+        {
+            get => Read().LastUsedScanner;
+            set => GetApplicationSettingsRepository().Write(settings => settings.LastUsedScanner = value);
+        }
+
+        public static bool ScanRecognizeText
+        {
+            get => Read().ScanRecognizeText;
+            set => GetApplicationSettingsRepository().Write(settings => settings.ScanRecognizeText = value);
+        }
+
+        public static double PageWidth
+        {
+            get => Read().PageWidth;
+            set => GetApplicationSettingsRepository().Write(settings => settings.PageWidth = value);
+        }
+
+        public static double PageHeight
+        {
+            get => Read().PageHeight;
+            set => GetApplicationSettingsRepository().Write(settings => settings.PageHeight = value);
+        }
+
+        public static System.Drawing.Printing.PaperKind? Paper
+        {
+            get => Read().Paper;
+            set => GetApplicationSettingsRepository().Write(settings => settings.Paper = value);
+        }
+
+        public static bool OnboardingStarted
+        {
+            get => Read().OnboardingStarted;
+            set => GetApplicationSettingsRepository().Write(settings => settings.OnboardingStarted = value);
+        }
+
+        public static bool IsLeftPaneCollapsed
+        {
+            get => Read().IsLeftPaneCollapsed;
+            set => GetApplicationSettingsRepository().Write(settings => settings.IsLeftPaneCollapsed = value);
+        }
+
+        public static bool IsRightPaneCollapsed
+        {
+            get => Read().IsRightPaneCollapsed;
+            set => GetApplicationSettingsRepository().Write(settings => settings.IsRightPaneCollapsed = value);
+        }
+
+        /// <summary>
+        /// Kept as a JSON array in one string, as BookmarksUriHistoryList; a missing value reads as
+        /// an empty list.
+        /// </summary>
+        public static IEnumerable<string> OCRLanguages
+        {
+            get
+            {
+                string json = Read().OCRLanguages;
+                return string.IsNullOrEmpty(json) ? Enumerable.Empty<string>() : JsonSerializer.Deserialize<List<string>>(json);
+            }
+            set => GetApplicationSettingsRepository().Write(settings => settings.OCRLanguages = JsonSerializer.Serialize(value ?? Enumerable.Empty<string>()));
+        }
+
+        /// <summary>
+        /// Kept as a JSON array in one string, as BookmarksUriHistoryList; a missing value reads as
+        /// an empty list.
+        /// </summary>
+        public static IEnumerable<string> PinnedHomeScreenFeatures
+        {
+            get
+            {
+                string json = Read().PinnedHomeScreenFeatures;
+                return string.IsNullOrEmpty(json) ? Enumerable.Empty<string>() : JsonSerializer.Deserialize<List<string>>(json);
+            }
+            set => GetApplicationSettingsRepository().Write(settings => settings.PinnedHomeScreenFeatures = JsonSerializer.Serialize(value ?? Enumerable.Empty<string>()));
+        }
+
         public static int GetSignaturesCount()
         {
             return Read().SignaturesCount;

@@ -4,7 +4,14 @@ using System.IO;
 using System.Linq;
 using CommonServiceLocator;
 using MiraLor.Controls.Dialogs.TipOfTheDay;
+using MiraLor.AppMode;
+using MiraLor.Controls.FileMenuWindow;
 using MiraLor.Controls.FileMenuWindow.Banners;
+using MiraLor.Controls.FileMenuWindow.Settings.ViewModels;
+using MiraLor.Utils.Analytics;
+using PdfSettingsPage = PDFCommon.ViewModels.FileMenu.Settings.PdfFileMenuSettingsViewModel;
+using PdfPreferencesViewModel = PDFCommon.ViewModels.FileMenu.Settings.PdfPreferencesViewModel;
+using QuareFen.BrivoVia;
 using MiraLor.Models;
 using MiraLor.Utils.SharedSettings;
 using OfficeSuite.Settings;
@@ -64,6 +71,32 @@ namespace OfficeSuite.Tests.PDF
             Assert.False(new PdfFileMenuSettingsViewModel().UseLogicalPageNumbers);
             Assert.Equal(SignatureValidationTime.Current, new PdfFileMenuSettingsViewModel().SignaturesValidationTime);
             Assert.True(settings.PerformRevocationChecks);
+        }
+
+        [Fact]
+        public void ThePdfSettingsPageListsTheGeneralPreferencesTheUpdateOptionsWhenOfferedAndThePdfPreferences()
+        {
+            var container = new UnityContainer();
+            container.RegisterInstance<IApplicationSettingsRepository>(repository);
+            // The page's sections read none of these while the page is built.
+            foreach (Type service in new[] { typeof(IApplicationModeViewModel), typeof(IBrivoViaService), typeof(ISharedSettingsRepository), typeof(INavigationAnalyticsTracker) })
+            {
+                container.RegisterFactory(service, _ => null);
+            }
+            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocator(container));
+
+            var withUpdates = new PdfSettingsPage(enableUpdateOptions: true, enableReceiveNotificationsOption: false);
+            withUpdates.PreviewActivate(new SubMenuItemParameters { SelectedOption = 1 });
+            Assert.Collection(withUpdates.Options,
+                o => Assert.IsType<OfficeSuitePreferencesViewModel>(o),
+                o => Assert.IsType<UpdateOptionsViewModel>(o),
+                o => Assert.IsType<PdfPreferencesViewModel>(o));
+            Assert.IsType<UpdateOptionsViewModel>(withUpdates.SelectedOption);
+
+            var withoutUpdates = new PdfSettingsPage(enableUpdateOptions: false, enableReceiveNotificationsOption: false);
+            withoutUpdates.PreviewActivate(new SubMenuItemParameters { SelectedOption = 5 });
+            Assert.Equal(new[] { typeof(OfficeSuitePreferencesViewModel), typeof(PdfPreferencesViewModel) }, withoutUpdates.Options.Select(o => o.GetType()));
+            Assert.IsType<OfficeSuitePreferencesViewModel>(withoutUpdates.SelectedOption);
         }
 
         [Fact]

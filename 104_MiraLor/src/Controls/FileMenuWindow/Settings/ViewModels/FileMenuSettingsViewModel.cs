@@ -6,6 +6,9 @@ using MiraLor.Utils.Analytics;
 using MiraLor.ViewModels;
 using OfficeSuite.Settings;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using CommonServiceLocator;
+using MiraLor.Controls.FileMenuWindow.Info;
 
 namespace MiraLor.Controls.FileMenuWindow.Settings.ViewModels
 {
@@ -17,7 +20,24 @@ namespace MiraLor.Controls.FileMenuWindow.Settings.ViewModels
         private readonly IBrivoViaService brivoViaService;
         private readonly INavigationAnalyticsTracker navigationAnalyticsTracker;
 
+        private readonly bool enableUpdateOptions;
+
         private AuthorSettingsViewModel authorSettingsViewModel;
+
+        /// <summary>
+        /// The programs' form: the services come from the service locator; with enableUpdateOptions
+        /// the update options section follows the general preferences.
+        /// </summary>
+        public FileMenuSettingsViewModel(bool enableUpdateOptions, bool enableReceiveNotificationsOption)
+            : this(enableReceiveNotificationsOption,
+                ServiceLocator.Current.GetInstance<IApplicationModeViewModel>(),
+                ServiceLocator.Current.GetInstance<IBrivoViaService>(),
+                ServiceLocator.Current.GetInstance<ISharedSettingsRepository>(),
+                ServiceLocator.Current.GetInstance<IApplicationSettingsRepository>(),
+                ServiceLocator.Current.GetInstance<INavigationAnalyticsTracker>())
+        {
+            this.enableUpdateOptions = enableUpdateOptions;
+        }
 
         public FileMenuSettingsViewModel(bool enableReceiveNotificationsOption, IApplicationModeViewModel applicationMode,
             IBrivoViaService brivoViaService, ISharedSettingsRepository sharedSettingsRepository, IApplicationSettingsRepository appSettingsRepository,
@@ -36,6 +56,17 @@ namespace MiraLor.Controls.FileMenuWindow.Settings.ViewModels
         {
             get => authorSettingsViewModel;
             set => SetProperty(ref authorSettingsViewModel, value);
+        }
+
+        protected override ObservableCollection<SettingsViewModelBase> GenerateOptions()
+        {
+            ObservableCollection<SettingsViewModelBase> options = base.GenerateOptions();
+            if (enableUpdateOptions)
+            {
+                options.Add(new UpdateOptionsViewModel());
+            }
+
+            return options;
         }
 
         public override void OnActivate()

@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Messaging.Messages;
 using QuareFen.Localization.Resources;
 using MiraLor.Controls.FileMenuWindow.Settings.ViewModels;
 using MiraLor.Settings;
-using MiraLor.Utils.Messaging;
 using OfficeSuite.Settings;
 using System;
 using System.Linq;

@@ -8,7 +8,7 @@ public class SelectableItemViewModel : SettingsViewModelBase
     public SelectableItemViewModel(
         string name,
         string image,
-        string automationId)
+        string automationId = null)
         : base(name, image, isSelectable: true, true, automationId)
     {
     }

@@ -9,7 +9,7 @@ public class UpdateOptionsViewModel : SelectableItemViewModel
 	/// The tag "Updates" stays fixed while the displayed text is localized.
 	/// </summary>
 	public UpdateOptionsViewModel()
-		: base(text: SharedStrings.FileMenuSettings_UpdateOptions, tag: "Updates")
+		: base(SharedStrings.FileMenuSettings_UpdateOptions, "Updates")
 	{
 	}
 }
