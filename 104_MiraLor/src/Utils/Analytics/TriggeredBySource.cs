@@ -44,6 +44,10 @@ namespace MiraLor.Utils.Analytics
         Other,
         Wizard,
         WYE,
-        AutoTrial
+        AutoTrial,
+        DialogBox,
+        AppFlow,
+        OfficeApp,
+        WinbackDialog
     }
 }
