@@ -139,7 +139,7 @@ public partial class App : RenriNia
                     var brivoViaLanguageProvider = new BrivoViaLanguageProvider();
                     string actualLanguageCode = brivoViaLanguageProvider.GetLanguageOrDefault(FourLetterLanguageProvider.Instance.Code);
                     var quareFenConnect = container.Resolve<BrivoVia>();
-                    var officeSuiteFeatures = new OfficeSuiteFeatures();
+                    var officeSuiteFeatures = new OfficeSuiteRelevantFeatures();
                     await quareFenConnect.InitAsync(actualLanguageCode, officeSuiteFeatures.Features);
 
                     Analytics analytics = new Analytics();

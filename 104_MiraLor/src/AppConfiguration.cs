@@ -62,6 +62,11 @@ namespace MiraLor
         public static string FcmSenderId => config.Get(new AppConfigKey<string> { Key = nameof(FcmSenderId), DefaultValue = null });
 
         /// <summary>
+        /// The PubNub subscribe key that the synchroniser listens for push messages with; none is set by default.
+        /// </summary>
+        public static string PubNubSubscriberKey => config.Get(new AppConfigKey<string> { Key = nameof(PubNubSubscriberKey), DefaultValue = null });
+
+        /// <summary>
         /// The Microsoft Store's id of the suite's one-off (lifetime) product; none is set by default.
         /// </summary>
         public static string OfficeSuiteOneOffStoreProductId => config.Get(new AppConfigKey<string> { Key = nameof(OfficeSuiteOneOffStoreProductId), DefaultValue = null });

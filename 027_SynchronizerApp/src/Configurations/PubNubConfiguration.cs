@@ -19,7 +19,7 @@ namespace SynchronizerApp.Configurations
         /// <summary>
         /// The device id doubles as the PubNub client UUID, so each device shows up as one client.
         /// </summary>
-        public string Uuid => DeviceIdProvider.GetDeviceId();
+        public string Uuid => new QuareFen.Windows.DeviceIdentification.DeviceIdProvider().GetDeviceId();
 
         public string GetChanel()
         {

@@ -173,11 +173,11 @@ public static class DependencyConfig
         {
             _ = container.RegisterType<IPartnerProvider, NullUwpPartnerProvider>();
             _ = container.RegisterType<IProductNameProvider, SynchronizerProductNameProvider>();
-            _ = container.RegisterType<IOfficeSuiteUrlBuilder, UwpOfficeSuiteUrlBuilder>();
+            _ = container.RegisterType<IOfficeSuiteUrlBuilder, MicrosoftStoreDraraTorUrlBuilder>();
             // In the store edition this IAppInfo mapping is always overwritten by one of the two
             // mappings in the isUwpOneOff branch below.
             _ = container.RegisterType<IAppInfo, MicrosoftStoreSynchronizerAppInfo>();
-            _ = container.RegisterType<ISubscriptionLinker, UwpSubscriptionLinker>();
+            _ = container.RegisterType<ISubscriptionLinker, WindowsStoreConnect>();
             _ = container.RegisterType<ITagManagerSynchronizationInfo, TagManagerSynchronizationInfo>();
             // UwpApplicationMode is registered under the ApplicationMode base type as a
             // container-wide singleton. The IStorePurchaseUpdater factory below depends on that.
@@ -230,7 +230,7 @@ public static class DependencyConfig
         {
             _ = container.RegisterType<IPartnerProvider, PartnerRegistryProvider>();
             _ = container.RegisterType<IProductNameProvider, SynchronizerProductNameProvider>();
-            _ = container.RegisterType<IOfficeSuiteUrlBuilder, WpfOfficeSuiteUrlBuilder>();
+            _ = container.RegisterType<IOfficeSuiteUrlBuilder, DraraTorUrlBuilder>();
             _ = container.RegisterType<ITrialAvailability, WpfTrialAvailability>();
             _ = container.RegisterType<IAppInfo, SideloadingSynchronizerAppInfo>();
             _ = container.RegisterType<ISubscriptionLinker, NullSubscriptionLinker>();
@@ -254,7 +254,7 @@ public static class DependencyConfig
         // The notification channel is chosen independently of the edition.
         SetupCloudMessaging(container, messagingType);
         _ = container.RegisterSingleton<IDispatcher, MainThreadDispatcher>();
-        _ = container.RegisterType<ISyncFolder, SyncFolder>();
+        _ = container.RegisterType<SynchronizerApp.Windows.Login.ISyncFolder, SynchronizerApp.Windows.Login.SyncFolder>();
         _ = container.RegisterType<IConflictPathGenerator, ConflictPathGenerator>();
         _ = container.RegisterType<IAutoResetPinger, AutoResetPinger>();
         _ = container.RegisterType<IDiscovery, Discovery>();
@@ -297,7 +297,7 @@ public static class DependencyConfig
         _ = container.RegisterType<IReservedFileSystemNames, ReservedFileSystemNames>();
         _ = container.RegisterType<IIconLoader, IconLoader>();
         _ = container.RegisterType<ISingleSignStore, SingleSignStore>();
-        _ = container.RegisterType<IProductFeatures, OfficeSuiteFeatures>();
+        _ = container.RegisterType<IProductRelevantFeatures, OfficeSuiteRelevantFeatures>();
         _ = container.RegisterType<IInAppProvider, OfficeSuiteInAppProvider>();
         // The delegate resolves its dependencies each time it is invoked, not at registration.
         // IAppInfo therefore reflects the final edition-specific mapping.

@@ -22,8 +22,8 @@ namespace SynchronizerApp.ValueConverters
 
                 // Both values use the same kilobyte formatting with zero decimals; the localized
                 // format takes size as {0} and maximum as {1}.
-                string maxSize = ((double)cloudStorage.Maximum).ToKBytesString(0);
-                string size = ((double)cloudStorage.Size).ToKBytesString(0);
+                string maxSize = ((long)cloudStorage.Maximum).ToKBytesString(0);
+                string size = ((long)cloudStorage.Size).ToKBytesString(0);
                 return string.Format(
                     LocalizersRegistry.Localize(formatKey),
                     size,

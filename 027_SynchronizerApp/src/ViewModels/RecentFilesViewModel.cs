@@ -116,27 +116,27 @@ namespace SynchronizerApp.ViewModels
             // Every subscription observes on the dispatcher because the handlers touch RecentFiles
             // and other bound state that WPF requires on the UI thread.
             mainWindowVisibilitySubscription = this.eventPublisher.GetEvent<MainWindowVisibleEvent>()
-                                                   .ObserveOnDispatcher()
+                                                   .ObserveOn(SynchronizationContext.Current)
                                                    .Subscribe(ActivateOrDeactivate);
 
             addedSyncedNodeSubscription = this.eventPublisher.GetEvent<AddedFileEvent>()
-                                              .ObserveOnDispatcher()
+                                              .ObserveOn(SynchronizationContext.Current)
                                               .Subscribe(AddedSyncedNode);
 
             deletedSyncedNodeSubscription = this.eventPublisher.GetEvent<DeletedFileEvent>()
-                                                .ObserveOnDispatcher()
+                                                .ObserveOn(SynchronizationContext.Current)
                                                 .Subscribe(DeletedSyncedNode);
 
             deletedSyncedNodesSubscription = this.eventPublisher.GetEvent<DeletedFilesEvent>()
-                                                .ObserveOnDispatcher()
+                                                .ObserveOn(SynchronizationContext.Current)
                                                 .Subscribe(DeletedSyncedNodes);
 
             updatedSyncedNodeSubscription = this.eventPublisher.GetEvent<UpdatedFileEvent>()
-                                                .ObserveOnDispatcher()
+                                                .ObserveOn(SynchronizationContext.Current)
                                                 .Subscribe(UpdatedSyncedNode);
 
             directoryRenamedSubscription = this.eventPublisher.GetEvent<DirectoryRenamedEvent>()
-                                               .ObserveOnDispatcher()
+                                               .ObserveOn(SynchronizationContext.Current)
                                                .Subscribe(DirectoryRenamed);
 
             OpenFileCommand = new DelegateCommand<RecentFileViewModel>(OpenFile);
@@ -291,7 +291,7 @@ namespace SynchronizerApp.ViewModels
 
         private async void AddedSyncedNode(AddedFileEvent message)
         {
-            var recentFile = CreateDbRecentFile(message, RecentStatus.Download);
+            var recentFile = CreateDbRecentFile(message, RecentStatus.Added);
             // Adding to the repository is what updates the collection, through OnNext; nothing
             // here touches RecentFiles directly.
             recentRepository.Add(recentFile);
@@ -307,14 +307,14 @@ namespace SynchronizerApp.ViewModels
                 recentFile.Occurred = DateTime.UtcNow;
                 recentFile.Size = message.Size;
                 recentFile.RelativePath = message.RelativePath;
-                recentFile.Status = RecentStatus.Upload;
+                recentFile.Status = RecentStatus.Modified;
                 // Add is also used to save an existing entry; the repository reports it as a
                 // change for an existing key.
                 recentRepository.Add(recentFile);
             }
             else
             {
-                var updatedRecentFile = CreateDbRecentFile(message, RecentStatus.Upload);
+                var updatedRecentFile = CreateDbRecentFile(message, RecentStatus.Modified);
                 recentRepository.Add(updatedRecentFile);
             }
 
@@ -370,7 +370,7 @@ namespace SynchronizerApp.ViewModels
 
         private void NotificationReceived(object sender, PushInfoEventArg e)
         {
-            if (e.Action == NotificationAction.SharedInfo)
+            if (e.Action == NotificationAction.FileShareChanged)
             {
                 // avoid blocking other observers
                 mainDispatcher.InvokeAsync(async () => { await UpdateIsShared(new[] { e.Entry.Key }); });
@@ -431,7 +431,7 @@ namespace SynchronizerApp.ViewModels
                 // failures are reported through the same catch.
                 await Task.Run(async () =>
                 {
-                    var url = await cloudUrlBuilder.BuildViewInWebUrl(syncUser.User.Account,
+                    var url = await cloudUrlBuilder.BuildBrowserDriveUrl(syncUser.User.Account,
                                                                       syncUser.User.Token,
                                                                       vm.CloudFileKey,
                                                                       CancellationToken.None);
@@ -453,7 +453,7 @@ namespace SynchronizerApp.ViewModels
         {
             try
             {
-                processStarter.OpenFileUsingWindowsExplorer(vm.FullPath);
+                processStarter.ShowSelectedFileOrFolderInWindowsExplorer(vm.FullPath);
             }
             catch (Exception e)
             {
@@ -481,7 +481,7 @@ namespace SynchronizerApp.ViewModels
                     var sharedLink = await cloudFiles.SharePubliclyWithAccess(syncUser.User.Account,
                                                                                syncUser.User.Token,
                                                                                file,
-                                                                               ShareAccess.UsersFromBackup,
+                                                                               OfficeSuite.BrivoVia.Data.ShareAccess.Read,
                                                                                CancellationToken.None);
 
                     vm.SharedLink = sharedLink;
@@ -559,7 +559,7 @@ namespace SynchronizerApp.ViewModels
         {
             switch (repoNotification.Action)
             {
-                case ActionType.Added:
+                case ActionType.Add:
                     foreach (var item in repoNotification.NewItems)
                     {
                         var vm = ToViewModel(item);
@@ -573,7 +573,7 @@ namespace SynchronizerApp.ViewModels
                     }
                     break;
 
-                case ActionType.Removed:
+                case ActionType.Remove:
                     // Removal looks the item up by cloud key; First throws if the collection has
                     // no matching item.
                     foreach (var item in repoNotification.NewItems)
@@ -584,7 +584,7 @@ namespace SynchronizerApp.ViewModels
                         RecentFiles.Remove(vm);
                     }
                     break;
-                case ActionType.Changed:
+                case ActionType.Update:
                     foreach (var item in repoNotification.NewItems)
                     {
                         var vm = RecentFiles.First(rf => rf.CloudFileKey == item.CloudFileKey);
@@ -614,7 +614,7 @@ namespace SynchronizerApp.ViewModels
             // one.
             EnsureVersionHistoryWindowIsClosed();
 
-            var parameters = new DialogParameters.ManageVersionHistoryParameters(syncUser, vm.CloudFileKey, vm.FullPath);
+            var parameters = new Dialogs.DialogParameters.ManageVersionHistoryParameters(syncUser, vm.CloudFileKey, vm.FullPath);
 
             versionHistoryWindow = dialogService.ShowVersionHistory(parameters, closedCallback: (result) =>
             {
@@ -637,10 +637,11 @@ namespace SynchronizerApp.ViewModels
             var parameters = new ShareFileParameters(syncUser.User.Account,
                                                      syncUser.User.Token,
                                                      vm.CloudFileKey,
-                                                     vm.IsShared,
                                                      Path.GetFileName(vm.FullPath),
                                                      syncUser.User.Name,
-                                                     vm.SharedLink);
+                                                     vm.IsShared ? vm.SharedLink : null,
+                                                     "read",
+                                                     false);
 
             shareWindow = dialogService.ShowShareWindow(parameters, result =>
             {
@@ -662,7 +663,7 @@ namespace SynchronizerApp.ViewModels
                 // opens the folder.
                 if (fileSystem.DirectoryExists(dir))
                 {
-                    processStarter.OpenFileUsingWindowsExplorer(obj.FullPath);
+                    processStarter.ShowSelectedFileOrFolderInWindowsExplorer(obj.FullPath);
                 }
                 else
                 {
@@ -702,7 +703,7 @@ namespace SynchronizerApp.ViewModels
             // Each row holds its own subscription to the shared event stream and must be disposed
             // when removed from the list.
             updateSubscriber = eventPublisher.GetEvent<PeriodicUpdateEvent>()
-                                             .ObserveOnDispatcher()
+                                             .ObserveOn(SynchronizationContext.Current)
                                              .Subscribe(PeriodicUpdate);
         }
 

@@ -66,7 +66,7 @@ public class AppRunner
     
     public Task OpenPath(string directory, string name)
     {
-        return processStarter.OpenFileUsingAssociatedApplication(directory, name);
+        return processStarter.OpenFileUsingAssociatedApplication(System.IO.Path.Combine(directory, name));
     }
 
     public async Task OpenManageAccountUrl(CancellationToken ct = default)

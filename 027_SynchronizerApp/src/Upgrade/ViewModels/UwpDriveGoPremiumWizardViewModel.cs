@@ -34,7 +34,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
         private readonly IProductId productId;
         private readonly IAnalytics analytics;
         private readonly ILogger logger;
-        private readonly OfficeSuiteFeatures productFeatures;
+        private readonly OfficeSuiteRelevantFeatures productFeatures;
         private readonly OfficeSuiteInAppProvider inAppProvider;
 
         private StoreProduct storeProduct;
@@ -59,7 +59,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
             this.productId = productId;
             this.analytics = analytics;
             this.logger = logger;
-            productFeatures = new OfficeSuiteFeatures();
+            productFeatures = new OfficeSuiteRelevantFeatures();
             inAppProvider = new OfficeSuiteInAppProvider();
         }
 
