@@ -118,7 +118,6 @@ using MiraLor.FileSystemIO;
 using MiraLor.Forcecorrectmode;
 using QuareFen.GA4Analytics;
 using MiraLor.InAppPurchase;
-using MiraLor.Language;
 using MiraLor.Liveediting;
 using QuareFen.BrivoVia.Features;
 using Office.Monetization.Features;
@@ -127,7 +126,6 @@ using MiraLor.BrivoVia.Upgrade;
 using MiraLor.MsExportExcelFilter;
 using Microsoft.Win32;
 using QuareFen.UetAnalytics;
-using MiraLor.Microsoft;
 using MiraLor.Multiplereshare;
 using MiraLor.Partners.EvdeRel;
 using MiraLor.Printing;
@@ -151,10 +149,6 @@ using MiraLor.ViewModels;
 using MiraLor.ViewModels.About;
 using MiraLor.ViewModels.About.UiSettings;
 using MiraLor.ViewModels.AppSwitcher;
-using MiraLor.Windows.DialogServices;
-using MiraLor.Windows.Navigation;
-using MiraLor.Windows.Navigation.AvalonDock;
-using MiraLor.Windows.Tracking;
 using MiraLor.X2PDF;
 using MiraLor.HelpVideos;
 using MiraLor.ApplicationLifetime;
@@ -205,9 +199,10 @@ namespace MiraLor
         /// <summary>
         /// Registers the services shared by every process of the suite and returns the same
         /// collection so calls can be chained. The processType is handed only to the common library
-        /// registration; analyticsModuleName becomes the internal name reported by AnalyticsClient.
+        /// registration; analyticsModuleName (the process type's name unless given) becomes the internal name
+        /// reported by AnalyticsClient.
         /// </summary>
-        public static IServiceCollection RegisterCommonDependencies(this IServiceCollection services, ProcessType processType, string analyticsModuleName)
+        public static IServiceCollection RegisterCommonDependencies(this IServiceCollection services, ProcessType processType, string? analyticsModuleName = null)
         {
             // Runs before everything else in this method, so the library-level services exist when
             // the registrations below are resolved.
@@ -234,7 +229,7 @@ namespace MiraLor
 
             // AnalyticsClient below reads InternalName from this instance, so the module name
             // passed in is what analytics reports.
-            services.AddSingleton(new EldaNixIdentity(analyticsModuleName));
+            services.AddSingleton(new EldaNixIdentity(analyticsModuleName ?? processType.ToString()));
             services.AddSingleton<IFileFirstOpenEventSender, FileFirstOpenEventSender>();
             services.AddSingleton<IDeviceIdService, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();
             services.AddSingleton<IDeviceIdProvider, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();

@@ -1,8 +1,9 @@
 // Stand-in for the GA4 analytics client QuareFen.GA4Analytics, which no registry serves here. Analytics is an
 // outside service and is not rebuilt: an event is built with its parameters and timestamp, and a request joins it
-// with the client, the user and the user properties, as the suite's AnalyticsClient asks; what sends a request to
-// the service (an IAnalyticsService) is the service's own and has no stand-in here.
+// with the client, the user and the user properties, as the suite's AnalyticsClient asks; AnalyticsService takes the
+// requests (held while tracking is paused or the network is down) without sending them anywhere.
 using System.Collections.Generic;
+using System.Net.NetworkInformation;
 
 namespace QuareFen.GA4Analytics
 {
@@ -170,5 +171,56 @@ namespace QuareFen.GA4Analytics
         void PauseTracking();
 
         void ResumeTracking();
+    }
+    /// <summary>
+    /// Takes the requests for the analytics service. The service is not reached: a request is kept until it would
+    /// be sent (tracking on and the network up) and is then dropped.
+    /// </summary>
+    public sealed class AnalyticsService : IAnalyticsService
+    {
+        private readonly Queue<KeyValuePair<EventRequest, TransportConfig>> pending = new Queue<KeyValuePair<EventRequest, TransportConfig>>();
+        private bool paused;
+
+        /// <summary>
+        /// The data directory, the logger and the network monitor are those of the real client (its offline store,
+        /// its log and when to send); the stand-in keeps nothing on disk, logs nothing and asks .NET for the network.
+        /// </summary>
+        public AnalyticsService(string dataDirectory, object logger, object networkMonitor)
+        {
+        }
+
+        public void SendEvent(EventRequest request, TransportConfig transportConfig)
+        {
+            lock (pending)
+            {
+                pending.Enqueue(new KeyValuePair<EventRequest, TransportConfig>(request, transportConfig));
+                Flush();
+            }
+        }
+
+        public void PauseTracking()
+        {
+            lock (pending)
+            {
+                paused = true;
+            }
+        }
+
+        public void ResumeTracking()
+        {
+            lock (pending)
+            {
+                paused = false;
+                Flush();
+            }
+        }
+
+        private void Flush()
+        {
+            if (!paused && NetworkInterface.GetIsNetworkAvailable())
+            {
+                pending.Clear();
+            }
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace MiraLor.AppMode
    /// Current entitlement state of the application, combining premium, winback and change
    /// notification.
    /// </summary>
-   public interface IApplicationMode : IPremiumService, IWinbackStatus, INotifyPropertyChanged
+   public interface IApplicationMode : IPremiumService, QuareFen.Monetization.Premium.IPremiumState, IWinbackStatus, INotifyPropertyChanged
     {
         /// <summary>
         /// Raised when the application mode changes, separately from property change notifications.

@@ -1,6 +1,8 @@
 using System.Threading.Channels;
 using System.Windows;
 using QuareFen.Configuration.Installer;
+using QuareFen.Constants.AppInfo;
+using QuareFen.Core.Contracts.DeviceIdentification;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.GA4Analytics;
 using QuareFen.BrivoVia;
@@ -9,12 +11,12 @@ using QuareFen.Utils;
 using QuareFen.Windows;
 using MiraLor.ABTests;
 using MiraLor.AppMode;
+using QuareFen.Monetization.Premium;
 using MiraLor.AutoUpdate;
 using MiraLor.Partners;
 using MiraLor.TagManager.Providers.ABTests;
 using MiraLor.TagManager.Providers.GoogleAnalytics;
 using OfficeSuite.TagManager.GoogleAnalytics;
-using CommonServiceLocator = MiraLor.CommonServiceLocator;
 using Factory = QuareFen.GA4Analytics.EventRequest.Factory;
 
 namespace MiraLor.Utils.Analytics;
@@ -28,12 +30,16 @@ public sealed class AnalyticsClient : IAnalyticsTracker, IDisposable
     private readonly IReferrerProvider referrerProvider;
     private readonly ILogger logger;
     private readonly string moduleName;
-    private readonly DimensionChannelNameProvider dimensionChannelNameProvider;
+    private readonly IDimensionChannelNameProvider dimensionChannelNameProvider;
     private readonly IGoogleAnalyticsConfig googleAnalyticsConfig;
     private readonly IABTestGroup abTestGroupConfig;
     private readonly IAnalyticsService analyticsService;
     private readonly string daysSinceFirstStartup;
-    private readonly IApplicationMode applicationMode;
+    private readonly IPremiumState applicationMode;
+    private readonly IDeviceIdProvider deviceIdProvider;
+    private readonly IDeploymentContext deploymentContext;
+    private readonly ICountryCodeProvider countryCodeProvider;
+    private readonly bool debugView;
     private readonly IBrivoViaService brivoViaService;
     private readonly IUpdateChannel updateChannel;
     private readonly IInstallDataRegistries installDataRegistries;
@@ -101,13 +107,18 @@ public sealed class AnalyticsClient : IAnalyticsTracker, IDisposable
         IAnalyticsService analyticsService,
         IReferrerProvider referrerProvider,
         IABTestGroup abTestGroup,
-        DimensionChannelNameProvider dimensionChannel,
+        IDimensionChannelNameProvider dimensionChannel,
         string daysSinceFirstStartup,
         IUpdateChannel updateChannel,
         IInstallDataRegistries installDataRegistries,
-        IApplicationMode applicationMode,
+        IPremiumState applicationMode,
         IBrivoViaService brivoViaService,
-        IDeviceInfoLoader deviceInfoLoader)
+        IDeviceInfoLoader deviceInfoLoader,
+        IDeviceIdProvider deviceIdProvider,
+        IDeploymentContext deploymentContext,
+        ICountryCodeProvider countryCodeProvider,
+        BrivoViaAppInfo appInfo,
+        bool debugView)
     {
         this.logger = logger;
         this.moduleName = moduleName;
@@ -120,10 +131,14 @@ public sealed class AnalyticsClient : IAnalyticsTracker, IDisposable
         this.installDataRegistries = installDataRegistries;
         this.applicationMode = applicationMode;
         this.brivoViaService = brivoViaService;
+        this.deviceIdProvider = deviceIdProvider;
+        this.deploymentContext = deploymentContext;
+        this.countryCodeProvider = countryCodeProvider;
+        this.debugView = debugView;
         lazyLanguage = new Lazy<string>(InitLanguage, false);
         lazyCountry = new Lazy<string>(InitCountry, false);
         lazyDeviceInfo = new Lazy<DeviceInfo2>(() => deviceInfoLoader.Load(), false);
-        lazyAppId = new Lazy<string>(() => CommonServiceLocator.AppInfo.AppId, false);
+        lazyAppId = new Lazy<string>(() => appInfo.AppId, false);
         lazyDownloadWebSite = new Lazy<string>(() => installDataRegistries.ReadDownloadWebSite(), false);
         lazyDownloadPagePath = new Lazy<string>(() => installDataRegistries.ReadDownloadPagePath(), false);
         lazyClientId = new Lazy<string>(InitClientId, false);
@@ -344,7 +359,7 @@ public sealed class AnalyticsClient : IAnalyticsTracker, IDisposable
     {
         var fields = new Event.Builder(name)
             .SetParameter("module", Module)
-            .SetParameter("device_id", MsDeviceId.GetDeviceId())
+            .SetParameter("device_id", deviceIdProvider.GetDeviceId())
             .SetParameter("days_after_first_open", daysSinceFirstStartup)
             .SetParameter("ab_test_group", abTestGroup ?? string.Empty)
             .SetParameter("channel", dimensionChannelNameProvider?.Get())
@@ -352,7 +367,7 @@ public sealed class AnalyticsClient : IAnalyticsTracker, IDisposable
             .SetParameter("app_version", ApplicationVersion.GetCurrentApplicationVersion().ToString())
             .SetParameter("application_id", lazyAppId.Value)
             .SetParameter("updateChannel", updateChannel?.GetUpdateChannel().ToString())
-            .SetParameter("deployment_type", DeploymentTypeDetector.DeploymentType.ToString())
+            .SetParameter("deployment_type", deploymentContext.DeploymentType.ToString())
             .SetParameter("download_web_site", lazyDownloadWebSite.Value)
             .SetParameter("download_page_path", lazyDownloadPagePath.Value)
             .SetParameter("installation_source", DeviceInfo.InstallationSource);
@@ -363,7 +378,7 @@ public sealed class AnalyticsClient : IAnalyticsTracker, IDisposable
             fields.SetParameter("license_level", licenseLevel);
         }
 
-        if (AppConfiguration.GA4DebugView)
+        if (debugView)
         {
             fields.SetParameter("debug_mode", 1);
         }
@@ -407,7 +422,7 @@ public sealed class AnalyticsClient : IAnalyticsTracker, IDisposable
         }
 
         // Without a config, measurement id and secret fall back to empty strings rather than null.
-        transportConfig = new TransportConfig(MeasurementID, ApiSecret, AppConfiguration.GA4DebugView);
+        transportConfig = new TransportConfig(MeasurementID, ApiSecret, debugView);
         requestFactory = BuildRequestFactory();
     }
 
@@ -465,7 +480,7 @@ public sealed class AnalyticsClient : IAnalyticsTracker, IDisposable
     {
         // Blocks on the async provider the first time country is needed, which is on the worker
         // thread.
-        return new CountryCodeProvider(brivoViaService.Api, installDataRegistries).Provide().Result;
+        return countryCodeProvider.Provide().Result;
     }
 
     private string InitClientId()
