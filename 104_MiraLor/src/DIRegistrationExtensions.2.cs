@@ -133,9 +133,10 @@ namespace MiraLor
         /// <summary>
         /// Registers the services shared by every process of the suite and returns the same
         /// collection so calls can be chained. The processType is handed only to the common library
-        /// registration; analyticsModuleName becomes the internal name reported by AnalyticsClient.
+        /// registration; analyticsModuleName (the process type's name unless given) becomes the internal name
+        /// reported by AnalyticsClient.
         /// </summary>
-        public static IServiceCollection RegisterCommonDependencies(this IServiceCollection services, ProcessType processType, string analyticsModuleName)
+        public static IServiceCollection RegisterCommonDependencies(this IServiceCollection services, ProcessType processType, string? analyticsModuleName = null)
         {
             // Runs before everything else in this method, so the library-level services exist when
             // the registrations below are resolved.
@@ -162,7 +163,7 @@ namespace MiraLor
 
             // AnalyticsClient below reads InternalName from this instance, so the module name
             // passed in is what analytics reports.
-            services.AddSingleton(new EldaNixIdentity(analyticsModuleName));
+            services.AddSingleton(new EldaNixIdentity(analyticsModuleName ?? processType.ToString()));
             services.AddSingleton<IFileFirstOpenEventSender, FileFirstOpenEventSender>();
             services.AddSingleton<IDeviceIdService, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();
             services.AddSingleton<IDeviceIdProvider, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();
