@@ -29,10 +29,12 @@ namespace Windows.Foundation
     public interface IAsyncOperationWithProgress<TResult, TProgress>
     {
         AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
+
+        void Cancel();
     }
 
     /// <summary>
-    /// An operation with progress of this stand-in: the task that gives its result; it reports no progress.
+    /// An operation with progress of this stand-in: the task that gives its result; it reports no progress and runs to its end.
     /// </summary>
     internal sealed class TaskAsyncOperationWithProgress<TResult, TProgress> : IAsyncOperationWithProgress<TResult, TProgress>
     {
@@ -41,6 +43,10 @@ namespace Windows.Foundation
         public Task<TResult> Task { get; }
 
         public AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
+
+        public void Cancel()
+        {
+        }
     }
 }
 
