@@ -29,6 +29,8 @@ namespace Windows.Foundation
     public interface IAsyncOperationWithProgress<TResult, TProgress>
     {
         AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
+
+        void Cancel();
     }
 
     /// <summary>
@@ -41,6 +43,10 @@ namespace Windows.Foundation
         public Task<TResult> Task { get; }
 
         public AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
+
+        public void Cancel()
+        {
+        }
     }
 }
 

@@ -6,27 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using global::Windows.Foundation;
 
-namespace Windows.Foundation
-{
-    public delegate void AsyncOperationProgressHandler<TResult, TProgress>(IAsyncOperationWithProgress<TResult, TProgress> asyncInfo, TProgress progressInfo);
-
-    public interface IAsyncOperationWithProgress<TResult, TProgress>
-    {
-        AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
-
-        void Cancel();
-    }
-}
-
-namespace System
-{
-    public static class WindowsRuntimeProgressExtensions
-    {
-        public static Task<TResult> AsTask<TResult, TProgress>(this IAsyncOperationWithProgress<TResult, TProgress> source, CancellationToken cancellationToken) =>
-            throw new NotSupportedException("No package operation runs in this process.");
-    }
-}
-
 namespace Windows.ApplicationModel
 {
     public sealed class PackageCatalog
