@@ -1,4 +1,3 @@
-using MiraLor= OfficeSuite.Framework.Wpf;
 using OfficeSuite.Framework.Wpf;
 using OfficeSuite.Localization;
 

@@ -1,7 +1,6 @@
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using MiraLor.Controls.FileMenuWindow.Settings.ViewModels;
 using OfficeSuite.Framework;
-using OfficeSuite.Organizer.Wpf.Images;
 
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu.Settings
 {
