@@ -34,7 +34,7 @@ namespace Windows.Foundation
     }
 
     /// <summary>
-    /// An operation with progress of this stand-in: the task that gives its result; it reports no progress.
+    /// An operation with progress of this stand-in: the task that gives its result; it reports no progress and runs to its end.
     /// </summary>
     internal sealed class TaskAsyncOperationWithProgress<TResult, TProgress> : IAsyncOperationWithProgress<TResult, TProgress>
     {
