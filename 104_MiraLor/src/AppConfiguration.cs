@@ -72,6 +72,14 @@ namespace MiraLor
         public static string PdfExtraOneOffStoreProductId => config.Get(new AppConfigKey<string> { Key = nameof(PdfExtraOneOffStoreProductId), DefaultValue = null });
 
         /// <summary>
+        /// The referral service's sandbox product (its id and secret); when both are set, referrals use the sandbox
+        /// instead of the account service's credentials. None by default.
+        /// </summary>
+        public static Referral.Cello.CelloSandboxConfiguration CelloSandbox => new(
+            config.Get(new AppConfigKey<string> { Key = "CelloSandboxProductId", DefaultValue = string.Empty }),
+            config.Get(new AppConfigKey<string> { Key = "CelloSandboxProductSecret", DefaultValue = string.Empty }));
+
+        /// <summary>
         /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
         /// </summary>
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });

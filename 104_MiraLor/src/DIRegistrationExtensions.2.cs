@@ -9,6 +9,7 @@ using QuareFen.Account.Startup;
 using QuareFen.Account.Analytics;
 using QuareFen.Account.Product;
 using QuareFen.Account.Settings;
+using MiraLor.ABTests;
 using MiraLor.Cloud;
 using QuareFen.Constants;
 using QuareFen.Constants.AppInfo;
@@ -499,7 +500,7 @@ namespace MiraLor
             services.AddTransient<IQuickInvoicePromo, QuickInvoicePromo>();
             services.AddTransient<MiraLor.QuickInvoice.IQuickInvoicePromoProvider, MiraLor.QuickInvoice.QuickInvoicePromoProvider>();
             services.AddTransient<IMsiInstallationChecker, OfficeSuiteMsiInstallationChecker>();
-            services.AddTransient<IProductRelevantFeatures, OfficeRelevantFeatures>();
+            services.AddTransient<MiraLor.BrivoVia.Features.IProductRelevantFeatures, MiraLor.BrivoVia.Features.OfficeSuiteRelevantFeatures>();
             services.AddTransient<MiraLor.Controls.Dialogs.GalleTraPromo.ILoyaltyPromoProductPremiumFeatures, MiraLor.Controls.Dialogs.GalleTraPromo.LoyaltyPromoProductPremiumFeatures>();
             services.AddSingleton<BrivoVia.UserInfo>();
             services.AddTransient<ICountryCodeProvider, MiraLor.ABTests.CountryCodeProvider>();
@@ -604,7 +605,7 @@ namespace MiraLor
 
             services.AddTransient<QuareFen.Core.Contracts.Interfaces.IReturnToApp, DraraTorBackToAppProtocolService>();
 
-            services.AddTransient<QuareFen.Monetization.Activation.IKeyActivator, QuareFen.Monetization.Activation.BrivoViaKeyActivator>();
+            services.AddTransient<MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey.IKeyActivator, MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey.KeyActivator>();
             services.AddSingleton<QuareFen.BrivoVia.IActivationKeyWriter, QuarefenRegistries>();
             services.AddTransient<MiraLor.Utils.Analytics.IActivateWithKeyAnalytics>(sp => sp.GetService<MiraLor.Utils.Analytics.IGA4Analytics>());
 

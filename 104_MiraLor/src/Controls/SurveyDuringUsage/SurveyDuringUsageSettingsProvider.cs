@@ -31,7 +31,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
         {
             get => officeSuiteSettingsRepository.Read<ISurveyDuringUsageSettings>().ProductLaunches;
             // The counter setters use ReadWriteAtomic while the others use a plain Write.
-            set => officeSuiteSettingsRepository.ReadWriteAtomic<ISurveyDuringUsageSettings>(settings =>
+            set => officeSuiteSettingsRepository.ReadWriteAtomic(settings =>
                 {
                     settings.ProductLaunches = value;
                 });
@@ -40,7 +40,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
         public DateTime FirstLaunchDateUtc
         {
             get => officeSuiteSettingsRepository.Read<ISurveyDuringUsageSettings>().FirstLaunchDateUtc;
-            set => officeSuiteSettingsRepository.Write<ISurveyDuringUsageSettings>(settings =>
+            set => officeSuiteSettingsRepository.Write(settings =>
                 {
                     settings.FirstLaunchDateUtc = value;
                 });
@@ -49,7 +49,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
         public bool SurveyAlreadyTaken
         {
             get => officeSuiteSettingsRepository.Read<ISurveyDuringUsageSettings>().SurveyAlreadyTaken;
-            set => officeSuiteSettingsRepository.Write<ISurveyDuringUsageSettings>(settings =>
+            set => officeSuiteSettingsRepository.Write(settings =>
                 {
                     settings.SurveyAlreadyTaken = value;
                 });
@@ -58,7 +58,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
         public DateTime LastCloseClickDateUtc
         {
             get => officeSuiteSettingsRepository.Read<ISurveyDuringUsageSettings>().LastCloseClickDateUtc;
-            set => officeSuiteSettingsRepository.Write<ISurveyDuringUsageSettings>(settings =>
+            set => officeSuiteSettingsRepository.Write(settings =>
                 {
                     settings.LastCloseClickDateUtc = value;
                 });
@@ -67,7 +67,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
         public int CloseClickCount
         {
             get => officeSuiteSettingsRepository.Read<ISurveyDuringUsageSettings>().CloseClickCount;
-            set => officeSuiteSettingsRepository.ReadWriteAtomic<ISurveyDuringUsageSettings>(settings =>
+            set => officeSuiteSettingsRepository.ReadWriteAtomic(settings =>
                 {
                     settings.CloseClickCount = value;
                 });
@@ -76,7 +76,7 @@ namespace MiraLor.Controls.SurveyDuringUsage
         public uint SurveyVersion
         {
             get => officeSuiteSettingsRepository.Read<ISurveyDuringUsageSettings>().CurrentSurveyVersion;
-            set => officeSuiteSettingsRepository.Write<ISurveyDuringUsageSettings>(settings =>
+            set => officeSuiteSettingsRepository.Write(settings =>
                 {
                     settings.CurrentSurveyVersion = value;
                 });

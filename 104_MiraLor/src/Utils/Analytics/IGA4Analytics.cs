@@ -13,7 +13,7 @@ namespace MiraLor.Utils.Analytics
     /// Single analytics surface for the app, extending the translation and AI assistant analytics
     /// contracts so one implementation serves all three.
     /// </summary>
-    public interface IGA4Analytics : ITranslationAnalytics , IAIAssistantAnalytics
+    public interface IGA4Analytics : ITranslationAnalytics , IAIAssistantAnalytics, QuareFen.Account.Analytics.IAccountAnalytics, IActivateWithKeyAnalytics
     {
         /// <summary>
         /// Overload that takes each purchase detail as a separate string, for flows that do not

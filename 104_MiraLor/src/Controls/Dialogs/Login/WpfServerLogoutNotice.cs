@@ -21,11 +21,11 @@ public class WpfServerLogoutNotice : IServerLogoutNotice
 
     public Task ShowServerErrorAsync(ErrorCode code, CancellationToken cancellationToken)
     {
-        // InvalidOldPassword gets a shared localized string; every other code falls back to its
+        // A wrong old password (passwordDoesNotMatch) gets a shared localized string; every other code falls back to its
         // own description.
         string message = code switch
         {
-            ErrorCode.InvalidOldPassword => SharedStrings.InvalidOldPasswordError,
+            ErrorCode.passwordDoesNotMatch => SharedStrings.InvalidOldPasswordError,
             _ => code.GetErrorDescription()
         };
         // Shown synchronously, so the returned task is already complete and the token is never
