@@ -77,7 +77,7 @@ public class AppInstallerResourcePackagesProvider : IAppInstallerResourcePackage
                 // The trailing separator makes the prefix check below exact, so a sibling
                 // directory such as "abc-evil" cannot pass as being inside "abc".
                 var tempDirectoryFullPath =
-                    Path.TrimEndingDirectorySeparator(Path.GetFullPath(tempDirectoryPath)) + Path.DirectorySeparatorChar;
+                    Path.GetFullPath(tempDirectoryPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 var resourcePackageAbsoluteFilePath =
                     Path.GetFullPath(Path.Combine(tempDirectoryFullPath, packageInfo.FileName));
                 // FileName comes from the manifest and may hold ".." segments or a rooted path.
@@ -131,14 +131,14 @@ public class AppInstallerResourcePackagesProvider : IAppInstallerResourcePackage
              * read file content into the memory buffer
              * read size - buffer.Length, increasing buffer size will reduce the number of loop iterations. 
              */
-            var read = await source.ReadAsync(buffer.AsMemory(0, buffer.Length), ct);
+            var read = await source.ReadAsync(buffer, 0, buffer.Length, ct);
             if (read <= 0)
             {
                 break;
             }
 
             /* write from memory buffer to the target stream. */
-            await destination.WriteAsync(buffer.AsMemory(0, read), ct);
+            await destination.WriteAsync(buffer, 0, read, ct);
             copied += read;
 
             /* calculate and report the progress */
