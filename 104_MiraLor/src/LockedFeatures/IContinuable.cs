@@ -8,7 +8,8 @@ public interface IContinuable
     public bool IsContinued { get; }
 
     /// <summary>
-    /// Upgrade flow that should be executed and finished before the showing anything from the flow is allowed to start.
+    /// Upgrade flow that should be executed and finished before the showing anything from the flow is allowed to start
+    /// (Task.CompletedTask when there is none).
     /// </summary>
-    public Task UpgradeFlow => Task.CompletedTask;
+    public Task UpgradeFlow { get; }
 }

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Interop;
 using QuareFen.Logging;
 using MiraLor.Utils.Analytics;
-using MiraLor.Wpf.Controls.Controls.Dialogs;
 
 namespace MiraLor.LockedFeatures;
 

@@ -59,6 +59,8 @@ namespace PDFEditorApp.WindowsStore.LockedFeatures
 
         public bool IsContinued { get; private set; }
 
+        public Task UpgradeFlow => Task.CompletedTask;
+
         /// <summary>
         /// Closes the prompt and opens the go-premium dialog. IsContinued stays false on this path.
         /// </summary>

@@ -74,6 +74,8 @@ public class MicrosoftStoreLockedFeatureWizardViewModel : WizardViewModel, ICont
     /// </summary>
     public bool IsContinued => ((LockedFeaturePromptViewModel)GetStep("LockedFeaturePrompt")).IsContinued;
 
+    public Task UpgradeFlow => Task.CompletedTask;
+
     /// <summary>
     /// Maps a step id to a new step view model. An unknown id throws, so every id used for
     /// navigation needs a case here.
