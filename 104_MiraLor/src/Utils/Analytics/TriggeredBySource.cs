@@ -47,6 +47,7 @@ namespace MiraLor.Utils.Analytics
         AutoTrial,
         DialogBox,
         AppFlow,
-        OfficeApp
+        OfficeApp,
+        WinbackDialog
     }
 }
