@@ -77,6 +77,18 @@ namespace MiraLor
         public static bool EnableViewModeInDebug => config.Get(new AppConfigKey<bool> { Key = nameof(EnableViewModeInDebug), DefaultValue = false });
 
         /// <summary>
+        /// The Microsoft Store's ids of the suite's subscriptions, written as "id;id"; none by default.
+        /// </summary>
+        public static IEnumerable<string> SupportedOfficeSuiteSubscriptionIds =>
+            (config.Get(new AppConfigKey<string> { Key = nameof(SupportedOfficeSuiteSubscriptionIds), DefaultValue = string.Empty }) ?? string.Empty)
+                .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+
+        /// <summary>
+        /// The tag of the advertising network's conversion tracking (UET); none is set by default.
+        /// </summary>
+        public static string UetTagId => config.Get(new AppConfigKey<string> { Key = nameof(UetTagId), DefaultValue = null });
+
+        /// <summary>
         /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
         /// </summary>
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });

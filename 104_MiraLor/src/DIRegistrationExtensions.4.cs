@@ -5,10 +5,12 @@ using QuareFen.Diagnostics;
 using QuareFen.Monetization.Purchases;
 using QuareFen.UetAnalytics;
 using QuareFen.Windows;
+using QuareFen.Windows.Constants;
 using QuareFen.Windows.Installations;
 using QuareFen.Windows.Packages;
 using QuareFen.Windows.Threading;
 using MiraLor.AppMode;
+using MiraLor.AppMode.Purchases;
 using MiraLor.AutoUpdate;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.GoPremium.GoPremiumConfigProvider;
@@ -65,7 +67,6 @@ using MiraLor.WindowsStore.SubscriptionFeaturesProvider;
 using MiraLor.WindowsStore.TrialAvailablity;
 using MiraLor.WindowsStore.Uet;
 using Office.Core;
-using Office.Monetization.Purchases;
 using OfficeSuite;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.TagManager.GarnoVia.Containers;
@@ -111,7 +112,7 @@ namespace MiraLor
             services.AddSingleton<IMicrosoftStore, MicrosoftStore>();
             services.AddTransient<MiraLor.BrivoVia.Upgrade.IConsumableStore, MicrosoftStoreConsumableStore>();
             services.AddSingleton<IStoreProductNotFoundNotice, MessageBoxStoreProductNotFoundNotice>();
-            services.AddSingleton<ITrialAvailability, MicrosoftStoreTrialAvailability>();
+            services.AddSingleton<ITrialAvailability, UwpTrialAvailability>();
             services.AddSingleton<IPromotionsPanelViewModel, MicrosoftStorePromotionsPanelViewModel>();
             
             // The rate-product service and the rate-us view model below both resolve
@@ -125,7 +126,7 @@ namespace MiraLor
                     sp.GetService<IApplicationMode>()));
 
             // Disable multiple plan dialog for Microsoft Store, as it is not supported by Microsoft In-App Purchases
-            services.AddTransient<IMultiplePlansConfigProvider, DisabledMultiplePlansConfigProvider>();
+            services.AddTransient<MiraLor.Controls.Dialogs.MultiplePlans.IMultiplePlansConfigProvider, DisabledMultiplePlansConfigProvider>();
 
             // Requesting RateUsDialogViewModel returns the store-specific subclass, so code that
             // asks for the base type gets store behaviour without knowing about it.
@@ -147,7 +148,7 @@ namespace MiraLor
             RegisterUwpPostLoadActionsDirectorFactory(services, subscribeForPromotions);
             RegisterUwpSubscriptionLinker(services);
 
-            // Every interface in this block maps to MicrosoftStoreTagManagerConfigProvider, which
+            // Every interface in this block maps to UwpTagManagerConfigProvider, which
             // makes it the one source of remote configuration flags. Skipping the block leaves all
             // of these interfaces, and the happy-flow services, for the caller to register.
             if (registerTagManagerProviders)
@@ -157,16 +158,13 @@ namespace MiraLor
                 // proxies, which the container cannot supply on its own.
                 services.AddSingleton(
                     sp =>
-                        new MicrosoftStoreTagManagerConfigProvider(
+                        new UwpTagManagerConfigProvider(
                             AppConfiguration.EnableViewModeInDebug,
                             sp.GetService<Func<QuareFen.Core.Contracts.Owned<ITagManagerProxy>>>(),
-                            sp.GetService<QuareFen.Core.Contracts.Interfaces.IDispatcher>(),
-                            sp.GetService<QuareFen.Core.Contracts.Interfaces.IQuarefenRegistries>(),
-                            sp.GetService<QuareFen.Core.Contracts.Interfaces.IFourLetterLanguageProvider>(),
-                            sp.GetService<QuareFen.Core.Contracts.Interfaces.ILogger>()));
+                            sp.GetService<QuareFen.Core.Contracts.Interfaces.IDispatcher>()));
 
-                services.AddTransient<ITagManagerSetup, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IMtmSetupProvider, MicrosoftStoreTagManagerConfigProvider>();
+                services.AddTransient<ITagManagerSetup, UwpTagManagerConfigProvider>();
+                services.AddTransient<IMtmSetupProvider, UwpTagManagerConfigProvider>();
 
                 // The container ID is picked from the deployment type each time this is resolved,
                 // so IDeploymentContext must already be registered.
@@ -174,60 +172,60 @@ namespace MiraLor
                     sp => new OfficeTagManagerContainerIdProvider(
                         sp.GetService<IDeploymentContext>().DeploymentType));
 
-                services.AddTransient<IABTestGroup, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IGoPremiumConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IRateProductConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IStoreRateUsConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IViewModeConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<ISaveConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IOnboardingConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<ILoyaltyPromoConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IFallbackOfferConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IHelpCenterConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IInApps, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IFeaturedInApp, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IMicrosoftStoreMultiInAppsConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IMailTranslationsConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IGraphMigrationConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IAutoSaveConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<ITranslationConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<ICelloReferralConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IEmailConsentConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IRateUsConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IHappyFlowRateUsConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
+                services.AddTransient<IABTestGroup, UwpTagManagerConfigProvider>();
+                services.AddTransient<IGoPremiumConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IRateProductConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IStoreRateUsConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IViewModeConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<ISaveConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IOnboardingConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<ILoyaltyPromoConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IFallbackOfferConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IHelpCenterConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IInApps, UwpTagManagerConfigProvider>();
+                services.AddTransient<IFeaturedInApp, UwpTagManagerConfigProvider>();
+                services.AddTransient<IMicrosoftStoreMultiInAppsConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IMailTranslationsConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IGraphMigrationConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IAutoSaveConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<ITranslationConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<ICelloReferralConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IEmailConsentConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IRateUsConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IHappyFlowRateUsConfigurationProvider, UwpTagManagerConfigProvider>();
                 // The happy-flow state store and processor are singletons, so every consumer
                 // shares one rate-us flow state. They are only registered when tag-manager
                 // providers are.
                 services.AddSingleton<IHappyFlowStateStore, OfficeHappyFlowStateStore>();
                 services.AddSingleton<IHappyFlowProcessor, HappyFlowProcessor>();
-                services.AddTransient<IUserResearchConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IExportPdfFormatProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IAppLinksConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IOfficeSuiteAppsLinksConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
+                services.AddTransient<IUserResearchConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IExportPdfFormatProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IAppLinksConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IOfficeSuiteAppsLinksConfigProvider, UwpTagManagerConfigProvider>();
                 services
-                    .AddTransient<ISurveyDuringUsageConfigurationProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IGoogleAnalyticsConfig, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IUseOldMonetizationImages, MicrosoftStoreTagManagerConfigProvider>();
+                    .AddTransient<ISurveyDuringUsageConfigurationProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IGoogleAnalyticsConfig, UwpTagManagerConfigProvider>();
+                services.AddTransient<IUseOldMonetizationImages, UwpTagManagerConfigProvider>();
                 services
-                    .AddTransient<IProofingOptionsConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
+                    .AddTransient<IProofingOptionsConfigProvider, UwpTagManagerConfigProvider>();
 
-                services.AddTransient<ITagManagerBoolProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<ISendDiagnosticLogsConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<ITempPathConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IWordPageLayoutConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
-                services.AddTransient<IPromotionsVersionConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
+                services.AddTransient<ITagManagerBoolProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<ISendDiagnosticLogsConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<ITempPathConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IWordPageLayoutConfigProvider, UwpTagManagerConfigProvider>();
+                services.AddTransient<IPromotionsVersionConfigProvider, UwpTagManagerConfigProvider>();
 
-                services.AddTransient<IQuickInvoiceConfigProvider, MicrosoftStoreTagManagerConfigProvider>();
+                services.AddTransient<IQuickInvoiceConfigProvider, UwpTagManagerConfigProvider>();
             }
 
             services.AddTransient<IClientInstalledDataSender, MicrosoftStoreClientInstalledDataSender>();
             // The referrer provider is registered as a concrete singleton first, so the interface
             // registration below can forward to it.
-            services.AddSingleton<MicrosoftStoreReferrerProvider>();
+            services.AddSingleton<UwpReferrerProvider>();
             // Resolving IReferrerProvider returns the same instance as resolving
-            // MicrosoftStoreReferrerProvider directly, so any state it holds is shared by both.
-            services.AddSingleton<IReferrerProvider>(sp => sp.GetService<MicrosoftStoreReferrerProvider>());
-            services.AddTransient<IPurchaseVerifier, MicrosoftStoreOfficePurchaseVerifier>();
+            // UwpReferrerProvider directly, so any state it holds is shared by both.
+            services.AddSingleton<IReferrerProvider>(sp => sp.GetService<UwpReferrerProvider>());
+            services.AddTransient<IPurchaseVerifier, UwpPurchaseVerifier>();
             services.AddTransient<IInAppDefaultFeatures, DraraTorInAppDefaultFeatures>();
             // A constant value is registered as a singleton; consumers receive it by its type
             // rather than by an interface.

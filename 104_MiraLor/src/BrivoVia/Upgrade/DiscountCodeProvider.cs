@@ -1,5 +1,5 @@
 using MiraLor.Partners;
-using MiraLor.TagManager.Providers.MonetizationPlans;
+using MiraLor.Controls.Dialogs.MultiplePlans;
 
 namespace MiraLor.BrivoVia.Upgrade
 {

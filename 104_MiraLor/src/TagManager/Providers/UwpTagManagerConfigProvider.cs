@@ -90,7 +90,12 @@ namespace MiraLor.TagManager.Providers
         IFileMenuConfigurationProvider,
         IUserResearchConfigurationProvider,
         IQuickInvoiceConfigProvider,
-        IOneStepConfigProvider
+        IOneStepConfigProvider,
+        IInApps,
+        IMicrosoftStoreMultiInAppsConfigProvider,
+        IHappyFlowRateUsConfigurationProvider,
+        ISendDiagnosticLogsConfigProvider,
+        IMtmSetupProvider
     {
         /// <summary>
         /// Passed through to the view mode lookup only, so the debug switch reaches that one
@@ -283,6 +288,9 @@ namespace MiraLor.TagManager.Providers
         // No part holds the tag keys of the one-step offer: the store default.
         public OfficeSuite.TagManager.OneStep.OneStepConfiguration GetOneStepConfig() => OfficeSuite.TagManager.OneStep.OneStepConfiguration.DefaultUwp;
 
+        MicrosoftStoreMultiInAppsConfiguration IMicrosoftStoreMultiInAppsConfigProvider.GetUwpMultiInAppsConfig() =>
+            new(GetUwpMultiInAppsConfig().InApps.Select(inApp => new MicrosoftStoreInAppData(inApp.InApp, inApp.Type, inApp.IsHighlighted, inApp.IsSelected)));
+
         public UwpMultiInAppsConfiguration GetUwpMultiInAppsConfig()
         {
             if (GarnoVia.TryGetInt("multiplePlansMaxInApps", out int multiplePlansMaxInApps))
@@ -337,6 +345,8 @@ namespace MiraLor.TagManager.Providers
             // only when the remote one is unavailable.
             return GetAnalyticsConfigOrDefault(() => new Utils.Analytics.GA4DefaultConfigFactory().GetUwpOfficeSuiteDefaultAnalyticsConfig());
         }
+
+        public RateUsConfiguration GetHappyFlowRateUsConfig() => RateUsConfiguration.OfficeHappyFlowDefault;
 
         public RateUsConfiguration GetRateUsConfig()
         {

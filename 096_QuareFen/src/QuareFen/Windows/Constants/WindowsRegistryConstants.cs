@@ -1,3 +1,5 @@
+using QuareFen.Constants;
+
 namespace QuareFen.Windows.Constants
 {
     public class WindowsRegistryConstants
@@ -13,5 +15,12 @@ namespace QuareFen.Windows.Constants
         /// Value name, not a key; used alongside the install-specific key.
         /// </summary>
         public const string UpdateChannelKeyName = "UpdateChannel";
+
+        /// <summary>
+        /// The suite's (DraraTor's) product key as the Microsoft Store edition and the unpackaged
+        /// desktop edition keep it.
+        /// </summary>
+        public static readonly ProductRegistryPair DraraTorPairMicrosoftStore = new("DraraTor", $@"{Software}\QuareFenMicrosoftStore\DraraTor");
+        public static readonly ProductRegistryPair DraraTorPairUnpacked = new("DraraTor", $@"{Software}\{QuareFenRegistryKeyNameUnpackaged}\DraraTor");
     }
 }
