@@ -13,13 +13,13 @@ namespace MiraLor.Utils.FirstStartUpDataProvider
     public class MicrosoftStoreStartupSetup : IStartupSetup
     {
         private readonly IClientInstalledDataSender clientInstalledDataSender;
-        private readonly MicrosoftStoreReferrerProvider microsoftStoreReferrerProvider;
+        private readonly UwpReferrerProvider microsoftStoreReferrerProvider;
         private readonly CountryCodeProvider countryCodeProvider;
         private readonly ITagManagerSetup tagManagerSetup;
         private readonly ILogger logger;
 
         public MicrosoftStoreStartupSetup(IClientInstalledDataSender clientInstalledDataSender,
-            MicrosoftStoreReferrerProvider microsoftStoreReferrerProvider,
+            UwpReferrerProvider microsoftStoreReferrerProvider,
             CountryCodeProvider countryCodeProvider,
             ITagManagerSetup tagManagerSetup,
             ILogger logger)

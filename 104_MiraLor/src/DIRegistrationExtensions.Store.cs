@@ -1,0 +1,50 @@
+using MiraLor.AppMode;
+using MiraLor.BrivoVia.Upgrade;
+using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;
+using MiraLor.OfficeSuiteUrl;
+using MiraLor.Partners;
+using MiraLor.Utils.FirstStartUpDataProvider;
+using MiraLor.WindowsStore;
+using MiraLor.WindowsStore.AppMode;
+using OfficeSuite.DependencyInjection;
+
+namespace MiraLor
+{
+    /// <summary>
+    /// The registrations that the Microsoft Store and desktop editions' common dependencies
+    /// (DIRegistrationExtensions.4.cs) hand to helpers.
+    /// </summary>
+    public static partial class DIRegistrationExtensions
+    {
+        // The store edition has no partner installs.
+        private static void RegisterMicrosoftStorePartnerProvider(IServiceCollection services) =>
+            services.AddTransient<IPartnerProvider, NullUwpPartnerProvider>();
+
+        private static void RegisterMicrosoftStoreOfficeUriBuilder(IServiceCollection services) =>
+            services.AddTransient<IOfficeSuiteUrlBuilder, MicrosoftStoreDraraTorUrlBuilder>();
+
+        // One application mode for the process: the store's, which also takes the store's purchases.
+        private static void RegisterMicrosoftStoreApplicationMode(IServiceCollection services)
+        {
+            services.AddSingleton<UwpApplicationMode>();
+            services.AddSingleton<ApplicationMode>(sp => sp.GetService<UwpApplicationMode>());
+            services.AddSingleton<IApplicationModeViewModel>(sp => sp.GetService<UwpApplicationMode>());
+            services.AddSingleton<IApplicationMode>(sp => sp.GetService<UwpApplicationMode>());
+            services.AddSingleton<IStorePurchaseUpdater>(sp => sp.GetService<UwpApplicationMode>());
+        }
+
+        // The store connection links the store's subscription to the signed-in account.
+        private static void RegisterUwpSubscriptionLinker(IServiceCollection services) =>
+            services.AddTransient<ISubscriptionLinker>(sp => sp.GetService<WindowsStoreConnect>());
+
+        private static void RegisterMicrosoftStoreStartupSetup(IServiceCollection services) =>
+            services.AddTransient<IStartupSetup, MicrosoftStoreStartupSetup>();
+
+        private static void RegisterDesktopStartupSetup(IServiceCollection services) =>
+            services.AddTransient<IStartupSetup, DesktopStartupSetup>();
+
+        // The promotion's plans are bought through the edition's upgrader (the store's in the store edition).
+        private static void RegisterMicrosoftStorePromoPlansActivator(IServiceCollection services) =>
+            services.AddTransient<IPromoPlansActivator, FennoVexPromoPlansActivator>();
+    }
+}
