@@ -12,6 +12,8 @@ using QuareFen.Wpf.Windows;
 using QuareFen.Windows;
 using OfficeSuite.TagManager;
 using OfficeSuite.TagManager.RateUs;
+using CustomerType = OfficeSuite.TagManager.RateUs.CustomerType;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace MiraLor.HappyFlow
 {
