@@ -45,6 +45,9 @@ namespace MiraLor.Utils.Analytics
         Wizard,
         WYE,
         AutoTrial,
+        DialogBox,
+        AppFlow,
+        OfficeApp,
         WinbackDialog
     }
 }
