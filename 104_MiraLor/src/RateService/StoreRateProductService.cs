@@ -1,4 +1,4 @@
-using QuareFen.Wpf.Utils;
+using MiraLor.Utils;
 using MiraLor.AppMode;
 using MiraLor.TagManager.Providers.RateUs;
 using OfficeSuite.TagManager.RateUs;

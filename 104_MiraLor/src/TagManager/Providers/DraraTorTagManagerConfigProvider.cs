@@ -113,7 +113,9 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
     ISendDiagnosticLogsConfigProvider,
     ActivationNotifications.IFileNeverOpenedNotificationConfigProvider,
     ActivationNotifications.IFileNeverSavedNotificationConfigProvider,
-    ActivationNotifications.IHabitNotificationConfigProvider
+    ActivationNotifications.IHabitNotificationConfigProvider,
+    IMtmSetupProvider,
+    IHappyFlowRateUsConfigurationProvider
 {
     // Only promoFilter is checked for null here. The winback status factory and partner provider
     // are used later without a check.
@@ -223,6 +225,9 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
         GetMultiplePlansConfigOrDefault();
 
     public OfficeSuite.TagManager.RateUs.RateUsConfiguration GetRateUsConfig() => GetRateUsConfigOrDefault();
+
+    // The happy-flow prompt runs on the same remote rate-us configuration.
+    public OfficeSuite.TagManager.RateUs.RateUsConfiguration GetHappyFlowRateUsConfig() => GetRateUsConfigOrDefault();
 
     public IEnumerable<string> InApps()
     {
@@ -380,10 +385,6 @@ public class DraraTorTagManagerConfigProvider(IPromoFilter promoFilter,
     // languageCode is not used; every language gets the same configuration.
     public OfficeSuite.TagManager.HelpCenter.HelpCenterConfiguration GetHelpCenterConfig(string languageCode) =>
         GetHelpCenterConfigOrDefault();
-
-    // Sending diagnostic logs from the help menu stays off unless the remote configuration turns it on.
-    public bool IsSendDiagnosticLogsEnabled() =>
-        GarnoVia.TryGetBool("sendDiagnosticLogsIsEnabled", out bool isEnabled) && isEnabled;
 
     public OfficeSuite.TagManager.PartnerMonetization.PartnerMonetizationWithTrialConfiguration
         GetPartnerMonetizationConfiguration()

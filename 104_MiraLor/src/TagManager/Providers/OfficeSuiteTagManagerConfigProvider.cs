@@ -212,6 +212,11 @@ public abstract class OfficeSuiteTagManagerConfigProvider : TagManagerConfigProv
     }
     
     /// <summary>
+    /// Whether the help menu offers sending the diagnostic logs; off unless the tag manager turns it on.
+    /// </summary>
+    public bool IsSendDiagnosticLogsEnabled() => GarnoVia.TryGetBool("sendDiagnosticLogsEnabled", out bool enabled) && enabled;
+
+    /// <summary>
     /// Get HelpCenter configuration for the app or default values if tag manager data is not present.
     /// </summary>
     /// <returns>The HelpCenter configuration.</returns>
