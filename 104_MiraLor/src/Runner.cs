@@ -102,6 +102,15 @@ namespace MiraLor.InstanceRunner
         }
 
         /// <summary>
+        /// Starts another program of the suite, exeFileName in its install folder, which then shows
+        /// the purchase the user left unfinished.
+        /// </summary>
+        public static void OpenModuleWithAbandonedPurchase(string exeFileName, string programLocation)
+        {
+            Process.Start(new ProcessStartInfo(System.IO.Path.Combine(programLocation, exeFileName), ArgumentFormatter.Format(Arguments.ShowAbandonedPurchase)) { UseShellExecute = false });
+        }
+
+        /// <summary>
         /// Starts the running program's executable again with the given command line.
         /// </summary>
         public static void OpenInSameModule(string arguments)

@@ -12,7 +12,7 @@ namespace PDFEditorApp.Banderols.LongTermFreeUserBanderol
     {
         public LongTermFreeUserBanderolViewModel(LongTermFreeUserPromoState state, IDialogsService dialogService)
         {
-            this.DesignParameters = new LongTermFreeUserPromoDesignParameters(state);
+            this.DesignParameters = new LongTermFreeUserPromoDesignParameters(state, false);
             // The upgrade command opens the plans dialog, tagged with this banner's source and
             // flow.
             UpgradeCommand = new DelegateCommand(() => dialogService.ShowWpfMultiplePlansDialog("LongTermFreeUserPromoBanderol", new GA4UserFlowData("ltf_offer", TriggeredBySource.Other)));
