@@ -62,6 +62,11 @@ namespace MiraLor
         public static string FcmSenderId => config.Get(new AppConfigKey<string> { Key = nameof(FcmSenderId), DefaultValue = null });
 
         /// <summary>
+        /// The PubNub subscribe key that the synchroniser listens for push messages with; none is set by default.
+        /// </summary>
+        public static string PubNubSubscriberKey => config.Get(new AppConfigKey<string> { Key = nameof(PubNubSubscriberKey), DefaultValue = null });
+
+        /// <summary>
         /// The Microsoft Store's id of the suite's one-off (lifetime) product; none is set by default.
         /// </summary>
         public static string OfficeSuiteOneOffStoreProductId => config.Get(new AppConfigKey<string> { Key = nameof(OfficeSuiteOneOffStoreProductId), DefaultValue = null });
@@ -72,9 +77,19 @@ namespace MiraLor
         public static string PdfExtraOneOffStoreProductId => config.Get(new AppConfigKey<string> { Key = nameof(PdfExtraOneOffStoreProductId), DefaultValue = null });
 
         /// <summary>
+        /// Handed to the tag manager providers' view mode lookup; off by default.
+        /// </summary>
+        public static bool EnableViewModeInDebug => config.Get(new AppConfigKey<bool> { Key = nameof(EnableViewModeInDebug), DefaultValue = false });
+
+        /// <summary>
         /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
         /// </summary>
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });
+
+        /// <summary>
+        /// On in test builds: the dialogs offer their test switches (e.g. the issue report's slow or failed send); off by default.
+        /// </summary>
+        public static bool ShowTestButtons => config.Get(new AppConfigKey<bool> { Key = nameof(ShowTestButtons), DefaultValue = false });
 
         /// <summary>
         /// The base address of the tag-manager configuration service; none is set by default.
