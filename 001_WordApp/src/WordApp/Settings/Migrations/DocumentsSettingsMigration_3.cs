@@ -1,7 +1,6 @@
 using DocumentLibrary;
 using MiraLor.Controls;
 using MiraLor.Settings.Migrations;
-using MiraLor.Settings.Values;
 using MiraLor.Settings;
 using MiraLor.Dialogs;
 using System.Linq;
@@ -48,7 +47,7 @@ internal class DocumentsSettingsMigration_3 : JsonSettingsMigration
         readOnly.CustomCaptionLabels = ObjectSerializer.SerializeToJson(documentsSettings.CustomCaptionLabels.ToList());
         // A typed source-generated context is used here because elements are serialized as
         // ICaptionSettings. The labels line above relies on the default serializer.
-        readOnly.LastUsedCaptionNumberFormats = ObjectSerializer.SerializeToJson(documentsSettings.LastUsedCaptionNumberFormats.ToList(), WordApp.Serialization.JsonSourceGenerationContext.Default.ListICaptionSettings);
+        readOnly.LastUsedCaptionNumberFormats = ObjectSerializer.SerializeToJson(documentsSettings.LastUsedCaptionNumberFormats.ToList(), DocumentsJsonSourceGenerationContext.Default.ListICaptionSettings);
 
         settingsRepository.Write(readOnly);
     }
