@@ -1,0 +1,404 @@
+namespace OfficeSuite.Organizer.Shell
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using OfficeSuite.Calendar.Core;
+    using OfficeSuite.Calendar.Core.EventArguments;
+    using OfficeSuite.Calendar.Core.Messages;
+    using OfficeSuite.Contacts.Core;
+    using OfficeSuite.Contacts.Core.EventArguments;
+    using OfficeSuite.Framework;
+    using OfficeSuite.Mail.Common.Enums;
+    using OfficeSuite.Mail.Core;
+    using OfficeSuite.Mail.Core.EventArguments;
+    using OfficeSuite.Mail.Core.ServiceInterfaces;
+    using OfficeSuite.Organizer.Common.Data;
+    using OfficeSuite.Organizer.Core;
+    using OfficeSuite.Organizer.Core.Enums;
+    using OfficeSuite.Organizer.Core.EventArguments;
+    using OfficeSuite.Organizer.Core.Interfaces;
+    using OfficeSuite.Organizer.Core.Messages;
+    using OfficeSuite.Organizer.Core.ServiceInterfaces;
+    using AccountFolderSynchronizationCompletedEventArgs = OfficeSuite.Organizer.Core.EventArguments.AccountFolderSynchronizationCompletedEventArgs;
+    using AccountMessageSentEventArgs = OfficeSuite.Mail.Core.Messages.AccountMessageSentEventArgs;
+    using CertificateValidationErrorEventArgs = OfficeSuite.Organizer.Common.EventArguments.CertificateValidationErrorEventArgs;
+    using ICalendarEvent = OfficeSuite.Organizer.Core.Interfaces.ICalendarEvent;
+    using IAttendee = OfficeSuite.Organizer.Core.Interfaces.IAttendee;
+    using MailAccountFolderSynchronizationCompletedEventArgs = OfficeSuite.Mail.Core.Messages.MailAccountFolderSynchronizationCompletedEventArgs;
+    using MailAccountQuotaUpdated = OfficeSuite.Mail.Core.Messages.MailAccountQuotaUpdated;
+    using MailMessagesRebuilt = OfficeSuite.Mail.Core.Messages.MailMessagesRebuilt;
+
+    /// <summary>
+    /// The Organizer's one application object: RegistrationExtensions registers it as a singleton and hands it
+    /// out as IApplication, IMailApplication, ICalendarApplication, IContactsApplication and IApplicationState.
+    /// It keeps the organizer accounts (one per Account, made by the factory that the account registrations
+    /// give) in an OrganizerAccountsList, owned by the thread that creates it, and forwards the account-wide
+    /// jobs to them. Written for the Organizer's start; no part held it.
+    /// </summary>
+    public sealed class OrganizerApplication : IMailApplication, ICalendarApplication, IContactsApplication, IApplicationState
+    {
+        private readonly ILogger logger;
+        private readonly Func<Account, IOrganizerAccount> organizerAccountFactory;
+        private readonly OrganizerAccountsList accounts = new OrganizerAccountsList(Thread.CurrentThread.ManagedThreadId);
+        private readonly List<Account> invalidAccounts = new List<Account>();
+        private Account defaultAccount;
+        private int hasShutdownStarted;
+
+        public OrganizerApplication(
+            ILogger logger,
+            IApplicationSettings settings,
+            ISignatureService signatures,
+            IMailCompositionService mailComposition,
+            Func<Account, IOrganizerAccount> organizerAccountFactory)
+        {
+            this.logger = logger;
+            this.Settings = settings;
+            this.Signatures = signatures;
+            this.MailComposition = mailComposition;
+            this.organizerAccountFactory = organizerAccountFactory;
+        }
+
+        #region Events
+        public event EventHandler<AccountAuthenticationErrorEventArgs> AccountAuthenticationError;
+        public event EventHandler<AccountEventArgs> AccountPositionChanged;
+        public event EventHandler<AccountEventArgs> AccountAdded;
+        public event EventHandler<AccountEventArgs> AccountRemoving;
+        public event EventHandler<AccountEventArgs> AccountRemoved;
+        public event EventHandler<DefaultAccountChangedEventArgs> DefaultAccountChanged;
+        public event EventHandler<StorageManagerEventArgs> StorageManagerError;
+        public event EventHandler<AccountEventArgs> IsSynchronizingChanged;
+        public event EventHandler<EventArgs> DateChanged;
+        public event EventHandler<EventArgs> ApplicationOfflineReasonChanged;
+        public event EventHandler ShutdownStarting;
+        public event EventHandler<AccountStatusChangedEventArgs> AccountOperationStatusChanged;
+        public event EventHandler<AccountStatusChangedEventArgs> AccountNetworkStatusChanged;
+        public event EventHandler<EventArgs> IsOnlineChanged;
+        public event EventHandler<AccountServerBusy> ServerBusyChanged;
+
+        public event EventHandler<CertificateValidationErrorEventArgs> MailAccountCertificateValidationError;
+        public event EventHandler<MailAccountFolderSynchronizationCompletedEventArgs> MailFolderSynchronizationCompleted;
+        public event EventHandler<ActivityInfo> ActivityEvent;
+        public event EventHandler<MeetingCreatedAction> MeetingCreated;
+        public event EventHandler<MeetingUpdatedAction> MeetingUpdated;
+        public event EventHandler<MeetingDeletedAction> MeetingDeleted;
+        public event EventHandler<AccountMessageFlagsChangedEventArgs> MessageFlagsChanged;
+        public event EventHandler<MailAccountQuotaUpdated> MailQuotaUpdated;
+        public event EventHandler<AccountMessageSentEventArgs> MessageSent;
+        public event EventHandler<AcountMailMessagesUpdated> MailMessagesUpdated;
+        public event EventHandler<MailMessagesRebuilt> MailMessagesRebuilt;
+
+        public event EventHandler<CalendarOperationSuccessfullyExecutedEventArgs> CalendarOperationSuccessfullyExecuted;
+        public event EventHandler<CalendarSynchronizationCompletedAction> CalendarSynchronizationCompleted;
+        public event EventHandler<AccountFolderSynchronizationCompletedEventArgs> CalendarFolderSynchronizationCompleted;
+        public event EventHandler<CalendarAlarmsTriggeredAction> AlarmsTriggered;
+        public event EventHandler<CalendarAlarmsUpdatedEventArgs> AlarmsUpdated;
+        public event EventHandler<CalendarAlarmsRemovedEventArgs> AlarmsRemoved;
+
+        public event EventHandler<ContactCreatedEventArgs> ContactCreated;
+        public event EventHandler<ContactUpdatedEventArgs> ContactUpdated;
+        public event EventHandler<ContactDeletedEventArgs> ContactDeleted;
+        public event EventHandler<GroupCreatedEventArgs> GroupCreated;
+        public event EventHandler<GroupUpdatedEventArgs> GroupUpdated;
+        public event EventHandler<GroupDeletedEventArgs> GroupDeleted;
+        public event EventHandler<ContactsSynchronizationCompletedAction> ContactsSynchronizationCompleted;
+        public event EventHandler<AccountFolderSynchronizationCompletedEventArgs> ContactsFolderSynchronizationCompleted;
+        #endregion
+
+        public IApplicationSettings Settings { get; }
+
+        public ISignatureService Signatures { get; }
+
+        public IMailCompositionService MailComposition { get; }
+
+        public bool HasShutdownStarted => Volatile.Read(ref hasShutdownStarted) == 1;
+
+        public bool IsOnline { get; private set; }
+
+        public ApplicationOfflineReason ApplicationOfflineReason { get; private set; } = ApplicationOfflineReason.NoGoOnlineAttempt;
+
+        public IEnumerable<Account> AllAccounts => accounts.Select(a => a.Account).ToList();
+
+        public IEnumerable<Account> UserAccounts => accounts.UserAccounts.Select(a => a.Account).ToList();
+
+        public IEnumerable<Account> InvalidAccounts => invalidAccounts.ToList();
+
+        public IEnumerable<Account> AccountsToMigrate => Enumerable.Empty<Account>();
+
+        public Account TempAccount => accounts.FirstOrDefault(a => a.IsTemp)?.Account;
+
+        /// <summary>
+        /// Setting an account that is already the default raises nothing.
+        /// </summary>
+        public Account DefaultAccount
+        {
+            get => defaultAccount;
+            set
+            {
+                if (defaultAccount == value)
+                    return;
+
+                Account previous = defaultAccount;
+                defaultAccount = value;
+                DefaultAccountChanged?.Invoke(this, new DefaultAccountChangedEventArgs { Account = value, PreviousDefaultAccount = previous });
+            }
+        }
+
+        public void SetEnvironmentInfo(EnvironmentInfo environmentInfo)
+        {
+            EnvironmentInfo = environmentInfo;
+        }
+
+        internal EnvironmentInfo EnvironmentInfo { get; private set; }
+
+        #region Accounts
+        /// <summary>
+        /// Creates the account's organizer account, loads it and adds it in its order; the first user account
+        /// becomes the default one.
+        /// </summary>
+        public void AddAccount(Account account)
+        {
+            if (FindOrganizerAccount(account) != null)
+                return;
+
+            IOrganizerAccount organizerAccount = organizerAccountFactory(account);
+            organizerAccount.Load();
+            accounts.Add(organizerAccount);
+
+            AccountAdded?.Invoke(this, new AccountEventArgs { Account = account });
+
+            if (DefaultAccount == null && !organizerAccount.IsLocal && !organizerAccount.IsTemp)
+                DefaultAccount = account;
+        }
+
+        public async Task RemoveAccountAsync(Account account)
+        {
+            IOrganizerAccount organizerAccount = FindOrganizerAccount(account);
+            if (organizerAccount == null)
+                return;
+
+            AccountRemoving?.Invoke(this, new AccountEventArgs { Account = account });
+
+            await organizerAccount.ShutdownAsync();
+            accounts.Remove(organizerAccount);
+            invalidAccounts.Remove(account);
+
+            if (DefaultAccount == account)
+                DefaultAccount = accounts.UserAccounts.FirstOrDefault()?.Account;
+
+            AccountRemoved?.Invoke(this, new AccountEventArgs { Account = account });
+        }
+
+        public async Task DeleteAccount(Account account)
+        {
+            IOrganizerAccount organizerAccount = FindOrganizerAccount(account);
+            if (organizerAccount == null)
+                return;
+
+            await organizerAccount.DeleteAccountCredentialsAsync();
+            await RemoveAccountAsync(account);
+            await organizerAccount.DisconnectFromDatabaseAsync();
+        }
+
+        public IOrganizerAccount GetAccount(Account account) => FindOrganizerAccount(account);
+
+        public TAccount GetAccount<TAccount>(Account account) where TAccount : class, IAccount
+            => FindOrganizerAccount(account)?.GetAccount<TAccount>();
+
+        public TAccount GetAccount<TAccount>(int accountId) where TAccount : class, IAccount
+            => accounts.FirstOrDefault(a => a.Account.Id == accountId)?.GetAccount<TAccount>();
+
+        public TAccount GetTempAccount<TAccount>() where TAccount : class, IAccount
+            => accounts.FirstOrDefault(a => a.IsTemp)?.GetAccount<TAccount>();
+
+        public int GetAccountPosition<TAccount>(Account account) where TAccount : class, IAccount
+            => accounts.PositionOf<TAccount>(account);
+
+        public void MoveAccountAtPosition(Account account, int index)
+        {
+            IOrganizerAccount organizerAccount = FindOrganizerAccount(account);
+            if (organizerAccount != null && accounts.MoveAccountAt(organizerAccount, index))
+                AccountPositionChanged?.Invoke(this, new AccountEventArgs { Account = account });
+        }
+
+        public Common.Enums.AccountType GetAccountType(Account account) => FindOrganizerAccount(account).AccountType;
+
+        public IEnumerable<TAccount> GetAccounts<TAccount>() where TAccount : class, IAccount
+            => accounts.Select(a => a.GetAccount<TAccount>()).Where(a => a != null).ToList();
+
+        /// <summary>
+        /// The user accounts come first, then the local and temporary ones.
+        /// </summary>
+        public IEnumerable<Account> GetAccounts()
+        {
+            List<Account> userAccounts = UserAccounts.ToList();
+            return userAccounts.Concat(AllAccounts.Where(a => !userAccounts.Contains(a))).ToList();
+        }
+
+        public IMailAccount GetMailAccount(Account account) => GetAccount<IMailAccount>(account);
+
+        public string GetMailAddress(Account account) => GetMailAccount(account)?.MailAddress;
+
+        public Account GetAccountByEmailAddress(string emailAddress)
+            => GetAccounts<IMailAccount>()
+                .FirstOrDefault(a => string.Equals(a.MailAddress, emailAddress, StringComparison.OrdinalIgnoreCase))?.Account;
+
+        public IEnumerable<string> GetAllEmailAddresses()
+            => GetAccounts<IMailAccount>().Select(a => a.MailAddress).Where(a => !string.IsNullOrEmpty(a)).ToList();
+
+        public (string bearer, string emailAddress) GetMailAccountInformation(Account account)
+            => (null, GetMailAddress(account));
+
+        public string GetMailDisplayName(Account account) => GetMailAddress(account);
+
+        public string GetMailDisplayName(string emailAddress) => emailAddress;
+
+        private IOrganizerAccount FindOrganizerAccount(Account account)
+            => account == null ? null : accounts.FirstOrDefault(a => a.Account == account);
+        #endregion
+
+        #region Run, online state and shutdown
+        public async Task RunAsync()
+        {
+            foreach (IOrganizerAccount organizerAccount in accounts.ToList())
+            {
+                organizerAccount.Run();
+                await organizerAccount.StartLocalServicesAsync();
+            }
+        }
+
+        public async Task GoOnlineAsync()
+        {
+            await Task.WhenAll(accounts.Select(a => a.GoOnlineAsync()).ToList());
+            SetOnline(true, ApplicationOfflineReason);
+        }
+
+        public async Task GoOfflineAsync(ApplicationOfflineReason offlineReason)
+        {
+            OfflineReason accountReason = offlineReason == ApplicationOfflineReason.UserRequested
+                ? OfflineReason.UserRequested
+                : OfflineReason.NoConnectionAttempt;
+
+            await Task.WhenAll(accounts.Select(a => a.GoOfflineAsync(accountReason)).ToList());
+            SetOnline(false, offlineReason);
+        }
+
+        private void SetOnline(bool isOnline, ApplicationOfflineReason offlineReason)
+        {
+            if (ApplicationOfflineReason != offlineReason)
+            {
+                ApplicationOfflineReason = offlineReason;
+                ApplicationOfflineReasonChanged?.Invoke(this, EventArgs.Empty);
+            }
+
+            if (IsOnline != isOnline)
+            {
+                IsOnline = isOnline;
+                IsOnlineChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public Task InitialAccountSynchronization() => GoOnlineAsync();
+
+        public Task SynchronizeAllAccounts() => GoOnlineAsync();
+
+        public async Task<bool> TryStartRemoteServices(Account account)
+        {
+            IOrganizerAccount organizerAccount = FindOrganizerAccount(account);
+            if (organizerAccount == null)
+                return false;
+
+            try
+            {
+                await organizerAccount.GoOnlineAsync();
+                invalidAccounts.Remove(account);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                logger?.LogException(ex);
+                if (!invalidAccounts.Contains(account))
+                    invalidAccounts.Add(account);
+                return false;
+            }
+        }
+
+        public async Task RepairAccount(Account account)
+        {
+            await TryStartRemoteServices(account);
+        }
+
+        /// <summary>
+        /// Raises ShutdownStarting once; a second call does nothing.
+        /// </summary>
+        public async Task ShutdownAsync()
+        {
+            if (Interlocked.Exchange(ref hasShutdownStarted, 1) == 1)
+                return;
+
+            ShutdownStarting?.Invoke(this, EventArgs.Empty);
+
+            foreach (IOrganizerAccount organizerAccount in accounts.ToList())
+            {
+                try
+                {
+                    await organizerAccount.ShutdownAsync();
+                }
+                catch (Exception ex)
+                {
+                    logger?.LogException(ex);
+                }
+            }
+        }
+        #endregion
+
+        #region Jobs that need the account stacks
+        // The account configuration, group, invitation and ignored-sender jobs run through the mail, calendar and
+        // contacts account stacks (066's AccountRegistrationExtensions and OrganizerAccount), which stay out of
+        // the build; until they come in these say so instead of answering.
+        private static NotSupportedException AccountStacksMissing(string job)
+            => new NotSupportedException(job + " needs the organizer account stacks, which are not in the build yet");
+
+        public Task<Account> CreateNewAccount(AccountConfigurationContext context) => throw AccountStacksMissing(nameof(CreateNewAccount));
+
+        public Task ReconfigureAccount(Account account, AccountConfigurationContext context) => throw AccountStacksMissing(nameof(ReconfigureAccount));
+
+        public Task MigrateAccountToGraphAsync(Account account, AccountConfigurationContext context) => throw AccountStacksMissing(nameof(MigrateAccountToGraphAsync));
+
+        public void DeclineCounterProposal(Account account, ICalendarEvent iCalEvent, string proposer, string proposerDisplayName) => throw AccountStacksMissing(nameof(DeclineCounterProposal));
+
+        public OfficeSuite.Organizer.Storage.Interfaces.IIgnoredEmailAddresses GetIgnoredEmailAddresses() => throw AccountStacksMissing(nameof(GetIgnoredEmailAddresses));
+
+        public void AddIgnoredEmailAddresses(IEnumerable<IEmailAddress> emailAddresses) => throw AccountStacksMissing(nameof(AddIgnoredEmailAddresses));
+
+        public void RemoveIgnoredEmailAddresses(IEnumerable<IEmailAddress> emailAddresses) => throw AccountStacksMissing(nameof(RemoveIgnoredEmailAddresses));
+
+        public IEnumerable<IAccountGroup> GetGroupsByName(string groupName) => throw AccountStacksMissing(nameof(GetGroupsByName));
+
+        public IEnumerable<IEmailAddress> GetGroupEmailAddresses(Account account, ulong groupId) => throw AccountStacksMissing(nameof(GetGroupEmailAddresses));
+
+        public IAccountGroup GetGroupById(Account account, ulong groupId) => throw AccountStacksMissing(nameof(GetGroupById));
+
+        public void AcceptInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail) => throw AccountStacksMissing(nameof(AcceptInvitationByEventId));
+
+        public void DeclineInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail) => throw AccountStacksMissing(nameof(DeclineInvitationByEventId));
+
+        public void TentativeAcceptInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail) => throw AccountStacksMissing(nameof(TentativeAcceptInvitationByEventId));
+
+        public IEnumerable<ICalendarEvent> GetMeetingInformation(Account account, string invitationUid, string accountEmailAddress) => throw AccountStacksMissing(nameof(GetMeetingInformation));
+
+        public ICalendarEvent GetMeetingInformation(Account account, string invitationUid, long recurrenceId, string accountEmailAddress) => throw AccountStacksMissing(nameof(GetMeetingInformation));
+
+        public ICalendarEvent GetMeetingInformation(Account account, ulong eventId, long recurrenceId) => throw AccountStacksMissing(nameof(GetMeetingInformation));
+
+        public void AcceptCounter(Account account, string invitationUid, long recurrenceId, DateTime newStartDate, DateTime newEndDate, IEnumerable<IAttendee> attendees, string accountEmailAddress) => throw AccountStacksMissing(nameof(AcceptCounter));
+
+        public void SaveMailAddressesToAddressBook(Account account, IEnumerable<ulong> messageIds) => throw AccountStacksMissing(nameof(SaveMailAddressesToAddressBook));
+
+        public void RaiseMessageFlagChanged(Account account, ulong messageId, MailMessageFlags flags, int modifiedFlagsBits, ClientFlags clientFlags)
+            => MessageFlagsChanged?.Invoke(this, new AccountMessageFlagsChangedEventArgs(account, unchecked((int)messageId), flags, modifiedFlagsBits, clientFlags));
+        #endregion
+    }
+}
