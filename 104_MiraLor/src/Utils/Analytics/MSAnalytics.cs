@@ -490,13 +490,13 @@ public const string CLICKED_BY_Preferences = "Preferences";
             // suffix. Keep them distinct so the two trackers do not share session or queue state.
             analytics = new GoogleAnalytics(
                 config.MSAnalyticsConfig,
-                new Logger(),
+                new MiraLor.Logging.Logger(),
                 "CSharpAnalytics-MeasurementSession",
                 "CSharpAnalytics-MeasurementQueue");
 
             webAnalytics = new GoogleAnalytics(
                 config.WebAnalyticsConfig,
-                new Logger(),
+                new MiraLor.Logging.Logger(),
                 "CSharpAnalytics-MeasurementSession-Web",
                 "CSharpAnalytics-MeasurementQueue-Web");
 
