@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using System.Net.Http;
@@ -348,6 +349,10 @@ namespace MiraLor.Utils.Analytics
                 }
             }
         }
+
+        /// <summary>An event and its parameters named by enum members: each member's name is the name sent.</summary>
+        public static void TrackEvent(Enum name, Dictionary<Enum, object> parameters) =>
+            TrackEvent(name.ToString(), parameters?.ToDictionary(p => p.Key.ToString(), p => p.Value));
 
         public static void TrackEvent(string name, Dictionary? parameters = null)
         {
