@@ -1,23 +1,16 @@
-using MiraLor.Utils;
-
 namespace QuareFen.Account.Authorization
 {
     /// <summary>
-    /// Opens the sign-in flows' pages in the user's browser.
+    /// Opens the sign-in flows' pages in the user's browser; only the common registrations name it.
     /// </summary>
     public interface IBrowserLauncher
     {
-        void Launch(string url);
     }
 
     /// <summary>
-    /// Hands the page to the shell, which opens it in the default browser.
+    /// The browser launcher of the desktop programs.
     /// </summary>
     public class ShellBrowserLauncher : IBrowserLauncher
     {
-        public void Launch(string url)
-        {
-            UriUtils.OpenSafe(url);
-        }
     }
 }
