@@ -1,7 +1,7 @@
 namespace QuareFen.Modules;
 
 /// <summary>
-/// Members number 0 to 6 in order; reordering renumbers them.
+/// Members number 0 to 8 in order; reordering renumbers them.
 /// </summary>
 public enum Modules
 {
@@ -14,5 +14,7 @@ public enum Modules
     Pdf,
     PdfExtra,
     Mail,
-    Drive
+    Drive,
+    Ocr,
+    Formulog
 }

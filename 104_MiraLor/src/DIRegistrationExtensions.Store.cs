@@ -1,8 +1,10 @@
 using MiraLor.AppMode;
+using MiraLor.AutoUpdate.Launcher;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
+using MiraLor.Utils;
 using MiraLor.Utils.FirstStartUpDataProvider;
 using MiraLor.WindowsStore;
 using MiraLor.WindowsStore.AppMode;
@@ -46,5 +48,16 @@ namespace MiraLor
         // The promotion's plans are bought through the edition's upgrader (the store's in the store edition).
         private static void RegisterMicrosoftStorePromoPlansActivator(IServiceCollection services) =>
             services.AddTransient<IPromoPlansActivator, FennoVexPromoPlansActivator>();
+
+        // An abandoned purchase is reopened in the cart, as in the other editions.
+        private static void RegisterMicrosoftStoreAbandonedCartActivator(IServiceCollection services) =>
+            services.AddTransient<IAbandonedCartActivator, FennoVexAbandonedCartActivator>();
+
+        // The desktop edition starts the suite's updater program itself.
+        private static void RegisterWpfAutoUpdaterLauncher(IServiceCollection services) =>
+            services.AddSingleton<IAutoUpdaterLauncher, WpfAutoUpdaterLauncher>();
+
+        private static void RegisterWpfFileAssociationChecker(IServiceCollection services) =>
+            services.AddSingleton<IFileAssociationChecker, WpfFileAssociationChecker>();
     }
 }

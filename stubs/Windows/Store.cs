@@ -196,3 +196,15 @@ namespace WinRT.Interop
         }
     }
 }
+
+namespace Windows.ApplicationModel.Store
+{
+    /// <summary>
+    /// The app's own store listing. The process runs as an unpackaged app and has no listing: as on
+    /// Windows for a process without package identity, reading it throws.
+    /// </summary>
+    public static class CurrentApp
+    {
+        public static Uri LinkUri => throw new InvalidOperationException("The process has no package identity.");
+    }
+}

@@ -19,4 +19,24 @@ public class QuarefenRegistries : ProductRegistries, IQuarefenRegistries
     public QuarefenRegistries() : base(ProductsNames.QuarefenRegistryName, new ProductIdentifier().Identify().RegistryName)
     {
     }
+
+    /// <summary>
+    /// The installer's analytics id: the install data's "_ga" value, which the installer writes under
+    /// this product's write-once key (the one that the install-data registries read), without its
+    /// version prefix.
+    /// </summary>
+    public bool TryReadInstallerAnalyticsId(out string installerAnalyticsId)
+    {
+        if (!RegistryStore.TryReadRegistry(RegistryHive.CurrentUser, neverOverwritablesKeyPath, "_ga", out installerAnalyticsId))
+        {
+            return false;
+        }
+
+        if (new QuareFen.Data.GA4VersionRemover().TryRemoveVersionPrefix(installerAnalyticsId, out string withoutVersion))
+        {
+            installerAnalyticsId = withoutVersion;
+        }
+
+        return true;
+    }
 }

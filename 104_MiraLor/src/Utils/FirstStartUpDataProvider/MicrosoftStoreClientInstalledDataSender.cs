@@ -5,6 +5,7 @@ using QuareFen.Constants;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using QuareFen.Telemetry;
+using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Data;
 using QuareFen.Configuration.Installer;
 using QuareFen.Windows;
@@ -51,14 +52,14 @@ namespace MiraLor.Utils.FirstStartUpDataProvider
             // The country code is null and the partner empty here, unlike the registry-based
             // senders.
             ClientInstalledPayload payloadResult = new ClientInstalledPayload(deviceId: MsDeviceId.GetDeviceId(),
-                timestamp: UnixTimeConverter.ToUnixTimestamp(installDateTime), applicationID: (int)appInfo.AppId,
-                abGroup: abTestGroup.ABTestGroup,
+                installTime: UnixTimeConverter.ToUnixTimestamp(installDateTime), appId: appInfo.AppId,
+                abTestGroup: abTestGroup.ABTestGroup,
                 countryCode: null, referrer: referrer.Referrer, mediaSource: referrer.MediaSource,
                 medium: referrer.Medium,
-                campaign: referrer.Campaign, installationSource: "Microsoft Store",
-                applicationVersion: ApplicationUtils.GetApplicationVersion(),
+                campaign: referrer.Campaign, downloadSource: "Microsoft Store",
+                appVersion: ApplicationUtils.GetApplicationVersion(),
                 module: GetModule(),
-                eventType: "download", partner: string.Empty, target: "quarefen");
+                installationSource: "download", channel: string.Empty, analyticsProperty: "quarefen");
             return payloadResult;
         }
     }

@@ -10,6 +10,7 @@ using QuareFen.BrivoVia;
 using QuareFen.Telemetry;
 using QuareFen.Windows;
 using QuareFen.Wpf.Utils;
+using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Data;
 
 namespace MiraLor.Utils.FirstStartUpDataProvider
@@ -52,20 +53,20 @@ namespace MiraLor.Utils.FirstStartUpDataProvider
             installDataRegistries.TryReadCampaign(out string campaign);
             installDataRegistries.TryReadMediaSource(out string mediaSource);
             installDataRegistries.TryReadMedium(out string medium);
-            // Goes into eventType, while installationSource is always the fixed store name.
+            // Goes into installation_source, while download_source is always the fixed store name.
             string installationSource = installDataRegistries.ReadInstallationSource();
             
             // An empty string when no partner is known.
             string partner = partnerProvider.TryProvide(out PartnerName partnerName) ? partnerName.ToString() : string.Empty;
             
             ClientInstalledPayload payloadResult = new ClientInstalledPayload(deviceId: MsDeviceId.GetDeviceId(),
-                timestamp: UnixTimeConverter.ToUnixTimestamp(timestamp), applicationID: (int)brivoViaAppInfo.AppId,
-                abGroup: abTestGroup.ABTestGroup,
+                installTime: UnixTimeConverter.ToUnixTimestamp(timestamp), appId: brivoViaAppInfo.AppId,
+                abTestGroup: abTestGroup.ABTestGroup,
                 countryCode: countryCode, referrer: senderReferer, mediaSource: mediaSource, medium: medium,
-                campaign: campaign, installationSource: "QuareFen Store",
-                applicationVersion: ApplicationUtils.GetApplicationVersion(),
+                campaign: campaign, downloadSource: "QuareFen Store",
+                appVersion: ApplicationUtils.GetApplicationVersion(),
                 module: GetModule(),
-                eventType: installationSource, partner: partner, target: "quarefen");
+                installationSource: installationSource, channel: partner, analyticsProperty: "quarefen");
             return payloadResult;
         }
     }

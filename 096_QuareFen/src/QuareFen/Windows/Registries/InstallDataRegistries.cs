@@ -6,6 +6,7 @@ using QuareFen.Constants.Analytics;
 using QuareFen.Core;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Data;
+using QuareFen.Windows.Constants;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -372,6 +373,26 @@ namespace QuareFen.Windows.Registries
             return success ? installationSource : string.Empty;
         }
 
+        /// <summary>
+        /// The installer writes one primary analytics nickname a product ("ga4_&lt;product&gt;_primary");
+        /// empty when it wrote none. A product outside the four known ones is not supported.
+        /// </summary>
+        public string GetProductPrimaryNickName()
+        {
+            string valueName = defaultAnalyticsConfiguration.ProductName switch
+            {
+                "GalleTra" => "ga4_galletra_primary",
+                "DraraTor" => "ga4_drarator_primary",
+                "AppCenter" => "ga4_quarefen_primary",
+                "TelreZo" => "ga4_telrezo_primary",
+                var productName => throw new NotSupportedException($"Product {productName} is not yet supported."),
+            };
+
+            return RegistryStore.TryReadRegistry(RegistryHive.CurrentUser, InstallDataPerProductSubKeyPath, valueName, out string nickName)
+                ? nickName
+                : string.Empty;
+        }
+
         public bool TryReadPartner(out string partner)
         {
             return RegistryStore.TryReadRegistry(
@@ -399,14 +420,13 @@ namespace QuareFen.Windows.Registries
 
         public virtual UpdateChannel GetUpdateChannel()
         {
-            // Missing or undefined numbers fall back to STABLE, so a stale or tampered value never
-            // yields an enum outside its declared members.
+            // A missing value falls back to Release, the stable channel.
             if (TryGetUpdateChannel(productRegistryPath, out int updateChannelIntValue))
             {
                 return (UpdateChannel)updateChannelIntValue;
             }
 
-            return UpdateChannel.STABLE;
+            return UpdateChannel.Release;
         }
 
         public virtual bool TryWriteUpdateChannel(UpdateChannel updateChannel)

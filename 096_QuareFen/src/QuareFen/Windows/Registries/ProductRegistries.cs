@@ -81,7 +81,7 @@ public class ProductRegistries : IActivationKeyProvider, IActivationKeyWriter, I
 
     private readonly string productRegistryPath;
     private readonly string quarefenRegistryPath;
-    private readonly string neverOverwritablesKeyPath;
+    protected readonly string neverOverwritablesKeyPath;
 
     private readonly string product;
 

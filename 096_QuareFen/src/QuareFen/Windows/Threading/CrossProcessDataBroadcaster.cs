@@ -1,3 +1,4 @@
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks.Dataflow;
 using SharedMemory;
