@@ -90,9 +90,9 @@ namespace OfficeSuite.Translation
                 GetStatusIfNotFinished(createResult, account, token, cancellationToken),
                 progressFrom0To1, 0.12f, 0.15f, TimeSpan.FromSeconds(0.75));
 
-            // Any status other than Upload here can only be Failed, because GetStatusIfNotFinished
-            // loops until it reaches Upload or Failed.
-            if (translationResponse.Status == FileTranslateStatus.Upload)
+            // Any status other than AwaitingSourceFile here can only be Error, because GetStatusIfNotFinished
+            // loops until it reaches AwaitingSourceFile or Error.
+            if (translationResponse.Status == FileTranslateStatus.AwaitingSourceFile)
             {
                 await TaskWithProgressExecutor.ExecuteTaskWithIncrementalProgressReporting(
                     httpFileTransfer.UploadFileAsync(translationResponse.UploadUrl, sourceFile.FullName, cancellationToken),
@@ -108,7 +108,7 @@ namespace OfficeSuite.Translation
                     GetTranslationStatus(translationResponse, destinationFile, account, token, cancellationToken),
                     progressFrom0To1, 0.37f, 0.87f, TimeSpan.FromSeconds(6), 50);
                 
-                // A non-Finished status here means the loop stopped on Failed.
+                // A non-Finished status here means the loop stopped on Error.
                 if (translationResponse.Status == FileTranslateStatus.Finished)
                 {
                     await TaskWithProgressExecutor.ExecuteTaskWithIncrementalProgressReporting(
@@ -149,13 +149,13 @@ namespace OfficeSuite.Translation
         }
 
         /// <summary>
-        /// Only Finished and Failed are terminal, so any other status, including unknown ones,
+        /// Only Finished and Error are terminal, so any other status, including unknown ones,
         /// keeps polling.
         /// </summary>
         private bool IsStillTranslating(FileTranslateStatus fileTranslateStatus)
         {
             return fileTranslateStatus != FileTranslateStatus.Finished &&
-                   fileTranslateStatus != FileTranslateStatus.Failed;
+                   fileTranslateStatus != FileTranslateStatus.Error;
         }
 
         /// <summary>
@@ -165,8 +165,8 @@ namespace OfficeSuite.Translation
         private async Task<DocumentTranslationResponse> GetStatusIfNotFinished(DocumentTranslationResponse translationResponse,
             string account, string token, CancellationToken cancellationToken)
         {
-            while (translationResponse.Status != FileTranslateStatus.Upload &&
-                   translationResponse.Status != FileTranslateStatus.Failed)
+            while (translationResponse.Status != FileTranslateStatus.AwaitingSourceFile &&
+                   translationResponse.Status != FileTranslateStatus.Error)
             {
                 await Task.Delay(translationResponse.StatusPollIntervalMs, cancellationToken);
                 translationResponse = await GetStatus(account, token, translationResponse.TaskId, cancellationToken);
@@ -178,7 +178,7 @@ namespace OfficeSuite.Translation
         /// <summary>
         /// This always throws, and every failure reported by the service is classed as ServerError.
         /// </summary>
-        private void RaiseTranslationError(TranslationError error, string message)
+        private void RaiseTranslationError(OfficeSuite.BrivoVia.Data.Translation.TranslationError error, string message)
         {
             string errorDescription = $"Error: {error}, Message: {message}";
             throw new TranslationErrorException(TranslationErrorReason.ServerError, errorDescription);
@@ -189,10 +189,10 @@ namespace OfficeSuite.Translation
         {
             if (!string.IsNullOrEmpty(account) && !string.IsNullOrEmpty(token))
             {
-                return translation.CreateRequest(account, token, request, ct);
+                return translation.CreateDocumentRequest(account, token, request, ct);
             }
 
-            return translation.CreateRequest(request, ct);
+            return translation.CreateDocumentRequest(request, ct);
         }
 
         private Task<DocumentTranslationResponse> GetStatus(string account, string token,
@@ -223,11 +223,11 @@ namespace OfficeSuite.Translation
             IDictionary<string, string> targetLanguages;
             if (!string.IsNullOrEmpty(account) && !string.IsNullOrEmpty(token))
             {
-                targetLanguages = await translation.ListTargetLanguages(account, token, sourceExtension, ct);
+                targetLanguages = await translation.ListDocumentTargetLanguages(account, token, sourceExtension, ct);
             }
             else
             {
-                targetLanguages = await translation.ListTargetLanguages(sourceExtension, ct);
+                targetLanguages = await translation.ListDocumentTargetLanguages(sourceExtension, ct);
             }
             return targetLanguages;
         }

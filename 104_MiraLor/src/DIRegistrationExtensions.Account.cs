@@ -1,12 +1,26 @@
 using System;
 using System.Windows.Threading;
+using MiraLor.AppMode;
+using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
 using MiraLor.Controls.Dialogs.Login.WebLogin;
+using MiraLor.Controls.FileMenuWindow.Home;
+using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
+using MiraLor.Controls.FileMenuWindow.Settings.ViewModels;
+using MiraLor.FileOpening;
+using MiraLor.Partners;
+using MiraLor.PostLoadActions;
 using MiraLor.SingleSign;
+using MiraLor.Utils.FirstStartUpDataProvider;
+using MiraLor.ViewModels;
 using OfficeSuite.DependencyInjection;
+using OfficeSuite.TagManager.GarnoVia.Types;
 using Quarefen.PublisherStorage.Settings;
+using QuareFen.BrivoVia;
+using QuareFen.Core.Contracts;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Windows.ApplicationRestart;
 using QuareFen.Windows.SingleSign;
+using QuareFen.Windows.TagManager;
 
 namespace MiraLor
 {
@@ -53,6 +67,94 @@ namespace MiraLor
         private static void RegisterDateTimeProvider(IServiceCollection services)
         {
             services.AddSingleton<IDateTimeProvider, QuareFen.DateTimeProvider>();
+        }
+
+        /// <summary>
+        /// The tag manager's proxies, each on the rules that the updater downloads into the suite's data folder
+        /// and on this install's setup variables. The programs' tag manager configuration providers take them.
+        /// </summary>
+        public static IServiceCollection RegisterTagManagerProxyFactory(this IServiceCollection services)
+        {
+            services.AddSingleton<TagManagerProxyFactory>();
+            services.AddTransient<Func<Owned<ITagManagerProxy>>>(sp => () =>
+                Ownership.Transfer<ITagManagerProxy>(sp.GetService<TagManagerProxyFactory>().Create(PathConstants.OfficeSuiteDataDirectory)));
+            services.AddTransient<Func<ITagManagerProxy>>(sp => () =>
+                sp.GetService<TagManagerProxyFactory>().Create(PathConstants.OfficeSuiteDataDirectory));
+            return services;
+        }
+
+        private static void RegisterBanderolsPresenter(IServiceCollection services)
+        {
+            services.AddTransient<BanderolsPresenter>();
+        }
+
+        /// <summary>
+        /// The process's one account service (BrivoVia.Instance), under the interfaces that it serves, and the
+        /// applications API (the translations) on the account server's address, for the same app and device.
+        /// </summary>
+        private static void RegisterBrivoVia(IServiceCollection services)
+        {
+            services.AddSingleton<MiraLor.BrivoVia.BrivoVia>(_ => MiraLor.BrivoVia.BrivoVia.Instance);
+            services.AddSingleton<IBrivoViaService>(sp => sp.GetService<MiraLor.BrivoVia.BrivoVia>());
+            services.AddSingleton<IUserProvider>(sp => sp.GetService<IBrivoViaService>());
+            services.AddSingleton<ILoginDataProvider>(sp => sp.GetService<IBrivoViaService>());
+            services.AddSingleton(sp =>
+            {
+                var brivoVia = sp.GetService<MiraLor.BrivoVia.BrivoVia>();
+                return new OfficeSuite.BrivoVia.Contracts.EldaNixsApi(brivoVia.AppId, brivoVia.DeviceId, brivoVia.ApiUrl);
+            });
+        }
+
+        /// <summary>
+        /// A PDF or an Apple iWork file is converted into the program's own format when opened.
+        /// </summary>
+        private static void RegisterConvertOnOpen(IServiceCollection services)
+        {
+            services.AddTransient<IConversionFormatsProvider>(_ => new OfficeConversionFormats(EldaNix.ApplicationID));
+            services.AddTransient<IOpenFileConverter, OfficeOpenFileConverter>();
+        }
+
+        /// <summary>
+        /// The view models that the file menus take from the container, with the values that their callers hand in.
+        /// </summary>
+        private static void RegisterViewModels(IServiceCollection services)
+        {
+            services.AddTransient<IUpgradeButtonViewModel, UpgradeButtonViewModel>();
+            services.AddTransient<Func<bool, FileMenuSettingsViewModel>>(
+                provider => enableReceiveNotificationsOption => provider.GetService<FileMenuSettingsViewModel>(DependencyOverride.With(enableReceiveNotificationsOption)));
+            services.AddTransient<Func<string, SaveAsLocalViewModel>>(
+                provider => root => provider.GetService<SaveAsLocalViewModel>(DependencyOverride.With(root)));
+        }
+
+        /// <summary>
+        /// The first start-up's time is the real clock's when it is first recorded.
+        /// </summary>
+        private static void RegisterFirstStartupSeed(IServiceCollection services)
+        {
+            services.AddTransient<IFirstStartupDateTimeSeed, FirstStartupDateTimeSeed>();
+        }
+
+        /// <summary>
+        /// One functionality support for the process: a key-required retail install offers monetization, the drive
+        /// and the account only in a premium mode that is not one-off; every other install (the store's has no
+        /// partner) offers them always.
+        /// </summary>
+        private static void RegisterSideLoadingAndDesktopFunctionalitySupport(IServiceCollection services)
+        {
+            services.AddSingleton<IFunctionalitySupport>(sp => sp.GetService<IPartnerProvider>().IsPartner(PartnerName.KeyRequiredRetail)
+                ? new KeyRequiredRetailFunctionalitySupport(sp.GetService<IApplicationMode>())
+                : new FunctionalitySupport(sp.GetService<IApplicationMode>()));
+        }
+
+        /// <summary>
+        /// Files are opened in the main window; a folder's files are chosen with the main window's open filter.
+        /// </summary>
+        private static void RegisterFileOpeners(IServiceCollection services)
+        {
+            services.AddTransient<ILocalFileOpener, LocalFileOpener>();
+            services.AddTransient<IDirectoryFileOpener>(sp => new DirectoryFileOpener(
+                () => (System.Windows.Application.Current.MainWindow.DataContext as OfficeWindowViewModel)?.FileOpenExtensions(),
+                sp.GetService<ILocalFileOpener>()));
         }
     }
 }

@@ -15,9 +15,9 @@ public class OfficeConversionFormats(ApplicationID applicationID) : IConversionF
 	{
 		get => applicationID switch
 		{
-			ApplicationID.Word => ".docx",
-			ApplicationID.Excel => ".xlsx",
-			ApplicationID.PowerPoint => ".pptx",
+			ApplicationID.Documents => ".docx",
+			ApplicationID.Sheets => ".xlsx",
+			ApplicationID.Slides => ".pptx",
 			_ => string.Empty,
 		};
 	}
@@ -25,9 +25,9 @@ public class OfficeConversionFormats(ApplicationID applicationID) : IConversionF
 	{
 		get => applicationID switch
 		{
-			ApplicationID.Word => new string[] { ".pages", ".pages.zip" },
-			ApplicationID.Excel => new string[] { ".numbers" },
-			ApplicationID.PowerPoint => new string[] { ".key" },
+			ApplicationID.Documents => new string[] { ".pages", ".pages.zip" },
+			ApplicationID.Sheets => new string[] { ".numbers" },
+			ApplicationID.Slides => new string[] { ".key" },
 			_ => Array.Empty<string>(),
 		};
 	}
@@ -38,17 +38,17 @@ public class OfficeConversionFormats(ApplicationID applicationID) : IConversionF
 	/// </summary>
 	public PDFExportFormat? ConvertFromPdfFormat
 	{ get => applicationID switch {
-		ApplicationID.Word => PDFExportFormat.DOCX,
-		ApplicationID.Excel => PDFExportFormat.XLSX,
+		ApplicationID.Documents => PDFExportFormat.DOCX,
+		ApplicationID.Sheets => PDFExportFormat.XLSX,
 		_ => null
 	  };
 	}
 
 	public AppleIWorkFileExportFormat? AppleiWorkFileExportFormat
 	{ get => applicationID switch {
-			ApplicationID.Word => AppleIWorkFileExportFormat.DOCX,
-			ApplicationID.Excel => AppleIWorkFileExportFormat.XLSX,
-			ApplicationID.PowerPoint => AppleIWorkFileExportFormat.PPTX,
+			ApplicationID.Documents => AppleIWorkFileExportFormat.DOCX,
+			ApplicationID.Sheets => AppleIWorkFileExportFormat.XLSX,
+			ApplicationID.Slides => AppleIWorkFileExportFormat.PPTX,
 			_ => null
 	} ;
 	}

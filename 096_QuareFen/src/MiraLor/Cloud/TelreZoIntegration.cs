@@ -156,7 +156,7 @@ namespace MiraLor.Cloud
         private Task StatPackageTelreZo()
         {
             var appClrBridgeProtocolLauncher = new ProtocolLauncher();
-            return appClrBridgeProtocolLauncher.Launch(QuareFen.Modules.Modules.TelreZo);
+            return appClrBridgeProtocolLauncher.Launch(QuareFen.Modules.Modules.Drive);
         }
 
         private void StartDesktopTelreZo()

@@ -1,17 +1,16 @@
 using MiraLor.Cloud;
-using QuareFen.Ipc;
 using System;
+using System.ServiceModel;
 using System.Threading.Tasks;
 using QuareFen.Logging;
 using System.Threading;
-using Synchronizer.Ipc.Contracts;
+using SyncService = Synchronizer.WCF.Contracts;
 using QuareFen.Windows;
-using Synchronizer.Ipc.Contracts.EndPoints;
 
 namespace MiraLor.WCF
 {
     /// <summary>
-    /// Wraps each query to the local sync service in a fresh pipe client; a false result means the
+    /// Wraps each query to the local sync service in a fresh named-pipe client; a false result means the
     /// call did not run, failed or was skipped because sync is paused, never that the service
     /// answered "no".
     /// </summary>
@@ -29,7 +28,7 @@ namespace MiraLor.WCF
             if (!string.IsNullOrWhiteSpace(account) && !string.IsNullOrWhiteSpace(filePath))
             {
                 result = await CallService<SyncedFileResponce>(async (client) => {
-                    callResult = await client.GetSyncedFileByPath(account, filePath, cancellationToken);
+                    callResult = ToResponce(client.GetSyncedFileByPath(account, filePath));
                     }, cancellationToken);
             }
             return new Result<SyncedFileResponce>(result, callResult);
@@ -45,7 +44,7 @@ namespace MiraLor.WCF
             if (!string.IsNullOrWhiteSpace(account) && !string.IsNullOrWhiteSpace(filePath) && serviceIsCompatible)
             {
                 result = await CallService<SyncedFileResponce>(async (client) => {
-                    callResult = await client.GetLastKnownSyncedFileByPath(account, filePath, cancellationToken);
+                    callResult = ToResponce(client.GetLastKnownSyncedFileByPath(account, filePath));
                     }, cancellationToken);
             }
             return new Result<SyncedFileResponce>(result, callResult);
@@ -59,7 +58,7 @@ namespace MiraLor.WCF
             if (!string.IsNullOrWhiteSpace(account) && !string.IsNullOrWhiteSpace(key) && serviceIsCompatible)
             {
                 result = await CallService<SyncedFileResponce>(async (client) => {
-                    callResult = await client.GetSyncedFileByKey(account, key, cancellationToken);
+                    callResult = ToResponce(client.GetSyncedFileByKey(account, key));
                     }, cancellationToken);
             }
             return new Result<SyncedFileResponce>(result, callResult);
@@ -69,7 +68,7 @@ namespace MiraLor.WCF
         {
             ProfileResponce callResult = null;
             bool result = await CallService<ProfileResponce>(async (client) => {
-                callResult = await client.GetUserData(cancellationToken);
+                callResult = new ProfileResponce { SyncRoot = client.GetUserData()?.SyncRoot };
                 },cancellationToken);
             return new Result<ProfileResponce>(result, callResult);
         }
@@ -81,7 +80,7 @@ namespace MiraLor.WCF
             // reports failure here.
             SyncPausedResponce callResult = new SyncPausedResponce();
             bool result = await CallService<SyncPausedResponce>(async (client) => {
-                callResult = await client.IsSyncPaused(cancellationToken);
+                callResult = new SyncPausedResponce { SyncPaused = client.IsSyncPaused() };
                 },cancellationToken);
             return new Result<SyncPausedResponce>(result, callResult);
         }
@@ -90,11 +89,11 @@ namespace MiraLor.WCF
         {
             // Version -1 stands for "unknown" and fails the compatibility check unless the call
             // succeeds and overwrites it.
-            var serviceVersion = new VersionResponce(){Version=-1L};
+            long serviceVersion = -1L;
             bool isSuccess = await CallService<long>(async (client) => {
-                    serviceVersion = await client.GetVersion(cancellationToken);
+                    serviceVersion = client.GetVersion();
                 },cancellationToken);
-            return (isSuccess, serviceVersion.Version);
+            return (isSuccess, serviceVersion);
         }
 
         public async Task<bool> IsServiceCompatible(CancellationToken cancellationToken)
@@ -110,19 +109,19 @@ namespace MiraLor.WCF
         }
 
         /// <summary>
-        /// Packaged and desktop installs of the drive app listen on different pipe names, so the
-        /// deployment type picks the name.
+        /// Packaged and desktop installs of the drive app listen on different pipe addresses, so the
+        /// deployment type picks the address.
         /// </summary>
-        protected virtual IServiceConfiguration GetServiceConfig()
+        protected virtual SyncService.IServiceConguration GetServiceConfig()
         {
-            IServiceConfiguration config;
+            SyncService.IServiceConguration config;
             if (DeploymentTypeDetector.DeploymentType.IsPackage())
             {
-                config = new ServiceConfiguration("TelreZo_SyncedFilesPackagePipe");
+                config = new SyncService.UwpServiceConfiguration();
             }
             else
             {
-                config = new ServiceConfiguration("TelreZo_SyncedFilesDesktopPipe");
+                config = new SyncService.WpfServiceConfiguration();
             }
             return config;
         }
@@ -132,17 +131,16 @@ namespace MiraLor.WCF
         /// is paused, and skips the action while it is; exceptions are logged and swallowed,
         /// including cancellation, so callers only see false.
         /// </summary>
-        async Task<bool> CallService<T>(Func<TelreZoServiceClient, Task> action, CancellationToken cancellationToken)
+        async Task<bool> CallService<T>(Func<SyncService.TelreZoServiceClient, Task> action, CancellationToken cancellationToken)
         {
             using (var client = Create())
             {
                 bool actionCalled = false;
                 try
                 {
-                    await client.ConnectAsync(cancellationToken);
-                    var pauseInfo = await client.IsSyncPaused(cancellationToken);
+                    await Task.Run(client.Open, cancellationToken);
 
-                    if (!pauseInfo.SyncPaused)
+                    if (!client.IsSyncPaused())
                     {
                         await action(client);
                         // Set only after the action completes, so an exception inside it still
@@ -150,23 +148,40 @@ namespace MiraLor.WCF
                         actionCalled = true;
                     }
                 }
-                catch (IpcException ex)
+                catch (CommunicationException ex)
                 {
                     Log.WriteDebug("TelreZoServiceWrapper", "Failed to call TelreZoService!",  ex);
+                    // A faulted channel would throw again when the using block closes it.
+                    client.Abort();
                 }
                 catch (Exception)
                 {
                     Log.WriteDebug("TelreZoServiceWrapper", "Failed to call TelreZoService!");
+                    client.Abort();
                 }
                 return actionCalled;
             }
         }
 
-        TelreZoServiceClient Create()
+        SyncService.TelreZoServiceClient Create()
         {
-            var config = GetServiceConfig();
-            var pipeNameProvider = new UserPipeNameProvider();
-            return new TelreZoServiceClient(config, pipeNameProvider);
+            return new SyncService.TelreZoServiceClient(GetServiceConfig());
+        }
+
+        /// <summary>
+        /// The service's file as the other apps take it: its modification time as a Unix timestamp.
+        /// </summary>
+        static SyncedFileResponce ToResponce(SyncService.DataContracts.SyncedFile file)
+        {
+            return file == null ? null : new SyncedFileResponce
+            {
+                Account = file.Account,
+                Key = file.Key,
+                Path = file.Path,
+                HeadRevision = file.HeadRevision,
+                Modified = OfficeSuite.BrivoVia.Conversions.UnixTimeConverter.ToUnixTimestamp(file.Modified),
+                CloudPath = file.CloudPath,
+            };
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using QuareFen;
 using QuareFen.Core;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;

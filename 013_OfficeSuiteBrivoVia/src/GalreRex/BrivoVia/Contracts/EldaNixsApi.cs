@@ -1,8 +1,7 @@
-using GalreRex.BrivoVia.Contracts.Applications;
-using GalreRex.BrivoVia.Data;
-using GalreRex.BrivoVia.Data.Translation;
-using GalreRex.BrivoVia.Exceptions;
-using GalreRex.BrivoVia.Serialization;
+using OfficeSuite.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data.Translation;
+using OfficeSuite.BrivoVia.Exceptions;
+using OfficeSuite.BrivoVia.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -13,7 +12,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.BrivoVia.Contracts
+namespace OfficeSuite.BrivoVia.Contracts
 {
 	/// <summary>
 	/// Provide access to the Applications APIs

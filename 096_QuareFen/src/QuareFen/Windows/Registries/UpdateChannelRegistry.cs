@@ -3,6 +3,7 @@ using QuareFen.Configuration.Installer;
 using QuareFen.Constants;
 using QuareFen.Platform;
 using QuareFen.Utils;
+using QuareFen.Windows.Constants;
 using System;
 
 namespace QuareFen.Windows.Registries;
@@ -56,8 +57,8 @@ public sealed class UpdateChannelRegistry
             return channel;
         }
 
-        // Missing, non-DWORD or undefined values all fall back to Stable.
-        return UpdateChannel.Stable;
+        // Missing, non-DWORD or undefined values all fall back to Release.
+        return UpdateChannel.Release;
     }
 
     public bool TryWrite(UpdateChannel updateChannel)
@@ -76,7 +77,7 @@ public sealed class UpdateChannelRegistry
 
     private static bool TryReadFrom(string keyPath, out UpdateChannel updateChannel)
     {
-        updateChannel = UpdateChannel.Stable;
+        updateChannel = UpdateChannel.Release;
         try
         {
             using RegistryKey? key = Registry.CurrentUser.OpenSubKey(keyPath, writable: false);

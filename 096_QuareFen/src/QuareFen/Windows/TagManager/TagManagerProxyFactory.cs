@@ -38,7 +38,7 @@ public sealed class TagManagerProxyFactory
     private readonly IDeviceIdService deviceIdService;
     private readonly IPermileProvider permileProvider;
     private readonly IInstallDataRegistries installDataRegistries;
-    private readonly IQuarefenRegistries registries;
+    private readonly QuareFen.Windows.Registries.ProductRegistries registries;
     private readonly IFourLetterLanguageProvider languageProvider;
     private readonly IPartnerProvider partnerProvider;
     private readonly ISingleAppChecker singleAppChecker;
@@ -64,7 +64,7 @@ public sealed class TagManagerProxyFactory
         IDeviceIdService deviceIdService,
         IPermileProvider permileProvider,
         IInstallDataRegistries installDataRegistries,
-        IQuarefenRegistries registries,
+        QuareFen.Windows.Registries.ProductRegistries registries,
         IFourLetterLanguageProvider languageProvider,
         IPartnerProvider partnerProvider,
         ISingleAppChecker singleAppChecker,
@@ -151,9 +151,8 @@ public sealed class TagManagerProxyFactory
                 () => QuareFen.Utils.ApplicationVersion.GetCurrentApplicationVersion().Build.ToString()),
             permile: this.Seed("permile", () => this.permileProvider.Provide(1000), UnknownPermile),
             deviceId: this.RequiredSeed("device id", () => this.deviceIdService.GetDeviceId()),
-            operatingSystemVersionBuild: operatingSystemVersionBuild,
-            operatingSystemVersionRevision: operatingSystemVersionRevision,
-            isSingleModule: false);
+            osBuildNumber: operatingSystemVersionBuild,
+            osRevision: operatingSystemVersionRevision);
 
         // The recorded start date, or now when none was recorded.
         setupVariables.AddStartDate(
