@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 
 namespace QuareFen.Wpf.Windows
 {
@@ -27,5 +28,34 @@ namespace QuareFen.Wpf.Windows
         /// Tells the host that a modal dialog of the tab opened (true) or closed (false).
         /// </summary>
         public static Action<bool> ModalReporter { get; set; }
+
+        /// <summary>
+        /// True while this process runs as a tab whose content a host has taken.
+        /// </summary>
+        public static bool IsInTabHostContext => IsEmbeddedTabLaunch && ContentHandle != IntPtr.Zero;
+
+        /// <summary>
+        /// Whether the host shows this tab; a program that is no tab is always shown.
+        /// </summary>
+        public static bool IsPresented { get; set; } = true;
+
+        /// <summary>
+        /// Raised when the host's window loses the activation.
+        /// </summary>
+        public static event EventHandler Deactivated;
+
+        /// <summary>
+        /// Raised when the host shows or hides the tab (IsPresented).
+        /// </summary>
+        public static event EventHandler PresentationChanged;
+
+        /// <summary>
+        /// A dialog that the user did not ask for shows only over a window that the user sees: never
+        /// over a tab that its host hides.
+        /// </summary>
+        public static bool CanShowAutomaticDialog(Window owner)
+        {
+            return owner != null && (!IsInTabHostContext || IsPresented);
+        }
     }
 }
