@@ -12,5 +12,7 @@ namespace System
         public static double Clamp(this double value, double min, double max) => value < min ? min : value > max ? max : value;
 
         public static decimal Clamp(this decimal value, decimal min, decimal max) => value < min ? min : value > max ? max : value;
+
+        public static int Clamp(this int value, int min, int max) => value < min ? min : value > max ? max : value;
     }
 }

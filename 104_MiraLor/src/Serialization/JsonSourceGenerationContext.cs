@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 using QuareFen.Wpf.Controls.Popups.Helpers;
+using DocumentLibrary;
 using MiraLor.AutoUpdate;
+using MiraLor.Controls;
 using MiraLor.Models;
 using MiraLor.Settings;
 
@@ -18,4 +20,5 @@ namespace MiraLor.Serialization;
 [JsonSerializable(typeof(List<ThemeColorSetSettings2>))]
 [JsonSerializable(typeof(List<ThemeFontSetSettings2>))]
 [JsonSerializable(typeof(UpdateInfo))]
+[JsonSerializable(typeof(Dictionary<InkBrushType, List<PersistedInkBrush>>))]
 public partial class JsonSourceGenerationContext : JsonSerializerContext;

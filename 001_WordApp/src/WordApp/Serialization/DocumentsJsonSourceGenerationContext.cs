@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
+using MiraLor.ModulesAdapters.Core.Definitions;
 using MiraLor.Settings;
 
 namespace WordApp.Serialization
@@ -9,6 +10,7 @@ namespace WordApp.Serialization
     /// drops every context when two share a class name.
     /// </summary>
     [JsonSerializable(typeof(List<ICaptionSettings>))]
+    [JsonSerializable(typeof(DialogProofOptionsSettings2))]
     public partial class DocumentsJsonSourceGenerationContext : JsonSerializerContext
     {
     }

@@ -1,3 +1,6 @@
+using System.Windows.Media;
+using DocumentLibrary;
+
 namespace MiraLor.Controls;
 
 internal class CalligraphicPenBrushViewModel : InkBrushViewModel

@@ -1,3 +1,7 @@
+using System.Windows.Media;
+using DocumentLibrary;
+using Color = System.Windows.Media.Color;
+
 namespace MiraLor.Controls;
 
 internal class HighlighterBrushViewModel : InkBrushViewModel

@@ -1,9 +1,15 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using Color = System.Windows.Media.Color;
 using System.Windows.Input;
 using CommonServiceLocator;
+using DocumentLibrary;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Serialization;
 using OfficeSuite.Settings;
+using MiraLor.Serialization;
 using Prism.Commands;
 
 namespace MiraLor.Controls;

@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using DocumentLibrary;
+using Color = System.Windows.Media.Color;
 using Prism.Commands;
 
 namespace MiraLor.Controls

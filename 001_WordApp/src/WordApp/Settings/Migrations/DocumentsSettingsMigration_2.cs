@@ -86,7 +86,7 @@ internal class DocumentsSettingsMigration_2 : DynamicSettingsMigration
         }
         // A null source map clears Brushes instead of storing an empty map.
         readOnly.Brushes = !values.IsNull() 
-            ? ObjectSerializer.SerializeToJson(values, MiraLor.Controls.JsonSourceGenerationContext.Default.DictionaryInkBrushTypeListPersistedInkBrush)
+            ? ObjectSerializer.SerializeToJson(values, MiraLor.Serialization.JsonSourceGenerationContext.Default.DictionaryInkBrushTypeListPersistedInkBrush)
             : null;
         settingsRepository.Write(readOnly);
     }

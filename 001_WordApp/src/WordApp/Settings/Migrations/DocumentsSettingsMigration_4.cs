@@ -72,7 +72,7 @@ namespace WordApp.Settings.Migrations
                             obsoleteSettings.SpellingOptionsSettingsList,
                         // LocalizedWordCount not required.
                     },
-                    WordApp.Serialization.JsonSourceGenerationContext.Default
+                    WordApp.Serialization.DocumentsJsonSourceGenerationContext.Default
                     .DialogProofOptionsSettings2);
 
             sharedSettings.DialogProofOptionsSettings =
