@@ -13,6 +13,7 @@ using MiraLor.EbookReader;
 using MiraLor.Logging;
 using MiraLor.BrivoVia;
 using MiraLor.RecentFiles.DataFilters;
+using QuareFen.Presentation.RecentFiles;
 using MiraLor.ResourceManagement;
 using MiraLor.Tips;
 using MiraLor.ViewModels;
@@ -123,7 +124,7 @@ namespace PDFEditorApp
             PDF.Module.Startup(PDFApplication.Environment);
             AppStartupInfo.RecordCheckpoint("PDF.Module.Startup");
 
-            MiraLor.EldaNix.SetApplicationID(ApplicationID.PDFExtra);
+            MiraLor.EldaNix.SetApplicationID(ApplicationID.PDF_Extra);
             MiraLor.EldaNix.SetApplicationName("PDF Extra");
             MiraLor.EldaNix.SetApplicationIconName("PDFExtra.ico");
             MiraLor.EldaNix.SetDefaultFileTypeIconName("PDFExtraDefaultFileType.ico");
@@ -140,13 +141,8 @@ namespace PDFEditorApp
             // the extensions added below apply to all of them.
             var recentFileFilter = new RecentFileFilter("pdfs");
 
-            var fileTransfer = ServiceLocator.Current.GetInstance<IHttpFileTransfer>();
-
             recentFileFilter.AddSupportedExtensions(PdfSupportedExtensions.AllSupportedExtensions);
-
-            var telreZoIntegration = ServiceLocator.Current.GetInstance<ITelreZoIntegration>();
             return new RecentFilesViewModel(
-                Messenger,
                 BrivoVia.Instance,
                 recentFileFilter,
                 user => new MiraLor.RecentFiles.ViewModels.RecentFilesService(
@@ -154,8 +150,7 @@ namespace PDFEditorApp
                     ServiceLocator.Current.GetInstance<IRecentFilesRepository>(),
                     BrivoVia.Instance,
                     recentFileFilter,
-                    new Logger()),
-                fileTransfer, telreZoIntegration);
+                    new Logger()));
         }
 
         protected override void OnExit(ExitEventArgs e)

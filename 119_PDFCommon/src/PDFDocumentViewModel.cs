@@ -46,6 +46,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Annotation = PDF.Controls.Annotations.Annotation;
+using Page = PDF.Page;
 
 namespace PDFCommon
 {
@@ -778,7 +779,7 @@ namespace PDFCommon
 			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
-		protected override Task SaveCopyAsync(string fileName, string fileType)
+		protected override Task SaveCopyCoreAsync(string fileName, string fileType)
 		{
 			var fileinfo = new System.IO.FileInfo(fileName);
 

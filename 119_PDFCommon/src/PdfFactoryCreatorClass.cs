@@ -24,9 +24,9 @@ namespace PDFCommon
             return new PdfFileMenuPrintSettings();
         }
 
-        public override FileMenuPrintViewModel CreateFileMenuPrintViewModel()
+        public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode)
         {
-            return new PdfPrintViewModel();
+            return new PdfPrintViewModel(applicationMode);
         }
 
         public override UserControl CreateFileMenuPrintPreview()

@@ -15,7 +15,6 @@ using PDFCommon.ViewModels;
 using PDFCommon.ViewModels.FileMenu.Settings;
 using PDFViewerApp.DIConfig;
 using PDFViewerApp.LockedFeatures;
-using PDFViewerApp.Window;
 using MiraLor;
 using MiraLor.Cloud;
 using MiraLor.CommandLine.Commands;
@@ -28,6 +27,7 @@ using MiraLor.BrivoVia;
 using MiraLor.RecentFiles;
 using MiraLor.RecentFiles.DataFilters;
 using MiraLor.RecentFiles.ViewModels;
+using QuareFen.Presentation.RecentFiles;
 using MiraLor.ResourceManagement;
 using MiraLor.TagManager.Providers.Translation;
 using MiraLor.ViewModels;
@@ -119,7 +119,7 @@ namespace PDFViewerApp
             PDF.Module.Startup((PDF.Environment)PDFApplication.Environment);
             AppStartupInfo.RecordCheckpoint("PDF.Module.Startup");
 
-            MSApp.SetApplicationID(ApplicationID.PdfViewer);
+            MSApp.SetApplicationID(ApplicationID.PDF);
             MSApp.SetApplicationName("OfficeSuite PDF");
             MSApp.SetApplicationIconName("PDFReader.ico");
 
@@ -138,13 +138,10 @@ namespace PDFViewerApp
 
             pdfRecentFileFilter.AddSupportedExtensions(PdfSupportedExtensions.AllSupportedExtensions);
 
-            var telreZoIntegration = ServiceLocator.Current.GetInstance<ITelreZoIntegration>();
-            var httpFileTransfer = ServiceLocator.Current.GetInstance<IHttpFileTransfer>();
-
             // The same filter is given to the view model and to every service, so both limit
             // themselves to PDF extensions. The factory builds a new service for each user and
             // resolves the repository on each call.
-            return new RecentFilesViewModel(Messenger, BrivoVia.Instance, pdfRecentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, pdfRecentFileFilter, new Logger()), httpFileTransfer, telreZoIntegration);
+            return new RecentFilesViewModel(BrivoVia.Instance, pdfRecentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, pdfRecentFileFilter, new Logger()));
         }
         #endregion
 

@@ -46,7 +46,7 @@ namespace PDFCommon.ViewModels
 
         #region Constructor
 
-        public PdfPrintViewModel()
+        public PdfPrintViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode) : base(applicationMode)
         {
             PropertyChanged += OnPaperSizeChanged;
 

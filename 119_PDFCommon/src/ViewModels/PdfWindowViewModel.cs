@@ -40,7 +40,7 @@ namespace PDFCommon.ViewModels
         /// </summary>
         public override bool IsEnabledCompress => (Document as PdfDocumentViewModel)?.SupportReduceFileSize ?? false;
 
-        protected override string DriveRecentFilesApplicationName => "pdfs";
+        protected internal override string DriveRecentFilesApplicationName => "pdfs";
 
         protected override OfficeDocumentViewModel CreateDocumentViewModel(DocumentViewModelDependencies dependencies)
         {
@@ -55,7 +55,7 @@ namespace PDFCommon.ViewModels
             return $"{LocalizersRegistry.Localize("OpenFileDialogFilterPDF")}|{LocalizersRegistry.Localize("OpenFileDialogFilterAllFiles")}";
         }
 
-        protected override IEnumerable<string> SaveExtensionsKeys()
+        protected internal override IEnumerable<string> SaveExtensions()
         {
             // PDF is the only save format offered.
             return new List<string>() { "SaveFileDialogFilterPDF" };
