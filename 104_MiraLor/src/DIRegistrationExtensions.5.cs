@@ -114,7 +114,7 @@ namespace MiraLor
 
                 services.AddTransient<IGoPremiumConfigurationProvider, DraraTorTagManagerConfigProvider>();
 
-                services.AddTransient<IMultiplePlansConfigProvider, DraraTorTagManagerConfigProvider>();
+                services.AddTransient<MiraLor.Controls.Dialogs.MultiplePlans.IMultiplePlansConfigProvider, DraraTorTagManagerConfigProvider>();
 
                 services.AddTransient<ITrialConfigurationProvider, DraraTorTagManagerConfigProvider>();
 

@@ -1,9 +1,13 @@
 using System;
 using QuareFen.BrivoVia;
 using MiraLor.AppMode;
+using MiraLor.Banderols.UI;
+using MiraLor.BrivoVia.Upgrade;
+using MiraLor.BrivoVia.Upgrade.Partners;
 using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
+using MiraLor.PostLoadActions;
 using OfficeSuite.DependencyInjection;
 
 namespace MiraLor
@@ -49,6 +53,29 @@ namespace MiraLor
             services.AddSingleton<ApplicationMode>();
             services.AddSingleton<IApplicationModeViewModel>(sp => sp.GetService<ApplicationMode>());
             services.AddSingleton<IApplicationMode>(sp => sp.GetService<ApplicationMode>());
+        }
+
+        /// <summary>
+        /// One banderols view model for the process; its trial banderols count the days on the
+        /// machine's clock.
+        /// </summary>
+        private static void RegisterWpfBanderolsViewModel(IServiceCollection services)
+        {
+            services.AddSingleton<WpfBanderolsViewModel>();
+        }
+
+        /// <summary>
+        /// Outside the store an upgrade goes through the partner's or the web cart.
+        /// </summary>
+        private static void RegisterSideLoadingAndDesktopUpgrader(IServiceCollection services)
+        {
+            services.AddTransient<IUpgrader, PartnerDraraTorUpgraderViewModel>();
+        }
+
+        private static void RegisterSideloadingPostLoadActionsDirectorFactory(IServiceCollection services, bool subscribeForPromotions)
+        {
+            services.AddSingleton<IPostLoadActionsDirectorSettings>(new PostLoadActionsDirectorSettings(subscribeForPromotions));
+            services.AddTransient<IPostLoadActionsDirectorFactory, DraraTorSideloadingPostloadActionsDirectorFactory>();
         }
 
         /// <summary>

@@ -155,7 +155,7 @@ namespace MiraLor.Banderols.UI
                 // premium.
                 if (!args.OldMode.HasExpiringSubscriptions && args.NewMode.HasExpiringSubscriptions && args.NewMode.IsPremium)
                 {
-                    if (applicationMode.TryGetLatestExpiringSubscription(out QuareFen.BrivoVia.Data.ExpiringSubscriptionData subscriptionData))
+                    if (applicationMode.TryGetLatestExpiringSubscription(out OfficeSuite.BrivoVia.Data.ExpiringSubscription subscriptionData))
                     {
                         var daysUntil = new DateTimeCalculator(dateTimeProvider).TotalDaysUntil(subscriptionData.ExpirationTime);
                         // The cast truncates toward zero. For example, 13.9 days gives 13 and

@@ -22,7 +22,7 @@ abstract class StandaloneTrialBanderolViewModelBase : BanderolViewModel
         this.mainWindowActivity = mainWindowActivity;
         this.upgrader = upgrader;
         // Remaining days are measured in fractional days against expirationTime.
-        timeCalculator = new DateTimeCalculatorFactory().Create();
+        timeCalculator = new DateTimeCalculator(new QuareFen.DateTimeProvider());
         UpgradeCommand = new DelegateCommand(Upgrade);
         // The title is recomputed each time the main window is activated, so the day count stays
         // current while the app stays open; OnClosed removes this handler.

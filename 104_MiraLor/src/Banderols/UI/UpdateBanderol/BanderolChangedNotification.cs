@@ -29,7 +29,7 @@ public class BanderolChangedNotification : IDisposable
     {
         // The sending process does not handle its own message, so only other processes raise the
         // event.
-        crossProcessDataBroadcaster.Send(SearchingStatusMessage, handleMessageAlsoInCurrentProcess: false);
+        crossProcessDataBroadcaster.Send(SearchingStatusMessage, broadcastToSelf: false);
     }
 
     #region IDisposable Support
@@ -63,7 +63,7 @@ public class BanderolChangedNotification : IDisposable
             // The event is raised on the dispatcher, since messages can arrive on another thread.
             dispatcher.InvokeAsync(() =>
             {
-                Volatile.Read(in SearchingStatusChanged)?.Invoke(this, EventArgs.Empty);
+                Volatile.Read(ref SearchingStatusChanged)?.Invoke(this, EventArgs.Empty);
             });
         }
     }

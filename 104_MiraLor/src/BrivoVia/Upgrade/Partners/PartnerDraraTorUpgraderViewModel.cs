@@ -82,10 +82,9 @@ namespace MiraLor.BrivoVia.Upgrade.Partners
 
             // Without an active standalone trial with a ValidTo, the plain configured URL is
             // opened.
-            if (applicationMode.TryGetStandaloneTrial(out QuareFen.BrivoVia.Data.SubscriptionData trial) && trial.ValidTo.HasValue)
+            if (applicationMode.TryGetStandaloneTrial(out OfficeSuite.BrivoVia.Data.SubscriptionResult trial) && trial.ValidTo.HasValue)
             {
-                Controls.Dialogs.Trial.DateTimeCalculatorFactory calculatorFactory = new();
-                double daysUntilExpiration = calculatorFactory.Create().TotalDaysUntil(trial.ValidTo.Value);
+                double daysUntilExpiration = new Controls.Dialogs.Trial.DateTimeCalculator(new QuareFen.DateTimeProvider()).TotalDaysUntil(trial.ValidTo.Value);
                 // E.g. 1.5 days left with a high threshold of 2 gives the high discount code.
                 RemainingDaysDiscountInfo discountInfo = remainingDaysHelper.GetDiscount(daysUntilExpiration, config);
                 // An empty code or zero percent leaves the URL unchanged.
