@@ -79,6 +79,41 @@ public partial class ExcelLib {
     bool ret = ExcelLibPINVOKE.SupportsEncoding(encodingName);
     return ret;
   }
+
+  public static bool ProtectionForbidsSetActiveCellText() {
+    bool ret = ExcelLibPINVOKE.ProtectionForbidsSetActiveCellText();
+    return ret;
+  }
+
+  public static bool PivotTableForbidsSetActiveCellText() {
+    bool ret = ExcelLibPINVOKE.PivotTableForbidsSetActiveCellText();
+    return ret;
+  }
+
+  public static bool IsActiveSheetProtected() {
+    bool ret = ExcelLibPINVOKE.IsActiveSheetProtected();
+    return ret;
+  }
+
+  public static SheetProtectionOptions SheetProtectionOptions() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.SheetProtectionOptions();
+    SheetProtectionOptions ret = (cPtr == global::System.IntPtr.Zero) ? null : new SheetProtectionOptions(cPtr, true);
+    return ret;
+  }
+
+  public static global::System.Collections.Generic.List<string> UndoCommandNames {
+    get {
+      string[] ret = ExcelLibPINVOKE.UndoCommandNames_get();
+      return new global::System.Collections.Generic.List<string>(ret);
+    }
+  }
+
+  public static int UndoPosition {
+    get {
+      int ret = ExcelLibPINVOKE.UndoPosition_get();
+      return ret;
+    }
+  }
 }
 
 }

@@ -208,6 +208,31 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DocEventData_col1_get")]
   public static extern int DocEventData_col1_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ProtectionForbidsSetActiveCellText")]
+  public static extern bool ProtectionForbidsSetActiveCellText();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotTableForbidsSetActiveCellText")]
+  public static extern bool PivotTableForbidsSetActiveCellText();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveSheetProtected")]
+  public static extern bool IsActiveSheetProtected();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SheetProtectionOptions")]
+  public static extern IntPtr SheetProtectionOptions();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_SheetProtectionOptions")]
+  public static extern void delete_SheetProtectionOptions(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SheetProtectionOptions_PivotTables_get")]
+  public static extern bool SheetProtectionOptions_PivotTables_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_UndoCommandNames_get")]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)]
+  public static extern string[] UndoCommandNames_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_UndoPosition_get")]
+  public static extern int UndoPosition_get();
 }
 
 }

@@ -545,7 +545,7 @@ namespace Spreadsheet.EventSources
         #region Structured Table
 
         internal static event StructuredTableChangedEventHandler StructuredTableChanged;
-        internal static void OnStructuredTableChanged(ExcelViewerBridge sender, IntEventArgs args)
+        internal static void OnStructuredTableChanged(object sender, IntEventArgs args)
         {
             if (StructuredTableChanged != null)
                 StructuredTableChanged(sender, args);

@@ -43,6 +43,10 @@ public static class IApplicationSettingsExtensions
             }
         }, observeOnSynchronizationContext);
 
+    public static IApplicationSettings Read(this ISettingsRepository repository) => repository.Read<IApplicationSettings>();
+
+    public static IDisposable SubscribeForNotifications(this ISettingsRepository repository, Action<IEnumerable<string>> action, SynchronizationContext observeOnSynchronizationContext = null) => repository.SubscribeForNotifications<IApplicationSettings>(action, observeOnSynchronizationContext);
+
     public static void Write(this ISettingsRepository repository, IApplicationSettings settings) => repository.Store<IApplicationSettings>(settings, settingsFactory);
 
     public static void Write(this ISettingsRepository repository, Action<IApplicationSettings> action, DataLoadingMode dataLoadingMode) => repository.LoadAndStore(action, settingsFactory, dataLoadingMode);
