@@ -16,5 +16,7 @@ namespace MiraLor
         public static MiraLor.OfficeSuiteUrl.IOfficeSuiteUrlBuilder OfficeSuiteBuilder => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.OfficeSuiteUrl.IOfficeSuiteUrlBuilder>();
 
         public static QuareFen.Constants.AppInfo.BrivoViaAppInfo AppInfo => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Constants.AppInfo.BrivoViaAppInfo>();
+
+        public static MiraLor.TagManager.Providers.IExportPdfFormatProvider ExportPdfFormats => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.TagManager.Providers.IExportPdfFormatProvider>();
     }
 }
