@@ -79,7 +79,7 @@ namespace MiraLor
         {
             if (show)
             {
-                ShowFileMenuWindow(selectedMenu, disableBackCommand, parameters);
+                ShowFileMenuWindow(selectedMenu ?? GetDefaultFileMenuItem(), disableBackCommand, parameters);
             }
             else
             {
@@ -96,6 +96,30 @@ namespace MiraLor
 
         public virtual void HideFileMenuWindow()
         {
+        }
+
+        /// <summary>Builds the program's file menu view; a plain window has none.</summary>
+        public virtual void CreateFileMenu()
+        {
+        }
+
+        /// <summary>The file menu item shown when the menu opens with none named.</summary>
+        protected virtual string GetDefaultFileMenuItem() => null;
+
+        public static readonly DependencyProperty BackButtonCommandProperty =
+            DependencyProperty.Register(nameof(BackButtonCommand), typeof(ICommand), typeof(MSWindow));
+
+        /// <summary>The command of the window's back button (the file menu's back).</summary>
+        public ICommand BackButtonCommand
+        {
+            get { return (ICommand)GetValue(BackButtonCommandProperty); }
+            set { SetValue(BackButtonCommandProperty, value); }
+        }
+
+        /// <summary>The Open command: the file menu's Open page.</summary>
+        protected virtual void OpenExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            ShowFileMenu(true, "Open");
         }
 
         /// <summary>
@@ -323,6 +347,7 @@ namespace MiraLor
                 (s, a) => a.CanExecute = CanExecuteProtectDocument()));
             CommandBindings.Add(new CommandBinding(OfficeCommandsBase.CloseDocument, (s, a) => SetRunningTask(CloseDocumentAsync(), "MSWindow.CloseDocument"),
                 (s, a) => a.CanExecute = ViewModel?.HasDocument == true && !HasRunningTask));
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Open, OpenExecuted));
             CommandBindings.Add(new CommandBinding(OfficeCommandsBase.FileMenu, (s, a) => ShowFileMenu(true)));
             CommandBindings.Add(new CommandBinding(OfficeCommandsBase.OpenFileMenuSection, (s, a) => ShowFileMenu(true, a.Parameter as string)));
 
@@ -588,6 +613,12 @@ namespace MiraLor
         }
 
         protected override void AddDragDropHandlers()
+        {
+            SetupDragDrop();
+        }
+
+        /// <summary>Opens the files dropped on the window; a window that takes none overrides it.</summary>
+        protected virtual void SetupDragDrop()
         {
             AllowDrop = true;
             PreviewDragOver += OnFileDragOver;
