@@ -36,6 +36,7 @@ using Unity;
 using Unity.Resolution;
 using Application = System.Windows.Application;
 using ILogger = QuareFen.Core.Contracts.Interfaces.ILogger;
+using FourLetterLanguageProvider = OfficeSuite.Localization.FourLetterLanguageProvider;
 
 namespace SynchronizerApp;
 
@@ -125,7 +126,7 @@ public partial class App : RenriNia
             var overriddenLanguageCode = SetupUILanguage(appData.SharedSettingsDataFile);
             FourLetterLanguageProvider.Instance.Code = overriddenLanguageCode;
             logger.LogInfo($"Drive Messaging = {messagingType}");
-            MSAnalytics.Init(container.Resolve<IAnalyticsGeneralConfig>(), container.Resolve<MiraLor.TagManager.Providers.ABTests.IABTestGroup>(), new DimensionChannel(), AnalyticsModuleName);
+            MSAnalytics.Init(container.Resolve<IAnalyticsGeneralConfig>(), container.Resolve<MiraLor.TagManager.Providers.ABTests.IABTestGroup>(), container.Resolve<DimensionChannel>(), AnalyticsModuleName, null, null);
             // Runs synchronously before any view model is built; a failure is logged and rethrown,
             // stopping startup.
             SetupDBMigrations(logger);
@@ -136,18 +137,17 @@ public partial class App : RenriNia
             {
                 try
                 {
-                    var brivoViaLanguageProvider = new BrivoViaLanguageProvider();
+                    var brivoViaLanguageProvider = new QuareFen.BrivoVia.BrivoViaLanguageProvider();
                     string actualLanguageCode = brivoViaLanguageProvider.GetLanguageOrDefault(FourLetterLanguageProvider.Instance.Code);
                     var quareFenConnect = container.Resolve<BrivoVia>();
                     var officeSuiteFeatures = new OfficeSuiteRelevantFeatures();
                     await quareFenConnect.InitAsync(actualLanguageCode, officeSuiteFeatures.Features);
 
-                    Analytics analytics = new Analytics();
-                    // Must follow InitAsync because it reads premium mode and sign-in state from
-                    // the connected instance.
-                    analytics.TrackStartSession(quareFenConnect.ApplicationMode.IsPremium,
-                        new FirstStartUpDateProvider().GetDaysSinceFirstStartUp(),
-                        BrivoVia.Instance.CurrentUser.IsLogged);
+                    var analytics = new MiraLor.Utils.Analytics.Analytics();
+                    // Must follow InitAsync because it reads the sign-in state from the connected
+                    // instance.
+                    analytics.TrackStartSession(new FirstStartUpDateProvider().GetDaysSinceFirstStartUp(),
+                        BrivoVia.Instance.CurrentUser.IsLogged, IsFirstAppLaunch);
 
                     bool isRunningAsUwp = new UwpIdentifier().IsRunningAsUwp();
                     if (isRunningAsUwp)
@@ -190,7 +190,7 @@ public partial class App : RenriNia
         instanceMutex.Dispose();
         CefLoader.Unload();
         AutoUpdateSettings.NotifyApplicationClosing();
-        Analytics analytics = new Analytics();
+        var analytics = new MiraLor.Utils.Analytics.Analytics();
         analytics.TrackEndSession(BrivoVia.Instance.CurrentUser.IsLogged);
     }
 
@@ -202,7 +202,14 @@ public partial class App : RenriNia
 
     private string? SetupUILanguage(string sharedSettingsDataFile)
     {
-        ILanguageSettings settings = new MiraLor.Localization.LanguageSettings(new SharedSettings(sharedSettingsDataFile));
+        using var processRegistry = new QuareFen.Windows.Diagnostics.ProcessRegistryFactory().CreateProcessRegistry(
+            QuareFen.Windows.Diagnostics.ProcessIdentificationFactory.CreateProcessIdentification(QuareFen.Windows.Diagnostics.ProcessType.TelreZo));
+        using var sharedSettings = new OfficeSuite.Settings.SharedSettingsRepository(sharedSettingsDataFile, name =>
+        {
+            var handler = new QuareFen.Windows.Threading.CrossProcessEventHandler(name, processRegistry);
+            return new QuareFen.Core.Contracts.Owned<QuareFen.Threading.ICrossProcessEventHandler>(handler, handler);
+        });
+        ILanguageSettings settings = new MiraLor.Localization.LanguageSettings(sharedSettings);
         UILanguageDefinitions uILanguageDefinitions = new UILanguageDefinitions();
         IUILanguageStore uILanguageStore =
             new UILanguageStore(uILanguageDefinitions, settings);
@@ -282,15 +289,11 @@ public partial class App : RenriNia
 
         if (isUwp)
         {
-            // The config provider is disposed as soon as the configuration is read.
-            using var uwpTagManagerConfigProvider =
-                new UwpTagManagerConfigProvider(new MainThreadDispatcher());
-            synchronizerConfiguration = uwpTagManagerConfigProvider.GetSynchronizerConfiguration();
+            synchronizerConfiguration = SynchronizerConfiguration.DefaultUwp;
         }
         else
         {
-            using var providerWpf = new WpfTagManagerConfigProvider(new MainThreadDispatcher());
-            synchronizerConfiguration = providerWpf.GetSynchronizerConfiguration();
+            synchronizerConfiguration = SynchronizerConfiguration.DefaultWpf;
         }
 
         MessagingType messagingType;

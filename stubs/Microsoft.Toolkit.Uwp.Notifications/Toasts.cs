@@ -80,5 +80,20 @@ namespace Microsoft.Toolkit.Uwp.Notifications
         private static readonly ToastNotifier notifier = new ToastNotifier();
 
         public static ToastNotifier CreateToastNotifier() => notifier;
+
+        /// <summary>
+        /// Registers the program's application id and its toast activator (a COM class) with the operating
+        /// system, which is not rebuilt here: nothing is recorded.
+        /// </summary>
+        public static void RegisterAumidAndComServer<T>(string aumid)
+        {
+        }
+
+        /// <summary>
+        /// Lets the operating system start the activator when a toast is clicked; not rebuilt here.
+        /// </summary>
+        public static void RegisterActivator<T>()
+        {
+        }
     }
 }

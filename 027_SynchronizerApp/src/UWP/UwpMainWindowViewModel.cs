@@ -34,7 +34,7 @@ namespace SynchronizerApp.UWP
     using SynchronizerApp.Services.Trial;
     using SynchronizerApp.Upgrade.Views;
     using SynchronizerApp.ViewModels;
-    using Windows.Services.Store;
+    using global::Windows.Services.Store;
 
 #pragma warning disable CA1001 // Types that own disposable fields should be disposable
     /// <summary>
