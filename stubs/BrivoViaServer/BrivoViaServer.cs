@@ -1,8 +1,9 @@
 // Stand-in for the account service's server (BrivoVia): an outside service, not rebuilt. It listens on
 // 127.0.0.1, on a port of its own, and holds no account: every call that names an identity (sign-in,
 // sign-up, password reset, code exchange) is answered with the service's error "identityNotFound", and
-// every other call with "invalidToken", as no session exists. The client is pointed at it through its API
-// address, so the user stays signed out and free.
+// every other call (the applications API's translations too, in that API's own error form) with "invalidToken",
+// as no session exists. The client is pointed at it through its API address, so the user stays signed out
+// and free.
 using System;
 using System.IO;
 using System.Net;
@@ -45,7 +46,10 @@ namespace BrivoViaServer
                 string form = new StreamReader(context.Request.InputStream).ReadToEnd();
                 string path = Field(form, "path");
                 string code = path == "auth" || path == "connect" ? "identityNotFound" : "invalidToken";
-                byte[] body = Encoding.UTF8.GetBytes("{\"code\":\"" + code + "\"}");
+                // The applications API (translations, under /translate) answers in its own error form.
+                byte[] body = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath.Contains("/translate/")
+                    ? "{\"error\":\"" + code + "\",\"message\":\"No session exists.\"}"
+                    : "{\"code\":\"" + code + "\"}");
                 context.Response.ContentType = "application/json";
                 context.Response.KeepAlive = false;
                 context.Response.ContentLength64 = body.Length;

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using BrivoViaServer;
+using OfficeSuite.BrivoVia.Contracts;
+using OfficeSuite.BrivoVia.Exceptions;
+using OfficeSuite.BrivoVia.FileTransfer;
+using OfficeSuite.Tests.Helpers;
+using OfficeSuite.Translation;
+using Xunit;
+
+namespace OfficeSuite.Tests.Translation
+{
+    // The document translation as the programs register it: BrivoViaTranslator on the applications API's client.
+    public class BrivoViaTranslatorTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+        public BrivoViaTranslatorTests() => Directory.CreateDirectory(folder);
+
+        public void Dispose() => Directory.Delete(folder, true);
+
+        private static BrivoViaTranslator Translator(string url) =>
+            new BrivoViaTranslator(new EldaNixsApi("app", "device", url), new HttpFileTransfer(new HttpRequestHeaderUserAgent("OfficeSuite", "1.0")));
+
+        private Task<DocumentTranslationResult> Translate(BrivoViaTranslator translator, FileInfo destination)
+        {
+            var source = new FileInfo(Path.Combine(folder, "letter.docx"));
+            File.WriteAllText(source.FullName, "Hallo");
+            return translator.TranslateFileAsync(null, null, source, destination, new Progress<float>(), CancellationToken.None, "en");
+        }
+
+        [Fact]
+        public async Task ADocumentIsUploadedTranslatedAndDownloadedWithTheCharactersCharged()
+        {
+            LocalHttpServer server = null;
+            server = new LocalHttpServer(request =>
+                request.Contains("/documents/create-request") ? (200, "{\"taskId\":\"t1\",\"status\":\"awaitingSourceFile\",\"uploadUrl\":\"" + server.Url + "upload\"}")
+                : request.StartsWith("POST /upload") ? (200, "")
+                : request.Contains("/documents/file-uploaded?processId=t1") ? (200, "{\"taskId\":\"t1\",\"status\":\"working\"}")
+                : request.Contains("/documents/get-status?processId=t1") ? (200, "{\"taskId\":\"t1\",\"status\":\"finished\",\"downloadUrl\":\"" + server.Url + "result\",\"characterCharged\":5}")
+                : request.StartsWith("GET /result") ? (200, "Hello")
+                : (404, ""));
+            using (server)
+            {
+                var destination = new FileInfo(Path.Combine(folder, "letter.en.docx"));
+
+                DocumentTranslationResult result = await Translate(Translator(server.Url), destination);
+
+                Assert.Equal("Hello", File.ReadAllText(destination.FullName));
+                Assert.Equal(5, result.ChargedCharacters);
+                Assert.Contains(server.Requests, r => r.StartsWith("POST /upload") && r.EndsWith("Hallo"));
+            }
+        }
+
+        [Fact]
+        public async Task WithNoSessionTheAccountServersErrorEndsTheTranslation()
+        {
+            using var server = new AccountServiceStandIn();
+            var destination = new FileInfo(Path.Combine(folder, "letter.en.docx"));
+
+            var error = await Assert.ThrowsAsync<ServerErrorException>(() => Translate(Translator(server.Url), destination));
+
+            Assert.Equal("invalidToken", error.ServerError.Error);
+            Assert.False(destination.Exists);
+        }
+    }
+}
