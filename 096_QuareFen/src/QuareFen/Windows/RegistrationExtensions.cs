@@ -1,3 +1,4 @@
+using OfficeSuite.DependencyInjection;
 using QuareFen.Windows.Threading;
 
 namespace QuareFen.Windows;
