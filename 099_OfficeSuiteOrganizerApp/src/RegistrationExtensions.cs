@@ -97,6 +97,10 @@ using System.Windows;
 using System.Windows.Threading;
 using DataLocationChangeNotification = OfficeSuite.Mail.Core.Data.Security.DataLocationSettings.DataLocationChangeNotification;
 using IDataUpdateService = OfficeSuite.Mail.Common.Interfaces.IDataUpdateService;
+using AppConfig = OfficeSuite.Organizer.App.Configuration.AppConfig;
+using EmailAddress = OfficeSuite.Mail.AutoConfiguration.EmailAddress;
+using ICalendarSettings = OfficeSuite.Calendar.Core.Configuration.ICalendarSettings;
+using ISystemEvents = OfficeSuite.Organizer.Core.ISystemEvents;
 namespace OfficeSuite.Organizer.App;
 
 public static partial class RegistrationExtensions
@@ -137,7 +141,7 @@ public static partial class RegistrationExtensions
         // The Firebase config is built inside the factory's delegate from the static app
         // configuration, not at registration time.
         rootScope.Services.AddSingleton(_ => new GraphFirebaseConfigFactory(
-                () => new GraphFirebaseConfig(BrivoVia.AppConfiguration.FirebaseWebAppConfig)));
+                () => new GraphFirebaseConfig(AppConfiguration.FirebaseWebAppConfig)));
         // The device id is read through the provider each time the delegate runs, so
         // IDeviceIdService only has to be resolvable by then, not when this registration is made.
         rootScope.Services.AddSingleton(
@@ -341,7 +345,7 @@ public static partial class RegistrationExtensions
         // Common
         services.RegisterApplicationSettingsDependencies(Path.Combine(PathConstants.ApplicationDataDirectory, "mail-settings.dat"));
 
-        services.RegisterCommonDependencies(ProcessType.Mso, ApplicationID.TORDANOOrg.ToString());
+        services.RegisterCommonDependencies(ProcessType.Mail, ApplicationID.Mail.ToString());
         services.RegisterRecordFeedbackDependencies(false);
 
         // WPF
