@@ -184,7 +184,7 @@ public static class DependencyConfig
             _ = container.RegisterFactory(typeof(ApplicationMode), c => new UwpApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<IPurchaseVerifier>()), new ContainerControlledLifetimeManager());
             // The supported subscription ids come from AppConfiguration rather than the container.
             // Changing that list changes which store in-apps are recognised.
-            _ = container.RegisterFactory(typeof(IInAppIdsProvider), c => new OfficeSuiteStoreInAppIds(c.Resolve<ISubscriptionInAppProvider>(), AppConfiguration.SupportedOfficeSuiteSubscriptionIds), new ContainerControlledLifetimeManager());
+            _ = container.RegisterFactory(typeof(IUwpInAppIdsProvider), c => new SynchronizerInAppIds(AppConfiguration.SupportedOfficeSuiteSubscriptionIds), new ContainerControlledLifetimeManager());
             _ = container.RegisterFactory(typeof(IMicrosoftStore), c => c.Resolve<MicrosoftStore>(), new ContainerControlledLifetimeManager());
             // Trial availability in the store edition is answered by the same singleton
             // MicrosoftStore object that serves IMicrosoftStore.
