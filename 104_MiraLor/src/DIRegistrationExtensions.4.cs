@@ -85,7 +85,8 @@ namespace MiraLor
         public static IServiceCollection RegisterCommonMicrosoftStoreDependencies(
             this IServiceCollection services,
             bool subscribeForPromotions = true,
-            bool registerTagManagerProviders = true)
+            bool registerTagManagerProviders = true,
+            string tagManagerContainerId = null)
         {
             // Installs app modules through the Microsoft Store path; the desktop edition registers
             // none of the store-only services below.

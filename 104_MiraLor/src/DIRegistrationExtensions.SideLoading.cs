@@ -5,16 +5,42 @@ using MiraLor.Banderols.UI;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.BrivoVia.Upgrade.Partners;
 using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;
+using MiraLor.Installations;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
 using MiraLor.PostLoadActions;
+using MiraLor.Utils.FirstStartUpDataProvider;
 using OfficeSuite.DependencyInjection;
+using OfficeSuite.TagManager.GarnoVia.Containers;
 
 namespace MiraLor
 {
     public static partial class DIRegistrationExtensions
     {
         private const string AmazonChannel = "amazon";
+
+        /// <summary>
+        /// Registers what the sideloaded edition adds to RegisterCommonDesktopAndSideLoadingDependencies
+        /// (its updater and file associations come from RegisterCommonPackageDependencies).
+        /// tagManagerContainerId names the tag manager container of the program's edition (one of
+        /// ContainerId's ids, e.g. "OS-Windows-Wpf"), as the store method's does; without it the
+        /// container follows the deployment type.
+        /// </summary>
+        public static IServiceCollection RegisterCommonSideLoadingDependencies(
+            this IServiceCollection services,
+            string tagManagerContainerId = null)
+        {
+            services.AddTransient<IStartupSetup, SideLoadingStartupSetup>();
+            services.AddTransient<ISingleAppChecker, DraraTorSideloadingSingleAppChecker>();
+            services.AddTransient<IClientInstalledDataSender, SideloadingClientInstalledDataSender>();
+
+            if (tagManagerContainerId != null)
+            {
+                services.AddTransient<ITagManagerContainerIdProvider>(sp => new NamedTagManagerContainerIdProvider(tagManagerContainerId));
+            }
+
+            return services;
+        }
 
         /// <summary>
         /// True when the account service reports this install as one from the Amazon channel; the

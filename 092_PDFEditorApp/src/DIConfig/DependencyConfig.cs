@@ -191,7 +191,7 @@ namespace PDFEditorApp.DIConfig
             if (deploymentType.IsMicrosoftStore())
             {
                 services.RegisterCommonPackageDependencies();
-                services.RegisterCommonMicrosoftStoreDependencies(privacyNoticeLink: "PdfEditor-Windows-Uwp");
+                services.RegisterCommonMicrosoftStoreDependencies(tagManagerContainerId: "PdfEditor-Windows-Uwp");
                 
                 services.AddTransient<IInApps, UwpPdfExtraInAppsProvider>();
                 services.AddTransient<IFeaturedInApp, UwpPdfExtraInAppsProvider>();
@@ -230,7 +230,7 @@ namespace PDFEditorApp.DIConfig
                 
                 if (deploymentType.IsSideLoading())
                 {
-                    services.RegisterCommonSideLoadingDependencies(privacyNoticeLink: "PdfEditor-Windows-Wpf");
+                    services.RegisterCommonSideLoadingDependencies(tagManagerContainerId: "PdfEditor-Windows-Wpf");
                     // Side-loaded installs also get the package services that the store branch
                     // registers.
                     services.RegisterCommonPackageDependencies();

@@ -138,7 +138,7 @@ public class OfficeOpenFileConverter : OpenFileConverterBase
 			else
 			{
 				lockedFeatureDialogService.ShowLockedFeatureDialog("Convert From Apple iWork File",
-					triggeredBySource: TriggeredBySource.OfficeApp);
+					triggeredBy: TriggeredBySource.OfficeApp);
 			}
 			return false;
 		}
