@@ -8,6 +8,7 @@ using MiraLor.AppMode;
 using MiraLor.AppMode.Purchases;
 using MiraLor.Settings;
 using MiraLor.Utils;
+using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.Settings;
 using OfficeSuite.TagManager.LoyaltyPromo;

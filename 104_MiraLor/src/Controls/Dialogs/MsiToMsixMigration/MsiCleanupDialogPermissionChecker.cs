@@ -9,7 +9,6 @@ using MiraLor.Settings;
 using MiraLor.TagManager.Providers;
 using MiraLor.Utils;
 using MiraLor.SingleSign;
-using MiraLor.Singleton;
 using OfficeSuite.Settings;
 using OfficeSuite.TagManager.MsiMigration;
 
@@ -43,7 +42,7 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration
         {
             // All three conditions must hold and are evaluated in order. Later checks run only
             // when the earlier ones pass.
-            if (DeploymentTypeDetector.DeploymentType == DeploymentType.Microsoft
+            if (DeploymentTypeDetector.DeploymentType == DeploymentType.MicrosoftStore
                 && installDataRegistries.ReadInstallationSource() == "migration"
                 && msiInstallationChecker.IsInstalled())
             {
