@@ -59,5 +59,8 @@ namespace MiraLor
 
         private static void RegisterWpfFileAssociationChecker(IServiceCollection services) =>
             services.AddSingleton<IFileAssociationChecker, WpfFileAssociationChecker>();
+
+        private static void RegisterMicrosoftStoreBanderolsViewModel(IServiceCollection services) =>
+            services.AddSingleton<MiraLor.WindowsStore.Banderols.MicrosoftStoreBanderolsViewModel>();
     }
 }
