@@ -15,6 +15,7 @@ using MiraLor.WindowsStore.LockedFeatures.LockedFeaturePrompt;
 using MiraLor.DialogServices;
 using MiraLor.Logging;
 using MiraLor.WindowsStore.GoPremiumUWP.UwpTrial;
+using MiraLor.Controls.Dialogs.Login.AssociateSubscription;
 using MiraLor.Help;
 using MiraLor.AppMode;
 
