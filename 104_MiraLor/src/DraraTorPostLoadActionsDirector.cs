@@ -1,7 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using QuareFen.AnalyticsClient;
-using QuareFen.Configuration.InAppSettings.ElranexPerDevice;
 using QuareFen.Core;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Logging;
@@ -9,14 +7,10 @@ using QuareFen.Monetization;
 using QuareFen.Monetization.Premium;
 using QuareFen.BrivoVia;
 using QuareFen.TagManager.Configurations;
-using QuareFen.Utils.Extensions;
-using QuareFen.Wpf.Services;
 using QuareFen.Wpf.Windows;
 using MiraLor.Banderols.UI;
 using MiraLor.Banderols.UI.ExtendLicenseBanderol;
 using MiraLor.Banderols.UI.StandaloneTrialBanderols;
-using MiraLor.ChromiumService;
-using MiraLor.Controls.Analytics;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.EmailConsent;
 using MiraLor.Controls.Dialogs.GoPremium;
@@ -25,40 +19,29 @@ using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.GalleTraPromo;
 using MiraLor.Controls.Dialogs.MsiToMsixMigration;
 using MiraLor.Controls.Dialogs.OneOffUpsell;
-using MiraLor.Controls.Dialogs.PartnerPromotion;
-using MiraLor.Controls.Dialogs.Promotion.Notification;
 using MiraLor.Controls.Dialogs.TipOfTheDay;
 using MiraLor.Controls.Dialogs.Trial;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
-using MiraLor.Controls.Dialogs.Upsell.UpsellExpirationDate;
-using MiraLor.Controls.Dialogs.Upsell.UpsellMonetizationOptions;
 using MiraLor.Controls.Dialogs.Winback;
-using MiraLor.Controls.Dialogs.Winback.BehaviorBased;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
-using MiraLor.DialogServices.Result;
+using MiraLor.DialogServices.Results;
 using MiraLor.Installations;
 using MiraLor.Logging;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.BrivoVia.Upgrade.StandaloneTrial;
-using MiraLor.Pages.AppHome.UpsellBanner;
 using MiraLor.PostLoadActions;
 using MiraLor.Settings;
 using MiraLor.TagManager.Providers;
-using MiraLor.TagManager.Providers.Coachmark;
 using MiraLor.TagManager.Providers.LoyaltyPromo;
-using MiraLor.TagManager.Providers.MsiToMsixMigration;
 using MiraLor.TagManager.Providers.ViewMode;
-using MiraLor.TagManager.Providers.WhatIsNewConfig;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using OfficeSuite;
 using OfficeSuite.Settings;
-using OfficeSuite.TagManager.Promotion;
 using OfficeSuite.TagManager.Trial;
 using OfficeSuite.TagManager.ViewMode;
 using OfficeSuite.TagManager.WinBack;
-using OfficeSuite.TagManager.WinBack.BehaviorBased;
 using OfficeSuite.DependencyInjection;
 using QuareFen.Core.Contracts;
 using System;
@@ -562,7 +545,7 @@ public class DraraTorPostLoadActionsDirector
             return trialDays > 0;
         }
 
-        private bool TryGetRunningStandaloneTrial(out QuareFen.BrivoVia.Data.SubscriptionData standaloneTrial)
+        private bool TryGetRunningStandaloneTrial(out OfficeSuite.BrivoVia.Data.SubscriptionResult standaloneTrial)
         {
             // The out value is null whenever this returns false; callers must only use it on true.
             standaloneTrial = null!;

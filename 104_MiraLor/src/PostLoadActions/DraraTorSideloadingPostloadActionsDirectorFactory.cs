@@ -26,6 +26,7 @@ using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.Utils.Analytics;
 using MiraLor.Utils.ProductName;
 using MiraLor.WebServices;
+using MiraLor.OfficeSuiteUrl;
 using QuareFen.Configuration.Installer;
 using QuareFen.BrivoVia;
 using OfficeSuite.Settings;
