@@ -2,12 +2,15 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using MiraLor.AppMode;
 using MiraLor.ApplicationLifetime;
+using MiraLor.Banderols.UI;
+using MiraLor.Banderols.UI.SignInBanderol;
 using MiraLor.Controls.Dialogs.EmailConsent;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.DialogServices;
 using MiraLor.TagManager.Providers.ViewMode;
+using MiraLor.Utils.Analytics;
 using QuareFen.BrivoVia;
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Settings;
@@ -35,6 +38,8 @@ public abstract class PostLoadActionsDirectorBase : IPostLoadActionDirector
     protected readonly IFunctionalitySupport functionalitySupport;
     protected readonly IDateTimeProvider dateTimeProvider;
     protected readonly IApplicationLifetime applicationLifetime;
+
+    protected ISharedSettingsRepository SharedSettingsRepository => officeSuiteSettingsRepository;
 
     protected PostLoadActionsDirectorBase(ApplicationMode appMode,
         Dispatcher dispatcher,
@@ -80,6 +85,14 @@ public abstract class PostLoadActionsDirectorBase : IPostLoadActionDirector
     {
         ShowExpiredDialog();
         return true;
+    }
+
+    /// <summary>
+    /// Puts the banderol that asks the user to sign in into the program's banderols.
+    /// </summary>
+    protected void ShowSignInBanderol(IBanderolsViewModel banderolsViewModel, IGA4Analytics analytics)
+    {
+        banderolsViewModel.AddBanderol(new SignInBanderolViewModel(dialogService, analytics));
     }
 
     protected abstract void ShowWelcomeOnboardingDialog();

@@ -274,7 +274,7 @@ public abstract class SideloadingPostLoadActionsDirector : PostLoadActionsDirect
         }
         else if (_applicationMode.IsRestrictedByDeviceLimit && !_applicationMode.IsPreviousOneOff)
         {
-            ChromeWindow2 dlg = new RestrictedByDeviceLimitDialog();
+            var dlg = new RestrictedByDeviceLimitDialog();
             dlg.ShowDialog();
             wasDlgDisplayed = true;
             // The licence-limit banderol stays after the modal device-limit dialog is closed.
@@ -403,7 +403,7 @@ public abstract class SideloadingPostLoadActionsDirector : PostLoadActionsDirect
             {
                 var commonDialogService = new CommonDialogService();
 
-                var gA4Analytics = new GA4UserFlowData("no hint", TriggeredBySource.UserClick);
+                var gA4Analytics = new GA4UserFlowData("no hint", TriggeredBySource.user);
 
                 await commonDialogService.ShowWpfPersonalPromoDialog(false, "App Start", gA4Analytics);
                 return true;
