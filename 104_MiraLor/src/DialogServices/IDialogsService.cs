@@ -32,6 +32,12 @@ namespace MiraLor.DialogServices
 
         void ShowActivateWithKeyDialog(IDialogParameters parameters);
 
+        void ShowPartnerActivateWithKeyDialog();
+
+        void ShowWpfWelcomeOnboardingDialog();
+
+        void ShowMsiToMsixMigrationDialog();
+
         void ShowWinbackPromoDialog(IDialogParameters parameters);
 
         void ShowExtendLicenseDialog(IDialogParameters parameters);
