@@ -6,6 +6,7 @@ using System.Windows.Input;
 using Prism.Commands;
 using Prism.Mvvm;
 using QuareFen.BrivoVia;
+using MiraLor.AppMode;
 using MiraLor.Utils;
 
 namespace MiraLor.Promotions.UI
@@ -13,19 +14,22 @@ namespace MiraLor.Promotions.UI
     /// <summary>
     /// The promotions panel of the desktop and sideloaded editions: the promotions that the updater's
     /// promotions sync stored for the user (promotions.xml) and that are meant for the notification
-    /// panel, while they are active and not viewed their maximum count of times. A promotion's action
-    /// opens its address in the browser; a dismissed promotion is marked presented and leaves the panel.
+    /// panel and that PromotionVisibilityFilter lets show now. A promotion's action opens its address in
+    /// the browser; a dismissed promotion leaves the panel and counts as seen once.
     /// </summary>
     public class WpfPromotionsPanelViewModel : BindableBase, IPromotionsPanelViewModel
     {
         private const string PromotionsFileName = "promotions.xml";
 
         private readonly PromotionsXmlSerializer promotionsSerializer;
+        private readonly PromotionVisibilityFilter visibilityFilter = new PromotionVisibilityFilter();
+        private readonly IApplicationMode applicationMode;
         private readonly IUriOpener uriOpener;
 
-        public WpfPromotionsPanelViewModel(IBrivoViaService brivoViaService, IUriOpener uriOpener)
+        public WpfPromotionsPanelViewModel(IBrivoViaService brivoViaService, IApplicationMode applicationMode, IUriOpener uriOpener)
         {
             promotionsSerializer = new PromotionsXmlSerializer(PromotionsFileName, brivoViaService);
+            this.applicationMode = applicationMode;
             this.uriOpener = uriOpener;
             OpenCartCommand = new DelegateCommand<PromotionViewModel>(OpenCart);
             DismissPromotionCommand = new DelegateCommand<PromotionViewModel>(Dismiss);
@@ -46,13 +50,10 @@ namespace MiraLor.Promotions.UI
         /// </summary>
         public async Task LoadPromotionsAsync(string language)
         {
+            Version version = ApplicationUtils.GetCurrentApplicationVersion();
             var stored = await promotionsSerializer.ReadAsync();
-            DateTime now = DateTime.UtcNow;
             ClearPromotions();
-            foreach (Promotion promotion in stored.Where(promotion => promotion.DisplayInNotificationPanel
-                && !promotion.IsPresented
-                && promotion.ActiveFromUtc <= now && now < promotion.ActiveToUtc
-                && (promotion.MaximumCountOfViews <= 0 || promotion.CountOfViews < promotion.MaximumCountOfViews)))
+            foreach (Promotion promotion in stored.Where(p => visibilityFilter.Filter(p, version, applicationMode.OneOffEdition, applicationMode.IsPremium)))
             {
                 Promotions.Add(new PromotionViewModel(promotion));
             }
@@ -89,6 +90,7 @@ namespace MiraLor.Promotions.UI
                 foreach (Promotion stored in promotions.Where(stored => stored.Id == promotion.Promotion.Id))
                 {
                     stored.IsPresented = true;
+                    stored.CountOfViews++;
                 }
             });
         }
