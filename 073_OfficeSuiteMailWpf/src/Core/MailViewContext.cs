@@ -1,6 +1,7 @@
 using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using ISupportHighlights = OfficeSuite.Organizer.Wpf.ViewModels.ISupportHighlights;
 
 namespace OfficeSuite.Mail.Wpf.Core
 {

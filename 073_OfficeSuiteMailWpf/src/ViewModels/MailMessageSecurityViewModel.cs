@@ -39,7 +39,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 this.securityPolicy = securityPolicy;
                 // Remote content is allowed when the message was individually approved or when
                 // every sender is trusted.
-                this.CanDownloadRemoteContent = this.message.ClientFlags.HasFlag(ClientFlags.RemoteContentAllowed) || this.IsFromTrustedSender(this.message);
+                this.CanDownloadRemoteContent = this.message.ClientFlags.HasFlag(ClientFlags.DownloadRemoteContent) || this.IsFromTrustedSender(this.message);
 
                 AddTrustedSenderCommand = new(OnAddTrustedSenderCommandExecuted);
                 // This is the only one of the three commands created with IsActive set to true.
