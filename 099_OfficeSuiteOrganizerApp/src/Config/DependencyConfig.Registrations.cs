@@ -9,8 +9,8 @@ namespace OfficeSuite.Organizer.App.Config
 	{
 		/// <summary>
 		/// The Organizer's composition root: the application scope gets the registrations of every part (the
-		/// common, configuration and storage services, the core and mail core, calendar, contacts and meetings)
-		/// and then 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
+		/// common, configuration and storage services, the core and mail core, calendar, contacts and meetings), then
+		/// the shell's (066: the application object) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
 		/// </summary>
 		private static void AddRegistrations(ApplicationServiceScope serviceScope)
 		{
@@ -24,6 +24,7 @@ namespace OfficeSuite.Organizer.App.Config
 				.AddCalendarStorageDataServices()
 				.AddContactsStorageDataServices()
 				.AddTeamsServices();
+			serviceScope.AddOrganizerShellApplicationServices();
 			serviceScope.AddOrganizerAppApplicationServices();
 		}
 	}
