@@ -48,6 +48,7 @@ using AutoUpdate.DIConfig;
 using Microsoft.Win32;
 using NativeWrappers;
 using QuareFen.Configuration;
+using QuareFen.BrivoVia;
 using OfficeSuiteAutoUpdate.CustomNotifications.PurchaseNotification;
 using AutoUpdate.CustomNotifications;
 using MiraLor.Controls.Dialogs.Login.Bag;

@@ -458,6 +458,11 @@ namespace MiraLor.AppMode
         public bool HasTrialWithoutCardExpiringSubscription =>
             Purchase?.ExpiringSubscriptions?.Any(subscription => subscription.Origin == "TRIAL_WITH_REGISTRATION") ?? default;
 
+        public bool IsTrialWithoutCard => InTrial && HasTrialWithoutCardExpiringSubscription;
+
+        public bool HasTrialWithoutCardExpiredSubscription =>
+            TryGetLastExpiredSubscription(out ExpiredSubscription subscription) && subscription.Origin == "TRIAL_WITH_REGISTRATION";
+
         /// <summary>
         /// A null purchase or a null list counts as no expired subscriptions.
         /// </summary>

@@ -78,6 +78,16 @@ namespace MiraLor.AppMode
         /// </summary>
         bool HasTrialWithoutCardExpiringSubscription { get; }
 
+        /// <summary>
+        /// True while the user is in the trial started without a card.
+        /// </summary>
+        bool IsTrialWithoutCard { get; }
+
+        /// <summary>
+        /// True when the most recently expired subscription is the trial started without a card.
+        /// </summary>
+        bool HasTrialWithoutCardExpiredSubscription { get; }
+
         bool HasExpiredSubscriptions { get; }
 
         /// <summary>

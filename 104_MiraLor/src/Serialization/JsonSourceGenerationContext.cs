@@ -17,6 +17,7 @@ namespace MiraLor.Serialization;
 [JsonSerializable(typeof(HashSet<string>))]
 [JsonSerializable(typeof(MSWindowPlacement))]
 [JsonSerializable(typeof(Dictionary<string, DateTime>))]
+[JsonSerializable(typeof(Dictionary<string, TrialExpiredDialogData>))]
 [JsonSerializable(typeof(List<ThemeColorSetSettings2>))]
 [JsonSerializable(typeof(List<ThemeFontSetSettings2>))]
 [JsonSerializable(typeof(UpdateInfo))]

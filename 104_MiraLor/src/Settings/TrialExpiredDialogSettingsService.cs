@@ -111,7 +111,7 @@ namespace MiraLor.Settings
 
             // Reading, changing and writing happen in one ReadWriteAtomic call. This keeps another
             // writer's update from being lost between the read and the write.
-            this.settingsRepository.ReadWriteAtomic<ITrialExpiredDialogSettings>((settings) =>
+            this.settingsRepository.ReadWriteAtomic((ITrialExpiredDialogSettings settings) =>
             {
                 Dictionary<string, TrialExpiredDialogData> dialogDataDictionary = null;
 

@@ -13,6 +13,8 @@ namespace MiraLor.Utils
             return WindowsUtils.IsIconic(windowHandle);
         }
 
+        public static bool BringWindowToFront(System.Diagnostics.Process process) => WindowsUtils.BringMainWindowToFront(process);
+
         public static string GetApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetApplicationVersion();
 
         public static Version GetCurrentApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetCurrentApplicationVersion();

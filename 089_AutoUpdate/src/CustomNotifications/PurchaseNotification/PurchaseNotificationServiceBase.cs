@@ -16,6 +16,8 @@ using System.Diagnostics;
 using System.Linq;
 using System.Timers;
 using System.Windows;
+using DelegateCommand = Prism.Commands.DelegateCommand;
+using Timer = System.Timers.Timer;
 
 namespace AutoUpdate.CustomNotifications.PurchaseNotification;
 

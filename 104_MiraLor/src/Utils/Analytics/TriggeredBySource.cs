@@ -48,6 +48,8 @@ namespace MiraLor.Utils.Analytics
         DialogBox,
         AppFlow,
         OfficeApp,
-        WinbackDialog
+        WinbackDialog,
+        office_suite_ittoaster,
+        no_cc_trial_end_notification
     }
 }

@@ -4,6 +4,7 @@ using MiraLor.BrivoVia;
 using MiraLor.Settings;
 using MiraLor.Utils;
 using OfficeSuite.Settings;
+using QuareFen.BrivoVia;
 using System.Collections.Generic;
 
 namespace OfficeSuiteAutoUpdate.CustomNotifications.TrialExpiredNotification
