@@ -85,6 +85,11 @@ namespace MiraLor
             config.Get(new AppConfigKey<string> { Key = "CelloSandboxProductSecret", DefaultValue = string.Empty }));
 
         /// <summary>
+        /// Minutes that must pass after a tip of the day before the next one shows; a day by default.
+        /// </summary>
+        public static int TipOfTheDayDialogDelayInMinutes => config.Get(new AppConfigKey<int> { Key = nameof(TipOfTheDayDialogDelayInMinutes), DefaultValue = 24 * 60 });
+
+        /// <summary>
         /// Handed to the tag manager providers' view mode lookup; off by default.
         /// </summary>
         public static bool EnableViewModeInDebug => config.Get(new AppConfigKey<bool> { Key = nameof(EnableViewModeInDebug), DefaultValue = false });

@@ -4,10 +4,12 @@ using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
+using MiraLor.PostLoadActions;
 using MiraLor.Utils;
 using MiraLor.Utils.FirstStartUpDataProvider;
 using MiraLor.WindowsStore;
 using MiraLor.WindowsStore.AppMode;
+using MiraLor.WindowsStore.PostloadActions;
 using OfficeSuite.DependencyInjection;
 
 namespace MiraLor
@@ -38,6 +40,13 @@ namespace MiraLor
         // The store connection links the store's subscription to the signed-in account.
         private static void RegisterUwpSubscriptionLinker(IServiceCollection services) =>
             services.AddTransient<ISubscriptionLinker>(sp => sp.GetService<WindowsStoreConnect>());
+
+        // The store edition's post-load director, which downloads the promotions itself (no updater runs there).
+        private static void RegisterUwpPostLoadActionsDirectorFactory(IServiceCollection services, bool subscribeForPromotions)
+        {
+            services.AddSingleton<IPostLoadActionsDirectorSettings>(new PostLoadActionsDirectorSettings(subscribeForPromotions));
+            services.AddTransient<IPostLoadActionsDirectorFactory, MicrosoftStorePostloadActionsDirectorFactory>();
+        }
 
         private static void RegisterMicrosoftStoreStartupSetup(IServiceCollection services) =>
             services.AddTransient<IStartupSetup, MicrosoftStoreStartupSetup>();

@@ -30,6 +30,7 @@ using MiraLor.Installations;
 using MiraLor.Logging;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.BrivoVia.Upgrade.StandaloneTrial;
+using MiraLor.Partners;
 using MiraLor.PostLoadActions;
 using MiraLor.Settings;
 using MiraLor.TagManager.Providers;
@@ -173,7 +174,7 @@ public class DraraTorPostLoadActionsDirector
         {
             // The extend-license banner is shown only with winback enabled and an expiring
             // subscription present.
-            if (winbackAdmission.IsWinbackEnabled && ((PremiumState)_applicationMode).TryGetLatestExpiringSubscription(out var expiringSubscription))
+            if (winbackAdmission.IsWinbackEnabled && _applicationMode.TryGetLatestExpiringSubscription(out var expiringSubscription))
             {
                 int daysBeforeExpiry = GetExpirationLicenseDays(expiringSubscription.ExpirationTime);
                 // Banner appears inside the last 14 days; of those, only the days
@@ -190,12 +191,12 @@ public class DraraTorPostLoadActionsDirector
                     banderolsViewModel.AddBanderol(extendLicenseBanderolViewModel);
 
                     var winBackSeverity = new SeverityIdentifier().Identify(daysBeforeExpiry);
-                    if (winBackSeverity == WinBackSeverity.FinalWarning)
+                    if (winBackSeverity == WinBackSeverity.High)
                     {
                         var dialogParameters = new ExtendLicenseDialogParameters(
                             daysBeforeExpiry,
                             winBackSeverity,
-                            new GA4UserFlowData("winback dialog", TriggeredBySource.Automatic),
+                            new GA4UserFlowData("winback dialog", TriggeredBySource.auto),
                             trialAvailability.IsTrialAvailable);
 
                         dialogService.ShowExtendLicenseDialog(dialogParameters);
@@ -244,14 +245,14 @@ public class DraraTorPostLoadActionsDirector
                 {
                     if (IsOneOffUpsellEnabled)
                     {
-                        var analyticsData = new GA4UserFlowData("one off upsell", TriggeredBySource.Automatic);
+                        var analyticsData = new GA4UserFlowData("one off upsell", TriggeredBySource.auto);
                         await upgrader.ShowPremiumOffers(true, "App Start", analyticsData);
                     }
                     else
                     {
                         var comparisonTableDialogParameters = new ComparisonTableDialogParameters(
-                            new GA4UserFlowData("Comparison table per module", TriggeredBySource.Automatic),
-                            TriggeredBySource.AppStart.ToString(),
+                            new GA4UserFlowData("Comparison table per module", TriggeredBySource.auto),
+                            "App Start",
                             false);
                         dialogService.ShowComparisonTableDialog(comparisonTableDialogParameters);
                     }
@@ -290,8 +291,8 @@ public class DraraTorPostLoadActionsDirector
                 {
                     int trialDaysCount = await trialDurationGetter.GetTrialPeriodForSubscription(mtmConfigsProvider.InApps());
                     var comparisonTableDialogParameters = new ComparisonTableDialogParameters(
-                        new GA4UserFlowData("Comparison table per module", TriggeredBySource.Automatic),
-                        TriggeredBySource.AppStart.ToString(),
+                        new GA4UserFlowData("Comparison table per module", TriggeredBySource.auto),
+                        "App Start",
                         true,
                         trialDaysCount);
                     dialogService.ShowComparisonTableDialog(comparisonTableDialogParameters);
@@ -330,10 +331,10 @@ public class DraraTorPostLoadActionsDirector
             if (partner.ShouldUseCustomMonetization() == true)
             {
                 await standaloneTrialStarter.StartIfNeededAsync(CancellationToken.None);
-                if(!((PremiumState)_applicationMode).IsPremium)
+                if(!_applicationMode.IsPremium)
                 {
                     dialogService.ShowPartnerTrialEndDialog();
-                    if (((PremiumState)_applicationMode).IsFree)
+                    if (_applicationMode.IsFree)
                     {
                         applicationLifetime.Shutdown();
                     }
@@ -384,7 +385,7 @@ public class DraraTorPostLoadActionsDirector
                 banderolsViewModel.AddBanderol(promoBanderolViewModel);
 
                 var userFlowData = new UserFlowDataParameters(
-                    new GA4UserFlowData("winback promo dialog", TriggeredBySource.Automatic), 
+                    new GA4UserFlowData("winback promo dialog", TriggeredBySource.auto), 
                     string.Empty);
 
                 dialogService.ShowWinbackPromoDialog(userFlowData);
@@ -474,7 +475,7 @@ public class DraraTorPostLoadActionsDirector
                 // exhausted tip sequence instead of competing with it.
                 if (galleTraPromotionSettings.LastDisplayed.Date != DateTime.UtcNow.Date
                     && galleTraPromotionSettings.DisplayCount < 5
-                    && ((PremiumState)_applicationMode).IsFree
+                    && _applicationMode.IsFree
                     && !EldaNix.Current.TipsOfTheDay.TryGetTipOfTheDay(
                         tipOfTheDayDialogSettings.TipNumber + 1, out var tip))
                 {
@@ -488,7 +489,7 @@ public class DraraTorPostLoadActionsDirector
 
         private bool IsElranexDocs()
         {
-            return EldaNix.ApplicationID == QuareFen.Constants.ApplicationID.ElranexDocs;
+            return EldaNix.ApplicationID == MiraLor.ApplicationID.Documents;
         }
 
         private DateTime GetInstalledDate()
@@ -531,7 +532,7 @@ public class DraraTorPostLoadActionsDirector
         private bool TryGetStandaloneTrialDays(out int trialDays)
         {
             trialDays = 0;
-            if (((PremiumState)_applicationMode).TryGetStandaloneTrial(out var standaloneTrial)
+            if (_applicationMode.TryGetStandaloneTrial(out var standaloneTrial)
                 && standaloneTrial.ValidFrom.HasValue
                 && standaloneTrial.ValidTo.HasValue)
             {
@@ -552,8 +553,8 @@ public class DraraTorPostLoadActionsDirector
 
             // Requires premium state, a standalone trial and a ValidTo date, so a trial with no
             // end date is never treated as running.
-            return ((PremiumState)_applicationMode).IsPremium
-                && ((PremiumState)_applicationMode).TryGetStandaloneTrial(out standaloneTrial)
+            return _applicationMode.IsPremium
+                && _applicationMode.TryGetStandaloneTrial(out standaloneTrial)
                 && standaloneTrial.ValidTo.HasValue;
         }
     }

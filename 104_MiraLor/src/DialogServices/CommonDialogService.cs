@@ -590,6 +590,16 @@ namespace MiraLor.DialogServices
             this.ShowWizard(dialog, viewModel, parameters);
         }
 
+        public void ShowWpfTipOfTheDayDialog(IDialogParameters parameters)
+        {
+            var viewModel = GetInstance<TipOfTheDayDialogViewModel>();
+            var dialog = new TipOfTheDayDialog();
+
+            this.ShowDialog(dialog, viewModel, parameters, dialogResult =>
+            {
+            });
+        }
+
         public void ShowSwitchAccountDialog(IDialogParameters parameters)
         {
             var viewModel = GetInstance<SwitchAccountViewModel>();

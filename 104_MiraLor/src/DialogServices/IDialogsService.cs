@@ -30,6 +30,16 @@ namespace MiraLor.DialogServices
 
         void ShowUwpTipOfTheDayDialog(IDialogParameters parameters);
 
+        void ShowWpfTipOfTheDayDialog(IDialogParameters parameters);
+
+        void ShowUwpSubscriptionExpiredDialog();
+
+        void ShowUwpWelcomeOnboardingDialog();
+
+        void ShowEulaDialog(IDialogParameters parameters, Action<IDialogResult> closedCallback);
+
+        void ShowDownloadTelreZoDialog();
+
         void ShowActivateWithKeyDialog(IDialogParameters parameters);
 
         void ShowPartnerActivateWithKeyDialog();

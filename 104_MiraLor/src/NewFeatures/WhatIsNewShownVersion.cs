@@ -1,6 +1,7 @@
 using MiraLor.Settings;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Wpf.Utils;
+using MiraLor.Utils;
 using OfficeSuite.Settings;
 using System;
 using System.Threading.Tasks;

@@ -177,14 +177,14 @@ public class DraraTorSideloadingPostloadActionsDirectorFactory : IPostLoadAction
         // The checkout service is built once and shared. The tip of the day action uses it
         // directly, and the director gets it wrapped in a new object, so both work with the same
         // partner discount, telemetry and checkout URLs.
-        var checkoutService = new CheckoutService(productNameProvider, new PartnerDiscount(partnerProvider), telemetry, checkoutServiceUrls, appInfo);
+        var checkoutService = new CheckoutService(productNameProvider, new PartnerDiscount(partnerProvider), telemetry);
         // This settings instance goes to the tip of the day action and also to the director, so
         // both read and write the same tip of the day dialog settings.
         var tipOfTheDayDialogSettings = new TipOfTheDayDialogSettings(applicationSettingsRepository);
         var wpfTipOfTheDayAction = new WpfTipOfTheDayAction(mtmConfigsProvider, checkoutService, appMode, trialAvailability, commonDialogService, tipOfTheDayDialogSettings);
         // The result of TryProvide is not checked, so partnerName is passed on as whatever the out
         // value holds when no partner is provided.
-        partnerProvider.TryProvide(out var partnerName);
+        partnerProvider.TryProvide(out PartnerName partnerName);
 
         // Each Create call invokes the auto-login, auto-activation and theme-tracking factories
         // again, so every director gets its own fresh instances of those actions. The other

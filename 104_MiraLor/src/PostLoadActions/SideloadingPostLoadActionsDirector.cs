@@ -213,15 +213,7 @@ public abstract class SideloadingPostLoadActionsDirector : PostLoadActionsDirect
     {
         var startupLoginSettings = new StartupLoginSettings(SharedSettingsRepository);
 
-        var srvStartupLoginConfig = startupLoginConfigurationProvider.GetStartupLoginConfig();
-        var startupLoginPolicy = new StartupLoginPolicy(
-            enabled: srvStartupLoginConfig.IsEnabled,
-            maxViews: srvStartupLoginConfig.MaxViews,
-            frequency: srvStartupLoginConfig.Frequency);
-        var startupLoginAdmission = new StartupLoginAdmission(
-            policy: startupLoginPolicy,
-            journal: startupLoginSettings,
-            timeProvider: TimeProvider.System);
+        var startupLoginAdmission = new StartupLoginAdmission(startupLoginConfigurationProvider, startupLoginSettings.Settings);
 
         if (functionalitySupport.SupportsAccount &&
             startupLoginAdmission.ShouldShowLoginAtStartup(

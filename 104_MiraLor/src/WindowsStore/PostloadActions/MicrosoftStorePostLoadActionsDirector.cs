@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using Windows.ApplicationModel.Store.Preview.InstallControl;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Core;
 using QuareFen.Core.Contracts.Interfaces;
@@ -28,7 +27,6 @@ using MiraLor.Controls.Dialogs.GoPremium.GoPremiumConfigProvider;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Utils.Analytics;
 using MiraLor.Account;
-using MiraLor.Config.Analytics;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.DialogServices.Results;
@@ -447,7 +445,7 @@ namespace MiraLor.WindowsStore.PostloadActions
                     MicrosoftStoreGoPremiumParameters microsoftStoreGoPremiumParameters
                         = new MicrosoftStoreGoPremiumParameters(
                             "App Start",
-                            new GA4UserFlowData("Comparison table", TriggeredBySource.App));
+                            new GA4UserFlowData("Comparison table", TriggeredBySource.auto));
                     dialogService.ShowUwpGoPremiumDialog(microsoftStoreGoPremiumParameters);
                     // Recorded only after the dialog is shown, so the shared settings stop other
                     // instances and later launches from repeating it.
