@@ -130,7 +130,7 @@ namespace QuareFen.Wpf.Controls
         }
     }
 
-    internal class MSSplitButtonAutomationPeer : RibbonSplitButtonAutomationPeer
+    internal class MSSplitButtonAutomationPeer : Fluent.Automation.Peers.RibbonSplitButtonAutomationPeer
     {
         public MSSplitButtonAutomationPeer(MSSplitButton owner)
             : base(owner)

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using MiraLor.Annotations;
 namespace OnlineImageSearch
 {
     public partial class ClearFilterButton : Button

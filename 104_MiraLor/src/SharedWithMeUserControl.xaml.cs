@@ -1,4 +1,3 @@
-using QuareFen.WebView.Models.ToBeRemoved;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -19,4 +19,12 @@ namespace Fluent.Automation.Peers
         {
         }
     }
+
+    public class RibbonSplitButtonAutomationPeer : FrameworkElementAutomationPeer
+    {
+        public RibbonSplitButtonAutomationPeer(SplitButton owner)
+            : base(owner)
+        {
+        }
+    }
 }

@@ -202,6 +202,18 @@ namespace Fluent
     {
         public static readonly DependencyProperty CommandProperty = ButtonBase.CommandProperty.AddOwner(typeof(SplitButton));
 
+        public static readonly DependencyProperty CanAddToQuickAccessToolBarProperty = DependencyProperty.Register(
+            nameof(CanAddToQuickAccessToolBar), typeof(bool), typeof(SplitButton), new PropertyMetadata(true));
+
+        /// <summary>
+        /// Whether the user may pin the button to the quick access toolbar.
+        /// </summary>
+        public bool CanAddToQuickAccessToolBar
+        {
+            get => (bool)GetValue(CanAddToQuickAccessToolBarProperty);
+            set => SetValue(CanAddToQuickAccessToolBarProperty, value);
+        }
+
         /// <summary>
         /// What the button half runs when it is clicked.
         /// </summary>

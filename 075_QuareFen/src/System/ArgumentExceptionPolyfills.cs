@@ -37,6 +37,17 @@ namespace System
             }
         }
 
+        extension(ArgumentOutOfRangeException)
+        {
+            public static void ThrowIfNotEqual<T>(T value, T other, [CallerArgumentExpression(nameof(value))] string? paramName = null)
+            {
+                if (!Collections.Generic.EqualityComparer<T>.Default.Equals(value, other))
+                {
+                    throw new ArgumentOutOfRangeException(paramName, value, $"The value must be equal to {other}.");
+                }
+            }
+        }
+
         extension(ObjectDisposedException)
         {
             public static void ThrowIf(bool condition, object instance)

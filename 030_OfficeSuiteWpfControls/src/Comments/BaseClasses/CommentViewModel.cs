@@ -5,7 +5,6 @@ using Prism.Mvvm;
 using System;
 using System.Globalization;
 using System.Windows.Input;
-using MiraLor = QuareFen.ViewModels;
 
 namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Threading;
-using MiraLor = QuareFen.ViewModels;
 
 namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
 {

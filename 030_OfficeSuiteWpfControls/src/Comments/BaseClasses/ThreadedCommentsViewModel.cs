@@ -1,14 +1,10 @@
-using QuareFen.Office.Tracking.Comments;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
 using QuareFen.Wpf.Controls;
-using QuareFen.ViewModels.Utils;
 using OfficeSuite.Wpf.Controls.Comments.BaseClasses;
-using MiraLor = QuareFen.ViewModels;
-using QuareFen.Utils.Commands;
 using Prism.Commands;
 using System.Windows.Threading;
 

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using QuareFen;
 using QuareFen.Wpf.Controls.MenuItems;
-using MiraLor.Cloud.Net;
-using MiraLor.Cloud.Net.Providers;
 using MiraLor.Utils;
 using MiraLor.Utils.Products;
 

@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using QuareFen.Wpf.Controls.MenuItems;
-using QuareFen.Wpf.Features.Monetize;
 using MiraLor.Utils;
-using MiraLor.Utils.Campaigns;
 using MiraLor.Utils.Products;
 using OfficeSuite;
 

@@ -1,6 +1,3 @@
-using MiraLor.Controls.CustomSaveDialog.ui;
-using MiraLor.Controls.CustomSaveDialog.Util;
-using QuareFen.Office.Excel.History;
 using QuareFen.Wpf.Utils;
 using System.Printing;
 using System.Windows;

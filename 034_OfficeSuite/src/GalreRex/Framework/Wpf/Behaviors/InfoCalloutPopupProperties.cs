@@ -1,5 +1,6 @@
 using System.Windows;
 using GalreRex.Framework.Wpf.Controls.Popups;
+using QuareFen.Wpf.Controls.Popups;
 
 namespace GalreRex.Framework.Wpf.Behaviors;
 

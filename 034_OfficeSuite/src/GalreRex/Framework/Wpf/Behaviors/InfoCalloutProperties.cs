@@ -1,5 +1,6 @@
 using System.Windows;
 using GalreRex.Framework.Wpf.Controls.Callouts;
+using QuareFen.Wpf.Controls.Callouts;
 
 namespace GalreRex.Framework.Wpf.Behaviors;
 

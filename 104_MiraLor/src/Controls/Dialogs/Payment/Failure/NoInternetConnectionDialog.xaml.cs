@@ -1,7 +1,6 @@
 using System.Windows;
 using MiraLor.Controls.Dialogs;
 using MiraLor.DialogServices;
-using MiraLor.Utils.WindowsStore;
 
 namespace MiraLor.Controls.Dialogs.Payment.Failure
 {

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using QuareFen.Authentication;
 using MiraLor.Account;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
-using MiraLor.Controls.Payment.Common.Response;
 using MiraLor.DialogServices;
 using MiraLor.Installations;
 using MiraLor.BrivoVia;

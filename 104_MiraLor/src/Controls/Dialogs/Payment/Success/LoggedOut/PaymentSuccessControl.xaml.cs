@@ -1,6 +1,5 @@
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
-using MiraLor.Controls.Payment.Common.Response;
 using MiraLor.DialogServices;
 using MiraLor.Installations;
 using MiraLor.BrivoVia;

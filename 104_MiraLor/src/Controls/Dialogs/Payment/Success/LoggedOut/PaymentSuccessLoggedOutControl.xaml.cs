@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using MiraLor.Account;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
-using MiraLor.Controls.Payment.Common.Response;
 using MiraLor.DialogServices;
 using MiraLor.Installations;
 using MiraLor.BrivoVia;
