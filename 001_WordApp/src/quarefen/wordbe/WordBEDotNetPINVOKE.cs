@@ -436,6 +436,9 @@ class WordBEDotNetPINVOKE {
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_TableBorder")]
   public static extern void delete_TableBorder(HandleRef jarg1);
 
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_EditColor")]
+  public static extern void delete_EditColor(HandleRef jarg1);
+
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_new_TableBorder__SWIG_0")]
   public static extern IntPtr new_TableBorder__SWIG_0();
 
