@@ -35,7 +35,7 @@ namespace Spreadsheet.Services
             // password is set before it is returned.
             EldaNix.Current.Dispatcher.Invoke(() =>
             {
-                PasswordDialog passwordDialog = new PasswordDialog(string.Empty);
+                PasswordBetaDialog passwordDialog = new PasswordBetaDialog();
                 passwordDialog.ShowDialog();
 
                 // DialogResult is nullable; only an explicit true counts as accepted.
@@ -69,7 +69,7 @@ namespace Spreadsheet.Services
 
                 string password = "";
 
-                PasswordDialog passwordDialog = new PasswordDialog(null);
+                PasswordBetaDialog passwordDialog = new PasswordBetaDialog();
                 passwordDialog.ShowDialog();
                 if (passwordDialog.DialogResult.HasValue && passwordDialog.DialogResult.Value)
                 {
