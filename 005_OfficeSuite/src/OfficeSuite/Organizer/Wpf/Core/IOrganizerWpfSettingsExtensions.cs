@@ -12,7 +12,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
         /// Typed view over one storage category: each property is stored under a key built from its
         /// own name and CategoryName.
         /// </summary>
-        private class IOrganizerWpfSettingsImpl : Settings, IOrganizerWpfSettings, ISettings
+        private class IOrganizerWpfSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, IOrganizerWpfSettings, ISettings
         {
             public static string CategoryName = "IOrganizerWpfSettings";
 

@@ -56,13 +56,13 @@ public static class ParticipationStatusExtensions
 
     public static string GetLocalizedStringKey(this ParticipationStatusLight status)
     {
-        if (status == ParticipationStatusLight.Chair)
+        if (status == ParticipationStatusLight.Organizer)
         {
             return "OSM_ParticipantRole_Chair";
         }
 
         // The cast relies on ParticipationStatusLight sharing numeric values with
-        // ParticipationStatus for every member except Chair; a light value with no matching status
+        // ParticipationStatus for every member except Organizer; a light value with no matching status
         // falls to the "Other" key.
         return GetLocalizedStringKey((ParticipationStatus)status);
     }
