@@ -1,4 +1,3 @@
-using QuareFen.Wpf.Converters.PdfViewer;
 using MiraLor.Utils;
 using OfficeSuite.BrivoVia.Data;
 using System;
@@ -122,7 +121,7 @@ namespace PDFCommon.Stamps
         public static Task<BinUpdateResult> UpdateSignature(
             string key,
            string value,
-           long? timestamp)
+           long? timestamp = null)
         {
             var brivovia = MiraLor.BrivoVia.BrivoVia.Instance;
             return brivovia.Api.StorageBinPut(

@@ -1,4 +1,3 @@
-using QuareFen.Wpf.Converters.PdfViewer;
 using Newtonsoft.Json;
 using OfficeSuite;
 using MiraLor.Utils;
@@ -548,7 +547,7 @@ namespace PDFCommon.Stamps
             {
                 SeqNumber = 0,
                 Id = Guid.Parse(id),
-                CorruptedTimestamp = MiraLor.Utils.UnixTimeConverter.ToUnixTimestamp(DateTime.UtcNow),
+                CorruptedTimestamp = OfficeSuite.BrivoVia.Conversions.UnixTimeConverter.ToUnixTimestamp(DateTime.UtcNow),
                 ContentType = "SIGNATURE",
                 UserUnit = 1,
                 Rotation = 0,

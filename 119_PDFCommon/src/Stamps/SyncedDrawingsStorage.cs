@@ -302,7 +302,7 @@ namespace PDFCommon.Stamps
 
                     string signaturePngData = DrawingsSerialization.GetAndroidSignatureFromDrawing(drawing, id);
                     BinUpdateResult uploadResult = await CloudStorageComm.UpdateSignature(id, signaturePngData);
-                    if (uploadResult.ResultCode == ResultCode.OK)
+                    if (uploadResult.ResultCode == ResultCode.Success)
                     {
                         var syncedIndex = await DrawingsStorageIndexFactory.LoadActiveIndexAsync() as ISyncedDrawingsStorageIndex;
                         // If the drawing was deleted during the upload, this sends a cloud delete
