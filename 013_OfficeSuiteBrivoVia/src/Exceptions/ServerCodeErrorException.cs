@@ -19,7 +19,9 @@ namespace OfficeSuite.BrivoVia.Exceptions
 			LockedByExpired,
 			LockedByOnlinelibrary,
 			ExpiredToken,
-			ApikeyHasExpired
+			ApikeyHasExpired,
+			AuthenticationFailed,
+			DeviceLimitReached
 		}
 
 		public ServerCodeErrorException(ApiErrorCode code, string message) : base(message)

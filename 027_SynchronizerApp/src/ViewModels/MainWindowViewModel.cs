@@ -71,7 +71,10 @@ namespace SynchronizerApp.ViewModels
         private readonly ICloudStorageRepository cloudStorageRepository;
         private readonly IDBCleaner dbCleaner;
         private readonly IFolderCustomSettings folderCustomSettings;
-        private readonly IWebUrlBuilder urlBuilder;
+        private readonly SynchronizerApp.Web.ISynchronizerUrlBuilder urlBuilder;
+        private readonly MiraLor.Controls.Dialogs.PersonalPromo.IPersonalPromoConfigProvider personalPromoConfigProvider;
+        private readonly MiraLor.TagManager.Providers.ABTests.IABTestGroup abTestGroupProvider;
+        private readonly MiraLor.TagManager.Providers.InApps.IFeaturedInApp featuredInApp;
         private readonly MiraLor.Controls.Dialogs.Trial.TrialAvailability.ITrialAvailability trialAvailability;
         private readonly MiraLor.Utils.Analytics.IAnalytics analytics;
         private readonly IEventPublisher eventPublisher;
@@ -79,7 +82,7 @@ namespace SynchronizerApp.ViewModels
         private readonly ILogger logger;
         private readonly MiraLor.Help.HelpCenter helpCenter;
         private readonly NotifyIcon notifyIcon;
-        private readonly MiraLor.AppLinksService.OfficeSuiteAppLinksService linksService;
+        private readonly MiraLor.TagManager.Providers.AppLinks.ICartLinksConfigProvider linksService;
         private readonly ExplorerIntegration explorerIntegration;
         private readonly FileShareService fileShare;
         private readonly DelegateCommand signOutCommand;
@@ -143,9 +146,13 @@ namespace SynchronizerApp.ViewModels
             ILogger logger,
             ServicesHost serviceHost,
             MiraLor.Help.HelpCenter helpCenter,
-            MiraLor.AppLinksService.OfficeSuiteAppLinksService appLinksService,
+            MiraLor.TagManager.Providers.AppLinks.ICartLinksConfigProvider appLinksService,
             FileShareService fileShare,
-            Func<MiraLor.SingleSign.SingleSign> singleSignFactory)
+            Func<MiraLor.SingleSign.SingleSign> singleSignFactory,
+            SynchronizerApp.Web.ISynchronizerUrlBuilder synchronizerUrlBuilder,
+            MiraLor.Controls.Dialogs.PersonalPromo.IPersonalPromoConfigProvider personalPromoConfigProvider,
+            MiraLor.TagManager.Providers.ABTests.IABTestGroup abTestGroupProvider,
+            MiraLor.TagManager.Providers.InApps.IFeaturedInApp featuredInApp)
         {
             this.fileSystem = fileSystem;
             this.mainSyncFolderFactory = mainSyncFolderFactory;
@@ -165,7 +172,10 @@ namespace SynchronizerApp.ViewModels
             this.cloudStorageRepository = cloudStorageRepository;
             this.dbCleaner = dbCleaner;
             this.folderCustomSettings = folderCustomSettings;
-            this.urlBuilder = webUrlBuilder;
+            this.urlBuilder = synchronizerUrlBuilder;
+            this.personalPromoConfigProvider = personalPromoConfigProvider;
+            this.abTestGroupProvider = abTestGroupProvider;
+            this.featuredInApp = featuredInApp;
             this.trialAvailability = trialAvailability;
             this.analytics = analytics;
             this.eventPublisher = eventPublisher;
@@ -845,7 +855,7 @@ namespace SynchronizerApp.ViewModels
         {
             try
             {
-                string webDriveUrl = await webUrlBuilder.BuildOpenWebDriveUrl(SyncUser.User.Account, SyncUser.User.Token, CancellationToken.None);
+                string webDriveUrl = await urlBuilder.BuildOpenWebDriveUrl(SyncUser.User.Account, SyncUser.User.Token, CancellationToken.None);
                 await processStarter.OpenFileUsingAssociatedApplication(webDriveUrl);
             }
             catch (Exception ex)
@@ -1358,21 +1368,14 @@ namespace SynchronizerApp.ViewModels
             {
                 bool availabilityTrial = trialAvailability.IsTrialAvailable;
 
-                var tagManagerConfigProvider = new MiraLor.TagManager.Providers.WpfTagManagerConfigProvider(mainDispatcher);
-                var personalPromoConfig = new MiraLor.Controls.Dialogs.PersonalPromo.PersonalPromoAdmission(tagManagerConfigProvider);
-                var personalPromoConfiguration = ((MiraLor.Controls.Dialogs.PersonalPromo.IPersonalPromoConfigProvider)tagManagerConfigProvider).GetPersonalPromoConfig();
+                var personalPromoConfig = new MiraLor.Controls.Dialogs.PersonalPromo.PersonalPromoAdmission(personalPromoConfigProvider);
+                var personalPromoConfiguration = personalPromoConfigProvider.GetPersonalPromoConfig();
                 // Without a personal promo the cart gets an empty discount code.
                 var discountCode = personalPromoConfig.HasPersonalPromo ? personalPromoConfiguration.DiscountCode : string.Empty;
 
-                var cartUrls = await linksService.LoadOrDefaultUrls();
+                var cartUrls = linksService.GetInAppCartLinksConfig();
 
-                string abTestGroup = string.Empty;
-                using (var testTagManagerConfig = new MiraLor.TagManager.Providers.WpfTagManagerConfigProvider(mainDispatcher, MiraLor.AppConfiguration.EnableViewModeInDebug))
-                {
-                    abTestGroup = testTagManagerConfig.ABTestGroup;
-                }
-
-                string sku = new MiraLor.BrivoVia.AppInfo.WpfOfficeSuiteAppInfo().Sku;
+                string abTestGroup = abTestGroupProvider.ABTestGroup;
 
                 try
                 {
@@ -1380,16 +1383,18 @@ namespace SynchronizerApp.ViewModels
                         await webUrlBuilder.BuildCartUrl(
                             syncUser.User.Account,
                             syncUser.User.Token,
-                            cartUrls.InApp,
+                            cartUrls.CartUrl,
                             goPremiumResult.ClickedBy,
                             discountCode,
                             brivoVia.DeviceId,
                             abTestGroup,
-                            MiraLor.Controls.Dialogs.MultiplePlans.PricingPlan.Monthly.ToString(),
-                            sku,
+                            featuredInApp.GetFeaturedInApp(),
                             availabilityTrial,
+                            null,
+                            null,
+                            null,
                             CancellationToken.None),
-                        cartUrls.InAppComplete,
+                        cartUrls.CartRedirect,
                         brivoVia.ApplicationMode.IsPremium,
                         brivoVia.CurrentUser.CurrentAlias,
                         availabilityTrial,

@@ -16,7 +16,7 @@ namespace MiraLor.SingleSign;
 /// <summary>
 /// This class handles the stored tokens as well as the service to Sign-in with a token.
 /// </summary>
-public class SingleSign : ISingleSign
+public class SingleSign : ISingleSign, IDisposable
 {
     private readonly string processesGuardName;
     private readonly QuareFen.BrivoVia.IBrivoViaService brivoViaService;
@@ -67,6 +67,16 @@ public class SingleSign : ISingleSign
         this.processesGuardName = productSyncMutexNames.SingleSignOnMutexName;
 
         reentrancyGuard = new SemaphoreSlim(MaxRequestsNumber);
+    }
+
+    /// <summary>
+    /// Stops following the store and releases it; the store was made by this instance.
+    /// </summary>
+    public void Dispose()
+    {
+        singleSignStore.Changed -= SingleSignStoreInfoChanged;
+        singleSignStore.Dispose();
+        reentrancyGuard.Dispose();
     }
 
     public async Task Manage()
