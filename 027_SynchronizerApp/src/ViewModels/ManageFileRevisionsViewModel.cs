@@ -154,7 +154,7 @@ namespace SynchronizerApp.ViewModels
                 // signals the problem.
                 revisionsList.Clear();
 
-                var fileId = new FileId
+                var fileId = new OfficeSuite.BrivoVia.Data.FileId
                 {
                     Account = account,
                     Key = fileKey

@@ -65,7 +65,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
 
                 // The trial availability is asked again at each event rather than cached, so the
                 // view and the click may report different values.
-                analytics.TrackAllMonetizationDialogView("Go Premium.{0}", clickedBy, trialAvailability.IsTrialAvailable());
+                analytics.TrackAllMonetizationDialogView("Go Premium.{0}", clickedBy, trialAvailability.IsTrialAvailable);
             }
         }
 
@@ -81,7 +81,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
         private void UpgradeNow()
         {
             TimeSpan durationInWindow = timeOfCreationUtc.SinceUtcNow();
-            analytics.TrackAllMonetizationDialogButtonClick("Go Premium.{0}", clickedBy, durationInWindow, trialAvailability.IsTrialAvailable());
+            analytics.TrackAllMonetizationDialogButtonClick("Go Premium.{0}", clickedBy, durationInWindow, trialAvailability.IsTrialAvailable);
 
             // The result carries true plus a source tag so the caller can tell the upgrade was
             // chosen from this dialog.
