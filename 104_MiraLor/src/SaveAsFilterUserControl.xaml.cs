@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using MiraLor.Controls.FileMenuWindow.SaveAs;
+using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
 
 namespace MiraLor;
 

@@ -6,6 +6,7 @@ namespace MiraLor
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
+    using Telerik.Windows.Controls;
 
     public partial class NewFileTemplates : UserControl
     {
