@@ -146,7 +146,7 @@ public partial class OnlineGallery : TileWindow
         LockedFeatureDialogResult lockedFeatureFlag = EldaNix.Current.LockedFeaturesDialogService.ShowLockedFeatureDialogIfNeeded(
             "Insert Online Picture",
             null,
-            TriggeredBySource.OtherSource);
+            TriggeredBySource.Other);
 
         // Not displaying the dialog counts as permission to continue.
         if (lockedFeatureFlag.IsDisplayed && !lockedFeatureFlag.Continue)
@@ -166,8 +166,8 @@ public partial class OnlineGallery : TileWindow
                 var destination = fileSystem.GetTempFileName();
                 try
                 {
-                    using (HttpResponseMessage response = HttpClient.Send(new HttpRequestMessage(HttpMethod.Get, img.Uri)))
-                    using (Stream inputStream = response.Content.ReadAsStream())
+                    using (HttpResponseMessage response = HttpClient.SendAsync(new HttpRequestMessage(HttpMethod.Get, img.Uri)).GetAwaiter().GetResult())
+                    using (Stream inputStream = response.Content.ReadAsStreamAsync().GetAwaiter().GetResult())
                     using (FileStream fs = new FileStream(destination, FileMode.Append))
                     {
                         inputStream.CopyTo(fs);
