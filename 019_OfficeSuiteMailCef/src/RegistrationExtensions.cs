@@ -10,7 +10,7 @@ using CefSharp;
 /// Registers the services the mail browser needs to resolve: the cid resource handler factory and
 /// the transient POST and render-process handlers.
 /// </summary>
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     public static IServiceCollection AddCefServices(this IServiceCollection services)
     {

@@ -75,6 +75,15 @@ namespace PDF.Controls
         }
 
         /// <summary>
+        /// Thread-safe wrapper around <see cref="Clipboard.ContainsFileDropList()"/>.
+        /// </summary>
+        public static bool ContainsFileDropList()
+        {
+            return RunOnDispatcher(() =>
+                RunSafely(Clipboard.ContainsFileDropList, nameof(ContainsFileDropList), false));
+        }
+
+        /// <summary>
         /// Thread-safe wrapper around <see cref="Clipboard.ContainsText()"/>.
         /// </summary>
         public static bool ContainsText()

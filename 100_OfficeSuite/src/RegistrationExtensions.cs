@@ -13,7 +13,7 @@ using OfficeSuite.Framework;
 /// Registers the mail viewer's services, including the factory delegates that build scheme handlers
 /// for one message at a time.
 /// </summary>
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     public static IServiceCollection AddMailViewerServices(this IServiceCollection services)
     {

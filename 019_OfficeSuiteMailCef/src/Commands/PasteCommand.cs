@@ -5,6 +5,7 @@ using QuareFen.Wpf.Utils;
 using QuareFen;
 using System.Windows.Threading;
 using QuareFen.Extensions;
+using ClipboardSafe = PDF.Controls.ClipboardSafe;
 
 namespace OfficeSuite.Mail.Cef.Commands
 {

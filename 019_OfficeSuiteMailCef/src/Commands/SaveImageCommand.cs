@@ -260,7 +260,7 @@ namespace OfficeSuite.Mail.Cef.Commands
                     string extension = null;
                     // When the MIME type maps to no extension, no dialog is shown and nothing is
                     // saved.
-                    if (MediaTypeUtils.TryGetExtensionFromMimeType(mimeType, ref extension))
+                    if (MediaTypeUtils.TryGetExtensionFromMimeType(mimeType, out extension))
                     {
                         FileExtensions images = FileExtensions.Images;
                         // The dialog's filter index is 1-based, so position 0 becomes 1. A result

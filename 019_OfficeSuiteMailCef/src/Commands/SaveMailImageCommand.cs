@@ -43,7 +43,7 @@ namespace OfficeSuite.Mail.Cef.Commands
             return imagePath.StartsWith("cid:");
         }
 
-        protected override (ImageResourceType imageResourceType, string mimeType) GetImageResourceType(string imageAddress)
+        protected override (ImageResourceType RecourceType, string MimeType) GetImageResourceType(string imageAddress)
         {
             ImageResourceType imageResourceType = ImageResourceType.None;
             string mimeType = null;
@@ -108,7 +108,7 @@ namespace OfficeSuite.Mail.Cef.Commands
                             // A new stream is taken for each matching part. The loop stops at the
                             // first part whose load reports success.
                             imageStream = recyclableMemoryStreamManager.GetStream();
-                            if (await accountMail.MailMessageLoader.LoadMessagePartAsync(messagePart, imageStream))
+                            if (await accountMail.MailMessageLoader.LoadMessagePartAsync(messagePart, imageStream, CancellationToken.None))
                             {
                                 break;
                             }

@@ -6,7 +6,6 @@ using QuareFen.Formats.Rtf.Logging;
 using QuareFen.Formats.Rtf.Parser;
 using QuareFen.Formats.Rtf.Parser.Parser;
 using QuareFen.Formats.Rtf.Parser.Support;
-using QuareFen.Formats.Rtf.Parser.Syntax.Tokens;
 using ILogger = QuareFen.Formats.Rtf.Logging.ILogger;
 
 namespace OfficeSuite.Mail.Cef.Rtf;

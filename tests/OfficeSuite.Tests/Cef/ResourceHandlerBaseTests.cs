@@ -33,6 +33,10 @@ namespace OfficeSuite.Tests.Cef
             public bool Disposed { get; private set; }
 
             public void Dispose() => Disposed = true;
+
+            public void Continue() { }
+
+            public void Cancel() { }
         }
 
         [Fact]

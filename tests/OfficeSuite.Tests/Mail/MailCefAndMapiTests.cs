@@ -18,6 +18,7 @@ namespace OfficeSuite.Tests.Mail
             public Request(string url, ResourceType type) { Url = url; ResourceType = type; }
             public string Url { get; }
             public ResourceType ResourceType { get; }
+            public IPostData PostData => null;
         }
 
         [Fact]

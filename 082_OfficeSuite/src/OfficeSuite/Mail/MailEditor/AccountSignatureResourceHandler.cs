@@ -1,6 +1,4 @@
 using CefSharp;
-using Forge.Extensions.Task;
-using Microsoft.Extensions.DependencyInjection;
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Cef;

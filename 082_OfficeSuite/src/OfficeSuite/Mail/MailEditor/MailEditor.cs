@@ -10,7 +10,6 @@ using System.Windows.Input;
 using CommonServiceLocator;
 using OfficeSuite.Mail.Core;
 using QuareFen.Core.Contracts.Interfaces;
-using OfficeSuite.Mail.Common.Interfaces;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Configuration;
 using CefSharp.WinForms;

@@ -119,17 +119,17 @@ namespace OfficeSuite.Mail.MailViewer
                 }
                 else
                 {
-                    // Any failure that is not a limit is reported as Unknown, including
+                    // Any failure that is not a limit is reported as a service error, including
                     // exceptions.
-                    var failReason = LanguageTranslationFailedReason.Unknown;
+                    var failReason = LanguageTranslationFailedReason.RemoteServiceError;
 
-                    if (rateLimiterResult == MailTranslationsRateLimiterResult.SymbolLimitExceeded)
+                    if (rateLimiterResult == MailTranslationsRateLimiterResult.MaxSymbolsPerMailLimitReached)
                     {
-                        failReason = LanguageTranslationFailedReason.SymbolLimitReached;
+                        failReason = LanguageTranslationFailedReason.MaxSymbolsPerMailLimitReached;
                     }
-                    else if (rateLimiterResult == MailTranslationsRateLimiterResult.GlobalLimitExceeded)
+                    else if (rateLimiterResult == MailTranslationsRateLimiterResult.MaxSymbolsPerUserLimitReached)
                     {
-                        failReason = LanguageTranslationFailedReason.GlobalLimitReached;
+                        failReason = LanguageTranslationFailedReason.MaxSymbolsPerUserLimitReached;
                     }
 
                     TranslationFailed?.Invoke(this, failReason);

@@ -1,4 +1,5 @@
 using System.Collections.Specialized;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Encodings.Web;

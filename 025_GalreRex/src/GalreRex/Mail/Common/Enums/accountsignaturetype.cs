@@ -3,7 +3,7 @@ namespace OfficeSuite.Mail.Common.Enums;
 public enum AccountSignatureType
 {
 	None = 0,
-	NewMail = 1,
+	New = 1,
 	Reply = 2,
 	Forward = 3
 }

@@ -1,6 +1,3 @@
-using CefSharp.DevTools.DOMDebugger;
-using CefSharp.DevTools.Performance;
-using CefSharp.DevTools.Storage;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Windows;
@@ -28,7 +25,7 @@ internal class MailViewerSaveImageCommand : SaveMailImageCommand
     /// Always returns a single entry; without a MailViewerContext it holds a null account and
     /// message id 0.
     /// </summary>
-    protected override IEnumerable<(Account Account, int MessageId)> GetMessageInfos()
+    protected override IEnumerable<(Account account, int messageId)> GetMessageInfos()
     {
         var mailViewerContext = mailViewer.Context as MailViewerContext;
 
