@@ -37,5 +37,8 @@ namespace Synchronizer.WCF.Contracts
 		
 		[OperationContract(IsOneWay = false)]
 		Int64 GetApiVersion();
+
+		[OperationContract(IsOneWay = true)]
+		void Send(FileInfoNotification notification);
 	}
 }

@@ -62,5 +62,10 @@ namespace Synchronizer.WCF.Contracts
 		{
 			return Channel.GetApiVersion();
 		}
+
+		public void Send(FileInfoNotification notification)
+		{
+			Channel.Send(notification);
+		}
 	}
 }

@@ -37,6 +37,11 @@ using MiraLor.WindowsStore.AppMode;
 using MiraLor.WindowsStore.InApps;
 using MiraLor.WindowsStore.Settings;
 using MiraLor.WindowsStore.SubscriptionFeaturesProvider;
+using MiraLor.TagManager.Providers.Save;
+using Quarefen.PublisherStorage.Settings;
+using QuareFen.Core.Contracts;
+using QuareFen.Telemetry;
+using QuareFen.Windows.SingleSign;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Storage.SQLite;
 using QuareFen.Storage.SQLite.Migrations;
@@ -181,7 +186,7 @@ public static class DependencyConfig
             _ = container.RegisterType<ITagManagerSynchronizationInfo, TagManagerSynchronizationInfo>();
             // UwpApplicationMode is registered under the ApplicationMode base type as a
             // container-wide singleton. The IStorePurchaseUpdater factory below depends on that.
-            _ = container.RegisterFactory(typeof(ApplicationMode), c => new UwpApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<IPurchaseVerifier>()), new ContainerControlledLifetimeManager());
+            _ = container.RegisterFactory(typeof(ApplicationMode), c => new UwpApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<ITagManagerSetup>(), c.Resolve<IPurchaseVerifier>(), c.Resolve<IDispatcher>()), new ContainerControlledLifetimeManager());
             // The supported subscription ids come from AppConfiguration rather than the container.
             // Changing that list changes which store in-apps are recognised.
             _ = container.RegisterFactory(typeof(IUwpInAppIdsProvider), c => new SynchronizerInAppIds(AppConfiguration.SupportedOfficeSuiteSubscriptionIds), new ContainerControlledLifetimeManager());
@@ -206,10 +211,10 @@ public static class DependencyConfig
             _ = container.RegisterType<MainWindowViewModel, UwpMainWindowViewModel>();
             _ = container.RegisterType<IServicesConfigurations, UwpServicesConfigurations>();
             _ = container.RegisterType<IAutoStart, UwpAutoStart>();
-            // The concrete provider is a singleton. ISubscriptionInAppProvider and IABTestGroup
-            // are mapped onto that concrete type.
-            _ = container.RegisterFactory<UwpTagManagerConfigProvider>(c => new UwpTagManagerConfigProvider(c.Resolve<IDispatcher>()), new ContainerControlledLifetimeManager());
-            _ = container.RegisterType<ISubscriptionInAppProvider, UwpTagManagerConfigProvider>();
+            // The concrete provider is a singleton. ITagManagerSetup (the application mode's) and
+            // IABTestGroup are mapped onto that concrete type.
+            _ = container.RegisterFactory<UwpTagManagerConfigProvider>(c => new UwpTagManagerConfigProvider(AppConfiguration.EnableViewModeInDebug, c.Resolve<Func<Owned<OfficeSuite.TagManager.GarnoVia.Types.ITagManagerProxy>>>(), c.Resolve<IDispatcher>()), new ContainerControlledLifetimeManager());
+            _ = container.RegisterType<ITagManagerSetup, UwpTagManagerConfigProvider>();
             _ = container.RegisterType<IABTestGroup, UwpTagManagerConfigProvider>();
             // One-off purchase builds replace the purchase verifier, the default features and the
             // app info. These three must stay in step with each other.
@@ -237,19 +242,20 @@ public static class DependencyConfig
             _ = container.RegisterType<IPurchaseVerifier, PurchaseVerifier>();
             // The desktop edition uses the base ApplicationMode. For that reason the
             // IStorePurchaseUpdater cast exists only in the store branch.
-            _ = container.RegisterFactory(typeof(ApplicationMode), c => new ApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<IPurchaseVerifier>()), new ContainerControlledLifetimeManager());
+            _ = container.RegisterFactory(typeof(ApplicationMode), c => new ApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<ITagManagerSetup>(), c.Resolve<IPurchaseVerifier>(), c.Resolve<IDispatcher>(), c.Resolve<IDateTimeProvider>(), c.Resolve<ISaveConfigurationProvider>()), new ContainerControlledLifetimeManager());
             _ = container.RegisterFactory<IAnalyticsGeneralConfig>(static c => new AnalyticsGeneralConfig(AnalyticsConfigFactory.GetWpfOfficeSuiteMSAnalyticsConfig(false, AppConfiguration.IsProductionEnvironment), AnalyticsConfigFactory.GetWpfOfficeSuiteWebAnalyticsConfig(false, AppConfiguration.IsProductionEnvironment)));
             _ = container.RegisterType<IServicesConfigurations, WpfServicesConfigurations>();
             _ = container.RegisterType<IAutoStart, AutoStartRegistry>();
             _ = container.RegisterType<IManageAccount, ManageAccount>();
             _ = container.RegisterType<PaymentDialogViewModel>();
-            // The desktop provider also takes the EnableViewModeInDebug flag. Its four interfaces
-            // below map onto this singleton concrete type.
-            _ = container.RegisterFactory<WpfTagManagerConfigProvider>(c => new WpfTagManagerConfigProvider(c.Resolve<IDispatcher>(), AppConfiguration.EnableViewModeInDebug), new ContainerControlledLifetimeManager());
-            _ = container.RegisterType<IPersonalPromoConfigProvider, WpfTagManagerConfigProvider>();
-            _ = container.RegisterType<ITrialConfigurationProvider, WpfTagManagerConfigProvider>();
-            _ = container.RegisterType<IABTestGroup, WpfTagManagerConfigProvider>();
-            _ = container.RegisterType<IInAppBillingConfigProvider, WpfTagManagerConfigProvider>();
+            // The desktop provider also takes the EnableViewModeInDebug flag; the winback status it
+            // reads is the application mode's. Its interfaces below map onto this singleton concrete type.
+            _ = container.RegisterFactory<DraraTorTagManagerConfigProvider>(c => new DraraTorTagManagerConfigProvider(new PromoFilter(), AppConfiguration.EnableViewModeInDebug, c.Resolve<Func<Owned<OfficeSuite.TagManager.GarnoVia.Types.ITagManagerProxy>>>(), c.Resolve<IDispatcher>(), () => c.Resolve<ApplicationMode>(), c.Resolve<IPartnerProvider>()), new ContainerControlledLifetimeManager());
+            _ = container.RegisterType<IPersonalPromoConfigProvider, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<ITrialConfigurationProvider, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<IABTestGroup, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<ITagManagerSetup, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<ISaveConfigurationProvider, DraraTorTagManagerConfigProvider>();
         }
         // The notification channel is chosen independently of the edition.
         SetupCloudMessaging(container, messagingType);
@@ -260,6 +266,7 @@ public static class DependencyConfig
         _ = container.RegisterType<IDiscovery, Discovery>();
         _ = container.RegisterType<ISyncEngine, SyncEngine>();
         _ = container.RegisterType<IClock, Clock>();
+        _ = container.RegisterSingleton<IDateTimeProvider, QuareFen.DateTimeProvider>();
         // Each call builds a child container holding the given sync user and its own
         // ICommandsFactory. Every MainSyncFolder therefore gets commands bound to that user, while
         // other services are inherited from the parent. The lambda captures the outer container,
@@ -296,7 +303,7 @@ public static class DependencyConfig
         _ = container.RegisterType<IFolderCustomSettings, FolderCustomSettings>();
         _ = container.RegisterType<IReservedFileSystemNames, ReservedFileSystemNames>();
         _ = container.RegisterType<IIconLoader, IconLoader>();
-        _ = container.RegisterType<ISingleSignStore, SingleSignStore>();
+        _ = container.RegisterFactory<ISingleSignStore>(c => SingleSignStoreFactory.Create(new PublisherSettingsStore(), c.Resolve<ILogger>(), c.Resolve<ITelemetry>()));
         _ = container.RegisterType<IProductRelevantFeatures, OfficeSuiteRelevantFeatures>();
         _ = container.RegisterType<IInAppProvider, OfficeSuiteInAppProvider>();
         // The delegate resolves its dependencies each time it is invoked, not at registration.
@@ -305,13 +312,12 @@ public static class DependencyConfig
         {
             var appInfo = container.Resolve<IAppInfo>();
             var logger = container.Resolve<ILogger>();
-            // Every call to this factory creates a new SingleSignStore sharing the one logger
-            // resolved above.
-            Func<ISingleSignStore> factory = () => new SingleSignStore(logger);
+            // Every call to this factory opens the single sign-on store anew.
+            Func<ISingleSignStore> factory = () => container.Resolve<ISingleSignStore>();
             var brivoViaApiMethods = container.Resolve<QuareFen.BrivoVia.IBrivoViaService>();
             var loginDataHandler = container.Resolve<LoginDataHandler>();
-            var analytics = container.Resolve<IAnalytics>();
-            return new SingleSign(factory, brivoViaApiMethods, loginDataHandler, analytics, logger, appInfo.AppId);
+            var dispatcher = container.Resolve<IDispatcher>();
+            return new SingleSign(factory, brivoViaApiMethods, loginDataHandler, dispatcher, logger, container.Resolve<ITelemetry>(), appInfo.AppId);
         }));
     }
 

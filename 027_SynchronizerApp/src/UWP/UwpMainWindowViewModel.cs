@@ -3,10 +3,8 @@ namespace SynchronizerApp.UWP
     using System;
     using System.Threading.Tasks;
     using System.Windows.Input;
-    using QuareFen.Core.Contracts.Exceptions;
     using QuareFen.Core.Contracts.Interfaces;
     using QuareFen.Framework.Wpf.DialogService;
-    using MiraLor.AppLinksService;
     using MiraLor.AppMode;
     using MiraLor.Cloud;
     using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
@@ -31,7 +29,6 @@ namespace SynchronizerApp.UWP
     using SynchronizerApp.DialogServices;
     using SynchronizerApp.Dialogs.DialogParameters;
     using SynchronizerApp.Services;
-    using SynchronizerApp.Services.Trial;
     using SynchronizerApp.Upgrade.Views;
     using SynchronizerApp.ViewModels;
     using global::Windows.Services.Store;
@@ -45,8 +42,10 @@ namespace SynchronizerApp.UWP
 #pragma warning restore CA1001 // Types that own disposable fields should be disposable
     {
         private readonly IMicrosoftStore store;
+        // The suite's subscription, the product the store is asked for (as the go-premium wizard asks).
+        private readonly IInAppProvider inAppProvider = new OfficeSuiteInAppProvider();
         private readonly DelegateCommand<string> upgradeCommand;
-        private readonly UwpTagManagerSynchronizer tagManager;
+        private readonly ITagManagerSynchronizer tagManager;
         private readonly QuareFen.Core.Contracts.Interfaces.IDispatcher mainDispatcher;
 
         private bool isGettingSubscription;
@@ -77,11 +76,15 @@ namespace SynchronizerApp.UWP
             IMicrosoftStore store,
             ServicesHost serviceHost,
             MiraLor.Help.HelpCenter helpCenter,
-            OfficeSuiteAppLinksService linksService,
+            MiraLor.TagManager.Providers.AppLinks.ICartLinksConfigProvider linksService,
             FileShareService fileShareService,
-            UwpTagManagerSynchronizer tagManager,
-            Func<SingleSign> singleSignFactory)
-            : base(fileSystem, brivoVia, mainSyncFolderFactory, recentFilesViewModelFactory, files, mover, settingsRepository, accountInfoRepository, mainDispatcher, dialogService, processStarter, syncTaskScheduler, pendingNodeRepository, cloudStorageRepository, dbCleaner, appMode, folderCustomSettings, webUrlBuilder, trialAvailability, analytics, eventPublisher, logger, serviceHost, helpCenter, linksService, fileShareService, singleSignFactory)
+            ITagManagerSynchronizer tagManager,
+            Func<SingleSign> singleSignFactory,
+            SynchronizerApp.Web.ISynchronizerUrlBuilder synchronizerUrlBuilder,
+            MiraLor.Controls.Dialogs.PersonalPromo.IPersonalPromoConfigProvider personalPromoConfigProvider,
+            MiraLor.TagManager.Providers.ABTests.IABTestGroup abTestGroupProvider,
+            MiraLor.TagManager.Providers.InApps.IFeaturedInApp featuredInApp)
+            : base(fileSystem, brivoVia, mainSyncFolderFactory, recentFilesViewModelFactory, files, mover, settingsRepository, accountInfoRepository, mainDispatcher, dialogService, processStarter, syncTaskScheduler, pendingNodeRepository, cloudStorageRepository, dbCleaner, appMode, folderCustomSettings, webUrlBuilder, trialAvailability, analytics, eventPublisher, logger, serviceHost, helpCenter, linksService, fileShareService, singleSignFactory, synchronizerUrlBuilder, personalPromoConfigProvider, abTestGroupProvider, featuredInApp)
         {
             this.store = store;
             this.mainDispatcher = mainDispatcher;
@@ -108,13 +111,13 @@ namespace SynchronizerApp.UWP
 
             // The store product is fetched before the upgrade is offered; if this call throws,
             // IsUpgradeAvailable stays false and the tag manager never starts.
-            await this.store.GetSellableProductAsync();
+            await this.store.GetSellableProductAsync(this.inAppProvider.Get());
 
             this.IsUpgradeAvailable = true;
 
             // Fire-and-forget on the main dispatcher, so InitCore does not wait for the tag
             // manager to finish.
-            this.mainDispatcher.InvokeAsync(async () => await this.tagManager.ExcecuteAsync());
+            this.mainDispatcher.InvokeAsync(async () => await this.tagManager.Start());
         }
 
         /// <summary>
@@ -156,7 +159,7 @@ namespace SynchronizerApp.UWP
                     // block re-enables it even if the store call throws.
                     this.IsGettingSubscription = true;
 
-                    StoreProduct product = await this.store.GetSellableProductAsync();
+                    StoreProduct product = await this.store.GetSellableProductAsync(this.inAppProvider.Get());
                     if (product != null)
                     {
                         UwpGoPremiumDialogParameters goPremiumDialogParameters = new UwpGoPremiumDialogParameters(product, FourLetterLanguageProvider.Instance.Code, clickedBy);

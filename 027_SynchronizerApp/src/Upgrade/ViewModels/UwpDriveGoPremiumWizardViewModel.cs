@@ -2,6 +2,10 @@ using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs;
+using MiraLor.Controls.Dialogs.Login.AssociateSubscription;
+using MiraLor.Help;
+using QuareFen.Telemetry;
+using QuareFen.UetAnalytics;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.BrivoVia;
 using MiraLor.BrivoVia.Features;
@@ -36,6 +40,10 @@ namespace SynchronizerApp.Upgrade.ViewModels
         private readonly ILogger logger;
         private readonly OfficeSuiteRelevantFeatures productFeatures;
         private readonly OfficeSuiteInAppProvider inAppProvider;
+        private readonly IGA4Analytics ga4Analytics;
+        private readonly ITelemetry telemetry;
+        private readonly IUetTracker uetTracker;
+        private readonly HelpCenter helpCenter;
 
         private StoreProduct storeProduct;
         private string language;
@@ -49,7 +57,11 @@ namespace SynchronizerApp.Upgrade.ViewModels
             IOfficeSuiteUrlBuilder urlBuilder,
             IProductId productId,
             IAnalytics analytics,
-            ILogger logger)
+            ILogger logger,
+            IGA4Analytics ga4Analytics,
+            ITelemetry telemetry,
+            IUetTracker uetTracker,
+            HelpCenter helpCenter)
         {
             this.urlBuilder = urlBuilder;
             this.storeConnect = storeConnect;
@@ -59,6 +71,10 @@ namespace SynchronizerApp.Upgrade.ViewModels
             this.productId = productId;
             this.analytics = analytics;
             this.logger = logger;
+            this.ga4Analytics = ga4Analytics;
+            this.telemetry = telemetry;
+            this.uetTracker = uetTracker;
+            this.helpCenter = helpCenter;
             productFeatures = new OfficeSuiteRelevantFeatures();
             inAppProvider = new OfficeSuiteInAppProvider();
         }
@@ -88,29 +104,25 @@ namespace SynchronizerApp.Upgrade.ViewModels
                 // Each step gets a new UwpUpgrader, but all of them share productFeatures and
                 // inAppProvider.
                 case "GoPremiumPrompt":
-                    UwpUpgrader upgrader = new UwpUpgrader(storeConnect, windowsStore, productFeatures, inAppProvider);
-                    // First() throws if the product has no SKUs; the prompt shows that SKU's
-                    // formatted price and whether it offers a trial.
-                    resultStep = new UwpGoPremiumPromptViewModel(this, null, upgrader, storeProduct.Skus.First().Price.FormattedPrice, analytics, new GeneralPremiumFeatures(), null, "Go Premium.{0}", clickedBy, storeProduct.Skus.First().SubscriptionInfo.HasTrialPeriod);
+                    UwpUpgrader upgrader = new UwpUpgrader(brivoVia, storeConnect, windowsStore, productFeatures, telemetry, logger, uetTracker);
+                    // The prompt and the trial step sell the suite's one subscription (no multiple plans).
+                    resultStep = new MicrosoftStoreGoPremiumPromptViewModel(this, null, upgrader, inAppProvider.Get(), ga4Analytics, new GeneralPremiumFeatures(), null, "Go Premium.{0}", clickedBy, false, GA4UserFlowData.GetEmpty(), brivoVia);
                     break;
                 case "StartTrial":
-                    upgrader = new UwpUpgrader(storeConnect, windowsStore, productFeatures, inAppProvider);
+                    upgrader = new UwpUpgrader(brivoVia, storeConnect, windowsStore, productFeatures, telemetry, logger, uetTracker);
                     // The trial step uses a separate analytics prefix, so its events stay distinct
                     // from the prompt's.
-                    resultStep = new UwpStartTrialViewModel(this, null, storeProduct, upgrader, analytics, new GeneralPremiumFeatures(), null, "Go Premium Trial.{0}", clickedBy, storeProduct.Skus.First().SubscriptionInfo.HasTrialPeriod);
+                    resultStep = new MicrosoftStoreStartTrialViewModel(this, null, inAppProvider.Get(), upgrader, ga4Analytics, new GeneralPremiumFeatures(), null, "Go Premium Trial.{0}", clickedBy, false, GA4UserFlowData.GetEmpty());
 
                     break;
                 case "UwpPurchaseSucceeded":
-                    resultStep = new UwpPurchaseSucceededViewModel(this, null);
+                    resultStep = new UwpDrivePurchaseSucceededViewModel(this, null);
                     break;
                 case "AssociateSubscriptionFailed":
-                    resultStep = new AssociateSubscriptionFailedViewModel(this, null, urlBuilder, brivoViaApi, logger, productId, language);
+                    resultStep = new AssociateSubscriptionFailedViewModel(this, null, logger, helpCenter);
                     break;
                 case "TrialStarted":
-                    // The trial length comes from the same first SKU, e.g. a TrialPeriod of 1 with
-                    // a TrialPeriodUnit of Month.
-                    StoreSubscriptionInfo info = storeProduct.Skus.First().SubscriptionInfo;
-                    resultStep = new UwpTrialStartedViewModel(this, null, info.TrialPeriodUnit, info.TrialPeriod);
+                    resultStep = new MicrosoftStoreTrialStartedViewModel(this, null);
                     break;
 
                 default:

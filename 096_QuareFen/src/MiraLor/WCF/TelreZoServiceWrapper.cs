@@ -85,6 +85,20 @@ namespace MiraLor.WCF
             return new Result<SyncPausedResponce>(result, callResult);
         }
 
+        /// <summary>
+        /// Tells the sync service of a change made to a drive file outside it (a restored revision); false when
+        /// the call did not run.
+        /// </summary>
+        public Task<bool> SendNotification(string account, string fileKey, string name, long operationsCount, bool isDeleted, bool isRenamed, string oldName)
+        {
+            var notification = new SyncService.DataContracts.FileInfoNotification
+            {
+                Account = account, FileKey = fileKey, Name = name, OperationsCount = operationsCount,
+                IsDeleted = isDeleted, IsRenamed = isRenamed, OldName = oldName,
+            };
+            return CallService<bool>(async (client) => client.Send(notification), CancellationToken.None);
+        }
+
         public async Task<(bool IsSuccess, long Version)> TryGetVersion(CancellationToken cancellationToken)
         {
             // Version -1 stands for "unknown" and fails the compatibility check unless the call

@@ -7,6 +7,13 @@ using MiraLor.Controls.Dialogs.Login;
 using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.Controls.Dialogs.Login.WebLogin;
 using MiraLor.BrivoVia;
+using MiraLor.Controls.Dialogs.EmailConsent;
+using MiraLor.Controls.Dialogs.Login.AssociateSubscription;
+using MiraLor.Help;
+using QuareFen.Authorization.AppleApi;
+using QuareFen.Authorization.FacebookApi;
+using QuareFen.BrivoVia;
+using QuareFen.Constants.AppInfo;
 using OfficeSuite.BrivoVia.Data;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
@@ -52,9 +59,25 @@ namespace SynchronizerApp.Windows.Login.ViewModels
 
         private readonly LoginDataHandler loginDataHandler;
 
-        private readonly ICountryCodesProvider countryCodesProvider;
-
         private readonly IAnalytics analytics;
+
+        private readonly IGA4Analytics ga4Analytics;
+
+        private readonly Func<ISingleSignStore> singleSignStoreFactory;
+
+        private readonly IEmailConsentDialogProvider emailConsentDialogProvider;
+
+        private readonly Func<FacebookAuthorization> facebookAuthorizationFactory;
+
+        private readonly Func<AppleAuthorization> appleAuthorizationFactory;
+
+        private readonly MiraLor.AppMode.IApplicationMode applicationMode;
+
+        private readonly IReturnToApp backToAppProtocolService;
+
+        private readonly BrivoViaAppInfo appInfo;
+
+        private readonly HelpCenter helpCenter;
 
         private readonly IProductId productId;
 
@@ -85,13 +108,21 @@ namespace SynchronizerApp.Windows.Login.ViewModels
             IProductId productId,
             IDialogService dialogService,
             IAnalytics analytics,
-            LoginDataHandler loginDataHandler)
+            LoginDataHandler loginDataHandler,
+            IGA4Analytics ga4Analytics,
+            Func<ISingleSignStore> singleSignStoreFactory,
+            IEmailConsentDialogProvider emailConsentDialogProvider,
+            Func<FacebookAuthorization> facebookAuthorizationFactory,
+            Func<AppleAuthorization> appleAuthorizationFactory,
+            MiraLor.AppMode.IApplicationMode applicationMode,
+            IReturnToApp backToAppProtocolService,
+            BrivoViaAppInfo appInfo,
+            HelpCenter helpCenter)
         {
             this.brivoVia = brivoVia;
             this.logger = logger;
             this.partnerProvider = partnerProvider;
             this.officeSuiteUrlBuilder = officeSuiteUrlBuilder;
-            countryCodesProvider = new ResourceCountryCodesLoader();
             // One login bag is shared by every step created here, so the folder step sees the user
             // signed in by the login steps.
             loginBag = new LoginBag();
@@ -108,6 +139,15 @@ namespace SynchronizerApp.Windows.Login.ViewModels
             reservedFileSystemNames = new ReservedFileSystemNames();
             clickedBy = "synchronizer_get_started";
             this.loginDataHandler = loginDataHandler;
+            this.ga4Analytics = ga4Analytics;
+            this.singleSignStoreFactory = singleSignStoreFactory;
+            this.emailConsentDialogProvider = emailConsentDialogProvider;
+            this.facebookAuthorizationFactory = facebookAuthorizationFactory;
+            this.appleAuthorizationFactory = appleAuthorizationFactory;
+            this.applicationMode = applicationMode;
+            this.backToAppProtocolService = backToAppProtocolService;
+            this.appInfo = appInfo;
+            this.helpCenter = helpCenter;
 
             // Must run after loginBag is assigned, since GetFirstStep reads the user from it.
             firstStep = GetFirstStep();
@@ -131,14 +171,13 @@ namespace SynchronizerApp.Windows.Login.ViewModels
             IWizardStep result = null;
             // Passed as a factory so each login step gets its own store instance when it needs
             // one.
-            Func<ISingleSignStore> createSingleSignStore =
-                delegate { return new MiraLor.SingleSign.SingleSignStore(logger); };
+            Func<ISingleSignStore> createSingleSignStore = singleSignStoreFactory;
 
             switch (stepId)
             {
                 case "SelectLogin":
-                    result = new SelectLoginViewModel(this, null, countryCodesProvider, brivoVia, loginDataHandler,
-                        logger, purchaseVerifier, analytics, clickedBy, createSingleSignStore)
+                    result = new SelectLoginViewModel(this, null, brivoVia, loginDataHandler,
+                        logger, purchaseVerifier, ga4Analytics, clickedBy, createSingleSignStore, emailConsentDialogProvider, applicationMode)
                     {
                         HeaderText = LocalizersRegistry.Localize("LoginWindowSignInTitle"),
                         DescriptionText = GetDescriptionText()
@@ -146,52 +185,53 @@ namespace SynchronizerApp.Windows.Login.ViewModels
 
                     // Prefills the email only for email sign-ins; other login types leave the
                     // field empty.
-                    if (BrivoVia.Instance.CurrentUser.LoginType == LoginType.Email)
+                    if (BrivoVia.Instance.CurrentUser.LoginType == LoginType.email)
                         ((SelectLoginViewModel)result).Email = BrivoVia.Instance.CurrentUser.Email;
                     break;
                 case "FacebookLogin":
                     result = new FacebookLoginViewModel(this, "SelectLogin", brivoVia, loginDataHandler, logger,
-                        purchaseVerifier, analytics, clickedBy, createSingleSignStore);
+                        purchaseVerifier, ga4Analytics, clickedBy, createSingleSignStore, facebookAuthorizationFactory,
+                        emailConsentDialogProvider, applicationMode, backToAppProtocolService);
                     break;
                 case "GoogleLogin":
                     result = new GoogleLoginViewModel(this, "SelectLogin", googleClientId, brivoVia, loginDataHandler,
-                        logger, purchaseVerifier, analytics, clickedBy, createSingleSignStore);
+                        logger, purchaseVerifier, ga4Analytics, clickedBy, createSingleSignStore, emailConsentDialogProvider,
+                        applicationMode, backToAppProtocolService);
                     break;
                 case "AppleLogin":
                     result = new AppleLoginViewModel(this, "SelectLogin", brivoVia, loginDataHandler, logger,
-                        purchaseVerifier, analytics, clickedBy, createSingleSignStore);
+                        purchaseVerifier, ga4Analytics, clickedBy, createSingleSignStore, appleAuthorizationFactory,
+                        emailConsentDialogProvider, applicationMode, backToAppProtocolService);
                     break;
                 case "CreateAccount":
-                    result = new CreateAccountViewModel(this, "SelectLogin", countryCodesProvider, brivoVia,
-                        loginDataHandler, logger, purchaseVerifier, analytics, createSingleSignStore);
+                    result = new CreateAccountViewModel(this, "SelectLogin", brivoVia,
+                        loginDataHandler, logger, purchaseVerifier, ga4Analytics, appInfo, createSingleSignStore,
+                        emailConsentDialogProvider, clickedBy, applicationMode);
                     break;
                 case "PasswordRecovery":
-                    result = new PasswordRecoveryViewModel(this, "SelectLogin", countryCodesProvider, brivoVia,
-                        loginDataHandler, logger, purchaseVerifier, analytics, createSingleSignStore);
+                    result = new PasswordRecoveryViewModel(this, "SelectLogin", brivoVia,
+                        loginDataHandler, logger, purchaseVerifier, ga4Analytics, createSingleSignStore,
+                        emailConsentDialogProvider, applicationMode);
                     break;
                 case "PasswordRecoveryFinish":
                     result = new PasswordRecoveryFinishViewModel(this, "SelectLogin", brivoVia, loginDataHandler,
-                        logger, purchaseVerifier, analytics, clickedBy, createSingleSignStore);
+                        logger, purchaseVerifier, ga4Analytics, clickedBy, createSingleSignStore,
+                        emailConsentDialogProvider, applicationMode);
                     break;
                 case "AccountNotVerified":
                     result = new AccountNotVerifiedViewModel(this, null, brivoVia.Api);
                     break;
                 case "AccountCreatedSuccessfully":
-                    result = new AccountCreatedViewModel(this, null, partnerProvider, brivoVia.Api);
-                    break;
-                case "ChangePsswordWithCode":
-                    result = new ChangePasswordWithCodeViewModel(this, "PasswordRecovery", brivoVia, loginDataHandler,
-                        logger, purchaseVerifier, analytics, clickedBy, createSingleSignStore);
+                    result = new AccountCreatedViewModel(this, null, partnerProvider, brivoVia);
                     break;
                 case "UwpAccountCreatedSuccessfully":
-                    result = new UwpAccountCreatedViewModel(this, null, partnerProvider, brivoVia.Api);
+                    result = new MicrosoftStoreAccountCreatedViewModel(this, null, partnerProvider, brivoVia);
                     break;
                 case "UwpSignInSucceeded":
-                    result = new UwpSignInSucceededViewModel(this, null, partnerProvider, brivoVia.Api);
+                    result = new MicrosoftStoreSignInSucceededViewModel(this, null, partnerProvider, brivoVia);
                     break;
                 case "AssociateSubscriptionFailed":
-                    result = new AssociateSubscriptionFailedViewModel(this, null, officeSuiteUrlBuilder, brivoVia.Api,
-                        logger, productId, FourLetterLanguageProvider.Instance.Code);
+                    result = new AssociateSubscriptionFailedViewModel(this, null, logger, helpCenter);
                     break;
                 case "Progress":
                     result = new ProgressViewModel(this, null);
