@@ -256,6 +256,12 @@ public static class DependencyConfig
             _ = container.RegisterType<IABTestGroup, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<ITagManagerSetup, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<ISaveConfigurationProvider, DraraTorTagManagerConfigProvider>();
+            // The main window's featured in-app and cart links, and the links its URL builder reads (the
+            // synchroniser's own from 043's provider).
+            _ = container.RegisterType<MiraLor.TagManager.Providers.InApps.IFeaturedInApp, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.ICartLinksConfigProvider, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<Synchronizer.Apps.Common.TagManager.ISynchronizerAppLinksConfigProvider, Synchronizer.Apps.Common.TagManager.SideLoadingSynchronizerMTMConfigProvider>();
         }
         // The notification channel is chosen independently of the edition.
         SetupCloudMessaging(container, messagingType);
@@ -291,6 +297,9 @@ public static class DependencyConfig
         _ = container.RegisterType<IDialogService, DialogService>();
         _ = container.RegisterType<IProductId, OfficeSuiteProductId>();
         _ = container.RegisterType<IWebUrlBuilder, WebUrlBuilder>();
+        _ = container.RegisterType<SynchronizerApp.Web.ISynchronizerUrlBuilder, SynchronizerApp.Web.SynchronizerUrlBuilder>();
+        // The process's telemetry, which RenriNia starts.
+        _ = container.RegisterFactory<ITelemetry>(static _ => MsTelemetry.Instance);
         // The scheduler is a singleton, so all synchronization work queued on it runs on one
         // thread. The string is passed to its constructor as that thread's name.
         _ = container.RegisterSingleton<Synchronizer.Core.Threading.SingleThreadTaskScheduler>(new InjectionConstructor("Main Synchronization Thread"));

@@ -71,11 +71,11 @@ namespace OfficeSuite.Tests.Synchronizer
         }
 
         [Fact]
-        public void RecentFileRequestIsTheOnlyOneWayOperation()
+        public void RecentFileRequestAndTheFileNotificationAreTheOnlyOneWayOperations()
         {
             var contract = System.ServiceModel.Description.ContractDescription.GetContract(typeof(ITelreZoService));
 
-            Assert.Equal(new[] { "RecentFileRequest" }, contract.Operations.Where(o => o.IsOneWay).Select(o => o.Name));
+            Assert.Equal(new[] { "RecentFileRequest", "Send" }, contract.Operations.Where(o => o.IsOneWay).Select(o => o.Name));
         }
     }
 }
