@@ -312,7 +312,9 @@ public static class DependencyConfig
         _ = container.RegisterType<IFolderCustomSettings, FolderCustomSettings>();
         _ = container.RegisterType<IReservedFileSystemNames, ReservedFileSystemNames>();
         _ = container.RegisterType<IIconLoader, IconLoader>();
-        _ = container.RegisterFactory<ISingleSignStore>(c => SingleSignStoreFactory.Create(new PublisherSettingsStore(), c.Resolve<ILogger>(), c.Resolve<ITelemetry>()));
+        // The publisher's settings store is shared; each resolve of the single sign-on store opens it anew on it.
+        _ = container.RegisterFactory<IPublisherSettingsStore>(static _ => new PublisherSettingsStore(), new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory<ISingleSignStore>(c => SingleSignStoreFactory.Create(c.Resolve<IPublisherSettingsStore>(), c.Resolve<ILogger>(), c.Resolve<ITelemetry>()));
         _ = container.RegisterType<IProductRelevantFeatures, OfficeSuiteRelevantFeatures>();
         _ = container.RegisterType<IInAppProvider, OfficeSuiteInAppProvider>();
         // The delegate resolves its dependencies each time it is invoked, not at registration.
