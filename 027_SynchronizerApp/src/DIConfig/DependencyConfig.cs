@@ -298,6 +298,14 @@ public static class DependencyConfig
         _ = container.RegisterType<IProductId, OfficeSuiteProductId>();
         _ = container.RegisterType<IWebUrlBuilder, WebUrlBuilder>();
         _ = container.RegisterType<SynchronizerApp.Web.ISynchronizerUrlBuilder, SynchronizerApp.Web.SynchronizerUrlBuilder>();
+        // What the web links and the sign-in wizard's steps take: the way back to this app, its (empty) e-mail consent,
+        // the edition's application mode and the analytics clients.
+        _ = container.RegisterType<MiraLor.BrivoVia.Upgrade.IBackToAppProtocolService, SynchronizerApp.Upgrade.TelreZoBackToAppProtocolService>();
+        _ = container.RegisterType<IReturnToApp, SynchronizerApp.Upgrade.TelreZoBackToAppProtocolService>();
+        _ = container.RegisterType<MiraLor.Controls.Dialogs.EmailConsent.IEmailConsentDialogProvider, SynchronizerEmailConsentProvider>();
+        _ = container.RegisterFactory<IApplicationMode>(static c => c.Resolve<ApplicationMode>());
+        _ = container.RegisterFactory<IGA4Analytics>(static _ => new MSGA4AnalyticsImpl(), new ContainerControlledLifetimeManager());
+        _ = container.RegisterType<QuareFen.UetAnalytics.IUetTracker, QuareFen.UetAnalytics.NullUetTracker>();
         // The process's telemetry, which RenriNia starts.
         _ = container.RegisterFactory<ITelemetry>(static _ => MsTelemetry.Instance);
         // The scheduler is a singleton, so all synchronization work queued on it runs on one

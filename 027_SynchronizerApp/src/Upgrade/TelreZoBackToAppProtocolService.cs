@@ -6,7 +6,7 @@ using MiraLor.BrivoVia.Upgrade;
 
 namespace SynchronizerApp.Upgrade;
 
-internal class TelreZoBackToAppProtocolService : IBackToAppProtocolService
+internal class TelreZoBackToAppProtocolService : IBackToAppProtocolService, QuareFen.Core.Contracts.Interfaces.IReturnToApp
 {
     public string GetProtocolUri()
     {
