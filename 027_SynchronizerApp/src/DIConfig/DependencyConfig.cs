@@ -306,6 +306,8 @@ public static class DependencyConfig
         _ = container.RegisterFactory<IApplicationMode>(static c => c.Resolve<ApplicationMode>());
         _ = container.RegisterFactory<IGA4Analytics>(static _ => new MSGA4AnalyticsImpl(), new ContainerControlledLifetimeManager());
         _ = container.RegisterType<QuareFen.UetAnalytics.IUetTracker, QuareFen.UetAnalytics.NullUetTracker>();
+        // The app's string tables, the suite's shared and international ones and the drive's (the UI language is chosen on them).
+        _ = container.RegisterFactory<IAppResourcesProvider>(static _ => new QuareFen.Core.AppResourcesProvider(new QuareFen.Core.IResourceManager[] { new OfficeSuite.Localization.SharedResourceManager(), new OfficeSuite.Localization.InternationalResourceManager(), new DriveResourceManager() }), new ContainerControlledLifetimeManager());
         // The process's telemetry, which RenriNia starts.
         _ = container.RegisterFactory<ITelemetry>(static _ => MsTelemetry.Instance);
         // The scheduler is a singleton, so all synchronization work queued on it runs on one
