@@ -62,6 +62,25 @@ namespace MiraLor
         public static string FcmSenderId => config.Get(new AppConfigKey<string> { Key = nameof(FcmSenderId), DefaultValue = null });
 
         /// <summary>
+        /// The Firebase web app that the updater registers for push messages with; each part is empty when not set.
+        /// </summary>
+        public static FirebaseWebAppConfig FirebaseWebAppConfig => new(
+            config.Get(new AppConfigKey<string> { Key = "FirebaseApiKey", DefaultValue = string.Empty }) ?? string.Empty,
+            config.Get(new AppConfigKey<string> { Key = "FirebaseAppId", DefaultValue = string.Empty }) ?? string.Empty,
+            config.Get(new AppConfigKey<string> { Key = "FirebaseProjectId", DefaultValue = string.Empty }) ?? string.Empty,
+            config.Get(new AppConfigKey<string> { Key = "FirebaseMessagingSenderId", DefaultValue = string.Empty }) ?? string.Empty);
+
+        /// <summary>
+        /// The web push application server key that the updater subscribes with; none is set by default.
+        /// </summary>
+        public static string ApplicationServerKey => config.Get(new AppConfigKey<string> { Key = nameof(ApplicationServerKey), DefaultValue = null });
+
+        /// <summary>
+        /// Seconds from an unfinished purchase to the updater's reminder of it; ten minutes by default.
+        /// </summary>
+        public static int PurchaseNotificationDelayInSeconds => config.Get(new AppConfigKey<int> { Key = nameof(PurchaseNotificationDelayInSeconds), DefaultValue = 10 * 60 });
+
+        /// <summary>
         /// The PubNub subscribe key that the synchroniser listens for push messages with; none is set by default.
         /// </summary>
         public static string PubNubSubscriberKey => config.Get(new AppConfigKey<string> { Key = nameof(PubNubSubscriberKey), DefaultValue = null });

@@ -135,6 +135,13 @@ namespace MiraLor
         public static string AutoUpdaterSettingFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "autoUpdaterSettings.json");
 
         /// <summary>
+        /// The updater's push registration and messages (SQLite), and its push listener's own log.
+        /// </summary>
+        public static string GcmDbFile => System.IO.Path.Combine(OfficeSuiteDataDirectory, "gcm.db");
+
+        public static string FirebaseListenerLogFileName => System.IO.Path.Combine(LogFilesDirectory, "FirebaseListener.txt");
+
+        /// <summary>
         /// The tag manager's configuration as the updater saves it and the programs read it (XML): the suite's, and the
         /// PDF editor's own.
         /// </summary>

@@ -263,7 +263,7 @@ namespace OfficeSuiteAutoUpdate
                 // lock but delete is not, so the file cannot be deleted while this process runs.
                 LockGCMDbFile();
 
-                var tagManagerConfigProvider = ServiceLocator.Current.GetInstance<WpfTagManagerConfigProvider>();
+                var tagManagerConfigProvider = ServiceLocator.Current.GetInstance<DraraTorTagManagerConfigProvider>();
                 var notificationMode = tagManagerConfigProvider.GetNotificationMode();
 
                 this.brivoViaNotificationListener = this.CreateFirebaseListener(notificationMode);
@@ -373,7 +373,7 @@ namespace OfficeSuiteAutoUpdate
 
             switch (notificationMode)
             {
-                case NotificationMode.FCM:
+                case NotificationMode.Subscribe:
                 {
                     senderId = new GcmClientConfiguration();
                     register = new FcmSubscribe(senderId.SenderId, BrivoVia.Instance);

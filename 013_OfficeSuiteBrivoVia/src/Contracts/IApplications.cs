@@ -16,5 +16,6 @@ namespace OfficeSuite.BrivoVia.Contracts
         Task<IEnumerable<MiraLor.BrivoVia.Data.Promotions.PromotionData>> PollMessagesMultiGroups(IEnumerable<string> groups, int limit, CancellationToken ct);
         Task<string> GetAzureAdAccessToken(AzureTokenPayload payload, CancellationToken ct);
         Task SaveDeviceInfo(FirebaseTokenPayload info, CancellationToken ct);
+        Task SaveDeviceInfo(WebPushToken info, CancellationToken ct);
     }
 }

@@ -66,6 +66,8 @@ namespace Firebase.Cloud.Messaging.Utils
             this.authenticationSecret = authenticationSecret;
         }
 
+        public byte[] PublicKey => publicKey;
+
         public static CryptoKeys CreateKeys()
         {
             var random = new SecureRandom();

@@ -59,6 +59,15 @@ namespace MiraLor.BrivoVia
             return CallApi(uploadData, ct);
         }
 
+        public Task SaveDeviceInfo(WebPushToken info, CancellationToken ct)
+        {
+            var requestParams = new NameValueCollection(2);
+            requestParams["payload"] = Stringify(new WebPushPayload { WebPushToken = Stringify(info) });
+            requestParams["nozip"] = "true";
+            var uploadData = CreateUploadData("applications", "save-device-info", requestParams);
+            return CallApi(uploadData, ct);
+        }
+
         public Task<IdentityInfo> FindIdentityInfo(string id, System.Threading.CancellationToken ct)
         {
             var uploadData = CreateIdentityInfoUploadData(id);

@@ -35,8 +35,8 @@ namespace Firebase.Cloud.Messaging.Fcm.Apis
             {
                 { "authorized_entity", authorizedEntity },
                 { "endpoint",  $"{sendUrl}/{token}" },
-                { "encryption_key", UrlSafeBase64Convertor.ToBase64Url(keys.PublicKey) },
-                { "encryption_auth", UrlSafeBase64Convertor.ToBase64Url(keys.AuthenticationSecret ) }
+                { "encryption_key", UrlSafeBase64Convertor.ToBase64(keys.PublicKey) },
+                { "encryption_auth", UrlSafeBase64Convertor.ToBase64(keys.AuthenticationSecret ) }
             };
 
             using (var httpClient = new HttpClient())
@@ -87,7 +87,7 @@ namespace Firebase.Cloud.Messaging.Fcm.Apis
                 // The header value is the heartbeat object serialized to JSON and then
                 // base64url-encoded.
                 client.DefaultRequestHeaders.Add("x-firebase-client",
-                    UrlSafeBase64Convertor.ToBase64Url(Stringify(heartbeat)));
+                    UrlSafeBase64Convertor.ToBase64(Encoding.UTF8.GetBytes(Stringify(heartbeat))));
                 client.DefaultRequestHeaders.Add("x-goog-api-key", apiKey);
 
                 // The FID is random on every call, so repeated calls never send the same
@@ -96,7 +96,7 @@ namespace Firebase.Cloud.Messaging.Fcm.Apis
                 {
                     AppId = appID,
                     AuthVersion = "FIS_v2",
-                    Fid = UrlSafeBase64Convertor.ToBase64Url(GenerateFirebaseFID()),
+                    Fid = UrlSafeBase64Convertor.ToBase64(GenerateFirebaseFID()),
                     SdkVersion = "w:0.6.4"
                 };
 
@@ -135,9 +135,9 @@ namespace Firebase.Cloud.Messaging.Fcm.Apis
                 {
                     Web = new WebDetails
                     {
-                        Auth = UrlSafeBase64Convertor.ToBase64Url(auth),
+                        Auth = UrlSafeBase64Convertor.ToBase64(auth),
                         Endpoint = $"{sendUrl}/{token}",
-                        P256dh = UrlSafeBase64Convertor.ToBase64Url(p256dh)
+                        P256dh = UrlSafeBase64Convertor.ToBase64(p256dh)
                     }
                 };
 
