@@ -1,5 +1,10 @@
 using System.IO;
 using MiraLor;
+using MiraLor.BrivoVia.AppInfo;
+using MiraLor.BrivoVia.Features;
+using OfficeSuite.Localization;
+using QuareFen.Constants.AppInfo;
+using QuareFen.Core;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
 using QuareFen.Windows;
@@ -23,6 +28,10 @@ namespace AutoUpdate.DIConfig
             services.RegisterApplicationSettingsDependencies(Path.Combine(
                 PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
             services.RegisterCommonDependencies(ProcessType.AutoUpdate);
+            // The updater's start reads its string tables, the suite's features and the app's identity.
+            services.AddLocalizations(new IResourceManager[] { new SharedResourceManager(), new InternationalResourceManager() });
+            services.AddTransient<IProductFeatures, OfficeSuiteFeatures>();
+            services.AddTransient<IAppInfo>(sp => sp.GetService<BrivoViaAppInfo>());
 
             var deploymentType = DeploymentTypeDetector.DeploymentType;
             if (deploymentType.IsMicrosoftStore())
