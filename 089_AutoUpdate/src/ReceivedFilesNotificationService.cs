@@ -9,7 +9,8 @@ namespace AutoUpdate
 {
     /// <summary>
     /// Watches a folder (the user's Downloads) and tells of each document that arrives there which a
-    /// suite program opens: a toast with the file's name, whose tap opens the file.
+    /// suite program opens: a toast with the file's name and folder. (A tap on the updater's toasts
+    /// opens a web link, with the account's code when signed in, so it carries no file.)
     /// </summary>
     public class ReceivedFilesNotificationService
     {
@@ -48,10 +49,7 @@ namespace AutoUpdate
 
             try
             {
-                new OfficeSuiteToastNotification(new ToastNotificationDetails(Path.GetFileName(path), folder)
-                {
-                    NotificationTapArgs = OfficeSuiteToastNotification.ToastArgumentsPrefix + path
-                }).Show();
+                new OfficeSuiteToastNotification(new ToastNotificationDetails(Path.GetFileName(path), folder)).Show();
             }
             catch (Exception ex)
             {

@@ -52,7 +52,6 @@ namespace OfficeSuite.Tests.AutoUpdate
 
             string xml = shown.Skip(before).Single().Content.GetXml();
             Assert.Contains("<text>Budget.xlsx</text>", xml);
-            Assert.Contains("launch=\"ToastArgs:" + Path.Combine(Path.GetTempPath(), "Budget.xlsx") + "\"", xml);
         }
     }
 }
