@@ -80,9 +80,10 @@ public unsafe struct CPdfAnnotation {
     public enum TBorderStyle {    }
     public enum TJustification {    }
     public enum TLineEnding {    }
-    public enum TType {    }
+    public enum TType { Unknown, Text, Link, FreeText, Line, Square, Circle, Polygon, PolyLine, Highlight, Underline, StrikeOut, Stamp, Ink, Popup, FileAttachment, Widget, Redact }
     public long m_pName;
     public void Release() { }
+    public TType GetAnnotationType() { return TType.Unknown; }
     public uint GetObjectNumber() { return default; }
     public uint GetGenerationNumber() { return default; }
 }
@@ -707,6 +708,24 @@ public unsafe class Module1 {
     public static char* FileSpecificationGetFileSystem(CPdfFileSpecification* a0) { return default; }
     public static char* FileSpecificationGetName(CPdfFileSpecification* a0) { return default; }
     public static int DestinationGetPage(CPdfDestination* a0, CPdfDocument* a1, int* a2) { return -989; }
+    public static int DocumentLoadPage(CPdfDocument* a0, uint a1, CPdfPage** a2) { return -989; }
+    public static int DocumentGetPageNumberById(CPdfDocument* a0, uint a1, uint a2, int* a3) { return -989; }
+    public static CPdfFileSpecification* FileAttachmentAnnotationGetFileSpecification(CPdfFileAttachmentAnnotation* a0) { return null; }
+    public static uint NameDictionaryGetEmbeddedFilesCount(CPdfDocument* a0) { return 0; }
+    public static int NameDictionaryGetEmbeddedFileAt(CPdfDocument* a0, uint a1, char** a2, CPdfFileSpecification** a3) { return -989; }
+    public static int NameDictionaryGetEmbeddedFile(CPdfDocument* a0, char* a1, CPdfFileSpecification** a2) { *a2 = null; return 0; }
+    public static char* AnnotationGetContents(CPdfAnnotation* a0) { return default; }
+    public static char* AnnotationGetModificationDate(CPdfAnnotation* a0) { return default; }
+    public static char* MarkupAnnotationGetTitle(CPdfAnnotation* a0) { return default; }
+    public static int PageGetId(CPdfPage* a0, uint* a1, uint* a2) { return -989; }
+    public static uint PageGetAnnotationsCount(CPdfPage* a0) { return 0; }
+    public static int PageGetAnnotation(CPdfPage* a0, uint a1, CPdfAnnotation** a2) { return -989; }
+    public static int PageRemoveAnnotation(CPdfPage* a0, CPdfAnnotation* a1, bool a2) { return -989; }
+    public static int PageSerialize(CPdfPage* a0) { return -989; }
+    public static int PageRotate(CPdfPage* a0, int a1) { return -989; }
+    public static bool PageIsTextLoaded(CPdfPage* a0) { return true; }
+    public static int PageGetText(CPdfPage* a0, bool a1, CPdfPageRichText** a2) { *a2 = null; return 0; }
+    public static int PageRichTextFind(CPdfPageRichText* a0, string a1, bool a2, bool a3, int a4, int* a5, int* a6) { *a5 = -1; *a6 = 0; return 0; }
     public static void FinalizeDestination(CPdfDestination* a0) { }
     public static void FinalizeLock(CPdfLock* a0) { }
     public static int FindIdentity(CPdfRemoteIdentityStore* a0, CPdfRemoteIdentity* a1, void* a2, void* a3) { return default; }

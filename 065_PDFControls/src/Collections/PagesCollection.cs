@@ -1,15 +1,19 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 
 namespace PDF.Controls.Collections
 {
 	/// <summary>
 	/// The pages of a PagedDocument: their count, and the changes to them that the document
-	/// reports (pages inserted, removed or reloaded, page labels changed).
+	/// reports (pages inserted, removed or reloaded, page labels changed). A page is loaded from
+	/// the engine the first time it is asked for; one that the engine cannot give is null.
 	/// </summary>
-	public class PagesCollection : INotifyCollectionChanged
+	public class PagesCollection : INotifyCollectionChanged, IEnumerable<Page>
 	{
 		private readonly Document mDocument;
+		private readonly Dictionary<int, Page> mLoaded = new Dictionary<int, Page>();
 
 		public PagesCollection(Document document)
 		{
@@ -29,8 +33,50 @@ namespace PDF.Controls.Collections
 
 		public int Count => mDocument.PageCount;
 
+		/// <summary>The page at the zero-based index, loaded now if it was not; null when the engine can't load it.</summary>
+		public Page this[int index]
+		{
+			get
+			{
+				if (!mLoaded.TryGetValue(index, out Page page))
+				{
+					try
+					{
+						page = mDocument.LoadPage(index);
+					}
+					catch (Error)
+					{
+						page = null;
+					}
+					mLoaded[index] = page;
+				}
+				return page;
+			}
+		}
+
+		public bool IsLoaded(int index) => mLoaded.ContainsKey(index);
+
+		/// <summary>The index of a loaded page, or -1.</summary>
+		public int IndexOf(Page page)
+		{
+			foreach (var item in mLoaded)
+				if (item.Value != null && item.Value == page)
+					return item.Key;
+			return -1;
+		}
+
+		public IEnumerator<Page> GetEnumerator()
+		{
+			for (int i = 0; i < Count; i++)
+				yield return this[i];
+		}
+
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
 		private void RaiseReset()
 		{
+			// Page numbers change with inserts and removals, so loaded pages are looked up again.
+			mLoaded.Clear();
 			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 		}
 	}

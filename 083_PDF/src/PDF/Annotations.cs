@@ -595,7 +595,7 @@ public class PopupAnnotation : Annotation
 	{
 	}
 }
-public class MarkupAnnotation : Annotation
+public partial class MarkupAnnotation : Annotation
 {
 	public unsafe MarkupAnnotation(Document document, CPdfAnnotation* annotation)
 		: base(document, annotation)

@@ -784,6 +784,28 @@ namespace PDF
 			}
 		}
 
+		/// <summary>
+		/// Loads the page at the zero-based index from the engine.
+		/// </summary>
+		public unsafe Page LoadPage(int index)
+		{
+			CPdfPage* page = null;
+			Error.ThrowIfError(Module1.DocumentLoadPage(m_pDocument, (uint)index, &page));
+			GC.KeepAlive(this);
+			return new Page(this, page);
+		}
+
+		/// <summary>
+		/// The zero-based number of the page whose object the id names.
+		/// </summary>
+		public unsafe int GetPageNumberById(ObjectId id)
+		{
+			int page = -1;
+			Error.ThrowIfError(Module1.DocumentGetPageNumberById(m_pDocument, id.mObject, id.mGeneration, &page));
+			GC.KeepAlive(this);
+			return page;
+		}
+
 		public unsafe void ExtendPrecedingPageLabelRange(int firstPage, int lastPage)
 		{
 			// Both bounds are inclusive, so the count passed on is lastPage - firstPage + 1. For

@@ -96,3 +96,23 @@ namespace PDF
 		public bool Backward { get; }
 	}
 }
+
+namespace PDF
+{
+	/// <summary>
+	/// A name of the document's name dictionary that was inserted, removed or changed, with the
+	/// category of names it belongs to ("EmbeddedFiles", "JavaScript", …).
+	/// </summary>
+	public class NameDictionaryEventArgs : EventArgs
+	{
+		public NameDictionaryEventArgs(string category, string name)
+		{
+			Category = category;
+			Name = name;
+		}
+
+		public string Category { get; }
+
+		public string Name { get; }
+	}
+}

@@ -16,6 +16,14 @@ namespace PDF
         /// </summary>
         public FileSpecification FileSpecification
         {
+            get {
+				unsafe {
+					CPdfFileSpecification* fileSpecification = Module1.FileAttachmentAnnotationGetFileSpecification((CPdfFileAttachmentAnnotation*) m_pAnnotation);
+					var result = fileSpecification != null ? FileSpecification.Create(m_document.PdfDocument(), fileSpecification) : null;
+					GC.KeepAlive(this);
+					return result;
+				}
+			}
             set {
 				unsafe {
 					var pfa = (CPdfFileAttachmentAnnotation*) m_pAnnotation;

@@ -399,3 +399,83 @@ namespace PDF
 		}
 	}
 }
+
+namespace PDF
+{
+	public partial class Annotation
+	{
+		/// <summary>
+		/// Wraps the engine's annotation as the wrapper's class for its subtype; a subtype that
+		/// has no class of its own is a plain Annotation.
+		/// </summary>
+		internal static unsafe Annotation FromNative(Document document, CPdfAnnotation* annotation)
+		{
+			switch (annotation->GetAnnotationType())
+			{
+				case CPdfAnnotation.TType.Text: return new TextAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Link: return new LinkAnnotation(document, annotation);
+				case CPdfAnnotation.TType.FreeText: return new FreeTextAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Line: return new LineAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Square: return new SquareAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Circle: return new CircleAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Polygon: return new PolygonAnnotation(document, annotation);
+				case CPdfAnnotation.TType.PolyLine: return new PolylineAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Highlight: return new HighlightAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Underline: return new UnderlineAnnotation(document, annotation);
+				case CPdfAnnotation.TType.StrikeOut: return new StrikeOutAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Stamp: return new StampAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Ink: return new InkAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Popup: return new PopupAnnotation(document, annotation);
+				case CPdfAnnotation.TType.FileAttachment: return new FileAttachmentAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Widget: return new WidgetAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Redact: return new RedactAnnotation(document, annotation);
+				default: return new Annotation(document, annotation);
+			}
+		}
+
+		/// <summary>
+		/// The annotation's text (its Contents entry); null when it has none.
+		/// </summary>
+		public unsafe string Contents
+		{
+			get
+			{
+				char* contents = Module1.AnnotationGetContents(m_pAnnotation);
+				string result = contents != null ? new string(contents) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+	}
+
+	public partial class MarkupAnnotation
+	{
+		/// <summary>
+		/// The author that the markup annotation names (its T entry); null when it has none.
+		/// </summary>
+		public unsafe string Title
+		{
+			get
+			{
+				char* title = Module1.MarkupAnnotationGetTitle(m_pAnnotation);
+				string result = title != null ? new string(title) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// When the annotation was last changed, as the PDF date string it holds (its M entry).
+		/// </summary>
+		public unsafe string Date
+		{
+			get
+			{
+				char* date = Module1.AnnotationGetModificationDate(m_pAnnotation);
+				string result = date != null ? new string(date) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+	}
+}

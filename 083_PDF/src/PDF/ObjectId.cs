@@ -14,6 +14,12 @@ namespace PDF
 
 		public uint mGeneration;
 
+		/// <summary>Whether the id names an object (it is not InvalidObjectId).</summary>
+		public bool IsValid()
+		{
+			return this != InvalidObjectId;
+		}
+
 		public bool Equals(ObjectId other)
 		{
 			return mObject == other.mObject && mGeneration == other.mGeneration;

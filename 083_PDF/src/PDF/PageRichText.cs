@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing.Imaging;
 
 namespace PDF
@@ -6,6 +7,33 @@ namespace PDF
     public partial class PageRichText : IDisposable
     {
         private unsafe CPdfPageRichText* m_text;
+
+        internal unsafe PageRichText(CPdfPageRichText* text)
+        {
+            m_text = text;
+        }
+
+        /// <summary>
+        /// Every place where the text holds the searched string, in reading order; a match starts
+        /// after the end of the one before it.
+        /// </summary>
+        public unsafe List<ContentRange> FindAll(string text, bool matchCase, bool matchWholeWord)
+        {
+            var matches = new List<ContentRange>();
+            int offset = 0;
+            while (offset < ContentLength)
+            {
+                int matchOffset, matchLength;
+                int error = Module1.PageRichTextFind(m_text, text, matchCase, matchWholeWord, offset, &matchOffset, &matchLength);
+                Error.ThrowIfError(error);
+                if (matchOffset < 0 || matchLength <= 0)
+                    break;
+                matches.Add(new ContentRange { Offset = matchOffset, Length = matchLength });
+                offset = matchOffset + matchLength;
+            }
+            GC.KeepAlive(this);
+            return matches;
+        }
 
         private void Cleanup()
         {
