@@ -79,5 +79,38 @@ namespace OfficeSuite.Tests.PDF
             Assert.Same(range, Assert.Single(labels));
             Assert.Equal(1, infoChanges);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task DeletingAllAnnotationsOfADocumentTheEngineGivesNoPagesEndsAndPutsInteractiveFeaturesBack()
+        {
+            // The ribbon's "delete all annotations" runs this operation on the document's pages.
+            var paged = new PagedDocument(new Document());
+            bool before = paged.Document.InteractiveFeaturesEnabled;
+
+            await new DeleteAllAnnotationsOperation(paged.Pages).Start();
+
+            Assert.Equal(before, paged.Document.InteractiveFeaturesEnabled);
+        }
+
+        [Fact]
+        public void APageTheEngineCannotLoadIsNullButCountsAsLoaded()
+        {
+            // The comments list and the page operations ask for a page, then wait only while it is
+            // not loaded: a page that the engine fails to give must not keep them waiting.
+            var pages = new PagedDocument(new Document()).Pages;
+
+            Assert.False(pages.IsLoaded(0));
+            Assert.Null(pages[0]);
+            Assert.True(pages.IsLoaded(0));
+            Assert.Equal(-1, pages.IndexOf(null));
+        }
+
+        [Fact]
+        public void ASearchFromAPageOutsideTheDocumentIsRejected()
+        {
+            var search = new SearchResultsIterator(new PagedDocument(new Document()).Pages);
+
+            Assert.Throws<System.IndexOutOfRangeException>(() => search.Reset(0, "text", SearchFlags.MatchCase));
+        }
     }
 }
