@@ -714,6 +714,18 @@ public unsafe class Module1 {
     public static uint NameDictionaryGetEmbeddedFilesCount(CPdfDocument* a0) { return 0; }
     public static int NameDictionaryGetEmbeddedFileAt(CPdfDocument* a0, uint a1, char** a2, CPdfFileSpecification** a3) { return -989; }
     public static int NameDictionaryGetEmbeddedFile(CPdfDocument* a0, char* a1, CPdfFileSpecification** a2) { *a2 = null; return 0; }
+    public static int DocumentGetAnnotation(CPdfDocument* a0, uint a1, uint a2, CPdfAnnotation** a3) { return -989; }
+    public static int AnnotationGetPageId(CPdfAnnotation* a0, uint* a1, uint* a2) { return -989; }
+    public static uint DocumentGetSignaturesCount(CPdfDocument* a0) { return 0; }
+    public static int DocumentGetSignature(CPdfDocument* a0, uint a1, CPdfSignature** a2) { return -989; }
+    public static int SignatureGetFormFieldId(CPdfSignature* a0, uint* a1, uint* a2) { return -989; }
+    public static int FormFindField(CPdfForm* a0, uint a1, uint a2, CPdfFormField** a3) { *a3 = null; return 0; }
+    public static int FormFieldGetKind(CPdfFormField* a0) { return 0; }
+    public static uint FormGetSignatureFieldsCount(CPdfForm* a0) { return 0; }
+    public static int FormGetSignatureField(CPdfForm* a0, uint a1, CPdfSignatureFormField** a2) { return -989; }
+    public static uint FormFieldGetWidgetsCount(CPdfFormField* a0) { return 0; }
+    public static int FormFieldGetWidgetId(CPdfFormField* a0, uint a1, uint* a2, uint* a3) { return -989; }
+    public static int SignatureFormFieldGetSignature(CPdfSignatureFormField* a0, CPdfSignature** a1) { *a1 = null; return 0; }
     public static char* AnnotationGetContents(CPdfAnnotation* a0) { return default; }
     public static char* AnnotationGetModificationDate(CPdfAnnotation* a0) { return default; }
     public static char* MarkupAnnotationGetTitle(CPdfAnnotation* a0) { return default; }

@@ -478,4 +478,112 @@ namespace PDF
 			}
 		}
 	}
+
+	public partial class Annotation
+	{
+		/// <summary>
+		/// The document's annotation whose object the id names.
+		/// </summary>
+		public static unsafe Annotation Create(Document document, ObjectId id)
+		{
+			CPdfAnnotation* annotation = null;
+			Error.ThrowIfError(Module1.DocumentGetAnnotation(document.PdfDocument(), id.mObject, id.mGeneration, &annotation));
+			return FromNative(document, annotation);
+		}
+
+		/// <summary>
+		/// The reference of the page that the annotation is on.
+		/// </summary>
+		public unsafe ObjectId PageId
+		{
+			get
+			{
+				ObjectId id;
+				Error.ThrowIfError(Module1.AnnotationGetPageId(m_pAnnotation, &id.mObject, &id.mGeneration));
+				System.GC.KeepAlive(this);
+				return id;
+			}
+		}
+	}
+
+	public partial class Document
+	{
+		/// <summary>
+		/// The document's signatures, in the order they were applied.
+		/// </summary>
+		public unsafe System.Collections.Generic.IReadOnlyList<Signature> Signatures
+		{
+			get
+			{
+				var signatures = new System.Collections.Generic.List<Signature>();
+				uint count = Module1.DocumentGetSignaturesCount(m_pDocument);
+				for (uint i = 0; i < count; i++)
+				{
+					CPdfSignature* signature = null;
+					Error.ThrowIfError(Module1.DocumentGetSignature(m_pDocument, i, &signature));
+					signatures.Add(Signature.Create(signature));
+				}
+				System.GC.KeepAlive(this);
+				return signatures;
+			}
+		}
+	}
+
+	public partial class Signature
+	{
+		/// <summary>
+		/// The reference of the signature field that holds the signature.
+		/// </summary>
+		public unsafe ObjectId FormFieldId
+		{
+			get
+			{
+				ObjectId id;
+				Error.ThrowIfError(Module1.SignatureGetFormFieldId(m_pSignature, &id.mObject, &id.mGeneration));
+				System.GC.KeepAlive(this);
+				return id;
+			}
+		}
+	}
+
+	public partial class Form
+	{
+		/// <summary>
+		/// The field whose object the id names, as the wrapper's class for its kind; null when the
+		/// form has none.
+		/// </summary>
+		public unsafe FormField FindField(ObjectId id)
+		{
+			CPdfFormField* field = null;
+			Error.ThrowIfError(Module1.FormFindField(m_pForm, id.mObject, id.mGeneration, &field));
+			System.GC.KeepAlive(this);
+			if (field == null)
+				return null;
+			switch (Module1.FormFieldGetKind(field))
+			{
+				case 1: return new TextFormField(m_document, (CPdfTextFormField*)field);
+				case 2: return new ButtonFormField(m_document, (CPdfButtonField*)field);
+				case 3: return new ChoiceFormField(m_document, (CPdfChoiceField*)field);
+				case 4: return new SignatureFormField(m_document, (CPdfSignatureFormField*)field);
+				default: return new FormField(m_document, field);
+			}
+		}
+
+		/// <summary>
+		/// The form's signature fields, signed or not.
+		/// </summary>
+		public unsafe System.Collections.Generic.IReadOnlyList<SignatureFormField> GetSignatureFields()
+		{
+			var fields = new System.Collections.Generic.List<SignatureFormField>();
+			uint count = Module1.FormGetSignatureFieldsCount(m_pForm);
+			for (uint i = 0; i < count; i++)
+			{
+				CPdfSignatureFormField* field = null;
+				Error.ThrowIfError(Module1.FormGetSignatureField(m_pForm, i, &field));
+				fields.Add(new SignatureFormField(m_document, field));
+			}
+			System.GC.KeepAlive(this);
+			return fields;
+		}
+	}
 }

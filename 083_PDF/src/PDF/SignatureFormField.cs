@@ -20,6 +20,40 @@ public class SignatureFormField : FormField
 	{
 	}
 
+	/// <summary>
+	/// The references of the field's widget annotations.
+	/// </summary>
+	public unsafe IReadOnlyList<ObjectId> WidgetIds
+	{
+		get
+		{
+			var ids = new List<ObjectId>();
+			uint count = Module1.FormFieldGetWidgetsCount(PdfFormField());
+			for (uint i = 0; i < count; i++)
+			{
+				ObjectId id;
+				Error.ThrowIfError(Module1.FormFieldGetWidgetId(PdfFormField(), i, &id.mObject, &id.mGeneration));
+				ids.Add(id);
+			}
+			GC.KeepAlive(this);
+			return ids;
+		}
+	}
+
+	/// <summary>
+	/// The signature that the field holds; null while it is unsigned.
+	/// </summary>
+	public unsafe Signature Signature
+	{
+		get
+		{
+			CPdfSignature* signature = null;
+			Error.ThrowIfError(Module1.SignatureFormFieldGetSignature(PdfSignatureFormField(), &signature));
+			GC.KeepAlive(this);
+			return signature != null ? Signature.Create(signature) : null;
+		}
+	}
+
 	public unsafe bool HasLockAction
 	{
 		get
