@@ -399,3 +399,191 @@ namespace PDF
 		}
 	}
 }
+
+namespace PDF
+{
+	public partial class Annotation
+	{
+		/// <summary>
+		/// Wraps the engine's annotation as the wrapper's class for its subtype; a subtype that
+		/// has no class of its own is a plain Annotation.
+		/// </summary>
+		internal static unsafe Annotation FromNative(Document document, CPdfAnnotation* annotation)
+		{
+			switch (annotation->GetAnnotationType())
+			{
+				case CPdfAnnotation.TType.Text: return new TextAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Link: return new LinkAnnotation(document, annotation);
+				case CPdfAnnotation.TType.FreeText: return new FreeTextAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Line: return new LineAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Square: return new SquareAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Circle: return new CircleAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Polygon: return new PolygonAnnotation(document, annotation);
+				case CPdfAnnotation.TType.PolyLine: return new PolylineAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Highlight: return new HighlightAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Underline: return new UnderlineAnnotation(document, annotation);
+				case CPdfAnnotation.TType.StrikeOut: return new StrikeOutAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Stamp: return new StampAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Ink: return new InkAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Popup: return new PopupAnnotation(document, annotation);
+				case CPdfAnnotation.TType.FileAttachment: return new FileAttachmentAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Widget: return new WidgetAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Redact: return new RedactAnnotation(document, annotation);
+				default: return new Annotation(document, annotation);
+			}
+		}
+
+		/// <summary>
+		/// The annotation's text (its Contents entry); null when it has none.
+		/// </summary>
+		public unsafe string Contents
+		{
+			get
+			{
+				char* contents = Module1.AnnotationGetContents(m_pAnnotation);
+				string result = contents != null ? new string(contents) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+	}
+
+	public partial class MarkupAnnotation
+	{
+		/// <summary>
+		/// The author that the markup annotation names (its T entry); null when it has none.
+		/// </summary>
+		public unsafe string Title
+		{
+			get
+			{
+				char* title = Module1.MarkupAnnotationGetTitle(m_pAnnotation);
+				string result = title != null ? new string(title) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// When the annotation was last changed, as the PDF date string it holds (its M entry).
+		/// </summary>
+		public unsafe string Date
+		{
+			get
+			{
+				char* date = Module1.AnnotationGetModificationDate(m_pAnnotation);
+				string result = date != null ? new string(date) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+	}
+
+	public partial class Annotation
+	{
+		/// <summary>
+		/// The document's annotation whose object the id names.
+		/// </summary>
+		public static unsafe Annotation Create(Document document, ObjectId id)
+		{
+			CPdfAnnotation* annotation = null;
+			Error.ThrowIfError(Module1.DocumentGetAnnotation(document.PdfDocument(), id.mObject, id.mGeneration, &annotation));
+			return FromNative(document, annotation);
+		}
+
+		/// <summary>
+		/// The reference of the page that the annotation is on.
+		/// </summary>
+		public unsafe ObjectId PageId
+		{
+			get
+			{
+				ObjectId id;
+				Error.ThrowIfError(Module1.AnnotationGetPageId(m_pAnnotation, &id.mObject, &id.mGeneration));
+				System.GC.KeepAlive(this);
+				return id;
+			}
+		}
+	}
+
+	public partial class Document
+	{
+		/// <summary>
+		/// The document's signatures, in the order they were applied.
+		/// </summary>
+		public unsafe System.Collections.Generic.IReadOnlyList<Signature> Signatures
+		{
+			get
+			{
+				var signatures = new System.Collections.Generic.List<Signature>();
+				uint count = Module1.DocumentGetSignaturesCount(m_pDocument);
+				for (uint i = 0; i < count; i++)
+				{
+					CPdfSignature* signature = null;
+					Error.ThrowIfError(Module1.DocumentGetSignature(m_pDocument, i, &signature));
+					signatures.Add(Signature.Create(signature));
+				}
+				System.GC.KeepAlive(this);
+				return signatures;
+			}
+		}
+	}
+
+	public partial class Signature
+	{
+		/// <summary>
+		/// The reference of the signature field that holds the signature.
+		/// </summary>
+		public unsafe ObjectId FormFieldId
+		{
+			get
+			{
+				ObjectId id;
+				Error.ThrowIfError(Module1.SignatureGetFormFieldId(m_pSignature, &id.mObject, &id.mGeneration));
+				System.GC.KeepAlive(this);
+				return id;
+			}
+		}
+	}
+
+	public partial class Form
+	{
+		/// <summary>
+		/// The field whose object the id names, as the wrapper's class for its kind; null when the
+		/// form has none.
+		/// </summary>
+		public unsafe FormField FindField(ObjectId id)
+		{
+			CPdfFormField* field = null;
+			Error.ThrowIfError(Module1.FormFindField(m_pForm, id.mObject, id.mGeneration, &field));
+			System.GC.KeepAlive(this);
+			if (field == null)
+				return null;
+			switch (Module1.FormFieldGetKind(field))
+			{
+				case 1: return new TextFormField(m_document, (CPdfTextFormField*)field);
+				case 2: return new ButtonFormField(m_document, (CPdfButtonField*)field);
+				case 3: return new ChoiceFormField(m_document, (CPdfChoiceField*)field);
+				case 4: return new SignatureFormField(m_document, (CPdfSignatureFormField*)field);
+				default: return new FormField(m_document, field);
+			}
+		}
+
+		/// <summary>
+		/// The form's signature fields, signed or not.
+		/// </summary>
+		public unsafe System.Collections.Generic.IReadOnlyList<SignatureFormField> GetSignatureFields()
+		{
+			var fields = new System.Collections.Generic.List<SignatureFormField>();
+			uint count = Module1.FormGetSignatureFieldsCount(m_pForm);
+			for (uint i = 0; i < count; i++)
+			{
+				CPdfSignatureFormField* field = null;
+				Error.ThrowIfError(Module1.FormGetSignatureField(m_pForm, i, &field));
+				fields.Add(new SignatureFormField(m_document, field));
+			}
+			System.GC.KeepAlive(this);
+			return fields;
+		}
+	}
+}
