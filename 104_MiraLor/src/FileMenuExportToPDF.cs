@@ -34,37 +34,37 @@ namespace MiraLor
                         UserControl preview = MSFactoryCreater.FactoryCreater.CreateFileMenuExportToPDFPreview();
 
                         // The lambdas read ViewModel on every call, so they follow later
-                        // DataContext changes and do nothing while it is null.
+                        // DataContext changes and do nothing (or report disabled) while it is null.
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.NextPage,
                             (arg) => ViewModel?.NavigatePageNext(),
-                            () => ViewModel?.CanNavigatePageNext);
+                            () => ViewModel?.CanNavigatePageNext == true);
 
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.PreviousPage,
                             (arg) => ViewModel?.NavigatePagePrev(),
-                            () => ViewModel?.CanNavigatePagePrev);
+                            () => ViewModel?.CanNavigatePagePrev == true);
 
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.FirstPage,
                             (arg) => ViewModel?.NavigatePageFirst(),
-                            () => ViewModel?.CanNavigatePageFirst);
+                            () => ViewModel?.CanNavigatePageFirst == true);
 
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.LastPage,
                             (arg) => ViewModel?.NavigatePageLast(),
-                            () => ViewModel?.CanNavigatePageLast);
+                            () => ViewModel?.CanNavigatePageLast == true);
 
                         // The command parameter goes to NavigateTo unchanged.
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.GoToPage,
                             (arg) => ViewModel?.NavigateTo(arg),
-                            () => ViewModel?.CanNavigateTo);
+                            () => ViewModel?.CanNavigateTo == true);
 
                         // Set once here, so the preview keeps this view model even if DataContext
                         // changes afterwards.

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Windows;
 
@@ -33,8 +34,18 @@ namespace QuareFen.Wpf.Dialogs
             }
         }
 
+        /// <summary>The result that the clicked button carried; MessageBoxResult.None until one is clicked.</summary>
+        public object Result { get; protected set; } = MessageBoxResult.None;
+
+        /// <summary>What the dialog hands its caller once it has closed (ShowDialogAction reads it).</summary>
+        public virtual object GetResult()
+        {
+            return Result;
+        }
+
         protected virtual void OnButtonClicked(object messageBoxResult)
         {
+            Result = messageBoxResult;
             Close();
         }
 
@@ -53,5 +64,30 @@ namespace QuareFen.Wpf.Dialogs
     /// </summary>
     public class DialogWindow2 : DialogWindow
     {
+    }
+
+    public static class DialogWindowExtensions
+    {
+        /// <summary>
+        /// Makes owner the owner of the window where WPF allows it (an owner other than the window, already shown);
+        /// false where there is none or it cannot own the window, which then opens unowned.
+        /// </summary>
+        public static bool TrySetOwner(this Window window, Window owner)
+        {
+            if (owner == null || ReferenceEquals(owner, window))
+            {
+                return false;
+            }
+
+            try
+            {
+                window.Owner = owner;
+                return true;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
+        }
     }
 }

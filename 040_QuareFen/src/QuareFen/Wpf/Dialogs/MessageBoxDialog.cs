@@ -94,7 +94,7 @@ namespace QuareFen.Wpf.Dialogs
 
     /// <summary>
     /// The suite's message box: its icon and Text above the buttons that MessageBoxButton names (or
-    /// the ButtonsTemplate); the button clicked is the Result, which GetResult hands back after
+    /// the ButtonsTemplate); the button clicked is the dialog window's Result, which GetResult hands back after
     /// ShowDialog. The check-box and radio-button dialogs find their parts (PART_CheckBox,
     /// PART_StackPanel) in the template of the presenter between the text and the buttons, whose
     /// content is the DataContext.
@@ -147,20 +147,6 @@ namespace QuareFen.Wpf.Dialogs
         private MessageBoxImage messageBoxImage;
 
         public DataTemplate ButtonsTemplate { get; set; }
-
-        /// <summary>The result that the clicked button carried; MessageBoxResult.None until one is clicked.</summary>
-        public object Result { get; protected set; } = MessageBoxResult.None;
-
-        public virtual object GetResult()
-        {
-            return Result;
-        }
-
-        protected override void OnButtonClicked(object messageBoxResult)
-        {
-            Result = messageBoxResult;
-            base.OnButtonClicked(messageBoxResult);
-        }
 
         /// <summary>The labels and results of the buttons, the first being the default.</summary>
         protected virtual IEnumerable<KeyValuePair<string, object>> GetButtons()
