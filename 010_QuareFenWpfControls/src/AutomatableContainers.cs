@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Automation.Peers;
+using System.Windows.Controls;
 
 namespace QuareFen.Wpf.Controls
 {
@@ -43,6 +44,33 @@ namespace QuareFen.Wpf.Controls
         protected override bool IsControlElementCore()
         {
             return true;
+        }
+    }
+
+    /// <summary>A Border that is an automation container (see AutomatableContainers).</summary>
+    public class AutomatableBorder : Border
+    {
+        protected override AutomationPeer OnCreateAutomationPeer()
+        {
+            return AutomatableContainers.Enabled ? new AutomatableContainerPeer(this) : base.OnCreateAutomationPeer();
+        }
+    }
+
+    /// <summary>A StackPanel that is an automation container (see AutomatableContainers).</summary>
+    public class AutomatableStackPanel : StackPanel
+    {
+        protected override AutomationPeer OnCreateAutomationPeer()
+        {
+            return AutomatableContainers.Enabled ? new AutomatableContainerPeer(this) : base.OnCreateAutomationPeer();
+        }
+    }
+
+    /// <summary>A ContentControl that is an automation container (see AutomatableContainers).</summary>
+    public class AutomatableContentControl : ContentControl
+    {
+        protected override AutomationPeer OnCreateAutomationPeer()
+        {
+            return AutomatableContainers.Enabled ? new AutomatableContainerPeer(this) : base.OnCreateAutomationPeer();
         }
     }
 }

@@ -7,7 +7,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using MiraLor.Comments;
 using OfficeSuite.Wpf.Controls.Comments.BaseClasses;
 using System.Windows.Automation.Peers;
 

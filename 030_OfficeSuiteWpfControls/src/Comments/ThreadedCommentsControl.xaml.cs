@@ -4,6 +4,7 @@ using System.Windows.Input;
 using MiraLor;
 using MiraLor.Utils;
 using OfficeSuite.Wpf.Controls.Comments.BaseClasses;
+using Telerik.Windows.Controls;
 
 namespace OfficeSuite.Wpf.Controls.Comments
 {
