@@ -34,37 +34,37 @@ namespace MiraLor
                         UserControl preview = MSFactoryCreater.FactoryCreater.CreateFileMenuExportToPDFPreview();
 
                         // The lambdas read ViewModel on every call, so they follow later
-                        // DataContext changes and do nothing (or report disabled) while it is null.
+                        // DataContext changes and do nothing while it is null.
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.NextPage,
                             (arg) => ViewModel?.NavigatePageNext(),
-                            () => ViewModel?.CanNavigatePageNext == true);
+                            () => ViewModel?.CanNavigatePageNext);
 
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.PreviousPage,
                             (arg) => ViewModel?.NavigatePagePrev(),
-                            () => ViewModel?.CanNavigatePagePrev == true);
+                            () => ViewModel?.CanNavigatePagePrev);
 
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.FirstPage,
                             (arg) => ViewModel?.NavigatePageFirst(),
-                            () => ViewModel?.CanNavigatePageFirst == true);
+                            () => ViewModel?.CanNavigatePageFirst);
 
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.LastPage,
                             (arg) => ViewModel?.NavigatePageLast(),
-                            () => ViewModel?.CanNavigatePageLast == true);
+                            () => ViewModel?.CanNavigatePageLast);
 
                         // The command parameter goes to NavigateTo unchanged.
                         QuareFen.Wpf.Utils.UIHelper.AddHandledCommandBinding(
                             preview,
                             NavigationCommands.GoToPage,
                             (arg) => ViewModel?.NavigateTo(arg),
-                            () => ViewModel?.CanNavigateTo == true);
+                            () => ViewModel?.CanNavigateTo);
 
                         // Set once here, so the preview keeps this view model even if DataContext
                         // changes afterwards.

@@ -181,7 +181,7 @@ public class WindowsMessageLoop : IWindowsMessageLoop
             cbWndExtra = 0,
             hInstance = Marshal.GetHINSTANCE(typeof(WindowsMessageLoop).Module),
             hIcon = IntPtr.Zero,
-            hCursor = 0,
+            hCursor = IntPtr.Zero,
             lpszMenuName = null,
             lpszClassName = CLASS_NAME,
             lpfnWndProc = Marshal.GetFunctionPointerForDelegate(this.windowProcDelegate),
@@ -268,7 +268,7 @@ public class WindowsMessageLoop : IWindowsMessageLoop
     	
         // GetMessage returns 0 on WM_QUIT and -1 on error, so the -1 case must be checked inside
         // the loop.
-        while((result = GetMessage(out msg, 0, 0, 0)) != 0)
+        while((result = GetMessage(out msg, IntPtr.Zero, 0, 0)) != 0)
         {
             // Handle potential errors
             if (result == -1)

@@ -11,7 +11,7 @@ namespace QuareFen.Windows
     }
     public IWindowsMessageLoop CreateWindowsMessageLoop(IWindowsMessageLoop.WndProc wndProc)
     {
-      return new WindowsMessageLoop(wndProc);
+      return new WindowsMessageLoop { UserProvidedWndProc = wndProc };
     }
 
   }

@@ -28,8 +28,8 @@ namespace QuareFen.Wpf.Utils
             return GetCurrentDPI() / 96.0;
         }
 
-        /// <summary>Binds the command on the element to the delegates; the routed events stop there.</summary>
-        public static void AddHandledCommandBinding(UIElement element, ICommand command, Action<object> execute, Func<bool> canExecute)
+        /// <summary>Binds the command on the element to the delegates (a null answer of canExecute disables it); the routed events stop there.</summary>
+        public static void AddHandledCommandBinding(this UIElement element, ICommand command, Action<object> execute, Func<bool?> canExecute)
         {
             element.CommandBindings.Add(new CommandBinding(
                 command,
@@ -40,7 +40,7 @@ namespace QuareFen.Wpf.Utils
                 },
                 (sender, e) =>
                 {
-                    e.CanExecute = canExecute();
+                    e.CanExecute = canExecute() == true;
                     e.Handled = true;
                 }));
         }
