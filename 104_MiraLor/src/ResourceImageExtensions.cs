@@ -1,5 +1,6 @@
 using System.IO;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 namespace MiraLor
@@ -10,11 +11,11 @@ namespace MiraLor
     public static class ResourceImageExtensions
     {
         /// <summary>
-        /// The resource under the key (merged dictionaries included), or null when there is none.
+        /// The image under the key (merged dictionaries included), or null when there is none.
         /// </summary>
-        public static object Image(this ResourceDictionary resources, string key)
+        public static ImageSource Image(this ResourceDictionary resources, string key)
         {
-            return resources[key];
+            return resources[key] as ImageSource;
         }
 
         /// <summary>
