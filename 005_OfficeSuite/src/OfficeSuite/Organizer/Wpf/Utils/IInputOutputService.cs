@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using OfficeSuite.Framework;
 
 namespace OfficeSuite.Organizer.Wpf.Utils
