@@ -48,6 +48,7 @@ public enum OccurrenceDisplayMode
 {
     Default,
     Edit,
+    ResizeHandles,
 }
 
 /// <summary>

@@ -8,7 +8,7 @@ namespace System
     {
         private readonly long ticks;
 
-        private TimeOnly(long ticks)
+        public TimeOnly(long ticks)
         {
             this.ticks = ticks;
         }

@@ -10,7 +10,7 @@ namespace QuareFen
         // Smallest e such that 1.0 + e != 1.0.
         internal const double DBL_EPSILON = 2.2204460492503131e-016;
 
-        public static bool AreClose(double value1, double value2)
+        public static bool AreClose(this double value1, double value2)
         {
             if (value1 == value2)
             {
@@ -31,12 +31,12 @@ namespace QuareFen
             return value1 > value2 && !AreClose(value1, value2);
         }
 
-        public static bool LessThanOrClose(double value1, double value2)
+        public static bool LessThanOrClose(this double value1, double value2)
         {
             return value1 < value2 || AreClose(value1, value2);
         }
 
-        public static bool GreaterThanOrClose(double value1, double value2)
+        public static bool GreaterThanOrClose(this double value1, double value2)
         {
             return value1 > value2 || AreClose(value1, value2);
         }
