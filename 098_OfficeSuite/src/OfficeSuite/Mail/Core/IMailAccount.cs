@@ -28,6 +28,8 @@ namespace OfficeSuite.Mail.Core
 
         IMailMetadataService Metadata { get; }
 
+        ITranslationDataService Translations { get; }
+
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
     }
 }

@@ -106,6 +106,7 @@ namespace OfficeSuite.Mail.Core
             MailAddresses = mailAddressDataService;
             MessageParts = messagePartDataService;
             Metadata = mailMetadataService;
+            Translations = translationDataService;
 
             inboundSpooler.NetworkStatusChanged += Spooler_NetworkStatusChanged;
             inboundSpooler.OperationStatusChanged += Spooler_OperationStatusChanged;
@@ -141,6 +142,8 @@ namespace OfficeSuite.Mail.Core
         public IMailMessageLoader MailMessageLoader { get; }
 
         public IMailMetadataService Metadata { get; }
+
+        public ITranslationDataService Translations { get; }
 
         public IFolderDataService Folders { get; }
 

@@ -1,5 +1,6 @@
 using System.Collections.Specialized;
 using System.IO;
+using MimeKit.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -23,7 +24,18 @@ public sealed class MailViewerMessageResourceHandler : ResourceHandler, IMailMes
     /// A fresh random nonce per handler instance; only inline scripts carrying it, plus scripts
     /// from 'self' and the embedded resource URL, may run under the policy set in the constructor.
     /// </summary>
-    private readonly string scriptNonce = Convert.ToBase64String(RandomNumberGenerator.GetBytes(16));
+    private readonly string scriptNonce = Convert.ToBase64String(NewNonce());
+
+    private static byte[] NewNonce()
+    {
+        var bytes = new byte[16];
+        using (var random = RandomNumberGenerator.Create())
+        {
+            random.GetBytes(bytes);
+        }
+
+        return bytes;
+    }
 
     private readonly MailViewerContext mailViewerContext;
     private readonly IMemoryStreamFactory recyclableMemoryStreamManager;
@@ -120,14 +132,14 @@ public sealed class MailViewerMessageResourceHandler : ResourceHandler, IMailMes
             {
                 result = CefReturnValue.ContinueAsync;
 
-                _ = Task.Run(async () =>
+                Task.Run(async () =>
                 {
                     var mailMessageSummary = await mailAccount.MailMessageLoader.LoadAsync((ulong)mailViewerContext.Message.Id);
                     var translatedContent = string.Empty;
-                    // Translated HTML is loaded only for PremiumPlus users with an active
+                    // Translated HTML is loaded only for Premium users with an active
                     // translation for this message; otherwise it stays empty, which the page
                     // script reads as no translation.
-                    if (userManager.User.SubscriptionType == Organizer.Common.Interfaces.SubscriptionType.PremiumPlus && mailAccount.Translations.HasActiveTranslation((ulong)mailViewerContext.Message.Id))
+                    if (userManager.User.SubscriptionType == Organizer.Common.Interfaces.SubscriptionType.Premium && mailAccount.Translations.HasActiveTranslation((ulong)mailViewerContext.Message.Id))
                     {
                         translatedContent = mailAccount.MailMessageLoader.LoadTranslatedHtmlBody(mailMessageSummary);
                     }
