@@ -1,6 +1,7 @@
 using System;
 using OfficeSuite.Organizer.Core.Models;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using ILocalizationService = OfficeSuite.Organizer.Wpf.ServiceInterfaces.ILocalizationService;
 
 namespace OfficeSuite.Organizer.Core.Services
 {
