@@ -726,6 +726,12 @@ public unsafe class Module1 {
     public static uint FormFieldGetWidgetsCount(CPdfFormField* a0) { return 0; }
     public static int FormFieldGetWidgetId(CPdfFormField* a0, uint a1, uint* a2, uint* a3) { return -989; }
     public static int SignatureFormFieldGetSignature(CPdfSignatureFormField* a0, CPdfSignature** a1) { *a1 = null; return 0; }
+    public static int PageRichTextExtract(CPdfPageRichText* a0, int a1, int a2, char** a3) { return -989; }
+    public static int PageRichTextGetQuadrilateralsCount(CPdfPageRichText* a0, int a1, int a2, uint* a3) { return -989; }
+    public static int PageRichTextGetQuadrilateral(CPdfPageRichText* a0, int a1, int a2, uint a3, double* a4) { return -989; }
+    public static int PageAddAnnotation(CPdfPage* a0, CPdfAnnotation.TType a1, double a2, double a3, double a4, double a5, CPdfAnnotation** a6) { return -989; }
+    public static int MarkupAnnotationSetTitle(CPdfAnnotation* a0, char* a1) { return -989; }
+    public static int TextMarkupAnnotationAddQuadrilateral(CPdfTextMarkupAnnotation* a0, double a1, double a2, double a3, double a4, double a5, double a6, double a7, double a8) { return -989; }
     public static char* AnnotationGetContents(CPdfAnnotation* a0) { return default; }
     public static char* AnnotationGetModificationDate(CPdfAnnotation* a0) { return default; }
     public static char* MarkupAnnotationGetTitle(CPdfAnnotation* a0) { return default; }

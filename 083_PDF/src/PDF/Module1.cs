@@ -1105,6 +1105,24 @@ namespace PDF
             this.x = x;
             this.y = y;
         }
+
+        public double X => x;
+
+        public double Y => y;
+    }
+
+    /// <summary>
+    /// Four corners of a piece of text on the page, in the order the engine gives them.
+    /// </summary>
+    public struct Quadrilateral
+    {
+        public Point Point1;
+
+        public Point Point2;
+
+        public Point Point3;
+
+        public Point Point4;
     }
 
     public struct Matrix

@@ -462,6 +462,12 @@ namespace PDF
 				GC.KeepAlive(this);
 				return result;
 			}
+			set
+			{
+				fixed (char* title = value)
+					Error.ThrowIfError(Module1.MarkupAnnotationSetTitle(m_pAnnotation, title));
+				GC.KeepAlive(this);
+			}
 		}
 
 		/// <summary>

@@ -72,6 +72,17 @@ namespace PDF
 		}
 
 		/// <summary>
+		/// Adds a new annotation of the type, in the rectangle between the two corners.
+		/// </summary>
+		public unsafe Annotation AddAnnotation(AnnotationType type, double x1, double y1, double x2, double y2)
+		{
+			CPdfAnnotation* annotation = null;
+			Error.ThrowIfError(Module1.PageAddAnnotation(m_pPage, (CPdfAnnotation.TType)type, x1, y1, x2, y2, &annotation));
+			GC.KeepAlive(this);
+			return Annotation.FromNative(mDocument, annotation);
+		}
+
+		/// <summary>
 		/// Removes the annotation from the page; with removePopup its popup goes with it.
 		/// </summary>
 		public unsafe void RemoveAnnotation(Annotation annotation, bool removePopup)
@@ -115,7 +126,7 @@ namespace PDF
 		/// The page's text, or null while it is not loaded (or the page has none); with
 		/// loadIfNeeded the engine starts reading it, and LayoutInvalidated tells when it is there.
 		/// </summary>
-		public unsafe PageRichText GetText(bool loadIfNeeded)
+		public unsafe PageRichText GetText(bool loadIfNeeded = true)
 		{
 			CPdfPageRichText* text = null;
 			Error.ThrowIfError(Module1.PageGetText(m_pPage, loadIfNeeded, &text));

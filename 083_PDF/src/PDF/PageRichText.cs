@@ -14,6 +14,42 @@ namespace PDF
         }
 
         /// <summary>
+        /// The text of the range; lines end in "\n".
+        /// </summary>
+        public unsafe string Extract(int offset, int length)
+        {
+            char* text = null;
+            Error.ThrowIfError(Module1.PageRichTextExtract(m_text, offset, length, &text));
+            string result = text != null ? new string(text) : string.Empty;
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// The quadrilaterals that cover the range, one per piece of a line.
+        /// </summary>
+        public unsafe List<Quadrilateral> Quadrilaterals(int offset, int length)
+        {
+            var quadrilaterals = new List<Quadrilateral>();
+            uint count = 0;
+            Error.ThrowIfError(Module1.PageRichTextGetQuadrilateralsCount(m_text, offset, length, &count));
+            double* corners = stackalloc double[8];
+            for (uint i = 0; i < count; i++)
+            {
+                Error.ThrowIfError(Module1.PageRichTextGetQuadrilateral(m_text, offset, length, i, corners));
+                quadrilaterals.Add(new Quadrilateral
+                {
+                    Point1 = new Point(corners[0], corners[1]),
+                    Point2 = new Point(corners[2], corners[3]),
+                    Point3 = new Point(corners[4], corners[5]),
+                    Point4 = new Point(corners[6], corners[7])
+                });
+            }
+            GC.KeepAlive(this);
+            return quadrilaterals;
+        }
+
+        /// <summary>
         /// Every place where the text holds the searched string, in reading order; a match starts
         /// after the end of the one before it.
         /// </summary>

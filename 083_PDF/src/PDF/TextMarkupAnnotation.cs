@@ -13,6 +13,15 @@ namespace PDF
         {
         }
 
+        /// <summary>
+        /// Adds a quadrilateral that the annotation covers, given by its four corners.
+        /// </summary>
+        public unsafe void AddQuadrilateral(double x1, double y1, double x2, double y2, double x3, double y3, double x4, double y4)
+        {
+            Error.ThrowIfError(Module1.TextMarkupAnnotationAddQuadrilateral((CPdfTextMarkupAnnotation*) m_pAnnotation, x1, y1, x2, y2, x3, y3, x4, y4));
+            GC.KeepAlive(this);
+        }
+
         public unsafe bool ContainsQuadrilaterals
         {
             get {

@@ -112,5 +112,15 @@ namespace OfficeSuite.Tests.PDF
 
             Assert.Throws<System.IndexOutOfRangeException>(() => search.Reset(0, "text", SearchFlags.MatchCase));
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task CopyingTheSelectedTextOfADocumentTheEngineGivesNoPagesGivesNoText()
+        {
+            var copy = new ExtractTextOperation(new PagedDocument(new Document()).Pages, 0, 3, 0, 10);
+
+            await copy.Start();
+
+            Assert.Equal(string.Empty, copy.Text);
+        }
     }
 }
