@@ -14,10 +14,10 @@ namespace PDF
 
 		public uint mGeneration;
 
-		/// <summary>Whether the id names an object (it is not InvalidObjectId).</summary>
+		/// <summary>Whether the id names an object: object number 0 names none.</summary>
 		public bool IsValid()
 		{
-			return this != InvalidObjectId;
+			return mObject != 0;
 		}
 
 		public bool Equals(ObjectId other)

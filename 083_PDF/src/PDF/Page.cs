@@ -126,7 +126,7 @@ namespace PDF
 		/// The page's text, or null while it is not loaded (or the page has none); with
 		/// loadIfNeeded the engine starts reading it, and LayoutInvalidated tells when it is there.
 		/// </summary>
-		public unsafe PageRichText GetText(bool loadIfNeeded = true)
+		public unsafe PageRichText GetText(bool loadIfNeeded = false)
 		{
 			CPdfPageRichText* text = null;
 			Error.ThrowIfError(Module1.PageGetText(m_pPage, loadIfNeeded, &text));
