@@ -622,6 +622,17 @@ public unsafe struct UnsafeNativeMethods {
     public static CPdfDictionary* CreatePdfDictionary() { return default; }
     public static int GetPdfArraySize(CPdfArray* a0) { return default; }
     public static void ReleasePdfArray(CPdfArray* a0) { }
+    public static int AppendToPdfArray(CPdfArray* a0, double a1) { return -989; }
+    public static int AppendToPdfArray(CPdfArray* a0, byte* a1, uint a2) { return -989; }
+    public static int GetPdfDictionarySize(CPdfDictionary* a0) { return default; }
+    public static void ReleasePdfDictionary(CPdfDictionary* a0) { }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, int a2) { return -989; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, double a2) { return -989; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, uint a2, uint a3) { return -989; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, CPdfArray* a2) { return -989; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, CPdfDictionary* a2) { return -989; }
+    public static int SetPdfDictionaryName(CPdfDictionary* a0, sbyte* a1, sbyte* a2) { return -989; }
+    public static int SetPdfDictionaryString(CPdfDictionary* a0, sbyte* a1, char* a2) { return -989; }
 }
 public unsafe struct UriHolder { }
 public unsafe struct ValueTypeHandle { }
@@ -732,6 +743,8 @@ public unsafe class Module1 {
     public static int PageAddAnnotation(CPdfPage* a0, CPdfAnnotation.TType a1, double a2, double a3, double a4, double a5, CPdfAnnotation** a6) { return -989; }
     public static int MarkupAnnotationSetTitle(CPdfAnnotation* a0, char* a1) { return -989; }
     public static int TextMarkupAnnotationAddQuadrilateral(CPdfTextMarkupAnnotation* a0, double a1, double a2, double a3, double a4, double a5, double a6, double a7, double a8) { return -989; }
+    public static int DocumentAddObject(CPdfDocument* a0, CPdfDictionary* a1, byte* a2, uint a3, bool a4, uint* a5, uint* a6) { return -989; }
+    public static int DocumentSetObject(CPdfDocument* a0, uint a1, uint a2, CPdfDictionary* a3, byte* a4, uint a5, bool a6) { return -989; }
     public static char* AnnotationGetContents(CPdfAnnotation* a0) { return default; }
     public static char* AnnotationGetModificationDate(CPdfAnnotation* a0) { return default; }
     public static char* MarkupAnnotationGetTitle(CPdfAnnotation* a0) { return default; }

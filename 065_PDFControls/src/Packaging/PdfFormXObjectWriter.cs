@@ -272,6 +272,51 @@ namespace PDF.Controls.Packaging
             contentStream.RestoreState();
         }
 
+        /// <summary>
+        /// Writes the geometry as a path and paints it: filled, stroked, both, or neither (the path
+        /// is then only ended). A path geometry's even-odd rule fills by that rule.
+        /// </summary>
+        private void Convert(PdfContentStreamWriter contentStream, Geometry geometry, bool fill, bool stroke)
+        {
+            bool evenOdd = false;
+
+            if (geometry is RectangleGeometry rectangle)
+            {
+                contentStream.AddRect(rectangle.Rect);
+            }
+            else if (geometry is EllipseGeometry ellipse)
+            {
+                ConvertEllipseGeometry(contentStream, ellipse);
+            }
+            else
+            {
+                PathGeometry path = PathGeometry.CreateFromGeometry(geometry);
+                evenOdd = path.FillRule == FillRule.EvenOdd;
+
+                foreach (PathFigure figure in path.Figures)
+                {
+                    Convert(contentStream, figure);
+                }
+            }
+
+            if (fill && stroke)
+            {
+                contentStream.FillAndStrokePath(evenOdd);
+            }
+            else if (fill)
+            {
+                contentStream.FillPath(evenOdd);
+            }
+            else if (stroke)
+            {
+                contentStream.StrokePath();
+            }
+            else
+            {
+                contentStream.SkipPath();
+            }
+        }
+
         private void Convert(PdfContentStreamWriter contentStream, PathFigure figure)
         {
             contentStream.MoveTo(figure.StartPoint.X, figure.StartPoint.Y);

@@ -86,6 +86,23 @@ namespace PDF
         }
 
         /// <summary>
+        /// Appends a real number to the end of the array.
+        /// </summary>
+        unsafe public void Append(double value)
+        {
+            Error.ThrowIfError(UnsafeNativeMethods.AppendToPdfArray(m_pArray, value));
+        }
+
+        /// <summary>
+        /// Appends a string object holding the bytes to the end of the array.
+        /// </summary>
+        unsafe public void Append(byte[] value)
+        {
+            fixed (byte* bytes = value)
+                Error.ThrowIfError(UnsafeNativeMethods.AppendToPdfArray(m_pArray, bytes, (uint)value.Length));
+        }
+
+        /// <summary>
         /// Appends object to the end of the array
         /// </summary>		
         /// <param name="value">Value of the element to be appended to the array.</param>

@@ -785,6 +785,40 @@ namespace PDF
 		}
 
 		/// <summary>
+		/// Adds a new stream object with the dictionary as its header and the data as its
+		/// content, compressed when asked; gives the new object's id.
+		/// </summary>
+		public unsafe ObjectId AddObject(Dictionary header, byte[] data, bool compress)
+		{
+			ObjectId id;
+			fixed (byte* pData = data)
+				Error.ThrowIfError(Module1.DocumentAddObject(m_pDocument, header.PdfDictionary(), pData, (uint)data.Length, compress, &id.mObject, &id.mGeneration));
+			GC.KeepAlive(this);
+			return id;
+		}
+
+		/// <summary>
+		/// Adds a new stream object whose content is read from the input stream.
+		/// </summary>
+		public ObjectId AddObject(Dictionary header, Windows.Storage.Streams.IInputStream data, bool compress)
+		{
+			var content = new System.IO.MemoryStream();
+			System.IO.WindowsRuntimeStreamExtensions.AsStreamForRead(data).CopyTo(content);
+			return AddObject(header, content.ToArray(), compress);
+		}
+
+		/// <summary>
+		/// Replaces the object of that id with a stream object made as AddObject makes it; gives the id.
+		/// </summary>
+		public unsafe ObjectId SetObject(ObjectId id, Dictionary header, byte[] data, bool compress)
+		{
+			fixed (byte* pData = data)
+				Error.ThrowIfError(Module1.DocumentSetObject(m_pDocument, id.mObject, id.mGeneration, header.PdfDictionary(), pData, (uint)data.Length, compress));
+			GC.KeepAlive(this);
+			return id;
+		}
+
+		/// <summary>
 		/// Loads the page at the zero-based index from the engine.
 		/// </summary>
 		public unsafe Page LoadPage(int index)
