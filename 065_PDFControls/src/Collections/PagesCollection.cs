@@ -18,8 +18,8 @@ namespace PDF.Controls.Collections
 		public PagesCollection(Document document)
 		{
 			mDocument = document;
-			document.PagesInserted += (sender, e) => RaiseReset();
-			document.PagesRemoved += (sender, e) => RaiseReset();
+			document.PagesInserted += (sender, e) => OnPagesInserted(e.FromPage, e.ToPage);
+			document.PagesRemoved += (sender, e) => OnPagesRemoved(e.FromPage, e.ToPage);
 			document.PagesReloaded += (sender, e) => RaiseReset();
 			document.PagesRestored += (sender, e) => RaiseReset();
 			document.PageLabelsChanged += (sender, e) => LabelsChanged?.Invoke(this, e);
@@ -73,9 +73,48 @@ namespace PDF.Controls.Collections
 
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
+		/// <summary>
+		/// New pages are not loaded yet: they come as null items; the loaded pages after them move on.
+		/// </summary>
+		private void OnPagesInserted(int fromPage, int toPage)
+		{
+			int count = toPage - fromPage + 1;
+			MoveLoaded(fromPage, count);
+			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new Page[count], fromPage));
+		}
+
+		/// <summary>
+		/// The removed pages go as the removed items (null where a page was not loaded); the loaded
+		/// pages after them move back.
+		/// </summary>
+		private void OnPagesRemoved(int fromPage, int toPage)
+		{
+			int count = toPage - fromPage + 1;
+			var removed = new Page[count];
+			for (int i = 0; i < count; i++)
+			{
+				mLoaded.TryGetValue(fromPage + i, out removed[i]);
+				mLoaded.Remove(fromPage + i);
+			}
+			MoveLoaded(toPage + 1, -count);
+			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removed, fromPage));
+		}
+
+		private void MoveLoaded(int fromPage, int by)
+		{
+			var moved = new List<KeyValuePair<int, Page>>();
+			foreach (var item in mLoaded)
+				if (item.Key >= fromPage)
+					moved.Add(item);
+			foreach (var item in moved)
+				mLoaded.Remove(item.Key);
+			foreach (var item in moved)
+				mLoaded[item.Key + by] = item.Value;
+		}
+
 		private void RaiseReset()
 		{
-			// Page numbers change with inserts and removals, so loaded pages are looked up again.
+			// The document's pages were reloaded or restored: loaded pages are looked up again.
 			mLoaded.Clear();
 			CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 		}

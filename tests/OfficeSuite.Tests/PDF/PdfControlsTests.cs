@@ -75,7 +75,7 @@ namespace OfficeSuite.Tests.PDF
             observer.RaisePageLabelsChanged(range);
             observer.RaiseDocumentInfoChanged();
 
-            Assert.Equal(new[] { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Reset }, changes.ToArray());
+            Assert.Equal(new[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Remove }, changes.ToArray());
             Assert.Same(range, Assert.Single(labels));
             Assert.Equal(1, infoChanges);
         }
@@ -121,6 +121,30 @@ namespace OfficeSuite.Tests.PDF
             await copy.Start();
 
             Assert.Equal(string.Empty, copy.Text);
+        }
+
+        [Fact]
+        public void InsertedPagesComeAsNewUnloadedItemsAndLoadedPagesMoveWithTheChanges()
+        {
+            // The comments list and the document view model follow pages by Add and Remove.
+            var paged = new PagedDocument(new Document());
+            var observer = new Document.Observer(paged.Document);
+            var pages = paged.Pages;
+            var events = new List<NotifyCollectionChangedEventArgs>();
+            pages.CollectionChanged += (s, e) => events.Add(e);
+            Assert.Null(pages[1]);
+
+            observer.RaisePagesInserted(new PageRangeEventArgs(0, 1));
+            Assert.True(pages.IsLoaded(3));
+            Assert.False(pages.IsLoaded(1));
+            Assert.Equal(0, events[0].NewStartingIndex);
+            Assert.Equal(new object[] { null, null }, events[0].NewItems);
+
+            observer.RaisePagesRemoved(new PageRangeIdsEventArgs(2, 3));
+            Assert.False(pages.IsLoaded(3));
+            Assert.False(pages.IsLoaded(1));
+            Assert.Equal(2, events[1].OldStartingIndex);
+            Assert.Equal(2, events[1].OldItems.Count);
         }
     }
 }
