@@ -146,5 +146,19 @@ namespace OfficeSuite.Tests.PDF
             Assert.Equal(2, events[1].OldStartingIndex);
             Assert.Equal(2, events[1].OldItems.Count);
         }
+
+        [Fact]
+        public void TheCommentsListFollowsPagesTheEngineInsertsAndRemoves()
+        {
+            // The comments list handles Add, Remove and Replace and throws on any other change.
+            var paged = new PagedDocument(new Document());
+            var observer = new Document.Observer(paged.Document);
+            var comments = new global::PDF.Controls.Collections.CommentsCollection { Pages = paged.Pages };
+
+            observer.RaisePagesInserted(new PageRangeEventArgs(0, 2));
+            observer.RaisePagesRemoved(new PageRangeIdsEventArgs(1, 1));
+
+            Assert.Empty(comments);
+        }
     }
 }
