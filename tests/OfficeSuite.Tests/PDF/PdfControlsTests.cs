@@ -75,7 +75,7 @@ namespace OfficeSuite.Tests.PDF
             observer.RaisePageLabelsChanged(range);
             observer.RaiseDocumentInfoChanged();
 
-            Assert.Equal(new[] { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Reset }, changes.ToArray());
+            Assert.Equal(new[] { NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Remove }, changes.ToArray());
             Assert.Same(range, Assert.Single(labels));
             Assert.Equal(1, infoChanges);
         }
@@ -111,6 +111,54 @@ namespace OfficeSuite.Tests.PDF
             var search = new SearchResultsIterator(new PagedDocument(new Document()).Pages);
 
             Assert.Throws<System.IndexOutOfRangeException>(() => search.Reset(0, "text", SearchFlags.MatchCase));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task CopyingTheSelectedTextOfADocumentTheEngineGivesNoPagesGivesNoText()
+        {
+            var copy = new ExtractTextOperation(new PagedDocument(new Document()).Pages, 0, 3, 0, 10);
+
+            await copy.Start();
+
+            Assert.Equal(string.Empty, copy.Text);
+        }
+
+        [Fact]
+        public void InsertedPagesComeAsNewUnloadedItemsAndLoadedPagesMoveWithTheChanges()
+        {
+            // The comments list and the document view model follow pages by Add and Remove.
+            var paged = new PagedDocument(new Document());
+            var observer = new Document.Observer(paged.Document);
+            var pages = paged.Pages;
+            var events = new List<NotifyCollectionChangedEventArgs>();
+            pages.CollectionChanged += (s, e) => events.Add(e);
+            Assert.Null(pages[1]);
+
+            observer.RaisePagesInserted(new PageRangeEventArgs(0, 1));
+            Assert.True(pages.IsLoaded(3));
+            Assert.False(pages.IsLoaded(1));
+            Assert.Equal(0, events[0].NewStartingIndex);
+            Assert.Equal(new object[] { null, null }, events[0].NewItems);
+
+            observer.RaisePagesRemoved(new PageRangeIdsEventArgs(2, 3));
+            Assert.False(pages.IsLoaded(3));
+            Assert.False(pages.IsLoaded(1));
+            Assert.Equal(2, events[1].OldStartingIndex);
+            Assert.Equal(2, events[1].OldItems.Count);
+        }
+
+        [Fact]
+        public void TheCommentsListFollowsPagesTheEngineInsertsAndRemoves()
+        {
+            // The comments list handles Add, Remove and Replace and throws on any other change.
+            var paged = new PagedDocument(new Document());
+            var observer = new Document.Observer(paged.Document);
+            var comments = new global::PDF.Controls.Collections.CommentsCollection { Pages = paged.Pages };
+
+            observer.RaisePagesInserted(new PageRangeEventArgs(0, 2));
+            observer.RaisePagesRemoved(new PageRangeIdsEventArgs(1, 1));
+
+            Assert.Empty(comments);
         }
     }
 }
