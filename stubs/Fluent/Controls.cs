@@ -265,6 +265,11 @@ namespace Fluent
         Always
     }
 
+    public enum DismissPopupReason
+    {
+        Undefined
+    }
+
     /// <summary>
     /// Closes the drop-downs that hold an element: the request bubbles up from it to each of them.
     /// </summary>
@@ -276,6 +281,11 @@ namespace Fluent
         public static void RaiseDismissPopupEvent(object sender, DismissPopupMode mode)
         {
             (sender as UIElement)?.RaiseEvent(new RoutedEventArgs(DismissPopupEvent, sender));
+        }
+
+        public static void RaiseDismissPopupEvent(object sender, DismissPopupMode mode, DismissPopupReason reason)
+        {
+            RaiseDismissPopupEvent(sender, mode);
         }
     }
 }
