@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
+using OperationResult = System.Threading.Tasks.Task;
 
 namespace MiraLor
 {
