@@ -1,6 +1,5 @@
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Wpf;
-using QuareFen.Wpf.Async;
 using QuareFen.Wpf.InteractionRequest;
 using MiraLor.Dialogs.ViewModels.LanguageChange;
 using MiraLor.Localization;
