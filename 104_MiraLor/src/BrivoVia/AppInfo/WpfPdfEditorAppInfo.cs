@@ -6,6 +6,8 @@ namespace MiraLor.BrivoVia.AppInfo
     {
         public string AppId { get; } = "YOUR_APP_ID";
 
+        public string AppSecret { get; } = "YOUR_APP_SECRET";
+
         /// <summary>
         /// AppName and Sku share one value; keep them in step.
         /// </summary>

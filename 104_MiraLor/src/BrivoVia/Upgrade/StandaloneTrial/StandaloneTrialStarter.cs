@@ -109,7 +109,7 @@ public class StandaloneTrialStarter(
         // missing.
         installDataRegistries.TryReadInstallerId(out string installerId);
         string installerAnalyticsId = null;
-        installDataRegistries.TryReadInstallerAnalyticsId(ref installerAnalyticsId);
+        installDataRegistries.TryReadInstallerAnalyticsId(out installerAnalyticsId);
         string countryCode = await countryCodeProvider.Provide();
         ApplicationID moduleId = moduleIdProvider();
         PaymentPayload payload = new()

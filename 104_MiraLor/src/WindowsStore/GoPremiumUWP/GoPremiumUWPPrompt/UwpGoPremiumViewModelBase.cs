@@ -99,7 +99,7 @@ namespace MiraLor.WindowsStore.GoPremiumUWP.GoPremiumUWPPrompt
         {
             // The wizard is finished before the callback runs, so key activation begins after this
             // flow has ended. A null callback just closes the wizard.
-            NavigationView.Finish();
+            Finish();
             _activateWithKeyCallback?.Invoke(ClickedBy);
         }
     }
