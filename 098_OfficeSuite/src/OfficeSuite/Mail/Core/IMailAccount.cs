@@ -31,5 +31,7 @@ namespace OfficeSuite.Mail.Core
         ITranslationDataService Translations { get; }
 
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
+
+        System.Threading.Tasks.Task DownloadMessagePartContentAsync(ulong messagePartId, Organizer.Core.Enums.ExecutionPriority executionPriority);
     }
 }

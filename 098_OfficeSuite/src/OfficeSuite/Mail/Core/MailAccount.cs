@@ -47,6 +47,7 @@ namespace OfficeSuite.Mail.Core
         private readonly IMailSynchronizator synchronizator;
         private readonly IMailAccountPartContentDbContext mailAccountPartContentDbContext;
         private readonly IMailAccountDbContext mailAccountDbContext;
+        private readonly IMailMessagePartDownloader mailMessagePartDownloader;
         private readonly IDisposable activitySubscription;
         private bool isSynchronizing;
 
@@ -99,6 +100,7 @@ namespace OfficeSuite.Mail.Core
             this.synchronizator = synchronizator;
             this.mailAccountPartContentDbContext = mailAccountPartContentDbContext;
             this.mailAccountDbContext = mailAccountDbContext;
+            this.mailMessagePartDownloader = mailMessagePartDownloader;
             MailMessageLoader = mailMessageLoader;
             Folders = folderDataService;
             MailMessages = mailMessageDataService;
@@ -158,6 +160,9 @@ namespace OfficeSuite.Mail.Core
         public IMailAddressDataService MailAddresses { get; }
 
         public IMessagePartDataService MessageParts { get; }
+
+        public Task DownloadMessagePartContentAsync(ulong messagePartId, ExecutionPriority executionPriority) =>
+            mailMessagePartDownloader.DownloadMessagePartContentAsync(messagePartId, executionPriority);
 
         public bool IsOauth => !string.IsNullOrEmpty(accountSettingsService.GetValue<string>(AccountSettingsDefinitions.RefreshToken));
 
