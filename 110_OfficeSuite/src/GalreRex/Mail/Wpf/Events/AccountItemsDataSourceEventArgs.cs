@@ -1,4 +1,4 @@
-using GalreRex.Mail.Wpf.Controls.TreeView;
+using OfficeSuite.Organizer.Wpf.Controls.TreeView;
 
 namespace OfficeSuite.Organizer.Wpf.Events
 {

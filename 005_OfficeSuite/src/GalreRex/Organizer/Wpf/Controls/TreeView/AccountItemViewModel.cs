@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Core;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core;
 using Prism.Mvvm;
 
-namespace GalreRex.Organizer.Wpf.Controls.TreeView;
+namespace OfficeSuite.Organizer.Wpf.Controls.TreeView;
 
 /// <summary>
 /// Base view model for one folder node in the tree. Two items are equal when they have the same
@@ -83,7 +83,7 @@ public abstract class AccountItemViewModel : BindableBase, IEquatable<AccountIte
 	/// </summary>
 	public virtual IFolder CreateSubFolder(string name)
 	{
-		if (Account.Folders.GetSubFolders(Id).FirstOrDefault(f => f.Name?.ToLower() == name.ToLower() && !f.FolderFlags.HasFlag(FolderFlags.MessageRecycleBinFolder) && !f.FolderFlags.HasFlag(FolderFlags.CalendarRecycleBinFolder)) != null)
+		if (Account.Folders.GetSubFolders(Id).FirstOrDefault(f => f.Name?.ToLower() == name.ToLower() && !f.FolderFlags.HasFlag(FolderFlags.Recyclebin)) != null)
 		{
 			throw new DuplicateNameException();
 		}

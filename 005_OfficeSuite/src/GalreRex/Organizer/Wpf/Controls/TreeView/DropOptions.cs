@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Wpf.Controls.TreeView;
+namespace OfficeSuite.Organizer.Wpf.Controls.TreeView;
 
 public struct DropOptions
 {

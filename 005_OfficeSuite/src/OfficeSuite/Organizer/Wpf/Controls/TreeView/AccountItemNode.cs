@@ -27,7 +27,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
         protected abstract IFolder CreateNewFolder();
         protected abstract void OnDeleteCommandExecuted();
         protected abstract void OnDeletePermanentlyCommandExecuted();
-        protected abstract AccountItemViewModel CreateViewModel(Core.IAccount account, IFolder folder);
+        protected abstract AccountItemViewModel CreateViewModel(Organizer.Core.IAccount account, IFolder folder);
         public abstract IDropContext GetDropContext(DragEventArgs eventArgs);
         protected abstract DropOptions GetDropOptions(object dropObject);
         public abstract int CompareTo(OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode other);

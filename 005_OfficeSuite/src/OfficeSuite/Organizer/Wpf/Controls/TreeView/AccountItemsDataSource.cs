@@ -5,15 +5,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-using OfficeSuite.Organizer.Common.Entities;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Controls.TreeView;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.Controls.Wpf.SharpTreeView;
-using OfficeSuite.Organizer.Core.Common.Extensions;
 
 namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 {
