@@ -50,6 +50,7 @@ namespace MiraLor.Utils.Analytics
         OfficeApp,
         WinbackDialog,
         office_suite_ittoaster,
-        no_cc_trial_end_notification
+        no_cc_trial_end_notification,
+        DragAndDrop
     }
 }

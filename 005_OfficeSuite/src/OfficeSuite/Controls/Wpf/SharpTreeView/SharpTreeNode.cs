@@ -80,6 +80,10 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
 
         public virtual bool IsEditable => false;
 
+        public virtual bool IsCheckable => false;
+
+        public virtual bool ShowIcon => false;
+
         public object Model => GetModel();
 
         /// <summary>Loads the children of a lazy node once, before it first expands.</summary>
@@ -129,6 +133,18 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
         public virtual bool CanCopy(SharpTreeNode[] nodes) => false;
 
         public virtual bool CanPaste(IDataObject data, DragDropKeyStates keyStates) => false;
+
+        /// <summary>Puts the data that the nodes give on the clipboard.</summary>
+        public virtual void Copy(SharpTreeNode[] nodes)
+        {
+            var data = GetDataObject(nodes);
+            if (data != null)
+                Clipboard.SetDataObject(data, true);
+        }
+
+        public virtual void Paste(IDataObject data)
+        {
+        }
 
         public virtual DragDropEffects GetDropEffect(DragEventArgs e, int index) => DragDropEffects.None;
 

@@ -211,6 +211,18 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
                         node.IsEditing = true;
                         e.Handled = true;
                         return;
+                    case Key.C when Keyboard.Modifiers == ModifierKeys.Control:
+                        var copied = GetTopLevelSelection().ToArray();
+                        if (node.CanCopy(copied))
+                            node.Copy(copied);
+                        e.Handled = true;
+                        return;
+                    case Key.V when Keyboard.Modifiers == ModifierKeys.Control:
+                        var data = Clipboard.GetDataObject();
+                        if (data != null && node.CanPaste(data, DragDropKeyStates.None))
+                            node.Paste(data);
+                        e.Handled = true;
+                        return;
                     case Key.Delete:
                         var nodes = GetTopLevelSelection().ToArray();
                         if (node.CanDelete(nodes))

@@ -23,6 +23,7 @@ namespace OfficeSuite.Organizer.Common.Enums
         FolderForDelete = (1 << 10),
         SyncFailed = (1 << 11),
         LocalOnly = (1 << 12),
-        Public = (1 << 13)
+        Public = (1 << 13),
+        CanRename = (1 << 14)
     }
 }

@@ -6,6 +6,7 @@ using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core.Exceptions;
 using QuareFen.Core.Contracts.Interfaces;
 using Prism.Commands;
+using OfficeSuite.Framework;
 using System;
 using System.Collections;
 using System.Collections.Generic;

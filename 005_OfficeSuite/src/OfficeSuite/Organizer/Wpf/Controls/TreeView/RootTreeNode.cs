@@ -1,6 +1,7 @@
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Controls.Wpf.SharpTreeView;
 using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Framework;
 using System;
 using System.Linq;
 using System.Windows;
