@@ -27,6 +27,7 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
             public DropPlace Place { get; set; }
             public SharpTreeNode Node { get; set; }
             public int Index { get; set; }
+            public DragDropEffects Effect { get; set; }
         }
 
         public static readonly DependencyProperty RootProperty = DependencyProperty.Register(
@@ -66,6 +67,15 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
 
         /// <summary>While true, pressing and moving over an item does not start a drag.</summary>
         public bool PreventDrag { get; set; }
+
+        /// <summary>Raised when a drag enters one of the items, and when it leaves it.</summary>
+        public event DragOverItemHandler DragEnterItem;
+
+        public event DragOverItemHandler DragLeaveItem;
+
+        internal void OnDragEnterItem(SharpTreeViewItem item) => DragEnterItem?.Invoke(this, new DragOverItemEventArgs(item));
+
+        internal void OnDragLeaveItem(SharpTreeViewItem item) => DragLeaveItem?.Invoke(this, new DragOverItemEventArgs(item));
 
         /// <summary>The keys and buttons held when the current drag entered the tree.</summary>
         public DragDropKeyStates DragEnterKeyStates { get; private set; }
@@ -181,9 +191,10 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
             if (node == null)
                 return null;
             int index = node.Children.Count;
-            if (node.GetDropEffect(e, index) == DragDropEffects.None)
+            var effect = node.GetDropEffect(e, index);
+            if (effect == DragDropEffects.None)
                 return null;
-            return new List<DropTarget> { new DropTarget { Item = item, Node = node, Place = DropPlace.Inside, Index = index } };
+            return new List<DropTarget> { new DropTarget { Item = item, Node = node, Place = DropPlace.Inside, Index = index, Effect = effect } };
         }
 
         protected override void OnDragEnter(DragEventArgs e)

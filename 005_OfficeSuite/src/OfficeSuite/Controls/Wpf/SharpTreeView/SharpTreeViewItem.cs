@@ -63,10 +63,16 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
             base.OnMouseLeftButtonUp(e);
         }
 
+        protected override void OnDragEnter(DragEventArgs e)
+        {
+            base.OnDragEnter(e);
+            ParentTreeView?.OnDragEnterItem(this);
+        }
+
         protected override void OnDragOver(DragEventArgs e)
         {
             var target = ParentTreeView?.GetDropTargets(this, e)?.FirstOrDefault();
-            e.Effects = target == null ? DragDropEffects.None : target.Node.GetDropEffect(e, target.Index);
+            e.Effects = target == null ? DragDropEffects.None : target.Effect;
             IsPreviewOver = e.Effects != DragDropEffects.None;
             e.Handled = true;
         }
@@ -75,6 +81,7 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
         {
             IsPreviewOver = false;
             base.OnDragLeave(e);
+            ParentTreeView?.OnDragLeaveItem(this);
         }
 
         protected override void OnDrop(DragEventArgs e)
@@ -83,7 +90,7 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
             var target = ParentTreeView?.GetDropTargets(this, e)?.FirstOrDefault();
             if (target != null)
             {
-                e.Effects = target.Node.GetDropEffect(e, target.Index);
+                e.Effects = target.Effect;
                 if (e.Effects != DragDropEffects.None)
                     target.Node.Drop(e, target.Index);
             }

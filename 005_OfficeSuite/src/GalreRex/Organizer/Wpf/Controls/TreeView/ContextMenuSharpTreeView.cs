@@ -1,6 +1,6 @@
 using QuareFen;
-using GalreRex.Controls.Wpf.SharpTreeView;
-using GalreRex.Framework;
+using OfficeSuite.Controls.Wpf.SharpTreeView;
+using OfficeSuite.Framework;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
@@ -11,7 +11,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace GalreRex.Organizer.Wpf.Controls.TreeView
+namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 {
     public partial class ContextMenuSharpTreeView : SharpTreeView
     {
@@ -48,6 +48,12 @@ namespace GalreRex.Organizer.Wpf.Controls.TreeView
         public ContextMenuSharpTreeView()
             : this(null)
         {
+        }
+
+        public ContextMenuSharpTreeView(IObservable<TreeEventArgs> treeObservable)
+        {
+            TreeObservable = treeObservable;
+            dragDelayDisposable = new CompositeDisposable();
         }
 
         public ILogger Logger { get; set; }

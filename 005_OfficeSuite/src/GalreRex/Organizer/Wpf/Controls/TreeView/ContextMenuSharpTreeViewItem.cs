@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace GalreRex.Organizer.Wpf.Controls.TreeView
+namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 {
     /// <summary>
     /// Supplies no menu, so the base class leaves context menu opening to default handling.

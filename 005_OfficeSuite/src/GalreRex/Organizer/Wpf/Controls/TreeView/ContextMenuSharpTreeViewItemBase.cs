@@ -1,8 +1,8 @@
-using GalreRex.Controls.Wpf.SharpTreeView;
+using OfficeSuite.Controls.Wpf.SharpTreeView;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace GalreRex.Organizer.Wpf.Controls.TreeView
+namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 {
     /// <summary>
     /// Tree item that attaches the menu from GetContextMenu only while that menu is open.
