@@ -1,4 +1,4 @@
-namespace GalreRex.Organizer.Wpf.Controls.TreeView
+namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 {
 	/// <summary>
 	/// Both DropData and Node are always null, so callers must handle null values.
