@@ -126,6 +126,11 @@ namespace MiraLor
         public static string UetTagId => config.Get(new AppConfigKey<string> { Key = nameof(UetTagId), DefaultValue = null });
 
         /// <summary>
+        /// How far the programs' windows expose themselves to UI automation; Disabled by default.
+        /// </summary>
+        public static QuareFen.Wpf.Enums.AutomationMode AutomationMode => config.GetEnum(new AppConfigKey<QuareFen.Wpf.Enums.AutomationMode> { Key = nameof(AutomationMode), DefaultValue = QuareFen.Wpf.Enums.AutomationMode.Disabled });
+
+        /// <summary>
         /// On for the automated UI tests: the programs show their windows at once and let the tests reach their dialogs.
         /// </summary>
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });

@@ -29,6 +29,26 @@ namespace MiraLor
             pendingActions.Enqueue(action);
         }
 
+        /// <summary>
+        /// Shows the side bar at the right of the main content grid (added there the first time) and
+        /// expands it.
+        /// </summary>
+        public void ShowSideBar(SideBarBase sideBar)
+        {
+            if (sideBar.Parent == null && MainContentGrid is Grid grid)
+            {
+                sideBar.HorizontalAlignment = HorizontalAlignment.Right;
+                grid.Children.Add(sideBar);
+            }
+            sideBar.IsExpanded = true;
+        }
+
+        /// <summary>Collapses the side bar (its Closing handlers may keep it open).</summary>
+        public void HideSideBar(SideBarBase sideBar)
+        {
+            sideBar.IsExpanded = false;
+        }
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();

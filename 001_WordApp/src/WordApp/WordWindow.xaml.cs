@@ -37,6 +37,8 @@ using CommonServiceLocator;
 using QuareFen.Configuration.LocalStorageSettings;
 using WordApp.Sidebars.Comments;
 using QuareFen.Diagnostics;
+using OfficeSuite.Organizer.Common;
+using BrivoVia = MiraLor.BrivoVia;
 
 
 namespace WordApp
@@ -166,7 +168,7 @@ namespace WordApp
 
         protected override PDFExportFormat? GetConvertFromPDFFormat()
         {
-            return PDFExportFormat.Word;
+            return PDFExportFormat.DOCX;
         }
 
         protected override void OnInitialized(EventArgs e)

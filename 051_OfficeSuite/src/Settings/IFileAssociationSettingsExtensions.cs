@@ -134,6 +134,9 @@ public static class IFileAssociationSettingsExtensions
         repository.LoadAndStore(action, settingsFactory);
     }
 
+    public static void Write<T>(this ISettingsRepository repository, Action<T> action) where T : class, IFileAssociationSettings =>
+        repository.LoadAndStore<IFileAssociationSettings>(settings => action(settings as T), settingsFactory);
+
     public static void ReadWriteAtomic(this ISettingsRepository repository, Action<IFileAssociationSettings> action)
     {
         repository.LoadAndStoreAtomic(action, settingsFactory);

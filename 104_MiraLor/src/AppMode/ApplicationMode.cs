@@ -68,6 +68,10 @@ namespace MiraLor.AppMode
 
         public ViewModeViewModel ViewMode { get; } = new ViewModeViewModel();
 
+        public bool IsViewMode => ViewMode.IsViewMode;
+
+        public bool IsUserViewMode => ViewMode.IsUserViewMode;
+
         public ApplicationMode(IApplicationModeSettings appModeSettings, IViewModeConfigurationProvider viewModeProvider, ITagManagerSetup tagManagerSetup, IPurchaseVerifier purchaseVerifier, IDispatcher uiDispatcher, IDateTimeProvider dateTimeProvider, ISaveConfigurationProvider saveProvider)
         {
             this.appModeSettings = appModeSettings;

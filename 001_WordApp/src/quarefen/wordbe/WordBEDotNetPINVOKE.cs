@@ -605,6 +605,18 @@ class WordBEDotNetPINVOKE {
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_TableBorderInfo__borderMarginAfterTw_get")]
   public static extern int TableBorderInfo__borderMarginAfterTw_get(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_BoolIntPair")]
+  public static extern void delete_BoolIntPair(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_BoolIntPair_first_get")]
+  public static extern bool BoolIntPair_first_get(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_BoolIntPair_second_get")]
+  public static extern int BoolIntPair_second_get(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_isoPairToLangCode")]
+  public static extern IntPtr isoPairToLangCode(string jarg1);
 }
 
 }

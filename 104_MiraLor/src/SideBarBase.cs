@@ -1,0 +1,51 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace MiraLor
+{
+    /// <summary>
+    /// A side bar of a document window (comments, themes, …): a content control that the window shows
+    /// beside the document while it is expanded. Collapsing it raises Closing first, and a handler
+    /// that cancels keeps it open.
+    /// </summary>
+    public class SideBarBase : ContentControl
+    {
+        public static readonly DependencyProperty IsExpandedProperty =
+            DependencyProperty.Register(nameof(IsExpanded), typeof(bool), typeof(SideBarBase),
+                new FrameworkPropertyMetadata(false, null, CoerceIsExpanded));
+
+        /// <summary>Raised before the side bar collapses; setting Cancel keeps it expanded.</summary>
+        public event CancelEventHandler Closing;
+
+        public bool IsExpanded
+        {
+            get { return (bool)GetValue(IsExpandedProperty); }
+            set { SetValue(IsExpandedProperty, value); }
+        }
+
+        /// <summary>Brings the expanded side bar forward and gives it the keyboard focus.</summary>
+        public void Select()
+        {
+            Visibility = Visibility.Visible;
+            Focus();
+        }
+
+        private static object CoerceIsExpanded(DependencyObject d, object value)
+        {
+            SideBarBase sideBar = (SideBarBase)d;
+            if (!(bool)value && sideBar.IsExpanded)
+            {
+                CancelEventArgs e = new CancelEventArgs();
+                sideBar.Closing?.Invoke(sideBar, e);
+                if (e.Cancel)
+                {
+                    return true;
+                }
+            }
+
+            sideBar.Visibility = (bool)value ? Visibility.Visible : Visibility.Collapsed;
+            return value;
+        }
+    }
+}
