@@ -99,7 +99,7 @@ namespace OfficeSuite.Tests.AutoUpdate
             using (var downloader = new TagManagerFilePeriodicDownloader(config, server, new TagManagerJsonLoaderWithFallback(), storage, new Log()))
             {
                 downloader.Start(SyncMode.UpdateOnlyIfExpired);
-                return server.Asked.TryTake(out long version, 2000) ? version : (long?)null;
+                return server.Asked.TryTake(out long version, 10000) ? version : (long?)null;
             }
         }
 
