@@ -288,7 +288,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 
             dialog.ShowDialog();
             // Closing the dialog any other way than Yes counts as declining.
-            return dialog.GetResult() == MessageBoxResult.Yes;
+            return (MessageBoxResult)dialog.GetResult() == MessageBoxResult.Yes;
         }
 
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
