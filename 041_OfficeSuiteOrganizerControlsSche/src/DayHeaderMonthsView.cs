@@ -97,7 +97,7 @@ internal class DayHeaderMonthsView : MonthsViewPanel
 	/// <summary>
 	/// Returns the size given to the appointments and the total size this view asks for.
 	/// </summary>
-	protected override (Size arrangerAvailableSize, Size finalMonthsViewAppointmentsPanelMaskElementSize) MeasureMonthsViewAppointments(
+	protected override (Size appointmentsPanelAvailableSize, Size thisAvailableSize) MeasureMonthsViewAppointments(
 		Size availableSize, double maxAvailableAppointmentPanelHeight,
 		int weeksCount, double daysOfWeekHeaderHeightPixelSnapped)
 	{

@@ -108,7 +108,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         /// </summary>
         private void CancelResizeHighlight(OccurrenceUpdateEventArgs e)
         {
-            if (e.Type == OccurrenceUpdateType.Resize && appointments.OccurrenceFilter(e.OriginalOccurrence))
+            if (e.Type == OccurrenceEditType.Resize && appointments.OccurrenceFilter(e.OriginalOccurrence))
             {
                 if (!appointments.OccurrenceFilter(e.Occurrence))
                 {
@@ -139,7 +139,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         /// </summary>
         private async void EditOccurrenceHandler_OccurrenceUpdating(object sender, OccurrenceUpdateEventArgs e)
         {
-            if (e.Type == OccurrenceUpdateType.Resize && appointments.OccurrenceFilter(e.OriginalOccurrence))
+            if (e.Type == OccurrenceEditType.Resize && appointments.OccurrenceFilter(e.OriginalOccurrence))
             {
                 if (!appointments.OccurrenceFilter(e.Occurrence))
                 {
@@ -155,7 +155,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 
             // The && binds tighter than ||, so this test passes for any occurrence the
             // appointments filter accepts, and for one that was accepted before a resize.
-            if (appointments.OccurrenceFilter(e.Occurrence) || appointments.OccurrenceFilter(e.OriginalOccurrence) && e.Type == OccurrenceUpdateType.Resize)
+            if (appointments.OccurrenceFilter(e.Occurrence) || appointments.OccurrenceFilter(e.OriginalOccurrence) && e.Type == OccurrenceEditType.Resize)
             {
                 var firstDay = DaysViewInternalProperties.GetVisibleAreaStart(this);
                 var visibleDays = DaysViewInternalProperties.GetVisibleAreaHeight(this);

@@ -85,7 +85,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         public override bool OccurrenceFilter(Occurrence occurrence)
         {
             // Outside full-month mode only multi-day occurrences belong to this panel.
-            return MonthsView.MonthsViewMode == MonthsViewMode.FullMonth || MultiDayAreaPredicate.IsMultiDay(occurrence);
+            return MonthsView.MonthsViewMode == MonthsViewMode.Full || MultiDayAreaPredicate.IsMultiDay(occurrence);
         }
 
         protected override void AddOccurrenceInternal(Occurrence occurrence)
@@ -430,7 +430,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 
         protected override void PrepareContainerForSegmentOverride(OccurrenceContainer container, OccurrenceSegment segment)
         {
-            container.ContainerType = ScheduleView.ViewType == ViewType.MonthView ? AppointmentsContainerType.MonthView : AppointmentsContainerType.WeekView;
+            container.ContainerType = ScheduleView.ViewType == ViewType.MonthView ? AppointmentsContainerType.FullMonthsView : AppointmentsContainerType.DaysViewHeader;
             // The cast assumes every segment here is a MonthsViewOccurrenceSegment; any other type
             // gives a NullReferenceException.
             var monthsViewOccurrenceSegment = segment as MonthsViewOccurrenceSegment;

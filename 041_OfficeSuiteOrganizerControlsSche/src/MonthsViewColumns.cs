@@ -4,7 +4,6 @@ using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Controls.ScheduleView.Extensions;
 using System;
 using System.Windows;
-using OfficeSuite.Organizer.Controls.ScheduleView.Header;
 
 namespace OfficeSuite.Organizer.Controls.ScheduleView
 {

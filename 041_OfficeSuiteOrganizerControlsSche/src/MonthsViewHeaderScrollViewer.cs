@@ -57,7 +57,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         /// </summary>
         public ScheduleView ScheduleView
         {
-            get => scheduleView ??= this.FindParent<ScheduleView>(allowSelf: false);
+            get => scheduleView ??= this.FindParent<ScheduleView>(includingSelf: false);
         }
     }
 }

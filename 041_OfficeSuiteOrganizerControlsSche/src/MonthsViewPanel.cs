@@ -282,7 +282,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 			var verticalLinesPanel = base.CreateVerticalLinesPanel();
 			IValueConverter converter;
 
-			if (MonthsViewMode == MonthsViewMode.MonthsView)
+			if (MonthsViewMode == MonthsViewMode.Full)
 			{
 				verticalLinesPanel.StartWithOffset = true;
 				converter = Converters.DaysPerWeekToVerticalLinesCountConverter.InstanceStartWithOffset;

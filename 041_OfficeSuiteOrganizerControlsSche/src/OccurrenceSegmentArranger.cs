@@ -41,7 +41,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         public IEnumerable<MonthsViewOccurrenceSegment> VisibleOccurrenceSegments
             => this.visibleOccurrenceSegments;
 
-        public IEnumerable<(int rowIndex, int columnIndex)> CellsWithExpanders
+        public IEnumerable<(int weekIndex, int dayIndex)> CellsWithExpanders
         {
             get
             {
@@ -254,7 +254,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
                     for (int i = 0; i < cellSegments.Count; i++)
                         sumOfSlotHeights += cellSegments[i].Height;
 
-                    rowHeight = double.Max(rowHeight, sumOfSlotHeights);
+                    rowHeight = Math.Max(rowHeight, sumOfSlotHeights);
                 }
 
                 totalHeight += rowHeight;

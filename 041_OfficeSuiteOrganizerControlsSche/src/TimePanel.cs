@@ -129,14 +129,14 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         /// Returns false without adding when the appointments filter rejects the occurrence;
         /// measure is invalidated either way.
         /// </summary>
-        internal virtual bool TryAddOccurrence(Occurrence occurrence, bool select)
+        internal virtual bool TryAddOccurrence(Occurrence occurrence, bool trySquish)
         {
             InvalidateMeasure();
             bool occurrenceAdded = false;
             if (AppointmentsPanel.OccurrenceFilter(occurrence))
             {
                 occurrenceAdded = true;
-                AppointmentsPanel.AddOccurrence(occurrence, select);
+                AppointmentsPanel.AddOccurrence(occurrence, trySquish);
             }
 
             return occurrenceAdded;

@@ -24,6 +24,8 @@ namespace System
 
         public int DayNumber => dayNumber;
 
+        public static DateOnly FromDayNumber(int dayNumber) => new DateOnly(dayNumber);
+
         public int Year => ToDateTime(default).Year;
 
         public int Month => ToDateTime(default).Month;
