@@ -204,7 +204,11 @@ namespace PDF.Controls
     /// IDragHandler.ResizeMode.
     /// </summary>
     Drag,
-    Free
+    Free,
+    /// <summary>
+    /// No resizing: the handler edits an existing shape (moves it or one of its points).
+    /// </summary>
+    None
   }
   /// <summary>
   /// Declares a delegate to save a Document to a stream.

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -23,7 +27,7 @@ namespace PDF.Controls
         /// Tile side in device-independent units, so that one tile covers exactly TilePixelLength
         /// device pixels. For example, at 144 dpi it is 512 * 96 / 144 = 341.33 DIPs.
         /// </summary>
-        private static double TileLength => TilePixelLength * 96 / Utils.DisplayUtils.Dpi;
+        private static double TileLength => TilePixelLength * 96 / DisplayUtils.Dpi;
 
         public bool IsInvalidatePreviewRequested { get; private set; } = true;
 
@@ -762,8 +766,8 @@ namespace PDF.Controls
         /// </summary>
         public static async Task<BitmapSource> LoadFragmentAsync(PDF.Page page, int fragmentOriginX, int fragmentOriginY, int fragmentWidth, int fragmentHeight, int pageWidth, int pageHeight, PDF.LoadContentFlags flags, CancellationToken cancellationToken)
         {
-            var dpiX = Utils.DisplayUtils.Dpi;
-            var dpiY = Utils.DisplayUtils.Dpi;
+            var dpiX = DisplayUtils.Dpi;
+            var dpiY = DisplayUtils.Dpi;
 
             PDF.Bitmap bitmap = new PDF.Bitmap(fragmentWidth, fragmentHeight);
 
@@ -819,8 +823,8 @@ namespace PDF.Controls
                 bmpHeight = pageHeight - firstRow * TilePixelLength;
             }
 
-            var dpiX = Utils.DisplayUtils.Dpi;
-            var dpiY = Utils.DisplayUtils.Dpi;
+            var dpiX = DisplayUtils.Dpi;
+            var dpiY = DisplayUtils.Dpi;
 
             Queue<BitmapSource> sources = new();
 
@@ -1062,7 +1066,7 @@ namespace PDF.Controls
         /// </summary>
         public static int ContentPixelLength(double length)
         {
-            return (int)Math.Ceiling(length * Utils.DisplayUtils.Dpi / 96);
+            return (int)Math.Ceiling(length * DisplayUtils.Dpi / 96);
         }
     }
 }

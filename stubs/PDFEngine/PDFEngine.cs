@@ -80,7 +80,7 @@ public unsafe struct CPdfAnnotation {
     public enum TBorderStyle {    }
     public enum TJustification {    }
     public enum TLineEnding {    }
-    public enum TType { Unknown, Text, Link, FreeText, Line, Square, Circle, Polygon, PolyLine, Highlight, Underline, StrikeOut, Stamp, Ink, Popup, FileAttachment, Widget, Redact }
+    public enum TType { Unknown, Text, Link, FreeText, Line, Square, Circle, Polygon, PolyLine, Highlight, Underline, StrikeOut, Stamp, Ink, Popup, FileAttachment, Widget, Redact, Sound }
     public long m_pName;
     public void Release() { }
     public TType GetAnnotationType() { return TType.Unknown; }
@@ -656,7 +656,7 @@ public class ModuleUninitializer
 }
 
 namespace PDFEngine {
-public unsafe class Module1 {
+public unsafe partial class Module1 {
     public static ulong __exit_list_size_app_domain;
     public static delegate*<void>* __onexitbegin_app_domain;
     public static delegate*<void>* __onexitend_app_domain;

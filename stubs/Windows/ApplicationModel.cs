@@ -23,6 +23,20 @@ namespace Windows.Foundation
         public Task<TResult> Task { get; }
     }
 
+    public interface IAsyncAction
+    {
+    }
+
+    /// <summary>
+    /// An action of this stand-in: the task that runs it.
+    /// </summary>
+    internal sealed class TaskAsyncAction : IAsyncAction
+    {
+        public TaskAsyncAction(Task task) => Task = task;
+
+        public Task Task { get; }
+    }
+
     public delegate void AsyncOperationProgressHandler<TResult, TProgress>(
         IAsyncOperationWithProgress<TResult, TProgress> asyncInfo, TProgress progressInfo);
 
@@ -61,6 +75,13 @@ namespace System
 
         public static TaskAwaiter<TResult> GetAwaiter<TResult>(this IAsyncOperation<TResult> source) =>
             source.AsTask().GetAwaiter();
+
+        public static IAsyncAction AsAsyncAction(this Task source) => new TaskAsyncAction(source);
+
+        public static Task AsTask(this IAsyncAction source, System.Threading.CancellationToken cancellationToken) =>
+            ((TaskAsyncAction)source).Task;
+
+        public static TaskAwaiter GetAwaiter(this IAsyncAction source) => ((TaskAsyncAction)source).Task.GetAwaiter();
 
         public static Task<TResult> AsTask<TResult, TProgress>(
             this IAsyncOperationWithProgress<TResult, TProgress> source, System.Threading.CancellationToken cancellationToken) =>

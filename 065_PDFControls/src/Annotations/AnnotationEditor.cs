@@ -1,5 +1,4 @@
 using PDF;
-using PDF.Tools;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -623,7 +623,7 @@ namespace PDF.Controls.Annotations
                 return;
             }
 
-            Dispatcher.BeginInvoke(new Action(() => InvalidateContent()), System.Windows.Threading.DispatcherPriority.Render);
+            Dispatcher.BeginInvoke(new System.Action(() => InvalidateContent()), System.Windows.Threading.DispatcherPriority.Render);
         }
 
         /// <summary>

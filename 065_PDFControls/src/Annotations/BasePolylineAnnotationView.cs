@@ -3,6 +3,7 @@ using System.Windows;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
     /// <summary>
     /// Common base for polyline and polygon views. Exposes the vertices in this view's own
     /// coordinate space.

@@ -7,6 +7,8 @@ using System.Windows.Input;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Editor for drawing new polylines or polygons vertex by vertex, and for dragging single
     /// vertices of existing ones. Vertices are cached in page device coordinates.

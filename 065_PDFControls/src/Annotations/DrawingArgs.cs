@@ -48,5 +48,18 @@ namespace PDF.Controls.Annotations
     KeepAspectRatio = 0x080,
     MovePoint3 = 0x0100,
     MovePoint4 = 0x0200,
+    ResizeT = ResizeTop,
+    ResizeB = ResizeBottom,
+    ResizeL = ResizeLeft,
+    ResizeR = ResizeRight,
+    ResizeTopLeft = ResizeTop | ResizeLeft,
+    ResizeTopRight = ResizeTop | ResizeRight,
+    ResizeBottomLeft = ResizeBottom | ResizeLeft,
+    ResizeBottomRight = ResizeBottom | ResizeRight,
+    /// <summary>
+    /// The flags that reshape an annotation by one of its points rather than move it whole (a whole
+    /// move sets the four edge bits together).
+    /// </summary>
+    AllResizeFlags = MovePoint1 | MovePoint2 | MovePoint3 | MovePoint4,
   }
 }

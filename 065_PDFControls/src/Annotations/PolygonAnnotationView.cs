@@ -1,6 +1,7 @@
 using System.Windows;
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
     /// <summary>
     /// Polygon view. Vertex handling is shared with polylines through the base class.
     /// </summary>

@@ -3,6 +3,8 @@ using System.Windows.Media;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Bounding-box editor for polygons. It adds closing the shape by clicking back near the first
     /// vertex.

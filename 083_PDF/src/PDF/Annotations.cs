@@ -97,7 +97,7 @@ public partial class Annotation : IComparable, IDisposable
 	/// <summary>
 	/// The name is kept as it stands; callers bind to this spelling.
 	/// </summary>
-	public unsafe void MarkAsQuickSing()
+	public unsafe void MarkAsQuickSign()
 	{
 		Module1.iyb(m_pAnnotation);
 		GC.KeepAlive(this);
@@ -753,7 +753,7 @@ public class InkAnnotation : MarkupAnnotation
 		GC.KeepAlive(this);
 	}
 }
-public class ShapeAnnotation : MarkupAnnotation
+public partial class ShapeAnnotation : MarkupAnnotation
 {
 	public unsafe ShapeAnnotation(Document document, CPdfAnnotation* annotation)
 		: base(document, annotation)

@@ -6,7 +6,7 @@ namespace PDF
     /// <summary>
     /// Shared base for polygon and polyline annotations; vertices are built one at a time.
     /// </summary>
-    public abstract class BasePolylineAnnotation : DimensionAnnotation
+    public abstract partial class BasePolylineAnnotation : DimensionAnnotation
     {
         protected unsafe BasePolylineAnnotation(Document document, CPdfAnnotation* annotation)
             : base(document, annotation)

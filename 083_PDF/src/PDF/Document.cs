@@ -148,7 +148,10 @@ namespace PDF
 			{
 				Document document = null;
 				if (mDocument.TryGetTarget(out document))
+				{
 					document.RaisePropertyChanged(document, new PropertyChangedEventArgs("EffectivePermissions"));
+					document.EffectivePermissionsChanged?.Invoke(document, null);
+				}
 
 				GC.KeepAlive(this);
 			}
@@ -286,6 +289,9 @@ namespace PDF
 		}
 
 		public event EventHandler SignaturesChanged;
+
+		/// <summary>Raised when the permissions that the document grants changed (as its security handler changed).</summary>
+		public event EventHandler<object> EffectivePermissionsChanged;
 
 		protected void RaiseSignaturesChanged(object sender, EventArgs args)
 		{

@@ -240,6 +240,11 @@ namespace PDF
 				m_pBitmap->Release();
 				m_pBitmap = null;
 			}
+			if (mOwnsBuffer && mPtr != System.IntPtr.Zero)
+			{
+				System.Runtime.InteropServices.Marshal.FreeHGlobal(mPtr);
+				mPtr = System.IntPtr.Zero;
+			}
 		}
 	}
 
@@ -429,6 +434,7 @@ namespace PDF
 				case CPdfAnnotation.TType.FileAttachment: return new FileAttachmentAnnotation(document, annotation);
 				case CPdfAnnotation.TType.Widget: return new WidgetAnnotation(document, annotation);
 				case CPdfAnnotation.TType.Redact: return new RedactAnnotation(document, annotation);
+				case CPdfAnnotation.TType.Sound: return new SoundAnnotation(document, annotation);
 				default: return new Annotation(document, annotation);
 			}
 		}
@@ -444,6 +450,12 @@ namespace PDF
 				string result = contents != null ? new string(contents) : null;
 				GC.KeepAlive(this);
 				return result;
+			}
+			set
+			{
+				fixed (char* contents = value)
+					Error.ThrowIfError(Module1.AnnotationSetContents(m_pAnnotation, contents));
+				GC.KeepAlive(this);
 			}
 		}
 	}

@@ -5,7 +5,7 @@ namespace PDF
     /// <summary>
     /// Polygon annotation; all its vertex handling comes from the base class.
     /// </summary>
-    public class PolygonAnnotation : BasePolylineAnnotation
+    public partial class PolygonAnnotation : BasePolylineAnnotation
     {
         public unsafe PolygonAnnotation(Document document, CPdfAnnotation* annotation)
             : base(document, annotation)

@@ -25,6 +25,11 @@ namespace PDF
         /// </summary>
         public unsafe LineEnding LineEnding1
         {
+            get {
+				var result = (LineEnding)Module1.PolylineAnnotationGetLineEnding1((CPdfPolyLineAnnotation*) m_pAnnotation);
+				GC.KeepAlive(this);
+				return result;
+			}
             set {
 				Error.ThrowIfError(Module1.iup((CPdfPolyLineAnnotation*) m_pAnnotation, (CPdfAnnotation.TLineEnding) value));
 				GC.KeepAlive(this);
@@ -36,6 +41,11 @@ namespace PDF
         /// </summary>
         public unsafe LineEnding LineEnding2
         {
+            get {
+				var result = (LineEnding)Module1.PolylineAnnotationGetLineEnding2((CPdfPolyLineAnnotation*) m_pAnnotation);
+				GC.KeepAlive(this);
+				return result;
+			}
             set {
 				Error.ThrowIfError(Module1.iuo((CPdfPolyLineAnnotation*) m_pAnnotation, (CPdfAnnotation.TLineEnding) value));
 				GC.KeepAlive(this);

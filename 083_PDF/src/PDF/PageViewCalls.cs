@@ -1,0 +1,364 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using Windows.Foundation;
+
+namespace PDF
+{
+	// The halves of the wrapper's classes that the page views (065's PagePresentationView,
+	// PageViewportV2 and the annotation views) call: each hands its arguments to the engine and
+	// turns the engine's error code into an Error.
+
+	/// <summary>
+	/// What the engine draws of a page into a bitmap.
+	/// </summary>
+	[Flags]
+	public enum LoadContentFlags
+	{
+		None = 0,
+		Background = 0x01,
+		Foreground = 0x02,
+		Annotations = 0x04,
+		FormFields = 0x08,
+		OptionalContents = 0x10,
+		AnnotHidden = 0x20,
+		AnnotForms = 0x40,
+	}
+
+	public class SoundAnnotation : MarkupAnnotation
+	{
+		public unsafe SoundAnnotation(Document document, CPdfAnnotation* annotation)
+			: base(document, annotation)
+		{
+		}
+	}
+
+	public partial class Page
+	{
+		/// <summary>Raised by the engine when the page's content changed.</summary>
+		public event EventHandler<PageContentChangedEventArgs> ContentChanged;
+
+		/// <summary>Raised by the engine when the page's size or rotation changed.</summary>
+		public event EventHandler<object> SizeChanged;
+
+		/// <summary>Raised by the engine when a layer of the page was shown or hidden.</summary>
+		public event EventHandler<object> OptionalContentVisibilityChanged;
+
+		/// <summary>Whether the page has content drawn above its annotations (an edited element).</summary>
+		public unsafe bool DrawForegroundContents
+		{
+			get
+			{
+				bool result = Module1.PageGetDrawForegroundContents(m_pPage);
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// The transform of the page's content (user space) onto a width x height rectangle whose
+		/// top-left corner is at (x, y), in the page's rotation.
+		/// </summary>
+		public unsafe Matrix MakeTransformMappingContentToRect(double x, double y, double width, double height)
+		{
+			Matrix matrix = default(Matrix);
+			Module1.PageMakeTransformMappingContentToRect(m_pPage, x, y, width, height, (CPdfMatrix*)&matrix);
+			GC.KeepAlive(this);
+			return matrix;
+		}
+
+		public unsafe Rect AnnotationRect(Annotation annotation)
+		{
+			Rect rect = default(Rect);
+			Error.ThrowIfError(Module1.PageGetAnnotationRect(m_pPage, annotation.PdfAnnotation(), (CPdfRect*)&rect));
+			GC.KeepAlive(annotation);
+			GC.KeepAlive(this);
+			return rect;
+		}
+
+		public unsafe void SetAnnotationRect(Annotation annotation, Rect rect)
+		{
+			Error.ThrowIfError(Module1.PageSetAnnotationRect(m_pPage, annotation.PdfAnnotation(), (CPdfRect*)&rect));
+			GC.KeepAlive(annotation);
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>The topmost annotation within tolerance of (x, y) in user space; null when none.</summary>
+		public unsafe Annotation AnnotationAtPoint(double x, double y, double tolerance)
+		{
+			CPdfAnnotation* annotation = Module1.PageGetAnnotationAtPoint(m_pPage, x, y, tolerance);
+			GC.KeepAlive(this);
+			return annotation != null ? Annotation.FromNative(mDocument, annotation) : null;
+		}
+
+		/// <summary>The page's annotation whose object the id names; null when the page has none such.</summary>
+		public unsafe Annotation AnnotationWithId(ObjectId id)
+		{
+			CPdfAnnotation* annotation = Module1.PageGetAnnotationWithId(m_pPage, id.mObject, id.mGeneration);
+			GC.KeepAlive(this);
+			return annotation != null ? Annotation.FromNative(mDocument, annotation) : null;
+		}
+
+		/// <summary>The annotation serialized by the engine, as its clipboard format holds it.</summary>
+		public unsafe byte[] CopyAnnotation(Annotation annotation)
+		{
+			byte* data = null;
+			int size = 0;
+			Error.ThrowIfError(Module1.PageCopyAnnotation(m_pPage, annotation.PdfAnnotation(), &data, &size));
+			var buffer = new byte[size];
+			if (size > 0)
+				Marshal.Copy((IntPtr)data, buffer, 0, size);
+			GC.KeepAlive(annotation);
+			GC.KeepAlive(this);
+			return buffer;
+		}
+
+		/// <summary>Draws what flags name of the page into bitmap, through transform.</summary>
+		public unsafe void LoadBitmap(Matrix transform, Bitmap bitmap, LoadContentFlags flags)
+		{
+			Error.ThrowIfError(Module1.PageLoadBitmap(m_pPage, (CPdfMatrix*)&transform, bitmap.PdfBitmap(), (int)flags));
+			GC.KeepAlive(bitmap);
+			GC.KeepAlive(this);
+		}
+
+		public IAsyncAction LoadBitmapAsync(Matrix transform, Bitmap bitmap, LoadContentFlags flags)
+		{
+			return Task.Run(() => LoadBitmap(transform, bitmap, flags)).AsAsyncAction();
+		}
+	}
+
+	public partial class Bitmap
+	{
+		/// <summary>A width x height bitmap of 4 bytes a pixel (BGRA), over a buffer that it owns.</summary>
+		public unsafe Bitmap(int width, int height)
+		{
+			Width = width;
+			Height = height;
+			mPtr = Marshal.AllocHGlobal(width * height * 4);
+			mOwnsBuffer = true;
+			m_pBitmap = Module1.CreateBitmap(width, height, (void*)mPtr);
+		}
+
+		public int Width { get; }
+
+		public int Height { get; }
+	}
+
+	public partial class Annotation
+	{
+		public unsafe bool IsReadOnly
+		{
+			get
+			{
+				bool result = Module1.AnnotationGetReadOnly(m_pAnnotation);
+				GC.KeepAlive(this);
+				return result;
+			}
+			set
+			{
+				Error.ThrowIfError(Module1.AnnotationSetReadOnly(m_pAnnotation, value));
+				GC.KeepAlive(this);
+			}
+		}
+
+		/// <summary>Whether the annotation was changed since it was last saved to the page.</summary>
+		public unsafe bool IsModified
+		{
+			get
+			{
+				bool result = Module1.AnnotationGetModified(m_pAnnotation);
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		/// <summary>The annotation's colour; null when it has none.</summary>
+		public unsafe Rgb? Color
+		{
+			get
+			{
+				Rgb rgb = default(Rgb);
+				bool hasColor = Module1.AnnotationGetColor(m_pAnnotation, &rgb.R, &rgb.G, &rgb.B);
+				GC.KeepAlive(this);
+				return hasColor ? rgb : (Rgb?)null;
+			}
+			set
+			{
+				if (value is Rgb rgb)
+					SetColor(rgb.R, rgb.G, rgb.B);
+				else
+					ClearColor();
+			}
+		}
+
+		public unsafe double BorderWidth
+		{
+			get
+			{
+				double result = Module1.AnnotationGetBorderWidth(m_pAnnotation);
+				GC.KeepAlive(this);
+				return result;
+			}
+			set
+			{
+				Error.ThrowIfError(Module1.AnnotationSetBorderWidth(m_pAnnotation, value));
+				GC.KeepAlive(this);
+			}
+		}
+
+		/// <summary>The dashes and gaps of a dashed border, in user space units.</summary>
+		public unsafe IReadOnlyList<double> BorderDashPattern
+		{
+			get
+			{
+				int count = Module1.AnnotationGetBorderDashCount(m_pAnnotation);
+				var pattern = new double[count];
+				for (int i = 0; i < count; i++)
+					pattern[i] = Module1.AnnotationGetBorderDash(m_pAnnotation, i);
+				GC.KeepAlive(this);
+				return pattern;
+			}
+			set
+			{
+				var pattern = new List<double>(value ?? new double[0]).ToArray();
+				fixed (double* p = pattern)
+					Error.ThrowIfError(Module1.AnnotationSetBorderDashPattern(m_pAnnotation, p, pattern.Length));
+				GC.KeepAlive(this);
+			}
+		}
+
+		/// <summary>The annotation's page-piece dictionary of the product; null when it has none.</summary>
+		public unsafe Dictionary LoadPieceInfo(string productName)
+		{
+			CPdfDictionary* dictionary = null;
+			fixed (char* name = productName)
+				Error.ThrowIfError(Module1.AnnotationLoadPieceInfo(m_pAnnotation, name, &dictionary));
+			GC.KeepAlive(this);
+			return dictionary != null ? new Dictionary(dictionary) : null;
+		}
+	}
+
+	public partial class MarkupAnnotation
+	{
+		public unsafe string Subject
+		{
+			get
+			{
+				char* subject = Module1.MarkupAnnotationGetSubject(m_pAnnotation);
+				string result = subject != null ? new string(subject) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+			set
+			{
+				fixed (char* subject = value)
+					Error.ThrowIfError(Module1.MarkupAnnotationSetSubject(m_pAnnotation, subject));
+				GC.KeepAlive(this);
+			}
+		}
+
+		/// <summary>The reference of the annotation's popup; invalid when it has none.</summary>
+		public unsafe ObjectId Popup
+		{
+			get
+			{
+				ObjectId id = default(ObjectId);
+				Module1.MarkupAnnotationGetPopup(m_pAnnotation, &id.mObject, &id.mGeneration);
+				GC.KeepAlive(this);
+				return id;
+			}
+		}
+	}
+
+	public partial class ShapeAnnotation
+	{
+		/// <summary>The colour that fills the shape; null when it is not filled.</summary>
+		public unsafe Rgb? InteriorColor
+		{
+			get
+			{
+				Rgb rgb = default(Rgb);
+				bool hasColor = Module1.ShapeAnnotationGetInteriorColor((CPdfShapeAnnotation*)m_pAnnotation, &rgb.R, &rgb.G, &rgb.B);
+				GC.KeepAlive(this);
+				return hasColor ? rgb : (Rgb?)null;
+			}
+			set
+			{
+				if (value is Rgb rgb)
+					SetInteriorColor(rgb.R, rgb.G, rgb.B);
+				else
+					ClearInteriorColor();
+			}
+		}
+	}
+
+	public partial class BasePolylineAnnotation
+	{
+		/// <summary>The committed vertices, in user space.</summary>
+		public unsafe IReadOnlyList<Point> Vertices
+		{
+			get
+			{
+				int count = Module1.BasePolylineAnnotationGetVertexCount(GetAnnotation());
+				var vertices = new Point[count];
+				fixed (Point* p = vertices)
+				{
+					for (int i = 0; i < count; i++)
+						Module1.BasePolylineAnnotationGetVertex(GetAnnotation(), i, (CPdfPoint*)(p + i));
+				}
+				GC.KeepAlive(this);
+				return vertices;
+			}
+		}
+
+		public unsafe void SetVertex(int index, Point point)
+		{
+			Error.ThrowIfError(Module1.BasePolylineAnnotationSetVertex(GetAnnotation(), index, (CPdfPoint*)&point));
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>Places the vertex being drawn, which CommitNextVertex adds.</summary>
+		public unsafe void SetNextVertex(Point point)
+		{
+			Error.ThrowIfError(Module1.BasePolylineAnnotationSetNextVertex(GetAnnotation(), (CPdfPoint*)&point));
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>The measured length or area, as the annotation's measure formats it.</summary>
+		public unsafe string GetDimension()
+		{
+			char* dimension = Module1.BasePolylineAnnotationGetDimension(GetAnnotation());
+			string result = dimension != null ? new string(dimension) : null;
+			GC.KeepAlive(this);
+			return result;
+		}
+	}
+
+	public partial class PolygonAnnotation
+	{
+		public unsafe Point InitialVertex
+		{
+			get
+			{
+				Point point = default(Point);
+				Module1.BasePolylineAnnotationGetVertex(GetAnnotation(), 0, (CPdfPoint*)&point);
+				GC.KeepAlive(this);
+				return point;
+			}
+		}
+	}
+
+	public partial class Dictionary
+	{
+		/// <summary>The dictionary that the entry key holds; null when it holds none.</summary>
+		public unsafe Dictionary GetDictionaryValue(string key)
+		{
+			CPdfDictionary* value = null;
+			fixed (char* k = key)
+				value = Module1.DictionaryGetDictionaryValue(m_pDictionary, k);
+			GC.KeepAlive(this);
+			return value != null ? new Dictionary(value) : null;
+		}
+	}
+}

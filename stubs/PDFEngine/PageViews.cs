@@ -1,0 +1,39 @@
+// Stand-in for the PDF engine's functions that the page views call through the wrapper (083's
+// PageViewCalls.cs): the engine is a renderer and is not rebuilt. A page has no annotations, no
+// content and no size here: a checked call answers -989 (unsupported), a query its empty value.
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static bool PageGetDrawForegroundContents(CPdfPage* a0) { return false; }
+    public static void PageMakeTransformMappingContentToRect(CPdfPage* a0, double a1, double a2, double a3, double a4, CPdfMatrix* a5) { }
+    public static int PageGetAnnotationRect(CPdfPage* a0, CPdfAnnotation* a1, CPdfRect* a2) { return -989; }
+    public static int PageSetAnnotationRect(CPdfPage* a0, CPdfAnnotation* a1, CPdfRect* a2) { return -989; }
+    public static CPdfAnnotation* PageGetAnnotationAtPoint(CPdfPage* a0, double a1, double a2, double a3) { return null; }
+    public static CPdfAnnotation* PageGetAnnotationWithId(CPdfPage* a0, uint a1, uint a2) { return null; }
+    public static int PageCopyAnnotation(CPdfPage* a0, CPdfAnnotation* a1, byte** a2, int* a3) { return -989; }
+    public static int PageLoadBitmap(CPdfPage* a0, CPdfMatrix* a1, TPdfBitmap* a2, int a3) { return -989; }
+    public static TPdfBitmap* CreateBitmap(int a0, int a1, void* a2) { return null; }
+    public static bool AnnotationGetReadOnly(CPdfAnnotation* a0) { return false; }
+    public static int AnnotationSetReadOnly(CPdfAnnotation* a0, bool a1) { return -989; }
+    public static bool AnnotationGetModified(CPdfAnnotation* a0) { return false; }
+    public static bool AnnotationGetColor(CPdfAnnotation* a0, byte* a1, byte* a2, byte* a3) { return false; }
+    public static double AnnotationGetBorderWidth(CPdfAnnotation* a0) { return 0; }
+    public static int AnnotationSetBorderWidth(CPdfAnnotation* a0, double a1) { return -989; }
+    public static int AnnotationGetBorderDashCount(CPdfAnnotation* a0) { return 0; }
+    public static double AnnotationGetBorderDash(CPdfAnnotation* a0, int a1) { return 0; }
+    public static int AnnotationSetBorderDashPattern(CPdfAnnotation* a0, double* a1, int a2) { return -989; }
+    public static int AnnotationLoadPieceInfo(CPdfAnnotation* a0, char* a1, CPdfDictionary** a2) { return -989; }
+    public static int AnnotationSetContents(CPdfAnnotation* a0, char* a1) { return -989; }
+    public static char* MarkupAnnotationGetSubject(CPdfAnnotation* a0) { return null; }
+    public static int MarkupAnnotationSetSubject(CPdfAnnotation* a0, char* a1) { return -989; }
+    public static void MarkupAnnotationGetPopup(CPdfAnnotation* a0, uint* a1, uint* a2) { }
+    public static bool ShapeAnnotationGetInteriorColor(CPdfShapeAnnotation* a0, byte* a1, byte* a2, byte* a3) { return false; }
+    public static int BasePolylineAnnotationGetVertexCount(CPdfBasePolyLineAnnotation* a0) { return 0; }
+    public static void BasePolylineAnnotationGetVertex(CPdfBasePolyLineAnnotation* a0, int a1, CPdfPoint* a2) { }
+    public static int BasePolylineAnnotationSetVertex(CPdfBasePolyLineAnnotation* a0, int a1, CPdfPoint* a2) { return -989; }
+    public static int BasePolylineAnnotationSetNextVertex(CPdfBasePolyLineAnnotation* a0, CPdfPoint* a1) { return -989; }
+    public static char* BasePolylineAnnotationGetDimension(CPdfBasePolyLineAnnotation* a0) { return null; }
+    public static int PolylineAnnotationGetLineEnding1(CPdfPolyLineAnnotation* a0) { return 0; }
+    public static int PolylineAnnotationGetLineEnding2(CPdfPolyLineAnnotation* a0) { return 0; }
+    public static CPdfDictionary* DictionaryGetDictionaryValue(CPdfDictionary* a0, char* a1) { return null; }
+}
+}
