@@ -149,7 +149,7 @@ namespace PDF.Controls
         /// annotations only, or over the page's content, as background asks. The appearance mode is
         /// the annotation's own (the engine draws its current appearance).
         /// </summary>
-        public ImageSource LoadAnnotationBitmap(PDF.Annotation annotation, Rect viewport, PDF.Annotation.AppearanceMode mode, AnnotationBackground background)
+        public System.Windows.Media.Imaging.BitmapSource LoadAnnotationBitmap(PDF.Annotation annotation, Rect viewport, PDF.Annotation.AppearanceMode mode, AnnotationBackground background)
         {
             int width = PageViewportV2.ContentPixelLength(viewport.Width), height = PageViewportV2.ContentPixelLength(viewport.Height);
             if (width <= 0 || height <= 0)

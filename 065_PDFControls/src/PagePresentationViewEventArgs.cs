@@ -7,7 +7,6 @@ using System.Windows.Controls;
 #endif
 
 using PDF;
-using PDF.Core.Projection;
 
 namespace PDF.Controls
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using PDF;
-using PDF.Core.Projection;
 
 using Point = System.Windows.Point;
 

@@ -37,3 +37,19 @@ public unsafe partial class Module1 {
     public static CPdfDictionary* DictionaryGetDictionaryValue(CPdfDictionary* a0, char* a1) { return null; }
 }
 }
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static CPdfFormField* WidgetAnnotationGetField(CPdfWidgetAnnotation* a0) { return null; }
+    public static CPdfAction* LinkAnnotationGetAction(CPdfLinkAnnotation* a0) { return null; }
+    public static void DocumentGetAnnotationIconSize(CPdfDocument* a0, char* a1, char* a2, int a3, int a4, int* a5, int* a6) { }
+    public static int DocumentDrawAnnotationIcon(CPdfDocument* a0, char* a1, char* a2, byte a3, byte a4, byte a5, TPdfBitmap* a6) { return -989; }
+    public static char* AnnotationGetIconName(CPdfAnnotation* a0) { return null; }
+    public static int AnnotationSetIconName(CPdfAnnotation* a0, char* a1) { return -989; }
+    public static int PageGetRotation(CPdfPage* a0) { return 0; }
+    public static int AnnotationSetAppearanceStream(CPdfAnnotation* a0, uint a1, uint a2) { return -989; }
+    public static int DocumentGetPageId(CPdfDocument* a0, int a1, uint* a2, uint* a3) { return -989; }
+    public static char* ActionURIGetURI(CPdfAction* a0) { return null; }
+    public static int ActionURICreate(CPdfDocument* a0, char* a1, bool a2, CPdfAction** a3) { return -989; }
+    public static int ActionGoToCreateXYZ(CPdfDocument* a0, uint a1, uint a2, double a3, double a4, double a5, bool a6, CPdfAction** a7) { return -989; }
+}
+}

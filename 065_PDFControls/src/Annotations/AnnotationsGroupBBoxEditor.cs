@@ -4,6 +4,8 @@ using PDF;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Drag handler that moves the whole group's bounding box; the annotations themselves change
     /// only when the drag stops.

@@ -7,6 +7,8 @@ using PDF;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     public class FreeDrawEditor : AnnotationBoundingBoxEditor
     {
         public bool Drawing { get; private set; }

@@ -2,19 +2,14 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using PDF;
-using PDF.Core.Forms;
-using PDF.Core.Graphics;
-using PDF.Core.Graphics.Transformation;
-using PDF.Core.Rendering;
-using PDF.Controls.Transformation;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using System.Transactions;
-using PDF.Core.JavaScript.Common;
-using PDF.Core.JavaScript.Data;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     internal class FreeTextBoundingBoxEditor : AnnotationBoundingBoxEditor
     {
         public override DraggingFlags GetDraggingFlags(Point pt, Rect annotationBox, Boolean newAnnotation)

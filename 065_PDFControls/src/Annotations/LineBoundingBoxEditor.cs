@@ -6,6 +6,8 @@ using System.Windows.Input;
 
 namespace PDF.Controls.Annotations
 {
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
     /// <summary>
     /// Editor for line annotations: drags either end point, the leader line ends, or the whole
     /// line, working in device coordinates captured when the drag starts.

@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Ink;
 using PDF;
-using PDF.Core.Resources;
 using System.Windows.Controls;
 using System.Windows.Input;
 
@@ -100,7 +99,7 @@ namespace PDF.Controls.Annotations
         {
             LinkAnnotation annot = (Annotation as LinkAnnotation);
             // A null or empty sequence clears the action instead of storing an empty composite.
-            if (actionSequence == null || actionSequence.Count == 0)
+            if (actionSequence == null || actionSequence.Count() == 0)
             {
                 annot.Action = null;
             }

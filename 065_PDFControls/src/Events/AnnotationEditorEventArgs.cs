@@ -1,3 +1,4 @@
+using System;
 using PDF.Controls.Annotations;
 using System.Windows;
 

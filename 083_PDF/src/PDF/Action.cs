@@ -60,7 +60,7 @@ namespace PDF
     /// <summary>
     /// Represents a URI action.
     /// </summary>
-    public class ActionURI : Action
+    public partial class ActionURI : Action
     {
         /// <summary>
         /// Constructor.
@@ -74,7 +74,7 @@ namespace PDF
     /// <summary>
     /// Represents a GoTo action.
     /// </summary>
-    public class ActionGoTo : Action
+    public partial class ActionGoTo : Action
     {
         /// <summary>
         /// Wraps an existing native action pointer; the base constructor takes over that pointer.

@@ -336,6 +336,12 @@ public class WidgetAnnotation : Annotation
 	/// </summary>
 	public unsafe FormField Field
 	{
+		get
+		{
+			CPdfFormField* pField = Module1.WidgetAnnotationGetField((CPdfWidgetAnnotation*)m_pAnnotation);
+			GC.KeepAlive(this);
+			return FormField.FromNative(m_document, pField);
+		}
 		set
 		{
 			CPdfFormField* pField = null;
@@ -611,6 +617,12 @@ public class LinkAnnotation : Annotation
 
 	public unsafe Action Action
 	{
+		get
+		{
+			CPdfAction* action = Module1.LinkAnnotationGetAction((CPdfLinkAnnotation*)m_pAnnotation);
+			GC.KeepAlive(this);
+			return Action.FromNative(action);
+		}
 		set
 		{
 			if (value == null)

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace PDF
 {
-    public class FileAttachmentAnnotation : MarkupAnnotation
+    public partial class FileAttachmentAnnotation : MarkupAnnotation
     {
         public unsafe FileAttachmentAnnotation(Document document, CPdfAnnotation* annotation)
             : base(document, annotation)

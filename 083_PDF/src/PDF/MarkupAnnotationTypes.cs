@@ -3,7 +3,7 @@ namespace PDF
     /// <summary>
     /// A sticky-note comment: a markup annotation shown as an icon with its popup text.
     /// </summary>
-    public class TextAnnotation : MarkupAnnotation
+    public partial class TextAnnotation : MarkupAnnotation
     {
         public unsafe TextAnnotation(Document document, CPdfAnnotation* annotation)
             : base(document, annotation)

@@ -575,16 +575,7 @@ namespace PDF
 			CPdfFormField* field = null;
 			Error.ThrowIfError(Module1.FormFindField(m_pForm, id.mObject, id.mGeneration, &field));
 			System.GC.KeepAlive(this);
-			if (field == null)
-				return null;
-			switch (Module1.FormFieldGetKind(field))
-			{
-				case 1: return new TextFormField(m_document, (CPdfTextFormField*)field);
-				case 2: return new ButtonFormField(m_document, (CPdfButtonField*)field);
-				case 3: return new ChoiceFormField(m_document, (CPdfChoiceField*)field);
-				case 4: return new SignatureFormField(m_document, (CPdfSignatureFormField*)field);
-				default: return new FormField(m_document, field);
-			}
+			return FormField.FromNative(m_document, field);
 		}
 
 		/// <summary>

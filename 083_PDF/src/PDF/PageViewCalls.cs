@@ -26,7 +26,7 @@ namespace PDF
 		AnnotForms = 0x40,
 	}
 
-	public class SoundAnnotation : MarkupAnnotation
+	public partial class SoundAnnotation : MarkupAnnotation
 	{
 		public unsafe SoundAnnotation(Document document, CPdfAnnotation* annotation)
 			: base(document, annotation)
@@ -135,8 +135,11 @@ namespace PDF
 		{
 			Width = width;
 			Height = height;
-			mPtr = Marshal.AllocHGlobal(width * height * 4);
-			mOwnsBuffer = true;
+			if (width > 0 && height > 0)
+			{
+				mPtr = Marshal.AllocHGlobal(width * height * 4);
+				mOwnsBuffer = true;
+			}
 			m_pBitmap = Module1.CreateBitmap(width, height, (void*)mPtr);
 		}
 
@@ -359,6 +362,154 @@ namespace PDF
 				value = Module1.DictionaryGetDictionaryValue(m_pDictionary, k);
 			GC.KeepAlive(this);
 			return value != null ? new Dictionary(value) : null;
+		}
+	}
+
+	public partial class FormField
+	{
+		/// <summary>The wrapper class of the native field's kind; null for none.</summary>
+		internal static unsafe FormField FromNative(Document document, CPdfFormField* field)
+		{
+			if (field == null)
+				return null;
+			switch (Module1.FormFieldGetKind(field))
+			{
+				case 1: return new TextFormField(document, (CPdfTextFormField*)field);
+				case 2: return new ButtonFormField(document, (CPdfButtonField*)field);
+				case 3: return new ChoiceFormField(document, (CPdfChoiceField*)field);
+				case 4: return new SignatureFormField(document, (CPdfSignatureFormField*)field);
+				default: return new FormField(document, field);
+			}
+		}
+	}
+
+	public partial class Document
+	{
+		/// <summary>
+		/// The icon of the named annotation kind (category "Text", "FileAttachment", "Sound"), in
+		/// colour, at most maxWidth x maxHeight; a bitmap without pixels when the engine has none.
+		/// </summary>
+		public unsafe Bitmap GetAnnotationIcon(string category, string name, Rgb color, int maxWidth, int maxHeight)
+		{
+			int width = 0, height = 0;
+			fixed (char* c = category)
+			fixed (char* n = name)
+			{
+				Module1.DocumentGetAnnotationIconSize(m_pDocument, c, n, maxWidth, maxHeight, &width, &height);
+				var bitmap = new Bitmap(width, height);
+				if (width > 0 && height > 0)
+					Error.ThrowIfError(Module1.DocumentDrawAnnotationIcon(m_pDocument, c, n, color.R, color.G, color.B, bitmap.PdfBitmap()));
+				GC.KeepAlive(this);
+				return bitmap;
+			}
+		}
+	}
+
+	public partial class Annotation
+	{
+		/// <summary>The name of the annotation's icon (its Name entry); null when it has none.</summary>
+		protected unsafe string IconName
+		{
+			get
+			{
+				char* name = Module1.AnnotationGetIconName(m_pAnnotation);
+				string result = name != null ? new string(name) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+			set
+			{
+				fixed (char* name = value)
+					Error.ThrowIfError(Module1.AnnotationSetIconName(m_pAnnotation, name));
+				GC.KeepAlive(this);
+			}
+		}
+	}
+
+	public partial class TextAnnotation
+	{
+		public string Name { get => IconName; set => IconName = value; }
+	}
+
+	public partial class SoundAnnotation
+	{
+		public string Name { get => IconName; set => IconName = value; }
+	}
+
+	public partial class FileAttachmentAnnotation
+	{
+		public string Name { get => IconName; set => IconName = value; }
+	}
+
+	public partial class Page
+	{
+		/// <summary>The page's rotation, in degrees clockwise (0, 90, 180 or 270).</summary>
+		public unsafe int Rotation
+		{
+			get
+			{
+				int result = Module1.PageGetRotation(m_pPage);
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+	}
+
+	public partial class Annotation
+	{
+		/// <summary>Makes the form XObject id the annotation's normal appearance.</summary>
+		public unsafe void SetAppearanceStream(ObjectId id)
+		{
+			Error.ThrowIfError(Module1.AnnotationSetAppearanceStream(m_pAnnotation, id.mObject, id.mGeneration));
+			GC.KeepAlive(this);
+		}
+	}
+
+	public partial class Document
+	{
+		/// <summary>The reference of the page at index (0-based).</summary>
+		public unsafe ObjectId GetPageId(int index)
+		{
+			ObjectId id = default(ObjectId);
+			Error.ThrowIfError(Module1.DocumentGetPageId(m_pDocument, index, &id.mObject, &id.mGeneration));
+			GC.KeepAlive(this);
+			return id;
+		}
+	}
+
+	public partial class ActionURI
+	{
+		public unsafe string URI
+		{
+			get
+			{
+				char* uri = Module1.ActionURIGetURI(m_pAction);
+				string result = uri != null ? new string(uri) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		/// <summary>A new action of document that opens uri (isMap: the click's position is appended).</summary>
+		public static unsafe ActionURI Create(Document document, string uri, bool isMap)
+		{
+			CPdfAction* action = null;
+			fixed (char* u = uri)
+				Error.ThrowIfError(Module1.ActionURICreate(document.PdfDocument(), u, isMap, &action));
+			GC.KeepAlive(document);
+			return new ActionURI(action);
+		}
+	}
+
+	public partial class ActionGoTo
+	{
+		/// <summary>A new action of document that goes to (left, top) of the page pageId, at zoom (null keeps the current zoom).</summary>
+		public static unsafe ActionGoTo CreateXYZ(Document document, ObjectId pageId, double left, double top, double? zoom)
+		{
+			CPdfAction* action = null;
+			Error.ThrowIfError(Module1.ActionGoToCreateXYZ(document.PdfDocument(), pageId.mObject, pageId.mGeneration, left, top, zoom ?? 0, zoom.HasValue, &action));
+			GC.KeepAlive(document);
+			return new ActionGoTo(action);
 		}
 	}
 }

@@ -18,7 +18,11 @@ namespace PDF
                 if (pStdString.ToInt32() == 0)
                     return null;
                 return new string((sbyte*)pStdString.ToPointer());
-            }            
+            }
+            set
+            {
+                IconName = value;
+            }
         }
     }
 }
