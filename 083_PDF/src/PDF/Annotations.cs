@@ -97,7 +97,7 @@ public partial class Annotation : IComparable, IDisposable
 	/// <summary>
 	/// The name is kept as it stands; callers bind to this spelling.
 	/// </summary>
-	public unsafe void MarkAsQuickSing()
+	public unsafe void MarkAsQuickSign()
 	{
 		Module1.iyb(m_pAnnotation);
 		GC.KeepAlive(this);
@@ -336,6 +336,12 @@ public class WidgetAnnotation : Annotation
 	/// </summary>
 	public unsafe FormField Field
 	{
+		get
+		{
+			CPdfFormField* pField = Module1.WidgetAnnotationGetField((CPdfWidgetAnnotation*)m_pAnnotation);
+			GC.KeepAlive(this);
+			return FormField.FromNative(m_document, pField);
+		}
 		set
 		{
 			CPdfFormField* pField = null;
@@ -611,6 +617,12 @@ public class LinkAnnotation : Annotation
 
 	public unsafe Action Action
 	{
+		get
+		{
+			CPdfAction* action = Module1.LinkAnnotationGetAction((CPdfLinkAnnotation*)m_pAnnotation);
+			GC.KeepAlive(this);
+			return Action.FromNative(action);
+		}
 		set
 		{
 			if (value == null)
@@ -753,7 +765,7 @@ public class InkAnnotation : MarkupAnnotation
 		GC.KeepAlive(this);
 	}
 }
-public class ShapeAnnotation : MarkupAnnotation
+public partial class ShapeAnnotation : MarkupAnnotation
 {
 	public unsafe ShapeAnnotation(Document document, CPdfAnnotation* annotation)
 		: base(document, annotation)
