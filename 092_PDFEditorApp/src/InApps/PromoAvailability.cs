@@ -1,11 +1,7 @@
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Settings;
 using PDFCommon.Utils;
-using PDFControls;
-using PDFEditor.Apps.Common.AppMode;
-using PDFEditor.Apps.Common.InApps;
 using PDFEditor.Apps.Common.Settings;
-using PDFEditor.Apps.Common.ViewModels.Welcome;
 using PDFEditorApp.TagManager;
 using PDFEditorApp.TagManager.Configurations;
 using System;
@@ -15,8 +11,7 @@ using System.Collections.Generic;
 using QuareFen.Telemetry;
 using PDFCommon.Settings;
 using PDFEditor.Apps.Common.Utils;
-using PDFEditor.Apps;
-using PDFEditorApp.Common;
+using MiraLor.AppMode.Purchases;
 using System.Text.Json;
 
 namespace PDFEditorApp.InApps
@@ -155,7 +150,7 @@ namespace PDFEditorApp.InApps
         /// </summary>
         private void ProcessWinBackSubscription(long expirationTime, WinBackConfiguration config)
         {
-            WinBackExpirationDateTime = MiraLor.Utils.UnixTimeConverter.FromUnixTimestamp(expirationTime);
+            WinBackExpirationDateTime = OfficeSuite.BrivoVia.Conversions.UnixTimeConverter.FromUnixTimestamp(expirationTime);
 
             var daysLeftDouble = (WinBackExpirationDateTime - DateTime.UtcNow).TotalDays;
             WinbackState = daysLeftDouble < 0

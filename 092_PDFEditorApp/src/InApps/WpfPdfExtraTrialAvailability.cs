@@ -9,7 +9,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using QuareFen.Telemetry;
 using QuareFen.Core.Contracts.Interfaces;
-using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
+using QuareFen.BrivoVia.DeviceIdentification;
+using OfficeSuite.TagManager.PDFExtra;
 
 namespace PDFEditorApp.InApps
 {
@@ -31,9 +33,10 @@ namespace PDFEditorApp.InApps
             IInApps inAppsProvider, 
             IPersonalPromoAdmission personalPromoAdmission,
             IPersonalPromoMonitoring personalPromoMonitoring,
-            IInAppsWithDisabledTrialConfigProvider inAppsWithDisabledTrialConfigProvider)
+            IInAppsWithDisabledTrialConfigProvider inAppsWithDisabledTrialConfigProvider,
+            IDeviceIdService deviceIdService)
             : base(trialConfig, brivoViaService, checkoutService, applicationMode, trialAvailabilityCache, dispatcher, 
-                logger, inAppsProvider, personalPromoAdmission, personalPromoMonitoring)
+                logger, inAppsProvider, personalPromoAdmission, personalPromoMonitoring, deviceIdService)
         {
             this.inAppsWithDisabledTrialConfigProvider = inAppsWithDisabledTrialConfigProvider;
         }

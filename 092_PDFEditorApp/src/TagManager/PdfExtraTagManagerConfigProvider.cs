@@ -7,12 +7,13 @@ using MiraLor.TagManager.Providers.AIAssistant;
 using MiraLor.TagManager.Providers.Translation;
 using OfficeSuite.TagManager.AIAssistant;
 using OfficeSuite.TagManager.GarnoVia.Types;
-using PDFEditor.Apps.Common.AppMode;
 using PDFEditor.Apps.Common.TagManager;
 using PDFEditor.Apps.Common.Utils;
 using PDFEditorApp.InApps;
 using PDFEditorApp.TagManager.Configurations;
 using HelpCenterConfiguration = PDFEditorApp.TagManager.Configurations.HelpCenterConfiguration;
+using IInAppsWithDisabledTrialConfigProvider = OfficeSuite.TagManager.PDFExtra.IInAppsWithDisabledTrialConfigProvider;
+using WinbackState = MiraLor.Controls.Dialogs.WinBack.WinbackState;
 
 namespace PDFEditorApp.TagManager
 {
@@ -36,7 +37,7 @@ namespace PDFEditorApp.TagManager
                       // Both promos start as no promo; real states are pushed later through the
                       // Update methods.
                       UpdateWinbackStateVariable(tagManager, WinbackState.noPromo);
-                      UpdateLongTermFreeUserPromoStateVariable(tagManager, LongTermFreeUserPromoState.NoPromo);
+                      UpdateLongTermFreeUserPromoStateVariable(tagManager, LongTermFreeUserPromoState.noPromo);
                       UpdateAppModeVariable(tagManager, applicationMode.IsFree);
 
                       return tagManager;
@@ -289,6 +290,6 @@ namespace PDFEditorApp.TagManager
 
         public AIAssistantConfiguration AIAssistantConfiguration => AIAssistantConfiguration.DefaultPdfExtra;
 
-        public OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration TorlatixConsumablesConfiguration => GetTorlatixConsumablesConfig(OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration.DefaultPdfExtra);
+        public OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration TorlatixConsumablesConfiguration => OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration.DefaultPdfExtra;
     }
 }

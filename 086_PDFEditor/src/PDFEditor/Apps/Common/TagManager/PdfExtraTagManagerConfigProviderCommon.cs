@@ -8,7 +8,6 @@ using MiraLor.TagManager.Providers.GoogleAnalytics;
 using MiraLor.TagManager.Providers.AppLinks;
 using MiraLor.TagManager.Providers.RateUs;
 using MiraLor.TagManager.Providers.PurchaseNotification;
-using OfficeSuite.BrivoVia.Types;
 using OfficeSuite.TagManager;
 using OfficeSuite.TagManager.GarnoVia.Types;
 using OfficeSuite.TagManager.GoPremium;
@@ -53,10 +52,8 @@ namespace PDFEditor.Apps.Common.TagManager
         IAbandonedPurchaseConfigProvider
     {
 
-        protected new ITagManagerProxy GarnoVia => GetGarnoVia();
-
         public PdfExtraTagManagerConfigProviderCommon(Func<ITagManagerProxy> createGarnoVia, IDispatcher dispatcher) :
-            base(createGarnoVia, dispatcher, true)
+            base(() => new QuareFen.Core.Contracts.Owned<ITagManagerProxy>(createGarnoVia(), null), dispatcher, true)
         {
         }
 
@@ -100,16 +97,12 @@ namespace PDFEditor.Apps.Common.TagManager
             return GetTrialConfigurationOrDefault(TrialConfiguration.DefaultPdfExtra);
         }
 
+        /// <summary>
+        /// This version's trial configuration carries no card-less part, so the built-in one applies.
+        /// </summary>
         public TrialWithoutCardConfiguration GetTrialWithoutCardConfiguration()
-	    {
-		    // Microsoft Store installs read their own trial-without-card configuration; other
-		    // installs use the one inside the general trial configuration.
-		    if (DeploymentTypeDetector.DeploymentType.IsMicrosoftStore())
-		    {
-                return GetTrialWithoutCardConfigurationOrDefault(TrialWithoutCardConfiguration.Default);
-            }
-		    
-            return GetTrialConfig().TrialWithoutCardConfig;
+        {
+            return TrialWithoutCardConfiguration.Default;
         }
 
         public StartupLoginConfiguration GetStartupLoginConfig()
@@ -119,7 +112,7 @@ namespace PDFEditor.Apps.Common.TagManager
 
         public GoogleAnalyticsConfiguration GetAnalyticsConfig()
         {
-            var isProd = isBuildTypeProd();
+            var isProd = MiraLor.AppConfiguration.IsProductionEnvironment;
 	        if (DeploymentTypeDetector.DeploymentType.IsMicrosoftStore())
 	        {
 			    // The default configuration is built through a factory call, so it is only created
@@ -130,7 +123,7 @@ namespace PDFEditor.Apps.Common.TagManager
 			return GetAnalyticsConfigOrDefault(() => new GA4DefaultConfigFactory().GetWpfPdfExtraDefaultAnalyticsConfig(isProd));
         }
 
-        public CartLinksConfig GetCartLinksConfig()
+        public InAppCartLinksConfig GetInAppCartLinksConfig()
         {
             return GetCartLinksConfigOrDefault();
         }
@@ -153,6 +146,14 @@ namespace PDFEditor.Apps.Common.TagManager
 	        // If the key is missing, the fallback URL is used with the same language code.
 	        return "https://docs-editor.example/" + language + "/pricing?referrer=downloadoneoff";
         }
+
+        public WebCartLinksConfig GetWebCartLinksConfig() => GetWebCartLinksConfigOrDefault();
+
+        public bool UseWebCart => UseWebCartOrDefault();
+
+        public string GetContactSupportUrl() => GetContactSupportUrlOrDefault("pdfextra");
+
+        public string GetWhatIsNewUrl() => GetWhatIsNewUrlOrDefault();
 
         public string GetAccountDashboardUrl()
         {

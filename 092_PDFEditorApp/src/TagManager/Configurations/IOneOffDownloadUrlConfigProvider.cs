@@ -1,0 +1,10 @@
+namespace PDFEditorApp.TagManager.Configurations
+{
+    /// <summary>
+    /// Where the installer of a one-off edition is downloaded from.
+    /// </summary>
+    public interface IOneOffDownloadUrlConfigProvider
+    {
+        string GetOneOffDownloadUrl(string oneOffEdition);
+    }
+}

@@ -1,0 +1,10 @@
+namespace PDFEditorApp.TagManager.Configurations
+{
+    /// <summary>
+    /// The store edition's product ids.
+    /// </summary>
+    public interface IUwpInAppsConfigProvider
+    {
+        UwpInAppsConfiguration GetUwpInAppsConfig();
+    }
+}

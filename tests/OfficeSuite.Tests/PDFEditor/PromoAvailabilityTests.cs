@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using CommonServiceLocator;
+using MiraLor.AppMode;
+using MiraLor.Utils;
+using OfficeSuite.BrivoVia.Data;
+using OfficeSuite.Settings;
+using OfficeSuite.TagManager.GarnoVia.Types;
+using OfficeSuite.Tests.AppMode;
+using PDFEditor.Apps.Common.Utils;
+using PDFEditorApp.InApps;
+using PDFEditorApp.TagManager;
+using QuareFen.BrivoVia.Data;
+using QuareFen.Configuration.LocalStorageSettings;
+using Unity;
+using Unity.ServiceLocation;
+using Xunit;
+using WinbackState = MiraLor.Controls.Dialogs.WinBack.WinbackState;
+
+namespace OfficeSuite.Tests.PDFEditor
+{
+    // Which win-back offer (its dialog and banderol) the editor offers a user, as PromoAvailability decides it from the
+    // purchase and the editor's tag-manager configuration; the win-back display counters live in the settings.
+    [Collection(nameof(ServiceLocator))]
+    public class PromoAvailabilityTests : IDisposable
+    {
+        private class ApplicationSettingsRepository : SettingsRepository, IApplicationSettingsRepository, ISharedSettingsRepository
+        {
+            public ApplicationSettingsRepository(string fileName) : base(fileName, true, null) { }
+        }
+
+        // The remote configuration's values as the tag manager delivers them, and the data layer the editor writes.
+        private sealed class Remote : ITagManagerProxy
+        {
+            public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
+            public readonly Dictionary<string, string> DataLayer = new Dictionary<string, string>();
+            public event EventHandler Changed { add { } remove { } }
+            public void UpdateDataLayerVariable(string key, string value) => DataLayer[key] = value;
+            public IEnumerable<KeyValuePair<string, string>> GetDataLayerVariables() => DataLayer;
+            public bool TryGetString(string key, out string value) => Values.TryGetValue(key, out value);
+            public bool TryGetBool(string key, out bool value) { value = false; return Values.TryGetValue(key, out var s) && bool.TryParse(s, out value); }
+            public bool TryGetInt(string key, out int value) { value = 0; return Values.TryGetValue(key, out var s) && int.TryParse(s, out value); }
+            public bool TryGetUInt(string key, out uint value) { value = 0; return Values.TryGetValue(key, out var s) && uint.TryParse(s, out value); }
+            public bool TryGetVersion(string key, out Version value) { value = null; return Values.TryGetValue(key, out var s) && Version.TryParse(s, out value); }
+        }
+
+        private sealed class InlineDispatcher : global::QuareFen.Core.Contracts.Interfaces.IDispatcher
+        {
+            public void Invoke<T>(Action callback) => callback();
+            public T InvokeFunc<T>(Func<T> callback) => callback();
+            public System.Threading.Tasks.Task InvokeAsync(Action callback) { callback(); return System.Threading.Tasks.Task.CompletedTask; }
+            public System.Threading.Tasks.Task InvokeAsync(Action callback, global::QuareFen.Core.Contracts.Interfaces.DispatcherPriority priority) => InvokeAsync(callback);
+            public System.Threading.Tasks.Task<T> InvokeFuncAsync<T>(Func<T> callback) => System.Threading.Tasks.Task.FromResult(callback());
+            public bool CheckAccess() => true;
+            public void VerifyAccess() { }
+        }
+
+        private readonly string file = Path.Combine(Path.GetTempPath(), "officesuite-promo-" + Guid.NewGuid().ToString("N") + ".db");
+        private readonly ApplicationSettingsRepository repository;
+
+        public PromoAvailabilityTests()
+        {
+            repository = new ApplicationSettingsRepository(file);
+            var container = new UnityContainer();
+            container.RegisterInstance<IApplicationSettingsRepository>(repository);
+            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocator(container));
+        }
+
+        public void Dispose()
+        {
+            repository.Dispose();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            File.Delete(file);
+        }
+
+        private static ApplicationMode FreeAfter(double daysAgo, bool wasInTrial = false, int accounts = 1)
+        {
+            ApplicationMode mode = ApplicationModeTests.Mode();
+            long expired = (long)(DateTime.UtcNow.AddDays(-daysAgo) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            mode.UpdateBrivoViaPurchase(new PurchaseInfoModel
+            {
+                ExpiredSubscriptions = new[] { new ExpiredSubscription { ExpirationTime = expired, NumAccounts = accounts, WasInTrialPeriod = wasInTrial } },
+            }, true, null);
+            return mode;
+        }
+
+        private IPromoAvailability Offer(ApplicationMode mode, Remote remote)
+        {
+            var dispatcher = new InlineDispatcher();
+            var config = new PdfExtraTagManagerConfigProvider(() => remote, mode, dispatcher);
+            return new PromoAvailability(config, mode, dispatcher, repository,
+                new LongTermFreeUserPromoStateProvider(config, mode, new QuarefenRegistries()));
+        }
+
+        private static Remote WinBack(bool enabled)
+        {
+            var remote = new Remote();
+            remote.Values["WinbackIsEnabled"] = enabled.ToString();
+            return remote;
+        }
+
+        [Fact]
+        public void A_free_user_whose_personal_plan_expired_is_offered_the_win_back_dialog_and_banderol_of_its_phase()
+        {
+            Remote remote = WinBack(true);
+            IPromoAvailability recent = Offer(FreeAfter(2), remote);
+
+            Assert.Equal(WinbackState.pastPhase1, recent.WinbackState);
+            Assert.True(recent.WinBackDialogAvailable);
+            Assert.True(recent.WinBackBanderolAvailable);
+            Assert.Equal("pastPhase1", remote.DataLayer["winbackState"]);
+            Assert.Equal("free", remote.DataLayer["appMode"]);
+
+            // Past the free-trial threshold (15 days when the configuration gives none).
+            Assert.Equal(WinbackState.pastFreeTrial, Offer(FreeAfter(20), WinBack(true)).WinbackState);
+        }
+
+        [Fact]
+        public void No_win_back_after_a_trial_or_a_team_plan_or_when_the_configuration_switches_it_off()
+        {
+            foreach (IPromoAvailability none in new[]
+                     {
+                         Offer(FreeAfter(2, wasInTrial: true), WinBack(true)),
+                         Offer(FreeAfter(2, accounts: 5), WinBack(true)),
+                         Offer(FreeAfter(2), WinBack(false)),
+                     })
+            {
+                Assert.Equal(WinbackState.noPromo, none.WinbackState);
+                Assert.False(none.WinBackDialogAvailable);
+                Assert.False(none.WinBackBanderolAvailable);
+            }
+        }
+
+        [Fact]
+        public void The_products_without_trial_are_the_configurations_list_or_the_built_in_ones()
+        {
+            var remote = new Remote();
+            var config = new PdfExtraTagManagerConfigProvider(() => remote, ApplicationModeTests.Mode(), new InlineDispatcher());
+
+            Assert.Equal(2, new List<string>(config.GetInAppsWithDisabledTrial()).Count);
+            Assert.Contains("com.quarefen.pdfextra.windows.personal-noconvert.49.99.14trial.yearly", config.GetInAppsWithDisabledTrial());
+
+            remote.Values["inAppsWithDisabledTrial"] = "a||b";
+            Assert.Equal(new[] { "a", "b" }, config.GetInAppsWithDisabledTrial());
+        }
+    }
+}
