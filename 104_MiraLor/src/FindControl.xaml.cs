@@ -30,6 +30,8 @@ namespace MiraLor
 		/// </summary>
 		public event System.EventHandler<RoutedEventArgs> FindNextClick;
 		public event System.EventHandler<RoutedEventArgs> FindPrevClick;
+		/// <summary>Raised by the Close button, for the dialog that hosts the control to close.</summary>
+		public event System.EventHandler<RoutedEventArgs> CloseClick;
 
 		#endregion Routed Events
 
@@ -137,6 +139,11 @@ namespace MiraLor
 		/// The buttons are disabled through IsFindEnabled, but SearchInvoked calls this directly,
 		/// so this check is the guard on that path.
 		/// </summary>
+		private void OnCloseClicked(object sender, RoutedEventArgs e)
+		{
+			CloseClick?.Invoke(sender, e);
+		}
+
 		private void OnFindNextClicked(object sender, RoutedEventArgs e)
 		{
 			if (IsFindEnabled)

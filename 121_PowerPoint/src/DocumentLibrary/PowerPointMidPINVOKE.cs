@@ -924,6 +924,15 @@ class PowerPointMidPINVOKE {
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_TextSelectionRange_isEmpty")]
   public static extern bool TextSelectionRange_isEmpty(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_PPHyperlink")]
+  public static extern void delete_PPHyperlink(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_MediaSource")]
+  public static extern void delete_MediaSource(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_AnimationManager")]
+  public static extern void delete_AnimationManager(HandleRef jarg1);
 }
 
 }

@@ -2,7 +2,6 @@ namespace PowerPoint {
     using System.ComponentModel;
     using System.Windows;
     using MiraLor;
-    using PowerPoint.Properties;
     using Telerik.Windows.Controls;
 
     /// <summary>
