@@ -3522,6 +3522,57 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_StringVector_getitem", CharSet=CharSet.Unicode)]
   public static extern string StringVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_Shape")]
+  public static extern void delete_Shape(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_MSRect")]
+  public static extern void delete_MSRect(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SizeF")]
+  public static extern void delete_SizeF(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SizeAndOffsetPair")]
+  public static extern void delete_SizeAndOffsetPair(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SameSizePositionRotation")]
+  public static extern void delete_SameSizePositionRotation(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_ShapeVector")]
+  public static extern void delete_ShapeVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_ShapeIdTypeVector")]
+  public static extern void delete_ShapeIdTypeVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_Hyperlink")]
+  public static extern void delete_Hyperlink(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_BulletScheme")]
+  public static extern void delete_BulletScheme(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_BulletSettings")]
+  public static extern void delete_BulletSettings(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TabStopVector")]
+  public static extern void delete_TabStopVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TextProp")]
+  public static extern void delete_TextProp(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TextProperties")]
+  public static extern void delete_TextProperties(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_ParagraphProperties")]
+  public static extern void delete_ParagraphProperties(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_DocumentLibraryPath")]
+  public static extern void delete_DocumentLibraryPath(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_IShapeEffectsEditor")]
+  public static extern void delete_IShapeEffectsEditor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_IDrawingCancelator")]
+  public static extern void delete_IDrawingCancelator(HandleRef jarg1);
 }
 
 }

@@ -2,6 +2,7 @@ namespace DocumentLibrary {
 
 using System;
 using System.Runtime.InteropServices;
+using String = quarefen.wordbe.String;
 
 /// <summary>
 /// Managed view over one native shapes sheet editor. Each member forwards to a single native

@@ -1,6 +1,7 @@
 namespace DocumentLibrary {
 using System;
 using System.Runtime.InteropServices;
+using String = quarefen.wordbe.String;
 
 /// <summary>
 /// Thin wrapper over a native text editor object. Each member forwards to one native entry point,

@@ -924,6 +924,9 @@ class PowerPointMidPINVOKE {
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_TextSelectionRange_isEmpty")]
   public static extern bool TextSelectionRange_isEmpty(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_PPHyperlink")]
+  public static extern void delete_PPHyperlink(HandleRef jarg1);
 }
 
 }
