@@ -45,11 +45,13 @@ namespace OfficeSuite.Tests.PDFEditor
             public bool TryGetVersion(string key, out Version value) { value = null; return Values.TryGetValue(key, out var s) && Version.TryParse(s, out value); }
         }
 
+        // Runs what it is handed at once; once the test ends, nothing (the process's account service keeps the handlers).
         private sealed class InlineDispatcher : global::QuareFen.Core.Contracts.Interfaces.IDispatcher
         {
+            public bool Stopped;
             public void Invoke<T>(Action callback) => callback();
             public T InvokeFunc<T>(Func<T> callback) => callback();
-            public System.Threading.Tasks.Task InvokeAsync(Action callback) { callback(); return System.Threading.Tasks.Task.CompletedTask; }
+            public System.Threading.Tasks.Task InvokeAsync(Action callback) { if (!Stopped) callback(); return System.Threading.Tasks.Task.CompletedTask; }
             public System.Threading.Tasks.Task InvokeAsync(Action callback, global::QuareFen.Core.Contracts.Interfaces.DispatcherPriority priority) => InvokeAsync(callback);
             public System.Threading.Tasks.Task<T> InvokeFuncAsync<T>(Func<T> callback) => System.Threading.Tasks.Task.FromResult(callback());
             public bool CheckAccess() => true;
@@ -58,6 +60,7 @@ namespace OfficeSuite.Tests.PDFEditor
 
         private readonly string file = Path.Combine(Path.GetTempPath(), "officesuite-promo-" + Guid.NewGuid().ToString("N") + ".db");
         private readonly ApplicationSettingsRepository repository;
+        private readonly InlineDispatcher dispatcher = new InlineDispatcher();
 
         public PromoAvailabilityTests()
         {
@@ -69,6 +72,7 @@ namespace OfficeSuite.Tests.PDFEditor
 
         public void Dispose()
         {
+            dispatcher.Stopped = true;
             repository.Dispose();
             GC.Collect();
             GC.WaitForPendingFinalizers();
@@ -88,7 +92,6 @@ namespace OfficeSuite.Tests.PDFEditor
 
         private IPromoAvailability Offer(ApplicationMode mode, Remote remote)
         {
-            var dispatcher = new InlineDispatcher();
             var config = new PdfExtraTagManagerConfigProvider(() => remote, mode, dispatcher);
             return new PromoAvailability(config, mode, dispatcher, repository,
                 new LongTermFreeUserPromoStateProvider(config, mode, new QuarefenRegistries()));
