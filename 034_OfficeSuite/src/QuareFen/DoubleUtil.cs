@@ -21,12 +21,12 @@ namespace QuareFen
             return -eps < delta && eps > delta;
         }
 
-        public static bool LessThan(double value1, double value2)
+        public static bool LessThan(this double value1, double value2)
         {
             return value1 < value2 && !AreClose(value1, value2);
         }
 
-        public static bool GreaterThan(double value1, double value2)
+        public static bool GreaterThan(this double value1, double value2)
         {
             return value1 > value2 && !AreClose(value1, value2);
         }

@@ -14,7 +14,6 @@ using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Messages;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Wpf.Core.DragAndDrop;
-using OfficeSuite.Mail.Wpf.Core.Entities;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;

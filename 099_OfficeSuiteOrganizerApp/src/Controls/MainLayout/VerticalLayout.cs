@@ -139,9 +139,9 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
         internal MailLayoutOptions MailLayoutOptions { get; set; }
 
         /// <summary>
-        /// The viewer is shown unless HideMailViewer is set in the options.
+        /// The viewer is shown unless HideReadingPanel is set in the options.
         /// </summary>
-        private bool ShowMailViewer => !MailLayoutOptions.HasFlag(MailLayoutOptions.HideMailViewer);
+        private bool ShowMailViewer => !MailLayoutOptions.HasFlag(MailLayoutOptions.HideReadingPanel);
 
         /// <summary>
         /// The order sets the top-to-bottom stacking in ArrangeOverride. The splitter and the

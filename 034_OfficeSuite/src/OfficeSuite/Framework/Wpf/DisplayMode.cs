@@ -9,4 +9,9 @@ public enum DisplayMode
     Compact,
     Floating,
     MultiCompact,
+    Full,
+    Overlay,
+    CompactOnly,
+    ExpandedAndCompact,
+    ExpandedOverlay,
 }
