@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Controls.Wpf.SharpTreeView;
-using OfficeSuite.Controls.Wpf.ViewModels;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf;
 using OfficeSuite.Organizer.Configuration;
@@ -385,7 +384,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
             }
         }
 
-        public override bool CanCopySingle()
+        public bool CanCopySingle()
         {
             // Only folders can be copied; the account root cannot.
             return (this?.ViewModel as ContactsFolderViewModel) is not null;
@@ -407,6 +406,30 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 
         public override void Drop(DragEventArgs e, int index)
         {
+        }
+
+        /// <summary>
+        /// The contacts folders being dragged (as CanPasteContacts reads them) over this node.
+        /// </summary>
+        public override IDropContext GetDropContext(DragEventArgs eventArgs)
+        {
+            return new ContactsDropContext(eventArgs.Data.GetData(typeof(ContactsViewModelData[])), this);
+        }
+
+        /// <summary>
+        /// Folders are copied or moved here alike, when the first of them may be dropped (CanDrop).
+        /// </summary>
+        protected override DropOptions GetDropOptions(object dropObject)
+        {
+            bool canDrop = dropObject is ContactsViewModelData[] { Length: > 0 } items && CanDrop(items[0]);
+            return new DropOptions(canDrop, canDrop);
+        }
+
+        private sealed class ContactsDropContext(object dropData, AccountItemNode node) : IDropContext
+        {
+            public object DropData { get; } = dropData;
+
+            public AccountItemNode Node { get; } = node;
         }
 
         public override int CompareTo(SharpTreeNode other)

@@ -1,6 +1,6 @@
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Storage.Entities;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;

@@ -1,6 +1,5 @@
 using System.Linq;
 using OfficeSuite.Contacts.Core;
-using OfficeSuite.Contacts.Events;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Interfaces;
@@ -8,9 +7,6 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Controls.TreeView;
 using System;
 using MiraLor.LockedFeatures;
-using OfficeSuite.Organizer.Wpf.Controls.ListView;
-using OfficeSuite.Organizer.Wpf.Models.Events;
-using OfficeSuite.Organizer.Wpf.Settings;
 using OfficeSuite.Organizer.Wpf.Models;
 
 namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
