@@ -26,7 +26,7 @@ namespace QuareFen
             return value1 < value2 && !AreClose(value1, value2);
         }
 
-        public static bool GreaterThan(double value1, double value2)
+        public static bool GreaterThan(this double value1, double value2)
         {
             return value1 > value2 && !AreClose(value1, value2);
         }
