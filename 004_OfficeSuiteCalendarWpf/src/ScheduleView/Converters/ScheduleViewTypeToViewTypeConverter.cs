@@ -15,7 +15,7 @@ internal class ScheduleViewTypeToViewTypeConverter : IValueConverter
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
         // Throws if value is not a ScheduleViewType.
-        return (ScheduleViewType)value == ScheduleViewType.Month ? ViewType.Month : ViewType.Week;
+        return (ScheduleViewType)value == ScheduleViewType.Month ? ViewType.MonthView : ViewType.DayView;
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
