@@ -85,11 +85,11 @@ internal class SearchService(
         IReadOnlyDictionary<Guid, SpecialKeywords> parameters,
         Func<Account, ulong, ListItemId> accountItemFactory)
     {
-        // Each Me parameter's Guid text in the query is replaced by the account's e-mail, with
+        // Each Email parameter's Guid text in the query is replaced by the account's e-mail, with
         // single quotes doubled for SQL. A null address replaces the Guid with nothing.
         foreach (var (guid, keywords) in parameters)
         {
-            if (keywords == SpecialKeywords.Me)
+            if (keywords == SpecialKeywords.Email)
             {
                 query = query.Replace(guid.ToString(),
                     accountEmailAddressService.GetCurrentAccountEmailAddress()?.Replace("'", "''"));

@@ -5,17 +5,14 @@ using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.EventArguments;
-using OfficeSuite.Organizer.Common.Files;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Core.Carriers;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.EventArguments;
 using OfficeSuite.Organizer.Core.Sync.Commands;
 using OfficeSuite.Organizer.Core.Sync.Enums;
 using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Storage.Serialization;
 using System.Threading.Tasks;
 
 namespace OfficeSuite.Contacts.Core.Sync.Dispatching;

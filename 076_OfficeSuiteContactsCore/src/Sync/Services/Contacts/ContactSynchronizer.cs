@@ -5,6 +5,7 @@ using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Contacts;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Framework;
+using ILogger = OfficeSuite.Framework.ILogger;
 using OfficeSuite.Organizer.Common.Enums;
 
 namespace OfficeSuite.Contacts.Core.Sync.Services.Contacts;

@@ -89,12 +89,12 @@ namespace OfficeSuite.Calendar.Core.Services
         private HashSet<ListItemId> ExecuteSearchQuery(string query, IReadOnlyDictionary<Guid, SpecialKeywords> parameters, Func<Account, ulong, ListItemId> accountItemFactory)
         {
             // Parameter keys are Guids embedded in the SQL text in their default hyphenated form.
-            // A CurrentAccountEmail placeholder becomes the account address with single quotes
+            // An Email placeholder becomes the account address with single quotes
             // doubled, so O'Neil is written as O''Neil inside a string literal. A null address
             // removes the placeholder.
             foreach (var (key, value) in parameters)
             {
-                if (value is SpecialKeywords.CurrentAccountEmail)
+                if (value is SpecialKeywords.Email)
                 {
                     var emailAddress = accountEmailAddressService.GetCurrentAccountEmailAddress();
                     query = query.Replace(key.ToString(), emailAddress?.Replace("'", "''"));

@@ -5,6 +5,7 @@ using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Core.Sync.Services.ServerToClient;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Framework;
+using ILogger = OfficeSuite.Framework.ILogger;
 using OfficeSuite.Organizer.Core.Sync.Interfaces;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Protocols.Http.Dav.Communication.Report;
@@ -50,8 +51,8 @@ internal class CardDavContactDownloader(
 
         // The request and its single href are built once and reused unchanged for every attempt.
         var contactDataRequest = new ContactDataRequest(
-            uri: new Uri(fullPath),
-            hrefs: [ originalContact.RemoteId ]);
+            baseUri: new Uri(fullPath),
+            eventUris: [ originalContact.RemoteId ]);
 
         // Attempts run back to back with no delay between them; the shutdown token only reaches
         // the request itself.
