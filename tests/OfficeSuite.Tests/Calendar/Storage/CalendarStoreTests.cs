@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Persistance;
@@ -9,6 +10,7 @@ using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.Data;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Storage.Enums;
@@ -32,6 +34,7 @@ namespace OfficeSuite.Tests.Calendar.Storage
         private readonly StorageFixture fixture = new StorageFixture();
         private readonly Account account = new Account(3, "c1a7e5d2-0000-4000-8000-000000000003");
         private readonly ICalendarAccountDbContext store;
+        private readonly OfficeSuite.DependencyInjection.IServiceProvider accountScope;
 
         public CalendarStoreTests()
         {
@@ -45,7 +48,7 @@ namespace OfficeSuite.Tests.Calendar.Storage
             scope.Services.AddSingleton<IStorageFileProvider>(fixture.FileProvider);
             scope.Services.AddSingleton<IAccountEmailAddressService>(new AccountAddress());
             scope.Services.AddSingleton<Account>(account);
-            var accountScope = scope.CreateChildScope<IOrganizerAccount>(s => s.AddCalendarStorageOrganizerAccountServices());
+            accountScope = scope.CreateChildScope<IOrganizerAccount>(s => s.AddCalendarStorageOrganizerAccountServices());
             store = accountScope.GetService<ICalendarAccountDbContext>();
         }
 
@@ -60,6 +63,16 @@ namespace OfficeSuite.Tests.Calendar.Storage
             public string GetCurrentAccountEmailAddress() => "me@example.org";
 
             public string GetCurrentAccountDisplayName() => "Me";
+        }
+
+        /// <summary>
+        /// As in MailStoreTests: Debian's SQLite has FTS5 built in, so the index file is opened as the other stores are.
+        /// </summary>
+        private sealed class IndexMigration(Account account, IDbConnectionProvider connectionProvider, ILogger logger, IStorageFileProvider fileProvider)
+            : CalendarAccountIndexStoreMigrationService(account, connectionProvider, logger, fileProvider)
+        {
+            protected override System.Data.SQLite.SQLiteConnection CreateSQLiteConnection(string schema)
+                => (System.Data.SQLite.SQLiteConnection)dbConnectionProvider.GetConnection(storageFileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountIndexStore, schema), new OfficeSuite.Storage.DbConnectionParams());
         }
 
         private Folder AddFolder(string name, ulong? parentId = null)
@@ -81,6 +94,34 @@ namespace OfficeSuite.Tests.Calendar.Storage
                 EndDate = start.AddMinutes(15).Ticks,
                 EndDateTimeZoneId = "UTC",
             };
+        }
+
+        [Fact]
+        public async Task Search_MeetingsTheAccountOrganized_MatchTheAccountsOwnAddressAsChair()
+        {
+            // The query language leaves a placeholder for the user's address; the account's search puts its address in.
+            Folder folder = AddFolder("Calendar");
+            CalendarEvent mine = NewEvent(folder, "uid-mine", Monday);
+            mine.Attendees.Add(new CalendarAttendee { Address = "mailto:me@example.org", Role = "CHAIR", ParticipationStatus = "ACCEPTED" });
+            CalendarEvent theirs = NewEvent(folder, "uid-theirs", Monday.AddHours(2));
+            theirs.Attendees.Add(new CalendarAttendee { Address = "mailto:ann@example.org", Role = "CHAIR", ParticipationStatus = "ACCEPTED" });
+            theirs.Attendees.Add(new CalendarAttendee { Address = "mailto:me@example.org", Role = "REQ-PARTICIPANT", ParticipationStatus = "ACCEPTED" });
+            store.Events.Insert(mine);
+            store.Events.Insert(theirs);
+
+            Assert.All(new IndexMigration(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var query = new OfficeSuite.Mail.QueryLanguage.Calendar.SqlQueryVisitor().Visit("meetingstatus:organized");
+            // The registration's index context loads FTS5 from the Windows interop library; Debian's SQLite has it built in.
+            var index = accountScope.GetService<CalendarAccountIndexDbContext>(
+                ConstructorParameterOverride.With("dataSource", new OfficeSuite.Organizer.Data.DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountIndexStore, "main"), "CalendarAccountIndexStore")),
+                ConstructorParameterOverride.With("dataSourceToAttach", new OfficeSuite.Organizer.Data.DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountStore, "main"), "CalendarAccountStore")),
+                DependencyOverride.With<OfficeSuite.Organizer.Data.DataConnectionOptions>(OfficeSuite.Organizer.Data.DataConnectionOptions.MainStorage));
+            var search = accountScope.GetService<OfficeSuite.Calendar.Core.Services.SearchService>(DependencyOverride.With<ICalendarAccountIndexDbContext>(index));
+            var found = await search.SearchAsync(new SearchServiceQuery("meetingstatus:organized", query.Query,
+                    query.Metadata.Parameters.ToDictionary(p => p.Key, p => (SpecialKeywords)p.Value)),
+                LogicalOperator.And, (owner, id) => new ListItemId(owner, (int)id));
+
+            Assert.Equal(new[] { (int)mine.Id }, found.Select(f => f.Id));
         }
 
         [Fact]
