@@ -1,5 +1,3 @@
-using OfficeSuite.Calendar.Core.Sync.Services.Data.BackwardDependency;
-using OfficeSuite.Calendar.Core.Sync.Services.Data.Client;
 
 namespace OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
 
