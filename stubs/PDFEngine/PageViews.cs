@@ -31,7 +31,6 @@ public unsafe partial class Module1 {
     public static void BasePolylineAnnotationGetVertex(CPdfBasePolyLineAnnotation* a0, int a1, CPdfPoint* a2) { }
     public static int BasePolylineAnnotationSetVertex(CPdfBasePolyLineAnnotation* a0, int a1, CPdfPoint* a2) { return -989; }
     public static int BasePolylineAnnotationSetNextVertex(CPdfBasePolyLineAnnotation* a0, CPdfPoint* a1) { return -989; }
-    public static char* BasePolylineAnnotationGetDimension(CPdfBasePolyLineAnnotation* a0) { return null; }
     public static int PolylineAnnotationGetLineEnding1(CPdfPolyLineAnnotation* a0) { return 0; }
     public static int PolylineAnnotationGetLineEnding2(CPdfPolyLineAnnotation* a0) { return 0; }
     public static CPdfDictionary* DictionaryGetDictionaryValue(CPdfDictionary* a0, char* a1) { return null; }
@@ -51,5 +50,22 @@ public unsafe partial class Module1 {
     public static char* ActionURIGetURI(CPdfAction* a0) { return null; }
     public static int ActionURICreate(CPdfDocument* a0, char* a1, bool a2, CPdfAction** a3) { return -989; }
     public static int ActionGoToCreateXYZ(CPdfDocument* a0, uint a1, uint a2, double a3, double a4, double a5, bool a6, CPdfAction** a7) { return -989; }
+}
+}
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static char* DimensionAnnotationGetDimension(CPdfAnnotation* a0) { return null; }
+    public static void LineAnnotationGetPoint(CPdfAnnotation* a0, int a1, CPdfPoint* a2) { }
+    public static int LineAnnotationSetPoint(CPdfAnnotation* a0, int a1, CPdfPoint* a2) { return -989; }
+    public static bool RedactAnnotationGetColor(CPdfAnnotation* a0, bool a1, byte* a2, byte* a3, byte* a4) { return false; }
+    public static char* RedactAnnotationGetOverlayText(CPdfAnnotation* a0) { return null; }
+    public static int RedactAnnotationSetOverlayText(CPdfAnnotation* a0, char* a1) { return -989; }
+    public static int RedactAnnotationGetDefaultStyle(CPdfAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
+    public static bool RichTextStyleGetItalic(CPdfRichTextStyle* a0) { return false; }
+    public static int RichTextStyleGetFontWeight(CPdfRichTextStyle* a0) { return 400; }
+    public static int RichTextStyleSetFontWeight(CPdfRichTextStyle* a0, int a1) { return -989; }
+    public static char* FormFieldGetAlternateName(CPdfFormField* a0) { return null; }
+    public static int FormFieldSetAlternateName(CPdfFormField* a0, char* a1) { return -989; }
+    public static int CreateMouseEvent(CPdfWidgetAnnotation* a0, bool a1, CPdfEvent** a2) { return -989; }
 }
 }

@@ -936,7 +936,7 @@ public class RectilinearMeasure : Measure
 	{
 	}
 }
-public class DimensionAnnotation : ShapeAnnotation
+public partial class DimensionAnnotation : ShapeAnnotation
 {
 	public unsafe DimensionAnnotation(Document document, CPdfAnnotation* annotation)
 		: base(document, annotation)

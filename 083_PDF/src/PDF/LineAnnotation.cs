@@ -9,7 +9,7 @@ namespace PDF
     /// Line annotation whose properties each read or write the native line annotation through
     /// m_pAnnotation.
     /// </summary>
-    public class LineAnnotation : DimensionAnnotation
+    public partial class LineAnnotation : DimensionAnnotation
     {
         public unsafe LineAnnotation(Document document, CPdfAnnotation* annotation)
             : base(document, annotation)

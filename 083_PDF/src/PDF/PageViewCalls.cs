@@ -327,15 +327,6 @@ namespace PDF
 			Error.ThrowIfError(Module1.BasePolylineAnnotationSetNextVertex(GetAnnotation(), (CPdfPoint*)&point));
 			GC.KeepAlive(this);
 		}
-
-		/// <summary>The measured length or area, as the annotation's measure formats it.</summary>
-		public unsafe string GetDimension()
-		{
-			char* dimension = Module1.BasePolylineAnnotationGetDimension(GetAnnotation());
-			string result = dimension != null ? new string(dimension) : null;
-			GC.KeepAlive(this);
-			return result;
-		}
 	}
 
 	public partial class PolygonAnnotation
@@ -510,6 +501,166 @@ namespace PDF
 			Error.ThrowIfError(Module1.ActionGoToCreateXYZ(document.PdfDocument(), pageId.mObject, pageId.mGeneration, left, top, zoom ?? 0, zoom.HasValue, &action));
 			GC.KeepAlive(document);
 			return new ActionGoTo(action);
+		}
+	}
+
+	public partial class DimensionAnnotation
+	{
+		/// <summary>The measured length or area, as the annotation's measure formats it.</summary>
+		public unsafe string GetDimension()
+		{
+			char* dimension = Module1.DimensionAnnotationGetDimension(m_pAnnotation);
+			string result = dimension != null ? new string(dimension) : null;
+			GC.KeepAlive(this);
+			return result;
+		}
+	}
+
+	public partial class LineAnnotation
+	{
+		public unsafe Point Point1
+		{
+			get { return GetLinePoint(0); }
+			set { SetLinePoint(0, value); }
+		}
+
+		public unsafe Point Point2
+		{
+			get { return GetLinePoint(1); }
+			set { SetLinePoint(1, value); }
+		}
+
+		/// <summary>Where the leader line of Point1 ends, in user space.</summary>
+		public Point LeaderPoint1 => GetLinePoint(2);
+
+		/// <summary>Where the leader line of Point2 ends, in user space.</summary>
+		public Point LeaderPoint2 => GetLinePoint(3);
+
+		private unsafe Point GetLinePoint(int index)
+		{
+			Point point = default(Point);
+			Module1.LineAnnotationGetPoint(m_pAnnotation, index, (CPdfPoint*)&point);
+			GC.KeepAlive(this);
+			return point;
+		}
+
+		private unsafe void SetLinePoint(int index, Point point)
+		{
+			Error.ThrowIfError(Module1.LineAnnotationSetPoint(m_pAnnotation, index, (CPdfPoint*)&point));
+			GC.KeepAlive(this);
+		}
+	}
+
+	public partial class RedactAnnotation
+	{
+		/// <summary>The colour that marks the area before redaction; null when it has none.</summary>
+		public unsafe Rgb? HighlightColor
+		{
+			get
+			{
+				Rgb rgb = default(Rgb);
+				bool hasColor = Module1.RedactAnnotationGetColor(m_pAnnotation, false, &rgb.R, &rgb.G, &rgb.B);
+				GC.KeepAlive(this);
+				return hasColor ? rgb : (Rgb?)null;
+			}
+			set
+			{
+				if (value is Rgb rgb)
+					SetHighlightColor(rgb.R, rgb.G, rgb.B);
+				else
+					ClearHighlightColor();
+			}
+		}
+
+		/// <summary>The colour that fills the area once redacted; null when it has none.</summary>
+		public unsafe Rgb? InteriorColor
+		{
+			get
+			{
+				Rgb rgb = default(Rgb);
+				bool hasColor = Module1.RedactAnnotationGetColor(m_pAnnotation, true, &rgb.R, &rgb.G, &rgb.B);
+				GC.KeepAlive(this);
+				return hasColor ? rgb : (Rgb?)null;
+			}
+			set
+			{
+				if (value is Rgb rgb)
+					SetInteriorColor(rgb.R, rgb.G, rgb.B);
+				else
+					ClearInteriorColor();
+			}
+		}
+
+		/// <summary>The text written over the redacted area.</summary>
+		public unsafe string OverlayText
+		{
+			get
+			{
+				char* text = Module1.RedactAnnotationGetOverlayText(m_pAnnotation);
+				string result = text != null ? new string(text) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+			set
+			{
+				fixed (char* text = value)
+					Error.ThrowIfError(Module1.RedactAnnotationSetOverlayText(m_pAnnotation, text));
+				GC.KeepAlive(this);
+			}
+		}
+
+		/// <summary>The style of the overlay text; the caller owns the returned object.</summary>
+		public unsafe RichTextStyle GetDefaultStyle()
+		{
+			RichTextStyle richTextStyle = new RichTextStyle();
+			Error.ThrowIfError(Module1.RedactAnnotationGetDefaultStyle(m_pAnnotation, richTextStyle.PdfStyle()));
+			GC.KeepAlive(this);
+			return richTextStyle;
+		}
+	}
+
+	public partial class FormField
+	{
+		/// <summary>The field's name shown to the user (its TU entry); null when it has none.</summary>
+		public unsafe string AlternateName
+		{
+			get
+			{
+				char* name = Module1.FormFieldGetAlternateName(m_pField);
+				string result = name != null ? new string(name) : null;
+				GC.KeepAlive(this);
+				return result;
+			}
+			set
+			{
+				fixed (char* name = value)
+					Error.ThrowIfError(Module1.FormFieldSetAlternateName(m_pField, name));
+				GC.KeepAlive(this);
+			}
+		}
+	}
+
+	/// <summary>The press of the mouse on a widget, as the engine hands it to the field's scripts.</summary>
+	public class MouseDownEvent : Event
+	{
+		public unsafe MouseDownEvent(WidgetAnnotation widget)
+		{
+			CPdfEvent* e = null;
+			Error.ThrowIfError(Module1.CreateMouseEvent(widget.Widget(), true, &e));
+			GC.KeepAlive(widget);
+			m_pEvent = e;
+		}
+	}
+
+	/// <summary>The release of the mouse on a widget, as the engine hands it to the field's scripts.</summary>
+	public class MouseUpEvent : Event
+	{
+		public unsafe MouseUpEvent(WidgetAnnotation widget)
+		{
+			CPdfEvent* e = null;
+			Error.ThrowIfError(Module1.CreateMouseEvent(widget.Widget(), false, &e));
+			GC.KeepAlive(widget);
+			m_pEvent = e;
 		}
 	}
 }

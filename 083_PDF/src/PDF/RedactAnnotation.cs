@@ -6,7 +6,7 @@ namespace PDF
     /// <summary>
     /// Redaction annotation; it extends text markup, so its quadrilaterals apply here too.
     /// </summary>
-    public class RedactAnnotation : TextMarkupAnnotation
+    public partial class RedactAnnotation : TextMarkupAnnotation
     {
         public unsafe RedactAnnotation(Document document, CPdfAnnotation* annotation)
             : base(document, annotation)

@@ -46,6 +46,12 @@ namespace PDF
         /// </summary>
         public unsafe FontStyle FontStyle
         {
+            get
+            {
+                var result = Module1.RichTextStyleGetItalic(m_pStyle) ? FontStyle.Italic : FontStyle.Normal;
+                GC.KeepAlive(this);
+                return result;
+            }
             set
             {
                 // Only Italic enables italics; Normal and any other value turn it off.
@@ -53,6 +59,24 @@ namespace PDF
                     Module1.RichTextStyleSetItalic(m_pStyle, true);
                 else
                     Module1.RichTextStyleSetItalic(m_pStyle, false);
+                GC.KeepAlive(this);
+            }
+        }
+
+        /// <summary>
+        /// Font weight, 100 (thin) to 900 (black); 400 is normal, 700 bold.
+        /// </summary>
+        public unsafe int FontWeight
+        {
+            get
+            {
+                int result = Module1.RichTextStyleGetFontWeight(m_pStyle);
+                GC.KeepAlive(this);
+                return result;
+            }
+            set
+            {
+                Error.ThrowIfError(Module1.RichTextStyleSetFontWeight(m_pStyle, value));
                 GC.KeepAlive(this);
             }
         }
