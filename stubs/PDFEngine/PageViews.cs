@@ -69,3 +69,10 @@ public unsafe partial class Module1 {
     public static int CreateMouseEvent(CPdfWidgetAnnotation* a0, bool a1, CPdfEvent** a2) { return -989; }
 }
 }
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int FormLayoutRootCreate(CPdfDocument* a0, CPdfFormLayoutRoot** a1) { return -989; }
+    public static int FormLayoutRootSetMatrix(CPdfFormLayoutRoot* a0, CPdfMatrix* a1) { return -989; }
+    public static int FormLayoutRootSetBoundingBox(CPdfFormLayoutRoot* a0, CPdfRect* a1) { return -989; }
+}
+}

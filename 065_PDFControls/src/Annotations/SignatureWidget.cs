@@ -18,7 +18,7 @@ namespace PDF.Controls.Annotations {
       var rect = PagePresentationView.Page.AnnotationRect(Annotation);
       // At 90 or 270 degrees the box swaps width and height so it matches the rotated layout
       // space, for example a 100x40 rect becomes 40x100.
-      root.BoundingBox = PagePresentationView.Page.Rotation % 180 == 0 ? new PDF.Rect(new PDF.Point(0, 0), new PDF.Point(rect.Width(), rect.Height())) : new PDF.Rect(new PDF.Point(0, 0), new PDF.Point(rect.Height(), rect.Width()));
+      root.BoundingBox = PagePresentationView.Page.Rotation % 180 == 0 ? new PDF.Rect(new PDF.Point(0, 0), new PDF.Point(rect.Width, rect.Height)) : new PDF.Rect(new PDF.Point(0, 0), new PDF.Point(rect.Height, rect.Width));
       return root;
     }
     public void SetAppearanceStream(PDF.ObjectId id) {

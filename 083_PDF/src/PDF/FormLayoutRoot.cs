@@ -3,7 +3,7 @@ namespace PDF
     /// <summary>
     /// Layout root for a form, holding a document reference.
     /// </summary>
-    public class FormLayoutRoot : LayoutRoot
+    public partial class FormLayoutRoot : LayoutRoot
     {
         internal unsafe FormLayoutRoot(CPdfFormLayoutRoot* layout)
             : base((CPdfLayoutRoot*)layout)

@@ -663,4 +663,58 @@ namespace PDF
 			m_pEvent = e;
 		}
 	}
+
+	public partial class FormLayoutRoot
+	{
+		/// <summary>A new, empty form XObject content of document, to be laid out and committed.</summary>
+		public static unsafe FormLayoutRoot Create(Document document)
+		{
+			CPdfFormLayoutRoot* layout = null;
+			Error.ThrowIfError(Module1.FormLayoutRootCreate(document.PdfDocument(), &layout));
+			GC.KeepAlive(document);
+			return new FormLayoutRoot(layout) { mDocument = document };
+		}
+
+		/// <summary>The form's matrix (its Matrix entry), from form space to the space it is drawn in.</summary>
+		public unsafe Matrix Matrix
+		{
+			set
+			{
+				Error.ThrowIfError(Module1.FormLayoutRootSetMatrix(PdfFormLayoutRoot, (CPdfMatrix*)&value));
+				GC.KeepAlive(this);
+			}
+		}
+
+		/// <summary>The form's box (its BBox entry), in form space.</summary>
+		public unsafe Rect BoundingBox
+		{
+			set
+			{
+				Error.ThrowIfError(Module1.FormLayoutRootSetBoundingBox(PdfFormLayoutRoot, (CPdfRect*)&value));
+				GC.KeepAlive(this);
+			}
+		}
+	}
+}
+
+namespace PDF.Core
+{
+	public static class Math
+	{
+		/// <summary>The rotation by degrees counterclockwise in user space (a page's rotation, which turns it clockwise on screen).</summary>
+		public static PDF.Matrix RotationMatrix(int degrees)
+		{
+			switch (((degrees % 360) + 360) % 360)
+			{
+				case 0: return new PDF.Matrix(1, 0, 0, 1, 0, 0);
+				case 90: return new PDF.Matrix(0, 1, -1, 0, 0, 0);
+				case 180: return new PDF.Matrix(-1, 0, 0, -1, 0, 0);
+				case 270: return new PDF.Matrix(0, -1, 1, 0, 0, 0);
+				default:
+					double radians = degrees * System.Math.PI / 180;
+					double cos = System.Math.Cos(radians), sin = System.Math.Sin(radians);
+					return new PDF.Matrix(cos, sin, -sin, cos, 0, 0);
+			}
+		}
+	}
 }

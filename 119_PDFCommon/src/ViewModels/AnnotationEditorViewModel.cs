@@ -4,10 +4,8 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using MS.IO;
 using MiraLor;
 using MiraLor.Controls.Dialogs;
-using MiraLor.InkControls;
 using PDF.Controls.Annotations;
 
 namespace PDFCommon.ViewModels

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using MiraLor.Telemetry;
 using PDF.Controls.Annotations;
 using Prism.Commands;
 using Prism.Mvvm;
