@@ -87,7 +87,7 @@ namespace PDFCommon.ViewModels
         {
             // The parameter must be a LineDashType; the cast throws otherwise. The pattern is
             // applied to the view before state and notifications change.
-            view.BorderDashPattern = stylesMapping.FirstOrDefault(sm => sm.Key == (LineDashType)type).Value;
+            view.BorderDashPattern = stylesMapping.FirstOrDefault(sm => sm.Key == (LineDashType)type).Value.ToList();
             CurrentLineStyle = (LineDashType)type;
             RaisePropertyChanged("CurrentLineStyle");
             // SelectedStyle is derived from CurrentLineStyle, so both names are raised.
