@@ -160,6 +160,7 @@ namespace Windows.Services.Store
         public string CurrencyCode { get; }
         public string FormattedPrice { get; }
         public string FormattedBasePrice { get; }
+        public string FormattedRecurrencePrice { get; }
     }
 
     public sealed class StoreCollectionData

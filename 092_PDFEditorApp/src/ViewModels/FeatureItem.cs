@@ -5,7 +5,6 @@ using System.Windows.Input;
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor;
 using OfficeSuite.Localization;
-using PDF.Controls.Features;
 
 namespace PDFEditorApp.ViewModels;
 

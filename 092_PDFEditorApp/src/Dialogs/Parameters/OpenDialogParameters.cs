@@ -4,6 +4,7 @@ using MiraLor.Controls.FileMenuWindow;
 using MiraLor.OfficeSuiteUrl;
 using PDFEditorApp.ViewModels;
 using Prism.Events;
+using QuareFen.Presentation.RecentFiles;
 
 namespace PDFEditorApp.Dialogs.Parameters
 {
