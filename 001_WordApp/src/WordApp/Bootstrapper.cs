@@ -1,15 +1,11 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Windows;
-using CommonServiceLocator;
-using MiraLor.ViewModels;
 using OfficeSuite.Bootstrapper;
-using WordApp.DIConfig;
 
 namespace WordApp
 {
     /// <summary>
-    /// Starts the word processor: registers its services and shows the main window on its window view model.
+    /// Starts the word processor: runs its App, which registers its services and shows the main window on its window view model.
     /// </summary>
     class Bootstrapper : BootstrapperBase
     {
@@ -31,14 +27,9 @@ namespace WordApp
 
         protected override void RunApp()
         {
-            var app = new Application();
-            DependencyConfig.Setup();
-            var window = new WordWindow
-            {
-                DataContext = new WordWindowViewModel(ServiceLocator.Current.GetInstance<IWindowViewModelParams>())
-            };
-            window.Loaded += (sender, e) => OnLoadingCompleted();
-            app.Run(window);
+            var app = new App();
+            app.LoadingCompleted += (sender, e) => OnLoadingCompleted();
+            app.Run();
         }
 
         protected override int ShowSplashScreen()

@@ -6,6 +6,7 @@ using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Settings;
 using OfficeSuite.Settings.Migrations;
 using MiraLor;
+using MiraLor.LockedFeatures;
 using WordApp.Settings.Migrations;
 
 namespace WordApp.DIConfig;
@@ -39,6 +40,7 @@ public static class DependencyConfig
         services.RegisterApplicationSettingsDependencies(Path.Combine(
             PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
         services.RegisterCommonDependencies(ProcessType.Documents);
+        services.AddSingleton<ILockedFeatures, WordLockedFeatures>();
     }
 
     private static void RegisterPlatformSpecificDependencies(IServiceCollection services)

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Windows;
+using CommonServiceLocator;
+using MiraLor;
+using MiraLor.CommandLine.Commands;
+using MiraLor.Controls.Dialogs.TipOfTheDay;
+using MiraLor.LockedFeatures;
+using MiraLor.ViewModels;
+using WordApp.DIConfig;
+
+namespace WordApp
+{
+    /// <summary>
+    /// The word processor's application, on 104's OfficeDocumentApplication: its start registers the services
+    /// (DependencyConfig), then shows WordWindow on the WordWindowViewModel that it makes from the window view model's
+    /// parameters, and runs the start command of the program's arguments (104's StartupCommandFactory: a file given opens
+    /// in the window, else the file menu shows).
+    /// </summary>
+    public class App : OfficeDocumentApplication
+    {
+        public App() : base(PathConstants.DocumentsSettingFile, "OfficeSuite Documents")
+        {
+        }
+
+        public override ILockedFeatures LockedFeatures => ServiceLocator.Current.GetInstance<ILockedFeatures>();
+
+        public override ITipsOfTheDay TipsOfTheDay => null;
+
+        protected override string[] TemplateExtensions { get; } = { ".dotx", ".dot", ".dotm" };
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            DependencyConfig.Setup();
+            SetApplicationID(ApplicationID.Documents);
+            SetApplicationName("OfficeSuite Documents");
+            base.OnStartup(e);
+        }
+
+        protected override MSFactoryCreater CreateMSFactoryCreater() => new WordFactoryCreator();
+
+        protected override MSWindow CreateWindow() => new WordWindow();
+
+        protected override OfficeWindowViewModel CreateViewModel(IWindowViewModelParams windowViewModelParams) => new WordWindowViewModel(windowViewModelParams);
+
+        protected override IStartupCommand CreateStartupCommand(Dictionary<string, string> arguments, MSWindow window)
+        {
+            return new StartupCommandFactory(window, Messenger).Create(arguments);
+        }
+    }
+}
