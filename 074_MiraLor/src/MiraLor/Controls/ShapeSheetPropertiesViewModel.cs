@@ -134,9 +134,9 @@ namespace MiraLor.Controls
         }
 
         public System.Collections.Generic.IEnumerable<ColorItem?>? HeaderPaletteColors =>
-            Implementer?.ThemeColorsViewModel?.HeaderPaletteColors ?? DefaultColorPaletteItems.MainPaletteItems;
+            Implementer?.ThemeColorsViewModel?.HeaderPaletteColors ?? DefaultColorPaletteItems.HeaderPaletteItems;
         public System.Collections.Generic.IEnumerable<ColorItem?>? MainPaletteColors =>
-            Implementer?.ThemeColorsViewModel?.MainPaletteColors ?? DefaultColorPaletteItems.ThemePaletteItems;
+            Implementer?.ThemeColorsViewModel?.MainPaletteColors ?? DefaultColorPaletteItems.MainPaletteItems;
         public System.Collections.Generic.IEnumerable<ColorItem?>? StandardPaletteColors =>
             Implementer?.ThemeColorsViewModel?.StandardPaletteItems ?? DefaultColorPaletteItems.StandardPaletteItems;
 
