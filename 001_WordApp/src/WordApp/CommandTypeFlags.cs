@@ -6,7 +6,7 @@ namespace WordApp
     /// What a command does to the document, for WordDocumentViewModel.CanExecuteCommandWithFlags:
     /// a read command runs on any loaded document, a change command only where the document may be
     /// edited, a change in fill forms also in a document restricted to filling its forms, a loading
-    /// command while no save runs.
+    /// command whenever no save runs, with or without a document.
     /// </summary>
     [Flags]
     public enum CommandTypeFlags

@@ -72,15 +72,20 @@ namespace WordApp
             new OfficeAuthorModel { Name = CurrentAuthor, Description = CurrentAuthor, Type = AuthorType.Windows };
 
         /// <summary>
-        /// Whether a command of these kinds may run now: nothing runs on an unloaded document or
-        /// while a save runs; a read runs always; a change needs a document that is not in view mode
-        /// and, when restricted to filling its forms, a command allowed there.
+        /// Whether a command of these kinds may run now: nothing runs while a save runs (WordWindow
+        /// counts that as its running task); a loading command runs otherwise; the others need a
+        /// loaded document, where a read runs always and a change needs a document that is not in
+        /// view mode and, when restricted to filling its forms, a command allowed there.
         /// </summary>
         public bool CanExecuteCommandWithFlags(CommandTypeFlags flags)
         {
-            if (!documentLoaded || IsSaving)
+            if (IsSaving)
                 return false;
-            if ((flags & (CommandTypeFlags.ReadCommand | CommandTypeFlags.LoadingCommand)) != 0)
+            if ((flags & CommandTypeFlags.LoadingCommand) != 0)
+                return true;
+            if (!documentLoaded)
+                return false;
+            if ((flags & CommandTypeFlags.ReadCommand) != 0)
                 return true;
             if (InViewMode)
                 return false;

@@ -29,7 +29,7 @@ namespace MiraLor.Utils
                 return;
             }
 
-            hwndSource = new HwndSource(new HwndSourceParameters("ClipboardMonitor") { ParentWindow = HwndMessage });
+            hwndSource = new HwndSource(new HwndSourceParameters("ClipboardMonitor") { ParentWindow = HwndMessage, WindowStyle = 0 });
             hwndSource.AddHook(WndProc);
             AddClipboardFormatListener(hwndSource.Handle);
         }
