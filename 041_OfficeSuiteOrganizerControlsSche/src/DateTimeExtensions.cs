@@ -36,14 +36,6 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 			31
 		];
 		
-		/// <summary>
-		/// The nearest day on or before the date that falls on the first day of the week.
-		/// </summary>
-		public static DateOnly RoundDateToFirstDayOfWeek(this DateOnly date, DayOfWeek firstDayOfWeek)
-		{
-			return date.AddDays(-(((int)date.DayOfWeek - (int)firstDayOfWeek + 7) % 7));
-		}
-
 		public static bool IsFirstOrLastDayOfMonth(this DateOnly date)
 		{
 			// The first of a month is true without looking up the month length.
