@@ -13,6 +13,8 @@ using PDFEditorApp.InApps;
 using PDFEditorApp.TagManager;
 using QuareFen.BrivoVia.Data;
 using QuareFen.Configuration.LocalStorageSettings;
+using QuareFen.Platform;
+using QuareFen.Windows;
 using Unity;
 using Unity.ServiceLocation;
 using Xunit;
@@ -45,16 +47,21 @@ namespace OfficeSuite.Tests.PDFEditor
             public bool TryGetVersion(string key, out Version value) { value = null; return Values.TryGetValue(key, out var s) && Version.TryParse(s, out value); }
         }
 
-        private sealed class InlineDispatcher : global::QuareFen.Core.Contracts.Interfaces.IDispatcher
+        // The program's dispatcher queues work for the window's message loop, which a test has not: queued work is
+        // dropped, so that what a test made never acts on a later test's account service or settings.
+        private sealed class LooplessDispatcher : global::QuareFen.Core.Contracts.Interfaces.IDispatcher
         {
             public void Invoke<T>(Action callback) => callback();
             public T InvokeFunc<T>(Func<T> callback) => callback();
-            public System.Threading.Tasks.Task InvokeAsync(Action callback) { callback(); return System.Threading.Tasks.Task.CompletedTask; }
+            public System.Threading.Tasks.Task InvokeAsync(Action callback) => System.Threading.Tasks.Task.CompletedTask;
             public System.Threading.Tasks.Task InvokeAsync(Action callback, global::QuareFen.Core.Contracts.Interfaces.DispatcherPriority priority) => InvokeAsync(callback);
             public System.Threading.Tasks.Task<T> InvokeFuncAsync<T>(Func<T> callback) => System.Threading.Tasks.Task.FromResult(callback());
             public bool CheckAccess() => true;
             public void VerifyAccess() { }
         }
+
+        // A desktop install (Mono has no package identity to ask the system for).
+        static PromoAvailabilityTests() => DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
 
         private readonly string file = Path.Combine(Path.GetTempPath(), "officesuite-promo-" + Guid.NewGuid().ToString("N") + ".db");
         private readonly ApplicationSettingsRepository repository;
@@ -88,7 +95,7 @@ namespace OfficeSuite.Tests.PDFEditor
 
         private IPromoAvailability Offer(ApplicationMode mode, Remote remote)
         {
-            var dispatcher = new InlineDispatcher();
+            var dispatcher = new LooplessDispatcher();
             var config = new PdfExtraTagManagerConfigProvider(() => remote, mode, dispatcher);
             return new PromoAvailability(config, mode, dispatcher, repository,
                 new LongTermFreeUserPromoStateProvider(config, mode, new QuarefenRegistries()));
@@ -137,7 +144,7 @@ namespace OfficeSuite.Tests.PDFEditor
         public void The_products_without_trial_are_the_configurations_list_or_the_built_in_ones()
         {
             var remote = new Remote();
-            var config = new PdfExtraTagManagerConfigProvider(() => remote, ApplicationModeTests.Mode(), new InlineDispatcher());
+            var config = new PdfExtraTagManagerConfigProvider(() => remote, ApplicationModeTests.Mode(), new LooplessDispatcher());
 
             Assert.Equal(2, new List<string>(config.GetInAppsWithDisabledTrial()).Count);
             Assert.Contains("com.quarefen.pdfextra.windows.personal-noconvert.49.99.14trial.yearly", config.GetInAppsWithDisabledTrial());
