@@ -114,6 +114,15 @@ public partial class ExcelLib {
       return ret;
     }
   }
+
+  public static global::System.IntPtr GetUIChartEditor() {
+    global::System.IntPtr ret = ExcelLibPINVOKE.GetUIChartEditor();
+    return ret;
+  }
+
+  public static void SetComment(CellAddress cell, string text, string author) {
+    ExcelLibPINVOKE.SetComment(cell.Row, cell.Col, text, author);
+  }
 }
 
 }

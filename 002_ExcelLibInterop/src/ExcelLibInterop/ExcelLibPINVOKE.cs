@@ -233,6 +233,12 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_UndoPosition_get")]
   public static extern int UndoPosition_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetUIChartEditor")]
+  public static extern IntPtr GetUIChartEditor();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetComment", CharSet=CharSet.Unicode)]
+  public static extern void SetComment(int jarg1, int jarg2, string jarg3, string jarg4);
 }
 
 }
