@@ -76,3 +76,8 @@ public unsafe partial class Module1 {
     public static int FormLayoutRootSetBoundingBox(CPdfFormLayoutRoot* a0, CPdfRect* a1) { return -989; }
 }
 }
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int DocumentEmbedFile(CPdfDocument* a0, char* a1, CPdfFileSpecification** a2) { return -989; }
+}
+}

@@ -52,9 +52,17 @@ namespace Windows.Foundation
     /// </summary>
     internal sealed class TaskAsyncOperationWithProgress<TResult, TProgress> : IAsyncOperationWithProgress<TResult, TProgress>
     {
+        private readonly Func<global::System.Threading.CancellationToken, IProgress<TProgress>, Task<TResult>> mTaskProvider;
+
         public TaskAsyncOperationWithProgress(Task<TResult> task) => Task = task;
 
+        public TaskAsyncOperationWithProgress(Func<global::System.Threading.CancellationToken, IProgress<TProgress>, Task<TResult>> taskProvider) => mTaskProvider = taskProvider;
+
         public Task<TResult> Task { get; }
+
+        /// <summary>The task, started with the caller's token and progress where a provider gives it.</summary>
+        public Task<TResult> Start(global::System.Threading.CancellationToken cancellationToken, IProgress<TProgress> progress) =>
+            mTaskProvider != null ? mTaskProvider(cancellationToken, progress) : Task;
 
         public AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
 
@@ -85,7 +93,24 @@ namespace System
 
         public static Task<TResult> AsTask<TResult, TProgress>(
             this IAsyncOperationWithProgress<TResult, TProgress> source, System.Threading.CancellationToken cancellationToken) =>
-            ((TaskAsyncOperationWithProgress<TResult, TProgress>)source).Task;
+            ((TaskAsyncOperationWithProgress<TResult, TProgress>)source).Start(cancellationToken, null);
+
+        public static Task<TResult> AsTask<TResult, TProgress>(
+            this IAsyncOperationWithProgress<TResult, TProgress> source, System.Threading.CancellationToken cancellationToken, IProgress<TProgress> progress) =>
+            ((TaskAsyncOperationWithProgress<TResult, TProgress>)source).Start(cancellationToken, progress);
+    }
+}
+
+namespace System.Runtime.InteropServices.WindowsRuntime
+{
+    using global::Windows.Foundation;
+
+    public static class AsyncInfo
+    {
+        /// <summary>An operation whose task the provider starts when the caller awaits it, with the caller's token and progress.</summary>
+        public static IAsyncOperationWithProgress<TResult, TProgress> Run<TResult, TProgress>(
+            Func<System.Threading.CancellationToken, IProgress<TProgress>, Task<TResult>> taskProvider) =>
+            new TaskAsyncOperationWithProgress<TResult, TProgress>(taskProvider);
     }
 }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Foundation;
 
 namespace PDF
@@ -458,6 +460,23 @@ namespace PDF
 
 	public partial class Document
 	{
+		/// <summary>Embeds the file at path in the document; its file specification, once the engine has read it.</summary>
+		public IAsyncOperationWithProgress<FileSpecification, double> EmbedFileAsync(string path)
+		{
+			return AsyncInfo.Run<FileSpecification, double>((cancellationToken, progress) => Task.Run(() => EmbedFile(path, progress), cancellationToken));
+		}
+
+		private unsafe FileSpecification EmbedFile(string path, IProgress<double> progress)
+		{
+			CPdfFileSpecification* fileSpecification = null;
+			fixed (char* p = path)
+				Error.ThrowIfError(Module1.DocumentEmbedFile(m_pDocument, p, &fileSpecification));
+			progress?.Report(1.0);
+			var result = FileSpecification.Create(m_pDocument, fileSpecification);
+			GC.KeepAlive(this);
+			return result;
+		}
+
 		/// <summary>The reference of the page at index (0-based).</summary>
 		public unsafe ObjectId GetPageId(int index)
 		{
