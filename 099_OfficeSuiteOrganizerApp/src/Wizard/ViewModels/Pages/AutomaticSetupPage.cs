@@ -74,7 +74,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
 
         private string GetInstructionsUri()
         {
-            if (ServerProviderType == ServerProviderType.ICloud)
+            if (ServerProviderType == ServerProviderType.Icloud)
             {
                 return "https://support.apple.com/en-us/HT204397";
             }

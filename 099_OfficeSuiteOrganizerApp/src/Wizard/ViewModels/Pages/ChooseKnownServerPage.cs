@@ -7,7 +7,6 @@ using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf.Wizard.Interfaces;
 using OfficeSuite.Mail.AutoConfiguration;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Mail.Core.DataTransfer;
 using OfficeSuite.Organizer.App.Wizard.Interfaces;
 using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base;
 using OfficeSuite.Organizer.Common.Interfaces;

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Mail.Common.Contracts;
 using OfficeSuite.Mail.Common.DataTransfer;
-using OfficeSuite.Mail.Common.DataTransfer.Settings;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.App.Wizard.Interfaces;
 using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base;

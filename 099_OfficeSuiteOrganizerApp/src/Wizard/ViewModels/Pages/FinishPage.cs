@@ -5,7 +5,6 @@ using MiraLor.Commands;
 using OfficeSuite.Organizer.App.Wizard.Interfaces;
 using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base;
 using OfficeSuite.Organizer.Common.Interfaces;
-using OfficeSuite.Organizer.Common.Utils;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf.Wizard.Interfaces;
 using OfficeSuite.Organizer.Core;
@@ -139,7 +138,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             throw new System.NotSupportedException("Not allowed");
         }
 
-        protected override async Task PageShownAsync(AccountWizardContext context)
+        protected internal override async Task PageShownAsync(AccountWizardContext context)
         {
             try
             {
