@@ -1,16 +1,11 @@
+using OfficeSuite.Organizer.Core.Credentials;
+
 namespace OfficeSuite.Contacts.Core.Credentials
 {
     /// <summary>
     /// The user name and password of one contacts account.
     /// </summary>
-    public interface IContactsAccountCredentials
+    public interface IContactsAccountCredentials : IAccountCredentials
     {
-        string Username { get; }
-
-        string Password { get; }
-
-        void SaveCredentials(string username, string password);
-
-        void DeleteCredentials();
     }
 }

@@ -79,8 +79,8 @@ public class ContactsAccountConfigurator : IAccountConfigurator
             var passwordToSave = isOAuth ? string.Empty : (contactsConfig.Password ?? string.Empty);
 
             accountCredentials.SaveCredentials(
-                username: usernameToSave,
-                password: passwordToSave);
+                incomingUsername: usernameToSave,
+                incomingPassword: passwordToSave);
         }
 
         return true;
