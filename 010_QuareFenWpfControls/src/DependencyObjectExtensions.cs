@@ -38,6 +38,29 @@ namespace QuareFen.Wpf.Controls
             }
         }
 
+        /// <summary>
+        /// Every descendant of type T in the visual tree, depth first; the element itself is not
+        /// included.
+        /// </summary>
+        public static IEnumerable<T> ChildrenOfType<T>(this DependencyObject element)
+            where T : DependencyObject
+        {
+            int count = element is Visual ? VisualTreeHelper.GetChildrenCount(element) : 0;
+            for (int i = 0; i < count; i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(element, i);
+                if (child is T match)
+                {
+                    yield return match;
+                }
+
+                foreach (T descendant in child.ChildrenOfType<T>())
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
         private static DependencyObject GetParent(this DependencyObject element)
         {
             DependencyObject parent = null;

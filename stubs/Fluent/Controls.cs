@@ -98,9 +98,17 @@ namespace Fluent
 
     public class MenuItem : System.Windows.Controls.MenuItem
     {
+        /// <summary>The element that holds this item in the logical tree.</summary>
+        public DependencyObject LogicalParent => Parent;
     }
 
-    public class DropDownButton : ItemsControl
+    /// <summary>A control that opens a drop-down.</summary>
+    public interface IDropDownControl
+    {
+        bool IsDropDownOpen { get; set; }
+    }
+
+    public class DropDownButton : ItemsControl, IDropDownControl
     {
         public static readonly DependencyProperty HeaderProperty = Button.HeaderProperty.AddOwner(typeof(DropDownButton));
 
