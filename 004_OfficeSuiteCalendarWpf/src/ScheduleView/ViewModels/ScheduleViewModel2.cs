@@ -12,7 +12,6 @@ using OfficeSuite.Calendar.Wpf.ScheduleView.Data;
 using OfficeSuite.Calendar.Wpf.ScheduleView.Services;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces;
 using OfficeSuite.Calendar.Wpf.Settings;
-using OfficeSuite.Calendar.Wpf.ViewModels.AccountsManagement;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;
@@ -426,7 +425,7 @@ public class ScheduleViewModel2 : OrganizerScheduleViewModel, IScheduleViewConte
             Id = new OccurrenceId(null, 0, 0),
             AllDayEvent = false,
             Name = string.Empty,
-            OccurrenceType = OccurrenceType.SpecificTime,
+            OccurrenceType = OccurrenceType.Single,
             TimeSpan = DateTimeSpan.Null,
             Location = null!,
             OrganizerName = null!,

@@ -26,6 +26,8 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
     using OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels;
     using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
     using OfficeSuite.Settings;
+    using ICalendar = OfficeSuite.Organizer.Core.Interfaces.ICalendar;
+    using ICalendarEvent = OfficeSuite.Organizer.Core.Interfaces.ICalendarEvent;
 
     /// <summary>
     /// Read-only one-day schedule that shows the event of a calendar invitation and selects it once

@@ -1,6 +1,5 @@
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Enumeration;
-using OfficeSuite.Framework.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

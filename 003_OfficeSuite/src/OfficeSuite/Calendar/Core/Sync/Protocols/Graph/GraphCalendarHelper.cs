@@ -50,9 +50,9 @@ public static class GraphCalendarHelper
         bytes = null;
         try
         {
-            // Convert.FromHexString throws FormatException on odd length or non-hex characters.
+            // FromHexString throws FormatException on odd length or non-hex characters.
             // That is treated as "not a GlobalObjectId", not as an error.
-            bytes = Convert.FromHexString(hex);
+            bytes = FromHexString(hex);
         }
         catch (FormatException)
         {
@@ -109,7 +109,7 @@ public static class GraphCalendarHelper
         try
         {
             // Invalid hex, short or unmarked input is returned unchanged rather than rejected.
-            bytes = Convert.FromHexString(globalObjectIdHex);
+            bytes = FromHexString(globalObjectIdHex);
         }
         catch (FormatException)
         {
@@ -132,7 +132,7 @@ public static class GraphCalendarHelper
 
         // The result is uppercase hex even if the input was lowercase, so compare IDs
         // case-insensitively.
-        return Convert.ToHexString(bytes);
+        return BitConverter.ToString(bytes).Replace("-", "");
     }
 
     /// <summary>
@@ -149,7 +149,7 @@ public static class GraphCalendarHelper
         byte[] bytes;
         try
         {
-            bytes = Convert.FromHexString(graphICalUId);
+            bytes = FromHexString(graphICalUId);
         }
         catch (FormatException)
         {
@@ -206,4 +206,18 @@ public static class GraphCalendarHelper
         0x74, 0xC5, 0xB7, 0x10,
         0x1A, 0x82, 0xE0, 0x08
     ];
+
+    /// <summary>
+    /// Hex text to bytes, as .NET 5's Convert.FromHexString: FormatException on odd length or
+    /// non-hex characters.
+    /// </summary>
+    private static byte[] FromHexString(string hex)
+    {
+        if (hex.Length % 2 != 0 || !hex.All(Uri.IsHexDigit))
+        {
+            throw new FormatException();
+        }
+
+        return Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
+    }
 }
