@@ -29,6 +29,23 @@ internal class DaysViewModel : BindableBase, IDaysViewModel
         Days = days.ToList();
     }
 
+    public DateTimeSpan GetUpdatedSelectionPeriod(
+        DateTimeSpan selectedPeriod,
+        IReadOnlyList<DateOnly> oldDays,
+        IReadOnlyList<DateOnly> days)
+    {
+        // A selection whose days are all still shown stays as it is.
+        if (days.Count == 0 || GetSelectionDateOnlyDays(selectedPeriod).All(d => days.Contains(d)))
+        {
+            return selectedPeriod;
+        }
+
+        // Otherwise it keeps its place among the shown days: Wednesday selected, the next week
+        // shown, that week's Wednesday is selected.
+        int shift = days[0].DayNumber - (oldDays.Count > 0 ? oldDays[0] : DateOnly.FromDateTime(selectedPeriod.Start)).DayNumber;
+        return new DateTimeSpan(selectedPeriod.Start.AddDays(shift), selectedPeriod.End.AddDays(shift));
+    }
+
     private IReadOnlyList<DateOnly> GetSelectionDateOnlyDays(DateTimeSpan selectedPeriod)
     {
         var startDay = DateOnly.FromDateTime(selectedPeriod.Start.Date);

@@ -15,6 +15,11 @@ public readonly record struct DateTimeSpan(DateTime Start, DateTime End)
     public TimeSpan Interval => End - Start;
 
     /// <summary>
+    /// Whether the span ends at a midnight, so that its last day is the one before End.
+    /// </summary>
+    public bool EndIsStartOfDay => End == End.Date;
+
+    /// <summary>
     /// Whether the span runs past the midnight that ends its first day; one that ends at that
     /// midnight stays in its day.
     /// </summary>
