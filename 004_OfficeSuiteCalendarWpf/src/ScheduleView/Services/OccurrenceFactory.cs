@@ -84,11 +84,10 @@ internal class OccurrenceFactory : IOccurrenceFactory
         // Recurrence types not listed here are shown as single-time items.
         return eventRecurrenceType switch
         {
-            EventRecurrenceType.None => OccurrenceType.SpecificTime,
-            EventRecurrenceType.Exception => OccurrenceType.Exception,
-            EventRecurrenceType.Cancelled => OccurrenceType.CancelledOccurrence,
+            EventRecurrenceType.Single => OccurrenceType.Single,
+            EventRecurrenceType.Overridden => OccurrenceType.Overridden,
             EventRecurrenceType.Recurring => OccurrenceType.Recurring,
-            _ => OccurrenceType.SpecificTime
+            _ => OccurrenceType.Single
         };
     }
 }
