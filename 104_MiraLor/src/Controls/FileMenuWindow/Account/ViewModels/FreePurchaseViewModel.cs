@@ -1,5 +1,4 @@
 using QuareFen.BrivoVia;
-using QuareFen.OfficeSuiteNowCommon.Utils;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia;

@@ -6,7 +6,6 @@ using MiraLor.AutoUpdate;
 using MiraLor.Controls.FileMenuWindow.Common.ViewModels;
 using MiraLor.DialogServices;
 using MiraLor.BrivoVia;
-using MiraLor.Monetization;
 using QuareFen.Monetization.Premium;
 
 namespace MiraLor.Controls.FileMenuWindow.Account.ViewModels;
