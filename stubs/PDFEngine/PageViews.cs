@@ -34,6 +34,7 @@ public unsafe partial class Module1 {
     public static int PolylineAnnotationGetLineEnding1(CPdfPolyLineAnnotation* a0) { return 0; }
     public static int PolylineAnnotationGetLineEnding2(CPdfPolyLineAnnotation* a0) { return 0; }
     public static CPdfDictionary* DictionaryGetDictionaryValue(CPdfDictionary* a0, char* a1) { return null; }
+    public static char* DictionaryGetNameValue(CPdfDictionary* a0, char* a1) { return null; }
 }
 }
 namespace PDFEngine {
@@ -42,6 +43,8 @@ public unsafe partial class Module1 {
     public static CPdfAction* LinkAnnotationGetAction(CPdfLinkAnnotation* a0) { return null; }
     public static void DocumentGetAnnotationIconSize(CPdfDocument* a0, char* a1, char* a2, int a3, int a4, int* a5, int* a6) { }
     public static int DocumentDrawAnnotationIcon(CPdfDocument* a0, char* a1, char* a2, byte a3, byte a4, byte a5, TPdfBitmap* a6) { return -989; }
+    public static int DocumentGetAnnotationIconNamesCount(CPdfDocument* a0, char* a1) { return 0; }
+    public static char* DocumentGetAnnotationIconName(CPdfDocument* a0, char* a1, int a2) { return null; }
     public static char* AnnotationGetIconName(CPdfAnnotation* a0) { return null; }
     public static int AnnotationSetIconName(CPdfAnnotation* a0, char* a1) { return -989; }
     public static int PageGetRotation(CPdfPage* a0) { return 0; }

@@ -356,6 +356,17 @@ namespace PDF
 			GC.KeepAlive(this);
 			return value != null ? new Dictionary(value) : null;
 		}
+
+		/// <summary>The name (without its slash) that the entry key holds; null when it holds none.</summary>
+		public unsafe string GetNameValue(string key)
+		{
+			char* value = null;
+			fixed (char* k = key)
+				value = Module1.DictionaryGetNameValue(m_pDictionary, k);
+			string result = value != null ? new string(value) : null;
+			GC.KeepAlive(this);
+			return result;
+		}
 	}
 
 	public partial class FormField
@@ -395,6 +406,24 @@ namespace PDF
 				GC.KeepAlive(this);
 				return bitmap;
 			}
+		}
+
+		/// <summary>The names of the icons that the engine holds for the named annotation kind (category).</summary>
+		public unsafe IList<string> GetAnnotationIconNames(string category)
+		{
+			var names = new List<string>();
+			fixed (char* c = category)
+			{
+				int count = Module1.DocumentGetAnnotationIconNamesCount(m_pDocument, c);
+				for (int i = 0; i < count; i++)
+				{
+					char* name = Module1.DocumentGetAnnotationIconName(m_pDocument, c, i);
+					if (name != null)
+						names.Add(new string(name));
+				}
+			}
+			GC.KeepAlive(this);
+			return names;
 		}
 	}
 

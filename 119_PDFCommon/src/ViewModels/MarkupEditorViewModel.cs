@@ -8,7 +8,7 @@ namespace PDFCommon.ViewModels
     public class MarkupEditorViewModel : AnnotationEditorViewModel
     {
         public static readonly string OpacityPropertyName = nameof(Opacity);
-        public static readonly string LineStylePropertyName = nameof(LineStyle);
+        public static readonly string LineStylePropertyName = "LineStyle";
 
         public MarkupEditorViewModel(AnnotationEditorType type, MarkupAnnotationView view) : base(type, view)
         {

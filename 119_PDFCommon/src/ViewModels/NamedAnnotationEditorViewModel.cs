@@ -14,7 +14,7 @@ namespace PDFCommon.ViewModels
     /// </summary>
     public class NamedAnnotationEditorViewModel : MarkupEditorViewModel
     {
-        public static readonly string IconPropertyName = nameof(Icon);
+        public static readonly string IconPropertyName = "Icon";
         /// <summary>
         /// Placeholder selected when the view's icon name is not in the list. The setter never
         /// writes it back to the view.
