@@ -29,4 +29,11 @@ public class ApplicationSettingsDefinitions
     /// The searches typed in the search bar, oldest first, as one serialized SingleColumnStringCollection.
     /// </summary>
     public static readonly SettingDefinition<string> SearchSuggestions = new("search_suggestions", string.Empty);
+
+    /// <summary>
+    /// The calendar's schedule view: its selection index and its view definition (ScheduleViewViewDefinitionType as int;
+    /// 0, no definition, shows the month).
+    /// </summary>
+    public static readonly SettingDefinition<int> ScheduleViewSelectionIndex = new("schedule_view_selection_index", 0);
+    public static readonly SettingDefinition<int> SelectedScheduleViewViewDefinitionType = new("selected_schedule_view_view_definition_type", 0);
 }
