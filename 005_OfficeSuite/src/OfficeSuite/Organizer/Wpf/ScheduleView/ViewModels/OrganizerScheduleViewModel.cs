@@ -46,6 +46,7 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
         private OccurrenceId? scrollToOccurrence;
         private AppointmentSelectionInfo appointmentSelectionViewModel;
         private (DateOnly Start, DateOnly End)? loadedRange;
+        private Task loadTask = Task.CompletedTask;
 
         protected OrganizerScheduleViewModel(
             ILogger logger,
@@ -192,8 +193,7 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
         /// </summary>
         protected virtual void OnViewDefinitionChanged()
         {
-            ViewDefinition?.GoToSelection();
-            LoadFromView().Forget(logger);
+            ShowSelection();
         }
 
         protected virtual void OnVisibleDaysChanged(IReadOnlyList<DateOnly> oldDays, IReadOnlyList<DateOnly> days)
@@ -237,9 +237,12 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
             ShowSelection();
         }
 
+        /// <summary>
+        /// Nothing is shown while no period is selected.
+        /// </summary>
         private void ShowSelection()
         {
-            if (ViewDefinition != null)
+            if (ViewDefinition != null && SelectedPeriod != DateTimeSpan.Null)
             {
                 ViewDefinition.GoToSelection();
                 LoadFromView().Forget(logger);
@@ -248,7 +251,7 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
 
         /// <summary>
         /// Loads the occurrences from start to end, both days included, widened by the load buffer,
-        /// unless the range loaded last already holds them.
+        /// unless the range loaded last already holds them; then the task of that load is returned.
         /// </summary>
         protected Task LoadIfNeeded(DateOnly start, DateOnly end)
         {
@@ -256,15 +259,15 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
             end = end.AddDays(loadBufferCountInDays);
             if (loadedRange is { } loaded && loaded.Start.DayNumber <= start.DayNumber && end.DayNumber <= loaded.End.DayNumber)
             {
-                return Task.CompletedTask;
+                return loadTask;
             }
 
-            return LoadAsync(start, end, Array.Empty<CalendarEventDatasetAction>());
+            return loadTask = LoadAsync(start, end, Array.Empty<CalendarEventDatasetAction>());
         }
 
         private Task ReloadAsync(IReadOnlyList<CalendarEventDatasetAction> triggerActions)
         {
-            return loadedRange is { } loaded ? LoadAsync(loaded.Start, loaded.End, triggerActions) : Task.CompletedTask;
+            return loadedRange is { } loaded ? loadTask = LoadAsync(loaded.Start, loaded.End, triggerActions) : Task.CompletedTask;
         }
 
         private async Task LoadAsync(DateOnly start, DateOnly end, IReadOnlyList<CalendarEventDatasetAction> triggerActions)
