@@ -57,27 +57,27 @@ namespace OfficeSuite.Calendar.Core
         }
         
         /// <inheritdoc />
-        public bool SyncRootlessEventsSeparately => (syncRootlessEventsSeparately ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.SyncRootlessEventsSeparately)).Value;
+        public bool SyncRootlessEventsSeparately => (syncRootlessEventsSeparately ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.SyncRootlessEventsSeparately));
         
         /// <inheritdoc />
-        public bool OverlappingOccurrencesForbidden => (overlappingOccurrencesForbidden ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.OverlappingOccurrencesForbidden)).Value;
+        public bool OverlappingOccurrencesForbidden => (overlappingOccurrencesForbidden ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.OverlappingOccurrencesForbidden));
 
         /// <inheritdoc />
-        public bool ProposeNewTimeConvertRecurrenceIdToZonedTime => (proposeNewTimeConvertRecurrenceIdToZonedTime ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.ProposeNewTimeConvertRecurrenceIdToZonedTime)).Value;
+        public bool ProposeNewTimeConvertRecurrenceIdToZonedTime => (proposeNewTimeConvertRecurrenceIdToZonedTime ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.ProposeNewTimeConvertRecurrenceIdToZonedTime));
 
         /// <inheritdoc />
-        public bool ProposeNewTimeCanToggleAllDayProperty => (proposeNewTimeCanToggleAllDayProperty ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.ProposeNewTimeCanToggleAllDayProperty)).Value;
+        public bool ProposeNewTimeCanToggleAllDayProperty => (proposeNewTimeCanToggleAllDayProperty ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.ProposeNewTimeCanToggleAllDayProperty));
 
         /// <inheritdoc />
-        public bool CanAddToCalendarFromInbox => (canAddToCalendarFromInbox ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.CanAddToCalendarFromInbox)).Value;
+        public bool CanAddToCalendarFromInbox => (canAddToCalendarFromInbox ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.CanAddToCalendarFromInbox));
 
         /// <inheritdoc />
-        public bool ShowEventUpdatedInfoMessage => (showEventUpdatedInfoMessage ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.ShowEventUpdatedInfoMessage)).Value;
+        public bool ShowEventUpdatedInfoMessage => (showEventUpdatedInfoMessage ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.ShowEventUpdatedInfoMessage));
 
         /// <inheritdoc />
-        public bool RecurrenceChildrenHasSameRemoteIdAsRoot => (recurrenceChildrenHasSameRemoteIdAsRoot ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.RecurrenceChildrenHasSameRemoteIdAsRoot)).Value;
+        public bool RecurrenceChildrenHasSameRemoteIdAsRoot => (recurrenceChildrenHasSameRemoteIdAsRoot ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.RecurrenceChildrenHasSameRemoteIdAsRoot));
 
         /// <inheritdoc />
-        public bool ForwardEventAddMailHeader => (forwardEventAddMailHeader ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.ForwardEventAddMailHeader)).Value;
+        public bool ForwardEventAddMailHeader => (forwardEventAddMailHeader ??= accountSettingsService.GetValue(CalendarAccountSettingsDefinitions.ForwardEventAddMailHeader));
     }
 }

@@ -160,9 +160,9 @@ public class LocalAccountFolderStructure : CalendarBaseFolderStructure, Interfac
                     ParentFolderId = root.Id,
                     Color = "#ffff7537",
                     DefaultCalendar = true,
-                    UserPrivileges = Dav.Domain.Enums.UserPrivileges.All,
-                    ResourceTypes = Dav.Domain.Enums.ResourceTypes.Calendar,
-                    Components = CalendarComponents.VEVENT,
+                    UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges.All,
+                    ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes.Calendar,
+                    Components = CalendarComponents.VEvent,
                     IsCurrentPrincipal = true
                 };
 
@@ -175,9 +175,9 @@ public class LocalAccountFolderStructure : CalendarBaseFolderStructure, Interfac
             {
                 // A folder without VEVENT has Components replaced by VEVENT alone, dropping any
                 // other flags.
-                if (!calendarFolder.Components.HasFlag(CalendarComponents.VEVENT))
+                if (!calendarFolder.Components.HasFlag(CalendarComponents.VEvent))
                 {
-                    calendarFolder.Components = CalendarComponents.VEVENT;
+                    calendarFolder.Components = CalendarComponents.VEvent;
                     dbContext.Folders.Update(calendarFolder);
                 }
             }

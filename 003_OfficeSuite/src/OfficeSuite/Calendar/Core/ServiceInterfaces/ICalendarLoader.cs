@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace OfficeSuite.Calendar.Core.ServiceInterfaces;
 
 /// <summary>

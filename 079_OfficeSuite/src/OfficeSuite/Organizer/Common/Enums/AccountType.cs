@@ -11,6 +11,7 @@ namespace OfficeSuite.Organizer.Common.Enums
         None = 0,
         Mail = 1,
         Calendar = 2,
-        Contacts = 4
+        Contacts = 4,
+        IsLocal = 8
     }
 }
