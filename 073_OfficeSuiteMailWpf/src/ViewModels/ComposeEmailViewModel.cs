@@ -2032,7 +2032,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
         // Folder id 0 means nothing needs to sync.
         if (folderId > 0)
         {
-            _ = mailAccount.SyncFolderClientToServerAsync(folderId, Organizer.Core.Enums.ExecutionPriority.Highest).Forget(logger);
+            _ = mailAccount.SyncFolderClientToServerAsync(folderId, Organizer.Core.Enums.ExecutionPriority.Critical).Forget(logger);
         }
     }
 

@@ -389,7 +389,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
         // The part content is downloaded first; GetContentStream then reads it from local storage.
         // The id is widened from int to ulong for both calls.
         await mailAccount
-            .DownloadMessagePartContentAsync((ulong)messagePartId, ExecutionPriority.Interaction)
+            .DownloadMessagePartContentAsync((ulong)messagePartId, ExecutionPriority.Interactive)
             .ConfigureAwait(false);
 
         return await mailAccount

@@ -445,11 +445,11 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
                     {
                         var tasks = new List<Task>();
 
-                        tasks.Add(mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.Normal));
-                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(FolderId, ExecutionPriority.Normal));
+                        tasks.Add(mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.Foreground));
+                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(FolderId, ExecutionPriority.Foreground));
                         if (junkFolder != null)
                         {
-                            tasks.Add(mailAccount.SyncFolderClientToServerAsync(junkFolder.Id, ExecutionPriority.Normal));
+                            tasks.Add(mailAccount.SyncFolderClientToServerAsync(junkFolder.Id, ExecutionPriority.Foreground));
                         }
 
                         // The queued commands and the syncs of the source and target folders are
@@ -552,13 +552,13 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
             await exceptionHelper.HandleExceptionsWithActionAsync(
                 async () =>
                 {
-                    var tasks = new List<Task> { mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.Normal),
-                                            mailAccount.SyncFolderClientToServerAsync(folderId, ExecutionPriority.Normal)
+                    var tasks = new List<Task> { mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.Foreground),
+                                            mailAccount.SyncFolderClientToServerAsync(folderId, ExecutionPriority.Foreground)
                                           };
 
                     if (trashFolder != null)
                     {
-                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(trashFolder.Id, ExecutionPriority.Normal));
+                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(trashFolder.Id, ExecutionPriority.Foreground));
                     }
 
                     await Task.WhenAll(tasks);
@@ -609,11 +609,11 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
                     {
                         var tasks = new List<Task>();
 
-                        tasks.Add(mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.Normal));
-                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(FolderId, ExecutionPriority.Normal));
+                        tasks.Add(mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.Foreground));
+                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(FolderId, ExecutionPriority.Foreground));
                         if (archiveFolder != null)
                         {
-                            tasks.Add(mailAccount.SyncFolderClientToServerAsync(archiveFolder.Id, ExecutionPriority.Normal));
+                            tasks.Add(mailAccount.SyncFolderClientToServerAsync(archiveFolder.Id, ExecutionPriority.Foreground));
                         }
 
                         await Task.WhenAll(tasks);
@@ -760,7 +760,7 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
 
     private async Task<Stream> GetContentStreamAsync(IMailAccount mailAccount, int messagePartId)
     {
-        await mailAccount.DownloadMessagePartContentAsync((ulong)messagePartId, ExecutionPriority.High).ConfigureAwait(true);
+        await mailAccount.DownloadMessagePartContentAsync((ulong)messagePartId, ExecutionPriority.Immediate).ConfigureAwait(true);
         return await mailAccount.MessageParts.GetContentStream((ulong)messagePartId).ConfigureAwait(true);
     }
     #endregion

@@ -83,12 +83,12 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 			// execute queue & sync: these operations need to be awaited (so errors can be caught) and need to be parallelized (for performance)
 			var tasks = new List<Task>();
-			tasks.Add(mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.UserAction));
-			tasks.Add(mailAccount.SyncFolderClientToServerAsync(sourceFolder.Id, ExecutionPriority.UserAction));
+			tasks.Add(mailAccount.ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority.HighUI));
+			tasks.Add(mailAccount.SyncFolderClientToServerAsync(sourceFolder.Id, Organizer.Core.Enums.ExecutionPriority.HighUI));
 
 			if (trashFolder != null)
 			{
-				tasks.Add(mailAccount.SyncFolderClientToServerAsync(trashFolder.Id, ExecutionPriority.UserAction));
+				tasks.Add(mailAccount.SyncFolderClientToServerAsync(trashFolder.Id, Organizer.Core.Enums.ExecutionPriority.HighUI));
 			}
 
 			await Task.WhenAll(tasks);

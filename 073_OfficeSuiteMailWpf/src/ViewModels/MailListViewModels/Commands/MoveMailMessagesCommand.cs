@@ -108,7 +108,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 	        });
 
 			// execute queue: these operations need to be awaited (so errors can be caught)
-			await mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.UserAction);
+			await mailAccount.ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority.HighUI);
 		}
     }
 }

@@ -33,5 +33,9 @@ namespace OfficeSuite.Mail.Core
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
 
         System.Threading.Tasks.Task DownloadMessagePartContentAsync(ulong messagePartId, Organizer.Core.Enums.ExecutionPriority executionPriority);
+
+        System.Threading.Tasks.Task ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority executionPriority = Organizer.Core.Enums.ExecutionPriority.Foreground, System.Threading.CancellationToken cancellationToken = default);
+
+        System.Threading.Tasks.Task SyncFolderClientToServerAsync(ulong folderId, Organizer.Core.Enums.ExecutionPriority executionPriority, System.Threading.CancellationToken cancellationToken = default);
     }
 }

@@ -257,6 +257,12 @@ namespace OfficeSuite.Mail.Core
             }
         }
 
+        public Task ExecuteCommandsQueueAsync(ExecutionPriority executionPriority = ExecutionPriority.Foreground, CancellationToken cancellationToken = default) =>
+            commandsService.ExecuteCommandsQueueAsync(executionPriority, cancellationToken);
+
+        public Task SyncFolderClientToServerAsync(ulong folderId, ExecutionPriority executionPriority, CancellationToken cancellationToken = default) =>
+            commandsService.SyncFolderClientToServerAsync(folderId, executionPriority, cancellationToken);
+
         public Task SyncFolderTreeAsync() =>
             commandsService.SyncFolderTreeAsync(ExecutionPriority.Foreground, false, CancellationToken.None);
 
