@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Storage.Interfaces;
-using OfficeSuite.Organizer.Wpf.CollectionViews;
+using OfficeSuite.Organizer.Wpf.CollectionView;
 using OfficeSuite.Storage.Enums;
 
 namespace OfficeSuite.Mail.Wpf.CollectionView.Comparers

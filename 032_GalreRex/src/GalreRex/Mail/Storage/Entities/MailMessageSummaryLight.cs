@@ -43,6 +43,12 @@ namespace OfficeSuite.Mail.Storage.Entities
         /// </summary>
         ulong IHasUid.Id => (ulong)Id;
 
+        ulong IHasFolderId.FolderId => (ulong)FolderId;
+
+        ulong IMailMessageSummaryLight.FolderId { get => (ulong)FolderId; set => FolderId = (int)value; }
+
+        int IMailMessageSummaryLight.AttachmentsCount { get => AttachmentsCountCache; set => AttachmentsCountCache = value; }
+
         public int FolderId
         {
             [MethodImpl(MethodImplOptions.AggressiveInlining)] 
