@@ -123,6 +123,87 @@ public partial class ExcelLib {
   public static void SetComment(CellAddress cell, string text, string author) {
     ExcelLibPINVOKE.SetComment(cell.Row, cell.Col, text, author);
   }
+
+  public static void NewDocument(string tempDir) {
+    ExcelLibPINVOKE.NewDocument(tempDir);
+  }
+
+  public static int OpenDocument(string filePath, string tempDir) {
+    int ret = ExcelLibPINVOKE.OpenDocument(filePath, tempDir);
+    return ret;
+  }
+
+  public static bool SaveDocument(string filePath, int fileType) {
+    bool ret = ExcelLibPINVOKE.SaveDocument(filePath, fileType);
+    return ret;
+  }
+
+  public static void CloseDocument(bool save) {
+    ExcelLibPINVOKE.CloseDocument(save);
+  }
+
+  public static void Shutdown() {
+    ExcelLibPINVOKE.Shutdown();
+  }
+
+  public static bool IsModified() {
+    bool ret = ExcelLibPINVOKE.IsModified();
+    return ret;
+  }
+
+  public static void ClearModified() {
+    ExcelLibPINVOKE.ClearModified();
+  }
+
+  public static bool GridlinesVisible {
+    set {
+      ExcelLibPINVOKE.GridlinesVisible_set(value);
+    }
+    get {
+      bool ret = ExcelLibPINVOKE.GridlinesVisible_get();
+      return ret;
+    }
+  }
+
+  public static bool HeadingsVisible {
+    set {
+      ExcelLibPINVOKE.HeadingsVisible_set(value);
+    }
+    get {
+      bool ret = ExcelLibPINVOKE.HeadingsVisible_get();
+      return ret;
+    }
+  }
+
+  public static int ActiveSheet {
+    set {
+      ExcelLibPINVOKE.ActiveSheet_set(value);
+    }
+    get {
+      int ret = ExcelLibPINVOKE.ActiveSheet_get();
+      return ret;
+    }
+  }
+
+  public static SheetInfo GetSheetInfo(int index) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetSheetInfo(index);
+    SheetInfo ret = (cPtr == global::System.IntPtr.Zero) ? null : new SheetInfo(cPtr, true);
+    return ret;
+  }
+
+  public static global::System.Collections.Generic.List<SheetInfo> GetSheetInfos() {
+    var ret = new global::System.Collections.Generic.List<SheetInfo>();
+    int count = ExcelLibPINVOKE.GetSheetsCount();
+    for (int i = 0; i < count; i++) {
+      ret.Add(GetSheetInfo(i));
+    }
+    return ret;
+  }
+
+  public static bool IsSheetHidden(int index) {
+    bool ret = ExcelLibPINVOKE.IsSheetHidden(index);
+    return ret;
+  }
 }
 
 }

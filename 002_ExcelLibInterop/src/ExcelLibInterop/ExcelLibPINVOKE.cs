@@ -239,6 +239,60 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetComment", CharSet=CharSet.Unicode)]
   public static extern void SetComment(int jarg1, int jarg2, string jarg3, string jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NewDocument", CharSet=CharSet.Unicode)]
+  public static extern void NewDocument(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_OpenDocument", CharSet=CharSet.Unicode)]
+  public static extern int OpenDocument(string jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SaveDocument", CharSet=CharSet.Unicode)]
+  public static extern bool SaveDocument(string jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CloseDocument")]
+  public static extern void CloseDocument(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Shutdown")]
+  public static extern void Shutdown();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsModified")]
+  public static extern bool IsModified();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ClearModified")]
+  public static extern void ClearModified();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GridlinesVisible_set")]
+  public static extern void GridlinesVisible_set(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GridlinesVisible_get")]
+  public static extern bool GridlinesVisible_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HeadingsVisible_set")]
+  public static extern void HeadingsVisible_set(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HeadingsVisible_get")]
+  public static extern bool HeadingsVisible_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ActiveSheet_set")]
+  public static extern void ActiveSheet_set(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ActiveSheet_get")]
+  public static extern int ActiveSheet_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSheetsCount")]
+  public static extern int GetSheetsCount();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSheetInfo")]
+  public static extern IntPtr GetSheetInfo(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_SheetInfo")]
+  public static extern void delete_SheetInfo(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SheetInfo_Name_get", CharSet=CharSet.Unicode)]
+  public static extern string SheetInfo_Name_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsSheetHidden")]
+  public static extern bool IsSheetHidden(int jarg1);
 }
 
 }

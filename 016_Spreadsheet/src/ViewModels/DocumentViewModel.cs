@@ -1,0 +1,45 @@
+using System.ComponentModel;
+using ExcelLibInterop;
+
+namespace Spreadsheet.ViewModels
+{
+    /// <summary>
+    /// The view settings of the open workbook that the engine keeps: whether the grid lines and the row and column
+    /// headings show (a PDF export follows them).
+    /// </summary>
+    public class DocumentViewModel : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public bool AreGridlinesVisible
+        {
+            get => ExcelLib.GridlinesVisible;
+            set
+            {
+                if (ExcelLib.GridlinesVisible != value)
+                {
+                    ExcelLib.GridlinesVisible = value;
+                    OnPropertyChanged(nameof(AreGridlinesVisible));
+                }
+            }
+        }
+
+        public bool AreHeadingsVisible
+        {
+            get => ExcelLib.HeadingsVisible;
+            set
+            {
+                if (ExcelLib.HeadingsVisible != value)
+                {
+                    ExcelLib.HeadingsVisible = value;
+                    OnPropertyChanged(nameof(AreHeadingsVisible));
+                }
+            }
+        }
+
+        private void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
