@@ -1,13 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Windows;
 using OfficeSuite.Bootstrapper;
-using SpreadsheetApp.DIConfig;
 
 namespace SpreadsheetApp
 {
     /// <summary>
-    /// Starts the spreadsheet: registers its services, creates the workbook view models' manager and shows the main window.
+    /// Starts the spreadsheet: creates the workbook view models' manager and runs its App, which registers the services
+    /// and shows the main window on its window view model.
     /// </summary>
     class Bootstrapper : BootstrapperBase
     {
@@ -31,12 +30,10 @@ namespace SpreadsheetApp
 
         protected override void RunApp()
         {
-            var app = new Application();
-            DependencyConfig.Setup();
             ViewModelsManager = new MainViewModelsManager();
-            var window = new ExcelWindow { DataContext = new ExcelWindowViewModel() };
-            window.Loaded += (sender, e) => OnLoadingCompleted();
-            app.Run(window);
+            var app = new App(ViewModelsManager);
+            app.LoadingCompleted += (sender, e) => OnLoadingCompleted();
+            app.Run();
         }
 
         protected override int ShowSplashScreen()

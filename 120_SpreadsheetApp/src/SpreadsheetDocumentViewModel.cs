@@ -38,7 +38,7 @@ namespace SpreadsheetApp
         /// file.
         /// </summary>
         bool active = true;
-        public SpreadsheetDocumentViewModel(DocumentViewModelDependencies documentViewModelParams) : base(documentViewModelParams, true)
+        public SpreadsheetDocumentViewModel(DocumentViewModelDependencies documentViewModelParams) : base(documentViewModelParams)
         {
             excelModel = ViewModelsFactory.MainModel; 
             AttachListeners();

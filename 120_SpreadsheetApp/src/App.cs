@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Windows;
+using MiraLor;
+using MiraLor.CommandLine.Commands;
+using MiraLor.Controls.Dialogs.TipOfTheDay;
+using MiraLor.LockedFeatures;
+using MiraLor.ViewModels;
+using Spreadsheet.LockedFeatures;
+using Spreadsheet.ViewModels;
+using SpreadsheetApp.DIConfig;
+
+namespace SpreadsheetApp
+{
+    /// <summary>
+    /// The spreadsheet's application, on 104's OfficeDocumentApplication: its start registers the services
+    /// (DependencyConfig) and the spreadsheet's localizer, then shows ExcelWindow on the ExcelWindowViewModel that it
+    /// makes from the window view model's parameters and the Bootstrapper's MainViewModelsManager, and runs the start
+    /// command of the program's arguments (104's StartupCommandFactory: a file given opens in the window, else the file
+    /// menu shows).
+    /// </summary>
+    public class App : OfficeDocumentApplication
+    {
+        private readonly MainViewModelsManager viewModelsManager;
+        private readonly ExcelRelatedFeatures relatedFeatures = new ExcelRelatedFeatures();
+        private ILockedFeatures lockedFeatures;
+
+        internal App(MainViewModelsManager viewModelsManager) : base(PathConstants.SheetsSettingFile, "OfficeSuite Sheets")
+        {
+            this.viewModelsManager = viewModelsManager;
+        }
+
+        public override ILockedFeatures LockedFeatures => lockedFeatures ??= new ExcelLockedFeatures(relatedFeatures);
+
+        public override ITipsOfTheDay TipsOfTheDay => new ExcelTipsOfTheDay(relatedFeatures);
+
+        protected override string[] TemplateExtensions { get; } = { ".xltx", ".xlt", ".xltm" };
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            DependencyConfig.Setup();
+            ViewModelsFactory.Initialize();
+            SetApplicationID(ApplicationID.Sheets);
+            SetApplicationName("OfficeSuite Sheets");
+            base.OnStartup(e);
+        }
+
+        protected override MSFactoryCreater CreateMSFactoryCreater() => new ExcelFactoryCreator();
+
+        protected override MSWindow CreateWindow() => new ExcelWindow();
+
+        protected override OfficeWindowViewModel CreateViewModel(IWindowViewModelParams windowViewModelParams) => new ExcelWindowViewModel(windowViewModelParams, viewModelsManager);
+
+        protected override IStartupCommand CreateStartupCommand(Dictionary<string, string> arguments, MSWindow window)
+        {
+            return new StartupCommandFactory(window, Messenger).Create(arguments);
+        }
+    }
+}
