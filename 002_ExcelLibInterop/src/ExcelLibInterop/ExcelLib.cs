@@ -204,6 +204,13 @@ public partial class ExcelLib {
     bool ret = ExcelLibPINVOKE.IsSheetHidden(index);
     return ret;
   }
+
+  public static bool GetPersonInfo(global::System.Guid id, ref PersonInfoUI info) {
+    global::System.IntPtr cPtr;
+    bool ret = ExcelLibPINVOKE.GetPersonInfo(id, out cPtr);
+    info = (cPtr == global::System.IntPtr.Zero) ? null : new PersonInfoUI(cPtr, true);
+    return ret;
+  }
 }
 
 }

@@ -293,6 +293,15 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsSheetHidden")]
   public static extern bool IsSheetHidden(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPersonInfo")]
+  public static extern bool GetPersonInfo(Guid jarg1, out IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_PersonInfoUI")]
+  public static extern void delete_PersonInfoUI(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PersonInfoUI_displayName_get", CharSet=CharSet.Unicode)]
+  public static extern string PersonInfoUI_displayName_get(HandleRef jarg1);
 }
 
 }

@@ -4,12 +4,14 @@ using ExcelLibInterop;
 namespace Spreadsheet.ViewModels
 {
     /// <summary>
-    /// The view settings of the open workbook that the engine keeps: whether the grid lines and the row and column
-    /// headings show (a PDF export follows them).
+    /// The open workbook's view: its sheets (SheetsViewModel, which the commands reach through it), and the view settings
+    /// that the engine keeps, whether the grid lines and the row and column headings show (a PDF export follows them).
     /// </summary>
     public class DocumentViewModel : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public SheetsViewModel SheetsViewModel { get; } = new SheetsViewModel();
 
         public bool AreGridlinesVisible
         {

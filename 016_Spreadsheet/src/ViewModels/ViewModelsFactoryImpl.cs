@@ -35,7 +35,7 @@ namespace Spreadsheet.ViewModels
         public FormulaBoxViewModel FormulaBoxViewModel => Get(() => new FormulaBoxViewModel());
         public FontFormatRibbonViewModel FontFormatViewModel => Get(() => new FontFormatRibbonViewModel(), vm => vm.Initialize(MainModel), vm => vm.Shutdown(MainModel));
         public Ribbon.NumberFormatRibbonViewModel NumberFormatRibbonViewModel => Get(() => new Ribbon.NumberFormatRibbonViewModel());
-        public SheetsViewModel SheetsViewModel => Get(() => new SheetsViewModel());
+        public SheetsViewModel SheetsViewModel => DocumentViewModel.SheetsViewModel;
         public SelectionViewModel SelectionViewModel => Get(() => new SelectionViewModel());
         public UndoRedoViewModel UndoRedoViewModel => Get(() => new UndoRedoViewModel());
         public ZoomViewModel ZoomViewModel => Get(() => new ZoomViewModel());

@@ -4,19 +4,14 @@ using MiraLor.ViewModels;
 using OfficeSuite.Wpf.Controls.Comments;
 using Prism.Mvvm;
 using Spreadsheet.Utils;
-using Spreadsheet.ViewModels.DbManager;
-using Spreadsheet.ViewModels.Ribbon.Data;
 using Spreadsheet.ViewModels.SideBars;
-using Spreadsheet.Views.SideBars;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using OfficeSuite;
-using Spreadsheet.Views.Dialogs;
 using OfficeSuite.Localization.Resources;
-using DocumentLibrary.PivotTables.V2;
 
 namespace Spreadsheet.ViewModels.ThreadedComments
 {
@@ -43,7 +38,7 @@ namespace Spreadsheet.ViewModels.ThreadedComments
                     // document yet.
                     _authorModel.Name = officeWindowViewModel?.Document != null ? officeWindowViewModel.Document.CurrentAuthor : "???";
                     _authorModel.Description = _authorModel.Name;
-                    _authorModel.Type = AuthorType.WindowsUser;
+                    _authorModel.Type = AuthorType.Windows;
                 }
                 return _authorModel;
             }
@@ -87,7 +82,7 @@ namespace Spreadsheet.ViewModels.ThreadedComments
                     {
                         return "???";
                     }
-                    _authors.TryAdd(id, personInfo);
+                    _authors[id] = personInfo;
                 }
                 displayName = personInfo.displayName;
             }
