@@ -95,7 +95,7 @@ namespace PDFEditorApp.DIConfig
         {
             var services = ServiceScope.CreateApplicationScope().Services;
 
-            services.RegisterCommonDependencies(ProcessType.Editor);
+            services.RegisterCommonDependencies(ProcessType.PdfEditor);
             services.RegisterPdfCommonServices();
 
             // The deployment type is read during this call and fixes which purchase, in-app,
@@ -137,7 +137,7 @@ namespace PDFEditorApp.DIConfig
             services.AddTransient<IOneOffDownloadUrlConfigProvider, PdfExtraTagManagerConfigProvider>();
             services.AddTransient<IHelpCenterConfigProvider, PdfExtraTagManagerConfigProvider>();
             services.AddTransient<IWebView2CartConfigProvider, PdfExtraTagManagerConfigProvider>();
-            services.AddTransient<IInAppsWithDisabledTrialConfigProvider, PdfExtraTagManagerConfigProvider>();
+            services.AddTransient<OfficeSuite.TagManager.PDFExtra.IInAppsWithDisabledTrialConfigProvider, PdfExtraTagManagerConfigProvider>();
             services.AddTransient<IABTestGroup, PdfExtraTagManagerConfigProvider>();
             services.AddTransient<IRateUsConfigurationProvider, PdfExtraTagManagerConfigProvider>();
             services.AddTransient<ILongTermFreeUserPromoConfigProvider, PdfExtraTagManagerConfigProvider>();
@@ -175,7 +175,7 @@ namespace PDFEditorApp.DIConfig
             services.RegisterRecentFilesRepository();
             services.AddTransient<IProductNameProvider, PdfEditorProductNameProvider>();
             services.AddTransient<ISurveyDuringUsageDisplayManager, DisabledSurveyDuringUsageDisplayManager>();
-            services.AddTransient<IEmailConsentDialogProvider, PdfEmailConsentDialogProvider>();
+            services.AddTransient<IEmailConsentDialogProvider, EmailConsentDialogProvider>();
         }
 
         /// <summary>
