@@ -1,11 +1,11 @@
 using CommonServiceLocator;
 using Microsoft.Web.WebView2.Core;
 using QuareFen.Wpf.Controls;
-using MiraLor= QuareFen;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using PDFEditorApp.Controls.PdfViewer;
 using PDFEditorApp.Utils;
 
 namespace PDFEditorApp.Controls

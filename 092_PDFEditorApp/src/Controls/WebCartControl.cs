@@ -203,7 +203,7 @@ namespace PDFEditorApp.Controls
                 // Subscribed so OnAppExit can delete the browser's user data folder on shutdown.
                 Application.Current.Exit += OnAppExit;
 
-                CoreWebView2Environment env = await CoreWebView2Environment.CreateAsync(null, WebCartManager.UserDataFolder, null);
+                CoreWebView2Environment env = await CoreWebView2Environment.CreateAsync(null, ServiceLocator.Current.GetInstance<IWebViewFolder>().UserDataFolder, null);
 
                 await webView2.EnsureCoreWebView2Async(env);
 

@@ -86,8 +86,8 @@ namespace PDFEditorApp.LockedFeatures
             AddFeature("Edit Link", "EditTextAndImagesPremiumFeatureDialogTitle", EditPdfExtraMsgKey, "PDFEditTextImages", relatedFeatures.GetRelatedFeatures("Edit Link"));
             // Print and RemoveWatermark share one prompt and the "Print" related features, and
             // differ only in the sixth argument, true here and false for RemoveWatermark.
-            AddFeature("Print", "PrintDocumentPremiumFeatureDialogTitle", PdfExtraPrintDocumentMsgKey, PdfExtraWatermarkImageSource, relatedFeatures.GetRelatedFeatures("Print"), true);
-            AddFeature("RemoveWatermark", "PrintDocumentPremiumFeatureDialogTitle", PdfExtraPrintDocumentMsgKey, PdfExtraWatermarkImageSource, relatedFeatures.GetRelatedFeatures("Print"), false);
+            AddFeature("Print", "PrintDocumentPremiumFeatureDialogTitle", PdfExtraPrintDocumentMsgKey, PdfExtraWatermarkImageSource, relatedFeatures.GetRelatedFeatures("Print"), continueOnCancel: true);
+            AddFeature("RemoveWatermark", "PrintDocumentPremiumFeatureDialogTitle", PdfExtraPrintDocumentMsgKey, PdfExtraWatermarkImageSource, relatedFeatures.GetRelatedFeatures("Print"), continueOnCancel: false);
             AddFeature("Quick Sign", "QuickSignPremiumFeatureDialogTitle", QuickSignMsgKey, "QuickSignPremiumFeature", relatedFeatures.GetRelatedFeatures("Quick Sign"));
             AddFeature("Create Blank Document", CreatePdfTitleKey, CreatePdfMsgKey, CreatePdfImageSource, relatedFeatures.GetRelatedFeatures("Create Blank Document"));
             AddFeature("Create From Clipboard", CreatePdfTitleKey, CreatePdfMsgKey, CreatePdfImageSource, relatedFeatures.GetRelatedFeatures("Create From Clipboard"));
@@ -97,7 +97,7 @@ namespace PDFEditorApp.LockedFeatures
             AddFeature("Combine Files", CombineFilesTitleKey, CombineFilesMsgKey, CombineFilesImageSource, relatedFeatures.GetRelatedFeatures("Combine Files"));
             // The seventh argument is true here, as it is for Forms, Translate and every
             // conversion feature.
-            AddFeature("Convert Documents To Pdf", ConvertDocumentsToPdfTitleKey, ConvertDocumentsToPdfMsgKey, ConvertDocumentsToPdfImageSource, relatedFeatures.GetRelatedFeatures("Convert Documents To Pdf"), false, true);
+            AddFeature("Convert Documents To Pdf", ConvertDocumentsToPdfTitleKey, ConvertDocumentsToPdfMsgKey, ConvertDocumentsToPdfImageSource, relatedFeatures.GetRelatedFeatures("Convert Documents To Pdf"), continueOnCancel: false, isUltimate: true);
             AddFeature("Delete All Annotations", "DeleteAllAnnotationsPremiumFeatureDialogTitle", DeleteAllAnnotationsMsgKey, "DeleteAllAnnotations", relatedFeatures.GetRelatedFeatures("Delete All Annotations"));
             AddConvertFeature("Export To Image");
             AddFeature("Flatten", "FlattenPremiumFeatureDialogTitle", FlattenMsgKey, "PDFFlatten", relatedFeatures.GetRelatedFeatures("Flatten"));
@@ -111,9 +111,9 @@ namespace PDFEditorApp.LockedFeatures
             AddFeature("Crop", "EditPagesPremiumFeatureDialogTitle", PdfExtraEditPagesMsgKey, "PDFEditPages", relatedFeatures.GetRelatedFeatures("Edit Pages"));
             AddFeature("SetPageSize", "EditPagesPremiumFeatureDialogTitle", PdfExtraEditPagesMsgKey, "PDFEditPages", relatedFeatures.GetRelatedFeatures("Edit Pages"));
 
-            AddFeature("Forms", EditFormsTitleKey, EditFormsMsgKey, EditFormsImageSource, relatedFeatures.GetRelatedFeatures("Forms"), false, true);
+            AddFeature("Forms", EditFormsTitleKey, EditFormsMsgKey, EditFormsImageSource, relatedFeatures.GetRelatedFeatures("Forms"), continueOnCancel: false, isUltimate: true);
 
-            AddFeature("Translate", "TranslatePDFTitleKey", TranslatePDFExtraMsgKey, "TranslatePDFLockedFeature", relatedFeatures.GetRelatedFeatures("Translate"), false, true);
+            AddFeature("Translate", "TranslatePDFTitleKey", TranslatePDFExtraMsgKey, "TranslatePDFLockedFeature", relatedFeatures.GetRelatedFeatures("Translate"), continueOnCancel: false, isUltimate: true);
 
             AddConvertFeature("Export to PDF/A");
             AddConvertFeature("Export to AI");
@@ -139,7 +139,7 @@ namespace PDFEditorApp.LockedFeatures
         /// </summary>
         private void AddConvertFeature(string feature)
         {
-            AddFeature(feature, ConvertPdfExtraTitleKey, ConvertPdfExtraMsgKey, "PDFConvertDocument", relatedFeatures.GetRelatedFeatures(feature), false, true);
+            AddFeature(feature, ConvertPdfExtraTitleKey, ConvertPdfExtraMsgKey, "PDFConvertDocument", relatedFeatures.GetRelatedFeatures(feature), continueOnCancel: false, isUltimate: true);
         }
     }
 
@@ -259,7 +259,7 @@ namespace PDFEditorApp.LockedFeatures
                     // from a running counter, every tip after this one shifts by one key depending
                     // on the result, e.g. the Bookmarks tip is key 9 with the download tip and key
                     // 8 without it.
-                    if (!new InstallationChecker().IsAnyOfficeSuiteInstalled() && !DeploymentTypeDetector.DeploymentType.IsMicrosoftStore())
+                    if (!new InstallationChecker(new MiraLor.Utils.QuarefenRegistries()).IsAnyOfficeSuiteInstalled() && !DeploymentTypeDetector.DeploymentType.IsMicrosoftStore())
                     {
                         tips[++i] = () => new DownloadOfficeSuiteTipOfTheDayViewModel();
                     }
