@@ -1,5 +1,6 @@
 using System;
 using PDFEditorApp.TagManager;
+using MiraLor.Dialogs;
 using MiraLor.Dialogs.ViewModels;
 using MiraLor.TagManager.Providers;
 using QuareFen.Core.Contracts.Interfaces;
