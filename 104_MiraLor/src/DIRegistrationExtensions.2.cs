@@ -122,6 +122,8 @@ namespace MiraLor
             // Runs before everything else in this method, so the library-level services exist when
             // the registrations below are resolved.
             RegisterCommonLibraryDependencies(services, processType);
+            // The document applications look their strings up through this at start (OfficeDocumentApplication).
+            services.AddLocalizations(new IResourceManager[] { new SharedResourceManager(), new InternationalResourceManager() });
 
             services.AddSingleton<IAppInstallStateChecker, MiraLor.Installations.InstallationChecker>();
             services.AddSingleton<Prism.Events.IEventAggregator, Prism.Events.EventAggregator>();

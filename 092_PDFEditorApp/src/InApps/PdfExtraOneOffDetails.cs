@@ -28,10 +28,10 @@ namespace PDFEditorApp.InApps
         {
             if (oneOffEdition == PdfEditorOneOffFeatures.CurrentOneOffFeature)
             {
-                return "PDF Extra 2021";
+                return "PDF Editor 2021";
             }
 
-            return PdfEditorOneOffFeatures.PreviousOneOffFeatures.Contains(oneOffEdition) ? "PDF Extra 2019" : string.Empty;
+            return PdfEditorOneOffFeatures.PreviousOneOffFeatures.Contains(oneOffEdition) ? "PDF Editor 2019" : string.Empty;
         }
 
         public string GetDownloadUrl(string oneOffEdition)

@@ -7,6 +7,6 @@ public class PdfEditorProductNameProvider : IProductNameProvider
 {
     public string GetName()
     {
-        return "PDFExtraWindows";
+        return "PDFEditorWindows";
     }
 }
