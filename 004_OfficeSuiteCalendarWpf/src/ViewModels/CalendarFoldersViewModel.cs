@@ -3,13 +3,17 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
+using MiraLor;
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Calendar.Controls.Wpf;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.Controls.TreeView;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Wpf.Data;
+using OfficeSuite.Calendar.Wpf.Extensions;
 using OfficeSuite.Calendar.Wpf.Models;
+using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
@@ -19,7 +23,6 @@ using OfficeSuite.Organizer.Core.Colors;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Wpf.Colors;
 using OfficeSuite.Organizer.Wpf.Controls.ScheduleView.Services;
 using OfficeSuite.Organizer.Wpf.Controls.TreeView;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
@@ -56,7 +59,7 @@ public class CalendarFoldersViewModel : CalendarBaseViewModel
         // code also moves the tree selection. Casting to CalendarTreeViewDataSource means the
         // factory must return that type for AccountType.Calendar.
         bindings.Add(dataSource.BindProperty(p => p.SelectedCalendarAccountItemViewModel)
-            .ToProperty(this, p => p.SelectedItem, Mode.TwoWayStrict));
+            .ToProperty(this, p => p.SelectedItem, Mode.TwoWay));
         // A weak handler lets the application hold this subscriber without keeping it alive.
         WeakEventManager<IApplication, AccountEventArgs>.AddHandler(application, "AccountRemoving", this.Application_AccountRemoving);
     }

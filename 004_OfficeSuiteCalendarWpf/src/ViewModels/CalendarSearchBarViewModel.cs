@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using QuareFen.Localization.Resources;
 using OfficeSuite.Calendar.Core;
-using OfficeSuite.Calendar.Domain.Queries;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Mail.QueryLanguage;
 using OfficeSuite.Mail.QueryLanguage.Calendar;

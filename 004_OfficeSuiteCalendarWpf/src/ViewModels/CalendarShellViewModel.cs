@@ -1,10 +1,8 @@
 #region Using Directives
 
 using MiraLor.Utils.Analytics;
-using MiraLor.Utils.Win;
 
 using OfficeSuite.Calendar.Core;
-using OfficeSuite.Calendar.Core.Models.Notifications;
 using OfficeSuite.Calendar.Wpf.Controls.TreeView;
 using OfficeSuite.Calendar.Wpf.DragDrop;
 using OfficeSuite.Calendar.Wpf.Properties;
@@ -24,11 +22,9 @@ using OfficeSuite.Organizer.Wpf.Configuration;
 using OfficeSuite.Organizer.Wpf.Controls.ScheduleView.ViewDefinitions;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Enums;
-using OfficeSuite.Organizer.Wpf.Mail;
 using OfficeSuite.Organizer.Wpf.Models;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using OfficeSuite.Organizer.Wpf.Models.Notifications.Mail;
-using OfficeSuite.Organizer.Wpf.Properties;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.ViewModels.Base;
 
@@ -48,7 +44,6 @@ using Fluent;
 
 using QuareFen.Localization;
 
-using OfficeSuite.Calendar.Wpf.Controls.Flyout;
 
 using Prism.Mvvm;
 
@@ -56,20 +51,15 @@ using Prism.Mvvm;
 using QuareFen;
 using QuareFen.Configuration;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Wpf.Bindings;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
 using QuareFen.Wpf.InteractionRequest;
 
 using OfficeSuite.Calendar.Wpf.Properties;
-using OfficeSuite.Framework.Contract.Bindings;
-using OfficeSuite.Mail.Cef.Outlook;
 using OfficeSuite.Organizer.Wpf.Configuration;
 using OfficeSuite.Organizer.Wpf.Core;
-using OfficeSuite.Organizer.Wpf.Mail;
 
-using System.Runtime.InteropServices.JavaScript;
 using System.Windows.Threading;
 
-using QuareFen.Wpf.Extensions;
 
 using OfficeSuite.DragAndDrop.Wpf.Utils;
 using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
@@ -645,7 +635,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
                 {
                     // Proposing a new time opens a dialog instead of sending a response right
                     // away.
-                    if (notification.ResponseType == InviteeResponsePreference.ProposeNewTime)
+                    if (notification.ResponseType == InviteeResponsePreference.EditResponse)
                     {
                         this.ReplyToEventInteraction.RaiseAsync(notification).Forget(logger);
                         
@@ -661,21 +651,21 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
                                 data.Account,
                                 data.EventId,
                                 data.RecurrenceId,
-                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponseNow);
+                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponse);
                             break;
                         case AppointmentInviteeStateType.TentativelyAccepted:
                             this.calendarApplication.TentativeAcceptInvitationByEventId(
                                 data.Account,
                                 data.EventId,
                                 data.RecurrenceId,
-                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponseNow);
+                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponse);
                             break;
                         case AppointmentInviteeStateType.Declined:
                             this.calendarApplication.DeclineInvitationByEventId(
                                 data.Account,
                                 data.EventId,
                                 data.RecurrenceId,
-                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponseNow);
+                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponse);
                             break;
                     }
                 }

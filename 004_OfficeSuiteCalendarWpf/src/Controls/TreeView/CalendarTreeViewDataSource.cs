@@ -76,7 +76,7 @@ namespace OfficeSuite.Calendar.Wpf.Controls.TreeView
                             // With no calendar accounts at all, the selection stays unchanged.
                             if (firstAccount != null)
                             {
-                                var rootViewModelID = firstAccount.Root.ViewModel.Id;
+                                var rootViewModelID = ((AccountItemNode)firstAccount.Root).ViewModel.Id;
                                 var newNode = firstAccount.FindNode(rootViewModelID);
                                 SelectedItem = newNode;
                             }
@@ -127,7 +127,7 @@ namespace OfficeSuite.Calendar.Wpf.Controls.TreeView
         public CalendarAccountItemViewModel GetRoot(Account account)
         {
             var accountDataSource = accountDataSources.OfType<CalendarAccountItemsDataSource>().FirstOrDefault(ds => ds.Account.Account == account);
-            return accountDataSource?.Root?.ViewModel as CalendarAccountItemViewModel;
+            return (accountDataSource?.Root as AccountItemNode)?.ViewModel as CalendarAccountItemViewModel;
         }
     }
 }
