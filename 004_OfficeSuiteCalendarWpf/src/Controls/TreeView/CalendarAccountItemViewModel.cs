@@ -79,12 +79,12 @@ public abstract class CalendarAccountItemViewModel : AccountItemViewModel
         // The server sync is started only when the local update reports a change.
         if (CalendarAccount.Folders.UpdateFolder(folder as Folder))
         {
-            ExecuteCommandQueue();
+            CalendarAccount.Commands.ExecuteSyncFolderClientToServerAsync(folder.Id, ExecutionPriority.Foreground).Forget(Logger);
         }
     }
 
     protected override void ExecuteCommandQueue()
     {
-        CalendarAccount.Commands.SyncClientToServerAsync(ExecutionPriority.Foreground).Forget(Logger);
+        CalendarAccount.Commands.ExecuteSyncFolderClientToServerAsync(Id, ExecutionPriority.Foreground).Forget(Logger);
     }
 }

@@ -108,7 +108,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 
         private void OnCopyCommandExecuted()
         {
-            CopySingle();
+            Copy(new SharpTreeNode[] { this });
         }
 
         private bool OnCopyCommandCanExecute()
@@ -223,8 +223,8 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
             {
                 // The check is cleared before the confirmation prompt, so it stays cleared even if
                 // the user cancels.
-                IsChecked = false;
-                if (AskForConfirmation(TreeEventType.ConfirmDelete, folderViewModel.Name))
+                ViewModel.IsChecked = false;
+                if (AskForConfirmation(TreeEventType.DeleteContactsFolderPermanently, folderViewModel.Name))
                 {
                     var folderNodes = new List<ContactsFolderViewModel>();
                     folderNodes.Add(folderViewModel);
@@ -236,7 +236,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 
                     TreeObserver.OnNext(new TreeEventArgs
                     {
-                        EventType = TreeEventType.RemoveItem,
+                        EventType = TreeEventType.ContactsFolderDeleted,
                         Data = this
                     });
                 }
@@ -273,7 +273,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 
                     TreeObserver.OnNext(new TreeEventArgs
                     {
-                        EventType = TreeEventType.Paste,
+                        EventType = TreeEventType.PasteContactsFolder,
                         Data = new ContactsPasteData
                         {
                             SourceNodeData = sourceNodeData,
@@ -298,7 +298,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 
                     TreeObserver.OnNext(new TreeEventArgs
                     {
-                        EventType = TreeEventType.Paste,
+                        EventType = TreeEventType.PasteContactsFolder,
                         Data = new ContactsPasteData
                         {
                             SourceNodeData = sourceNodeData,
@@ -357,7 +357,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
             clipboard.Clear();
             TreeObserver.OnNext(new TreeEventArgs
             {
-                EventType = TreeEventType.FolderCopyFail,
+                EventType = TreeEventType.CopiedContactsFolderNotFound,
                 Data = sourceNodeName
             });
         }

@@ -70,7 +70,7 @@ public abstract class ContactsAccountItemViewModel : AccountItemViewModel
         if (sync)
         {
             // The sync is started and not awaited, and failures go only to the logger.
-            ContactsAccount.Commands.ExecuteSyncFolderClientToServerAsync(folder.Id).Forget(Logger);
+            ContactsAccount.Commands.ExecuteSyncFolderClientToServerAsync(folder.Id, ExecutionPriority.Foreground).Forget(Logger);
         }
 
         return this.ContactsAccount.Folders.GetFolder(folder.Id);
@@ -96,7 +96,7 @@ public abstract class ContactsAccountItemViewModel : AccountItemViewModel
         // The server sync is started only when the local update reports a change.
         if (this.ContactsAccount.Folders.UpdateFolder(folder as Folder))
         {
-            ContactsAccount.Commands.ExecuteSyncFolderClientToServerAsync(folder.Id).Forget(Logger);
+            ContactsAccount.Commands.ExecuteSyncFolderClientToServerAsync(folder.Id, ExecutionPriority.Foreground).Forget(Logger);
         }
     }
 
@@ -122,7 +122,7 @@ public abstract class ContactsAccountItemViewModel : AccountItemViewModel
 
     protected override void ExecuteCommandQueue()
     {
-        ContactsAccount.Commands.ExecuteSyncFolderClientToServerAsync(Id);
+        ContactsAccount.Commands.ExecuteSyncFolderClientToServerAsync(Id, ExecutionPriority.Foreground);
     }
 
     /// <summary>

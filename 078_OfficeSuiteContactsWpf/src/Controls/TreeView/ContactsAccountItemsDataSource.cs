@@ -167,7 +167,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
         {
             // Folders the base would hide stay hidden; folders whose names are hidden from the UI
             // are left out as well.
-            return base.ShouldShowInTreeView(folder) && !FolderExtensions.IsHiddenFromUiFolderName(folder.Name);
+            return base.ShouldShowInTreeView(folder) && !folder.Name.IsHiddenFromUiFolderName();
         }
 
         public override bool IsFolderDefaultItem(IFolder folder)

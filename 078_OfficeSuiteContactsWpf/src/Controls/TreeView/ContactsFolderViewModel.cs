@@ -4,6 +4,7 @@ using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Wpf.Controls.TreeView;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
@@ -108,7 +109,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 			// The folder is removed locally first, then the server sync runs without being
 			// awaited; its errors go to the logger only.
 			ContactsAccount.Folders.DeleteFolder(Id);
-			ContactsAccount.Commands.ExecuteSyncFolderClientToServerAsync(Id).Forget(Logger);
+			ContactsAccount.Commands.ExecuteSyncFolderClientToServerAsync(Id, ExecutionPriority.Foreground).Forget(Logger);
 		}
 	}
 }
