@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Core.TableModels;
 using OfficeSuite.Organizer.Wpf.Core;
 
 namespace OfficeSuite.Contacts.Wpf

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Core.TableModels;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Interfaces;
 using OfficeSuite.Storage.Translators;
