@@ -17,6 +17,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
+using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
 using CommonServiceLocator;
 using Microsoft.Win32;
 using QuareFen.Core.Contracts.Interfaces;

@@ -14,7 +14,9 @@ namespace PDF.Controls
     /// <summary>
     /// Allow inserted annotation to overlap with existing annotation
     /// </summary>
-    OverlapExistingAnnotations = 4
+    OverlapExistingAnnotations = 4,
+    PersistentContextMenu = 8,
+    InteractiveEditor = 16
   }
 
   public enum AnnotationsMode

@@ -169,6 +169,8 @@ namespace PDF.Controls
                     return;
             }
 
+            if (m_docListener != null && Dispatcher.Invoke(() => m_docListener.OnJSBeep(type)))
+                return;
             // The type is ignored. The sound plays on the calling thread, without dispatching.
             SystemSounds.Beep.Play();
         }
@@ -386,6 +388,9 @@ namespace PDF.Controls
                 if (m_bCancelled)
                     return 0;
             }
+            int listenerResult = m_docListener?.OnJSAlert(message, icon, type, title) ?? 0;
+            if (listenerResult != 0)
+                return listenerResult;
             // Any type other than 1 to 3, including 0, shows only OK.
             MessageBoxButton buttons = MessageBoxButton.OK;
 

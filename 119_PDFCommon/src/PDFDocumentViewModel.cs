@@ -45,7 +45,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Annotation = PDF.Controls.Annotations.Annotation;
+using Annotation = PDF.Annotation;
 using Page = PDF.Page;
 
 namespace PDFCommon
@@ -921,7 +921,7 @@ namespace PDFCommon
 			try
 			{
 				document = await PagedDocument.OpenAsync(path, DocumentEnvironment.CreateEnvironment(
-					PDFMainWindow.Environment, cachedir, false));
+					PDFApplication.Environment, cachedir, false));
 			}
 			catch (Exception ex)
 			{

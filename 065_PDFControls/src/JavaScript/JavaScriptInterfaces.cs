@@ -36,6 +36,12 @@ namespace PDF.Controls.JavaScript
     public interface IJSEngineDocListener
     {
         void OnJSGoToPage(int pageNumber);
+        /// <summary>
+        /// Called on the dispatcher thread. A listener that plays the beep answers true, one that shows the alert
+        /// answers the engine's result (1 to 4); otherwise the callback does it itself.
+        /// </summary>
+        bool OnJSBeep(int type);
+        int OnJSAlert(string message, int icon, int type, string title);
     }
 
     public interface IJSEngineInfoProvider

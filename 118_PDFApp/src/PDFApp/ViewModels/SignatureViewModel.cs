@@ -5,10 +5,10 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using MiraLor.BrivoVia;
 using PDF;
-using PDFApp.Stamps;
-using CloudDrawingsStorage = PDFApp.Stamps.SyncedDrawingsStorage;
+using PDFCommon.Stamps;
+using CloudDrawingsStorage = PDFCommon.Stamps.SyncedDrawingsStorage;
 
-namespace PDFApp.ViewModels
+namespace PDFCommon.ViewModels
 {
 	/// <summary>
 	/// Lists the stored handwritten signatures for a submenu, refreshing them from local storage
