@@ -97,7 +97,7 @@ internal class GroupHeaderTextConverterHelper
         else if (group is UnreadGroup)
         {
             // The group is named Unread, yet a set Read flag picks the "read" header.
-            if (group.CombinedFlags.HasFlag(MailMessageFlags.Read))
+            if (group.CombinedFlags.HasFlag(MailMessageFlags.Seen))
             {
                 return localization.Localize("OSM_MailListView_UnreadGroup_ReadHeaderText");
             }

@@ -1,4 +1,5 @@
 using OfficeSuite.Mail.Wpf.CollectionView.Groups;
+using OfficeSuite.Organizer.Wpf.CollectionView.Groups;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Wpf.Comparers;
-using OfficeSuite.Storage.Interop;
 
 namespace OfficeSuite.Mail.Wpf.CollectionView.Comparers
 {

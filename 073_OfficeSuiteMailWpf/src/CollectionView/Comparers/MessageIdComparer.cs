@@ -1,6 +1,7 @@
 using System;
 using OfficeSuite.Mail.Storage.Entities;
-using OfficeSuite.Storage.Enums;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Wpf.Comparers;
 
 namespace OfficeSuite.Mail.Wpf.CollectionView.Comparers
 {

@@ -16,7 +16,7 @@ namespace OfficeSuite.Mail.Wpf.CollectionView.Comparers
         {
             // Ordered by the Read flag: ascending puts unread messages, where it is false, before
             // read ones.
-            return x.CombinedFlags.HasFlag(MailMessageFlags.Read).CompareTo(y.CombinedFlags.HasFlag(MailMessageFlags.Read));
+            return x.CombinedFlags.HasFlag(MailMessageFlags.Seen).CompareTo(y.CombinedFlags.HasFlag(MailMessageFlags.Seen));
         }
     }
 }

@@ -28,13 +28,13 @@ namespace OfficeSuite.Mail.Wpf.CollectionView.Groups
 		{
 			// Unread is expressed as the absence of the Read bit, which is the opposite of how the
 			// draft and flag groups work.
-			base.OriginalFlags = unread ? Mail.Common.Enums.MailMessageFlags.None : Mail.Common.Enums.MailMessageFlags.Read;
+			base.OriginalFlags = unread ? Mail.Common.Enums.MailMessageFlags.None : Mail.Common.Enums.MailMessageFlags.Seen;
 		}
 
 		public override bool Contains(MailMessageSummaryLight item)
 		{
-			var BaseCombinedHasRead = CombinedFlags.HasFlag(Mail.Common.Enums.MailMessageFlags.Read);
-			var ItemCombinedHasRead = item.CombinedFlags.HasFlag(Mail.Common.Enums.MailMessageFlags.Read);
+			var BaseCombinedHasRead = CombinedFlags.HasFlag(Mail.Common.Enums.MailMessageFlags.Seen);
+			var ItemCombinedHasRead = item.CombinedFlags.HasFlag(Mail.Common.Enums.MailMessageFlags.Seen);
 
 			// Only the Read bit decides membership.
 			return BaseCombinedHasRead.CompareTo(ItemCombinedHasRead) == 0;
