@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Wpf.Dialogs;
-using QuareFen.Wpf.HelperClasses;
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Controls.Wpf.SharpTreeView;
 using OfficeSuite.DragAndDrop.Wpf;
@@ -28,7 +27,6 @@ using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Setup;
 using OfficeSuite.Organizer.Wpf.Threading;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
-using OfficeSuite.Organizer.Wpf.Windows.Views;
 using AsyncOperationType = OfficeSuite.Organizer.Wpf.Threading.AsyncOperationType;
 using DropOptions = OfficeSuite.Organizer.Wpf.Controls.TreeView.DropOptions;
 using ILogger = OfficeSuite.Framework.ILogger;
@@ -167,7 +165,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
         {
             var node = this;
 
-            if (AskForConfirmation(TreeEventType.EmptyTrash, ViewModel.Name))
+            if (AskForConfirmation(TreeEventType.EmptyTrashFolderConfirmation, ViewModel.Name))
             {
                 MailFolderViewModel viewModel = node.ViewModel as MailFolderViewModel;
                 Children.Remove(node);
@@ -259,7 +257,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
         {
             bool result = false;
 
-            if (ViewModel is MailFolderViewModel viewModel && AskForConfirmation(TreeEventType.DeletePermanently, ViewModel.Name))
+            if (ViewModel is MailFolderViewModel viewModel && AskForConfirmation(TreeEventType.DeleteMailFolderPermanently, ViewModel.Name))
             {
                 Parent.Children.Remove(this);
                 viewModel.Delete().Forget(Logger);
@@ -283,7 +281,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
                     return;
                 }
 
-                if (AskForConfirmation(TreeEventType.Delete, ViewModel.Name))
+                if (AskForConfirmation(TreeEventType.MoveMailFolderToTrash, ViewModel.Name))
                 {
                     // The node is removed from the tree before the asynchronous trash move starts,
                     // so the tree updates at once. Failures of the move are only logged.
@@ -559,15 +557,15 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
         {
             // A message can be dropped only when all of these hold: it belongs to this account,
             // the target is not the account root, the target is not local unless the account is
-            // POP3, neither the source folder nor the target has DoNotSync, and the target is a
+            // POP3, neither the source folder nor the target has LocalOnly, and the target is a
             // non-placeholder folder. The last check also fails when the view model is not a
             // MailFolderViewModel.
             bool canDrop = (message != null &&
                             message.AccountId == ViewModel.MailAccount.Account.Id &&
                             !(ViewModel is MailAccountRootViewModel) &&
                             (!ViewModel.IsLocal || ViewModel.MailAccount is IPop3Account) &&
-                            !message.FolderFlags.HasFlag(FolderFlags.DoNotSync) &&
-                            !ViewModel.FolderFlags.HasFlag(FolderFlags.DoNotSync) &&
+                            !message.FolderFlags.HasFlag(FolderFlags.LocalOnly) &&
+                            !ViewModel.FolderFlags.HasFlag(FolderFlags.LocalOnly) &&
                             (ViewModel as MailFolderViewModel)?.IsPlaceholder == false);
 
             // Moving needs a different source folder. Dropping onto the message's own folder still
@@ -664,7 +662,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
                             {
                                 if (nodesForMovingNames.Contains(mailNode.Name))
                                 {
-                                    TreeObserver.OnNext(new TreeEventArgs() {EventType = TreeEventType.FolderExist});
+                                    TreeObserver.OnNext(new TreeEventArgs() {EventType = TreeEventType.DuplicateFolderName});
                                     // Setting Effects to None on any rejected folder reports the
                                     // whole drop as having no effect, even if other folders in the
                                     // same drop were moved.

@@ -14,7 +14,10 @@ namespace OfficeSuite.Organizer.Wpf.Threading
 		ChangeFlag,
 		ImportContacts,		  		
 		ImportCalendar,
-		ImportPstOst
+		ImportPstOst,
+		Copy,
+		Move,
+		Delete
 	}
 
 	/// <summary>
