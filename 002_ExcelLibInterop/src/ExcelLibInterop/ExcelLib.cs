@@ -211,6 +211,32 @@ public partial class ExcelLib {
     info = (cPtr == global::System.IntPtr.Zero) ? null : new PersonInfoUI(cPtr, true);
     return ret;
   }
+
+  public static bool CanUndo() {
+    bool ret = ExcelLibPINVOKE.CanUndo();
+    return ret;
+  }
+
+  public static void Undo() {
+    ExcelLibPINVOKE.Undo();
+  }
+
+  public static void Redo() {
+    ExcelLibPINVOKE.Redo();
+  }
+
+  public static bool CanRepeat() {
+    bool ret = ExcelLibPINVOKE.CanRepeat();
+    return ret;
+  }
+
+  public static void Repeat() {
+    ExcelLibPINVOKE.Repeat();
+  }
+
+  public static void EndCellEditing() {
+    ExcelLibPINVOKE.EndCellEditing();
+  }
 }
 
 }

@@ -302,6 +302,24 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PersonInfoUI_displayName_get", CharSet=CharSet.Unicode)]
   public static extern string PersonInfoUI_displayName_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanUndo")]
+  public static extern bool CanUndo();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Undo")]
+  public static extern void Undo();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Redo")]
+  public static extern void Redo();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanRepeat")]
+  public static extern bool CanRepeat();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Repeat")]
+  public static extern void Repeat();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_EndCellEditing")]
+  public static extern void EndCellEditing();
 }
 
 }

@@ -32,13 +32,13 @@ namespace Spreadsheet.ViewModels
 
         public ExcelViewModel MainModel => mainModel ??= new ExcelViewModel();
 
-        public FormulaBoxViewModel FormulaBoxViewModel => Get(() => new FormulaBoxViewModel());
+        public FormulaBoxViewModel FormulaBoxViewModel => DocumentViewModel.FormulaBoxViewModel;
         public FontFormatRibbonViewModel FontFormatViewModel => Get(() => new FontFormatRibbonViewModel(), vm => vm.Initialize(MainModel), vm => vm.Shutdown(MainModel));
         public Ribbon.NumberFormatRibbonViewModel NumberFormatRibbonViewModel => Get(() => new Ribbon.NumberFormatRibbonViewModel());
         public SheetsViewModel SheetsViewModel => DocumentViewModel.SheetsViewModel;
-        public SelectionViewModel SelectionViewModel => Get(() => new SelectionViewModel());
-        public UndoRedoViewModel UndoRedoViewModel => Get(() => new UndoRedoViewModel());
-        public ZoomViewModel ZoomViewModel => Get(() => new ZoomViewModel());
+        public SelectionViewModel SelectionViewModel => DocumentViewModel.Selection;
+        public UndoRedoViewModel UndoRedoViewModel => DocumentViewModel.UndoRedoViewModel;
+        public ZoomViewModel ZoomViewModel => DocumentViewModel.ZoomViewModel;
         public AlignmentFormatRibbonViewModel AlignmentFormatViewModel => Get(() => new AlignmentFormatRibbonViewModel());
         public PatternFormatRibbonViewModel PatternViewModel => Get(() => new PatternFormatRibbonViewModel());
         public BordersFormatRibbonViewModel BordersViewModel => Get(() => new BordersFormatRibbonViewModel());

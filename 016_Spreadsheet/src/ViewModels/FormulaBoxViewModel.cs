@@ -1,0 +1,187 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Input;
+using ExcelApp;
+using ExcelLibInterop;
+using Spreadsheet.EventSources;
+using Spreadsheet.Views;
+
+namespace Spreadsheet.ViewModels
+{
+    /// <summary>
+    /// The formula bar and the in-place editor's shared state: the text of the cell being edited (with its formatting),
+    /// the cell, whether the bar or the in-place box is editing it and whether the text was changed; the functions that
+    /// the typed name filters, for the functions popup. Ending an edit goes through the editors' commands and events.
+    /// </summary>
+    public class FormulaBoxViewModel : IFormulaBoxViewModel
+    {
+        private string formulaText = string.Empty;
+        private bool inPlaceEditVisible;
+        private bool boxIsBeingEdited;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public string FormulaText
+        {
+            get => formulaText;
+            set
+            {
+                if (formulaText != value)
+                {
+                    formulaText = value ?? string.Empty;
+                    OnPropertyChanged(nameof(FormulaText));
+                    GlobalControlEvents.OnFormulaTextChanged(this, System.EventArgs.Empty);
+                }
+            }
+        }
+
+        /// <summary>The text with its character formatting, as the editor last built it.</summary>
+        public TextWithFormat TextWithFormat { get; set; }
+
+        /// <summary>The user changed the text since the edit began.</summary>
+        public bool IsModified { get; set; }
+
+        public bool InPlaceEditVisible
+        {
+            get => inPlaceEditVisible;
+            set
+            {
+                if (inPlaceEditVisible != value)
+                {
+                    inPlaceEditVisible = value;
+                    OnPropertyChanged(nameof(InPlaceEditVisible));
+                }
+            }
+        }
+
+        public bool BoxIsBeingEdited
+        {
+            get => boxIsBeingEdited;
+            set
+            {
+                if (boxIsBeingEdited != value)
+                {
+                    boxIsBeingEdited = value;
+                    OnPropertyChanged(nameof(BoxIsBeingEdited));
+                }
+            }
+        }
+
+        /// <summary>The cell whose text is being edited; null outside an edit.</summary>
+        public CellAddress EditedCell { get; set; }
+
+        /// <summary>True while an edit is being cancelled, so that the editors end it without committing.</summary>
+        public bool CancelingEdit { get; private set; }
+
+        /// <summary>The in-place editor starts in edit mode (arrows move the caret) rather than enter mode.</summary>
+        public bool EditMode { get; set; }
+
+        /// <summary>The functions whose names match the typed prefix; the editors clear it when they leave a function name.</summary>
+        public CollectionViewSource FilteredFunctionNames { get; set; }
+
+        public void Initialize(ExcelViewModel parent)
+        {
+        }
+
+        public void Shutdown(ExcelViewModel parent)
+        {
+            EndEditing();
+        }
+
+        /// <summary>Shows the text of the active cell (modified false) or text that an editor set (modified true).</summary>
+        public void SetFormulaText(string text, bool modified)
+        {
+            FormulaText = text;
+            IsModified = modified;
+        }
+
+        public void CancelEditing()
+        {
+            CancelingEdit = true;
+            try
+            {
+                ExcelLib.EndCellEditing();
+                EndEditing();
+                GlobalControlEvents.OnFinishedCellEditing(this, new BooleanEventArgs(false));
+            }
+            finally
+            {
+                CancelingEdit = false;
+            }
+        }
+
+        /// <summary>Commits a changed text through the editor that has the focus, as the editors themselves do.</summary>
+        public void ApplyEditing()
+        {
+            IInputElement target = Keyboard.FocusedElement;
+            if (IsModified && ExcelCommands.ApplyTextChanges.CanExecute(null, target))
+            {
+                ExcelCommands.ApplyTextChanges.Execute(null, target);
+            }
+
+            EndEditing();
+        }
+
+        internal void DoCancelChanges(object sender, ExecutedRoutedEventArgs e)
+        {
+            CancelEditing();
+            e.Handled = true;
+        }
+
+        internal void CanCancelChanges(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = BoxIsBeingEdited || InPlaceEditVisible;
+            e.Handled = true;
+        }
+
+        internal void DoCommitEditing(object sender, ExecutedRoutedEventArgs e)
+        {
+            ApplyEditing();
+            e.Handled = true;
+        }
+
+        internal void CanCommitChanges(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = BoxIsBeingEdited || InPlaceEditVisible;
+            e.Handled = true;
+        }
+
+        /// <summary>The command's parameter names the function; the editor that is editing inserts it.</summary>
+        internal void DoInsertFunction(object sender, ExecutedRoutedEventArgs e)
+        {
+            GlobalControlEvents.OnRequestInsertFunction(this, new RequestInsertFunctionEventArgs { Name = e.Parameter as string });
+            e.Handled = true;
+        }
+
+        internal void CanDoInsertFunction(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !ExcelLib.ProtectionForbidsSetActiveCellText();
+            e.Handled = true;
+        }
+
+        internal void DoInsertAutoSumFunction(object sender, ExecutedRoutedEventArgs e)
+        {
+            GlobalControlEvents.OnRequestInsertAutoSumFunction(this, new RequestInsertFunctionEventArgs { Name = e.Parameter as string });
+            e.Handled = true;
+        }
+
+        internal void CanInsertAutoSumFunction(object sender, CanExecuteRoutedEventArgs e)
+        {
+            CanDoInsertFunction(sender, e);
+        }
+
+        private void EndEditing()
+        {
+            BoxIsBeingEdited = false;
+            InPlaceEditVisible = false;
+            EditedCell = null;
+            IsModified = false;
+        }
+
+        private void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
