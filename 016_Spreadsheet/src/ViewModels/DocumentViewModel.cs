@@ -1,15 +1,59 @@
+using System;
 using System.ComponentModel;
+using System.Windows;
+using System.Windows.Input;
 using ExcelLibInterop;
+using OfficeSuite.Localization.Resources;
+using Spreadsheet.EventSources;
 
 namespace Spreadsheet.ViewModels
 {
     /// <summary>
     /// The open workbook's view: its sheets, selection, formula box, zoom and undo list (the view models that the commands
-    /// reach through it), and the view settings that the engine keeps, whether the grid lines and the row and column headings show (a PDF export follows them).
+    /// reach through it), and the view settings that the engine keeps, whether the grid lines and the row and column
+    /// headings show (a PDF export follows them). It is also the engine's receiver of its long operations and their progress, which the status bar shows (StatusText,
+    /// OperationDescription, OperationProgress in percent), and it loads the workbook's theme colours when it is loaded.
     /// </summary>
-    public class DocumentViewModel : INotifyPropertyChanged
+    public class DocumentViewModel : INotifyPropertyChanged, AsyncTaskCallback, ProgressBar
     {
+        private string statusText = OfficeStrings.ReadyStatusText;
+        private string operationDescription;
+        private double operationProgress;
+        private bool isInLongOperation;
+
+        public DocumentViewModel()
+        {
+            GlobalControlEvents.DocumentLoaded += OnDocumentLoaded;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public ThemeViewModel Theme { get; } = new ThemeViewModel();
+
+        public string StatusText
+        {
+            get => statusText;
+            set => Set(ref statusText, value, nameof(StatusText));
+        }
+
+        public string OperationDescription
+        {
+            get => operationDescription;
+            set => Set(ref operationDescription, value, nameof(OperationDescription));
+        }
+
+        public double OperationProgress
+        {
+            get => operationProgress;
+            set => Set(ref operationProgress, value, nameof(OperationProgress));
+        }
+
+        /// <summary>True from the start of an engine's long operation to its end; commands wait for it.</summary>
+        public bool IsInLongOperation
+        {
+            get => isInLongOperation;
+            set => Set(ref isInLongOperation, value, nameof(IsInLongOperation));
+        }
 
         public SheetsViewModel SheetsViewModel { get; } = new SheetsViewModel();
 
@@ -44,6 +88,75 @@ namespace Spreadsheet.ViewModels
                     ExcelLib.HeadingsVisible = value;
                     OnPropertyChanged(nameof(AreHeadingsVisible));
                 }
+            }
+        }
+
+        bool AsyncTaskCallback.Start()
+        {
+            IsInLongOperation = true;
+            return true;
+        }
+
+        ProgressBar AsyncTaskCallback.Progress() => this;
+
+        /// <summary>No caller reads an error of the operations handed to the document.</summary>
+        void AsyncTaskCallback.SetError(int error)
+        {
+        }
+
+        /// <summary>Called on the engine's thread: the status is reset on the UI thread, and the commands asked again.</summary>
+        void AsyncTaskCallback.End(bool result)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                IsInLongOperation = false;
+                StatusText = OfficeStrings.ReadyStatusText;
+                CommandManager.InvalidateRequerySuggested();
+            }));
+        }
+
+        bool ProgressBar.Start(string descr)
+        {
+            OperationDescription = descr;
+            OperationProgress = 0;
+            return false;
+        }
+
+        bool ProgressBar.SetDescription(string descr)
+        {
+            OperationDescription = descr;
+            return false;
+        }
+
+        /// <summary>The engine reports a fraction.</summary>
+        bool ProgressBar.Progress(double val)
+        {
+            OperationProgress = val * 100;
+            return false;
+        }
+
+        bool ProgressBar.ChangeState(bool indetermined)
+        {
+            return false;
+        }
+
+        void ProgressBar.End()
+        {
+            OperationDescription = null;
+            OperationProgress = 0;
+        }
+
+        private void OnDocumentLoaded(object sender, EventArgs e)
+        {
+            Theme.LoadThemeColors();
+        }
+
+        private void Set<T>(ref T field, T value, string propertyName)
+        {
+            if (!Equals(field, value))
+            {
+                field = value;
+                OnPropertyChanged(propertyName);
             }
         }
 
