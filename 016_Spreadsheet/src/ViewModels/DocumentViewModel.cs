@@ -23,6 +23,7 @@ namespace Spreadsheet.ViewModels
 
         public DocumentViewModel()
         {
+            Selection = new SelectionViewModel(Theme);
             GlobalControlEvents.DocumentLoaded += OnDocumentLoaded;
         }
 
@@ -57,7 +58,7 @@ namespace Spreadsheet.ViewModels
 
         public SheetsViewModel SheetsViewModel { get; } = new SheetsViewModel();
 
-        public SelectionViewModel Selection { get; } = new SelectionViewModel();
+        public SelectionViewModel Selection { get; }
 
         public FormulaBoxViewModel FormulaBoxViewModel { get; } = new FormulaBoxViewModel();
 

@@ -8,15 +8,23 @@ namespace Spreadsheet.ViewModels
     /// <summary>
     /// The selection on the active sheet: its range as the engine holds it, how it was made (by finger, or a fill
     /// dragged by touch), and the cells copied or cut inside the workbook that a paste takes (the paste bar shows
-    /// while there are some).
+    /// while there are some); the workbook's theme colours for the colour pickers of what is selected.
     /// </summary>
     public class SelectionViewModel : INotifyPropertyChanged
     {
+        private readonly ThemeViewModel theme;
         private bool selectionByFinger;
         private bool isInFillTapMode;
         private Visibility internalPasteVisible = Visibility.Collapsed;
 
+        public SelectionViewModel(ThemeViewModel theme)
+        {
+            this.theme = theme;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public MiraLor.Controls.ThemeColorsViewModel ThemeColorsViewModel => theme.ThemeColorsViewModel;
 
         /// <summary>Whether the workbook's own copied cells were cut or copied, for the paste region that a paste covers.</summary>
         public static PasteType ClipboardPasteType { get; set; }
