@@ -8,13 +8,10 @@ namespace Spreadsheet.ViewModels
 {
     /// <summary>
     /// The sheet's zoom as a factor (1 is 100%), which the sheet view and the font sizes shown in the ribbon follow;
-    /// the zoom commands set it (a percentage) or change it by a step (percentage points), within 10% to 400%.
+    /// the zoom commands set it (a percentage) or change it by a step (percentage points).
     /// </summary>
     public class ZoomViewModel : INotifyPropertyChanged
     {
-        private const double MinZoom = 0.1;
-        private const double MaxZoom = 4.0;
-
         private double zoom = 1.0;
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -24,7 +21,6 @@ namespace Spreadsheet.ViewModels
             get => zoom;
             set
             {
-                value = Math.Max(MinZoom, Math.Min(MaxZoom, value));
                 if (zoom != value)
                 {
                     zoom = value;
