@@ -4,7 +4,7 @@ using OfficeSuite.Mail.Common.Enums;
 /// <summary>
 /// Maps a discovered server socket type to the connection security option used when connecting.
 /// </summary>
-public static class EnumExtensions
+public static partial class EnumExtensions
 {
     public static MailSecureSocketOptions GetMailSecureSocketOptions(this SocketType socketType)
     {
@@ -17,7 +17,7 @@ public static class EnumExtensions
                 convertedType = MailSecureSocketOptions.None;
                 break;
             case SocketType.SSL:
-                convertedType = MailSecureSocketOptions.SslOnConnect;
+                convertedType = MailSecureSocketOptions.SslTlsOnConnect;
                 break;
             case SocketType.STARTTLS:
                 convertedType = MailSecureSocketOptions.StartTls;

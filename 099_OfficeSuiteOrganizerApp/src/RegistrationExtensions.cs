@@ -54,6 +54,7 @@ using OfficeSuite.Organizer.App.Commands;
 using OfficeSuite.Organizer.App.Configuration;
 using OfficeSuite.Organizer.App.Core;
 using OfficeSuite.Organizer.App.ImportWizard;
+using OfficeSuite.Organizer.App.ImportWizard.Interfaces;
 using OfficeSuite.Organizer.App.ImportWizard.Services;
 using OfficeSuite.Organizer.App.ImportWizard.ViewModels;
 using OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages;
@@ -357,7 +358,7 @@ public static partial class RegistrationExtensions
         {
             // Packaged
             services.RegisterOrganizerPackageDependencies();
-            services.RegisterCommonMicrosoftStoreDependencies(canCheckUpdateStatus: true, canConsiderUpdates: true);
+            services.RegisterCommonMicrosoftStoreDependencies();
             // Conversion tracking is registered only for the Store deployment.
             services.RegisterUetDraraTorConversionTracking();
         }
@@ -365,14 +366,13 @@ public static partial class RegistrationExtensions
         {
             // Packaged
             services.RegisterOrganizerPackageDependencies();
-            // Sideloaded and desktop installs share the same update setup: update status is
-            // checked, updates are considered, and the setup updater is registered.
-            services.RegisterCommonDesktopAndSideLoadingDependencies(canCheckUpdateStatus: true, canConsiderUpdates: true, registerSetupUpdater: true);
+            // Sideloaded and desktop installs share the same setup.
+            services.RegisterCommonDesktopAndSideLoadingDependencies();
             services.RegisterCommonSideLoadingDependencies();
         }
         else if (deploymentType.IsDesktop())
         {
-            services.RegisterCommonDesktopAndSideLoadingDependencies(canCheckUpdateStatus: true, canConsiderUpdates: true, registerSetupUpdater: true);
+            services.RegisterCommonDesktopAndSideLoadingDependencies();
             services.RegisterCommonDesktopDependencies();
 
             // Desktop installs use the WPF application and settings types in place of the packaged
@@ -562,6 +562,21 @@ public static partial class RegistrationExtensions
     {
         services.AddTransient<Func<ImportWizardContext, TAccountPage>>(
             sp => context => sp.GetService<TAccountPage>(DependencyOverride.With(context)));
+    }
+
+    /// <summary>
+    /// The import wizard's scope: a page factory for each page that ImportWizardPageFactoryMap takes, and the
+    /// analytics service that the pages report to.
+    /// </summary>
+    private static void AddImportWizardScopeRegistrations(IServiceCollection services)
+    {
+        AddImportWizardPageFactory<ChooseImportSourcePage>(services);
+        AddImportWizardPageFactory<SelectAddressBookPage>(services);
+        AddImportWizardPageFactory<SelectCalendarPage>(services);
+        AddImportWizardPageFactory<ChoosePstFoldersPage>(services);
+        AddImportWizardPageFactory<SelectTargetFolderForPstImportPage>(services);
+
+        services.AddSingleton<IImportWizardAnalyticsService, ImportWizardAnalyticsService>();
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows.Threading;
@@ -27,6 +28,19 @@ public static class BindingExtensions
         return new PropertyBindingBuilder<TProperty>
         {
             Subscriber = subscriber, Property = property.GetPropertyInfo(), Async = true, Priority = priority
+        };
+    }
+
+    /// <summary>
+    /// Starts a binding on a collection property, as in source.BindCollection(s => s.Items).OnAdd(...).
+    /// </summary>
+    public static CollectionBindingBuilder<TSubscriber, TProperty, ObservableCollection<TProperty>> BindCollection<TSubscriber, TProperty>(
+        this TSubscriber subscriber, Expression<Func<TSubscriber, ObservableCollection<TProperty>>> property)
+        where TSubscriber : INotifyPropertyChanged
+    {
+        return new CollectionBindingBuilder<TSubscriber, TProperty, ObservableCollection<TProperty>>
+        {
+            Subscriber = subscriber, Property = property.GetPropertyInfo(), CollectionGetter = property.Compile()
         };
     }
 }
