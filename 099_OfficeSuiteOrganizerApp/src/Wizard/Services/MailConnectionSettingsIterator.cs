@@ -20,11 +20,11 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
 
     private readonly ServerType[] serverTypesToDiscover = new[]
     {
-        ServerType.GraphServer,
-        ServerType.ExchangeServer,
-        ServerType.ImapServer,
-        ServerType.Pop3Server,
-        ServerType.SmtpServer
+        ServerType.Graph,
+        ServerType.Exchange,
+        ServerType.Imap,
+        ServerType.Pop3,
+        ServerType.Smtp
     };
 
     private bool incomingServerRequiresDomain = true;
@@ -141,7 +141,7 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
 
             foreach (var serverConfiguration in serverConfigurations)
             {
-                if (serverType == ServerType.ImapServer)
+                if (serverType == ServerType.Imap)
                 {
                     var imapServerSettings = new MailServerSettings(
                         serverConfiguration.ServerType,
@@ -154,7 +154,7 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
                     // and excluded folders from the default incoming settings.
                     imapSettings.Add(new MailConnectionSettings(imapServerSettings, this.saveSent, this.supportsOAuth, this.excludeFolders, true));
                 }
-                else if (serverType == ServerType.Pop3Server)
+                else if (serverType == ServerType.Pop3)
                 {
                     var pop3Settings2 = new MailServerSettings(
                         serverConfiguration.ServerType,
@@ -165,7 +165,7 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
 
                     pop3Settings.Add(new MailConnectionSettings(pop3Settings2, this.saveSent, this.supportsOAuth, this.excludeFolders, true));
                 }
-                else if (serverType == ServerType.SmtpServer)
+                else if (serverType == ServerType.Smtp)
                 {
                     // SMTP takes its domain requirement from the default outgoing settings. Its
                     // remaining flags still come from the incoming defaults.
@@ -178,7 +178,7 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
 
                     smtpSettings.Add(new MailConnectionSettings(smtpServerSettings, this.saveSent, this.supportsOAuth, this.excludeFolders, true));
                 }
-                else if (serverType == ServerType.ExchangeServer)
+                else if (serverType == ServerType.Exchange)
                 {
                     // The entry's ServerType is ExchangeServer, and the Exchange-specific host and
                     // AutoDiscoverUrl are read through this cast.
@@ -192,7 +192,7 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
                     // discovered configuration rather than from the defaults.
                     exchangeSettings.Add(new MailConnectionSettings(exchangeServerSettings, true, exchangeServerConfig.SupportsOAuth, this.excludeFolders, true));
                 }
-                else if (serverType == ServerType.GraphServer)
+                else if (serverType == ServerType.Graph)
                 {
                     var graphServerConfig = serverConfiguration as GraphServerConfiguration;
 
@@ -221,11 +221,11 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
         var exchangeSettings = new List<MailConnectionSettings>();
         var graphSettings = new List<MailConnectionSettings>();
 
-        if (this.DefaultIncomingSettings.ServerSettings.ServerType == ServerType.ImapServer)
+        if (this.DefaultIncomingSettings.ServerSettings.ServerType == ServerType.Imap)
         {
             imapSettings.Add(this.DefaultIncomingSettings);
         }
-        else if (this.DefaultIncomingSettings.ServerSettings.ServerType == ServerType.Pop3Server)
+        else if (this.DefaultIncomingSettings.ServerSettings.ServerType == ServerType.Pop3)
         {
             pop3Settings.Add(this.DefaultIncomingSettings);
         }
@@ -292,11 +292,11 @@ public class CurrentIteratorSettings
         CurrentIteratorSettings right)
     {
         return new CurrentIteratorSettings(
-            left.ImapSettings.Union(right.ImapSettings.Where(x => x.ServerSettings.ServerType == ServerType.ImapServer)).ToList(),
-            left.Pop3Settings.Union(right.Pop3Settings.Where(x => x.ServerSettings.ServerType == ServerType.Pop3Server)).ToList(),
-            left.SmtpSettings.Union(right.SmtpSettings.Where(x => x.ServerSettings.ServerType == ServerType.SmtpServer)).ToList(),
-            left.ExchangeSettings.Union(right.ExchangeSettings.Where(x => x.ServerSettings.ServerType == ServerType.ExchangeServer)).ToList(),
-            left.GraphSettings.Union(right.GraphSettings.Where(x => x.ServerSettings.ServerType == ServerType.GraphServer)).ToList());
+            left.ImapSettings.Union(right.ImapSettings.Where(x => x.ServerSettings.ServerType == ServerType.Imap)).ToList(),
+            left.Pop3Settings.Union(right.Pop3Settings.Where(x => x.ServerSettings.ServerType == ServerType.Pop3)).ToList(),
+            left.SmtpSettings.Union(right.SmtpSettings.Where(x => x.ServerSettings.ServerType == ServerType.Smtp)).ToList(),
+            left.ExchangeSettings.Union(right.ExchangeSettings.Where(x => x.ServerSettings.ServerType == ServerType.Exchange)).ToList(),
+            left.GraphSettings.Union(right.GraphSettings.Where(x => x.ServerSettings.ServerType == ServerType.Graph)).ToList());
     }
 
     public IReadOnlyList<MailConnectionSettings> ImapSettings { get; }
