@@ -33,9 +33,9 @@ internal class ExchangeAccountWizardContextService : IExchangeAccountWizardConte
 			RequiresCredentials = true,
 			RequiresDomain = true,
 			SupportsFolderManipulation = true,
-			ServerType = CalendarAccountType.ExchangeOffice365
+			ServerType = CalendarAccountType.Exchange
 		};
-		context.ContactsHostData = new ContactsHostData(context.MailSettings.IncomingSettings.ServerSettings.ServerAddress, false, false, useOAuth, true, null, null, 3, 3, null, false, ContactsAccountType.MicrosoftExchange);
+		context.ContactsHostData = new ContactsHostData(context.MailSettings.IncomingSettings.ServerSettings.ServerAddress, false, false, useOAuth, true, null, null, 3, 3, null, false, ContactsAccountType.Exchange);
 		// With OAuth no stored username or password is copied; with basic authentication the mail
 		// incoming credentials are reused.
 		if (!useOAuth)

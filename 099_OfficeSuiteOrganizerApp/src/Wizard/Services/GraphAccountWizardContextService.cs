@@ -34,9 +34,9 @@ internal class GraphAccountWizardContextService : IGraphAccountWizardContextServ
 			RequiresCredentials = true,
 			RequiresDomain = true,
 			SupportsFolderManipulation = true,
-			ServerType = CalendarAccountType.GraphOffice365
+			ServerType = CalendarAccountType.Graph
 		};
-		context.ContactsHostData = new ContactsHostData(context.MailSettings.IncomingSettings.ServerSettings.ServerAddress, false, false, useOAuth, true, null, null, 3, 3, null, false, ContactsAccountType.MicrosoftGraph);
+		context.ContactsHostData = new ContactsHostData(context.MailSettings.IncomingSettings.ServerSettings.ServerAddress, false, false, useOAuth, true, null, null, 3, 3, null, false, ContactsAccountType.Graph);
 		// Copies the mail credentials only for non-OAuth sign-in.
 		if (!useOAuth)
 		{
