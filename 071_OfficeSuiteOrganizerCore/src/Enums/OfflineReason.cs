@@ -47,6 +47,12 @@ namespace OfficeSuite.Organizer.Core.Enums
         /// The given server was not found
         /// </summary>
         [Description("OSM_OfflineReason_ServerNotFound")]
-        ServerNotFound
+        ServerNotFound,
+
+        /// <summary>
+        /// The account is shutting down.
+        /// </summary>
+        [Description("OSM_OfflineReason_ShutDown")]
+        ShutDown
     }
 }

@@ -22,6 +22,7 @@ namespace OfficeSuite.Organizer.Shell
     using OfficeSuite.Organizer.Storage;
     using OfficeSuite.Organizer.Storage.Data;
     using System.Threading;
+    using IAccountCredentials = OfficeSuite.Mail.Core.IAccountCredentials;
 
     /// <summary>
     /// Groups one account's mail, calendar and contacts parts, keyed by part interface, and fans
@@ -320,7 +321,7 @@ namespace OfficeSuite.Organizer.Shell
             List<Task> accountTasks = new List<Task>();
             foreach (var account in this.accountsMap.Values)
             {
-                accountTasks.Add(account.StopLocalServicesAsync());
+                accountTasks.Add(account.StopLocalServicesAsync(default(CancellationToken)));
             }
 
             await Task.WhenAll(accountTasks.ToArray());
@@ -336,7 +337,7 @@ namespace OfficeSuite.Organizer.Shell
             {
                 foreach (var account in this.accountsMap.Values)
                 {
-                    tasks.Add(account.GoOfflineAsync(offlineReason));
+                    tasks.Add(account.GoOfflineAsync(offlineReason, cancellationToken));
                 }
 
                 // The per-part offline tasks are already running when the behavior goes offline.
@@ -366,7 +367,7 @@ namespace OfficeSuite.Organizer.Shell
             {
                 if (!account.IsOnline)
                 {
-                    tasks.Add(account.GoOnlineAsync());
+                    tasks.Add(account.GoOnlineAsync(cancellationToken));
                 }
             }
 

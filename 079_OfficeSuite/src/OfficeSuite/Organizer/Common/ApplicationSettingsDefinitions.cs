@@ -21,6 +21,11 @@ public class ApplicationSettingsDefinitions
     public static readonly SettingDefinition<bool> OfflineMode = new("offline_mode", false);
 
     /// <summary>
+    /// The Guid of the default account, which the account list shows first; empty until one is chosen.
+    /// </summary>
+    public static readonly SettingDefinition<string> DefaultAccountGuid = new("default_account_guid", string.Empty);
+
+    /// <summary>
     /// Set when the calendar is first introduced to an existing user; the Organizer shows its welcome popup once and clears it.
     /// </summary>
     public static readonly SettingDefinition<bool> ShouldShowCalendarPopup = new("should_show_calendar_popup", false);
