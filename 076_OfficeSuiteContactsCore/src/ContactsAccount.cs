@@ -26,11 +26,9 @@ using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
-using OfficeSuite.Organizer.Core.Status;
 using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Storage;
-using OfficeSuite.Organizer.Storage.Add;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Protocols.Http.Contracts;
@@ -75,19 +73,19 @@ namespace OfficeSuite.Contacts.Core
         public IGroupsDataService Groups { get; }
 
         /// <summary>
-        /// Gmail accounts need migration only when they are on OAuth with the Gmail provider.
+        /// Gmail (CardDAV) accounts need migration only when they are on OAuth with the Gmail provider.
         /// Exchange accounts need it when no server address is stored; empty or whitespace-only
         /// counts as missing.
         /// </summary>
         public bool NeedsOAuthMigration =>
-            (ContactsAccountType is ContactsAccountType.Gmail && IsGmail) ||
+            (ContactsAccountType is ContactsAccountType.CardDav && IsGmail) ||
             (ContactsAccountType is ContactsAccountType.Exchange &&
              string.IsNullOrWhiteSpace(
                  accountSettingsService.GetValue<string>(ContactsAccountSettingsDefinitions
                      .ContactsServerAddress)));
 
         private bool IsGmail =>
-            IsOauth && ServerProviderType is ServerProviderType.OAuthGmail;
+            IsOauth && ServerProviderType is ServerProviderType.Gmail;
 
         public ContactsAccountType ContactsAccountType =>
             accountSettingsService.GetValue<ContactsAccountType>(ContactsAccountSettingsDefinitions.ContactsAccountType);
@@ -259,7 +257,7 @@ namespace OfficeSuite.Contacts.Core
             foreach (var contact in e)
                 OnContactEvent(new ContactEventArgs
                 {
-                    Type = DatasetArgsType.Delete,
+                    Type = DatasetArgsType.Deleted,
                     Contact = contact
                 });
         }
@@ -271,7 +269,7 @@ namespace OfficeSuite.Contacts.Core
             foreach (var group in e)
                 OnGroupEvent(new GroupEventArgs
                 {
-                    Type = DatasetArgsType.Delete,
+                    Type = DatasetArgsType.Deleted,
                     Group = group
                 });
         }
@@ -415,7 +413,7 @@ namespace OfficeSuite.Contacts.Core
 
         public Task SyncFolderTreeAsync()
         {
-            return Commands.SyncFolderTreeAsync();
+            return Commands.SyncFolderTreeAsync(ExecutionPriority.Foreground, false);
         }
 
         /// <summary>
@@ -488,11 +486,11 @@ namespace OfficeSuite.Contacts.Core
             {
                 // OfflineReason is set before awaiting GoOfflineAsync, so readers see the
                 // credentials reason even while going offline is still in progress.
-                OfflineReason = OfflineReason.NeedCredentialsUpdate;
+                OfflineReason = OfflineReason.AuthenticationFailed;
 
                 try
                 {
-                    await GoOfflineAsync(OfflineReason.NeedCredentialsUpdate);
+                    await GoOfflineAsync(OfflineReason.AuthenticationFailed, CancellationToken.None);
 
                     OnAuthenticationError(e);
                 }
@@ -514,14 +512,14 @@ namespace OfficeSuite.Contacts.Core
 
             switch (args.Type)
             {
-                case DatasetArgsType.Added:
+                case DatasetArgsType.Created:
                     AddToEventsBuffer(new ContactCreatedEventArgs
                     {
                         Account = Account,
                         Contact = args.Contact
                     });
                     break;
-                case DatasetArgsType.Edit:
+                case DatasetArgsType.Updated:
                     AddToEventsBuffer(new ContactUpdatedEventArgs
                     {
                         Account = Account,
@@ -529,7 +527,7 @@ namespace OfficeSuite.Contacts.Core
                         OriginalContact = args.OriginalContact
                     });
                     break;
-                case DatasetArgsType.Delete:
+                case DatasetArgsType.Deleted:
                     AddToEventsBuffer(new ContactDeletedEventArgs
                     {
                         Account = Account,
@@ -553,14 +551,14 @@ namespace OfficeSuite.Contacts.Core
 
             switch (args.Type)
             {
-                case DatasetArgsType.Added:
+                case DatasetArgsType.Created:
                     AddToEventsBuffer(new GroupCreatedEventArgs
                     {
                         Account = Account,
                         Group = args.Group
                     });
                     break;
-                case DatasetArgsType.Edit:
+                case DatasetArgsType.Updated:
                     AddToEventsBuffer(new GroupUpdatedEventArgs
                     {
                         Account = Account,
@@ -568,7 +566,7 @@ namespace OfficeSuite.Contacts.Core
                         OriginalGroup = args.OriginalGroup
                     });
                     break;
-                case DatasetArgsType.Delete:
+                case DatasetArgsType.Deleted:
                     AddToEventsBuffer(new GroupDeletedEventArgs
                     {
                         Account = Account,
@@ -759,7 +757,7 @@ namespace OfficeSuite.Contacts.Core
             ExecutionPriority executionPriority, 
             CancellationToken cancellationToken)
         {
-            return Commands.ExecuteSyncFolderServerToClientAsync(folderId, ExecutionPriority.Normal, cancellationToken);
+            return Commands.ExecuteSyncFolderServerToClientAsync(folderId, ExecutionPriority.Foreground, cancellationToken);
         }
 
         Account IAccount.Account => Account;

@@ -82,5 +82,5 @@ internal class LocalContactsAccount : ContactsAccount
     /// The only member this type adds; all behaviour comes from the base account, which receives
     /// every dependency unchanged and in the same order.
     /// </summary>
-    public override ProtocolType ProtocolType => ProtocolType.Local;
+    public override ProtocolType ProtocolType => ProtocolType.None;
 }

@@ -46,8 +46,8 @@ public class ContactsSynchronizator : ISynchronizator
 
             // Client changes go first so local edits reach the server before server data is pulled
             // over them.
-            await this.commandExecutor.SyncClientToServerAsync(cancellationToken, enforceTheCheckForConnectionWIFI: false);
-            await this.commandExecutor.SyncServerToClientAsync(ExecutionPriority.Low, cancellationToken);
+            await this.commandExecutor.SyncClientToServerAsync(cancellationToken);
+            await this.commandExecutor.SyncServerToClientAsync(ExecutionPriority.Background, cancellationToken);
 
             // The stored default counts as no earlier sync, so listeners get null rather than the
             // default value.
