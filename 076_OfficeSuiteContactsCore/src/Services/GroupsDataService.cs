@@ -1,5 +1,4 @@
 using OfficeSuite.Contacts.Core.EventArguments;
-using OfficeSuite.Contacts.Core.Extensions;
 using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Storage.Persistence;
@@ -58,7 +57,7 @@ internal class GroupsDataService : IGroupsDataService
 
         groupsObserver.OnNext(new GroupEventArgs
         {
-            Type = DatasetArgsType.Insert,
+            Type = DatasetArgsType.Created,
             Group = new()
             {
                 Id = group.Id,
@@ -123,7 +122,7 @@ internal class GroupsDataService : IGroupsDataService
         {
             groupsObserver.OnNext(new GroupEventArgs
             {
-                Type = DatasetArgsType.Update,
+                Type = DatasetArgsType.Updated,
                 Group = new()
                 {
                     Id = originalGroup.Id,
@@ -177,7 +176,7 @@ internal class GroupsDataService : IGroupsDataService
             int visibleContacts = group.GroupContacts.Where(c => c.ContactId.HasValue).Count();
             groupsObserver.OnNext(new GroupEventArgs
             {
-                Type = DatasetArgsType.Delete,
+                Type = DatasetArgsType.Deleted,
                 Group = new()
                 {
                     Account = account,
