@@ -7,7 +7,6 @@ using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using System;
 using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Organizer.Core.Extensions;
-using OfficeSuite.Calendar.Core.Dependencies;
 
 namespace OfficeSuite.Calendar.Core.Services
 {

@@ -1,5 +1,4 @@
 using OfficeSuite.Calendar.Common.Enums;
-using OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Events.Abstractions;
 using OfficeSuite.Framework.Extensions;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
