@@ -3,6 +3,7 @@ using System;
 using MiraLor.Controls.FileMenuWindow.Common.ViewModels;
 using QuareFen.Presentation.FileNames;
 using OfficeSuite.BrivoVia.Data;
+using FileId = MiraLor.Cloud.FileId;
 
 namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels;
 
