@@ -39,6 +39,9 @@ public static partial class DependencyObjectExtensions
     /// <summary>The first descendant of type T, depth first, whose Name is childName.</summary>
     public static T FindChildByName<T>(this DependencyObject parent, string childName) where T : DependencyObject => parent.FindChild<T>(childName);
 
+    /// <summary>The first ScrollViewer among the element's descendants (its template's), depth first.</summary>
+    public static System.Windows.Controls.ScrollViewer GetScrollViewer(this DependencyObject element) => element.FindChildByType<System.Windows.Controls.ScrollViewer>();
+
     /// <summary>
     /// The nearest ancestor of type T whose Name is parentName, walking visual parents and, where
     /// there is none (as at a popup's content), logical ones.

@@ -5,6 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Fluent;
 using Microsoft.Xaml.Behaviors;
+using QuareFen.Wpf.Controls;
 using MenuItem = Fluent.MenuItem;
 
 namespace MiraLor
