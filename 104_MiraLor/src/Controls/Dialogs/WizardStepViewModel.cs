@@ -27,6 +27,9 @@ namespace MiraLor.Controls.Dialogs
         {
         }
 
+        /// <summary>The transition the step was created with, for steps that move on or finish the wizard.</summary>
+        protected IStepTransition StepTransition => stepTransition;
+
         public abstract string Id { get; }
 
         public virtual bool IsBusy

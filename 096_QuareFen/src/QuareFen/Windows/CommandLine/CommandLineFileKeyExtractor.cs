@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QuareFen.CommandLine;
 using MiraLor.FileSystemInteractions.XmlSerialization;
 
 namespace QuareFen.Windows.CommandLine

@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Globalization;
-using QuareFen.Core.Localization;
 
 namespace MiraLor.Controls.Dialogs.MultiplePlans
 {

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using QuareFen.Presentation.Wizard;
 using MiraLor;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;

@@ -1,5 +1,3 @@
-using MiraLor.Controls.FileMenuWindow.Common.Behaviors;
-
 namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using MiraLor.Controls.FileMenuWindow.Common.Behaviors;
 using Prism.Commands;
 using Prism.Mvvm;
 
