@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
-using QuareFen.Wpf.Extensions.Extensions;
 using Telerik.Windows.Controls;
 
 namespace MiraLor.Behaviors

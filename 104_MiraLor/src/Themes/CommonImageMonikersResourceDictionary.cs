@@ -1,5 +1,4 @@
 using QuareFen.Wpf.Imaging;
-using QuareFen.Wpf.Resources;
 
 namespace MiraLor.Themes
 {

@@ -1,10 +1,7 @@
-using MiraLor.Controls.CustomSaveDialog.ui;
-using MiraLor.Controls.CustomSaveDialog.UserControls;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms.Integration;
-using QuareFen.Reader.Services;
 using System.Windows;
 using System.Windows.Markup;
 using System.Xaml;

@@ -1,6 +1,5 @@
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor.AppMode;
-using MiraLor.Controls.Dialogs.GoPremium.Process;
 using System.Windows;
 
 namespace MiraLor.Controls.Dialogs.DialogStepTransitions

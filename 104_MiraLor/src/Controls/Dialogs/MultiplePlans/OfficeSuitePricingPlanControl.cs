@@ -4,7 +4,6 @@ using System.Windows.Media;
 using WebService = MiraLor.WebServices;
 using QuareFen.Constants.Monetization;
 using QuareFen.Core;
-using MiraLor.Premium;
 using QuareFen.Localization.Resources;
 
 namespace MiraLor.Controls.Dialogs.MultiplePlans

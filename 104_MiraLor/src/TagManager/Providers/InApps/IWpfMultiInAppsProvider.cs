@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TagManagerService;
 
 namespace MiraLor.TagManager.Providers.InApps
 {

@@ -1,5 +1,4 @@
 using MiraLor.Printing;
-using TagManagerService;
 
 namespace MiraLor.TagManager.Providers.Printing
 {
