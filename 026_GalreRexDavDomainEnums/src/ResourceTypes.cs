@@ -19,6 +19,14 @@ namespace GalreRex.Dav.Domain.Enums
         AddressBook = 0x80,
         CalendarProxyRead = 0x100,
         CalendarProxyWrite = 0x200,
-        SharedOwner = 0x400
+        SharedOwner = 0x400,
+        Folder = 0x800,
+        /// <summary>
+        /// Later names of the address book, the calendar and the schedule outbox: a calendar that the user creates
+        /// (Collection | CalendarRoot) takes events, and free-busy queries go to the schedule outbox.
+        /// </summary>
+        Address = AddressBook,
+        CalendarRoot = Calendar,
+        CalendarOutbox = ScheduleOutbox
     }
 }

@@ -34,6 +34,16 @@ namespace GalreRex.Dav.Domain.Enums
         /// Groups deliver invite, reply and free-busy query.
         /// </summary>
         ScheduleDeliver = 0x1c00,
-        ScheduleSend = 0xe000
+        ScheduleSend = 0xe000,
+        Create = 0x10000,
+        Delete = 0x20000,
+        Modify = 0x40000,
+        Unshare = 0x80000,
+        /// <summary>
+        /// Later names: writing events needs Write, deleting them Unbind; free/busy is ReadFreeBusy.
+        /// </summary>
+        WKEY_Write = Write,
+        WKEY_UnlockCheckinOthers = Unbind,
+        ReadAvailability = ReadFreeBusy
     }
 }

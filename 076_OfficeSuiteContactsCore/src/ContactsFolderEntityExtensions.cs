@@ -1,6 +1,5 @@
 using OfficeSuite.Contacts.Storage.Entities;
-using OfficeSuite.Dav.Domain.Enums;
-using OfficeSuite.Dav.Domain.Extensions;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 

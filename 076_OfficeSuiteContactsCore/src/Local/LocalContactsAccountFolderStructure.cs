@@ -2,7 +2,7 @@ using OfficeSuite.Contacts.Common;
 using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Storage.Persistence;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
 namespace OfficeSuite.Contacts.Core.Local;
@@ -87,5 +87,5 @@ public class LocalContactsAccountFolderStructure : IContactsFolderStructure
             OfficeSuite.Organizer.Common.AccountSettingsDefinitions.RefreshToken)) &&
         accountSettingsService.GetValue<OfficeSuite.Organizer.Common.Enums.ServerProviderType>(
             OfficeSuite.Organizer.Common.AccountSettingsDefinitions.ServerProviderType) ==
-        OfficeSuite.Organizer.Common.Enums.ServerProviderType.Google;
+        OfficeSuite.Organizer.Common.Enums.ServerProviderType.Gmail;
 }

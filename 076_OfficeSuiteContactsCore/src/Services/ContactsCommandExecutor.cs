@@ -7,7 +7,7 @@ using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Core.Sync.Commands;
 using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching;
 using OfficeSuite.Contacts.Storage.Persistence;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Core.Commands;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Tasks;

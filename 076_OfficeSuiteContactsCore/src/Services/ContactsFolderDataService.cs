@@ -6,7 +6,7 @@ using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Storage.EntityDataMappers;
 using OfficeSuite.Contacts.Storage.Persistence;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Threading;

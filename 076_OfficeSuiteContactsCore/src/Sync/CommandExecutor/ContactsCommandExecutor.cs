@@ -9,7 +9,7 @@ using OfficeSuite.Contacts.Core.Sync.Commands;
 using OfficeSuite.Contacts.Core.Sync.Commands.ServerToClient;
 using OfficeSuite.Contacts.Core.Sync.Dispatching;
 using OfficeSuite.Contacts.Storage.Persistence;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Sync.Dispatching;

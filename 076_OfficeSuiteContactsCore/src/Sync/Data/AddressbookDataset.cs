@@ -1,6 +1,6 @@
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Storage.Persistence;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Framework.Extensions;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;

@@ -5,7 +5,7 @@ using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Contacts.Core.HttpHandler;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Configuration.Infra.Constants;

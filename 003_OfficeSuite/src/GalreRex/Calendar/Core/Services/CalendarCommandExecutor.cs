@@ -9,7 +9,7 @@ using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Core.Sync.Commands;
 using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Dispatching;
 using OfficeSuite.Calendar.Storage.Persistance;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Protocols.Http.Exceptions;

@@ -1,7 +1,9 @@
 using QuareFen.Core.Contracts;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Entities;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
+using ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes;
+using UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 

@@ -8,7 +8,7 @@ using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Organizer.Core.Threading;
 using System.Threading.Tasks;

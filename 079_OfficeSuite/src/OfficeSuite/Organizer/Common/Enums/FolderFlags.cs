@@ -24,6 +24,10 @@ namespace OfficeSuite.Organizer.Common.Enums
         SyncFailed = (1 << 11),
         LocalOnly = (1 << 12),
         Public = (1 << 13),
-        CanRename = (1 << 14)
+        CanRename = (1 << 14),
+        Subscription = (1 << 15),
+        ExchangeCalendar = (1 << 16),
+        ReadOnly = (1 << 17),
+        System = (1 << 18)
     }
 }

@@ -15,7 +15,7 @@ using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Core.Sync.Commands.ServerToClient;
 using OfficeSuite.Calendar.Core.Sync.Services.ServerToClient;
 using OfficeSuite.Calendar.Storage.Data;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Extensions;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;

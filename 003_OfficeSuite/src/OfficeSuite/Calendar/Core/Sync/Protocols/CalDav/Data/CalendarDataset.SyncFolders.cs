@@ -5,7 +5,7 @@ using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Organizer.Core.Sync.Protocols.CalDav.Extensions;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Storage.Enums;
 using OfficeSuite.Organizer.Core.Colors;
 using System.Collections;

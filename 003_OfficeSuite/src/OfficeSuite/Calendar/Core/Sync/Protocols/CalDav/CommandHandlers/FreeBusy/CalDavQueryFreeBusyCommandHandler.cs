@@ -3,7 +3,7 @@ using Ical.Net.CalendarComponents;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Core.Sync.ProtocolCommands;
 using OfficeSuite.Calendar.Storage.Persistance;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core.Sync;
 using OfficeSuite.Organizer.Core.Sync.CommandHandlers;

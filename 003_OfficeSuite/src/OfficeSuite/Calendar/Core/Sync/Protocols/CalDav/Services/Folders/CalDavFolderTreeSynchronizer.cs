@@ -4,7 +4,7 @@ using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Folders;
 using OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Persistance;
-using OfficeSuite.Dav.Domain.Enums;
+using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Data;
