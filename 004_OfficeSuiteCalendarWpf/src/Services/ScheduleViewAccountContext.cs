@@ -1,6 +1,7 @@
 namespace OfficeSuite.Calendar.Wpf.Services;
 
 using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
