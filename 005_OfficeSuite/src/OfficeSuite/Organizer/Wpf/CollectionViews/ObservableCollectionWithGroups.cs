@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using OfficeSuite.Organizer.Wpf.CollectionView;
 
 namespace OfficeSuite.Organizer.Wpf.CollectionViews
 {
@@ -16,7 +17,7 @@ namespace OfficeSuite.Organizer.Wpf.CollectionViews
         protected List<TItem> data;
         protected List<TItem> viewData;
         protected readonly IComparer<TItem> comparer;
-        protected readonly IGrouping<TGroup, TItem> grouping;
+        protected readonly CollectionView.IGrouping<TGroup, TItem> grouping;
         private readonly Action<int, TItem> OnItemAdded;
         private readonly Action<int, TItem> OnItemRemoved;
         private readonly Action<int, int, TItem> OnItemMoved;
