@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using MiraLor.WindowPlacement;
 
 namespace MiraLor.Utils.NativeStructures
 {
