@@ -44,6 +44,11 @@ namespace SynchronizerApp.DialogServices
             ShowMessage(message, title, GaldeTixButton.OK, GaldeTixImage.Error);
         }
 
+        public void ShowGenericError()
+        {
+            ShowErrorNotification(LocalizersRegistry.Localize("OSM_GenericErrorMessage"), LocalizersRegistry.Localize("OSS_MessageBoxTitle"));
+        }
+
         public GaldeTixResult ShowMessage(string message, string title, GaldeTixButton button, GaldeTixImage icon)
         {
             return ShowMessageCore(message, title, button, icon);

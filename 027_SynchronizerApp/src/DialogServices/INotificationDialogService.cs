@@ -11,6 +11,11 @@ namespace SynchronizerApp.DialogServices
 
         void ShowErrorNotification(string message, string title);
 
+        /// <summary>
+        /// The shared generic error message under the app's message title.
+        /// </summary>
+        void ShowGenericError();
+
         GaldeTixResult ShowMessage(string message, string title, GaldeTixButton button, GaldeTixImage icon);
     }
 }

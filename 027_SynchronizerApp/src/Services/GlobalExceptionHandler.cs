@@ -5,6 +5,7 @@ using log4net;
 using QuareFen;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Wpf.ExceptionHandler;
+using OfficeSuite.Framework;
 using SynchronizerApp.DialogServices;
 using Synchronizer.Localization.Resources;
 using ILogger = QuareFen.Core.Contracts.Interfaces.ILogger;

@@ -274,7 +274,7 @@ namespace SynchronizerApp.ViewModels
             }
             catch (ServerUnavailableException)
             {
-                MiraLor.GaldeTixResult mbResult = dialogService.ShowMessageBox(DriveStrings.OSS_InternetConnectionError, LocalizationMessages.MessageTitle, MiraLor.GaldeTixButton.RetryCancel, MiraLor.GaldeTixImage.Error);
+                MiraLor.GaldeTixResult mbResult = dialogService.ShowMessage(DriveStrings.OSS_InternetConnectionError, LocalizationMessages.MessageTitle, MiraLor.GaldeTixButton.RetryCancel, MiraLor.GaldeTixImage.Error);
                 if (mbResult == MiraLor.GaldeTixResult.Cancel)
                 {
                     Cancel();

@@ -1,5 +1,6 @@
 using System;
 using System.Linq.Expressions;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using QuareFen.Core.Contracts.Interfaces;
@@ -84,7 +85,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
                 Resource = "https://onestore.microsoft.com/b2b/keys/create/purchase"
             };
 
-            string accessToken = await brivoViaService.Api.GetAzureAdAccessToken(tokenPayload);
+            string accessToken = await brivoViaService.Api.GetAzureAdAccessToken(tokenPayload, CancellationToken.None);
             return await store.GetCustomerPurchaseStoreId(accessToken);
         }
 
@@ -101,7 +102,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
                 var subscriptionToExtend = new MicrosoftStoreSubscriptionInfo(this.subscriptionToExtendStoreId, this.subscriptionToExtendInApp, currentPurchaseStoreId);
                 var result = await brivoViaService.Api.ExtendMicrosoftSubscription(
                     brivoViaService.User.Account, brivoViaService.User.Token,
-                    subscriptionToCancel, subscriptionToExtend, daysToExtend);
+                    subscriptionToCancel, subscriptionToExtend, daysToExtend, CancellationToken.None);
 
                 // An unsuccessful result leaves the user on this step with nothing logged, and the
                 // retry stays available.

@@ -18,7 +18,6 @@ public class NotificationService : INotificationServiceListener, INotificationSe
             deletedArgs = new CloudInfoEventArgs(
                 notification.Account,
                 notification.FileKey,
-                true,
                 notification.Name,
                 notification.OperationsCount,
                 notification.OldName);
@@ -27,7 +26,6 @@ public class NotificationService : INotificationServiceListener, INotificationSe
             deletedArgs = new CloudInfoEventArgs(
                 notification.Account,
                 notification.FileKey,
-                true,
                 notification.Name,
                 notification.OperationsCount,
                 notification.IsDeleted);
