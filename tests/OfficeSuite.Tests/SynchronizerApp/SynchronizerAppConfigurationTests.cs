@@ -1,8 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
+using CommonServiceLocator;
 using log4net.Core;
 using MiraLor;
+using QuareFen.Platform;
+using QuareFen.Storage.SQLite.Migrations;
+using QuareFen.Windows;
+using Synchronizer.Storage.Data;
+using Synchronizer.Storage.Migrations;
+using Synchronizer.Storage.Repository;
 using SynchronizerApp.Configurations;
 using Xunit;
 using LoggerType = SynchronizerApp.Log.LoggerType;
@@ -10,9 +17,10 @@ using LoggerType = SynchronizerApp.Log.LoggerType;
 namespace OfficeSuite.Tests.SynchronizerApp
 {
     /// <summary>
-    /// The synchroniser program's three logs (LogFactory) and its ILogger over the first. AppData's paths stand on the Windows package API
-    /// (GetCurrentPackageFullName, through PathConstants), which Mono lacks, so they have no run-time test here.
+    /// The synchroniser program's three logs (LogFactory) and its ILogger over the first, and AppData's databases under the
+    /// synchroniser's data folder (a desktop install's, whose local data folder Mono reads from XDG_DATA_HOME).
     /// </summary>
+    [Collection(nameof(ServiceLocator))]
     public class SynchronizerAppConfigurationTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "officesuite-syncconfig-" + Guid.NewGuid().ToString("N"));
@@ -58,6 +66,34 @@ namespace OfficeSuite.Tests.SynchronizerApp
             var production = new LogFactory(new LogConfig(folder, BuildType.Production));
             Assert.DoesNotContain(Appenders(production, LoggerType.Synchronizer), a => a is Sentry.Log4Net.SentryAppender);
             Assert.Throws<InvalidOperationException>(() => production.GetLogger((LoggerType)99));
+        }
+
+        [Fact]
+        public void TheStartsMigrationsGiveEachDatabaseItsOwnFileInTheSynchroniserFolder()
+        {
+            DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
+            string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+            try
+            {
+                // AppData as the program registers it for the databases, migrated as its start does.
+                var appData = new AppData();
+                new MigrationsExecutor(new MigrationService(new SQLiteDbMigrationConnectionProvider(), null),
+                    new SynchronizerDatabaseDefinitionsProvider(new SyncMigrationsScriptLoader(), appData)).Migrate();
+
+                Assert.StartsWith(folder, PathConstants.SynchronizerDataDirectory);
+                Assert.All(new[] { "sync.db", "settings.db", "gcm.db" },
+                    name => Assert.True(File.Exists(Path.Combine(PathConstants.SynchronizerDataDirectory, name)), name));
+                Assert.Equal(5, new[] { appData.SyncDbConnectionString, appData.SettingsDbConnectionString, appData.GcmDBConnectionString,
+                    appData.CacheDbConnectionString, appData.RecentFilesDbConnectionString }.Distinct().Count());
+
+                new SettingsRepository(new SettingsDbContextFactory(appData)).SetSyncPaused(true);
+                Assert.True(new SettingsRepository(new SettingsDbContextFactory(new AppData())).GetSyncPaused());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+            }
         }
 
         private static log4net.Appender.IAppender[] Appenders(LogFactory factory, LoggerType type) =>
