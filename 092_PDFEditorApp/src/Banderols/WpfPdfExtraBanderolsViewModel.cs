@@ -9,6 +9,7 @@ using MiraLor.OfficeSuiteUrl;
 using MiraLor.Account;
 using MiraLor.BrivoVia.AppInfo;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.WebServices;

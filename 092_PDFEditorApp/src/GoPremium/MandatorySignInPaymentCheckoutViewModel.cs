@@ -29,7 +29,7 @@ namespace PDFEditorApp.GoPremium
             PdfEditorDialogService dialogService,
             ICheckoutService checkoutService,
             ICartLinksConfigProvider cartLinksConfigProvider,
-            MiraLor.BrivoVia.IBrivoViaService brivoViaService,
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService,
             IWebUrlBuilder webUrlBuilder,
             string abTestGroup)
             : base(stepTransition, defaultNavigateBackStep, ga4Analytics, cartParams,

@@ -5,6 +5,7 @@ using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.Controls.Dialogs.Payment;
 using MiraLor.DialogServices;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.TagManager.Providers.ABTests;
 using MiraLor.TagManager.Providers.AppLinks;

@@ -37,7 +37,7 @@ namespace PDFEditorApp.GoPremium
             ICheckoutService checkoutService,
             string abTestGroup,
             ICartLinksConfigProvider cartLinksConfigProvider,
-            MiraLor.BrivoVia.IBrivoViaService brivoViaService,
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService,
             IWebUrlBuilder webUrlBuilder)
             : base(userAlias, manageAccount, dialogService, ga4Analytics,
                 cartParams, userFlowData, isUserLoggedIn, settingsRepository, abandonedPurchaseConfigProvider, checkoutService, abTestGroup, cartLinksConfigProvider, brivoViaService, webUrlBuilder, null)

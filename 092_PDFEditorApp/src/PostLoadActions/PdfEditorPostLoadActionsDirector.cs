@@ -50,7 +50,7 @@ namespace PDFEditorApp.PostLoadActions
             MSApp.Controls.Dialogs.EmailConsent.IEmailConsentDialogProvider emailConsentDialogProvider,
             ISharedSettingsRepository officeSuiteSettingsRepository,
             MSApp.EULA.IEulaAdmission eulaAdmission,
-            MSApp.BrivoVia.IBrivoViaService brivoViaService,
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService,
             MSApp.WebServices.ICheckoutService checkoutService,
             MSApp.Controls.Dialogs.Trial.TrialDurationGetter trialDurationGetter)
             : base(appMode, partner, dispatcher, whatIsNew, promotions, partnerActivation, tipOfTheDay, autoLogin, autoActivation, premiumFeatures, banderolsViewModel, banderolsPresenter, goPremiumConfigurationProvider, trialConfigurationProvider, viewModeConfigurationProvider, ga4Analytics, trialAvailability, upgrader, personalPromoAdmission, firstStartUpDateProvider, dialogService, productFeatures, new MiraLor.TagManager.Providers.WinBack.NullWinBackConfigurationProvider(), checkoutService, startupLoginConfigurationProvider, featuredInApp, inAppsProvider, officeSuiteSettingsRepository, emailConsentDialogProvider, eulaAdmission, brivoViaService, trialDurationGetter)

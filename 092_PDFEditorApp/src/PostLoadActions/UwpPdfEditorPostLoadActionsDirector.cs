@@ -28,7 +28,7 @@ namespace PDFEditorApp.PostLoadActions
             OfficeSuite.Settings.ISharedSettingsRepository officeSuiteSettingsRepository,
             MSApp.EULA.IEulaAdmission eulaAdmission,
             MSApp.Controls.Dialogs.Trial.TrialConfigProvider.ITrialWithoutCardConfigProvider trialWithoutCardConfigProvider,
-            MSApp.BrivoVia.IBrivoViaService brivoViaService)
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService)
     : base(appMode, dispatcher, whatIsNew, tipOfTheDay, downloadPromotions, promotions, premiumFeatures, banderolsViewModel, storeConnect, store, uwpGoPremiumConfigurationProvider, viewModeConfigurationProvider, trialAvailability, upgrader, manageAccount, officeSuiteUrlBuilder, dialogsService, featuredInApp.GetFeaturedInApp(), eulaAdmission, emailConsentDialogProvider, officeSuiteSettingsRepository, trialWithoutCardConfigProvider, brivoViaService)
         {
         }

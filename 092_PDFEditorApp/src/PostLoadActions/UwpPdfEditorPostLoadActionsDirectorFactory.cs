@@ -33,7 +33,7 @@ namespace PDFEditorApp.PostLoadActions
         private readonly MSApp.Controls.Dialogs.EmailConsent.IEmailConsentDialogProvider emailConsentDialogProvider;
         private readonly OfficeSuite.Settings.ISharedSettingsRepository officeSuiteSettingsRepository;
         private readonly MSApp.Controls.Dialogs.Trial.TrialConfigProvider.ITrialWithoutCardConfigProvider trialWithoutCardConfigProvider;
-        private readonly MSApp.BrivoVia.IBrivoViaService brivoViaService;
+        private readonly QuareFen.BrivoVia.IBrivoViaService brivoViaService;
         private readonly IPayments payments;
 
         public UwpPdfEditorPostLoadActionsDirectorFactory(MSApp.WindowsStore.WindowsStoreConnect storeConnect,
@@ -57,7 +57,7 @@ namespace PDFEditorApp.PostLoadActions
             MSApp.Controls.Dialogs.EmailConsent.IEmailConsentDialogProvider emailConsentDialogProvider,
             OfficeSuite.Settings.ISharedSettingsRepository officeSuiteSettingsRepository,
             MSApp.Controls.Dialogs.Trial.TrialConfigProvider.ITrialWithoutCardConfigProvider trialWithoutCardConfigProvider,
-            MSApp.BrivoVia.IBrivoViaService brivoViaService)
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService)
         {
             this.storeConnect = storeConnect;
             this.store = store;

@@ -40,7 +40,7 @@ namespace PDFEditorApp.PostLoadActions
         private readonly MSApp.TagManager.Providers.InApps.IInApps inAppsProvider;
         private readonly MSApp.Controls.Dialogs.EmailConsent.IEmailConsentDialogProvider emailConsentDialogProvider;
         private readonly ISharedSettingsRepository officeSuiteSettingsRepository;
-        private readonly MSApp.BrivoVia.IBrivoViaService brivoViaService;
+        private readonly QuareFen.BrivoVia.IBrivoViaService brivoViaService;
 
         internal WpfPdfEditorPostloadActionsDirectorFactory(
             MSApp.AppMode.ApplicationMode appMode,
@@ -69,7 +69,7 @@ namespace PDFEditorApp.PostLoadActions
             MSApp.TagManager.Providers.InApps.IInApps inAppsProvider,
             MSApp.Controls.Dialogs.EmailConsent.IEmailConsentDialogProvider emailConsentDialogProvider,
             ISharedSettingsRepository officeSuiteSettingsRepository,
-            MSApp.BrivoVia.IBrivoViaService brivoViaService)
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService)
         {
             this.appMode = appMode;
             this.banderolsViewModel = banderolsViewModel;

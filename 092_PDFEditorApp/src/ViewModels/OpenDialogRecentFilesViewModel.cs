@@ -4,6 +4,7 @@ using MiraLor.Controls.Dialogs.Login.Bag;
 using MiraLor.FileOpening;
 using MiraLor.FileSystemInteractions.XmlSerialization;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.RecentFiles.DataFilters;
 using MiraLor.RecentFiles.ViewModels;
 using MiraLor.Utils;

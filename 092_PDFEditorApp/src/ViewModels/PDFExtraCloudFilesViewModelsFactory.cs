@@ -8,6 +8,7 @@ namespace PDFEditorApp.ViewModels
     using MiraLor.DialogServices;
     using MiraLor.FileOpening;
     using MiraLor.BrivoVia;
+    using QuareFen.BrivoVia;
     using MiraLor.OfficeSuiteUrl;
 
     /// <summary>

@@ -6,6 +6,7 @@ namespace PDFEditorApp.ViewModels
     using MiraLor.Controls.FileMenuWindow.Open.ViewModels;
     using MiraLor.DialogServices;
     using MiraLor.BrivoVia;
+    using QuareFen.BrivoVia;
     using MiraLor.OfficeSuiteUrl;
     using MiraLor.Cloud;
 

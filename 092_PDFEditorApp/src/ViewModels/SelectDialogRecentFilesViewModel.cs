@@ -5,6 +5,7 @@ using System;
 using MiraLor;
 using MiraLor.Cloud;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.RecentFiles.DataFilters;
 using MiraLor.RecentFiles.ViewModels;
 using OfficeSuite.Localization;

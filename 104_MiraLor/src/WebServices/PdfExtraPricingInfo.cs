@@ -10,7 +10,7 @@ namespace MiraLor.WebServices
 	{
 		public PdfExtraPricingInfo(PlansInfo plansInfo, IDictionary<string, string> inApps)
 		{
-			// The "yearly", "oneoff" and "ultimatePersonal" roles are required; a missing role or
+			// The "yearly", "oneoff", "ultimatePersonal", "premiumTwoYears" and "premiumThreeYears" roles are required; a missing role or
 			// plan throws KeyNotFoundException.
 			string yearlyPlanKey = inApps["yearly"];
 			Yearly = plansInfo.Plans[yearlyPlanKey];
@@ -20,6 +20,9 @@ namespace MiraLor.WebServices
 
 			string ultimatePersonalPlanKey = inApps["ultimatePersonal"];
 			UltimatePersonal = plansInfo.Plans[ultimatePersonalPlanKey];
+
+			PremiumTwoYears = plansInfo.Plans[inApps["premiumTwoYears"]];
+			PremiumThreeYears = plansInfo.Plans[inApps["premiumThreeYears"]];
 
 			// Both alternatives are set together or not at all, so HasAlternativePlans is true
 			// only when both in-apps and both plans exist.
@@ -39,6 +42,8 @@ namespace MiraLor.WebServices
 		public Plan Yearly { get; }
 		public Plan OneOff { get; }
 		public Plan UltimatePersonal { get; }
+		public Plan PremiumTwoYears { get; }
+		public Plan PremiumThreeYears { get; }
 		public Plan YearlyAlternative { get; }
 		public Plan UltimatePersonalAlternative { get; }
 		public bool HasAlternativePlans => YearlyAlternative != null && UltimatePersonalAlternative != null;

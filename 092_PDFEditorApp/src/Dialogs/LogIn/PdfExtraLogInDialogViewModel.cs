@@ -12,6 +12,7 @@ using MiraLor.Controls.Dialogs.Login.WebLogin;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.BrivoVia.AppInfo;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;

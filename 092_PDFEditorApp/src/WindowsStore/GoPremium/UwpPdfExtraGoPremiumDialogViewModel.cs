@@ -2,6 +2,7 @@ using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.TagManager.Providers;
 using MiraLor.Utils.Analytics;
 using MiraLor.WindowsStore;

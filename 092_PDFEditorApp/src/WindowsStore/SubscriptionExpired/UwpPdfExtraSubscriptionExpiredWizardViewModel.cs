@@ -10,6 +10,7 @@ using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Controls.Dialogs.TransitionArguments;
 using MiraLor.DialogServices;
 using MiraLor.BrivoVia;
+using QuareFen.BrivoVia;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.TagManager.Providers;
 using MiraLor.Utils.Analytics;

@@ -51,6 +51,18 @@ namespace MiraLor.Utils.Analytics
         WinbackDialog,
         office_suite_ittoaster,
         no_cc_trial_end_notification,
-        DragAndDrop
+        DragAndDrop,
+        NotDefined,
+        UserAction,
+        Banner,
+        ContextMenu,
+        MenuButton,
+        EditTab,
+        ComparisonTable,
+        AutoExpired,
+        CreateFromScanner,
+        LtFOfferDialog,
+        PremiumArea,
+        PremiumAreaFromSplashScreen
     }
 }

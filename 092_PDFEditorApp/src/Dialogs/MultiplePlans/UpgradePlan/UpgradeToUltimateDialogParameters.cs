@@ -1,6 +1,5 @@
 using QuareFen.Framework.Wpf.DialogService;
 
-using MiraLor.Controls.Dialogs.WebDialog;
 using MiraLor.Utils.Analytics;
 
 namespace PDFEditorApp.Dialogs.MultiplePlans.UpgradePlan
