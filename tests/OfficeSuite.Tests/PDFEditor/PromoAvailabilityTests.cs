@@ -18,6 +18,13 @@ using QuareFen.Windows;
 using Unity;
 using Unity.ServiceLocation;
 using Xunit;
+using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
+using MiraLor.Utils.Analytics;
+using MiraLor.WebServices;
+using Newtonsoft.Json;
+using PDFEditorApp.Dialogs.MultiplePlans;
+using PDFEditorApp.Dialogs.MultiplePlans.Plans;
+using PDFEditorApp.GoPremium;
 using WinbackState = MiraLor.Controls.Dialogs.WinBack.WinbackState;
 
 namespace OfficeSuite.Tests.PDFEditor
@@ -151,6 +158,69 @@ namespace OfficeSuite.Tests.PDFEditor
 
             remote.Values["inAppsWithDisabledTrial"] = "a||b";
             Assert.Equal(new[] { "a", "b" }, config.GetInAppsWithDisabledTrial());
+        }
+    
+        // The store's answer: a trial for the products it names.
+        private sealed class StoreTrials : ITrialAvailability
+        {
+            private readonly Dictionary<string, bool> trials = new Dictionary<string, bool>();
+            public StoreTrials(params string[] inApps) { foreach (string inApp in inApps) trials[inApp] = true; }
+            public event EventHandler TrialAvailabilityChanged { add { } remove { } }
+            public bool IsInitialized => true;
+            public bool IsTrialAvailable => trials.Count > 0;
+            public IReadOnlyDictionary<string, bool> TrialAvailabilities => trials;
+            public bool CanStartTrial(string inApp) => trials.ContainsKey(inApp);
+            public IEnumerable<string> GetInAppsWithAvailableTrial() => trials.Keys;
+            public System.Threading.Tasks.Task Init() => System.Threading.Tasks.Task.CompletedTask;
+            public System.Threading.Tasks.Task Refresh() => System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        // The paywall's steps move on through the wizard that hosts them (a WPF dialog).
+        private sealed class Wizard : MiraLor.Controls.Dialogs.IStepTransition
+        {
+            public readonly List<string> Steps = new List<string>();
+            public void GoToState(string stepId, MiraLor.Controls.Dialogs.DialogStepTransitions.ITransitionArguments transitionArguments = null) => Steps.Add(stepId);
+            public void Finish() => Steps.Add("finished");
+            public void Finish(global::QuareFen.Framework.Wpf.DialogService.IDialogResult dialogResult) => Finish();
+            public void SetResult(global::QuareFen.Framework.Wpf.DialogService.IDialogResult dialogResult) { }
+        }
+
+        // The plans dialog as the editor's dialog service fills it: the pricing service's plans for the configured
+        // products, and the plans table, its first step, as the paywall's view model makes it.
+        [Fact]
+        public void A_free_users_paywall_offers_a_trial_only_where_the_store_allows_and_premium_leads_on_to_the_multi_year_plans()
+        {
+            var remote = new Remote();
+            var config = new PdfExtraTagManagerConfigProvider(() => remote, ApplicationModeTests.Mode(), new LooplessDispatcher());
+            IDictionary<string, string> inApps = new WpfPdfExtraInAppsProvider(config).GetInApps();
+            var prices = new PlansInfo { Plans = new Dictionary<string, Plan>(), Currency = new Currency { Code = "EUR" } };
+            foreach (string inApp in inApps.Values)
+                prices.Plans[inApp] = JsonConvert.DeserializeObject<Plan>(
+                    "{\"billingPeriod\":\"yearly\",\"trialPeriod\":7,\"price\":{\"fullFormatted\":\"EUR 40.00\",\"sellFormatted\":\"EUR 40.00\",\"monthlyFormatted\":null,\"monthlyFullFormatted\":null,\"monthlyFull\":null,\"discountValue\":null,\"discountType\":null}}");
+            var store = new StoreTrials(inApps["yearly"]);
+            PdfExtraMultiplePlansDialogParameters Opened() => new PdfExtraMultiplePlansDialogParameters(
+                prices.ToPdfExtraMultiplePlans(inApps), inApps, store, "GoPremium",
+                new GA4UserFlowData("Comparison table", TriggeredBySource.MenuButton), MultiplePlansSteps.Features, null);
+            var plans = Opened();
+            var wizard = new Wizard();
+            var table = new WpfFeaturesViewModel(wizard, new PdfEditorGeneralPremiumFeatures(), plans.UltimatePersonal, plans.Yearly,
+                plans.OneOff, null, store, new MSGA4AnalyticsImpl(), new OfficeSuite.Tests.QuareFen.RecordingLogger(), plans.ClickedBy,
+                plans.UserFlowData, plans.DiscountCode, config, config);
+
+            Assert.Same(table.Ultimate, table.SelectedPlan);
+            Assert.Equal(inApps["ultimatePersonal"], table.Ultimate.InApp);
+            Assert.True(table.Premium.IsTrialAvailable);
+            Assert.False(table.Ultimate.IsTrialAvailable);
+            Assert.False(table.OneOff.IsTrialAvailable);
+            Assert.False(plans.PremiumThreeYears.IsTrialAvailable);
+            Assert.Equal(inApps["premiumTwoYears"], plans.PremiumTwoYears.InApp);
+
+            remote.Values["showPremiumMultiYearPlans2"] = "true";
+            table.ContinueToPremiumCommand.Execute(null);
+            Assert.Equal(new[] { MultiplePlansSteps.PremiumMultiYearPlans }, wizard.Steps);
+
+            prices.Plans.Remove(inApps["premiumThreeYears"]);
+            Assert.Throws<KeyNotFoundException>(() => Opened());
         }
     }
 }
