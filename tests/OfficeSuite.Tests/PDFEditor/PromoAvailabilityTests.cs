@@ -25,6 +25,8 @@ using Newtonsoft.Json;
 using PDFEditorApp.Dialogs.MultiplePlans;
 using PDFEditorApp.Dialogs.MultiplePlans.Plans;
 using PDFEditorApp.GoPremium;
+using PDFEditorApp.ViewModels;
+using PDFEditorApp.WindowsStore.GoPremium;
 using WinbackState = MiraLor.Controls.Dialogs.WinBack.WinbackState;
 
 namespace OfficeSuite.Tests.PDFEditor
@@ -221,6 +223,50 @@ namespace OfficeSuite.Tests.PDFEditor
 
             prices.Plans.Remove(inApps["premiumThreeYears"]);
             Assert.Throws<KeyNotFoundException>(() => Opened());
+        }
+
+        // The dialogs that a view model asks the dialog service for, in order (the service shows WPF windows).
+        private sealed class DialogsRecorder : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            public readonly List<System.Runtime.Remoting.Messaging.IMethodCallMessage> Calls = new List<System.Runtime.Remoting.Messaging.IMethodCallMessage>();
+            public DialogsRecorder() : base(typeof(MiraLor.DialogServices.IDialogsService)) { }
+            public MiraLor.DialogServices.IDialogsService Service => (MiraLor.DialogServices.IDialogsService)GetTransparentProxy();
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+                Calls.Add(call);
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private sealed class Install : IDeploymentContext
+        {
+            public DeploymentType DeploymentType { get; set; }
+        }
+
+        [Fact]
+        public void The_welcome_dialog_offers_a_store_user_the_stores_purchase_dialog_and_others_the_plans_dialog_or_the_sign_in()
+        {
+            var remote = new Remote();
+            var config = new PdfExtraTagManagerConfigProvider(() => remote, ApplicationModeTests.Mode(), new LooplessDispatcher());
+            var dialogs = new DialogsRecorder();
+            var install = new Install { DeploymentType = DeploymentType.MicrosoftStore };
+            WelcomeDialogViewModel Welcome() => new WelcomeDialogViewModel(dialogs.Service, new MSGA4AnalyticsImpl(), new StoreTrials("yearly"), install, config);
+
+            Welcome().StartTrialCommand.Execute(null);
+            install.DeploymentType = DeploymentType.Desktop;
+            Welcome().StartTrialCommand.Execute(null);
+            Welcome().SignInCommand.Execute(null);
+
+            Assert.Equal(new[] { "ShowUwpGoPremiumDialog", "ShowWpfMultiplePlansDialog", "ShowUpdatedLoginDialog" }, dialogs.Calls.ConvertAll(c => c.MethodName));
+            var storeOffer = Assert.IsType<UwpPdfExtraGoPremiumParameters>(dialogs.Calls[0].Args[0]);
+            Assert.Equal("Features", storeOffer.FirstStep);
+            Assert.Equal("WelcomeDialog", dialogs.Calls[1].Args[0]);
+            Assert.Equal("Welcome screen 2023", Assert.IsType<MiraLor.DialogServices.Parameters.LoginDialogParameters>(dialogs.Calls[2].Args[0]).ClickedBy);
+
+            Assert.True(Welcome().CanClose);
+            remote.Values["disableWelcomeDialogClose"] = "true";
+            Assert.False(Welcome().CanClose);
         }
     }
 }

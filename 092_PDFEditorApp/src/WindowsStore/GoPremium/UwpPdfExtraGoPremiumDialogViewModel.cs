@@ -36,7 +36,7 @@ namespace PDFEditorApp.WindowsStore.GoPremium
         /// </summary>
         public async void OnWizardOpened(IDialogParameters dialogParameters)
         {
-            var parameters = UwpPdfExtraGoPremiumParameters.FromBaseParameters((UwpGoPremiumParameters)dialogParameters);
+            var parameters = UwpPdfExtraGoPremiumParameters.FromBaseParameters((MicrosoftStoreGoPremiumParameters)dialogParameters);
 
             clickedBy = parameters.ClickedBy;
             userFlowData = parameters.UserFlowData;
@@ -60,14 +60,14 @@ namespace PDFEditorApp.WindowsStore.GoPremium
                     return new UwpFeaturesViewModel(this, premiumFeatures, Ultimate, Premium, OneOff, trialAvailability, ga4Analytics, logger, clickedBy, userFlowData, upgrader, "Go Premium.{0}", tagManagerBoolProvider);
 
                 case "UwpPurchaseSucceeded":
-                    return new UwpPurchaseSucceededViewModel(this, null);
+                    return new MicrosoftStorePurchaseSucceededViewModel(this, null);
 
                 case "AssociateSubscriptionFailed":
                 case "PurchaseAssociatedToAnotherUser":
                     return new UwpPdfExtraAssociateSubscriptionFailedViewModel(this, null, MiraLor.CommonServiceLocator.OfficeSuiteBuilder, logger, FourLetterLanguageProvider.Instance.Code);
 
                 case "TrialStarted":
-                    return new UwpTrialStartedViewModel(this, null);
+                    return new MicrosoftStoreTrialStartedViewModel(this, null);
 
                 default:
                     // Any id outside this list throws, so a new GoToState target must also get a

@@ -3,7 +3,7 @@ using MiraLor.WindowsStore.GoPremiumUWP;
 
 namespace PDFEditorApp.WindowsStore.GoPremium
 {
-    public class UwpPdfExtraGoPremiumParameters : UwpGoPremiumParameters
+    public class UwpPdfExtraGoPremiumParameters : MicrosoftStoreGoPremiumParameters
     {
         public UwpPdfExtraGoPremiumParameters(string clickedBy, GA4UserFlowData userFlowData, string firstStep = null) : base(clickedBy, userFlowData)
         {
@@ -17,7 +17,7 @@ namespace PDFEditorApp.WindowsStore.GoPremium
         /// Turns plain base parameters into the subtype. The flow name is set to "Comparison
         /// table", and the trigger source is parsed from ClickedBy, ignoring case.
         /// </summary>
-        public static UwpPdfExtraGoPremiumParameters FromBaseParameters(UwpGoPremiumParameters parameters)
+        public static UwpPdfExtraGoPremiumParameters FromBaseParameters(MicrosoftStoreGoPremiumParameters parameters)
         {
             if (parameters is UwpPdfExtraGoPremiumParameters pdfExtraGoPremiumParameters)
             {

@@ -83,7 +83,7 @@ namespace PDFEditorApp.WindowsStore.SubscriptionExpired
                     );
 
                 case "UwpPurchaseSucceeded":
-                    return new UwpPurchaseSucceededViewModel(this);
+                    return new MicrosoftStorePurchaseSucceededViewModel(this);
 
                 // Both association failures share one view.
                 case "AssociateSubscriptionFailed":
@@ -99,7 +99,7 @@ namespace PDFEditorApp.WindowsStore.SubscriptionExpired
 
                 // Reached after a successful store purchase of a plan that has a trial.
                 case "TrialStarted":
-                    return new UwpTrialStartedViewModel(this);
+                    return new MicrosoftStoreTrialStartedViewModel(this);
 
                 // Any unknown id throws, so a new step id needs a case here.
                 default:
