@@ -206,6 +206,16 @@ namespace MiraLor
         /// </summary>
         public static bool ShowDebugCommands => config.Get(new AppConfigKey<bool> { Key = nameof(ShowDebugCommands), DefaultValue = false });
 
+        /// <summary>
+        /// The folder of the spreadsheet's test commands' checkpoints and reopened copies; none by default (they use C:\temp).
+        /// </summary>
+        public static string SheetsTestTempDir => config.Get(new AppConfigKey<string> { Key = nameof(SheetsTestTempDir), DefaultValue = null });
+
+        /// <summary>
+        /// When on, the spreadsheet's data checkpoints also compare how the sheets look; off by default.
+        /// </summary>
+        public static bool SheetsTestVisualCheck => config.Get(new AppConfigKey<bool> { Key = nameof(SheetsTestVisualCheck), DefaultValue = false });
+
         public static ApplicationTheme AutomationAppTheme => config.GetEnum(new AppConfigKey<ApplicationTheme> { Key = nameof(AutomationAppTheme), DefaultValue = default(ApplicationTheme) });
 
         /// <summary>

@@ -1,12 +1,15 @@
 namespace ExcelLibInterop
 {
   /// <summary>
-  /// A font's position against the baseline: on it (none), raised or lowered.
+  /// A font's position against the baseline: on it (none), raised or lowered; the VertAlign names are the ribbon's for the same three.
   /// </summary>
   public enum EFontVertAlign
   {
     xlFontVertAlignNone,
     xlFontVertAlignSuperscript,
-    xlFontVertAlignSubscript
+    xlFontVertAlignSubscript,
+    VertAlignBaseline = xlFontVertAlignNone,
+    VertAlignSuperscript = xlFontVertAlignSuperscript,
+    VertAlignSubscript = xlFontVertAlignSubscript
   }
 }

@@ -237,6 +237,119 @@ public partial class ExcelLib {
   public static void EndCellEditing() {
     ExcelLibPINVOKE.EndCellEditing();
   }
+
+  public static bool CanRedo() {
+    bool ret = ExcelLibPINVOKE.CanRedo();
+    return ret;
+  }
+
+  public static bool HasInstance() {
+    bool ret = ExcelLibPINVOKE.HasInstance();
+    return ret;
+  }
+
+  public static bool DataCheckPoint(string filePath, bool write, bool visualCheck) {
+    bool ret = ExcelLibPINVOKE.DataCheckPoint(filePath, write, visualCheck);
+    return ret;
+  }
+
+  public static void TestReopen(string tempDir) {
+    ExcelLibPINVOKE.TestReopen(tempDir);
+  }
+
+  public static bool CanApplyCellFormat() {
+    bool ret = ExcelLibPINVOKE.CanApplyCellFormat();
+    return ret;
+  }
+
+  // Format is plain managed data (as Font): the engine's glue fills it, or reads it, through a GC handle to it.
+  public static bool GetSelectionFormat(out Format format) {
+    format = new Format();
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(format);
+    try {
+      bool ret = ExcelLibPINVOKE.GetSelectionFormat(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+      return ret;
+    } finally {
+      handle.Free();
+    }
+  }
+
+  public static bool ApplySelectionFormat(Format format) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(format);
+    try {
+      bool ret = ExcelLibPINVOKE.ApplySelectionFormat(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+      return ret;
+    } finally {
+      handle.Free();
+    }
+  }
+
+  public static bool CanApplyCellStyle() {
+    bool ret = ExcelLibPINVOKE.CanApplyCellStyle();
+    return ret;
+  }
+
+  public static void ApplyCellStyle(BuiltInStyle style) {
+    ExcelLibPINVOKE.ApplyCellStyle((int)style);
+  }
+
+  public static void ApplyCustomCellStyle(string name) {
+    ExcelLibPINVOKE.ApplyCustomCellStyle(name);
+  }
+
+  public static uint GetCellStylesRevision() {
+    uint ret = ExcelLibPINVOKE.GetCellStylesRevision();
+    return ret;
+  }
+
+  public static global::System.Collections.Generic.List<string> GetGalleryCustomStyleNames() {
+    string[] ret = ExcelLibPINVOKE.GetGalleryCustomStyleNames();
+    return new global::System.Collections.Generic.List<string>(ret);
+  }
+
+  public static bool IsBuiltinStyleNameTaken(BuiltInStyle style) {
+    bool ret = ExcelLibPINVOKE.IsBuiltinStyleNameTaken((int)style);
+    return ret;
+  }
+
+  public static int GetActiveCellBuiltinStyleId() {
+    int ret = ExcelLibPINVOKE.GetActiveCellBuiltinStyleId();
+    return ret;
+  }
+
+  public static string GetActiveCellCustomStyleName() {
+    string ret = ExcelLibPINVOKE.GetActiveCellCustomStyleName();
+    return ret;
+  }
+
+  public static bool HasDamagedBuiltinCellStyles() {
+    bool ret = ExcelLibPINVOKE.HasDamagedBuiltinCellStyles();
+    return ret;
+  }
+
+  public static bool RestoreBuiltinCellStyles() {
+    bool ret = ExcelLibPINVOKE.RestoreBuiltinCellStyles();
+    return ret;
+  }
+
+  // The previews: the engine draws a style's sample into 32-bit premultiplied BGRA pixels of the size at the DPI given.
+  public static global::System.Windows.Media.ImageSource GetPreviewForBuiltinCellStyle(global::System.Windows.Size size, BuiltInStyle style, int dpiX, int dpiY, bool forRightToLeft) {
+    return CellStylePreview(size, dpiX, dpiY, (pixels, width, height) => ExcelLibPINVOKE.GetPreviewForBuiltinCellStyle(pixels, width, height, (int)style, forRightToLeft));
+  }
+
+  public static global::System.Windows.Media.ImageSource GetPreviewForCustomCellStyle(global::System.Windows.Size size, string name, int dpiX, int dpiY, bool forRightToLeft) {
+    return CellStylePreview(size, dpiX, dpiY, (pixels, width, height) => ExcelLibPINVOKE.GetPreviewForCustomCellStyle(pixels, width, height, name, forRightToLeft));
+  }
+
+  private static global::System.Windows.Media.ImageSource CellStylePreview(global::System.Windows.Size size, int dpiX, int dpiY, global::System.Func<byte[], int, int, bool> draw) {
+    int width = (int)global::System.Math.Ceiling(size.Width * dpiX / 96.0);
+    int height = (int)global::System.Math.Ceiling(size.Height * dpiY / 96.0);
+    byte[] pixels = new byte[width * height * 4];
+    if (!draw(pixels, width, height)) {
+      return null;
+    }
+    return global::System.Windows.Media.Imaging.BitmapSource.Create(width, height, dpiX, dpiY, global::System.Windows.Media.PixelFormats.Pbgra32, null, pixels, width * 4);
+  }
 }
 
 }

@@ -320,6 +320,63 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_EndCellEditing")]
   public static extern void EndCellEditing();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanRedo")]
+  public static extern bool CanRedo();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasInstance")]
+  public static extern bool HasInstance();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataCheckPoint", CharSet=CharSet.Unicode)]
+  public static extern bool DataCheckPoint(string jarg1, bool jarg2, bool jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TestReopen", CharSet=CharSet.Unicode)]
+  public static extern void TestReopen(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanApplyCellFormat")]
+  public static extern bool CanApplyCellFormat();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectionFormat")]
+  public static extern bool GetSelectionFormat(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplySelectionFormat")]
+  public static extern bool ApplySelectionFormat(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanApplyCellStyle")]
+  public static extern bool CanApplyCellStyle();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplyCellStyle")]
+  public static extern void ApplyCellStyle(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplyCustomCellStyle", CharSet=CharSet.Unicode)]
+  public static extern void ApplyCustomCellStyle(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCellStylesRevision")]
+  public static extern uint GetCellStylesRevision();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetGalleryCustomStyleNames")]
+  public static extern string[] GetGalleryCustomStyleNames();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsBuiltinStyleNameTaken")]
+  public static extern bool IsBuiltinStyleNameTaken(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveCellBuiltinStyleId")]
+  public static extern int GetActiveCellBuiltinStyleId();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveCellCustomStyleName", CharSet=CharSet.Unicode)]
+  public static extern string GetActiveCellCustomStyleName();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasDamagedBuiltinCellStyles")]
+  public static extern bool HasDamagedBuiltinCellStyles();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RestoreBuiltinCellStyles")]
+  public static extern bool RestoreBuiltinCellStyles();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPreviewForBuiltinCellStyle")]
+  public static extern bool GetPreviewForBuiltinCellStyle([Out] byte[] jarg1, int jarg2, int jarg3, int jarg4, bool jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPreviewForCustomCellStyle", CharSet=CharSet.Unicode)]
+  public static extern bool GetPreviewForCustomCellStyle([Out] byte[] jarg1, int jarg2, int jarg3, string jarg4, bool jarg5);
 }
 
 }

@@ -20,6 +20,7 @@ namespace Spreadsheet.ViewModels
         private string operationDescription;
         private double operationProgress;
         private bool isInLongOperation;
+        private bool loaded;
 
         public DocumentViewModel()
         {
@@ -55,6 +56,9 @@ namespace Spreadsheet.ViewModels
             get => isInLongOperation;
             set => Set(ref isInLongOperation, value, nameof(IsInLongOperation));
         }
+
+        /// <summary>A workbook is loaded and no long operation of the engine runs.</summary>
+        public bool CanModifyDocument => loaded && !IsInLongOperation;
 
         public SheetsViewModel SheetsViewModel { get; } = new SheetsViewModel();
 
@@ -149,6 +153,7 @@ namespace Spreadsheet.ViewModels
 
         private void OnDocumentLoaded(object sender, EventArgs e)
         {
+            loaded = true;
             Theme.LoadThemeColors();
         }
 

@@ -256,7 +256,7 @@ namespace Spreadsheet.ViewModels
 			// for the copy.
 			recoveryService.Add(fileKey, FileState.Recover);
 			CopyDirectory(TempDir, recoveryService.GetTempDirectory(fileKey));
-			InstanceRunner.Runner.OpenInSameModule("/recover-new-file=\"" + fileKey.FileName + "\"");
+			MiraLor.InstanceRunner.Runner.OpenInSameModule("/recover-new-file=\"" + fileKey.FileName + "\"");
 		}
 
 		internal bool BinCompareFiles(string actual, string expected)

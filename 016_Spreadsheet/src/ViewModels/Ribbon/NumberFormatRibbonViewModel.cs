@@ -1,0 +1,9 @@
+namespace Spreadsheet.ViewModels.Ribbon
+{
+    /// <summary>
+    /// The number format of the selection, as the ribbon's number-format commands set it; ViewModelsFactory hands out the one instance. Its members come with the callers that use them (CommandsDispatcher, the number-format dialogs: left out).
+    /// </summary>
+    public class NumberFormatRibbonViewModel
+    {
+    }
+}
