@@ -61,6 +61,23 @@ public class DataValidationUIOptions : IDisposable {
     }
   }
 
+  public DVType ValidationType {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_ValidationType_set(swigCPtr, (int)value);
+    }
+    get {
+      DVType ret = (DVType)ExcelLibPINVOKE.DataValidationUIOptions_ValidationType_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool IsMultipleRules {
+    get {
+      bool ret = ExcelLibPINVOKE.DataValidationUIOptions_IsMultipleRules_get(swigCPtr);
+      return ret;
+    }
+  }
+
   public DataValidationUIOptions Clone() {
     global::System.IntPtr cPtr = ExcelLibPINVOKE.DataValidationUIOptions_Clone(swigCPtr);
     DataValidationUIOptions ret = (cPtr == global::System.IntPtr.Zero) ? null : new DataValidationUIOptions(cPtr, true);

@@ -284,6 +284,39 @@ public partial class ExcelLib {
     }
   }
 
+  public static bool CalcPasteRegion(bool insert, bool entireRows, bool entireColumns, PasteType pasteType) {
+    bool ret = ExcelLibPINVOKE.CalcPasteRegion(insert, entireRows, entireColumns, (int)pasteType);
+    return ret;
+  }
+
+  public static bool CanSetHyperlink() {
+    bool ret = ExcelLibPINVOKE.CanSetHyperlink();
+    return ret;
+  }
+
+  public static bool CanEditHyperlink() {
+    bool ret = ExcelLibPINVOKE.CanEditHyperlink();
+    return ret;
+  }
+
+  public static bool ContainsHyperlinks() {
+    bool ret = ExcelLibPINVOKE.ContainsHyperlinks();
+    return ret;
+  }
+
+  public static DataValidationUIOptions GetDataValidation(CellAddress cell, bool onSelectionChanged) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetDataValidation(cell.Row, cell.Col, onSelectionChanged);
+    DataValidationUIOptions ret = (cPtr == global::System.IntPtr.Zero) ? null : new DataValidationUIOptions(cPtr, true);
+    return ret;
+  }
+
+  public static bool IsActiveSheetRtl {
+    get {
+      bool ret = ExcelLibPINVOKE.IsActiveSheetRtl_get();
+      return ret;
+    }
+  }
+
   public static bool CanApplyCellStyle() {
     bool ret = ExcelLibPINVOKE.CanApplyCellStyle();
     return ret;

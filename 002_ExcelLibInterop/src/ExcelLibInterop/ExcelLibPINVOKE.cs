@@ -36,6 +36,39 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_ExcelRange__SWIG_0")]
   public static extern IntPtr new_ExcelRange__SWIG_0();
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_ExcelRange__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern IntPtr new_ExcelRange__SWIG_1(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_FullAddress_get", CharSet=CharSet.Unicode)]
+  public static extern string ExcelRange_FullAddress_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_RowsCount_get")]
+  public static extern int ExcelRange_RowsCount_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_IsMultiple_get")]
+  public static extern bool ExcelRange_IsMultiple_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_IsEntireRow_get")]
+  public static extern bool ExcelRange_IsEntireRow_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_IsEntireColumn_get")]
+  public static extern bool ExcelRange_IsEntireColumn_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ValidationType_set")]
+  public static extern void DataValidationUIOptions_ValidationType_set(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ValidationType_get")]
+  public static extern int DataValidationUIOptions_ValidationType_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_IsMultipleRules_get")]
+  public static extern bool DataValidationUIOptions_IsMultipleRules_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_HasActiveCellHyperlink_get")]
+  public static extern bool ExcelRange_HasActiveCellHyperlink_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_ActiveCell_get")]
+  public static extern void ExcelRange_ActiveCell_get(HandleRef jarg1, out int jarg2, out int jarg3);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Goto__SWIG_0", CharSet=CharSet.Unicode)]
   public static extern bool Goto__SWIG_0(string jarg1);
 
@@ -341,6 +374,24 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplySelectionFormat")]
   public static extern bool ApplySelectionFormat(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CalcPasteRegion")]
+  public static extern bool CalcPasteRegion(bool jarg1, bool jarg2, bool jarg3, int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanSetHyperlink")]
+  public static extern bool CanSetHyperlink();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanEditHyperlink")]
+  public static extern bool CanEditHyperlink();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ContainsHyperlinks")]
+  public static extern bool ContainsHyperlinks();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidation")]
+  public static extern IntPtr GetDataValidation(int jarg1, int jarg2, bool jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveSheetRtl_get")]
+  public static extern bool IsActiveSheetRtl_get();
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanApplyCellStyle")]
   public static extern bool CanApplyCellStyle();

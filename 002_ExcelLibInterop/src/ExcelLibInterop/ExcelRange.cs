@@ -47,7 +47,60 @@ public class ExcelRange : IDisposable {
     }
   }
 
+  public string FullAddress {
+    get {
+      string ret = ExcelLibPINVOKE.ExcelRange_FullAddress_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public int RowsCount {
+    get {
+      int ret = ExcelLibPINVOKE.ExcelRange_RowsCount_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool IsMultiple {
+    get {
+      bool ret = ExcelLibPINVOKE.ExcelRange_IsMultiple_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool IsEntireRow {
+    get {
+      bool ret = ExcelLibPINVOKE.ExcelRange_IsEntireRow_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool IsEntireColumn {
+    get {
+      bool ret = ExcelLibPINVOKE.ExcelRange_IsEntireColumn_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool HasActiveCellHyperlink {
+    get {
+      bool ret = ExcelLibPINVOKE.ExcelRange_HasActiveCellHyperlink_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public CellAddress ActiveCell {
+    get {
+      int row, col;
+      ExcelLibPINVOKE.ExcelRange_ActiveCell_get(swigCPtr, out row, out col);
+      return new CellAddress(row, col);
+    }
+  }
+
   public ExcelRange() : this(ExcelLibPINVOKE.new_ExcelRange__SWIG_0(), true) {
+  }
+
+  public ExcelRange(string address) : this(ExcelLibPINVOKE.new_ExcelRange__SWIG_1(address), true) {
   }
 }
 

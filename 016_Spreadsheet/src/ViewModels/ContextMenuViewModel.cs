@@ -5,7 +5,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.TextFormatting;
-using Spreadsheet.Automation;
 using Spreadsheet.Utils;
 
 namespace Spreadsheet.ViewModels
@@ -110,7 +109,7 @@ namespace Spreadsheet.ViewModels
         /// </summary>
         private void GlobalControlEvents_CopyCutRangeChanged(object sender)
         {
-            ExcelSharedSettings.InsertPasteSettings = new Utils.CanInsertPasteCellsSetting() { CanInsertPaste = true };
+            ExcelSharedSettings.InsertPasteSettings = new CanInsertPasteCellsSetting() { CanInsertPaste = true };
             this.clipBoardChanged = true;
             this.clipboardDataPasted = false;
         }
@@ -142,7 +141,7 @@ namespace Spreadsheet.ViewModels
         {
             this.dontChange = true;
             this.clipboardDataPasted = true;
-            ExcelSharedSettings.InsertPasteSettings = new Utils.CanInsertPasteCellsSetting() { CanInsertPaste = false };
+            ExcelSharedSettings.InsertPasteSettings = new CanInsertPasteCellsSetting() { CanInsertPaste = false };
         }
 
         public bool InsertPasteOccured

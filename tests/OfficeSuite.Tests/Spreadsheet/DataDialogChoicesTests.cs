@@ -40,5 +40,12 @@ namespace OfficeSuite.Tests.Spreadsheet
 
             Assert.Equal(new List<PivotGroupByPart> { PivotGroupByPart.Seconds, PivotGroupByPart.Years, PivotGroupByPart.Range }, options.GroupingParts);
         }
+
+        [Fact]
+        public void APivotValueFunctionIsNamedForAutomationByItsFunctionWhateverItsShownName()
+        {
+            Assert.Equal("FunctionXlCountNumsItem", new SummarizingFunction { DisplayName = "Count Numbers", SubtotalType = SubtotalType.xlCountNums }.AutomationId);
+            Assert.Equal("FunctionXlSumItem", new SummarizingFunction { SubtotalType = SubtotalType.xlSum }.AutomationId);
+        }
     }
 }

@@ -1,0 +1,26 @@
+using System.ComponentModel;
+using CommonServiceLocator;
+using Spreadsheet.EventSources;
+using Spreadsheet.Services;
+
+namespace Spreadsheet.Utils
+{
+    /// <summary>
+    /// The spreadsheet's settings that its windows share, kept by the settings service: a change is announced to every
+    /// listener of GlobalControlEvents.SharedSettingsChanged under the setting's name.
+    /// </summary>
+    public static class ExcelSharedSettings
+    {
+        private static IExcelSettingsService Settings => ServiceLocator.Current.GetInstance<IExcelSettingsService>();
+
+        public static CanInsertPasteCellsSetting InsertPasteSettings
+        {
+            get => Settings.InsertPasteSettings;
+            set
+            {
+                Settings.InsertPasteSettings = value;
+                GlobalControlEvents.OnSharedSettingsChanged(null, new PropertyChangedEventArgs(nameof(InsertPasteSettings)));
+            }
+        }
+    }
+}
