@@ -9,7 +9,7 @@ using Spreadsheet.EventSources;
 namespace Spreadsheet.ViewModels
 {
     /// <summary>
-    /// The open workbook's view: its sheets, selection, formula box, zoom and undo list (the view models that the commands
+    /// The open workbook's view: its sheets, selection, formula box, zoom, undo list and page setup (the view models that the commands
     /// reach through it), and the view settings that the engine keeps, whether the grid lines and the row and column
     /// headings show (a PDF export follows them). It is also the engine's receiver of its long operations and their progress, which the status bar shows (StatusText,
     /// OperationDescription, OperationProgress in percent), and it loads the workbook's theme colours when it is loaded.
@@ -69,6 +69,8 @@ namespace Spreadsheet.ViewModels
         public ZoomViewModel ZoomViewModel { get; } = new ZoomViewModel();
 
         public UndoRedoViewModel UndoRedoViewModel { get; } = new UndoRedoViewModel();
+
+        public PageSetupPropertiesViewModel PageSetupPropertiesViewModel { get; } = new PageSetupPropertiesViewModel();
 
         public bool AreGridlinesVisible
         {

@@ -8,7 +8,8 @@ namespace Spreadsheet.ViewModels
     /// <summary>
     /// The selection on the active sheet: its range as the engine holds it, how it was made (by finger, or a fill
     /// dragged by touch), and the cells copied or cut inside the workbook that a paste takes (the paste bar shows
-    /// while there are some); the workbook's theme colours for the colour pickers of what is selected.
+    /// while there are some); the workbook's theme colours for the colour pickers of what is selected; the borders,
+    /// protection and number format of the selected cells and the selected pivot table, whose commands reach them here.
     /// </summary>
     public class SelectionViewModel : INotifyPropertyChanged
     {
@@ -25,6 +26,14 @@ namespace Spreadsheet.ViewModels
         public event PropertyChangedEventHandler PropertyChanged;
 
         public MiraLor.Controls.ThemeColorsViewModel ThemeColorsViewModel => theme.ThemeColorsViewModel;
+
+        public BordersFormatRibbonViewModel BordersViewModel { get; } = new BordersFormatRibbonViewModel();
+
+        public ProtectionFormatRibbonViewModel ProtectionViewModel { get; } = new ProtectionFormatRibbonViewModel();
+
+        public Ribbon.NumberFormatRibbonViewModel NumFormat { get; } = new Ribbon.NumberFormatRibbonViewModel();
+
+        public SideBars.PivotTableSideBarViewModel PivotsViewModel { get; } = new SideBars.PivotTableSideBarViewModel();
 
         /// <summary>Whether the workbook's own copied cells were cut or copied, for the paste region that a paste covers.</summary>
         public static PasteType ClipboardPasteType { get; set; }
