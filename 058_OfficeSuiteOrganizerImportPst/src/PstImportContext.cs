@@ -22,7 +22,7 @@ namespace OfficeSuite.Organizer.Import.Pst
             StartMailFolderId = startMailFolderId;
             // contactsAccount is dereferenced here even when importContacts is false, so it must
             // not be null.
-            ImportAllCalendarsAndContactsIntoDefaultFolder = importAllCalendarsAndContactsIntoDefaultFolder && contactsAccount.ProtocolType == Common.Enums.ProtocolType.Organizer;
+            ImportAllCalendarsAndContactsIntoDefaultFolder = importAllCalendarsAndContactsIntoDefaultFolder && contactsAccount.ProtocolType == Common.Enums.ProtocolType.None; // the local account's protocol (a later Organizer names it Organizer)
         }
         public IMailAccount MailAccount { get; }
         public ICalendarAccount CalendarAccount { get; }

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using OfficeSuite.Contacts.Core.Extension;
 using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Storage.Entities;
-using OfficeSuite.Contacts.Storage.EntityDataMappers;
 using OfficeSuite.Contacts.Storage.Persistence;
 using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Common.Enums;
@@ -131,16 +129,33 @@ internal class ContactsFolderDataService : IContactsFolderDataService
         {
             folder.Name = newName;
             // A folder still flagged New is not on the server yet, so it is not also marked
-            // Changed; it gets created with the new name.
+            // Modified; it gets created with the new name.
             if (!folder.FolderFlags.HasFlag(Organizer.Common.Enums.FolderFlags.New))
             {
-                folder.FolderFlags |= Organizer.Common.Enums.FolderFlags.Changed;
+                folder.FolderFlags |= Organizer.Common.Enums.FolderFlags.Modified;
             }
             dbContext.Folders.Update(folder);
             result = true;
         }
 
         return result;
+    }
+
+    /// <summary>
+    /// Moves the folders under the new parent; a folder already on the server is marked
+    /// modified, as a rename is.
+    /// </summary>
+    public void MoveFolders(ulong newParentFolderId, IEnumerable<ulong> foldersIdsForMove)
+    {
+        foreach (var folder in dbContext.Folders.Find(foldersIdsForMove.ToArray()))
+        {
+            folder.ParentFolderId = newParentFolderId;
+            if (!folder.FolderFlags.HasFlag(Organizer.Common.Enums.FolderFlags.New))
+            {
+                folder.FolderFlags |= Organizer.Common.Enums.FolderFlags.Modified;
+            }
+            dbContext.Folders.Update(folder);
+        }
     }
 
     private void StoreUpdatedFolder(Folder folder)
@@ -157,7 +172,7 @@ internal class ContactsFolderDataService : IContactsFolderDataService
         {
             if (!folder.FolderFlags.HasFlag(Organizer.Common.Enums.FolderFlags.New))
             {
-                folder.FolderFlags |= Organizer.Common.Enums.FolderFlags.Changed;
+                folder.FolderFlags |= Organizer.Common.Enums.FolderFlags.Modified;
             }
         }
 

@@ -229,5 +229,30 @@ namespace OfficeSuite.Tests.Calendar.Storage
             Assert.Equal(1ul, store.Folders.Find(root.Id).SubfoldersCount);
             Assert.Null(store.Folders.Find(project.Id).ParentFolderId);
         }
+
+        /// <summary>
+        /// The account's folder service: a calendar the user creates is New until the server has it, so a rename keeps
+        /// it New; one already on the server is marked Modified when it is renamed or moved under another parent.
+        /// </summary>
+        [Fact]
+        public void FolderService_MarksSyncedCalendarsModifiedWhenRenamedOrMoved_AndKeepsNewOnesNew()
+        {
+            var folders = new OfficeSuite.Calendar.Core.Services.FolderDataService(null, null, new AccountAddress(), store);
+            Folder root = AddFolder("Account");
+            Folder work = AddFolder("Work", root.Id);
+            Folder synced = AddFolder("Team", root.Id);
+
+            Folder created = folders.CreateNewFolder("Trips", root.Id, "#336699");
+            Assert.True(folders.RenameFolder(created.Id, "Holidays"));
+            Assert.Equal(FolderFlags.New, folders.GetFolder(created.Id).FolderFlags);
+
+            folders.MoveFolders(work.Id, new[] { synced.Id, created.Id });
+
+            Folder moved = folders.GetFolder(synced.Id);
+            Assert.Equal(work.Id, moved.ParentFolderId);
+            Assert.Equal(FolderFlags.Modified, moved.FolderFlags);
+            Assert.Equal(FolderFlags.New, folders.GetFolder(created.Id).FolderFlags);
+            Assert.Equal(new[] { "Holidays", "Team" }, folders.GetSubFolders(work.Id).Select(f => f.Name).OrderBy(n => n));
+        }
     }
 }

@@ -9,6 +9,8 @@ using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Organizer.Common.Enums;
 using GalreRex.Dav.Domain.Enums;
+using ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes;
+using UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Organizer.Core.Threading;
 using System.Threading.Tasks;
@@ -84,7 +86,7 @@ namespace OfficeSuite.Calendar.Core.Services
 
         private void MarkAllEventsAsDeleted(ulong folderId, bool sendEmail)
         {
-            IReadOnlyList<EventDataset> eventDatasets = eventDataService.GetEventDatasets(folderId);
+            IEnumerable<EventDataset> eventDatasets = eventDataService.GetEventDatasets(folderId);
             foreach (var eventDataset in eventDatasets)
             {
                 eventDataService.MarkEventsAsDeleted(eventDataset, sendEmail);
@@ -115,14 +117,14 @@ namespace OfficeSuite.Calendar.Core.Services
 
         public Folder CreateNewFolder(string folderName, ulong parentFolderId, string color)
         {
-            // InsertAdded marks the folder as not yet synced, which later keeps renames from
-            // adding UpdatedRename.
+            // New marks the folder as not yet synced, which later keeps renames from
+            // adding Modified.
             var newFolder = new Folder()
             {
                 Name = folderName,
                 ParentFolderId = parentFolderId,
                 UserPrivileges = UserPrivileges.All,
-                FolderFlags = FolderFlags.InsertAdded,
+                FolderFlags = FolderFlags.New,
                 Color = color,
                 Components = CalendarComponents.VEvent, 
                 ResourceTypes = ResourceTypes.Collection | ResourceTypes.CalendarRoot,
@@ -263,7 +265,7 @@ namespace OfficeSuite.Calendar.Core.Services
                 //handle Yahoo root folder which cannot write new events
                 if (accountEmail.Contains(@"@yahoo."))
                 {
-                    defaultFolder = subfolders.Where(f => f.IsCurrentPrincipal).Where(f => f.Components.HasFlag(CalendarComponents.VEvent) && f.Components.HasFlag(CalendarComponents.VTodo)).FirstOrDefault();
+                    defaultFolder = subfolders.Where(f => f.IsCurrentPrincipal).Where(f => f.Components.HasFlag(CalendarComponents.VEvent) && f.Components.HasFlag(CalendarComponents.VToDo)).FirstOrDefault();
                 }
             }
             return defaultFolder;
@@ -308,15 +310,33 @@ namespace OfficeSuite.Calendar.Core.Services
 
                 // New folders are already marked, uncommited folders should not be marked so
                 // they can be deleted before the first sync is done
-                if (!folder.FolderFlags.HasFlag(FolderFlags.InsertAdded))
+                if (!folder.FolderFlags.HasFlag(FolderFlags.New))
                 {
-                    folder.FolderFlags |= FolderFlags.UpdatedRename;
+                    folder.FolderFlags |= FolderFlags.Modified;
                 }
 
                 dbContext.Folders.Update(folder);
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Moves the folders under the new parent; a folder already on the server is marked
+        /// modified, as a rename is.
+        /// </summary>
+        public void MoveFolders(ulong newParentFolderId, IEnumerable<ulong> foldersIdsForMove)
+        {
+            foreach (var folder in dbContext.Folders.Find(foldersIdsForMove.ToList()))
+            {
+                folder.ParentFolderId = newParentFolderId;
+                if (!folder.FolderFlags.HasFlag(FolderFlags.New))
+                {
+                    folder.FolderFlags |= FolderFlags.Modified;
+                }
+
+                dbContext.Folders.Update(folder);
+            }
         }
 
         public bool UpdateFolder(Folder folder, bool raiseEvents = true)
@@ -329,9 +349,9 @@ namespace OfficeSuite.Calendar.Core.Services
             {
                 // New folders are already marked, uncommited folders should not be marked so
                 // they can be deleted before the first sync is done
-                if (!folder.FolderFlags.HasFlag(FolderFlags.InsertAdded))
+                if (!folder.FolderFlags.HasFlag(FolderFlags.New))
                 {
-                    folder.FolderFlags |= FolderFlags.UpdatedRename;
+                    folder.FolderFlags |= FolderFlags.Modified;
                 }
             }
 
