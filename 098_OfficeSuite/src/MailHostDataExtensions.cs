@@ -12,7 +12,7 @@ public static class MailHostDataExtensions
             new MailServerSettings(mailHostData.AccountType.GetServerType(), mailHostData.IncomingServerAddress, mailHostData.IncomingServerPort, mailHostData.IncomingSecureConnection, mailHostData.IncomingServerRequiresDomain),
             mailHostData.SaveSent, mailHostData.SupportsOAuth, mailHostData.ExcludeFolders, true);
         var outgoing = new MailConnectionSettings(
-            new MailServerSettings(ServerType.OutgoingSmtp, mailHostData.OutgoingServerAddress, mailHostData.OutgoingServerPort, mailHostData.OutgoingSecureConnection, mailHostData.OutgoingServerRequiresDomain),
+            new MailServerSettings(ServerType.Smtp, mailHostData.OutgoingServerAddress, mailHostData.OutgoingServerPort, mailHostData.OutgoingSecureConnection, mailHostData.OutgoingServerRequiresDomain),
             mailHostData.SaveSent, mailHostData.SupportsOAuth, mailHostData.ExcludeFolders, true);
 
         return new MailConnectionSettingsPair(incoming, outgoing);

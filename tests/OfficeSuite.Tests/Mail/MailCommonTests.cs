@@ -68,5 +68,28 @@ namespace OfficeSuite.Tests.Mail
             Assert.Equal($"a{nl}b{nl}c{nl}d", @"a\r\nb&#10;&#13;c<br />d".InsertNewLines());
             Assert.Equal(string.Empty, ((string)null).InsertNewLines());
         }
+
+        /// <summary>
+        /// A known host chosen in the account wizard becomes its pair of servers: the incoming kind from the account
+        /// kind (and back), the outgoing one always SMTP; the security setting maps onto MailKit's.
+        /// </summary>
+        [Fact]
+        public void KnownHost_BecomesItsIncomingServerOfTheAccountKindAndAnSmtpServer()
+        {
+            var pair = new MailHostData
+            {
+                AccountType = MailAccountType.Pop3, IncomingServerAddress = "pop.example.com", IncomingServerPort = 995,
+                IncomingSecureConnection = MailSecureSocketOptions.SslTlsOnConnect, OutgoingServerAddress = "smtp.example.com",
+                OutgoingServerPort = 587, OutgoingSecureConnection = MailSecureSocketOptions.StartTls, ExcludeFolders = new string[0],
+            }.ToPair();
+
+            var incoming = pair.IncomingSettings.ServerSettings;
+            var outgoing = pair.OutgoingSettings.ServerSettings;
+            Assert.Equal((ServerType.Pop3, "pop.example.com", 995), (incoming.ServerType, incoming.ServerAddress, incoming.ServerPort));
+            Assert.Equal((ServerType.Smtp, "smtp.example.com", 587), (outgoing.ServerType, outgoing.ServerAddress, outgoing.ServerPort));
+            Assert.Equal(MailAccountType.Pop3, incoming.ServerType.GetAccountType());
+            Assert.Equal(MailAccountType.None, outgoing.ServerType.GetAccountType());
+            Assert.Equal(SecureSocketOptions.SslOnConnect, incoming.SocketOptions.GetSecureSocketOptions());
+        }
     }
 }

@@ -32,9 +32,9 @@ namespace OfficeSuite.Mail.Core
         public IList<string> ExcludedCertificatesSession { get; set; }
         public string DisplayName { get; set; }
         /// <summary>
-        /// Always Email for this context.
+        /// Always Mail for this context.
         /// </summary>
-        public AccountType AccountType => AccountType.Email;
+        public AccountType AccountType => AccountType.Mail;
         public ulong NewMailSignatureId { get; set; }
         public ulong ReplySignatureId { get; set; }
         public ulong ForwardSignatureId { get; set; }

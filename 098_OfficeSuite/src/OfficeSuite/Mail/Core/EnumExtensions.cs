@@ -11,44 +11,38 @@ public static class EnumExtensions
         var result = default(ServerType);
         switch (accountType)
         {
-            case MailAccountType.IMAP:
-                result = ServerType.IncomingImap;
+            case MailAccountType.Imap:
+                result = ServerType.Imap;
                 break;
-            case MailAccountType.POP3:
-                result = ServerType.IncomingPop3;
+            case MailAccountType.Pop3:
+                result = ServerType.Pop3;
                 break;
             case MailAccountType.Exchange:
-                result = ServerType.IncomingExchange;
-                break;
-            case MailAccountType.Gmail:
-                result = ServerType.IncomingGmail;
+                result = ServerType.Exchange;
                 break;
         }
         return result;
     }
 
     /// <summary>
-    /// Reverses GetServerType for the four incoming kinds, so GetServerType followed by this method
+    /// Reverses GetServerType for the three incoming kinds, so GetServerType followed by this method
     /// returns the original account type.
     /// </summary>
     public static MailAccountType GetAccountType(this ServerType serverType)
     {
-        // Outgoing server types such as OutgoingSmtp have no case, so they map to the default
+        // Outgoing server types such as Smtp have no case, so they map to the default
         // MailAccountType.
         var result = default(MailAccountType);
         switch (serverType)
         {
-            case ServerType.IncomingImap:
-                result = MailAccountType.IMAP;
+            case ServerType.Imap:
+                result = MailAccountType.Imap;
                 break;
-            case ServerType.IncomingPop3:
-                result = MailAccountType.POP3;
+            case ServerType.Pop3:
+                result = MailAccountType.Pop3;
                 break;
-            case ServerType.IncomingExchange:
+            case ServerType.Exchange:
                 result = MailAccountType.Exchange;
-                break;
-            case ServerType.IncomingGmail:
-                result = MailAccountType.Gmail;
                 break;
         }
         return result;
@@ -67,7 +61,7 @@ public static class EnumExtensions
             case MailSecureSocketOptions.None:
                 result = MailKit.Security.SecureSocketOptions.None;
                 break;
-            case MailSecureSocketOptions.SslOnConnect:
+            case MailSecureSocketOptions.SslTlsOnConnect:
                 result = MailKit.Security.SecureSocketOptions.SslOnConnect;
                 break;
             case MailSecureSocketOptions.StartTls:

@@ -73,7 +73,7 @@ public class LocalCalendarSpooler : ISpooler, ICalendarSpooler
 	public NetworkStatus NetworkStatus => NetworkStatus.Connected;
 
 	/// <inheritdoc/>
-	public OperationStatus OperationStatus => OperationStatus.Ready;
+	public OperationStatus OperationStatus => OperationStatus.Idle;
 
 	#endregion
 
