@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Text;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Framework;
