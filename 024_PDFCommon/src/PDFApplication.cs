@@ -96,52 +96,52 @@ namespace PDFCommon
             // which callers turn into the general message or an AggregateException.
             switch ((PDF.ErrorCode)ex.Code)
             {
-                case PDF.ErrorCode.OutOfMemoryError:
+                case PDF.ErrorCode.InitErr:
                     return "OutOfMemoryError";
 
-                case PDF.ErrorCode.Custom:
-                case PDF.ErrorCode.Corrupt:
-                case PDF.ErrorCode.Damaged:
-                    // Corrupt, damaged or custom errors only name the file as corrupted while
+                case PDF.ErrorCode.CorruptedFile:
+                case PDF.ErrorCode.RenderFailed:
+                case PDF.ErrorCode.FileLoadFailed:
+                    // Corrupt, unrenderable or unloadable files only name the file as corrupted while
                     // opening it; once a document is open they get no specific message.
                     if (!hasOpenDocument)
                         return "CorruptedFileError";
                     break;
 
-                case PDF.ErrorCode.Format:
-                case PDF.ErrorCode.ImageFormat:
+                case PDF.ErrorCode.UnsupportedFileFormat:
+                case PDF.ErrorCode.UnsupportedFileFormat1:
                     if (!hasOpenDocument)
                         return UnsupportedFormatErrorId;
                     break;
 
                 // The same engine code means an unsupported encryption method while opening, but
                 // an unsupported certificate when a document is already open.
-                case PDF.ErrorCode.DecryptionNotFound:
+                case PDF.ErrorCode.UnsupportedEncMethod:
                     if (!hasOpenDocument)
                         return "UnsupportedEncryptionMethod";
                     else
                         return "UnsupportedCertificate";
 
-                // Bad passwords and I/O errors deliberately get no message id here and yield null.
-                case PDF.ErrorCode.BadPassword:
-                case PDF.ErrorCode.IO:
+                // These deliberately get no message id here and yield null.
+                case PDF.ErrorCode.UnsupportedFileFormat2:
+                case PDF.ErrorCode.InvalidArgument:
                     break;
 
-                case PDF.ErrorCode.AccessDenied:
+                case PDF.ErrorCode.FileOpenFailed:
                     return "AccessDeniedError";
 
-                case PDF.ErrorCode.NoRouteToHost:
+                case PDF.ErrorCode.HttpFailure:
                     return "NoConnectionError";
 
-                case PDF.ErrorCode.InvalidCertificate:
+                case PDF.ErrorCode.SignerCertExpired:
                     return "InvalidCertificateError";
 
-                case PDF.ErrorCode.InvalidTimestamp:
+                case PDF.ErrorCode.TimestampExpired:
                     return "InvalidTimestampError";
 
-                case PDF.ErrorCode.NotSigned:
+                case PDF.ErrorCode.UnknownSigningError:
                     break;
-                case PDF.ErrorCode.NoValidXRef:
+                case PDF.ErrorCode.UnsupportedFileExt:
                     return UnsupportedFormatErrorId;
             }
 

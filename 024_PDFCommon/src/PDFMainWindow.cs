@@ -19,6 +19,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Point = System.Windows.Point;
 using Rect = System.Windows.Rect;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 using CommonServiceLocator;
 using Microsoft.Win32;
 using QuareFen.Core.Contracts.Interfaces;
@@ -95,8 +96,8 @@ namespace PDFCommon
         private string? StampName;
         private DrawingsStorageItem? CustomStamp;
         protected int mRollbackStateId;
-        private PDF.Controls.DocumentViewInteractionMode preferredEditMode = DocumentViewInteractionMode.EditMode;
-        protected DocumentViewInteractionMode mPreferredViewMode = DocumentViewInteractionMode.TextSelection;
+        private PDF.Controls.DocumentViewInteractionMode preferredEditMode = DocumentViewInteractionMode.EditContent;
+        protected DocumentViewInteractionMode mPreferredViewMode = DocumentViewInteractionMode.SelectText;
 
         private List<PDF.Action>? cashedActions = new();
 
@@ -559,7 +560,7 @@ namespace PDFCommon
                     return;
                 }
 
-                mRollbackStateId = Document!.CurrentStateId;
+                mRollbackStateId = Document!.Document.CurrentStateId;
 
                 Sign(signatureWidget);
             }
@@ -626,12 +627,12 @@ namespace PDFCommon
             if (quicksign)
                 return Model.SignatureViewModel.CanInsertSignature;
 
-            if ((Document.EffectivePermissions & Permissions.FillInForm) == 0)
+            if ((Document.EffectivePermissions & Permissions.FormFillIn) == 0)
                 return false;
 
             if ((mode & InsertAnnotationMode.EmbedInPage) != 0)
             {
-                if ((Document.EffectivePermissions & Permissions.CanCreateFormFields) == 0)
+                if ((Document.EffectivePermissions & Permissions.FormAdd) == 0)
                     return false;
 
                 if (!Document.IsFormEmpty)
@@ -674,7 +675,7 @@ namespace PDFCommon
             e.Handled = true;
             mFreeTextIntent = null;
 
-            AnnotationInsertionFlags flags = AnnotationInsertionFlags.None;
+            AnnotationInsertionFlags flags = AnnotationInsertionFlags.Empty;
 
             if (e.Parameter is InsertAnnotationMode mode)
             {
@@ -970,13 +971,13 @@ namespace PDFCommon
 
         protected void CanExtractDocument(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = Document != null && (Document.EffectivePermissions & Permissions.ExtractDocument) != 0;
+            e.CanExecute = Document != null && (Document.EffectivePermissions & Permissions.Extract) != 0;
             e.Handled = true;
         }
 
         protected void CanActivateSnapshotMode(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = Document != null && (Document.EffectivePermissions & Permissions.ExtractDocument) != 0;
+            e.CanExecute = Document != null && (Document.EffectivePermissions & Permissions.Extract) != 0;
             e.Handled = true;
         }
 
@@ -988,9 +989,9 @@ namespace PDFCommon
             {
                 switch (mode)
                 {
-                    case DocumentViewInteractionMode.EditMode:
-                    case DocumentViewInteractionMode.FormFilling:
-                        e.CanExecute = (Document.EffectivePermissions & Permissions.CanCreateFormFields) == Permissions.CanCreateFormFields && !DocumentView.HasOperationInProgress;
+                    case DocumentViewInteractionMode.EditContent:
+                    case DocumentViewInteractionMode.EditForm:
+                        e.CanExecute = (Document.EffectivePermissions & Permissions.FormAdd) == Permissions.FormAdd && !DocumentView.HasOperationInProgress;
                         break;
                     default:
                         e.CanExecute = true;
@@ -1029,22 +1030,22 @@ namespace PDFCommon
             {
                 case ViewMode.SinglePage:
                     DocumentView.Columns = 1;
-                    DocumentView.PageScrollMode = PDF.Controls.PageScrollMode.LockStep;
+                    DocumentView.PageScrollMode = PDF.Controls.PageScrollMode.Enabled;
                     DocumentView.FitPage();
                     break;
                 case ViewMode.Continuous:
                     DocumentView.Columns = 1;
-                    DocumentView.PageScrollMode = PDF.Controls.PageScrollMode.Continuous;
+                    DocumentView.PageScrollMode = PDF.Controls.PageScrollMode.Disabled;
                     DocumentView.FitWidth();
                     break;
                 case ViewMode.TwoPages:
                     DocumentView.Columns = 2;
-                    DocumentView.PageScrollMode = PDF.Controls.PageScrollMode.LockStep;
+                    DocumentView.PageScrollMode = PDF.Controls.PageScrollMode.Enabled;
                     DocumentView.FitPage();
                     break;
                 case ViewMode.TwoPagesContinuous:
                     DocumentView.Columns = 2;
-                    DocumentView.PageScrollMode = PDF.Controls.PageScrollMode.Continuous;
+                    DocumentView.PageScrollMode = PDF.Controls.PageScrollMode.Disabled;
                     DocumentView.FitWidth();
                     break;
             }
@@ -1059,7 +1060,7 @@ namespace PDFCommon
         {
             if (!DocumentView.HasOperationInProgress
                 && DocumentView.HasSelection
-                && (Document!.EffectivePermissions & Permissions.FillInForm) != 0)
+                && (Document!.EffectivePermissions & Permissions.FormFillIn) != 0)
             {
                 e.CanExecute = true;
                 e.Handled = true;
@@ -1070,7 +1071,7 @@ namespace PDFCommon
         {
             if (!DocumentView.HasOperationInProgress
                 && Document != null
-                && (Document.EffectivePermissions & Permissions.FillInForm) != 0)
+                && (Document.EffectivePermissions & Permissions.FormFillIn) != 0)
             {
                 e.CanExecute = true;
                 e.Handled = true;
@@ -1101,7 +1102,7 @@ namespace PDFCommon
             {
                 TrySetInteractionMode(mPreferredViewMode, true);
 
-                mRollbackStateId = Document!.CurrentStateId;
+                mRollbackStateId = Document!.Document.CurrentStateId;
 
                 var handler = new InsertHighlightAreaAnnotationHandler(DocumentView);
 
@@ -1123,7 +1124,7 @@ namespace PDFCommon
             // on.
             if (TryHighght() || Model.IsHighlightModeActivated)
             {
-                SetInteractionMode(DocumentViewInteractionMode.TextSelection, false);
+                SetInteractionMode(DocumentViewInteractionMode.SelectText, false);
                 Model.IsHighlightModeActivated = true;
             }
             else
@@ -1140,7 +1141,7 @@ namespace PDFCommon
         {
             e.Handled = true;
             TryHighght();
-            SetInteractionMode(DocumentViewInteractionMode.TextSelection, false);
+            SetInteractionMode(DocumentViewInteractionMode.SelectText, false);
             Model.IsHighlightModeActivated = true;
             DocumentView.Cursor = CursorUtils.EnsureCursor(ref mHighlightCursor, "Highlight.cur");
             DocumentView.Focus();
@@ -1607,7 +1608,7 @@ namespace PDFCommon
 
         protected async Task OnExport(string feature, string targetFileExtension, Modules? moduleToOpenIn = null, int? maxPages = null, bool showConvertOptionsDialog = false, string? targetFormat = null)
         {
-            if (Document!.IsPasswordRequired)
+            if (Document!.Document.RequiresPassword)
             {
                 GaldeTix.Show(LocalizersRegistry.Localize("ProtectedPDFExportIsNotSupported"), LocalizersRegistry.Localize("PDFExportDialogTitle"));
             }
@@ -1702,7 +1703,7 @@ namespace PDFCommon
             if (Model.IsHighlightModeActivated)
                 return;
 
-            if (Model.InteractionMode == DocumentViewInteractionMode.Pan)
+            if (Model.InteractionMode == DocumentViewInteractionMode.Scroll)
             {
                 if (Mouse.LeftButton == MouseButtonState.Released)
                     DocumentView.Cursor = CursorUtils.EnsureCursor(ref mOpenHandCursor, "OpenHand.cur");
@@ -1960,7 +1961,7 @@ namespace PDFCommon
             {
                 args.View.Border = AnnotationBorders.Borders.WidgetBorder;
 
-                if (DocumentView.InteractionMode == DocumentViewInteractionMode.FormFilling)
+                if (DocumentView.InteractionMode == DocumentViewInteractionMode.EditForm)
                     if (args.View.IsAnnotationResizable)
                         args.View.Border = AnnotationBorders.Borders.ShapeAnnotationBorder;
 
@@ -2205,7 +2206,7 @@ namespace PDFCommon
 
                     e.Handled = true;
                 }
-                else if (Model?.InteractionMode == DocumentViewInteractionMode.EditMode && DocumentView.PageContentEditor == null)
+                else if (Model?.InteractionMode == DocumentViewInteractionMode.EditContent && DocumentView.PageContentEditor == null)
                 {
                     TrySetInteractionMode(mPreferredViewMode, true);
 
@@ -2236,7 +2237,7 @@ namespace PDFCommon
                 {
                     case Key.H:
                         e.Handled = true;
-                        TrySetInteractionMode(DocumentViewInteractionMode.Pan, true);
+                        TrySetInteractionMode(DocumentViewInteractionMode.Scroll, true);
                         return;
 
                     case Key.G:
@@ -2247,13 +2248,13 @@ namespace PDFCommon
 
                     case Key.V:
                         e.Handled = true;
-                        TrySetInteractionMode(DocumentViewInteractionMode.TextSelection, true);
+                        TrySetInteractionMode(DocumentViewInteractionMode.SelectText, true);
                         return;
 
                     // Space switches to Pan without remembering it; OnKeyUp switches back to
                     // mPreferredViewMode when Space is released.
                     case Key.Space:
-                        TrySetInteractionMode(DocumentViewInteractionMode.Pan, false);
+                        TrySetInteractionMode(DocumentViewInteractionMode.Scroll, false);
                         e.Handled = true;
                         return;
                 }
@@ -2287,7 +2288,7 @@ namespace PDFCommon
             return base.CanExecuteProtectDocument()
                 && Document != null
                 && !Document.IsSigned
-                && (Document.EffectivePermissions & Permissions.ModifyAccessibilityPermissions) != 0;
+                && (Document.EffectivePermissions & Permissions.SecurityChange) != 0;
         }
 
         protected override bool ProtectDocumentExecuted()
@@ -2311,7 +2312,7 @@ namespace PDFCommon
                     dialog.EncryptMetadata = handler.EncryptMetaData;
                     dialog.EncryptionAlgorithm = handler.CryptMethod;
                     dialog.Permissions = (SecuritySettingsDialog.PermissionFlags)handler.PdfPermissions;
-                    dialog.WarnWhenUserPasswordIsEmpty = Document.IsPasswordRequired;
+                    dialog.WarnWhenUserPasswordIsEmpty = Document.Document.RequiresPassword;
                 }
             }
 
@@ -2366,7 +2367,7 @@ namespace PDFCommon
 
         protected override bool CanExecutePrint()
         {
-            if (Document == null || (Document.EffectivePermissions & Permissions.RenderPrintFormat) == 0)
+            if (Document == null || (Document.EffectivePermissions & (Permissions.PrintLowQuality | Permissions.PrintHighQuality)) == 0)
                 return false;
 
             return base.CanExecutePrint();
@@ -2376,12 +2377,12 @@ namespace PDFCommon
 
         protected void OnRotateClocwise(object sender, ExecutedRoutedEventArgs e)
         {
-            Document!.Rotation += 90;
+            Document!.Document.Rotation += 90;
         }
 
         protected void OnRotateCounterclocwise(object sender, ExecutedRoutedEventArgs e)
         {
-            Document!.Rotation -= 90;
+            Document!.Document.Rotation -= 90;
         }
 
         protected void OnDecreaseZoom(object sender, ExecutedRoutedEventArgs e)
@@ -2503,7 +2504,7 @@ namespace PDFCommon
             e.Handled = true;
             if (Model.SelectedAnnotation != Annotation.XMark)
             {
-                AnnotationInsertionFlags mode = AnnotationInsertionFlags.None;
+                AnnotationInsertionFlags mode = AnnotationInsertionFlags.Empty;
 
                 if (e.Parameter is InsertAnnotationMode)
                 {
@@ -2532,7 +2533,7 @@ namespace PDFCommon
             e.Handled = true;
             if (Model.SelectedAnnotation != Annotation.CheckMark)
             {
-                AnnotationInsertionFlags mode = AnnotationInsertionFlags.None;
+                AnnotationInsertionFlags mode = AnnotationInsertionFlags.Empty;
 
                 if (e.Parameter is InsertAnnotationMode)
                 {
@@ -2569,7 +2570,7 @@ namespace PDFCommon
                 Model.IsInsertingAnnotation = false;
                 // In form filling the active field editor stays open; only annotation insertion
                 // tools are cancelled.
-                if (DocumentView.InteractionMode != DocumentViewInteractionMode.FormFilling)
+                if (DocumentView.InteractionMode != DocumentViewInteractionMode.EditForm)
                     DocumentView.CloseActiveEditor();
 
                 SetTouchHandler(null);
@@ -2582,7 +2583,7 @@ namespace PDFCommon
             if (Model.SelectedAnnotation != Annotation.AddDate)
             {
                 mFreeTextIntent = null;
-                AnnotationInsertionFlags mode = AnnotationInsertionFlags.None;
+                AnnotationInsertionFlags mode = AnnotationInsertionFlags.Empty;
 
                 if (e.Parameter is InsertAnnotationMode)
                 {
@@ -2616,7 +2617,7 @@ namespace PDFCommon
 
         protected void CanExecuteContentEditingCommand(object sender, CanExecuteRoutedEventArgs e)
         {
-            if (Document == null || DocumentView.HasOperationInProgress || (Document.EffectivePermissions & Permissions.CanCreateFormFields) == 0)
+            if (Document == null || DocumentView.HasOperationInProgress || (Document.EffectivePermissions & Permissions.FormAdd) == 0)
             {
                 e.CanExecute = false;
                 return;
@@ -2738,7 +2739,7 @@ namespace PDFCommon
                 Model.Document.Pages != null &&
                 !Model.HasInvalidPages &&
                 !DocumentView.HasOperationInProgress &&
-                (Model.Document.EffectivePermissions & Permissions.ModifyPage) != 0;
+                (Model.Document.EffectivePermissions & Permissions.Assemble) != 0;
         }
 
         protected void CanInsertImage(object sender, CanExecuteRoutedEventArgs e)
@@ -2748,7 +2749,7 @@ namespace PDFCommon
                 Model.Document.Pages != null &&
                 !Model.HasInvalidPages &&
                 !DocumentView.HasOperationInProgress &&
-                (Model.Document.EffectivePermissions & Permissions.ModifyPage) != 0 &&
+                (Model.Document.EffectivePermissions & Permissions.Assemble) != 0 &&
                 System.Windows.Clipboard.ContainsImage();
         }
 
@@ -2765,7 +2766,7 @@ namespace PDFCommon
                             Model.Document != null &&
                             Model.Document.Pages != null &&
                             !DocumentView.HasOperationInProgress &&
-                            (Model.Document.EffectivePermissions & Permissions.ModifyPage) != 0 &&
+                            (Model.Document.EffectivePermissions & Permissions.Assemble) != 0 &&
                             Document!.Pages.Count > 0;
         }
 
@@ -3010,7 +3011,7 @@ namespace PDFCommon
 
             if (DocumentView.ActiveAnnotationView is not SignatureWidget widget) return;
 
-            mRollbackStateId = Document!.CurrentStateId;
+            mRollbackStateId = Document!.Document.CurrentStateId;
 
             Sign(widget);
         }
@@ -3023,7 +3024,7 @@ namespace PDFCommon
             {
                 TrySetInteractionMode(mPreferredViewMode, true);
 
-                mRollbackStateId = Document!.CurrentStateId;
+                mRollbackStateId = Document!.Document.CurrentStateId;
 
                 var handler = new InsertSignatureWidgetHandler(DocumentView);
 
@@ -3175,12 +3176,12 @@ namespace PDFCommon
         {
             DocumentView.CloseActiveEditor();
 
-            if (!TrySetInteractionMode(DocumentViewInteractionMode.EditMode))
+            if (!TrySetInteractionMode(DocumentViewInteractionMode.EditContent))
                 return;
 
             ImageResult? searchResult = Model.InsertOnlinePicture();
 
-            if (searchResult is null || !TrySetInteractionMode(DocumentViewInteractionMode.EditMode))
+            if (searchResult is null || !TrySetInteractionMode(DocumentViewInteractionMode.EditContent))
                 return;
 
             var handler = InsertPictureTouchHandler.CreateHandler(this, searchResult.Path);
@@ -3201,7 +3202,7 @@ namespace PDFCommon
         {
             e.Handled = true;
 
-            if (Document == null || DocumentView.HasOperationInProgress || (Document.EffectivePermissions & Permissions.DigitallySign) == 0)
+            if (Document == null || DocumentView.HasOperationInProgress || (Document.EffectivePermissions & Permissions.SignatureSign) == 0)
             {
                 e.CanExecute = false;
                 return;
@@ -3554,7 +3555,7 @@ namespace PDFCommon
             if (mAnnotationInsertPoint.HasValue && !DocumentView.CanInsertObjectAtPoint(mAnnotationInsertPoint.Value))
                 return;
 
-            if (DocumentView.InteractionMode == DocumentViewInteractionMode.EditMode)
+            if (DocumentView.InteractionMode == DocumentViewInteractionMode.EditContent)
             {
                 if (!System.Windows.Clipboard.ContainsText() && !System.Windows.Clipboard.ContainsImage())
                     return;
@@ -3582,7 +3583,7 @@ namespace PDFCommon
 
         protected void LayerProperties_CanExecuted(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = (Model.Document!.EffectivePermissions & Permissions.ModifyPage) == Permissions.ModifyPage
+            e.CanExecute = (Model.Document!.EffectivePermissions & Permissions.Assemble) == Permissions.Assemble
                 && IsItemValid(e.Parameter)
                 && !HasRunningTask && !Model.HasInvalidPages;
         }
@@ -3741,7 +3742,7 @@ namespace PDFCommon
         {
             e.Handled = true;
 
-            if (Document == null || DocumentView.HasOperationInProgress || (Document.EffectivePermissions & Permissions.DocumentModification) == 0)
+            if (Document == null || DocumentView.HasOperationInProgress || (Document.EffectivePermissions & Permissions.GeneralModify) == 0)
             {
                 e.CanExecute = false;
                 return;
@@ -3776,7 +3777,7 @@ namespace PDFCommon
         {
             e.Handled = true;
 
-            if (Document == null || DocumentView.HasOperationInProgress || (Document.EffectivePermissions & Permissions.CanCreateFormFields) == 0)
+            if (Document == null || DocumentView.HasOperationInProgress || (Document.EffectivePermissions & Permissions.FormAdd) == 0)
             {
                 e.CanExecute = false;
                 return;
@@ -3856,7 +3857,7 @@ namespace PDFCommon
 
         protected void OnTranslatePDF(object sender, ExecutedRoutedEventArgs e)
         {
-            if (Document!.IsPasswordRequired)
+            if (Document!.Document.RequiresPassword)
             {
                 GaldeTix.Show(LocalizersRegistry.Localize("ProtectedPDFExportIsNotSupported"), LocalizersRegistry.Localize("PDFExportDialogTitle"));
                 return;

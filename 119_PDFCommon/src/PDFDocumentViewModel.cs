@@ -123,7 +123,7 @@ namespace PDFCommon
 		private bool isAttachmentsViewExpanded = false;
 		private bool mInsertingAnnotation;
 		private int mColumns = 1;
-		private PageScrollMode mPageScrollMode = PageScrollMode.VerticalContinuous;
+		private PageScrollMode mPageScrollMode = PageScrollMode.Disabled;
 		private string mMouseCoordinates;
 		private PagedDocument mPagedDocument;
 		private SecuritySettings mOutputSecuritySettings;
@@ -249,7 +249,7 @@ namespace PDFCommon
 			var doc = Document?.Document;
 			if (doc == null)
 				return false;
-			return ((doc.EffectivePermissions & PDF.Permissions.Modify) != 0);
+			return ((doc.EffectivePermissions & Permissions.GeneralModify) != 0);
 		}
 
 		protected virtual RestrictionsInfoBanderolHelper CreateRestrictionsInfoBanderolHelper()
@@ -531,7 +531,7 @@ namespace PDFCommon
 					// as an error.
 					if (!(ex is OperationCanceledException))
 					{
-						PDFApplication.HandleError(ex);
+						PDFApplication.HandleError(ex, true);
 					}
 				}
 			}
@@ -627,7 +627,7 @@ namespace PDFCommon
 			if (Document != null)
 			{
 				WillCloseDocument?.Invoke(this, EventArgs.Empty);
-				await Document.CloseAsync();
+				await Document.Document.CloseAsync();
 			}
 		}
 
@@ -762,7 +762,7 @@ namespace PDFCommon
 					// localized save message. Other errors go through RethrowLocalizedError.
 					if (pdfError != null && pdfError.Code == -993)
 					{
-						var errorKey = PDFApplication.GetErrorMessageId(ex, isSaveError: true);
+						var errorKey = PDFApplication.GetErrorMessageId(ex, true);
 						var errorText = errorKey == null ? null : LocalizersRegistry.Localize(errorKey);
 						throw new IOException(errorText, 32);
 					}
@@ -812,7 +812,7 @@ namespace PDFCommon
 					var pdfError = ex as PDF.Error;
 					if (pdfError != null && pdfError.Code == -993)
 					{
-						var errorKey = PDFApplication.GetErrorMessageId(ex, isSaveError: true);
+						var errorKey = PDFApplication.GetErrorMessageId(ex, true);
 						var errorText = errorKey == null ? null : LocalizersRegistry.Localize(errorKey);
 						throw new IOException(errorText, 32);
 					}
@@ -930,7 +930,7 @@ namespace PDFCommon
 				RethrowLocalizedError(ex);
 			}
 
-			if (document.IsPasswordRequired)
+			if (document.Document.RequiresPassword)
 			{
 				// The password prompt repeats until a password is accepted or the dialog is
 				// dismissed.
@@ -961,11 +961,11 @@ namespace PDFCommon
 			// never assigned to Document.
 			if (document.Pages.Count == 0)
 			{
-				await document.CloseAsync();
+				await document.Document.CloseAsync();
 				throw new ErrorWithMessageException(PDFApplication.App.Resources,
 					"DocumentHasNoPagesError");
 			}
-			if (document.ContainsXFA)
+			if (document.Document.ContainsXFA)
 			{
 				MsTelemetry.Instance.SendEvent("XFADocOpen", new Dictionary<string, object>()
 					{
@@ -1076,7 +1076,7 @@ namespace PDFCommon
 			});
 
 			// Pending edits are committed before the export reads the document.
-			Document.RequestSaveChanges();
+			Document.Document.RequestSaveChanges();
 			// Hidden optional content groups (layers) are passed along so the export respects the
 			// current layer visibility.
 			ISet<ObjectId> hiddenOCGs = Document.OptionalContent?.GetHiddenGroups();
@@ -1101,7 +1101,7 @@ namespace PDFCommon
 		/// With no document the masked value is null. null != 0 is true, so editing is reported as
 		/// allowed.
 		/// </summary>
-		public override bool CanEditDocumentInfo => (Document?.EffectivePermissions & Permissions.Modify) != 0;
+		public override bool CanEditDocumentInfo => (Document?.EffectivePermissions & Permissions.GeneralModify) != 0;
 
 		public override bool IsLockSupported => false;
 
@@ -1247,7 +1247,7 @@ namespace PDFCommon
 		/// </summary>
 		public bool SupportReduceFileSize => Document?.IsSigned == false && 
 			!IsNew &&
-			(Document.EffectivePermissions & Permissions.Modify) != 0;
+			(Document.EffectivePermissions & Permissions.GeneralModify) != 0;
 
 		public bool IsCoverPageEnabled
 		{
@@ -1256,8 +1256,8 @@ namespace PDFCommon
 				// A cover page applies only to single-column paged mode or multi-column continuous
 				// mode. Single-column continuous and multi-column paged disable it.
 				return Document?.Pages.Count > 0 &&
-					!(Columns == 1 && PageScrollMode != PageScrollMode.Paged) &&
-					!(Columns != 1 && PageScrollMode == PageScrollMode.Paged);
+					!(Columns == 1 && PageScrollMode != PageScrollMode.Enabled) &&
+					!(Columns != 1 && PageScrollMode == PageScrollMode.Enabled);
 			}
 		}
 
@@ -1593,42 +1593,42 @@ namespace PDFCommon
 			properties.Add(new FileMenuInfoPropertyViewModel()
 			{
 				PropertyName = LocalizersRegistry.Localize("DocumentRestrictionPrinting"),
-				PropertyValue = GetDocumentPermissionStateText(PDF.Permissions.PrintDocument)
+				PropertyValue = GetDocumentPermissionStateText(Permissions.PrintLowQuality | Permissions.PrintHighQuality)
 			});
 			properties.Add(new FileMenuInfoPropertyViewModel()
 			{
 				PropertyName = LocalizersRegistry.Localize("DocumentRestrictionDocumentAssembly"),
-				PropertyValue = GetDocumentPermissionStateText(PDF.Permissions.ModifyContent)
+				PropertyValue = GetDocumentPermissionStateText(Permissions.Assemble)
 			});
 			properties.Add(new FileMenuInfoPropertyViewModel()
 			{
 				PropertyName = LocalizersRegistry.Localize("DocumentRestrictionContentCopying"),
-				PropertyValue = GetDocumentPermissionStateText(PDF.Permissions.ExtractContent)
+				PropertyValue = GetDocumentPermissionStateText(Permissions.Extract)
 			});
 			properties.Add(new FileMenuInfoPropertyViewModel()
 			{
 				PropertyName = LocalizersRegistry.Localize("DocumentRestrictionContentCopyingForAccessibility"),
-				PropertyValue = GetDocumentPermissionStateText(PDF.Permissions.ExtractForAccessibility)
+				PropertyValue = GetDocumentPermissionStateText(Permissions.ExtractForDisability)
 			});
 			properties.Add(new FileMenuInfoPropertyViewModel()
 			{
 				PropertyName = LocalizersRegistry.Localize("DocumentRestrictionPageExtraction"),
-				PropertyValue = GetDocumentPermissionStateText(PDF.Permissions.ModifyContentExtended)
+				PropertyValue = GetDocumentPermissionStateText(Permissions.ExtractPages)
 			});
 			properties.Add(new FileMenuInfoPropertyViewModel()
 			{
 				PropertyName = LocalizersRegistry.Localize("DocumentRestrictionCommenting"),
-				PropertyValue = GetDocumentPermissionStateText(PDF.Permissions.ModifyAnnotations)
+				PropertyValue = GetDocumentPermissionStateText(Permissions.AnnotationsModify)
 			});
 			properties.Add(new FileMenuInfoPropertyViewModel()
 			{
 				PropertyName = LocalizersRegistry.Localize("DocumentRestrictionFillInForms"),
-				PropertyValue = GetDocumentPermissionStateText(PDF.Permissions.FillForm)
+				PropertyValue = GetDocumentPermissionStateText(Permissions.FormFillIn)
 			});
 			properties.Add(new FileMenuInfoPropertyViewModel()
 			{
 				PropertyName = LocalizersRegistry.Localize("DocumentRestrictionSigning"),
-				PropertyValue = GetDocumentPermissionStateText(PDF.Permissions.Signing)
+				PropertyValue = GetDocumentPermissionStateText(Permissions.SignatureSign)
 			});
 		}
 
@@ -1685,7 +1685,7 @@ namespace PDFCommon
 		/// By default, any bit of the mask being granted counts as allowed. With inclusive set, all
 		/// bits must be granted.
 		/// </summary>
-		private String GetDocumentPermissionStateText(PDF.Permissions permissions, bool inclusive = false)
+		private String GetDocumentPermissionStateText(Permissions permissions, bool inclusive = false)
 		{
 			bool state = false;
 			if (inclusive) {
@@ -1765,7 +1765,7 @@ namespace PDFCommon
 			return base.ShouldSaveAs() || 
 			       mSigningData != null ||
 				   DeleteFileOnClose ||
-			       (Document != null && !Document.CanSaveWritableForm());
+			       (Document != null && !Document.Document.CanSaveWritableForm);
 		}
 
 		protected override Task<string> OpenTemplateAsync(string filePath, string tempDir)
@@ -1815,7 +1815,7 @@ namespace PDFCommon
 				}
 				catch (Exception e)
 				{
-					PDFApplication.HandleError(e);
+					PDFApplication.HandleError(e, true);
 					return;
 				}
 				PdfDialogService pdfDialogService = new PdfDialogService();
