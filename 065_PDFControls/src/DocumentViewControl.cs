@@ -32,7 +32,27 @@ namespace PDF.Controls
 		public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(
 			nameof(IsReadOnly), typeof(bool), typeof(DocumentView), new PropertyMetadata(false));
 
+		public static readonly DependencyProperty InteractionModeProperty = DependencyProperty.Register(
+			nameof(InteractionMode), typeof(DocumentViewInteractionMode), typeof(DocumentView), new PropertyMetadata(DocumentViewInteractionMode.Scroll));
+
+		public static readonly DependencyProperty PageScrollModeProperty = DependencyProperty.Register(
+			nameof(PageScrollMode), typeof(PageScrollMode), typeof(DocumentView), new PropertyMetadata(PageScrollMode.Disabled));
+
 		public event EventHandler CurrentPageChanged;
+
+		/// <summary>What the pointer does on the pages: scroll, select text, edit content or forms.</summary>
+		public DocumentViewInteractionMode InteractionMode
+		{
+			get { return (DocumentViewInteractionMode)GetValue(InteractionModeProperty); }
+			set { SetValue(InteractionModeProperty, value); }
+		}
+
+		/// <summary>Whether scrolling moves from page to page (one page or one row of pages in view) or runs on.</summary>
+		public PageScrollMode PageScrollMode
+		{
+			get { return (PageScrollMode)GetValue(PageScrollModeProperty); }
+			set { SetValue(PageScrollModeProperty, value); }
+		}
 
 		public PagedDocument Document
 		{
@@ -87,6 +107,16 @@ namespace PDF.Controls
 		public void ScrollToPage(int page)
 		{
 			GoToPage(page, false);
+		}
+
+		public void GoToNextPage()
+		{
+			GoToPage(CurrentPage + 1, true);
+		}
+
+		public void GoToPreviousPage()
+		{
+			GoToPage(CurrentPage - 1, true);
 		}
 
 		private static void OnDocumentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -1,28 +1,16 @@
-using Anotar.Serilog;
 using CommonServiceLocator;
 using QuareFen.Windows;
 using MiraLor;
 using MiraLor.Commands;
-using MiraLor.Contracts;
-using MiraLor.Controls.Alerts;
 using MiraLor.Controls.FileMenuWindow;
-using MiraLor.DependencyInjection;
-using MiraLor.DependencyInjection.LazyExportFactories;
-using MiraLor.Dialogs.Operations;
 using MiraLor.Settings;
 using MiraLor.TagManager.Providers;
 using MiraLor.Utils;
-using MiraLor.Utils.InAppNotifications;
 using PDF;
 using PDF.Controls;
-using PDF.Controls.Controls;
 using PDF.Controls.Events;
-using PDF.Controls.UserInput;
 using PDFCommon;
-using PDFViewerApp.Components.Signature.ServiceAPI;
 using PDFViewerApp.Dialogs;
-using PDFViewerApp.Dialogs.Operations;
-using PDFViewerApp.Utils;
 using PDFViewerApp.Views.FileMenu;
 using Prism.Commands;
 using System;
@@ -33,11 +21,8 @@ using System.Windows.Controls.Ribbon;
 using System.Windows.Input;
 using OfficeSuite.Settings;
 using Localization = OfficeSuite.Localization;
-using Downloader = OfficeSuite.MSAppDownloader;
-using OfficeSuite.Analytics.Folders;
 using System.Threading.Tasks;
 using OfficeSuite.DependencyInjection;
-using OfficeSuite.FC.AI;
 namespace PDFViewerApp
 {
     public partial class PDFViewerWindow : PDFMainWindow
