@@ -45,6 +45,8 @@ using PDFCommon.TimeStampServers;
 using PDFCommon.Utils;
 using PDFCommon.ViewModels;
 using PDFCommon.Views;
+using PDFApp.Attachments;
+using PDFApp.Views;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Wpf;
 using MiraLor;
@@ -635,7 +637,7 @@ namespace PDFCommon
                 if ((Document.EffectivePermissions & Permissions.FormAdd) == 0)
                     return false;
 
-                if (!Document.IsFormEmpty)
+                if (!Document.Document.Form.IsEmpty)
                     return false;
             }
 
@@ -1588,12 +1590,12 @@ namespace PDFCommon
 
         protected void OnExportToWord(object sender, ExecutedRoutedEventArgs e)
         {
-           OnExport("Export To Word", GetExportToWordFormat(), Modules.word, showConvertOptionsDialog: true).Forget(ServiceLocator.Current.GetInstance<ILogger>());
+           OnExport("Export To Word", GetExportToWordFormat(), Modules.Documents, showConvertOptionsDialog: true).Forget(ServiceLocator.Current.GetInstance<ILogger>());
         }
 
         protected void OnExportToExcel(object sender, ExecutedRoutedEventArgs e)
         {
-            OnExport("Export To Excel", GetExportToExcelFormat(), Modules.excel, showConvertOptionsDialog: true).Forget(ServiceLocator.Current.GetInstance<ILogger>());
+            OnExport("Export To Excel", GetExportToExcelFormat(), Modules.Sheets, showConvertOptionsDialog: true).Forget(ServiceLocator.Current.GetInstance<ILogger>());
         }
 
         protected void OnExportToEPub(object sender, ExecutedRoutedEventArgs e)
@@ -1603,7 +1605,7 @@ namespace PDFCommon
 
         protected void OnExportToPowerpoint(object sender, ExecutedRoutedEventArgs e)
         {
-            OnExport("Export to PowerPoint", "pptx", Modules.powerpoint, 100).Forget(ServiceLocator.Current.GetInstance<ILogger>());
+            OnExport("Export to PowerPoint", "pptx", Modules.Slides, 100).Forget(ServiceLocator.Current.GetInstance<ILogger>());
         }
 
         protected async Task OnExport(string feature, string targetFileExtension, Modules? moduleToOpenIn = null, int? maxPages = null, bool showConvertOptionsDialog = false, string? targetFormat = null)
@@ -3385,8 +3387,8 @@ namespace PDFCommon
 
         protected void CanExecuteValidateAll(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = Document?.Signatures != null
-                && Document.Signatures.Count > 0
+            e.CanExecute = Document?.Document.Signatures != null
+                && Document.Document.Signatures.Count > 0
                 && !DigitalSignaturesHelper.IsValidationInProgress;
         }
 

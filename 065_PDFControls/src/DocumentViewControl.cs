@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using PDF.Controls.Collections;
@@ -107,6 +108,23 @@ namespace PDF.Controls
 		public void ScrollToPage(int page)
 		{
 			GoToPage(page, false);
+		}
+
+		/// <summary>Whether an operation over the document's pages (see DeleteAllAnnotations) is running.</summary>
+		public bool HasOperationInProgress { get; private set; }
+
+		/// <summary>Removes every markup annotation of the document, page by page.</summary>
+		public async Task DeleteAllAnnotations()
+		{
+			HasOperationInProgress = true;
+			try
+			{
+				await new DeleteAllAnnotationsOperation(Pages).Start();
+			}
+			finally
+			{
+				HasOperationInProgress = false;
+			}
 		}
 
 		public void GoToNextPage()

@@ -112,7 +112,7 @@ namespace PDFCommon
 		private string mOperationDescription;
 		private Visibility mOperationProgressVisibility = Visibility.Collapsed;
 		private bool mIsInSnapshotMode;
-		private DocumentViewTouchMode mTouchMode = DocumentViewTouchMode.Idle;
+		private DocumentViewInteractionMode mTouchMode = DocumentViewInteractionMode.Scroll;
 		private ICommand mCancelCommand;
 		private CancellationTokenSource mCancellationTokenSource;
 		private bool mHasCoverPage;
@@ -150,9 +150,9 @@ namespace PDFCommon
 		public event EventHandler WillCloseDocument;
 
 		public PdfDocumentViewModel(DocumentViewModelDependencies dependencies)
-			: base(dependencies, true)
+			: base(dependencies)
 		{
-			PreferredTouchMode = DocumentViewTouchMode.Idle;
+			PreferredInteractionMode = DocumentViewInteractionMode.Scroll;
 			mSignatureViewModel = CreateSignatureViewModel(null);
 			ga4Analytics = ServiceLocator.Current.GetInstance<IGA4Analytics>();
 		}
@@ -317,7 +317,7 @@ namespace PDFCommon
 		{
 			Authors.DocumentAuthors.Refresh();
 
-			Messenger.GetEvent<PubSubEvents.DocumentInfoChangedEvent>().Publish(Authors);
+			Messenger.GetEvent<MiraLor.PubSubEvents.DocumentInfoChangedEvent>().Publish(Authors);
 		}
 
 
@@ -1027,7 +1027,7 @@ namespace PDFCommon
 			set => SetProperty(ref selectedAnnotation, value);
 		}
 
-		public DocumentViewTouchMode TouchMode
+		public DocumentViewInteractionMode InteractionMode
 		{
 			get { return mTouchMode; }
 
@@ -1046,7 +1046,7 @@ namespace PDFCommon
 				bool wasExpanded = IsCommentsViewExpanded;
 
 				mTouchMode = value;
-				NotifyPropertyChanged(nameof(TouchMode));
+				NotifyPropertyChanged(nameof(InteractionMode));
 
 				if (wasExpanded != IsCommentsViewExpanded)
 				{
@@ -1055,7 +1055,7 @@ namespace PDFCommon
 			}
 		}
 
-		public DocumentViewTouchMode PreferredTouchMode { get; set; }
+		public DocumentViewInteractionMode PreferredInteractionMode { get; set; }
 
 		public Task ExportToXpsAsync(XpsEncoder encoder, List<PageRange> pageRanges, string path)
 		{
@@ -1200,7 +1200,7 @@ namespace PDFCommon
 		{
 			get
 			{
-				if (Document == null || TouchMode == DocumentViewTouchMode.Edit)
+				if (Document == null || InteractionMode == DocumentViewInteractionMode.EditContent)
 				{
 					return false;
 				}
@@ -1568,7 +1568,7 @@ namespace PDFCommon
 			// page-size row.
 			if (Document.Pages != null && CurrentPage < Document.Pages.Count)
 			{
-				var converter = new UnitConverter() { ValueType = UnitType.PixelsInch };
+				var converter = new UnitConverter() { ValueType = UnitType.Inch };
 				Page currentPage = Document.Pages[CurrentPage];
 				if (currentPage != null)
 				{
@@ -1756,7 +1756,7 @@ namespace PDFCommon
 			const bool selectMultipleSupported = true;
 			// The result list is kept in a field, but only the first selection is returned.
 			images = OnlineGallery.ShowGallery(
-				supportedFormats, selectMultipleSupported, null);	
+				supportedFormats, ServiceLocator.Current.GetInstance<MiraLor.FileSystemIO.IFileSystem>(), !selectMultipleSupported, null);	
 			return images.FirstOrDefault();
 		}
 		
@@ -1877,7 +1877,7 @@ namespace PDFCommon
 				IDialogResult result = pdfDialogService.ShowFlattenWarningDialog();
 				if (result is FlattenWarningDialogResult flattenWarningDialogResult)
 				{
-					if (flattenWarningDialogResult.SaveAction == FlattenWarningDialogResult.FlattenWarningSaveAction.Save)
+					if (flattenWarningDialogResult.SaveAction == SaveAction.Save)
 					{
 						await base.SaveInSameLocalFile(fileSyncer,reloadCollaboration, cancellationToken, statusProgress);
 						IsModified = Document != null && Document.IsModified;
@@ -1912,7 +1912,7 @@ namespace PDFCommon
 				IDialogResult result = pdfDialogService.ShowFlattenWarningDialog();
 				if (result is FlattenWarningDialogResult flattenWarningDialogResult)
 				{
-					if (flattenWarningDialogResult.SaveAction == FlattenWarningDialogResult.FlattenWarningSaveAction.Save)
+					if (flattenWarningDialogResult.SaveAction == SaveAction.Save)
 					{
 						var savedResult = await base.SaveInSameDriveFile(fileSyncer, saveAsType, saveExtensionKey, cancellationToken);
 						IsModified = Document != null && Document.IsModified;

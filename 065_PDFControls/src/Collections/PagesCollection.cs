@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Threading.Tasks;
 
 namespace PDF.Controls.Collections
 {
@@ -55,6 +56,12 @@ namespace PDF.Controls.Collections
 		}
 
 		public bool IsLoaded(int index) => mLoaded.ContainsKey(index);
+
+		/// <summary>Turns the pages of the zero-based ranges by degrees (a multiple of 90, clockwise).</summary>
+		public Task RotatePages(IEnumerable<System.Windows.Controls.PageRange> ranges, int degrees)
+		{
+			return RotatePagesOperation.Run(this, ranges, degrees);
+		}
 
 		/// <summary>The index of a loaded page, or -1.</summary>
 		public int IndexOf(Page page)

@@ -705,6 +705,19 @@ namespace PDF
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// Call once after a save failed: the source, if a source path was recorded, is locked again and both save
+		/// paths are cleared.
+		/// </summary>
+		public void OnSaveFailure()
+		{
+			if (mSaveSrcPath != null)
+				LockFile(mSaveSrcPath);
+
+			mSaveSrcPath = null;
+			mSaveDestPath = null;
+		}
+
 		internal void LockFile()
 		{
 			if (mPath != null)

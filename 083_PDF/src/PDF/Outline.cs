@@ -46,6 +46,10 @@ namespace PDF
 				return mDocument;
 			}
 		}
+		/// <summary>
+		/// The number of top-level items.
+		/// </summary>
+		public int ChildCount => mItems.Count;
 		public unsafe void SelectItem(PDF.Outline.Item item) {
 			Error.ThrowIfError(Module1.jeg(m_pOutline, item.PdfOulineItem));
 			// Keeps this wrapper reachable until the native call returns, so finalization cannot
