@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using PDFCore;
-using PDF.Controls.Forms;
 
 namespace PDF.Controls {
 	public class SignatureInfo {
@@ -19,7 +17,7 @@ namespace PDF.Controls {
 			// If the widget cannot be read, PageId and IsWidgetVisible keep their defaults and the
 			// signature is still described by its field.
 			try {
-				using (var widget = Annotation.Create(document, WidgetId.mObject, WidgetId.mGeneration)){
+				using (var widget = Annotation.Create(document, WidgetId)){
 					PageId = widget.PageId;
 					IsWidgetVisible = widget.IsVisible;
 				}

@@ -36,6 +36,7 @@ using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Diagnostics;
 using OfficeSuite.BrivoVia.FileTransfer;
 using OfficeSuite.BrivoVia;
+using OfficeSuite.Organizer.Common;
 using PDFCommon.ViewModels.FileMenu;
 using MSApp = MiraLor.EldaNix;
 
@@ -95,7 +96,7 @@ namespace PDFViewerApp
         #region Positioning for File Menu Setting Options
         public override FileMenuSettingsViewModel GetFileMenuSettings(bool enableUpdateOptions, bool enableReceiveNotificationsOption)
         {
-            return new PdfFileMenuSettingsViewModel(enableUpdateOptions, enableReceiveNotificationsOption);
+            return new PDFCommon.ViewModels.FileMenu.Settings.PdfFileMenuSettingsViewModel(enableUpdateOptions, enableReceiveNotificationsOption);
         }
         #endregion
 

@@ -11,6 +11,8 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using PDF.Controls;
 using PDF;
+using Action = System.Action;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace PDFCommon.BanderolsHelpers
 {
@@ -60,13 +62,13 @@ namespace PDFCommon.BanderolsHelpers
             {
                 switch (this.document.SignaturesStatus)
                 {
-                    case SignatureStatus.NotValidated:
+                    case SignatureStatus.NotVerified:
                         empty = LocalizersRegistry.Localize("DigitalSignatures_status_description_NotValidated");
                         break;
-                    case SignatureStatus.Validated:
+                    case SignatureStatus.Valid:
                         empty = LocalizersRegistry.Localize("DigitalSignatures_status_description_Valid");
                         break;
-                    case SignatureStatus.Invalid:
+                    case SignatureStatus.NotValid:
                         empty = LocalizersRegistry.Localize("DigitalSignatures_status_description_Invalid");
                         break;
                     case SignatureStatus.UnCertified:
@@ -87,11 +89,11 @@ namespace PDFCommon.BanderolsHelpers
         {
             switch (this.document.SignaturesStatus)
             {
-                case SignatureStatus.Validated:
+                case SignatureStatus.Valid:
                     return DpiAwareImageTools.LoadImage("ValidSignature", "png");
-                case SignatureStatus.Invalid:
+                case SignatureStatus.NotValid:
                     return DpiAwareImageTools.LoadImage("InvalidSignature", "png");
-                case SignatureStatus.Unsigned:
+                case SignatureStatus.NotSigned:
                     return DpiAwareImageTools.LoadImage("UnsignedSignatureField", "png");
                 default:
                     return DpiAwareImageTools.LoadImage("UnknownSignature", "png");
@@ -133,7 +135,7 @@ namespace PDFCommon.BanderolsHelpers
                     {
                         // A password that is accepted but still leaves restrictions falls through
                         // to the wrong-password message like one that throws.
-                        this.document.SetPassword(passwordBetaDialog.UserPassword);
+                        this.document.Document.SetPassword(passwordBetaDialog.UserPassword);
                         if (!this.ShouldDisplay)
                         {
                             // Removes the banner only once restrictions are gone.

@@ -4,9 +4,6 @@ using MiraLor.Controls.Dialogs.WelcomeOnboarding;
 using MiraLor.Controls.SurveyDuringUsage;
 using MiraLor.DialogServices;
 using MiraLor.LockedFeatures;
-using MiraLor.MSIdentity.Services.IAP;
-using MiraLor.MSIdentity.Services.Token;
-using MiraLor.MSIdentity.Services.User;
 using MiraLor.NewFeatures;
 using MiraLor.PostLoadActions;
 using MiraLor.TagManager.Providers;
@@ -19,7 +16,9 @@ using PDFCommon.LockedFeatures;
 using PDFCommon.Settings;
 using PDFViewerApp.Dialogs.Welcome;
 using PDFViewerApp.PostLoadActions;
+using QuareFen.Platform;
 using QuareFen.Windows;
+using QuareFen.Windows.Diagnostics;
 
 namespace PDFViewerApp.DIConfig
 {
@@ -32,8 +31,8 @@ namespace PDFViewerApp.DIConfig
         public static void Setup()
         {
             IServiceCollection services = ServiceScope.CreateApplicationScope().Services;
-            // The PDF product type picks the common services for this product.
-            services.RegisterCommonDependencies(OfficeSuite.ProductType.PDF);
+            // The PDF viewer's process type picks the common services for this product.
+            services.RegisterCommonDependencies(ProcessType.PdfViewer);
             services.RegisterPdfCommonServices();
             RegisterPlatformSpecificDependencies(services);
             
