@@ -1747,7 +1747,7 @@ namespace PDFCommon
         {
             base.OnClosed(e);
 
-            new AttachmentsStorage().Delete();
+            AttachmentsStorage.Delete();
 
             Application.Current.Shutdown();
         }

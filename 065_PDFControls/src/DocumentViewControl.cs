@@ -127,14 +127,14 @@ namespace PDF.Controls
 			}
 		}
 
-		public void GoToNextPage()
+		public void GoToNextPage(bool scrollToTop)
 		{
-			GoToPage(CurrentPage + 1, true);
+			GoToPage(CurrentPage + 1, scrollToTop);
 		}
 
-		public void GoToPreviousPage()
+		public void GoToPreviousPage(bool scrollToTop)
 		{
-			GoToPage(CurrentPage - 1, true);
+			GoToPage(CurrentPage - 1, scrollToTop);
 		}
 
 		private static void OnDocumentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

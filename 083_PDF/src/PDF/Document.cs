@@ -531,12 +531,22 @@ namespace PDF
 			}
 		}
 
+		private int mRotation;
+
+		/// <summary>
+		/// The rotation of the document's view, in degrees: the one last set, which the engine is handed.
+		/// </summary>
 		public unsafe int Rotation
 		{
+			get
+			{
+				return mRotation;
+			}
 			set
 			{
 				// RotationChanged is raised only if the native call did not throw.
 				Error.ThrowIfError(m_pDocument->SetRotation(value));
+				mRotation = value;
 				RotationChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
