@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using PDF.Controls.Collections;
@@ -32,7 +33,27 @@ namespace PDF.Controls
 		public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(
 			nameof(IsReadOnly), typeof(bool), typeof(DocumentView), new PropertyMetadata(false));
 
+		public static readonly DependencyProperty InteractionModeProperty = DependencyProperty.Register(
+			nameof(InteractionMode), typeof(DocumentViewInteractionMode), typeof(DocumentView), new PropertyMetadata(DocumentViewInteractionMode.Scroll));
+
+		public static readonly DependencyProperty PageScrollModeProperty = DependencyProperty.Register(
+			nameof(PageScrollMode), typeof(PageScrollMode), typeof(DocumentView), new PropertyMetadata(PageScrollMode.Disabled));
+
 		public event EventHandler CurrentPageChanged;
+
+		/// <summary>What the pointer does on the pages: scroll, select text, edit content or forms.</summary>
+		public DocumentViewInteractionMode InteractionMode
+		{
+			get { return (DocumentViewInteractionMode)GetValue(InteractionModeProperty); }
+			set { SetValue(InteractionModeProperty, value); }
+		}
+
+		/// <summary>Whether scrolling moves from page to page (one page or one row of pages in view) or runs on.</summary>
+		public PageScrollMode PageScrollMode
+		{
+			get { return (PageScrollMode)GetValue(PageScrollModeProperty); }
+			set { SetValue(PageScrollModeProperty, value); }
+		}
 
 		public PagedDocument Document
 		{
@@ -87,6 +108,33 @@ namespace PDF.Controls
 		public void ScrollToPage(int page)
 		{
 			GoToPage(page, false);
+		}
+
+		/// <summary>Whether an operation over the document's pages (see DeleteAllAnnotations) is running.</summary>
+		public bool HasOperationInProgress { get; private set; }
+
+		/// <summary>Removes every markup annotation of the document, page by page.</summary>
+		public async Task DeleteAllAnnotations()
+		{
+			HasOperationInProgress = true;
+			try
+			{
+				await new DeleteAllAnnotationsOperation(Pages).Start();
+			}
+			finally
+			{
+				HasOperationInProgress = false;
+			}
+		}
+
+		public void GoToNextPage(bool scrollToTop)
+		{
+			GoToPage(CurrentPage + 1, scrollToTop);
+		}
+
+		public void GoToPreviousPage(bool scrollToTop)
+		{
+			GoToPage(CurrentPage - 1, scrollToTop);
 		}
 
 		private static void OnDocumentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
