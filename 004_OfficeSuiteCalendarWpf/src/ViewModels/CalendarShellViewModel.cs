@@ -415,7 +415,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
             }
             else
             {
-                this.SearchBarViewModel.DefaultSearchType = SearchType.EntireAccount;
+                this.SearchBarViewModel.DefaultSearchType = SearchType.CurrentAccount;
             }
 
             try

@@ -11,6 +11,8 @@ namespace OfficeSuite.Organizer.Core.Enums
         AllAccounts,
         Start,
         CurrentNoun,
-        AllFolders
+        AllFolders,
+        Title,
+        Everywhere
     }
 }

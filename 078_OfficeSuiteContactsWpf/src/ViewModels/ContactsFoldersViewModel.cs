@@ -1,7 +1,6 @@
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Wpf.Controls.TreeView;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Helpers.Collections;
 using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
@@ -67,10 +66,10 @@ public class ContactsFoldersViewModel : BindableBase
 		DataSource = treeViewDataSourceFactory(AccountType.Contacts);
 		this.application = application;
 		ContactsTreeViewDataSource contactsTreeViewDataSource = DataSource as ContactsTreeViewDataSource;
-		// One-way-to-source: the tree's selection drives SelectedItem, and setting SelectedItem in
+		// One-way: the tree's selection drives SelectedItem, and setting SelectedItem in
 		// code does not move the tree.
 		bindings.Add(contactsTreeViewDataSource.BindProperty(p => p.SelectedContactsAccountItemViewModel)
-			.ToProperty(this, p => p.SelectedItem, OfficeSuite.Framework.Wpf.Bindings.Mode.OneWayToSource));
+			.ToProperty(this, p => p.SelectedItem, OfficeSuite.Framework.Wpf.Bindings.Mode.OneWay));
 		// A weak handler keeps the application from holding this view model alive.
 		WeakEventManager<IApplication, AccountEventArgs>.AddHandler(application, nameof(IApplication.AccountRemoving), Application_AccountRemoving);
 	}

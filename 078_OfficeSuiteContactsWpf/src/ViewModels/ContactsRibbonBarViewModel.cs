@@ -1,4 +1,3 @@
-using OfficeSuite.Contacts.Common.Properties;
 using OfficeSuite.Contacts.Wpf.Controls.TreeView;
 using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Organizer.Wpf.Core;

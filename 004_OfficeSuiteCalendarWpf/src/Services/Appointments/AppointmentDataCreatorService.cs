@@ -7,7 +7,6 @@ using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
-using OfficeSuite.Organizer.Common.ExtensionMethods;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 

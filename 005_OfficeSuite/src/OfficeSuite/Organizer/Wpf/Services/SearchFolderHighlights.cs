@@ -47,10 +47,10 @@ public class SearchFolderHighlights : ISupportHighlights
         }
         else
         {
-            logger.LogInfo(e => e($"BuildSearchQuery: Query could not be built from text '{searchText}'"));
-            logger.LogInfo(e => e($"BuildSearchQuery: Query errors: {string.Join(", ", metadata.Errors.Select(x => $"'{x}'"))}"));
+            logger.LogInfo($"BuildSearchQuery: Query could not be built from text '{searchText}'");
+            logger.LogInfo($"BuildSearchQuery: Query errors: {string.Join(", ", metadata.Errors.Select(x => $"'{x}'"))}");
 
-            var tempKeywords = searchText.GetKeywords();
+            var tempKeywords = SearchKeywordsUtils.GetKeywords(searchText);
             var tempMetadata = queryVisitor.Visit(string.Join(" ", tempKeywords.Select(k => $"\"{k}\"")));
 
             searchQuery = new SearchQuery(tempMetadata.Query, tempMetadata.Metadata, tempMetadata.SearchQueryType);
@@ -73,7 +73,7 @@ public class SearchFolderHighlights : ISupportHighlights
             if (field != null)
             {
                 // Adding highlighting for only present fields
-                highlights.AddRange(searchQuery.Metadata.GetKeywordsAnyIncluded(field).NormalizeKeywords());
+                highlights.AddRange(SearchKeywordsUtils.NormalizeKeywords(searchQuery.Metadata.GetKeywordsAnyIncluded(field)));
             }
         }
         else
@@ -83,7 +83,7 @@ public class SearchFolderHighlights : ISupportHighlights
             {
                 // Computed once and cached, so later changes to SearchOptions.SearchText are not
                 // reflected.
-                keywords = searchOptions.SearchText.GetKeywords();
+                keywords = SearchKeywordsUtils.GetKeywords(searchOptions.SearchText);
             }
 
             highlights = keywords.ToList();

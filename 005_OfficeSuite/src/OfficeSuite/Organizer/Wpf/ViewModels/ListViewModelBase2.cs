@@ -17,6 +17,9 @@ using OfficeSuite.Organizer.Wpf.Data;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Services;
 using Prism.Mvvm;
+using AccountFolder = OfficeSuite.Organizer.Core.AccountFolder;
+using FilterOptions = OfficeSuite.Organizer.Wpf.FilterOptions;
+using SearchOptions = OfficeSuite.Organizer.Wpf.Data.SearchOptions;
 
 namespace OfficeSuite.Organizer.Wpf.ViewModels
 {
@@ -152,7 +155,7 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
                         new AccountFolder(searchFolder.Account, searchFolder.SourceFolderId),
                     };
                 }
-                else if (searchFolder.SearchType == SearchType.CurrentFolderAndItsSubFolders)
+                else if (searchFolder.SearchType == SearchType.CurrentFolderAndSubFolders)
                 {
                     // If the account is not found, the scope stays empty instead of throwing.
                     TAccount account = application.GetAccount<TAccount>(searchFolder.Account);
@@ -164,7 +167,7 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
                             .ToArray();
                     }
                 }
-                else if (searchFolder.SearchType == SearchType.CurrentMailbox)
+                else if (searchFolder.SearchType == SearchType.CurrentAccount)
                 {
                     TAccount account = application.GetAccount<TAccount>(searchFolder.Account);
                     if (account is not null)
@@ -177,7 +180,7 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
                 }
                 // A separate if, not an else-if, but the search types are distinct values so only
                 // one branch runs.
-                if (searchFolder.SearchType == SearchType.AllMailBoxes)
+                if (searchFolder.SearchType == SearchType.AllAccounts)
                 {
                     List<AccountFolder> tempAccountFolders = new();
                     foreach (TAccount account in application.GetAccounts<TAccount>())
