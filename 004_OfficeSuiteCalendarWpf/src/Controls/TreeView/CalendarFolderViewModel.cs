@@ -1,5 +1,6 @@
 using System;
 using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Framework;
 using UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges;
@@ -32,7 +33,13 @@ public class CalendarFolderViewModel : CalendarAccountItemViewModel
         userPrivileges = folder.UserPrivileges;
         Name = folder.Name;
         IsLocal = folder.Local;
+        CanCreateEvents = folder.CanCreateEvents();
+        IsNonDefaultGmail = folder.IsNonDefaultGmail(application.GetMailAddress(calendarAccount.Account));
     }
+
+    public bool CanCreateEvents { get; }
+
+    public bool IsNonDefaultGmail { get; }
 
     public override bool IsLocal { get; protected set; }
 
