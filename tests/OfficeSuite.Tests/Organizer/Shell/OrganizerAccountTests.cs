@@ -15,7 +15,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
     /// </summary>
     public class OrganizerAccountTests
     {
-        private sealed class Settings : IAccountSettingsService, IApplicationSettingsService
+        internal sealed class Settings : IAccountSettingsService, IApplicationSettingsService
         {
             private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 

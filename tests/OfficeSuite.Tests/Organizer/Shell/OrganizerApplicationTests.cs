@@ -5,9 +5,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Mail.Core;
+using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Shell;
 using OfficeSuite.Organizer.Storage;
 using OfficeSuite.Tests.Organizer.Storage;
@@ -56,9 +58,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
         private readonly Account first = new Account(2, "first");
         private readonly Account second = new Account(3, "second");
 
-        private IMailApplication Start() =>
+        private IMailApplication Start(IApplicationSettingsService settings = null) =>
             new OrganizerApplication(new StorageFixture.RecordingLogger(), null, null, null,
-                account => made[account] = new OrganizerAccount(account, account.Id == 1 ? 100 : 10 - account.Id, account.Id == 1));
+                account => made[account] = new OrganizerAccount(account, account.Id == 1 ? 100 : 10 - account.Id, account.Id == 1), settings);
 
         [Fact]
         public async Task Accounts_keep_their_order_and_the_default_moves_on_when_it_is_removed()
@@ -82,6 +84,24 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.Equal(new[] { first, second }, defaults);
             Assert.Equal(1, made[first].Shutdowns);
             Assert.Equal(new[] { second, local }, application.GetAccounts());
+        }
+
+        [Fact]
+        public void The_stored_default_account_becomes_the_default_when_it_comes_and_a_new_default_is_stored()
+        {
+            var settings = new OrganizerAccountTests.Settings();
+            settings.SetValue(ApplicationSettingsDefinitions.DefaultAccountGuid, "second");
+            IMailApplication application = Start(settings);
+
+            application.AddAccount(first);
+            Assert.Same(first, application.DefaultAccount);
+            Assert.Equal("second", settings.GetValue(ApplicationSettingsDefinitions.DefaultAccountGuid));
+
+            application.AddAccount(second);
+            Assert.Same(second, application.DefaultAccount);
+
+            application.DefaultAccount = first;
+            Assert.Equal("first", settings.GetValue(ApplicationSettingsDefinitions.DefaultAccountGuid));
         }
 
         [Fact]

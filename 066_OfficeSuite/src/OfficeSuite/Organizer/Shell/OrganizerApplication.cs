@@ -15,6 +15,7 @@ namespace OfficeSuite.Organizer.Shell
     using OfficeSuite.Mail.Core;
     using OfficeSuite.Mail.Core.EventArguments;
     using OfficeSuite.Mail.Core.ServiceInterfaces;
+    using OfficeSuite.Organizer.Common;
     using OfficeSuite.Organizer.Common.Data;
     using OfficeSuite.Organizer.Core;
     using OfficeSuite.Organizer.Core.Enums;
@@ -42,6 +43,7 @@ namespace OfficeSuite.Organizer.Shell
     {
         private readonly ILogger logger;
         private readonly Func<Account, IOrganizerAccount> organizerAccountFactory;
+        private readonly IApplicationSettingsService applicationSettingsService;
         private readonly OrganizerAccountsList accounts = new OrganizerAccountsList(Thread.CurrentThread.ManagedThreadId);
         private readonly List<Account> invalidAccounts = new List<Account>();
         private Account defaultAccount;
@@ -52,8 +54,10 @@ namespace OfficeSuite.Organizer.Shell
             IApplicationSettings settings,
             ISignatureService signatures,
             IMailCompositionService mailComposition,
-            Func<Account, IOrganizerAccount> organizerAccountFactory)
+            Func<Account, IOrganizerAccount> organizerAccountFactory,
+            IApplicationSettingsService applicationSettingsService)
         {
+            this.applicationSettingsService = applicationSettingsService;
             this.logger = logger;
             this.Settings = settings;
             this.Signatures = signatures;
@@ -130,7 +134,8 @@ namespace OfficeSuite.Organizer.Shell
         public Account TempAccount => accounts.FirstOrDefault(a => a.IsTemp)?.Account;
 
         /// <summary>
-        /// Setting an account that is already the default raises nothing.
+        /// Setting an account that is already the default raises nothing; a new default's Guid is stored as
+        /// the application's DefaultAccountGuid setting (which OrganizerAccount reads for the account order).
         /// </summary>
         public Account DefaultAccount
         {
@@ -140,10 +145,16 @@ namespace OfficeSuite.Organizer.Shell
                 if (defaultAccount == value)
                     return;
 
-                Account previous = defaultAccount;
-                defaultAccount = value;
-                DefaultAccountChanged?.Invoke(this, new DefaultAccountChangedEventArgs { Account = value, PreviousDefaultAccount = previous });
+                applicationSettingsService?.SetValue(ApplicationSettingsDefinitions.DefaultAccountGuid, value?.Guid ?? ApplicationSettingsDefinitions.DefaultAccountGuid.DefaultValue);
+                ChangeDefaultAccount(value);
             }
+        }
+
+        private void ChangeDefaultAccount(Account value)
+        {
+            Account previous = defaultAccount;
+            defaultAccount = value;
+            DefaultAccountChanged?.Invoke(this, new DefaultAccountChangedEventArgs { Account = value, PreviousDefaultAccount = previous });
         }
 
         public void SetEnvironmentInfo(EnvironmentInfo environmentInfo)
@@ -155,8 +166,9 @@ namespace OfficeSuite.Organizer.Shell
 
         #region Accounts
         /// <summary>
-        /// Creates the account's organizer account, loads it and adds it in its order; the first user account
-        /// becomes the default one.
+        /// Creates the account's organizer account, loads it and adds it in its order; the user account whose Guid
+        /// is the stored default becomes the default one, and until it comes the first user account (stored only
+        /// when no default is stored yet).
         /// </summary>
         public void AddAccount(Account account)
         {
@@ -169,8 +181,14 @@ namespace OfficeSuite.Organizer.Shell
 
             AccountAdded?.Invoke(this, new AccountEventArgs { Account = account });
 
-            if (DefaultAccount == null && !organizerAccount.IsLocal && !organizerAccount.IsTemp)
+            if (organizerAccount.IsLocal || organizerAccount.IsTemp)
+                return;
+
+            string storedDefaultGuid = applicationSettingsService?.GetValue(ApplicationSettingsDefinitions.DefaultAccountGuid);
+            if (account.Guid == storedDefaultGuid || (DefaultAccount == null && string.IsNullOrEmpty(storedDefaultGuid)))
                 DefaultAccount = account;
+            else if (DefaultAccount == null)
+                ChangeDefaultAccount(account);
         }
 
         public async Task RemoveAccountAsync(Account account)
