@@ -65,16 +65,6 @@ using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 
 public static partial class RegistrationExtensions
 {
-    /// <summary>
-    /// The shell's part of the Organizer's composition root (099's DependencyConfig joins it): the application object
-    /// with its facades, the migration handlers and the shell's components.
-    /// </summary>
-    public static IApplicationScope AddOrganizerShellApplicationServices(this IApplicationScope scope)
-    {
-        scope.Services.AddShellComponents();
-        return scope;
-    }
-
     private static IServiceScope<IOrganizerAccount> AddAccountsRegistrations(
         this IServiceScope<IOrganizerAccount> organizerScope,
         Account appAccount

@@ -177,6 +177,11 @@ namespace MiraLor
         public static string TestMonetizationCountry => config.Get(new AppConfigKey<string> { Key = nameof(TestMonetizationCountry) });
 
         /// <summary>
+        /// The account service's API root (e.g. https://host/api), the setting that BrivoVia's client reads too; none is set by default.
+        /// </summary>
+        public static string BrivoViaApiUrl => config.Get(new AppConfigKey<string> { Key = nameof(BrivoViaApiUrl) });
+
+        /// <summary>
         /// When on, the in-app cart's address goes to the log; off by default.
         /// </summary>
         public static bool LogCartUrl => config.Get(new AppConfigKey<bool> { Key = nameof(LogCartUrl), DefaultValue = false });

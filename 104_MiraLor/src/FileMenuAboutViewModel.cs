@@ -85,7 +85,7 @@ namespace MiraLor
             get
             {
                 string prefix = SharedStrings.FileMenuAboutVersion;
-                string version = ApplicationUtils.GetProductVersion();
+                string version = ApplicationUtils.GetApplicationVersion();
                 // The localized prefix and the product version are joined by a single space.
                 return prefix + " " + version;
             }
@@ -143,19 +143,19 @@ namespace MiraLor
             string label = string.Empty;
             switch (applicationID)
             {
-                case ApplicationID.EWord:
+                case ApplicationID.Documents:
                     label = InternationalStrings.DocumentsShortApplicationName;
                     break;
-                case ApplicationID.EPdf:
+                case ApplicationID.PDF:
                     label = InternationalStrings.PDFOfficeSuiteShortApplicationName;
                     break;
-                case ApplicationID.PdfExtra:
+                case ApplicationID.PDF_Extra:
                     label = InternationalStrings.PDFExtraShortApplicationName;
                     break;
-                case ApplicationID.ESlide:
+                case ApplicationID.Slides:
                     label = InternationalStrings.SlidesShortApplicationName;
                     break;
-                case ApplicationID.ECell:
+                case ApplicationID.Sheets:
                     label = InternationalStrings.SheetsShortApplicationName;
                     break;
                 case ApplicationID.Mail:

@@ -1,6 +1,6 @@
 using System;
 using OfficeSuite.Organizer.Graph.Notifications.Firebase;
-using QuareFen.Wpf.Utils;
+using MiraLor.Utils;
 
 namespace OfficeSuite.Organizer.App.Notifications;
 

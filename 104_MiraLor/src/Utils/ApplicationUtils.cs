@@ -19,6 +19,9 @@ namespace MiraLor.Utils
 
         public static Version GetCurrentApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetCurrentApplicationVersion();
 
+        /// <summary>The build number, the third part of the application's version (1234 of 5.2.1234.0).</summary>
+        public static string GetBuildNumber() => GetCurrentApplicationVersion().Build.ToString();
+
         /// <summary>
         /// True when the process of that id is running and is another instance of this program.
         /// </summary>

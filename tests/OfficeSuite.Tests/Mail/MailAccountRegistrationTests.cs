@@ -63,7 +63,7 @@ namespace OfficeSuite.Tests.Mail
             fixture.Dispose();
         }
 
-        private sealed class MemoryCredentialsStore : ICredentialsStore
+        internal sealed class MemoryCredentialsStore : ICredentialsStore
         {
             private readonly Dictionary<string, NetworkCredential> credentials = new Dictionary<string, NetworkCredential>();
 
@@ -81,14 +81,14 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The user of the free tier: the tests stay behind the premium checks.
         /// </summary>
-        private sealed class FreeUserManager : IUserManager, IUser
+        internal sealed class FreeUserManager : IUserManager, IUser
         {
             public IUser User => this;
             public SubscriptionType SubscriptionType => SubscriptionType.Free;
             public event EventHandler<SubscriptionTypeChangedEventArgs> SubscriptionTypeChanged { add { } remove { } }
         }
 
-        private sealed class ImapSettings : IImapSettings
+        internal sealed class ImapSettings : IImapSettings
         {
             public bool EnableImapProtocolLog => false;
             public bool UseLegacyImapSpooler => false;
@@ -98,7 +98,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The program's main thread: callbacks run on a thread of its own.
         /// </summary>
-        private sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
+        internal sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
         {
             public Task InvokeAsync(Action callback) => thread.Factory.StartNew(callback);
             public Task InvokeAsync(Action callback, DispatcherPriority priority) => InvokeAsync(callback);
@@ -111,7 +111,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The known mail hosts' settings: none for the local server.
         /// </summary>
-        private sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
+        internal sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
         {
             public string GetString(string key) => key == "MailHostsData" ? "<AutoSetupAccounts />" : null;
         }

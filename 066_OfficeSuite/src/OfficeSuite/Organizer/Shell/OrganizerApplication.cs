@@ -44,6 +44,7 @@ namespace OfficeSuite.Organizer.Shell
         private readonly ILogger logger;
         private readonly Func<Account, IOrganizerAccount> organizerAccountFactory;
         private readonly IApplicationSettingsService applicationSettingsService;
+        private readonly Lazy<IMailCompositionService> mailComposition;
         private readonly OrganizerAccountsList accounts = new OrganizerAccountsList(Thread.CurrentThread.ManagedThreadId);
         private readonly List<Account> invalidAccounts = new List<Account>();
         private Account defaultAccount;
@@ -53,7 +54,7 @@ namespace OfficeSuite.Organizer.Shell
             ILogger logger,
             IApplicationSettings settings,
             ISignatureService signatures,
-            IMailCompositionService mailComposition,
+            Lazy<IMailCompositionService> mailComposition,
             Func<Account, IOrganizerAccount> organizerAccountFactory,
             IApplicationSettingsService applicationSettingsService)
         {
@@ -61,7 +62,7 @@ namespace OfficeSuite.Organizer.Shell
             this.logger = logger;
             this.Settings = settings;
             this.Signatures = signatures;
-            this.MailComposition = mailComposition;
+            this.mailComposition = mailComposition;
             this.organizerAccountFactory = organizerAccountFactory;
         }
 
@@ -115,7 +116,10 @@ namespace OfficeSuite.Organizer.Shell
 
         public ISignatureService Signatures { get; }
 
-        public IMailCompositionService MailComposition { get; }
+        /// <summary>
+        /// Made when first asked for: the composition service itself takes the application.
+        /// </summary>
+        public IMailCompositionService MailComposition => mailComposition?.Value;
 
         public bool HasShutdownStarted => Volatile.Read(ref hasShutdownStarted) == 1;
 

@@ -1,0 +1,121 @@
+using System;
+using OfficeSuite.Calendar.Core;
+using OfficeSuite.Contacts.Core;
+using OfficeSuite.Contacts.Core.Credentials;
+using OfficeSuite.Contacts.Storage;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Storage;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Organizer.Core.Sync.Data;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Shell;
+using OfficeSuite.Organizer.Shell.Data;
+using OfficeSuite.Organizer.Shell.Services;
+using OfficeSuite.Organizer.Storage.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
+
+using Account = OfficeSuite.Organizer.Common.Data.Account;
+using AccountType = OfficeSuite.Organizer.Common.Enums.AccountType;
+using IAccountCredentials = OfficeSuite.Mail.Core.IAccountCredentials;
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
+
+/// <summary>
+/// The shell's registrations that the Organizer's composition root (099's DependencyConfig) calls. RegistrationExtensions.cs
+/// beside this file, a later version written for other account kinds, migration actions and a logger factory that no
+/// part holds, stays out; this is the plainest composition of what the parts hold: the application object with its
+/// facades, and for each account its own scope (its settings store, the organizer account, and the scopes that the
+/// parts' registrations fill for the account's kinds).
+/// </summary>
+public static partial class RegistrationExtensions
+{
+    public static IApplicationScope AddOrganizerShellApplicationServices(this IApplicationScope scope)
+    {
+        IServiceCollection services = scope.Services;
+
+        services.AddSingleton<OrganizerApplication>();
+        services.AddTransient<IApplication>(provider => provider.GetService<OrganizerApplication>());
+        services.AddTransient<IMailApplication>(provider => provider.GetService<OrganizerApplication>());
+        services.AddTransient<ICalendarApplication>(provider => provider.GetService<OrganizerApplication>());
+        services.AddTransient<IContactsApplication>(provider => provider.GetService<OrganizerApplication>());
+        services.AddTransient<IApplicationState>(provider => provider.GetService<OrganizerApplication>());
+        services.AddSingleton<IAddressBookService, AddressBookService>();
+        services.AddSingleton<IContactsAccountIntroductionMigrator, ContactsAccountIntroductionMigrator>();
+        services.AddSingleton<IMailAccountResynchronizationMigrator, MailAccountResynchronizationMigrator>();
+
+        // Each account gets its scope when the application adds it; the map keeps it for the account's removal.
+        services.AddSingleton<ServiceProviderMap<Account>>();
+        services.AddSingleton<Func<Account, IOrganizerAccount>>(provider => account =>
+        {
+            IServiceProvider accountServices = scope.CreateChildScope<IOrganizerAccount>(
+                organizerScope => organizerScope.AddShellOrganizerAccountServices(account));
+            provider.GetService<ServiceProviderMap<Account>>()[account] = accountServices;
+            return accountServices.GetService<IOrganizerAccount>();
+        });
+        services.AddSingleton<Func<Account, IAccountCredentials>>(provider => account => provider.GetService<IAccountCredentials>(DependencyOverride.With(account)));
+        services.AddSingleton<Func<Account, ICalendarAccountCredentials>>(provider => account => provider.GetService<CalendarAccountCredentials>(DependencyOverride.With(account)));
+        services.AddSingleton<Func<Account, IContactsAccountCredentials>>(provider => account => provider.GetService<ContactsAccountCredentials>(DependencyOverride.With(account)));
+
+        return scope;
+    }
+
+    /// <summary>
+    /// The organizer account's scope: the account, its settings store, the parts' organizer-account services and one
+    /// scope a kind, made when the organizer account loads the kinds that its settings name. The calendar and contacts
+    /// kinds' scopes (ConfigureCalendarAccountScope, ConfigureContactsAccountScope, with 003's
+    /// AddCalendarCoreOrganizerAccountServices) wait for their registrations, 003's and 076's RegistrationExtensions.cs,
+    /// which are out.
+    /// </summary>
+    private static IServiceScope<IOrganizerAccount> AddShellOrganizerAccountServices(this IServiceScope<IOrganizerAccount> organizerScope, Account appAccount)
+    {
+        IServiceCollection services = organizerScope.Services;
+        IServiceProvider parent = organizerScope.ParentProvider;
+        ILogger logger = parent.GetService<ILogger>();
+
+        var accountSettingsDbContext = new AccountSettingsDbContext(
+            new DataSource(parent.GetService<IStorageFileProvider>().GetAccountStoreFileName(appAccount, DbContextType.AccountSettingsStore, "main"), nameof(DbContextType.AccountSettingsStore)),
+            DataConnectionOptions.Blocking, logger);
+        var accountSettingsService = new AccountSettingsService(logger, accountSettingsDbContext);
+
+        services.AddSingleton(appAccount);
+        services.AddSingleton<IAccountSettingsDbContext>(accountSettingsDbContext);
+        services.AddSingleton<IAccountSettingsService>(accountSettingsService);
+        services.AddSingleton<IAccountEmailAddressService, AccountEmailAddressService>();
+        services.AddSingleton<ServiceProviderMap<AccountType>>();
+        services.AddSingleton<IAccessToken, AccessTokenSource>();
+        services.AddSingleton<IOrganizerAccount, OrganizerAccount>();
+
+        organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: false);
+        organizerScope.AddMailStorageOrganizerAccountServices();
+        organizerScope.AddCalendarStorageOrganizerAccountServices();
+        organizerScope.AddContactsStorageOrganizerAccountServices();
+
+        services.RegisterAccountServices(appAccount, organizerScope);
+        services.AddAccountRegistrations<IMailAccount>(ConfigureMailAccountScope);
+
+        return organizerScope;
+    }
+
+    private static void ConfigureMailAccountScope(IServiceScope<IMailAccount> mailScope)
+    {
+        var context = new MailAccountScopeRegistrationContext(
+            mailScope.ParentProvider.GetService<IAccountSettingsService>().GetValue(MailAccountSettingsDefinitions.MailAccountType));
+        mailScope.AddCoreMailAccountServices(context);
+
+        var mappings = new CommandHandlerMapRegistrator();
+        if (context.MailAccountType == MailAccountType.Imap)
+            mappings.RegisterImapCommandHandlerMappings();
+        else if (context.MailAccountType == MailAccountType.Pop3)
+            mappings.RegisterPop3CommandHandlerMappings();
+        mailScope.Services.AddSingleton(mappings.BuildProvider());
+        mailScope.Services.AddSingleton<IMailAccount>(sp => sp.CreateMailAccount(sp.GetService<Account>()));
+    }
+}
