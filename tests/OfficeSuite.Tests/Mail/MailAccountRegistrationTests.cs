@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Credentials;
 using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.Registrations;
 using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
@@ -63,7 +64,7 @@ namespace OfficeSuite.Tests.Mail
             fixture.Dispose();
         }
 
-        internal sealed class MemoryCredentialsStore : ICredentialsStore
+        private sealed class MemoryCredentialsStore : ICredentialsStore
         {
             private readonly Dictionary<string, NetworkCredential> credentials = new Dictionary<string, NetworkCredential>();
 
@@ -81,14 +82,14 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The user of the free tier: the tests stay behind the premium checks.
         /// </summary>
-        internal sealed class FreeUserManager : IUserManager, IUser
+        private sealed class FreeUserManager : IUserManager, IUser
         {
             public IUser User => this;
             public SubscriptionType SubscriptionType => SubscriptionType.Free;
             public event EventHandler<SubscriptionTypeChangedEventArgs> SubscriptionTypeChanged { add { } remove { } }
         }
 
-        internal sealed class ImapSettings : IImapSettings
+        private sealed class ImapSettings : IImapSettings
         {
             public bool EnableImapProtocolLog => false;
             public bool UseLegacyImapSpooler => false;
@@ -98,7 +99,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The program's main thread: callbacks run on a thread of its own.
         /// </summary>
-        internal sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
+        private sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
         {
             public Task InvokeAsync(Action callback) => thread.Factory.StartNew(callback);
             public Task InvokeAsync(Action callback, DispatcherPriority priority) => InvokeAsync(callback);
@@ -111,7 +112,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The known mail hosts' settings: none for the local server.
         /// </summary>
-        internal sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
+        private sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
         {
             public string GetString(string key) => key == "MailHostsData" ? "<AutoSetupAccounts />" : null;
         }
@@ -119,7 +120,11 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The IMAP account of ann at the local dovecot, made by the registration.
         /// </summary>
-        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password)
+        /// <summary>
+        /// The application's core and mail services as the Organizer's container joins them, with what the program's own
+        /// registrations give.
+        /// </summary>
+        internal static ApplicationServiceScope ApplicationServices(StorageFixture fixture, Nito.AsyncEx.AsyncContextThread mainThread)
         {
             var scope = ServiceScope.CreateApplicationScope();
             scope.AddOrganizerCoreApplicationServices();
@@ -136,7 +141,12 @@ namespace OfficeSuite.Tests.Mail
             services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
             services.AddSingleton<IUserManager>(new FreeUserManager());
             scope.AddMailCoreApplicationServices();
+            return scope;
+        }
 
+        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password)
+        {
+            var scope = ApplicationServices(fixture, mainThread);
             IServiceProvider provider = null;
             scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
             {

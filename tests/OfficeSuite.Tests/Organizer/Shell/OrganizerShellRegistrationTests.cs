@@ -1,20 +1,12 @@
 using System;
 using System.Linq;
-using OfficeSuite.Credentials;
 using OfficeSuite.DependencyInjection;
-using OfficeSuite.DependencyInjection.UnityAdapter;
-using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Mail.Core.Configuration;
 using OfficeSuite.Mail.Storage.Migrations;
-using OfficeSuite.OAuth2;
-using OfficeSuite.OAuth2.Providers;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Common.Interfaces;
-using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Services;
@@ -24,7 +16,6 @@ using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Migrations;
 using OfficeSuite.Tests.Mail;
 using OfficeSuite.Tests.Organizer.Storage;
-using QuareFen.Telemetry;
 using Xunit;
 using Account = OfficeSuite.Organizer.Common.Data.Account;
 
@@ -52,23 +43,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
         [Fact]
         public void An_account_added_to_the_application_lands_in_its_list_with_the_mail_account_its_settings_name()
         {
-            var scope = ServiceScope.CreateApplicationScope();
-            scope.AddOrganizerCoreApplicationServices();
-            IServiceCollection services = scope.Services;
-            services.AddSingleton<ILogger>(fixture.Logger);
-            services.AddSingleton<IGlobalSettings>(fixture.Settings);
-            services.AddSingleton<ITelemetry, NullTelemetry>();
-            services.AddSingleton<IImapSettings>(new MailAccountRegistrationTests.ImapSettings());
-            services.AddSingleton<IDispatcher>(new MailAccountRegistrationTests.MainThreadDispatcher(mainThread));
-            services.AddSingleton<IResourceProvider>(new MailAccountRegistrationTests.NoKnownMailHosts());
-            services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
-            services.AddOAuth2Services();
-            services.AddApplicationOrganizerStorageServices();
-            services.AddSingleton<ICredentialsStore>(new MailAccountRegistrationTests.MemoryCredentialsStore());
-            services.AddSingleton<IUserManager>(new MailAccountRegistrationTests.FreeUserManager());
+            var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
-            services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
-            scope.AddMailCoreApplicationServices();
+            scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
             scope.AddOrganizerShellApplicationServices();
 
             // The stores as the program's start leaves them, the account's settings as the account wizard writes them.
