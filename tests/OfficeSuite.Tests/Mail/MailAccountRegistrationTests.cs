@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Credentials;
 using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.Registrations;
 using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
@@ -119,7 +120,11 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The IMAP account of ann at the local dovecot, made by the registration.
         /// </summary>
-        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password)
+        /// <summary>
+        /// The application's core and mail services as the Organizer's container joins them, with what the program's own
+        /// registrations give.
+        /// </summary>
+        internal static ApplicationServiceScope ApplicationServices(StorageFixture fixture, Nito.AsyncEx.AsyncContextThread mainThread)
         {
             var scope = ServiceScope.CreateApplicationScope();
             scope.AddOrganizerCoreApplicationServices();
@@ -136,7 +141,12 @@ namespace OfficeSuite.Tests.Mail
             services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
             services.AddSingleton<IUserManager>(new FreeUserManager());
             scope.AddMailCoreApplicationServices();
+            return scope;
+        }
 
+        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password)
+        {
+            var scope = ApplicationServices(fixture, mainThread);
             IServiceProvider provider = null;
             scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
             {
