@@ -1,4 +1,4 @@
-using OfficeSuite.Framework.Events;
+using System.ComponentModel;
 using OfficeSuite.Organizer.Wpf.DataVirtualization;
 
 namespace OfficeSuite.Mail.Wpf.Events

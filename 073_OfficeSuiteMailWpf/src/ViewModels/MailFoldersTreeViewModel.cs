@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Input;
-using QuareFen.Reflection;
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf.Bindings;
@@ -8,6 +7,7 @@ using OfficeSuite.Mail.Core.Enums;
 using OfficeSuite.Mail.Wpf.Controls.TreeView;
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.Events;
 using OfficeSuite.Mail.Wpf.Windows.Services;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;

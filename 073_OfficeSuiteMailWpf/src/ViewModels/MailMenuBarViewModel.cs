@@ -1,4 +1,3 @@
-using QuareFen.Reflection;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Core;

@@ -63,7 +63,7 @@ public class MailMessageActionsViewModel : BindableBase
     {
         // Messages in a Drafts folder cannot be replied to or forwarded, and a missing message
         // disables all three commands.
-        bool isMissingOrDraft = mailMessage == null || mailMessage.FolderFlags.HasFlag(FolderFlags.Drafts);
+        bool isMissingOrDraft = mailMessage == null || mailMessage.FolderAttributes.HasFlag(OfficeSuite.Mail.Common.Enums.MailFolderAttributes.Drafts);
         return !isMissingOrDraft;
     }
 

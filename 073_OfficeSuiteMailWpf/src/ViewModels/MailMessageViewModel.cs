@@ -34,6 +34,7 @@ using MimeKit;
 using OfficeSuite.Organizer.Data;
 using ILogger = OfficeSuite.Framework.ILogger;
 using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
+using ClipboardSafe = PDF.Controls.ClipboardSafe;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels;
 
@@ -346,12 +347,12 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
                         // The local state flips before the account call, as in the read toggle.
                         // The operation sent, Clear or Set, always matches the new local value.
                         IsFlagged = false;
-                        await account.ModifyFlags(new[] {this}, MailMessageFlags.Flagged, FlagOperation.Clear);
+                        account.MailMessages.ClearFlags(new[] { Id }, MailMessageFlags.Flagged);
                     }
                     else
                     {
                         IsFlagged = true;
-                        await account.ModifyFlags(new[] {this}, MailMessageFlags.Flagged, FlagOperation.Set);
+                        account.MailMessages.SetFlags(new[] { Id }, MailMessageFlags.Flagged);
                     }
                 }
             }
@@ -388,12 +389,12 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
                         // ModifyFlags then records the same change for the account. Setting Unread
                         // to true clears Seen, and setting it to false sets Seen.
                         Unread = true;
-                        await account.ModifyFlags(new[] { this }, MailMessageFlags.Seen, FlagOperation.Clear).ConfigureAwait(true);
+                        account.MailMessages.ClearFlags(new[] { Id }, MailMessageFlags.Seen);
                     }
                     else
                     {
                         Unread = false;
-                        await account.ModifyFlags(new[] { this }, MailMessageFlags.Seen, FlagOperation.Set).ConfigureAwait(true);
+                        account.MailMessages.SetFlags(new[] { Id }, MailMessageFlags.Seen);
                     }
                 }
             }
@@ -410,8 +411,8 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
         // Move to junk is offered only for a live, non-temporary account, and never from the junk
         // folder itself or from a local folder.
         return !AccountRemoved && account != null && !account.IsTemp
-                              && !FolderAttributes.HasFlag(MailFolderAttributes.JUNK)
-                              && !FolderFlags.HasFlag(FolderFlags.LocalFolder);
+                              && !FolderAttributes.HasFlag(MailFolderAttributes.Junk)
+                              && !FolderFlags.HasFlag(FolderFlags.LocalOnly);
     }
 
     private void OnMoveToJunkExecuted()
@@ -429,12 +430,12 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
             if (mailAccount != null)
             {
                 Folder junkFolder = null;
-                if (!FolderAttributes.HasFlag(MailFolderAttributes.JUNK))
+                if (!FolderAttributes.HasFlag(MailFolderAttributes.Junk))
                 {
                     junkFolder = mailAccount.Folders.JunkFolder;
                     if (junkFolder != null)
                     {
-                        await mailAccount.MoveMessagesTo(FolderId, junkFolder.Id, new[] { messageId });
+                        mailAccount.MailMessages.MoveMessagesTo(FolderId, junkFolder.Id, new[] { messageId });
                     }
                 }
 
@@ -479,7 +480,7 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
     {
         if (await CheckMessageExistsAndFullyDownloaded(true))
         {
-            if (FolderAttributes.HasFlag(MailFolderAttributes.TRASH))
+            if (FolderAttributes.HasFlag(MailFolderAttributes.Trash))
             {
                 var notification = new Notification(OfficeStrings.OSM_ConfirmPermanentDeleteTitle,
                     OfficeStrings.OSM_ConfirmPermanentDeleteMessage);
@@ -533,17 +534,17 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
             // to the Trash folder. Otherwise it is marked as deleted in place. If the account has
             // no Trash folder, the non-permanent path makes no local change, but the sync below
             // still runs.
-            if (!isPermanent && !FolderAttributes.HasFlag(MailFolderAttributes.TRASH))
+            if (!isPermanent && !FolderAttributes.HasFlag(MailFolderAttributes.Trash))
             {
                 trashFolder = mailAccount.Folders.TrashFolder;
                 if (trashFolder != null)
                 {
-                    await mailAccount.MoveMessagesTo(folderId, trashFolder.Id, new[] {id});
+                    mailAccount.MailMessages.MoveMessagesTo(folderId, trashFolder.Id, new[] {id});
                 }
             }
             else
             {
-                await mailAccount.MarkMessagesAsDeleted(new[] {id}, folderId);
+                mailAccount.MailMessages.MarkMessagesAsDeleted(new[] {id}, folderId);
             }
 
             // The view is closed once the local change is recorded, without waiting for the
@@ -573,8 +574,8 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
         // Archive follows the same rules as junk: not from the archive folder and not from a local
         // folder.
         return !AccountRemoved && account != null && !account.IsTemp
-                              && !FolderAttributes.HasFlag(MailFolderAttributes.ARCHIVE)
-                              && !FolderFlags.HasFlag(FolderFlags.LocalFolder);
+                              && !FolderAttributes.HasFlag(MailFolderAttributes.Archive)
+                              && !FolderFlags.HasFlag(FolderFlags.LocalOnly);
     }
 
     private void OnArchiveExecuted()
@@ -592,13 +593,12 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
             if (mailAccount != null)
             {
                 Folder archiveFolder = null;
-                if (!FolderAttributes.HasFlag(MailFolderAttributes.ARCHIVE))
+                if (!FolderAttributes.HasFlag(MailFolderAttributes.Archive))
                 {
                     archiveFolder = mailAccount.Folders.ArchiveFolder;
                     if (archiveFolder != null)
                     {
-                        await mailAccount.MoveMessagesTo(FolderId, archiveFolder.Id, new[] {messageId})
-                            .ConfigureAwait(true);
+                        mailAccount.MailMessages.MoveMessagesTo(FolderId, archiveFolder.Id, new[] {messageId});
                     }
                 }
 
@@ -888,11 +888,11 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
         {
             if (value)
             {
-                this.ClearFlags(MailMessageFlags.Seen);
+                MailMessageSummaryFlagsHelper.ClearFlags(this, MailMessageFlags.Seen);
             }
             else
             {
-                this.SetFlags(MailMessageFlags.Seen);
+                MailMessageSummaryFlagsHelper.SetFlags(this, MailMessageFlags.Seen);
             }
 
             RaisePropertyChanged(nameof(Unread));
@@ -906,11 +906,11 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
         {
             if (value)
             {
-                this.SetFlags(MailMessageFlags.Flagged);
+                MailMessageSummaryFlagsHelper.SetFlags(this, MailMessageFlags.Flagged);
             }
             else
             {
-                this.ClearFlags(MailMessageFlags.Flagged);
+                MailMessageSummaryFlagsHelper.ClearFlags(this, MailMessageFlags.Flagged);
             }
 
             RaisePropertyChanged(nameof(IsFlagged));
@@ -1006,7 +1006,7 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
         var mailAccount = application.GetAccount<IMailAccount>(Account);
         if (mailAccount != null && !AccountRemoved)
         {
-            mailAccount.UpdateClientFlags(new List<IMailMessageSummaryLight> { this }, flagsToSet, flagsToClear);
+            mailAccount.MailMessages.UpdateClientFlags(new[] { Id }, flagsToSet, flagsToClear);
         }
     }
 }

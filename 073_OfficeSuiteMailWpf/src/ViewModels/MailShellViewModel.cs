@@ -6,8 +6,6 @@ using System.Windows.Input;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Organizer.UI.Extensions;
-using OfficeSuite.Framework.Wpf.Extensions;
 using OfficeSuite.Mail.Wpf.Controls.TreeView;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;

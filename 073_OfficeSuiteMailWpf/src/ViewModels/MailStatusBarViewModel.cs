@@ -13,7 +13,6 @@ using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Utils;
 using OfficeSuite.Organizer.Wpf.ViewModels.Base;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.DataBinding;
 using SyncContext = System.Threading.SynchronizationContext;
 using System;
 

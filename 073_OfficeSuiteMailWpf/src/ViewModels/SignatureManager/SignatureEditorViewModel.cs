@@ -1,10 +1,8 @@
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf;
-using OfficeSuite.Mail.SignatureEditor;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Wpf.Emojis;
-using OfficeSuite.Organizer.Wpf.SpellCheck;
 using OfficeSuite.Organizer.Wpf.Utils;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using Prism.Commands;

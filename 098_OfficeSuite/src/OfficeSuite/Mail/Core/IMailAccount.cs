@@ -36,6 +36,10 @@ namespace OfficeSuite.Mail.Core
 
         System.Threading.Tasks.Task ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority executionPriority = Organizer.Core.Enums.ExecutionPriority.Foreground, System.Threading.CancellationToken cancellationToken = default);
 
+        System.Threading.Tasks.Task OpenFolder(ulong folderId);
+
+        System.Threading.Tasks.Task OpenInbox();
+
         System.Threading.Tasks.Task SyncFolderClientToServerAsync(ulong folderId, Organizer.Core.Enums.ExecutionPriority executionPriority, System.Threading.CancellationToken cancellationToken = default);
     }
 }

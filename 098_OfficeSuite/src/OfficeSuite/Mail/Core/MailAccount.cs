@@ -263,6 +263,12 @@ namespace OfficeSuite.Mail.Core
         public Task SyncFolderClientToServerAsync(ulong folderId, ExecutionPriority executionPriority, CancellationToken cancellationToken = default) =>
             commandsService.SyncFolderClientToServerAsync(folderId, executionPriority, cancellationToken);
 
+        public Task OpenFolder(ulong folderId) =>
+            commandsService.OpenFolderAsync(folderId, CancellationToken.None);
+
+        public Task OpenInbox() =>
+            Folders.InboxFolder is { } inbox ? OpenFolder(inbox.Id) : Task.CompletedTask;
+
         public Task SyncFolderTreeAsync() =>
             commandsService.SyncFolderTreeAsync(ExecutionPriority.Foreground, false, CancellationToken.None);
 

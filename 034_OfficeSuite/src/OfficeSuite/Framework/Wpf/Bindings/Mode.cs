@@ -7,5 +7,6 @@ public enum Mode
 {
     Default,
     OneWay,
-    TwoWay
+    TwoWay,
+    OneWayToSource
 }

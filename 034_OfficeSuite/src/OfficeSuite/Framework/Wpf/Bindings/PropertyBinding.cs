@@ -50,11 +50,14 @@ internal class PropertyBinding<TFromProperty, TToProperty> : IConvertiblePropert
         Priority = priority;
         this.mode = mode;
 
-        WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler(from, nameof(from.PropertyChanged), NotifyTo);
+        if (mode != Mode.OneWayToSource)
+        {
+            WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler(from, nameof(from.PropertyChanged), NotifyTo);
+        }
 
         // Mode is computed here before Convert or ConvertBack can be chained. A binding built as
         // two-way keeps its back-subscription even if only Convert is chained later.
-        if (Mode == Mode.TwoWay)
+        if (Mode is Mode.TwoWay or Mode.OneWayToSource)
         {
             WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler(to, nameof(to.PropertyChanged), NotifyBack);
         }
@@ -149,7 +152,7 @@ internal class PropertyBinding<TFromProperty, TToProperty> : IConvertiblePropert
     {
         // Mode is checked again because chaining Convert without ConvertBack after construction
         // turns the binding one-way.
-        if (Mode != Mode.TwoWay) return;
+        if (Mode is not (Mode.TwoWay or Mode.OneWayToSource)) return;
         Notify(ToProperty, To, ToPredicate, FromProperty, From, ConvertBackImpl, FromComparer, sender, e);
     }
 
@@ -198,7 +201,7 @@ internal class PropertyBinding<TFromProperty, TToProperty> : IConvertiblePropert
 
         // Mode is re-evaluated here. If it changed since construction, the back handler may stay
         // subscribed.
-        if (Mode == Mode.TwoWay)
+        if (Mode is Mode.TwoWay or Mode.OneWayToSource)
         {
             WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.RemoveHandler(To, nameof(To.PropertyChanged), NotifyBack);
         }

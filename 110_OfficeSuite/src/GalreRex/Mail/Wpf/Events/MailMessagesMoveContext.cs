@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GalreRex.Mail.Core;
-using GalreRex.Mail.Wpf.ViewModels;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Wpf.ViewModels;
 
 namespace OfficeSuite.Organizer.Wpf.Events
 {

@@ -2,15 +2,16 @@ using System;
 using System.Windows;
 using QuareFen.Core;
 using GalreRex.Framework;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Enums;
-using GalreRex.Organizer.Wpf.Windows.Services;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Wpf.Windows.Services;
 using Prism.Commands;
 using Prism.Mvvm;
 using MiraLor.Utils;
 using QuareFen.Wpf.Dialogs;
 
-namespace GalreRex.Organizer.Wpf.ViewModels.Base
+namespace OfficeSuite.Organizer.Wpf.ViewModels.Base
 {
     public abstract class MenuBarViewModelBase : BindableBase
     {
@@ -141,7 +142,7 @@ namespace GalreRex.Organizer.Wpf.ViewModels.Base
                 }
                 else
                 {
-                    await this.application.GoOfflineAsync(ApplicationOfflineReason.UserSelection);
+                    await this.application.GoOfflineAsync(ApplicationOfflineReason.UserRequested);
                 }
 
                 this.toggleOnlineOfflineExecuting = false;
