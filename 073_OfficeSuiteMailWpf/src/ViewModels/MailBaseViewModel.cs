@@ -2,6 +2,7 @@ using Microsoft.VisualBasic;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf;
 using OfficeSuite.Framework.Wpf.Validation;
+using GalreRex.Framework.Wpf.Validation;
 using OfficeSuite.Infrastructure;
 using OfficeSuite.Interop;
 using OfficeSuite.Localization.Resources;
@@ -45,8 +46,6 @@ using OfficeSuite.DependencyInjection;
 using OfficeSuite.Organizer.Data;
 using OnlineImageSearch;
 using OfficeSuite.Controls.Wpf;
-using Screen = OfficeSuite.Controls.Wpf.Screen;
-using DragDrop = OfficeSuite.Framework.Wpf.DragDrop;
 using Window = System.Windows.Window;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
@@ -248,7 +247,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
     private void OnCopyAttachments()
     {
         // Only the selected attachments are placed on the clipboard, in list order.
-        clipboard.SetDataObject(dataObjectFactory.Create(Attachments.Where(x => x.IsSelected).ToList()));
+        clipboard.SetDataObject(dataObjectFactory.Create(Attachments.Where(x => x.IsSelected).ToList()), false);
     }
 
     protected void HandleServerOperationException(Exception exception, string operation)
@@ -278,7 +277,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
         foreach (AccountMessagePart attachmentPart in attachmentParts)
         {
             MailCompositionPart part = new MailCompositionPart(
-                attachmentPart.Account, attachmentPart.MessagePart, canRemove: true);
+                attachmentPart.Account, attachmentPart.MessagePart);
 
             // All attachments share the same sequence number instance passed to the factory.
             MailAttachmentViewModel attachmentViewModel = mailAttachmentViewModelFactory.Invoke(sequenceNumber, part);
@@ -341,7 +340,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
     private bool IsMailAttachment(MailCompositionPart attachmentPart)
     {
         // Rfc822 marks a whole e-mail message carried as an attachment.
-        return attachmentPart.Type.HasFlag(MailMessagePartTypes.Rfc822);
+        return attachmentPart.Type.HasFlag(MailMessagePartTypes.MessageRfc822);
     }
     
     private bool IsCalendarAttachment(MailCompositionPart attachmentPart)
@@ -405,7 +404,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
             var mailMessageSummary = mailAccount.MailMessages.SaveStreamAsSummary(attachmentStream);
 
             var mailMessageSummaryViewModel = mailMessageSummaryViewModelFactory
-                .Create(FolderOptions.ByAccount, new[] { mailMessageSummary }).First();
+                .Create(FolderOptions.ShowSenders, new[] { mailMessageSummary }).First();
 
             var mailMessageViewModel = mailMessageViewModelFactory.Invoke(mailMessageSummaryViewModel);
             // The viewer keeps the account and part id of the attachment, so the shown message can
@@ -633,7 +632,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
             var mailMessageSummary = mailAccount.MailMessages.SaveStreamAsSummary(fileStream);
 
             var mailMessageSummaryViewModel = mailMessageSummaryViewModelFactory
-                .Create(FolderOptions.ByAccount, new[] { mailMessageSummary }).First();
+                .Create(FolderOptions.ShowSenders, new[] { mailMessageSummary }).First();
 
             var mailMessageViewModel = mailMessageViewModelFactory.Invoke(mailMessageSummaryViewModel);
             mailMessageViewModel.Rfc822Account = attachmentViewModel.Account;
@@ -671,7 +670,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
             OfficeStrings.OSM_OpenAttachmentFailedMessage);
 
         // Errors from showing this dialog are dropped; the save error dialog logs them instead.
-        TaskExtensions.Forget(ErrorDialogInteraction.RaiseAsync(notification), ErrorHandler.DoNothing);
+        ErrorDialogInteraction.RaiseAsync(notification).Forget(ErrorHandler.DoNothing);
     }
 
     private async void OnSaveAttachments()
@@ -685,8 +684,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
         if (attachmentViewModel != null)
         {
             var saveAsFilename = intputOutputService.SaveFileDialog(
-                initialFileName: attachmentViewModel.FileName.Name,
-                filter: OfficeStrings.OSM_SaveAttachmentAsTitle);
+                null, attachmentViewModel.FileName.Name, OfficeStrings.OSM_SaveAttachmentAsTitle);
 
             if (saveAsFilename != null)
             {
@@ -860,7 +858,7 @@ public abstract class  MailBaseViewModel<T> : BaseValidatedViewModel<T> where T 
         {
             // Events are raised only when the value actually changes, so setting the same value
             // twice does not refresh the commands.
-            if (SetProperty(ref accountRemoved, value))
+            if (Set(ref accountRemoved, value))
             {
                 RaiseAttachmentRelatedEvents();
                 RaisePropertyChanged(nameof(CanDownloadAll));
