@@ -243,6 +243,29 @@ namespace OfficeSuite.Tests.Mail
         }
 
         [Fact]
+        public void ImapAccount_OpeningTheInboxAsTheFolderTreeDoes_PushesAFlagSetLocallyToTheServer()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Budget for March");
+            var (provider, mailAccount) = ImapAccount(mail, "secret");
+            GoOnline(mailAccount);
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            var store = provider.GetService<IMailAccountDbContext>();
+            var inbox = store.Folders.AsEnumerable().Single(f => f.RemoteName == "INBOX" && f.UidValidity > 0);
+            var summary = Assert.Single(store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
+
+            // 073's folder tree opens the account's inbox when its root is selected: the folder's
+            // local changes go to the server then.
+            mailAccount.MailMessages.SetFlags(new[] { summary.Id }, MailMessageFlags.Flagged);
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.OpenInbox()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
+            Assert.True(other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags.Value.HasFlag(MailKit.MessageFlags.Flagged));
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+            mailAccount.Dispose();
+        }
+
+        [Fact]
         public void ImapAccount_FromTheRegistration_SendsTheMessageInItsOutbox_AndItReachesTheServer()
         {
             using var sink = new SmtpSink();
