@@ -54,7 +54,7 @@ public static class AiExceptionHandler
         {
             // The more specific rate-limit case must stay above the general ParaphraseException
             // case, or it would never match.
-            case ParaphraseException pe when pe.ErrorType == ParaphraseErrorType.RateLimitExceeded:
+            case ParaphraseException pe when pe.ErrorType == ParaphraseErrorType.RateExceeded:
                 OnParaphraseError(SharedStrings.AIParaphraseView_RateExceeded_Error, pe.Message);
                 break;
             case ParaphraseException pe:
