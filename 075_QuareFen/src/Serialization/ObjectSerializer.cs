@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
 
@@ -24,6 +25,14 @@ namespace QuareFen.Serialization
         public static string SerializeToJson<T>(this T value)
         {
             return JsonSerializer.Serialize(value);
+        }
+
+        /// <summary>
+        /// A list of strings that SerializeToJson wrote.
+        /// </summary>
+        public static IEnumerable<string> DeserializeFromStringEnumerable(string json)
+        {
+            return JsonSerializer.Deserialize<List<string>>(json);
         }
     }
 }
