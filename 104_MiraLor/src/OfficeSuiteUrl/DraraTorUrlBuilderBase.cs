@@ -62,7 +62,7 @@ namespace MiraLor.OfficeSuiteUrl
             this.registries = new QuarefenRegistries();
         }
 
-        public string BuildDownloadPDFExtraUrl(IEnvironmentInfo deviceInfo, string exchangeCode, string triggeredBy, string referrer, string pdfExtraDomain)
+        public string BuildDownloadPDFExtraUrl(QuareFen.Windows.Device.IEnvironmentInfo deviceInfo, string exchangeCode, string triggeredBy, string referrer, string pdfExtraDomain)
         {
             var parametersBuilder = new ParametersBuilder();
             parametersBuilder.AppendExchangeCode(exchangeCode);

@@ -22,6 +22,7 @@ public interface IOfficeSuiteUrlBuilder : IHelpCenterUrlBuilder, ICheckoutServic
     string BuildWebPaywallUrl(WebPaywallParams paywallParams);
     string BuildDownloadDriveFileUrl(string account, string key, string revision, string exchangeCode);
     string BuildDownloadTelreZoUrl();
+    string BuildDownloadPDFExtraUrl(QuareFen.Windows.Device.IEnvironmentInfo deviceInfo, string exchangeCode, string triggeredBy, string referrer, string pdfExtraDomain);
     string BuildDownloadTelreZoUrl(string referrer);
     string BuildQuickInvoiceUrl(string url, string languageCode, string countryCode);
     string BuildSurveyUsageUrl(string url, string user_pseudo_id, string application_id, string account_id, string device_id, string language);

@@ -2,6 +2,7 @@ using CommonServiceLocator;
 
 using QuareFen.Logging;
 using QuareFen.Windows;
+using QuareFen.Windows.Device;
 
 using MiraLor.AppMode;
 using MiraLor.Device;
