@@ -65,7 +65,8 @@ namespace PDFEditorApp.ViewModels
             dialogService.ShowUpdatedLoginDialog(new LoginDialogParameters(
                 "Welcome screen 2023",
                 "CreateAccount",
-                "CreateAnAccountButtonText"
+                "CreateAnAccountButtonText",
+                null
             ));
         }
 

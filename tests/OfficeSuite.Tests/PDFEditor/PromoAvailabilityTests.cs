@@ -262,7 +262,9 @@ namespace OfficeSuite.Tests.PDFEditor
             var storeOffer = Assert.IsType<UwpPdfExtraGoPremiumParameters>(dialogs.Calls[0].Args[0]);
             Assert.Equal("Features", storeOffer.FirstStep);
             Assert.Equal("WelcomeDialog", dialogs.Calls[1].Args[0]);
-            Assert.Equal("Welcome screen 2023", Assert.IsType<MiraLor.DialogServices.Parameters.LoginDialogParameters>(dialogs.Calls[2].Args[0]).ClickedBy);
+            var login = Assert.IsType<MiraLor.DialogServices.Parameters.LoginDialogParameters>(dialogs.Calls[2].Args[0]);
+            Assert.Equal("Welcome screen 2023", login.ClickedBy);
+            Assert.Equal("CreateAccount", login.FirstStep);
 
             Assert.True(Welcome().CanClose);
             remote.Values["disableWelcomeDialogClose"] = "true";
