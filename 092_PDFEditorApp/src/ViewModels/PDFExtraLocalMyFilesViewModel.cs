@@ -25,8 +25,9 @@ namespace PDFEditorApp.ViewModels
             CommonDialogService dialogService,
             Action<string> localFileAction,
             IBrivoViaService brivoVia,
-            ITelreZoIntegration telreZoIntegration)
-            : base(root, null, urlBuilder, dialogService, brivoVia, telreZoIntegration)
+            ITelreZoIntegration telreZoIntegration,
+            ITelreZoLocations telreZoLocations)
+            : base(root, urlBuilder, dialogService, brivoVia, telreZoIntegration, telreZoLocations)
         {
             var filter = new OpenFilesFilter(filesFilter);
             Filter = filter.FilterByExtension;
