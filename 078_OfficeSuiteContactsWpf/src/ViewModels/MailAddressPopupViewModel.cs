@@ -4,6 +4,8 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Controls.ViewModels;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
 using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Framework;
+using Prism.Commands;
 using System.Windows.Input;
 
 namespace OfficeSuite.Contacts.Wpf.ViewModels;
