@@ -64,7 +64,7 @@ namespace OfficeSuite.Mail.Wpf
         /// Registers the mail views, view models and their factories, and picks the indexer for
         /// each mail account scope by account type; returns the same collection for chaining.
         /// </summary>
-        private static IServiceCollection AddMailPresentationServices(this IServiceCollection services)
+        internal static IServiceCollection AddMailPresentationServices(this IServiceCollection services)
         {
             // Factories
             services.AddTransient<Func<IObserver<TreeEventArgs>, MailAccountItemViewModel, MailAccountItemNode>>(provider => (observer, viewModel) =>

@@ -1,6 +1,7 @@
 using OfficeSuite.DependencyInjection.Registrations;
 using OfficeSuite.Contacts.Storage;
 using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Wpf;
 using OfficeSuite.Organizer.Core;
 
 namespace OfficeSuite.Organizer.App.Config
@@ -10,7 +11,7 @@ namespace OfficeSuite.Organizer.App.Config
 		/// <summary>
 		/// The Organizer's composition root: the application scope gets the registrations of every part (the
 		/// common, configuration and storage services, the core and mail core, calendar, contacts and meetings), then
-		/// the shell's (066: the application object) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
+		/// the mail views' (073), the shell's (066: the application object) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
 		/// </summary>
 		private static void AddRegistrations(ApplicationServiceScope serviceScope)
 		{
@@ -24,6 +25,7 @@ namespace OfficeSuite.Organizer.App.Config
 				.AddCalendarStorageDataServices()
 				.AddContactsStorageDataServices()
 				.AddTeamsServices();
+			serviceScope.Services.AddMailPresentationServices();
 			serviceScope.AddOrganizerShellApplicationServices();
 			serviceScope.AddOrganizerAppApplicationServices();
 		}

@@ -177,6 +177,7 @@ namespace OfficeSuite.Tests.Mail
             {
                 scope.AddMailStorageOrganizerAccountServices();
                 scope.Services.AddSingleton<IAccessToken, AccessTokenSource>();
+                scope.Services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Core.EventArguments.SpoolerFolderSynchronizationCompleted>();
                 scope.Services.AddTransient<Func<string, MailKit.IProtocolLogger>>(sp => name => new MailKit.NullProtocolLogger());
                 scope.Services.AddTransient<Func<MailKit.Net.Imap.ImapFolderConstructorArgs, MailKit.Net.Imap.ImapFolder>>(sp => args => new RemoteFolder(fixture.Logger, args));
                 accountServices?.Invoke(scope.Services);

@@ -190,7 +190,7 @@ namespace OfficeSuite.Tests.Mail
             return (provider, mainThread.Factory.StartNew(() => provider.CreateMailAccount(account)).Result);
         }
 
-        private static MailKit.Net.Imap.ImapClient Deliver(DovecotServer mail, string subject)
+        internal static MailKit.Net.Imap.ImapClient Deliver(DovecotServer mail, string subject)
         {
             var client = new MailKit.Net.Imap.ImapClient();
             client.Connect("127.0.0.1", mail.ImapPort, MailKit.Security.SecureSocketOptions.None);
@@ -204,7 +204,7 @@ namespace OfficeSuite.Tests.Mail
             return client;
         }
 
-        private void GoOnline(IMailAccount mailAccount)
+        internal static void GoOnline(Nito.AsyncEx.AsyncContextThread mainThread, IMailAccount mailAccount)
         {
             var online = new ManualResetEventSlim();
             mailAccount.NetworkStatusChanged += (sender, e) =>
@@ -223,7 +223,7 @@ namespace OfficeSuite.Tests.Mail
             using var other = Deliver(mail, "Minutes of Monday");
             var (provider, mailAccount) = ImapAccount(mail, "secret");
             Assert.IsType<ImapMailAccount>(mailAccount);
-            GoOnline(mailAccount);
+            GoOnline(mainThread, mailAccount);
 
             Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
 
@@ -258,7 +258,7 @@ namespace OfficeSuite.Tests.Mail
             using var mail = new DovecotServer();
             using var other = Deliver(mail, "Budget for March");
             var (provider, mailAccount) = ImapAccount(mail, "secret");
-            GoOnline(mailAccount);
+            GoOnline(mainThread, mailAccount);
             Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
             var store = provider.GetService<IMailAccountDbContext>();
             var inbox = store.Folders.AsEnumerable().Single(f => f.RemoteName == "INBOX" && f.UidValidity > 0);
@@ -281,7 +281,7 @@ namespace OfficeSuite.Tests.Mail
             using var sink = new SmtpSink();
             using var mail = new DovecotServer(sink.Port);
             var (provider, mailAccount) = ImapAccount(mail, "secret");
-            GoOnline(mailAccount);
+            GoOnline(mainThread, mailAccount);
             // The first synchronisation brings the server's folders and makes the account's outbox.
             Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
 

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
@@ -14,6 +16,9 @@ using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Storage.Data;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Migrations;
+using OfficeSuite.Mail.Core.Messages;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Tests.Helpers;
 using OfficeSuite.Tests.Mail;
 using OfficeSuite.Tests.Organizer.Storage;
 using Xunit;
@@ -40,8 +45,10 @@ namespace OfficeSuite.Tests.Organizer.Shell
             fixture.Dispose();
         }
 
-        [Fact]
-        public void An_account_added_to_the_application_lands_in_its_list_with_the_mail_account_its_settings_name()
+        /// <summary>
+        /// The application with the account added, its settings naming the IMAP server of the given dovecot, if any.
+        /// </summary>
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null)
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
@@ -60,10 +67,22 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 settings.SetValue(AccountSettingsDefinitions.AccountType, AccountType.Mail);
                 settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Imap);
                 settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
+                if (mail != null)
+                {
+                    settings.SetValue(MailAccountSettingsDefinitions.IncomingServerAddress, "127.0.0.1");
+                    settings.SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.ImapPort);
+                    settings.SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, MailSecureSocketOptions.None);
+                    settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerAddress, "127.0.0.1");
+                    settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, mail.SubmissionPort);
+                    settings.SetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection, MailSecureSocketOptions.None);
+                }
             }
 
-            using var container = scope.BuildContainer();
+            var container = scope.BuildContainer();
             var provider = container.ServiceProvider;
+            var credentials = provider.GetService<Func<Account, IAccountCredentials>>()(account);
+            credentials.SaveIncomingCredentials("ann", "secret");
+            credentials.SaveOutgoingCredentials("ann", "secret");
             // The program makes its application and accounts on its main thread, which their dispatchers belong to.
             var adding = mainThread.Factory.StartNew(() =>
             {
@@ -72,13 +91,63 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 return made;
             });
             Assert.True(adding.Wait(TimeSpan.FromSeconds(60)));
-            IMailApplication application = adding.Result;
+            return (provider, container, adding.Result);
+        }
+
+        [Fact]
+        public void An_account_added_to_the_application_lands_in_its_list_with_the_mail_account_its_settings_name()
+        {
+            var (provider, container, application) = AddedAccount();
+            using var _ = container;
 
             Assert.Equal(new[] { account }, application.AllAccounts);
             Assert.Same(account, application.DefaultAccount);
             Assert.IsType<ImapMailAccount>(application.GetMailAccount(account));
             Assert.Equal("ann@example.org", application.GetMailAddress(account));
             Assert.Equal(account.Guid, provider.GetService<IApplicationSettingsService>().GetValue(ApplicationSettingsDefinitions.DefaultAccountGuid));
+        }
+
+        /// <summary>
+        /// A synchronised inbox is told through the application (what the unseen-messages notifier and the status bar
+        /// hear): the first sync has no previous date; the next one names only the message delivered since.
+        /// </summary>
+        [Fact]
+        public void A_synchronised_inbox_is_told_through_the_application_with_its_unseen_count_and_new_messages()
+        {
+            using var mail = new DovecotServer();
+            using var other = MailAccountRegistrationTests.Deliver(mail, "Minutes of Monday");
+            var (_, container, application) = AddedAccount(mail);
+            using var __ = container;
+            var mailAccount = application.GetMailAccount(account);
+            var heard = new System.Collections.Concurrent.BlockingCollection<MailAccountFolderSynchronizationCompletedEventArgs>();
+            application.MailFolderSynchronizationCompleted += (sender, e) => heard.Add(e);
+            MailAccountRegistrationTests.GoOnline(mainThread, mailAccount);
+
+            MailAccountFolderSynchronizationCompletedEventArgs InboxSynchronised()
+            {
+                Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+                while (heard.TryTake(out var e, TimeSpan.FromSeconds(30)))
+                    if (e.FolderId == mailAccount.Folders.InboxFolder?.Id)
+                        return e;
+                return null;
+            }
+
+            var first = InboxSynchronised();
+            Assert.Same(account, first.Account);
+            Assert.Null(first.OldSyncDate);
+            Assert.Equal(1, first.UnseenMessagesCount);
+
+            // The server dates a message to the second: the next one comes a second after the sync.
+            Thread.Sleep(1100);
+            other.Inbox.Append(new MailKit.AppendRequest(new MimeKit.MimeMessage(
+                new[] { new MimeKit.MailboxAddress("Bob", "bob@example.org") }, new[] { new MimeKit.MailboxAddress("Ann", "ann@example.org") },
+                "Budget for March", new MimeKit.TextPart("plain") { Text = "Attached." })));
+            var next = InboxSynchronised();
+            Assert.NotNull(next.OldSyncDate);
+            Assert.Equal(2, next.UnseenMessagesCount);
+            var newMessage = Assert.Single(next.NewMailMessageIds);
+            Assert.Equal("Budget for March", mailAccount.MailMessageLoader.LoadAsync(newMessage).Result.Subject);
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }
     }
 }

@@ -183,6 +183,10 @@ namespace OfficeSuite.Organizer.Shell
             organizerAccount.Load();
             accounts.Add(organizerAccount);
 
+            IMailAccount mailAccount = organizerAccount.GetAccount<IMailAccount>();
+            if (mailAccount != null)
+                mailAccount.FolderSynchronizationCompleted += MailAccount_FolderSynchronizationCompleted;
+
             AccountAdded?.Invoke(this, new AccountEventArgs { Account = account });
 
             if (organizerAccount.IsLocal || organizerAccount.IsTemp)
@@ -202,6 +206,10 @@ namespace OfficeSuite.Organizer.Shell
                 return;
 
             AccountRemoving?.Invoke(this, new AccountEventArgs { Account = account });
+
+            IMailAccount mailAccount = organizerAccount.GetAccount<IMailAccount>();
+            if (mailAccount != null)
+                mailAccount.FolderSynchronizationCompleted -= MailAccount_FolderSynchronizationCompleted;
 
             await organizerAccount.ShutdownAsync();
             accounts.Remove(organizerAccount);
@@ -223,6 +231,12 @@ namespace OfficeSuite.Organizer.Shell
             await RemoveAccountAsync(account);
             await organizerAccount.DisconnectFromDatabaseAsync();
         }
+
+        /// <summary>
+        /// A mail folder's completed sync, with its unseen count and new messages, is told as the account's.
+        /// </summary>
+        private void MailAccount_FolderSynchronizationCompleted(object sender, OfficeSuite.Mail.Core.Messages.MailFolderSynchronizationCompleted e)
+            => MailFolderSynchronizationCompleted?.Invoke(this, new MailAccountFolderSynchronizationCompletedEventArgs(((IMailAccount)sender).Account, e));
 
         public IOrganizerAccount GetAccount(Account account) => FindOrganizerAccount(account);
 

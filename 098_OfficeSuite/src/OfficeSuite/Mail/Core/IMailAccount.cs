@@ -30,6 +30,8 @@ namespace OfficeSuite.Mail.Core
 
         ITranslationDataService Translations { get; }
 
+        event System.EventHandler<Messages.MailFolderSynchronizationCompleted> FolderSynchronizationCompleted;
+
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
 
         System.Threading.Tasks.Task DownloadMessagePartContentAsync(ulong messagePartId, Organizer.Core.Enums.ExecutionPriority executionPriority);

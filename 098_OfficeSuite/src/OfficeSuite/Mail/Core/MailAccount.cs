@@ -196,7 +196,7 @@ namespace OfficeSuite.Mail.Core
         public event EventHandler<FolderCreated<IFolder>> FolderCreated;
         public event EventHandler<FoldersDeleted<IFolder>> FoldersDeleted;
         public event EventHandler<FolderUpdated<IFolder>> FolderUpdated;
-        public event EventHandler<FolderSynchronizationCompleted> FolderSynchronizationCompleted;
+        public event EventHandler<Messages.MailFolderSynchronizationCompleted> FolderSynchronizationCompleted;
         public event EventHandler<ActivityInfo> ActivityEvent;
 
         public IEnumerable<Storage.Entities.MailAddress> SearchMailAddresses(string searchText) =>
@@ -361,8 +361,15 @@ namespace OfficeSuite.Mail.Core
             });
         }
 
-        private void Spooler_FolderSynchronizationCompleted(object sender, SpoolerFolderSynchronizationCompleted e) =>
-            AddToEventsBuffer(new FolderSynchronizationCompleted(e.FolderId, e.OldSyncDate));
+        /// <summary>
+        /// The folder's unread messages are counted; those delivered after the previous sync are the new ones.
+        /// </summary>
+        private void Spooler_FolderSynchronizationCompleted(object sender, SpoolerFolderSynchronizationCompleted e)
+        {
+            var unread = mailAccountDbContext.MailMessageSummaries.GetUnreadMessagesByFolderId(e.FolderId);
+            var newMessageIds = unread.Where(m => e.OldSyncDate == null || m.UtcDeliveryDate > e.OldSyncDate).Select(m => m.Id).ToList();
+            AddToEventsBuffer(new Messages.MailFolderSynchronizationCompleted(e.FolderId, e.OldSyncDate, unread.Count, newMessageIds));
+        }
 
         private void MailAccountDbContext_WriteLockReleased(object sender, bool e) => ExecuteBufferedEvents();
 
@@ -421,7 +428,7 @@ namespace OfficeSuite.Mail.Core
                 case FoldersDeleted<DataItem> c:
                     FoldersDeleted?.Invoke(this, c);
                     break;
-                case FolderSynchronizationCompleted c:
+                case Messages.MailFolderSynchronizationCompleted c:
                     FolderSynchronizationCompleted?.Invoke(this, c);
                     break;
             }

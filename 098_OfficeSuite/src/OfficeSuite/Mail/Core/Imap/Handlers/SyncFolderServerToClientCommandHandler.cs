@@ -10,6 +10,7 @@ using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core.Commands;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Organizer.Core.EventArguments;
 
 namespace OfficeSuite.Mail.Core.Imap.Handlers;
 
@@ -27,10 +28,12 @@ internal class SyncFolderServerToClientCommandHandler : FolderCommandHandlerBase
     internal const string ForwardedKeyword = "$Forwarded";
 
     private readonly IMailAccountDbContext store;
+    private readonly IObserver<SpoolerFolderSynchronizationCompleted> folderSynchronizationCompletedObserver;
 
-    public SyncFolderServerToClientCommandHandler(IMailAccountDbContext store)
+    public SyncFolderServerToClientCommandHandler(IMailAccountDbContext store, IObserver<SpoolerFolderSynchronizationCompleted> folderSynchronizationCompletedObserver)
     {
         this.store = store;
+        this.folderSynchronizationCompletedObserver = folderSynchronizationCompletedObserver;
     }
 
     public override Task ExecuteInternal(SyncFolderServerToClientCommand command, ImapCommandExecutionContext context,
@@ -100,6 +103,9 @@ internal class SyncFolderServerToClientCommandHandler : FolderCommandHandlerBase
             SaveParts(summary, remoteFolder.GetMessage(remote.UniqueId, shutdownCancellationToken));
         }
 
+        // The spooler hands the completed sync on to the account, with the date before it: what came after is new. The
+        // account raises it when the folder's write below releases the store.
+        folderSynchronizationCompletedObserver.OnNext(new SpoolerFolderSynchronizationCompleted(folder.Id, folder.LastSyncDateUtc));
         folder.LastSyncDateUtc = DateTime.UtcNow;
         store.Folders.Update(folder);
         return Task.CompletedTask;
