@@ -177,17 +177,25 @@ namespace OfficeSuite.Tests.Mail
             var settings = provider.GetService<IAccountSettingsService>();
             settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Imap);
             settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
+            ServerSettings(settings, mail);
+            provider.GetService<IAccountCredentials>().SaveIncomingCredentials("ann", password);
+            provider.GetService<IAccountCredentials>().SaveOutgoingCredentials("ann", password);
+
+            // The program makes its accounts on its main thread, which their dispatchers belong to.
+            return (provider, mainThread.Factory.StartNew(() => provider.CreateMailAccount(account)).Result);
+        }
+
+        /// <summary>
+        /// The account's IMAP and submission servers: the local dovecot, without TLS.
+        /// </summary>
+        internal static void ServerSettings(IAccountSettingsService settings, DovecotServer mail)
+        {
             settings.SetValue(MailAccountSettingsDefinitions.IncomingServerAddress, "127.0.0.1");
             settings.SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.ImapPort);
             settings.SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, MailSecureSocketOptions.None);
             settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerAddress, "127.0.0.1");
             settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, mail.SubmissionPort);
             settings.SetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection, MailSecureSocketOptions.None);
-            provider.GetService<IAccountCredentials>().SaveIncomingCredentials("ann", password);
-            provider.GetService<IAccountCredentials>().SaveOutgoingCredentials("ann", password);
-
-            // The program makes its accounts on its main thread, which their dispatchers belong to.
-            return (provider, mainThread.Factory.StartNew(() => provider.CreateMailAccount(account)).Result);
         }
 
         internal static MailKit.Net.Imap.ImapClient Deliver(DovecotServer mail, string subject)

@@ -68,14 +68,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Imap);
                 settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
                 if (mail != null)
-                {
-                    settings.SetValue(MailAccountSettingsDefinitions.IncomingServerAddress, "127.0.0.1");
-                    settings.SetValue(MailAccountSettingsDefinitions.IncomingServerPort, mail.ImapPort);
-                    settings.SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, MailSecureSocketOptions.None);
-                    settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerAddress, "127.0.0.1");
-                    settings.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, mail.SubmissionPort);
-                    settings.SetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection, MailSecureSocketOptions.None);
-                }
+                    MailAccountRegistrationTests.ServerSettings(settings, mail);
             }
 
             var container = scope.BuildContainer();
