@@ -24,14 +24,10 @@ namespace OfficeSuite.Tests.Collaboration
         [Fact]
         public void CommonRegistration_GivesTheSharedSettingsThatTheProxyKeepsItsPortIn()
         {
-            DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
-            string dataHome = Path.Combine(Path.GetTempPath(), "collab-" + Guid.NewGuid().ToString("N"));
-            string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-            try
+            using (var dataHome = new TempDataHome("collab-"))
             {
                 // The suite's data folder, as an installed machine has it.
-                Assert.StartsWith(dataHome, PathConstants.SharedSettingsFile);
+                Assert.StartsWith(dataHome.Folder, PathConstants.SharedSettingsFile);
                 Directory.CreateDirectory(Path.GetDirectoryName(PathConstants.SharedSettingsFile));
                 ((IServiceScope)ServiceScope.CreateApplicationScope())
                     .Services
@@ -55,14 +51,6 @@ namespace OfficeSuite.Tests.Collaboration
 
                 Assert.Equal(28101, settingsRepository.Read<ICollaborationSettings>().ProxyPort);
                 ((IDisposable)settingsRepository).Dispose();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-                if (Directory.Exists(dataHome))
-                {
-                    Directory.Delete(dataHome, true);
-                }
             }
         }
     }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using CommonServiceLocator;
 using MiraLor;
 using OfficeSuite.DependencyInjection;
@@ -23,11 +21,7 @@ namespace OfficeSuite.Tests.DocumentFramework
         [Fact]
         public void CommonRegistration_GivesTheStringTablesThatTheStartChoosesTheLanguageWith()
         {
-            DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
-            string dataHome = Path.Combine(Path.GetTempPath(), "documents-" + Guid.NewGuid().ToString("N"));
-            string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-            try
+            using (new TempDataHome("documents-"))
             {
                 ((IServiceScope)ServiceScope.CreateApplicationScope())
                     .Services
@@ -35,14 +29,6 @@ namespace OfficeSuite.Tests.DocumentFramework
 
                 var resources = ServiceLocator.Current.GetInstance<IAppResourcesProvider>();
                 Assert.Same(resources, ServiceLocator.Current.GetInstance<IAppResourcesProvider>());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-                if (Directory.Exists(dataHome))
-                {
-                    Directory.Delete(dataHome, true);
-                }
             }
         }
     }

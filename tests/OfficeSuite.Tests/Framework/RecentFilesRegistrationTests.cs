@@ -22,11 +22,7 @@ namespace OfficeSuite.Tests.Framework
         [Fact]
         public void TheRegisteredStoreKeepsEachAccountsListsApartOnTheSuitesFile()
         {
-            DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
-            string dataHome = Path.Combine(Path.GetTempPath(), "recent-" + Guid.NewGuid().ToString("N"));
-            string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-            try
+            using (new TempDataHome("recent-"))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(PathConstants.RecentFilesFileName));
                 ((IServiceScope)ServiceScope.CreateApplicationScope())
@@ -47,14 +43,6 @@ namespace OfficeSuite.Tests.Framework
                 Assert.Null(all.CloudRecents);
                 Assert.True(File.Exists(PathConstants.RecentFilesFileName));
                 repository.Dispose();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-                if (Directory.Exists(dataHome))
-                {
-                    Directory.Delete(dataHome, true);
-                }
             }
         }
     }
