@@ -413,6 +413,8 @@ public static partial class RegistrationExtensions
         // the container.
         services
             .AddSingleton<ITelemetry>(_ => MsTelemetry.Instance)
+            // One file logger for the application, made by the shell's LoggerFactory from the global settings.
+            .AddSingleton<OfficeSuite.Framework.ILogger>(provider => provider.GetService<OfficeSuite.Organizer.Shell.Core.LoggerFactory>().Create())
             .AddSingleton(provider => new FileMenuAboutViewModel(
                 provider.GetService<IUpdateChannelStore>(),
                 provider.GetService<Func<IBetaChannelViewModel>>(),

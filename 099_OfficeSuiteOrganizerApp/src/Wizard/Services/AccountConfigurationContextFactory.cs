@@ -1,10 +1,20 @@
+using System.Collections.Generic;
+using System.Linq;
+using OfficeSuite.Contacts.Core;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.App.Wizard.Interfaces;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
 namespace OfficeSuite.Organizer.App.Wizard.Services
 {
     /// <summary>
-    /// Only stores the signature service; it exposes no members of its own here.
+    /// Turns what the wizard gathered into the configurations that the application creates (or reconfigures) the
+    /// account from: the mail account always, the contacts account when the wizard found its host (the calendar
+    /// account's configuration, 003's CalendarAccountConfiguration, is out of the build yet). New mail, replies and
+    /// forwards start with the system's default signature.
     /// </summary>
     internal class AccountConfigurationContextFactory : IAccountConfigurationContextFactory
     {
@@ -13,6 +23,63 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
         public AccountConfigurationContextFactory(ISignatureService signatureService)
         {
             this.signatureService = signatureService;
+        }
+
+        public AccountConfigurationContext CreateAccountContext(AccountWizardContext context)
+        {
+            var personalData = context.MailPersonalData;
+            ulong signatureId = signatureService.GetSystemDefaultSignature()?.Id ?? 0;
+            var configurations = new List<IAccountConfiguration>
+            {
+                new MailAccountConfiguration
+                {
+                    MailSettings = context.MailSettings,
+                    MailAccountType = (MailAccountType)context.MailSettings.IncomingSettings.ServerSettings.ServerType,
+                    MailAddress = personalData.EmailAddress,
+                    DisplayName = personalData.DisplayName,
+                    IncomingUsername = personalData.Credentials?.IncomingCredentials?.Username,
+                    IncomingPassword = personalData.Credentials?.IncomingCredentials?.Password,
+                    IncomingRequiresAuthentication = context.MailSettings.IncomingSettings.RequiresAuthentication,
+                    OutgoingUsername = personalData.Credentials?.OutgoingCredentials?.Username,
+                    OutgoingPassword = personalData.Credentials?.OutgoingCredentials?.Password,
+                    OutgoingRequiresAuthentication = context.MailSettings.OutgoingSettings.RequiresAuthentication,
+                    ExcludedCertificatesPermanent = context.ExcludedCertificatesPermanent.ToList(),
+                    ExcludedCertificatesSession = context.ExcludedCertificatesSession.ToList(),
+                    NewMailSignatureId = signatureId,
+                    ReplySignatureId = signatureId,
+                    ForwardSignatureId = signatureId,
+                    NoCredentials = context.IsOAuth
+                }
+            };
+
+            if (context.ContactsHostData != null)
+            {
+                var contactsHost = context.ContactsHostData;
+                configurations.Add(new ContactsAccountConfiguration
+                {
+                    ContactsAccountType = contactsHost.ServerType,
+                    Username = context.ContactsUsername,
+                    Password = context.CalendarPersonalData.Password,
+                    DisplayName = personalData.DisplayName,
+                    ContactsServerAddress = contactsHost.ContactsHost,
+                    SupportsFolderManipulation = contactsHost.SupportsFolderManipulation,
+                    NeedsPurposeForAddress = contactsHost.NeedsPurposeForAddress,
+                    NeedsPurposeForPhone = contactsHost.NeedsPurposeForPhone,
+                    CustomInstantMessengerExtension = contactsHost.CustomInstantMessengerExtension,
+                    ReadonlyFolders = contactsHost.ReadonlyFolders,
+                    MaxEmailsCount = contactsHost.MaxEmailsCount,
+                    MaxAddressesCount = contactsHost.MaxAddressesCount,
+                    MaxPhonesCount = contactsHost.MaxPhonesCount,
+                    NeedsVcfInUniqueIdentifier = contactsHost.NeedsVcfInUniqueIdentifier,
+                    NoCredentials = contactsHost.SupportsOAuth && context.IsOAuth
+                });
+            }
+
+            return new AccountConfigurationContext(configurations)
+            {
+                DisplayName = personalData.DisplayName,
+                OAuthResult = context.OAuthResult
+            };
         }
     }
 }

@@ -1,12 +1,11 @@
 using QuareFen.Core.Contracts.Interfaces;
+using OfficeSuite.Framework;
 using OfficeSuite.Mail.AutoConfiguration;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Common.Extensions;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.App.Wizard.Data;
 using OfficeSuite.Organizer.App.Wizard.Interfaces;
-using OfficeSuite.Organizer.Common.Extensions;
-using OfficeSuite.Organizer.Common.Mail.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Wpf.Wizard.Enums;
 using OfficeSuite.Framework.Wpf.Wizard.Interfaces;
 using OfficeSuite.Framework.Wpf.Wizard.ViewModels;
 using OfficeSuite.Mail.Core;
@@ -138,7 +137,7 @@ public class AccountWizardMainViewModel : MainWizardViewModel<AccountWizardPage,
                 // Going online is skipped when the user has turned offline mode on in settings,
                 // and is tried for any other offline reason.
                 if (!application.IsOnline &&
-                    application.ApplicationOfflineReason != ApplicationOfflineReason.DisabledInSettings)
+                    application.ApplicationOfflineReason != ApplicationOfflineReason.UserRequested)
                 {
                     await application.GoOnlineAsync();
                 }
@@ -177,7 +176,7 @@ public class AccountWizardMainViewModel : MainWizardViewModel<AccountWizardPage,
 
                 // Only an existing account being set up again as Exchange gets its calendar
                 // replaced.
-                bool calendarEnabled = context.AccountConfigurations.Any(x => x.AccountType == AccountType.Exchange);
+                bool calendarEnabled = context.AccountConfigurations.Any(x => x is MailAccountConfiguration { MailAccountType: Mail.Common.Enums.MailAccountType.Exchange });
                 if (calendarEnabled)
                 {
                     logger.LogInfo("AccountWizard - application.GetAccount");
@@ -196,7 +195,7 @@ public class AccountWizardMainViewModel : MainWizardViewModel<AccountWizardPage,
                         {
                             logger.LogInfo("AccountWizard - delete folder and subfolders");
 
-                            calendarAccount.Folders.DeleteFolderAndSubfolders(pdFolder.Id);
+                            calendarAccount.Folders.DeleteFolderAndSubfolders(pdFolder.Id, false);
                         }
 
                         logger.LogInfo("AccountWizard - application.ReconfigureAccount");

@@ -98,7 +98,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
         private IEnumerable<ValidationResult> ValidateNonEmptyStringIfNotOnPremiseExchange(object value)
         {
             var results = Enumerable.Empty<ValidationResult>();
-            if (ServerProviderType != ServerProviderType.IbmOnPremiseExchange)
+            if (ServerProviderType != ServerProviderType.OnPremiseExchange)
             {
                 results = ValidateNonEmptyString(value);
             }
@@ -180,11 +180,11 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
                     new MailCredentials(outgoingUsername, Password));
             }
 
-            if (context.ServerProviderType is ServerProviderType.IbmOnPremiseExchange or ServerProviderType.Office365)
+            if (context.ServerProviderType is ServerProviderType.OnPremiseExchange or ServerProviderType.Microsoft365Exchange)
             {
                 exchangeAccountWizardContextService.SetCalendarAndContactsSettings(context, context.IsOAuth);
             }
-            else if (context.ServerProviderType is ServerProviderType.Office365Graph)
+            else if (context.ServerProviderType is ServerProviderType.Microsoft365Graph)
             {
                 graphAccountWizardContextService.SetCalendarAndContactsSettings(context, context.IsOAuth);
             }
@@ -308,7 +308,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
                             // The analytics flag is recorded for the untrusted-certificate case
                             // too, because records were found even though the certificate was not
                             // trusted.
-                            context.Analytics.AutoConfiguration |= AutoConfigurationAnalytics.FoundAuthenticatableRecords;
+                            context.Analytics.AutoConfiguration |= AutoConfigurationAnalytics.FoundAuthenticableRecords;
                             authenticated = true;
                             
                             // A display name reported by the server replaces the user's entry only
@@ -320,7 +320,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
                         }
                         else if (mailAuthenticationResult.ConnectionResult.IsUntrustedCertificate)
                         {
-                            context.Analytics.AutoConfiguration |= AutoConfigurationAnalytics.FoundAuthenticatableRecords;
+                            context.Analytics.AutoConfiguration |= AutoConfigurationAnalytics.FoundAuthenticableRecords;
                             authenticated = await HandleCertificateErrorAsync(context, mailAuthenticationResult.ConnectionResult);
                         }
                         else

@@ -59,16 +59,16 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             context.ContactsHostData = null;
             context.IsServerManuallySelected = true;
 
-            if (ServerProviderType == ServerProviderType.OtherEmailServer)
+            if (ServerProviderType == ServerProviderType.Other)
             {
                 context.ManualSetup = true;
             }
-            else if (ServerProviderType == ServerProviderType.IbmOnPremiseExchange)
+            else if (ServerProviderType == ServerProviderType.OnPremiseExchange)
             {
                 context.IsKnownServer = true;
                 context.IsOAuth = false;
             }
-            else if (ServerProviderType == ServerProviderType.Office365)
+            else if (ServerProviderType == ServerProviderType.Microsoft365Exchange)
             {
                 context.IsKnownServer = true;
                 context.IsOAuth = true;
@@ -76,7 +76,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
                 exchangeAccountWizardContextService.SetMailSettings(context, context.IsOAuth);
                 exchangeAccountWizardContextService.SetCalendarAndContactsSettings(context, context.IsOAuth);
             }
-            else if (ServerProviderType == ServerProviderType.Office365Graph)
+            else if (ServerProviderType == ServerProviderType.Microsoft365Graph)
             {
                 context.IsKnownServer = true;
                 context.IsOAuth = true;
@@ -107,11 +107,11 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
                 // Office365 and Office365Graph never reach this branch; they are listed here but
                 // handled above.
                 if (ServerProviderType == ServerProviderType.Aol
-                    || ServerProviderType == ServerProviderType.Office365
-                    || ServerProviderType == ServerProviderType.Office365Graph
+                    || ServerProviderType == ServerProviderType.Microsoft365Exchange
+                    || ServerProviderType == ServerProviderType.Microsoft365Graph
                     || ServerProviderType == ServerProviderType.Yahoo
-                    || ServerProviderType == ServerProviderType.Google
-                    || ServerProviderType == ServerProviderType.MicrosoftOutlook)
+                    || ServerProviderType == ServerProviderType.Gmail
+                    || ServerProviderType == ServerProviderType.OutlookHotmail)
                 {
                     context.IsOAuth = true;
                 }

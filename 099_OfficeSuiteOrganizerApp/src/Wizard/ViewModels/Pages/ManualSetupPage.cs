@@ -6,6 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Mail.Common.Contracts;
 using OfficeSuite.Mail.Common.DataTransfer;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.App.Wizard.Interfaces;
 using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base;
 using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial;
@@ -91,7 +93,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             {
                 // First throws when no mail type matches the stored server type, while the
                 // security type just falls back to null.
-                IncomingServer.IncomingMail = IncomingServer.MailTypes.First(x => x.EnumValue == context.MailSettings.IncomingSettings.ServerSettings.ServerType);
+                IncomingServer.IncomingMail = IncomingServer.MailTypes.First(x => (ServerType)x.EnumValue == context.MailSettings.IncomingSettings.ServerSettings.ServerType);
                 IncomingServer.SecurityType = IncomingServer.SecurityTypes.FirstOrDefault(x => x.EnumValue == context.MailSettings.IncomingSettings.ServerSettings.SocketOptions);
                 IncomingServer.ServerAddress = context.MailSettings.IncomingSettings.ServerSettings.ServerAddress;
                 IncomingServer.ServerPort = context.MailSettings.IncomingSettings.ServerSettings.ServerPort;
@@ -126,6 +128,26 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             OutgoingServer.UpdatingInternally = false;
 
             return base.PageShownAsync(context);
+        }
+
+        /// <summary>
+        /// The servers and credentials of the form become the context's mail settings; the page is left only when
+        /// the connection and then the sign-in test pass.
+        /// </summary>
+        protected override async Task<bool> OnTransitioningToNextPageAsync(AccountWizardContext context)
+        {
+            context.MailSettings = new MailConnectionSettingsPair(
+                new MailConnectionSettings(
+                    new MailServerSettings((ServerType)IncomingServer.IncomingMail.EnumValue, IncomingServer.ServerAddress, IncomingServer.ServerPortValue, IncomingServer.SecurityType.EnumValue),
+                    saveSent, supportsOAuth, excludeFolders, IncomingServer.RequiresAuthentication),
+                new MailConnectionSettings(
+                    new MailServerSettings(ServerType.Smtp, OutgoingServer.ServerAddress, OutgoingServer.ServerPortValue, OutgoingServer.SecurityType.EnumValue),
+                    saveSent, supportsOAuth, excludeFolders, OutgoingServer.RequiresAuthentication));
+            context.MailPersonalData.Credentials = new MailCredentialsPair(
+                new MailCredentials(IncomingServer.Username, IncomingServer.Password),
+                new MailCredentials(OutgoingServer.Username, OutgoingServer.Password));
+
+            return await TryConnect(context) && await TryAuthenticate(context);
         }
 
         /// <summary>

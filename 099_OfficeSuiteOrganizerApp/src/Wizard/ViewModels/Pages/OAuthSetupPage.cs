@@ -18,6 +18,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
+using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages;
 
@@ -292,7 +294,7 @@ public class OAuthSetupPage: AccountPageViewModel, IDisposable
         return result == WizardHelpDialogResult.Retry;
     }
 
-    protected override async Task PageShownAsync(AccountWizardContext context)
+    protected internal override async Task PageShownAsync(AccountWizardContext context)
     {
         // Recorded on every show, including re-shows while authorization is already running, so
         // bindings reflect the current provider.

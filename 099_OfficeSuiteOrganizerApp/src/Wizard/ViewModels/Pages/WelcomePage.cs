@@ -1,17 +1,16 @@
-using QuareFen.Core.MVVM;
+using OfficeSuite.Framework;
 using QuareFen.Localization.Resources;
 using OfficeSuite.Framework.Wpf.Wizard.Interfaces;
 using OfficeSuite.Localization.Resources;
-using OfficeSuite.Mail.AutoConfiguration.Errors;
 using OfficeSuite.Mail.AutoConfiguration.Interfaces;
-using OfficeSuite.Mail.AutoConfiguration.Models;
 using OfficeSuite.Mail.Common.Constants;
 using OfficeSuite.Mail.Common.DataTransfer;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.App.Wizard.Data;
 using OfficeSuite.Organizer.App.Wizard.Dialogs;
-using OfficeSuite.Organizer.App.Wizard.ViewModels.Base;
+using OfficeSuite.Organizer.App.Wizard.Interfaces;
+using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base;
 using OfficeSuite.Organizer.Common.DataTransfer;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
@@ -24,6 +23,7 @@ using Prism.Commands;
 using System.ComponentModel.DataAnnotations;
 using System.Windows.Input;
 using QuareFen.Threading.Tasks;
+using EmailAddress = OfficeSuite.Mail.AutoConfiguration.EmailAddress;
 
 namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages;
 
@@ -225,12 +225,12 @@ public class WelcomePage : AccountPageViewModel, IDisposable
         context.ServerProviderType = serverProviderTypeService.GetServerProviderType(EmailAddress!);
 
         // Static-list hosts skip discovery entirely and keep the defaults from the provider; only
-        // an EWS entry changes the provider type.
-        if (hdp.MailHostData?.Priority == MailHostsDataPriority.StaticList)
+        // an Exchange entry changes the provider type.
+        if (hdp.MailHostData?.Priority == MailHostsDataPriority.OverridesAutoConfiguration)
         {
-            if (hdp.MailHostData.AccountType == MailAccountType.ExchangeWebServices)
+            if (hdp.MailHostData.AccountType == MailAccountType.Exchange)
             {
-                context.ServerProviderType = ServerProviderType.EWS;
+                context.ServerProviderType = ServerProviderType.OnPremiseExchange;
             }
         }
         else if (!ManualSetup && context.IsOAuth == false)
@@ -307,15 +307,10 @@ public class WelcomePage : AccountPageViewModel, IDisposable
                         // Always true here, since this branch runs only on a successful
                         // connection.
                         context.IsKnownServer = accountWizardMailConfiguration.ConnectionResult.IsSuccessful;
-                        if (accountWizardMailConfiguration.IncomingSettings.ServerSettings.ServerType == ServerType.ExchangeWebServices)
+                        if (accountWizardMailConfiguration.IncomingSettings.ServerSettings.ServerType == ServerType.Exchange)
                         {
                             bool isOAuth = accountWizardMailConfiguration.IncomingSettings.SupportsOAuth;
-                            context.ServerProviderType = isOAuth ? ServerProviderType.EWS_Azure : ServerProviderType.EWS;
-                            context.IsOAuth = accountWizardMailConfiguration.IncomingSettings.SupportsOAuth;
-                        }
-                        else if (accountWizardMailConfiguration.IncomingSettings.ServerSettings.ServerType == ServerType.ExchangeActiveSync)
-                        {
-                            context.ServerProviderType = ServerProviderType.EAS;
+                            context.ServerProviderType = isOAuth ? ServerProviderType.ExchangeOnline : ServerProviderType.OnPremiseExchange;
                             context.IsOAuth = accountWizardMailConfiguration.IncomingSettings.SupportsOAuth;
                         }
                     }

@@ -2,12 +2,10 @@ using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Mail.AutoConfiguration.Interfaces;
 using OfficeSuite.Mail.Common.Constants;
-using OfficeSuite.Mail.Common.Core;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Interfaces;
 using OfficeSuite.Organizer.App.Extensions;
-using OfficeSuite.Organizer.Configuration.Wpf;
 using OfficeSuite.Organizer.Core.Data;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
@@ -48,13 +46,13 @@ public class IncomingMailServerViewModel : MailServerViewModel
     {
         // First throws if IMAP was filtered out of MailTypes, for example when its description is
         // empty.
-        IncomingMail = MailTypes.First(mailType => mailType.EnumValue == MailAccountType.IMAP);
+        IncomingMail = MailTypes.First(mailType => mailType.EnumValue == MailAccountType.Imap);
         base.ResetData();
     }
 
     private IEnumerable<ValidationResult> ValidateIncomingMail(object arg)
     {
-        if (arg is not EnumDescriptionMapping<MailAccountType> mailType || mailType.EnumValue == MailAccountType.Unknown)
+        if (arg is not EnumDescriptionMapping<MailAccountType> mailType || mailType.EnumValue == MailAccountType.None)
         {
             yield return new ValidationResult(OfficeStrings.FieldRequired);
         }
@@ -93,11 +91,11 @@ public class IncomingMailServerViewModel : MailServerViewModel
         {
             // Any type other than IMAP gets the POP3 port, since IMAP and POP3 are the only types
             // left in MailTypes.
-            ServerPort = IncomingMail.EnumValue == MailAccountType.IMAP ? NonSecureImapPort : NonSecurePop3Port;
+            ServerPort = IncomingMail.EnumValue == MailAccountType.Imap ? NonSecureImapPort : NonSecurePop3Port;
         }
         else
         {
-            ServerPort = IncomingMail.EnumValue == MailAccountType.IMAP ? SecureImapPort : SecurePop3Port;
+            ServerPort = IncomingMail.EnumValue == MailAccountType.Imap ? SecureImapPort : SecurePop3Port;
         }
 
         base.SetDefaultSecurityTypePort();
@@ -106,13 +104,9 @@ public class IncomingMailServerViewModel : MailServerViewModel
 
     private void InitMailTypes(ILocalizationService localization)
     {
-        // Exchange, Unknown and Any are left out, so the list offers only the protocols this view
-        // model has ports for.
+        // Only the protocols this view model has ports for are offered.
         foreach (MailAccountType mailType in Enum.GetValues(typeof(MailAccountType)).Cast<MailAccountType>().Where(accType =>
-            accType != MailAccountType.Unknown &&
-            accType != MailAccountType.Any &&
-            accType != MailAccountType.ExchangeWebServices &&
-            accType != MailAccountType.ExchangeActiveSync))
+            accType is MailAccountType.Imap or MailAccountType.Pop3))
         {
             string description = mailType.ToDescription();
             // A type with no description is never offered to the user.
