@@ -19,6 +19,7 @@ using OfficeSuite.Organizer.Wpf.Interfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Framework;
 using Sort = OfficeSuite.Organizer.Wpf.DataVirtualization.Sort;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;

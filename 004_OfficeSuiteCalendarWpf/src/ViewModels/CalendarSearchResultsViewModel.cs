@@ -15,6 +15,7 @@ using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Services;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using FilterOptions = OfficeSuite.Organizer.Wpf.FilterOptions;
 
 namespace OfficeSuite.Calendar.Wpf.ViewModels;
 

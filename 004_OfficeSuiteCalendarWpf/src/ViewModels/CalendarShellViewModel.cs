@@ -606,17 +606,24 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
             this.CreateEventInteraction.RaiseAsync(notification).Forget(logger);
         }
 
+        /// <summary>
+        /// The events of the schedule's selected occurrences, with what the selection is.
+        /// </summary>
+        private OfficeSuite.Organizer.Wpf.ViewModels.AppointmentSelectionViewModel ScheduleSelection => new(
+            this.calendarScheduleViewModel2.SelectedItems.Select(o => new EventNotificationData { Account = o.Id.Account, EventId = o.Id.Id, RecurrenceId = o.Id.RecurrenceId }),
+            this.calendarScheduleViewModel2.AppointmentSelectionViewModel);
+
         private void ExecuteEditEvents(EditEventNotification notification)
         {
             // A null notification is replaced by the one for the current selection. A notification
             // with no events keeps its other fields but takes the selected events.
             if (notification == null)
             {
-                notification = calendarScheduleViewModel2.AppointmentSelectionViewModel.EditSelectedEventsNotification;
+                notification = ScheduleSelection.EditSelectedEventsNotification;
             }
             else if (!(notification.Events?.Any() ?? false))
             {
-                notification.Events = this.calendarScheduleViewModel2.AppointmentSelectionViewModel.EditSelectedEventsNotification.Events;
+                notification.Events = ScheduleSelection.EditSelectedEventsNotification.Events;
             }
 
             this.EditEventInteraction.RaiseAsync(notification).Forget(logger);

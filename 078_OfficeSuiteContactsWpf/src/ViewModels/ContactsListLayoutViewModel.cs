@@ -12,9 +12,7 @@ using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
-using OfficeSuite.Organizer.Utils;
 using OfficeSuite.Contacts.Common;
-using OfficeSuite.Contacts.Common.Models;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Wpf.Controls.Alphabet;
@@ -24,7 +22,6 @@ using OfficeSuite.Contacts.Wpf.Enums;
 using OfficeSuite.Contacts.Wpf.ServiceInterfaces;
 using OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels;
 using OfficeSuite.Organizer.Wpf.Core;
-using OfficeSuite.Organizer.Wpf.Core.Initialization;
 using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Extensions;
@@ -37,6 +34,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ILogger = OfficeSuite.Framework.ILogger;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
 
 namespace OfficeSuite.Contacts.Wpf.ViewModels
 {

@@ -23,6 +23,7 @@ using OfficeSuite.Organizer.Core.Data;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using FilterOptions = OfficeSuite.Organizer.Wpf.FilterOptions;
 using OfficeSuite.Organizer.Wpf.Data;
 
 namespace OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels

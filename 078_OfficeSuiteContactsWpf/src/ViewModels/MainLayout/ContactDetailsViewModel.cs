@@ -7,10 +7,12 @@ using OfficeSuite.Contacts.Wpf.ServiceInterfaces;
 using OfficeSuite.Contacts.Wpf.ViewModels.Addressbook;
 using OfficeSuite.Contacts.Wpf.ViewModels.Contacts;
 using OfficeSuite.Contacts.Wpf.WindowServices;
-using OfficeSuite.Organizer.Common.Converters;
+using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
 using QuareFen.Wpf.Dialogs;
+using Prism.Commands;
+using Prism.Mvvm;
 
 namespace OfficeSuite.Contacts.Wpf.ViewModels.MainLayout;
 

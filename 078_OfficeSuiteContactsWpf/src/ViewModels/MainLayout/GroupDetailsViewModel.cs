@@ -204,7 +204,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.MainLayout {
 			// A member without both a contact id and an account id is treated as missing, the same
 			// as one whose contact no longer exists.
 			if (selectedContact.ContactAccountId is not null && selectedContact.ContactId is not null) {
-				var account = new Account(selectedContact.ContactAccountId.Value);
+				var account = contactsApplication.GetAccount<IContactsAccount>(selectedContact.ContactAccountId.Value).Account;
 
 				if (!contactsService.ContactExists(selectedContact.ContactId.Value, account)) {
 					// Contact missing
@@ -242,7 +242,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.MainLayout {
 
 			var dialogResult = await ConfirmMissingContactsInteraction.RaiseAsync(notification);
 
-			if (dialogResult == MissingContactDialogResult.CreateContact) {
+			if (dialogResult == MissingContactDialogResult.AddToAddressbook) {
 				// Create missing contact
 				var contact = CreateContactForInsert(groupContact);
 				var account = Folder.Account;

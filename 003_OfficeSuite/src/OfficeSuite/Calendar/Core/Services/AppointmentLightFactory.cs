@@ -1,10 +1,9 @@
-using OfficeSuite.Calendar.Storage.Common.Enums;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Storage.Extensions;
 
 namespace OfficeSuite.Calendar.Core.Services
 {

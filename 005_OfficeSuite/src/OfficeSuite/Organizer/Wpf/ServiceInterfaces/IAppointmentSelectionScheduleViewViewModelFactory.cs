@@ -3,6 +3,7 @@ using Telerik.Windows.Controls.ScheduleView;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
+using AppointmentSelectionViewModel = OfficeSuite.Organizer.Wpf.ViewModels.AppointmentSelectionViewModel;
 
 namespace OfficeSuite.Organizer.Wpf.ServiceInterfaces {
     public interface IAppointmentSelectionScheduleViewViewModelFactory {

@@ -3,6 +3,7 @@ using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Wpf.Data;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
+using AppointmentSelectionViewModel = OfficeSuite.Organizer.Wpf.ViewModels.AppointmentSelectionViewModel;
 
 namespace OfficeSuite.Organizer.Wpf.ServiceInterfaces {
     public interface IAppointmentSelectionViewModelFactory {
