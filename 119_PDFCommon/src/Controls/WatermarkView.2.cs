@@ -1,5 +1,3 @@
-using MiraLor.Conversion;
-using MiraLor.Utils.Prism;
 using OfficeSuite.Localization;
 using PDF.Controls.Converters;
 using System.Windows;

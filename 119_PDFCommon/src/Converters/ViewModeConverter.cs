@@ -1,4 +1,3 @@
-using MiraLor.Utils.DataBinding.Converters;
 using PDF.Controls;
 using System;
 using System.Windows;
@@ -35,13 +34,13 @@ namespace PDFCommon.Converters
             switch ((ViewMode)parameter)
             {
                 case ViewMode.SinglePage:
-                    return columnsCnt == 1 && pageScrollMode != PageScrollMode.Continuous;
+                    return columnsCnt == 1 && pageScrollMode != PageScrollMode.Disabled;
                 case ViewMode.TwoPages:
-                    return columnsCnt == 2 && pageScrollMode != PageScrollMode.Continuous;
+                    return columnsCnt == 2 && pageScrollMode != PageScrollMode.Disabled;
                 case ViewMode.Continuous:
-                    return columnsCnt == 1 && pageScrollMode == PageScrollMode.Continuous;
+                    return columnsCnt == 1 && pageScrollMode == PageScrollMode.Disabled;
                 case ViewMode.TwoPagesContinuous:
-                    return columnsCnt == 2 && pageScrollMode == PageScrollMode.Continuous;
+                    return columnsCnt == 2 && pageScrollMode == PageScrollMode.Disabled;
                 // An unknown ViewMode throws instead of silently reporting unselected.
                 default:
                     throw new NotImplementedException();

@@ -1,6 +1,6 @@
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor.Localization;
-using QuareFen.Wpf.Commands;
+using Prism.Commands;
 using PDFCommon.Utils;
 using System.Collections.ObjectModel;
 using System.Globalization;
