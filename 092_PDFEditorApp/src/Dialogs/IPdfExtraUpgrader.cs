@@ -17,7 +17,7 @@ namespace PDFEditorApp.Dialogs
         Task UpgradeSubscription(string clickedBy, GA4UserFlowData userFlowData);
 
         Task Upgrade(string clickedBy, string inApp, bool isTrialAvailable, string discountCode, GA4UserFlowData userFlowData,
-            CartRedirectParams cartRedirectParams);
+            CartRedirectParams cartRedirectParams = null);
 
         Task Upgrade(string clickedBy, string inApp, string discountCode, GA4UserFlowData userFlowData,
             CartRedirectParams cartRedirectParams, Func<Task> closeAction = null);

@@ -2,7 +2,8 @@ using PDFEditorApp.Utils;
 using System.Threading.Tasks;
 using System.Threading;
 using MiraLor.NewFeatures;
-using MiraLor.Analytics;
+using MiraLor.TagManager.Providers.AppLinks;
+using QuareFen.Core.Contracts.Interfaces;
 
 namespace PDFEditorApp.Settings
 {
@@ -17,13 +18,20 @@ namespace PDFEditorApp.Settings
         private const string haveWhatIsNewUrlTemplateFormat = "{0}/windows/{1}/whatsnew/?version={2}&lang={3}&haveNewVersion=1";
         private const string PdfExtra = "pdf-extra";
 
+        public PdfEditorWhatIsNew(IAppLinksConfigProvider appLinksProvider, IQuareFenWebUrls webUrls)
+            : base(appLinksProvider, webUrls)
+        {
+        }
+
+        protected override string ModuleName => PdfExtra;
+
         protected override string UrlTemplateFormat => urlTemplateFormat;
 
         protected override string HaveWhatIsNewUrlTemplateFormat => haveWhatIsNewUrlTemplateFormat;
 
         public override Task<WhatIsNewResult> TryGetUrl(string language, CancellationToken cancellationToken)
         {
-            return TryGetUrlCore(PdfExtra, language, cancellationToken);
+            return TryGetDefaultUrl(language, cancellationToken);
         }
     }
 }

@@ -1,4 +1,5 @@
 using MiraLor.AutoUpdate;
+using OfficeSuite.Localization;
 
 namespace PDFEditorApp.Updates
 {
@@ -14,5 +15,13 @@ namespace PDFEditorApp.Updates
         public string NoUpdateMessageHoursResourceKey { get; } = "PdfExtra_NoUpdateMessageHours";
 
         public string NoUpdateMessageMinutesResourceKey { get; } = "PdfExtra_NoUpdateMessageMinutes";
+
+        public string NoUpdateMessage => NoUpdateMessageResourceKey.Localize();
+
+        public string NoUpdateMessageDays => NoUpdateMessageDaysResourceKey.Localize();
+
+        public string NoUpdateMessageHours => NoUpdateMessageHoursResourceKey.Localize();
+
+        public string NoUpdateMessageMinutes => NoUpdateMessageMinutesResourceKey.Localize();
     }
 }

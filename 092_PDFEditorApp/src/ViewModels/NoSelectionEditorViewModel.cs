@@ -2,8 +2,6 @@ using PDF;
 using PDF.Controls;
 using PDF.Controls.Annotations;
 using PDFCommon;
-using PDFCommon.Adapters.Extensions;
-using PDFCommon.Imaging;
 using PDFCommon.Utils;
 using Prism.Mvvm;
 using System;

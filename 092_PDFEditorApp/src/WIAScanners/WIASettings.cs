@@ -1,7 +1,5 @@
 using QuareFen.Configuration;
-using MiraLor.Configuration;
 using PDFCommon.Utils;
-using WIA;
 
 namespace PDFEditorApp.WIAScanners
 {

@@ -1,6 +1,5 @@
 #nullable enable
 using System.Collections.Generic;
-using Zenrodor.MSTypedCommon;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;

@@ -1,5 +1,4 @@
 #nullable enable
-using Zenrodor.MSTypedCommon;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
