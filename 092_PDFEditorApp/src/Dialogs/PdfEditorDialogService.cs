@@ -9,36 +9,11 @@ namespace PDFEditorApp.Dialogs
     using OfficeSuite.TagManager;
     using PDFCommon;
     using PDFCommon.DialogServices;
-    using PDFCommon.InApps;
-    using PDFCommon.Providers.DialogProvider;
-    using PDFControls.WIAScanners.Dialogs;
-    using PDFControls.WIAScanners.Views.Dialogs;
-    using PDFCore;
-    using PDFCore.Interfaces;
-    using PDFCore.Models;
-    using PDFEditor.Core;
-    using PDFEditor.Providers.PdfFileProvider;
-    using PDFEditor.Utils;
     using PDFEditorApp.Dialogs.ActivateWithKey;
-    using PDFEditorApp.Dialogs.AddEditSignature.Dialogs;
-    using PDFEditorApp.Dialogs.AddEditSignature.ViewModels;
-    using PDFEditorApp.Dialogs.ChooseFile;
-    using PDFEditorApp.Dialogs.ChooseFile.ViewModels;
-    using PDFEditorApp.Dialogs.CloseDialog;
-    using PDFEditorApp.Dialogs.ComplexSelection;
-    using PDFEditorApp.Dialogs.ComplexSelection.Models;
-    using PDFEditorApp.Dialogs.Coupon;
-    using PDFEditorApp.Dialogs.Coupon.ViewModels;
-    using PDFEditorApp.Dialogs.ExportAll;
-    using PDFEditorApp.Dialogs.GoPremium;
-    using PDFEditorApp.Dialogs.GoPremiumMobile;
     using PDFEditorApp.Dialogs.LogIn;
     using PDFEditorApp.Dialogs.MultiplePlans;
-    using PDFEditorApp.Dialogs.MultiplePlans.OneOff;
     using PDFEditorApp.Dialogs.MultiplePlans.UpgradePlan;
     using PDFEditorApp.Dialogs.Parameters;
-    using PDFEditorApp.Dialogs.PasswordProtecting;
-    using PDFEditorApp.Dialogs.SaveAsAdvancedOptions;
     using PDFEditorApp.Dialogs.SubscriptionExpired;
     using PDFEditorApp.Dialogs.SuccessWithMandatoryLogIn;
     using PDFEditorApp.InApps;
@@ -48,12 +23,10 @@ namespace PDFEditorApp.Dialogs
     using PDFEditorApp.ViewModels;
     using PDFEditorApp.Views;
     using PDFEditorApp.Views.FileMenu.Home;
-    using PDFEditorApp.Views.HomeFileMenu;
     using PDFEditorApp.WIAScanners;
     using PDFEditorApp.WIAScanners.Dialogs;
     using PDFEditorApp.WindowsStore.GoPremium;
     using PDFEditorApp.WindowsStore.SubscriptionExpired;
-    using PDFEditorApp.WinForms;
     using SysIO = System.IO;
     using System;
     using System.Collections.Generic;
@@ -388,7 +361,7 @@ namespace PDFEditorApp.Dialogs
                 parameters: parameters);
         }
 
-        public void ShowDefaultAppDialog(DefaultAppDialogParameters parameters)
+        public void ShowDefaultAppDialog(Parameters.DefaultAppDialogParameters parameters)
         {
             this.ShowDialog(
                 dialogWindow: new DefaultAppDialog(),
@@ -412,7 +385,7 @@ namespace PDFEditorApp.Dialogs
                 parameters: parameters);
         }
 
-        public override void ShowWelcomeDialog()
+        public void ShowWelcomeDialog()
         {
             this.ShowDialog(
                 dialogWindow: new WelcomeDialog(),

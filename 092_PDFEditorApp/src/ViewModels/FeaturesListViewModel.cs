@@ -9,7 +9,7 @@ using MiraLor;
 using MiraLor.Cloud;
 using MiraLor.Commands;
 using MiraLor.Controls.FileMenuWindow;
-using MiraLor.Controls.RecentListGridControl;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using MiraLor.BrivoVia;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.RecentFiles;

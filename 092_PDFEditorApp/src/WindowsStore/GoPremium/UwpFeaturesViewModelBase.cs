@@ -50,7 +50,7 @@ namespace PDFEditorApp.WindowsStore.GoPremium
             {
                 if (trialAvailableAndActivated)
                 {
-                    var arguments = new TransitionArguments.TrialStartedArguments(selectedPlan.TrialDurationMicrosoftStore, selectedPlan.TrialPeriodMicrosoftStore);
+                    var arguments = new MiraLor.Controls.Dialogs.TransitionArguments.TrialStartedArguments(selectedPlan.TrialDurationMicrosoftStore, selectedPlan.TrialPeriodMicrosoftStore);
                     stepTransition.GoToState("TrialStarted", arguments);
                 }
                 else

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using QuareFen.Core.Contracts.Interfaces;
 using MiraLor.Controls.Dialogs;
-using MiraLor.Controls.Dialogs.Account.Creation;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.Login;
@@ -63,7 +62,7 @@ namespace PDFEditorApp.WindowsStore.GoPremium
             {
                 if (isTrialAvailable)
                 {
-                    var args = new TrialStartedArguments(plan.TrialDuration, plan.TrialPeriod);
+                    var args = new TrialStartedArguments(plan.TrialDurationMicrosoftStore, plan.TrialPeriodMicrosoftStore);
                     stepTransition.GoToState("TrialStarted", args);
                 }
                 else

@@ -1,4 +1,5 @@
 using MiraLor.Controls.Dialogs;
+using MiraLor.Controls.Dialogs.Login.AssociateSubscription;
 using MiraLor.OfficeSuiteUrl;
 using QuareFen.Core.Contracts.Interfaces;
 
@@ -11,7 +12,7 @@ namespace PDFEditorApp.WindowsStore.GoPremium
     public class UwpPdfExtraAssociateSubscriptionFailedViewModel : AssociateSubscriptionFailedViewModel
     {
         public UwpPdfExtraAssociateSubscriptionFailedViewModel(IStepTransition stepTransition, string defaultNavigateBackStep, IOfficeSuiteUrlBuilder officeUrlBuilder, ILogger logger, string language)
-            : base(stepTransition, defaultNavigateBackStep, officeUrlBuilder, logger, language)
+            : base(stepTransition, defaultNavigateBackStep, logger, CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.Help.HelpCenter>())
         {
         }
     }

@@ -5,7 +5,6 @@ using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.Login.AssociateSubscription;
 using MiraLor.Controls.Dialogs.Login.Bag;
-using MiraLor.Controls.Dialogs.Login.EnterPassword;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Controls.Dialogs.TransitionArguments;
 using MiraLor.DialogServices;
@@ -83,7 +82,7 @@ namespace PDFEditorApp.WindowsStore.SubscriptionExpired
                     );
 
                 case "UwpPurchaseSucceeded":
-                    return new MicrosoftStorePurchaseSucceededViewModel(this);
+                    return new MicrosoftStorePurchaseSucceededViewModel(this, null);
 
                 // Both association failures share one view.
                 case "AssociateSubscriptionFailed":
@@ -99,7 +98,7 @@ namespace PDFEditorApp.WindowsStore.SubscriptionExpired
 
                 // Reached after a successful store purchase of a plan that has a trial.
                 case "TrialStarted":
-                    return new MicrosoftStoreTrialStartedViewModel(this);
+                    return new MicrosoftStoreTrialStartedViewModel(this, null);
 
                 // Any unknown id throws, so a new step id needs a case here.
                 default:
