@@ -383,6 +383,59 @@ public partial class ExcelLib {
     }
     return global::System.Windows.Media.Imaging.BitmapSource.Create(width, height, dpiX, dpiY, global::System.Windows.Media.PixelFormats.Pbgra32, null, pixels, width * 4);
   }
+
+  public static bool CanInsertChart() {
+    bool ret = ExcelLibPINVOKE.CanInsertChart();
+    return ret;
+  }
+
+  public static bool IsChartSheetActive() {
+    bool ret = ExcelLibPINVOKE.IsChartSheetActive();
+    return ret;
+  }
+
+  public static void CancelCurrentPreviewCommand() {
+    ExcelLibPINVOKE.CancelCurrentPreviewCommand();
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void PreviewInsertChart(DocumentLibrary.InsertType type, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.PreviewInsertChart((int)type, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
+  public static global::System.IntPtr getSheetsShapesEditor() {
+    global::System.IntPtr ret = ExcelLibPINVOKE.getSheetsShapesEditor();
+    return ret;
+  }
+
+  public static void SetChartSeriesOrientaion(bool seriesInColumns) {
+    ExcelLibPINVOKE.SetChartSeriesOrientaion(seriesInColumns);
+  }
+
+  public static bool GetChartSeriesOrientaion() {
+    bool ret = ExcelLibPINVOKE.GetChartSeriesOrientaion();
+    return ret;
+  }
+
+  public static void SetChartDataRange(string range) {
+    ExcelLibPINVOKE.SetChartDataRange(range);
+  }
+
+  public static string GetChartDataRange() {
+    string ret = ExcelLibPINVOKE.GetChartDataRange();
+    return ret;
+  }
+
+  public static string ResolveChartFormula(string formula) {
+    string ret = ExcelLibPINVOKE.ResolveChartFormula(formula);
+    return ret;
+  }
+
+  public static bool IsValidFormulaString(string formula) {
+    bool ret = ExcelLibPINVOKE.IsValidFormulaString(formula);
+    return ret;
+  }
 }
 
 }

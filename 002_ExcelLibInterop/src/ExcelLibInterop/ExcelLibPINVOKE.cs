@@ -428,6 +428,42 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPreviewForCustomCellStyle", CharSet=CharSet.Unicode)]
   public static extern bool GetPreviewForCustomCellStyle([Out] byte[] jarg1, int jarg2, int jarg3, string jarg4, bool jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertChart")]
+  public static extern bool CanInsertChart();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsChartSheetActive")]
+  public static extern bool IsChartSheetActive();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CancelCurrentPreviewCommand")]
+  public static extern void CancelCurrentPreviewCommand();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PreviewInsertChart")]
+  public static extern void PreviewInsertChart(int jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_getSheetsShapesEditor")]
+  public static extern IntPtr getSheetsShapesEditor();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetChartSeriesOrientaion")]
+  public static extern void SetChartSeriesOrientaion(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetChartSeriesOrientaion")]
+  public static extern bool GetChartSeriesOrientaion();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetChartDataRange", CharSet=CharSet.Unicode)]
+  public static extern void SetChartDataRange(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetChartDataRange", CharSet=CharSet.Unicode)]
+  public static extern string GetChartDataRange();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ResolveChartFormula", CharSet=CharSet.Unicode)]
+  public static extern string ResolveChartFormula(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidFormulaString", CharSet=CharSet.Unicode)]
+  public static extern bool IsValidFormulaString(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_IsValidAddress", CharSet=CharSet.Unicode)]
+  public static extern bool ExcelRange_IsValidAddress(HandleRef jarg1, string jarg2);
 }
 
 }

@@ -97,6 +97,11 @@ public class ExcelRange : IDisposable {
     }
   }
 
+  public bool IsValidAddress(string address) {
+    bool ret = ExcelLibPINVOKE.ExcelRange_IsValidAddress(swigCPtr, address);
+    return ret;
+  }
+
   public ExcelRange() : this(ExcelLibPINVOKE.new_ExcelRange__SWIG_0(), true) {
   }
 

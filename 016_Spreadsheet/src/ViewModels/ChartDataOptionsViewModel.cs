@@ -3,8 +3,6 @@ using ExcelLibInterop;
 using QuareFen.Localization.Resources;
 using MiraLor;
 using MiraLor.Commands;
-using OfficeSuite.Resources;
-using Spreadsheet.DataOperations;
 using Spreadsheet.Descriptors;
 using Spreadsheet.EventSources;
 using Spreadsheet.Utils;
@@ -260,11 +258,8 @@ namespace Spreadsheet.ViewModels
         {
             get
             {
-                // Switching rows and columns is offered only when a data range exists and the
-                // chart is not one of the positives/negatives types.
-                return !String.IsNullOrEmpty(_chartDataRange) &&
-                    _chartType != InsertType.CIT_PositivesNegativesVertical &&
-                    _chartType != InsertType.CIT_PositivesNegativesHorizontal;
+                // Switching rows and columns is offered only when a data range exists.
+                return !String.IsNullOrEmpty(_chartDataRange);
             }
         }
 
@@ -272,8 +267,8 @@ namespace Spreadsheet.ViewModels
         {
             get
             {
-                return _chartType != InsertType.CIT_XYScatter &&
-                     _chartType != InsertType.CIT_BubbleChart;
+                return _chartType != InsertType.SCATTER &&
+                     _chartType != InsertType.BUBBLE;
             }
         }
 
@@ -467,7 +462,7 @@ namespace Spreadsheet.ViewModels
                 }
                 // These assignments go to the fields, bypassing the setters, so loading never
                 // writes back to the workbook or logs an action.
-                _chartType = chartEditor()?.getChartType() ?? InsertType.CIT_Unknown;
+                _chartType = chartEditor()?.getChartType() ?? InsertType.CUSTOM;
                 _seriesInColumns = ExcelLib.GetChartSeriesOrientaion();
                 _chartDataRange = ExcelLib.GetChartDataRange();
                 _horizontalDataLabels = string.Empty;

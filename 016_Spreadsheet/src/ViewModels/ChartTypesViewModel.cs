@@ -7,7 +7,6 @@ using MiraLor;
 using OfficeSuite.Localization.Resources;
 using Spreadsheet.EventSources;
 using Spreadsheet.Utils;
-using Spreadsheet.Utils.ShapeUtils;
 using Spreadsheet.ViewModels.Preview;
 using Spreadsheet.ViewModels.ShapesPreview;
 using System;
@@ -240,68 +239,68 @@ namespace Spreadsheet.ViewModels
             ChartTypes =
                 new ObservableCollection<ChartTypeDescription>
                 {
-                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.eClusteredColumn),
-                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.eStackedColumn),
-                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.e100StackedColumn),
-                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.e3DClusteredColumn),
-                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.e3DStackedColumn),
-                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.e3D100StackedColumn),
-                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.e3DColumn),
+                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.COLUMN_CLUSTERED),
+                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.COLUMN_STACKED),
+                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.COLUMN_STACKED_PERCENT),
+                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.COLUMN_CLUSTERED_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.COLUMN_STACKED_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.COLUMN_STACKED_PERCENT_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Column, InsertType.COLUMN_3D),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.eClusteredBar),
-                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.eStackedBar),
-                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.e100StackedBar),
-                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.e3DClusteredBar),
-                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.e3DStackedBar),
-                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.e3D100StackedBar),
+                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.BAR_CLUSTERED),
+                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.BAR_STACKED),
+                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.BAR_STACKED_PERCENT),
+                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.BAR_CLUSTERED_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.BAR_STACKED_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Bar, InsertType.BAR_STACKED_PERCENT_3D),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Line, InsertType.eLine),
-                    new ChartTypeDescription(OfficeStrings.Label_Line, InsertType.eStackedLine),
-                    new ChartTypeDescription(OfficeStrings.Label_Line, InsertType.e100StackedLine),
-                    new ChartTypeDescription(OfficeStrings.Label_Line, InsertType.e3DLine),
+                    new ChartTypeDescription(OfficeStrings.Label_Line, InsertType.LINE),
+                    new ChartTypeDescription(OfficeStrings.Label_Line, InsertType.LINE_STACKED),
+                    new ChartTypeDescription(OfficeStrings.Label_Line, InsertType.LINE_STACKED_PERCENT),
+                    new ChartTypeDescription(OfficeStrings.Label_Line, InsertType.LINE_3D),
 
-                    new ChartTypeDescription(OfficeStrings.Label_LineWithMarkers, InsertType.eLineWithMarkers),
-                    new ChartTypeDescription(OfficeStrings.Label_LineWithMarkers, InsertType.eStackedLineWithMarkers),
-                    new ChartTypeDescription(OfficeStrings.Label_LineWithMarkers, InsertType.e100StackedLineWithMarkers),
+                    new ChartTypeDescription(OfficeStrings.Label_LineWithMarkers, InsertType.LINE_MARKERS),
+                    new ChartTypeDescription(OfficeStrings.Label_LineWithMarkers, InsertType.LINE_STACKED_MARKERS),
+                    new ChartTypeDescription(OfficeStrings.Label_LineWithMarkers, InsertType.LINE_STACKED_PERCENT_MARKERS),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.eClusteredArea),
-                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.eStackedArea),
-                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.e100StackedArea),
-                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.e3DClusteredArea),
-                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.e3DStackedArea),
-                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.e3D100StackedArea),
+                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.AREA),
+                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.AREA_STACKED),
+                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.AREA_STACKED_PERCENT),
+                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.AREA_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.AREA_STACKED_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Area, InsertType.AREA_STACKED_PERCENT_3D),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.ePie),
-                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.ePie3D),
-                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.eProportionalPie),
-                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.eStackedPie),
-                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.eDoughnut),
+                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.PIE),
+                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.PIE_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.PIE_PIE_OF),
+                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.PIE_BAR_OF),
+                    new ChartTypeDescription(OfficeStrings.Label_Pie, InsertType.DOUGHNUT),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.eScatter),
-                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.eScatterLines),
-                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.eScatterLinesNoMarkers),
-                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.eScatterSmoothed),
-                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.eScatterSmoothedNoMarkers),
+                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.SCATTER),
+                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.SCATTER_LINE_STRAIGHT_MARKERS),
+                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.SCATTER_LINE_STRAIGHT),
+                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.SCATTER_LINE_SMOOTH_MARKERS),
+                    new ChartTypeDescription(OfficeStrings.Label_Scatter, InsertType.SCATTER_LINE_SMOOTH),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Bubble, InsertType.eBubble),
-                    new ChartTypeDescription(OfficeStrings.Label_Bubble, InsertType.eBubble3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Bubble, InsertType.BUBBLE),
+                    new ChartTypeDescription(OfficeStrings.Label_Bubble, InsertType.BUBBLE_3D),
                     
-                    new ChartTypeDescription(OfficeStrings.Label_Stock, InsertType.eStockHILO),
-                    new ChartTypeDescription(OfficeStrings.Label_Stock, InsertType.eStockOHLC),
-                    new ChartTypeDescription(OfficeStrings.Label_Stock, InsertType.eStockVHLC),
-                    new ChartTypeDescription(OfficeStrings.Label_Stock, InsertType.eStockVOHLC),
+                    new ChartTypeDescription(OfficeStrings.Label_Stock, InsertType.STOCK_HLC),
+                    new ChartTypeDescription(OfficeStrings.Label_Stock, InsertType.STOCK_OHLC),
+                    new ChartTypeDescription(OfficeStrings.Label_Stock, InsertType.STOCK_VHLC),
+                    new ChartTypeDescription(OfficeStrings.Label_Stock, InsertType.STOCK_VOHLC),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Radar, InsertType.eRadar),
-                    new ChartTypeDescription(OfficeStrings.Label_Radar, InsertType.eRadarMarkers),
-                    new ChartTypeDescription(OfficeStrings.Label_Radar, InsertType.eFilledRadar),
+                    new ChartTypeDescription(OfficeStrings.Label_Radar, InsertType.RADAR),
+                    new ChartTypeDescription(OfficeStrings.Label_Radar, InsertType.RADAR_MARKER),
+                    new ChartTypeDescription(OfficeStrings.Label_Radar, InsertType.RADAR_FILLED),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Surface, InsertType.eSurfaceContour),
-                    new ChartTypeDescription(OfficeStrings.Label_Surface, InsertType.eSurfaceNoColor),
-                    new ChartTypeDescription(OfficeStrings.Label_Surface, InsertType.eSurfaceWireframe3D),
-                    new ChartTypeDescription(OfficeStrings.Label_Surface, InsertType.eSurface3DWireframe),
+                    new ChartTypeDescription(OfficeStrings.Label_Surface, InsertType.SURFACE_CONTOUR),
+                    new ChartTypeDescription(OfficeStrings.Label_Surface, InsertType.SURFACE_WIREFRAME_CONTOUR),
+                    new ChartTypeDescription(OfficeStrings.Label_Surface, InsertType.SURFACE_WIREFRAME_3D),
+                    new ChartTypeDescription(OfficeStrings.Label_Surface, InsertType.SURFACE_3D),
 
-                    new ChartTypeDescription(OfficeStrings.Label_Misc, InsertType.eTreemap),
-                    new ChartTypeDescription(OfficeStrings.Label_Misc, InsertType.eSunburst)
+                    new ChartTypeDescription(OfficeStrings.Label_Misc, InsertType.TREEMAP),
+                    new ChartTypeDescription(OfficeStrings.Label_Misc, InsertType.SUNBURST)
                 };
 
 
@@ -356,7 +355,7 @@ namespace Spreadsheet.ViewModels
         /// Discards earlier preview tasks and any open change set, then queues an insert preview
         /// that runs after a 500 ms delay, so quick hovering starts only the last one.
         /// </summary>
-        private void PreviewInsertChart(ChartType type, ShapesSheetEditor she, IChartEditor ce)
+        private void PreviewInsertChart(InsertType type, ShapesSheetEditor she, IChartEditor ce)
         {
             ShapesPreviewManager.CancelAll();
 
@@ -388,7 +387,7 @@ namespace Spreadsheet.ViewModels
         /// Like PreviewInsertChart, but previews by changing the selected chart's type inside an
         /// open change set that is later cancelled, not committed.
         /// </summary>
-        private void PreviewChangeChartType(ChartType type, ShapesSheetEditor she, IChartEditor ce)
+        private void PreviewChangeChartType(InsertType type, ShapesSheetEditor she, IChartEditor ce)
         {
             ShapesPreviewManager.CancelAll();
             ExcelLib.CancelCurrentPreviewCommand();
@@ -456,11 +455,11 @@ namespace Spreadsheet.ViewModels
                 {
                     if (ce.hasChartSelection())
                     {
-                        PreviewChangeChartType((ChartType)e.ChartType, she, ce);
+                        PreviewChangeChartType((InsertType)e.ChartType, she, ce);
                     }
                     else
                     {
-                        PreviewInsertChart((ChartType)e.ChartType, she, ce);
+                        PreviewInsertChart((InsertType)e.ChartType, she, ce);
                     }
                 }
             }

@@ -3448,6 +3448,18 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SerieFormula")]
   public static extern void delete_SerieFormula(HandleRef jarg1);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_SerieFormula")]
+  public static extern IntPtr new_SerieFormula();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SerieFormula_getValue", CharSet=CharSet.Unicode)]
+  public static extern string SerieFormula_getValue(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SerieFormula_makeLiteral", CharSet=CharSet.Unicode)]
+  public static extern IntPtr SerieFormula_makeLiteral(string jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SerieFormula_makeFormula", CharSet=CharSet.Unicode)]
+  public static extern IntPtr SerieFormula_makeFormula(string jarg1);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SerieFormulaGroup")]
   public static extern void delete_SerieFormulaGroup(HandleRef jarg1);
 

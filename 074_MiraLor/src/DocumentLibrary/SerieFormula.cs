@@ -15,6 +15,26 @@ public class SerieFormula : IDisposable {
     swigCPtr = new HandleRef(this, cPtr);
   }
 
+  public SerieFormula() : this(CommonDotNetBEPINVOKE.new_SerieFormula(), true) {
+  }
+
+  public string getValue() {
+    string ret = CommonDotNetBEPINVOKE.SerieFormula_getValue(swigCPtr);
+    return ret;
+  }
+
+  public static SerieFormula makeLiteral(string value) {
+    IntPtr cPtr = CommonDotNetBEPINVOKE.SerieFormula_makeLiteral(value);
+    SerieFormula ret = (cPtr == IntPtr.Zero) ? null : new SerieFormula(cPtr, true);
+    return ret;
+  }
+
+  public static SerieFormula makeFormula(string value) {
+    IntPtr cPtr = CommonDotNetBEPINVOKE.SerieFormula_makeFormula(value);
+    SerieFormula ret = (cPtr == IntPtr.Zero) ? null : new SerieFormula(cPtr, true);
+    return ret;
+  }
+
   public static HandleRef getCPtr(SerieFormula obj) {
     return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
   }

@@ -1,7 +1,6 @@
 using DocumentLibrary;
 using Fluent;
 using QuareFen;
-using QuareFen.CrashAnalytics;
 using QuareFen.Logging;
 using QuareFen.Wpf.Controls;
 using QuareFen.Wpf.Controls.Behaviors;
@@ -26,6 +25,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using InputLanguage = System.Windows.Forms.InputLanguage;
 using TextAlignment = DocumentLibrary.TextAlignment;
+using Color = System.Windows.Media.Color;
 
 namespace TextEditing
 {
@@ -2342,7 +2342,7 @@ namespace TextEditing
         /// window stays bounded. With the default of 7500, a cursor at 10000 in 30000 characters
         /// yields the range 2500 to 17500.
         /// </summary>
-        public (int start, int end, string text) GetCursorLoad(TextSelection selection)
+        public (int startCursorPos, int endCursorPos, string kind) GetCursorLoad(TextSelection selection)
         {
             var start = selection.Start;
             var end = selection.End;

@@ -52,7 +52,7 @@ public class ChartAxisViewModel : ChartBaseViewModel
 
     public bool IsDeleted
     {
-        get => CurrentChartType == InsertType.piecolour ?  // hack for pie chart 
+        get => CurrentChartType == InsertType.PIE ?  // hack for pie chart 
             true :
             chartEditor()?.axisDeleted(_axisIndex) ?? false;
         set
@@ -93,7 +93,7 @@ public class ChartAxisViewModel : ChartBaseViewModel
     public int MajorTickMarks
     {
         // Reads as Outside (0) when no chart is selected.
-        get => TickMarkToInt(chartEditor()?.getAxisMajorTickMark(_axisIndex) ?? TickMark.Outside);
+        get => TickMarkToInt(chartEditor()?.getAxisMajorTickMark(_axisIndex) ?? TickMark._out);
         set
         {
             if (value != MajorTickMarks)
@@ -110,7 +110,7 @@ public class ChartAxisViewModel : ChartBaseViewModel
 
     public int MinorTickMarks
     {
-        get => TickMarkToInt(chartEditor()?.getAxisMinorTickMark(_axisIndex) ?? TickMark.Outside);
+        get => TickMarkToInt(chartEditor()?.getAxisMinorTickMark(_axisIndex) ?? TickMark._out);
         set
         {
             if (value != MinorTickMarks)
@@ -284,13 +284,13 @@ public class ChartAxisViewModel : ChartBaseViewModel
     {
         switch (tickMark)
         {
-            case TickMark.Outside:
+            case TickMark._out:
                 return 0;
-            case TickMark.Inside:
+            case TickMark._in:
                 return 1;
-            case TickMark.Cross:
+            case TickMark.cross:
                 return 2;
-            case TickMark.None:
+            case TickMark.none:
                 return 3;
         }
 
@@ -302,16 +302,16 @@ public class ChartAxisViewModel : ChartBaseViewModel
         switch (val)
         {
             case 0:
-                return TickMark.Outside;
+                return TickMark._out;
             case 1:
-                return TickMark.Inside;
+                return TickMark._in;
             case 2:
-                return TickMark.Cross;
+                return TickMark.cross;
             case 3:
-                return TickMark.None;
+                return TickMark.none;
         }
 
-        return TickMark.Outside;
+        return TickMark._out;
     }
 
  #endregion
@@ -447,8 +447,8 @@ public class ChartBaseViewModel : INotifyPropertyChanged
     }
 
     /// <summary>
-    /// Reads chartctNone when there is no editor.
+    /// Reads CUSTOM when there is no editor.
     /// </summary>
-    public InsertType CurrentChartType => _chartEditor?.getChartType() ?? InsertType.chartctNone;
+    public InsertType CurrentChartType => _chartEditor?.getChartType() ?? InsertType.CUSTOM;
 
 }

@@ -41,9 +41,9 @@ namespace Spreadsheet.ViewModels.Chart
                 if (value != SelectedSeriesName)
                 {
                     // With no validator set, every value is accepted.
-                    if (ChartFormulaValidator?.IsValidChartSeriesName(value) ?? true)
+                    if (ChartFormulaValidator?.IsValidChartSeriesName(value, true) ?? true)
                     {
-                        Utils.ChartAnalytics.LogAction("EditSeries", chartEditor()?.getChartType() ?? InsertType.EIT_UNSUPPORTED);
+                        Utils.ChartAnalytics.LogAction("EditSeries", chartEditor()?.getChartType() ?? InsertType.CUSTOM);
                         SerieFormula serieName = MakeFormula(value);
                         // The cached display name is refreshed only when changeChart reports
                         // success.
@@ -75,10 +75,10 @@ namespace Spreadsheet.ViewModels.Chart
             {
                 if (value != SelectedSeriesXValues)
                 {
-                    if (ChartFormulaValidator?.IsValidChartXValues(value) ?? true)
+                    if (ChartFormulaValidator?.IsValidChartXValues(value, true) ?? true)
                     {
                         SerieFormula fmla = MakeFormula(value);
-                        Utils.ChartAnalytics.LogAction("EditSeries", chartEditor()?.getChartType() ?? InsertType.EIT_UNSUPPORTED);
+                        Utils.ChartAnalytics.LogAction("EditSeries", chartEditor()?.getChartType() ?? InsertType.CUSTOM);
                         changeChart(() => chartEditor()?.setXFormula(SeriesIndex, fmla));
                     }
                     RaisePropertyChanged("SelectedSeriesXValues");
@@ -99,10 +99,10 @@ namespace Spreadsheet.ViewModels.Chart
             {
                 if (value != SelectedSeriesYValues)
                 {
-                    if (ChartFormulaValidator?.IsValidChartYValues(value) ?? true)
+                    if (ChartFormulaValidator?.IsValidChartYValues(value, true) ?? true)
                     {
                         SerieFormula fmla = MakeFormula(value);
-                        Utils.ChartAnalytics.LogAction("EditSeries", chartEditor()?.getChartType() ?? InsertType.EIT_UNSUPPORTED);
+                        Utils.ChartAnalytics.LogAction("EditSeries", chartEditor()?.getChartType() ?? InsertType.CUSTOM);
                         changeChart(() => chartEditor()?.setYFormula(SeriesIndex, fmla));
                     }
                     RaisePropertyChanged("SelectedSeriesYValues");
@@ -123,10 +123,10 @@ namespace Spreadsheet.ViewModels.Chart
             {
                 if (value != SelectedSeriesZValues)
                 {
-                    if (ChartFormulaValidator?.IsValidChartZValues(value) ?? true)
+                    if (ChartFormulaValidator?.IsValidChartZValues(value, true) ?? true)
                     {
                         SerieFormula fmla = MakeFormula(value);
-                        Utils.ChartAnalytics.LogAction("EditSeries", chartEditor()?.getChartType() ?? InsertType.EIT_UNSUPPORTED);
+                        Utils.ChartAnalytics.LogAction("EditSeries", chartEditor()?.getChartType() ?? InsertType.CUSTOM);
                         changeChart(() => chartEditor()?.setZFormula(SeriesIndex, MakeFormula(value)));
                     }
                     RaisePropertyChanged("SelectedSeriesZValues");

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DocumentLibrary;
-using MiraLor.Controls.Palette;
 using MiraLor.ResourceManagement;
 
 namespace MiraLor.Controls

@@ -8,7 +8,6 @@ using QuareFen.Wpf.Controls;
 using QuareFen.Wpf.ResourceResolution;
 using QuareFen.Wpf.Utils;
 using commonDotNetWithSWIG.Descriptors;
-using MiraLor.DocumentLibrary;
 using MiraLor.Utils;
 using OfficeSuite.Localization.Resources;
 
