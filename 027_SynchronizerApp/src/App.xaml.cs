@@ -83,6 +83,8 @@ public partial class App : RenriNia
         }
 
         DependencyConfig.Setup(container, isUwp, isUwpOfficeSuite, messagingType);
+        // The program's identity to the analytics and to the web and upgrade links is its analytics module.
+        container.RegisterInstance(new EldaNixIdentity(AnalyticsModuleName));
 
         // A copy is already running: hand it the foreground, signal it, and exit without calling
         // base.OnStartup.

@@ -256,6 +256,8 @@ public static class DependencyConfig
             _ = container.RegisterType<IABTestGroup, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<ITagManagerSetup, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<ISaveConfigurationProvider, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.InApps.IInApps, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<IPersonalPromoAdmission, DraraTorTagManagerConfigProvider>();
             // The main window's featured in-app and cart links, and the links its URL builder reads (the
             // synchroniser's own from 043's provider).
             _ = container.RegisterType<MiraLor.TagManager.Providers.InApps.IFeaturedInApp, DraraTorTagManagerConfigProvider>();
@@ -263,6 +265,30 @@ public static class DependencyConfig
             _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<Synchronizer.Apps.Common.TagManager.ISynchronizerAppLinksConfigProvider, Synchronizer.Apps.Common.TagManager.SideLoadingSynchronizerMTMConfigProvider>();
         }
+        // What the help center, the trial availability, the application mode's settings and the web links take: the
+        // classes that 104 registers for the other programs, on the synchroniser's own settings file (App's) and the
+        // suite's shared one (AppData's).
+        _ = container.RegisterType<IHelpCenterUrlBuilder, SynchronizerApp.Web.SynchronizerUrlBuilder>();
+        _ = container.RegisterSingleton<MiraLor.DialogServices.IDialogsService, MiraLor.DialogServices.CommonDialogService>();
+        _ = container.RegisterType<MiraLor.Utils.IUriOpener, MiraLor.Utils.UriOpener>();
+        _ = container.RegisterType<MiraLor.WebServices.ICheckoutService, MiraLor.WebServices.CheckoutService>();
+        _ = container.RegisterType<ITrialAvailabilityCache, WpfTrialAvailabilitySettings>();
+        _ = container.RegisterType<IPersonalPromoMonitoring, PersonalPromoMonitoring>();
+        _ = container.RegisterSingleton<QuareFen.BrivoVia.DeviceIdentification.IDeviceIdService, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();
+        _ = container.RegisterType<QuareFen.BrivoVia.IDeviceInfoLoader, DeviceInfoLoader>();
+        // The settings files signal their changes through named cross-process events, on this process's entry in the
+        // cross-process registry (as App's language set-up opens them).
+        _ = container.RegisterFactory<QuareFen.Diagnostics.IProcessRegistry>(static _ => new QuareFen.Windows.Diagnostics.ProcessRegistryFactory().CreateProcessRegistry(
+            QuareFen.Windows.Diagnostics.ProcessIdentificationFactory.CreateProcessIdentification(QuareFen.Windows.Diagnostics.ProcessType.TelreZo)), new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory<Func<string, Owned<QuareFen.Threading.ICrossProcessEventHandler>>>(static c => new Func<string, Owned<QuareFen.Threading.ICrossProcessEventHandler>>(name =>
+        {
+            var handler = new QuareFen.Windows.Threading.CrossProcessEventHandler(name, c.Resolve<QuareFen.Diagnostics.IProcessRegistry>());
+            return new Owned<QuareFen.Threading.ICrossProcessEventHandler>(handler, handler);
+        }), new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory<OfficeSuite.Settings.IApplicationSettingsRepository>(static c => new OfficeSuite.Settings.ApplicationSettingsRepository(PathConstants.SynchronizerSettingFile,
+            c.Resolve<Func<string, Owned<QuareFen.Threading.ICrossProcessEventHandler>>>()), new ContainerControlledLifetimeManager());
+        _ = container.RegisterFactory<OfficeSuite.Settings.ISharedSettingsRepository>(static c => new OfficeSuite.Settings.SharedSettingsRepository(c.Resolve<AppData>().SharedSettingsDataFile,
+            c.Resolve<Func<string, Owned<QuareFen.Threading.ICrossProcessEventHandler>>>()), new ContainerControlledLifetimeManager());
         // The notification channel is chosen independently of the edition.
         SetupCloudMessaging(container, messagingType);
         _ = container.RegisterSingleton<IDispatcher, MainThreadDispatcher>();
@@ -374,6 +400,11 @@ public static class DependencyConfig
         _ = container.RegisterSingleton<IFirebaseLog, FirebaseLogger>();
         _ = container.RegisterType<IGCMTokenSender, FirebaseTokenSender>();
         _ = container.RegisterType<IGCMClientConfiguration, FirebaseConfiguration>();
+        // The GCM client subscribes for the FCM sender (the one FirebaseConfiguration authorises) and hands its token to the
+        // account service, as the updater's Subscribe mode does; the pushes it receives carry FCM keys.
+        _ = container.RegisterType<ISenderId, MiraLor.Firebase.GcmClientConfiguration>();
+        _ = container.RegisterFactory<Firebase.Cloud.Messaging.Register.IRegister>(static c => new MiraLor.Firebase.FcmSubscribe(c.Resolve<ISenderId>().SenderId, c.Resolve<MiraLor.BrivoVia.BrivoVia>()));
+        _ = container.RegisterType<Firebase.Cloud.Messaging.Components.GcmDriver.Crypto.IKeyProvider, Firebase.Cloud.Messaging.Components.GcmDriver.Crypto.FcmKeyProvider>();
         // A single SequencedTaskRunner is shared by every Firebase component that resolves it.
         _ = container.RegisterSingleton<SequencedTaskRunner>();
         _ = container.RegisterSingleton<IGCMStore, GCMStore>();

@@ -1,10 +1,7 @@
 using System.Windows.Controls;
 using CommunityToolkit.Mvvm.Messaging;
-using AdvancedLocalizationExtension;
 using QuareFen.Constants;
 using QuareFen.Presentation;
-using MiraLor.MVVMSystem;
-using MiraLor.SharedResources;
 using QuareFen.Wpf.Controls;
 
 namespace MiraLor.Controls

@@ -1,3 +1,7 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Telerik.Windows.Controls;
 namespace MiraLor.Utils.AttachedBehaviors;
 
 /// <summary>

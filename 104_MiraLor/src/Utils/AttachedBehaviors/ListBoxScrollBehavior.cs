@@ -1,3 +1,5 @@
+using System.Windows;
+using System.Windows.Controls;
 namespace MiraLor.Utils.AttachedBehaviors
 {
     /// <summary>

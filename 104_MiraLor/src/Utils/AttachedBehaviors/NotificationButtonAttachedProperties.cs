@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Data;
 using Microsoft.Xaml.Behaviors;
 using MiraLor.Behaviors;

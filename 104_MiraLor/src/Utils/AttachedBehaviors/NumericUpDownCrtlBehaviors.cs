@@ -1,3 +1,4 @@
+using System.Windows;
 using MiraLor;
 
 namespace MiraLor.Utils.AttachedBehaviors

@@ -1,3 +1,6 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 namespace MiraLor.Utils.AttachedBehaviors;
 
 /// <summary>

@@ -1,3 +1,7 @@
+using System.Windows.Data;
+using System.Collections;
+using System.Windows;
+using System.Windows.Controls.Primitives;
 namespace MiraLor.Utils.AttachedBehaviors;
 
 /// <summary>

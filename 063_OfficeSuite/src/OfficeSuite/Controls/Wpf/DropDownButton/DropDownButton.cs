@@ -1,11 +1,9 @@
-using OfficeSuite.FrameworkWpf;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using OfficeSuite.Controls.Wpf.Utils;
-using Enterprise.Miscellaneous.Extensions;
+using QuareFen.Wpf.Controls;
 
 namespace OfficeSuite.Controls.Wpf.DropDownButton
 {
@@ -915,7 +913,7 @@ namespace OfficeSuite.Controls.Wpf.DropDownButton
     /// <summary>
     /// Extends the library drop down button with properties that affect its style
     /// </summary>
-    public class DropDownButtonExtended : QuareFen.Wpf.Controls.DropDownButton
+    public class DropDownButtonExtended : DropDownButton
     {
         /// <summary>
         /// Default is a zero Thickness. These margins have effect only where a style binds to them.
