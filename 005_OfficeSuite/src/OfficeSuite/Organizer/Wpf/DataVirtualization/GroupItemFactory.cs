@@ -27,9 +27,10 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
                 switch (sortProperties[i].Type)
                 {
                     case SortPropertyType.Id:
+                    case SortPropertyType.UniqueId:
                         properties[i] = CreateIdValue(sortProperties[i].SortDirection);
                         break;
-                    case SortPropertyType.Date:
+                    case SortPropertyType.ReceivedDate:
                         properties[i] = CreateDateValue(sortProperties[i].SortDirection);
                         break;
                     // Only Id and Date slots can be filled with an extreme. Any other property

@@ -107,24 +107,24 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
 
             if (hasGrops)
             {
-                if (firstType == SortPropertyType.Date)
+                if (firstType == SortPropertyType.ReceivedDate)
                 {
                     groupLookup = new DateGroupLookup(today, sortType, firstType, Comparer, true);
                 }
-                else if (firstType == SortPropertyType.Level)
+                else if (firstType == SortPropertyType.Size)
                 {
                     groupLookup = new SizeGroupLookup(sortType, firstType, Comparer);
                 }
                 else if (firstType == SortPropertyType.Subject ||
-                         firstType == SortPropertyType.SenderName ||
+                         firstType == SortPropertyType.From ||
                          firstType == SortPropertyType.DisplayName)
                 {
                     groupLookup = new StringGroupLookup(sortType, firstType, Comparer);
                 }
-                else if (firstType == SortPropertyType.IsUnread ||
+                else if (firstType == SortPropertyType.Unread ||
                          firstType == SortPropertyType.HasAttachments ||
-                         firstType == SortPropertyType.TaskIsCompleted ||
-                         firstType == SortPropertyType.HasNote)
+                         firstType == SortPropertyType.Flagged ||
+                         firstType == SortPropertyType.IsDraft)
                 {
                     groupLookup = new BooleanGroupLookup(sortType, firstType, Comparer);
                 }
@@ -132,23 +132,23 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
                 {
                     groupLookup = new EnumGroupLookup(typeof(MailImportance), sortType, firstType, Comparer);
                 }
-                else if (firstType == SortPropertyType.MailFolderName || firstType == SortPropertyType.MailAccountName)
+                else if (firstType == SortPropertyType.To)
                 {
                     groupLookup = new StringGroupLookup(sortType, firstType, Comparer);
                 }
-                else if (firstType == SortPropertyType.ShowAsType)
+                else if (firstType == SortPropertyType.AppointmentType)
                 {
                     groupLookup = new EnumGroupLookup(typeof(Calendar.Storage.Enums.AppointmentLightType), sortType, firstType, Comparer);
                 }
-                else if (firstType == SortPropertyType.From || firstType == SortPropertyType.Start)
+                else if (firstType == SortPropertyType.EventStartDate || firstType == SortPropertyType.EventEndDate)
                 {
                     groupLookup = new DateGroupLookup(DateTime.Now, sortType, firstType, Comparer, false);
                 }
-                else if (firstType == SortPropertyType.CalendarAccountName)
+                else if (firstType == SortPropertyType.AttendeeStatus)
                 {
                     groupLookup = new EnumGroupLookup(typeof(ParticipationStatusLight), sortType, firstType, Comparer);
                 }
-                else if (firstType == SortPropertyType.CompanyName)
+                else if (firstType == SortPropertyType.ContactName)
                 {
                     groupLookup = new StringGroupLookup(sortType, firstType, Comparer);
                 }
@@ -808,8 +808,8 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
             // ItemUpdated is raised only when a new key array is given and differs from the old
             // one. ItemDataUpdated is always raised, with the keys the item holds after the
             // change.
-            if (newPrimary != null && !newPrimary.AsSpan().SequenceEqual(oldPrimary) ||
-                newSecondary != null && !newSecondary.AsSpan().SequenceEqual(oldSecondary))
+            if (newPrimary != null && !newPrimary.SequenceEqual(oldPrimary ?? Array.Empty<IComparable>()) ||
+                newSecondary != null && !newSecondary.SequenceEqual(oldSecondary ?? Array.Empty<IComparable>()))
             {
                 updateItem = true;
 
