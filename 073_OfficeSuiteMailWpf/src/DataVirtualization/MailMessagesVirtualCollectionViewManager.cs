@@ -25,6 +25,8 @@ using OfficeSuite.Organizer.Wpf.Interfaces;
 using OfficeSuite.Organizer.Wpf.Services;
 using OfficeSuite.Framework;
 using Account = OfficeSuite.Organizer.Common.Data.Account;
+using QueryOptions = OfficeSuite.Organizer.Wpf.Core.QueryOptions;
+using SearchServiceQuery = OfficeSuite.Organizer.Core.SearchServiceQuery;
 
 namespace OfficeSuite.Mail.Wpf.DataVirtualization
 {
@@ -280,7 +282,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
 		{
 			try
 			{
-				await MailMessageUpdatedHandler((sender as IMailAccount).Account, e.Items, e.AnyHasColumn(MailMessageSummaryColumn.Flags)).ConfigureAwait(true);
+				await MailMessageUpdatedHandler((sender as IMailAccount).Account, e.Items, e.AnyHasColumn(MailMessageSummaryColumn.ModifiedFlagsBits)).ConfigureAwait(true);
 			}
 			catch (OperationCanceledException)
 			{

@@ -32,6 +32,20 @@ namespace OfficeSuite.Mail.Core
 
         event System.EventHandler<Messages.MailFolderSynchronizationCompleted> FolderSynchronizationCompleted;
 
+        /// <summary>
+        /// The account's message summaries as its store adds, changes and removes them, raised once the write's lock is
+        /// released.
+        /// </summary>
+        event System.EventHandler<Messages.MailMessagesCreated> MailMessagesCreated;
+
+        event System.EventHandler<MailMessagesModifications> MailMessagesUpdated;
+
+        event System.EventHandler<Messages.MailMessagesDeleted> MailMessagesDeleted;
+
+        event System.EventHandler<Messages.MailMessagesIndexed> MailMessagesIndexed;
+
+        event System.EventHandler<Messages.MailMessagesRebuilt> MailMessagesRebuilt;
+
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
 
         System.Threading.Tasks.Task DownloadMessagePartContentAsync(ulong messagePartId, Organizer.Core.Enums.ExecutionPriority executionPriority);

@@ -120,6 +120,9 @@ namespace OfficeSuite.Mail.Core
             mailAccountDbContext.Folders.AddedItemIds += FolderRepository_AddedItems;
             mailAccountDbContext.Folders.ModifiedItemIds += Folders_ModifiedItemIds;
             mailAccountDbContext.Folders.RemovedItems += FolderRepository_RemovedItems;
+            mailAccountDbContext.MailMessageSummaries.AddedItemIds += MailMessageSummaries_AddedItemIds;
+            mailAccountDbContext.MailMessageSummaries.ModifiedItemIds += MailMessageSummaries_ModifiedItemIds;
+            mailAccountDbContext.MailMessageSummaries.RemovedItems += MailMessageSummaries_RemovedItems;
             mailAccountDbContext.WriteLockReleased += MailAccountDbContext_WriteLockReleased;
 
             activitySubscription = activityObservable?.Subscribe(OnActivityEvent);
@@ -197,6 +200,11 @@ namespace OfficeSuite.Mail.Core
         public event EventHandler<FoldersDeleted<IFolder>> FoldersDeleted;
         public event EventHandler<FolderUpdated<IFolder>> FolderUpdated;
         public event EventHandler<Messages.MailFolderSynchronizationCompleted> FolderSynchronizationCompleted;
+        public event EventHandler<Messages.MailMessagesCreated> MailMessagesCreated;
+        public event EventHandler<MailMessagesModifications> MailMessagesUpdated;
+        public event EventHandler<Messages.MailMessagesDeleted> MailMessagesDeleted;
+        public event EventHandler<Messages.MailMessagesIndexed> MailMessagesIndexed;
+        public event EventHandler<Messages.MailMessagesRebuilt> MailMessagesRebuilt;
         public event EventHandler<ActivityInfo> ActivityEvent;
 
         public IEnumerable<Storage.Entities.MailAddress> SearchMailAddresses(string searchText) =>
@@ -384,6 +392,22 @@ namespace OfficeSuite.Mail.Core
             }
         }
 
+        private void MailMessageSummaries_AddedItemIds(object sender, DataItemIdsEventArgs e)
+        {
+            AddToEventsBuffer(new Messages.MailMessagesCreated { Messages = mailAccountDbContext.MailMessageSummaries.Find(e.Ids) });
+        }
+
+        private void MailMessageSummaries_ModifiedItemIds(object sender, DataItemsChangedEventArgs<MailMessageSummaryColumn> e)
+        {
+            var messages = mailAccountDbContext.MailMessageSummaries.Find(e.GroupValuesById.Keys.ToList());
+            AddToEventsBuffer(new MailMessagesModifications(messages, e.GroupValuesById, e.GroupIdsByColumn));
+        }
+
+        private void MailMessageSummaries_RemovedItems(object sender, IReadOnlyList<MailMessageSummary> e)
+        {
+            AddToEventsBuffer(new Messages.MailMessagesDeleted { Messages = e });
+        }
+
         private void FolderRepository_RemovedItems(object sender, IReadOnlyList<Folder> e)
         {
             AddToEventsBuffer(new FoldersDeleted<DataItem> { Folders = e });
@@ -428,6 +452,15 @@ namespace OfficeSuite.Mail.Core
                 case FoldersDeleted<DataItem> c:
                     FoldersDeleted?.Invoke(this, c);
                     break;
+                case Messages.MailMessagesCreated c:
+                    MailMessagesCreated?.Invoke(this, c);
+                    break;
+                case MailMessagesModifications c:
+                    MailMessagesUpdated?.Invoke(this, c);
+                    break;
+                case Messages.MailMessagesDeleted c:
+                    MailMessagesDeleted?.Invoke(this, c);
+                    break;
                 case Messages.MailFolderSynchronizationCompleted c:
                     FolderSynchronizationCompleted?.Invoke(this, c);
                     break;
@@ -446,6 +479,9 @@ namespace OfficeSuite.Mail.Core
                 mailAccountDbContext.Folders.AddedItemIds -= FolderRepository_AddedItems;
                 mailAccountDbContext.Folders.ModifiedItemIds -= Folders_ModifiedItemIds;
                 mailAccountDbContext.Folders.RemovedItems -= FolderRepository_RemovedItems;
+                mailAccountDbContext.MailMessageSummaries.AddedItemIds -= MailMessageSummaries_AddedItemIds;
+                mailAccountDbContext.MailMessageSummaries.ModifiedItemIds -= MailMessageSummaries_ModifiedItemIds;
+                mailAccountDbContext.MailMessageSummaries.RemovedItems -= MailMessageSummaries_RemovedItems;
                 mailAccountDbContext.WriteLockReleased -= MailAccountDbContext_WriteLockReleased;
                 activitySubscription?.Dispose();
             }

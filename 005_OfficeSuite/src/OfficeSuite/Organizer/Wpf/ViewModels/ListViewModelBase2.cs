@@ -124,8 +124,8 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
             /// </summary>
             private bool FolderFilter(IFolder folder)
             {
-                return !folder.FolderFlags.HasFlag(FolderFlags.Junk) &&
-                       !folder.FolderFlags.HasFlag(FolderFlags.Trash);
+                return !(folder is Mail.Storage.Entities.Folder mailFolder && mailFolder.FolderAttributes.HasFlag(Mail.Common.Enums.MailFolderAttributes.Junk)) &&
+                       !folder.FolderFlags.HasFlag(FolderFlags.Recyclebin);
             }
 
             private IEnumerable<IFolder> GetRootFolderAndItsSubFolders(IAccount account)
