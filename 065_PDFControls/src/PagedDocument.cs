@@ -8,7 +8,7 @@ namespace PDF.Controls
 	/// A document as the viewer shows it: the wrapper's Document and the list of its pages.
 	/// The document's own changes are passed on to the viewer's bindings.
 	/// </summary>
-	public class PagedDocument : INotifyPropertyChanged
+	public partial class PagedDocument : INotifyPropertyChanged
 	{
 		private readonly PagesCollection mPages;
 

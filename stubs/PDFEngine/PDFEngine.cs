@@ -173,6 +173,14 @@ public unsafe struct CPdfDocument {
     public void SetCurrentPage(ulong a0) { }
     public int SetPassword(char* a0) { return default; }
     public int SetRotation(int a0) { return -989; }
+    public int CanUndo() { return default; }
+    public int CanRedo() { return default; }
+    public int Undo() { return -989; }
+    public int Redo() { return -989; }
+    public int GetPageMode() { return default; }
+    public char* GetVersion() { return default; }
+    public char* GetInfoEntry(char* a0) { return default; }
+    public int SetInfoEntry(char* a0, char* a1) { return -989; }
 }
 public unsafe struct CPdfDocumentBase { }
 public unsafe struct CPdfDocumentEnvironment { }

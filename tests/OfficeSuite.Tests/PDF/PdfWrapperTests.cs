@@ -3,6 +3,7 @@ using System.IO;
 using Xunit;
 using ContentRange = global::PDF.ContentRange;
 using DocumentEnvironment = global::PDF.DocumentEnvironment;
+using DocumentInfo = global::PDF.DocumentInfo;
 using Error = global::PDF.Error;
 using ErrorCode = global::PDF.ErrorCode;
 using JSEventQueue = global::PDF.JSEventQueue;
@@ -21,6 +22,31 @@ namespace OfficeSuite.Tests.PDF
         {
             var error = Assert.Throws<Error>(() => DocumentEnvironment.CreateEnvironment(new SimpleSinglethreadedEnvironment(), Path.GetTempPath(), false));
 
+            Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
+        }
+
+        [Fact]
+        public void PdfDatesAreReadInUtcWithTheirOffsetAndMayStopAfterTheYear()
+        {
+            // The file menu's info page shows the creation and modification dates this way; a
+            // date that it cannot read is shown as the file holds it.
+            Assert.Equal(new DateTime(2023, 1, 2, 1, 4, 5, DateTimeKind.Utc), DocumentInfo.TryParseDate("D:20230102030405+02'00'"));
+            Assert.Equal(new DateTime(2023, 1, 2, 8, 34, 5, DateTimeKind.Utc), DocumentInfo.TryParseDate("D:20230102030405-05'30'"));
+            Assert.Equal(new DateTime(2023, 1, 2, 3, 4, 5, DateTimeKind.Utc), DocumentInfo.TryParseDate("D:20230102030405Z"));
+            Assert.Equal(new DateTime(2023, 1, 1, 0, 0, 0, DateTimeKind.Utc), DocumentInfo.TryParseDate("D:2023"));
+            Assert.Throws<FormatException>(() => DocumentInfo.TryParseDate("D:20230102030405 GMT"));
+            Assert.Throws<FormatException>(() => DocumentInfo.TryParseDate("yesterday"));
+        }
+
+        [Fact]
+        public void ADocumentOnTheStandInHasNoInfoEntriesAndSettingOneEndsInTheEnginesError()
+        {
+            var document = new global::PDF.Controls.PagedDocument(new global::PDF.Document());
+
+            Assert.Null(document.DocumentInfo.GetTitle());
+            Assert.Null(document.DocumentInfo.Keywords);
+            Assert.False(document.CanUndo);
+            var error = Assert.Throws<Error>(() => document.SetTitle("Annual report"));
             Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
         }
 

@@ -66,8 +66,8 @@ namespace PDFCommon.ViewModels
 				// Inserting needs fill-in and modify rights, no save running, and an empty form.
 				return
 					document.IsSaveInProgress == false &&
-					document.Permissions.HasFlag(DocumentPermissions.FillInForm) == true &&
-					document.Permissions.HasFlag(DocumentPermissions.ModifyContents) == true &&
+					document.Permissions.HasFlag(PDF.Controls.Permissions.FormFillIn) == true &&
+					document.Permissions.HasFlag(PDF.Controls.Permissions.GeneralModify) == true &&
 					document.IsFormEmpty == true;
 			}
 		}
