@@ -1,4 +1,3 @@
-using Analytics = MiraLor.Utils.Analytics;
 using Cloud = MiraLor.Cloud;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Core.Contracts.Interfaces;
@@ -16,6 +15,8 @@ using System.Windows.Input;
 
 namespace PDFEditorApp.ViewModels
 {
+    using Analytics = MiraLor.Utils.Analytics;
+
     internal class DefaultAppDialogViewModel : DialogAware
     {
         #region Construction and initialization
@@ -45,7 +46,7 @@ namespace PDFEditorApp.ViewModels
             var parameters = (Dialogs.Parameters.DefaultAppDialogParameters)dialogParameters;
             ShowDoNotShowAgainOption = parameters.ShowDoNotShowAgainOption;
 
-            userFlowData = new Analytics.PopupShownUserFlowData(parameters.TriggeredBy, "DefaultAppInstructionsDialog");
+            userFlowData = new Analytics.PopupShownUserFlowData(parameters.TriggeredBy, "DefaultAppInstructionsDialog", MiraLor.BrivoVia.BrivoVia.Instance.ApplicationMode);
             ga4Analytics.TrackPopupShown(userFlowData);
         }
 

@@ -38,7 +38,7 @@ namespace PDFEditorApp.Dialogs.MultiplePlans.UpgradePlan
             userFlowData = parameters.UserFlowData;
             ShowFeatureNotIncludedText = parameters.ShowFeatureNotIncludedText;
             // Shown-event is tracked on open, once per opening.
-            this.ga4Analytics.TrackPremiumShownStep1(userFlowData, dialogName: nameof(UpgradeToUltimateDialog));
+            this.ga4Analytics.TrackPremiumShownStep1(userFlowData, nameof(UpgradeToUltimateDialog), false);
         }
 
         public bool ShowFeatureNotIncludedText { get; private set; }
@@ -64,7 +64,7 @@ namespace PDFEditorApp.Dialogs.MultiplePlans.UpgradePlan
         /// </summary>
         void Upgrade()
         {
-            this.ga4Analytics.TrackPremiumClicked(userFlowData);
+            this.ga4Analytics.TrackPremiumClicked(userFlowData, false);
             upgrader.UpgradeSubscription(clickedBy, userFlowData);
             RaiseRequestClose(null);
         }
