@@ -436,6 +436,29 @@ public partial class ExcelLib {
     bool ret = ExcelLibPINVOKE.IsValidFormulaString(formula);
     return ret;
   }
+
+  // ColorsForSort is plain managed data (as Format): the engine's glue fills it through a GC handle to it.
+  public static ColorsForSort GetCellFontColorsForSort(int line, bool byRows) {
+    ColorsForSort colors = new ColorsForSort();
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(colors);
+    try {
+      ExcelLibPINVOKE.GetCellFontColorsForSort(line, byRows, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+      return colors;
+    } finally {
+      handle.Free();
+    }
+  }
+
+  public static ColorsForSort GetCellColorsForSort(int line, bool byRows, SortColorsOrder order) {
+    ColorsForSort colors = new ColorsForSort();
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(colors);
+    try {
+      ExcelLibPINVOKE.GetCellColorsForSort(line, byRows, (int)order, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+      return colors;
+    } finally {
+      handle.Free();
+    }
+  }
 }
 
 }

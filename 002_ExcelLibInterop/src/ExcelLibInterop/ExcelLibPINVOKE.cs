@@ -464,6 +464,12 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_IsValidAddress", CharSet=CharSet.Unicode)]
   public static extern bool ExcelRange_IsValidAddress(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCellFontColorsForSort")]
+  public static extern void GetCellFontColorsForSort(int jarg1, bool jarg2, IntPtr jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCellColorsForSort")]
+  public static extern void GetCellColorsForSort(int jarg1, bool jarg2, int jarg3, IntPtr jarg4);
 }
 
 }

@@ -27,6 +27,14 @@ namespace ExcelLibInterop
   }
 
   /// <summary>
+  /// Which colours of a line a sort by cell colour lists: the cells' fills.
+  /// </summary>
+  public enum SortColorsOrder
+  {
+    Fill
+  }
+
+  /// <summary>
   /// The colour that a sort level puts first or last: no colour (IsNoColor), a solid Color, or a Gradient.
   /// </summary>
   public class SortCriteria

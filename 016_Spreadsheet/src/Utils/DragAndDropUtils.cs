@@ -7,12 +7,11 @@ namespace Spreadsheet.Utils
     {
         internal static string GetExternalAppId(IDataObject dataObject)
         {
-            // Null when there is no data object, no id format, or a payload that is not a
-            // SheetsAppId.
+            // Null when there is no data object, no id format, or a payload that is not the id's
+            // text (as ExcelDragDropObject holds it).
             if ((dataObject != null) && dataObject.GetDataPresent("Quarefen.Sheets.AppId"))
             {
-                SheetsAppId sheetsAppId = dataObject.GetData("Quarefen.Sheets.AppId") as SheetsAppId;
-                return sheetsAppId?.Id;
+                return dataObject.GetData("Quarefen.Sheets.AppId") as string;
             }
 
             return null;

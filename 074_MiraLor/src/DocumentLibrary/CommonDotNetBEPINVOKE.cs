@@ -3529,6 +3529,33 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PresetPatternVector_getitem")]
   public static extern int PresetPatternVector_getitem(HandleRef jarg1, int jarg2);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SelectableElementsInformationVector_getitem")]
+  public static extern IntPtr SelectableElementsInformationVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SelectableElementsInformationVector_size")]
+  public static extern uint SelectableElementsInformationVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DataLabelsPositionsVector_getitem")]
+  public static extern int DataLabelsPositionsVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DataLabelsPositionsVector_size")]
+  public static extern uint DataLabelsPositionsVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DataLabelsPartsVector_getitem")]
+  public static extern int DataLabelsPartsVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DataLabelsPartsVector_size")]
+  public static extern uint DataLabelsPartsVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TrendlineTypeVector_getitem")]
+  public static extern int TrendlineTypeVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TrendlineTypeVector_size")]
+  public static extern uint TrendlineTypeVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TrendlineTypeVector_Contains")]
+  public static extern bool TrendlineTypeVector_Contains(HandleRef jarg1, int jarg2);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_StringVector_size")]
   public static extern uint StringVector_size(HandleRef jarg1);
 

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// The engine's std::vector of data label parts, as SWIG wraps it: only the members that its callers use.
 /// </summary>
-public class DataLabelsPartsVector : IDisposable {
+public class DataLabelsPartsVector : IDisposable, System.Collections.Generic.IEnumerable<DataLabelParts> {
   private HandleRef swigCPtr;
   protected bool swigCMemOwn;
 
@@ -34,6 +34,38 @@ public class DataLabelsPartsVector : IDisposable {
       }
       GC.SuppressFinalize(this);
     }
+  }
+
+  public int Count {
+    get {
+      return (int)size();
+    }
+  }
+
+  public DataLabelParts this[int index] {
+    get {
+      return getitem(index);
+    }
+  }
+
+  public System.Collections.Generic.IEnumerator<DataLabelParts> GetEnumerator() {
+    for (int i = 0; i < Count; i++) {
+      yield return this[i];
+    }
+  }
+
+  System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+    return GetEnumerator();
+  }
+
+  public uint size() {
+    uint ret = CommonDotNetBEPINVOKE.DataLabelsPartsVector_size(swigCPtr);
+    return ret;
+  }
+
+  private DataLabelParts getitem(int index) {
+    DataLabelParts ret = (DataLabelParts)CommonDotNetBEPINVOKE.DataLabelsPartsVector_getitem(swigCPtr, index);
+    return ret;
   }
 }
 

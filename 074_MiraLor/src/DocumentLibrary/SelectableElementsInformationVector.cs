@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// The engine's std::vector<ChartElementInformation>, as SWIG wraps it: only the members that its callers use.
 /// </summary>
-public class SelectableElementsInformationVector : IDisposable {
+public class SelectableElementsInformationVector : IDisposable, System.Collections.Generic.IEnumerable<ChartElementInformation> {
   private HandleRef swigCPtr;
   protected bool swigCMemOwn;
 
@@ -34,6 +34,38 @@ public class SelectableElementsInformationVector : IDisposable {
       }
       GC.SuppressFinalize(this);
     }
+  }
+
+  public int Count {
+    get {
+      return (int)size();
+    }
+  }
+
+  public ChartElementInformation this[int index] {
+    get {
+      return getitem(index);
+    }
+  }
+
+  public System.Collections.Generic.IEnumerator<ChartElementInformation> GetEnumerator() {
+    for (int i = 0; i < Count; i++) {
+      yield return this[i];
+    }
+  }
+
+  System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+    return GetEnumerator();
+  }
+
+  public uint size() {
+    uint ret = CommonDotNetBEPINVOKE.SelectableElementsInformationVector_size(swigCPtr);
+    return ret;
+  }
+
+  private ChartElementInformation getitem(int index) {
+    ChartElementInformation ret = new ChartElementInformation(CommonDotNetBEPINVOKE.SelectableElementsInformationVector_getitem(swigCPtr, index), false);
+    return ret;
   }
 }
 

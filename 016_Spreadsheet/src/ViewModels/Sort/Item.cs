@@ -68,7 +68,7 @@ namespace Spreadsheet.ViewModels.Sort
             }
 
             // Throws if the source label is null, because other._label is dereferenced.
-            _label = new string(other._label.AsSpan());
+            _label = new string(other._label.ToCharArray());
             _rowNumber = other._rowNumber;
 
             CfIconIdx = other.CfIconIdx;

@@ -101,7 +101,7 @@ namespace MiraLor.Controls
         /// Labels the crossing from the other axis's point of view, using horizontal or vertical
         /// wording.
         /// </summary>
-        public override string CrossesLabel => (AxisOrientationInfo == ChartElementInformation.Orientation.horizontal) ?
+        public override string CrossesLabel => (AxisOrientationInfo == ChartElementInformation.Orientation.Horizontal) ?
                     OfficeStrings.ChartCrossesHorizontalLabel : OfficeStrings.ChartCrossesVerticalLabel;
 
         // Axis Position

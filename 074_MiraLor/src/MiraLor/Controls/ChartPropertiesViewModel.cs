@@ -76,7 +76,7 @@ namespace MiraLor.Controls
                     this.CurrentEditor = new DataLabelsPropertiesViewModel(this, setSelectedElementId);
                     break;
                 case DocumentLibrary.ChartElementId.SelectedChartElement.Axis:
-                    DocumentLibrary.AxisInformation axiInfo = implementer.Editor.getAxisInfo(setSelectedElementId.getIndex());
+                    DocumentLibrary.EditorAxisInfo axiInfo = implementer.Editor.getAxisInfo(setSelectedElementId.getIndex());
                     // Uses the list entry when the index is in range, otherwise the standalone
                     // entry built above; a null result leaves CurrentEditor unset, which makes
                     // IsSupported false.
@@ -495,7 +495,7 @@ namespace MiraLor.Controls
         /// Runs action only when an editor exists; commits only when the change ran and commit is
         /// requested. Returns whether the action ran.
         /// </summary>
-        internal bool changeChart(Action action, bool commit)
+        internal bool changeChart(Action action, bool commit = true)
         {
             bool changed = ChangeShape(() =>
             {

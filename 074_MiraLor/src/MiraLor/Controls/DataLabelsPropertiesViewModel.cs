@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DocumentLibrary;
 using OfficeSuite.Localization.Resources;
-using Drawings;
 
 namespace MiraLor.Controls
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using DocumentLibrary;
 using OfficeSuite.Localization.Resources;
-using Drawings;
 
 namespace MiraLor.Controls
 {
@@ -84,7 +83,7 @@ namespace MiraLor.Controls
         /// </summary>
         public bool IsMinimumBoundNotAuto => !(_model.chartEditor()?.hasAutoLowerBound() ?? true);
 
-        public ICommand ResetMinimumBoundCommand => new DelegateCommand(delegate
+        public ICommand ResetMinimumBoundCommand => new DelegateCommand(delegate ()
         {
             ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
             _model.changeChart(delegate { _model.chartEditor()?.resetAxisLowerBound(); }, true);
@@ -106,7 +105,7 @@ namespace MiraLor.Controls
 
         public bool IsMaximumBoundNotAuto => !(_model.chartEditor()?.hasAutoUpperBound() ?? true);
 
-        public ICommand ResetMaximumBoundCommand => new DelegateCommand(delegate
+        public ICommand ResetMaximumBoundCommand => new DelegateCommand(delegate ()
         {
             ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
             _model.changeChart(delegate { _model.chartEditor()?.resetAxisUpperBound(); }, true);
@@ -143,7 +142,7 @@ namespace MiraLor.Controls
 
         public bool IsMajorUnitNotAuto => !(_model.chartEditor()?.hasAutoMajorUnits() ?? true);
 
-        public ICommand ResetMajorUnitCommand => new DelegateCommand(delegate
+        public ICommand ResetMajorUnitCommand => new DelegateCommand(delegate ()
         {
             ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
             _model.changeChart(delegate { _model.chartEditor()?.resetAxisMajorUnits(); }, true);
@@ -174,7 +173,7 @@ namespace MiraLor.Controls
 
         public bool IsMinorUnitNotAuto => !(_model.chartEditor()?.hasAutoMinorUnits() ?? true);
 
-        public ICommand ResetMinorUnitCommand => new DelegateCommand(delegate
+        public ICommand ResetMinorUnitCommand => new DelegateCommand(delegate ()
         {
             ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
             _model.changeChart(delegate { _model.chartEditor()?.resetAxisMinorUnits(); }, true);
@@ -200,7 +199,7 @@ namespace MiraLor.Controls
 
         public bool IsBaseUnitNotAuto => !(_model.chartEditor()?.hasAutoBaseUnits() ?? true);
 
-        public ICommand ResetBaseUnitCommand => new DelegateCommand(delegate
+        public ICommand ResetBaseUnitCommand => new DelegateCommand(delegate ()
         {
             ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
             _model.changeChart(delegate { _model.chartEditor()?.resetAxisBaseUnit(); }, true);
@@ -300,7 +299,7 @@ namespace MiraLor.Controls
             get
             {
                 // Any orientation other than the enum default selects the horizontal label.
-                if (AxisOrientationInfo != default(AxisOrientation))
+                if (AxisOrientationInfo != default(ChartElementInformation.Orientation))
                     return OfficeStrings.ChartCrossesHorizontalLabel;
                 else
                     return OfficeStrings.ChartCrossesVerticalLabel;

@@ -1,7 +1,6 @@
 using System.Windows;
 using DocumentLibrary;
 using OfficeSuite.Localization.Resources;
-using Drawings;
 
 namespace MiraLor.Controls
 {

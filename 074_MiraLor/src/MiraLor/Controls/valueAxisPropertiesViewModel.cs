@@ -434,7 +434,7 @@ namespace MiraLor.Controls
 					return OfficeStrings.ChartCrossesFloorLabel;
 
 				// Axis orientation only picks the label text; 3D charts always say floor.
-				return AxisOrientationInfo == DocLib.AxisOrientation.maxMin ? OfficeStrings.ChartCrossesHorizontalLabel : OfficeStrings.ChartCrossesVerticalLabel;
+				return AxisOrientationInfo == DocLib.ChartElementInformation.Orientation.Horizontal ? OfficeStrings.ChartCrossesHorizontalLabel : OfficeStrings.ChartCrossesVerticalLabel;
 			}
 		}
 
