@@ -239,7 +239,8 @@ public static class DependencyConfig
             _ = container.RegisterType<ITrialAvailability, WpfTrialAvailability>();
             _ = container.RegisterType<IAppInfo, SideloadingSynchronizerAppInfo>();
             _ = container.RegisterType<ISubscriptionLinker, NullSubscriptionLinker>();
-            _ = container.RegisterType<IPurchaseVerifier, PurchaseVerifier>();
+            // The synchroniser's own verifier (043's); PurchaseVerifier is the abstract base of the editions' verifiers.
+            _ = container.RegisterType<IPurchaseVerifier, Synchronizer.Apps.Common.SynchronizerPurchaseVerifier>();
             // The desktop edition uses the base ApplicationMode. For that reason the
             // IStorePurchaseUpdater cast exists only in the store branch.
             _ = container.RegisterFactory(typeof(ApplicationMode), c => new ApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<ITagManagerSetup>(), c.Resolve<IPurchaseVerifier>(), c.Resolve<IDispatcher>(), c.Resolve<IDateTimeProvider>(), c.Resolve<ISaveConfigurationProvider>()), new ContainerControlledLifetimeManager());
@@ -258,6 +259,11 @@ public static class DependencyConfig
             _ = container.RegisterType<ISaveConfigurationProvider, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<MiraLor.TagManager.Providers.InApps.IInApps, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<IPersonalPromoAdmission, DraraTorTagManagerConfigProvider>();
+            // The install data that the URL builders, the device info and the partner read: the synchroniser's product key
+            // and analytics product (TelreZo's).
+            _ = container.RegisterInstance(QuareFen.Windows.Constants.WindowsRegistryConstants.TelreZoPair);
+            _ = container.RegisterInstance(QuareFen.Constants.Analytics.DefaultAnalyticsConfigurations.TelreZo);
+            _ = container.RegisterType<QuareFen.Configuration.Installer.IInstallDataRegistries, QuareFen.Windows.Registries.DesktopInstallDataRegistries>();
             // The main window's featured in-app and cart links, and the links its URL builder reads (the
             // synchroniser's own from 043's provider).
             _ = container.RegisterType<MiraLor.TagManager.Providers.InApps.IFeaturedInApp, DraraTorTagManagerConfigProvider>();

@@ -22,5 +22,10 @@ namespace QuareFen.Windows.Constants
         /// </summary>
         public static readonly ProductRegistryPair DraraTorPairMicrosoftStore = new("DraraTor", $@"{Software}\QuareFenMicrosoftStore\DraraTor");
         public static readonly ProductRegistryPair DraraTorPairUnpacked = new("DraraTor", $@"{Software}\{QuareFenRegistryKeyNameUnpackaged}\DraraTor");
+
+        /// <summary>
+        /// The synchroniser's (TelreZo's) product key as its unpackaged desktop edition keeps it.
+        /// </summary>
+        public static readonly ProductRegistryPair TelreZoPair = new("TelreZo", $@"{Software}\{QuareFenRegistryKeyNameUnpackaged}\TelreZo");
     }
 }
