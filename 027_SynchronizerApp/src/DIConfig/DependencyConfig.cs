@@ -259,6 +259,9 @@ public static class DependencyConfig
             _ = container.RegisterType<ISaveConfigurationProvider, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<MiraLor.TagManager.Providers.InApps.IInApps, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<IPersonalPromoAdmission, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.PurchaseNotification.IAbandonedPurchaseConfigProvider, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.IWebCartWaitingConfig, DraraTorTagManagerConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.FallbackPromo.IFallbackOfferConfigProvider, DraraTorTagManagerConfigProvider>();
             // The install data that the URL builders, the device info and the partner read: the synchroniser's product key
             // and analytics product (TelreZo's).
             _ = container.RegisterInstance(QuareFen.Windows.Constants.WindowsRegistryConstants.TelreZoPair);
@@ -275,7 +278,21 @@ public static class DependencyConfig
         // classes that 104 registers for the other programs, on the synchroniser's own settings file (App's) and the
         // suite's shared one (AppData's).
         _ = container.RegisterType<IHelpCenterUrlBuilder, SynchronizerApp.Web.SynchronizerUrlBuilder>();
-        _ = container.RegisterSingleton<MiraLor.DialogServices.IDialogsService, MiraLor.DialogServices.CommonDialogService>();
+        // One dialog service answers the suite's dialogs, message boxes and key activation (as 104's registrations share it).
+        _ = container.RegisterSingleton<MiraLor.DialogServices.CommonDialogService>();
+        _ = container.RegisterType<MiraLor.DialogServices.IDialogsService, MiraLor.DialogServices.CommonDialogService>();
+        _ = container.RegisterType<MiraLor.DialogServices.IMessageBoxDialogService, MiraLor.DialogServices.CommonDialogService>();
+        _ = container.RegisterType<MiraLor.DialogServices.IActivateKeyDialogService, MiraLor.DialogServices.CommonDialogService>();
+        // What the payment and sharing dialogs take.
+        _ = container.RegisterFactory<QuareFen.BrivoVia.IUserProvider>(static c => c.Resolve<QuareFen.BrivoVia.IBrivoViaService>());
+        _ = container.RegisterType<MiraLor.Controls.Dialogs.FallbackPromo.IFallbackPromoAvailability, MiraLor.Controls.Dialogs.FallbackPromo.FallbackPromoAvailability>();
+        _ = container.RegisterType<QuareFen.Wpf.Windows.IWindowFlashingService, QuareFen.Wpf.Windows.WindowFlashingService>();
+        _ = container.RegisterType<QuareFen.Windows.IDataShareService, QuareFen.Windows.DataShareService>();
+        _ = container.RegisterType<QuareFen.Core.Contracts.Interfaces.IOwnerWindowHandle, QuareFen.Wpf.ActiveWindowHandle>();
+        // The suite's registry keys: ProductRegistries is the same QuarefenRegistries.
+        _ = container.RegisterSingleton<MiraLor.Utils.QuarefenRegistries>();
+        _ = container.RegisterType<QuareFen.Core.Contracts.Interfaces.IQuarefenRegistries, MiraLor.Utils.QuarefenRegistries>();
+        _ = container.RegisterType<QuareFen.Windows.Registries.ProductRegistries, MiraLor.Utils.QuarefenRegistries>();
         _ = container.RegisterType<MiraLor.Utils.IUriOpener, MiraLor.Utils.UriOpener>();
         _ = container.RegisterType<MiraLor.WebServices.ICheckoutService, MiraLor.WebServices.CheckoutService>();
         _ = container.RegisterType<ITrialAvailabilityCache, WpfTrialAvailabilitySettings>();
