@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Windows;
-using static MiraLor.Controls.SideBars.ThemesSideBar;
+using MiraLor.Controls.SideBars.ThemesSideBar;
 
 namespace MiraLor
 {

@@ -58,27 +58,13 @@ namespace MiraLor
 
     /// <summary>
     /// A saved colour set in the binary form that the settings stored before their JSON form (ThemeColorSetSettings2);
-    /// the settings migrations read it.
+    /// the settings migrations read it. The fields are those of ThemeColorSet.cs's class of this name (left out), which
+    /// the binary form names.
     /// </summary>
     [Serializable]
     public class ThemeColorSetSettings
     {
-        public string ThemeSetName { get; set; }
-        public int[] Colors { get; set; }
-    }
-
-    /// <summary>
-    /// A saved font set in the binary form that the settings stored before their JSON form (ThemeFontSetSettings2);
-    /// the settings migrations read it.
-    /// </summary>
-    [Serializable]
-    public class ThemeFontSetSettings
-    {
-        public string Name { get; set; }
-        public Controls.SideBars.ThemesSideBar.FontScript LatinScript { get; set; }
-        public Controls.SideBars.ThemesSideBar.FontScript ComplexScript { get; set; }
-        public Controls.SideBars.ThemesSideBar.FontScript EastAsianScript { get; set; }
-        public string MajorFont { get; set; }
-        public string MinorFont { get; set; }
+        public string ThemeSetName;
+        public int[] Colors;
     }
 }
