@@ -1,5 +1,6 @@
 using System;
 using OfficeSuite.Calendar.Core;
+using OfficeSuite.Contacts.Common;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Core.Credentials;
 using OfficeSuite.Contacts.Storage;
@@ -40,6 +41,7 @@ public static partial class RegistrationExtensions
     public static IApplicationScope AddOrganizerShellApplicationServices(this IApplicationScope scope)
     {
         IServiceCollection services = scope.Services;
+        scope.AddContactsCoreApplicationServices();
 
         services.AddSingleton<OrganizerApplication>();
         services.AddTransient<IApplication>(provider => provider.GetService<OrganizerApplication>());
@@ -62,17 +64,15 @@ public static partial class RegistrationExtensions
         });
         services.AddSingleton<Func<Account, IAccountCredentials>>(provider => account => provider.GetService<IAccountCredentials>(DependencyOverride.With(account)));
         services.AddSingleton<Func<Account, ICalendarAccountCredentials>>(provider => account => provider.GetService<CalendarAccountCredentials>(DependencyOverride.With(account)));
-        services.AddSingleton<Func<Account, IContactsAccountCredentials>>(provider => account => provider.GetService<ContactsAccountCredentials>(DependencyOverride.With(account)));
 
         return scope;
     }
 
     /// <summary>
     /// The organizer account's scope: the account, its settings store, the parts' organizer-account services and one
-    /// scope a kind, made when the organizer account loads the kinds that its settings name. The calendar and contacts
-    /// kinds' scopes (ConfigureCalendarAccountScope, ConfigureContactsAccountScope, with 003's
-    /// AddCalendarCoreOrganizerAccountServices) wait for their registrations, 003's and 076's RegistrationExtensions.cs,
-    /// which are out.
+    /// scope a kind, made when the organizer account loads the kinds that its settings name. The calendar kind's scope
+    /// (ConfigureCalendarAccountScope, with 003's AddCalendarCoreOrganizerAccountServices) waits for its registration,
+    /// 003's RegistrationExtensions.cs, which is out.
     /// </summary>
     private static IServiceScope<IOrganizerAccount> AddShellOrganizerAccountServices(this IServiceScope<IOrganizerAccount> organizerScope, Account appAccount)
     {
@@ -100,6 +100,7 @@ public static partial class RegistrationExtensions
 
         services.RegisterAccountServices(appAccount, organizerScope);
         services.AddAccountRegistrations<IMailAccount>(ConfigureMailAccountScope);
+        services.AddAccountRegistrations<IContactsAccount>(ConfigureContactsAccountScope);
 
         return organizerScope;
     }
@@ -117,5 +118,18 @@ public static partial class RegistrationExtensions
             mappings.RegisterPop3CommandHandlerMappings();
         mailScope.Services.AddSingleton(mappings.BuildProvider());
         mailScope.Services.AddSingleton<IMailAccount>(sp => sp.CreateMailAccount(sp.GetService<Account>()));
+    }
+
+    private static void ConfigureContactsAccountScope(IServiceScope<IContactsAccount> contactsScope)
+    {
+        var context = new ContactsAccountScopeRegistrationContext(
+            contactsScope.ParentProvider.GetService<IAccountSettingsService>().GetValue<ContactsAccountType>(ContactsAccountSettingsDefinitions.ContactsAccountType));
+        contactsScope.AddContactsCoreAccountServices(context).AddContactsCredentialComponents(context);
+
+        var mappings = new CommandHandlerMapRegistrator();
+        if (context.ContactsAccountType == ContactsAccountType.CardDav)
+            mappings.RegisterCardDavCommandHandlerMappings();
+        contactsScope.Services.AddSingleton(mappings.BuildProvider());
+        contactsScope.Services.AddSingleton<IContactsAccount>(sp => sp.CreateContactsAccount(sp.GetService<Account>()));
     }
 }

@@ -10,6 +10,11 @@ using OfficeSuite.Contacts.Core.Services;
 using OfficeSuite.Contacts.Core.Sync.Protocols.CardDav;
 using OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.CommandHandlers;
 using OfficeSuite.Contacts.Core.Sync.Commands;
+using OfficeSuite.Contacts.Core.Sync;
+using OfficeSuite.Contacts.Core.Sync.Dispatching;
+using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching;
+using OfficeSuite.Contacts.Core.Sync.Services.ClientToServer;
+using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Organizer.Core.Sync.Data;
 using OfficeSuite.Organizer.Data.Functions;
@@ -48,7 +53,7 @@ public static partial class RegistrationExtensions
 				"Exchange",
 				DependencyOverride.With(appAccount));
 		}
-		if (accTypeSetting == ContactsAccountType.Office365)
+		if (accTypeSetting == ContactsAccountType.Graph)
 		{
 			return accountServices.GetService<IContactsAccount>(
 				"Graph",
@@ -95,6 +100,33 @@ public static partial class RegistrationExtensions
 		return services;
 	}
 
+	/// <summary>
+	/// The account's spooler, synchronizator and poller, and the commands executor and client data service on them:
+	/// a local account runs no commands and polls nothing.
+	/// </summary>
+	private static IServiceCollection AddSynchronizationServices(
+		this IServiceCollection services,
+		ContactsAccountScopeRegistrationContext context)
+	{
+		services.AddSingleton<IContactsCommandsExecutor, ContactsCommandExecutor>();
+		services.AddSingleton<IContactsEmailService, ContactsEmailService>();
+		if (context.ContactsAccountType == ContactsAccountType.Local)
+		{
+			services.AddSingleton<IContactsSpooler, LocalContactsSpooler>();
+			services.AddSingleton<ISynchronizator, LocalContactsSynchronizator>();
+			services.AddSingleton<IPollingService, NullPollingService>();
+			services.AddSingleton<IClientContactsDataService, LocalClientContactsDataService>();
+		}
+		else
+		{
+			services.AddSingleton<ISynchronizator, ContactsSynchronizator>();
+			services.AddSingleton<IPollingService, PollingService>();
+			services.AddSingleton<IClientContactsDataService, ClientContactsDataService>();
+		}
+
+		return services;
+	}
+
 	private static IServiceCollection AddDataServices(
 		this IServiceCollection services,
 		ContactsAccountScopeRegistrationContext context)
@@ -104,7 +136,7 @@ public static partial class RegistrationExtensions
 		services.AddSingleton<IGroupsDataService, GroupsDataService>();
 		services.AddSingleton<IEmailContactService, EmailContactService>();
 		services.AddSingleton<IContactsFolderDataService, ContactsFolderDataService>();
-		services.AddSingleton<ISearchService, SearchService>();
+		services.AddSingleton<ISearchService, Services.SearchService>();
 
 		return services;
 	}
@@ -161,7 +193,7 @@ public static partial class RegistrationExtensions
 		{
 			services.AddSingleton<IContactsIndexer, ContactsIndexer>();
 		}
-		else if (context.ContactsAccountType == ContactsAccountType.Office365)
+		else if (context.ContactsAccountType == ContactsAccountType.Graph)
 		{
 			services.AddSingleton<IContactsIndexer, ContactsIndexer>();
 		}
@@ -169,7 +201,7 @@ public static partial class RegistrationExtensions
 		{
 			services.AddSingleton<IContactsIndexer, ContactsIndexer>();
 		}
-		else if (context.ContactsAccountType == ContactsAccountType.DeviceLocal)
+		else if (context.ContactsAccountType == ContactsAccountType.None)
 		{
 			services.AddSingleton<IContactsIndexer, NullContactsIndexer>();
 		}
@@ -211,7 +243,7 @@ public static partial class RegistrationExtensions
 		{
 			services.AddSingleton<IContactsFolderStructure, ContactsFolderStructure>();
 		}
-		else if (context.ContactsAccountType == ContactsAccountType.Office365)
+		else if (context.ContactsAccountType == ContactsAccountType.Graph)
 		{
 			services.AddSingleton<IContactsFolderStructure, ContactsFolderStructure>();
 		}
@@ -247,7 +279,7 @@ public static partial class RegistrationExtensions
 			if (!String.IsNullOrEmpty(sp.GetService<IAccountSettingsService>()
 				    .GetValue<String>(AccountSettingsDefinitions.AccessToken)))
 			{
-				builder.WithOAuthAuthentication();
+				builder.WithOAuthAuthentication(sp.GetService<IAccountSettingsService>().GetValue<String>(AccountSettingsDefinitions.AccessToken));
 			}
 			else
 			{

@@ -8,7 +8,6 @@ using OfficeSuite.Contacts.Core.Sync.Commands;
 using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching;
 using OfficeSuite.Contacts.Storage.Persistence;
 using GalreRex.Dav.Domain.Enums;
-using OfficeSuite.Organizer.Core.Commands;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Storage.Enums;
@@ -37,7 +36,7 @@ internal class ContactsCommandExecutor : IContactsCommandsExecutor
         {
             // The folder id is not passed on: a client-to-server sync command always covers the
             // whole account.
-            await spooler.ExecuteCommandAsync(new SyncClientToServerCommand(), ExecutionPriority.Normal, cancellationToken);
+            await spooler.ExecuteCommandAsync(new SyncClientToServerCommand(), ExecutionPriority.Foreground, cancellationToken);
         }
         catch (OperationCanceledException)
         {
@@ -49,7 +48,7 @@ internal class ContactsCommandExecutor : IContactsCommandsExecutor
     {
         try
         {
-            await spooler.ExecuteCommandAsync(new SyncFolderServerToClientCommand(folderId), ExecutionPriority.Normal, cancellationToken);
+            await spooler.ExecuteCommandAsync(new SyncFolderServerToClientCommand(folderId), ExecutionPriority.Foreground, cancellationToken);
         }
         catch (OperationCanceledException)
         {
@@ -130,14 +129,14 @@ internal class ContactsCommandExecutor : IContactsCommandsExecutor
             await SyncFolderTreeAsync(executionPriority, false, cancellationToken);
 
             // Sync all subscribed address book folders
-            var subscribedFolders = dbContext.Folders.FindByResourceTypeAndSyncStatus(ResourceTypes.AddressBook, SyncStatus.Subscribed).Select(f => f.Id).ToList();
+            var subscribedFolders = dbContext.Folders.FindByResourceTypeAndSyncStatus(ResourceTypes.AddressBook, SyncStatus.Synced).Select(f => f.Id).ToList();
             var tasks = new List<Task>();
 
             foreach (var id in subscribedFolders)
             {
                 // Each folder sync runs at Normal priority, not the priority passed in, and all
                 // are queued before any is awaited.
-                tasks.Add(ExecuteSyncFolderServerToClientAsync(id, ExecutionPriority.Normal, cancellationToken));
+                tasks.Add(ExecuteSyncFolderServerToClientAsync(id, ExecutionPriority.Foreground, cancellationToken));
             }
 
             // With no subscribed folders this completes at once; a cancellation in any folder task

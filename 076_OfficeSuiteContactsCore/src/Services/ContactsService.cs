@@ -1,7 +1,6 @@
 using OfficeSuite.Contacts.Core.Adapters;
 using OfficeSuite.Contacts.Core.DataProviders;
 using OfficeSuite.Contacts.Core.Interfaces;
-using OfficeSuite.Contacts.Core.ServiceInterfaces;
 using OfficeSuite.Contacts.Core.Sync.Services.ClientToServer;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Storage.Persistence;
@@ -88,10 +87,10 @@ internal class ContactsService : IContactsService
         Folder destinationFolder,
         bool generateNewUid = true)
     {
-        // Copies always use GenerateNewUids, so a copy into its own folder gets a fresh identifier
+        // Copies always use AllowDuplicates, so a copy into its own folder gets a fresh identifier
         // instead of colliding. Synchronization always runs afterwards, and no progress is
         // reported.
-        ImportContacts(contacts, destinationFolder.Id, ImportOptions.GenerateNewUids, null, true);
+        ImportContacts(contacts, destinationFolder.Id, ImportOptions.AllowDuplicates, null, true);
     }
 
     /// <summary>
@@ -241,10 +240,10 @@ internal class ContactsService : IContactsService
             }
             else
             {
-                // GenerateNewUids replaces the identifier only when it clashes with a contact
+                // AllowDuplicates replaces the identifier only when it clashes with a contact
                 // already in the destination folder. Otherwise, and in every other mode, the
                 // source identifier is kept.
-                if (importOptions != ImportOptions.GenerateNewUids
+                if (importOptions != ImportOptions.AllowDuplicates
                     || !originalContacts.Any(c => c.FolderId == destinationFolderId && c.ComponentIdentifier == copiedContact.ComponentIdentifier))
                 {
                     componentId = copiedContact.ComponentIdentifier;
@@ -279,10 +278,10 @@ internal class ContactsService : IContactsService
         List<Contact> newContacts = [];
         List<Contact> existingContacts = [];
 
-        // GenerateNewUids inserts everything. None skips contacts whose identifier already exists
-        // in the folder. ReplaceExisting turns those matches into updates. Any other option leaves
+        // AllowDuplicates inserts everything. None skips contacts whose identifier already exists
+        // in the folder. ReplaceDuplicates turns those matches into updates. Any other option leaves
         // both lists empty, so nothing is imported.
-        if (importOptions == ImportOptions.GenerateNewUids)
+        if (importOptions == ImportOptions.AllowDuplicates)
         {
             newContacts = modifiedContacts.ToList();
         }
@@ -290,7 +289,7 @@ internal class ContactsService : IContactsService
         {
             newContacts = modifiedContacts.Where(c => !originalContacts.Any(copy => copy.ComponentIdentifier == c.ComponentIdentifier && copy.FolderId == c.FolderId)).ToList();
         }
-        else if (importOptions == ImportOptions.ReplaceExisting)
+        else if (importOptions == ImportOptions.ReplaceDuplicates)
         {
             existingContacts = modifiedContacts.Where(c => originalContacts.Any(copy => copy.ComponentIdentifier == c.ComponentIdentifier && copy.FolderId == c.FolderId)).ToList();
             newContacts = modifiedContacts.Where(c => !existingContacts.Contains(c)).ToList();
@@ -311,10 +310,10 @@ internal class ContactsService : IContactsService
                                IProgressReportObserver? progressReportObserver,
                                bool runSynchronization = true)
     {
-        // Contacts without an identifier are all kept. Among those with one, DistinctBy keeps only
+        // Contacts without an identifier are all kept. Among those with one, the grouping keeps only
         // the first contact for each identifier, so later duplicates in the input are dropped.
         List<Contact> withoutId = contacts.Where(x => string.IsNullOrEmpty(x.ComponentIdentifier)).ToList();
-        List<Contact> withId = contacts.Except(withoutId).DistinctBy(x => x.ComponentIdentifier).ToList();
+        List<Contact> withId = contacts.Except(withoutId).GroupBy(x => x.ComponentIdentifier).Select(g => g.First()).ToList();
         IEnumerable<Contact> contactsToImport = withoutId.Union(withId);
         List<string> componentIds = withId.Select(x => x.ComponentIdentifier).ToList();
         // Only contacts that have an identifier can match, and only stored contacts in the
@@ -323,7 +322,7 @@ internal class ContactsService : IContactsService
         ComponentIdsForImportResult componentIdsForImportResult = GetComponentIdsForImportInternal(existingContacts, contactsToImport.ToList(), destinationFolderId, importOptions);
         IReadOnlyList<Contact> newContacts = componentIdsForImportResult.NewContacts;
         IReadOnlyList<Contact> existingCs = componentIdsForImportResult.ExistingContacts;
-        // Only ReplaceExisting fills ExistingContacts, so in the other modes no removed flag is
+        // Only ReplaceDuplicates fills ExistingContacts, so in the other modes no removed flag is
         // cleared.
         List<Contact> contactsToClearRemovedFlag = existingContacts
             .Where(c => existingCs.Any(e => e.ComponentIdentifier == c.ComponentIdentifier && e.FolderId == c.FolderId)).ToList();
@@ -478,7 +477,7 @@ internal class ContactsService : IContactsService
     {
         // The sync task is handed to Forget with the logger rather than awaited, so callers return
         // before client-to-server synchronization finishes.
-        commandsExecutor.SyncClientToServerAsync(ExecutionPriority.High, CancellationToken.None).Forget(logger);
+        commandsExecutor.SyncClientToServerAsync(ExecutionPriority.Immediate, CancellationToken.None).Forget(logger);
     }
 
     public HashSet<string> GetComponentIds(ulong folderId)

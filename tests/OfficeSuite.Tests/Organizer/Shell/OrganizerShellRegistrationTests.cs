@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using OfficeSuite.Contacts.Common;
+using OfficeSuite.Contacts.Core;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
@@ -48,11 +50,14 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// <summary>
         /// The application with the account added, its settings naming the IMAP server of the given dovecot, if any.
         /// </summary>
-        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null)
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null, AccountType kinds = AccountType.Mail)
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
             scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+            // The contacts indexer's word extractor, as 005's presentation registration (out) gives it; no indexer process runs here.
+            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
+                ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             scope.AddOrganizerShellApplicationServices();
 
             // The stores as the program's start leaves them, the account's settings as the account wizard writes them.
@@ -60,11 +65,13 @@ namespace OfficeSuite.Tests.Organizer.Shell
             System.IO.Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            Assert.All(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
             using (var store = new AccountSettingsDbContext(new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
                 DataConnectionOptions.Blocking, fixture.Logger))
             {
                 var settings = new AccountSettingsService(fixture.Logger, store);
-                settings.SetValue(AccountSettingsDefinitions.AccountType, AccountType.Mail);
+                settings.SetValue(AccountSettingsDefinitions.AccountType, kinds);
+                settings.SetValue(ContactsAccountSettingsDefinitions.ContactsAccountType, ContactsAccountType.Local);
                 settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Imap);
                 settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
                 if (mail != null)
@@ -98,6 +105,33 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.IsType<ImapMailAccount>(application.GetMailAccount(account));
             Assert.Equal("ann@example.org", application.GetMailAddress(account));
             Assert.Equal(account.Guid, provider.GetService<IApplicationSettingsService>().GetValue(ApplicationSettingsDefinitions.DefaultAccountGuid));
+        }
+
+        /// <summary>
+        /// An account whose settings name contacts beside mail gets its contacts account in its scope (the local kind that
+        /// its settings name): its local folder is made, and a contact created through it
+        /// lands in the account's store with a new identifier.
+        /// </summary>
+        [Fact]
+        public void An_account_with_contacts_gets_its_local_contacts_account_which_stores_a_created_contact()
+        {
+            var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts);
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            Assert.IsType<LocalContactsAccount>(contacts);
+            var folder = mainThread.Factory.StartNew(() =>
+            {
+                contacts.EnsureLocalFolders();
+                return Assert.Single(contacts.Folders.GetSubFolders(contacts.Folders.GetRootFolder().Id));
+            }).Result;
+            Assert.Equal("Contacts", folder.Name);
+
+            var contact = new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = folder.Id, FirstName = "Bob", LastName = "Smith" };
+            Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.CreateContact(contact)).Result);
+
+            var stored = Assert.Single(contacts.Contacts.GetByFolderId(folder.Id));
+            Assert.Equal("Bob", stored.FirstName);
+            Assert.False(string.IsNullOrEmpty(stored.ComponentIdentifier));
         }
 
         /// <summary>

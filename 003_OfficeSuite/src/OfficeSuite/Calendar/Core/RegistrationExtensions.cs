@@ -3,7 +3,6 @@ namespace OfficeSuite.Calendar.Core;
 using System.Reactive.Subjects;
 using Calendar.Common;
 using Calendar.Common.Enums;
-using Calendar.Core.Contracts;
 using Calendar.Core.Functions;
 using Calendar.Core.Interfaces;
 using Calendar.Core.Local;
@@ -20,18 +19,15 @@ using Calendar.Core.Sync.Protocols.CalDav.CommandHandlers;
 using Calendar.Core.Sync.Protocols.CalDav.Services;
 using Calendar.Core.Sync.Protocols.CalDav.Services.Events;
 using Calendar.Core.Sync.Protocols.CalDav.Services.Events.Internal;
-using Calendar.Core.Sync.Protocols.CalDav.Services.Folders;
 using Calendar.RecurrenceCalculations;
 using OfficeSuite.Calendar.Storage.Events;
 using OfficeSuite.DependencyInjection;
 using Organizer.Core;
 using Organizer.Core.Extensions;
-using Organizer.Core.Interfaces.Sync.Adapters;
 using Organizer.Core.ServiceInterfaces;
 using Organizer.Core.Sync.CommandHandlers;
 using Organizer.Core.Sync.Commands;
 using Organizer.Core.Sync.Data;
-using Organizer.Core.Sync.Strategies;
 using Organizer.Data.Functions;
 
 using Calendar.Core.Adapters.ToReccurrenceCalculations;
@@ -44,17 +40,10 @@ using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Storage;
 using OfficeSuite.Protocols.Http.Contracts;
 
-using Exceptions;
 using OfficeSuite.Calendar.Core.DataProviders;
 using OfficeSuite.Calendar.Core.Extensions;
-using OfficeSuite.Core.Outlook;
-using OfficeSuite.Organizer.Core.Sync.Strategies;
-using OfficeSuite.Organizer.Data.Extensions;
-using Organizer.Core.Sync.Parallel;
-using Organizer.Core.Sync.Protocols.Abstractions;
-using Organizer.Core.Sync.Protocols.Abstractions.Clients;
 
-using RecurrencePattern = Calendar.RecurrenceCalculations.RecurrencePattern;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
 public static partial class RegistrationExtensions
 {
     private static IServiceCollection AddEventArguments(this IServiceCollection services,

@@ -26,7 +26,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.ClientToServer
         protected override void PrepareContactInsert(Contact contact)
         {
             // A new contact is marked pending, so it is included in GetUnsynchronizedContacts.
-            contact.UpdateIncrementally(SyncFlag.SynchronizationPending);
+            contact.UpdateIncrementally(SyncFlag.New);
 
             contact.DisplayName = contact.GenerateDisplayName();
         }
@@ -53,7 +53,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.ClientToServer
 
         protected override void PrepareContactUpdate(Contact originalContact)
         {
-            originalContact.UpdateIncrementally(SyncFlag.Changed);
+            originalContact.UpdateIncrementally(SyncFlag.Updated);
         }
 
         /// <summary>
@@ -64,13 +64,13 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.ClientToServer
         {
             var newFolderIds = new List<ulong>();
 
-            var contacts = DbContext.Contacts.FindContactsBySyncFlag(SyncFlag.SynchronizationPending | SyncFlag.Changed | SyncFlag.Removed);
+            var contacts = DbContext.Contacts.FindContactsBySyncFlag(SyncFlag.New | SyncFlag.Updated | SyncFlag.Removed);
 
             // The folder lookup is skipped when there are no candidate contacts.
             if (contacts.Count > 0)
             {
                 var folderIds = contacts.Select(e => e.FolderId).Distinct().ToArray();
-                newFolderIds = DbContext.Folders.FindByFolderFlags(folderIds, FolderFlags.ShouldBeAddedToServer).Select(f => f.Id).ToList();
+                newFolderIds = DbContext.Folders.FindByFolderFlags(folderIds, FolderFlags.FolderForCreate).Select(f => f.Id).ToList();
             }
             
             contacts = contacts.Where(e => !newFolderIds.Contains(e.FolderId)).ToList();

@@ -2,7 +2,6 @@ using OfficeSuite.Contacts.Core.DataProviders;
 using OfficeSuite.Contacts.Core.EventArguments;
 using OfficeSuite.Contacts.Core.Sync.Services.Data;
 using OfficeSuite.Contacts.Storage.Entities;
-using OfficeSuite.Contacts.Storage.Extensions.EF;
 using OfficeSuite.Contacts.Storage.Persistence;
 using OfficeSuite.Framework;
 
@@ -53,6 +52,6 @@ internal class LocalClientContactsDataService : ContactsDataService, IClientCont
     public override bool Update(Contact updatedContact, out Contact result)
     {
         // The predicate accepts every candidate, so an update is never refused by this override.
-        return Update(updatedContact, _ => true, out result);
+        return Update(updatedContact, _ => true, out result, false);
     }
 }

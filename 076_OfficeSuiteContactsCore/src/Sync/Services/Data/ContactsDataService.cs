@@ -83,7 +83,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.Data
             // the stored row.
             ContactsObserver.OnNext(new ContactEventArgs
             {
-                Type = DatasetArgsType.NonSynchronizableAdd,
+                Type = DatasetArgsType.Created,
                 Contact = contact
             });
 
@@ -154,7 +154,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.Data
             {
                 ContactsObserver.OnNext(new ContactEventArgs
                 {
-                    Type = DatasetArgsType.NonSynchronizableEdit,
+                    Type = DatasetArgsType.Updated,
                     Contact = originalContact,
                     OriginalContact = originalContactClone
                 });
@@ -182,7 +182,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.Data
             {
                 ContactsObserver.OnNext(new ContactEventArgs
                 {
-                    Type = DatasetArgsType.NonSynchronizableDelete,
+                    Type = DatasetArgsType.Deleted,
                     Contact = contact
                 });
             }
@@ -208,7 +208,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.Data
 
             ContactsObserver.OnNext(new ContactEventArgs
             {
-                Type = DatasetArgsType.NonSynchronizableDelete,
+                Type = DatasetArgsType.Deleted,
                 Contact = contact
             });
             return true;
@@ -240,7 +240,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.Data
             {
                 ContactsObserver.OnNext(new ContactEventArgs
                 {
-                    Type = DatasetArgsType.NonSynchronizableDelete,
+                    Type = DatasetArgsType.Deleted,
                     Contact = contact
                 });
             }

@@ -1,12 +1,12 @@
-using GalreRex.Framework;
-using GalreRex.Organizer.Core.ServiceInterfaces;
-using GalreRex.Organizer.Rpc.Indexing;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Rpc.Indexing;
 using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GalreRex.Organizer.Wpf.Services
+namespace OfficeSuite.Organizer.Wpf.Services
 {
     /// <summary>
     /// One indexing proxy is shared by all callers, and a one-slot semaphore runs requests one at a
