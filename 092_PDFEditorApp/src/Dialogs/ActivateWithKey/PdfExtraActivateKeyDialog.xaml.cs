@@ -1,10 +1,5 @@
 using MiraLor.Controls.Dialogs;
 using MiraLor.DialogServices;
-using MiraLor.DialogServices.DependencyInjection;
-using MiraLor.DI;
-using PDFCommon.ServiceLocation;
-using PDFEditorApp.Controls.PdfExtraSecurity;
-using QuareFen.ApplicationsCommon;
 
 namespace PDFEditorApp.Dialogs.ActivateWithKey
 {

@@ -1,3 +1,4 @@
+using System;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 
