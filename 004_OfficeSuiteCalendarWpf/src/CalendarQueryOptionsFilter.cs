@@ -21,9 +21,9 @@ internal class CalendarQueryOptionsFilter : BaseQueryOptionsFilter<AppointmentLi
     }
     protected override bool IsNotDeletedFilter(AppointmentLight entity)
     {
-        // An item with the NeedsDelete flag counts as deleted, whatever other sync flags it
+        // An item with the Deleted flag counts as deleted, whatever other sync flags it
         // carries.
-        return !entity.SyncFlag.HasFlag(SyncFlag.NeedsDelete);
+        return !entity.SyncFlag.HasFlag(SyncFlag.Deleted);
     }
     /// <summary>
     /// Always passes, so the unread and flagged filters never exclude an appointment.

@@ -1,4 +1,5 @@
 using System.Linq;
+using OfficeSuite.Contacts.Core.Enums;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Wpf.Core;
@@ -57,16 +58,16 @@ namespace OfficeSuite.Contacts.Wpf
     internal class ContactsQueryOptionsFilter : BaseContactsQueryOptionsFilter<ContactMinData>
     {
         public ContactsQueryOptionsFilter()
-            : base((int)ListItemIdType.Contacts)
+            : base((int)ContactListItemIdType.Contact)
         {
         }
 
         /// <summary>
-        /// A contact whose SyncFlag includes Remove counts as deleted and is filtered out.
+        /// A contact whose SyncFlag includes Removed counts as deleted and is filtered out.
         /// </summary>
         protected override bool IsNotDeletedFilter(ContactMinData entity)
         {
-            return !entity.SyncFlag.HasFlag(SyncFlag.Remove);
+            return !entity.SyncFlag.HasFlag(SyncFlag.Removed);
         }
     }
 
@@ -76,7 +77,7 @@ namespace OfficeSuite.Contacts.Wpf
     internal class GroupsQueryOptionsFilter : BaseContactsQueryOptionsFilter<GroupMinData>
     {
         public GroupsQueryOptionsFilter()
-            : base((int)ListItemIdType.ContactGroups)
+            : base((int)ContactListItemIdType.Group)
         {
         }
     }
