@@ -3448,6 +3448,18 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SerieFormula")]
   public static extern void delete_SerieFormula(HandleRef jarg1);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_SerieFormula")]
+  public static extern IntPtr new_SerieFormula();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SerieFormula_getValue", CharSet=CharSet.Unicode)]
+  public static extern string SerieFormula_getValue(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SerieFormula_makeLiteral", CharSet=CharSet.Unicode)]
+  public static extern IntPtr SerieFormula_makeLiteral(string jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SerieFormula_makeFormula", CharSet=CharSet.Unicode)]
+  public static extern IntPtr SerieFormula_makeFormula(string jarg1);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SerieFormulaGroup")]
   public static extern void delete_SerieFormulaGroup(HandleRef jarg1);
 
@@ -3516,6 +3528,33 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PresetPatternVector_getitem")]
   public static extern int PresetPatternVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SelectableElementsInformationVector_getitem")]
+  public static extern IntPtr SelectableElementsInformationVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SelectableElementsInformationVector_size")]
+  public static extern uint SelectableElementsInformationVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DataLabelsPositionsVector_getitem")]
+  public static extern int DataLabelsPositionsVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DataLabelsPositionsVector_size")]
+  public static extern uint DataLabelsPositionsVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DataLabelsPartsVector_getitem")]
+  public static extern int DataLabelsPartsVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DataLabelsPartsVector_size")]
+  public static extern uint DataLabelsPartsVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TrendlineTypeVector_getitem")]
+  public static extern int TrendlineTypeVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TrendlineTypeVector_size")]
+  public static extern uint TrendlineTypeVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TrendlineTypeVector_Contains")]
+  public static extern bool TrendlineTypeVector_Contains(HandleRef jarg1, int jarg2);
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_StringVector_size")]
   public static extern uint StringVector_size(HandleRef jarg1);
