@@ -1,5 +1,6 @@
 using OfficeSuite.Contacts.Wpf.Controls.TreeView;
 using OfficeSuite.Contacts.Wpf.Core;
+using OfficeSuite.Contacts.Wpf.Enums;
 using OfficeSuite.Contacts.Wpf.ViewModels.MainLayout;
 using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Organizer.Common.Interfaces;

@@ -1,7 +1,6 @@
 using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Models;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
-using OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels;
 
 namespace OfficeSuite.Organizer.Wpf.ViewModels
 {
@@ -11,7 +10,7 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
     /// </summary>
     public class AppointmentSelectionViewModel
     {
-        public AppointmentSelectionViewModel(IEnumerable<EventNotificationData> events, AppointmentSelectionInfo selectionInfo)
+        public AppointmentSelectionViewModel(IEnumerable<EventNotificationData> events, OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels.AppointmentSelectionInfo selectionInfo)
         {
             Events = events?.ToList() ?? new List<EventNotificationData>();
             SelectionInfo = selectionInfo;
@@ -19,7 +18,7 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
 
         public IReadOnlyList<EventNotificationData> Events { get; }
 
-        public AppointmentSelectionInfo SelectionInfo { get; }
+        public OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels.AppointmentSelectionInfo SelectionInfo { get; }
 
         public EditEventNotification EditSelectedEventsNotification =>
             Events.GetEditEventNotification(RecurrencePreference.Choose);
