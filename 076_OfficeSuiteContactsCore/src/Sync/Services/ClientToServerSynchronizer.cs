@@ -3,6 +3,7 @@ using OfficeSuite.Contacts.Core.Sync.Services.ClientToServer;
 using OfficeSuite.Contacts.Core.Sync.Services.Folders;
 using OfficeSuite.Contacts.Storage.Persistence;
 using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Storage.Interfaces;
 using System.Collections.Generic;
@@ -46,7 +47,7 @@ internal class ClientToServerSynchronizer : IClientToServerSynchronizer
     private async Task SyncFolders(CancellationToken cancellationToken, CancellationToken shutdownToken)
     {
         // Picks folders carrying any of the three flags; one folder may carry several.
-        var folders = dbContext.Folders.FindByFolderFlags(FolderFlags.New | FolderFlags.Removed | FolderFlags.AttributesModified);
+        var folders = dbContext.Folders.FindByFolderFlags(FolderFlags.New | FolderFlags.Deleted | FolderFlags.Modified);
 
         foreach (var folder in folders)
         {

@@ -70,7 +70,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.ClientToServer
             if (contacts.Count > 0)
             {
                 var folderIds = contacts.Select(e => e.FolderId).Distinct().ToArray();
-                newFolderIds = DbContext.Folders.FindByFolderFlags(folderIds, FolderFlags.FolderForCreate).Select(f => f.Id).ToList();
+                newFolderIds = DbContext.Folders.FindByFolderFlags(folderIds, FolderFlags.New).Select(f => f.Id).ToList();
             }
             
             contacts = contacts.Where(e => !newFolderIds.Contains(e.FolderId)).ToList();

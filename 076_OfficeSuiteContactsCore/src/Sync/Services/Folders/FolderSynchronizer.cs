@@ -27,7 +27,7 @@ internal class FolderSynchronizer : IFolderSynchronizer
     /// </summary>
     public virtual async Task Synchronize(ulong folderId, FolderFlags folderFlags, CancellationToken cancellationToken)
     {
-        if (folderFlags.HasFlag(FolderFlags.Removed))
+        if (folderFlags.HasFlag(FolderFlags.Deleted))
         {
             await removedFolderSynchronizer.Synchronize(folderId, cancellationToken);
         }
@@ -35,7 +35,7 @@ internal class FolderSynchronizer : IFolderSynchronizer
         {
             await newFolderSynchronizer.Synchronize(folderId, cancellationToken);
         }
-        else if (folderFlags.HasFlag(FolderFlags.AttributesModified))
+        else if (folderFlags.HasFlag(FolderFlags.Modified))
         {
             await updatedFolderSynchronizer.Synchronize(folderId, cancellationToken);
         }

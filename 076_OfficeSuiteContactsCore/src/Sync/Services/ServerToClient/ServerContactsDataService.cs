@@ -68,7 +68,7 @@ internal class ServerContactsDataService : ContactsDataService, IServerContactsD
     /// </summary>
     public bool UpdateIfUnchanged(Contact originalContact, Contact updatedContact, out Contact result)
     {
-        return Update(updatedContact, latestDataset => CanUpdate(originalContact, latestDataset), out result);
+        return Update(updatedContact, latestDataset => CanUpdate(originalContact, latestDataset), out result, true);
     }
 
     /// <summary>
@@ -153,6 +153,6 @@ internal class ServerContactsDataService : ContactsDataService, IServerContactsD
     /// </summary>
     public override bool Update(Contact updatedContact, out Contact result)
     {
-        return Update(updatedContact, _ => true, out result);
+        return Update(updatedContact, _ => true, out result, true);
     }
 }
