@@ -181,6 +181,8 @@ public unsafe struct CPdfDocument {
     public char* GetVersion() { return default; }
     public char* GetInfoEntry(char* a0) { return default; }
     public int SetInfoEntry(char* a0, char* a1) { return -989; }
+    public char* GetPageLabel(uint a0) { return default; }
+    public CPdfOptionalContent* GetOptionalContent() { return default; }
 }
 public unsafe struct CPdfDocumentBase { }
 public unsafe struct CPdfDocumentEnvironment { }
@@ -261,12 +263,28 @@ public unsafe struct CPdfObject {
     public void Release() { }
 }
 public unsafe struct CPdfObjectIdentifier { }
-public unsafe struct CPdfOCGTree { }
+public unsafe struct CPdfOCGTree {
+    public int GetChildCount() { return default; }
+    public CPdfOCGTree* GetChild(int a0) { return default; }
+    public CPdfOptionalContentGroup* GetGroup() { return default; }
+}
 public unsafe struct CPdfOperatorExecutor { }
 public unsafe struct CPdfOperatorExecutorBase { }
-public unsafe struct CPdfOptionalContent { }
+public unsafe struct CPdfOptionalContent {
+    public CPdfOCGTree* GetTree() { return default; }
+    public int IsOn(CPdfOptionalContentGroup* a0) { return default; }
+    public int Toggle(CPdfOptionalContentGroup* a0) { return -989; }
+}
 public unsafe struct CPdfOptionalContentConfiguration { }
-public unsafe struct CPdfOptionalContentGroup { }
+public unsafe struct CPdfOptionalContentGroup {
+    public char* GetName() { return default; }
+    public int SetName(char* a0) { return -989; }
+    public int IsLocked() { return default; }
+    public int SetLocked(bool a0) { return -989; }
+    public int GetInitialState() { return default; }
+    public int SetInitialState(int a0) { return -989; }
+    public void GetObjectId(uint* a0, uint* a1) { }
+}
 public unsafe struct CPdfOptionalContentObserver { }
 public unsafe struct CPdfOutline {
     public CPdfOutlineItem* GetItem(ulong a0) { return default; }

@@ -10,6 +10,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml.Linq;
 using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
+using Matrix = System.Windows.Media.Matrix;
 
 public class AnnotationsGroupEditor : AnnotationEditor
 {
@@ -26,7 +28,7 @@ public class AnnotationsGroupEditor : AnnotationEditor
                 return 1; // y wins
             if (y == null)
                 return -1; // x wins
-            return x.Compare(y);
+            return x.CompareTo(y);
         }
     }
 
@@ -89,7 +91,7 @@ public class AnnotationsGroupEditor : AnnotationEditor
         InvalidateVisual();
     }
 
-    public IReadOnlySet<Annotation> Annotations => this._Annotations;
+    public IReadOnlyCollection<Annotation> Annotations => this._Annotations;
 
     protected override void OnRender(DrawingContext drawingContext)
     {

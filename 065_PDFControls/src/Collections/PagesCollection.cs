@@ -72,6 +72,15 @@ namespace PDF.Controls.Collections
 			return -1;
 		}
 
+		/// <summary>The zero-based number of the page whose label is the given one, or -1.</summary>
+		public int GetPageNumber(string label)
+		{
+			for (int i = 0; i < Count; i++)
+				if (mDocument.GetPageLabel(i) == label)
+					return i;
+			return -1;
+		}
+
 		public IEnumerator<Page> GetEnumerator()
 		{
 			for (int i = 0; i < Count; i++)
