@@ -3187,6 +3187,33 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getPresetPatternList")]
   public static extern IntPtr IShapeEditor_getPresetPatternList(HandleRef jarg1);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_createGradientPresetImage")]
+  public static extern IntPtr IShapeEditor_createGradientPresetImage(HandleRef jarg1, uint jarg2, int jarg3, int jarg4);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_createGradientSliderImage")]
+  public static extern IntPtr IShapeEditor_createGradientSliderImage(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_getGradientColors")]
+  public static extern IntPtr IShapeEditor_getGradientColors(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_DrawMLFloatPair")]
+  public static extern void delete_DrawMLFloatPair(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DrawMLFloatPair_first_get")]
+  public static extern IntPtr DrawMLFloatPair_first_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DrawMLFloatPair_second_get")]
+  public static extern float DrawMLFloatPair_second_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_DrawMLFloatPairVector")]
+  public static extern void delete_DrawMLFloatPairVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DrawMLFloatPairVector_size")]
+  public static extern uint DrawMLFloatPairVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_DrawMLFloatPairVector_getitem")]
+  public static extern IntPtr DrawMLFloatPairVector_getitem(HandleRef jarg1, int jarg2);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEditor_createPatternPresetImage")]
   public static extern IntPtr IShapeEditor_createPatternPresetImage(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
 

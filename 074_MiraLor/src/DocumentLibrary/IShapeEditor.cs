@@ -191,6 +191,23 @@ public class IShapeEditor : IDisposable {
     return ret;
   }
 
+  public virtual SkBitmapWrapper createGradientPresetImage(uint preset, int width, int height) {
+    SkBitmapWrapper ret = new SkBitmapWrapper(CommonDotNetBEPINVOKE.IShapeEditor_createGradientPresetImage(swigCPtr, preset, width, height), true);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual SkBitmapWrapper createGradientSliderImage(int width, int height) {
+    SkBitmapWrapper ret = new SkBitmapWrapper(CommonDotNetBEPINVOKE.IShapeEditor_createGradientSliderImage(swigCPtr, width, height), true);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual DrawMLFloatPairVector getGradientColors() {
+    DrawMLFloatPairVector ret = new DrawMLFloatPairVector(CommonDotNetBEPINVOKE.IShapeEditor_getGradientColors(swigCPtr), true);
+    return ret;
+  }
+
   public virtual SkBitmapWrapper createPatternPresetImage(PresetPattern pattern, int width, int height) {
     SkBitmapWrapper ret = new SkBitmapWrapper(CommonDotNetBEPINVOKE.IShapeEditor_createPatternPresetImage(swigCPtr, (int)pattern, width, height), true);
     if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();

@@ -6,6 +6,7 @@ using System.Windows.Data;
 using DocumentLibrary;
 using Fluent;
 using MiraLor.ResourceManagement;
+using MiraLor.Utils.ValueConverters;
 
 namespace MiraLor.Controls
 {

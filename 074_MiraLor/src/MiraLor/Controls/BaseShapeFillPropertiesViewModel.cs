@@ -77,7 +77,7 @@ public abstract class BaseShapeFillPropertiesViewModel<T> : BaseShapePropertiesV
         NotifyPropertyChanged(nameof(SelectionHasSameKindOfFill));
 
         // Rebuilds only the child matching the new type; the other keeps its previous instance.
-        if (FillType == FillType.FILL_TYPE_SOLID)
+        if (FillType == FillType.FILL_SOLID)
         {
             Solid = new SolidFillViewModel<T>(Implementer!);
             // Each new solid child must be hooked again, or its changes stop reaching this view

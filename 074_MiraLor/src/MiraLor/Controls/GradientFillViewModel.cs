@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using DocumentLibrary;
 using MiraLor.Utils;
+using QuareFen.Wpf.Utils;
 
 #nullable disable
 #pragma warning disable SA1300 // Element should begin with an upper-case letter (underscored name)
@@ -16,7 +17,7 @@ namespace MiraLor.Controls
     /// Drives the gradient fill dialog. GradientIndex holds the selected stop; color, opacity and
     /// brightness read and write the stop at that index.
     /// </summary>
-    internal class GradientFillViewModel : BaseShapeFillPropertiesViewModel
+    public class GradientFillViewModel<T> : BaseShapePropertiesViewModel<T> where T : IShapeEditor
     {
         /// <summary>
         /// All gradient getters and setters below are gated on these fill types.
@@ -36,7 +37,7 @@ namespace MiraLor.Controls
         /// </summary>
         private System.Windows.Media.ImageSource CachedGradientPicture;
 
-        public GradientFillViewModel(IShapeEdit implementer)
+        public GradientFillViewModel(IShapeGenericEdit<T> implementer)
             : base(implementer)
         {
         }
@@ -459,7 +460,7 @@ namespace MiraLor.Controls
 
         private void SetShapeGradientProperty(Action setter, bool commit)
         {
-            this.SetShapeFillProperty(setter, commit, GRADIENT_TYPES);
+            this.SetShapeFillProperty(() => { if (GRADIENT_TYPES.Contains(this.FillType)) setter(); }, commit);
         }
     }
 }

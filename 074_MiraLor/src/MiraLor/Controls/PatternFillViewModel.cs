@@ -12,7 +12,7 @@ namespace MiraLor.Controls
     /// Pattern fill dialog. All access is gated on FILL_PATTERN; with any other fill, getters
     /// return default values and setters skip the edit.
     /// </summary>
-    internal class PatternFillViewModel : BaseShapeFillPropertiesViewModel
+    public class PatternFillViewModel<T> : BaseShapePropertiesViewModel<T> where T : IShapeEditor
     {
         public IEnumerable<MSPresetPattern> Patterns
         {
@@ -28,7 +28,7 @@ namespace MiraLor.Controls
             }
         }
 
-        public PatternFillViewModel(IShapeEdit implementer)
+        public PatternFillViewModel(IShapeGenericEdit<T> implementer)
             : base(implementer)
         {
         }
@@ -143,7 +143,7 @@ namespace MiraLor.Controls
 
         private void SetShapeFillPatternProperty(Action setter, bool commit)
         {
-            this.SetShapeFillProperty(setter, commit, FillType.FILL_PATTERN);
+            this.SetShapeFillProperty(() => { if (this.FillType == FillType.FILL_PATTERN) setter(); }, commit);
         }
     }
 }

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using DocumentLibrary;
 using QuareFen.Logging;
-using QuareFen.Worker;
 using QuareFen.Wpf.Utils;
 using MiraLor.FileSystemIO;
 using MiraLor.Utils;
