@@ -3595,6 +3595,39 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_MSRect")]
   public static extern void delete_MSRect(HandleRef jarg1);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SizeF_width_get")]
+  public static extern float SizeF_width_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SizeF_height_get")]
+  public static extern float SizeF_height_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PointF_x_get")]
+  public static extern float PointF_x_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PointF_y_get")]
+  public static extern float PointF_y_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SizeAndOffsetPair_first_get")]
+  public static extern IntPtr SizeAndOffsetPair_first_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SizeAndOffsetPair_second_get")]
+  public static extern IntPtr SizeAndOffsetPair_second_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SameSizePositionRotation_width_get")]
+  public static extern bool SameSizePositionRotation_width_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SameSizePositionRotation_height_get")]
+  public static extern bool SameSizePositionRotation_height_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SameSizePositionRotation_horizontal_get")]
+  public static extern bool SameSizePositionRotation_horizontal_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SameSizePositionRotation_vertical_get")]
+  public static extern bool SameSizePositionRotation_vertical_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_SameSizePositionRotation_rotation_get")]
+  public static extern bool SameSizePositionRotation_rotation_get(HandleRef jarg1);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_SizeF")]
   public static extern void delete_SizeF(HandleRef jarg1);
 

@@ -35,6 +35,20 @@ public class PointF : IDisposable {
       GC.SuppressFinalize(this);
     }
   }
+
+  public float x {
+    get {
+      float ret = CommonDotNetBEPINVOKE.PointF_x_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public float y {
+    get {
+      float ret = CommonDotNetBEPINVOKE.PointF_y_get(swigCPtr);
+      return ret;
+    }
+  }
 }
 
 }

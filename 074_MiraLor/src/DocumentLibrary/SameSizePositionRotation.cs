@@ -40,6 +40,40 @@ public class SameSizePositionRotation : IDisposable {
     }
   }
 
+  public bool width {
+    get {
+      bool ret = CommonDotNetBEPINVOKE.SameSizePositionRotation_width_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool height {
+    get {
+      bool ret = CommonDotNetBEPINVOKE.SameSizePositionRotation_height_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool horizontal {
+    get {
+      bool ret = CommonDotNetBEPINVOKE.SameSizePositionRotation_horizontal_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool vertical {
+    get {
+      bool ret = CommonDotNetBEPINVOKE.SameSizePositionRotation_vertical_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool rotation {
+    get {
+      bool ret = CommonDotNetBEPINVOKE.SameSizePositionRotation_rotation_get(swigCPtr);
+      return ret;
+    }
+  }
 }
 
 }

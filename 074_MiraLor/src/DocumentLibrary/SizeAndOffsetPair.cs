@@ -40,6 +40,21 @@ public class SizeAndOffsetPair : IDisposable {
     }
   }
 
+  public SizeF first {
+    get {
+      IntPtr cPtr = CommonDotNetBEPINVOKE.SizeAndOffsetPair_first_get(swigCPtr);
+      SizeF ret = (cPtr == IntPtr.Zero) ? null : new SizeF(cPtr, false);
+      return ret;
+    }
+  }
+
+  public PointF second {
+    get {
+      IntPtr cPtr = CommonDotNetBEPINVOKE.SizeAndOffsetPair_second_get(swigCPtr);
+      PointF ret = (cPtr == IntPtr.Zero) ? null : new PointF(cPtr, false);
+      return ret;
+    }
+  }
 }
 
 }

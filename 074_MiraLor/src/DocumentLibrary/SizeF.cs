@@ -40,6 +40,19 @@ public class SizeF : IDisposable {
     }
   }
 
+  public float width {
+    get {
+      float ret = CommonDotNetBEPINVOKE.SizeF_width_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public float height {
+    get {
+      float ret = CommonDotNetBEPINVOKE.SizeF_height_get(swigCPtr);
+      return ret;
+    }
+  }
 }
 
 }

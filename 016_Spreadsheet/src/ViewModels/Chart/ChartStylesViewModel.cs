@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Spreadsheet.EventSources;
-using Spreadsheet.ViewModels.Interfaces;
 using MiraLor;
 using DocumentLibrary;
 using Spreadsheet.Utils;
-using DocumentLibrary.Delegates;
 
 namespace Spreadsheet.ViewModels.Chart
 {

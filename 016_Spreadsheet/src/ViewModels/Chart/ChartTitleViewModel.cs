@@ -1,5 +1,4 @@
 using DocumentLibrary;
-using Spreadsheet.ViewModels.Interfaces;
 using MiraLor;
 using Spreadsheet.EventSources;
 

@@ -1,4 +1,3 @@
-using OfficeSuite.BindingAttributes;
 using OfficeSuite.Localization.Resources;
 
 namespace MiraLor.Controls;

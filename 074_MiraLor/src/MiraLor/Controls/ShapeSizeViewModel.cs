@@ -1,4 +1,3 @@
-using OfficeSuite.BindingAttributes;
 using OfficeSuite.Localization.Resources;
 
 namespace MiraLor.Controls;
@@ -18,7 +17,7 @@ internal class ShapeSizeViewModel : ShapeSheetPropertiesViewModel<IShapeSheetEdi
 			// Chart elements report their own resizability when one is selected inside a chart.
 			return SheetEditor is not { } edit
 				? false
-				: edit.isSelectedShapeChart(shape_id: 0) && edit.getChartEditor().hasElementSelection()
+				: edit.isSelectedShapeChart(0) && edit.getChartEditor().hasElementSelection()
 					? edit.isSelectedChartElementResizable()
 					: edit.isSelectedShapeResizable(0);
 		}
@@ -63,7 +62,7 @@ internal class ShapeSizeViewModel : ShapeSheetPropertiesViewModel<IShapeSheetEdi
 		get => HasSameSameSizePositionRotation.rotation ? FirstSelectedRotation : null;
 		// A cleared field sets rotation to 0 degrees.
 		set => SetShapeProperty(() =>
-			SheetEditor?.setSelectedShapesRotationDegrees((float)(value ?? 0)), forceTrue: false);
+			SheetEditor?.setSelectedShapesRotationDegrees((float)(value ?? 0)), false);
 	}
 
 	public bool? LockAspectRatio
@@ -72,7 +71,7 @@ internal class ShapeSizeViewModel : ShapeSheetPropertiesViewModel<IShapeSheetEdi
 		get => SheetEditor.selectionHasSameAspectRatioLock() ? SheetEditor?.isSelectedShapeAspectRatioLocked() : null;
 		// A cleared (indeterminate) value locks the ratio.
 		set => SetShapeProperty(() =>
-			SheetEditor?.setSelectedShapesAspectRatioLocked(value ?? true), forceTrue: true);
+			SheetEditor?.setSelectedShapesAspectRatioLocked(value ?? true), true);
 	}
 
 	public bool IsResetPictureSizeVisible => SheetEditor?.areAllSelectedShapesPictures() ?? false;
@@ -87,7 +86,7 @@ internal class ShapeSizeViewModel : ShapeSheetPropertiesViewModel<IShapeSheetEdi
 		{
 			// Resetting a picture can change width, height and rotation together, so all three are
 			// raised afterwards.
-			SetShapeProperty(() => SheetEditor?.resetSelectedPicturesOriginalSize(), forceTrue: true);
+			SetShapeProperty(() => SheetEditor?.resetSelectedPicturesOriginalSize(), true);
 			NotifyPropertyChanged("Width");
 			NotifyPropertyChanged("Height");
 			NotifyPropertyChanged("Rotation");
