@@ -20,8 +20,8 @@ internal class ImportWizardAnalyticsService(IAnalyticsTracker analyticsTracker) 
         bool success = true;
         try
         {
-            // Every group except ContactsCalendars counts as a mail import.
-            bool mailImportSelected = importGroupType != ImportGroupType.ContactsCalendars;
+            // Every group except the calendar and contacts files counts as a mail import.
+            bool mailImportSelected = importGroupType is not (ImportGroupType.CalendarFiles or ImportGroupType.ContactsFiles);
             Analytic analytic = this.analyticsFactory.CreateImportWizardStartedAnalytic(importGroupType, mailImportSelected);
             this.SendAnalytic(analytic);
         }

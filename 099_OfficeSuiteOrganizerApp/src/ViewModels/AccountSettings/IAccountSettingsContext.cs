@@ -2,7 +2,6 @@
 using QuareFen.Wpf.Dialogs;
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Organizer.Wpf.Actions;
-using OfficeSuite.Organizer.Wpf.Elements;
 using System.Threading.Tasks;
 
 namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings

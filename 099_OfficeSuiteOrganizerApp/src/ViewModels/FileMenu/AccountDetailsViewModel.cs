@@ -1,4 +1,27 @@
+using System;
+using System.Windows;
+using System.Windows.Input;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Core.GraphMigration;
+using OfficeSuite.Mail.Core.Messages;
+using OfficeSuite.Mail.Wpf.Windows;
+using OfficeSuite.Organizer.App.Windows.Services;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Enums;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
+using OfficeSuite.Organizer.Wpf.Setup;
+using OfficeSuite.Organizer.Wpf.Utils;
+using OfficeSuite.Organizer.Wpf.Windows.Services;
+using Prism.Commands;
 using Prism.Mvvm;
+using QuareFen.Localization.Resources;
+using QuareFen.Wpf.Dialogs;
+using QuareFen.Wpf.InteractionRequest;
+using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;
 
 /// <summary>
@@ -111,10 +134,10 @@ public class AccountDetailsViewModel : BindableBase
                 case MailAccountType.Pop3:
                     this.Server = InternationalStrings.OSM_AccountTypePop3;
                     break;
-                case MailAccountType.MicrosoftActiveSync:
+                case MailAccountType.Exchange:
                     this.Server = InternationalStrings.OSM_MicrosoftExchangeProtocoName;
                     break;
-                case MailAccountType.MicrosoftGraph:
+                case MailAccountType.Graph:
                     this.Server = InternationalStrings.OSM_MicrosoftGraphProtocoName;
                     break;
             }

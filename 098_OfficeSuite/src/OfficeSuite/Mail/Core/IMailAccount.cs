@@ -16,6 +16,11 @@ namespace OfficeSuite.Mail.Core
 
         MailAccountType MailAccountType { get; }
 
+        /// <summary>
+        /// The account's own mail settings (reply-to address, sent-folder copy, signatures …).
+        /// </summary>
+        IMailAccountSettings Settings { get; }
+
         IMailMessageLoader MailMessageLoader { get; }
 
         IMailMessageDataService MailMessages { get; }

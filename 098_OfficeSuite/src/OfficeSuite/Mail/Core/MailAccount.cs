@@ -89,6 +89,7 @@ namespace OfficeSuite.Mail.Core
             IAccountRemoteItemIdMapProvider remoteItemIdMapProvider)
             : base(logger, uiDispatcher, globalSettings, account, accountSettingsService, eventsBuffer, remoteItemIdMapProvider)
         {
+            this.Settings = mailAccountSettings;
             this.databaseCleaner = databaseCleaner;
             this.inboundSpooler = inboundSpooler;
             this.outboundSpooler = outboundSpooler;
@@ -138,6 +139,8 @@ namespace OfficeSuite.Mail.Core
         }
 
         public string MailAddress => accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAddress);
+
+        public IMailAccountSettings Settings { get; }
 
         public MailAccountType MailAccountType => accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType);
 

@@ -1,9 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
-using OfficeSuite.Organizer.App.ImportWizard.Dialogs;
-using OfficeSuite.Organizer.App.ImportWizard.ViewModels.Base;
-using OfficeSuite.Organizer.Core.Definitions;
 using OfficeSuite.Organizer.Wpf.Actions;
-using OfficeSuite.Organizer.Wpf.Elements;
 
 namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 {

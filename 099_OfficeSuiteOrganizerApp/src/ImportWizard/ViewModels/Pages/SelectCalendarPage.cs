@@ -30,6 +30,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
+using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 {
