@@ -110,7 +110,7 @@ public class ImportWizardMainViewModel : MainWizardViewModel<ImportWizardPage, I
     {
         pageSource.ClearPageCache();
         ImportFolder = null;
-        ImportType = ImportType.Undefined;
+        ImportType = ImportType.None;
         RedirectLayoutType = null;
         Context = new ImportWizardContext();
 
