@@ -1,4 +1,9 @@
+using EldaNix = MiraLor.EldaNix;
+using OfficeSuite.Framework;
+using OfficeSuite.Localization.Resources;
+using Prism.Commands;
 using Prism.Mvvm;
+using QuareFen.Wpf.InteractionRequest;
 using System.Collections.ObjectModel;
 
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;
