@@ -142,5 +142,57 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.Equal("Budget for March", mailAccount.MailMessageLoader.LoadAsync(newMessage).Result.Subject);
             mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }
+
+        /// <summary>
+        /// The mail list of the selected folder (073's data-virtualised list manager over the application's mail
+        /// account, as the mail list view model creates it for a folder): the folder's messages, newest first, under
+        /// the header of the date group that their delivery falls in.
+        /// </summary>
+        [Fact]
+        public void The_mail_list_of_the_selected_folder_shows_its_messages_newest_first_under_their_date_group()
+        {
+            using var mail = new DovecotServer();
+            using var other = MailAccountRegistrationTests.Deliver(mail, "Minutes of Monday");
+            Thread.Sleep(1100);
+            other.Inbox.Append(new MailKit.AppendRequest(new MimeKit.MimeMessage(
+                new[] { new MimeKit.MailboxAddress("Bob", "bob@example.org") }, new[] { new MimeKit.MailboxAddress("Ann", "ann@example.org") },
+                "Budget for March", new MimeKit.TextPart("plain") { Text = "Attached." })));
+            var (provider, container, application) = AddedAccount(mail);
+            using var __ = container;
+            var mailAccount = application.GetMailAccount(account);
+            var heard = new System.Collections.Concurrent.BlockingCollection<MailAccountFolderSynchronizationCompletedEventArgs>();
+            application.MailFolderSynchronizationCompleted += (sender, e) => heard.Add(e);
+            MailAccountRegistrationTests.GoOnline(mainThread, mailAccount);
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            var inbox = mailAccount.Folders.InboxFolder.Id;
+            while (heard.TryTake(out var e, TimeSpan.FromSeconds(30)) && e.FolderId != inbox) { }
+
+            var options = new OfficeSuite.Organizer.Wpf.Core.ListQueryOptions(null, OfficeSuite.Organizer.Wpf.Enums.FilterColumns.None, string.Empty, Array.Empty<OfficeSuite.Organizer.Wpf.Services.SearchQuery>(), null,
+                SearchType.CurrentFolder, LogicalOperator.And, new[] { account }, new[] { new OfficeSuite.Organizer.Core.AccountFolder(account, inbox) });
+            var sort = new OfficeSuite.Organizer.Wpf.DataVirtualization.Sort(new[]
+            {
+                new SortProperty(SortPropertyType.ReceivedDate, OfficeSuite.Framework.SortDirection.Descending),
+                new SortProperty(SortPropertyType.UniqueId, OfficeSuite.Framework.SortDirection.Ascending)
+            });
+            // The list view model makes its list on the main thread, whose dispatcher the list's thread pool belongs to.
+            var making = mainThread.Factory.StartNew(() => new OfficeSuite.Mail.Wpf.DataVirtualization.MailMessagesVirtualCollectionViewManager(provider.GetService<OfficeSuite.Framework.ILogger>(), application,
+                provider.GetService<OfficeSuite.Organizer.Common.Interfaces.IDispatcher>(), OfficeSuite.Mail.Wpf.Core.TitleDisplayMode.Senders, provider.GetService<OfficeSuite.Organizer.Core.Threading.IThreadPoolDispatcher>(),
+                options, sort, null, new OfficeSuite.Mail.Wpf.Core.MailMessageQueryBuilder(), new OfficeSuite.Mail.Wpf.Core.MailMessageQueryOptionsFilter(), DateTime.Today,
+                provider.GetService<global::QuareFen.Telemetry.ITelemetry>()));
+            Assert.True(making.Wait(TimeSpan.FromSeconds(60)));
+            var list = making.Result;
+            Assert.True(mainThread.Factory.StartNew(list.Initialize).Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.Equal(2, list.Count);
+            var view = ((OfficeSuite.Organizer.Wpf.DataVirtualization.IVirtualCollectionViewManager)list).View;
+            var rows = Enumerable.Range(0, view.Count).Select(i => view[i]).ToList();
+            Assert.Equal(3, rows.Count);
+            Assert.Equal(0, rows[0].Level);
+            Assert.Equal(OfficeSuite.Organizer.Wpf.DataVirtualization.Groups.DateGroupType.Today, Assert.IsType<OfficeSuite.Organizer.Wpf.DataVirtualization.Groups.DateGroup>(rows[0].Data).Type);
+            var summaries = mailAccount.MailMessages.GetMailMessageSummariesData(rows.Skip(1).Select(r => (ulong)r.ListItemId.Id).ToList());
+            Assert.Equal(new[] { "Budget for March", "Minutes of Monday" }, rows.Skip(1).Select(r => summaries[r.ListItemId].Subject));
+            mainThread.Factory.StartNew(list.Dispose).Wait(TimeSpan.FromSeconds(30));
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
     }
 }

@@ -586,7 +586,7 @@ namespace OfficeSuite.Mail.Core.Services
 		{
 			return mailAccountDbContext.MailMessageSummaries.Find(uniqueItemIds)
 				.ToDictionary(
-					message => new ListItemId(message.Account, (int)message.Id),
+					message => new ListItemId(account, (int)message.Id),
 					message => (IMailMessageSummaryLight)message
 				);
 		}
