@@ -30,6 +30,7 @@ namespace OfficeSuite.Organizer.Core
         AlphabetGrouping,
         Account_ListItemId,
         Contacts_ContactMin_DisplayName,
-        Contacts_ContactMin_DisplayNameEmail
+        Contacts_ContactMin_DisplayNameEmail,
+        EventDuration
     }
 }

@@ -182,10 +182,10 @@ namespace OfficeSuite.Calendar.Wpf.DataVirtualization
             {
                 if (sender is ICalendarAccount calendarAccount)
                 {
-                    // Only index operations of type Create are taken; the appointments they name
+                    // Only index operations of type Insert are taken; the appointments they name
                     // are read back from the account and run through the same path as newly
                     // created events.
-                    var deletedOperations = e.IndexOperations.Where(x => x.OperationType == IndexOperationType.Create).ToList();
+                    var deletedOperations = e.IndexOperations.Where(x => x.OperationType == IndexOperationType.Insert).ToList();
                     if (deletedOperations.Any())
                     {
                         var appointmentIds = deletedOperations.Select(x => x.EventId);

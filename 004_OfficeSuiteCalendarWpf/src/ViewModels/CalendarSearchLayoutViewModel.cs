@@ -8,6 +8,7 @@ using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Wpf.DataVirtualization;
+using OfficeSuite.Calendar.Wpf.Enums;
 using OfficeSuite.Calendar.Wpf.ViewModels;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Data;
@@ -59,7 +60,7 @@ public class CalendarSearchLayoutViewModel : LayoutViewModelBase2, IConfirmable,
         if (Selection.HasSelectedGroups && !application.Settings.DisableConfirmationForCommandExecutionOnGroupItems)
         {
             var result = await ConfirmGroupItemCommandInteraction.RaiseAsync(null);
-            if (result.MessageBoxResult == MessageBoxResult.True)
+            if (result.MessageBoxResult == MessageBoxResult.Yes)
             {
                 // The "don't ask again" box only counts when the user confirms, so cancelling
                 // never turns the prompt off.
@@ -105,7 +106,7 @@ public class CalendarSearchLayoutViewModel : LayoutViewModelBase2, IConfirmable,
         // Selection changes arrive here and rebuild the appointment selection view model on the
         // dispatcher.
         Selection.SelectionChanged += SelectionInfo_SelectionChanged;
-        SortType = SortType.EventStartTime;
+        SortType = SortType.StartDate;
         SortDirection = SortDirection.Descending;
     }
 
@@ -204,13 +205,13 @@ public class CalendarSearchLayoutViewModel : LayoutViewModelBase2, IConfirmable,
         if (accountItem is SearchFolder)
         {
             var selectedItem = Selection.SelectedItem;
-            if (selectedItem?.Level == (int)DataLevel.Item)
+            if (selectedItem?.Level == (int)AppointmentListViewHierarchyLevel.AppointmentItem)
             {
                 item = items?.SetSelected(selectedItem.Level, selectedItem.ListItemId);
             }
         }
 
-        if (item == null && items.CollectionView.Count() > 0)
+        if (item == null && items.Count > 0)
         {
             items.SelectFirstNonGroupItem();
         }

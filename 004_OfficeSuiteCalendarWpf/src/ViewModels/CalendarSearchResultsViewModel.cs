@@ -95,26 +95,26 @@ public class CalendarSearchResultsViewModel : ListViewModelBase2
     }
 
     /// <summary>
-    /// Maps the UI sort type to a storage sort property. An unmapped sort type throws. A second key
-    /// with no property and an undefined direction always follows the primary key.
+    /// Maps the UI sort type to a storage sort property. An unmapped sort type throws. A second key,
+    /// the item's id (EventSummary in the appointment store) with an undefined direction, always follows the primary key.
     /// </summary>
     protected OfficeSuite.Organizer.Wpf.DataVirtualization.Sort CreateSort(SortDirection sortDirection, SortType sortType)
     {
         SortPropertyType propertyType = sortType switch
         {
-            SortType.EventName => SortPropertyType.EventName,
-            SortType.EventStartTime => SortPropertyType.EventStartTime,
-            SortType.EventEndTime => SortPropertyType.EventEndTime,
+            SortType.Summary => SortPropertyType.Subject,
+            SortType.StartDate => SortPropertyType.EventStartDate,
+            SortType.EndDate => SortPropertyType.EventEndDate,
             SortType.EventDuration => SortPropertyType.EventDuration,
-            SortType.EventLocation => SortPropertyType.EventLocation,
-            SortType.EventStatus => SortPropertyType.EventStatus,
-            SortType.CalendarFolder => SortPropertyType.FolderName,
+            SortType.Location => SortPropertyType.EventLocation,
+            SortType.Status => SortPropertyType.AttendeeStatus,
+            SortType.Folder => SortPropertyType.CalendarFolder,
             _ => throw new NotImplementedException(),
         };
 
         return new([
             new(propertyType, sortDirection),
-            new(SortPropertyType.None, SortDirection.Undefined)
+            new(SortPropertyType.EventSummary, SortDirection.Undefined)
         ]);
     }
 

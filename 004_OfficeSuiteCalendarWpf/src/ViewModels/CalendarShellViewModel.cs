@@ -658,21 +658,21 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
                                 data.Account,
                                 data.EventId,
                                 data.RecurrenceId,
-                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponse);
+                                sendEmail: notification.ResponseType == InviteeResponsePreference.SendResponse);
                             break;
-                        case AppointmentInviteeStateType.TentativelyAccepted:
+                        case AppointmentInviteeStateType.Tentative:
                             this.calendarApplication.TentativeAcceptInvitationByEventId(
                                 data.Account,
                                 data.EventId,
                                 data.RecurrenceId,
-                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponse);
+                                sendEmail: notification.ResponseType == InviteeResponsePreference.SendResponse);
                             break;
                         case AppointmentInviteeStateType.Declined:
                             this.calendarApplication.DeclineInvitationByEventId(
                                 data.Account,
                                 data.EventId,
                                 data.RecurrenceId,
-                                sendResponse: notification.ResponseType == InviteeResponsePreference.SendResponse);
+                                sendEmail: notification.ResponseType == InviteeResponsePreference.SendResponse);
                             break;
                     }
                 }

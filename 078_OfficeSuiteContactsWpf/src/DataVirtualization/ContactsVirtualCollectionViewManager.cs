@@ -217,7 +217,7 @@ namespace OfficeSuite.Contacts.Wpf.DataVirtualization
                 if (sender is IContactsAccount contactsAccount)
                 {
                     var insertOperations = e.IndexOperations
-                        .Where(x => x.OperationType == Core.Enums.IndexOperationType.Insert)
+                        .Where(x => x.OperationType == OfficeSuite.Contacts.Core.Enums.IndexOperationType.Insert)
                         .ToList();
 
                     var contactInsertOperations = insertOperations.Where(x => x.ItemType == OperationQueueItemType.Contact).ToList();

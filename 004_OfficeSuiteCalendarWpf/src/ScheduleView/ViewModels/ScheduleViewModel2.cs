@@ -451,4 +451,12 @@ public class ScheduleViewModel2 : OrganizerScheduleViewModel, IScheduleViewConte
 
         return LoadIfNeeded(start, end);
     }
+
+    public QuareFen.Wpf.InteractionRequest.InteractionRequest PrintInteractionRequest { get; } = new();
+
+    /// <summary>
+    /// A selection of whole days (midnight to midnight) gives an all-day event.
+    /// </summary>
+    public bool GetIsAllDayBasedOnSelection()
+        => SelectedPeriod.End > SelectedPeriod.Start && SelectedPeriod.Start == SelectedPeriod.Start.Date && SelectedPeriod.End == SelectedPeriod.End.Date;
 }

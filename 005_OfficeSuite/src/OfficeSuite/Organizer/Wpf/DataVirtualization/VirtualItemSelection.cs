@@ -88,6 +88,12 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
             }
         }
 
+        public void Clear()
+        {
+            accountItems.Clear();
+            selectedGroups.Clear();
+        }
+
         public void ExpandSelectedGroups()
         {
             foreach (var group in selectedGroups)

@@ -24,5 +24,6 @@ public enum SortType
     Status,
     Folder,
     ContactName,
-    ContactEmail
+    ContactEmail,
+    EventDuration
 }

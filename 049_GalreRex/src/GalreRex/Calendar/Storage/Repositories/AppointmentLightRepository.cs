@@ -200,6 +200,10 @@ AND {where};"))
             {
                 queryStringBuilder.Append("[app].[EndDate], [app].[StartDateTimeZoneId], [app].[EndDateTimeZoneId]");
             }
+            else if (sortProperty.Type == SortPropertyType.EventDuration)
+            {
+                queryStringBuilder.Append("[app].[EndDate] - [app].[StartDate]");
+            }
             else if (sortProperty.Type == SortPropertyType.AttendeeStatus)
             {
                 queryStringBuilder.Append("[x].[ParticipationStatus], [x].[Role]");
@@ -262,6 +266,9 @@ AND {where};"))
                     bool isAllDateEvent = timezone == null && durationTimezone == null;
                     sortPropertiesValues[i] = isAllDateEvent ? new DateTime(reader.GetInt64(readPositionAndIndex), DateTimeKind.Utc) : new DateTime(reader.GetInt64(readPositionAndIndex), DateTimeKind.Utc).FromUtcToLocalTimeZone();
                     readPosition += 2;
+                    break;
+                case SortPropertyType.EventDuration:
+                    sortPropertiesValues[i] = new TimeSpan(reader.GetInt64(readPositionAndIndex));
                     break;
                 case SortPropertyType.AttendeeStatus:
                     var status = reader[readPositionAndIndex] as string;

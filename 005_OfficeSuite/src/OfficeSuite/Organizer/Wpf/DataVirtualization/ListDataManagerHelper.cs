@@ -1,6 +1,8 @@
-namespace OfficeSuite.Mail.Wpf.Core;
+namespace OfficeSuite.Organizer.Wpf.DataVirtualization;
 
 using System;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Mail.Common.Contracts;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;
@@ -91,5 +93,59 @@ internal static class ListDataManagerHelper
                 default: throw new NotImplementedException();
             }
         }
+    }
+
+    /// <summary>
+    /// The appointment's keys, the same values that the appointment store's sorted query reads for
+    /// each SortProperty (EventSummary is the item's id there, Subject its summary).
+    /// </summary>
+    public static IComparable[] GetComparables( SortProperty[] sortProperties, AppointmentLight appointment )
+    {
+        IComparable[] comparables = new IComparable[ sortProperties.Length ];
+        for( int propertyIndex = 0; propertyIndex < sortProperties.Length; propertyIndex++ )
+        {
+            comparables[ propertyIndex ] = sortProperties[ propertyIndex ].Type switch
+            {
+                SortPropertyType.EventSummary => new ListItemId( appointment.Account, (int)appointment.Id ),
+                SortPropertyType.Subject => appointment.Summary ?? string.Empty,
+                SortPropertyType.EventLocation => appointment.Location ?? string.Empty,
+                SortPropertyType.AppointmentType => (int)appointment.AppointmentType,
+                SortPropertyType.EventStartDate => appointment.StartDateTime,
+                SortPropertyType.EventEndDate => appointment.EndDateTime,
+                SortPropertyType.EventDuration => appointment.EndDateTime - appointment.StartDateTime,
+                SortPropertyType.AttendeeStatus => (int)appointment.AttendeeStatus.GetValueOrDefault(),
+                SortPropertyType.CalendarFolder => (int)appointment.FolderId,
+                _ => throw new NotImplementedException(),
+            };
+        }
+        return comparables;
+    }
+
+    /// <summary>
+    /// A contact's or group's keys, the values that the contacts and groups stores' sorted queries
+    /// read (a group's id has type 1).
+    /// </summary>
+    public static IComparable[] GetComparables( SortProperty[] sortProperties, ContactAccountItem item )
+    {
+        ListItemId id = item is GroupMinData
+            ? new ListItemId( item.Account, (int)item.Id, 1 )
+            : new ListItemId( item.Account, (int)item.Id );
+        return GetComparables( sortProperties, item, id, ( item as ContactMinData )?.Email );
+    }
+
+    private static IComparable[] GetComparables( SortProperty[] sortProperties, ContactAccountItem item, ListItemId id, string email )
+    {
+        IComparable[] comparables = new IComparable[ sortProperties.Length ];
+        for( int propertyIndex = 0; propertyIndex < sortProperties.Length; propertyIndex++ )
+        {
+            comparables[ propertyIndex ] = sortProperties[ propertyIndex ].Type switch
+            {
+                SortPropertyType.Id or SortPropertyType.Account_ListItemId => id,
+                SortPropertyType.ContactName or SortPropertyType.DisplayName or SortPropertyType.Contacts_ContactMin_DisplayName => item.DisplayName ?? string.Empty,
+                SortPropertyType.Contacts_ContactMin_DisplayNameEmail => email ?? string.Empty,
+                _ => throw new NotImplementedException(),
+            };
+        }
+        return comparables;
     }
 }
