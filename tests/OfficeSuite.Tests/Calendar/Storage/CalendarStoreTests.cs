@@ -254,5 +254,27 @@ namespace OfficeSuite.Tests.Calendar.Storage
             Assert.Equal(FolderFlags.New, folders.GetFolder(created.Id).FolderFlags);
             Assert.Equal(new[] { "Holidays", "Team" }, folders.GetSubFolders(work.Id).Select(f => f.Name).OrderBy(n => n));
         }
+
+        [Fact]
+        public void SearchListKeys_OfTheStoresSortedQueryAndOfTheListsHelper_Agree()
+        {
+            // The calendar search list places and finds a created or changed event by the keys that
+            // ListDataManagerHelper builds from it; they must equal those that the store's sorted query reads.
+            Folder folder = AddFolder("Calendar");
+            CalendarEvent standUp = NewEvent(folder, "uid-standup", Monday);
+            standUp.Location = "Room 1";
+            store.Events.Insert(standUp);
+
+            var sort = new[] { SortPropertyType.Subject, SortPropertyType.EventStartDate, SortPropertyType.EventDuration,
+                    SortPropertyType.EventLocation, SortPropertyType.CalendarFolder, SortPropertyType.EventSummary }
+                .Select(t => new SortProperty(t, SortDirection.Ascending)).ToArray();
+            IComparable[] stored = Assert.Single(store.AppointmentsLight.GetAppointments(sort, "1 = 1"));
+            AppointmentLight light = store.AppointmentsLight.GetAppointmentsData(new[] { standUp.Id }).Values.Single();
+            IComparable[] listed = OfficeSuite.Organizer.Wpf.DataVirtualization.ListDataManagerHelper.GetComparables(sort, light);
+
+            Assert.Equal(TimeSpan.FromMinutes(15), stored[2]);
+            Assert.Equal(new ListItemId(account, (int)standUp.Id), stored[5]);
+            Assert.All(Enumerable.Range(0, sort.Length), i => Assert.Equal(0, stored[i].CompareTo(listed[i])));
+        }
     }
 }

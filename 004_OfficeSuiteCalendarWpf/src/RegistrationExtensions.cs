@@ -1,0 +1,54 @@
+using System;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Wpf.DataVirtualization;
+using OfficeSuite.Calendar.Wpf.Services;
+using OfficeSuite.Calendar.Wpf.ViewModels;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
+using OfficeSuite.Organizer.Wpf.Enums;
+using OfficeSuite.Organizer.Wpf.Interfaces;
+using Sort = OfficeSuite.Organizer.Wpf.DataVirtualization.Sort;
+
+namespace OfficeSuite.Calendar.Wpf
+{
+    /// <summary>
+    /// Container registrations for the calendar user interface, in the form of mail's.
+    /// </summary>
+    public static class RegistrationExtensions
+    {
+        /// <summary>
+        /// Registers the calendar shell, its search layout and the search list's factories; returns the
+        /// same collection for chaining.
+        /// </summary>
+        internal static IServiceCollection AddCalendarPresentationServices(this IServiceCollection services)
+        {
+            services.AddSingleton<CalendarShellViewModel>();
+            services.AddSingleton<CalendarSearchLayoutViewModel>();
+
+            services.AddTransient<Func<SearchFolder, SortDirection, SortType, CalendarSearchResultsViewModel>>(c => (searchFolder, sortDirection, sortType) =>
+                c.GetService<CalendarSearchResultsViewModel>(
+                    DependencyOverride.With(searchFolder),
+                    DependencyOverride.With(sortDirection),
+                    DependencyOverride.With(sortType)));
+
+            // As mail's list: a manager is handed out initialized.
+            services.AddTransient<Func<AppointmentLightViewModelFactory, ListQueryOptions, Sort, IVirtualCollectionViewManager>>(
+                provider => (appointmentLightViewModelFactory, queryOptions, sort) =>
+                {
+                    var manager = provider.GetService<AppointmentsVirtualCollectionViewManager>(
+                        DependencyOverride.With(DateTime.Today),
+                        DependencyOverride.With(appointmentLightViewModelFactory),
+                        DependencyOverride.With(queryOptions),
+                        ConstructorParameterOverride.With("primarySort", sort),
+                        DependencyOverride.With<IQueryBuilder>(new CalendarQueryBuilder()));
+                    manager.Initialize();
+                    return manager;
+                });
+
+            services.AddTransient<IQueryOptionsFilter<AppointmentLight>, CalendarQueryOptionsFilter>();
+            return services;
+        }
+    }
+}
