@@ -1,4 +1,5 @@
 using OfficeSuite.DependencyInjection.Registrations;
+using OfficeSuite.Calendar.Wpf;
 using OfficeSuite.Contacts.Storage;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf;
@@ -26,6 +27,7 @@ namespace OfficeSuite.Organizer.App.Config
 				.AddContactsStorageDataServices()
 				.AddTeamsServices();
 			serviceScope.Services.AddMailPresentationServices();
+			serviceScope.Services.AddCalendarPresentationServices();
 			serviceScope.AddOrganizerShellApplicationServices();
 			serviceScope.AddOrganizerAppApplicationServices();
 		}
