@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Wpf.Dialogs;
 using MiraLor;
-using MiraLor.Tools;
 using OfficeSuite;
 
 namespace MiraLor

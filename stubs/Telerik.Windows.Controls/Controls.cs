@@ -105,6 +105,8 @@ namespace Telerik.Windows.Controls
 
         public event RoutedEventHandler DropDownOpened;
 
+        public event RoutedEventHandler DropDownClosed;
+
         public object DropDownContent
         {
             get => GetValue(DropDownContentProperty);
@@ -143,6 +145,10 @@ namespace Telerik.Windows.Controls
             if ((bool)e.NewValue)
             {
                 button.DropDownOpened?.Invoke(button, new RoutedEventArgs(ButtonBase.ClickEvent, button));
+            }
+            else
+            {
+                button.DropDownClosed?.Invoke(button, new RoutedEventArgs(ButtonBase.ClickEvent, button));
             }
         }
     }

@@ -33,7 +33,7 @@ public partial class MenuAccountInfoControl : AutomatableContentControl
         nameof (TriggeredBySource),
         typeof (TriggeredBySource),
         typeof (MenuAccountInfoControl),
-        new PropertyMetadata((object) TriggeredBySource.OpenAccountUpgradeResult_TopToolBar));
+        new PropertyMetadata((object) TriggeredBySource.TopBarPremiumButton));
 
     public TriggeredBySource TriggeredBySource
     {
