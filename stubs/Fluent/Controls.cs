@@ -210,6 +210,17 @@ namespace Fluent
     {
         public static readonly DependencyProperty CommandProperty = ButtonBase.CommandProperty.AddOwner(typeof(SplitButton));
 
+        public static readonly RoutedEvent ClickEvent = ButtonBase.ClickEvent.AddOwner(typeof(SplitButton));
+
+        /// <summary>
+        /// Raised when the button half (a button in its template) is clicked.
+        /// </summary>
+        public event RoutedEventHandler Click
+        {
+            add => AddHandler(ClickEvent, value);
+            remove => RemoveHandler(ClickEvent, value);
+        }
+
         public static readonly DependencyProperty CanAddToQuickAccessToolBarProperty = DependencyProperty.Register(
             nameof(CanAddToQuickAccessToolBar), typeof(bool), typeof(SplitButton), new PropertyMetadata(true));
 
