@@ -20,11 +20,12 @@ namespace GalreRex.Dav.Domain.Enums
         CalendarProxyRead = 0x100,
         CalendarProxyWrite = 0x200,
         SharedOwner = 0x400,
-        Folder = 0x800,
         /// <summary>
-        /// Later names of the address book, the calendar and the schedule outbox: a calendar that the user creates
+        /// Later names of the address book, the calendar and the schedule outbox: a contacts folder (Collection | Folder,
+        /// as the local account makes it) or address book takes contacts, a calendar that the user creates
         /// (Collection | CalendarRoot) takes events, and free-busy queries go to the schedule outbox.
         /// </summary>
+        Folder = AddressBook,
         Address = AddressBook,
         CalendarRoot = Calendar,
         CalendarOutbox = ScheduleOutbox

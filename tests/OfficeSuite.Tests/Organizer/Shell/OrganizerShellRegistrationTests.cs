@@ -109,7 +109,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
 
         /// <summary>
         /// An account whose settings name contacts beside mail gets its contacts account in its scope (the local kind that
-        /// its settings name): its local folder is made, and a contact created through it
+        /// its settings name): its local folder is made and is its default folder, and a contact created through it
         /// lands in the account's store with a new identifier.
         /// </summary>
         [Fact]
@@ -122,7 +122,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             var folder = mainThread.Factory.StartNew(() =>
             {
                 contacts.EnsureLocalFolders();
-                return Assert.Single(contacts.Folders.GetSubFolders(contacts.Folders.GetRootFolder().Id));
+                return contacts.Folders.GetDefaultFolder();
             }).Result;
             Assert.Equal("Contacts", folder.Name);
 
