@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.BrivoVia.Data.SavePayment;
 using OfficeSuite.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data.InApps;
 
 namespace OfficeSuite.BrivoVia.Contracts
 {
@@ -19,6 +20,7 @@ namespace OfficeSuite.BrivoVia.Contracts
         Task<List<ChannelProductActivation>> GetChannelProducts(string account, string token, CancellationToken ct);
         Task<SavePaymentResult> SavePayment(Payment payment, CancellationToken ct);
         Task<SavePaymentResult> SavePayment(string account, string token, Payment payment, CancellationToken ct);
+        Task<Dictionary<string, InAppStatus>> CanOfferPricingPlans(string account, string token, IEnumerable<string> inAppItems, CancellationToken ct);
         Task<ExtendSubscriptionResult> ExtendMicrosoftSubscription(string account, string token, MicrosoftStoreSubscriptionInfo subscriptionToCancel, MicrosoftStoreSubscriptionInfo subscriptionToExtend, int days, CancellationToken ct);
     }
 }

@@ -6,6 +6,7 @@ using System.Windows;
 using QuareFen.Windows;
 using MiraLor.AppMode;
 using MiraLor.BrivoVia;
+using OfficeSuite.BrivoVia.Extensions;
 
 namespace PDFEditorApp.InApps;
 
@@ -61,7 +62,7 @@ public class UpgradableSubscriptionIdProcessor
         {
             if (applicationMode.IsPremium)
             {
-                return (await BrivoVia.Instance.CanOfferPricingPlans(new[] { inAppsProvider.InAppForSubscriptionUpgrade }, CancellationToken.None))
+                return (await BrivoVia.Instance.Api.CanOfferPricingPlans(BrivoVia.Instance.User.Account, BrivoVia.Instance.User.Token, new[] { inAppsProvider.InAppForSubscriptionUpgrade }, CancellationToken.None))
                     .Where(x => x.Value.Subscriptions.Any())
                     .ToDictionary(x => x.Key, status => status.Value.Subscriptions.Select(x => x.Id));
 

@@ -4,6 +4,7 @@
 using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Data.InApps;
 using OfficeSuite.BrivoVia.Data.SavePayment;
 using System;
 using System.Collections.Generic;
@@ -694,6 +695,17 @@ namespace MiraLor.BrivoVia
             var uploadData = CreateUploadData(PaymentsPath, "extend-microsoft-subscription", account, token, requestParams);
 
             return GetServerResponseAsync<ExtendSubscriptionResult>(uploadData, ct);
+        }
+
+        public async Task<Dictionary<string, InAppStatus>> CanOfferPricingPlans(string account, string token, IEnumerable<string> inAppItems, CancellationToken ct)
+        {
+            var requestParams = new NameValueCollection();
+            requestParams["request"] = Stringify(new StatusesRequest { InAppItems = inAppItems.ToArray() });
+            var uploadData = string.IsNullOrEmpty(account) || string.IsNullOrEmpty(token)
+                ? CreateUploadData(PaymentsPath, "can-offer-pricing-plans", requestParams)
+                : CreateUploadData(PaymentsPath, "can-offer-pricing-plans", account, token, requestParams);
+
+            return (await GetServerResponseAsync<InAppsStatuses>(uploadData, ct)).Statuses;
         }
 
         public Task<List<ChannelProductActivation>> GetChannelProducts(CancellationToken ct)
