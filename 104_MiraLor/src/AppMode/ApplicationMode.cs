@@ -24,7 +24,7 @@ namespace MiraLor.AppMode
     /// new snapshots when the overall mode changes. Each flag is filled from the purchase verifier
     /// whenever a purchase update arrives.
     /// </summary>
-    public class ApplicationMode : BindableBase, IApplicationModeViewModel, IPremiumService, IWinbackStatus, INotifyPropertyChanged
+    public class ApplicationMode : BindableBase, IApplicationModeViewModel, IApplicationMode, IPremiumService, IWinbackStatus, INotifyPropertyChanged
     {
         protected readonly IPurchaseVerifier purchaseVerifier;
         protected readonly PurchaseConsolidator purchaseConsolidator;
