@@ -43,7 +43,7 @@ namespace PDFEditorApp.ViewModels
             // any other module goes to the suite.
             if (parameters.Module.HasValue)
             {
-                if (parameters.Module.Value == QuareFen.Modules.Modules.OfficeSuitePdf)
+                if (parameters.Module.Value == QuareFen.Modules.Modules.PdfExtra)
                 {
                     SecondButtonText = LocalizersRegistry.Localize("miStartFileMenuOpen");
                     SecondButtonCommand = new DelegateCommand(Open);
