@@ -171,6 +171,8 @@ namespace Windows.Services.Store
 
         public string CampaignId { get; }
         public bool IsTrial => false;
+        public DateTimeOffset StartDate { get; }
+        public DateTimeOffset EndDate { get; }
     }
 
     public sealed class StorePurchaseResult

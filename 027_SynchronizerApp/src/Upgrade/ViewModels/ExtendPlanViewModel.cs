@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Login;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.DialogStepTransitions;
 using MiraLor.Controls.Dialogs.TransitionArguments;
@@ -105,7 +105,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
             {
                 Resource = "https://onestore.microsoft.com/b2b/keys/create/purchase"
             };
-            var azureAdToken = await brivoViaService.Api.GetAzureAdAccessToken(purchaseToken);
+            var azureAdToken = await brivoViaService.Api.GetAzureAdAccessToken(purchaseToken, CancellationToken.None);
             return await store.GetCustomerPurchaseStoreId(azureAdToken);
         }
 
@@ -120,7 +120,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
             string nextState;
             var user = brivoViaService.User;
             var inAppStatuses = await brivoViaService.Api.CanOfferPricingPlans(user.Account, user.Token,
-                new[] { productToExtend.InAppOfferToken });
+                new[] { productToExtend.InAppOfferToken }, CancellationToken.None);
             var inAppToExtendStatus = inAppStatuses[productToExtend.InAppOfferToken];
             // The service must report the new plan as an upgrade over a Windows Store subscription
             // to the current plan; otherwise the user is sent to the other-store step.
@@ -154,7 +154,7 @@ namespace SynchronizerApp.Upgrade.ViewModels
                             user.Account, user.Token,
                             currentSubscriptionSkuInfo,
                             newSubscriptionSkuInfo,
-                            DaysToExtendInfo.Days);
+                            DaysToExtendInfo.Days, CancellationToken.None);
                         
                         isExtendSuccess = result.Success;
                     }
