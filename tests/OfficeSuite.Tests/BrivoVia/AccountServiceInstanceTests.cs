@@ -30,17 +30,10 @@ namespace OfficeSuite.Tests.BrivoVia
             using var server = new LocalHttpServer(request =>
                 request.Contains("command=get-extended-features") ? (200, "{\"result\":\"" + premium + "\"}")
                 : (200, "{\"result\":\"[]\"}"));
-            DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
             ApplicationMode mode = ApplicationModeTests.Mode();
-            var container = new UnityContainer();
-            container.RegisterInstance(mode);
-            // As the synchroniser registers it: the container hands out the process's one account service.
-            container.RegisterFactory(typeof(IBrivoViaService), _ => AccountService.Instance);
-            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocator(container));
             try
             {
-                AccountService.Instance.ApiUrl = server.Url;
-                var service = (AccountService)container.Resolve<IBrivoViaService>();
+                AccountService service = Resolve(server, mode);
 
                 await service.InitAsync("en", new[] { "MDP-W" });
 
@@ -53,6 +46,18 @@ namespace OfficeSuite.Tests.BrivoVia
             {
                 ServiceLocator.SetLocatorProvider(null);
             }
+        }
+
+        internal static AccountService Resolve(LocalHttpServer server, ApplicationMode mode)
+        {
+            DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
+            var container = new UnityContainer();
+            container.RegisterInstance(mode);
+            // As the synchroniser registers it: the container hands out the process's one account service.
+            container.RegisterFactory(typeof(IBrivoViaService), _ => AccountService.Instance);
+            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocator(container));
+            AccountService.Instance.ApiUrl = server.Url;
+            return (AccountService)container.Resolve<IBrivoViaService>();
         }
     }
 }

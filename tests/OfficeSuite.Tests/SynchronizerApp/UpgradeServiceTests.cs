@@ -10,16 +10,11 @@ using OfficeSuite.Tests.AppMode;
 using OfficeSuite.Tests.BrivoVia;
 using OfficeSuite.Tests.Helpers;
 using OfficeSuite.Tests.Synchronizer;
-using QuareFen.BrivoVia;
-using QuareFen.Platform;
 using QuareFen.Storage.SQLite.Migrations;
-using QuareFen.Windows;
 using Synchronizer.Storage.Data;
 using Synchronizer.Storage.Migrations;
 using Synchronizer.Storage.Repository;
 using SynchronizerApp.Services;
-using Unity;
-using Unity.ServiceLocation;
 using Xunit;
 using AccountService = MiraLor.BrivoVia.BrivoVia;
 
@@ -44,16 +39,10 @@ namespace OfficeSuite.Tests.SynchronizerApp
             var configuration = new StorageRepositoryTests.Configuration(folder);
             new MigrationService(new SQLiteDbMigrationConnectionProvider(), null)
                 .Migrate(new DatabaseDefinition(configuration.CacheDbConnectionString, new CacheMigrationDefinitions(), new SyncMigrationsScriptLoader()));
-            DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
             ApplicationMode mode = ApplicationModeTests.Mode();
-            var container = new UnityContainer();
-            container.RegisterInstance(mode);
-            container.RegisterFactory(typeof(IBrivoViaService), _ => AccountService.Instance);
-            ServiceLocator.SetLocatorProvider(() => new UnityServiceLocator(container));
             try
             {
-                AccountService.Instance.ApiUrl = server.Url;
-                var service = (AccountService)container.Resolve<IBrivoViaService>();
+                AccountService service = AccountServiceInstanceTests.Resolve(server, mode);
                 await service.InitAsync("en", new[] { "MDP-W" });
                 var upgrade = new WpfUpgradeService(new DefaultPlans(), service, new CacheRepository(new CacheDbContextFactory(configuration)), mode);
 
