@@ -52,7 +52,7 @@ namespace MiraLor
                 return;
             }
             // This drop-down button exposes IsOpen rather than IsDropDownOpen.
-            if (element is QuareFen.Wpf.Controls.DropDownButton officeSuiteDropDownButton)
+            if (element is OfficeSuite.Controls.Wpf.DropDownButton.DropDownButton officeSuiteDropDownButton)
             {
                 officeSuiteDropDownButton.IsOpen = false;
                 return;

@@ -6,7 +6,6 @@ using OfficeSuite.Framework;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Mail.Core.Settings.Connection;
 using OfficeSuite.Organizer.App.ViewModels.AccountSettings;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Wpf.Actions;
@@ -55,7 +54,7 @@ public class AccountSettingsViewModel : BindableBase, IDisposable, IAccountSetti
         this.account = account;
 
         IMailAccount mailAccount = mailApplication.GetMailAccount(account);
-        IConnectionMailSettings settings = mailAccount.Settings;
+        IMailAccountSettings settings = mailAccount.Settings;
 
         // The save command is disabled while a save is running, which prevents overlapping saves.
         SaveChangesCommand = new DelegateCommand(
