@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Contacts.Common;
 using OfficeSuite.Contacts.Core;
@@ -62,6 +63,9 @@ public static partial class RegistrationExtensions
             provider.GetService<ServiceProviderMap<Account>>()[account] = accountServices;
             return accountServices.GetService<IOrganizerAccount>();
         });
+        // The account wizard's configuration is written by the configurators of the account's own scope.
+        services.AddSingleton<Func<Account, IOrganizerAccountConfigurator>>(provider => account =>
+            provider.GetService<ServiceProviderMap<Account>>()[account].GetService<IOrganizerAccountConfigurator>());
         services.AddSingleton<Func<Account, IAccountCredentials>>(provider => account => provider.GetService<IAccountCredentials>(DependencyOverride.With(account)));
         services.AddSingleton<Func<Account, ICalendarAccountCredentials>>(provider => account => provider.GetService<CalendarAccountCredentials>(DependencyOverride.With(account)));
 
@@ -92,6 +96,11 @@ public static partial class RegistrationExtensions
         services.AddSingleton<ServiceProviderMap<AccountType>>();
         services.AddSingleton<IAccessToken, AccessTokenSource>();
         services.AddSingleton<IOrganizerAccount, OrganizerAccount>();
+        services.AddSingleton(provider => new Dictionary<AccountType, IAccountConfigurator>
+        {
+            [AccountType.Mail] = provider.GetService<OfficeSuite.Mail.Core.Services.MailAccountConfigurator>(),
+            [AccountType.Contacts] = provider.GetService<OfficeSuite.Contacts.Core.Services.ContactsAccountConfigurator>(),
+        });
 
         organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: false);
         organizerScope.AddMailStorageOrganizerAccountServices();

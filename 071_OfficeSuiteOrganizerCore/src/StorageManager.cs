@@ -84,6 +84,8 @@ namespace OfficeSuite.Organizer.Core
         {
             List<MigrationResult> migrationResults = new();
 
+            // A new account's stores are made in its folder, which the first migration creates.
+            System.IO.Directory.CreateDirectory(storageFileProvider.GetFolderFullPath(account));
             // Must run before the store migrations, so stores at old schema versions are removed
             // and then recreated fresh by the services below, not upgraded in place.
             DeleteAccountDatabaseFilesIfNeeded(account);

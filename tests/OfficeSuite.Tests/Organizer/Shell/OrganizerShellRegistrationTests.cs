@@ -48,9 +48,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
-        /// The application with the account added, its settings naming the IMAP server of the given dovecot, if any.
+        /// The application's registrations as the composition root joins them, over the migrated application store.
         /// </summary>
-        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null, AccountType kinds = AccountType.Mail)
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container) Started()
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
@@ -60,8 +60,19 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             scope.AddOrganizerShellApplicationServices();
 
-            // The stores as the program's start leaves them, the account's settings as the account wizard writes them.
+            // The application store as the program's start leaves it.
             new ApplicationStoreMigrationService(fixture.LocalAccount, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
+            var container = scope.BuildContainer();
+            return (container.ServiceProvider, container);
+        }
+
+        /// <summary>
+        /// The application with the account added, its settings naming the IMAP server of the given dovecot, if any.
+        /// </summary>
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null, AccountType kinds = AccountType.Mail)
+        {
+            var (provider, container) = Started();
+            // The account's stores and settings as the account wizard writes them.
             System.IO.Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
@@ -78,8 +89,6 @@ namespace OfficeSuite.Tests.Organizer.Shell
                     MailAccountRegistrationTests.ServerSettings(settings, mail);
             }
 
-            var container = scope.BuildContainer();
-            var provider = container.ServiceProvider;
             var credentials = provider.GetService<Func<Account, IAccountCredentials>>()(account);
             credentials.SaveIncomingCredentials("ann", "secret");
             credentials.SaveOutgoingCredentials("ann", "secret");
@@ -105,6 +114,36 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.IsType<ImapMailAccount>(application.GetMailAccount(account));
             Assert.Equal("ann@example.org", application.GetMailAddress(account));
             Assert.Equal(account.Guid, provider.GetService<IApplicationSettingsService>().GetValue(ApplicationSettingsDefinitions.DefaultAccountGuid));
+        }
+
+        /// <summary>
+        /// The account wizard's finish: the configuration that it makes of a manual setup, handed to the application,
+        /// becomes a new account in its list, with the mail account of the kind and address that it names.
+        /// </summary>
+        [Fact]
+        public void An_account_set_up_in_the_wizard_is_created_and_lands_in_the_application_list_with_its_mail_account()
+        {
+            var (provider, container) = Started();
+            using var _ = container;
+            var wizard = new OfficeSuite.Organizer.App.Wizard.AccountWizardContext { ManualSetup = true };
+            wizard.MailPersonalData.EmailAddress = "Ann@example.org";
+            wizard.MailPersonalData.DisplayName = "Ann";
+            wizard.MailPersonalData.Credentials = new MailCredentialsPair(new MailCredentials("ann", "in-secret"), new MailCredentials("ann", "out-secret"));
+            wizard.MailSettings = new MailConnectionSettingsPair(
+                new MailConnectionSettings(new MailServerSettings(ServerType.Pop3, "pop.example.org", 995, MailSecureSocketOptions.SslTlsOnConnect), true, false, Enumerable.Empty<string>(), true),
+                new MailConnectionSettings(new MailServerSettings(ServerType.Smtp, "smtp.example.org", 587, MailSecureSocketOptions.StartTls), true, false, Enumerable.Empty<string>(), false));
+            var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
+
+            var application = provider.GetService<IMailApplication>();
+            var creating = mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap();
+            Assert.True(creating.Wait(TimeSpan.FromSeconds(60)));
+            var created = creating.Result;
+
+            Assert.Equal(new[] { created }, application.AllAccounts);
+            Assert.Same(created, application.DefaultAccount);
+            Assert.IsType<Pop3MailAccount>(application.GetMailAccount(created));
+            Assert.Equal("ann@example.org", application.GetMailAddress(created));
+            Assert.Same(created, application.GetAccountByEmailAddress("ann@example.org"));
         }
 
         /// <summary>

@@ -45,6 +45,9 @@ namespace OfficeSuite.Organizer.Shell
         private readonly Func<Account, IOrganizerAccount> organizerAccountFactory;
         private readonly IApplicationSettingsService applicationSettingsService;
         private readonly Lazy<IMailCompositionService> mailComposition;
+        private readonly OfficeSuite.Organizer.Storage.Data.IAppStoreDbContext appStore;
+        private readonly IStorageManager storageManager;
+        private readonly Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory;
         private readonly OrganizerAccountsList accounts = new OrganizerAccountsList(Thread.CurrentThread.ManagedThreadId);
         private readonly List<Account> invalidAccounts = new List<Account>();
         private Account defaultAccount;
@@ -56,9 +59,15 @@ namespace OfficeSuite.Organizer.Shell
             ISignatureService signatures,
             Lazy<IMailCompositionService> mailComposition,
             Func<Account, IOrganizerAccount> organizerAccountFactory,
-            IApplicationSettingsService applicationSettingsService)
+            IApplicationSettingsService applicationSettingsService,
+            OfficeSuite.Organizer.Storage.Data.IAppStoreDbContext appStore,
+            IStorageManager storageManager,
+            Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory)
         {
             this.applicationSettingsService = applicationSettingsService;
+            this.appStore = appStore;
+            this.storageManager = storageManager;
+            this.accountConfiguratorFactory = accountConfiguratorFactory;
             this.logger = logger;
             this.Settings = settings;
             this.Signatures = signatures;
@@ -179,7 +188,12 @@ namespace OfficeSuite.Organizer.Shell
             if (FindOrganizerAccount(account) != null)
                 return;
 
-            IOrganizerAccount organizerAccount = organizerAccountFactory(account);
+            Add(organizerAccountFactory(account));
+        }
+
+        private void Add(IOrganizerAccount organizerAccount)
+        {
+            Account account = organizerAccount.Account;
             organizerAccount.Load();
             accounts.Add(organizerAccount);
 
@@ -390,16 +404,49 @@ namespace OfficeSuite.Organizer.Shell
         }
         #endregion
 
+        #region Account setup
+        /// <summary>
+        /// The account wizard's finish: the account gets its row in the application store and its stores, the
+        /// configurators of its scope write the context into its settings (the kinds that its organizer account
+        /// then loads), and it is added as any account is.
+        /// </summary>
+        public Task<Account> CreateNewAccount(AccountConfigurationContext context)
+        {
+            var entity = new OfficeSuite.Organizer.Storage.Entities.AccountEntity(System.Guid.NewGuid().ToString());
+            appStore.Accounts.Insert(entity);
+            Account account = entity.ToAccount();
+            storageManager.MigrateAccountStorage(account).ToList();
+
+            IOrganizerAccount organizerAccount = organizerAccountFactory(account);
+            Configure(account, context);
+            Add(organizerAccount);
+            return Task.FromResult(account);
+        }
+
+        /// <summary>
+        /// The new configuration is written into the account's settings and the account is added again, so that its
+        /// organizer account loads the kinds that they now name.
+        /// </summary>
+        public async Task ReconfigureAccount(Account account, AccountConfigurationContext context)
+        {
+            Configure(account, context);
+            await RemoveAccountAsync(account);
+            AddAccount(account);
+        }
+
+        private void Configure(Account account, AccountConfigurationContext context)
+        {
+            using (IOrganizerAccountConfigurator configurator = accountConfiguratorFactory(account))
+                configurator.Configure(context);
+        }
+        #endregion
+
         #region Jobs that need the account stacks
-        // The account configuration, group, invitation and ignored-sender jobs run through the mail, calendar and
+        // The group, invitation and ignored-sender jobs run through the mail, calendar and
         // contacts account stacks (066's AccountRegistrationExtensions and OrganizerAccount), which stay out of
         // the build; until they come in these say so instead of answering.
         private static NotSupportedException AccountStacksMissing(string job)
             => new NotSupportedException(job + " needs the organizer account stacks, which are not in the build yet");
-
-        public Task<Account> CreateNewAccount(AccountConfigurationContext context) => throw AccountStacksMissing(nameof(CreateNewAccount));
-
-        public Task ReconfigureAccount(Account account, AccountConfigurationContext context) => throw AccountStacksMissing(nameof(ReconfigureAccount));
 
         public Task MigrateAccountToGraphAsync(Account account, AccountConfigurationContext context) => throw AccountStacksMissing(nameof(MigrateAccountToGraphAsync));
 
