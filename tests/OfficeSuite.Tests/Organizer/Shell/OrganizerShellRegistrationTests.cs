@@ -48,6 +48,31 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// The account's settings, mail and contacts stores as the storage manager makes them, without its full-text
+        /// index stores: their FTS5 extension is the native SQLite interop library, which has no Linux build.
+        /// </summary>
+        private sealed class AccountStores(StorageFixture fixture) : OfficeSuite.Organizer.Core.Interfaces.IStorageManager
+        {
+            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateAccountStorage(Account account)
+            {
+                System.IO.Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+                return new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
+                    .Concat(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
+                    .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
+            }
+
+            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateApplicationStorage() => throw new NotSupportedException();
+
+            public Task DeleteAccountStorageAsync(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountMailStorage(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountCalendarStorage(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountContactsStorage(Account account) => throw new NotSupportedException();
+        }
+
+        /// <summary>
         /// The application's registrations as the composition root joins them, over the migrated application store.
         /// </summary>
         private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container) Started()
@@ -59,6 +84,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
                 ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             scope.AddOrganizerShellApplicationServices();
+            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
 
             // The application store as the program's start leaves it.
             new ApplicationStoreMigrationService(fixture.LocalAccount, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
@@ -73,10 +99,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         {
             var (provider, container) = Started();
             // The account's stores and settings as the account wizard writes them.
-            System.IO.Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
-            Assert.All(new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
-            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
-            Assert.All(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            Assert.All(new AccountStores(fixture).MigrateAccountStorage(account), r => Assert.True(r.IsSuccessful));
             using (var store = new AccountSettingsDbContext(new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
                 DataConnectionOptions.Blocking, fixture.Logger))
             {
@@ -134,7 +157,8 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 new MailConnectionSettings(new MailServerSettings(ServerType.Smtp, "smtp.example.org", 587, MailSecureSocketOptions.StartTls), true, false, Enumerable.Empty<string>(), false));
             var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
 
-            var application = provider.GetService<IMailApplication>();
+            // The program makes its application on its main thread, which the wizard finishes on.
+            var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
             var creating = mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap();
             Assert.True(creating.Wait(TimeSpan.FromSeconds(60)));
             var created = creating.Result;
