@@ -27,6 +27,21 @@ namespace OfficeSuite.Tests.Organizer
 
         public void Dispose() => fixture.Dispose();
 
+        /// <summary>
+        /// What the manual setup pages leave in the wizard's context for a POP3 account.
+        /// </summary>
+        internal static AccountWizardContext ManualSetup()
+        {
+            var context = new AccountWizardContext { ManualSetup = true };
+            context.MailPersonalData.EmailAddress = "ann@example.org";
+            context.MailPersonalData.DisplayName = "Ann";
+            context.MailPersonalData.Credentials = new MailCredentialsPair(new MailCredentials("ann", "in-secret"), new MailCredentials("ann@example.org", "out-secret"));
+            context.MailSettings = new MailConnectionSettingsPair(
+                new MailConnectionSettings(new MailServerSettings(ServerType.Pop3, "pop.example.org", 995, MailSecureSocketOptions.SslTlsOnConnect), true, false, Enumerable.Empty<string>(), true),
+                new MailConnectionSettings(new MailServerSettings(ServerType.Smtp, "smtp.example.org", 587, MailSecureSocketOptions.StartTls), true, false, Enumerable.Empty<string>(), false));
+            return context;
+        }
+
         [Fact]
         public void A_manually_set_up_account_becomes_its_mail_configuration_with_the_default_signature()
         {
@@ -36,13 +51,7 @@ namespace OfficeSuite.Tests.Organizer
             var signature = new Signature { Name = "Default", Type = SignatureFlags.SystemDefault, Content = "<p>Sent</p>" };
             store.Signatures.Insert(new[] { signature });
 
-            var context = new AccountWizardContext { ManualSetup = true };
-            context.MailPersonalData.EmailAddress = "ann@example.org";
-            context.MailPersonalData.DisplayName = "Ann";
-            context.MailPersonalData.Credentials = new MailCredentialsPair(new MailCredentials("ann", "in-secret"), new MailCredentials("ann@example.org", "out-secret"));
-            context.MailSettings = new MailConnectionSettingsPair(
-                new MailConnectionSettings(new MailServerSettings(ServerType.Pop3, "pop.example.org", 995, MailSecureSocketOptions.SslTlsOnConnect), true, false, Enumerable.Empty<string>(), true),
-                new MailConnectionSettings(new MailServerSettings(ServerType.Smtp, "smtp.example.org", 587, MailSecureSocketOptions.StartTls), true, false, Enumerable.Empty<string>(), false));
+            var context = ManualSetup();
             context.ExcludedCertificatesSession.Add("AB12");
 
             var made = new AccountConfigurationContextFactory(new SignatureService(store)).CreateAccountContext(context);

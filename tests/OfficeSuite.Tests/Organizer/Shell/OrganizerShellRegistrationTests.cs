@@ -148,13 +148,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         {
             var (provider, container) = Started();
             using var _ = container;
-            var wizard = new OfficeSuite.Organizer.App.Wizard.AccountWizardContext { ManualSetup = true };
-            wizard.MailPersonalData.EmailAddress = "Ann@example.org";
-            wizard.MailPersonalData.DisplayName = "Ann";
-            wizard.MailPersonalData.Credentials = new MailCredentialsPair(new MailCredentials("ann", "in-secret"), new MailCredentials("ann", "out-secret"));
-            wizard.MailSettings = new MailConnectionSettingsPair(
-                new MailConnectionSettings(new MailServerSettings(ServerType.Pop3, "pop.example.org", 995, MailSecureSocketOptions.SslTlsOnConnect), true, false, Enumerable.Empty<string>(), true),
-                new MailConnectionSettings(new MailServerSettings(ServerType.Smtp, "smtp.example.org", 587, MailSecureSocketOptions.StartTls), true, false, Enumerable.Empty<string>(), false));
+            var wizard = OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup();
             var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
 
             // The program makes its application on its main thread, which the wizard finishes on.
