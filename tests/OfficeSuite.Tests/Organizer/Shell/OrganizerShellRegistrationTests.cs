@@ -48,9 +48,34 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
-        /// The application with the account added, its settings naming the IMAP server of the given dovecot, if any.
+        /// The account's settings, mail and contacts stores as the storage manager makes them, without its full-text
+        /// index stores: their FTS5 extension is the native SQLite interop library, which has no Linux build.
         /// </summary>
-        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null, AccountType kinds = AccountType.Mail)
+        private sealed class AccountStores(StorageFixture fixture) : OfficeSuite.Organizer.Core.Interfaces.IStorageManager
+        {
+            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateAccountStorage(Account account)
+            {
+                System.IO.Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+                return new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
+                    .Concat(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
+                    .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
+            }
+
+            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateApplicationStorage() => throw new NotSupportedException();
+
+            public Task DeleteAccountStorageAsync(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountMailStorage(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountCalendarStorage(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountContactsStorage(Account account) => throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// The application's registrations as the composition root joins them, over the migrated application store.
+        /// </summary>
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container) Started()
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
@@ -59,13 +84,22 @@ namespace OfficeSuite.Tests.Organizer.Shell
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
                 ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             scope.AddOrganizerShellApplicationServices();
+            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
 
-            // The stores as the program's start leaves them, the account's settings as the account wizard writes them.
+            // The application store as the program's start leaves it.
             new ApplicationStoreMigrationService(fixture.LocalAccount, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
-            System.IO.Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
-            Assert.All(new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
-            Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
-            Assert.All(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            var container = scope.BuildContainer();
+            return (container.ServiceProvider, container);
+        }
+
+        /// <summary>
+        /// The application with the account added, its settings naming the IMAP server of the given dovecot, if any.
+        /// </summary>
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null, AccountType kinds = AccountType.Mail)
+        {
+            var (provider, container) = Started();
+            // The account's stores and settings as the account wizard writes them.
+            Assert.All(new AccountStores(fixture).MigrateAccountStorage(account), r => Assert.True(r.IsSuccessful));
             using (var store = new AccountSettingsDbContext(new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
                 DataConnectionOptions.Blocking, fixture.Logger))
             {
@@ -78,8 +112,6 @@ namespace OfficeSuite.Tests.Organizer.Shell
                     MailAccountRegistrationTests.ServerSettings(settings, mail);
             }
 
-            var container = scope.BuildContainer();
-            var provider = container.ServiceProvider;
             var credentials = provider.GetService<Func<Account, IAccountCredentials>>()(account);
             credentials.SaveIncomingCredentials("ann", "secret");
             credentials.SaveOutgoingCredentials("ann", "secret");
@@ -105,6 +137,31 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.IsType<ImapMailAccount>(application.GetMailAccount(account));
             Assert.Equal("ann@example.org", application.GetMailAddress(account));
             Assert.Equal(account.Guid, provider.GetService<IApplicationSettingsService>().GetValue(ApplicationSettingsDefinitions.DefaultAccountGuid));
+        }
+
+        /// <summary>
+        /// The account wizard's finish: the configuration that it makes of a manual setup, handed to the application,
+        /// becomes a new account in its list, with the mail account of the kind and address that it names.
+        /// </summary>
+        [Fact]
+        public void An_account_set_up_in_the_wizard_is_created_and_lands_in_the_application_list_with_its_mail_account()
+        {
+            var (provider, container) = Started();
+            using var _ = container;
+            var wizard = OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup();
+            var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
+
+            // The program makes its application on its main thread, which the wizard finishes on.
+            var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+            var creating = mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap();
+            Assert.True(creating.Wait(TimeSpan.FromSeconds(60)));
+            var created = creating.Result;
+
+            Assert.Equal(new[] { created }, application.AllAccounts);
+            Assert.Same(created, application.DefaultAccount);
+            Assert.IsType<Pop3MailAccount>(application.GetMailAccount(created));
+            Assert.Equal("ann@example.org", application.GetMailAddress(created));
+            Assert.Same(created, application.GetAccountByEmailAddress("ann@example.org"));
         }
 
         /// <summary>
