@@ -31,6 +31,8 @@ namespace OfficeSuite.Organizer.Core
         Account_ListItemId,
         Contacts_ContactMin_DisplayName,
         Contacts_ContactMin_DisplayNameEmail,
-        EventDuration
+        EventDuration,
+        ContactGroupName,
+        Date
     }
 }

@@ -90,7 +90,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
 
 			ChangeAlphabetLanguageCommand = new DelegateCommand<AlphabetLanguage?>(ChangeAlphabetLanguage);
 
-			SortType = SortType.Name;
+			SortType = SortType.ContactName;
 			SortDirection = SortDirection.Ascending;
 
 			Load(null);
@@ -321,11 +321,11 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
 						{
 							continue;
 						}
-						recipients.Add(new AccountRecipient(contactLightViewModel.Account, contactLightViewModel.Id, RecipientSource.Organizer, contactLightViewModel.DisplayName, contactLightViewModel.Email?.TrimStart("mailto:"), RecipientType.Required));
+						recipients.Add(new AccountRecipient(contactLightViewModel.Account, contactLightViewModel.Id, RecipientSource.Contacts, contactLightViewModel.DisplayName, contactLightViewModel.Email?.TrimStart("mailto:"), RecipientType.Email));
 					}
 					else if (row.Data is GroupLightViewModel groupLightViewModel)
 					{
-						recipients.Add(new AccountRecipient(groupLightViewModel.Account, groupLightViewModel.Id, RecipientSource.Organizer, groupLightViewModel.DisplayName, null, RecipientType.Group));
+						recipients.Add(new AccountRecipient(groupLightViewModel.Account, groupLightViewModel.Id, RecipientSource.Contacts, groupLightViewModel.DisplayName, null, RecipientType.Group));
 					}
 				}
 				if (account == null)
@@ -361,9 +361,9 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
 		private Dictionary<Account, HashSet<VirtualItem>> GetSelectedItems(VirtualItem? currentSelection)
 		{
 			Dictionary<Account, HashSet<VirtualItem>>? selectedItems = null;
-			if (currentSelection is null || Selection.Contains(currentSelection))
+			if (currentSelection is null || Selection.SelectedItemsSnapshot.Any(pair => pair.Value.Contains(currentSelection)))
 			{
-				selectedItems = Selection.SelectedItemsSnapshot;
+				selectedItems = Selection.SelectedItemsSnapshot.ToDictionary(pair => pair.Key, pair => new HashSet<VirtualItem>(pair.Value));
 			}
 			else
 			{
@@ -565,7 +565,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
 				}
 			}
 
-			if (virtualItem == null && items.CollectionView.Count() > 0)
+			if (virtualItem == null && items.Count > 0)
 			{
 				items.SelectFirstNonGroupItem();
 			}
@@ -650,7 +650,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
 
 		public CreateEventNotification NewMeetingNotification => new CreateEventNotification { HasAttendees = true };
 
-		IVirtualItems IVirtualItemsProvider.Items => new VirtualItems((IVirtualCollectionViewManager)Items);
+		IVirtualItems IVirtualItemsProvider.Items => new Organizer.Wpf.VirtualItems((IVirtualCollectionViewManager)Items);
 
 		/// <summary>
 		/// Selection events can arrive off the UI thread, so command states and derived properties

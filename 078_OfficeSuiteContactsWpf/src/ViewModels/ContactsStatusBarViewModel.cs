@@ -53,7 +53,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
             this.SubscribeForCalendarSynchronizationCompleted(application);
         }
 
-        protected override StatusBarStatus SyncingDataState => StatusBarStatus.ContactsSynchronizing;
+        protected override StatusBarStatus SyncingDataState => StatusBarStatus.SyncingContacts;
 
         /// <summary>
         /// Subscribes to folder sync completion, collapsing bursts into one status update.

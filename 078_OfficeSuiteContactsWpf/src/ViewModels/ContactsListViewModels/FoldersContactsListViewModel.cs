@@ -27,6 +27,8 @@ using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Wpf.Enums;
 
 using Account = OfficeSuite.Organizer.Common.Data.Account;
+using FilterOptions = OfficeSuite.Organizer.Wpf.FilterOptions;
+using SpecialKeywords = OfficeSuite.Organizer.Core.Data.SpecialKeywords;
 
 namespace OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels
 {
@@ -86,7 +88,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels
 				string.Empty, 
 				Array.Empty<SearchQuery>(),  
 				new Dictionary<Guid, SpecialKeywords>(), 
-				SearchType.None,
+				SearchType.CurrentFolder,
 				OfficeSuite.Organizer.Common.Enums.LogicalOperator.And,
 				filterOptions.Accounts,
 				filterOptions.AccountFolders);
@@ -122,8 +124,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels
 			var itemQueryOptions = QueryOptionsFactory.CreateQueryOptions(
 				folder.Account, 
 				queryOptions, 
-				Enumerable.Empty<ListItemId>(),
-				topItems: null);
+				Enumerable.Empty<ListItemId>());
 			virtualCollectionViewManager.AddFolder(folder.Account, itemQueryOptions);
 		}
 
@@ -137,8 +138,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels
 			var itemQueryOptions = QueryOptionsFactory.CreateQueryOptions(
 				folder.Account,
 				queryOptions, 
-				Enumerable.Empty<ListItemId>(),
-				topItems: null);
+				Enumerable.Empty<ListItemId>());
 			virtualCollectionViewManager.RemoveFolder(folder.Account, itemQueryOptions);
 		}
 

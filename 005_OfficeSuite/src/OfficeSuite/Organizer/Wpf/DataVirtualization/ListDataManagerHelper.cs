@@ -140,8 +140,8 @@ internal static class ListDataManagerHelper
         {
             comparables[ propertyIndex ] = sortProperties[ propertyIndex ].Type switch
             {
-                SortPropertyType.Id or SortPropertyType.Account_ListItemId => id,
-                SortPropertyType.ContactName or SortPropertyType.DisplayName or SortPropertyType.Contacts_ContactMin_DisplayName => item.DisplayName ?? string.Empty,
+                SortPropertyType.Id or SortPropertyType.Account_ListItemId or SortPropertyType.Date => id,
+                SortPropertyType.ContactName or SortPropertyType.ContactGroupName or SortPropertyType.DisplayName or SortPropertyType.Contacts_ContactMin_DisplayName => item.DisplayName ?? string.Empty,
                 SortPropertyType.Contacts_ContactMin_DisplayNameEmail => email ?? string.Empty,
                 _ => throw new NotImplementedException(),
             };

@@ -257,11 +257,11 @@ namespace OfficeSuite.Contacts.Storage.Repositories
             {
                 bool unsupported = false;
 
-                if (sortProperty.Type == SortPropertyType.Account_ListItemId)
+                if (sortProperty.Type == SortPropertyType.Account_ListItemId || sortProperty.Type == SortPropertyType.Date)
                 {
                     stringBuilder.Append("[c].[Id]");
                 }
-                else if (sortProperty.Type == SortPropertyType.Contacts_ContactMin_DisplayName)
+                else if (sortProperty.Type is SortPropertyType.Contacts_ContactMin_DisplayName or SortPropertyType.ContactName or SortPropertyType.ContactGroupName)
                 {
                     stringBuilder.Append("[c].[DisplayName]");
                 }
@@ -297,12 +297,15 @@ namespace OfficeSuite.Contacts.Storage.Repositories
                 switch (sortProperties[i].Type)
                 {
                     case SortPropertyType.Account_ListItemId:
+                    case SortPropertyType.Date:
                         {
                             // Id is read as Int32 here, while ReadData reads it as Int64.
                             sortPropertyValues[i] = new ListItemId(account, reader.GetInt32(i));
                         }
                         break;
                     case SortPropertyType.Contacts_ContactMin_DisplayName:
+                    case SortPropertyType.ContactName:
+                    case SortPropertyType.ContactGroupName:
                         {
                             // A null DisplayName becomes an empty string, so every value can still
                             // be compared.

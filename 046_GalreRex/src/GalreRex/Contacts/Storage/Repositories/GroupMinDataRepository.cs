@@ -78,9 +78,12 @@ public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepositor
 			switch (sortProperty.Type)
 			{
 				case SortPropertyType.Id:
+				case SortPropertyType.Date:
 					stringBuilder.Append("g.Id");
 					break;
 				case SortPropertyType.DisplayName:
+				case SortPropertyType.ContactName:
+				case SortPropertyType.ContactGroupName:
 					stringBuilder.Append("g.Name");
 					break;
 				default:
@@ -104,9 +107,12 @@ public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepositor
 			switch (sortProperties[i].Type)
 			{
 				case SortPropertyType.Id:
+				case SortPropertyType.Date:
 					array[i] = new ListItemId(account, reader.GetInt32(i - num), 1);
 					break;
 				case SortPropertyType.DisplayName:
+				case SortPropertyType.ContactName:
+				case SortPropertyType.ContactGroupName:
 					array[i] = (reader.GetValue(i - num) as string ?? string.Empty);
 					break;
 				case SortPropertyType.AlphabetGrouping:
