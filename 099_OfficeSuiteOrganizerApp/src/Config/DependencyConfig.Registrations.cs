@@ -28,6 +28,7 @@ namespace OfficeSuite.Organizer.App.Config
 				.AddTeamsServices();
 			serviceScope.Services.AddMailPresentationServices();
 			serviceScope.Services.AddCalendarPresentationServices();
+			OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(serviceScope.Services);
 			serviceScope.AddOrganizerShellApplicationServices();
 			serviceScope.AddOrganizerAppApplicationServices();
 		}

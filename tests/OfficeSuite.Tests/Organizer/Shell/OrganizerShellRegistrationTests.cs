@@ -83,6 +83,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             // The contacts indexer's word extractor, as 005's presentation registration (out) gives it; no indexer process runs here.
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
                 ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
+            OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
 
@@ -189,6 +190,44 @@ namespace OfficeSuite.Tests.Organizer.Shell
             var stored = Assert.Single(contacts.Contacts.GetByFolderId(folder.Id));
             Assert.Equal("Bob", stored.FirstName);
             Assert.False(string.IsNullOrEmpty(stored.ComponentIdentifier));
+        }
+
+        /// <summary>
+        /// The contacts list of a checked folder (078's folders list as the contacts list layout makes it through the
+        /// container, the folder added as the layout adds it): the folder's contacts and groups side by side, sorted by
+        /// display name, each row naming its contact (type 0) or group (type 1).
+        /// </summary>
+        [Fact]
+        public void The_contacts_list_of_a_folder_shows_its_contacts_and_groups_sorted_by_name()
+        {
+            var (provider, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts);
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            var folder = mainThread.Factory.StartNew(() =>
+            {
+                contacts.EnsureLocalFolders();
+                var made = contacts.Folders.GetDefaultFolder();
+                foreach (var (first, last) in new[] { ("Carol", "White"), ("Alice", "Brown") })
+                    Assert.True(contacts.Contacts.CreateContact(new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = made.Id, FirstName = first, LastName = last, DisplayName = first + " " + last }));
+                contacts.Groups.Insert(new OfficeSuite.Contacts.Storage.Entities.Group { FolderId = made.Id, Name = "Bob's team" });
+                return made;
+            }).Result;
+            var stored = contacts.Contacts.GetByFolderId(folder.Id).ToDictionary(c => c.FirstName, c => new OfficeSuite.Organizer.Core.Data.ListItemId(account, (int)c.Id));
+            var group = new OfficeSuite.Organizer.Core.Data.ListItemId(account, (int)contacts.Groups.GetAll().Single().Id, 1);
+
+            var making = mainThread.Factory.StartNew(() =>
+            {
+                var list = provider.GetService<Func<OfficeSuite.Framework.SortDirection, OfficeSuite.Organizer.Wpf.Enums.SortType, OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels.FoldersContactsListViewModel>>()(
+                    OfficeSuite.Framework.SortDirection.Ascending, OfficeSuite.Organizer.Wpf.Enums.SortType.ContactName);
+                var items = list.VirtualItemSourceFactory(OfficeSuite.Framework.SortDirection.Ascending, OfficeSuite.Organizer.Wpf.Enums.SortType.ContactName);
+                list.AddFolder(new OfficeSuite.Contacts.Wpf.Core.ContactsFolder(account, folder.Id, false));
+                return items;
+            });
+            Assert.True(making.Wait(TimeSpan.FromSeconds(60)));
+            var view = making.Result.View;
+
+            Assert.Equal(new[] { stored["Alice"], group, stored["Carol"] }, Enumerable.Range(0, view.Count).Select(i => view[i].ListItemId));
+            mainThread.Factory.StartNew(making.Result.Dispose).Wait(TimeSpan.FromSeconds(30));
         }
 
         /// <summary>

@@ -1,0 +1,62 @@
+using System;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Wpf.CollectionView;
+using OfficeSuite.Contacts.Wpf.DataVirtualization;
+using OfficeSuite.Contacts.Wpf.Services;
+using OfficeSuite.Contacts.Wpf.ViewModels;
+using OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.Enums;
+using OfficeSuite.Organizer.Wpf.Interfaces;
+using Sort = OfficeSuite.Organizer.Wpf.DataVirtualization.Sort;
+
+namespace OfficeSuite.Contacts.Wpf
+{
+    /// <summary>
+    /// Container registrations for the contacts user interface, in the form of mail's and calendar's.
+    /// </summary>
+    public static class RegistrationExtensions
+    {
+        /// <summary>
+        /// Registers the contacts shell, its list layout (one instance, which the status bar counts) and the list's
+        /// factories; returns the same collection for chaining.
+        /// </summary>
+        internal static IServiceCollection AddContactsPresentationServices(this IServiceCollection services)
+        {
+            services.AddSingleton<ContactsShellViewModel>();
+            services.AddSingleton<ContactsListLayoutViewModel>();
+
+            services.AddTransient<Func<SortDirection, SortType, FoldersContactsListViewModel>>(c => (sortDirection, sortType) =>
+                c.GetService<FoldersContactsListViewModel>(
+                    DependencyOverride.With(sortDirection),
+                    DependencyOverride.With(sortType)));
+
+            services.AddTransient<Func<SearchFolder, SortDirection, SortType, ContactsSearchResultsViewModel>>(c => (searchFolder, sortDirection, sortType) =>
+                c.GetService<ContactsSearchResultsViewModel>(
+                    DependencyOverride.With(searchFolder),
+                    DependencyOverride.With(sortDirection),
+                    DependencyOverride.With(sortType)));
+
+            // As mail's list: a manager is handed out initialized.
+            services.AddTransient<Func<ContactLightViewModelFactory, ListQueryOptions, Sort, ContactsVirtualCollectionViewManager>>(
+                provider => (contactLightViewModelFactory, queryOptions, sort) =>
+                {
+                    var manager = provider.GetService<ContactsVirtualCollectionViewManager>(
+                        DependencyOverride.With(DateTime.Today),
+                        DependencyOverride.With(contactLightViewModelFactory),
+                        DependencyOverride.With(queryOptions),
+                        ConstructorParameterOverride.With("primarySort", sort));
+                    manager.Initialize();
+                    return manager;
+                });
+
+            services.AddTransient<IContactsQueryBuilder, ContactsQueryBuilder>();
+            services.AddTransient<IGroupsQueryBuilder, GroupsQueryBuilder>();
+            services.AddTransient<IQueryOptionsFilter<ContactMinData>, ContactsQueryOptionsFilter>();
+            services.AddTransient<IQueryOptionsFilter<GroupMinData>, GroupsQueryOptionsFilter>();
+            return services;
+        }
+    }
+}
