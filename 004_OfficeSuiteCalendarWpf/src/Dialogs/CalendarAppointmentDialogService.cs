@@ -137,7 +137,7 @@ namespace OfficeSuite.Calendar.Wpf.Dialogs
 
         private MessageBoxResult ConfirmInviteeDecline(Window owner)
         {
-            SchedulerConfirmationDialog schedulerConfirmationDialog = new SchedulerConfirmationDialog(DeleteConfirmationDialogType.InviteeDecline)
+            SchedulerConfirmationDialog schedulerConfirmationDialog = new SchedulerConfirmationDialog(DeleteConfirmationDialogType.InviteeDeclineConfirm)
             {
                 ParentWindow = owner
             };

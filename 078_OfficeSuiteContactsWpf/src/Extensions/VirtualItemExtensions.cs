@@ -14,6 +14,6 @@ internal static class VirtualItemExtensions
 
     public static bool IsContact(this VirtualItem virtualItem)
     {
-        return virtualItem.ListItemId.Type == Organizer.Common.Enums.DataItemType.Contact;
+        return virtualItem.ListItemId.Type == (int)OfficeSuite.Contacts.Core.Enums.ContactListItemIdType.Contact;
     }
 }

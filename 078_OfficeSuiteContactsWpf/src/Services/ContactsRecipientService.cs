@@ -20,7 +20,7 @@ internal class ContactsRecipientService : IRecipientSource
         this.dispatcher = dispatcher;
     }
 
-    public RecipientType RecipientSourceType { get; } = RecipientType.Contacts;
+    public RecipientType RecipientSourceType { get; } = RecipientType.Email;
 
     public Task<IEnumerable<AccountRecipient>> SearchAsync(Account account, string text, CancellationToken cancellationToken)
     {
@@ -42,7 +42,7 @@ internal class ContactsRecipientService : IRecipientSource
                     new AccountRecipient(
                         account,
                         ce.Id,
-                        RecipientSource.Contact,
+                        RecipientSource.Contacts,
                         ce.DisplayName,
                         ce.Email,
                         RecipientSourceType,

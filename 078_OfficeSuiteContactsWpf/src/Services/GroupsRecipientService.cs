@@ -41,7 +41,7 @@ namespace OfficeSuite.Contacts.Wpf.Services
                         new AccountRecipient(
                             account,
                             g.Id,
-                            RecipientSource.Contact,
+                            RecipientSource.Contacts,
                             g.Name,
                             null,
                             RecipientSourceType,

@@ -14,7 +14,7 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
         internal AppointmentTypeGroup(Grouping<AppointmentTypeGroup> groupObserver, AppointmentLightType appointmentType)
            : base(groupObserver)
         {
-            if (appointmentType == AppointmentLightType.IsRecurring)
+            if (appointmentType == AppointmentLightType.Recurring)
             {
                 Frequency = Domain.RecurrenceFrequency.Unspecified;
             }

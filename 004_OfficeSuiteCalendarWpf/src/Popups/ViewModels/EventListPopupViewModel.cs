@@ -8,6 +8,7 @@ using OfficeSuite.Organizer.Wpf.Controls.ScheduleView.Services;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using Prism.Mvvm;
 using QuareFen.Core.Contracts.Interfaces;
+using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Calendar.Wpf.Popups.ViewModels;
 

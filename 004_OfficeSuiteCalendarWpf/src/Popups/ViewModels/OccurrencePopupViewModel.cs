@@ -19,8 +19,8 @@ public class OccurrencePopupViewModel : BindableBase
 
     public Occurrence Occurrence { get; }
 
-    public bool IsRecurrence => Occurrence.OccurrenceType == OccurrenceType.Recurrence;
-    public bool IsOccurrence => Occurrence.OccurrenceType == OccurrenceType.StandardOccurrence || Occurrence.OccurrenceType == OccurrenceType.ModifiedOccurrence;
+    public bool IsRecurrence => Occurrence.OccurrenceType == OccurrenceType.Recurring;
+    public bool IsOccurrence => Occurrence.OccurrenceType == OccurrenceType.Recurring || Occurrence.OccurrenceType == OccurrenceType.Overridden;
 
     /// <summary>
     /// The event is looked up once and then reused. A missing account or event gives null and is

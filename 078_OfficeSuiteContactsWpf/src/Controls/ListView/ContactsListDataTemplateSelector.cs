@@ -21,11 +21,11 @@ namespace OfficeSuite.Contacts.Wpf.Controls.ListView
 				throw new NotImplementedException("Contacts' list view does not support groups!");
 			}
 
-			if (virtualItem.ListItemId.Type == Organizer.Core.Enums.ListItemType.Item)
+			if (virtualItem.ListItemId.Type == (int)OfficeSuite.Contacts.Core.Enums.ContactListItemIdType.Contact)
 			{
 				return ContactTemplate;
 			}
-			else if (virtualItem.ListItemId.Type == Organizer.Core.Enums.ListItemType.Group)
+			else if (virtualItem.ListItemId.Type == (int)OfficeSuite.Contacts.Core.Enums.ContactListItemIdType.Group)
 			{
 				return ContactGroupTemplate;
 			}

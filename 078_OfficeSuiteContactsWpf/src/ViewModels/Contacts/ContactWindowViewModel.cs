@@ -301,7 +301,7 @@ public class ContactWindowViewModel : BindableBase, ICloseNotifiable
                                     RecipientSource.Contacts,
                                     this.Contact.FullName,
                                     email.TrimStart("mailto:"),
-                                    RecipientType.Required
+                                    RecipientType.Email
                                 )
                             ],
                             HasAttendees = true
