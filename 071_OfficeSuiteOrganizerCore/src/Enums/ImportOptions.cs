@@ -25,6 +25,11 @@ namespace OfficeSuite.Organizer.Core.Enums
         /// <summary>
         /// All duplicated items will be excluded from the import process
         /// </summary>
-        DoNotImportDuplicates
+        DoNotImportDuplicates,
+
+        /// <summary>
+        /// Imported messages join the conversations that already hold their thread
+        /// </summary>
+        AddMessagesToExistingConversations
     }
 }

@@ -20,11 +20,11 @@ public class ImportWizardPageStrategy : IWizardPageStrategy<ImportWizardPage, Im
             case ImportWizardPage.ChooseImportSource:
                 // An import type matching none of these three leaves the result as None, so the
                 // wizard cannot move on.
-                if (context.ImportType == ImportType.MacOutlookFile)
+                if (context.ImportType == ImportType.VcfFile)
                     result = ImportWizardPage.SelectAddressBook;
-                else if (context.ImportType == ImportType.WindowsOutlookFile)
+                else if (context.ImportType == ImportType.IcsFile)
                     result = ImportWizardPage.SelectCalendar;
-                else if (context.ImportType == ImportType.OutlookPstFile)
+                else if (context.ImportType == ImportType.PstOstFile)
                     result = ImportWizardPage.ChoosePstFolders;
                 break;
             case ImportWizardPage.ChoosePstFolders:

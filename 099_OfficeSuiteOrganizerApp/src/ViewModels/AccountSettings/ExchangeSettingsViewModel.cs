@@ -360,7 +360,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             var organizerAccount = application.GetAccount(account);
             var mailAccount = application.GetAccount<IMailAccount>(account);
 
-            await organizerAccount.GoOfflineAsync(OfflineReason.AccountUpdate, cancellationToken);
+            await organizerAccount.GoOfflineAsync(OfflineReason.UserRequested, cancellationToken);
 
             await sourceUpdater.UpdateSourceAsync(new UpdateSourceContext(mailAccount), cancellationToken);
 
@@ -369,7 +369,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             if (!graphMigrationService.NeedsReconnect(mailAccount))
             {
                 await organizerAccount.GoOnlineAsync(cancellationToken);
-                var synchronizeTask = mailAccount.SynchronizeAsync();
+                var synchronizeTask = mailAccount.SynchronizeAsync(CancellationToken.None);
                 TaskExtensions.Forget(synchronizeTask, logger);
             }
         }

@@ -208,7 +208,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
 
             var helpDialogResult = await accountSettingsContext.RaiseHelpInteractionRequest(notification);
 
-            if (helpDialogResult == HelpDialogResult.HelpRequested)
+            if (helpDialogResult == HelpDialogResult.Help)
             {
                 helpService.ShowHelp();
             }
@@ -277,10 +277,10 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
 
             // A destructive offline step followed by going online makes the account reconnect with
             // current settings; the sync then runs without being awaited.
-            await organizerAccount.GoOfflineAsync(OfflineReason.Destructive, cancellationToken);
+            await organizerAccount.GoOfflineAsync(OfflineReason.UserRequested, cancellationToken);
             await organizerAccount.GoOnlineAsync(cancellationToken);
 
-            mailAccount.SynchronizeAsync().Forget(logger);
+            mailAccount.SynchronizeAsync(CancellationToken.None).Forget(logger);
         }
     }
 }

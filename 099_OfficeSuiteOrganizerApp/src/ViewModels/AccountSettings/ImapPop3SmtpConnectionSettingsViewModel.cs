@@ -147,6 +147,11 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             return await TestAuthenticateInternal(outgoingTester, pair.OutgoingSettings, OutgoingMailServer.Username, outgoingPassword, "outgoing", cancellationToken);
         }
 
+        private MailConnectionSettings GetIncomingSettings()
+        {
+            return new MailConnectionSettings(new MailServerSettings(IncomingMailServer.IncomingMail.EnumValue.GetServerType(), IncomingMailServer.ServerAddress, IncomingMailServer.ServerPortValue, IncomingMailServer.SecurityType.EnumValue), true, IncomingMailServer.IsOAuth, Enumerable.Empty<string>(), IncomingMailServer.RequiresAuthentication);
+        }
+
         private MailConnectionSettings GetOutgoingSettings()
         {
             // The SMTP settings take the OAuth flag from the incoming server; both are filled from
@@ -189,7 +194,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                     }
                     catch (Exception e)
                     {
-                        logger.LogError(e);
+                        logger.LogException(e);
                     }
                 }
 
@@ -250,7 +255,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             {
                 var helpDialogResult = await accountSettingsContext.RaiseHelpInteractionRequest(notification);
 
-                if (helpDialogResult is HelpDialogResult.HelpRequested)
+                if (helpDialogResult is HelpDialogResult.Help)
                 {
                     helpService.ShowHelp();
                 }
@@ -293,7 +298,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                     }
                     catch (Exception e)
                     {
-                        logger.LogError(e);
+                        logger.LogException(e);
                     }
                 }
 
@@ -372,7 +377,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
 
                     // The account goes offline before any setting is written, so no connection
                     // uses a mix of old and new values.
-                    await mailAccount.GoOfflineAsync();
+                    await mailAccount.GoOfflineAsync(OfflineReason.UserRequested, cancellationToken);
 
                     // Without authentication the stored user name and password are cleared rather
                     // than kept.
@@ -404,8 +409,8 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
 
         private async Task GoOnlineAndSync(IMailAccount mailAccount)
         {
-            await mailAccount.GoOnlineAsync();
-            await mailAccount.SynchronizeAsync();
+            await mailAccount.GoOnlineAsync(CancellationToken.None);
+            await mailAccount.SynchronizeAsync(CancellationToken.None);
         }
 
         public override async Task<bool> ValidateAsync(CancellationToken cancellationToken)

@@ -71,9 +71,9 @@ public class AccountSettingsViewModel : BindableBase, IDisposable, IAccountSetti
             new SettingsCategoryDefinition<AccountSettingsCategory>(AccountSettingsCategory.General, () => generalSettingsViewModelFactory(account))
         };
 
-        // GSuiteOauth and Default share the IMAP/POP3/SMTP page. Account types not listed here get
+        // IMAP and POP3 share the IMAP/POP3/SMTP page. Account types not listed here get
         // only the General page.
-        if (mailAccount.MailAccountType is MailAccountType.GSuiteOauth or MailAccountType.Default)
+        if (mailAccount.MailAccountType is MailAccountType.Imap or MailAccountType.Pop3)
         {
             Categories.Add(new SettingsCategoryDefinition<AccountSettingsCategory>(AccountSettingsCategory.ImapPop3SmtpConnection, () => imapPop3SmtpConnectionSettingsViewModelFactory(account, this)));
         }

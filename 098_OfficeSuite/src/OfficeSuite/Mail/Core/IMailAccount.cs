@@ -51,6 +51,33 @@ namespace OfficeSuite.Mail.Core
 
         event System.EventHandler<Messages.MailMessagesRebuilt> MailMessagesRebuilt;
 
+        /// <summary>
+        /// The servers and credentials that the account's stored settings hold, read and written in place.
+        /// </summary>
+        string IncomingServerAddress { get; set; }
+
+        int IncomingServerPort { get; set; }
+
+        MailSecureSocketOptions IncomingSecureConnection { get; set; }
+
+        bool IncomingRequiresAuthentication { get; set; }
+
+        string IncomingUsername { get; set; }
+
+        string IncomingPassword { get; set; }
+
+        MailSecureSocketOptions OutgoingSecureConnection { get; set; }
+
+        bool OutgoingRequiresAuthentication { get; set; }
+
+        string OutgoingUsername { get; set; }
+
+        string OutgoingPassword { get; set; }
+
+        ICertificatesSettingsHelper CertificatesSettingsHelper { get; }
+
+        System.Threading.Tasks.Task<string> GetOAuthAccessTokenAsync(System.Threading.CancellationToken cancellationToken);
+
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
 
         System.Threading.Tasks.Task DownloadMessagePartContentAsync(ulong messagePartId, Organizer.Core.Enums.ExecutionPriority executionPriority);

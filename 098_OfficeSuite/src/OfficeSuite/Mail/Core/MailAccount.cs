@@ -49,6 +49,8 @@ namespace OfficeSuite.Mail.Core
         private readonly IMailAccountDbContext mailAccountDbContext;
         private readonly IMailMessagePartDownloader mailMessagePartDownloader;
         private readonly IDisposable activitySubscription;
+        private readonly IAccountCredentials accountCredentials;
+        private readonly IAccessToken accessToken;
         private bool isSynchronizing;
 
         public MailAccount(
@@ -102,6 +104,9 @@ namespace OfficeSuite.Mail.Core
             this.mailAccountPartContentDbContext = mailAccountPartContentDbContext;
             this.mailAccountDbContext = mailAccountDbContext;
             this.mailMessagePartDownloader = mailMessagePartDownloader;
+            this.accountCredentials = accountCredentials;
+            this.accessToken = accessToken;
+            CertificatesSettingsHelper = certificatesSettingsHelper;
             MailMessageLoader = mailMessageLoader;
             Folders = folderDataService;
             MailMessages = mailMessageDataService;
@@ -183,6 +188,71 @@ namespace OfficeSuite.Mail.Core
             get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.OutgoingServerPort);
             set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, value);
         }
+
+        public MailSecureSocketOptions OutgoingSecureConnection
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection, value);
+        }
+
+        public bool OutgoingRequiresAuthentication
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.OutgoingRequiresAuthentication);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingRequiresAuthentication, value);
+        }
+
+        public string IncomingServerAddress
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.IncomingServerAddress);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.IncomingServerAddress, value);
+        }
+
+        public int IncomingServerPort
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.IncomingServerPort);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.IncomingServerPort, value);
+        }
+
+        public MailSecureSocketOptions IncomingSecureConnection
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.IncomingSecureConnection);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, value);
+        }
+
+        public bool IncomingRequiresAuthentication
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.IncomingRequiresAuthentication);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.IncomingRequiresAuthentication, value);
+        }
+
+        // Each credential is saved with the other half of its pair as it stands.
+        public string IncomingUsername
+        {
+            get => accountCredentials.IncomingUsername;
+            set => accountCredentials.SaveIncomingCredentials(value, accountCredentials.IncomingPassword);
+        }
+
+        public string IncomingPassword
+        {
+            get => accountCredentials.IncomingPassword;
+            set => accountCredentials.SaveIncomingCredentials(accountCredentials.IncomingUsername, value);
+        }
+
+        public string OutgoingUsername
+        {
+            get => accountCredentials.OutgoingUsername;
+            set => accountCredentials.SaveOutgoingCredentials(value, accountCredentials.OutgoingPassword);
+        }
+
+        public string OutgoingPassword
+        {
+            get => accountCredentials.OutgoingPassword;
+            set => accountCredentials.SaveOutgoingCredentials(accountCredentials.OutgoingUsername, value);
+        }
+
+        public ICertificatesSettingsHelper CertificatesSettingsHelper { get; }
+
+        public Task<string> GetOAuthAccessTokenAsync(CancellationToken cancellationToken) => accessToken.GetValueAsync(cancellationToken);
 
         public DateTime? LastSyncDateUtc => accountSettingsService.GetValue(MailAccountSettingsDefinitions.LastSyncDateTimeUTC);
 

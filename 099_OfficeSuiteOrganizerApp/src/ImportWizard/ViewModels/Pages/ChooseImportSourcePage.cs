@@ -35,19 +35,19 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
             new Dictionary<ImportGroupType, IList<ImportType>>()
             {
                 {
-                    ImportGroupType.Email,
+                    ImportGroupType.MailFiles,
                     new List<ImportType>()
                     {
-                        ImportType.Ics,
-                        ImportType.Pst,
+                        ImportType.IcsFile,
+                        ImportType.PstOstFile,
                     }
                 },
                 {
-                    ImportGroupType.Hub,
+                    ImportGroupType.ContactsFiles,
                     new List<ImportType>()
                     {
-                        ImportType.Icalendar,
-                        ImportType.Pst,
+                        ImportType.VcfFile,
+                        ImportType.PstOstFile,
                     }
                 },
             };
@@ -135,9 +135,9 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                 // type gives a null filter.
                 FileExtensions? filter = context.ImportType switch
                 {
-                    ImportType.Ics => FileExtensions.From(FileExtensions.Ics),
-                    ImportType.Icalendar => FileExtensions.From(FileExtensions.Vcf),
-                    ImportType.Pst => FileExtensions.PstOst,
+                    ImportType.IcsFile => FileExtensions.From(FileExtensions.Ics),
+                    ImportType.VcfFile => FileExtensions.From(FileExtensions.Vcf),
+                    ImportType.PstOstFile => FileExtensions.PstOst,
                     _ => null
                 };
 
@@ -156,7 +156,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 
                     // Only a PST file is opened here, so that an unreadable archive is reported
                     // before the folder page. Other formats are read by later pages.
-                    if (context.ImportType == ImportType.Pst)
+                    if (context.ImportType == ImportType.PstOstFile)
                     {
                         try
                         {
@@ -216,9 +216,9 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
         /// </summary>
         private ObservableCollection<ImportType> importSources = new ObservableCollection<ImportType>()
         {
-            ImportType.Ics,
-            ImportType.Icalendar,
-            ImportType.Pst,
+            ImportType.IcsFile,
+            ImportType.VcfFile,
+            ImportType.PstOstFile,
         };
         public ObservableCollection<ImportType> ImportSources
         {
@@ -226,7 +226,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
             set => this.SetProperty(ref this.importSources, value);
         }
 
-        private ImportType selectedImportSource = ImportType.Ics;
+        private ImportType selectedImportSource = ImportType.IcsFile;
         public ImportType SelectedImportSource
         {
             get => this.selectedImportSource;

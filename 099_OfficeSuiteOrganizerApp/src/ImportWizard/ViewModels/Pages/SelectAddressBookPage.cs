@@ -56,7 +56,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
             IImportWizardAnalyticsService analyticsService)
             : base(router, context, logger, localization, dispatcher)
         {
-            this.DataSource = treeViewDataSourceFactory(AccountType.Contact);
+            this.DataSource = treeViewDataSourceFactory(AccountType.Contacts);
             // The address book tree is used only for picking a folder, so change observation is
             // turned off for it.
             this.DataSource.IsObserverEnabled = false;
@@ -69,7 +69,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 
         #region INotifyPropertyChanged
 
-        private ImportOptions selectedImportOptions = ImportOptions.SkipDuplicates;
+        private ImportOptions selectedImportOptions = ImportOptions.DoNotImportDuplicates;
 
         public ImportOptions SelectedImportOptions
         {
@@ -128,7 +128,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                     // ones. The user is warned only when duplicates are not being skipped, and
                     // anything but Yes cancels the import.
                     if (contacts.Any(c => string.IsNullOrEmpty(c.ComponentIdentifier)) &&
-                        this.SelectedImportOptions != ImportOptions.SkipDuplicates)
+                        this.SelectedImportOptions != ImportOptions.DoNotImportDuplicates)
                     {
                         Notification notification = new Notification(
                             OfficeStrings.OSM_ImportWizard_ImportDuplicatesWarningDialogTitle,
@@ -141,31 +141,24 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 
                     if (userWantsToContinue)
                     {
-                        var (interactionRequestTask, asyncOperationTask) = TaskProgress.TrackWithInteractionRequest(
+                        var asyncOperationTask = this.ShowProgressInteractionRequest.RaiseAsync(
                             (progressReportObserver, progressReportCancellationToken) =>
                             {
                                 return this.ImportAsync(contacts, importFolderAccountItem, context,
                                     progressReportObserver);
-                            },
-                            AsyncOperationType.ImportContacts,
-                            this.ShowProgressInteractionRequest
-                        );
+                            });
 
                         bool importSuccessful = false;
 
                         try
                         {
-                            // An import failure is logged here and treated as unsuccessful. The
-                            // progress interaction is still awaited, so the dialog closes before
-                            // the error is shown.
+                            // An import failure is logged here and treated as unsuccessful.
                             importSuccessful = await asyncOperationTask;
                         }
                         catch (Exception e)
                         {
                             this.logger.LogError(e);
                         }
-
-                        await interactionRequestTask;
 
                         if (importSuccessful)
                         {

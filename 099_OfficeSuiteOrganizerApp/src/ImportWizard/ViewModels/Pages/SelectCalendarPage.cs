@@ -41,7 +41,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
         private readonly ICalendarLoader calendarLoader;
         private readonly IImportWizardAnalyticsService analyticsService;
 
-        private ImportOptions selectedImportOptions = ImportOptions.ImportAll;
+        private ImportOptions selectedImportOptions = ImportOptions.AllowDuplicates;
         private ITreeViewDataSource dataSource;
         private CalendarAccountItemViewModel selectedCalendarFolder;
         private string importToNewFolderName;
@@ -137,10 +137,10 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                     // Events whose UID was made up during parsing count as possible duplicates. A
                     // null calendar or null event list counts as having none, and the empty file
                     // is then reported by ImportAsync.
-                    var hasDuplicates = calendar?.Events?.Any(c => c.UidGeneratedBySerializator) ?? false;
+                    var hasDuplicates = calendar?.Events?.Any(c => string.IsNullOrEmpty(c.Uid)) ?? false;
                     // The duplicates warning appears only for options other than ImportAll. Any
                     // answer other than Yes skips the import but still lets the wizard move on.
-                    if (hasDuplicates && SelectedImportOptions != ImportOptions.ImportAll)
+                    if (hasDuplicates && SelectedImportOptions != ImportOptions.AllowDuplicates)
                     {
                         var notification = new Notification(OfficeStrings.OSM_ImportWizard_ImportDuplicatesWarningDialogTitle,
                             OfficeStrings.OSM_ImportWizard_ImportEventsDuplicatesWarningMessage);
@@ -161,25 +161,19 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 
                         // The import runs while a progress dialog is shown. The total is raised
                         // later from inside ImportAsync.
-                        var (interactionRequestTask, importTask) = TaskProgress.TrackWithInteractionRequest(
-                            (progressReportObserver, progressReportCancellationToken) => ImportAsync(calendar, account, folderId, ImportToNewFolderName, context, progressReportObserver),
-                            AsyncOperationType.Import,
-                            ShowProgressInteractionRequest);
+                        var importTask = ShowProgressInteractionRequest.RaiseAsync(
+                            (progressReportObserver, progressReportCancellationToken) => ImportAsync(calendar, account, folderId, ImportToNewFolderName, context, progressReportObserver));
 
                         var importSuccessful = false;
                         try
                         {
-                            // Errors from the import are logged here so the progress dialog below
-                            // is still awaited. The error dialog must not open while the progress
-                            // dialog is up.
+                            // Errors from the import are logged here and count as a failed import.
                             importSuccessful = await importTask;
                         }
                         catch (Exception ex)
                         {
                             logger.LogError(ex);
                         }
-
-                        await interactionRequestTask;
 
                         // This covers both thrown errors and a false result, for example when the
                         // account disappeared between the two checks.

@@ -78,7 +78,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 
             // Only mail accounts feed the folder tree, so a specific folder target always belongs
             // to a mail account.
-            DataSource = treeViewDataSourceFactory(AccountType.MailAccount);
+            DataSource = treeViewDataSourceFactory(AccountType.Mail);
             // The tree is a one-time snapshot for picking a folder, so it is kept from reacting to
             // live folder changes.
             DataSource.IsObserverEnabled = false;
@@ -195,17 +195,17 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
         {
             if (context.InitialImportGroupType != ImportGroupType.None)
             {
-                if (context.InitialImportGroupType == ImportGroupType.MailOnly)
+                if (context.InitialImportGroupType == ImportGroupType.MailFiles)
                 {
                     ImportEvents = false;
                     ImportContacts = false;
                 }
-                else if (context.InitialImportGroupType == ImportGroupType.CalendarOnly)
+                else if (context.InitialImportGroupType == ImportGroupType.CalendarFiles)
                 {
                     ImportMessages = false;
                     ImportContacts = false;
                 }
-                else if (context.InitialImportGroupType == ImportGroupType.ContactsOnly)
+                else if (context.InitialImportGroupType == ImportGroupType.ContactsFiles)
                 {
                     ImportMessages = false;
                     ImportEvents = false;
@@ -233,7 +233,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                 Account account = null;
                 // Resolves the target account only to decide whether to ask about folder
                 // structure; ImportAsync resolves it again the same way.
-                if (ImportLocation == ImportLocationType.ExistingAccount)
+                if (ImportLocation == ImportLocationType.AccountRootFolder)
                 {
                     account = SelectedAccount.Account;
                 }
@@ -351,7 +351,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                     Account account = null;
                     // Zero means no specific folder, i.e. the import goes into the account.
                     ulong folderId = 0;
-                    if (ImportLocation == ImportLocationType.ExistingAccount)
+                    if (ImportLocation == ImportLocationType.AccountRootFolder)
                     {
                         account = SelectedAccount.Account;
                     }
@@ -414,7 +414,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
 
             if (ImportMessages || ImportEvents || ImportContacts)
             {
-                if (ImportLocation == ImportLocationType.ExistingAccount)
+                if (ImportLocation == ImportLocationType.AccountRootFolder)
                 {
                     canExecute = SelectedAccount != null;
                 }
@@ -425,7 +425,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                     {
                         // Root, system, non-selectable and all-mail folders cannot receive
                         // imported messages.
-                        canExecute = !selectedFolder.FolderFlags.HasFlag(FolderFlags.Root) && !selectedFolder.FolderFlags.HasFlag(FolderFlags.System) && !selectedFolder.Attributes.HasFlag(MailFolderAttributes.NonSelect) && !selectedFolder.Attributes.HasFlag(MailFolderAttributes.All);
+                        canExecute = !selectedFolder.IsRoot && !selectedFolder.FolderFlags.HasFlag(FolderFlags.System) && !selectedFolder.FolderAttributes.HasFlag(MailFolderAttributes.NoSelect) && !selectedFolder.FolderAttributes.HasFlag(MailFolderAttributes.All);
                     }
                 }
             }

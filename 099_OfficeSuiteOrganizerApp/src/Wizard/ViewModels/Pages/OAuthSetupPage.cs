@@ -118,24 +118,16 @@ public class OAuthSetupPage: AccountPageViewModel, IDisposable
 
     private async Task<bool> TryAuthorizeAsync(AccountWizardContext context)
     {
-        // These providers get mail, calendar and contacts scopes in a single consent. All others
-        // request mail only.
-        var requiredScopes = context.ServerProviderType is 
-            ServerProviderType.GMail or 
-            ServerProviderType.GMailOAuth or 
-            ServerProviderType.GoogleWorkspace or
-            ServerProviderType.Outlook or
-            ServerProviderType.MSOffice365
-            ? OAuthScopes.MailAndCalendarAndContacts : OAuthScopes.Mail;
-        var oauthRedirectUrl = await backToAppProtocolService.GetURIAsync();
-        // The first argument is true only for YahooOAuth. The result is kept only when Success is
-        // true, and user data is then fetched with its token.
+        // The provider's own registration gives the scopes and the address the browser returns to.
+        // The result is kept only when it carries a token, and user data is then fetched with it.
         if (await oauthService
-                .AuthorizeAsync(context.ServerProviderType == ServerProviderType.YahooOAuth,
-                    requiredScopes, oauthRedirectUrl) is var result && result.Success)
+                .SendAuthenticateRequest(context.ServerProviderType,
+                    QuareFen.Localization.Resources.SharedStrings.GoogleLoginSuccessResponseBody,
+                    QuareFen.Localization.Resources.SharedStrings.GenericLoginErrorResponseBody,
+                    context.MailPersonalData.EmailAddress, CancellationToken.None) is { Token.Length: > 0 } result)
         {
             // Get user data
-            if (await oauthService.GetUserData(result.Token) is var userResult)
+            if (await oauthService.GetAuthPersonalData(context.ServerProviderType, result.IdToken, result.Token) is var userResult)
             {
                 AuthorizeResult = result;
                 UserDataResult = userResult;
@@ -149,7 +141,7 @@ public class OAuthSetupPage: AccountPageViewModel, IDisposable
     protected override Task<bool> OnTransitioningToNextPageAsync(AccountWizardContext context)
     {
         // Check for result.
-        var result = !authorizingInProgress && authorizeResult.Success;
+        var result = !authorizingInProgress && authorizeResult != null;
         if (result)
         {
             context.IsOAuth = true;
@@ -329,7 +321,7 @@ public class OAuthSetupPage: AccountPageViewModel, IDisposable
                             // Only this provider has its calendar and contacts access tested here.
                             // A failed test clears the host data so that service is not set up,
                             // but mail alone still counts as success.
-                            if (context.ServerProviderType == ServerProviderType.MSOffice365)
+                            if (context.ServerProviderType == ServerProviderType.OutlookHotmail)
                             {
                                 var calendarAuthenticated = await TryAuthenticateCalendar(context.CalendarHostData);
                                 if (calendarAuthenticated)
@@ -347,12 +339,12 @@ public class OAuthSetupPage: AccountPageViewModel, IDisposable
                                     context.ContactsHostData = null;
                                 }
                             }
-                            else if (context.ServerProviderType == ServerProviderType.ExchangeServer ||
+                            else if (context.ServerProviderType == ServerProviderType.Microsoft365Exchange ||
                                      context.ServerProviderType == ServerProviderType.ExchangeOnline)
                             {
                                 exchangeAccountWizardContextService.SetCalendarAndContactsSettings(context,context.IsOAuth);
                             }
-                            else if (context.ServerProviderType == ServerProviderType.Outlook)
+                            else if (context.ServerProviderType == ServerProviderType.Microsoft365Graph)
                             {
                                 graphAccountWizardContextService.SetCalendarAndContactsSettings(context,context.IsOAuth);
                             }
