@@ -67,6 +67,8 @@ public static partial class RegistrationExtensions
         services.AddSingleton<Func<Account, IOrganizerAccountConfigurator>>(provider => account =>
             provider.GetService<ServiceProviderMap<Account>>()[account].GetService<IOrganizerAccountConfigurator>());
         services.AddSingleton<Func<Account, IAccountCredentials>>(provider => account => provider.GetService<IAccountCredentials>(DependencyOverride.With(account)));
+        services.AddTransient<OfficeSuite.Calendar.Core.ServiceInterfaces.ICalendarCredentialsManager, OfficeSuite.Calendar.Core.Services.CalendarCredentialsManager>();
+        services.AddTransient<ICalendarAccountCredentials, CalendarAccountCredentials>();
         services.AddSingleton<Func<Account, ICalendarAccountCredentials>>(provider => account => provider.GetService<CalendarAccountCredentials>(DependencyOverride.With(account)));
 
         return scope;
@@ -100,6 +102,7 @@ public static partial class RegistrationExtensions
         {
             [AccountType.Mail] = provider.GetService<OfficeSuite.Mail.Core.Services.MailAccountConfigurator>(),
             [AccountType.Contacts] = provider.GetService<OfficeSuite.Contacts.Core.Services.ContactsAccountConfigurator>(),
+            [AccountType.Calendar] = provider.GetService<OfficeSuite.Calendar.Core.Services.CalendarAccountConfigurator>(),
         });
 
         organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: false);

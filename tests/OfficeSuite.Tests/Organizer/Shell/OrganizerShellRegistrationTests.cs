@@ -61,7 +61,8 @@ namespace OfficeSuite.Tests.Organizer.Shell
                     .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
             }
 
-            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateApplicationStorage() => throw new NotSupportedException();
+            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateApplicationStorage()
+                => new ApplicationStoreMigrationService(null, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
 
             public Task DeleteAccountStorageAsync(Account account) => throw new NotSupportedException();
 
@@ -162,6 +163,68 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.IsType<Pop3MailAccount>(application.GetMailAccount(created));
             Assert.Equal("ann@example.org", application.GetMailAddress(created));
             Assert.Same(created, application.GetAccountByEmailAddress("ann@example.org"));
+        }
+
+        /// <summary>
+        /// A CalDAV calendar configured for an account through its scope's configurator (as the account migration
+        /// hands it to the application): the account's settings name its calendar beside its mail, with the server's
+        /// kind and address, and the calendar's login is stored for the account.
+        /// </summary>
+        [Fact]
+        public void A_caldav_calendar_configured_for_an_account_lands_in_its_settings_and_login()
+        {
+            var (provider, container, _) = AddedAccount();
+            using var __ = container;
+            var calendar = new OfficeSuite.Calendar.Core.CalendarAccountConfiguration
+            {
+                CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav,
+                Name = "ann@example.org",
+                Username = "ann",
+                Password = "cal-secret",
+                CalendarServerAddress = "http://127.0.0.1:5232/ann/"
+            };
+            using (var configurator = provider.GetService<Func<Account, IOrganizerAccountConfigurator>>()(account))
+                Assert.True(configurator.Configure(new AccountConfigurationContext(new System.Collections.Generic.List<OfficeSuite.Organizer.Core.Interfaces.IAccountConfiguration> { calendar })));
+
+            var settings = provider.GetService<OfficeSuite.Organizer.Shell.Data.ServiceProviderMap<Account>>()[account].GetService<IAccountSettingsService>();
+            Assert.Equal(AccountType.Mail | AccountType.Calendar, settings.GetValue(AccountSettingsDefinitions.AccountType));
+            Assert.Equal(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav,
+                settings.GetValue<OfficeSuite.Calendar.Common.Enums.CalendarAccountType>(OfficeSuite.Calendar.Common.CalendarAccountSettingsDefinitions.CalendarAccountType));
+            Assert.Equal("http://127.0.0.1:5232/ann/", settings.GetValue<string>(OfficeSuite.Calendar.Common.CalendarAccountSettingsDefinitions.CalendarServerAddress));
+
+            var login = provider.GetService<Func<Account, OfficeSuite.Calendar.Core.ICalendarAccountCredentials>>()(account);
+            Assert.Equal(("ann", "cal-secret"), (login.Username, login.Password));
+        }
+
+        /// <summary>
+        /// The program's start (the application's RunAsync) adds the accounts that the application store holds: an
+        /// account created through the wizard in one application scope is listed by the next, with its mail account.
+        /// </summary>
+        [Fact]
+        public void An_account_created_in_one_application_scope_is_listed_by_the_next_after_its_start()
+        {
+            Account created;
+            var (provider, container) = Started();
+            using (container)
+            {
+                var wizard = OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup();
+                var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
+                var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+                var creating = mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap();
+                Assert.True(creating.Wait(TimeSpan.FromSeconds(60)));
+                created = creating.Result;
+            }
+
+            var (nextProvider, next) = Started();
+            using var _ = next;
+            var nextApplication = mainThread.Factory.StartNew(() => nextProvider.GetService<IMailApplication>()).Result;
+            Assert.Empty(nextApplication.AllAccounts);
+            Assert.True(mainThread.Factory.StartNew(() => nextApplication.RunAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.Equal(new[] { created }, nextApplication.AllAccounts);
+            Assert.Equal(created, nextApplication.DefaultAccount);
+            Assert.IsType<Pop3MailAccount>(nextApplication.GetMailAccount(created));
+            Assert.Equal("ann@example.org", nextApplication.GetMailAddress(created));
         }
 
         /// <summary>

@@ -312,6 +312,14 @@ namespace OfficeSuite.Organizer.Shell
         #region Run, online state and shutdown
         public async Task RunAsync()
         {
+            // The stores are brought to the latest version before the stored accounts are read and added.
+            storageManager.MigrateApplicationStorage().ToList();
+            foreach (Account account in appStore.Accounts.AsEnumerable().Select(e => e.ToAccount()).ToList())
+            {
+                storageManager.MigrateAccountStorage(account).ToList();
+                AddAccount(account);
+            }
+
             foreach (IOrganizerAccount organizerAccount in accounts.ToList())
             {
                 organizerAccount.Run();

@@ -6,6 +6,7 @@ public enum CalendarAccountType
     CalDav = 1,
     Exchange = 2,
     Graph = 3,
+    ActivesyncEmail = 4,
     /// <summary>
     /// Local is 10, not 4; values are likely persisted, so keep existing numbers fixed.
     /// </summary>
