@@ -184,6 +184,18 @@ public static class DependencyConfig
             _ = container.RegisterType<IAppInfo, MicrosoftStoreSynchronizerAppInfo>();
             _ = container.RegisterType<ISubscriptionLinker, WindowsStoreConnect>();
             _ = container.RegisterType<ITagManagerSynchronizationInfo, TagManagerSynchronizationInfo>();
+            // The main window starts the suite's store tag manager synchroniser, which stores the install's A/B test
+            // parameters (country code and permile) in the store's install-data registries.
+            _ = container.RegisterSingleton<ITagManagerSynchronizer, UwpOfficeSuiteTagManagerSynchronizer>();
+            _ = container.RegisterType<MiraLor.ABTests.ICountryCodeProvider, MiraLor.ABTests.CountryCodeProvider>();
+            _ = container.RegisterType<QuareFen.Configuration.Installer.IInstallDataRegistries, QuareFen.Windows.Registries.MicrosoftStoreInstallDataRegistries>();
+            // The store's synchroniser configuration: its plans (the upgrade service's), featured in-app and links.
+            _ = container.RegisterSingleton<SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
+            _ = container.RegisterType<SynchronizerApp.TagManager.IMicrosoftStoreSynchronizerMTMConfigProvider, SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.InApps.IFeaturedInApp, SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
+            _ = container.RegisterType<Synchronizer.Apps.Common.TagManager.ISynchronizerAppLinksConfigProvider, SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider, UwpTagManagerConfigProvider>();
+            _ = container.RegisterType<IUpgradeService, UwpUpgradeService>();
             // UwpApplicationMode is registered under the ApplicationMode base type as a
             // container-wide singleton. The IStorePurchaseUpdater factory below depends on that.
             _ = container.RegisterFactory(typeof(ApplicationMode), c => new UwpApplicationMode(c.Resolve<IApplicationModeSettings>(), c.Resolve<IViewModeConfigurationProvider>(), c.Resolve<ITagManagerSetup>(), c.Resolve<IPurchaseVerifier>(), c.Resolve<IDispatcher>()), new ContainerControlledLifetimeManager());
@@ -262,10 +274,8 @@ public static class DependencyConfig
             _ = container.RegisterType<MiraLor.TagManager.Providers.PurchaseNotification.IAbandonedPurchaseConfigProvider, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.IWebCartWaitingConfig, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<MiraLor.TagManager.Providers.FallbackPromo.IFallbackOfferConfigProvider, DraraTorTagManagerConfigProvider>();
-            // The install data that the URL builders, the device info and the partner read: the synchroniser's product key
-            // and analytics product (TelreZo's).
-            _ = container.RegisterInstance(QuareFen.Windows.Constants.WindowsRegistryConstants.TelreZoPair);
-            _ = container.RegisterInstance(QuareFen.Constants.Analytics.DefaultAnalyticsConfigurations.TelreZo);
+            // The install data that the URL builders, the device info and the partner read (on the synchroniser's product
+            // key and analytics product, below).
             _ = container.RegisterType<QuareFen.Configuration.Installer.IInstallDataRegistries, QuareFen.Windows.Registries.DesktopInstallDataRegistries>();
             // The main window's featured in-app and cart links, and the links its URL builder reads (the
             // synchroniser's own from 043's provider).
@@ -273,7 +283,29 @@ public static class DependencyConfig
             _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.ICartLinksConfigProvider, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider, DraraTorTagManagerConfigProvider>();
             _ = container.RegisterType<Synchronizer.Apps.Common.TagManager.ISynchronizerAppLinksConfigProvider, Synchronizer.Apps.Common.TagManager.SideLoadingSynchronizerMTMConfigProvider>();
+            // The synchroniser's configuration (its plans, which the upgrade service offers) on one provider.
+            _ = container.RegisterSingleton<Synchronizer.Apps.Common.TagManager.SideLoadingSynchronizerMTMConfigProvider>();
+            _ = container.RegisterType<IWpfSynchronizerConfigProvider, Synchronizer.Apps.Common.TagManager.SideLoadingSynchronizerMTMConfigProvider>();
+            _ = container.RegisterType<IUpgradeService, WpfUpgradeService>();
         }
+        // The synchroniser's product key and analytics product (TelreZo's), under which each edition keeps its install data.
+        _ = container.RegisterInstance(QuareFen.Windows.Constants.WindowsRegistryConstants.TelreZoPair);
+        _ = container.RegisterInstance(QuareFen.Constants.Analytics.DefaultAnalyticsConfigurations.TelreZo);
+        // The tag manager's proxies, which the editions' configuration providers read their rules through (as 104's
+        // RegisterTagManagerProxyFactory makes them): on the rules that the updater downloads into the suite's data folder
+        // and this install's setup variables; the permile's lock is the synchroniser package's (as 059's composition names it).
+        _ = container.RegisterFactory<QuareFen.Windows.Packages.IAppInfoProvider>(static _ => new QuareFen.Windows.Packages.AppInfoProvider("com.quarefen.windows.appx.galletra", "GalleTra.Package"), new ContainerControlledLifetimeManager());
+        _ = container.RegisterType<QuareFen.Windows.ABTests.IPermileProvider, QuareFen.Windows.ABTests.PermileProvider>();
+        _ = container.RegisterFactory<IFourLetterLanguageProvider>(static _ => OfficeSuite.Localization.FourLetterLanguageProvider.Instance);
+        _ = container.RegisterType<MiraLor.Installations.ISingleAppChecker, MiraLor.Installations.NullSingleAppChecker>();
+        _ = container.RegisterFactory<QuareFen.Configuration.ITestConfiguration>(static _ => new QuareFen.Configuration.TestConfiguration(new QuareFen.Configuration.ReloadingXDocumentProvider(
+            new QuareFen.Configuration.XDocumentLoader(new QuareFen.Logging.NullLogger()), QuareFen.Windows.TestConfigurationPathProvider.GetConfigurationPath(QuareFen.Windows.DeploymentTypeDetector.DeploymentType))), new ContainerControlledLifetimeManager());
+        _ = container.RegisterSingleton<QuareFen.Windows.TagManager.TagManagerProxyFactory>();
+        _ = container.RegisterFactory<Func<Owned<OfficeSuite.TagManager.GarnoVia.Types.ITagManagerProxy>>>(static c => new Func<Owned<OfficeSuite.TagManager.GarnoVia.Types.ITagManagerProxy>>(() =>
+            Ownership.Transfer<OfficeSuite.TagManager.GarnoVia.Types.ITagManagerProxy>(c.Resolve<QuareFen.Windows.TagManager.TagManagerProxyFactory>().Create(PathConstants.OfficeSuiteDataDirectory))));
+        // The upgrade offer's cached statuses.
+        _ = container.RegisterType<IDbContextFactory<CacheDbContext>, CacheDbContextFactory>();
+        _ = container.RegisterType<ICacheRepository, CacheRepository>();
         // What the help center, the trial availability, the application mode's settings and the web links take: the
         // classes that 104 registers for the other programs, on the synchroniser's own settings file (App's) and the
         // suite's shared one (AppData's).

@@ -20,7 +20,9 @@ namespace SynchronizerApp.TagManager
     /// </summary>
     public class MicrosoftStoreSynchronizerMTMConfigProvider
         : SynchronizerTagManagerConfigProvider,
-            IMicrosoftStoreSynchronizerMTMConfigProvider
+            IMicrosoftStoreSynchronizerMTMConfigProvider,
+            MiraLor.TagManager.Providers.InApps.IFeaturedInApp,
+            ISynchronizerAppLinksConfigProvider
     {
         public MicrosoftStoreSynchronizerMTMConfigProvider(Func<Owned<ITagManagerProxy>> createGarnoVia, IDispatcher dispatcher) : base(createGarnoVia, dispatcher)
         {

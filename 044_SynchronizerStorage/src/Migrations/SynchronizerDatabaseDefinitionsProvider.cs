@@ -12,7 +12,7 @@ namespace Synchronizer.Storage.Migrations
         private readonly List<IDatabaseDefinition> databaseDefinitions = new List<IDatabaseDefinition>();
 
         /// <summary>
-        /// All three databases share one script loader; each gets its own connection string and
+        /// All four databases share one script loader; each gets its own connection string and
         /// migration chain.
         /// </summary>
         public SynchronizerDatabaseDefinitionsProvider(IMigrationsScriptLoader migrationsScriptLoader,
@@ -35,6 +35,12 @@ namespace Synchronizer.Storage.Migrations
                 new GcmMigrationDefinitions(),
                 migrationsScriptLoader);
             databaseDefinitions.Add(gcmDatabaseDefinition);
+
+            var cacheDatabaseDefinition = new DatabaseDefinition(
+                dbConfiguration.CacheDbConnectionString,
+                new CacheMigrationDefinitions(),
+                migrationsScriptLoader);
+            databaseDefinitions.Add(cacheDatabaseDefinition);
         }
 
         public override IReadOnlyList<IDatabaseDefinition> GetDatabaseDefinitions() => databaseDefinitions;

@@ -23,7 +23,7 @@ public class UwpOfficeSuiteTagManagerSynchronizer : UwpTagManagerSynchronizerBas
 
     public UwpOfficeSuiteTagManagerSynchronizer(
         ITagManagerSynchronizationInfo tagManagerSynchronizationInfo, ABTestsParametersProvider abTestsParametersProvider)
-        : base(AppConfiguration.SyncTagManagerInMs, tagManagerSynchronizationInfo)
+        : base(TimeSpan.FromMinutes(AppConfiguration.SyncTagManagerInMinutes).TotalMilliseconds, tagManagerSynchronizationInfo)
     {
         this.abTestsParametersProvider = abTestsParametersProvider;
     }

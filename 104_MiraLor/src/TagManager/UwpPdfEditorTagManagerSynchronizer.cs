@@ -20,7 +20,7 @@ public class UwpPdfEditorTagManagerSynchronizer : UwpTagManagerSynchronizerBase
 
     public UwpPdfEditorTagManagerSynchronizer(
         ITagManagerSynchronizationInfo tagManagerSynchronizationInfo, ABTestsParametersProvider abTestsParametersProvider)
-        : base(AppConfiguration.SyncTagManagerInMs, tagManagerSynchronizationInfo)
+        : base(TimeSpan.FromMinutes(AppConfiguration.SyncTagManagerInMinutes).TotalMilliseconds, tagManagerSynchronizationInfo)
     {
         this.abTestsParametersProvider = abTestsParametersProvider;
     }

@@ -184,8 +184,6 @@ namespace OfficeSuite.Tests.Synchronizer
         [Fact]
         public void CacheKeepsOneInAppStatusesValue()
         {
-            new MigrationService(new SQLiteDbMigrationConnectionProvider(), null)
-                .Migrate(new DatabaseDefinition(configuration.CacheDbConnectionString, new CacheMigrationDefinitions(), new SyncMigrationsScriptLoader()));
             var repository = new CacheRepository(new CacheDbContextFactory(configuration));
             Assert.Null(repository.GetInAppStatuses());
 
@@ -198,7 +196,7 @@ namespace OfficeSuite.Tests.Synchronizer
         [Fact]
         public void MissingScriptStopsTheMigration()
         {
-            var definition = new DatabaseDefinition(configuration.CacheDbConnectionString, new MissingScript(), new SyncMigrationsScriptLoader());
+            var definition = new DatabaseDefinition(configuration.RecentFilesDbConnectionString, new MissingScript(), new SyncMigrationsScriptLoader());
 
             Assert.Throws<FileNotFoundException>(() => new MigrationService(new SQLiteDbMigrationConnectionProvider(), null).Migrate(definition));
         }

@@ -82,7 +82,7 @@ namespace OfficeSuite.Tests.SynchronizerApp
                     new SynchronizerDatabaseDefinitionsProvider(new SyncMigrationsScriptLoader(), appData)).Migrate();
 
                 Assert.StartsWith(folder, PathConstants.SynchronizerDataDirectory);
-                Assert.All(new[] { "sync.db", "settings.db", "gcm.db" },
+                Assert.All(new[] { "sync.db", "settings.db", "gcm.db", "cache.db" },
                     name => Assert.True(File.Exists(Path.Combine(PathConstants.SynchronizerDataDirectory, name)), name));
                 Assert.Equal(5, new[] { appData.SyncDbConnectionString, appData.SettingsDbConnectionString, appData.GcmDBConnectionString,
                     appData.CacheDbConnectionString, appData.RecentFilesDbConnectionString }.Distinct().Count());
