@@ -17,7 +17,11 @@ namespace PDF.Controls
 			Document = document ?? throw new ArgumentNullException(nameof(document));
 			mPages = new PagesCollection(document);
 			document.PropertyChanged += OnDocumentPropertyChanged;
-			document.SignaturesChanged += (sender, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsSigned)));
+			document.SignaturesChanged += (sender, e) =>
+			{
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsSigned)));
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SignaturesStatus)));
+			};
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;

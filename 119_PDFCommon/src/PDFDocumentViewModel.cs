@@ -6,7 +6,6 @@ using QuareFen.Logging;
 using QuareFen.Telemetry;
 using QuareFen.Wpf;
 using MiraLor;
-using MiraLor.Banderols.UI.Pdf;
 using MiraLor.Banderols.UI.RecognizeTextBanderol;
 using MiraLor.Banderols.UI.RestrictionsInfoBanderol;
 using MiraLor.Cloud;

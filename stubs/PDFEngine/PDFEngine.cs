@@ -126,6 +126,14 @@ public unsafe struct CPdfDictionary { }
 public unsafe struct CPdfDimensionAnnotation { }
 public unsafe struct CPdfDocument {
     public unsafe struct PageRange { }
+    public int GetSignaturesStatus() { return default; }
+    public int Save(char* a0, bool a1, bool a2) { return -989; }
+    public int SaveEncrypted(char* a0, char* a1, char* a2, int a3, bool a4, int a5) { return -989; }
+    public int Sign(char* a0, byte* a1, int a2, bool a3, int a4, int a5, CPdfSignatureFormField* a6) { return -989; }
+    public int Timestamp(char* a0, char* a1) { return -989; }
+    public int SaveCopy(char* a0) { return -989; }
+    public int SaveRevision(char* a0, int a1) { return -989; }
+    public int ResetForm(CPdfAction* a0) { return -989; }
     public bool CanSaveWritableForm() { return default; }
     public void ClearFocus() { }
     public static void Close(CPdfDocument* a0, bool a1) { }
@@ -997,6 +1005,7 @@ public unsafe partial class Module1 {
     public static int @new(ulong a0) { return default; }
     public static void NotifyOptionalContentItems(CPdfOptionalContentObserver* a0, object a1) { }
     public static int OpenCachedDocument(object a0, char* a1, bool a2, CPdfDocumentEnvironmentImpl** a3) { return -989; }
+    public static int DocumentOpen(CPdfDocumentEnvironmentImpl* a0, char* a1, CPdfDocument** a2) { return -989; }
     public static int OpenDocumentFile(CPdfDocumentEnvironment* a0, CPdfFile* a1, ulong a2, bool a3, bool a4, CPdfDocument** a5) { return -989; }
     public static int OpenDocumentFromOffset(CPdfDocumentEnvironment* a0, PathString* a1, ulong a2, bool a3, CPdfDocument** a4) { return -989; }
     public static int OpenFileFromPath(PathString* a0, int a1, CPdfFile** a2) { return -989; }

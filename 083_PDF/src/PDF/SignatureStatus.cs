@@ -8,6 +8,7 @@ namespace PDF
 		NotSigned,
 		NotVerified,
 		Valid,
-		NotValid
+		NotValid,
+		UnCertified
 	}
 }
