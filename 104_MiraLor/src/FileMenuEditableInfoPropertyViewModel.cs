@@ -3,8 +3,6 @@ namespace MiraLor
     using System.Windows.Input;
     using System;
     using Prism;
-    using MSWindowsNS;
-    using MSControlsNS;
 
     /// <summary>
     /// Property row whose value can be edited in place. IsEditMode is the only state the commands

@@ -12,7 +12,7 @@ namespace MiraLor
     public class PasswordBetaDialog : Window
     {
         private readonly TextBlock promptText = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 8), Visibility = Visibility.Collapsed };
-        private readonly TextBlock labelText = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 4) };
+        private readonly ContentControl labelText = new ContentControl { Margin = new Thickness(0, 0, 0, 4) };
         private readonly PasswordBox passwordBox = new PasswordBox { MinWidth = 280 };
         private readonly PasswordBox repeatBox = new PasswordBox { MinWidth = 280, Margin = new Thickness(0, 8, 0, 0) };
         private readonly TextBlock mismatchText = new TextBlock { Margin = new Thickness(0, 4, 0, 0), Visibility = Visibility.Collapsed };
@@ -54,10 +54,11 @@ namespace MiraLor
             Loaded += (s, e) => passwordBox.Focus();
         }
 
-        public string PasswordLabel
+        /// <summary>The label: a text, or a TextBlock that callers build (e.g. with the file name in bold).</summary>
+        public object PasswordLabel
         {
-            get => labelText.Text;
-            set => labelText.Text = value;
+            get => labelText.Content;
+            set => labelText.Content = value;
         }
 
         public string Prompt

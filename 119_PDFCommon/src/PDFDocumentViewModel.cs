@@ -935,7 +935,7 @@ namespace PDFCommon
 				// dismissed.
 				while (true)
 				{
-					PasswordDialog passwordWindow = new PasswordDialog();
+					PasswordBetaDialog passwordWindow = new PasswordBetaDialog();
 					passwordWindow.ShowDialog();
 					if (passwordWindow.DialogResult == true)
 					{

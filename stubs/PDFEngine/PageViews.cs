@@ -51,6 +51,7 @@ public unsafe partial class Module1 {
     public static double PageGetContentWidth(CPdfPage* a0) { return 0; }
     public static double PageGetContentHeight(CPdfPage* a0) { return 0; }
     public static double PageGetUserUnit(CPdfPage* a0) { return 0; }
+    public static bool PageIsSimpleScan(CPdfPage* a0) { return false; }
     public static int AnnotationSetAppearanceStream(CPdfAnnotation* a0, uint a1, uint a2) { return -989; }
     public static int DocumentGetPageId(CPdfDocument* a0, int a1, uint* a2, uint* a3) { return -989; }
     public static char* ActionURIGetURI(CPdfAction* a0) { return null; }

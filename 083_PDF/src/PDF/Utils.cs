@@ -67,5 +67,14 @@ namespace PDF
 		{
 			ImportXFA(document, path, "form");
 		}
+
+		/// <summary>Whether the page is a plain scan: one image and no text, which text recognition can read.</summary>
+		public static unsafe bool IsSimpleScannedPage(Page page, System.Threading.CancellationToken cancellationToken)
+		{
+			cancellationToken.ThrowIfCancellationRequested();
+			bool result = Module1.PageIsSimpleScan(page.PdfPage());
+			GC.KeepAlive(page);
+			return result;
+		}
 	}
 }

@@ -8,6 +8,7 @@ namespace PDFCommon.ViewModels
         Before,
         After,
         AsFirst,
-        AsLast
+        AsLast,
+        ReplaceCurrent
     }
 }

@@ -63,6 +63,7 @@ namespace MiraLor.Utils.Analytics
         CreateFromScanner,
         LtFOfferDialog,
         PremiumArea,
-        PremiumAreaFromSplashScreen
+        PremiumAreaFromSplashScreen,
+        AutoRepeat
     }
 }
