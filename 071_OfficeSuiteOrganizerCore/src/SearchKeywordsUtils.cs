@@ -122,7 +122,7 @@ namespace OfficeSuite.Organizer.Core
         /// <summary>
         /// Returns an empty string when there are no keywords.
         /// </summary>
-        public static string GetRegexJavascript(IEnumerable<string> keywords)
+        public static string GetRegexJavascript(this IEnumerable<string> keywords)
         {
             var regex = string.Empty;
             if (keywords != null && keywords.Any())

@@ -5,10 +5,10 @@ public static class FileSizeUtils
     private static readonly string[] Suffixes = { "B", "KB", "MB", "GB", "TB" };
 
     /// <summary>
-    /// The size in the largest unit that keeps it at 1 or more, with one decimal: 1536 gives
-    /// "1.5 KB".
+    /// The size in the largest unit that keeps it at 1 or more, with up to the given number of
+    /// decimals: 1536 gives "1.5 KB".
     /// </summary>
-    public static string GetHumanReadableFileSize(ulong size)
+    public static string GetHumanReadableFileSize(ulong size, int decimals = 1)
     {
         double length = size;
         var place = 0;
@@ -17,6 +17,6 @@ public static class FileSizeUtils
         {
         }
 
-        return string.Format("{0:0.#} {1}", length, Suffixes[place]);
+        return string.Format("{0:0." + new string('#', decimals) + "} {1}", length, Suffixes[place]);
     }
 }

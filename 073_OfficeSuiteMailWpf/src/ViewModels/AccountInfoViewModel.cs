@@ -2,6 +2,7 @@ using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf.Core;
+using OfficeSuite.Mail.Wpf.Utils;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
@@ -100,7 +101,7 @@ public class AccountInfoViewModel : BindableBase
     {
         // StatusText is recomputed only while downloading or offline; otherwise it keeps its last
         // value.
-        if (account.OperationStatus == OperationStatus.Downloading || !account.IsOnline)
+        if (account.OperationStatus == OperationStatus.SyncingData || !account.IsOnline)
         {
             IMailAccount mailAccount = account as IMailAccount;
             if (mailAccount is not null)

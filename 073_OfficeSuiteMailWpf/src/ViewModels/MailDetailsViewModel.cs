@@ -52,7 +52,13 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
+using UrlChangeHandlerViewModel = GalreRex.Organizer.Wpf.ViewModels.UrlChangeHandlerViewModel;
 using ILogger = OfficeSuite.Framework.ILogger;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
+using ICalendar = OfficeSuite.Organizer.Core.Interfaces.ICalendar;
+using IApplicationActivityTracker = OfficeSuite.Organizer.Wpf.Core.IApplicationActivityTracker;
+using SearchKeywordsUtils = OfficeSuite.Organizer.Core.SearchKeywordsUtils;
+using static OfficeSuite.Framework.LoggerExtensions;
 using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
 using InfoMessage = OfficeSuite.Organizer.Wpf.Enums.InfoMessage;
 using InfoMessageType = OfficeSuite.Organizer.Wpf.Enums.InfoMessageType;
@@ -211,7 +217,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
                 // The old instance's handlers are removed before the swap so a discarded
                 // TranslationViewModel cannot trigger translation.
-                SetProperty(ref translationViewModel, value);
+                Set(ref translationViewModel, value);
 
                 if (translationViewModel != null)
                 {
@@ -332,7 +338,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                                 // the sender check in OnTranslationEvent keeps this view from
                                 // handling its own event.
                                 this.translationObserver.OnNext(new MailMessageTranslationEventArgs(this, new AccountItem(MailMessage.Account, (int)MailMessage.Id),
-                                    MailMessageTranslationEventStatus.TranslationCompleted));
+                                    MailMessageTranslationEventStatus.TranslatedContentShown));
                             }
                         }
                         else
@@ -349,7 +355,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                                 this.translateCanExecute = false;
                                 TranslateCommand?.RaiseCanExecuteChanged();
                                 this.translationObserver.OnNext(new MailMessageTranslationEventArgs(this, new AccountItem(MailMessage.Account, (int)MailMessage.Id),
-                                    MailMessageTranslationEventStatus.TranslationStarted));
+                                    MailMessageTranslationEventStatus.TranslationStarting));
                                 // A translation already running for this view is cancelled and its
                                 // token source disposed before the new request starts.
                                 this.translateCancellationTokenSource?.Cancel();
@@ -364,7 +370,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                                 TranslateCommand?.RaiseCanExecuteChanged();
                                 this.translationObserver.OnNext(new MailMessageTranslationEventArgs(this,
                                     new AccountItem(MailMessage.Account, (int)MailMessage.Id),
-                                    MailMessageTranslationEventStatus.TranslationFailed));
+                                    MailMessageTranslationEventStatus.TranslationFinished));
                                 throw;
                             }
                         }
@@ -415,7 +421,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                             TranslationViewModel.IsTranslated = false;
                             Reload();
                             this.translationObserver.OnNext(new MailMessageTranslationEventArgs(this, new AccountItem(MailMessage.Account, (int)MailMessage.Id),
-                                MailMessageTranslationEventStatus.DeactivatedTranslation));
+                                MailMessageTranslationEventStatus.OriginalContentShown));
                         }
                     }
                 }
@@ -428,19 +434,19 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             // ignored.
             if (MailMessage is not null && TranslationViewModel is not null && args.MessageAccountItem == new AccountItem(MailMessage.Account, (int)MailMessage.Id) && this != args.Sender)
             {
-                if (args.Status == MailMessageTranslationEventStatus.TranslationCompleted || args.Status == MailMessageTranslationEventStatus.DeactivatedTranslation)
+                if (args.Status == MailMessageTranslationEventStatus.TranslatedContentShown || args.Status == MailMessageTranslationEventStatus.OriginalContentShown)
                 {
                     // Completed and deactivated both reload this view; only the translated flag
                     // differs.
-                    TranslationViewModel.IsTranslated = args.Status == MailMessageTranslationEventStatus.TranslationCompleted;
+                    TranslationViewModel.IsTranslated = args.Status == MailMessageTranslationEventStatus.TranslatedContentShown;
                     Reload();
                 }
-                else if (args.Status == MailMessageTranslationEventStatus.TranslationStarted)
+                else if (args.Status == MailMessageTranslationEventStatus.TranslationStarting)
                 {
                     translateCanExecute = false;
                     TranslateCommand?.RaiseCanExecuteChanged();
                 }
-                else if (args.Status == MailMessageTranslationEventStatus.TranslationFailed)
+                else if (args.Status == MailMessageTranslationEventStatus.TranslationFinished)
                 {
                     translateCanExecute = true;
                     TranslateCommand?.RaiseCanExecuteChanged();
@@ -563,21 +569,21 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
                             if (MailMessage.IsImportant)
                             {
-                                InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageIsImportant });
+                                InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.Important });
                             }
                             if (MailMessage.IsLowImportance)
                             {
-                                InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageIsLowImportance });
+                                InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.LowImportance });
                             }
                             if (MailMessage.IsFlagged)
                             {
-                                InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageIsFlagged });
+                                InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.Flagged });
                             }
                             // The outbox check compares the message id cast to int, because failed
                             // outbox entries store the id as int.
                             if (activityTracker.GetFailedOutboxMessages().FirstOrDefault(x => x.Account == MailMessage.Account && x.Id == (int)MailMessage.Id) != null)
                             {
-                                InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageFailedToSend, MessageType = InfoMessageType.Warning });
+                                InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.FailedOutboxMessage, MessageType = InfoMessageType.Warning });
                             }
 
                             MailMessage.PropertyChanged += MailMessage_PropertyChanged;
@@ -617,7 +623,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                                     catch (Exception e)
                                     {
                                         logger.LogError(e);
-                                        InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageWithInvitationLoadFailed });
+                                        InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MeetingDataCannotBeDisplayed });
                                         InvitationViewModel = null;
                                     }
                                 }
@@ -706,15 +712,15 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
                 if (MailMessage.IsImportant)
                 {
-                    InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageIsImportant });
+                    InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.Important });
                 }
                 if (MailMessage.IsLowImportance)
                 {
-                    InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageIsLowImportance });
+                    InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.LowImportance });
                 }
                 if (MailMessage.IsFlagged)
                 {
-                    InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageIsFlagged });
+                    InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.Flagged });
                 }
 
                 if (invitationViewModel != null)
@@ -735,14 +741,14 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 // the message loads.
                 if (e.PropertyName == "IsFlagged")
                 {
-                    var message = InfoMessages.FirstOrDefault(x => x.Message == InfoMessage.MessageIsFlagged);
+                    var message = InfoMessages.FirstOrDefault(x => x.Message == InfoMessage.Flagged);
                     if (MailMessage.IsFlagged)
                     {
                         // Checked first so a repeated IsFlagged change never adds a second flag
                         // notice.
                         if (message == null)
                         {
-                            InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.MessageIsFlagged });
+                            InfoMessages.Add(new InfoMessageData() { Message = InfoMessage.Flagged });
                         }
                     }
                     else if (message != null)
@@ -814,7 +820,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         public MailScheduleViewModel ScheduleViewModel
         {
             get => scheduleViewModel;
-            set => SetProperty(ref scheduleViewModel, value);
+            set => Set(ref scheduleViewModel, value);
         }
 
         public string Initials
@@ -935,12 +941,12 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 Date = mailSummary.LocalDeliveryDate;
 
                 var options = (mailAccount?.Folders.GetFolder(mailSummary.FolderId)).GetOptions();
-                // Folders that allow multiple recipients take the avatar from the sender cache,
-                // other folders from the recipient cache.
-                var cache = options.HasFlag(FolderOptions.AllowMultipleRecipients) ? mailSummary.SenderCache : mailSummary.ToCache;
+                // Folders that show senders take the avatar from the sender cache, other folders
+                // from the recipient cache.
+                var cache = options.HasFlag(FolderOptions.ShowSenders) ? mailSummary.SenderCache : mailSummary.ToCache;
                 if (cache != null)
                 {
-                    var addresses = cache.Split(new string[] { Constants.StringConstants.MailboxAddressSeparator }, StringSplitOptions.RemoveEmptyEntries);
+                    var addresses = cache.Split(new string[] { OfficeSuite.Mail.Common.Constants.StringConstants.MailboxAddressSeparator }, StringSplitOptions.RemoveEmptyEntries);
 
                     // Initials come from the first address in the list, while the color is taken
                     // from the whole cached string.
@@ -1107,7 +1113,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 dispatcher.InvokeAsync(() =>
                 {
                     TranslationViewModel.IsTranslated = true;
-                    TranslationViewModel.LanguageTranslationFailedReason = LanguageTranslationFailedReason.NotFailed;
+                    TranslationViewModel.LanguageTranslationFailedReason = LanguageTranslationFailedReason.None;
                 });
             }
         }
@@ -1130,13 +1136,13 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                     TranslateCommand?.RaiseCanExecuteChanged();
                     this.translationObserver.OnNext(new MailMessageTranslationEventArgs(this,
                         new AccountItem(MailMessage.Account, (int)MailMessage.Id),
-                        MailMessageTranslationEventStatus.TranslationFailed));
+                        MailMessageTranslationEventStatus.TranslationFinished));
                     // Reasons without their own text give an empty dialog message.
                     var message = e switch
                     {
-                        LanguageTranslationFailedReason.UnknownReason => OfficeStrings.OSM_Translation_TranslationErrorDialogMessage,
-                        LanguageTranslationFailedReason.SymbolsPerRequestLimitExceeded => OfficeStrings.OSM_Translation_TranslationErrorDialogMessageOnMaxSymbolsPerMailLimitExceeded,
-                        LanguageTranslationFailedReason.TranslationSymbolLimitExceeded => OfficeStrings.OSM_Translation_TranslationErrorDialogMessageOnLimitsExceeded,
+                        LanguageTranslationFailedReason.RemoteServiceError => OfficeStrings.OSM_Translation_TranslationErrorDialogMessage,
+                        LanguageTranslationFailedReason.MaxSymbolsPerMailLimitReached => OfficeStrings.OSM_Translation_TranslationErrorDialogMessageOnMaxSymbolsPerMailLimitExceeded,
+                        LanguageTranslationFailedReason.MaxSymbolsPerUserLimitReached => OfficeStrings.OSM_Translation_TranslationErrorDialogMessageOnLimitsExceeded,
                         _ => string.Empty
                     };
 
@@ -1166,10 +1172,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                         // and reload.
                         this.translationObserver.OnNext(new MailMessageTranslationEventArgs(this,
                             new AccountItem(MailMessage.Account, (int)MailMessage.Id),
-                            MailMessageTranslationEventStatus.TranslationFailed));
+                            MailMessageTranslationEventStatus.TranslationFinished));
                         this.translationObserver.OnNext(
                             new MailMessageTranslationEventArgs(this, new AccountItem(MailMessage.Account, (int)MailMessage.Id),
-                                MailMessageTranslationEventStatus.TranslationCompleted));
+                                MailMessageTranslationEventStatus.TranslatedContentShown));
                     }
                 }
             });
@@ -1325,7 +1331,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                     {
                         InfoMessages.Add(new InfoMessageData()
                         {
-                            Message = InfoMessage.MessageFailedToSend,
+                            Message = InfoMessage.FailedOutboxMessage,
                             MessageType = InfoMessageType.Warning
                         });
                     }
@@ -1342,7 +1348,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                     if (e.ActivityInfo.MessageId.Value == MailMessage.Id)
                     {
                         // Only the first failed-send warning is removed.
-                        var infoMessage = InfoMessages.FirstOrDefault(x => x.Message == InfoMessage.MessageFailedToSend);
+                        var infoMessage = InfoMessages.FirstOrDefault(x => x.Message == InfoMessage.FailedOutboxMessage);
                         if (infoMessage != null)
                         {
                             InfoMessages.Remove(infoMessage);

@@ -27,6 +27,7 @@ using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Settings;
+using AccountFolder = OfficeSuite.Organizer.Core.AccountFolder;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels
 {
@@ -93,12 +94,12 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
             this.SearchBarViewModel.SearchExecuted += SearchBarViewModel_SearchExecuted;
 
-            // Switching to the Window layout clears the unseen flag. Unseen messages are only
+            // Switching to the Mail layout clears the unseen flag. Unseen messages are only
             // signalled in other layouts, as the handler further down shows.
             bindings.Add(layoutSettings.BindProperty(p => p.MainLayoutType)
                 .ToCommand(value =>
                 {
-                    if (value == MainLayoutType.Window)
+                    if (value == MainLayoutType.Mail)
                     {
                         HasUnseenMessages = false;
                     }
@@ -181,7 +182,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             dispatcher.InvokeAsync(() =>
             {
                 // When the viewer is hidden, null is loaded so the details pane shows no message.
-                var mailMessageViewContext = layoutSettings.MailLayoutOptions.HasFlag(MailLayoutOptions.HideMessageViewer) ? null : mailViewContext;
+                var mailMessageViewContext = layoutSettings.MailLayoutOptions.HasFlag(MailLayoutOptions.HideReadingPanel) ? null : mailViewContext;
                 logger.LogInfo($"MailShellViewModel.LoadMailViewContext: Loading message {mailMessageViewContext?.MailMessage?.Id} {mailMessageViewContext?.MailMessage?.Subject}");
                 MailDetailsViewModel.Load(mailMessageViewContext);
             }, DispatcherPriority.ApplicationIdle);
@@ -277,7 +278,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
         private void UnseenMessagesNotificator_UnseenMessagesReceived(object sender, EventArgs e)
         {
-            if (layoutSettings.MainLayoutType != MainLayoutType.Window)
+            if (layoutSettings.MainLayoutType != MainLayoutType.Mail)
             {
                 HasUnseenMessages = true;
             }

@@ -13,6 +13,8 @@ using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Utils;
 using OfficeSuite.Organizer.Wpf.ViewModels.Base;
 using OfficeSuite.Framework;
+using OfficeSuite.Framework.DataBinding;
+using IApplicationActivityTracker = OfficeSuite.Organizer.Wpf.Core.IApplicationActivityTracker;
 using SyncContext = System.Threading.SynchronizationContext;
 using System;
 
@@ -52,7 +54,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             ZoomViewModel = zoomViewModel;
         }
 
-        protected override StatusBarStatus SyncingDataState => StatusBarStatus.SyncingMail;
+        protected override StatusBarStatus SyncingDataState => StatusBarStatus.SyncingMessages;
 
         public override int ItemsCount
         {

@@ -42,6 +42,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using Account = OfficeSuite.Organizer.Common.Data.Account;
 using DelegateCommand = Prism.Commands.DelegateCommand;
+using IConfirmable = OfficeSuite.Organizer.Wpf.Core.IConfirmable;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels;
 
@@ -231,11 +232,11 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
         MailMessageReplyAllCommand = new DelegateCommand(
             () =>
             {
-                StartMailComposition(MailComposeType.ReplyToAll, Selection.SelectedItem).Forget(logger);
+                StartMailComposition(MailComposeType.ReplyAll, Selection.SelectedItem).Forget(logger);
             },
             () =>
             {
-                return StartMailCompositionCanExecute(MailComposeType.ReplyToAll, Selection.SelectedItem);
+                return StartMailCompositionCanExecute(MailComposeType.ReplyAll, Selection.SelectedItem);
             }
             )
         { IsActive = true };
@@ -253,11 +254,11 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
         MailMessageEditCommand = new Prism.Commands.DelegateCommand<object>(
             (param) =>
             {
-                StartMailComposition(MailComposeType.DraftEdit, (VirtualItem)param ?? Selection.SelectedItem).Forget(logger);
+                StartMailComposition(MailComposeType.Edit, (VirtualItem)param ?? Selection.SelectedItem).Forget(logger);
             },
             (param) =>
             {
-                return StartMailCompositionCanExecute(MailComposeType.DraftEdit, (VirtualItem)param ?? Selection.SelectedItem);
+                return StartMailCompositionCanExecute(MailComposeType.Edit, (VirtualItem)param ?? Selection.SelectedItem);
             }
             )
         { IsActive = true };
@@ -518,8 +519,8 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                 {
                     var proposeFileName = new FileName(subject, ".eml");
                     var saveFilePath = inputOutputService.SaveFileDialog(
-                        initialDirectory: null,
-                        proposedFileName: proposeFileName.Name,
+                        defaultPath: null,
+                        fileName: proposeFileName.Name,
                         title: OfficeStrings.OSM_SaveMailMessageAsTitle);
 
                     if (saveFilePath != null)
@@ -565,7 +566,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                 {
                     // Accounts that no longer resolve are skipped silently, so their messages are
                     // neither saved nor reported.
-                    tasks.Add(SaveAccountMessageAsync(accountId, accountItems.DistinctBy(x => x.Id), folderPath, userLocalCache, cancellationToken));
+                    tasks.Add(SaveAccountMessageAsync(accountId, accountItems.GroupBy(x => x.Id).Select(g => g.First()), folderPath, userLocalCache, cancellationToken));
                 }
             }
 
@@ -734,8 +735,8 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                 }
                 // Reply, reply-all and forward always open the composer. Draft-edit opens it only
                 // for a draft. Draft-edit on a non-draft falls through to the viewer window below.
-                if (mailComposeType == MailComposeType.Reply || mailComposeType == MailComposeType.ReplyToAll || mailComposeType == MailComposeType.Forward ||
-                    mailComposeType == MailComposeType.DraftEdit && mailListItemViewModel.IsDraft)
+                if (mailComposeType == MailComposeType.Reply || mailComposeType == MailComposeType.ReplyAll || mailComposeType == MailComposeType.Forward ||
+                    mailComposeType == MailComposeType.Edit && mailListItemViewModel.IsDraft)
                 {
                     // A forward started from a group row uses the first selected single message
                     // instead of the group.
@@ -749,8 +750,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                         if (mailMessageItem != null)
                         {
                             // The composer returns true when it opened. The source message is then
-                            // marked Seen. ReplaceAll is used as the flag operation with Seen as
-                            // the only flag given. When it returns false, the "cannot reply"
+                            // marked Seen. When it returns false, the "cannot reply"
                             // notice is shown.
                             if (await OpenComposeEmailWindowInteraction.RaiseAsync(new ComposeFollowUpMailNotification()
                             {
@@ -766,7 +766,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                                     var summary = mailAccount.MailMessages.GetMailMessageSummariesLight(new[] { mailMessageItem.Id }).FirstOrDefault();
                                     if (summary != null)
                                     {
-                                        await mailAccount.ModifyFlags(new[] { summary }, MailMessageFlags.Seen, FlagOperation.ReplaceAll);
+                                        await mailAccount.ModifyFlags(new[] { summary }, MailMessageFlags.Seen, Organizer.Common.Enums.FlagOperation.Set);
                                     }
                                 }
                             }
@@ -890,11 +890,11 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
             {
                 result = StartForwardCompositionCanExecute();
             }
-            else if (mailComposeType == MailComposeType.Reply || mailComposeType == MailComposeType.ReplyToAll)
+            else if (mailComposeType == MailComposeType.Reply || mailComposeType == MailComposeType.ReplyAll)
             {
                 result = StartReplyReplyAllCompositionCanExecute();
             }
-            else if (mailComposeType == MailComposeType.DraftEdit)
+            else if (mailComposeType == MailComposeType.Edit)
             {
                 result = StartDraftCompositionCanExecute();
             }
@@ -993,7 +993,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
         get
         {
             return ListViewModel is FolderMailListViewModel2 folderMailListViewModel &&
-                folderMailListViewModel.FolderOptions.HasFlag(FolderOptions.Deleted);
+                folderMailListViewModel.FolderOptions.HasFlag(FolderOptions.Trash);
         }
     }
 
@@ -1063,7 +1063,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                 refreshAction();
             }
 
-            if (mailFolder?.IsAccountRoot == true)
+            if (mailFolder != null && application.GetAccount<IMailAccount>(mailFolder.Account)?.Folders.RootFolder?.Id == mailFolder.FolderId)
             {
                 AccountInfo = accountInfoViewModelFactory(mailFolder.Account);
             }
@@ -1085,7 +1085,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
         if (accountItem is MailFolder mailFolder)
         {
             initialSelectedMessageId = mailFolder.InitialSelectedMessageId;
-            initialSelectedThreadId = mailFolder.InitialSelectedThreadId;
+            initialSelectedThreadId = (int)mailFolder.InitialSelectedThreadId;
             selectedAccount = mailFolder.Account;
         }
         else if (accountItem is SearchFolder)
@@ -1154,7 +1154,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
         // and it selects the first non-group row. If that row is a thread holding more than one
         // message, the thread is expanded and the current item moves one row down, onto the
         // thread's first message. For example, a thread of 3 at row 0 ends with row 1 selected.
-        if (messageNode == null && threadNode == null && items.CollectionView.Count() > 0)
+        if (messageNode == null && threadNode == null && items.Count > 0)
         {
             items.SelectFirstNonGroupItem();
             var currentItem = (VirtualItem)items.CollectionView.CurrentItem;
@@ -1234,7 +1234,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                 var parentItem = (Items as IVirtualCollectionViewManager).FindParent(item);
                 if (parentItem != null)
                 {
-                    mailFolder.InitialSelectedThreadId = parentItem?.ListItemId.Id ?? 0;
+                    mailFolder.InitialSelectedThreadId = (ulong)(parentItem?.ListItemId.Id ?? 0);
                 }
                 else
                 {
@@ -1243,7 +1243,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
             }
             else if (item?.Level == 1)
             {
-                mailFolder.InitialSelectedThreadId = item?.ListItemId.Id ?? 0;
+                mailFolder.InitialSelectedThreadId = (ulong)(item?.ListItemId.Id ?? 0);
                 mailFolder.InitialSelectedMessageId = 0;
             }
         }

@@ -1,7 +1,6 @@
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
-using OfficeSuite.Organizer.Common.PersistenceService;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Translation;
 using OfficeSuite.Organizer.Wpf.Core;
@@ -13,7 +12,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using QuareFen.ComponentModel;
+using ITranslationLanguagesService = OfficeSuite.Translation.ITranslationLanguagesService;
+using OfficeSuite.Organizer.Wpf.Controls.TreeView;
 using OfficeSuite.Translation;
 using MiraLor.ViewModels.Translation;
 using OfficeSuite.Organizer.Common.Interfaces;
@@ -71,7 +71,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
             // Supported languages may load after construction; when they do, LanguagesUpdated
             // reconciles the list built above.
-            translationLanguagesService.LoadSupportedLanguagesIfNeededAsync().Forget(logger);
+            translationLanguagesService.LoadSupportedLanguagesIfNeededAsync(System.Threading.CancellationToken.None).Forget(logger);
 
             SelectLanguagesCommand = new DelegateCommand(OnSelectLanguagesCommandExecuted);
             OpenApplicationSettingsCommand = new DelegateCommand(OnOpenApplicationSettingsCommandExecuted);
@@ -103,7 +103,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         private void OnOpenApplicationSettingsCommandExecuted()
         {
             OpenApplicationSettingsInteraction?
-                .RaiseAsync(new OpenApplicationSettingsNotification(ApplicationSettingsCategory.LanguageTranslator))
+                .RaiseAsync(new OpenApplicationSettingsNotification(ApplicationSettingsCategory.Mail))
                 .Forget(logger);
         }
 

@@ -172,6 +172,36 @@ namespace OfficeSuite.Localization.Resources {
             }
         }
         
+        public static string OSM_Mail_Signatures_ConfirmDeleteDefaultSignatureDialogMessage {
+            get {
+                return ResourceManager.GetString("OSM_Mail_Signatures_ConfirmDeleteDefaultSignatureDialogMessage", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Mail_Signatures_ConfirmDeleteDialogMessage {
+            get {
+                return ResourceManager.GetString("OSM_Mail_Signatures_ConfirmDeleteDialogMessage", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Mail_Signatures_ConfirmDeleteDialogTitle {
+            get {
+                return ResourceManager.GetString("OSM_Mail_Signatures_ConfirmDeleteDialogTitle", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Mail_Signatures_ConfirmSaveDialogMessage {
+            get {
+                return ResourceManager.GetString("OSM_Mail_Signatures_ConfirmSaveDialogMessage", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Mail_Signatures_ConfirmSaveDialogTitle {
+            get {
+                return ResourceManager.GetString("OSM_Mail_Signatures_ConfirmSaveDialogTitle", resourceCulture);
+            }
+        }
+        
         public static string cell_style_Normal {
             get {
                 return ResourceManager.GetString("cell_style_Normal", resourceCulture);

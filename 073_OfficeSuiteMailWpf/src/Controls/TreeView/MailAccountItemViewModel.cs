@@ -30,6 +30,8 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
 
         public IMailAccount MailAccount { get; }
 
+        public OfficeSuite.Organizer.Core.AccountFolder AccountFolder => new OfficeSuite.Organizer.Core.AccountFolder(Account.Account, Id);
+
         public MailFolderAttributes FolderAttributes { get; }
 
         public bool IsInbox => FolderAttributes.HasFlag(MailFolderAttributes.Inbox);

@@ -3,7 +3,6 @@ using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Interfaces;
-using OfficeSuite.Organizer.Core.Models.EventDescription;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;

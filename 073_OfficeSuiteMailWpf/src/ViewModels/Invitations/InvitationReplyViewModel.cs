@@ -5,7 +5,6 @@ using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Interfaces;
-using OfficeSuite.Organizer.Core.Models.EventDescription;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;

@@ -9,6 +9,7 @@ using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Enums;
+using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Models;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
@@ -18,7 +19,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
-using CalendarEvent = OfficeSuite.Organizer.Core.CalendarEvent;
 using ParticipationStatus = OfficeSuite.Organizer.Common.Enums.ParticipationStatus;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations;
@@ -197,7 +197,7 @@ public abstract class InvitationViewModelBase : BindableBase
     /// raises it, but the value only changes if Event changes.
     /// </summary>
     public bool HasLocation => !string.IsNullOrEmpty(Event.Location);
-    public bool HasRecurrence => Event.RecurrenceType != OfficeSuite.Organizer.Common.Enums.RecurrenceType.NoRecurrence;
+    public bool HasRecurrence => Event.RecurrenceType != OfficeSuite.Organizer.Common.Enums.RecurrenceType.None;
     public bool HasDescription => !string.IsNullOrEmpty(Description);
     public bool HasOrganizer => !string.IsNullOrEmpty(Organizer);
     public bool HasCurrentTime => !string.IsNullOrEmpty(CurrentTime);
@@ -688,8 +688,8 @@ public abstract class InvitationViewModelBase : BindableBase
                         // A recurrence change whose differences include OptionWeekDay or UseCount
                         // is marked as changed but not as rescheduled. Any other difference counts
                         // as a reschedule. A different recurrence type always counts as both.
-                        IsRecurrenceRescheduled = !(recurrenceDifference.HasFlag(RecurrenceDifference.OptionWeekDay) ||
-                                                    recurrenceDifference.HasFlag(RecurrenceDifference.UseCount));
+                        IsRecurrenceRescheduled = !(recurrenceDifference.HasFlag(RecurrenceDifference.ByDay) ||
+                                                    recurrenceDifference.HasFlag(RecurrenceDifference.Count));
                         UpdatePropertyDifferent();
                     }
                 }
@@ -791,7 +791,7 @@ public abstract class InvitationViewModelBase : BindableBase
             {
                 InfoMessages.Add(new InfoMessageData
                 {
-                    Message = InfoMessage.UpdateNotAppliedYet
+                    Message = InfoMessage.EventUpdateNotAppliedYet
                 });
             }
             else if (IsRescheduled)
@@ -927,7 +927,7 @@ public abstract class InvitationViewModelBase : BindableBase
 
     private Organizer.Common.Enums.ParticipationStatus ParticipationStatusToEnum(string status)
     {
-        var parsed = OfficeSuite.Organizer.Common.Enums.ParticipationStatus.Unknown;
+        var parsed = OfficeSuite.Organizer.Common.Enums.ParticipationStatus.None;
         if (status != null)
         {
             // Underscores become hyphens before the description lookup, so "NEEDS_ACTION" is
@@ -940,7 +940,7 @@ public abstract class InvitationViewModelBase : BindableBase
 
     private static ParticipationRole ParticipationRoleToEnum(string role)
     {
-        var parsed = ParticipationRole.Unknown;
+        var parsed = ParticipationRole.None;
         if (role != null)
         {
             parsed = EnumHelper.FromDescription<ParticipationRole>(role.Replace("_", "-"));
@@ -1044,8 +1044,8 @@ public abstract class InvitationViewModelBase : BindableBase
             StartDate = calendarEvent?.DtStart ?? Event.DtStartLocal.GetValueOrDefault()
         };
 
-        OpenAppointmentEditorNotification = notificationData.GetEditEventNotification();
-        ProposeNewTimeNotification = notificationData.GetProposeEventNotification();
+        OpenAppointmentEditorNotification = notificationData.GetEditEventNotification(RecurrencePreference.Choose);
+        ProposeNewTimeNotification = notificationData.GetProposeEventNotification(RecurrencePreference.Choose);
     }
 
     private void CheckForTimeZoneConversion()
@@ -1088,8 +1088,8 @@ public abstract class InvitationViewModelBase : BindableBase
                 InfoMessages.Add(new InfoMessageData
                 {
                     Icon = InfoIcon.Info,
-                    Message = InfoMessage.TimeZoneConvertedToLocal,
-                    MessageType = InfoMessageType.Passive,
+                    Message = InfoMessage.AppointmentTimeZoneConvertedToLocalTime,
+                    MessageType = InfoMessageType.Regular,
                     FormatParams = new List<object> { windowsTimeZone.DisplayName }
                 });
             }
@@ -1120,7 +1120,7 @@ public abstract class InvitationViewModelBase : BindableBase
             // null the comparison is false.
             if (deliveryDate < accountCreationDate)
             {
-                InfoMessages.Add(new InfoMessageData { Message = InfoMessage.ReceivedBeforeAccountCreated });
+                InfoMessages.Add(new InfoMessageData { Message = InfoMessage.ReceivedBeforeAccountAdded });
                 ShowReceivedBeforeAccountCreated = true;
                 ShowMissing = false;
             }
@@ -1268,10 +1268,10 @@ public abstract class InvitationViewModelBase : BindableBase
     {
         return status switch
         {
-            ParticipationStatus.Accepted => InfoMessage.RsvpStatusAccepted,
-            ParticipationStatus.Declined => InfoMessage.RsvpStatusDeclined,
-            ParticipationStatus.Tentative => InfoMessage.RsvpStatusMaybe,
-            _ => InfoMessage.RsvpStatusAccepted,
+            ParticipationStatus.Accepted => InfoMessage.InvitationAcceptedByYou,
+            ParticipationStatus.Declined => InfoMessage.InvitationDeclinedByYou,
+            ParticipationStatus.Tentative => InfoMessage.InvitationTentativelyAcceptedByYou,
+            _ => InfoMessage.InvitationAcceptedByYou,
         };
     }
 }

@@ -1,7 +1,11 @@
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.DataVirtualization;
+using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands;
 using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands2;
+using AccountFolder = OfficeSuite.Organizer.Core.AccountFolder;
+using SortDirection = OfficeSuite.Framework.SortDirection;
+using FilterOptions = OfficeSuite.Organizer.Wpf.FilterOptions;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;
@@ -16,6 +20,8 @@ using OfficeSuite.Organizer.Wpf.ViewModels;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
 {
+    using Enums = OfficeSuite.Organizer.Wpf.Enums;
+
     /// <summary>
     /// Message list for one mail folder of one account. Account name, folder name and folder
     /// options are read once in the constructor, so later renames or option changes are not
@@ -87,7 +93,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
 
             // There is no search text or query, so every message in the folder matches, and the
             // logical operator has no effect.
-            return new ListQueryOptions(null, filterOptions.Columns, string.Empty, [], new Dictionary<Guid, SpecialKeywords>(), SearchType.Simple, Organizer.Common.Enums.LogicalOperator.And, filterOptions.Accounts, filterOptions.AccountFolders);
+            return new ListQueryOptions(null, filterOptions.Columns, string.Empty, [], new Dictionary<Guid, SpecialKeywords>(), SearchType.CurrentFolder, Organizer.Common.Enums.LogicalOperator.And, filterOptions.Accounts, filterOptions.AccountFolders);
         }
 
         public override IVirtualCollectionViewManager VirtualItemSourceFactory(ViewMode viewMode, SortDirection sortDirection, Enums.SortType sortType)
@@ -97,7 +103,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
 
             // The monitor is disposed on return, so the time it logs includes the factory call
             // below.
-            using var _ = new OfficeSuite.Framework.PerformanceMonitor(logger, nameof(CreateVirtualItemSource)
+            using var _ = new OfficeSuite.Framework.PerformanceMonitor(logger, nameof(FolderMailListViewModel2)
                                  + ' ' + nameof(VirtualItemSourceFactory));
 
             return virtualItemsSourceFactory(viewMode, TitleDisplayMode, listQueryOptions, sort);

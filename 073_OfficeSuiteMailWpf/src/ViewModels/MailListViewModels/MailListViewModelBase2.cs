@@ -1,5 +1,9 @@
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.DataVirtualization;
+using System;
+using System.Windows.Input;
+using SortDirection = OfficeSuite.Framework.SortDirection;
+using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands;
 using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands2;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;
@@ -12,6 +16,8 @@ using OfficeSuite.Organizer.Wpf.ViewModels;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
 {
+    using Enums = OfficeSuite.Organizer.Wpf.Enums;
+
     /// <summary>
     /// Base for mail list view models: it holds the commands the list binds to and turns a sort
     /// type into the sort order used by the query.
@@ -38,7 +44,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
             DeletePernamentMailMessagesCommand = new DeletePernamentMailMessagesCommand(mailItemsSource, selection, application, logger, showProgressInteractionRequest);
             DeleteMailMessagesCommand = new DeleteMailMessagesCommand(mailItemsSource, selection, application, logger, showProgressInteractionRequest);
             MarkAsReadCommand = new MarkAsReadUnreadCommand(mailItemsSource, selection, false, FlagOperation.Set, application, logger, showProgressInteractionRequest);
-            MarkAsUnreadCommand = new MarkAsReadUnreadCommand(mailItemsSource, selection, false, FlagOperation.Unset, application, logger, showProgressInteractionRequest);
+            MarkAsUnreadCommand = new MarkAsReadUnreadCommand(mailItemsSource, selection, false, FlagOperation.Clear, application, logger, showProgressInteractionRequest);
             ToggleReadCommand = new ToggleReadCommand(mailItemsSource, selection, application, logger, showProgressInteractionRequest);
             SetUnsetMailMessageFlagCommand = new SetUnsetMailMessagesFlagCommand(mailItemsSource, selection, application, logger, showProgressInteractionRequest);
             MarkSelectedMessageAsReadCommand = new MarkSelectedMessageAsReadCommand(mailItemsSource, selection, application, logger);
@@ -47,10 +53,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
         }
 
         /// <summary>
-        /// Folders marked TheirSent show recipients in the title column; every other folder shows
-        /// senders.
+        /// Folders marked ShowSenders show senders in the title column; every other folder shows
+        /// recipients.
         /// </summary>
-        protected TitleDisplayMode TitleDisplayMode => FolderOptions.HasFlag(FolderOptions.TheirSent) ? TitleDisplayMode.Senders : TitleDisplayMode.Recipients;
+        protected TitleDisplayMode TitleDisplayMode => FolderOptions.HasFlag(FolderOptions.ShowSenders) ? TitleDisplayMode.Senders : TitleDisplayMode.Recipients;
 
         /// <summary>
         /// Every sort ends with Id ascending, so messages that compare equal still keep a stable
@@ -63,28 +69,27 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
             SortPropertyType propertyType = sortType switch
             {
                 Enums.SortType.Subject => SortPropertyType.Subject,
-                Enums.SortType.Sender => SortPropertyType.DisplayName,
+                Enums.SortType.From => SortPropertyType.From,
                 Enums.SortType.Size => SortPropertyType.Size,
-                Enums.SortType.Recipients => SortPropertyType.To,
-                Enums.SortType.Attachments => SortPropertyType.HasAttachments,
-                Enums.SortType.Received => SortPropertyType.ReceivedDate,
-                Enums.SortType.Created => SortPropertyType.DateCreated,
-                Enums.SortType.Modified => SortPropertyType.DateModified,
-                Enums.SortType.Flag => SortPropertyType.Flag,
-                Enums.SortType.Date => SortPropertyType.Date,
-                Enums.SortType.None => SortPropertyType.Date,
+                Enums.SortType.To => SortPropertyType.To,
+                Enums.SortType.HasAttachments => SortPropertyType.HasAttachments,
+                Enums.SortType.DateReceived => SortPropertyType.ReceivedDate,
+                Enums.SortType.IsFlagged => SortPropertyType.Flagged,
+                Enums.SortType.IsUnread => SortPropertyType.Unread,
+                Enums.SortType.IsDraft => SortPropertyType.IsDraft,
+                Enums.SortType.Importance => SortPropertyType.Importance,
+                Enums.SortType.DateSent => SortPropertyType.ReceivedDate,
                 _ => throw new NotImplementedException()
             };
 
             Sort sort = null;
 
-            // Date is not added a second time as a tie-breaker when it is already the main key,
-            // and None is treated the same way.
-            if (propertyType != SortPropertyType.Date)
+            // Date is not added a second time as a tie-breaker when it is already the main key.
+            if (propertyType != SortPropertyType.ReceivedDate)
             {
                 sort = new Sort([
                     new SortProperty(propertyType, sortDirection),
-                    new SortProperty(SortPropertyType.Date, SortDirection.Descending),
+                    new SortProperty(SortPropertyType.ReceivedDate, SortDirection.Descending),
                     new SortProperty(SortPropertyType.Id, SortDirection.Ascending)
                 ]);
             }

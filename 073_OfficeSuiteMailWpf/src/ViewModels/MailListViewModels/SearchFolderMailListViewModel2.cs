@@ -3,7 +3,11 @@ using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.QueryLanguage.Mail;
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.DataVirtualization;
+using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands;
 using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands2;
+using SearchOptions = OfficeSuite.Organizer.Wpf.Data.SearchOptions;
+using SortDirection = OfficeSuite.Framework.SortDirection;
+using FilterOptions = OfficeSuite.Organizer.Wpf.FilterOptions;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core;
@@ -17,6 +21,8 @@ using OfficeSuite.Organizer.Wpf.ViewModels;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
 {
+    using Enums = OfficeSuite.Organizer.Wpf.Enums;
+
     /// <summary>
     /// Message list for a saved search. It shows the matches across the accounts and folders in the
     /// search filter, and it rebuilds the list when any of those folders change.

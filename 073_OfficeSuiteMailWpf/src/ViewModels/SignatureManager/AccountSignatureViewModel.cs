@@ -7,6 +7,7 @@ using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Storage.Entities;
 using OfficeSuite.Organizer.Storage.Enums;
 using Prism.Mvvm;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.SignatureManager
 {
@@ -169,10 +170,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.SignatureManager
                     signatureId = mailAccount.Settings.NewMailMessageSignatureId;
                 }
 
-                // A signature flagged JustAsFrom is treated as unassigned, so the account shows id
+                // A deleted signature is treated as unassigned, so the account shows id
                 // 0 for that kind of mail.
                 if (signatureService.Get(signatureId) is { } signature
-                    && !signature.Type.HasFlag(SignatureFlags.JustAsFrom))
+                    && !signature.Type.HasFlag(SignatureFlags.Deleted))
                 {
                     accountSignature = signature;
                 }

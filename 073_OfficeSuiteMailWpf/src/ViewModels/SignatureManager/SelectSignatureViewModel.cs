@@ -13,6 +13,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
 using static OfficeSuite.Localization.Resources.OfficeStrings;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.SignatureManager;
@@ -98,8 +99,8 @@ public class SelectSignatureViewModel : BindableBase
         {
             signaturesList = [.. signaturesList.Where(x => !x.IsDeleted)];
         }
-        var mobileSignatures = signaturesList.Where(x => x.Flags.HasFlag(SignatureFlags.Mobile));
-        var systemSignatures = signaturesList.Where(x => x.Flags.HasFlag(SignatureFlags.System));
+        var mobileSignatures = signaturesList.Where(x => x.Flags.HasFlag(SignatureFlags.UserDefined));
+        var systemSignatures = signaturesList.Where(x => x.Flags.HasFlag(SignatureFlags.SystemDefault));
 
         // The first System-flagged signature counts as the system default everywhere in this
         // class; with none, its id falls back to 0.
@@ -203,7 +204,7 @@ public class SelectSignatureViewModel : BindableBase
             var signature = new Signature
             {
                 Name = GenerateName(),
-                Type = SignatureFlags.Mobile,
+                Type = SignatureFlags.UserDefined,
                 Content = string.Empty,
             };
             signatureService.Insert(signature);

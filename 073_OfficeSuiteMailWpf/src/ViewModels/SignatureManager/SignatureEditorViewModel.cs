@@ -1,8 +1,10 @@
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf;
+using OfficeSuite.Mail.SignatureEditor;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Wpf.Emojis;
+using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Utils;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using Prism.Commands;
@@ -10,6 +12,7 @@ using Prism.Mvvm;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using UrlChangeHandlerViewModel = GalreRex.Organizer.Wpf.ViewModels.UrlChangeHandlerViewModel;
 using static OfficeSuite.Localization.Resources.OfficeStrings;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.SignatureManager;
@@ -163,12 +166,10 @@ public class SignatureEditorViewModel : BindableBase
         {
             var imageContent = clipboard.GetImageRaw();
 
-            // Clipboard JPEG data is labelled jpeg; every other recognised format is labelled png.
+            // Every recognised clipboard format is labelled png.
             if(imageContent?.DataStream != null && imageContent?.Format != ImageClipboardFormat.None)
             {
-                var format = imageContent.Format == ImageClipboardFormat.Jpeg
-                    ? "jpeg"
-                    : "png";
+                var format = "png";
 
                 using(var imageStream = imageContent.DataStream)
                 {

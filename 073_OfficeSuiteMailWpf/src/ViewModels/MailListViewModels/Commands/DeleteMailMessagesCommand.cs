@@ -1,11 +1,13 @@
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Common.Interfaces;
-using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
+using OfficeSuite.Organizer.Wpf.Threading;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
@@ -16,26 +18,27 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
     /// </summary>
     public class DeleteMailMessagesCommand : DeleteMailMessagesCommandBase
     {
-        public DeleteMailMessagesCommand(IAccountItemCollection<MailMessageSummaryViewModel> mailMessages, SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo, IApplication application, ILogger logger) : base(mailMessages, messagesSelectionInfo, application, logger)
-        {
+        private readonly ShowProgressInteractionRequest showProgressInteractionRequest;
 
+        public DeleteMailMessagesCommand(IMailMessageSource mailMessages, VirtualItemSelection messagesSelectionInfo, IApplication application, ILogger logger, ShowProgressInteractionRequest showProgressInteractionRequest) : base(mailMessages, messagesSelectionInfo, application, logger)
+        {
+            this.showProgressInteractionRequest = showProgressInteractionRequest;
         }
 
         protected override void Execute(object parameter)
         {
-            // The expansion and selection of groups must come before base.Execute, which reads the
-            // selection.
-            SelectionInfo.ExpandSelectedGroups();
-            SelectionInfo.SelectGroupItems();
-            base.Execute(parameter);
+            // The expansion and selection of groups must come before the selection is read.
+            Selection.ExpandSelectedGroups();
+            Selection.SelectGroupItems();
+            TaskProgress.Track((progressReportObserver, cancellationToken) => ExecuteWithProgressReportingAsync(parameter, progressReportObserver, cancellationToken, true),
+                AsyncOperationType.DeleteMessages, showProgressInteractionRequest).Forget(logger);
         }
 
 
-        protected override Task MailMessageListActionAsync(Account account, IEnumerable<MailMessageSummaryViewModel> messages, object parameter)
+        protected override Task MailMessageListActionAsync(Account account, IEnumerable<VirtualItem> messages, object parameter, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
         {
             // false marks this delete as not permanent, unlike DeletePernamentMailMessagesCommand.
-            DeleteAllMailMessages(account, messages, false);
-            return Task.CompletedTask;
+            return DeleteMailMessagesAsync(account, messages, false, progressReportObserver, cancellationToken);
         }
     }
 }

@@ -1,25 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Common.Extensions;
-using OfficeSuite.Mail.Core.Enums;
 using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
-using OfficeSuite.Storage.Data;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 {
 	public abstract class DeleteMailMessagesCommandBase : MailListCommandBase
 	{
-		private readonly IAccountItemCollection<MailMessageSummaryViewModel> mailMessages;
+		private readonly IMailMessageSource mailMessages;
 		protected readonly IApplication application;
 
-		public DeleteMailMessagesCommandBase(IAccountItemCollection<MailMessageSummaryViewModel> mailMessages, SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo, IApplication application, ILogger logger)
+		public DeleteMailMessagesCommandBase(IMailMessageSource mailMessages, VirtualItemSelection messagesSelectionInfo, IApplication application, ILogger logger)
 			: base(logger, messagesSelectionInfo)
 		{
 			this.mailMessages = mailMessages;
@@ -28,37 +27,38 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 		protected override bool CanExecute(object parameter)
 		{
-			return SelectionInfo.HasSelectedMailMessages || parameter is MailMessageSummaryViewModel;
+			return Selection.HasSelectedItems || parameter is VirtualItem;
 		}
 
 		/// <summary>
 		/// Deletes (moves to trash folder) all mail messages.
 		/// </summary>
-		protected void DeleteAllMailMessages(Account account, IEnumerable<MailMessageSummaryViewModel> messages, bool permanentDelete)
+		protected async Task DeleteMailMessagesAsync(Account account, IEnumerable<VirtualItem> messages, bool permanentDelete, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
 		{
 			if (application.GetAccount<Mail.Core.IMailAccount>(account) is { } mailAccount)
 			{
-				foreach (var messageByFolder in messages.GroupBy(m => m.FolderId))
+				var items = messages.ToDictionary(m => (ulong)m.ListItemId.Id);
+				foreach (var messageByFolder in mailAccount.MailMessages.GetMailMessageSummariesLight(items.Keys).GroupBy(m => m.FolderId))
 				{
-					// perform delete operation asynchronously
 					if (mailAccount.Folders.GetFolder(messageByFolder.Key) is { } folder)
 					{
-						var moveToTrashFolder = !folder.IsTrash && !permanentDelete;
-						var messageIds = new List<int>();
+						var moveToTrashFolder = !folder.IsTrash() && !permanentDelete;
+						var messageIds = new List<ulong>();
 						foreach (var message in messageByFolder)
 						{
-							mailMessages.Remove(message.Account, message.Id);
+							mailMessages.Remove(items[message.Id]);
 							messageIds.Add(message.Id);
 						}
 
-						// purposely async
-						DeleteFolderMessagesAsync(mailAccount, folder, messageIds, moveToTrashFolder).Forget(logger);
+						progressReportObserver?.IncreaseTotal(messageIds.Count);
+						await DeleteFolderMessagesAsync(mailAccount, folder, messageIds, moveToTrashFolder, cancellationToken);
+						progressReportObserver?.IncreaseProgress(messageIds.Count);
 					}
 				}
 			}
 		}
 
-		protected async Task DeleteFolderMessagesAsync(Core.IMailAccount mailAccount, Folder sourceFolder, IEnumerable<int> messageIds, bool moveToTrash)
+		protected async Task DeleteFolderMessagesAsync(Mail.Core.IMailAccount mailAccount, Folder sourceFolder, IEnumerable<ulong> messageIds, bool moveToTrash, CancellationToken cancellationToken)
 		{
 			logger.Log(
 				LogType.Info,
@@ -69,10 +69,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 			{
 				await Task.Run(() =>
 				{
-					trashFolder = mailAccount.Folders.GetFolder(SpecialFolder.Trash);
+					trashFolder = mailAccount.Folders.TrashFolder;
 					if (trashFolder != null)
 					{
-						mailAccount.MoveMessagesTo(sourceFolder.Id, trashFolder.Id, messageIds);
+						mailAccount.MailMessages.MoveMessagesTo(sourceFolder.Id, trashFolder.Id, messageIds);
 					}
 				});
 			}
@@ -83,12 +83,12 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 			// execute queue & sync: these operations need to be awaited (so errors can be caught) and need to be parallelized (for performance)
 			var tasks = new List<Task>();
-			tasks.Add(mailAccount.ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority.HighUI));
-			tasks.Add(mailAccount.SyncFolderClientToServerAsync(sourceFolder.Id, Organizer.Core.Enums.ExecutionPriority.HighUI));
+			tasks.Add(mailAccount.ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken));
+			tasks.Add(mailAccount.SyncFolderClientToServerAsync(sourceFolder.Id, Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken));
 
 			if (trashFolder != null)
 			{
-				tasks.Add(mailAccount.SyncFolderClientToServerAsync(trashFolder.Id, Organizer.Core.Enums.ExecutionPriority.HighUI));
+				tasks.Add(mailAccount.SyncFolderClientToServerAsync(trashFolder.Id, Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken));
 			}
 
 			await Task.WhenAll(tasks);

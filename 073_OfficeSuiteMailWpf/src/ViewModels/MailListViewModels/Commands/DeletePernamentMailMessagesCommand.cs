@@ -1,19 +1,14 @@
-using MiraLor;
-using MiraLor.Localization;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Core.Enums;
-using OfficeSuite.Mail.QueryLanguage;
-using OfficeSuite.Mail.Storage.Entities;
-using OfficeSuite.Mail.Storage.Services;
-using OfficeSuite.Mail.Wpf.Utils;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
+using OfficeSuite.Organizer.Wpf.Threading;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
-using System.Windows;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 {
@@ -22,31 +17,33 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
     /// </summary>
     public class DeletePernamentMailMessagesCommand : DeleteMailMessagesCommandBase
     {
+        private readonly ShowProgressInteractionRequest showProgressInteractionRequest;
 
-        public DeletePernamentMailMessagesCommand(IAccountItemCollection<MailMessageSummaryViewModel> mailMessages, SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo, IApplication application, ILogger logger) : base(mailMessages, messagesSelectionInfo, application, logger)
+        public DeletePernamentMailMessagesCommand(IMailMessageSource mailMessages, VirtualItemSelection messagesSelectionInfo, IApplication application, ILogger logger, ShowProgressInteractionRequest showProgressInteractionRequest) : base(mailMessages, messagesSelectionInfo, application, logger)
         {
+            this.showProgressInteractionRequest = showProgressInteractionRequest;
         }
 
         protected override bool CanExecute(object parameter)
         {
             // Also enabled when a message is passed in directly, for example from a context menu,
             // even if nothing is selected.
-            return SelectionInfo.HasSelectedMailMessages || parameter is MailMessageSummaryViewModel;
+            return Selection.HasSelectedItems || parameter is VirtualItem;
         }
 
         protected override void Execute(object parameter)
         {
-            // Group items are selected first so that base.Execute sees the full set of messages.
-            SelectionInfo.ExpandSelectedGroups();
-            SelectionInfo.SelectGroupItems();
-            base.Execute(parameter);
+            // Group items are selected first so that the whole set of messages is read.
+            Selection.ExpandSelectedGroups();
+            Selection.SelectGroupItems();
+            TaskProgress.Track((progressReportObserver, cancellationToken) => ExecuteWithProgressReportingAsync(parameter, progressReportObserver, cancellationToken, true),
+                AsyncOperationType.DeleteMessages, showProgressInteractionRequest).Forget(logger);
         }
 
-        protected override Task MailMessageListActionAsync(Account account, IEnumerable<MailMessageSummaryViewModel> messages, object parameter)
+        protected override Task MailMessageListActionAsync(Account account, IEnumerable<VirtualItem> messages, object parameter, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
         {
             // true requests permanent deletion for each account's messages.
-            DeleteAllMailMessages(account, messages, true);
-            return Task.CompletedTask;
+            return DeleteMailMessagesAsync(account, messages, true, progressReportObserver, cancellationToken);
         }
     }
 }

@@ -1,10 +1,8 @@
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
-using OfficeSuite.Storage.Data;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using Prism.Commands;
 using FolderOptions = OfficeSuite.Organizer.Wpf.Core.FolderOptions;
 
@@ -13,13 +11,13 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 	public class MailMessageSendCommand : DelegateCommandBase
 	{
 		private readonly FolderOptions folderOptions;
-		private readonly SelectionInfoBase<MailMessageSummaryViewModel> selectionInfo;
+		private readonly VirtualItemSelection selectionInfo;
 		private readonly IApplication application;
 		private readonly ILogger logger;
 
 		public MailMessageSendCommand(
 			FolderOptions folderOptions,
-			SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo,
+			VirtualItemSelection messagesSelectionInfo,
 			IApplication application,
 			ILogger logger)
 		{
@@ -31,7 +29,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 		protected override bool CanExecute(object parameter)
 		{
-			return selectionInfo.IsSingleSelection && folderOptions.HasFlag(FolderOptions.IsOutbox);
+			return selectionInfo.IsSingleSelection && folderOptions.HasFlag(FolderOptions.Outbox);
 		}
 
 		protected override void Execute(object parameter)
@@ -45,11 +43,11 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 			}
 		}
 
-		private async Task SendOutboxMessageAsync(MailMessageSummaryViewModel message)
+		private async Task SendOutboxMessageAsync(VirtualItem message)
 		{
-			if (this.application.GetAccount<IMailAccount>(message.Account) is { } mailAccount)
+			if (this.application.GetAccount<IMailAccount>(message.ListItemId.Account) is { } mailAccount)
 			{
-				mailAccount.MailMessages.DeleteFailedOutboxMessage(message.Id);
+				mailAccount.MailMessages.DeleteFailedOutboxMessage((ulong)message.ListItemId.Id);
 				await mailAccount.SendOutboxMessages();
 			}
 		}

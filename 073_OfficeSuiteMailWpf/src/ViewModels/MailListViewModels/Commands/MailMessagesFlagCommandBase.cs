@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Common.Extensions;
+using MailMessageFlags = OfficeSuite.Mail.Common.Enums.MailMessageFlags;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 {
@@ -16,45 +18,46 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 	{
 		protected readonly IApplication application;
 
-		public MailMessagesFlagCommandBase(SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo, IApplication application, ILogger logger)
+		public MailMessagesFlagCommandBase(IMailMessageSource mailItemsSource, VirtualItemSelection messagesSelectionInfo, IApplication application, ILogger logger)
 			: base(logger, messagesSelectionInfo)
 		{
 			this.application = application;
+			MailItemsSource = mailItemsSource;
 		}
 
-		protected async Task ModifySeenFlag(Account account, FlagOperation operation, IEnumerable<MailMessageSummaryViewModel> mailMessages)
+		protected IMailMessageSource MailItemsSource { get; }
+
+		protected async Task ModifySeenFlag(Account account, FlagOperation operation, IEnumerable<VirtualItem> mailMessages, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
 		{
 			if (mailMessages.Any())
 			{
-				foreach (var mailMessage in mailMessages)
+				foreach (var mailMessage in mailMessages.Select(m => m.Data).OfType<MailListItemViewModel>())
 				{
-					mailMessage.Unread = operation != FlagOperation.AddFlags;
+					mailMessage.Unread = operation != FlagOperation.Set;
 				}
 
-				await ModifyMailMessageFlags(account, operation, mailMessages, MailMessageFlags.Seen);
+				await ModifyMailMessageFlags(account, operation, mailMessages, MailMessageFlags.Seen, progressReportObserver, cancellationToken);
 			}
 		}
 
 		protected async Task ModifyMailMessageFlags(
 			Account account,
 			FlagOperation op,
-			IEnumerable<MailMessageSummaryViewModel> mailMessageSummaryViewModels,
-			MailMessageFlags flags)
+			IEnumerable<VirtualItem> mailMessageSummaryViewModels,
+			MailMessageFlags flags,
+			IProgressReportObserver progressReportObserver,
+			CancellationToken cancellationToken)
 		{
 			if (mailMessageSummaryViewModels.Any())
 			{
 				logger.Log(LogType.Info, $"ModifyMailMessageFlags: executing {op} operation for {flags} flags...");
 
-				if (application.GetAccount<Core.IMailAccount>(account) is { } mailAccount)
+				if (application.GetAccount<Mail.Core.IMailAccount>(account) is { } mailAccount)
 				{
-					if (op == FlagOperation.AddFlags)
-					{
-						await mailAccount.ModifyFlags(mailMessageSummaryViewModels, flags, op);
-					}
-					else
-					{
-						await mailAccount.ModifyFlags(mailMessageSummaryViewModels, flags, op);
-					}
+					var messageIds = mailMessageSummaryViewModels.Select(m => (ulong)m.ListItemId.Id).ToList();
+					progressReportObserver?.IncreaseTotal(messageIds.Count);
+					await mailAccount.ModifyFlags(mailAccount.MailMessages.GetMailMessageSummariesLight(messageIds), flags, op);
+					progressReportObserver?.IncreaseProgress(messageIds.Count);
 				}
 			}
 		}

@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Common.Extensions;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using FolderOptions = OfficeSuite.Organizer.Wpf.Core.FolderOptions;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
@@ -18,47 +18,46 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 		public MarkAllAsReadUnreadCommand(
 			FolderOptions folderOptions,
-			IAccountItemCollection<MailMessageSummaryViewModel> mailMessages,
-			SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo,
+			IMailMessageSource mailMessages,
+			VirtualItemSelection messagesSelectionInfo,
 			IApplication application,
-			ILogger logger)
-			: base(mailMessages, messagesSelectionInfo, true, FlagOperation.AddFlags, application, logger)
+			ILogger logger,
+			ShowProgressInteractionRequest showProgressInteractionRequest)
+			: base(mailMessages, messagesSelectionInfo, true, FlagOperation.Set, application, logger, showProgressInteractionRequest)
 		{
 			this.folderOptions = folderOptions;
 		}
 
 		protected override bool CanExecute(object parameter)
 		{
-			return !folderOptions.HasFlag(FolderOptions.IsOutbox);
+			return !folderOptions.HasFlag(FolderOptions.Outbox);
 		}
 
 		protected override void Execute(object parameter)
 		{
-			IEnumerable<System.Linq.IGrouping<Account, MailMessageSummaryViewModel>> accountGroups = null;
+			IEnumerable<System.Linq.IGrouping<Account, VirtualItem>> accountGroups = null;
 
-			SelectionInfo.ExpandSelectedGroups();
+			Selection.ExpandSelectedGroups();
 			if (flagAll)
 			{
-				accountGroups = MailMessages.GroupBy(m => m.Account);
+				accountGroups = MailMessages.Where(m => !m.IsGroup()).GroupBy(m => m.ListItemId.Account);
 			}
 			else
 			{
-				accountGroups = SelectionInfo.MailMessageGroups;
+				accountGroups = Selection.SelectedItemsSnapshot.SelectMany(g => g.Value).GroupBy(m => m.ListItemId.Account);
 			}
 
 			// If the action will synchronize the folder with the server (write), then we don't need to block the foreground thread while waiting for the server sync operation to complete.
 			// Therefore, the Task is "fire and forget".
-#pragma warning disable 4014
-			ExecuteAsync(accountGroups).Forget(logger);
-#pragma warning restore 4014
+			ExecuteAsync(accountGroups.ToList()).Forget(logger);
 		}
 
-		private async Task ExecuteAsync(IEnumerable<System.Linq.IGrouping<Account, MailMessageSummaryViewModel>> accountGroups)
+		private async Task ExecuteAsync(IEnumerable<System.Linq.IGrouping<Account, VirtualItem>> accountGroups)
 		{
 			var accountTasks = new List<Task>();
 			foreach (var accountGroup in accountGroups)
 			{
-				accountTasks.Add(ModifySeenFlag(accountGroup.Key, operation, accountGroup));
+				accountTasks.Add(ModifySeenFlag(accountGroup.Key, operation, accountGroup, null, default));
 			}
 
 			RaiseCanExecuteChanged();

@@ -1,13 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Common.Extensions;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
+using OfficeSuite.Organizer.Wpf.Threading;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 {
@@ -15,22 +18,24 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 	{
 		protected readonly bool flagAll;
 		protected readonly FlagOperation operation;
+		protected readonly ShowProgressInteractionRequest showProgressInteractionRequest;
 
 		public MarkAsReadUnreadCommand(
-			IAccountItemCollection<MailMessageSummaryViewModel> mailMessages,
-			SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo,
+			IMailMessageSource mailMessages,
+			VirtualItemSelection messagesSelectionInfo,
 			bool flagAll,
 			FlagOperation operation,
 			IApplication application,
-			ILogger logger)
-			: base(messagesSelectionInfo, application, logger)
+			ILogger logger,
+			ShowProgressInteractionRequest showProgressInteractionRequest)
+			: base(mailMessages, messagesSelectionInfo, application, logger)
 		{
 			this.flagAll = flagAll;
 			this.operation = operation;
-			MailMessages = mailMessages;
+			this.showProgressInteractionRequest = showProgressInteractionRequest;
 		}
 
-		protected IAccountItemCollection<MailMessageSummaryViewModel> MailMessages { get; }
+		protected IMailMessageSource MailMessages => MailItemsSource;
 
 		protected override bool CanExecute(object parameter)
 		{
@@ -38,12 +43,13 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 			if (!flagAll)
 			{
-				if (SelectionInfo.IsSingleSelection && !SelectionInfo.HasSelectedGroups)
+				if (Selection.IsSingleSelection && !Selection.HasSelectedGroups)
 				{
-					if (!SelectionInfo.SelectedItem.IsGroup)
+					if (!Selection.SelectedItem.IsGroup())
 					{
-						result = (operation == FlagOperation.RemoveFlags && !SelectionInfo.SelectedItem.Unread)
-						         || (operation == FlagOperation.AddFlags && SelectionInfo.SelectedItem.Unread);
+						var unread = (Selection.SelectedItem.Data as MailListItemViewModel)?.Unread == true;
+						result = (operation == FlagOperation.Clear && !unread)
+						         || (operation == FlagOperation.Set && unread);
 					}
 					else
 					{
@@ -52,12 +58,12 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 				}
 				else
 				{
-					result = SelectionInfo.HasSelectedItems;
+					result = Selection.HasSelectedItems;
 				}
 			}
 			else
 			{
-				result = SelectionInfo.HasSelectedItems;
+				result = Selection.HasSelectedItems;
 			}
 
 			return result;
@@ -65,33 +71,28 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 		protected override void Execute(object parameter)
 		{
-			IEnumerable<IGrouping<Account, MailMessageSummaryViewModel>> accountGroups = null;
+			IEnumerable<IGrouping<Account, VirtualItem>> accountGroups = null;
 
 			if (flagAll)
 			{
-				accountGroups = MailMessages.GroupBy(m => m.Account);
+				accountGroups = MailMessages.Where(m => !m.IsGroup()).GroupBy(m => m.ListItemId.Account);
 			}
 			else
 			{
-				SelectionInfo.ExpandSelectedGroups();
-				SelectionInfo.SelectGroupItems();
-				accountGroups = SelectionInfo.MailMessageGroups;
+				Selection.ExpandSelectedGroups();
+				Selection.SelectGroupItems();
+				accountGroups = Selection.SelectedItemsSnapshot.SelectMany(g => g.Value).GroupBy(m => m.ListItemId.Account);
 			}
 
-			// If the action will synchronize the folder with the server (write), then we don't need to block the foreground thread while waiting for the server sync operation to complete.
-			// Therefore, the Task is "fire and forget".
-#pragma warning disable 4014
-
-			foreach (var accountGroup in accountGroups)
-			{
-				MailMessageListActionAsync(accountGroup.Key, accountGroup, null).Forget(logger);
-			}
-#pragma warning restore 4014
+			var groups = accountGroups.ToList();
+			TaskProgress.Track((progressReportObserver, cancellationToken) =>
+					Task.WhenAll(groups.Select(accountGroup => MailMessageListActionAsync(accountGroup.Key, accountGroup, null, progressReportObserver, cancellationToken))),
+				AsyncOperationType.MarkAsReadUnread, showProgressInteractionRequest).Forget(logger);
 		}
 
-		protected override async Task MailMessageListActionAsync(Account account, IEnumerable<MailMessageSummaryViewModel> messages, object parameter)
+		protected override async Task MailMessageListActionAsync(Account account, IEnumerable<VirtualItem> messages, object parameter, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
 		{
-			await ModifySeenFlag(account, operation, messages);
+			await ModifySeenFlag(account, operation, messages, progressReportObserver, cancellationToken);
 
 			RaiseCanExecuteChanged();
 		}

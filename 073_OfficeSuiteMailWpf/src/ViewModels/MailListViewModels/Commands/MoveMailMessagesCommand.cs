@@ -1,26 +1,27 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Core.Enums;
 using OfficeSuite.Mail.Storage.Entities;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 {
 	public abstract class MoveMailMessagesCommand : MailListCommandBase
     {
-        private readonly IAccountItemCollection<MailMessageSummaryViewModel> messages;
+        private readonly IMailMessageSource messages;
         protected readonly IApplication application;
 
 		public MoveMailMessagesCommand(
-			IAccountItemCollection<MailMessageSummaryViewModel> messages,
-            SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo,
+			IMailMessageSource messages,
+            VirtualItemSelection messagesSelectionInfo,
             IApplication application,
             ILogger logger)
             : base(logger, messagesSelectionInfo)
@@ -29,86 +30,80 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
             this.application = application;
         }
 
-        protected void MoveMailMessagesToJunk(Account account, IEnumerable<MailMessageSummaryViewModel> messages)
+        protected Task MoveMailMessagesToJunk(Account account, IEnumerable<VirtualItem> messages, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
         {
-            if (this.application.GetAccount<Core.IMailAccount>(account) is { } mailAccount)
-            {
-	            MoveMailMessagesTo(account, messages, mailAccount.Folders.GetFolder(SpecialFolder.Junk));
-            }
+            return this.application.GetAccount<Mail.Core.IMailAccount>(account) is { } mailAccount
+                ? MoveMailMessagesTo(account, messages, mailAccount.Folders.JunkFolder, _ => true, progressReportObserver, cancellationToken)
+                : Task.CompletedTask;
         }
 
-        protected void MoveMailMessagesFromJunkToInbox(Account account, IEnumerable<MailMessageSummaryViewModel> messages)
+        protected Task MoveMailMessagesFromJunkToInbox(Account account, IEnumerable<VirtualItem> messages, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
         {
-            if (this.application.GetAccount<Core.IMailAccount>(account) is { } mailAccount)
-            {
-	            MoveMailMessagesTo(account, messages, mailAccount.Folders.GetFolder(SpecialFolder.Inbox), (f) => f.FolderAttributes.HasFlag(MailFolderAttributes.IncludedInInboxUngroupedFolders));
-            }
+            return this.application.GetAccount<Mail.Core.IMailAccount>(account) is { } mailAccount
+                ? MoveMailMessagesTo(account, messages, mailAccount.Folders.InboxFolder, (f) => f.FolderAttributes.HasFlag(MailFolderAttributes.Junk), progressReportObserver, cancellationToken)
+                : Task.CompletedTask;
         }
 
-        protected void MoveMailMessagesToInbox(Account account, IEnumerable<MailMessageSummaryViewModel> messages)
+        protected Task MoveMailMessagesToInbox(Account account, IEnumerable<VirtualItem> messages, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
         {
-            if (this.application.GetAccount<Core.IMailAccount>(account) is { } mailAccount)
-            {
-	            MoveMailMessagesTo(account, messages, mailAccount.Folders.GetFolder(SpecialFolder.Inbox));
-            }
+            return this.application.GetAccount<Mail.Core.IMailAccount>(account) is { } mailAccount
+                ? MoveMailMessagesTo(account, messages, mailAccount.Folders.InboxFolder, _ => true, progressReportObserver, cancellationToken)
+                : Task.CompletedTask;
         }
 
-        protected void MoveMailMessagesToArchive(Account account, IEnumerable<MailMessageSummaryViewModel> messages)
+        protected Task MoveMailMessagesToArchive(Account account, IEnumerable<VirtualItem> messages, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
         {
-            if (this.application.GetAccount<Core.IMailAccount>(account) is { } mailAccount)
-            {
-	            MoveMailMessagesTo(account, messages, mailAccount.Folders.GetFolder(SpecialFolder.Archive));
-            }
+            return this.application.GetAccount<Mail.Core.IMailAccount>(account) is { } mailAccount
+                ? MoveMailMessagesTo(account, messages, mailAccount.Folders.ArchiveFolder, _ => true, progressReportObserver, cancellationToken)
+                : Task.CompletedTask;
         }
 
-        private void MoveMailMessagesTo(Account account, IEnumerable<MailMessageSummaryViewModel> messages, Folder destinationFolder)
+        private async Task MoveMailMessagesTo(Account account, IEnumerable<VirtualItem> messages, Folder destinationFolder, Predicate<Folder> filter, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
         {
-            MoveMailMessagesTo(account, messages, destinationFolder, _ => true);
-        }
-
-        private void MoveMailMessagesTo(Account account, IEnumerable<MailMessageSummaryViewModel> messages, Folder destinationFolder, Predicate<Folder> filter)
-        {
-            if (destinationFolder != null && this.application.GetAccount<Core.IMailAccount>(account) is { } mailAccount)
+            if (destinationFolder != null && this.application.GetAccount<Mail.Core.IMailAccount>(account) is { } mailAccount)
             {
-                var messagesByFolder = messages.GroupBy(m => m.FolderId);
+                var items = messages.ToDictionary(m => (ulong)m.ListItemId.Id);
+                var messagesByFolder = mailAccount.MailMessages.GetMailMessageSummariesLight(items.Keys).GroupBy(m => m.FolderId);
                 foreach (var messageByFolder in messagesByFolder)
                 {
                     if (mailAccount.Folders.GetFolder(messageByFolder.Key) is { } folder)
                     {
-                        if (folder.IsOutbox ||
+                        if (folder.IsOutbox() ||
                             folder.Id == destinationFolder.Id ||
                             !filter(folder))
                         {
                             continue;
                         }
 
-                        var messageIds = new List<int>();
+                        var messageIds = new List<ulong>();
                         foreach (var message in messageByFolder)
                         {
-                            this.messages.Remove(message.Account, message.Id);
+                            this.messages.Remove(items[message.Id]);
                             messageIds.Add(message.Id);
                         }
 
-						// purposely async
-						MoveMessagesToAsync(mailAccount, folder, destinationFolder, messageIds).Forget(logger);
+                        progressReportObserver?.IncreaseTotal(messageIds.Count);
+                        await MoveMessagesToAsync(mailAccount, folder, destinationFolder, messageIds, cancellationToken);
+                        progressReportObserver?.IncreaseProgress(messageIds.Count);
                     }
                 }
             }
         }
 
         private async Task MoveMessagesToAsync(
-	        Core.IMailAccount mailAccount,
+	        Mail.Core.IMailAccount mailAccount,
 	        Folder sourceFolder,
 	        Folder destinationFolder,
-	        IEnumerable<int> messageIds)
+	        IEnumerable<ulong> messageIds,
+	        CancellationToken cancellationToken)
         {
 	        await Task.Run(() =>
 	        {
-		        mailAccount.MoveMessagesTo(sourceFolder.Id, destinationFolder.Id, messageIds);
+		        mailAccount.MailMessages.MoveMessagesTo(sourceFolder.Id, destinationFolder.Id, messageIds);
 	        });
 
 			// execute queue: these operations need to be awaited (so errors can be caught)
-			await mailAccount.ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority.HighUI);
+			await mailAccount.ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken);
 		}
     }
 }

@@ -1,33 +1,46 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
+using OfficeSuite.Organizer.Wpf.Threading;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 {
 	public class MoveMailMessagesToInboxCommand : MoveMailMessagesCommand
 	{
+		private readonly ShowProgressInteractionRequest showProgressInteractionRequest;
+
 		public MoveMailMessagesToInboxCommand(
-			IAccountItemCollection<MailMessageSummaryViewModel> mailMessages,
-			SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo,
+			IMailMessageSource mailMessages,
+			VirtualItemSelection messagesSelectionInfo,
 			IApplication application,
-			ILogger logger)
+			ILogger logger,
+			ShowProgressInteractionRequest showProgressInteractionRequest)
 			: base(mailMessages, messagesSelectionInfo, application, logger)
 		{
+			this.showProgressInteractionRequest = showProgressInteractionRequest;
 		}
 
 		protected override bool CanExecute(object parameter)
 		{
-			return SelectionInfo.HasSelectedMailMessages;
+			return Selection.HasSelectedItems;
 		}
 
-		protected override Task MailMessageListActionAsync(Account account, IEnumerable<MailMessageSummaryViewModel> messages, object parameter)
+		protected override void Execute(object parameter)
 		{
-			MoveMailMessagesToInbox(account, messages);
-			return Task.CompletedTask;
+			TaskProgress.Track((progressReportObserver, cancellationToken) => ExecuteWithProgressReportingAsync(parameter, progressReportObserver, cancellationToken, true),
+				AsyncOperationType.MoveMessages, showProgressInteractionRequest).Forget(logger);
+		}
+
+		protected override Task MailMessageListActionAsync(Account account, IEnumerable<VirtualItem> messages, object parameter, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
+		{
+			return MoveMailMessagesToInbox(account, messages, progressReportObserver, cancellationToken);
 		}
 	}
 }

@@ -1,40 +1,48 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
+using OfficeSuite.Organizer.Wpf.Threading;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 {
 	public class MoveMailMessagesToJunkCommand : MoveMailMessagesCommand
 	{
+		private readonly ShowProgressInteractionRequest showProgressInteractionRequest;
+
 		public MoveMailMessagesToJunkCommand(
-			IAccountItemCollection<MailMessageSummaryViewModel> mailMessages,
-			SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo,
+			IMailMessageSource mailMessages,
+			VirtualItemSelection messagesSelectionInfo,
 			IApplication application,
-			ILogger logger)
+			ILogger logger,
+			ShowProgressInteractionRequest showProgressInteractionRequest)
 			: base(mailMessages, messagesSelectionInfo, application, logger)
 		{
+			this.showProgressInteractionRequest = showProgressInteractionRequest;
 		}
 
 		protected override bool CanExecute(object parameter)
 		{
-			return SelectionInfo.HasSelectedMailMessages;
+			return Selection.HasSelectedItems;
 		}
 
 		protected override void Execute(object parameter)
 		{
-			SelectionInfo.ExpandSelectedGroups();
-			SelectionInfo.SelectGroupItems();
-			base.Execute(parameter);
+			Selection.ExpandSelectedGroups();
+			Selection.SelectGroupItems();
+			TaskProgress.Track((progressReportObserver, cancellationToken) => ExecuteWithProgressReportingAsync(parameter, progressReportObserver, cancellationToken, true),
+				AsyncOperationType.MoveMessages, showProgressInteractionRequest).Forget(logger);
 		}
 
-		protected override Task MailMessageListActionAsync(Account account, IEnumerable<MailMessageSummaryViewModel> messages, object parameter)
+		protected override Task MailMessageListActionAsync(Account account, IEnumerable<VirtualItem> messages, object parameter, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
 		{
-			MoveMailMessagesToJunk(account, messages);
-			return Task.CompletedTask;
+			return MoveMailMessagesToJunk(account, messages, progressReportObserver, cancellationToken);
 		}
 	}
 }

@@ -1,11 +1,14 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.Common.Extensions;
+using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Wpf.CollectionView;
-using OfficeSuite.Organizer.Wpf.Controls.OrganizerListView;
+using OfficeSuite.Organizer.Core.Tasks;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DataVirtualization;
+using OfficeSuite.Organizer.Wpf.Threading;
 using FolderOptions = OfficeSuite.Organizer.Wpf.Core.FolderOptions;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
@@ -16,11 +19,12 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 
 		public NotJunkCommand(
 			FolderOptions folderOptions,
-			IAccountItemCollection<MailMessageSummaryViewModel> mailMessages,
-			SelectionInfoBase<MailMessageSummaryViewModel> messagesSelectionInfo,
+			IMailMessageSource mailMessages,
+			VirtualItemSelection messagesSelectionInfo,
 			IApplication application,
-			ILogger logger)
-			: base(mailMessages, messagesSelectionInfo, application, logger)
+			ILogger logger,
+			ShowProgressInteractionRequest showProgressInteractionRequest)
+			: base(mailMessages, messagesSelectionInfo, application, logger, showProgressInteractionRequest)
 		{
 			this.folderOptions = folderOptions;
 		}
@@ -30,23 +34,23 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 			var result = false;
 			if (base.CanExecute(parameter))
 			{
-				if (folderOptions.HasFlag(FolderOptions.IsJunk))
+				if (folderOptions.HasFlag(FolderOptions.Junk))
 				{
 					result = true;
 				}
-				else if (SelectionInfo.IsSingleSelection)
+				else if (Selection.IsSingleSelection && Selection.SelectedItem.Data is MailListItemViewModel message
+					&& application.GetAccount<Mail.Core.IMailAccount>(message.AccountItem.Account)?.Folders.GetFolder(message.FolderId) is { } folder)
 				{
-					result = SelectionInfo.SelectedItem.FolderAttributes.HasFlag(Mail.Common.Enums.MailFolderAttributes.IncludedInInboxUngroupedFolders);
+					result = folder.FolderAttributes.HasFlag(Mail.Common.Enums.MailFolderAttributes.Junk);
 				}
 			}
 
 			return result;
 		}
 
-		protected override Task MailMessageListActionAsync(Account account, IEnumerable<MailMessageSummaryViewModel> messages, object parameter)
+		protected override Task MailMessageListActionAsync(Account account, IEnumerable<VirtualItem> messages, object parameter, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
 		{
-			MoveMailMessagesFromJunkToInbox(account, messages);
-			return Task.CompletedTask;
+			return MoveMailMessagesFromJunkToInbox(account, messages, progressReportObserver, cancellationToken);
 		}
 	}
 }

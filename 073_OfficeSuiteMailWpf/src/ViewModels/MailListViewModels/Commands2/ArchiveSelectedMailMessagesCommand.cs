@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using OfficeSuite.Mail.Wpf.Core;
+using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands;
 using OfficeSuite.Mail.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core.Tasks;
@@ -32,9 +36,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands2
             {
                 if (Selection.SelectedItem.IsGroup() is false || Selection.IsSingleSelection is false)
                 {
-                    // Archiving is not offered from draft folders or from folders whose options
-                    // are marked Invalid.
-                    return folderOptions.HasFlag(FolderOptions.Draft) is false && folderOptions.HasFlag(FolderOptions.Invalid) is false;
+                    // Archiving is not offered from draft folders.
+                    return folderOptions.HasFlag(FolderOptions.Drafts) is false;
                 }
             }
 
@@ -50,7 +53,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands2
             // The operation runs in the background and is not awaited. Failures go to the logger,
             // and the user can cancel or navigate while it runs.
             TaskProgress.Track((progressReportObserver, progressReportCancellationToken) => ExecuteWithProgressReportingAsync(parameter, progressReportObserver, progressReportCancellationToken, true),
-                AsyncOperationType.Cancelable | AsyncOperationType.Navigatable, showProgressInteractionRequest).Forget(logger);
+                AsyncOperationType.MoveMessages, showProgressInteractionRequest).Forget(logger);
         }
 
         protected override Task MailMessageListActionAsync(OfficeSuite.Organizer.Common.Data.Account account, IEnumerable<VirtualItem> messages, object? parameter, OfficeSuite.Organizer.Core.Tasks.IProgressReportObserver? progressReportObserver, CancellationToken cancellationToken)

@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using OfficeSuite.Mail.Wpf.DataVirtualization;
+using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Organizer.Wpf.Core;
@@ -31,7 +35,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands2
         protected override void Execute(object? parameter)
         {
             TaskProgress.Track((progressReportObserver, progressReportCancellationToken) => ExecuteWithProgressReportingAsync(parameter, progressReportObserver, progressReportCancellationToken, true),
-                AsyncOperationType.Cancelable, showProgressInteractionRequest).Forget(logger);
+                AsyncOperationType.DeleteMessages, showProgressInteractionRequest).Forget(logger);
         }
 
         protected override Task MailMessageListActionAsync(Account account, IEnumerable<VirtualItem> items, object? parameter, IProgressReportObserver? progressReportObserver, CancellationToken cancellationToken)

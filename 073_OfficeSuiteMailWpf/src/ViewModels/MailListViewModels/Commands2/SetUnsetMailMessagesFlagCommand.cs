@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Wpf.DataVirtualization;
+using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Extensions;
@@ -48,7 +49,7 @@ public class SetUnsetMailMessagesFlagCommand : MailMessagesFlagCommandBase
 
         if (backup == null)
         {
-            foreach (HashSet<VirtualItem> items in Selection.SelectedItemsSnapshot.Values)
+            foreach (VirtualItem[] items in Selection.SelectedItemsSnapshot.Select(pair => pair.Value))
             {
                 foreach (VirtualItem item in items)
                 {
@@ -68,11 +69,11 @@ public class SetUnsetMailMessagesFlagCommand : MailMessagesFlagCommandBase
             MailListItemViewModel viewModel = (MailListItemViewModel)backup.Data;
             // The representative decides the toggle: a flagged message means unflag everything, an
             // unflagged one means flag everything.
-            operation = viewModel.Flagged ? FlagOperation.Unset : FlagOperation.Set;
+            operation = viewModel.Flagged ? FlagOperation.Clear : FlagOperation.Set;
             TaskProgress.Track(
                     (progressReportObserver, progressReportCancellationToken)
                         => this.ExecuteWithProgressReportingAsync(parameter, progressReportObserver, progressReportCancellationToken, false),
-                    AsyncOperationType.BlockingOperation,
+                    AsyncOperationType.ChangeFlag,
                     showProgressInteractionRequest)
                 .Forget(logger);
         }

@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Wpf.DataVirtualization;
+using OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Extensions;
@@ -55,7 +56,7 @@ public class ToggleReadCommand : MailMessagesFlagCommandBase
             {
                 MailListItemViewModel viewModel = (MailListItemViewModel)virtualItem.Data;
                 // An unread message is marked read, and a read one is marked unread.
-                operation = viewModel.Unread ? FlagOperation.Set : FlagOperation.Unset;
+                operation = viewModel.Unread ? FlagOperation.Set : FlagOperation.Clear;
             }
         }
         else
@@ -66,7 +67,7 @@ public class ToggleReadCommand : MailMessagesFlagCommandBase
         TaskProgress.Track(
                 (progressReportObserver, progressReportCancellationToken)
                     => this.MailMessageListActionAsyncInternal(operation, progressReportObserver, progressReportCancellationToken),
-                AsyncOperationType.Submit,
+                AsyncOperationType.MarkAsReadUnread,
                 showProgressInteractionRequest)
             .Forget(logger);
     }
@@ -80,7 +81,7 @@ public class ToggleReadCommand : MailMessagesFlagCommandBase
 
         // One task runs per account, all at once; WhenAll finishes when every account is done and
         // rethrows any failure.
-        foreach (KeyValuePair<Organizer.Common.Data.Account, HashSet<VirtualItem>> pair in Selection.SelectedItemsSnapshot)
+        foreach (KeyValuePair<Organizer.Common.Data.Account, VirtualItem[]> pair in Selection.SelectedItemsSnapshot)
         {
             // The operation goes in through the object parameter, and MailMessageListActionAsync
             // unboxes it, so the argument must stay a FlagOperation.
@@ -92,13 +93,13 @@ public class ToggleReadCommand : MailMessagesFlagCommandBase
 
     /// <summary>
     /// If any selected message is unread, everything is marked read (Set); only a selection that is
-    /// all read becomes unread (Unset).
+    /// all read becomes unread (Clear).
     /// </summary>
     private FlagOperation CalculateFlagOperationForSelectedMessages()
     {
-        FlagOperation operation = FlagOperation.Unset;
+        FlagOperation operation = FlagOperation.Clear;
 
-        foreach (KeyValuePair<Organizer.Common.Data.Account, HashSet<VirtualItem>> pair in Selection.SelectedItemsSnapshot)
+        foreach (KeyValuePair<Organizer.Common.Data.Account, VirtualItem[]> pair in Selection.SelectedItemsSnapshot)
         {
             foreach (VirtualItem item in pair.Value)
             {

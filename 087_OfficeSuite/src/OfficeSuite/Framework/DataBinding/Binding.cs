@@ -8,9 +8,9 @@ namespace OfficeSuite.Framework.DataBinding;
 /// <summary>
 /// Keeps a property equal to another object's property: each change that the source raises through
 /// <see cref="INotifyPropertyChanged"/> is copied to the target. The binding lives as long as its
-/// owner keeps it.
+/// owner keeps it, until it is disposed.
 /// </summary>
-public class Binding
+public class Binding : IDisposable
 {
     private readonly object source;
     private readonly PropertyInfo sourceProperty;
@@ -36,6 +36,8 @@ public class Binding
         binding.targetProperty.SetValue(binding.target, initialValue);
         return binding;
     }
+
+    public void Dispose() => ((INotifyPropertyChanged)source).PropertyChanged -= OnSourceChanged;
 
     private void OnSourceChanged(object sender, PropertyChangedEventArgs e)
     {

@@ -21,6 +21,8 @@ namespace OfficeSuite.Mail.Core
         /// </summary>
         IMailAccountSettings Settings { get; }
 
+        ICertificatesSettingsHelper CertificatesSettingsHelper { get; }
+
         IMailMessageLoader MailMessageLoader { get; }
 
         IMailMessageDataService MailMessages { get; }
@@ -60,6 +62,22 @@ namespace OfficeSuite.Mail.Core
         System.Threading.Tasks.Task OpenFolder(ulong folderId);
 
         System.Threading.Tasks.Task OpenInbox();
+
+        System.Threading.Tasks.Task SendOutboxMessages();
+
+        /// <summary>
+        /// The mailbox's storage use and limit as the server last reported them (UpdateQuota); null until then.
+        /// </summary>
+        Quota Quota { get; }
+
+        System.Threading.Tasks.Task UpdateQuota();
+
+        System.Threading.Tasks.Task DownloadMessageAsync(ulong folderId, ulong messageId, string filePath, System.Threading.CancellationToken cancellationToken);
+
+        /// <summary>
+        /// Sets or clears the flags of the messages in the store, then writes their folders' changes to the server.
+        /// </summary>
+        System.Threading.Tasks.Task ModifyFlags(IEnumerable<IMailMessageSummaryLight> messages, MailMessageFlags flags, Organizer.Common.Enums.FlagOperation operation);
 
         System.Threading.Tasks.Task SyncFolderClientToServerAsync(ulong folderId, Organizer.Core.Enums.ExecutionPriority executionPriority, System.Threading.CancellationToken cancellationToken = default);
     }

@@ -90,6 +90,7 @@ namespace OfficeSuite.Mail.Core
             : base(logger, uiDispatcher, globalSettings, account, accountSettingsService, eventsBuffer, remoteItemIdMapProvider)
         {
             this.Settings = mailAccountSettings;
+            this.CertificatesSettingsHelper = certificatesSettingsHelper;
             this.databaseCleaner = databaseCleaner;
             this.inboundSpooler = inboundSpooler;
             this.outboundSpooler = outboundSpooler;
@@ -279,6 +280,37 @@ namespace OfficeSuite.Mail.Core
 
         public Task OpenInbox() =>
             Folders.InboxFolder is { } inbox ? OpenFolder(inbox.Id) : Task.CompletedTask;
+
+        public Task SendOutboxMessages() =>
+            commandsService.SendOutboxMessagesAsync(CancellationToken.None);
+
+        public Quota Quota { get; private set; }
+
+        public ICertificatesSettingsHelper CertificatesSettingsHelper { get; }
+
+        public Task DownloadMessageAsync(ulong folderId, ulong messageId, string filePath, CancellationToken cancellationToken) =>
+            commandsService.DownloadMessageAsync(folderId, messageId, filePath, cancellationToken);
+
+        public async Task ModifyFlags(IEnumerable<IMailMessageSummaryLight> messages, MailMessageFlags flags, Organizer.Common.Enums.FlagOperation operation)
+        {
+            var messageIds = messages.Select(m => m.Id).ToList();
+            if (operation == Organizer.Common.Enums.FlagOperation.Set)
+            {
+                MailMessages.SetFlags(messageIds, flags);
+            }
+            else
+            {
+                MailMessages.ClearFlags(messageIds, flags);
+            }
+
+            foreach (var folderId in messages.Select(m => m.FolderId).Distinct())
+            {
+                await SyncFolderClientToServerAsync(folderId, ExecutionPriority.HighUI);
+            }
+        }
+
+        public async Task UpdateQuota() =>
+            Quota = await commandsService.GetQuota(ExecutionPriority.Background, CancellationToken.None);
 
         public Task SyncFolderTreeAsync() =>
             commandsService.SyncFolderTreeAsync(ExecutionPriority.Foreground, false, CancellationToken.None);

@@ -1,8 +1,8 @@
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Configuration;
-using GalreRex.Organizer.Core.Services;
-using GalreRex.Localization.Resources;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Localization.Resources;
 using QuareFen.Wpf.Dialogs;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -10,8 +10,7 @@ using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using QuareFen.Wpf.InteractionRequest;
-using GalreRex.Cef;
-using QuareFen.Core.Extensions;
+using OfficeSuite.Cef;
 
 namespace GalreRex.Organizer.Wpf.ViewModels
 {

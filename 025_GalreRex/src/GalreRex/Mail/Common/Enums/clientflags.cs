@@ -15,5 +15,6 @@ public enum ClientFlags : ulong
 	InvitationAcceptedTentative = 1 << 2,
 	InvitationDeclined = 1 << 3,
 	DownloadRemoteContent = 1 << 4,
-	PendingResyncDeletion = 1 << 5
+	PendingResyncDeletion = 1 << 5,
+	AlwaysApplyRenderingSecurityPolicy = 1 << 6
 }

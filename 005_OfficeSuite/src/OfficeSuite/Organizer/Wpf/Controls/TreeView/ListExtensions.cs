@@ -15,5 +15,8 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                 index++;
             list.Insert(index, item);
         }
+
+        public static void InsertSorted<T>(this IList<T> list, T item) where T : System.IComparable<T> =>
+            list.InsertSorted(item, Comparer<T>.Default);
     }
 }
