@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
 namespace OfficeSuite.Organizer.Wpf.EventArguments
 {
 	/// <summary>
@@ -5,6 +8,8 @@ namespace OfficeSuite.Organizer.Wpf.EventArguments
 	/// </summary>
 	public class WindowClosingEventArgs
 	{
+		private readonly List<Task> pendingOperations = new List<Task>();
+
 		/// <summary>
 		/// Gets or sets a value indicating whether to cancel close operation.
 		/// </summary>
@@ -14,5 +19,17 @@ namespace OfficeSuite.Organizer.Wpf.EventArguments
 		/// Gets or sets a value indicating whether to force close.
 		/// </summary>
 		public bool ForceClose { get; set; }
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the window closes because the Windows session ends.
+		/// </summary>
+		public bool SessionEnding { get; set; }
+
+		/// <summary>
+		/// The operations that the window waits for, hidden, before it closes.
+		/// </summary>
+		public IEnumerable<Task> PendingOperations => pendingOperations;
+
+		public void AddPendingOperation(Task operation) => pendingOperations.Add(operation);
 	}
 }
