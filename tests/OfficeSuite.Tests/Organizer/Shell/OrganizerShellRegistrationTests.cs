@@ -61,7 +61,8 @@ namespace OfficeSuite.Tests.Organizer.Shell
                     .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
             }
 
-            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateApplicationStorage() => throw new NotSupportedException();
+            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateApplicationStorage()
+                => new ApplicationStoreMigrationService(null, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
 
             public Task DeleteAccountStorageAsync(Account account) => throw new NotSupportedException();
 
@@ -83,6 +84,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             // The contacts indexer's word extractor, as 005's presentation registration (out) gives it; no indexer process runs here.
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
                 ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
+            OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
 
@@ -165,6 +167,68 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// A CalDAV calendar configured for an account through its scope's configurator (as the account migration
+        /// hands it to the application): the account's settings name its calendar beside its mail, with the server's
+        /// kind and address, and the calendar's login is stored for the account.
+        /// </summary>
+        [Fact]
+        public void A_caldav_calendar_configured_for_an_account_lands_in_its_settings_and_login()
+        {
+            var (provider, container, _) = AddedAccount();
+            using var __ = container;
+            var calendar = new OfficeSuite.Calendar.Core.CalendarAccountConfiguration
+            {
+                CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav,
+                Name = "ann@example.org",
+                Username = "ann",
+                Password = "cal-secret",
+                CalendarServerAddress = "http://127.0.0.1:5232/ann/"
+            };
+            using (var configurator = provider.GetService<Func<Account, IOrganizerAccountConfigurator>>()(account))
+                Assert.True(configurator.Configure(new AccountConfigurationContext(new System.Collections.Generic.List<OfficeSuite.Organizer.Core.Interfaces.IAccountConfiguration> { calendar })));
+
+            var settings = provider.GetService<OfficeSuite.Organizer.Shell.Data.ServiceProviderMap<Account>>()[account].GetService<IAccountSettingsService>();
+            Assert.Equal(AccountType.Mail | AccountType.Calendar, settings.GetValue(AccountSettingsDefinitions.AccountType));
+            Assert.Equal(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav,
+                settings.GetValue<OfficeSuite.Calendar.Common.Enums.CalendarAccountType>(OfficeSuite.Calendar.Common.CalendarAccountSettingsDefinitions.CalendarAccountType));
+            Assert.Equal("http://127.0.0.1:5232/ann/", settings.GetValue<string>(OfficeSuite.Calendar.Common.CalendarAccountSettingsDefinitions.CalendarServerAddress));
+
+            var login = provider.GetService<Func<Account, OfficeSuite.Calendar.Core.ICalendarAccountCredentials>>()(account);
+            Assert.Equal(("ann", "cal-secret"), (login.Username, login.Password));
+        }
+
+        /// <summary>
+        /// The program's start (the application's RunAsync) adds the accounts that the application store holds: an
+        /// account created through the wizard in one application scope is listed by the next, with its mail account.
+        /// </summary>
+        [Fact]
+        public void An_account_created_in_one_application_scope_is_listed_by_the_next_after_its_start()
+        {
+            Account created;
+            var (provider, container) = Started();
+            using (container)
+            {
+                var wizard = OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup();
+                var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
+                var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+                var creating = mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap();
+                Assert.True(creating.Wait(TimeSpan.FromSeconds(60)));
+                created = creating.Result;
+            }
+
+            var (nextProvider, next) = Started();
+            using var _ = next;
+            var nextApplication = mainThread.Factory.StartNew(() => nextProvider.GetService<IMailApplication>()).Result;
+            Assert.Empty(nextApplication.AllAccounts);
+            Assert.True(mainThread.Factory.StartNew(() => nextApplication.RunAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.Equal(new[] { created }, nextApplication.AllAccounts);
+            Assert.Equal(created, nextApplication.DefaultAccount);
+            Assert.IsType<Pop3MailAccount>(nextApplication.GetMailAccount(created));
+            Assert.Equal("ann@example.org", nextApplication.GetMailAddress(created));
+        }
+
+        /// <summary>
         /// An account whose settings name contacts beside mail gets its contacts account in its scope (the local kind that
         /// its settings name): its local folder is made and is its default folder, and a contact created through it
         /// lands in the account's store with a new identifier.
@@ -189,6 +253,44 @@ namespace OfficeSuite.Tests.Organizer.Shell
             var stored = Assert.Single(contacts.Contacts.GetByFolderId(folder.Id));
             Assert.Equal("Bob", stored.FirstName);
             Assert.False(string.IsNullOrEmpty(stored.ComponentIdentifier));
+        }
+
+        /// <summary>
+        /// The contacts list of a checked folder (078's folders list as the contacts list layout makes it through the
+        /// container, the folder added as the layout adds it): the folder's contacts and groups side by side, sorted by
+        /// display name, each row naming its contact (type 0) or group (type 1).
+        /// </summary>
+        [Fact]
+        public void The_contacts_list_of_a_folder_shows_its_contacts_and_groups_sorted_by_name()
+        {
+            var (provider, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts);
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            var folder = mainThread.Factory.StartNew(() =>
+            {
+                contacts.EnsureLocalFolders();
+                var made = contacts.Folders.GetDefaultFolder();
+                foreach (var (first, last) in new[] { ("Carol", "White"), ("Alice", "Brown") })
+                    Assert.True(contacts.Contacts.CreateContact(new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = made.Id, FirstName = first, LastName = last, DisplayName = first + " " + last }));
+                contacts.Groups.Insert(new OfficeSuite.Contacts.Storage.Entities.Group { FolderId = made.Id, Name = "Bob's team" });
+                return made;
+            }).Result;
+            var stored = contacts.Contacts.GetByFolderId(folder.Id).ToDictionary(c => c.FirstName, c => new OfficeSuite.Organizer.Core.Data.ListItemId(account, (int)c.Id));
+            var group = new OfficeSuite.Organizer.Core.Data.ListItemId(account, (int)contacts.Groups.GetAll().Single().Id, 1);
+
+            var making = mainThread.Factory.StartNew(() =>
+            {
+                var list = provider.GetService<Func<OfficeSuite.Framework.SortDirection, OfficeSuite.Organizer.Wpf.Enums.SortType, OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels.FoldersContactsListViewModel>>()(
+                    OfficeSuite.Framework.SortDirection.Ascending, OfficeSuite.Organizer.Wpf.Enums.SortType.ContactName);
+                var items = list.VirtualItemSourceFactory(OfficeSuite.Framework.SortDirection.Ascending, OfficeSuite.Organizer.Wpf.Enums.SortType.ContactName);
+                list.AddFolder(new OfficeSuite.Contacts.Wpf.Core.ContactsFolder(account, folder.Id, false));
+                return items;
+            });
+            Assert.True(making.Wait(TimeSpan.FromSeconds(60)));
+            var view = making.Result.View;
+
+            Assert.Equal(new[] { stored["Alice"], group, stored["Carol"] }, Enumerable.Range(0, view.Count).Select(i => view[i].ListItemId));
+            mainThread.Factory.StartNew(making.Result.Dispose).Wait(TimeSpan.FromSeconds(30));
         }
 
         /// <summary>
