@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace MiraLor
 {
@@ -17,6 +18,12 @@ namespace MiraLor
 
         /// <summary>Raised before the side bar collapses; setting Cancel keeps it expanded.</summary>
         public event CancelEventHandler Closing;
+
+        /// <summary>The window's side where the side bar stands.</summary>
+        public SideBarPosition Position { get; set; }
+
+        /// <summary>The command of the side bar's close button.</summary>
+        public ICommand CloseCommand { get; set; }
 
         public bool IsExpanded
         {

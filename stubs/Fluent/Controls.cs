@@ -21,6 +21,18 @@ namespace Fluent
     }
 
     /// <summary>
+    /// The ribbon's attached properties that the suite sets on its items: the icon's size (the suite passes its own
+    /// size enum).
+    /// </summary>
+    public static class RibbonProperties
+    {
+        public static readonly DependencyProperty IconSizeProperty = DependencyProperty.RegisterAttached(
+            "IconSize", typeof(Enum), typeof(RibbonProperties));
+
+        public static void SetIconSize(DependencyObject element, Enum value) => element.SetValue(IconSizeProperty, value);
+    }
+
+    /// <summary>
     /// A ribbon button: its header, small and large icon, key tip and size, which the suite's ribbon
     /// descriptors fill in.
     /// </summary>
@@ -270,6 +282,7 @@ namespace Fluent
 
     public class InRibbonGallery : Selector
     {
+        public bool IsDropDownOpen { get; set; }
     }
 
     public class IconPresenter : FrameworkElement

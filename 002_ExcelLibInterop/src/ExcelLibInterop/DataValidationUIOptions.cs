@@ -86,6 +86,86 @@ public class DataValidationUIOptions : IDisposable {
 
   public DataValidationUIOptions() : this(ExcelLibPINVOKE.new_DataValidationUIOptions(), true) {
   }
+
+  public string ErrorMessageTitle {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_ErrorMessageTitle_set(swigCPtr, value);
+    }
+    get {
+      string ret = ExcelLibPINVOKE.DataValidationUIOptions_ErrorMessageTitle_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public string ErrorMessageBody {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_ErrorMessageBody_set(swigCPtr, value);
+    }
+    get {
+      string ret = ExcelLibPINVOKE.DataValidationUIOptions_ErrorMessageBody_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public string SheetName {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_SheetName_set(swigCPtr, value);
+    }
+    get {
+      string ret = ExcelLibPINVOKE.DataValidationUIOptions_SheetName_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public int PredefinedFormulaType {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_PredefinedFormulaType_set(swigCPtr, value);
+    }
+    get {
+      int ret = ExcelLibPINVOKE.DataValidationUIOptions_PredefinedFormulaType_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public OperatorType Operator {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_Operator_set(swigCPtr, (int)value);
+    }
+    get {
+      OperatorType ret = (OperatorType)ExcelLibPINVOKE.DataValidationUIOptions_Operator_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public global::System.Collections.Generic.List<string> Ranges {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_Ranges_set(swigCPtr, value?.ToArray());
+    }
+    get {
+      string[] ret = ExcelLibPINVOKE.DataValidationUIOptions_Ranges_get(swigCPtr);
+      return ret == null ? null : new global::System.Collections.Generic.List<string>(ret);
+    }
+  }
+
+  public global::System.Collections.Generic.List<string> OldRanges {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_OldRanges_set(swigCPtr, value?.ToArray());
+    }
+    get {
+      string[] ret = ExcelLibPINVOKE.DataValidationUIOptions_OldRanges_get(swigCPtr);
+      return ret == null ? null : new global::System.Collections.Generic.List<string>(ret);
+    }
+  }
+
+  public global::System.Collections.Generic.List<ColoredListValue> ColoredListValues {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_ColoredListValues_set(swigCPtr, value?.ToArray());
+    }
+    get {
+      ColoredListValue[] ret = ExcelLibPINVOKE.DataValidationUIOptions_ColoredListValues_get(swigCPtr);
+      return ret == null ? null : new global::System.Collections.Generic.List<ColoredListValue>(ret);
+    }
+  }
 }
 
 }

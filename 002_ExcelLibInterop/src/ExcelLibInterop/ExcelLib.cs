@@ -459,6 +459,88 @@ public partial class ExcelLib {
       handle.Free();
     }
   }
+
+  public static DataValidationUIOptions GetDataValidation(bool onSelectionChanged) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetSelectionDataValidation(onSelectionChanged);
+    DataValidationUIOptions ret = (cPtr == global::System.IntPtr.Zero) ? null : new DataValidationUIOptions(cPtr, true);
+    return ret;
+  }
+
+  public static global::System.Collections.Generic.List<DataValidationUIOptions> GetDataValidations() {
+    var ret = new global::System.Collections.Generic.List<DataValidationUIOptions>();
+    int count = ExcelLibPINVOKE.GetDataValidationsCount();
+    for (int i = 0; i < count; i++) {
+      ret.Add(new DataValidationUIOptions(ExcelLibPINVOKE.GetDataValidationAt(i), true));
+    }
+    return ret;
+  }
+
+  public static bool SetDataValidation(DataValidationUIOptions options, bool onSelection) {
+    bool ret = ExcelLibPINVOKE.SetDataValidation(DataValidationUIOptions.getCPtr(options), onSelection);
+    return ret;
+  }
+
+  public static bool RemoveDataValidation(DataValidationUIOptions options) {
+    bool ret = ExcelLibPINVOKE.RemoveDataValidation(DataValidationUIOptions.getCPtr(options));
+    return ret;
+  }
+
+  public static bool RemoveAllDataValidations() {
+    bool ret = ExcelLibPINVOKE.RemoveAllDataValidations();
+    return ret;
+  }
+
+  public static void ExpandSelectionForNewDataValidation() {
+    ExcelLibPINVOKE.ExpandSelectionForNewDataValidation();
+  }
+
+  public static DataValidationUIOptions BuildDropdownData(CellAddress cell) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.BuildDropdownData(cell.Row, cell.Col);
+    DataValidationUIOptions ret = (cPtr == global::System.IntPtr.Zero) ? null : new DataValidationUIOptions(cPtr, true);
+    return ret;
+  }
+
+  public static bool IsRangeInSheet(string range, string sheetName) {
+    bool ret = ExcelLibPINVOKE.IsRangeInSheet(range, sheetName);
+    return ret;
+  }
+
+  public static bool Select(string address, bool scrollToSelection) {
+    bool ret = ExcelLibPINVOKE.Select(address, scrollToSelection);
+    return ret;
+  }
+
+  public static bool GetRangeCoordinates(ExcelRange range, out double left, out double top, out double width, out double height) {
+    bool ret = ExcelLibPINVOKE.GetRangeCoordinates(ExcelRange.getCPtr(range), out left, out top, out width, out height);
+    return ret;
+  }
+
+  public static bool IsValidChartTitle(string value) {
+    bool ret = ExcelLibPINVOKE.IsValidChartTitle(value);
+    return ret;
+  }
+
+  public static bool IsValidChartDataRange(string value) {
+    bool ret = ExcelLibPINVOKE.IsValidChartDataRange(value);
+    return ret;
+  }
+
+  public static bool IsValidChartHorizontalLabels(string value) {
+    bool ret = ExcelLibPINVOKE.IsValidChartHorizontalLabels(value);
+    return ret;
+  }
+
+  public static bool IsValidSeriesRange(string value) {
+    bool ret = ExcelLibPINVOKE.IsValidSeriesRange(value);
+    return ret;
+  }
+
+  public static bool IsInvalidChartSelected {
+    get {
+      bool ret = ExcelLibPINVOKE.IsInvalidChartSelected_get();
+      return ret;
+    }
+  }
 }
 
 }

@@ -470,6 +470,117 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCellColorsForSort")]
   public static extern void GetCellColorsForSort(int jarg1, bool jarg2, int jarg3, IntPtr jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_Address_get", CharSet=CharSet.Unicode)]
+  public static extern string ExcelRange_Address_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_TopLeft_get")]
+  public static extern void ExcelRange_TopLeft_get(HandleRef jarg1, out int jarg2, out int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_GetRangesCount")]
+  public static extern int ExcelRange_GetRangesCount(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_GetRange")]
+  public static extern IntPtr ExcelRange_GetRange(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_ExcelRange__SWIG_2")]
+  public static extern IntPtr new_ExcelRange__SWIG_2(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ErrorMessageTitle_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_ErrorMessageTitle_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ErrorMessageTitle_get", CharSet=CharSet.Unicode)]
+  public static extern string DataValidationUIOptions_ErrorMessageTitle_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ErrorMessageBody_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_ErrorMessageBody_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ErrorMessageBody_get", CharSet=CharSet.Unicode)]
+  public static extern string DataValidationUIOptions_ErrorMessageBody_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_SheetName_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_SheetName_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_SheetName_get", CharSet=CharSet.Unicode)]
+  public static extern string DataValidationUIOptions_SheetName_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_PredefinedFormulaType_set")]
+  public static extern void DataValidationUIOptions_PredefinedFormulaType_set(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_PredefinedFormulaType_get")]
+  public static extern int DataValidationUIOptions_PredefinedFormulaType_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Operator_set")]
+  public static extern void DataValidationUIOptions_Operator_set(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Operator_get")]
+  public static extern int DataValidationUIOptions_Operator_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Ranges_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_Ranges_set(HandleRef jarg1, string[] jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Ranges_get", CharSet=CharSet.Unicode)]
+  public static extern string[] DataValidationUIOptions_Ranges_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_OldRanges_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_OldRanges_set(HandleRef jarg1, string[] jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_OldRanges_get", CharSet=CharSet.Unicode)]
+  public static extern string[] DataValidationUIOptions_OldRanges_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ColoredListValues_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_ColoredListValues_set(HandleRef jarg1, ColoredListValue[] jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ColoredListValues_get", CharSet=CharSet.Unicode)]
+  public static extern ColoredListValue[] DataValidationUIOptions_ColoredListValues_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectionDataValidation")]
+  public static extern IntPtr GetSelectionDataValidation(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidationsCount")]
+  public static extern int GetDataValidationsCount();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidationAt")]
+  public static extern IntPtr GetDataValidationAt(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetDataValidation")]
+  public static extern bool SetDataValidation(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemoveDataValidation")]
+  public static extern bool RemoveDataValidation(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemoveAllDataValidations")]
+  public static extern bool RemoveAllDataValidations();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExpandSelectionForNewDataValidation")]
+  public static extern void ExpandSelectionForNewDataValidation();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BuildDropdownData")]
+  public static extern IntPtr BuildDropdownData(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsRangeInSheet", CharSet=CharSet.Unicode)]
+  public static extern bool IsRangeInSheet(string jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Select", CharSet=CharSet.Unicode)]
+  public static extern bool Select(string jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetRangeCoordinates")]
+  public static extern bool GetRangeCoordinates(HandleRef jarg1, out double jarg2, out double jarg3, out double jarg4, out double jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidChartTitle", CharSet=CharSet.Unicode)]
+  public static extern bool IsValidChartTitle(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidChartDataRange", CharSet=CharSet.Unicode)]
+  public static extern bool IsValidChartDataRange(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidChartHorizontalLabels", CharSet=CharSet.Unicode)]
+  public static extern bool IsValidChartHorizontalLabels(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidSeriesRange", CharSet=CharSet.Unicode)]
+  public static extern bool IsValidSeriesRange(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsInvalidChartSelected_get")]
+  public static extern bool IsInvalidChartSelected_get();
 }
 
 }

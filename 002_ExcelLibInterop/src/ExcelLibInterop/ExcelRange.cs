@@ -107,6 +107,35 @@ public class ExcelRange : IDisposable {
 
   public ExcelRange(string address) : this(ExcelLibPINVOKE.new_ExcelRange__SWIG_1(address), true) {
   }
+
+  public string Address {
+    get {
+      string ret = ExcelLibPINVOKE.ExcelRange_Address_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public CellAddress TopLeft {
+    get {
+      int row, col;
+      ExcelLibPINVOKE.ExcelRange_TopLeft_get(swigCPtr, out row, out col);
+      return new CellAddress(row, col);
+    }
+  }
+
+  public global::System.Collections.Generic.List<ExcelRange> Ranges {
+    get {
+      var ret = new global::System.Collections.Generic.List<ExcelRange>();
+      int count = ExcelLibPINVOKE.ExcelRange_GetRangesCount(swigCPtr);
+      for (int i = 0; i < count; i++) {
+        ret.Add(new ExcelRange(ExcelLibPINVOKE.ExcelRange_GetRange(swigCPtr, i), true));
+      }
+      return ret;
+    }
+  }
+
+  public ExcelRange(CellAddress cell) : this(ExcelLibPINVOKE.new_ExcelRange__SWIG_2(cell.Row, cell.Col), true) {
+  }
 }
 
 }

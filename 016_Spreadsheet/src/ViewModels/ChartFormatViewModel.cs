@@ -1,9 +1,39 @@
+using ExcelLibInterop;
+using MiraLor;
+using OfficeSuite.Localization.Resources;
+using QuareFen.Localization.Resources;
+
 namespace Spreadsheet.ViewModels
 {
     /// <summary>
     /// The selected chart's format model (the chart element that is selected, and where the chart's side buttons stand); ViewModelsFactory hands out the one instance. Its members come with the callers that use them (ExcelShapeEditor, ChartElementsControl: left out).
+    /// It is the chart panels' formula validator: the engine says whether a title, a data range, the labels or a series'
+    /// name and values are valid; where asked, an invalid one is reported to the user.
     /// </summary>
-    public class ChartFormatViewModel
+    public class ChartFormatViewModel : Chart.IChartFormulaValidator
     {
+        public bool IsValidChartTitle(string value, bool showErrorMessage) => Report(ExcelLib.IsValidChartTitle(value), showErrorMessage);
+
+        public bool IsValidChartDataRange(string value, bool showErrorMessage) => Report(ExcelLib.IsValidChartDataRange(value), showErrorMessage);
+
+        public bool IsValidChartHorizontalLabels(string value, bool showErrorMessage) => Report(ExcelLib.IsValidChartHorizontalLabels(value), showErrorMessage);
+
+        public bool IsValidChartSeriesName(string value, bool showErrorMessage) => Report(ExcelLib.IsValidChartTitle(value), showErrorMessage);
+
+        public bool IsValidChartXValues(string value, bool showErrorMessage) => Report(ExcelLib.IsValidSeriesRange(value), showErrorMessage);
+
+        public bool IsValidChartYValues(string value, bool showErrorMessage) => Report(ExcelLib.IsValidSeriesRange(value), showErrorMessage);
+
+        public bool IsValidChartZValues(string value, bool showErrorMessage) => Report(ExcelLib.IsValidSeriesRange(value), showErrorMessage);
+
+        private static bool Report(bool isValid, bool showErrorMessage)
+        {
+            if (!isValid && showErrorMessage)
+            {
+                GaldeTix.Show(OfficeStrings.InvalidReference, InternationalStrings.Sheets, GaldeTixButton.OK);
+            }
+
+            return isValid;
+        }
     }
 }

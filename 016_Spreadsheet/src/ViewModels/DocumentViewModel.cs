@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using ExcelLibInterop;
+using MiraLor.AppMode;
 using OfficeSuite.Localization.Resources;
 using Spreadsheet.EventSources;
 
@@ -21,9 +22,11 @@ namespace Spreadsheet.ViewModels
         private double operationProgress;
         private bool isInLongOperation;
         private bool loaded;
+        private readonly IApplicationMode applicationMode;
 
-        public DocumentViewModel()
+        public DocumentViewModel(IApplicationMode applicationMode)
         {
+            this.applicationMode = applicationMode;
             Selection = new SelectionViewModel(Theme);
             GlobalControlEvents.DocumentLoaded += OnDocumentLoaded;
         }
@@ -56,6 +59,11 @@ namespace Spreadsheet.ViewModels
             get => isInLongOperation;
             set => Set(ref isInLongOperation, value, nameof(IsInLongOperation));
         }
+
+        /// <summary>
+        /// Editing is open: the application's view mode (a free user's view-only documents, a read-only document) is off.
+        /// </summary>
+        public bool IsViewerModeDisabled => !applicationMode.ViewMode.IsViewMode;
 
         /// <summary>A workbook is loaded and no long operation of the engine runs.</summary>
         public bool CanModifyDocument => loaded && !IsInLongOperation;

@@ -1,3 +1,5 @@
+using ExcelLibInterop;
+
 namespace Spreadsheet.ViewModels
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Spreadsheet.ViewModels
     /// </summary>
     public class GraphicsViewModel
     {
+        /// <summary>The selected chart is one that the engine cannot edit; a chart type is then not applied.</summary>
+        public bool IsInvalidChartSelected => ExcelLib.IsInvalidChartSelected;
     }
 }

@@ -17,15 +17,17 @@ namespace Spreadsheet.ViewModels
     /// </summary>
     internal class ViewModelsFactoryImpl : IViewModelsFactory
     {
+        private readonly IApplicationMode applicationMode;
         private readonly IFileSystem fileSystem;
         private readonly IWaitCursor waitCursor;
         private readonly Dictionary<Type, object> created = new Dictionary<Type, object>();
         private readonly List<Action> shutdowns = new List<Action>();
         private ExcelViewModel mainModel;
 
-        /// <summary>The application mode and resources are not read by the view models written so far.</summary>
+        /// <summary>The application's resources are not read by the view models written so far.</summary>
         public ViewModelsFactoryImpl(IApplicationMode applicationMode, IAppResourcesProvider resourcesProvider, IFileSystem fileSystem, IWaitCursor waitCursor)
         {
+            this.applicationMode = applicationMode;
             this.fileSystem = fileSystem;
             this.waitCursor = waitCursor;
         }
@@ -43,7 +45,7 @@ namespace Spreadsheet.ViewModels
         public PatternFormatRibbonViewModel PatternViewModel => Get(() => new PatternFormatRibbonViewModel());
         public BordersFormatRibbonViewModel BordersViewModel => SelectionViewModel.BordersViewModel;
         public ProtectionFormatRibbonViewModel ProtectionViewModel => SelectionViewModel.ProtectionViewModel;
-        public DocumentViewModel DocumentViewModel => Get(() => new DocumentViewModel());
+        public DocumentViewModel DocumentViewModel => Get(() => new DocumentViewModel(applicationMode));
         public DocumentViewModel DocumentViewModelOrNull => Find<DocumentViewModel>();
         public GraphicsViewModel GraphicsViewModel => Get(() => new GraphicsViewModel());
         public RefSelectionViewModel RefSelectionViewModel => Get(() => new RefSelectionViewModel());

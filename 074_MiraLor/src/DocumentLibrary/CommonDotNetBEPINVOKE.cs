@@ -3655,6 +3655,15 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TabStopVector")]
   public static extern void delete_TabStopVector(HandleRef jarg1);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TabStopVector_size")]
+  public static extern uint TabStopVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TabStopVector_getitem")]
+  public static extern IntPtr TabStopVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TabStop")]
+  public static extern void delete_TabStop(HandleRef jarg1);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TextProp")]
   public static extern void delete_TextProp(HandleRef jarg1);
 
@@ -3672,6 +3681,281 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_IDrawingCancelator")]
   public static extern void delete_IDrawingCancelator(HandleRef jarg1);
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_canSetGlow")]
+  public static extern bool IShapeEffectsEditor_canSetGlow(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_canSetReflection")]
+  public static extern bool IShapeEffectsEditor_canSetReflection(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_canSet3d")]
+  public static extern bool IShapeEffectsEditor_canSet3d(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_canSet3dKeepTextFlat")]
+  public static extern bool IShapeEffectsEditor_canSet3dKeepTextFlat(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_canSetShadow")]
+  public static extern bool IShapeEffectsEditor_canSetShadow(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_canSetSoftEdges")]
+  public static extern bool IShapeEffectsEditor_canSetSoftEdges(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_hasGlow")]
+  public static extern bool IShapeEffectsEditor_hasGlow(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_hasReflection")]
+  public static extern bool IShapeEffectsEditor_hasReflection(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_has3d")]
+  public static extern bool IShapeEffectsEditor_has3d(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_hasShadow")]
+  public static extern bool IShapeEffectsEditor_hasShadow(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_hasSoftEdges")]
+  public static extern bool IShapeEffectsEditor_hasSoftEdges(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_get3dKeepTextFlat")]
+  public static extern bool IShapeEffectsEditor_get3dKeepTextFlat(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_get3dKeepTextFlatEnabled")]
+  public static extern bool IShapeEffectsEditor_get3dKeepTextFlatEnabled(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_get3dPerspectiveEnabled")]
+  public static extern bool IShapeEffectsEditor_get3dPerspectiveEnabled(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getReflectionBlurEnabled")]
+  public static extern bool IShapeEffectsEditor_getReflectionBlurEnabled(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getShadowBlurEnabled")]
+  public static extern bool IShapeEffectsEditor_getShadowBlurEnabled(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getShadowSizeEnabled")]
+  public static extern bool IShapeEffectsEditor_getShadowSizeEnabled(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameGlowSize")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameGlowSize(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameGlowColorOpacity")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameGlowColorOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameReflectionSize")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameReflectionSize(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameReflectionOpacity")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameReflectionOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameReflectionBlur")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameReflectionBlur(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameReflectionDistance")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameReflectionDistance(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSame3dRotationX")]
+  public static extern bool IShapeEffectsEditor_selectionHasSame3dRotationX(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSame3dRotationY")]
+  public static extern bool IShapeEffectsEditor_selectionHasSame3dRotationY(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSame3dRotationZ")]
+  public static extern bool IShapeEffectsEditor_selectionHasSame3dRotationZ(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSame3dPerspective")]
+  public static extern bool IShapeEffectsEditor_selectionHasSame3dPerspective(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSame3dKeepTextFlat")]
+  public static extern bool IShapeEffectsEditor_selectionHasSame3dKeepTextFlat(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameShadowSize")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameShadowSize(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameShadowColorOpacity")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameShadowColorOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameShadowBlur")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameShadowBlur(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameShadowDistance")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameShadowDistance(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameShadowAngle")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameShadowAngle(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_selectionHasSameSoftEdgesSize")]
+  public static extern bool IShapeEffectsEditor_selectionHasSameSoftEdgesSize(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getGlowColor")]
+  public static extern IntPtr IShapeEffectsEditor_getGlowColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getShadowColor")]
+  public static extern IntPtr IShapeEffectsEditor_getShadowColor(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setGlowColor")]
+  public static extern void IShapeEffectsEditor_setGlowColor(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setShadowColor")]
+  public static extern void IShapeEffectsEditor_setShadowColor(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getGlowSize")]
+  public static extern float IShapeEffectsEditor_getGlowSize(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getReflectionBlur")]
+  public static extern float IShapeEffectsEditor_getReflectionBlur(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getReflectionDistance")]
+  public static extern float IShapeEffectsEditor_getReflectionDistance(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_get3dRotationX")]
+  public static extern float IShapeEffectsEditor_get3dRotationX(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_get3dRotationY")]
+  public static extern float IShapeEffectsEditor_get3dRotationY(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_get3dRotationZ")]
+  public static extern float IShapeEffectsEditor_get3dRotationZ(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_get3dPerspective")]
+  public static extern float IShapeEffectsEditor_get3dPerspective(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getShadowBlur")]
+  public static extern float IShapeEffectsEditor_getShadowBlur(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getShadowDistance")]
+  public static extern float IShapeEffectsEditor_getShadowDistance(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getShadowAngle")]
+  public static extern float IShapeEffectsEditor_getShadowAngle(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getSoftEdgesSize")]
+  public static extern float IShapeEffectsEditor_getSoftEdgesSize(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setGlowSize")]
+  public static extern void IShapeEffectsEditor_setGlowSize(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setReflectionBlur")]
+  public static extern void IShapeEffectsEditor_setReflectionBlur(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setReflectionDistance")]
+  public static extern void IShapeEffectsEditor_setReflectionDistance(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_set3dRotationX")]
+  public static extern void IShapeEffectsEditor_set3dRotationX(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_set3dRotationY")]
+  public static extern void IShapeEffectsEditor_set3dRotationY(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_set3dRotationZ")]
+  public static extern void IShapeEffectsEditor_set3dRotationZ(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_set3dPerspective")]
+  public static extern void IShapeEffectsEditor_set3dPerspective(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setShadowBlur")]
+  public static extern void IShapeEffectsEditor_setShadowBlur(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setShadowDistance")]
+  public static extern void IShapeEffectsEditor_setShadowDistance(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setShadowAngle")]
+  public static extern void IShapeEffectsEditor_setShadowAngle(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setSoftEdgesSize")]
+  public static extern void IShapeEffectsEditor_setSoftEdgesSize(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getGlowColorOpacity")]
+  public static extern uint IShapeEffectsEditor_getGlowColorOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getReflectionSize")]
+  public static extern uint IShapeEffectsEditor_getReflectionSize(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getReflectionOpacity")]
+  public static extern uint IShapeEffectsEditor_getReflectionOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getShadowSize")]
+  public static extern uint IShapeEffectsEditor_getShadowSize(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getShadowColorOpacity")]
+  public static extern uint IShapeEffectsEditor_getShadowColorOpacity(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setGlowColorOpacity")]
+  public static extern void IShapeEffectsEditor_setGlowColorOpacity(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setReflectionSize")]
+  public static extern void IShapeEffectsEditor_setReflectionSize(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setReflectionOpacity")]
+  public static extern void IShapeEffectsEditor_setReflectionOpacity(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setShadowSize")]
+  public static extern void IShapeEffectsEditor_setShadowSize(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setShadowColorOpacity")]
+  public static extern void IShapeEffectsEditor_setShadowColorOpacity(HandleRef jarg1, uint jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_set3dKeepTextFlat")]
+  public static extern void IShapeEffectsEditor_set3dKeepTextFlat(HandleRef jarg1, bool jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_rotateLeft")]
+  public static extern void IShapeEffectsEditor_rotateLeft(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_rotateRight")]
+  public static extern void IShapeEffectsEditor_rotateRight(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_rotateUp")]
+  public static extern void IShapeEffectsEditor_rotateUp(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_rotateDown")]
+  public static extern void IShapeEffectsEditor_rotateDown(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_rotateClockwise")]
+  public static extern void IShapeEffectsEditor_rotateClockwise(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_rotateCounterclockwise")]
+  public static extern void IShapeEffectsEditor_rotateCounterclockwise(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_reset3d")]
+  public static extern void IShapeEffectsEditor_reset3d(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getSelectedGlowPreset")]
+  public static extern int IShapeEffectsEditor_getSelectedGlowPreset(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getSelectedReflectionPreset")]
+  public static extern int IShapeEffectsEditor_getSelectedReflectionPreset(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getSelected3dPreset")]
+  public static extern int IShapeEffectsEditor_getSelected3dPreset(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getSelectedShadowPreset")]
+  public static extern int IShapeEffectsEditor_getSelectedShadowPreset(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_getSelectedSoftEdgesPreset")]
+  public static extern int IShapeEffectsEditor_getSelectedSoftEdgesPreset(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setGlowPreset")]
+  public static extern void IShapeEffectsEditor_setGlowPreset(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setReflectionPreset")]
+  public static extern void IShapeEffectsEditor_setReflectionPreset(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_set3dPreset")]
+  public static extern void IShapeEffectsEditor_set3dPreset(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setShadowPreset")]
+  public static extern void IShapeEffectsEditor_setShadowPreset(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_setSoftEdgesPreset")]
+  public static extern void IShapeEffectsEditor_setSoftEdgesPreset(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_createGlowPresetImage")]
+  public static extern IntPtr IShapeEffectsEditor_createGlowPresetImage(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_createReflectionPresetImage")]
+  public static extern IntPtr IShapeEffectsEditor_createReflectionPresetImage(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_createShadowPresetImage")]
+  public static extern IntPtr IShapeEffectsEditor_createShadowPresetImage(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_createSoftEdgesPresetImage")]
+  public static extern IntPtr IShapeEffectsEditor_createSoftEdgesPresetImage(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
 }
 
 }

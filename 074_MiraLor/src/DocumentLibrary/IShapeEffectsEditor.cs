@@ -40,6 +40,436 @@ public class IShapeEffectsEditor : IDisposable {
     }
   }
 
+  public virtual bool canSetGlow() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_canSetGlow(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool canSetReflection() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_canSetReflection(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool canSet3d() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_canSet3d(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool canSet3dKeepTextFlat() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_canSet3dKeepTextFlat(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool canSetShadow() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_canSetShadow(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool canSetSoftEdges() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_canSetSoftEdges(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool hasGlow() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_hasGlow(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool hasReflection() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_hasReflection(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool has3d() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_has3d(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool hasShadow() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_hasShadow(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool hasSoftEdges() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_hasSoftEdges(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool get3dKeepTextFlat() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_get3dKeepTextFlat(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool get3dKeepTextFlatEnabled() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_get3dKeepTextFlatEnabled(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool get3dPerspectiveEnabled() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_get3dPerspectiveEnabled(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool getReflectionBlurEnabled() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getReflectionBlurEnabled(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool getShadowBlurEnabled() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getShadowBlurEnabled(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool getShadowSizeEnabled() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getShadowSizeEnabled(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameGlowSize() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameGlowSize(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameGlowColorOpacity() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameGlowColorOpacity(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameReflectionSize() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameReflectionSize(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameReflectionOpacity() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameReflectionOpacity(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameReflectionBlur() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameReflectionBlur(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameReflectionDistance() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameReflectionDistance(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSame3dRotationX() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSame3dRotationX(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSame3dRotationY() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSame3dRotationY(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSame3dRotationZ() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSame3dRotationZ(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSame3dPerspective() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSame3dPerspective(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSame3dKeepTextFlat() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSame3dKeepTextFlat(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameShadowSize() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameShadowSize(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameShadowColorOpacity() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameShadowColorOpacity(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameShadowBlur() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameShadowBlur(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameShadowDistance() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameShadowDistance(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameShadowAngle() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameShadowAngle(swigCPtr);
+    return ret;
+  }
+
+  public virtual bool selectionHasSameSoftEdgesSize() {
+    bool ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_selectionHasSameSoftEdgesSize(swigCPtr);
+    return ret;
+  }
+
+  public virtual DrawMLColor getGlowColor() {
+    IntPtr cPtr = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getGlowColor(swigCPtr);
+    DrawMLColor ret = (cPtr == IntPtr.Zero) ? null : new DrawMLColor(cPtr, true);
+    return ret;
+  }
+
+  public virtual DrawMLColor getShadowColor() {
+    IntPtr cPtr = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getShadowColor(swigCPtr);
+    DrawMLColor ret = (cPtr == IntPtr.Zero) ? null : new DrawMLColor(cPtr, true);
+    return ret;
+  }
+
+  public virtual void setGlowColor(DrawMLColor color) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setGlowColor(swigCPtr, DrawMLColor.getCPtr(color));
+  }
+
+  public virtual void setShadowColor(DrawMLColor color) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setShadowColor(swigCPtr, DrawMLColor.getCPtr(color));
+  }
+
+  public virtual float getGlowSize() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getGlowSize(swigCPtr);
+    return ret;
+  }
+
+  public virtual float getReflectionBlur() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getReflectionBlur(swigCPtr);
+    return ret;
+  }
+
+  public virtual float getReflectionDistance() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getReflectionDistance(swigCPtr);
+    return ret;
+  }
+
+  public virtual float get3dRotationX() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_get3dRotationX(swigCPtr);
+    return ret;
+  }
+
+  public virtual float get3dRotationY() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_get3dRotationY(swigCPtr);
+    return ret;
+  }
+
+  public virtual float get3dRotationZ() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_get3dRotationZ(swigCPtr);
+    return ret;
+  }
+
+  public virtual float get3dPerspective() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_get3dPerspective(swigCPtr);
+    return ret;
+  }
+
+  public virtual float getShadowBlur() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getShadowBlur(swigCPtr);
+    return ret;
+  }
+
+  public virtual float getShadowDistance() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getShadowDistance(swigCPtr);
+    return ret;
+  }
+
+  public virtual float getShadowAngle() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getShadowAngle(swigCPtr);
+    return ret;
+  }
+
+  public virtual float getSoftEdgesSize() {
+    float ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getSoftEdgesSize(swigCPtr);
+    return ret;
+  }
+
+  public virtual void setGlowSize(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setGlowSize(swigCPtr, value);
+  }
+
+  public virtual void setReflectionBlur(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setReflectionBlur(swigCPtr, value);
+  }
+
+  public virtual void setReflectionDistance(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setReflectionDistance(swigCPtr, value);
+  }
+
+  public virtual void set3dRotationX(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_set3dRotationX(swigCPtr, value);
+  }
+
+  public virtual void set3dRotationY(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_set3dRotationY(swigCPtr, value);
+  }
+
+  public virtual void set3dRotationZ(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_set3dRotationZ(swigCPtr, value);
+  }
+
+  public virtual void set3dPerspective(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_set3dPerspective(swigCPtr, value);
+  }
+
+  public virtual void setShadowBlur(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setShadowBlur(swigCPtr, value);
+  }
+
+  public virtual void setShadowDistance(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setShadowDistance(swigCPtr, value);
+  }
+
+  public virtual void setShadowAngle(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setShadowAngle(swigCPtr, value);
+  }
+
+  public virtual void setSoftEdgesSize(float value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setSoftEdgesSize(swigCPtr, value);
+  }
+
+  public virtual uint getGlowColorOpacity() {
+    uint ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getGlowColorOpacity(swigCPtr);
+    return ret;
+  }
+
+  public virtual uint getReflectionSize() {
+    uint ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getReflectionSize(swigCPtr);
+    return ret;
+  }
+
+  public virtual uint getReflectionOpacity() {
+    uint ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getReflectionOpacity(swigCPtr);
+    return ret;
+  }
+
+  public virtual uint getShadowSize() {
+    uint ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getShadowSize(swigCPtr);
+    return ret;
+  }
+
+  public virtual uint getShadowColorOpacity() {
+    uint ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getShadowColorOpacity(swigCPtr);
+    return ret;
+  }
+
+  public virtual void setGlowColorOpacity(uint value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setGlowColorOpacity(swigCPtr, value);
+  }
+
+  public virtual void setReflectionSize(uint value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setReflectionSize(swigCPtr, value);
+  }
+
+  public virtual void setReflectionOpacity(uint value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setReflectionOpacity(swigCPtr, value);
+  }
+
+  public virtual void setShadowSize(uint value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setShadowSize(swigCPtr, value);
+  }
+
+  public virtual void setShadowColorOpacity(uint value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setShadowColorOpacity(swigCPtr, value);
+  }
+
+  public virtual void set3dKeepTextFlat(bool value) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_set3dKeepTextFlat(swigCPtr, value);
+  }
+
+  public virtual void rotateLeft() {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_rotateLeft(swigCPtr);
+  }
+
+  public virtual void rotateRight() {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_rotateRight(swigCPtr);
+  }
+
+  public virtual void rotateUp() {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_rotateUp(swigCPtr);
+  }
+
+  public virtual void rotateDown() {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_rotateDown(swigCPtr);
+  }
+
+  public virtual void rotateClockwise() {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_rotateClockwise(swigCPtr);
+  }
+
+  public virtual void rotateCounterclockwise() {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_rotateCounterclockwise(swigCPtr);
+  }
+
+  public virtual void reset3d() {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_reset3d(swigCPtr);
+  }
+
+  public virtual int getSelectedGlowPreset() {
+    int ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getSelectedGlowPreset(swigCPtr);
+    return ret;
+  }
+
+  public virtual int getSelectedReflectionPreset() {
+    int ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getSelectedReflectionPreset(swigCPtr);
+    return ret;
+  }
+
+  public virtual int getSelected3dPreset() {
+    int ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getSelected3dPreset(swigCPtr);
+    return ret;
+  }
+
+  public virtual int getSelectedShadowPreset() {
+    int ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getSelectedShadowPreset(swigCPtr);
+    return ret;
+  }
+
+  public virtual int getSelectedSoftEdgesPreset() {
+    int ret = CommonDotNetBEPINVOKE.IShapeEffectsEditor_getSelectedSoftEdgesPreset(swigCPtr);
+    return ret;
+  }
+
+  public virtual void setGlowPreset(int preset) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setGlowPreset(swigCPtr, preset);
+  }
+
+  public virtual void setReflectionPreset(int preset) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setReflectionPreset(swigCPtr, preset);
+  }
+
+  public virtual void set3dPreset(int preset) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_set3dPreset(swigCPtr, preset);
+  }
+
+  public virtual void setShadowPreset(int preset) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setShadowPreset(swigCPtr, preset);
+  }
+
+  public virtual void setSoftEdgesPreset(int preset) {
+    CommonDotNetBEPINVOKE.IShapeEffectsEditor_setSoftEdgesPreset(swigCPtr, preset);
+  }
+
+  public virtual SkBitmapWrapper createGlowPresetImage(int preset, int width, int height) {
+    SkBitmapWrapper ret = new SkBitmapWrapper(CommonDotNetBEPINVOKE.IShapeEffectsEditor_createGlowPresetImage(swigCPtr, preset, width, height), true);
+    return ret;
+  }
+
+  public virtual SkBitmapWrapper createReflectionPresetImage(int preset, int width, int height) {
+    SkBitmapWrapper ret = new SkBitmapWrapper(CommonDotNetBEPINVOKE.IShapeEffectsEditor_createReflectionPresetImage(swigCPtr, preset, width, height), true);
+    return ret;
+  }
+
+  public virtual SkBitmapWrapper createShadowPresetImage(int preset, int width, int height) {
+    SkBitmapWrapper ret = new SkBitmapWrapper(CommonDotNetBEPINVOKE.IShapeEffectsEditor_createShadowPresetImage(swigCPtr, preset, width, height), true);
+    return ret;
+  }
+
+  public virtual SkBitmapWrapper createSoftEdgesPresetImage(int preset, int width, int height) {
+    SkBitmapWrapper ret = new SkBitmapWrapper(CommonDotNetBEPINVOKE.IShapeEffectsEditor_createSoftEdgesPresetImage(swigCPtr, preset, width, height), true);
+    return ret;
+  }
 }
 
 }

@@ -10,7 +10,7 @@ namespace DocumentLibrary {
 using System;
 using System.Runtime.InteropServices;
 
-public class TabStopVector : IDisposable {
+public class TabStopVector : IDisposable, System.Collections.Generic.IEnumerable<TabStop> {
   private HandleRef swigCPtr;
   protected bool swigCMemOwn;
 
@@ -40,6 +40,37 @@ public class TabStopVector : IDisposable {
     }
   }
 
+  public int Count {
+    get {
+      return (int)size();
+    }
+  }
+
+  public TabStop this[int index] {
+    get {
+      return getitem(index);
+    }
+  }
+
+  public System.Collections.Generic.IEnumerator<TabStop> GetEnumerator() {
+    for (int i = 0; i < Count; i++) {
+      yield return this[i];
+    }
+  }
+
+  System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+    return GetEnumerator();
+  }
+
+  public uint size() {
+    uint ret = CommonDotNetBEPINVOKE.TabStopVector_size(swigCPtr);
+    return ret;
+  }
+
+  private TabStop getitem(int index) {
+    TabStop ret = new TabStop(CommonDotNetBEPINVOKE.TabStopVector_getitem(swigCPtr, index), false);
+    return ret;
+  }
 }
 
 }

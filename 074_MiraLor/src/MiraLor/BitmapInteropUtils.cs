@@ -50,5 +50,13 @@ namespace MiraLor
         {
             return DrawSkBitmapWrapper(bitmap, cache);
         }
+
+        /// <summary>
+        /// The effect galleries' form: no image where there is no bitmap (no effects editor for the selection).
+        /// </summary>
+        internal static ImageSource DrawWrappedBitmap(this SkBitmapWrapper bitmap)
+        {
+            return bitmap == null ? null : DrawSkBitmapWrapper(bitmap);
+        }
     }
 }

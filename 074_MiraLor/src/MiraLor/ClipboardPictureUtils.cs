@@ -10,6 +10,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using MemoryStream = System.IO.MemoryStream;
+using ClipboardSafe = PDF.Controls.ClipboardSafe;
 
 namespace MiraLor
 {
@@ -104,7 +105,8 @@ namespace MiraLor
                     string ext = Path.GetExtension(fileName);
                     string key = ext.Substring(1, ext.Length - 1).ToLower();
 
-                    if (!MimeTypes.Dictionary.TryGetValue(key, out var mime))
+                    string mime = QuareFen.Utils.MediaTypeUtils.GetMimeTypeFromExtension(key);
+                    if (mime == "application/octet-stream")
                         return null;
 
                     return mime;

@@ -19,6 +19,9 @@ namespace MiraLor.Utils
 
         public static Version GetCurrentApplicationVersion() => QuareFen.Utils.ApplicationVersion.GetCurrentApplicationVersion();
 
+        /// <summary>The path of the running program's executable (its folder holds the program's resources).</summary>
+        public static string GetExePath() => System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+
         /// <summary>The build number, the third part of the application's version (1234 of 5.2.1234.0).</summary>
         public static string GetBuildNumber() => GetCurrentApplicationVersion().Build.ToString();
 
