@@ -189,11 +189,13 @@ public static class DependencyConfig
             _ = container.RegisterSingleton<ITagManagerSynchronizer, UwpOfficeSuiteTagManagerSynchronizer>();
             _ = container.RegisterType<MiraLor.ABTests.ICountryCodeProvider, MiraLor.ABTests.CountryCodeProvider>();
             _ = container.RegisterType<QuareFen.Configuration.Installer.IInstallDataRegistries, QuareFen.Windows.Registries.MicrosoftStoreInstallDataRegistries>();
-            // The store's synchroniser configuration: its plans (the upgrade service's), featured in-app and links.
+            // The store's synchroniser configuration: its plans (the upgrade service's), featured in-app, links, carts and personal promo.
             _ = container.RegisterSingleton<SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
             _ = container.RegisterType<SynchronizerApp.TagManager.IMicrosoftStoreSynchronizerMTMConfigProvider, SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
             _ = container.RegisterType<MiraLor.TagManager.Providers.InApps.IFeaturedInApp, SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
             _ = container.RegisterType<Synchronizer.Apps.Common.TagManager.ISynchronizerAppLinksConfigProvider, SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
+            _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.ICartLinksConfigProvider, SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
+            _ = container.RegisterType<IPersonalPromoConfigProvider, SynchronizerApp.TagManager.MicrosoftStoreSynchronizerMTMConfigProvider>();
             _ = container.RegisterType<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider, UwpTagManagerConfigProvider>();
             _ = container.RegisterType<IUpgradeService, UwpUpgradeService>();
             // UwpApplicationMode is registered under the ApplicationMode base type as a

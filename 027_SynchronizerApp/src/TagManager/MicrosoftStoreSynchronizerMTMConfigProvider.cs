@@ -22,7 +22,9 @@ namespace SynchronizerApp.TagManager
         : SynchronizerTagManagerConfigProvider,
             IMicrosoftStoreSynchronizerMTMConfigProvider,
             MiraLor.TagManager.Providers.InApps.IFeaturedInApp,
-            ISynchronizerAppLinksConfigProvider
+            ISynchronizerAppLinksConfigProvider,
+            ICartLinksConfigProvider,
+            MiraLor.Controls.Dialogs.PersonalPromo.IPersonalPromoConfigProvider
     {
         public MicrosoftStoreSynchronizerMTMConfigProvider(Func<Owned<ITagManagerProxy>> createGarnoVia, IDispatcher dispatcher) : base(createGarnoVia, dispatcher)
         {
@@ -91,6 +93,17 @@ namespace SynchronizerApp.TagManager
         {
             return GetCartLinksConfigOrDefault();
         }
+
+        // The carts and the (absent) personal promo, as the side-loaded synchroniser's provider gives them.
+        public bool UseWebCart => UseWebCartOrDefault();
+
+        public InAppCartLinksConfig GetInAppCartLinksConfig() => GetCartLinksConfig();
+
+        public WebCartLinksConfig GetWebCartLinksConfig() => GetWebCartLinksConfigOrDefault();
+
+        public CartLinksConfig GetConsumableCartLinksConfig() => CartLinksConfig.ConsumablesDefault;
+
+        public OfficeSuite.TagManager.PersonalPromo.PersonalPromoConfiguration GetPersonalPromoConfig() => OfficeSuite.TagManager.PersonalPromo.PersonalPromoConfiguration.Default;
 
         public string GetAccountDashboardUrl()
         {
