@@ -21,8 +21,6 @@ namespace OfficeSuite.Mail.Core
         /// </summary>
         IMailAccountSettings Settings { get; }
 
-        ICertificatesSettingsHelper CertificatesSettingsHelper { get; }
-
         IMailMessageLoader MailMessageLoader { get; }
 
         IMailMessageDataService MailMessages { get; }

@@ -92,7 +92,6 @@ namespace OfficeSuite.Mail.Core
             : base(logger, uiDispatcher, globalSettings, account, accountSettingsService, eventsBuffer, remoteItemIdMapProvider)
         {
             this.Settings = mailAccountSettings;
-            this.CertificatesSettingsHelper = certificatesSettingsHelper;
             this.databaseCleaner = databaseCleaner;
             this.inboundSpooler = inboundSpooler;
             this.outboundSpooler = outboundSpooler;
@@ -355,8 +354,6 @@ namespace OfficeSuite.Mail.Core
             commandsService.SendOutboxMessagesAsync(CancellationToken.None);
 
         public Quota Quota { get; private set; }
-
-        public ICertificatesSettingsHelper CertificatesSettingsHelper { get; }
 
         public Task DownloadMessageAsync(ulong folderId, ulong messageId, string filePath, CancellationToken cancellationToken) =>
             commandsService.DownloadMessageAsync(folderId, messageId, filePath, cancellationToken);
