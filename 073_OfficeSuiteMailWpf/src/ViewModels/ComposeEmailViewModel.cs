@@ -10,7 +10,6 @@ using OfficeSuite.Framework.Wpf;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Mail.Common.DataTransfer;
 using OfficeSuite.Mail.Common.Enums;
-using OfficeSuite.Mail.Common.Interfaces;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Collections;
 using OfficeSuite.Mail.Core.Enums;
@@ -64,6 +63,11 @@ using System.Windows.Input;
 using ILogger = OfficeSuite.Framework.ILogger;
 using KeyEventArgs = OfficeSuite.Cef.KeyEventArgs;
 using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
+using ICalendarEvent = OfficeSuite.Organizer.Core.Interfaces.ICalendarEvent;
+using RightToLeftSupport = OfficeSuite.Localization.RightToLeftSupport;
+using OfficeSuite.Organizer.Wpf.Extensions;
+using UrlChangeHandlerViewModel = GalreRex.Organizer.Wpf.ViewModels.UrlChangeHandlerViewModel;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels;
 
@@ -244,7 +248,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
         Subject = string.Empty;
 
         WeakEventManager<IUserManager, SubscriptionTypeChangedEventArgs>.AddHandler(userManager, nameof(IUserManager.SubscriptionTypeChanged), OnSubscriptionTypeChanged);
-        WeakEventManager<IApplication, AccountEventArgs>.AddHandler(application, nameof(IMailApplication.AccountRemoved), (s, e) => _ = OnAccountRemoved(s, e).Forget(logger));
+        WeakEventManager<IApplication, AccountEventArgs>.AddHandler(application, nameof(IMailApplication.AccountRemoved), (s, e) => OnAccountRemoved(s, e).Forget(logger));
         WeakEventManager<IApplication, AccountEventArgs>.AddHandler(application, nameof(IMailApplication.AccountAdded), OnAccountAdded);
         WeakEventManager<IApplication, DefaultAccountChangedEventArgs>.AddHandler(application, nameof(IMailApplication.DefaultAccountChanged), OnDefaultAccountChanged);
 
@@ -275,7 +279,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
                     // Single addresses go in at the collection index; groups are inserted only
                     // when owned by an account and carrying a positive Id. Replace and Move
                     // actions are not mirrored.
-                    if (item.RecipientType.HasFlag(RecipientType.Single))
+                    if (item.RecipientType.HasFlag(RecipientType.Email))
                     {
                         this.MailMessageComposition.InsertAddress(e.NewStartingIndex, item.MailMessageAddress, type);
                     }
@@ -295,7 +299,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
             {
                 foreach (RecipientViewModel item in e.OldItems.OfType<RecipientViewModel>())
                 {
-                    if (item.RecipientType.HasFlag(RecipientType.Single))
+                    if (item.RecipientType.HasFlag(RecipientType.Email))
                     {
                         this.MailMessageComposition.RemoveAddress(item.MailMessageAddress, type);
                     }
@@ -567,7 +571,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
                 // loaded message does not count as an unsaved change.
                 this.lastSavedDraftMessageMetadata.UpdateFrom(this.MailMessageComposition, this);
                 this.UpdateCompositionData();
-                _ = this.SpellCheckViewModel.DetectLanguageAsync().Forget(this.logger);
+                this.SpellCheckViewModel.DetectLanguageAsync().Forget(this.logger);
             }
             catch (Exception e)
             {
@@ -742,7 +746,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
         {
             context = value;
             RaisePropertyChanged(nameof(Context));
-            _ = this.LoadMessageAsync(context).Forget(this.logger);
+            this.LoadMessageAsync(context).Forget(this.logger);
         }
     }
 
@@ -935,12 +939,12 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
         try
         {
             ImageClipboardContent clipboardImage = clipboard.GetImageRaw();
-            if (clipboardImage?.DataStream is not null && clipboardImage?.Format is not ImageClipboardFormat.Unknown)
+            if (clipboardImage?.DataStream is not null && clipboardImage?.Format is not ImageClipboardFormat.None)
             {
-                string format = clipboardImage.Format == ImageClipboardFormat.Jpeg ? "jpeg" : "png";
+                string format = "png";
 
                 MailCompositionPart part = null;
-                using (Stream stream = clipboardImage.DataStream)
+                using (var stream = clipboardImage.DataStream)
                 {
                     var buffer = stream.ToArray();
                     //calculate crc32 in the worker thread
@@ -949,7 +953,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
                     part = MailMessageComposition.FindInlineAttachment(crc);
                     if (part == null)
                     {
-                        MailMessagePartFormat mailMessagePartFormat = new("image", format);
+                        MailMessagePartFormat mailMessagePartFormat = new("image", format, MimeKit.ContentEncoding.Binary);
                         part = await MailMessageComposition.AddInlineAttachmentAsync(buffer, 0, mailMessagePartFormat, crc);
                     }
                 }
@@ -981,7 +985,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
             string selectedImage = this.intputOutputService.OpenImageDialog(OfficeStrings.OSM_Mail_InsertPictureDialogTitle);
             if (!string.IsNullOrEmpty(selectedImage))
             {
-                _ = OnInsertPictureExecutedAsync(selectedImage).Forget(logger);
+                OnInsertPictureExecutedAsync(selectedImage).Forget(logger);
             }
         }
         catch (Exception ex)
@@ -1004,7 +1008,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
         {
             MailCompositionPart part = null;
             var imageResult = await ImageUtils.GetImageStreamAsync(imagePath);
-            using (Stream stream = imageResult.Stream)
+            using (var stream = imageResult.Stream)
             {
                 var buffer = stream.ToArray();
                 //calculate crc32 in the worker thread
@@ -1016,7 +1020,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
                     string mimeType = imageResult.Format.GetMimeType();
                     // The subtype comes from the MIME type, e.g. "image/png" yields "png"; a type
                     // without a slash would throw here.
-                    MailMessagePartFormat mailMessagePartFormat = new("image", mimeType.Split('/')[1]);
+                    MailMessagePartFormat mailMessagePartFormat = new("image", mimeType.Split('/')[1], MimeKit.ContentEncoding.Binary);
                     part = await MailMessageComposition.AddInlineAttachmentAsync(buffer, 0, mailMessagePartFormat, crc);
                 }
             }
@@ -1129,7 +1133,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
         if (userManager.User.SubscriptionType != SubscriptionType.Premium && filesAttachments.Any(f => f.FileName.EndsWith(".eml")))
         {
             // The dialog is not awaited.
-            _ = this.ShowPremiumDialog.RaiseAsync(new LockedPremiumFeature() { FeatureId = "Attach Mail" }).Forget(this.logger);
+            this.ShowPremiumDialog.RaiseAsync(new LockedPremiumFeature() { FeatureId = "Attach Mail" }).Forget(this.logger);
         }
         else
         {
@@ -1418,7 +1422,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
                 mailEditorContext.CanEditContent = true;
                 // Metadata present means a saved draft is reopened, so the editor treats it as
                 // Draft while the composition keeps the original compose type.
-                mailEditorContext.MailComposeType = context.CompositionMetadata is null ? context.MailComposeType : MailComposeType.Draft;
+                mailEditorContext.MailComposeType = context.CompositionMetadata is null ? context.MailComposeType : MailComposeType.Edit;
                 mailEditorContext.InReplyOfMessage = context.InReplyOfMessage;
                 mailEditorContext.NewMessage = context.NewMessage;
                 mailEditorContext.IsRightToLeft = RightToLeftSupport.FlowDirection == FlowDirection.RightToLeft;
@@ -1435,7 +1439,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
                         if (account is not null)
                         {
                             var part = account.MessageParts.GetMessagePart(staticBodyId.MessagePartId);
-                            if (part is not null && part.Types.HasFlag(Common.Enums.MailMessagePartTypes.Calendar))
+                            if (part is not null && part.Types.HasFlag(Common.Enums.MailMessagePartTypes.TextCalendar))
                             {
                                 var content = account.MessageParts.GetCalendarPartContent(part.Id);
                                 mailEditorContext.CalendarEvents = content.Events.ToList();
@@ -1636,7 +1640,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
                             // and then we clear the recent flag because IMAP can not do it itself
                             // we clear this flag in order to prevent the app from 
                             // missing other messages that arrive before starting the sync        
-                            if (mailAccount.ProtocolType == Organizer.Common.Enums.ProtocolType.IMAP || mailAccount.ProtocolType == Organizer.Common.Enums.ProtocolType.Gmail)
+                            if (mailAccount.ProtocolType == Organizer.Common.Enums.ProtocolType.Imap)
                             {
                                 mailAccount.MailMessages.ClearFlags(
                                 new ulong[] { (ulong)Context.InReplyOfMessage.Id },
@@ -1651,7 +1655,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
 
                             // For IMAP and Gmail the forwarded flag is cleared locally right after
                             // SetForwardedFlag set it.
-                            if (mailAccount.ProtocolType == Organizer.Common.Enums.ProtocolType.IMAP || mailAccount.ProtocolType == Organizer.Common.Enums.ProtocolType.Gmail)
+                            if (mailAccount.ProtocolType == Organizer.Common.Enums.ProtocolType.Imap)
                             {
                                 mailAccount.MailMessages.ClearFlags(
                                 new ulong[] { (ulong)Context.InReplyOfMessage.Id },
@@ -1779,7 +1783,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
 
     private void OnSaveExecuted()
     {
-        _ = this.SaveAsync().Forget(this.logger);
+        this.SaveAsync().Forget(this.logger);
     }
 
     private async Task<bool> SaveAsync()
@@ -2027,7 +2031,7 @@ public class ComposeEmailViewModel : MailBaseViewModel<ComposeEmailViewModel>, I
         // Folder id 0 means nothing needs to sync.
         if (folderId > 0)
         {
-            _ = mailAccount.SyncFolderClientToServerAsync(folderId, Organizer.Core.Enums.ExecutionPriority.Critical).Forget(logger);
+            mailAccount.SyncFolderClientToServerAsync(folderId, Organizer.Core.Enums.ExecutionPriority.Critical).Forget(logger);
         }
     }
 

@@ -1,3 +1,4 @@
+using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.ViewModels.FileMenu;

@@ -12,7 +12,6 @@ using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Mail.Wpf.Windows;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;
-using OfficeSuite.Organizer.Core.Localization;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls;
@@ -25,6 +24,7 @@ using Prism.Commands;
 using IComposeWindowCommands = OfficeSuite.Organizer.Wpf.Core.IComposeWindowCommands;
 using ILogger = OfficeSuite.Framework.ILogger;
 using Task = System.Threading.Tasks.Task;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace OfficeSuite.Mail.Wpf.Views
 {

@@ -2,16 +2,13 @@ using OfficeSuite.DragAndDrop.Wpf;
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.Common.DataTransfer;
 using OfficeSuite.Mail.Cef;
-using OfficeSuite.Mail.Core.Extensions;
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Mail.Wpf.Views;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
-using OfficeSuite.Organizer.Common.Extensions;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Windows;
-using OfficeSuite.Organizer.Wpf.Views;
 using Prism.Commands;
 using CommonServiceLocator;
 using QuareFen.Core.Contracts.Interfaces;
@@ -47,7 +44,7 @@ namespace OfficeSuite.Mail.Wpf.Windows
 
         private void MailComposerMenuBarView_ContextMenuItemOpened(object sender, MailRibbonContextMenuType menu)
         {
-            if (menu == MailRibbonContextMenuType.Link)
+            if (menu == MailRibbonContextMenuType.LinkContextMenu)
             {
                 // Link commands are refreshed only when the link context menu opens. The editor
                 // query is asynchronous, and Forget sends any failure to the logger instead of

@@ -10,9 +10,10 @@ using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
-using OfficeSuite.Organizer.Wpf.ViewModels.FileMenu;
+using GalreRex.Organizer.Wpf.ViewModels.FileMenu;
 using Colors = System.Windows.Media.Colors;
 using ILogger = OfficeSuite.Framework.ILogger;
+using static OfficeSuite.Framework.LoggerExtensions;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels.FileMenu
 {
@@ -51,16 +52,16 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.FileMenu
                 // An account type not listed here leaves AccountType null.
                 switch (mailAccount.MailAccountType)
                 {
-                    case MailAccountType.ImapMailAccount:
+                    case MailAccountType.Imap:
                         AccountType = InternationalStrings.OSM_AccountTypeImap;
                         break;
-                    case MailAccountType.Pop3MailAccount:
+                    case MailAccountType.Pop3:
                         AccountType = InternationalStrings.OSM_AccountTypePop3;
                         break;
-                    case MailAccountType.ExchangeActiveSyncMailAccount:
+                    case MailAccountType.Exchange:
                         AccountType = InternationalStrings.OSM_MicrosoftExchangeProtocoName;
                         break;
-                    case MailAccountType.MicrosoftGraphAccount:
+                    case MailAccountType.Graph:
                         AccountType = InternationalStrings.OSM_MicrosoftGraphProtocoName;
                         break;
                 }

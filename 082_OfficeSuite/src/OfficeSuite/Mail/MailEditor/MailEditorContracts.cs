@@ -32,5 +32,15 @@ namespace OfficeSuite.Mail.MailEditor
     public interface IMailEditorInteractions
     {
         void InsertCidImage(string cid);
+
+        /// <summary>
+        /// When the content last changed; null while it has not changed since it was loaded.
+        /// </summary>
+        System.DateTime? GetLastChangeDate();
+
+        /// <summary>
+        /// The message is now sent from the account of that id (its signature changes with it).
+        /// </summary>
+        void NotifyAccountChange(string accountGuid);
     }
 }

@@ -269,7 +269,7 @@ public class MailMessageSummaryRepository : ObservableDataRepository<MailMessage
 
     private static string GetSortColumnSql(SortPropertyType type) => type switch
     {
-        SortPropertyType.UniqueId => "Id",
+        SortPropertyType.UniqueId or SortPropertyType.Id => "Id",
         SortPropertyType.ReceivedDate => "UtcDeliveryDate",
         SortPropertyType.Size => "Size",
         SortPropertyType.Subject => "Subject",
@@ -285,7 +285,7 @@ public class MailMessageSummaryRepository : ObservableDataRepository<MailMessage
 
     private IComparable ReadSortValue(IDataReader reader, int i, SortPropertyType type) => type switch
     {
-        SortPropertyType.UniqueId => new ListItemId(account, (int)reader.GetInt64(i)),
+        SortPropertyType.UniqueId or SortPropertyType.Id => new ListItemId(account, (int)reader.GetInt64(i)),
         SortPropertyType.ReceivedDate => new DateTime(reader.GetInt64(i), DateTimeKind.Utc),
         SortPropertyType.Size => (ulong)reader.GetInt64(i),
         SortPropertyType.Subject or SortPropertyType.From or SortPropertyType.To => reader.IsDBNull(i) ? string.Empty : reader.GetString(i),

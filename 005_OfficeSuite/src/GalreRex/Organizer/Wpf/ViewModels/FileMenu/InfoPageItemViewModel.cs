@@ -1,5 +1,3 @@
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Wpf.CloudManagers;
 using Prism.Commands;
 using Prism.Mvvm;
 
