@@ -293,6 +293,63 @@ namespace OfficeSuite.Tests.Organizer.Shell
             mainThread.Factory.StartNew(making.Result.Dispose).Wait(TimeSpan.FromSeconds(30));
         }
 
+        private sealed class Localization : OfficeSuite.Organizer.Wpf.ServiceInterfaces.ILocalizationService
+        {
+            public string LanguageCode => "en";
+            public DayOfWeek FirstDayOfWeek => DayOfWeek.Monday;
+            public System.Globalization.CalendarWeekRule FirstWeekOfYear => System.Globalization.CalendarWeekRule.FirstDay;
+            public System.Globalization.CultureInfo CultureInfo { get; } = new System.Globalization.CultureInfo("en-US");
+            public string Localize(string key) => key;
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+        }
+
+        /// <summary>
+        /// The account settings' IMAP/POP3/SMTP page (099's ImapPop3SmtpConnectionSettingsViewModel): the servers and
+        /// logins changed on it and saved reach the account's stored settings and credentials; a page left unchanged
+        /// writes nothing.
+        /// </summary>
+        [Fact]
+        public void Connection_settings_saved_on_the_account_settings_page_reach_the_account_stored_settings()
+        {
+            var (provider, container, application) = AddedAccount();
+            using var _ = container;
+            OfficeSuite.Organizer.App.ViewModels.AccountSettings.ImapPop3SmtpConnectionSettingsViewModel Page() =>
+                new(account, null, application, new Localization(), null, provider.GetService<OfficeSuite.Organizer.Common.Interfaces.IDispatcher>(),
+                    provider.GetService<OfficeSuite.Framework.ILogger>(), null);
+            var settings = provider.GetService<OfficeSuite.Organizer.Shell.Data.ServiceProviderMap<Account>>()[account].GetService<IAccountSettingsService>();
+
+            var unchanged = Page();
+            Assert.True(mainThread.Factory.StartNew(() => unchanged.LoadAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30)));
+            Assert.False(unchanged.ServerSettingsHasChanges);
+            Assert.True(mainThread.Factory.StartNew(() => unchanged.UpdateSourceAsync(null, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(string.Empty, settings.GetValue(MailAccountSettingsDefinitions.IncomingServerAddress));
+
+            var page = Page();
+            Assert.True(mainThread.Factory.StartNew(() => page.LoadAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("ann", page.IncomingMailServer.Username);
+            page.IncomingMailServer.ServerAddress = "127.0.0.1";
+            page.IncomingMailServer.ServerPort = 1;
+            page.IncomingMailServer.SecurityType = page.IncomingMailServer.SecurityTypes.First(t => t.EnumValue == MailSecureSocketOptions.SslTlsOnConnect);
+            page.IncomingMailServer.Password = "new-secret";
+            page.OutgoingMailServer.ServerAddress = "127.0.0.1";
+            page.OutgoingMailServer.ServerPort = 2;
+            page.OutgoingMailServer.SecurityType = page.OutgoingMailServer.SecurityTypes.First(t => t.EnumValue == MailSecureSocketOptions.StartTls);
+            page.OutgoingMailServer.RequiresAuthentication = false;
+            Assert.True(page.ServerSettingsHasChanges);
+            Assert.True(mainThread.Factory.StartNew(() => page.UpdateSourceAsync(null, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30)));
+
+            Assert.Equal("127.0.0.1", settings.GetValue(MailAccountSettingsDefinitions.IncomingServerAddress));
+            Assert.Equal(1, settings.GetValue(MailAccountSettingsDefinitions.IncomingServerPort));
+            Assert.Equal(MailSecureSocketOptions.SslTlsOnConnect, settings.GetValue(MailAccountSettingsDefinitions.IncomingSecureConnection));
+            Assert.Equal(2, settings.GetValue(MailAccountSettingsDefinitions.OutgoingServerPort));
+            Assert.False(settings.GetValue(MailAccountSettingsDefinitions.OutgoingRequiresAuthentication));
+            var credentials = provider.GetService<Func<Account, IAccountCredentials>>()(account);
+            Assert.Equal(("ann", "new-secret"), (credentials.IncomingUsername, credentials.IncomingPassword));
+            // An outgoing server without authentication keeps no login.
+            Assert.Equal((string.Empty, string.Empty), (credentials.OutgoingUsername, credentials.OutgoingPassword));
+            mainThread.Factory.StartNew(() => application.GetMailAccount(account).GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
         /// <summary>
         /// A synchronised inbox is told through the application (what the unseen-messages notifier and the status bar
         /// hear): the first sync has no previous date; the next one names only the message delivered since.

@@ -37,7 +37,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
         private readonly MailSecureSocketOptions[] orderedSocketOptions =
         {
             MailSecureSocketOptions.None,
-            MailSecureSocketOptions.StartTlsWhenAvailable,
+            MailSecureSocketOptions.Auto,
             MailSecureSocketOptions.SslTlsOnConnect,
             MailSecureSocketOptions.StartTls,
         };
