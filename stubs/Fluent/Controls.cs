@@ -244,10 +244,21 @@ namespace Fluent
     }
 
     /// <summary>
-    /// The ribbon itself; the suite looks for it among an element's ancestors.
+    /// The ribbon itself; the suite looks for it among an element's ancestors. Its markup content is its tabs.
     /// </summary>
+    [ContentProperty(nameof(Tabs))]
     public class Ribbon : Control
     {
+        public System.Collections.ObjectModel.ObservableCollection<RibbonTabItem> Tabs { get; } = new System.Collections.ObjectModel.ObservableCollection<RibbonTabItem>();
+    }
+
+    /// <summary>
+    /// A tab of the ribbon; its markup content is its groups.
+    /// </summary>
+    [ContentProperty(nameof(Groups))]
+    public class RibbonTabItem : Control
+    {
+        public System.Collections.ObjectModel.ObservableCollection<RibbonGroupBox> Groups { get; } = new System.Collections.ObjectModel.ObservableCollection<RibbonGroupBox>();
     }
 
     /// <summary>

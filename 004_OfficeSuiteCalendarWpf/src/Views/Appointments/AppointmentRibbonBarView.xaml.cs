@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Fluent;
-using OfficeSuite.Calendar.Wpf.Providers;
-using OfficeSuite.Organizer.Wpf.Providers;
 
 namespace OfficeSuite.Calendar.Wpf.Views.Appointments
 {
