@@ -35,6 +35,8 @@ namespace PDF.Controls
 
 		public Outline Outline => Document.Outline;
 
+		public NameDictionary NameDictionary => Document.NameDictionary;
+
 		public DocumentInfo DocumentInfo => Document.DocumentInfo;
 
 		public bool IsSigned => Document.IsSigned;

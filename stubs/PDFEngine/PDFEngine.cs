@@ -752,6 +752,11 @@ public unsafe partial class Module1 {
     public static delegate*<void>* EncodePointer(void* a0) { return default; }
     public static char* FileSpecificationGetFileSystem(CPdfFileSpecification* a0) { return default; }
     public static char* FileSpecificationGetName(CPdfFileSpecification* a0) { return default; }
+    public static char* FileSpecificationGetDescription(CPdfFileSpecification* a0) { return default; }
+    public static int FileSpecificationSetDescription(CPdfFileSpecification* a0, char* a1) { return -989; }
+    public static int FileSpecificationExtract(CPdfFileSpecification* a0, char* a1) { return -989; }
+    public static int NameDictionaryRemoveEmbeddedFile(CPdfDocument* a0, char* a1) { return -989; }
+    public static int NameDictionaryCommitModifications(CPdfDocument* a0) { return -989; }
     public static int DestinationGetPage(CPdfDestination* a0, CPdfDocument* a1, int* a2) { return -989; }
     public static int DocumentLoadPage(CPdfDocument* a0, uint a1, CPdfPage** a2) { return -989; }
     public static int DocumentGetPageNumberById(CPdfDocument* a0, uint a1, uint a2, int* a3) { return -989; }

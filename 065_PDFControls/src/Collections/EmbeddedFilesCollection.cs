@@ -142,6 +142,9 @@ namespace PDF.Controls.Collections
 
 		public int Count => mItems.Count;
 
+		/// <summary>Lets go of the pages' and the name dictionary's events.</summary>
+		public void Close() => Pages = null;
+
 		public event NotifyCollectionChangedEventHandler CollectionChanged;
 
 		public IEnumerator<EmbeddedFileInfo> GetEnumerator() => (IEnumerator<EmbeddedFileInfo>)mItems.GetEnumerator();

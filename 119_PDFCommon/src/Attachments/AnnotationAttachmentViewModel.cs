@@ -16,7 +16,7 @@ namespace PDFCommon.Attachments
         {
             this.annotation = FindAnnotation();
             // FindAnnotation must run first because it also sets page, which Dispose uses.
-            this.Location = document.Pages.GetPageNumber(this.PageId);
+            this.Location = document.GetPageNumber(this.PageId);
         }
 
         public override string Description => this.annotation.Contents; 

@@ -1,6 +1,5 @@
 using PDF;
 using PDF.Controls.Collections;
-using PDFCommon.Commands;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;
@@ -13,7 +12,6 @@ using System.Windows.Input;
 using QuareFen.Logging;
 using PDFApp;
 using PDFCommon.Utils;
-using PDFCommon.Views;
 using MiraLor.Commands;
 using System.Collections.Specialized;
 using PDF.Controls;
@@ -119,7 +117,7 @@ namespace PDFCommon.Attachments
             get
             {
                 var file = this.SelectedFile;
-                return file == null ? false : file.AnnotationId.IsValid;
+                return file == null ? false : file.AnnotationId.IsValid();
             }
         }
 
@@ -194,12 +192,12 @@ namespace PDFCommon.Attachments
             this.collection.Clear();
 
             // Replaces files with a new collection each time.
-            this.files = new EmbeddedFilesCollection(this.document.Pages);
+            this.files = new EmbeddedFilesCollection { Pages = this.document.Pages };
 
             foreach (EmbeddedFileInfo fileInfo in this.files)
             {
                 // A valid annotation id selects the annotation-backed view model.
-                if (fileInfo.AnnotationId.IsValid)
+                if (fileInfo.AnnotationId.IsValid())
                 {
                     this.collection.Add(new AnnotationAttachmentViewModel(fileInfo, this.document));
                 }
@@ -251,7 +249,7 @@ namespace PDFCommon.Attachments
         /// <summary>
         /// Delete needs a named file and modify-objects permission on the document.
         /// </summary>
-        private bool CanDelete() => this.SelectedFile?.Name != null && this.document.EffectivePermissions.HasFlag(DocumentPermissions.ChangeModifyObjects);
+        private bool CanDelete() => this.SelectedFile?.Name != null && this.document.EffectivePermissions.HasFlag(Permissions.EFModify);
         
         private void Save()
         {

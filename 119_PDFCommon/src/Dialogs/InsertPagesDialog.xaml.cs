@@ -1,5 +1,4 @@
 using System.Windows;
-using PDFControls;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Wpf.Dialogs;
 using QuareFen.Framework.Wpf;

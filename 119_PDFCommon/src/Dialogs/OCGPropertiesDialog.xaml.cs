@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using PDFControls;
-using PDFClassLibrary.Helpers;
 using System.Windows.Markup;
-using PDFCore;
 using QuareFen.Wpf.Dialogs;
 using QuareFen.Framework.Wpf;
 

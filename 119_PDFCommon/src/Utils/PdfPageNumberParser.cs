@@ -50,7 +50,7 @@ namespace PDFCommon.Utils
             string pageLabel = string.Empty;
             try
             {
-                pageLabel = pages.PageLabel(index);
+                pageLabel = pages.Document.GetPageLabel(index);
             }
             catch
             {

@@ -189,6 +189,12 @@ namespace PDFCommon.ViewModels
         }
 
         /// <summary>
+        /// The dialog only chooses where the pages go: the document view model inserts them once it
+        /// closes, so there is nothing to run here (InsertFilePagesViewModel runs its own import).
+        /// </summary>
+        public override System.Threading.Tasks.Task StartAsync() => System.Threading.Tasks.Task.CompletedTask;
+
+        /// <summary>
         /// When the page is invalid, this shows a message and sets IsPageInvalid so the view can
         /// mark the field. The flag is cleared first, so an earlier error does not remain after a
         /// valid entry.

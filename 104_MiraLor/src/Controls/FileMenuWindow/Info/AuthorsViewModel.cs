@@ -27,7 +27,11 @@ namespace MiraLor.Controls.FileMenuWindow.Info
         {
             this.sharedSettingsRepository = sharedSettingsRepository;
             this.brivoViaService = brivoViaService;
+            DocumentAuthors = new DocumentAuthorsViewModel(() => (document as OfficeDocumentViewModel)?.DocumentAuthors);
         }
+
+        /// <summary>The authors that the document's own properties name.</summary>
+        public DocumentAuthorsViewModel DocumentAuthors { get; }
 
         public bool IsInitializeFinished { get; private set; }
 
