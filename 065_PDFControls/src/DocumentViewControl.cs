@@ -1,11 +1,21 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using PDF.Controls.Annotations;
 using PDF.Controls.Collections;
+using PDF.Controls.Editing;
+using PDF.Controls.Events;
 
 namespace PDF.Controls
 {
+	using Point = System.Windows.Point;
+	using Rect = System.Windows.Rect;
+
 	/// <summary>
 	/// The control that shows a PagedDocument: which page is current, the scale of its content,
 	/// how pages are laid out and scrolled. It draws no page itself: page content comes from the
@@ -40,6 +50,226 @@ namespace PDF.Controls
 			nameof(PageScrollMode), typeof(PageScrollMode), typeof(DocumentView), new PropertyMetadata(PageScrollMode.Disabled));
 
 		public event EventHandler CurrentPageChanged;
+
+		/// <summary>An annotation view on the pages took the focus: its editor is open.</summary>
+		public event AnnotationViewEventHandler AnnotationBeginEditing;
+
+		/// <summary>The open annotation editor was closed (see CloseActiveEditor).</summary>
+		public event AnnotationViewEventHandler AnnotationEndEditing;
+
+		/// <summary>
+		/// The layers over the pages (touch and insertion handlers, see AddLayer), stacked over the
+		/// whole view; the first that scrolls takes the view's scrolling.
+		/// </summary>
+		private readonly LayersContainer mLayers = new LayersContainer();
+
+		/// <summary>The drag handler of the annotation being inserted (see InsertAnnotation).</summary>
+		private AnnotationBoundingBoxEditor mInsertionEditor;
+
+		public DocumentView()
+		{
+			AddVisualChild(mLayers);
+			AddLogicalChild(mLayers);
+		}
+
+		protected override int VisualChildrenCount => 1;
+
+		protected override Visual GetVisualChild(int index) => mLayers;
+
+		protected override Size MeasureOverride(Size constraint)
+		{
+			mLayers.Measure(constraint);
+			return mLayers.DesiredSize;
+		}
+
+		protected override Size ArrangeOverride(Size arrangeBounds)
+		{
+			mLayers.Arrange(new Rect(arrangeBounds));
+			return arrangeBounds;
+		}
+
+		/// <summary>Puts layer over the pages, above the layers already there.</summary>
+		public void AddLayer(UIElement layer)
+		{
+			mLayers.Children.Add(layer);
+		}
+
+		public void RemoveLayer(UIElement layer)
+		{
+			mLayers.Children.Remove(layer);
+		}
+
+		/// <summary>The annotation view whose editor is open (the one that has the focus); null when none.</summary>
+		public AnnotationView ActiveAnnotationView { get; private set; }
+
+		/// <summary>Whether an annotation is being inserted (InsertAnnotation until CloseActiveEditor).</summary>
+		public bool IsInsertingAnnotation => mInsertionEditor != null;
+
+		/// <summary>The editor of the selected page content; null while no page element is selected.</summary>
+		public PageElementEditor PageContentEditor { get; private set; }
+
+		/// <summary>Whether a click on a page in text editing inserts a text block there.</summary>
+		public bool AutomaticallyInsertText { get; set; }
+
+		/// <summary>
+		/// Starts the insertion of an annotation of type T: the pointer becomes cursor and the
+		/// returned drag handler (free resizing, as for a new annotation) waits for the area. It
+		/// closes, raising its Close event, with CloseActiveEditor.
+		/// </summary>
+		public AnnotationBoundingBoxEditor InsertAnnotation<T>(Cursor cursor, AnnotationInsertionFlags flags) where T : Annotation
+		{
+			CloseActiveEditor();
+			mInsertionEditor = new AnnotationBoundingBoxEditor { ResizeMode = ResizeMode.Free };
+			Cursor = cursor;
+			return mInsertionEditor;
+		}
+
+		/// <summary>Ends the insertion under way and the editing of the active annotation view.</summary>
+		public void CloseActiveEditor()
+		{
+			if (mInsertionEditor != null)
+			{
+				var editor = mInsertionEditor;
+				mInsertionEditor = null;
+				Cursor = null;
+				editor.OnDettach(null);
+			}
+
+			var view = ActiveAnnotationView;
+			if (view != null)
+			{
+				ActiveAnnotationView = null;
+				if (view.IsKeyboardFocusWithin)
+					Focus();
+				AnnotationEndEditing?.Invoke(this, new AnnotationViewEventArgs(view));
+			}
+		}
+
+		/// <summary>Opens the editor of the annotation annotationId on page: its view takes the focus.</summary>
+		public void EditAnnotation(int page, ObjectId annotationId)
+		{
+			var pageView = GetPageView(page);
+			var annotation = pageView?.Page.AnnotationWithId(annotationId);
+			if (annotation != null)
+				pageView.GetAnnotationView(annotation)?.Focus();
+		}
+
+		protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+		{
+			base.OnGotKeyboardFocus(e);
+			var element = e.NewFocus as DependencyObject;
+			while (element != null && element != this && element is not AnnotationView)
+				element = VisualTreeHelper.GetParent(element);
+			var view = element as AnnotationView;
+			if (view == null || view == ActiveAnnotationView)
+				return;
+			CloseActiveEditor();
+			ActiveAnnotationView = view;
+			AnnotationBeginEditing?.Invoke(this, new AnnotationViewEventArgs(view));
+		}
+
+		/// <summary>Shows popout (the annotation's note) over view's page, in the page's popout area.</summary>
+		public void ShowPopout(MarkupAnnotationView view, UIElement popout)
+		{
+			var pageView = view.PagePresentationView;
+			pageView.ClosePopout();
+			var rect = pageView.PopoutRect;
+			if (rect.IsEmpty || rect.Width <= 0 || rect.Height <= 0)
+			{
+				var box = pageView.GetAnnotationRect(view.Annotation);
+				rect = new Rect(box.Right, box.Top, 200, 150);
+				pageView.PopoutRect = rect;
+			}
+
+			var popoutView = new PopoutView { MarkupView = view, Content = popout, Width = rect.Width, Height = rect.Height };
+			Canvas.SetLeft(popoutView, rect.X);
+			Canvas.SetTop(popoutView, rect.Y);
+			pageView.PopoutView = popoutView;
+			pageView.Children.Add(popoutView);
+		}
+
+		/// <summary>The views of the pages that the view holds, by page number.</summary>
+		private IEnumerable<PagePresentationView> PageViews
+		{
+			get
+			{
+				var elements = new Stack<DependencyObject>();
+				elements.Push(this);
+				while (elements.Count > 0)
+				{
+					var element = elements.Pop();
+					if (element is PagePresentationView pageView)
+					{
+						yield return pageView;
+						continue;
+					}
+					for (int i = VisualTreeHelper.GetChildrenCount(element) - 1; i >= 0; i--)
+						elements.Push(VisualTreeHelper.GetChild(element, i));
+				}
+			}
+		}
+
+		private PagePresentationView GetPageView(int page)
+		{
+			var pages = Pages;
+			return page < 0 || pages == null || page >= pages.Count ? null : PageViews.FirstOrDefault(v => v.Page == pages[page]);
+		}
+
+		/// <summary>Where page stands in this view; Rect.Empty when the view holds no view of it.</summary>
+		public Rect GetPageRect(int page)
+		{
+			var pageView = GetPageView(page);
+			return pageView == null ? Rect.Empty : pageView.TransformToAncestor(this).TransformBounds(new Rect(pageView.RenderSize));
+		}
+
+		/// <summary>The page under point (in this view); false, leaving page as it was, when none is.</summary>
+		public bool GetPageByPoint(Point point, ref int page)
+		{
+			for (int i = 0; Pages != null && i < Pages.Count; i++)
+			{
+				if (GetPageRect(i).Contains(point))
+				{
+					page = i;
+					return true;
+				}
+			}
+
+			return false;
+		}
+
+		/// <summary>The point of the page under point (this view's), in the page's own space; null off the pages.</summary>
+		public Point? GetAutomationCoordinates(Point point)
+		{
+			int page = -1;
+			if (!GetPageByPoint(point, ref page))
+				return null;
+			var pageView = GetPageView(page);
+			var userPoint = pageView.UserPoint(TranslatePoint(point, pageView));
+			return new Point(userPoint.X, userPoint.Y);
+		}
+
+		/// <summary>Whether a new object may go at point: the document can be edited and a page is there.</summary>
+		public bool CanInsertObjectAtPoint(Point point)
+		{
+			int page = -1;
+			return !IsReadOnly && GetPageByPoint(point, ref page);
+		}
+
+		/// <summary>Scales the content so that the current page fills the view's width.</summary>
+		public void FitWidth()
+		{
+			var rect = GetPageRect(CurrentPage);
+			if (!rect.IsEmpty && rect.Width > 0)
+				ContentScale *= ActualWidth / rect.Width;
+		}
+
+		/// <summary>Scales the content so that the whole current page fits in the view.</summary>
+		public void FitPage()
+		{
+			var rect = GetPageRect(CurrentPage);
+			if (!rect.IsEmpty && rect.Width > 0 && rect.Height > 0)
+				ContentScale *= Math.Min(ActualWidth / rect.Width, ActualHeight / rect.Height);
+		}
 
 		/// <summary>What the pointer does on the pages: scroll, select text, edit content or forms.</summary>
 		public DocumentViewInteractionMode InteractionMode
