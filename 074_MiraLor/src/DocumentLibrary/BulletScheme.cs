@@ -40,6 +40,11 @@ public class BulletScheme : IDisposable {
     }
   }
 
+  public BulletScheme(PredefinedBulletScheme scheme) : this(CommonDotNetBEPINVOKE.new_BulletScheme__SWIG_0((int)scheme), true) {
+  }
+
+  public BulletScheme(uint symbol, string font) : this(CommonDotNetBEPINVOKE.new_BulletScheme__SWIG_1(symbol, font), true) {
+  }
 }
 
 }

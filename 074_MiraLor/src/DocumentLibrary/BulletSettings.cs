@@ -40,6 +40,25 @@ public class BulletSettings : IDisposable {
     }
   }
 
+  public BulletSettings() : this(CommonDotNetBEPINVOKE.new_BulletSettings(), true) {
+  }
+
+  public void setColor(DrawMLColor color) {
+    CommonDotNetBEPINVOKE.BulletSettings_setColor(swigCPtr, DrawMLColor.getCPtr(color));
+  }
+
+  public void setAutoColor(bool autoColor) {
+    CommonDotNetBEPINVOKE.BulletSettings_setAutoColor(swigCPtr, autoColor);
+  }
+
+  public void setSize(int size) {
+    CommonDotNetBEPINVOKE.BulletSettings_setSize(swigCPtr, size);
+  }
+
+  public bool hasSettings() {
+    bool ret = CommonDotNetBEPINVOKE.BulletSettings_hasSettings(swigCPtr);
+    return ret;
+  }
 }
 
 }

@@ -2623,8 +2623,8 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_hasText")]
   public static extern bool TextSheetEditor_hasText(HandleRef jarg1);
 
-  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_getEditedText")]
-  public static extern IntPtr TextSheetEditor_getEditedText(HandleRef jarg1);
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_getEditedText", CharSet=CharSet.Unicode)]
+  public static extern string TextSheetEditor_getEditedText(HandleRef jarg1);
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_getSelectedText")]
   public static extern IntPtr TextSheetEditor_getSelectedText(HandleRef jarg1);
@@ -3956,6 +3956,153 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IShapeEffectsEditor_createSoftEdgesPresetImage")]
   public static extern IntPtr IShapeEffectsEditor_createSoftEdgesPresetImage(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_PointF__SWIG_0")]
+  public static extern IntPtr new_PointF__SWIG_0();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_PointF__SWIG_1")]
+  public static extern IntPtr new_PointF__SWIG_1(float jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_left_set")]
+  public static extern void RectF_left_set(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_left_get")]
+  public static extern float RectF_left_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_top_set")]
+  public static extern void RectF_top_set(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_top_get")]
+  public static extern float RectF_top_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_right_set")]
+  public static extern void RectF_right_set(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_right_get")]
+  public static extern float RectF_right_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_bottom_set")]
+  public static extern void RectF_bottom_set(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_bottom_get")]
+  public static extern float RectF_bottom_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_RectF__SWIG_0")]
+  public static extern IntPtr new_RectF__SWIG_0();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_RectF__SWIG_1")]
+  public static extern IntPtr new_RectF__SWIG_1(float jarg1, float jarg2, float jarg3, float jarg4);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_RectFVector")]
+  public static extern IntPtr new_RectFVector();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectFVector_size")]
+  public static extern uint RectFVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectFVector_getitem")]
+  public static extern IntPtr RectFVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_BulletSettings")]
+  public static extern IntPtr new_BulletSettings();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_BulletSettings_setColor")]
+  public static extern void BulletSettings_setColor(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_BulletSettings_setAutoColor")]
+  public static extern void BulletSettings_setAutoColor(HandleRef jarg1, bool jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_BulletSettings_setSize")]
+  public static extern void BulletSettings_setSize(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_BulletSettings_hasSettings")]
+  public static extern bool BulletSettings_hasSettings(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_BulletScheme__SWIG_0")]
+  public static extern IntPtr new_BulletScheme__SWIG_0(int jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_BulletScheme__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern IntPtr new_BulletScheme__SWIG_1(uint jarg1, string jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ParagraphProperties_MAX_NUMBERING_VALUE_get")]
+  public static extern int ParagraphProperties_MAX_NUMBERING_VALUE_get();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_replaceText__SWIG_2", CharSet=CharSet.Unicode)]
+  public static extern bool TextSheetEditor_replaceText__SWIG_2(HandleRef jarg1, int jarg2, int jarg3, string jarg4, string jarg5, bool jarg6, bool jarg7);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_insertText__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern bool TextSheetEditor_insertText__SWIG_1(HandleRef jarg1, string jarg2, string jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_insertTab__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern bool TextSheetEditor_insertTab__SWIG_1(HandleRef jarg1, string jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_insertLineBreak__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern bool TextSheetEditor_insertLineBreak__SWIG_1(HandleRef jarg1, string jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_TextSheetEditor_addTextHyperlink__SWIG_2", CharSet=CharSet.Unicode)]
+  public static extern bool TextSheetEditor_addTextHyperlink__SWIG_2(HandleRef jarg1, HandleRef jarg2, string jarg3);
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ParagraphProperties_setAlignment")]
+  public static extern void ParagraphProperties_setAlignment(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ParagraphProperties_setIndentationInPoints")]
+  public static extern void ParagraphProperties_setIndentationInPoints(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ParagraphProperties_setFirstLineIndentationInPoints")]
+  public static extern void ParagraphProperties_setFirstLineIndentationInPoints(HandleRef jarg1, int jarg2, float jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ParagraphProperties_setLineSpacing")]
+  public static extern void ParagraphProperties_setLineSpacing(HandleRef jarg1, float jarg2, int jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ParagraphProperties_setSpacingBeforeInPoints")]
+  public static extern void ParagraphProperties_setSpacingBeforeInPoints(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ParagraphProperties_setSpacingAfterInPoints")]
+  public static extern void ParagraphProperties_setSpacingAfterInPoints(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ShapeIdTypeVector_size")]
+  public static extern uint ShapeIdTypeVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ShapeIdTypeVector_getitem")]
+  public static extern IntPtr ShapeIdTypeVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PointFVector_size")]
+  public static extern uint PointFVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PointFVector_getitem")]
+  public static extern IntPtr PointFVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_Matrix3")]
+  public static extern IntPtr new_Matrix3();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_invert")]
+  public static extern bool Matrix3_invert(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_mapPointF")]
+  public static extern void Matrix3_mapPointF(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_setScaleTranslate")]
+  public static extern void Matrix3_setScaleTranslate(HandleRef jarg1, float jarg2, float jarg3, float jarg4, float jarg5);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_contains")]
+  public static extern bool RectF_contains(HandleRef jarg1, float jarg2, float jarg3);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Shape_getShapeId")]
+  public static extern IntPtr Shape_getShapeId(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Shape_getRoot")]
+  public static extern IntPtr Shape_getRoot(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Shape_isTextBox")]
+  public static extern bool Shape_isTextBox(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ShapeIdType_getValue")]
+  public static extern uint ShapeIdType_getValue(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ShapesSheetEditor_saveOriginalPicture__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern void ShapesSheetEditor_saveOriginalPicture__SWIG_1(HandleRef jarg1, string jarg2);
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ShapeVector_size")]
+  public static extern uint ShapeVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ShapeVector_getitem")]
+  public static extern IntPtr ShapeVector_getitem(HandleRef jarg1, int jarg2);
 }
 
 }

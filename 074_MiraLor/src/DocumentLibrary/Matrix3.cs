@@ -35,6 +35,21 @@ public class Matrix3 : IDisposable {
       GC.SuppressFinalize(this);
     }
   }
+  public Matrix3() : this(CommonDotNetBEPINVOKE.new_Matrix3(), true) {
+  }
+
+  public bool invert() {
+    bool ret = CommonDotNetBEPINVOKE.Matrix3_invert(swigCPtr);
+    return ret;
+  }
+
+  public void mapPointF(PointF point) {
+    CommonDotNetBEPINVOKE.Matrix3_mapPointF(swigCPtr, PointF.getCPtr(point));
+  }
+
+  public void setScaleTranslate(float scaleX, float scaleY, float translateX, float translateY) {
+    CommonDotNetBEPINVOKE.Matrix3_setScaleTranslate(swigCPtr, scaleX, scaleY, translateX, translateY);
+  }
 }
 
 }

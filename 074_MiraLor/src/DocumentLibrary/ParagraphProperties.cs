@@ -40,6 +40,35 @@ public class ParagraphProperties : IDisposable {
     }
   }
 
+  public static int MAX_NUMBERING_VALUE {
+    get {
+      int ret = CommonDotNetBEPINVOKE.ParagraphProperties_MAX_NUMBERING_VALUE_get();
+      return ret;
+    }
+  }
+  public void setAlignment(TextAlignment alignment) {
+    CommonDotNetBEPINVOKE.ParagraphProperties_setAlignment(swigCPtr, (int)alignment);
+  }
+
+  public void setIndentationInPoints(float indentation) {
+    CommonDotNetBEPINVOKE.ParagraphProperties_setIndentationInPoints(swigCPtr, indentation);
+  }
+
+  public void setFirstLineIndentationInPoints(SpecialIndentationTypes type, float indentation) {
+    CommonDotNetBEPINVOKE.ParagraphProperties_setFirstLineIndentationInPoints(swigCPtr, (int)type, indentation);
+  }
+
+  public void setLineSpacing(float spacing, SpacingUnits units) {
+    CommonDotNetBEPINVOKE.ParagraphProperties_setLineSpacing(swigCPtr, spacing, (int)units);
+  }
+
+  public void setSpacingBeforeInPoints(float spacing) {
+    CommonDotNetBEPINVOKE.ParagraphProperties_setSpacingBeforeInPoints(swigCPtr, spacing);
+  }
+
+  public void setSpacingAfterInPoints(float spacing) {
+    CommonDotNetBEPINVOKE.ParagraphProperties_setSpacingAfterInPoints(swigCPtr, spacing);
+  }
 }
 
 }

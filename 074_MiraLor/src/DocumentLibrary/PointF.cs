@@ -49,6 +49,15 @@ public class PointF : IDisposable {
       return ret;
     }
   }
+  public PointF() : this(CommonDotNetBEPINVOKE.new_PointF__SWIG_0(), true) {
+  }
+
+  public PointF(float x, float y) : this(CommonDotNetBEPINVOKE.new_PointF__SWIG_1(x, y), true) {
+  }
+
+  public static implicit operator PointF(System.Windows.Point point) {
+    return new PointF((float)point.X, (float)point.Y);
+  }
 }
 
 }

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// The engine's std::vector<PointF>, as SWIG wraps it: only the members that its callers use.
 /// </summary>
-public class PointFVector : IDisposable {
+public class PointFVector : IDisposable, System.Collections.Generic.IEnumerable<PointF> {
   private HandleRef swigCPtr;
   protected bool swigCMemOwn;
 
@@ -34,6 +34,37 @@ public class PointFVector : IDisposable {
       }
       GC.SuppressFinalize(this);
     }
+  }
+  public int Count {
+    get {
+      return (int)size();
+    }
+  }
+
+  public PointF this[int index] {
+    get {
+      return getitem(index);
+    }
+  }
+
+  public System.Collections.Generic.IEnumerator<PointF> GetEnumerator() {
+    for (int i = 0; i < Count; i++) {
+      yield return this[i];
+    }
+  }
+
+  System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+    return GetEnumerator();
+  }
+
+  public uint size() {
+    uint ret = CommonDotNetBEPINVOKE.PointFVector_size(swigCPtr);
+    return ret;
+  }
+
+  private PointF getitem(int index) {
+    PointF ret = new PointF(CommonDotNetBEPINVOKE.PointFVector_getitem(swigCPtr, index), true);
+    return ret;
   }
 }
 

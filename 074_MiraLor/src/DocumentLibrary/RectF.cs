@@ -35,6 +35,55 @@ public class RectF : IDisposable {
       GC.SuppressFinalize(this);
     }
   }
+  public float left {
+    set {
+      CommonDotNetBEPINVOKE.RectF_left_set(swigCPtr, value);
+    }
+    get {
+      float ret = CommonDotNetBEPINVOKE.RectF_left_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public float top {
+    set {
+      CommonDotNetBEPINVOKE.RectF_top_set(swigCPtr, value);
+    }
+    get {
+      float ret = CommonDotNetBEPINVOKE.RectF_top_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public float right {
+    set {
+      CommonDotNetBEPINVOKE.RectF_right_set(swigCPtr, value);
+    }
+    get {
+      float ret = CommonDotNetBEPINVOKE.RectF_right_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public float bottom {
+    set {
+      CommonDotNetBEPINVOKE.RectF_bottom_set(swigCPtr, value);
+    }
+    get {
+      float ret = CommonDotNetBEPINVOKE.RectF_bottom_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public RectF() : this(CommonDotNetBEPINVOKE.new_RectF__SWIG_0(), true) {
+  }
+
+  public RectF(float left, float top, float right, float bottom) : this(CommonDotNetBEPINVOKE.new_RectF__SWIG_1(left, top, right, bottom), true) {
+  }
+  public bool contains(float x, float y) {
+    bool ret = CommonDotNetBEPINVOKE.RectF_contains(swigCPtr, x, y);
+    return ret;
+  }
 }
 
 }

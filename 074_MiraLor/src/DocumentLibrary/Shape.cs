@@ -40,6 +40,21 @@ public class Shape : IDisposable {
     }
   }
 
+  public ShapeIdType getShapeId() {
+    ShapeIdType ret = new ShapeIdType(CommonDotNetBEPINVOKE.Shape_getShapeId(swigCPtr), true);
+    return ret;
+  }
+
+  public Shape getRoot() {
+    global::System.IntPtr cPtr = CommonDotNetBEPINVOKE.Shape_getRoot(swigCPtr);
+    Shape ret = (cPtr == global::System.IntPtr.Zero) ? null : new Shape(cPtr, false);
+    return ret;
+  }
+
+  public bool isTextBox() {
+    bool ret = CommonDotNetBEPINVOKE.Shape_isTextBox(swigCPtr);
+    return ret;
+  }
 }
 
 }

@@ -39,6 +39,10 @@ public class ShapeIdType : IDisposable {
     }
   }
 
+  public uint getValue() {
+    uint ret = CommonDotNetBEPINVOKE.ShapeIdType_getValue(swigCPtr);
+    return ret;
+  }
 }
 
 }

@@ -10,7 +10,7 @@ namespace DocumentLibrary {
 using System;
 using System.Runtime.InteropServices;
 
-public class ShapeIdTypeVector : IDisposable {
+public class ShapeIdTypeVector : IDisposable, System.Collections.Generic.IEnumerable<ShapeIdType> {
   private HandleRef swigCPtr;
   protected bool swigCMemOwn;
 
@@ -40,6 +40,37 @@ public class ShapeIdTypeVector : IDisposable {
     }
   }
 
+  public int Count {
+    get {
+      return (int)size();
+    }
+  }
+
+  public ShapeIdType this[int index] {
+    get {
+      return getitem(index);
+    }
+  }
+
+  public System.Collections.Generic.IEnumerator<ShapeIdType> GetEnumerator() {
+    for (int i = 0; i < Count; i++) {
+      yield return this[i];
+    }
+  }
+
+  System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+    return GetEnumerator();
+  }
+
+  public uint size() {
+    uint ret = CommonDotNetBEPINVOKE.ShapeIdTypeVector_size(swigCPtr);
+    return ret;
+  }
+
+  private ShapeIdType getitem(int index) {
+    ShapeIdType ret = new ShapeIdType(CommonDotNetBEPINVOKE.ShapeIdTypeVector_getitem(swigCPtr, index), true);
+    return ret;
+  }
 }
 
 }

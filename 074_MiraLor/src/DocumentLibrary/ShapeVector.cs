@@ -10,7 +10,7 @@ namespace DocumentLibrary {
 using System;
 using System.Runtime.InteropServices;
 
-public class ShapeVector : IDisposable {
+public class ShapeVector : IDisposable, System.Collections.Generic.IEnumerable<Shape> {
   private HandleRef swigCPtr;
   protected bool swigCMemOwn;
 
@@ -40,6 +40,37 @@ public class ShapeVector : IDisposable {
     }
   }
 
+  public int Count {
+    get {
+      return (int)size();
+    }
+  }
+
+  public Shape this[int index] {
+    get {
+      return getitem(index);
+    }
+  }
+
+  public System.Collections.Generic.IEnumerator<Shape> GetEnumerator() {
+    for (int i = 0; i < Count; i++) {
+      yield return this[i];
+    }
+  }
+
+  System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+    return GetEnumerator();
+  }
+
+  public uint size() {
+    uint ret = CommonDotNetBEPINVOKE.ShapeVector_size(swigCPtr);
+    return ret;
+  }
+
+  private Shape getitem(int index) {
+    Shape ret = new Shape(CommonDotNetBEPINVOKE.ShapeVector_getitem(swigCPtr, index), false);
+    return ret;
+  }
 }
 
 }

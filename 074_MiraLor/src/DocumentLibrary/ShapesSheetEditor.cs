@@ -1534,6 +1534,10 @@ public class ShapesSheetEditor : TextSheetEditor {
   public void insertShapeCancel(int sheetIndex) {
     CommonDotNetBEPINVOKE.ShapesSheetEditor_insertShapeCancel(swigCPtr, sheetIndex);
   }
+  public void saveOriginalPicture(string fileName) {
+    CommonDotNetBEPINVOKE.ShapesSheetEditor_saveOriginalPicture__SWIG_1(swigCPtr, fileName);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+  }
 }
 
 }

@@ -119,12 +119,10 @@ public class TextSheetEditor : IDisposable {
   }
 
   /// <summary>
-  /// String here is the DocumentLibrary.String wrapper, found before System.String because it lives
-  /// in this namespace. It is not a .NET string, and the returned object owns its native copy.
-  /// getFontAtPosition, by contrast, returns a plain .NET string.
+  /// The edited shape's text as a .NET string, like getFontAtPosition.
   /// </summary>
-  public String getEditedText() {
-    return new String(CommonDotNetBEPINVOKE.TextSheetEditor_getEditedText(swigCPtr), true);
+  public string getEditedText() {
+    return CommonDotNetBEPINVOKE.TextSheetEditor_getEditedText(swigCPtr);
   }
 
   public String getSelectedText() {
@@ -948,6 +946,35 @@ public class TextSheetEditor : IDisposable {
     return CommonDotNetBEPINVOKE.TextSheetEditor_isRTL(swigCPtr);
   }
 
+  public bool replaceText(int start, int end, string text, string language, bool undoable, bool mergeable) {
+    bool ret = CommonDotNetBEPINVOKE.TextSheetEditor_replaceText__SWIG_2(swigCPtr, start, end, text, language, undoable, mergeable);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public bool insertText(string text, string language) {
+    bool ret = CommonDotNetBEPINVOKE.TextSheetEditor_insertText__SWIG_1(swigCPtr, text, language);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public bool insertTab(string language) {
+    bool ret = CommonDotNetBEPINVOKE.TextSheetEditor_insertTab__SWIG_1(swigCPtr, language);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public bool insertLineBreak(string language) {
+    bool ret = CommonDotNetBEPINVOKE.TextSheetEditor_insertLineBreak__SWIG_1(swigCPtr, language);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public bool addTextHyperlink(Hyperlink hyperlink, string text) {
+    bool ret = CommonDotNetBEPINVOKE.TextSheetEditor_addTextHyperlink__SWIG_2(swigCPtr, Hyperlink.getCPtr(hyperlink), text);
+    if (CommonDotNetBEPINVOKE.SWIGPendingException.Pending) throw CommonDotNetBEPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
 }
 
 }

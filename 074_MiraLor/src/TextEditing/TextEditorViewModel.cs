@@ -1881,7 +1881,7 @@ namespace TextEditing
 
         public int GetTextLength()
         {
-            return IsEditingText ? ShapesSheetEditor.getEditedText().length() : 0;
+            return IsEditingText ? ShapesSheetEditor.getEditedText().Length : 0;
         }
 
         public string GetText(int startTextPosition, int endTextPosition)
@@ -2012,12 +2012,12 @@ namespace TextEditing
 
                 if (underline != IsUnderline)
                 {
-                    charProps.setUnderline(underline ? UnderlineStyle.STYLE_SINGLE : UnderlineStyle.STYLE_NONE);
+                    charProps.setUnderline(underline ? UnderlineStyle.US_sng : UnderlineStyle.US_none);
                 }
 
                 if (strikethrough != IsStrikethrough)
                 {
-                    charProps.setStrikethrough(strikethrough ? StrikeStyle.SINGLE : StrikeStyle.NO_STRIKE);
+                    charProps.setStrikethrough(strikethrough ? StrikeStyle.SS_sngStrike : StrikeStyle.SS_noStrike);
                 }
 
                 // Subscript wins when both are requested. 0 resets the baseline to normal.
@@ -2346,7 +2346,7 @@ namespace TextEditing
         {
             var start = selection.Start;
             var end = selection.End;
-            if (!selection.IsCursor() && MaxTextLoad < selection.Length)
+            if (!selection.IsCursor() && MaxTextLoad < selection.End - selection.Start)
             {
                 end = start;
             }
@@ -2381,7 +2381,7 @@ namespace TextEditing
             /// The action passed in runs inside EditTextProps, so every TextCommand is subject to
             /// the edit gate, and text-prop changes fire after it runs.
             /// </summary>
-            internal TextCommand(TextEditorViewModel vm, Action<object> action, Predicate<object> predicate)
+            internal TextCommand(TextEditorViewModel vm, Action<object> action, Func<object, bool> predicate)
                 : base(arg => vm.EditTextProps(action, arg), predicate)
             {
             }

@@ -3,7 +3,7 @@
 
 using Fluent;
 using QuareFen.Wpf.Controls;
-using MiraLor.DocumentLibrary;
+using DocumentLibrary;
 using OfficeSuite.Localization.Resources;
 using System;
 using System.Collections.Generic;
