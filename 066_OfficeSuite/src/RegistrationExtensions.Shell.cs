@@ -43,6 +43,8 @@ public static partial class RegistrationExtensions
     {
         IServiceCollection services = scope.Services;
         scope.AddContactsCoreApplicationServices();
+        // The DAV requests and their executor, which the calendar and contacts accounts' connections run on.
+        services.RegisterCardDav();
 
         services.AddSingleton<OrganizerApplication>();
         services.AddTransient<IApplication>(provider => provider.GetService<OrganizerApplication>());

@@ -124,6 +124,15 @@ public static partial class RegistrationExtensions
 			services.AddSingleton<IClientContactsDataService, ClientContactsDataService>();
 		}
 
+		// A CardDAV account's spooler authenticates through its connection tester, on the account's own login.
+		if (context.ContactsAccountType == ContactsAccountType.CardDav)
+		{
+			services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
+			services.AddSpooler<IContactsSpooler, Sync.Protocols.CardDav.Dispatching.CardDavContactsSpooler>("CardDav");
+			services.AddSingleton<IStatelessConnectionTester, Sync.Protocols.CardDav.Services.CardDavStatelessConnectionTester>();
+			services.AddSingleton<IHttpRequestExecutor>(sp => sp.GetService<Func<IAuthenticationProvider, IHttpRequestExecutor>>()(sp.GetService<IAuthenticationProvider>()));
+		}
+
 		return services;
 	}
 

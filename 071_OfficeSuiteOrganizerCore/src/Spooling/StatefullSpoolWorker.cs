@@ -102,9 +102,9 @@ namespace OfficeSuite.Organizer.Core.Spooling
                 bool isAuthenticateCommand = spoolerTask.Command is AuthenticateCommand;
                 // Authenticating is only entered from Unknown, so a reauthentication while
                 // Connected does not downgrade the status.
-                if (isAuthenticateCommand && NetworkStatus == NetworkStatus.Unknown)
+                if (isAuthenticateCommand && NetworkStatus == NetworkStatus.Disconnected)
                 {
-                    NetworkStatus = NetworkStatus.Authenticating;
+                    NetworkStatus = NetworkStatus.Connecting;
                 }
 
                 await base.Execute(spoolerTask, priorityCancellationToken, shutdownCancellationToken);
@@ -126,9 +126,9 @@ namespace OfficeSuite.Organizer.Core.Spooling
         {
             // A failure during authentication keeps the status at Authenticating, so the next pass
             // still sends an authenticate command.
-            if (NetworkStatus != NetworkStatus.Authenticating)
+            if (NetworkStatus != NetworkStatus.Connecting)
             {
-                NetworkStatus = NetworkStatus.Unknown;
+                NetworkStatus = NetworkStatus.Disconnected;
             }
         }
 
@@ -145,8 +145,8 @@ namespace OfficeSuite.Organizer.Core.Spooling
 
         protected override Task OnNextDoWorkAsync(CancellationToken shutdownCancellationToken)
         {
-            if (NetworkStatus == NetworkStatus.Unknown ||
-                NetworkStatus == NetworkStatus.Authenticating)
+            if (NetworkStatus == NetworkStatus.Disconnected ||
+                NetworkStatus == NetworkStatus.Connecting)
             {
                 // Not awaited: ExecuteCommandAsync completes only after the command has run on
                 // this same loop, so awaiting it here would block the loop.
@@ -160,7 +160,7 @@ namespace OfficeSuite.Organizer.Core.Spooling
         {
             await base.OnDeactivatedAsync(cancellationToken);
 
-            this.NetworkStatus = NetworkStatus.Unknown;
+            this.NetworkStatus = NetworkStatus.Disconnected;
         }
         #endregion
 

@@ -96,7 +96,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// <summary>
         /// The application with the account added, its settings naming the IMAP server of the given dovecot, if any.
         /// </summary>
-        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null, AccountType kinds = AccountType.Mail)
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null, AccountType kinds = AccountType.Mail, string contactsServer = null)
         {
             var (provider, container) = Started();
             // The account's stores and settings as the account wizard writes them.
@@ -106,7 +106,8 @@ namespace OfficeSuite.Tests.Organizer.Shell
             {
                 var settings = new AccountSettingsService(fixture.Logger, store);
                 settings.SetValue(AccountSettingsDefinitions.AccountType, kinds);
-                settings.SetValue(ContactsAccountSettingsDefinitions.ContactsAccountType, ContactsAccountType.Local);
+                settings.SetValue(ContactsAccountSettingsDefinitions.ContactsAccountType, contactsServer == null ? ContactsAccountType.Local : ContactsAccountType.CardDav);
+                settings.SetValue(ContactsAccountSettingsDefinitions.ContactsServerAddress, contactsServer ?? string.Empty);
                 settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Imap);
                 settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
                 if (mail != null)
@@ -116,6 +117,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             var credentials = provider.GetService<Func<Account, IAccountCredentials>>()(account);
             credentials.SaveIncomingCredentials("ann", "secret");
             credentials.SaveOutgoingCredentials("ann", "secret");
+            provider.GetService<Func<Account, OfficeSuite.Contacts.Core.Credentials.IContactsAccountCredentials>>()(account).SaveCredentials("ann", "secret");
             // The program makes its application and accounts on its main thread, which their dispatchers belong to.
             var adding = mainThread.Factory.StartNew(() =>
             {
@@ -252,6 +254,31 @@ namespace OfficeSuite.Tests.Organizer.Shell
             var stored = Assert.Single(contacts.Contacts.GetByFolderId(folder.Id));
             Assert.Equal("Bob", stored.FirstName);
             Assert.False(string.IsNullOrEmpty(stored.ComponentIdentifier));
+        }
+
+        /// <summary>
+        /// An account whose contacts are on a CardDAV server (radicale here) gets its CardDAV contacts account, whose
+        /// spooler authenticates to the server when the account goes online: the account is then connected.
+        /// </summary>
+        [Fact]
+        public void An_account_with_carddav_contacts_connects_to_its_server_when_it_goes_online()
+        {
+            using var dav = new RadicaleServer();
+            var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts, contactsServer: dav.Url + "ann/");
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            Assert.IsType<OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.CardDavContactsAccount>(contacts);
+            var connected = new ManualResetEventSlim();
+            contacts.NetworkStatusChanged += (sender, e) =>
+            {
+                if (contacts.NetworkStatus == OfficeSuite.Organizer.Common.NetworkStatus.Connected)
+                    connected.Set();
+            };
+
+            mainThread.Factory.StartNew(() => contacts.GoOnlineAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+
+            Assert.True(connected.Wait(TimeSpan.FromSeconds(60)));
+            mainThread.Factory.StartNew(() => contacts.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }
 
         /// <summary>

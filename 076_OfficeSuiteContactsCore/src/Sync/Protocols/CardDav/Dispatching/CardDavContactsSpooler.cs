@@ -34,10 +34,10 @@ internal class CardDavContactsSpooler : OrganizerSpoolerBase, IContactsSpooler
     {
         return command switch
         {
-            SyncFolderTreeCommand => OperationStatus.UnderSynchronizationData,
-            SyncFolderServerToClientCommand => OperationStatus.UnderSynchronizationData,
-            SyncClientToServerCommand => OperationStatus.UnderSynchronizationData,
-            AuthenticateCommand => OperationStatus.UnderSessionManagement,
+            SyncFolderTreeCommand => OperationStatus.SyncingData,
+            SyncFolderServerToClientCommand => OperationStatus.SyncingData,
+            SyncClientToServerCommand => OperationStatus.SyncingData,
+            AuthenticateCommand => OperationStatus.Working,
             _ => throw new InvalidOperationException("Command of type " + command?.GetType()?.Name + " is not defined"),
         };
     }
@@ -51,7 +51,7 @@ internal class CardDavContactsSpooler : OrganizerSpoolerBase, IContactsSpooler
         // Only folder downloads raise folder completion; tree and upload commands do not.
         if (command is SyncFolderServerToClientCommand folderServerToClientCommand)
         {
-            RaiseFolderSynchronizationCompleted(folderServerToClientCommand.FolderId);
+            RaiseFolderSynchronizationCompleted(folderServerToClientCommand.FolderId, null);
         }
     }
 }

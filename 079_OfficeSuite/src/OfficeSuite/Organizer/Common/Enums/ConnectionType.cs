@@ -7,6 +7,7 @@ namespace OfficeSuite.Organizer.Common.Enums
     {
         Inbound = 1,
         Outbound = 2,
-        Imap = 3
+        Imap = 3,
+        Test = 4
     }
 }

@@ -85,7 +85,7 @@ public abstract class OrganizerSpoolerBase : StatefullSpoolWorker<OperationStatu
   {
     logger.LogError(text, e);
     AuthenticationError?.Invoke(this, new AuthenticationErrorEventArgs(e.Message, ConnectionType.Test));
-    NetworkStatus = NetworkStatus.Disconnected;
+    NetworkStatus = OfficeSuite.Organizer.Common.NetworkStatus.Disconnected;
   }
 
   protected override async Task Execute(OfficeSuite.Organizer.Core.Spooling.ICommandTask spoolerTask, CancellationToken priorityCancellationToken, CancellationToken shutdownCancellationToken)

@@ -50,19 +50,19 @@ internal class CalDavCalendarSpooler : OrganizerSpoolerBase, ICalendarSpooler
     public event EventHandler<RequestInvitationEventArgs>? RequestInvitationCreated;
 
     /// <summary>
-    /// Sets how serious a failure of each command is. Any command type not listed here throws, so
+    /// Sets the operation status that each command runs under. Any command type not listed here throws, so
     /// each new command type needs its own case.
     /// </summary>
     protected override OperationStatus GetOperationStatus(ICommand command)
     {
         return command switch
         {
-            SyncClientToServerCommand => OperationStatus.ServerWarning,
-            SyncFolderServerToClientCommand => OperationStatus.ServerWarning,
-            SyncFolderTreeCommand => OperationStatus.ServerWarning,
-            AuthenticateCommand => OperationStatus.ServerIsFine,
-            MigrateLocalAccountCommand => OperationStatus.ServerWarning,
-            QueryFreeBusyCommand => OperationStatus.ServerIsFine,
+            SyncClientToServerCommand => OperationStatus.SyncingData,
+            SyncFolderServerToClientCommand => OperationStatus.SyncingData,
+            SyncFolderTreeCommand => OperationStatus.SyncingData,
+            AuthenticateCommand => OperationStatus.Working,
+            MigrateLocalAccountCommand => OperationStatus.SyncingData,
+            QueryFreeBusyCommand => OperationStatus.Working,
 
             _ => throw new InvalidOperationException($"Command of type {command?.GetType().Name} is not defined")
         };
