@@ -235,6 +235,31 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// The folder's mail list (073's data-virtualised list manager over the application's mail account), as the mail
+        /// list view model creates it for a folder, loaded.
+        /// </summary>
+        private OfficeSuite.Mail.Wpf.DataVirtualization.MailMessagesVirtualCollectionViewManager MailList(OfficeSuite.DependencyInjection.IServiceProvider provider, IMailApplication application, ulong inbox)
+        {
+            var options = new OfficeSuite.Organizer.Wpf.Core.ListQueryOptions(null, OfficeSuite.Organizer.Wpf.Enums.FilterColumns.None, string.Empty, Array.Empty<OfficeSuite.Organizer.Wpf.Services.SearchQuery>(), null,
+                SearchType.CurrentFolder, LogicalOperator.And, new[] { account }, new[] { new OfficeSuite.Organizer.Core.AccountFolder(account, inbox) });
+            var sort = new OfficeSuite.Organizer.Wpf.DataVirtualization.Sort(new[]
+            {
+                new SortProperty(SortPropertyType.ReceivedDate, OfficeSuite.Framework.SortDirection.Descending),
+                new SortProperty(SortPropertyType.UniqueId, OfficeSuite.Framework.SortDirection.Ascending)
+            });
+            // The list view model makes its list on the main thread, whose dispatcher the list's thread pool belongs to.
+            var making = mainThread.Factory.StartNew(() => new OfficeSuite.Mail.Wpf.DataVirtualization.MailMessagesVirtualCollectionViewManager(provider.GetService<OfficeSuite.Framework.ILogger>(), application,
+                provider.GetService<OfficeSuite.Organizer.Common.Interfaces.IDispatcher>(), OfficeSuite.Mail.Wpf.Core.TitleDisplayMode.Senders, provider.GetService<OfficeSuite.Organizer.Core.Threading.IThreadPoolDispatcher>(),
+                options, sort, null, new OfficeSuite.Mail.Wpf.Core.MailMessageQueryBuilder(), new OfficeSuite.Mail.Wpf.Core.MailMessageQueryOptionsFilter(), DateTime.Today,
+                provider.GetService<global::QuareFen.Telemetry.ITelemetry>()));
+            Assert.True(making.Wait(TimeSpan.FromSeconds(60)));
+            var list = making.Result;
+            Assert.True(mainThread.Factory.StartNew(list.Initialize).Wait(TimeSpan.FromSeconds(60)));
+
+            return list;
+        }
+
+        /// <summary>
         /// The mail list of the selected folder (073's data-virtualised list manager over the application's mail
         /// account, as the mail list view model creates it for a folder): the folder's messages, newest first, under
         /// the header of the date group that their delivery falls in.
@@ -258,21 +283,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             var inbox = mailAccount.Folders.InboxFolder.Id;
             while (heard.TryTake(out var e, TimeSpan.FromSeconds(30)) && e.FolderId != inbox) { }
 
-            var options = new OfficeSuite.Organizer.Wpf.Core.ListQueryOptions(null, OfficeSuite.Organizer.Wpf.Enums.FilterColumns.None, string.Empty, Array.Empty<OfficeSuite.Organizer.Wpf.Services.SearchQuery>(), null,
-                SearchType.CurrentFolder, LogicalOperator.And, new[] { account }, new[] { new OfficeSuite.Organizer.Core.AccountFolder(account, inbox) });
-            var sort = new OfficeSuite.Organizer.Wpf.DataVirtualization.Sort(new[]
-            {
-                new SortProperty(SortPropertyType.ReceivedDate, OfficeSuite.Framework.SortDirection.Descending),
-                new SortProperty(SortPropertyType.UniqueId, OfficeSuite.Framework.SortDirection.Ascending)
-            });
-            // The list view model makes its list on the main thread, whose dispatcher the list's thread pool belongs to.
-            var making = mainThread.Factory.StartNew(() => new OfficeSuite.Mail.Wpf.DataVirtualization.MailMessagesVirtualCollectionViewManager(provider.GetService<OfficeSuite.Framework.ILogger>(), application,
-                provider.GetService<OfficeSuite.Organizer.Common.Interfaces.IDispatcher>(), OfficeSuite.Mail.Wpf.Core.TitleDisplayMode.Senders, provider.GetService<OfficeSuite.Organizer.Core.Threading.IThreadPoolDispatcher>(),
-                options, sort, null, new OfficeSuite.Mail.Wpf.Core.MailMessageQueryBuilder(), new OfficeSuite.Mail.Wpf.Core.MailMessageQueryOptionsFilter(), DateTime.Today,
-                provider.GetService<global::QuareFen.Telemetry.ITelemetry>()));
-            Assert.True(making.Wait(TimeSpan.FromSeconds(60)));
-            var list = making.Result;
-            Assert.True(mainThread.Factory.StartNew(list.Initialize).Wait(TimeSpan.FromSeconds(60)));
+            var list = MailList(provider, application, inbox);
 
             Assert.Equal(2, list.Count);
             var view = ((OfficeSuite.Organizer.Wpf.DataVirtualization.IVirtualCollectionViewManager)list).View;
@@ -282,6 +293,58 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.Equal(OfficeSuite.Organizer.Wpf.DataVirtualization.Groups.DateGroupType.Today, Assert.IsType<OfficeSuite.Organizer.Wpf.DataVirtualization.Groups.DateGroup>(rows[0].Data).Type);
             var summaries = mailAccount.MailMessages.GetMailMessageSummariesData(rows.Skip(1).Select(r => (ulong)r.ListItemId.Id).ToList());
             Assert.Equal(new[] { "Budget for March", "Minutes of Monday" }, rows.Skip(1).Select(r => summaries[r.ListItemId].Subject));
+            mainThread.Factory.StartNew(list.Dispose).Wait(TimeSpan.FromSeconds(30));
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+        /// <summary>
+        /// The list commands that the folder's mail list view model makes on the list's selection: marking the
+        /// selected message read reaches the mail store and the server; deleting it for good takes it off the list
+        /// and marks it deleted in the store.
+        /// </summary>
+        [Fact]
+        public void The_folder_lists_commands_mark_the_selected_message_read_and_delete_it_in_the_mail_store()
+        {
+            using var mail = new DovecotServer();
+            using var other = MailAccountRegistrationTests.Deliver(mail, "Minutes of Monday");
+            var (provider, container, application) = AddedAccount(mail);
+            using var __ = container;
+            var mailAccount = application.GetMailAccount(account);
+            var heard = new System.Collections.Concurrent.BlockingCollection<MailAccountFolderSynchronizationCompletedEventArgs>();
+            application.MailFolderSynchronizationCompleted += (sender, e) => heard.Add(e);
+            MailAccountRegistrationTests.GoOnline(mainThread, mailAccount);
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            var inbox = mailAccount.Folders.InboxFolder.Id;
+            while (heard.TryTake(out var e, TimeSpan.FromSeconds(30)) && e.FolderId != inbox) { }
+            var list = MailList(provider, application, inbox);
+            var view = ((OfficeSuite.Organizer.Wpf.DataVirtualization.IVirtualCollectionViewManager)list).View;
+            var row = Enumerable.Range(0, view.Count).Select(i => view[i]).Single(r => r.Level == 2);
+
+            var selection = new OfficeSuite.Organizer.Wpf.DataVirtualization.VirtualItemSelection();
+            selection.Add(row);
+            selection.SelectedItem = row;
+            var folderList = mainThread.Factory.StartNew(() => new OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.FolderMailListViewModel2(OfficeSuite.Framework.SortDirection.Descending,
+                OfficeSuite.Organizer.Wpf.Enums.SortType.DateReceived, (viewMode, titles, options, sort) => list, new OfficeSuite.Mail.Wpf.Core.MailFolder(account, inbox), application,
+                provider.GetService<OfficeSuite.Framework.ILogger>(), new OfficeSuite.Organizer.Wpf.Core.ShowProgressInteractionRequest())).Result;
+            folderList.InitializeCommands(list, selection);
+            var messageId = (ulong)row.ListItemId.Id;
+
+            mainThread.Factory.StartNew(() => folderList.MarkAsReadCommand.Execute(null)).Wait();
+            var seen = false;
+            for (var deadline = DateTime.UtcNow.AddSeconds(30); !seen && DateTime.UtcNow < deadline; Thread.Sleep(200))
+            {
+                other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
+                seen = other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags.Value.HasFlag(MailKit.MessageFlags.Seen);
+            }
+            Assert.True(mailAccount.MailMessages.GetMessageSummary(messageId).CombinedFlags.HasFlag(MailMessageFlags.Seen));
+            Assert.True(seen);
+
+            mainThread.Factory.StartNew(() => folderList.DeletePernamentMailMessagesCommand.Execute(null)).Wait();
+            for (var deadline = DateTime.UtcNow.AddSeconds(30); !mailAccount.MailMessages.GetMessageSummary(messageId).CombinedFlags.HasFlag(MailMessageFlags.Deleted) && DateTime.UtcNow < deadline; Thread.Sleep(200)) { }
+            Assert.True(mailAccount.MailMessages.GetMessageSummary(messageId).CombinedFlags.HasFlag(MailMessageFlags.Deleted));
+            Assert.Equal(0, list.Count);
+            // The selection empties once the deletion has also reached the server.
+            for (var deadline = DateTime.UtcNow.AddSeconds(30); selection.HasSelectedItems && DateTime.UtcNow < deadline; Thread.Sleep(200)) { }
+            Assert.False(selection.HasSelectedItems);
             mainThread.Factory.StartNew(list.Dispose).Wait(TimeSpan.FromSeconds(30));
             mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }

@@ -8,6 +8,8 @@ namespace OfficeSuite.Organizer.Wpf.EventArguments
 	/// </summary>
 	public class WindowClosingEventArgs
 	{
+		private readonly List<Task> pendingOperations = new List<Task>();
+
 		/// <summary>
 		/// Gets or sets a value indicating whether to cancel close operation.
 		/// </summary>
@@ -19,14 +21,12 @@ namespace OfficeSuite.Organizer.Wpf.EventArguments
 		public bool ForceClose { get; set; }
 
 		/// <summary>
-		/// Whether the window closes because the user's session ends.
+		/// Gets or sets a value indicating whether the window closes because the Windows session ends.
 		/// </summary>
 		public bool SessionEnding { get; set; }
 
-		private readonly List<Task> pendingOperations = new List<Task>();
-
 		/// <summary>
-		/// What the handlers still do before the window may close (a save, a send); the window waits for them.
+		/// The operations that the window waits for, hidden, before it closes.
 		/// </summary>
 		public IEnumerable<Task> PendingOperations => pendingOperations;
 

@@ -1,3 +1,5 @@
+using GalreRex.Organizer.Wpf.ViewModels.FileMenu;
+
 namespace OfficeSuite.Mail.Wpf.ViewModels.FileMenu
 {
     /// <summary>
