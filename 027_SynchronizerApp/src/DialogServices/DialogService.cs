@@ -142,20 +142,8 @@ namespace SynchronizerApp.DialogServices
         public IWindow ShowPaymentWindow(IDialogParameters parameters, Action<IDialogResult> closedCallback)
         {
             var window = new PaymentDialog();
-            // The cast throws InvalidCastException unless parameters is a PaymentWindowParameters.
-            var container = (PaymentWindowParameters)parameters;
-
-            // Each override name must match a constructor parameter name of
-            // PaymentDialogViewModel; a misspelt name is ignored silently and the container
-            // supplies its own value.
-            var viewModel = unityContainer.Resolve<PaymentDialogViewModel>(
-                new ParameterOverride("cartUrl", container.CartUrl),
-                new ParameterOverride("redirectAddress", container.RedirectAddress),
-                new ParameterOverride("isTrialAvailable", container.IsTrialAvailable),
-                new ParameterOverride("isPremium", container.IsPremium),
-                new ParameterOverride("userAlias", container.UserAlias),
-                new ParameterOverride("clickedBy", container.ClickedBy),
-                new ParameterOverride("isUserLoggedIn", container.IsUserLoggedIn));
+            var viewModel = unityContainer.Resolve<StripePaymentDialogViewModel>();
+            viewModel.OnDialogOpened(parameters);
 
             return ConfigureAndShowWindow(window, viewModel, closedCallback);
         }

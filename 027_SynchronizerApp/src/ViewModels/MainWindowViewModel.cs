@@ -1379,27 +1379,10 @@ namespace SynchronizerApp.ViewModels
 
                 try
                 {
-                    var paymentWindowParameters = new PaymentWindowParameters(
-                        await webUrlBuilder.BuildCartUrl(
-                            syncUser.User.Account,
-                            syncUser.User.Token,
-                            cartUrls.CartUrl,
-                            goPremiumResult.ClickedBy,
-                            discountCode,
-                            brivoVia.DeviceId,
-                            abTestGroup,
-                            featuredInApp.GetFeaturedInApp(),
-                            availabilityTrial,
-                            null,
-                            null,
-                            null,
-                            CancellationToken.None),
-                        cartUrls.CartRedirect,
-                        brivoVia.ApplicationMode.IsPremium,
-                        brivoVia.CurrentUser.CurrentAlias,
-                        availabilityTrial,
-                        goPremiumResult.ClickedBy,
-                        true);
+                    // The payment dialog builds its cart from what is bought and how (104's payment dialog view model).
+                    var paymentWindowParameters = new MiraLor.DialogServices.Parameters.PaymentDialogParameters(
+                        new MiraLor.BrivoVia.Upgrade.CartParams(goPremiumResult.ClickedBy, discountCode, availabilityTrial, featuredInApp.GetFeaturedInApp(), null),
+                        new MiraLor.Utils.Analytics.GA4UserFlowData(goPremiumResult.ClickedBy, MiraLor.Utils.Analytics.TriggeredBySource.user));
 
                     paymentWindow = dialogService.ShowPaymentWindow(paymentWindowParameters, async paymentWindowResult =>
                     {
