@@ -131,6 +131,7 @@ public static partial class RegistrationExtensions
 			services.AddSpooler<IContactsSpooler, Sync.Protocols.CardDav.Dispatching.CardDavContactsSpooler>("CardDav");
 			services.AddSingleton<IStatelessConnectionTester, Sync.Protocols.CardDav.Services.CardDavStatelessConnectionTester>();
 			services.AddSingleton<IHttpRequestExecutor>(sp => sp.GetService<Func<IAuthenticationProvider, IHttpRequestExecutor>>()(sp.GetService<IAuthenticationProvider>()));
+			services.AddTransient<Sync.Protocols.Abstractions.Folders.IFolderTreeSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavFolderTreeSynchronizer>();
 		}
 
 		return services;

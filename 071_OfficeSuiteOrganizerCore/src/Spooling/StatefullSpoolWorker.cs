@@ -113,7 +113,7 @@ namespace OfficeSuite.Organizer.Core.Spooling
                 // not mark the worker Connected.
                 if (isAuthenticateCommand)
                 {
-                    NetworkStatus = NetworkStatus.Connected;
+                    NetworkStatus = NetworkStatus.Online;
                 }
             }
             finally

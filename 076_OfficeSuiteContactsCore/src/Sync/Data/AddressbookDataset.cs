@@ -47,7 +47,7 @@ public class AddressbookDataset : IEnumerable<Folder>
             targetFolder.RemoteVersionId != sourceFolder.RemoteVersionId)
         {
             targetFolder.UpdateFrom(sourceFolder);
-            targetFolder.SyncStatus = SyncStatus.None;
+            targetFolder.SyncStatus = SyncStatus.Synced;
             targetFolder.ParentFolderId = parentFolderIdSelector();
 
             context.Folders.Update(new[] { targetFolder });
@@ -67,7 +67,7 @@ public class AddressbookDataset : IEnumerable<Folder>
 
         // Only children flagged as address books take part in adding, deleting and updating.
         var otherChildrenAddressbooks = other.Children
-            .Where(c => c.ResourceTypes.HasFlag(ResourceTypes.Addressbook))
+            .Where(c => c.ResourceTypes.HasFlag(ResourceTypes.AddressBook))
             .ToList();
 
         // These are the same objects later passed to Insert, so the values set here are the ones
@@ -76,7 +76,7 @@ public class AddressbookDataset : IEnumerable<Folder>
             c => Children.All(rc => rc.RemoteId != c.RemoteId)))
         {
             addressbookToAdd.ParentFolderId = Root.Id;
-            addressbookToAdd.SyncStatus = SyncStatus.Added;
+            addressbookToAdd.SyncStatus = SyncStatus.Synced;
             addressbookToAdd.IsChecked = true;
         }
         context.Folders.Insert(otherChildrenAddressbooks
@@ -101,7 +101,7 @@ public class AddressbookDataset : IEnumerable<Folder>
 
             addressbookToUpdate.UpdateFrom(targetAddressbook);
             addressbookToUpdate.ParentFolderId = Root.Id;
-            addressbookToUpdate.SyncStatus = SyncStatus.Added;
+            addressbookToUpdate.SyncStatus = SyncStatus.Synced;
         }
         context.Folders.Update(addressbooksToUpdate.ToList());
     }

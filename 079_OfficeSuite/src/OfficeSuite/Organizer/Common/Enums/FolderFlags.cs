@@ -28,6 +28,7 @@ namespace OfficeSuite.Organizer.Common.Enums
         Subscription = (1 << 15),
         ExchangeCalendar = (1 << 16),
         ReadOnly = (1 << 17),
-        System = (1 << 18)
+        System = (1 << 18),
+        DefaultContacts = (1 << 19)
     }
 }

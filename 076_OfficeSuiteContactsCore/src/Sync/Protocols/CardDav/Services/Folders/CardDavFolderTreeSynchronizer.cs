@@ -7,7 +7,6 @@ using OfficeSuite.Contacts.Storage.Persistence;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
-using OfficeSuite.Protocols.Http.Dav.Communication.PropFind.Collections;
 
 namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Folders
 {
@@ -76,7 +75,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Folders
             var response = await requestExecutor.ExecuteAsync(request, cancellationToken);
             // Duplicate principal URIs in the response are collapsed so each principal's address
             // books are fetched and synced once.
-            return CollectionExtensions.DistinctBy(response, u => u.CurrentUserPrincipalUri).ToList();
+            return response.GroupBy(u => u.CurrentUserPrincipalUri).Select(g => g.First()).ToList();
         }
 
         private async Task<AddressbookDataset> GetAddressbooksAsync(
@@ -104,7 +103,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Folders
             // this sync run.
             var rootAddressbook = addressbooks.Single(c => c.Uri == relativeHomeSetUri);
             var otherAddressbooks = addressbooks.Where(c => c != rootAddressbook);
-            return new AddressbookDataset(rootAddressbook, otherAddressbooks, ownerUserPrincipalId: principal.Id);
+            return new AddressbookDataset(rootAddressbook, otherAddressbooks, principalId: principal.Id);
         }
 
         private void SyncContactsFolders(
