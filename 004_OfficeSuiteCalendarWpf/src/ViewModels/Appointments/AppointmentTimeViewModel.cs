@@ -55,7 +55,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             // is the local one.
             if (!timeZoneInfo.Equals(TimeZoneInfo.Local))
             {
-                appointmentStart = appointmentStart.FromLocal(timeZoneInfo.Id);
+                appointmentStart = OfficeSuite.Organizer.Core.DateTimeExtensions.FromLocal(appointmentStart, timeZoneInfo.Id);
             }
 
             StartDate = appointmentStart.Date;
@@ -68,7 +68,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 
             if (timeZoneInfo != TimeZoneInfo.Local)
             {
-                appointmentEnd = appointmentEnd.FromLocal(timeZoneInfo.Id);
+                appointmentEnd = OfficeSuite.Organizer.Core.DateTimeExtensions.FromLocal(appointmentEnd, timeZoneInfo.Id);
             }
 
             EndDate = appointmentEnd.Date;
@@ -428,7 +428,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 		public DateTime EndDateTime => IsAllDay ? EndDate.Value.Date : DateTime.SpecifyKind(EndDate.Value.Add(EndTime.Value), DateTimeKind.Unspecified);
 
 		private static DateTime ToLocalDateTime(DateTime date, TimeSpan time, TimeZoneInfo timeZoneInfo) =>
-			DateTime.SpecifyKind(date.Add(time), DateTimeKind.Unspecified).ToLocal(timeZoneInfo.Id);
+			OfficeSuite.Organizer.Core.DateTimeExtensions.ToLocal(DateTime.SpecifyKind(date.Add(time), DateTimeKind.Unspecified), timeZoneInfo.Id);
 
 		public AppointmentTimeViewModel Clone()
         {
