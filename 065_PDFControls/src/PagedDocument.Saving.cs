@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,7 +8,8 @@ using PDF.Controls.Annotations;
 namespace PDF.Controls
 {
 	// What the document view model asks of the open document when it opens, unlocks, saves, signs
-	// and resets it: the wrapper's Document does the work.
+	// and resets it, and what the signatures panel asks of its signatures: the wrapper's Document
+	// does the work.
 	public partial class PagedDocument
 	{
 		public static async Task<PagedDocument> OpenAsync(string path, DocumentEnvironment environment)
@@ -16,6 +18,33 @@ namespace PDF.Controls
 		}
 
 		public SignatureStatus SignaturesStatus => Document.SignaturesStatus;
+
+		public long OriginalFileSize => Document.OriginalFileSize;
+
+		/// <summary>
+		/// The signatures in the order they were applied, each with its field and first widget and its
+		/// revision (numbered from 1); a signature whose field is missing or has no widget is skipped,
+		/// as the signature fields' list skips it.
+		/// </summary>
+		public IReadOnlyList<SignatureInfo> Signatures
+		{
+			get
+			{
+				var signatures = new List<SignatureInfo>();
+				foreach (var signature in Document.Signatures)
+				{
+					if (Document.Form?.FindField(signature.FormFieldId) is SignatureFormField signatureField && signatureField.WidgetIds.Count > 0)
+						signatures.Add(new SignatureInfo(Document, signatureField, signatureField.WidgetIds[0], signatures.Count + 1));
+				}
+				return signatures;
+			}
+		}
+
+		public Task VerifySignature(int index, SignatureValidationTime validationTime, bool performRevocationChecks, CancellationToken cancellationToken)
+			=> Document.VerifySignature(index, validationTime, performRevocationChecks, cancellationToken);
+
+		public Task VerifySignatures(SignatureValidationTime validationTime, bool performRevocationChecks, CancellationToken cancellationToken, IProgress<float> progress)
+			=> Document.VerifySignatures(validationTime, performRevocationChecks, cancellationToken, progress);
 
 		public OptionalContent OptionalContent => Document.OptionalContent;
 
@@ -34,6 +63,9 @@ namespace PDF.Controls
 		}
 
 		public void ResetForm(ActionResetForm action) => Document.ResetForm(action);
+
+		/// <summary>A new page content of the document, which Pages.InsertPage makes a page.</summary>
+		public FormContentLayout CreateFormContentLayout() => FormContentLayout.Create(Document);
 
 		public Task SaveAsync(string path, bool incremental, CancellationToken cancellationToken, IProgress<float> progress)
 			=> Document.SaveAsync(path, incremental, false, cancellationToken, progress);

@@ -127,6 +127,7 @@ public unsafe struct CPdfDimensionAnnotation { }
 public unsafe struct CPdfDocument {
     public unsafe struct PageRange { }
     public int GetSignaturesStatus() { return default; }
+    public long GetOriginalFileSize() { return default; }
     public int Save(char* a0, bool a1, bool a2) { return -989; }
     public int SaveEncrypted(char* a0, char* a1, char* a2, int a3, bool a4, int a5) { return -989; }
     public int Sign(char* a0, byte* a1, int a2, bool a3, int a4, int a5, CPdfSignatureFormField* a6) { return -989; }
@@ -1011,6 +1012,14 @@ public unsafe partial class Module1 {
     public static void NotifyOptionalContentItems(CPdfOptionalContentObserver* a0, object a1) { }
     public static int OpenCachedDocument(object a0, char* a1, bool a2, CPdfDocumentEnvironmentImpl** a3) { return -989; }
     public static int DocumentOpen(CPdfDocumentEnvironmentImpl* a0, char* a1, CPdfDocument** a2) { return -989; }
+    public static CPdfCertificate* SignatureGetCertificate(CPdfSignature* a0) { return null; }
+    public static CPdfTimeStamp* SignatureGetTimeStamp(CPdfSignature* a0) { return null; }
+    public static char* SignatureGetSignerName(CPdfSignature* a0) { return null; }
+    public static bool SignatureHasPrivateKey(CPdfSignature* a0) { return false; }
+    public static int SignatureGetSignedContentSize(CPdfSignature* a0) { return 0; }
+    public static char* CertificateGetSubjectAttribute(CPdfCertificate* a0, char* a1) { return null; }
+    public static CPdfCertificate* TimeStampGetCertificate(CPdfTimeStamp* a0) { return null; }
+    public static int DocumentVerifySignature(CPdfDocument* a0, uint a1, int a2, bool a3) { return -989; }
     public static int OpenDocumentFile(CPdfDocumentEnvironment* a0, CPdfFile* a1, ulong a2, bool a3, bool a4, CPdfDocument** a5) { return -989; }
     public static int OpenDocumentFromOffset(CPdfDocumentEnvironment* a0, PathString* a1, ulong a2, bool a3, CPdfDocument** a4) { return -989; }
     public static int OpenFileFromPath(PathString* a0, int a1, CPdfFile** a2) { return -989; }

@@ -52,6 +52,12 @@ public unsafe partial class Module1 {
     public static double PageGetContentHeight(CPdfPage* a0) { return 0; }
     public static double PageGetUserUnit(CPdfPage* a0) { return 0; }
     public static bool PageIsSimpleScan(CPdfPage* a0) { return false; }
+    public static int PageGetCropBox(CPdfPage* a0, CPdfRect* a1) { return -989; }
+    public static int FormContentLayoutCreate(CPdfDocument* a0, CPdfLayoutRoot** a1) { return -989; }
+    public static int FormContentLayoutSetBoundingBox(CPdfLayoutElement* a0, CPdfRect* a1) { return -989; }
+    public static int FormContentLayoutAddImage(CPdfLayoutElement* a0, uint a1, uint a2, CPdfImageLayout** a3) { return -989; }
+    public static int FormContentLayoutTransform(CPdfLayoutElement* a0, CPdfLayoutElement* a1, CPdfMatrix* a2) { return -989; }
+    public static int DocumentInsertPage(CPdfDocument* a0, int a1, CPdfLayoutElement* a2, bool a3) { return -989; }
     public static int AnnotationSetAppearanceStream(CPdfAnnotation* a0, uint a1, uint a2) { return -989; }
     public static int DocumentGetPageId(CPdfDocument* a0, int a1, uint* a2, uint* a3) { return -989; }
     public static char* ActionURIGetURI(CPdfAction* a0) { return null; }

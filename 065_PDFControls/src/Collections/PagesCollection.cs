@@ -81,6 +81,10 @@ namespace PDF.Controls.Collections
 			return -1;
 		}
 
+		/// <summary>Inserts a page made of the layout at index; CollectionChanged follows from the document.</summary>
+		public void InsertPage(int index, FormContentLayout layout, bool extendEndingPagesRange)
+			=> mDocument.InsertPage(index, layout, extendEndingPagesRange);
+
 		public IEnumerator<Page> GetEnumerator()
 		{
 			for (int i = 0; i < Count; i++)

@@ -19,7 +19,7 @@ internal struct CPdfFormContentLayout
 {
 }
 
-public class FormContentLayout : LayoutRoot
+public partial class FormContentLayout : LayoutRoot
 {
 	internal unsafe FormContentLayout(CPdfFormContentLayout* layout)
 		: base((CPdfLayoutRoot*)layout)

@@ -1259,6 +1259,16 @@ namespace PDF
             mUpperRight = upperRight;
         }
 
+        /// <summary>A rect of that size whose lower left corner is the origin.</summary>
+        public Rect(double width, double height) : this(0, 0, width, height)
+        {
+        }
+
+        public Rect(double left, double bottom, double width, double height)
+            : this(new Point(left, bottom), new Point(left + width, bottom + height))
+        {
+        }
+
         public double Top => mUpperRight.y;
 
         public double Bottom => mLowerLeft.y;

@@ -116,7 +116,7 @@ namespace PDFCommon.Utils
                 signatureInfo.Field.Signature != null &&
                 !signatureInfo.Field.IsReadOnly &&
                 signatureInfo.Field.Signature.HasPrivateKey &&
-                (document.EffectivePermissions & DocumentPermissions.FillIn) == DocumentPermissions.FillIn;
+                (document.EffectivePermissions & Permissions.FormFillIn) == Permissions.FormFillIn;
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace PDFCommon.Utils
                 imageWriter.BitmapSource.Freeze();
                 return imageWriter.Commit();
             });
-            if (id.IsValid)
+            if (id.IsValid())
             {
                 var layout = CreateDPIAwareImageLayout(id, imageWriter, document);
                 // Inserts the page as the first page, then records an undo state.
@@ -45,14 +45,14 @@ namespace PDFCommon.Utils
 
         async Task InsertPicture(BitmapSource source, PagedDocument document, int currentPage, int pagePosition, bool extendEndingPagesRange, bool isDPIAwareImage, double recommendedDpiX, double recommendedDpiY)
         {
-            var imageWriter = new PdfImageXObjectWriter(document);
+            var imageWriter = new PdfImageXObjectWriter(document.Document);
             var id = await Task.Run(() =>
             {
                 imageWriter.BitmapSource = source;
                 return imageWriter.Commit();
             });
 
-            if (id.IsValid)
+            if (id.IsValid())
             {
                 var layout = isDPIAwareImage ? CreateDPIAwareImageLayout(id, imageWriter, document, recommendedDpiX, recommendedDpiY) : CreateImageLayout(id, imageWriter, document, currentPage);
                 document.Pages.InsertPage(pagePosition, layout, extendEndingPagesRange);
@@ -61,7 +61,7 @@ namespace PDFCommon.Utils
 
         public async Task Import(string path, PagedDocument document, int currentPage, int pagePosition, bool extendEndingPagesRange, bool isDPIAwareImage = false, double recommendedDpiX = 0, double recommendedDpiY = 0)
         {
-            var imageWriter = new PdfImageXObjectWriter(document);
+            var imageWriter = new PdfImageXObjectWriter(document.Document);
             var id = await Task.Run(() =>
             {
                 imageWriter.LoadImage(path);
@@ -69,7 +69,7 @@ namespace PDFCommon.Utils
                 return imageWriter.Commit();
             });
 
-            if (id.IsValid)
+            if (id.IsValid())
             {
                 var layout = isDPIAwareImage ? CreateDPIAwareImageLayout(id, imageWriter, document, recommendedDpiX, recommendedDpiY) : CreateImageLayout(id, imageWriter, document, currentPage);
                 document.Pages.InsertPage(pagePosition, layout, extendEndingPagesRange);
