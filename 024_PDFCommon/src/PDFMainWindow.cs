@@ -1675,7 +1675,7 @@ namespace PDFCommon
             // they were saved.
             if (moduleToOpenIn.HasValue && !savedInCloud)
             {
-                InstanceRunner.Runner.OpenLocalFile(fileName, moduleToOpenIn.Value);
+                MiraLor.InstanceRunner.Runner.OpenLocalFile(fileName, moduleToOpenIn.Value);
             }
         }
 
@@ -3600,7 +3600,7 @@ namespace PDFCommon
             if (item is not PDF.OptionalContent.Item)
                 return false;
 
-            return validItem!.Id.IsValid;
+            return validItem!.Id.IsValid();
         }
 
         private bool mFillAndSignBanderolShown;
@@ -3719,7 +3719,7 @@ namespace PDFCommon
         {
             if (base.ViewModel.HasDocument)
             {
-                InstanceRunner.Runner.OpenTemporaryFile(filePath, tempFileName);
+                MiraLor.InstanceRunner.Runner.OpenTemporaryFile(filePath, tempFileName);
                 return Task.CompletedTask;
             }
             DeleteFileOnClose();

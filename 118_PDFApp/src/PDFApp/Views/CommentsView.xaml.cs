@@ -7,10 +7,13 @@ using System.Windows.Media;
 using PDF;
 using PDF.Controls;
 using PDF.Controls.Collections;
-using Telerik.Windows.Controls;
+using PDF.Controls.Annotations;
+using PDFCommon;
 
 namespace PDFApp.Views
 {
+	using Action = System.Action;
+
 	public partial class CommentsView : UserControl
 	{
 		#region Public Vars/Properties
@@ -30,6 +33,19 @@ namespace PDFApp.Views
 		{
 			get => (PagesCollection)GetValue(PagesProperty);
 			set => SetValue(PagesProperty, value);
+		}
+
+		private MarkupAnnotationView mActiveAnnotationView;
+
+		/// <summary>The markup being edited in the document view: its comment is the one selected; null selects none.</summary>
+		public MarkupAnnotationView ActiveAnnotationView
+		{
+			get => mActiveAnnotationView;
+			set
+			{
+				mActiveAnnotationView = value;
+				SelectComment(value?.PageId ?? ObjectId.InvalidObjectId, value?.AnnotationId ?? ObjectId.InvalidObjectId);
+			}
 		}
 
 		#endregion
@@ -122,7 +138,7 @@ namespace PDFApp.Views
 			if (sender is ListBox lb)
 			{
 				// Binding the ContextMenu itself doesn't appear to work, so we bind programmatically
-				RadContextMenu contextMenu = (RadContextMenu)FindResource(MainWindow.MarkupEditorMenuResourceKey);
+				var contextMenu = (ContextMenu)FindResource(PDFMainWindow.MarkupEditorMenuResourceKey);
 				MiraLor.ContextPopupService.SetContextMenu(lb, contextMenu);
 			}
 		}
