@@ -17,7 +17,11 @@ namespace PDF.Controls
 			Document = document ?? throw new ArgumentNullException(nameof(document));
 			mPages = new PagesCollection(document);
 			document.PropertyChanged += OnDocumentPropertyChanged;
-			document.SignaturesChanged += (sender, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsSigned)));
+			document.SignaturesChanged += (sender, e) =>
+			{
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsSigned)));
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SignaturesStatus)));
+			};
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -30,6 +34,8 @@ namespace PDF.Controls
 		public PagesCollection Pages => mPages;
 
 		public Outline Outline => Document.Outline;
+
+		public NameDictionary NameDictionary => Document.NameDictionary;
 
 		public DocumentInfo DocumentInfo => Document.DocumentInfo;
 

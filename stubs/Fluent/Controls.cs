@@ -21,6 +21,18 @@ namespace Fluent
     }
 
     /// <summary>
+    /// The ribbon's attached properties that the suite sets on its items: the icon's size (the suite passes its own
+    /// size enum).
+    /// </summary>
+    public static class RibbonProperties
+    {
+        public static readonly DependencyProperty IconSizeProperty = DependencyProperty.RegisterAttached(
+            "IconSize", typeof(Enum), typeof(RibbonProperties));
+
+        public static void SetIconSize(DependencyObject element, Enum value) => element.SetValue(IconSizeProperty, value);
+    }
+
+    /// <summary>
     /// A ribbon button: its header, small and large icon, key tip and size, which the suite's ribbon
     /// descriptors fill in.
     /// </summary>
@@ -244,10 +256,21 @@ namespace Fluent
     }
 
     /// <summary>
-    /// The ribbon itself; the suite looks for it among an element's ancestors.
+    /// The ribbon itself; the suite looks for it among an element's ancestors. Its markup content is its tabs.
     /// </summary>
+    [ContentProperty(nameof(Tabs))]
     public class Ribbon : Control
     {
+        public System.Collections.ObjectModel.ObservableCollection<RibbonTabItem> Tabs { get; } = new System.Collections.ObjectModel.ObservableCollection<RibbonTabItem>();
+    }
+
+    /// <summary>
+    /// A tab of the ribbon; its markup content is its groups.
+    /// </summary>
+    [ContentProperty(nameof(Groups))]
+    public class RibbonTabItem : Control
+    {
+        public System.Collections.ObjectModel.ObservableCollection<RibbonGroupBox> Groups { get; } = new System.Collections.ObjectModel.ObservableCollection<RibbonGroupBox>();
     }
 
     /// <summary>
@@ -270,6 +293,7 @@ namespace Fluent
 
     public class InRibbonGallery : Selector
     {
+        public bool IsDropDownOpen { get; set; }
     }
 
     public class IconPresenter : FrameworkElement

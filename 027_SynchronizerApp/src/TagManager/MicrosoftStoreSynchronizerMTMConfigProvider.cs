@@ -20,7 +20,11 @@ namespace SynchronizerApp.TagManager
     /// </summary>
     public class MicrosoftStoreSynchronizerMTMConfigProvider
         : SynchronizerTagManagerConfigProvider,
-            IMicrosoftStoreSynchronizerMTMConfigProvider
+            IMicrosoftStoreSynchronizerMTMConfigProvider,
+            MiraLor.TagManager.Providers.InApps.IFeaturedInApp,
+            ISynchronizerAppLinksConfigProvider,
+            ICartLinksConfigProvider,
+            MiraLor.Controls.Dialogs.PersonalPromo.IPersonalPromoConfigProvider
     {
         public MicrosoftStoreSynchronizerMTMConfigProvider(Func<Owned<ITagManagerProxy>> createGarnoVia, IDispatcher dispatcher) : base(createGarnoVia, dispatcher)
         {
@@ -89,6 +93,17 @@ namespace SynchronizerApp.TagManager
         {
             return GetCartLinksConfigOrDefault();
         }
+
+        // The carts and the (absent) personal promo, as the side-loaded synchroniser's provider gives them.
+        public bool UseWebCart => UseWebCartOrDefault();
+
+        public InAppCartLinksConfig GetInAppCartLinksConfig() => GetCartLinksConfig();
+
+        public WebCartLinksConfig GetWebCartLinksConfig() => GetWebCartLinksConfigOrDefault();
+
+        public CartLinksConfig GetConsumableCartLinksConfig() => CartLinksConfig.ConsumablesDefault;
+
+        public OfficeSuite.TagManager.PersonalPromo.PersonalPromoConfiguration GetPersonalPromoConfig() => OfficeSuite.TagManager.PersonalPromo.PersonalPromoConfiguration.Default;
 
         public string GetAccountDashboardUrl()
         {

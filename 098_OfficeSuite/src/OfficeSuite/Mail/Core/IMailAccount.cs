@@ -51,6 +51,33 @@ namespace OfficeSuite.Mail.Core
 
         event System.EventHandler<Messages.MailMessagesRebuilt> MailMessagesRebuilt;
 
+        /// <summary>
+        /// The servers and credentials that the account's stored settings hold, read and written in place.
+        /// </summary>
+        string IncomingServerAddress { get; set; }
+
+        int IncomingServerPort { get; set; }
+
+        MailSecureSocketOptions IncomingSecureConnection { get; set; }
+
+        bool IncomingRequiresAuthentication { get; set; }
+
+        string IncomingUsername { get; set; }
+
+        string IncomingPassword { get; set; }
+
+        MailSecureSocketOptions OutgoingSecureConnection { get; set; }
+
+        bool OutgoingRequiresAuthentication { get; set; }
+
+        string OutgoingUsername { get; set; }
+
+        string OutgoingPassword { get; set; }
+
+        ICertificatesSettingsHelper CertificatesSettingsHelper { get; }
+
+        System.Threading.Tasks.Task<string> GetOAuthAccessTokenAsync(System.Threading.CancellationToken cancellationToken);
+
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
 
         System.Threading.Tasks.Task DownloadMessagePartContentAsync(ulong messagePartId, Organizer.Core.Enums.ExecutionPriority executionPriority);
@@ -60,6 +87,22 @@ namespace OfficeSuite.Mail.Core
         System.Threading.Tasks.Task OpenFolder(ulong folderId);
 
         System.Threading.Tasks.Task OpenInbox();
+
+        System.Threading.Tasks.Task SendOutboxMessages();
+
+        /// <summary>
+        /// The mailbox's storage use and limit as the server last reported them (UpdateQuota); null until then.
+        /// </summary>
+        Quota Quota { get; }
+
+        System.Threading.Tasks.Task UpdateQuota();
+
+        System.Threading.Tasks.Task DownloadMessageAsync(ulong folderId, ulong messageId, string filePath, System.Threading.CancellationToken cancellationToken);
+
+        /// <summary>
+        /// Sets or clears the flags of the messages in the store, then writes their folders' changes to the server.
+        /// </summary>
+        System.Threading.Tasks.Task ModifyFlags(IEnumerable<IMailMessageSummaryLight> messages, MailMessageFlags flags, Organizer.Common.Enums.FlagOperation operation);
 
         System.Threading.Tasks.Task SyncFolderClientToServerAsync(ulong folderId, Organizer.Core.Enums.ExecutionPriority executionPriority, System.Threading.CancellationToken cancellationToken = default);
     }

@@ -49,6 +49,8 @@ namespace OfficeSuite.Mail.Core
         private readonly IMailAccountDbContext mailAccountDbContext;
         private readonly IMailMessagePartDownloader mailMessagePartDownloader;
         private readonly IDisposable activitySubscription;
+        private readonly IAccountCredentials accountCredentials;
+        private readonly IAccessToken accessToken;
         private bool isSynchronizing;
 
         public MailAccount(
@@ -102,6 +104,9 @@ namespace OfficeSuite.Mail.Core
             this.mailAccountPartContentDbContext = mailAccountPartContentDbContext;
             this.mailAccountDbContext = mailAccountDbContext;
             this.mailMessagePartDownloader = mailMessagePartDownloader;
+            this.accountCredentials = accountCredentials;
+            this.accessToken = accessToken;
+            CertificatesSettingsHelper = certificatesSettingsHelper;
             MailMessageLoader = mailMessageLoader;
             Folders = folderDataService;
             MailMessages = mailMessageDataService;
@@ -183,6 +188,71 @@ namespace OfficeSuite.Mail.Core
             get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.OutgoingServerPort);
             set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, value);
         }
+
+        public MailSecureSocketOptions OutgoingSecureConnection
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingSecureConnection, value);
+        }
+
+        public bool OutgoingRequiresAuthentication
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.OutgoingRequiresAuthentication);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingRequiresAuthentication, value);
+        }
+
+        public string IncomingServerAddress
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.IncomingServerAddress);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.IncomingServerAddress, value);
+        }
+
+        public int IncomingServerPort
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.IncomingServerPort);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.IncomingServerPort, value);
+        }
+
+        public MailSecureSocketOptions IncomingSecureConnection
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.IncomingSecureConnection);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, value);
+        }
+
+        public bool IncomingRequiresAuthentication
+        {
+            get => accountSettingsService.GetValue(MailAccountSettingsDefinitions.IncomingRequiresAuthentication);
+            set => accountSettingsService.SetValue(MailAccountSettingsDefinitions.IncomingRequiresAuthentication, value);
+        }
+
+        // Each credential is saved with the other half of its pair as it stands.
+        public string IncomingUsername
+        {
+            get => accountCredentials.IncomingUsername;
+            set => accountCredentials.SaveIncomingCredentials(value, accountCredentials.IncomingPassword);
+        }
+
+        public string IncomingPassword
+        {
+            get => accountCredentials.IncomingPassword;
+            set => accountCredentials.SaveIncomingCredentials(accountCredentials.IncomingUsername, value);
+        }
+
+        public string OutgoingUsername
+        {
+            get => accountCredentials.OutgoingUsername;
+            set => accountCredentials.SaveOutgoingCredentials(value, accountCredentials.OutgoingPassword);
+        }
+
+        public string OutgoingPassword
+        {
+            get => accountCredentials.OutgoingPassword;
+            set => accountCredentials.SaveOutgoingCredentials(accountCredentials.OutgoingUsername, value);
+        }
+
+        public ICertificatesSettingsHelper CertificatesSettingsHelper { get; }
+
+        public Task<string> GetOAuthAccessTokenAsync(CancellationToken cancellationToken) => accessToken.GetValueAsync(cancellationToken);
 
         public DateTime? LastSyncDateUtc => accountSettingsService.GetValue(MailAccountSettingsDefinitions.LastSyncDateTimeUTC);
 
@@ -279,6 +349,35 @@ namespace OfficeSuite.Mail.Core
 
         public Task OpenInbox() =>
             Folders.InboxFolder is { } inbox ? OpenFolder(inbox.Id) : Task.CompletedTask;
+
+        public Task SendOutboxMessages() =>
+            commandsService.SendOutboxMessagesAsync(CancellationToken.None);
+
+        public Quota Quota { get; private set; }
+
+        public Task DownloadMessageAsync(ulong folderId, ulong messageId, string filePath, CancellationToken cancellationToken) =>
+            commandsService.DownloadMessageAsync(folderId, messageId, filePath, cancellationToken);
+
+        public async Task ModifyFlags(IEnumerable<IMailMessageSummaryLight> messages, MailMessageFlags flags, Organizer.Common.Enums.FlagOperation operation)
+        {
+            var messageIds = messages.Select(m => m.Id).ToList();
+            if (operation == Organizer.Common.Enums.FlagOperation.Set)
+            {
+                MailMessages.SetFlags(messageIds, flags);
+            }
+            else
+            {
+                MailMessages.ClearFlags(messageIds, flags);
+            }
+
+            foreach (var folderId in messages.Select(m => m.FolderId).Distinct())
+            {
+                await SyncFolderClientToServerAsync(folderId, ExecutionPriority.HighUI);
+            }
+        }
+
+        public async Task UpdateQuota() =>
+            Quota = await commandsService.GetQuota(ExecutionPriority.Background, CancellationToken.None);
 
         public Task SyncFolderTreeAsync() =>
             commandsService.SyncFolderTreeAsync(ExecutionPriority.Foreground, false, CancellationToken.None);
