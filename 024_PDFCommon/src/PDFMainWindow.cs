@@ -1409,7 +1409,7 @@ namespace PDFCommon
         {
             var props = e.Parameter as AnnotationProperties;
 
-            if (!props!.PageId.IsValid && !props.AnnotationId.IsValid)
+            if (!props!.PageId.IsValid() && !props.AnnotationId.IsValid())
                 return;
 
             try
