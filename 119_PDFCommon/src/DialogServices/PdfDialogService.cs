@@ -32,7 +32,7 @@ namespace PDFCommon.DialogServices
             // must be called on the UI thread.
             convertResult.ContinueWith(_ => dialog.Close(), TaskScheduler.FromCurrentSynchronizationContext());
 
-            ShowDialog(dialog, viewModel);
+            ShowDialog(dialog, viewModel, null, null);
 
             return convertResult;
         }
@@ -42,7 +42,7 @@ namespace PDFCommon.DialogServices
             var viewModel = CommonServiceLocatorNew.Current.GetInstance<CompressDialogViewModel>();
             var dialog = new CompressDialog();
 
-            ShowDialog(dialog, viewModel);
+            ShowDialog(dialog, viewModel, null, null);
         }
 
         public void ShowFlattenDialog()
@@ -50,7 +50,7 @@ namespace PDFCommon.DialogServices
             var viewModel = CommonServiceLocatorNew.Current.GetInstance<FlattenDialogViewModel>();
             var dialog = new FlattenDialog();
 
-            ShowDialog(dialog, viewModel);
+            ShowDialog(dialog, viewModel, null, null);
         }
 
         public void ShowReadModeWindow(System.Windows.Window owner, ReadModeWidnowParameters parameters, System.Action<QuareFen.Framework.Wpf.DialogService.IDialogResult> closeCallback)
@@ -73,14 +73,14 @@ namespace PDFCommon.DialogServices
         {
             var dialog = new DownloadOCRComponentsDialog();
             dialog.ShowDialog();
-            return dialog.GetResult();
+            return (bool?)dialog.GetResult();
         }
 
         public bool? ShowFindOCRQuestionDialog()
         {
             var dialog = new FindOCRDialog();
             dialog.ShowDialog();
-            return dialog.GetResult();
+            return (bool?)dialog.GetResult();
         }
 
         public void ShowOCRProgressDialog(OCRPerformDialogParameters parameters, System.Action<QuareFen.Framework.Wpf.DialogService.IDialogResult> closedCallback)

@@ -7,7 +7,6 @@ using MiraLor;
 using MiraLor.Controls;
 using QuareFen.Framework.Wpf.DialogService;
 using System.Windows.Input;
-using MiraLor.Diagnostics;
 
 namespace PDFCommon.Dialogs
 {

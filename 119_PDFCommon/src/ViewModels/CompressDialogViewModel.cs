@@ -3,6 +3,7 @@ using QuareFen.Framework.Wpf.DialogService;
 using PDF;
 using PDFCommon.Utils;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using System;
 using System.Collections.Generic;
 using System.IO;

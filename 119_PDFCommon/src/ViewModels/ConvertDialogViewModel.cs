@@ -17,6 +17,7 @@ using MiraLor.Utils.Connectivity;
 using MiraLor.Utils.FilesConversion;
 using OfficeSuite.Localization;
 using OfficeSuite.BrivoVia.Contracts;
+using QuareFen.BrivoVia;
 using PDFCommon.DialogServices.Parameters;
 using PDFCommon.DialogServices.Results;
 using PDFCommon.Utils;

@@ -3,8 +3,10 @@ using MiraLor.Utils.Analytics;
 using PDFCommon.DialogServices.Results;
 using PDFCommon.Utils;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using System.Windows.Input;
 using MiraLor;
+using MiraLor.AppMode;
 
 namespace PDFCommon.ViewModels
 {
@@ -17,10 +19,12 @@ namespace PDFCommon.ViewModels
         /// </summary>
         private string dialogAction = "Dismiss";
         private FlattenWarningUserFlowData userFlowData;
+        private readonly IApplicationMode applicationMode;
 
-        public FlattenWarningDialogViewModel(IGA4Analytics gA4Analytics)
+        public FlattenWarningDialogViewModel(IGA4Analytics gA4Analytics, IApplicationMode applicationMode)
         {
             this.gA4Analytics = gA4Analytics;
+            this.applicationMode = applicationMode;
 
             YesCommand = new DelegateCommand(Save);
             CancelCommand = new DelegateCommand(Cancel);
@@ -29,7 +33,7 @@ namespace PDFCommon.ViewModels
 
         public override void OnDialogOpened(IDialogParameters parameters)
         {
-            userFlowData = new FlattenWarningUserFlowData();
+            userFlowData = new FlattenWarningUserFlowData(applicationMode);
             gA4Analytics.TrackFlattenWarningShown(userFlowData);
         }
 

@@ -200,7 +200,7 @@ namespace PDFCommon.ViewModels
             // Codes are materialized so that the same list goes to analytics and to the result.
             IEnumerable<string> ga4Language = SelectedLanguages.Select(x => x.LanguageCode).ToList();
             // Reports the raw page strings as entered, not the resolved indexes.
-            ga4Analytics.TrackMakeSearchableLaunch(userFlow, ga4Language, ga4Range, StartPage, EndPage);
+            ga4Analytics.TrackMakeSearchableLaunch("make_searchable_launch", userFlow, ga4Language, ga4Range, StartPage, EndPage);
 
             RaiseRequestClose(new OCROptionsResult(Range, startPageIndex, endPageIndex, ga4Language));
         }

@@ -4,8 +4,8 @@ using MiraLor.ViewModels;
 using PDFCommon.DialogServices.Parameters;
 using PDFCommon.DialogServices.Results;
 using PDFCommon.PubSubEvents;
-using PDFCore.ViewData;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using Prism.Events;
 using System;
 using System.Windows.Input;
@@ -52,6 +52,11 @@ namespace PDFCommon.ViewModels
         /// Gets the ViewModel of the document.
         /// </summary>
         public OfficeWindowViewModel WindowViewModel { get; private set; }
+
+        /// <summary>
+        /// Gets the title of the window.
+        /// </summary>
+        public string Title { get; private set; }
 
         /// <summary>
         /// Gets the content of the window.
@@ -107,7 +112,7 @@ namespace PDFCommon.ViewModels
             // Escape does not close the window while highlighting, inserting, an annotation type
             // is selected, or an annotation view is active.
             PdfDocumentViewModel document = (PdfDocumentViewModel)WindowViewModel.Document;
-            return !document.IsHighlightModeActivated && !document.IsInsertingAnnotation && document.SelectedAnnotation == PDF.AnnotationType.none && PDFApplication.MainWindow.DocumentView.ActiveAnnotationView == null;
+            return !document.IsHighlightModeActivated && !document.IsInsertingAnnotation && document.SelectedAnnotation == Annotation.None && PDFApplication.MainWindow.DocumentView.ActiveAnnotationView == null;
         }
 
         /// <summary>
