@@ -4103,6 +4103,32 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ShapeVector_getitem")]
   public static extern IntPtr ShapeVector_getitem(HandleRef jarg1, int jarg2);
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_EditorAxisInfo__secondary_get")]
+  public static extern bool EditorAxisInfo__secondary_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PredefinedColorPreviewVector_size")]
+  public static extern uint PredefinedColorPreviewVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PredefinedColorPreviewVector_getitem")]
+  public static extern IntPtr PredefinedColorPreviewVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_PredefinedColorPreview")]
+  public static extern void delete_PredefinedColorPreview(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PredefinedColorPreview__palette_get")]
+  public static extern int PredefinedColorPreview__palette_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PredefinedColorPreview__colors_get")]
+  public static extern IntPtr PredefinedColorPreview__colors_get(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_ColorVector")]
+  public static extern void delete_ColorVector(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ColorVector_size")]
+  public static extern uint ColorVector_size(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ColorVector_getitem")]
+  public static extern IntPtr ColorVector_getitem(HandleRef jarg1, int jarg2);
 }
 
 }

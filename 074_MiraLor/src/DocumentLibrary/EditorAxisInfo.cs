@@ -50,12 +50,23 @@ public class EditorAxisInfo : IDisposable {
     }
   }
 
+  public bool _secondary {
+    get {
+      bool ret = CommonDotNetBEPINVOKE.EditorAxisInfo__secondary_get(swigCPtr);
+      return ret;
+    }
+  }
+
   public enum Pos {
-    BOTTOM
+    BOTTOM,
+    HORIZONTAL = BOTTOM,
+    VERTICAL,
+    DEPTH
   }
 
   public enum Type {
-    VALUE_AXIS
+    VALUE_AXIS,
+    VALUE = VALUE_AXIS
   }
 }
 

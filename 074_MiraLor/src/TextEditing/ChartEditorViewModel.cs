@@ -1673,7 +1673,7 @@ namespace TextEditing
         /// Otherwise an empty, uncommitted change set is opened so that CancelPreviews can roll the
         /// preview back.
         /// </summary>
-        void ChartPreviewRequested(Action<IUIAsyncCallback> action)
+        void ChartPreviewRequested(Action<DocumentLibrary.IUIAsyncCallback> action)
         {
             if (ChartEditor.isPerformingChanges())
             {
@@ -1695,7 +1695,7 @@ namespace TextEditing
                 // posted to the WPF dispatcher because the callback may run off the UI thread.
                 if (!callback.isDrawingCanceled())
                 {
-                    Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                    Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                     {
                         mainModel.OnShapeChanged();
                     }));

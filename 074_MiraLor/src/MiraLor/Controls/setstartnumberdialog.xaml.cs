@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using TextEditing;
+using Color = System.Windows.Media.Color;
 
 namespace MiraLor.Controls
 {
