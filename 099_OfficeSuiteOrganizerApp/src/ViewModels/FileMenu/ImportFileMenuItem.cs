@@ -26,6 +26,6 @@ internal class ImportFileMenuItem : NonSelectableFileMenuItem
 
     protected override void OnActivate()
     {
-        this.globalCommands.Import.Execute(ImportGroupType.ThisDevice);
+        this.globalCommands.Import.Execute(ImportGroupType.None);
     }
 }
