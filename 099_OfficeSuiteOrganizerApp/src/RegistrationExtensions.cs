@@ -96,6 +96,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Threading;
 using AppConfig = OfficeSuite.Organizer.App.Configuration.AppConfig;
+using AccountViewModel = OfficeSuite.Mail.Wpf.ViewModels.FileMenu.AccountViewModel;
 using EmailAddress = OfficeSuite.Mail.AutoConfiguration.EmailAddress;
 using ICalendarSettings = OfficeSuite.Calendar.Core.Configuration.ICalendarSettings;
 using ISystemEvents = OfficeSuite.Organizer.Core.ISystemEvents;
