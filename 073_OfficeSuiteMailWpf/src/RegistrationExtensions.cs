@@ -114,7 +114,7 @@ namespace OfficeSuite.Mail.Wpf
                     DependencyOverride.With(sortType)));
 
             // Treeview controls registrations
-            const string accountRegistryKey = nameof(AccountType.MailAccount);
+            const string accountRegistryKey = nameof(AccountType.Mail);
 
             // The subject is registered under the mail account key, and the observer lookups below
             // must use this same key to feed the same stream.
@@ -137,7 +137,7 @@ namespace OfficeSuite.Mail.Wpf
 
             services.AddSingleton<IMailPreferencesStorageService, MailPreferencesStorageService>();
             services.AddSingleton<IMailPreferencesService, MailPreferencesService>();
-            services.AddTransient<IMapiRegistryManager, MapiRegistryManager>();
+            services.AddTransient<IMapiRegistryManager, GalreRex.Mail.Wpf.Utils.MapiRegistryManager>();
 
             // A single comparer instance is created at registration time and handed to every tree
             // node and data source.
@@ -251,8 +251,8 @@ namespace OfficeSuite.Mail.Wpf
                             ConstructorParameterOverride.With("secondarySort", new Sort(
                                 new[]
                                 {
-                                    new SortProperty(SortPropertyType.SortedRowId, SortDirection.Ascending),
-                                    new SortProperty(SortPropertyType.DateTimeUtc, SortDirection.Descending)
+                                    new SortProperty(SortPropertyType.Id, SortDirection.Ascending),
+                                    new SortProperty(SortPropertyType.ReceivedDate, SortDirection.Descending)
                                 })),
                             DependencyOverride.With<Organizer.Wpf.Interfaces.IQueryBuilder>(provider.GetService<IMailMessageQueryBuilder>()));
                     }
@@ -291,17 +291,17 @@ namespace OfficeSuite.Mail.Wpf
                     var mailAccountSettingsContext = new MailAccountScopeRegistrationContext(accountSettingsService.GetValue<Mail.Common.Enums.MailAccountType>(MailAccountSettingsDefinitions.MailAccountType));
                     switch (mailAccountSettingsContext.MailAccountType)
                     {
-                        case Mail.Common.Enums.MailAccountType.IMAP:
-                        case Mail.Common.Enums.MailAccountType.POP:
+                        case Mail.Common.Enums.MailAccountType.Imap:
+                        case Mail.Common.Enums.MailAccountType.Pop3:
                         case Mail.Common.Enums.MailAccountType.Exchange:
-                        case Mail.Common.Enums.MailAccountType.ExchangeEWS:
+                        case Mail.Common.Enums.MailAccountType.Graph:
                             accountServiceScope.Services.AddSingleton<IMailAccountIndexer, MailAccountIndexer>();
                             break;
                         // These account types still get an IMailAccountIndexer, a null
                         // implementation, so consumers resolve one for every account type listed
                         // here.
-                        case Mail.Common.Enums.MailAccountType.LocalOutlook:
-                        case Mail.Common.Enums.MailAccountType.Default:
+                        case Mail.Common.Enums.MailAccountType.Local:
+                        case Mail.Common.Enums.MailAccountType.Temp:
                             accountServiceScope.Services.AddSingleton<IMailAccountIndexer, Mail.Core.Indexing.NullMailAccountIndexer>();
                             break;
                         default:

@@ -3,7 +3,6 @@ using OfficeSuite.Framework;
 using OfficeSuite.Framework.Interfaces;
 using OfficeSuite.Mail.Cef;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Mail.Core.Connections;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core;

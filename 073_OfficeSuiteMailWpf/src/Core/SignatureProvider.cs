@@ -8,6 +8,7 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Storage.Entities;
 using OfficeSuite.Organizer.Storage.Enums;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
 
 namespace OfficeSuite.Mail.Wpf.Core
 {

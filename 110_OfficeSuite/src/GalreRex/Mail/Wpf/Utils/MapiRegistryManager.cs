@@ -1,14 +1,14 @@
 using System;
 using Microsoft.Win32;
 using GalreRex.Mail;
-using GalreRex.Organizer.Configuration;
+using OfficeSuite.Organizer.Configuration;
 
 namespace GalreRex.Mail.Wpf.Utils
 {
     /// <summary>
     /// Reads and writes the per-user default mail client name in the registry.
     /// </summary>
-    public class MapiRegistryManager : IMapiRegistryManager
+    public class MapiRegistryManager : IMapiRegistryManager, OfficeSuite.Mail.Wpf.Utils.IMapiRegistryManager
     {
         private const string CurrentUserDefaultMailRegistryKey = "HKEY_CURRENT_USER\\Software\\Clients\\Mail";
         private readonly string DefaultMailClientValue;
