@@ -36,6 +36,11 @@ public class ApplicationSettingsDefinitions
     public static readonly SettingDefinition<string> SearchSuggestions = new("search_suggestions", string.Empty);
 
     /// <summary>
+    /// The mail list's columns (name, index, width) as JSON; empty until a layout is saved.
+    /// </summary>
+    public static readonly SettingDefinition<string> GridViewColumnDefinitions = new("grid_view_column_definitions", string.Empty);
+
+    /// <summary>
     /// The calendar's schedule view: its selection index and its view definition (ScheduleViewViewDefinitionType as int;
     /// 0, no definition, shows the month).
     /// </summary>
