@@ -22,6 +22,7 @@ using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Wpf.Services;
+using IIndexingServiceProxy = OfficeSuite.Organizer.Wpf.Services.IIndexingServiceProxy;
 
 namespace OfficeSuite.Mail.Wpf.Services
 {
@@ -167,7 +168,7 @@ namespace OfficeSuite.Mail.Wpf.Services
             if (performFullIndex)
             {
                 List<ulong> folderIdsForIndex = mailAccountDbContext.Folders.AsEnumerable()
-                    .Where(f => !f.FolderFlags.HasFlag(FolderFlags.NoSelect) && !f.FolderFlags.HasFlag(FolderFlags.Trash))
+                    .Where(f => !f.FolderAttributes.HasFlag(MailFolderAttributes.NoSelect) && !f.FolderAttributes.HasFlag(MailFolderAttributes.Trash))
                     .Select(f => f.Id)
                     .ToList();
 
@@ -235,7 +236,7 @@ namespace OfficeSuite.Mail.Wpf.Services
             // addresses, stay in the transaction.
             using (Transaction transaction = indexDbContext.BeginTransaction())
             {
-                summaries = mailAccountDbContext.MailMessageSummaries.FindWhereIn(MailMessageSummaryColumn.UID, messageIds);
+                summaries = mailAccountDbContext.MailMessageSummaries.FindWhereIn(MailMessageSummaryColumn.Id, messageIds);
                 var summaryById = summaries.ToDictionary(m => m.Id);
                 var partsByMessageId = mailAccountDbContext.MailMessageParts.FindWhereIn(MailMessagePartColumn.SummaryId, messageIds).GroupBy(part => part.SummaryId).ToDictionary(g => g.Key);
                 var addressesByMessageId = mailAccountDbContext.MailMessageAddresses.FindWhereIn(MailMessageSummaryAddressColumn.SummaryId, messageIds).GroupBy(part => part.SummaryId).ToDictionary(g => g.Key);
@@ -275,12 +276,12 @@ namespace OfficeSuite.Mail.Wpf.Services
                             }
 
                             var parts = messageParts
-                                .Where(p => p.SummaryId == messageId && (p.Types.HasFlag(MailMessagePartTypes.TextPlain) || p.Types.HasFlag(MailMessagePartTypes.HTML)))
+                                .Where(p => p.SummaryId == messageId && (p.Types.HasFlag(MailMessagePartTypes.TextPlain) || p.Types.HasFlag(MailMessagePartTypes.TextHtml)))
                                 .ToList();
 
                             var orderedMessageParts = new List<MailMessagePart>();
                             var plainTextParts = parts.Where(p => !p.Types.HasFlag(MailMessagePartTypes.Attachment)).ToList();
-                            var plainTextWithoutHtmlParts = plainTextParts.Where(p => p.Types.HasFlag(MailMessagePartTypes.HTML));
+                            var plainTextWithoutHtmlParts = plainTextParts.Where(p => p.Types.HasFlag(MailMessagePartTypes.TextHtml));
 
                             // HTML body parts are preferred. Text/plain bodies are indexed only
                             // when no HTML body part exists, so a message with both forms is not
@@ -467,7 +468,7 @@ namespace OfficeSuite.Mail.Wpf.Services
 
             // A part that has reached the failure limit is not sent to the worker. It returns an
             // empty string, so its content row is still inserted, with empty content.
-            if (failedIndexingIds.GetNumerOfFailures(messagePartId) < maxMessagePartIdFailures)
+            if (failedIndexingIds.GetNumerOfFailures((int)messagePartId) < maxMessagePartIdFailures)
             {
                 using var textPart = GetTextPart(messagePartId);
 
@@ -516,7 +517,7 @@ namespace OfficeSuite.Mail.Wpf.Services
                         if (currentProcessId != lastProcessId)
                         {
                             lastProcessId = currentProcessId;
-                            failedIndexingIds.Add(messagePartId);
+                            failedIndexingIds.Add((int)messagePartId);
                         }
                     }
                     catch
@@ -577,6 +578,11 @@ namespace OfficeSuite.Mail.Wpf.Services
             });
 
             return textPart;
+        }
+
+        public void WakeUp()
+        {
+            wakeUpSignal.Set();
         }
 
         public void WakeUp(IReadOnlyList<ulong> messageIds)

@@ -1,0 +1,28 @@
+using System;
+
+namespace OfficeSuite.Framework
+{
+    /// <summary>
+    /// Splits a count of items into runs of at most batchSize and calls the action once a run,
+    /// with the run's start index and size.
+    /// </summary>
+    public class Batch
+    {
+        private readonly int batchSize;
+        private readonly int count;
+
+        public Batch(int batchSize, int count)
+        {
+            this.batchSize = batchSize;
+            this.count = count;
+        }
+
+        public void ExecuteBatch(Action<int, int> action)
+        {
+            for (int startIndex = 0; startIndex < count; startIndex += batchSize)
+            {
+                action(startIndex, Math.Min(batchSize, count - startIndex));
+            }
+        }
+    }
+}
