@@ -525,6 +525,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             mainThread.Factory.StartNew(list.Dispose).Wait(TimeSpan.FromSeconds(30));
             mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }
+
         /// <summary>
         /// The list commands that the folder's mail list view model makes on the list's selection: marking the
         /// selected message read reaches the mail store and the server; deleting it for good takes it off the list
