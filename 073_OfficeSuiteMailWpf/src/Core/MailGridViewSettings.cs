@@ -5,6 +5,7 @@ using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf;
 
 using System;
 using System.Collections.Generic;
