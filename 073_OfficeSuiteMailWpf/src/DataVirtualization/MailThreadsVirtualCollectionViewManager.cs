@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Data.Storage;
+using QueryOptions = OfficeSuite.Organizer.Wpf.Core.QueryOptions;
+using SearchServiceQuery = OfficeSuite.Organizer.Core.SearchServiceQuery;
+using AccountFolder = OfficeSuite.Organizer.Core.AccountFolder;
 using OfficeSuite.Mail.Common.Contracts;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
@@ -33,7 +35,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
     /// Class <c>MailThreadsVirtualCollectionViewManager</c> represents a <c>VirtualCollectionViewManager</c> for <c>MailThreadListItemViewModel</c> as level 1 items
     /// and <c>MailMessageListItemViewModel</c> as level 2 items.
     /// </summary>
-    public sealed class MailThreadsVirtualCollectionViewManager : ThreadedVirtualCollectionViewManager<IMailMessageSummaryLight>, IMailThreadSource
+    public sealed class MailThreadsVirtualCollectionViewManager : ThreadedVirtualCollectionViewManager<IMailMessageSummaryLight>, IMailMessageSource, IThreadedVirtualItemsSource
     {
         private static MailThreadsVirtualCollectionViewManager.SummaryLightEqualityComparer
             summaryLightEqualityComparer = new();
@@ -67,7 +69,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         {
             var comparables = CreateThreadComparablesFromThreadMessages(threadAccountItem, messagePrimaryKeys);
             // Thread rows are level 1 and have no secondary keys. Their children are level 2.
-            return new VirtualItem(level: 1, id: threadAccountItem, primaryKeys: comparables, secondaryKeys: null);
+            return new VirtualItem(level: 1, uniqueId: threadAccountItem, primaryKeys: comparables, secondaryKeys: null);
         }
 
         /// <summary>
@@ -141,11 +143,11 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             // which is the next thread row.
             if (index == list.Count - 1 || (index < list.Count - 1 && list[index + 1].Level != virtualItemToUpdate.Level))
             {
-                virtualItemToUpdate.Position = Position.Last;
+                virtualItemToUpdate.Position = Position.LastChild;
             }
             else
             {
-                virtualItemToUpdate.Position = Position.Middle;
+                virtualItemToUpdate.Position = Position.MiddleChild;
             }
         }
 
@@ -208,7 +210,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         if (this.expandedThreadsMap.ContainsThread(threadAccountItem) && !this.expandedThreadsMap.ContainsMessage(itemId))
                         {
                             this.expandedThreadsMap.AddMessage(threadAccountItem, itemId);
-                            Add(new VirtualItem(level: 2, id: itemId, primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: e.SecondaryKeys));
+                            Add(new VirtualItem(level: 2, uniqueId: itemId, primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: e.SecondaryKeys));
                         }
                     }
                     else
@@ -236,7 +238,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             if (threadVirtualItem != null)
             {
                 this.expandedThreadsMap.RemoveMessage(threadVirtualItem.ListItemId, summaryItemId);
-                Remove(new VirtualItem(level: 2, id: summaryItemId, primaryKeys: threadVirtualItem.PrimaryKeys, secondaryKeys: e.primaryComparables));
+                Remove(new VirtualItem(level: 2, uniqueId: summaryItemId, primaryKeys: threadVirtualItem.PrimaryKeys, secondaryKeys: e.primaryComparables));
             }
 
             if (mailSummaryToThreadMap.TryGetThreadBySummaryId(summaryItemId, out var existingThreadVirtualItem))
@@ -288,7 +290,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                 if (threadVirtualItem != null)
                 {
                     this.expandedThreadsMap.RemoveMessage(threadVirtualItem.ListItemId, summaryItemId);
-                    Remove(new VirtualItem(level: 2, id: summaryItemId, primaryKeys: threadVirtualItem.PrimaryKeys, secondaryKeys: comparable.primaryComparables));
+                    Remove(new VirtualItem(level: 2, uniqueId: summaryItemId, primaryKeys: threadVirtualItem.PrimaryKeys, secondaryKeys: comparable.primaryComparables));
                 }
 
                 if (mailSummaryToThreadMap.TryGetThreadBySummaryId(summaryItemId, out var existingThreadVirtualItem))
@@ -357,7 +359,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                     if (this.expandedThreadsMap.ContainsThread(threadAccountItem) && !this.expandedThreadsMap.ContainsMessage(accountItem))
                     {
                         this.expandedThreadsMap.AddMessage(threadAccountItem, accountItem);
-                        Add(new VirtualItem(level: 2, id: accountItem, primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: e.primaryComparables));
+                        Add(new VirtualItem(level: 2, uniqueId: accountItem, primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: e.primaryComparables));
                     }
                 }
                 else
@@ -427,7 +429,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             VirtualItem parent = null;
             if (virtualItem.Level > 0)
             {
-                var searchItem = new VirtualItem(level: virtualItem.Level - 1, id: GetId(virtualItem.PrimaryKeys, null), primaryKeys: virtualItem.PrimaryKeys, secondaryKeys: null);
+                var searchItem = new VirtualItem(level: virtualItem.Level - 1, uniqueId: GetId(virtualItem.PrimaryKeys, null), primaryKeys: virtualItem.PrimaryKeys, secondaryKeys: null);
                 // Finds the parent with a level-1 probe built from the child's primary keys. This
                 // relies on every level 2 row carrying its thread's primary keys, which is how the
                 // rows are created throughout this class.
@@ -764,7 +766,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             // view model is updated first, so the row reflects the message when it is re-sorted.
             foreach (var message in messages)
             {
-                UpdateLoadedThreadsMapOnMessageCreated(message, dependency: true);
+                UpdateLoadedThreadsMapOnMessageCreated(message, dependencyChild: true);
 
                 var comparables = ListDataManagerHelper.GetComparables(PrimarySort.SortProperties, message);
                 RaiseItemCreated(this, (2, comparables, (IComparable[])null, (object)null));
@@ -785,7 +787,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                     {
                         expandedThreadsMap.AddMessage(existingThreadVirtualItem.ListItemId, itemId);
                         var comparables = ListDataManagerHelper.GetComparables(PrimarySort.SortProperties, message);
-                        Add(new VirtualItem(level: 2, id: itemId,
+                        Add(new VirtualItem(level: 2, uniqueId: itemId,
                             primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: comparables));
                     }
                 }
@@ -807,7 +809,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                     {
                         // A message the thread already holds is refreshed in place and may become
                         // the lead message. An unknown one is added.
-                        threadViewModel.UpdateMessage(message, updateLeadMessage: true);
+                        threadViewModel.UpdateMessage(message, dependencyChild: true);
                     }
                     else
                     {
@@ -822,7 +824,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             try
             {
                 await MailMessageUpdatedHandler(((IAccount)(sender as IMailAccount)).Account, e.Items,
-                    e.AnyHasColumn(MailMessageSummaryColumn.CombinedFlags));
+                    e.AnyHasColumn(MailMessageSummaryColumn.ModifiedFlagsBits));
             }
             catch (OperationCanceledException)
             {
@@ -950,7 +952,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                                 {
                                     // The lead message is left unchanged, because this message no
                                     // longer matches the list query.
-                                    mailThreadListItemViewModel.UpdateMessage(message, updateLeadMessage: false);
+                                    mailThreadListItemViewModel.UpdateMessage(message, dependencyChild: false);
                                 }
                                 else
                                 {
@@ -994,11 +996,11 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                 {
                     if (threadViewModel.AllMailMessages.FirstOrDefault(x => x.AccountItem.Id == (int)message.Id) != null)
                     {
-                        threadViewModel.UpdateMessage(message, updateLeadMessage: true);
+                        threadViewModel.UpdateMessage(message, dependencyChild: true);
                     }
                     else
                     {
-                        threadViewModel.AddMessage(this.mailMessageViewModelFactory.Create(message), dependency: true);
+                        threadViewModel.AddMessage(this.mailMessageViewModelFactory.Create(message), dependencyChild: true);
                     }
                 }
             }
@@ -1094,7 +1096,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         /// <inheritdoc/>
         protected override List<IComparable[]> LoadItems(IAccount account, QueryOptions queryOptions)
         {
-            string where = queryBuilder.BuildWhere(queryOptions, filterDeletedItems: true);
+            string where = queryBuilder.BuildWhere(queryOptions, true);
             return (account as IMailAccount).MailMessages.GetMailMessageSummaries(PrimarySort.SortProperties, where);
         }
 
@@ -1166,7 +1168,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                                 messagesFound.Select(s => this.mailMessageViewModelFactory.Create(s)));
                             foreach (var message in messagesNotFound)
                             {
-                                threadViewModel.AddMessage(this.mailMessageViewModelFactory.Create(message), dependency: false);
+                                threadViewModel.AddMessage(this.mailMessageViewModelFactory.Create(message), dependencyChild: false);
                             }
 
                             item.Data = threadViewModel;
@@ -1382,12 +1384,11 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         var accountFolders = mailAccount.Folders.GetAllFolders()
                             .Where(f =>
                                 f.FolderAttributes.HasFlag(MailFolderAttributes.Drafts) ||
-                                f.FolderAttributes.HasFlag(MailFolderAttributes.Outbox) ||
-                                f.FolderFlags.HasFlag(FolderFlags.Snoozed)
+                                f.FolderFlags.HasFlag(FolderFlags.Outbox)
                             ).Select(f => new AccountFolder(mailAccount.Account, f.Id))
                             .ToList();
 
-                        // Viewing an ordinary folder keeps drafts, outbox and snoozed folders out
+                        // Viewing an ordinary folder keeps drafts and outbox folders out
                         // of threads. Viewing one of those folders shows only that folder.
                         if (!accountFolders.Contains(folder))
                         {

@@ -39,8 +39,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
             Message.Icon = InfoIcon.Info;
             if (IsOrganizer)
             {
-                Message.Message = InfoMessage.You_canceled_the_event;
-                Message.MessageType = InfoMessageType.Normal;
+                Message.Message = InfoMessage.EventCancelledByYou;
+                Message.MessageType = InfoMessageType.Regular;
 
             }
             else
@@ -48,8 +48,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
                 // The organizer's name fills the message's format slot, so it has to be added for
                 // the non-organizer text.
                 Message.FormatParams.Add(Organizer);
-                Message.Message = InfoMessage.Organizer_canceled_the_event;
-                Message.MessageType = InfoMessageType.Normal;
+                Message.Message = InfoMessage.EventCancelled;
+                Message.MessageType = InfoMessageType.Regular;
             }
             // The missing-event indicator is hidden, since a cancelled event is expected to be
             // gone from the calendar.

@@ -57,7 +57,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
                 {
                     ShowMessage = true;
                     ShowCurrentAndProposedTimes = false;
-                    Message.Message = InfoMessage.Organizer_already_changed_event_to_proposed_time;
+                    Message.Message = InfoMessage.CounterAcceptedByYou;
                     Message.Icon = InfoIcon.Info;
                 }
                 else
@@ -72,7 +72,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
                         Message.FormatParams.Add(this.AttendeeFull);
                     }
 
-                    Message.Message = IsSentFromYou ? InfoMessage.you_proposed_new_time : InfoMessage.Attendee_proposed_new_time;
+                    Message.Message = IsSentFromYou ? InfoMessage.InvitationNewTimeProposedByYou : InfoMessage.InvitationNewTimeProposed;
 
                     // Accept and reject buttons appear only for the organizer, and only while the
                     // event has not been rescheduled.
@@ -110,7 +110,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
                 }
             }
 
-            Message.Message = InfoMessage.The_proposed_new_time_was_rejected;
+            Message.Message = InfoMessage.CounterDeclinedByYou;
             IsRejectEnabled = false;
         }
 

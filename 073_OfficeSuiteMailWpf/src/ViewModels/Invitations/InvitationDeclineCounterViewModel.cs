@@ -39,9 +39,9 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
             }
 
             Message.Message = IsOrganizer
-                ? InfoMessage.The_proposed_new_time_was_rejected
-                : InfoMessage.You_declined_to_use_the_proposed_new_time_for_the_given_event;
-            Message.Icon = InfoIcon.Decline;
+                ? InfoMessage.CounterDeclinedByYou
+                : InfoMessage.CounterDeclined;
+            Message.Icon = InfoIcon.Declined;
             ShowMessage = true;
 
             // Current and proposed times are shown together so the declined proposal can be

@@ -67,7 +67,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
 
             if (Attendee != null)
             {
-                ParticipationStatus status = Attendee.ParticipationStatus.FromDescription<ParticipationStatus>();
+                ParticipationStatus status = EnumHelper.FromDescription<ParticipationStatus>(Attendee.ParticipationStatus);
 
                 // Only the three final answers produce a message; any other status leaves the
                 // message hidden.
@@ -102,7 +102,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
                 Message.FormatParams.Add(ConvertStatusToParam(status));
             }
 
-            Message.Message = IsSentFromYou ? GetMailInfoMessageRespondedByYou(status) : InfoMessage.Attendee_did;
+            Message.Message = IsSentFromYou ? GetMailInfoMessageRespondedByYou(status) : InfoMessage.InvitationResponded;
         }
 
         private InfoMessageParam ConvertStatusToParam(ParticipationStatus status)
@@ -110,16 +110,16 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
             switch (status)
             {
                 case ParticipationStatus.Accepted:
-                    return InfoMessageParam.accept;
+                    return InfoMessageParam.Accepted;
                 case ParticipationStatus.Tentative:
-                    return InfoMessageParam.tentatively_accept;
+                    return InfoMessageParam.Tentative;
                 case ParticipationStatus.Declined:
-                    return InfoMessageParam.decline;
+                    return InfoMessageParam.Declined;
             }
 
             // Any status outside the three answers maps to this placeholder parameter; callers
             // only pass those three.
-            return InfoMessageParam.__REMOVING;
+            return InfoMessageParam.None;
         }
 
         private InfoIcon GetIconForStatus(ParticipationStatus status)
@@ -127,14 +127,14 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
             switch (status)
             {
                 case ParticipationStatus.Accepted:
-                    return InfoIcon.Accept;
+                    return InfoIcon.Accepted;
                 case ParticipationStatus.Tentative:
-                    return InfoIcon.Maybe;
+                    return InfoIcon.Tentative;
                 case ParticipationStatus.Declined:
-                    return InfoIcon.Decline;
+                    return InfoIcon.Declined;
             }
 
-            return InfoIcon.Normal;
+            return InfoIcon.None;
         }
     }
 }

@@ -5,6 +5,7 @@ using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
@@ -63,9 +64,9 @@ public class InvitationRequestViewModel : InvitationViewModelBase
             if (IsOrganizer)
             {
                 ShowMessage = true;
-                Message.Message = Organizer.Wpf.Enums.InfoMessage.YouCantRespondToInvitationYouSent;
-                Message.Icon = Organizer.Wpf.Enums.InfoIcon.Help;
-                Message.MessageType = Organizer.Wpf.Enums.InfoMessageType.Normal;
+                Message.Message = OfficeSuite.Organizer.Wpf.Enums.InfoMessage.YouAreOrganizerNoActionRequired;
+                Message.Icon = OfficeSuite.Organizer.Wpf.Enums.InfoIcon.Info;
+                Message.MessageType = OfficeSuite.Organizer.Wpf.Enums.InfoMessageType.Regular;
 
                 return;
             }
@@ -96,8 +97,8 @@ public class InvitationRequestViewModel : InvitationViewModelBase
             }
             else if (!IsRescheduled && !IsSentFromYou && !IsMissing)
             {
-                Message.Icon = Organizer.Wpf.Enums.InfoIcon.Help;
-                Message.Message = Organizer.Wpf.Enums.InfoMessage.YouAreTheOwner;
+                Message.Icon = OfficeSuite.Organizer.Wpf.Enums.InfoIcon.Info;
+                Message.Message = OfficeSuite.Organizer.Wpf.Enums.InfoMessage.PleaseRespond;
                 ShowMessage = true;
             }
 
@@ -175,13 +176,13 @@ public class InvitationRequestViewModel : InvitationViewModelBase
         Message.Message = GetMailInfoMessageRespondedByYou(status);
     }
 
-    private Organizer.Wpf.Enums.InfoIcon GetIconForStatus(ParticipationStatus status) =>
+    private OfficeSuite.Organizer.Wpf.Enums.InfoIcon GetIconForStatus(ParticipationStatus status) =>
         status switch
         {
-            ParticipationStatus.Accepted => Organizer.Wpf.Enums.InfoIcon.StarFill,
-            ParticipationStatus.Tentative => Organizer.Wpf.Enums.InfoIcon.QuestionMark,
-            ParticipationStatus.Declined => Organizer.Wpf.Enums.InfoIcon.GlobalOff,
-            _ => Organizer.Wpf.Enums.InfoIcon.Calendar
+            ParticipationStatus.Accepted => OfficeSuite.Organizer.Wpf.Enums.InfoIcon.Accepted,
+            ParticipationStatus.Tentative => OfficeSuite.Organizer.Wpf.Enums.InfoIcon.Tentative,
+            ParticipationStatus.Declined => OfficeSuite.Organizer.Wpf.Enums.InfoIcon.Declined,
+            _ => OfficeSuite.Organizer.Wpf.Enums.InfoIcon.None
         };
 
     public ParticipationStatus ResponseStatus
@@ -283,7 +284,7 @@ public class InvitationRequestViewModel : InvitationViewModelBase
         if (Event.Organizer != null)
         {
             addressBookService.SaveMailAddresses(MailAccount!.Account, [
-                new Organizer.Wpf.ViewModels.RecipientViewModel(Event.Organizer.Email)
+                new OfficeSuite.Organizer.Wpf.ViewModels.RecipientViewModel(Event.Organizer.Email)
                 {
                     Name = Event.Organizer.CommonName
                 }

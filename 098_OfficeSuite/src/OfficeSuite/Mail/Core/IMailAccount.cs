@@ -80,6 +80,11 @@ namespace OfficeSuite.Mail.Core
 
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
 
+        /// <summary>
+        /// The addresses that the account's mail server finds for the text.
+        /// </summary>
+        System.Threading.Tasks.Task<IEnumerable<MailAddress>> FindMailAddressesRemoteAsync(string searchText, System.Threading.CancellationToken cancellationToken);
+
         System.Threading.Tasks.Task DownloadMessagePartContentAsync(ulong messagePartId, Organizer.Core.Enums.ExecutionPriority executionPriority);
 
         System.Threading.Tasks.Task ExecuteCommandsQueueAsync(Organizer.Core.Enums.ExecutionPriority executionPriority = Organizer.Core.Enums.ExecutionPriority.Foreground, System.Threading.CancellationToken cancellationToken = default);
@@ -103,6 +108,14 @@ namespace OfficeSuite.Mail.Core
         /// Sets or clears the flags of the messages in the store, then writes their folders' changes to the server.
         /// </summary>
         System.Threading.Tasks.Task ModifyFlags(IEnumerable<IMailMessageSummaryLight> messages, MailMessageFlags flags, Organizer.Common.Enums.FlagOperation operation);
+
+        /// <summary>
+        /// Records on the invitation messages that they were answered (accepted, or tentatively when tentative is true);
+        /// the calendar's answer goes through the application.
+        /// </summary>
+        System.Threading.Tasks.Task AcceptInvitation(IEnumerable<IMailMessageSummaryLight> messages, bool tentative);
+
+        System.Threading.Tasks.Task DeclineInvitation(IEnumerable<IMailMessageSummaryLight> messages);
 
         System.Threading.Tasks.Task SyncFolderClientToServerAsync(ulong folderId, Organizer.Core.Enums.ExecutionPriority executionPriority, System.Threading.CancellationToken cancellationToken = default);
     }

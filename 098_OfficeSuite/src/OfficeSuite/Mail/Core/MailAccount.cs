@@ -283,6 +283,9 @@ namespace OfficeSuite.Mail.Core
         public IEnumerable<Storage.Entities.MailAddress> SearchMailAddresses(string searchText) =>
             mailAccountDbContext.MailAddresses.Search(searchText);
 
+        public async Task<IEnumerable<Storage.Entities.MailAddress>> FindMailAddressesRemoteAsync(string searchText, CancellationToken cancellationToken) =>
+            await commandsService.SearchMailAddressesAsync(searchText, ExecutionPriority.HighUI, cancellationToken);
+
         public void EnsureLocalFolders() => folderStructure.EnsureLocalFolders();
 
         public void CleanDatabase()
@@ -375,6 +378,13 @@ namespace OfficeSuite.Mail.Core
                 await SyncFolderClientToServerAsync(folderId, ExecutionPriority.HighUI);
             }
         }
+
+        // The message only records that the invitation was answered; which answer is the calendar's to keep.
+        public Task AcceptInvitation(IEnumerable<IMailMessageSummaryLight> messages, bool tentative) =>
+            ModifyFlags(messages, MailMessageFlags.Answered, Organizer.Common.Enums.FlagOperation.Set);
+
+        public Task DeclineInvitation(IEnumerable<IMailMessageSummaryLight> messages) =>
+            ModifyFlags(messages, MailMessageFlags.Answered, Organizer.Common.Enums.FlagOperation.Set);
 
         public async Task UpdateQuota() =>
             Quota = await commandsService.GetQuota(ExecutionPriority.Background, CancellationToken.None);

@@ -1,6 +1,6 @@
 using System;
 
-namespace GalreRex.Organizer.Wpf.DataVirtualization
+namespace OfficeSuite.Organizer.Wpf.DataVirtualization
 {
 	class ThreadedSortedVirtualCollectionView : SortedVirtualCollectionView
 	{

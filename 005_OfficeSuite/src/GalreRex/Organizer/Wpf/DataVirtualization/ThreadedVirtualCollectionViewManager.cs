@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Core;
-using GalreRex.Organizer.Core.Data;
-using GalreRex.Organizer.Core.Threading;
-using GalreRex.Organizer.Wpf.Core;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Organizer.Core.Threading;
+using OfficeSuite.Organizer.Wpf.Core;
 
-namespace GalreRex.Organizer.Wpf.DataVirtualization
+namespace OfficeSuite.Organizer.Wpf.DataVirtualization
 {
     public abstract class ThreadedVirtualCollectionViewManager<TEntity> : VirtualCollectionViewManager<TEntity> where TEntity : class, IHasUid, IHasAccount
     {

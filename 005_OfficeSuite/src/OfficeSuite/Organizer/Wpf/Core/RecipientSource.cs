@@ -7,5 +7,7 @@ public enum RecipientSource
 {
     None,
     Mail,
-    Contacts
+    Contacts,
+    // Addresses that the mail server finds are mail entries to the filters.
+    Server = Mail
 }

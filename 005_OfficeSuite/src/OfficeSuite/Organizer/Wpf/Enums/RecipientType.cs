@@ -11,5 +11,7 @@ public enum RecipientType
     None = 0,
     Email = 1,
     Group = 2,
-    All = Email | Group
+    All = Email | Group,
+    // A mail server's addresses are e-mail recipients, searched whenever e-mail ones are.
+    Remote = Email
 }

@@ -15,9 +15,9 @@ public class InvitationResponseViewModel : BindableBase
     {
         // The choice models are built with setToAccepted false; choosing one builds a new current
         // model with it set to true.
-        AcceptViewModel = new(eventData, AppointmentInviteeStateType.Accepted, setToAccepted: false, () => SetCurrentResponse(AppointmentInviteeStateType.Accepted, eventData));
-        TentativeViewModel = new(eventData, AppointmentInviteeStateType.Tentative, setToAccepted: false, () => SetCurrentResponse(AppointmentInviteeStateType.Tentative, eventData));
-        DeclineViewModel = new(eventData, AppointmentInviteeStateType.Declined, setToAccepted: false, () => SetCurrentResponse(AppointmentInviteeStateType.Declined, eventData));
+        AcceptViewModel = new(eventData, AppointmentInviteeStateType.Accepted, hasResponded: false, () => SetCurrentResponse(AppointmentInviteeStateType.Accepted, eventData));
+        TentativeViewModel = new(eventData, AppointmentInviteeStateType.Tentative, hasResponded: false, () => SetCurrentResponse(AppointmentInviteeStateType.Tentative, eventData));
+        DeclineViewModel = new(eventData, AppointmentInviteeStateType.Declined, hasResponded: false, () => SetCurrentResponse(AppointmentInviteeStateType.Declined, eventData));
     }
 
     public ParticipationViewModel AcceptViewModel { get; }
