@@ -52,6 +52,73 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         private Dictionary<Account, IMailAccount> mailAccountsCache;
         private Dictionary<ListItemId, MailThreadListItemViewModel> loadedThreadsMap;
 
+        public MailThreadsVirtualCollectionViewManager(ILogger logger, IMailApplication application, IDispatcher dispatcher, TitleDisplayMode titleDisplayMode, Organizer.Core.Threading.IThreadPoolDispatcher threadPoolDispatcher, ListQueryOptions options, Sort primarySort, Sort secondarySort, IQueryBuilder queryBuilder, IQueryOptionsFilter<IMailMessageSummaryLight> queryOptionsFilter, DateTime today, ITelemetry telemetry)
+            : base(logger, application, dispatcher, threadPoolDispatcher, primarySort, secondarySort, options, today)
+        {
+            this.titleDisplayMode = titleDisplayMode;
+            this.queryBuilder = queryBuilder;
+            this.queryOptionsFilter = queryOptionsFilter;
+            this.telemetry = telemetry;
+            this.application = application;
+            var messageComparer = new ComparablesComparer(primarySort.SortProperties);
+            mailSummaryToThreadMap = new MailSummaryToThreadMap(messageComparer, GetId);
+            threadFolderFilters = new ThreadFolderFilters(application, options);
+            mailMessageViewModelFactory = new MailMessageListItemViewModelFactory(logger, application, titleDisplayMode);
+            mailThreadViewModelFactory = new MailThreadListItemViewModelFactory(logger, application, titleDisplayMode,
+                new MailMessageComparer<MailMessageListItemViewModel>(primarySort, messageComparer, dispatcher));
+            mailAccountsCache = new Dictionary<Account, IMailAccount>();
+            loadedThreadsMap = new Dictionary<ListItemId, MailThreadListItemViewModel>();
+
+            ItemCreated += MailMessagesListManager_ItemCreated;
+            ItemDeleted += MailMessagesListManager_ItemDeleted;
+            ItemsDeleted += MailMessagesListManager_ItemsDeleted;
+            ItemUpdated += MailMessagesListManager_ItemUpdated;
+            ItemDataUpdated += ListDataManager_ItemDataUpdated;
+            application.MessageFlagsChanged += Application_MessageFlagsChanged;
+            // As in the messages view, Dispose unsubscribes from the same accounts.
+            foreach (Account account in options.Accounts)
+            {
+                IMailAccount mailAccount = application.GetAccount<IMailAccount>(account);
+                if (mailAccount != null)
+                {
+                    mailAccount.MailMessagesCreated += MailAccount_MailMessagesCreated;
+                    mailAccount.MailMessagesUpdated += MailAccount_MailMessagesUpdated;
+                    mailAccount.MailMessagesIndexed += MailAccount_MailMessagesIndexed;
+                    mailAccount.MailMessagesRebuilt += MailAccount_MailMessagesRebuilt;
+                    mailAccount.ThreadsMerged += MailAccount_ThreadsMerged;
+                    mailAccount.ThreadMessageDeleted += MailAccount_ThreadMessageDeleted;
+                }
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ItemCreated -= MailMessagesListManager_ItemCreated;
+                ItemDeleted -= MailMessagesListManager_ItemDeleted;
+                ItemsDeleted -= MailMessagesListManager_ItemsDeleted;
+                ItemUpdated -= MailMessagesListManager_ItemUpdated;
+                ItemDataUpdated -= ListDataManager_ItemDataUpdated;
+                application.MessageFlagsChanged -= Application_MessageFlagsChanged;
+                foreach (Account account in options.Accounts)
+                {
+                    IMailAccount mailAccount = application.GetAccount<IMailAccount>(account);
+                    if (mailAccount != null)
+                    {
+                        mailAccount.MailMessagesCreated -= MailAccount_MailMessagesCreated;
+                        mailAccount.MailMessagesUpdated -= MailAccount_MailMessagesUpdated;
+                        mailAccount.MailMessagesIndexed -= MailAccount_MailMessagesIndexed;
+                        mailAccount.MailMessagesRebuilt -= MailAccount_MailMessagesRebuilt;
+                        mailAccount.ThreadsMerged -= MailAccount_ThreadsMerged;
+                        mailAccount.ThreadMessageDeleted -= MailAccount_ThreadMessageDeleted;
+                    }
+                }
+            }
+
+            base.Dispose(disposing);
+        }
+
         /// <inheritdoc/>
         protected override void OnInitialized()
         {
@@ -766,7 +833,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             // view model is updated first, so the row reflects the message when it is re-sorted.
             foreach (var message in messages)
             {
-                UpdateLoadedThreadsMapOnMessageCreated(message, dependencyChild: true);
+                UpdateLoadedThreadsMapOnMessageCreated(message, dependency: true);
 
                 var comparables = ListDataManagerHelper.GetComparables(PrimarySort.SortProperties, message);
                 RaiseItemCreated(this, (2, comparables, (IComparable[])null, (object)null));
@@ -1258,17 +1325,17 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             return mailSummaryToThreadMap.GetThreadMessages(thread).Select(m => (ulong)GetId(m).Id);
         }
 
-        private void MailAccount_ThreadsMerged(object sender, ThreadsMergedAction e)
+        private void MailAccount_ThreadsMerged(object sender, OfficeSuite.Mail.Storage.Events.ThreadsMergedEventArgs e)
         {
             // Runs without awaiting. Forget passes failures to the logger.
-            ThreadsMergedHandler(e).Forget(this.logger);
+            ThreadsMergedHandler(((IAccount)sender).Account, e).Forget(this.logger);
         }
 
-        private async Task ThreadsMergedHandler(ThreadsMergedAction e)
+        private async Task ThreadsMergedHandler(Account account, OfficeSuite.Mail.Storage.Events.ThreadsMergedEventArgs e)
         {
             try
             {
-                ListItemId deletedThreadId = new ListItemId(e.DeletedThreadId.Account, e.DeletedThreadId.Id);
+                ListItemId deletedThreadId = new ListItemId(account, e.DeletedThreadId);
                 // All rows of the absorbed thread are removed through the delete path before the
                 // remaining thread is extended.
                 if (mailSummaryToThreadMap.TryGetThreadByThreadId(deletedThreadId, out VirtualItem messageThread))
@@ -1278,7 +1345,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                     MailMessageDeletedHandler(allMessageSummaryIds.Select(x => (deletedThreadId.Id, x)).ToList());
                 }
 
-                ListItemId remainingThreadId = new ListItemId(e.RemainingThreadId.Account, e.RemainingThreadId.Id);
+                ListItemId remainingThreadId = new ListItemId(account, e.RemainingThreadId);
                 if (mailSummaryToThreadMap.TryGetThreadByThreadId(remainingThreadId, out var _))
                 {
                     IMailAccount mailAccount =
@@ -1298,8 +1365,8 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         var missingMessages = mailAccount.MailMessages.GetMailMessageSummariesLight(missingSummaryIds);
 
                         logger.LogInfo(
-                            $"ThreadsMergedHandler: merging thread id={e.DeletedThreadId.Id}, account id={e.DeletedThreadId.Account.Id}" +
-                            $" into thread id={e.RemainingThreadId.Id}, remaining thread present in view");
+                            $"ThreadsMergedHandler: merging thread id={e.DeletedThreadId}, account id={account.Id}" +
+                            $" into thread id={e.RemainingThreadId}, remaining thread present in view");
 
                         await this.MailMessageCreatedHandler(remainingThreadId.Account, missingMessages);
                     }
@@ -1318,8 +1385,8 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         var messagesInThread = mailAccount.MailMessages.GetMailMessageSummariesLight(summaryIdsOfThread);
 
                         logger.LogInfo(
-                            $"ThreadsMergedHandler: merging thread id={e.DeletedThreadId.Id}, account id={e.DeletedThreadId.Account.Id}" +
-                            $" into thread id={e.RemainingThreadId.Id}, remaining thread NOT present in view");
+                            $"ThreadsMergedHandler: merging thread id={e.DeletedThreadId}, account id={account.Id}" +
+                            $" into thread id={e.RemainingThreadId}, remaining thread NOT present in view");
 
                         await this.MailMessageCreatedHandler(remainingThreadId.Account, messagesInThread);
                     }

@@ -13,7 +13,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
     /// Message row in the list. Read, flagged, answered, forwarded and draft state all come from
     /// the original flags combined with the modified bits, never from stored booleans.
     /// </summary>
-    public class MailMessageListItemViewModel : MailListItemViewModel, Common.Contracts.IHasFlags
+    public class MailMessageListItemViewModel : MailListItemViewModel, Common.Contracts.IHasFlags, Common.Contracts.IHasCombinedFlags
     {
         private MailMessageFlags originalFlags;
         private int modifiedFlagsBits;

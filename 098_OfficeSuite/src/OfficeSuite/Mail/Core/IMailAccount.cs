@@ -52,6 +52,16 @@ namespace OfficeSuite.Mail.Core
         event System.EventHandler<Messages.MailMessagesRebuilt> MailMessagesRebuilt;
 
         /// <summary>
+        /// The conversation threads of the account's messages, and their merges and deletions as the thread processor
+        /// raises them.
+        /// </summary>
+        IMailMessageThreadService MailMessageThreadService { get; }
+
+        event System.EventHandler<Storage.Events.ThreadsMergedEventArgs> ThreadsMerged;
+
+        event System.EventHandler<Services.ThreadMessagesDeletedEventArgs> ThreadMessageDeleted;
+
+        /// <summary>
         /// The servers and credentials that the account's stored settings hold, read and written in place.
         /// </summary>
         string IncomingServerAddress { get; set; }

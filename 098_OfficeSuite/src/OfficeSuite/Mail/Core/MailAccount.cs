@@ -115,6 +115,9 @@ namespace OfficeSuite.Mail.Core
             MessageParts = messagePartDataService;
             Metadata = mailMetadataService;
             Translations = translationDataService;
+            MailMessageThreadService = mailMessageThreadService;
+            mailMessageThreadProcessor.ThreadsMerged += (sender, e) => ThreadsMerged?.Invoke(this, e);
+            mailMessageThreadProcessor.MailThreadMessageDeleted += (sender, e) => ThreadMessageDeleted?.Invoke(this, e);
 
             inboundSpooler.NetworkStatusChanged += Spooler_NetworkStatusChanged;
             inboundSpooler.OperationStatusChanged += Spooler_OperationStatusChanged;
@@ -278,6 +281,10 @@ namespace OfficeSuite.Mail.Core
         public event EventHandler<Messages.MailMessagesDeleted> MailMessagesDeleted;
         public event EventHandler<Messages.MailMessagesIndexed> MailMessagesIndexed;
         public event EventHandler<Messages.MailMessagesRebuilt> MailMessagesRebuilt;
+        public event EventHandler<Storage.Events.ThreadsMergedEventArgs> ThreadsMerged;
+        public event EventHandler<Services.ThreadMessagesDeletedEventArgs> ThreadMessageDeleted;
+
+        public IMailMessageThreadService MailMessageThreadService { get; }
         public event EventHandler<ActivityInfo> ActivityEvent;
 
         public IEnumerable<Storage.Entities.MailAddress> SearchMailAddresses(string searchText) =>
