@@ -115,6 +115,9 @@ namespace OfficeSuite.Mail.Core
             MessageParts = messagePartDataService;
             Metadata = mailMetadataService;
             Translations = translationDataService;
+            MailMessageThreadService = mailMessageThreadService;
+            mailMessageThreadProcessor.ThreadsMerged += (sender, e) => ThreadsMerged?.Invoke(this, e);
+            mailMessageThreadProcessor.MailThreadMessageDeleted += (sender, e) => ThreadMessageDeleted?.Invoke(this, e);
 
             inboundSpooler.NetworkStatusChanged += Spooler_NetworkStatusChanged;
             inboundSpooler.OperationStatusChanged += Spooler_OperationStatusChanged;
@@ -278,10 +281,17 @@ namespace OfficeSuite.Mail.Core
         public event EventHandler<Messages.MailMessagesDeleted> MailMessagesDeleted;
         public event EventHandler<Messages.MailMessagesIndexed> MailMessagesIndexed;
         public event EventHandler<Messages.MailMessagesRebuilt> MailMessagesRebuilt;
+        public event EventHandler<Storage.Events.ThreadsMergedEventArgs> ThreadsMerged;
+        public event EventHandler<Services.ThreadMessagesDeletedEventArgs> ThreadMessageDeleted;
+
+        public IMailMessageThreadService MailMessageThreadService { get; }
         public event EventHandler<ActivityInfo> ActivityEvent;
 
         public IEnumerable<Storage.Entities.MailAddress> SearchMailAddresses(string searchText) =>
             mailAccountDbContext.MailAddresses.Search(searchText);
+
+        public async Task<IEnumerable<Storage.Entities.MailAddress>> FindMailAddressesRemoteAsync(string searchText, CancellationToken cancellationToken) =>
+            await commandsService.SearchMailAddressesAsync(searchText, ExecutionPriority.HighUI, cancellationToken);
 
         public void EnsureLocalFolders() => folderStructure.EnsureLocalFolders();
 
@@ -375,6 +385,13 @@ namespace OfficeSuite.Mail.Core
                 await SyncFolderClientToServerAsync(folderId, ExecutionPriority.HighUI);
             }
         }
+
+        // The message only records that the invitation was answered; which answer is the calendar's to keep.
+        public Task AcceptInvitation(IEnumerable<IMailMessageSummaryLight> messages, bool tentative) =>
+            ModifyFlags(messages, MailMessageFlags.Answered, Organizer.Common.Enums.FlagOperation.Set);
+
+        public Task DeclineInvitation(IEnumerable<IMailMessageSummaryLight> messages) =>
+            ModifyFlags(messages, MailMessageFlags.Answered, Organizer.Common.Enums.FlagOperation.Set);
 
         public async Task UpdateQuota() =>
             Quota = await commandsService.GetQuota(ExecutionPriority.Background, CancellationToken.None);
