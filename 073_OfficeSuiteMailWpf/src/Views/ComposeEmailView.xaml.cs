@@ -8,6 +8,7 @@ using MiraLor;
 using MiraLor.FileSystemIO;
 using MiraLor.LockedFeatures;
 using MiraLor.Utils.Analytics;
+using OfficeSuite.Framework;
 using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Mail.Wpf.Windows;
 using OfficeSuite.Organizer.Common.Interfaces;
@@ -362,10 +363,10 @@ namespace OfficeSuite.Mail.Wpf.Views
 		private void OnChangeSignatureCommandExecuted(ulong signatureId)
 		{
 			// if this account doesn't support signature, request purchase
-			if (userManager.User.SubscriptionType != SubscriptionType.Business
+			if (userManager.User.SubscriptionType != SubscriptionType.Premium
 			    && signatureService.GetSystemDefaultSignature()?.Id != signatureId)
 			{
-				// Reached only for non-Business users choosing a signature other than the system
+				// Reached only for non-Premium users choosing a signature other than the system
 				// default. If the view has no window, no dialog is shown and the signature stays
 				// unchanged.
 				var window = Window.GetWindow(this);
@@ -373,12 +374,12 @@ namespace OfficeSuite.Mail.Wpf.Views
 				{
 					ServiceLocator.Current.GetInstance<ILockedFeatureDialogService>()
 						.ShowLockedFeatureDialog(Strings.LockedFeatureType_AddCustomSignature, window,
-							TriggeredBySource.PremiumFeatures);
+							TriggeredBySource.PremiumFeature);
 				}
 			}
 			else
 			{
-				// Business users, and anyone choosing the system default signature, get the
+				// Premium users, and anyone choosing the system default signature, get the
 				// signature swapped directly.
 				Editor.ChangeSignature(signatureId);
 			}
@@ -431,7 +432,6 @@ namespace OfficeSuite.Mail.Wpf.Views
 			var imageResults = OnlineGallery.ShowGallery(
 				new[] { "image/jpg", "image/jpeg", "image/png", "image/bmp" },
 				fileSystem: fileSystem,
-				allowGifs: false,
 				owner: Window.GetWindow(this));
 
 			if (imageResults != null)
@@ -525,7 +525,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 			// nothing.
 			if (dialog.DialogResult.HasValue && dialog.DialogResult.Value)
 			{
-				Editor.InsertTable(viewModel.NumberRows, viewModel.NumberColumns);
+				Editor.InsertTable((int)viewModel.NumberRows, (int)viewModel.NumberColumns);
 			}
 		}
 
@@ -548,6 +548,14 @@ namespace OfficeSuite.Mail.Wpf.Views
 		{
 			// Also requires the editor's own link command to be executable.
 			return EditorFocused && Editor.InsertLinkCommand.CanExecute(null);
+		}
+
+		/// <summary>
+		/// Once the editor's content has loaded, the editor takes the focus if the window is active.
+		/// </summary>
+		private void HtmlEditorOnContentLoaded(object sender, EventArgs e)
+		{
+			FocusEditorIfWindowActive();
 		}
 
 		private void FocusEditorIfWindowActive()

@@ -1,6 +1,5 @@
 using OfficeSuite.Organizer.Common.Data;
 using QuareFen.Wpf.Dialogs;
-using OfficeSuite.Mail.Wpf.Extensions;
 using OfficeSuite.Mail.Wpf.ViewModels.SignatureManager;
 using CommonServiceLocator;
 using System;
