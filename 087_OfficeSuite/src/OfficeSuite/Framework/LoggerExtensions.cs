@@ -20,6 +20,12 @@ namespace OfficeSuite.Framework
 
         public static void LogInfo(this ILogger logger, string message) => logger.Log(LogType.Info, message);
 
+        public static void LogInfo(this ILogger logger, string message, System.Exception exception)
+        {
+            logger.Log(LogType.Info, message);
+            logger.LogException(exception);
+        }
+
         public static void LogWarn(this ILogger logger, string message) => logger.Log(LogType.Warning, message);
     }
 }

@@ -27,7 +27,7 @@ namespace OfficeSuite.Calendar.Core
 {
     public static class RecurringComponentExtensions
     {
-        public static IList<AlarmOccurrence> TruePollAlarms(this RecurringComponent component, IDateTime startTime, IDateTime endTime)
+        public static IList<AlarmOccurrence> TruePollAlarms(this RecurringComponent component, CalDateTime startTime, CalDateTime endTime)
         {
             // only include the alarms explicitly occuring within the range
             return component.PollAlarms(startTime, endTime)

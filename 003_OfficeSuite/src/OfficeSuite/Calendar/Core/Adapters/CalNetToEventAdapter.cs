@@ -2,8 +2,6 @@ namespace OfficeSuite.Calendar.Core.Adapters;
 
 using Calendar.Common;
 using Calendar.Domain;
-using Calendar.RecurrenceCalculations.Modifications;
-using Calendar.Protocols.CalDav.Interface;
 using Calendar.Storage.Entities;
 using OfficeSuite.Storage.Collections;
 using ServiceInterfaces;

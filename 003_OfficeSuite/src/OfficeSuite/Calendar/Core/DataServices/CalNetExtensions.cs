@@ -3,7 +3,6 @@ using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
 using Ical.Net.Serialization;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
-using OfficeSuite.Calendar.Core.Serialization.CalNet;
 using OfficeSuite.Calendar.Core.iCalendar;
 
 namespace OfficeSuite.Calendar.Core.DataServices;

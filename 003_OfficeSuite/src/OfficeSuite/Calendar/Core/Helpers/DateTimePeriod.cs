@@ -7,8 +7,8 @@ namespace OfficeSuite.Calendar.Core.Helpers
 	/// </summary>
 	internal class DateTimePeriod
 	{
-		public IDateTime Start { get; set; }
+		public CalDateTime Start { get; set; }
 
-		public IDateTime End { get; set; }
+		public CalDateTime End { get; set; }
 	}
 }

@@ -117,13 +117,12 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
             // A date-only start is all day from any source.
             return !Start.HasTime || isAllDay;
         }
-        set => base.IsAllDay = value;
     }
 
     /// <summary>
     /// With no DTEND, the end falls back to the start.
     /// </summary>
-    public new IDateTime DtEnd => base.DtEnd ?? DtStart;
+    public new CalDateTime DtEnd => base.DtEnd ?? DtStart;
 
     public bool IsRecurring => RecurrenceRules.Any();
 
@@ -360,7 +359,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
 
     public long OccurrencesCount => RecurrenceRules.First()?.Count ?? 0;
 
-    public List<(DayOfWeek WeekDay, int WeekNumber)> ByDay
+    public List<(DayOfWeek day, int numberFromBeginning)> ByDay
     {
         get
         {

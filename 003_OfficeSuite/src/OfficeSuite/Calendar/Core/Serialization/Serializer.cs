@@ -1,4 +1,3 @@
-using OfficeSuite.Storage.Context;
 
 namespace OfficeSuite.Calendar.Core.Serialization;
 

@@ -1,3 +1,4 @@
+using System.IO;
 using OfficeSuite.Calendar.Storage.Data;
 
 namespace OfficeSuite.Calendar.Core.ServiceInterfaces;

@@ -79,7 +79,7 @@ namespace OfficeSuite.Calendar.Core.Services
         /// </summary>
         private IEnumerable<Occurrence2> GetOccurrences(CalendarEvent calendarEvent, DateTime from, DateTime to, bool reverse)
         {
-            if (calendarEvent.RecurrenceType != EventRecurrenceType.Master)
+            if (calendarEvent.RecurrenceType != EventRecurrenceType.Recurring)
             {
                 // Strict overlap test: an event that ends exactly at from, or starts exactly at
                 // to, is left out.
@@ -92,7 +92,7 @@ namespace OfficeSuite.Calendar.Core.Services
             }
             // Occurrences whose recurrence ids are overridden are skipped, because those instances
             // are stored as separate events.
-            HashSet<long> overriddenOccurrencesHasSet = new HashSet<long>(calendarEvent.OverridenRecurrenceIds);
+            HashSet<long> overriddenOccurrencesHasSet = new HashSet<long>((SingleColumnLongCollection)calendarEvent.OverridenRecurrenceIds);
 
 
             var ue = eventToRecurrenceFactory.CreateRecurrence(calendarEvent.ToRecurrencePattern(), true);

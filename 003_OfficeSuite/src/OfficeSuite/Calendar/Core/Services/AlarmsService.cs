@@ -5,7 +5,6 @@ using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Events;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Storage.Shared;
 
 namespace OfficeSuite.Calendar.Core.Services
 {

@@ -4,13 +4,11 @@ using OfficeSuite.Calendar.Core.EventArguments;
 using OfficeSuite.Calendar.Core.Enums;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Storage.Persistance;
-using OfficeSuite.Calendar.Storage.Persistance.Repositories;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Storage.Helpers;
 using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Framework;
 

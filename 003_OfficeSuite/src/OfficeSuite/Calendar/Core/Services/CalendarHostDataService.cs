@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
@@ -62,7 +63,7 @@ public class CalendarHostDataService : ICalendarHostDataService
 				SupportsOAuth = data.SupportsOAuth,
 				RequiresCredentials = data.RequiresCredentials,
 				SupportsFolderManipulation = data.SupportsFolderManipulation,
-				ServerType = CalendarAccountType.Dav
+				ServerType = CalendarAccountType.CalDav
 			};
 		}).ToArray<CalendarHostData>();
 	}

@@ -6,15 +6,11 @@ using Ical.Net.Serialization;
 using QuareFen.Core;
 using OfficeSuite.Calendar.Common;
 using OfficeSuite.Calendar.Common.Enums;
-using OfficeSuite.Calendar.Core.Adapters.Calendars;
-using OfficeSuite.Calendar.Core.Adapters.Calendars.Graph;
-using OfficeSuite.Calendar.Core.Adapters.Calendars.Local;
 using OfficeSuite.Calendar.Core.Adapters.ToCalNet;
 using OfficeSuite.Calendar.Core.DataProviders;
 using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Core.Serialization;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
-using OfficeSuite.Calendar.Core.Sync.Protocols.Dav;
 using OfficeSuite.Calendar.Core.Sync.Protocols.Graph;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.InboxToClient;
@@ -31,7 +27,6 @@ using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Storage.UnitOfWorks;
 
 // ReSharper disable InconsistentNaming
 

@@ -3,11 +3,9 @@ using OfficeSuite.Calendar.Core.Adapters.ToCalNet;
 using OfficeSuite.Calendar.Core.Configuration;
 using OfficeSuite.Calendar.Core.Data;
 using OfficeSuite.Calendar.Core.DataProviders;
-using OfficeSuite.Calendar.Core.Framework.Extensions;
 using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Core.Sync.Data;
-using OfficeSuite.Calendar.Core.Sync.Services.Calendar;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.InboxToClient;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
 using OfficeSuite.Calendar.Storage.Data;
@@ -21,7 +19,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
-using OfficeSuite.Calendar.Core.Framework.Extensions.EmailExtensions;
 using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Calendar.Core.Services

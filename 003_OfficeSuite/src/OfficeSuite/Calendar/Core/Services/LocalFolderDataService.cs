@@ -5,7 +5,6 @@ using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Threading;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Data.Query;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +37,7 @@ namespace OfficeSuite.Calendar.Core.Services
         public override void DeleteFolderAndSubfolders(ulong folderId, bool sendEmail)
         {
             foreach (ulong subFolderId in dbContext.Folders
-                .Find(FolderColumn.ParentId, folderId)
+                .Find(FolderColumn.ParentFolderId, folderId)
                 .Select(x => x.Id))
             {
                 DeleteFolderAndSubfolders(subFolderId, sendEmail);

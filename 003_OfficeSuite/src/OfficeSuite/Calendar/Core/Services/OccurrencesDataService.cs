@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Storage.Entities;
-using OfficeSuite.Calendar.Storage.Persistance.EventRecurrence;
 using OfficeSuite.Organizer.Data;
 using System;
 using OfficeSuite.Calendar.Storage.Persistance;

@@ -64,11 +64,11 @@ namespace OfficeSuite.Calendar.Core.iCalendar
         /// </summary>
         private static Dictionary<EventTransparency, string> MicrosoftEventTransparency = new()
         {
-            { EventTransparency.OPAQUE, "BUSY"}, 
-            { EventTransparency.TENTATIVE, "TENTATIVE" },
-            { EventTransparency.TRANSPARENT, "FREE"},
-            { EventTransparency.OOF, "OOF" },
-            { EventTransparency.WORKING_ELSEWHERE, "WORKINGELSEWHERE" },
+            { EventTransparency.Opaque, "BUSY"}, 
+            { EventTransparency.Tentative, "TENTATIVE" },
+            { EventTransparency.Transparent, "FREE"},
+            { EventTransparency.OutOfOffice, "OOF" },
+            { EventTransparency.WorkingElsewhere, "WORKINGELSEWHERE" },
         };
 
         public static string GetTransparencyStatusExtended(EventTransparency transparency)
@@ -79,7 +79,7 @@ namespace OfficeSuite.Calendar.Core.iCalendar
             }
 
             // Any transparency missing from the table is written as "BUSY".
-            return MicrosoftEventTransparency[EventTransparency.OPAQUE];
+            return MicrosoftEventTransparency[EventTransparency.Opaque];
         }
 
         public static string GetAlternativeDescriptionHtml(string description, bool unescapeNewLines = false)
@@ -131,7 +131,7 @@ namespace OfficeSuite.Calendar.Core.iCalendar
             var transparency = transparencyEntry.Key;
 
             // This fallback only works while UNDEFINED is the enum's zero value.
-            if (transparency == EventTransparency.UNDEFINED)
+            if (transparency == EventTransparency.None)
             {
                 transparency = defaultValue;
             }

@@ -5,9 +5,9 @@ using OfficeSuite.Calendar.Storage.Data;
 using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
 using ILogger = OfficeSuite.Framework.ILogger;
 using IHtmlToTextConverter = OfficeSuite.Organizer.Core.Interfaces.IHtmlToTextConverter;
-using Calendar = Ical.Net.Calendar;
 
 namespace OfficeSuite.Calendar.Core.Adapters.ToCalNet;  
+using Calendar = Ical.Net.Calendar;
 
 /// <summary>
 /// Builds Ical.Net calendars from stored events. Every public overload funnels into one of the two

@@ -1,9 +1,9 @@
 using Ical.Net.CalendarComponents;
 using OfficeSuite.Calendar.Storage.Data;
 using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
-using Calendar = Ical.Net.Calendar;
 
 namespace OfficeSuite.Calendar.Core.Adapters.ToCalNet;
+using Calendar = Ical.Net.Calendar;
 
 /// <summary>
 /// All overloads return Ical.Net objects. The generic ones project each produced event, keyed by

@@ -1,4 +1,3 @@
-using OfficeSuite.Calendar.Domain.Providers;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Enums;
 

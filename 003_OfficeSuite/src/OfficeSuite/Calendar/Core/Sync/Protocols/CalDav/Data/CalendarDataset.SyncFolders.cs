@@ -4,7 +4,6 @@ using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Calendar.Domain;
-using OfficeSuite.Organizer.Core.Sync.Protocols.CalDav.Extensions;
 using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Storage.Enums;
 using OfficeSuite.Organizer.Core.Colors;

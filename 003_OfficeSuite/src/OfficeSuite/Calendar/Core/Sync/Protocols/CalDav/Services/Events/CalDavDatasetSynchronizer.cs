@@ -128,7 +128,7 @@ internal class CalDavDatasetSynchronizer : DatasetSynchronizer
 
         if (folder is not null)
         {
-            folder.SyncStatus = SyncStatus.NotSynchronized;
+            folder.SyncStatus = SyncStatus.SyncServerToClient;
             dbContext.Folders.Update([folder]);
         }
     }

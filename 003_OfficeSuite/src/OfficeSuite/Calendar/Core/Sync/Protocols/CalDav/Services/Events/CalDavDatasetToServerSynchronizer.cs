@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using OfficeSuite.Calendar.Core.Sync.Data;
 using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Events;
 using OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Events.Internal;
-using OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Internal;
-using OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Internal.Comparators;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Core.Sync.Enums;

@@ -27,6 +27,7 @@ using OfficeSuite.Protocols.Http.Dav.Data;
 using OfficeSuite.Protocols.Http.Exceptions;
 using OfficeSuite.Storage.Enums;
 using SyncFlag = OfficeSuite.Organizer.Common.Enums.SyncFlag;
+using IStatelessConnectionTester = OfficeSuite.Organizer.Core.ServiceInterfaces.IStatelessConnectionTester;
 
 namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
 {

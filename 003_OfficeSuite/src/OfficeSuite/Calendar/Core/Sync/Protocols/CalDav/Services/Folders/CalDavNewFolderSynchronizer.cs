@@ -1,8 +1,5 @@
-using OfficeSuite.Calendar.Core.Settings;
 using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Folders;
-using OfficeSuite.Calendar.Domain.Models.Parameters.Folders;
 using OfficeSuite.Calendar.Storage.Entities;
-using OfficeSuite.Protocols.Http.Cache;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Framework;
@@ -15,8 +12,6 @@ using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropPatch;
 using OfficeSuite.Protocols.Http.Dav.Domain;
 using OfficeSuite.Protocols.Http.Exceptions;
-using OfficeSuite.Protocols.Http.Executors.Contracts;
-using OfficeSuite.Protocols.Http.ServiceInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

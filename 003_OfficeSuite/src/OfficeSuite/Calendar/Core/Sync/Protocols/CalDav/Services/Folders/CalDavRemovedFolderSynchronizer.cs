@@ -1,6 +1,5 @@
 using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Folders;
 using OfficeSuite.Calendar.Storage.Entities;
-using OfficeSuite.Protocols.Http.Cache;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Framework;
@@ -8,8 +7,6 @@ using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Protocols.Http;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Protocols.Http.Exceptions;
-using OfficeSuite.Protocols.Http.Executors.Contracts;
-using OfficeSuite.Protocols.Http.ServiceInterfaces;
 using System;
 using System.Net;
 using System.Threading;
