@@ -1,6 +1,7 @@
 // Stand-in for the Exchange Web Services client (no registry serves it): the types that the suite's
 // Exchange mapping and error rules name. Exchange itself is an outside server and is not rebuilt.
 using System;
+using System.Collections.Generic;
 
 namespace Microsoft.Exchange.WebServices.Data
 {
@@ -36,5 +37,14 @@ namespace Microsoft.Exchange.WebServices.Data
         }
 
         public ServiceError ErrorCode { get; }
+
+        public ServiceResponse Response { get; } = new();
+    }
+
+    /// <summary>What the server answered to one request: its error details and the properties that they concern.</summary>
+    public class ServiceResponse
+    {
+        public IDictionary<string, string> ErrorDetails { get; } = new Dictionary<string, string>();
+        public List<PropertyDefinitionBase> ErrorProperties { get; } = new();
     }
 }

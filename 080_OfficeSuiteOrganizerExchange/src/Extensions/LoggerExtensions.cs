@@ -81,16 +81,16 @@ namespace OfficeSuite.Organizer.Exchange.Extensions
             };
 
             telemetry.SendException(
-                source: source,
+                message: source,
                 exception: ex,
-                extras: null,
+                errorInfo: null,
                 tags: tags,
                 sendMultiple: GetSendMultiple(ex));
         }
 
         public static void SendServiceResponseException(this ITelemetry telemetry, ServiceResponseException ex, [CallerMemberName] string source = null)
         {
-            Dictionary<string, object> extras = new Dictionary<string, object>();
+            Dictionary<string, string> extras = new Dictionary<string, string>();
 
             Dictionary<string, string> tags = new Dictionary<string, string>
             {
@@ -122,9 +122,9 @@ namespace OfficeSuite.Organizer.Exchange.Extensions
             }
 
             telemetry.SendException(
-                source: source,
+                message: source,
                 exception: ex,
-                extras: extras,
+                errorInfo: extras,
                 tags: tags,
                 sendMultiple: GetSendMultiple(ex));
         }

@@ -73,7 +73,7 @@ namespace OfficeSuite.Organizer.Exchange.Helpers
         /// </summary>
         /// <param name="ex">The exception</param>
         /// <returns></returns>
-        public static bool IsSpoolerHandledException(Exception ex)
+        public static bool IsSpoolerHandledException(this Exception ex)
         {
             // Only request exceptions are tested for sign-in, network and not-found; response
             // exceptions with server error codes are never treated as handled here.

@@ -49,7 +49,7 @@ internal class ExchangeUpdatedContactSynchronizer : IUpdatedContactSynchronizer
         contactsDataService.TryClearFlag(
             contact.ComponentIdentifier,
             contact.FolderId,
-            Organizer.Common.Enums.SyncFlag.Update);
+            Organizer.Common.Enums.SyncFlag.Updated);
 
         return Task.CompletedTask;
     }

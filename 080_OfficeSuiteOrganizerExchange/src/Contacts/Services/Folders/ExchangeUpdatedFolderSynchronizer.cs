@@ -92,7 +92,7 @@ internal class ExchangeUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
 
             // On a refused rename the folder is still marked Synchronized, so the rename is not
             // retried and the local name can differ from the server's.
-            cacheFolder.SyncStatus = SyncStatus.Synchronized;
+            cacheFolder.SyncStatus = SyncStatus.Synced;
             dbContext.Folders.Update(new[] { cacheFolder });
         }
         catch (Exception ex)
@@ -100,7 +100,7 @@ internal class ExchangeUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
             logger.LogError($"UpdateFolderCommand: The server refused to execute RENAME operation. Exception: {ex.Message}", ex);
             telemetry.SendException(ex);
 
-            cacheFolder.SyncStatus = SyncStatus.Synchronized;
+            cacheFolder.SyncStatus = SyncStatus.Synced;
             dbContext.Folders.Update(new[] { cacheFolder });
         }
     }

@@ -1,5 +1,6 @@
 using Microsoft.Exchange.WebServices.Data;
 using QuareFen.Telemetry;
+using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
 
