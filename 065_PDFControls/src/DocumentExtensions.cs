@@ -163,11 +163,6 @@ namespace PDF.Controls
             return (document.EffectivePermissions & (ulong)permissions) == (ulong)permissions;
         }
 
-        public static bool PermissionsGranted(this Document document, Permissions permissions)
-        {
-            return (document.Permissions & (ulong)permissions) == (ulong)permissions;
-        }
-        
         public static async Task RemovePagesAsync(this PDF.Document document, PDF.PageRange range)
         {
             await document.RemovePagesAsync(new System.Collections.Generic.List<PDF.PageRange>() { range });

@@ -168,6 +168,13 @@ namespace PDF.Controls
 			AnnotationBeginEditing?.Invoke(this, new AnnotationViewEventArgs(view));
 		}
 
+		/// <summary>Closes the popout that a page of the view shows, if any.</summary>
+		public void ClosePopout()
+		{
+			foreach (var pageView in PageViews)
+				pageView.ClosePopout();
+		}
+
 		/// <summary>Shows popout (the annotation's note) over view's page, in the page's popout area.</summary>
 		public void ShowPopout(MarkupAnnotationView view, UIElement popout)
 		{

@@ -94,3 +94,22 @@ public unsafe partial class Module1 {
     public static int DocumentEmbedFile(CPdfDocument* a0, char* a1, CPdfFileSpecification** a2) { return -989; }
 }
 }
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int FormFindFieldByName(CPdfForm* a0, char* a1, CPdfFormField** a2) { *a2 = null; return 0; }
+    public static int FormMoveField(CPdfForm* a0, CPdfFormField* a1, char* a2) { return -989; }
+    public static char* FormFieldGetFullName(CPdfFormField* a0) { return null; }
+    public static int WidgetAnnotationGetKind(CPdfWidgetAnnotation* a0) { return 0; }
+    public static bool WidgetAnnotationGetBackgroundColor(CPdfWidgetAnnotation* a0, uint* a1) { *a1 = 0; return false; }
+    public static bool WidgetAnnotationGetBorderColor(CPdfWidgetAnnotation* a0, uint* a1) { *a1 = 0; return false; }
+    public static char* WidgetAnnotationGetAppearanceStateOn(CPdfWidgetAnnotation* a0) { return null; }
+    public static int WidgetAnnotationSetAppearanceStateOn(CPdfWidgetAnnotation* a0, char* a1) { return -989; }
+    public static char* WidgetAnnotationGetNormalCaption(CPdfWidgetAnnotation* a0) { return null; }
+    public static int WidgetAnnotationSetNormalCaption(CPdfWidgetAnnotation* a0, char* a1) { return -989; }
+    public static int WidgetAnnotationSetPushButtonIcon(CPdfWidgetAnnotation* a0, uint a1, uint a2) { return -989; }
+    public static int WidgetAnnotationGetContentRotation(CPdfWidgetAnnotation* a0) { return 0; }
+    public static int WidgetAnnotationSetContentRotation(CPdfWidgetAnnotation* a0, int a1) { return -989; }
+    public static CPdfAction* WidgetAnnotationGetAction(CPdfWidgetAnnotation* a0) { return null; }
+    public static int PageGetAnnotationRotation(CPdfPage* a0, CPdfAnnotation* a1) { return 0; }
+}
+}

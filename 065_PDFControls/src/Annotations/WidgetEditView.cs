@@ -233,7 +233,7 @@ namespace PDF.Controls.Annotations
                 var c = Widget.BackgroundColor;
                 if (c != null)
                 {
-                    return Color.FromRgb(c.Value.R, c.Value.G, c.Value.B);
+                    return System.Windows.Media.Color.FromRgb(c.Value.R, c.Value.G, c.Value.B);
                 }
                 return null;
             }
@@ -256,7 +256,7 @@ namespace PDF.Controls.Annotations
                 var c = Widget.BorderColor;
                 if (c != null)
                 {
-                    return Color.FromRgb(c.Value.R, c.Value.G, c.Value.B);
+                    return System.Windows.Media.Color.FromRgb(c.Value.R, c.Value.G, c.Value.B);
                 }
                 return null;
             }
@@ -440,7 +440,7 @@ namespace PDF.Controls.Annotations
         {
             // Unknown widgets can be deleted even when the view is read-only, but the document
             // must still allow both annotation and form deletion.
-            e.CanExecute = (this.PagePresentationView != null) && ((!IsReadOnly) || Widget.IsUnknown) && Document.CanHavePermissions((ulong)RequiredDeletePermissions);
+            e.CanExecute = (this.PagePresentationView != null) && ((!IsReadOnly) || Widget.IsUnknown) && Document.CanHavePermissions(RequiredDeletePermissions);
             e.Handled = true;
         }
 

@@ -319,7 +319,7 @@ public partial class Annotation : IComparable, IDisposable
 		GC.KeepAlive(this);
 	}
 }
-public class WidgetAnnotation : Annotation
+public partial class WidgetAnnotation : Annotation
 {
 	public unsafe WidgetAnnotation(Document document, CPdfAnnotation* annotation)
 		: base(document, annotation)
@@ -524,6 +524,12 @@ public class WidgetAnnotation : Annotation
 	/// </summary>
 	public unsafe Action Action
 	{
+		get
+		{
+			CPdfAction* action = Module1.WidgetAnnotationGetAction((CPdfWidgetAnnotation*)m_pAnnotation);
+			GC.KeepAlive(this);
+			return Action.FromNative(action);
+		}
 		set
 		{
 			if (value == null)
