@@ -96,7 +96,7 @@ namespace PDFCommon.DialogServices
             var dialog = new DownloadOCRComponentsDialog();
             dialog.ShowDialog();
 
-            return dialog.GetResult();
+            return (bool?)dialog.GetResult();
         }
 
         public bool? ShowFindOCRQuestionDialog()
@@ -104,7 +104,7 @@ namespace PDFCommon.DialogServices
             var dialog = new FindOCRDialog();
             dialog.ShowDialog();
 
-            return dialog.GetResult();
+            return (bool?)dialog.GetResult();
         }
 
         public void ShowOCRProgressDialog(OCRPerformDialogParameters parameters, Action<IDialogResult> closedCallback)

@@ -1,23 +1,18 @@
 using QuareFen.Framework.Wpf;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Wpf.Dialogs;
-using PDFClassLibrary.Helpers;
-using PDFControls;
-using PDFCore;
-using PDFCore.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Security.Cryptography.X509Certificates;
 using MiraLor;
-using MiraLor.FileSystem;
 
 namespace PDFCommon.Dialogs
 {
     /// <summary>
     /// This class implements the "Configure signature" dialog box.
     /// </summary>
-    public partial class ConfigureSignatureDialog : DialogWindow
+    public partial class ConfigureSignatureDialog : DialogWindow, IDialogWindow
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="ConfigureSignatureDialog" /> class.

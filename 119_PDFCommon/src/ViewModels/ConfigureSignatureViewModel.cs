@@ -3,13 +3,13 @@ using PDF.Controls.Annotations;
 using QuareFen.Logging;
 using Prism.Commands;
 using Prism.Mvvm;
+using QuareFen.Framework.Wpf.DialogService;
 using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Input;
 using Microsoft.Win32;
-using PDF.Controls.Annotations.Widgets;
 using OfficeSuite;
 using OfficeSuite.Localization;
 
@@ -19,7 +19,7 @@ namespace PDFCommon.ViewModels
     /// Backs the certificate signing dialog. DialogResult turns true after Sign has handed the
     /// parameters on, and false on Cancel.
     /// </summary>
-    public class ConfigureSignatureViewModel : BindableBase
+    public class ConfigureSignatureViewModel : DialogAware
     {
         X509Certificate2 selectedSertificate;
         bool shouldLockAfterSigning;
@@ -144,6 +144,7 @@ namespace PDFCommon.ViewModels
             private set
             {
                 this.SetProperty(ref this.dialogResult, value);
+                this.RaiseRequestClose();
             }
         }
 

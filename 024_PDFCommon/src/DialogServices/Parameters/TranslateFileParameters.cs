@@ -1,7 +1,7 @@
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor.BrivoVia;
 using QuareFen.BrivoVia;
-using OfficeSuite.Translation.ViewModels;
+using MiraLor.ViewModels.Translation;
 
 namespace PDFCommon.DialogServices.Parameters
 {
@@ -12,7 +12,7 @@ namespace PDFCommon.DialogServices.Parameters
         /// translate dialog; values are stored without checks.
         /// </summary>
         public TranslateFileParameters(IUserProvider userProvider,
-            TranslationViewModel translationViewModel,
+            DocumentTranslationViewModel translationViewModel,
             int pagesCount, string contactSupportUrl)
         {
             UserProvider         = userProvider;
@@ -22,7 +22,7 @@ namespace PDFCommon.DialogServices.Parameters
         }
 
         public IUserProvider UserProvider         { get; }
-        public TranslationViewModel TranslationViewModel { get; }
+        public DocumentTranslationViewModel TranslationViewModel { get; }
         public int PagesCount           { get; }
         public string ContactSupportUrl    { get; }
     }

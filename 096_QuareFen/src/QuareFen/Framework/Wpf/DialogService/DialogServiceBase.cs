@@ -13,12 +13,12 @@ namespace QuareFen.Framework.Wpf.DialogService
         /// <summary>
         /// Shows the view modal over <paramref name="owner"/>, or over the active window when none is given.
         /// </summary>
-        protected bool? ShowDialog(IDialogWindow window, object viewModel, IDialogParameters parameters,
-            Action<IDialogResult> closedCallback, Window owner = null)
+        protected bool? ShowDialog(IDialogWindow dialogWindow, object viewModel, IDialogParameters parameters = null,
+            Action<IDialogResult> closedCallback = null, Window owner = null)
         {
-            window.Owner = owner ?? GetActiveWindow() ?? GetMainWindow();
-            Attach(window, viewModel, parameters, closedCallback);
-            return window.ShowDialog();
+            dialogWindow.Owner = owner ?? GetActiveWindow() ?? GetMainWindow();
+            Attach(dialogWindow, viewModel, parameters, closedCallback);
+            return dialogWindow.ShowDialog();
         }
 
         /// <summary>
