@@ -30,6 +30,10 @@ namespace OfficeSuite.BrivoVia.Data
         [JsonStringEnumMemberName("askUser")]
         AskUser,
         [JsonStringEnumMemberName("grabServerFile")]
-        GrabServerFile
+        GrabServerFile,
+        [JsonStringEnumMemberName("automatic")]
+        Automatic,
+        [JsonStringEnumMemberName("never")]
+        Never
     }
 }

@@ -104,7 +104,7 @@ namespace MiraLor.Utils
 
                     // The key comes from the given file but the account is always the signed-in
                     // user's.
-                    var newFileId = new FileId
+                    var newFileId = new OfficeSuite.BrivoVia.Data.FileId
                     {
                         Account = user.Account,
                         Key = parameters.FileId.FileKey,
