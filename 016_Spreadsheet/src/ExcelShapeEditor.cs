@@ -496,13 +496,13 @@ namespace Spreadsheet {
         public override void OnPositionChanged(ShapeSelection.HorizontalControlAlignment a_hAlign, ShapeSelection.VerticalControlAlignment a_vAlign) {
             switch (a_hAlign) {
             case ShapeSelection.HorizontalControlAlignment.Left:
-            case ShapeSelection.HorizontalControlAlignment.InsideLeft:
+            case ShapeSelection.HorizontalControlAlignment.Before:
                 ViewModelsFactory.ChartFormatViewModel.ChartExternalControlPlacement = PlacementMode.Left;
                 // The horizontal offset keeps its size but changes sign with the side: negative
                 // when placed left, positive when placed right.
                 ViewModelsFactory.ChartFormatViewModel.ChartExternalControlHOffset = -Math.Abs(ViewModelsFactory.ChartFormatViewModel.ChartExternalControlHOffset);
                 break;
-            case ShapeSelection.HorizontalControlAlignment.InsideRight:
+            case ShapeSelection.HorizontalControlAlignment.After:
             case ShapeSelection.HorizontalControlAlignment.Right:
                 ViewModelsFactory.ChartFormatViewModel.ChartExternalControlPlacement = PlacementMode.Right;
                 ViewModelsFactory.ChartFormatViewModel.ChartExternalControlHOffset = Math.Abs(ViewModelsFactory.ChartFormatViewModel.ChartExternalControlHOffset);
@@ -529,7 +529,7 @@ namespace Spreadsheet {
                 ExcelChartControl chartControl = new ExcelChartControl();
                 bool chartSheetActive = ExcelLib.IsChartSheetActive();
                 Selections[0].AddExternalControl(chartControl, this, ShapeSelection.HorizontalControlAlignment.Right,
-                    ShapeSelection.VerticalControlAlignment.InsideTop, 8, chartSheetActive ? 8 : 0, true, true, true, true, chartSheetActive);
+                    ShapeSelection.VerticalControlAlignment.Top, 8, chartSheetActive ? 8 : 0, true, true, true, true, chartSheetActive);
             }
         }
 

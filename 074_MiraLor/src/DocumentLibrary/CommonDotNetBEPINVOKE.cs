@@ -4129,6 +4129,60 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ColorVector_getitem")]
   public static extern IntPtr ColorVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_MSDPoint")]
+  public static extern IntPtr new_MSDPoint(float jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_MSDPoint")]
+  public static extern void delete_MSDPoint(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_TouchPoint__SWIG_0")]
+  public static extern IntPtr new_TouchPoint__SWIG_0(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_TouchPoint__SWIG_1")]
+  public static extern IntPtr new_TouchPoint__SWIG_1(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TouchPoint")]
+  public static extern void delete_TouchPoint(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PointF_x_set")]
+  public static extern void PointF_x_set(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_PointF_y_set")]
+  public static extern void PointF_y_set(HandleRef jarg1, float jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_RectF__SWIG_2")]
+  public static extern IntPtr new_RectF__SWIG_2(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_width")]
+  public static extern float RectF_width(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_height")]
+  public static extern float RectF_height(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_centerX")]
+  public static extern float RectF_centerX(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_leftTop")]
+  public static extern IntPtr RectF_leftTop(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_RectF_rightBottom")]
+  public static extern IntPtr RectF_rightBottom(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_getScaleX")]
+  public static extern float Matrix3_getScaleX(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_getScaleY")]
+  public static extern float Matrix3_getScaleY(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_getSkewX")]
+  public static extern float Matrix3_getSkewX(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_getSkewY")]
+  public static extern float Matrix3_getSkewY(HandleRef jarg1);
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_mapRect")]
+  public static extern bool Matrix3_mapRect(HandleRef jarg1, HandleRef jarg2);
 }
 
 }

@@ -47,6 +47,31 @@ public class Matrix3 : IDisposable {
     CommonDotNetBEPINVOKE.Matrix3_mapPointF(swigCPtr, PointF.getCPtr(point));
   }
 
+  public float getScaleX() {
+    float ret = CommonDotNetBEPINVOKE.Matrix3_getScaleX(swigCPtr);
+    return ret;
+  }
+
+  public float getScaleY() {
+    float ret = CommonDotNetBEPINVOKE.Matrix3_getScaleY(swigCPtr);
+    return ret;
+  }
+
+  public float getSkewX() {
+    float ret = CommonDotNetBEPINVOKE.Matrix3_getSkewX(swigCPtr);
+    return ret;
+  }
+
+  public float getSkewY() {
+    float ret = CommonDotNetBEPINVOKE.Matrix3_getSkewY(swigCPtr);
+    return ret;
+  }
+
+  public bool mapRect(RectF rect) {
+    bool ret = CommonDotNetBEPINVOKE.Matrix3_mapRect(swigCPtr, RectF.getCPtr(rect));
+    return ret;
+  }
+
   public void setScaleTranslate(float scaleX, float scaleY, float translateX, float translateY) {
     CommonDotNetBEPINVOKE.Matrix3_setScaleTranslate(swigCPtr, scaleX, scaleY, translateX, translateY);
   }

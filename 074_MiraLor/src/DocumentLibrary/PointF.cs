@@ -37,6 +37,9 @@ public class PointF : IDisposable {
   }
 
   public float x {
+    set {
+      CommonDotNetBEPINVOKE.PointF_x_set(swigCPtr, value);
+    }
     get {
       float ret = CommonDotNetBEPINVOKE.PointF_x_get(swigCPtr);
       return ret;
@@ -44,6 +47,9 @@ public class PointF : IDisposable {
   }
 
   public float y {
+    set {
+      CommonDotNetBEPINVOKE.PointF_y_set(swigCPtr, value);
+    }
     get {
       float ret = CommonDotNetBEPINVOKE.PointF_y_get(swigCPtr);
       return ret;
@@ -57,6 +63,10 @@ public class PointF : IDisposable {
 
   public static implicit operator PointF(System.Windows.Point point) {
     return new PointF((float)point.X, (float)point.Y);
+  }
+
+  public static explicit operator System.Windows.Point(PointF point) {
+    return new System.Windows.Point(point.x, point.y);
   }
 }
 

@@ -80,6 +80,35 @@ public class RectF : IDisposable {
 
   public RectF(float left, float top, float right, float bottom) : this(CommonDotNetBEPINVOKE.new_RectF__SWIG_1(left, top, right, bottom), true) {
   }
+
+  public RectF(PointF leftTop, PointF rightBottom) : this(CommonDotNetBEPINVOKE.new_RectF__SWIG_2(PointF.getCPtr(leftTop), PointF.getCPtr(rightBottom)), true) {
+  }
+
+  public float width() {
+    float ret = CommonDotNetBEPINVOKE.RectF_width(swigCPtr);
+    return ret;
+  }
+
+  public float height() {
+    float ret = CommonDotNetBEPINVOKE.RectF_height(swigCPtr);
+    return ret;
+  }
+
+  public float centerX() {
+    float ret = CommonDotNetBEPINVOKE.RectF_centerX(swigCPtr);
+    return ret;
+  }
+
+  public PointF leftTop() {
+    PointF ret = new PointF(CommonDotNetBEPINVOKE.RectF_leftTop(swigCPtr), true);
+    return ret;
+  }
+
+  public PointF rightBottom() {
+    PointF ret = new PointF(CommonDotNetBEPINVOKE.RectF_rightBottom(swigCPtr), true);
+    return ret;
+  }
+
   public bool contains(float x, float y) {
     bool ret = CommonDotNetBEPINVOKE.RectF_contains(swigCPtr, x, y);
     return ret;

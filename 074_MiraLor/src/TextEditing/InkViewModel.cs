@@ -6,6 +6,7 @@ using DocumentLibrary.Api.Utility;
 using MiraLor;
 using MiraLor.Controls;
 using MiraLor.Utils;
+using TouchPoint = DocumentLibrary.TouchPoint;
 
 namespace TextEditing
 {

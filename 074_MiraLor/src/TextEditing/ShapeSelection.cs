@@ -1120,7 +1120,7 @@ namespace TextEditing
             RemoveHandlesPrv(ElementResizers);
         }
 
-        protected virtual (RectF, Matrix3) GetSelectionFrame() => ViewModel.GetSelectionFrame(SelectionIndex, Parent.Zoom);
+        protected virtual (RectF Frame, Matrix3 Transform) GetSelectionFrame() => ViewModel.GetSelectionFrame(SelectionIndex, Parent.Zoom);
 
         private void DrawAdjustmentHandles(Matrix3 transform)
         {

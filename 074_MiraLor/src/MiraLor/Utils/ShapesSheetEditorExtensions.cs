@@ -84,7 +84,7 @@ public static class ShapesSheetEditorExtensions
         editor.getShapeEditor().setPictureFill(data, (uint)data.Length, mime, FillType.FILL_PICTURE);
     }
 
-    private static ImageSource Draw(Size pixelSize, Rect viewport, ImageSource cache, Action<IntPtr, int, int, Matrix3, DisplayInfo> draw)
+    internal static ImageSource Draw(Size pixelSize, Rect viewport, ImageSource cache, Action<IntPtr, int, int, Matrix3, DisplayInfo> draw)
     {
         int width = (int)Math.Ceiling(pixelSize.Width);
         int height = (int)Math.Ceiling(pixelSize.Height);
