@@ -371,7 +371,7 @@ namespace OfficeSuite.Tests.Mail
                 null, mainThread, provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IFolderDataService>(), provider.GetService<IMailFolderStructure>(), null,
                 provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>(), null, null, null, provider.GetService<IObservable<OfficeSuite.Organizer.Core.Messages.ActivityInfo>>(),
                 provider.GetService<IMailAccountIndexDbContext>(), provider.GetService<IAccountCredentials>(), null, null, null, new OfficeSuite.Organizer.Core.EventsBuffer(),
-                fixture.Settings, null, null, provider.GetService<IMailSynchronizator>(), null, null, null, null, provider.GetService<IMailAccountPartContentDbContext>(),
+                fixture.Settings, null, null, provider.GetService<IMailSynchronizator>(), null, new OfficeSuite.Mail.Core.Services.NullMailMessageThreadProcessor(), null, null, provider.GetService<IMailAccountPartContentDbContext>(),
                 provider.GetService<IMailAccountDbContext>(), null, null);
             return (provider, mailAccount);
         }
@@ -455,7 +455,7 @@ namespace OfficeSuite.Tests.Mail
                 provider.GetService<IOutboundSpooler>(), null, mainThread, null, provider.GetService<IMailFolderStructure>(), null,
                 provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>(), null, null, null, null, provider.GetService<IMailAccountIndexDbContext>(),
                 provider.GetService<IAccountCredentials>(), null, null, null, new OfficeSuite.Organizer.Core.EventsBuffer(), fixture.Settings, null, null,
-                provider.GetService<IMailSynchronizator>(), null, null, null, null, provider.GetService<IMailAccountPartContentDbContext>(), provider.GetService<IMailAccountDbContext>(), null, null);
+                provider.GetService<IMailSynchronizator>(), null, new OfficeSuite.Mail.Core.Services.NullMailMessageThreadProcessor(), null, null, provider.GetService<IMailAccountPartContentDbContext>(), provider.GetService<IMailAccountDbContext>(), null, null);
             return (provider, mailAccount);
         }
 
