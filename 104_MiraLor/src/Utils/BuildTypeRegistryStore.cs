@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using QuareFen.Core;
 
 namespace MiraLor.Utils
 {
