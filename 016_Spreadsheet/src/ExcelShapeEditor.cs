@@ -17,6 +17,7 @@ using MiraLor.ResourceManagement;
 using ExcelApp;
 using Spreadsheet.Views;
 using Point = System.Windows.Point;
+using ChartPreviewEventArgs = Spreadsheet.EventSources.ChartPreviewEventArgs;
 
 namespace Spreadsheet {
     /// <summary>

@@ -18,6 +18,7 @@ namespace Spreadsheet.Views
     using System.Windows.Input;
     using System.Windows.Threading;
     using OfficeSuite.Wpf.Controls.Comments;
+    using Point = System.Windows.Point;
 
     public partial class ExcelView
     {

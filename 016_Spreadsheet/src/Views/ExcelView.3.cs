@@ -1,18 +1,9 @@
 using ExcelApp;
 using ExcelLibInterop;
-using MS.Utils;
 using Spreadsheet.Utils;
-using MSExcel;
-using MSPowerPointNS.Utils;
-using MSPowerPointNS.Views;
-using MSWordNS.Views;
-using ppt.Views;
-using SDAccelerators;
 using Spreadsheet;
 using Spreadsheet.EventSources;
-using Spreadsheet.ContextMenus;
 using Spreadsheet.ViewModels;
-using Spreadsheet.ViewModels.CellsDocking;
 using Spreadsheet.ViewModels.Dialogs;
 using Spreadsheet.ViewModels.ThreadedComments;
 using System;
@@ -25,9 +16,10 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using MiraLor.Converters;
 using MiraLor.Commands;
 using MiraLor.ResourceManagement;
+using Point = System.Windows.Point;
+using SelectionChangedEventArgs = Spreadsheet.EventSources.SelectionChangedEventArgs;
 
 namespace Spreadsheet.Views
 {

@@ -1,35 +1,25 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
 using ExcelApp;
-using ExcelLib;
-using ExcelViews.Controls;
-using QuareFen.Office.Localization.Service;
-using QuareFen.Office.Monetization;
-using OfficeControls.CoreApps;
-using Spreadsheet.GalleriesData;
-using Spreadsheet.SpreadsheetSearchAndReplace;
 using Spreadsheet.ViewModels;
 using Spreadsheet.ViewModels.ThreadedComments;
 using Spreadsheet.Controls;
 using Spreadsheet.Settings;
-using SpreadsheetApp.Controls.Floatings;
 using SpreadsheetApp.Views;
 using Spreadsheet.EventSources;
 using EldaNix = MiraLor.EldaNix;
 using Keyboard = System.Windows.Input.Keyboard;
 using TextBox = System.Windows.Controls.TextBox;
+using Point = System.Windows.Point;
+using SelectionChangedEventArgs = Spreadsheet.EventSources.SelectionChangedEventArgs;
 using ExcelLibInterop;
 using MiraLor.Commands;
-using Spreadsheet.Controls.ComboBoxes.ArtGallery;
 using MiraLor;
-using MiraLor.Sharing;
-using Spreadsheet.ThreadedComments;
-using Spreadsheet.Native.Android.Utils;
-using Spreadsheet.ShareExport;
-using QuareFen.Office.OOXML.Shapes;
-using QuareFen.Office.Shapes;
-using Spreadsheet.Controls.Tools;
-using Spreadsheet.Controls.ContextMenus;
-using Spreadsheet.Controls.ComboBoxes.ArtGallery.Shapes;
-using SpreadsheetApp.ViewModels;
 
 
 namespace Spreadsheet.Views
