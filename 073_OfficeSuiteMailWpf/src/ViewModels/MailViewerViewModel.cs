@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.MailComposition;
 using OfficeSuite.Mail.Wpf.Core;
-using OfficeSuite.Mail.Wpf.MailService;
 using OfficeSuite.Mail.Wpf.Validation;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Configuration;

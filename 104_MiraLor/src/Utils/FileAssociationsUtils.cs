@@ -32,7 +32,17 @@ namespace MiraLor.Utils
             if (GaldeTix.Show(message, appName, GaldeTixButton.YesNo, GaldeTixImage.Question) != GaldeTixResult.Yes)
                 return;
 
-            string progId = appName.Replace(" ", string.Empty) + extension;
+            SetDefaultProgram(appName.Replace(" ", string.Empty) + extension, extension);
+        }
+
+        /// <summary>Makes the program the current user's default for the mail files that it opens (.eml), once the user has agreed.</summary>
+        public static void ConfigureAssocations()
+        {
+            SetDefaultProgram("OfficeSuiteMail.eml", ".eml");
+        }
+
+        private static void SetDefaultProgram(string progId, string extension)
+        {
             using (RegistryKey command = Registry.CurrentUser.CreateSubKey($@"Software\Classes\{progId}\shell\open\command"))
                 command.SetValue(string.Empty, $"\"{ExecutablePath}\" \"%1\"");
             using (RegistryKey type = Registry.CurrentUser.CreateSubKey($@"Software\Classes\{extension}"))

@@ -21,6 +21,11 @@ public static class WindowCommandsProvider
         return GetWindowCommands<IComposeWindowCommands>(element);
     }
 
+    public static IMailViewerWindowCommands GetMailViewerWindowCommands(this DependencyObject element)
+    {
+        return GetWindowCommands<IMailViewerWindowCommands>(element);
+    }
+
     private static T GetWindowCommands<T>(DependencyObject element) where T : class
     {
         var window = element as Window ?? (element == null ? null : Window.GetWindow(element));
