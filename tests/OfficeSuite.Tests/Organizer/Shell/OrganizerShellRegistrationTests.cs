@@ -378,6 +378,49 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// The CardDAV account's folder-tree sync brings the server's address books in: an address book made on the
+        /// server for the user becomes a folder of the account under its root, named as the server names it.
+        /// </summary>
+        [Fact]
+        public void A_carddav_address_book_on_the_server_becomes_a_folder_of_the_account_after_its_folder_tree_sync()
+        {
+            using var dav = new RadicaleServer();
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("ann:secret")));
+                var mkcol = new System.Net.Http.HttpRequestMessage(new System.Net.Http.HttpMethod("MKCOL"), dav.Url + "ann/friends/")
+                {
+                    Content = new System.Net.Http.StringContent("<?xml version=\"1.0\" encoding=\"utf-8\"?><D:mkcol xmlns:D=\"DAV:\" xmlns:C=\"urn:ietf:params:xml:ns:carddav\"><D:set><D:prop>" +
+                        "<D:resourcetype><D:collection/><C:addressbook/></D:resourcetype><D:displayname>Friends</D:displayname></D:prop></D:set></D:mkcol>", System.Text.Encoding.UTF8, "application/xml")
+                };
+                Assert.True(http.SendAsync(new System.Net.Http.HttpRequestMessage(new System.Net.Http.HttpMethod("PROPFIND"), dav.Url + "ann/")).Result.StatusCode < System.Net.HttpStatusCode.BadRequest);
+                Assert.Equal(System.Net.HttpStatusCode.Created, http.SendAsync(mkcol).Result.StatusCode);
+            }
+
+            var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts, contactsServer: dav.Url + "ann/");
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            mainThread.Factory.StartNew(() => contacts.GoOnlineAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+            // The status is read where it is kept, on the main thread, until it is online: an event handler that reads it
+            // after the change may find that the account's own sync has moved it on already.
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                Thread.Sleep(50);
+                return mainThread.Factory.StartNew(() => contacts.NetworkStatus).Result == OfficeSuite.Organizer.Common.NetworkStatus.Online;
+            }, TimeSpan.FromSeconds(60)));
+
+            contacts.EnsureLocalFolders();
+            Assert.True(mainThread.Factory.StartNew(() => contacts.SyncFolderTreeAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            var folders = contacts.Folders.GetAllFolders();
+            var root = Assert.Single(folders, f => f.ParentFolderId == null);
+            var book = Assert.Single(folders, f => f.ParentFolderId == root.Id);
+            Assert.Equal("Friends", book.Name);
+            Assert.Equal("/ann/friends/", book.RemoteId);
+            mainThread.Factory.StartNew(() => contacts.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
         /// A synchronised inbox is told through the application (what the unseen-messages notifier and the status bar
         /// hear): the first sync has no previous date; the next one names only the message delivered since.
         /// </summary>
