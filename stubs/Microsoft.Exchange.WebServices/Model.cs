@@ -125,7 +125,7 @@ namespace Microsoft.Exchange.WebServices.Data
     /// <summary>An item or folder: the values the suite set or loaded, by property.</summary>
     public abstract class ServiceObject
     {
-        private readonly Dictionary<PropertyDefinitionBase, object> values = new();
+        private readonly Dictionary<object, object> values = new();
 
         protected ServiceObject(ExchangeService service)
         {
@@ -136,29 +136,33 @@ namespace Microsoft.Exchange.WebServices.Data
 
         protected T Get<T>([CallerMemberName] string name = null)
         {
-            return values.TryGetValue(Key(name), out object value) ? (T)value : default;
+            return values.TryGetValue(name, out object value) ? (T)value : default;
         }
 
         protected void Set(object value, [CallerMemberName] string name = null)
         {
-            values[Key(name)] = value;
+            values[name] = value;
         }
 
-        private static PropertyDefinitionBase Key(string name)
+        /// <summary>A schema property is kept under its name, as the typed property of the same name keeps it.</summary>
+        private static object Key(PropertyDefinitionBase propertyDefinition)
         {
-            lock (Keys)
-            {
-                if (!Keys.TryGetValue(name, out PropertyDefinition key))
-                    Keys[name] = key = new PropertyDefinition(name);
-                return key;
-            }
+            return propertyDefinition is PropertyDefinition named ? named.Name : propertyDefinition;
         }
 
-        private static readonly Dictionary<string, PropertyDefinition> Keys = new();
+        public void SetExtendedProperty(ExtendedPropertyDefinition extendedPropertyDefinition, object value)
+        {
+            values[extendedPropertyDefinition] = value;
+        }
+
+        public bool RemoveExtendedProperty(ExtendedPropertyDefinition extendedPropertyDefinition)
+        {
+            return values.Remove(extendedPropertyDefinition);
+        }
 
         public bool TryGetProperty<T>(PropertyDefinitionBase propertyDefinition, out T propertyValue)
         {
-            if (values.TryGetValue(propertyDefinition, out object value) && value is T typed)
+            if (values.TryGetValue(Key(propertyDefinition), out object value) && value is T typed)
             {
                 propertyValue = typed;
                 return true;
@@ -180,6 +184,8 @@ namespace Microsoft.Exchange.WebServices.Data
         }
 
         public ItemId Id { get => Get<ItemId>(); set => Set(value); }
+        public Sensitivity Sensitivity { get => Get<Sensitivity>(); set => Set(value); }
+        public StringList Categories { get => Get<StringList>(); set => Set(value); }
         public string ItemClass { get => Get<string>(); set => Set(value); }
         public MessageBody Body { get => Get<MessageBody>(); set => Set(value); }
         public MessageBody TextBody { get => Get<MessageBody>(); set => Set(value); }
@@ -291,6 +297,81 @@ namespace Microsoft.Exchange.WebServices.Data
         }
 
         public string DisplayName { get => Get<string>(); set => Set(value); }
+        public string GivenName { get => Get<string>(); set => Set(value); }
+        public string MiddleName { get => Get<string>(); set => Set(value); }
+        public string Surname { get => Get<string>(); set => Set(value); }
+        public string NickName { get => Get<string>(); set => Set(value); }
+        public string CompanyName { get => Get<string>(); set => Set(value); }
+        public string JobTitle { get => Get<string>(); set => Set(value); }
+        public string Department { get => Get<string>(); set => Set(value); }
+        public string FileAs { get => Get<string>(); set => Set(value); }
+        public string BusinessHomePage { get => Get<string>(); set => Set(value); }
+        public DateTime? Birthday { get => Get<DateTime?>(); set => Set(value); }
+        public DateTime? WeddingAnniversary { get => Get<DateTime?>(); set => Set(value); }
+        public CompleteName CompleteName { get => Get<CompleteName>(); set => Set(value); }
+        public EmailAddressDictionary EmailAddresses { get; } = new();
+        public PhoneNumberDictionary PhoneNumbers { get; } = new();
+        public PhysicalAddressDictionary PhysicalAddresses { get; } = new();
+        public ImAddressDictionary ImAddresses { get; } = new();
+    }
+
+    /// <summary>The parts of a contact's name that the server composes.</summary>
+    public class CompleteName
+    {
+        public string Title { get; set; }
+        public string Suffix { get; set; }
+    }
+
+    /// <summary>A contact's entries by key; setting an entry to null removes it.</summary>
+    public abstract class ContactEntryDictionary<TKey, TValue> where TValue : class
+    {
+        private readonly Dictionary<TKey, TValue> entries = new();
+
+        public TValue this[TKey key]
+        {
+            get => entries.TryGetValue(key, out TValue value) ? value : null;
+            set
+            {
+                if (value == null)
+                    entries.Remove(key);
+                else
+                    entries[key] = value;
+            }
+        }
+
+        public bool TryGetValue(TKey key, out TValue value)
+        {
+            return entries.TryGetValue(key, out value);
+        }
+    }
+
+    public class EmailAddressDictionary : ContactEntryDictionary<EmailAddressKey, EmailAddress>
+    {
+    }
+
+    public class PhoneNumberDictionary : ContactEntryDictionary<PhoneNumberKey, string>
+    {
+    }
+
+    public class ImAddressDictionary : ContactEntryDictionary<ImAddressKey, string>
+    {
+    }
+
+    public class PhysicalAddressDictionary : ContactEntryDictionary<PhysicalAddressKey, PhysicalAddressEntry>
+    {
+    }
+
+    public class PhysicalAddressEntry
+    {
+        public string Street { get; set; }
+        public string City { get; set; }
+        public string State { get; set; }
+        public string CountryOrRegion { get; set; }
+        public string PostalCode { get; set; }
+    }
+
+    public class StringList : List<string>
+    {
     }
 
     public class Folder : ServiceObject
@@ -323,6 +404,11 @@ namespace Microsoft.Exchange.WebServices.Data
         public EmailAddress(string smtpAddress)
         {
             Address = smtpAddress;
+        }
+
+        public EmailAddress(string name, string smtpAddress) : this(smtpAddress)
+        {
+            Name = name;
         }
 
         public string Name { get; set; }
@@ -484,6 +570,16 @@ namespace Microsoft.Exchange.WebServices.Data
 
         public BodyType BodyType { get; set; }
         public string Text { get; set; }
+
+        public static implicit operator MessageBody(string textBody)
+        {
+            return new MessageBody(BodyType.Text, textBody);
+        }
+
+        public static implicit operator string(MessageBody messageBody)
+        {
+            return messageBody?.Text;
+        }
     }
 
     public class MimeContent

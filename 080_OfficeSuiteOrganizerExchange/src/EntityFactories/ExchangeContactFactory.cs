@@ -5,6 +5,7 @@ using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Exchange.Contacts;
 using OfficeSuite.Organizer.Exchange.Helpers;
+using GalreRex.Organizer.Exchange.Contacts;
 using Microsoft.Exchange.WebServices.Data;
 using System.Linq;
 using System.IO;
@@ -43,7 +44,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
                 contac.ComponentIdentifier = componentIdentifier;
             }
 
-            contac.Type = Kind.Individual;
+            contac.Type = Kind.Contact;
             contac.Class = exchangeContact.Sensitivity.ToClassificationType();
 
             contac.FirstName = exchangeContact.GivenName;

@@ -48,7 +48,7 @@ internal class DownloadMessageCommandHandler :
         // calls.
         if (!gracefulCancellationToken.IsCancellationRequested)
         {
-            var cachedMessageSummary = mailAccountDbContext.MailMessageSummaries.Find(command.MessageId);
+            var cachedMessageSummary = mailAccountDbContext.MailMessageSummaries.Find((ulong)command.MessageId);
 
             // A summary without a RemoteId has no server copy yet, so nothing is written.
             if ((cachedMessageSummary != null) &&

@@ -34,7 +34,7 @@ internal class SyncFolderServerToClientCommandHandler(
         ExchangeService exchangeService = context.ExchangeService;
         IExchangeFolderContentSynchronizer<OfficeSuite.Mail.Storage.Entities.Folder> folderContentSynchronizer = folderContentSynchronizerFactory(exchangeService);
 
-        OfficeSuite.Mail.Storage.Entities.Folder? f = mailAccountDbContext.Folders.Find(command.FolderId);
+        OfficeSuite.Mail.Storage.Entities.Folder? f = mailAccountDbContext.Folders.Find((ulong)command.FolderId);
         if (f is null)
         {
             logger.LogWarn($"SyncFolderServerToClientCommandHandler: Folder with id {command.FolderId} not found");

@@ -5,6 +5,7 @@ using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Exchange.Helpers;
+using GalreRex.Organizer.Exchange.Contacts;
 using Contact = Microsoft.Exchange.WebServices.Data.Contact;
 
 namespace OfficeSuite.Organizer.Exchange.Contacts.Services.Contacts.Internal;
