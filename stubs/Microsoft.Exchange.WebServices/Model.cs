@@ -592,6 +592,12 @@ namespace Microsoft.Exchange.WebServices.Data
 
         public string CharacterSet { get; set; }
         public byte[] Content { get; set; }
+
+        /// <summary>The content as text, in its character set.</summary>
+        public override string ToString()
+        {
+            return Content == null ? string.Empty : System.Text.Encoding.GetEncoding(CharacterSet ?? "utf-8").GetString(Content);
+        }
     }
 
     public abstract class Attachment

@@ -1,11 +1,15 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Authentication;
 using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.Contacts.VCardParser.Types;
 using OfficeSuite.Mail.Core.Exceptions;
+using OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal;
+using OfficeSuite.Organizer.Exchange.Contacts.Services.Contacts.Internal;
+using OfficeSuite.Organizer.Exchange.EntityFactories;
 using OfficeSuite.Organizer.Exchange.Helpers;
 using Xunit;
 
@@ -68,6 +72,56 @@ namespace OfficeSuite.Tests.Organizer.Exchange
 
             Assert.False(ServiceExceptionHelper.IsIgnoredSentryException(RequestFailure(new WebException("refused", new SocketException((int)SocketError.ConnectionRefused)))));
             Assert.False(ServiceExceptionHelper.IsIgnoredSentryException(new ServiceResponseException((ServiceError)371, "invalid subscription")));
+        }
+
+        /// <summary>
+        /// A forwarded occurrence is addressed on the server by its 1-based number in the series, worked out from its date.
+        /// </summary>
+        [Fact]
+        public void An_occurrence_date_gives_its_number_in_the_series()
+        {
+            var calculator = new ExchangeOccurrenceNumberCalculator();
+            var start = new DateTime(2026, 1, 1); // a Thursday
+
+            Assert.Equal(1, calculator.CalculateOccurrenceNumber(start, new Recurrence.DailyPattern(start, 2), start));
+            Assert.Equal(4, calculator.CalculateOccurrenceNumber(start, new Recurrence.DailyPattern(start, 2), new DateTime(2026, 1, 7)));
+            // Tuesdays and Thursdays: 1 January, 6, 8, then 13 January is the fourth.
+            var weekly = new Recurrence.WeeklyPattern(start, 1, DayOfTheWeek.Tuesday, DayOfTheWeek.Thursday);
+            Assert.Equal(4, calculator.CalculateOccurrenceNumber(start, weekly, new DateTime(2026, 1, 13)));
+            // Every second month: January, March, May, then July is the fourth.
+            Assert.Equal(4, calculator.CalculateOccurrenceNumber(start, new Recurrence.MonthlyPattern(start, 2, 1), new DateTime(2026, 7, 1)));
+        }
+
+        /// <summary>
+        /// A local contact written onto a server contact and read back keeps its names and e-mails; the server has three
+        /// e-mail slots, so a fourth address is not sent, and a slot whose address was removed locally is cleared.
+        /// </summary>
+        [Fact]
+        public void A_contact_written_to_the_server_form_reads_back_with_its_names_and_first_three_emails()
+        {
+            var local = new OfficeSuite.Contacts.Storage.Entities.Contact { FirstName = "Ann", LastName = "Lee", DisplayName = "Ann Lee" };
+            foreach (var address in new[] { "a@example.org", "b@example.org", "c@example.org", "d@example.org" })
+                local.Emails.Add(new OfficeSuite.Contacts.Storage.Entities.ContactEmail { Email = address });
+            // The item as the server returns it: its id and change key, and its MIME content (a vCard) loaded with it.
+            var remote = new Contact(new ExchangeService())
+            {
+                Id = new ItemId("remote-1") { ChangeKey = "v1" },
+                MimeContent = new MimeContent("utf-8", System.Text.Encoding.UTF8.GetBytes("BEGIN:VCARD\r\nFN:Ann Lee\r\nEND:VCARD\r\n")),
+            };
+
+            new ExchangeContactUpdater().Update(remote, local);
+            var read = new ExchangeContactFactory(new OfficeSuite.Contacts.Core.Services.ContactsComponentIdentifierService())
+                .Create(new OfficeSuite.Organizer.Common.Data.Account(1, "account"), 7, remote, "cid");
+
+            Assert.Equal(("Ann", "Lee", "remote-1", "v1", 7ul), (read.FirstName, read.LastName, read.RemoteId, read.RemoteVersionId, read.FolderId));
+            Assert.Equal(new[] { "a@example.org", "b@example.org", "c@example.org" }, read.Emails.Select(e => e.Email));
+            Assert.Contains("FN:Ann Lee", read.ContactCard.Content);
+
+            local.Emails.Remove(local.Emails.Last());
+            local.Emails.Remove(local.Emails.Last());
+            new ExchangeContactUpdater().Update(remote, local);
+            Assert.Equal(new[] { "a@example.org", "b@example.org" },
+                new ExchangeContactFactory(new OfficeSuite.Contacts.Core.Services.ContactsComponentIdentifierService()).Create(new OfficeSuite.Organizer.Common.Data.Account(1, "account"), 7, remote).Emails.Select(e => e.Email));
         }
     }
 }
