@@ -38,6 +38,18 @@ namespace MiraLor.Utils
             this.fileSystem = fileSystem;
         }
 
+        /// <summary>
+        /// The form the windows and dialogs call: the account service, the recent folders and the file
+        /// system are the container's, and so is the transfer when none is given.
+        /// </summary>
+        public FileSaver(MSWindow window, IHttpFileTransfer fileTransfer = null)
+            : this(window, fileTransfer ?? global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IHttpFileTransfer>(),
+                global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IBrivoViaService>(),
+                global::CommonServiceLocator.ServiceLocator.Current.GetInstance<System.Func<IRecentFoldersStorage>>()(),
+                global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IFileSystem>())
+        {
+        }
+
         public Task GetLocalSaveTask(string forcedFileName = null)
         {
             var saveAsFileSelector = new SaveAsFileSelector()
