@@ -90,16 +90,16 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                 string? recurringLocalized = null;
                 switch (calendarEvent.RecurrenceType)
                 {
-                    case RecurrenceType.DAILY:
+                    case RecurrenceType.Daily:
                         recurringLocalized = OfficeStrings.OSM_CalendarRecurrenceDaily;
                         break;
-                    case RecurrenceType.WEEKLY:
+                    case RecurrenceType.Weekly:
                         recurringLocalized = OfficeStrings.OSM_CalendarRecurrenceWeekly;
                         break;
-                    case RecurrenceType.MONTHLY:
+                    case RecurrenceType.Monthly:
                         recurringLocalized = OfficeStrings.OSM_CalendarRecurrenceMonthly;
                         break;
-                    case RecurrenceType.YEARLY:
+                    case RecurrenceType.Yearly:
                         recurringLocalized = OfficeStrings.OSM_CalendarRecurrenceYearly;
                         break;
                 }
@@ -114,16 +114,16 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                 string? intervalLocalized = null;
                 switch (calendarEvent.RecurrenceType)
                 {
-                    case RecurrenceType.DAILY:
+                    case RecurrenceType.Daily:
                         intervalLocalized = OfficeStrings.OSM_Calendar_days;
                         break;
-                    case RecurrenceType.WEEKLY:
+                    case RecurrenceType.Weekly:
                         intervalLocalized = OfficeStrings.OSM_Calendar_weeks;
                         break;
-                    case RecurrenceType.MONTHLY:
+                    case RecurrenceType.Monthly:
                         intervalLocalized = OfficeStrings.OSM_Calendar_months;
                         break;
-                    case RecurrenceType.YEARLY:
+                    case RecurrenceType.Yearly:
                         intervalLocalized = OfficeStrings.OSM_Calendar_years;
                         break;
                 }
@@ -137,7 +137,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
 
             // Daily rules get no "on" part. Any other type, including unknown ones, still appends
             // the "on" word even if nothing follows it.
-            if (calendarEvent.RecurrenceType != RecurrenceType.DAILY)
+            if (calendarEvent.RecurrenceType != RecurrenceType.Daily)
             {
                 // Day and month names follow the UI culture so they match the translated frame.
                 DateTimeFormatInfo dateTimeFormat = localizationService.CultureInfo.DateTimeFormat;
@@ -145,7 +145,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
 
                 switch (calendarEvent.RecurrenceType)
                 {
-                    case RecurrenceType.WEEKLY:
+                    case RecurrenceType.Weekly:
                         {
                             List<(DayOfWeek, int)> byDay = calendarEvent.ByDay;
                             if (byDay.Count == 1)
@@ -174,7 +174,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
 
                             break;
                         }
-                    case RecurrenceType.MONTHLY:
+                    case RecurrenceType.Monthly:
                         {
                             // Only the first ByDay entry is described, even if the rule lists
                             // more.
@@ -214,7 +214,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
 
                             break;
                         }
-                    case RecurrenceType.YEARLY:
+                    case RecurrenceType.Yearly:
                         {
                             // The weekday form needs both a ByDay and a ByMonth entry. A ByDay
                             // entry without a month falls through to the month-day form.
@@ -292,16 +292,16 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                 string? recurring = null;
                 switch (calendarEvent.RecurrenceType)
                 {
-                    case RecurrenceType.DAILY:
+                    case RecurrenceType.Daily:
                         recurring = "Daily";
                         break;
-                    case RecurrenceType.WEEKLY:
+                    case RecurrenceType.Weekly:
                         recurring = "Weekly";
                         break;
-                    case RecurrenceType.MONTHLY:
+                    case RecurrenceType.Monthly:
                         recurring = "Monthly";
                         break;
-                    case RecurrenceType.YEARLY:
+                    case RecurrenceType.Yearly:
                         recurring = "Yearly";
                         break;
                 }
@@ -316,16 +316,16 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                 string? interval = null;
                 switch (calendarEvent.RecurrenceType)
                 {
-                    case RecurrenceType.DAILY:
+                    case RecurrenceType.Daily:
                         interval = "days";
                         break;
-                    case RecurrenceType.WEEKLY:
+                    case RecurrenceType.Weekly:
                         interval = "weeks";
                         break;
-                    case RecurrenceType.MONTHLY:
+                    case RecurrenceType.Monthly:
                         interval = "months";
                         break;
-                    case RecurrenceType.YEARLY:
+                    case RecurrenceType.Yearly:
                         interval = "years";
                         break;
                 }
@@ -337,7 +337,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                 }
             }
 
-            if (calendarEvent.RecurrenceType != RecurrenceType.DAILY)
+            if (calendarEvent.RecurrenceType != RecurrenceType.Daily)
             {
                 DateTimeFormatInfo dateTimeFormat = culture.DateTimeFormat;
 
@@ -345,7 +345,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
 
                 switch (calendarEvent.RecurrenceType)
                 {
-                    case RecurrenceType.WEEKLY:
+                    case RecurrenceType.Weekly:
                         {
                             List<(DayOfWeek, int)> byDay = calendarEvent.ByDay;
                             if (byDay.Count == 1)
@@ -371,7 +371,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
 
                             break;
                         }
-                    case RecurrenceType.MONTHLY:
+                    case RecurrenceType.Monthly:
                         {
                             if (calendarEvent.ByDay.Any())
                             {
@@ -399,7 +399,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
 
                             break;
                         }
-                    case RecurrenceType.YEARLY:
+                    case RecurrenceType.Yearly:
                         {
                             if (calendarEvent.ByDay.Any() && calendarEvent.ByMonth.Any())
                             {

@@ -1,5 +1,6 @@
 using System;
 using QuareFen.Wpf.Utils;
+using MiraLor.Utils;
 using OfficeSuite.Framework.Wpf;
 
 namespace OfficeSuite.Organizer.Wpf.Services
