@@ -10,6 +10,6 @@ namespace OfficeSuite.Calendar.Core.EventArguments
 	public class CalendarAlarmsEventArgs : EventArgs
 	{
 		public bool IsInitial { get; set; }
-		public IReadOnlyList<CalendarAlarmOccurrence> Alarms { get; set; }
+		public IReadOnlyList<Alarms.CalendarAlarmOccurrence> Alarms { get; set; }
 	}
 }

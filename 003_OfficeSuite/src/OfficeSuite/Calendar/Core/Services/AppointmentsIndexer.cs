@@ -11,6 +11,7 @@ using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Framework;
+using OfficeSuite.Calendar.Core.DataServices;
 
 namespace OfficeSuite.Calendar.Core.Services;
 
