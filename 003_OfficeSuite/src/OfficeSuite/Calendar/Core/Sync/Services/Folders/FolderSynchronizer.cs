@@ -22,13 +22,13 @@ internal class FolderSynchronizer : IFolderSynchronizer {
     /// </summary>
     public virtual async Task Synchronize(ulong folderId, FolderFlags folderFlags, CancellationToken cancellationToken) {
         // the order of FolderFlags checks matters
-        if (folderFlags.HasFlag(FolderFlags.REMOVED)) {
+        if (folderFlags.HasFlag(FolderFlags.Deleted)) {
             await removedFolderSynchronizer.Synchronize(folderId, cancellationToken);
         }
-        else if (folderFlags.HasFlag(FolderFlags.NEW)) {
+        else if (folderFlags.HasFlag(FolderFlags.New)) {
             await newFolderSynchronizer.Synchronize(folderId, cancellationToken);
         }
-        else if (folderFlags.HasFlag(FolderFlags.UPDATED)) {
+        else if (folderFlags.HasFlag(FolderFlags.Modified)) {
             await updatedFolderSynchronizer.Synchronize(folderId, cancellationToken);
         }
     }
