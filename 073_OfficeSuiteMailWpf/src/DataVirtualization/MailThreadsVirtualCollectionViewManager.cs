@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.Data.Storage;
+using QueryOptions = OfficeSuite.Organizer.Wpf.Core.QueryOptions;
+using SearchServiceQuery = OfficeSuite.Organizer.Core.SearchServiceQuery;
+using AccountFolder = OfficeSuite.Organizer.Core.AccountFolder;
 using OfficeSuite.Mail.Common.Contracts;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
@@ -33,7 +35,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
     /// Class <c>MailThreadsVirtualCollectionViewManager</c> represents a <c>VirtualCollectionViewManager</c> for <c>MailThreadListItemViewModel</c> as level 1 items
     /// and <c>MailMessageListItemViewModel</c> as level 2 items.
     /// </summary>
-    public sealed class MailThreadsVirtualCollectionViewManager : ThreadedVirtualCollectionViewManager<IMailMessageSummaryLight>, IMailThreadSource
+    public sealed class MailThreadsVirtualCollectionViewManager : ThreadedVirtualCollectionViewManager<IMailMessageSummaryLight>, IMailMessageSource, IThreadedVirtualItemsSource
     {
         private static MailThreadsVirtualCollectionViewManager.SummaryLightEqualityComparer
             summaryLightEqualityComparer = new();
@@ -49,6 +51,73 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         private readonly IMailApplication application;
         private Dictionary<Account, IMailAccount> mailAccountsCache;
         private Dictionary<ListItemId, MailThreadListItemViewModel> loadedThreadsMap;
+
+        public MailThreadsVirtualCollectionViewManager(ILogger logger, IMailApplication application, IDispatcher dispatcher, TitleDisplayMode titleDisplayMode, Organizer.Core.Threading.IThreadPoolDispatcher threadPoolDispatcher, ListQueryOptions options, Sort primarySort, Sort secondarySort, IQueryBuilder queryBuilder, IQueryOptionsFilter<IMailMessageSummaryLight> queryOptionsFilter, DateTime today, ITelemetry telemetry)
+            : base(logger, application, dispatcher, threadPoolDispatcher, primarySort, secondarySort, options, today)
+        {
+            this.titleDisplayMode = titleDisplayMode;
+            this.queryBuilder = queryBuilder;
+            this.queryOptionsFilter = queryOptionsFilter;
+            this.telemetry = telemetry;
+            this.application = application;
+            var messageComparer = new ComparablesComparer(primarySort.SortProperties);
+            mailSummaryToThreadMap = new MailSummaryToThreadMap(messageComparer, GetId);
+            threadFolderFilters = new ThreadFolderFilters(application, options);
+            mailMessageViewModelFactory = new MailMessageListItemViewModelFactory(logger, application, titleDisplayMode);
+            mailThreadViewModelFactory = new MailThreadListItemViewModelFactory(logger, application, titleDisplayMode,
+                new MailMessageComparer<MailMessageListItemViewModel>(primarySort, messageComparer, dispatcher));
+            mailAccountsCache = new Dictionary<Account, IMailAccount>();
+            loadedThreadsMap = new Dictionary<ListItemId, MailThreadListItemViewModel>();
+
+            ItemCreated += MailMessagesListManager_ItemCreated;
+            ItemDeleted += MailMessagesListManager_ItemDeleted;
+            ItemsDeleted += MailMessagesListManager_ItemsDeleted;
+            ItemUpdated += MailMessagesListManager_ItemUpdated;
+            ItemDataUpdated += ListDataManager_ItemDataUpdated;
+            application.MessageFlagsChanged += Application_MessageFlagsChanged;
+            // As in the messages view, Dispose unsubscribes from the same accounts.
+            foreach (Account account in options.Accounts)
+            {
+                IMailAccount mailAccount = application.GetAccount<IMailAccount>(account);
+                if (mailAccount != null)
+                {
+                    mailAccount.MailMessagesCreated += MailAccount_MailMessagesCreated;
+                    mailAccount.MailMessagesUpdated += MailAccount_MailMessagesUpdated;
+                    mailAccount.MailMessagesIndexed += MailAccount_MailMessagesIndexed;
+                    mailAccount.MailMessagesRebuilt += MailAccount_MailMessagesRebuilt;
+                    mailAccount.ThreadsMerged += MailAccount_ThreadsMerged;
+                    mailAccount.ThreadMessageDeleted += MailAccount_ThreadMessageDeleted;
+                }
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ItemCreated -= MailMessagesListManager_ItemCreated;
+                ItemDeleted -= MailMessagesListManager_ItemDeleted;
+                ItemsDeleted -= MailMessagesListManager_ItemsDeleted;
+                ItemUpdated -= MailMessagesListManager_ItemUpdated;
+                ItemDataUpdated -= ListDataManager_ItemDataUpdated;
+                application.MessageFlagsChanged -= Application_MessageFlagsChanged;
+                foreach (Account account in options.Accounts)
+                {
+                    IMailAccount mailAccount = application.GetAccount<IMailAccount>(account);
+                    if (mailAccount != null)
+                    {
+                        mailAccount.MailMessagesCreated -= MailAccount_MailMessagesCreated;
+                        mailAccount.MailMessagesUpdated -= MailAccount_MailMessagesUpdated;
+                        mailAccount.MailMessagesIndexed -= MailAccount_MailMessagesIndexed;
+                        mailAccount.MailMessagesRebuilt -= MailAccount_MailMessagesRebuilt;
+                        mailAccount.ThreadsMerged -= MailAccount_ThreadsMerged;
+                        mailAccount.ThreadMessageDeleted -= MailAccount_ThreadMessageDeleted;
+                    }
+                }
+            }
+
+            base.Dispose(disposing);
+        }
 
         /// <inheritdoc/>
         protected override void OnInitialized()
@@ -67,7 +136,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         {
             var comparables = CreateThreadComparablesFromThreadMessages(threadAccountItem, messagePrimaryKeys);
             // Thread rows are level 1 and have no secondary keys. Their children are level 2.
-            return new VirtualItem(level: 1, id: threadAccountItem, primaryKeys: comparables, secondaryKeys: null);
+            return new VirtualItem(level: 1, uniqueId: threadAccountItem, primaryKeys: comparables, secondaryKeys: null);
         }
 
         /// <summary>
@@ -141,11 +210,11 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             // which is the next thread row.
             if (index == list.Count - 1 || (index < list.Count - 1 && list[index + 1].Level != virtualItemToUpdate.Level))
             {
-                virtualItemToUpdate.Position = Position.Last;
+                virtualItemToUpdate.Position = Position.LastChild;
             }
             else
             {
-                virtualItemToUpdate.Position = Position.Middle;
+                virtualItemToUpdate.Position = Position.MiddleChild;
             }
         }
 
@@ -208,7 +277,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         if (this.expandedThreadsMap.ContainsThread(threadAccountItem) && !this.expandedThreadsMap.ContainsMessage(itemId))
                         {
                             this.expandedThreadsMap.AddMessage(threadAccountItem, itemId);
-                            Add(new VirtualItem(level: 2, id: itemId, primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: e.SecondaryKeys));
+                            Add(new VirtualItem(level: 2, uniqueId: itemId, primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: e.SecondaryKeys));
                         }
                     }
                     else
@@ -236,7 +305,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             if (threadVirtualItem != null)
             {
                 this.expandedThreadsMap.RemoveMessage(threadVirtualItem.ListItemId, summaryItemId);
-                Remove(new VirtualItem(level: 2, id: summaryItemId, primaryKeys: threadVirtualItem.PrimaryKeys, secondaryKeys: e.primaryComparables));
+                Remove(new VirtualItem(level: 2, uniqueId: summaryItemId, primaryKeys: threadVirtualItem.PrimaryKeys, secondaryKeys: e.primaryComparables));
             }
 
             if (mailSummaryToThreadMap.TryGetThreadBySummaryId(summaryItemId, out var existingThreadVirtualItem))
@@ -288,7 +357,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                 if (threadVirtualItem != null)
                 {
                     this.expandedThreadsMap.RemoveMessage(threadVirtualItem.ListItemId, summaryItemId);
-                    Remove(new VirtualItem(level: 2, id: summaryItemId, primaryKeys: threadVirtualItem.PrimaryKeys, secondaryKeys: comparable.primaryComparables));
+                    Remove(new VirtualItem(level: 2, uniqueId: summaryItemId, primaryKeys: threadVirtualItem.PrimaryKeys, secondaryKeys: comparable.primaryComparables));
                 }
 
                 if (mailSummaryToThreadMap.TryGetThreadBySummaryId(summaryItemId, out var existingThreadVirtualItem))
@@ -357,7 +426,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                     if (this.expandedThreadsMap.ContainsThread(threadAccountItem) && !this.expandedThreadsMap.ContainsMessage(accountItem))
                     {
                         this.expandedThreadsMap.AddMessage(threadAccountItem, accountItem);
-                        Add(new VirtualItem(level: 2, id: accountItem, primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: e.primaryComparables));
+                        Add(new VirtualItem(level: 2, uniqueId: accountItem, primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: e.primaryComparables));
                     }
                 }
                 else
@@ -427,7 +496,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             VirtualItem parent = null;
             if (virtualItem.Level > 0)
             {
-                var searchItem = new VirtualItem(level: virtualItem.Level - 1, id: GetId(virtualItem.PrimaryKeys, null), primaryKeys: virtualItem.PrimaryKeys, secondaryKeys: null);
+                var searchItem = new VirtualItem(level: virtualItem.Level - 1, uniqueId: GetId(virtualItem.PrimaryKeys, null), primaryKeys: virtualItem.PrimaryKeys, secondaryKeys: null);
                 // Finds the parent with a level-1 probe built from the child's primary keys. This
                 // relies on every level 2 row carrying its thread's primary keys, which is how the
                 // rows are created throughout this class.
@@ -785,7 +854,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                     {
                         expandedThreadsMap.AddMessage(existingThreadVirtualItem.ListItemId, itemId);
                         var comparables = ListDataManagerHelper.GetComparables(PrimarySort.SortProperties, message);
-                        Add(new VirtualItem(level: 2, id: itemId,
+                        Add(new VirtualItem(level: 2, uniqueId: itemId,
                             primaryKeys: existingThreadVirtualItem.PrimaryKeys, secondaryKeys: comparables));
                     }
                 }
@@ -807,7 +876,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                     {
                         // A message the thread already holds is refreshed in place and may become
                         // the lead message. An unknown one is added.
-                        threadViewModel.UpdateMessage(message, updateLeadMessage: true);
+                        threadViewModel.UpdateMessage(message, dependencyChild: true);
                     }
                     else
                     {
@@ -822,7 +891,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             try
             {
                 await MailMessageUpdatedHandler(((IAccount)(sender as IMailAccount)).Account, e.Items,
-                    e.AnyHasColumn(MailMessageSummaryColumn.CombinedFlags));
+                    e.AnyHasColumn(MailMessageSummaryColumn.ModifiedFlagsBits));
             }
             catch (OperationCanceledException)
             {
@@ -950,7 +1019,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                                 {
                                     // The lead message is left unchanged, because this message no
                                     // longer matches the list query.
-                                    mailThreadListItemViewModel.UpdateMessage(message, updateLeadMessage: false);
+                                    mailThreadListItemViewModel.UpdateMessage(message, dependencyChild: false);
                                 }
                                 else
                                 {
@@ -994,11 +1063,11 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                 {
                     if (threadViewModel.AllMailMessages.FirstOrDefault(x => x.AccountItem.Id == (int)message.Id) != null)
                     {
-                        threadViewModel.UpdateMessage(message, updateLeadMessage: true);
+                        threadViewModel.UpdateMessage(message, dependencyChild: true);
                     }
                     else
                     {
-                        threadViewModel.AddMessage(this.mailMessageViewModelFactory.Create(message), dependency: true);
+                        threadViewModel.AddMessage(this.mailMessageViewModelFactory.Create(message), dependencyChild: true);
                     }
                 }
             }
@@ -1094,7 +1163,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         /// <inheritdoc/>
         protected override List<IComparable[]> LoadItems(IAccount account, QueryOptions queryOptions)
         {
-            string where = queryBuilder.BuildWhere(queryOptions, filterDeletedItems: true);
+            string where = queryBuilder.BuildWhere(queryOptions, true);
             return (account as IMailAccount).MailMessages.GetMailMessageSummaries(PrimarySort.SortProperties, where);
         }
 
@@ -1166,7 +1235,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                                 messagesFound.Select(s => this.mailMessageViewModelFactory.Create(s)));
                             foreach (var message in messagesNotFound)
                             {
-                                threadViewModel.AddMessage(this.mailMessageViewModelFactory.Create(message), dependency: false);
+                                threadViewModel.AddMessage(this.mailMessageViewModelFactory.Create(message), dependencyChild: false);
                             }
 
                             item.Data = threadViewModel;
@@ -1256,17 +1325,17 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             return mailSummaryToThreadMap.GetThreadMessages(thread).Select(m => (ulong)GetId(m).Id);
         }
 
-        private void MailAccount_ThreadsMerged(object sender, ThreadsMergedAction e)
+        private void MailAccount_ThreadsMerged(object sender, OfficeSuite.Mail.Storage.Events.ThreadsMergedEventArgs e)
         {
             // Runs without awaiting. Forget passes failures to the logger.
-            ThreadsMergedHandler(e).Forget(this.logger);
+            ThreadsMergedHandler(((IAccount)sender).Account, e).Forget(this.logger);
         }
 
-        private async Task ThreadsMergedHandler(ThreadsMergedAction e)
+        private async Task ThreadsMergedHandler(Account account, OfficeSuite.Mail.Storage.Events.ThreadsMergedEventArgs e)
         {
             try
             {
-                ListItemId deletedThreadId = new ListItemId(e.DeletedThreadId.Account, e.DeletedThreadId.Id);
+                ListItemId deletedThreadId = new ListItemId(account, e.DeletedThreadId);
                 // All rows of the absorbed thread are removed through the delete path before the
                 // remaining thread is extended.
                 if (mailSummaryToThreadMap.TryGetThreadByThreadId(deletedThreadId, out VirtualItem messageThread))
@@ -1276,7 +1345,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                     MailMessageDeletedHandler(allMessageSummaryIds.Select(x => (deletedThreadId.Id, x)).ToList());
                 }
 
-                ListItemId remainingThreadId = new ListItemId(e.RemainingThreadId.Account, e.RemainingThreadId.Id);
+                ListItemId remainingThreadId = new ListItemId(account, e.RemainingThreadId);
                 if (mailSummaryToThreadMap.TryGetThreadByThreadId(remainingThreadId, out var _))
                 {
                     IMailAccount mailAccount =
@@ -1296,8 +1365,8 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         var missingMessages = mailAccount.MailMessages.GetMailMessageSummariesLight(missingSummaryIds);
 
                         logger.LogInfo(
-                            $"ThreadsMergedHandler: merging thread id={e.DeletedThreadId.Id}, account id={e.DeletedThreadId.Account.Id}" +
-                            $" into thread id={e.RemainingThreadId.Id}, remaining thread present in view");
+                            $"ThreadsMergedHandler: merging thread id={e.DeletedThreadId}, account id={account.Id}" +
+                            $" into thread id={e.RemainingThreadId}, remaining thread present in view");
 
                         await this.MailMessageCreatedHandler(remainingThreadId.Account, missingMessages);
                     }
@@ -1316,8 +1385,8 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         var messagesInThread = mailAccount.MailMessages.GetMailMessageSummariesLight(summaryIdsOfThread);
 
                         logger.LogInfo(
-                            $"ThreadsMergedHandler: merging thread id={e.DeletedThreadId.Id}, account id={e.DeletedThreadId.Account.Id}" +
-                            $" into thread id={e.RemainingThreadId.Id}, remaining thread NOT present in view");
+                            $"ThreadsMergedHandler: merging thread id={e.DeletedThreadId}, account id={account.Id}" +
+                            $" into thread id={e.RemainingThreadId}, remaining thread NOT present in view");
 
                         await this.MailMessageCreatedHandler(remainingThreadId.Account, messagesInThread);
                     }
@@ -1382,12 +1451,11 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         var accountFolders = mailAccount.Folders.GetAllFolders()
                             .Where(f =>
                                 f.FolderAttributes.HasFlag(MailFolderAttributes.Drafts) ||
-                                f.FolderAttributes.HasFlag(MailFolderAttributes.Outbox) ||
-                                f.FolderFlags.HasFlag(FolderFlags.Snoozed)
+                                f.FolderFlags.HasFlag(FolderFlags.Outbox)
                             ).Select(f => new AccountFolder(mailAccount.Account, f.Id))
                             .ToList();
 
-                        // Viewing an ordinary folder keeps drafts, outbox and snoozed folders out
+                        // Viewing an ordinary folder keeps drafts and outbox folders out
                         // of threads. Viewing one of those folders shows only that folder.
                         if (!accountFolders.Contains(folder))
                         {
