@@ -97,10 +97,10 @@ public class CalendarCommandExecutor : ICalendarCommandsExecutor
     {
         try
         {
-            // Without the background flag the job runs at Low priority.
+            // Without the background flag the job runs in the foreground.
             ExecutionPriority executionPriority = backgroundPriority
                 ? ExecutionPriority.Background
-                : ExecutionPriority.Low;
+                : ExecutionPriority.Foreground;
 
             await spooler.ExecuteCommandAsync(new SyncClientToServerCommand(), executionPriority, cancellationToken);
         }
@@ -117,7 +117,7 @@ public class CalendarCommandExecutor : ICalendarCommandsExecutor
     {
         try
         {
-            await spooler.ExecuteCommandAsync(new SyncClientToServerCommand(), ExecutionPriority.Low, cancellationToken);
+            await spooler.ExecuteCommandAsync(new SyncClientToServerCommand(), ExecutionPriority.Foreground, cancellationToken);
         }
         catch (OperationCanceledException)
         {
@@ -144,9 +144,9 @@ public class CalendarCommandExecutor : ICalendarCommandsExecutor
             // The folder tree is synced first so the folder list queried next reflects the server.
             List<Task> folderSyncTasks = [];
             await SyncFolderTreeAsync(executionPriority, false, cancellationToken);
-            // Only calendar folders whose status is DownloadedOnly are synced; each runs at
+            // Only calendar folders marked for a sync from the server are synced; each runs at
             // Background priority whatever priority the caller passed.
-            foreach (var folderId in dbContext.Folders.FindIdsByResourceTypesAndSyncStatus(ResourceTypes.Calendar, SyncStatus.DownloadedOnly))
+            foreach (var folderId in dbContext.Folders.FindIdsByResourceTypesAndSyncStatus(ResourceTypes.Calendar, SyncStatus.SyncServerToClient))
             {
                 folderSyncTasks.Add(ExecuteSyncFolderServerToClientAsync(folderId, ExecutionPriority.Background, cancellationToken));
             }
@@ -184,7 +184,7 @@ public class CalendarCommandExecutor : ICalendarCommandsExecutor
     {
         try
         {
-            var freeBusy = await spooler.ExecuteCommandAsync<QueryFreeBusyCommand, IEnumerable<FreeBusy>>(new QueryFreeBusyCommand(startUtc, endUtc, organizer, attendees), ExecutionPriority.Medium, token);
+            var freeBusy = await spooler.ExecuteCommandAsync<QueryFreeBusyCommand, IEnumerable<FreeBusy>>(new QueryFreeBusyCommand(startUtc, endUtc, organizer, attendees), ExecutionPriority.Immediate, token);
             if (freeBusy is null)
             {
                 throw new ConnectionDisconnectedException(null, token);
