@@ -168,6 +168,19 @@ namespace PDF.Controls
 			AnnotationBeginEditing?.Invoke(this, new AnnotationViewEventArgs(view));
 		}
 
+		/// <summary>Shows the widget's name panel below the widget, in its page's popout area.</summary>
+		public void ShowWidgetEditPopout(WidgetEditView view)
+		{
+			var pageView = view.PagePresentationView;
+			pageView.ClosePopout();
+			var box = pageView.GetAnnotationRect(view.Annotation);
+			var popoutView = new PopoutView { Content = new PopoutWidgetEditView(view) };
+			Canvas.SetLeft(popoutView, box.Left);
+			Canvas.SetTop(popoutView, box.Bottom);
+			pageView.PopoutView = popoutView;
+			pageView.Children.Add(popoutView);
+		}
+
 		/// <summary>Closes the popout that a page of the view shows, if any.</summary>
 		public void ClosePopout()
 		{

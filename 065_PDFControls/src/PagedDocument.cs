@@ -49,6 +49,12 @@ namespace PDF.Controls
 
 		public Permissions EffectivePermissions => Document.EffectivePermissions;
 
+		/// <summary>The handler the document is encrypted with; null when it is not encrypted.</summary>
+		public SecurityHandler LoadSecurityHandler() => Document.LoadSecurityHandler();
+
+		/// <summary>Records the document's current state as a change, so that it reads as modified.</summary>
+		public void MarkState(bool disableUndo) => Document.PushState(disableUndo);
+
 		private void OnDocumentPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (e.PropertyName == nameof(Document.DocumentInfo))

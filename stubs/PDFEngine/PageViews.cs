@@ -113,3 +113,16 @@ public unsafe partial class Module1 {
     public static int PageGetAnnotationRotation(CPdfPage* a0, CPdfAnnotation* a1) { return 0; }
 }
 }
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int DocumentRemovePages(CPdfDocument* a0, uint a1, uint a2) { return -989; }
+    public static int DocumentLoadSecurityHandler(CPdfDocument* a0, CPdfSecurityHandler** a1) { *a1 = null; return 0; }
+    public static bool SecurityHandlerIsStandard(CPdfSecurityHandler* a0) { return false; }
+    public static char* StandardSecurityHandlerGetUserPassword(CPdfSecurityHandler* a0) { return null; }
+    public static char* StandardSecurityHandlerGetOwnerPassword(CPdfSecurityHandler* a0) { return null; }
+    public static bool StandardSecurityHandlerGetEncryptMetadata(CPdfSecurityHandler* a0) { return false; }
+    public static int StandardSecurityHandlerGetCryptMethod(CPdfSecurityHandler* a0) { return 0; }
+    public static int StandardSecurityHandlerGetPermissions(CPdfSecurityHandler* a0) { return 0; }
+    public static int OptionalContentSaveChanges(CPdfOptionalContent* a0) { return -989; }
+}
+}

@@ -63,6 +63,12 @@ namespace PDF.Controls.Collections
 			return RotatePagesOperation.Run(this, ranges, degrees);
 		}
 
+		/// <summary>Removes the pages of the zero-based ranges.</summary>
+		public void RemovePages(IEnumerable<System.Windows.Controls.PageRange> ranges)
+		{
+			mDocument.RemovePages(ranges);
+		}
+
 		/// <summary>The index of a loaded page, or -1.</summary>
 		public int IndexOf(Page page)
 		{

@@ -35,7 +35,7 @@ namespace PDF
 		}
 	}
 
-	public class StandardSecurityHandler : PDF.SecurityHandler
+	public partial class StandardSecurityHandler : PDF.SecurityHandler
 	{
 		internal unsafe StandardSecurityHandler(PDF.Document document, CPdfSecurityHandler * handler)
 			: base(document, handler)
