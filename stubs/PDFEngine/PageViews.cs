@@ -126,3 +126,8 @@ public unsafe partial class Module1 {
     public static int OptionalContentSaveChanges(CPdfOptionalContent* a0) { return -989; }
 }
 }
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int OutlineInsertItem(CPdfOutline* a0, CPdfOutlineContainer* a1, ulong a2, char* a3, CPdfAction* a4, bool a5, bool a6, uint a7) { return -989; }
+}
+}
