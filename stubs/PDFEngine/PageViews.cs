@@ -131,3 +131,10 @@ public unsafe partial class Module1 {
     public static int OutlineInsertItem(CPdfOutline* a0, CPdfOutlineContainer* a1, ulong a2, char* a3, CPdfAction* a4, bool a5, bool a6, uint a7) { return -989; }
 }
 }
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int PageRichTextGetCaretPosition(CPdfPageRichText* a0, int a1, bool a2, double* a3) { return -989; }
+    public static bool PageRichTextGetWordBoundaries(CPdfPageRichText* a0, int a1, int* a2, int* a3) { return false; }
+    public static bool PageRichTextGetParagraphBoundaries(CPdfPageRichText* a0, int a1, int* a2, int* a3) { return false; }
+}
+}

@@ -63,6 +63,9 @@ namespace PDF.Controls.Collections
 			return RotatePagesOperation.Run(this, ranges, degrees);
 		}
 
+		/// <summary>The page of the zero-based number, as the indexer gives it.</summary>
+		public Page GetPage(int number) => this[number];
+
 		/// <summary>Removes the pages of the zero-based ranges.</summary>
 		public void RemovePages(IEnumerable<System.Windows.Controls.PageRange> ranges)
 		{
