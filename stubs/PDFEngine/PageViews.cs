@@ -113,3 +113,28 @@ public unsafe partial class Module1 {
     public static int PageGetAnnotationRotation(CPdfPage* a0, CPdfAnnotation* a1) { return 0; }
 }
 }
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int DocumentRemovePages(CPdfDocument* a0, uint a1, uint a2) { return -989; }
+    public static int DocumentLoadSecurityHandler(CPdfDocument* a0, CPdfSecurityHandler** a1) { *a1 = null; return 0; }
+    public static bool SecurityHandlerIsStandard(CPdfSecurityHandler* a0) { return false; }
+    public static char* StandardSecurityHandlerGetUserPassword(CPdfSecurityHandler* a0) { return null; }
+    public static char* StandardSecurityHandlerGetOwnerPassword(CPdfSecurityHandler* a0) { return null; }
+    public static bool StandardSecurityHandlerGetEncryptMetadata(CPdfSecurityHandler* a0) { return false; }
+    public static int StandardSecurityHandlerGetCryptMethod(CPdfSecurityHandler* a0) { return 0; }
+    public static int StandardSecurityHandlerGetPermissions(CPdfSecurityHandler* a0) { return 0; }
+    public static int OptionalContentSaveChanges(CPdfOptionalContent* a0) { return -989; }
+}
+}
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int OutlineInsertItem(CPdfOutline* a0, CPdfOutlineContainer* a1, ulong a2, char* a3, CPdfAction* a4, bool a5, bool a6, uint a7) { return -989; }
+}
+}
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int PageRichTextGetCaretPosition(CPdfPageRichText* a0, int a1, bool a2, double* a3) { return -989; }
+    public static bool PageRichTextGetWordBoundaries(CPdfPageRichText* a0, int a1, int* a2, int* a3) { return false; }
+    public static bool PageRichTextGetParagraphBoundaries(CPdfPageRichText* a0, int a1, int* a2, int* a3) { return false; }
+}
+}
