@@ -31,6 +31,9 @@ namespace OfficeSuite.Mail.Wpf.Windows
             InitializeComponent();
             this.windowContext = windowContext;
             this.emailViewerView.MailViewContext = context;
+            var viewModel = CommonServiceLocator.ServiceLocator.Current.GetInstance<MailViewerViewModel>();
+            viewModel.Context = context;
+            this.DataContext = viewModel;
             this.fileAssociationChecker = fileAssociationChecker;
 
             this.Loaded += this.MailViewerWindow_Loaded;
