@@ -159,7 +159,7 @@ namespace QuareFen.Wpf.Controls.Behaviors
 
                         // Once the user has opted out for this language, its state is Seen and the
                         // callout is not offered again.
-                        if (infoPopupSettingsService.ReadPopupState(popupId) == InfoPopupState.NotSeen)
+                        if (infoPopupSettingsService.ReadPopupState(popupId) == InfoPopupState.Unseen)
                         {
                             languageId = languages[0];
                             trySwitch = true;
@@ -181,7 +181,7 @@ namespace QuareFen.Wpf.Controls.Behaviors
                     var dispatcher = Dispatcher;
                     // Deferred to idle so the callout appears after the document has finished
                     // loading and rendering.
-                    dispatcher.InvokeAsync(ShowCallout, DispatcherPriority.ApplicationIdle);
+                    dispatcher.InvokeAsync(ShowCallout, System.Windows.Threading.DispatcherPriority.ApplicationIdle);
                 }
             }
         }
