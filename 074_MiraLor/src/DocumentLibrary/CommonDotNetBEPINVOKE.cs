@@ -3670,6 +3670,9 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_TextProperties")]
   public static extern void delete_TextProperties(HandleRef jarg1);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_ParagraphProperties")]
+  public static extern IntPtr new_ParagraphProperties(int jarg1, int jarg2);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_delete_ParagraphProperties")]
   public static extern void delete_ParagraphProperties(HandleRef jarg1);
 

@@ -19,6 +19,9 @@ public class ParagraphProperties : IDisposable {
     swigCPtr = new HandleRef(this, cPtr);
   }
 
+  public ParagraphProperties(int arg0, int arg1) : this(CommonDotNetBEPINVOKE.new_ParagraphProperties(arg0, arg1), true) {
+  }
+
   public static HandleRef getCPtr(ParagraphProperties obj) {
     return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
   }
