@@ -113,7 +113,7 @@ namespace MiraLor.FileSystemInteractions
 					}
 					catch (Exception e)
 					{
-						Log.WriteError($"Failed to load data {e}");
+						Log.WriteError(nameof(SyncedFileDataStore<T>), $"Failed to load data {e}");
 						data = new T();
 					}
 
@@ -167,7 +167,7 @@ namespace MiraLor.FileSystemInteractions
 		private FileStream WaitForFile(FileMode mode, FileAccess access, FileShare share)
 		{
 			var delay = Backoff.AwsDecorrelatedJitterBackoff(
-				medianFirstRetryDelay: TimeSpan.FromMilliseconds(50),
+				minDelay: TimeSpan.FromMilliseconds(50),
 				maxDelay: TimeSpan.FromMilliseconds(300),
 				retryCount: 50);
 
