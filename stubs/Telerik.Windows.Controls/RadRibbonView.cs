@@ -1,0 +1,59 @@
+// Stand-in for Telerik UI for WPF's ribbon (Telerik.Windows.Controls): the ribbon view, its tabs and groups and the
+// items of its combo box, which the suite's windows and ribbons declare in XAML and derive from. The ribbon shows one
+// tab at a time, each tab its groups side by side; only the members the suite calls.
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Telerik.Windows.Controls
+{
+    /// <summary>
+    /// Shows its <see cref="RadRibbonTab"/>s as tabs: the tab's header names it, the tab itself is its page.
+    /// </summary>
+    public class RadRibbonView : TabControl
+    {
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            if (element is TabItem container && item is RadRibbonTab tab)
+            {
+                container.Header = tab.Header;
+                container.Content = tab;
+            }
+        }
+    }
+
+    /// <summary>
+    /// One page of the ribbon: its groups stand side by side.
+    /// </summary>
+    public class RadRibbonTab : HeaderedItemsControl
+    {
+        static RadRibbonTab()
+        {
+            ItemsPanelProperty.OverrideMetadata(typeof(RadRibbonTab), new FrameworkPropertyMetadata(HorizontalPanel()));
+        }
+
+        internal static ItemsPanelTemplate HorizontalPanel()
+        {
+            var panel = new FrameworkElementFactory(typeof(StackPanel));
+            panel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            var template = new ItemsPanelTemplate(panel);
+            template.Seal();
+            return template;
+        }
+    }
+
+    /// <summary>
+    /// A titled group of ribbon controls, side by side.
+    /// </summary>
+    public class RadRibbonGroup : HeaderedItemsControl
+    {
+        static RadRibbonGroup()
+        {
+            ItemsPanelProperty.OverrideMetadata(typeof(RadRibbonGroup), new FrameworkPropertyMetadata(RadRibbonTab.HorizontalPanel()));
+        }
+    }
+
+    public class RadRibbonComboBoxItem : RadComboBoxItem
+    {
+    }
+}
