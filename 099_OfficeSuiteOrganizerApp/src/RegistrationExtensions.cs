@@ -510,6 +510,7 @@ public static partial class RegistrationExtensions
                     DependencyOverride.With(handlers));
             })
             //MS Settings
+            .AddSingleton<IClipboard, ClipboardImpl>()
             .AddSingleton<IImapSettings>(provider => provider.GetService<IAppConfigSettings>())
             .AddSingleton<IPop3Settings>(provider => provider.GetService<IAppConfigSettings>())
             .AddSingleton<ISmtpSettings>(provider => provider.GetService<IAppConfigSettings>())
