@@ -509,8 +509,8 @@ public static partial class RegistrationExtensions
                 return provider.GetService<CommandLineArgumentsHandlerFascade>(
                     DependencyOverride.With(handlers));
             })
-            //MS Settings
             .AddSingleton<IClipboard, ClipboardImpl>()
+            //MS Settings
             .AddSingleton<IImapSettings>(provider => provider.GetService<IAppConfigSettings>())
             .AddSingleton<IPop3Settings>(provider => provider.GetService<IAppConfigSettings>())
             .AddSingleton<ISmtpSettings>(provider => provider.GetService<IAppConfigSettings>())

@@ -231,6 +231,35 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// The senders trusted from an opened message (its security bar's command, over the security policy that 005's
+        /// presentation registration names) are kept in the application store: the next message from them, their address
+        /// in any case, loads its remote content, in the next application scope too; another sender's does not.
+        /// </summary>
+        [Fact]
+        public void Senders_trusted_from_an_opened_message_load_the_remote_content_of_their_next_message_after_a_restart()
+        {
+            static OfficeSuite.Mail.Storage.Entities.MailMessageSummary From(string address) => new OfficeSuite.Mail.Storage.Entities.MailMessageSummary
+            {
+                Addresses = { new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = MailMessageSummaryAddressTypes.From, Address = address } },
+            };
+
+            var (provider, container) = Started();
+            using (container)
+            {
+                var opened = new OfficeSuite.Mail.Wpf.ViewModels.MailMessageSecurityViewModel(From("ann@example.org"), fixture.Logger,
+                    provider.GetService<OfficeSuite.Organizer.Wpf.Services.SecurityPolicy>());
+                Assert.False(opened.CanDownloadRemoteContent);
+                opened.AddTrustedSenderCommand.Execute();
+            }
+
+            var (nextProvider, next) = Started();
+            using var _ = next;
+            var policy = nextProvider.GetService<OfficeSuite.Organizer.Wpf.Services.SecurityPolicy>();
+            Assert.True(new OfficeSuite.Mail.Wpf.ViewModels.MailMessageSecurityViewModel(From("Ann@Example.org"), fixture.Logger, policy).CanDownloadRemoteContent);
+            Assert.False(new OfficeSuite.Mail.Wpf.ViewModels.MailMessageSecurityViewModel(From("eve@example.org"), fixture.Logger, policy).CanDownloadRemoteContent);
+        }
+
+        /// <summary>
         /// An account whose settings name contacts beside mail gets its contacts account in its scope (the local kind that
         /// its settings name): its local folder is made and is its default folder, and a contact created through it
         /// lands in the account's store with a new identifier.

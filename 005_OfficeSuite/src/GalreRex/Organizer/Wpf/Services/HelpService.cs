@@ -1,6 +1,6 @@
 using MiraLor.Utils;
-using GalreRex.Framework;
-using GalreRex.Organizer.Wpf.ServiceInterfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using System;
 
 namespace GalreRex.Organizer.Wpf.Services

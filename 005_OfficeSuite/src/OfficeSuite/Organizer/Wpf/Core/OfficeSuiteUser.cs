@@ -1,5 +1,4 @@
 using QuareFen.Monetization.Premium;
-using OfficeSuite.Organizer.Common.Events;
 using OfficeSuite.Organizer.Common.Interfaces;
 using System.ComponentModel;
 using MiraLor.AppMode;
@@ -18,7 +17,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
         public OfficeSuiteUser(ApplicationMode applicationMode)
         {
             this.applicationMode = applicationMode;
-            applicationMode.Changed += PremiumStateChanged;
+            applicationMode.ModeChanged += PremiumStateChanged;
         }
 
         public SubscriptionType SubscriptionType
@@ -29,10 +28,10 @@ namespace OfficeSuite.Organizer.Wpf.Core
             }
         }
 
-        private void PremiumStateChanged(object sender, PremiumStateChangedEventArgs e)
+        private void PremiumStateChanged(object sender, ApplicationModeChangedEventArgs e)
         {
             // SubscriptionType depends only on IsPremium, so other state changes raise no notice.
-            if (e.OldState.IsPremium != e.NewState.IsPremium)
+            if (e.OldMode.IsPremium != e.NewMode.IsPremium)
             {
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SubscriptionType)));
             }

@@ -1,5 +1,4 @@
 using QuareFen.Monetization.Premium;
-using OfficeSuite.Organizer.Common.Events;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer;
 using System;
@@ -17,7 +16,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
             // This user subscribes to the same Changed event on its own, so both notices come from
             // one change.
             this.user = new OfficeSuiteUser(applicationMode);
-            applicationMode.Changed += PremiumStateChanged;
+            applicationMode.ModeChanged += PremiumStateChanged;
             this.uiDispatcher = uiDispatcher;
         }
 
@@ -25,9 +24,9 @@ namespace OfficeSuite.Organizer.Wpf.Core
 
         public event EventHandler<SubscriptionTypeChangedEventArgs> SubscriptionTypeChanged;
 
-        private void PremiumStateChanged(object sender, PremiumStateChangedEventArgs e)
+        private void PremiumStateChanged(object sender, ApplicationModeChangedEventArgs e)
         {
-            if (e.OldState.IsPremium != e.NewState.IsPremium)
+            if (e.OldMode.IsPremium != e.NewMode.IsPremium)
             {
                 // The event is queued to the interface thread, and the tier is read when it runs
                 // rather than taken from e.NewState.

@@ -31,7 +31,7 @@ internal class HtmlEditorDialogService : IHtmlEditorDialogService, IHtmlViewerDi
     /// <summary>
     /// When the dialog returns no model, both tuple parts are null and the caller must handle that.
     /// </summary>
-    public (string DisplayText, string Url) ShowEditLinkDialog(Window owner, string text, string address, bool canChangeText, out bool isTextEdited)
+    public (string text, string address) ShowEditLinkDialog(Window owner, string text, string address, bool canChangeText, out bool isTextEdited)
     {
         HyperlinkViewModel? hyperlinkViewModel = new HyperlinkWindow()
         {
@@ -41,7 +41,7 @@ internal class HtmlEditorDialogService : IHtmlEditorDialogService, IHtmlViewerDi
         return (hyperlinkViewModel?.DisplayText, hyperlinkViewModel?.Url);
     }
 
-    public (string DisplayText, string Url) ShowInsertLinkDialog(Window owner, string text, string address, bool canChangeText, out bool isTextEdited)
+    public (string text, string address) ShowInsertLinkDialog(Window owner, string text, string address, bool canChangeText, out bool isTextEdited)
     {
         // A null text is replaced by the document-selection placeholder before the dialog opens.
         HyperlinkViewModel? hyperlinkViewModel = new HyperlinkWindow()
