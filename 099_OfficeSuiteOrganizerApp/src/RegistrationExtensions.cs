@@ -509,6 +509,7 @@ public static partial class RegistrationExtensions
                 return provider.GetService<CommandLineArgumentsHandlerFascade>(
                     DependencyOverride.With(handlers));
             })
+            .AddSingleton<IClipboard, ClipboardImpl>()
             //MS Settings
             .AddSingleton<IImapSettings>(provider => provider.GetService<IAppConfigSettings>())
             .AddSingleton<IPop3Settings>(provider => provider.GetService<IAppConfigSettings>())
