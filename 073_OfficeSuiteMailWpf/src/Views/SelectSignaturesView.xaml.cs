@@ -21,7 +21,7 @@ public partial class SelectSignaturesView : UserControl
     {
         InitializeComponent();
 
-        signaturesDataGrid.Items.CollectionChanged += SignaturesGridOnCollectionChanged;
+        ((INotifyCollectionChanged)signaturesDataGrid.Items).CollectionChanged += SignaturesGridOnCollectionChanged;
         BeginEditCommand = new DelegateCommand(() => StartEdit()) { IsActive = true };
         signaturesDataGrid.BeginningEdit += SignaturesDataGrid_BeginningEdit;
         signaturesDataGrid.CellEditEnding += SignaturesDataGrid_CellEditEnding;
