@@ -9,6 +9,7 @@ using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Interfaces;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using Sort = OfficeSuite.Organizer.Wpf.DataVirtualization.Sort;
 
 namespace OfficeSuite.Calendar.Wpf
@@ -26,6 +27,7 @@ namespace OfficeSuite.Calendar.Wpf
         {
             services.AddSingleton<CalendarShellViewModel>();
             services.AddSingleton<CalendarSearchLayoutViewModel>();
+            services.AddSingleton<ICalendarDatasetEventListener, CalendarDatasetEventListener>();
 
             services.AddTransient<Func<SearchFolder, SortDirection, SortType, CalendarSearchResultsViewModel>>(c => (searchFolder, sortDirection, sortType) =>
                 c.GetService<CalendarSearchResultsViewModel>(

@@ -58,7 +58,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
                     observableCollection.Add(Observable.FromEventPattern<EventHandler<FolderUpdated<OfficeSuite.Organizer.Common.Interfaces.IFolder>>, FolderUpdated<OfficeSuite.Organizer.Common.Interfaces.IFolder>>(
                         h => calendarAccount.FolderUpdated += h,
                         h => calendarAccount.FolderUpdated -= h)
-                        .Where(args => args.EventArgs.UpdatedProperties.Contains(nameof(OfficeSuite.Organizer.Common.Interfaces.IFolder.Color))
+                        .Where(args => args.EventArgs.UpdatedProperties.Contains(nameof(OfficeSuite.Calendar.Storage.Entities.Folder.Color))
                                     || args.EventArgs.UpdatedProperties.Contains(nameof(OfficeSuite.Organizer.Common.Interfaces.IFolder.IsChecked))));
                 }
             }
