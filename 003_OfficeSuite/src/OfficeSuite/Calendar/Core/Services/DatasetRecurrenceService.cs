@@ -11,6 +11,7 @@ using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Patterns;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core;
 
 namespace OfficeSuite.Calendar.Core.Services
 {
@@ -67,7 +68,7 @@ namespace OfficeSuite.Calendar.Core.Services
 					exception.RemoteVersionId = null;
 				}
 				exception.RecurrenceId = recurrenceId;
-				exception.RecurrenceType = EventRecurrenceType.Exception;
+				exception.RecurrenceType = EventRecurrenceType.Overridden;
 				// Duration is taken before StartDate moves, so the length is kept: a 3600000 tick
 				// span starting at recurrenceId X ends at X + 3600000.
 				long duration = exception.EndDate - exception.StartDate;

@@ -18,6 +18,8 @@ namespace OfficeSuite.Organizer.Common.Enums
 		UpdatedInbox = 1 << 6,
 		SyncSkip = 1 << 7,
 		SendToServer = 1 << 8,
+		// Marks an exception (an overridden occurrence) of a series, which the recurrence conflicts skip
+		Exception = 1 << 9,
 		// The names that the calendar and contacts stores use for Removed
 		Deleted = Removed,
 		MarkedForRemoval = Removed
