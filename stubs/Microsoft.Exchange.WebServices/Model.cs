@@ -94,7 +94,7 @@ namespace Microsoft.Exchange.WebServices.Data
     }
 
     /// <summary>The client of one mailbox. No Exchange server can be had here: every request fails as an unreachable server does.</summary>
-    public class ExchangeService
+    public partial class ExchangeService
     {
         internal static ServiceRequestException Unreachable()
         {
@@ -374,7 +374,7 @@ namespace Microsoft.Exchange.WebServices.Data
     {
     }
 
-    public class Folder : ServiceObject
+    public partial class Folder : ServiceObject
     {
         public Folder(ExchangeService service) : base(service)
         {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Microsoft.Exchange.WebServices.Autodiscover;
 using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.Mail.Common.DataTransfer;
+using OfficeSuite.Framework;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.Exchange.Helpers;
 

@@ -1,6 +1,5 @@
 using OfficeSuite.Framework;
 using OfficeSuite.Mail.AutoConfiguration;
-using OfficeSuite.Mail.AutoConfiguration.Configurations;
 using OfficeSuite.Mail.AutoConfiguration.ConnectionTesting.Clients;
 using OfficeSuite.Mail.Core.ConnectionTesting;
 
