@@ -70,6 +70,7 @@ using OfficeSuite.Settings;
 using MiraLor.Behaviors;
 using OnlineImageSearch;
 using Microsoft.Xaml.Behaviors;
+using AnnotationBorders = PDFApp.AnnotationBorders;
 
 namespace PDFCommon
 {
