@@ -89,5 +89,26 @@ namespace PDF.Controls
 
 		public Task SaveRevisionAsync(string path, int size, CancellationToken cancellationToken, IProgress<float> progress)
 			=> Document.SaveRevisionAsync(path, size, cancellationToken, progress);
+
+		/// <summary>
+		/// The length the document would have on disk: a copy, optimized when options are given, is
+		/// saved to a temporary file in tempDir, measured and deleted.
+		/// </summary>
+		public async Task<long> CalcSizeAsync(string tempDir, CancellationToken cancellationToken, IProgress<float> progress = null, CompressionOptions? options = null)
+		{
+			string path = System.IO.Path.Combine(tempDir, System.IO.Path.GetRandomFileName());
+			try
+			{
+				if (options == null)
+					await Document.SaveCopyAsync(path, cancellationToken, progress);
+				else
+					await Document.SaveOptimizedAsync(path, false, options.Value, cancellationToken, progress);
+				return new System.IO.FileInfo(path).Length;
+			}
+			finally
+			{
+				System.IO.File.Delete(path);
+			}
+		}
 	}
 }

@@ -160,5 +160,25 @@ namespace OfficeSuite.Tests.PDF
 
             Assert.Empty(comments);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task MeasuringADocumentTheEngineCannotSaveEndsInItsErrorAndLeavesNoTemporaryCopy()
+        {
+            // The compress and flatten dialogs measure the document by saving a copy into its temporary folder.
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
+            System.IO.Directory.CreateDirectory(dir);
+            try
+            {
+                var error = await Assert.ThrowsAsync<global::PDF.Error>(
+                    () => new PagedDocument(new Document()).CalcSizeAsync(dir, System.Threading.CancellationToken.None));
+
+                Assert.Equal(global::PDF.ErrorCode.NotSupported, (global::PDF.ErrorCode)error.Code);
+                Assert.Empty(System.IO.Directory.GetFiles(dir));
+            }
+            finally
+            {
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
     }
 }
