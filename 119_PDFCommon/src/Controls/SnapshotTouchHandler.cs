@@ -117,7 +117,7 @@ namespace PDFCommon.Controls
             StartPoint = emptyPoint;
             EndPoint = emptyPoint;
 
-            Cursor = Cursors.Cross;
+            Cursor = System.Windows.Input.Cursors.Cross;
         }
 
         /// <summary>

@@ -221,7 +221,7 @@ namespace PDFCommon.ViewModels
             {
                 CompressDialogState = CompressDialogState.NotStarted;
                 logger.LogError("CalcSizeAsync", ex);
-                PDFApplication.HandleError(ex);
+                PDFApplication.HandleError(ex, true);
             }
             finally
             {
@@ -247,7 +247,7 @@ namespace PDFCommon.ViewModels
             try
             {
                 pdfDocumentViewModel.CompressionOptions = GetCompressionOptions();
-                await new FileSaver((MSWindow)EldaNix.Current.MainWindow).GetSaveTask();
+                await new FileSaver((MSWindow)EldaNix.Current.MainWindow).GetLocalSaveTask();
             }
             finally
             {

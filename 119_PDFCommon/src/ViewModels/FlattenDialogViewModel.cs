@@ -96,7 +96,7 @@ namespace PDFCommon.ViewModels
 				PDFApplication.ActivePdfDocumentViewModel.SetFlatten(true);
 
 				FileSaver fileSaver = new FileSaver(Application.Current.MainWindow as MiraLor.MSWindow);
-				fileSaver.GetSaveTask(parameters)
+				fileSaver.GetLocalSaveTask(parameters.ForcedFileName)
 				    .ContinueWith((task) =>
 				    {
 					    if (task.IsCanceled || task.IsFaulted)
