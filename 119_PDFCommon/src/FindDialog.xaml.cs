@@ -4,7 +4,7 @@ using Microsoft.Win32;
 using QuareFen.Wpf.Dialogs;
 using OfficeSuite.Localization;
 using PDF.Controls;
-using PDFCommands;
+using static PDFCommon.PDFCommands;
 using PDFCommon.DialogServices;
 using PDFCommon.Settings;
 using PDFCommon.Utils;
