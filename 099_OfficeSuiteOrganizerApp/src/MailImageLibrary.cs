@@ -3,6 +3,7 @@ using System.Windows.Media.Imaging;
 using QuareFen.Wpf;
 using QuareFen.Wpf.Imaging;
 using QuareFen.Wpf.ResourceResolution;
+using OfficeSuite.Framework.Wpf;
 
 namespace OfficeSuite.Organizer.App;
 

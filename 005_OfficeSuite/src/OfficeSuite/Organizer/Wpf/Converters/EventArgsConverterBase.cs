@@ -1,4 +1,4 @@
-using OfficeSuite.Framework.Wpf.Prism;
+using GalaSoft.MvvmLight.Command;
 
 namespace OfficeSuite.Organizer.Wpf.Converters
 {
