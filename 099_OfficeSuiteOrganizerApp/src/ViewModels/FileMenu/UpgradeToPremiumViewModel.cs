@@ -1,6 +1,6 @@
 using MiraLor.ViewModels;
 using OfficeSuite.Organizer.Wpf.ViewModels;
-using OfficeSuite.Organizer.Wpf.ViewModels.FileMenu;
+using GalreRex.Organizer.Wpf.ViewModels.FileMenu;
 
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;
 
