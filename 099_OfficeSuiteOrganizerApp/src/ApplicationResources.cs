@@ -1,10 +1,7 @@
 using QuareFen.Wpf.Imaging;
 using QuareFen.Wpf.Themes;
-using MiraLor = QuareFen;
 using OfficeSuite.Framework.Wpf;
-using OfficeSuite.Mail.Wpf.Controls.Themes;
-using OfficeSuite.Organizer.App.Themes;
-using OfficeSuite.Organizer.Wpf.Controls.Themes;
+using GalreRex.Organizer.App.Themes;
 using System;
 using System.Collections.Generic;
 using System.Windows;

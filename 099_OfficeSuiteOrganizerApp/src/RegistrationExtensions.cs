@@ -346,6 +346,8 @@ public static partial class RegistrationExtensions
 
         services.RegisterCommonDependencies(ProcessType.Mail, ApplicationID.Mail.ToString());
         services.RegisterRecordFeedbackDependencies(false);
+        // The themes that the App's InitializeResources reads: settings, resources, support and images.
+        services.RegisterThemesDependencies<MailThemesSettings, ApplicationResources, SingleThemeSupport, MailImageLibrary>();
 
         // WPF
         services.RegisterWpfDialogFramework();
