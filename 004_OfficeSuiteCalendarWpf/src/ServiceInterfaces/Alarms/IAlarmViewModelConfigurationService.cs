@@ -3,7 +3,6 @@ namespace OfficeSuite.Calendar.Wpf.ServiceInterfaces.Alarms
     using System;
     using OfficeSuite.Calendar.Core.Alarms;
     using OfficeSuite.Calendar.Wpf.ViewModels.Alarms;
-    using OfficeSuite.Organizer.Wpf.Models.Alarms;
     using OfficeSuite.Organizer.Common.Data;
 
     /// <summary>

@@ -4,10 +4,12 @@ using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Alarms;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf;
 using OfficeSuite.Organizer.Wpf.Models;
+using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using Prism.Commands;
 using Prism.Mvvm;
+using IDateTimeFormatterService = OfficeSuite.Organizer.Wpf.ServiceInterfaces.IDateTimeFormatterService;
 
 namespace OfficeSuite.Calendar.Wpf.ViewModels.Alarms
 {
@@ -133,7 +135,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Alarms
             Account = Account?.Account,
             EventId = EventId,
             RecurrenceId = EventRecurrenceId == 0 ? _configuration.Alarm.EventStartDateUtc.Ticks : EventRecurrenceId
-        }.GetEditEventNotification(RecurrencePreference.Nearest);
+        }.GetEditEventNotification(RecurrencePreference.Occurrence);
 
         /// <summary>
         /// This is null when no account matches, and then Snooze, Dismiss and the editor
