@@ -10,6 +10,14 @@ namespace OfficeSuite.Storage.Collections
     [ComplexType]
     public class SingleColumnStringCollection : SingleColumnCollection<string>
     {
+        public static explicit operator SingleColumnStringCollection(string source)
+        {
+            return new SingleColumnStringCollection
+            {
+                SerializedValue = source
+            };
+        }
+
         public static explicit operator SingleColumnStringCollection(List<string> source)
         {
             var collection = new SingleColumnStringCollection();

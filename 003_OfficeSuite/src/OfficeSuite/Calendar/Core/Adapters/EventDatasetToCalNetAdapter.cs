@@ -8,6 +8,7 @@ using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Storage.Collections;
+using SingleColumnIntCollection = OfficeSuite.Organizer.Common.SingleColumnIntCollection;
 
 namespace OfficeSuite.Calendar.Core.Adapters
 {
@@ -111,22 +112,17 @@ namespace OfficeSuite.Calendar.Core.Adapters
             options(eventBuilder);
             var adaptedMainEvent = eventBuilder.Build();
 
-            if (entityRootEvent.RecurrenceType == EventRecurrenceType.RecurringMainEvent)
+            if (entityRootEvent.RecurrenceType == EventRecurrenceType.Recurring)
             {
                 // Duration is set explicitly so occurrences of the series keep their length.
-                adaptedMainEvent.Duration = new TimeSpan(entityRootEvent.Duration);
+                adaptedMainEvent.Duration = Duration.FromTimeSpanExact(new TimeSpan(entityRootEvent.Duration));
 
-                var recurrenceRule = new RecurrencePattern(adaptedMainEvent);
+                var recurrenceRule = new Ical.Net.DataTypes.RecurrencePattern();
 
                 // Each deleted occurrence becomes its own EXDATE property holding a single date.
                 // This mirrors the reading side, which takes only the first entry of each list.
                 foreach (var deletedOccurrence in (SingleColumnLongCollection)entityRootEvent.DeletedOcurrences)
                 {
-                    var period = new PeriodList()
-                    { 
-                        TzId = entityRootEvent.StartDateTimeZoneId 
-                    };
-
                     // With a start zone, stored ticks are UTC and are converted into that zone for
                     // output. Otherwise the ticks are wall-clock time, and they are written as a
                     // floating date-time with a time part.
@@ -137,41 +133,34 @@ namespace OfficeSuite.Calendar.Core.Adapters
                         var asCalDateTimeTimeZoned = new CalDateTime(new DateTime(deletedOccurrence, DateTimeKind.Utc))
                             .ToTimeZone(entityRootEvent.StartDateTimeZoneId);
                         
-                        period.Add(asCalDateTimeTimeZoned);
+                        adaptedMainEvent.ExceptionDates.Add(asCalDateTimeTimeZoned);
                     }
                     else
                     {
-                        period.Add(new CalDateTime(new DateTime(deletedOccurrence, DateTimeKind.Utc))
-                        {
-                            TzId = null,
-                            HasTime = true
-                        });
+                        adaptedMainEvent.ExceptionDates.Add(new CalDateTime(new DateTime(deletedOccurrence, DateTimeKind.Utc), null, true));
                     }
-
-                    adaptedMainEvent.ExceptionDates.Add(period);
                 }
 
-                // A stored 0 means no COUNT. int.MinValue is the Ical.Net sentinel for "unset", so
-                // it does not emit COUNT=0.
-                recurrenceRule.Count = entityRootEvent.RecurrenceCount > 0 ? entityRootEvent.RecurrenceCount : int.MinValue;
+                // A stored 0 means no COUNT, so it does not emit COUNT=0.
+                recurrenceRule.Count = entityRootEvent.RecurrenceCount > 0 ? entityRootEvent.RecurrenceCount : null;
                 recurrenceRule.FirstDayOfWeek = entityRootEvent.WeekStart;
-                recurrenceRule.Frequency = Enum.GetName(typeof(RecurrenceFrequency), entityRootEvent.Frequency).ToEnum(FrequencyType.None);
+                recurrenceRule.Frequency = Enum.GetName(typeof(RecurrenceFrequency), entityRootEvent.Frequency).ToEnum<FrequencyType>();
                 recurrenceRule.Interval = entityRootEvent.RecurrenceInterval;
 
                 recurrenceRule.BySecond = ((SingleColumnIntCollection)entityRootEvent.BySecond)?.ToList();
                 recurrenceRule.ByMinute = ((SingleColumnIntCollection)entityRootEvent.ByMinute)?.ToList();
                 recurrenceRule.ByHour = ((SingleColumnIntCollection)entityRootEvent.ByHour)?.ToList();
-                // A stored offset of 0 means a plain weekday. Ical.Net uses int.MinValue for that
-                // and rejects an offset of 0, so a plain MO is written as MO, not 0MO.
+                // A stored offset of 0 means a plain weekday. Ical.Net rejects an offset of 0, so a
+                // plain MO is written as MO, not 0MO.
                 recurrenceRule.ByDay = ((SingleDayOfWeekCollection)entityRootEvent.ByDay)?.Select(d => 
-                    new Ical.Net.DataTypes.WeekDay(d.DayOfWeek, d.Offset == 0 ? int.MinValue : d.Offset)).ToList();
+                    d.Offset == 0 ? new Ical.Net.DataTypes.WeekDay(d.DayOfWeek) : new Ical.Net.DataTypes.WeekDay(d.DayOfWeek, d.Offset)).ToList();
                 recurrenceRule.ByMonthDay = ((SingleColumnIntCollection)entityRootEvent.ByMonthDay)?.ToList();
                 recurrenceRule.ByYearDay = ((SingleColumnIntCollection)entityRootEvent.ByYearDay)?.ToList();
                 recurrenceRule.ByWeekNo = ((SingleColumnIntCollection)entityRootEvent.ByWeekNo)?.ToList();
                 recurrenceRule.ByMonth = ((SingleColumnIntCollection)entityRootEvent.ByMonth)?.ToList();
                 recurrenceRule.BySetPosition = ((SingleColumnIntCollection)entityRootEvent.BySetPos)?.ToList();
-                // Stored Until ticks are treated as UTC.
-                recurrenceRule.Until = new DateTime(entityRootEvent.Until, DateTimeKind.Utc);
+                // Stored Until ticks are treated as UTC; 0 means no UNTIL.
+                recurrenceRule.Until = entityRootEvent.Until > 0 ? new CalDateTime(new DateTime(entityRootEvent.Until, DateTimeKind.Utc)) : null;
 
                 adaptedMainEvent.RecurrenceRules.Add(recurrenceRule);
             }

@@ -18,6 +18,8 @@ using System.Linq;
 using Ical.Net;
 using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
+using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
+using DateTimeExtensions = OfficeSuite.Organizer.Core.DateTimeExtensions;
 
 /// <summary>
 /// Maps one stored calendar event onto an Ical.Net event; all conversion happens in the
@@ -53,27 +55,23 @@ internal class EventToCalNetAdapter : ExtendedCalendarEvent
             // TZID keeps the instant unchanged, e.g. 13:00 UTC in a zone at UTC+2 becomes 15:00
             // with that TZID.
             var startDateTime = entity.StartDateTime.FromUtc(startTimeZoneId);
-            DtStart = new CalDateTime(startDateTime, startTimeZoneId);
-            DtStart.HasTime = true;
+            DtStart = new CalDateTime(startDateTime, startTimeZoneId, true);
         }
         else
         {
             // Without a start zone the event is treated as all-day: only the date is written, with
             // no time and no zone.
-            DtStart = new CalDateTime(new DateTime(entity.StartDate, DateTimeKind.Unspecified));
-            DtStart.HasTime = false;
+            DtStart = new CalDateTime(new DateTime(entity.StartDate, DateTimeKind.Unspecified), false);
         }
 
         if (entity.EndDateTimeZoneId != null)
         {
             var endDateTime = entity.EndDateTime.FromUtc(endTimeZoneId);
-            DtEnd = new CalDateTime(endDateTime, endTimeZoneId);
-            DtEnd.HasTime = true;
+            DtEnd = new CalDateTime(endDateTime, endTimeZoneId, true);
         }
         else
         {
-            DtEnd = new CalDateTime(new DateTime(entity.EndDate, DateTimeKind.Unspecified));
-            DtEnd.HasTime = false;
+            DtEnd = new CalDateTime(new DateTime(entity.EndDate, DateTimeKind.Unspecified), false);
         }
         
         Summary = entity.Summary;
@@ -161,13 +159,13 @@ internal class EventToCalNetAdapter : ExtendedCalendarEvent
         // Attendees and reminders marked for deletion by sync are left out, so the exported event
         // reflects the pending local state.
         foreach (var calendarAttendee in entity.Attendees
-                     .Where(a => !a.SyncFlag.HasFlag(SyncFlag.Delete)))
+                     .Where(a => !a.SyncFlag.HasFlag(SyncFlag.Deleted)))
         {
             AddAttendee(calendarAttendee);
         }
 
         foreach (var reminder in entity.Reminders
-                     .Where(r => !r.SyncFlag.HasFlag(SyncFlag.Delete)))
+                     .Where(r => !r.SyncFlag.HasFlag(SyncFlag.Deleted)))
         {
             var alarm = new Alarm
             {
@@ -186,7 +184,7 @@ internal class EventToCalNetAdapter : ExtendedCalendarEvent
 
             if (reminder.TriggerDurationTimeSpan.HasValue)
             {
-                alarm.Trigger.Duration = reminder.TriggerDurationTimeSpan;
+                alarm.Trigger.Duration = Ical.Net.DataTypes.Duration.FromTimeSpanExact(reminder.TriggerDurationTimeSpan.Value);
             }
 
             Alarms.Add(alarm);

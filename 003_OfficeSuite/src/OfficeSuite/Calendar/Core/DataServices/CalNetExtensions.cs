@@ -23,7 +23,7 @@ public static class CalNetExtensions
             // so overrides in different zones compare on one scale.
             if (calendarEvent.RecurrenceId.TzId == default || calendarEvent.RecurrenceId.TzId == "UTC" || calendarEvent.DtStart.TimeZoneName == "UTC")
             {
-                recurrenceId = calendarEvent.RecurrenceId.Ticks;
+                recurrenceId = calendarEvent.RecurrenceId.Value.Ticks;
             }
             else
             {

@@ -1,6 +1,7 @@
 using Ical.Net;
 using Ical.Net.Serialization;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Framework.Interfaces;
 using System.Collections.Generic;
