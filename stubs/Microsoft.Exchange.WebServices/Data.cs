@@ -18,6 +18,8 @@ namespace Microsoft.Exchange.WebServices.Data
     public enum ServiceError
     {
         NoError = 0,
+        ErrorFolderExists,
+        ErrorObjectTypeChanged,
     }
 
     /// <summary>A request that failed on its way (the transport's exception is the inner one).</summary>
@@ -42,7 +44,7 @@ namespace Microsoft.Exchange.WebServices.Data
     }
 
     /// <summary>What the server answered to one request: its error details and the properties that they concern.</summary>
-    public class ServiceResponse
+    public partial class ServiceResponse
     {
         public IDictionary<string, string> ErrorDetails { get; } = new Dictionary<string, string>();
         public List<PropertyDefinitionBase> ErrorProperties { get; } = new();

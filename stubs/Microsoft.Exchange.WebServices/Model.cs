@@ -42,7 +42,7 @@ namespace Microsoft.Exchange.WebServices.Data
         public MapiPropertyType MapiType { get; }
     }
 
-    public class PropertySet : List<PropertyDefinitionBase>
+    public partial class PropertySet : List<PropertyDefinitionBase>
     {
         public static readonly PropertySet IdOnly = new(BasePropertySet.IdOnly);
 
@@ -123,7 +123,7 @@ namespace Microsoft.Exchange.WebServices.Data
     }
 
     /// <summary>An item or folder: the values the suite set or loaded, by property.</summary>
-    public abstract class ServiceObject
+    public abstract partial class ServiceObject
     {
         private readonly Dictionary<object, object> values = new();
 
@@ -142,6 +142,7 @@ namespace Microsoft.Exchange.WebServices.Data
         protected void Set(object value, [CallerMemberName] string name = null)
         {
             values[name] = value;
+            IsDirty = true;
         }
 
         /// <summary>A schema property is kept under its name, as the typed property of the same name keeps it.</summary>
@@ -177,7 +178,7 @@ namespace Microsoft.Exchange.WebServices.Data
         }
     }
 
-    public class Item : ServiceObject
+    public partial class Item : ServiceObject
     {
         public Item(ExchangeService service) : base(service)
         {

@@ -5,18 +5,12 @@ using OfficeSuite.Mail.Core.Imap.Commands;
 using OfficeSuite.Mail.Core.Mime;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
-using OfficeSuite.Organizer.Common.Exceptions;
-using OfficeSuite.Organizer.Core.Cache.Enums;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
-using OfficeSuite.Organizer.Core.Sync.Results;
-using OfficeSuite.Organizer.Exchange.Common;
 using OfficeSuite.Organizer.Exchange.Dispatching;
 using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
-using OfficeSuite.Organizer.Storage.Helpers;
-using OfficeSuite.Organizer.Storage.Repositories.UnitOfWorks;
 using System.Collections.Generic;
 using Activity = OfficeSuite.Organizer.Core.Enums.Activity;
 
@@ -58,7 +52,7 @@ internal class CopyMessageCommandHandler : ICommandHandler<CopyMessageCommand, E
         var messagesToCopy = command.MailOperation.MessageIds.Split('|').Select(x => ulong.Parse(x)).ToHashSet();
         // Only placeholders that record a source message are kept, keyed by that source id so each
         // source finds its copy.
-        var destinationCacheMessages = this.mailAccountDbContext.MailMessageSummaries.FindWhereIn(MailMessageSummaryColumn.UniqueId, messagesToCopy.ToList())
+        var destinationCacheMessages = this.mailAccountDbContext.MailMessageSummaries.FindWhereIn(MailMessageSummaryColumn.Id, messagesToCopy.ToList())
             .Where(x => x.CopyOf.HasValue)
             .ToDictionary(x => x.CopyOf.Value, x => x);
         var sourceCacheMessageIds = destinationCacheMessages.Keys.ToList();
@@ -134,7 +128,7 @@ internal class CopyMessageCommandHandler : ICommandHandler<CopyMessageCommand, E
                                 this.logger.LogServiceResponseException(ex);
                                 this.telemetry.SendServiceResponseException(ex, nameof(Execute));
 
-                                this.activityObserver.OnNext(new ActivityInfo(Activity.MoveItemFailedGeneral, ActivityType.Error, [sourceFolder?.RemoteName ?? "", destinationFolder?.RemoteName ?? ""], ex.Message ?? ""));
+                                this.activityObserver.OnNext(new ActivityInfo(Activity.MessageCopyOperationFailed, ActivityType.Error, [sourceFolder?.RemoteName ?? "", destinationFolder?.RemoteName ?? ""], ex.Message ?? ""));
 
                                 // A copy the server rejects removes its local placeholder, and the
                                 // loop goes on with the remaining messages.

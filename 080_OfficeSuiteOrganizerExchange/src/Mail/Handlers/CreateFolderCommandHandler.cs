@@ -128,7 +128,7 @@ internal class CreateFolderCommandHandler : DependentCommandHandlerBase<CreateFo
                         logger.LogInfo(
                             $"CreateFolder: Could not find folder with name: '{destinationFolder?.RemoteName}\\{folderToCreate.Name}' on the server.");
                         activityObserver.OnNext(new ActivityInfo(
-                            Activity.ActivityExchangeCantCreateFolder,
+                            Activity.FolderCreateOperationFailed,
                             ActivityType.Info,
                             destinationFolder?.RemoteName + "\\" + folderToCreate.Name));
                     }
@@ -138,14 +138,14 @@ internal class CreateFolderCommandHandler : DependentCommandHandlerBase<CreateFo
                         bSuccess = true;
                         logger.LogInfo($"CreateFolder: Remote folder already exists on server: '{remoteFolder?.GetRemotePath()}'");
                         activityObserver.OnNext(new ActivityInfo(
-                            Activity.ActivityExchangeCantCreateExistingFolder, 
+                            Activity.RemoteFolderAlreadyExists, 
                             ActivityType.Info, 
                             remoteFolder?.GetRemotePath() ?? ""));
                     }
                     else
                     {
                         logger.LogInfo($"CreateFolder: The attempt to create a new folder failed with message: {serviceResponseException?.Message}");
-                        activityObserver.OnNext(new ActivityInfo(Activity.ErrorExchangeCantCreateFolder, ActivityType.Info, 
+                        activityObserver.OnNext(new ActivityInfo(Activity.FolderCreateOperationFailed, ActivityType.Info, 
                             new string[] { folderToCreate?.Name ?? "" }, 
                             serviceResponseException?.Message ?? "", 
                             null));
@@ -161,8 +161,8 @@ internal class CreateFolderCommandHandler : DependentCommandHandlerBase<CreateFo
                     remoteFolder.Load(ExchangeHelper.MailFolderPropertySet, gracefulToken);
                     folderToCreate.RemoteId = remoteFolder.Id.UniqueId;
                     folderToCreate.RemoteName = remoteFolder.GetRemotePath();
-                    // Clearing InProgress marks the cache entry as synced with the server.
-                    folderToCreate.ClearFolderFlags(FolderFlags.InProgress);
+                    // Clearing FolderForCreate marks the cache entry as synced with the server.
+                    folderToCreate.ClearFolderFlags(FolderFlags.FolderForCreate);
                     accountDbContext.Folders.Update(new[] { folderToCreate });
                     logger.LogInfo($"CreateFolder: New remote folder created: '{folderToCreate?.RemoteName}'");
                 }

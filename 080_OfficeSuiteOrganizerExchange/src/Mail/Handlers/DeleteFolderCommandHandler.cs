@@ -66,7 +66,7 @@ internal class DeleteFolderCommandHandler : DependentCommandHandlerBase<DeleteFo
             catch (ServiceResponseException ex) when (ex.ErrorCode != ServiceError.ErrorObjectTypeChanged)
             {
                 logger.LogError($"DeleteFolderCommand: Remote folder with name '{cacheFolder.RemoteName}' failed to delete. Server message: {ex.Message}");
-                activityObserver.OnNext(new ActivityInfo(Activity.ErrorExchangeCantDeleteFolder, ActivityType.Info, 
+                activityObserver.OnNext(new ActivityInfo(Activity.FolderDeleteOperationFailed, ActivityType.Info, 
                     new string[] { cacheFolder.RemoteName ?? "" }, 
                     ex.Message??"", 
                     null));
@@ -78,7 +78,7 @@ internal class DeleteFolderCommandHandler : DependentCommandHandlerBase<DeleteFo
         else
         {
             logger.LogInfo($"DeleteFolderCommand: Server folder '{cacheFolder?.Name}' not found. Delete op aborted");
-            activityObserver.OnNext(new ActivityInfo(Activity.ActivityExchangeCantDeleteFolder, ActivityType.Info,
+            activityObserver.OnNext(new ActivityInfo(Activity.FolderDeleteOperationFailed, ActivityType.Info,
                 new string[] { cacheFolder?.RemoteName ?? "" }));
         }
     }

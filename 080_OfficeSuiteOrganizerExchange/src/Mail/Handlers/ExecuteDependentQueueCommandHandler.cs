@@ -54,57 +54,41 @@ internal class ExecuteDependentQueueCommandHandler(
             {
                 switch (mailOperation.OperationType)
                 {
-                    case OperationTypes.CopyMessage:
+                    case OperationTypes.MessageCopy:
                         await commandBus.Execute(new CopyMessageCommand(mailOperation), context,
                             gracefulCancellationToken, shutdownCancellationToken);
                         break;
-                    case OperationTypes.CreateFolder:
+                    case OperationTypes.FolderCreate:
                         await commandBus.Execute(new CreateFolderCommand(mailOperation), context,
                             gracefulCancellationToken, shutdownCancellationToken);
                         break;
-                    case OperationTypes.DeleteFolder:
+                    case OperationTypes.FolderDelete:
                         await commandBus.Execute(new DeleteFolderCommand(mailOperation), context,
                             gracefulCancellationToken, shutdownCancellationToken);
                         break;
-                    case OperationTypes.RenameFolder:
                     // Rename and move share one command because both change the folder's name or
                     // parent on the server.
-                    case OperationTypes.MoveFolder:
+                    case OperationTypes.FolderRenameMove:
                         await commandBus.Execute(new RenameOrMoveFolderCommand(mailOperation), context,
                             gracefulCancellationToken, shutdownCancellationToken);
                         break;
-                    case OperationTypes.MoveMessage:
+                    case OperationTypes.MessageMove:
                         await commandBus.Execute(new MoveMessageCommand(mailOperation), context,
                             gracefulCancellationToken, shutdownCancellationToken);
                         break;
-                    case OperationTypes.CreateMessage:
-                    case OperationTypes.DeleteMessageToNone:
-                    case OperationTypes.DeleteMessageWithinRemote:
-                    case OperationTypes.DeleteMessageFromNone:
-                    case OperationTypes.DeleteMessageFlagFromLocal:
-                    case OperationTypes.EditMessageFlag:
-                    case OperationTypes.MarkAll:
-                    case OperationTypes.CreateFolderAppend:
-                    case OperationTypes.SetMultipleMessagesFlag:
-                    case OperationTypes.RenameLocalCreatedFolder:
-                    case OperationTypes.EditLabel:
-                    case OperationTypes.CreateLabel:
-                    case OperationTypes.FetchBody:
-                    case OperationTypes.MarkAllInFolder:
-                    case OperationTypes.FetchAttachment:
-                    // Operation types with no handler here fall through and are still removed from
+                    // Operation types with no handler here are still removed from
                     // the queue, so they are never retried by this loop.
                     default:
                         break;
                 }
             }
-            catch (Exception e) when (e is IOException or System.Net.Sockets.SocketException)
+            catch (Exception e) when (e is System.IO.IOException or System.Net.Sockets.SocketException)
             {
                 // Connection failures keep the operation queued and rethrow, so the whole replay
                 // can be retried later from the same point.
                 issueOccurred = true;
                 logger.LogError(e);
-                activityObserver.OnNext(new ActivityInfo(Activity.MailExecuteDependentQueueCommand,
+                activityObserver.OnNext(new ActivityInfo(Activity.CommandException,
                     ActivityType.Error, e.Message));
                 throw;
             }

@@ -95,7 +95,7 @@ internal class MoveMessageCommandHandler(ILogger logger, IObserver<ActivityInfo>
                             {
                                 logger.LogServiceResponseException(ex);
                                 telemetry.SendServiceResponseException(ex);
-                                activityObserver.OnNext(new ActivityInfo(Activity.MailExecuteDependentQueueCommand, ActivityType.Error,
+                                activityObserver.OnNext(new ActivityInfo(Activity.MessageMoveOperationFailed, ActivityType.Error,
                                     [sourceFolder?.RemoteName ?? "", destinationFolder?.RemoteName ?? ""], ex.Message));
 
                                 // A message the server refused goes back to its source folder

@@ -6,7 +6,6 @@ using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.Messages;
 using OfficeSuite.Organizer.Exchange.Dispatching;
-using OfficeSuite.Organizer.Exchange.Execution;
 using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
 using Task = System.Threading.Tasks.Task;
@@ -157,13 +156,13 @@ internal class RenameOrMoveFolderCommandHandler : DependentCommandHandlerBase<Re
                 this.accountDbContext.Folders.Find(mailOperation.DestinationFolderId.Value);
             if (isMove)
             {
-                activityObserver.OnNext(new ActivityInfo(Activity.RenameFolderFailed, ActivityType.Trigger,
+                activityObserver.OnNext(new ActivityInfo(Activity.FolderRenameOperationFailed, ActivityType.Error,
                     [cacheFolder?.RemoteName ?? "", destinationRemoteFolder?.RemoteName ?? ""],
                     ex.Message ?? ""));
             }
             else
             {
-                activityObserver.OnNext(new ActivityInfo(Activity.MoveFolderFailed, ActivityType.Trigger,
+                activityObserver.OnNext(new ActivityInfo(Activity.FolderMoveOperationFailed, ActivityType.Error,
                     [cacheFolder?.RemoteName ?? "", destinationRemoteFolder?.RemoteName ?? ""],
                     ex.Message ?? ""));
             }

@@ -2,6 +2,7 @@ using Microsoft.Exchange.WebServices.Data;
 using MimeKit;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Framework;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Interfaces;
 using OfficeSuite.Mail.Core.Messages;
@@ -199,7 +200,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                                     // The charset label is taken from Encoding.UTF8 and the bytes
                                     // are the raw MIME output. The label does not re-encode the
                                     // content.
-                                    exchangeMailMessage.MimeContent = new MimeContent(Encoding.UTF8.HeaderName, mailMessageBytes);
+                                    exchangeMailMessage.MimeContent = new Microsoft.Exchange.WebServices.Data.MimeContent(Encoding.UTF8.HeaderName, mailMessageBytes);
 
                                     // The account setting decides whether the server keeps a copy
                                     // in Sent Items. It is read again for every message.
@@ -230,8 +231,8 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                             shouldDeleteUserMessageOnUserRequestCancellation = true;
                             logger.LogError($"SendOutboxMessagesCommand: {ex.Message}");
                             activityObserver.OnNext(new ActivityInfo(
-                                Organizer.Core.Enums.Activity.MailSending,
-                                Organizer.Core.Enums.ActivityType.Failed,
+                                Organizer.Core.Enums.Activity.MessageSendFailed,
+                                Organizer.Core.Enums.ActivityType.Error,
                                 ex.Message ?? "",
                                 mailMessage.Id));
                         }
@@ -251,8 +252,8 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                         }
 
                         activityObserver.OnNext(new ActivityInfo(
-                                Organizer.Core.Enums.Activity.MailSending,
-                                Organizer.Core.Enums.ActivityType.Failed,
+                                Organizer.Core.Enums.Activity.MessageSendFailed,
+                                Organizer.Core.Enums.ActivityType.Error,
                                 ex.Message ?? "",
                                 mailMessage.Id));
                     }

@@ -23,7 +23,7 @@ using ExchangeFolder = Microsoft.Exchange.WebServices.Data.Folder;
 
 namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
 {
-    internal partial class SyncFolderClientToServerCommandHandler : ICommandHandler<SyncFolderClientToServerCommand, Dispatching.ExchangeCommandExecutionContext>
+    internal partial class SyncFolderClientToServerCommandHandler : ICommandHandler<SyncFolderClientToServerCommand, Exchange.Dispatching.ExchangeCommandExecutionContext>
     {
         private readonly IObserver<ActivityInfo> activityObserver;
         private readonly ILogger logger;
@@ -47,7 +47,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
             this.telemetry = telemetry;
         }
 
-        public async Task Execute(SyncFolderClientToServerCommand command, Dispatching.ExchangeCommandExecutionContext context, CancellationToken gracefulCancellationToken, CancellationToken shutdownCancellationToken)
+        public async Task Execute(SyncFolderClientToServerCommand command, Exchange.Dispatching.ExchangeCommandExecutionContext context, CancellationToken gracefulCancellationToken, CancellationToken shutdownCancellationToken)
         {
             // Queued dependent commands are run before the folder's own changes are pushed.
             await executeDependentQueueCommandHandlerFactory().Execute(new ExecuteDependentQueueCommand(), context, gracefulCancellationToken, shutdownCancellationToken);
