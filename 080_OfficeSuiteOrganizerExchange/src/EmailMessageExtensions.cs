@@ -13,7 +13,7 @@ internal static class EmailMessageExtensions
 	/// </summary>
 	public static void SetFlags(this EmailMessage emailMessage, MailMessageFlags flagsToSet)
 	{
-		if (flagsToSet.HasFlag(MailMessageFlags.Read))
+		if (flagsToSet.HasFlag(MailMessageFlags.Seen))
 		{
 			emailMessage.IsRead = true;
 		}
@@ -26,7 +26,7 @@ internal static class EmailMessageExtensions
 			};
 		}
 
-		if (flagsToSet.HasFlag(MailMessageFlags.Replied))
+		if (flagsToSet.HasFlag(MailMessageFlags.Answered))
 		{
 			emailMessage.SetExtendedProperty(ExchangeHelper.PR_LAST_VERB_EXECUTED,
 				PR_LAST_VERB_EXECUTED.EXCHIVERB_REPLYTOSENDER);
@@ -54,7 +54,7 @@ internal static class EmailMessageExtensions
 		MailMessageFlags flagsToClear,
 		MailMessageFlags combinedFlags)
 	{
-		if (flagsToClear.HasFlag(MailMessageFlags.Read))
+		if (flagsToClear.HasFlag(MailMessageFlags.Seen))
 		{
 			emailMessage.IsRead = false;
 		}
@@ -67,9 +67,9 @@ internal static class EmailMessageExtensions
 			};
 		}
 
-		var shouldClearRepliedFlag = flagsToClear.HasFlag(MailMessageFlags.Replied) ||
+		var shouldClearRepliedFlag = flagsToClear.HasFlag(MailMessageFlags.Answered) ||
 									 flagsToClear.HasFlag(MailMessageFlags.Forwarded);
-		var checkForRepliedFlag = combinedFlags.HasFlag(MailMessageFlags.Replied) ||
+		var checkForRepliedFlag = combinedFlags.HasFlag(MailMessageFlags.Answered) ||
 								  combinedFlags.HasFlag(MailMessageFlags.Forwarded);
 		// Replied and forwarded share one set of verb, time and icon properties, so they are
 		// removed only when the combined flags keep neither mark; otherwise clearing one would

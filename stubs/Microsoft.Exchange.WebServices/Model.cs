@@ -220,7 +220,7 @@ namespace Microsoft.Exchange.WebServices.Data
         }
     }
 
-    public class EmailMessage : Item
+    public partial class EmailMessage : Item
     {
         public EmailMessage(ExchangeService service) : base(service)
         {

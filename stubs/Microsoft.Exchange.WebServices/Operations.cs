@@ -22,6 +22,27 @@ namespace Microsoft.Exchange.WebServices.Data
     public partial class ServiceResponse
     {
         public ServiceResult Result { get; set; }
+        public ServiceError ErrorCode { get; set; }
+    }
+
+    /// <summary>A request that the client refused before sending it.</summary>
+    public class ServiceLocalException : System.Exception
+    {
+        public ServiceLocalException(string message) : base(message)
+        {
+        }
+    }
+
+    public class ConversationId : ServiceId
+    {
+        public ConversationId(string uniqueId) : base(uniqueId)
+        {
+        }
+    }
+
+    public partial class Item
+    {
+        public ConversationId ConversationId { get => Get<ConversationId>(); set => Set(value); }
     }
 
     public sealed class MoveCopyItemResponse : ServiceResponse
@@ -96,5 +117,20 @@ namespace Microsoft.Exchange.WebServices.Data
         SendToNone,
         SendOnlyToAll,
         SendToAllAndSaveCopy,
+    }
+}
+
+namespace Microsoft.Exchange.WebServices.Data
+{
+    public partial class EmailMessage
+    {
+        public bool IsRead { get => Get<bool>(); set => Set(value); }
+        public Flag Flag { get => Get<Flag>(); set => Set(value); }
+    }
+
+    /// <summary>The follow-up flag of an item.</summary>
+    public class Flag
+    {
+        public ItemFlagStatus FlagStatus { get; set; }
     }
 }

@@ -55,9 +55,9 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
             Folder? cacheFolder = null;
             // The folder is loaded only when it has pending modifications. Otherwise cacheFolder
             // stays null and the whole push is skipped.
-            if (mailAccountDbContext.MailMessageSummaries.DoesFolderHasPendingModifications(command.FolderId))
+            if (mailAccountDbContext.MailMessageSummaries.DoesFolderHasPendingModifications((ulong)command.FolderId))
             {
-                cacheFolder = mailAccountDbContext.Folders.Find(command.FolderId);
+                cacheFolder = mailAccountDbContext.Folders.Find((ulong)command.FolderId);
             }
 
             // Folders with no RemoteId, the root folder and local-only folders have no server
@@ -107,7 +107,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                     logger.LogServiceResponseException(ex);
                     telemetry.SendServiceResponseException(ex, nameof(ExecuteDeleteCommands));
                     activityObserver.OnNext(new ActivityInfo(
-                        Organizer.Core.Enums.Activity.UpdateDeleteFlaggedMailMessage,
+                        Organizer.Core.Enums.Activity.MessageExpungeFailed,
                         Organizer.Core.Enums.ActivityType.Error,
                         [remoteFolder?.GetRemotePath() ?? ""],
                         ex.Message ?? string.Empty)
@@ -179,7 +179,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                     {
                         logger.LogServiceResponseException(ex);
                         telemetry.SendServiceResponseException(ex, nameof(ExecuteFlagCommands));
-                        activityObserver.OnNext(new ActivityInfo(Core.Enums.Activity.UpdateSetFlagMailMessage, Core.Enums.ActivityType.Error, [cacheFolder?.RemoteName ?? ""], ex.Message ?? string.Empty));
+                        activityObserver.OnNext(new ActivityInfo(Core.Enums.Activity.FlagsAddFailed, Core.Enums.ActivityType.Error, [cacheFolder?.RemoteName ?? ""], ex.Message ?? string.Empty));
                     }
                 }
 
@@ -188,7 +188,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                 // even if the supported-flag update above failed.
                 foreach (MailMessageFlags flag in exchangeFlags.unsupportedFlags)
                 {
-                    if (flag == MailMessageFlags.Delete)
+                    if (flag == MailMessageFlags.Deleted)
                     {
                         ExecuteDeleteCommands(exchangeService, messages, remoteFolder, gracefulToken);
                     }
@@ -240,7 +240,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                     {
                         logger.LogServiceResponseException(ex);
                         telemetry.SendServiceResponseException(ex, nameof(ExecuteFlagCommands));
-                        activityObserver.OnNext(new ActivityInfo(Core.Enums.Activity.UpdateClearFlagMailMessage, Core.Enums.ActivityType.Error, [cacheFolder?.RemoteName ?? ""], ex.Message ?? string.Empty));
+                        activityObserver.OnNext(new ActivityInfo(Core.Enums.Activity.FlagsRemoveFailed, Core.Enums.ActivityType.Error, [cacheFolder?.RemoteName ?? ""], ex.Message ?? string.Empty));
                     }
                 }
 
@@ -268,7 +268,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                 {
                     var file = EmailMessage.Bind(exchangeService, new ItemId(alreadyUploadedFileUniqueId), ExchangeHelper.MessageAppendPropertySet, gracefulToken);
 
-                    if (!firstMessage.CombinedFlags.HasFlag(MailMessageFlags.Read))
+                    if (!firstMessage.CombinedFlags.HasFlag(MailMessageFlags.Seen))
                     {
                         file.IsRead = false;    //failsafe for edge cases like exchange overriding this value when NOT called
                         file.Update(ConflictResolutionMode.AlwaysOverwrite, shutdownToken);
@@ -325,7 +325,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                                 // second call after the save. The shutdown token, not the graceful
                                 // one, is used once an upload has started.
                                 emailMessage.Save(remoteFolder.Id, shutdownToken);
-                                if (!message.CombinedFlags.HasFlag(MailMessageFlags.Read))
+                                if (!message.CombinedFlags.HasFlag(MailMessageFlags.Seen))
                                 {
                                     emailMessage.IsRead = false;    //failsafe for edge cases like exchange overriding this value when NOT called
                                     emailMessage.Update(ConflictResolutionMode.AlwaysOverwrite, shutdownToken);
@@ -346,26 +346,26 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
 
                                 logger.LogServiceResponseException(ex);
                                 telemetry.SendServiceResponseException(ex, nameof(ExecuteAppendCommands));
-                                activityObserver.OnNext(new ActivityInfo(Core.Enums.Activity.AppendMailMessage, Core.Enums.ActivityType.Error, [cacheFolder.RemoteName ?? ""], ex.Message ?? string.Empty));
+                                activityObserver.OnNext(new ActivityInfo(Core.Enums.Activity.MessageAppendFailed, Core.Enums.ActivityType.Error, [cacheFolder.RemoteName ?? ""], ex.Message ?? string.Empty));
                                 // On any upload failure other than those rethrown for the spooler,
                                 // the local copy is marked for deletion and no longer for append.
                                 // This stops it from being retried on every sync.
                                 message.Append = false;
-                                message.SetFlags(MailMessageFlags.Delete);
+                                message.SetFlags(MailMessageFlags.Deleted);
                             }
                             catch (ServiceLocalException)
                             {
                                 message.Append = false;
-                                message.SetFlags(MailMessageFlags.Delete);
+                                message.SetFlags(MailMessageFlags.Deleted);
                             }
                             catch (Exception ex)
                             {
                                 logger.LogWarn($"remoteFolder.Append failed for message with Id:{message.Id}, Server message: {ex.Message}");
 
                                 telemetry.SendException(ex, false);
-                                activityObserver.OnNext(new ActivityInfo(Core.Enums.Activity.AppendMailMessage, Core.Enums.ActivityType.Error, [cacheFolder.RemoteName ?? ""], ex.Message ?? string.Empty));
+                                activityObserver.OnNext(new ActivityInfo(Core.Enums.Activity.MessageAppendFailed, Core.Enums.ActivityType.Error, [cacheFolder.RemoteName ?? ""], ex.Message ?? string.Empty));
                                 message.Append = false;
-                                message.SetFlags(MailMessageFlags.Delete);
+                                message.SetFlags(MailMessageFlags.Deleted);
                             }
 
                             // The summary is saved here on both the success path and every caught
