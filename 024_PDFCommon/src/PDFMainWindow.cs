@@ -1334,7 +1334,7 @@ namespace PDFCommon
             {
                 var previewHost = new DrawingHost()
                 {
-                    Drawing = SignatureViewModel.UpdateDrawingCursor(CustomStamp),
+                    Drawing = SignatureViewModel.UpdateDrawingCursor(CustomStamp.Drawing),
                     Strech = true,
                 };
 
@@ -1383,7 +1383,7 @@ namespace PDFCommon
 
             if (CustomStamp != null)
             {
-                drawing = SignatureViewModel.UpdateDrawingCursor(CustomStamp);
+                drawing = SignatureViewModel.UpdateDrawingCursor(CustomStamp.Drawing);
 
                 if (!StampEditorViewModel.GetStampDefaultSize(CustomStamp.Id, out size))
                     size = drawing.Bounds.Size;
@@ -2337,7 +2337,7 @@ namespace PDFCommon
                     // save is cancelled or fails, the continuation resets it, so the document
                     // keeps its previous protection. The continuation runs on the UI
                     // synchronization context because it touches the model.
-                    new FileSaver(this, fileTransfer).GetSaveTask().ContinueWith(saveTask =>
+                    new FileSaver(this, fileTransfer).GetLocalSaveTask().ContinueWith(saveTask =>
                     {
                         if (saveTask.IsCanceled || saveTask.IsFaulted)
                         {
@@ -2715,7 +2715,7 @@ namespace PDFCommon
             DocumentView.CloseActiveEditor();
             // With no page selection the current page is offered, converted to 1-based.
             var selection = Model.SelectedRanges ?? new List<PageRange> { new PageRange(Model.CurrentPage + 1) };
-            var vm = new DeletePagesViewModel(Model.Document!, selection);
+            var vm = new PageSelectionViewModel(Model.Document!, selection);
             var dlg = new DeletePagesDialog { DataContext = vm };
             bool? result = dlg.ShowDialog();
 
@@ -2965,7 +2965,7 @@ namespace PDFCommon
                     // Signing takes effect only when the file is saved. A cancelled or failed save
                     // rolls the document back to mRollbackStateId, so every caller of Sign must
                     // set mRollbackStateId before calling it.
-                    new FileSaver(this, fileTransfer).GetSaveTask().ContinueWith(saveTask =>
+                    new FileSaver(this, fileTransfer).GetLocalSaveTask().ContinueWith(saveTask =>
                     {
                         if (saveTask.IsCanceled || saveTask.IsFaulted)
                         {
@@ -3257,7 +3257,7 @@ namespace PDFCommon
                 // Timestamping, like signing, is applied by saving. A cancelled or failed save
                 // rolls back to mRollbackStateId and clears the signing parameters so the next
                 // save is not timestamped.
-                new FileSaver(this, fileTransfer).GetSaveTask().ContinueWith(saveTask =>
+                new FileSaver(this, fileTransfer).GetLocalSaveTask().ContinueWith(saveTask =>
                 {
                     if (saveTask.IsCanceled || saveTask.IsFaulted)
                     {
