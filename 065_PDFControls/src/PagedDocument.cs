@@ -55,6 +55,16 @@ namespace PDF.Controls
 		/// <summary>Records the document's current state as a change, so that it reads as modified.</summary>
 		public void MarkState(bool disableUndo) => Document.PushState(disableUndo);
 
+		/// <summary>
+		/// Undoes the changes made since the state stateId (a CurrentStateId read before them), as far
+		/// as the undo history goes: the window does it when a signing that changed the document fails.
+		/// </summary>
+		public void RollBackState(int stateId)
+		{
+			while (Document.CurrentStateId != stateId && Document.CanUndo)
+				Document.Undo();
+		}
+
 		private void OnDocumentPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (e.PropertyName == nameof(Document.DocumentInfo))
