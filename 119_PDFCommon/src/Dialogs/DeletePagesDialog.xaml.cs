@@ -1,5 +1,4 @@
 using System.Windows;
-using PDFControls;
 using MiraLor;
 using MiraLor.MSValidation;
 using QuareFen.Framework.Wpf;
