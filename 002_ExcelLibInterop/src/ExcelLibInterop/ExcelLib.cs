@@ -541,6 +541,32 @@ public partial class ExcelLib {
       return ret;
     }
   }
+
+  public static global::System.Windows.Size GetHeadingsSize() {
+    ExcelLibPINVOKE.GetHeadingsSize(out double width, out double height);
+    return new global::System.Windows.Size(width, height);
+  }
+
+  public static bool GetSelectionBoundingBox(out double left, out double top, out double width, out double height) {
+    bool ret = ExcelLibPINVOKE.GetSelectionBoundingBox(out left, out top, out width, out height);
+    return ret;
+  }
+
+  public static bool GetActiveCellBoundingBox(out double left, out double top, out double width, out double height) {
+    bool ret = ExcelLibPINVOKE.GetActiveCellBoundingBox(out left, out top, out width, out height);
+    return ret;
+  }
+
+  public static BaseView baseView {
+    set {
+      ExcelLibPINVOKE.baseView_set(BaseView.getCPtr(value));
+    }
+    get {
+      global::System.IntPtr cPtr = ExcelLibPINVOKE.baseView_get();
+      BaseView ret = (cPtr == global::System.IntPtr.Zero) ? null : new BaseView(cPtr, false);
+      return ret;
+    }
+  }
 }
 
 }

@@ -581,6 +581,144 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsInvalidChartSelected_get")]
   public static extern bool IsInvalidChartSelected_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetHeadingsSize")]
+  public static extern void GetHeadingsSize(out double jarg1, out double jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectionBoundingBox")]
+  public static extern bool GetSelectionBoundingBox(out double jarg1, out double jarg2, out double jarg3, out double jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveCellBoundingBox")]
+  public static extern bool GetActiveCellBoundingBox(out double jarg1, out double jarg2, out double jarg3, out double jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_baseView_set")]
+  public static extern void baseView_set(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_baseView_get")]
+  public static extern IntPtr baseView_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_BaseView")]
+  public static extern void delete_BaseView(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_Zoom_set")]
+  public static extern void BaseView_Zoom_set(HandleRef jarg1, double jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_Zoom_get")]
+  public static extern double BaseView_Zoom_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_SetViewSize")]
+  public static extern void BaseView_SetViewSize(HandleRef jarg1, double jarg2, double jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_hitTest")]
+  public static extern int BaseView_hitTest(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_selectionHitTestKind")]
+  public static extern int BaseView_selectionHitTestKind(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_screenPtToLogical")]
+  public static extern void BaseView_screenPtToLogical(HandleRef jarg1, double jarg2, double jarg3, out int jarg4, out int jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_clientPtToScreen")]
+  public static extern void BaseView_clientPtToScreen(HandleRef jarg1, int jarg2, int jarg3, out int jarg4, out int jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_getScrollOffset")]
+  public static extern void BaseView_getScrollOffset(HandleRef jarg1, out int jarg2, out int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_CellFromPoint")]
+  public static extern void BaseView_CellFromPoint(HandleRef jarg1, double jarg2, double jarg3, out int jarg4, out int jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_ShapeIdFromPoint")]
+  public static extern int BaseView_ShapeIdFromPoint(HandleRef jarg1, double jarg2, double jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_CellBoundingBox__SWIG_0")]
+  public static extern bool BaseView_CellBoundingBox__SWIG_0(HandleRef jarg1, int jarg2, int jarg3, out double jarg4, out double jarg5, out double jarg6, out double jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_CellBoundingBox__SWIG_1")]
+  public static extern bool BaseView_CellBoundingBox__SWIG_1(HandleRef jarg1, int jarg2, int jarg3, bool jarg8, out double jarg4, out double jarg5, out double jarg6, out double jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_CellCooridantes")]
+  public static extern bool BaseView_CellCooridantes(HandleRef jarg1, int jarg2, int jarg3, out double jarg4, out double jarg5, out double jarg6, out double jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_expandCellWithMerged", CharSet=CharSet.Unicode)]
+  public static extern string BaseView_expandCellWithMerged(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_GetActiveCellRange")]
+  public static extern void BaseView_GetActiveCellRange(HandleRef jarg1, out int jarg2, out int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_GetRowRangeBoundingBox")]
+  public static extern bool BaseView_GetRowRangeBoundingBox(HandleRef jarg1, int jarg2, int jarg3, out double jarg4, out double jarg5, out double jarg6, out double jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_GetColRangeBoundingBox")]
+  public static extern bool BaseView_GetColRangeBoundingBox(HandleRef jarg1, int jarg2, int jarg3, out double jarg4, out double jarg5, out double jarg6, out double jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_getSelection")]
+  public static extern bool BaseView_getSelection(HandleRef jarg1, out int jarg2, out int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_setSelection")]
+  public static extern bool BaseView_setSelection(HandleRef jarg1, int jarg2, int jarg3, bool jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_makeSelectionVisible__SWIG_0")]
+  public static extern void BaseView_makeSelectionVisible__SWIG_0(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_makeSelectionVisible__SWIG_1")]
+  public static extern void BaseView_makeSelectionVisible__SWIG_1(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_centerActiveCell")]
+  public static extern bool BaseView_centerActiveCell(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_makeShapesVisible")]
+  public static extern void BaseView_makeShapesVisible(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_recalculateSelection")]
+  public static extern void BaseView_recalculateSelection(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_recalculateSheetSize")]
+  public static extern void BaseView_recalculateSheetSize(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_updateScrollAndFreeze")]
+  public static extern void BaseView_updateScrollAndFreeze(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_clearCFCache")]
+  public static extern void BaseView_clearCFCache(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_showHeaders")]
+  public static extern void BaseView_showHeaders(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_snapToGrid")]
+  public static extern bool BaseView_snapToGrid(HandleRef jarg1, ref int jarg2, ref int jarg3, out int jarg4, out int jarg5, bool jarg6, bool jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_canBeginResizeAtPoint")]
+  public static extern int BaseView_canBeginResizeAtPoint(HandleRef jarg1, int jarg2, int jarg3, ref bool jarg4, ref int jarg5, ref int jarg6, ref int jarg7, ref int jarg8);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_canBeginMoveHPageBreakAtPoint")]
+  public static extern bool BaseView_canBeginMoveHPageBreakAtPoint(HandleRef jarg1, int jarg2, int jarg3, out int jarg4, out int jarg5, ref int jarg6, ref int jarg7, ref int jarg8, ref int jarg9, ref int jarg10);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_canBeginMoveVPageBreakAtPoint")]
+  public static extern bool BaseView_canBeginMoveVPageBreakAtPoint(HandleRef jarg1, int jarg2, int jarg3, out int jarg4, out int jarg5, ref int jarg6, ref int jarg7, ref int jarg8, ref int jarg9, ref int jarg10);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_canBeginMoveArea")]
+  public static extern bool BaseView_canBeginMoveArea(HandleRef jarg1, int jarg2, int jarg3, [Out] int[] jarg4, ref int jarg5, ref int jarg6, ref int jarg7, ref int jarg8, ref int jarg9, ref int jarg10);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_handleLeftMouseButtonDown")]
+  public static extern bool BaseView_handleLeftMouseButtonDown(HandleRef jarg1, double jarg2, double jarg3, int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_handleLeftMouseButtonUp")]
+  public static extern void BaseView_handleLeftMouseButtonUp(HandleRef jarg1, double jarg2, double jarg3, int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_handleRightMouseButtonUp")]
+  public static extern void BaseView_handleRightMouseButtonUp(HandleRef jarg1, double jarg2, double jarg3, int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_handleMouseMove")]
+  public static extern void BaseView_handleMouseMove(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_handleTouchDown")]
+  public static extern void BaseView_handleTouchDown(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_handleTouchMove")]
+  public static extern void BaseView_handleTouchMove(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_handleTouchUp")]
+  public static extern void BaseView_handleTouchUp(HandleRef jarg1, int jarg2, int jarg3, int jarg4, int jarg5, ref bool jarg6);
 }
 
 }
