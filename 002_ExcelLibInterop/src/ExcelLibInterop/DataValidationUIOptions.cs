@@ -166,6 +166,47 @@ public class DataValidationUIOptions : IDisposable {
       return ret == null ? null : new global::System.Collections.Generic.List<ColoredListValue>(ret);
     }
   }
+
+  public string InputMessageTitle {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_InputMessageTitle_set(swigCPtr, value);
+    }
+    get {
+      string ret = ExcelLibPINVOKE.DataValidationUIOptions_InputMessageTitle_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public string InputMessageBody {
+    set {
+      ExcelLibPINVOKE.DataValidationUIOptions_InputMessageBody_set(swigCPtr, value);
+    }
+    get {
+      string ret = ExcelLibPINVOKE.DataValidationUIOptions_InputMessageBody_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool IsInputMessageVisible {
+    get {
+      bool ret = ExcelLibPINVOKE.DataValidationUIOptions_IsInputMessageVisible_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public bool IsDropDownVisible {
+    get {
+      bool ret = ExcelLibPINVOKE.DataValidationUIOptions_IsDropDownVisible_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public int HorizontalMerge {
+    get {
+      int ret = ExcelLibPINVOKE.DataValidationUIOptions_HorizontalMerge_get(swigCPtr);
+      return ret;
+    }
+  }
 }
 
 }

@@ -567,6 +567,35 @@ public partial class ExcelLib {
       return ret;
     }
   }
+
+  public static bool GetComment(CellAddress cell, out string author, out string text) {
+    bool ret = ExcelLibPINVOKE.GetComment(cell.Row, cell.Col, out author, out text);
+    return ret;
+  }
+
+  public static bool IsActiveCellTableTotalCell() {
+    bool ret = ExcelLibPINVOKE.IsActiveCellTableTotalCell();
+    return ret;
+  }
+
+  public static bool CanSelectAll() {
+    bool ret = ExcelLibPINVOKE.CanSelectAll();
+    return ret;
+  }
+
+  public static bool CanResizeRowColumn() {
+    bool ret = ExcelLibPINVOKE.CanResizeRowColumn();
+    return ret;
+  }
+
+  public static bool IsInFormatPainterMode() {
+    bool ret = ExcelLibPINVOKE.IsInFormatPainterMode();
+    return ret;
+  }
+
+  public static void MovePageBreak(bool isVertical, CellAddress startCell, int rowOrColumn) {
+    ExcelLibPINVOKE.MovePageBreak(isVertical, startCell.Row, startCell.Col, rowOrColumn);
+  }
 }
 
 }

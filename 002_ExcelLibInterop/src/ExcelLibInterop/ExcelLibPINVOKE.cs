@@ -719,6 +719,45 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_handleTouchUp")]
   public static extern void BaseView_handleTouchUp(HandleRef jarg1, int jarg2, int jarg3, int jarg4, int jarg5, ref bool jarg6);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_InputMessageTitle_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_InputMessageTitle_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_InputMessageTitle_get", CharSet=CharSet.Unicode)]
+  public static extern string DataValidationUIOptions_InputMessageTitle_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_InputMessageBody_set", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_InputMessageBody_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_InputMessageBody_get", CharSet=CharSet.Unicode)]
+  public static extern string DataValidationUIOptions_InputMessageBody_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_IsInputMessageVisible_get")]
+  public static extern bool DataValidationUIOptions_IsInputMessageVisible_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_IsDropDownVisible_get")]
+  public static extern bool DataValidationUIOptions_IsDropDownVisible_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_HorizontalMerge_get")]
+  public static extern int DataValidationUIOptions_HorizontalMerge_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetComment", CharSet=CharSet.Unicode)]
+  public static extern bool GetComment(int jarg1, int jarg2, [MarshalAs(UnmanagedType.BStr)] out string jarg3, [MarshalAs(UnmanagedType.BStr)] out string jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveCellTableTotalCell")]
+  public static extern bool IsActiveCellTableTotalCell();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanSelectAll")]
+  public static extern bool CanSelectAll();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanResizeRowColumn")]
+  public static extern bool CanResizeRowColumn();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsInFormatPainterMode")]
+  public static extern bool IsInFormatPainterMode();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_MovePageBreak")]
+  public static extern void MovePageBreak(bool jarg1, int jarg2, int jarg3, int jarg4);
 }
 
 }
