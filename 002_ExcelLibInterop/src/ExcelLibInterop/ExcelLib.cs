@@ -596,6 +596,24 @@ public partial class ExcelLib {
   public static void MovePageBreak(bool isVertical, CellAddress startCell, int rowOrColumn) {
     ExcelLibPINVOKE.MovePageBreak(isVertical, startCell.Row, startCell.Col, rowOrColumn);
   }
+
+  public static bool GetHyperlink(out HyperlinkProperties properties) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetHyperlink__SWIG_0();
+    properties = (cPtr == global::System.IntPtr.Zero) ? null : new HyperlinkProperties(cPtr, true);
+    return properties != null;
+  }
+
+  public static bool GetHyperlink(CellAddress cell, out HyperlinkProperties properties) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetHyperlink__SWIG_1(cell.Row, cell.Col);
+    properties = (cPtr == global::System.IntPtr.Zero) ? null : new HyperlinkProperties(cPtr, true);
+    return properties != null;
+  }
+
+  public static bool GetShapeHyperlink(int shapeId, out HyperlinkProperties properties) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetShapeHyperlink(shapeId);
+    properties = (cPtr == global::System.IntPtr.Zero) ? null : new HyperlinkProperties(cPtr, true);
+    return properties != null;
+  }
 }
 
 }

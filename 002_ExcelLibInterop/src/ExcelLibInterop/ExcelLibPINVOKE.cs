@@ -758,6 +758,36 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_MovePageBreak")]
   public static extern void MovePageBreak(bool jarg1, int jarg2, int jarg3, int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_HyperlinkProperties")]
+  public static extern void delete_HyperlinkProperties(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HyperlinkProperties_DisplayString_set", CharSet=CharSet.Unicode)]
+  public static extern void HyperlinkProperties_DisplayString_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HyperlinkProperties_DisplayString_get", CharSet=CharSet.Unicode)]
+  public static extern string HyperlinkProperties_DisplayString_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HyperlinkProperties_RelTarget_set", CharSet=CharSet.Unicode)]
+  public static extern void HyperlinkProperties_RelTarget_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HyperlinkProperties_RelTarget_get", CharSet=CharSet.Unicode)]
+  public static extern string HyperlinkProperties_RelTarget_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HyperlinkProperties_Location_set", CharSet=CharSet.Unicode)]
+  public static extern void HyperlinkProperties_Location_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HyperlinkProperties_Location_get", CharSet=CharSet.Unicode)]
+  public static extern string HyperlinkProperties_Location_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetHyperlink__SWIG_0")]
+  public static extern IntPtr GetHyperlink__SWIG_0();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetHyperlink__SWIG_1")]
+  public static extern IntPtr GetHyperlink__SWIG_1(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetShapeHyperlink")]
+  public static extern IntPtr GetShapeHyperlink(int jarg1);
 }
 
 }
