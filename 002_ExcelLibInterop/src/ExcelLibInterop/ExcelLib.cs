@@ -541,6 +541,79 @@ public partial class ExcelLib {
       return ret;
     }
   }
+
+  public static global::System.Windows.Size GetHeadingsSize() {
+    ExcelLibPINVOKE.GetHeadingsSize(out double width, out double height);
+    return new global::System.Windows.Size(width, height);
+  }
+
+  public static bool GetSelectionBoundingBox(out double left, out double top, out double width, out double height) {
+    bool ret = ExcelLibPINVOKE.GetSelectionBoundingBox(out left, out top, out width, out height);
+    return ret;
+  }
+
+  public static bool GetActiveCellBoundingBox(out double left, out double top, out double width, out double height) {
+    bool ret = ExcelLibPINVOKE.GetActiveCellBoundingBox(out left, out top, out width, out height);
+    return ret;
+  }
+
+  public static BaseView baseView {
+    set {
+      ExcelLibPINVOKE.baseView_set(BaseView.getCPtr(value));
+    }
+    get {
+      global::System.IntPtr cPtr = ExcelLibPINVOKE.baseView_get();
+      BaseView ret = (cPtr == global::System.IntPtr.Zero) ? null : new BaseView(cPtr, false);
+      return ret;
+    }
+  }
+
+  public static bool GetComment(CellAddress cell, out string author, out string text) {
+    bool ret = ExcelLibPINVOKE.GetComment(cell.Row, cell.Col, out author, out text);
+    return ret;
+  }
+
+  public static bool IsActiveCellTableTotalCell() {
+    bool ret = ExcelLibPINVOKE.IsActiveCellTableTotalCell();
+    return ret;
+  }
+
+  public static bool CanSelectAll() {
+    bool ret = ExcelLibPINVOKE.CanSelectAll();
+    return ret;
+  }
+
+  public static bool CanResizeRowColumn() {
+    bool ret = ExcelLibPINVOKE.CanResizeRowColumn();
+    return ret;
+  }
+
+  public static bool IsInFormatPainterMode() {
+    bool ret = ExcelLibPINVOKE.IsInFormatPainterMode();
+    return ret;
+  }
+
+  public static void MovePageBreak(bool isVertical, CellAddress startCell, int rowOrColumn) {
+    ExcelLibPINVOKE.MovePageBreak(isVertical, startCell.Row, startCell.Col, rowOrColumn);
+  }
+
+  public static bool GetHyperlink(out HyperlinkProperties properties) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetHyperlink__SWIG_0();
+    properties = (cPtr == global::System.IntPtr.Zero) ? null : new HyperlinkProperties(cPtr, true);
+    return properties != null;
+  }
+
+  public static bool GetHyperlink(CellAddress cell, out HyperlinkProperties properties) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetHyperlink__SWIG_1(cell.Row, cell.Col);
+    properties = (cPtr == global::System.IntPtr.Zero) ? null : new HyperlinkProperties(cPtr, true);
+    return properties != null;
+  }
+
+  public static bool GetShapeHyperlink(int shapeId, out HyperlinkProperties properties) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetShapeHyperlink(shapeId);
+    properties = (cPtr == global::System.IntPtr.Zero) ? null : new HyperlinkProperties(cPtr, true);
+    return properties != null;
+  }
 }
 
 }
