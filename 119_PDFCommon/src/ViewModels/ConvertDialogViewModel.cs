@@ -12,7 +12,6 @@ using MiraLor;
 using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.BrivoVia;
-using MiraLor.Dialogs.ViewModels.ConvertPdf;
 using MiraLor.Utils;
 using MiraLor.Utils.Connectivity;
 using MiraLor.Utils.FilesConversion;
@@ -53,57 +52,120 @@ namespace PDFCommon.ViewModels
 
         internal async Task<ConvertDialogResult> Convert(ConvertDialogParameters parameters)
         {
+            var documentPath = parameters.DocumentPath;
+            Window parentWindow = parameters.ParentWindow;
             string targetFilePath = parameters.TargetFilePath;
-            SaveAsCloudFileParameters courParameters = parameters.CloudParameters;
+            bool useOcr = parameters.UseOcr;
+            bool saveInDrive = parameters.SaveInDrive;
+            int? numberOfPages = parameters.NumberOfPages;
+            SaveAsCloudFileParameters courParameters = parameters.CourParameters;
 
-            using (cancellationTokenSource = new CancellationTokenSource())
+            IFileConverter pdfConverter = new PdfConverter(targetFilePath);
+            pdfConverter.PropertyChanged += PdfConverterOnPropertyChanged;
+            try
             {
-                CancellationToken token = cancellationTokenSource.Token;
+                // Online conversion with OCR and consumables is used only with freemium active, a
+                // connection, the feature flag and remote config on, and a connection that is not
+                // limited. Otherwise the basic conversion runs without OCR.
+                ConnectivityHelper.GetConnectionState(out bool isConnected, out bool isMetered, out bool isLimited);
 
-                // OCR stays on only while the account's consumables cover the pages; the target may then
-                // be switched to the x-suffixed extension.
-                (bool useOcr, string ocrTargetFilePath) = await CheckForTorlatixAvailability(parameters.UseOcr, parameters.NumberOfPages, targetFilePath, token);
-                targetFilePath = ocrTargetFilePath;
+                bool isFreemiumActive = AppConfigHelper.FreemiumFunctionalityIsActive;
+                bool isFeatureOn = FeatGen.IsEnabled(Feat.TorlatixOcr) && ABRegistry.Instance.ConfigAvailable;
+                bool hasEnoughFreeConsumables = false;
 
-                var pdfConverter = new PdfConverter(parameters.TargetFormat, brivoViaService, logger,
-                    new FileConvertParameters(parameters.SourceFilePath, targetFilePath)
-                    {
-                        NumberOfPages = parameters.NumberOfPages,
-                        Languages = parameters.Languages,
-                        ConvertOcrMode = useOcr ? ConvertOcrMode.Force : ConvertOcrMode.Never
-                    });
-                pdfConverter.PropertyChanged += PdfConverterOnPropertyChanged;
-                try
+                bool useElranexExport = isFreemiumActive && isConnected && isFeatureOn && !isLimited;
+                if (useElranexExport)
                 {
-                    // The window reports a conversion that gives no file as its conversion error.
-                    string convertedFilePath = await pdfConverter.Convert()
-                        ?? throw new InvalidOperationException("The document was not converted");
+                    bool premiumFeatureAllowed = ABRegistry.Instance.IsAbTestEnabled(Feat.PdfToWpsApi.ToString()) && LicenseHelper.IsPaidFeatureEnabled(Feat.PdfToWpsApi);
 
-                    if (courParameters != null)
+                    using (cancellationTokenSource = new CancellationTokenSource())
                     {
-                        // Upload runs after conversion and is not cancellable.
-                        courParameters = await SaveInTelreZo(courParameters, convertedFilePath, CancellationToken.None);
+                        CancellationToken token = cancellationTokenSource.Token;
+
+                        (useOcr, targetFilePath) = await CheckForTorlatixAvailability(useOcr, numberOfPages, targetFilePath, token);
+
+                        // Consumables are checked against the OCR kind when OCR stays on,
+                        // otherwise against plain PDF conversion. A paid license can stand in for
+                        // missing consumables; without either, the call fails without converting.
+                        hasEnoughFreeConsumables = PreflightHelper.HasConsumables(useOcr ? PreflightHelper.Torlatix : PreflightHelper.Pdf, numberOfPages);
+
+                        if (hasEnoughFreeConsumables || premiumFeatureAllowed)
+                        {
+                            await ConvertNetworkCallHelper.PerformActionWithBrivoVia(parentWindow, LocalizersRegistry.Localize("PDFExporUploadingDocument"),
+                                    async (client) =>
+                                    {
+                                        await pdfConverter.ConvertFile(documentPath, targetFilePath, client, parameters.Password, useOcr, token);
+                                    });
+                            if (!hasEnoughFreeConsumables && premiumFeatureAllowed)
+                            {
+                                QuareFen.Telemetry.TelemetryProvider.Track($"Upgrade - converting with {(useOcr ? "Torlatix" : "PDF")} license API");
+                            }
+                        }
+                        else
+                        {
+                            return ConvertDialogResult.Fail;
+                        }
                     }
+                }
+                else
+                {
+                    string targetExtension = System.IO.Path.GetExtension(targetFilePath);
+                    // Legacy .doc and .xls targets are switched to .docx and .xlsx here.
+                    if (targetExtension is ".doc" or ".xls")
+                    {
+                        targetFilePath += "x";
+                    }
+                    
+                    await ConvertNetworkCallHelper.PerformActionWithBrivoVia(parentWindow, LocalizersRegistry.Localize("PDFExporUploadingDocument"),
+                        async (client) =>
+                        {
+                            await pdfConverter.ConvertFile(documentPath, targetFilePath, client, parameters.Password, false);
+                        });
+                }
 
-                    return new ConvertDialogResult(convertedFilePath, courParameters);
-                }
-                catch (Exception ex) when (ex is not OperationCanceledException)
+                if (saveInDrive)
                 {
-                    logger.LogError("Converting document failed", ex);
-                    throw;
+                    // Upload runs after conversion and is not cancellable. An upload failure
+                    // throws, so the result becomes Fail even though the converted file already
+                    // exists.
+                    await SaveInTelreZo(courParameters, targetFilePath, CancellationToken.None);
                 }
-                finally
+
+                return ConvertDialogResult.Success;
+            }
+            catch (MSOfflineRequestException ex)
+            {
+                ex.ShowMustBeConnectedToTheInternetDialog();
+                return ConvertDialogResult.Fail;
+            }
+            catch (APIException ex)
+            {
+                CommonHandleError.HandleAPIException(ex);
+                return ConvertDialogResult.Fail;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError("Converting document failed", ex);
+                CommonHandleError.HandlePDFConversionError(parentWindow);
+                return ConvertDialogResult.Fail;
+            }
+            finally
+            {
+                // The using block has already disposed the source. Clearing the field here stops
+                // OnDialogClosed from cancelling a stale source once conversion ends.
+                if (cancellationTokenSource != null)
                 {
-                    // Cleared so that OnDialogClosed does not cancel a disposed source once conversion ends.
+                    cancellationTokenSource.Dispose();
                     cancellationTokenSource = null;
-                    pdfConverter.PropertyChanged -= PdfConverterOnPropertyChanged;
                 }
+                
+                pdfConverter.PropertyChanged -= PdfConverterOnPropertyChanged;
             }
         }
 
         private void PdfConverterOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(PdfConverter.StateDescription))
+            if (e.PropertyName == nameof(IFileConverter.StateDescription))
                 StateDescription = ((PdfConverter) sender).StateDescription;
         }
 
