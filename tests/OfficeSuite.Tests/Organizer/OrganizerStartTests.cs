@@ -119,6 +119,29 @@ namespace OfficeSuite.Tests.Organizer
             Assert.Throws<ArgumentException>(() => provider.GetShellViewModel(MainLayoutType.Contacts));
         }
 
+        /// <summary>
+        /// The main window's command set (its WindowCommands resource, 005's MainWindowCommands): the folder tree's paste
+        /// joins PasteMessages, which may run only once the tree can paste; the message list tells it of a copy through
+        /// RaisePasteCommandCanExecuteChanged.
+        /// </summary>
+        [Fact]
+        public void MainWindowCommands_PasteMessages_FollowsTheFolderTreesPaste_WhenTheListTellsOfACopy()
+        {
+            bool copied = false;
+            var commands = new OfficeSuite.Organizer.Wpf.Core.MainWindowCommands();
+            commands.PasteMessages.RegisterCommand(new Prism.Commands.DelegateCommand(() => { }, () => copied));
+            int changes = 0;
+            commands.PasteMessages.CanExecuteChanged += (s, e) => changes++;
+            Assert.False(commands.PasteMessages.CanExecute(null));
+
+            copied = true;
+            commands.RaisePasteCommandCanExecuteChanged();
+
+            Assert.Equal(1, changes);
+            Assert.True(commands.PasteMessages.CanExecute(null));
+            Assert.False(commands.Delete.CanExecute(null));
+        }
+
         private sealed class RecordingServiceProvider(List<Type> asked) : IServiceProvider
         {
             public object GetService(Type serviceType)
