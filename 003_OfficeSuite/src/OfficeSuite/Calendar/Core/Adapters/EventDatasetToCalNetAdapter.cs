@@ -114,8 +114,7 @@ namespace OfficeSuite.Calendar.Core.Adapters
 
             if (entityRootEvent.RecurrenceType == EventRecurrenceType.Recurring)
             {
-                // Duration is set explicitly so occurrences of the series keep their length.
-                adaptedMainEvent.Duration = Duration.FromTimeSpanExact(new TimeSpan(entityRootEvent.Duration));
+                // Occurrences of the series keep their length through DTEND (Ical.Net 5 takes DURATION or DTEND, not both).
 
                 var recurrenceRule = new Ical.Net.DataTypes.RecurrencePattern();
 

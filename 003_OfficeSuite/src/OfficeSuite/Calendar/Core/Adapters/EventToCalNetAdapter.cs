@@ -154,7 +154,6 @@ internal class EventToCalNetAdapter : ExtendedCalendarEvent
             X_ONLINE_MEETING_CONFLINK = entity.OnlineMeetingConfLink;
         }
 
-        Calendar = calendar;
         Attendees = new List<Attendee>();
         // Attendees and reminders marked for deletion by sync are left out, so the exported event
         // reflects the pending local state.
