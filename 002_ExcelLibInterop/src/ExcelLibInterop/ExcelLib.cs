@@ -614,6 +614,37 @@ public partial class ExcelLib {
     properties = (cPtr == global::System.IntPtr.Zero) ? null : new HyperlinkProperties(cPtr, true);
     return properties != null;
   }
+
+  public static bool CanInsertShape() {
+    bool ret = ExcelLibPINVOKE.CanInsertShape();
+    return ret;
+  }
+
+  public static bool InsertShapeBegin(global::System.Windows.Point pt, int shapeType, int head, int tail) {
+    bool ret = ExcelLibPINVOKE.InsertShapeBegin(pt.X, pt.Y, shapeType, head, tail);
+    return ret;
+  }
+
+  public static void InsertShapeResize(global::System.Windows.Point pt, bool keepAspectRatio) {
+    ExcelLibPINVOKE.InsertShapeResize(pt.X, pt.Y, keepAspectRatio);
+  }
+
+  public static void InsertShapeEnd() {
+    ExcelLibPINVOKE.InsertShapeEnd();
+  }
+
+  public static void InsertShapeCancel() {
+    ExcelLibPINVOKE.InsertShapeCancel();
+  }
+
+  public static void InsertAutoShape(global::System.Windows.Point pt, int shapeType, int head, int tail) {
+    ExcelLibPINVOKE.InsertAutoShape(pt.X, pt.Y, shapeType, head, tail);
+  }
+
+  public static uint GetActiveSheetZoomScale() {
+    uint ret = ExcelLibPINVOKE.GetActiveSheetZoomScale();
+    return ret;
+  }
 }
 
 }

@@ -788,6 +788,27 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetShapeHyperlink")]
   public static extern IntPtr GetShapeHyperlink(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertShape")]
+  public static extern bool CanInsertShape();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertShapeBegin")]
+  public static extern bool InsertShapeBegin(double jarg1, double jarg2, int jarg3, int jarg4, int jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertShapeResize")]
+  public static extern void InsertShapeResize(double jarg1, double jarg2, bool jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertShapeEnd")]
+  public static extern void InsertShapeEnd();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertShapeCancel")]
+  public static extern void InsertShapeCancel();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertAutoShape")]
+  public static extern void InsertAutoShape(double jarg1, double jarg2, int jarg3, int jarg4, int jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveSheetZoomScale")]
+  public static extern uint GetActiveSheetZoomScale();
 }
 
 }
