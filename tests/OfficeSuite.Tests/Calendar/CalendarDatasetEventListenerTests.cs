@@ -52,7 +52,7 @@ namespace OfficeSuite.Tests.Calendar
         }
 
         // An interface whose events are kept for the test to raise; its other members answer through the given function.
-        private sealed class Events<T> : RealProxy where T : class
+        internal sealed class Events<T> : RealProxy where T : class
         {
             private readonly Func<IMethodCallMessage, object> answer;
             private readonly Dictionary<string, Delegate> handlers = new Dictionary<string, Delegate>();
