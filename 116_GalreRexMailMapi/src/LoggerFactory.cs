@@ -1,6 +1,6 @@
 using System;
 
-using GalreRex.Framework;
+using OfficeSuite.Framework;
 
 namespace GalreRex.Mail.Mapi
 {
@@ -43,7 +43,6 @@ namespace GalreRex.Mail.Mapi
                 var defaultLogger = new Log4NetLogger(
                     new LoggerSettings()
                     {
-                        ShowLogTypes = LogType.All,
                         MaxLogFileSizeInMBytes = 5,
                         LogFileName = logFilePath,
                         LogDirectory = "",

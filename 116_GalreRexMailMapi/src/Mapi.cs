@@ -179,7 +179,7 @@ namespace GalreRex.Mail.Mapi
             Process.Start($"{folderPathCurr}\\Mail.exe", $" -mapi {msgPath}");
         }
 
-        private static Framework.ILogger CreateLogger()
+        private static OfficeSuite.Framework.ILogger CreateLogger()
         {
             // Every call builds a new logger writing to MAPI.log in the temp folder.
             return new LoggerFactory(Path.GetTempPath() + "\\MAPI.log").Create();
