@@ -53,6 +53,7 @@ public static partial class RegistrationExtensions
         services.AddTransient<IContactsApplication>(provider => provider.GetService<OrganizerApplication>());
         services.AddTransient<IApplicationState>(provider => provider.GetService<OrganizerApplication>());
         services.AddSingleton<IAddressBookService, AddressBookService>();
+        services.AddSingleton<IMailMessageAdditionalHeadersProvider, MailMessageAdditionalHeadersProvider>();
         services.AddSingleton<IContactsAccountIntroductionMigrator, ContactsAccountIntroductionMigrator>();
         services.AddSingleton<IMailAccountResynchronizationMigrator, MailAccountResynchronizationMigrator>();
 

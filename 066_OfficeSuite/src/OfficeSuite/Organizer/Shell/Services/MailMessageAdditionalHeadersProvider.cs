@@ -7,7 +7,6 @@ using OfficeSuite.Mail.Core;
 using OfficeSuite.Calendar.Core;
 using System.Collections.Generic;
 using OfficeSuite.Organizer.Core.Interfaces;
-using OfficeSuite.Organizer.Core.ExtensionMethods;
 
 namespace OfficeSuite.Organizer.Shell.Services
 {
