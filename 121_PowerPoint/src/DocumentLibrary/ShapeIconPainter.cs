@@ -2,6 +2,7 @@ namespace DocumentLibrary {
 
 using System;
 using System.Runtime.InteropServices;
+using SWIGTYPE_p_quarefen__shapes__AutoShapes = quarefen.wordbe.SWIGTYPE_p_quarefen__shapes__AutoShapes;
 
 /// <summary>
 /// Draws shape-gallery icons with the given auto-shape builder.
