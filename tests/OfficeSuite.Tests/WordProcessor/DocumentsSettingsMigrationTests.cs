@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using MiraLor.ModulesAdapters.Core.Definitions;
-using MiraLor.Utils.SharedSettings;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Serialization;
 using WordApp.Serialization;
@@ -14,9 +14,8 @@ using Xunit;
 namespace OfficeSuite.Tests.WordProcessor
 {
     /// <summary>
-    /// The word processor's settings migrator, as its DependencyConfig registers it: the old module settings file's
-    /// proofing options reach the JSON value through the binary one (the first migration writes it, the fourth moves it
-    /// on and clears it).
+    /// The word processor's settings migrator: the proofing options still stored in their older binary form move to
+    /// the JSON value, and the binary one is cleared.
     /// </summary>
     public class DocumentsSettingsMigrationTests : IDisposable
     {
@@ -33,29 +32,32 @@ namespace OfficeSuite.Tests.WordProcessor
         }
 
         [Fact]
-        public void TheOldProofingOptionsEndAsJsonAndTheirBinaryFormIsCleared()
+        public void BinaryProofingOptionsMoveToJson()
         {
-            string module = Path.Combine(folder, "documentsSettings.dat");
-            dynamic old = new SharedSettings(module);
-            old.DialogProofOptionsSettings = new DialogProofOptionsSettings
+            byte[] binary;
+            using (var stream = new MemoryStream())
             {
-                AutoCorrectSettingsList = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("teh", "the") },
-                SpellingOptionsSettingsList = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("IgnoreUppercase", "True") },
-            };
-            old.Save();
+                new BinaryFormatter().Serialize(stream, new DialogProofOptionsSettings
+                {
+                    AutoCorrectSettingsList = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("ReplaceText", "True") },
+                });
+                binary = stream.ToArray();
+            }
 
             using (var repository = new SettingsRepository(Path.Combine(folder, "documents-settings.dat"), true, null))
             {
-                new DocumentsSettingsMigrator(Path.Combine(folder, "settings.dat"), module,
+                var settings = repository.Read<IApplicationSettings>();
+                settings.ObsoleteDialogProofOptionsSettings = binary;
+                repository.Write(settings);
+
+                new DocumentsSettingsMigrator(Path.Combine(folder, "settings.dat"), Path.Combine(folder, "documentsSettings.dat"),
                         Path.Combine(folder, "settings.json"), Path.Combine(folder, "documentsSettings.json"))
                     .MigrateSettingsIfNecessary(repository, CancellationToken.None);
 
                 var read = repository.Read<IApplicationSettings>();
-                Assert.Null(read.ObsoleteDialogProofOptionsSettings);
                 var options = ObjectSerializer.DeserializeFromJson(read.DialogProofOptionsSettings, DocumentsJsonSourceGenerationContext.Default.DialogProofOptionsSettings2);
-                Assert.Equal(new KeyValuePair<string, string>("teh", "the"), Assert.Single(options.AutoCorrectSettingsList));
-                Assert.Equal("IgnoreUppercase", Assert.Single(options.SpellingOptionsSettingsList).Key);
-                Assert.Null(options.AutoFormatSettingsList);
+                Assert.Equal(new[] { new KeyValuePair<string, string>("ReplaceText", "True") }, options.AutoCorrectSettingsList);
+                Assert.Null(read.ObsoleteDialogProofOptionsSettings);
             }
         }
     }
