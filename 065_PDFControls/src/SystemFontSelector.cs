@@ -11,7 +11,7 @@ namespace PDF.Controls
     /// Picks an installed GlyphTypeface for document text, trying the PostScript name, then
     /// requested families, then style-based fallbacks.
     /// </summary>
-    public static class SystemFontSelector
+    public static partial class SystemFontSelector
     {
         #region Data Members
 
@@ -121,18 +121,6 @@ namespace PDF.Controls
                 return index;
             else
                 return 0;
-        }
-
-        /// <summary>
-        /// Inverse of GetFaceIndex: face 0 or less gets no fragment, so a plain file path
-        /// round-trips unchanged.
-        /// </summary>
-        public static Uri MakeFontUri(string path, int faceIndex)
-        {
-            Uri uri = new Uri(path, UriKind.Absolute);
-            if (faceIndex <= 0)
-                return uri;
-            return new Uri(uri.AbsoluteUri + '#' + faceIndex);
         }
 
         private static Uri SelectPostscriptFont(string name)

@@ -311,7 +311,9 @@ public unsafe struct CPdfOutlineItem {
     public bool IsOpen() { return default; }
     public CPdfAction* GetAction() { return default; }
 }
-public unsafe struct CPdfPage { }
+public unsafe struct CPdfPage {
+    public void Release() { }
+}
 public unsafe struct CPdfPageImporter {
     public void Release() { }
 }

@@ -14,11 +14,14 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
-using PDF.Core.Xps;
 using System.Xml;
 
 namespace PDF.Controls.Converters
 {
+    using Matrix = System.Windows.Media.Matrix;
+    using PageRange = System.Windows.Controls.PageRange;
+    using Rect = System.Windows.Rect;
+
     /// <summary>
     /// Writes selected page ranges of a document into an XPS package, one fixed page per source
     /// page. Fonts, images and dictionary resources are shared across pages through one
@@ -37,8 +40,8 @@ namespace PDF.Controls.Converters
         public XpsEncoder()
         {
             ForseRasterization = false;
-            PageOrientation = Core.Xps.PageOrientation.None;
-            PageScalingMode = PageScalingMode.Integer;
+            PageOrientation = XpsPageOrientation.Auto;
+            PageScalingMode = XpsPageScalingMode.Custom;
             PageScalingFactor = 1;
         }
 
@@ -124,13 +127,13 @@ namespace PDF.Controls.Converters
             }
         }
 
-        public Core.Xps.PageOrientation PageOrientation
+        public XpsPageOrientation PageOrientation
         {
             get;
             set;
         }
 
-        public PageScalingMode PageScalingMode
+        public XpsPageScalingMode PageScalingMode
         {
             get;
             set;
@@ -290,7 +293,7 @@ namespace PDF.Controls.Converters
         /// Per-page view of the shared caches. ReferredObjects makes sure each cached font or image
         /// is linked from this page only once.
         /// </summary>
-        private class PageResources : XpsResources
+        private class PageResources : IXpsResources
         {
             public PageResources(DocumentResources documentResources, IXpsFixedPageWriter pageWriter)
             {
@@ -335,7 +338,7 @@ namespace PDF.Controls.Converters
             /// <summary>
             /// Created lazily, so pages that never use a global resource get no dictionary link.
             /// </summary>
-            protected override string GlobalResourceDictionary
+            protected string GlobalResourceDictionary
             {
                 get
                 {
@@ -375,12 +378,12 @@ namespace PDF.Controls.Converters
                 }
             }
 
-            private XpsImage AddImage(Core.Xps.PixelFormat pixelFormat)
+            private XpsImage AddImage(XpsPixelFormat pixelFormat)
             {
                 switch (pixelFormat)
                 {
-                    case Core.Xps.PixelFormat.DefaultPixelFormat: return PageWriter.AddImage(XpsImageType.PngImageType);
-                    case Core.Xps.PixelFormat.RenderingPixelFormat: return PageWriter.AddImage(XpsImageType.PngImageType);
+                    case XpsPixelFormat.RGB: return PageWriter.AddImage(XpsImageType.PngImageType);
+                    case XpsPixelFormat.RGBA: return PageWriter.AddImage(XpsImageType.PngImageType);
                     default: throw new NotImplementedException();
                 }
             }
@@ -389,19 +392,19 @@ namespace PDF.Controls.Converters
             /// Both formats copy 4 bytes per pixel, so the stride is Width * 4 and the buffer is
             /// Height * Width * 4; a 10x5 bitmap gives stride 40 and 200 bytes.
             /// </summary>
-            protected override string AddImage(ObjectId id, Bitmap bitmap, int dpiX, int dpiY, Core.Xps.PixelFormat pixelFormat)
+            public Uri AddImage(ObjectId id, Bitmap bitmap, int dpiX, int dpiY, XpsPixelFormat pixelFormat)
             {
                 BitmapEncoder bitmapEncoder;
                 BitmapSource bitmapSource;
 
                 switch (pixelFormat)
                 {
-                    case Core.Xps.PixelFormat.DefaultPixelFormat:
+                    case XpsPixelFormat.RGB:
                         bitmapEncoder = new PngBitmapEncoder();
                         bitmapSource = BitmapSource.Create(bitmap.Width, bitmap.Height, dpiX, dpiY, System.Windows.Media.PixelFormats.Bgr32, null, (IntPtr)bitmap.Pixels, bitmap.Height * bitmap.Width * 4, bitmap.Width * 4);
                         break;
 
-                    case Core.Xps.PixelFormat.RenderingPixelFormat:
+                    case XpsPixelFormat.RGBA:
                         bitmapEncoder = new PngBitmapEncoder();
                         bitmapSource = BitmapSource.Create(bitmap.Width, bitmap.Height, dpiX, dpiY, System.Windows.Media.PixelFormats.Bgra32, null, (IntPtr)bitmap.Pixels, bitmap.Height * bitmap.Width * 4, bitmap.Width * 4);
                         break;
@@ -422,7 +425,7 @@ namespace PDF.Controls.Converters
                         CachedImages.Add(name, new XpsImageInfo(xpsImage.Uri, bitmap.Width, bitmap.Height));
                         bitmapEncoder.Save(xpsImage.GetStream());
 
-                        return xpsImage.Uri.ToString();
+                        return xpsImage.Uri;
                     }
                 }
                 else
@@ -447,7 +450,7 @@ namespace PDF.Controls.Converters
                                     PageWriter.AddResource(typeof(XpsImage), uri);
                                     ReferredObjects.Add(base64Hash);
                                 }
-                                return uri.ToString();
+                                return uri;
                             }
                         }
 
@@ -458,13 +461,13 @@ namespace PDF.Controls.Converters
 
                             xpsImage.GetStream().Write(stream.GetBuffer(), 0, (int)stream.Length);
 
-                            return xpsImage.Uri.ToString();
+                            return xpsImage.Uri;
                         }
                     }
                 }
             }
 
-            protected override string FindFont(FontDescriptor descriptor, string cidFontCollection)
+            protected string FindFont(FontDescriptor descriptor, string cidFontCollection)
             {
                 SystemFont systemFont = Environment.FindSystemFont(descriptor, cidFontCollection);
                 if (systemFont == null)
@@ -481,7 +484,7 @@ namespace PDF.Controls.Converters
                     using (Stream fontStream = new GlyphTypeface(uri).GetFontStream())
                     {
                         byte[] bytes = new byte[fontStream.Length];
-                        fontStream.ReadExactly(bytes, 0, bytes.Length);
+                        fontStream.Read(bytes, 0, bytes.Length);
 
                         var fontUri = AddFont(bytes);
                         CachedFonts.Add(key, fontUri);
@@ -503,7 +506,7 @@ namespace PDF.Controls.Converters
             /// Returns the file path of a matching installed face, falling back to "Segoe UI" when
             /// no family is given. Returns null when no glyph typeface can be resolved.
             /// </summary>
-            protected override string FindWatermarkFont(string family, int weight, bool italic, int stretch)
+            protected string FindWatermarkFont(string family, int weight, bool italic, int stretch)
             {
                 if (!new Typeface(new FontFamily(string.IsNullOrEmpty(family) ? "Segoe UI" : family),
                     italic ? FontStyles.Italic : FontStyles.Normal,
@@ -518,14 +521,14 @@ namespace PDF.Controls.Converters
 
             private string PdfObjectName(ObjectId id)
             {
-                return string.Format("R {0} {1}", id.ObjectNumber, id.Generation);
+                return string.Format("R {0} {1}", id.mObject, id.mGeneration);
             }
 
             /// <summary>
             /// Returns width and height of -1 with a null result when the image has not been
             /// written yet. That signals the caller to encode it through AddImage.
             /// </summary>
-            protected override string FindImage(ObjectId id, out int width, out int height)
+            protected string FindImage(ObjectId id, out int width, out int height)
             {
                 string objName = PdfObjectName(id);
 
@@ -554,7 +557,7 @@ namespace PDF.Controls.Converters
                 return DocumentResources.AddResource(key, type);
             }
 
-            protected override bool ContainsResource(string key)
+            protected bool ContainsResource(string key)
             {
                 return DocumentResources.FindResource(key) != null;
             }
@@ -580,14 +583,14 @@ namespace PDF.Controls.Converters
             return coreBitmap;
         }
 
-        protected void CreateXpsDocument(Document document, List<PageRange> pageRanges, IReadOnlyList<ObjectId> hiddenOCGroups,
+        protected void CreateXpsDocument(Document document, List<PageRange> pageRanges, ISet<ObjectId> hiddenOCGroups,
             string path, IProgress<double> progress, CancellationToken cancellationToken)
         {
             // A range may run backwards (FromPage > ToPage). This count assumes FromPage <=
             // ToPage, so progress is divided by this total.
             int totalPageCount = 0;
             foreach (PageRange range in pageRanges)
-                totalPageCount += range.ToPage - range.FromPage + 1;
+                totalPageCount += range.PageTo - range.PageFrom + 1;
 
             using (Package package = Package.Open(path))
             {
@@ -601,7 +604,7 @@ namespace PDF.Controls.Converters
 
                     foreach (PageRange range in pageRanges)
                     {
-                        int i = range.FromPage;
+                        int i = range.PageFrom;
 
                         while (true)
                         {
@@ -609,13 +612,13 @@ namespace PDF.Controls.Converters
                             // being encoded runs to completion.
                             cancellationToken.ThrowIfCancellationRequested();
 
-                            Page page = document.GetPage(i);
+                            Page page = document.LoadPage(i);
                             // The page is closed even when encoding or writing fails.
                             try
                             {
                                 IXpsFixedPageWriter fixedPage = fixedDocument.AddFixedPage();
 
-                                PageEncoder encoder = new PageEncoder();
+                                XpfPageEncoder encoder = new XpfPageEncoder();
                                 encoder.Grayscale = Grayscale;
                                 encoder.HorizontalDpi = HorizontalDpi;
                                 encoder.VerticalDpi = VerticalDpi;
@@ -658,7 +661,8 @@ namespace PDF.Controls.Converters
 
                                 PageResources pageResources = new PageResources(resources, fixedPage);
 
-                                fixedPage.XmlWriter.WriteRaw(encoder.Encode(page, hiddenOCGroups, pageResources, ForseRasterization));
+                                encoder.Resources = pageResources;
+                                encoder.Encode(page, hiddenOCGroups, fixedPage.XmlWriter, cancellationToken, ForseRasterization);
                                 fixedPage.Commit();
                             }
                             finally
@@ -672,10 +676,10 @@ namespace PDF.Controls.Converters
                             // The range is inclusive and walks downward when FromPage > ToPage.
                             // The equality test ends the loop, so a range where FromPage equals
                             // ToPage emits a single page.
-                            if (i == range.ToPage)
+                            if (i == range.PageTo)
                                 break;
 
-                            if (range.FromPage < range.ToPage)
+                            if (range.PageFrom < range.PageTo)
                                 i++;
                             else
                                 i--;
@@ -697,9 +701,10 @@ namespace PDF.Controls.Converters
         /// WillPrintEvent. The DidPrintEvent is posted only after a successful finish, because
         /// cancellation and errors are rethrown by the await.
         /// </summary>
-        public async Task CreateXpsDocumentAsync(Document document, List<PageRange> pageRanges, IReadOnlyList<ObjectId> hiddenOCGroups,
+        public async Task CreateXpsDocumentAsync(PagedDocument pagedDocument, List<PageRange> pageRanges, ISet<ObjectId> hiddenOCGroups,
             string path, IProgress<double> progress, CancellationToken cancellationToken)
         {
+            Document document = pagedDocument.Document;
             if (!document.InteractiveFeaturesEnabled)
             {
                 await CreateXpsDocumentInternalAsync(document, pageRanges, hiddenOCGroups, path, progress, cancellationToken);
@@ -741,7 +746,7 @@ namespace PDF.Controls.Converters
         /// Scripts and modifications stay suspended for the whole background export and are
         /// restored even after cancellation or failure.
         /// </summary>
-        private async Task CreateXpsDocumentInternalAsync(Document document, List<PageRange> pageRanges, IReadOnlyList<ObjectId> hiddenOCGroups,
+        private async Task CreateXpsDocumentInternalAsync(Document document, List<PageRange> pageRanges, ISet<ObjectId> hiddenOCGroups,
             string path, IProgress<double> progress, CancellationToken cancellationToken)
         {
             document.PauseScripts();

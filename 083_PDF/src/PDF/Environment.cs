@@ -32,6 +32,12 @@ namespace PDF
 		/// </summary>
 		public virtual int XObjectCacheSize => 0x10000000;
 
+		/// <summary>
+		/// The installed font that the host matches to a document's font descriptor (and CID font
+		/// collection), for the engine to embed; none unless the host looks fonts up.
+		/// </summary>
+		public virtual SystemFont FindSystemFont(FontDescriptor descriptor, string cidFontCollection) => null;
+
 		protected abstract void RunOnUIThread(IAction action);
 	}
 }

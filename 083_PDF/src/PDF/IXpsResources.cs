@@ -7,7 +7,8 @@ namespace PDF
 	/// </summary>
 	public enum XpsPixelFormat
 	{
-		RGB
+		RGB,
+		RGBA
 	}
 
 	/// <summary>
