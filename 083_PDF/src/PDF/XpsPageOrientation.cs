@@ -6,6 +6,7 @@ namespace PDF
 	public enum XpsPageOrientation
 	{
 		Auto,
+		Automatic = Auto,
 		Portrait,
 		Landscape
 	}

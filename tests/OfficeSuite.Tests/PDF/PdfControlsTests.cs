@@ -180,5 +180,17 @@ namespace OfficeSuite.Tests.PDF
                 System.IO.Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void AnExportedFontIsNamedByItsFileWithTheFaceOfACollectionAsFragment()
+        {
+            // The XPS export embeds each installed font once, keyed by this name.
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cambria.ttc");
+
+            Assert.Equal(new System.Uri(path), SystemFontSelector.MakeFontUri(path, 0));
+            Assert.Equal("", SystemFontSelector.MakeFontUri(path, -1).Fragment);
+            Assert.Equal("#2", SystemFontSelector.MakeFontUri(path, 2).Fragment);
+            Assert.Equal(new System.Uri(path).LocalPath, SystemFontSelector.MakeFontUri(path, 2).LocalPath);
+        }
     }
 }
