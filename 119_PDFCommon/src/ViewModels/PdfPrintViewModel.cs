@@ -218,7 +218,7 @@ namespace PDFCommon.ViewModels
 	        {
                 encoder.WatermarkText = WatermarkView.WatermarkText;
                 encoder.WatermarkFont = WatermarkView.WatermarkFont;
-                encoder.WatremarkOpacity = WatermarkView.WatermarkOpacity;
+                encoder.WatermarkOpacity = WatermarkView.WatermarkOpacity;
                 encoder.WatermarkIcon = WatermarkView.WatermarkIcon;
             }
             // Rasterization may still be forced later for secured documents, even when
