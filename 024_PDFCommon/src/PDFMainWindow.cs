@@ -2913,7 +2913,7 @@ namespace PDFCommon
                 try
                 {
                     var attachment = new Attachment(view.FileSpecification, Document);
-                    await attachment.Save();
+                    attachment.Save();
                 }
                 catch (Exception ex)
                 {
