@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace OfficeSuite.Organizer.Common
@@ -11,6 +12,13 @@ namespace OfficeSuite.Organizer.Common
         public static explicit operator SingleColumnIntCollection(string source)
         {
             return new SingleColumnIntCollection { SerializedValue = source };
+        }
+
+        public static explicit operator SingleColumnIntCollection(List<int> source)
+        {
+            var collection = new SingleColumnIntCollection();
+            source.ForEach(collection.Add);
+            return collection;
         }
     }
 }

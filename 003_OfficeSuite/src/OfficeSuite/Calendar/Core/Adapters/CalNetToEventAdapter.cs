@@ -6,6 +6,7 @@ using Calendar.Storage.Entities;
 using OfficeSuite.Storage.Collections;
 using ServiceInterfaces;
 using iCalendar;
+using DataServices;
 
 /// <summary>
 /// Builds a stored event record from one parsed iCalendar event; the folder id, remote address and
@@ -23,7 +24,7 @@ internal class CalNetToEventAdapter : CalendarEvent
 		// Times with a time zone name are converted to UTC ticks; floating times without one keep
 		// their local ticks, so the stored value only means UTC when StartDateTimeZoneId is set. A
 		// missing start becomes 0.
-		StartDate           = (calendarEvent.DtStart.TimeZoneName != null ? calendarEvent.DtStart?.AsUtc.Ticks : calendarEvent.DtStart?.Ticks) ?? 0;
+		StartDate           = (calendarEvent.DtStart.TimeZoneName != null ? calendarEvent.DtStart?.AsUtc.Ticks : calendarEvent.DtStart?.Value.Ticks) ?? 0;
 		StartDateTimeZoneId = calendarEvent.DtStart.TimeZoneName;
 
 		if (calendarEvent.DtEnd == null)
@@ -31,24 +32,24 @@ internal class CalNetToEventAdapter : CalendarEvent
 			// With no DTEND the end is derived from DTSTART plus DURATION, e.g. a 10:00 start with
 			// a 90 minute duration ends at 11:30. This writes the end back onto the source event,
 			// so callers see it changed.
-			calendarEvent.DtEnd = calendarEvent.DtStart.Add(calendarEvent.Duration);
+			calendarEvent.DtEnd = calendarEvent.DtStart.Add(calendarEvent.Duration.GetValueOrDefault());
 		}
 
 		// The end follows the same rule as the start: UTC ticks only when the end carries a time
 		// zone name.
-		EndDate           = (calendarEvent.DtEnd.TimeZoneName != null ? calendarEvent.DtEnd?.AsUtc.Ticks : calendarEvent.DtEnd?.Ticks) ?? 0;
+		EndDate           = (calendarEvent.DtEnd.TimeZoneName != null ? calendarEvent.DtEnd?.AsUtc.Ticks : calendarEvent.DtEnd?.Value.Ticks) ?? 0;
 		EndDateTimeZoneId = calendarEvent.DtEnd.TimeZoneName;
 
 		Summary        = calendarEvent.Summary;
 		Description    = descriptionFormatter.GetFormattedDescription(calendarEvent);
 		Location       = calendarEvent.Location;
-		Categories     = calendarEvent.Categories?.ToList()?.As<SingleColumnStringCollection>()?.SerializedValue;
+		Categories     = calendarEvent.Categories != null ? ((SingleColumnStringCollection)calendarEvent.Categories.ToList()).SerializedValue : null;
 		ScheduleType   = calendarEvent.Class.ToEnum(EventScheduleType.None);
 		Transparency   = calendarEvent.Transparency.ToEnum(Organizer.Common.EventTransparency.Opaque);
 
-		if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XMicrosoftCdoBusyStatus, StringComparison.InvariantCultureIgnoreCase)))
+		if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_MICROSOFT_FREEBUSY_STATUS, StringComparison.InvariantCultureIgnoreCase)))
 		{
-			var p = calendarEvent.Properties[CalDavICalProperties.XMicrosoftCdoBusyStatus];
+			var p = calendarEvent.Properties[iCalendarProperties.X_MICROSOFT_FREEBUSY_STATUS];
 			// The busy status property, when present, overrides TRANSP, and the value from TRANSP
 			// is passed in as the fallback.
 			Transparency = iCalendarProperties.GetTransparencyStatusExtended(p.Value?.ToString(), Transparency);
@@ -57,9 +58,9 @@ internal class CalNetToEventAdapter : CalendarEvent
 		// The intended status starts as the effective transparency, so an event without the
 		// intended status property stores both values the same.
 		IntendedTransparency = Transparency;
-		if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XMicrosoftCdoIntendedStatus, StringComparison.InvariantCultureIgnoreCase)))
+		if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_MICROSOFT_FREEBUSY_INTENDED_STATUS, StringComparison.InvariantCultureIgnoreCase)))
 		{
-			var p = calendarEvent.Properties[CalDavICalProperties.XMicrosoftCdoIntendedStatus];
+			var p = calendarEvent.Properties[iCalendarProperties.X_MICROSOFT_FREEBUSY_INTENDED_STATUS];
 			IntendedTransparency = iCalendarProperties.GetTransparencyStatusExtended(p.Value?.ToString(), IntendedTransparency);
 		}
 
@@ -84,71 +85,71 @@ internal class CalNetToEventAdapter : CalendarEvent
 		// Each online meeting field prefers the vendor property and falls back to the generic ones
 		// only while the value is still null or empty; the order of these blocks sets that
 		// precedence.
-		if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XMicrosoftSkypeTeamsMeetingUrl, StringComparison.InvariantCultureIgnoreCase)))
+		if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_MICROSOFT_SKYPETEAMSMEETINGURL, StringComparison.InvariantCultureIgnoreCase)))
 		{
-			var p = calendarEvent.Properties[CalDavICalProperties.XMicrosoftSkypeTeamsMeetingUrl];
+			var p = calendarEvent.Properties[iCalendarProperties.X_MICROSOFT_SKYPETEAMSMEETINGURL];
 			OnlineMeetingJoinUrl = p.Value?.ToString();
 		}
 
 		if (string.IsNullOrEmpty(OnlineMeetingJoinUrl))
 		{
-			if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XMailClientOnlineMeeting, StringComparison.InvariantCultureIgnoreCase)))
+			if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_MAILCLIENT_ONLINE_MEETING, StringComparison.InvariantCultureIgnoreCase)))
 			{
-				var p = calendarEvent.Properties[CalDavICalProperties.XMailClientOnlineMeeting];
+				var p = calendarEvent.Properties[iCalendarProperties.X_MAILCLIENT_ONLINE_MEETING];
 				OnlineMeetingJoinUrl = p.Value?.ToString();
 			}
 		}
 
 		if (string.IsNullOrEmpty(OnlineMeetingJoinUrl))
 		{
-			if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XOnlineMeeting, StringComparison.InvariantCultureIgnoreCase)))
+			if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_ONLINE_MEETING, StringComparison.InvariantCultureIgnoreCase)))
 			{
-				var p = calendarEvent.Properties[CalDavICalProperties.XOnlineMeeting];
+				var p = calendarEvent.Properties[iCalendarProperties.X_ONLINE_MEETING];
 				OnlineMeetingJoinUrl = p.Value?.ToString();
 			}
 		}
 
-		if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XMicrosoftSkypeTeamsProperties, StringComparison.InvariantCultureIgnoreCase)))
+		if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_MICROSOFT_SKYPETEAMSPROPERTIES, StringComparison.InvariantCultureIgnoreCase)))
 		{
-			var p = calendarEvent.Properties[CalDavICalProperties.XMicrosoftSkypeTeamsProperties];
+			var p = calendarEvent.Properties[iCalendarProperties.X_MICROSOFT_SKYPETEAMSPROPERTIES];
 			OnlineMeetingProperties = p.Value?.ToString();
 		}
 
 		if (string.IsNullOrEmpty(OnlineMeetingProperties))
 		{
-			if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XOnlineMeetingProperties, StringComparison.InvariantCultureIgnoreCase)))
+			if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_ONLINE_MEETING_PROPERTIES, StringComparison.InvariantCultureIgnoreCase)))
 			{
-				var p = calendarEvent.Properties[CalDavICalProperties.XOnlineMeetingProperties];
+				var p = calendarEvent.Properties[iCalendarProperties.X_ONLINE_MEETING_PROPERTIES];
 				OnlineMeetingProperties = p.Value?.ToString();
 			}
 		}
 
-		if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XMicrosoftSchedulingServiceUpdateUrl, StringComparison.InvariantCultureIgnoreCase)))
+		if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_MICROSOFT_SCHEDULINGSERVICEUPDATEURL, StringComparison.InvariantCultureIgnoreCase)))
 		{
-			var p = calendarEvent.Properties[CalDavICalProperties.XMicrosoftSchedulingServiceUpdateUrl];
+			var p = calendarEvent.Properties[iCalendarProperties.X_MICROSOFT_SCHEDULINGSERVICEUPDATEURL];
 			OnlineMeetingUpdateUrl = p.Value?.ToString();
 		}
 
 		if (string.IsNullOrEmpty(OnlineMeetingUpdateUrl))
 		{
-			if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XOnlineMeetingUpdate, StringComparison.InvariantCultureIgnoreCase)))
+			if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_ONLINE_MEETING_UPDATE, StringComparison.InvariantCultureIgnoreCase)))
 			{
-				var p = calendarEvent.Properties[CalDavICalProperties.XOnlineMeetingUpdate];
+				var p = calendarEvent.Properties[iCalendarProperties.X_ONLINE_MEETING_UPDATE];
 				OnlineMeetingUpdateUrl = p.Value?.ToString();
 			}
 		}
 
-		if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XMicrosoftOnlineMeetingConferenceLink, StringComparison.InvariantCultureIgnoreCase)))
+		if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_MICROSOFT_ONLINEMEETINGCONFLINK, StringComparison.InvariantCultureIgnoreCase)))
 		{
-			var p = calendarEvent.Properties[CalDavICalProperties.XMicrosoftOnlineMeetingConferenceLink];
+			var p = calendarEvent.Properties[iCalendarProperties.X_MICROSOFT_ONLINEMEETINGCONFLINK];
 			OnlineMeetingConfLink = p.Value?.ToString();
 		}
 
 		if (string.IsNullOrEmpty(OnlineMeetingConfLink))
 		{
-			if (calendarEvent.Properties.Any(p => p.Name.Equals(CalDavICalProperties.XOnlineMeetingConferenceLink, StringComparison.InvariantCultureIgnoreCase)))
+			if (calendarEvent.Properties.Any(p => p.Name.Equals(iCalendarProperties.X_ONLINE_MEETING_CONFLINK, StringComparison.InvariantCultureIgnoreCase)))
 			{
-				var p = calendarEvent.Properties[CalDavICalProperties.XOnlineMeetingConferenceLink];
+				var p = calendarEvent.Properties[iCalendarProperties.X_ONLINE_MEETING_CONFLINK];
 				OnlineMeetingConfLink = p.Value?.ToString();
 			}
 		}
@@ -167,12 +168,12 @@ internal class CalNetToEventAdapter : CalendarEvent
 				Type              = attendee.Type,
 				Role              = attendee.Role?.Replace('_', '-'),
 				ParticipationStatus = attendee.ParticipationStatus?.Replace('_', '-'),
-				DelegatedTo       = attendee.DelegatedTo?.ToList()?.As<SingleColumnStringCollection>()?.SerializedValue,
-				DelegatedFrom     = attendee.DelegatedFrom?.ToList()?.As<SingleColumnStringCollection>()?.SerializedValue,
+				DelegatedTo       = attendee.DelegatedTo != null ? ((SingleColumnStringCollection)attendee.DelegatedTo.ToList()).SerializedValue : null,
+				DelegatedFrom     = attendee.DelegatedFrom != null ? ((SingleColumnStringCollection)attendee.DelegatedFrom.ToList()).SerializedValue : null,
 				Rsvp              = attendee.Rsvp,
 				SentBy            = attendee.SentBy?.ToString(),
-				SchedulingStatus  = attendee.Parameters?.Where(p => string.Compare(p.Name, CalDavICalProperties.XParamScheduleStatus, true) == 0)?.FirstOrDefault()?.Value,
-				SchedulerType     = attendee.Parameters?.Where(p => string.Compare(p.Name, CalDavICalProperties.XScheduleAgent, true) == 0)?.FirstOrDefault()?.Value
+				SchedulingStatus  = attendee.Parameters?.Where(p => string.Compare(p.Name, "SCHEDULE-STATUS", true) == 0)?.FirstOrDefault()?.Value,
+				SchedulerType     = attendee.Parameters?.Where(p => string.Compare(p.Name, "SCHEDULE-AGENT", true) == 0)?.FirstOrDefault()?.Value
 			};
 
 			// As with the organizer, an EMAIL parameter overrides the attendee's address.
@@ -189,7 +190,7 @@ internal class CalNetToEventAdapter : CalendarEvent
 		{
 			// An absolute trigger is stored as UTC ticks and a relative one as whole seconds; a
 			// reminder has whichever of the two its trigger defines.
-			var reminder = new CalendarReminder { Action = alarm.Action, TriggerDate = alarm.Trigger.DateTime?.Value.ToUniversalTime().Ticks, TriggerDuration = (int?)alarm.Trigger.Duration?.TotalSeconds, Repeat = alarm.Repeat, Description = alarm.Description };
+			var reminder = new CalendarReminder { Action = alarm.Action, TriggerDate = alarm.Trigger.DateTime?.Value.ToUniversalTime().Ticks, TriggerDuration = (int?)alarm.Trigger.Duration?.ToTimeSpanUnspecified().TotalSeconds, Repeat = alarm.Repeat, Description = alarm.Description };
 			Reminders.Add(reminder);
 		}
 	}
@@ -203,7 +204,7 @@ internal class CalNetToEventAdapter : CalendarEvent
 	{
 		var priority = calendarEvent.Priority;
 
-		var property = calendarEvent.Properties[CalDavICalProperties.XMicrosoftCdoImportance];
+		var property = calendarEvent.Properties[iCalendarProperties.X_MICROSOFT_CDO_IMPORTANCE_KEY];
 		if (int.TryParse(property?.Value?.ToString(), out var result))
 		{
 			if (result == (int)CalendarImportance.Low)

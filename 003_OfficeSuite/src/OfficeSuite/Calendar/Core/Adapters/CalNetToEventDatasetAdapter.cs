@@ -4,6 +4,7 @@ using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Collections;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Common;
 using OfficeSuite.Storage.Collections;
 
 namespace OfficeSuite.Calendar.Core.Adapters
@@ -44,7 +45,7 @@ namespace OfficeSuite.Calendar.Core.Adapters
             {
                 var childEvent = new CalNetToEventAdapter(descriptionFormatter, overridenRecurrence, eTag, icsUri, folderId);
                 // Children are always marked as exceptions, whatever their own RRULE says.
-                childEvent.RecurrenceType = EventRecurrenceType.ExceptionToRecurrence;
+                childEvent.RecurrenceType = EventRecurrenceType.Overridden;
 
                 if (Root != null)
                 {
@@ -69,9 +70,9 @@ namespace OfficeSuite.Calendar.Core.Adapters
             }
 
             // Ical.Net library has a convention where if the weeday row in the RRULE is without an offset from its subset range
-            // (the subset range is one of Day/Month/Year) then its value is minint which should be treated as 0
+            // (the subset range is one of Day/Month/Year) then its value is null (minint in older versions), which is treated as 0
             // and the library throws an exception when trying to set an offset of 0, hence the ternary in the parameter "offset"
-            return new WeekDay(weekDay.DayOfWeek, weekDay.Offset == int.MinValue ? 0 : weekDay.Offset);
+            return new WeekDay(weekDay.DayOfWeek, weekDay.Offset is null or int.MinValue ? 0 : weekDay.Offset.Value);
         }
 
         private SingleDayOfWeekCollection ToSingleDayOfWeekCollection(List<Ical.Net.DataTypes.WeekDay>? source)
@@ -95,29 +96,28 @@ namespace OfficeSuite.Calendar.Core.Adapters
             // passes an event that has a RecurrenceId.
             if (mainEventMetadata.RecurrenceRules.Any())
             {
-                Root.RecurrenceType = EventRecurrenceType.RecurringMainEvent;
+                Root.RecurrenceType = EventRecurrenceType.Recurring;
             }
             else if (mainEventMetadata.RecurrenceId == null)
             {
-                Root.RecurrenceType = EventRecurrenceType.GenuineStandard;
+                Root.RecurrenceType = EventRecurrenceType.Single;
             }
             else
             {
                 Root.RecurrenceType = EventRecurrenceType.Occurrence;
             }
 
-            if (Root.RecurrenceType == EventRecurrenceType.RecurringMainEvent)
+            if (Root.RecurrenceType == EventRecurrenceType.Recurring)
             {
                 // Only the first RRULE is stored; any additional rules are dropped.
-                Root.Duration = mainEventMetadata.Duration.Ticks;
+                Root.Duration = mainEventMetadata.EffectiveDuration.ToTimeSpanUnspecified().Ticks;
                 var recurrenceRule = mainEventMetadata.RecurrenceRules.FirstOrDefault();
                 // EXDATEs are stored in UTC ticks when the series has a start time zone, and as
                 // wall-clock ticks when it floats. The reverse adapter reads them the same way.
-                // Only the first period of each EXDATE list is taken.
                 var exceptionDatesAsLong = mainEventMetadata.ExceptionDates
-                    .Select(pl => pl.First().StartTime)
+                    .GetAllDates()
                     .Select(ed => 
-                        Root.StartDateTimeZoneId != null ? ed.AsUtc.Ticks : ed.Ticks);
+                        Root.StartDateTimeZoneId != null ? ed.AsUtc.Ticks : ed.Value.Ticks);
 
                 if (exceptionDatesAsLong.Any())
                 {
@@ -134,9 +134,9 @@ namespace OfficeSuite.Calendar.Core.Adapters
                     }
                 }
 
-                // Ical.Net reports a missing COUNT as a negative sentinel, so it is clamped to 0,
+                // Ical.Net reports a missing COUNT as null, which is stored as 0,
                 // meaning "no count". The reverse adapter maps 0 back to int.MinValue.
-                Root.RecurrenceCount = Math.Max(0, recurrenceRule.Count);
+                Root.RecurrenceCount = Math.Max(0, recurrenceRule.Count ?? 0);
                 Root.WeekStart = recurrenceRule.FirstDayOfWeek;
                 Root.Frequency = Enum.GetName(typeof(FrequencyType), recurrenceRule.Frequency).ToEnum(RecurrenceFrequency.None);
                 Root.RecurrenceInterval = recurrenceRule.Interval;
@@ -188,7 +188,7 @@ namespace OfficeSuite.Calendar.Core.Adapters
 
                 // Until is stored as raw ticks. An RRULE without UNTIL gives the ticks of its
                 // default value.
-                Root.Until = recurrenceRule.Until.Ticks;
+                Root.Until = recurrenceRule.Until?.Value.Ticks ?? 0;
 
                 if (overridenRecurrences.Any())
                 {
