@@ -37,6 +37,8 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public class ItemEvent : NotificationEvent
     {
+        public EventType EventType { get; set; }
+        public ItemId ItemId { get; set; }
         public FolderId ParentFolderId { get; set; }
     }
 
