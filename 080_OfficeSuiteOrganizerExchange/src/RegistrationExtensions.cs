@@ -39,10 +39,8 @@ using OfficeSuite.Organizer.Exchange.Mail;
 using OfficeSuite.Organizer.Exchange.Mail.Commands;
 using OfficeSuite.Organizer.Exchange.Mail.Dispatching;
 using OfficeSuite.Organizer.Exchange.Mail.Handlers;
-using OfficeSuite.Organizer.Exchange.Mail.Mime;
-using OfficeSuite.Organizer.Exchange.Mail.Services;
 using OfficeSuite.Organizer.Exchange.Notifications;
-using OfficeSuite.Organizer.Exchange.Shared;
+using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
 using OfficeSuite.Organizer.Exchange.Synchronization;
 using OfficeSuite.Organizer.Exchange.Threading;
 
