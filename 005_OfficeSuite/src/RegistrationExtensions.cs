@@ -21,7 +21,7 @@ using OfficeSuite.Organizer.Wpf.Windows.Services;
 using OfficeSuite.Organizer.Wpf.Translation;
 using Prism.Mvvm;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     private static IHtmlWordExtractor HtmlWordExtractorFactory(IServiceProvider provider)
     {
@@ -33,7 +33,7 @@ public static class RegistrationExtensions
         return provider.GetService<HtmlWordExtractor>(ConstructorParameterOverride.With("serviceProcessName", processName));
     }
 
-    private static IServiceCollection AddOrganizerPresentationServices(this IServiceCollection services)
+    internal static IServiceCollection AddOrganizerPresentationServices(this IServiceCollection services)
     {
         services.AddTransient<IInputOutputService, InputOutputServiceImpl>();
         services.AddTransient<IProfileUtils, ProfileUtils>();

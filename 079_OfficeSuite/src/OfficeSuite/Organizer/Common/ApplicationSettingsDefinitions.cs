@@ -46,4 +46,5 @@ public class ApplicationSettingsDefinitions
     /// </summary>
     public static readonly SettingDefinition<int> ScheduleViewSelectionIndex = new("schedule_view_selection_index", 0);
     public static readonly SettingDefinition<int> SelectedScheduleViewViewDefinitionType = new("selected_schedule_view_view_definition_type", 0);
+    public static readonly SettingDefinition<double> LowSpaceWarningRatio = new("low_space_warning_ratio", 0.9);
 }

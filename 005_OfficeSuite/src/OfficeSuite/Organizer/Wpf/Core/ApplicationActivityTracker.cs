@@ -100,7 +100,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
                 return;
             }
 
-            var activityInfo = new ActivityInfo(Activity.LowSpace, ActivityType.Info);
+            var activityInfo = new ActivityInfo(Activity.LowServerSpace, ActivityType.Info);
 
             IMailAccount? mailAccount = application.GetAccount<IMailAccount>(e.Account);
             
@@ -161,7 +161,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
                     {
                         if (message.FolderId != outboxId)
                         {
-                            ActivityInfo? failedOutboxMessageActivity = GetActivity(Activity.FailedOutboxMessage, message.Account, message.Id);
+                            ActivityInfo? failedOutboxMessageActivity = GetActivity(Activity.MessageSendFailed, message.Account, message.Id);
                             if (failedOutboxMessageActivity != null)
                             {
                                 RemoveActivity(failedOutboxMessageActivity);
@@ -176,7 +176,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
         {
             foreach (IMailMessageSummaryLight message in e.Messages)
             {
-                ActivityInfo? failedOutboxMessageActivity = GetActivity(Activity.FailedOutboxMessage, message.Account, message.Id);
+                ActivityInfo? failedOutboxMessageActivity = GetActivity(Activity.MessageSendFailed, message.Account, message.Id);
                 if (failedOutboxMessageActivity != null)
                 {
                     RemoveActivity(failedOutboxMessageActivity);
@@ -190,7 +190,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
             {
                 // A reconnect clears that account's login-failed notices; ToList again protects
                 // the enumeration.
-                foreach (ActivityInfo activity in activities.Where(x => x.Activity == Activity.LoginFailed && x.Account == account.Account).ToList())
+                foreach (ActivityInfo activity in activities.Where(x => x.Activity == Activity.ConnectionAuthenticationFailed && x.Account == account.Account).ToList())
                 {
                     RemoveActivity(activity);
                 }
@@ -210,7 +210,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
                 activities.Add(activityInfo);
                 ActivityAdded?.Invoke(this, new ActivityAddedEventArgs() { ActivityInfo = activityInfo });
 
-                if (activityInfo.Activity == Activity.FailedOutboxMessage)
+                if (activityInfo.Activity == Activity.MessageSendFailed)
                 {
                     FailedOutboxMessageActivityAdded?.Invoke(this, new ActivityAddedEventArgs() { ActivityInfo = activityInfo });
                 }
@@ -221,10 +221,10 @@ namespace OfficeSuite.Organizer.Wpf.Core
         {
             bool result = true;
 
-            if (activityInfo.Activity == Activity.FailedOutboxMessage)
+            if (activityInfo.Activity == Activity.MessageSendFailed)
             {
                 // Duplicates are detected by MessageId alone, across all accounts.
-                if (activities.FirstOrDefault(x => x.Activity == Activity.FailedOutboxMessage && x.MessageId == activityInfo.MessageId) != null)
+                if (activities.FirstOrDefault(x => x.Activity == Activity.MessageSendFailed && x.MessageId == activityInfo.MessageId) != null)
                 {
                     result = false;
                 }
@@ -238,7 +238,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
             activities.Remove(activityInfo);
             ActivityRemoved?.Invoke(this, new ActivityAddedEventArgs() { ActivityInfo = activityInfo });
 
-            if (activityInfo.Activity == Activity.FailedOutboxMessage)
+            if (activityInfo.Activity == Activity.MessageSendFailed)
             {
                 FailedOutboxMessageActivityRemoved?.Invoke(this, new ActivityAddedEventArgs() { ActivityInfo = activityInfo });
             }
@@ -289,7 +289,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
         {
             // Every failed-outbox notice must carry a MessageId, or .Value throws. The query is
             // lazy and reads the list each time it is enumerated.
-            return activities.Where(x => x.Activity == Activity.FailedOutboxMessage).Select(x => new AccountItem(x.Account, (int)x.MessageId!.Value));
+            return activities.Where(x => x.Activity == Activity.MessageSendFailed).Select(x => new AccountItem(x.Account, (int)x.MessageId!.Value));
         }
     }
 }

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using GalreRex.Framework;
-using GalreRex.Mail.Common.Interfaces;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Interfaces;
 
-namespace GalreRex.Mail.Wpf.Utils
+namespace OfficeSuite.Organizer.Wpf.Utils
 {
     /// <summary>
     /// Runs an operation and turns the exceptions it throws into a result: true when no exception
