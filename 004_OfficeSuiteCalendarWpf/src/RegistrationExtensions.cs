@@ -2,7 +2,9 @@ using System;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.DataVirtualization;
 using OfficeSuite.Calendar.Wpf.Services;
+using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Alarms;
 using OfficeSuite.Calendar.Wpf.ViewModels;
+using OfficeSuite.Calendar.Wpf.ViewModels.Alarms;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Wpf.Core;
@@ -50,6 +52,11 @@ namespace OfficeSuite.Calendar.Wpf
                 });
 
             services.AddTransient<IQueryOptionsFilter<AppointmentLight>, CalendarQueryOptionsFilter>();
+
+            // The shell's alarms: one view model per alarm, and the relative times that it shows.
+            services.AddTransient<Func<IAlarmViewModelConfigurationService, AlarmViewModel>>(provider => configuration =>
+                provider.GetService<AlarmViewModel>(ConstructorParameterOverride.With("configuration", configuration)));
+            services.AddSingleton<IDateTimeFormatterService, OfficeSuite.Organizer.Core.Services.DateTimeFormatterService>();
             return services;
         }
     }

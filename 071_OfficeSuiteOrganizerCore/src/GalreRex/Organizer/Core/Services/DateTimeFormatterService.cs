@@ -9,7 +9,7 @@ namespace OfficeSuite.Organizer.Core.Services
     /// Turns dates and spans into localized relative texts. Every label word comes from an
     /// ILocalizationService key.
     /// </summary>
-    public class DateTimeFormatterService : IDateTimeFormatterService
+    public class DateTimeFormatterService : IDateTimeFormatterService, OfficeSuite.Organizer.Wpf.ServiceInterfaces.IDateTimeFormatterService
     {
         private readonly ILocalizationService localizationService;
 
