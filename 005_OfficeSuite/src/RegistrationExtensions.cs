@@ -1,3 +1,5 @@
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
+using ISecurityPolicy = OfficeSuite.Organizer.Wpf.Interfaces.ISecurityPolicy;
 using System.IO;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework.Wpf;
@@ -19,6 +21,7 @@ using OfficeSuite.Organizer.Wpf.Utils;
 using OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
 using OfficeSuite.Organizer.Wpf.Translation;
+using GalreRex.Organizer.Wpf.Services;
 using Prism.Mvvm;
 
 public static partial class RegistrationExtensions
