@@ -1,3 +1,5 @@
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
+using ISecurityPolicy = OfficeSuite.Organizer.Wpf.Interfaces.ISecurityPolicy;
 using System.IO;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework.Wpf;
@@ -19,9 +21,10 @@ using OfficeSuite.Organizer.Wpf.Utils;
 using OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
 using OfficeSuite.Organizer.Wpf.Translation;
+using GalreRex.Organizer.Wpf.Services;
 using Prism.Mvvm;
 
-public static class RegistrationExtensions
+public static partial class RegistrationExtensions
 {
     private static IHtmlWordExtractor HtmlWordExtractorFactory(IServiceProvider provider)
     {
@@ -33,7 +36,7 @@ public static class RegistrationExtensions
         return provider.GetService<HtmlWordExtractor>(ConstructorParameterOverride.With("serviceProcessName", processName));
     }
 
-    private static IServiceCollection AddOrganizerPresentationServices(this IServiceCollection services)
+    internal static IServiceCollection AddOrganizerPresentationServices(this IServiceCollection services)
     {
         services.AddTransient<IInputOutputService, InputOutputServiceImpl>();
         services.AddTransient<IProfileUtils, ProfileUtils>();
