@@ -1,3 +1,4 @@
+using System.Windows.Input;
 using MiraLor;
 using WordApp.BaseWordView;
 using WordApp.Sidebars.Comments;
@@ -37,6 +38,12 @@ namespace WordApp.PageView
         public bool CanInsertComment()
         {
             return documentViewModel.CanExecuteCommandWithFlags(CommandTypeFlags.ChangeCommand) && !ThreadedCommentsVM.IsEditingComment;
+        }
+
+        /// <summary>The paste options are shown: the paste commands ask again whether they can run with what the clipboard holds.</summary>
+        public void NotifyPasteTypes()
+        {
+            CommandManager.InvalidateRequerySuggested();
         }
 
         /// <summary>Opens the comments side bar with a new, empty comment in edit.</summary>

@@ -609,6 +609,9 @@ class WordBEDotNetPINVOKE {
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_BoolIntPair")]
   public static extern void delete_BoolIntPair(HandleRef jarg1);
 
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_Bookmark")]
+  public static extern void delete_Bookmark(HandleRef jarg1);
+
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_BoolIntPair_first_get")]
   public static extern bool BoolIntPair_first_get(HandleRef jarg1);
 

@@ -8,8 +8,6 @@ using MiraLor.Controls.Ribbon;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.RibbonView;
-using Telerik.Windows.Controls.RibbonView.Layouts;
-using Telerik.Windows.Controls.RichTextBoxUI;
 
 namespace WordApp.Views.Ribbon.Tabs
 {
