@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 namespace OfficeSuite.Framework
 {
@@ -22,6 +23,17 @@ namespace OfficeSuite.Framework
             for (int startIndex = 0; startIndex < count; startIndex += batchSize)
             {
                 action(startIndex, Math.Min(batchSize, count - startIndex));
+            }
+        }
+
+        /// <summary>
+        /// As ExecuteBatch, awaiting each run before the next starts.
+        /// </summary>
+        public async Task ExecuteBatchAsync(Func<int, int, Task> action)
+        {
+            for (int startIndex = 0; startIndex < count; startIndex += batchSize)
+            {
+                await action(startIndex, Math.Min(batchSize, count - startIndex));
             }
         }
     }

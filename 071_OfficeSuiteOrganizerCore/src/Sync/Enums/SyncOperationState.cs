@@ -6,6 +6,7 @@ namespace OfficeSuite.Organizer.Core.Sync.Enums
     public enum SyncOperationState
     {
         Success,
-        Failure
+        Failure,
+        NotUpdated
     }
 }

@@ -18,6 +18,7 @@ using Calendar.Core.Sync.Protocols.CalDav;
 using Calendar.Core.Sync.Protocols.CalDav.CommandHandlers;
 using Calendar.Core.Sync.Protocols.CalDav.Services;
 using Calendar.Core.Sync.Protocols.CalDav.Services.Events;
+using Calendar.Core.Sync.Protocols.CalDav.Services.Folders;
 using Calendar.Core.Sync.Protocols.CalDav.Services.Events.Internal;
 using Calendar.RecurrenceCalculations;
 using OfficeSuite.Calendar.Storage.Events;
@@ -44,6 +45,8 @@ using OfficeSuite.Calendar.Core.DataProviders;
 using OfficeSuite.Calendar.Core.Extensions;
 
 using Account = OfficeSuite.Organizer.Common.Data.Account;
+using IStatelessConnectionTester = OfficeSuite.Organizer.Core.ServiceInterfaces.IStatelessConnectionTester;
+using ICalendarFactory = OfficeSuite.Organizer.Core.Interfaces.ICalendarFactory;
 public static partial class RegistrationExtensions
 {
     private static IServiceCollection AddEventArguments(this IServiceCollection services,
@@ -82,7 +85,7 @@ public static partial class RegistrationExtensions
         {
             services.AddSingleton<IAppointmentIndexer, AppointmentsIndexer>();
         }
-        else if (context.CalendarAccountType == CalendarAccountType.LocalCalendar)
+        else if (context.CalendarAccountType == CalendarAccountType.Local)
         {
             services.AddSingleton<IAppointmentIndexer, AppointmentsIndexer>();
         }
@@ -127,7 +130,7 @@ public static partial class RegistrationExtensions
         {
             services.AddSingleton<IInvitationsService, InvitationsService>();
         }
-        else if (context.CalendarAccountType == CalendarAccountType.LocalCalendar)
+        else if (context.CalendarAccountType == CalendarAccountType.Local)
         {
             services.AddSingleton<IInvitationsService, LocalInvitationsService>();
         }
@@ -147,7 +150,7 @@ public static partial class RegistrationExtensions
         {
             services.AddSingleton<IFolderDataService, FolderDataService>();
         }
-        else if (context.CalendarAccountType == CalendarAccountType.LocalCalendar)
+        else if (context.CalendarAccountType == CalendarAccountType.Local)
         {
             services.AddSingleton<IFolderDataService, LocalFolderDataService>();
         }
@@ -167,7 +170,7 @@ public static partial class RegistrationExtensions
         {
             services.AddSingleton<IEventDataService, EventDataService>();
         }
-        else if (context.CalendarAccountType == CalendarAccountType.LocalCalendar)
+        else if (context.CalendarAccountType == CalendarAccountType.Local)
         {
             services.AddSingleton<IEventDataService, LocalEventDataService>();
         }
@@ -187,7 +190,7 @@ public static partial class RegistrationExtensions
         {
             services.AddSingleton<IFreeBusyDataService, FreeBusyDataService>();
         }
-        else if (context.CalendarAccountType == CalendarAccountType.LocalCalendar)
+        else if (context.CalendarAccountType == CalendarAccountType.Local)
         {
             services.AddSingleton<IFreeBusyDataService, LocalFreeBusyDataService>();
         }
@@ -216,7 +219,7 @@ public static partial class RegistrationExtensions
         {
             return mailAccountServices.GetService<Core.Sync.Protocols.CalDav.CalDavCalendarAccount>(DependencyOverride.With(appAccount));
         }
-        else if (calendarAccountType == CalendarAccountType.LocalCalendar)
+        else if (calendarAccountType == CalendarAccountType.Local)
         {
             return mailAccountServices.GetService<LocalCalendarAccount>(DependencyOverride.With(appAccount));
         }
@@ -299,7 +302,7 @@ public static partial class RegistrationExtensions
         {
             services.AddSingleton<ICalendarFolderStructure, CalendarBaseFolderStructure>();
         }
-        else if (context.CalendarAccountType == CalendarAccountType.LocalCalendar)
+        else if (context.CalendarAccountType == CalendarAccountType.Local)
         {
             services.AddSingleton<ICalendarFolderStructure, LocalAccountFolderStructure>();
         }
@@ -344,7 +347,7 @@ public static partial class RegistrationExtensions
         }
         else
         {
-            serviceScope.Services.AddSingleton<IStatelessConnectionTester, Sync.Protocols.CalDav.Services.OfflineConnectionTester>();
+            serviceScope.Services.AddSingleton<IStatelessConnectionTester, OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.OfflineConnectionTester>();
         }
 
         serviceScope.Services.AddSingleton<Interfaces.ICalendarAccountAlarmScheduler, CalendarAccountAlarmScheduler>();
@@ -384,7 +387,7 @@ public static partial class RegistrationExtensions
                // once, when the provider singleton is first resolved.
                if (string.IsNullOrEmpty(sp.GetService<IAccountSettingsService>().GetValue<string>(OfficeSuite.Organizer.Common.AccountSettingsDefinitions.AccessToken)) == false)
                {
-                   builder.WithOAuthAuthentication();
+                   builder.WithOAuthAuthentication(sp.GetService<IAccountSettingsService>().GetValue<string>(OfficeSuite.Organizer.Common.AccountSettingsDefinitions.AccessToken));
                }
                else
                {

@@ -3,6 +3,7 @@ using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
 using Ical.Net.Serialization;
 using Ical.Net.Serialization.DataTypes;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.Interfaces;

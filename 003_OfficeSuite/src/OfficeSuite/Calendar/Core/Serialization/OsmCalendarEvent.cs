@@ -1,6 +1,7 @@
 using Ical.Net;
 using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.Interfaces;
@@ -51,11 +52,11 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
         DtStart = calendarEvent.DtStart;
         Duration = calendarEvent.Duration;
         End = calendarEvent.End;
-        ExceptionDates = calendarEvent.ExceptionDates;
+        ExceptionDates.AddRange(calendarEvent.ExceptionDates.GetAllDates());
         ExceptionRules = calendarEvent.ExceptionRules;
         GeographicLocation = calendarEvent.GeographicLocation;
         Group = calendarEvent.Group;
-        IsAllDay = calendarEvent.IsAllDay;
+        // IsAllDay follows DtStart (a date without time), copied below.
         LastModified = calendarEvent.LastModified;
         Line = calendarEvent.Line;
         Location = calendarEvent.Location;
@@ -70,7 +71,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
             };
         Parent = calendarEvent.Parent;
         Priority = calendarEvent.Priority;
-        RecurrenceDates = calendarEvent.RecurrenceDates;
+        RecurrenceDates.AddRange(calendarEvent.RecurrenceDates.GetAllPeriods());
         base.RecurrenceId = calendarEvent.RecurrenceId;
         RecurrenceRules = calendarEvent.RecurrenceRules;
         RelatedComponents = calendarEvent.RelatedComponents;
@@ -101,11 +102,11 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
             {
                 if (Start.TimeZoneName == null || Start.TimeZoneName == "UTC" || Start.IsUtc || Start.TimeZoneName == "Etc/UTC")
                 {
-                    if (Start.Ticks % TimeSpan.TicksPerDay == 0)
+                    if (Start.Value.Ticks % TimeSpan.TicksPerDay == 0)
                     {
                         if (End.TimeZoneName == null || End.TimeZoneName == "UTC" || End.IsUtc || End.TimeZoneName == "Etc/UTC")
                         {
-                            if (End.Ticks % TimeSpan.TicksPerDay == 0)
+                            if (End.Value.Ticks % TimeSpan.TicksPerDay == 0)
                             {
                                 isAllDay = true;
                             }
@@ -229,7 +230,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
     /// does not shift to the day before or after.
     /// </summary>
     public DateTime? DtStartLocal =>
-        IsAllDay ? DtStart.Value : DtStart?.AsDateTimeOffset.LocalDateTime;
+        IsAllDay ? DtStart.Value : DtStart?.AsUtc.ToLocalTime();
 
     public DateTime? DtStartUtc =>
         IsAllDay ? DtStart.Value : DtStart?.AsUtc;
@@ -243,7 +244,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
     /// when DTEND is absent.
     /// </summary>
     public DateTime? DtEndLocal =>
-        IsAllDay ? base.DtEnd.Value : base.DtEnd?.AsDateTimeOffset.LocalDateTime;
+        IsAllDay ? base.DtEnd.Value : base.DtEnd?.AsUtc.ToLocalTime();
 
     public DateTime? DtEndUtc =>
         IsAllDay ? base.DtEnd.Value : base.DtEnd?.AsUtc;
@@ -261,7 +262,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
             var lastModified = DateTime.Now;
 
             if (LastModified != null && LastModified.Date != default &&
-                (LastModified?.AsDateTimeOffset ?? default) is var dtOffset && dtOffset != default)
+                (LastModified is null ? default : new DateTimeOffset(LastModified.AsUtc)) is var dtOffset && dtOffset != default)
             {
                 lastModified = dtOffset.LocalDateTime;
             }
@@ -284,7 +285,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
                 // all day; otherwise it is converted to UTC ticks first.
                 if (base.RecurrenceId.TzId == null || base.RecurrenceId.TzId == "UTC" || DtStart.TimeZoneName == "UTC" || IsAllDay)
                 {
-                    recurrenceId = base.RecurrenceId.Ticks;
+                    recurrenceId = base.RecurrenceId.Value.Ticks;
                 }
                 else
                 {
@@ -303,7 +304,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
     public new long RecurrenceId
     {
         // Raw ticks with no zone conversion; 0 means no RECURRENCE-ID.
-        get => base.RecurrenceId?.Ticks ?? 0;
+        get => base.RecurrenceId?.Value.Ticks ?? 0;
         // The ticks are read as UTC.
         set => base.RecurrenceId = new CalDateTime(new DateTime(value, DateTimeKind.Utc));
     }
@@ -355,7 +356,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
 
     public List<int> ByMonthDay => RecurrenceRules.First()?.ByMonthDay;
     
-    public DateTime RecurrsUntil => RecurrenceRules.First()?.Until ?? default;
+    public DateTime RecurrsUntil => RecurrenceRules.First()?.Until?.Value ?? default;
 
     public long OccurrencesCount => RecurrenceRules.First()?.Count ?? 0;
 
@@ -373,7 +374,7 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
 
             // The offset is the ordinal within the period, such as -1 for "last"; 0 when none is
             // given.
-            return recurrencePattern.ByDay.Select(wd => (wd.DayOfWeek, wd.Offset)).ToList();
+            return recurrencePattern.ByDay.Select(wd => (wd.DayOfWeek, wd.Offset ?? 0)).ToList();
         }
     }
     public ulong Id { get; }

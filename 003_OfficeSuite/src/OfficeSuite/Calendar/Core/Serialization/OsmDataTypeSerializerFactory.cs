@@ -27,12 +27,12 @@ public class OsmDataTypeSerializerFactory : ISerializerFactory
             }
 
             // This check comes before the later Organizer branch, so that branch is never reached.
-            if (typeof(Organizer).IsAssignableFrom(objectType))
+            if (typeof(Ical.Net.DataTypes.Organizer).IsAssignableFrom(objectType))
             {
                 return new OsmOrganizerSerializer(ctx);
             }
 
-            if (typeof(IDateTime).IsAssignableFrom(objectType))
+            if (typeof(CalDateTime).IsAssignableFrom(objectType))
             {
                 return new DateTimeSerializer(ctx);
             }
@@ -47,7 +47,7 @@ public class OsmDataTypeSerializerFactory : ISerializerFactory
                 return new GeographicLocationSerializer(ctx);
             }
 
-            if (typeof(Organizer).IsAssignableFrom(objectType))
+            if (typeof(Ical.Net.DataTypes.Organizer).IsAssignableFrom(objectType))
             {
                 return new OrganizerSerializer(ctx);
             }
@@ -57,7 +57,7 @@ public class OsmDataTypeSerializerFactory : ISerializerFactory
                 return new PeriodSerializer(ctx);
             }
 
-            if (typeof(PeriodList).IsAssignableFrom(objectType))
+            if (objectType.FullName == "Ical.Net.DataTypes.PeriodList")
             {
                 return new PeriodListSerializer(ctx);
             }

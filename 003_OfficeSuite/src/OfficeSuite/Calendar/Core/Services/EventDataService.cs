@@ -8,6 +8,7 @@ using OfficeSuite.Calendar.Common;
 using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core.Adapters.ToCalNet;
 using OfficeSuite.Calendar.Core.DataProviders;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Core.Serialization;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
@@ -94,8 +95,8 @@ public class EventDataService : IEventDataService
                 foundEventDataset,
                 (id, calendarEvent) => new OsmCalendarEvent(
                     calendarEvent,
-                    calendarAccountType == CalendarAccountType.GraphEvents
-                        || calendarAccountType == CalendarAccountType.MicrosoftGraph,
+                    calendarAccountType == CalendarAccountType.Graph
+                        || calendarAccountType == CalendarAccountType.Graph,
                     id
                 )
             );
@@ -130,8 +131,8 @@ public class EventDataService : IEventDataService
                 ),
                 (id, calendarEvent) => new OsmCalendarEvent(
                     calendarEvent,
-                    calendarAccountType == CalendarAccountType.GraphEvents
-                        || calendarAccountType == CalendarAccountType.MicrosoftGraph,
+                    calendarAccountType == CalendarAccountType.Graph
+                        || calendarAccountType == CalendarAccountType.Graph,
                     id
                 )
             ).First();
@@ -153,8 +154,8 @@ public class EventDataService : IEventDataService
                 foundEventDataset,
                 (id, calendarEvent) => new OsmCalendarEvent(
                     calendarEvent,
-                    calendarAccountType == CalendarAccountType.GraphEvents
-                        || calendarAccountType == CalendarAccountType.MicrosoftGraph,
+                    calendarAccountType == CalendarAccountType.Graph
+                        || calendarAccountType == CalendarAccountType.Graph,
                     id
                 )
             ));
@@ -180,7 +181,7 @@ public class EventDataService : IEventDataService
         // On MicrosoftGraph accounts an occurrence can be stored as its own item with the instance
         // date in its UID. That item is looked up with recurrence id 0, and the requested
         // recurrence id is then written back onto the result.
-        if (result is null && this.calendarAccountType is CalendarAccountType.MicrosoftGraph && recurrenceId != 0)
+        if (result is null && this.calendarAccountType is CalendarAccountType.Graph && recurrenceId != 0)
         {
             eventUid = Sync.Protocols.Graph.GraphCalendarHelper.WithInstanceDate(eventUid, new DateTime(recurrenceId));
             result = GetMeetingInternal(eventUid, 0);
@@ -203,8 +204,8 @@ public class EventDataService : IEventDataService
                 dataset,
                 (id, calendarEvent) => new OsmCalendarEvent(
                     calendarEvent,
-                    calendarAccountType == CalendarAccountType.GraphEvents
-                        || calendarAccountType == CalendarAccountType.MicrosoftGraph,
+                    calendarAccountType == CalendarAccountType.Graph
+                        || calendarAccountType == CalendarAccountType.Graph,
                     id
                 )
             ).FirstOrDefault();
@@ -226,8 +227,8 @@ public class EventDataService : IEventDataService
                 {
                     retEvent = new OsmCalendarEvent(
                         meetingAdapter,
-                        calendarAccountType == CalendarAccountType.GraphEvents
-                            || calendarAccountType == CalendarAccountType.MicrosoftGraph,
+                        calendarAccountType == CalendarAccountType.Graph
+                            || calendarAccountType == CalendarAccountType.Graph,
                         calendarException.Id
                     );
                 }
@@ -358,10 +359,10 @@ public class EventDataService : IEventDataService
                                 DisplayName = calendarEvent.OrganizerDisplayName,
                                 EventId = calendarEvent.Id,
                                 ParticipationStatusEnum = ParticipationStatus.Accepted,
-                                RoleEnum = Domain.CalendarAttendeeRole.Chair,
+                                RoleEnum = Domain.CalendarAttendeeRole.OrganizingAttendee,
                                 Rsvp = false,
-                                TypeEnum = Domain.CalendarAttendeeType.Undefined,
-                                SchedulerTypeEnum = Domain.AgentSchedulerType.ClientNoSecurity
+                                TypeEnum = Domain.CalendarAttendeeType.Unknown,
+                                SchedulerTypeEnum = Domain.AgentSchedulerType.Client
                             }
                         );
                     }
@@ -419,7 +420,7 @@ public class EventDataService : IEventDataService
             dataset,
             new InsertOptions
             {
-                SendEmailOptions = sendEmail ? SendEmailOptions.Send : SendEmailOptions.DontSend,
+                SendEmailOptions = sendEmail ? SendEmailOptions.SendEmail : SendEmailOptions.DontSend,
                 CalculateReminders = true,
                 RaiseEvent = true
             }
@@ -437,7 +438,7 @@ public class EventDataService : IEventDataService
         bool returnValue = DatasetService.Delete(dataset,
             new DeleteOptions
             {
-                SendEmailOptions = sendEmail ? SendEmailOptions.Send : SendEmailOptions.DontSend,
+                SendEmailOptions = sendEmail ? SendEmailOptions.SendEmail : SendEmailOptions.DontSend,
                 RaiseEvent = true
             }
         );
@@ -530,8 +531,8 @@ public class EventDataService : IEventDataService
         var datasets = new List<EventDataset>();
         // Only calendars with no METHOD, REQUEST or PUBLISH are read. Any other method returns an
         // empty list.
-        if (iCalendar.CalendarMethod == CalendarMethod.None || iCalendar.CalendarMethod == CalendarMethod.Request ||
-            iCalendar.CalendarMethod == CalendarMethod.Publish)
+        if (string.IsNullOrEmpty(iCalendar.Method) || iCalendar.Method == CalendarMethods.Request ||
+            iCalendar.Method == CalendarMethods.Publish)
         {
             // Events sharing a UID are grouped into one dataset, so a recurring root and its
             // overrides stay together.
@@ -616,7 +617,7 @@ public class EventDataService : IEventDataService
             // holds the same id. In that case, and for an empty id, a new GUID is used, so
             // KeepBoth never collides with a stored event.
             if (!string.IsNullOrEmpty(dataset.ComponentIdentifier)
-                && (importOptions != ImportOptions.KeepBoth || !originalDatasets.Any(c =>
+                && (importOptions != ImportOptions.AllowDuplicates || !originalDatasets.Any(c =>
                                                                     c.FolderId == destinationFolderId &&
                                                                     c.ComponentIdentifier
                                                                     == dataset.ComponentIdentifier
@@ -649,11 +650,11 @@ public class EventDataService : IEventDataService
         var existingDatasets = new List<EventDataset>();
         // These branches run after the ids were rewritten. Under KeepBoth every dataset is
         // imported as new, because any id that clashed has already been replaced.
-        if (importOptions == ImportOptions.KeepBoth)
+        if (importOptions == ImportOptions.AllowDuplicates)
         {
             importedDatasets = datasets.ToList();
         }
-        else if (importOptions == ImportOptions.KeepBothNoDuplicate)
+        else if (importOptions == ImportOptions.DoNotImportDuplicates)
         {
             // Datasets whose id already exists in the folder are dropped, so existing events stay
             // as they are.
@@ -662,7 +663,7 @@ public class EventDataService : IEventDataService
                 )
                 .ToList();
         }
-        else if (importOptions == ImportOptions.Overwrite)
+        else if (importOptions == ImportOptions.ReplaceDuplicates)
         {
             // Datasets that match a stored one are marked for update, and the rest are inserted.
             // Contains compares references, which works because both lists hold the same objects.
@@ -704,7 +705,7 @@ public class EventDataService : IEventDataService
         // Keeps only the first dataset for each component id. A repeated UID in one file would
         // otherwise make the id map's Add throw.
         var datasets = GetDatasetsFromCalendar(iCalendar, destinationFolderId)
-            .DistinctBy(x => x.ComponentIdentifier)
+            .GroupBy(x => x.ComponentIdentifier).Select(g => g.First())
             .ToList();
         ImportEvents(datasets, destinationFolderId, importOptions, progressReportObserver, runSynchronization);
     }

@@ -92,7 +92,7 @@ namespace OfficeSuite.Calendar.Core.Services
             IEnumerable<long> deletedOccurrences = new List<long>();
             if (dataset.HasRoot)
             {
-                deletedOccurrences = dataset.Root.DeletedOcurrences;
+                deletedOccurrences = (SingleColumnLongCollection)dataset.Root.DeletedOcurrences;
             }
 
             return new DatasetCrystallizedState(datasetCrystallizationService.GetCrystallizedState(dataset), deletedOccurrences);
@@ -184,7 +184,7 @@ namespace OfficeSuite.Calendar.Core.Services
             {
                 foreach (var calendarEvent in dataset)
                 {
-                    if (calendarEvent.SyncFlag.HasFlag(SyncFlag.Created))
+                    if (calendarEvent.SyncFlag.HasFlag(SyncFlag.New))
                     {
                         // Newly created events take the root's sequence rather than starting their
                         // own count.
@@ -277,7 +277,7 @@ namespace OfficeSuite.Calendar.Core.Services
 
                 serverDatasetService.Delete(dataset, new DeleteOptions
                 {
-                    SendEmailOptions = sendEmail ? SendEmailOptions.Send : SendEmailOptions.DontSend,
+                    SendEmailOptions = sendEmail ? SendEmailOptions.SendEmail : SendEmailOptions.DontSend,
                     RaiseEvent = true
                 });
             }

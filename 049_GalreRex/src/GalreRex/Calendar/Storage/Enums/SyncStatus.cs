@@ -22,5 +22,10 @@ namespace OfficeSuite.Storage.Enums
         /// Indicates somehting changed on the server and needs pulled to the client
         /// </summary>
         SyncServerToClient = 0x02,
+
+        /// <summary>
+        /// Indicates the last attempt to send the change to the server failed
+        /// </summary>
+        ErrorSyncing = 0x04,
     }
 }

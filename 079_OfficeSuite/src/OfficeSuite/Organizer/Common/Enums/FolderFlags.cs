@@ -29,6 +29,12 @@ namespace OfficeSuite.Organizer.Common.Enums
         ExchangeCalendar = (1 << 16),
         ReadOnly = (1 << 17),
         System = (1 << 18),
-        DefaultContacts = (1 << 19)
+        DefaultContacts = (1 << 19),
+        // The CalDAV folder tree's: a calendar without events (and the schedule inbox), the schedule inbox, and
+        // folders of a mail account or IMAP store, to which no calendar request is sent
+        Tasks = (1 << 20),
+        Inbox = (1 << 21),
+        MailAccount = (1 << 22),
+        ImapFolder = (1 << 23)
     }
 }

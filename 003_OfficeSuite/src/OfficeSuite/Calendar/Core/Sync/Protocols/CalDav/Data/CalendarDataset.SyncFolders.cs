@@ -5,6 +5,8 @@ using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Calendar.Domain;
 using GalreRex.Dav.Domain.Enums;
+using OfficeSuite.Calendar.Core.DataServices;
+using ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes;
 using OfficeSuite.Storage.Enums;
 using OfficeSuite.Organizer.Core.Colors;
 using System.Collections;
@@ -44,7 +46,7 @@ public class CalendarDataset : IEnumerable<Folder>
 		if (Inbox is not null)
 		{
 			DefaultFolderCandidates = Children
-				?.Where(c => c.Components.HasFlag(CalendarComponents.Event))
+				?.Where(c => c.Components.HasFlag(CalendarComponents.VEvent))
 				.ToList();
 		}
 		else
@@ -89,7 +91,7 @@ public class CalendarDataset : IEnumerable<Folder>
 		{
 			targetFolder.UpdateFrom(sourceFolder);
 			targetFolder.IsCurrentPrincipal = sourceFolder.IsCurrentPrincipal;
-			targetFolder.SyncStatus = SyncStatus.Done;
+			targetFolder.SyncStatus = SyncStatus.Synced;
 			targetFolder.ParentFolderId = parentFolderIdSelector();
 
 			updated = true;
@@ -129,7 +131,7 @@ public class CalendarDataset : IEnumerable<Folder>
 			// server reports none, the local inbox is left untouched.
 			Inbox = other.Inbox;
 			Inbox.ParentFolderId = Root.Id;
-			Inbox.ResourceTypes = ResourceTypes.Inbox;
+			Inbox.ResourceTypes = ResourceTypes.ScheduleInbox;
 			Inbox.FolderFlags = FolderFlags.Tasks;
 			context.Folders.Insert(new[] { Inbox });
 		}
@@ -145,7 +147,7 @@ public class CalendarDataset : IEnumerable<Folder>
 		{
 			Outbox = other.Outbox;
 			Outbox.ParentFolderId = Root.Id;
-			Outbox.ResourceTypes = ResourceTypes.Outbox;
+			Outbox.ResourceTypes = ResourceTypes.ScheduleOutbox;
 			Outbox.FolderFlags = FolderFlags.Outbox;
 			context.Folders.Insert(new[] { Outbox });
 		}
@@ -167,7 +169,7 @@ public class CalendarDataset : IEnumerable<Folder>
 			calendar.ParentFolderId = Root.Id;
 
 			// Calendars without the Event component are treated as task folders.
-			if (!calendar.Components.HasFlag(CalendarComponents.Event))
+			if (!calendar.Components.HasFlag(CalendarComponents.VEvent))
 			{
 				calendar.SetFolderFlags(FolderFlags.Tasks);
 			}
@@ -177,7 +179,7 @@ public class CalendarDataset : IEnumerable<Folder>
 				calendar.Color = AppealingColors.NextColor;
 			}
 
-			calendar.SyncStatus = SyncStatus.CreatedOnThisClientInCurrentSync;
+			calendar.SyncStatus = SyncStatus.SyncServerToClient;
 			// Only calendars of the current principal start out checked.
 			calendar.IsChecked = calendar.IsCurrentPrincipal;
 		}
@@ -203,7 +205,7 @@ public class CalendarDataset : IEnumerable<Folder>
 			// Single throws if the server lists two calendars with the same RemoteId.
 			var calendarMetaData = otherChildrenCalendars.Single(c => c.RemoteId == calendarToUpdate.RemoteId);
 
-			if (!calendarToUpdate.Components.HasFlag(CalendarComponents.Event))
+			if (!calendarToUpdate.Components.HasFlag(CalendarComponents.VEvent))
 			{
 				calendarToUpdate.SetFolderFlags(FolderFlags.Tasks);
 			}
@@ -215,7 +217,7 @@ public class CalendarDataset : IEnumerable<Folder>
 			// Only calendars whose merge changed something are queued for writing.
 			if (calendarToUpdate.HasModifications())
 			{
-				calendarToUpdate.SyncStatus = SyncStatus.CreatedOnThisClientInCurrentSync;
+				calendarToUpdate.SyncStatus = SyncStatus.SyncServerToClient;
 				updatedCalendars.Add(calendarToUpdate);
 			}
 		}

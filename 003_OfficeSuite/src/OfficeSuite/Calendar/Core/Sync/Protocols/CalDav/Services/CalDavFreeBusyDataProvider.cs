@@ -68,7 +68,7 @@ internal class CalDavFreeBusyDataProvider : FreeBusyDataProvider
 
             request.FreeBusy.Add(calendarRequest);
 
-            freeBusyRequest = request.GetSerializedContent();
+            freeBusyRequest = new Ical.Net.Serialization.CalendarSerializer().SerializeToString(request);
 
             var freeBusyResponse = await this.GetProtocolResponse(freeBusyRequest, cancellationToken);
 

@@ -112,7 +112,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                 // server and never block a re-fetch. Grouping by RemoteId keeps every local row
                 // that shares a URI, such as instances of one series.
                 var eventsGroupedByRemoteId =
-                    dbContext.Events.GetByFolderIdAndNotSyncFlag(calendarFolder.Id, SyncFlag.SoftDelete)
+                    dbContext.Events.GetByFolderIdAndNotSyncFlag(calendarFolder.Id, SyncFlag.Deleted)
                     .GroupBy(e => e.RemoteId)
                     .ToList();
 
@@ -153,12 +153,12 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                     // may already have been deleted.
                     cancellationToken.ThrowIfCancellationRequested();
 
-                    await new Batch(size: 100, count: eventsToRequest.Count).ExecuteBatchAsync(GetNextBatch);
+                    await new Batch(batchSize: 100, count: eventsToRequest.Count).ExecuteBatchAsync(GetNextBatch);
                 }
 
                 // The folder is marked available only after every batch has finished. Any
                 // exception that escapes leaves its previous status in place.
-                calendarFolder.SyncStatus = SyncStatus.Available;
+                calendarFolder.SyncStatus = SyncStatus.Synced;
                 dbContext.Folders.Update(calendarFolder);
 
                 async Task GetNextBatch(int startIndex, int batchSize)

@@ -128,7 +128,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
 
             // The server can report the same principal more than once; only the first entry per
             // URI is kept so each principal is synced once.
-            userPrincipals = principals.DistinctBy(u => u.PrincipalUri).ToList();
+            userPrincipals = principals.GroupBy(u => u.PrincipalUri).Select(g => g.First()).ToList();
 
             return userPrincipals;
         }
@@ -279,7 +279,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
             // Union and DistinctBy on Id keep one copy of a folder that matches both by principal
             // and by remote id.
             var localPrincipalFolders = localFolders.Union(foldersWithTheSameRemoteIds)
-                                                    .DistinctBy(f => f.Id).ToList();
+                                                    .GroupBy(f => f.Id).Select(g => g.First()).ToList();
 
             Folder rootFolder = currentPrincipalRoot;
             Folder inboxFolder = localPrincipalFolders.FirstOrDefault(f => f.ResourceTypes.HasFlag(ResourceTypes.ScheduleInbox));

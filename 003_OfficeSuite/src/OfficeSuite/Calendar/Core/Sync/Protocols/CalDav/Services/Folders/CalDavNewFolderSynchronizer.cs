@@ -1,6 +1,7 @@
 using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Folders;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Framework;
 using OfficeSuite.Framework.Extensions;
@@ -63,7 +64,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
             // would fail here first.
             Folder? parentFolder = dbContext.Folders.Find((ulong)calendarFolder.ParentFolderId);
 
-            if (calendarFolder != null && !calendarFolder.FolderFlags.HasFlag(FolderFlags.IsAvailableOnServer))
+            if (calendarFolder != null && calendarFolder.FolderFlags.HasFlag(FolderFlags.New))
             {
                 if (parentFolder != null && parentFolder.RemoteId is not null)
                 {
@@ -136,7 +137,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                     {
                         if (clearSendFlag)
                         {
-                            calendarFolder.ClearFolderFlags(FolderFlags.NeedSendToServer);
+                            calendarFolder.ClearFolderFlags(FolderFlags.New);
                             dbContext.Folders.Update(calendarFolder);
                         }
                     }

@@ -52,7 +52,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
             try
             {
                 // A folder never flagged as on the server is left untouched here.
-                if (folder.FolderFlags.HasFlag(FolderFlags.IsAvailableOnServer))
+                if (!folder.FolderFlags.HasFlag(FolderFlags.New))
                 {
 					// Without a RemoteId there is nothing to address on the server, so only the
 					// local copy is removed.
@@ -85,7 +85,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                 // that update is swallowed so the original exception still propagates.
                 try
                 {
-                    folder.ClearFolderFlags(FolderFlags.IsAvailableOnServer);
+                    folder.SetFolderFlags(FolderFlags.New);
                     dbContext.Folders.Update(folder);
                 }
                 catch (Exception)
@@ -103,7 +103,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                 // Unlike the forbidden case, this error is logged and not rethrown, and the folder
                 // is kept but marked as not on the server.
                 logger.LogError(ex);
-                folder.ClearFolderFlags(FolderFlags.IsAvailableOnServer);
+                folder.SetFolderFlags(FolderFlags.New);
                 dbContext.Folders.Update(folder);
             }
         }

@@ -136,7 +136,7 @@ internal class CalDavUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
 		{
 			if (clearFolderFlags)
 			{
-				folder.ClearFolderFlags(FolderFlags.Write);
+				folder.ClearFolderFlags(FolderFlags.Modified);
 
 				dbContext.Folders.Update(new[] { folder });
 			}
