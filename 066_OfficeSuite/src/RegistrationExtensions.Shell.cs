@@ -43,6 +43,7 @@ public static partial class RegistrationExtensions
     {
         IServiceCollection services = scope.Services;
         scope.AddContactsCoreApplicationServices();
+        scope.AddCalendarCoreApplicationServices();
         // The DAV requests and their executor, which the calendar and contacts accounts' connections run on.
         services.RegisterCardDav();
 
@@ -79,9 +80,10 @@ public static partial class RegistrationExtensions
 
     /// <summary>
     /// The organizer account's scope: the account, its settings store, the parts' organizer-account services and one
-    /// scope a kind, made when the organizer account loads the kinds that its settings name. The calendar kind's scope
-    /// (ConfigureCalendarAccountScope, with 003's AddCalendarCoreOrganizerAccountServices) waits for its registration,
-    /// 003's RegistrationExtensions.cs, which is out.
+    /// scope a kind, made when the organizer account loads the kinds that its settings name, with 003's iCalendar factory
+    /// and database functions (AddCalendarCoreOrganizerAccountServices). The calendar kind's scope (ConfigureCalendarAccountScope)
+    /// waits for the calendar account's data services, which 003's props list as out (ClientDatasetService, InboxDatasetService,
+    /// ServerDatasetService, DatasetService, CalendarSynchronizator, EmailDataProvider).
     /// </summary>
     private static IServiceScope<IOrganizerAccount> AddShellOrganizerAccountServices(this IServiceScope<IOrganizerAccount> organizerScope, Account appAccount)
     {
@@ -112,6 +114,7 @@ public static partial class RegistrationExtensions
         organizerScope.AddMailStorageOrganizerAccountServices();
         organizerScope.AddCalendarStorageOrganizerAccountServices();
         organizerScope.AddContactsStorageOrganizerAccountServices();
+        organizerScope.AddCalendarCoreOrganizerAccountServices(accountSettingsService.GetValue<OfficeSuite.Calendar.Common.Enums.CalendarAccountType>(OfficeSuite.Calendar.Common.CalendarAccountSettingsDefinitions.CalendarAccountType));
 
         services.RegisterAccountServices(appAccount, organizerScope);
         services.AddAccountRegistrations<IMailAccount>(ConfigureMailAccountScope);

@@ -50,8 +50,9 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
         base.DtEnd = calendarEvent.DtEnd;
         DtStamp = calendarEvent.DtStamp;
         DtStart = calendarEvent.DtStart;
-        Duration = calendarEvent.Duration;
-        End = calendarEvent.End;
+        // Ical.Net 5 keeps DTEND (End is its other name) and DURATION exclusive: only the one that the event has is copied.
+        if (calendarEvent.DtEnd is null) Duration = calendarEvent.Duration;
+        if (calendarEvent.Duration is null) End = calendarEvent.End;
         ExceptionDates.AddRange(calendarEvent.ExceptionDates.GetAllDates());
         ExceptionRules = calendarEvent.ExceptionRules;
         GeographicLocation = calendarEvent.GeographicLocation;
