@@ -18,7 +18,7 @@ public static partial class RegistrationExtensions
     /// <summary>
     /// The account's commands executor and service and its spooler and poller: a local account runs its commands on
     /// the local spooler and polls nothing; a CalDAV account's spooler runs on its own thread and reaches the server
-    /// through the DAV executor on the account's own login. Exchange and Graph register theirs in their own parts.
+    /// through the DAV executor on the account's own login, and its poller runs the calendar synchronizator. Exchange and Graph register theirs in their own parts.
     /// </summary>
     private static IServiceCollection AddSynchronizationServices(this IServiceCollection services,
         CalendarAccountScopeRegistrationContext context)
@@ -34,6 +34,7 @@ public static partial class RegistrationExtensions
         {
             services.AddTransient<Organizer.Core.Sync.Execution.ICommandBus, Organizer.Core.Sync.Execution.CommandBus>();
             services.AddSpooler<ICalendarSpooler, CalDavCalendarSpooler>("CalDav");
+            services.AddSingleton<ISynchronizator, Calendar.Core.Sync.Services.CalendarSynchronizator>();
             services.AddSingleton<IHttpRequestExecutor>(sp => sp.GetService<Func<IAuthenticationProvider, IHttpRequestExecutor>>()(sp.GetService<IAuthenticationProvider>()));
             services.AddSingleton<IPollingService, PollingService>();
         }

@@ -42,7 +42,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services
                 // Local changes are pushed first, so the server-to-client pass that follows
                 // reflects them.
                 await commandExecutor.SyncClientToServerAsync(cancellationToken: cancellationToken);
-                await commandExecutor.SyncServerToClientAsync(priority: ExecutionPriority.Normal, cancellationToken);
+                await commandExecutor.SyncServerToClientAsync(executionPriority: ExecutionPriority.Foreground, cancellationToken);
 
                 // Read before it is overwritten, so subscribers get both the previous and the new
                 // sync time.
