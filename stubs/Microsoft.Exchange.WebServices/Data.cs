@@ -20,6 +20,7 @@ namespace Microsoft.Exchange.WebServices.Data
         NoError = 0,
         ErrorFolderExists,
         ErrorObjectTypeChanged,
+        ErrorInvalidSyncStateData,
     }
 
     /// <summary>A request that failed on its way (the transport's exception is the inner one).</summary>

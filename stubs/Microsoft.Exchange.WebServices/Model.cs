@@ -68,6 +68,11 @@ namespace Microsoft.Exchange.WebServices.Data
         public string UniqueId { get; }
 
         public string ChangeKey { get; set; }
+
+        public override string ToString()
+        {
+            return UniqueId;
+        }
     }
 
     public class FolderId : ServiceId

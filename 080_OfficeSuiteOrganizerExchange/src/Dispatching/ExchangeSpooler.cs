@@ -11,12 +11,12 @@ using OfficeSuite.Organizer.Core.EventArguments;
 using OfficeSuite.Organizer.Core.Exceptions;
 using OfficeSuite.Organizer.Core.Spooling;
 using OfficeSuite.Organizer.Core.Sync.Execution;
-using OfficeSuite.Organizer.Exchange.Enums;
 using OfficeSuite.Organizer.Exchange.Notifications;
 using QuareFen.Core.Contracts.Extensions;
 using OfficeSuite.Framework;
 using QuareFen.Telemetry;
-using OfficeSuite.Organizer.Core.Exceptions.Exchange;
+using MailKit.Security;
+using OfficeSuite.Mail.Core.Exceptions;
 
 namespace OfficeSuite.Organizer.Exchange.Dispatching;
 

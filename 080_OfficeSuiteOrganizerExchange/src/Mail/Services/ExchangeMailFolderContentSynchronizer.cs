@@ -13,6 +13,7 @@ using OfficeSuite.Organizer.Exchange.Helpers;
 using OfficeSuite.Organizer.Exchange.Synchronization;
 using System.Collections.Frozen;
 using System.Runtime.CompilerServices;
+using Folder = OfficeSuite.Mail.Storage.Entities.Folder;
 using Item = Microsoft.Exchange.WebServices.Data.Item;
 using PropertySet = Microsoft.Exchange.WebServices.Data.PropertySet;
 
@@ -114,6 +115,76 @@ internal sealed class ExchangeMailFolderContentSynchronizer : ExchangeFolderCont
     {
         folder.RemoteVersionId = syncState;
         mailAccountDbContext.Folders.Update(folder);
+    }
+
+    protected override void SaveChanges(Folder folder, IEnumerable<ItemChange> itemsChanges, CancellationToken gracefulCancellationToken,
+        CancellationToken shutdownCancellationToken)
+    {
+        var mailMessagesMap = GetMailMessagesMap(folder, itemsChanges.Select(ic => ic.ItemId.ToString()));
+        List<MailMessageSummary> createdMessages = [], updatedMessages = [], rebuiltMessages = [], deletedMessages = [];
+
+        CreateOrUpdateMailMessages(itemsChanges.Where(ic => ic.ChangeType != ChangeType.Delete), folder.Id, mailMessagesMap,
+            createdMessages, updatedMessages, rebuiltMessages);
+        FindDeletedMailMessages(itemsChanges.Where(ic => ic.ChangeType == ChangeType.Delete), mailMessagesMap, deletedMessages);
+
+        StoreMessages(folder, createdMessages, updatedMessages, rebuiltMessages, deletedMessages, shutdownCancellationToken);
+    }
+
+    /// <summary>
+    /// The stored summaries of the remote ids that were first synced into this folder, by remote id.
+    /// </summary>
+    private Dictionary<string, MailMessageSummary> GetMailMessagesMap(Folder folder, IEnumerable<string> remoteIds)
+    {
+        return mailAccountDbContext.MailMessageSummaries
+            .FindWhereIn(MailMessageSummaryColumn.RemoteId, remoteIds.ToArray())
+            .Where(m => m.RemoteFolderId == folder.Id)
+            .ToDictionary(summary => summary.RemoteId);
+    }
+
+    private void StoreMessages(Folder folder, List<MailMessageSummary> createdMessages, List<MailMessageSummary> updatedMessages,
+        List<MailMessageSummary> rebuiltMessages, List<MailMessageSummary> deletedMessages, CancellationToken shutdownCancellationToken)
+    {
+        if (createdMessages.Count > 0)
+        {
+            SaveNewMessagesToStorage(folder, createdMessages, shutdownCancellationToken);
+        }
+
+        if (rebuiltMessages.Count > 0)
+        {
+            RebuildMessagesInStorage(rebuiltMessages, shutdownCancellationToken);
+        }
+
+        if (updatedMessages.Count > 0)
+        {
+            mailAccountDbContext.MailMessageSummaries.Update(updatedMessages);
+        }
+
+        if (deletedMessages.Count > 0)
+        {
+            mailAccountDbContext.MailMessageSummaries.Delete(deletedMessages);
+        }
+    }
+
+    private void CreateNewItems(Folder folder, IEnumerable<Item> items, CancellationToken gracefulCancellationToken,
+        CancellationToken shutdownCancellationToken)
+    {
+        var createdMessages = CreateMailMessages(items, folder.Id, GetMailMessagesMap(folder, items.Select(i => i.Id.ToString())));
+        StoreMessages(folder, createdMessages, [], [], [], shutdownCancellationToken);
+    }
+
+    private void UpdateItems(Folder folder, IEnumerable<Item> items, CancellationToken gracefulCancellationToken,
+        CancellationToken shutdownCancellationToken)
+    {
+        List<MailMessageSummary> rebuiltMessages = [];
+        var updatedMessages = UpdateMailMessages(items, folder.Id, GetMailMessagesMap(folder, items.Select(i => i.Id.ToString())), rebuiltMessages);
+        StoreMessages(folder, [], updatedMessages, rebuiltMessages, [], shutdownCancellationToken);
+    }
+
+    private void DeleteItems(Folder folder, IEnumerable<string> itemIds, CancellationToken gracefulCancellationToken,
+        CancellationToken shutdownCancellationToken)
+    {
+        var deletedMessages = FindMessagesForDelete(itemIds, GetMailMessagesMap(folder, itemIds));
+        StoreMessages(folder, [], [], [], deletedMessages, shutdownCancellationToken);
     }
 
     private void SaveNewMessagesToStorage(Folder folder, IReadOnlyList<MailMessageSummary> messages,
@@ -341,7 +412,7 @@ internal sealed class ExchangeMailFolderContentSynchronizer : ExchangeFolderCont
         CancellationToken shutdownCancellationToken)
     {
         // An empty id list returns at once without binding any items.
-        if (itemIds.Any())
+        if (itemIds != null && itemIds.Any())
         {
             // Items that failed to bind are dropped and the remaining ones are still synced.
             var getItemResponses = BindToItems(itemIds.Select(x => new ItemId(x)), shutdownCancellationToken)
@@ -364,11 +435,31 @@ internal sealed class ExchangeMailFolderContentSynchronizer : ExchangeFolderCont
         return Task.CompletedTask;
     }
 
+    public Task SynchronizeUpdatedItemsAsync(Folder folder, IEnumerable<string> itemIds,
+        CancellationToken gracefulCancellationToken,
+        CancellationToken shutdownCancellationToken)
+    {
+        if (itemIds != null && itemIds.Any())
+        {
+            var getItemResponses = BindToItems(itemIds.Select(x => new ItemId(x)), shutdownCancellationToken)
+                .Where(x => x.Result != ServiceResult.Error);
+
+            foreach (var itemGroupedByItemClass in GroupItemsByItemClass(getItemResponses.Select(x => x.Item)))
+            {
+                var items = LoadPropertiesForItems(itemGroupedByItemClass, GetPropertySet(itemGroupedByItemClass.Key), shutdownCancellationToken);
+
+                UpdateItems(folder, items, gracefulCancellationToken, shutdownCancellationToken);
+            }
+        }
+
+        return Task.CompletedTask;
+    }
+
     public Task SynchronizeDeletedItemsAsync(Folder folder, IEnumerable<string> itemIds,
         CancellationToken gracefulCancellationToken, CancellationToken shutdownCancellationToken)
     {
         // An empty id list returns at once without touching storage.
-        if (itemIds.Any())
+        if (itemIds != null && itemIds.Any())
         {
             DeleteItems(folder, itemIds, gracefulCancellationToken, shutdownCancellationToken);
         }

@@ -149,6 +149,36 @@ namespace OfficeSuite.Mail.Core
         }
 
         /// <summary>
+        /// Rebuilt messages: each summary is updated and its stored addresses and parts give way to the ones it holds now,
+        /// all in one transaction.
+        /// </summary>
+        public void UpdateCacheMessagesWithAddressesAndParts(IEnumerable<MailMessageSummary> cacheMessages, CancellationToken cancellationToken = default)
+        {
+            using var transaction = mailAccountDbContext.BeginTransaction();
+            foreach (var summary in cacheMessages)
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                mailAccountDbContext.MailMessageSummaries.Update(summary);
+                mailAccountDbContext.MailMessageAddresses.Delete(mailAccountDbContext.MailMessageAddresses.Find(MailMessageSummaryAddressColumn.SummaryId, summary.Id));
+                mailAccountDbContext.MailMessageParts.Delete(mailAccountDbContext.MailMessageParts.Find(MailMessagePartColumn.SummaryId, summary.Id));
+
+                foreach (var address in summary.Addresses)
+                {
+                    address.SummaryId = summary.Id;
+                    mailAccountDbContext.MailMessageAddresses.Insert(address);
+                }
+
+                foreach (var part in summary.MessageParts)
+                {
+                    part.SummaryId = summary.Id;
+                    mailAccountDbContext.MailMessageParts.Insert(part);
+                }
+            }
+
+            transaction.Commit();
+        }
+
+        /// <summary>
         /// The parts become the message's; a part whose header or body was read is stored with them.
         /// </summary>
         public void SaveMessageParts(IEnumerable<MailMessagePartMetadata> messageParts, MailMessageSummary summary)
