@@ -18,6 +18,7 @@ using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.Organizer.Core.Sync.Data;
 using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Exchange;
 using OfficeSuite.Organizer.Shell;
 using OfficeSuite.Organizer.Shell.Data;
 using OfficeSuite.Organizer.Shell.Services;
@@ -108,7 +109,12 @@ public static partial class RegistrationExtensions
             [AccountType.Calendar] = provider.GetService<OfficeSuite.Calendar.Core.Services.CalendarAccountConfigurator>(),
         });
 
-        organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: false);
+        // An Exchange account's sync operations run on the Exchange executor and its server services, as the mail kind's
+        // settings name it.
+        bool isExchange = accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType) == MailAccountType.Exchange;
+        organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange);
+        if (isExchange)
+            organizerScope.RegisterOrganizerExchangeAccountServices();
         organizerScope.AddMailStorageOrganizerAccountServices();
         organizerScope.AddCalendarStorageOrganizerAccountServices();
         organizerScope.AddContactsStorageOrganizerAccountServices();
@@ -131,6 +137,11 @@ public static partial class RegistrationExtensions
             mappings.RegisterImapCommandHandlerMappings();
         else if (context.MailAccountType == MailAccountType.Pop3)
             mappings.RegisterPop3CommandHandlerMappings();
+        else if (context.MailAccountType == MailAccountType.Exchange)
+        {
+            mappings.RegisterMailExchangeCommandHandlerMappings();
+            mailScope.RegisterExchangeAccountServices();
+        }
         mailScope.Services.AddSingleton(mappings.BuildProvider());
         mailScope.Services.AddSingleton<IMailAccount>(sp => sp.CreateMailAccount(sp.GetService<Account>()));
     }

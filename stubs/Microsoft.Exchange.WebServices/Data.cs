@@ -21,6 +21,8 @@ namespace Microsoft.Exchange.WebServices.Data
         ErrorFolderExists,
         ErrorObjectTypeChanged,
         ErrorInvalidSyncStateData,
+        ErrorNonExistentMailbox,
+        ErrorDelegateUserNotSpecified,
     }
 
     /// <summary>A request that failed on its way (the transport's exception is the inner one).</summary>

@@ -40,10 +40,12 @@ namespace Microsoft.Exchange.WebServices.Data
         public EventType EventType { get; set; }
         public ItemId ItemId { get; set; }
         public FolderId ParentFolderId { get; set; }
+        public FolderId OldParentFolderId { get; set; }
     }
 
     public class FolderEvent : NotificationEvent
     {
+        public FolderId FolderId { get; set; }
     }
 
     public class StreamingSubscription

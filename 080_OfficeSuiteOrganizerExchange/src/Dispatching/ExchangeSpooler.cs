@@ -11,6 +11,7 @@ using OfficeSuite.Organizer.Core.EventArguments;
 using OfficeSuite.Organizer.Core.Exceptions;
 using OfficeSuite.Organizer.Core.Spooling;
 using OfficeSuite.Organizer.Core.Sync.Execution;
+using OfficeSuite.Organizer.Exchange.Helpers;
 using OfficeSuite.Organizer.Exchange.Notifications;
 using QuareFen.Core.Contracts.Extensions;
 using OfficeSuite.Framework;
@@ -117,7 +118,7 @@ internal abstract class ExchangeSpooler<TContext> : StatefullSpoolWorker<Operati
 
     protected override OperationStatus IdleState
     {
-        get { return OperationStatus.Success; }
+        get { return OperationStatus.Idle; }
     }
 
     protected override async Task OnNextDoWorkAsync(CancellationToken shutdownCancellationToken)
@@ -159,25 +160,25 @@ internal abstract class ExchangeSpooler<TContext> : StatefullSpoolWorker<Operati
         {
             await base.Execute(spoolerTask, priorityCancellationToken, shutdownCancellationToken);
         }
-        catch (Exchange.ServiceRequestException ex) when (ex.IsAuthenticationErrorCode())
+        catch (Exchange.ServiceRequestException ex) when (ServiceExceptionHelper.IsAuhtenticationFailed(ex))
         {
             throw new AuthenticationException("Authentication error (1)", ex);
         }
-        catch (Exchange.ServiceRequestException ex) when (ex.ErrorCode == Exchange.ServiceError.ErrorNonExistentMailbox)
+        catch (Exchange.ServiceResponseException ex) when (ex.ErrorCode == Exchange.ServiceError.ErrorNonExistentMailbox)
         {
-            telemetry.TrackExceptionAsNonFatal(ex, new Dictionary<string, string>() { { "ErrorCode", ((int)ex.ErrorCode).ToString() }, { "ErrorMessage", ex.Message } });
+            telemetry.SendException(ex, new Dictionary<string, string>() { { "ErrorCode", ((int)ex.ErrorCode).ToString() }, { "ErrorMessage", ex.Message } });
             throw new AuthenticationException("Authentication error (3)", ex);
         }
         catch (System.Net.WebException ex) when (ex.Status == System.Net.WebExceptionStatus.TrustFailure)
         {
-            throw new CertificateValidationException("Certificate validation problem", ex);
+            throw new CertificateValidationException(null, ex);
         }
-        catch (Exchange.ServiceRequestException exchangeCoonectionClosedException) when (exchangeCoonectionClosedException.ErrorCode == Exchange.ServiceError.ErrorDelegateUserNotSpecified)
+        catch (Exchange.ServiceResponseException exchangeCoonectionClosedException) when (exchangeCoonectionClosedException.ErrorCode == Exchange.ServiceError.ErrorDelegateUserNotSpecified)
         {
-            this.logger.Warning("Delegate user not specified, probably access token prolem", exchangeCoonectionClosedException);
+            this.logger.Log(LogType.Warning, "Delegate user not specified, probably access token prolem", exchangeCoonectionClosedException);
             throw new AuthenticationException("Authentication error (4)", exchangeCoonectionClosedException);
         }
-        catch (System.IO.IOException iOException) when (iOException.InnerException is Exchange.ServiceRequestException serviceRequestException && StreamingNotifications.ActiveSubscriptionError(serviceRequestException))
+        catch (System.IO.IOException iOException) when (iOException.InnerException is Exchange.ServiceResponseException serviceResponseException && ServiceExceptionHelper.IsSubscriptionError(serviceResponseException))
         {
             RequestNotificationSubscriptionRefresh();
             // Continue execution - the streaming notifications class will handle the reconnect
@@ -206,7 +207,7 @@ internal abstract class ExchangeSpooler<TContext> : StatefullSpoolWorker<Operati
     {
         // Anything other than Available, including an unknown status, shortens the wait so a
         // returning network is noticed within ten seconds.
-        if (base.NetworkStatus != NetworkStatus.Available)
+        if (base.NetworkStatus != NetworkStatus.Online)
         {
             //If we don't have network access (and this the connection will not work) do not sleep for very long,
             // just 10 seconds.
