@@ -39,6 +39,8 @@ using OfficeSuite.Organizer.Exchange.Mail;
 using OfficeSuite.Organizer.Exchange.Mail.Commands;
 using OfficeSuite.Organizer.Exchange.Mail.Dispatching;
 using OfficeSuite.Organizer.Exchange.Mail.Handlers;
+using OfficeSuite.Organizer.Exchange.Mail.Mime;
+using OfficeSuite.Organizer.Exchange.Mail.Services;
 using OfficeSuite.Organizer.Exchange.Notifications;
 using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
 using OfficeSuite.Organizer.Exchange.Synchronization;
@@ -134,6 +136,13 @@ namespace OfficeSuite.Organizer.Exchange;
         // notificator whose SubscriptionType matches it. The key strings must equal those used
         // when the notificators are registered.
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Mail.ToString()));
+        // The mail folders' content synchronizer that the server-to-client handlers make for their service, on the message factory.
+        accountScope.Services
+            .AddTransient<Func<EmailMessage, IMimeEntityData>>(provider => emailMessage => provider.GetService<ExchangeMimeEntityData>(DependencyOverride.With(emailMessage)))
+            .AddTransient<IMailMessageFactory<EmailMessage>, ExchangeMailMessageFactory>()
+            .AddTransient<IMailMessageUpdater<EmailMessage>, ExchangeMailMessageFactory>()
+            .AddTransient<Func<ExchangeService, IExchangeFolderContentSynchronizer<OfficeSuite.Mail.Storage.Entities.Folder>>>(provider => exchangeService =>
+                provider.GetService<ExchangeMailFolderContentSynchronizer>(DependencyOverride.With(exchangeService)));
 
         return accountScope;
     }

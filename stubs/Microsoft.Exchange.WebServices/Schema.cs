@@ -206,9 +206,9 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public enum Importance
     {
-        High,
         Low,
         Normal,
+        High,
     }
 
     public enum EventType

@@ -4,8 +4,11 @@ using System.Xml.Linq;
 using Microsoft.Exchange.WebServices.Data;
 
 using MimeKit;
+using System.IO;
+using MimeContent = Microsoft.Exchange.WebServices.Data.MimeContent;
 
 using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Exchange.Helpers;
 using OfficeSuite.Framework;
@@ -84,9 +87,9 @@ internal class ExchangeMailMessageFactory :
         UpdateVersionId(mailMessage, versionId);
 
         if (isRead)
-            SetOriginalFlags(mailMessage, MailMessageFlags.Read);
+            SetOriginalFlags(mailMessage, MailMessageFlags.Seen);
         else
-            ClearOriginalFlags(mailMessage, MailMessageFlags.Read);
+            ClearOriginalFlags(mailMessage, MailMessageFlags.Seen);
     }
 
     /// <summary>
@@ -161,7 +164,7 @@ internal class ExchangeMailMessageFactory :
             {
                 if (part.MatchAnyMimeType(settings.CalendarContentTypes))
                 {
-                    mailMessage.ClientFlags |= ClientFlags.HasCalendarMetadata;
+                    mailMessage.ClientFlags |= ClientFlags.ContainsCalendar;
                     break;
                 }
             }
@@ -174,7 +177,7 @@ internal class ExchangeMailMessageFactory :
             mailMessage.UtcDeliveryDate =
                 GetDateTimeUtc(protocolEntity.DateTimeReceived).ToUniversalTime();
 
-            mailMessage.Importance = protocolEntity.Importance;
+            mailMessage.Importance = (MailImportance)protocolEntity.Importance;
 
             mailMessage.InReplyTo = protocolEntity.InReplyTo
                                         ?.TrimStart('<')
@@ -283,7 +286,7 @@ internal class ExchangeMailMessageFactory :
                     var replyToEntity =
                         CreateMailMessageSummaryAddress(
                             emailAddress,
-                            MailMessageSummaryAddressTypes.Reply, mimeMessage, replyToIndex);
+                            MailMessageSummaryAddressTypes.ReplyTo, mimeMessage, replyToIndex);
                     mailMessage.Addresses.Add(replyToEntity);
                     replyToIndex++;
                 }
@@ -300,11 +303,11 @@ internal class ExchangeMailMessageFactory :
     {
         if (protocolEntity.IsRead)
         {
-            SetOriginalFlags(mailMessage, MailMessageFlags.Read);
+            SetOriginalFlags(mailMessage, MailMessageFlags.Seen);
         }
         else
         {
-            ClearOriginalFlags(mailMessage, MailMessageFlags.Read);
+            ClearOriginalFlags(mailMessage, MailMessageFlags.Seen);
         }
 
         if (protocolEntity.Flag.FlagStatus == ItemFlagStatus.Flagged)
@@ -332,16 +335,16 @@ internal class ExchangeMailMessageFactory :
             prLastVerbExecuted == 103)
         {
             ClearOriginalFlags(mailMessage, MailMessageFlags.Forwarded);
-            SetOriginalFlags(mailMessage, MailMessageFlags.Replied);
+            SetOriginalFlags(mailMessage, MailMessageFlags.Answered);
         }
         else if (prLastVerbExecuted == 104)
         {
-            ClearOriginalFlags(mailMessage, MailMessageFlags.Replied);
+            ClearOriginalFlags(mailMessage, MailMessageFlags.Answered);
             SetOriginalFlags(mailMessage, MailMessageFlags.Forwarded);
         }
         else
         {
-            ClearOriginalFlags(mailMessage, MailMessageFlags.Replied | MailMessageFlags.Forwarded);
+            ClearOriginalFlags(mailMessage, MailMessageFlags.Answered | MailMessageFlags.Forwarded);
         }
 
         if (protocolEntity.IsDraft)

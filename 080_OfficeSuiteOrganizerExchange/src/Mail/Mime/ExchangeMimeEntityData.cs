@@ -48,10 +48,10 @@ internal class ExchangeMimeEntityData : IMimeEntityData
                 if (!attachment.IsInline)
                 {
                     MimeEntity mimeEntity = MimeEntityFactory.CreateAttachmentMimeEntity(
-                        type: contentType[0],
-                        subtype: contentType[1],
+                        mimeType: contentType[0],
+                        mimeSubType: contentType[1],
                         fileName: fileAttachment.FileName ?? fileAttachment.Name,
-                        encoding: "base64"
+                        contentEncoding: "base64"
                     );
 
                     // The factory may return a message part for message types, which needs a
@@ -72,10 +72,10 @@ internal class ExchangeMimeEntityData : IMimeEntityData
                 else
                 {
                     MimeEntity mimeEntity = MimeEntityFactory.CreateInlineContentMimePart(
-                        type: contentType[0],
-                        subtype: contentType[1],
+                        mimeType: contentType[0],
+                        mimeSubType: contentType[1],
                         contentId: fileAttachment.ContentId,
-                        contentLocation: fileAttachment.FileName ?? fileAttachment.Name
+                        fileName: fileAttachment.FileName ?? fileAttachment.Name
                     );
 
                     if (mimeEntity is MimePart mimePart)
@@ -97,10 +97,10 @@ internal class ExchangeMimeEntityData : IMimeEntityData
                 if (!attachment.IsInline)
                 {
                     MimeEntity mimeEntity = MimeEntityFactory.CreateAttachmentMimeEntity(
-                        type: contentType[0],
-                        subtype: contentType[1],
+                        mimeType: contentType[0],
+                        mimeSubType: contentType[1],
                         fileName: attachment.Name,
-                        encoding: "base64"
+                        contentEncoding: "base64"
                     );
 
                     if (mimeEntity is MessagePart messagePart)
@@ -119,10 +119,10 @@ internal class ExchangeMimeEntityData : IMimeEntityData
                 else
                 {
                     MimeEntity mimeEntity = MimeEntityFactory.CreateInlineContentMimePart(
-                        type: contentType[0],
-                        subtype: contentType[1],
+                        mimeType: contentType[0],
+                        mimeSubType: contentType[1],
                         contentId: attachment.ContentId,
-                        contentLocation: attachment.Name
+                        fileName: attachment.Name
                     );
 
                     if (mimeEntity is MimePart mimePart)
