@@ -87,7 +87,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail
                 // Each new server folder is fetched once here, since no event for its earlier
                 // contents will arrive.
                 foreach (var folderId in folderIdsOnServer)
-                    SyncFolderServerToClient(folderId, ExecutionPriority.Normal, CancellationToken.None);
+                    SyncFolderServerToClient(folderId, ExecutionPriority.Foreground, CancellationToken.None);
             }
         }
 
@@ -109,7 +109,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail
 
             // Only a change to the Flags column renews the watch; other column edits leave it as
             // it is.
-            if (modifications.Any(m => m.Value.Any(v => v.Column == FolderColumn.Flags)))
+            if (modifications.Any(m => m.Value.Any(v => v.Column == FolderColumn.FolderFlags)))
                 RequestSpoolerNotificationSubscriptionRefresh();
         }
 
