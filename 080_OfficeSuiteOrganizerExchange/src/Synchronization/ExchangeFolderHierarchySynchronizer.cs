@@ -6,6 +6,7 @@ using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Exchange.Helpers;
 
 namespace OfficeSuite.Organizer.Exchange.Synchronization
 {

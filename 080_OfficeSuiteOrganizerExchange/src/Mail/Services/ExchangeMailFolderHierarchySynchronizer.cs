@@ -8,7 +8,6 @@ using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
 using OfficeSuite.Organizer.Exchange.Synchronization;
-using OfficeSuite.Organizer.Storage.Helpers;
 using Folder = OfficeSuite.Mail.Storage.Entities.Folder;
 
 namespace OfficeSuite.Organizer.Exchange.Mail.Services;
@@ -71,7 +70,7 @@ internal class ExchangeMailFolderHierarchySynchronizer : ExchangeFolderHierarchy
     {
         // The root is the one cached folder with no parent remote id; SingleOrDefault throws if
         // more than one such row exists.
-        return this.accountDbContext.Folders.Find(FolderColumn.ParentRemoteId, null).SingleOrDefault();
+        return this.accountDbContext.Folders.Find(FolderColumn.ParentFolderId, null).SingleOrDefault();
     }
 
     protected override Folder GetFolder(string uniqueId)
@@ -136,7 +135,7 @@ internal class ExchangeMailFolderHierarchySynchronizer : ExchangeFolderHierarchy
         {
             if (remoteFolder.WellKnownFolderName == WellKnownFolderName.SentItems)
             {
-                attributes = MailFolderAttributes.SentItems;
+                attributes = MailFolderAttributes.Sent;
             }
             else if (remoteFolder.WellKnownFolderName == WellKnownFolderName.ArchiveInbox)
             {
@@ -152,7 +151,7 @@ internal class ExchangeMailFolderHierarchySynchronizer : ExchangeFolderHierarchy
             }
             else if (remoteFolder.WellKnownFolderName == WellKnownFolderName.Drafts)
             {
-                attributes = MailFolderAttributes.Draft;
+                attributes = MailFolderAttributes.Drafts;
             }
             else if (remoteFolder.WellKnownFolderName == WellKnownFolderName.JunkEmail)
             {
