@@ -20,6 +20,9 @@ namespace Microsoft.Exchange.WebServices.Data
         NoError = 0,
         ErrorFolderExists,
         ErrorObjectTypeChanged,
+        ErrorInvalidSyncStateData,
+        ErrorNonExistentMailbox,
+        ErrorDelegateUserNotSpecified,
     }
 
     /// <summary>A request that failed on its way (the transport's exception is the inner one).</summary>
