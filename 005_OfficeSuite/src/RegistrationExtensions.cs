@@ -97,7 +97,7 @@ public static partial class RegistrationExtensions
         return services;
     }
 
-    private static IServiceCollection AddDesktopNotifications(
+    internal static IServiceCollection AddDesktopNotifications(
         this IServiceCollection services,
         Func<IServiceProvider, string> getApplicationId,
         Func<bool> isWindows10OrHigher)

@@ -7,29 +7,6 @@ using Newtonsoft.Json;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
 
-public static partial class RegistrationExtensions
-{
-	public static IServiceCollection AddDesktopNotifications(this IServiceCollection services, Func<OfficeSuite.DependencyInjection.IServiceProvider, string> getApplicationId,
-		Func<bool> isWindows10OrHigher)
-	{
-		// The factory is registered rather than a notifier, so the Windows version check runs each
-		// time the delegate is invoked, not once at registration.
-		services.AddTransient<Func<GalreRex.DesktopNotifications.IDesktopNotifier>>(provider => () =>
-		{
-			if (isWindows10OrHigher())
-			{
-				return provider.GetService<GalreRex.DesktopNotifications.ToastDesktopNotifier>();
-			}
-			else
-			{
-				return provider.GetService<GalreRex.DesktopNotifications.NullDesktopNotification>();
-			}
-		}, null);
-
-		return services;
-	}
-}
-
 namespace GalreRex.DesktopNotifications
 {
 	public class ActivationEventArgs : EventArgs

@@ -4,6 +4,9 @@ using OfficeSuite.Contacts.Storage;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf;
 using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.DependencyInjection;
+using MiraLor.Utils;
 
 namespace OfficeSuite.Organizer.App.Config
 {
@@ -12,7 +15,7 @@ namespace OfficeSuite.Organizer.App.Config
 		/// <summary>
 		/// The Organizer's composition root: the application scope gets the registrations of every part (the
 		/// common, configuration and storage services, the core and mail core, calendar, contacts and meetings), then
-		/// the mail views' (073), the shell's (066: the application object) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
+		/// the mail views' (073), the shell's (066: the application object), the Organizer's presentation services and desktop notifications (005) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
 		/// </summary>
 		private static void AddRegistrations(ApplicationServiceScope serviceScope)
 		{
@@ -30,6 +33,8 @@ namespace OfficeSuite.Organizer.App.Config
 			serviceScope.Services.AddCalendarPresentationServices();
 			OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(serviceScope.Services);
 			serviceScope.AddOrganizerShellApplicationServices();
+			serviceScope.Services.AddOrganizerPresentationServices()
+				.AddDesktopNotifications(provider => provider.GetService<IGlobalSettings>().ApplicationId, Windows10Detector.IsWindows10OrHigher);
 			serviceScope.AddOrganizerAppApplicationServices();
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using OfficeSuite.Organizer.Common.Configuration;
+using OfficeSuite.Organizer.Common.Enums;
 
 namespace OfficeSuite.Organizer.Common;
 
@@ -47,4 +48,19 @@ public class ApplicationSettingsDefinitions
     public static readonly SettingDefinition<int> ScheduleViewSelectionIndex = new("schedule_view_selection_index", 0);
     public static readonly SettingDefinition<int> SelectedScheduleViewViewDefinitionType = new("selected_schedule_view_view_definition_type", 0);
     public static readonly SettingDefinition<double> LowSpaceWarningRatio = new("low_space_warning_ratio", 0.9);
+
+    /// <summary>
+    /// The main window's layout (LayoutSettings): the pane sizes, 0 until a pane is resized (the account pane's is
+    /// LayoutFirstPart), the arrangement, and the mail viewer's zoom in percent in the main and compose windows.
+    /// </summary>
+    public static readonly SettingDefinition<double> LayoutFirstPart = new("layout_first_part", 0);
+    public static readonly SettingDefinition<double> VerticalLayoutMailListView = new("vertical_layout_mail_list_view", 0);
+    public static readonly SettingDefinition<double> VerticalLayoutMailViewer = new("vertical_layout_mail_viewer", 0);
+    public static readonly SettingDefinition<double> HorizontalLayoutMailListView = new("horizontal_layout_mail_list_view", 0);
+    public static readonly SettingDefinition<double> HorizontalLayoutMailViewer = new("horizontal_layout_mail_viewer", 0);
+    public static readonly SettingDefinition<MainLayoutType> MainLayoutType = new("main_layout_type", Enums.MainLayoutType.Mail);
+    public static readonly SettingDefinition<MailLayoutType> MailLayoutType = new("mail_layout_type", Enums.MailLayoutType.Horizontal);
+    public static readonly SettingDefinition<MailLayoutOptions> MailLayoutOptions = new("mail_layout_options", Enums.MailLayoutOptions.None);
+    public static readonly SettingDefinition<double> MainWindowMailViewerZoomLevel = new("main_window_mail_viewer_zoom_level", 100.0);
+    public static readonly SettingDefinition<double> ComposeWindowMailViewerZoomLevel = new("compose_window_mail_viewer_zoom_level", 100.0);
 }

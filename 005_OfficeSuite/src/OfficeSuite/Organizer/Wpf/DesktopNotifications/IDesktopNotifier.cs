@@ -1,3 +1,5 @@
+using GalreRex.DesktopNotifications;
+
 namespace OfficeSuite.Organizer.Wpf.DesktopNotifications;
 
 public interface IDesktopNotifier

@@ -1,6 +1,7 @@
 using System;
 using Windows.ApplicationModel.Activation;
 using Windows.UI.Notifications;
+using GalreRex.DesktopNotifications;
 
 namespace OfficeSuite.Organizer.Wpf.DesktopNotifications;
 

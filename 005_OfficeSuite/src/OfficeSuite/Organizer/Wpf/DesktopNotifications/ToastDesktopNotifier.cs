@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Newtonsoft.Json;
+using OfficeSuite.Framework;
+using GalreRex.DesktopNotifications;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
 using ILogger = QuareFen.Core.Contracts.Interfaces.ILogger;

@@ -1,13 +1,11 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using GalreRex.Mail.Common.Annotations;
-using GalreRex.Mail.Common.Interfaces;
-using GalreRex.Mail.Core.Settings;
-using GalreRex.Organizer.Common;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Core.ServiceInterfaces;
+using JetBrains.Annotations;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 
-namespace GalreRex.Mail.Wpf.Core
+namespace OfficeSuite.Organizer.Wpf.Core
 {
     using System;
 
@@ -15,7 +13,7 @@ namespace GalreRex.Mail.Wpf.Core
     /// Holds the pane sizes for both arrangements and the chosen arrangement. Size changes stay in
     /// memory until Save is called; an arrangement change is saved at once.
     /// </summary>
-    public class LayoutSettings : GalreRex.Mail.Core.ApplicationSettings, ILayoutSettings, GalreRex.Mail.Common.Interfaces.ILoadable, GalreRex.Mail.Common.Interfaces.ISaveable, INotifyPropertyChanged
+    public class LayoutSettings : OfficeSuite.Organizer.Core.ApplicationSettings, ILayoutSettings, OfficeSuite.Organizer.Common.Interfaces.ILoadable, OfficeSuite.Organizer.Common.Interfaces.ISaveable, INotifyPropertyChanged
     {
         /// <summary>
         /// Sizes that differ by 0.001 or less count as equal: setting 200.0005 over 200 keeps 200
@@ -29,6 +27,10 @@ namespace GalreRex.Mail.Wpf.Core
         private double horizontalLayoutMailListView;
         private double horizontalLayoutMailViewer;
         private MainLayoutType mainLayoutType;
+        private MailLayoutType mailLayoutType;
+        private MailLayoutOptions mailLayoutOptions;
+        private double mainWindowMailViewerZoomLevel;
+        private double composeWindowMailViewerZoomLevel;
 
         public LayoutSettings(IApplicationSettingsService mailClientSettingsService)
             : base(mailClientSettingsService)
@@ -143,6 +145,58 @@ namespace GalreRex.Mail.Wpf.Core
             }
         }
 
+        public MailLayoutType MailLayoutType
+        {
+            get => mailLayoutType;
+            set
+            {
+                if (value != mailLayoutType)
+                {
+                    mailLayoutType = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        public MailLayoutOptions MailLayoutOptions
+        {
+            get => mailLayoutOptions;
+            set
+            {
+                if (value != mailLayoutOptions)
+                {
+                    mailLayoutOptions = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        public double MainWindowMailViewerZoomLevel
+        {
+            get => mainWindowMailViewerZoomLevel;
+            set
+            {
+                if (Math.Abs(value - mainWindowMailViewerZoomLevel) > Tolerance)
+                {
+                    mainWindowMailViewerZoomLevel = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
+        public double ComposeWindowMailViewerZoomLevel
+        {
+            get => composeWindowMailViewerZoomLevel;
+            set
+            {
+                if (Math.Abs(value - composeWindowMailViewerZoomLevel) > Tolerance)
+                {
+                    composeWindowMailViewerZoomLevel = value;
+                    RaisePropertyChanged();
+                }
+            }
+        }
+
         public override void Load()
         {
             // The account pane size is stored under the LayoutFirstPart key, not a key named after
@@ -152,8 +206,12 @@ namespace GalreRex.Mail.Wpf.Core
             VerticalLayoutMailViewer = mailClientSettingsService.GetValue<double>(ApplicationSettingsDefinitions.VerticalLayoutMailViewer);
             HorizontalLayoutMailListView = mailClientSettingsService.GetValue<double>(ApplicationSettingsDefinitions.HorizontalLayoutMailListView);
             HorizontalLayoutMailViewer = mailClientSettingsService.GetValue<double>(ApplicationSettingsDefinitions.HorizontalLayoutMailViewer);
+            MailLayoutType = mailClientSettingsService.GetValue<MailLayoutType>(ApplicationSettingsDefinitions.MailLayoutType);
+            MailLayoutOptions = mailClientSettingsService.GetValue<MailLayoutOptions>(ApplicationSettingsDefinitions.MailLayoutOptions);
+            MainWindowMailViewerZoomLevel = mailClientSettingsService.GetValue<double>(ApplicationSettingsDefinitions.MainWindowMailViewerZoomLevel);
+            ComposeWindowMailViewerZoomLevel = mailClientSettingsService.GetValue<double>(ApplicationSettingsDefinitions.ComposeWindowMailViewerZoomLevel);
             // Keep this assignment last. When the stored arrangement differs from the current one,
-            // its setter calls Save, which writes all six values back; any size not yet loaded
+            // its setter calls Save, which writes every value back; any value not yet loaded
             // would be written over with its current value.
             MainLayoutType = mailClientSettingsService.GetValue<MainLayoutType>(ApplicationSettingsDefinitions.MainLayoutType);
         }
@@ -166,6 +224,10 @@ namespace GalreRex.Mail.Wpf.Core
             mailClientSettingsService.SetValue(ApplicationSettingsDefinitions.HorizontalLayoutMailListView, HorizontalLayoutMailListView);
             mailClientSettingsService.SetValue(ApplicationSettingsDefinitions.HorizontalLayoutMailViewer, HorizontalLayoutMailViewer);
             mailClientSettingsService.SetValue(ApplicationSettingsDefinitions.MainLayoutType, MainLayoutType);
+            mailClientSettingsService.SetValue(ApplicationSettingsDefinitions.MailLayoutType, MailLayoutType);
+            mailClientSettingsService.SetValue(ApplicationSettingsDefinitions.MailLayoutOptions, MailLayoutOptions);
+            mailClientSettingsService.SetValue(ApplicationSettingsDefinitions.MainWindowMailViewerZoomLevel, MainWindowMailViewerZoomLevel);
+            mailClientSettingsService.SetValue(ApplicationSettingsDefinitions.ComposeWindowMailViewerZoomLevel, ComposeWindowMailViewerZoomLevel);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
