@@ -85,7 +85,7 @@ namespace Windows.ApplicationModel.DataTransfer
         public static void ShowShareUIForWindow(IntPtr appWindow) => throw new NotSupportedException("This system has no share sheet.");
     }
 
-    public static class HtmlFormatHelper
+    public static partial class HtmlFormatHelper
     {
         /// <summary>
         /// The fragment in the clipboard's HTML format: a header of byte offsets (UTF-8) and the fragment in a document.

@@ -1,11 +1,9 @@
 using MimeKit;
 using MimeKit.Utils;
 using OfficeSuite.Framework;
-using OfficeSuite.Mail.AutoConfiguration.Services;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Mime;
 using OfficeSuite.Organizer.App.Diagnostics;
-using OfficeSuite.Organizer.App.Helpers;
 using OfficeSuite.Organizer.Wpf.DesktopNotifications;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
 using QuareFen.Telemetry;

@@ -46,6 +46,7 @@ using OfficeSuite.Contacts.Wpf.Windows;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer;
 using ILogger = OfficeSuite.Framework.ILogger;
+using IDispatcher = OfficeSuite.Organizer.Common.Interfaces.IDispatcher;
 
 namespace OfficeSuite.Organizer.App.Core
 {

@@ -1,3 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using GalreRex.Organizer.Wpf.ViewModels.FileMenu;
+using MiraLor.ViewModels;
+using OfficeSuite.Calendar.Core;
+using OfficeSuite.Framework;
+using OfficeSuite.Localization.Resources;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Wpf.ViewModels.FileMenu;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.Utils;
+using OfficeSuite.Organizer.Wpf.ViewModels;
+using Prism.Commands;
+using QuareFen.Wpf.InteractionRequest;
+using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
+
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;
 
 /// <summary>
@@ -142,7 +166,7 @@ public class AccountListViewModel : ViewModelHandling
             Items.Add(CreateInvalidAccount(account));
         }
 
-        if (_userManager.User.SubscriptionType != SubscriptionType.Paid)
+        if (_userManager.User.SubscriptionType != SubscriptionType.Premium)
         {
             ShowPremiumNotification();
         }
@@ -209,7 +233,7 @@ public class AccountListViewModel : ViewModelHandling
     private void UserManagerOnSubscriptionTypeChanged(object sender,
         SubscriptionTypeChangedEventArgs e)
     {
-        if (e.SubscriptionType == SubscriptionType.Paid)
+        if (e.SubscriptionType == SubscriptionType.Premium)
         {
             HidePremiumNotification();
             return;

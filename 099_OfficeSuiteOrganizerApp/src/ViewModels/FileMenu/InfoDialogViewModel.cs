@@ -2,6 +2,17 @@ using Prism.Mvvm;
 using System.Linq;
 using System.Windows.Input;
 using OfficeSuite.Organizer.App.Models.Notifications;
+using System;
+using System.Threading.Tasks;
+using System.Windows;
+using MiraLor.Commands;
+using OfficeSuite.Framework;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Wpf.Core;
+using Prism.Commands;
+using QuareFen.Wpf.InteractionRequest;
 
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;
 
