@@ -130,6 +130,53 @@ namespace OfficeSuite.Tests.Organizer.Shell
             return (provider, container, adding.Result);
         }
 
+        private sealed class ComposeWindows : OfficeSuite.Organizer.App.IComposeWindowLauncher
+        {
+            public System.Collections.Generic.List<(IMailAccount Account, MimeKit.MimeMessage Message)> Launched { get; } = new();
+
+            public void LaunchComposeWindow(IMailAccount mailAccount, MimeKit.MimeMessage mimeMessage) => Launched.Add((mailAccount, mimeMessage));
+        }
+
+        /// <summary>
+        /// What is shared with the Organizer (099's activation handler): text and files open a compose window of the
+        /// default account with them; a share with no format that it reads opens none; a clicked toast is handed to the
+        /// toast activator.
+        /// </summary>
+        [Fact]
+        public void Text_and_files_shared_with_the_Organizer_open_a_compose_window_of_the_default_account()
+        {
+            var (provider, container, application) = AddedAccount();
+            using var _ = container;
+            string file = System.IO.Path.Combine(fixture.FileProvider.GetFolderFullPath(account), "notes.txt");
+            System.IO.File.WriteAllText(file, "agenda");
+            var windows = new ComposeWindows();
+            var toasts = new OfficeSuite.Organizer.Wpf.DesktopNotifications.ToastActivator();
+            var handler = new OfficeSuite.Organizer.App.Core.ActivatedEventArgsHandler(fixture.Logger, toasts, new global::QuareFen.Telemetry.NullTelemetry(), windows, application, null);
+            Microsoft.Windows.AppLifecycle.AppActivationArguments Shared(System.Collections.Generic.Dictionary<string, object> formats) =>
+                new(Microsoft.Windows.AppLifecycle.ExtendedActivationKind.ShareTarget, new global::Windows.ApplicationModel.Activation.ShareTargetActivatedEventArgs(
+                    new global::Windows.ApplicationModel.DataTransfer.ShareTarget.ShareOperation(new global::Windows.ApplicationModel.DataTransfer.DataPackageView(formats))));
+
+            handler.Handle(Shared(new()
+            {
+                [global::Windows.ApplicationModel.DataTransfer.StandardDataFormats.Text] = "See the notes",
+                [global::Windows.ApplicationModel.DataTransfer.StandardDataFormats.StorageItems] = new global::Windows.Storage.IStorageItem[] { global::Windows.Storage.StorageFile.GetFileFromPathAsync(file).AsTask().Result },
+            })).Wait();
+            var (launchedAccount, message) = Assert.Single(windows.Launched);
+            Assert.Same(application.GetMailAccount(application.DefaultAccount), launchedAccount);
+            Assert.Equal("See the notes", message.TextBody);
+            Assert.Equal("notes.txt", Assert.Single(message.Attachments).ContentDisposition.FileName);
+            Assert.False(string.IsNullOrEmpty(message.MessageId));
+
+            handler.Handle(Shared(new())).Wait();
+            Assert.Single(windows.Launched);
+
+            GalreRex.DesktopNotifications.ActivationEventArgs told = null;
+            toasts.Activated += (sender, e) => told = e;
+            handler.Handle(new(Microsoft.Windows.AppLifecycle.ExtendedActivationKind.ToastNotification,
+                new global::Windows.ApplicationModel.Activation.ToastNotificationActivatedEventArgs("[{\"Key\":\"AccountId\",\"Value\":\"8\"}]"))).Wait();
+            Assert.Equal("8", Assert.Single(told.Data).Value);
+        }
+
         [Fact]
         public void An_account_added_to_the_application_lands_in_its_list_with_the_mail_account_its_settings_name()
         {
