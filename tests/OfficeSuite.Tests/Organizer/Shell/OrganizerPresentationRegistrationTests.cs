@@ -12,6 +12,7 @@ using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.DesktopNotifications;
+using OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration;
 using OfficeSuite.Tests.Organizer.Storage;
 using Windows.ApplicationModel.Activation;
 using Windows.UI.Notifications;
@@ -65,6 +66,28 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.Equal(150, next.MainWindowMailViewerZoomLevel);
             Assert.Equal(MailLayoutOptions.HideReadingPanel, next.MailLayoutOptions);
             Assert.Equal(100.0, next.ComposeWindowMailViewerZoomLevel);
+        }
+
+        /// <summary>
+        /// The account migration wizard as its registration makes it: it opens at the chooser, whose step shares the
+        /// wizard's state with the accounts it was opened with; each view of the wizard gets its own step over the state
+        /// it is given, no view none, and a view that the registration does not know throws.
+        /// </summary>
+        [Fact]
+        public void The_account_migration_wizard_opens_at_the_chooser_and_its_steps_share_its_state()
+        {
+            var provider = Started(new OrganizerAccountTests.Settings());
+            var wizard = provider.GetService<Func<IEnumerable<OrganizerAccountViewModel>, bool, AccountMigrationViewModel>>()(new OrganizerAccountViewModel[0], true);
+            var chooser = Assert.IsType<AccountMigrationChooserViewModel>(wizard.CurrentViewModel);
+            Assert.Same(wizard.State, chooser.State);
+            Assert.True(wizard.State.IsSingleAccount);
+            Assert.Empty(wizard.State.Accounts);
+
+            var steps = provider.GetService<Func<MigrationWizardView, MigrationWizardState, Prism.Mvvm.BindableBase>>();
+            Assert.Same(wizard.State, Assert.IsType<AccountMigrationOAuthViewModel>(steps(MigrationWizardView.OAuth, wizard.State)).State);
+            Assert.IsType<AccountMigrationCalendarPasswordViewModel>(steps(MigrationWizardView.CalendarPassword, wizard.State));
+            Assert.Null(steps(MigrationWizardView.None, wizard.State));
+            Assert.Throws<NotImplementedException>(() => steps((MigrationWizardView)99, wizard.State));
         }
 
         /// <summary>
