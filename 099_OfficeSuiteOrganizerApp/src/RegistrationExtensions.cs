@@ -523,6 +523,7 @@ public static partial class RegistrationExtensions
 
             // Node services
             .AddSingleton<IWorkerService>(provider => provider.GetService<SystemEventsObserver>())
+            .AddSingleton<IWorkerService>(provider => provider.GetService<GalreRex.Organizer.Wpf.Services.NotificationActivationListener>(), nameof(GalreRex.Organizer.Wpf.Services.NotificationActivationListener))
 
             // Services
             .AddSingleton<ISystemEvents>(provider => provider.GetService<SystemEventsObserver>())

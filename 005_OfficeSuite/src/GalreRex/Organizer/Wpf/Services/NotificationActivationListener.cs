@@ -1,9 +1,9 @@
-using QuareFen.Framework.Commands;
-using GalreRex.Organizer.Common.Enums;
-using GalreRex.Organizer.Common.Interfaces;
-using GalreRex.Organizer.Core.Services.Workers;
-using GalreRex.Organizer.Wpf.Core;
-using GalreRex.Organizer.Wpf.DesktopNotifications;
+using GalreRex.DesktopNotifications;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Common.Interfaces;
+using OfficeSuite.Organizer.Core.Services.Workers;
+using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.DesktopNotifications;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,7 +83,7 @@ namespace GalreRex.Organizer.Wpf.Services
                     return;
                 }
                 // A click without both ids just brings the main window forward.
-                this.windowsManager.Value.ActivateActiveWindow(null);
+                this.windowsManager.Value.ActivateActiveWindow(null, null);
             });
         }
 
