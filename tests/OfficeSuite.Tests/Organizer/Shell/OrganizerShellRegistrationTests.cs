@@ -137,10 +137,21 @@ namespace OfficeSuite.Tests.Organizer.Shell
             public void LaunchComposeWindow(IMailAccount mailAccount, MimeKit.MimeMessage mimeMessage) => Launched.Add((mailAccount, mimeMessage));
         }
 
+        private sealed class ErrorDialogs : OfficeSuite.Organizer.Wpf.Windows.Services.IErrorDialogService
+        {
+            public System.Collections.Generic.List<string> Shown { get; } = new();
+
+            public Task ShowDialog(string errorTitle, string errorMessage)
+            {
+                Shown.Add(errorTitle);
+                return Task.CompletedTask;
+            }
+        }
+
         /// <summary>
         /// What is shared with the Organizer (099's activation handler): text and files open a compose window of the
-        /// default account with them; a share with no format that it reads opens none; a clicked toast is handed to the
-        /// toast activator.
+        /// default account with them; a share with no format that it reads opens none, nor do files past the attachments'
+        /// size limit, which are told as an error; a clicked toast is handed to the toast activator.
         /// </summary>
         [Fact]
         public void Text_and_files_shared_with_the_Organizer_open_a_compose_window_of_the_default_account()
@@ -150,8 +161,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
             string file = System.IO.Path.Combine(fixture.FileProvider.GetFolderFullPath(account), "notes.txt");
             System.IO.File.WriteAllText(file, "agenda");
             var windows = new ComposeWindows();
+            var errors = new ErrorDialogs();
             var toasts = new OfficeSuite.Organizer.Wpf.DesktopNotifications.ToastActivator();
-            var handler = new OfficeSuite.Organizer.App.Core.ActivatedEventArgsHandler(fixture.Logger, toasts, new global::QuareFen.Telemetry.NullTelemetry(), windows, application, null);
+            var handler = new OfficeSuite.Organizer.App.Core.ActivatedEventArgsHandler(fixture.Logger, toasts, new global::QuareFen.Telemetry.NullTelemetry(), windows, application, errors);
             Microsoft.Windows.AppLifecycle.AppActivationArguments Shared(System.Collections.Generic.Dictionary<string, object> formats) =>
                 new(Microsoft.Windows.AppLifecycle.ExtendedActivationKind.ShareTarget, new global::Windows.ApplicationModel.Activation.ShareTargetActivatedEventArgs(
                     new global::Windows.ApplicationModel.DataTransfer.ShareTarget.ShareOperation(new global::Windows.ApplicationModel.DataTransfer.DataPackageView(formats))));
@@ -169,6 +181,17 @@ namespace OfficeSuite.Tests.Organizer.Shell
 
             handler.Handle(Shared(new())).Wait();
             Assert.Single(windows.Launched);
+
+            // Files of 20 MiB together are past the attachments' limit: the error is shown and no window opens.
+            string large = System.IO.Path.Combine(fixture.FileProvider.GetFolderFullPath(account), "large.bin");
+            using (var stream = System.IO.File.Create(large))
+                stream.SetLength(20L * 1024 * 1024);
+            handler.Handle(Shared(new()
+            {
+                [global::Windows.ApplicationModel.DataTransfer.StandardDataFormats.StorageItems] = new global::Windows.Storage.IStorageItem[] { global::Windows.Storage.StorageFile.GetFileFromPathAsync(large).AsTask().Result },
+            })).Wait();
+            Assert.Single(windows.Launched);
+            Assert.Equal(new[] { OfficeSuite.Localization.Resources.OfficeStrings.OSM_ErrorMapiAttachmentsSizeTitle }, errors.Shown);
 
             GalreRex.DesktopNotifications.ActivationEventArgs told = null;
             toasts.Activated += (sender, e) => told = e;
