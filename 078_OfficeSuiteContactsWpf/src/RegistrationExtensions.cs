@@ -1,12 +1,18 @@
 using System;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Wpf.CollectionView;
+using OfficeSuite.Contacts.Wpf.Core;
 using OfficeSuite.Contacts.Wpf.DataVirtualization;
+using OfficeSuite.Contacts.Wpf.ServiceInterfaces;
 using OfficeSuite.Contacts.Wpf.Services;
 using OfficeSuite.Contacts.Wpf.ViewModels;
+using OfficeSuite.Contacts.Wpf.ViewModels.Contacts;
 using OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels;
+using OfficeSuite.Contacts.Wpf.WindowServices;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Interfaces;
@@ -20,8 +26,8 @@ namespace OfficeSuite.Contacts.Wpf
     public static class RegistrationExtensions
     {
         /// <summary>
-        /// Registers the contacts shell, its list layout (one instance, which the status bar counts) and the list's
-        /// factories; returns the same collection for chaining.
+        /// Registers the contacts shell, its list layout (one instance, which the status bar counts), the list's
+        /// factories and the contact window's service and view models; returns the same collection for chaining.
         /// </summary>
         internal static IServiceCollection AddContactsPresentationServices(this IServiceCollection services)
         {
@@ -56,6 +62,21 @@ namespace OfficeSuite.Contacts.Wpf
             services.AddTransient<IGroupsQueryBuilder, GroupsQueryBuilder>();
             services.AddTransient<IQueryOptionsFilter<ContactMinData>, ContactsQueryOptionsFilter>();
             services.AddTransient<IQueryOptionsFilter<GroupMinData>, GroupsQueryOptionsFilter>();
+
+            // The contact window: the service that opens it (also the vCard viewer), its view model and the contact's.
+            services.AddSingleton<IAggregateContactsService, AggregateContactsService>();
+            services.AddSingleton<ContactWindowService>();
+            services.AddTransient<IContactWindowService>(provider => provider.GetService<ContactWindowService>());
+            services.AddTransient<IVCardViewer>(provider => provider.GetService<ContactWindowService>());
+            services.AddTransient<Func<Account, Contact, bool, IContactViewModel>>(c => (account, contact, canEdit) =>
+                c.GetService<ContactViewModel>(
+                    DependencyOverride.With(account),
+                    DependencyOverride.With(contact),
+                    DependencyOverride.With(canEdit)));
+            services.AddTransient<Func<IContactViewModel, ContactWindowViewModelSettings, ContactWindowViewModel>>(c => (contactViewModel, settings) =>
+                c.GetService<ContactWindowViewModel>(
+                    DependencyOverride.With(contactViewModel),
+                    DependencyOverride.With(settings)));
             return services;
         }
     }

@@ -144,8 +144,8 @@ namespace OfficeSuite.Contacts.Wpf.WindowServices
         private ContactWindowViewModel CreateContactWindowViewModel(Account account, Contact contact, bool canEdit)
         {
             var contactViewModel = this.contactViewModelFactory(account, contact, canEdit);
-            // Groups are never selectable or addable from windows opened by this service.
-            return this.contactWindowViewModelFactory(contactViewModel, new ContactWindowViewModelSettings(areGroupSelectableOrCanBeAdded: false));
+            // Contacts opened by this service need no e-mail address.
+            return this.contactWindowViewModelFactory(contactViewModel, new ContactWindowViewModelSettings(isEmailRequired: false));
         }
 
         private (Account Account, Folder Folder) GetFirstValidFolder()

@@ -1,4 +1,3 @@
-using Prism.Ioc;
 using System;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Storage.Entities;

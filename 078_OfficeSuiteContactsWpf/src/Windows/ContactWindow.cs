@@ -1,0 +1,12 @@
+using OfficeSuite.Organizer.Wpf.Windows;
+
+namespace OfficeSuite.Contacts.Wpf.Windows
+{
+    /// <summary>
+    /// The window of a contact, whose view model ContactWindowService sets as its DataContext; the window manager tracks it among the windows that close asynchronously.
+    /// Its layout is in no part: this is its plainest form.
+    /// </summary>
+    public class ContactWindow : OfficeSuiteAsyncClosableWindow
+    {
+    }
+}
