@@ -1,4 +1,5 @@
 using System;
+using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Wpf.CollectionView;
 using OfficeSuite.Contacts.Wpf.Core;
@@ -7,6 +8,7 @@ using OfficeSuite.Contacts.Wpf.ServiceInterfaces;
 using OfficeSuite.Contacts.Wpf.Services;
 using OfficeSuite.Contacts.Wpf.ViewModels;
 using OfficeSuite.Contacts.Wpf.ViewModels.Contacts;
+using OfficeSuite.Contacts.Wpf.ViewModels.Groups;
 using OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels;
 using OfficeSuite.Contacts.Wpf.WindowServices;
 using OfficeSuite.DependencyInjection;
@@ -27,7 +29,7 @@ namespace OfficeSuite.Contacts.Wpf
     {
         /// <summary>
         /// Registers the contacts shell, its list layout (one instance, which the status bar counts), the list's
-        /// factories and the contact window's service and view models; returns the same collection for chaining.
+        /// factories, the contact and group windows' services and view models and the address book; returns the same collection for chaining.
         /// </summary>
         internal static IServiceCollection AddContactsPresentationServices(this IServiceCollection services)
         {
@@ -77,6 +79,17 @@ namespace OfficeSuite.Contacts.Wpf
                 c.GetService<ContactWindowViewModel>(
                     DependencyOverride.With(contactViewModel),
                     DependencyOverride.With(settings)));
+
+            // The group window and the dialogs that it opens; the address book that picks e-mail recipients.
+            services.AddSingleton<IGroupWindowService, GroupWindowService>();
+            services.AddSingleton<IGroupDialogsService, GroupDialogsService>();
+            services.AddTransient<Func<IContactsAccount, Group, IGroupViewModel>>(c => (contactsAccount, group) =>
+                c.GetService<GroupViewModel>(
+                    DependencyOverride.With(contactsAccount),
+                    DependencyOverride.With(group)));
+            services.AddTransient<Func<GroupContact, IGroupContactViewModel>>(c => groupContact =>
+                c.GetService<GroupContactViewModel>(DependencyOverride.With(groupContact)));
+            services.AddSingleton<IEmailsFromAddressbookService, EmailsFromAddressbookService>();
             return services;
         }
     }

@@ -1,8 +1,6 @@
 using System.Linq;
 
 using OfficeSuite.Contacts.Core;
-using OfficeSuite.Contacts.Common.Utilities.Commands;
-using OfficeSuite.Contacts.Wpf.Resources;
 using OfficeSuite.Contacts.Wpf.ServiceInterfaces;
 using OfficeSuite.Contacts.Wpf.WindowServices;
 using OfficeSuite.Framework;

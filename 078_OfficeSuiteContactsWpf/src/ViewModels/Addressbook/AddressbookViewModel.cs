@@ -7,6 +7,7 @@ using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Wpf.Extensions;
 using OfficeSuite.Contacts.Wpf.ServiceInterfaces;
 using OfficeSuite.Contacts.Wpf.WindowServices;
+using OfficeSuite.Framework;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Interfaces;
@@ -423,7 +424,7 @@ public class AddressbookViewModel : BindableBase
         {
             StartDate = DateTime.Now,
             EndDate = DateTime.Now.AddMinutes(30),
-            Attendees = selectedEntries.Where(e => e.CanReceiveEmail).Select(e => new AccountRecipient(e.Account, e.Id, RecipientSource.Contact, e.DisplayName, e.Email?.TrimStart("mailto:"), e is GroupEntryViewModel ? RecipientType.Group : RecipientType.Person)),
+            Attendees = selectedEntries.Where(e => e.CanReceiveEmail).Select(e => new AccountRecipient(e.Account, e.Id, RecipientSource.Contacts, e.DisplayName, e.Email?.TrimStart("mailto:"), e is GroupEntryViewModel ? RecipientType.Group : RecipientType.Email)),
             HasAttendees = true,
             Account = SelectedFolder.Account
         };
@@ -529,7 +530,7 @@ public class AddressbookViewModel : BindableBase
                 : null;
 
             if (parentFolderName is not null
-                && !FolderExtensions.IsHiddenFromUiFolderName(e.Folder.Name))
+                && !Extensions.FolderExtensions.IsHiddenFromUiFolderName(e.Folder.Name))
             {
                 var newFolder = new FolderViewModel(e.Folder.Id, contactsAccount.Account, e.Folder.Name, parentFolderName, folder.CanManipulate());
 

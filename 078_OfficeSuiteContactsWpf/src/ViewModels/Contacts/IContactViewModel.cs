@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using OfficeSuite.Contacts.Wpf.ViewModels.Addressbook;
+using OfficeSuite.Organizer.Common.Data;
 
 namespace OfficeSuite.Contacts.Wpf.ViewModels.Contacts;
 
@@ -10,6 +11,8 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.Contacts;
 public interface IContactViewModel
 {
     ulong Id { get; }
+
+    Account Account { get; }
 
     bool CanEdit { get; }
 

@@ -13,6 +13,7 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf;
 using OfficeSuite.Organizer.Wpf.Actions;
 using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.Controls.TreeView;
 using OfficeSuite.Organizer.Wpf.EventArguments;
 using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Interfaces;
@@ -519,7 +520,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.Groups
                     StartDate = DateTime.Now,
                     EndDate = DateTime.Now.AddMinutes(30.0),
                     Account = Folder.Account,
-                    Attendees = [new AccountRecipient(Folder.Account, Id, RecipientSource.Contact, Name)],
+                    Attendees = [new AccountRecipient(Folder.Account, Id, RecipientSource.Contacts, Name, null, OfficeSuite.Organizer.Wpf.Enums.RecipientType.Group)],
                     HasAttendees = true
                 };
 
@@ -544,7 +545,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.Groups
             // contact.
             if (groupContact.ContactAccountId.HasValue && groupContact.ContactId.HasValue)
             {
-                var account = new Account(groupContact.ContactAccountId.Value);
+                var account = new Account(groupContact.ContactAccountId.Value, null);
                 if (contactsService.ContactExists(groupContact.ContactId.Value, account))
                 {
                     contactWindowService.ShowEditorWindow(groupContact.ContactId.Value, account);
@@ -568,7 +569,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.Groups
 
             var confirmationResult = await ConfirmMissingContactsInteraction.RaiseAsync(confirmationNotification);
 
-            if (confirmationResult == MissingContactDialogResult.AddToContacts)
+            if (confirmationResult == MissingContactDialogResult.AddToAddressbook)
             {
                 var newContact = CreateContactForInsert(groupContact);
                 var account = Folder.Account;
@@ -606,7 +607,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.Groups
 
                 contactWindowService.ShowEditorWindow(newContact.Id, account);
             }
-            else if (confirmationResult == MissingContactDialogResult.RemoveFromGroup)
+            else if (confirmationResult == MissingContactDialogResult.RemoveContact)
             {
                 RemoveContact(groupContact);
             }
@@ -666,7 +667,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.Groups
                 var updatedContacts = new List<IGroupContactViewModel>();
 
                 var ids = contactsGroup.Select(c => c.ContactId!.Value).ToList();
-                var contacts = contactsService.GetContacts(ids, new Account(contactsGroup.Key))
+                var contacts = contactsService.GetContacts(ids, new Account(contactsGroup.Key, null))
                     .Where(c => !string.IsNullOrWhiteSpace(c.Emails.FirstOrDefault()?.Email));
 
                 foreach (var contact in contacts)
@@ -694,7 +695,7 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.Groups
 
                 var confirmationResult = await ConfirmDeleteMissingContactsInteraction.RaiseAsync(confirmationNotification);
 
-                if (confirmationResult == DeleteMissingContactDialogResult.Remove)
+                if (confirmationResult == DeleteMissingContactDialogResult.Delete)
                 {
                     // Only the in-memory list changes here. The removal is stored only by a later
                     // save.
