@@ -1,4 +1,5 @@
 using GalreRex.Framework.Wpf;
+using OfficeSuite.Framework.Wpf;
 using MiraLor;
 using System;
 
