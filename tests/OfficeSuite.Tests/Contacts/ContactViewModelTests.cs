@@ -24,7 +24,7 @@ namespace OfficeSuite.Tests.Contacts
         /// The folders that the contact's window offers: the contact's own, writable, with room for two e-mail
         /// addresses, and another account's read-only one.
         /// </summary>
-        private sealed class Folders : IAggregateContactsService
+        internal sealed class Folders : IAggregateContactsService
         {
             public IEnumerable<FolderViewModelExtended> GetAllFoldersExtended() => new[]
             {
