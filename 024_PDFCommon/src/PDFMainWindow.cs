@@ -71,6 +71,8 @@ using MiraLor.Behaviors;
 using OnlineImageSearch;
 using Microsoft.Xaml.Behaviors;
 using AnnotationBorders = PDFApp.AnnotationBorders;
+using ConvertOptionsResult = PDFCommon.DialogServices.Results.ConvertOptionsResult;
+using SelectConvertOptionsDialogParameters = PDFCommon.DialogServices.Parameters.SelectConvertOptionsDialogParameters;
 
 namespace PDFCommon
 {
@@ -1647,8 +1649,7 @@ namespace PDFCommon
 
                 string? localFilePath = null;
                 SaveAsCloudFileParameters? cloudParameters = null;
-                if (new FileSaver(this, fileTransfer).TryGetFilePath(ref localFilePath, ref cloudParameters,
-                    new SaveAsDialogParameters(fileNameWithoutExtension, saveExtensionKey)))
+                if (new FileSaver(this, fileTransfer).TryGetLocalFilePath(out localFilePath, fileNameWithoutExtension, "*." + targetFileExtension))
                 {
                     try
                     {
@@ -3856,7 +3857,7 @@ namespace PDFCommon
                 });
         }
 
-        protected virtual string GetContactSupportUrl() => ServiceLocator.Current.GetInstance<IOfficeSuiteUrlBuilder>().BuildHelpCenterUrl(OfficeSuite.Localization.FourLetterLanguageProvider.Instance.Code);
+        protected virtual string GetContactSupportUrl() => ServiceLocator.Current.GetInstance<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider>().GetContactSupportUrl();
 
         protected void OnTranslatePDF(object sender, ExecutedRoutedEventArgs e)
         {

@@ -128,6 +128,19 @@ namespace PDFCommon.DialogServices
             return result;
         }
 
+        /// <summary>
+        /// The result stays null when the dialog is closed without Apply.
+        /// </summary>
+        internal ConvertOptionsResult ShowSelectConvertOptionsDialog(SelectConvertOptionsDialogParameters parameters)
+        {
+            var viewModel = ServiceLocator.Current.GetInstance<SelectConvertOptionsDialogViewModel>();
+            var dialog = new SelectConvertOptionsDialog();
+
+            ConvertOptionsResult result = null;
+            ShowDialog(dialog, viewModel, parameters, r => result = r as ConvertOptionsResult);
+            return result;
+        }
+
         public void ShowTranslateDialog(TranslateFileParameters parameters)
         {
             var viewModel = ServiceLocator.Current.GetInstance<TranslateFileViewModel>();

@@ -189,5 +189,6 @@ namespace PDFCommon.Settings
         bool OnboardingStarted { get; set; }
         bool IsLeftPaneCollapsed { get; set; }
         bool IsRightPaneCollapsed { get; set; }
+        bool IsAlignmentGuidesOn { get; set; }
     }
 }

@@ -222,6 +222,7 @@ namespace PDFCommon.Settings
                         {nameof(OnboardingStarted), CreateNewKey(nameof(OnboardingStarted))},
                         {nameof(IsLeftPaneCollapsed), CreateNewKey(nameof(IsLeftPaneCollapsed))},
                         {nameof(IsRightPaneCollapsed), CreateNewKey(nameof(IsRightPaneCollapsed))},
+                        {nameof(IsAlignmentGuidesOn), CreateNewKey(nameof(IsAlignmentGuidesOn))},
                     };
 
             /// <summary>
@@ -280,6 +281,7 @@ namespace PDFCommon.Settings
                             {nameof(OnboardingStarted), nameof(OnboardingStarted)},
                             {nameof(IsLeftPaneCollapsed), nameof(IsLeftPaneCollapsed)},
                             {nameof(IsRightPaneCollapsed), nameof(IsRightPaneCollapsed)},
+                            {nameof(IsAlignmentGuidesOn), nameof(IsAlignmentGuidesOn)},
                         };
             }
 
@@ -506,6 +508,12 @@ namespace PDFCommon.Settings
             public bool IsRightPaneCollapsed
             {
                 get => GetProperty<bool>(nameof(IsRightPaneCollapsed));
+                set => SetProperty(value);
+            }
+
+            public bool IsAlignmentGuidesOn
+            {
+                get => GetProperty<bool>(nameof(IsAlignmentGuidesOn));
                 set => SetProperty(value);
             }
 

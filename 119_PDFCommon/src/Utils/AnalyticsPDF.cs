@@ -36,8 +36,8 @@ namespace PDFCommon.Utils
             if (ContentType == null)
                 return;
 
-            MSGA4Analytics.TrackEvent(SystemEvents.ContentSelect,
-                new Dictionary<Enum, object> { { EventParameter.ContentType, ContentType } });
+            MSGA4Analytics.TrackEvent(SystemEvents.select_content,
+                new Dictionary<string, object> { { "content_type", ContentType } });
         }
 
         public static void SelectProperty(string name)
@@ -48,8 +48,8 @@ namespace PDFCommon.Utils
             // For example, selecting an ImageEditor and then the property "Opacity" sends
             // "Edit/Image/Opacity".
             var parameterValue = $"{ContentType}/{name}";
-            MSGA4Analytics.TrackEvent(SystemEvents.ContentSelect,
-                new Dictionary<Enum, object> { { EventParameter.ContentType, parameterValue } });
+            MSGA4Analytics.TrackEvent(SystemEvents.select_content,
+                new Dictionary<string, object> { { "content_type", parameterValue } });
         }
 
         /// <summary>
@@ -88,8 +88,8 @@ namespace PDFCommon.Utils
                 if (!string.IsNullOrEmpty(automationId))
                 {
                     string value = "Button/" + automationId;
-                    MSGA4Analytics.TrackEvent(SystemEvents.ContentSelect,
-                           new Dictionary<Enum, object> { { EventParameter.ContentType, value } });
+                    MSGA4Analytics.TrackEvent(SystemEvents.select_content,
+                           new Dictionary<string, object> { { "content_type", value } });
                 }
             }
             catch { }
@@ -106,8 +106,8 @@ namespace PDFCommon.Utils
                 if (!string.IsNullOrEmpty(automationId))
                 {
                     string value = "MenuItem/" + automationId;
-                    MSGA4Analytics.TrackEvent(SystemEvents.ContentSelect,
-                           new Dictionary<Enum, object> { { EventParameter.ContentType, value } });
+                    MSGA4Analytics.TrackEvent(SystemEvents.select_content,
+                           new Dictionary<string, object> { { "content_type", value } });
                 }
             }
             catch { }

@@ -229,6 +229,12 @@ namespace PDFCommon.Utils
             set => GetApplicationSettingsRepository().Write(settings => settings.IsRightPaneCollapsed = value);
         }
 
+        public static bool IsAlignmentGuidesOn
+        {
+            get => Read().IsAlignmentGuidesOn;
+            set => GetApplicationSettingsRepository().Write(settings => settings.IsAlignmentGuidesOn = value);
+        }
+
         /// <summary>
         /// Kept as a JSON array in one string, as BookmarksUriHistoryList; a missing value reads as
         /// an empty list.

@@ -12,9 +12,9 @@ using PDFCommon.DialogServices.Parameters;
 using PDFCommon.DialogServices.Results;
 using MiraLor.Localization;
 using MiraLor.Settings;
-using MiraLor.Settings.OfficeSuiteConfiguration;
 using OfficeSuite.Localization;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace PDFCommon.ViewModels
 {
@@ -264,7 +264,7 @@ namespace PDFCommon.ViewModels
             // Restores the languages saved by the last Apply. Saved names no longer in
             // AllLanguages are skipped. SingleOrDefault throws if two entries share a name, so
             // names must stay unique.
-            foreach (var languageName in Module.ReadOnly.PDFApp.ConvertLanguages)
+            foreach (var languageName in OfficeSuiteConfiguration.Module.ReadOnly.PDFApp.ConvertLanguages)
             {
                 ConvertLanguageViewModel language = this.AllLanguages.SingleOrDefault(l => l.Name == languageName);
                 if (language != null)
@@ -392,7 +392,7 @@ namespace PDFCommon.ViewModels
             {
                 // Replaces the stored languages as a whole, keeping the chosen order, so the next
                 // OnDialogOpened restores exactly this set.
-                Module.Open(moduleSettings =>
+                OfficeSuiteConfiguration.Module.Open(moduleSettings =>
                 {
                     moduleSettings.PDFApp.ConvertLanguages.Clear();
                     selectedLanguages.ForEach(language => moduleSettings.PDFApp.ConvertLanguages.Add(language));

@@ -31,7 +31,7 @@ namespace PDFApp.Attachments
             // caller of StartAsync.
             var progress = new Progress<double>();
             progress.ProgressChanged += Progress_ProgressChanged;
-            return view.AttachFile( fileName, tokenSource.Token, progress );
+            return view.AttachFileAsync( fileName, tokenSource.Token, progress );
         }
 
         private void Progress_ProgressChanged(object sender, double e)

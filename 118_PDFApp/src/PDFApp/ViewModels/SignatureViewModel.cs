@@ -287,6 +287,16 @@ namespace PDFCommon.ViewModels
 				.ContinueWith((t) => ColectSignatures(), TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
+		/// <summary>
+		/// Releases the loaded signatures, as closing the submenu does, before the view model is
+		/// reused as a dialog's context.
+		/// </summary>
+		public void Reset()
+		{
+			signaturesList = null;
+			Notify();
+		}
+
 		private void Notify()
 		{
 			NotifyPropertyChanged("SignaturesList");
