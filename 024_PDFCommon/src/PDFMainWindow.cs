@@ -2056,7 +2056,7 @@ namespace PDFCommon
             {
                 if (view.IsNewAnnotation)
                     (view as FreeTextEditor)!.Intent = mFreeTextIntent;
-                return new FreeTextEditorViewModel(freeText);
+                return new PDFApp.ViewModels.FreeTextEditorViewModel(freeText);
             }
             if (view is StampEditor stamp)
                 return new StampEditorViewModel(stamp, CustomStamp, StampName, Model.Zoom);
@@ -2470,7 +2470,7 @@ namespace PDFCommon
 
             StampName = null;
 
-            var dlg = new AddSignatureDialog();
+            var dlg = new PDFApp.Dialogs.AddSignatureDialog();
 
             Model.SignatureViewModel.Reset();
             dlg.DataContext = Model.SignatureViewModel;

@@ -59,6 +59,7 @@ namespace PDFCommon
         public static RoutedCommand FitWidth { get { return EnsureCommand(); } }
         public static RoutedCommand Flatten { get { return EnsureCommand(); } }
         public static RoutedCommand FormEdit { get { return EnsureCommand(); } }
+        public static RoutedCommand GoToSignatureField { get { return EnsureCommand(); } }
         public static RoutedCommand Highlight { get { return EnsureCommand(); } }
         public static RoutedCommand HighlightArea { get { return EnsureCommand(); } }
         public static RoutedCommand HighlightAreaDropDown { get { return EnsureCommand(); } }

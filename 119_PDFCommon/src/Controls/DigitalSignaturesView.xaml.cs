@@ -113,7 +113,7 @@ namespace PDFCommon.Controls
 			// Reached with a null event args from the mouse-up handler, so the checks here are the
 			// only guard and e is never touched.
 			SignatureInfo si = (SignatureInfo)ListView.SelectedItem;
-			if (!si.IsWidgetVisible || !si.PageId.IsValid)
+			if (!si.IsWidgetVisible || !si.PageId.IsValid())
 			{
 				return;
 			}
@@ -176,7 +176,7 @@ namespace PDFCommon.Controls
 			SignatureInfo si = ListView.SelectedItem as SignatureInfo;
 			// TryGetPageNumber returns null instead of throwing, so the command is disabled for
 			// signatures whose page is gone.
-			e.CanExecute = si != null && si.IsWidgetVisible && si.PageId.IsValid && Document.TryGetPageNumber(si.PageId) != null;
+			e.CanExecute = si != null && si.IsWidgetVisible && si.PageId.IsValid() && Document.TryGetPageNumber(si.PageId) != null;
 		}
 
 		private void OnViewSignedVersion(object sender, ExecutedRoutedEventArgs e)

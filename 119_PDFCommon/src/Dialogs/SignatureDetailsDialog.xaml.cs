@@ -3,6 +3,7 @@ using MiraLor.Controls;
 using QuareFen.Wpf.Dialogs;
 using PDF;
 using PDF.Controls;
+using PDFApp.Dialogs;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;

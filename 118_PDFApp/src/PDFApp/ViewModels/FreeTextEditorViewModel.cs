@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using MiraLor;
 using PDF.Controls.Annotations;
+using PDFCommon.ViewModels;
 
 namespace PDFApp.ViewModels
 {
