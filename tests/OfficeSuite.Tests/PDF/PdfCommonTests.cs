@@ -42,6 +42,25 @@ namespace OfficeSuite.Tests.PDF
         }
 
         [Fact]
+        public void ConvertOptionsLanguagePickTogglesAndClosesAtThree()
+        {
+            // The export's options dialog: picking a chosen language again drops it, and the
+            // picker closes once three are chosen, kept in the order they were picked.
+            var viewModel = new SelectConvertOptionsDialogViewModel(null);
+            var languages = viewModel.AllLanguages;
+
+            viewModel.SelectLanguageCommand.Execute(languages[5]);
+            viewModel.SelectLanguageCommand.Execute(languages[5]);
+            Assert.False(languages[5].IsSelected);
+            Assert.Empty(viewModel.SelectedLanguages);
+
+            foreach (var language in new[] { languages[2], languages[0], languages[1] })
+                viewModel.SelectLanguageCommand.Execute(language);
+            Assert.Equal(new[] { languages[2], languages[0], languages[1] }, viewModel.SelectedLanguages);
+            Assert.False(viewModel.CanSelectLanguage);
+        }
+
+        [Fact]
         public void BookmarkTreeOpensANewBookmarkForEditingAndSelectsAMovedOne()
         {
             var document = new Document();
