@@ -2,12 +2,14 @@ using System;
 using System.IO;
 using Xunit;
 using ContentRange = global::PDF.ContentRange;
+using Document = global::PDF.Document;
 using DocumentEnvironment = global::PDF.DocumentEnvironment;
 using DocumentInfo = global::PDF.DocumentInfo;
 using Error = global::PDF.Error;
 using ErrorCode = global::PDF.ErrorCode;
 using JSEventQueue = global::PDF.JSEventQueue;
 using LinkAnnotation = global::PDF.LinkAnnotation;
+using PageLabelStyle = global::PDF.PageLabelStyle;
 using PopupAnnotation = global::PDF.PopupAnnotation;
 using Utils = global::PDF.Utils;
 
@@ -23,6 +25,18 @@ namespace OfficeSuite.Tests.PDF
             var error = Assert.Throws<Error>(() => DocumentEnvironment.CreateEnvironment(new SimpleSinglethreadedEnvironment(), Path.GetTempPath(), false));
 
             Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
+        }
+
+        [Fact]
+        public void PageLabelsReadAsThePdfNumbersThemAfterTheirPrefix()
+        {
+            // The page labels dialog previews a new range's labels this way.
+            Assert.Equal("A-27", Document.GetPageLabel("A-", 27, PageLabelStyle.Decimal));
+            Assert.Equal("MCMXCIV", Document.GetPageLabel(null, 1994, PageLabelStyle.UppercaseRoman));
+            Assert.Equal("xiv", Document.GetPageLabel("", 14, PageLabelStyle.LowercaseRoman));
+            Assert.Equal("Z", Document.GetPageLabel(null, 26, PageLabelStyle.UppercaseLetter));
+            Assert.Equal("bb", Document.GetPageLabel(null, 28, PageLabelStyle.LowercaseLetter));
+            Assert.Equal("Cover", Document.GetPageLabel("Cover", 3, PageLabelStyle.None));
         }
 
         [Fact]
