@@ -136,6 +136,11 @@ namespace MiraLor
         public static bool AutomationTestModeEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(AutomationTestModeEnabled), DefaultValue = false });
 
         /// <summary>
+        /// When off, the scroll bar's thumb shows no "page of pages" hint; on by default.
+        /// </summary>
+        public static bool ScrollPageIndicatorEnabled => config.Get(new AppConfigKey<bool> { Key = nameof(ScrollPageIndicatorEnabled), DefaultValue = true });
+
+        /// <summary>
         /// On in test builds: the dialogs offer their test switches (e.g. the issue report's slow or failed send); off by default.
         /// </summary>
         public static bool ShowTestButtons => config.Get(new AppConfigKey<bool> { Key = nameof(ShowTestButtons), DefaultValue = false });

@@ -116,6 +116,19 @@ namespace MiraLor
             set { SetValue(BackButtonCommandProperty, value); }
         }
 
+        public static readonly DependencyProperty NewButtonVisiblilityProperty =
+            DependencyProperty.Register(nameof(NewButtonVisiblility), typeof(Visibility), typeof(MSWindow), new PropertyMetadata(Visibility.Visible));
+
+        /// <summary>Whether the window's New button shows (a program without new documents collapses it).</summary>
+        public Visibility NewButtonVisiblility
+        {
+            get { return (Visibility)GetValue(NewButtonVisiblilityProperty); }
+            set { SetValue(NewButtonVisiblilityProperty, value); }
+        }
+
+        /// <summary>The template's presenter of the window's document content; null when the template has none.</summary>
+        public System.Windows.Controls.ContentPresenter MainContentPresenter => GetTemplateChild("PART_MainContentPresenter") as System.Windows.Controls.ContentPresenter;
+
         /// <summary>The Open command: the file menu's Open page.</summary>
         protected virtual void OpenExecuted(object sender, ExecutedRoutedEventArgs e)
         {
