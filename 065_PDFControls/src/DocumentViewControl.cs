@@ -57,6 +57,27 @@ namespace PDF.Controls
 		/// <summary>The open annotation editor was closed (see CloseActiveEditor).</summary>
 		public event AnnotationViewEventHandler AnnotationEndEditing;
 
+		/// <summary>An annotation view on the pages was clicked.</summary>
+		public event AnnotationViewEventHandler AnnotationClick;
+
+		/// <summary>A page view made the view of one of its annotations.</summary>
+		public event AnnotationViewEventHandler AnnotationViewCreated;
+
+		/// <summary>The note of a markup annotation (its popout) is about to close.</summary>
+		public event AnnotationViewEventHandler AnnotationPopoutClosing;
+
+		/// <summary>The selected text changed (see HasSelection).</summary>
+		public event EventHandler SelectionChanged;
+
+		/// <summary>A text selection was made while the pointer highlights what it selects.</summary>
+		public event EventHandler HighlightSelectionChanged;
+
+		/// <summary>
+		/// The ends of the selected text, as page and character offset: the anchor, where it began,
+		/// and the caret, where it ends. The pages' provider (PagesProvider) moves them with the pointer.
+		/// </summary>
+		internal int mAnchorPage, mAnchorOffset, mCaretPage, mCaretOffset;
+
 		/// <summary>
 		/// The layers over the pages (touch and insertion handlers, see AddLayer), stacked over the
 		/// whole view; the first that scrolls takes the view's scrolling.
@@ -122,6 +143,109 @@ namespace PDF.Controls
 			mInsertionEditor = new AnnotationBoundingBoxEditor { ResizeMode = ResizeMode.Free };
 			Cursor = cursor;
 			return mInsertionEditor;
+		}
+
+		/// <summary>
+		/// Adds an annotation of type T to the page under point (this view's) and gives its view
+		/// there, for the caller to edit.
+		/// </summary>
+		public AnnotationView InsertAnnotation<T>(Point point) where T : MarkupAnnotation
+		{
+			CloseActiveEditor();
+			int page = -1;
+			GetPageByPoint(point, ref page);
+			var pageView = GetPageView(page);
+			var at = pageView.UserPoint(TranslatePoint(point, pageView));
+			var type = (AnnotationType)Enum.Parse(typeof(AnnotationType), typeof(T).Name.Substring(0, typeof(T).Name.Length - "Annotation".Length), true);
+			var annotation = pageView.Page.AddAnnotation(type, at.X, at.Y, at.X, at.Y);
+			pageView.Page.Serialize();
+			return pageView.GetAnnotationView(annotation);
+		}
+
+		/// <summary>Pastes the markup annotation that the clipboard holds (see MarkupAnnotationView.ContentType) onto the page under point, and gives its view.</summary>
+		public AnnotationView PasteAnnotation(Point point)
+		{
+			CloseActiveEditor();
+			int page = -1;
+			GetPageByPoint(point, ref page);
+			var pageView = GetPageView(page);
+			var at = pageView.UserPoint(TranslatePoint(point, pageView));
+			var annotation = pageView.Page.PasteAnnotation((byte[])Clipboard.GetData(MarkupAnnotationView.ContentType), at.X, at.Y);
+			pageView.Page.Serialize();
+			return pageView.GetAnnotationView(annotation);
+		}
+
+		/// <summary>
+		/// Adds a form field of type T, named after nameTemplate and set up by configure, with its
+		/// widget on the page under point, and gives the widget's view.
+		/// </summary>
+		public WidgetView InsertWidget<T>(Point point, string nameTemplate, Action<T> configure) where T : FormField
+		{
+			var field = (T)Document.Document.Form.AddField<T>(nameTemplate);
+			configure?.Invoke(field);
+			return InsertWidget(point, field);
+		}
+
+		/// <summary>Adds a widget of field on the page under point, and gives its view.</summary>
+		public WidgetView InsertWidget<T>(Point point, T field) where T : FormField
+		{
+			CloseActiveEditor();
+			int page = -1;
+			GetPageByPoint(point, ref page);
+			var pageView = GetPageView(page);
+			var at = pageView.UserPoint(TranslatePoint(point, pageView));
+			var widget = pageView.Page.AddWidget(field, at.X, at.Y, at.X, at.Y);
+			pageView.Page.Serialize();
+			return pageView.GetAnnotationView(widget) as WidgetView;
+		}
+
+		/// <summary>Adds the picture of the file at path to the content of the page under point, scaled by scale.</summary>
+		public Task InsertImage(Point point, string path, double scale)
+		{
+			return InsertImage(point, System.Windows.Media.Imaging.BitmapFrame.Create(new Uri(path)), scale);
+		}
+
+		/// <summary>Adds image to the content of the page under point, its top left corner there, scaled by scale.</summary>
+		public async Task InsertImage(Point point, System.Windows.Media.Imaging.BitmapSource image, double scale)
+		{
+			await Task.Yield();
+			int page = -1;
+			GetPageByPoint(point, ref page);
+			var pageView = GetPageView(page);
+			var at = pageView.UserPoint(TranslatePoint(point, pageView));
+			var bitmap = new System.Windows.Media.Imaging.FormatConvertedBitmap(image, PixelFormats.Bgra32, null, 0);
+			var pixels = new byte[bitmap.PixelWidth * bitmap.PixelHeight * 4];
+			bitmap.CopyPixels(pixels, bitmap.PixelWidth * 4, 0);
+			pageView.Page.AddImage(pixels, bitmap.PixelWidth, bitmap.PixelHeight, at.X, at.Y, bitmap.PixelWidth * scale, bitmap.PixelHeight * scale);
+			pageView.Page.Serialize();
+		}
+
+		/// <summary>Moves the view's annotation to rect (in this view's coordinates) on its page.</summary>
+		public void SetAnnotationRect(AnnotationView view, Rect rect)
+		{
+			var pageView = view.PagePresentationView;
+			pageView.SetAnnotationRect(view, new Rect(TranslatePoint(rect.TopLeft, pageView), rect.Size));
+		}
+
+		/// <summary>Whether some text is selected: the selection's two ends differ.</summary>
+		public bool HasSelection => mAnchorPage != mCaretPage || mAnchorOffset != mCaretOffset;
+
+		/// <summary>Highlights the selected text in color, as author's annotations, page by page.</summary>
+		public Task HighlightSelection(Color color, string author) => MarkupSelection<HighlightAnnotation>(color, author);
+
+		public Task UnderlineSelection(Color color, string author) => MarkupSelection<UnderlineAnnotation>(color, author);
+
+		public Task StrikeoutSelection(Color color, string author) => MarkupSelection<StrikeOutAnnotation>(color, author);
+
+		private Task MarkupSelection<T>(Color color, string author) where T : TextMarkupAnnotation
+		{
+			return new TextMarkupOperation<T>(Pages, mAnchorPage, mAnchorOffset, mCaretPage, mCaretOffset) { Color = color, Author = author }.Start();
+		}
+
+		/// <summary>Shows the page that destination points at.</summary>
+		public void GoTo(Destination destination)
+		{
+			GoToPage(destination.GetPage(Document.Document), true);
 		}
 
 		/// <summary>Ends the insertion under way and the editing of the active annotation view.</summary>

@@ -312,7 +312,7 @@ namespace PDF.Controls.Annotations
                         style.TextAlign = PDF.TextAlign.Left;
                         break;
                 }
-                FreeTextAnnotation.UpdateDefaultStyle(style, true);
+                FreeTextAnnotation.UpdateDefaultStuyle(style, true);
                 Editor?.UpdateSelection();
                 InvalidateContent();
                 // Notify about the style change
@@ -327,7 +327,7 @@ namespace PDF.Controls.Annotations
             {
                 PDF.Rgb color = FreeTextAnnotation.BorderColor;
                 // The annotation stores RGB only, so the colour returned is always fully opaque.
-                return Color.FromRgb(color.R, color.G, color.B);
+                return System.Windows.Media.Color.FromRgb(color.R, color.G, color.B);
             }
             set
             {
@@ -461,8 +461,8 @@ namespace PDF.Controls.Annotations
             // 1. Page -> User
             PDF.Matrix matrix = PagePresentationView.Page.AnnotationToPageTransformation(FreeTextAnnotation);
             // Transform coordinates
-            pointTop = PDF.Core.Math.Multiply(pointTop, matrix);
-            pointBottom = PDF.Core.Math.Multiply(pointBottom, matrix);
+            pointTop = matrix.ConvertPoint(pointTop);
+            pointBottom = matrix.ConvertPoint(pointBottom);
 
             // Map the point to a device coordinate
             System.Windows.Point devicePointTop = PagePresentationView.DevicePoint(pointTop);
@@ -716,8 +716,8 @@ namespace PDF.Controls.Annotations
             if (ForceAdjustRect && IsNewAnnotation)
             {
                 // For newly created annotation the origin of the text can be different
-                previousTextOrigin.x = rect.Left();
-                previousTextOrigin.y = rect.Top();
+                previousTextOrigin.x = rect.Left;
+                previousTextOrigin.y = rect.Top;
                 ForceAdjustRect = false;
             }
             PDF.Point newTextOrigin = Page.TextOrigin(FreeTextAnnotation);
@@ -730,7 +730,7 @@ namespace PDF.Controls.Annotations
             {
                 return;
             }
-            Page.SetAnnotationRect(FreeTextAnnotation, new PDF.Rect(new PDF.Point(rect.Left() - dx, rect.Top() - dy), new PDF.Point(rect.Right() - dx, rect.Bottom() - dy)));
+            Page.SetAnnotationRect(FreeTextAnnotation, new PDF.Rect(new PDF.Point(rect.Left - dx, rect.Top - dy), new PDF.Point(rect.Right - dx, rect.Bottom - dy)));
         }               
 
         // During full page loading, the properties, such as selection sizes, cannot be adjusted properly

@@ -401,8 +401,8 @@ namespace PDF.Controls.Annotations
             // finally into relativeTo's coordinates.
             Widget.GetCaretPosition(contentOffset, keepAtLineEnd, out Point t, out Point b);
             PDF.Matrix m = this.PagePresentationView.Page.AnnotationToPageTransformation(Widget);
-            t = PDF.Core.Math.Multiply(t, m);
-            b = PDF.Core.Math.Multiply(b, m);
+            t = m.ConvertPoint(t);
+            b = m.ConvertPoint(b);
             top = this.PagePresentationView.TranslatePoint(this.PagePresentationView.DevicePoint(t), relativeTo);
             bottom = this.PagePresentationView.TranslatePoint(this.PagePresentationView.DevicePoint(b), relativeTo);
         }

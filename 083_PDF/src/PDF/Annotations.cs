@@ -664,7 +664,7 @@ public class LinkAnnotation : Annotation
 		GC.KeepAlive(this);
 	}
 }
-public class FreeTextAnnotation : MarkupAnnotation
+public partial class FreeTextAnnotation : MarkupAnnotation
 {
 	public unsafe FreeTextAnnotation(Document document, CPdfAnnotation* annotation)
 		: base(document, annotation)

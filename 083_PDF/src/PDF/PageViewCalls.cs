@@ -116,6 +116,34 @@ namespace PDF
 			return buffer;
 		}
 
+		/// <summary>Adds to the page, with its top left corner at (x, y), the annotation that CopyAnnotation serialized into data.</summary>
+		public unsafe Annotation PasteAnnotation(byte[] data, double x, double y)
+		{
+			CPdfAnnotation* annotation = null;
+			fixed (byte* buffer = data)
+				Error.ThrowIfError(Module1.PagePasteAnnotation(m_pPage, buffer, data.Length, x, y, &annotation));
+			GC.KeepAlive(this);
+			return Annotation.FromNative(mDocument, annotation);
+		}
+
+		/// <summary>Adds a widget of field to the page, in the rectangle between the two corners.</summary>
+		public unsafe WidgetAnnotation AddWidget(FormField field, double x1, double y1, double x2, double y2)
+		{
+			CPdfAnnotation* annotation = null;
+			Error.ThrowIfError(Module1.PageAddWidget(m_pPage, field.PdfFormField(), x1, y1, x2, y2, &annotation));
+			GC.KeepAlive(field);
+			GC.KeepAlive(this);
+			return (WidgetAnnotation)Annotation.FromNative(mDocument, annotation);
+		}
+
+		/// <summary>Adds to the page's content an image of width by height pixels (32-bit BGRA), in the rectangle from (x, y) of the given size.</summary>
+		public unsafe void AddImage(byte[] pixels, int width, int height, double x, double y, double rectWidth, double rectHeight)
+		{
+			fixed (byte* buffer = pixels)
+				Error.ThrowIfError(Module1.PageAddImage(m_pPage, buffer, width, height, x, y, rectWidth, rectHeight));
+			GC.KeepAlive(this);
+		}
+
 		/// <summary>Draws what flags name of the page into bitmap, through transform.</summary>
 		public unsafe void LoadBitmap(Matrix transform, Bitmap bitmap, LoadContentFlags flags)
 		{

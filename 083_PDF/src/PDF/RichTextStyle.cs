@@ -111,11 +111,42 @@ namespace PDF
         /// </summary>
         public unsafe TextAlign TextAlign
         {
+            get
+            {
+                var result = (TextAlign)Module1.RichTextStyleGetTextAlign(m_pStyle);
+                GC.KeepAlive(this);
+                return result;
+            }
             set
             {
                 // Casts straight to the native enum, so the values here (Left = 1 onward) must
                 // match the native numbering.
                 Error.ThrowIfError(Module1.RichTextStyleSetTextAlign(m_pStyle, (CPdfRichTextStyle.TAlign)value));
+                GC.KeepAlive(this);
+            }
+        }
+
+        /// <summary>
+        /// Sets the font family by its name.
+        /// </summary>
+        public unsafe string FontFamily
+        {
+            set
+            {
+                fixed (char* name = value)
+                    Error.ThrowIfError(Module1.RichTextStyleSetFontFamily(m_pStyle, name));
+                GC.KeepAlive(this);
+            }
+        }
+
+        /// <summary>
+        /// Sets the text colour.
+        /// </summary>
+        public unsafe Rgb Color
+        {
+            set
+            {
+                Error.ThrowIfError(Module1.RichTextStyleSetColor(m_pStyle, ((uint)value.R << 8 | value.G) << 8 | value.B));
                 GC.KeepAlive(this);
             }
         }
