@@ -112,7 +112,7 @@ namespace PDFCommon.Controls
 
         private void DocumentView_MouseMove(object sender, MouseEventArgs e)
         {
-            if (!InsertionFlags.HasFlag(AnnotationInsertionFlags.AllowOverlappingWithAnotherAnnotations) &&
+            if (!InsertionFlags.HasFlag(AnnotationInsertionFlags.OverlapExistingAnnotations) &&
                 IsAnnotationViewHit(e.GetPosition(DocumentView)))
             {
                 Preview.Visibility = Visibility.Hidden;
