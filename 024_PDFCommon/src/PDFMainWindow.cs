@@ -358,6 +358,24 @@ namespace PDFCommon
                 cashedActions!.Add(args.Action);
         }
 
+        /// <summary>
+        /// Runs a link's or a bookmark's action: a web address opens in the browser, a go-to shows
+        /// its page; the engine's error for an action it cannot read leaves the view as it is.
+        /// </summary>
+        private void ExecuteAction(PDF.Action action)
+        {
+            try
+            {
+                if (action is ActionURI uriAction)
+                    UriUtils.OpenSafe(uriAction.URI);
+                else if (action is ActionGoTo goToAction && goToAction.Destination is Destination destination)
+                    DocumentView.GoTo(destination);
+            }
+            catch (PDF.Error)
+            {
+            }
+        }
+
         protected virtual void ShowPagesPanel()
         {
             if (Model.IsThumbnailsViewExpanded)

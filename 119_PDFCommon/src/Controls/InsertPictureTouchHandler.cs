@@ -70,7 +70,7 @@ namespace PDFCommon.Controls
         {
             // DecodeFailed may be raised off the UI thread, so the error is reported through the
             // dispatcher.
-            this.Dispatcher.BeginInvoke(new Action(() =>
+            this.Dispatcher.BeginInvoke(new System.Action(() =>
             {
                 PDFApplication.HandleError(e.ErrorException, true);
             }));

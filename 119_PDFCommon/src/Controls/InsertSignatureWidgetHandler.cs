@@ -4,6 +4,7 @@ using PDF.Controls;
 using PDF.Controls.Annotations;
 using System.Windows;
 using WidgetView = PDF.Controls.Annotations.WidgetView;
+using Point = System.Windows.Point;
 
 namespace PDFCommon.Controls
 {

@@ -8,6 +8,8 @@ using PDF;
 using PDF.Controls;
 using PDF.Controls.Annotations;
 using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
+using Cursors = System.Windows.Input.Cursors;
 
 namespace PDFCommon.Controls
 {
