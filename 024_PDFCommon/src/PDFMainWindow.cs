@@ -71,6 +71,8 @@ using MiraLor.Behaviors;
 using OnlineImageSearch;
 using Microsoft.Xaml.Behaviors;
 using AnnotationBorders = PDFApp.AnnotationBorders;
+using ConvertOptionsResult = PDFCommon.DialogServices.Results.ConvertOptionsResult;
+using SelectConvertOptionsDialogParameters = PDFCommon.DialogServices.Parameters.SelectConvertOptionsDialogParameters;
 
 namespace PDFCommon
 {
@@ -1665,8 +1667,7 @@ namespace PDFCommon
 
                 string? localFilePath = null;
                 SaveAsCloudFileParameters? cloudParameters = null;
-                if (new FileSaver(this, fileTransfer).TryGetFilePath(ref localFilePath, ref cloudParameters,
-                    new SaveAsDialogParameters(fileNameWithoutExtension, saveExtensionKey)))
+                if (new FileSaver(this, fileTransfer).TryGetLocalFilePath(out localFilePath, fileNameWithoutExtension, "*." + targetFileExtension))
                 {
                     try
                     {
@@ -2073,7 +2074,7 @@ namespace PDFCommon
             {
                 if (view.IsNewAnnotation)
                     (view as FreeTextEditor)!.Intent = mFreeTextIntent;
-                return new FreeTextEditorViewModel(freeText);
+                return new PDFApp.ViewModels.FreeTextEditorViewModel(freeText);
             }
             if (view is StampEditor stamp)
                 return new StampEditorViewModel(stamp, CustomStamp, StampName, Model.Zoom);
@@ -2487,7 +2488,7 @@ namespace PDFCommon
 
             StampName = null;
 
-            var dlg = new AddSignatureDialog();
+            var dlg = new PDFApp.Dialogs.AddSignatureDialog();
 
             Model.SignatureViewModel.Reset();
             dlg.DataContext = Model.SignatureViewModel;
@@ -3874,7 +3875,7 @@ namespace PDFCommon
                 });
         }
 
-        protected virtual string GetContactSupportUrl() => ServiceLocator.Current.GetInstance<IOfficeSuiteUrlBuilder>().BuildHelpCenterUrl(OfficeSuite.Localization.FourLetterLanguageProvider.Instance.Code);
+        protected virtual string GetContactSupportUrl() => ServiceLocator.Current.GetInstance<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider>().GetContactSupportUrl();
 
         protected void OnTranslatePDF(object sender, ExecutedRoutedEventArgs e)
         {
