@@ -71,6 +71,8 @@ using MiraLor.Behaviors;
 using OnlineImageSearch;
 using Microsoft.Xaml.Behaviors;
 using AnnotationBorders = PDFApp.AnnotationBorders;
+using ConvertOptionsResult = PDFCommon.DialogServices.Results.ConvertOptionsResult;
+using SelectConvertOptionsDialogParameters = PDFCommon.DialogServices.Parameters.SelectConvertOptionsDialogParameters;
 
 namespace PDFCommon
 {
@@ -356,6 +358,24 @@ namespace PDFCommon
                 ExecuteAction(args.Action);
             else
                 cashedActions!.Add(args.Action);
+        }
+
+        /// <summary>
+        /// Runs a link's or a bookmark's action: a web address opens in the browser, a go-to shows
+        /// its page; the engine's error for an action it cannot read leaves the view as it is.
+        /// </summary>
+        private void ExecuteAction(PDF.Action action)
+        {
+            try
+            {
+                if (action is ActionURI uriAction)
+                    UriUtils.OpenSafe(uriAction.URI);
+                else if (action is ActionGoTo goToAction && goToAction.Destination is Destination destination)
+                    DocumentView.GoTo(destination);
+            }
+            catch (PDF.Error)
+            {
+            }
         }
 
         protected virtual void ShowPagesPanel()
@@ -1647,8 +1667,7 @@ namespace PDFCommon
 
                 string? localFilePath = null;
                 SaveAsCloudFileParameters? cloudParameters = null;
-                if (new FileSaver(this, fileTransfer).TryGetFilePath(ref localFilePath, ref cloudParameters,
-                    new SaveAsDialogParameters(fileNameWithoutExtension, saveExtensionKey)))
+                if (new FileSaver(this, fileTransfer).TryGetLocalFilePath(out localFilePath, fileNameWithoutExtension, "*." + targetFileExtension))
                 {
                     try
                     {
@@ -2055,7 +2074,7 @@ namespace PDFCommon
             {
                 if (view.IsNewAnnotation)
                     (view as FreeTextEditor)!.Intent = mFreeTextIntent;
-                return new FreeTextEditorViewModel(freeText);
+                return new PDFApp.ViewModels.FreeTextEditorViewModel(freeText);
             }
             if (view is StampEditor stamp)
                 return new StampEditorViewModel(stamp, CustomStamp, StampName, Model.Zoom);
@@ -2469,7 +2488,7 @@ namespace PDFCommon
 
             StampName = null;
 
-            var dlg = new AddSignatureDialog();
+            var dlg = new PDFApp.Dialogs.AddSignatureDialog();
 
             Model.SignatureViewModel.Reset();
             dlg.DataContext = Model.SignatureViewModel;
@@ -3856,7 +3875,7 @@ namespace PDFCommon
                 });
         }
 
-        protected virtual string GetContactSupportUrl() => ServiceLocator.Current.GetInstance<IOfficeSuiteUrlBuilder>().BuildHelpCenterUrl(OfficeSuite.Localization.FourLetterLanguageProvider.Instance.Code);
+        protected virtual string GetContactSupportUrl() => ServiceLocator.Current.GetInstance<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider>().GetContactSupportUrl();
 
         protected void OnTranslatePDF(object sender, ExecutedRoutedEventArgs e)
         {
