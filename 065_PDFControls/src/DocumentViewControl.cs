@@ -213,11 +213,10 @@ namespace PDF.Controls
 			GetPageByPoint(point, ref page);
 			var pageView = GetPageView(page);
 			var at = pageView.UserPoint(TranslatePoint(point, pageView));
-			var bitmap = new System.Windows.Media.Imaging.FormatConvertedBitmap(image, PixelFormats.Bgra32, null, 0);
-			var pixels = new byte[bitmap.PixelWidth * bitmap.PixelHeight * 4];
-			bitmap.CopyPixels(pixels, bitmap.PixelWidth * 4, 0);
-			pageView.Page.AddImage(pixels, bitmap.PixelWidth, bitmap.PixelHeight, at.X, at.Y, bitmap.PixelWidth * scale, bitmap.PixelHeight * scale);
-			pageView.Page.Serialize();
+			var id = new Packaging.PdfImageXObjectWriter(Document.Document) { BitmapSource = image }.Commit();
+			var layout = pageView.Page.GetLayout(true);
+			layout.InsertImage(at, id, scale);
+			layout.SaveChanges();
 		}
 
 		/// <summary>Moves the view's annotation to rect (in this view's coordinates) on its page.</summary>
@@ -240,6 +239,43 @@ namespace PDF.Controls
 		private Task MarkupSelection<T>(Color color, string author) where T : TextMarkupAnnotation
 		{
 			return new TextMarkupOperation<T>(Pages, mAnchorPage, mAnchorOffset, mCaretPage, mCaretOffset) { Color = color, Author = author }.Start();
+		}
+
+		private SearchResultsIterator mSearchResultsIterator;
+		private string mSearchedText;
+		private SearchFlags mSearchFlags;
+
+		/// <summary>The search of SearchedText through the document's pages, from the current page; the find dialog steps through its matches.</summary>
+		public SearchResultsIterator SearchResultsIterator => mSearchResultsIterator ??= new SearchResultsIterator(Pages);
+
+		/// <summary>The text that the view searches for; null for none. A new text starts the search again at the current page.</summary>
+		public string SearchedText
+		{
+			get { return mSearchedText; }
+			set
+			{
+				mSearchedText = value;
+				RestartSearch();
+			}
+		}
+
+		/// <summary>How SearchedText matches (case, whole words); a change starts the search again.</summary>
+		public SearchFlags SearchFlags
+		{
+			get { return mSearchFlags; }
+			set
+			{
+				mSearchFlags = value;
+				RestartSearch();
+			}
+		}
+
+		private void RestartSearch()
+		{
+			if (mSearchedText == null)
+				mSearchResultsIterator?.Cancel();
+			else
+				SearchResultsIterator.Reset(CurrentPage, mSearchedText, mSearchFlags);
 		}
 
 		/// <summary>Shows the page that destination points at.</summary>
@@ -518,6 +554,8 @@ namespace PDF.Controls
 				oldDocument.Pages.CollectionChanged -= view.OnPagesChanged;
 			if (e.NewValue is PagedDocument newDocument)
 				newDocument.Pages.CollectionChanged += view.OnPagesChanged;
+			view.mSearchResultsIterator?.Cancel();
+			view.mSearchResultsIterator = null;
 			view.CoerceValue(CurrentPageProperty);
 		}
 

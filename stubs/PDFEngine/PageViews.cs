@@ -12,7 +12,7 @@ public unsafe partial class Module1 {
     public static int PageCopyAnnotation(CPdfPage* a0, CPdfAnnotation* a1, byte** a2, int* a3) { return -989; }
     public static int PagePasteAnnotation(CPdfPage* a0, byte* a1, int a2, double a3, double a4, CPdfAnnotation** a5) { return -989; }
     public static int PageAddWidget(CPdfPage* a0, CPdfFormField* a1, double a2, double a3, double a4, double a5, CPdfAnnotation** a6) { return -989; }
-    public static int PageAddImage(CPdfPage* a0, byte* a1, int a2, int a3, double a4, double a5, double a6, double a7) { return -989; }
+    public static int PageGetLayout(CPdfPage* a0, bool a1, void** a2) { return -989; }
     public static int PageLoadBitmap(CPdfPage* a0, CPdfMatrix* a1, TPdfBitmap* a2, int a3) { return -989; }
     public static TPdfBitmap* CreateBitmap(int a0, int a1, void* a2) { return null; }
     public static bool AnnotationGetReadOnly(CPdfAnnotation* a0) { return false; }

@@ -31,6 +31,9 @@ public unsafe partial class Module1 {
     public static int RichTextElementFromHtml(char* a0, ObjectHandleAlt** a1) { return -989; }
     public static int RichTextStyleGetTextAlign(CPdfRichTextStyle* a0) { return 0; }
     public static int RichTextStyleSetFontFamily(CPdfRichTextStyle* a0, char* a1) { return -989; }
+    public static double RichTextStyleGetFontSize(CPdfRichTextStyle* a0, CPdfRichTextStyle.Unit a1) { return 0; }
+    public static char* RichTextStyleGetFontFamily(CPdfRichTextStyle* a0) { return null; }
+    public static uint RichTextStyleGetColor(CPdfRichTextStyle* a0) { return 0; }
     public static int RichTextStyleSetColor(CPdfRichTextStyle* a0, uint a1) { return -989; }
 }
 }

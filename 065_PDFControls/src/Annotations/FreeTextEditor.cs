@@ -279,6 +279,31 @@ namespace PDF.Controls.Annotations
             StyleChange?.Invoke(this, EventArgs.Empty);
         }
 
+        // The size, font family and colour of the annotation's text (its default style); setting
+        // one restyles the whole text as SetDefaultTextSize, SetDefaultFontFamily and
+        // SetDefaultTextColor do
+        public float AnnotationFontSize
+        {
+            get { return (float)FreeTextAnnotation.GetDefaultStyle().FontSize; }
+            set { SetDefaultTextSize(value); }
+        }
+
+        public string AnnotationFontFamily
+        {
+            get { return FreeTextAnnotation.GetDefaultStyle().FontFamily; }
+            set { SetDefaultFontFamily(value); }
+        }
+
+        public Color TextColor
+        {
+            get
+            {
+                PDF.Rgb color = FreeTextAnnotation.GetDefaultStyle().Color;
+                return System.Windows.Media.Color.FromRgb(color.R, color.G, color.B);
+            }
+            set { SetDefaultTextColor(value); }
+        }
+
         // Gets or sets the horizontal text alignment
         public TextAlignment TextAlignment
         {

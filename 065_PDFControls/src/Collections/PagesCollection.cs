@@ -81,6 +81,17 @@ namespace PDF.Controls.Collections
 			return -1;
 		}
 
+		/// <summary>The numbering style of the label range that page is in.</summary>
+		public PageLabelStyle PageLabelStyle(int page) => mDocument.GetPageLabelStyle(page);
+
+		/// <summary>Gives the pages from firstPage to lastPage labels of their own (see Document.SetPageLabelRange); LabelsChanged follows from the document.</summary>
+		public void SetPageLabelRange(int firstPage, int lastPage, string prefix, int startNumber, PageLabelStyle style)
+			=> mDocument.SetPageLabelRange(firstPage, lastPage, prefix, startNumber, style);
+
+		/// <summary>Makes the pages from firstPage to lastPage continue the label range before them.</summary>
+		public void ExtendPrecedingPageLabelRange(int firstPage, int lastPage)
+			=> mDocument.ExtendPrecedingPageLabelRange(firstPage, lastPage);
+
 		/// <summary>The zero-based number of the page whose label is the given one, or -1.</summary>
 		public int GetPageNumber(string label)
 		{

@@ -136,12 +136,14 @@ namespace PDF
 			return (WidgetAnnotation)Annotation.FromNative(mDocument, annotation);
 		}
 
-		/// <summary>Adds to the page's content an image of width by height pixels (32-bit BGRA), in the rectangle from (x, y) of the given size.</summary>
-		public unsafe void AddImage(byte[] pixels, int width, int height, double x, double y, double rectWidth, double rectHeight)
+		/// <summary>The layout of the page's content, which the content editing and inserted images work on; with
+		/// loadIfNeeded the engine starts reading it. Null while it is not read (ContentChanged tells when it is).</summary>
+		public unsafe PageLayout GetLayout(bool loadIfNeeded)
 		{
-			fixed (byte* buffer = pixels)
-				Error.ThrowIfError(Module1.PageAddImage(m_pPage, buffer, width, height, x, y, rectWidth, rectHeight));
+			void* layout = null;
+			Error.ThrowIfError(Module1.PageGetLayout(m_pPage, loadIfNeeded, &layout));
 			GC.KeepAlive(this);
+			return layout != null ? new PageLayout((CPdfPageLayout*)layout) : null;
 		}
 
 		/// <summary>Draws what flags name of the page into bitmap, through transform.</summary>

@@ -33,6 +33,12 @@ namespace PDF
         /// </summary>
         public unsafe double FontSize
         {
+            get
+            {
+                double result = Module1.RichTextStyleGetFontSize(m_pStyle, CPdfRichTextStyle.Unit.Points);
+                GC.KeepAlive(this);
+                return result;
+            }
             // Values are always passed in points.
             set
             {
@@ -127,10 +133,16 @@ namespace PDF
         }
 
         /// <summary>
-        /// Sets the font family by its name.
+        /// The font family, by its name.
         /// </summary>
         public unsafe string FontFamily
         {
+            get
+            {
+                char* name = Module1.RichTextStyleGetFontFamily(m_pStyle);
+                GC.KeepAlive(this);
+                return name != null ? new string(name) : null;
+            }
             set
             {
                 fixed (char* name = value)
@@ -140,10 +152,16 @@ namespace PDF
         }
 
         /// <summary>
-        /// Sets the text colour.
+        /// The text colour.
         /// </summary>
         public unsafe Rgb Color
         {
+            get
+            {
+                var result = new Rgb(Module1.RichTextStyleGetColor(m_pStyle));
+                GC.KeepAlive(this);
+                return result;
+            }
             set
             {
                 Error.ThrowIfError(Module1.RichTextStyleSetColor(m_pStyle, ((uint)value.R << 8 | value.G) << 8 | value.B));
