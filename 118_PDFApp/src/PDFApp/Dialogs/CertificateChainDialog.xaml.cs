@@ -74,18 +74,17 @@ namespace PDFApp.Dialogs
         {
             switch (status)
             {
-                case CertificateStatus.Unknown:
+                case CertificateStatus.NotVerified:
                     return LocalizersRegistry.Localize("CertificateChain_StatusDescription_Unknown");
 
-                case CertificateStatus.Ok:
+                case CertificateStatus.OK:
                     return null;
 
                 case CertificateStatus.UntrustedRoot:
                 // Both cases get the same unknown-CA text.
-                case CertificateStatus.InvalidChain:
                     return LocalizersRegistry.Localize("CertificateChain_StatusDescription_UnknownCA");
 
-                case CertificateStatus.NotTimeValid:
+                case CertificateStatus.TimeNotValid:
                     return string.Format(LocalizersRegistry.Localize("CertificateChain_StatusDescription_Error"), LocalizersRegistry.Localize("CertificateChain_StatusDescription_TimeInvalid"));
 
                 default:

@@ -31,7 +31,7 @@ namespace PDFApp.ViewModels
         private ICommand mChangeFontSizeCommand;
         private IEnumerable<float> mFontSizes;
         public FreeTextEditorViewModel(FreeTextEditor editor)
-            : base(AnnotationEditorType.FreeText, editor)
+            : base(PDFCommon.ViewModels.AnnotationEditorType.FreeText, editor)
         {
         }
 
