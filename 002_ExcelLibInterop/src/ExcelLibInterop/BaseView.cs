@@ -88,6 +88,23 @@ public class BaseView : IDisposable {
     return ret;
   }
 
+  public void moveSelection(int direction, bool extend) {
+    ExcelLibPINVOKE.BaseView_moveSelection(swigCPtr, direction, extend);
+  }
+
+  public void moveActiveCell(int direction) {
+    ExcelLibPINVOKE.BaseView_moveActiveCell(swigCPtr, direction);
+  }
+
+  public void setScrollOffset(Point offset) {
+    ExcelLibPINVOKE.BaseView_setScrollOffset(swigCPtr, offset.X, offset.Y);
+  }
+
+  public Size getSheetExtent() {
+    ExcelLibPINVOKE.BaseView_getSheetExtent(swigCPtr, out double width, out double height);
+    return new Size(width, height);
+  }
+
   public CellAddress CellFromPoint(double x, double y) {
     ExcelLibPINVOKE.BaseView_CellFromPoint(swigCPtr, x, y, out int row, out int col);
     return new CellAddress(row, col);

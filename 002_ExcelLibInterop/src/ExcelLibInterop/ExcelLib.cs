@@ -645,6 +645,43 @@ public partial class ExcelLib {
     uint ret = ExcelLibPINVOKE.GetActiveSheetZoomScale();
     return ret;
   }
+
+  public static AutoFillModes GetAutoFillModes() {
+    AutoFillModes ret = new AutoFillModes();
+    ExcelLibPINVOKE.GetAutoFillModes(out ret.CanFillSeries, out ret.CanFillDays, out ret.CanFillWeekdays, out ret.CanFillMonths, out ret.CanFillYears, out ret.CanFillLinearTrend, out ret.CanFillGrowthTrend);
+    return ret;
+  }
+
+  public static bool CanFill(FillOptions fillOption) {
+    bool ret = ExcelLibPINVOKE.CanFill((int)fillOption);
+    return ret;
+  }
+
+  public static void AutoFill(FillOptions fillOption) {
+    ExcelLibPINVOKE.AutoFill((int)fillOption);
+  }
+
+  public static void EndAutoFill(bool apply) {
+    ExcelLibPINVOKE.EndAutoFill(apply);
+  }
+
+  public static bool CanDropSelection(CellAddress dropCell, DropSelectionType dropType) {
+    bool ret = ExcelLibPINVOKE.CanDropSelection(dropCell.Row, dropCell.Col, (int)dropType);
+    return ret;
+  }
+
+  public static void DropSelection(CellAddress dropCell, DropSelectionType dropType) {
+    ExcelLibPINVOKE.DropSelection(dropCell.Row, dropCell.Col, (int)dropType);
+  }
+
+  public static bool CanReapplyFilter() {
+    bool ret = ExcelLibPINVOKE.CanReapplyFilter();
+    return ret;
+  }
+
+  public static void ReapplyFilter() {
+    ExcelLibPINVOKE.ReapplyFilter();
+  }
 }
 
 }

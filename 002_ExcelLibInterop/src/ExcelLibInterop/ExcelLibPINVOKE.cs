@@ -624,6 +624,12 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_getScrollOffset")]
   public static extern void BaseView_getScrollOffset(HandleRef jarg1, out int jarg2, out int jarg3);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_setScrollOffset")]
+  public static extern void BaseView_setScrollOffset(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_getSheetExtent")]
+  public static extern void BaseView_getSheetExtent(HandleRef jarg1, out double jarg2, out double jarg3);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_CellFromPoint")]
   public static extern void BaseView_CellFromPoint(HandleRef jarg1, double jarg2, double jarg3, out int jarg4, out int jarg5);
 
@@ -809,6 +815,36 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveSheetZoomScale")]
   public static extern uint GetActiveSheetZoomScale();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetAutoFillModes")]
+  public static extern void GetAutoFillModes(out bool jarg1, out bool jarg2, out bool jarg3, out bool jarg4, out bool jarg5, out bool jarg6, out bool jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanFill")]
+  public static extern bool CanFill(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AutoFill")]
+  public static extern void AutoFill(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_EndAutoFill")]
+  public static extern void EndAutoFill(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanDropSelection")]
+  public static extern bool CanDropSelection(int jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DropSelection")]
+  public static extern void DropSelection(int jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanReapplyFilter")]
+  public static extern bool CanReapplyFilter();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ReapplyFilter")]
+  public static extern void ReapplyFilter();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_moveSelection")]
+  public static extern void BaseView_moveSelection(HandleRef jarg1, int jarg2, bool jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_moveActiveCell")]
+  public static extern void BaseView_moveActiveCell(HandleRef jarg1, int jarg2);
 }
 
 }

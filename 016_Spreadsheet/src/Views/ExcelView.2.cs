@@ -129,7 +129,7 @@ namespace Spreadsheet.Views
 
             _hyperlinkToolTip = new Popup();
             _hyperlinkToolTip.FlowDirection = Application.Current.MainWindow.FlowDirection;
-            var border = new Border
+            var border = new System.Windows.Controls.Border
             {
                 Background = Application.Current.Resources["InputControlBackgroundBrush"] as System.Windows.Media.SolidColorBrush,
                 BorderBrush = Application.Current.Resources["InputControlBorderBrush"] as System.Windows.Media.SolidColorBrush,
@@ -827,7 +827,7 @@ namespace Spreadsheet.Views
 
         private void UpdateValidationListDropDownOverlay(ExcelLibInterop.CellAddress active_cell, ExcelLibInterop.DataValidationUIOptions validation_data)
         {
-            if (validation_data != null && validation_data.IsDropDownVisible && validation_data.ValidationType == DVType.dvList)
+            if (validation_data != null && validation_data.IsDropDownVisible && validation_data.ValidationType == DVType.List)
             {
                 Spreadsheet.Controls.ValidationInplaceList selectionAssistDropDown = GetOverlayObjectWithId(ValidationListDropDown) as Spreadsheet.Controls.ValidationInplaceList;
                 // The dropdown anchors to the full merged area of the active cell.

@@ -41,7 +41,7 @@ namespace Spreadsheet.Views
                 {
                     Point pt;
                     pt = e.GetPosition(this);
-                    HitTestKind ht = excelView.hitTest(new ExcelLib.Point((int)pt.X, (int)pt.Y));
+                    HitTestKind ht = excelView.hitTest(new ExcelLibInterop.Point((int)pt.X, (int)pt.Y));
                     // Moving off a comment while a read-only popup is open starts the comment
                     // timer instead of closing the popup at once. An open editor is left alone.
                     if (ht != HitTestKind.htComment && _commentPopup != null && !IsEditingComment())
@@ -291,7 +291,7 @@ namespace Spreadsheet.Views
             UnBlockScrollTimer();
 
             last_hit_test = HitTestKind.htNone;
-            HitTestKind ht = excelView.hitTest(new ExcelLib.Point((int)pt.X, (int)pt.Y));
+            HitTestKind ht = excelView.hitTest(new ExcelLibInterop.Point((int)pt.X, (int)pt.Y));
             currentCursor = CursorFromHitTest(ht);
 
             switch (ht)
@@ -319,7 +319,7 @@ namespace Spreadsheet.Views
                     }
             }
 
-            ExcelLib.Point lp = excelView.screenPtToLogical(pt.X, pt.Y);
+            ExcelLibInterop.Point lp = excelView.screenPtToLogical(pt.X, pt.Y);
 
             // Row, column, page-break and print-area dragging start only for mouse input, never
             // during finger selection.
@@ -335,7 +335,7 @@ namespace Spreadsheet.Views
                     RequestRowColumnResizeArg rr = new RequestRowColumnResizeArg();
                     if (canBeginResize)
                     {
-                        rr.StartPoint = new Point(pt.X, excelView.clientPtToScreen(new ExcelLib.Point(startPoint, 0)).X);
+                        rr.StartPoint = new Point(pt.X, excelView.clientPtToScreen(new ExcelLibInterop.Point(startPoint, 0)).X);
                         // Offset is the gap between the grabbed boundary and the pointer, so the
                         // boundary doesn't jump to the pointer when the drag starts. For example,
                         // a boundary at 120 pressed at 117 gives an offset of 3.
@@ -343,15 +343,15 @@ namespace Spreadsheet.Views
                     }
                     else
                     {
-                        rr.StartPoint = new Point(excelView.clientPtToScreen(new ExcelLib.Point(startPoint, 0)).X, pt.Y);
+                        rr.StartPoint = new Point(excelView.clientPtToScreen(new ExcelLibInterop.Point(startPoint, 0)).X, pt.Y);
                         rr.Offset = rr.StartPoint.X - pt.X;
                     }
                     rr.IsRow = canBeginResize;
                     rr.ItemPosition = itemPosition;
                     // The limits are converted to screen coordinates the same way as the start
                     // point, so the handler compares like with like.
-                    rr.MinimalPosition = excelView.clientPtToScreen(new ExcelLib.Point(minimalPosition, 0)).X;
-                    rr.MaximalPosition = excelView.clientPtToScreen(new ExcelLib.Point(maximalPosition, 0)).X;
+                    rr.MinimalPosition = excelView.clientPtToScreen(new ExcelLibInterop.Point(minimalPosition, 0)).X;
+                    rr.MaximalPosition = excelView.clientPtToScreen(new ExcelLibInterop.Point(maximalPosition, 0)).X;
                     if (ExcelLib.CanResizeRowColumn())
                     {
                         GlobalControlEvents.OnRequestResizeRowColumn(this, rr);
@@ -411,9 +411,9 @@ namespace Spreadsheet.Views
                 CellAddress startCellPrintArea = new CellAddress(0, 0);
                 CellAddress minCellPrintArea = new CellAddress();
                 CellAddress maxCellPrintArea = new CellAddress();
-                ExcelLib.Point StartPointPrintArea = new ExcelLib.Point(0, 0);
-                ExcelLib.Point MinPointPrintArea = new ExcelLib.Point(0, 0);
-                ExcelLib.Point MaxPointPrintArea = new ExcelLib.Point(0, 0);
+                ExcelLibInterop.Point StartPointPrintArea = new ExcelLibInterop.Point(0, 0);
+                ExcelLibInterop.Point MinPointPrintArea = new ExcelLibInterop.Point(0, 0);
+                ExcelLibInterop.Point MaxPointPrintArea = new ExcelLibInterop.Point(0, 0);
                 if (canBeginResizePrintArea && excelView.canBeginMoveArea(lp, startCellPrintArea, minCellPrintArea, maxCellPrintArea, ref StartPointPrintArea, ref MinPointPrintArea, ref MaxPointPrintArea))
                 {
                     RequestResizePrintAreaArg rmp = new RequestResizePrintAreaArg();
@@ -483,7 +483,7 @@ namespace Spreadsheet.Views
             {
                 // An external target takes precedence over a location inside the workbook.
                 if (!string.IsNullOrEmpty(hp.RelTarget))
-                    Utils.UriUtils.Open(hp.RelTarget, false);
+                    MiraLor.Utils.UriUtils.OpenSafe(hp.RelTarget);
                 else if (!string.IsNullOrEmpty(hp.Location))
                     ExcelLib.Goto(hp.Location);
             }
@@ -573,7 +573,7 @@ namespace Spreadsheet.Views
         {
             if (excelView == null) return;
 
-            ExcelLib.Point lp = excelView.screenPtToLogical(point.X, point.Y);
+            ExcelLibInterop.Point lp = excelView.screenPtToLogical(point.X, point.Y);
 
             if (started)
             {
@@ -597,7 +597,7 @@ namespace Spreadsheet.Views
         {
             if (excelView == null) return;
 
-            ExcelLib.Point lp = excelView.screenPtToLogical(point.X, point.Y);
+            ExcelLibInterop.Point lp = excelView.screenPtToLogical(point.X, point.Y);
 
             if (started)
             {
@@ -632,7 +632,7 @@ namespace Spreadsheet.Views
                     // Any movement cancels a pending cell-link click, so dragging across a link
                     // selects instead of navigating.
                     ignoreHyperlink = true;
-                    ExcelLib.Point p;
+                    ExcelLibInterop.Point p;
                     if (fingerTap || this == Mouse.Captured && (leftButtonState == MouseButtonState.Pressed || rightButtonState == MouseButtonState.Pressed))
                     {
                         double dx, dy;
@@ -682,7 +682,7 @@ namespace Spreadsheet.Views
                     }
                     else
                     {
-                        HitTestKind ht = excelView.hitTest(new ExcelLib.Point((int)pt.X, (int)pt.Y));
+                        HitTestKind ht = excelView.hitTest(new ExcelLibInterop.Point((int)pt.X, (int)pt.Y));
                         bool isLink = false;
                         // Cell links pass true and shape links pass false to DisplayHyperlink.
                         bool isByPasePage = true;
@@ -736,7 +736,7 @@ namespace Spreadsheet.Views
             {
                 return null;
             }
-            HitTestKind ht = excelView.hitTest(new ExcelLib.Point((int)pt.X, (int)pt.Y));
+            HitTestKind ht = excelView.hitTest(new ExcelLibInterop.Point((int)pt.X, (int)pt.Y));
             return CursorFromHitTest(ht);
         }
 
