@@ -674,6 +674,15 @@ public partial class ExcelLib {
     ExcelLibPINVOKE.DropSelection(dropCell.Row, dropCell.Col, (int)dropType);
   }
 
+  public static int GetActiveCellTableTotalFunc() {
+    int ret = ExcelLibPINVOKE.GetActiveCellTableTotalFunc();
+    return ret;
+  }
+
+  public static void ChangeTableTotalFunc(int funcNum) {
+    ExcelLibPINVOKE.ChangeTableTotalFunc(funcNum);
+  }
+
   public static bool CanReapplyFilter() {
     bool ret = ExcelLibPINVOKE.CanReapplyFilter();
     return ret;

@@ -834,6 +834,12 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DropSelection")]
   public static extern void DropSelection(int jarg1, int jarg2, int jarg3);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveCellTableTotalFunc")]
+  public static extern int GetActiveCellTableTotalFunc();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ChangeTableTotalFunc")]
+  public static extern void ChangeTableTotalFunc(int jarg1);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanReapplyFilter")]
   public static extern bool CanReapplyFilter();
 

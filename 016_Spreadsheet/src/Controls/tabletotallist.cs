@@ -5,6 +5,8 @@ using OfficeSuite.Localization.Resources;
 using Spreadsheet;
 using Spreadsheet.EventSources;
 using Spreadsheet.Views;
+using Point = System.Windows.Point;
+using Border = System.Windows.Controls.Border;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -293,15 +293,15 @@ namespace Spreadsheet.Views
                     anchor = box.BottomRight;
                     break;
             }
+            if (anchored.SizeToRange)
+            {
+                int width = (int)box.Width, height = (int)box.Height;
+                anchored.SetCalculatedSize(ref width, ref height);
+            }
             anchored.SetCalculatedAnchorPoint(new Point(anchor.X + anchored.NonScaledOffset.X, anchor.Y + anchored.NonScaledOffset.Y));
             if (anchored is ToolTip tooltip && IsVisible)
             {
                 tooltip.IsOpen = true;
-            }
-            else if (anchored is UIElement element)
-            {
-                Canvas.SetLeft(element, anchor.X);
-                Canvas.SetTop(element, anchor.Y);
             }
         }
 
