@@ -674,6 +674,72 @@ public partial class ExcelLib {
     ExcelLibPINVOKE.DropSelection(dropCell.Row, dropCell.Col, (int)dropType);
   }
 
+  public enum SelectedShapesSizeProps {
+    seShnTwoCell = 0x1,
+    seShnAbsolute = 0x2,
+    seShnConstant = 0x4,
+    seShnAll = 0x7,
+    seShnDisable = 0x8,
+    seShnPrintableTrue = 0x10,
+    seShnPrintableFalse = 0x20,
+    seShnPrintableAny = 0x30,
+    seShnPrintableDisable = 0x40,
+    seShnObjectLockingTrue = 0x80,
+    seShnObjectLockingFalse = 0x100,
+    seShnObjectLockingAny = 0x180,
+    seShnObjectLockingDisable = 0x200,
+    seShnTextLockingTrue = 0x400,
+    seShnTextLockingFalse = 0x800,
+    seShnTextLockingAny = 0xC00,
+    seShnTextLockingDisable = 0x1000
+  }
+
+  public enum ShapeMoveResize {
+    ShapeMoveAndSize,
+    ShapeResizeWithCell,
+    ShapeFlyWithCell
+  }
+
+  public enum ExcelDrawingType {
+    dtChart,
+    dtChartSheet
+  }
+
+  public static uint DrawMLColorToRGB(DocumentLibrary.DrawMLColor color) {
+    uint ret = ExcelLibPINVOKE.DrawMLColorToRGB(DocumentLibrary.DrawMLColor.getCPtr(color));
+    return ret;
+  }
+
+  public static int GetSelectedShapesSizeProps() {
+    int ret = ExcelLibPINVOKE.GetSelectedShapesSizeProps();
+    return ret;
+  }
+
+  public static void SetSelectedShapesAncors(int moveResize) {
+    ExcelLibPINVOKE.SetSelectedShapesAncors(moveResize);
+  }
+
+  public static int SelectedDrawingType() {
+    int ret = ExcelLibPINVOKE.SelectedDrawingType();
+    return ret;
+  }
+
+  public static ESheetType GetActiveSheetType() {
+    ESheetType ret = (ESheetType)ExcelLibPINVOKE.GetActiveSheetType();
+    return ret;
+  }
+
+  public static global::System.Windows.Rect SelectedDrawingBoundingBox(bool inSheetCoordinates) {
+    bool found = ExcelLibPINVOKE.SelectedDrawingBoundingBox(inSheetCoordinates, out double left, out double top, out double width, out double height);
+    return found ? new global::System.Windows.Rect(left, top, width, height) : global::System.Windows.Rect.Empty;
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void TogglePivotExpansion(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.TogglePivotExpansion(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
   public static int GetActiveCellTableTotalFunc() {
     int ret = ExcelLibPINVOKE.GetActiveCellTableTotalFunc();
     return ret;

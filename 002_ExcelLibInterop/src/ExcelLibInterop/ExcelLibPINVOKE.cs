@@ -834,6 +834,27 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DropSelection")]
   public static extern void DropSelection(int jarg1, int jarg2, int jarg3);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DrawMLColorToRGB")]
+  public static extern uint DrawMLColorToRGB(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectedShapesSizeProps")]
+  public static extern int GetSelectedShapesSizeProps();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectedShapesAncors")]
+  public static extern void SetSelectedShapesAncors(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectedDrawingType")]
+  public static extern int SelectedDrawingType();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveSheetType")]
+  public static extern int GetActiveSheetType();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectedDrawingBoundingBox")]
+  public static extern bool SelectedDrawingBoundingBox(bool jarg1, out double jarg2, out double jarg3, out double jarg4, out double jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TogglePivotExpansion")]
+  public static extern void TogglePivotExpansion(IntPtr jarg1);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveCellTableTotalFunc")]
   public static extern int GetActiveCellTableTotalFunc();
 

@@ -1,3 +1,5 @@
+using System.ComponentModel;
+using System.Windows.Controls.Primitives;
 using ExcelLibInterop;
 using MiraLor;
 using OfficeSuite.Localization.Resources;
@@ -10,8 +12,43 @@ namespace Spreadsheet.ViewModels
     /// It is the chart panels' formula validator: the engine says whether a title, a data range, the labels or a series'
     /// name and values are valid; where asked, an invalid one is reported to the user.
     /// </summary>
-    public class ChartFormatViewModel : Chart.IChartFormulaValidator
+    public class ChartFormatViewModel : Chart.IChartFormulaValidator, INotifyPropertyChanged
     {
+        private PlacementMode chartExternalControlPlacement = PlacementMode.Right;
+        private double chartExternalControlHOffset;
+        private int selectedChartElement = -1;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>On which side of the selected chart its side buttons stand (the shape editor puts them where there is room).</summary>
+        public PlacementMode ChartExternalControlPlacement
+        {
+            get => chartExternalControlPlacement;
+            set { chartExternalControlPlacement = value; OnPropertyChanged(nameof(ChartExternalControlPlacement)); }
+        }
+
+        /// <summary>The side buttons' horizontal distance from the chart: negative on its left.</summary>
+        public double ChartExternalControlHOffset
+        {
+            get => chartExternalControlHOffset;
+            set { chartExternalControlHOffset = value; OnPropertyChanged(nameof(ChartExternalControlHOffset)); }
+        }
+
+        /// <summary>The selected element of the selected chart, -1 for the chart as a whole.</summary>
+        public int SelectedChartElement => selectedChartElement;
+
+        /// <summary>A chart (or one of its elements) was selected, or the selection left it: the panels read the chart's format again.</summary>
+        public void UpdateOnObjectSelected(bool selected, int element)
+        {
+            selectedChartElement = selected ? element : -1;
+            OnPropertyChanged(null);
+        }
+
+        private void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
         public bool IsValidChartTitle(string value, bool showErrorMessage) => Report(ExcelLib.IsValidChartTitle(value), showErrorMessage);
 
         public bool IsValidChartDataRange(string value, bool showErrorMessage) => Report(ExcelLib.IsValidChartDataRange(value), showErrorMessage);

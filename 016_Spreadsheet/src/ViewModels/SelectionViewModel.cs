@@ -11,7 +11,7 @@ namespace Spreadsheet.ViewModels
     /// while there are some); the workbook's theme colours for the colour pickers of what is selected; the borders,
     /// protection and number format of the selected cells and the selected pivot table, whose commands reach them here.
     /// </summary>
-    public class SelectionViewModel : INotifyPropertyChanged
+    public partial class SelectionViewModel : INotifyPropertyChanged
     {
         private readonly ThemeViewModel theme;
         private bool selectionByFinger;

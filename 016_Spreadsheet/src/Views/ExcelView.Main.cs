@@ -315,6 +315,14 @@ namespace Spreadsheet.Views
         }
         #endregion Overlay objects
 
+        /// <summary>
+        /// What lies under a point of the view (the shape editor over the view asks on a right click).
+        /// </summary>
+        public HitTestKind hitTest(Point pt)
+        {
+            return excelView?.hitTest(new ExcelLibInterop.Point((int)pt.X, (int)pt.Y)) ?? HitTestKind.htNone;
+        }
+
         #region Mode, focus and popups
         private void CancelModeRequested(object sender, ModeEventArgs args)
         {

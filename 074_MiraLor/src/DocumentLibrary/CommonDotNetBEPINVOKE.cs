@@ -4096,6 +4096,9 @@ class CommonDotNetBEPINVOKE {
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Shape_isTextBox")]
   public static extern bool Shape_isTextBox(HandleRef jarg1);
 
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Shape_hasHyperlink")]
+  public static extern bool Shape_hasHyperlink(HandleRef jarg1);
+
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_ShapeIdType_getValue")]
   public static extern uint ShapeIdType_getValue(HandleRef jarg1);
 

@@ -55,6 +55,11 @@ public class Shape : IDisposable {
     bool ret = CommonDotNetBEPINVOKE.Shape_isTextBox(swigCPtr);
     return ret;
   }
+
+  public bool hasHyperlink() {
+    bool ret = CommonDotNetBEPINVOKE.Shape_hasHyperlink(swigCPtr);
+    return ret;
+  }
 }
 
 }

@@ -5,6 +5,7 @@ namespace DocumentLibrary {
 /// native code as its integer value. Its members come in with the callers that name them (see README).
 /// </summary>
 public enum ShapeType {
+  msoShapeTypeUnknown = -1
 }
 
 }

@@ -1,0 +1,11 @@
+namespace ExcelLibInterop
+{
+  /// <summary>
+  /// The kind of a workbook's sheet, as the engine reports it (ExcelLib.GetActiveSheetType): a drawing sheet holds only
+  /// drawing objects.
+  /// </summary>
+  public enum ESheetType
+  {
+    stDrawing
+  }
+}
