@@ -705,6 +705,16 @@ public partial class ExcelLib {
     dtChartSheet
   }
 
+  // The receiver goes to the engine's glue through a GC handle (none for null), which the glue frees when the event is handled.
+  public static void DeliverEvent(int eventType, DocEventData data, AsyncTaskCallback receiver) {
+    global::System.IntPtr handle = receiver == null ? global::System.IntPtr.Zero : global::System.Runtime.InteropServices.GCHandle.ToIntPtr(global::System.Runtime.InteropServices.GCHandle.Alloc(receiver));
+    ExcelLibPINVOKE.DeliverEvent(eventType, DocEventData.getCPtr(data), handle);
+  }
+
+  public static void FinishAsyncCommand(int errCode) {
+    ExcelLibPINVOKE.FinishAsyncCommand(errCode);
+  }
+
   public static uint DrawMLColorToRGB(DocumentLibrary.DrawMLColor color) {
     uint ret = ExcelLibPINVOKE.DrawMLColorToRGB(DocumentLibrary.DrawMLColor.getCPtr(color));
     return ret;

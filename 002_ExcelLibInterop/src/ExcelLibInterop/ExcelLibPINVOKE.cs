@@ -834,6 +834,12 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DropSelection")]
   public static extern void DropSelection(int jarg1, int jarg2, int jarg3);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeliverEvent")]
+  public static extern void DeliverEvent(int jarg1, HandleRef jarg2, IntPtr jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FinishAsyncCommand")]
+  public static extern void FinishAsyncCommand(int jarg1);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DrawMLColorToRGB")]
   public static extern uint DrawMLColorToRGB(HandleRef jarg1);
 

@@ -68,6 +68,13 @@ namespace Spreadsheet.ViewModels
         /// <summary>A workbook is loaded and no long operation of the engine runs.</summary>
         public bool CanModifyDocument => loaded && !IsInLongOperation;
 
+        /// <summary>The engine's operation that held editing (a formula's or a validation's check) ended: editing is open again.</summary>
+        public void UpdateEditing()
+        {
+            IsInLongOperation = false;
+            OnPropertyChanged(nameof(CanModifyDocument));
+        }
+
         public SheetsViewModel SheetsViewModel { get; } = new SheetsViewModel();
 
         public SelectionViewModel Selection { get; }

@@ -13,6 +13,7 @@ using MiraLor;
 using Spreadsheet.EventSources;
 using Spreadsheet.Utils;
 using Spreadsheet.ViewModels;
+using Spreadsheet.ViewModels.Dialogs;
 using QuareFen.Wpf.Display;
 using Point = System.Windows.Point;
 using SelectionChangedEventArgs = Spreadsheet.EventSources.SelectionChangedEventArgs;
@@ -708,6 +709,36 @@ namespace Spreadsheet.Views
             _lastCellUnderCursor = _dragStartCell;
         }
         #endregion Auto fill and cells drag and drop
+
+        #region Filter popups
+        /// <summary>
+        /// Opens the filter of a pivot table's row or column field under the active cell's box, as the page filter's
+        /// popup opens.
+        /// </summary>
+        private void OpenPivotFieldFilterPopup(FiltersUIRequestedEventArgs args)
+        {
+            BlockScrollTimer();
+
+            var fieldFilter = new PivotFieldFilterViewModel(args.cell);
+            ViewModelsFactory.MainModel.PivotFieldFilterViewModel = fieldFilter;
+            var filterCell = ExcelLibInterface.ActiveCellBoundingBox;
+            if (filterCell != Rect.Empty)
+            {
+                var popupWindow = new PivotFieldFilterPopupWindow()
+                {
+                    DataContext = fieldFilter
+                };
+                var popupOrigin = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(PointToScreen(new Point(0, 0)));
+                popupWindow.Left = popupOrigin.X + filterCell.X + filterCell.Width - 20;
+                popupWindow.Top = popupOrigin.Y + filterCell.Y + filterCell.Height;
+
+                Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
+                {
+                    popupWindow.Show();
+                }));
+            }
+        }
+        #endregion Filter popups
 
         #region Scrolling while dragging
         private void BlockScrollTimer()

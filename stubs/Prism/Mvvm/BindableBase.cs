@@ -41,6 +41,11 @@ namespace Prism.Mvvm
             OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
         }
 
+        protected void OnPropertyChanged(string propertyName)
+        {
+            OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
+        }
+
         protected virtual void OnPropertyChanged(PropertyChangedEventArgs args)
         {
             PropertyChanged?.Invoke(this, args);

@@ -38,6 +38,12 @@ public static class ShapesSheetEditorExtensions
         return Draw(pixelSize, viewport, cache, (pixels, width, height, matrix, info) => editor.drawSelectedShapes(pixels, width, height, matrix, info, canDraw3D));
     }
 
+    /// <summary>The shape being inserted drawn for the view's box at the given pixel size.</summary>
+    public static ImageSource DrawInsertedShape(this ShapesSheetEditor editor, Size pixelSize, Rect viewport, bool drawShapeEffects, ImageSource cache)
+    {
+        return Draw(pixelSize, viewport, cache, (pixels, width, height, matrix, info) => editor.drawInsertedShape(pixels, width, height, matrix, info, drawShapeEffects));
+    }
+
     /// <summary>The selected picture's crop drawn for the view's box at the given pixel size.</summary>
     public static ImageSource DrawCrop(this ShapesSheetEditor editor, Size pixelSize, Rect viewport, ImageSource cache)
     {
