@@ -11,7 +11,7 @@ namespace Spreadsheet.ViewModels
     /// The workbook in the spreadsheet engine: creates, opens, recovers, saves and closes it through ExcelLib, and
     /// tells its document when the engine has loaded it and when its modified state changes.
     /// </summary>
-    public class ExcelViewModel : INotifyPropertyChanged
+    public partial class ExcelViewModel : INotifyPropertyChanged
     {
         private bool modified;
         private bool loaded;
@@ -23,6 +23,9 @@ namespace Spreadsheet.ViewModels
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>The auto filter whose popup is open (the sheet view sets it when it opens the popup).</summary>
+        public Dialogs.SingleFilterViewModel SingleFilterViewModel { get; set; }
 
         /// <summary>Raised when the engine has loaded the content of all sheets.</summary>
         public event EventHandler DocumentLoaded;

@@ -1,3 +1,5 @@
+using ExcelLibInterop;
+
 namespace Spreadsheet.ViewModels.Dialogs
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace Spreadsheet.ViewModels.Dialogs
     /// </summary>
     public class SingleFilterViewModel
     {
+        public SingleFilterViewModel(CellAddress cell)
+        {
+            Cell = cell;
+        }
+
+        /// <summary>The cell of the filter's button: its column is the one filtered.</summary>
+        public CellAddress Cell { get; }
     }
 }
