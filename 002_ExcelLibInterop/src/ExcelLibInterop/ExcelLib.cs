@@ -568,6 +568,22 @@ public partial class ExcelLib {
     }
   }
 
+  // The thread crosses as its number of comments and then one comment at a time; null when the cell has no thread.
+  public static global::System.Collections.Generic.List<ThreadedCommentUI> GetThreadedComment(CellAddress cell, bool includeResolved) {
+    int count = ExcelLibPINVOKE.GetThreadedCommentCount(cell.Row, cell.Col, includeResolved);
+    if (count <= 0) {
+      return null;
+    }
+    global::System.Collections.Generic.List<ThreadedCommentUI> ret = new global::System.Collections.Generic.List<ThreadedCommentUI>(count);
+    for (int i = 0; i < count; i++) {
+      ThreadedCommentUI comment = new ThreadedCommentUI { row = cell.Row, col = cell.Col };
+      ExcelLibPINVOKE.GetThreadedCommentItem(cell.Row, cell.Col, includeResolved, i, out comment.id, out comment.authorId, out comment.text, out long ticks);
+      comment.datetime = new global::System.DateTime(ticks);
+      ret.Add(comment);
+    }
+    return ret;
+  }
+
   public static bool GetComment(CellAddress cell, out string author, out string text) {
     bool ret = ExcelLibPINVOKE.GetComment(cell.Row, cell.Col, out author, out text);
     return ret;

@@ -747,6 +747,12 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_HorizontalMerge_get")]
   public static extern int DataValidationUIOptions_HorizontalMerge_get(HandleRef jarg1);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetThreadedCommentCount")]
+  public static extern int GetThreadedCommentCount(int jarg1, int jarg2, bool jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetThreadedCommentItem", CharSet=CharSet.Unicode)]
+  public static extern void GetThreadedCommentItem(int jarg1, int jarg2, bool jarg3, int jarg4, out Guid jarg5, out Guid jarg6, [MarshalAs(UnmanagedType.BStr)] out string jarg7, out long jarg8);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetComment", CharSet=CharSet.Unicode)]
   public static extern bool GetComment(int jarg1, int jarg2, [MarshalAs(UnmanagedType.BStr)] out string jarg3, [MarshalAs(UnmanagedType.BStr)] out string jarg4);
 
