@@ -568,6 +568,22 @@ public partial class ExcelLib {
     }
   }
 
+  // The thread crosses as its number of comments and then one comment at a time; null when the cell has no thread.
+  public static global::System.Collections.Generic.List<ThreadedCommentUI> GetThreadedComment(CellAddress cell, bool includeResolved) {
+    int count = ExcelLibPINVOKE.GetThreadedCommentCount(cell.Row, cell.Col, includeResolved);
+    if (count <= 0) {
+      return null;
+    }
+    global::System.Collections.Generic.List<ThreadedCommentUI> ret = new global::System.Collections.Generic.List<ThreadedCommentUI>(count);
+    for (int i = 0; i < count; i++) {
+      ThreadedCommentUI comment = new ThreadedCommentUI { row = cell.Row, col = cell.Col };
+      ExcelLibPINVOKE.GetThreadedCommentItem(cell.Row, cell.Col, includeResolved, i, out comment.id, out comment.authorId, out comment.text, out long ticks);
+      comment.datetime = new global::System.DateTime(ticks);
+      ret.Add(comment);
+    }
+    return ret;
+  }
+
   public static bool GetComment(CellAddress cell, out string author, out string text) {
     bool ret = ExcelLibPINVOKE.GetComment(cell.Row, cell.Col, out author, out text);
     return ret;
@@ -644,6 +660,128 @@ public partial class ExcelLib {
   public static uint GetActiveSheetZoomScale() {
     uint ret = ExcelLibPINVOKE.GetActiveSheetZoomScale();
     return ret;
+  }
+
+  public static AutoFillModes GetAutoFillModes() {
+    AutoFillModes ret = new AutoFillModes();
+    ExcelLibPINVOKE.GetAutoFillModes(out ret.CanFillSeries, out ret.CanFillDays, out ret.CanFillWeekdays, out ret.CanFillMonths, out ret.CanFillYears, out ret.CanFillLinearTrend, out ret.CanFillGrowthTrend);
+    return ret;
+  }
+
+  public static bool CanFill(FillOptions fillOption) {
+    bool ret = ExcelLibPINVOKE.CanFill((int)fillOption);
+    return ret;
+  }
+
+  public static void AutoFill(FillOptions fillOption) {
+    ExcelLibPINVOKE.AutoFill((int)fillOption);
+  }
+
+  public static void EndAutoFill(bool apply) {
+    ExcelLibPINVOKE.EndAutoFill(apply);
+  }
+
+  public static bool CanDropSelection(CellAddress dropCell, DropSelectionType dropType) {
+    bool ret = ExcelLibPINVOKE.CanDropSelection(dropCell.Row, dropCell.Col, (int)dropType);
+    return ret;
+  }
+
+  public static void DropSelection(CellAddress dropCell, DropSelectionType dropType) {
+    ExcelLibPINVOKE.DropSelection(dropCell.Row, dropCell.Col, (int)dropType);
+  }
+
+  public enum SelectedShapesSizeProps {
+    seShnTwoCell = 0x1,
+    seShnAbsolute = 0x2,
+    seShnConstant = 0x4,
+    seShnAll = 0x7,
+    seShnDisable = 0x8,
+    seShnPrintableTrue = 0x10,
+    seShnPrintableFalse = 0x20,
+    seShnPrintableAny = 0x30,
+    seShnPrintableDisable = 0x40,
+    seShnObjectLockingTrue = 0x80,
+    seShnObjectLockingFalse = 0x100,
+    seShnObjectLockingAny = 0x180,
+    seShnObjectLockingDisable = 0x200,
+    seShnTextLockingTrue = 0x400,
+    seShnTextLockingFalse = 0x800,
+    seShnTextLockingAny = 0xC00,
+    seShnTextLockingDisable = 0x1000
+  }
+
+  public enum ShapeMoveResize {
+    ShapeMoveAndSize,
+    ShapeResizeWithCell,
+    ShapeFlyWithCell
+  }
+
+  public enum ExcelDrawingType {
+    dtChart,
+    dtChartSheet
+  }
+
+  // The receiver goes to the engine's glue through a GC handle (none for null), which the glue frees when the event is handled.
+  public static void DeliverEvent(int eventType, DocEventData data, AsyncTaskCallback receiver) {
+    global::System.IntPtr handle = receiver == null ? global::System.IntPtr.Zero : global::System.Runtime.InteropServices.GCHandle.ToIntPtr(global::System.Runtime.InteropServices.GCHandle.Alloc(receiver));
+    ExcelLibPINVOKE.DeliverEvent(eventType, DocEventData.getCPtr(data), handle);
+  }
+
+  public static void FinishAsyncCommand(int errCode) {
+    ExcelLibPINVOKE.FinishAsyncCommand(errCode);
+  }
+
+  public static uint DrawMLColorToRGB(DocumentLibrary.DrawMLColor color) {
+    uint ret = ExcelLibPINVOKE.DrawMLColorToRGB(DocumentLibrary.DrawMLColor.getCPtr(color));
+    return ret;
+  }
+
+  public static int GetSelectedShapesSizeProps() {
+    int ret = ExcelLibPINVOKE.GetSelectedShapesSizeProps();
+    return ret;
+  }
+
+  public static void SetSelectedShapesAncors(int moveResize) {
+    ExcelLibPINVOKE.SetSelectedShapesAncors(moveResize);
+  }
+
+  public static int SelectedDrawingType() {
+    int ret = ExcelLibPINVOKE.SelectedDrawingType();
+    return ret;
+  }
+
+  public static ESheetType GetActiveSheetType() {
+    ESheetType ret = (ESheetType)ExcelLibPINVOKE.GetActiveSheetType();
+    return ret;
+  }
+
+  public static global::System.Windows.Rect SelectedDrawingBoundingBox(bool inSheetCoordinates) {
+    bool found = ExcelLibPINVOKE.SelectedDrawingBoundingBox(inSheetCoordinates, out double left, out double top, out double width, out double height);
+    return found ? new global::System.Windows.Rect(left, top, width, height) : global::System.Windows.Rect.Empty;
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void TogglePivotExpansion(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.TogglePivotExpansion(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
+  public static int GetActiveCellTableTotalFunc() {
+    int ret = ExcelLibPINVOKE.GetActiveCellTableTotalFunc();
+    return ret;
+  }
+
+  public static void ChangeTableTotalFunc(int funcNum) {
+    ExcelLibPINVOKE.ChangeTableTotalFunc(funcNum);
+  }
+
+  public static bool CanReapplyFilter() {
+    bool ret = ExcelLibPINVOKE.CanReapplyFilter();
+    return ret;
+  }
+
+  public static void ReapplyFilter() {
+    ExcelLibPINVOKE.ReapplyFilter();
   }
 }
 
