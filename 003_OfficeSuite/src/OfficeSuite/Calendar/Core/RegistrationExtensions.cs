@@ -104,7 +104,7 @@ public static partial class RegistrationExtensions
 
     /// <summary>
     /// Registers data services for one account scope. Server-backed types (CalDav, Exchange, Graph)
-    /// get the shared implementations, LocalCalendar gets the Local* variants, and any other type,
+    /// get the shared implementations, Local gets the Local* variants, and any other type,
     /// including None, throws on the first switch. Because of that, None accounts cannot go through
     /// this method even though AddLocalServices accepts them.
     /// </summary>
@@ -206,7 +206,7 @@ public static partial class RegistrationExtensions
 
     /// <summary>
     /// Builds the concrete account object from the persisted CalendarAccountType setting, passing
-    /// the app account as a dependency override. CalDav and LocalCalendar resolve concrete types,
+    /// the app account as a dependency override. CalDav and Local resolve concrete types,
     /// while Exchange and Graph resolve ICalendarAccount by the names "Exchange" and "Graph", so
     /// those named registrations must exist in the provider. An unknown or None type throws
     /// InvalidOperationException.
@@ -334,7 +334,7 @@ public static partial class RegistrationExtensions
             ;
 
         // Exchange and Graph add no connection tester here. CalDav uses the CalDav tester, and
-        // every other type, including LocalCalendar, gets the offline tester.
+        // every other type, including Local, gets the offline tester.
         if (context.CalendarAccountType == CalendarAccountType.CalDav)
         {
             serviceScope.Services.AddSingleton<IStatelessConnectionTester, Sync.Protocols.CalDav.Services.CalDavStatelessConnectionTester>();

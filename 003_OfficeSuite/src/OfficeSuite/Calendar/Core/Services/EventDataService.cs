@@ -178,7 +178,7 @@ public class EventDataService : IEventDataService
     public ICalendarEvent GetMeeting(string eventUid, long recurrenceId)
     {
         var result = GetMeetingInternal(eventUid, recurrenceId);
-        // On MicrosoftGraph accounts an occurrence can be stored as its own item with the instance
+        // On Graph accounts an occurrence can be stored as its own item with the instance
         // date in its UID. That item is looked up with recurrence id 0, and the requested
         // recurrence id is then written back onto the result.
         if (result is null && this.calendarAccountType is CalendarAccountType.Graph && recurrenceId != 0)
@@ -613,9 +613,9 @@ public class EventDataService : IEventDataService
         foreach (EventDataset dataset in datasets)
         {
             string destinationComponentId;
-            // A non-empty id is kept, except under KeepBoth when the destination folder already
+            // A non-empty id is kept, except under AllowDuplicates when the destination folder already
             // holds the same id. In that case, and for an empty id, a new GUID is used, so
-            // KeepBoth never collides with a stored event.
+            // AllowDuplicates never collides with a stored event.
             if (!string.IsNullOrEmpty(dataset.ComponentIdentifier)
                 && (importOptions != ImportOptions.AllowDuplicates || !originalDatasets.Any(c =>
                                                                     c.FolderId == destinationFolderId &&
@@ -648,7 +648,7 @@ public class EventDataService : IEventDataService
 
         var importedDatasets = new List<EventDataset>();
         var existingDatasets = new List<EventDataset>();
-        // These branches run after the ids were rewritten. Under KeepBoth every dataset is
+        // These branches run after the ids were rewritten. Under AllowDuplicates every dataset is
         // imported as new, because any id that clashed has already been replaced.
         if (importOptions == ImportOptions.AllowDuplicates)
         {

@@ -55,7 +55,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
         }
 
         /// <summary>
-        /// Always returns false. Does nothing when the folder is already flagged as on the server;
+        /// Always returns false. Does nothing when the folder is no longer flagged New (it is on the server);
         /// only logs when the parent is missing or has no RemoteId.
         /// </summary>
         private async Task<bool> CreateCalendar(Folder calendarFolder, CancellationToken cancellationToken)

@@ -15,8 +15,8 @@ using System.Threading.Tasks;
 namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
 {
     /// <summary>
-    /// Deletes on the server a locally removed calendar, then removes it locally; failures clear
-    /// the on-server flag instead of deleting.
+    /// Deletes on the server a locally removed calendar, then removes it locally; failures flag it
+    /// New (not on the server) instead of deleting.
     /// </summary>
     internal class CalDavRemovedFolderSynchronizer : IRemovedFolderSynchronizer
     {
@@ -51,7 +51,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
         {
             try
             {
-                // A folder never flagged as on the server is left untouched here.
+                // A folder still flagged New, never created on the server, is left untouched here.
                 if (!folder.FolderFlags.HasFlag(FolderFlags.New))
                 {
 					// Without a RemoteId there is nothing to address on the server, so only the

@@ -17,7 +17,7 @@ using System.Xml.Linq;
 namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders;
 
 /// <summary>
-/// Pushes a locally renamed or recoloured calendar to the server and then clears its Write flag so
+/// Pushes a locally renamed or recoloured calendar to the server and then clears its Modified flag so
 /// the change is not sent again.
 /// </summary>
 internal class CalDavUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
@@ -76,7 +76,7 @@ internal class CalDavUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
 		var clearFolderFlags = true;
 
 		// Folders flagged as mail account or IMAP folder send no requests, but the finally block
-		// still clears their Write flag.
+		// still clears their Modified flag.
 		var isNotMailAccount = !folder.FolderFlags.HasFlag(FolderFlags.MailAccount) &&
 		                       !folder.FolderFlags.HasFlag(FolderFlags.ImapFolder);
 
@@ -105,7 +105,7 @@ internal class CalDavUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
 		}
 		catch (OperationCanceledException)
 		{
-			// Cancellation and connection loss keep the Write flag set so the update is retried on
+			// Cancellation and connection loss keep the Modified flag set so the update is retried on
 			// a later sync.
 			clearFolderFlags = false;
 			throw;
