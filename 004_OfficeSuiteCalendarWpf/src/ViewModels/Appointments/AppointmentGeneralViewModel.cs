@@ -10,7 +10,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
     using OfficeSuite.Organizer.Core.Data;
     using OfficeSuite.Organizer.Core.Interfaces;
     using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
-    using OfficeSuite.Organizer.Wpf.SpellCheck;
+    using OfficeSuite.Calendar.Core.DataServices;
     using OfficeSuite.Organizer.Wpf.ViewModels;
     using OfficeSuite.Framework;
     using QuareFen.Wpf.InteractionRequest;
