@@ -10,7 +10,6 @@ using OfficeSuite.Calendar.Common.DataTransfer;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Wpf;
-using OfficeSuite.Calendar.Wpf.Model;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Framework;
 using OfficeSuite.Localization.Resources;
@@ -143,7 +142,7 @@ namespace OfficeSuite.Organizer.App.ViewModels
                         // The username shown depends on ConnectionType at the time the account is
                         // set; ConnectionType should therefore be set before Account, because
                         // changing it later refreshes only the connection text, not the username.
-                        Username = ConnectionType == ConnectionType.Incoming ? mailAccount.IncomingUsername : mailAccount.OutgoingUsername;
+                        Username = ConnectionType == ConnectionType.Inbound ? mailAccount.IncomingUsername : mailAccount.OutgoingUsername;
                         AccountName = mailAccount.MailAddress;
                     }
                     else if (account is IContactsAccount contactsAccount) 
@@ -258,9 +257,11 @@ namespace OfficeSuite.Organizer.App.ViewModels
                 {
                     logger.LogInfo("ChangeLoginViewModel: Account shares the same mail & calendar credentials");
 
-                    mailAccount.UpdateIncomingCredentials(Username, Password);
+                    mailAccount.IncomingUsername = Username;
+                    mailAccount.IncomingPassword = Password;
                     logger.LogInfo("ChangeLoginViewModel: Changed Incoming credentials");
-                    mailAccount.UpdateOutgoingCredentials(Username, Password);
+                    mailAccount.OutgoingUsername = Username;
+                    mailAccount.OutgoingPassword = Password;
                     logger.LogInfo("ChangeLoginViewModel: Changed Outgoing credentials");
 
                     var calendarAccount = application.GetAccount<ICalendarAccount>(Account.Account);
@@ -278,15 +279,17 @@ namespace OfficeSuite.Organizer.App.ViewModels
                 else
                 {
                     logger.LogInfo("ChangeLoginViewModel: Account does not share mail & calendar credentials");
-                    if (ConnectionType == ConnectionType.Incoming)
+                    if (ConnectionType == ConnectionType.Inbound)
                     {
                         logger.LogInfo("ChangeLoginViewModel: Changed Incoming credentials");
-                        mailAccount.UpdateIncomingCredentials(Username, Password);
+                        mailAccount.IncomingUsername = Username;
+                        mailAccount.IncomingPassword = Password;
                     }
-                    else if (ConnectionType == ConnectionType.Outgoing)
+                    else if (ConnectionType == ConnectionType.Outbound)
                     {
                         logger.LogInfo("ChangeLoginViewModel: Changed Outgoing credentials");
-                        mailAccount.UpdateOutgoingCredentials(Username, Password);
+                        mailAccount.OutgoingUsername = Username;
+                        mailAccount.OutgoingPassword = Password;
                     }
                 }
 
@@ -349,7 +352,7 @@ namespace OfficeSuite.Organizer.App.ViewModels
                 // For incoming connections the text is the mail account type in upper case; for
                 // every other connection type it is "SMTP". Non-mail accounts keep their previous
                 // text.
-                ConnectionTypeText = ConnectionType == ConnectionType.Incoming ? mailAccount.MailAccountType.ToString().ToUpper() : "SMTP";
+                ConnectionTypeText = ConnectionType == ConnectionType.Inbound ? mailAccount.MailAccountType.ToString().ToUpper() : "SMTP";
             }
         }
 

@@ -200,6 +200,45 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.Equal("8", Assert.Single(told.Data).Value);
         }
 
+        private sealed class NoCalendarHosts : OfficeSuite.Calendar.Core.Interfaces.ICalendarHostDataService
+        {
+            public System.Collections.Generic.IEnumerable<OfficeSuite.Calendar.Common.DataTransfer.CalendarHostData> GetHostDataMatches(string calendarHost) =>
+                Enumerable.Empty<OfficeSuite.Calendar.Common.DataTransfer.CalendarHostData>();
+        }
+
+        /// <summary>
+        /// The sign-in change of a mail account whose login was refused (099's ChangeLoginViewModel): it shows the login
+        /// of the connection asked for; an empty user name is the error that it checks for, and nothing changes; a new
+        /// login, for a host of no known calendar data, changes that connection's login only, and the dialog ends as done.
+        /// </summary>
+        [Fact]
+        public void A_changed_login_is_stored_for_the_connection_asked_and_an_empty_user_name_changes_nothing()
+        {
+            var (provider, container, application) = AddedAccount();
+            using var _ = container;
+            var mailAccount = application.GetMailAccount(account);
+            var dialog = new OfficeSuite.Organizer.App.ViewModels.ChangeLoginViewModel(new NoCalendarHosts(), null, fixture.Logger, application, null)
+            {
+                ConnectionType = OfficeSuite.Organizer.Common.Enums.ConnectionType.Inbound,
+            };
+            dialog.Account = mailAccount;
+            Assert.Equal("ann", dialog.Username);
+            Assert.Equal("IMAP", dialog.ConnectionTypeText);
+
+            dialog.Username = string.Empty;
+            dialog.Password = "changed";
+            dialog.ChangeLoginCommand.Execute();
+            Assert.True(dialog.HasErrors);
+            Assert.Null(dialog.DialogResult);
+            Assert.Equal("secret", mailAccount.IncomingPassword);
+
+            dialog.Username = "ann.b";
+            dialog.ChangeLoginCommand.Execute();
+            Assert.True(dialog.DialogResult);
+            Assert.Equal(("ann.b", "changed"), (mailAccount.IncomingUsername, mailAccount.IncomingPassword));
+            Assert.Equal(("ann", "secret"), (mailAccount.OutgoingUsername, mailAccount.OutgoingPassword));
+        }
+
         [Fact]
         public void An_account_added_to_the_application_lands_in_its_list_with_the_mail_account_its_settings_name()
         {
