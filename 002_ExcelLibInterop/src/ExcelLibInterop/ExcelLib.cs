@@ -584,6 +584,56 @@ public partial class ExcelLib {
     return ret;
   }
 
+  public static bool CanSetComment() {
+    bool ret = ExcelLibPINVOKE.CanSetComment();
+    return ret;
+  }
+
+  public static bool GetNextCellComment(ref int row, ref int col, int sheet) {
+    bool ret = ExcelLibPINVOKE.GetNextCellComment__SWIG_0(ref row, ref col, sheet);
+    return ret;
+  }
+
+  public static bool GetNextCellComment(ref int row, ref int col) {
+    bool ret = ExcelLibPINVOKE.GetNextCellComment__SWIG_1(ref row, ref col);
+    return ret;
+  }
+
+  public static bool GetNextCellThreadedComment(ref int row, ref int col) {
+    bool ret = ExcelLibPINVOKE.GetNextCellThreadedComment(ref row, ref col);
+    return ret;
+  }
+
+  public static global::System.Guid GetPersonGuid(string name) {
+    global::System.Guid ret = ExcelLibPINVOKE.GetPersonGuid(name);
+    return ret;
+  }
+
+  public static void AddThreadedComment(CellAddress cell, string text, string author) {
+    ExcelLibPINVOKE.AddThreadedComment(cell.Row, cell.Col, text, author);
+  }
+
+  public static void AddThreadedCommentReply(CellAddress cell, string text, string author) {
+    ExcelLibPINVOKE.AddThreadedCommentReply(cell.Row, cell.Col, text, author);
+  }
+
+  public static void ChangeThreadedCommentText(CellAddress cell, int index, string text) {
+    ExcelLibPINVOKE.ChangeThreadedCommentText(cell.Row, cell.Col, index, text);
+  }
+
+  public static void DeleteThreadedComment(CellAddress cell, int index) {
+    ExcelLibPINVOKE.DeleteThreadedComment(cell.Row, cell.Col, index);
+  }
+
+  public static global::System.Guid AddTempThreadedComment(CellAddress cell, string author) {
+    global::System.Guid ret = ExcelLibPINVOKE.AddTempThreadedComment(cell.Row, cell.Col, author);
+    return ret;
+  }
+
+  public static void RemoveTempThreadedComment(global::System.Guid id) {
+    ExcelLibPINVOKE.RemoveTempThreadedComment(id);
+  }
+
   public static bool GetComment(CellAddress cell, out string author, out string text) {
     bool ret = ExcelLibPINVOKE.GetComment(cell.Row, cell.Col, out author, out text);
     return ret;

@@ -753,6 +753,39 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetThreadedCommentItem", CharSet=CharSet.Unicode)]
   public static extern void GetThreadedCommentItem(int jarg1, int jarg2, bool jarg3, int jarg4, out Guid jarg5, out Guid jarg6, [MarshalAs(UnmanagedType.BStr)] out string jarg7, out long jarg8);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanSetComment")]
+  public static extern bool CanSetComment();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetNextCellComment__SWIG_0")]
+  public static extern bool GetNextCellComment__SWIG_0(ref int jarg1, ref int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetNextCellComment__SWIG_1")]
+  public static extern bool GetNextCellComment__SWIG_1(ref int jarg1, ref int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetNextCellThreadedComment")]
+  public static extern bool GetNextCellThreadedComment(ref int jarg1, ref int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPersonGuid", CharSet=CharSet.Unicode)]
+  public static extern Guid GetPersonGuid(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddThreadedComment", CharSet=CharSet.Unicode)]
+  public static extern void AddThreadedComment(int jarg1, int jarg2, string jarg3, string jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddThreadedCommentReply", CharSet=CharSet.Unicode)]
+  public static extern void AddThreadedCommentReply(int jarg1, int jarg2, string jarg3, string jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ChangeThreadedCommentText", CharSet=CharSet.Unicode)]
+  public static extern void ChangeThreadedCommentText(int jarg1, int jarg2, int jarg3, string jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeleteThreadedComment")]
+  public static extern void DeleteThreadedComment(int jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddTempThreadedComment", CharSet=CharSet.Unicode)]
+  public static extern Guid AddTempThreadedComment(int jarg1, int jarg2, string jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemoveTempThreadedComment")]
+  public static extern void RemoveTempThreadedComment(Guid jarg1);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetComment", CharSet=CharSet.Unicode)]
   public static extern bool GetComment(int jarg1, int jarg2, [MarshalAs(UnmanagedType.BStr)] out string jarg3, [MarshalAs(UnmanagedType.BStr)] out string jarg4);
 

@@ -15,7 +15,7 @@ namespace Spreadsheet.ViewModels
     /// headings show (a PDF export follows them). It is also the engine's receiver of its long operations and their progress, which the status bar shows (StatusText,
     /// OperationDescription, OperationProgress in percent), and it loads the workbook's theme colours when it is loaded.
     /// </summary>
-    public class DocumentViewModel : INotifyPropertyChanged, AsyncTaskCallback, ProgressBar
+    public partial class DocumentViewModel : INotifyPropertyChanged, AsyncTaskCallback, ProgressBar
     {
         private string statusText = OfficeStrings.ReadyStatusText;
         private string operationDescription;

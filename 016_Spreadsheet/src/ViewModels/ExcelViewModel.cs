@@ -27,6 +27,9 @@ namespace Spreadsheet.ViewModels
         /// <summary>The auto filter whose popup is open (the sheet view sets it when it opens the popup).</summary>
         public Dialogs.SingleFilterViewModel SingleFilterViewModel { get; set; }
 
+        /// <summary>The threads of the comments side bar, while it is open.</summary>
+        public OfficeSuite.Wpf.Controls.Comments.BaseClasses.ThreadedCommentsViewModel ThreadedCommentsVM { get; set; }
+
         /// <summary>Raised when the engine has loaded the content of all sheets.</summary>
         public event EventHandler DocumentLoaded;
 

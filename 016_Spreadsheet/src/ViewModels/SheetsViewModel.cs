@@ -78,6 +78,19 @@ namespace Spreadsheet.ViewModels
         }
 
         /// <summary>Selects the tab of the engine's active sheet.</summary>
+        /// <summary>Selects the tab of the sheet with the given name; nothing changes when no tab has it.</summary>
+        public void ChangeSelectedSheet(string sheetName)
+        {
+            for (int i = 0; i < SheetNames.Count; i++)
+            {
+                if (SheetNames[i].Name == sheetName)
+                {
+                    SelectedSheet = i;
+                    return;
+                }
+            }
+        }
+
         public void UpdateSelectedSheet()
         {
             SelectedSheet = tabSheets.IndexOf(ExcelLib.ActiveSheet);

@@ -1,6 +1,5 @@
 using ExcelLibInterop;
 using OfficeSuite.Wpf.Controls.Comments.BaseClasses;
-using OfficeSuite.Wpf.Controls.Extensions;
 using System;
 using System.Collections.Generic;
 

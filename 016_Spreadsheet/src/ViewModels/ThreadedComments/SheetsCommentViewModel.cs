@@ -2,15 +2,13 @@ using ExcelLibInterop;
 using QuareFen.Core.Contracts.Interfaces;
 using MiraLor;
 using OfficeSuite.Wpf.Controls.Comments.BaseClasses;
-using OfficeSuite.Wpf.Controls.Input;
 using Prism.Commands;
 using Spreadsheet;
 using Spreadsheet.Utils;
 using Spreadsheet.ViewModels.ThreadedComments;
-using Spreadsheet.Views.SideBars;
 using System;
 
-using OfficeResources = OfficeSuite.Localization.Resources.Resources;
+using OfficeResources = OfficeSuite.Localization.Resources.OfficeStrings;
 
 namespace Spreadsheet.ViewModels.ThreadedComments
 {

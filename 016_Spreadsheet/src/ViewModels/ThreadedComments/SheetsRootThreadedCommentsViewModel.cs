@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Spreadsheet.EventSources;
 using ExcelLibInterop;
-using OfficeSuiteApp;
 using Spreadsheet.Services;
 using MiraLor;
 using MiraLor.DialogServices;
@@ -18,7 +17,6 @@ using MiraLor.Utils;
 using Prism.Commands;
 using Prism.Mvvm;
 using Application = System.Windows.Application;
-using Spreadsheet.ViewModels.ChartViewModels.Models;
 
 namespace Spreadsheet.ViewModels.ThreadedComments
 {
@@ -297,7 +295,7 @@ namespace Spreadsheet.ViewModels.ThreadedComments
             // A null note text becomes "". A single leading newline is dropped, so "\nabc" becomes
             // "abc".
             if (text == null) threadedComment.text = "";
-            else if (text.StartsWith('\n')) threadedComment.text = text.Remove(0, 1);
+            else if (text.StartsWith("\n")) threadedComment.text = text.Remove(0, 1);
             else threadedComment.text = text;
             threadedComment.authorId = ExcelLib.GetPersonGuid(author);
 			threadedComment.datetime = DateTime.Now;
@@ -401,7 +399,7 @@ namespace Spreadsheet.ViewModels.ThreadedComments
             {
                 // Keys that start with '[' are the two floating-comment slots. Every other key is
                 // a sheet name.
-                if (id.StartsWith('[')) continue;
+                if (id.StartsWith("[")) continue;
                 var index = allSheets.IndexOf(id);
 
                 // The renamed sheet's old name is the only key no longer found among the current

@@ -1,11 +1,10 @@
 using ExcelLibInterop;
-using QuareFen.DialogServices;
+using MiraLor;
+using MiraLor.DialogServices;
 using OfficeSuite.Localization.Resources;
 using OfficeSuite.Wpf.Controls.Comments;
 using OfficeSuite.Wpf.Controls.Comments.BaseClasses;
-using Spreadsheet.ExcelExtended;
 using Spreadsheet.EventSources;
-using Spreadsheet.ViewModels.Miscellaneous;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -269,13 +268,13 @@ namespace Spreadsheet.ViewModels.ThreadedComments
 					//preserve formatting for non threaded comment
 					if (ExcelLib.GetThreadedComment(cell, false) == null)
 					{
-						if (!string.IsNullOrEmpty(text) && !text.StartsWith('\n'))
+						if (!string.IsNullOrEmpty(text) && !text.StartsWith("\n"))
 						{
 							//prepend new line sp it is shown below author name
 							text = "\n" + text;
 						}
 
-						if (!string.IsNullOrEmpty(name) && !name.EndsWith(':'))
+						if (!string.IsNullOrEmpty(name) && !name.EndsWith(":"))
 						{
 							//append colon after author name
 							name += ":";
