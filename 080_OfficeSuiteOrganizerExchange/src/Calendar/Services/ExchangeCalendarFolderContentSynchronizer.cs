@@ -11,6 +11,7 @@ using OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Exchange.Calendar.Services.Events;
 using OfficeSuite.Organizer.Exchange.EntityFactories;
@@ -144,7 +145,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services
                             bool isUpdated = this.serverDatasetService.UpdateIfUnchanged(localDataset, newServerDataset,
                                 new OfficeSuite.Calendar.Core.Sync.Services.Data.Options.UpdateOptions
                                 {
-                                    SendEmailOptions = OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DoNotSendEmails
+                                    SendEmailOptions = OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DontSend
                                 });
 
                             if (!isUpdated)
@@ -230,7 +231,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services
                                         serverDatasetService.Update(newDataset,
                                             new OfficeSuite.Calendar.Core.Sync.Services.Data.Options.UpdateOptions
                                             {
-                                                SendEmailOptions = OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DoNotSendEmails
+                                                SendEmailOptions = OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DontSend
                                             });
 
                                     }
@@ -243,7 +244,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services
                                         serverDatasetService.Update(newDataset,
                new OfficeSuite.Calendar.Core.Sync.Services.Data.Options.UpdateOptions
                {
-                   SendEmailOptions = OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DoNotSendEmails
+                   SendEmailOptions = OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DontSend
                });
 
                                     }
@@ -275,7 +276,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services
                     new OfficeSuite.Calendar.Core.Sync.Services.Data.Options.DeleteOptions
                     {
                         RaiseEvent = true,
-                        SendEmailOptions = OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DoNotSendEmails,
+                        SendEmailOptions = OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DontSend,
 
                     });
         }
