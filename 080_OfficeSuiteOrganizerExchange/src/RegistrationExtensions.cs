@@ -136,10 +136,11 @@ namespace OfficeSuite.Organizer.Exchange;
         // notificator whose SubscriptionType matches it. The key strings must equal those used
         // when the notificators are registered.
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Mail.ToString()));
-        // The Exchange mail account that the mail core makes by its kind's name, and the mail folders' content synchronizer that
-        // the server-to-client handlers make for their service, on the message factory.
+        // The Exchange mail account and its synchronizator, which the mail core resolves by its kind's name, and the mail
+        // folders' content synchronizer that the server-to-client handlers make for their service, on the message factory.
         accountScope.Services
             .AddTransient<IMailAccount, ExchangeMailAccount>(nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
+            .AddTransient<IMailSynchronizator, ExchangeMailSynchronizator>(nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
             .AddTransient<Func<EmailMessage, IMimeEntityData>>(provider => emailMessage => provider.GetService<ExchangeMimeEntityData>(DependencyOverride.With(emailMessage)))
             .AddTransient<IMailMessageFactory<EmailMessage>, ExchangeMailMessageFactory>()
             .AddTransient<IMailMessageUpdater<EmailMessage>, ExchangeMailMessageFactory>()

@@ -42,7 +42,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail
 
                 // The tree is synced first so the folder list read next includes folders newly
                 // found on the server.
-                await remoteService.SyncFolderTreeAsync(ExecutionPriority.Normal, true, cancellationToken);
+                await remoteService.SyncFolderTreeAsync(ExecutionPriority.Foreground, true, cancellationToken);
 
                 List<Task> tasks = new();
                 // Folders without a remote name are local only and are skipped; all remaining
@@ -51,7 +51,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail
                 {
                     if (!string.IsNullOrEmpty(folder.RemoteName))
                         tasks.Add(
-                            remoteService.SyncFolderServerToClientAsync(folder.Id, ExecutionPriority.Normal, cancellationToken));
+                            remoteService.SyncFolderServerToClientAsync(folder.Id, ExecutionPriority.Foreground, cancellationToken));
                 }
 
                 await Task.WhenAll(tasks);
