@@ -61,10 +61,10 @@ namespace PDFCommon
 
                 // Clear the bit first, then set it again only if the option is on, leaving the
                 // other search flags untouched.
-                flags &= (~PDF.Controls.SearchFlags.SearchMatchWholeWords);
+                flags &= (~PDF.Controls.SearchFlags.MatchWholeWord);
 
                 if (mModel.FlagMatchWholeWords)
-                    flags |= PDF.Controls.SearchFlags.SearchMatchWholeWords;
+                    flags |= PDF.Controls.SearchFlags.MatchWholeWord;
 
                 DocumentView.SearchFlags = flags;
             }
@@ -72,10 +72,10 @@ namespace PDFCommon
             {
                 var flags = DocumentView.SearchFlags;
 
-                flags &= (~PDF.Controls.SearchFlags.SearchMatchExactCase);
+                flags &= (~PDF.Controls.SearchFlags.MatchCase);
 
                 if (mModel.FlagCaseSensitive)
-                    flags |= PDF.Controls.SearchFlags.SearchMatchExactCase;
+                    flags |= PDF.Controls.SearchFlags.MatchCase;
 
                 DocumentView.SearchFlags = flags;
             }

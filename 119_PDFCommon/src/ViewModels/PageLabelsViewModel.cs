@@ -72,7 +72,7 @@ namespace PDFCommon.ViewModels
                 EndPage = PageLabel(_endIndex);
                 // The format is preselected from the existing label style of the first selected
                 // page.
-                LabelFormat = _model.Document.Pages.PageLabelStyle(_selection.First().PageFrom - 1);
+                LabelFormat = (LabelFormats)_model.Document.Pages.PageLabelStyle(_selection.First().PageFrom - 1);
             }
         }
 
@@ -193,9 +193,9 @@ namespace PDFCommon.ViewModels
                 // Empty when there is neither a format nor a prefix. Otherwise it shows the labels
                 // for StartNumber, StartNumber+1 and StartNumber+2, followed by an ellipsis.
                 return LabelFormat != LabelFormats.None || !string.IsNullOrEmpty(Prefix) ?
-                    $"{PDF.Document.GetPageLabel(Prefix, StartNumber, LabelFormat)}, " +
-                    $"{PDF.Document.GetPageLabel(Prefix, StartNumber + 1, LabelFormat)}, " +
-                    $"{PDF.Document.GetPageLabel(Prefix, StartNumber + 2, LabelFormat)} ..." : string.Empty;
+                    $"{PDF.Document.GetPageLabel(Prefix, StartNumber, (PDF.PageLabelStyle)LabelFormat)}, " +
+                    $"{PDF.Document.GetPageLabel(Prefix, StartNumber + 1, (PDF.PageLabelStyle)LabelFormat)}, " +
+                    $"{PDF.Document.GetPageLabel(Prefix, StartNumber + 2, (PDF.PageLabelStyle)LabelFormat)} ..." : string.Empty;
             }
         }
 
@@ -275,7 +275,7 @@ namespace PDFCommon.ViewModels
             {
                 // A new section applies the prefix, start number and format. Otherwise the range
                 // joins the preceding labelled range, and those three values are not used.
-                _model.Document.Pages.SetPageLabelRange(_startIndex, _endIndex, Prefix, StartNumber, LabelFormat);
+                _model.Document.Pages.SetPageLabelRange(_startIndex, _endIndex, Prefix, StartNumber, (PDF.PageLabelStyle)LabelFormat);
             }
             else
             {
