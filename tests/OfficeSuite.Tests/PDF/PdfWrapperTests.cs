@@ -6,6 +6,8 @@ using DocumentEnvironment = global::PDF.DocumentEnvironment;
 using DocumentInfo = global::PDF.DocumentInfo;
 using Error = global::PDF.Error;
 using ErrorCode = global::PDF.ErrorCode;
+using Document = global::PDF.Document;
+using PageLabelStyle = global::PDF.PageLabelStyle;
 using JSEventQueue = global::PDF.JSEventQueue;
 using LinkAnnotation = global::PDF.LinkAnnotation;
 using PopupAnnotation = global::PDF.PopupAnnotation;
@@ -102,6 +104,19 @@ namespace OfficeSuite.Tests.PDF
 
             Assert.True(popup.Equals(new PopupAnnotation(null, null)));
             Assert.False(popup.Equals(new LinkAnnotation(null, null)));
+        }
+
+        [Fact]
+        public void PageLabelsAreThePrefixAndTheNumberInTheRangesStyle()
+        {
+            // The page labels dialog previews the first labels of the range it is about to set.
+            Assert.Equal("A-3", Document.GetPageLabel("A-", 3, PageLabelStyle.Decimal));
+            Assert.Equal("IV", Document.GetPageLabel("", 4, PageLabelStyle.UppercaseRoman));
+            Assert.Equal("mcmxcix", Document.GetPageLabel(null, 1999, PageLabelStyle.LowercaseRoman));
+            Assert.Equal("Z", Document.GetPageLabel(null, 26, PageLabelStyle.UppercaseLetter));
+            Assert.Equal("BB", Document.GetPageLabel(null, 28, PageLabelStyle.UppercaseLetter));
+            Assert.Equal("aaa", Document.GetPageLabel(null, 53, PageLabelStyle.LowercaseLetter));
+            Assert.Equal("Cover", Document.GetPageLabel("Cover", 5, PageLabelStyle.None));
         }
     }
 }
