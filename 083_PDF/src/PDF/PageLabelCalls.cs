@@ -1,13 +1,34 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 namespace PDF
 {
+	// The half of the wrapper's Document that the page labels dialog (119's PageLabelsViewModel) calls:
+	// the labels of a new range, and the preview of how a range's labels read.
+
 	public partial class Document
 	{
 		/// <summary>
-		/// The label of the page numbered number in a range of style with prefix: the prefix, then
-		/// the number as the style writes it (1, 2 … ; I, II … ; A … Z, AA … ZZ, AAA …).
+		/// Gives the first to the last page (zero-based, both included) a new label range that
+		/// numbers them from startNumber in the given style after the prefix.
+		/// </summary>
+		public unsafe void SetPageLabelRange(int firstPage, int lastPage, string prefix, int startNumber, PageLabelStyle style)
+		{
+			if (firstPage > lastPage || firstPage < 0 || lastPage >= PageCount)
+				throw new ArgumentOutOfRangeException();
+
+			fixed (char* text = prefix ?? string.Empty)
+			{
+				Error.ThrowIfError(Module1.DocumentSetPageLabelRange(m_pDocument, (uint)firstPage, (uint)(lastPage - firstPage + 1), text, startNumber, (int)style));
+			}
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// The label of the page numbered number in a range of the given prefix and style, by the
+		/// PDF's rules: decimal 7; roman vii or VII; letters a to z, then aa to zz, then aaa; no
+		/// number at all for None.
 		/// </summary>
 		public static string GetPageLabel(string prefix, int number, PageLabelStyle style)
 		{
@@ -15,51 +36,49 @@ namespace PDF
 			switch (style)
 			{
 				case PageLabelStyle.Decimal:
-					numeral = number.ToString();
+					numeral = number.ToString(CultureInfo.InvariantCulture);
 					break;
 				case PageLabelStyle.UppercaseRoman:
-				case PageLabelStyle.LowercaseRoman:
 					numeral = ToRoman(number);
 					break;
+				case PageLabelStyle.LowercaseRoman:
+					numeral = ToRoman(number).ToLowerInvariant();
+					break;
 				case PageLabelStyle.UppercaseLetter:
+					numeral = ToLetters(number);
+					break;
 				case PageLabelStyle.LowercaseLetter:
-					numeral = new string((char)('A' + (number - 1) % 26), 1 + (number - 1) / 26);
+					numeral = ToLetters(number).ToLowerInvariant();
 					break;
 				default:
 					numeral = string.Empty;
 					break;
 			}
 
-			if (style == PageLabelStyle.LowercaseRoman || style == PageLabelStyle.LowercaseLetter)
-				numeral = numeral.ToLowerInvariant();
 			return (prefix ?? string.Empty) + numeral;
 		}
 
-		private static string ToRoman(int number)
+		private static string ToLetters(int number)
 		{
-			int[] values = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
-			string[] digits = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
-			var roman = new StringBuilder();
-			for (int i = 0; i < values.Length; i++)
-			{
-				for (; number >= values[i]; number -= values[i])
-					roman.Append(digits[i]);
-			}
-			return roman.ToString();
+			if (number < 1)
+				return string.Empty;
+
+			return new string((char)('A' + (number - 1) % 26), (number - 1) / 26 + 1);
 		}
 
-		/// <summary>
-		/// Gives the pages from firstPage to lastPage (both included) labels of their own: prefix and
-		/// style, the first page numbered startNumber.
-		/// </summary>
-		public unsafe void SetPageLabelRange(int firstPage, int lastPage, string prefix, int startNumber, PageLabelStyle style)
-		{
-			if (firstPage > lastPage || firstPage < 0 || lastPage >= PageCount)
-				throw new ArgumentOutOfRangeException();
+		private static readonly int[] RomanValues = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
+		private static readonly string[] RomanDigits = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
 
-			fixed (char* pPrefix = prefix)
-				Error.ThrowIfError(Module1.DocumentSetPageLabelRange(m_pDocument, (uint)firstPage, (uint)(lastPage - firstPage + 1), pPrefix, startNumber, (int)style));
-			GC.KeepAlive(this);
+		private static string ToRoman(int number)
+		{
+			var roman = new StringBuilder();
+			for (int i = 0; i < RomanValues.Length; i++)
+			{
+				for (; number >= RomanValues[i]; number -= RomanValues[i])
+					roman.Append(RomanDigits[i]);
+			}
+
+			return roman.ToString();
 		}
 	}
 }

@@ -2,14 +2,14 @@ using System;
 using System.IO;
 using Xunit;
 using ContentRange = global::PDF.ContentRange;
+using Document = global::PDF.Document;
 using DocumentEnvironment = global::PDF.DocumentEnvironment;
 using DocumentInfo = global::PDF.DocumentInfo;
 using Error = global::PDF.Error;
 using ErrorCode = global::PDF.ErrorCode;
-using Document = global::PDF.Document;
-using PageLabelStyle = global::PDF.PageLabelStyle;
 using JSEventQueue = global::PDF.JSEventQueue;
 using LinkAnnotation = global::PDF.LinkAnnotation;
+using PageLabelStyle = global::PDF.PageLabelStyle;
 using PopupAnnotation = global::PDF.PopupAnnotation;
 using Utils = global::PDF.Utils;
 
@@ -25,6 +25,18 @@ namespace OfficeSuite.Tests.PDF
             var error = Assert.Throws<Error>(() => DocumentEnvironment.CreateEnvironment(new SimpleSinglethreadedEnvironment(), Path.GetTempPath(), false));
 
             Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
+        }
+
+        [Fact]
+        public void PageLabelsReadAsThePdfNumbersThemAfterTheirPrefix()
+        {
+            // The page labels dialog previews a new range's labels this way.
+            Assert.Equal("A-27", Document.GetPageLabel("A-", 27, PageLabelStyle.Decimal));
+            Assert.Equal("MCMXCIV", Document.GetPageLabel(null, 1994, PageLabelStyle.UppercaseRoman));
+            Assert.Equal("xiv", Document.GetPageLabel("", 14, PageLabelStyle.LowercaseRoman));
+            Assert.Equal("Z", Document.GetPageLabel(null, 26, PageLabelStyle.UppercaseLetter));
+            Assert.Equal("bb", Document.GetPageLabel(null, 28, PageLabelStyle.LowercaseLetter));
+            Assert.Equal("Cover", Document.GetPageLabel("Cover", 3, PageLabelStyle.None));
         }
 
         [Fact]
@@ -104,19 +116,6 @@ namespace OfficeSuite.Tests.PDF
 
             Assert.True(popup.Equals(new PopupAnnotation(null, null)));
             Assert.False(popup.Equals(new LinkAnnotation(null, null)));
-        }
-
-        [Fact]
-        public void PageLabelsAreThePrefixAndTheNumberInTheRangesStyle()
-        {
-            // The page labels dialog previews the first labels of the range it is about to set.
-            Assert.Equal("A-3", Document.GetPageLabel("A-", 3, PageLabelStyle.Decimal));
-            Assert.Equal("IV", Document.GetPageLabel("", 4, PageLabelStyle.UppercaseRoman));
-            Assert.Equal("mcmxcix", Document.GetPageLabel(null, 1999, PageLabelStyle.LowercaseRoman));
-            Assert.Equal("Z", Document.GetPageLabel(null, 26, PageLabelStyle.UppercaseLetter));
-            Assert.Equal("BB", Document.GetPageLabel(null, 28, PageLabelStyle.UppercaseLetter));
-            Assert.Equal("aaa", Document.GetPageLabel(null, 53, PageLabelStyle.LowercaseLetter));
-            Assert.Equal("Cover", Document.GetPageLabel("Cover", 5, PageLabelStyle.None));
         }
     }
 }
