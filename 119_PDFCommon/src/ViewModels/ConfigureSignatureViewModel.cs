@@ -262,7 +262,7 @@ namespace PDFCommon.ViewModels
             // Locking allows no further changes after the signature and locks every field.
             if (this.ShouldLockAfterSigning == true)
             {
-                info.MDPAccessPermissions = MDPAccessPermissions.NoChanges;
+                info.MDPAccessPermissions = MDPAccessPermissions.AllForbidden;
                 info.LockAction = FieldsLockAction.All;
             }
 
@@ -319,7 +319,7 @@ namespace PDFCommon.ViewModels
             textBlock.Format(0, textBlock.ContentLength, new RichTextStyle() { FontSize = factor });
         }
 
-        static void SetText(FormContentLayout layout, Rect rect, string text)
+        static void SetText(FormLayoutRoot layout, Rect rect, string text)
         {
             RichTextStyle defaultStyle = new RichTextStyle()
             {
