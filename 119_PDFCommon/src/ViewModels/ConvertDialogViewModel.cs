@@ -52,15 +52,15 @@ namespace PDFCommon.ViewModels
 
         internal async Task<ConvertDialogResult> Convert(ConvertDialogParameters parameters)
         {
-            var documentPath = parameters.DocumentPath;
-            Window parentWindow = parameters.ParentWindow;
+            var documentPath = parameters.SourceFilePath;
+            Window parentWindow = PDFApplication.MainWindow;
             string targetFilePath = parameters.TargetFilePath;
             bool useOcr = parameters.UseOcr;
-            bool saveInDrive = parameters.SaveInDrive;
+            bool saveInDrive = parameters.CloudParameters != null;
             int? numberOfPages = parameters.NumberOfPages;
-            SaveAsCloudFileParameters courParameters = parameters.CourParameters;
+            SaveAsCloudFileParameters courParameters = parameters.CloudParameters;
 
-            IFileConverter pdfConverter = new PdfConverter(targetFilePath);
+            IFileConverter pdfConverter = new PdfConverter(Path.GetExtension(targetFilePath).TrimStart('.'), brivoViaService, logger, new FileConvertParameters(documentPath, targetFilePath));
             pdfConverter.PropertyChanged += PdfConverterOnPropertyChanged;
             try
             {
@@ -94,16 +94,16 @@ namespace PDFCommon.ViewModels
                             await ConvertNetworkCallHelper.PerformActionWithBrivoVia(parentWindow, LocalizersRegistry.Localize("PDFExporUploadingDocument"),
                                     async (client) =>
                                     {
-                                        await pdfConverter.ConvertFile(documentPath, targetFilePath, client, parameters.Password, useOcr, token);
+                                        await pdfConverter.ConvertFile(documentPath, targetFilePath, client, null, useOcr, token);
                                     });
                             if (!hasEnoughFreeConsumables && premiumFeatureAllowed)
                             {
-                                QuareFen.Telemetry.TelemetryProvider.Track($"Upgrade - converting with {(useOcr ? "Torlatix" : "PDF")} license API");
+                                QuareFen.Telemetry.MsTelemetry.Instance.SendMessage($"Upgrade - converting with {(useOcr ? "Torlatix" : "PDF")} license API");
                             }
                         }
                         else
                         {
-                            return ConvertDialogResult.Fail;
+                            return null;
                         }
                     }
                 }
@@ -119,7 +119,7 @@ namespace PDFCommon.ViewModels
                     await ConvertNetworkCallHelper.PerformActionWithBrivoVia(parentWindow, LocalizersRegistry.Localize("PDFExporUploadingDocument"),
                         async (client) =>
                         {
-                            await pdfConverter.ConvertFile(documentPath, targetFilePath, client, parameters.Password, false);
+                            await pdfConverter.ConvertFile(documentPath, targetFilePath, client, null, false);
                         });
                 }
 
@@ -128,26 +128,26 @@ namespace PDFCommon.ViewModels
                     // Upload runs after conversion and is not cancellable. An upload failure
                     // throws, so the result becomes Fail even though the converted file already
                     // exists.
-                    await SaveInTelreZo(courParameters, targetFilePath, CancellationToken.None);
+                    courParameters = await SaveInTelreZo(courParameters, targetFilePath, CancellationToken.None);
                 }
 
-                return ConvertDialogResult.Success;
+                return new ConvertDialogResult(targetFilePath, courParameters);
             }
             catch (MSOfflineRequestException ex)
             {
                 ex.ShowMustBeConnectedToTheInternetDialog();
-                return ConvertDialogResult.Fail;
+                return null;
             }
             catch (APIException ex)
             {
                 CommonHandleError.HandleAPIException(ex);
-                return ConvertDialogResult.Fail;
+                return null;
             }
             catch (Exception ex)
             {
                 logger.LogError("Converting document failed", ex);
                 CommonHandleError.HandlePDFConversionError(parentWindow);
-                return ConvertDialogResult.Fail;
+                return null;
             }
             finally
             {
