@@ -212,6 +212,11 @@ namespace MiraLor
         public static bool OverrideThemeOnStartup => config.Get(new AppConfigKey<bool> { Key = nameof(OverrideThemeOnStartup), DefaultValue = false });
 
         /// <summary>
+        /// When on, a conversion may use the free consumables of the online conversion (with OCR).
+        /// </summary>
+        public static bool FreemiumFunctionalityIsActive => config.Get(new AppConfigKey<bool> { Key = nameof(FreemiumFunctionalityIsActive), DefaultValue = false });
+
+        /// <summary>
         /// When on, the debug commands are offered and caught errors are also shown in a message box.
         /// </summary>
         public static bool ShowDebugCommands => config.Get(new AppConfigKey<bool> { Key = nameof(ShowDebugCommands), DefaultValue = false });

@@ -69,7 +69,7 @@ namespace PDFCommon.ViewModels
                 // limited. Otherwise the basic conversion runs without OCR.
                 ConnectivityHelper.GetConnectionState(out bool isConnected, out bool isMetered, out bool isLimited);
 
-                bool isFreemiumActive = AppConfigHelper.FreemiumFunctionalityIsActive;
+                bool isFreemiumActive = AppConfiguration.FreemiumFunctionalityIsActive;
                 bool isFeatureOn = FeatGen.IsEnabled(Feat.TorlatixOcr) && ABRegistry.Instance.ConfigAvailable;
                 bool hasEnoughFreeConsumables = false;
 
@@ -138,7 +138,7 @@ namespace PDFCommon.ViewModels
                 ex.ShowMustBeConnectedToTheInternetDialog();
                 return null;
             }
-            catch (APIException ex)
+            catch (MiraLor.BrivoVia.Errors.BrivoViaException ex)
             {
                 CommonHandleError.HandleAPIException(ex);
                 return null;
