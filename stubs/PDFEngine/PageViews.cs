@@ -90,6 +90,7 @@ public unsafe partial class Module1 {
     public static int FormLayoutRootCreate(CPdfDocument* a0, CPdfFormLayoutRoot** a1) { return -989; }
     public static int FormLayoutRootSetMatrix(CPdfFormLayoutRoot* a0, CPdfMatrix* a1) { return -989; }
     public static int FormLayoutRootSetBoundingBox(CPdfFormLayoutRoot* a0, CPdfRect* a1) { return -989; }
+    public static int FormLayoutRootGetBoundingBox(CPdfFormLayoutRoot* a0, CPdfRect* a1) { return -989; }
 }
 }
 namespace PDFEngine {

@@ -766,6 +766,13 @@ namespace PDF
 		/// <summary>The form's box (its BBox entry), in form space.</summary>
 		public unsafe Rect BoundingBox
 		{
+			get
+			{
+				Rect rect = default(Rect);
+				Error.ThrowIfError(Module1.FormLayoutRootGetBoundingBox(PdfFormLayoutRoot, (CPdfRect*)&rect));
+				GC.KeepAlive(this);
+				return rect;
+			}
 			set
 			{
 				Error.ThrowIfError(Module1.FormLayoutRootSetBoundingBox(PdfFormLayoutRoot, (CPdfRect*)&value));
