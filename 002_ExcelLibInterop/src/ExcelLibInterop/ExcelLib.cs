@@ -833,6 +833,80 @@ public partial class ExcelLib {
   public static void ReapplyFilter() {
     ExcelLibPINVOKE.ReapplyFilter();
   }
+
+  // A pivot filter crosses as its ids and its number of values, then one value at a time.
+  public static PivotPageFilterData PivotPageFilterItems(CellAddress cell) {
+    PivotPageFilterData ret = new PivotPageFilterData { FilterData = new global::System.Collections.Generic.List<FilterItem>() };
+    int tableId, filterId;
+    int count = ExcelLibPINVOKE.PivotPageFilterItemCount(cell.Row, cell.Col, out tableId, out filterId);
+    ret.TableId = tableId;
+    ret.FilterId = filterId;
+    for (int i = 0; i < count; i++) {
+      FilterItem item = new FilterItem();
+      ExcelLibPINVOKE.PivotPageFilterItem(tableId, filterId, i, out bool isChecked, out string title);
+      item.IsChecked = isChecked;
+      item.Title = title;
+      ret.FilterData.Add(item);
+    }
+    return ret;
+  }
+
+  public static void SetPivotPageFilter(PivotPageFilterData data, AsyncTaskCallback callback) {
+    ExcelLibPINVOKE.BeginPivotFilterValues(data.TableId, data.FilterId);
+    foreach (FilterItem item in data.FilterData) {
+      ExcelLibPINVOKE.AddPivotFilterValue(item.IsChecked, item.Title);
+    }
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.SetPivotPageFilter(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
+  public static PivotFieldFilterData GetPivotFilterData(CellAddress cell) {
+    int tableId, fieldId;
+    ExcelLibPINVOKE.PivotFilterFieldAt(cell.Row, cell.Col, out tableId, out fieldId);
+    return GetPivotFilterData(tableId, fieldId);
+  }
+
+  public static PivotFieldFilterData GetPivotFilterData(int tableId, int fieldId) {
+    PivotFieldFilterData ret = new PivotFieldFilterData { TableId = tableId, FieldId = fieldId, FilterData = new global::System.Collections.Generic.List<FilterItem>() };
+    int filterId;
+    bool hasValueFilter, hasLabelFilter;
+    int count = ExcelLibPINVOKE.PivotFieldFilterItemCount(tableId, fieldId, out filterId, out hasValueFilter, out hasLabelFilter);
+    ret.FilterId = filterId;
+    ret.HasValueFilter = hasValueFilter;
+    ret.HasLabelFilter = hasLabelFilter;
+    for (int i = 0; i < count; i++) {
+      FilterItem item = new FilterItem();
+      ExcelLibPINVOKE.PivotFieldFilterItem(tableId, fieldId, i, out bool isChecked, out string title);
+      item.IsChecked = isChecked;
+      item.Title = title;
+      ret.FilterData.Add(item);
+    }
+    return ret;
+  }
+
+  public static void SetPivotFilterData(PivotFieldFilterData data, AsyncTaskCallback callback) {
+    ExcelLibPINVOKE.BeginPivotFilterValues(data.TableId, data.FilterId);
+    foreach (FilterItem item in data.FilterData) {
+      ExcelLibPINVOKE.AddPivotFilterValue(item.IsChecked, item.Title);
+    }
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.SetPivotFieldFilter(data.FieldId, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
+  public static void ClearPivotFieldFilter(int tableId, int fieldId, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.ClearPivotFieldFilter(tableId, fieldId, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
+  public static void SortSelectedPivotTable(PivotSortOptions options, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.SortSelectedPivotTable(options.PivotField, options.DataField, (int)options.SortType, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
+  public static bool CanSortSelectedPivotTableField(int fieldIndex) {
+    bool ret = ExcelLibPINVOKE.CanSortSelectedPivotTableField(fieldIndex);
+    return ret;
+  }
 }
 
 }

@@ -917,6 +917,42 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_moveActiveCell")]
   public static extern void BaseView_moveActiveCell(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotPageFilterItemCount")]
+  public static extern int PivotPageFilterItemCount(int jarg1, int jarg2, out int jarg3, out int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotPageFilterItem", CharSet=CharSet.Unicode)]
+  public static extern void PivotPageFilterItem(int jarg1, int jarg2, int jarg3, out bool jarg4, [MarshalAs(UnmanagedType.BStr)] out string jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BeginPivotFilterValues")]
+  public static extern void BeginPivotFilterValues(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddPivotFilterValue", CharSet=CharSet.Unicode)]
+  public static extern void AddPivotFilterValue(bool jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetPivotPageFilter")]
+  public static extern void SetPivotPageFilter(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotFilterFieldAt")]
+  public static extern void PivotFilterFieldAt(int jarg1, int jarg2, out int jarg3, out int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotFieldFilterItemCount")]
+  public static extern int PivotFieldFilterItemCount(int jarg1, int jarg2, out int jarg3, out bool jarg4, out bool jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotFieldFilterItem", CharSet=CharSet.Unicode)]
+  public static extern void PivotFieldFilterItem(int jarg1, int jarg2, int jarg3, out bool jarg4, [MarshalAs(UnmanagedType.BStr)] out string jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetPivotFieldFilter")]
+  public static extern void SetPivotFieldFilter(int jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ClearPivotFieldFilter")]
+  public static extern void ClearPivotFieldFilter(int jarg1, int jarg2, IntPtr jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SortSelectedPivotTable")]
+  public static extern void SortSelectedPivotTable(int jarg1, int jarg2, int jarg3, IntPtr jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanSortSelectedPivotTableField")]
+  public static extern bool CanSortSelectedPivotTableField(int jarg1);
 }
 
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using System.Windows.Input;
-using QuareFen.Windows.Controls;
 using System.Windows.Data;
 using ExcelLibInterop;
 
