@@ -11,32 +11,20 @@ using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.ViewModels;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Wpf.ViewModels;
-using OfficeSuite.Contracts;
-using OfficeSuite.Contracts.DependencyInjection;
 using OfficeSuite.Framework;
-using OfficeSuite.Framework.SettingsModel;
 using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Mail.Core.Settings;
 using OfficeSuite.Mail.Wpf.ViewModels;
-using OfficeSuite.Main.ViewModels;
 using OfficeSuite.Organizer.App.Core;
-using OfficeSuite.Organizer.App.Routing.DialogViews;
-using OfficeSuite.Organizer.App.Routing.ShellViews;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.EventArguments;
 using OfficeSuite.Organizer.Common.Interfaces;
-using OfficeSuite.Organizer.Common.Languages;
-using OfficeSuite.Organizer.Common.Net;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Enums;
 using OfficeSuite.Organizer.Core.EventArguments;
-using OfficeSuite.Organizer.Core.SmtpSettings;
-using OfficeSuite.Organizer.Shell.Wpf.Controls.Androidify;
-using OfficeSuite.Organizer.Shell.Wpf.DialogViews;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls;
 using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
@@ -48,9 +36,7 @@ using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.ViewModels.Base;
-using OfficeSuite.Organizer.Wpf.Windows.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
-using OfficeSuite.Organizer.Wpf.Windows.Services.Interface;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;
@@ -161,67 +147,19 @@ namespace OfficeSuite.Organizer.App.ViewModels
         }
 
         public MailShellViewModel MailShellViewModel => mainLayoutViewModelProvider.GetShellViewModel(MainLayoutType.Mail) as MailShellViewModel;
-        public CalendarShellViewModel CalendarShellViewModel => mainLayoutViewModelProvider.GetShellViewModel(MainLayoutType.ShellCalendar) as CalendarShellViewModel;
+        public CalendarShellViewModel CalendarShellViewModel => mainLayoutViewModelProvider.GetShellViewModel(MainLayoutType.Calendar) as CalendarShellViewModel;
 
         /// <summary>
-        /// Switches to the calendar view and focuses the event named by the notification's first
-        /// entry. Nothing happens when that entry is not ManipulateEventData, or when either the
-        /// appointment or the account cannot be found.
+        /// Switches to the calendar view, moves it to the notification's start date and scrolls to
+        /// the occurrence named by its first entry. Nothing more happens when there is no entry.
         /// </summary>
         private void ViewEventInCalendarExecute(SelectEventNotification notification)
         {
-            if (notification.Events.FirstOrDefault() is ManipulateEventData eventData)
+            if (notification.Events.FirstOrDefault() is EventNotificationData eventData)
             {
-                ChangeMainLayoutTypeCommand.Execute(MainLayoutType.ShellCalendar);
-
-                CalendarAppointment appointment = null;
-
-                if (eventData.Criteria == FindAppointmentBy.EventCrossReferenceId && eventData.Identifier is string ueID)
-                {
-                    appointment = CalendarShellViewModel.CalendarScheduleViewModel.DataSource.GetByComponentId(eventData.Account, ueID, eventData.ExceptionDate.Ticks);
-                }
-                else if (eventData.Criteria == FindAppointmentBy.UniqueIdentifier && eventData.Identifier is string uI)
-                {
-                    appointment = CalendarShellViewModel.CalendarScheduleViewModel.DataSource.GetByUniqueIdentifier(eventData.Account, uI, eventData.ExceptionDate.Ticks);
-                }
-                else if (eventData.Criteria == FindAppointmentBy.EventId && eventData.Identifier is int eID)
-                {
-                    appointment = CalendarShellViewModel.CalendarScheduleViewModel.DataSource.GetByEventId(eventData.Account, eID);
-                }
-
-                var account = application.GetAccount<ICalendarAccount>(eventData.Account);
-
-                if (appointment != null && account != null)
-                {
-                    if (appointment.FolderId.HasValue)
-                    {
-                        // A folder that is not shown in the calendar is checked, so the focused
-                        // appointment is visible.
-                        if (account.Folders.GetFolder(appointment.FolderId.Value) is Folder appointmentFolder && appointmentFolder.IsChecked != true)
-                        {
-                            appointmentFolder.IsChecked = true;
-                            account.Folders.UpdateFolder(appointmentFolder, true);
-                        }
-                    }
-
-                    // A non-default exception date means one occurrence of a recurring event. If
-                    // no stored exception matches that date, one is created from the
-                    // notification's start date with RecurrenceId 0.
-                    if (eventData.ExceptionDate != default)
-                    {
-                        var exceptionOccurence = appointment.FirstOrDefault(a => a.RecurrenceIdDate == eventData.ExceptionDate);
-
-                        if (exceptionOccurence == null)
-                        {
-                            exceptionOccurence = appointment.CreateException(notification.StartDate);
-                            exceptionOccurence.RecurrenceId = 0;
-                        }
-
-                        appointment = exceptionOccurence;
-                    }
-
-                    CalendarShellViewModel.CalendarScheduleViewModel.FocusedAppointment = new FocusedAppointment(appointment);
-                }
+                ChangeMainLayoutTypeCommand.Execute(MainLayoutType.Calendar);
+                CalendarShellViewModel.CalendarScheduleViewModel2.GoToDateCommand.Execute(notification.StartDate);
+                CalendarShellViewModel.CalendarScheduleViewModel2.ScrollToOccurrence = new OccurrenceId(eventData.Account, eventData.EventId, eventData.RecurrenceId);
             }
         }
 
@@ -276,7 +214,7 @@ namespace OfficeSuite.Organizer.App.ViewModels
                 account = calendarAccount;
             }
 
-            if (account != null && (account.State == AccountState.Offline || account.OfflineReason == OfflineReason.Unauthorized))
+            if (account != null && (!account.IsOnline || account.OfflineReason == OfflineReason.AuthenticationFailed))
             {
                 var calendarRequiresDifferentCredentials = CalendarAccountRequiresDifferentCredentials(eventArgs.Account);
 
@@ -294,17 +232,17 @@ namespace OfficeSuite.Organizer.App.ViewModels
 
                         if (!calendarRequiresDifferentCredentials)
                         {
-                            await mailAccount.GoOfflineAsync(OfflineReason.Unauthorized);
-                            await calendarAccount.GoOfflineAsync(OfflineReason.Unauthorized);
+                            await mailAccount.GoOfflineAsync(OfflineReason.AuthenticationFailed, CancellationToken.None);
+                            await calendarAccount.GoOfflineAsync(OfflineReason.AuthenticationFailed, CancellationToken.None);
                         }
                         else
                         {
-                            await account.GoOfflineAsync(OfflineReason.Unauthorized);
+                            await account.GoOfflineAsync(OfflineReason.AuthenticationFailed, CancellationToken.None);
                         }
 
                         if (contactsAccount != null)
                         {
-                            await contactsAccount.GoOfflineAsync(OfflineReason.Unauthorized);
+                            await contactsAccount.GoOfflineAsync(OfflineReason.AuthenticationFailed, CancellationToken.None);
                         }
 
                         // OAuth accounts get the browser-based sign-in dialog, which is given the
@@ -331,22 +269,22 @@ namespace OfficeSuite.Organizer.App.ViewModels
                     {
                         if (!calendarRequiresDifferentCredentials)
                         {
-                            await mailAccount.GoOnlineAsync();
-                            await mailAccount.SynchronizeAsync();
+                            await mailAccount.GoOnlineAsync(CancellationToken.None);
+                            await mailAccount.SynchronizeAsync(CancellationToken.None);
 
-                            await calendarAccount.GoOnlineAsync();
-                            await calendarAccount.SynchronizeAsync();
+                            await calendarAccount.GoOnlineAsync(CancellationToken.None);
+                            await calendarAccount.SynchronizeAsync(CancellationToken.None);
                         }
                         else
                         {
-                            await account.GoOnlineAsync();
-                            await account.SynchronizeAsync();
+                            await account.GoOnlineAsync(CancellationToken.None);
+                            await account.SynchronizeAsync(CancellationToken.None);
                         }
 
                         if (contactsAccount != null)
                         {
-                            await contactsAccount.GoOnlineAsync();
-                            await contactsAccount.SynchronizeAsync();
+                            await contactsAccount.GoOnlineAsync(CancellationToken.None);
+                            await contactsAccount.SynchronizeAsync(CancellationToken.None);
                         }
                     }
                 }
@@ -382,7 +320,7 @@ namespace OfficeSuite.Organizer.App.ViewModels
             await authenticationErrorLock.WaitAsync();
             try
             {
-                await MailShellViewModel.ShowUntrustedCertificateConfirmation(sender as IMailAccount, e.CertificateInfo);
+                await MailShellViewModel.ShowUntrustedCertificateConfirmation((sender as IMailAccount)?.Account, e.CertificateInfo);
             }
             finally
             {
