@@ -1,7 +1,9 @@
 using MiraLor.Controls.FileMenuWindow.Settings.ViewModels;
 using QuareFen.Localization.Resources;
+using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
+using Prism.Commands;
 
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu.Settings;
 
