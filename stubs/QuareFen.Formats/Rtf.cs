@@ -206,7 +206,7 @@ namespace QuareFen.Formats.Rtf.Interpreter.Converter.Image
         ImageFormat GetImageFormat(RtfVisualImageFormat rtfVisualImageFormat);
     }
 
-    public class RtfVisualImageAdapter : IRtfVisualImageAdapter
+    public partial class RtfVisualImageAdapter : IRtfVisualImageAdapter
     {
         private readonly ImageFormat targetFormat;
 
@@ -249,9 +249,10 @@ namespace QuareFen.Formats.Rtf.Converter.Html
         Document,
         Content,
         All,
+        SpecialText,
     }
 
-    public class RtfHtmlConvertSettings
+    public partial class RtfHtmlConvertSettings
     {
         public RtfHtmlConvertSettings()
             : this(new RtfVisualImageAdapter())
@@ -290,7 +291,7 @@ namespace QuareFen.Formats.Rtf.Converter.Html
     /// <summary>
     /// Writes the document as HTML; a whole page, or only the body's content when the scope is Content.
     /// </summary>
-    public class RtfHtmlConverter
+    public partial class RtfHtmlConverter
     {
         public RtfHtmlConverter(ILogger logger, IRtfDocument rtfDocument)
             : this(logger, rtfDocument, new RtfHtmlConvertSettings())
