@@ -26,13 +26,13 @@ internal static class Helper
                 case DisplayType.LocalMailUser:
                 case DisplayType.Agent:
                 case DisplayType.RemoteMailUser:
-                    attendeeType = CalendarAttendeeType.PERSON;
+                    attendeeType = CalendarAttendeeType.Individual;
                     break;
                 case DisplayType.DistributionList:
                 case DisplayType.MultiValueDistributionList:
                 case DisplayType.Organization:
                 case DisplayType.PrivateDistributionList:
-                    attendeeType = CalendarAttendeeType.RESOURCE;
+                    attendeeType = CalendarAttendeeType.Resource;
                     break;
                 // Recipients of any other display type are skipped, not imported.
                 default:
@@ -44,18 +44,18 @@ internal static class Helper
             {
                 // To recipients become chairs; Cc and Bcc both become required participants.
                 case RecipientType.To:
-                    attendeeRole = CalendarAttendeeRole.CHAIR;
+                    attendeeRole = CalendarAttendeeRole.OrganizingAttendee;
                     break;
                 case RecipientType.Cc:
                 case RecipientType.Bcc:
-                    attendeeRole = CalendarAttendeeRole.REQ_PARTICIPANT;
+                    attendeeRole = CalendarAttendeeRole.RequiredAttendee;
                     break;
                 default:
                     // Recipients of any other type are skipped.
                     continue;
             }
 
-            ParticipationStatus participationStatus = ParticipationStatus.TENTATIVE;
+            ParticipationStatus participationStatus = ParticipationStatus.Tentative;
 
             // Exchange-type recipients carry an internal address in EmailAddress, so the SMTP
             // address is used instead.
@@ -93,7 +93,7 @@ internal static class Helper
     {
         CalendarAttendee? attendee = null;
         
-        CalendarAttendeeType attendeeType = CalendarAttendeeType.NONE;
+        CalendarAttendeeType attendeeType = CalendarAttendeeType.Unknown;
         bool hasError = false;
         
         switch (recipient.DisplayType)
@@ -101,13 +101,13 @@ internal static class Helper
             case DisplayType.LocalMailUser:
             case DisplayType.Agent:
             case DisplayType.RemoteMailUser:
-                attendeeType = CalendarAttendeeType.PERSON;
+                attendeeType = CalendarAttendeeType.Individual;
                 break;
             case DisplayType.DistributionList:
             case DisplayType.MultiValueDistributionList:
             case DisplayType.Organization:
             case DisplayType.PrivateDistributionList:
-                attendeeType = CalendarAttendeeType.RESOURCE;
+                attendeeType = CalendarAttendeeType.Resource;
                 break;
             default:
                 // An unknown display type or recipient type makes the result null, while both
@@ -116,15 +116,15 @@ internal static class Helper
                 break;
         }
 
-        CalendarAttendeeRole attendeeRole = CalendarAttendeeRole.NONE;
+        CalendarAttendeeRole attendeeRole = CalendarAttendeeRole.None;
         switch (recipient.RecipientType)
         {
             case RecipientType.To:
-                attendeeRole = CalendarAttendeeRole.CHAIR;
+                attendeeRole = CalendarAttendeeRole.OrganizingAttendee;
                 break;
             case RecipientType.Cc:
             case RecipientType.Bcc:
-                attendeeRole = CalendarAttendeeRole.REQ_PARTICIPANT;
+                attendeeRole = CalendarAttendeeRole.RequiredAttendee;
                 break;
             default:
                 hasError = true;
@@ -162,26 +162,26 @@ internal static class Helper
     {
         return trackStatus switch
         {
-            RecipientTrackStatus.Tentative => ParticipationStatus.TENTATIVE,
-            RecipientTrackStatus.Accepted => ParticipationStatus.ACCEPTED,
-            RecipientTrackStatus.Declined => ParticipationStatus.DECLINED,
-            _ => ParticipationStatus.NONE
+            RecipientTrackStatus.Tentative => ParticipationStatus.Tentative,
+            RecipientTrackStatus.Accepted => ParticipationStatus.Accepted,
+            RecipientTrackStatus.Declined => ParticipationStatus.Declined,
+            _ => ParticipationStatus.None
         };
     }
     
     /// <summary>
-    /// Out of office maps to NO_TIME and working elsewhere to its own value; any unlisted status
-    /// becomes NONE.
+    /// Out of office maps to OutOfOffice and working elsewhere to its own value; any unlisted status
+    /// becomes None.
     /// </summary>
     public static EventTransparency BusyStatusToScheduleTransparency(BusyStatus status)
     {
         return
-            status == BusyStatus.Busy ? EventTransparency.OPAQUE :
-            status == BusyStatus.Free ? EventTransparency.TRANSPARENT :
-            status == BusyStatus.OutOfOffice ? EventTransparency.NO_TIME :
-            status == BusyStatus.Tentative ? EventTransparency.TENTATIVE :
-            status == BusyStatus.WorkingElsewhere ? EventTransparency.WORKING_ELSEWHERE :
-            EventTransparency.NONE;
+            status == BusyStatus.Busy ? EventTransparency.Opaque :
+            status == BusyStatus.Free ? EventTransparency.Transparent :
+            status == BusyStatus.OutOfOffice ? EventTransparency.OutOfOffice :
+            status == BusyStatus.Tentative ? EventTransparency.Tentative :
+            status == BusyStatus.WorkingElsewhere ? EventTransparency.WorkingElsewhere :
+            EventTransparency.None;
     }
 
     /// <summary>
@@ -240,7 +240,7 @@ internal static class Helper
     /// order. For example, mask 0x22 gives Friday and Monday, in that order, since days are added
     /// from Saturday down.
     /// </summary>
-    public static WeekDay[] GetWeekDaysFromMask(byte recurrenceSpecificDayOfWeek, int weekOrder)
+    public static WeekDay[] GetWeekDaysFromMask(byte recurrenceSpecificDayOfWeek, int weekOrder = 0)
     {
         List<WeekDay> weekDays = new List<WeekDay>();
         if ((recurrenceSpecificDayOfWeek & (1 << 6)) != 0) // NOTE bit 7 = Saturday = 0x00000040

@@ -44,11 +44,11 @@ internal class ImportPstCalendarEventFactory : IImportPstCalendarEventFactory
         // Cancellation is a flag, so it is tested with HasFlag rather than equality.
         if ((pstAppointment.MeetingStatus).HasFlag(MeetingStatus.Cancelled))
         {
-            calendarEvent.EventStatus = OfficeSuite.Organizer.Common.Enums.ParticipationStatus.CANCELLED;
+            calendarEvent.EventStatus = OfficeSuite.Organizer.Common.Enums.ParticipationStatus.Cancelled;
         }
         else
         {
-            calendarEvent.EventStatus = OfficeSuite.Organizer.Common.Enums.ParticipationStatus.NONE;
+            calendarEvent.EventStatus = OfficeSuite.Organizer.Common.Enums.ParticipationStatus.None;
         }
 
         if (pstAppointment.IsReminderSet)
@@ -141,7 +141,7 @@ internal class ImportPstCalendarEventFactory : IImportPstCalendarEventFactory
             Sensitivity.Private => EventScheduleType.Private,
             Sensitivity.Confidential => EventScheduleType.Confidential,
             Sensitivity.Normal => EventScheduleType.Public,
-            _ => EventScheduleType.Unknown
+            _ => EventScheduleType.None
         };
 
         return mapping;

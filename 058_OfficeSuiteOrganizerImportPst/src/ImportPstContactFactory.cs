@@ -243,8 +243,8 @@ namespace OfficeSuite.Organizer.Import.Pst
                 case Sensitivity.Normal:
                     return ClassificationType.None;
                 case Sensitivity.Personal:
-                    // Personal maps to Protected, not to Private.
-                    return ClassificationType.Protected;
+                    // Personal maps to Public, not to Private.
+                    return ClassificationType.Public;
                 case Sensitivity.Private:
                     return ClassificationType.Private;
                 case Sensitivity.Confidential:

@@ -4,7 +4,7 @@ using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Collections;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
-using OfficeSuite.Organizer.Common.Extensions;
+using SingleColumnIntCollection = OfficeSuite.Organizer.Common.SingleColumnIntCollection;
 using OfficeSuite.Storage.Collections;
 using System;
 using System.Collections.Generic;
@@ -59,12 +59,12 @@ internal class ImportPstEventDatasetFactory(
             if (root.RecurrenceId == 0)
             {
                 // root event
-                root.RecurrenceType = EventRecurrenceType.NotSet;
+                root.RecurrenceType = EventRecurrenceType.Single;
             }
             else
             {
                 // exception
-                root.RecurrenceType = EventRecurrenceType.Exception;
+                root.RecurrenceType = EventRecurrenceType.Overridden;
             }
 
             // When both lookups fail, the type chosen above is left unchanged.
@@ -73,12 +73,12 @@ internal class ImportPstEventDatasetFactory(
                 if (TryGetRecurrenceIdFromAppointment(pstAppointment, out long recurrenceId))
                 {
                     root.RecurrenceId = recurrenceId;
-                    root.RecurrenceType = EventRecurrenceType.Exception;
+                    root.RecurrenceType = EventRecurrenceType.Overridden;
                 }
                 else if (TryGetRecurrenceIdFromAttachment(pstAppointment, out recurrenceId))
                 {
                     root.RecurrenceId = recurrenceId;
-                    root.RecurrenceType = EventRecurrenceType.Exception;
+                    root.RecurrenceType = EventRecurrenceType.Overridden;
                 }
             }
             return;

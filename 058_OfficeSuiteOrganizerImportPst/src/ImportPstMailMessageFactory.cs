@@ -61,10 +61,10 @@ internal class ImportPstMailMessageFactory : IImportPstMailMessageFactory
                 SetOriginalFlags(mailMessage, MailMessageFlags.Forwarded);
                 break;
         }
-        // The HasAttachments flag is set from the MSGFLAG_UNSENT bit, not from the message parts.
+        // An unsent message (the MSGFLAG_UNSENT bit) is kept as a draft.
         if (pstMessage.Flags.HasFlag(MessageFlags.MSGFLAG_UNSENT))
         {
-            SetOriginalFlags(mailMessage, MailMessageFlags.HasAttachments);
+            SetOriginalFlags(mailMessage, MailMessageFlags.Draft);
         }
     }
 

@@ -145,7 +145,7 @@ internal class PstMimeEntityData : IMimeEntityData
                         }
                         else
                         {
-                            var content = MimeEntityFactory.CreateInlineContentMimePart(
+                            MimeKit.MimeEntity content = MimeEntityFactory.CreateInlineContentMimePart(
                                 split[0],
                                 split[1],
                                 attachment.ContentId,
@@ -209,7 +209,7 @@ internal class PstMimeEntityData : IMimeEntityData
             Content = new MimeKit.MimeContent(GetContentStream(body)),
             ContentType =
             {
-                Charset = CharsetUtils.GetMimeCharset(encoding),
+                Charset = encoding.WebName,
             }
         };
         return bodyPart;

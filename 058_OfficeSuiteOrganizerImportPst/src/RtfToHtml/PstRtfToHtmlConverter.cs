@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using QuareFen.Formats.Rtf.Converter.Html;
 
 namespace OfficeSuite.Organizer.Import.Pst.RtfToHtml
 {
