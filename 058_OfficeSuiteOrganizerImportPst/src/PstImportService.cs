@@ -12,6 +12,9 @@ using OfficeSuite.Organizer.Core.Tasks;
 using OfficeSuite.Organizer.Import;
 using QuareFen.Core.Contracts.Interfaces;
 using XstReader;
+using static OfficeSuite.Calendar.Core.DataServices.CalendarFolderEntityExtensions;
+using static OfficeSuite.Mail.Storage.Entities.FolderExntensions;
+using MailFolderAttributes = OfficeSuite.Mail.Common.Enums.MailFolderAttributes;
 
 namespace OfficeSuite.Organizer.Import.Pst
 {
@@ -375,7 +378,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 			}
 			if (iFolder == null)
 			{
-				iFolder = GetAccountFolder(context, folderType, sourcePath.Split("\\", StringSplitOptions.RemoveEmptyEntries), createFolderSubTreeIfNeeded);
+				iFolder = GetAccountFolder(context, folderType, sourcePath.Split(new[] { "\\" }, StringSplitOptions.RemoveEmptyEntries), createFolderSubTreeIfNeeded);
 			}
 			if (!string.IsNullOrEmpty(source.Folder.ContainerClass) || folderType == FolderType.Mail)
 			{
@@ -466,7 +469,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 							global::XstReader.PstAppointment appointment = new global::XstReader.PstAppointment(item, pstFile);
 							pstFile.ReadItemDetails(appointment, global::XstReader.PstAppointment.Mappers, global::XstReader.PstAppointment.GuidMappers);
 							global::OfficeSuite.Calendar.Storage.Data.EventDataset eventDataset = importPstEventDatasetFactory.Create(appointment);
-							context.CalendarAccount!.Events.ImportEvents(new List<global::OfficeSuite.Calendar.Storage.Data.EventDataset> { eventDataset }, folder.Id, ImportOptions.Default, progressReportObserver, false);
+							context.CalendarAccount!.Events.ImportEvents(new List<global::OfficeSuite.Calendar.Storage.Data.EventDataset> { eventDataset }, folder.Id, ImportOptions.DoNotImportDuplicates, progressReportObserver, false);
 							context.EventsImported = true;
 						}
 					}
@@ -491,7 +494,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 							global::XstReader.PstContact contact = new global::XstReader.PstContact(item, pstFile);
 							pstFile.ReadItemDetails(contact, global::XstReader.PstContact.Mappers, null);
 							global::OfficeSuite.Contacts.Storage.Entities.Contact item2 = importPstContactFactory.Create(contact);
-							context.ContactsAccount.Contacts.ImportContacts(new global::OfficeSuite.Contacts.Storage.Entities.Contact[1] { item2 }, folder2.Id, ImportOptions.KeepNewest, progressReportObserver, false);
+							context.ContactsAccount.Contacts.ImportContacts(new global::OfficeSuite.Contacts.Storage.Entities.Contact[1] { item2 }, folder2.Id, ImportOptions.ReplaceDuplicates, progressReportObserver, false);
 							context.ContactsImported = true;
 						}
 					}
@@ -570,7 +573,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 					if (!string.IsNullOrEmpty(uid))
 					{
 						HashSet<string> uids = cache.GetUids(MapiItemImportType.Appointment, accountFolderId.Value);
-						if (context.CalendarAccount.Events.GetComponentIdsForImport(uids, new List<string> { uid }, accountFolderId.Value, ImportOptions.Default).Contains(uid))
+						if (context.CalendarAccount.Events.GetComponentIdsForImport(uids, new List<string> { uid }, accountFolderId.Value, ImportOptions.DoNotImportDuplicates).Contains(uid))
 						{
 							result = true;
 							uids.Add(uid);
@@ -819,7 +822,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 					{
 						continue;
 					}
-					global::OfficeSuite.Contacts.Storage.Entities.Folder folder = contactsAccount.Folders.GetAllFolders().Where((global::OfficeSuite.Contacts.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.IsHidden)).FirstOrDefault();
+					global::OfficeSuite.Contacts.Storage.Entities.Folder folder = contactsAccount.Folders.GetAllFolders().Where((global::OfficeSuite.Contacts.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
 					if (folder == null)
 					{
 						ulong folderId = contactsAccount.Folders.CreateNewFolder(folderName, currentFolder.Id);
@@ -835,7 +838,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 					{
 						continue;
 					}
-					global::OfficeSuite.Calendar.Storage.Entities.Folder folder2 = calendarAccount.Folders.GetFolders().Where((global::OfficeSuite.Calendar.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.IsHidden)).FirstOrDefault();
+					global::OfficeSuite.Calendar.Storage.Entities.Folder folder2 = calendarAccount.Folders.GetFolders().Where((global::OfficeSuite.Calendar.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
 					if (folder2 == null)
 					{
 						global::OfficeSuite.Calendar.Storage.Entities.Folder folder3 = calendarAccount.Folders.CreateNewFolder(folderName, currentFolder.Id, AppealingColors.NextColor);
@@ -855,7 +858,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 					{
 						continue;
 					}
-					global::OfficeSuite.Mail.Storage.Entities.Folder folder4 = mailAccount.Folders.GetAllFolders().Where((global::OfficeSuite.Mail.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.IsHidden)).FirstOrDefault();
+					global::OfficeSuite.Mail.Storage.Entities.Folder folder4 = mailAccount.Folders.GetAllFolders().Where((global::OfficeSuite.Mail.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
 					if (folder4 == null)
 					{
 						ulong folderId2 = mailAccount.Folders.CreateNewFolder(folderName, currentFolder.Id);
@@ -890,7 +893,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 			}
 			else if (folder is global::OfficeSuite.Mail.Storage.Entities.Folder folder3)
 			{
-				result = folder3.FolderAttributes.HasFlag(MailFolderAttributes.NoAdd) || folder3.FolderAttributes.HasFlag(MailFolderAttributes.ReadOnly);
+				result = folder3.FolderAttributes.HasFlag(MailFolderAttributes.NoSelect) || folder3.FolderAttributes.HasFlag(MailFolderAttributes.NonExistent);
 			}
 			else if (folder is global::OfficeSuite.Contacts.Storage.Entities.Folder folder4)
 			{
@@ -911,7 +914,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 			}
 			if (context.MessagesImported && context.MailAccount != null)
 			{
-				RunMailSynchronizationAsync(context.MailAccount, ExecutionPriority.Normal, CancellationToken.None).Forget(logger);
+				RunMailSynchronizationAsync(context.MailAccount, ExecutionPriority.Background, CancellationToken.None).Forget(logger);
 			}
 		}
 
@@ -937,7 +940,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 				for (int i = 0; i < path.Length; i++)
 				{
 					string currentFolderName = path[i];
-					IFolder iFolder = folders.Where((IFolder f) => f.ParentFolderId == parentFolder.Id && string.Compare(f.Name, currentFolderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.IsHidden)).FirstOrDefault();
+					IFolder iFolder = folders.Where((IFolder f) => f.ParentFolderId == parentFolder.Id && string.Compare(f.Name, currentFolderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
 					if (iFolder == null)
 					{
 						break;

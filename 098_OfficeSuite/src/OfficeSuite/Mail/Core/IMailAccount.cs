@@ -128,5 +128,7 @@ namespace OfficeSuite.Mail.Core
         System.Threading.Tasks.Task DeclineInvitation(IEnumerable<IMailMessageSummaryLight> messages);
 
         System.Threading.Tasks.Task SyncFolderClientToServerAsync(ulong folderId, Organizer.Core.Enums.ExecutionPriority executionPriority, System.Threading.CancellationToken cancellationToken = default);
+
+        System.Threading.Tasks.Task SyncDirtyFoldersClientToServerAsync(Organizer.Core.Enums.ExecutionPriority executionPriority, System.Threading.CancellationToken cancellationToken = default);
     }
 }

@@ -354,6 +354,9 @@ namespace OfficeSuite.Mail.Core
         public Task SyncFolderClientToServerAsync(ulong folderId, ExecutionPriority executionPriority, CancellationToken cancellationToken = default) =>
             commandsService.SyncFolderClientToServerAsync(folderId, executionPriority, cancellationToken);
 
+        public Task SyncDirtyFoldersClientToServerAsync(ExecutionPriority executionPriority, CancellationToken cancellationToken = default) =>
+            commandsService.SyncDirtyFoldersClientToServerAsync(executionPriority, cancellationToken);
+
         public Task OpenFolder(ulong folderId) =>
             commandsService.OpenFolderAsync(folderId, CancellationToken.None);
 
