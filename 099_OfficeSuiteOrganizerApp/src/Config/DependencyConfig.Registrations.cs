@@ -5,6 +5,7 @@ using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Import;
 using OfficeSuite.DependencyInjection;
 using MiraLor.Utils;
 
@@ -15,7 +16,7 @@ namespace OfficeSuite.Organizer.App.Config
 		/// <summary>
 		/// The Organizer's composition root: the application scope gets the registrations of every part (the
 		/// common, configuration and storage services, the core and mail core, calendar, contacts and meetings), then
-		/// the mail views' (073), the shell's (066: the application object), the Organizer's presentation services and desktop notifications (005) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
+		/// the mail views' (073), the shell's (066: the application object), the archive import's (058: the import wizard's PST service), the Organizer's presentation services and desktop notifications (005) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
 		/// </summary>
 		private static void AddRegistrations(ApplicationServiceScope serviceScope)
 		{
@@ -33,6 +34,7 @@ namespace OfficeSuite.Organizer.App.Config
 			serviceScope.Services.AddCalendarPresentationServices();
 			OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(serviceScope.Services);
 			serviceScope.AddOrganizerShellApplicationServices();
+			serviceScope.Services.AddOrganizerImportServices();
 			serviceScope.Services.AddOrganizerPresentationServices()
 				.AddDesktopNotifications(provider => provider.GetService<IGlobalSettings>().ApplicationId, Windows10Detector.IsWindows10OrHigher);
 			serviceScope.AddOrganizerAppApplicationServices();
