@@ -12,6 +12,11 @@ namespace PDF.Controls
         {
         }
 
+        /// <summary>The layout of the page's content, loaded when first asked for.</summary>
+        public PDF.PageLayout Layout => mLayout ??= Page.GetLayout(true);
+
+        private PDF.PageLayout mLayout;
+
         /// <summary>One device pixel a key press, ten with Shift held.</summary>
         public static double GetMovedDelta()
         {

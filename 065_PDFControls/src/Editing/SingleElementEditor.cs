@@ -83,9 +83,9 @@ namespace PDF.Controls.Editing
         /// A zero-width element cannot be scaled horizontally; the same holds vertically with
         /// height below.
         /// </summary>
-        public override bool SupportsHorizontalResizing => LayoutElement.BoundingBox.Width() > 0;
+        public override bool SupportsHorizontalResizing => LayoutElement.BoundingBox.Width > 0;
 
-        public override bool SupportsVerticalResizing => LayoutElement.BoundingBox.Height() > 0;
+        public override bool SupportsVerticalResizing => LayoutElement.BoundingBox.Height > 0;
         public override bool BringToFront() => MoveInZOrder(View.Layout.BringToFront);
 
         public override bool SendToBack() => MoveInZOrder(View.Layout.SendToBack);

@@ -1,6 +1,6 @@
 namespace PDF
 {
-    public class ImageLayout : XObjectLayout
+    public partial class ImageLayout : XObjectLayout
     {
         internal unsafe ImageLayout(CPdfImageLayout* layout)
             : base((CPdfXObjectLayout*)layout)

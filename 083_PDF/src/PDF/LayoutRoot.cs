@@ -5,7 +5,7 @@ namespace PDF
     /// <summary>
     /// Root of a layout tree; styling and z-order calls name an element inside it.
     /// </summary>
-    public class LayoutRoot : BlockLayoutElement
+    public partial class LayoutRoot : BlockLayoutElement
     {
         internal unsafe LayoutRoot(CPdfLayoutRoot* layout)
             : base((CPdfLayoutBlock*)layout)
