@@ -38,8 +38,6 @@ namespace PDF.Controls.Editing
 
         public virtual bool SupportsVerticalResizing => true;
 
-        public virtual bool IsElementMovableInsideItsBoundingBox => true;
-
         internal virtual void OnTransformEnd()
         {
         }
