@@ -5,6 +5,7 @@ using PDF.Controls.Annotations;
 using PDFCommon.Controls;
 using System.Windows;
 using System.Windows.Media;
+using Point = System.Windows.Point;
 
 namespace PDFEditorApp.Controls
 {

@@ -10,6 +10,7 @@ namespace PDFEditorApp.ViewModels
     using PDFCommon.Utils;
     using PDFEditorApp.Utils;
     using Prism.Commands;
+    using DelegateCommand = Prism.Commands.DelegateCommand;
     using System;
     using System.Windows;
     using System.Windows.Input;
