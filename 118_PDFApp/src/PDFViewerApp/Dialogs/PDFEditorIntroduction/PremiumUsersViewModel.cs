@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Input;
 using MiraLor;
 using MiraLor.Controls.FileMenuWindow.Banners;
-using MiraLor.ResourceManagement.OfficeCommandsBase;
+using MiraLor.ResourceManagement;
 using Prism.Commands;
 using PDFCommon;
 
