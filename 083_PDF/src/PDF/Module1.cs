@@ -1125,7 +1125,7 @@ namespace PDF
         public Point Point4;
     }
 
-    public struct Matrix
+    public partial struct Matrix
     {
         public double ScaleX;
 
