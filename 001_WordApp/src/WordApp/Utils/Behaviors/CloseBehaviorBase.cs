@@ -29,12 +29,18 @@ namespace WordApp.Utils.Behaviors
 
         protected abstract void Close(TClose itemToClose);
 
+        /// <summary>The control that the click closes: the nearest TClose among the item's ancestors.</summary>
+        protected virtual TClose FindItemToClose()
+        {
+            return AssociatedObject.FindParent<TClose>(false);
+        }
+
         /// <summary>
-        /// With no TClose above the item, the click does only the item's own work.
+        /// With no TClose to close, the click does only the item's own work.
         /// </summary>
         protected void AttachedFunction(object sender, RoutedEventArgs e)
         {
-            TClose itemToClose = AssociatedObject.FindParent<TClose>(false);
+            TClose itemToClose = FindItemToClose();
             if (itemToClose != null)
             {
                 Close(itemToClose);
