@@ -21,7 +21,7 @@ namespace SpreadsheetApp
         public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode)
         {
             PagesetupOptions.IsExporting = false;
-            return new PrintSettingsFileMenuViewModel(PagesetupOptions);
+            return new PrintSettingsFileMenuViewModel(PagesetupOptions, applicationMode);
         }
 
         public override UserControl CreateFileMenuPrintPreview()
@@ -54,7 +54,7 @@ namespace SpreadsheetApp
         {
             // Sets the exporting flag, which the print view model clears.
             PagesetupOptions.IsExporting = true;
-            return new ExportToPDFSettingsViewModel(PagesetupOptions);
+            return new ExportToPDFSettingsViewModel(PagesetupOptions, applicationMode);
         }
 
         public override UserControl CreateFileMenuExportToPDFPreview()

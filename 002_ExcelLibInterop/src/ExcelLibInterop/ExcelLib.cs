@@ -907,6 +907,135 @@ public partial class ExcelLib {
     bool ret = ExcelLibPINVOKE.CanSortSelectedPivotTableField(fieldIndex);
     return ret;
   }
+
+  // The selected pivot table's layout crosses as its counts, then one field or area entry at a time
+  // (areas: 0 filters, 1 rows, 2 columns); with no pivot table selected there is none.
+  public static PivotBuildUIData GetSelectedPivotBuildData() {
+    int fieldCount, pageCount, rowCount, colCount, dataCount, valuesPosition;
+    bool valuesOnRows;
+    if (!ExcelLibPINVOKE.SelectedPivotBuildDataCounts(out fieldCount, out pageCount, out rowCount, out colCount, out dataCount, out valuesOnRows, out valuesPosition)) {
+      return null;
+    }
+    PivotBuildUIData ret = new PivotBuildUIData {
+      FieldsData = new global::System.Collections.Generic.List<PivotFieldUIData>(),
+      PageFields = new global::System.Collections.Generic.List<uint>(),
+      RowFields = new global::System.Collections.Generic.List<uint>(),
+      ColFields = new global::System.Collections.Generic.List<uint>(),
+      DataFields = new global::System.Collections.Generic.List<PivotDataFieldUIData>(),
+      ValueFieldsOptions = new PivotValueFieldsOptions { IsOnRows = valuesOnRows, Position = valuesPosition }
+    };
+    for (int i = 0; i < fieldCount; i++) {
+      ExcelLibPINVOKE.SelectedPivotBuildField(i, out string name, out bool isNumeric, out bool isDate, out global::System.IntPtr numberFormat);
+      ret.FieldsData.Add(new PivotFieldUIData { FieldName = name, IsNumericField = isNumeric, IsDateField = isDate, NumberFormat = (numberFormat == global::System.IntPtr.Zero) ? null : new NumberFormat(numberFormat, true) });
+    }
+    for (int i = 0; i < pageCount; i++) {
+      ret.PageFields.Add(ExcelLibPINVOKE.SelectedPivotBuildAreaField(0, i));
+    }
+    for (int i = 0; i < rowCount; i++) {
+      ret.RowFields.Add(ExcelLibPINVOKE.SelectedPivotBuildAreaField(1, i));
+    }
+    for (int i = 0; i < colCount; i++) {
+      ret.ColFields.Add(ExcelLibPINVOKE.SelectedPivotBuildAreaField(2, i));
+    }
+    for (int i = 0; i < dataCount; i++) {
+      ExcelLibPINVOKE.SelectedPivotBuildDataField(i, out uint index, out int subtotalKind, out global::System.IntPtr numberFormat, out string customName);
+      ret.DataFields.Add(new PivotDataFieldUIData { Index = index, SubtotalKind = (SubtotalType)subtotalKind, CustomName = customName, NumberFormat = (numberFormat == global::System.IntPtr.Zero) ? null : new NumberFormat(numberFormat, true) });
+    }
+    return ret;
+  }
+
+  public static void SetSelectedPivotBuildData(PivotBuildUIData data, AsyncTaskCallback callback) {
+    ExcelLibPINVOKE.BeginPivotBuildData(data.ValueFieldsOptions.IsOnRows, data.ValueFieldsOptions.Position);
+    foreach (uint index in data.PageFields) {
+      ExcelLibPINVOKE.AddPivotBuildAreaField(0, index);
+    }
+    foreach (uint index in data.RowFields) {
+      ExcelLibPINVOKE.AddPivotBuildAreaField(1, index);
+    }
+    foreach (uint index in data.ColFields) {
+      ExcelLibPINVOKE.AddPivotBuildAreaField(2, index);
+    }
+    foreach (PivotDataFieldUIData field in data.DataFields) {
+      ExcelLibPINVOKE.AddPivotBuildDataField(field.Index, (int)field.SubtotalKind, NumberFormat.getCPtr(field.NumberFormat), field.CustomName);
+    }
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.SetSelectedPivotBuildData(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
+  // The active sheet's page setup crosses as plain values; its ranges and sheets are the caller's to fill.
+  public static PageSetupUIOptions GetActivePageSetup() {
+    bool hasPaperSize = ExcelLibPINVOKE.GetActivePageSetup(out double paperWidth, out double paperHeight, out int orientation, out bool printGridlines, out bool isGridlinesSet, out bool printHeadings);
+    return new PageSetupUIOptions {
+      PageSetup = new PageSetupUI { PaperWidth = hasPaperSize ? paperWidth : (double?)null, PaperHeight = hasPaperSize ? paperHeight : (double?)null, Orientation = (Orientation)orientation },
+      PrintOptions = new PrintOptionsUI { PrintGridlines = printGridlines, IsGridlinesSet = isGridlinesSet, PrintHeadings = printHeadings }
+    };
+  }
+
+  // Print options cross as their values, then one page range and one sheet's flag at a time.
+  private static void SendPageSetupOptions(PageSetupUIOptions options) {
+    ExcelLibPINVOKE.BeginPageSetupOptions(options.IsExporting, options.PageSetup.PaperWidth ?? 0, options.PageSetup.PaperHeight ?? 0, (int)options.PageSetup.Orientation, options.PrintOptions.PrintGridlines, options.PrintOptions.IsGridlinesSet, options.PrintOptions.PrintHeadings);
+    foreach (global::System.Tuple<int, int> range in options.PrintRanges ?? new global::System.Collections.Generic.List<global::System.Tuple<int, int>>()) {
+      ExcelLibPINVOKE.AddPrintRange(range.Item1, range.Item2);
+    }
+    foreach (bool print in options.SheetsToPrint ?? new global::System.Collections.Generic.List<bool>()) {
+      ExcelLibPINVOKE.AddSheetToPrint(print);
+    }
+  }
+
+  public static void BeginPrintPreviewSession() {
+    ExcelLibPINVOKE.BeginPrintPreviewSession();
+  }
+
+  public static void EndPrintPreviewSession() {
+    ExcelLibPINVOKE.EndPrintPreviewSession();
+  }
+
+  public static void SetPreviewOptions(PageSetupUIOptions options) {
+    SendPageSetupOptions(options);
+    ExcelLibPINVOKE.SetPreviewOptions();
+  }
+
+  public static void ExportToPDFFile(string path, PageSetupUIOptions options, AsyncTaskCallback callback) {
+    SendPageSetupOptions(options);
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.ExportToPDFFile(path, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
+
+  public static bool SetPassword(string password) {
+    bool ret = ExcelLibPINVOKE.SetPassword(password);
+    return ret;
+  }
+
+  public static bool RemovePassword(string password) {
+    bool ret = ExcelLibPINVOKE.RemovePassword(password);
+    return ret;
+  }
+
+  public static bool IsPasswordProtected() {
+    bool ret = ExcelLibPINVOKE.IsPasswordProtected();
+    return ret;
+  }
+
+  // The workbook's stored dates cross as OLE automation dates; a workbook without one gives none.
+  public static global::System.DateTime? GetLastModifiedDate() {
+    return ExcelLibPINVOKE.GetLastModifiedDate(out double date) ? global::System.DateTime.FromOADate(date) : (global::System.DateTime?)null;
+  }
+
+  public static global::System.DateTime? GetCreationDate() {
+    return ExcelLibPINVOKE.GetCreationDate(out double date) ? global::System.DateTime.FromOADate(date) : (global::System.DateTime?)null;
+  }
+
+  public static void setCurrentUser(string user) {
+    ExcelLibPINVOKE.setCurrentUser(user);
+  }
+
+  public static global::System.Collections.Generic.List<string> getAuthors() {
+    return new global::System.Collections.Generic.List<string>(ExcelLibPINVOKE.getAuthors());
+  }
+
+  public static void setAuthors(global::System.Collections.Generic.List<string> authors) {
+    ExcelLibPINVOKE.setAuthors(authors.ToArray());
+  }
 }
 
 }

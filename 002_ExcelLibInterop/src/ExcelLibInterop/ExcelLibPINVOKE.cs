@@ -953,6 +953,79 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanSortSelectedPivotTableField")]
   public static extern bool CanSortSelectedPivotTableField(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectedPivotBuildDataCounts")]
+  public static extern bool SelectedPivotBuildDataCounts(out int jarg1, out int jarg2, out int jarg3, out int jarg4, out int jarg5, out bool jarg6, out int jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectedPivotBuildField", CharSet=CharSet.Unicode)]
+  public static extern void SelectedPivotBuildField(int jarg1, [MarshalAs(UnmanagedType.BStr)] out string jarg2, out bool jarg3, out bool jarg4, out IntPtr jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectedPivotBuildAreaField")]
+  public static extern uint SelectedPivotBuildAreaField(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectedPivotBuildDataField", CharSet=CharSet.Unicode)]
+  public static extern void SelectedPivotBuildDataField(int jarg1, out uint jarg2, out int jarg3, out IntPtr jarg4, [MarshalAs(UnmanagedType.BStr)] out string jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BeginPivotBuildData")]
+  public static extern void BeginPivotBuildData(bool jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddPivotBuildAreaField")]
+  public static extern void AddPivotBuildAreaField(int jarg1, uint jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddPivotBuildDataField", CharSet=CharSet.Unicode)]
+  public static extern void AddPivotBuildDataField(uint jarg1, int jarg2, HandleRef jarg3, string jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectedPivotBuildData")]
+  public static extern void SetSelectedPivotBuildData(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActivePageSetup")]
+  public static extern bool GetActivePageSetup(out double jarg1, out double jarg2, out int jarg3, out bool jarg4, out bool jarg5, out bool jarg6);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BeginPageSetupOptions")]
+  public static extern void BeginPageSetupOptions(bool jarg1, double jarg2, double jarg3, int jarg4, bool jarg5, bool jarg6, bool jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddPrintRange")]
+  public static extern void AddPrintRange(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddSheetToPrint")]
+  public static extern void AddSheetToPrint(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BeginPrintPreviewSession")]
+  public static extern void BeginPrintPreviewSession();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_EndPrintPreviewSession")]
+  public static extern void EndPrintPreviewSession();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetPreviewOptions")]
+  public static extern void SetPreviewOptions();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExportToPDFFile", CharSet=CharSet.Unicode)]
+  public static extern void ExportToPDFFile(string jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetPassword", CharSet=CharSet.Unicode)]
+  public static extern bool SetPassword(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemovePassword", CharSet=CharSet.Unicode)]
+  public static extern bool RemovePassword(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsPasswordProtected")]
+  public static extern bool IsPasswordProtected();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetLastModifiedDate")]
+  public static extern bool GetLastModifiedDate(out double jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCreationDate")]
+  public static extern bool GetCreationDate(out double jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_setCurrentUser", CharSet=CharSet.Unicode)]
+  public static extern void setCurrentUser(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_getAuthors")]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)]
+  public static extern string[] getAuthors();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_setAuthors")]
+  public static extern void setAuthors([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)] string[] jarg1);
 }
 
 }

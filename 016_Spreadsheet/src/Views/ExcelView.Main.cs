@@ -719,6 +719,13 @@ namespace Spreadsheet.Views
         {
             BlockScrollTimer();
 
+            // The filter offers the fields of the area that holds its field: the side bar's areas are read from the
+            // selected pivot table first, unless it holds edits not yet applied.
+            var pivotFields = ViewModelsFactory.PivotTableSideBarViewModel.PivotFields;
+            if (!pivotFields.DeferUpdates)
+            {
+                pivotFields.UpdateFromModel(ExcelLib.GetSelectedPivotBuildData());
+            }
             var fieldFilter = new PivotFieldFilterViewModel(args.cell);
             ViewModelsFactory.MainModel.PivotFieldFilterViewModel = fieldFilter;
             var filterCell = ExcelLibInterface.ActiveCellBoundingBox;

@@ -1,3 +1,5 @@
+using Spreadsheet.ViewModels.SideBars.PivotTables;
+
 namespace Spreadsheet.ViewModels.SideBars
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace Spreadsheet.ViewModels.SideBars
     /// </summary>
     public class PivotTableSideBarViewModel
     {
+        private FieldsViewModel pivotFields;
+
+        /// <summary>
+        /// The selected pivot table's fields in the side bar's areas, which the field filter reads; made on first use,
+        /// as its areas' icons are the view's resources.
+        /// </summary>
+        public FieldsViewModel PivotFields => pivotFields ??= new FieldsViewModel();
     }
 }

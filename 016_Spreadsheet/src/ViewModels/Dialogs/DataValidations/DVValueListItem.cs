@@ -11,6 +11,7 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media;
 using MiraLor.Controls;
+using ColorItem = MiraLor.ColorItem;
 
 namespace Spreadsheet.ViewModels.Dialogs.DataValidations;
 

@@ -1,10 +1,8 @@
-using DocumentsControl.PivotTable;
 using ExcelLibInterop;
 using System;
 using System.Linq;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
-using DocumentsControl.PivotTables;
 
 namespace Spreadsheet.ViewModels.SideBars.PivotTables
 {

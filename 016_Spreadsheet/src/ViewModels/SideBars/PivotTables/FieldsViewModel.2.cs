@@ -6,8 +6,6 @@ using MiraLor;
 
 using OfficeSuite.Localization.Resources;
 
-using Spreadsheet.Prism.Infustructure.Extensions;
-
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -457,7 +455,7 @@ public class FieldsViewModel : INotifyPropertyChanged
         {
             result.Add(new PivotDataFieldUIData() { 
                 Index = uint.Parse(f.Index), 
-                SubtotalKind = (SubtotalType)(f.SubtotalKind ?? SubtotalType.excelSubtotalSum),
+                SubtotalKind = (SubtotalType)(f.SubtotalKind ?? SubtotalType.xlSum),
                 NumberFormat = f.NumberFormat,
                 CustomName = f.CustomName
             });

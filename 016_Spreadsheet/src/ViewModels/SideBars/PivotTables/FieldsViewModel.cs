@@ -1,14 +1,6 @@
 using ExcelLibInterop;
-using Microsoft.Xaml.Behaviors.Core;
-using QuareFen.Framework.Wpf.Notifications;
-using QuareFen.Telemetry.Core;
-using QuareFen.Wpf.UI.Controls;
 using OfficeSuite.Localization.Resources;
-using OfficeSuite.Wpf.Controls.PrivotTable;
-using Spreadsheet.Control;
-using Spreadsheet.Control.SideBar;
 using Spreadsheet.Utils;
-using Spreadsheet.ViewModels.Menus;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
