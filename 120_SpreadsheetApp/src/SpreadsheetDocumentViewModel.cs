@@ -1,14 +1,13 @@
 using DocumentLibrary;
 using MiraLor;
 using MiraLor.Banderols;
+using MiraLor.Banderols.UI;
 using MiraLor.Banderols.UI.PossibleDataLossBanderol;
 using MiraLor.ResourceManagement.ControlWrappers;
 using MiraLor.ViewModels;
-using Spreadsheet.AbstractModels;
 using Spreadsheet.EventSources;
 using Spreadsheet.LibAsyncs;
 using Spreadsheet.ViewModels;
-using SpreadsheetApp.Views.Ribbon;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,7 +17,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Action = System.Action;
 using MsOrientation = ExcelLibInterop.Orientation;
-using Orientation = DocumentLibrary.Orientation;
 
 namespace SpreadsheetApp
 {
