@@ -1036,6 +1036,12 @@ public partial class ExcelLib {
   public static void setAuthors(global::System.Collections.Generic.List<string> authors) {
     ExcelLibPINVOKE.setAuthors(authors.ToArray());
   }
+
+  // The selection crosses by reference, so that the engine hands back where the cycled reference now stands.
+  public static string CycleFormulaAbsRelValues(string formula, ref int selStart, ref int selEnd) {
+    string ret = ExcelLibPINVOKE.CycleFormulaAbsRelValues(formula, ref selStart, ref selEnd);
+    return ret;
+  }
 }
 
 }

@@ -1026,6 +1026,10 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_setAuthors")]
   public static extern void setAuthors([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)] string[] jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CycleFormulaAbsRelValues", CharSet=CharSet.Unicode)]
+  [return: MarshalAs(UnmanagedType.BStr)]
+  public static extern string CycleFormulaAbsRelValues(string jarg1, ref int jarg2, ref int jarg3);
 }
 
 }
