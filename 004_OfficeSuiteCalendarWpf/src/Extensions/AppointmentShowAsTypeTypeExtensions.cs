@@ -1,5 +1,6 @@
 using OfficeSuite.Calendar.Wpf.Enums;
 using OfficeSuite.Localization.Resources;
+using OfficeSuite.Organizer.Common;
 using System;
 
 namespace OfficeSuite.Calendar.Wpf.Extensions
@@ -18,6 +19,22 @@ namespace OfficeSuite.Calendar.Wpf.Extensions
                 AppointmentShowAsType.OutOfOffice => OfficeStrings.OSM_CalendarAppointmentOutOfOffice,
                 AppointmentShowAsType.WorkingElsewhere =>OfficeStrings.OSM_CalendarAppointmentWorkingElsewhere,
                 _ => throw new ArgumentException(string.Format("Unsupported value AppointmentShowAsType value '{0}'", showAsType)),
+            };
+        }
+
+        /// <summary>
+        /// The transparency that an event shown as this is stored with.
+        /// </summary>
+        public static EventTransparency GetTransparency(this AppointmentShowAsType showAsType)
+        {
+            return showAsType switch
+            {
+                AppointmentShowAsType.Busy => EventTransparency.Opaque,
+                AppointmentShowAsType.Free => EventTransparency.Transparent,
+                AppointmentShowAsType.Tentative => EventTransparency.Tentative,
+                AppointmentShowAsType.OutOfOffice => EventTransparency.OutOfOffice,
+                AppointmentShowAsType.WorkingElsewhere => EventTransparency.WorkingElsewhere,
+                _ => EventTransparency.None,
             };
         }
     }

@@ -1,6 +1,9 @@
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
+using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Domain.Adapters.ToStorage;
 using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Wpf.Enums;
 using OfficeSuite.Calendar.Wpf.Extensions;
 
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
@@ -10,6 +13,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Wpf.Extensions;
 
 
 namespace OfficeSuite.Calendar.Wpf.Services
@@ -107,22 +112,22 @@ namespace OfficeSuite.Calendar.Wpf.Services
                     timeViewModel,
                     recurrenceViewModel);
 
-                // Removing recurrence sets Duration to 0, and an event of type Exception becomes
-                // Manual. Any other recurrence makes the event type Exception, with Duration taken
+                // Removing recurrence sets Duration to 0, and a Recurring event becomes Single.
+                // Any other recurrence makes the event type Recurring, with Duration taken
                 // as End minus Start using the dates just written.
-                if (recurrenceViewModel.RecurrenceType.EnumValue == AppointmentRecurrenceType.None)
+                if (recurrenceViewModel.RecurrenceType.EnumValue == AppointmentRecurrenceType.Never)
                 {
 
                     calendarEvent.Duration = 0;
-                    if (calendarEvent.RecurrenceType == EventRecurrenceType.Exception)
+                    if (calendarEvent.RecurrenceType == EventRecurrenceType.Recurring)
                     {
-                        calendarEvent.RecurrenceType = EventRecurrenceType.Manual;
+                        calendarEvent.RecurrenceType = EventRecurrenceType.Single;
                     }
                 }
                 else
                 {
                     calendarEvent.Duration = calendarEvent.EndDate - calendarEvent.StartDate;
-                    calendarEvent.RecurrenceType = EventRecurrenceType.Exception;
+                    calendarEvent.RecurrenceType = EventRecurrenceType.Recurring;
                 }
 
                 this.calendarEvent.ApplyRecurrencePattern(recurrencePattern);
@@ -170,7 +175,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
             {
                 // The reschedule flag is OR'd in and is never cleared here, so flags already set
                 // are kept.
-                this.calendarEvent.SyncFlag |= SyncFlag.ModifyReschedule;
+                this.calendarEvent.SyncFlag |= SyncFlag.Rescheduled;
             }
         }
 

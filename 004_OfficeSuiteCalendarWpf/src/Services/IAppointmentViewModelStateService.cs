@@ -2,7 +2,6 @@ namespace OfficeSuite.Calendar.Wpf.Services
 {
     using System.Collections.Generic;
     using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
-    using OfficeSuite.Calendar.Core.Sync.Services.Data.Results;
     using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
     using OfficeSuite.Organizer.Common.Data;
 

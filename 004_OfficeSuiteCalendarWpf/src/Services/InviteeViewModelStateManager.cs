@@ -1,4 +1,3 @@
-using OfficeSuite.Calendar.Domain.Pim;
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Models;

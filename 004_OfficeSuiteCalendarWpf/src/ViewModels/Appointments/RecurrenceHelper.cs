@@ -1,8 +1,12 @@
 using System.Globalization;
+using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.Enums;
+using OfficeSuite.Calendar.Wpf.Extensions;
+using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Enums;
+using OfficeSuite.Organizer.Wpf.Helpers;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 
 namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
@@ -26,7 +30,7 @@ public class RecurrenceHelper
     {
         var viewModel = new AppointmentRecurrenceViewModel(localization, startDate, dayOfWeekNames, monthNames, pattern);
 
-        if (recurringEvent.RecurrenceType == EventRecurrenceType.Rule)
+        if (recurringEvent.RecurrenceType == EventRecurrenceType.Recurring)
         {
             // New events take the culture's first day of week; existing events keep their stored
             // week start.
@@ -111,15 +115,15 @@ public class RecurrenceHelper
         List<int> byMonthDay = default(List<int>);
         List<int> bySetPos = default(List<int>);
 
-        var frequency = RecurrenceFrequency.Never;
+        var frequency = RecurrenceFrequency.None;
         var interval = 0;
         var weekStart = DayOfWeek.Sunday;
         var count = 0;
         long untilUtcTicks = 0;
 
-        // With type None all rule parts stay at their defaults: Never, interval 0, no count and
+        // With type Never all rule parts stay at their defaults: None, interval 0, no count and
         // until 0.
-        if (viewModel.RecurrenceType.EnumValue != AppointmentRecurrenceType.None)
+        if (viewModel.RecurrenceType.EnumValue != AppointmentRecurrenceType.Never)
         {
             frequency = ConvertFrequency(viewModel.RecurrenceType.EnumValue);
             interval = viewModel.EveryValue;
@@ -292,7 +296,7 @@ public class RecurrenceHelper
             AppointmentRecurrenceType.Weekly  => RecurrenceFrequency.Weekly,
             AppointmentRecurrenceType.Monthly => RecurrenceFrequency.Monthly,
             AppointmentRecurrenceType.Yearly  => RecurrenceFrequency.Yearly,
-            _                                 => RecurrenceFrequency.Never
+            _                                 => RecurrenceFrequency.None
         };
     }
 
@@ -312,9 +316,9 @@ public class RecurrenceHelper
             {
                 // Skips combined masks so only single-day flags turn into entries.
                 case RecurrenceDays.None:
-                case RecurrenceDays.AllDays:
-                case RecurrenceDays.WorkDays:
+                case RecurrenceDays.EveryDay:
                 case RecurrenceDays.WeekDays:
+                case RecurrenceDays.WeekendDays:
                     break;
                 default:
                 {

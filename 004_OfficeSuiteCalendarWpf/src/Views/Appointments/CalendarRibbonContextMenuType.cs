@@ -9,5 +9,15 @@ namespace OfficeSuite.Calendar.Wpf.Views.Appointments
         /// The link context menu.
         /// </summary>
         LinkContextMenu,
+
+        /// <summary>
+        /// The insert menu.
+        /// </summary>
+        Insert,
+
+        /// <summary>
+        /// The go-to-web-page menu.
+        /// </summary>
+        GoToWebpage,
     }
 }

@@ -10,5 +10,7 @@ public enum AppointmentInviteeStateType
         Tentative,
         Declined,
         NeedsAction,
-        New
+        New,
+        // An invitee whose state is not known yet
+        Unknown
 }
