@@ -512,6 +512,10 @@ public static partial class RegistrationExtensions
                     DependencyOverride.With(handlers));
             })
             .AddSingleton<IClipboard, ClipboardImpl>()
+            // One windows manager for the application; the window factories are the manager itself.
+            .AddSingleton<IWindowsManager, WindowsManager>()
+            .AddSingleton<OfficeSuite.Calendar.Wpf.WindowServices.IAppointmentEditorWindowFactory>(sp => sp.GetService<IWindowsManager>() as OfficeSuite.Calendar.Wpf.WindowServices.IAppointmentEditorWindowFactory)
+            .AddSingleton<OfficeSuite.Contacts.Wpf.WindowServices.IContactWindowFactory>(sp => sp.GetService<IWindowsManager>() as OfficeSuite.Contacts.Wpf.WindowServices.IContactWindowFactory)
             //MS Settings
             .AddSingleton<IImapSettings>(provider => provider.GetService<IAppConfigSettings>())
             .AddSingleton<IPop3Settings>(provider => provider.GetService<IAppConfigSettings>())

@@ -29,6 +29,7 @@ using OfficeSuite.Organizer.App.Windows.Services;
 using OfficeSuite.Organizer.App.Wizard.Data;
 using OfficeSuite.Organizer.App.Wizard.ViewModels;
 using OfficeSuite.Organizer.App.Wizard.Windows;
+using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;
@@ -146,7 +147,7 @@ namespace OfficeSuite.Organizer.App.Core
                 {
                     // Only the first view model from the factory is used. The message is marked
                     // seen both on the view model and on the server flags.
-                    var summaryViewModel = mailMessageSummaryViewModelFactory.Create(FolderOptions.MessageSource, messageSummary).First();
+                    var summaryViewModel = mailMessageSummaryViewModelFactory.Create(FolderOptions.ShowSenders, [messageSummary]).First();
 
                     var messageViewModel = mailMessageViewModelFactory(summaryViewModel);
 
@@ -162,14 +163,14 @@ namespace OfficeSuite.Organizer.App.Core
                         SourceFileInfo = null
                     };
 
-                    mailViewerWindowService.ShowMailViewerWindow(context, arg);
+                    mailViewerWindowService.ShowMailViewerWindow(context, arg, MainWindow);
 
                     messageViewModel.Unread = false;
 
                     account.ModifyFlags(
                         [messageViewModel],
                         MailMessageFlags.Seen,
-                        FlagOperation.Add);
+                        FlagOperation.Set);
                 }
 
                 // Published even when the message summary was not found. The id is cast from ulong
@@ -242,7 +243,7 @@ namespace OfficeSuite.Organizer.App.Core
                 sessionEndTracker.EndSessionMessageReceived += (s, e) =>
                 {
                     if (e.SessionEnding &&
-                        e.EndSessionFlags.HasFlag(EndSessionFlags.SESSION_ENDING_CRITICAL_SHUTDOWN) &&
+                        e.EndSessionFlags.HasFlag(EndSessionFlags.ENDSESSION_CRITICAL) &&
                         asyncClosables.Where(x => x is MailComposerWindow).Any())
                     {
                         applicationRestartRegister.Register();
@@ -428,7 +429,7 @@ namespace OfficeSuite.Organizer.App.Core
             if (goToInbox)
             {
                 MainWindow.ShowFileMenu(false, "Open");
-                layoutSettings.MainLayoutType = MainLayoutType.FiveColumns;
+                layoutSettings.MainLayoutType = MainLayoutType.Mail;
             }
         }
 
@@ -442,7 +443,7 @@ namespace OfficeSuite.Organizer.App.Core
                 accountWizardWindow.WizardCompleted -= AccountWizard_Completed;
             }
 
-            AccountWizardCompletionType closeType = e.AccountAdded ? AccountWizardCompletionType.AccountAdded : AccountWizardCompletionType.Canceled;
+            AccountWizardCompletionType closeType = e.AccountAdded ? AccountWizardCompletionType.AccountSuccessfullyCreated : AccountWizardCompletionType.Cancelled;
 
             AccountWizardWindowClosed?.Invoke(this, new AccountWizardWindowClosedEventArgs { WizardCompletionsType = closeType });
         }
@@ -675,20 +676,20 @@ namespace OfficeSuite.Organizer.App.Core
 
             ActivateAndFocusWindow(MainWindow);
 
-            // ImportType.Unknown leaves the layout and the selected folder unchanged.
-            if (importType != ImportType.Unknown)
+            // ImportType.None leaves the layout and the selected folder unchanged.
+            if (importType != ImportType.None)
             {
                 MainWindow.ShowFileMenu(false, "Open");
 
                 switch (importType)
                 {
-                    case ImportType.Email:
-                        layoutSettings.MainLayoutType = MainLayoutType.ThreeColumns;
+                    case ImportType.PstOstFile:
+                        layoutSettings.MainLayoutType = MainLayoutType.Mail;
                         break;
-                    case ImportType.Contacts:
-                        layoutSettings.MainLayoutType = MainLayoutType.Addressbook;
+                    case ImportType.VcfFile:
+                        layoutSettings.MainLayoutType = MainLayoutType.Contacts;
                         break;
-                    case ImportType.Calendar:
+                    case ImportType.IcsFile:
                         // For calendar imports, the layout changes only when the wizard provided a
                         // layout to return to.
                         if (previousLayoutType != null)

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GalreRex.Calendar.Wpf.ViewModels.Appointments;
+using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 
 namespace GalreRex.Calendar.Wpf.Comparers
 {
