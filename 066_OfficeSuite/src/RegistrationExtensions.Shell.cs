@@ -82,9 +82,7 @@ public static partial class RegistrationExtensions
     /// <summary>
     /// The organizer account's scope: the account, its settings store, the parts' organizer-account services and one
     /// scope a kind, made when the organizer account loads the kinds that its settings name, with 003's iCalendar factory
-    /// and database functions (AddCalendarCoreOrganizerAccountServices). The calendar kind's scope (ConfigureCalendarAccountScope)
-    /// waits for the calendar account's data services, which 003's props list as out (ClientDatasetService, InboxDatasetService,
-    /// ServerDatasetService, DatasetService, CalendarSynchronizator, EmailDataProvider).
+    /// and database functions (AddCalendarCoreOrganizerAccountServices).
     /// </summary>
     private static IServiceScope<IOrganizerAccount> AddShellOrganizerAccountServices(this IServiceScope<IOrganizerAccount> organizerScope, Account appAccount)
     {
@@ -124,6 +122,7 @@ public static partial class RegistrationExtensions
 
         services.RegisterAccountServices(appAccount, organizerScope);
         services.AddAccountRegistrations<IMailAccount>(ConfigureMailAccountScope);
+        services.AddAccountRegistrations<OfficeSuite.Calendar.Core.ICalendarAccount>(ConfigureCalendarAccountScope);
         services.AddAccountRegistrations<IContactsAccount>(ConfigureContactsAccountScope);
 
         return organizerScope;
@@ -147,6 +146,22 @@ public static partial class RegistrationExtensions
         }
         mailScope.Services.AddSingleton(mappings.BuildProvider());
         mailScope.Services.AddSingleton<IMailAccount>(sp => sp.CreateMailAccount(sp.GetService<Account>()));
+    }
+
+    private static void ConfigureCalendarAccountScope(IServiceScope<OfficeSuite.Calendar.Core.ICalendarAccount> calendarScope)
+    {
+        var context = new CalendarAccountScopeRegistrationContext(
+            calendarScope.ParentProvider.GetService<IAccountSettingsService>().GetValue<OfficeSuite.Calendar.Common.Enums.CalendarAccountType>(OfficeSuite.Calendar.Common.CalendarAccountSettingsDefinitions.CalendarAccountType));
+        calendarScope.AddCoreCalendarAccountServices(context).AddCalendarCredentialComponents(context);
+
+        var mappings = new CommandHandlerMapRegistrator();
+        if (context.CalendarAccountType == OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav)
+        {
+            mappings.RegisterCalDavCommandHandlerMappings();
+            calendarScope.RegisterCalDavServices();
+        }
+        calendarScope.Services.AddSingleton(mappings.BuildProvider());
+        calendarScope.Services.AddSingleton<OfficeSuite.Calendar.Core.ICalendarAccount>(sp => sp.CreateCalendarAccount(sp.GetService<Account>()));
     }
 
     private static void ConfigureContactsAccountScope(IServiceScope<IContactsAccount> contactsScope)

@@ -115,6 +115,12 @@ public static partial class RegistrationExtensions
         services.AddSingleton<IDatasetRecurrenceService, DatasetRecurrenceService>();
         services.AddSingleton<IRemindersService, RemindersService>();
         services.AddSingleton<IAppointmentLightDataService, AppointmentLightDataService>();
+        // The dataset services: the user's edits (to be sent to the server), the invitations read from the inbox, and the
+        // server's changes; the crystallization reads what an edit changed for the invitation mails.
+        services.AddSingleton<Sync.Services.Data.ClientToServer.IClientDatasetService, Sync.Services.Data.ClientToServer.ClientDatasetService>();
+        services.AddSingleton<Sync.Services.Data.InboxToClient.IInboxDatasetService, Sync.Services.Data.InboxToClient.InboxDatasetService>();
+        services.AddSingleton<Sync.Services.Data.ServerToClient.IServerDatasetService, Sync.Services.Data.ServerToClient.ServerDatasetService>();
+        services.AddSingleton<Sync.Services.Data.IDatasetCrystallizationService, Sync.Services.Data.DatasetCrystallizationService>();
         // Each of the following blocks follows the same rule: every supported account type must be
         // listed, and an unlisted type stops registration with an exception naming the missing
         // service.

@@ -22,6 +22,19 @@ namespace OfficeSuite.Organizer.Common.Enums
 		Exception = 1 << 9,
 		// The names that the calendar and contacts stores use for Removed
 		Deleted = Removed,
-		MarkedForRemoval = Removed
+		MarkedForRemoval = Removed,
+		// The names that the calendar's dataset services use: a change made (Add, Change, Delete, Reschedule),
+		// one loaded from or made to an inbox invitation (Loaded, Edited, Touched), one whose mail is due (ModifiedOnClient)
+		Empty = None,
+		Add = New,
+		Created = New,
+		Loaded = New,
+		Change = Updated,
+		Modified = Updated,
+		Edited = Updated,
+		Delete = Removed,
+		Reschedule = Rescheduled,
+		Touched = UpdatedInbox,
+		ModifiedOnClient = SendEmail
 	}
 }

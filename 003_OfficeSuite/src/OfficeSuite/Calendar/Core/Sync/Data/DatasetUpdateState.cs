@@ -54,7 +54,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Data
             get
             {
                 return
-                    RootState != DatasetRootUpdateState.Unchanged ||
+                    RootState != DatasetRootUpdateState.None ||
                     EventsToAdd.Any() ||
                     EventsToUpdate.Any() ||
                     EventsToDelete.Any();

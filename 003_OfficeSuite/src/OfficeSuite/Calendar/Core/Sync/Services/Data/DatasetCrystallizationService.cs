@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OfficeSuite.Calendar.Common.Extensions;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Core.Sync.Data;
 using OfficeSuite.Organizer.Common.Enums;
 

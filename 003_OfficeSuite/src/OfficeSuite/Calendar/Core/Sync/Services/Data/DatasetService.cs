@@ -4,9 +4,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Ical.Net.Extensions;
 using QuareFen.Core.Contracts.Extensions;
 using OfficeSuite.Calendar.Core.DataProviders;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Core.Extensions;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Core.Sync.Data;
@@ -15,12 +15,11 @@ using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Events;
-using OfficeSuite.Calendar.Storage.Extensions;
 using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Data;
-using OfficeSuite.Organizer.Domain;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Storage.Collections;
 
@@ -217,7 +216,7 @@ public abstract class DatasetService : IDatasetService
         // still roll back.
         if (options.RaiseEvent)
         {
-            EventsObserver.OnNext(new EventDatasetArgs { Type = DatasetArgsType.Inserted, Dataset = eventDataset });
+            EventsObserver.OnNext(new EventDatasetArgs { Type = DatasetArgsType.Created, Dataset = eventDataset });
         }
 
         return true;
@@ -801,7 +800,7 @@ public abstract class DatasetService : IDatasetService
 
                     this.DatasetRecurrenceService.TryCreateException(
                         dataset: dataset, 
-                        recurenceId: recurrenceId, 
+                        recurrenceId: recurrenceId, 
                         exception: out eventToUpdate);
 
                     if (eventToUpdate != null)
@@ -868,9 +867,9 @@ public abstract class DatasetService : IDatasetService
                         var newAttendee = new CalendarAttendee
                         {
                             Address = $"mailto:{attendeeEmailAddress}",
-                            RoleEnum = CalendarAttendeeRole.RequiredParticipant,
+                            RoleEnum = CalendarAttendeeRole.RequiredAttendee,
                             ParticipationStatusEnum = participationStatus,
-                            SchedulerTypeEnum = AgentSchedulerType.User,
+                            SchedulerTypeEnum = AgentSchedulerType.Client,
                             Rsvp = true,
                             SchedulingStatus = "1.0",
                             TypeEnum = CalendarAttendeeType.Individual,

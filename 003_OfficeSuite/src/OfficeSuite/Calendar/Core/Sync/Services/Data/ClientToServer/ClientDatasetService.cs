@@ -1,4 +1,5 @@
 using OfficeSuite.Calendar.Core.DataProviders;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
@@ -267,7 +268,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer
         }
 
         public override bool Update(EventDataset updatedDataset, UpdateOptions options)
-            => Update(updatedDataset ?? throw new ArgumentNullException(nameof(updatedDataset)), _ => true, options ?? throw new ArgumentNullException(nameof(options)), syncAttendees: false);
+            => Update(updatedDataset ?? throw new ArgumentNullException(nameof(updatedDataset)), _ => true, options ?? throw new ArgumentNullException(nameof(options)), updateProtocolInfo: false, checkForReschedulingChanges: true);
 
         public bool UpdateAttendeeStatus(string componentId, ulong folderId, long recurrenceId, string attendeeEmailAddress, ParticipationStatus participationStatus, bool sendEmail)
             => UpdateAttendeeStatus(componentId, folderId, recurrenceId, attendeeEmailAddress, participationStatus, (attendee, calendarEvent, rootEvent) =>
@@ -405,7 +406,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer
                                 newEvent.RemoteVersionId = null;
                             }
 
-                            newEvent.RecurrenceType = Domain.EventRecurrenceType.Exception;
+                            newEvent.RecurrenceType = Domain.EventRecurrenceType.Overridden;
                             newEvent.RecurrenceId = recurrenceId;
                             newEvent.RecurrenceIdTimeZoneId = "UTC";
                             // The start and end are converted with the time zones copied from the
@@ -470,7 +471,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer
             {
                 EventsObserver.OnNext(new EventDatasetArgs()
                 {
-                    Type = DatasetArgsType.Changed,
+                    Type = DatasetArgsType.Updated,
                     Dataset = eventDataset,
                     OriginalDataset = originalDataset
                 });
@@ -505,7 +506,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer
                     {
                         Address = "mailto:" + missingAttendee.GetEmail(),
                         DisplayName = missingAttendee.CommonName,
-                        RoleEnum = CalendarAttendeeRole.RequiredParticipant,
+                        RoleEnum = CalendarAttendeeRole.RequiredAttendee,
                         ParticipationStatusEnum = ParticipationStatus.NeedsAction,
                         SchedulerTypeEnum = AgentSchedulerType.Server,
                         TypeEnum = CalendarAttendeeType.Individual,

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core.DataProviders;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Core.Extensions;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Core.Sync.Data;
@@ -238,8 +239,8 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.InboxToClient
 				updatedDataset,
 				(originalDataset) => CanUpdate(originalDataset, updatedDataset),
 				options,
-				applyChanges: true,
-				raiseDbFetch: true);
+				updateProtocolInfo: false,
+				checkForReschedulingChanges: false);
 		}
 
 		/// <summary>
@@ -260,8 +261,8 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.InboxToClient
 				updatedDataset,
 				(_) => true,
 				options,
-				applyChanges: true,
-				raiseDbFetch: true);
+				updateProtocolInfo: false,
+				checkForReschedulingChanges: false);
 		}
 
 		public void DeleteOccurrence(string componentId, ulong folderId, long recurrenceId)
@@ -322,7 +323,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.InboxToClient
 			{
 				EventsObserver.OnNext(new EventDatasetArgs()
 				{
-					Type = DatasetArgsType.Update,
+					Type = DatasetArgsType.Updated,
 					Dataset = dataset,
 					OriginalDataset = originalDataset,
 				});

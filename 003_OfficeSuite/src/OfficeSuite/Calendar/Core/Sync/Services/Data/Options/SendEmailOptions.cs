@@ -11,6 +11,11 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.Options
         DontSend,
 
         /// <summary>
+        /// The name that the dataset services use for <see cref="DontSend"/>.
+        /// </summary>
+        Default = DontSend,
+
+        /// <summary>
         /// Send a normal email if necessary.
         /// </summary>
         SendEmail,

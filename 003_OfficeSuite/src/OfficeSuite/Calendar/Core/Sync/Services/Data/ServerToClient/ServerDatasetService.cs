@@ -1,6 +1,5 @@
 using NodaTime;
 
-using OfficeSuite.Calendar.Common.Exceptions;
 using OfficeSuite.Calendar.Core.DataProviders;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
 using OfficeSuite.Calendar.Core.Sync.Data;
@@ -9,11 +8,9 @@ using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Enums;
 using OfficeSuite.Calendar.Storage.Events;
-using OfficeSuite.Calendar.Storage.Extensions;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Core.Events;
 using OfficeSuite.Organizer.Storage.Data;
 
 using System.Runtime.InteropServices;
@@ -142,7 +139,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient
 
             // Applies without a concurrency check, so any local changes made meanwhile are
             // overwritten.
-            return Update(updatedDataset, _ => true, options);
+            return Update(updatedDataset, _ => true, options, updateProtocolInfo: true, checkForReschedulingChanges: false);
         }
         public bool UpdateIfUnchanged(EventDataset originalDataset,
                                       EventDataset updatedDataset,
@@ -164,7 +161,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient
 
             // originalDataset is the snapshot taken before the server fetch. The predicate runs
             // against the latest stored dataset so concurrent local edits can be detected.
-            return Update(updatedDataset, latestDataset => CanUpdate(originalDataset, latestDataset), options);
+            return Update(updatedDataset, latestDataset => CanUpdate(originalDataset, latestDataset), options, updateProtocolInfo: true, checkForReschedulingChanges: false);
         }
 
         protected override void RemoveAttendee(CalendarAttendee attendee,
