@@ -57,6 +57,8 @@ public static class RegistrationExtensions
         services.AddSingleton<Threading.IContactsFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
         // Unkeyed ActivityInfo channel shared as a singleton within this account scope.
         services.AddSingletonObservableSubjectRegistration<Messages.ActivityInfo>();
+        // The account's OAuth access token, renewed from its stored refresh token (the calendar's and mail's authentication read it).
+        services.AddSingleton<ServiceInterfaces.IOAuthAccessTokenProvider, Services.OAuthAccessTokenProvider>();
 
         return scope;
     }
