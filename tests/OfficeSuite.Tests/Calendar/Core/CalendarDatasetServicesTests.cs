@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using OfficeSuite.Calendar.Common;
+using OfficeSuite.Calendar.Common.Enums;
+using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer;
+using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
+using OfficeSuite.Calendar.Storage.Data;
+using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Migrations;
+using OfficeSuite.Tests.Organizer.Storage;
+using Xunit;
+
+namespace OfficeSuite.Tests.Calendar.Core
+{
+    /// <summary>
+    /// 003's dataset services in a CalDAV calendar account's scope, registered as the shell's calendar scope registers them
+    /// (AddCoreCalendarAccountServices in the organizer account's scope, over the calendar store): the user's edits go
+    /// through the client dataset service, which stores them flagged for the account's client-to-server sync.
+    /// </summary>
+    // CreateApplicationScope sets the process-wide ServiceLocator: these tests share its collection.
+    [Collection("ServiceLocator")]
+    public class CalendarDatasetServicesTests : IDisposable
+    {
+        private readonly StorageFixture fixture = new StorageFixture();
+        private readonly Account account = new Account(7, "c1a7e5d2-0000-4000-8000-000000000007");
+        private readonly ICalendarAccountDbContext store;
+        private readonly IClientDatasetService client;
+        private readonly Folder work = new Folder { Name = "Work", RemoteId = "/anna/work/" };
+
+        public CalendarDatasetServicesTests()
+        {
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new CalendarAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
+                .Concat(new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()),
+                r => Assert.True(r.IsSuccessful));
+            var settings = new AccountSettingsService(fixture.Logger, new AccountSettingsDbContext(
+                new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), nameof(DbContextType.AccountSettingsStore)),
+                DataConnectionOptions.Blocking, fixture.Logger));
+            settings.SetValue(CalendarAccountSettingsDefinitions.CalendarAccountType, CalendarAccountType.CalDav);
+
+            var scope = ServiceScope.CreateApplicationScope();
+            scope.Services.AddSingleton<ILogger>(fixture.Logger);
+            scope.Services.AddSingleton<IStorageFileProvider>(fixture.FileProvider);
+            scope.Services.AddSingleton<Account>(account);
+            scope.Services.AddSingleton<IAccountEmailAddressService>(new AccountAddress());
+            scope.AddCalendarCoreApplicationServices();
+            OfficeSuite.DependencyInjection.IServiceProvider calendarScope = null;
+            scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
+            {
+                organizerScope.Services.AddSingleton<IAccountSettingsService>(settings);
+                organizerScope.AddCalendarCoreOrganizerAccountServices(CalendarAccountType.CalDav).AddCalendarStorageOrganizerAccountServices();
+                calendarScope = organizerScope.CreateChildScope<ICalendarAccount>(s => s.AddCoreCalendarAccountServices(new CalendarAccountScopeRegistrationContext(CalendarAccountType.CalDav)));
+            }).GetService<ICalendarAccountDbContext>();
+            store = calendarScope.GetService<ICalendarAccountDbContext>();
+            client = calendarScope.GetService<IClientDatasetService>();
+            store.Folders.Insert(new[] { work });
+        }
+
+        public void Dispose()
+        {
+            store.Dispose();
+            fixture.Dispose();
+        }
+
+        private sealed class AccountAddress : IAccountEmailAddressService
+        {
+            public string GetCurrentAccountEmailAddress() => "anna@example.org";
+
+            public string GetCurrentAccountDisplayName() => "Anna";
+        }
+
+        private EventDataset StandUp(string summary = "Stand-up")
+        {
+            var start = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);
+            var standUp = new CalendarEvent
+            {
+                FolderId = work.Id, ComponentIdentifier = "stand-up-1", Summary = summary,
+                StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddMinutes(15).Ticks, EndDateTimeZoneId = "UTC",
+            };
+            standUp.Attendees.Add(new CalendarAttendee { Address = "mailto:bob@example.org" });
+            return new EventDataset(new[] { standUp });
+        }
+
+        private CalendarEvent Stored() => Assert.Single(store.Events.FindEventsByComponentIdAndFolder("stand-up-1", work.Id));
+
+        /// <summary>
+        /// An event saved through the client dataset service lands in the calendar store flagged new, with its attendee
+        /// asked to reply and the invitation mail due; the same event again is refused.
+        /// </summary>
+        [Fact]
+        public void An_event_saved_by_the_user_lands_in_the_store_flagged_for_the_server()
+        {
+            Assert.True(client.Insert(StandUp(), new InsertOptions { SendEmailOptions = SendEmailOptions.SendEmail }));
+            Assert.False(client.Insert(StandUp(), new InsertOptions()));
+
+            var stored = Stored();
+            Assert.Equal("Stand-up", stored.Summary);
+            Assert.True(stored.SyncFlag.HasFlag(SyncFlag.New | SyncFlag.SendEmail));
+            var bob = Assert.Single(store.Attendees.AsEnumerable());
+            Assert.Equal(ParticipationStatus.NeedsAction, bob.ParticipationStatusEnum);
+            Assert.True(bob.SyncFlag.HasFlag(SyncFlag.New | SyncFlag.SendEmail));
+        }
+
+        /// <summary>
+        /// A user's change and deletion are flagged for the server, not carried out on the store alone: the deleted event
+        /// stays until the server has it.
+        /// </summary>
+        [Fact]
+        public void A_changed_and_a_deleted_event_are_flagged_for_the_server()
+        {
+            Assert.True(client.Insert(StandUp(), new InsertOptions()));
+            store.Events.Update(new[] { Stored() }.Select(e => { e.SyncFlag = SyncFlag.None; return e; }).ToList());
+
+            Assert.True(client.Update(StandUp("Daily stand-up"), new UpdateOptions()));
+            Assert.Equal("Daily stand-up", Stored().Summary);
+            Assert.True(Stored().SyncFlag.HasFlag(SyncFlag.Updated));
+
+            Assert.True(client.Delete(new EventDataset(new[] { Stored() }), new DeleteOptions()));
+            Assert.True(Stored().SyncFlag.HasFlag(SyncFlag.Removed));
+        }
+    }
+}
