@@ -6,6 +6,7 @@ using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
+using OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Persistance;
@@ -40,6 +41,7 @@ namespace OfficeSuite.Tests.Calendar.Core
         private readonly Account account = new Account(7, "c1a7e5d2-0000-4000-8000-000000000007");
         private readonly ICalendarAccountDbContext store;
         private readonly IClientDatasetService client;
+        private readonly IServerDatasetService server;
         private readonly Folder work = new Folder { Name = "Work", RemoteId = "/anna/work/" };
 
         public CalendarDatasetServicesTests()
@@ -68,6 +70,7 @@ namespace OfficeSuite.Tests.Calendar.Core
             }).GetService<ICalendarAccountDbContext>();
             store = calendarScope.GetService<ICalendarAccountDbContext>();
             client = calendarScope.GetService<IClientDatasetService>();
+            server = calendarScope.GetService<IServerDatasetService>();
             store.Folders.Insert(new[] { work });
         }
 
@@ -132,6 +135,25 @@ namespace OfficeSuite.Tests.Calendar.Core
 
             Assert.True(client.Delete(new EventDataset(new[] { Stored() }), new DeleteOptions()));
             Assert.True(Stored().SyncFlag.HasFlag(SyncFlag.Removed));
+        }
+
+        /// <summary>
+        /// The server's version of an event is applied only if the user has not changed the event since it was fetched
+        /// (the client's change would be lost); applied, it is not queued back to the server.
+        /// </summary>
+        [Fact]
+        public void A_server_change_is_dropped_when_the_user_changed_the_event_since_the_fetch()
+        {
+            Assert.True(client.Insert(StandUp(), new InsertOptions()));
+            var fetched = new EventDataset(new[] { Stored() });
+            Assert.True(client.Update(StandUp("Daily stand-up"), new UpdateOptions()));
+
+            Assert.False(server.UpdateIfUnchanged(fetched, StandUp("Team stand-up"), new UpdateOptions()));
+            Assert.Equal("Daily stand-up", Stored().Summary);
+
+            Assert.True(server.UpdateIfUnchanged(new EventDataset(new[] { Stored() }), StandUp("Team stand-up"), new UpdateOptions()));
+            Assert.Equal("Team stand-up", Stored().Summary);
+            Assert.Equal(SyncFlag.None, Stored().SyncFlag);
         }
     }
 }
