@@ -296,6 +296,17 @@ namespace PDF.Controls.Annotations
             }
         }
 
+        /// <summary>
+        /// The value that a reset of the form gives the widget's field.
+        /// </summary>
+        public string DefaultValue
+        {
+            set
+            {
+                Field.DefaultValue = value;
+            }
+        }
+
         public string NormalCaption
         {
             get

@@ -147,7 +147,7 @@ namespace PDF
     /// Button kind is chosen by flag bits; radio and push-button are separate bits, neither checked
     /// against the other here.
     /// </summary>
-    public class ButtonFormField : FormField
+    public partial class ButtonFormField : FormField
     {
         /// <summary>
         /// Constructor.

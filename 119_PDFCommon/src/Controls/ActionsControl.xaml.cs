@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using MiraLor.Utils.Localization;
 
 namespace PDFCommon.Controls
 {

@@ -4,9 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using PDF;
-using PDF.Core.PageContent;
-using PDF.DevUI.Controls;
-using PDF.DevUI.Pdf.Edit.PageContent;
 using Size = System.Windows.Size;
 
 namespace PDF.Controls.Editing.Utils
@@ -23,10 +20,10 @@ namespace PDF.Controls.Editing.Utils
         /// </summary>
         public static int? Calculate(PageElementEditor elementEditor, PDF.Matrix transform)
         {
-            transform = PDF.Core.Math.Multiply(elementEditor.CTM, transform);
+            transform = elementEditor.CTM * transform;
 
-            var p01 = transform.ConvertPoint(new PDF.Point(elementEditor.BoundingBox.Left(), elementEditor.BoundingBox.Bottom()));
-            var p02 = transform.ConvertPoint(new PDF.Point(elementEditor.BoundingBox.Left(), elementEditor.BoundingBox.Top()));
+            var p01 = transform.ConvertPoint(new PDF.Point(elementEditor.BoundingBox.Left, elementEditor.BoundingBox.Bottom));
+            var p02 = transform.ConvertPoint(new PDF.Point(elementEditor.BoundingBox.Left, elementEditor.BoundingBox.Top));
 
             var dpt0 = new System.Windows.Point(p01.x, p01.y);
             var vec = new System.Windows.Point(p02.x, p02.y) - dpt0;

@@ -1,6 +1,7 @@
 using MiraLor;
 using OfficeSuite.Localization;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;

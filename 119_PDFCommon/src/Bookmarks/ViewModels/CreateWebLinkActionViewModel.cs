@@ -1,7 +1,7 @@
 using MiraLor;
 using OfficeSuite.Localization;
 using PDF;
-using PDF.Metadata;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using PDFCommon.Bookmarks.ViewModels;
 using PDFCommon.Utils;
 using Prism.Commands;

@@ -1,5 +1,4 @@
 using PDF;
-using PDF.Utils;
 using PDFCommon.Bookmarks.Dialogs;
 using PDFCommon.Utils;
 using System;
