@@ -26,6 +26,14 @@ namespace PDF
 		OptionalContents = 0x10,
 		AnnotHidden = 0x20,
 		AnnotForms = 0x40,
+		// The names that 065's PagePreview and 119's PrintPreview give the same layers, and the further ones they ask for.
+		Content = Background | Foreground,
+		OptionalContent = OptionalContents,
+		Fields = FormFields,
+		Render = 0x80,
+		Edits = 0x100,
+		RotatedImages = 0x200,
+		Encryption = 0x400,
 	}
 
 	public partial class SoundAnnotation : MarkupAnnotation

@@ -10,6 +10,7 @@ using MiraLor;
 using System.Windows.Media.Imaging;
 using PDF;
 using PDFCommon.ViewModels;
+using Rect = System.Windows.Rect;
 
 namespace PDFCommon.Controls
 {
