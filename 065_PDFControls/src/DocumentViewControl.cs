@@ -417,6 +417,24 @@ namespace PDF.Controls
 			return false;
 		}
 
+		/// <summary>The page under point (in this view); null off the pages.</summary>
+		public Page GetPage(Point point)
+		{
+			int page = -1;
+			return GetPageByPoint(point, ref page) ? Pages[page] : null;
+		}
+
+		/// <summary>rect (in this view) in the user space of page: the box of its corners there.</summary>
+		public PDF.Rect GetPdfRect(Rect rect, Page page)
+		{
+			var pageView = GetPageView(Pages.IndexOf(page));
+			var lowerLeft = pageView.UserPoint(TranslatePoint(rect.BottomLeft, pageView));
+			var upperRight = pageView.UserPoint(TranslatePoint(rect.TopRight, pageView));
+			return new PDF.Rect(
+				new PDF.Point(Math.Min(lowerLeft.X, upperRight.X), Math.Min(lowerLeft.Y, upperRight.Y)),
+				new PDF.Point(Math.Max(lowerLeft.X, upperRight.X), Math.Max(lowerLeft.Y, upperRight.Y)));
+		}
+
 		/// <summary>The point of the page under point (this view's), in the page's own space; null off the pages.</summary>
 		public Point? GetAutomationCoordinates(Point point)
 		{
