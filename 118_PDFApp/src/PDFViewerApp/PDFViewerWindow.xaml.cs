@@ -13,6 +13,7 @@ using PDFCommon;
 using PDFViewerApp.Dialogs;
 using PDFViewerApp.Views.FileMenu;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using System;
 using System.IO;
 using System.Windows;
@@ -57,13 +58,13 @@ namespace PDFViewerApp
 
         public override void ShowFileMenuWindow(string selectedMenu, bool disableBackCommand = false, IFileMenuItemParameters parameters = null)
         {
-            ((FileMenuWindowBase)this).CreateFileMenu();
+            ((MSWindow)this).CreateFileMenu();
 
             // The selection is queued on the dispatcher instead of being run inline, so it happens
             // after this call returns and the menu built above has been processed. If
             // fileMenuWindow is null, nothing is selected.
             if (fileMenuWindow != null)
-                Dispatcher.BeginInvoke(new Action(() => { fileMenuWindow.SelectFileMenu(selectedMenu, disableBackCommand, parameters); }));
+                Dispatcher.BeginInvoke(new System.Action(() => { fileMenuWindow.SelectFileMenu(selectedMenu, disableBackCommand, parameters); }));
         }
 
         protected override void InitSideBarsOnDocumentChange()

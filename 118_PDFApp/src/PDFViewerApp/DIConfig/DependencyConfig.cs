@@ -75,7 +75,7 @@ namespace PDFViewerApp.DIConfig
 
                 services.AddTransient<ITagManagerBoolProvider, UwpTagManagerConfigProvider>();
                 
-                services.AddTransient<IPostLoadActionsDirectorFactory, UwpPdfViewerPostloadActionsDirectorFactory>();
+                services.AddTransient<IPostLoadActionsDirectorFactory, MiraLor.WindowsStore.PostloadActions.MicrosoftStorePostloadActionsDirectorFactory>();
 
                 return;
             }
@@ -93,9 +93,9 @@ namespace PDFViewerApp.DIConfig
                 services.RegisterCommonDesktopDependencies();
             }
             
-            services.AddTransient<ITagManagerBoolProvider, WpfTagManagerConfigProvider>();
+            services.AddTransient<ITagManagerBoolProvider, DraraTorTagManagerConfigProvider>();
             
-            services.AddTransient<IPostLoadActionsDirectorFactory, PdfViewerPostloadActionsDirectorFactory>();
+            services.AddTransient<IPostLoadActionsDirectorFactory, DraraTorSideloadingPostloadActionsDirectorFactory>();
         }
     }
 }

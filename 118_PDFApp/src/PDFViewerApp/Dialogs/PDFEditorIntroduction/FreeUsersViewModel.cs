@@ -7,7 +7,7 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
     /// </summary>
     internal class FreeUsersViewModel : IntroductionViewModel
     {
-        internal FreeUsersViewModel(PdfEditorManager editorManager, PdfExtraDownloader pdfExtraDownloader, bool isLoggedIn) : base(editorManager, pdfExtraDownloader, isLoggedIn)
+        internal FreeUsersViewModel(PdfEditorManager editorManager, PdfExtraDownloader pdfExtraDownloader, bool isLoggedIn, string clickedBy) : base(editorManager, pdfExtraDownloader, isLoggedIn, clickedBy)
         {
 
         }

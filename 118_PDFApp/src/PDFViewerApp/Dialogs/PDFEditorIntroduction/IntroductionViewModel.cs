@@ -4,6 +4,7 @@ using MiraLor;
 using MiraLor.Controls.FileMenuWindow.Banners;
 using OfficeSuite.Localization;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using Prism.Mvvm;
 
 namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
@@ -58,7 +59,7 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
         {
             PerformClose = true;
 
-            await editorManager.Open();
+            await (editorManager.OpenOperation ?? editorManager.Open)();
         }
 
         /// <summary>

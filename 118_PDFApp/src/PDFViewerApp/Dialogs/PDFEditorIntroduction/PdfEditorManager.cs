@@ -4,7 +4,7 @@ using QuareFen.Logging;
 using MiraLor;
 using MiraLor.CommandLine;
 using MiraLor.Controls.FileMenuWindow.Banners;
-using MiraLor.Diagnostics;
+using QuareFen.Windows.CommandLine;
 using MiraLor.FileSystemInteractions;
 using MiraLor.FileSystemInteractions.XmlSerialization;
 using MiraLor.Installations;
@@ -34,14 +34,14 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
             // The file is captured when this object is built. It is null when no document is
             // active, and then no file argument is passed.
             this.fileEntry = PDFApplication.ActivePdfDocumentViewModel?.CurrentFile;
-            this.pdfExtraDownloader = new PdfExtraDownloader();
+            this.pdfExtraDownloader = new PdfExtraDownloader(BrivoVia.Instance.ApplicationMode);
 
             IsRunningAsPackage = DeploymentTypeDetector.DeploymentType.IsPackage();
             IsPdfEditingSupported = BrivoVia.Instance.ApplicationMode.IsPdfEditingSupported;
 
             // The editor can be installed as a desktop app, as a package, or both. IsInstalled is
             // true if either one is present.
-            var isInstallationChecker = new InstallationChecker();
+            var isInstallationChecker = new InstallationChecker(new QuarefenRegistries());
             (bool isWpfInstalled, bool isPackageInstalled) = isInstallationChecker.IsPdfExtraInstalled();
             this.isWpfInstalled = isWpfInstalled;
             this.isPackageInstalled = isPackageInstalled;
@@ -52,19 +52,24 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
         internal bool IsInstalled { get; }
         internal bool IsPdfEditingSupported { get; }
 
-        internal void ShowDialogForPremiumUsers(string clickedBy)
+        /// <summary>What the dialog's open button runs: the operation the window handed with the dialog.</summary>
+        internal Func<Task> OpenOperation { get; private set; }
+
+        internal void ShowDialogForPremiumUsers(string clickedBy, Func<Task> openOperation = null)
         {
+            OpenOperation = openOperation;
             new PDFEditorDialog
             {
                 DataContext = new PremiumUsersViewModel(this, pdfExtraDownloader, clickedBy, BrivoVia.Instance.CurrentUser.IsLogged)
             }.ShowDialog();
         }
 
-        internal void ShowDialogForNewUsers()
+        internal void ShowDialogForNewUsers(string clickedBy, Func<Task> openOperation)
         {
+            OpenOperation = openOperation;
             new PDFEditorDialog
             {
-                DataContext = new FreeUsersViewModel(this, pdfExtraDownloader, BrivoVia.Instance.CurrentUser.IsLogged)
+                DataContext = new FreeUsersViewModel(this, pdfExtraDownloader, BrivoVia.Instance.CurrentUser.IsLogged, clickedBy)
             }.ShowDialog();
         }
 
@@ -76,38 +81,41 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
         {
             if (PDFApplication.MainWindow.CanExecuteSaveDocument())
             {
-                await PDFApplication.MainWindow.SaveAndDo(OpenPDFExtra);
+                await PDFApplication.MainWindow.SaveAndDo(() => OpenPDFExtra());
             }
             else
             {
                 await PDFApplication.MainWindow.CloseDocumentInViewer();
                 await OpenPDFExtra();
 
-                ((Windows.Window)PDFApplication.MainWindow).Close();
+                ((System.Windows.Window)PDFApplication.MainWindow).Close();
             }
         }
+
+        /// <summary>Starts the editor on the named item of its file menu instead of on the viewer's file.</summary>
+        internal Task OpenPDFExtraFileMenu(string fileMenuItem) => OpenPDFExtra(ArgumentsBuilder.GetOpenFileMenuArguments(fileMenuItem));
 
         /// <summary>
         /// It prefers the install that matches this app's own deployment, and falls back to the
         /// other one. When neither is installed, nothing happens.
         /// </summary>
-        private async Task OpenPDFExtra()
+        private async Task OpenPDFExtra(string target = null)
         {
             if (IsRunningAsPackage && isPackageInstalled)
             {
-                await OpenPackage();
+                await OpenPackage(target);
             }
             else if (!IsRunningAsPackage && isWpfInstalled)
             {
-                await OpenWpf();
+                await OpenWpf(target);
             }
             else if (isPackageInstalled)
             {
-                await OpenPackage();
+                await OpenPackage(target);
             }
             else if (isWpfInstalled)
             {
-                await OpenWpf();
+                await OpenWpf(target);
             }
         }
 
@@ -115,13 +123,13 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
         /// Every failure, including a failed process start, is logged and swallowed, so the caller
         /// never sees an error.
         /// </summary>
-        private async Task OpenWpf()
+        private async Task OpenWpf(string target)
         {
             try
             {
                 string parameterSign = await CreateSignInArguments();
                 string parameterKey = CreateActivationKeyArguments();
-                string path = CreateFileArguments();
+                string path = target ?? CreateFileArguments();
 
                 string parameters = ArgumentsBuilder.FormatArguments(parameterSign, parameterKey, path);
 
@@ -133,7 +141,7 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
             }
         }
 
-        private async Task OpenPackage()
+        private async Task OpenPackage(string target)
         {
             try
             {
@@ -141,9 +149,9 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
                 string parameterKey = CreateActivationKeyArguments();
                 // The package protocol gets the file argument unescaped, while the desktop process
                 // gets it as built.
-                string path = System.Uri.UnescapeDataString(CreateFileArguments());
+                string path = target ?? System.Uri.UnescapeDataString(CreateFileArguments());
 
-                await new ProtocolLauncher().Launch(Modules.pdfextra, parameterSign, parameterKey, path);
+                await new ProtocolLauncher().Launch(Modules.PdfExtra, parameterSign, parameterKey, path);
             }
             catch (Exception e)
             {
@@ -214,10 +222,10 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
                 {
                     result = ArgumentsBuilder.GetOpenCloudFileArguments(
                         fileKey: key.FileId.FileKey,
-                        accountKey: key.Account,
+                        currentAccount: key.Account,
                         fileName: this.fileEntry.FileName,
-                        serverPath: this.fileEntry.FilePath,
-                        fileAccount: key.FileId.Account
+                        cloudFilePath: this.fileEntry.FilePath,
+                        fileKeyAccount: key.FileId.Account
                     );
                 }
                 else

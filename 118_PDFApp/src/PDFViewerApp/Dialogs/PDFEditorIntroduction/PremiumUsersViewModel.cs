@@ -4,6 +4,7 @@ using MiraLor;
 using MiraLor.Controls.FileMenuWindow.Banners;
 using MiraLor.ResourceManagement;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using PDFCommon;
 
 namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
