@@ -11,6 +11,7 @@ using PDF.Controls;
 using PDFCommon;
 using PDFCommon.CommandLine.Commands;
 using PDFCommon.Utils;
+using MiraLor.Wpf.Utils;
 using PDFCommon.ViewModels;
 using PDFCommon.ViewModels.FileMenu.Settings;
 using PDFViewerApp.DIConfig;
