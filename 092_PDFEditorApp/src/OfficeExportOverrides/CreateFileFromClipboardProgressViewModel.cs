@@ -2,7 +2,6 @@ using System;
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor.ViewModels;
 using MiraLor;
-using MiraLor.ViewModel.Common;
 using OfficeSuite;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.Dialogs.Results;

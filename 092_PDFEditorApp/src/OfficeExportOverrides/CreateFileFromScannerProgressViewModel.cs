@@ -1,5 +1,4 @@
 using QuareFen.Framework.Wpf.DialogService;
-using MiraLor.ViewModel.Common;
 using MiraLor.ViewModels;
 using PDFCommon;
 using PDFEditorApp.Dialogs.Parameters;

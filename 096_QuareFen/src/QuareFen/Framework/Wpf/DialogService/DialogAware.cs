@@ -10,6 +10,8 @@ namespace QuareFen.Framework.Wpf.DialogService
     {
         public event Action<IDialogResult> RequestClose;
 
+        public string Title { get; protected set; }
+
         public virtual bool CanCloseDialog()
         {
             return true;
