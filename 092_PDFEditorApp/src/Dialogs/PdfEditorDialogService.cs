@@ -58,7 +58,7 @@ namespace PDFEditorApp.Dialogs
         {
             // The EULA window is created fresh for each call, and its view model comes from the
             // locator.
-            PdfExtraEulaDialog dialogWindow = new PdfExtraEulaDialog();
+            EulaDialog dialogWindow = new EulaDialog();
             var viewmodel = GetInstance<EulaDialogViewModel>();
 
             this.ShowDialog(
@@ -73,7 +73,7 @@ namespace PDFEditorApp.Dialogs
             // The release notes text is passed straight to a new view model. No parameters are
             // forwarded to the dialog.
             var vm = new ReleaseNotesViewModel(releaseNotes);
-            PdfExtraReleaseNotesDialog dialog = new PdfExtraReleaseNotesDialog();
+            MiraLor.AutoUpdate.UI.ReleaseNotesDialog dialog = new MiraLor.AutoUpdate.UI.ReleaseNotesDialog();
 
             this.ShowDialog(
                 dialogWindow: dialog,
