@@ -20,6 +20,7 @@ namespace PDFEditorApp.Dialogs
     using PDFEditorApp.NewFile;
     using PDFEditorApp.NewFile.Dialogs;
     using PDFEditorApp.NewFile.ViewModels;
+    using PDFEditorApp.OfficeExportOverrides;
     using PDFEditorApp.ViewModels;
     using PDFEditorApp.Views;
     using PDFEditorApp.Views.FileMenu.Home;
@@ -33,6 +34,7 @@ namespace PDFEditorApp.Dialogs
     using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Interop;
+    using MiraLor.AutoUpdate.UI;
     using MiraLor.Controls.Dialogs;
     using MiraLor.Controls.Dialogs.MultiplePlans;
     using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
@@ -73,7 +75,7 @@ namespace PDFEditorApp.Dialogs
             // The release notes text is passed straight to a new view model. No parameters are
             // forwarded to the dialog.
             var vm = new ReleaseNotesViewModel(releaseNotes);
-            MiraLor.AutoUpdate.UI.ReleaseNotesDialog dialog = new MiraLor.AutoUpdate.UI.ReleaseNotesDialog();
+            ReleaseNotesDialog dialog = new ReleaseNotesDialog();
 
             this.ShowDialog(
                 dialogWindow: dialog,
@@ -124,9 +126,9 @@ namespace PDFEditorApp.Dialogs
 
             var wpfDialog = new PdfExtraActivateKeyDialog();
             wpfDialog.DataContext = viewModel;
-            // Here the DataContext is set before OnWizardOpened, unlike the plans dialog. Bindings
+            // Here the DataContext is set before OnDialogOpened, unlike the plans dialog. Bindings
             // may see the view model before it has its parameters.
-            viewModel.OnWizardOpened(dialogParameters);
+            viewModel.OnDialogOpened(dialogParameters);
             wpfDialog.ShowDialog();
         }
 
