@@ -18,5 +18,9 @@ namespace MiraLor
         public static QuareFen.Constants.AppInfo.BrivoViaAppInfo AppInfo => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Constants.AppInfo.BrivoViaAppInfo>();
 
         public static MiraLor.TagManager.Providers.IExportPdfFormatProvider ExportPdfFormats => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.TagManager.Providers.IExportPdfFormatProvider>();
+
+        public static MiraLor.DialogServices.IDialogsService DialogsService => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.DialogServices.IDialogsService>();
+
+        public static MiraLor.Controls.Dialogs.GoPremium.Features.IGeneralPremiumFeatures PremiumFeatures => global::CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.Controls.Dialogs.GoPremium.Features.IGeneralPremiumFeatures>();
     }
 }

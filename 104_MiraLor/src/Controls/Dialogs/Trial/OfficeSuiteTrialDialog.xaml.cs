@@ -1,4 +1,3 @@
-using MiraLor.Dialogs.Providers;
 using MiraLor.Utils.Analytics;
 using OfficeSuite;
 using System.Windows;
