@@ -164,6 +164,12 @@ namespace Windows.System
                     return true;
                 }
             }));
+
+        /// <summary>
+        /// Whether a package can take the URI: as no package is installed here, the named one never is.
+        /// </summary>
+        public static Windows.Foundation.IAsyncOperation<LaunchQuerySupportStatus> QueryUriSupportAsync(Uri uri, LaunchQuerySupportType launchQuerySupportType, string packageFamilyName) =>
+            new Windows.Foundation.TaskAsyncOperation<LaunchQuerySupportStatus>(Task.FromResult(LaunchQuerySupportStatus.AppNotInstalled));
     }
 }
 
@@ -248,6 +254,7 @@ namespace Windows.ApplicationModel
         public PackageId Id { get; }
         public DateTimeOffset InstalledDate { get; }
         public string InstalledPath { get; }
+        public Windows.Storage.StorageFolder InstalledLocation { get; }
         public bool IsBundle { get; }
         public bool IsDevelopmentMode { get; }
         public bool IsFramework { get; }
