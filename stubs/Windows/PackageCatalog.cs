@@ -1,6 +1,6 @@
 // Stand-in for the Windows Runtime's package catalog (Windows.ApplicationModel.PackageCatalog): the operating
 // system's package manager is not rebuilt. No package is installed for this process, so the user's catalog opens but no
-// package is ever uninstalled or updated in it, and the current package's catalog (resource packages) cannot be opened.
+// package is ever installed, uninstalled or updated in it, and the current package's catalog (resource packages) cannot be opened.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,6 +25,19 @@ namespace Windows.ApplicationModel
         public event TypedEventHandler<PackageCatalog, PackageUninstallingEventArgs> PackageUninstalling;
 
         public event TypedEventHandler<PackageCatalog, PackageUpdatingEventArgs> PackageUpdating;
+
+        public event TypedEventHandler<PackageCatalog, PackageInstallingEventArgs> PackageInstalling;
+    }
+
+    public sealed class PackageInstallingEventArgs
+    {
+        private PackageInstallingEventArgs()
+        {
+        }
+
+        public bool IsComplete { get; }
+
+        public Package Package { get; }
     }
 
     public sealed class PackageUninstallingEventArgs
@@ -32,6 +45,8 @@ namespace Windows.ApplicationModel
         private PackageUninstallingEventArgs()
         {
         }
+
+        public bool IsComplete { get; }
 
         public Package Package { get; }
     }
