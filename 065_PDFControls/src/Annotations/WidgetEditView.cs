@@ -297,6 +297,48 @@ namespace PDF.Controls.Annotations
         }
 
         /// <summary>
+        /// The widget's field's own name, the last part of its full name; setting it renames the field as FieldName
+        /// does, keeping the names of its parents.
+        /// </summary>
+        public string PartialName
+        {
+            get
+            {
+                return Field?.PartialName;
+            }
+            set
+            {
+                string fullName = Field.FullName;
+                string parents = fullName.Substring(0, fullName.Length - Field.PartialName.Length);
+                FieldName = parents + value;
+            }
+        }
+
+        public bool IsFieldReadOnly
+        {
+            get
+            {
+                return Field.IsReadOnly;
+            }
+            set
+            {
+                Field.IsReadOnly = value;
+            }
+        }
+
+        public bool IsRequired
+        {
+            get
+            {
+                return Field.IsRequired;
+            }
+            set
+            {
+                Field.IsRequired = value;
+            }
+        }
+
+        /// <summary>
         /// The value that a reset of the form gives the widget's field.
         /// </summary>
         public string DefaultValue
