@@ -13,7 +13,7 @@ namespace PDF.Controls.Annotations
     /// Design-mode view of a form widget that lets it be renamed, restyled, moved, locked and
     /// deleted, subject to the document's permissions.
     /// </summary>
-    public class WidgetEditView : WidgetView
+    public partial class WidgetEditView : WidgetView
     {
         private WidgetEditOverlay overlay;
         public static readonly DependencyProperty FieldNameProperty =

@@ -8,7 +8,7 @@ namespace PDF;
 /// The native signature field is stored as a form-field pointer in the base and cast back on each
 /// access.
 /// </summary>
-public class SignatureFormField : FormField
+public partial class SignatureFormField : FormField
 {
 	internal unsafe CPdfSignatureFormField* PdfSignatureFormField()
 	{
