@@ -4,6 +4,7 @@
 namespace PDFEngine {
 public unsafe partial class Module1 {
     public static char* FormFieldGetPartialName(CPdfFormField* a0) { return null; }
+    public static char* FormFieldGetDefaultValue(CPdfFormField* a0) { return null; }
     public static int FormFieldSetDefaultValue(CPdfFormField* a0, char* a1) { return -989; }
     public static char* ButtonFieldGetWidgetAppearanceStateOn(CPdfButtonField* a0, uint a1) { return null; }
 }

@@ -343,6 +343,10 @@ namespace PDF.Controls.Annotations
         /// </summary>
         public string DefaultValue
         {
+            get
+            {
+                return Field.DefaultValue;
+            }
             set
             {
                 Field.DefaultValue = value;

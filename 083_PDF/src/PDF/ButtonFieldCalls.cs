@@ -26,6 +26,12 @@ namespace PDF
 		/// </summary>
 		public unsafe string DefaultValue
 		{
+			get
+			{
+				char* value = Module1.FormFieldGetDefaultValue(m_pField);
+				GC.KeepAlive(this);
+				return value == null ? null : new string(value);
+			}
 			set
 			{
 				fixed (char* pValue = value)
