@@ -13,7 +13,7 @@ namespace PDF.Controls.Annotations
     /// Design-mode view of a form widget that lets it be renamed, restyled, moved, locked and
     /// deleted, subject to the document's permissions.
     /// </summary>
-    public class WidgetEditView : WidgetView
+    public partial class WidgetEditView : WidgetView
     {
         private WidgetEditOverlay overlay;
         public static readonly DependencyProperty FieldNameProperty =
@@ -297,10 +297,56 @@ namespace PDF.Controls.Annotations
         }
 
         /// <summary>
+        /// The widget's field's own name, the last part of its full name; setting it renames the field as FieldName
+        /// does, keeping the names of its parents.
+        /// </summary>
+        public string PartialName
+        {
+            get
+            {
+                return Field?.PartialName;
+            }
+            set
+            {
+                string fullName = Field.FullName;
+                string parents = fullName.Substring(0, fullName.Length - Field.PartialName.Length);
+                FieldName = parents + value;
+            }
+        }
+
+        public bool IsFieldReadOnly
+        {
+            get
+            {
+                return Field.IsReadOnly;
+            }
+            set
+            {
+                Field.IsReadOnly = value;
+            }
+        }
+
+        public bool IsRequired
+        {
+            get
+            {
+                return Field.IsRequired;
+            }
+            set
+            {
+                Field.IsRequired = value;
+            }
+        }
+
+        /// <summary>
         /// The value that a reset of the form gives the widget's field.
         /// </summary>
         public string DefaultValue
         {
+            get
+            {
+                return Field.DefaultValue;
+            }
             set
             {
                 Field.DefaultValue = value;
