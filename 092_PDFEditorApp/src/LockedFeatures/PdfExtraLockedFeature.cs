@@ -10,7 +10,6 @@ namespace PDFEditorApp.LockedFeatures
     using MiraLor.BrivoVia;
     using MiraLor.Utils.Analytics;
     using PDFCommon;
-    using PDFCommon.Dialogs.Common.Extensions;
     using PDFCommon.LockedFeatures;
     using PDFEditorApp.Dialogs.TipOfTheDay;
     using Action = System.Action;

@@ -11,6 +11,7 @@ using PDFCommon.Utils;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Results;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace PDFEditorApp.NewFile.ViewModels;
 

@@ -7,6 +7,7 @@ using MiraLor.LockedFeatures;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using Prism.Mvvm;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.WindowsStore.GoPremium;

@@ -2,8 +2,6 @@ using QuareFen.Core.Contracts.Interfaces;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.GoPremium.Features;
 using MiraLor.Controls.Dialogs.Login.Bag;
-using MiraLor.Controls.Dialogs.Login.Login;
-using MiraLor.Controls.Dialogs.Login.SignUp;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Controls.Dialogs.TransitionArguments;
 using MiraLor.DialogServices;
