@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using ILocation = MiraLor.Controls.FileMenuWindow.CommonPDF.ILocation;
 
 namespace PDFEditorApp.ViewModels
 {
@@ -109,7 +108,7 @@ namespace PDFEditorApp.ViewModels
         {
             try
             {
-                location = await new FileLocationFactory(new DriveFilePath(), new BrivoViaUserDataLoader(), urlBuilder, BrivoVia.Instance)
+                location = await new FileLocationFactory(new BrivoViaUserDataLoader(BrivoVia.Instance), urlBuilder, BrivoVia.Instance)
                     .GetLocationProperty();
             }
             catch
