@@ -16,7 +16,6 @@ using MiraLor.Controls;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.FileDialogs;
-using MiraLor.FileDialogs.Parameters;
 using MiraLor.FileOpening;
 using MiraLor.FileSystemInteractions;
 using MiraLor.FileSystemInteractions.NewFileNameFormatters;
@@ -35,7 +34,6 @@ using PDF.Controls.Editing;
 using PDF.Controls.Events;
 using PDFCommon;
 using PDFCommon.Bookmarks;
-using PDFCommon.BookmarksTree;
 using PDFCommon.Controls;
 using PDFCommon.Dialogs;
 using PDFCommon.NewFile;
@@ -49,6 +47,7 @@ using PDFEditorApp.Controls.Crop;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.PubSubEvents;
+using PDFEditorApp.Rating;
 using PDFEditorApp.Utils;
 using PDFEditorApp.ViewModels;
 using PDFEditorApp.Views;
@@ -56,6 +55,7 @@ using PDFEditorApp.Views.FileMenu;
 using PDFEditorApp.Views.Ribbon.Tabs;
 using PDFEditorApp.WIAScanners;
 using OfficeSuite.Settings;
+using Annotation = PDFCommon.Annotation;
 
 namespace PDFEditorApp
 {
@@ -132,9 +132,9 @@ namespace PDFEditorApp
                 // queued call runs, and only Form mode is dropped to View.
                 Dispatcher.InvokeAsync(() =>
                 {
-                    if (DocumentView.InteractionMode == DocumentViewInteractionMode.Form)
+                    if (DocumentView.InteractionMode == DocumentViewInteractionMode.EditForm)
                     {
-                        SetInteractionMode(DocumentViewInteractionMode.View);
+                        SetInteractionMode(DocumentViewInteractionMode.Scroll);
                     }
                 });
             }
@@ -205,7 +205,7 @@ namespace PDFEditorApp
                 {
                     if (!suppressPrompt)
                     {
-                        new PdfEditorDialogService().ShowDefaultAppDialog(new DefaultAppDialogParameters("AppFirstStart", true));
+                        new PdfEditorDialogService().ShowDefaultAppDialog(new Dialogs.Parameters.DefaultAppDialogParameters("AppFirstStart", true));
                     }
 
                     // do not save the settings if only ShowDefaultAppDialog is called.
@@ -295,7 +295,7 @@ namespace PDFEditorApp
                     }
                     catch (Exception ex)
                     {
-                        PDFApplication.HandleError(ex);
+                        PDFApplication.HandleError(ex, Document != null);
                         widgetPropertiesDialog.Close();
                     }
                 }
@@ -455,7 +455,7 @@ namespace PDFEditorApp
             Outline parent = Model.Document.Outline;
             var selectedOutline = (OutlineView?.BookmarksTree?.SelectedItem as OutlineItemViewModel);
             var outlineEditor = new OutlineEditor(parent);
-            outlineEditor.InsertChild(selectedOutline, index: 0);
+            outlineEditor.InsertChild(selectedOutline, newItemIndex: 0);
         }
 
         protected void OnInsertSibling(object sender, ExecutedRoutedEventArgs e)
@@ -501,7 +501,7 @@ namespace PDFEditorApp
         /// </summary>
         protected void OnPageContentEditorChanged(object sender, PageElementEditorChangedEventArgs e)
         {
-            Analytics.SelectObject(DocumentView.PageContentEditor);
+            PDFCommon.Utils.Analytics.SelectObject(DocumentView.PageContentEditor);
 
             selectedPageElementEditor = e.NewEditor;
 
@@ -539,7 +539,7 @@ namespace PDFEditorApp
 
             // Stops if image mode is refused. Cancelling the file picker leaves image mode on
             // without an insert handler.
-            if (!TrySetInteractionMode(DocumentViewInteractionMode.Image))
+            if (!TrySetInteractionMode(DocumentViewInteractionMode.EditImages))
             {
                 return;
             }
@@ -571,13 +571,13 @@ namespace PDFEditorApp
             }
 
             // A second Insert Text while already in text mode returns to the preferred edit mode.
-            if (Model.InteractionMode == DocumentViewInteractionMode.Text)
+            if (Model.InteractionMode == DocumentViewInteractionMode.EditText)
             {
                 SelectPreferredEditMode();
                 return;
             }
 
-            SetInteractionMode(DocumentViewInteractionMode.Text);
+            SetInteractionMode(DocumentViewInteractionMode.EditText);
 
             // Set after the mode change.
             DocumentView.AutomaticallyInsertText = true;
@@ -626,7 +626,7 @@ namespace PDFEditorApp
         {
             // Image mode always uses the no-selection content menu. The constructor calls this, so
             // DocumentView must be assigned first.
-            if (DocumentView.InteractionMode == DocumentViewInteractionMode.Image)
+            if (DocumentView.InteractionMode == DocumentViewInteractionMode.EditImages)
             {
                 ContextPopupService.SetContextMenu(DocumentView, (ContextMenu)FindResource(NoSelectedPageContentContextMenu));
             }
@@ -669,13 +669,13 @@ namespace PDFEditorApp
             {
                 // Any failure closes the half-built document before reporting it. An unsupported
                 // image reports the format error id, not the raw exception.
-                await ((IMSWindow)this).CloseDocumentAsync();
+                await CloseDocumentAsync();
                 PDFApplication.HandleError(PDFApplication.UnsupportedFormatErrorId);
             }
             catch (Exception ex)
             {
-                await ((IMSWindow)this).CloseDocumentAsync();
-                PDFApplication.HandleError(ex);
+                await CloseDocumentAsync();
+                PDFApplication.HandleError(ex, Document != null);
             }
 
             return importedSuccessfully;
@@ -703,8 +703,8 @@ namespace PDFEditorApp
             }
             catch (Exception ex)
             {
-                await ((IMSWindow)this).CloseDocumentAsync();
-                PDFApplication.HandleError(ex);
+                await CloseDocumentAsync();
+                PDFApplication.HandleError(ex, Document != null);
             }
 
             return importedSuccessfully;
@@ -727,15 +727,15 @@ namespace PDFEditorApp
                 bool spawnBlankPage = true;
                 PDF.Rect pageSize = new PDF.Rect(0, 0, width, height);
                 // One blank page of width x height is inserted at index 0 of the new document.
-                PDFApplication.ActivePdfDocumentViewModel.Document.Pages.InsertPages(0, 1, pageSize, spawnBlankPage);
+                PDFApplication.ActivePdfDocumentViewModel.Document.Document.InsertPages(0, 1, pageSize, spawnBlankPage);
                 ResetUndoStack();
                 FitDocumentView();
                 importedSuccessfully = true;
             }
             catch (Exception ex)
             {
-                await ((IMSWindow)this).CloseDocumentAsync();
-                PDFApplication.HandleError(ex);
+                await CloseDocumentAsync();
+                PDFApplication.HandleError(ex, Document != null);
             }
 
             // Cleared after the try/catch, so both success and a handled failure re-enable Undo.
@@ -833,7 +833,7 @@ namespace PDFEditorApp
 
         private void ResetUndoStack()
         {
-            Model?.Document?.MarkState(stateIsBaseState: true);
+            Model?.Document?.MarkState(true);
         }
 
         #region Modes
@@ -850,7 +850,7 @@ namespace PDFEditorApp
 
                 // Entering image mode leaves read mode, selects Edit unless the Form tab is
                 // showing, opens the object properties and shows an empty element editor.
-                if (mode == DocumentViewInteractionMode.Image)
+                if (mode == DocumentViewInteractionMode.EditImages)
                 {
                     ((PubSubEvent)messenger.GetEvent<ReadModeClosedEvent>()).Publish();
                     if (Ribbon.SelectedTabItem is FormTab == false)
@@ -900,7 +900,7 @@ namespace PDFEditorApp
                 {
                     ShowSideBarInCorrespondingPanel(LayersSideBar);
                 }
-                else if (Document?.PageMode != null && Document.PageMode != PageMode.Default)
+                else if (Document?.PageMode != null && Document.PageMode != PageMode.None)
                 {
                     PagesViewSideBar?.Select();
                 }
@@ -975,7 +975,7 @@ namespace PDFEditorApp
         {
             // The property pattern needs a non-null ImageEditor that is not read-only. Handled
             // stops further routing.
-            e.CanExecute = selectedPageElementEditor is ImageEditor { IsReadOnly: false };
+            e.CanExecute = selectedPageElementEditor is ImageEditor { View.IsReadOnly: false };
             e.Handled = true;
         }
 
@@ -997,7 +997,7 @@ namespace PDFEditorApp
                 }
                 catch (Exception ex)
                 {
-                    PDFApplication.HandleError(ex);
+                    PDFApplication.HandleError(ex, Document != null);
                 }
             }
         }
@@ -1058,7 +1058,7 @@ namespace PDFEditorApp
             }
             catch (Exception ex)
             {
-                PDFApplication.HandleError(ex);
+                PDFApplication.HandleError(ex, Document != null);
             }
         }
 
@@ -1085,7 +1085,7 @@ namespace PDFEditorApp
             }
             catch (Exception ex)
             {
-                PDFApplication.HandleError(ex);
+                PDFApplication.HandleError(ex, Document != null);
             }
         }
 
@@ -1114,7 +1114,7 @@ namespace PDFEditorApp
             }
             catch (Exception ex)
             {
-                PDFApplication.HandleError(ex);
+                PDFApplication.HandleError(ex, Document != null);
             }
         }
 
@@ -1130,7 +1130,7 @@ namespace PDFEditorApp
             }
             catch (Exception ex)
             {
-                PDFApplication.HandleError(ex);
+                PDFApplication.HandleError(ex, Document != null);
             }
         }
         #endregion
@@ -1221,7 +1221,7 @@ namespace PDFEditorApp
                         }
                         catch (Exception ex) when (!(ex is OperationCanceledException))
                         {
-                            PDFApplication.HandleError(ex);
+                            PDFApplication.HandleError(ex, Document != null);
                         }
                     }
 
@@ -1239,7 +1239,7 @@ namespace PDFEditorApp
                     ImageImporter importer = new ImageImporter();
                     bool spawnBlankPage = true;
                     // Based on the insert page position, invert the spawnBlankPage result
-                    if (viewModel.PagePosition == PagePositions.End || viewModel.PagePosition == PagePositions.Begin)
+                    if (viewModel.PagePosition == PagePositions.AsLast || viewModel.PagePosition == PagePositions.AsFirst)
                     {
                         spawnBlankPage = false;
                     }
@@ -1425,7 +1425,7 @@ namespace PDFEditorApp
 
                 // The document state is recorded before the insert handler is installed and kept
                 // in mRollbackStateId.
-                mRollbackStateId = Document.CurrentStateId;
+                mRollbackStateId = Document.Document.CurrentStateId;
                 InsertLinkAnnotationHandler newHandler = new InsertLinkAnnotationHandler(DocumentView);
                 SetTouchHandler(newHandler);
 
@@ -1438,7 +1438,7 @@ namespace PDFEditorApp
         {
             // Only ever sets CanExecute true. Without a document or AddAnnotations permission, the
             // event is left unhandled and keeps routing.
-            if (Document != null && Document.EffectivePermissions.HasFlag(Permissions.AddAnnotations))
+            if (Document != null && Document.EffectivePermissions.HasFlag(Permissions.AnnotationsCreate))
             {
                 e.CanExecute = true;
                 e.Handled = true;
@@ -1451,21 +1451,21 @@ namespace PDFEditorApp
             // Invoking the same field type again stops insertion. Otherwise the active editor
             // closes, Form mode is entered, the state is recorded and the field's insert handler
             // installed.
-            if (Model.SelectedAnnotation == Annotation.TextWidget)
+            if (Model.SelectedAnnotation == Annotation.TextFormField)
             {
                 StopInsertingAnnotation();
                 return;
             }
 
             DocumentView.CloseActiveEditor();
-            TrySetInteractionMode(DocumentViewInteractionMode.Form);
+            TrySetInteractionMode(DocumentViewInteractionMode.EditForm);
 
-            mRollbackStateId = Document.CurrentStateId;
+            mRollbackStateId = Document.Document.CurrentStateId;
             var newHandler = InsertTextWidgetHandler.Create(DocumentView);
             SetTouchHandler(newHandler);
 
             Model.IsInsertingAnnotation = true;
-            Model.SelectedAnnotation = Annotation.TextWidget;
+            Model.SelectedAnnotation = Annotation.TextFormField;
         }
 
         protected override void SetInteractionMode(DocumentViewInteractionMode mode, bool permanent = true)
@@ -1474,7 +1474,7 @@ namespace PDFEditorApp
 
             // Leaving Form mode closes a visible widget properties dialog. The base mode change
             // happens first.
-            if (mode != DocumentViewInteractionMode.Form)
+            if (mode != DocumentViewInteractionMode.EditForm)
             {
                 if (widgetPropertiesDialog?.IsVisible == true)
                 {
@@ -1529,7 +1529,7 @@ namespace PDFEditorApp
                 // granted. Otherwise the event is left untouched.
                 if ((DocumentView.ActiveAnnotationView as LinkAnnotationView)?.IsReadOnly == false || (DocumentView.ActiveAnnotationView as LinkAnnotationView)?.IsLocked == false)
                 {
-                    if (Document.EffectivePermissions.HasFlag(Permissions.ModifyAnnotations))
+                    if (Document.EffectivePermissions.HasFlag(Permissions.AnnotationsModify))
                     {
                         e.CanExecute = true;
                         e.Handled = true;
@@ -1548,7 +1548,7 @@ namespace PDFEditorApp
             // The permission check is reached only when an annotation view is active and not
             // read-only.
             e.CanExecute = DocumentView.ActiveAnnotationView?.IsReadOnly == false
-                && Document.EffectivePermissions.HasFlag(Permissions.DeleteAnnotations);
+                && Document.EffectivePermissions.HasFlag(Permissions.AnnotationsDelete);
         }
 
         private void OnAddLinkOnSelectedText(object sender, ExecutedRoutedEventArgs e)
@@ -1567,7 +1567,7 @@ namespace PDFEditorApp
             }
             catch (Exception ex)
             {
-                MSWindow.ShowErrorForException(PDFApplication.MainWindow, ex, PDFApplication.GetErrorMessageId(ex));
+                MSWindow.ShowErrorForException(PDFApplication.MainWindow, ex, PDFApplication.GetErrorMessageId(ex, Document != null));
             }
         }
 
@@ -1575,7 +1575,7 @@ namespace PDFEditorApp
         {
             // Requires a text selection on a single page, plus AddAnnotations permission.
             if (Document != null
-                && Document.EffectivePermissions.HasFlag(Permissions.AddAnnotations)
+                && Document.EffectivePermissions.HasFlag(Permissions.AnnotationsCreate)
                 && DocumentView.HasSelection
                 && !DocumentView.IsSelectionMultiPage)
             {
@@ -1613,7 +1613,7 @@ namespace PDFEditorApp
             }
             catch (Exception ex)
             {
-                PDFApplication.HandleError(ex);
+                PDFApplication.HandleError(ex, Document != null);
 
                 // On failure a visible dialog is closed. Its Closed handler then clears the field.
                 if (widgetPropertiesDialog.IsVisible)
@@ -1647,7 +1647,7 @@ namespace PDFEditorApp
         {
             // Insertion stops before the switch to Form mode.
             StopInsertingAnnotation();
-            SetMode(DocumentViewInteractionMode.Form);
+            SetMode(DocumentViewInteractionMode.EditForm);
         }
 
         private void OnSplitFile(object sender, ExecutedRoutedEventArgs e)
@@ -1758,7 +1758,7 @@ namespace PDFEditorApp
             {
                 // Without premium, image mode falls back to the preferred view mode, so the paste
                 // below takes the annotation route instead of inserting page content.
-                if (!BrivoVia.Instance.ApplicationMode.IsPremium && DocumentViewInteractionMode.Image == DocumentView.InteractionMode)
+                if (!BrivoVia.Instance.ApplicationMode.IsPremium && DocumentViewInteractionMode.EditImages == DocumentView.InteractionMode)
                 {
                     SetInteractionMode(mPreferredViewMode);
                 }
@@ -1838,21 +1838,21 @@ namespace PDFEditorApp
         {
             e.Handled = true;
             // Toggle and insert sequence as for text fields, with the check box handler.
-            if (Model.SelectedAnnotation == Annotation.CheckBoxWidget)
+            if (Model.SelectedAnnotation == Annotation.CheckBoxForm)
             {
                 StopInsertingAnnotation();
                 return;
             }
 
             DocumentView.CloseActiveEditor();
-            TrySetInteractionMode(DocumentViewInteractionMode.Form);
+            TrySetInteractionMode(DocumentViewInteractionMode.EditForm);
 
-            mRollbackStateId = Document.CurrentStateId;
+            mRollbackStateId = Document.Document.CurrentStateId;
             var newHandler = InsertCheckBoxWidgetHandler.Create(DocumentView);
             SetTouchHandler(newHandler);
 
             Model.IsInsertingAnnotation = true;
-            Model.SelectedAnnotation = Annotation.CheckBoxWidget;
+            Model.SelectedAnnotation = Annotation.CheckBoxForm;
         }
 
         private void CanAddCheckboxFormField(object sender, CanExecuteRoutedEventArgs e)
@@ -1864,7 +1864,7 @@ namespace PDFEditorApp
         {
             // Shared by every form-field insert command. It needs AddForms in Document.Permissions
             // and no XFA content.
-            return Document != null && Document.Permissions.HasFlag(Permissions.AddForms) && !Document.ContainsXFA;
+            return Document != null && Document.Permissions.HasFlag(Permissions.FormAdd) && !Document.Document.ContainsXFA;
         }
 
         private void OnAddRadioButtonFormField(object sender, ExecutedRoutedEventArgs e)
@@ -1872,21 +1872,21 @@ namespace PDFEditorApp
             e.Handled = true;
 
             // Toggle and insert sequence as for text fields, with the radio button handler.
-            if (Model.SelectedAnnotation == Annotation.RadioButtonWidget)
+            if (Model.SelectedAnnotation == Annotation.RadioButtonForm)
             {
                 StopInsertingAnnotation();
                 return;
             }
 
             DocumentView.CloseActiveEditor();
-            TrySetInteractionMode(DocumentViewInteractionMode.Form);
+            TrySetInteractionMode(DocumentViewInteractionMode.EditForm);
 
-            mRollbackStateId = Document.CurrentStateId;
+            mRollbackStateId = Document.Document.CurrentStateId;
             var newHandler = InsertRadioButtonWidgetHandler.Create(DocumentView);
             SetTouchHandler(newHandler);
 
             Model.IsInsertingAnnotation = true;
-            Model.SelectedAnnotation = Annotation.RadioButtonWidget;
+            Model.SelectedAnnotation = Annotation.RadioButtonForm;
         }
 
         private void CanAddRadioButtonFormField(object sender, CanExecuteRoutedEventArgs e)
@@ -1900,8 +1900,8 @@ namespace PDFEditorApp
             // running operation disables it.
             e.CanExecute = Document != null
                 && DocumentView?.HasOperationInProgress == false
-                && !Document.ContainsXFA
-                && (Document.EffectivePermissions & Permissions.FillInFields) == Permissions.FillInFields;
+                && !Document.Document.ContainsXFA
+                && (Document.EffectivePermissions & Permissions.FormFillIn) == Permissions.FormFillIn;
             e.Handled = true;
         }
 
@@ -1944,7 +1944,7 @@ namespace PDFEditorApp
                 FontStyle = fontStyle,
                 FontWeight = pdfExtraModel.TextBlockEditorProperties.FontWeight.ToOpenTypeWeight(),
                 FontSize = pdfExtraModel.TextBlockEditorProperties.TextSize,
-                FontStretch = PDF.Controls.Environment.FontStretchToPercentage(pdfExtraModel.TextBlockEditorProperties.FontStretch),
+                FontStretch = PDF.Controls.Host.FontStretchToPercentage(pdfExtraModel.TextBlockEditorProperties.FontStretch),
                 Color = new PDF.Rgb(pdfExtraModel.TextBlockEditorProperties.TextColor.R, pdfExtraModel.TextBlockEditorProperties.TextColor.G, pdfExtraModel.TextBlockEditorProperties.TextColor.B),
                 TextAlign = pdfExtraModel.TextBlockEditorProperties.TextAlign,
                 LineHeight = pdfExtraModel.TextBlockEditorProperties.LineHeight,
@@ -1965,9 +1965,9 @@ namespace PDFEditorApp
             }
 
             DocumentView.CloseActiveEditor();
-            TrySetInteractionMode(DocumentViewInteractionMode.Form);
+            TrySetInteractionMode(DocumentViewInteractionMode.EditForm);
 
-            mRollbackStateId = Document.CurrentStateId;
+            mRollbackStateId = Document.Document.CurrentStateId;
             var newHandler = InsertPushButtonWidgetHandler.Create(DocumentView);
             SetTouchHandler(newHandler);
 
@@ -1991,9 +1991,9 @@ namespace PDFEditorApp
             }
 
             DocumentView.CloseActiveEditor();
-            TrySetInteractionMode(DocumentViewInteractionMode.Form);
+            TrySetInteractionMode(DocumentViewInteractionMode.EditForm);
 
-            mRollbackStateId = Document.CurrentStateId;
+            mRollbackStateId = Document.Document.CurrentStateId;
             var newHandler = InsertDropdownWidgetHandler.Create(DocumentView);
             SetTouchHandler(newHandler);
 
@@ -2017,9 +2017,9 @@ namespace PDFEditorApp
             }
 
             DocumentView.CloseActiveEditor();
-            TrySetInteractionMode(DocumentViewInteractionMode.Form);
+            TrySetInteractionMode(DocumentViewInteractionMode.EditForm);
 
-            mRollbackStateId = Document.CurrentStateId;
+            mRollbackStateId = Document.Document.CurrentStateId;
             var newHandler = InsertListboxWidgetHandler.Create(DocumentView);
             SetTouchHandler(newHandler);
 
@@ -2044,9 +2044,9 @@ namespace PDFEditorApp
             }
 
             DocumentView.CloseActiveEditor();
-            TrySetInteractionMode(DocumentViewInteractionMode.Form);
+            TrySetInteractionMode(DocumentViewInteractionMode.EditForm);
 
-            mRollbackStateId = Document.CurrentStateId;
+            mRollbackStateId = Document.Document.CurrentStateId;
             var newHandler = new InsertSignatureFormWidgetHandler(DocumentView);
             SetTouchHandler(newHandler);
 

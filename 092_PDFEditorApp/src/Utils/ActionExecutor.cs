@@ -70,7 +70,7 @@ public class ActionExecutor
 
                 // The Edit tab is selected before the check, so it opens even when editing is not
                 // allowed. A message is shown only when the cause is a signature.
-                if (!PDFCommands.SwitchEditing.CanExecute(DocumentViewInteractionMode.ContentEdit, PDFApplication.MainWindow))
+                if (!PDFCommands.SwitchEditing.CanExecute(DocumentViewInteractionMode.EditContent, PDFApplication.MainWindow))
                 {
                     if (PDFApplication.ActivePdfDocumentViewModel?.Document?.IsSigned == true)
                     {
@@ -83,7 +83,7 @@ public class ActionExecutor
                 messenger.GetEvent<TabSelectedEvent>().Publish(PDfExtraTab.Form);
 
                 // Same pattern as text editing, but for form edit mode.
-                if (!PDFCommands.SwitchEditing.CanExecute(DocumentViewInteractionMode.FormEdit, PDFApplication.MainWindow))
+                if (!PDFCommands.SwitchEditing.CanExecute(DocumentViewInteractionMode.EditForm, PDFApplication.MainWindow))
                 {
                     if (PDFApplication.ActivePdfDocumentViewModel?.Document?.IsSigned == true)
                     {
@@ -272,7 +272,7 @@ public class ActionExecutor
         // is kept open in that case.
         if (PDFApplication.WindowViewModel.HasDocument)
         {
-            InstanceRunner.Runner.CreateNewFileFromClipboard();
+            MiraLor.InstanceRunner.Runner.CreateNewFileFromClipboard();
             return;
         }
 
@@ -299,7 +299,7 @@ public class ActionExecutor
                 // document is already open, and otherwise the main window creates the file itself.
                 if (PDFApplication.WindowViewModel.HasDocument)
                 {
-                    InstanceRunner.Runner.CreateNewFileWithBlankPage(result.Width, result.Height);
+                    MiraLor.InstanceRunner.Runner.CreateNewFileWithBlankPage(result.Width, result.Height);
                 }
                 else
                 {

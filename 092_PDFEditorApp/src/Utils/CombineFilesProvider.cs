@@ -4,13 +4,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using MiraLor;
 using PDFCommon;
-using PDFEditorApp.Commands.CommandLine;
-using PDFEditorApp.Commands.CommandLine.Queue;
 using PDFEditorApp.Controls.PdfViewer;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Parameters;
-using PDFEditorApp.Selectors;
-using PDFEditorApp.TouchInterface.Tasks.Handlers;
 using PDFEditorApp.ViewModels;
 
 namespace PDFEditorApp.Utils
@@ -41,7 +37,7 @@ namespace PDFEditorApp.Utils
                             // it opens in this window and is deleted on close.
                             if (PDFApplication.WindowViewModel.HasDocument)
                             {
-                                InstanceRunner.Runner.OpenTemporaryFile(combineFilesResult.SourceFilePath, null);
+                                MiraLor.InstanceRunner.Runner.OpenTemporaryFile(combineFilesResult.SourceFilePath, null);
                             }
                             else
                             {
