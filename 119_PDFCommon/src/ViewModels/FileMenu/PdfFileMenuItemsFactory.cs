@@ -15,6 +15,12 @@ using MiraLor.TagManager.Providers.AIAssistant;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using QuareFen.Windows;
+using QuareFen.Platform;
+using MiraLor.AppMode;
+using MiraLor.Cloud;
+using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
+using MiraLor.Controls.FileMenuWindow.Home;
+using MiraLor.ViewModels;
 using OfficeSuite;
 using OfficeSuite.Settings;
 using Prism.Events;
@@ -69,6 +75,8 @@ namespace PDFCommon.ViewModels.FileMenu
             // Resolved once per Get call and captured by the save-as factory, so every save-as
             // view model built from this dictionary shares the same repository instance.
             var sharedSettingsRepository = ServiceLocator.Current.GetInstance<ISharedSettingsRepository>();
+            var navigationAnalyticsTracker = ServiceLocator.Current.GetInstance<INavigationAnalyticsTracker>();
+            var applicationMode = ServiceLocator.Current.GetInstance<IApplicationModeViewModel>();
 
             Func<FileMenuSaveAsViewModel> saveAsFactory = () => new FileMenuSaveAsViewModel
                 (fileMenu,
@@ -95,11 +103,14 @@ namespace PDFCommon.ViewModels.FileMenu
             return new Dictionary<string, Func<IFileMenuItem>>()
             {
                 { "Info", () => CreateInfoFileMenuItem(fileMenu, messenger) },
-                { "Open", () => new OpenFileMenuItem(fileMenu, recoveryFilesManager, urlBuilder) },
-                { "Save", () => new SaveFileMenuItem(fileMenu) },
-                { "SaveAs", () => new SaveAsFileMenuItem(saveAsFactory) },
-                { "Print", () => new PrintFileMenuItem(fileMenu) },
-                { "Share", () => new FileShareViewModel() },
+                { "Open", () => new OpenFileMenuItem(fileMenu, recoveryFilesManager, urlBuilder, EldaNix.Current.RecentFilesViewModel,
+                    new LocalFileOpener(messenger), (EldaNix.Current.MainWindow.DataContext as OfficeWindowViewModel)?.FileOpenExtensions(),
+                    ServiceLocator.Current.GetInstance<ITelreZoIntegration>(), ServiceLocator.Current.GetInstance<ITelreZoLocations>(),
+                    brivoVia, ServiceLocator.Current.GetInstance<IFunctionalitySupport>(), messenger, navigationAnalyticsTracker) },
+                { "Save", () => new SaveFileMenuItem(fileMenu, navigationAnalyticsTracker) },
+                { "SaveAs", () => new SaveAsFileMenuItem(saveAsFactory, navigationAnalyticsTracker) },
+                { "Print", () => new PrintFileMenuItem(fileMenu, applicationMode, navigationAnalyticsTracker, () => new PdfPrintViewModel(applicationMode)) },
+                { "Share", () => new FileShareViewModel(applicationMode, navigationAnalyticsTracker) },
                 { "ExportToPDF", () => new ExportToPdfFileMenuItem(fileMenu) },
                 { "Account", () => new AccountFileMenuItem(BrivoVia.Instance,
                                                            BrivoVia.Instance.ApplicationMode,
@@ -109,7 +120,7 @@ namespace PDFCommon.ViewModels.FileMenu
                                                            ServiceLocator.Current.GetInstance<Func<IBetaChannelViewModel>>(),
                                                            ServiceLocator.Current.GetInstance<IAIAssistantConfigProvider>())
                 },
-                { "Settings", () => new FileMenuSettingsViewModel(enableUpdateOptions, enableReceiveNotificationsOption) },
+                { "Settings", () => new FileMenuSettingsItem(() => new FileMenuSettingsViewModel(enableUpdateOptions, enableReceiveNotificationsOption), navigationAnalyticsTracker) },
                 { "ContactSupport", () => new ContactSupportFileMenuItem() },
                 { "About", () => aboutViewModel },
                 { "Close", () => new CloseFileMenuItem(fileMenu) },
@@ -132,7 +143,9 @@ namespace PDFCommon.ViewModels.FileMenu
     {
         public PdfInfoFileMenuItem(IFileMenu fileMenu, BrivoVia brivoVia, IOfficeSuiteUrlBuilder urlBuilder,
             IEventAggregator messenger, IRecoveryFilesManager recoveryFilesManager, ProfileImages profileImageCache)
-            : base(fileMenu, brivoVia, recoveryFilesManager, urlBuilder, messenger, profileImageCache)
+            : base(fileMenu, brivoVia, recoveryFilesManager, urlBuilder, messenger, profileImageCache,
+                ServiceLocator.Current.GetInstance<IApplicationModeViewModel>(), ServiceLocator.Current.GetInstance<INavigationAnalyticsTracker>(),
+                ServiceLocator.Current.GetInstance<IDialogsService>())
         {
         }
 
@@ -140,9 +153,9 @@ namespace PDFCommon.ViewModels.FileMenu
         /// Passes false to the drive-info loader in place of whatever the base class does for
         /// shared info.
         /// </summary>
-        protected override System.Threading.Tasks.Task LoadSharedInfo(MiraLor.OfficeDocumentViewModel documentVm)
+        protected virtual System.Threading.Tasks.Task LoadSharedInfo(MiraLor.OfficeDocumentViewModel documentVm)
         {
-            return InfoViewModel.LoadDriveFileInfo(documentVm, false);
+            return InfoViewModel.LoadDriveFileInfo(documentVm);
         }
     }
 }

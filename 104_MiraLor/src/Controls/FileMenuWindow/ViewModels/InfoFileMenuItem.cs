@@ -118,7 +118,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
         protected virtual InfoViewModel CreateInfoViewModel(Func<OfficeDocumentViewModel> documentVmFactory)
         {
             InfoViewModel viewModel = new InfoViewModel(messenger, fileLocationFactory, brivoVia,
-                recoveryFilesManager, profileImages, applicationMode, dialogsService, documentVmFactory, true);
+                recoveryFilesManager, profileImages, applicationMode, (IShowFileVersionsDialog)dialogsService, documentVmFactory, true);
 
             return viewModel;
         }

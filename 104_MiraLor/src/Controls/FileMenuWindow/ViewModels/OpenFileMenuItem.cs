@@ -4,6 +4,7 @@ using QuareFen.Presentation.RecentFiles;
 using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
 using MiraLor.Controls.FileMenuWindow.Home;
+using MiraLor.Controls.FileMenuWindow.Open.ViewModels;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Utils.Analytics;
 using MiraLor.AppMode;

@@ -36,19 +36,21 @@ namespace PDFViewerApp.Views.FileMenu
     private FileMenuWindowViewModel CreateViewModel()
     {
       string fourLetterISOLanguageName = FourLetterLanguageProvider.Instance.Code;
-      var whatIsNewFeatures = new PdfWhatIsNew();
+      var whatIsNewFeatures = ServiceLocator.Current.GetInstance<WhatIsNewFeatures>();
       var libraryUsed = new OfficeSuiteLibrariesUsedProvider();
       // The beta channel view model comes as a factory so the about page can create it on demand.
       var getBetaChannelViewModel = ServiceLocator.Current.GetInstance<Func<IBetaChannelViewModel>>();
       var appDetailsViewModel =
-        new FileMenuAboutViewModel(ServiceLocator.Current.GetInstance<MiraLor.AutoUpdate.IUpdateChannelStore>(), getBetaChannelViewModel, whatIsNewFeatures, libraryUsed, fourLetterISOLanguageName);
+        new FileMenuAboutViewModel(ServiceLocator.Current.GetInstance<MiraLor.AutoUpdate.IUpdateChannelStore>(), getBetaChannelViewModel, whatIsNewFeatures, libraryUsed, fourLetterISOLanguageName,
+          ServiceLocator.Current.GetInstance<MiraLor.AppMode.IApplicationModeViewModel>(), ServiceLocator.Current.GetInstance<MiraLor.AppMode.IApplicationMode>(),
+          ServiceLocator.Current.GetInstance<MiraLor.Utils.Analytics.INavigationAnalyticsTracker>(), ServiceLocator.Current.GetInstance<MiraLor.AutoUpdate.IPackageUpdateStatusProvider>(), new AboutFileMenuItemLabels());
       IOfficeSuiteUrlBuilder urlBuilder = ServiceLocator.Current.GetInstance<IOfficeSuiteUrlBuilder>();
       Prism.Events.IEventAggregator eventAggregator = ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>();
       IRecoveryFilesManager recoveryFilesManager = ServiceLocator.Current.GetInstance<IRecoveryFilesManager>();
       ProfileImages profileImages = ServiceLocator.Current.GetInstance<ProfileImages>();
       var fileMenuItemsFactory = new PDFViewerApp.FileMenu.PdfViewerFileMenuItemsFactory(appDetailsViewModel, urlBuilder, eventAggregator, recoveryFilesManager, profileImages);
 
-      return new FileMenuWindowViewModel(fileMenuItemsFactory, true);
+      return new FileMenuWindowViewModel(fileMenuItemsFactory, ServiceLocator.Current.GetInstance<MiraLor.AppMode.IApplicationModeViewModel>(), eventAggregator);
     }
 
     public event EventHandler FileMenuCloseRequested;

@@ -1,0 +1,25 @@
+using System.Windows.Input;
+
+namespace MiraLor.Controls.FileMenuWindow.ViewModels
+{
+    /// <summary>
+    /// Close runs the close command on the main window instead of showing a page.
+    /// </summary>
+    public class CloseFileMenuItem : NonSelectableFileMenuItem
+    {
+        private const string CloseAutomationId = "CloseItem";
+
+        private readonly IFileMenu fileMenu;
+
+        public CloseFileMenuItem(IFileMenu fileMenu, string titleResourceKey = "miFileMenuClose") :
+            base("Close", CloseAutomationId, titleResourceKey)
+        {
+            this.fileMenu = fileMenu;
+        }
+
+        protected override void OnActivate()
+        {
+            fileMenu.RunAppCommand(ApplicationCommands.Close);
+        }
+    }
+}
