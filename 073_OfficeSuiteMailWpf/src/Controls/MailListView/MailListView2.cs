@@ -106,7 +106,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
             if (Selection.IsSingleSelection)
             {
                 var selectedVirtualItemIdx = GetIndexOf(virtualItem);
-                MakeSelection(newlySelectedItems: [Items[selectedVirtualItemIdx + 1]], [Items[selectedVirtualItemIdx]]);
+                MakeSelection(itemsToAddToSelection: [Items[selectedVirtualItemIdx + 1]], [Items[selectedVirtualItemIdx]]);
                 SetAnchorItemAsync(selectedVirtualItemIdx).Forget(ErrorHandler.DoNothing);
                 FocusSelectedItem(true).Forget(ErrorHandler.DoNothing);
 

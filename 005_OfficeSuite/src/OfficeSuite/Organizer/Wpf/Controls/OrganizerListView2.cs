@@ -115,7 +115,7 @@ public class OrganizerListView2 : ListView, IOrganizerListView, IGroupItemsConta
         {
             // With Shift held the move does not change the selection, which leaves range selection
             // to the list box.
-            this.navigation.NavigateToNext(e, allowSelectionChange: !IsShiftPressed());
+            this.navigation.NavigateToNext(e);
             e.Handled = true;
             return;
         }
@@ -123,14 +123,14 @@ public class OrganizerListView2 : ListView, IOrganizerListView, IGroupItemsConta
         if (e.Key is Key.Up ||
             (e.Key is Key.System && Keyboard.IsKeyDown(Key.Up)))
         {
-            this.navigation.NavigateToPrev(e, allowSelectionChange: !IsShiftPressed());
+            this.navigation.NavigateToPrev(e);
             e.Handled = true;
             return;
         }
 
         if (e.Key is Key.Home)
         {
-            ((CollectionView)Items)?.MoveCurrentToFirst();
+            ((System.Windows.Data.CollectionView)Items)?.MoveCurrentToFirst();
             e.Handled = true;
             return;
         }
@@ -148,7 +148,7 @@ public class OrganizerListView2 : ListView, IOrganizerListView, IGroupItemsConta
 
                 if (skipGroupsIndex > -1)
                 {
-                    ((CollectionView)Items).MoveCurrentToPosition(skipGroupsIndex);
+                    ((System.Windows.Data.CollectionView)Items).MoveCurrentToPosition(skipGroupsIndex);
                 }
             }
         }

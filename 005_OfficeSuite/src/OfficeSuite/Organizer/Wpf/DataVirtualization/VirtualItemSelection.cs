@@ -88,6 +88,16 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
             }
         }
 
+        public bool Contains(VirtualItem item)
+        {
+            if (item.Level == 0)
+            {
+                return selectedGroups.Contains(item);
+            }
+
+            return accountItems.TryGetValue(item.ListItemId.Account, out var items) && items.Contains(item);
+        }
+
         public void Clear()
         {
             accountItems.Clear();
