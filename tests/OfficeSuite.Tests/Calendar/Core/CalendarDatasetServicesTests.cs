@@ -4,6 +4,7 @@ using System.Linq;
 using OfficeSuite.Calendar.Common;
 using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient;
@@ -42,6 +43,7 @@ namespace OfficeSuite.Tests.Calendar.Core
         private readonly ICalendarAccountDbContext store;
         private readonly IClientDatasetService client;
         private readonly IServerDatasetService server;
+        private readonly OfficeSuite.DependencyInjection.IServiceProvider calendarScope;
         private readonly Folder work = new Folder { Name = "Work", RemoteId = "/anna/work/" };
 
         public CalendarDatasetServicesTests()
@@ -61,13 +63,17 @@ namespace OfficeSuite.Tests.Calendar.Core
             scope.Services.AddSingleton<Account>(account);
             scope.Services.AddSingleton<IAccountEmailAddressService>(new AccountAddress());
             scope.AddCalendarCoreApplicationServices();
-            OfficeSuite.DependencyInjection.IServiceProvider calendarScope = null;
+            // As the mail core's application services give it.
+            scope.Services.AddTransient<OfficeSuite.Organizer.Core.Interfaces.IHtmlToTextConverter, OfficeSuite.Mail.Core.Mime.HtmlToTextConverter>();
+            scope.Services.AddTransient<OfficeSuite.Organizer.Core.Interfaces.IPlainTextToHtmlConverter, OfficeSuite.Mail.Core.Mime.PlainTextToHtmlConverter>();
+            OfficeSuite.DependencyInjection.IServiceProvider calendar = null;
             scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
             {
                 organizerScope.Services.AddSingleton<IAccountSettingsService>(settings);
                 organizerScope.AddCalendarCoreOrganizerAccountServices(CalendarAccountType.CalDav).AddCalendarStorageOrganizerAccountServices();
-                calendarScope = organizerScope.CreateChildScope<ICalendarAccount>(s => s.AddCoreCalendarAccountServices(new CalendarAccountScopeRegistrationContext(CalendarAccountType.CalDav)));
+                calendar = organizerScope.CreateChildScope<ICalendarAccount>(s => s.AddCoreCalendarAccountServices(new CalendarAccountScopeRegistrationContext(CalendarAccountType.CalDav)));
             }).GetService<ICalendarAccountDbContext>();
+            calendarScope = calendar;
             store = calendarScope.GetService<ICalendarAccountDbContext>();
             client = calendarScope.GetService<IClientDatasetService>();
             server = calendarScope.GetService<IServerDatasetService>();
@@ -154,6 +160,24 @@ namespace OfficeSuite.Tests.Calendar.Core
             Assert.True(server.UpdateIfUnchanged(new EventDataset(new[] { Stored() }), StandUp("Team stand-up"), new UpdateOptions()));
             Assert.Equal("Team stand-up", Stored().Summary);
             Assert.Equal(SyncFlag.None, Stored().SyncFlag);
+        }
+    
+        /// <summary>
+        /// An event saved with its invitation due gives the request mail (003's e-mail data provider) from its organizer,
+        /// the account, to the attendees flagged for it.
+        /// </summary>
+        [Fact]
+        public void An_event_saved_with_its_invitation_due_gives_the_request_mail_to_its_attendees()
+        {
+            var dataset = StandUp();
+            dataset.Root.SetOrganizerEmail("anna@example.org", "Anna");
+            Assert.True(client.Insert(dataset, new InsertOptions { SendEmailOptions = SendEmailOptions.SendEmail }));
+
+            var saved = calendarScope.GetService<OfficeSuite.Calendar.Core.DataProviders.IDatasetProvider>().GetByComponentIdAndFolder("stand-up-1", work.Id);
+            var mail = calendarScope.GetService<OfficeSuite.Calendar.Core.Interfaces.IEmailDataProvider>().CreateRequestEmailData(saved);
+            Assert.Equal("bob@example.org", Assert.Single(mail.To).Address);
+            Assert.Equal("anna@example.org", Assert.Single(mail.From).Address);
+            Assert.Contains("Stand-up", mail.Subject);
         }
     }
 }

@@ -121,6 +121,8 @@ public static partial class RegistrationExtensions
         services.AddSingleton<Sync.Services.Data.InboxToClient.IInboxDatasetService, Sync.Services.Data.InboxToClient.InboxDatasetService>();
         services.AddSingleton<Sync.Services.Data.ServerToClient.IServerDatasetService, Sync.Services.Data.ServerToClient.ServerDatasetService>();
         services.AddSingleton<Sync.Services.Data.IDatasetCrystallizationService, Sync.Services.Data.DatasetCrystallizationService>();
+        // The invitation, reply and cancellation mails that the invitations service sends for the account's events.
+        services.AddSingleton<IEmailDataProvider, EmailDataProvider>();
         // Each of the following blocks follows the same rule: every supported account type must be
         // listed, and an unlisted type stops registration with an exception naming the missing
         // service.

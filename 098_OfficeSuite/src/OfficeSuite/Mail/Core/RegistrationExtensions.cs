@@ -625,6 +625,8 @@ public static class RegistrationExtensions
 
         services.AddTransient<IHtmlToTextConverter, HtmlToTextConverter>();
         services.AddTransient<IPlainTextToHtmlConverter, PlainTextToHtmlConverter>();
+        // The Organizer core's converter, with which the calendar's iCalendar adapters write event descriptions; nothing registered it.
+        services.AddTransient<OfficeSuite.Organizer.Core.Interfaces.IHtmlToTextConverter, Mime.HtmlToTextConverter>();
 
         services.AddTransient<Func<OrganizerData.AccountItem, ICompositionMailMessageService>>(
             provider => accountMessage =>

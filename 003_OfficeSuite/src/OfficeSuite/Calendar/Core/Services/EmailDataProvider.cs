@@ -6,7 +6,7 @@ using System.Text;
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Calendar.Core.Adapters.ToCalNet;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
-using OfficeSuite.Calendar.Core.Serialization.CalNet;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Core.iCalendar;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Data;
@@ -236,7 +236,7 @@ namespace OfficeSuite.Calendar.Core.Services
 
                 // Duration is captured before Start is reassigned; End is then rebuilt from the
                 // new Start so the cancelled occurrence keeps the series length.
-                TimeSpan eventDuration = iCalendarEvent.Duration;
+                var eventDuration = iCalendarEvent.EffectiveDuration;
 
                 // The cancelled instance starts at its RECURRENCE-ID, not at the series start;
                 // converting to the event's own zone afterwards keeps DTSTART in the same zone as
@@ -347,8 +347,8 @@ namespace OfficeSuite.Calendar.Core.Services
             {
                 // Unknown status is written as NEEDS-ACTION, since Unknown has no iCalendar value.
                 string participationStatus = attendee.ParticipationStatusEnum ==
-                                             ParticipationStatus.Unknown
-                    ? ParticipationStatus.NeedsAction.ToDescription()
+                                             ParticipationStatus.None
+                    ? ParticipationStatus.NeedsAction.GetDescription()
                     : attendee.ParticipationStatus;
                 iCalendarEvent.Attendees.Add(new Attendee()
                 {
@@ -424,7 +424,7 @@ namespace OfficeSuite.Calendar.Core.Services
                 Ical.Net.CalendarComponents.CalendarEvent tempEvent = this.calNetAdapterFactory
                     .CreateAdapter(new EventDataset(new List<CalendarEvent>() { calendarEvent })).Events.First();
 
-                IList<RecurrencePattern> recurrenceRules = tempEvent.RecurrenceRules;
+                IList<Ical.Net.DataTypes.RecurrencePattern> recurrenceRules = tempEvent.RecurrenceRules;
 
                 if (recurrenceRules.Count > 0)
                 {
@@ -463,13 +463,11 @@ namespace OfficeSuite.Calendar.Core.Services
             CalDateTime calDateTime;
             if (timeZone != null)
             {
-                calDateTime = new CalDateTime(new DateTime(ticks, DateTimeKind.Utc).FromUtc(timeZone), timeZone);
-                calDateTime.HasTime = true;
+                calDateTime = new CalDateTime(new DateTime(ticks, DateTimeKind.Utc).FromUtc(timeZone), timeZone, true);
             }
             else
             {
-                calDateTime = new CalDateTime(new DateTime(ticks, DateTimeKind.Unspecified));
-                calDateTime.HasTime = false;
+                calDateTime = new CalDateTime(new DateTime(ticks, DateTimeKind.Unspecified), false);
             }
 
             return calDateTime;
@@ -488,10 +486,10 @@ namespace OfficeSuite.Calendar.Core.Services
                     {
                         Address = "mailto:" + accountEmail,
                         DisplayName = this.accountEmailAddressService.GetCurrentAccountDisplayName(),
-                        RoleEnum = CalendarAttendeeRole.RequiredParticipant,
+                        RoleEnum = CalendarAttendeeRole.RequiredAttendee,
                         ParticipationStatusEnum = ParticipationStatus.Tentative,
                         SchedulerTypeEnum = AgentSchedulerType.Client,
-                        TypeEnum = CalendarAttendeeType.Person
+                        TypeEnum = CalendarAttendeeType.Individual
                     };
 
                     var icalAttendee = new Attendee
@@ -605,13 +603,13 @@ namespace OfficeSuite.Calendar.Core.Services
         }
 
         private EmailData CreateEmailData(Ical.Net.Calendar calendar, EmailAddress from, EmailAddress to,
-            bool isUpdate = false, bool isOccurrence = false, ParticipationStatus replyingAttendeeStatus = ParticipationStatus.Unknown)
+            bool isUpdate = false, bool isOccurrence = false, ParticipationStatus replyingAttendeeStatus = ParticipationStatus.None)
         {
             return this.CreateEmailData(calendar, from, new List<EmailAddress>() { to }, isUpdate, isOccurrence, replyingAttendeeStatus);
         }
 
         private EmailData CreateEmailData(Ical.Net.Calendar calendar, EmailAddress from, IEnumerable<EmailAddress> to,
-            bool isUpdate = false, bool isOccurrence = false, ParticipationStatus replyingAttendeeStatus = ParticipationStatus.Unknown)
+            bool isUpdate = false, bool isOccurrence = false, ParticipationStatus replyingAttendeeStatus = ParticipationStatus.None)
         {
             if (calendar == null)
             {
@@ -677,7 +675,7 @@ namespace OfficeSuite.Calendar.Core.Services
         }
 
         private string GenerateEmailSubject(Ical.Net.Calendar calNetCalendar, bool isUpdate = false, bool isOccurrence = false,
-            ParticipationStatus replyingAttendeeStatus = ParticipationStatus.Unknown)
+            ParticipationStatus replyingAttendeeStatus = ParticipationStatus.None)
         {
             // The subject is the summary with an optional prefix, e.g. summary "Sync" for an
             // update gives "Meeting Update: Sync".

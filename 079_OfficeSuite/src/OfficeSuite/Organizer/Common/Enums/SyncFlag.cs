@@ -20,6 +20,8 @@ namespace OfficeSuite.Organizer.Common.Enums
 		SendToServer = 1 << 8,
 		// Marks an exception (an overridden occurrence) of a series, which the recurrence conflicts skip
 		Exception = 1 << 9,
+		// An attendee whose cancellation mail is due (the calendar's invitation mails leave it out of the invitations)
+		SendCancelEmail = 1 << 10,
 		// The names that the calendar and contacts stores use for Removed
 		Deleted = Removed,
 		MarkedForRemoval = Removed,
