@@ -1,21 +1,39 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using OfficeSuite.Calendar.Common;
+using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Calendar.Wpf.Models;
 using OfficeSuite.Calendar.Wpf.Services;
 using OfficeSuite.Calendar.Wpf.Services.Appointments;
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Framework;
 using OfficeSuite.Localization.Resources;
+using OfficeSuite.Mail.Core.Mime;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Interfaces;
+using OfficeSuite.Organizer.Storage.Migrations;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using OfficeSuite.Tests.Organizer.Storage;
 using QuareFen.Wpf.InteractionRequest;
 using Xunit;
 using Events = OfficeSuite.Tests.Calendar.CalendarDatasetEventListenerTests;
@@ -25,38 +43,69 @@ namespace OfficeSuite.Tests.Calendar
 {
     /// <summary>
     /// 004's event editor as the creator window runs it: the editor's save writes the new event through its state
-    /// service and the creator's saver to the calendar account's events, after the check of its times.
+    /// service and the creator's saver to the calendar account's events (the event data service of a local calendar
+    /// account's scope, registered as the shell registers it, over the calendar store), after the check of its times.
     /// </summary>
-    public class AppointmentViewModelTests
+    // CreateApplicationScope sets the process-wide ServiceLocator: these tests share its collection.
+    [Collection("ServiceLocator")]
+    public class AppointmentViewModelTests : IDisposable
     {
-        private const ulong FolderId = 4;
+        private readonly StorageFixture fixture = new StorageFixture();
         private readonly Account account = new Account(9, "0d7e3c11-0000-4000-8000-000000000009");
-        private readonly List<EventDataset> created = new List<EventDataset>();
+        private readonly Folder home = new Folder { Name = "Home" };
+        private readonly ICalendarAccountDbContext store;
         private readonly ICalendarApplication application;
         private readonly ILocalizationService localization =
             new Events.Events<ILocalizationService>(call =>
                 call.MethodName == "get_CultureInfo" ? CultureInfo.InvariantCulture : call.MethodName == "Localize" ? call.Args[0] : null).Object;
-        private readonly ILogger logger = new Events.Events<ILogger>(call => null).Object;
         private readonly CalendarEvent newEvent = new CalendarEvent();
 
         public AppointmentViewModelTests()
         {
-            var events = new Events.Events<IEventDataService>(call =>
+            Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+            Assert.All(new CalendarAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
+                .Concat(new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()),
+                r => Assert.True(r.IsSuccessful));
+            var settings = new AccountSettingsService(fixture.Logger, new AccountSettingsDbContext(
+                new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), nameof(DbContextType.AccountSettingsStore)),
+                DataConnectionOptions.Blocking, fixture.Logger));
+            settings.SetValue(CalendarAccountSettingsDefinitions.CalendarAccountType, CalendarAccountType.Local);
+
+            var scope = ServiceScope.CreateApplicationScope();
+            scope.Services.AddSingleton<ILogger>(fixture.Logger);
+            scope.Services.AddSingleton<IStorageFileProvider>(fixture.FileProvider);
+            scope.Services.AddSingleton<Account>(account);
+            scope.Services.AddSingleton<IAccountEmailAddressService>(new Events.Events<IAccountEmailAddressService>(call => "anna@example.org").Object);
+            // The mail core's application services register them in the program; the event data service's iCalendar adapters take them.
+            scope.Services.AddTransient<IHtmlToTextConverter, HtmlToTextConverter>().AddTransient<IPlainTextToHtmlConverter, PlainTextToHtmlConverter>();
+            scope.AddCalendarCoreApplicationServices();
+            OfficeSuite.DependencyInjection.IServiceProvider calendarScope = null;
+            scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
             {
-                created.Add((EventDataset)call.Args[0]);
-                return true;
-            });
+                organizerScope.Services.AddSingleton<IAccountSettingsService>(settings);
+                organizerScope.AddCalendarCoreOrganizerAccountServices(CalendarAccountType.Local).AddCalendarStorageOrganizerAccountServices();
+                calendarScope = organizerScope.CreateChildScope<ICalendarAccount>(s => s.AddCoreCalendarAccountServices(new CalendarAccountScopeRegistrationContext(CalendarAccountType.Local)));
+            }).GetService<ICalendarAccountDbContext>();
+            store = calendarScope.GetService<ICalendarAccountDbContext>();
+            store.Folders.Insert(new[] { home });
+            var events = calendarScope.GetService<IEventDataService>();
             var calendar = new Events.Events<ICalendarAccount>(call =>
-                call.MethodName == "get_Events" ? events.Object : call.MethodName == "get_Account" ? account : null);
+                call.MethodName == "get_Events" ? events : call.MethodName == "get_Account" ? account : null);
             application = new Events.Events<ICalendarApplication>(call => call.MethodName == "GetAccount" ? calendar.Object : null).Object;
+        }
+
+        public void Dispose()
+        {
+            store.Dispose();
+            fixture.Dispose();
         }
 
         private AppointmentViewModel Editor(DateTime startUtc, DateTime endUtc)
         {
             var stateService = new AppointmentViewModelStateService(new RecurrenceHelper(localization), newEvent, new AppointmentDataCreatorService(application));
-            var general = new AppointmentGeneralViewModel(application, new SpellCheckViewModel(null), localization, logger, null);
-            var editor = new AppointmentViewModel(stateService, general, logger) { IsNew = true };
-            general.CurrentCalendar = new CalendarIdentifier(account.Id, FolderId);
+            var general = new AppointmentGeneralViewModel(application, new SpellCheckViewModel(null), localization, fixture.Logger, null);
+            var editor = new AppointmentViewModel(stateService, general, fixture.Logger) { IsNew = true };
+            general.CurrentCalendar = new CalendarIdentifier(account.Id, home.Id);
             general.Title = "Dentist";
             // Mono lists no zone under the machine's zone id, where the time view takes its default zones from.
             foreach (var zone in new[] { "startTimeZone", "endTimeZone" })
@@ -70,19 +119,17 @@ namespace OfficeSuite.Tests.Calendar
         }
 
         [Fact]
-        public void Saving_a_new_event_hands_it_to_the_calendar_accounts_events_as_a_new_dataset()
+        public void Saving_a_new_event_lands_it_in_the_calendar_store()
         {
             var start = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
             var editor = Editor(start, start.AddHours(1));
 
             editor.SaveCommand.Execute(null);
 
-            var stored = Assert.Single(Assert.Single(created).Events);
-            Assert.Same(newEvent, stored);
+            var stored = Assert.Single(store.Events.FindEventsByComponentIdAndFolder(newEvent.ComponentIdentifier, home.Id));
             Assert.Equal("Dentist", stored.Summary);
             Assert.Equal(start.Ticks, stored.StartDate);
             Assert.Equal(start.AddHours(1).Ticks, stored.EndDate);
-            Assert.Equal(FolderId, stored.FolderId);
             Assert.Equal(EventTransparency.Opaque, stored.Transparency);
             Assert.False(string.IsNullOrEmpty(stored.ComponentIdentifier));
             Assert.True(editor.ChangesAreSaved);
@@ -103,7 +150,7 @@ namespace OfficeSuite.Tests.Calendar
             editor.SaveCommand.Execute(null);
 
             Assert.Equal(OfficeStrings.OSM_Calendar_InvalidEndTimeMessage, Assert.Single(shown).Content);
-            Assert.Empty(created);
+            Assert.Empty(store.Events.AsEnumerable());
             Assert.False(editor.ChangesAreSaved);
         }
     }
