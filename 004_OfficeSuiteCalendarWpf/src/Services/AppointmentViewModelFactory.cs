@@ -7,19 +7,26 @@ using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Diagnostics;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Adapters.ToReccurrenceCalculations;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
+using OfficeSuite.Calendar.Wpf.Enums;
 using OfficeSuite.Calendar.Wpf.Extensions;
+using OfficeSuite.Calendar.Wpf.Models;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Enums;
+using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.Settings;
+using AppointmentInviteeStateType = OfficeSuite.Organizer.Wpf.Enums.AppointmentInviteeStateType;
 
 
 namespace OfficeSuite.Calendar.Wpf.Services
@@ -83,7 +90,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
         IEnumerable<AppointmentInviteeViewModel> MapInviteesToViewModel(CalendarEvent calendarEvent)
         {
             var invitees = calendarEvent.Attendees
-                .Where(a => !a.SyncFlag.HasFlag(SyncFlag.ToDelete))
+                .Where(a => !a.SyncFlag.HasFlag(SyncFlag.Removed))
                 .Where(i => !string.IsNullOrEmpty(i.GetEmail()))
                 .OrderBy(i => i.AttendeeOrder);
 
@@ -95,7 +102,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
                 // organizer's own response state.
                 if (calendarEvent.OrganizerEmailEquals(invitee.GetEmail()))
                 {
-                    inviteeStateType = AppointmentInviteeStateType.None;
+                    inviteeStateType = AppointmentInviteeStateType.Unknown;
                 }
 
                 var recipent = new RecipientViewModel(invitee.GetEmail(), invitee.DisplayName);
@@ -103,6 +110,44 @@ namespace OfficeSuite.Calendar.Wpf.Services
                     invitee.DisplayName, invitee.Rsvp, emailParser, inviteeViewModelStateManager, application);
                 yield return inviteeModel;
             }
+        }
+
+        /// <summary>
+        /// The editor of one event: its general fields, times in local time, recurrence, invitees and reminders read
+        /// from the event, saved back onto the same event through the given saver.
+        /// </summary>
+        public AppointmentViewModel Create(ICalendarEventStateSaver calendarEventStateSaver, Account account, EventDataset dataset,
+            CalendarEvent calendarEvent, string accountEmailAddress, ulong folderId, IEnumerable<AccountRecipient> groupRecipients, bool isCreator = false)
+        {
+            var viewModel = this.viewModelFactory(this.appointmentViewModelStateServiceFactory(calendarEvent, calendarEventStateSaver));
+            viewModel.IsNew = isCreator;
+            var general = viewModel.GeneralViewModel;
+            general.ChangeCurrentCalendar(new CalendarIdentifier(account.Id, folderId));
+            general.Organizer = new AppointmentOrganizerViewModel(account, calendarEvent.GetOrganizerEmail() ?? accountEmailAddress, calendarEvent.OrganizerDisplayName);
+            general.Title = calendarEvent.Summary;
+            general.Location = calendarEvent.Location;
+            general.Priority = calendarEvent.Priority;
+            general.SetShowAs(Enum.GetValues(typeof(AppointmentShowAsType)).Cast<AppointmentShowAsType>()
+                .FirstOrDefault(showAs => showAs.GetTransparency() == calendarEvent.Transparency));
+
+            // Stored as the propose view above reads them: timed events in UTC shown in local time, all-day ends exclusive.
+            var time = general.TimeViewModel;
+            time.IsAllDay = calendarEvent.IsAllDay;
+            var start = calendarEvent.IsAllDay ? calendarEvent.StartDateTime : calendarEvent.StartDateTime.FromUtcToLocalTimeZone();
+            var end = calendarEvent.IsAllDay ? calendarEvent.EndDateTime.AddDays(-1) : calendarEvent.EndDateTime.FromUtcToLocalTimeZone();
+            time.SetStartDateTime(start, TimeZoneInfo.Local);
+            time.SetEndDateTime(end, TimeZoneInfo.Local);
+
+            viewModel.RecurrenceViewModel = this.recurrenceHelper.CreateRecurrenceViewModel(calendarEvent, start.Date, isCreator, calendarEvent.ToRecurrencePattern());
+            foreach (var invitee in this.MapInviteesToViewModel(calendarEvent))
+            {
+                viewModel.Invitees.Add(invitee);
+            }
+
+            viewModel.IsMeeting = viewModel.Invitees.Count > 0;
+            viewModel.CanEdit = isCreator || calendarEvent.GetOrganizerEmail() == null || calendarEvent.OrganizerEmailEquals(accountEmailAddress);
+            general.SetInitialChangableProperties();
+            return viewModel;
         }
 
         public AppointmentProposeNewTimeViewModel Create(Account account, CalendarEvent calendarEvent)
@@ -148,7 +193,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
                 // For an event of recurrence type Exception, the recurrence view starts from the
                 // first occurrence the pattern expands to, converted from UTC to local time. If
                 // the pattern yields nothing, the event's own start date is used.
-                if (calendarEvent.RecurrenceType == EventRecurrenceType.Exception)
+                if (calendarEvent.RecurrenceType == EventRecurrenceType.Overridden)
                 {
                     var recurrence =
                         eventToRecurrenceFactory.CreateRecurrence(calendarEvent.ToRecurrencePattern(), true).FirstOrDefault();

@@ -24,8 +24,8 @@ namespace OfficeSuite.Calendar.Wpf.Services
         /// <param name="accountEmailAddress">The account email address.</param>
         /// <param name="folderId">The folder id.</param>
         /// <param name="groupRecipients">The group recipients.</param>
-        /// <param name="isNew">If the event is new.</param>
+        /// <param name="isCreator">If the event is new, opened in the creator window.</param>
         /// <returns>The appointment view model.</returns>
-        AppointmentViewModel Create(ICalendarEventStateSaver calendarEventStateSaver, Account account, EventDataset dataset, CalendarEvent calendarEvent, string accountEmailAddress, ulong folderId, IEnumerable<AccountRecipient> groupRecipients, bool isNew);
+        AppointmentViewModel Create(ICalendarEventStateSaver calendarEventStateSaver, Account account, EventDataset dataset, CalendarEvent calendarEvent, string accountEmailAddress, ulong folderId, IEnumerable<AccountRecipient> groupRecipients, bool isCreator = false);
     }
 }

@@ -1,4 +1,3 @@
-using QuareFen.Core.Extensions;
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Common.Enums;
@@ -137,7 +136,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 
                     // The confirmation and the result are set only after a proposal has been sent.
                     await ShowNotification(OfficeStrings.OSM_Propose_New_Time_Message_Title, OfficeStrings.OSM_Propose_New_Time_Message_Description);
-                    this.ProposeNewTimeResult = ProposeNewTimeResult.NewTimeProposed;
+                    this.ProposeNewTimeResult = ProposeNewTimeResult.Proposed;
                 }
             }
 

@@ -34,6 +34,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
     using System.Windows.Input;
     using OfficeSuite.Protocols.Http.Exceptions;
     using QuareFen.Core.Contracts.Interfaces;
+    using TaskExtensions = global::TaskExtensions;
 
     public class AppointmentSchedulingAssistantViewModel : BindableBase
     {
@@ -103,7 +104,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 
             if (appointmentData.Organizer != null)
             {
-                Accounts.Add(new TimelineAccount(appointmentData.Organizer.Email, appointmentData.Organizer.DisplayName, CalendarAttendeeRole.Required));
+                Accounts.Add(new TimelineAccount(appointmentData.Organizer.Email, appointmentData.Organizer.DisplayName, CalendarAttendeeRole.RequiredAttendee));
             }
 
             this.logger = logger;
@@ -265,7 +266,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             AddAttendeesCommand = new DelegateCommand(this.AddAttendeesFromAddressBook, () => this.IsOrganizer);
 
             AddAttendeeCommand = new DelegateCommand<RecipientViewModel>(
-                recipient => this.AddAttendees(new List<(RecipientViewModel recipient, CalendarAttendeeRole role)> { (recipient, CalendarAttendeeRole.Optional) }, true),
+                recipient => this.AddAttendees(new List<(RecipientViewModel recipient, CalendarAttendeeRole role)> { (recipient, CalendarAttendeeRole.OptionalAttendee) }, true),
                 x => x != null);
 
             RemoveAttendeeCommand = new DelegateCommand<TimelineAccount>(this.RemoveAttendee);
@@ -718,17 +719,14 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
                                     case FreeBusyStatus.Busy:
                                         timelinePeriodType = TimelinePeriodType.Busy;
                                         break;
-                                    case FreeBusyStatus.OutOfOffice:
+                                    case FreeBusyStatus.BusyUnavailable:
                                         timelinePeriodType = TimelinePeriodType.OutOfOffice;
                                         break;
-                                    case FreeBusyStatus.Tentative:
+                                    case FreeBusyStatus.BusyTentative:
                                         timelinePeriodType = TimelinePeriodType.Tentative;
                                         break;
-                                    case FreeBusyStatus.WorkingElsewhere:
-                                        timelinePeriodType = TimelinePeriodType.WorkingElsewhere;
-                                        break;
                                     default:
-                                        timelinePeriodType = TimelinePeriodType.Unknown;
+                                        timelinePeriodType = TimelinePeriodType.NoInformation;
                                         break;
                                 }
 
@@ -747,7 +745,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
                         else
                         {
                             // PostCondition: default, there wasn't any response for this account, so we will stop the animation
-                            timelineAccountData.TimelinePeriods.Add(new TimelinePeriod(DateTime.MinValue, DateTime.MaxValue, TimelinePeriodType.Unknown));
+                            timelineAccountData.TimelinePeriods.Add(new TimelinePeriod(DateTime.MinValue, DateTime.MaxValue, TimelinePeriodType.NoInformation));
                         }
 
                         timelineAccountsData.Add(timelineAccountData);
@@ -807,7 +805,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             try
             {
                 List<(RecipientViewModel recipient, CalendarAttendeeRole role)> attendees = this.emailsFromAddressbookService.ShowAddressbook()
-                    .Select(x => (x, CalendarAttendeeRole.Optional))
+                    .Select(x => (x, CalendarAttendeeRole.OptionalAttendee))
                     .ToList();
 
                 this.AddAttendees(attendees, true);
