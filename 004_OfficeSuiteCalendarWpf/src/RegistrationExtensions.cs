@@ -2,9 +2,12 @@ using System;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.DataVirtualization;
 using OfficeSuite.Calendar.Wpf.Services;
+using OfficeSuite.Calendar.Wpf.Services.Appointments;
+using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Alarms;
 using OfficeSuite.Calendar.Wpf.ViewModels;
 using OfficeSuite.Calendar.Wpf.ViewModels.Alarms;
+using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Wpf.Core;
@@ -57,6 +60,18 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddTransient<Func<IAlarmViewModelConfigurationService, AlarmViewModel>>(provider => configuration =>
                 provider.GetService<AlarmViewModel>(ConstructorParameterOverride.With("configuration", configuration)));
             services.AddSingleton<IDateTimeFormatterService, OfficeSuite.Organizer.Core.Services.DateTimeFormatterService>();
+
+            // The event windows: their factory, the event editor's factory, and the delegates that it builds from.
+            services.AddSingleton<IAppointmentWindowFactoryService, AppointmentWindowFactoryService>();
+            services.AddSingleton<IAppointmentViewModelFactory, AppointmentViewModelFactory>();
+            services.AddSingleton<IAppointmentProposeNewTimeViewModelFactory, AppointmentViewModelFactory>();
+            services.AddTransient<Func<IAppointmentViewModelStateService, AppointmentViewModel>>(provider => stateService =>
+                provider.GetService<AppointmentViewModel>(DependencyOverride.With(stateService)));
+            services.AddTransient<Func<AppointmentDataViewModel, AppointmentProposeNewTimeViewModel>>(provider => appointmentData =>
+                provider.GetService<AppointmentProposeNewTimeViewModel>(DependencyOverride.With(appointmentData)));
+            services.AddTransient<Func<AppointmentTimeViewModel>>(provider => () => provider.GetService<AppointmentTimeViewModel>());
+            services.AddTransient<Func<CalendarEvent, ICalendarEventStateSaver, IAppointmentViewModelStateService>>(provider => (calendarEvent, saver) =>
+                provider.GetService<AppointmentViewModelStateService>(DependencyOverride.With(calendarEvent), DependencyOverride.With(saver)));
             return services;
         }
     }

@@ -104,7 +104,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
 				if (dataSet.HasRoot)
 				{
 					appointmentWindowFactoryServiceLazy.Value.CreateEditorWindow(calendarAccount.Account, dataSet.ComponentIdentifier,
-						dataSet.FolderId, 0, Organizer.Wpf.Models.RecurrencePreference.Series, null).Show(false);
+						dataSet.FolderId, 0, Organizer.Wpf.Models.RecurrencePreference.Recurrence, null).Show(false);
 				}
 				else
 				{

@@ -7,7 +7,7 @@ using System.Windows;
 using Domain;
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.Calendar.Core;
-using OfficeSuite.Calendar.Domain.Localization;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.Extensions;
@@ -23,6 +23,7 @@ using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Dialogs;
 using OfficeSuite.Organizer.Wpf.Enums;
+using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Models;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using ILogger = OfficeSuite.Framework.ILogger;
@@ -96,7 +97,7 @@ class AppointmentWindowFactoryService : IAppointmentWindowFactoryService
                         dataset,
                         recurrenceId,
                         editPreference,
-                        RecurrenceChoiceDialogMode.Editor,
+                        RecurrenceChoiceDialogMode.Opening,
                         parentWindow,
                         calendarAccount?.Settings.RecurrenceChildrenHasSameRemoteIdAsRoot ?? true);
 
@@ -232,7 +233,7 @@ class AppointmentWindowFactoryService : IAppointmentWindowFactoryService
                 dataset,
                 recurrenceId,
                 editPreference,
-                RecurrenceChoiceDialogMode.Editor,
+                RecurrenceChoiceDialogMode.Opening,
                 parentWindow,
                 calendarAccount?.Settings.RecurrenceChildrenHasSameRemoteIdAsRoot ?? true);
 
@@ -299,9 +300,9 @@ class AppointmentWindowFactoryService : IAppointmentWindowFactoryService
                 newEvent.EndDateTimeZoneId = null;
             }
 
-            // Only recipients of type Attendee become attendees, and each one is added as optional
+            // Only e-mail recipients become attendees, and each one is added as optional
             // and asked to reply. When recipients is null, no attendees are added.
-            IEnumerable<EmailAddress> recpientsAsAttendees = recipients?.Where(e => e.RecipientType == RecipientType.Attendee).Select(e => new EmailAddress { Name = e.DisplayName, Address = e.Email });
+            IEnumerable<EmailAddress> recpientsAsAttendees = recipients?.Where(e => e.RecipientType == RecipientType.Email).Select(e => new EmailAddress { Name = e.DisplayName, Address = e.Email });
 
             if (recpientsAsAttendees is not null)
             {
@@ -313,16 +314,16 @@ class AppointmentWindowFactoryService : IAppointmentWindowFactoryService
                         DisplayName = a.Name,
                         RoleEnum = CalendarAttendeeRole.OptionalAttendee,
                         Rsvp = true,
-                        SchedulerTypeEnum = AgentSchedulerType.User,
-                        ParticipationStatusEnum = AppointmentInviteeStateType.NeedsRsvp.ToParticipationStatus()
+                        SchedulerTypeEnum = AgentSchedulerType.Client,
+                        ParticipationStatusEnum = AppointmentInviteeStateType.NeedsAction.ToParticipationStatus()
                     };
                     newEvent.Attendees.Add(attendee);
                 }
             }
 
             // Resource recipients go to the view model rather than to newEvent.Attendees. A null
-            // list becomes empty.
-            var recipientsAsResources = recipients?.Where(r => r.RecipientType == RecipientType.Resource) ?? Enumerable.Empty<AccountRecipient>();
+            // list becomes empty. The build's recipient kinds have no resource: none is handed on as one.
+            var recipientsAsResources = recipients?.Where(r => r.RecipientType == RecipientType.None) ?? Enumerable.Empty<AccountRecipient>();
             window = appointmentEditorWindowFactory.Value.CreateAppointmentCreatorWindow();
 
             var email = application.GetMailAddress(calendarAccount.Account);

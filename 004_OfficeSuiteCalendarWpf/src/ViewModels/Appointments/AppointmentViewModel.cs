@@ -31,6 +31,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             this.stateService = stateService;
             this.GeneralViewModel = generalViewModel;
             this.SaveCommand = new DelegateCommand(() => this.SaveAsync().Forget(logger));
+            this.ToggleIsMeetingCommand = new DelegateCommand(() => this.IsMeeting = !this.IsMeeting);
         }
 
         public AppointmentGeneralViewModel GeneralViewModel { get; }
@@ -63,6 +64,21 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
         public InteractionRequest<Notification, MessageBoxResult> NotificationDialogInteraction { get; } = new InteractionRequest<Notification, MessageBoxResult>();
 
         public ICommand SaveCommand { get; }
+
+        /// <summary>
+        /// Turns the event into a meeting with invitees, or a meeting back into an event.
+        /// </summary>
+        public ICommand ToggleIsMeetingCommand { get; }
+
+        /// <summary>
+        /// Set for an event created as an online meeting.
+        /// </summary>
+        public bool InitializeOnlineMeeting { get; set; }
+
+        /// <summary>
+        /// False for an occurrence of a series: only the series' root edits the recurrence.
+        /// </summary>
+        public bool IsRecurrencyAllowed { get; set; } = true;
 
         /// <summary>
         /// False for a viewer of an event that the user does not organize.
