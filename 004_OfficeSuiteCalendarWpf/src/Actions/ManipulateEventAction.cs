@@ -57,15 +57,15 @@ namespace OfficeSuite.Calendar.Wpf.Actions
             {
                 switch (eventData.Criteria)
                 {
-                    case FindAppointmentBy.UniqueId:
+                    case FindAppointmentBy.ComponentIdAndFolder:
                         // FolderId must have a value here; a null FolderId throws.
                         result = account.Events.GetEventDataset(eventData.Identifier as string, eventData.FolderId.Value);
                         break;
-                    case FindAppointmentBy.RemoteId:
+                    case FindAppointmentBy.ComponentId:
                         // A remote id can match several datasets; only the first is used.
                         result = account.Events.GetEventDatasets(eventData.Identifier as string).FirstOrDefault();
                         break;
-                    case FindAppointmentBy.Id:
+                    case FindAppointmentBy.EventId:
                         // A non-ulong identifier leaves the result null.
                         if (eventData.Identifier is ulong id)
                         {
