@@ -61,8 +61,10 @@ namespace OfficeSuite.Calendar.Wpf
                 provider.GetService<AlarmViewModel>(ConstructorParameterOverride.With("configuration", configuration)));
             services.AddSingleton<IDateTimeFormatterService, OfficeSuite.Organizer.Core.Services.DateTimeFormatterService>();
 
-            // The event windows: their factory, the event editor's factory, and the delegates that it builds from.
+            // The event windows: their factory and the services that open them, the event editor's factory, and the delegates that it builds from.
             services.AddSingleton<IAppointmentWindowFactoryService, AppointmentWindowFactoryService>();
+            services.AddSingleton<ICalendarEventCreator, CalendarEventCreator>();
+            services.AddSingleton<ICalendarFileOpener, CalendarFileOpener>();
             services.AddSingleton<IAppointmentViewModelFactory, AppointmentViewModelFactory>();
             services.AddSingleton<IAppointmentProposeNewTimeViewModelFactory, AppointmentViewModelFactory>();
             services.AddTransient<Func<IAppointmentViewModelStateService, AppointmentViewModel>>(provider => stateService =>
