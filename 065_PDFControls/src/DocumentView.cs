@@ -22,7 +22,8 @@ namespace PDF.Controls
     /// scrolling stays inside it.
     /// </summary>
     EnabledWhenPageFitsInView,
-    Enabled
+    Enabled,
+    Horizontal
   }
 
   /// <summary>

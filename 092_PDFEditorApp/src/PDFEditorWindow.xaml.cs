@@ -1327,7 +1327,7 @@ namespace PDFEditorApp
 
                 await progressDialog.GetOperationTask();
 
-                Runner.OpenTemporaryFile(extractProgressViewModel.TempFilePath);
+                Runner.OpenTemporaryFile(extractProgressViewModel.TempFilePath, null);
 
                 // Pages are deleted only after extraction finished and the temp file was handed
                 // off. A failure or cancel leaves the document unchanged.
@@ -1691,8 +1691,8 @@ namespace PDFEditorApp
             var saveExtensionKey = new ConvertSaveExtensionKey("SaveFileDialogFilter" + format.ToUpper());
             var fileSaver = new FileSaver(this, fileTransfer);
 
-            if (fileSaver.TryGetFilePath(out string saveFilePath, out SaveAsCloudFileParameters? cloudFileParameters,
-                new SaveAsDialogParameters(forcedFileName, saveExtensionKey, null)))
+            SaveAsCloudFileParameters? cloudFileParameters = null;
+            if (fileSaver.TryGetLocalFilePath(out string saveFilePath, forcedFileName, "*." + format))
             {
                 try
                 {

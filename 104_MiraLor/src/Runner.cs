@@ -10,7 +10,7 @@ namespace MiraLor.InstanceRunner
     /// <summary>
     /// Starts one of the suite's apps through its protocol with a file that the caller hands it.
     /// </summary>
-    public static class Runner
+    public static partial class Runner
     {
         /// <summary>
         /// The editor opens the file as a temporary, unsaved document and then runs extraAction, the
