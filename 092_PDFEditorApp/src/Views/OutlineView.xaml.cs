@@ -7,6 +7,7 @@ using PDFCommon.Bookmarks.ViewModels;
 using PDFCommon.Dialogs;
 using PDFCommon.Utils;
 using PDFCommon.ViewModels;
+using PDF.Controls.Events;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -17,6 +18,8 @@ using System.Windows.Input;
 namespace PDFEditorApp.Views
 {
     using MSApp = MiraLor.EldaNix;
+    using Point = System.Windows.Point;
+    using Rect = System.Windows.Rect;
 
     /// <summary>
     /// Interaction logic for OutlineView.xaml
@@ -45,7 +48,6 @@ namespace PDFEditorApp.Views
         private OutlineItemViewModel lastDraggedOverViewModel;
         private Point origPos;
         private const string c_dragDataName = "__MS_Outline_Data";
-        protected TreeView treeView;
 
         public event EventHandler<ActionEventArgs> ExecuteAction;
 
@@ -106,7 +108,7 @@ namespace PDFEditorApp.Views
                 view.rootItems = new ObservableCollection<OutlineItemViewModel>();
                 // Keeps rootItems in step with later additions and removals in the outline.
                 newOutline.CollectionChanged += view.OutlineCollectionChanged;
-                foreach (var item in newOutline)
+                foreach (PDF.Outline.Item item in newOutline)
                 {
                     var viewmodel = new OutlineItemViewModel(null, item, view.SetEditing);
                     view.rootItems.Add(viewmodel);

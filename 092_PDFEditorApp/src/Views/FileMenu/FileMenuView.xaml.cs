@@ -4,14 +4,12 @@ using MiraLor.AutoUpdate;
 using MiraLor.Cloud;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.Controls.FileMenuWindow.Account.ViewModels;
-using MiraLor.Controls.FileMenuWindow.EmailClientIntegration;
 using MiraLor.NewFeatures;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Services;
 using MiraLor.TagManager;
 using MiraLor.TagManager.Providers.Translation;
 using MSAppUtils=MiraLor.Utils;
-using PDFEditorApp.Controls.FileMenu.ViewModel;
 using PDFEditorApp.Settings;
 using PDFEditorApp.Utils;
 using PDFEditorApp.ViewModels.FileMenu;
@@ -20,7 +18,6 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PDFEditorApp.FileMenu;
-using PDFEditorApp.ViewModels.Controls;
 using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.BrivoVia.FileTransfer;
 
@@ -75,7 +72,9 @@ public partial class FileMenuView
             betaChannelViewModel,
             aboutTagRequest,
             librariesUsedProvider,
-            languageCode);
+            languageCode,
+            ServiceLocator.Current.GetInstance<MiraLor.AppMode.IApplicationModeViewModel>(), ServiceLocator.Current.GetInstance<MiraLor.AppMode.IApplicationMode>(),
+            ServiceLocator.Current.GetInstance<MiraLor.Utils.Analytics.INavigationAnalyticsTracker>(), ServiceLocator.Current.GetInstance<MiraLor.AutoUpdate.IPackageUpdateStatusProvider>(), new AboutFileMenuItemLabels());
 
         var eventAggregator = ServiceLocator.Current.GetInstance<IEventAggregator>();
         var officeSuiteUrlBuilder = ServiceLocator.Current.GetInstance<IOfficeSuiteUrlBuilder>();
@@ -104,7 +103,7 @@ public partial class FileMenuView
 
         // All file menu items come from this factory; the extra flag is passed as true.
         return new FileMenuWindowViewModel(
-            fileMenuItemsFactory, true);
+            fileMenuItemsFactory, ServiceLocator.Current.GetInstance<MiraLor.AppMode.IApplicationModeViewModel>(), eventAggregator, true);
     }
 
     public event EventHandler FileMenuCloseRequested;
