@@ -13,7 +13,6 @@ using PDFCommon.DialogServices.Results;
 using PDFEditorApp.Dialogs.Parameters;
 using MiraLor;
 using static MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels.SaveAsCloudFileParameters;
-using PDFCommon.Extensions;
 using MiraLor.Utils.FilesConversion;
 
 namespace PDFEditorApp.ViewModels

@@ -1,7 +1,7 @@
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Settings;
-using PDFCommon.Adapters.Extensions;
+using PDFEditorApp.Dialogs;
 using PDFEditor.Apps.Common.Settings;
 using PDFEditor.Apps.Common.Utils;
 using PDFEditorApp.Dialogs.Parameters;

@@ -8,7 +8,6 @@ using QuareFen.Windows;
 using MiraLor;
 using MiraLor.BrivoVia;
 using MiraLor.Utils.Analytics;
-using MiraLor.Utils.Analytics.PdfEditor;
 using OfficeSuite.Settings;
 using PDFCommon;
 using PDFCommon.Settings;

@@ -1,7 +1,6 @@
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor;
-using MiraLor.OpenFile;
 using MiraLor.Utils;
 using OfficeSuite.Localization;
 using OfficeSuite.BrivoVia;

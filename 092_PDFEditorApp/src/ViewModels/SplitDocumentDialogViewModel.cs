@@ -12,7 +12,6 @@ using OfficeSuite.BrivoVia.FileTransfer;
 using OfficeSuite.TagManager;
 using PDF;
 using PDFCommon;
-using PDFCommon.ExceptionHandling;
 using PDFCommon.Utils;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Parameters;

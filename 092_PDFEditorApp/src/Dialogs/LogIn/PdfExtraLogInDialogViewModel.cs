@@ -19,7 +19,6 @@ using MiraLor.Partners;
 using MiraLor.SingleSign;
 using MiraLor.Utils.Analytics;
 using PDFCommon.Utils;
-using PDFEditorApp.Utils.Sharing;
 using System;
 using System.Windows;
 using System.Windows.Threading;
