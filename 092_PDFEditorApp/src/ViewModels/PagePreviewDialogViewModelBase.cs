@@ -294,7 +294,7 @@ abstract partial class PagePreviewDialogViewModelBase(ILogger logger) : DialogAw
     /// </summary>
     protected double CurrentMeasureUnitToPoints(double value) => measureUnit.Type switch
     {
-        UnitType.Pica => value * 72d,
+        UnitType.Inch => value * 72d,
         UnitType.Centimeter => value * 28.3465,
         UnitType.Millimeter => value * 2.83465,
         _ => value
@@ -302,7 +302,7 @@ abstract partial class PagePreviewDialogViewModelBase(ILogger logger) : DialogAw
 
     protected double PointsToCurrentMeasureUnit(double value) => measureUnit.Type switch
     {
-        UnitType.Pica => value / 72d,
+        UnitType.Inch => value / 72d,
         UnitType.Centimeter => value / 28.3465,
         UnitType.Millimeter => value / 2.83465,
         _ => value

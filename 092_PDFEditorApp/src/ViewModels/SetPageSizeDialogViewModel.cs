@@ -20,6 +20,8 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Rect = PDF.Rect;
 using Point = PDF.Point;
+using DelegateCommand = Prism.Commands.DelegateCommand;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace PDFEditorApp.ViewModels
 {

@@ -1,0 +1,52 @@
+using System;
+
+namespace PDF
+{
+	// The halves of the wrapper's classes that the set-page-size dialog (092's
+	// SetPageSizeDialogViewModel) calls: each hands its arguments to the engine and turns the
+	// engine's error code into an Error.
+
+	public partial class Page
+	{
+		/// <summary>The page's media box, in page space.</summary>
+		public unsafe Rect MediaBox
+		{
+			get
+			{
+				Rect rect = default(Rect);
+				Error.ThrowIfError(Module1.PageGetMediaBox(m_pPage, (CPdfRect*)&rect));
+				GC.KeepAlive(this);
+				return rect;
+			}
+		}
+
+		/// <summary>The media box's width, unrotated.</summary>
+		public double MediaWidth => MediaBox.Width;
+
+		/// <summary>The media box's height, unrotated.</summary>
+		public double MediaHeight => MediaBox.Height;
+
+		public unsafe void SetMediaBox(Rect rect)
+		{
+			Error.ThrowIfError(Module1.PageSetMediaBox(m_pPage, (CPdfRect*)&rect));
+			GC.KeepAlive(this);
+		}
+	}
+
+	public partial class PageLayout
+	{
+		/// <summary>Applies the transform to every element of the page's content.</summary>
+		public unsafe void TransformContent(Matrix matrix)
+		{
+			Error.ThrowIfError(Module1.PageLayoutTransformContent(PdfPageLayout, (CPdfMatrix*)&matrix));
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>Writes the layout's changes back into the page's content stream.</summary>
+		public unsafe void UpdatePageContents()
+		{
+			Error.ThrowIfError(Module1.PageLayoutUpdatePageContents(PdfPageLayout));
+			GC.KeepAlive(this);
+		}
+	}
+}

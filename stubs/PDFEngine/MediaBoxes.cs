@@ -1,0 +1,11 @@
+// Stand-in for the PDF engine's functions that the set-page-size dialog calls through the wrapper
+// (083's MediaBoxCalls.cs): the engine is a renderer and is not rebuilt. A page has no size here:
+// every call answers -989 (unsupported).
+namespace PDFEngine {
+public unsafe partial class Module1 {
+    public static int PageGetMediaBox(CPdfPage* a0, CPdfRect* a1) { return -989; }
+    public static int PageSetMediaBox(CPdfPage* a0, CPdfRect* a1) { return -989; }
+    public static int PageLayoutTransformContent(void* a0, CPdfMatrix* a1) { return -989; }
+    public static int PageLayoutUpdatePageContents(void* a0) { return -989; }
+}
+}
