@@ -1,6 +1,5 @@
 using MiraLor.Localization;
 using QuareFen.Framework.Wpf.DialogService;
-using PDF.Resources;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.Dialogs.Results;
 using Prism.Commands;

@@ -25,14 +25,14 @@ public class ScannerViewModel : BindableBase
 
     public bool IsConnected => this.device != null;
 
-    public Properties ItemProperties
+    public WIA.Properties ItemProperties
     {
         // Reading either properties getter connects as a side effect. Items is indexed from 1 in
         // WIA, so this is the first item.
         get => IsConnected ? device.Items[1].Properties : Connect().Items[1].Properties;
     }
 
-    public Properties DeviceProperties
+    public WIA.Properties DeviceProperties
     {
         get => IsConnected ? device.Properties : Connect().Properties;
     }

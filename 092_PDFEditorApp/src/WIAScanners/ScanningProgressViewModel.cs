@@ -9,7 +9,6 @@ using NAPS2.Wia;
 using OfficeSuite.Localization;
 using PDF;
 using PDF.Controls;
-using PDF.Filters;
 using PDFCommon;
 using PDFCommon.Utils;
 using PDFEditorApp.Dialogs;

@@ -1,10 +1,8 @@
 using QuareFen.Framework.Wpf.DialogService;
-using QuareFen.Wpf.Commands;
 using MiraLor.DialogServices;
 using OfficeSuite.Localization;
 using PDF;
 using PDF.Controls;
-using PDF.Filters;
 using PDFCommon;
 using PDFCommon.Utils;
 using PDFEditorApp.Dialogs.Parameters;
@@ -22,7 +20,6 @@ using System.Windows.Controls;
 using MiraLor.ViewModels;
 using System.Linq;
 using PDFCommon.ViewModels;
-using PDF.TagManager;
 using PDFEditorApp.TagManager;
 
 namespace PDFEditorApp.WIAScanners

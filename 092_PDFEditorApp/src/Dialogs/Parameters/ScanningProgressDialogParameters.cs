@@ -15,7 +15,7 @@ namespace PDFEditorApp.Dialogs.Parameters
         /// kept as live references, not copies.
         /// </summary>
         public ScanningProgressDialogParameters(ScannersManager manager, int insertAt, string deviceID,
-            Properties itemProperties, Properties deviceProperties, string title, bool shouldRecognizeText, IEnumerable<string> recognizeTextLanguages)
+            WIA.Properties itemProperties, WIA.Properties deviceProperties, string title, bool shouldRecognizeText = false, IEnumerable<string> recognizeTextLanguages = null)
         {
             Manager = manager;
             InsertAt = insertAt;
@@ -30,8 +30,8 @@ namespace PDFEditorApp.Dialogs.Parameters
         public ScannersManager Manager { get; }
         public int InsertAt { get; }
         public string DeviceID { get; }
-        public Properties ItemProperties { get; }
-        public Properties DeviceProperties { get; }
+        public WIA.Properties ItemProperties { get; }
+        public WIA.Properties DeviceProperties { get; }
         public string Title { get; }
         public bool ShouldRecognizeText { get; }
         public IEnumerable<string> RecognizeTextLanguages { get; }

@@ -7,7 +7,7 @@ namespace PDFEditorApp.Dialogs.Results
     /// </summary>
     public class ScanningProgressResult : IDialogResult
     {
-        public ScanningProgressResult(ScanningResult result, int pagesCount)
+        public ScanningProgressResult(ScanningResult result, int pagesCount = 0)
         {
             this.Result = result;
             this.PagesCount = pagesCount;

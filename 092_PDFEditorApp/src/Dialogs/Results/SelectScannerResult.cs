@@ -13,8 +13,8 @@ namespace PDFEditorApp.Dialogs.Results
         public SelectScannerResult(
             bool hasSelection,
             ScannerViewModel selectedScanner,
-            bool shouldRecognizeText,
-            IEnumerable<string> selectedOcrLanguages)
+            bool shouldRecognizeText = false,
+            IEnumerable<string> selectedOcrLanguages = null)
         {
             this.HasSelection = hasSelection;
             this.SelectedScanner = selectedScanner;

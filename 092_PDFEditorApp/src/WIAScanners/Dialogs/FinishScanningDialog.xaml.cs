@@ -1,4 +1,3 @@
-using QuareFen.Core.Dialog;
 using QuareFen.Framework.Wpf.DialogService;
 using QuareFen.Wpf.Dialogs;
 using System.Windows;

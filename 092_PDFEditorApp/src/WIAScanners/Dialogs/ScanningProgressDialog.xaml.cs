@@ -1,8 +1,6 @@
 using MiraLor.Controls.Dialogs;
-using MiraLor.Framework.Wpf.DialogService.View;
 using MiraLor.Localization;
 using MiraLor.ViewModels;
-using MiraLor.Win64.Controls;
 using OfficeSuite.Localization;
 using PDFCommon.Utils;
 using PDFCommon.ViewModels;
