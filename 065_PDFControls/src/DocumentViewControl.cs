@@ -66,6 +66,12 @@ namespace PDF.Controls
 		/// <summary>The note of a markup annotation (its popout) is about to close.</summary>
 		public event AnnotationViewEventHandler AnnotationPopoutClosing;
 
+		/// <summary>The editor of the selected page content changed (see PageContentEditor).</summary>
+		public event EventHandler<PageElementEditorChangedEventArgs> PageContentEditorChanged;
+
+		/// <summary>The properties of a widget were asked for from its edit popout (see ShowWidgetEditPopout).</summary>
+		public event AnnotationViewEventHandler AnnotationShowProperties;
+
 		/// <summary>The selected text changed (see HasSelection).</summary>
 		public event EventHandler SelectionChanged;
 
@@ -132,6 +138,34 @@ namespace PDF.Controls
 		/// <summary>Whether a click on a page in text editing inserts a text block there.</summary>
 		public bool AutomaticallyInsertText { get; set; }
 
+		/// <summary>Gives the style of a new text block (see InsertTextBlock).</summary>
+		public Func<RichTextStyle> TextStyleProvider { get; set; }
+
+		/// <summary>
+		/// Adds a text block, styled by style (TextStyleProvider's where null), to the content of
+		/// the page under point, and makes its editor the page content editor.
+		/// </summary>
+		public PageElementEditor InsertTextBlock(Point point, RichTextStyle style)
+		{
+			CloseActiveEditor();
+			style ??= TextStyleProvider?.Invoke();
+			int page = -1;
+			GetPageByPoint(point, ref page);
+			var pageView = (PageEditorView)GetPageView(page);
+			var at = pageView.UserPoint(TranslatePoint(point, pageView));
+			var block = pageView.Layout.InsertTextBlock(at, style);
+			pageView.Layout.SaveChanges();
+			SetPageContentEditor(new TextBlockEditor(pageView, block, style) { EditingContent = true });
+			return PageContentEditor;
+		}
+
+		private void SetPageContentEditor(PageElementEditor editor)
+		{
+			var previous = PageContentEditor;
+			PageContentEditor = editor;
+			PageContentEditorChanged?.Invoke(this, new PageElementEditorChangedEventArgs(previous, editor));
+		}
+
 		/// <summary>
 		/// Starts the insertion of an annotation of type T: the pointer becomes cursor and the
 		/// returned drag handler (free resizing, as for a new annotation) waits for the area. It
@@ -149,7 +183,7 @@ namespace PDF.Controls
 		/// Adds an annotation of type T to the page under point (this view's) and gives its view
 		/// there, for the caller to edit.
 		/// </summary>
-		public AnnotationView InsertAnnotation<T>(Point point) where T : MarkupAnnotation
+		public AnnotationView InsertAnnotation<T>(Point point) where T : Annotation
 		{
 			CloseActiveEditor();
 			int page = -1;
@@ -228,6 +262,37 @@ namespace PDF.Controls
 
 		/// <summary>Whether some text is selected: the selection's two ends differ.</summary>
 		public bool HasSelection => mAnchorPage != mCaretPage || mAnchorOffset != mCaretOffset;
+
+		/// <summary>Whether the selected text runs over more than one page.</summary>
+		public bool IsSelectionMultiPage => mAnchorPage != mCaretPage;
+
+		/// <summary>
+		/// Adds a link annotation over the selected text (on one page) and gives its view, which
+		/// takes the focus.
+		/// </summary>
+		public AnnotationView AddLinkOnSelectedText()
+		{
+			var page = Pages[mCaretPage];
+			int offset = Math.Min(mAnchorOffset, mCaretOffset);
+			var quadrilaterals = page.GetText(true).Quadrilaterals(offset, Math.Max(mAnchorOffset, mCaretOffset) - offset);
+			double left = double.MaxValue, bottom = double.MaxValue, right = double.MinValue, top = double.MinValue;
+			foreach (var quad in quadrilaterals)
+			{
+				foreach (var corner in new[] { quad.Point1, quad.Point2, quad.Point3, quad.Point4 })
+				{
+					left = Math.Min(left, corner.X);
+					bottom = Math.Min(bottom, corner.Y);
+					right = Math.Max(right, corner.X);
+					top = Math.Max(top, corner.Y);
+				}
+			}
+
+			var link = page.AddAnnotation(AnnotationType.Link, left, bottom, right, top);
+			page.Serialize();
+			var view = GetPageView(mCaretPage).GetAnnotationView(link);
+			view.Focus();
+			return view;
+		}
 
 		/// <summary>Highlights the selected text in color, as author's annotations, page by page.</summary>
 		public Task HighlightSelection(Color color, string author) => MarkupSelection<HighlightAnnotation>(color, author);
@@ -334,11 +399,19 @@ namespace PDF.Controls
 			var pageView = view.PagePresentationView;
 			pageView.ClosePopout();
 			var box = pageView.GetAnnotationRect(view.Annotation);
-			var popoutView = new PopoutView { Content = new PopoutWidgetEditView(view) };
+			var popout = new PopoutWidgetEditView(view);
+			popout.ShowProperties += (sender, editView) => AnnotationShowProperties?.Invoke(this, new AnnotationViewEventArgs(editView));
+			var popoutView = new PopoutView { Content = popout };
 			Canvas.SetLeft(popoutView, box.Left);
 			Canvas.SetTop(popoutView, box.Bottom);
 			pageView.PopoutView = popoutView;
 			pageView.Children.Add(popoutView);
+		}
+
+		/// <summary>Closes the name panel of the widget's view (its page's popout).</summary>
+		public void CloseWidgetEditPopout(WidgetEditView view)
+		{
+			view.PagePresentationView.ClosePopout();
 		}
 
 		/// <summary>Closes the popout that a page of the view shows, if any.</summary>

@@ -1958,7 +1958,7 @@ namespace PDFEditorApp
         {
             e.Handled = true;
             // Toggle and insert sequence as for text fields, with the push button handler.
-            if (Model.SelectedAnnotation == Annotation.PushButtonWidget)
+            if (Model.SelectedAnnotation == Annotation.PushButtonForm)
             {
                 StopInsertingAnnotation();
                 return;
@@ -1972,7 +1972,7 @@ namespace PDFEditorApp
             SetTouchHandler(newHandler);
 
             Model.IsInsertingAnnotation = true;
-            Model.SelectedAnnotation = Annotation.PushButtonWidget;
+            Model.SelectedAnnotation = Annotation.PushButtonForm;
         }
 
         private void CanAddFormPushButton(object sender, CanExecuteRoutedEventArgs e)
@@ -1984,7 +1984,7 @@ namespace PDFEditorApp
         {
             e.Handled = true;
             // Toggle and insert sequence as for text fields, with the dropdown handler.
-            if (Model.SelectedAnnotation == Annotation.DropdownWidget)
+            if (Model.SelectedAnnotation == Annotation.DropdownForm)
             {
                 StopInsertingAnnotation();
                 return;
@@ -1998,7 +1998,7 @@ namespace PDFEditorApp
             SetTouchHandler(newHandler);
 
             Model.IsInsertingAnnotation = true;
-            Model.SelectedAnnotation = Annotation.DropdownWidget;
+            Model.SelectedAnnotation = Annotation.DropdownForm;
         }
 
         private void CanAddFormDropdown(object sender, CanExecuteRoutedEventArgs e)
@@ -2010,7 +2010,7 @@ namespace PDFEditorApp
         {
             e.Handled = true;
             // Toggle and insert sequence as for text fields, with the list box handler.
-            if (Model.SelectedAnnotation == Annotation.ListboxWidget)
+            if (Model.SelectedAnnotation == Annotation.ListboxForm)
             {
                 StopInsertingAnnotation();
                 return;
@@ -2024,7 +2024,7 @@ namespace PDFEditorApp
             SetTouchHandler(newHandler);
 
             Model.IsInsertingAnnotation = true;
-            Model.SelectedAnnotation = Annotation.ListboxWidget;
+            Model.SelectedAnnotation = Annotation.ListboxForm;
         }
 
         private void CanAddFormListbox(object sender, CanExecuteRoutedEventArgs e)
@@ -2037,7 +2037,7 @@ namespace PDFEditorApp
             e.Handled = true;
             // Toggle and insert sequence as for text fields. This handler is constructed directly,
             // not through Create.
-            if (Model.SelectedAnnotation == Annotation.SignatureFormWidget)
+            if (Model.SelectedAnnotation == Annotation.SignatureForm)
             {
                 StopInsertingAnnotation();
                 return;
@@ -2047,11 +2047,11 @@ namespace PDFEditorApp
             TrySetInteractionMode(DocumentViewInteractionMode.EditForm);
 
             mRollbackStateId = Document.Document.CurrentStateId;
-            var newHandler = new InsertSignatureFormWidgetHandler(DocumentView);
+            var newHandler = new InsertSignatureWidgetHandler(DocumentView);
             SetTouchHandler(newHandler);
 
             Model.IsInsertingAnnotation = true;
-            Model.SelectedAnnotation = Annotation.SignatureFormWidget;
+            Model.SelectedAnnotation = Annotation.SignatureForm;
         }
 
         private void CanAddFormSignature(object sender, CanExecuteRoutedEventArgs e)

@@ -36,6 +36,10 @@ namespace PDFCommon
         TextFormField = 1 << 17,
         CheckBoxForm = 1 << 18,
         RadioButtonForm = 1 << 19,
+        PushButtonForm = 1 << 20,
+        DropdownForm = 1 << 21,
+        ListboxForm = 1 << 22,
+        SignatureForm = 1 << 23,
         Shape = Rectangle | Ellipse | Line | FreeDraw
     }
 }

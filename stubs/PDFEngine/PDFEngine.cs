@@ -586,6 +586,7 @@ namespace PDF {
     public unsafe struct CertificateStore { }
     public unsafe struct NativeMethods {
         public static int PageLayoutInsertImage(void* a0, CPdfPoint* a1, double a2, uint a3, uint a4, CPdfImageLayout** a5) { return -989; }
+        public static int PageLayoutInsertTextBlock(void* a0, CPdfPoint* a1, CPdfRichTextStyle* a2, CPdfVariableTextBlock** a3) { return -989; }
         public static int PageLayoutRecoverPage(void* a0) { return -989; }
         public static int PageLayoutSaveChanges(void* a0) { return -989; }
     }

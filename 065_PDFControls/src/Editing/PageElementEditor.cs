@@ -30,6 +30,11 @@ namespace PDF.Controls.Editing
         {
         }
 
+        /// <summary>Pastes the clipboard's text into the edited content, where it holds text.</summary>
+        public virtual void PastePlainText()
+        {
+        }
+
         public virtual bool CanUndo => false;
 
         public virtual bool CanRedo => false;
