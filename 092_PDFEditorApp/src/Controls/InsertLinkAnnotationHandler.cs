@@ -31,7 +31,7 @@ namespace PDFEditorApp.Controls
         protected override AnnotationView CreateAnnotationView(Point startPoint)
         {
             // Placed at the base class StartPoint; the startPoint argument is not used.
-            var annotationView = DocumentView.InsertAnnotation<LinkAnnotation>(StartPoint, false) as LinkAnnotationView;
+            var annotationView = DocumentView.InsertAnnotation<LinkAnnotation>(StartPoint) as LinkAnnotationView;
             annotationView.Focus();
             annotationView.Color = DefaultBorderColor;
             // A one-pixel solid border in the default colour keeps the new link area visible on

@@ -93,14 +93,14 @@ namespace PDFEditorApp.ViewModels
 
                 var buttonStyleMappedValues = new Dictionary<char, ButtonCaption>()
                 {
-                    { '4', ButtonCaption.ZapfDingbatsCheckMark },
-                    { '5', ButtonCaption.ZapfDingbats8PetalledBurst },
-                    { '6', ButtonCaption.ZapfDingbats8PetalledBurst },
-                    { '7', ButtonCaption.ZapfDingbats8PetalledBurst },
-                    { 'A', ButtonCaption.ZapfDingbatsPlusSign },
-                    { 'K', ButtonCaption.ZapfDingbatsPlusSign },
-                    { 'P', ButtonCaption.ZapfDingbatsPlusSign },
-                    { 'm', ButtonCaption.WingdingsBomb },
+                    { '4', ButtonCaption.Check },
+                    { '5', ButtonCaption.Cross },
+                    { '6', ButtonCaption.Cross },
+                    { '7', ButtonCaption.Cross },
+                    { 'A', ButtonCaption.Star },
+                    { 'K', ButtonCaption.Star },
+                    { 'P', ButtonCaption.Star },
+                    { 'm', ButtonCaption.Circle },
                 };
 
                 foreach (var item in buttonStyleMappedValues)
@@ -112,7 +112,7 @@ namespace PDFEditorApp.ViewModels
                 }
             }
 
-            return ButtonCaption.ZapfDingbatsCheckMark;
+            return ButtonCaption.Check;
         }
     }
 }

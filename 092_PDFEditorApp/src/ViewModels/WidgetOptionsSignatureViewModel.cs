@@ -4,7 +4,6 @@ using System.Linq;
 
 using PDF;
 using PDF.Controls.Annotations;
-using PDFControls.Annotations.Forms;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.Dialogs.Results;

@@ -3,7 +3,6 @@ using System;
 using PDF;
 using PDF.Controls.Annotations;
 using System.Collections.Generic;
-using QuareFen.Framework.Wpf.Dialog;
 using PDFCommon;
 using PDFCommon.Bookmarks.ViewModels;
 using System.Windows.Input;
