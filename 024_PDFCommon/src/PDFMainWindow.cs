@@ -76,7 +76,7 @@ using SelectConvertOptionsDialogParameters = PDFCommon.DialogServices.Parameters
 
 namespace PDFCommon
 {
-    public class PDFMainWindow : MSWindow
+    public partial class PDFMainWindow : MSWindow
     {
         protected IHttpFileTransfer fileTransfer;
         protected EventHandler RequerySuggestedHandler;
