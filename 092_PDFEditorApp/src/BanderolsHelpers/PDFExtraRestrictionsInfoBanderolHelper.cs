@@ -1,7 +1,6 @@
 using PDFCommon.BanderolsHelpers;
 using PDF.Controls;
 using PDFCommon;
-using PDFCommon.CommonControls;
 using MiraLor;
 
 namespace PDFEditorApp.BanderolsHelpers

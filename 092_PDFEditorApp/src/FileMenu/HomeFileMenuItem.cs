@@ -3,11 +3,10 @@ using MiraLor.Controls.FileMenuWindow.ViewModels;
 using MiraLor.BrivoVia;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
-using MSExcel;
 using PDFEditorApp.PubSubEvents;
 using PDFEditorApp.ViewModels;
 using Prism.Events;
-using MiraLor.AppSubscription;
+using QuareFen.Presentation.RecentFiles;
 
 namespace PDFEditorApp.FileMenu
 {
@@ -39,14 +38,14 @@ namespace PDFEditorApp.FileMenu
 
         protected override void OnActivate()
         {
-            MSGA4Analytics.ReplacePageView("FileMenu/Home");
+            MSGA4Analytics.SetPageViewTab("FileMenu", "Home");
             // Subscribe here and unsubscribe in OnDeactivate so that each activation adds exactly
             // one handler; skipping the removal would publish duplicate events and keep this item
             // alive through the static event.
             ClipboardMonitor.OnClipboardChange += ClipboardContentChanged;
             // Recent files are reloaded on every activation so the list is current each time Home
             // is shown.
-            RecentFilesViewModel.Load();
+            _ = RecentFilesViewModel.LoadAsync();
             base.OnActivate();
         }
 

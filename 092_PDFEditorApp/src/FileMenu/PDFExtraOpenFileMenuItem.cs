@@ -1,8 +1,15 @@
 using MiraLor;
 using MiraLor.Cloud;
+using MiraLor.BrivoVia;
 using MiraLor.Controls.FileMenuWindow;
+using MiraLor.Controls.FileMenuWindow.Home;
 using MiraLor.Controls.FileMenuWindow.ViewModels;
 using MiraLor.OfficeSuiteUrl;
+using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
+using MiraLor.Utils.Analytics;
+using QuareFen.Presentation.RecentFiles;
+using CommonServiceLocator;
+using Prism.Events;
 using System;
 
 namespace PDFEditorApp.FileMenu
@@ -20,8 +27,10 @@ namespace PDFEditorApp.FileMenu
         /// last.
         /// </summary>
         public PDFExtraOpenFileMenuItem(IFileMenu fileMenu, IRecoveryFilesManager recoveryFilesManager, IOfficeSuiteUrlBuilder urlBuilder,
-            RecentFilesViewModel recentFilesViewModel, Action<string> openFileFromDirectory, string filter, ITelreZoIntegration telreZoIntegration)
+            RecentFilesViewModel recentFilesViewModel, ILocalFileOpener localFileOpener, string filter, ITelreZoIntegration telreZoIntegration)
             : base(fileMenu, recoveryFilesManager,
-                urlBuilder, recentFilesViewModel, openFileFromDirectory, filter, telreZoIntegration, OpenIconResourceKey) { }
+                urlBuilder, recentFilesViewModel, localFileOpener, filter, telreZoIntegration, ServiceLocator.Current.GetInstance<ITelreZoLocations>(),
+                BrivoVia.Instance, ServiceLocator.Current.GetInstance<IFunctionalitySupport>(), ServiceLocator.Current.GetInstance<IEventAggregator>(),
+                ServiceLocator.Current.GetInstance<INavigationAnalyticsTracker>(), OpenIconResourceKey) { }
     }
 }

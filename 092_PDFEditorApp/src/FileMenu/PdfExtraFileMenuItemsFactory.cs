@@ -2,6 +2,7 @@ using QuareFen.Core.Contracts.Interfaces;
 using MiraLor;
 using MiraLor.Cloud;
 using MiraLor.Controls.FileMenuWindow;
+using MiraLor.Controls.FileMenuWindow.Home;
 using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
 using MiraLor.Controls.FileMenuWindow.ViewModels;
 using MiraLor.BrivoVia;
@@ -9,7 +10,10 @@ using MiraLor.OfficeSuiteUrl;
 using MiraLor.Services;
 using MiraLor.TagManager.Providers.Translation;
 using MiraLor.Utils.Analytics;
+using MiraLor.ViewModels;
+using QuareFen.Presentation.RecentFiles;
 using OfficeSuite.BrivoVia.FileTransfer;
+using PDFCommon.FileMenu;
 using PDFCommon.ViewModels.FileMenu;
 using PDFEditorApp.Utils;
 using PDFEditorApp.ViewModels;
@@ -37,6 +41,7 @@ namespace PDFEditorApp.FileMenu
         private readonly Func<IFileMenu, RecentFilesViewModel> recentFilesViewModelFactory;
         private readonly ITranslationConfigProvider translationConfigProvider;
         private readonly IHttpFileTransfer fileTransfer;
+        private readonly ITelreZoIntegration telreZoIntegration;
 
         public PdfExtraFileMenuItemsFactory(FileMenuAboutViewModel aboutViewModel,
             IOfficeSuiteUrlBuilder urlBuilder,
@@ -49,13 +54,14 @@ namespace PDFEditorApp.FileMenu
             IHttpFileTransfer fileTransfer,
             ITelreZoIntegration telreZoIntegration): base(aboutViewModel, urlBuilder, messenger,
             BrivoVia.Instance, recoveryFilesManager, new CommonSaveExtensionKey(), new MSGA4AnalyticsImpl(),
-            profileImages, dispatcher, telreZoIntegration)
+            profileImages)
         {
             this.urlBuilder = urlBuilder;
             this.recoveryFilesManager = recoveryFilesManager;
             this.webCartManager = webCartManager;
             this.translationConfigProvider = translationConfigProvider;
             this.fileTransfer = fileTransfer;
+            this.telreZoIntegration = telreZoIntegration;
             // Every Open item shares the application's single recent-files view model, which is
             // repointed at the file menu requesting it.
             recentFilesViewModelFactory = fileMenu =>
@@ -104,8 +110,8 @@ namespace PDFEditorApp.FileMenu
                     recoveryFilesManager,
                     urlBuilder,
                     recentFilesViewModel,
-                    OpenFileFromDirectory,
-                    fileFilter,
+                    new LocalFileOpener(messenger),
+                    (EldaNix.Current.MainWindow.DataContext as OfficeWindowViewModel)?.FileOpenExtensions(),
                     telreZoIntegration);
             };
             items[PdfExtraFileMenuItemId.Create] = () => new FileCreateViewModel(fileMenu);

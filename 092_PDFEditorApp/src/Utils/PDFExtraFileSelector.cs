@@ -11,7 +11,6 @@ using PDFCommon.Utils;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.Dialogs.Results;
-using PDFEditorApp.Multiselect;
 using PDFEditorApp.ViewModels;
 using Prism.Events;
 

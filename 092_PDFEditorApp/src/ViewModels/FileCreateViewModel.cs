@@ -14,7 +14,6 @@ using PDFEditorApp.Utils;
 using PDFEditorApp.WIAScanners;
 using MiraLor.Utils;
 using MiraLor.Logging;
-using MiraLor.MSWord;
 using CommonServiceLocator;
 using Prism.Events;
 using MiraLor.Controls.Dialogs.Login.Bag;
@@ -73,7 +72,7 @@ namespace PDFEditorApp.ViewModels
 
         protected override void OnActivate()
         {
-            MSGA4Analytics.ReplacePageView("FileMenu/Create");
+            MSGA4Analytics.SetPageViewTab("FileMenu", "Create");
             // The handler is attached only while the page is active and detached in OnDeactivate.
             // This avoids duplicate subscriptions across repeated activations and keeps the
             // monitor from holding the page after it is left.

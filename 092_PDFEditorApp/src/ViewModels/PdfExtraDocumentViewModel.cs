@@ -13,6 +13,7 @@ namespace PDFEditorApp.ViewModels
     using PDFCommon.Utils;
     using PDFCommon.ViewModels;
     using PDFEditorApp.BanderolsHelpers;
+    using PDFEditorApp.Rating;
     using PDFEditorApp.Utils;
     using System.ComponentModel;
     using System.Threading;

@@ -15,6 +15,7 @@ namespace PDFEditorApp.ViewModels
     using PDFEditorApp.Utils;
 
     using Prism.Commands;
+    using DelegateCommand = Prism.Commands.DelegateCommand;
 
     using System.Windows.Input;
 
@@ -23,36 +24,27 @@ namespace PDFEditorApp.ViewModels
     using QuareFen.Core.Contracts.Interfaces;
     using CommonServiceLocator;
     using QuareFen;
-    using OfficeSuite.BrivoVia.Workspace;
     using MiraLor.Controls.FileMenuWindow.Open.ViewModels;
     using MiraLor.Cloud;
     using QuareFen.Diagnostics;
     using PDFEditorApp.Dialogs.Parameters;
     using OfficeSuite.Localization;
-    using Logging;
-    using MiraLor.Utils.Analytics.PdfEditor;
     using MiraLor.Utils;
     using System.Windows;
     using PDF.Controls;
     using MiraLor.DialogServices;
     using MiraLor.Controls.FileMenuWindow;
     using MiraLor.Dialogs;
-    using Support;
     using System.Data.Common;
     using Unity.Injection;
     using MiraLor.Controls.FileMenuWindow.Open;
     using MiraLor.Controls.FileMenuWindow.Common;
-    using MiraLor.Controls.FileMenuWindow.Open.Animations;
     using MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels;
-    using Logging.DGTelemetry;
     using MiraLor.FileOpening;
     using PDF;
     using PDFCommon.Attachments;
 
-    using MiraLor.Events;
-    using MiraLor.TagManager.Configurations.XmlConfigSource;
     using MiraLor.TagManager.Providers.Translation;
-    using PDFCommon.ViewModels.PDFSign;
 
     /// <summary>
     /// Main window view model adding the shopping cart, pane collapse state and license dialog.
@@ -104,13 +96,13 @@ namespace PDFEditorApp.ViewModels
         /// <summary>
         /// Errors and cancellation from the save flow are swallowed here.
         /// </summary>
-        public override async void ShowSaveAs()
+        public async void ShowSaveAs()
         {
             FileSaver fileSaver = new FileSaver(PDFApplication.MainWindow, fileTransfer);
 
             try
             {
-                await fileSaver.GetSaveTask();
+                await fileSaver.GetLocalSaveTask();
             }
             catch
             {
@@ -161,7 +153,7 @@ namespace PDFEditorApp.ViewModels
 
         private void OpenLicenseExpired()
         {
-            new PdfEditorDialogService().ShowWpfSubscriptionExpiredDialog().Forget();
+            new PdfEditorDialogService().ShowWpfSubscriptionExpiredDialog().Forget(ServiceLocator.Current.GetInstance<ILogger>());
         }
 
         public HelpCenterViewModel HelpCenterViewModel =>

@@ -36,7 +36,7 @@ namespace PDFCommon.FileMenu
     /// <summary>
     /// The Compress id matches the name passed to the base constructor.
     /// </summary>
-    public class PdfFileMenuItemId
+    public partial class PdfFileMenuItemId
     {
         public const string Compress = "Compress";
     }
