@@ -56,6 +56,7 @@ using PDFEditorApp.Views.Ribbon.Tabs;
 using PDFEditorApp.WIAScanners;
 using OfficeSuite.Settings;
 using Annotation = PDFCommon.Annotation;
+using InsertBlankPagesViewModel = PDFApp.ViewModels.InsertBlankPagesViewModel;
 
 namespace PDFEditorApp
 {
@@ -1691,7 +1692,7 @@ namespace PDFEditorApp
             var saveExtensionKey = new ConvertSaveExtensionKey("SaveFileDialogFilter" + format.ToUpper());
             var fileSaver = new FileSaver(this, fileTransfer);
 
-            SaveAsCloudFileParameters? cloudFileParameters = null;
+            MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels.SaveAsCloudFileParameters cloudFileParameters = null;
             if (fileSaver.TryGetLocalFilePath(out string saveFilePath, forcedFileName, "*." + format))
             {
                 try

@@ -60,7 +60,7 @@ public partial class FileMenuView
         // reach the About page.
         string languageCode = OfficeSuite.Localization.FourLetterLanguageProvider.Instance.Code;
 
-        var aboutTagRequest = new PdfEditorWhatIsNew();
+        var aboutTagRequest = new PdfEditorWhatIsNew(ServiceLocator.Current.GetInstance<MiraLor.TagManager.Providers.AppLinks.IAppLinksConfigProvider>(), ServiceLocator.Current.GetInstance<IQuareFenWebUrls>());
         var librariesUsedProvider = new PdfExtraLibrariesUsedProvider();
 
         // A factory is resolved rather than an instance, so the about view model can create the

@@ -3,6 +3,8 @@ using System.Diagnostics.CodeAnalysis;
 using MiraLor;
 using OfficeSuite.Localization;
 using PDF;
+using PDFCommon;
+using PDFCommon.ViewModels;
 
 namespace PDFApp.ViewModels
 {
@@ -69,7 +71,7 @@ namespace PDFApp.ViewModels
                 int insertPosition = GetNewPagesPosition();
                 bool extendEndingPagesRange = true;
                 // Only insertions at the front pass false for extendEndingPagesRange.
-                if (PagePosition == PagePositions.AsFirst || PagePosition == PagePositions.First)
+                if (PagePosition == PDFCommon.ViewModels.PagePositions.AsFirst)
                 {
                     extendEndingPagesRange = false;
                 }
@@ -96,13 +98,13 @@ namespace PDFApp.ViewModels
         {
             try
             {
-                _model.Document.Pages.InsertPages(pageIndex, count, box, extendEndingPagesRange);
+                _model.Document.Document.InsertPages(pageIndex, count, box, extendEndingPagesRange);
             }
             catch (Exception exception)
             {
-                // Failures are reported through App.HandleError and are not rethrown, so Ok still
+                // Failures are reported through PDFApplication.HandleError and are not rethrown, so Ok still
                 // calls base.Ok afterwards.
-                App.HandleError(exception, true);
+                PDFApplication.HandleError(exception, true);
             }
         }
     }
