@@ -57,6 +57,7 @@ using PDFEditorApp.WIAScanners;
 using OfficeSuite.Settings;
 using Annotation = PDFCommon.Annotation;
 using InsertBlankPagesViewModel = PDFApp.ViewModels.InsertBlankPagesViewModel;
+using InsertFilePagesViewModel = PDFApp.ViewModels.InsertFilePagesViewModel;
 
 namespace PDFEditorApp
 {

@@ -6,6 +6,8 @@ using MiraLor;
 using OfficeSuite.Localization;
 using PDF;
 using PDF.Controls;
+using PDFCommon;
+using PDFCommon.ViewModels;
 
 namespace PDFApp.ViewModels
 {
@@ -75,11 +77,9 @@ namespace PDFApp.ViewModels
             return
                 Task.Factory.StartNew(() =>
                     {
-                        // When inserting one page the loaded rm type is different. 
-                        // We need to pass correct rm type, otherwise visual effects will not be applied correctly.
-                        var importedDoc = Document.Open(filePath, new ResourceManagerEx(null), 0x10000000u);
+                        var importedDoc = Document.OpenAsync(filePath, DocumentEnvironment.CreateEnvironment(PDFApplication.Environment, Path.GetTempPath(), false), tokenSource.Token).Result;
                         CancellationToken token = tokenSource.Token;
-                        var importer = _model.Document.Pages.ImportPages(importedDoc);
+                        var importer = new PageImporter(_model.Document.Document, importedDoc);
                         int position = GetNewPagesPosition();
                         int currentPage = 0;
 
@@ -105,7 +105,7 @@ namespace PDFApp.ViewModels
                         // synchronization context captured when ImportPagesCore is called.
                         if (t.IsCanceled || t.IsFaulted)
                         {
-                            _model.Document.RestoreLastStableState();
+                            _model.Document.Document.RestoreLastStableState();
                         }
                         else
                         {
