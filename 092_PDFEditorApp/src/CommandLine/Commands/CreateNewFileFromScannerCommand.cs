@@ -3,14 +3,11 @@ using System.Threading.Tasks;
 using Prism.Events;
 using PDFCommon;
 using PDFCommon.CommandLine.Commands;
-using PDFCommon.CommonControls;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.Dialogs.Results;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.ViewModels;
-using PDFCommon.Messaging.Events;
 using CommonServiceLocator;
-using MiraLor.DocumentUtilities;
 using PDFEditorApp.Controls;
 using MiraLor.LockedFeatures;
 using MiraLor.Utils.Analytics;
@@ -73,7 +70,7 @@ namespace PDFEditorApp.CommandLine.Commands
 
             if (this.shouldRecognizeText && CheckLockedFeatureRecognizeText())
             {
-                (PDFCommon.PDFApplication.ActivePdfDocumentViewModel as PdfExtraDocumentViewModel)?.RecognizeText(this.languages);
+                (PDFCommon.PDFApplication.ActivePdfDocumentViewModel as PdfExtraDocumentViewModel)?.RecognizeText(this.languages, null);
             }
         }
     }
