@@ -5,5 +5,6 @@ namespace PDF
 	/// </summary>
 	public enum AnnotationHighlightMode
 	{
+		Invert = 1
 	}
 }

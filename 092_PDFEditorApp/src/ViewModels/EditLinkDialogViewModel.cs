@@ -14,6 +14,7 @@ using PDFCommon.Controls;
 using PDFEditorApp.Dialogs.Parameters;
 using OfficeSuite.Localization;
 using LinkAnnotationView = PDF.Controls.Annotations.LinkAnnotationView;
+using HighlightStyle = PDF.AnnotationHighlightMode;
 
 namespace PDFEditorApp.ViewModels;
 

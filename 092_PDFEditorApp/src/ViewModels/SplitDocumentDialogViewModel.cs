@@ -16,6 +16,7 @@ using PDFCommon.Utils;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Parameters;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
