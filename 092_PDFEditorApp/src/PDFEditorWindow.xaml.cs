@@ -56,6 +56,7 @@ using PDFEditorApp.Views.Ribbon.Tabs;
 using PDFEditorApp.WIAScanners;
 using OfficeSuite.Settings;
 using Annotation = PDFCommon.Annotation;
+using InsertBlankPagesViewModel = PDFApp.ViewModels.InsertBlankPagesViewModel;
 
 namespace PDFEditorApp
 {
@@ -1327,7 +1328,7 @@ namespace PDFEditorApp
 
                 await progressDialog.GetOperationTask();
 
-                Runner.OpenTemporaryFile(extractProgressViewModel.TempFilePath);
+                Runner.OpenTemporaryFile(extractProgressViewModel.TempFilePath, null);
 
                 // Pages are deleted only after extraction finished and the temp file was handed
                 // off. A failure or cancel leaves the document unchanged.
@@ -1691,8 +1692,8 @@ namespace PDFEditorApp
             var saveExtensionKey = new ConvertSaveExtensionKey("SaveFileDialogFilter" + format.ToUpper());
             var fileSaver = new FileSaver(this, fileTransfer);
 
-            if (fileSaver.TryGetFilePath(out string saveFilePath, out SaveAsCloudFileParameters? cloudFileParameters,
-                new SaveAsDialogParameters(forcedFileName, saveExtensionKey, null)))
+            MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels.SaveAsCloudFileParameters cloudFileParameters = null;
+            if (fileSaver.TryGetLocalFilePath(out string saveFilePath, forcedFileName, "*." + format))
             {
                 try
                 {
