@@ -1,7 +1,6 @@
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor;
-using MiraLor.OpenFile;
 using MiraLor.Utils;
 using OfficeSuite.Localization;
 using OfficeSuite.BrivoVia;
@@ -21,6 +20,8 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Rect = PDF.Rect;
 using Point = PDF.Point;
+using DelegateCommand = Prism.Commands.DelegateCommand;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace PDFEditorApp.ViewModels
 {
