@@ -73,6 +73,15 @@ namespace OfficeSuite.Tests.PDF
         }
 
         [Fact]
+        public unsafe void AddingATextBlockToAPagesContentEndsInTheEnginesUnsupportedError()
+        {
+            var layout = new global::PDF.PageLayout((global::PDF.CPdfPageLayout*)null);
+
+            var error = Assert.Throws<Error>(() => layout.InsertTextBlock(new global::PDF.Point(72, 700), new global::PDF.RichTextStyle()));
+            Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
+        }
+
+        [Fact]
         public void CancellationCodeIsNoErrorButACancellation()
         {
             Error.ThrowIfError(0);
