@@ -4,6 +4,14 @@ using System.Windows.Automation.Peers;
 
 namespace Fluent.Automation.Peers
 {
+    public class RibbonAutomationPeer : FrameworkElementAutomationPeer
+    {
+        public RibbonAutomationPeer(Ribbon owner)
+            : base(owner)
+        {
+        }
+    }
+
     public class RibbonTabControlAutomationPeer : FrameworkElementAutomationPeer
     {
         public RibbonTabControlAutomationPeer(RibbonTabControl owner)

@@ -261,7 +261,37 @@ namespace Fluent
     [ContentProperty(nameof(Tabs))]
     public class Ribbon : Control
     {
+        private RibbonTabItem selectedTabItem;
+
+        public Ribbon()
+        {
+            TabControl = new RibbonTabControl { ItemsSource = Tabs };
+        }
+
         public System.Collections.ObjectModel.ObservableCollection<RibbonTabItem> Tabs { get; } = new System.Collections.ObjectModel.ObservableCollection<RibbonTabItem>();
+
+        /// <summary>The control that lists the tabs (its items are Tabs).</summary>
+        public RibbonTabControl TabControl { get; }
+
+        /// <summary>The tab shown (null for none); a change raises SelectedTabChanged.</summary>
+        public RibbonTabItem SelectedTabItem
+        {
+            get => selectedTabItem;
+            set
+            {
+                if (selectedTabItem == value)
+                    return;
+                var removed = selectedTabItem == null ? new object[0] : new object[] { selectedTabItem };
+                var added = value == null ? new object[0] : new object[] { value };
+                selectedTabItem = value;
+                SelectedTabChanged?.Invoke(this, new SelectionChangedEventArgs(Selector.SelectionChangedEvent, removed, added));
+            }
+        }
+
+        /// <summary>Whether only the tabs' headers show (a tab's groups open over the content when it is clicked).</summary>
+        public bool IsMinimized { get; set; }
+
+        public event SelectionChangedEventHandler SelectedTabChanged;
     }
 
     /// <summary>

@@ -10,9 +10,9 @@ using System.Windows.Controls;
 using CommonServiceLocator;
 using PDFCommon;
 using PDFCommon.Utils;
+using PDF.Controls;
 using Button = System.Windows.Controls.Button;
 using ContentPresenter = System.Windows.Controls.ContentPresenter;
-using MiraLor = QuareFen;
 using PDFBaseAppNS = PDFCommon;
 using PDFExtraNS = PDFEditorApp;
 using TabItem = System.Windows.Controls.TabItem;
@@ -146,7 +146,7 @@ namespace PDFEditorApp.Controls
 
             var activeDoc = PDFApplication.ActivePdfDocumentViewModel;
             // Insertion is stopped even when no document is active.
-            if (activeDoc == null || activeDoc.SelectedAnnotation != AnnotationType.None)
+            if (activeDoc == null || activeDoc.SelectedAnnotation != Annotation.None)
                 PDFCommands.StopInsertingAnnotation.Execute(null, PDFApplication.MainWindow);
 
             if (MiraLor.OfficeDocumentApplication.Current.MainWindow.IsInitialized)

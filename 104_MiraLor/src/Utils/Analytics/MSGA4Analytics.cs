@@ -44,7 +44,7 @@ namespace MiraLor.Utils.Analytics
     /// are expected on the UI thread; the sending loop never reads them.
     /// </summary>
     [SuppressMessage("Usage", "SS0002:Non-concurrent collections used in concurrent context", Justification = "Not used in concurrent context.")]
-    public static class MSGA4Analytics
+    public static partial class MSGA4Analytics
     {
         /// <summary>
         /// Message passed through the events channel. Exactly one of Event or IsActive is set; an

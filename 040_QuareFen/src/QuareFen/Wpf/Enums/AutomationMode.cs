@@ -10,6 +10,7 @@ namespace QuareFen.Wpf.Enums
         FrameworkOnly,
         Basic,
         Advanced,
-        OnDemand
+        OnDemand,
+        Content
     }
 }

@@ -1,5 +1,4 @@
 using PDFCommon;
-using PDFCommon.Resources;
 using PDFEditorApp.Controls;
 using PDFEditorApp.ViewModels;
 using MiraLor.AppMode;
