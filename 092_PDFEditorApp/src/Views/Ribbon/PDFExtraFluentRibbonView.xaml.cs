@@ -9,11 +9,8 @@ using Fluent;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using QuareFen.Commands;
 using WpfColors = System.Windows.Media.Colors;
 using MiraLor.TagManager;
-using PDFEditorApp.Config;
-using QuareFen.Wpf.LanguageManager;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Diagnostics;
 
