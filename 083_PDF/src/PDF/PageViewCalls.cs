@@ -34,6 +34,9 @@ namespace PDF
 		Edits = 0x100,
 		RotatedImages = 0x200,
 		Encryption = 0x400,
+		// The further layers that 092's export to image asks for.
+		Chop = 0x800,
+		InheritClip = 0x1000,
 	}
 
 	public partial class SoundAnnotation : MarkupAnnotation

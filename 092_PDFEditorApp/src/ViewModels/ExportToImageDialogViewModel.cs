@@ -18,6 +18,7 @@ using PDF;
 using PDF.Controls.Collections;
 using PDFCommon;
 using PDFEditorApp.Utils;
+using PDFEditorApp.SaveAs.ViewModels;
 using OfficeSuite.Localization;
 using FileSaver = MiraLor.Utils.FileSaver;
 
@@ -62,7 +63,8 @@ internal class ExportToImageDialogViewModel : DialogAware
         var filter = GetFilter();
 
         var fileSaver = new FileSaver(PDFApplication.MainWindow, fileTransfer);
-        if (fileSaver.TryGetFilePath(out var selectedFile, out var cloudFileParameters, new SaveAsDialogParameters(fileTitle, filter, null)))
+        SaveAsCloudFileParameters cloudFileParameters = null;
+        if (fileSaver.TryGetLocalFilePath(out var selectedFile, fileTitle, filter?.Key()))
         {
             workingDialog = new WorkingDialog { Title = string.Format(LocalizersRegistry.Localize("ConvertPdfDialogTitle"), "PDF"), DataContext = this };
             var documentExportTask = ExtractPagesToImages(selectedFile, selectedExtension);

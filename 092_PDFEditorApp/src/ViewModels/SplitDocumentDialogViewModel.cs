@@ -218,7 +218,8 @@ namespace PDFEditorApp.ViewModels
                     var oldFileName = Path.GetFileNameWithoutExtension(document.CurrentFile.FileName) + "_split";
 
                     var saver = new FileSaver(PDFApplication.MainWindow, fileTransfer);
-                    if (saver.TryGetFilePath(out var path, out SaveAsCloudFileParameters cloudParameters, new SaveAsDialogParameters(oldFileName, null, LocalizersRegistry.Localize("ChooseOutputFolderForSplit"))))
+                    SaveAsCloudFileParameters cloudParameters = null;
+                    if (saver.TryGetLocalFilePath(out var path, oldFileName))
                     {
                         var (split_type, split_param) = TrackSplitDocumentLaunchChooseFolder();
                         var splitDocumentData = new SplitDocumentUserFlowData(trackingId, triggeredBy, split_type, split_param);
@@ -264,7 +265,7 @@ namespace PDFEditorApp.ViewModels
             Outline outline = DocumentViewModel?.Document?.Outline;
             if (outline != null)
             {
-                foreach (var item in outline)
+                foreach (Outline.Item item in outline)
                 {
                     if (item.Action != null)
                     {
