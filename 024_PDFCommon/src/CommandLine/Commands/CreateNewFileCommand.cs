@@ -4,7 +4,8 @@ using MiraLor.CommandLine.Commands;
 namespace PDFCommon.CommandLine.Commands
 {
     /// <summary>
-    /// A start command that creates a new document in the window; each subclass says from what.
+    /// A start that creates the window's document (from the clipboard, a blank page, scanned
+    /// images) instead of opening a file.
     /// </summary>
     public abstract class CreateNewFileCommand : IStartupCommand
     {
@@ -17,7 +18,7 @@ namespace PDFCommon.CommandLine.Commands
 
         public Task Execute()
         {
-            return this.Create();
+            return Create();
         }
 
         protected abstract Task Create();
