@@ -1,6 +1,7 @@
 using System;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.DataVirtualization;
+using OfficeSuite.Calendar.Wpf.Dialogs;
 using OfficeSuite.Calendar.Wpf.Services;
 using OfficeSuite.Calendar.Wpf.Services.Appointments;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
@@ -12,6 +13,7 @@ using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.DataVirtualization;
+using OfficeSuite.Organizer.Wpf.Dialogs;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Interfaces;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
@@ -61,8 +63,12 @@ namespace OfficeSuite.Calendar.Wpf
                 provider.GetService<AlarmViewModel>(ConstructorParameterOverride.With("configuration", configuration)));
             services.AddSingleton<IDateTimeFormatterService, OfficeSuite.Organizer.Core.Services.DateTimeFormatterService>();
 
-            // The event windows: their factory and the services that open them, the event editor's factory, and the delegates that it builds from.
+            // The event windows: their factory, the recurrence and delete dialogs and the event store's editors that it works through, the services that open them, the event editor's factory, and the delegates that it builds from.
             services.AddSingleton<IAppointmentWindowFactoryService, AppointmentWindowFactoryService>();
+            services.AddSingleton<ICalendarAppointmentDialogService, CalendarAppointmentDialogService>();
+            services.AddSingleton<IAppointmentDataCreatorService, AppointmentDataCreatorService>();
+            services.AddSingleton<IAppointmentDataEditorService, AppointmentDataEditorService>();
+            services.AddSingleton<IAppointmentDataRemoverService, AppointmentDataRemoverService>();
             services.AddSingleton<ICalendarEventCreator, CalendarEventCreator>();
             services.AddSingleton<ICalendarFileOpener, CalendarFileOpener>();
             services.AddSingleton<IAppointmentViewModelFactory, AppointmentViewModelFactory>();

@@ -30,7 +30,7 @@ namespace OfficeSuite.Calendar.Wpf.Dialogs
             // Default for a non-recurring dataset whose root is set: the first event.
             Storage.Entities.CalendarEvent calendarEvent = dataset.FirstOrDefault();
 
-            if (dataset.Root?.RecurrenceType == EventRecurrenceType.OccurrencesCollection)
+            if (dataset.Root?.RecurrenceType == EventRecurrenceType.Recurring)
             {
                 Storage.Entities.CalendarEvent occurrence = dataset.Where(c => c.RecurrenceId == recurrenceId).FirstOrDefault();
 
@@ -39,11 +39,11 @@ namespace OfficeSuite.Calendar.Wpf.Dialogs
                     occurrence = dataset.CreateOccurrence(recurrenceId, childrenShareRootRemoteId);
                 }
 
-                if (preference.HasFlag(RecurrencePreference.AskMe))
+                if (preference.HasFlag(RecurrencePreference.Choose))
                 {
-                    // With AskMe, CreateException preselects Occurrence; otherwise the dialog is
+                    // With Choose, Occurrence preselects Occurrence; otherwise the dialog is
                     // shown.
-                    RecurrenceMode choice = preference.HasFlag(RecurrencePreference.CreateException) ? RecurrenceMode.Occurrence : RecurrenceMode.Series;
+                    RecurrenceMode choice = preference.HasFlag(RecurrencePreference.Occurrence) ? RecurrenceMode.Occurrence : RecurrenceMode.Series;
 
                     // if can not use preference, go to mode choice dialog
                     if (choice == RecurrenceMode.Series || occurrence == null)
@@ -60,11 +60,11 @@ namespace OfficeSuite.Calendar.Wpf.Dialogs
                     }
                     else if (choice == RecurrenceMode.Series)
                     {
-                        // Null means the action applies to the whole series, not to one event.
-                        calendarEvent = default;
+                        // The whole series: its root, as the Recurrence preference gives it.
+                        calendarEvent = dataset.Root;
                     }
                 }
-                else if (preference == RecurrencePreference.CreateException)
+                else if (preference == RecurrencePreference.Occurrence)
                 {
                     calendarEvent = occurrence;
                 }
@@ -86,7 +86,7 @@ namespace OfficeSuite.Calendar.Wpf.Dialogs
         {
             bool deleteAppointment = false;
 
-            SchedulerConfirmationDialog schedulerConfirmationDialog = new SchedulerConfirmationDialog(DeleteConfirmationDialogType.ConfirmDelete)
+            SchedulerConfirmationDialog schedulerConfirmationDialog = new SchedulerConfirmationDialog(DeleteConfirmationDialogType.StandardConfirm)
             {
                 ParentWindow = owner
             };
@@ -147,16 +147,16 @@ namespace OfficeSuite.Calendar.Wpf.Dialogs
 
         private bool ConfirmCancelRecurrentMeeting(Window owner, Storage.Entities.CalendarEvent calendarEvent, bool isOrganizer)
         {
-            DeleteConfirmationDialogType deleteConfirmationDialogType = DeleteConfirmationDialogType.ConfirmDelete;
+            DeleteConfirmationDialogType deleteConfirmationDialogType = DeleteConfirmationDialogType.StandardConfirm;
             // The cancel-meeting dialog type is used only for an organizer of an event with
             // attendees; otherwise the plain delete type is used.
             if (calendarEvent != null && isOrganizer && calendarEvent.Attendees.Any())
             {
-                deleteConfirmationDialogType = DeleteConfirmationDialogType.CancelMeeting;
+                deleteConfirmationDialogType = DeleteConfirmationDialogType.MeetingCancellationConfirm;
             }
 
             var dialogResult = new SchedulerConfirmationDialog(deleteConfirmationDialogType) { ParentWindow = owner }.ShowCancelMeetingModal();
-            return dialogResult == CancelMeetingDialogResult.Yes;
+            return dialogResult == CancelMeetingDialogResult.SendCancellation;
 
         }
 
@@ -168,7 +168,7 @@ namespace OfficeSuite.Calendar.Wpf.Dialogs
         {
             bool deleteAppointment = false;
 
-            SchedulerConfirmationDialog schedulerConfirmationDialog = new SchedulerConfirmationDialog(DeleteConfirmationDialogType.ConfirmDelete)
+            SchedulerConfirmationDialog schedulerConfirmationDialog = new SchedulerConfirmationDialog(DeleteConfirmationDialogType.StandardConfirm)
             {
                 ParentWindow = owner
             };

@@ -16,7 +16,7 @@ public partial class AppointmentRecurrencyTypeDialog : DialogWindow2
     {
         InitializeComponent();
 
-        // The result starts as None, so any close other than OK reads as CurrentOccurence.
+        // The result starts as None, so any close other than OK reads as Occurrence.
         dialogResult = new RadioButtonMessageBoxDialogResult()
         {
             MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult.None,
@@ -26,13 +26,13 @@ public partial class AppointmentRecurrencyTypeDialog : DialogWindow2
         WindowStartupLocation = WindowStartupLocation.CenterOwner;
         MessageBoxControl.IconKey = MessageBoxControl.IconKey = "question";
 
-        // The first radio is checked by default, so a plain OK picks WholeSeries.
+        // The first radio is checked by default, so a plain OK picks Series.
         FirstRadioButton.IsChecked = true;
     }
 
     /// <summary>
     /// Cancel, Enter, closing the window and OK with no radio checked all leave the result None,
-    /// which maps to CurrentOccurence. Only OK with a checked radio yields a series choice.
+    /// which maps to Occurrence. Only OK with a checked radio yields a series choice.
     /// </summary>
     public RecurrenceMode DialogWithRadioResult
     {
@@ -42,18 +42,19 @@ public partial class AppointmentRecurrencyTypeDialog : DialogWindow2
             {
                 case QuareFen.Wpf.Dialogs.MessageBoxResult.None:
                     {
-                        return RecurrenceMode.CurrentOccurence;
+                        return RecurrenceMode.Occurrence;
                     }
                 case QuareFen.Wpf.Dialogs.MessageBoxResult.OK:
                     {
                         // Index 0 comes from FirstRadioButton and 1 from SecondRadioButton.
                         if (dialogResult.SelectedRadioButtonIndex == 0)
                         {
-                            return RecurrenceMode.WholeSeries;
+                            return RecurrenceMode.Series;
                         }
                         else
                         {
-                            return RecurrenceMode.FollowingSeries;
+                            // A series is not split: the following occurrences are edited as the series.
+                            return RecurrenceMode.Series;
                         }
                     }
                 default:
@@ -108,16 +109,16 @@ public partial class AppointmentRecurrencyTypeDialog : DialogWindow2
         string messageString = null;
         switch (mode)
         {
-            case RecurrenceChoiceDialogMode.Edit:
+            case RecurrenceChoiceDialogMode.Opening:
                 messageString = OfficeStrings.OSM_Calendar_AppointmentRecurringTypeEditMessage;
                 break;
-            case RecurrenceChoiceDialogMode.Move:
+            case RecurrenceChoiceDialogMode.Dragging:
                 messageString = OfficeStrings.OSM_Calendar_AppointmentRecurringTypeMoveMessage;
                 break;
-            case RecurrenceChoiceDialogMode.Delete:
+            case RecurrenceChoiceDialogMode.Deleting:
                 messageString = OfficeStrings.OSM_Calendar_AppointmentRecurringTypeDeleteMessage;
                 break;
-            case RecurrenceChoiceDialogMode.Resize:
+            case RecurrenceChoiceDialogMode.Resizing:
                 messageString = OfficeStrings.OSM_Calendar_AppointmentRecurringTypeResizeMessage;
                 break;
         }

@@ -10,7 +10,6 @@ using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Common.ExtensionMethods;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Storage.Collections;
@@ -80,7 +79,7 @@ internal class AppointmentDataEditorService : IAppointmentDataEditorService, ICa
             {
                 // The series start is moved onto the first date the pattern actually produces, so
                 // a start that does not match the rule is not kept as an occurrence.
-                var occurrences = this.eventToRecurrenceFactory.CreateRecurrence(calendarEvent.ToRecurrencePattern());
+                var occurrences = this.eventToRecurrenceFactory.CreateRecurrence(calendarEvent.ToRecurrencePattern(), true);
                 // An Until of zero means the series has no end.
                 var until = calendarEvent.Until == 0 ? DateTime.MaxValue : calendarEvent.UntilDateTime;
                 var firstOccurremce = occurrences.GetOccurrences(calendarEvent.StartDateTime, until).FirstOrDefault();
@@ -200,7 +199,7 @@ internal class AppointmentDataEditorService : IAppointmentDataEditorService, ICa
                 if (calendarEvent is not null)
                 {
                     UpdateEntity(calendarEvent, occurrence);
-                    this.UpdateDataset(calendarAccount, dataset, SendEmailOptions.Cancel);
+                    this.UpdateDataset(calendarAccount, dataset, SendEmailOptions.DontSend);
                     result = true;
                 }
                 else if (dataset.Root?.RecurrenceType == EventRecurrenceType.Recurring)
@@ -211,7 +210,7 @@ internal class AppointmentDataEditorService : IAppointmentDataEditorService, ICa
                     UpdateEntity(calendarEvent, occurrence);
 
                     dataset.AddOccurrence(calendarEvent);
-                    this.UpdateDataset(calendarAccount, dataset, SendEmailOptions.Cancel);
+                    this.UpdateDataset(calendarAccount, dataset, SendEmailOptions.DontSend);
                     result = true;
                 }
                 else

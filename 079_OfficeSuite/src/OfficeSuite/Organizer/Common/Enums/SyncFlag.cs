@@ -22,6 +22,8 @@ namespace OfficeSuite.Organizer.Common.Enums
 		Exception = 1 << 9,
 		// An attendee whose cancellation mail is due (the calendar's invitation mails leave it out of the invitations)
 		SendCancelEmail = 1 << 10,
+		// A child of a series that the event editor keeps whatever the series' new pattern is
+		Recurrent = 1 << 11,
 		// The names that the calendar and contacts stores use for Removed
 		Deleted = Removed,
 		MarkedForRemoval = Removed,
