@@ -4,6 +4,7 @@ using OfficeSuite.Calendar.Wpf.DataVirtualization;
 using OfficeSuite.Calendar.Wpf.Dialogs;
 using OfficeSuite.Calendar.Wpf.Services;
 using OfficeSuite.Calendar.Wpf.Services.Appointments;
+using OfficeSuite.Calendar.Wpf.ServiceInterfaces;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Alarms;
 using OfficeSuite.Calendar.Wpf.ViewModels;
@@ -69,10 +70,13 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddSingleton<IAppointmentDataCreatorService, AppointmentDataCreatorService>();
             services.AddSingleton<IAppointmentDataEditorService, AppointmentDataEditorService>();
             services.AddSingleton<IAppointmentDataRemoverService, AppointmentDataRemoverService>();
+            services.AddSingleton<ICalendarEventEditor, CalendarEventEditor>();
+            services.AddSingleton<ICalendarEventNewTimeProposer, CalendarEventNewTimeProposer>();
             services.AddSingleton<ICalendarEventCreator, CalendarEventCreator>();
             services.AddSingleton<ICalendarFileOpener, CalendarFileOpener>();
             services.AddSingleton<IAppointmentViewModelFactory, AppointmentViewModelFactory>();
             services.AddSingleton<IAppointmentProposeNewTimeViewModelFactory, AppointmentViewModelFactory>();
+            services.AddTransient<IInviteeViewModelStateManager, InviteeViewModelStateManager>();
             services.AddTransient<Func<IAppointmentViewModelStateService, AppointmentViewModel>>(provider => stateService =>
                 provider.GetService<AppointmentViewModel>(DependencyOverride.With(stateService)));
             services.AddTransient<Func<AppointmentDataViewModel, AppointmentProposeNewTimeViewModel>>(provider => appointmentData =>

@@ -78,6 +78,7 @@ public static partial class RegistrationExtensions
 
         services.AddTransient<IHtmlEditorDialogService, HtmlEditorDialogService>();
         services.AddTransient<IComposeEmailValidator, ComposeEmailValidator>();
+        services.AddTransient<IEmailParserService, EmailParserService>();
 
         services.AddTransient<ICalendarEventDescriptor, CalendarEventDescriptor>();
 

@@ -36,7 +36,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
                     // opened directly; otherwise the matching item is used, falling back to the
                     // first item in the dataset.
                     long recurrenceId = 0;
-                    if (dataset.Root?.RecurrenceType == OfficeSuite.Calendar.Domain.EventRecurrenceType.Repeating
+                    if (dataset.Root?.RecurrenceType == OfficeSuite.Calendar.Domain.EventRecurrenceType.Recurring
                         && eventData.RecurrenceId != 0)
                     {
                         recurrenceId = eventData.RecurrenceId;

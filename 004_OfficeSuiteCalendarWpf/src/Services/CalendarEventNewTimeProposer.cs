@@ -36,7 +36,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
 
 				// For a series proposal the recurrence id stays 0, so the window is built for the
 				// whole series rather than one occurrence.
-				if (notification.RecurrencePreference != RecurrencePreference.Series)
+				if (notification.RecurrencePreference != RecurrencePreference.Recurrence)
 				{
 					recurrenceId = eventData.RecurrenceId;
 				}

@@ -1,5 +1,5 @@
-using GalreRex.Organizer.Wpf.Models;
-using GalreRex.Organizer.Wpf.ServiceInterfaces;
+using OfficeSuite.Organizer.Wpf.Models;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using System.Text.RegularExpressions;
 
 namespace GalreRex.Organizer.Wpf.Services

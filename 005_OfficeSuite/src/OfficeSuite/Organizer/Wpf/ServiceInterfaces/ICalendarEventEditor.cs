@@ -1,6 +1,5 @@
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using System.Windows;
-using OfficeSuite.Calendar.Core.Sync.AuxiliaryTypes;
 using OfficeSuite.Organizer.Wpf.Models.Notifications.Mail;
 
 namespace OfficeSuite.Organizer.Wpf.ServiceInterfaces

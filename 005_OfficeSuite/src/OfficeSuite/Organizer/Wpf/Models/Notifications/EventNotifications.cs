@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Wpf.Data;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Models.Notifications.Events.Data;
 
@@ -43,6 +44,10 @@ namespace OfficeSuite.Organizer.Wpf.Models.Notifications
 
     public class ProposeNewTimeNotification : EventNotification
     {
+        /// <summary>
+        /// The answer of the propose-new-time window, handed back by the proposer.
+        /// </summary>
+        public ProposeNewTimeResult Result { get; set; }
     }
 
     public class ForwardEventNotification : EventNotification
