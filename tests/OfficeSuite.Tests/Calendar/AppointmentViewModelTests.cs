@@ -8,11 +8,14 @@ using OfficeSuite.Calendar.Common;
 using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Interfaces;
+using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
+using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Calendar.Wpf.Models;
 using OfficeSuite.Calendar.Wpf.Services;
+using OfficeSuite.Calendar.Wpf;
 using OfficeSuite.Calendar.Wpf.Services.Appointments;
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.DependencyInjection;
@@ -33,6 +36,7 @@ using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Organizer.Storage.Migrations;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using OfficeSuite.Settings;
 using OfficeSuite.Tests.Organizer.Storage;
 using QuareFen.Wpf.InteractionRequest;
 using Xunit;
@@ -55,6 +59,7 @@ namespace OfficeSuite.Tests.Calendar
         private readonly Folder home = new Folder { Name = "Home" };
         private readonly ICalendarAccountDbContext store;
         private readonly ICalendarApplication application;
+        private readonly IEventDataService events;
         private readonly ILocalizationService localization =
             new Events.Events<ILocalizationService>(call =>
                 call.MethodName == "get_CultureInfo" ? CultureInfo.InvariantCulture : call.MethodName == "Localize" ? call.Args[0] : null).Object;
@@ -88,7 +93,7 @@ namespace OfficeSuite.Tests.Calendar
             }).GetService<ICalendarAccountDbContext>();
             store = calendarScope.GetService<ICalendarAccountDbContext>();
             store.Folders.Insert(new[] { home });
-            var events = calendarScope.GetService<IEventDataService>();
+            events = calendarScope.GetService<IEventDataService>();
             var calendar = new Events.Events<ICalendarAccount>(call =>
                 call.MethodName == "get_Events" ? events : call.MethodName == "get_Account" ? account : null);
             application = new Events.Events<ICalendarApplication>(call => call.MethodName == "GetAccount" ? calendar.Object : null).Object;
@@ -152,6 +157,63 @@ namespace OfficeSuite.Tests.Calendar
             Assert.Equal(OfficeStrings.OSM_Calendar_InvalidEndTimeMessage, Assert.Single(shown).Content);
             Assert.Empty(store.Events.AsEnumerable());
             Assert.False(editor.ChangesAreSaved);
+        }
+
+        /// <summary>
+        /// The calendar's presentation registrations (004), with the Organizer's (005) and the calendar core's, as 099's
+        /// DependencyConfig joins them; the test gives what the shell and the settings registrations give.
+        /// </summary>
+        private OfficeSuite.DependencyInjection.IServiceProvider Joined()
+        {
+            var scope = ServiceScope.CreateApplicationScope();
+            scope.Services.AddSingleton<ILogger>(fixture.Logger);
+            scope.Services.AddSingleton<ICalendarApplication>(application);
+            scope.Services.AddSingleton<IApplication>(application);
+            scope.Services.AddSingleton<IApplicationSettingsRepository>(new ApplicationSettingsRepository(Path.Combine(fixture.Settings.DataDirectory, "mail-settings.dat"), null));
+            scope.AddCalendarCoreApplicationServices();
+            scope.Services.AddCalendarPresentationServices();
+            scope.Services.AddOrganizerPresentationServices();
+            scope.Services.AddSingleton<ILocalizationService>(localization);
+            return scope.BuildContainer().ServiceProvider;
+        }
+
+        /// <summary>
+        /// The event editor's store service, as the window factory gets it from the registrations: the save of one
+        /// occurrence of a series stores it as the series' override at that occurrence, and the next save of it updates
+        /// that override in place.
+        /// </summary>
+        [Fact]
+        public void An_edited_occurrence_is_stored_as_the_series_override_and_a_second_save_updates_it_in_place()
+        {
+            var editor = Joined().GetService<IAppointmentDataEditorService>();
+            var monday = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
+            var series = new CalendarEvent
+            {
+                Summary = "Stand-up", FolderId = home.Id,
+                StartDate = monday.Ticks, StartDateTimeZoneId = "UTC", EndDate = monday.AddMinutes(30).Ticks, EndDateTimeZoneId = "UTC",
+                RecurrenceType = EventRecurrenceType.Recurring, Frequency = RecurrenceFrequency.Daily, RecurrenceInterval = 1, RecurrenceCount = 5,
+            };
+            Assert.True(new AppointmentDataCreatorService(application).Create(account, series));
+            long third = monday.AddDays(2).Ticks;
+
+            var moved = events.GetEventDataset(series.ComponentIdentifier, home.Id).CreateOccurrence(third, true);
+            moved.Summary = "Stand-up, later";
+            moved.StartDate = monday.AddDays(2).AddHours(1).Ticks;
+            moved.EndDate = monday.AddDays(2).AddHours(2).Ticks;
+            editor.Edit(account, moved, SendEmailOptions.DontSend, false);
+
+            var stored = events.GetEventDataset(series.ComponentIdentifier, home.Id);
+            var child = Assert.Single(stored.Children);
+            Assert.Equal(third, child.RecurrenceId);
+            Assert.Equal("Stand-up, later", child.Summary);
+            Assert.Equal("Stand-up", stored.Root.Summary);
+
+            moved = stored.Children[0];
+            moved.Summary = "Stand-up, later still";
+            editor.Edit(account, moved, SendEmailOptions.DontSend, false);
+            var again = events.GetEventDataset(series.ComponentIdentifier, home.Id);
+            Assert.Equal("Stand-up, later still", Assert.Single(again.Children).Summary);
+            Assert.Equal(third, again.Children[0].RecurrenceId);
         }
     }
 }
