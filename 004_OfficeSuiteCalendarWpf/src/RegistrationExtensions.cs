@@ -71,6 +71,7 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddSingleton<IAppointmentDataEditorService, AppointmentDataEditorService>();
             services.AddSingleton<IAppointmentDataRemoverService, AppointmentDataRemoverService>();
             services.AddSingleton<ICalendarEventEditor, CalendarEventEditor>();
+            services.AddSingleton<ICalendarEventRemover, CalendarEventRemover>();
             services.AddSingleton<ICalendarEventNewTimeProposer, CalendarEventNewTimeProposer>();
             services.AddSingleton<ICalendarEventCreator, CalendarEventCreator>();
             services.AddSingleton<ICalendarFileOpener, CalendarFileOpener>();

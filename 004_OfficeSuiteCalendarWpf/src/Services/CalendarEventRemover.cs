@@ -1,8 +1,6 @@
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
 using OfficeSuite.Organizer.Core.Models;
 using OfficeSuite.Organizer.Wpf.Models.Notifications.Events.Data;
-using OfficeSuite.Organizer.Wpf.Models.Notifications.Events.Data.MeetingManagement;
-using OfficeSuite.Organizer.Wpf.Util;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
@@ -37,7 +35,6 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Dialogs;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Models;
-using OfficeSuite.Organizer.Wpf.Models.DeleteEvents;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using System.Collections.Generic;
@@ -48,6 +45,7 @@ using QuareFen.Wpf;
 using QuareFen.Wpf.Controls;
 using QuareFen.Wpf.Dialogs;
 using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.RecurrenceCalculations;
 using OfficeSuite.Calendar.Storage.Data;
@@ -79,31 +77,31 @@ namespace OfficeSuite.Calendar.Wpf.Services
 
 		private DeleteEventResult TryRemoveOverridenOccurrence(Window parentWindow, Account account, EventDataset dataset, CalendarEvent overridenOccurrence, long recurrenceId, DeleteEventResponsePreference deletePreference, bool isOrganizer)
 		{
-			DeleteEventResult result = DeleteEventResult.Failed;
+			DeleteEventResult result = DeleteEventResult.Canceled;
 
 			var dialogResult = false;
 			var sendEmail = false;
-			// Only the Ask preference shows a dialog; the other preferences decide sendEmail
+			// Only the Choose preference shows a dialog; the other preferences decide sendEmail
 			// directly and skip confirmation.
-			if (deletePreference == DeleteEventResponsePreference.Ask)
+			if (deletePreference == DeleteEventResponsePreference.Choose)
 			{
 				dialogResult = calendarAppointmentDialogService.ShowConfirmSendDeclineResponseDialog(parentWindow, overridenOccurrence, isOrganizer, out sendEmail);
 			}
 			else
 			{
-				sendEmail = deletePreference == DeleteEventResponsePreference.SendDecline;
+				sendEmail = deletePreference == DeleteEventResponsePreference.SendResponse;
 			}
 
 			// A cancelled dialog blocks removal only when asking; a fixed preference always
 			// proceeds.
-			if (dialogResult || deletePreference != DeleteEventResponsePreference.Ask)
+			if (dialogResult || deletePreference != DeleteEventResponsePreference.Choose)
 			{
 				// The occurrence is removed from the dataset and the remaining series is saved,
 				// rather than deleting the whole dataset.
 				dataset.RemoveEvent(overridenOccurrence);
 
-				appointmentDataEditorService.Edit(account, dataset, sendEmail ? SendEmailOptions.SendToEvent : SendEmailOptions.DoNotSendEmail);
-				result = DeleteEventResult.Success;
+				appointmentDataEditorService.Edit(account, dataset, sendEmail ? SendEmailOptions.SendEmail : SendEmailOptions.DontSend);
+				result = DeleteEventResult.Deleted;
 			}
 
 			return result;
@@ -111,34 +109,34 @@ namespace OfficeSuite.Calendar.Wpf.Services
 
 		private DeleteEventResult TryRemoveMeeting(Window parentWindow, Account account, EventDataset dataset, CalendarEvent calendarEvent, bool isCurrentPrincipal, bool isOrganizer, DeleteEventResponsePreference deletePreference)
 		{
-			DeleteEventResult result = DeleteEventResult.Failed;
+			DeleteEventResult result = DeleteEventResult.Canceled;
 			var sendEmail = false;
 			// Non-organizers may delete only when the event has attendees and the folder belongs
-			// to the current principal; otherwise the result is NotAllowed with no dialog.
+			// to the current principal; otherwise the result is Ignore with no dialog.
 			if (isOrganizer || (calendarEvent.Attendees.Any() && isCurrentPrincipal))
 			{
 				var dialogResult = false;
-				if (deletePreference == DeleteEventResponsePreference.Ask)
+				if (deletePreference == DeleteEventResponsePreference.Choose)
 				{
 					dialogResult = calendarAppointmentDialogService.ShowConfirmSendDeclineResponseDialog(parentWindow, calendarEvent, isOrganizer, out sendEmail);
 				}
 				else
 				{
-					sendEmail = deletePreference == DeleteEventResponsePreference.SendDecline;
+					sendEmail = deletePreference == DeleteEventResponsePreference.SendResponse;
 				}
 
-				if (dialogResult || deletePreference != DeleteEventResponsePreference.Ask)
+				if (dialogResult || deletePreference != DeleteEventResponsePreference.Choose)
 				{
 					appointmentDataRemoverService.Remove(account, dataset, new DeleteAppointmentOptions()
 					{
 						SendEmail = sendEmail
 					});
-					result = DeleteEventResult.Success;
+					result = DeleteEventResult.Deleted;
 				}
 			}
 			else
 			{
-				result = DeleteEventResult.NotAllowed;
+				result = DeleteEventResult.Ignore;
 			}
 
 			return result;
@@ -146,7 +144,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
 
 		private DeleteEventResult TryRemoveEvent(Window parentWindow, Account account, EventDataset dataset, CalendarEvent @event, string emailAddress, bool askForConfirmation)
 		{
-			DeleteEventResult result = DeleteEventResult.Failed;
+			DeleteEventResult result = DeleteEventResult.Canceled;
 			var checkConfirmation = true;
 			// Recurring events ask only when some occurrence has an attendee other than the user;
 			// non-recurring ones ask only when askForConfirmation is set.
@@ -169,7 +167,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
 				{
 					SendEmail = true
 				});
-				result = DeleteEventResult.Success;
+				result = DeleteEventResult.Deleted;
 			}
 
 			return result;
@@ -177,26 +175,26 @@ namespace OfficeSuite.Calendar.Wpf.Services
 		
 		private DeleteEventResult TryRemoveAppointment(Window parentWindow, Account account, EventDataset dataset, Folder folder, long recurrenceId, bool askForConfirmation, DeleteEventResponsePreference deletePreference, RecurrencePreference recurrencePreference, out RecurrenceMode deletedMode)
 		{
-			deletedMode = RecurrenceMode.NoRecurrence;
-			DeleteEventResult result = DeleteEventResult.Failed;
+			deletedMode = RecurrenceMode.None;
+			DeleteEventResult result = DeleteEventResult.Canceled;
 			// Precondition: dataset is non-empty; First throws otherwise.
 			var first = dataset.First();
 			var emailAddress = application?.GetMailAddress(account);
 			// An event with no organizer address counts as the user's own.
 			var isOrganizer = first.OrganizerAddress == null || first.OrganizerEmailEquals(emailAddress);
-			var appointment = calendarAppointmentDialogService.GetAppointmentOfChoice(dataset, recurrenceId, recurrencePreference, RecurrenceChoiceDialogMode.Delete, parentWindow, true);
+			var appointment = calendarAppointmentDialogService.GetAppointmentOfChoice(dataset, recurrenceId, recurrencePreference, RecurrenceChoiceDialogMode.Deleting, parentWindow, true);
 
 			if (appointment != null)
 			{
 				// Deleting a recurring appointment covers all occurrences; anything else counts as
 				// a single occurrence.
-				deletedMode = appointment.RecurrenceType == EventRecurrenceType.Recurring ? RecurrenceMode.AllOccurrences : RecurrenceMode.Occurrence;
+				deletedMode = appointment.RecurrenceType == EventRecurrenceType.Recurring ? RecurrenceMode.Series : RecurrenceMode.Occurrence;
 				DeleteEventResponsePreference deleteResponsePreference = deletePreference;
 
 				// Already-declined events never send another decline.
 				if (appointment.EventStatus == ParticipationStatus.Declined)
 				{
-					deleteResponsePreference = DeleteEventResponsePreference.DoNotSendDecline;
+					deleteResponsePreference = DeleteEventResponsePreference.NoResponse;
 				}
 				// Any chosen appointment that is not the root is treated as an overridden
 				// occurrence.
@@ -254,16 +252,16 @@ namespace OfficeSuite.Calendar.Wpf.Services
 
 				// A failure, including a cancelled choice dialog, stops processing of any
 				// remaining events.
-				if (notification.Result == DeleteEventResult.Failed)
+				if (notification.Result == DeleteEventResult.Canceled)
 				{
 					break;
 				}
-				// NoRecurrence means no appointment was chosen, so the whole operation ends here.
-				if (deletedMode == RecurrenceMode.NoRecurrence)
+				// None means no appointment was chosen, so the whole operation ends here.
+				if (deletedMode == RecurrenceMode.None)
 				{
 					return;
 				}
-				if (notification.Result == DeleteEventResult.Success && deletedMode == RecurrenceMode.AllOccurrences)
+				if (notification.Result == DeleteEventResult.Deleted && deletedMode == RecurrenceMode.Series)
 				{
 					processedData[eventData.Account].RemoveAll(e => e.EventId == eventData.EventId);
 				}
