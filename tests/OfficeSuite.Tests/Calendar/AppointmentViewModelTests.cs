@@ -215,5 +215,25 @@ namespace OfficeSuite.Tests.Calendar
             Assert.Equal("Stand-up, later still", Assert.Single(again.Children).Summary);
             Assert.Equal(third, again.Children[0].RecurrenceId);
         }
+
+        /// <summary>
+        /// The delete path's end as the registrations hand it to the event remover: the registered remover service takes
+        /// the event out of the calendar store.
+        /// </summary>
+        [Fact]
+        public void An_event_removed_through_the_registered_remover_service_leaves_the_calendar_store()
+        {
+            var start = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
+            var dentist = new CalendarEvent
+            {
+                Summary = "Dentist", FolderId = home.Id,
+                StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddHours(1).Ticks, EndDateTimeZoneId = "UTC",
+            };
+            Assert.True(new AppointmentDataCreatorService(application).Create(account, dentist));
+
+            Joined().GetService<IAppointmentDataRemoverService>().Remove(account, events.GetEventDataset(dentist.ComponentIdentifier, home.Id), new DeleteAppointmentOptions());
+
+            Assert.Empty(store.Events.FindEventsByComponentIdAndFolder(dentist.ComponentIdentifier, home.Id));
+        }
     }
 }
