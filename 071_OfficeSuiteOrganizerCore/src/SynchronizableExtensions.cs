@@ -9,15 +9,15 @@ public static class SynchronizableExtensions
     public static SyncFlag GetCleanSyncFlag<T>(this T entity) where T : ISynchronizableEntity, IHasRemoteId
     {
         SyncFlag syncFlag;
-        // SyncSkip wins over everything else, and an entity with a remote id otherwise resets to
-        // SyncNone.
+        // SyncSkip wins over everything else; an entity with a remote id is on the server already,
+        // so it is sent as removed or updated, never created again.
         if (entity.SyncFlag.HasFlag(SyncFlag.SyncSkip))
         {
             syncFlag = SyncFlag.SyncSkip;
         }
         else if (entity.RemoteId != null)
         {
-            syncFlag = SyncFlag.None;
+            syncFlag = (entity.SyncFlag & SyncFlag.Removed) | SyncFlag.Updated;
         }
         else if (entity.SyncFlag.HasFlag(SyncFlag.SendToServer))
         {
@@ -25,7 +25,7 @@ public static class SynchronizableExtensions
         }
         else
         {
-            syncFlag = SyncFlag.None;
+            syncFlag = entity.SyncFlag;
         }
 
         return syncFlag;

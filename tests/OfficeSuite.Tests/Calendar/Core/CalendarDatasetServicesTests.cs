@@ -1,10 +1,17 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using OfficeSuite.Calendar.Common;
 using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.DataServices;
+using OfficeSuite.Calendar.Core.Interfaces;
+using OfficeSuite.Calendar.Core.Sync.Services;
+using OfficeSuite.Calendar.Core.Sync.Services.Events;
+using OfficeSuite.Calendar.Core.Sync.Services.Folders;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient;
@@ -178,6 +185,52 @@ namespace OfficeSuite.Tests.Calendar.Core
             Assert.Equal("bob@example.org", Assert.Single(mail.To).Address);
             Assert.Equal("anna@example.org", Assert.Single(mail.From).Address);
             Assert.Contains("Stand-up", mail.Subject);
+        }
+
+        /// <summary>
+        /// Records what the client-to-server pass hands on: the event synchronizers that no protocol pass of this version
+        /// gives to the build (the CalDAV ones wait), and the folder synchronizer.
+        /// </summary>
+        private sealed class SentChanges : INewDatasetSynchronizer, IUpdatedDatasetSynchronizer, IRemovedDatasetSynchronizer, IFolderSynchronizer
+        {
+            public List<string> Sent { get; } = new List<string>();
+
+            Task INewDatasetSynchronizer.Synchronize(string componentId, ulong folderId, CancellationToken cancellationToken) => Record("New " + componentId);
+
+            Task IUpdatedDatasetSynchronizer.Synchronize(string componentId, ulong folderId, CancellationToken cancellationToken, CancellationToken shutdownToken) => Record("Updated " + componentId);
+
+            Task IRemovedDatasetSynchronizer.Synchronize(string componentId, ulong folderId, CancellationToken cancellationToken) => Record("Removed " + componentId);
+
+            public Task Synchronize(ulong folderId, FolderFlags folderFlags, CancellationToken cancellationToken) => Record("Folder " + folderId);
+
+            private Task Record(string change)
+            {
+                Sent.Add(change);
+                return Task.CompletedTask;
+            }
+        }
+
+        /// <summary>
+        /// The account's client-to-server pass (003's ClientToServerSynchronizer, with the dataset synchronizer that picks the
+        /// change from the flag): an event already on the server that the user edits is sent as a change, not created again
+        /// nor skipped; an event that never reached the server is sent as new.
+        /// </summary>
+        [Fact]
+        public async Task An_edited_event_that_the_server_has_is_sent_as_a_change_and_a_new_one_as_new()
+        {
+            Assert.True(client.Insert(StandUp(), new InsertOptions()));
+            store.Events.Update(new[] { Stored() }.Select(e => { e.SyncFlag = SyncFlag.None; e.RemoteId = "/anna/work/stand-up-1.ics"; return e; }).ToList());
+            store.Attendees.Update(store.Attendees.AsEnumerable().Select(a => { a.SyncFlag = SyncFlag.None; return a; }).ToList());
+            Assert.True(client.Update(StandUp("Daily stand-up"), new UpdateOptions()));
+            var review = StandUp("Review");
+            review.First().ComponentIdentifier = "review-1";
+            Assert.True(client.Insert(review, new InsertOptions()));
+
+            var sent = new SentChanges();
+            await new ClientToServerSynchronizer(store, fixture.Logger, new DatasetSynchronizer(fixture.Logger, sent, sent, sent), sent,
+                calendarScope.GetService<ICalendarAccountSettings>()).Synchronize(CancellationToken.None, CancellationToken.None);
+
+            Assert.Equal(new[] { "New review-1", "Updated stand-up-1" }, sent.Sent.OrderBy(c => c));
         }
     }
 }

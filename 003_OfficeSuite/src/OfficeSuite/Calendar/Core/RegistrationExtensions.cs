@@ -272,6 +272,7 @@ public static partial class RegistrationExtensions
         service.AddTransient<IFreeBusyDataProvider, CalDavFreeBusyDataProvider>();
         service.AddTransient<IStatelessConnectionTester, CalDavStatelessConnectionTester>();
         service.AddTransient<Calendar.Core.Sync.Services.Folders.IFolderSynchronizer, CalDavFolderSynchronizer>();
+        service.AddTransient<Calendar.Core.Sync.Services.IClientToServerSynchronizer, Calendar.Core.Sync.Services.ClientToServerSynchronizer>();
         return scope;
     }
 

@@ -6,6 +6,7 @@ using Calendar.Core.Sync.Services.Folders;
 using Calendar.Storage.Entities;
 using Calendar.Storage.Persistance;
 using Organizer.Common.Enums;
+using Organizer.Core;
 using Framework;
 
 /// <summary>
@@ -44,7 +45,7 @@ internal class ClientToServerSynchronizer : IClientToServerSynchronizer {
     }
 
     private async Task SyncCalendars(CancellationToken cancellationToken, CancellationToken shutdownToken) {
-        var folders = dbContext.Folders.FindByFolderFlags(FolderFlags.NEW | FolderFlags.REMOVED | FolderFlags.UPDATED);
+        var folders = dbContext.Folders.FindByFolderFlags(FolderFlags.New | FolderFlags.Deleted | FolderFlags.Modified);
         foreach (Folder folder in folders) {
             var folderFlags = folder.FolderFlags;
             // Each folder is handled on its own; an exception here stops the loop and the event
@@ -57,14 +58,14 @@ internal class ClientToServerSynchronizer : IClientToServerSynchronizer {
         // Stays empty when no events changed, so the filter below removes nothing.
         IReadOnlyList<ulong> newFolderIds = new List<ulong>();
 
-        var eventAttendeesIds = dbContext.Attendees.FindEventIdsBySyncFlag(SyncFlag.NEW | SyncFlag.UPDATED | SyncFlag.REMOVED);
-        var eventRemindersIds = dbContext.Reminders.FindEventIdsBySyncFlag(SyncFlag.NEW | SyncFlag.UPDATED | SyncFlag.REMOVED);
+        var eventAttendeesIds = dbContext.Attendees.FindEventIdsBySyncFlag(SyncFlag.New | SyncFlag.Updated | SyncFlag.Removed);
+        var eventRemindersIds = dbContext.Reminders.FindEventIdsBySyncFlag(SyncFlag.New | SyncFlag.Updated | SyncFlag.Removed);
         // An event is picked up either by its own flag or because one of its attendees or
         // reminders changed.
-        var events = dbContext.Events.FindEventsBySyncFlagOrEventIds(SyncFlag.NEW | SyncFlag.UPDATED | SyncFlag.REMOVED | SyncFlag.CANCELLED, eventAttendeesIds.Union(eventRemindersIds));
+        var events = dbContext.Events.FindEventsBySyncFlagOrEventIds(SyncFlag.New | SyncFlag.Updated | SyncFlag.Removed, eventAttendeesIds.Union(eventRemindersIds));
         if (events.Count > 0) {
             var notSyncedEventFolderIds = events.Select(e => e.FolderId).Distinct().ToList();
-            newFolderIds = dbContext.Folders.FindByFolderFlags(FolderFlags.NEW).Where(f => notSyncedEventFolderIds.Contains(f.Id)).Select(f => f.Id).ToList();
+            newFolderIds = dbContext.Folders.FindByFolderFlags(FolderFlags.New).Where(f => notSyncedEventFolderIds.Contains(f.Id)).Select(f => f.Id).ToList();
         }
 
         // if folder is NEW all events from this folder will be created with CreateEventLogic, no need to sync that event
@@ -96,24 +97,24 @@ internal class ClientToServerSynchronizer : IClientToServerSynchronizer {
                         foreach (var @event in eventGroup) {
                             // Checks run NEW, then UPDATED, then REMOVED, so an occurrence
                             // carrying several flags is sent once with the first match;
-                            // occurrences with only CANCELLED are not sent.
-                            if (@event.SyncFlag.HasFlag(SyncFlag.NEW)) {
-                                await datasetSynchronizer.Synchronize(@event.RemoteId, eventGroup.Key, eventFolderGroup.Key, SyncFlag.NEW, cancellationToken, shutdownToken);
+                            // occurrences with none of them are not sent.
+                            if (@event.SyncFlag.HasFlag(SyncFlag.New)) {
+                                await datasetSynchronizer.Synchronize(@event.RemoteId, eventGroup.Key, eventFolderGroup.Key, SyncFlag.New, cancellationToken, shutdownToken);
                             }
-                            else if (@event.SyncFlag.HasFlag(SyncFlag.UPDATED)) {
-                                await datasetSynchronizer.Synchronize(@event.RemoteId, eventGroup.Key, eventFolderGroup.Key, SyncFlag.UPDATED, cancellationToken, shutdownToken);
+                            else if (@event.SyncFlag.HasFlag(SyncFlag.Updated)) {
+                                await datasetSynchronizer.Synchronize(@event.RemoteId, eventGroup.Key, eventFolderGroup.Key, SyncFlag.Updated, cancellationToken, shutdownToken);
                             }
-                            else if (@event.SyncFlag.HasFlag(SyncFlag.REMOVED)) {
-                                await datasetSynchronizer.Synchronize(@event.RemoteId, eventGroup.Key, eventFolderGroup.Key, SyncFlag.REMOVED, cancellationToken, shutdownToken);
+                            else if (@event.SyncFlag.HasFlag(SyncFlag.Removed)) {
+                                await datasetSynchronizer.Synchronize(@event.RemoteId, eventGroup.Key, eventFolderGroup.Key, SyncFlag.Removed, cancellationToken, shutdownToken);
                             }
                         }
                     }
                     else {
                         // sync one of them
                         // the event remote id is the same for ex: when we make an exception to a single instance, we make a clone of the parent event
-                        var eventToBeSynced = eventGroup.FirstOrDefault(x => x.SyncFlag.HasFlag(SyncFlag.NEW))!
-                            ?? eventGroup.FirstOrDefault(x => x.SyncFlag.HasFlag(SyncFlag.UPDATED))!
-                            ?? eventGroup.FirstOrDefault(x => x.SyncFlag.HasFlag(SyncFlag.REMOVED))!;
+                        var eventToBeSynced = eventGroup.FirstOrDefault(x => x.SyncFlag.HasFlag(SyncFlag.New))!
+                            ?? eventGroup.FirstOrDefault(x => x.SyncFlag.HasFlag(SyncFlag.Updated))!
+                            ?? eventGroup.FirstOrDefault(x => x.SyncFlag.HasFlag(SyncFlag.Removed))!;
 
                         // Null when no occurrence in the group carries NEW, UPDATED or REMOVED;
                         // the group is then skipped.
