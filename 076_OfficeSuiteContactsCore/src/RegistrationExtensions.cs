@@ -132,6 +132,22 @@ public static partial class RegistrationExtensions
 			services.AddSingleton<IStatelessConnectionTester, Sync.Protocols.CardDav.Services.CardDavStatelessConnectionTester>();
 			services.AddSingleton<IHttpRequestExecutor>(sp => sp.GetService<Func<IAuthenticationProvider, IHttpRequestExecutor>>()(sp.GetService<IAuthenticationProvider>()));
 			services.AddTransient<Sync.Protocols.Abstractions.Folders.IFolderTreeSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavFolderTreeSynchronizer>();
+			// The client-to-server pass that the mapped SyncClientToServerCommandHandler runs: each changed folder and contact
+			// goes to the server through the CardDAV synchronizers, and the server's copy is read back.
+			services.AddTransient<Sync.Services.IClientToServerSynchronizer, Sync.Services.ClientToServerSynchronizer>();
+			services.AddTransient<Sync.Services.Folders.IFolderSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavFolderSynchronizer>();
+			services.AddTransient<Sync.Protocols.Abstractions.Folders.INewFolderSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavNewFolderSynchronizer>();
+			services.AddTransient<Sync.Protocols.Abstractions.Folders.IUpdatedFolderSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavUpdatedFolderSynchronizer>();
+			services.AddTransient<Sync.Protocols.Abstractions.Folders.IRemovedFolderSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavRemovedFolderSynchronizer>();
+			services.AddTransient<Sync.Services.Contacts.IContactSynchronizer, Sync.Protocols.CardDav.Services.Contacts.CardDavContactSynchronizer>();
+			services.AddTransient<Sync.Protocols.Abstractions.Contacts.INewContactSynchronizer, Sync.Protocols.CardDav.Services.Contacts.CardDavNewContactSynchronizer>();
+			services.AddTransient<Sync.Protocols.Abstractions.Contacts.IUpdatedContactSynchronizer, Sync.Protocols.CardDav.Services.Contacts.CardDavUpdatedContactSynchronizer>();
+			services.AddTransient<Sync.Protocols.Abstractions.Contacts.IRemovedContactSynchronizer, Sync.Protocols.CardDav.Services.Contacts.CardDavRemovedContactSynchronizer>();
+			services.AddTransient<Sync.Protocols.CardDav.Services.Contacts.Internal.ICardDavContactToServerSynchronizer, Sync.Protocols.CardDav.Services.Contacts.Internal.CardDavContactToServerSynchronizer>();
+			services.AddTransient<Sync.Protocols.CardDav.Services.Contacts.Internal.ICardDavContactFromServerSynchronizer, Sync.Protocols.CardDav.Services.Contacts.Internal.CardDavContactFromServerSynchronizer>();
+			services.AddTransient<Sync.Protocols.CardDav.Services.Contacts.Internal.ICardDavContactDownloader, Sync.Protocols.CardDav.Services.Contacts.Internal.CardDavContactDownloader>();
+			services.AddSingleton<Sync.Services.ServerToClient.IServerContactsDataService, Sync.Services.ServerToClient.ServerContactsDataService>();
+			services.AddSingleton<IContactsAddressService, Services.ContactsAddressService>();
 		}
 
 		return services;

@@ -515,14 +515,14 @@ namespace OfficeSuite.Tests.Organizer.Shell
             mainThread.Factory.StartNew(() => contacts.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }
 
+        private static readonly string AnnLogin = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("ann:secret"));
+
         /// <summary>
-        /// The CardDAV account's folder-tree sync brings the server's address books in: an address book made on the
-        /// server for the user becomes a folder of the account under its root, named as the server names it.
+        /// The account with its contacts on the given radicale, online, its folder tree synchronised after an address book
+        /// "Friends" was made on the server for the user.
         /// </summary>
-        [Fact]
-        public void A_carddav_address_book_on_the_server_becomes_a_folder_of_the_account_after_its_folder_tree_sync()
+        private (IDisposable Container, IContactsAccount Contacts) CardDavAccountWithFriends(RadicaleServer dav)
         {
-            using var dav = new RadicaleServer();
             using (var http = new System.Net.Http.HttpClient())
             {
                 http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("ann:secret")));
@@ -536,7 +536,6 @@ namespace OfficeSuite.Tests.Organizer.Shell
             }
 
             var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts, contactsServer: dav.Url + "ann/");
-            using var _ = container;
             var contacts = application.GetAccount<IContactsAccount>(account);
             mainThread.Factory.StartNew(() => contacts.GoOnlineAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
             // The status is read where it is kept, on the main thread, until it is online: an event handler that reads it
@@ -550,11 +549,56 @@ namespace OfficeSuite.Tests.Organizer.Shell
             contacts.EnsureLocalFolders();
             Assert.True(mainThread.Factory.StartNew(() => contacts.SyncFolderTreeAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
 
+            return (container, contacts);
+        }
+
+        /// <summary>
+        /// The CardDAV account's folder-tree sync brings the server's address books in: an address book made on the
+        /// server for the user becomes a folder of the account under its root, named as the server names it.
+        /// </summary>
+        [Fact]
+        public void A_carddav_address_book_on_the_server_becomes_a_folder_of_the_account_after_its_folder_tree_sync()
+        {
+            using var dav = new RadicaleServer();
+            var (container, contacts) = CardDavAccountWithFriends(dav);
+            using var _ = container;
             var folders = contacts.Folders.GetAllFolders();
             var root = Assert.Single(folders, f => f.ParentFolderId == null);
             var book = Assert.Single(folders, f => f.ParentFolderId == root.Id);
             Assert.Equal("Friends", book.Name);
             Assert.Equal("/ann/friends/", book.RemoteId);
+            mainThread.Factory.StartNew(() => contacts.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// A contact made in the account's CardDAV address book reaches the server, and so does a change made to it once it
+        /// is there (the account's client-to-server pass, which the contacts service queues after each change, sends it
+        /// as a change of the server's card).
+        /// </summary>
+        [Fact]
+        public void A_contact_made_and_then_changed_in_a_carddav_address_book_reaches_the_server()
+        {
+            using var dav = new RadicaleServer();
+            var (container, contacts) = CardDavAccountWithFriends(dav);
+            using var _ = container;
+            var book = Assert.Single(contacts.Folders.GetAllFolders(), f => f.Name == "Friends");
+            string Cards()
+            {
+                using var http = new System.Net.Http.HttpClient();
+                http.DefaultRequestHeaders.Add("Authorization", AnnLogin);
+                return http.GetStringAsync(dav.Url + "ann/friends/").Result;
+            }
+
+            var contact = new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = book.Id, FirstName = "Bob", LastName = "Smith" };
+            Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.CreateContact(contact)).Result);
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(100); return Cards().Contains("Bob"); }, TimeSpan.FromSeconds(60)));
+            OfficeSuite.Contacts.Storage.Entities.Contact sent = null;
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(100); sent = contacts.Contacts.GetByFolderId(book.Id).SingleOrDefault(); return sent?.RemoteId != null && sent.SyncFlag == SyncFlag.None; }, TimeSpan.FromSeconds(60)));
+
+            sent.FirstName = "Robert";
+            Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.UpdateContact(sent)).Result);
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(100); return Cards().Contains("N:Smith;Robert"); }, TimeSpan.FromSeconds(60)));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(Cards(), "BEGIN:VCARD"));
             mainThread.Factory.StartNew(() => contacts.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }
 

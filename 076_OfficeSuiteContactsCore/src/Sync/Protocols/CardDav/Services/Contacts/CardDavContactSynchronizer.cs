@@ -1,7 +1,8 @@
 namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Contacts;
 
 using System.Runtime.ExceptionServices;
-using Contracts.Interfaces;
+using QuareFen.Core.Contracts.Interfaces;
+using ILogger = OfficeSuite.Framework.ILogger;
 using Data;
 using DataProviders;
 using Framework;
@@ -11,15 +12,15 @@ using Organizer.Core.ServiceInterfaces;
 using Organizer.Core.Sync.Enums;
 using Organizer.Data;
 using Protocols.Abstractions.Contacts;
-using Services.ServerToClient;
-using Contacts.Storage.Entities;
-using Contacts.Storage.Persistence;
-using Protocols.Http.Exceptions;
+using Sync.Services.ServerToClient;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Persistence;
+using OfficeSuite.Protocols.Http.Exceptions;
 
 /// <summary>
 /// CardDav implementation of ContactSynchronizer.
 /// </summary>
-internal class CardDavContactSynchronizer : Services.Contacts.ContactSynchronizer
+internal class CardDavContactSynchronizer : Sync.Services.Contacts.ContactSynchronizer
 {
     private readonly IServerContactsDataService contactsDataService;
     private readonly IStatelessConnectionTester connectionTester;
@@ -100,7 +101,7 @@ internal class CardDavContactSynchronizer : Services.Contacts.ContactSynchronize
         var dbFolder = dbContext.Folders.Find(folderId);
         if (dbFolder is not null)
         {
-            dbFolder.SyncStatus = SyncStatus.ToResync;
+            dbFolder.SyncStatus = OfficeSuite.Storage.Enums.SyncStatus.SyncServerToClient;
             dbContext.Folders.Update(dbFolder);
         }
     }

@@ -3,7 +3,8 @@ namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Contacts;
 using Framework;
 using Protocols.Abstractions.Contacts;
 using Internal;
-using Services.ServerToClient;
+using Sync.Services.Contacts;
+using Sync.Services.ServerToClient;
 using Organizer.Core.Sync.Enums;
 using Storage.Entities;
 
@@ -30,7 +31,7 @@ internal class CardDavNewContactSynchronizer : INewContactSynchronizer
     /// </summary>
     public async Task Synchronize(Contact contact, Folder folder, CancellationToken cancellationToken)
     {
-        var toResult = await toServerSynchronizer.Synchronize(contact, cancellationToken, SyncToServerOperationType.UploadToServer);
+        var toResult = await toServerSynchronizer.Synchronize(contact, cancellationToken, SyncToServerOperationType.Create);
         // Checked before anything is recorded locally. A cancelled run therefore stores no remote
         // id, even after a successful upload.
         cancellationToken.ThrowIfCancellationRequested();

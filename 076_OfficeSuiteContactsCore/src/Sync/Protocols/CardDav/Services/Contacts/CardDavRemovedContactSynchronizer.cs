@@ -3,8 +3,9 @@ namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Contacts;
 using Framework;
 using Protocols.Abstractions.Contacts;
 using Internal;
+using Sync.Services.Contacts;
 using Organizer.Common.Enums;
-using Services.ServerToClient;
+using Sync.Services.ServerToClient;
 using Organizer.Core.Sync.Enums;
 using Storage.Entities;
 
@@ -23,13 +24,13 @@ internal class CardDavRemovedContactSynchronizer : IRemovedContactSynchronizer
     }
 
     /// <summary>
-    /// Contacts without the DeleteRemote flag are left as they are.
+    /// Contacts without the Removed flag are left as they are.
     /// </summary>
     public async Task Synchronize(Contact contact, CancellationToken cancellationToken)
     {
-        if (contact.SyncFlag.HasFlag(SyncFlag.DeleteRemote))
+        if (contact.SyncFlag.HasFlag(SyncFlag.Removed))
         {
-            var result = await toServerSynchronizer.Synchronize(contact, cancellationToken, SyncToServerOperationType.DeleteFromServer);
+            var result = await toServerSynchronizer.Synchronize(contact, cancellationToken, SyncToServerOperationType.Delete);
             if (result.OperationResult == SyncOperationState.Success)
             {
                 logger.LogInfo($"{nameof(ContactSynchronizer)}.DeleteContactAsync: contact {contact.ComponentIdentifier} in folder {contact.FolderId} with remoteId {contact.RemoteId} successfully synced TO server as Deleted.");

@@ -3,6 +3,7 @@ using OfficeSuite.Contacts.Core.Sync.Data;
 using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Contacts;
 using OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Contacts.Internal;
 using OfficeSuite.Contacts.Core.Sync.Services.ServerToClient;
+using OfficeSuite.Contacts.Core.Sync.Services.Contacts;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Core.Sync.Enums;
@@ -37,7 +38,7 @@ internal class CardDavUpdatedContactSynchronizer(
             // The re-read ignores the dirty flag here, unlike after a rejection, so the server
             // copy applies to the pushed contact.
             var syncFromServerResult = await fromServerSynchronizer
-                .Synchronize(contact, cancellationToken, ignoreDirtyFlag: true, restoreServerMetadataOnFailure: false)
+                .Synchronize(contact, cancellationToken, persistOnlyIfUnchanged: false, removeNewFlag: false)
                 .ConfigureAwait(false);
 
             // Only a Failure result deletes the contact; any other result keeps it.
@@ -55,7 +56,7 @@ internal class CardDavUpdatedContactSynchronizer(
         {
             logger.LogInfo($"{nameof(ContactSynchronizer)}.UpdateContactAsync: contact {contact.ComponentIdentifier} in folder {contact.FolderId} with remoteId {contact.RemoteId} failed to sync TO server.");
             var syncFromServerResult = await fromServerSynchronizer
-                .Synchronize(contact, cancellationToken, ignoreDirtyFlag: false, restoreServerMetadataOnFailure: false)
+                .Synchronize(contact, cancellationToken, persistOnlyIfUnchanged: true, removeNewFlag: false)
                 .ConfigureAwait(false);
 
             if (syncFromServerResult == SyncOperationState.Failure)

@@ -12,7 +12,6 @@ using OfficeSuite.Framework;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Protocols.Http.Exceptions;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
-using OfficeSuite.Protocols.Http.Dav.Communication.PropFind.Collections;
 
 namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Folders
 {

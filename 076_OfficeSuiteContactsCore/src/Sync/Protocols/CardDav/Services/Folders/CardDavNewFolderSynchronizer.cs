@@ -2,6 +2,7 @@ using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Folders;
 using OfficeSuite.Contacts.Storage.Persistence;
 using OfficeSuite.Framework;
+using Entities = OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Framework.Extensions;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Protocols.Http.Dav.Communication.MkCol;
@@ -52,7 +53,7 @@ internal class CardDavNewFolderSynchronizer : INewFolderSynchronizer
         // This reads ParentFolderId.Value before the null and Removed checks, so a folder without
         // a parent fails here rather than returning false.
         var parentFolder = dbContext.Folders.Find(folder.ParentFolderId.Value);
-        if (folder == null || folder.FolderFlags.HasFlag(Organizer.Common.Enums.FolderFlags.Removed))
+        if (folder == null || folder.FolderFlags.HasFlag(Organizer.Common.Enums.FolderFlags.Deleted))
         {
             return false;
         }
@@ -104,7 +105,7 @@ internal class CardDavNewFolderSynchronizer : INewFolderSynchronizer
         }
         catch (ConnectionInterruptedException)
         {
-            // Cancellation and interrupted connections keep the folder and its IsNewNeedRemoteSync
+            // Cancellation and interrupted connections keep the folder and its New
             // flag so a later run retries the create.
             saveSucceeded = false;
             throw;
@@ -123,7 +124,7 @@ internal class CardDavNewFolderSynchronizer : INewFolderSynchronizer
             // the row written; this also runs when the server answered without success.
             if (saveSucceeded)
             {
-                folder!.ClearFolderFlags(Organizer.Common.Enums.FolderFlags.IsNewNeedRemoteSync);
+                folder!.ClearFolderFlags(Organizer.Common.Enums.FolderFlags.New);
                 dbContext.Folders.Update([folder]);
             }
         }

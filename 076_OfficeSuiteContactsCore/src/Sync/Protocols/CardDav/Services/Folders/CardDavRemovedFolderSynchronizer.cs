@@ -2,6 +2,7 @@ using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Folders;
 using OfficeSuite.Contacts.Storage.Persistence;
 using OfficeSuite.Framework;
+using Entities = OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Framework.Extensions;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Protocols.Http;
@@ -51,7 +52,7 @@ internal class CardDavRemovedFolderSynchronizer : IRemovedFolderSynchronizer
     {
         try
         {
-            if (folder.FolderFlags.HasFlag(FolderFlags.Removed))
+            if (folder.FolderFlags.HasFlag(FolderFlags.Deleted))
             {
                 // A removed folder that never reached the server has nothing to delete remotely,
                 // so only the local tree is dropped.
@@ -83,10 +84,10 @@ internal class CardDavRemovedFolderSynchronizer : IRemovedFolderSynchronizer
         {
             try
             {
-                // When the server forbids the delete, the Removed flag is cleared so the folder
+                // When the server forbids the delete, the Deleted flag is cleared so the folder
                 // reappears locally; database errors are ignored so the forbidden error still
                 // propagates.
-                folder.ClearFolderFlags(OfficeSuite.Organizer.Common.Enums.FolderFlags.Removed);
+                folder.ClearFolderFlags(OfficeSuite.Organizer.Common.Enums.FolderFlags.Deleted);
                 dbContext.Folders.Update([folder]);
             }
             catch
@@ -98,7 +99,7 @@ internal class CardDavRemovedFolderSynchronizer : IRemovedFolderSynchronizer
         }
         catch (ConnectionInterruptedException)
         {
-            // An interrupted connection leaves the Removed flag set so the delete is retried.
+            // An interrupted connection leaves the Deleted flag set so the delete is retried.
             throw;
         }
         catch (Exception e)
@@ -106,7 +107,7 @@ internal class CardDavRemovedFolderSynchronizer : IRemovedFolderSynchronizer
             logger.LogError(e);
             // Other failures are logged and not rethrown, and the folder is restored by clearing
             // Removed.
-            folder.ClearFolderFlags(OfficeSuite.Organizer.Common.Enums.FolderFlags.Removed);
+            folder.ClearFolderFlags(OfficeSuite.Organizer.Common.Enums.FolderFlags.Deleted);
             dbContext.Folders.Update([folder]);
         }
     }

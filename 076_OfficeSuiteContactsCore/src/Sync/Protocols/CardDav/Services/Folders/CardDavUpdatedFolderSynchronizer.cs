@@ -2,6 +2,7 @@ using OfficeSuite.Contacts.Core.Interfaces;
 using OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Folders;
 using OfficeSuite.Contacts.Storage.Persistence;
 using OfficeSuite.Framework;
+using Entities = OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropPatch;
@@ -70,9 +71,9 @@ internal class CardDavUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
         try
         {
             // Folders pending a delete or a create are skipped, and the finally block still clears
-            // ForceUpdate for them.
-            if (folder.FolderFlags.HasFlag(FolderFlags.Removed) ||
-                folder.FolderFlags.HasFlag(FolderFlags.IsNewNeedRemoteSync))
+            // Modified for them.
+            if (folder.FolderFlags.HasFlag(FolderFlags.Deleted) ||
+                folder.FolderFlags.HasFlag(FolderFlags.New))
             {
                 // those operations do their own syncs at the will they use for the requests
                 return;
@@ -97,7 +98,7 @@ internal class CardDavUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
         }
         catch (RequestForbiddenException)
         {
-            // A forbidden update propagates and clearFolderFlags stays true, so ForceUpdate is
+            // A forbidden update propagates and clearFolderFlags stays true, so Modified is
             // cleared and the change is not retried.
             throw;
         }
@@ -108,23 +109,23 @@ internal class CardDavUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
         }
         catch (Exception)
         {
-            // Other failures mark the folder UpdateRequired for a later retry while still clearing
-            // ForceUpdate.
+            // Other failures mark the folder ErrorSyncing for a later retry while still clearing
+            // Modified.
             clearFolderFlags = true;
             // Update failed - try again later
             if (folder != null)
             {
-                folder.SyncStatus = SyncStatus.UpdateRequired;
+                folder.SyncStatus = SyncStatus.ErrorSyncing;
                 dbContext.Folders.Update([folder]);
             }
         }
         finally
         {
-            // Cancellation and interrupted connections skip this, keeping ForceUpdate set so the
+            // Cancellation and interrupted connections skip this, keeping Modified set so the
             // update runs again.
             if (clearFolderFlags)
             {
-                folder.ClearFolderFlags(OfficeSuite.Organizer.Common.Enums.FolderFlags.ForceUpdate);
+                folder.ClearFolderFlags(OfficeSuite.Organizer.Common.Enums.FolderFlags.Modified);
                 dbContext.Folders.Update([folder]);
             }
         }

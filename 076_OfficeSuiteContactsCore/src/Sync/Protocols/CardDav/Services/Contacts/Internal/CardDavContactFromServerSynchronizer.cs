@@ -10,6 +10,7 @@ using OfficeSuite.Organizer.Core.Sync.Enums;
 using OfficeSuite.Organizer.Core.Sync.Interfaces;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Contacts.Core.Sync.Services.ServerToClient;
+using OfficeSuite.Contacts.Core.Helpers;
 
 namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Contacts.Internal;
 
@@ -103,7 +104,7 @@ internal class CardDavContactFromServerSynchronizer : ICardDavContactFromServerS
                 // after a successful update it is left to the data service.
                 if (removeNewFlag)
                 {
-                    contactsDataService.TryClearFlag(original.ComponentIdentifier, original.FolderId, SyncFlag.NewDatabaseEntryAvailableOnServer);                    
+                    contactsDataService.TryClearFlag(original.ComponentIdentifier, original.FolderId, SyncFlag.New);                    
                 }
             }
         }

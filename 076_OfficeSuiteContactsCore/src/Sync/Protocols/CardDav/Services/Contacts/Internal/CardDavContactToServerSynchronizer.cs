@@ -77,7 +77,7 @@ internal class CardDavContactToServerSynchronizer : ICardDavContactToServerSynch
             var resourceAddressUri = addressService.BuildResourceUri(resourceAddress);
             switch (operationType)
             {
-                case SyncToServerOperationType.SubmitToServer:
+                case SyncToServerOperationType.Create or SyncToServerOperationType.Update:
                     var vCardContent = new ContactToVCardAdapter(contact, accountSettingsService);
                     var putRequest = new ContactPutRequest(resourceAddressUri, vCardContent.Content);
                     // The PUT goes through the operation executor, whose result carries the state
