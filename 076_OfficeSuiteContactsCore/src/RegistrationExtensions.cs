@@ -139,6 +139,8 @@ public static partial class RegistrationExtensions
 			services.AddTransient<Sync.Protocols.Abstractions.Folders.INewFolderSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavNewFolderSynchronizer>();
 			services.AddTransient<Sync.Protocols.Abstractions.Folders.IUpdatedFolderSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavUpdatedFolderSynchronizer>();
 			services.AddTransient<Sync.Protocols.Abstractions.Folders.IRemovedFolderSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavRemovedFolderSynchronizer>();
+			// The server-to-client pass of one address book, which the mapped SyncFolderServerToClientCommandHandler runs.
+			services.AddTransient<Sync.Protocols.Abstractions.Folders.IFolderServerToClientSynchronizer, Sync.Protocols.CardDav.Services.Folders.CardDavFolderServerToClientSynchronizer>();
 			services.AddTransient<Sync.Services.Contacts.IContactSynchronizer, Sync.Protocols.CardDav.Services.Contacts.CardDavContactSynchronizer>();
 			services.AddTransient<Sync.Protocols.Abstractions.Contacts.INewContactSynchronizer, Sync.Protocols.CardDav.Services.Contacts.CardDavNewContactSynchronizer>();
 			services.AddTransient<Sync.Protocols.Abstractions.Contacts.IUpdatedContactSynchronizer, Sync.Protocols.CardDav.Services.Contacts.CardDavUpdatedContactSynchronizer>();

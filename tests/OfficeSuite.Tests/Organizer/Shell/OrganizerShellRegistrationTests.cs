@@ -571,6 +571,33 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// A card put on the server by another client lands in the account's address book when the user opens it (the
+        /// address book's server-to-client pass, which opening a folder queues).
+        /// </summary>
+        [Fact]
+        public void A_card_on_the_server_lands_in_the_carddav_address_book_when_it_is_opened()
+        {
+            using var dav = new RadicaleServer();
+            var (container, contacts) = CardDavAccountWithFriends(dav);
+            using var _ = container;
+            var book = Assert.Single(contacts.Folders.GetAllFolders(), f => f.Name == "Friends");
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                http.DefaultRequestHeaders.Add("Authorization", AnnLogin);
+                var card = new System.Net.Http.StringContent("BEGIN:VCARD\r\nVERSION:3.0\r\nUID:carol-1\r\nFN:Carol Jones\r\nN:Jones;Carol;;;\r\nEMAIL:carol@example.org\r\nEND:VCARD\r\n",
+                    System.Text.Encoding.UTF8, "text/vcard");
+                Assert.Equal(System.Net.HttpStatusCode.Created, http.PutAsync(dav.Url + "ann/friends/carol-1.vcf", card).Result.StatusCode);
+            }
+
+            Assert.True(mainThread.Factory.StartNew(() => contacts.OpenFolder(book.Id)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            OfficeSuite.Contacts.Storage.Entities.Contact carol = null;
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(100); carol = contacts.Contacts.GetByFolderId(book.Id).SingleOrDefault(); return carol != null; }, TimeSpan.FromSeconds(60)));
+            Assert.Equal(("Carol", "Jones", "/ann/friends/carol-1.vcf"), (carol.FirstName, carol.LastName, carol.RemoteId));
+            mainThread.Factory.StartNew(() => contacts.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
         /// A contact made in the account's CardDAV address book reaches the server, and so does a change made to it once it
         /// is there (the account's client-to-server pass, which the contacts service queues after each change, sends it
         /// as a change of the server's card).

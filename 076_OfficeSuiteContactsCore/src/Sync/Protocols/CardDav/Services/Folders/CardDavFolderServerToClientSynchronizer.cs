@@ -15,6 +15,8 @@ using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 using OfficeSuite.Protocols.Http.Dav.Communication.Report;
 using OfficeSuite.Protocols.Http.Exceptions;
 using OfficeSuite.Storage.Enums;
+using OfficeSuite.Contacts.Core.Helpers;
+using static MoreLinq.Extensions.DistinctByExtension;
 
 namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Folders;
 
@@ -65,9 +67,9 @@ internal class CardDavFolderServerToClientSynchronizer : IFolderServerToClientSy
 			Dictionary<string, ContactMetaData> serverContacts = (from x in contactsMetaData.DistinctBy((ContactMetaData x) => x.Uri)
 				where x.Uri != contactsFolder.RemoteId
 				select x).ToDictionary((ContactMetaData c) => c.Uri);
-			// Contacts already marked ToBeDelete are left out. ToDictionary throws if two
+			// Contacts already marked Removed are left out. ToDictionary throws if two
 			// remaining contacts share a RemoteId.
-			IDictionary<string, Contact> contactsInDatabase = dbContext.Contacts.FindContactsByFolderIdAndNotSyncFlag(folderId, SyncFlag.ToBeDelete).ToDictionary((Contact c) => c.RemoteId, (Contact c) => c);
+			IDictionary<string, Contact> contactsInDatabase = dbContext.Contacts.FindContactsByFolderIdAndNotSyncFlag(folderId, SyncFlag.Removed).ToDictionary((Contact c) => c.RemoteId, (Contact c) => c);
 			// Local deletions only run when the folder has a RemoteId. Every local contact missing
 			// from the server listing is removed.
 			if (contactsFolder.RemoteId != null)
