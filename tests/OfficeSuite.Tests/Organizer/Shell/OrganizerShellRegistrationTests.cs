@@ -600,10 +600,10 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// <summary>
         /// A contact made in the account's CardDAV address book reaches the server, and so does a change made to it once it
         /// is there (the account's client-to-server pass, which the contacts service queues after each change, sends it
-        /// as a change of the server's card).
+        /// as a change of the server's card) and its deletion.
         /// </summary>
         [Fact]
-        public void A_contact_made_and_then_changed_in_a_carddav_address_book_reaches_the_server()
+        public void A_contact_made_changed_and_deleted_in_a_carddav_address_book_reaches_the_server()
         {
             using var dav = new RadicaleServer();
             var (container, contacts) = CardDavAccountWithFriends(dav);
@@ -626,6 +626,11 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.UpdateContact(sent)).Result);
             Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(100); return Cards().Contains("N:Smith;Robert"); }, TimeSpan.FromSeconds(60)));
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(Cards(), "BEGIN:VCARD"));
+
+            // Deleted once the change is through, it goes from the server, then from the address book.
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(100); sent = contacts.Contacts.GetByFolderId(book.Id).Single(); return sent.SyncFlag == SyncFlag.None; }, TimeSpan.FromSeconds(60)));
+            Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.DeleteContact(sent.Id)).Result);
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(100); return !Cards().Contains("BEGIN:VCARD") && !contacts.Contacts.GetByFolderId(book.Id).Any(); }, TimeSpan.FromSeconds(60)));
             mainThread.Factory.StartNew(() => contacts.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }
 
