@@ -150,6 +150,7 @@ namespace MiraLor
             services.AddSingleton<IFileFirstOpenEventSender, FileFirstOpenEventSender>();
             services.AddSingleton<IDeviceIdService, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();
             services.AddSingleton<IDeviceIdProvider, QuareFen.Windows.DeviceIdentification.DeviceIdProvider>();
+            services.AddTransient<IDeviceInfoLoader, MiraLor.BrivoVia.DeviceInfoLoader>();
 
             // Logger and NetworkMonitor are looked up when the factory first runs, not here. That
             // is why NetworkMonitor can be registered further down.
@@ -297,6 +298,7 @@ namespace MiraLor
 
             // The manager keeps this app's recovery files under its open-files folder and tells
             // processes of the current app from other processes when deciding which belong to it.
+            services.AddSingleton<ILocalAppData>(_ => new LocalAppData(ApplicationEx.AppRegistryName));
             services.AddSingleton<IRecoveryFilesManager>(sp =>
                 new RecoveryFilesManager(sp.GetService<ILocalAppData>()));
 
@@ -321,6 +323,7 @@ namespace MiraLor
             services.AddSingleton<ILoginDialogService, CommonDialogService>();
             services.AddSingleton<IShowFileVersionsDialog, CommonDialogService>();
             RegisterIssueReportingDependencies(services);
+            RegisterRecordFeedbackDependencies(services);
             services.AddSingleton<ILoginAgainDialogService, CommonDialogService>();
             services.AddTransient<BrivoViaReauthenticationService>();
             services.AddSingleton<MiraLor.Cloud.DataStorage.ICloudDataManager>(sp =>
@@ -462,7 +465,8 @@ namespace MiraLor
             services.AddTransient<QuareFen.Windows.IUpdatePublisherService, QuareFen.Windows.UpdatePublisherService>();
 
             //Packages update dependencies
-            services.AddTransient<QuareFen.Windows.Packages.IAppInfoProvider, QuareFen.Windows.Packages.AppInfoProvider>();
+            // The suite's package (the Organizer names the same); a program of another package registers its own.
+            services.AddTransient<QuareFen.Windows.Packages.IAppInfoProvider>(_ => new QuareFen.Windows.Packages.AppInfoProvider("com.quarefen.windows.appx.drarator", "DraraTor.Package"));
             // The deployment type is checked once, during registration. Only side-loaded
             // deployments get a repository reading the package registry key; every other
             // deployment type gets the null repository.

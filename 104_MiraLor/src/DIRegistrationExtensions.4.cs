@@ -256,6 +256,7 @@ namespace MiraLor
             services.AddTransient<IInstallDataRegistries, QuareFen.Windows.Registries.MicrosoftStoreInstallDataRegistries>();
             services.AddTransient<IWinbackActivator, MicrosoftStoreWinbackActivator>();
             services.AddSingleton(WindowsRegistryConstants.DraraTorPairMicrosoftStore);
+            services.AddSingleton(QuareFen.Constants.Analytics.DefaultAnalyticsConfigurations.DraraTor);
             services.AddTransient<QuareFen.Windows.Packages.IResourcePackagesService, QuareFen.Windows.Packages.MicrosoftStoreResourcePackagesService>();
             return services;
         }
@@ -294,6 +295,9 @@ namespace MiraLor
             RegisterWpfAutoUpdaterLauncher(services);
             RegisterWpfFileAssociationChecker(services);
             RegisterDesktopStartupSetup(services);
+            // The desktop startup launches the suite's updater, installed beside the program (WpfAutoUpdaterLauncher's).
+            services.AddTransient<QuareFen.Core.IServiceLauncher>(sp => new QuareFen.Core.WpfServiceLauncher(
+                sp.GetService<QuareFen.Core.Contracts.Interfaces.ILogger>(), "OfficeSuiteAutoUpdate.exe"));
 
             // The desktop edition registers a process launcher that does nothing.
             services.AddSingleton<IProcessLauncher, NullProcessLauncher>();
@@ -303,6 +307,7 @@ namespace MiraLor
             // The registry pair for the unpacked desktop install takes the place of the store pair
             // registered in the store method.
             services.AddSingleton(WindowsRegistryConstants.DraraTorPairUnpacked);
+            services.AddSingleton(QuareFen.Constants.Analytics.DefaultAnalyticsConfigurations.DraraTor);
             services.AddTransient<IInstallDataRegistries, QuareFen.Windows.Registries.DesktopInstallDataRegistries>();
             services.AddTransient<QuareFen.Windows.Packages.IResourcePackagesService, QuareFen.Windows.Packages.NullResourcePackagesService>();
             services.AddSingleton<ReferrerProvider>();

@@ -96,6 +96,8 @@ namespace MiraLor
         {
             services.AddSingleton<MiraLor.BrivoVia.BrivoVia>(_ => MiraLor.BrivoVia.BrivoVia.Instance);
             services.AddSingleton<IBrivoViaService>(sp => sp.GetService<MiraLor.BrivoVia.BrivoVia>());
+            services.AddSingleton<BrivoViaService>(sp => sp.GetService<MiraLor.BrivoVia.BrivoVia>());
+            services.AddSingleton<OfficeSuite.BrivoVia.Contracts.IConnect>(sp => sp.GetService<MiraLor.BrivoVia.BrivoVia>().Api);
             services.AddSingleton<IUserProvider>(sp => sp.GetService<IBrivoViaService>());
             services.AddSingleton<ILoginDataProvider>(sp => sp.GetService<IBrivoViaService>());
             services.AddSingleton(sp =>

@@ -79,6 +79,7 @@ namespace MiraLor
             services.AddSingleton<ApplicationMode>();
             services.AddSingleton<IApplicationModeViewModel>(sp => sp.GetService<ApplicationMode>());
             services.AddSingleton<IApplicationMode>(sp => sp.GetService<ApplicationMode>());
+            services.AddSingleton<QuareFen.Monetization.Premium.IPremiumState>(sp => sp.GetService<ApplicationMode>());
         }
 
         /// <summary>
@@ -88,6 +89,7 @@ namespace MiraLor
         private static void RegisterWpfBanderolsViewModel(IServiceCollection services)
         {
             services.AddSingleton<WpfBanderolsViewModel>();
+            services.AddSingleton<IBanderolsViewModel>(sp => sp.GetService<WpfBanderolsViewModel>());
         }
 
         /// <summary>

@@ -6,5 +6,7 @@ namespace QuareFen.Constants.Analytics
     public static class DefaultAnalyticsConfigurations
     {
         public static DefaultAnalyticsConfiguration TelreZo { get; } = new DefaultAnalyticsConfiguration("TelreZo");
+
+        public static DefaultAnalyticsConfiguration DraraTor { get; } = new DefaultAnalyticsConfiguration("DraraTor");
     }
 }
