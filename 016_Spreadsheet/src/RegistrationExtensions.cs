@@ -12,6 +12,7 @@ namespace Spreadsheet
         public static IServiceCollection RegisterSpreadsheetDependencies(this IServiceCollection services)
         {
             services.AddSingleton<IExcelSettingsService, ExcelSettingsService>();
+            services.AddSingleton<QuareFen.Wpf.Utils.IWaitCursor>(sp => new QuareFen.Wpf.Utils.WaitCursor(System.Windows.Application.Current.Dispatcher));
             return services;
         }
     }

@@ -4,6 +4,14 @@ using MiraLor;
 using MiraLor.CommandLine.Commands;
 using MiraLor.Controls.Dialogs.TipOfTheDay;
 using MiraLor.LockedFeatures;
+using MiraLor.BrivoVia;
+using MiraLor.Logging;
+using MiraLor.RecentFiles.DataFilters;
+using MiraLor.RecentFiles.ViewModels;
+using QuareFen.Presentation.RecentFiles;
+using QuareFen.Configuration.LocalStorageSettings;
+using CommonServiceLocator;
+using Spreadsheet.Utils;
 using MiraLor.ViewModels;
 using Spreadsheet.LockedFeatures;
 using Spreadsheet.ViewModels;
@@ -45,6 +53,13 @@ namespace SpreadsheetApp
         }
 
         protected override MSFactoryCreater CreateMSFactoryCreater() => new ExcelFactoryCreator();
+
+        protected override RecentFilesViewModel CreateRecentFilesViewModel()
+        {
+            var recentFileFilter = new RecentFileFilter("sheets");
+            recentFileFilter.AddSupportedExtensions(SheetsSupportedExtensions.AllSupportedExtensions);
+            return new RecentFilesViewModel(BrivoVia.Instance, recentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, recentFileFilter, new Logger()));
+        }
 
         protected override MSWindow CreateWindow() => new ExcelWindow();
 

@@ -5,6 +5,13 @@ using MiraLor;
 using MiraLor.CommandLine.Commands;
 using MiraLor.Controls.Dialogs.TipOfTheDay;
 using MiraLor.LockedFeatures;
+using MiraLor.BrivoVia;
+using MiraLor.Logging;
+using MiraLor.RecentFiles.DataFilters;
+using MiraLor.RecentFiles.ViewModels;
+using QuareFen.Presentation.RecentFiles;
+using QuareFen.Configuration.LocalStorageSettings;
+using WordApp.Utils;
 using MiraLor.ViewModels;
 using WordApp.DIConfig;
 
@@ -37,6 +44,13 @@ namespace WordApp
         }
 
         protected override MSFactoryCreater CreateMSFactoryCreater() => new WordFactoryCreator();
+
+        protected override RecentFilesViewModel CreateRecentFilesViewModel()
+        {
+            var recentFileFilter = new RecentFileFilter("documents");
+            recentFileFilter.AddSupportedExtensions(DocumentsSupportedExtensions.AllSupportedExtensions);
+            return new RecentFilesViewModel(BrivoVia.Instance, recentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, recentFileFilter, new Logger()));
+        }
 
         protected override MSWindow CreateWindow() => new WordWindow();
 

@@ -30,6 +30,7 @@ public static class DependencyConfig
         RegisterPlatformSpecificDependencies(services);
 
         services.RegisterRecentFilesRepository();
+        services.AddTransient<MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageDisplayManager, MiraLor.Controls.SurveyDuringUsage.SurveyDuringUsageDisplayManager>();
     }
 
     private static void RegisterCommonDependencies(IServiceCollection services)
