@@ -1,5 +1,9 @@
 using CommonServiceLocator;
 using MiraLor;
+using MiraLor.Utils.FirstStartUpDataProvider;
+using QuareFen.BrivoVia;
+using QuareFen.Configuration.Installer;
+using QuareFen.Feedback;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
 using QuareFen.Core.Contracts.Interfaces;
@@ -11,7 +15,7 @@ using Xunit;
 namespace OfficeSuite.Tests.DocumentFramework
 {
     /// <summary>
-    /// The document programs' common registration (104's RegisterCommonDependencies, which the word processor's,
+    /// The document programs' registrations. The common one (104's RegisterCommonDependencies, which the word processor's,
     /// spreadsheet's and presentations' DependencyConfig make): OfficeDocumentApplication's start looks the
     /// program's string tables up through the service locator to choose the UI language.
     /// </summary>
@@ -29,6 +33,39 @@ namespace OfficeSuite.Tests.DocumentFramework
 
                 var resources = ServiceLocator.Current.GetInstance<IAppResourcesProvider>();
                 Assert.Same(resources, ServiceLocator.Current.GetInstance<IAppResourcesProvider>());
+            }
+        }
+    
+
+        public static TheoryData<string> DocumentPrograms => new TheoryData<string> { "Sheets", "Documents", "Slides", "PDF" };
+
+        /// <summary>
+        /// Each document program's own registrations (its DependencyConfig, as its App or Bootstrapper runs it on a
+        /// desktop install) give what the start resolves first: the install data under the suite's analytics product,
+        /// one account service under both its names, the desktop start-up setup (the updater's launcher, the country
+        /// code through the account API), the recovery files on the product's data folder and the feedback sweeper
+        /// that the window view model takes.
+        /// </summary>
+        [Theory]
+        [MemberData(nameof(DocumentPrograms))]
+        public void EachProgramsRegistrations_GiveWhatItsStartResolves(string program)
+        {
+            using (new TempDataHome("start-"))
+            {
+                switch (program)
+                {
+                    case "Sheets": SpreadsheetApp.DIConfig.DependencyConfig.Setup(); break;
+                    case "Documents": WordApp.DIConfig.DependencyConfig.Setup(); break;
+                    case "Slides": PowerPoint.DIConfig.DependencyConfig.Setup(); break;
+                    default: PDFViewerApp.DIConfig.DependencyConfig.Setup(); break;
+                }
+                var locator = ServiceLocator.Current;
+
+                Assert.Equal(string.Empty, locator.GetInstance<IInstallDataRegistries>().GetProductPrimaryNickName());
+                Assert.Same(locator.GetInstance<IBrivoViaService>(), locator.GetInstance<BrivoViaService>());
+                Assert.IsType<DesktopStartupSetup>(locator.GetInstance<IStartupSetup>());
+                Assert.False(locator.GetInstance<IRecoveryFilesManager>().HasFilesForRecovery());
+                Assert.NotNull(locator.GetInstance<FeedbackFileSweeper>());
             }
         }
     }
