@@ -298,6 +298,8 @@ namespace MiraLor
             // The desktop startup launches the suite's updater, installed beside the program (WpfAutoUpdaterLauncher's).
             services.AddTransient<QuareFen.Core.IServiceLauncher>(sp => new QuareFen.Core.WpfServiceLauncher(
                 sp.GetService<QuareFen.Core.Contracts.Interfaces.ILogger>(), "OfficeSuiteAutoUpdate.exe"));
+            // An unpackaged install has no package settings: it registers its restart with Windows itself.
+            services.AddSingleton<QuareFen.Windows.ApplicationRestart.IApplicationRestartRegister, MiraLor.ApplicationRestart.ApplicationRestartRegister>();
 
             // The desktop edition registers a process launcher that does nothing.
             services.AddSingleton<IProcessLauncher, NullProcessLauncher>();

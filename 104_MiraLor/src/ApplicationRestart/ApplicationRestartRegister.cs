@@ -14,7 +14,7 @@ namespace MiraLor.ApplicationRestart
     /// Wraps the Windows restart registration calls; every failed HRESULT is logged and, for the
     /// public methods, turned into a specific ApplicationRestartException.
     /// </summary>
-    public class ApplicationRestartRegister : IApplicationRestartRegister
+    public class ApplicationRestartRegister : QuareFen.Windows.ApplicationRestart.IApplicationRestartRegister
     {
         /// <summary>
         /// NotOnCrash and NotOnHang limit restarts to updates and reboots, so a crashed or hung

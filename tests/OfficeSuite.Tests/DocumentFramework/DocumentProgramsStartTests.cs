@@ -43,8 +43,8 @@ namespace OfficeSuite.Tests.DocumentFramework
         /// Each document program's own registrations (its DependencyConfig, as its App or Bootstrapper runs it on a
         /// desktop install) give what the start resolves first: the install data under the suite's analytics product,
         /// one account service under both its names, the desktop start-up setup (the updater's launcher, the country
-        /// code through the account API), the recovery files on the product's data folder and the feedback sweeper
-        /// that the window view model takes.
+        /// code through the account API), the recovery files on the product's data folder, and the feedback sweeper
+        /// and the restart register (Windows' own on an install without a package) that the window view model takes.
         /// </summary>
         [Theory]
         [MemberData(nameof(DocumentPrograms))]
@@ -66,6 +66,7 @@ namespace OfficeSuite.Tests.DocumentFramework
                 Assert.IsType<DesktopStartupSetup>(locator.GetInstance<IStartupSetup>());
                 Assert.False(locator.GetInstance<IRecoveryFilesManager>().HasFilesForRecovery());
                 Assert.NotNull(locator.GetInstance<FeedbackFileSweeper>());
+                Assert.IsType<MiraLor.ApplicationRestart.ApplicationRestartRegister>(locator.GetInstance<global::QuareFen.Windows.ApplicationRestart.IApplicationRestartRegister>());
             }
         }
     }
