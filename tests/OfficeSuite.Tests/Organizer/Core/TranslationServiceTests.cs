@@ -15,6 +15,7 @@ namespace OfficeSuite.Tests.Organizer.Core
     /// A message's text translated through the translation service that 071's registration gives: the
     /// cloud service (here one that upper-cases and records its requests) takes them within its limits.
     /// </summary>
+    [Collection("ServiceLocator")]
     public class TranslationServiceTests
     {
         private sealed class RecordingCloudService : IClouldTranslationService

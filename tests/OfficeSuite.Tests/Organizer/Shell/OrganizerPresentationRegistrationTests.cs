@@ -25,6 +25,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
     /// DependencyConfig, joins them. The test adds what the other registrations give (the application settings, the
     /// logger).
     /// </summary>
+    [Collection("ServiceLocator")]
     public class OrganizerPresentationRegistrationTests
     {
         private static OfficeSuite.DependencyInjection.IServiceProvider Started(IApplicationSettingsService settings, bool isWindows10OrHigher = true)
