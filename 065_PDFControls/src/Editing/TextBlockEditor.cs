@@ -21,7 +21,10 @@ namespace PDF.Controls.Editing
         private const double SubscriptShift = -0.2, SuperscriptShift = 0.5;
 
         private Typeface mTypeface;
-        private readonly double mFontSize;
+        private double mFontSize;
+        private Color mColor;
+        private PDF.TextAlign mTextAlign;
+        private double mLineHeight, mBottomMargin, mCharSpacing, mHorizontalTextScaling = 100;
         private double mBaselineShift;
         private bool mEditingContent;
         private int mSelectionStart, mSelectionLength;
@@ -31,9 +34,113 @@ namespace PDF.Controls.Editing
             mTypeface = new Typeface(new FontFamily(style.FontFamily), style.FontStyle == PDF.FontStyle.Italic ? FontStyles.Italic : FontStyles.Normal,
                 FontWeight.FromOpenTypeWeight(style.FontWeight), FontStretches.Normal);
             mFontSize = style.FontSize;
+            var color = style.Color;
+            mColor = Color.FromRgb(color.R, color.G, color.B);
+            mTextAlign = style.TextAlign;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>A part of the selected text's format changed (the property's name), or UpdateStyle reports them all.</summary>
+        public event PropertyChangedEventHandler SelectionFormatted;
+
+        public FontFamily FontFamily => mTypeface.FontFamily;
+
+        /// <summary>The colour of the selected text.</summary>
+        public Color Color
+        {
+            get { return mColor; }
+            set
+            {
+                using (var style = new RichTextStyle { Color = new Rgb(value.R, value.G, value.B) })
+                    Format(style);
+                mColor = value;
+                OnSelectionFormatted(nameof(Color));
+            }
+        }
+
+        /// <summary>The font size of the selected text, in points.</summary>
+        public double TextSize
+        {
+            get { return mFontSize; }
+            set
+            {
+                using (var style = new RichTextStyle { FontSize = value })
+                    Format(style);
+                mFontSize = value;
+                OnSelectionFormatted(nameof(TextSize));
+            }
+        }
+
+        public PDF.TextAlign TextAlign
+        {
+            get { return mTextAlign; }
+            set
+            {
+                using (var style = new RichTextStyle { TextAlign = value })
+                    Format(style);
+                mTextAlign = value;
+                OnSelectionFormatted(nameof(TextAlign));
+            }
+        }
+
+        public double LineHeight
+        {
+            get { return mLineHeight; }
+            set
+            {
+                using (var style = new RichTextStyle { LineHeight = value })
+                    Format(style);
+                mLineHeight = value;
+                OnSelectionFormatted(nameof(LineHeight));
+            }
+        }
+
+        /// <summary>The space below the selected paragraphs, in points.</summary>
+        public double BottomMargin
+        {
+            get { return mBottomMargin; }
+            set
+            {
+                using (var style = new RichTextStyle { MarginBottom = value })
+                    Format(style);
+                mBottomMargin = value;
+                OnSelectionFormatted(nameof(BottomMargin));
+            }
+        }
+
+        /// <summary>The space between the selected characters, in points.</summary>
+        public double CharSpacing
+        {
+            get { return mCharSpacing; }
+            set
+            {
+                using (var style = new RichTextStyle { LetterSpacing = value })
+                    Format(style);
+                mCharSpacing = value;
+                OnSelectionFormatted(nameof(CharSpacing));
+            }
+        }
+
+        /// <summary>The width of the selected characters, in percent of their font's.</summary>
+        public double HorizontalTextScaling
+        {
+            get { return mHorizontalTextScaling; }
+            set
+            {
+                using (var style = new RichTextStyle { XfaFontHorizontalScale = value })
+                    Format(style);
+                mHorizontalTextScaling = value;
+                OnSelectionFormatted(nameof(HorizontalTextScaling));
+            }
+        }
+
+        /// <summary>Reports each part of the selected text's format (SelectionFormatted), for a view to show them.</summary>
+        public void UpdateStyle()
+        {
+            foreach (var name in new[] { nameof(FontFamily), nameof(Color), nameof(TextSize), nameof(TextAlign), nameof(LineHeight), nameof(BottomMargin), nameof(CharSpacing), nameof(HorizontalTextScaling) })
+                OnSelectionFormatted(name);
+        }
 
         private VariableTextBlock TextBlock => (VariableTextBlock)LayoutElement;
 
@@ -76,6 +183,7 @@ namespace PDF.Controls.Editing
 
             mTypeface = new Typeface(fontFamily ?? mTypeface.FontFamily, fontStyle ?? mTypeface.Style, fontWeight ?? mTypeface.Weight, fontStretch ?? mTypeface.Stretch);
             OnPropertyChanged(nameof(Typeface));
+            OnSelectionFormatted(nameof(FontFamily));
         }
 
         /// <summary>Lowers the selected text below the baseline, or puts subscript text back on it.</summary>
@@ -146,6 +254,11 @@ namespace PDF.Controls.Editing
         private void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        private void OnSelectionFormatted(string propertyName)
+        {
+            SelectionFormatted?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
         /// <summary>The blinking of caret: its opacity goes off and on every half second, until the storyboard is removed.</summary>
