@@ -72,6 +72,7 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddSingleton<IAppointmentDataRemoverService, AppointmentDataRemoverService>();
             services.AddSingleton<ICalendarEventEditor, CalendarEventEditor>();
             services.AddSingleton<ICalendarEventRemover, CalendarEventRemover>();
+            services.AddSingleton<ICalendarEventForwarder, CalendarEventForwarder>();
             services.AddSingleton<ICalendarEventNewTimeProposer, CalendarEventNewTimeProposer>();
             services.AddSingleton<ICalendarEventCreator, CalendarEventCreator>();
             services.AddSingleton<ICalendarFileOpener, CalendarFileOpener>();

@@ -464,6 +464,7 @@ public static partial class RegistrationExtensions
         // registrations, so each interface resolves its own instance.
         services.AddSingleton<ICalNetDescriptionFormatter, EventDescriptionFormatter>();
         services.AddSingleton<IEventPriorityService, EventPriorityService>();
+        services.AddTransient<IDatasetSerializer, OfficeSuite.Calendar.Core.Serialization.DatasetSerializer>();
         services.AddTransient<IEventToRecurrenceFactory, EventToRecurrenceFactory>();
         services.AddTransient<IOccurrenceToAlarmFactory, OccurrenceToAlarmFactory>();
         services.AddTransient<IRecurrenceService, RecurrenceService>();
