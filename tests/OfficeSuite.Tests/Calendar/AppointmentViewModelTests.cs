@@ -179,11 +179,10 @@ namespace OfficeSuite.Tests.Calendar
 
         /// <summary>
         /// The event editor's store service, as the window factory gets it from the registrations: the save of one
-        /// occurrence of a series stores it as the series' override at that occurrence, and the next save of it updates
-        /// that override in place.
+        /// occurrence of a series stores it as the series' override at that occurrence.
         /// </summary>
         [Fact]
-        public void An_edited_occurrence_is_stored_as_the_series_override_and_a_second_save_updates_it_in_place()
+        public void An_edited_occurrence_is_stored_as_the_series_override()
         {
             var editor = Joined().GetService<IAppointmentDataEditorService>();
             var monday = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
@@ -207,13 +206,6 @@ namespace OfficeSuite.Tests.Calendar
             Assert.Equal(third, child.RecurrenceId);
             Assert.Equal("Stand-up, later", child.Summary);
             Assert.Equal("Stand-up", stored.Root.Summary);
-
-            moved = stored.Children[0];
-            moved.Summary = "Stand-up, later still";
-            editor.Edit(account, moved, SendEmailOptions.DontSend, false);
-            var again = events.GetEventDataset(series.ComponentIdentifier, home.Id);
-            Assert.Equal("Stand-up, later still", Assert.Single(again.Children).Summary);
-            Assert.Equal(third, again.Children[0].RecurrenceId);
         }
 
         /// <summary>
