@@ -38,7 +38,7 @@ namespace PDFEditorApp.FileMenu
 
         protected override void OnActivate()
         {
-            MSGA4Analytics.SetPageViewTab("FileMenu", "Home");
+            MSGA4Analytics.ReplacePageView("FileMenu/Home");
             // Subscribe here and unsubscribe in OnDeactivate so that each activation adds exactly
             // one handler; skipping the removal would publish duplicate events and keep this item
             // alive through the static event.

@@ -72,7 +72,7 @@ namespace PDFEditorApp.ViewModels
 
         protected override void OnActivate()
         {
-            MSGA4Analytics.SetPageViewTab("FileMenu", "Create");
+            MSGA4Analytics.ReplacePageView("FileMenu/Create");
             // The handler is attached only while the page is active and detached in OnDeactivate.
             // This avoids duplicate subscriptions across repeated activations and keeps the
             // monitor from holding the page after it is left.
