@@ -79,6 +79,7 @@ public static partial class RegistrationExtensions
         services.AddTransient<IHtmlEditorDialogService, HtmlEditorDialogService>();
         services.AddTransient<IComposeEmailValidator, ComposeEmailValidator>();
         services.AddTransient<IEmailParserService, EmailParserService>();
+        services.AddTransient<IRecipientGroupExpander, RecipientGroupExpander>();
 
         services.AddTransient<ICalendarEventDescriptor, CalendarEventDescriptor>();
 

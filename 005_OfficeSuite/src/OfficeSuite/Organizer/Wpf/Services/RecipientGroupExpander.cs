@@ -3,6 +3,7 @@ using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
+using static MoreLinq.Extensions.DistinctByExtension;
 
 namespace OfficeSuite.Organizer.Wpf.Services;
 
