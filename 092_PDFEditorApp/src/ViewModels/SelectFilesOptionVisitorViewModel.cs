@@ -77,7 +77,7 @@ namespace PDFEditorApp.ViewModels
                 recentFilesViewModel.Title = GetTextFromResources(RecentFilesTitle);
             }
 
-            signInViewModel = new SignInViewModel(new CommonDialogService(), sharedSettingsRepository);
+            signInViewModel = new SignInViewModel(new CommonDialogService(), sharedSettingsRepository, BrivoVia.Instance, null);
             selectOptionCommand = new DelegateCommand<OptionViewModelBase>(SelectOption);
 
             // Local (synced drive folder) browsing gets both callbacks, since a synced folder can
@@ -85,7 +85,7 @@ namespace PDFEditorApp.ViewModels
             localFilesViewModelsFactory = new PDFExtraLocalFilesViewModelsFactory(fileFilter,
                 urlBuilder,
                 dialogService,
-                BrivoVia.BrivoVia.Instance,
+                BrivoVia.Instance,
                 recoveryFilesManager,
                 SelectLocalFileAction,
                 SelectDriveFileAction,
@@ -95,11 +95,11 @@ namespace PDFEditorApp.ViewModels
             var cloudfilesViewModelsFactory = new PDFExtraCloudFilesViewModelsFactory(fileFilter,
                 urlBuilder,
                 dialogService,
-                BrivoVia.BrivoVia.Instance,
+                BrivoVia.Instance,
                 recoveryFilesManager,
                 SelectDriveFileAction,
                 telreZoIntegration);
-            var driveCardsViewModel = new DriveCardsViewModel(BrivoVia.BrivoVia.Instance, dialogService, urlBuilder, sharedSettingsRepository, telreZoIntegration);
+            var driveCardsViewModel = new DriveCardsViewModel(BrivoVia.Instance, dialogService, urlBuilder, sharedSettingsRepository, telreZoIntegration);
 
             openCloudViewModel = new OpenCloudViewModel(cloudfilesViewModelsFactory, driveCardsViewModel);
 
@@ -288,13 +288,13 @@ namespace PDFEditorApp.ViewModels
         /// </summary>
         protected override void SelectViewModel()
         {
-            if (!BrivoVia.BrivoVia.Instance.CurrentUser.IsLogged)
+            if (!BrivoVia.Instance.CurrentUser.IsLogged)
             {
                 SelectedViewModel = signInViewModel;
             }
             else
             {
-                if (telreZoIntegration.TryGetTelreZoProfile(out Profile drive))
+                if (telreZoIntegration.TryGetTelreZoProfile(out ProfileResponce drive))
                 {
                     // The local view is rebuilt only when the sync root changed, otherwise reused
                     // and just refreshed.
@@ -375,7 +375,7 @@ namespace PDFEditorApp.ViewModels
 
         private void SelectDriveFileAction(DriveFile driveFile)
         {
-            IDialogResult result = new CloudFileSelectedResult(driveFile.FileId, driveFile.Name, BrivoVia.BrivoVia.Instance.User);
+            IDialogResult result = new CloudFileSelectedResult(driveFile.FileId, driveFile.Name, BrivoVia.Instance.User);
             messenger.GetEvent<SelectDialogClosedEvent>()
                 .Publish(result);
         }

@@ -1,6 +1,7 @@
 using MiraLor.EventArguments;
 using Prism.Mvvm;
 using QuareFen.BrivoVia;
+using QuareFen.Localization.Resources;
 
 namespace MiraLor.Controls.FileMenuWindow.Common.ViewModels
 {
@@ -28,6 +29,8 @@ namespace MiraLor.Controls.FileMenuWindow.Common.ViewModels
             brivoViaService.SignedOut += OnUserChanged;
         }
 
+        public virtual void Visit(RecentOpionViewModel recentOption) { }
+
         public virtual void Visit(RecentFoldersOptionViewModel recentFoldersOption) { }
 
         public virtual void Visit(OfficeSuiteDriveOptionViewModel officeSuiteDriveOption) { }
@@ -52,6 +55,16 @@ namespace MiraLor.Controls.FileMenuWindow.Common.ViewModels
         protected virtual void SelectViewModel() { }
 
         protected virtual bool ShouldUpdateSelectedViewModel(UserInfoArgs e) => false;
+
+        /// <summary>
+        /// The shared string of that name: the text of a place.
+        /// </summary>
+        protected string GetTextFromResources(string key) => SharedStrings.ResourceManager.GetString(key, SharedStrings.Culture);
+
+        /// <summary>
+        /// The image of a place, which the options hold as its resource name.
+        /// </summary>
+        protected string GetImageFromResources(string name) => name;
 
         private void OnUserChanged(object sender, UserInfoArgs e)
         {

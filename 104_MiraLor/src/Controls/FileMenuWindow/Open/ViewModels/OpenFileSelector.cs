@@ -27,6 +27,13 @@ namespace MiraLor.FileDialogs
             return result;
         }
 
+        public bool TryGetFileNameFromInitialDirectory(string filter, string initialDirectory, out string fileName)
+        {
+            bool result = TryGetFileNamesCore(filter, initialDirectory, false, out string[] fileNames);
+            fileName = result ? fileNames[0] : null;
+            return result;
+        }
+
         public bool TryGetFileNamesFromInitialDirectory(string filter, string initialDirectory, out string[] fileNames)
         {
             return TryGetFileNamesCore(filter, initialDirectory, true, out fileNames);
