@@ -6,6 +6,8 @@ namespace OfficeSuite.Organizer.Core.Sync.Enums
     public enum SyncToServerFaultStrategy
     {
         RemoveData,
-        RecoverDataFromServer
+        RecoverDataFromServer,
+        Continue,
+        Abort
     }
 }

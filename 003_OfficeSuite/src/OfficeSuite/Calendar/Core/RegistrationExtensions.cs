@@ -264,6 +264,17 @@ public static partial class RegistrationExtensions
         // resolve returns the last registration.
         service.AddTransient<IDatasetToServerProtocolSynchronizer, CalDavDatasetToServerSynchronizer>();
         service.AddTransient<Calendar.Core.Sync.Services.Events.IDatasetSynchronizer, CalDavDatasetSynchronizer>();
+        // What the dataset synchronizer hands a new, an edited and a removed series to, and what those push and pull them through.
+        service.AddTransient<Calendar.Core.Sync.Services.Events.INewDatasetSynchronizer, Calendar.Core.Sync.Services.Events.NewDatasetSynchronizer>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.IUpdatedDatasetSynchronizer, Calendar.Core.Sync.Services.Events.UpdatedDatasetSynchronizer>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.IRemovedDatasetSynchronizer, Calendar.Core.Sync.Services.Events.RemovedDatasetSynchronizer>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.IDatasetToServerSynchronizer, Calendar.Core.Sync.Services.Events.DatasetToServerSynchronizer>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.IDatasetFromServerSynchronizer, Calendar.Core.Sync.Services.Events.DatasetFromServerSynchronizer>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.ISynchronizableDatasetProvider, Calendar.Core.Sync.Services.Events.SynchronizableDatasetProvider>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.IClientOnlyDeletedOccurrencesProvider, Calendar.Core.Sync.Services.Events.ClientOnlyDeletedOccurrencesProvider>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.IStaleInboxDatasetChecker, Calendar.Core.Sync.Services.Events.StaleInboxDatasetChecker>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.IDatasetSequenceUpdater, Calendar.Core.Sync.Services.Events.DatasetSequenceUpdater>();
+        service.AddTransient<Calendar.Core.Sync.Services.Events.IClientDatasetToServerDatasetComparer, Calendar.Core.Sync.Services.Events.ClientDatasetToServerDatasetComparer>();
         service.AddTransient<IFolderServerToClientSynchronizer, CalDavFolderServerToClientSynchronizer>();
         service.AddTransient<IFolderTreeSynchronizer, CalDavFolderTreeSynchronizer>();
         service.AddTransient<INewFolderSynchronizer, CalDavNewFolderSynchronizer>();

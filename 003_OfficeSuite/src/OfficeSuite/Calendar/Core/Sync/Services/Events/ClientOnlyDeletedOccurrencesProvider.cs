@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Framework;
+using OfficeSuite.Storage.Collections;
 
 namespace OfficeSuite.Calendar.Core.Sync.Services.Events;
 
@@ -42,8 +43,8 @@ internal class ClientOnlyDeletedOccurrencesProvider : IClientOnlyDeletedOccurren
         }
         else
         {
-            var datasetDeletedOccurrences = dataset.Root.DeletedOcurrences;
-            var serverDatasetDeletedOccurrences = serverDataset.Root.DeletedOcurrences;
+            var datasetDeletedOccurrences = (SingleColumnLongCollection)dataset.Root.DeletedOcurrences;
+            var serverDatasetDeletedOccurrences = (SingleColumnLongCollection)serverDataset.Root.DeletedOcurrences;
 
             // Except also drops duplicates: local {1, 2, 2, 3} minus server {2} gives {1, 3}, in
             // first-seen order.

@@ -46,7 +46,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Events
             // state is returned.
             if (result.State == SyncOperationState.Success && result.Data is not null)
             {
-                if (strategy == SyncFromServerStrategy.Override)
+                if (strategy == SyncFromServerStrategy.Overwrite)
                 {
                     // Writes the server copy unconditionally, discarding any local changes; no
                     // e-mails go out because the data came from the server.
@@ -54,7 +54,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Events
                         result.Data,
                         new UpdateOptions() { SendEmailOptions = SendEmailOptions.DontSend });
                 }
-                else if (strategy == SyncFromServerStrategy.OverrideOnlyUnchanged)
+                else if (strategy == SyncFromServerStrategy.OverwriteIfLocalCopyIsUnchanged)
                 {
                     // Compares against the dataset passed in, not the server copy, so a local edit
                     // made while the server call ran keeps the local version and the "new" mark
@@ -88,7 +88,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Events
                     $" with Component ID {dataset.FirstOrDefault()?.ComponentIdentifier}" +
                     $" and folder {dataset?.FirstOrDefault()?.FolderId}");
             }
-            else if (result.State == SyncOperationState.Fail)
+            else if (result.State == SyncOperationState.Failure)
             {
                 logger.LogError($"{nameof(DatasetFromServerSynchronizer)}" +
                     $": Failed to sync FROM server dataset {dataset?.FirstOrDefault()?.Summary}" +

@@ -6,11 +6,7 @@ using OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Framework;
-using OfficeSuite.Organizer.Core.Helpers;
-using OfficeSuite.Organizer.Core.Services.Storage;
 using OfficeSuite.Organizer.Core.Sync.Enums;
-using OfficeSuite.Organizer.MimeTypesFileFormats;
-using OfficeSuite.Organizer.Storage.Persistance;
 using System;
 using System.Linq;
 using System.Threading;
@@ -54,7 +50,7 @@ internal class DatasetToServerSynchronizer : IDatasetToServerSynchronizer
 		var result = new SyncDatasetToServerResult
 		{
 			EventMetadatas = [],
-			OperationResult = SyncOperationState.Failed
+			OperationResult = SyncOperationState.Failure
 		};
 
 		var folder = dbContext.Folders.Find(dataset.FolderId);
@@ -77,12 +73,12 @@ internal class DatasetToServerSynchronizer : IDatasetToServerSynchronizer
 		{
 			result = await toServerSynchronizer.Synchronize(folder, dataset, operationType, cancellationToken);
 
-			if (result.OperationResult == SyncOperationState.Successful)
+			if (result.OperationResult == SyncOperationState.Success)
 			{
 				// Only these operation types bring back addresses and versions to store. Any other
 				// type leaves the stored remote ids unchanged.
-				if (operationType == SyncToServerOperationType.UpdateOnly
-					|| operationType == SyncToServerOperationType.AddOnly)
+				if (operationType == SyncToServerOperationType.Update
+					|| operationType == SyncToServerOperationType.Create)
 				{
 					logger.LogInfo($"{nameof(DatasetToServerSynchronizer)}: Successfully synced TO server dataset {dataset?.FirstOrDefault()?.Summary} with Component Id {dataset.ComponentIdentifier}");
 					// This stores the ids. The loop below copies them onto the in-memory events so
@@ -101,13 +97,13 @@ internal class DatasetToServerSynchronizer : IDatasetToServerSynchronizer
 					}
 				}
 			}
-			else if (result.OperationResult == SyncOperationState.Failed)
+			else if (result.OperationResult == SyncOperationState.Failure)
 			{
 				logger.LogError($"{nameof(DatasetToServerSynchronizer)}: Failed to sync TO server dataset {dataset?.FirstOrDefault()?.Summary} with Component ID {dataset?.ComponentIdentifier}");
 
 				// The fault strategy applies only to a Failed result. Any other result gets no
 				// recovery.
-				if (faultStrategy == SyncToServerFaultStrategy.DeleteDatasetIfFailed)
+				if (faultStrategy == SyncToServerFaultStrategy.RemoveData)
 				{
 					logger.LogInfo($"{nameof(DatasetToServerSynchronizer)}: Deleting dataset {dataset?.FirstOrDefault()?.Summary} with Component ID {dataset?.ComponentIdentifier}");
 					// Removes the series locally without sending email, but still raises the
@@ -118,14 +114,13 @@ internal class DatasetToServerSynchronizer : IDatasetToServerSynchronizer
 						RaiseEvent = true,
 					});
 				}
-				else if (faultStrategy == SyncToServerFaultStrategy.ForceUpdateFromServer)
+				else if (faultStrategy == SyncToServerFaultStrategy.RecoverDataFromServer)
 				{
 					logger.LogInfo($"{nameof(DatasetToServerSynchronizer)}: Recovering FROM server dataset {dataset?.FirstOrDefault()?.Summary} with Component ID {dataset?.ComponentIdentifier}");
-					// Reloads the series with server data winning conflicts, and does not limit it
-					// to events in this folder.
+					// Reloads the series with server data winning conflicts.
 					await fromServerSynchronizer.Synchronize(dataset,
-						SyncFromServerStrategy.MergeResolveConflictByPriorityServer,
-						onlyEventsInFolder: false,
+						SyncFromServerStrategy.Overwrite,
+						false,
 						cancellationToken);
 				}
 			}

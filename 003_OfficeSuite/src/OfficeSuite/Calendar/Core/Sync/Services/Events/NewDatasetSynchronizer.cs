@@ -80,12 +80,12 @@ internal class NewDatasetSynchronizer : INewDatasetSynchronizer
             var toServerSyncResult = await toServerSynchronizer.Synchronize(
                 synchronizableDataset,
                 SyncToServerFaultStrategy.Continue,
-                SyncToServerOperationType.Normal,
+                SyncToServerOperationType.Create,
                 cancellationToken);
 
             // The pull runs only after a complete push. Any other push state skips both the pull
             // and the invitation request.
-            if (toServerSyncResult.OperationResult == SyncOperationState.Complete)
+            if (toServerSyncResult.OperationResult == SyncOperationState.Success)
             {
                 logger.LogInfo($"{nameof(NewDatasetSynchronizer)}.{nameof(Synchronize)}: dataset {newDataset.ComponentIdentifier} successfully synced TO server");
                 logger.LogInfo("NewDatasetSynchronizer: Syncing event from server");
@@ -94,14 +94,14 @@ internal class NewDatasetSynchronizer : INewDatasetSynchronizer
                 // ignore local changes.
                 var syncFromServerOperationState = await fromServerSynchronizer.Synchronize(
                     synchronizableDataset,
-                    SyncFromServerStrategy.IgnoreLocalChangesAndRetryOnFaultFast,
+                    SyncFromServerStrategy.Overwrite,
                     true,
                     cancellationToken);
 
                 // An invitation needs both legs to complete and the Inbox flag on the dataset. The
                 // request carries the unfiltered dataset, including events flagged Removed.
-                if (syncFromServerOperationState == SyncOperationState.Complete
-                    && newDataset.HasSyncFlag(SyncFlag.Inbox))
+                if (syncFromServerOperationState == SyncOperationState.Success
+                    && newDataset.HasSyncFlag(SyncFlag.UpdatedInbox))
                 {
                     requestInvitationObserver.OnNext(new RequestInvitationEventArgs { Dataset = newDataset });
                 }

@@ -80,7 +80,7 @@ internal class RemovedDatasetSynchronizer : IRemovedDatasetSynchronizer
         var deletedDataset = removedDataset;
         // Local deletion and cancellation happen only after a complete push. Otherwise local data
         // is left as it is.
-        if (syncToServerResult.OperationResult == SyncOperationState.Complete)
+        if (syncToServerResult.OperationResult == SyncOperationState.Success)
         {
             if (removedDataset.HasRoot)
             {
@@ -99,7 +99,7 @@ internal class RemovedDatasetSynchronizer : IRemovedDatasetSynchronizer
 
             // In the no-root case, the cancellation carries the narrowed dataset rather than the
             // full one.
-            if (removedDataset.HasSyncFlag(SyncFlag.Inbox))
+            if (removedDataset.HasSyncFlag(SyncFlag.UpdatedInbox))
             {
                 cancelInvitationObserver.OnNext(new CancelInvitationEventArgs { Dataset = deletedDataset });
             }

@@ -41,7 +41,7 @@ internal class StaleInboxDatasetChecker : IStaleInboxDatasetChecker
 
         var isStale = false;
         // A dataset with no Inbox-flagged event is never stale, whatever the server holds.
-        if (localDataset.Any(e => e.SyncFlag.HasFlag(SyncFlag.Inbox)))
+        if (localDataset.Any(e => e.SyncFlag.HasFlag(SyncFlag.UpdatedInbox)))
         {
             logger.LogInfo($"Dataset UID {localDataset.ComponentIdentifier} has changed from Inbox.");
 

@@ -10,9 +10,9 @@ using OfficeSuite.Calendar.Core.Sync.Data;
 using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Events;
 using OfficeSuite.Calendar.Core.Sync.Services.Data;
 using OfficeSuite.Organizer.Core.Sync.Enums;
-using OfficeSuite.Calendar.Common.Extensions;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Framework;
 
 namespace OfficeSuite.Calendar.Core.Sync.Services.Events
 {
@@ -86,7 +86,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Events
 			if (wasDatasetStale)
 			{
 				this.logger.LogError($"UpdatedDatasetSynchronizer Dataset {dataset?.ComponentIdentifier} was updated from Inbox, but either there was a newer version on the server on it did not exist on the server. Overwriting local changes from the server");
-				await this.fromServerSynchronizer.Synchronize(dataset, SyncFromServerStrategy.OverwriteClientWithServerData, shutdown: shutdownToken);
+				await this.fromServerSynchronizer.Synchronize(dataset, SyncFromServerStrategy.Overwrite, false, shutdownToken);
 			}
 			else
 			{
@@ -112,8 +112,9 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Events
 				{
 					var syncResult = await this.toServerSynchronizer.Synchronize(
 						synchronizableDataset,
-						SyncToServerFaultStrategy.OverwriteClientWithServerData,
-						shutdown: shutdownToken);
+						SyncToServerFaultStrategy.RecoverDataFromServer,
+						SyncToServerOperationType.Update,
+						shutdownToken);
 
 					if (syncResult.OperationResult == SyncOperationState.Success)
 					{
@@ -122,7 +123,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Events
 						// the two.
 						var syncFlagState = this.datasetCrystallizationService.GetCrystallizedState(dataset);
 
-						var fromServerSyncResult = await this.fromServerSynchronizer.Synchronize(dataset, shutdown: shutdownToken);
+						var fromServerSyncResult = await this.fromServerSynchronizer.Synchronize(dataset, SyncFromServerStrategy.OverwriteIfLocalCopyIsUnchanged, false, shutdownToken);
 
 						// No invitation is raised unless both the push and the pull succeed. A
 						// failure in either is neither logged nor thrown here.
