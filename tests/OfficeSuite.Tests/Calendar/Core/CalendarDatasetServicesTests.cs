@@ -188,8 +188,8 @@ namespace OfficeSuite.Tests.Calendar.Core
         }
 
         /// <summary>
-        /// Records what the client-to-server pass hands on: the event synchronizers that no protocol pass of this version
-        /// gives to the build (the CalDAV ones wait), and the folder synchronizer.
+        /// Records what the client-to-server pass hands on, in place of the CalDAV event synchronizers (which CalDavEventSyncTests
+        /// follows to radicale) and the folder synchronizer.
         /// </summary>
         private sealed class SentChanges : INewDatasetSynchronizer, IUpdatedDatasetSynchronizer, IRemovedDatasetSynchronizer, IFolderSynchronizer
         {

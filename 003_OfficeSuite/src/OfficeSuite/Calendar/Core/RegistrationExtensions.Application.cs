@@ -15,6 +15,8 @@ public static partial class RegistrationExtensions
         AddCalendarCoreApplicationServices(scope.Services);
         scope.Services.AddTransient<ICalNetAdapterFactory, CalNetAdapterFactory>();
         scope.Services.AddTransient<IEventDatasetAdapterFactory, EventDatasetAdapterFactory>();
+        // The iCalendar text of an event set, which the CalDAV account puts on the server and the event actions forward.
+        scope.Services.AddTransient<ServiceInterfaces.IDatasetSerializer, Serialization.DatasetSerializer>();
         return scope;
     }
 }

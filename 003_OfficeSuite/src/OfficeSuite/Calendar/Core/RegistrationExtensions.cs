@@ -256,6 +256,7 @@ public static partial class RegistrationExtensions
         service.AddTransient<ICalDavEventBackSlashEscapingService, CalDavEventBackSlashEscapingService>();
         service.AddTransient<ICalDavEventDataDownloader, CalDavEventDataDownloader>();
         service.AddSingleton<ICalDavUniqueIdentifierService, CalDavUniqueIdentifierService>();
+        service.AddTransient<ICalendarAddressService, Services.CalendarAddressService>();
         service.AddTransient<IDatasetDownloader, CalDavDatasetDownloader>();
         service.AddTransient<IDatasetFromServerProtocolSynchronizer, CalDavDatasetFromServerSynchronizer>();
         service.AddTransient<IDatasetToServerProtocolSynchronizer, CalDavDatasetToServerSynchronizer>();
