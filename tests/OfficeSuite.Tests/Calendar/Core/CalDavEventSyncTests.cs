@@ -146,10 +146,10 @@ namespace OfficeSuite.Tests.Calendar.Core
         /// <summary>
         /// An event that the user makes in the calendar is put on the server by the next client-to-server pass, which
         /// stores the address that the server gives it and clears its flag; changed, it is sent again as a change of
-        /// the same resource.
+        /// the same resource; deleted, it is deleted on the server.
         /// </summary>
         [Fact]
-        public void An_event_made_in_a_caldav_calendar_reaches_the_server_and_so_does_its_change()
+        public void An_event_made_changed_and_deleted_in_a_caldav_calendar_reaches_the_server()
         {
             Assert.True(client.Insert(StandUp("Stand-up"), new InsertOptions()));
 
@@ -166,7 +166,15 @@ namespace OfficeSuite.Tests.Calendar.Core
             var events = OnServer();
             Assert.Contains("SUMMARY:Daily stand-up", events);
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(events, "BEGIN:VEVENT"));
-            Assert.Equal(SyncFlag.None, Assert.Single(store.Events.FindEventsByComponentIdAndFolder("stand-up-1", work.Id)).SyncFlag);
+            var changed = Assert.Single(store.Events.FindEventsByComponentIdAndFolder("stand-up-1", work.Id));
+            Assert.Equal(SyncFlag.None, changed.SyncFlag);
+
+            // Deleted, it goes from the server, then from the calendar.
+            Assert.True(client.Delete(new EventDataset(new[] { changed }), new DeleteOptions()));
+            toServer.Synchronize(CancellationToken.None, CancellationToken.None).Wait();
+
+            Assert.DoesNotContain("BEGIN:VEVENT", OnServer());
+            Assert.Empty(store.Events.FindEventsByComponentIdAndFolder("stand-up-1", work.Id));
         }
     }
 }
