@@ -2,7 +2,6 @@ namespace PDFEditorApp.Dialogs
 {
     using QuareFen.Wpf.Dialogs;
     using PDF.Controls.Annotations;
-    using PDF.Controls.Facades.EditingFacade.Contracts;
     using PDFCommon.Utils;
     using PDFEditorApp.ViewModels;
     using System;
@@ -18,7 +17,6 @@ namespace PDFEditorApp.Dialogs
     using System.Drawing;
     using Application = System.Windows.Application;
     using ComboBox = System.Windows.Controls.ComboBox;
-    using Font = PDF.Font;
     using Label = System.Windows.Controls.Label;
     using ListBox = System.Windows.Controls.ListBox;
     using UserControl = System.Windows.Controls.UserControl;
