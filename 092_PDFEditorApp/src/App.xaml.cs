@@ -1,22 +1,17 @@
-using OfficeSuite.BrivoVia.ViewModels;
 using MiraLor;
 using MiraLor.Cloud;
 using MiraLor.CommandLine;
 using MiraLor.CommandLine.Commands;
 using MiraLor.Controls.Dialogs.Login.Bag;
-using MiraLor.Controls.Dialogs.OfferWall.OfferWallInfo;
 using MiraLor.Controls.Dialogs.TipOfTheDay;
-using MiraLor.Controls.Dialogs.TipOfTheDay.AbstractClasses;
-using MiraLor.Controls.Dialogs.TipOfTheDay.TipOfTheDayDB;
 using MiraLor.Controls.FileMenuWindow.Settings.ViewModels;
-using MiraLor.EbookReader;
 using MiraLor.Logging;
 using MiraLor.BrivoVia;
 using MiraLor.RecentFiles.DataFilters;
 using QuareFen.Presentation.RecentFiles;
 using MiraLor.ResourceManagement;
-using MiraLor.Tips;
 using MiraLor.ViewModels;
+using MiraLor.Wpf.Utils;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Framework;
 using QuareFen.Telemetry;
@@ -24,26 +19,16 @@ using OfficeSuite.BrivoVia;
 using CommonServiceLocator;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Diagnostics;
-using OfficeSuite.DependencyInjection.UnityAdapter.DIConfig;
+using OfficeSuite.Organizer.Common;
 using OfficeSuite.BrivoVia.FileTransfer;
 using PDF;
 using PDF.Controls;
 using PDFCommon;
-using PDFCommon.EbookReader;
-using PDFCommon.Forms;
-using PDFCommon.Messaging.CrossApplicationMessenger;
 using PDFCommon.Utils;
 using PDFCommon.ViewModels;
-using PDFControls;
-using PDFCore;
-using PDFCore.Data;
-using PDFEditor.Apps.Common.SavePickers;
 using PDFEditorApp.CommandLine;
 using PDFEditorApp.DIConfig;
 using PDFEditorApp.LockedFeatures;
-using PDFEditorApp.SavePickers;
-using PDFEditorApp.UI;
-using PDFEditorApp.UI.Forms;
 using PDFEditorApp.ViewModels;
 using PDFEditorApp.ViewModels.FileMenu;
 using System;
@@ -98,7 +83,7 @@ namespace PDFEditorApp
 
             MiraLor.ResourceManagement.ControlsManager.Initialize(new PDFCommon.PDFCommands(), "");
 
-            Analytics.RegisterClickAnalytics();
+            PDFCommon.Utils.Analytics.RegisterClickAnalytics();
         }
 
         public override FileMenuSettingsViewModel GetFileMenuSettings(bool enableUpdateOptions, bool enableReceiveNotificationsOption)
