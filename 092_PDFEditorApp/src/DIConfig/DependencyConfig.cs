@@ -1,8 +1,6 @@
 using System;
 using QuareFen.Core;
-using QuareFen.Custom;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Features;
 using QuareFen.Windows;
 using QuareFen.Windows.Diagnostics;
 using MiraLor;
@@ -73,7 +71,6 @@ using PDFEditorApp.ViewModels;
 using PDFEditorApp.WebLogin;
 using PDFEditorApp.WindowsStore;
 using PDFEditorApp.WindowsStore.GoPremium;
-using PDFEditorApp.WindowsStore.InApps;
 using PDFEditorApp.WindowsStore.LockedFeatures;
 using PDFEditorApp.WindowsStore.PurchaseVerifiers;
 using PDFEditorCommon.AppInfo;
