@@ -47,9 +47,9 @@ namespace PDFEditorApp.ViewModels
             // the preview stays on that page while any pages are selected.
             PropertyChanged += (_, e) =>
             {
-                if (e.PropertyName == nameof(SelectedPageForPreview) && parameters.SelectedPages?.Length > 0)
+                if (e.PropertyName == nameof(PreviewPage) && parameters.SelectedPages?.Count > 0)
                 {
-                    SelectedPageForPreview = parameters.SelectedPages[0];
+                    NavigatePageFirst();
                 }
             };
             CustomRangeText = PageRangesToString(parameters.SelectedPages);
@@ -208,7 +208,7 @@ namespace PDFEditorApp.ViewModels
             }
             catch (Exception ex)
             {
-                MainModel.Document.RestoreLastStableState();
+                MainModel.Document.Document.RestoreLastStableState();
                 logger.LogError(ex);
             }
 

@@ -81,13 +81,10 @@ namespace PDFEditorApp.ViewModels
             // Closed first, so the promo dialog or the launched file does not appear on top of
             // this dialog.
             Close();
-            (bool isIdeaInstalled, bool isOfficeSuiteOfflineInstalled, bool isOfficeSuitSetInstalled)
-                = new InstallationChecker().IsOfficeSuiteInstalled();
-            // Any of the three installs will do; the last argument to OpenLocalFile is false only
-            // when the first one is present.
-            if (isIdeaInstalled || isOfficeSuiteOfflineInstalled || isOfficeSuitSetInstalled)
+            // Any install of the suite will do: the file opens in the module's app.
+            if (new InstallationChecker(new MiraLor.Utils.QuarefenRegistries()).IsAnyOfficeSuiteInstalled())
             {
-                Runner.OpenLocalFile(filePath, module, !isIdeaInstalled);
+                Runner.OpenLocalFile(filePath, module);
             }
             else
             {

@@ -38,15 +38,15 @@ internal class LongTermFreeUserPromoDialogViewModel : DialogAware
     public override void OnDialogOpened(IDialogParameters dialogParameters)
     {
         var state = ((LongTermFreeUserPromoDialogParameters)dialogParameters).LongTermFreeUserPromoState;
-        // Only GracePeriodDay3 gets 30; every other state gets 50.
-        var discountAmount = state == LongTermFreeUserPromoState.GracePeriodDay3 ? 30 : 50;
+        // Only the first stage (old) gets 30; every other state gets 50.
+        var discountAmount = state == LongTermFreeUserPromoState.old ? 30 : 50;
 
         DesignParameters = new LongTermFreeUserPromoDesignParameters(state, true);
 
         DiscountText = string.Format(OfficeSuite.Localization.LocalizersRegistry.Localize("OfficeSuitePersonalPromoDiscountLabel").ToLower(), discountAmount);
 
-        // Null hides the second line for every state but GracePeriodDay21.
-        SecondDiscountText = state == LongTermFreeUserPromoState.GracePeriodDay21 ? OfficeSuite.Localization.LocalizersRegistry.Localize("ForAllPlansText") : null;
+        // Null hides the second line for every state but the last stage (oldest).
+        SecondDiscountText = state == LongTermFreeUserPromoState.oldest ? OfficeSuite.Localization.LocalizersRegistry.Localize("ForAllPlansText") : null;
     }
 
     public override void OnDialogClosed()

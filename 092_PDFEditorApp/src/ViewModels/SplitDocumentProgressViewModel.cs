@@ -126,7 +126,7 @@ namespace PDFEditorApp.ViewModels
 
                     using (Document document = Document.Create(environment))
                     {
-                        using (PageImporter importer = documentVM.Document.Pages.ExportPages(document))
+                        using (PageImporter importer = new PageImporter(document, documentVM.Document.Document))
                         {
                             var pageNumbersFromRange = CustomRangeParser.GetPageNumbersFromPageRange(range);
 
@@ -147,11 +147,11 @@ namespace PDFEditorApp.ViewModels
                             importer.Commit();
                         }
 
-                        var docTitle = documentVM.Document.DocumentInfo.GetTitle(null);
-                        var docSubject = documentVM.Document.DocumentInfo.GetSubject(null);
+                        var docTitle = documentVM.Document.DocumentInfo.GetTitle();
+                        var docSubject = documentVM.Document.DocumentInfo.GetSubject();
                         var docProducer = documentVM.Document.DocumentInfo.Producer;
-                        var docAuthors = (ICollection<string>)null;
-                        // Reading authors may throw; the split then continues and writes null
+                        var docAuthors = (IEnumerable<string>)null;
+                        // Reading authors may throw; the split then continues and writes no
                         // authors.
                         try
                         {
@@ -163,7 +163,7 @@ namespace PDFEditorApp.ViewModels
                         document.DocumentInfo.SetTitle(docTitle);
                         document.DocumentInfo.SetSubject(docSubject);
                         document.DocumentInfo.SetProducer(docProducer);
-                        document.DocumentInfo.Authors = docAuthors;
+                        document.DocumentInfo.SetAuthors(docAuthors ?? new string[0]);
 
                         // Output names are numbered from 1 by range order, e.g. "report_1.pdf",
                         // "report_2.pdf".

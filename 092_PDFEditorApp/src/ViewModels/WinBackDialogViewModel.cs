@@ -12,6 +12,7 @@ using PDFEditorApp.Dialogs.MultiplePlans;
 using PDFEditorApp.InApps;
 using Prism.Commands;
 using Localization = OfficeSuite.Localization;
+using WinbackState = MiraLor.Controls.Dialogs.WinBack.WinbackState;
 
 namespace PDFEditorApp.ViewModels
 {
@@ -100,7 +101,7 @@ namespace PDFEditorApp.ViewModels
         /// </summary>
         private void Init()
         {
-            if (promoAvailability.WinbackState == WinbackState.startTrial)
+            if (promoAvailability.WinbackState == WinbackState.pastFreeTrial)
             {
                 Title = Localization.LocalizersRegistry.Localize("WinBackDialogTitle3");
                 SubTitle = string.Format(Localization.LocalizersRegistry.Localize("WinBackDialogSubTitle2"), plan.TrialPeriod);
@@ -112,7 +113,7 @@ namespace PDFEditorApp.ViewModels
                 DiscountedPrice = string.Empty;
                 ButtonText = Localization.LocalizersRegistry.Localize("TrialFallbackStartTrialButtonText");
             }
-            else if (promoAvailability.WinbackState == WinbackState.renew)
+            else if (promoAvailability.WinbackState == WinbackState.pastPhase1)
             {
                 Title = Localization.LocalizersRegistry.Localize("WinBackDialogTitle2");
                 SubTitle = string.Format(Localization.LocalizersRegistry.Localize("WinBackDialogSubTitle1"), plan.Price.Discount);
@@ -122,7 +123,7 @@ namespace PDFEditorApp.ViewModels
                 DiscountedPrice = plan.Price.FullPriceWithDiscount;
                 ButtonText = Localization.LocalizersRegistry.Localize("SubscriptionExpiredDialogRenewButton");
             }
-            else if (promoAvailability.WinbackState == WinbackState.extend)
+            else if (promoAvailability.WinbackState == WinbackState.phase1)
             {
                 Title = Localization.LocalizersRegistry.Localize("WinBackDialogTitle1");
                 SubTitle = string.Format(Localization.LocalizersRegistry.Localize("WinBackDialogSubTitle1"), plan.Price.Discount);
@@ -133,9 +134,9 @@ namespace PDFEditorApp.ViewModels
                 ButtonText = Localization.LocalizersRegistry.Localize("ExtendLicenseBanderolButtonText");
             }
 
-            // Only the extend state uses WinBack.png. startTrial, renew and every other state use
-            // WinBack2.png.
-            ImageSource = promoAvailability.WinbackState == WinbackState.extend
+            // Only the extend state (phase1) uses WinBack.png. The trial (pastFreeTrial), renew
+            // (pastPhase1) and every other state use WinBack2.png.
+            ImageSource = promoAvailability.WinbackState == WinbackState.phase1
                 ? DpiAwareImageTools.LoadImageWithExtension("WinBack.png")
                 : DpiAwareImageTools.LoadImageWithExtension("WinBack2.png");
         }

@@ -24,6 +24,9 @@ namespace PDFEditor.Apps.Common.Settings
         public static void Write(this ISettingsRepository repository, Action<ILongTermFreeUserPromoSettings> action) =>
             repository.LoadAndStore(action, settingsFactory);
 
+        public static void ReadWriteAtomic(this ISettingsRepository repository, Action<ILongTermFreeUserPromoSettings> action) =>
+            repository.LoadAndStoreAtomic(action, settingsFactory);
+
         private sealed class ILongTermFreeUserPromoSettingsImpl : QuareFen.Configuration.LocalStorageSettings.Settings, ILongTermFreeUserPromoSettings
         {
             public static string CategoryName = "ILongTermFreeUserPromoSettings";
