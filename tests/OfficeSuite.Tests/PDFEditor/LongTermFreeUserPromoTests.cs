@@ -1,13 +1,16 @@
 using System;
+using System.IO;
 using Microsoft.Win32;
 using MiraLor.AppMode;
 using MiraLor.Utils;
 using MiraLor.Utils.Products;
 using OfficeSuite.BrivoVia.Data;
+using OfficeSuite.Settings;
 using OfficeSuite.Tests.AppMode;
 using PDFEditor.Apps.Common.Settings;
 using PDFEditor.Apps.Common.TagManager.Configurations;
 using PDFEditor.Apps.Common.Utils;
+using PDFEditorApp.ViewModels;
 using QuareFen.BrivoVia.Data;
 using QuareFen.Platform;
 using QuareFen.Utils;
@@ -63,7 +66,7 @@ namespace OfficeSuite.Tests.PDFEditor
             return mode;
         }
 
-        private static LongTermFreeUserPromoState StateAfterDays(int days, ApplicationMode mode, Shown shown)
+        private static LongTermFreeUserPromoState StateAfterDays(int days, ApplicationMode mode, ILongTermFreeUserPromoSettings shown)
         {
             ClearFirstStartup();
             var registries = new QuarefenRegistries();
@@ -95,6 +98,38 @@ namespace OfficeSuite.Tests.PDFEditor
                 StateAfterDays(300, mode, new Shown { LastDisplayed = DateTime.UtcNow, ViewsToday = 2 }));
             Assert.Equal(LongTermFreeUserPromoState.older,
                 StateAfterDays(300, mode, new Shown { LastDisplayed = DateTime.UtcNow, ViewsToday = 1 }));
+        }
+
+        [Fact]
+        public void Closing_the_promo_dialog_counts_its_views_of_the_day_and_its_days_until_the_days_views_are_used_up()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "officesuite-ltf-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using var repository = new SharedSettingsRepository(Path.Combine(folder, "shared.db"), null);
+                repository.Write((ILongTermFreeUserPromoSettings settings) =>
+                {
+                    settings.LastDisplayed = DateTime.UtcNow.AddMonths(-1);
+                    settings.DaysShownCurrentMonth = 3;
+                    settings.TotalDaysShown = 3;
+                });
+                var dialog = new LongTermFreeUserPromoDialogViewModel(repository, null);
+
+                dialog.OnDialogClosed();
+                ILongTermFreeUserPromoSettings shown = repository.Read<ILongTermFreeUserPromoSettings>();
+                Assert.Equal((1, 1, 4), (shown.ViewsToday, shown.DaysShownCurrentMonth, shown.TotalDaysShown));
+                Assert.Equal(LongTermFreeUserPromoState.older, StateAfterDays(300, FreeAfter(false, 1), shown));
+
+                dialog.OnDialogClosed();
+                shown = repository.Read<ILongTermFreeUserPromoSettings>();
+                Assert.Equal((2, 1, 4), (shown.ViewsToday, shown.DaysShownCurrentMonth, shown.TotalDaysShown));
+                Assert.Equal(LongTermFreeUserPromoState.noPromo, StateAfterDays(300, FreeAfter(false, 1), shown));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }
