@@ -14,6 +14,7 @@ using PDFCommon.Settings;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.TagManager.Configurations;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using System.Linq;
 using Windows.ApplicationModel.Store;
 using QuareFen.Configuration.LocalStorageSettings;
@@ -63,7 +64,7 @@ internal class RateUsDialogViewModel : DialogAware
         userFlowData = new
             PopupShownUserFlowData
             (parentFlow,
-             "HappyFlowsEngagementDialog");
+             "HappyFlowsEngagementDialog", brivoVia.ApplicationMode);
         ga4Analytics.TrackPopupShown(userFlowData);
     }
 

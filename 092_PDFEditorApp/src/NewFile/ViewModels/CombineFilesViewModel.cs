@@ -1,6 +1,5 @@
 using QuareFen;
 using QuareFen.Framework.Wpf.DialogService;
-using QuareFen.MSPrism;
 
 using System;
 using System.Collections.Generic;
@@ -16,6 +15,7 @@ using PDFCommon;
 using PDFCommon.Utils;
 using PDFCommon.ViewModels;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 
 using MiraLor;
@@ -28,7 +28,6 @@ using System.Windows.Threading;
 using OfficeSuite;
 using PDFEditor.Apps.Common;
 using QuareFen.Core.Contracts.Interfaces;
-using MiraLor.ViewModel.Common;
 using MiraLor.BrivoVia;
 using MiraLor.ViewModels;
 
@@ -259,7 +258,7 @@ namespace PDFEditorApp.NewFile.ViewModels
                 }
                 catch (Exception e)
                 {
-                    MSWindow.ShowErrorForException(null, PDFCommon.PDFApplication.CreateLocalizedError(e), "OpenFailedError", Path.GetFileName(filePath));
+                    MSWindow.ShowErrorForException(null, PDFCommon.PDFApplication.CreateLocalizedError(e, false), "OpenFailedError", Path.GetFileName(filePath));
                 }
                 finally
                 {
@@ -336,7 +335,7 @@ namespace PDFEditorApp.NewFile.ViewModels
             IsDeleteButtonEnabled = false;
 
             RaisePropertyChanged(nameof(AllPages));
-            return PDF.Document.OpenAsync(filePath, PDF.DocumentEnvironment.CreateEnvironment(PDFCommon.PDFApplication.Environment), CancellationToken.None)
+            return PDF.Document.OpenAsync(filePath, PDF.DocumentEnvironment.CreateEnvironment(PDFCommon.PDFApplication.Environment, Path.GetTempPath(), false), CancellationToken.None)
                 .ContinueWith((task) =>
                 {
                     try
@@ -441,7 +440,7 @@ namespace PDFEditorApp.NewFile.ViewModels
             // The author falls back from the user name to the account id, and to an empty string
             // when no one is signed in.
             string userName = BrivoVia.Instance.CurrentUser != null ?
-                                (BrivoVia.Instance.CurrentUser.Name ?? BrivoVia.Instance.CurrentUser.AccountId) :
+                                (BrivoVia.Instance.CurrentUser.Name ?? BrivoVia.Instance.CurrentUser.Account) :
                                 string.Empty;
 
             var authors = new List<string> { userName };
@@ -456,7 +455,7 @@ namespace PDFEditorApp.NewFile.ViewModels
 
                 PDF.Document outputPDF = PDF.Document.Create(PDF.DocumentEnvironment.CreateTempEnvironment(PDF.DocumentEnvironment.CreateEnvironment(PDFCommon.PDFApplication.Environment, tempDir.FullName)));
 
-                outputPDF.DocumentInfo.Authors = authors;
+                outputPDF.DocumentInfo.SetAuthors(authors);
 
                 try
                 {
@@ -497,7 +496,7 @@ namespace PDFEditorApp.NewFile.ViewModels
                 if (!tokenSource.Token.IsCancellationRequested)
                 {
                     IsAddButtonEnabled = true;
-                    if (task.IsFaulted) { PDFApplication.HandleError(task.Exception); }
+                    if (task.IsFaulted) { PDFApplication.HandleError(task.Exception, true); }
                     else { RaiseRequestClose(new CombineFilesResult(true, sourceFilePath)); }
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
