@@ -34,7 +34,7 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
         base.OnApplyTemplate();
 
         // Disable Esc key close for CombineDialog
-        var closeBtn = GetRequiredTemplateChild<Button>("CloseButton");
+        var closeBtn = GetTemplateChild("CloseButton") as Button;
         if (closeBtn != null)
         {
             // Clearing IsCancel stops Esc from triggering the close button, so Esc can close the
@@ -70,7 +70,7 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
                 return;
             }
 
-            var pagePreview = item.FindChild<PagePreview>();
+            var pagePreview = item.FindChild<PagePreview>(null);
             if (pagePreview == null)
             {
                 return;
