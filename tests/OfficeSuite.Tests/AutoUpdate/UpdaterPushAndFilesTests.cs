@@ -50,8 +50,10 @@ namespace OfficeSuite.Tests.AutoUpdate
             service.OnFileArrived(Path.Combine(Path.GetTempPath(), "setup.exe"));
             service.OnFileArrived(Path.Combine(Path.GetTempPath(), "Budget.xlsx"));
 
-            string xml = shown.Skip(before).Single().Content.GetXml();
-            Assert.Contains("<text>Budget.xlsx</text>", xml);
+            // The notifier is process-wide: other tests may show toasts meanwhile, so only this test's files are looked at.
+            var xmls = Enumerable.Range(before, shown.Count - before).Select(i => shown[i].Content.GetXml()).ToList();
+            Assert.Single(xmls, xml => xml.Contains("<text>Budget.xlsx</text>"));
+            Assert.DoesNotContain(xmls, xml => xml.Contains("setup.exe"));
         }
     }
 }

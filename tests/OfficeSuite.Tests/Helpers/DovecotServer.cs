@@ -80,7 +80,12 @@ service submission-login {{
                 {
                     try
                     {
-                        using (new TcpClient("127.0.0.1", port)) { break; }
+                        using (var client = new TcpClient("127.0.0.1", port))
+                        {
+                            // A connect to a free port can meet itself (its own end on that port): that is no server yet.
+                            if (((IPEndPoint)client.Client.LocalEndPoint).Port == port) throw new SocketException((int)SocketError.ConnectionRefused);
+                            break;
+                        }
                     }
                     catch (SocketException) when (attempt < 100 && !process.HasExited)
                     {

@@ -34,7 +34,12 @@ namespace OfficeSuite.Tests.Helpers
             {
                 try
                 {
-                    using (new TcpClient("127.0.0.1", port)) { return; }
+                    using (var client = new TcpClient("127.0.0.1", port))
+                    {
+                        // A connect to a free port can meet itself (its own end on that port): that is no server yet.
+                        if (((IPEndPoint)client.Client.LocalEndPoint).Port == port) throw new SocketException((int)SocketError.ConnectionRefused);
+                        return;
+                    }
                 }
                 catch (SocketException) when (attempt < 100 && !process.HasExited)
                 {
