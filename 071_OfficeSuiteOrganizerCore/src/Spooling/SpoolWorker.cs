@@ -45,10 +45,10 @@ namespace OfficeSuite.Organizer.Core.Spooling
                 {
                     shutdownCancellationTokenSource = new CancellationTokenSource();
                     await executionContext.StartAsync(shutdownCancellationTokenSource.Token).ConfigureAwait(false);
-                    // The loop starts before isActive is set, so commands can only be queued once
-                    // the loop exists.
-                    workerLoopTask = RunWorkerLoopAsync();
+                    // isActive is set before the loop starts: the loop's first pass may queue a
+                    // command (a stateful worker's authentication), which needs the worker active.
                     isActive.SetValue(true);
+                    workerLoopTask = RunWorkerLoopAsync();
 
                     await OnActivatedAsync(shutdownCancellationTokenSource.Token).ConfigureAwait(false);
                 }

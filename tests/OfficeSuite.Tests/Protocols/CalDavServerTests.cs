@@ -1,5 +1,4 @@
 using System;
-using OfficeSuite.Protocols.Http.Exceptions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -50,21 +49,7 @@ namespace OfficeSuite.Tests.Protocols
             executor = scope.BuildServiceProvider().GetService<Func<IAuthenticationProvider, IHttpRequestExecutor>>()(new BasicAuthenticationProvider("anna", "secret"));
         }
 
-        // Under load, Mono's client now and then reads an empty answer from radicale's HTTP/1.0 server before
-        // the request reaches it (radicale logs no such request); such a request is sent again, at most twice.
-        private async Task<T> Send<T>(IHttpRequest<T> request)
-        {
-            for (int attempt = 0; ; attempt++)
-            {
-                try
-                {
-                    return await executor.ExecuteAsync(request, CancellationToken.None);
-                }
-                catch (ConnectionDisconnectedException) when (attempt < 2)
-                {
-                }
-            }
-        }
+        private Task<T> Send<T>(IHttpRequest<T> request) => executor.ExecuteAsync(request, CancellationToken.None);
 
         private Uri At(string path) => new Uri(server.Url + path.TrimStart('/'));
 
