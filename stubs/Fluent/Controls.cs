@@ -88,6 +88,12 @@ namespace Fluent
     {
         public static readonly DependencyProperty HeaderProperty = Button.HeaderProperty.AddOwner(typeof(ToggleButton));
 
+        public object Header
+        {
+            get => GetValue(HeaderProperty);
+            set => SetValue(HeaderProperty, value);
+        }
+
         public static readonly DependencyProperty IconProperty = Button.IconProperty.AddOwner(typeof(ToggleButton));
 
         public static readonly DependencyProperty LargeIconProperty = Button.LargeIconProperty.AddOwner(typeof(ToggleButton));

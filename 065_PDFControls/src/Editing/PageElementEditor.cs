@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace PDF.Controls.Editing
@@ -42,6 +43,37 @@ namespace PDF.Controls.Editing
         public virtual bool SupportsHorizontalResizing => true;
 
         public virtual bool SupportsVerticalResizing => true;
+
+        public bool IsReadOnly => View.IsReadOnly;
+
+        public virtual bool SupportsRotation => true;
+
+        /// <summary>Mirrors the edited content left to right, about the centre of its box.</summary>
+        public void FlipHorizontally() => TransformAboutCenter(new Matrix(-1, 0, 0, 1, 0, 0));
+
+        /// <summary>Mirrors the edited content top to bottom, about the centre of its box.</summary>
+        public void FlipVertically() => TransformAboutCenter(new Matrix(1, 0, 0, -1, 0, 0));
+
+        /// <summary>Turns the edited content by angle degrees about the centre of its box (a positive angle counterclockwise).</summary>
+        public void Rotate(double angle)
+        {
+            double radians = angle * Math.PI / 180, cos = Math.Round(Math.Cos(radians), 12), sin = Math.Round(Math.Sin(radians), 12);
+            TransformAboutCenter(new Matrix(cos, sin, -sin, cos, 0, 0));
+        }
+
+        /// <summary>Applies matrix to the edited elements in page space, with the centre of the box (mapped by CTM) kept in place.</summary>
+        private void TransformAboutCenter(Matrix matrix)
+        {
+            if (IsReadOnly)
+                return;
+            var center = new Point(BoundingBox.Left + BoundingBox.Width / 2, BoundingBox.Bottom + BoundingBox.Height / 2) * CTM;
+            var transform = new Matrix(1, 0, 0, 1, -center.X, -center.Y) * matrix * new Matrix(1, 0, 0, 1, center.X, center.Y);
+            foreach (var element in LayoutElements)
+                View.Layout.Transform(element, transform);
+            View.Layout.SaveChanges();
+            OnTransformEnd();
+            UpdateView();
+        }
 
         internal virtual void OnTransformEnd()
         {

@@ -144,8 +144,6 @@ namespace PDF.Controls.Editing
 
         private VariableTextBlock TextBlock => (VariableTextBlock)LayoutElement;
 
-        public bool IsReadOnly => View.IsReadOnly;
-
         /// <summary>Whether the text of the block is being edited (typing goes into it), not the block as a whole.</summary>
         public bool EditingContent
         {

@@ -3,8 +3,8 @@ using System;
 namespace PDF
 {
 	// The half of the layout classes that the content editor's single-element editors call: an
-	// element's box, its undo history and its root, the transform that maps it onto the page, an
-	// image element's picture, and the removal of an object from the document.
+	// element's box, its undo history and its root, the transform that maps it onto the page (and
+	// a flip or turn of it), an image element's picture, and the removal of an object from the document.
 	public partial class LayoutElement
 	{
 		/// <summary>The element's box in its own space, before its CTM.</summary>
@@ -68,6 +68,17 @@ namespace PDF
 			GC.KeepAlive(this);
 			GC.KeepAlive(element);
 			return matrix;
+		}
+	}
+
+	public partial class PageLayout
+	{
+		/// <summary>Applies matrix, in page space, to element (after the transform it already has).</summary>
+		public unsafe void Transform(LayoutElement element, Matrix matrix)
+		{
+			Error.ThrowIfError(Module1.PageLayoutTransform(PdfPageLayout, element.PdfLayoutElement, (CPdfMatrix*)&matrix));
+			GC.KeepAlive(element);
+			GC.KeepAlive(this);
 		}
 	}
 

@@ -157,7 +157,7 @@ namespace PDFEditorApp.PageObjectProperties
         {
             if (e.Key == Key.Enter)
             {
-                FontControl.UpdateSource((ComboBox)sender, ComboBox.TextProperty, Editor, updateSourceImmediately: false);
+                FontControl.UpdateSource((ComboBox)sender, ComboBox.TextProperty, Editor);
             }
         }
 
@@ -176,7 +176,7 @@ namespace PDFEditorApp.PageObjectProperties
             // combo box closes its drop-down only after raising SelectionChanged.
             var isOpen = comboBox.IsDropDownOpen;
             this.Dispatcher.BeginInvoke(
-                new Action(
+                new System.Action(
                     () =>
                     {
                         TextBlockEditor textEditor = null;
@@ -185,7 +185,7 @@ namespace PDFEditorApp.PageObjectProperties
                         if (isOpen && !comboBox.IsDropDownOpen)
                         {
                             textEditor = this.Editor as TextBlockEditor;
-                            FontControl.UpdateSource((ComboBox)sender, ComboBox.TextProperty, textEditor, updateSourceImmediately: false);
+                            FontControl.UpdateSource((ComboBox)sender, ComboBox.TextProperty, textEditor);
                         }
 
                         return;
@@ -197,19 +197,19 @@ namespace PDFEditorApp.PageObjectProperties
             // Marked handled before Align runs so the alignment command does not route further
             // even when the editor is not a text block.
             e.Handled = true;
-            this.Align(TextAlign.left);
+            this.Align(TextAlign.Left);
         }
 
         private void OnAlignRight(object sender, ExecutedRoutedEventArgs e)
         {
             e.Handled = true;
-            this.Align(TextAlign.right);
+            this.Align(TextAlign.Right);
         }
 
         private void OnAlignCenter(object sender, ExecutedRoutedEventArgs e)
         {
             e.Handled = true;
-            this.Align(TextAlign.center);
+            this.Align(TextAlign.Center);
         }
 
         private void Align(TextAlign alignment)

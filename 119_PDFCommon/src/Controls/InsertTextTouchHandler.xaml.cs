@@ -29,7 +29,7 @@ namespace PDFCommon.Controls
                 // The point is taken relative to the document view, not this overlay, so the
                 // inserted box lands at the clicked spot in the view's coordinates; a null result
                 // means nothing was inserted and the click falls through to base.
-                if (this.DocumentView.InsertTextBlock(e.GetPosition(this.DocumentView), null, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal, 10d, Colors.Black) != null)
+                if (this.DocumentView.InsertTextBlock(e.GetPosition(this.DocumentView), new PDF.RichTextStyle { FontStyle = PDF.FontStyle.Normal, FontWeight = FontWeights.Normal.ToOpenTypeWeight(), FontStretch = PDF.Controls.Host.FontStretchToPercentage(FontStretches.Normal), FontSize = 10d, Color = new PDF.Rgb(Colors.Black.R, Colors.Black.G, Colors.Black.B) }) != null)
                 {
                     // Mark event as handled so that we don't forward it down
                     e.Handled = true;

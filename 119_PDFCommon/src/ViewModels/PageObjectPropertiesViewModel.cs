@@ -9,7 +9,6 @@ using MiraLor.MSValidation;
 using OfficeSuite.Localization;
 using PDF;
 using PDF.Controls.Editing;
-using MSApp;
 using System;
 using System.Globalization;
 using System.Windows.Markup;
