@@ -1,15 +1,12 @@
 using PDFCommon;
-using PDFCommon.Resources;
 using PDFCommon.Utils;
 using PDFEditorApp.Controls;
-using PDFEditorApp.Services;
 using MiraLor.AppMode;
 using MiraLor.BrivoVia;
 using MSAppUtils=MiraLor.Utils;
 using QuareFen.Extensions;
 using System.Windows;
 using System.Windows.Controls;
-using static PDFCommon.Resources.PDFResources;
 
 namespace PDFEditorApp.Views.Ribbon.Tabs;
 

@@ -1,5 +1,4 @@
 using PDF.Controls;
-using PDFEditorApp.Config;
 using PDFEditorApp.Controls;
 using MiraLor;
 using MiraLor.BrivoVia;
@@ -27,7 +26,7 @@ public partial class EditPDFTab
         // happens.
         if (PDFCommon.PDFApplication.ActivePdfDocumentViewModel != null)
         {
-            PDFCommon.PDFCommands.SwitchEditing.Execute(DocumentViewInteractionMode.TextSelection,
+            PDFCommon.PDFCommands.SwitchEditing.Execute(DocumentViewInteractionMode.SelectText,
                 PDFCommon.PDFApplication.MainWindow);
         }
     }

@@ -1,8 +1,5 @@
 using PDFCommon;
-using PDFCommon.Resources;
 using PDFCommon.Utils;
-using PDFControls.LinkTooltip;
-using PDFCore.Resources;
 using PDFEditorApp.Controls;
 using MiraLor.AppMode;
 using MiraLor.BrivoVia;

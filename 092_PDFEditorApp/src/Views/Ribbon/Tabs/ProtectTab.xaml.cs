@@ -1,6 +1,5 @@
 using PDFEditorApp.ViewModels;
 using PDFCommon;
-using PDFCommon.Resources;
 using PDFEditorApp.Controls;
 using MiraLor.AppMode;
 using MiraLor.BrivoVia;
