@@ -110,7 +110,7 @@ public class AnnotationsGroupEditor : AnnotationEditor
     {
         e.Handled = true;
         var Document = Page.Document;
-        if (!Document.EffectivePermissionsGranted(Permissions.AnnotationsDelete))
+        if (!Document.HasPermissions(Permissions.AnnotationsDelete))
         {
             e.CanExecute = false;
             return;
@@ -119,7 +119,7 @@ public class AnnotationsGroupEditor : AnnotationEditor
         // permission.
         foreach (var a in this._Annotations)
         {
-            if (a is WidgetAnnotation && !Document.EffectivePermissionsGranted(Permissions.FormDelete))
+            if (a is WidgetAnnotation && !Document.HasPermissions(Permissions.FormDelete))
             {
                 e.CanExecute = false;
                 return;
