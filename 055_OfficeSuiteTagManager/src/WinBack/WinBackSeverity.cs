@@ -19,4 +19,19 @@ public enum WinBackSeverity
     /// Important.
     /// </summary>
     High,
+
+    /// <summary>
+    /// The PDF editor's win-back banderol: the licence has expired and a trial is still available.
+    /// </summary>
+    LicenseExpired,
+
+    /// <summary>
+    /// The PDF editor's win-back banderol: the licence has expired and no trial is available.
+    /// </summary>
+    TrialExpired,
+
+    /// <summary>
+    /// The PDF editor's win-back banderol: the licence is about to expire.
+    /// </summary>
+    AboutToExpire,
 }

@@ -11,8 +11,9 @@ using OfficeSuite.TagManager.WinBack;
 
 using Prism.Commands;
 using MiraLor.DialogServices;
+using MiraLor.Banderols.UI;
 
-namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
+namespace PDFEditorApps.Banderols.ExtendLicenseBanderol
 {
     /// <summary>
     /// Banner that warns of an expiring or expired licence. It refreshes whenever the main window
@@ -32,7 +33,7 @@ namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
         private int fullDaysLeft = int.MaxValue;
 
         public PdfExtraExtendLicenseBanderolViewModel(DateTime expirationDateTime,
-            IMultiplePlansDialogService dialogService, ITrialAvailability trialAvailability)
+            IDialogsService dialogService, ITrialAvailability trialAvailability)
         {
             this.trialAvailability = trialAvailability;
             this.expirationDateTime = expirationDateTime;
