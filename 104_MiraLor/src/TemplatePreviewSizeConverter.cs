@@ -88,7 +88,7 @@ namespace MiraLor
             var size = module switch
             {
                 ApplicationID.PDF => isHomeScreen ? new Size(136, 76) : new Size(164, 92),
-                ApplicationID.Excel => landscape 
+                ApplicationID.Sheets => landscape 
                     ? (isHomeScreen ? new Size(100, 72) : new Size(128, 92))
                     : (isHomeScreen ? new Size(72, 100) : new Size(96, 128)),
                 _ => landscape 
@@ -106,7 +106,7 @@ namespace MiraLor
             Size size = EldaNix.ApplicationID switch
             {
                 ApplicationID.PDF => isHomeScreen ? new Size(136, 76) : new Size(164, 92),
-                ApplicationID.Word => isHomeScreen ? new Size(96, 72) : new Size(148, 116),
+                ApplicationID.Documents => isHomeScreen ? new Size(96, 72) : new Size(148, 116),
                 _ => isHomeScreen ? new Size(72, 100) : new Size(96, 128)
             };
 

@@ -32,7 +32,7 @@ namespace MiraLor.Controls.FileMenuWindow.Banners
 
             this.applicationMode = applicationMode;
             pdfExtraBannerSettings = new PdfExtraBannerSettings(applicationSettingsRepository);
-            installationChecker = new InstallationChecker();
+            installationChecker = new InstallationChecker(new MiraLor.Utils.QuarefenRegistries());
 
             CloseBannerCommand = new DelegateCommand(CloseBanner);
             DownloadCommand = new DelegateCommand(Download);
