@@ -777,6 +777,11 @@ public partial class ExcelLib {
     ExcelLibPINVOKE.DeliverEvent(eventType, DocEventData.getCPtr(data), handle);
   }
 
+  // The engine keeps the subscriber (a GCHandle) and hands it each document event; the one it held before is released.
+  public static void SetEventsSubscriber(EventsSubscriber subscriber) {
+    ExcelLibPINVOKE.SetEventsSubscriber(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(global::System.Runtime.InteropServices.GCHandle.Alloc(subscriber)));
+  }
+
   public static void FinishAsyncCommand(int errCode) {
     ExcelLibPINVOKE.FinishAsyncCommand(errCode);
   }

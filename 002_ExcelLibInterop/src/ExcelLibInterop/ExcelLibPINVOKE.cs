@@ -597,6 +597,12 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_baseView_get")]
   public static extern IntPtr baseView_get();
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_BaseView")]
+  public static extern IntPtr new_BaseView(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetEventsSubscriber")]
+  public static extern void SetEventsSubscriber(IntPtr jarg1);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_BaseView")]
   public static extern void delete_BaseView(HandleRef jarg1);
 

@@ -123,6 +123,8 @@ namespace Spreadsheet.Views
             _scrollTimer.Tick += ScrollTimer_Tick;
             AttachToEventsBridge(_eventsBridge);
             AttachToBaseViewListener(_viewListener);
+            ExcelLib.SetEventsSubscriber(_eventsBridge);
+            excelView = new BaseView(_viewListener);
 
             GlobalControlEvents.SelectionDidChange += GlobalControlEvents_SelectionDidChange;
             GlobalControlEvents.SelectionChanged += OnSelectionChanged;
