@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using QuareFen.Wpf.Display;
+using OfficeSuite.Framework.Wpf;
 using WpfPoint = System.Windows.Point;
 
 namespace Spreadsheet.Controls

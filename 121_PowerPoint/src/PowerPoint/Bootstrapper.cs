@@ -1,20 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Windows;
-using CommonServiceLocator;
-using MiraLor;
-using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Windows.CommandLine;
 using OfficeSuite.Bootstrapper;
-using PowerPoint.CommandLine;
-using PowerPoint.DIConfig;
-using Prism.Events;
 
 namespace PowerPoint
 {
     /// <summary>
-    /// Starts the presentations program: registers its services, shows the main window and runs the command that the
-    /// program's arguments name through SlidesStartupCommandFactory (with none, a new blank presentation opens).
+    /// Starts the presentations program: runs its App, which registers its services, shows the main window on its window
+    /// view model and runs the command that the program's arguments name (with none, a new blank presentation opens).
     /// </summary>
     class Bootstrapper : BootstrapperBase
     {
@@ -32,28 +24,13 @@ namespace PowerPoint
         [DllImport(NativeBootstrapperLibraryName, EntryPoint = "CloseMutex")]
         public static extern void CloseMutexNative(IntPtr mutexHandle);
 
-        private readonly string[] args;
-
-        public Bootstrapper(string[] args)
-        {
-            this.args = args;
-        }
-
         protected override string ProcessMutexName => "OfficeSuite_Slides_ProcessMutex";
 
         protected override void RunApp()
         {
-            var app = new Application();
-            DependencyConfig.Setup();
-            var window = new MSWindow();
-            var commands = new SlidesStartupCommandFactory(window, ServiceLocator.Current.GetInstance<IEventAggregator>());
-            window.Loaded += async (sender, e) =>
-            {
-                OnLoadingCompleted();
-                var arguments = new ArgumentsParser(ServiceLocator.Current.GetInstance<ILogger>()).Parse(args);
-                await commands.Create(arguments).Execute();
-            };
-            app.Run(window);
+            var app = new App();
+            app.LoadingCompleted += (sender, e) => OnLoadingCompleted();
+            app.Run();
         }
 
         protected override int ShowSplashScreen()

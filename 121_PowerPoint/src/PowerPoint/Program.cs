@@ -8,9 +8,9 @@ namespace PowerPoint
         /// The main entry point for the application.
         /// </summary>
         [STAThread]
-        static void Main(string[] args)
+        static void Main()
         {
-            Bootstrapper bootstrapper = new Bootstrapper(args);
+            Bootstrapper bootstrapper = new Bootstrapper();
             bootstrapper.Run();
         }
     }

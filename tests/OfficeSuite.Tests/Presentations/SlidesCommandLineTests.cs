@@ -6,8 +6,9 @@ using Xunit;
 namespace OfficeSuite.Tests.Presentations
 {
     /// <summary>
-    /// The command line as the presentations program's start reads it (121's Bootstrapper parses the arguments with
-    /// ArgumentsParser before SlidesStartupCommandFactory picks the command from them).
+    /// The command line as the presentations program's start reads it (121's App, an OfficeDocumentApplication, parses the
+    /// arguments with 104's CommandLineArgumentsParser, an ArgumentsParser, before SlidesStartupCommandFactory picks the
+    /// command from them).
     /// </summary>
     public class SlidesCommandLineTests
     {

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Windows;
+using CommonServiceLocator;
+using MiraLor;
+using MiraLor.CommandLine.Commands;
+using MiraLor.Controls.Dialogs.TipOfTheDay;
+using MiraLor.LockedFeatures;
+using MiraLor.BrivoVia;
+using MiraLor.Logging;
+using MiraLor.RecentFiles.DataFilters;
+using MiraLor.RecentFiles.ViewModels;
+using QuareFen.Presentation.RecentFiles;
+using QuareFen.Configuration.LocalStorageSettings;
+using MiraLor.ViewModels;
+using PowerPoint.CommandLine;
+using PowerPoint.DIConfig;
+using PowerPoint.Utils;
+
+namespace PowerPoint
+{
+    /// <summary>
+    /// The presentations program's application, on 104's OfficeDocumentApplication: its start registers the services
+    /// (DependencyConfig), then shows the main window on the SlidesWindowViewModel that it makes from the window view
+    /// model's parameters, and runs the start command of the program's arguments (SlidesStartupCommandFactory: a file
+    /// given opens in the window, else a new blank presentation).
+    /// </summary>
+    public class App : OfficeDocumentApplication
+    {
+        private readonly SlidesLockedFeatures lockedFeatures = new SlidesLockedFeatures();
+
+        public App() : base("OfficeSuite Slides")
+        {
+        }
+
+        public override ILockedFeatures LockedFeatures => lockedFeatures;
+
+        public override ITipsOfTheDay TipsOfTheDay => null;
+
+        protected override string[] TemplateExtensions { get; } = { ".potx", ".pot", ".potm" };
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            DependencyConfig.Setup();
+            SetApplicationID(ApplicationID.Slides);
+            SetApplicationName("OfficeSuite Slides");
+            base.OnStartup(e);
+        }
+
+        protected override MSFactoryCreater CreateMSFactoryCreater() => new SlidesFactoryCreator();
+
+        protected override RecentFilesViewModel CreateRecentFilesViewModel()
+        {
+            var recentFileFilter = new RecentFileFilter("slides");
+            recentFileFilter.AddSupportedExtensions(SlidesSupportedExtensions.AllSupportedExtensions);
+            return new RecentFilesViewModel(BrivoVia.Instance, recentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, recentFileFilter, new Logger()));
+        }
+
+        protected override MSWindow CreateWindow() => new MSWindow();
+
+        protected override OfficeWindowViewModel CreateViewModel(IWindowViewModelParams windowViewModelParams) => new SlidesWindowViewModel(windowViewModelParams);
+
+        protected override IStartupCommand CreateStartupCommand(Dictionary<string, string> arguments, MSWindow window)
+        {
+            return new SlidesStartupCommandFactory(window, Messenger).Create(arguments);
+        }
+    }
+}
