@@ -474,11 +474,13 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
   }
 
   /// <summary>
-  /// The same window becomes both MainWindow and the sidebar window.
+  /// The same window becomes both MainWindow and the sidebar window. Its view model gets its document here, which
+  /// the start command and the file commands then open, create and save.
   /// </summary>
   protected virtual void PrepareAndSetWindow(System.Windows.StartupEventArgs e)
   {
     MSWindow startupWindow = this.PrepareMainWindow(e);
+    startupWindow.ViewModel.Document = startupWindow.ViewModel.CreateDocumentViewModel();
     this.MainWindow = startupWindow;
     EldaNix.SideBarWindow = startupWindow;
   }
