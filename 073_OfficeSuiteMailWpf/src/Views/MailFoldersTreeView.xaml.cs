@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using OfficeSuite.Mail.Storage.Entity;
 using OfficeSuite.Mail.Wpf.Controls.TreeView;
 using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Commands;

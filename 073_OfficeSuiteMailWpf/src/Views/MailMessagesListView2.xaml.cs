@@ -15,7 +15,6 @@ using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf;
 using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Mail.Common.DataTransfer;
-using OfficeSuite.Mail.Wpf.Commands;
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.Core.DragAndDrop;
 using OfficeSuite.Mail.Wpf.ViewModels;
@@ -46,6 +45,12 @@ namespace OfficeSuite.Mail.Wpf.Views
 			RoutingStrategy.Bubble,
 			typeof(RoutedEventHandler),
 			typeof(MailMessagesListView2));
+
+		public event RoutedEventHandler MessagesCopied
+		{
+			add => this.AddHandler(MessagesCopiedEvent, value);
+			remove => this.RemoveHandler(MessagesCopiedEvent, value);
+		}
 
 		/// <summary>
 		/// Consumed by the next focus update in LayoutUpdated and then reset to false.
@@ -97,7 +102,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 			this.Loaded += EmailListView_Loaded;
 			this.Unloaded += EmailListView_Unloaded;
 
-			this.ListViewType = ListViewType.Compact;
+			this.ListViewType = ListViewType.List;
 
 			this.SelectPrevMailCommand = new DelegateCommand(
 				this.SelectPrevMailExecute, this.SelectPrevMailCanExecute);
@@ -145,7 +150,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 				if (viewModel.ListViewModel is FolderMailListViewModel2 folderModel)
 				{
 					// Messages in a trash folder can never be copied, even when selected.
-					result = !folderModel.FolderOptions.HasFlag(FolderOptions.IsTrash) &&
+					result = !folderModel.FolderOptions.HasFlag(FolderOptions.Trash) &&
 					         viewModel.Selection.HasSelectedItems;
 				}
 				else
@@ -365,7 +370,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 				var layoutManager = ListViewLayoutManagerBehavior.GetGridViewLayoutManager(this.mailMessages);
 				if (layoutManager != null)
 				{
-					if (this.ListViewType == ListViewType.Detailed)
+					if (this.ListViewType == ListViewType.Grid)
 					{
 						// Condition required to do layout recalculation
 						// since in Compact View layout is always the same
@@ -374,7 +379,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 					}
 					// Columns are recalculated on resize only in Detailed, matching the Reload
 					// condition above.
-					ListViewLayoutManagerBehavior.SetRecalculateColumnsOnResize(this.mailMessages, this.ListViewType == ListViewType.Detailed);
+					ListViewLayoutManagerBehavior.SetRecalculateColumnsOnResize(this.mailMessages, this.ListViewType == ListViewType.Grid);
 				}
 
 				// Detaching and attaching again makes the behavior set itself up against the list
@@ -401,11 +406,11 @@ namespace OfficeSuite.Mail.Wpf.Views
 				// resizing within one band does not cause a switch.
 				if (e.NewSize.Width >= 610)
 				{
-					this.ListViewType = ListViewType.Detailed;
+					this.ListViewType = ListViewType.Grid;
 				}
 				else if (e.NewSize.Width < 610)
 				{
-					this.ListViewType = ListViewType.Compact;
+					this.ListViewType = ListViewType.List;
 				}
 			}
 		}
@@ -511,9 +516,9 @@ namespace OfficeSuite.Mail.Wpf.Views
 					{
 						SortType = sort,
 						CanReverse = true,
-						DefaultDirection = sort == SortType.SortFrom ||
-										   sort == SortType.SortTo ||
-										   sort == SortType.SortSubject
+						DefaultDirection = sort == SortType.From ||
+										   sort == SortType.To ||
+										   sort == SortType.Subject
 										   ? SortDirection.Ascending
 										   : SortDirection.Descending,
 					});
@@ -526,51 +531,49 @@ namespace OfficeSuite.Mail.Wpf.Views
 			var result = true;
 
 			// Sort keeps SortDate when the method returns false. Callers must then ignore it.
-			sort = SortType.SortDate;
+			sort = SortType.DateReceived;
 			// Templates are compared by reference against this control's resources, so a column
 			// must use these exact resource instances to be sortable.
 			if (columnHeaderTemplate == this.Resources["FromHeaderTemplate"])
 			{
-				sort = SortType.SortFrom;
+				sort = SortType.From;
 			}
 			else if (columnHeaderTemplate == this.Resources["ToHeaderTemplate"])
 			{
-				sort = SortType.SortTo;
+				sort = SortType.To;
 			}
 			else if (columnHeaderTemplate == this.Resources["SubjectHeaderTemplate"])
 			{
-				sort = SortType.SortSubject;
+				sort = SortType.Subject;
 			}
 			else if (columnHeaderTemplate == this.Resources["DateHeaderTemplate"])
 			{
 				if (this.EmailListViewModel?.ListViewModel is FolderMailListViewModel2 folderMailListViewModel)
 				{
-					// Folders in month view sort by SortDate and other folders by SortDateRecent.
-					// Lists that are not folders use SortDate.
-					sort = folderMailListViewModel.FolderOptions.HasFlag(FolderOptions.InMonthView)
-						? SortType.SortDate
-						: SortType.SortDateRecent;
+					// Folders sort by the received date, as other lists do (the folder options
+					// hold no month view).
+					sort = SortType.DateReceived;
 				}
 				else
 				{
-					sort = SortType.SortDate;
+					sort = SortType.DateReceived;
 				}
 			}
 			else if (columnHeaderTemplate == this.Resources["AttachmentHeaderTemplate"])
 			{
-				sort = SortType.SortAttachment;
+				sort = SortType.HasAttachments;
 			}
 			else if (columnHeaderTemplate == this.Resources["DraftHeaderTemplate"])
 			{
-				sort = SortType.SortDraft;
+				sort = SortType.IsDraft;
 			}
 			else if (columnHeaderTemplate == this.Resources["SizeHeaderTemplate"])
 			{
-				sort = SortType.SortSize;
+				sort = SortType.Size;
 			}
 			else if (columnHeaderTemplate == this.Resources["ImportanceHeaderTemplate"])
 			{
-				sort = SortType.SortImportance;
+				sort = SortType.Importance;
 			}
 			else
 			{
