@@ -1,25 +1,18 @@
 using System.Windows;
 using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
-using OfficeSuite.Calendar.Meetings.Teams.Backend.Sync.Services.Contracts;
-using OfficeSuite.Calendar.Meetings.Teams.UI.Wpf.ServicesInterfaces;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
 using OfficeSuite.Calendar.Wpf.Windows.Appointments;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
 using QuareFen.Wpf.InteractionRequest;
-using OfficeSuite.Organizer.Common.Checkers;
 using OfficeSuite.Organizer.Common.Data;
-using OfficeSuite.Organizer.Data.FolderManager;
-using OfficeSuite.Organizer.Data.Settings;
-using OfficeSuite.Organizer.Storage.Sync.Backends.Services;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using OfficeSuite.Organizer.Wpf.Models.Notifications.Events.Data;
-using OfficeSuite.Storage.Core.Services;
 
 namespace OfficeSuite.Calendar.Wpf.Actions
 {
-	public class CreateEventAction : System.Windows.Interactivity.TriggerAction<FrameworkElement>
+	public class CreateEventAction : Microsoft.Xaml.Behaviors.TriggerAction<FrameworkElement>
 	{
 		public ILogger Logger { get; set; }
 		public IAppointmentWindowFactoryService AppointmentWindowFactoryService { get; set; }
@@ -48,12 +41,12 @@ namespace OfficeSuite.Calendar.Wpf.Actions
 							// StartDate and EndDate are nullable and read with Value, so the
 							// notification must carry both or this throws.
 							view = this.AppointmentWindowFactoryService.CreateCreatorWindow(parent, notification.StartDate.Value, notification.EndDate.Value, notification.Account, notification.FolderId,
-							notification.HasAttendees, notification.IsOnlineMeeting, notification.Attendees);
+							notification.HasAttendees, notification.IsOnlineMeeting, notification.Attendees, notification.IsAllDay);
 						}
 						else
 						{
 							view = this.AppointmentWindowFactoryService.CreateCreatorWindow(parent, notification.StartDate.Value, notification.EndDate.Value,
-								notification.HasAttendees, notification.IsOnlineMeeting, notification.Attendees);
+								notification.HasAttendees, notification.IsOnlineMeeting, notification.Attendees, notification.IsAllDay);
 						}
 						if (view != null)
 						{
