@@ -136,16 +136,23 @@ namespace OfficeSuite.Organizer.Exchange;
         // notificator whose SubscriptionType matches it. The key strings must equal those used
         // when the notificators are registered.
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Mail.ToString()));
-        // The Exchange mail account and its synchronizator, which the mail core resolves by its kind's name, and the mail
-        // folders' content synchronizer that the server-to-client handlers make for their service, on the message factory.
+        // The Exchange mail account, its synchronizator, folder structure and one spooler for both directions, which the mail
+        // core resolves by its kind's name, and the mail folders' content and tree synchronizers that the server-to-client and
+        // folder-tree handlers make for their service.
         accountScope.Services
             .AddTransient<IMailAccount, ExchangeMailAccount>(nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
             .AddTransient<IMailSynchronizator, ExchangeMailSynchronizator>(nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
+            .AddSingleton<IMailFolderStructure, ExchangeFolderStructure>(nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
+            .AddSingleton<IExchangeMailSpooler, ExchangeMailSpooler>()
+            .AddSingleton<IInboundSpooler>(provider => provider.GetService<IExchangeMailSpooler>(), nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
+            .AddSingleton<IOutboundSpooler>(provider => provider.GetService<IExchangeMailSpooler>(), nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
             .AddTransient<Func<EmailMessage, IMimeEntityData>>(provider => emailMessage => provider.GetService<ExchangeMimeEntityData>(DependencyOverride.With(emailMessage)))
             .AddTransient<IMailMessageFactory<EmailMessage>, ExchangeMailMessageFactory>()
             .AddTransient<IMailMessageUpdater<EmailMessage>, ExchangeMailMessageFactory>()
             .AddTransient<Func<ExchangeService, IExchangeFolderContentSynchronizer<OfficeSuite.Mail.Storage.Entities.Folder>>>(provider => exchangeService =>
-                provider.GetService<ExchangeMailFolderContentSynchronizer>(DependencyOverride.With(exchangeService)));
+                provider.GetService<ExchangeMailFolderContentSynchronizer>(DependencyOverride.With(exchangeService)))
+            .AddTransient<Func<ExchangeService, IFolderHierarchySynchronizer<OfficeSuite.Mail.Storage.Entities.Folder>>>(provider => exchangeService =>
+                provider.GetService<ExchangeMailFolderHierarchySynchronizer>(DependencyOverride.With(exchangeService)));
 
         return accountScope;
     }

@@ -41,6 +41,7 @@ namespace Microsoft.Exchange.WebServices.Data
         public ItemId ItemId { get; set; }
         public FolderId ParentFolderId { get; set; }
         public FolderId OldParentFolderId { get; set; }
+        public ItemId OldItemId { get; set; }
     }
 
     public class FolderEvent : NotificationEvent

@@ -66,21 +66,21 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Dispatching
 			{
 				// Fire-and-forget: a failure is only logged through Forget and never reaches the
 				// notification source.
-				ExecuteCommandAsync(new SyncFolderServerToClientCommand(folder.Id)).Forget(logger);
+				ExecuteCommandAsync(new SyncFolderServerToClientCommand(folder.Id), ExecutionPriority.Background).Forget(logger);
 			}
 		}
 
 		/// <summary>
-		/// These sync and free/busy commands count as critical, and any command not listed here
-		/// falls back to Low.
+		/// These sync and free/busy commands show as syncing data, and any command not listed here
+		/// as working.
 		/// </summary>
 		protected override OperationStatus GetOperationStatus(Core.Sync.Commands.ICommand command) => command switch
 		{
-			SyncFolderServerToClientCommand => OperationStatus.Critical,
-			SyncFolderTreeCommand => OperationStatus.Critical,
-			QueryFreeBusyCommand => OperationStatus.Critical,
-			SyncClientToServerCommand => OperationStatus.Critical,
-			_ => OperationStatus.Low,
+			SyncFolderServerToClientCommand => OperationStatus.SyncingData,
+			SyncFolderTreeCommand => OperationStatus.SyncingData,
+			QueryFreeBusyCommand => OperationStatus.SyncingData,
+			SyncClientToServerCommand => OperationStatus.SyncingData,
+			_ => OperationStatus.Working,
 		};
 
 		protected override void OnFoldersContentChanged(IEnumerable<string> foldersUniqueIds)
@@ -90,13 +90,13 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Dispatching
 
 			foreach (var folderId in folderIds)
 			{
-				ExecuteCommandAsync(new SyncFolderServerToClientCommand(folderId)).Forget(logger);
+				ExecuteCommandAsync(new SyncFolderServerToClientCommand(folderId), ExecutionPriority.Background).Forget(logger);
 			}
 		}
 
 		protected override void OnFoldersHierarchyChanged()
 		{
-			ExecuteCommandAsync(new SyncFolderTreeCommand()).Forget(logger);
+			ExecuteCommandAsync(new SyncFolderTreeCommand(), ExecutionPriority.Background).Forget(logger);
 		}
 
 		protected override void OnSubscriptionCreated()
@@ -108,7 +108,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Dispatching
 							.ToArray();
 			foreach (var folderId in folderIds)
 			{
-				ExecuteCommandAsync(new SyncFolderServerToClientCommand(folderId)).Forget(logger);
+				ExecuteCommandAsync(new SyncFolderServerToClientCommand(folderId), ExecutionPriority.Background).Forget(logger);
 			}
 		}
 
@@ -137,7 +137,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Dispatching
 			// Nothing is queued while offline or shutting down. In that case
 			// lastCheckForNotifications stays unchanged, so the next call retries right away.
 			if (hasWork && !shutdownCancellationToken.IsCancellationRequested &&
-				NetworkStatus == NetworkStatus.Ok)
+				NetworkStatus == NetworkStatus.Online)
 			{
 				try
 				{
@@ -148,7 +148,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Dispatching
 					{
 						foreach (var folder in folders)
 						{
-							ExecuteCommandAsync(new SyncFolderServerToClientCommand(folder.Id), ExecutionPriority.High,
+							ExecuteCommandAsync(new SyncFolderServerToClientCommand(folder.Id), ExecutionPriority.Immediate,
 								shutdownCancellationToken).Forget(logger);
 						}
 					}

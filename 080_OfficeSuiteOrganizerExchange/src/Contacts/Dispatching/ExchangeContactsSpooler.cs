@@ -66,17 +66,17 @@ internal class ExchangeContactsSpooler : ExchangeSpooler<ExchangeCommandExecutio
     }
 
     /// <summary>
-    /// Folder tree, server-to-client and client-to-server syncs report Running. Every other command
-    /// counts as Finished right away.
+    /// Folder tree, server-to-client and client-to-server syncs report SyncingData. Every other command
+    /// counts as Idle right away.
     /// </summary>
     protected override OperationStatus GetOperationStatus(ICommand command)
     {
         return command switch
         {
-            SyncFolderTreeCommand => OperationStatus.Running,
-            SyncFolderServerToClientCommand => OperationStatus.Running,
-            SyncClientToServerCommand => OperationStatus.Running,
-            _ => OperationStatus.Finished
+            SyncFolderTreeCommand => OperationStatus.SyncingData,
+            SyncFolderServerToClientCommand => OperationStatus.SyncingData,
+            SyncClientToServerCommand => OperationStatus.SyncingData,
+            _ => OperationStatus.Idle
         };
     }
 
@@ -95,7 +95,7 @@ internal class ExchangeContactsSpooler : ExchangeSpooler<ExchangeCommandExecutio
             // by whoever raised the notification.
             ExecuteCommandAsync(
                     new SyncFolderServerToClientCommand(folderId),
-                    ExecutionPriority.Medium,
+                    ExecutionPriority.Foreground,
                     CancellationToken.None)
                 .Forget(logger);
         }
@@ -107,7 +107,7 @@ internal class ExchangeContactsSpooler : ExchangeSpooler<ExchangeCommandExecutio
     /// </summary>
     protected override void OnFoldersHierarchyChanged()
     {
-        ExecuteCommandAsync(new SyncFolderTreeCommand(), ExecutionPriority.Medium, CancellationToken.None)
+        ExecuteCommandAsync(new SyncFolderTreeCommand(), ExecutionPriority.Foreground, CancellationToken.None)
             .Forget(logger);
     }
 
@@ -126,7 +126,7 @@ internal class ExchangeContactsSpooler : ExchangeSpooler<ExchangeCommandExecutio
         {
             ExecuteCommandAsync(
                     new SyncFolderServerToClientCommand(folderId),
-                    ExecutionPriority.Medium,
+                    ExecutionPriority.Foreground,
                     CancellationToken.None)
                 .Forget(logger);
         }

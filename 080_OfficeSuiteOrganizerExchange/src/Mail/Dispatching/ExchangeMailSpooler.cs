@@ -59,8 +59,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
         GetFoldersForNotificationsSubscribe().Select(f => f.UniqueId).ToList();
 
         // Each event type is grouped by parent folder and queued as one high-priority job per
-        // folder. ReplacePending lets a newer job for the same work take the place of one still
-        // waiting.
+        // folder, at the end of its priority's queue.
         foreach (var newItemIdsFolderGroup in e
             .OfType<ItemEvent>()
             .Where(i => i.EventType == EventType.NewMail)
@@ -71,7 +70,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             var folder = mailAccountDbContext.Folders.AsEnumerable().FirstOrDefault(f => f.RemoteId == newItemIdsFolderGroup.Key);
             if (folder != null)
             {
-                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, newItemIdsFolderGroup, null, null), ExecutionPriority.High, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
+                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, newItemIdsFolderGroup, null, null), ExecutionPriority.Immediate, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
             }
         }
 
@@ -83,7 +82,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             var folder = mailAccountDbContext.Folders.AsEnumerable().FirstOrDefault(f => f.RemoteId == updatedItemIdsFolderGroup.Key);
             if (folder != null)
             {
-                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, updatedItemIdsFolderGroup, null), ExecutionPriority.High, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
+                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, updatedItemIdsFolderGroup, null), ExecutionPriority.Immediate, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
             }
         }
 
@@ -95,7 +94,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             var folder = mailAccountDbContext.Folders.AsEnumerable().FirstOrDefault(f => f.RemoteId == deletedItemIdsFolderGroup.Key);
             if (folder != null)
             {
-                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, null, deletedItemIdsFolderGroup), ExecutionPriority.High, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
+                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, null, deletedItemIdsFolderGroup), ExecutionPriority.Immediate, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
             }
         }
 
@@ -110,7 +109,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             var folder = mailAccountDbContext.Folders.AsEnumerable().FirstOrDefault(f => f.RemoteId == movedOldItemIdsFolderGroup.Key);
             if (folder != null)
             {
-                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, null, movedOldItemIdsFolderGroup), ExecutionPriority.High, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
+                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, null, movedOldItemIdsFolderGroup), ExecutionPriority.Immediate, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
             }
         }
     }
@@ -141,7 +140,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
 
             // This runs on every assignment, not only when the value changes. Setting the same
             // folder again still queues a server-to-client sync of it.
-            this.ExecuteCommandAsync(new SyncFolderServerToClientCommand((ulong)selectedFolderId, uiTriggered: false), ExecutionPriority.Medium, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
+            this.ExecuteCommandAsync(new SyncFolderServerToClientCommand(selectedFolderId, uiTriggered: false), ExecutionPriority.Foreground, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
         }
     }
 
@@ -158,7 +157,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
     }
 
     /// <summary>
-    /// Only the commands listed here run on this spooler; all others are reported as unsupported.
+    /// Only the commands listed here run on this spooler; all others run with no operation status.
     /// </summary>
     protected override OperationStatus GetOperationStatus(ICommand command)
     {
@@ -175,10 +174,10 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             case RenameOrMoveFolderCommand _:
             case SyncFolderClientToServerCommand _:
             case SyncItemsServerToClientCommand _:
-                return OperationStatus.Supported;
+                return OperationStatus.Working;
 
             default:
-                return OperationStatus.Unsupported;
+                return OperationStatus.None;
         }
     }
 
@@ -204,16 +203,16 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
     {
         // Server-side ids are turned into local folder ids before queuing. Ids with no local
         // folder produce no job.
-        var folderIds = mailAccountDbContext.Folders.FindIdsWhereIn(FolderColumn.OnlineId, foldersUniqueIds.ToArray());
+        var folderIds = mailAccountDbContext.Folders.FindIdsWhereIn(FolderColumn.RemoteId, foldersUniqueIds.ToArray());
         foreach (var id in folderIds)
         {
-            this.ExecuteCommandAsync(new SyncFolderServerToClientCommand(id, uiTriggered: false), ExecutionPriority.Low).Forget(logger);
+            this.ExecuteCommandAsync(new SyncFolderServerToClientCommand((int)id, uiTriggered: false), ExecutionPriority.Background).Forget(logger);
         }
     }
 
     protected override void OnFoldersHierarchyChanged()
     {
-        this.ExecuteCommandAsync(new SyncFolderTreeCommand(uiTriggered: true), ExecutionPriority.Low).Forget(logger);
+        this.ExecuteCommandAsync(new SyncFolderTreeCommand(true), ExecutionPriority.Background).Forget(logger);
     }
 
     protected override void OnSubscriptionCreated()
@@ -227,7 +226,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
 
         foreach (var id in existingFolderIds)
         {
-            this.ExecuteCommandAsync(new SyncFolderServerToClientCommand(id, uiTriggered: false), ExecutionPriority.Low).Forget(logger);
+            this.ExecuteCommandAsync(new SyncFolderServerToClientCommand((int)id, uiTriggered: false), ExecutionPriority.Background).Forget(logger);
         }
     }
 
@@ -250,7 +249,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
         // Mail queued while offline goes out as soon as the connection is back, at high priority.
         if (NetworkStatus == NetworkStatus.Online)
         {
-            this.ExecuteCommandAsync(new SendOutboxMessagesCommand(), ExecutionPriority.High).Forget(logger);
+            this.ExecuteCommandAsync(new SendOutboxMessagesCommand(), ExecutionPriority.Immediate).Forget(logger);
         }
     }
 
@@ -289,7 +288,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             if (folderCommand is SyncFolderServerToClientCommand ||
                 folderCommand is OpenFolderCommand)
             {
-                RaiseFolderSynchronizationCompleted(folderCommand.FolderId, context.FolderOldLastSyncDateUtc);
+                RaiseFolderSynchronizationCompleted((ulong)folderCommand.FolderId, context.FolderOldLastSyncDateUtc);
             }
         }
     }

@@ -115,8 +115,9 @@ internal class ExchangeMailFolderHierarchySynchronizer : ExchangeFolderHierarchy
         {
             if (remoteFolder.WellKnownFolderName == WellKnownFolderName.Outbox)
             {
-                // The flag is only ever added, never cleared, so an Outbox keeps it across syncs.
-                folder.FolderFlags |= FolderFlags.UseInOnlineMode;
+                // The flag is only ever added, never cleared, so an Outbox keeps it across syncs; the
+                // outbox sender finds the folder by it.
+                folder.FolderFlags |= FolderFlags.Outbox;
             }
         }
 

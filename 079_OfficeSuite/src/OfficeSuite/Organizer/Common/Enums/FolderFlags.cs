@@ -35,6 +35,8 @@ namespace OfficeSuite.Organizer.Common.Enums
         Tasks = (1 << 20),
         Inbox = (1 << 21),
         MailAccount = (1 << 22),
-        ImapFolder = (1 << 23)
+        ImapFolder = (1 << 23),
+        // A folder that may be deleted locally, which the Exchange folder tree clears on the server's folders
+        AllowDelete = (1 << 24)
     }
 }
