@@ -143,7 +143,7 @@ namespace OfficeSuite.Organizer.Exchange;
             .AddTransient<IMailAccount, ExchangeMailAccount>(nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
             .AddTransient<IMailSynchronizator, ExchangeMailSynchronizator>(nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
             .AddSingleton<IMailFolderStructure, ExchangeFolderStructure>(nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
-            .AddSingleton<IExchangeMailSpooler, ExchangeMailSpooler>()
+            .AddSpooler<IExchangeMailSpooler, ExchangeMailSpooler>("Exchange")
             .AddSingleton<IInboundSpooler>(provider => provider.GetService<IExchangeMailSpooler>(), nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
             .AddSingleton<IOutboundSpooler>(provider => provider.GetService<IExchangeMailSpooler>(), nameof(OfficeSuite.Mail.Common.Enums.MailAccountType.Exchange))
             .AddTransient<Func<EmailMessage, IMimeEntityData>>(provider => emailMessage => provider.GetService<ExchangeMimeEntityData>(DependencyOverride.With(emailMessage)))
