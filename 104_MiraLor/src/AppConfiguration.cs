@@ -121,6 +121,13 @@ namespace MiraLor
                 .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
         /// <summary>
+        /// The Microsoft Store's ids of the PDF editor's subscriptions, written as "id;id"; none by default.
+        /// </summary>
+        public static IEnumerable<string> SupportedPdfExtraSubscriptionIds =>
+            (config.Get(new AppConfigKey<string> { Key = nameof(SupportedPdfExtraSubscriptionIds), DefaultValue = string.Empty }) ?? string.Empty)
+                .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+
+        /// <summary>
         /// The tag of the advertising network's conversion tracking (UET); none is set by default.
         /// </summary>
         public static string UetTagId => config.Get(new AppConfigKey<string> { Key = nameof(UetTagId), DefaultValue = null });

@@ -53,14 +53,12 @@ using QuareFen.Wpf.Controls;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
 using PDFCommon.DIConfig;
-using PDFEditor.Apps.Common.AppMode;
 using PDFEditor.Apps.Common.TagManager.Configurations;
 using PDFEditorApp.Banderols;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.GoPremium;
 using PDFEditorApp.InApps;
 using PDFEditorApp.LockedFeatures;
-using PDFEditorApp.PostLoadActions;
 using PDFEditorApp.Settings;
 using PDFEditorApp.TagManager;
 using PDFEditorApp.TagManager.Configurations;
@@ -192,7 +190,7 @@ namespace PDFEditorApp.DIConfig
                 
                 services.AddTransient<IInApps, UwpPdfExtraInAppsProvider>();
                 services.AddTransient<IFeaturedInApp, UwpPdfExtraInAppsProvider>();
-                services.AddTransient<IPostLoadActionsDirectorFactory, UwpPdfEditorPostLoadActionsDirectorFactory>();
+                services.AddTransient<IPostLoadActionsDirectorFactory, MiraLor.WindowsStore.PostloadActions.MicrosoftStorePostloadActionsDirectorFactory>();
                 services.AddTransient<ILockedFeatureDialogFactory, UwpLockedFeatureDialogFactory>();
 
                 // Built once with the supported subscription ids. Later changes to that list are
@@ -243,7 +241,7 @@ namespace PDFEditorApp.DIConfig
                 services.AddTransient<IAppInfo, WpfPdfEditorAppInfo>();
                 services.AddTransient<IUpgrader, WpfPdfEditorUpgraderViewModel>();
                 services.AddTransient<IPdfExtraUpgrader, WpfPdfEditorUpgraderViewModel>();
-                services.AddTransient<IPostLoadActionsDirectorFactory, WpfPdfEditorPostloadActionsDirectorFactory>();
+                services.AddTransient<IPostLoadActionsDirectorFactory, DraraTorSideloadingPostloadActionsDirectorFactory>();
 
                 // These mappings to the settings provider apply only outside the store. The
                 // editor-wide list registers some of the same interfaces again.

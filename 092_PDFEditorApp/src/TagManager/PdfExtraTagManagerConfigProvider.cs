@@ -19,7 +19,7 @@ namespace PDFEditorApp.TagManager
 {
     internal class PdfExtraTagManagerConfigProvider : PdfExtraTagManagerConfigProviderCommon, IRateUsConfigProvider, IOneOffDownloadUrlConfigProvider,
         IMultiYearPlansConfigProvider, IInAppsWithDisabledTrialConfigProvider, IHelpCenterConfigProvider, IInAppsConfigProvider,
-        IUwpInAppsConfigProvider, IWebView2CartConfigProvider, ITranslationConfigProvider, IAIAssistantConfigProvider, ITorlatixConsumablesConfigProvider
+        IUwpInAppsConfigProvider, IWebView2CartConfigProvider, ITranslationConfigProvider, IAIAssistantConfigProvider, ITorlatixConsumablesConfigProvider, IConsumablesConfigProvider
     {
         /// <summary>
         /// Runs inside the factory so the data layer holds winback, promo and app mode before any

@@ -4,7 +4,6 @@ using QuareFen.Framework.Wpf.DialogService;
 using Prism.Events;
 using PDFCommon;
 using PDFCommon.CommandLine.Commands;
-using PDFCommon.CommonControls;
 using PDFEditorApp.Controls;
 using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Parameters;

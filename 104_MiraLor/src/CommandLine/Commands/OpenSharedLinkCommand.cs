@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using CommonServiceLocator;
 using MiraLor.FileOpening;
 using QuareFen.BrivoVia;
 
@@ -7,15 +8,15 @@ namespace MiraLor.CommandLine.Commands
 {
     /// <summary>
     /// Opens (downloading it) or recovers the file that a shared link names. The owner's name and
-    /// the access are not on the command line: the signed-in owner of the link writes to it, and
-    /// anyone else's access is the service's.
+    /// the access are not on the command line: the signed-in owner of the link opens it as the file
+    /// of their own drive, and anyone else as a shared file with the service's access.
     /// </summary>
     public class OpenSharedLinkCommand : IStartupCommand
     {
         private readonly string account;
         private readonly string fileKey;
         private readonly string fileName;
-        private readonly MSWindow window;
+        protected readonly MSWindow _window;
         private readonly IBrivoViaService brivoViaService;
 
         public OpenSharedLinkCommand(string account, string fileKey, string fileName, MSWindow window, IBrivoViaService brivoViaService)
@@ -23,15 +24,27 @@ namespace MiraLor.CommandLine.Commands
             this.account = account ?? throw new ArgumentNullException(nameof(account));
             this.fileKey = fileKey ?? throw new ArgumentNullException(nameof(fileKey));
             this.fileName = fileName;
-            this.window = window;
+            this._window = window;
             this.brivoViaService = brivoViaService;
+        }
+
+        public OpenSharedLinkCommand(string account, string fileKey, string fileName, MSWindow window)
+            : this(account, fileKey, fileName, window, ServiceLocator.Current.GetInstance<IBrivoViaService>())
+        {
         }
 
         public Task Execute()
         {
-            bool isOwner = brivoViaService.User.IsSame(account);
-            SharedFile sharedFile = new SharedFile(account, fileKey, fileName, null, isOwner ? "write" : null);
-            return window.OpenOrRecoverSharedLink(sharedFile);
+            if (brivoViaService.User.IsSame(account))
+            {
+                return OpenOrRecoverCloudFile(new DriveFile(account, account, fileKey, fileName, null));
+            }
+
+            return OpenOrRecoverSharedFile(new SharedFile(account, fileKey, fileName, null, null));
         }
+
+        protected virtual Task OpenOrRecoverCloudFile(DriveFile driveFile) => _window.OpenOrRecoverCloudFile(driveFile);
+
+        protected virtual Task OpenOrRecoverSharedFile(SharedFile sharedFile) => _window.OpenOrRecoverSharedLink(sharedFile);
     }
 }

@@ -150,13 +150,13 @@ namespace PDFApp.Dialogs
 
         private void OnSelectImage(object sender, RoutedEventArgs e)
         {
-            var openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = "Image Files (*.jpg;*.bmp;*.png)|*.jpg;*.bmp;*.png|All files (*.*)|*.*";
-            if (openFileDialog.ShowDialog() == true)
+            // The signature view model asks for the file: the editor's through its own file selector.
+            string fileName = ((PDFCommon.ViewModels.SignatureViewModel)DataContext).SelectImageFile();
+            if (fileName != null)
             {
                 try
                 {
-                    Image.Source = CreateBitmap(openFileDialog.FileName);
+                    Image.Source = CreateBitmap(fileName);
                 }
                 catch (OutOfMemoryException)
                 {

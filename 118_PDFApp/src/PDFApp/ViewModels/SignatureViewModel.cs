@@ -288,6 +288,36 @@ namespace PDFCommon.ViewModels
 		}
 
 		/// <summary>
+		/// Asks for the file of a signature's image, for the add-signature dialog whose context this is;
+		/// null when none is chosen.
+		/// </summary>
+		public string SelectImageFile()
+		{
+			selectedImageFile = null;
+			SelectImage(null);
+			return selectedImageFile;
+		}
+
+		/// <summary>
+		/// Picks the image file through the system's open dialog; a program with its own file selector
+		/// picks it there and hands it to <see cref="SelectImageCore"/>.
+		/// </summary>
+		protected virtual void SelectImage(object obj)
+		{
+			var openFileDialog = new Microsoft.Win32.OpenFileDialog();
+			openFileDialog.Filter = "Image Files (*.jpg;*.bmp;*.png)|*.jpg;*.bmp;*.png|All files (*.*)|*.*";
+			if (openFileDialog.ShowDialog() == true)
+			{
+				SelectImageCore(openFileDialog.FileName);
+			}
+		}
+
+		protected void SelectImageCore(string fileName)
+		{
+			selectedImageFile = fileName;
+		}
+
+		/// <summary>
 		/// Releases the loaded signatures, as closing the submenu does, before the view model is
 		/// reused as a dialog's context.
 		/// </summary>
@@ -335,6 +365,7 @@ namespace PDFCommon.ViewModels
 		static FontFamily selectedFont;
 
 		private bool isLoadingFromCloud;
+		private string selectedImageFile;
 		private PDF.Controls.PagedDocument document;
 	}
 }
