@@ -8,6 +8,9 @@ using Prism.Events;
 using PDFCommon;
 using PDFCommon.CommandLine.Commands;
 using PDFEditorApp.CommandLine.Commands;
+using OpenFileCommand = PDFEditorApp.CommandLine.Commands.OpenFileCommand;
+using OpenFileMenuCommand = MiraLor.CommandLine.Commands.OpenFileMenuCommand;
+using OpenOrRecoverCloudFileCommand = PDFEditorApp.CommandLine.Commands.OpenOrRecoverCloudFileCommand;
 
 namespace PDFEditorApp.CommandLine
 {

@@ -72,6 +72,7 @@ using PDFEditorApp.WindowsStore.GoPremium;
 using PDFEditorApp.WindowsStore.LockedFeatures;
 using PDFEditorApp.WindowsStore.PurchaseVerifiers;
 using PDFEditorCommon.AppInfo;
+using HelpCenterViewModel = PDFEditorApp.ViewModels.HelpCenterViewModel;
 
 namespace PDFEditorApp.DIConfig
 {
@@ -271,8 +272,8 @@ namespace PDFEditorApp.DIConfig
                 
                 // The banderol view model is registered as a concrete singleton and under its
                 // interface.
-                services.AddSingleton<WpfPdfExtraBanderolsViewModel>();
-                services.AddSingleton<IBanderolsViewModel, WpfPdfExtraBanderolsViewModel>();
+                services.AddSingleton<WpfBanderolsViewModel>();
+                services.AddSingleton<IBanderolsViewModel, WpfBanderolsViewModel>();
             }
         }
     }

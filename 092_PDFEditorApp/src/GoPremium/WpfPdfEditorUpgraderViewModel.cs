@@ -14,19 +14,19 @@ using System.Windows.Input;
 
 namespace PDFEditorApp.GoPremium
 {
-    class WpfPdfEditorUpgraderViewModel : BindableBase, IPdfExtraUpgrader
+    class WpfPdfEditorUpgraderViewModel : BindableBase, IPdfExtraUpgrader, IUpgrader
     {
         private readonly ITrialAvailability trialAvailability;
         private readonly IPromoAvailability promoAvailability;
         private readonly PdfEditorDialogService dialogService;
         private readonly ApplicationMode applicationMode;
-        private readonly PdfEditorCartUpgrade cartUpgrade;
+        private readonly CartUpgrade cartUpgrade;
 
         public WpfPdfEditorUpgraderViewModel(ITrialAvailability trialAvailability,
             IPromoAvailability promoAvailability,
             PdfEditorDialogService dialogService,
             ApplicationMode applicationMode,
-            PdfEditorCartUpgrade cartUpgrade)
+            CartUpgrade cartUpgrade)
         {
             this.trialAvailability = trialAvailability;
             this.promoAvailability = promoAvailability;
@@ -112,11 +112,33 @@ namespace PDFEditorApp.GoPremium
                 cartRedirectParams);
         }
 
+        // The upgrades that the account and store screens start (IUpgrader): a premium offer or an extension
+        // opens the plans, as the go-premium command does, and an add-on goes to the cart.
+        Task IUpgrader.Upgrade(string clickedBy, string inApp, string discountCode, GA4UserFlowData userFlowData, CartRedirectParams cartRedirectParams)
+        {
+            return Upgrade(clickedBy, inApp, discountCode, userFlowData, cartRedirectParams);
+        }
+
+        public Task Extend(string clickedBy, GA4UserFlowData userFlowData)
+        {
+            return ShowPremiumOffers(false, clickedBy, userFlowData);
+        }
+
+        public Task BuyAddOn(string clickedBy, string inApp, GA4UserFlowData userFlowData)
+        {
+            return Upgrade(clickedBy, inApp, string.Empty, userFlowData, null);
+        }
+
+        public Task ShowPremiumOffers(bool isAutoPrompted, string clickedBy, GA4UserFlowData userFlowData)
+        {
+            return ((CommonDialogService)dialogService).ShowWpfMultiplePlansDialog(clickedBy, userFlowData);
+        }
+
         private string GetClickedBy(string clickedBy)
         {
-            // Outside the Presentation state the click source gets the promo state's numeric value
+            // Outside the no-promo state the click source gets the promo state's numeric value
             // as a prefix, e.g. state 2 and "banner" give "ltf_offer2_banner".
-            if (promoAvailability.LongTermFreeUserPromoState != LongTermFreeUserPromoState.Presentation)
+            if (promoAvailability.LongTermFreeUserPromoState != LongTermFreeUserPromoState.noPromo)
             {
                 return $"{"ltf_offer"}{(int)promoAvailability.LongTermFreeUserPromoState}_{clickedBy}";
             }

@@ -19,7 +19,7 @@ namespace PDFEditorApp.CommandLine.Commands
     {
         private readonly string extraActionString;
 
-        public OpenOrRecoverCloudFileCommand(DriveFile driveFile, string extraActionString, MSWindow window, IRecoveryFilesManager recoveryFilesManager) : base(driveFile, window, recoveryFilesManager, new PdfEditorDialogService())
+        public OpenOrRecoverCloudFileCommand(DriveFile driveFile, string extraActionString, MSWindow window, IRecoveryFilesManager recoveryFilesManager) : base(driveFile, window, new PdfEditorDialogService(), ServiceLocator.Current.GetInstance<QuareFen.BrivoVia.IBrivoViaService>(), ServiceLocator.Current.GetInstance<MiraLor.Cloud.ITelreZoIntegration>())
         {
             this.extraActionString = extraActionString;
         }
