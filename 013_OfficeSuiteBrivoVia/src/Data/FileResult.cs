@@ -67,7 +67,7 @@ namespace OfficeSuite.BrivoVia.Data
     /// One page of a listing with the cursor for the next page.
     /// </summary>
     [Serializable]
-    public class Pager<T>
+    public class Pager<T> : IPager<T>
     {
         [JsonPropertyName("cursor")]
         public string Cursor { get; set; }
@@ -79,6 +79,8 @@ namespace OfficeSuite.BrivoVia.Data
         /// The server marks the last page with the cursor "stop", in any letter case, as it does for bin pages.
         /// </summary>
         public bool IsLastPageReached() => string.Equals(Cursor, "stop", StringComparison.OrdinalIgnoreCase);
+
+        IEnumerable<T> IPager<T>.Items => Items;
     }
 
     /// <summary>

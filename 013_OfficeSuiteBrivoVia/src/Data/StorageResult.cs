@@ -102,10 +102,23 @@ namespace OfficeSuite.BrivoVia.Data
     }
 
     [Serializable]
-    public class SharedFileResult { }
+    public class SharedFileResult : FileResult { }
 
+    /// <summary>
+    /// A page of the files shared with the user: which page and how many, and whether folders,
+    /// files or both.
+    /// </summary>
     [Serializable]
-    public class ListSharedFilesRequest { }
+    public class ListSharedFilesRequest
+    {
+        [JsonProperty(PropertyName = "options")]
+        [JsonPropertyName("options")]
+        public ListOptions Options { get; set; }
+
+        [JsonProperty(PropertyName = "dirsOrFiles")]
+        [JsonPropertyName("dirsOrFiles")]
+        public DirsOrFiles DirsOrFiles { get; set; }
+    }
 
     [Serializable]
     public class MakeFavoriteResult { }

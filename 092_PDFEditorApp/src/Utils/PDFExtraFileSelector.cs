@@ -12,6 +12,7 @@ using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.Dialogs.Results;
 using PDFEditorApp.ViewModels;
+using FileDownloader = MiraLor.Utils.FileDownloader;
 using Prism.Events;
 
 namespace PDFEditorApp.Utils

@@ -12,7 +12,6 @@ namespace PDFEditorApp.ViewModels
     using QuareFen.BrivoVia;
     using MiraLor.OfficeSuiteUrl;
     using MiraLor.Cloud;
-    using OfficeSuite.BrivoVia.Workspace;
 
     /// <summary>
     /// Cloud file browser that filters by extension and reports the picked file as a DriveFile

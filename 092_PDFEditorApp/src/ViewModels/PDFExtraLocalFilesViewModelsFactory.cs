@@ -9,6 +9,7 @@ namespace PDFEditorApp.ViewModels
     using QuareFen.BrivoVia;
     using MiraLor.OfficeSuiteUrl;
     using System;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Builds a local "my files" view and a cloud "shared with me" view for the open dialog.
@@ -56,7 +57,8 @@ namespace PDFEditorApp.ViewModels
                 dialogService,
                 localFileAction,
                 brivoViaService,
-                telreZoIntegration);
+                telreZoIntegration,
+                ServiceLocator.Current.GetInstance<ITelreZoLocations>());
 
         /// <summary>
         /// Shared files are always cloud files, so they use the drive-file action and no file menu.

@@ -1,6 +1,7 @@
 namespace PDFEditorApp.ViewModels
 {
     using System;
+    using CommonServiceLocator;
     using MiraLor;
     using MiraLor.Controls.FileMenuWindow;
     using MiraLor.Controls.FileMenuWindow.Open.ViewModels;
@@ -17,6 +18,8 @@ namespace PDFEditorApp.ViewModels
     /// </summary>
     public class PDFExtraOpenSharedWithMeViewModel : OpenSharedWithMeViewModel
     {
+        private readonly Action<DriveFile> openDriveFile;
+
         public PDFExtraOpenSharedWithMeViewModel(
             IFileMenu? fileMenu,
             string filesFilter,
@@ -26,8 +29,10 @@ namespace PDFEditorApp.ViewModels
             IRecoveryFilesManager recoveryFilesManager,
             Action<DriveFile> openDriveFile,
             ITelreZoIntegration telreZoIntegration)
-            : base(fileMenu, filesFilter, uriBuilder, dialogService, brivoViaService, recoveryFilesManager, openDriveFile, telreZoIntegration)
+            : base(filesFilter, uriBuilder, dialogService, brivoViaService, recoveryFilesManager, null, telreZoIntegration,
+                ServiceLocator.Current.GetInstance<ITelreZoLocations>(), null)
         {
+            this.openDriveFile = openDriveFile;
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ using PDFEditorApp.PubSubEvents;
 using QuareFen.Framework.Wpf.DialogService;
 using System.Threading.Tasks;
 using MiraLor.FileOpening;
+using QuareFen.Presentation.RecentFiles;
 
 namespace PDFEditorApp.ViewModels
 {

@@ -22,6 +22,7 @@ using System.Windows.Input;
 using QuareFen.Framework.Wpf.DialogService;
 using System.Collections.ObjectModel;
 using PDFEditorApp.ViewModels;
+using CommonServiceLocator;
 
 namespace PDFEditorApp.ViewModels
 {
@@ -99,7 +100,8 @@ namespace PDFEditorApp.ViewModels
                 recoveryFilesManager,
                 SelectDriveFileAction,
                 telreZoIntegration);
-            var driveCardsViewModel = new DriveCardsViewModel(BrivoVia.Instance, dialogService, urlBuilder, sharedSettingsRepository, telreZoIntegration);
+            var driveCardsViewModel = new DriveCardsViewModel(BrivoVia.Instance, dialogService, urlBuilder, sharedSettingsRepository, telreZoIntegration,
+                ServiceLocator.Current.GetInstance<ITelreZoLocations>());
 
             openCloudViewModel = new OpenCloudViewModel(cloudfilesViewModelsFactory, driveCardsViewModel);
 

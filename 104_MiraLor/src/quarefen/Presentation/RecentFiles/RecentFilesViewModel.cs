@@ -5,9 +5,16 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Input;
+using MiraLor;
+using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs.Login.Bag;
+using MiraLor.FileOpening;
 using MiraLor.RecentFiles.DataFilters;
 using MiraLor.RecentFiles.ViewModels;
+using OfficeSuite.BrivoVia.FileTransfer;
+using Prism.Commands;
+using Prism.Events;
 using Prism.Mvvm;
 using QuareFen.BrivoVia;
 
@@ -17,7 +24,8 @@ namespace QuareFen.Presentation.RecentFiles
     /// The recent files list of the file menu and the start screen: the signed-in user's recents
     /// (or those kept for no user) from the recent files service, filtered by the chosen
     /// RecentsType, newest first. A signed-in user's cloud recents and favourites are fetched
-    /// again before each load.
+    /// again before each load. Opening an entry runs the open steps, which a list that hands the
+    /// file on instead of opening it overrides.
     /// </summary>
     public class RecentFilesViewModel : BindableBase
     {
@@ -27,12 +35,31 @@ namespace QuareFen.Presentation.RecentFiles
         private RecentFilesService service;
         private RecentsType recentsType = RecentsType.AllRecents;
         private bool isBusy;
+        private string title;
+
+        protected readonly IEventAggregator messenger;
 
         public RecentFilesViewModel(IBrivoViaService brivoViaService, IRecentFileFilter filter, Func<User, RecentFilesService> serviceFactory)
         {
             this.brivoViaService = brivoViaService ?? throw new ArgumentNullException(nameof(brivoViaService));
             this.filter = filter ?? throw new ArgumentNullException(nameof(filter));
             this.serviceFactory = serviceFactory ?? throw new ArgumentNullException(nameof(serviceFactory));
+            OpenFileCommand = new DelegateCommand<RecentFileViewModel>(file => _ = OpenAsync(file));
+        }
+
+        public RecentFilesViewModel(IEventAggregator messenger, IBrivoViaService brivoViaService, IRecentFileFilter filter,
+            Func<User, RecentFilesService> serviceFactory, IHttpFileTransfer fileTransfer, ITelreZoIntegration telreZoIntegration)
+            : this(brivoViaService, filter, serviceFactory)
+        {
+            this.messenger = messenger;
+        }
+
+        public ICommand OpenFileCommand { get; }
+
+        public string Title
+        {
+            get => title;
+            set => SetProperty(ref title, value);
         }
 
         public ObservableCollection<RecentFileViewModel> Files { get; } = new ObservableCollection<RecentFileViewModel>();
@@ -55,6 +82,11 @@ namespace QuareFen.Presentation.RecentFiles
         public void SetFilter(RecentsType type)
         {
             RecentsType = type;
+        }
+
+        public void Load()
+        {
+            _ = LoadAsync();
         }
 
         public async Task LoadAsync()
@@ -80,6 +112,38 @@ namespace QuareFen.Presentation.RecentFiles
             finally
             {
                 IsBusy = false;
+            }
+        }
+
+        protected virtual void OpenLocalFile(string filePath)
+        {
+            _ = OpenOrRecoverLocalFile(filePath, EldaNix.Current.MainWindow as MSWindow);
+        }
+
+        protected virtual Task OpenOrRecoverLocalFile(string filePath, MSWindow window) =>
+            window?.OpenOrRecoverLocalFile(filePath) ?? Task.CompletedTask;
+
+        protected virtual Task OpenOrRecoverCloudFile(DriveFile driveFile, MSWindow window) =>
+            window?.OpenOrRecoverCloudFile(driveFile) ?? Task.CompletedTask;
+
+        protected virtual Task OpenOrRecoverSharedLink(string fileItemAccount, string fileItemFileKey, string fileItemName, string fileItemOwnerName, string access) =>
+            (EldaNix.Current.MainWindow as MSWindow)?.OpenOrRecoverSharedLink(new SharedFile(fileItemAccount, fileItemFileKey, fileItemName, fileItemOwnerName, access))
+            ?? Task.CompletedTask;
+
+        /// <summary>
+        /// A local entry opens through OpenLocalFile, a shared link through OpenOrRecoverSharedLink.
+        /// </summary>
+        private Task OpenAsync(RecentFileViewModel file)
+        {
+            switch (file)
+            {
+                case RecentLocalFileViewModel local:
+                    OpenLocalFile(local.FilePath);
+                    return Task.CompletedTask;
+                case RecentSharedLinkViewModel link:
+                    return OpenOrRecoverSharedLink(link.Account, link.FileKey, link.Name, link.OwnerName, link.Access);
+                default:
+                    return Task.CompletedTask;
             }
         }
 

@@ -90,9 +90,8 @@ namespace MiraLor.Controls.FileMenuWindow.Common.ViewModels
 
             if (!driveConfigured)
             {
-                // Blocks until timeout when the settings file is missing, so the "not now" flag is
-                // read from disk rather than from defaults.
-                var settings = sharedSettingsRepository.Read<ITelreZoSettings>(DataLoadingMode.BlockedUntilTimeoutWhenDataFileIsMissing);
+                // Read from disk, so the "not now" flag that another program wrote is seen.
+                var settings = sharedSettingsRepository.Read<ITelreZoSettings>(DataLoadingMode.FromDisk);
 
                 if (settings.SetupDriveNotNowSelected && CardNotShownForTheLast7Days(settings.DriveCardClosedDateTime))
                 {

@@ -5,14 +5,11 @@ using Prism.Commands;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.BrivoVia;
 using MiraLor.Controls.Dialogs.Login.Bag;
-using QuareFen.OfficeSuiteNowCommon.Metrics;
-using QuareFen.OfficeSuiteNowCommon.Utils;
 using MiraLor.Cloud;
 using MiraLor.Controls.FileMenuWindow.Open.Comparers;
 using MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels;
 using MiraLor.DialogServices;
 using MiraLor.OfficeSuiteUrl;
-using MiraLor.OfficeSuiteUrl.Parameters;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,9 +134,8 @@ public class OpenSharedWithMeViewModel : OpenCloudMyFilesViewModel
         {
             var listSharedFilesRequest = new ListSharedFilesRequest
             {
-                Filter = null,
                 Options = new ListOptions {Cursor = nextCursor, Order = null, Size = 100},
-                DirsOrFiles = DirsOrFiles.FILE
+                DirsOrFiles = DirsOrFiles.FilesOnly
             };
             fileResults = await brivoViaService.Api.FilesListSharedWithMe(user.Account, user.Token, listSharedFilesRequest, ct);
         }

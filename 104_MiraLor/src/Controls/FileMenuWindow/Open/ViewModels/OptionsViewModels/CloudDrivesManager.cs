@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using MiraLor.Cloud;
 using MiraLor.Controls.FileMenuWindow.Common;
 
 namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels.OptionsViewModels
@@ -59,6 +60,14 @@ namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels.OptionsViewModels
                     && d.VolumeLabel.IndexOf("MyWorkDrive", StringComparison.OrdinalIgnoreCase) >= 0)
                 .Select(d => d.RootDirectory.FullName)
                 .FirstOrDefault();
+
+        /// <summary>Whether the drive's client syncs a folder, still on disk, for this account.</summary>
+        public static bool IsTelreZoConfigured(string account, ITelreZoLocations telreZoLocations)
+        {
+            TelreZoInfo telreZoInfo = telreZoLocations.GetTelreZoDirectory();
+            return telreZoInfo != null && string.Equals(telreZoInfo.AccountId, account, StringComparison.OrdinalIgnoreCase)
+                && Directory.Exists(telreZoInfo.SyncPath);
+        }
 
         private static string ExistingOrNull(string path) => Directory.Exists(path) ? path : null;
     }
