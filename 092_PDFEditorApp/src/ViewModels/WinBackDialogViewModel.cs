@@ -11,6 +11,7 @@ using PDFEditorApp.Dialogs;
 using PDFEditorApp.Dialogs.MultiplePlans;
 using PDFEditorApp.InApps;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using Localization = OfficeSuite.Localization;
 using WinbackState = MiraLor.Controls.Dialogs.WinBack.WinbackState;
 
@@ -54,7 +55,7 @@ namespace PDFEditorApp.ViewModels
                 RaiseRequestClose(null);
                 // The analytics source name changes with trial availability:
                 // "WinbackDialogFreeTrial" or "WinbackDialogNoTrial".
-                dialogService.ShowWpfMultiplePlansDialog("WinbackDialog" + (trialAvailability.IsTrialAvailable ? "FreeTrial" : "NoTrial"), new MiraLor.Utils.Analytics.GA4UserFlowData("winback dialog"));
+                dialogService.ShowWpfMultiplePlansDialog("WinbackDialog" + (trialAvailability.IsTrialAvailable ? "FreeTrial" : "NoTrial"), new MiraLor.Utils.Analytics.GA4UserFlowData("winback dialog", MiraLor.Utils.Analytics.TriggeredBySource.WinbackDialog));
             });
         }
 

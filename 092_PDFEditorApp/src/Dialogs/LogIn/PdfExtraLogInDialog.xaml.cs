@@ -1,10 +1,5 @@
 using MiraLor.Controls.Dialogs;
 using MiraLor.DialogServices;
-using MiraLor.DialogServices.DependencyInjection;
-using MiraLor.DI;
-using PDFCommon.ServiceLocation;
-using PDFEditorApp.Controls.PdfExtraSecurity;
-using QuareFen.ApplicationsCommon;
 using QuareFen.Framework.Wpf.DialogService;
 
 namespace PDFEditorApp.Dialogs.LogIn
@@ -17,12 +12,15 @@ namespace PDFEditorApp.Dialogs.LogIn
     }
 
     /// <summary>
-    /// Stores the answer in IsCancel as well, so a close that is allowed counts as a cancel;
-    /// without a view model in DataContext closing is always allowed.
+    /// The close button closes the dialog only when the view model allows it; without a view model
+    /// in DataContext closing is always allowed.
     /// </summary>
-    protected override bool CanClose()
+    protected override void OnCloseClicked()
     {
-      return IsCancel = CanCloseDialog();
+      if (CanCloseDialog())
+      {
+        base.OnCloseClicked();
+      }
     }
     private bool CanCloseDialog() => (DataContext as PdfExtraLogInDialogViewModel)?.CanClose() ?? true;
   }

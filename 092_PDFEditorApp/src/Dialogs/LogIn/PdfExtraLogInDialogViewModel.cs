@@ -1,6 +1,12 @@
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor;
+using MiraLor.AppMode;
+using MiraLor.Help;
+using QuareFen.Account.Product;
+using QuareFen.Authorization.AppleApi;
+using QuareFen.Authorization.FacebookApi;
+using QuareFen.Constants.AppInfo;
 using MiraLor.AppMode.Purchases;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.EmailConsent;
@@ -37,6 +43,10 @@ namespace PDFEditorApp.Dialogs.LogIn
     private readonly ILoginDataHandler loginDataHandler;
 
     private readonly IGoogleClientId googleClientId;
+    private readonly Func<FacebookAuthorization> facebookAuthorizationFactory;
+    private readonly Func<AppleAuthorization> appleAuthorizationFactory;
+    private readonly IApplicationMode applicationMode;
+    private readonly IReturnToApp backToAppProtocolService;
     private string label;
     private bool isLoginMandatory;
     public PdfExtraLogInDialogViewModel(
@@ -44,16 +54,20 @@ namespace PDFEditorApp.Dialogs.LogIn
       IPartnerProvider partnerProvider,
       IPurchaseVerifier purchaseVerifier,
       IGA4Analytics ga4Analytics,
-      IAppInfo appInfo,
+      BrivoViaAppInfo appInfo,
       IBrivoViaService brivoVia,
       ILoginDataHandler loginDataHandler,
-      IOfficeSuiteUrlBuilder officeUrlBuilder,
-      IOneOffDetails oneOffDetails,
+      IOneOffPlans oneOffDetails,
       IGoogleClientId googleClientId,
       Func<ISingleSignStore> singleSignStoreFactory,
-      IEmailConsentDialogProvider emailConsentDialogProvider
+      IEmailConsentDialogProvider emailConsentDialogProvider,
+      Func<FacebookAuthorization> facebookAuthorizationFactory,
+      Func<AppleAuthorization> appleAuthorizationFactory,
+      HelpCenter helpCenter,
+      IApplicationMode applicationMode,
+      IReturnToApp backToAppProtocolService
       )
-        : base(logger, partnerProvider, purchaseVerifier, brivoVia, loginDataHandler, officeUrlBuilder, oneOffDetails, googleClientId, ga4Analytics, appInfo, singleSignStoreFactory, emailConsentDialogProvider)
+        : base(logger, partnerProvider, purchaseVerifier, brivoVia, loginDataHandler, oneOffDetails, googleClientId, ga4Analytics, appInfo, singleSignStoreFactory, emailConsentDialogProvider, facebookAuthorizationFactory, appleAuthorizationFactory, helpCenter, applicationMode, backToAppProtocolService)
     {
       this.logger = logger;
       this.purchaseVerifier = purchaseVerifier;
@@ -61,6 +75,10 @@ namespace PDFEditorApp.Dialogs.LogIn
       this.loginDataHandler = loginDataHandler;
 
       this.googleClientId = googleClientId;
+      this.facebookAuthorizationFactory = facebookAuthorizationFactory;
+      this.appleAuthorizationFactory = appleAuthorizationFactory;
+      this.applicationMode = applicationMode;
+      this.backToAppProtocolService = backToAppProtocolService;
     }
 
     /// <summary>
@@ -123,7 +141,7 @@ namespace PDFEditorApp.Dialogs.LogIn
           Application.Current.Dispatcher.BeginInvoke(() =>
           {
             Environment.Exit(0);
-          }, DispatcherPriority.ApplicationIdle);
+          }, System.Windows.Threading.DispatcherPriority.ApplicationIdle);
         }
         return result == GaldeTixResult.OK;
       }
@@ -146,7 +164,8 @@ namespace PDFEditorApp.Dialogs.LogIn
         ga4Analytics,
         clickedBy,
         singleSignStoreFactory,
-        emailConsentDialogProvider
+        emailConsentDialogProvider,
+        applicationMode
         );
     }
 
@@ -164,6 +183,7 @@ namespace PDFEditorApp.Dialogs.LogIn
         singleSignStoreFactory,
         emailConsentDialogProvider,
         clickedBy,
+        applicationMode,
         description
         );
     }
@@ -174,17 +194,17 @@ namespace PDFEditorApp.Dialogs.LogIn
     /// </summary>
     protected override AppleLoginViewModel CreateAppleLoginViewModel()
     {
-      return new AppleLoginViewModel(this, CurrentStep.Id, brivoVia, loginDataHandler, logger, purchaseVerifier, ga4Analytics, clickedBy, singleSignStoreFactory, emailConsentDialogProvider);
+      return new AppleLoginViewModel(this, CurrentStep.Id, brivoVia, loginDataHandler, logger, purchaseVerifier, ga4Analytics, clickedBy, singleSignStoreFactory, appleAuthorizationFactory, emailConsentDialogProvider, applicationMode, backToAppProtocolService);
     }
 
     protected override FacebookLoginViewModel CreateFacebookLoginViewModel()
     {
-      return new FacebookLoginViewModel(this, CurrentStep.Id, brivoVia, loginDataHandler, logger, purchaseVerifier, ga4Analytics, clickedBy, singleSignStoreFactory, emailConsentDialogProvider);
+      return new FacebookLoginViewModel(this, CurrentStep.Id, brivoVia, loginDataHandler, logger, purchaseVerifier, ga4Analytics, clickedBy, singleSignStoreFactory, facebookAuthorizationFactory, emailConsentDialogProvider, applicationMode, backToAppProtocolService);
     }
 
     protected override GoogleLoginViewModel CreateGoogleLoginViewModel()
     {
-      return new GoogleLoginViewModel(this, CurrentStep.Id, googleClientId, brivoVia, loginDataHandler, logger, purchaseVerifier, ga4Analytics, clickedBy, singleSignStoreFactory, emailConsentDialogProvider);
+      return new GoogleLoginViewModel(this, CurrentStep.Id, googleClientId, brivoVia, loginDataHandler, logger, purchaseVerifier, ga4Analytics, clickedBy, singleSignStoreFactory, emailConsentDialogProvider, applicationMode, backToAppProtocolService);
     }
 
     /// <summary>
@@ -196,7 +216,7 @@ namespace PDFEditorApp.Dialogs.LogIn
       if (isLoginMandatory)
       {
         SettingsHelper.OnboardingStarted = false;
-        ga4Analytics.TrackMandatoryLoginFinished(label: label);
+        ga4Analytics.TrackMandatoryLoginFinished(label);
       }
 
       base.OnRequestClose(dialogResult);

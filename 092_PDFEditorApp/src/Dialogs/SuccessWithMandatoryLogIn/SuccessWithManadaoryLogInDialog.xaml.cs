@@ -5,7 +5,6 @@ using MiraLor.Controls.Dialogs;
 using MiraLor.DialogServices;
 using MiraLor.BrivoVia;
 using MiraLor.Utils.Analytics;
-using PDFEditorApp.LogIn;
 using System.Windows;
 
 namespace PDFEditorApp.Dialogs.SuccessWithMandatoryLogIn;
