@@ -1,5 +1,5 @@
 using MiraLor.Banderols.UI.UpdateBanderol;
-using PDFEditorApps.Banderols.ExtendLicenseBanderol;
+using MiraLor.Banderols.UI.ExtendLicenseBanderol;
 
 namespace PDFEditorApp.Banderols
 {

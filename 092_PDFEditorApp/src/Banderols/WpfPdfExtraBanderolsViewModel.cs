@@ -1,4 +1,4 @@
-using PDFEditorApps.Banderols.ExtendLicenseBanderol;
+using MiraLor.Banderols.UI.ExtendLicenseBanderol;
 using MiraLor;
 using Prism.Events;
 using System.Windows;
@@ -17,7 +17,6 @@ using MiraLor.TagManager.Providers.InApps;
 using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.DialogServices;
 using System;
-using MiraLor.Utils.CaseExecutor;
 using MiraLor.Banderols.UI.UpdateBanderol;
 using MiraLor.Controls.Dialogs.Trial.TrialConfigProvider;
 using OfficeSuite.Settings;
@@ -34,11 +33,9 @@ namespace PDFEditorApp.Banderols
             ApplicationMode applicationMode,
             IOfficeSuiteUrlBuilder urlBuilder,
             IManageAccount manageAccount,
-            IAppInfo appInfo,
             IBrivoViaService brivoViaService,
             ITrialAvailability trialAvailability,
             IUpgrader upgrader,
-            IPricingInfoService pricingInfoService,
             IInApps inAppsProvider,
             IViewModeConfigurationProvider viewModeConfigProvider,
             IDialogsService dialogService,
@@ -46,40 +43,42 @@ namespace PDFEditorApp.Banderols
             ISharedSettingsRepository sharedSettingsRepository,
             IUpdateChannelStore updateChannelStore,
             IPromoAvailability promoAvailability,
-            ITrialWithoutCardConfigProvider trialWithoutCardConfigProvider,
-            TrialDurationGetter trialDurationGetter)
+            TrialDurationGetter trialDurationGetter,
+            MiraLor.Utils.Analytics.IGA4Analytics analytics,
+            MiraLor.Controls.Dialogs.Winback.IWinbackAdmission winbackAdmission,
+            QuareFen.Core.Contracts.Interfaces.IDateTimeProvider dateTimeProvider)
             : base(
             dispatcher,
             applicationMode,
             urlBuilder,
             manageAccount,
-            appInfo,
             brivoViaService,
             trialAvailability,
             upgrader,
-            pricingInfoService,
             inAppsProvider,
             viewModeConfigProvider,
             dialogService,
             banderolChangedNotificationFactory,
             sharedSettingsRepository,
             updateChannelStore,
-            trialWithoutCardConfigProvider,
-            trialDurationGetter)
+            trialDurationGetter,
+            analytics,
+            winbackAdmission,
+            dateTimeProvider)
         {
             // The extend-license banner is dropped once the win-back offer is not available.
             promoAvailability.WinBackStateChanged += (_, state) =>
             {
-                if (state == WinbackState.NotAvailable)
+                if (state == MiraLor.Controls.Dialogs.WinBack.WinbackState.noPromo)
                 {
                     RemoveBanderolCore<PdfExtraExtendLicenseBanderolViewModel>();
                 }
             };
 
-            // The long-term free-user banner is removed when the promo state becomes NoPromo.
+            // The long-term free-user banner is removed when the promo state becomes noPromo.
             promoAvailability.LongTermFreeUserPromoStateChanged += (_, state) =>
             {
-                if (state == PDFEditor.Apps.Common.Utils.LongTermFreeUserPromoState.NoPromo)
+                if (state == PDFEditor.Apps.Common.Utils.LongTermFreeUserPromoState.noPromo)
                 {
                     RemoveBanderolCore<LongTermFreeUserBanderol.LongTermFreeUserBanderolViewModel>();
                 }

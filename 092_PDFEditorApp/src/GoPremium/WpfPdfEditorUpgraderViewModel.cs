@@ -14,19 +14,19 @@ using System.Windows.Input;
 
 namespace PDFEditorApp.GoPremium
 {
-    class WpfPdfEditorUpgraderViewModel : BindableBase, IPdfExtraUpgrader
+    class WpfPdfEditorUpgraderViewModel : BindableBase, IPdfExtraUpgrader, IUpgrader
     {
         private readonly ITrialAvailability trialAvailability;
         private readonly IPromoAvailability promoAvailability;
         private readonly PdfEditorDialogService dialogService;
         private readonly ApplicationMode applicationMode;
-        private readonly PdfEditorCartUpgrade cartUpgrade;
+        private readonly CartUpgrade cartUpgrade;
 
         public WpfPdfEditorUpgraderViewModel(ITrialAvailability trialAvailability,
             IPromoAvailability promoAvailability,
             PdfEditorDialogService dialogService,
             ApplicationMode applicationMode,
-            PdfEditorCartUpgrade cartUpgrade)
+            CartUpgrade cartUpgrade)
         {
             this.trialAvailability = trialAvailability;
             this.promoAvailability = promoAvailability;
@@ -112,11 +112,38 @@ namespace PDFEditorApp.GoPremium
                 cartRedirectParams);
         }
 
+        public Task Upgrade(string clickedBy,
+            string inApp,
+            string discountCode,
+            GA4UserFlowData userFlowData,
+            CartRedirectParams cartRedirectParams)
+        {
+            return Upgrade(clickedBy, inApp, discountCode, userFlowData, cartRedirectParams, null);
+        }
+
+        /// <summary>
+        /// Without an in-app to extend, the user is offered the plans, as by the go-premium command.
+        /// </summary>
+        public Task Extend(string clickedBy, GA4UserFlowData userFlowData)
+        {
+            return ShowPremiumOffers(false, clickedBy, userFlowData);
+        }
+
+        public Task BuyAddOn(string clickedBy, string inApp, GA4UserFlowData userFlowData)
+        {
+            return Upgrade(clickedBy, inApp, string.Empty, userFlowData, null);
+        }
+
+        public Task ShowPremiumOffers(bool isAutoPrompted, string clickedBy, GA4UserFlowData userFlowData)
+        {
+            return ((CommonDialogService)dialogService).ShowWpfMultiplePlansDialog(clickedBy, userFlowData);
+        }
+
         private string GetClickedBy(string clickedBy)
         {
             // Outside the Presentation state the click source gets the promo state's numeric value
             // as a prefix, e.g. state 2 and "banner" give "ltf_offer2_banner".
-            if (promoAvailability.LongTermFreeUserPromoState != LongTermFreeUserPromoState.Presentation)
+            if (promoAvailability.LongTermFreeUserPromoState != LongTermFreeUserPromoState.noPromo)
             {
                 return $"{"ltf_offer"}{(int)promoAvailability.LongTermFreeUserPromoState}_{clickedBy}";
             }

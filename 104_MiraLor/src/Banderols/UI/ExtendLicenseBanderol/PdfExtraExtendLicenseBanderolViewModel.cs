@@ -42,7 +42,7 @@ namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
             {
                 // The source label ends in "FreeTrial" or "NoTrial", read at click time rather
                 // than at construction.
-                dialogService.ShowWpfMultiplePlansDialog(
+                dialogService.ShowPlansDialog(
                     "WinbackBanderol" + (trialAvailability.IsTrialAvailable ? "FreeTrial" : "NoTrial"),
                     new GA4UserFlowData("winback banderol", TriggeredBySource.auto));
             });
@@ -126,12 +126,12 @@ namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
                 if (trialAvailability.IsTrialAvailable)
                 {
                     ButtonText = LocalizersRegistry.Localize("TrialFallbackStartTrialButtonText");
-                    Severity = WinBackSeverity.LicenseExpired;
+                    Severity = WinBackSeverity.High;
                 }
                 else
                 {
                     ButtonText = LocalizersRegistry.Localize("SubscriptionExpiredDialogRenewButton");
-                    Severity = WinBackSeverity.TrialExpired;
+                    Severity = WinBackSeverity.High;
                 }
 
                 BanderolTitle = LocalizersRegistry.Localize("LicenseExpiredMessage");
@@ -139,7 +139,7 @@ namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
             else
             {
                 ButtonText = LocalizersRegistry.Localize("ExtendLicenseBanderolButtonText");
-                Severity = WinBackSeverity.AboutToExpire;
+                Severity = WinBackSeverity.Normal;
                 // Less than a full day left uses the message without a number.
                 if (fullDaysLeft == 0)
                 {
