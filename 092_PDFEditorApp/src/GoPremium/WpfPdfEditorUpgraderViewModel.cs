@@ -112,13 +112,18 @@ namespace PDFEditorApp.GoPremium
                 cartRedirectParams);
         }
 
-        // The upgrades that the account and store screens start (IUpgrader): a premium offer or an extension
-        // opens the plans, as the go-premium command does, and an add-on goes to the cart.
-        Task IUpgrader.Upgrade(string clickedBy, string inApp, string discountCode, GA4UserFlowData userFlowData, CartRedirectParams cartRedirectParams)
+        public Task Upgrade(string clickedBy,
+            string inApp,
+            string discountCode,
+            GA4UserFlowData userFlowData,
+            CartRedirectParams cartRedirectParams)
         {
-            return Upgrade(clickedBy, inApp, discountCode, userFlowData, cartRedirectParams);
+            return Upgrade(clickedBy, inApp, discountCode, userFlowData, cartRedirectParams, null);
         }
 
+        /// <summary>
+        /// Without an in-app to extend, the user is offered the plans, as by the go-premium command.
+        /// </summary>
         public Task Extend(string clickedBy, GA4UserFlowData userFlowData)
         {
             return ShowPremiumOffers(false, clickedBy, userFlowData);
@@ -136,7 +141,7 @@ namespace PDFEditorApp.GoPremium
 
         private string GetClickedBy(string clickedBy)
         {
-            // Outside the no-promo state the click source gets the promo state's numeric value
+            // Outside the Presentation state the click source gets the promo state's numeric value
             // as a prefix, e.g. state 2 and "banner" give "ltf_offer2_banner".
             if (promoAvailability.LongTermFreeUserPromoState != LongTermFreeUserPromoState.noPromo)
             {
