@@ -56,6 +56,11 @@ namespace QuareFen.Presentation.RecentFiles
 
         public ICommand OpenFileCommand { get; }
 
+        /// <summary>
+        /// The file menu that shows the list, if any: it closes when a file is opened from the list.
+        /// </summary>
+        public MiraLor.Controls.FileMenuWindow.IFileMenu FileMenu { get; set; }
+
         public string Title
         {
             get => title;
@@ -135,6 +140,7 @@ namespace QuareFen.Presentation.RecentFiles
         /// </summary>
         private Task OpenAsync(RecentFileViewModel file)
         {
+            FileMenu?.Close();
             switch (file)
             {
                 case RecentLocalFileViewModel local:
