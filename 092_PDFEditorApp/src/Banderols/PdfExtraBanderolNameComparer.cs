@@ -1,5 +1,5 @@
 using MiraLor.Banderols.UI.UpdateBanderol;
-using MiraLor.Banderols.UI.ExtendLicenseBanderol;
+using PDFEditorApps.Banderols.ExtendLicenseBanderol;
 
 namespace PDFEditorApp.Banderols
 {

@@ -1,4 +1,4 @@
-using MiraLor.Banderols.UI.ExtendLicenseBanderol;
+using PDFEditorApps.Banderols.ExtendLicenseBanderol;
 using MiraLor;
 using Prism.Events;
 using System.Windows;

@@ -43,7 +43,7 @@ namespace PDFEditorApps.Banderols.ExtendLicenseBanderol
             {
                 // The source label ends in "FreeTrial" or "NoTrial", read at click time rather
                 // than at construction.
-                dialogService.ShowPlansDialog(
+                dialogService.ShowWpfMultiplePlansDialog(
                     "WinbackBanderol" + (trialAvailability.IsTrialAvailable ? "FreeTrial" : "NoTrial"),
                     new GA4UserFlowData("winback banderol", TriggeredBySource.auto));
             });
@@ -127,12 +127,12 @@ namespace PDFEditorApps.Banderols.ExtendLicenseBanderol
                 if (trialAvailability.IsTrialAvailable)
                 {
                     ButtonText = LocalizersRegistry.Localize("TrialFallbackStartTrialButtonText");
-                    Severity = WinBackSeverity.High;
+                    Severity = WinBackSeverity.LicenseExpired;
                 }
                 else
                 {
                     ButtonText = LocalizersRegistry.Localize("SubscriptionExpiredDialogRenewButton");
-                    Severity = WinBackSeverity.High;
+                    Severity = WinBackSeverity.TrialExpired;
                 }
 
                 BanderolTitle = LocalizersRegistry.Localize("LicenseExpiredMessage");
@@ -140,7 +140,7 @@ namespace PDFEditorApps.Banderols.ExtendLicenseBanderol
             else
             {
                 ButtonText = LocalizersRegistry.Localize("ExtendLicenseBanderolButtonText");
-                Severity = WinBackSeverity.Normal;
+                Severity = WinBackSeverity.AboutToExpire;
                 // Less than a full day left uses the message without a number.
                 if (fullDaysLeft == 0)
                 {
