@@ -11,8 +11,9 @@ using OfficeSuite.TagManager.WinBack;
 
 using Prism.Commands;
 using MiraLor.DialogServices;
+using MiraLor.Banderols.UI;
 
-namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
+namespace PDFEditorApps.Banderols.ExtendLicenseBanderol
 {
     /// <summary>
     /// Banner that warns of an expiring or expired licence. It refreshes whenever the main window
@@ -32,7 +33,7 @@ namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
         private int fullDaysLeft = int.MaxValue;
 
         public PdfExtraExtendLicenseBanderolViewModel(DateTime expirationDateTime,
-            IMultiplePlansDialogService dialogService, ITrialAvailability trialAvailability)
+            IDialogsService dialogService, ITrialAvailability trialAvailability)
         {
             this.trialAvailability = trialAvailability;
             this.expirationDateTime = expirationDateTime;
@@ -42,7 +43,7 @@ namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
             {
                 // The source label ends in "FreeTrial" or "NoTrial", read at click time rather
                 // than at construction.
-                dialogService.ShowPlansDialog(
+                dialogService.ShowWpfMultiplePlansDialog(
                     "WinbackBanderol" + (trialAvailability.IsTrialAvailable ? "FreeTrial" : "NoTrial"),
                     new GA4UserFlowData("winback banderol", TriggeredBySource.auto));
             });
@@ -126,12 +127,12 @@ namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
                 if (trialAvailability.IsTrialAvailable)
                 {
                     ButtonText = LocalizersRegistry.Localize("TrialFallbackStartTrialButtonText");
-                    Severity = WinBackSeverity.High;
+                    Severity = WinBackSeverity.LicenseExpired;
                 }
                 else
                 {
                     ButtonText = LocalizersRegistry.Localize("SubscriptionExpiredDialogRenewButton");
-                    Severity = WinBackSeverity.High;
+                    Severity = WinBackSeverity.TrialExpired;
                 }
 
                 BanderolTitle = LocalizersRegistry.Localize("LicenseExpiredMessage");
@@ -139,7 +140,7 @@ namespace MiraLor.Banderols.UI.ExtendLicenseBanderol
             else
             {
                 ButtonText = LocalizersRegistry.Localize("ExtendLicenseBanderolButtonText");
-                Severity = WinBackSeverity.Normal;
+                Severity = WinBackSeverity.AboutToExpire;
                 // Less than a full day left uses the message without a number.
                 if (fullDaysLeft == 0)
                 {
