@@ -14,16 +14,14 @@ using MiraLor.BrivoVia;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.RecentFiles.DataFilters;
 using MiraLor.RecentFiles.ViewModels;
+using QuareFen.Presentation.RecentFiles;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.BrivoVia.FileTransfer;
 using OfficeSuite.Settings;
-using PDFCommon.Adapters.Extensions;
 using PDFEditorApp.Dialogs.Parameters;
 using PDFEditorApp.PubSubEvents;
-using PDFExtra;
 using Prism.Events;
-using Prism.Ioc;
 using System;
 using System.Windows;
 

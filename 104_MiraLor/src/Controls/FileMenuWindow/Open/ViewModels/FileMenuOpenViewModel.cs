@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using CommonServiceLocator;
 using QuareFen.BrivoVia;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Localization.Resources;
@@ -9,6 +14,8 @@ using MiraLor.Controls.FileMenuWindow.Common.ViewModels;
 using MiraLor.Controls.FileMenuWindow.Home;
 using MiraLor.DialogServices;
 using MiraLor.FileDialogs;
+using MiraLor.FileOpening;
+using MiraLor.Logging;
 using MiraLor.OfficeSuiteUrl;
 using OfficeSuite.Settings;
 using Prism.Events;
@@ -18,25 +25,30 @@ namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels;
 
 /// <summary>
 /// The file menu's Open page: the recent files, the drive (its synced folder, or sign-in), and the
-/// installed sync folders and the browse option, which open a file picker in their folder.
+/// installed sync folders and the browse option, which open a file picker in their folder. With no
+/// synced folder the drive's files are browsed in the cloud.
 /// </summary>
 public class FileMenuOpenViewModel : OptionVisitorViewModel
 {
     private readonly RecentFilesViewModel recentFilesViewModel;
-    private readonly IOfficeSuiteUrlBuilder urlBuilder;
+    protected readonly IFileMenu _fileMenu;
+    protected readonly IOfficeSuiteUrlBuilder _urlBuilder;
+    protected readonly string _fileFilter;
+    protected readonly ITelreZoIntegration _telreZoIntegration;
+    protected readonly CommonDialogService _dialogService = new CommonDialogService();
     private readonly FileDialogStore lastUsedFileStore;
+    private readonly IRecoveryFilesManager recoveryFilesManager;
     private readonly ILocalFileOpener localFileOpener;
     private readonly IDirectoryFileOpener directoryFileOpener;
-    private readonly string fileFilter;
-    private readonly ITelreZoIntegration telreZoIntegration;
     private readonly ITelreZoLocations telreZoLocations;
     private readonly IBrivoViaService brivoViaService;
     private readonly ILogger logger;
-    private readonly CommonDialogService dialogService = new CommonDialogService();
     private readonly SignInViewModel signInViewModel;
+    private readonly DriveCardsViewModel driveCardsViewModel;
     private OptionViewModelBase selectedItem;
     private BindableBase selectedViewModel;
     private OpenLocalMyFilesViewModel openLocalViewModel;
+    private OpenCloudViewModel openCloudViewModel;
 
     public FileMenuOpenViewModel(
         IFileMenu fileMenu,
@@ -55,17 +67,20 @@ public class FileMenuOpenViewModel : OptionVisitorViewModel
         IEventAggregator eventAggregator,
         ILogger logger) : base(brivoViaService)
     {
+        _fileMenu = fileMenu;
         this.recentFilesViewModel = recentFilesViewModel;
-        this.urlBuilder = urlBuilder;
+        _urlBuilder = urlBuilder;
         this.lastUsedFileStore = lastUsedFileStore;
+        this.recoveryFilesManager = recoveryFilesManager;
         this.localFileOpener = localFileOpener;
         this.directoryFileOpener = directoryFileOpener;
-        this.fileFilter = fileFilter;
-        this.telreZoIntegration = telreZoIntegration;
+        _fileFilter = fileFilter;
+        _telreZoIntegration = telreZoIntegration;
         this.telreZoLocations = telreZoLocations;
         this.brivoViaService = brivoViaService;
         this.logger = logger;
-        signInViewModel = new SignInViewModel(dialogService, sharedSettingsRepository, brivoViaService, telreZoLocations);
+        signInViewModel = new SignInViewModel(_dialogService, sharedSettingsRepository, brivoViaService, telreZoLocations);
+        driveCardsViewModel = new DriveCardsViewModel(brivoViaService, _dialogService, urlBuilder, sharedSettingsRepository, telreZoIntegration, telreZoLocations);
 
         Options = new ObservableCollection<OptionViewModelBase>
         {
@@ -98,6 +113,29 @@ public class FileMenuOpenViewModel : OptionVisitorViewModel
         }
         Options.Add(new SeparatorOptionViewModel());
         Options.Add(new DirectoryBrowseOptionViewModel(SharedStrings.miStartFileMenuBrowse, "Browse"));
+    }
+
+    /// <summary>
+    /// A page that opens what is chosen through the given actions: a drive file, a local file, and a
+    /// file picked in a folder. The account and the drive's places are the program's own.
+    /// </summary>
+    public FileMenuOpenViewModel(
+        IFileMenu fileMenu,
+        RecentFilesViewModel recentFilesViewModel,
+        IOfficeSuiteUrlBuilder urlBuilder,
+        FileDialogStore lastUsedFileStore,
+        IRecoveryFilesManager recoveryFilesManager,
+        Action<DriveFile> openDriveFile,
+        Action<string> openLocalFile,
+        Action<string> openFileFromDirectory,
+        ISharedSettingsRepository sharedSettingsRepository,
+        string fileFilter,
+        ITelreZoIntegration telreZoIntegration)
+        : this(fileMenu, recentFilesViewModel, urlBuilder, lastUsedFileStore, recoveryFilesManager,
+            new ActionFileOpener(openDriveFile, openLocalFile, openFileFromDirectory), new ActionFileOpener(openDriveFile, openLocalFile, openFileFromDirectory),
+            sharedSettingsRepository, fileFilter, telreZoIntegration, ServiceLocator.Current.GetInstance<ITelreZoLocations>(), BrivoVia.BrivoVia.Instance,
+            ServiceLocator.Current.GetInstance<IFunctionalitySupport>(), ServiceLocator.Current.GetInstance<IEventAggregator>(), new Logger())
+    {
     }
 
     public ObservableCollection<OptionViewModelBase> Options { get; }
@@ -165,7 +203,8 @@ public class FileMenuOpenViewModel : OptionVisitorViewModel
     protected override bool ShouldUpdateSelectedViewModel(MiraLor.EventArguments.UserInfoArgs e) => SelectedItem is OfficeSuiteDriveOptionViewModel;
 
     /// <summary>
-    /// The drive's files when its synced folder is known; sign-in when no user is signed in.
+    /// The drive's files when its synced folder is known, else from the cloud; sign-in when no user
+    /// is signed in.
     /// </summary>
     protected override async void SelectViewModel()
     {
@@ -175,16 +214,71 @@ public class FileMenuOpenViewModel : OptionVisitorViewModel
             return;
         }
 
-        Result<ProfileResponce> profileResult = await telreZoIntegration.TryGetTelreZoProfile();
+        Result<ProfileResponce> profileResult = await _telreZoIntegration.TryGetTelreZoProfile();
         if (profileResult.IsSuccess)
         {
             if (openLocalViewModel is null || openLocalViewModel.Root != profileResult.Response.SyncRoot)
             {
-                openLocalViewModel = new OpenLocalMyFilesViewModel(profileResult.Response.SyncRoot, fileFilter, urlBuilder,
-                    dialogService, localFileOpener, brivoViaService, telreZoIntegration, telreZoLocations, logger);
+                openLocalViewModel = new OpenLocalMyFilesViewModel(profileResult.Response.SyncRoot, _fileFilter, _urlBuilder,
+                    _dialogService, localFileOpener, brivoViaService, _telreZoIntegration, telreZoLocations, logger);
             }
 
             SelectedViewModel = openLocalViewModel;
+        }
+        else
+        {
+            openCloudViewModel ??= new OpenCloudViewModel(
+                CreateCloudFilesFactory(recoveryFilesManager, driveFile => localFileOpener.OpenOrRecoverCloudFile(driveFile).Forget(logger)),
+                driveCardsViewModel);
+            openCloudViewModel.Refresh();
+            SelectedViewModel = openCloudViewModel;
+        }
+    }
+
+    /// <summary>
+    /// The drive's "my files" and "shared with me" lists, each opening the chosen file.
+    /// </summary>
+    protected virtual IOpenFilesViewModelsFactory CreateCloudFilesFactory(IRecoveryFilesManager recoveryFilesManager, Action<DriveFile> openDriveFile) =>
+        new CloudFilesViewModelsFactory(_fileFilter, _urlBuilder, _dialogService, brivoViaService, recoveryFilesManager, localFileOpener,
+            _telreZoIntegration, telreZoLocations, logger);
+
+    /// <summary>
+    /// Opens through the actions that the page was given.
+    /// </summary>
+    private sealed class ActionFileOpener(Action<DriveFile> openDriveFile, Action<string> openLocalFile, Action<string> openFileFromDirectory)
+        : ILocalFileOpener, IDirectoryFileOpener
+    {
+        public Task OpenOrRecoverLocalFiles(IEnumerable<string> fileNames)
+        {
+            foreach (string fileName in fileNames)
+            {
+                openLocalFile(fileName);
+            }
+
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> OpenOrRecoverLocalFile(string filePath)
+        {
+            openLocalFile(filePath);
+            return Task.FromResult(true);
+        }
+
+        public Task<bool> OpenOrRecoverCloudFile(DriveFile driveFile)
+        {
+            openDriveFile(driveFile);
+            return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// No list of this page holds shared links.
+        /// </summary>
+        public Task<bool> OpenOrRecoverSharedLink(string account, string fileKey, string name, string ownerName, string access) => Task.FromResult(false);
+
+        public Task OpenFileFromDirectory(string directory)
+        {
+            openFileFromDirectory(directory);
+            return Task.CompletedTask;
         }
     }
 }
