@@ -101,8 +101,35 @@ namespace OfficeSuite.BrivoVia.Data
         public FileResult Result { get; set; }
     }
 
+    /// <summary>
+    /// A file shared with the user: when it was shared and by whom.
+    /// </summary>
     [Serializable]
-    public class SharedFileResult : FileResult { }
+    public class SharedFileResult : FileResult
+    {
+        [JsonProperty(PropertyName = "sharedWithMeDate")]
+        [JsonPropertyName("sharedWithMeDate")]
+        public long? SharedWithMeDate { get; set; }
+
+        [JsonProperty(PropertyName = "owner")]
+        [JsonPropertyName("owner")]
+        public FileOwner Owner { get; set; }
+    }
+
+    /// <summary>
+    /// The account that owns a shared file, by its name and e-mail.
+    /// </summary>
+    [Serializable]
+    public class FileOwner
+    {
+        [JsonProperty(PropertyName = "name")]
+        [JsonPropertyName("name")]
+        public string Name { get; set; }
+
+        [JsonProperty(PropertyName = "email")]
+        [JsonPropertyName("email")]
+        public string Email { get; set; }
+    }
 
     /// <summary>
     /// A page of the files shared with the user: which page and how many, and whether folders,

@@ -13,7 +13,6 @@ using MiraLor.Controls.FileMenuWindow.Open.Comparers;
 using MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels;
 using MiraLor.DialogServices;
 using MiraLor.OfficeSuiteUrl;
-using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
 using Prism.Commands;
@@ -39,6 +38,7 @@ public abstract class CloudBrowserViewModel : BrowserViewModelBase
     protected readonly ListCollectionView fileInfosView;
     protected ComparerSwitcher? comparerSwitcher;
 
+    private readonly CloudFileInfoViewModelFactory cloudFileInfoViewModelFactory = new CloudFileInfoViewModelFactory();
     private bool loadedSuccessfully;
 
     public CloudBrowserViewModel(IFileMenu? fileMenu, IOfficeSuiteUrlBuilder urlBuilder, IDialogsService dialogService, IBrivoViaService brivoViaService, IRecoveryFilesManager recoveryFilesManager, ITelreZoIntegration telreZoIntegration)
@@ -144,9 +144,7 @@ public abstract class CloudBrowserViewModel : BrowserViewModelBase
         fileInfos.Clear();
     }
 
-    protected static CloudFileInfoViewModel Convert(FileResult file) =>
-        new CloudFileInfoViewModel(new MiraLor.Cloud.FileId(file.Account, file.Key), file.Name,
-            UnixTimeConverter.FromUnixTimestamp(file.Modified), null, null, file.IsDirectory);
+    protected CloudFileInfoViewModel Convert(FileResult file) => cloudFileInfoViewModelFactory.CreateFrom(file);
 
     private async void SelectFileInfoAsync(CloudFileInfoViewModel selectedFileInfo)
     {

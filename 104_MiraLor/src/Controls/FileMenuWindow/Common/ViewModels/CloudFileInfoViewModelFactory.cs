@@ -1,6 +1,7 @@
 using MiraLor.Cloud;
 using MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels;
 using MiraLor.Utils;
+using OfficeSuite.BrivoVia.Conversions;
 using OfficeSuite.BrivoVia.Data;
 using System;
 
