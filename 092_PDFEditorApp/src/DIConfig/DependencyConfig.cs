@@ -272,8 +272,8 @@ namespace PDFEditorApp.DIConfig
                 
                 // The banderol view model is registered as a concrete singleton and under its
                 // interface.
-                services.AddSingleton<WpfBanderolsViewModel>();
-                services.AddSingleton<IBanderolsViewModel, WpfBanderolsViewModel>();
+                services.AddSingleton<WpfPdfExtraBanderolsViewModel>();
+                services.AddSingleton<IBanderolsViewModel, WpfPdfExtraBanderolsViewModel>();
             }
         }
     }
