@@ -9,7 +9,6 @@ using System.Windows.Input;
 using MiraLor;
 using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs.Login.Bag;
-using MiraLor.Controls.FileMenuWindow;
 using MiraLor.FileOpening;
 using MiraLor.RecentFiles.DataFilters;
 using MiraLor.RecentFiles.ViewModels;
@@ -56,11 +55,6 @@ namespace QuareFen.Presentation.RecentFiles
         }
 
         public ICommand OpenFileCommand { get; }
-
-        /// <summary>
-        /// The file menu that shows the list, if any: the open steps close it before the file opens.
-        /// </summary>
-        public IFileMenu FileMenu { get; set; }
 
         public string Title
         {
@@ -126,24 +120,15 @@ namespace QuareFen.Presentation.RecentFiles
             _ = OpenOrRecoverLocalFile(filePath, EldaNix.Current.MainWindow as MSWindow);
         }
 
-        protected virtual Task OpenOrRecoverLocalFile(string filePath, MSWindow window)
-        {
-            FileMenu?.Close();
-            return window?.OpenOrRecoverLocalFile(filePath) ?? Task.CompletedTask;
-        }
+        protected virtual Task OpenOrRecoverLocalFile(string filePath, MSWindow window) =>
+            window?.OpenOrRecoverLocalFile(filePath) ?? Task.CompletedTask;
 
-        protected virtual Task OpenOrRecoverCloudFile(DriveFile driveFile, MSWindow window)
-        {
-            FileMenu?.Close();
-            return window?.OpenOrRecoverCloudFile(driveFile) ?? Task.CompletedTask;
-        }
+        protected virtual Task OpenOrRecoverCloudFile(DriveFile driveFile, MSWindow window) =>
+            window?.OpenOrRecoverCloudFile(driveFile) ?? Task.CompletedTask;
 
-        protected virtual Task OpenOrRecoverSharedLink(string fileItemAccount, string fileItemFileKey, string fileItemName, string fileItemOwnerName, string access)
-        {
-            FileMenu?.Close();
-            return (EldaNix.Current.MainWindow as MSWindow)?.OpenOrRecoverSharedLink(new SharedFile(fileItemAccount, fileItemFileKey, fileItemName, fileItemOwnerName, access))
-                ?? Task.CompletedTask;
-        }
+        protected virtual Task OpenOrRecoverSharedLink(string fileItemAccount, string fileItemFileKey, string fileItemName, string fileItemOwnerName, string access) =>
+            (EldaNix.Current.MainWindow as MSWindow)?.OpenOrRecoverSharedLink(new SharedFile(fileItemAccount, fileItemFileKey, fileItemName, fileItemOwnerName, access))
+            ?? Task.CompletedTask;
 
         /// <summary>
         /// A local entry opens through OpenLocalFile, a shared link through OpenOrRecoverSharedLink.
