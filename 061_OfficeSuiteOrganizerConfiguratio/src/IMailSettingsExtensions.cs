@@ -46,6 +46,9 @@ public static class IMailSettingsExtensions
     public static void Write(this ISettingsRepository repository, Action<IMailSettings> action) =>
         repository.LoadAndStore(action, settingsFactory);
 
+    public static void Write<T>(this ISettingsRepository repository, Action<T> action) where T : class, IMailSettings =>
+        repository.LoadAndStore<IMailSettings>(settings => action(settings as T), settingsFactory);
+
     public static void ReadWriteAtomic(this ISettingsRepository repository, Action<IMailSettings> action) =>
         repository.LoadAndStoreAtomic(action, settingsFactory);
 
