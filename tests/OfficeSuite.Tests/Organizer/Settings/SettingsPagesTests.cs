@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
@@ -10,6 +11,7 @@ using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Settings;
 using OfficeSuite.Tests.Helpers;
+using OfficeSuite.Translation;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Presentation.Settings;
 using Xunit;
@@ -31,6 +33,18 @@ namespace OfficeSuite.Tests.Organizer.Settings
             public CultureInfo CultureInfo { get; } = new CultureInfo("en-US") { DateTimeFormat = { FirstDayOfWeek = DayOfWeek.Wednesday } };
             public string Localize(string key) => key;
             public event PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+        }
+
+        private sealed class TranslationLanguages : ITranslationLanguagesService
+        {
+            public event EventHandler DefaultLanguageChanged { add { } remove { } }
+            public event EventHandler SelectedLanguagesChanged { add { } remove { } }
+            public event EventHandler LanguagesUpdated { add { } remove { } }
+            public IEnumerable<Language> SupportedLanguages { get; } = new[] { new Language("de", "German"), new Language("en", "English") };
+            public IEnumerable<Language> SelectedLanguages => SupportedLanguages;
+            public Language DefaultLanguage { get; set; } = new Language("en", "English");
+            public Task LoadSupportedLanguagesIfNeededAsync(CancellationToken cancellationToken) => Task.CompletedTask;
+            public void UpdateSelectedLanguages(IEnumerable<Language> languagesToSet) { }
         }
 
         private readonly string file = Path.Combine(Path.GetTempPath(), "officesuite-organizer-settings-pages-" + Guid.NewGuid().ToString("N") + ".db");
@@ -73,6 +87,18 @@ namespace OfficeSuite.Tests.Organizer.Settings
             Assert.Equal(TimeSpan.FromHours(9.5).Ticks, stored.WorkTimeStartTicks);
             // Only the changed value is written: the shown first day of the week is not stored.
             Assert.Equal(-1, stored.FirstDayOfWeek);
+        }
+
+        [Fact]
+        public async Task AChangedMailDelayIsWrittenToTheMailSettings()
+        {
+            var page = new MailSettingsViewModel(repository, new TranslationLanguages());
+            await page.LoadAsync(CancellationToken.None);
+
+            page.WaitBeforeSetUnseen = 7;
+            await page.UpdateSourceAsync(null, CancellationToken.None);
+
+            Assert.Equal(7, repository.Read<IMailSettings>().WaitBeforeSetUnseenDelay);
         }
 
         [Fact]
