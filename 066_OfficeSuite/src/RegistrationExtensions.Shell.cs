@@ -160,6 +160,11 @@ public static partial class RegistrationExtensions
             mappings.RegisterCalDavCommandHandlerMappings();
             calendarScope.RegisterCalDavServices();
         }
+        else if (context.CalendarAccountType == OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Exchange)
+        {
+            mappings.RegisterCalendarExchangeCommandHandlerMappings();
+            calendarScope.RegisterExchangeAccountServices();
+        }
         calendarScope.Services.AddSingleton(mappings.BuildProvider());
         calendarScope.Services.AddSingleton<OfficeSuite.Calendar.Core.ICalendarAccount>(sp => sp.CreateCalendarAccount(sp.GetService<Account>()));
     }
@@ -173,6 +178,11 @@ public static partial class RegistrationExtensions
         var mappings = new CommandHandlerMapRegistrator();
         if (context.ContactsAccountType == ContactsAccountType.CardDav)
             mappings.RegisterCardDavCommandHandlerMappings();
+        else if (context.ContactsAccountType == ContactsAccountType.Exchange)
+        {
+            mappings.RegisterContactsExchangeCommandHandlerMappings();
+            contactsScope.RegisterExchangeAccountServices();
+        }
         contactsScope.Services.AddSingleton(mappings.BuildProvider());
         contactsScope.Services.AddSingleton<IContactsAccount>(sp => sp.CreateContactsAccount(sp.GetService<Account>()));
     }

@@ -27,9 +27,13 @@ using OfficeSuite.Organizer.Core.Sync.Data;
 using OfficeSuite.Organizer.Core.Sync.Interfaces;
 using OfficeSuite.Organizer.Core.Sync.Protocols.Dav.Services;
 using OfficeSuite.Organizer.Exchange.AutoDiscover;
+using OfficeSuite.Organizer.Exchange.Calendar;
+using OfficeSuite.Organizer.Exchange.Calendar.Dispatching;
 using OfficeSuite.Organizer.Exchange.Calendar.Handlers;
 using OfficeSuite.Organizer.Exchange.Calendar.Services;
 using OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal;
+using OfficeSuite.Organizer.Exchange.Contacts;
+using OfficeSuite.Organizer.Exchange.Contacts.Dispatching;
 using OfficeSuite.Organizer.Exchange.Contacts.Handlers;
 using OfficeSuite.Organizer.Exchange.Contacts.Services;
 using OfficeSuite.Organizer.Exchange.ConnectionTesting;
@@ -159,12 +163,24 @@ namespace OfficeSuite.Organizer.Exchange;
     public static IServiceScope<ICalendarAccount> RegisterExchangeAccountServices(this IServiceScope<ICalendarAccount> accountScope)
     {
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Calendar.ToString()));
+        // The Exchange calendar account, which the calendar core resolves by its kind's name, on its spooler; the server's
+        // notifications and the spooler's own check stand for the poller.
+        accountScope.Services
+            .AddTransient<ICalendarAccount, ExchangeCalendarAccount>(nameof(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Exchange))
+            .AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>()
+            .AddSpooler<OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Dispatching.ICalendarSpooler, ExchangeCalendarSpooler>("Exchange")
+            .AddSingleton<OfficeSuite.Organizer.Core.Services.IPollingService, OfficeSuite.Organizer.Core.Services.NullPollingService>();
 
         return accountScope;
     }
     public static IServiceScope<IContactsAccount> RegisterExchangeAccountServices(this IServiceScope<IContactsAccount> accountScope)
     {
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Contacts.ToString()));
+        // The Exchange contacts account, which the contacts core resolves by its kind's name, on its spooler.
+        accountScope.Services
+            .AddTransient<IContactsAccount, ExchangeContactsAccount>(nameof(OfficeSuite.Contacts.Common.ContactsAccountType.Exchange))
+            .AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>()
+            .AddSpooler<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching.IContactsSpooler, ExchangeContactsSpooler>("Exchange");
 
         return accountScope;
     }

@@ -18,7 +18,6 @@ using OfficeSuite.Organizer.Core.Accounts;
 using OfficeSuite.Organizer.Core.Interfaces;
 using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
-using OfficeSuite.Organizer.Core.Synchronization;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Exchange.Dispatching;
 using OfficeSuite.Protocols.Http.Contracts;

@@ -16,10 +16,10 @@ using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Exchange.Dispatching;
-using OfficeSuite.Organizer.Storage.AccountStorage.ContactsStorage;
 using OfficeSuite.Protocols.Http.Contracts;
 using OfficeSuite.Contacts.Core.EventArguments;
 using OfficeSuite.Organizer.Core.Interfaces;
+using OfficeSuite.Organizer.Core.Enums;
 
 namespace OfficeSuite.Organizer.Exchange.Contacts;
 
@@ -60,7 +60,7 @@ internal class ExchangeContactsAccount : ContactsAccount
         : base(logger, mainThreadDispatcher, settings, account, accountSettingsService, pollingService, spooler, contacts, groups, folderStructure, contactsFolderDataService, contactsObservable, groupsObservable, contactsEmailService, contactsAccountCredentials, authenticationProvider, emailContactService, contactsCommandsExecutor, searchService, dbContext, indexDbContext, synchronizationCompletedObservable, contactsAccountSettings, contactsDeserializer, contactsIndexer, eventsBuffer, remoteItemIdMapProvider)
     { }
 
-    public override ProtocolType ProtocolType => ProtocolType.ExchangeServer;
+    public override ProtocolType ProtocolType => ProtocolType.Exchange;
 
     protected override void OnFoldersAdded(IEnumerable<Folder> folders)
     {
@@ -75,7 +75,7 @@ internal class ExchangeContactsAccount : ContactsAccount
             {
                 // New server folders are pulled at once instead of waiting for a push notice,
                 // since they were not in the subscription when it was made.
-                SyncFolderServerToClient(folder.Id);
+                SyncFolderServerToClient(folder.Id, ExecutionPriority.Foreground, System.Threading.CancellationToken.None);
             }
         }
     }
