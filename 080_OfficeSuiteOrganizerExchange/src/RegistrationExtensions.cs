@@ -163,13 +163,14 @@ namespace OfficeSuite.Organizer.Exchange;
     public static IServiceScope<ICalendarAccount> RegisterExchangeAccountServices(this IServiceScope<ICalendarAccount> accountScope)
     {
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Calendar.ToString()));
-        // The Exchange calendar account, which the calendar core resolves by its kind's name, on its spooler; the server's
-        // notifications and the spooler's own check stand for the poller.
+        // The Exchange calendar account, which the calendar core resolves by its kind's name, on its spooler and the calendar's
+        // synchronizator (as a CalDAV account's); the server's notifications and the spooler's own check stand for the poller.
         accountScope.Services
             .AddTransient<ICalendarAccount, ExchangeCalendarAccount>(nameof(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Exchange))
             .AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>()
             .AddSpooler<OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Dispatching.ICalendarSpooler, ExchangeCalendarSpooler>("Exchange")
-            .AddSingleton<OfficeSuite.Organizer.Core.Services.IPollingService, OfficeSuite.Organizer.Core.Services.NullPollingService>();
+            .AddSingleton<OfficeSuite.Organizer.Core.Services.IPollingService, OfficeSuite.Organizer.Core.Services.NullPollingService>()
+            .AddSingleton<ISynchronizator, OfficeSuite.Calendar.Core.Sync.Services.CalendarSynchronizator>();
 
         return accountScope;
     }
