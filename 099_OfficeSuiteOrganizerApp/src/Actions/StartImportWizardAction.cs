@@ -27,7 +27,7 @@ namespace OfficeSuite.Organizer.App.Actions
                 }
             }
         }
-        private void StartImportWizard(ImportGroupType importGroupType)
+        public void StartImportWizard(ImportGroupType importGroupType)
         {
             // When the "Import" feature is locked nothing opens, so this action shows no upsell
             // itself.

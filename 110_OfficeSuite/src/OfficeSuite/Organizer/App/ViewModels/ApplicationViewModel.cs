@@ -15,6 +15,7 @@ using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Wpf.ViewModels;
+using OfficeSuite.Organizer.App.Actions;
 using OfficeSuite.Organizer.App.Core;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
@@ -29,6 +30,7 @@ using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls;
 using OfficeSuite.Organizer.Wpf.Controls.ScheduleView;
 using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Interfaces;
 using OfficeSuite.Organizer.Wpf.Models;
@@ -37,6 +39,7 @@ using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.ViewModels.Base;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
+using OfficeSuite.Organizer.App.Windows.Services;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;
@@ -61,6 +64,7 @@ namespace OfficeSuite.Organizer.App.ViewModels
         private readonly IApplication application;
         private readonly ICalendarHostDataService calendarHostDataService;
         private readonly IChangeLoginWindowService changeLoginWindowService;
+        private readonly IImportWizardWindowFactory importWizardWindowFactory;
 
         #endregion
 
@@ -69,17 +73,19 @@ namespace OfficeSuite.Organizer.App.ViewModels
         private ShellViewModelBase currentShellViewModel;
         private readonly List<IBinding> bindings = new List<IBinding>();
         private readonly SemaphoreSlim authenticationErrorLock = new SemaphoreSlim(1, 1);
+        private bool startupRun;
 
         #endregion
 
         #region Constructors
 
-        public ApplicationViewModel(ILogger logger, ILayoutSettings layoutSettings, IMainLayoutViewModelProvider mainLayoutViewModelProvider, IApplication application, IAlarmsWindowService alarmsWindowService, ICalendarHostDataService calendarHostDataService, IChangeLoginWindowService changeLoginWindowService)
+        public ApplicationViewModel(ILogger logger, ILayoutSettings layoutSettings, IMainLayoutViewModelProvider mainLayoutViewModelProvider, IApplication application, IAlarmsWindowService alarmsWindowService, ICalendarHostDataService calendarHostDataService, IChangeLoginWindowService changeLoginWindowService, IHelpService helpService, IImportWizardWindowFactory importWizardWindowFactory)
         {
             this.mainLayoutViewModelProvider = mainLayoutViewModelProvider;
             this.application = application;
             this.calendarHostDataService = calendarHostDataService;
             this.changeLoginWindowService = changeLoginWindowService;
+            this.importWizardWindowFactory = importWizardWindowFactory;
 
             CurrentShellViewModel = mainLayoutViewModelProvider.GetShellViewModel(layoutSettings.MainLayoutType);
 
@@ -96,6 +102,10 @@ namespace OfficeSuite.Organizer.App.ViewModels
             SwitchMainLayoutTypeCommand = new DelegateCommand(OnSwitchMainLayoutTypeCommand) { IsActive = true };
             ViewEventInCalendarCommand = new DelegateCommand<SelectEventNotification>(ViewEventInCalendarExecute) { IsActive = true };
             ShowLoginWindowCommand = new DelegateCommand<AuthenticationFailedData>(OnShowLoginWindowExecuted) { IsActive = true };
+            ShowHelpCommand = new DelegateCommand(helpService.ShowHelp) { IsActive = true };
+            // The parameter is the ImportGroupType that the wizard opens on; the launcher keeps the
+            // wizard closed while the "Import" feature is locked.
+            ImportCommand = new DelegateCommand<object>(importGroupType => new StartImportWizardAction { ImportWizardWindowFactory = this.importWizardWindowFactory }.StartImportWizard((ImportGroupType)importGroupType)) { IsActive = true };
 
             alarmsWindowService.StartListeningForAlarms();
 
@@ -330,6 +340,25 @@ namespace OfficeSuite.Organizer.App.ViewModels
 
         #endregion
 
+        /// <summary>
+        /// Run by the main layout once it is loaded (its Loaded event may come again: this runs once).
+        /// A mail account that starts offline because its sign-in was refused raised its error before
+        /// this view model listened, so its sign-in dialog is shown now, as the error would show it.
+        /// </summary>
+        public void RunOnStartup()
+        {
+            if (startupRun)
+            {
+                return;
+            }
+
+            startupRun = true;
+            foreach (var mailAccount in application.GetAccounts<IMailAccount>().Where(a => a.OfflineReason == OfflineReason.AuthenticationFailed).ToList())
+            {
+                OnShowLoginWindowExecuted(new AuthenticationFailedData(mailAccount.Account, OfficeSuite.Organizer.Common.Enums.AccountType.Mail, OfficeSuite.Organizer.Common.Enums.ConnectionType.Inbound));
+            }
+        }
+
         #region ICleanup
 
         /// <summary>
@@ -350,6 +379,8 @@ namespace OfficeSuite.Organizer.App.ViewModels
         public DelegateCommand<SelectEventNotification> ViewEventInCalendarCommand { get; set; }
         public DelegateCommand SwitchMainLayoutTypeCommand { get; set; }
         public DelegateCommand<AuthenticationFailedData> ShowLoginWindowCommand { get; set; }
+        public DelegateCommand ShowHelpCommand { get; set; }
+        public DelegateCommand<object> ImportCommand { get; set; }
         #endregion
 
     }
