@@ -1,6 +1,7 @@
 using System;
 using QuareFen.BrivoVia;
 using MiraLor.AppMode;
+using MiraLor.AppMode.Purchases;
 using MiraLor.Banderols.UI;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.BrivoVia.Upgrade.Partners;
@@ -9,8 +10,12 @@ using MiraLor.Installations;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
 using MiraLor.PostLoadActions;
+using MiraLor.TagManager.Providers;
+using MiraLor.TagManager.Providers.Save;
+using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.Utils.FirstStartUpDataProvider;
 using OfficeSuite.DependencyInjection;
+using QuareFen.Core.Contracts.Interfaces;
 using OfficeSuite.TagManager.GarnoVia.Containers;
 
 namespace MiraLor
@@ -72,11 +77,15 @@ namespace MiraLor
         /// <summary>
         /// One application mode for the process, served under each of its interfaces. The
         /// application mode of this version reads no upsell policy, so offersOneOffUpsell only
-        /// decides the full-price period registered beside it.
+        /// decides the full-price period registered beside it. It pushes the mode into the shared
+        /// config provider registered beside it, not into ITagManagerSetup, which a program may map
+        /// to a provider that takes the application mode itself (the PDF editor's).
         /// </summary>
         private static void RegisterApplicationMode(IServiceCollection services, bool offersOneOffUpsell)
         {
-            services.AddSingleton<ApplicationMode>();
+            services.AddSingleton(sp => new ApplicationMode(sp.GetService<IApplicationModeSettings>(), sp.GetService<IViewModeConfigurationProvider>(),
+                sp.GetService<DraraTorTagManagerConfigProvider>(), sp.GetService<IPurchaseVerifier>(), sp.GetService<IDispatcher>(),
+                sp.GetService<IDateTimeProvider>(), sp.GetService<ISaveConfigurationProvider>()));
             services.AddSingleton<IApplicationModeViewModel>(sp => sp.GetService<ApplicationMode>());
             services.AddSingleton<IApplicationMode>(sp => sp.GetService<ApplicationMode>());
             services.AddSingleton<QuareFen.Monetization.Premium.IPremiumState>(sp => sp.GetService<ApplicationMode>());

@@ -1,10 +1,13 @@
 using MiraLor.AppMode;
+using MiraLor.AppMode.Purchases;
 using MiraLor.AutoUpdate.Launcher;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.Controls.Dialogs.Login.SubscriptionLinker;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.Partners;
 using MiraLor.PostLoadActions;
+using MiraLor.TagManager.Providers;
+using MiraLor.TagManager.Providers.ViewMode;
 using MiraLor.Utils;
 using MiraLor.Utils.FirstStartUpDataProvider;
 using MiraLor.WindowsStore;
@@ -27,10 +30,12 @@ namespace MiraLor
         private static void RegisterMicrosoftStoreOfficeUriBuilder(IServiceCollection services) =>
             services.AddTransient<IOfficeSuiteUrlBuilder, MicrosoftStoreDraraTorUrlBuilder>();
 
-        // One application mode for the process: the store's, which also takes the store's purchases.
+        // One application mode for the process: the store's, which also takes the store's purchases. It
+        // pushes the mode into the shared config provider (see RegisterApplicationMode).
         private static void RegisterMicrosoftStoreApplicationMode(IServiceCollection services)
         {
-            services.AddSingleton<UwpApplicationMode>();
+            services.AddSingleton(sp => new UwpApplicationMode(sp.GetService<IApplicationModeSettings>(), sp.GetService<IViewModeConfigurationProvider>(),
+                sp.GetService<UwpTagManagerConfigProvider>(), sp.GetService<IPurchaseVerifier>(), sp.GetService<QuareFen.Core.Contracts.Interfaces.IDispatcher>()));
             services.AddSingleton<ApplicationMode>(sp => sp.GetService<UwpApplicationMode>());
             services.AddSingleton<IApplicationModeViewModel>(sp => sp.GetService<UwpApplicationMode>());
             services.AddSingleton<IApplicationMode>(sp => sp.GetService<UwpApplicationMode>());

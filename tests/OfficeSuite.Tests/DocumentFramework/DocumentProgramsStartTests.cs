@@ -10,6 +10,7 @@ using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Platform;
 using QuareFen.Windows;
 using QuareFen.Windows.Diagnostics;
+using Unity;
 using Xunit;
 
 namespace OfficeSuite.Tests.DocumentFramework
@@ -37,7 +38,7 @@ namespace OfficeSuite.Tests.DocumentFramework
         }
     
 
-        public static TheoryData<string> DocumentPrograms => new TheoryData<string> { "Sheets", "Documents", "Slides", "PDF" };
+        public static TheoryData<string> DocumentPrograms => new TheoryData<string> { "Sheets", "Documents", "Slides", "PDF", "PDFEditor" };
 
         /// <summary>
         /// Each document program's own registrations (its DependencyConfig, as its App or Bootstrapper runs it on a
@@ -57,9 +58,12 @@ namespace OfficeSuite.Tests.DocumentFramework
                     case "Sheets": SpreadsheetApp.DIConfig.DependencyConfig.Setup(); break;
                     case "Documents": WordApp.DIConfig.DependencyConfig.Setup(); break;
                     case "Slides": PowerPoint.DIConfig.DependencyConfig.Setup(); break;
+                    case "PDFEditor": PDFEditorApp.DIConfig.DependencyConfig.Setup(); break;
                     default: PDFViewerApp.DIConfig.DependencyConfig.Setup(); break;
                 }
                 var locator = ServiceLocator.Current;
+                // Windows' package query (kernel32) is not there under Mono: the install answers as the detector does.
+                locator.GetInstance<IUnityContainer>().RegisterInstance<IDeploymentContext>(new DetectedInstall());
 
                 Assert.Equal(string.Empty, locator.GetInstance<IInstallDataRegistries>().GetProductPrimaryNickName());
                 Assert.Same(locator.GetInstance<IBrivoViaService>(), locator.GetInstance<BrivoViaService>());
@@ -68,6 +72,11 @@ namespace OfficeSuite.Tests.DocumentFramework
                 Assert.NotNull(locator.GetInstance<FeedbackFileSweeper>());
                 Assert.IsType<MiraLor.ApplicationRestart.ApplicationRestartRegister>(locator.GetInstance<global::QuareFen.Windows.ApplicationRestart.IApplicationRestartRegister>());
             }
+        }
+
+        private sealed class DetectedInstall : IDeploymentContext
+        {
+            public DeploymentType DeploymentType => DeploymentTypeDetector.DeploymentType;
         }
     }
 }
