@@ -20,7 +20,7 @@ namespace PDFCommon
     {
         private readonly Dictionary<SideBarPosition, TabControl> sideBarTabControls = new Dictionary<SideBarPosition, TabControl>();
 
-        /// <summary>The side bars that the window shows as tabs.</summary>
+        /// <summary>The side bars handed to the window (ShowSideBarImpl) whose tabs are not made yet.</summary>
         protected List<SideBarBase> SideBars { get; } = new List<SideBarBase>();
 
         protected virtual void ShowRateDialogIfNeeded()
@@ -47,9 +47,34 @@ namespace PDFCommon
             return formatter != null ? ViewModel.Document.OpenNewFile(formatter) : ViewModel.Document.OpenNewFile();
         }
 
+        /// <summary>
+        /// Shows the side bar as a tab of the pane on its side: one in no pane yet is handed to
+        /// ShowSideBarImpl, then the tabs of the side bars handed so far are made.
+        /// </summary>
+        public override void ShowSideBar(SideBarBase sideBar)
+        {
+            if (sideBar.Parent == null)
+            {
+                ShowSideBarImpl(sideBar);
+                InitiateSideBarTabs();
+                SideBars.Clear();
+                ChangeSideBarsVisibilityIfNeeded();
+            }
+        }
+
+        /// <summary>The window's side bars that the document change brought in, each shown in the pane on its side.</summary>
+        private void ShowSideBarsOnDocumentChange()
+        {
+            foreach (SideBarBase? sideBar in new[] { PagesViewSideBar, OutlineViewSideBar, LayersSideBar, AttachmentsSideBar, DigitalSignaturesSideBar, CommentsViewSideBar })
+            {
+                if (sideBar != null)
+                    ShowSideBar(sideBar);
+            }
+        }
+
         public virtual void ShowSideBarImpl(SideBarBase sideBar)
         {
-            ShowSideBar(sideBar);
+            TabControlFor(sideBar).Items.Add(TabItemForSideBar(sideBar));
         }
 
         protected virtual void InitiateSideBarTabs()
@@ -65,15 +90,16 @@ namespace PDFCommon
             return new TabItem { Header = sideBar.Name, Content = sideBar };
         }
 
-        /// <summary>The tab control of the pane on the side bar's side, added to the main content grid the first time.</summary>
+        /// <summary>
+        /// The tab control of the pane on the side bar's side, added the first time to the main content grid's
+        /// first (left) or last (right) column.
+        /// </summary>
         protected TabControl TabControlFor(SideBarBase sideBar)
         {
             if (!sideBarTabControls.TryGetValue(sideBar.Position, out TabControl? tabControl))
             {
-                tabControl = new TabControl
-                {
-                    HorizontalAlignment = sideBar.Position == SideBarPosition.Left ? HorizontalAlignment.Left : HorizontalAlignment.Right
-                };
+                tabControl = new TabControl();
+                Grid.SetColumn(tabControl, sideBar.Position == SideBarPosition.Left ? 0 : 2);
                 MainContentGrid?.Children.Add(tabControl);
                 sideBarTabControls[sideBar.Position] = tabControl;
             }

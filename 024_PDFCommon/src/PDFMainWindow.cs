@@ -488,6 +488,7 @@ namespace PDFCommon
         private void OnPagedDocumentChanged()
         {
             InitSideBarsOnDocumentChange();
+            ShowSideBarsOnDocumentChange();
 
             DocumentView.Focus();
 

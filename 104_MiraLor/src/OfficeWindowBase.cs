@@ -33,7 +33,7 @@ namespace MiraLor
         /// Shows the side bar at the right of the main content grid (added there the first time) and
         /// expands it.
         /// </summary>
-        public void ShowSideBar(SideBarBase sideBar)
+        public virtual void ShowSideBar(SideBarBase sideBar)
         {
             if (sideBar.Parent == null && MainContentGrid is Grid grid)
             {

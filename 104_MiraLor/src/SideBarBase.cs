@@ -31,9 +31,16 @@ namespace MiraLor
             set { SetValue(IsExpandedProperty, value); }
         }
 
-        /// <summary>Brings the expanded side bar forward and gives it the keyboard focus.</summary>
+        /// <summary>
+        /// Brings the expanded side bar forward and gives it the keyboard focus: one that stands in no pane
+        /// yet is shown by the main window first, and one on a pane's tab selects its tab.
+        /// </summary>
         public void Select()
         {
+            if (Parent == null)
+                (Application.Current?.MainWindow as OfficeWindowBase)?.ShowSideBar(this);
+            if (Parent is TabItem tab)
+                tab.IsSelected = true;
             Visibility = Visibility.Visible;
             Focus();
         }
