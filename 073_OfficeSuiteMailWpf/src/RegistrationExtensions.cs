@@ -317,6 +317,9 @@ namespace OfficeSuite.Mail.Wpf
             services.AddTransient<IMailMessageQueryBuilder, MailMessageQueryBuilder>();
 
             services.AddSingleton<IMailTranslationsRateLimiter, MailTranslationsRateLimiter>();
+            // One languages service for every message's translation view model, on the suite's shared translation settings.
+            services.AddSingleton<ITranslationLanguagesService, TranslationLanguagesService>();
+            services.AddSingleton<ITranslationSettings, MiraLor.Settings.TranslationSettings>();
             return services;
         }
     }

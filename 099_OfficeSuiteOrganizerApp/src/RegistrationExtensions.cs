@@ -83,6 +83,7 @@ using OfficeSuite.Organizer.Wpf.Controls.TreeView;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Interfaces;
 using OfficeSuite.Organizer.Wpf.Windows;
+using OfficeSuite.Organizer.Wpf.Windows.Services;
 using OfficeSuite.Mail.Cef;
 using OfficeSuite.Mail.Wpf.Controls.TreeView;
 using OfficeSuite.Mail.Wpf.Services;
@@ -516,6 +517,12 @@ public static partial class RegistrationExtensions
             .AddSingleton<IWindowsManager, WindowsManager>()
             .AddSingleton<OfficeSuite.Calendar.Wpf.WindowServices.IAppointmentEditorWindowFactory>(sp => sp.GetService<IWindowsManager>() as OfficeSuite.Calendar.Wpf.WindowServices.IAppointmentEditorWindowFactory)
             .AddSingleton<OfficeSuite.Contacts.Wpf.WindowServices.IContactWindowFactory>(sp => sp.GetService<IWindowsManager>() as OfficeSuite.Contacts.Wpf.WindowServices.IContactWindowFactory)
+            // The window services of the main window's screens, and its one application view model (the layout view's,
+            // whose sign-in handlers would run once per instance).
+            .AddSingleton<IChangeLoginWindowService, ChangeLoginWindowService>()
+            .AddSingleton<IShortcutsSettingsWindowService, ShortcutsSettingsWindowService>()
+            .AddTransient<IApplicationSettingsWindowService, ApplicationSettingsWindowService>()
+            .AddSingleton<ApplicationViewModel>()
             //MS Settings
             .AddSingleton<IImapSettings>(provider => provider.GetService<IAppConfigSettings>())
             .AddSingleton<IPop3Settings>(provider => provider.GetService<IAppConfigSettings>())

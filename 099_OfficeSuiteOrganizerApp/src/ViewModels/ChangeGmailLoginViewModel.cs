@@ -10,20 +10,13 @@ using OfficeSuite.Localization.Resources;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.OAuth2;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Common.MailServices;
-using OfficeSuite.Organizer.Common.Model;
 using OfficeSuite.Organizer.Configuration;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Interfaces;
-using OfficeSuite.Organizer.Rpc.Functionality;
 using OfficeSuite.Organizer.Wpf.Messages;
-using OfficeSuite.Organizer.Wpf.Model.Content;
-using OfficeSuite.Organizer.Wpf.Model.Content.Mail;
-using OfficeSuite.Organizer.Wpf.Model.Content.Mail.Folders;
 using OfficeSuite.Organizer.Wpf.Utils;
 using Prism.Commands;
 using Prism.Mvvm;
-using AccountType = QuareFen.Core.Contracts.AccountInfo.AccountType;
 using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Organizer.App.ViewModels

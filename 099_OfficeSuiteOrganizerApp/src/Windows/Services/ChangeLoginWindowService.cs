@@ -4,6 +4,7 @@ using OfficeSuite.Organizer.Common.Constants;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Common.Interfaces;
 using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Windows;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
 using System;
@@ -20,13 +21,13 @@ namespace OfficeSuite.Organizer.App.Windows.Services
     /// </summary>
     public class ChangeLoginWindowService : IChangeLoginWindowService
     {
-        private WindowsManager windowsManager;
+        private IWindowsManager windowsManager;
         private readonly IDispatcher dispatcher;
         private readonly Func<ChangeLoginViewModel> changeLoginViewModelFactory;
         private readonly Func<ChangeGmailLoginViewModel> changeGmailLoginViewModelFactory;
 
         public ChangeLoginWindowService(
-            WindowsManager windowsManager,
+            IWindowsManager windowsManager,
             IDispatcher dispatcher,
             Func<ChangeLoginViewModel> changeLoginViewModelFactory,
             Func<ChangeGmailLoginViewModel> changeGmailLoginViewModelFactory)

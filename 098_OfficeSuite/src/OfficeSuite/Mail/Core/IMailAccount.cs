@@ -88,6 +88,11 @@ namespace OfficeSuite.Mail.Core
 
         System.Threading.Tasks.Task<string> GetOAuthAccessTokenAsync(System.Threading.CancellationToken cancellationToken);
 
+        /// <summary>
+        /// Keeps a new sign-in of an OAuth account (the change-login dialog's), as the calendar account's does.
+        /// </summary>
+        void UpdateOAuthCredentials(string username, OfficeSuite.OAuth2.OAuthResult oAuthResult);
+
         IEnumerable<MailAddress> SearchMailAddresses(string searchText);
 
         /// <summary>

@@ -257,6 +257,17 @@ namespace OfficeSuite.Mail.Core
 
         public Task<string> GetOAuthAccessTokenAsync(CancellationToken cancellationToken) => accessToken.GetValueAsync(cancellationToken);
 
+        /// <summary>
+        /// The tokens go to the account's settings, which its access token source reads.
+        /// </summary>
+        public void UpdateOAuthCredentials(string username, OfficeSuite.OAuth2.OAuthResult oAuthResult)
+        {
+            accountSettingsService.SetValue(AccountSettingsDefinitions.AccessToken, oAuthResult.Token);
+            accountSettingsService.SetValue(AccountSettingsDefinitions.RefreshToken, oAuthResult.RefreshToken);
+            accountSettingsService.SetValue(AccountSettingsDefinitions.TokenExpires, DateTime.UtcNow.AddSeconds(oAuthResult.ExpiresIn));
+            accountSettingsService.SetValue(AccountSettingsDefinitions.TokenExpiresInSeconds, oAuthResult.ExpiresIn);
+        }
+
         public DateTime? LastSyncDateUtc => accountSettingsService.GetValue(MailAccountSettingsDefinitions.LastSyncDateTimeUTC);
 
         public bool LocalServicesRunning { get; private set; }
