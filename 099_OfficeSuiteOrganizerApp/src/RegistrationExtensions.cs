@@ -522,6 +522,8 @@ public static partial class RegistrationExtensions
             .AddSingleton<IChangeLoginWindowService, ChangeLoginWindowService>()
             .AddSingleton<IShortcutsSettingsWindowService, ShortcutsSettingsWindowService>()
             .AddTransient<IApplicationSettingsWindowService, ApplicationSettingsWindowService>()
+            // Made when it is asked for: it takes the main window that exists by then.
+            .AddTransient<IWelcomeToCalendarPopupWindowService, WelcomeToCalendarPopupWindowService>()
             .AddSingleton<ApplicationViewModel>()
             //MS Settings
             .AddSingleton<IImapSettings>(provider => provider.GetService<IAppConfigSettings>())
