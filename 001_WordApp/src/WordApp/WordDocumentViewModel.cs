@@ -174,7 +174,7 @@ namespace WordApp
         protected override Task<string> OpenAsync(string filepath, string tempDir)
         {
             documentLoaded = true;
-            return Task.FromResult(Path.GetExtension(filepath).TrimStart('.').ToLowerInvariant());
+            return Task.FromResult(Path.GetExtension(filepath).ToLowerInvariant());
         }
 
         protected override Task<string> OpenTemplateAsync(string filePath, string tempDir) => OpenAsync(filePath, tempDir);
