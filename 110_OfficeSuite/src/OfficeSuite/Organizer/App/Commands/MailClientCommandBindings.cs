@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Input;
 using OfficeSuite.Organizer.Wpf.Commands;
+using GalreRex.Mail.Wpf.Commands;
 
 namespace OfficeSuite.Organizer.App.Commands
 {
