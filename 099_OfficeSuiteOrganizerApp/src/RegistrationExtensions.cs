@@ -531,6 +531,7 @@ public static partial class RegistrationExtensions
 
             // Services
             .AddSingleton<ISystemEvents>(provider => provider.GetService<SystemEventsObserver>())
+            .AddSingleton<OfficeSuite.Organizer.Core.SpellCheck.ILanguageIdentification, LanguageIdentification>()
             .AddSingleton<Func<ICommandService>>(provider => () =>
             { 
                 // The command service is resolved each time the Func is invoked, not when the Func
