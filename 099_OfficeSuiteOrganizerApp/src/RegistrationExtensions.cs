@@ -499,6 +499,7 @@ public static partial class RegistrationExtensions
                     throw new ArgumentOutOfRangeException(nameof(accType));
                 })
             // application command line handlers
+            .AddSingleton<ICommandLineArgumentsHandler, CommandLineArgumentsHandler>()
             .AddSingleton<ICommandLineArgumentsHandlerFascade>(provider =>
             {
                 // The facade receives its handlers as an array override, and at present the array

@@ -28,6 +28,10 @@ namespace OfficeSuite.Organizer.App
     using OfficeSuite.Organizer.Wpf.Core;
     using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
     using OfficeSuite.Organizer.Wpf.Windows.Services;
+    using MiraLor;
+    using MiraLor.Localization;
+    using OfficeSuite.Organizer.Core;
+    using IErrorDialogService = OfficeSuite.Organizer.Wpf.Windows.Services.IErrorDialogService;
 
     /// <summary>
     ///     Used to handle arguments like ".eml" file.
@@ -402,9 +406,9 @@ namespace OfficeSuite.Organizer.App
             this.calendarFileOpener.OpenCalendarFile(this.applicationLazy.Value.DefaultAccount, fileStream);
         }
 
-        private async Task<Stream> GetContentStreamAsync(IMailAccount mailAccount, int messagePartId)
+        private async Task<Stream> GetContentStreamAsync(IMailAccount mailAccount, ulong messagePartId)
         {
-            await mailAccount.DownloadMessagePartContentAsync(messagePartId, ExecutionPriority.UserInitiated);
+            await mailAccount.DownloadMessagePartContentAsync(messagePartId, ExecutionPriority.Interactive);
             return await mailAccount.MessageParts.GetContentStream(messagePartId);
         }
 
@@ -438,7 +442,7 @@ namespace OfficeSuite.Organizer.App
 
             // Exactly one summary is passed in, so First takes its view model.
             var summaryVm = this.mailMessageSummaryViewModelFactory
-                .Create(FolderOptions.Received, new IMailMessageSummaryLight[] { summary }).First();
+                .Create(FolderOptions.ShowSenders, new IMailMessageSummaryLight[] { summary }).First();
 
             var messageViewModel = this.mailMessageViewModelFactory(summaryVm);
             this.mailViewerWindowService.ShowMailViewerWindow(

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using GalreRex.Framework.Wpf;
+using OfficeSuite.Framework.Wpf;
 
 namespace GalreRex.Mail.Wpf.Converters
 {

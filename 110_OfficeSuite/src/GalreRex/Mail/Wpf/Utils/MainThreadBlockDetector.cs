@@ -3,6 +3,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using GalreRex.Framework;
+using OfficeSuite.Framework;
 
 namespace GalreRex.Mail.Wpf.Utils
 {
