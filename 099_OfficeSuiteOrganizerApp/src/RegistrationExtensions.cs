@@ -500,6 +500,7 @@ public static partial class RegistrationExtensions
                     throw new ArgumentOutOfRangeException(nameof(accType));
                 })
             // application command line handlers
+            .AddSingleton<ICommandLineArgumentsHandler, CommandLineArgumentsHandler>()
             .AddSingleton<ICommandLineArgumentsHandlerFascade>(provider =>
             {
                 // The facade receives its handlers as an array override, and at present the array
@@ -540,6 +541,7 @@ public static partial class RegistrationExtensions
 
             // Services
             .AddSingleton<ISystemEvents>(provider => provider.GetService<SystemEventsObserver>())
+            .AddSingleton<OfficeSuite.Organizer.Core.SpellCheck.ILanguageIdentification, LanguageIdentification>()
             .AddSingleton<Func<ICommandService>>(provider => () =>
             { 
                 // The command service is resolved each time the Func is invoked, not when the Func
