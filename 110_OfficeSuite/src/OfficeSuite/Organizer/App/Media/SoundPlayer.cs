@@ -21,7 +21,7 @@ namespace OfficeSuite.Organizer.App.Media
 
         private Dictionary<Sound, SoundMetadata> soundToUriMapping = new Dictionary<Sound, SoundMetadata>
         {
-            { Sound.PingAlert, new SoundMetadata
+            { Sound.NewAlarm, new SoundMetadata
             {
                 File = @"/new-alarm.wav",
                 Volume = 0.2
