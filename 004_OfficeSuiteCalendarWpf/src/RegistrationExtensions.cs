@@ -63,6 +63,9 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddTransient<Func<IAlarmViewModelConfigurationService, AlarmViewModel>>(provider => configuration =>
                 provider.GetService<AlarmViewModel>(ConstructorParameterOverride.With("configuration", configuration)));
             services.AddSingleton<IDateTimeFormatterService, OfficeSuite.Organizer.Core.Services.DateTimeFormatterService>();
+            // The reminders window's service (the status bars and the program's start read it) and the Organizer's player of the reminder sound.
+            services.AddSingleton<IAlarmsWindowService, OfficeSuite.Calendar.Wpf.Services.Alarms.AlarmsWindowService>();
+            services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.ISoundPlayer, OfficeSuite.Organizer.App.Media.SoundPlayer>();
 
             // The event windows: their factory, the recurrence and delete dialogs and the event store's editors that it works through, the services that open them, the event editor's factory, and the delegates that it builds from.
             services.AddSingleton<IAppointmentWindowFactoryService, AppointmentWindowFactoryService>();

@@ -22,6 +22,8 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.Interfaces;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
+using CalendarAlarmOccurrence = OfficeSuite.Calendar.Core.Alarms.CalendarAlarmOccurrence;
+using ISoundPlayer = OfficeSuite.Organizer.Common.Interfaces.ISoundPlayer;
 
 /// <summary>
 /// Class responsible for managing the alarms window and its contents.
@@ -216,7 +218,7 @@ public class AlarmsWindowService : IAlarmsWindowService
 
         if (!silent)
         {
-            this.soundPlayer.Play(Sound.Reminder);
+            this.soundPlayer.Play(Sound.NewAlarm);
         }
 
         // Topmost is set just long enough to bring the window in front of other windows, then
