@@ -2,16 +2,21 @@ using System;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.DataVirtualization;
 using OfficeSuite.Calendar.Wpf.Dialogs;
+using OfficeSuite.Calendar.Wpf.ScheduleView.Services;
+using OfficeSuite.Calendar.Wpf.ScheduleView.ViewModels;
 using OfficeSuite.Calendar.Wpf.Services;
 using OfficeSuite.Calendar.Wpf.Services.Appointments;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Alarms;
+using OfficeSuite.Calendar.Wpf.Settings;
 using OfficeSuite.Calendar.Wpf.ViewModels;
 using OfficeSuite.Calendar.Wpf.ViewModels.Alarms;
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Wpf.Controls.ScheduleView.Services;
+using OfficeSuite.Organizer.Wpf.Controls.ScheduleView.ViewModels;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Wpf.Dialogs;
@@ -36,6 +41,15 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddSingleton<CalendarShellViewModel>();
             services.AddSingleton<CalendarSearchLayoutViewModel>();
             services.AddSingleton<ICalendarDatasetEventListener, CalendarDatasetEventListener>();
+
+            // The shell's schedule: the active calendar folder that the shell and its schedule share, the occurrences that it loads, its day and month views, the work hours and its saved view.
+            services.AddSingleton<IScheduleViewCalendarActiveFolderContext, ScheduleViewAccountContext>();
+            services.AddSingleton<IOccurrenceLoader, OccurrenceLoader>();
+            services.AddSingleton<IOccurrenceFactory, OccurrenceFactory>();
+            services.AddTransient<IDaysViewModel, DaysViewModel>();
+            services.AddTransient<IMonthsViewModel, MonthsViewModel>();
+            services.AddSingleton<OfficeSuite.Organizer.Common.IWorkShiftService, OfficeSuite.Organizer.Common.WorkShiftService>();
+            services.AddSingleton<ICalendarApplicationSettings, CalendarApplicationSettings>();
 
             services.AddTransient<Func<SearchFolder, SortDirection, SortType, CalendarSearchResultsViewModel>>(c => (searchFolder, sortDirection, sortType) =>
                 c.GetService<CalendarSearchResultsViewModel>(

@@ -96,6 +96,11 @@ public static partial class RegistrationExtensions
 
         services.AddSingleton<ITranslationAnalyticsService, TranslationAnalyticsService>();
 
+        // The calendar selection's allowed actions, and the clock that the calendar views follow (a worker, started with the others).
+        services.AddSingleton<IAppointmentSelectionInfoFactory, AppointmentSelectionInfoFactory>();
+        services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.ITimeChangedService, TimeChangedService>();
+        services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.Workers.IWorkerService>(provider => (TimeChangedService)provider.GetService<OfficeSuite.Organizer.Core.ServiceInterfaces.ITimeChangedService>(), nameof(TimeChangedService));
+
         return services;
     }
 

@@ -1,4 +1,5 @@
 using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
@@ -54,10 +55,10 @@ namespace OfficeSuite.Organizer.Wpf.Services
                                       ParticipationStatusLight.Accepted == attendeeStatus ||
                                       ParticipationStatusLight.Declined == attendeeStatus;
                     // Every type other than Single counts as a recurrence, including
-                    // RootlessEvent.
+                    // Rootless.
                     info.IsRecurrence = firstOccurrence.OccurrenceType != OccurrenceType.Single;
                     info.IsSingleOccurrence = firstOccurrence.OccurrenceType == OccurrenceType.Single;
-                    info.IsRootlessEvent = firstOccurrence.OccurrenceType == OccurrenceType.RootlessEvent;
+                    info.IsRootlessEvent = firstOccurrence.OccurrenceType == OccurrenceType.Rootless;
                     info.IsCancelled = firstOccurrence.EventStatus == ParticipationStatus.Cancelled;
                 }
                 else
