@@ -90,6 +90,16 @@ namespace OfficeSuite.Contacts.Wpf
             services.AddTransient<Func<GroupContact, IGroupContactViewModel>>(c => groupContact =>
                 c.GetService<GroupContactViewModel>(DependencyOverride.With(groupContact)));
             services.AddSingleton<IEmailsFromAddressbookService, EmailsFromAddressbookService>();
+            // The contacts layout's details pane: the selected contact's (editable as its folder allows) or group's.
+            services.AddTransient<Func<IContactsAccount, Contact, bool, ViewModels.MainLayout.ContactDetailsViewModel>>(c => (contactsAccount, contact, canEdit) =>
+                c.GetService<ViewModels.MainLayout.ContactDetailsViewModel>(
+                    DependencyOverride.With(contactsAccount),
+                    DependencyOverride.With(contact),
+                    DependencyOverride.With(canEdit)));
+            services.AddTransient<Func<IContactsAccount, Group, ViewModels.MainLayout.GroupDetailsViewModel>>(c => (contactsAccount, group) =>
+                c.GetService<ViewModels.MainLayout.GroupDetailsViewModel>(
+                    DependencyOverride.With(contactsAccount),
+                    DependencyOverride.With(group)));
             return services;
         }
     }
