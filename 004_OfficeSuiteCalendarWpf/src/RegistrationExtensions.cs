@@ -81,8 +81,10 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddSingleton<IAlarmsWindowService, OfficeSuite.Calendar.Wpf.Services.Alarms.AlarmsWindowService>();
             services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.ISoundPlayer, OfficeSuite.Organizer.App.Media.SoundPlayer>();
 
-            // The event windows: their factory, the recurrence and delete dialogs and the event store's editors that it works through, the services that open them, the event editor's factory, and the delegates that it builds from.
+            // The event windows: their factory and the analytics that they send, the recurrence and delete dialogs and the event store's editors that it works through, the services that open them, the event editor's factory, and the delegates that it builds from.
             services.AddSingleton<IAppointmentWindowFactoryService, AppointmentWindowFactoryService>();
+            services.AddSingleton<OfficeSuite.Calendar.Wpf.Analytics.IAppointmentEditorAnalyticsService, OfficeSuite.Calendar.Wpf.Analytics.AppointmentEditorAnalyticsService>();
+            services.AddSingleton<OfficeSuite.Calendar.Wpf.Analytics.IFreeBusyAnalyticsService, OfficeSuite.Calendar.Wpf.Analytics.FreeBusyAnalyticsService>();
             services.AddSingleton<ICalendarAppointmentDialogService, CalendarAppointmentDialogService>();
             services.AddSingleton<IAppointmentDataCreatorService, AppointmentDataCreatorService>();
             services.AddSingleton<IAppointmentDataEditorService, AppointmentDataEditorService>();
