@@ -58,6 +58,8 @@ public static partial class RegistrationExtensions
                 MigrationWizardView.CalendarPassword => provider.GetService<AccountMigrationCalendarPasswordViewModel>(ConstructorParameterOverride.With("state", state)),
                 _ => throw new NotImplementedException(),
             });
+        // The contacts accounts' migration wizard, which the menu bar and the contact window offer.
+        services.AddSingleton<IContactsAccountMigrationWindowService, ContactsAccountMigrationWindowService>();
         services.AddSingleton<IGlobalCommands, GlobalCommands>();
         services.AddTransient<IErrorDialogService, ErrorDialogService>();
         services.AddSingleton<ILayoutSettings, LayoutSettings>();
