@@ -58,7 +58,8 @@ public static partial class RegistrationExtensions
                 MigrationWizardView.CalendarPassword => provider.GetService<AccountMigrationCalendarPasswordViewModel>(ConstructorParameterOverride.With("state", state)),
                 _ => throw new NotImplementedException(),
             });
-        // The contacts accounts' migration wizard, which the menu bar and the contact window offer.
+        // The accounts' migration wizards: the mail accounts' (the menu bar, the folder tree and the calendar's add popup count its accounts) and the contacts accounts' (the menu bar and the contact window offer it).
+        services.AddSingleton<IAccountMigrationWindowService, AccountMigrationWindowService>();
         services.AddSingleton<IContactsAccountMigrationWindowService, ContactsAccountMigrationWindowService>();
         services.AddSingleton<IGlobalCommands, GlobalCommands>();
         services.AddTransient<IErrorDialogService, ErrorDialogService>();

@@ -40,10 +40,10 @@ namespace OfficeSuite.Organizer.Wpf.Windows.Services
         private IEnumerable<OrganizerAccountViewModel> Accounts => application.AccountsToMigrate.Select(organizerAccountViewModelFactory);
 
         /// <summary>
-        /// Counts accounts whose migration state is past NotStarted.
+        /// Counts accounts whose migration state is past None (not started).
         /// </summary>
         public int ValidAccountsCount => Accounts.Count(x => x.State is >
-            OrganizerAccountMigrationState.NotStarted);
+            OrganizerAccountState.None);
 
         public void ShowDialog() => ShowDialog(isSingleAccount: false);
 
