@@ -2,16 +2,21 @@ using System;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.DataVirtualization;
 using OfficeSuite.Calendar.Wpf.Dialogs;
+using OfficeSuite.Calendar.Wpf.ScheduleView.Services;
+using OfficeSuite.Calendar.Wpf.ScheduleView.ViewModels;
 using OfficeSuite.Calendar.Wpf.Services;
 using OfficeSuite.Calendar.Wpf.Services.Appointments;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
 using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Alarms;
+using OfficeSuite.Calendar.Wpf.Settings;
 using OfficeSuite.Calendar.Wpf.ViewModels;
 using OfficeSuite.Calendar.Wpf.ViewModels.Alarms;
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Wpf.Controls.ScheduleView.Services;
+using OfficeSuite.Organizer.Wpf.Controls.ScheduleView.ViewModels;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using OfficeSuite.Organizer.Wpf.Dialogs;
@@ -36,6 +41,15 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddSingleton<CalendarShellViewModel>();
             services.AddSingleton<CalendarSearchLayoutViewModel>();
             services.AddSingleton<ICalendarDatasetEventListener, CalendarDatasetEventListener>();
+
+            // The shell's schedule: the active calendar folder that the shell and its schedule share, the occurrences that it loads, its day and month views, the work hours and its saved view.
+            services.AddSingleton<IScheduleViewCalendarActiveFolderContext, ScheduleViewAccountContext>();
+            services.AddSingleton<IOccurrenceLoader, OccurrenceLoader>();
+            services.AddSingleton<IOccurrenceFactory, OccurrenceFactory>();
+            services.AddTransient<IDaysViewModel, DaysViewModel>();
+            services.AddTransient<IMonthsViewModel, MonthsViewModel>();
+            services.AddSingleton<OfficeSuite.Organizer.Common.IWorkShiftService, OfficeSuite.Organizer.Common.WorkShiftService>();
+            services.AddSingleton<ICalendarApplicationSettings, CalendarApplicationSettings>();
 
             services.AddTransient<Func<SearchFolder, SortDirection, SortType, CalendarSearchResultsViewModel>>(c => (searchFolder, sortDirection, sortType) =>
                 c.GetService<CalendarSearchResultsViewModel>(
@@ -63,9 +77,14 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddTransient<Func<IAlarmViewModelConfigurationService, AlarmViewModel>>(provider => configuration =>
                 provider.GetService<AlarmViewModel>(ConstructorParameterOverride.With("configuration", configuration)));
             services.AddSingleton<IDateTimeFormatterService, OfficeSuite.Organizer.Core.Services.DateTimeFormatterService>();
+            // The reminders window's service (the status bars and the program's start read it) and the Organizer's player of the reminder sound.
+            services.AddSingleton<IAlarmsWindowService, OfficeSuite.Calendar.Wpf.Services.Alarms.AlarmsWindowService>();
+            services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.ISoundPlayer, OfficeSuite.Organizer.App.Media.SoundPlayer>();
 
-            // The event windows: their factory, the recurrence and delete dialogs and the event store's editors that it works through, the services that open them, the event editor's factory, and the delegates that it builds from.
+            // The event windows: their factory and the analytics that they send, the recurrence and delete dialogs and the event store's editors that it works through, the services that open them, the event editor's factory, and the delegates that it builds from.
             services.AddSingleton<IAppointmentWindowFactoryService, AppointmentWindowFactoryService>();
+            services.AddSingleton<OfficeSuite.Calendar.Wpf.Analytics.IAppointmentEditorAnalyticsService, OfficeSuite.Calendar.Wpf.Analytics.AppointmentEditorAnalyticsService>();
+            services.AddSingleton<OfficeSuite.Calendar.Wpf.Analytics.IFreeBusyAnalyticsService, OfficeSuite.Calendar.Wpf.Analytics.FreeBusyAnalyticsService>();
             services.AddSingleton<ICalendarAppointmentDialogService, CalendarAppointmentDialogService>();
             services.AddSingleton<IAppointmentDataCreatorService, AppointmentDataCreatorService>();
             services.AddSingleton<IAppointmentDataEditorService, AppointmentDataEditorService>();

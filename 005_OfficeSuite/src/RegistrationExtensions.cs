@@ -58,6 +58,9 @@ public static partial class RegistrationExtensions
                 MigrationWizardView.CalendarPassword => provider.GetService<AccountMigrationCalendarPasswordViewModel>(ConstructorParameterOverride.With("state", state)),
                 _ => throw new NotImplementedException(),
             });
+        // The accounts' migration wizards: the mail accounts' (the menu bar, the folder tree and the calendar's add popup count its accounts) and the contacts accounts' (the menu bar and the contact window offer it).
+        services.AddSingleton<IAccountMigrationWindowService, AccountMigrationWindowService>();
+        services.AddSingleton<IContactsAccountMigrationWindowService, ContactsAccountMigrationWindowService>();
         services.AddSingleton<IGlobalCommands, GlobalCommands>();
         services.AddTransient<IErrorDialogService, ErrorDialogService>();
         services.AddSingleton<ILayoutSettings, LayoutSettings>();
@@ -95,6 +98,11 @@ public static partial class RegistrationExtensions
         services.AddSingleton<Func<IIndexingServiceProxy>>(provider => () => provider.GetService<IndexingServiceProxyImpl>());
 
         services.AddSingleton<ITranslationAnalyticsService, TranslationAnalyticsService>();
+
+        // The calendar selection's allowed actions, and the clock that the calendar views follow (a worker, started with the others).
+        services.AddSingleton<IAppointmentSelectionInfoFactory, AppointmentSelectionInfoFactory>();
+        services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.ITimeChangedService, TimeChangedService>();
+        services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.Workers.IWorkerService>(provider => (TimeChangedService)provider.GetService<OfficeSuite.Organizer.Core.ServiceInterfaces.ITimeChangedService>(), nameof(TimeChangedService));
 
         return services;
     }
