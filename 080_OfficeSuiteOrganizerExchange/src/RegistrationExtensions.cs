@@ -165,8 +165,10 @@ namespace OfficeSuite.Organizer.Exchange;
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Calendar.ToString()));
         // The Exchange calendar account, which the calendar core resolves by its kind's name, on its spooler and the calendar's
         // synchronizator (as a CalDAV account's); the server's notifications and the spooler's own check stand for the poller.
+        // The free/busy handler that the calendar map names makes its provider for the spooler's service.
         accountScope.Services
             .AddTransient<ICalendarAccount, ExchangeCalendarAccount>(nameof(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Exchange))
+            .AddTransient<Func<ExchangeService, IFreeBusyDataProvider>>(provider => exchangeService => provider.GetService<ExchangeFreeBusyDataProvider>(DependencyOverride.With(exchangeService)))
             .AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>()
             .AddSpooler<OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Dispatching.ICalendarSpooler, ExchangeCalendarSpooler>("Exchange")
             .AddSingleton<OfficeSuite.Organizer.Core.Services.IPollingService, OfficeSuite.Organizer.Core.Services.NullPollingService>()

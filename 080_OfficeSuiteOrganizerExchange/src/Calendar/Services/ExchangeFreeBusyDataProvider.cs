@@ -1,6 +1,7 @@
 using Microsoft.Exchange.WebServices.Data;
 using QuareFen.Telemetry;
 using OfficeSuite.Calendar.Core.Data;
+using OfficeSuite.Framework;
 using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions;
 using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
@@ -102,11 +103,11 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services
                 case LegacyFreeBusyStatus.Free:
                     return OfficeSuite.Calendar.Core.Data.FreeBusyStatus.Free;
                 case LegacyFreeBusyStatus.Tentative:
-                    return OfficeSuite.Calendar.Core.Data.FreeBusyStatus.Tentative;
+                    return OfficeSuite.Calendar.Core.Data.FreeBusyStatus.BusyTentative;
                 case LegacyFreeBusyStatus.Busy:
                     return OfficeSuite.Calendar.Core.Data.FreeBusyStatus.Busy;
                 case LegacyFreeBusyStatus.OOF:
-                    return OfficeSuite.Calendar.Core.Data.FreeBusyStatus.OutOfOffice;
+                    return OfficeSuite.Calendar.Core.Data.FreeBusyStatus.BusyUnavailable;
                 case LegacyFreeBusyStatus.NoData:
                     return OfficeSuite.Calendar.Core.Data.FreeBusyStatus.Busy;
             }

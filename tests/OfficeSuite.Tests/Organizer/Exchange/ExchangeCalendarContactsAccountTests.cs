@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using OfficeSuite.Calendar.Common;
+using OfficeSuite.Calendar.Common.Enums;
+using OfficeSuite.Calendar.Core;
+using OfficeSuite.Calendar.Core.Data;
+using OfficeSuite.Calendar.Storage.Persistance;
+using OfficeSuite.Contacts.Common;
+using OfficeSuite.Contacts.Core;
+using OfficeSuite.Contacts.Storage;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.Registrations;
+using OfficeSuite.Mail.Common;
+using OfficeSuite.Mail.Common.Enums;
+using OfficeSuite.Mail.Core;
+using OfficeSuite.Mail.Core.Configuration;
+using OfficeSuite.Mail.Storage.Migrations;
+using OfficeSuite.Organizer.Common;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Core.Services;
+using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Exchange;
+using OfficeSuite.Organizer.Exchange.Calendar;
+using OfficeSuite.Organizer.Exchange.Contacts;
+using OfficeSuite.Organizer.Shell.Data;
+using OfficeSuite.Organizer.Storage;
+using OfficeSuite.Organizer.Storage.Data;
+using OfficeSuite.Organizer.Storage.Enums;
+using OfficeSuite.Organizer.Storage.Migrations;
+using OfficeSuite.Tests.Mail;
+using OfficeSuite.Tests.Organizer.Storage;
+using Xunit;
+using Account = OfficeSuite.Organizer.Common.Data.Account;
+using IAccountCredentials = OfficeSuite.Mail.Core.IAccountCredentials;
+using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
+using Ews = Microsoft.Exchange.WebServices.Data;
+
+namespace OfficeSuite.Tests.Organizer.Exchange
+{
+    /// <summary>
+    /// An account whose settings name Exchange for its mail, calendar and contacts, as the Organizer's composition root joins
+    /// it (071's core, 098's mail core, 066's AddOrganizerShellApplicationServices): the contacts scope that the shell makes
+    /// gives the Exchange contacts account, and a calendar scope configured as the shell configures it gives the Exchange
+    /// calendar account, both on their Exchange spoolers. The test gives what the program's own registrations give (settings,
+    /// logger, storage, the main thread, the Exchange settings, the indexers' word extractor).
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class ExchangeCalendarContactsAccountTests : IDisposable
+    {
+        private readonly StorageFixture fixture = new StorageFixture();
+        private readonly Nito.AsyncEx.AsyncContextThread mainThread = new Nito.AsyncEx.AsyncContextThread();
+        private readonly Account account = new Account(11, "5f0c2d1e-0000-4000-8000-000000000011");
+        private IDisposable container;
+
+        public void Dispose()
+        {
+            container?.Dispose();
+            mainThread.Dispose();
+            fixture.Dispose();
+        }
+
+        private sealed class ExchangeSettings : IExchangeSettings
+        {
+            public int MaxNumberOfExchangeWorkers => 2;
+            public int MaxNumberOfParallelExchangeConnections => 2;
+        }
+
+        private sealed class CalendarSettings : OfficeSuite.Calendar.Core.Configuration.ICalendarSettings
+        {
+            public bool AutoRespondToInvitations => false;
+            public string AutoRespondToInvitationsDeclineComment => string.Empty;
+            public string AutoRespondToInvitationsAcceptComment => string.Empty;
+            public int AutoRespondToInvitationsAcceptMaxConflicts => 0;
+            public bool SyncSharedCalendars => false;
+        }
+
+        /// <summary>
+        /// The account's settings, mail, calendar and contacts stores, without the full-text index stores (their FTS5
+        /// extension has no Linux build).
+        /// </summary>
+        private sealed class AccountStores(StorageFixture fixture) : OfficeSuite.Organizer.Core.Interfaces.IStorageManager
+        {
+            public IEnumerable<MigrationResult> MigrateAccountStorage(Account account)
+            {
+                Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
+                return new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
+                    .Concat(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
+                    .Concat(new CalendarAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
+                    .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
+            }
+
+            public IEnumerable<MigrationResult> MigrateApplicationStorage()
+                => new ApplicationStoreMigrationService(null, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
+
+            public Task DeleteAccountStorageAsync(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountMailStorage(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountCalendarStorage(Account account) => throw new NotSupportedException();
+
+            public void DeleteAccountContactsStorage(Account account) => throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// The application's registrations as the composition root joins them, with the account's stores migrated and its
+        /// settings as the account wizard writes them for an Exchange server.
+        /// </summary>
+        private (ApplicationServiceScope Scope, IServiceProvider Provider) Application()
+        {
+            var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
+            scope.Services.AddSingleton<IExchangeSettings>(new ExchangeSettings());
+            scope.Services.AddSingleton<OfficeSuite.Calendar.Core.Configuration.ICalendarSettings>(new CalendarSettings());
+            // The mail account's indexer, which stays out of the build.
+            scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+            // The indexers' word extractor, as 005's presentation registration (out) gives it; no indexer process runs here.
+            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
+                ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
+            OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
+            scope.AddOrganizerShellApplicationServices();
+            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
+            new ApplicationStoreMigrationService(fixture.LocalAccount, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
+            var built = scope.BuildContainer();
+            container = built;
+
+            Assert.All(new AccountStores(fixture).MigrateAccountStorage(account), r => Assert.True(r.IsSuccessful));
+            using (var store = new AccountSettingsDbContext(new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
+                DataConnectionOptions.Blocking, fixture.Logger))
+            {
+                var settings = new AccountSettingsService(fixture.Logger, store);
+                settings.SetValue(AccountSettingsDefinitions.AccountType, AccountType.Mail | AccountType.Contacts);
+                settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Exchange);
+                settings.SetValue(CalendarAccountSettingsDefinitions.CalendarAccountType, CalendarAccountType.Exchange);
+                settings.SetValue(ContactsAccountSettingsDefinitions.ContactsAccountType, ContactsAccountType.Exchange);
+                settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
+                settings.SetValue(MailAccountSettingsDefinitions.IncomingServerAddress, "localhost");
+            }
+            built.ServiceProvider.GetService<Func<Account, IAccountCredentials>>()(account).SaveIncomingCredentials("ann", "secret");
+            return (scope, built.ServiceProvider);
+        }
+
+        /// <summary>
+        /// The account's calendar scope, made as the shell makes an organizer account's (AddShellOrganizerAccountServices) and
+        /// configures its calendar scope (ConfigureCalendarAccountScope), with its calendar account. Its index store is opened
+        /// without the FTS5 extension, the native SQLite interop library, which has no Linux build (nothing here searches).
+        /// </summary>
+        private (IServiceProvider Services, ICalendarAccount Calendar) ExchangeCalendar()
+        {
+            IServiceProvider calendarServices = null;
+            Application().Scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
+            {
+                var services = organizerScope.Services;
+                services.AddSingleton(account);
+                services.AddSingleton<IAccountSettingsDbContext>(new AccountSettingsDbContext(new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
+                    DataConnectionOptions.Blocking, fixture.Logger));
+                services.AddSingleton<IAccountSettingsService, AccountSettingsService>();
+                services.AddSingleton<IAccountEmailAddressService, AccountEmailAddressService>();
+                services.AddSingleton<IAccessToken, AccessTokenSource>();
+                organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: true);
+                organizerScope.RegisterOrganizerExchangeAccountServices();
+                organizerScope.AddCalendarStorageOrganizerAccountServices();
+                organizerScope.AddCalendarCoreOrganizerAccountServices(CalendarAccountType.Exchange);
+                services.AddSingleton<ICalendarAccountIndexDbContext>(provider => new CalendarAccountIndexDbContext(
+                    new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountIndexStore, "main"), "CalendarAccountIndexStore"), DataConnectionOptions.Blocking, account, fixture.Logger,
+                    new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountStore, "main"), "CalendarAccountStore"), Enumerable.Empty<OfficeSuite.Organizer.Data.Functions.IDbFunction>()));
+                calendarServices = organizerScope.CreateChildScope<ICalendarAccount>(calendarScope =>
+                {
+                    var context = new CalendarAccountScopeRegistrationContext(CalendarAccountType.Exchange);
+                    calendarScope.AddCoreCalendarAccountServices(context).AddCalendarCredentialComponents(context);
+                    var mappings = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
+                    mappings.RegisterCalendarExchangeCommandHandlerMappings();
+                    calendarScope.RegisterExchangeAccountServices();
+                    calendarScope.Services.AddSingleton(mappings.BuildProvider());
+                });
+            });
+            // The program makes its accounts on its main thread, which their dispatchers belong to.
+            return (calendarServices, mainThread.Factory.StartNew(() => calendarServices.CreateCalendarAccount(account)).Result);
+        }
+
+        /// <summary>
+        /// The application with the Exchange account added, as the program adds it on its main thread, and the account's scope.
+        /// </summary>
+        private (IApplication Application, IServiceProvider AccountServices) AddedExchangeAccount()
+        {
+            var (_, provider) = Application();
+            var adding = mainThread.Factory.StartNew(() =>
+            {
+                var made = provider.GetService<IMailApplication>();
+                made.AddAccount(account);
+                return made;
+            });
+            Assert.True(adding.Wait(TimeSpan.FromSeconds(60)));
+            return (adding.Result, provider.GetService<ServiceProviderMap<Account>>()[account]);
+        }
+
+        /// <summary>
+        /// The calendar of an Exchange account is the Exchange calendar account: a calendar that the server's folder tree
+        /// gives (a folder with its remote id) lands in its folders, and the account hands the folder's subscription to its
+        /// Exchange spooler (a spooler of another kind fails the account's cast).
+        /// </summary>
+        [Fact]
+        public void An_Exchange_accounts_calendar_is_the_Exchange_calendar_account_which_takes_the_servers_calendars()
+        {
+            var (calendarServices, made) = ExchangeCalendar();
+            var calendar = Assert.IsType<ExchangeCalendarAccount>(made);
+            var store = calendarServices.GetService<ICalendarAccountDbContext>();
+
+            var work = new OfficeSuite.Calendar.Storage.Entities.Folder { Name = "Work", RemoteId = "work-id", IsCurrentPrincipal = true };
+            mainThread.Factory.StartNew(() => store.Folders.Insert(new[] { work })).Wait();
+
+            Assert.Equal("work-id", calendar.Folders.GetFolder(work.Id).RemoteId);
+        }
+
+        /// <summary>
+        /// An attendees' free/busy query of an Exchange calendar, through the handler that the calendar's map names and the
+        /// provider that the calendar scope makes for the spooler's service: an unreachable server answers no free/busy
+        /// rather than failing the query; a server's legacy statuses read as the calendar's, time with no data as busy.
+        /// </summary>
+        [Fact]
+        public void An_Exchange_calendars_free_busy_query_answers_none_from_an_unreachable_server_and_reads_no_data_as_busy()
+        {
+            var (calendarServices, _) = ExchangeCalendar();
+            var handler = calendarServices.GetService<OfficeSuite.Organizer.Exchange.Calendar.Handlers.QueryFreeBusyCommandHandler>();
+            var start = new DateTime(2026, 3, 2, 8, 0, 0, DateTimeKind.Utc);
+
+            var answer = handler.Execute(new OfficeSuite.Calendar.Core.Sync.Commands.QueryFreeBusyCommand(start, start.AddHours(8), "ann@example.org", new[] { "bob@example.org" }),
+                new OfficeSuite.Organizer.Exchange.Dispatching.ExchangeCommandExecutionContext(new Ews.ExchangeService(), 1), CancellationToken.None, CancellationToken.None).Result;
+
+            Assert.Empty(answer);
+            var provider = calendarServices.GetService<Func<Ews.ExchangeService, OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.IFreeBusyDataProvider>>()(new Ews.ExchangeService());
+            var statuses = Assert.IsType<OfficeSuite.Organizer.Exchange.Calendar.Services.ExchangeFreeBusyDataProvider>(provider);
+            Assert.Equal(new[] { FreeBusyStatus.Free, FreeBusyStatus.BusyTentative, FreeBusyStatus.BusyUnavailable, FreeBusyStatus.Busy },
+                new[] { Ews.LegacyFreeBusyStatus.Free, Ews.LegacyFreeBusyStatus.Tentative, Ews.LegacyFreeBusyStatus.OOF, Ews.LegacyFreeBusyStatus.NoData }.Select(statuses.LegacyFreeBusyStatusToFreeBusyStatus).ToArray());
+        }
+
+        /// <summary>
+        /// The contacts of an Exchange account are the Exchange contacts account: an address book that the server gives
+        /// lands in its folders, its subscription handed to the account's Exchange spooler.
+        /// </summary>
+        [Fact]
+        public void An_Exchange_accounts_contacts_are_the_Exchange_contacts_account_which_takes_the_servers_address_books()
+        {
+            var (application, accountServices) = AddedExchangeAccount();
+            var contacts = Assert.IsType<ExchangeContactsAccount>(application.GetAccount<IContactsAccount>(account));
+            var store = accountServices.GetService<OfficeSuite.Contacts.Storage.Persistence.IContactsAccountDbContext>();
+
+            var people = new OfficeSuite.Contacts.Storage.Entities.Folder { Name = "People", RemoteId = "people-id" };
+            mainThread.Factory.StartNew(() => store.Folders.Insert(new[] { people })).Wait();
+
+            Assert.Equal("people-id", contacts.Folders.GetFolder(people.Id).RemoteId);
+        }
+    }
+}
