@@ -179,11 +179,15 @@ namespace OfficeSuite.Organizer.Exchange;
     public static IServiceScope<IContactsAccount> RegisterExchangeAccountServices(this IServiceScope<IContactsAccount> accountScope)
     {
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Contacts.ToString()));
-        // The Exchange contacts account, which the contacts core resolves by its kind's name, on its spooler.
+        // The Exchange contacts account, which the contacts core resolves by its kind's name, on its spooler, and the address
+        // books' content synchronizer that the server-to-client handler makes for its service.
         accountScope.Services
             .AddTransient<IContactsAccount, ExchangeContactsAccount>(nameof(OfficeSuite.Contacts.Common.ContactsAccountType.Exchange))
             .AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>()
-            .AddSpooler<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching.IContactsSpooler, ExchangeContactsSpooler>("Exchange");
+            .AddSpooler<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching.IContactsSpooler, ExchangeContactsSpooler>("Exchange")
+            .AddTransient<IExchangeContactFactory, ExchangeContactFactory>()
+            .AddTransient<Func<ExchangeService, IExchangeFolderContentSynchronizer<OfficeSuite.Contacts.Storage.Entities.Folder>>>(provider => exchangeService =>
+                provider.GetService<ExchangeContactsFolderContentSynchronizer>(DependencyOverride.With(exchangeService)));
 
         return accountScope;
     }

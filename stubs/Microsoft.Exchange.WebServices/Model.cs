@@ -622,6 +622,7 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         public string FileName { get; set; }
         public byte[] Content { get; set; }
+        public void Load(CancellationToken token) => throw ExchangeService.Unreachable();
     }
 
     public class ItemAttachment : Attachment

@@ -1,27 +1,27 @@
 using System.Linq;
 using System.Threading;
 using Microsoft.Exchange.WebServices.Data;
-using GalreRex.Contacts.Core.DataProviders;
-using GalreRex.Contacts.Core.Sync.Services.ServerToClient;
-using GalreRex.Contacts.Storage.Entities;
-using GalreRex.Contacts.Storage.Persistence;
-using GalreRex.Framework;
-using GalreRex.Organizer.Common.Data;
-using GalreRex.Organizer.Exchange.EntityFactories;
-using GalreRex.Organizer.Exchange.Helpers;
-using GalreRex.Organizer.Exchange.Synchronization;
+using OfficeSuite.Contacts.Core.DataProviders;
+using OfficeSuite.Contacts.Core.Sync.Services.ServerToClient;
+using OfficeSuite.Contacts.Storage.Entities;
+using OfficeSuite.Contacts.Storage.Persistence;
+using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Exchange.EntityFactories;
+using OfficeSuite.Organizer.Exchange.Helpers;
+using OfficeSuite.Organizer.Exchange.Synchronization;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 
-namespace GalreRex.Organizer.Exchange.Contacts.Services
+namespace OfficeSuite.Organizer.Exchange.Contacts.Services
 {
 	/// <summary>
 	/// Applies server item changes for one contacts folder to local storage and saves the folder's
 	/// sync state.
 	/// </summary>
-	internal class ExchangeContactsFolderContentSynchronizer : ExchangeFolderContentSynchronizer<GalreRex.Contacts.Storage.Entities.Folder>
+	internal class ExchangeContactsFolderContentSynchronizer : ExchangeFolderContentSynchronizer<OfficeSuite.Contacts.Storage.Entities.Folder>
 	{
 		private readonly Account account;
 		private readonly IContactsAccountDbContext dbContext;
@@ -53,7 +53,7 @@ namespace GalreRex.Organizer.Exchange.Contacts.Services
 		/// <summary>
 		/// A failed incremental pass leaves local contacts as they are.
 		/// </summary>
-		protected override void OnIncrementalSyncFailed(GalreRex.Contacts.Storage.Entities.Folder folder, CancellationToken gracefulCancellationToken, CancellationToken shutdownCancellationToken)
+		protected override void OnIncrementalSyncFailed(OfficeSuite.Contacts.Storage.Entities.Folder folder, CancellationToken gracefulCancellationToken, CancellationToken shutdownCancellationToken)
 		{
 			//do nothing
 		}
@@ -62,13 +62,13 @@ namespace GalreRex.Organizer.Exchange.Contacts.Services
 		/// The sync state is kept on the folder as its remote version, so the next pass resumes
 		/// from it.
 		/// </summary>
-		protected override void SaveSyncState(GalreRex.Contacts.Storage.Entities.Folder folder, string syncState)
+		protected override void SaveSyncState(OfficeSuite.Contacts.Storage.Entities.Folder folder, string syncState)
 		{
 			folder.RemoteVersionId = syncState;
 			dbContext.Folders.Update(folder);
 		}
 
-		protected override void SaveChanges(GalreRex.Contacts.Storage.Entities.Folder folder,
+		protected override void SaveChanges(OfficeSuite.Contacts.Storage.Entities.Folder folder,
 			IEnumerable<ItemChange> itemsChanges,
 			CancellationToken gracefulCancellationToken,
 			CancellationToken shutdownCancellationToken)
@@ -102,7 +102,7 @@ namespace GalreRex.Organizer.Exchange.Contacts.Services
 
 		private void CreateOrUpdateContacts(IEnumerable<ItemChange> itemChanges,
 			ulong folderId,
-			Dictionary<string, GalreRex.Contacts.Storage.Entities.Contact> localContactsMap,
+			Dictionary<string, OfficeSuite.Contacts.Storage.Entities.Contact> localContactsMap,
 			CancellationToken gracefulToken)
 		{
 			foreach (var itemChange in itemChanges)
@@ -155,7 +155,7 @@ namespace GalreRex.Organizer.Exchange.Contacts.Services
 			}
 		}
 
-		protected override IEnumerable<ItemChange> FilterItemChanges(GalreRex.Contacts.Storage.Entities.Folder folder, IEnumerable<ItemChange> itemsChanges)
+		protected override IEnumerable<ItemChange> FilterItemChanges(OfficeSuite.Contacts.Storage.Entities.Folder folder, IEnumerable<ItemChange> itemsChanges)
 		{
 			return itemsChanges;
 		}
