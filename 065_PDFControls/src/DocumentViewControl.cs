@@ -93,25 +93,32 @@ namespace PDF.Controls
 		/// <summary>The drag handler of the annotation being inserted (see InsertAnnotation).</summary>
 		private AnnotationBoundingBoxEditor mInsertionEditor;
 
+		/// <summary>
+		/// The scroll viewer that holds the layers: the windows find it under the view and give it
+		/// their middle-click scrolling and page indicator (PDFMainWindow.OnLoaded).
+		/// </summary>
+		private readonly ScrollViewer mScrollViewer;
+
 		public DocumentView()
 		{
-			AddVisualChild(mLayers);
-			AddLogicalChild(mLayers);
+			mScrollViewer = new ScrollViewer { Content = mLayers, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto };
+			AddVisualChild(mScrollViewer);
+			AddLogicalChild(mScrollViewer);
 		}
 
 		protected override int VisualChildrenCount => 1;
 
-		protected override Visual GetVisualChild(int index) => mLayers;
+		protected override Visual GetVisualChild(int index) => mScrollViewer;
 
 		protected override Size MeasureOverride(Size constraint)
 		{
-			mLayers.Measure(constraint);
-			return mLayers.DesiredSize;
+			mScrollViewer.Measure(constraint);
+			return mScrollViewer.DesiredSize;
 		}
 
 		protected override Size ArrangeOverride(Size arrangeBounds)
 		{
-			mLayers.Arrange(new Rect(arrangeBounds));
+			mScrollViewer.Arrange(new Rect(arrangeBounds));
 			return arrangeBounds;
 		}
 
