@@ -301,6 +301,7 @@ namespace MiraLor
             services.AddSingleton<ILocalAppData>(_ => new LocalAppData(ApplicationEx.AppRegistryName));
             services.AddSingleton<IRecoveryFilesManager>(sp =>
                 new RecoveryFilesManager(sp.GetService<ILocalAppData>()));
+            services.AddTransient<MiraLor.RecentFiles.RecentFileStorages.LocalStorage.IRecentFoldersStorage, MiraLor.RecentFiles.RecentFileStorages.LocalStorage.RecentFoldersStorage>();
 
             services.AddSingleton<IFileSystem, FileSystem>();
             RegisterConvertOnOpen(services);

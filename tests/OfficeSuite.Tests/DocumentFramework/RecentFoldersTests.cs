@@ -1,6 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using CommonServiceLocator;
+using MiraLor;
+using OfficeSuite.DependencyInjection;
+using OfficeSuite.DependencyInjection.UnityAdapter;
+using QuareFen.Windows.Diagnostics;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage.Loading;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage.Saving;
@@ -12,12 +17,36 @@ namespace OfficeSuite.Tests.DocumentFramework
     /// <summary>
     /// The document window's recent folders: the holder's limit and order, and the JSON file they are kept in.
     /// </summary>
+    [Collection(nameof(ServiceLocator))]
     public class RecentFoldersTests
     {
         private static readonly DateTime Monday = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);
 
         private static RecentFolder Folder(string path, int daysAfterMonday) =>
             new RecentFolder { Path = path, AccessDateUtc = Monday.AddDays(daysAfterMonday) };
+
+        /// <summary>
+        /// The storage that the document programs' common registration gives the Save As dialog and the file saver:
+        /// a folder saved to is kept in the signed-out user's file, and forgotten when removed.
+        /// </summary>
+        [Fact]
+        public void TheProgramsStorageKeepsTheFoldersSavedToInTheUsersFile()
+        {
+            using (var home = new TempDataHome("recent-folders-"))
+            {
+                ((IServiceScope)ServiceScope.CreateApplicationScope())
+                    .Services
+                    .RegisterCommonDependencies(ProcessType.Documents);
+                IRecentFoldersStorage storage = ServiceLocator.Current.GetInstance<Func<IRecentFoldersStorage>>()();
+
+                storage.AddOrUpdateRecentFolder(@"C:\Reports");
+                storage.AddOrUpdateRecentFolder(@"D:\Letters");
+                storage.RemoveFolder(@"C:\Reports");
+
+                Assert.Equal(new[] { @"D:\Letters" }, ServiceLocator.Current.GetInstance<IRecentFoldersStorage>().GetFolders().RecentFolders.Select(f => f.Path));
+                Assert.Single(Directory.GetFiles(home.Folder, "RecentFolders.json", SearchOption.AllDirectories));
+            }
+        }
 
         [Fact]
         public void FoldersAreSavedAndLoadedBackWithTheirAccessDates()
