@@ -41,7 +41,8 @@ namespace MiraLor.CommandLine.Commands
 		private readonly Func<IGA4Analytics> analyticsFactory;
 
 		/// <summary>
-		/// The programs' form: the other services come from the service locator, as the ones below do.
+		/// The programs' form: the other services come from the service locator, as the ones below do, and the user
+		/// templates from the running application (OfficeDocumentApplication), as its own argument parser takes them.
 		/// </summary>
 		public StartupCommandFactory(MSWindow window, IEventAggregator messenger)
 			: this(window, messenger,
@@ -49,7 +50,7 @@ namespace MiraLor.CommandLine.Commands
 				ServiceLocator.Current.GetInstance<IBrivoViaService>(),
 				ServiceLocator.Current.GetInstance<ITelreZoIntegration>(),
 				() => ServiceLocator.Current.GetInstance<IGA4Analytics>(),
-				ServiceLocator.Current.GetInstance<QuareFen.Windows.CommandLine.IUserTemplateDocumentManager>())
+				EldaNix.CurrentMSApp as QuareFen.Windows.CommandLine.IUserTemplateDocumentManager)
 		{
 		}
 
