@@ -227,6 +227,7 @@ namespace MiraLor
                 services.AddTransient<MiraLor.TagManager.Providers.IExportPdfFormatProvider, DraraTorTagManagerConfigProvider>();
 
                 services.AddTransient<IOfficeSuiteAppsLinksConfigProvider, DraraTorTagManagerConfigProvider>();
+                services.AddTransient<MiraLor.TagManager.Providers.AIAssistant.IAIAssistantConfigProvider, DraraTorTagManagerConfigProvider>();
 
                 services.AddTransient<ISurveyDuringUsageConfigurationProvider, DraraTorTagManagerConfigProvider>();
             }

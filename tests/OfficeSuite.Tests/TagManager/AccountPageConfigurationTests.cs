@@ -1,0 +1,27 @@
+using CommonServiceLocator;
+using MiraLor.TagManager.Providers.AIAssistant;
+using OfficeSuite.TagManager.AIAssistant;
+using Xunit;
+
+namespace OfficeSuite.Tests.TagManager
+{
+    /// <summary>
+    /// The PDF viewer's file menu makes its account page with the AI assistant's configuration from the service locator.
+    /// </summary>
+    [Collection(nameof(ServiceLocator))]
+    public class AccountPageConfigurationTests
+    {
+        [Fact]
+        public void TheViewersRegistrationsGiveTheAccountPageTheDesktopAIAssistantConfiguration()
+        {
+            using (new TempDataHome("account-page-"))
+            {
+                PDFViewerApp.DIConfig.DependencyConfig.Setup();
+
+                var provider = ServiceLocator.Current.GetInstance<IAIAssistantConfigProvider>();
+
+                Assert.Same(AIAssistantConfiguration.DefaultWpf, provider.AIAssistantConfiguration);
+            }
+        }
+    }
+}
