@@ -524,6 +524,15 @@ public static partial class RegistrationExtensions
             .AddTransient<IApplicationSettingsWindowService, ApplicationSettingsWindowService>()
             // Made when it is asked for: it takes the main window that exists by then.
             .AddTransient<IWelcomeToCalendarPopupWindowService, WelcomeToCalendarPopupWindowService>()
+            // The Microsoft 365 reconnect dialog that the start shows once the main window is up, the two account wizard
+            // services (the wizard's scope has its own) that build the migrated account's configuration, the migration
+            // service that finds the accounts to reconnect, over the tag manager's migration setting, and the avatars.
+            .AddTransient<IGraphReconnectDialogWindowService, GraphReconnectDialogWindowService>()
+            .AddTransient<IAccountConfigurationContextFactory, AccountConfigurationContextFactory>()
+            .AddSingleton<IGraphAccountWizardContextService, GraphAccountWizardContextService>()
+            .AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IGraphMigrationConfigurationProvider, OfficeSuite.Organizer.Core.Interfaces.GraphMigrationConfigurationProvider>()
+            .AddSingleton<OfficeSuite.Mail.Core.GraphMigration.IGraphMigrationService, OfficeSuite.Mail.Core.GraphMigration.GraphMigrationService>()
+            .AddTransient<MiraLor.Cloud.IProfileImages, MiraLor.Services.ProfileImages>()
             .AddSingleton<ApplicationViewModel>()
             //MS Settings
             .AddSingleton<IImapSettings>(provider => provider.GetService<IAppConfigSettings>())

@@ -20,7 +20,7 @@ namespace OfficeSuite.Organizer.App.ViewModels
             // When the display name is empty or whitespace, the initials are taken from the mail
             // address instead.
             var name = string.IsNullOrWhiteSpace(account.DisplayName) ? account.MailAddress : account.DisplayName;
-            Initials = Organizer.Wpf.Utils.MailItemUtils.ExtractInitialsFromName(name);
+            Initials = new Organizer.Wpf.Utils.ProfileUtils().ExtractInitialsFromName(name);
         }
 
         public string Email { get; }

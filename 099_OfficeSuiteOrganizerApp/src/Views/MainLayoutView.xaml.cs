@@ -178,9 +178,23 @@ namespace OfficeSuite.Organizer.App.Views
 					appViewModel.MailShellViewModel.MainLayoutMailListViewModel.Selection.SelectionChanged += Selection_SelectionChanged;
 					appViewModel.MailShellViewModel.MailDetailsViewModel.TranslateCommand.CanExecuteChanged += TranslateCommand_CanExecuteChanged;
 
+					// A shell's request for the application settings window opens it over this view's window.
+					foreach (var shell in new OfficeSuite.Organizer.Wpf.ViewModels.Base.ShellViewModelBase[] { mailViewModel, calendarViewModel, contactsViewModel }.Where(shell => shell != null))
+					{
+						shell.OpenApplicationSettingsInteraction.Raised -= OnOpenApplicationSettingsRequested;
+						shell.OpenApplicationSettingsInteraction.Raised += OnOpenApplicationSettingsRequested;
+					}
+
 					appViewModel.RunOnStartup();
 				}
 			}
+		}
+
+		private void OnOpenApplicationSettingsRequested(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)
+		{
+			ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.Windows.Services.IApplicationSettingsWindowService>()
+				.ShowWindow(((OpenApplicationSettingsNotification)e.Context).Category, Window.GetWindow(this));
+			e.Callback(null);
 		}
 
 		/// <summary>

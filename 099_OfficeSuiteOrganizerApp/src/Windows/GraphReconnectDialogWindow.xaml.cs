@@ -14,6 +14,18 @@ namespace OfficeSuite.Organizer.App.Windows
         public GraphReconnectDialogWindow()
         {
             InitializeComponent();
+            // The window closes when its view model asks to (after either button has set the result).
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is ViewModels.GraphReconnectDialogViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (s, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                }
+            };
         }
     }
 }

@@ -90,7 +90,7 @@ namespace OfficeSuite.Organizer.App.Windows.Services
                 await changeLoginWindowService.ShowGmailDialog(
                     account,
                     ConnectionType.Shared,
-                    ServerProviderType.Graph,
+                    ServerProviderType.Microsoft365Graph,
                     oauthResult => MigrateToGraphAsync(account, oauthResult));
             }
             else if (accounts.Count > 1)
@@ -107,7 +107,7 @@ namespace OfficeSuite.Organizer.App.Windows.Services
         {
             var context = new AccountWizardContext
             {
-                ServerProviderType = ServerProviderType.Graph,
+                ServerProviderType = ServerProviderType.Microsoft365Graph,
                 IsOAuth = true,
                 OAuthResult = oauthResult
             };

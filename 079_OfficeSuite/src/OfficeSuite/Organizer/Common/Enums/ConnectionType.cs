@@ -8,6 +8,7 @@ namespace OfficeSuite.Organizer.Common.Enums
         Inbound = 1,
         Outbound = 2,
         Imap = 3,
-        Test = 4
+        Test = 4,
+        Shared = 5
     }
 }
