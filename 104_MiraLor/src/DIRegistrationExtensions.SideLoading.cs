@@ -38,6 +38,14 @@ namespace MiraLor
             services.AddTransient<IStartupSetup, SideLoadingStartupSetup>();
             services.AddTransient<ISingleAppChecker, DraraTorSideloadingSingleAppChecker>();
             services.AddTransient<IClientInstalledDataSender, SideloadingClientInstalledDataSender>();
+            // The sideloaded install keeps its data under its own root key, as the desktop pair is built;
+            // its install configuration comes from the sideloading services, with no default products or modules.
+            services.AddSingleton(new QuareFen.Constants.ProductRegistryPair("DraraTor",
+                $@"{QuareFen.Windows.Constants.WindowsRegistryConstants.Software}\{QuareFen.Windows.Constants.WindowsRegistryConstants.QuareFenRegistryKeyNameSideLoaded}\DraraTor"));
+            services.AddSingleton(QuareFen.Constants.Analytics.DefaultAnalyticsConfigurations.DraraTor);
+            services.AddTransient<QuareFen.Configuration.Installer.IInstallDataRegistries, QuareFen.Windows.Registries.SideLoadingInstallDataRegistries>();
+            services.AddSingleton(new QuareFen.Constants.DefaultProductModulesPair(Array.Empty<string>(), Array.Empty<string>()));
+            RegisterQuareFenSideloadingServices(services);
 
             if (tagManagerContainerId != null)
             {

@@ -97,7 +97,7 @@ public class SideLoadingInstallDataRegistries : InstallDataRegistries
 
         // Fall back to the stable channel when no value is recorded
         if (!updateChannelRead)
-            return UpdateChannel.Stable;
+            return UpdateChannel.Release;
 
         // The stored integer is cast without checking it is a defined UpdateChannel value.
         return (UpdateChannel)updateChannelValue;
