@@ -403,6 +403,8 @@ namespace MiraLor
             services.AddSingleton<QuareFen.Wpf.Themes.IUserPreferenceThemesManager, ApplicationThemesManagerWrapper>();
             services.AddSingleton<QuareFen.Wpf.Themes.IDocumentThemesManager, ApplicationThemesManagerWrapper>();
             services.AddSingleton<IApplicationThemeSelector, ApplicationThemeSelector>();
+            // The document's wait cursor (DocumentViewModelDependencies), as RegisterThemesDependencies gives it.
+            services.AddSingleton<QuareFen.Wpf.Utils.IWaitCursor>(sp => new QuareFen.Wpf.Utils.WaitCursor(System.Windows.Application.Current.Dispatcher));
             services.AddSingleton<MiraLor.ViewModels.AppSwitcher.IAppSwitcher, AppSwitcherViewModel>();
             services.AddTransient<CelloReferralViewModel>();
             services.AddTransient<IEulaAdmission, EulaAdmission>();
@@ -517,6 +519,7 @@ namespace MiraLor
             services.AddSingleton<QuareFen.Core.Contracts.Interfaces.IFourLetterLanguageProvider>(sp => OfficeSuite.Localization.FourLetterLanguageProvider.Instance);
 
             services.AddTransient<QuareFen.Core.Contracts.Interfaces.IReturnToApp, DraraTorBackToAppProtocolService>();
+            services.AddTransient<IBackToAppProtocolService, DraraTorBackToAppProtocolService>();
 
             services.AddTransient<MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey.IKeyActivator, MiraLor.Controls.Dialogs.GoPremium.ActivateWithKey.KeyActivator>();
             services.AddSingleton<QuareFen.BrivoVia.IActivationKeyWriter, QuarefenRegistries>();

@@ -98,6 +98,7 @@ namespace MiraLor
             services.AddSingleton<IBrivoViaService>(sp => sp.GetService<MiraLor.BrivoVia.BrivoVia>());
             services.AddSingleton<BrivoViaService>(sp => sp.GetService<MiraLor.BrivoVia.BrivoVia>());
             services.AddSingleton<OfficeSuite.BrivoVia.Contracts.IConnect>(sp => sp.GetService<MiraLor.BrivoVia.BrivoVia>().Api);
+            services.AddSingleton<OfficeSuite.BrivoVia.Contracts.IBrivoVia>(sp => sp.GetService<MiraLor.BrivoVia.BrivoVia>().Api);
             services.AddSingleton<IUserProvider>(sp => sp.GetService<IBrivoViaService>());
             services.AddSingleton<ILoginDataProvider>(sp => sp.GetService<IBrivoViaService>());
             services.AddSingleton(sp =>

@@ -6,7 +6,7 @@ using QuareFen.Extensions;
 
 namespace MiraLor.BrivoVia.Upgrade;
 
-internal class DraraTorBackToAppProtocolService : IReturnToApp {
+internal class DraraTorBackToAppProtocolService : IReturnToApp, IBackToAppProtocolService {
     private readonly Func<ApplicationID> moduleIdProvider;
 
     public DraraTorBackToAppProtocolService(Func<ApplicationID> moduleIdProvider) {
