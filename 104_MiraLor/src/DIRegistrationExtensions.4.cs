@@ -231,6 +231,8 @@ namespace MiraLor
             // A constant value is registered as a singleton; consumers receive it by its type
             // rather than by an interface.
             services.AddSingleton(BrivoViaAppInfoConstants.MicrosoftStoreDraraTor);
+            // The viewer's account page and the analytics' app id ask for it as IAppInfo (as the updater registers it).
+            services.AddSingleton<MiraLor.BrivoVia.AppInfo.IAppInfo>(sp => sp.GetService<BrivoViaAppInfo>());
 
             // Every template-price lookup returns an empty dictionary, so the store edition never
             // shows template prices.

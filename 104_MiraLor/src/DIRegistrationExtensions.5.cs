@@ -259,6 +259,8 @@ namespace MiraLor
             // The same app info constant is registered for the desktop and the sideloaded editions
             // alike.
             services.AddSingleton<BrivoViaAppInfo>(BrivoViaAppInfoConstants.SideloadingDraraTor);
+            // The viewer's account page and the analytics' app id ask for it as IAppInfo (as the updater registers it).
+            services.AddSingleton<MiraLor.BrivoVia.AppInfo.IAppInfo>(sp => sp.GetService<BrivoViaAppInfo>());
 
             // The store channel is checked each time the returned Func is invoked, not when the
             // Func is resolved. The choice between the Amazon and review rating services therefore
