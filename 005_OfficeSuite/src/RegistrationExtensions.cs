@@ -81,6 +81,9 @@ public static partial class RegistrationExtensions
 
         services.AddTransient<IHtmlEditorDialogService, HtmlEditorDialogService>();
         services.AddTransient<IComposeEmailValidator, ComposeEmailValidator>();
+        // The empty-field check of the mail's details and the localized strings' lookup of its unseen-messages notice (the older start registered both).
+        services.AddTransient<OfficeSuite.Framework.Wpf.Validation.IEmptyValidator, OfficeSuite.Framework.Wpf.Validation.EmptyValidator>();
+        services.AddSingleton<MiraLor.Localization.ILocalization, MiraLor.Localization.Localization>();
         services.AddTransient<IEmailParserService, EmailParserService>();
         services.AddTransient<IRecipientGroupExpander, RecipientGroupExpander>();
 
