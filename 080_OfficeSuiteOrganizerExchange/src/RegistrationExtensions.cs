@@ -180,12 +180,14 @@ namespace OfficeSuite.Organizer.Exchange;
     {
         accountScope.Services.AddSingleton<IStreamingNotifications>(provider => provider.GetService<StreamingNotificator>(SubscriptionType.Contacts.ToString()));
         // The Exchange contacts account, which the contacts core resolves by its kind's name, on its spooler, and the address
-        // books' content synchronizer that the server-to-client handler makes for its service.
+        // books' content synchronizer that the server-to-client handler makes for its service, on the server data service that
+        // the contacts core registers for a CardDAV account.
         accountScope.Services
             .AddTransient<IContactsAccount, ExchangeContactsAccount>(nameof(OfficeSuite.Contacts.Common.ContactsAccountType.Exchange))
             .AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>()
             .AddSpooler<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching.IContactsSpooler, ExchangeContactsSpooler>("Exchange")
             .AddTransient<IExchangeContactFactory, ExchangeContactFactory>()
+            .AddSingleton<OfficeSuite.Contacts.Core.Sync.Services.ServerToClient.IServerContactsDataService, OfficeSuite.Contacts.Core.Sync.Services.ServerToClient.ServerContactsDataService>()
             .AddTransient<Func<ExchangeService, IExchangeFolderContentSynchronizer<OfficeSuite.Contacts.Storage.Entities.Folder>>>(provider => exchangeService =>
                 provider.GetService<ExchangeContactsFolderContentSynchronizer>(DependencyOverride.With(exchangeService)));
 

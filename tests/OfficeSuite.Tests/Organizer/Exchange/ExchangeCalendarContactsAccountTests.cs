@@ -240,10 +240,12 @@ namespace OfficeSuite.Tests.Organizer.Exchange
 
         /// <summary>
         /// The contacts of an Exchange account are the Exchange contacts account: an address book that the server gives
-        /// lands in its folders, its subscription handed to the account's Exchange spooler.
+        /// lands in its folders, its subscription handed to the account's Exchange spooler. Its server-to-client pass, through
+        /// the handler that the contacts map names and the content synchronizer that the scope makes, hands the unreachable
+        /// server's error to the spooler and leaves the account's last sync time unwritten.
         /// </summary>
         [Fact]
-        public void An_Exchange_accounts_contacts_are_the_Exchange_contacts_account_which_takes_the_servers_address_books()
+        public async Task An_Exchange_accounts_contacts_are_the_Exchange_contacts_account_which_takes_the_servers_address_books()
         {
             var (application, accountServices) = AddedExchangeAccount();
             var contacts = Assert.IsType<ExchangeContactsAccount>(application.GetAccount<IContactsAccount>(account));
@@ -253,6 +255,12 @@ namespace OfficeSuite.Tests.Organizer.Exchange
             mainThread.Factory.StartNew(() => store.Folders.Insert(new[] { people })).Wait();
 
             Assert.Equal("people-id", contacts.Folders.GetFolder(people.Id).RemoteId);
+
+            var contactsServices = accountServices.GetService<ServiceProviderMap<AccountType>>()[AccountType.Contacts];
+            await Assert.ThrowsAsync<Ews.ServiceRequestException>(() => contactsServices.GetService<OfficeSuite.Organizer.Exchange.Contacts.Handlers.SyncFolderServerToClientCommandHandler>()
+                .Execute(new OfficeSuite.Contacts.Core.Sync.Commands.SyncFolderServerToClientCommand(people.Id),
+                    new OfficeSuite.Organizer.Exchange.Dispatching.ExchangeCommandExecutionContext(new Ews.ExchangeService(), 1), CancellationToken.None, CancellationToken.None));
+            Assert.Equal(DateTime.MinValue, accountServices.GetService<IAccountSettingsService>().GetValue(ContactsAccountSettingsDefinitions.LastSyncDateTimeUTC));
         }
     }
 }
