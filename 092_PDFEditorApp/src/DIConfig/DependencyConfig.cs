@@ -92,6 +92,7 @@ namespace PDFEditorApp.DIConfig
             var services = ServiceScope.CreateApplicationScope().Services;
 
             services.RegisterCommonDependencies(ProcessType.PdfEditor);
+            services.RegisterThemesDependencies<QuareFen.Wpf.Controls.Themes.ThemesSettings, MiraLor.Themes.DocumentThemeResources, QuareFen.Wpf.Controls.Themes.MultipleThemesSupport, SynchronizerApp.SynchronizerImageLibrary>();
             services.RegisterPdfCommonServices();
 
             // The deployment type is read during this call and fixes which purchase, in-app,

@@ -65,6 +65,7 @@ public static class DependencyConfig
         services.RegisterApplicationSettingsDependencies(Path.Combine(
             PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
         services.RegisterCommonDependencies(ProcessType.Sheets);
+        services.RegisterThemesDependencies<QuareFen.Wpf.Controls.Themes.ThemesSettings, MiraLor.Themes.DocumentThemeResources, QuareFen.Wpf.Controls.Themes.MultipleThemesSupport, SynchronizerApp.SynchronizerImageLibrary>();
     }
 
     private static void RegisterPlatformSpecificDependencies(IServiceCollection services)

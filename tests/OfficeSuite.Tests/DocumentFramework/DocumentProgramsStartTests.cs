@@ -45,7 +45,8 @@ namespace OfficeSuite.Tests.DocumentFramework
         /// desktop install) give what the start resolves first: the install data under the suite's analytics product,
         /// one account service under both its names, the desktop start-up setup (the updater's launcher, the country
         /// code through the account API), the recovery files on the product's data folder, and the feedback sweeper
-        /// and the restart register (Windows' own on an install without a package) that the window view model takes.
+        /// and the restart register (Windows' own on an install without a package) that the window view model takes, and
+        /// the themes that the main window's preparation initialises.
         /// </summary>
         [Theory]
         [MemberData(nameof(DocumentPrograms))]
@@ -71,6 +72,10 @@ namespace OfficeSuite.Tests.DocumentFramework
                 Assert.False(locator.GetInstance<IRecoveryFilesManager>().HasFilesForRecovery());
                 Assert.NotNull(locator.GetInstance<FeedbackFileSweeper>());
                 Assert.IsType<MiraLor.ApplicationRestart.ApplicationRestartRegister>(locator.GetInstance<global::QuareFen.Windows.ApplicationRestart.IApplicationRestartRegister>());
+                // The themes that the window's preparation initialises (RenriNia.InitializeResources); the resources are
+                // WPF dictionaries (no PresentationFramework under Mono): their registration is what is checked.
+                Assert.True(locator.GetInstance<IUnityContainer>().IsRegistered<global::QuareFen.Wpf.Themes.IApplicationResources>());
+                Assert.True(locator.GetInstance<global::QuareFen.Wpf.Themes.IThemesSettings>().MultipleThemesSupportEnabled);
             }
         }
 

@@ -41,6 +41,7 @@ public static class DependencyConfig
         services.RegisterApplicationSettingsDependencies(Path.Combine(
             PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
         services.RegisterCommonDependencies(ProcessType.Documents);
+        services.RegisterThemesDependencies<QuareFen.Wpf.Controls.Themes.ThemesSettings, MiraLor.Themes.DocumentThemeResources, QuareFen.Wpf.Controls.Themes.MultipleThemesSupport, SynchronizerApp.SynchronizerImageLibrary>();
         services.AddSingleton<ILockedFeatures, WordLockedFeatures>();
     }
 

@@ -33,6 +33,7 @@ namespace PDFViewerApp.DIConfig
             IServiceCollection services = ServiceScope.CreateApplicationScope().Services;
             // The PDF viewer's process type picks the common services for this product.
             services.RegisterCommonDependencies(ProcessType.PdfViewer);
+            services.RegisterThemesDependencies<QuareFen.Wpf.Controls.Themes.ThemesSettings, MiraLor.Themes.DocumentThemeResources, QuareFen.Wpf.Controls.Themes.MultipleThemesSupport, SynchronizerApp.SynchronizerImageLibrary>();
             services.RegisterPdfCommonServices();
             RegisterPlatformSpecificDependencies(services);
             

@@ -25,6 +25,7 @@ public static class DependencyConfig
         services.RegisterApplicationSettingsDependencies(Path.Combine(
             PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
         services.RegisterCommonDependencies(ProcessType.Slides);
+        services.RegisterThemesDependencies<QuareFen.Wpf.Controls.Themes.ThemesSettings, MiraLor.Themes.DocumentThemeResources, QuareFen.Wpf.Controls.Themes.MultipleThemesSupport, SynchronizerApp.SynchronizerImageLibrary>();
         RegisterPlatformSpecificDependencies(services);
 
         services.RegisterRecentFilesRepository();
