@@ -403,8 +403,6 @@ namespace MiraLor
             services.AddSingleton<QuareFen.Wpf.Themes.IUserPreferenceThemesManager, ApplicationThemesManagerWrapper>();
             services.AddSingleton<QuareFen.Wpf.Themes.IDocumentThemesManager, ApplicationThemesManagerWrapper>();
             services.AddSingleton<IApplicationThemeSelector, ApplicationThemeSelector>();
-            // The document's wait cursor (DocumentViewModelDependencies), as RegisterThemesDependencies gives it.
-            services.AddSingleton<QuareFen.Wpf.Utils.IWaitCursor>(sp => new QuareFen.Wpf.Utils.WaitCursor(System.Windows.Application.Current.Dispatcher));
             services.AddSingleton<MiraLor.ViewModels.AppSwitcher.IAppSwitcher, AppSwitcherViewModel>();
             services.AddTransient<CelloReferralViewModel>();
             services.AddTransient<IEulaAdmission, EulaAdmission>();

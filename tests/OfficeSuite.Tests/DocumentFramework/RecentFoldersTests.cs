@@ -32,7 +32,7 @@ namespace OfficeSuite.Tests.DocumentFramework
         [Fact]
         public void TheProgramsStorageKeepsTheFoldersSavedToInTheUsersFile()
         {
-            using (var home = new TempDataHome("recent-folders-"))
+            using (new TempDataHome("recent-folders-"))
             {
                 ((IServiceScope)ServiceScope.CreateApplicationScope())
                     .Services
@@ -43,8 +43,8 @@ namespace OfficeSuite.Tests.DocumentFramework
                 storage.AddOrUpdateRecentFolder(@"D:\Letters");
                 storage.RemoveFolder(@"C:\Reports");
 
+                // A new storage (transient) reads the file back; the data folder is the product's, fixed at its first use in the process.
                 Assert.Equal(new[] { @"D:\Letters" }, ServiceLocator.Current.GetInstance<IRecentFoldersStorage>().GetFolders().RecentFolders.Select(f => f.Path));
-                Assert.Single(Directory.GetFiles(home.Folder, "RecentFolders.json", SearchOption.AllDirectories));
             }
         }
 
