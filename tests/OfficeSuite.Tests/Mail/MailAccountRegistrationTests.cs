@@ -224,6 +224,23 @@ namespace OfficeSuite.Tests.Mail
             Assert.True(online.Wait(TimeSpan.FromSeconds(60)));
         }
 
+        /// <summary>
+        /// A call while another synchronisation runs (going online starts one) returns at once, so the test asks again
+        /// until one has run and done holds (for a minute at most).
+        /// </summary>
+        private static void SynchronizeUntil(Nito.AsyncEx.AsyncContextThread mainThread, IMailAccount mailAccount, Func<bool> done)
+        {
+            for (var deadline = DateTime.UtcNow.AddSeconds(60); ; Thread.Sleep(200))
+            {
+                Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+                if (done() || DateTime.UtcNow > deadline)
+                    return;
+            }
+        }
+
+        private static bool InboxHasMail(IMailAccountDbContext store) =>
+            store.Folders.AsEnumerable().Any(f => f.RemoteName == "INBOX" && f.UidValidity > 0 && store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, f.Id).Any());
+
         [Fact]
         public void ImapAccount_FromTheRegistration_SynchronizesAndReadsTheDeliveredMessage()
         {
@@ -233,9 +250,8 @@ namespace OfficeSuite.Tests.Mail
             Assert.IsType<ImapMailAccount>(mailAccount);
             GoOnline(mainThread, mailAccount);
 
-            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
-
             var store = provider.GetService<IMailAccountDbContext>();
+            SynchronizeUntil(mainThread, mailAccount, () => InboxHasMail(store));
             var inbox = store.Folders.AsEnumerable().Single(f => f.RemoteName == "INBOX" && f.UidValidity > 0);
             var summary = Assert.Single(store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
             var message = mailAccount.MailMessageLoader.LoadAsync(summary.Id).Result;
@@ -245,17 +261,15 @@ namespace OfficeSuite.Tests.Mail
             var found = ((ImapMailAccount)mailAccount).Search.SearchEmailsAsync(new SearchOptions { SearchText = "monday", Columns = OfficeSuite.Mail.Core.Enums.SearchColumns.Subject }).Result;
             Assert.Equal(new[] { (int)summary.Id }, found);
 
-            // A flag set locally reaches the server at the next synchronisation (a call while another
-            // synchronisation runs returns at once, so the test asks again until one has run).
+            // A flag set locally reaches the server at the next synchronisation.
             mailAccount.MailMessages.SetFlags(new[] { summary.Id }, MailMessageFlags.Flagged);
-            var flagged = false;
-            for (var deadline = DateTime.UtcNow.AddSeconds(60); !flagged && DateTime.UtcNow < deadline; Thread.Sleep(200))
+            bool Flagged()
             {
-                Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
                 other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
-                flagged = other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags.Value.HasFlag(MailKit.MessageFlags.Flagged);
+                return other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags.Value.HasFlag(MailKit.MessageFlags.Flagged);
             }
-            Assert.True(flagged);
+            SynchronizeUntil(mainThread, mailAccount, Flagged);
+            Assert.True(Flagged());
             mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
             mailAccount.Dispose();
         }
@@ -267,8 +281,8 @@ namespace OfficeSuite.Tests.Mail
             using var other = Deliver(mail, "Budget for March");
             var (provider, mailAccount) = ImapAccount(mail, "secret");
             GoOnline(mainThread, mailAccount);
-            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
             var store = provider.GetService<IMailAccountDbContext>();
+            SynchronizeUntil(mainThread, mailAccount, () => InboxHasMail(store));
             var inbox = store.Folders.AsEnumerable().Single(f => f.RemoteName == "INBOX" && f.UidValidity > 0);
             var summary = Assert.Single(store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id));
 
