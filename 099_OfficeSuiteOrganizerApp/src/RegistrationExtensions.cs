@@ -535,6 +535,8 @@ public static partial class RegistrationExtensions
             .AddSingleton<OfficeSuite.Mail.Core.GraphMigration.IGraphMigrationService, OfficeSuite.Mail.Core.GraphMigration.GraphMigrationService>()
             .AddTransient<MiraLor.Cloud.IProfileImages, MiraLor.Services.ProfileImages>()
             .AddSingleton<ApplicationViewModel>()
+            .AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IOrganizerAnalytics, OfficeSuite.Organizer.App.Analytics.OrganizerAnalytics>()
+            .AddSingleton<IAppConfigSettings, AppConfigSettings>()
             //MS Settings
             .AddSingleton<IImapSettings>(provider => provider.GetService<IAppConfigSettings>())
             .AddSingleton<IPop3Settings>(provider => provider.GetService<IAppConfigSettings>())

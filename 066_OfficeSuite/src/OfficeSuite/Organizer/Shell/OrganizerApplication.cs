@@ -442,6 +442,12 @@ namespace OfficeSuite.Organizer.Shell
             AddAccount(account);
         }
 
+        /// <summary>
+        /// The Graph context (from the reconnect dialog's sign-in) is written into the account's settings as any
+        /// reconfiguration, so that its organizer account loads the Graph kinds.
+        /// </summary>
+        public Task MigrateAccountToGraphAsync(Account account, AccountConfigurationContext context) => ReconfigureAccount(account, context);
+
         private void Configure(Account account, AccountConfigurationContext context)
         {
             using (IOrganizerAccountConfigurator configurator = accountConfiguratorFactory(account))
@@ -451,12 +457,10 @@ namespace OfficeSuite.Organizer.Shell
 
         #region Jobs that need the account stacks
         // The group, invitation and ignored-sender jobs run through the mail, calendar and
-        // contacts account stacks (066's AccountRegistrationExtensions and OrganizerAccount), which stay out of
-        // the build; until they come in these say so instead of answering.
+        // contacts accounts of the organizer accounts; they are not yet written through them, and until they
+        // are these say so instead of answering.
         private static NotSupportedException AccountStacksMissing(string job)
-            => new NotSupportedException(job + " needs the organizer account stacks, which are not in the build yet");
-
-        public Task MigrateAccountToGraphAsync(Account account, AccountConfigurationContext context) => throw AccountStacksMissing(nameof(MigrateAccountToGraphAsync));
+            => new NotSupportedException(job + " is not yet written through the organizer account stacks");
 
         public void DeclineCounterProposal(Account account, ICalendarEvent iCalEvent, string proposer, string proposerDisplayName) => throw AccountStacksMissing(nameof(DeclineCounterProposal));
 
