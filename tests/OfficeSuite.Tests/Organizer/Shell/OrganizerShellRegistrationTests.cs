@@ -278,6 +278,26 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// A reconfigured account (the account settings' and the Graph reconnect dialog's path): the new configuration
+        /// is written into its settings, and the account is added again, over its own stores, with the mail account
+        /// that it now names.
+        /// </summary>
+        [Fact]
+        public void A_reconfigured_account_is_added_again_with_the_mail_account_its_new_configuration_names()
+        {
+            var (provider, container, application) = AddedAccount();
+            using var _ = container;
+            var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>())
+                .CreateAccountContext(OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup());
+
+            var reconfiguring = mainThread.Factory.StartNew(() => application.ReconfigureAccount(account, context)).Unwrap();
+            Assert.True(reconfiguring.Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.Equal(new[] { account }, application.AllAccounts);
+            Assert.IsType<Pop3MailAccount>(application.GetMailAccount(account));
+        }
+
+        /// <summary>
         /// A CalDAV calendar configured for an account through its scope's configurator (as the account migration
         /// hands it to the application): the account's settings name its calendar beside its mail, with the server's
         /// kind and address, and the calendar's login is stored for the account.

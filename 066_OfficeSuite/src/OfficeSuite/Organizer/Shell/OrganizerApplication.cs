@@ -433,12 +433,16 @@ namespace OfficeSuite.Organizer.Shell
 
         /// <summary>
         /// The new configuration is written into the account's settings and the account is added again, so that its
-        /// organizer account loads the kinds that they now name.
+        /// organizer account loads the kinds that they now name; the removed one lets its stores go first, as a
+        /// deleted account's does, for the new one to open them.
         /// </summary>
         public async Task ReconfigureAccount(Account account, AccountConfigurationContext context)
         {
             Configure(account, context);
+            IOrganizerAccount previous = FindOrganizerAccount(account);
             await RemoveAccountAsync(account);
+            if (previous != null)
+                await previous.DisconnectFromDatabaseAsync();
             AddAccount(account);
         }
 
