@@ -522,6 +522,7 @@ public static partial class RegistrationExtensions
             // whose sign-in handlers would run once per instance).
             .AddSingleton<IChangeLoginWindowService, ChangeLoginWindowService>()
             .AddSingleton<IShortcutsSettingsWindowService, ShortcutsSettingsWindowService>()
+            .AddSingleton<IAccountSettingsWindowService, AccountSettingsWindowService>()
             .AddTransient<IApplicationSettingsWindowService, ApplicationSettingsWindowService>()
             // Made when it is asked for: it takes the main window that exists by then.
             .AddTransient<IWelcomeToCalendarPopupWindowService, WelcomeToCalendarPopupWindowService>()

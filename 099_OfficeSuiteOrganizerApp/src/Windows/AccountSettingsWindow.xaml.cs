@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using QuareFen;
 using QuareFen.Wpf.Dialogs;
-using OfficeSuite.Organizer.App.Events;
 using OfficeSuite.Organizer.App.ViewModels;
 using OfficeSuite.Organizer.App.ViewModels.FileMenu;
 using OfficeSuite.Organizer.Common.Data;

@@ -1,7 +1,7 @@
 using System;
 
-using QuareFen.DialogServices;
-using QuareFen.BrivoVia.Upgrade;
+using MiraLor.DialogServices;
+using MiraLor.BrivoVia.Upgrade;
 using QuareFen.Utils;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.App.ViewModels.FileMenu;
@@ -53,7 +53,7 @@ namespace OfficeSuite.Organizer.App.Windows.Services
                     {
                         // The upgrade prompt replaces the settings window; it never leads on to
                         // the settings window.
-                        upgrader.GoPremiumCommand.Execute(Analytics.TriggeredBySource.UpgradeTierAccounts);
+                        upgrader.GoPremiumCommand.Execute(MiraLor.Utils.Analytics.TriggeredBySource.UpgradeTierAccounts);
                         return;
                     }
                     catch

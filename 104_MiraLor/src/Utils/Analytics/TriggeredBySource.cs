@@ -64,6 +64,7 @@ namespace MiraLor.Utils.Analytics
         LtFOfferDialog,
         PremiumArea,
         PremiumAreaFromSplashScreen,
-        AutoRepeat
+        AutoRepeat,
+        UpgradeTierAccounts
     }
 }
