@@ -12,6 +12,7 @@ namespace OfficeSuite.Mail.Core.Enums
         Reply,
         ReplyAll,
         Forward,
-        Edit
+        Edit,
+        ComposeNewMessageFromExisting
     }
 }
