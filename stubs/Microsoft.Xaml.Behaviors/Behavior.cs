@@ -32,6 +32,8 @@ namespace Microsoft.Xaml.Behaviors
         }
 
         protected abstract void Invoke(object parameter);
+
+        internal void CallInvoke(object parameter) => Invoke(parameter);
     }
 
     public abstract class TriggerAction<T> : TriggerAction

@@ -185,10 +185,30 @@ namespace OfficeSuite.Organizer.App.Views
 						shell.OpenApplicationSettingsInteraction.Raised += OnOpenApplicationSettingsRequested;
 					}
 
+					// The mail list's and the folder tree's compose requests open the compose window over this view's window, wired once.
+					if (composeTriggers == null && mailViewModel != null)
+					{
+						composeTriggers = new[] { mailViewModel.MainLayoutMailListViewModel?.OpenComposeEmailWindowInteraction, mailViewModel.MailFoldersTreeViewModel?.OpenComposeEmailWindowInteraction }
+							.Where(request => request != null)
+							.Select(request => new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request }).ToList();
+						foreach (var trigger in composeTriggers)
+						{
+							var action = new OfficeSuite.Mail.Wpf.Core.OpenComposeEmailWindowAction
+							{
+								ComposeWindowService = ServiceLocator.Current.GetInstance<OfficeSuite.Mail.Wpf.Windows.Services.IComposeWindowService>(),
+								AdditionalHeadersProvider = ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Core.ServiceInterfaces.IMailMessageAdditionalHeadersProvider>()
+							};
+							action.Attach(this);
+							trigger.Actions.Add(action);
+						}
+					}
+
 					appViewModel.RunOnStartup();
 				}
 			}
 		}
+
+		private List<Microsoft.Xaml.Behaviors.EventTrigger> composeTriggers;
 
 		private void OnOpenApplicationSettingsRequested(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)
 		{
