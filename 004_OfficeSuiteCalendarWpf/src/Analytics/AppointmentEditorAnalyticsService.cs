@@ -17,17 +17,5 @@ internal class AppointmentEditorAnalyticsService(IAnalyticsTracker analyticsTrac
 
     public bool TrySendMeetingSentAnalytic() => TrySend("meeting_sent");
 
-    private bool TrySend(string action)
-    {
-        try
-        {
-            var analytic = new Analytic(EventName, ("action", action));
-            analyticsTracker.TrackEvent(analytic.EventName, analytic.EventParameters);
-            return true;
-        }
-        catch
-        {
-            return false;
-        }
-    }
+    private bool TrySend(string action) => new Analytic(EventName, ("action", action)).TrySend(analyticsTracker);
 }

@@ -19,17 +19,5 @@ internal class FreeBusyAnalyticsService(IAnalyticsTracker analyticsTracker) : IF
 
     public bool TrySendFreeBusySendWithAttendeesAnalytic(string domain) => TrySend("send_with_attendees", domain);
 
-    private bool TrySend(string action, string domain)
-    {
-        try
-        {
-            var analytic = new Analytic(EventName, ("action", action), ("domain", domain));
-            analyticsTracker.TrackEvent(analytic.EventName, analytic.EventParameters);
-            return true;
-        }
-        catch
-        {
-            return false;
-        }
-    }
+    private bool TrySend(string action, string domain) => new Analytic(EventName, ("action", action), ("domain", domain)).TrySend(analyticsTracker);
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using MiraLor.Utils.Analytics;
 
 namespace OfficeSuite.Organizer.Wpf.Analytics
 {
@@ -14,5 +15,19 @@ namespace OfficeSuite.Organizer.Wpf.Analytics
 
         public string EventName { get; }
         public Dictionary<string, object> EventParameters { get; }
+
+        /// <summary>Sends the event; false instead of an exception, so a reporting failure never stops its caller.</summary>
+        public bool TrySend(IAnalyticsTracker analyticsTracker)
+        {
+            try
+            {
+                analyticsTracker.TrackEvent(EventName, EventParameters);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
     }
 }

@@ -18,17 +18,5 @@ internal class TranslationAnalyticsService(IAnalyticsTracker analyticsTracker) :
 
     public bool TrySendTranslationLimitPerEmailReachedAnalytics() => TrySend("Translation Limit Per Email Reached");
 
-    private bool TrySend(string action)
-    {
-        try
-        {
-            var analytic = new Analytic(EventName, ("action", action));
-            analyticsTracker.TrackEvent(analytic.EventName, analytic.EventParameters);
-            return true;
-        }
-        catch
-        {
-            return false;
-        }
-    }
+    private bool TrySend(string action) => new Analytic(EventName, ("action", action)).TrySend(analyticsTracker);
 }
