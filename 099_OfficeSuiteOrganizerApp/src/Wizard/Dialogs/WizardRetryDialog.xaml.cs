@@ -2,7 +2,6 @@ using QuareFen.Monetization;
 using QuareFen.Windows;
 using QuareFen.Wpf;
 using QuareFen.Wpf.Dialogs;
-using OfficeSuite.Organizer.App.Networking;
 using System.Windows;
 
 namespace OfficeSuite.Organizer.App.Wizard.Dialogs

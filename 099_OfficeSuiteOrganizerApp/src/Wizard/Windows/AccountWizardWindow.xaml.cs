@@ -1,11 +1,20 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Baml2006;
 using System.Windows.Controls;
 using System.Windows.Markup;
+using CommonServiceLocator;
+using Microsoft.Xaml.Behaviors;
+using QuareFen;
 using QuareFen.Wpf.Windows;
+using OfficeSuite.Organizer.App.Wizard.Actions;
 using OfficeSuite.Organizer.App.Wizard.Data;
 using OfficeSuite.Organizer.App.Wizard.ViewModels;
+using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages;
+using OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base;
+using OfficeSuite.Organizer.Wpf.Actions;
 
 namespace OfficeSuite.Organizer.App.Wizard.Windows;
 
@@ -28,6 +37,61 @@ public partial class AccountWizardWindow : OfficeSuiteWindow
             Top = 0;
             Height = SystemParameters.WorkArea.Height;
         }
+
+        // One wizard (its own scope) a window: its completion, its close requests and its pages' dialogs come here.
+        DataContext = ServiceLocator.Current.GetInstance<Func<AccountWizardMainViewModel>>()();
+        ViewModel.WizardCompleted += OnWizardCompleted;
+        ViewModel.CloseInteraction.Raised += (sender, args) =>
+        {
+            Close();
+            args.Callback(null);
+        };
+        // Every close, the user's or the wizard's own, goes through the view model's confirmation.
+        Closing += (sender, args) => ViewModel.ConfirmCloseDelegate().Forget(ErrorHandler.DoNothing);
+        ViewModel.PropertyChanged += (sender, args) =>
+        {
+            if (args.PropertyName == nameof(AccountWizardMainViewModel.CurrentWizardPage))
+            {
+                AttachPageInteractions(ViewModel.CurrentWizardPage as AccountPageViewModel);
+            }
+        };
+        AttachPageInteractions(ViewModel.CurrentWizardPage as AccountPageViewModel);
+    }
+
+    private readonly HashSet<AccountPageViewModel> attachedPages = new();
+    private readonly List<Microsoft.Xaml.Behaviors.EventTrigger> pageTriggers = new();
+
+    /// <summary>
+    /// Shows a page's error and confirmation requests as the wizard's dialogs over this window, once for each page.
+    /// </summary>
+    private void AttachPageInteractions(AccountPageViewModel page)
+    {
+        if (page == null || !attachedPages.Add(page))
+        {
+            return;
+        }
+
+        AttachInteraction(page.AutoConfigurationConnectionErrorInteraction, new ShowManualSetupRetryDialogAction());
+        AttachInteraction(page.ConnectionErrorInteraction, new ShowHelpAction());
+        AttachInteraction(page.AuthenticationErrorInteraction, new ShowSimpleMessageBoxDialogAction());
+        AttachInteraction(page.UnsupportedServerErrorInteraction, new ShowSimpleMessageBoxDialogAction());
+        AttachInteraction(page.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction());
+        if (page is OAuthSetupPage oAuthPage)
+        {
+            oAuthPage.ActivateInteraction.Raised += (sender, args) =>
+            {
+                Activate();
+                args.Callback(null);
+            };
+        }
+    }
+
+    private void AttachInteraction(object request, TriggerAction<FrameworkElement> action)
+    {
+        var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
+        action.Attach(this);
+        trigger.Actions.Add(action);
+        pageTriggers.Add(trigger);
     }
 
     public AccountWizardMainViewModel ViewModel => DataContext as AccountWizardMainViewModel;
