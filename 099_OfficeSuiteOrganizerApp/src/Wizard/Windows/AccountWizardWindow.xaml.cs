@@ -9,6 +9,7 @@ using CommonServiceLocator;
 using Microsoft.Xaml.Behaviors;
 using QuareFen;
 using QuareFen.Wpf.Windows;
+using OfficeSuite.Localization.Resources;
 using OfficeSuite.Organizer.App.Wizard.Actions;
 using OfficeSuite.Organizer.App.Wizard.Data;
 using OfficeSuite.Organizer.App.Wizard.ViewModels;
@@ -71,11 +72,12 @@ public partial class AccountWizardWindow : OfficeSuiteWindow
             return;
         }
 
-        AttachInteraction(page.AutoConfigurationConnectionErrorInteraction, new ShowManualSetupRetryDialogAction());
-        AttachInteraction(page.ConnectionErrorInteraction, new ShowHelpAction());
-        AttachInteraction(page.AuthenticationErrorInteraction, new ShowSimpleMessageBoxDialogAction());
+        AttachInteraction(page.AutoConfigurationConnectionErrorInteraction, new ShowManualSetupRetryDialogAction { Title = OfficeStrings.OSM_CannotConnectToServerCaption });
+        AttachInteraction(page.ConnectionErrorInteraction, new ShowHelpAction { Title = OfficeStrings.OSM_CannotConnectToServerCaption });
+        AttachInteraction(page.AuthenticationErrorInteraction, new ShowSimpleMessageBoxDialogAction { Title = OfficeStrings.OSM_CannotAuthenticateToServerCaption });
         AttachInteraction(page.UnsupportedServerErrorInteraction, new ShowSimpleMessageBoxDialogAction());
-        AttachInteraction(page.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction());
+        // The page trusts the certificate on Yes.
+        AttachInteraction(page.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
         if (page is OAuthSetupPage oAuthPage)
         {
             oAuthPage.ActivateInteraction.Raised += (sender, args) =>
