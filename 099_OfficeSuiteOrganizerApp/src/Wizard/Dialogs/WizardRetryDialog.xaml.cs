@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using QuareFen.Localization.Resources;
 using QuareFen.Monetization;
 using QuareFen.Windows;
 using QuareFen.Wpf;
@@ -27,6 +29,15 @@ namespace OfficeSuite.Organizer.App.Wizard.Dialogs
         {
             get { return (bool)GetValue(IsOkDefaultProperty); }
             set { SetValue(IsOkDefaultProperty, value); }
+        }
+
+        /// <summary>
+        /// The dialog's choices, Retry first (the default); the one clicked is its result.
+        /// </summary>
+        protected override IEnumerable<KeyValuePair<string, object>> GetButtons()
+        {
+            yield return new KeyValuePair<string, object>(SharedStrings.GeneralDialog_Retry, WizardRetryDialogResult.Retry);
+            yield return new KeyValuePair<string, object>(SharedStrings.GeneralDialog_Cancel, WizardRetryDialogResult.Cancel);
         }
     }
 }
