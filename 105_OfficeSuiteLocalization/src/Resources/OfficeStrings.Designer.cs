@@ -6268,6 +6268,12 @@ namespace OfficeSuite.Localization.Resources {
             }
         }
         
+        public static string OSM_DeleteContactsFolder {
+            get {
+                return ResourceManager.GetString("OSM_DeleteContactsFolder", resourceCulture);
+            }
+        }
+        
         public static string OSM_DeleteMailFolderPermanently {
             get {
                 return ResourceManager.GetString("OSM_DeleteMailFolderPermanently", resourceCulture);

@@ -65,6 +65,15 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
         #endregion
         public override bool IsCheckable => true;
 
+        /// <summary>
+        /// The folder's check state is its view model's, which tells the tree (and so the contacts list) of a change.
+        /// </summary>
+        public override bool? IsChecked
+        {
+            get => ViewModel.IsChecked;
+            set => ViewModel.IsChecked = value;
+        }
+
         public ContactsAccountItemViewModel ViewModel => base.ViewModel as ContactsAccountItemViewModel;
 
         protected override string DropObjectFormat => "ContactsObjectData";

@@ -304,30 +304,30 @@ public class ContactsAccountItemsTreeView : AccountItemsTreeView
             case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.ItemChecked:
                 this.HandleItemChecked(args);
                 break;
-            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.RootRemoved:
+            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.RootNodeRemoved:
                 this.HandleRootRemoved(args);
                 break;
-            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.PasteRequested:
+            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.PasteContactsFolder:
                 // The host stays in the processing state only for the paste, and try/finally
                 // restores the default even if the paste throws.
-                this.TreeViewDataSource.SetHostState(TreeViewHostState.DataSourceProcessing);
+                this.TreeViewDataSource.SetHostState(TreeViewHostState.CreatingNewNode);
                 try
                 {
                     HandleItemPasted(args);
                 }
                 finally
                 {
-                    this.TreeViewDataSource.SetHostState(TreeViewHostState.Default);
+                    this.TreeViewDataSource.SetHostState(TreeViewHostState.None);
                 }
 
                 break;
-            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.CopiedContactsNotFound:
+            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.CopiedContactsFolderNotFound:
                 this.HandleCopiedContactsNotFound(args);
                 break;
-            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.ContactsFolderRemoved:
+            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.ContactsFolderDeleted:
                 this.HandleContactsFolderRemoved(args);
                 break;
-            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.DeleteFolderRequested:
+            case OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.DeleteContactsFolderPermanently:
                 // The confirmation result replaces args.Data, so the sender reads the user's
                 // answer back from the same args object after the event.
                 args.Data = this.AskForConfirmation(string.Format(Localization.Resources.OfficeStrings

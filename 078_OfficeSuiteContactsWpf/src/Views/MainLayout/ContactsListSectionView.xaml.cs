@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using OfficeSuite.Contacts.Common.Services.SearchService;
 using OfficeSuite.Contacts.Core;
 using OfficeSuite.Contacts.Storage.Entities;
 using OfficeSuite.Contacts.Wpf.Controls.ListView;
@@ -16,7 +15,6 @@ using OfficeSuite.Contacts.Wpf.Extensions;
 using OfficeSuite.Contacts.Wpf.ViewModels;
 using OfficeSuite.Contacts.Wpf.WindowServices;
 using OfficeSuite.Mail.QueryLanguage;
-using OfficeSuite.Organizer.Common.Services.SearchService;
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Data;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
@@ -28,10 +26,12 @@ using OfficeSuite.Organizer.Wpf.Extensions;
 using System;
 using CommonServiceLocator;
 using QuareFen.Core.Contracts.Interfaces;
+using OfficeSuite.Framework;
 using OfficeSuite.Framework.Wpf;
 using OfficeSuite.Organizer.Wpf.DataVirtualization;
 using Prism.Commands;
 using ILogger = QuareFen.Core.Contracts.Interfaces.ILogger;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
 {
@@ -89,13 +89,13 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
             // InitializeComponent.
             InitializeComponent();
 
-            contactsListView.Items.CollectionChanged += ContactsListView_CollectionChanged;
+            ((INotifyCollectionChanged)contactsListView.Items).CollectionChanged += ContactsListView_CollectionChanged;
             contactsListView.Items.CurrentChanged += Items_CurrentChanged;
             SizeChanged += EmailListView_SizeChanged;
             contactsListView.LayoutUpdated += ContactsListView_LayoutUpdated;
             Loaded += ContactsListSectionView_Loaded;
 
-            ListViewType = ListViewType.Large;
+            ListViewType = ListViewType.List;
 
             SelectPrevContactCommand = new DelegateCommand(SelectPrevContactExecute, SelectPrevContactCanExecute);
             SelectNextContactCommand = new DelegateCommand(SelectNextContactExecute, SelectNextContactCanExecute);
@@ -311,14 +311,14 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
                 var layoutManager = ListViewLayoutManagerBehavior.GetGridViewLayoutManager(this.contactsListView);
                 if (layoutManager != null)
                 {
-                    // Only Small reloads the layout manager, and only Small has columns
-                    // recalculated on resize. Large turns recalculation off.
-                    if (ListViewType == ListViewType.Small)
+                    // Only Grid reloads the layout manager, and only Grid has columns
+                    // recalculated on resize. List turns recalculation off.
+                    if (ListViewType == ListViewType.Grid)
                     {
                         layoutManager.Reload();
                     }
 
-                    ListViewLayoutManagerBehavior.SetRecalculateColumnsOnResize(this.contactsListView, ListViewType == ListViewType.Small);
+                    ListViewLayoutManagerBehavior.SetRecalculateColumnsOnResize(this.contactsListView, ListViewType == ListViewType.Grid);
                 }
 
                 // The flicker behavior is detached and attached again so its attach logic runs
@@ -338,15 +338,15 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
         {
             if (e.WidthChanged)
             {
-                // Widths of 610 or more select Small and narrower widths select Large. The setter
+                // Widths of 610 or more select Grid and narrower widths select List. The setter
                 // notifies only on a real change, so resizing within one range raises nothing.
                 if (e.NewSize.Width >= 610)
                 {
-                    ListViewType = ListViewType.Small;
+                    ListViewType = ListViewType.Grid;
                 }
                 else if (e.NewSize.Width < 610)
                 {
-                    ListViewType = ListViewType.Large;
+                    ListViewType = ListViewType.List;
                 }
             }
         }

@@ -1,5 +1,4 @@
 using Fluent;
-using OfficeSuite.Framework.Wpf.Localization;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using System.Windows.Controls;
 using System.Windows.Threading;

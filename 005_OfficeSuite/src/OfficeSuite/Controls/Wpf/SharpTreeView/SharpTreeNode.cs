@@ -82,6 +82,9 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
 
         public virtual bool IsCheckable => false;
 
+        /// <summary>The check state of a checkable node (null: partly checked).</summary>
+        public virtual bool? IsChecked { get; set; }
+
         public virtual bool ShowIcon => false;
 
         public object Model => GetModel();
