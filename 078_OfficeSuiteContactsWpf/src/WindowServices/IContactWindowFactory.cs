@@ -3,7 +3,7 @@ using OfficeSuite.Contacts.Wpf.Windows;
 namespace OfficeSuite.Contacts.Wpf.WindowServices
 {
     /// <summary>
-    /// Creates the contact and group windows that the window services fill and show; the program's window
+    /// Creates the contact, group and address book windows that the window services fill and show; the program's window
     /// manager implements it.
     /// </summary>
     public interface IContactWindowFactory
@@ -11,5 +11,7 @@ namespace OfficeSuite.Contacts.Wpf.WindowServices
         ContactWindow CreateContactWindow();
 
         GroupWindow CreateGroupWindow();
+
+        AddressbookWindow CreateAddressbookWindow();
     }
 }

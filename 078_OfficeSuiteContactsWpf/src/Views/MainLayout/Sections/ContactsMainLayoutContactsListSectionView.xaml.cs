@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using CommonServiceLocator;
 using OfficeSuite.Contacts.Wpf.ViewModels;
+using OfficeSuite.Contacts.Wpf.ViewModels.Addressbook;
 using OfficeSuite.Contacts.Wpf.WindowServices;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using QuareFen.Wpf.InteractionRequest;
@@ -23,7 +24,8 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout.Sections
 
         /// <summary>
         /// The contacts shell's requests for a new contact or group open their creator windows, in the folder and
-        /// account that the request names, else in the first folder that takes one.
+        /// account that the request names, else in the first folder that takes one; its request for the address book
+        /// opens the address book window.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -31,12 +33,14 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout.Sections
             {
                 oldShell.CreateContactInteraction.Raised -= OnCreateContactRequested;
                 oldShell.CreateGroupInteraction.Raised -= OnCreateGroupRequested;
+                oldShell.ShowAddressbookWindowInteraction.Raised -= OnShowAddressbookRequested;
             }
 
             if (e.NewValue is ContactsShellViewModel shell)
             {
                 shell.CreateContactInteraction.Raised += OnCreateContactRequested;
                 shell.CreateGroupInteraction.Raised += OnCreateGroupRequested;
+                shell.ShowAddressbookWindowInteraction.Raised += OnShowAddressbookRequested;
             }
         }
 
@@ -67,6 +71,15 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout.Sections
                 groupWindowService.ShowCreatorWindow();
             }
 
+            e.Callback(null);
+        }
+
+        private void OnShowAddressbookRequested(object sender, InteractionRequestedEventArgs<object> e)
+        {
+            var window = ServiceLocator.Current.GetInstance<IContactWindowFactory>().CreateAddressbookWindow();
+            window.DataContext = ServiceLocator.Current.GetInstance<AddressbookViewModel>();
+            window.Owner = Window.GetWindow(this);
+            window.Show();
             e.Callback(null);
         }
     }
