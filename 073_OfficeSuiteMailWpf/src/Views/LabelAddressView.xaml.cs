@@ -1,4 +1,5 @@
 using QuareFen.Wpf.Utils;
+using ClipboardSafe = PDF.Controls.ClipboardSafe;
 using OfficeSuite.Organizer.Wpf.Controls;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using System.Collections.ObjectModel;

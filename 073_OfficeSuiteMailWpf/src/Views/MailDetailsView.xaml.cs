@@ -158,6 +158,8 @@ namespace OfficeSuite.Mail.Wpf.Views
                     this, windowCommands.CopyMessage,
                     () => viewModel.MailDetails.MailMessage.CopyMessageCommand,
                     viewModel.MailDetails.MailMessage.CopyMessageCommand);
+
+                FollowComposeRequests(viewModel.MailDetails);
             }
             else
             {
@@ -173,7 +175,43 @@ namespace OfficeSuite.Mail.Wpf.Views
                     this, windowCommands.OpenLink,
                     () => mailViewer.OpenLinkCommand,
                     mailViewer.OpenLinkCommand);
+
+                FollowComposeRequests(viewModel);
             }
+        }
+
+        private readonly Microsoft.Xaml.Behaviors.EventTrigger composeTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
+        private MailDetailsViewModel composeDetails;
+
+        /// <summary>
+        /// The message actions' compose requests (reply, reply all, forward) open the compose window
+        /// over this view's window; the trigger follows the actions of the message the details show.
+        /// </summary>
+        private void FollowComposeRequests(MailDetailsViewModel details)
+        {
+            if (composeTrigger.Actions.Count == 0)
+            {
+                var action = new OpenComposeEmailWindowAction
+                {
+                    ComposeWindowService = ServiceLocator.Current.GetInstance<Windows.Services.IComposeWindowService>(),
+                    AdditionalHeadersProvider = ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Core.ServiceInterfaces.IMailMessageAdditionalHeadersProvider>()
+                };
+                action.Attach(this);
+                composeTrigger.Actions.Add(action);
+            }
+
+            if (composeDetails != null)
+                composeDetails.PropertyChanged -= ComposeDetails_PropertyChanged;
+            composeDetails = details;
+            if (composeDetails != null)
+                composeDetails.PropertyChanged += ComposeDetails_PropertyChanged;
+            composeTrigger.SourceObject = composeDetails?.MailMessageActions?.OpenComposeEmailWindowInteraction;
+        }
+
+        private void ComposeDetails_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(MailDetailsViewModel.MailMessageActions))
+                composeTrigger.SourceObject = composeDetails.MailMessageActions?.OpenComposeEmailWindowInteraction;
         }
 
         public MailViewContext MailViewContext

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using OfficeSuite.Framework.Wpf.Bindings;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Wpf.Core;
-using OfficeSuite.Organizer.Wpf.ViewModels.Details;
 using CommonServiceLocator;
 using OfficeSuite.Mail.Wpf.ViewModels;
 
@@ -89,7 +88,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 
         private void OnMailLayoutChanged(MailLayoutType mailLayoutType)
         {
-            ScheduleViewMaxHeight = mailLayoutType == MailLayoutType.Widescreen ? 144 : 144;
+            ScheduleViewMaxHeight = mailLayoutType == MailLayoutType.Horizontal ? 144 : 144;
         }
 
         public bool ButtonsVisible

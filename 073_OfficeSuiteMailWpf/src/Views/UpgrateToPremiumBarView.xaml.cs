@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using OfficeSuite.DependencyInjection;
-using OfficeSuite.Organizer.Wpf.UI.API;
 using Prism.Commands;
 
 namespace OfficeSuite.Mail.Wpf.Views

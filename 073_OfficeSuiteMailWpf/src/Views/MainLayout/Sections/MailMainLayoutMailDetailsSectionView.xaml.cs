@@ -9,7 +9,7 @@ namespace OfficeSuite.Mail.Wpf.Views.MainLayout.Sections
     public partial class MailMainLayoutMailDetailsSectionView : UserControlBase
     {
         /// <summary>
-        /// The section declares no content yet.
+        /// Shows the message's header above its details.
         /// </summary>
         public MailMainLayoutMailDetailsSectionView()
         {
