@@ -38,9 +38,9 @@ namespace OfficeSuite.Organizer.Wpf.Windows
         {
             base.OnApplyTemplate();
 
-            // Fetched after the base template is applied; the call name suggests a missing part
-            // fails here.
-            titleBarPresenter = this.GetRequiredTemplateChild<ContentPresenter>("PART_TitleBarPresenter");
+            // Fetched after the base template is applied; a template without the part leaves the
+            // bar unattached.
+            titleBarPresenter = (ContentPresenter)GetTemplateChild("PART_TitleBarPresenter");
             SetTitleBarContentPresenter();
         }
     }
