@@ -80,8 +80,8 @@ namespace GalreRex.Organizer.Wpf.Windows
 		private void OKButton_Click(object sender, RoutedEventArgs e)
 		{
 			// OK becomes OkChecked only when the box is checked. An unchecked or indeterminate
-			// (null) box leaves OK.
-			this.dialogResult = MessageBoxWithCheckResult.OK;
+			// (null) box leaves OkNotChecked.
+			this.dialogResult = MessageBoxWithCheckResult.OkNotChecked;
 
 			if (this.MessageCheckBox.IsChecked.HasValue)
 			{

@@ -14,19 +14,19 @@ namespace GalreRex.Organizer.Wpf.Windows
 	{
 		//---------------------------------------------------------------------------
 		public static readonly DependencyProperty LeftButtonTextProperty =
-		DependencyProperty.Register("LeftButtonText", typeof(string), typeof(MessageBoxWithCheckOldWindow), new PropertyMetadata("OK"));
+		DependencyProperty.Register("LeftButtonText", typeof(string), typeof(MessageBoxWithRadioButtonsOldWindow), new PropertyMetadata("OK"));
 
 		public static readonly DependencyProperty RightButtonTextProperty =
-			DependencyProperty.Register("RightButtonText", typeof(string), typeof(MessageBoxWithCheckOldWindow), new PropertyMetadata("Cancel"));
+			DependencyProperty.Register("RightButtonText", typeof(string), typeof(MessageBoxWithRadioButtonsOldWindow), new PropertyMetadata("Cancel"));
 
 		public static readonly DependencyProperty RightButtonVisibleProperty =
-		  DependencyProperty.Register("RightButtonVisible", typeof(bool), typeof(MessageBoxWithCheckOldWindow), new PropertyMetadata(false));
+		  DependencyProperty.Register("RightButtonVisible", typeof(bool), typeof(MessageBoxWithRadioButtonsOldWindow), new PropertyMetadata(false));
 
 		public static readonly DependencyProperty CheckBoxVisibleProperty =
-				 DependencyProperty.Register("CheckBoxVisible", typeof(bool), typeof(MessageBoxWithCheckOldWindow), new PropertyMetadata(true));
+				 DependencyProperty.Register("CheckBoxVisible", typeof(bool), typeof(MessageBoxWithRadioButtonsOldWindow), new PropertyMetadata(true));
 
 		public static readonly DependencyProperty IsOkDefaultProperty =
-			DependencyProperty.Register("IsRightButtonDefault", typeof(bool), typeof(MessageBoxWithCheckOldWindow), new PropertyMetadata(false));
+			DependencyProperty.Register("IsRightButtonDefault", typeof(bool), typeof(MessageBoxWithRadioButtonsOldWindow), new PropertyMetadata(false));
 
 		//---------------------------------------------------------------------------
 		MessageBoxWithRadioResult dialogResult;
@@ -37,7 +37,7 @@ namespace GalreRex.Organizer.Wpf.Windows
 
 			this.MessageBoxControl.Text = message;
 
-			this.MessageBoxControl.Icon = this.MessageBoxControl.Icon = DpiAwareImageTools.LoadImage("information", "png");
+			this.MessageBoxControl.IconKey = this.MessageBoxControl.IconKey = "information";
 			this.Title = title;
 
 			// Starts as None, so closing the window by any route other than the buttons or Escape
@@ -167,11 +167,11 @@ namespace GalreRex.Organizer.Wpf.Windows
 
 			if (this.FirstRadioButton.IsChecked == true)
 			{
-				this.dialogResult = MessageBoxWithRadioResult.FirstRadioButtonChecked;
+				this.dialogResult = MessageBoxWithRadioResult.OkFirst;
 			}
 			else if (this.SecondRadioButton.IsChecked == true)
 			{
-				this.dialogResult = MessageBoxWithRadioResult.SecondRadioButtonChecked;
+				this.dialogResult = MessageBoxWithRadioResult.OkSecond;
 			}
 
 			this.Close();

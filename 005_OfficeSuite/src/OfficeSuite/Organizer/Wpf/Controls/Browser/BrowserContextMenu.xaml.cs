@@ -34,7 +34,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.Browser
 
 			result.SetBinding(RadMenuItem.CommandProperty, new Binding
 			{
-				Path = new PropertyPath($"{nameof(Context)}.ReplaceMisspellingCommand")
+				Path = new PropertyPath($"{nameof(BrowserContextMenuViewModel.Context)}.ReplaceMisspellingCommand")
 			});
 
 			return result;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using MiraLor;
-using MiraLor.Converters;
 using OfficeSuite.Mail.Cef;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using Prism.Events;
