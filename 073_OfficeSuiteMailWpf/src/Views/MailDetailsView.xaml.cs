@@ -159,7 +159,7 @@ namespace OfficeSuite.Mail.Wpf.Views
                     () => viewModel.MailDetails.MailMessage.CopyMessageCommand,
                     viewModel.MailDetails.MailMessage.CopyMessageCommand);
 
-                FollowComposeRequests(viewModel.MailDetails);
+                FollowDetailsRequests(viewModel.MailDetails);
             }
             else
             {
@@ -176,18 +176,20 @@ namespace OfficeSuite.Mail.Wpf.Views
                     () => mailViewer.OpenLinkCommand,
                     mailViewer.OpenLinkCommand);
 
-                FollowComposeRequests(viewModel);
+                FollowDetailsRequests(viewModel);
             }
         }
 
         private readonly Microsoft.Xaml.Behaviors.EventTrigger composeTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
+        private readonly Microsoft.Xaml.Behaviors.EventTrigger translationErrorTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private MailDetailsViewModel composeDetails;
 
         /// <summary>
         /// The message actions' compose requests (reply, reply all, forward) open the compose window
         /// over this view's window; the trigger follows the actions of the message the details show.
+        /// A failed translation's notice shows in a message box over the same window.
         /// </summary>
-        private void FollowComposeRequests(MailDetailsViewModel details)
+        private void FollowDetailsRequests(MailDetailsViewModel details)
         {
             if (composeTrigger.Actions.Count == 0)
             {
@@ -198,6 +200,10 @@ namespace OfficeSuite.Mail.Wpf.Views
                 };
                 action.Attach(this);
                 composeTrigger.Actions.Add(action);
+
+                var errorAction = new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction();
+                errorAction.Attach(this);
+                translationErrorTrigger.Actions.Add(errorAction);
             }
 
             if (composeDetails != null)
@@ -206,6 +212,7 @@ namespace OfficeSuite.Mail.Wpf.Views
             if (composeDetails != null)
                 composeDetails.PropertyChanged += ComposeDetails_PropertyChanged;
             composeTrigger.SourceObject = composeDetails?.MailMessageActions?.OpenComposeEmailWindowInteraction;
+            translationErrorTrigger.SourceObject = composeDetails?.TranslationErrorInteraction;
         }
 
         private void ComposeDetails_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
