@@ -61,7 +61,7 @@ public partial class AccountItemsSectionView : UserControlBase, ICompactControl
     {
         if (CompactControlProperties.GetDisplayMode(this) != DisplayMode.Expanded)
         {
-            MainLayoutPanel.ChangeDisplayModeCommand.Execute(DisplayMode.Docked, this);
+            MainLayoutPanel.ChangeDisplayModeCommand.Execute(DisplayMode.Compact, this);
         }
     }
 
@@ -126,7 +126,7 @@ public partial class AccountItemsSectionView : UserControlBase, ICompactControl
     {
         if (CompactControlProperties.GetDisplayMode(this) == DisplayMode.Floating)
         {
-            MainLayoutPanel.ChangeDisplayModeCommand.Execute(DisplayMode.Docked, this);
+            MainLayoutPanel.ChangeDisplayModeCommand.Execute(DisplayMode.Compact, this);
         }
     }
 
