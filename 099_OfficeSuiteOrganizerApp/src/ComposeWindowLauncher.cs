@@ -7,7 +7,6 @@ using OfficeSuite.Mail.Core.Mime;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Wpf.Windows.Services;
 using OfficeSuite.Organizer.Common.Interfaces;
-using OfficeSuite.Organizer.Wpf.Windows.Views;
 
 namespace OfficeSuite.Organizer.App;
 

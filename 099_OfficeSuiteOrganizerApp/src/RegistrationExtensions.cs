@@ -516,6 +516,11 @@ public static partial class RegistrationExtensions
             .AddSingleton<IClipboard, ClipboardImpl>()
             // One windows manager for the application; the window factories are the manager itself.
             .AddSingleton<IWindowsManager, WindowsManager>()
+            // The activation handler that the windows manager hands the application's activations to, the compose
+            // window launcher that it opens shared messages with, and the file menu's pages.
+            .AddSingleton<IActivatedEventArgsHandler, ActivatedEventArgsHandler>()
+            .AddSingleton<IComposeWindowLauncher, ComposeWindowLauncher>()
+            .AddSingleton<MiraLor.Controls.FileMenuWindow.IFileMenuItemsFactory, MailFileMenuItemsFactory>()
             .AddSingleton<OfficeSuite.Calendar.Wpf.WindowServices.IAppointmentEditorWindowFactory>(sp => sp.GetService<IWindowsManager>() as OfficeSuite.Calendar.Wpf.WindowServices.IAppointmentEditorWindowFactory)
             .AddSingleton<OfficeSuite.Contacts.Wpf.WindowServices.IContactWindowFactory>(sp => sp.GetService<IWindowsManager>() as OfficeSuite.Contacts.Wpf.WindowServices.IContactWindowFactory)
             // The window services of the main window's screens, and its one application view model (the layout view's,

@@ -15,6 +15,7 @@ using QuareFen.Constants.AppInfo;
 using QuareFen.BrivoVia;
 using OfficeSuite.Organizer.App.ViewModels.FileMenu.Settings;
 using OfficeSuite.Organizer.Wpf.Core;
+using PDFEditorApp.FileMenu;
 
 namespace OfficeSuite.Organizer.App.ViewModels.FileMenu;
 

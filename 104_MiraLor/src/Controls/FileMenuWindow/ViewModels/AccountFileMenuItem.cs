@@ -32,6 +32,30 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
             AccountInfoViewModel = new AccountInfoViewModel(updateChannelStore, betaChannelViewModel, applicationMode);
         }
 
+        /// <summary>
+        /// The form that the Organizer's and the common file menus call: the page's labels, the
+        /// account service and the application mode services of the container.
+        /// </summary>
+        public AccountFileMenuItem(
+            AccountFileMenuItemLabels labels,
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService,
+            AppMode.IApplicationModeViewModel applicationModeViewModel,
+            AppMode.IApplicationMode applicationModeService,
+            QuareFen.Constants.AppInfo.BrivoViaAppInfo appInfo,
+            IDialogsService dialogsService,
+            IUpdateChannelStore updateChannelStore,
+            Func<IBetaChannelViewModel> betaChannelViewModel,
+            Partners.IPartnerProvider partnerProvider,
+            Func<MiraLor.BrivoVia.UserInfo> currentUserFactory,
+            Dialogs.GoPremium.FunctionalitySupport.IFunctionalitySupport functionalitySupport,
+            MiraLor.Utils.Analytics.INavigationAnalyticsTracker navigationAnalyticsTracker) :
+            base("Account", labels.AutomationId, labels.TitleResourceKey)
+        {
+            BrivoVia = brivoViaService as MiraLor.BrivoVia.BrivoVia;
+            ApplicationMode = applicationModeService as AppMode.ApplicationMode;
+            AccountInfoViewModel = new AccountInfoViewModel(updateChannelStore, betaChannelViewModel, applicationModeService);
+        }
+
         public MiraLor.BrivoVia.BrivoVia BrivoVia { get; }
 
         public AppMode.ApplicationMode ApplicationMode { get; }
