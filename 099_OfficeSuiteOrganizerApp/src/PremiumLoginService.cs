@@ -2,8 +2,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using QuareFen.BrivoVia;
-using QuareFen.BrivoVia.Features;
-using QuareFen.BrivoVia.SingleSign;
+using MiraLor.BrivoVia.Features;
+using MiraLor.SingleSign;
 using OfficeSuite.Framework;
 using OfficeSuite.BrivoVia.Data;
 

@@ -521,6 +521,8 @@ public static partial class RegistrationExtensions
             .AddSingleton<IActivatedEventArgsHandler, ActivatedEventArgsHandler>()
             .AddSingleton<IComposeWindowLauncher, ComposeWindowLauncher>()
             .AddSingleton<MiraLor.Controls.FileMenuWindow.IFileMenuItemsFactory, MailFileMenuItemsFactory>()
+            // The premium sign-in that the start runs for the --premiumEmail and --premiumPassword switches.
+            .AddSingleton<IPremiumLoginService, PremiumLoginService>()
             .AddSingleton<OfficeSuite.Calendar.Wpf.WindowServices.IAppointmentEditorWindowFactory>(sp => sp.GetService<IWindowsManager>() as OfficeSuite.Calendar.Wpf.WindowServices.IAppointmentEditorWindowFactory)
             .AddSingleton<OfficeSuite.Contacts.Wpf.WindowServices.IContactWindowFactory>(sp => sp.GetService<IWindowsManager>() as OfficeSuite.Contacts.Wpf.WindowServices.IContactWindowFactory)
             // The window services of the main window's screens, and its one application view model (the layout view's,

@@ -53,5 +53,9 @@ public enum LoginKind
     /// by e-mail alone).
     /// </summary>
     [JsonStringEnumMemberName("brivoVia")]
-    BrivoVia = 7
+    BrivoVia = 7,
+    /// <summary>
+    /// Signed in with a premium account given on the Organizer's command line (its PremiumLoginService).
+    /// </summary>
+    QuareFenPremium = 8
 }
