@@ -33,7 +33,7 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout
         {
             InitializeComponent();
             calendarListView.ItemSourceChanged += CalendarListView_ItemSourceChanged;
-            calendarListView.Items.CollectionChanged += CalendarListView_CollectionChanged;
+            ((INotifyCollectionChanged)calendarListView.Items).CollectionChanged += CalendarListView_CollectionChanged;
             calendarListView.LayoutUpdated += CalendarListView_LayoutUpdated;
             IsVisibleChanged += SearchResultGridView_IsVisibleChanged;
             this.logger = logger;

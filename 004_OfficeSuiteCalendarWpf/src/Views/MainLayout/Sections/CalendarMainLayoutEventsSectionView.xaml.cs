@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using QuareFen.Framework.Wpf;
-using OfficeSuite.Calendar.Wpf.Behaviors;
+using OfficeSuite.Calendar.Wpf.ScheduleView.Views;
 using OfficeSuite.Calendar.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Core;
@@ -91,7 +91,7 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
             }
             else
             {
-                var scheduleView = this.FindChild<CalendarEventsView>("calendarEventsView");
+                var scheduleView = this.FindChild<CalendarScheduleView>("calendarEventsView");
                 scheduleView?.FocusScheduleView();
             }
         }
