@@ -4,7 +4,14 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using QuareFen.Framework.Wpf;
+using OfficeSuite.Calendar.Wpf.Actions;
 using OfficeSuite.Calendar.Wpf.ScheduleView.Views;
+using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
+using OfficeSuite.Mail.Wpf.Core;
+using OfficeSuite.Mail.Wpf.Windows.Services;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
+using OfficeSuite.Organizer.Wpf.Actions;
+using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Calendar.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Core;
@@ -78,6 +85,36 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
             CompositeCommandBindings.Bind(this, commands.SetTodayView, () => ViewModel.SetTodayViewCommand, (DelegateCommand) ViewModel.SetTodayViewCommand);
             CompositeCommandBindings.Bind(this, commands.SetNextSevenDaysView, () => ViewModel.SetNextSevenDaysViewCommand, (DelegateCommand) ViewModel.SetNextSevenDaysViewCommand);
             CompositeCommandBindings.Bind(this, commands.MeetNowCommand, () => ViewModel.MeetNowCommand, (DelegateCommand) ViewModel.MeetNowCommand);
+
+            // The shell's event requests open their windows over this view's window, and a forwarded event its
+            // compose window, wired once.
+            if (eventTriggers == null)
+            {
+                var services = CommonServiceLocator.ServiceLocator.Current;
+                eventTriggers = new List<Microsoft.Xaml.Behaviors.EventTrigger>
+                {
+                    CreateTrigger(ViewModel.CreateEventInteraction, new CreateEventAction { Logger = services.GetInstance<OfficeSuite.Framework.ILogger>(), AppointmentWindowFactoryService = services.GetInstance<IAppointmentWindowFactoryService>() }),
+                    CreateTrigger(ViewModel.EditEventInteraction, new EditCalendarEventAction { CalendarEventEditor = services.GetInstance<ICalendarEventEditor>() }),
+                    CreateTrigger(ViewModel.DeleteEventInteraction, new DeleteCalendarEventAction { CalendarEventRemover = services.GetInstance<ICalendarEventRemover>() }),
+                    CreateTrigger(ViewModel.ProposeNewTimeInteraction, new ProposeNewTimeAction { CalendarEventNewTimeProposer = services.GetInstance<ICalendarEventNewTimeProposer>() }),
+                    CreateTrigger(ViewModel.ForwardEventInteraction, new ForwardCalendarEventAction { CalendarEventForwarder = services.GetInstance<ICalendarEventForwarder>() }),
+                    CreateTrigger(ViewModel.ShowComposeEmailWindowInteraction.FollowUpMailRequest, new OpenComposeEmailWindowAction
+                    {
+                        ComposeWindowService = services.GetInstance<IComposeWindowService>(),
+                        AdditionalHeadersProvider = services.GetInstance<IMailMessageAdditionalHeadersProvider>()
+                    }),
+                };
+            }
+        }
+
+        private List<Microsoft.Xaml.Behaviors.EventTrigger>? eventTriggers;
+
+        private Microsoft.Xaml.Behaviors.EventTrigger CreateTrigger(object request, Microsoft.Xaml.Behaviors.TriggerAction action)
+        {
+            action.Attach(this);
+            var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
+            trigger.Actions.Add(action);
+            return trigger;
         }
 
         private void SearchBarView_AdvansedSearchPopupClosed(object? sender, EventArgs e)
