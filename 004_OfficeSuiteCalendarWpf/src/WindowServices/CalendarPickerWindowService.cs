@@ -41,7 +41,7 @@ namespace OfficeSuite.Calendar.Wpf.WindowServices
         public CalendarIdentifier ShowDialog(CalendarIdentifier selectedCalendar)
         {
             var calendarWindow = new CalendarPickerWindow { Owner = this.owner };
-            var viewModel = new CalendarPickerViewModel(this.treeViewdataSourceFactory, this.application);
+            var viewModel = new CalendarPickerViewModel(this.treeViewdataSourceFactory(AccountType.Calendar), CommonServiceLocator.ServiceLocator.Current.GetInstance<OfficeSuite.Framework.ILogger>());
 
             calendarWindow.DataContext = viewModel;
 
