@@ -95,6 +95,7 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddSingleton<ICalendarEventNewTimeProposer, CalendarEventNewTimeProposer>();
             services.AddSingleton<ICalendarEventCreator, CalendarEventCreator>();
             services.AddSingleton<ICalendarFileOpener, CalendarFileOpener>();
+            services.AddSingleton<OfficeSuite.Calendar.Wpf.WindowServices.ICalendarPickerWindowService, OfficeSuite.Calendar.Wpf.WindowServices.CalendarPickerWindowService>();
             services.AddSingleton<IAppointmentViewModelFactory, AppointmentViewModelFactory>();
             services.AddSingleton<IAppointmentProposeNewTimeViewModelFactory, AppointmentViewModelFactory>();
             services.AddTransient<IInviteeViewModelStateManager, InviteeViewModelStateManager>();

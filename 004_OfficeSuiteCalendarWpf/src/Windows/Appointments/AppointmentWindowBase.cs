@@ -1,7 +1,9 @@
 using QuareFen.Wpf.Dialogs;
 using QuareFen.Wpf.InteractionRequest;
 using OfficeSuite.Calendar.Wpf.Analytics;
+using OfficeSuite.Calendar.Wpf.Models;
 using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
+using OfficeSuite.Calendar.Wpf.WindowServices;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.EventArguments;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
@@ -55,6 +57,13 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 		public virtual void Show(bool isModal)
 		{
 			DataContext = ViewModel;
+			// The general page's request to pick another calendar opens the calendar picker over this window.
+			ViewModel.GeneralViewModel.ShowCalendarPickerInteraction.Raised += (sender, args) =>
+			{
+				var calendarPicker = CommonServiceLocator.ServiceLocator.Current.GetInstance<ICalendarPickerWindowService>();
+				calendarPicker.SetOwner(this);
+				args.Callback(calendarPicker.ShowDialog((CalendarIdentifier)args.Context));
+			};
 
 			if (isModal)
 			{
