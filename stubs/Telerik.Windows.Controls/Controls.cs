@@ -66,7 +66,7 @@ namespace Telerik.Windows.Controls
     /// <summary>
     /// A context menu whose opening reaches OnOpened(RadRoutedEventArgs).
     /// </summary>
-    public class RadContextMenu : ContextMenu
+    public partial class RadContextMenu : ContextMenu
     {
         protected override void OnOpened(RoutedEventArgs e)
         {

@@ -1,9 +1,4 @@
-using OfficeSuite.Calendar.Wpf.ViewModels.MeetingsViewModels;
-using OfficeSuite.Calendar.Wpf.Views.MeetingsView;
-using OfficeSuite.Organizer.Core.Common.Enums;
-using OfficeSuite.Organizer.Wpf.Themes;
 using System.Windows;
-using MessageBox = QuareFen.Wpf.Controls.MessageBox;
 
 namespace OfficeSuite.Calendar.Wpf.Controls.FreeBusy
 {

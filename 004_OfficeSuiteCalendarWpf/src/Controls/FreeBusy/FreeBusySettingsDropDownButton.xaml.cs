@@ -1,6 +1,4 @@
 using System.Windows;
-using OfficeSuite.Calendar.Wpf.ViewModels.MeetingsViewModels;
-using OfficeSuite.Organizer.Wpf.Themes;
 
 namespace OfficeSuite.Calendar.Wpf.Controls.FreeBusy
 {
