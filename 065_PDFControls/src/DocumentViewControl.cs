@@ -536,17 +536,34 @@ namespace PDF.Controls
 		/// <summary>Scales the content so that the current page fills the view's width.</summary>
 		public void FitWidth()
 		{
-			var rect = GetPageRect(CurrentPage);
-			if (!rect.IsEmpty && rect.Width > 0)
-				ContentScale *= ActualWidth / rect.Width;
+			ContentScale = FitPageWidthContentScale;
 		}
 
 		/// <summary>Scales the content so that the whole current page fits in the view.</summary>
 		public void FitPage()
 		{
-			var rect = GetPageRect(CurrentPage);
-			if (!rect.IsEmpty && rect.Width > 0 && rect.Height > 0)
-				ContentScale *= Math.Min(ActualWidth / rect.Width, ActualHeight / rect.Height);
+			ContentScale = FitPageContentScale;
+		}
+
+		/// <summary>The content scale at which the current page fills the view's width (the current scale when no page is laid out).</summary>
+		public double FitPageWidthContentScale
+		{
+			get
+			{
+				var rect = GetPageRect(CurrentPage);
+				return !rect.IsEmpty && rect.Width > 0 ? ContentScale * ActualWidth / rect.Width : ContentScale;
+			}
+		}
+
+		/// <summary>The content scale at which the whole current page fits in the view (the current scale when no page is laid out).</summary>
+		public double FitPageContentScale
+		{
+			get
+			{
+				var rect = GetPageRect(CurrentPage);
+				return !rect.IsEmpty && rect.Width > 0 && rect.Height > 0
+					? ContentScale * Math.Min(ActualWidth / rect.Width, ActualHeight / rect.Height) : ContentScale;
+			}
 		}
 
 		/// <summary>What the pointer does on the pages: scroll, select text, edit content or forms.</summary>
