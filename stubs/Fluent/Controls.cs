@@ -295,7 +295,17 @@ namespace Fluent
         }
 
         /// <summary>Whether only the tabs' headers show (a tab's groups open over the content when it is clicked).</summary>
-        public bool IsMinimized { get; set; }
+        public bool IsMinimized
+        {
+            get => (bool)GetValue(IsMinimizedProperty);
+            set => SetValue(IsMinimizedProperty, value);
+        }
+
+        public static readonly DependencyProperty IsMinimizedProperty = DependencyProperty.Register(nameof(IsMinimized), typeof(bool), typeof(Ribbon),
+            new PropertyMetadata(false, (d, e) => ((Ribbon)d).IsMinimizedChanged?.Invoke(d, e)));
+
+        /// <summary>Raised when IsMinimized changes.</summary>
+        public event DependencyPropertyChangedEventHandler IsMinimizedChanged;
 
         public event SelectionChangedEventHandler SelectedTabChanged;
     }
