@@ -31,6 +31,27 @@ namespace PDF
 			Error.ThrowIfError(Module1.PageSetMediaBox(m_pPage, (CPdfRect*)&rect));
 			GC.KeepAlive(this);
 		}
+
+		/// <summary>
+		/// The transform of the page's content inside contentRect (user space) onto a width x height
+		/// rectangle whose top-left corner is at (x, y), in the page's rotation (the dialog's preview
+		/// of a new media box).
+		/// </summary>
+		public unsafe Matrix MakeTransformMappingContentToRect(Rect contentRect, double x, double y, double width, double height)
+		{
+			Matrix matrix = default(Matrix);
+			Module1.PageMakeTransformMappingRectToRect(m_pPage, (CPdfRect*)&contentRect, x, y, width, height, (CPdfMatrix*)&matrix);
+			GC.KeepAlive(this);
+			return matrix;
+		}
+	}
+
+	public partial class Bitmap
+	{
+		/// <summary>Ends a LockPixels: the pixels stay the bitmap's own, so nothing is handed back.</summary>
+		public void ReleasePixels()
+		{
+		}
 	}
 
 	public partial class PageLayout

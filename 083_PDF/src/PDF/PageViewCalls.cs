@@ -37,6 +37,8 @@ namespace PDF
 		// The further layers that 092's export to image asks for.
 		Chop = 0x800,
 		InheritClip = 0x1000,
+		// Every layer of the page, as 092's set-page-size preview asks for it.
+		Full = Content | Annotations | FormFields | OptionalContents,
 	}
 
 	public partial class SoundAnnotation : MarkupAnnotation
