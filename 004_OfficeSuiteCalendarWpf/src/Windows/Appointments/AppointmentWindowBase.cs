@@ -64,6 +64,10 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 				calendarPicker.SetOwner(this);
 				args.Callback(calendarPicker.ShowDialog((CalendarIdentifier)args.Context));
 			};
+			// The question whether to save unsaved edits on closing asks Yes, No or Cancel in a message box over this window.
+			var confirmationSaveAction = new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNoCancel };
+			confirmationSaveAction.Attach(this);
+			new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = ViewModel.ConfirmationSaveInteraction }.Actions.Add(confirmationSaveAction);
 
 			if (isModal)
 			{
