@@ -1,4 +1,3 @@
-using GalreRex.Mail.Common.Model;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;

@@ -6,7 +6,6 @@ using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Organizer.App.ViewModels;
 using OfficeSuite.Organizer.Wpf.Core;
-using OfficeSuite.Organizer.Wpf.Properties;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using System.Windows.Media;
@@ -54,7 +53,7 @@ namespace OfficeSuite.Organizer.App.Views
             var viewModel = DataContext as MailMenuBarViewModel;
 
             // Ties the window-level online/offline command to this view model's command.
-            CompositeCommandBindings.RegisterCommand(this, cmds.ToggleOnlineOffline, viewModel.ToggleOnlineOffline);
+            CompositeCommandBindings.Bind(this, cmds.ToggleOnlineOffline, null, viewModel.ToggleOnlineOffline);
         }
 
         private Prism.Commands.DelegateCommand<object> toggleReadingPaneLayoutCommand;

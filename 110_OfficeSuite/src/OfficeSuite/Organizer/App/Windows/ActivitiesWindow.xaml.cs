@@ -1,8 +1,5 @@
 using MiraLor;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Input;
-using Telerik.Windows.Controls.Primitives;
-using Telerik.Windows.Data;
 
 namespace OfficeSuite.Organizer.App.Windows
 {
