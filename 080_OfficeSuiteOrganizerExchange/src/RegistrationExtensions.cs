@@ -173,6 +173,16 @@ namespace OfficeSuite.Organizer.Exchange;
             .AddSpooler<OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Dispatching.ICalendarSpooler, ExchangeCalendarSpooler>("Exchange")
             .AddSingleton<OfficeSuite.Organizer.Core.Services.IPollingService, OfficeSuite.Organizer.Core.Services.NullPollingService>()
             .AddSingleton<ISynchronizator, OfficeSuite.Calendar.Core.Sync.Services.CalendarSynchronizator>();
+        // The calendars' tree and content synchronizers that the folder-tree and server-to-client handlers make for their
+        // service, with the appointment downloader and the event and dataset factories that the content synchronizer takes.
+        accountScope.Services
+            .AddTransient<Func<ExchangeService, IFolderHierarchySynchronizer<OfficeSuite.Calendar.Storage.Entities.Folder>>>(provider => exchangeService =>
+                provider.GetService<ExchangeCalendarFolderHierarchySynchronizer>(DependencyOverride.With(exchangeService)))
+            .AddTransient<Func<ExchangeService, IExchangeFolderContentSynchronizer<OfficeSuite.Calendar.Storage.Entities.Folder>>>(provider => exchangeService =>
+                provider.GetService<ExchangeCalendarFolderContentSynchronizer>(DependencyOverride.With(exchangeService)))
+            .AddTransient<OfficeSuite.Organizer.Exchange.Calendar.Services.Events.IExchangeAppointmentSetDownloader, OfficeSuite.Organizer.Exchange.Calendar.Services.Events.ExchangeAppointmentSetDownloader>()
+            .AddTransient<IExchangeEventDatasetFactory, ExchangeEventDatasetFactory>()
+            .AddTransient<IExchangeCalendarEventFactory, ExchangeCalendarEventFactory>();
 
         return accountScope;
     }

@@ -19,6 +19,7 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         NoError = 0,
         ErrorFolderExists,
+        ErrorFolderNotFound,
         ErrorObjectTypeChanged,
         ErrorInvalidSyncStateData,
         ErrorNonExistentMailbox,

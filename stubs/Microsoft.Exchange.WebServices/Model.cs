@@ -264,7 +264,7 @@ namespace Microsoft.Exchange.WebServices.Data
         }
     }
 
-    public class Appointment : Item
+    public partial class Appointment : Item
     {
         public Appointment(ExchangeService service) : base(service)
         {
@@ -430,7 +430,7 @@ namespace Microsoft.Exchange.WebServices.Data
     }
 
     /// <summary>A recurrence pattern: its start and, for the interval patterns, its interval.</summary>
-    public abstract class Recurrence
+    public abstract partial class Recurrence
     {
         protected Recurrence(DateTime startDate)
         {
@@ -630,7 +630,7 @@ namespace Microsoft.Exchange.WebServices.Data
         public Item Item { get; set; }
     }
 
-    public class ItemView
+    public partial class ItemView
     {
         public ItemView(int pageSize, int offset, OffsetBasePoint offsetBasePoint)
         {
@@ -657,12 +657,12 @@ namespace Microsoft.Exchange.WebServices.Data
         public FolderTraversal Traversal { get; set; }
     }
 
-    public class FindItemsResults<TItem> : List<TItem> where TItem : Item
+    public partial class FindItemsResults<TItem> : List<TItem> where TItem : Item
     {
         public bool MoreAvailable { get; set; }
     }
 
-    public class FindFoldersResults : List<Folder>
+    public partial class FindFoldersResults : List<Folder>
     {
         public bool MoreAvailable { get; set; }
     }

@@ -1,4 +1,5 @@
 using Microsoft.Exchange.WebServices.Data;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Common.Data;
@@ -13,6 +14,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using Attendee = Microsoft.Exchange.WebServices.Data.Attendee;
+using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
 using EventTransparency = OfficeSuite.Organizer.Common.EventTransparency;
 using CalendarAttendee = OfficeSuite.Calendar.Storage.Entities.CalendarAttendee;
 using iCalendarProperties = OfficeSuite.Calendar.Core.iCalendar.iCalendarProperties;
@@ -87,7 +89,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 			// attendee
 			foreach (Attendee attendee in appointment.OptionalAttendees)
 			{
-				TryCreateAttendee(attendee, CalendarAttendeeRole.OPT_PARTICIPANT, CalendarAttendeeType.INDIVIDUAL);
+				TryCreateAttendee(attendee, CalendarAttendeeRole.OptionalAttendee, CalendarAttendeeType.Individual);
 			}
 
 			if (appointment.TryGetProperty(ItemSchema.DateTimeCreated, out DateTime dateTimeCreated))
@@ -100,8 +102,8 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 				// Bit 4 of the appointment state marks a canceled meeting; any other state maps to
 				// NONE.
 				e.EventStatus = (appointmentState & 4 /* canceled */) == 0
-					? ParticipationStatus.NONE
-					: ParticipationStatus.CANCELLED;
+					? ParticipationStatus.None
+					: ParticipationStatus.Cancelled;
 			}
 
 			if (appointment.TryGetProperty(ItemSchema.IsReminderSet, out bool isReminderSet))
@@ -125,7 +127,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 			{
 				try
 				{
-					e.OrganizerAddress = EmailAddressToUri(appointment.Organizer.Address)?.ToString();
+					e.OrganizerAddress = EmailAddressToUri(appointment.Organizer)?.ToString();
 
 				}
 				catch (UriFormatException ex)
@@ -334,7 +336,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 
 			foreach (var attendee in appointment.OptionalAttendees)
 			{
-				var attendeeEntity = TryCreateAttendee(attendee, CalendarAttendeeRole.OPT_PARTICIPANT, CalendarAttendeeType.INDIVIDUAL);
+				var attendeeEntity = TryCreateAttendee(attendee, CalendarAttendeeRole.OptionalAttendee, CalendarAttendeeType.Individual);
 				if (attendeeEntity != null)
 				{
 					if (twiceAttendeeStatus != null && attendeeEntity.EmailEquals(accountEmailAddress))
@@ -347,7 +349,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 
 			foreach (var attendee in appointment.RequiredAttendees)
 			{
-				var attendeeEntity = TryCreateAttendee(attendee, CalendarAttendeeRole.REQ_PARTICIPANT, CalendarAttendeeType.INDIVIDUAL);
+				var attendeeEntity = TryCreateAttendee(attendee, CalendarAttendeeRole.RequiredAttendee, CalendarAttendeeType.Individual);
 				if (attendeeEntity != null)
 				{
 					if (twiceAttendeeStatus != null && attendeeEntity.EmailEquals(accountEmailAddress))
@@ -361,7 +363,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 			foreach (var attendee in appointment.Resources)
 			{
 				// Resources are stored as RESOURCE attendees with the CHAIR role.
-				var attendeeEntity = TryCreateAttendee(attendee, CalendarAttendeeRole.CHAIR, CalendarAttendeeType.RESOURCE);
+				var attendeeEntity = TryCreateAttendee(attendee, CalendarAttendeeRole.OrganizingAttendee, CalendarAttendeeType.Resource);
 				if (attendeeEntity != null)
 				{
 					if (twiceAttendeeStatus != null && attendeeEntity.EmailEquals(accountEmailAddress))
@@ -378,12 +380,12 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 		EventTransparency BusyStatusToScheduleTransparency(LegacyFreeBusyStatus status)
 		{
 			return
-				status == LegacyFreeBusyStatus.Busy ? EventTransparency.OPAQUE :
-				status == LegacyFreeBusyStatus.Free ? EventTransparency.TRANSPARENT :
-				status == LegacyFreeBusyStatus.OOF ? EventTransparency.OUT_OF_OFFICE :
-				status == LegacyFreeBusyStatus.Tentative ? EventTransparency.TENTATIVE :
-				status == LegacyFreeBusyStatus.WorkingElsewhere ? EventTransparency.WORKING_ELSEWHERE :
-				EventTransparency.NONE;
+				status == LegacyFreeBusyStatus.Busy ? EventTransparency.Opaque :
+				status == LegacyFreeBusyStatus.Free ? EventTransparency.Transparent :
+				status == LegacyFreeBusyStatus.OOF ? EventTransparency.OutOfOffice :
+				status == LegacyFreeBusyStatus.Tentative ? EventTransparency.Tentative :
+				status == LegacyFreeBusyStatus.WorkingElsewhere ? EventTransparency.WorkingElsewhere :
+				EventTransparency.None;
 		}
 
 		/// <summary>
@@ -419,11 +421,11 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 		{
 			return responseType switch
 			{
-				MeetingResponseType.Tentative => ParticipationStatus.TENTATIVE,
-				MeetingResponseType.Accept => ParticipationStatus.ACCEPTED,
-				MeetingResponseType.Decline => ParticipationStatus.DECLINED,
-				MeetingResponseType.NoResponseReceived => ParticipationStatus.NEEDS_ACTION,
-				_ => ParticipationStatus.NONE,
+				MeetingResponseType.Tentative => ParticipationStatus.Tentative,
+				MeetingResponseType.Accept => ParticipationStatus.Accepted,
+				MeetingResponseType.Decline => ParticipationStatus.Declined,
+				MeetingResponseType.NoResponseReceived => ParticipationStatus.NeedsAction,
+				_ => ParticipationStatus.None,
 			};
 		}
 
@@ -454,11 +456,11 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 			// Personal sensitivity has no separate class and is stored as PRIVATE.
 			return sensitivity switch
 			{
-				Sensitivity.Private => EventScheduleType.PRIVATE,
-				Sensitivity.Confidential => EventScheduleType.CONFIDENTIAL,
-				Sensitivity.Personal => EventScheduleType.PRIVATE,
-				Sensitivity.Normal => EventScheduleType.PUBLIC,
-				_ => EventScheduleType.NONE,
+				Sensitivity.Private => EventScheduleType.Private,
+				Sensitivity.Confidential => EventScheduleType.Confidential,
+				Sensitivity.Personal => EventScheduleType.Private,
+				Sensitivity.Normal => EventScheduleType.Public,
+				_ => EventScheduleType.None,
 			};
 		}
 	}

@@ -1,4 +1,3 @@
-using OfficeSuite.Calendar.Common.Helpers;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Collections;
 using OfficeSuite.Calendar.Storage.Data;
@@ -12,6 +11,7 @@ using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.Calendar.Common;
 using Recurrence = Microsoft.Exchange.WebServices.Data.Recurrence;
 using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
+using SingleColumnIntCollection = OfficeSuite.Organizer.Common.SingleColumnIntCollection;
 
 namespace OfficeSuite.Organizer.Exchange.EntityFactories
 {
@@ -81,7 +81,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
                 // Every non-root appointment is marked as an exception regardless of what the
                 // event factory set.
                 var exEvent = calendarEventFactory.Create(account, folderId, ex, root);
-                exEvent.RecurrenceType = EventRecurrenceType.RecurrenceException;
+                exEvent.RecurrenceType = EventRecurrenceType.Overridden;
                 //always set WeekStart for all CalendarEvents for comparisson in EventDataset
                 if (rootEvent != null)
                 {
@@ -121,17 +121,17 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
             {
                 if (root.RecurrenceId == 0)
                 {
-                    root.RecurrenceType = EventRecurrenceType.NoneRecurrence;
+                    root.RecurrenceType = EventRecurrenceType.Single;
                 }
                 else
                 {
-                    root.RecurrenceType = EventRecurrenceType.RecurrenceInstance;
+                    root.RecurrenceType = EventRecurrenceType.Occurrence;
                 }
 
                 return;
             }
 
-            root.RecurrenceType = EventRecurrenceType.SeriesMaster;
+            root.RecurrenceType = EventRecurrenceType.Recurring;
             root.Duration = root.EndDate - root.StartDate;
 
             if (appointment.DeletedOccurrences != null)
@@ -224,7 +224,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
                 var byDay = new SingleDayOfWeekCollection();
                 foreach (var dayOfWeek in weeklyPatern.DaysOfTheWeek)
                 {
-                    byDay.Add(new WeekDay(dayOfWeek, 0));
+                    byDay.Add(new WeekDay((System.DayOfWeek)dayOfWeek, 0));
                 }
                 root.ByDay = byDay.SerializedValue;
 
@@ -316,7 +316,7 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
             else
             {
                 // This cast relies on the EWS single-day values lining up with System.DayOfWeek.
-                singleDayOfWeekCollection.Add(new WeekDay(dayofTheWeek, offset));
+                singleDayOfWeekCollection.Add(new WeekDay((System.DayOfWeek)dayofTheWeek, offset));
             }
             return singleDayOfWeekCollection;
         }

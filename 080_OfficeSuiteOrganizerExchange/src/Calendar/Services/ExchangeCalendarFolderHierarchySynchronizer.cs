@@ -4,11 +4,10 @@ using OfficeSuite.Calendar.Core.Interfaces;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Storage.Persistance;
-using OfficeSuite.Contacts.Core.HttpHandler;
+using OfficeSuite.Framework;
 using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Configuration;
-using OfficeSuite.Organizer.Configuration.Infra.Constants;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
@@ -17,6 +16,8 @@ using OfficeSuite.Storage.Enums;
 using System.Text;
 using System.Security.Cryptography;
 using Folder = OfficeSuite.Calendar.Storage.Entities.Folder;
+using UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges;
+using ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes;
 
 namespace OfficeSuite.Organizer.Exchange.Calendar.Services
 {
@@ -123,13 +124,13 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services
         /// Returns the mailbox's own folders plus one default calendar per shared principal that
         /// could be resolved. The root is passed through unchanged.
         /// </summary>
-        protected override (Microsoft.Exchange.WebServices.Data.Folder? RemoteRootFolder, IReadOnlyList<Microsoft.Exchange.WebServices.Data.Folder> RemoteFolders) GetRemoteFolders(ExchangeService exchangeService, CancellationToken cancellationToken)
+        protected override (Microsoft.Exchange.WebServices.Data.Folder? remoteRootFolder, IReadOnlyList<Microsoft.Exchange.WebServices.Data.Folder> remoteFolders) GetRemoteFolders(ExchangeService exchangeService, CancellationToken cancellationToken)
         {
             var remote = base.GetRemoteFolders(exchangeService, cancellationToken);
-            var remoteRootFolder = remote.RemoteRootFolder;
+            var remoteRootFolder = remote.remoteRootFolder;
 
             IReadOnlyList<CalendarFolder> otherUsersFolders = GetSharedCalendarFolders(exchangeService);
-            var allRemoteFolders = remote.RemoteFolders.Union(otherUsersFolders).ToList();
+            var allRemoteFolders = remote.remoteFolders.Union(otherUsersFolders).ToList();
 
             return (remoteRootFolder, allRemoteFolders);
         }
@@ -381,9 +382,9 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services
                 cacheFolder = new()
                 {
                     IsExpanded = true,
-                    SyncStatus = SyncStatus.FetchPending,
+                    SyncStatus = SyncStatus.SyncServerToClient,
                     ResourceTypes = ResourceTypes.Collection | ResourceTypes.Calendar,
-                    Components = CalendarComponents.Event,
+                    Components = CalendarComponents.VEvent,
                     Color = OfficeSuite.Organizer.Core.Colors.AppealingColors.NextColor,
                     IsChecked = true
                 };
@@ -394,7 +395,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services
             cacheFolder.Local = false;
             cacheFolder.Name = remoteFolder.DisplayName;
             cacheFolder.RemoteId = remoteFolder.Id.UniqueId;
-            cacheFolder.ClearFolderFlags(FolderFlags.LocalFolder);
+            cacheFolder.ClearFolderFlags(FolderFlags.LocalOnly);
             cacheFolder.UserPrivileges = userPrivileges;
             cacheFolder.IsCurrentPrincipal = isCurrentPrincipal;
             cacheFolder.UserPrincipal = userPrincipal;

@@ -6,7 +6,7 @@ using QuareFen.Core.Contracts;
 using QuareFen.Core.Contracts.Interfaces;
 using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.Organizer.Exchange.Helpers;
-using OfficeSuite.Organizer.Protocols.Calendar.Common.Services.Events;
+using OfficeSuite.Framework;
 using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events;
