@@ -8,6 +8,7 @@ using OfficeSuite.Calendar.Common;
 using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Data;
+using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Persistance;
 using OfficeSuite.Contacts.Common;
 using OfficeSuite.Contacts.Core;
@@ -214,6 +215,62 @@ namespace OfficeSuite.Tests.Organizer.Exchange
             mainThread.Factory.StartNew(() => store.Folders.Insert(new[] { work })).Wait();
 
             Assert.Equal("work-id", calendar.Folders.GetFolder(work.Id).RemoteId);
+        }
+
+        /// <summary>
+        /// An Exchange calendar's folder-tree and server-to-client passes, through the handlers that the calendar's map names
+        /// and the synchronizers that the calendar scope makes for the spooler's service: both reach the server (the unreachable
+        /// server's error goes to the spooler) and the account's last sync time stays unwritten.
+        /// </summary>
+        [Fact]
+        public async Task An_Exchange_calendars_folder_tree_and_content_passes_reach_the_server_through_the_scopes_synchronizers()
+        {
+            var (calendarServices, _) = ExchangeCalendar();
+            var store = calendarServices.GetService<ICalendarAccountDbContext>();
+            var work = new OfficeSuite.Calendar.Storage.Entities.Folder { Name = "Work", RemoteId = "work-id", IsCurrentPrincipal = true };
+            mainThread.Factory.StartNew(() => store.Folders.Insert(new[] { work })).Wait();
+            var context = new OfficeSuite.Organizer.Exchange.Dispatching.ExchangeCommandExecutionContext(new Ews.ExchangeService(), 1);
+
+            await Assert.ThrowsAsync<Ews.ServiceRequestException>(() => calendarServices.GetService<OfficeSuite.Organizer.Exchange.Calendar.Handlers.SyncFolderTreeCommandHandler>()
+                .Execute(new OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderTreeCommand(), context, CancellationToken.None, CancellationToken.None));
+            await Assert.ThrowsAsync<Ews.ServiceRequestException>(() => calendarServices.GetService<OfficeSuite.Organizer.Exchange.Calendar.Handlers.SyncFolderServerToClientCommandHandler>()
+                .Execute(new OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderServerToClientCommand(work.Id), context, CancellationToken.None, CancellationToken.None));
+            Assert.Equal(DateTime.MinValue, calendarServices.GetService<IAccountSettingsService>().GetValue(CalendarAccountSettingsDefinitions.LastSyncDateTimeUTC));
+        }
+
+        /// <summary>
+        /// A weekly series that the server gives with a moved occurrence, through the dataset factory that the calendar scope
+        /// makes: the master is the recurring root (its days, count and deleted dates), the moved occurrence its overridden event.
+        /// </summary>
+        [Fact]
+        public void An_Exchange_weekly_series_reads_as_a_recurring_root_with_its_days_and_deleted_dates_and_an_overridden_occurrence()
+        {
+            var (calendarServices, _) = ExchangeCalendar();
+            var service = new Ews.ExchangeService();
+            var factory = calendarServices.GetService<OfficeSuite.Organizer.Exchange.EntityFactories.IExchangeEventDatasetFactory>(DependencyOverride.With(service));
+            var start = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);
+            var master = new Ews.Appointment(service)
+            {
+                Id = new Ews.ItemId("series-id"), ICalUid = "series-uid", Subject = "Standup", Body = "Daily", Start = start, End = start.AddMinutes(15),
+                StartTimeZone = TimeZoneInfo.Utc, EndTimeZone = TimeZoneInfo.Utc,
+                Recurrence = new Ews.Recurrence.WeeklyPattern(start, 1, Ews.DayOfTheWeek.Monday, Ews.DayOfTheWeek.Wednesday) { NumberOfOccurrences = 10 },
+                DeletedOccurrences = new Ews.DeletedOccurrenceInfoCollection { new Ews.DeletedOccurrenceInfo { OriginalStart = start.AddDays(7) } },
+            };
+            var moved = new Ews.Appointment(service)
+            {
+                Id = new Ews.ItemId("moved-id"), ICalUid = "series-uid", Subject = "Standup", Body = "Daily", Start = start.AddDays(2).AddHours(1), End = start.AddDays(2).AddHours(1).AddMinutes(15),
+                StartTimeZone = TimeZoneInfo.Utc, EndTimeZone = TimeZoneInfo.Utc, ICalRecurrenceId = start.AddDays(2),
+            };
+
+            var dataset = factory.Create(account, 7, new[] { master, moved });
+
+            Assert.Equal(EventRecurrenceType.Recurring, dataset.Root.RecurrenceType);
+            Assert.Equal(RecurrenceFrequency.Weekly, dataset.Root.Frequency);
+            Assert.Equal(10, dataset.Root.RecurrenceCount);
+            Assert.Equal(new OfficeSuite.Calendar.Storage.Collections.SingleDayOfWeekCollection { new WeekDay(DayOfWeek.Monday, 0), new WeekDay(DayOfWeek.Wednesday, 0) }.SerializedValue, dataset.Root.ByDay);
+            Assert.Equal(new OfficeSuite.Storage.Collections.SingleColumnLongCollection { start.AddDays(7).Ticks }.SerializedValue, dataset.Root.DeletedOcurrences);
+            Assert.Equal("moved-id", Assert.Single(dataset.Children).RemoteId);
+            Assert.Equal(EventRecurrenceType.Overridden, dataset.Children[0].RecurrenceType);
         }
 
         /// <summary>
