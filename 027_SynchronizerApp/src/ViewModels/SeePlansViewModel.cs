@@ -1,4 +1,3 @@
-using MiraLor.Controls.Dialogs.PromotionDialog;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
@@ -42,7 +41,7 @@ namespace SynchronizerApp.ViewModels
 
             // Flow data is created on open; Upgrade reuses it so the shown and clicked events
             // share the same flow.
-            userFlowData = new GA4UserFlowData("setup success: see plans", "auto");
+            userFlowData = new GA4UserFlowData("setup success: see plans", TriggeredBySource.auto);
 
             ga4Analytics.TrackPremiumHintShown(userFlowData, trialAvailability.IsTrialAvailable);
         }
