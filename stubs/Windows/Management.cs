@@ -38,6 +38,13 @@ namespace Windows.Management.Deployment
             return new TaskAsyncOperationWithProgress<DeploymentResult, DeploymentProgress>(
                 Task.FromResult(new DeploymentResult("No package store is available to this process.")));
         }
+
+        /// <summary>Removing a package: there is no package store to remove it from, so the operation ends with an error.</summary>
+        public IAsyncOperationWithProgress<DeploymentResult, DeploymentProgress> RemovePackageAsync(string packageFullName)
+        {
+            return new TaskAsyncOperationWithProgress<DeploymentResult, DeploymentProgress>(
+                Task.FromResult(new DeploymentResult("No package store is available to this process.")));
+        }
     }
 
     public enum AddPackageByAppInstallerOptions
@@ -61,5 +68,7 @@ namespace Windows.Management.Deployment
         public string ErrorText { get; }
 
         public bool IsRegistered => false;
+
+        public Exception ExtendedErrorCode => null;
     }
 }
