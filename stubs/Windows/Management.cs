@@ -1,6 +1,6 @@
 // Stand-in for the Windows Runtime's package manager (Windows.Management.Deployment): the operating
 // system's package store is not rebuilt. The process runs outside it, so no package is found for any user
-// and none can be added.
+// and none can be added or removed.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
