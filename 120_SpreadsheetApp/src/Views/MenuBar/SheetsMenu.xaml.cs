@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using SpreadsheetApp.ViewModels;
 using Spreadsheet.ViewModels;
 
 namespace SpreadsheetApp.Views.MenuBar

@@ -1,6 +1,4 @@
 using MiraLor.Controls.Ribbon;
-using MiraLor.Controls.Ribbon.Menu;
-using ReportingToolLib.IReporting;
 using Spreadsheet.EventSources;
 using System.Windows.Controls;
 using System.Windows.Interop;

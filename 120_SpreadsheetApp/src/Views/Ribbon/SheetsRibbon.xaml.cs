@@ -1,17 +1,12 @@
 using DocumentLibrary;
 using MiraLor;
-using MiraLor.Tableau;
-using SpreadsheetApp.ViewModels;
 using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using Windows = System.Windows;
 using Fluent;
-using DataContextAdapters;
 using Action = System.Action;
-using Spreadsheet.AbstractModels;
-using Fluent.Converters;
 using Spreadsheet.ViewModels;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using Spreadsheet.EventSources;

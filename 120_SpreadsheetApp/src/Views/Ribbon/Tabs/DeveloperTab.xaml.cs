@@ -1,10 +1,8 @@
 using ExcelApp;
 using MiraLor.Controls;
-using MiraLor.Controls.LayoutContainers;
 using MiraLor.Controls.Ribbon;
 using System.Windows;
 using System.Windows.Controls;
-using Visual = System.Windows.Visual;
 
 namespace SpreadsheetApp.Views.Ribbon.Tabs
 {

@@ -1,13 +1,11 @@
 using ExcelApp;
 using MiraLor.Controls;
-using MiraLor.Controls.ListItems;
 using MiraLor.Controls.Ribbon;
 using MiraLor.ResourceManagement;
 using MiraLor.ResourceManagement.ControlWrappers;
 using Spreadsheet;
 using Spreadsheet.EventSources;
 using Spreadsheet.ViewModels;
-using Spreadsheet.ViewModels.Ribbon.TabHome;
 using System;
 using System.Runtime;
 using System.Windows;
@@ -17,7 +15,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.RibbonView.Primitives;
-using static ExcelFormulaLib.FormulaLibWrapper;
 
 namespace SpreadsheetApp.Views.Ribbon.Tabs
 {

@@ -1,8 +1,6 @@
 using ExcelApp;
 using MiraLor.Controls;
-using MiraLor.Controls.LayoutContainers;
 using MiraLor.Controls.Ribbon;
-using MiraLor.Controls.Ribbon.Menu;
 using System.Windows;
 using System.Windows.Controls;
 

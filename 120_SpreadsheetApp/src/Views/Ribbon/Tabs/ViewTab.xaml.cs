@@ -1,6 +1,5 @@
 using ExcelApp;
 using MiraLor.Controls;
-using MiraLor.Controls.LayoutContainers;
 using MiraLor.Controls.Ribbon;
 using System.Windows;
 using System.Windows.Controls;
