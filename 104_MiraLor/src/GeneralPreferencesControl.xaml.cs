@@ -1,5 +1,4 @@
 using MiraLor.Controls;
-using MiraLor.ViewModels.PreferencesVms;
 using Prism.Events;
 using System.Windows;
 using System.Windows.Controls;

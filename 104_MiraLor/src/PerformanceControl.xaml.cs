@@ -1,7 +1,6 @@
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor.Controls;
 using MiraLor.ViewModels;
-using MiraLor.ViewModels.PreferencesVms;
 using Prism.Events;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,5 @@
 using MiraLor.Controls;
 using MiraLor.ViewModels;
-using MiraLor.ViewModels.PreferencesVms;
-using Peltavik;
 using System.Windows;
 using System.Windows.Controls;
 using MiraLor;
