@@ -1,6 +1,5 @@
 using QuareFen;
 using ExcelLibInterop;
-using Spreadsheet.Controls.Menus;
 using Spreadsheet.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using ExcelLibInterop;
 using QuareFen;
-using Spreadsheet.Controls.Menus;
 using Spreadsheet.ViewModels;
 using System.Windows.Controls;
 

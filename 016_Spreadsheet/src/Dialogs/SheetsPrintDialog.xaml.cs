@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using QuareFen.OfficeSuite;
 using QuareFen.Wpf.Dialogs;
 using QuareFen.Framework.Wpf.DialogService;
 using MiraLor;
