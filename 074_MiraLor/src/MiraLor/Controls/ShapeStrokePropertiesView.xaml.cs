@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using MiraLor.Controls.Palette;
 
 namespace MiraLor.Controls
 {
