@@ -1,5 +1,4 @@
 using ExcelLibInterop;
-using Spreadsheet.Controls.Menus;
 using Spreadsheet.Views;
 using System;
 using System.Windows;
@@ -10,7 +9,7 @@ namespace Spreadsheet.Controls
     public partial class ErrorCheckSmartTag : GridControl
     {
         public ErrorCheckSmartTag()
-            : base(null, AnchorSide.OutsideLeftOrRight, new Point(0, 0))
+            : base(null, AnchorSide.OutsideLeftOrRight, new System.Windows.Point(0, 0))
         {
             InitializeComponent();
             IsZoomAware = false;
