@@ -21,6 +21,18 @@ namespace OfficeSuite.Organizer.App.Windows
         public AccountSettingsWindow()
         {
             InitializeComponent();
+            // The window closes when its view model asks to.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is AccountSettingsViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (s, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                }
+            };
         }
     }
 }

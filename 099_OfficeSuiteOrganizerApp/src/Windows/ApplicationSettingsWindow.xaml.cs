@@ -26,6 +26,18 @@ namespace OfficeSuite.Organizer.App.Windows
             this.Title = string.Format(SharedStrings.FileMenuSettings_CurrentApp_Preferences, InternationalStrings.MailShortApplicationName);
 
             InitializeComponent();
+            // The window closes when its view model asks to.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is ViewModels.ApplicationSettings.ApplicationSettingsViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (s, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                }
+            };
         }
     }
 }

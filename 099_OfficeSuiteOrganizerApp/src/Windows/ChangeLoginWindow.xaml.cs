@@ -13,6 +13,18 @@ namespace OfficeSuite.Organizer.App.Windows
         public ChangeLoginWindow()
         {
             InitializeComponent();
+            // The window closes when its view model asks to.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is ViewModels.ChangeLoginViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (s, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                }
+            };
         }
     }
 }

@@ -12,6 +12,18 @@ namespace OfficeSuite.Organizer.App.Windows
         public ShortcutsSettingsWindow()
         {
             InitializeComponent();
+            // The window closes when its view's view model (from the window's resources) asks to.
+            ((FrameworkElement)Content).DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is ViewModels.FileMenu.ShortcutsViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (s, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                }
+            };
         }
     }
 }

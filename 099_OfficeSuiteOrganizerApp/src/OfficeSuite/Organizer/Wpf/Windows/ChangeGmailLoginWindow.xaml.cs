@@ -11,6 +11,18 @@ namespace OfficeSuite.Organizer.Wpf.Windows
         public ChangeGmailLoginWindow()
         {
             InitializeComponent();
+            // The window closes when its view model asks to.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is global::OfficeSuite.Organizer.App.ViewModels.ChangeGmailLoginViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (s, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                }
+            };
         }
     }
 }
