@@ -1,4 +1,5 @@
 using System;
+using CommonServiceLocator;
 using System.Windows;
 using System.Windows.Controls;
 using QuareFen.Wpf.Behaviors;
@@ -25,6 +26,15 @@ public partial class ImportWizardWindow
     {
         InitializeComponent();
         this.logger = logger;
+
+        // One import wizard (its own scope) a window, as the account wizard's; the window closes when it asks to.
+        // The close waits for the wizard to copy out its results, which the windows manager reads once it has closed.
+        DataContext = ServiceLocator.Current.GetInstance<Func<ImportWizardMainViewModel>>()();
+        ViewModel.CloseInteraction.Raised += (sender, args) =>
+        {
+            args.Callback(null);
+            Dispatcher.BeginInvoke(new Action(Close));
+        };
         WindowClosing += ImportWizardWindow_Closing;
         Loaded += ImportWizardWindow_Loaded;
 
