@@ -10,6 +10,7 @@ using OfficeSuite.Organizer.Common.Interfaces;
 
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf;
+using OfficeSuite.Organizer.Wpf.Actions;
 
 namespace OfficeSuite.Organizer.App.Windows
 {
@@ -31,8 +32,20 @@ namespace OfficeSuite.Organizer.App.Windows
                         Close();
                         args.Callback(null);
                     };
+                    // Its notices, errors, certificate and help prompts show as dialogs over this window.
+                    AttachInteraction(viewModel.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                    AttachInteraction(viewModel.ErrorDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                    AttachInteraction(viewModel.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+                    AttachInteraction(viewModel.HelpInteraction, new ShowHelpDialogAction());
                 }
             };
+        }
+
+        private void AttachInteraction(object request, Microsoft.Xaml.Behaviors.TriggerAction<FrameworkElement> action)
+        {
+            var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
+            action.Attach(this);
+            trigger.Actions.Add(action);
         }
     }
 }

@@ -21,6 +21,10 @@ namespace OfficeSuite.Organizer.Wpf.Windows
                         Close();
                         args.Callback(null);
                     };
+                    // Its sign-in notice shows as a dialog over this window.
+                    var action = new global::OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction();
+                    action.Attach(this);
+                    new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = viewModel.NotificationDialogInteraction }.Actions.Add(action);
                 }
             };
         }
