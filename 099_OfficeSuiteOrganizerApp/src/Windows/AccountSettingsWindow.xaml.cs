@@ -10,6 +10,7 @@ using OfficeSuite.Organizer.Common.Interfaces;
 
 using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Wpf;
+using OfficeSuite.Organizer.Wpf.Actions;
 
 namespace OfficeSuite.Organizer.App.Windows
 {
@@ -21,6 +22,30 @@ namespace OfficeSuite.Organizer.App.Windows
         public AccountSettingsWindow()
         {
             InitializeComponent();
+            // The window closes when its view model asks to.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is AccountSettingsViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (s, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                    // Its notices, errors, certificate and help prompts show as dialogs over this window.
+                    AttachInteraction(viewModel.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                    AttachInteraction(viewModel.ErrorDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                    AttachInteraction(viewModel.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+                    AttachInteraction(viewModel.HelpInteraction, new ShowHelpDialogAction());
+                }
+            };
+        }
+
+        private void AttachInteraction(object request, Microsoft.Xaml.Behaviors.TriggerAction<FrameworkElement> action)
+        {
+            var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
+            action.Attach(this);
+            trigger.Actions.Add(action);
         }
     }
 }

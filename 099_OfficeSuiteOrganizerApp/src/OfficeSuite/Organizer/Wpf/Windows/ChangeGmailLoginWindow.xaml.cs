@@ -11,6 +11,22 @@ namespace OfficeSuite.Organizer.Wpf.Windows
         public ChangeGmailLoginWindow()
         {
             InitializeComponent();
+            // The window closes when its view model asks to.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is global::OfficeSuite.Organizer.App.ViewModels.ChangeGmailLoginViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (s, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                    // Its sign-in notice shows as a dialog over this window.
+                    var action = new global::OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction();
+                    action.Attach(this);
+                    new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = viewModel.NotificationDialogInteraction }.Actions.Add(action);
+                }
+            };
         }
     }
 }
