@@ -18,6 +18,10 @@ public partial class AddressbookView : UserControlBase
     public AddressbookView()
     {
         InitializeComponent();
+        // A delete asks first; a new meeting with the checked entries opens the event creator.
+        InteractionTriggers.Follow<AddressbookViewModel>(this,
+            (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+            (viewModel => viewModel.CreateMeeting, InteractionTriggers.CreateEventAction()));
     }
 
     public Visibility CheckboxColumnVisibility { get; set; } = Visibility.Collapsed;

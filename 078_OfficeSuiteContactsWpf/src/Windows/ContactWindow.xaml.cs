@@ -12,6 +12,13 @@ namespace OfficeSuite.Contacts.Wpf.Windows
         public ContactWindow()
         {
             InitializeComponent();
+            // The contact's confirmations and notices ask in message boxes; a new meeting with it opens the event
+            // creator.
+            Views.InteractionTriggers.Follow<ContactWindowViewModel>(this,
+                (viewModel => viewModel.ConfirmSaveContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.NotificationDialogInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.CreateMeeting, Views.InteractionTriggers.CreateEventAction()));
             DataContextChanged += (sender, e) =>
             {
                 if (e.NewValue is ContactWindowViewModel viewModel)

@@ -12,6 +12,14 @@ namespace OfficeSuite.Contacts.Wpf.Windows
         public GroupWindow()
         {
             InitializeComponent();
+            // The group's confirmations (save, delete, its missing contacts) ask in message boxes; a new meeting with
+            // its members opens the event creator.
+            Views.InteractionTriggers.Follow<GroupViewModel>(this,
+                (viewModel => viewModel.ConfirmSaveGroupInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmDeleteGroupInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmMissingContactsInteraction, new OfficeSuite.Organizer.Wpf.Actions.MissingContactDialogAction()),
+                (viewModel => viewModel.ConfirmDeleteMissingContactsInteraction, new OfficeSuite.Organizer.Wpf.Actions.DeleteMissingContactDialogAction()),
+                (viewModel => viewModel.CreateMeeting, Views.InteractionTriggers.CreateEventAction()));
             DataContextChanged += (sender, e) =>
             {
                 if (e.NewValue is GroupViewModel viewModel)

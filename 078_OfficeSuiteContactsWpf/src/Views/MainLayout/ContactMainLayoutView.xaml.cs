@@ -14,6 +14,9 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
         public ContactMainLayoutView()
         {
             InitializeComponent();
+            // A delete from the details pane asks first.
+            InteractionTriggers.Follow<ViewModels.MainLayout.ContactDetailsViewModel>(this,
+                (viewModel => viewModel.ConfirmationInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()));
         }
     }
 }

@@ -104,6 +104,11 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
             OpenSelectedItemCommand = new DelegateCommand(OpenSelectedItemEntry, CanOpenSelectedItemEntry);
 
             IsVisibleChanged += ContactsListSectionView_IsVisibleChanged;
+
+            // A delete asks first; a new meeting with the selected contacts opens the event creator.
+            InteractionTriggers.Follow<ContactsListLayoutViewModel>(this,
+                (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.CreateMeeting, InteractionTriggers.CreateEventAction()));
         }
 
         private void ContactsListSectionView_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -16,6 +16,10 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
         public GroupMainLayoutView()
         {
             InitializeComponent();
+            // A delete asks first; a message to a group with missing contacts asks what to do with them.
+            InteractionTriggers.Follow<ViewModels.MainLayout.GroupDetailsViewModel>(this,
+                (viewModel => viewModel.ConfirmationInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmMissingContactsInteraction, new OfficeSuite.Organizer.Wpf.Actions.MissingContactDialogAction()));
         }
 
         #endregion
