@@ -36,6 +36,33 @@ namespace OfficeSuite.Contacts.Wpf
             services.AddSingleton<ContactsShellViewModel>();
             services.AddSingleton<ContactsListLayoutViewModel>();
 
+            // The contacts folder tree: its event stream under the contacts account key (the tree view and the folders'
+            // data source share it), and the factories of its data sources, nodes and folder view models.
+            const string treeRegistryKey = nameof(OfficeSuite.Organizer.Common.Enums.AccountType.Contacts);
+            OfficeSuite.Organizer.Core.ObservableRegistrationExtensions.AddSingletonObservableSubjectRegistration<Organizer.Wpf.Controls.TreeView.TreeEventArgs>(services, treeRegistryKey);
+            services.AddTransient<Func<IObserver<Organizer.Wpf.Controls.TreeView.TreeEventArgs>, Controls.TreeView.ContactsAccountItemViewModel, Controls.TreeView.ContactsAccountItemNode>>(provider => (observer, viewModel) =>
+                provider.GetService<Controls.TreeView.ContactsAccountItemNode>(
+                    DependencyOverride.With(observer),
+                    DependencyOverride.With(viewModel),
+                    DependencyOverride.With<System.Collections.Generic.IComparer<OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode>>(new Controls.TreeView.ContactsAccountItemNodeComparer())));
+            services.AddTransient<Func<OfficeSuite.Organizer.Core.IAccount, Controls.TreeView.ContactsAccountItemsDataSource>>(provider => account =>
+                provider.GetService<Controls.TreeView.ContactsAccountItemsDataSource>(
+                    DependencyOverride.With(provider.GetService<IObserver<Organizer.Wpf.Controls.TreeView.TreeEventArgs>>(treeRegistryKey)),
+                    DependencyOverride.With(account as IContactsAccount),
+                    DependencyOverride.With<System.Collections.Generic.IComparer<OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode>>(new Controls.TreeView.ContactsAccountItemNodeComparer())));
+            services.AddTransient<Func<IContactsAccount, Folder, bool, Controls.TreeView.ContactsFolderViewModel>>(provider => (account, folder, isObserverEnabled) =>
+                provider.GetService<Controls.TreeView.ContactsFolderViewModel>(
+                    DependencyOverride.With(provider.GetService<IObserver<Organizer.Wpf.Controls.TreeView.TreeEventArgs>>(treeRegistryKey)),
+                    DependencyOverride.With(account),
+                    DependencyOverride.With(folder),
+                    ConstructorParameterOverride.With(nameof(isObserverEnabled), isObserverEnabled)));
+            services.AddTransient<Func<IContactsAccount, Folder, bool, Controls.TreeView.ContactsAccountRootViewModel>>(provider => (account, folder, isObserverEnabled) =>
+                provider.GetService<Controls.TreeView.ContactsAccountRootViewModel>(
+                    DependencyOverride.With(provider.GetService<IObserver<Organizer.Wpf.Controls.TreeView.TreeEventArgs>>(treeRegistryKey)),
+                    DependencyOverride.With(account),
+                    DependencyOverride.With(folder),
+                    ConstructorParameterOverride.With(nameof(isObserverEnabled), isObserverEnabled)));
+
             services.AddTransient<Func<SortDirection, SortType, FoldersContactsListViewModel>>(c => (sortDirection, sortType) =>
                 c.GetService<FoldersContactsListViewModel>(
                     DependencyOverride.With(sortDirection),
