@@ -1,4 +1,5 @@
 using System;
+using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.DataVirtualization;
 using OfficeSuite.Calendar.Wpf.Dialogs;
@@ -41,6 +42,33 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddSingleton<CalendarShellViewModel>();
             services.AddSingleton<CalendarSearchLayoutViewModel>();
             services.AddSingleton<ICalendarDatasetEventListener, CalendarDatasetEventListener>();
+
+            // The calendar folder tree: its event stream under the calendar account key (the tree view and the folders'
+            // data source share it), and the factories of its data sources, nodes and folder view models, as the contacts'.
+            const string treeRegistryKey = nameof(OfficeSuite.Organizer.Common.Enums.AccountType.Calendar);
+            OfficeSuite.Organizer.Core.ObservableRegistrationExtensions.AddSingletonObservableSubjectRegistration<Organizer.Wpf.Controls.TreeView.TreeEventArgs>(services, treeRegistryKey);
+            services.AddTransient<Func<IObserver<Organizer.Wpf.Controls.TreeView.TreeEventArgs>, Controls.TreeView.CalendarAccountItemViewModel, Controls.TreeView.CalendarAccountItemNode>>(provider => (observer, viewModel) =>
+                provider.GetService<Controls.TreeView.CalendarAccountItemNode>(
+                    DependencyOverride.With(observer),
+                    DependencyOverride.With(viewModel),
+                    DependencyOverride.With<System.Collections.Generic.IComparer<OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode>>(new Controls.TreeView.CalendarAccountItemNodeComparer())));
+            services.AddTransient<Func<OfficeSuite.Organizer.Core.IAccount, Controls.TreeView.CalendarAccountItemsDataSource>>(provider => account =>
+                provider.GetService<Controls.TreeView.CalendarAccountItemsDataSource>(
+                    DependencyOverride.With(provider.GetService<IObserver<Organizer.Wpf.Controls.TreeView.TreeEventArgs>>(treeRegistryKey)),
+                    DependencyOverride.With(account as ICalendarAccount),
+                    DependencyOverride.With<System.Collections.Generic.IComparer<OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode>>(new Controls.TreeView.CalendarAccountItemNodeComparer())));
+            services.AddTransient<Func<ICalendarAccount, Folder, bool, Controls.TreeView.CalendarFolderViewModel>>(provider => (account, folder, isObserverEnabled) =>
+                provider.GetService<Controls.TreeView.CalendarFolderViewModel>(
+                    DependencyOverride.With(provider.GetService<IObserver<Organizer.Wpf.Controls.TreeView.TreeEventArgs>>(treeRegistryKey)),
+                    DependencyOverride.With(account),
+                    DependencyOverride.With(folder),
+                    ConstructorParameterOverride.With(nameof(isObserverEnabled), isObserverEnabled)));
+            services.AddTransient<Func<ICalendarAccount, Folder, bool, Controls.TreeView.CalendarAccountRootViewModel>>(provider => (account, folder, isObserverEnabled) =>
+                provider.GetService<Controls.TreeView.CalendarAccountRootViewModel>(
+                    DependencyOverride.With(provider.GetService<IObserver<Organizer.Wpf.Controls.TreeView.TreeEventArgs>>(treeRegistryKey)),
+                    DependencyOverride.With(account),
+                    DependencyOverride.With(folder),
+                    ConstructorParameterOverride.With(nameof(isObserverEnabled), isObserverEnabled)));
 
             // The shell's schedule: the active calendar folder that the shell and its schedule share, the occurrences that it loads, its day and month views, the work hours and its saved view.
             services.AddSingleton<IScheduleViewCalendarActiveFolderContext, ScheduleViewAccountContext>();
