@@ -530,6 +530,8 @@ public static partial class RegistrationExtensions
             .AddSingleton<IChangeLoginWindowService, ChangeLoginWindowService>()
             .AddSingleton<IShortcutsSettingsWindowService, ShortcutsSettingsWindowService>()
             .AddSingleton<IAccountSettingsWindowService, AccountSettingsWindowService>()
+            // The activities window that the status bar's request opens.
+            .AddTransient<IActivitiesWindowService, ActivitiesWindowService>()
             .AddTransient<IApplicationSettingsWindowService, ApplicationSettingsWindowService>()
             // Made when it is asked for: it takes the main window that exists by then.
             .AddTransient<IWelcomeToCalendarPopupWindowService, WelcomeToCalendarPopupWindowService>()
