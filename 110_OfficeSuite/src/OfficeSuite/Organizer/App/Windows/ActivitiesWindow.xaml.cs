@@ -14,6 +14,19 @@ namespace OfficeSuite.Organizer.App.Windows
         public ActivitiesWindow()
         {
             InitializeComponent();
+
+            // The list's Close button closes the window, once the list's view model has come from the container.
+            Loaded += (s, e) =>
+            {
+                if (((System.Windows.Data.ObjectDataProvider)Resources["ActivitiesViewModel"]).Data is OfficeSuite.Organizer.Wpf.ViewModels.ActivitiesViewModel viewModel)
+                {
+                    viewModel.CloseInteraction.Raised += (sender, args) =>
+                    {
+                        Close();
+                        args.Callback(null);
+                    };
+                }
+            };
         }
     }
 }
