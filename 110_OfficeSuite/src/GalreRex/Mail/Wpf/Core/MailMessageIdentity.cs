@@ -1,4 +1,4 @@
-using GalreRex.Organizer.Storage.Entities;
+using OfficeSuite.Organizer.Storage.Entities;
 
 namespace GalreRex.Mail.Wpf.Core
 {

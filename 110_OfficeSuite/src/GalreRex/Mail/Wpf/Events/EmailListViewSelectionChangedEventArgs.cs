@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using GalreRex.Mail.Wpf.ViewModels;
+using OfficeSuite.Mail.Wpf.ViewModels;
 
-namespace OfficeSuite.Organizer.Wpf.Events
+namespace OfficeSuite.Mail.Wpf.Events
 {
 	/// <summary>
 	/// Encapsulates selection changed event arguments for Email List View.
