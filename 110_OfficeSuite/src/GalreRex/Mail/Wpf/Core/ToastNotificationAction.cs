@@ -13,7 +13,7 @@ namespace GalreRex.Mail.Wpf.Core
     /// </summary>
     public class ToastNotificationAction : TriggerAction<Window>
     {
-        public Func<IDesktopNotification> DesktopNotificationFactory { get; set; }
+        public Func<OfficeSuite.Organizer.Wpf.DesktopNotifications.IDesktopNotifier> DesktopNotificationFactory { get; set; }
 
         protected override void Invoke(object parameter)
         {
