@@ -1,5 +1,5 @@
 using OfficeSuite.Framework;
-using OfficeSuite.LanroTia.FileMenuWindow;
+using MiraLor.Controls.FileMenuWindow;
 using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Windows.Services;
 using Prism.Commands;
@@ -20,7 +20,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.FileMenu.Settings
         /// The caption comes from a localization key and the icon from the Shortcuts image's
         /// description.
         /// </summary>
-        public ShortcutsSettingsViewModel(ILocalizationService localizationService, IShortcutsSettingsWindowService shortcutsSettingsWindowService) : base(localizationService.Localize("OSM_ShortcutsButtonText"), SettingsImage.Shortcuts.GetDescription())
+        public ShortcutsSettingsViewModel(ILocalizationService localizationService, IShortcutsSettingsWindowService shortcutsSettingsWindowService) : base(localizationService.Localize("OSM_ShortcutsButtonText"), SettingsImage.Shortcuts.GetDescription(), "ShortcutsItem")
         {
             this.shortcutsSettingsWindowService = shortcutsSettingsWindowService;
             // ActionCommand is settable, so the assigned command can be replaced after
