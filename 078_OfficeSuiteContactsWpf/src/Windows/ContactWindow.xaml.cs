@@ -18,18 +18,8 @@ namespace OfficeSuite.Contacts.Wpf.Windows
                 (viewModel => viewModel.ConfirmSaveContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
                 (viewModel => viewModel.NotificationDialogInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
                 (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
-                (viewModel => viewModel.CreateMeeting, Views.InteractionTriggers.CreateEventAction()));
-            DataContextChanged += (sender, e) =>
-            {
-                if (e.NewValue is ContactWindowViewModel viewModel)
-                {
-                    viewModel.CloseInteraction.Raised += (s, args) =>
-                    {
-                        Close();
-                        args.Callback(null);
-                    };
-                }
-            };
+                (viewModel => viewModel.CreateMeeting, Views.InteractionTriggers.CreateEventAction()),
+                (viewModel => viewModel.CloseInteraction, new OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction()));
         }
     }
 }

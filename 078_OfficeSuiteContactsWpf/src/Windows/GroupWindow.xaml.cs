@@ -19,18 +19,8 @@ namespace OfficeSuite.Contacts.Wpf.Windows
                 (viewModel => viewModel.ConfirmDeleteGroupInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
                 (viewModel => viewModel.ConfirmMissingContactsInteraction, new OfficeSuite.Organizer.Wpf.Actions.MissingContactDialogAction()),
                 (viewModel => viewModel.ConfirmDeleteMissingContactsInteraction, new OfficeSuite.Organizer.Wpf.Actions.DeleteMissingContactDialogAction()),
-                (viewModel => viewModel.CreateMeeting, Views.InteractionTriggers.CreateEventAction()));
-            DataContextChanged += (sender, e) =>
-            {
-                if (e.NewValue is GroupViewModel viewModel)
-                {
-                    viewModel.CloseInteraction.Raised += (s, args) =>
-                    {
-                        Close();
-                        args.Callback(null);
-                    };
-                }
-            };
+                (viewModel => viewModel.CreateMeeting, Views.InteractionTriggers.CreateEventAction()),
+                (viewModel => viewModel.CloseInteraction, new OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction()));
         }
     }
 }

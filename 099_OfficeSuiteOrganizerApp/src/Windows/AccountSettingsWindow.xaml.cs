@@ -27,11 +27,7 @@ namespace OfficeSuite.Organizer.App.Windows
             {
                 if (e.NewValue is AccountSettingsViewModel viewModel)
                 {
-                    viewModel.CloseInteraction.Raised += (s, args) =>
-                    {
-                        Close();
-                        args.Callback(null);
-                    };
+                    AttachInteraction(viewModel.CloseInteraction, new global::OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction());
                     // Its notices, errors, certificate and help prompts show as dialogs over this window.
                     AttachInteraction(viewModel.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
                     AttachInteraction(viewModel.ErrorDialogInteraction, new ShowSimpleMessageBoxDialogAction());
@@ -41,7 +37,7 @@ namespace OfficeSuite.Organizer.App.Windows
             };
         }
 
-        private void AttachInteraction(object request, Microsoft.Xaml.Behaviors.TriggerAction<FrameworkElement> action)
+        private void AttachInteraction(object request, Microsoft.Xaml.Behaviors.TriggerAction action)
         {
             var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
             action.Attach(this);

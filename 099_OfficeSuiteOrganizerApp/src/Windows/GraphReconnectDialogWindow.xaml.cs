@@ -19,11 +19,9 @@ namespace OfficeSuite.Organizer.App.Windows
             {
                 if (e.NewValue is ViewModels.GraphReconnectDialogViewModel viewModel)
                 {
-                    viewModel.CloseInteraction.Raised += (s, args) =>
-                    {
-                        Close();
-                        args.Callback(null);
-                    };
+                    var closeWindowAction = new global::OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction();
+                    closeWindowAction.Attach(this);
+                    new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = viewModel.CloseInteraction }.Actions.Add(closeWindowAction);
                 }
             };
         }

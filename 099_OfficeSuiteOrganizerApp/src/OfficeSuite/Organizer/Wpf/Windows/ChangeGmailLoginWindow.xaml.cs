@@ -16,11 +16,9 @@ namespace OfficeSuite.Organizer.Wpf.Windows
             {
                 if (e.NewValue is global::OfficeSuite.Organizer.App.ViewModels.ChangeGmailLoginViewModel viewModel)
                 {
-                    viewModel.CloseInteraction.Raised += (s, args) =>
-                    {
-                        Close();
-                        args.Callback(null);
-                    };
+                    var closeWindowAction = new global::OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction();
+                    closeWindowAction.Attach(this);
+                    new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = viewModel.CloseInteraction }.Actions.Add(closeWindowAction);
                     // Its sign-in notice shows as a dialog over this window.
                     var action = new global::OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction();
                     action.Attach(this);

@@ -20,11 +20,9 @@ namespace OfficeSuite.Organizer.App.Windows
             {
                 if (((System.Windows.Data.ObjectDataProvider)Resources["ActivitiesViewModel"]).Data is OfficeSuite.Organizer.Wpf.ViewModels.ActivitiesViewModel viewModel)
                 {
-                    viewModel.CloseInteraction.Raised += (sender, args) =>
-                    {
-                        Close();
-                        args.Callback(null);
-                    };
+                    var closeWindowAction = new global::OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction();
+                    closeWindowAction.Attach(this);
+                    new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = viewModel.CloseInteraction }.Actions.Add(closeWindowAction);
                 }
             };
         }
