@@ -42,11 +42,9 @@ public partial class AccountWizardWindow : OfficeSuiteWindow
         // One wizard (its own scope) a window: its completion, its close requests and its pages' dialogs come here.
         DataContext = ServiceLocator.Current.GetInstance<Func<AccountWizardMainViewModel>>()();
         ViewModel.WizardCompleted += OnWizardCompleted;
-        ViewModel.CloseInteraction.Raised += (sender, args) =>
-        {
-            Close();
-            args.Callback(null);
-        };
+        var closeWindowAction = new global::OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction();
+        closeWindowAction.Attach(this);
+        new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = ViewModel.CloseInteraction }.Actions.Add(closeWindowAction);
         // Every close, the user's or the wizard's own, goes through the view model's confirmation.
         Closing += (sender, args) => ViewModel.ConfirmCloseDelegate().Forget(ErrorHandler.DoNothing);
         ViewModel.PropertyChanged += (sender, args) =>
