@@ -6,7 +6,7 @@ namespace OfficeSuite.Organizer.Wpf.Serialization
 
     [JsonSerializable(typeof(List<IGridViewColumnDefinition>), GenerationMode = JsonSourceGenerationMode.Default)]
     [JsonSerializable(typeof(List<GridViewColumnDefinition>), GenerationMode = JsonSourceGenerationMode.Default)]
-    public partial class JsonSourceGenerationContext : JsonSerializerContext
+    public partial class OrganizerJsonSourceGenerationContext : JsonSerializerContext
     {
     }
 }
