@@ -1,4 +1,5 @@
 using OfficeSuite.Calendar.Meetings.Teams;
+using ITeamsService = OfficeSuite.Organizer.Core.Services.IOnlineMeetingService;
 using Prism.Mvvm;
 using System;
 using System.Windows;
