@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using GalreRex.Calendar.Wpf.Enums;
-using GalreRex.Calendar.Wpf.ViewModels.Appointments;
+using OfficeSuite.Organizer.Wpf.Enums;
 
 namespace GalreRex.Calendar.Wpf.Comparers
 {
