@@ -21,10 +21,12 @@ using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Exchange;
 using OfficeSuite.Organizer.Shell;
 using OfficeSuite.Organizer.Shell.Data;
+using OfficeSuite.Organizer.Shell.MigrationActions;
 using OfficeSuite.Organizer.Shell.Services;
 using OfficeSuite.Organizer.Storage.Data;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Interfaces;
+using IApplicationStoreMigrationActionHandler = OfficeSuite.Organizer.Storage.IApplicationStoreMigrationActionHandler;
 
 using Account = OfficeSuite.Organizer.Common.Data.Account;
 using AccountType = OfficeSuite.Organizer.Common.Enums.AccountType;
@@ -58,6 +60,13 @@ public static partial class RegistrationExtensions
         services.AddSingleton<IMailMessageAdditionalHeadersProvider, MailMessageAdditionalHeadersProvider>();
         services.AddSingleton<IContactsAccountIntroductionMigrator, ContactsAccountIntroductionMigrator>();
         services.AddSingleton<IMailAccountResynchronizationMigrator, MailAccountResynchronizationMigrator>();
+        // The application store's migration actions, each under its type name; the application hands them its store's results.
+        services.AddTransient<OfficeSuite.Organizer.Storage.IMigrationResultHandler, ApplicationMigrationResultHandler>();
+        services.AddTransient<IApplicationStoreMigrationActionHandler, ApplicationDefaultSignatureUpdateOfficeSuiteLinkMigrationActionHandler>(nameof(ApplicationDefaultSignatureUpdateOfficeSuiteLinkMigrationActionHandler));
+        services.AddTransient<IApplicationStoreMigrationActionHandler, ApplicationFirstIntroductionOfCalendarMigrationActionHandler>(nameof(ApplicationFirstIntroductionOfCalendarMigrationActionHandler));
+        services.AddTransient<IApplicationStoreMigrationActionHandler, ApplicationInsertDefaultSignatureMigrationActionHandler>(nameof(ApplicationInsertDefaultSignatureMigrationActionHandler));
+        services.AddTransient<IApplicationStoreMigrationActionHandler, ApplicationUpdateDefaultSignatureMigrationActionHandler>(nameof(ApplicationUpdateDefaultSignatureMigrationActionHandler));
+        services.AddTransient<IEnumerable<IApplicationStoreMigrationActionHandler>>(provider => provider.GetAllServices<IApplicationStoreMigrationActionHandler>());
 
         // Each account gets its scope when the application adds it; the map keeps it for the account's removal.
         services.AddSingleton<ServiceProviderMap<Account>>();

@@ -48,6 +48,7 @@ namespace OfficeSuite.Organizer.Shell
         private readonly OfficeSuite.Organizer.Storage.Data.IAppStoreDbContext appStore;
         private readonly IStorageManager storageManager;
         private readonly Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory;
+        private readonly OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler;
         private readonly OrganizerAccountsList accounts = new OrganizerAccountsList(Thread.CurrentThread.ManagedThreadId);
         private readonly List<Account> invalidAccounts = new List<Account>();
         private Account defaultAccount;
@@ -62,8 +63,10 @@ namespace OfficeSuite.Organizer.Shell
             IApplicationSettingsService applicationSettingsService,
             OfficeSuite.Organizer.Storage.Data.IAppStoreDbContext appStore,
             IStorageManager storageManager,
-            Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory)
+            Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory,
+            OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler)
         {
+            this.migrationResultHandler = migrationResultHandler;
             this.applicationSettingsService = applicationSettingsService;
             this.appStore = appStore;
             this.storageManager = storageManager;
@@ -312,8 +315,9 @@ namespace OfficeSuite.Organizer.Shell
         #region Run, online state and shutdown
         public async Task RunAsync()
         {
-            // The stores are brought to the latest version before the stored accounts are read and added.
-            storageManager.MigrateApplicationStorage().ToList();
+            // The stores are brought to the latest version before the stored accounts are read and added; the application
+            // store's results go to its migration actions.
+            migrationResultHandler.Execute(storageManager.MigrateApplicationStorage().ToList());
             foreach (Account account in appStore.Accounts.AsEnumerable().Select(e => e.ToAccount()).ToList())
             {
                 storageManager.MigrateAccountStorage(account).ToList();

@@ -23,7 +23,7 @@ namespace OfficeSuite.Organizer.Shell.MigrationActions
         public bool CanExecute(MigrationResult migrationResult)
         {
             return migrationResult.IsSuccessful 
-                && migrationResult.DatabaseType == DbContextType.AppStore 
+                && migrationResult.DatabaseType == DbContextType.ApplicationStore 
                 && migrationResult.OldVersion > 0 
                 && migrationResult.OldVersion < 9
                 && migrationResult.NewVersion >= 9;
@@ -31,7 +31,7 @@ namespace OfficeSuite.Organizer.Shell.MigrationActions
         public void Execute(MigrationResult migrationResult)
         {
             // Only the first signature flagged Default is rewritten; others keep their content.
-            var signature = context.Signatures.FindByFlags(SignatureFlags.Default).FirstOrDefault();
+            var signature = context.Signatures.FindByFlags(SignatureFlags.SystemDefault).FirstOrDefault();
             if (signature != null)
             {
                 signature.Content = this.defaultSignatureText;

@@ -24,7 +24,7 @@ namespace OfficeSuite.Organizer.Shell.MigrationActions
         {
             var result = false;
             if (migrationResult.IsSuccessful 
-                && migrationResult.DatabaseType == DbContextType.AppStore
+                && migrationResult.DatabaseType == DbContextType.ApplicationStore
                 && migrationResult.OldVersion > 0
                 && migrationResult.OldVersion < this.settings.InitialCalendarMigration
                 && migrationResult.NewVersion >= this.settings.InitialCalendarMigration)

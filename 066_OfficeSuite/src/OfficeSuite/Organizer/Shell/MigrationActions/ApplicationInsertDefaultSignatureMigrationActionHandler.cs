@@ -32,7 +32,7 @@ namespace OfficeSuite.Organizer.Shell.MigrationActions
         {
             var result = false;
             if (migrationResult.IsSuccessful
-                && migrationResult.DatabaseType == DbContextType.AppStore
+                && migrationResult.DatabaseType == DbContextType.ApplicationStore
                 && migrationResult.OldVersion < settings.ManageSignaturesInitialMigration
                 && migrationResult.NewVersion >= settings.ManageSignaturesInitialMigration)
             {
@@ -51,7 +51,7 @@ namespace OfficeSuite.Organizer.Shell.MigrationActions
             var signature = new Signature
             {
                 Name = "ElranexMail Signature",
-                Type = SignatureFlags.Default,
+                Type = SignatureFlags.SystemDefault,
                 Content = this.defaultSignatureText
             };
 

@@ -33,7 +33,7 @@ namespace OfficeSuite.Organizer.Shell.MigrationActions
         {
             var result = false;
             if (migrationResult.IsSuccessful 
-                && migrationResult.DatabaseType == DbContextType.AppStore
+                && migrationResult.DatabaseType == DbContextType.ApplicationStore
                 && migrationResult.OldVersion < 20
                 && migrationResult.NewVersion >= 20)
             {
@@ -51,7 +51,7 @@ namespace OfficeSuite.Organizer.Shell.MigrationActions
             foreach (var dbSignature in dbSignatures)
             {
                 // We want to update the default signature (flag)
-                if (dbSignature.Type.HasFlag(SignatureFlags.Default))
+                if (dbSignature.Type.HasFlag(SignatureFlags.SystemDefault))
                 {
                     dbSignature.Content = this.defaultSignatureText;
                 }
