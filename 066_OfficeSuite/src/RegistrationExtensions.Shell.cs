@@ -35,7 +35,7 @@ using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 
 /// <summary>
 /// The shell's registrations that the Organizer's composition root (099's DependencyConfig) calls. RegistrationExtensions.cs
-/// beside this file, a later version written for other account kinds, migration actions and a logger factory that no
+/// beside this file, a later version written for other account kinds, account-store migration actions and a logger factory that no
 /// part holds, stays out; this is the plainest composition of what the parts hold: the application object with its
 /// facades, and for each account its own scope (its settings store, the organizer account, and the scopes that the
 /// parts' registrations fill for the account's kinds).
@@ -154,6 +154,8 @@ public static partial class RegistrationExtensions
             mailScope.RegisterExchangeAccountServices();
         }
         mailScope.Services.AddSingleton(mappings.BuildProvider());
+        // The mail store's migration action that the account's migration result handler runs on the account's results.
+        mailScope.Services.AddTransient<OfficeSuite.Organizer.Storage.IMigrationActionHandler, CalendarInitialMigrationActionHandler>(nameof(CalendarInitialMigrationActionHandler));
         mailScope.Services.AddSingleton<IMailAccount>(sp => sp.CreateMailAccount(sp.GetService<Account>()));
     }
 

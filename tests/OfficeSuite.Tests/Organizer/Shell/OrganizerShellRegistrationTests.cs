@@ -278,6 +278,25 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// A new account's mail store crosses the calendar's introduction: the migration action that its result handler
+        /// runs records when the account was created (by which an invitation delivered before it is told so).
+        /// </summary>
+        [Fact]
+        public void An_account_created_in_the_wizard_records_its_creation_date()
+        {
+            var (provider, container) = Started();
+            using var _ = container;
+            var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>())
+                .CreateAccountContext(OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup());
+            var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+            var creating = mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap();
+            Assert.True(creating.Wait(TimeSpan.FromSeconds(60)));
+
+            var settings = provider.GetService<OfficeSuite.Organizer.Shell.Data.ServiceProviderMap<Account>>()[creating.Result].GetService<IAccountSettingsService>();
+            Assert.True(settings.GetValue(MailAccountSettingsDefinitions.AccountCreatedDateUTC) > DateTime.UtcNow.AddDays(-1));
+        }
+
+        /// <summary>
         /// A reconfigured account (the account settings' and the Graph reconnect dialog's path): the new configuration
         /// is written into its settings, and the account is added again, over its own stores, with the mail account
         /// that it now names.

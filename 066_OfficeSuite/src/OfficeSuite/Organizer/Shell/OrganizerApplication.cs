@@ -320,8 +320,9 @@ namespace OfficeSuite.Organizer.Shell
             migrationResultHandler.Execute(storageManager.MigrateApplicationStorage().ToList());
             foreach (Account account in appStore.Accounts.AsEnumerable().Select(e => e.ToAccount()).ToList())
             {
-                storageManager.MigrateAccountStorage(account).ToList();
+                var migrationResults = storageManager.MigrateAccountStorage(account).ToList();
                 AddAccount(account);
+                FindOrganizerAccount(account)?.ProcessMigrationResults(migrationResults);
             }
 
             foreach (IOrganizerAccount organizerAccount in accounts.ToList())
@@ -427,11 +428,12 @@ namespace OfficeSuite.Organizer.Shell
             var entity = new OfficeSuite.Organizer.Storage.Entities.AccountEntity(System.Guid.NewGuid().ToString());
             appStore.Accounts.Insert(entity);
             Account account = entity.ToAccount();
-            storageManager.MigrateAccountStorage(account).ToList();
+            var migrationResults = storageManager.MigrateAccountStorage(account).ToList();
 
             IOrganizerAccount organizerAccount = organizerAccountFactory(account);
             Configure(account, context);
             Add(organizerAccount);
+            organizerAccount.ProcessMigrationResults(migrationResults);
             return Task.FromResult(account);
         }
 
