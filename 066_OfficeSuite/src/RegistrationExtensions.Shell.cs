@@ -21,10 +21,12 @@ using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Exchange;
 using OfficeSuite.Organizer.Shell;
 using OfficeSuite.Organizer.Shell.Data;
+using OfficeSuite.Organizer.Shell.MigrationActions;
 using OfficeSuite.Organizer.Shell.Services;
 using OfficeSuite.Organizer.Storage.Data;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Interfaces;
+using IApplicationStoreMigrationActionHandler = OfficeSuite.Organizer.Storage.IApplicationStoreMigrationActionHandler;
 
 using Account = OfficeSuite.Organizer.Common.Data.Account;
 using AccountType = OfficeSuite.Organizer.Common.Enums.AccountType;
@@ -33,7 +35,7 @@ using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 
 /// <summary>
 /// The shell's registrations that the Organizer's composition root (099's DependencyConfig) calls. RegistrationExtensions.cs
-/// beside this file, a later version written for other account kinds, migration actions and a logger factory that no
+/// beside this file, a later version written for other account kinds, account-store migration actions and a logger factory that no
 /// part holds, stays out; this is the plainest composition of what the parts hold: the application object with its
 /// facades, and for each account its own scope (its settings store, the organizer account, and the scopes that the
 /// parts' registrations fill for the account's kinds).
@@ -58,6 +60,13 @@ public static partial class RegistrationExtensions
         services.AddSingleton<IMailMessageAdditionalHeadersProvider, MailMessageAdditionalHeadersProvider>();
         services.AddSingleton<IContactsAccountIntroductionMigrator, ContactsAccountIntroductionMigrator>();
         services.AddSingleton<IMailAccountResynchronizationMigrator, MailAccountResynchronizationMigrator>();
+        // The application store's migration actions, each under its type name; the application hands them its store's results.
+        services.AddTransient<OfficeSuite.Organizer.Storage.IMigrationResultHandler, ApplicationMigrationResultHandler>();
+        services.AddTransient<IApplicationStoreMigrationActionHandler, ApplicationDefaultSignatureUpdateOfficeSuiteLinkMigrationActionHandler>(nameof(ApplicationDefaultSignatureUpdateOfficeSuiteLinkMigrationActionHandler));
+        services.AddTransient<IApplicationStoreMigrationActionHandler, ApplicationFirstIntroductionOfCalendarMigrationActionHandler>(nameof(ApplicationFirstIntroductionOfCalendarMigrationActionHandler));
+        services.AddTransient<IApplicationStoreMigrationActionHandler, ApplicationInsertDefaultSignatureMigrationActionHandler>(nameof(ApplicationInsertDefaultSignatureMigrationActionHandler));
+        services.AddTransient<IApplicationStoreMigrationActionHandler, ApplicationUpdateDefaultSignatureMigrationActionHandler>(nameof(ApplicationUpdateDefaultSignatureMigrationActionHandler));
+        services.AddTransient<IEnumerable<IApplicationStoreMigrationActionHandler>>(provider => provider.GetAllServices<IApplicationStoreMigrationActionHandler>());
 
         // Each account gets its scope when the application adds it; the map keeps it for the account's removal.
         services.AddSingleton<ServiceProviderMap<Account>>();
@@ -145,6 +154,8 @@ public static partial class RegistrationExtensions
             mailScope.RegisterExchangeAccountServices();
         }
         mailScope.Services.AddSingleton(mappings.BuildProvider());
+        // The mail store's migration action that the account's migration result handler runs on the account's results.
+        mailScope.Services.AddTransient<OfficeSuite.Organizer.Storage.IMigrationActionHandler, CalendarInitialMigrationActionHandler>(nameof(CalendarInitialMigrationActionHandler));
         mailScope.Services.AddSingleton<IMailAccount>(sp => sp.CreateMailAccount(sp.GetService<Account>()));
     }
 
