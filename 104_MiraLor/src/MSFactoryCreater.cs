@@ -1,8 +1,8 @@
 namespace MiraLor
 {
   /// <summary>
-  /// Creates the file-menu print and PDF views. The print views must be supplied. Restriction and
-  /// the PDF export parts default to null, and protection defaults to
+  /// Creates the file-menu print and PDF views. The print views must be supplied. Restriction, the
+  /// PDF export parts and the settings columns default to null, and protection defaults to
   /// FileMenuInfoDocumentProtection.
   /// </summary>
   public abstract class MSFactoryCreater
@@ -35,6 +35,16 @@ namespace MiraLor
     }
 
     public virtual System.Windows.Controls.UserControl CreateFileMenuExportToPDFPreview()
+    {
+      return null;
+    }
+
+    public virtual System.Windows.Controls.UserControl? CreateFileMenuSettingsColumn1View()
+    {
+      return null;
+    }
+
+    public virtual System.Windows.Controls.UserControl? CreateFileMenuSettingsColumn2View()
     {
       return null;
     }

@@ -392,7 +392,7 @@ namespace MiraLor
 		{
 			// Inside a FileMenuControl, focus moves on to the neighbouring element. Elsewhere, the
 			// popup closes and focus is handed back.
-			if (this.Parent<FileMenuControl>() != null)
+			if (this.FindParent<FileMenuControl>() != null)
 			{
 				(Keyboard.FocusedElement as UIElement)?.MoveFocus(direction);
 			}
