@@ -246,7 +246,7 @@ public class AIAssistantViewModel : BindableBase
                 url = UrlHelper.AppendQueryString(DraraTorAIUrl, await brivoViaService.GetExchangeCodeParameters());
             }
 
-            url.OpenSafe();
+            UriUtils.OpenSafe(url);
         }
         catch (Exception)
         {

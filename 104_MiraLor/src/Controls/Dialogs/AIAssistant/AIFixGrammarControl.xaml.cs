@@ -1,4 +1,5 @@
 using QuareFen.Localization.Resources;
+using MiraLor.Cloud;
 
 namespace MiraLor.Controls.Dialogs.AIAssistant;
 

@@ -1,4 +1,5 @@
 using QuareFen.Localization.Resources;
+using MiraLor.Cloud;
 using OfficeSuite.AIAssistant;
 using System.Windows.Controls;
 

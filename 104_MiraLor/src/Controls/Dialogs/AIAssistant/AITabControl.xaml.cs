@@ -10,6 +10,7 @@ using MiraLor.Behaviors;
 using MiraLor.Cloud;
 using QuareFen.Logging;
 using QuareFen.Wpf.Utils;
+using ClipboardSafe = PDF.Controls.ClipboardSafe;
 
 namespace MiraLor.Controls.Dialogs.AIAssistant;
 
