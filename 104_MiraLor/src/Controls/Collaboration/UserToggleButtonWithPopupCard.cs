@@ -4,9 +4,10 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using QuareFen.Wpf.Controls;
 using QuareFen.Wpf.Controls.Popups;
-using Input = System.Windows.Input;
 
 namespace MiraLor.Controls.Collaboration;
+
+using Input = System.Windows.Input;
 
 /// <summary>
 /// This is a user control (implement as ToggleButton) which has a popup with UserCard inside it
