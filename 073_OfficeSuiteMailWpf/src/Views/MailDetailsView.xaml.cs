@@ -182,12 +182,14 @@ namespace OfficeSuite.Mail.Wpf.Views
 
         private readonly Microsoft.Xaml.Behaviors.EventTrigger composeTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private readonly Microsoft.Xaml.Behaviors.EventTrigger translationErrorTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
+        private readonly Microsoft.Xaml.Behaviors.EventTrigger folderTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private MailDetailsViewModel composeDetails;
 
         /// <summary>
         /// The message actions' compose requests (reply, reply all, forward) open the compose window
         /// over this view's window; the trigger follows the actions of the message the details show.
-        /// A failed translation's notice shows in a message box over the same window.
+        /// A failed translation's notice shows in a message box over the same window, and saving
+        /// attachments asks for their folder in the folder picker.
         /// </summary>
         private void FollowDetailsRequests(MailDetailsViewModel details)
         {
@@ -204,6 +206,10 @@ namespace OfficeSuite.Mail.Wpf.Views
                 var errorAction = new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction();
                 errorAction.Attach(this);
                 translationErrorTrigger.Actions.Add(errorAction);
+
+                var folderAction = new OfficeSuite.Organizer.Wpf.Actions.SelectFolderDialogAction();
+                folderAction.Attach(this);
+                folderTrigger.Actions.Add(folderAction);
             }
 
             if (composeDetails != null)
@@ -213,6 +219,7 @@ namespace OfficeSuite.Mail.Wpf.Views
                 composeDetails.PropertyChanged += ComposeDetails_PropertyChanged;
             composeTrigger.SourceObject = composeDetails?.MailMessageActions?.OpenComposeEmailWindowInteraction;
             translationErrorTrigger.SourceObject = composeDetails?.TranslationErrorInteraction;
+            folderTrigger.SourceObject = composeDetails?.OpenFolderDialogInteraction;
         }
 
         private void ComposeDetails_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -203,12 +203,27 @@ namespace OfficeSuite.Organizer.App.Views
 						}
 					}
 
+					// The mail list's destination-folder request opens the folder picker, and new mail's
+					// toast request shows a desktop toast over the main window, wired once.
+					if (folderTrigger == null && mailViewModel != null)
+					{
+						var folderAction = new OfficeSuite.Organizer.Wpf.Actions.SelectFolderDialogAction();
+						folderAction.Attach(this);
+						folderTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = mailViewModel.MainLayoutMailListViewModel?.OpenFolderDialogInteraction };
+						folderTrigger.Actions.Add(folderAction);
+
+						var toastTrigger = new System.Windows.Interactivity.EventTrigger("Raised") { SourceObject = mailViewModel.UnseenMessagesNotificator.ToastNotificationInteractionRequest };
+						toastTrigger.Actions.Add(new GalreRex.Mail.Wpf.Core.ToastNotificationAction { DesktopNotificationFactory = () => ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.DesktopNotifications.IDesktopNotifier>() });
+						System.Windows.Interactivity.Interaction.GetTriggers(Window.GetWindow(this)).Add(toastTrigger);
+					}
+
 					appViewModel.RunOnStartup();
 				}
 			}
 		}
 
 		private List<Microsoft.Xaml.Behaviors.EventTrigger> composeTriggers;
+		private Microsoft.Xaml.Behaviors.EventTrigger folderTrigger;
 
 		private void OnOpenApplicationSettingsRequested(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)
 		{
