@@ -1,5 +1,5 @@
 using GalreRex.DesktopNotifications;
-using GalreRex.Mail.Wpf.Core.Data;
+using OfficeSuite.Organizer.Wpf.Core.Data;
 using Prism.Interactivity.InteractionRequest;
 using System;
 using System.Windows;
