@@ -45,6 +45,12 @@ namespace MiraLor
             Focus();
         }
 
+        /// <summary>A part of the side bar's template by name; null when the template has none.</summary>
+        public T GetRequiredTemplateChild<T>(string childName) where T : DependencyObject
+        {
+            return (T)GetTemplateChild(childName);
+        }
+
         private static object CoerceIsExpanded(DependencyObject d, object value)
         {
             SideBarBase sideBar = (SideBarBase)d;

@@ -1047,6 +1047,15 @@ public partial class ExcelLib {
     string ret = ExcelLibPINVOKE.CycleFormulaAbsRelValues(formula, ref selStart, ref selEnd);
     return ret;
   }
+
+  public static void SelectWrongFormula(ulong formulaId) {
+    ExcelLibPINVOKE.SelectWrongFormula(formulaId);
+  }
+
+  public static string GetFileStatsAsJson() {
+    string ret = ExcelLibPINVOKE.GetFileStatsAsJson();
+    return ret;
+  }
 }
 
 }

@@ -1036,6 +1036,12 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CycleFormulaAbsRelValues", CharSet=CharSet.Unicode)]
   [return: MarshalAs(UnmanagedType.BStr)]
   public static extern string CycleFormulaAbsRelValues(string jarg1, ref int jarg2, ref int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectWrongFormula")]
+  public static extern void SelectWrongFormula(ulong jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetFileStatsAsJson", CharSet=CharSet.Unicode)]
+  public static extern string GetFileStatsAsJson();
 }
 
 }

@@ -1,4 +1,5 @@
 using QuareFen.Wpf.Utils;
+using PDF.Controls;
 using System.Windows;
 using System.Windows.Controls;
 
