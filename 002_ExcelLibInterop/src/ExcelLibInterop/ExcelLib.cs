@@ -1056,6 +1056,17 @@ public partial class ExcelLib {
     string ret = ExcelLibPINVOKE.GetFileStatsAsJson();
     return ret;
   }
+
+  public static uint GetCreateNamesFromSelectionFlags() {
+    uint ret = ExcelLibPINVOKE.GetCreateNamesFromSelectionFlags();
+    return ret;
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void CreateNamesFromSelection(uint flags, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.CreateNamesFromSelection(flags, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
+  }
 }
 
 }

@@ -1042,6 +1042,12 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetFileStatsAsJson", CharSet=CharSet.Unicode)]
   public static extern string GetFileStatsAsJson();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCreateNamesFromSelectionFlags")]
+  public static extern uint GetCreateNamesFromSelectionFlags();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CreateNamesFromSelection")]
+  public static extern void CreateNamesFromSelection(uint jarg1, IntPtr jarg2);
 }
 
 }
