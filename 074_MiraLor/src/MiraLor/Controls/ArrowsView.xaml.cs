@@ -1,6 +1,5 @@
 using MiraLor.Controls;
 using MiraLor.ViewModels;
-using MiraLor.Windows.Commands;
 using OfficeSuite.Localization.Resources;
 
 namespace MiraLor.Controls;

@@ -5,15 +5,10 @@ using System.Windows.Media.Animation;
 using System.Windows.Markup;
 using MiraLor.Controls;
 using MiraLor.ViewModels;
-using MiraLor.ViewModels.Base;
 using MiraLor.Wpf;
 using MiraLor.Wpf.Controls;
 using DocumentLibrary;
 using OfficeSuite.Localization.Resources;
-using MSTypes = MiraLor.OpenXmlSdk.Types;
-using MiraLor.StructuralViewSchema;
-using MiraLor.Windows.Commands.Specialized;
-using MiraLor.Wpf.Services.Helpers;
 
 namespace MiraLor.Controls;
 
@@ -30,7 +25,7 @@ public partial class ShapePositionPropertiesView
 		DependencyProperty.RegisterAttached(
 			"Position",
 			typeof(IShapeSheetEdit),
-			owner: typeof(ShapePositionPropertiesView),
+			ownerType: typeof(ShapePositionPropertiesView),
 			defaultMetadata: new UIPropertyMetadata(OnPositionChanged));
 
 	/// <summary>

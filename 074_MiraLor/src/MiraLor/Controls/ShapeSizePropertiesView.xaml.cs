@@ -1,10 +1,7 @@
 using System.Windows;
 using MiraLor.Controls;
 using MiraLor.ViewModels;
-using MiraLor.ViewModels.Base;
 using MiraLor.Wpf;
-using MiraLor.Windows.Commands.Specialized;
-using MiraLor.Wpf.Services.Helpers;
 
 namespace MiraLor.Controls;
 
@@ -17,7 +14,7 @@ public partial class ShapeSizePropertiesView
 		DependencyProperty.RegisterAttached(
 			"SizeAndLayout",
 			typeof(IShapeSheetEdit),
-			owner: typeof(ShapeSizePropertiesView),
+			ownerType: typeof(ShapeSizePropertiesView),
 			defaultMetadata: new UIPropertyMetadata(OnSizeAndLayoutChanged));
 
 	/// <summary>

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using MiraLor.Controls;
-using MiraLor.Utilities;
-using MiraLor.Windows.Actions;
-using MiraLor.Windows.Commands.Specialized;
-using MiraLor.Wpf.Services.Helpers;
 using OfficeSuite.Localization.Resources;
 
 namespace MiraLor.Controls;
