@@ -1067,6 +1067,11 @@ public partial class ExcelLib {
     global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
     ExcelLibPINVOKE.CreateNamesFromSelection(flags, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
   }
+
+  public static string DataCheckPoint() {
+    string ret = ExcelLibPINVOKE.DataCheckPoint__SWIG_1();
+    return ret;
+  }
 }
 
 }

@@ -1048,6 +1048,9 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CreateNamesFromSelection")]
   public static extern void CreateNamesFromSelection(uint jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataCheckPoint__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern string DataCheckPoint__SWIG_1();
 }
 
 }
