@@ -1036,6 +1036,21 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CycleFormulaAbsRelValues", CharSet=CharSet.Unicode)]
   [return: MarshalAs(UnmanagedType.BStr)]
   public static extern string CycleFormulaAbsRelValues(string jarg1, ref int jarg2, ref int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectWrongFormula")]
+  public static extern void SelectWrongFormula(ulong jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetFileStatsAsJson", CharSet=CharSet.Unicode)]
+  public static extern string GetFileStatsAsJson();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCreateNamesFromSelectionFlags")]
+  public static extern uint GetCreateNamesFromSelectionFlags();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CreateNamesFromSelection")]
+  public static extern void CreateNamesFromSelection(uint jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataCheckPoint__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern string DataCheckPoint__SWIG_1();
 }
 
 }
