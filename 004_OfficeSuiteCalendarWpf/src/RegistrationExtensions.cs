@@ -134,6 +134,12 @@ namespace OfficeSuite.Calendar.Wpf
             services.AddTransient<Func<AppointmentTimeViewModel>>(provider => () => provider.GetService<AppointmentTimeViewModel>());
             services.AddTransient<Func<CalendarEvent, ICalendarEventStateSaver, IAppointmentViewModelStateService>>(provider => (calendarEvent, saver) =>
                 provider.GetService<AppointmentViewModelStateService>(DependencyOverride.With(calendarEvent), DependencyOverride.With(saver)));
+            // The small recurrence, reminders and people windows, the recurrence window's view model that the scheduling assistant asks for, and the calendar's grid columns that the locator reads by name.
+            services.AddSingleton<IAppointmentMiniWindowsFactoryService, AppointmentMiniWindowsFactoryService>();
+            services.AddTransient<Func<bool, AppointmentRecurrenceViewModel, AppointmentTimeViewModel, RecurrenceWindowViewModel>>(provider => (canEdit, recurrenceViewModel, timeViewModel) =>
+                provider.GetService<RecurrenceWindowViewModel>(ConstructorParameterOverride.With(nameof(canEdit), canEdit),
+                    ConstructorParameterOverride.With(nameof(recurrenceViewModel), recurrenceViewModel), ConstructorParameterOverride.With(nameof(timeViewModel), timeViewModel)));
+            services.AddSingleton<OfficeSuite.Organizer.Wpf.Core.IGridViewSettings, CalendarGridViewSettings>(nameof(CalendarGridViewSettings));
             return services;
         }
     }

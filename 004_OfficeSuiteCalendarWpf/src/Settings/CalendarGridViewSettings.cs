@@ -4,6 +4,7 @@ using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Serialization;
 using OfficeSuite.Framework;
+using OfficeSuite.Organizer.Wpf;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Serialization;
 using OfficeSuite.Settings;
@@ -37,7 +38,7 @@ namespace OfficeSuite.Calendar.Wpf.Settings
                 // swallowed, so a failed write leaves the in-memory columns set but unsaved.
                 applicationSettingsRepository.Write(settings =>
                 {
-                    settings.CalendarGridViewColumns = ObjectSerializer.SerializeToJson(this.columnDefinitions.ToList(), JsonSourceGenerationContext.Default.ListIGridViewColumnDefinition);
+                    settings.CalendarGridViewColumns = ObjectSerializer.SerializeToJson(this.columnDefinitions.ToList(), OrganizerJsonSourceGenerationContext.Default.ListIGridViewColumnDefinition);
                 });
             }
             catch (Exception ex)
@@ -60,7 +61,7 @@ namespace OfficeSuite.Calendar.Wpf.Settings
                     // writes serialize them as the interface type. Both forms must stay
                     // compatible.
                     this.columnDefinitions = !string.IsNullOrEmpty(columnDefinitionsJson)
-                        ? ObjectSerializer.DeserializeFromJson<List<GridViewColumnDefinition>>(columnDefinitionsJson, JsonSourceGenerationContext.Default.ListGridViewColumnDefinition)
+                        ? ObjectSerializer.DeserializeFromJson<List<GridViewColumnDefinition>>(columnDefinitionsJson, OrganizerJsonSourceGenerationContext.Default.ListGridViewColumnDefinition)
                         : new List<GridViewColumnDefinition>();
                 }
 

@@ -6,7 +6,6 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
     using System.Linq;
     using System.Threading.Tasks;
     using System.Windows.Input;
-    using QuareFen.Core.Extensions;
     using QuareFen.Wpf.Dialogs;
     using QuareFen.Wpf.InteractionRequest;
     using OfficeSuite.Calendar.Core;

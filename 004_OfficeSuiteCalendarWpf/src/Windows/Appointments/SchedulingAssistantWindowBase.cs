@@ -1,5 +1,7 @@
 using System.Windows;
 using OfficeSuite.Calendar.Wpf.Analytics;
+using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
+using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 
 namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 {
@@ -12,6 +14,20 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 		protected SchedulingAssistantWindowBase(IFreeBusyAnalyticsService analytics)
 		{
 			Analytics = analytics;
+			// The assistant's request to edit the recurrence opens the recurrence window over this one.
+			DataContextChanged += (sender, args) =>
+			{
+				if (args.NewValue is AppointmentSchedulingAssistantViewModel viewModel)
+				{
+					viewModel.ShowRecurrence.Raised += (s, e) =>
+					{
+						var miniWindows = CommonServiceLocator.ServiceLocator.Current.GetInstance<IAppointmentMiniWindowsFactoryService>();
+						miniWindows.SetParentWindow(this);
+						miniWindows.ShowRecurrenceWindow((RecurrenceWindowViewModel)e.Context);
+						e.Callback(null);
+					};
+				}
+			};
 		}
 
 		protected IFreeBusyAnalyticsService Analytics { get; }
