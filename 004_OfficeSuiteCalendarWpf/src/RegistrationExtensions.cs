@@ -140,6 +140,9 @@ namespace OfficeSuite.Calendar.Wpf
                 provider.GetService<RecurrenceWindowViewModel>(ConstructorParameterOverride.With(nameof(canEdit), canEdit),
                     ConstructorParameterOverride.With(nameof(recurrenceViewModel), recurrenceViewModel), ConstructorParameterOverride.With(nameof(timeViewModel), timeViewModel)));
             services.AddSingleton<OfficeSuite.Organizer.Wpf.Core.IGridViewSettings, CalendarGridViewSettings>(nameof(CalendarGridViewSettings));
+            services.AddTransient<Func<System.Collections.Generic.IEnumerable<AppointmentInviteeViewModel>, string, bool, AppointmentPeopleViewModel>>(provider => (invitees, organizer, canEdit) =>
+                provider.GetService<AppointmentPeopleViewModel>(ConstructorParameterOverride.With(nameof(invitees), invitees),
+                    ConstructorParameterOverride.With(nameof(organizer), organizer), ConstructorParameterOverride.With(nameof(canEdit), canEdit)));
             return services;
         }
     }

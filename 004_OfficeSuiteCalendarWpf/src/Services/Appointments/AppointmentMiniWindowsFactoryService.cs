@@ -20,29 +20,38 @@ namespace OfficeSuite.Calendar.Wpf.Services.Appointments
         /// </summary>
         public void ShowRemindersWindow(AppointmentRemindersViewModel dataContext)
         {
-            new RemindersWindow
+            var window = new RemindersWindow
             {
                 DataContext = dataContext,
                 Owner = parentWindow
-            }.ShowDialog();
+            };
+            // The view model's commit or remove command closes the window.
+            dataContext.CloseWindowEvent += (sender, args) => window.Close();
+            window.ShowDialog();
         }
 
         public void ShowRecurrenceWindow(RecurrenceWindowViewModel dataContext)
         {
-            new RecurrenceWindow
+            var window = new RecurrenceWindow
             {
                 DataContext = dataContext,
                 Owner = parentWindow
-            }.ShowDialog();
+            };
+            // The view model's commit or remove command closes the window.
+            dataContext.CloseWindowEvent += (sender, args) => window.Close();
+            window.ShowDialog();
         }
 
         public void ShowPeopleWindow(AppointmentPeopleViewModel dataContext)
         {
-            new PeopleWindow
+            var window = new PeopleWindow
             {
                 DataContext = dataContext,
                 Owner = parentWindow
-            }.ShowDialog();
+            };
+            // The view model's commit or remove command closes the window.
+            dataContext.CloseWindowEvent += (sender, args) => window.Close();
+            window.ShowDialog();
         }
 
         /// <summary>

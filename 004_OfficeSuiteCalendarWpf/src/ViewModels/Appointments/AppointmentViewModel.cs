@@ -49,6 +49,11 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             }
         }
 
+        /// <summary>
+        /// Takes the recurrence that the recurrence window applied; the copy that the save compares against stays.
+        /// </summary>
+        public void ApplyRecurrence(AppointmentRecurrenceViewModel value) => this.SetProperty(ref this.recurrenceViewModel, value, nameof(this.RecurrenceViewModel));
+
         public ObservableCollection<AppointmentInviteeViewModel> Invitees { get; } = new ObservableCollection<AppointmentInviteeViewModel>();
 
         public ObservableCollection<AppointmentReminderViewModel> Reminders { get; } = new ObservableCollection<AppointmentReminderViewModel>();

@@ -10,6 +10,9 @@ using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Windows;
 using Prism.Commands;
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
 using System.Windows;
 using OfficeSuite.Framework;
 using OfficeSuite.Localization.Resources;
@@ -36,7 +39,16 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 			{
 				IsActive = true,
 			};
+			ShowRecurrenceWindowCommand = new DelegateCommand(OnShowRecurrenceWindow);
+			ShowRemindersWindowCommand = new DelegateCommand(OnShowRemindersWindow);
+			ShowPeopleWindowCommand = new DelegateCommand(OnShowPeopleWindow);
 		}
+
+		public DelegateCommand ShowRecurrenceWindowCommand { get; }
+
+		public DelegateCommand ShowRemindersWindowCommand { get; }
+
+		public DelegateCommand ShowPeopleWindowCommand { get; }
 
 		public DelegateCommand CreateComposeWindowCommand { get; }
 
@@ -127,6 +139,63 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 			{
 				args.Cancel = false;
 			}
+		}
+
+		/// <summary>
+		/// The recurrence, reminders and people windows open over this window on copies; the event
+		/// takes their values only when the window applies its changes.
+		/// </summary>
+		private void OnShowRecurrenceWindow()
+		{
+			if (!ViewModel.IsRecurrencyAllowed || ViewModel.RecurrenceViewModel == null)
+			{
+				return;
+			}
+
+			var recurrence = CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<bool, AppointmentRecurrenceViewModel, AppointmentTimeViewModel, RecurrenceWindowViewModel>>()(
+				ViewModel.CanEdit, ViewModel.RecurrenceViewModel.Clone(), ViewModel.GeneralViewModel.TimeViewModel.Clone());
+			GetMiniWindows().ShowRecurrenceWindow(recurrence);
+			if (recurrence.CanEdit && recurrence.ShouldApplyTimeChanges)
+			{
+				ViewModel.GeneralViewModel.TimeViewModel = recurrence.TimeViewModel;
+			}
+
+			if (recurrence.CanEdit && recurrence.ShouldApplyRecurrenceChanges)
+			{
+				ViewModel.ApplyRecurrence(recurrence.RecurrenceViewModel);
+			}
+		}
+
+		private void OnShowRemindersWindow()
+		{
+			var reminders = new AppointmentRemindersViewModel(ViewModel.Reminders.Select(x => x.Clone()),
+				ViewModel.GeneralViewModel.TimeViewModel.IsAllDay, ViewModel.CanEdit);
+			GetMiniWindows().ShowRemindersWindow(reminders);
+			if (reminders.CanEdit && reminders.ShouldApplyChanges)
+			{
+				ViewModel.Reminders.Clear();
+				ViewModel.Reminders.AddRange(reminders.AppointmentReminders);
+			}
+		}
+
+		private void OnShowPeopleWindow()
+		{
+			var people = CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<IEnumerable<AppointmentInviteeViewModel>, string, bool, AppointmentPeopleViewModel>>()(
+				ViewModel.Invitees.ToList(), ViewModel.GeneralViewModel.Organizer?.FullAccountName, ViewModel.CanEdit);
+			GetMiniWindows().ShowPeopleWindow(people);
+			if (people.CanEdit && people.ShouldApplyChanges)
+			{
+				ViewModel.Invitees.Clear();
+				ViewModel.Invitees.AddRange(people.Invitees);
+				ViewModel.IsMeeting = ViewModel.Invitees.Count > 0;
+			}
+		}
+
+		private IAppointmentMiniWindowsFactoryService GetMiniWindows()
+		{
+			var miniWindows = CommonServiceLocator.ServiceLocator.Current.GetInstance<IAppointmentMiniWindowsFactoryService>();
+			miniWindows.SetParentWindow(this);
+			return miniWindows;
 		}
 
 		private void OnCreateComposeWindow()
