@@ -3,7 +3,11 @@ using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.Calendar.Wpf.Windows.Appointments;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls;
+using OfficeSuite.Organizer.Wpf.Actions;
+using QuareFen.Wpf.InteractionRequest;
 using System.Windows;
+using MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton;
+using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
 
 namespace OfficeSuite.Calendar.Wpf.Services.Appointments
 {
@@ -39,6 +43,7 @@ namespace OfficeSuite.Calendar.Wpf.Services.Appointments
             };
             // The view model's commit or remove command closes the window.
             dataContext.CloseWindowEvent += (sender, args) => window.Close();
+            ShowMessageBox(window, dataContext.NotificationDialogInteraction, MessageBoxButton.OK);
             window.ShowDialog();
         }
 
@@ -51,7 +56,18 @@ namespace OfficeSuite.Calendar.Wpf.Services.Appointments
             };
             // The view model's commit or remove command closes the window.
             dataContext.CloseWindowEvent += (sender, args) => window.Close();
+            ShowMessageBox(window, dataContext.ConfirmationSaveWithoutInfomartionInteraction, MessageBoxButton.YesNo);
             window.ShowDialog();
+        }
+
+        /// <summary>
+        /// The view model's questions and notices show as message boxes over its window.
+        /// </summary>
+        private static void ShowMessageBox(Window window, InteractionRequest<Notification, MessageBoxResult> request, MessageBoxButton button)
+        {
+            var action = new ShowSimpleMessageBoxDialogAction { MessageBoxButton = button };
+            action.Attach(window);
+            new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request }.Actions.Add(action);
         }
 
         /// <summary>
