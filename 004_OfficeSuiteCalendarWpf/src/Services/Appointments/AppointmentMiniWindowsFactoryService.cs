@@ -3,7 +3,11 @@ using OfficeSuite.Calendar.Wpf.ViewModels.Appointments;
 using OfficeSuite.Calendar.Wpf.Windows.Appointments;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls;
+using OfficeSuite.Organizer.Wpf.Actions;
+using QuareFen.Wpf.InteractionRequest;
 using System.Windows;
+using MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton;
+using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
 
 namespace OfficeSuite.Calendar.Wpf.Services.Appointments
 {
@@ -20,29 +24,50 @@ namespace OfficeSuite.Calendar.Wpf.Services.Appointments
         /// </summary>
         public void ShowRemindersWindow(AppointmentRemindersViewModel dataContext)
         {
-            new RemindersWindow
+            var window = new RemindersWindow
             {
                 DataContext = dataContext,
                 Owner = parentWindow
-            }.ShowDialog();
+            };
+            // The view model's commit or remove command closes the window.
+            dataContext.CloseWindowEvent += (sender, args) => window.Close();
+            window.ShowDialog();
         }
 
         public void ShowRecurrenceWindow(RecurrenceWindowViewModel dataContext)
         {
-            new RecurrenceWindow
+            var window = new RecurrenceWindow
             {
                 DataContext = dataContext,
                 Owner = parentWindow
-            }.ShowDialog();
+            };
+            // The view model's commit or remove command closes the window.
+            dataContext.CloseWindowEvent += (sender, args) => window.Close();
+            ShowMessageBox(window, dataContext.NotificationDialogInteraction, MessageBoxButton.OK);
+            window.ShowDialog();
         }
 
         public void ShowPeopleWindow(AppointmentPeopleViewModel dataContext)
         {
-            new PeopleWindow
+            var window = new PeopleWindow
             {
                 DataContext = dataContext,
                 Owner = parentWindow
-            }.ShowDialog();
+            };
+            // The view model's commit or remove command closes the window.
+            dataContext.CloseWindowEvent += (sender, args) => window.Close();
+            ShowMessageBox(window, dataContext.ConfirmationSaveWithoutInfomartionInteraction, MessageBoxButton.YesNo);
+            window.ShowDialog();
+        }
+
+        /// <summary>
+        /// The view model's questions and notices show as message boxes over its window.
+        /// </summary>
+        private static void ShowMessageBox(Window window, InteractionRequest<Notification, MessageBoxResult> request, MessageBoxButton button)
+        {
+            var action = new ShowSimpleMessageBoxDialogAction { MessageBoxButton = button };
+            action.Attach(window);
+            new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request }.Actions.Add(action);
         }
 
         /// <summary>
