@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using TextEditing;
+using Color = System.Windows.Media.Color;
+using MiraLor.Controls.SideBars.ThemesSideBar;
 
 namespace MiraLor.Controls
 {
@@ -83,8 +85,8 @@ namespace MiraLor.Controls
                 var viewModel = new InsertSymbolViewModel
                 {
                     SelectedFont = Font != null
-                        ? FontListItemViewModel.FromString(Font)
-                        : new FontListItemViewModel("Arial", FontListItemViewModel.EFontListItemType.basic)
+                        ? new FontListItemViewModel(Font, FontListItemViewModel.EFontListItemType.RegularFont, FontScriptType.Latin, FontListItemViewModel.EFontListItemCollection.RegularFonts)
+                        : new FontListItemViewModel("Arial", FontListItemViewModel.EFontListItemType.RegularFont, FontScriptType.Latin, FontListItemViewModel.EFontListItemCollection.RegularFonts)
                 };
 
                 var dlg = new InsertSymbolDialog(false) { DataContext = viewModel };
