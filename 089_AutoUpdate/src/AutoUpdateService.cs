@@ -21,7 +21,7 @@ namespace AutoUpdate
     /// installer's url and its version (the sparkle:version attribute). The newest item above the
     /// running version, unless the user skipped that version, has its installer downloaded and is
     /// then announced through UpdateFound. RunInstaller starts the downloaded installer. Its state
-    /// (skipped and downloaded versions, last check) lives in the shared IAutoUpdateSettings.
+    /// (skipped, downloaded and pending versions, last check) lives in the shared IAutoUpdateSettings.
     /// </summary>
     public class AutoUpdateService
     {
@@ -171,6 +171,8 @@ namespace AutoUpdate
 
                 InstallerPath = installerPath;
                 UpdateVersion = updateVersion;
+                // The pending version is what analytics reports and what a /ui start reads before saying "up to date".
+                settingsRepository.Write((IAutoUpdateSettings settings) => settings.PendingUpdateVersion = updateVersion);
                 Log.WriteRelease(TAG, $"Update {updateVersion} downloaded to {installerPath}.");
                 UpdateFound?.Invoke();
             }

@@ -78,6 +78,8 @@ namespace OfficeSuite.Tests.AutoUpdate
             Assert.Equal(new Version(2, 1, 5, 7), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(2, 1, 5, 7)));
         }
     }
+    // The found version is read back through the process-wide ServiceLocator, as the updater's start reads it.
+    [Collection(nameof(CommonServiceLocator.ServiceLocator))]
     public class AutoUpdateServiceTests
     {
         private static string Feed(params (string Version, string Url)[] items) =>
@@ -106,7 +108,8 @@ namespace OfficeSuite.Tests.AutoUpdate
             }
         }
 
-        // The newest version above the running one has its installer downloaded before it is announced.
+        // The newest version above the running one has its installer downloaded before it is announced, and is
+        // the pending version that a /ui start reads (so it does not say "up to date").
         [Fact]
         public void NewestNewerUpdateIsDownloadedAndAnnounced()
         {
@@ -115,6 +118,9 @@ namespace OfficeSuite.Tests.AutoUpdate
             try
             {
                 using var settings = new SharedSettingsRepository(Path.Combine(folder, "shared.db"), null);
+                var container = new Unity.UnityContainer();
+                Unity.UnityContainerExtensions.RegisterInstance<ISharedSettingsRepository>(container, settings);
+                CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => new Unity.ServiceLocation.UnityServiceLocator(container));
                 Assert.True(Check(Feed(("0.0.1.0", "old.msi"), ("999.2.0", "/files/new.msi"), ("999.1.0.5", "mid.exe")), settings, out var service));
 
                 Assert.Equal("999.2.0.0", service.UpdateVersion);
@@ -122,9 +128,11 @@ namespace OfficeSuite.Tests.AutoUpdate
                 var state = settings.Read<IAutoUpdateSettings>();
                 Assert.Equal("999.2.0.0", state.DownloadedVersion);
                 Assert.Equal("installer of /files/new.msi", File.ReadAllText(state.DownloadedUpdate));
+                Assert.Equal("999.2.0.0", AutoUpdateSettings.PendingUpdateVersion);
             }
             finally
             {
+                CommonServiceLocator.ServiceLocator.SetLocatorProvider(null);
                 Directory.Delete(folder, true);
             }
         }
