@@ -1,14 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Threading;
 using System.Threading.Tasks;
+using CheckinProto;
+using Google.Protobuf;
 
 namespace Firebase.Cloud.Messaging.Gcm
 {
-    // Stand-in (inside the library, as FCMRegister's first step) for the push service's device
-    // check-in and GCM registration: the push service is a server and is not rebuilt. The check-in
-    // is refused, so a registration fails and the GCM client retries after its back-off, as when
-    // the service cannot be reached; no push message arrives.
-
     /// <summary>
     /// The push service's check-in and registration addresses.
     /// </summary>
@@ -39,19 +41,109 @@ namespace Firebase.Cloud.Messaging.Gcm
         public string Token { get; }
     }
 
+    /// <summary>
+    /// Registers this device with the push service, FCMRegister's first step, in two requests: the
+    /// check-in (a protobuf POST) gives the device's id and security token, and the registration (a
+    /// form POST signed with them) gives the GCM token of the app id. A refused request throws, so
+    /// the caller's registration fails and the GCM client retries after its back-off.
+    /// </summary>
     public class GcmRegister
     {
+        // The Firebase web SDK's default application server key: the device registers under it, and
+        // the FCM subscription that follows names the real sender.
+        private const string ServerKey = "BDOU99-h67HcA6JeFXHbSNMu7e2yNNu3RzoMj8TM4W88jITfq7ZmPvIM1Iv-4_l2LxQcYwhqby2xGpWwzjfAnG4";
+        private const string Category = "org.chromium.windows";
+        private const string ChromeVersion = "120.0.0.0";
+        private const int CheckinVersion = 3;
+        private const string TokenPrefix = "token=";
+
         private readonly string checkinUrl;
+        private readonly string registrationUrl;
 
         public GcmRegister(string checkinUrl, string registrationUrl)
         {
             this.checkinUrl = checkinUrl;
+            this.registrationUrl = registrationUrl;
         }
 
-        public Task<GcmRegistration> Register(string appId, CancellationToken cancellationToken)
+        public async Task<GcmRegistration> Register(string appId, CancellationToken cancellationToken)
         {
-            cancellationToken.ThrowIfCancellationRequested();
-            throw new InvalidOperationException($"Cannot check in at {checkinUrl}: the push service is not part of this build");
+            using (var httpClient = new HttpClient())
+            {
+                AndroidCheckinResponse checkin = await CheckIn(httpClient, cancellationToken);
+
+                var form = new Dictionary<string, string>
+                {
+                    { "app", Category },
+                    { "X-subtype", appId },
+                    { "device", checkin.AndroidId.ToString(CultureInfo.InvariantCulture) },
+                    { "sender", ServerKey },
+                };
+
+                using (var request = new HttpRequestMessage(HttpMethod.Post, registrationUrl) { Content = new FormUrlEncodedContent(form) })
+                {
+                    request.Headers.Authorization = new AuthenticationHeaderValue("AidLogin",
+                        string.Format(CultureInfo.InvariantCulture, "{0}:{1}", checkin.AndroidId, checkin.SecurityToken));
+
+                    using (var response = await httpClient.SendAsync(request, cancellationToken))
+                    {
+                        cancellationToken.ThrowIfCancellationRequested();
+
+                        // The service answers "token=…", or "Error=…" when it refuses the device.
+                        string answer = await response.Content.ReadAsStringAsync();
+                        if (response.StatusCode != HttpStatusCode.OK || !answer.StartsWith(TokenPrefix, StringComparison.Ordinal))
+                        {
+                            throw new InvalidOperationException($"Registration at {registrationUrl} was refused: {(int)response.StatusCode} {answer}");
+                        }
+
+                        return new GcmRegistration(checkin.AndroidId, checkin.SecurityToken, answer.Substring(TokenPrefix.Length).Trim());
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Checks in as a new browser-type device; the answer must carry its id and security token.
+        /// </summary>
+        private async Task<AndroidCheckinResponse> CheckIn(HttpClient httpClient, CancellationToken cancellationToken)
+        {
+            var request = new AndroidCheckinRequest
+            {
+                Checkin = new AndroidCheckinProto
+                {
+                    Type = AndroidCheckinProto.Types.DeviceType.DeviceChromeBrowser,
+                    ChromeBuild = new ChromeBuildProto
+                    {
+                        Platform = ChromeBuildProto.Types.Platform.Win,
+                        ChromeVersion = ChromeVersion,
+                        Channel = ChromeBuildProto.Types.Channel.Stable,
+                    },
+                },
+                Version = CheckinVersion,
+            };
+
+            using (var content = new ByteArrayContent(request.ToByteArray()))
+            {
+                content.Headers.ContentType = new MediaTypeHeaderValue("application/x-protobuf");
+
+                using (var response = await httpClient.PostAsync(checkinUrl, content, cancellationToken))
+                {
+                    cancellationToken.ThrowIfCancellationRequested();
+
+                    if (response.StatusCode != HttpStatusCode.OK)
+                    {
+                        throw new InvalidOperationException($"Check-in at {checkinUrl} was refused: {(int)response.StatusCode}");
+                    }
+
+                    var answer = AndroidCheckinResponse.Parser.ParseFrom(await response.Content.ReadAsByteArrayAsync());
+                    if (answer.AndroidId == 0 || answer.SecurityToken == 0)
+                    {
+                        throw new InvalidOperationException($"Check-in at {checkinUrl} gave no device id");
+                    }
+
+                    return answer;
+                }
+            }
         }
     }
 }
