@@ -1668,7 +1668,8 @@ namespace PDFCommon
 
                 string? localFilePath = null;
                 SaveAsCloudFileParameters? cloudParameters = null;
-                if (new FileSaver(this, fileTransfer).TryGetLocalFilePath(out localFilePath, fileNameWithoutExtension, "*." + targetFileExtension))
+                if (new FileSaver(this, fileTransfer).TryGetFilePath(ref localFilePath, ref cloudParameters,
+                    new SaveAsDialogParameters(fileNameWithoutExtension, saveExtensionKey)))
                 {
                     try
                     {

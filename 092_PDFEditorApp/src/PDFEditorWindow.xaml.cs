@@ -15,6 +15,7 @@ using MiraLor.Commands;
 using MiraLor.Controls;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.DialogServices.Parameters;
+using SaveAsCloudFileParameters = MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels.SaveAsCloudFileParameters;
 using MiraLor.FileDialogs;
 using MiraLor.FileOpening;
 using MiraLor.FileSystemInteractions;
@@ -1693,8 +1694,8 @@ namespace PDFEditorApp
             var saveExtensionKey = new ConvertSaveExtensionKey("SaveFileDialogFilter" + format.ToUpper());
             var fileSaver = new FileSaver(this, fileTransfer);
 
-            MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels.SaveAsCloudFileParameters cloudFileParameters = null;
-            if (fileSaver.TryGetLocalFilePath(out string saveFilePath, forcedFileName, "*." + format))
+            if (fileSaver.TryGetFilePath(out string saveFilePath, out SaveAsCloudFileParameters? cloudFileParameters,
+                new SaveAsDialogParameters(forcedFileName, saveExtensionKey, null)))
             {
                 try
                 {

@@ -63,8 +63,7 @@ internal class ExportToImageDialogViewModel : DialogAware
         var filter = GetFilter();
 
         var fileSaver = new FileSaver(PDFApplication.MainWindow, fileTransfer);
-        SaveAsCloudFileParameters cloudFileParameters = null;
-        if (fileSaver.TryGetLocalFilePath(out var selectedFile, fileTitle, filter?.Key()))
+        if (fileSaver.TryGetFilePath(out var selectedFile, out var cloudFileParameters, new SaveAsDialogParameters(fileTitle, filter, null)))
         {
             workingDialog = new WorkingDialog { Title = string.Format(LocalizersRegistry.Localize("ConvertPdfDialogTitle"), "PDF"), DataContext = this };
             var documentExportTask = ExtractPagesToImages(selectedFile, selectedExtension);

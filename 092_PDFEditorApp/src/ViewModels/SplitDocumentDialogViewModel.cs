@@ -218,8 +218,7 @@ namespace PDFEditorApp.ViewModels
                     var oldFileName = Path.GetFileNameWithoutExtension(document.CurrentFile.FileName) + "_split";
 
                     var saver = new FileSaver(PDFApplication.MainWindow, fileTransfer);
-                    SaveAsCloudFileParameters cloudParameters = null;
-                    if (saver.TryGetLocalFilePath(out var path, oldFileName))
+                    if (saver.TryGetFilePath(out var path, out SaveAsCloudFileParameters cloudParameters, new SaveAsDialogParameters(oldFileName, null, LocalizersRegistry.Localize("ChooseOutputFolderForSplit"))))
                     {
                         var (split_type, split_param) = TrackSplitDocumentLaunchChooseFolder();
                         var splitDocumentData = new SplitDocumentUserFlowData(trackingId, triggeredBy, split_type, split_param);

@@ -12,6 +12,10 @@ namespace MiraLor.Utils
 {
     using MiraLor.Cloud;
     using Controls.FileMenuWindow.SaveAs.ViewModels;
+    using MiraLor.DialogServices;
+    using MiraLor.DialogServices.Parameters;
+    using MiraLor.DialogServices.Results;
+    using QuareFen.Framework.Wpf.DialogService;
     using FileDialogs;
     using FileSystemIO;
     using RecentFiles.RecentFileStorages.LocalStorage;
@@ -90,6 +94,19 @@ namespace MiraLor.Utils
         }
 
         /// <summary>
+        /// Asks where to save through the Save As dialog (the places on this computer, the recent
+        /// folders and the drive). A local place answers its path and no cloud parameters; the drive
+        /// answers the cloud parameters, with a path in a new temporary folder where the caller writes
+        /// before TryUploadToTelreZo uploads that folder. False when the dialog closes without a choice.
+        /// </summary>
+        public bool TryGetFilePath(out string filePath, out SaveAsCloudFileParameters cloudParameters, SaveAsDialogParameters parameters)
+        {
+            IDialogResult dialogResult = null;
+            new CommonDialogService().ShowSaveAsDialog(parameters, result => dialogResult = result);
+            return SaveAsDialogResultReader.TryGetFilePath(dialogResult, out filePath, out cloudParameters);
+        }
+
+        /// <summary>
         /// Uploads every file in the folder of the first file path; returns true if at least one
         /// file was synced.
         /// </summary>
@@ -152,5 +169,43 @@ namespace MiraLor.Utils
 
             return result;
         }
+    }
+
+    /// <summary>
+    /// What the Save As dialog closed with, as FileSaver.TryGetFilePath answers it.
+    /// </summary>
+    internal static class SaveAsDialogResultReader
+    {
+        internal static bool TryGetFilePath(IDialogResult dialogResult, out string filePath, out SaveAsCloudFileParameters cloudParameters)
+        {
+            cloudParameters = null;
+            switch (dialogResult)
+            {
+                case SaveAsLocalFileDialogResult localResult:
+                    filePath = localResult.FilePath;
+                    return true;
+
+                case SaveAsCloudFileDialogResult cloudResult:
+                    string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+                    Directory.CreateDirectory(folder);
+                    filePath = Path.Combine(folder, cloudResult.CloudFileName);
+                    cloudParameters = new SaveAsCloudFileParameters(cloudResult.ParentId, cloudResult.FileKey, cloudResult.CloudFileName, filePath);
+                    return true;
+
+                default:
+                    filePath = null;
+                    return false;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The form of FileSaver.TryGetFilePath that takes its answers by reference (the PDF programs'
+    /// conversion calls it so).
+    /// </summary>
+    public static class FileSaverExtensions
+    {
+        public static bool TryGetFilePath(this FileSaver fileSaver, ref string filePath, ref SaveAsCloudFileParameters cloudParameters, SaveAsDialogParameters parameters) =>
+            fileSaver.TryGetFilePath(out filePath, out cloudParameters, parameters);
     }
 }

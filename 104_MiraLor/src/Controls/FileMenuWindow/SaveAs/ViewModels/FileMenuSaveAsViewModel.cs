@@ -84,7 +84,7 @@ public class FileMenuSaveAsViewModel : SaveAsOptionVisitorViewModel
     /// <summary>
     /// The save extension that the factory's key names (empty: any type).
     /// </summary>
-    private class SaveExtensionOfKey : ISaveExtension
+    internal class SaveExtensionOfKey : ISaveExtension
     {
         private readonly ISaveExtensionKey key;
 
