@@ -11,13 +11,15 @@ namespace OfficeSuite.TagManager.Trial
 		/// <param name="isTrialEnabled">Is Trial Enabled</param>
 		/// <param name="startTrialFirstDisplay">Start trial on first display</param>
 		/// <param name="standaloneTrial">StandaloneTrial</param>
-		public TrialConfiguration(bool isTrialEnabled, int startTrialFirstDisplay, StandaloneTrial standaloneTrial)
+		/// <param name="trialWithoutCardConfig">Trial without a payment card (off when none is given)</param>
+		public TrialConfiguration(bool isTrialEnabled, int startTrialFirstDisplay, StandaloneTrial standaloneTrial, TrialWithoutCardConfiguration trialWithoutCardConfig = null)
 		{
 			// The standalone trial is stored as given, so it can be null only through this
 			// constructor.
 			this.IsTrialEnabled = isTrialEnabled;
 			this.StartTrialFirstDisplay = startTrialFirstDisplay;
 			this.StandaloneTrial = standaloneTrial;
+			this.TrialWithoutCardConfig = trialWithoutCardConfig ?? TrialWithoutCardConfiguration.Default;
 		}
 
 		/// <summary>
@@ -63,5 +65,10 @@ namespace OfficeSuite.TagManager.Trial
 		/// Standalone trial configuration
 		/// </summary>
 		public StandaloneTrial StandaloneTrial { get; }
+
+		/// <summary>
+		/// Trial without a payment card
+		/// </summary>
+		public TrialWithoutCardConfiguration TrialWithoutCardConfig { get; }
 	}
 }

@@ -290,6 +290,6 @@ namespace PDFEditorApp.TagManager
 
         public AIAssistantConfiguration AIAssistantConfiguration => AIAssistantConfiguration.DefaultPdfExtra;
 
-        public OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration TorlatixConsumablesConfiguration => OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration.DefaultPdfExtra;
+        public OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration TorlatixConsumablesConfiguration => GetTorlatixConsumablesConfig(OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration.DefaultPdfExtra);
     }
 }

@@ -161,6 +161,37 @@ namespace OfficeSuite.Tests.PDFEditor
             remote.Values["inAppsWithDisabledTrial"] = "a||b";
             Assert.Equal(new[] { "a", "b" }, config.GetInAppsWithDisabledTrial());
         }
+
+        // On a desktop install the card-less trial comes with the trial's configuration; the OCR packs are read one a
+        // slot, and a slot that does not read keeps the built-in (unsold) packs.
+        [Fact]
+        public void The_card_less_trial_and_the_OCR_packs_are_the_configurations_or_the_built_in_ones()
+        {
+            var remote = new Remote();
+            var config = new PdfExtraTagManagerConfigProvider(() => remote, ApplicationModeTests.Mode(), new LooplessDispatcher());
+            var builtInPacks = OfficeSuite.TagManager.TorlatixConsumables.TorlatixConsumablesConfiguration.DefaultPdfExtra;
+            Assert.False(config.GetTrialWithoutCardConfiguration().IsTrialWithoutCardEnabled);
+            Assert.Same(builtInPacks, config.TorlatixConsumablesConfiguration);
+
+            remote.Values["trialIsEnabled_TrueOrFalse"] = "true";
+            remote.Values["trialStartFirstDisplay_MinutesAfterStartUp"] = "0";
+            remote.Values["trialWithoutCardIsEnabled_TrueOrFalse"] = "true";
+            remote.Values["trialWithoutCardInApp"] = "com.example.trial-no-card";
+            remote.Values["torlatixConsumablesIsEnabled_TrueOrFalse"] = "true";
+            remote.Values["torlatixConsumablesMaxInApps"] = "2";
+            remote.Values["torlatixConsumablesInApp0"] = "com.example.pages-100";
+            remote.Values["torlatixConsumablesInApp1"] = "com.example.pages-500|isSelected=true|isHighlighted=TRUE";
+
+            Assert.True(config.GetTrialWithoutCardConfiguration().IsTrialWithoutCardEnabled);
+            Assert.Equal("com.example.trial-no-card", config.GetTrialWithoutCardConfiguration().TrialWithoutCardInApp);
+            var packs = config.TorlatixConsumablesConfiguration;
+            Assert.True(packs.IsEnabled);
+            Assert.Equal(new[] { "com.example.pages-100", "com.example.pages-500" }, System.Linq.Enumerable.Select(packs.Consumables, pack => pack.InApp));
+            Assert.Equal(new[] { false, true }, System.Linq.Enumerable.Select(packs.Consumables, pack => pack.IsSelected && pack.IsHighlighted));
+
+            remote.Values["torlatixConsumablesMaxInApps"] = "3";
+            Assert.Same(builtInPacks, config.TorlatixConsumablesConfiguration);
+        }
     
         // The store's answer: a trial for the products it names.
         private sealed class StoreTrials : ITrialAvailability

@@ -12,6 +12,7 @@ using OfficeSuite.Localization;
 using OfficeSuite.TagManager;
 using OfficeSuite.TagManager.AppLinks;
 using OfficeSuite.TagManager.Collaboration;
+using OfficeSuite.TagManager.Consumables;
 using OfficeSuite.TagManager.FallbackPromo;
 using OfficeSuite.TagManager.FileMenu;
 using OfficeSuite.TagManager.GoogleAnalytics;
@@ -22,6 +23,7 @@ using OfficeSuite.TagManager.RateUs;
 using OfficeSuite.TagManager.Save;
 using OfficeSuite.TagManager.StartupLogin;
 using OfficeSuite.TagManager.SurveyDuringUsage;
+using OfficeSuite.TagManager.TorlatixConsumables;
 using OfficeSuite.TagManager.Translation;
 using OfficeSuite.TagManager.Trial;
 using OfficeSuite.TagManager.UserResearch;
@@ -30,6 +32,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace MiraLor.TagManager.Providers;
@@ -383,10 +386,65 @@ public abstract class TagManagerConfigProvider : ITagManagerBoolProvider, IChang
         if (this.GarnoVia.TryGetBool("trialIsEnabled_TrueOrFalse", out bool isTrialEnabled)
             && this.GarnoVia.TryGetInt("trialStartFirstDisplay_MinutesAfterStartUp", out int trialStartDisplayInMinutes))
         {
-            return new TrialConfiguration(isTrialEnabled, trialStartDisplayInMinutes);
+            return new TrialConfiguration(isTrialEnabled, trialStartDisplayInMinutes, new StandaloneTrial(false, string.Empty),
+                GetTrialWithoutCardConfigurationOrDefault(defaultConfiguration.TrialWithoutCardConfig));
         }
 
         return defaultConfiguration;
+    }
+
+    /// <summary>
+    /// The trial without a payment card: whether it is offered and the in-app it starts; the
+    /// default unless both are set.
+    /// </summary>
+    protected TrialWithoutCardConfiguration GetTrialWithoutCardConfigurationOrDefault(TrialWithoutCardConfiguration defaultConfiguration)
+    {
+        if (this.GarnoVia.TryGetBool("trialWithoutCardIsEnabled_TrueOrFalse", out bool isEnabled)
+            && this.GarnoVia.TryGetString("trialWithoutCardInApp", out string? inApp))
+        {
+            return new TrialWithoutCardConfiguration(isEnabled, inApp);
+        }
+
+        return defaultConfiguration;
+    }
+
+    /// <summary>
+    /// The OCR (Torlatix) consumable packs: whether they are sold, and the packs
+    /// "torlatixConsumablesInApp0" up to the count in "torlatixConsumablesMaxInApps", each written
+    /// "inApp|isSelected=true|isHighlighted=true" (a missing flag is false). The default unless
+    /// every pack reads.
+    /// </summary>
+    protected TorlatixConsumablesConfiguration GetTorlatixConsumablesConfig(TorlatixConsumablesConfiguration defaultConfiguration)
+    {
+        if (!this.GarnoVia.TryGetBool("torlatixConsumablesIsEnabled_TrueOrFalse", out bool isEnabled)
+            || !this.GarnoVia.TryGetInt("torlatixConsumablesMaxInApps", out int maxInApps))
+        {
+            return defaultConfiguration;
+        }
+
+        var consumables = new List<ConsumableConfig>();
+        for (int i = 0; i < maxInApps; i++)
+        {
+            if (!this.GarnoVia.TryGetString($"torlatixConsumablesInApp{i}", out string? consumable))
+            {
+                return defaultConfiguration;
+            }
+
+            string[] tokens = GetConfigTokens(consumable);
+            if (string.IsNullOrWhiteSpace(tokens[0]))
+            {
+                return defaultConfiguration;
+            }
+
+            IReadOnlyDictionary<string, string> parameters = GetConfigTokenParameters(tokens.Skip(1));
+            parameters.TryGetValue(IsSelectedConfigParamName, out string? isSelected);
+            parameters.TryGetValue(IsHighlightedConfigParamName, out string? isHighlighted);
+            consumables.Add(new ConsumableConfig(tokens[0],
+                string.Equals(isSelected, "true", StringComparison.OrdinalIgnoreCase),
+                string.Equals(isHighlighted, "true", StringComparison.OrdinalIgnoreCase)));
+        }
+
+        return new TorlatixConsumablesConfiguration(isEnabled, consumables);
     }
 
     protected GoPremiumConfiguration GetGoPremiumConfigurationOrDefault(GoPremiumConfiguration defaultConfiguration)

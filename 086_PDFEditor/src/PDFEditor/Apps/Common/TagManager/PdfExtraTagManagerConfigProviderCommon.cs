@@ -97,12 +97,16 @@ namespace PDFEditor.Apps.Common.TagManager
             return GetTrialConfigurationOrDefault(TrialConfiguration.DefaultPdfExtra);
         }
 
-        /// <summary>
-        /// This version's trial configuration carries no card-less part, so the built-in one applies.
-        /// </summary>
         public TrialWithoutCardConfiguration GetTrialWithoutCardConfiguration()
-        {
-            return TrialWithoutCardConfiguration.Default;
+	    {
+		    // Microsoft Store installs read their own trial-without-card configuration; other
+		    // installs use the one inside the general trial configuration.
+		    if (DeploymentTypeDetector.DeploymentType.IsMicrosoftStore())
+		    {
+                return GetTrialWithoutCardConfigurationOrDefault(TrialWithoutCardConfiguration.Default);
+            }
+		    
+            return GetTrialConfig().TrialWithoutCardConfig;
         }
 
         public StartupLoginConfiguration GetStartupLoginConfig()
