@@ -176,12 +176,13 @@ namespace OfficeSuite.Translation
         }
 
         /// <summary>
-        /// This always throws, and every failure reported by the service is classed as ServerError.
+        /// This always throws, and every failure reported by the service is classed as ServerError,
+        /// with the service's error code kept beside it.
         /// </summary>
         private void RaiseTranslationError(OfficeSuite.BrivoVia.Data.Translation.TranslationError error, string message)
         {
             string errorDescription = $"Error: {error}, Message: {message}";
-            throw new TranslationErrorException(TranslationErrorReason.ServerError, errorDescription);
+            throw new TranslationErrorException(error, errorDescription);
         }
 
         private Task<DocumentTranslationResponse> CreateRequest(string account, string token,

@@ -6,10 +6,21 @@ namespace OfficeSuite.Translation
     {
         public readonly TranslationErrorReason Reason;
 
+        /// <summary>
+        /// The service's own error code, when the service reported the failure (Reason ServerError).
+        /// </summary>
+        public readonly OfficeSuite.BrivoVia.Data.Translation.TranslationError ServerError;
+
         public TranslationErrorException(TranslationErrorReason reason, string description)
             : base(description)
         {
             Reason = reason;
+        }
+
+        public TranslationErrorException(OfficeSuite.BrivoVia.Data.Translation.TranslationError serverError, string description)
+            : this(TranslationErrorReason.ServerError, description)
+        {
+            ServerError = serverError;
         }
 
         public TranslationErrorException(TranslationErrorReason reason, Exception innerException)

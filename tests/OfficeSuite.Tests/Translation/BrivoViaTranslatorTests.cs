@@ -65,5 +65,30 @@ namespace OfficeSuite.Tests.Translation
             Assert.Equal("invalidToken", error.ServerError.Error);
             Assert.False(destination.Exists);
         }
+
+        [Fact]
+        public async Task TheServicesErrorCodeStaysWithTheErrorAndOnlyARetryableFailureIsTransient()
+        {
+            using var server = new LocalHttpServer(request => request.Contains("/documents/create-request")
+                ? (200, request.Contains("\"targetLang\":\"de\"")
+                    ? "{\"taskId\":\"t1\",\"status\":\"error\",\"error\":\"rateExceeded\",\"errorText\":\"busy\"}"
+                    : "{\"taskId\":\"t1\",\"status\":\"error\",\"error\":\"fairUsageQuotaExceeded\",\"errorText\":\"quota\"}")
+                : (404, ""));
+            var destination = new FileInfo(Path.Combine(folder, "letter.en.docx"));
+
+            var quota = await Assert.ThrowsAsync<TranslationErrorException>(() => Translate(Translator(server.Url), destination));
+            var source = new FileInfo(Path.Combine(folder, "letter.docx"));
+            var busy = await Assert.ThrowsAsync<TranslationErrorException>(() => Translator(server.Url).TranslateFileAsync(
+                null, null, source, destination, new Progress<float>(), CancellationToken.None, "de"));
+            // The document view model hands on any other failure as its inner exception.
+            Exception unreachable = await Record.ExceptionAsync(() => Translate(Translator("http://127.0.0.1:1/"), destination));
+
+            Assert.Equal(TranslationErrorReason.ServerError, quota.Reason);
+            Assert.Equal(OfficeSuite.BrivoVia.Data.Translation.TranslationError.FairUsageQuotaExceeded, quota.ServerError);
+            Assert.False(TranslationFailure.IsTransient(quota));
+            Assert.True(TranslationFailure.IsTransient(busy));
+            Assert.True(TranslationFailure.IsTransient(new TranslationErrorException(TranslationErrorReason.Other, unreachable)));
+            Assert.False(TranslationFailure.IsTransient(new TranslationErrorException(TranslationErrorReason.DocumentExceedsTheFileSizeLimit, "large")));
+        }
     }
 }

@@ -76,7 +76,7 @@ namespace MiraLor.Dialogs.Utils
                 {
                     try
                     {
-                        await msWindow.OpenOrRecoverLocalFile(result.TranslatedFile.FullName, keepDest: true);
+                        await msWindow.OpenOrRecoverLocalFile(result.TranslatedFile.FullName);
                     }
                     catch (OperationCanceledException)
                     {
@@ -113,12 +113,13 @@ namespace MiraLor.Dialogs.Utils
             if (exception is OfficeSuite.Translation.TranslationErrorException translationException)
             {
                 msgBoxImage = GaldeTixImage.Hand;
-                if (translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.FileIsProtected)
+                if (translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.DocumentIsProtected
+                    || translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.DocumentAccessIsDenied)
                 {
                     message = QuareFen.Localization.Resources.SharedStrings.TranslationView_TranslateErrorFileIsProtected;
                 }
-                else if (translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.ServerMaxFileSizeReached
-                    || translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.ClientMaxFileSizeReached)
+                else if (translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.FileSizeTooLargeError
+                    || translationException.Reason == OfficeSuite.Translation.TranslationErrorReason.DocumentExceedsTheFileSizeLimit)
                 {
                     message = QuareFen.Localization.Resources.SharedStrings.TranslationView_TranslateErrorFileTooLarge;
                 }

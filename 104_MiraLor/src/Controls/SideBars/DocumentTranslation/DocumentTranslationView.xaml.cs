@@ -53,7 +53,7 @@ namespace MiraLor.Controls.SideBars.DocumentTranslation
                 VM,
                 UserProvider,
                 Window.GetWindow(this),
-                operationType: TranslationOperationType.Translate);
+                translationOperationType: TranslationOperationType.Translate);
         }
     }
 }
