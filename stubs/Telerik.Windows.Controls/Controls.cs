@@ -32,7 +32,24 @@ namespace Telerik.Windows.Controls
     {
     }
 
+    /// <summary>
+    /// A list box whose item containers are RadListBoxItems.
+    /// </summary>
     public class RadListBox : ListBox
+    {
+        protected override DependencyObject GetContainerForItemOverride() => new RadListBoxItem();
+
+        protected override bool IsItemItsOwnContainerOverride(object item) => item is RadListBoxItem;
+    }
+
+    public class RadListBoxItem : ListBoxItem
+    {
+    }
+
+    /// <summary>
+    /// The text box of a Telerik input control; its watermark is not rebuilt.
+    /// </summary>
+    public class RadWatermarkTextBox : TextBox
     {
     }
 

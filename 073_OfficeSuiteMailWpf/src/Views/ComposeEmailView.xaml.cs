@@ -16,6 +16,9 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls;
+using OfficeSuite.Organizer.Wpf.Controls.EmailAutoComplete;
+using OfficeSuite.Organizer.Wpf.Events;
+using OfficeSuite.Organizer.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Emojis;
 using OfficeSuite.Organizer.Wpf.EventArguments;
@@ -251,6 +254,21 @@ namespace OfficeSuite.Mail.Wpf.Views
 			// Paired with the removal in AddressBox_LostKeyboardFocus. Only the To box applies it,
 			// while Cc and Bcc only remove it.
 			htmlEditor.Apply_MAIL_4797_FixIncorrectSelectionFix();
+		}
+
+		/// <summary>
+		/// Text typed into an address box and committed without a suggestion (Enter, ';', ',', Tab, pasted or left
+		/// behind) becomes a recipient of that box's list, as the view model makes it from an address (a group's name
+		/// becomes the group).
+		/// </summary>
+		private void AddressBox_CustomItemAdded(object sender, CustomItemAddedEventArgs e)
+		{
+			if (!string.IsNullOrWhiteSpace(e.SearchText)
+				&& sender is EmailAutoCompleteTextBox addressBox
+				&& DataContext is IMailAddressesBoxViewModel<RecipientViewModel> viewModel)
+			{
+				addressBox.SelectedItems.Add(viewModel.GetRecipientViewModel(new OfficeSuite.Organizer.Core.EmailAddress { Address = e.SearchText.Trim() }));
+			}
 		}
 
 		private void AddressBox_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

@@ -66,7 +66,7 @@ namespace OfficeSuite.Tests.Calendar.Core
             scope.Services.AddSingleton<IStorageFileProvider>(fixture.FileProvider);
             scope.Services.AddSingleton<Account>(account);
             scope.Services.AddSingleton<IAccountEmailAddressService>(new AccountAddress());
-            scope.Services.AddSingleton<IApplication>(new OfficeSuite.Organizer.Shell.OrganizerApplication(fixture.Logger, null, null, null, a => null, null, null, null, null, null));
+            scope.Services.AddSingleton<IApplication>(new OfficeSuite.Organizer.Shell.OrganizerApplication(fixture.Logger, null, null, null, a => null, null, null, null, null, null, null));
             scope.Services.RegisterCardDav();
             // As the organizer core's application services give it.
             scope.Services.AddSingleton<OfficeSuite.Framework.Interfaces.IMemoryStreamFactory, RecyclableMemoryStreamFactory>();

@@ -24,7 +24,7 @@ namespace OfficeSuite.Tests.Calendar.Core
         [Fact]
         public void An_event_of_a_synchronized_calendar_is_named_under_its_folder()
         {
-            var application = new OrganizerApplication(new StorageFixture.RecordingLogger(), null, null, null, account => null, null, null, null, null, null);
+            var application = new OrganizerApplication(new StorageFixture.RecordingLogger(), null, null, null, account => null, null, null, null, null, null, null);
             var service = new CalDavUniqueIdentifierService(application, new Account(2, "guid"), new Address());
 
             Assert.Equal("/calendars/me/home/abc.ics", service.GenerateUniqueIdentifier("abc", "/calendars/me/home/"));

@@ -60,7 +60,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
 
         private IMailApplication Start(IApplicationSettingsService settings = null) =>
             new OrganizerApplication(new StorageFixture.RecordingLogger(), null, null, null,
-                account => made[account] = new OrganizerAccount(account, account.Id == 1 ? 100 : 10 - account.Id, account.Id == 1), settings, null, null, null, null);
+                account => made[account] = new OrganizerAccount(account, account.Id == 1 ? 100 : 10 - account.Id, account.Id == 1), settings, null, null, null, null, null);
 
         [Fact]
         public async Task Accounts_keep_their_order_and_the_default_moves_on_when_it_is_removed()

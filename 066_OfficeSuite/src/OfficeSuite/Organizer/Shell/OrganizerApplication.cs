@@ -49,6 +49,7 @@ namespace OfficeSuite.Organizer.Shell
         private readonly IStorageManager storageManager;
         private readonly Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory;
         private readonly OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler;
+        private readonly OfficeSuite.Organizer.Core.Interfaces.IIgnoredEmailAddressesService ignoredEmailAddresses;
         private readonly OrganizerAccountsList accounts = new OrganizerAccountsList(Thread.CurrentThread.ManagedThreadId);
         private readonly List<Account> invalidAccounts = new List<Account>();
         private Account defaultAccount;
@@ -64,9 +65,11 @@ namespace OfficeSuite.Organizer.Shell
             OfficeSuite.Organizer.Storage.Data.IAppStoreDbContext appStore,
             IStorageManager storageManager,
             Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory,
-            OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler)
+            OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler,
+            OfficeSuite.Organizer.Core.Interfaces.IIgnoredEmailAddressesService ignoredEmailAddresses)
         {
             this.migrationResultHandler = migrationResultHandler;
+            this.ignoredEmailAddresses = ignoredEmailAddresses;
             this.applicationSettingsService = applicationSettingsService;
             this.appStore = appStore;
             this.storageManager = storageManager;
@@ -466,7 +469,7 @@ namespace OfficeSuite.Organizer.Shell
         #endregion
 
         #region Jobs that need the account stacks
-        // The group, invitation and ignored-sender jobs run through the mail, calendar and
+        // The group and invitation jobs run through the mail, calendar and
         // contacts accounts of the organizer accounts; they are not yet written through them, and until they
         // are these say so instead of answering.
         private static NotSupportedException AccountStacksMissing(string job)
@@ -474,11 +477,12 @@ namespace OfficeSuite.Organizer.Shell
 
         public void DeclineCounterProposal(Account account, ICalendarEvent iCalEvent, string proposer, string proposerDisplayName) => throw AccountStacksMissing(nameof(DeclineCounterProposal));
 
-        public OfficeSuite.Organizer.Storage.Interfaces.IIgnoredEmailAddresses GetIgnoredEmailAddresses() => throw AccountStacksMissing(nameof(GetIgnoredEmailAddresses));
+        // The ignored senders (the recipient suggestions that the user hid) are kept in the application's store.
+        public OfficeSuite.Organizer.Storage.Interfaces.IIgnoredEmailAddresses GetIgnoredEmailAddresses() => ignoredEmailAddresses.GetIgnoredEmailAddresses();
 
-        public void AddIgnoredEmailAddresses(IEnumerable<IEmailAddress> emailAddresses) => throw AccountStacksMissing(nameof(AddIgnoredEmailAddresses));
+        public void AddIgnoredEmailAddresses(IEnumerable<IEmailAddress> emailAddresses) => ignoredEmailAddresses.AddIgnoredEmailAddresses(emailAddresses);
 
-        public void RemoveIgnoredEmailAddresses(IEnumerable<IEmailAddress> emailAddresses) => throw AccountStacksMissing(nameof(RemoveIgnoredEmailAddresses));
+        public void RemoveIgnoredEmailAddresses(IEnumerable<IEmailAddress> emailAddresses) => ignoredEmailAddresses.RemoveIgnoredEmailAddresses(emailAddresses);
 
         public IEnumerable<IAccountGroup> GetGroupsByName(string groupName) => throw AccountStacksMissing(nameof(GetGroupsByName));
 

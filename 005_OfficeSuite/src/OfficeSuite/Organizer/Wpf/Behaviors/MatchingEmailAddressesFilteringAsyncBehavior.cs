@@ -6,9 +6,10 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Threading;
+    using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Input;
-    using System.Windows.Interactivity;
+    using Microsoft.Xaml.Behaviors;
     using Framework;
     using Prism.Commands;
     using Wpf.Enums;
@@ -59,7 +60,7 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
             {
                 if (obj != null)
                 {
-                    application.AddIgnoredEmailAddresses(new EmailAddress { Name = null, Address = obj.Address });
+                    application.AddIgnoredEmailAddresses(new[] { new EmailAddress { Name = null, Address = obj.Address } });
                     RemoveMailAddressViewModel(obj);
                 }
             }
@@ -97,47 +98,58 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
                     return Enumerable.Empty<object>();
                 }
 
-                try
-                {
-                    running = true;
-
-                    var recipientSuggestions = CommonServiceLocator.ServiceLocator.Current
-                        .GetInstance<IRecipientSuggestions>();
-                    // The previous search's token is cancelled and disposed before a new source is
-                    // created.
-                    cts?.Cancel();
-                    cts?.Dispose();
-                    cts = new CancellationTokenSource();
-                    // Blocks the calling thread until the search completes. A fault or
-                    // cancellation surfaces here and is logged by the catch below.
-                    var filteredAllMatchedAddresses = recipientSuggestions
-                        .SearchAsync(searchText, RecipientType.All, cts.Token)
-                        .ContinueWith(t => t.Result.Select(r => new RecipientViewModel(r))).GetAwaiter().GetResult();
-                    // Raised through the dispatcher so handlers run on the UI thread whichever
-                    // thread called this method.
-                    Application.Current.Dispatcher.InvokeAsync(() => ItemsFound?.Invoke(this,
-                        new AsyncItemSearchEventArgs(filteredAllMatchedAddresses)));
-
-                    // Items is a UI-bound ObservableCollection and is changed directly on the
-                    // calling thread.
-                    Items.Clear();
-                    foreach (var recipient in filteredAllMatchedAddresses)
-                    {
-                        Items.Add(recipient);
-                    }
-                }
-                catch (Exception e)
-                {
-                    logger.LogException(e);
-                }
-                finally
-                {
-                    // Reset in finally so a failed search does not block every later search.
-                    running = false;
-                }
+                // The search ends later, on this thread; it catches and logs its own failures.
+                _ = SearchAsync(searchText);
             }
 
             return Enumerable.Empty<object>();
+        }
+
+        /// <summary>
+        /// Searches the recipients for the text and hands the matches over through ItemsFound and
+        /// Items.
+        /// </summary>
+        private async Task SearchAsync(string searchText)
+        {
+            try
+            {
+                running = true;
+
+                var recipientSuggestions = CommonServiceLocator.ServiceLocator.Current
+                    .GetInstance<IRecipientSuggestions>();
+                // The previous search's token is cancelled and disposed before a new source is
+                // created.
+                cts?.Cancel();
+                cts?.Dispose();
+                cts = new CancellationTokenSource();
+                // Awaited, not waited for: the search's continuation runs on the calling (UI)
+                // thread, where the recipient sources read the accounts. A fault or
+                // cancellation surfaces here and is logged by the catch below.
+                var filteredAllMatchedAddresses = (await recipientSuggestions
+                    .SearchAsync(searchText, RecipientType.All, cts.Token))
+                    .Select(r => new RecipientViewModel(r)).ToList();
+                // Raised through the dispatcher so handlers run on the UI thread whichever
+                // thread called this method.
+                Application.Current.Dispatcher.InvokeAsync(() => ItemsFound?.Invoke(this,
+                    new AsyncItemSearchEventArgs(filteredAllMatchedAddresses)));
+
+                // Items is a UI-bound ObservableCollection and is changed directly on the
+                // calling thread.
+                Items.Clear();
+                foreach (var recipient in filteredAllMatchedAddresses)
+                {
+                    Items.Add(recipient);
+                }
+            }
+            catch (Exception e)
+            {
+                logger.LogException(e);
+            }
+            finally
+            {
+                // Reset in finally so a failed search does not block every later search.
+                running = false;
+            }
         }
 
         private void RemoveMailAddressViewModel(IEmailAddress viewModel)

@@ -13,7 +13,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Framework.Wpf;
 using QuareFen;
-using OfficeSuite.Controls.Wpf.Utils;
+using QuareFen.Wpf.Controls;
 
 /// <summary>
 /// Subclasses pass typed text to OnTextInput and decide in TrySelectItem what choosing an item
@@ -28,7 +28,7 @@ public abstract class AutoCompleteControl : Control, IPopupWrapperOwner
         DependencyProperty.Register(nameof(CanDeleteSuggestions), typeof(bool), typeof(AutoCompleteControl), new PropertyMetadata(default(bool)));
 
     private ListBox listBox;
-    private OfficeSuite.Controls.Wpf.Utils.AutoClosePopupWrapper popup;
+    private AutoClosePopupWrapper popup;
     
     private CancellationTokenSource filtertingCts;
 
@@ -104,7 +104,7 @@ public abstract class AutoCompleteControl : Control, IPopupWrapperOwner
     private void InitAutoClosePopup()
     {
         var popupControl = (Popup)GetTemplateChild("PART_Popup");
-        popup = new OfficeSuite.Controls.Wpf.Utils.AutoClosePopupWrapper(popupControl, this, true);
+        popup = new AutoClosePopupWrapper(popupControl, this, true);
     }
 
     protected void OnTextInput(object sender, string text)

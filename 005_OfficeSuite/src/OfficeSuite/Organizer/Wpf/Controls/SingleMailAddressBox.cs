@@ -7,7 +7,6 @@ using OfficeSuite.Organizer.Wpf.Converters;
 using OfficeSuite.Organizer.Wpf.Enums;
 using OfficeSuite.Organizer.Wpf.ViewModels;
 using System.Windows.Controls.Primitives;
-using OfficeSuite.Organizer.Wpf.Cef;
 using OfficeSuite.Organizer.Core.Extensions;
 
 namespace OfficeSuite.Organizer.Wpf.Controls;
