@@ -134,6 +134,7 @@ namespace OfficeSuite.Mail.Wpf
             });
 
             services.AddTransient<MailEditor.ISignatureProvider, Core.SignatureProvider>();
+            services.AddTransient<SignatureEditor.ISignatureEditorRequestContextManager, SignatureEditor.SignatureEditorRequestContextManager>();
 
             services.AddSingleton<IMailPreferencesStorageService, MailPreferencesStorageService>();
             services.AddSingleton<IMailPreferencesService, MailPreferencesService>();

@@ -37,7 +37,7 @@ public partial class AccountSignaturesView : UserControl
     private void Window_WindowClosing(object sender, CancelEventArgs e)
     {
         AccountSignaturesViewModel viewModel = DataContext as AccountSignaturesViewModel;
-        viewModel?.SaveContentChanges(shouldReplaceContent: true);
+        viewModel?.SaveContentChanges(requireConfirmation: true);
     }
 
     private void RegisterCommands()

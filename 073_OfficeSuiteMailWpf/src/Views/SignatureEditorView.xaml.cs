@@ -22,6 +22,7 @@ using System.Windows;
 using System.Windows.Controls;
 using ILogger = OfficeSuite.Framework.ILogger;
 using PropertyChangedEventArgs = OfficeSuite.Mail.Cef.PropertyChangedEventArgs<bool>;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace OfficeSuite.Mail.Wpf.Views;
 

@@ -1,7 +1,15 @@
 using System;
+using OfficeSuite.Mail.Cef;
 
 namespace OfficeSuite.Mail.SignatureEditor
 {
+    /// <summary>
+    /// Registers the signature editor's schemes on its browser.
+    /// </summary>
+    public interface ISignatureEditorRequestContextManager : IRequestContextManager
+    {
+    }
+
     /// <summary>
     /// What the signature editor is opened with: the signature it shows and whether its content may be edited.
     /// </summary>

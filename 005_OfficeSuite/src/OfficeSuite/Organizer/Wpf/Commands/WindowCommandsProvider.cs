@@ -26,6 +26,11 @@ public static class WindowCommandsProvider
         return GetWindowCommands<IMailViewerWindowCommands>(element);
     }
 
+    public static IAccountSignatureWindowCommands GetAccountSignatureWindowCommands(this DependencyObject element)
+    {
+        return GetWindowCommands<IAccountSignatureWindowCommands>(element);
+    }
+
     private static T GetWindowCommands<T>(DependencyObject element) where T : class
     {
         var window = element as Window ?? (element == null ? null : Window.GetWindow(element));

@@ -1,10 +1,9 @@
-using GalreRex.Mail.SignatureEditor;
 using System;
 using System.Windows;
 
 namespace GalreRex.Mail.Wpf.Controls
 {
-    public class AccountSettingsSignatureEditor : SignatureEditor.SignatureEditor
+    public class AccountSettingsSignatureEditor : OfficeSuite.Mail.SignatureEditor.SignatureEditor
     {
         /// <summary>
         /// Guards base.OnLoaded so it runs once, however many times the editor is loaded again.
