@@ -1,3 +1,5 @@
+// Stand-in for Portable.System.DateTimeOnly (the package, which no registry here serves): TimeOnly for the .NET Framework,
+// as Ical.Net's netstandard2.0 build asks for it; only the members that the suite and Ical.Net call.
 namespace System
 {
     /// <summary>
