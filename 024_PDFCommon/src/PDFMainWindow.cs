@@ -106,6 +106,16 @@ namespace PDFCommon
 
         private List<PDF.Action>? cashedActions = new();
 
+        /// <summary>
+        /// The premium command bindings of the PDF windows' XAML find their locked features by
+        /// their commands' names.
+        /// </summary>
+        static PDFMainWindow()
+        {
+            foreach (KeyValuePair<string, string> command in PDFCommon.LockedFeatures.PdfPremiumFeatures.Commands)
+                MiraLor.Commands.PremiumFeatureCommandBinding.CommandFeatures[command.Key] = command.Value;
+        }
+
         public PDFMainWindow()
         {
             DataContextChanged += MainWindow_DataContextChanged;

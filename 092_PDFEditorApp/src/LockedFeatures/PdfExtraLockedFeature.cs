@@ -133,12 +133,12 @@ namespace PDFEditorApp.LockedFeatures
 
         /// <summary>
         /// Registers an export or conversion feature with the shared convert title, message and
-        /// image. The feature name doubles as the related-features key, and the flags are always
-        /// false, true.
+        /// image, and the conversions' related features (those of "Export To Format", which the
+        /// related-features list gives every export), and the flags are always false, true.
         /// </summary>
         private void AddConvertFeature(string feature)
         {
-            AddFeature(feature, ConvertPdfExtraTitleKey, ConvertPdfExtraMsgKey, "PDFConvertDocument", relatedFeatures.GetRelatedFeatures(feature), continueOnCancel: false, isUltimate: true);
+            AddFeature(feature, ConvertPdfExtraTitleKey, ConvertPdfExtraMsgKey, "PDFConvertDocument", relatedFeatures.GetRelatedFeatures("Export To Format"), continueOnCancel: false, isUltimate: true);
         }
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using CommonServiceLocator;
 using MiraLor.LockedFeatures;
 
 namespace MiraLor.Commands;
@@ -34,8 +33,7 @@ public class PremiumFeatureCommand : ICommand
 
     public void Execute(object parameter)
     {
-        LockedFeatureDialogResult result = ServiceLocator.Current.GetInstance<ILockedFeatureDialogService>()
-            .ShowLockedFeatureDialogIfNeeded(featureId);
+        LockedFeatureDialogResult result = EldaNix.Current.LockedFeaturesDialogService.ShowLockedFeatureDialogIfNeeded(featureId);
         if (!result.IsDisplayed || result.Continue)
             command.Execute(parameter);
     }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace PDFCommon.LockedFeatures
 {
     /// <summary>
@@ -29,5 +31,70 @@ namespace PDFCommon.LockedFeatures
         /// Unlike the others, this name has no space.
         /// </summary>
         public const string RecognizeText = "RecognizeText";
+
+        /// <summary>
+        /// The locked feature of each command that the PDF windows bind through a
+        /// PremiumFeatureCommandBinding in their XAML, by command name (the names that the programs'
+        /// locked-feature lists register).
+        /// </summary>
+        public static IReadOnlyDictionary<string, string> Commands { get; } = new Dictionary<string, string>
+        {
+            ["ExportToWord"] = ExportToWord,
+            ["ExportToExcel"] = ExportToExcel,
+            ["ExportToPowerpoint"] = ExportToPowerpoint,
+            ["ExportToEPub"] = ExportToePub,
+            ["SignDocument"] = SignDocument,
+            ["SignDocumentFromMenu"] = SignDocument,
+            ["ClearSignature"] = ClearDocumentSignature,
+            ["Compress"] = Compress,
+            ["DeleteAllAnnotations"] = DeleteAllAnnotations,
+            ["Flatten"] = Flatten,
+            ["RecognizeText"] = RecognizeText,
+            ["PageLabels"] = EditPages,
+            ["RotatePages"] = EditPages,
+            ["RotatePagesClockwise"] = EditPages,
+            ["RotatePagesCounterclockwise"] = EditPages,
+            ["RotatePageClockwiseFromHoverMenu"] = EditPages,
+            ["RotatePageCounterclockwiseFromHoverMenu"] = EditPages,
+            ["DuplicatePages"] = EditPages,
+            ["DeletePages"] = EditPages,
+            ["DeletePageFromHoverMenu"] = EditPages,
+            ["InsertBlankPages"] = EditPages,
+            ["InsertPagesFromFile"] = EditPages,
+            ["InsertFromScanner"] = EditPages,
+            ["InsertImageFromClipboard"] = EditPages,
+            ["ExtractPages"] = EditPages,
+            ["SplitFile"] = Feature.OrganizePages,
+            ["InsertPicture"] = EditImage,
+            ["InsertText"] = EditText,
+            ["ToggleBold"] = EditText,
+            ["ToggleItalic"] = EditText,
+            ["ToggleSuperscript"] = EditText,
+            ["ToggleSubscript"] = EditText,
+            ["SwitchContentEditing"] = EditPdf,
+            ["InsertOnlinePicture"] = "Insert Online Picture",
+            ["InsertChildBookmark"] = UseBookmarks,
+            ["InsertSiblingBookmark"] = UseBookmarks,
+            ["AddHyperlink"] = EditLink,
+            ["EditHyperlink"] = EditLink,
+            ["RemoveHyperlink"] = EditLink,
+            ["AddLinkOnSelectedText"] = EditLink,
+            ["CropArea"] = "Crop",
+            ["CropPages"] = "Crop",
+            ["SetPageSize"] = "SetPageSize",
+            ["CreateFromImage"] = Feature.CreateFromImage,
+            ["CreateFromScanner"] = Feature.CreateFromScanner,
+            ["CreateFromClipboard"] = Feature.CreateFromClipboard,
+            ["CreateFromOfficeDocuments"] = Feature.ConvertDocumentsToPdf,
+            ["ShowFormProperties"] = Feature.Forms,
+            ["AddTextFormField"] = Feature.Forms,
+            ["AddCheckboxFormField"] = Feature.Forms,
+            ["AddRadioButtonFormField"] = Feature.Forms,
+            ["AddFormPushButton"] = Feature.Forms,
+            ["AddFormDropdown"] = Feature.Forms,
+            ["AddFormListbox"] = Feature.Forms,
+            ["AddFormSignature"] = Feature.Forms,
+            ["FormEdit"] = Feature.Forms,
+        };
     }
 }
