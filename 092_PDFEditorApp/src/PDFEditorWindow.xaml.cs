@@ -306,6 +306,16 @@ namespace PDFEditorApp
         #endregion
 
         #region File Menu Elements
+        /// <summary>The editor's file menu (FileMenuView on its PdfExtraFileMenuItemsFactory), made once.</summary>
+        public override void CreateFileMenu()
+        {
+            if (fileMenuWindow == null)
+            {
+                fileMenuWindow = new FileMenuView();
+                SetFileMenuView(fileMenuWindow, (FileMenuWindowViewModel)fileMenuWindow.DataContext);
+            }
+        }
+
         public override void ShowFileMenuWindow(string selectedMenu, bool disableBackCommand = false, IFileMenuItemParameters parameters = null)
         {
             CreateFileMenu();

@@ -222,6 +222,11 @@ namespace MiraLor
             services.AddTransient<IProductId, OfficeSuiteProductId>();
             services.AddTransient<ISmartPassUrl, OfficeSuiteSmartPassUrl>();
             services.AddTransient<IFeatureLocker, FeatureLocker>();
+            // The profile pictures of the account's avatar and of the file's owner on the Info page.
+            services.AddTransient<MiraLor.Cloud.IProfileImages, MiraLor.Services.ProfileImages>();
+            // The file menu's print page takes the program's print view model, from its factory creator.
+            services.AddTransient<System.Func<FileMenuPrintViewModel>>(sp =>
+                () => MSFactoryCreater.FactoryCreater.CreateFileMenuPrintViewModel(sp.GetService<IApplicationModeViewModel>()));
             services.AddTransient<ILockedFeatureDialogService, LockedFeaturesDialogService>();
             // Factory for callers that hold an ILockedFeatures at runtime. Each call resolves a
             // new dialog service with that value supplied as an override.

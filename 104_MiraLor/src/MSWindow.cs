@@ -5,8 +5,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Documents;
 using System.Windows.Input;
+using System.Windows.Media;
 using CommonServiceLocator;
+using MiraLor.Commands;
 using MiraLor.Cloud.DataStorage;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.FileOpening;
@@ -39,6 +42,8 @@ namespace MiraLor
         private string runningTaskReason;
         private bool closeConfirmed;
         private static WeakReference<UIElement> lastClickedElement = new WeakReference<UIElement>(null);
+        private FrameworkElement fileMenuView;
+        private FileMenuWindowViewModel fileMenuViewModel;
 
         /// <summary>The view model that the window's events are hooked to (its DataContext).</summary>
         protected OfficeWindowViewModel windowViewModel;
@@ -86,21 +91,123 @@ namespace MiraLor
                 HideFileMenuWindow();
             }
 
+            if (fileMenuView != null)
+            {
+                fileMenuView.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
+            }
+
             ShowHideFileMenu?.Invoke(this, show);
         }
 
-        /// <summary>The program's window shows its file menu view here; a plain window has none.</summary>
+        /// <summary>
+        /// The program's window shows its file menu view here; a plain window (the spreadsheet's,
+        /// presentations') shows the common file menu, made the first time.
+        /// </summary>
         public virtual void ShowFileMenuWindow(string selectedMenu, bool disableBackCommand = false, IFileMenuItemParameters parameters = null)
         {
+            if (fileMenuViewModel == null)
+            {
+                fileMenuViewModel = CreateFileMenuViewModel();
+                SetFileMenuView(new FileMenuControl { DataContext = fileMenuViewModel }, fileMenuViewModel);
+            }
+
+            fileMenuViewModel.ActivateFileMenu(selectedMenu, disableBackCommand, parameters);
         }
 
         public virtual void HideFileMenuWindow()
         {
+            fileMenuViewModel?.OnFileMenuDeactivated();
         }
 
-        /// <summary>Builds the program's file menu view; a plain window has none.</summary>
+        /// <summary>Builds the program's file menu view; a plain window makes its own when it first shows it.</summary>
         public virtual void CreateFileMenu()
         {
+        }
+
+        /// <summary>
+        /// The common file menu (104's CommonFileMenuItemsFactory) on the services of the program's
+        /// container, as the PDF programs' file menu views make theirs.
+        /// </summary>
+        protected FileMenuWindowViewModel CreateFileMenuViewModel()
+        {
+            IServiceLocator locator = ServiceLocator.Current;
+            var applicationMode = locator.GetInstance<AppMode.IApplicationModeViewModel>();
+            var applicationModeService = locator.GetInstance<AppMode.IApplicationMode>();
+            var navigationAnalyticsTracker = locator.GetInstance<INavigationAnalyticsTracker>();
+            var messenger = locator.GetInstance<Prism.Events.IEventAggregator>();
+            var aboutViewModel = new FileMenuAboutViewModel(locator.GetInstance<AutoUpdate.IUpdateChannelStore>(),
+                locator.GetInstance<Func<Controls.FileMenuWindow.Account.ViewModels.IBetaChannelViewModel>>(), locator.GetInstance<NewFeatures.WhatIsNewFeatures>(),
+                new Controls.FileMenuWindow.About.OfficeSuiteLibrariesUsedProvider(), FourLetterLanguageProvider.Instance.Code, applicationMode, applicationModeService,
+                navigationAnalyticsTracker, locator.GetInstance<AutoUpdate.IPackageUpdateStatusProvider>(), new AboutFileMenuItemLabels());
+            var itemsFactory = new CommonFileMenuItemsFactory(aboutViewModel, locator.GetInstance<OfficeSuiteUrl.IOfficeSuiteUrlBuilder>(), messenger,
+                locator.GetInstance<IRecoveryFilesManager>(), applicationMode, applicationModeService,
+                locator.GetInstance<Controls.FileMenuWindow.FileNew.IPaidTemplates>(), locator.GetInstance<Services.ProfileImages>(),
+                locator.GetInstance<global::OfficeSuite.Settings.ISharedSettingsRepository>(), global::QuareFen.Windows.DeploymentTypeDetector.DeploymentType,
+                locator.GetInstance<global::QuareFen.Core.Contracts.Interfaces.IDispatcher>(), locator.GetInstance<Cloud.ITelreZoIntegration>(),
+                locator.GetInstance<Cloud.ITelreZoLocations>(), locator.GetInstance<global::QuareFen.BrivoVia.IBrivoViaService>(), null, null, null,
+                locator.GetInstance<Controls.Dialogs.GoPremium.FunctionalitySupport.IFunctionalitySupport>(), navigationAnalyticsTracker,
+                locator.GetInstance<global::QuareFen.Core.Contracts.Interfaces.ILogger>());
+            return new FileMenuWindowViewModel(itemsFactory, applicationMode, messenger);
+        }
+
+        /// <summary>
+        /// Puts the file menu view over the window's content, hidden until ShowFileMenu shows it:
+        /// the window's back button goes back from it, and its close request hides it.
+        /// </summary>
+        protected void SetFileMenuView(FrameworkElement view, FileMenuWindowViewModel viewModel)
+        {
+            fileMenuView = view;
+            view.Visibility = Visibility.Collapsed;
+            BackButtonCommand = viewModel.BackCommand;
+            viewModel.CloseRequested += (s, e) => ShowFileMenu(false);
+            PlaceFileMenuOverContent();
+        }
+
+        private void PlaceFileMenuOverContent()
+        {
+            UIElement content = MainContentGrid ?? Content as UIElement;
+            AdornerLayer layer = content == null ? null : AdornerLayer.GetAdornerLayer(content);
+            if (layer != null)
+            {
+                layer.Add(new FileMenuAdorner(content, fileMenuView));
+                return;
+            }
+
+            // Before the window's content is loaded it has no adorner layer yet.
+            void OnContentLoaded(object sender, RoutedEventArgs e)
+            {
+                Loaded -= OnContentLoaded;
+                PlaceFileMenuOverContent();
+            }
+            Loaded += OnContentLoaded;
+        }
+
+        /// <summary>Holds the file menu view over the window's content, at the content's size.</summary>
+        private sealed class FileMenuAdorner : Adorner
+        {
+            private readonly FrameworkElement view;
+
+            public FileMenuAdorner(UIElement content, FrameworkElement view) : base(content)
+            {
+                this.view = view;
+                AddVisualChild(view);
+            }
+
+            protected override int VisualChildrenCount => 1;
+
+            protected override Visual GetVisualChild(int index) => view;
+
+            protected override Size MeasureOverride(Size constraint)
+            {
+                view.Measure(AdornedElement.RenderSize);
+                return AdornedElement.RenderSize;
+            }
+
+            protected override Size ArrangeOverride(Size finalSize)
+            {
+                view.Arrange(new Rect(finalSize));
+                return finalSize;
+            }
         }
 
         /// <summary>The file menu item shown when the menu opens with none named.</summary>
@@ -356,7 +463,7 @@ namespace MiraLor
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Save, (s, a) => SaveExecuted(), (s, a) => a.CanExecute = CanSaveExecute()));
             CommandBindings.Add(new CommandBinding(ApplicationCommands.SaveAs, (s, a) => ShowFileMenu(true, "SaveAs"), (s, a) => a.CanExecute = CanSaveAsExecute()));
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Print, (s, a) => FileMenuPrintExecuted(s, a), (s, a) => a.CanExecute = CanExecutePrint()));
-            CommandBindings.Add(new CommandBinding(OfficeCommandsBase.ProtectDocument, (s, a) => CloseFileMenuCallback(a.Parameter, ProtectDocumentExecuted()),
+            CommandBindings.Add(new PremiumFeatureCommandBinding(OfficeCommandsBase.ProtectDocument, "Protect Document", (s, a) => CloseFileMenuCallback(a.Parameter, ProtectDocumentExecuted()),
                 (s, a) => a.CanExecute = CanExecuteProtectDocument()));
             CommandBindings.Add(new CommandBinding(OfficeCommandsBase.CloseDocument, (s, a) => SetRunningTask(CloseDocumentAsync(), "MSWindow.CloseDocument"),
                 (s, a) => a.CanExecute = ViewModel?.HasDocument == true && !HasRunningTask));

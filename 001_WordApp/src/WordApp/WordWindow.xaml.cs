@@ -102,6 +102,17 @@ namespace WordApp
             fileMenuWindow?.FileMenuDeactivated();
         }
 
+        /// <summary>The word processor's file menu: the common one, made once.</summary>
+        public override void CreateFileMenu()
+        {
+            if (fileMenuWindow == null)
+            {
+                FileMenuWindowViewModel fileMenuViewModel = CreateFileMenuViewModel();
+                fileMenuWindow = new FileMenuView(fileMenuViewModel);
+                SetFileMenuView(fileMenuWindow, fileMenuViewModel);
+            }
+        }
+
         public override void ShowFileMenuWindow(string selectedMenu, bool disableBackCommand = false, IFileMenuItemParameters parameters = null)
         {
             CreateFileMenu();

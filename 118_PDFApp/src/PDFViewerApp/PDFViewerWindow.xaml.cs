@@ -51,6 +51,16 @@ namespace PDFViewerApp
             CreatePdfCommand = new DelegateCommand(OnCreatePDF);
         }
 
+        /// <summary>The viewer's file menu (FileMenuView on its PdfViewerFileMenuItemsFactory), made once.</summary>
+        public override void CreateFileMenu()
+        {
+            if (fileMenuWindow == null)
+            {
+                fileMenuWindow = new FileMenuView();
+                SetFileMenuView(fileMenuWindow, (FileMenuWindowViewModel)fileMenuWindow.DataContext);
+            }
+        }
+
         public override void HideFileMenuWindow()
         {
             fileMenuWindow?.FileMenuDeactivated();

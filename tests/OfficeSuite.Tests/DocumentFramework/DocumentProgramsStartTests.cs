@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using CommonServiceLocator;
 using MiraLor;
 using MiraLor.Utils.FirstStartUpDataProvider;
@@ -54,17 +56,7 @@ namespace OfficeSuite.Tests.DocumentFramework
         {
             using (new TempDataHome("start-"))
             {
-                switch (program)
-                {
-                    case "Sheets": SpreadsheetApp.DIConfig.DependencyConfig.Setup(); break;
-                    case "Documents": WordApp.DIConfig.DependencyConfig.Setup(); break;
-                    case "Slides": PowerPoint.DIConfig.DependencyConfig.Setup(); break;
-                    case "PDFEditor": PDFEditorApp.DIConfig.DependencyConfig.Setup(); break;
-                    default: PDFViewerApp.DIConfig.DependencyConfig.Setup(); break;
-                }
-                var locator = ServiceLocator.Current;
-                // Windows' package query (kernel32) is not there under Mono: the install answers as the detector does.
-                locator.GetInstance<IUnityContainer>().RegisterInstance<IDeploymentContext>(new DetectedInstall());
+                var locator = Setup(program);
 
                 Assert.Equal(string.Empty, locator.GetInstance<IInstallDataRegistries>().GetProductPrimaryNickName());
                 Assert.Same(locator.GetInstance<IBrivoViaService>(), locator.GetInstance<BrivoViaService>());
@@ -76,7 +68,104 @@ namespace OfficeSuite.Tests.DocumentFramework
                 // WPF dictionaries (no PresentationFramework under Mono): their registration is what is checked.
                 Assert.True(locator.GetInstance<IUnityContainer>().IsRegistered<global::QuareFen.Wpf.Themes.IApplicationResources>());
                 Assert.True(locator.GetInstance<global::QuareFen.Wpf.Themes.IThemesSettings>().MultipleThemesSupportEnabled);
+                foreach (Type service in WindowPreparationServices)
+                    AssertGives(locator, service);
             }
+        }
+
+        /// <summary>What the window's preparation (104's EldaNix.PrepareWindowViewModel) resolves for the window view model.</summary>
+        private static readonly Type[] WindowPreparationServices =
+        {
+            typeof(Prism.Events.IEventAggregator), typeof(CommunityToolkit.Mvvm.Messaging.IMessenger), typeof(MiraLor.Banderols.UI.IBanderolsViewModel),
+            typeof(IRecoveryFilesManager), typeof(MiraLor.FileSystemIO.IFileSystem), typeof(MiraLor.TagManager.Providers.Collaboration.IAutoSaveConfigurationProvider),
+            typeof(MiraLor.DialogServices.IDialogsService), typeof(MiraLor.TagManager.Providers.RateUs.IRateUsConfigurationProvider),
+            typeof(MiraLor.Settings.InfoPopupSettingsService), typeof(MiraLor.AutoUpdate.IUpdateChannelStore), typeof(OfficeSuite.Settings.ISharedSettingsRepository),
+            typeof(MiraLor.BrivoVia.Upgrade.IAbandonedCartActivator), typeof(MiraLor.BrivoVia.Upgrade.IPromoPlansActivator), typeof(MiraLor.ViewModels.AvatarViewModel),
+            typeof(MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageSettingsProvider), typeof(MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageDisplayManager),
+            typeof(MiraLor.Utils.Analytics.IGA4Analytics), typeof(MiraLor.Cloud.DataStorage.ICloudDataManager), typeof(global::QuareFen.Telemetry.ITelemetry),
+            typeof(Func<MiraLor.Cloud.IProfileImages>), typeof(Func<MiraLor.RateService.IRateProductService>), typeof(MiraLor.UserProductResearchService.IUserResearchService),
+            typeof(MiraLor.DialogServices.IEngagementDialogsSessionState), typeof(MiraLor.HappyFlow.IHappyFlowProcessor), typeof(OfficeSuite.BrivoVia.FileTransfer.IHttpFileTransfer),
+            typeof(MiraLor.Cloud.ITelreZoIntegration), typeof(global::QuareFen.Constants.AppInfo.BrivoViaAppInfo), typeof(MiraLor.OfficeSuiteUrl.IOfficeSuiteUrlBuilder),
+            typeof(global::QuareFen.Wpf.Themes.IThemesManager), typeof(MiraLor.TagManager.Providers.ViewMode.IViewModeConfigurationProvider),
+            typeof(MiraLor.Controls.Dialogs.Winback.IWinbackActivator), typeof(MiraLor.AppMode.IApplicationModeViewModel), typeof(MiraLor.AppMode.IApplicationMode),
+            typeof(Func<MiraLor.BrivoVia.UserInfo>), typeof(MiraLor.ViewModels.HelpCenterViewModel), typeof(global::QuareFen.BrivoVia.DeviceIdentification.IDeviceIdService),
+            typeof(MiraLor.TagManager.Providers.AppLinks.IOfficeSuiteAppsLinksConfigProvider), typeof(global::QuareFen.Windows.SessionManagement.ISessionEndTracker),
+            typeof(Func<global::QuareFen.Windows.IDataShareService>), typeof(MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport.IFunctionalitySupport),
+            typeof(Func<MiraLor.RecentFiles.RecentFileStorages.LocalStorage.IRecentFoldersStorage>), typeof(Func<MiraLor.ViewModels.IApplicationThemeSelector>),
+            typeof(Func<MiraLor.ViewModels.AppSwitcher.IAppSwitcher>), typeof(Func<MiraLor.Referral.CelloReferralViewModel>), typeof(IFeedbackUploadCoordinator),
+            typeof(global::QuareFen.BrivoVia.InAppEvents.IFileFirstOpenEventSender),
+        };
+
+        /// <summary>
+        /// What each program's file menu takes from its container when the window first shows it: the file menu's view
+        /// model and its About page; the common file menu's items (MSWindow's, on CommonFileMenuItemsFactory) for the
+        /// spreadsheet, the word processor and presentations, whose windows have no menu of their own.
+        /// </summary>
+        [Theory]
+        [MemberData(nameof(DocumentPrograms))]
+        public void EachProgramsRegistrations_GiveWhatItsFileMenuTakes(string program)
+        {
+            using (new TempDataHome("file-menu-"))
+            {
+                var locator = Setup(program);
+
+                foreach (Type service in FileMenuServices)
+                    AssertGives(locator, service);
+                if (!program.StartsWith("PDF"))
+                {
+                    foreach (Type service in CommonFileMenuItemsServices)
+                        AssertGives(locator, service);
+                }
+            }
+        }
+
+        private static readonly Type[] FileMenuServices =
+        {
+            typeof(MiraLor.AutoUpdate.IUpdateChannelStore), typeof(Func<MiraLor.Controls.FileMenuWindow.Account.ViewModels.IBetaChannelViewModel>),
+            typeof(MiraLor.NewFeatures.WhatIsNewFeatures), typeof(MiraLor.AppMode.IApplicationModeViewModel), typeof(MiraLor.AppMode.IApplicationMode),
+            typeof(MiraLor.Utils.Analytics.INavigationAnalyticsTracker), typeof(MiraLor.AutoUpdate.IPackageUpdateStatusProvider),
+            typeof(MiraLor.OfficeSuiteUrl.IOfficeSuiteUrlBuilder), typeof(Prism.Events.IEventAggregator), typeof(IRecoveryFilesManager),
+            typeof(MiraLor.Services.ProfileImages), typeof(MiraLor.Controls.Dialogs.Trial.TrialAvailability.ITrialAvailability),
+            typeof(MiraLor.BrivoVia.Upgrade.IUpgrader),
+        };
+
+        private static readonly Type[] CommonFileMenuItemsServices =
+        {
+            typeof(MiraLor.Controls.FileMenuWindow.FileNew.IPaidTemplates), typeof(OfficeSuite.Settings.ISharedSettingsRepository), typeof(IDispatcher),
+            typeof(MiraLor.Cloud.ITelreZoIntegration), typeof(MiraLor.Cloud.ITelreZoLocations), typeof(IBrivoViaService),
+            typeof(MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport.IFunctionalitySupport), typeof(ILogger), typeof(MiraLor.Utils.Analytics.MSGA4AnalyticsImpl),
+            typeof(MiraLor.Controls.FileMenuWindow.FileNew.GetTemplatesPrices), typeof(MiraLor.DialogServices.IDialogsService), typeof(Func<FileMenuPrintViewModel>),
+            typeof(MiraLor.Partners.IPartnerProvider), typeof(global::QuareFen.Constants.AppInfo.BrivoViaAppInfo), typeof(Func<MiraLor.BrivoVia.UserInfo>),
+            typeof(Func<bool, MiraLor.Controls.FileMenuWindow.Settings.ViewModels.FileMenuSettingsViewModel>),
+            typeof(MiraLor.RecentFiles.RecentFileStorages.LocalStorage.IRecentFoldersStorage),
+        };
+
+        /// <summary>
+        /// The container gives the service: it registers it (what a registration builds may reach WPF, which Mono
+        /// lacks), or the service is a class (or a Func of one) that the container builds itself.
+        /// </summary>
+        private static void AssertGives(IServiceLocator locator, Type service)
+        {
+            Type built = service.IsGenericType && service.Name.StartsWith("Func`") ? service.GetGenericArguments().Last() : service;
+            var container = locator.GetInstance<IUnityContainer>();
+            Assert.True(container.IsRegistered(service) || container.IsRegistered(built) || !built.IsAbstract, service.ToString());
+        }
+
+        /// <summary>The program's own registrations, as its App or Bootstrapper runs them on a desktop install.</summary>
+        internal static IServiceLocator Setup(string program)
+        {
+            switch (program)
+            {
+                case "Sheets": SpreadsheetApp.DIConfig.DependencyConfig.Setup(); break;
+                case "Documents": WordApp.DIConfig.DependencyConfig.Setup(); break;
+                case "Slides": PowerPoint.DIConfig.DependencyConfig.Setup(); break;
+                case "PDFEditor": PDFEditorApp.DIConfig.DependencyConfig.Setup(); break;
+                default: PDFViewerApp.DIConfig.DependencyConfig.Setup(); break;
+            }
+            var locator = ServiceLocator.Current;
+            // Windows' package query (kernel32) is not there under Mono: the install answers as the detector does.
+            locator.GetInstance<IUnityContainer>().RegisterInstance<IDeploymentContext>(new DetectedInstall());
+            return locator;
         }
 
         private sealed class DetectedInstall : IDeploymentContext

@@ -31,6 +31,7 @@ public static class DependencyConfig
 
         services.RegisterRecentFilesRepository();
         services.AddTransient<MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageDisplayManager, MiraLor.Controls.SurveyDuringUsage.SurveyDuringUsageDisplayManager>();
+        services.AddTransient<MiraLor.NewFeatures.WhatIsNewFeatures, WordApp.Settings.DocumentsWhatIsNew>();
     }
 
     private static void RegisterCommonDependencies(IServiceCollection services)

@@ -8,11 +8,8 @@ using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Modules;
 using QuareFen.BrivoVia;
 using QuareFen.BrivoVia.DeviceIdentification;
-using QuareFen.Office.Feedback.UI;
 using QuareFen.Platform;
 using QuareFen.Presentation.RecentFiles;
-using QuareFen.RecentFiles;
-using QuareFen.RecentFiles.Constants;
 using QuareFen.Windows;
 using QuareFen.Windows.Packages;
 using MiraLor.AppMode;
@@ -20,47 +17,29 @@ using MiraLor.Cloud;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Controls.Dialogs.GoPremium;
 using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
-using MiraLor.Controls.Dialogs.GoPremium.GoPremiumExtended.BackupReminder;
 using MiraLor.Controls.Dialogs.GalleTraPromo;
-using MiraLor.Controls.Dialogs.BrivoVia.Expire;
-using MiraLor.Controls.Dialogs.BrivoVia.SSO;
-using MiraLor.Controls.Dialogs.BrivoVia.Welcome;
-using MiraLor.Controls.Dialogs.Purchase.ActivationWindow;
-using MiraLor.Controls.Dialogs.PurchaseStore;
 using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
-using MiraLor.Controls.Dialogs.Trial.TrialDuration;
-using MiraLor.Controls.FileMenuWindow.ExportToPdf;
 using MiraLor.Controls.FileMenuWindow.FileNew;
-using MiraLor.Controls.FileMenuWindow.FileOpen;
-using MiraLor.Controls.FileMenuWindow.FileShare;
+using MiraLor.FileOpening;
 using MiraLor.Controls.FileMenuWindow.Home;
 using MiraLor.Controls.FileMenuWindow.SaveAs;
 using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
-using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels.FileMenuSaveAsWindowItems;
 using MiraLor.Controls.FileMenuWindow.Share.ViewModels;
-using MiraLor.Controls.FileMenuWindow.Sync;
-using MiraLor.Controls.FileMenuWindow.UserFeedback;
 using MiraLor.Controls.FileMenuWindow.ViewModels;
-using MiraLor.Controls.Pdf.Trial;
+using PDFEditorApp.FileMenu;
 using MiraLor.DialogServices;
 using MiraLor.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;
 using MiraLor.OfficeSuiteUrl;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage;
-using MiraLor.ReviewGate;
-using MiraLor.RevisionsUI;
 using MiraLor.Services;
 using MiraLor.TagManager.Providers.LoyaltyPromo;
-using MiraLor.UetAnalytics.Services;
 using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using MiraLor.Utils.Products;
-using MiraLor.Utils.Tools;
 using MiraLor.ViewModels;
-using MiraLor.Activation.Features;
 using Prism.Events;
 using QuareFen.Constants.AppInfo;
-using Microsoft.Xaml.Behaviors.Layout;
 using Label = System.Windows.Controls.Label;
 using ProductIdentifier = MiraLor.Utils.Products.ProductIdentifier;
 using OfficeSuite.Settings;
@@ -91,7 +70,6 @@ namespace MiraLor.Controls.FileMenuWindow
         private readonly IDispatcher dispatcher;
         private readonly DeploymentType deploymentType;
         private readonly string fileFilter;
-        private readonly Func<IFileMenu, FileMenuNewFileViewModel> newFileViewModelFactory;
         private readonly IExternalFileMenuTemplateProvider externalTemplateProvider;
         private readonly IFunctionalitySupport functionalitySupport;
         private readonly ILogger logger;
@@ -133,7 +111,7 @@ namespace MiraLor.Controls.FileMenuWindow
             applicationMode,
             applicationModeService,
             paidTemplates,
-            CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.Utils.Analytics.MSGA4AnalyticsImpl>(),
+            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.Utils.Analytics.MSGA4AnalyticsImpl>(),
             profileImages,
             sharedSettingsRepository,
             deploymentType,
@@ -186,7 +164,7 @@ namespace MiraLor.Controls.FileMenuWindow
             applicationMode,
             applicationModeService,
             paidTemplates,
-            CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.Utils.Analytics.MSGA4AnalyticsImpl>(),
+            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<MiraLor.Utils.Analytics.MSGA4AnalyticsImpl>(),
             profileImages,
             sharedSettingsRepository,
             deploymentType,
@@ -255,38 +233,17 @@ namespace MiraLor.Controls.FileMenuWindow
             // not an OfficeWindowViewModel, the filter stays null for every Open item this factory
             // builds.
             fileFilter = GetFileOpenExtensions();
-
-            // Kept as a delegate so each Get call builds a new-file view model bound to the menu
-            // it receives. The dependencies resolved through the service locator are fetched at
-            // that time, not at construction.
-            newFileViewModelFactory = (IFileMenu fileMenu) =>
-            {
-                return new FileMenuNewFileViewModel(
-                    fileMenu,
-                    applicationModeService,
-                    paidTemplates,
-                    CommonServiceLocator.ServiceLocator.Current.GetInstance<ITrialAvailability>(),
-                    CommonServiceLocator.ServiceLocator.Current.GetInstance<IUpgrader>(),
-                    CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogsService>(),
-                    CommonServiceLocator.ServiceLocator.Current.GetInstance<GetTemplatesPrices>(),
-                    CommonServiceLocator.ServiceLocator.Current.GetInstance<IGA4Analytics>(),
-                    templatesLoader,
-                    this.externalTemplateProvider,
-                    resourcePackagesService,
-                    this.logger
-                    );
-            };
         }
 
         /// <summary>
-        /// The order of file menu items
+        /// The order of file menu items. The Home and New pages are not among them: Home's item
+        /// (HomeFileMenuItem, with the shared-with-me list) and the templates' loader that New
+        /// lists the templates with (TemplatesLoader) stay out of the build.
         /// </summary>
         public virtual List<string> Arrange()
         {
             return new List<string>
             {
-                FileMenuItemId.Home,
-                FileMenuItemId.New,
                 FileMenuItemId.Open,
                 FileMenuItemId.Separator,
                 FileMenuItemId.Info,
@@ -316,25 +273,18 @@ namespace MiraLor.Controls.FileMenuWindow
             // reading this field.
             this.fileMenu = fileMenu;
 
-            // Deferred so the recent folders storage and the last used document store are read
-            // only when Save As is actually built, not when the menu is assembled.
+            // Deferred so the last used document store is read only when Save As is actually
+            // built, not when the menu is assembled.
             var saveAsFactory = () =>
             {
-                var recentFoldersStorage = CommonServiceLocator.ServiceLocator.Current.GetInstance<IRecentFoldersStorage>();
                 return new FileMenuSaveAsViewModel(
                     fileMenu,
                     this.urlBuilder,
                     EldaNix.Current.LastUsedDocumentStore,
-                    this.saveExtensionKey,
+                    new CommonSaveExtensionKey(),
                     this.recoveryFilesManager,
                     this.ga4Analytics,
-                    this.sharedSettingsRepository,
-                    this.telreZoIntegration,
-                    this.telreZoLocations,
-                    this.brivoViaService,
-                    recentFoldersStorage,
-                    this.functionalitySupport,
-                    this.messenger);
+                    this.sharedSettingsRepository);
             };
 
             // If the registry value cannot be read, the out value keeps its default of false. In
@@ -349,75 +299,23 @@ namespace MiraLor.Controls.FileMenuWindow
 
             // The result is discarded. The call only forces the service to resolve early, while
             // Get runs, before any item is built.
-            CommonServiceLocator.ServiceLocator.Current.GetInstance<GetTemplatesPrices>();
+            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<GetTemplatesPrices>();
 
-            // One shared instance serves both the Home item and the New item. Creating it here,
-            // outside the delegates, keeps the two items showing the same state.
-            FileMenuNewFileViewModel newFileViewModel = newFileViewModelFactory(fileMenu);
-            IDialogsService dialogService = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogsService>();
+            IDialogsService dialogService = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogsService>();
 
-            // Every value is a factory, so nothing beyond the shared view model above is built
-            // until the menu asks for an id. Keys must be unique, because a duplicate id makes the
-            // collection initializer throw. The insertion order does not matter, since Arrange
-            // decides the display order.
+            // Every value is a factory, so nothing is built until the menu asks for an id. Keys
+            // must be unique, because a duplicate id makes the collection initializer throw. The
+            // insertion order does not matter, since Arrange decides the display order.
             return new Dictionary<string, Func<IFileMenuItem>>
             {
-                // home
-                {
-                    FileMenuItemId.Home, () =>
-                    {
-                        var directoryFileOpener = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDirectoryFileOpener>();
-                        var recentFilesViewModel = CommonServiceLocator.ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
-                        Top10SharedWithMeFilesViewModel sharedWithMeFilesViewModel = CreateSharedWithMeViewModel(fileMenu, dialogService, brivoViaService);
-                        var loyaltyPromoConfigurationProvider = CommonServiceLocator.ServiceLocator.Current.GetInstance<ILoyaltyPromoConfigProvider>();
-                        var uriOpener = CommonServiceLocator.ServiceLocator.Current.GetInstance<IUriOpener>();
-                        var loyaltyPromoStateManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<LoyaltyPromoStateManager>();
-                        // The AppId of BrivoViaAppInfo is passed into HomeFileMenuItem's
-                        // appSecret parameter.
-                        var appSecret = CommonServiceLocator.ServiceLocator.Current.GetInstance<BrivoViaAppInfo>().AppId;
-                        var deviceIdService = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDeviceIdService>();
-                        // This resolves a separate logger instead of using the injected one, and
-                        // it shadows the field inside this delegate.
-                        var logger = CommonServiceLocator.ServiceLocator.Current.GetInstance<ILogger>();
-                        return new HomeFileMenuItem(
-                            recentFilesViewModel,
-                            newFileViewModel,
-                            sharedWithMeFilesViewModel,
-                            dialogService,
-                            brivoViaService,
-                            dispatcher,
-                            directoryFileOpener,
-                            EldaNix.Current.LastUsedDocumentStore,
-                            fileMenu,
-                            ga4Analytics,
-                            applicationModeService,
-                            this.urlBuilder,
-                            loyaltyPromoConfigurationProvider,
-                            uriOpener,
-                            loyaltyPromoStateManager,
-                            appSecret,
-                            CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<UserInfo>>(),
-                            deviceIdService,
-                            logger);
-                    }
-                },
-                // new file
-                {
-                    FileMenuItemId.New, () =>
-                    {
-                        // The string is the name used for navigation analytics. The Open, Settings
-                        // and Close items pass names of the same kind.
-                        return new NewFileMenuItem(newFileViewModel, navigationAnalyticsTracker, "FileMenuNew");
-                    }
-                },
                 // open
                 {
                     FileMenuItemId.Open, () =>
                     {
                         // Each Open item gets its own opener. The recent files view model, by
-                        // contrast, comes from the service locator.
+                        // contrast, is the application's.
                         var localFileOpener = new LocalFileOpener(this.messenger);
-                        var recentFilesViewModel = CommonServiceLocator.ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
+                        var recentFilesViewModel = EldaNix.Current.RecentFilesViewModel;
                         return new OpenFileMenuItem(
                             fileMenu,
                             this.recoveryFilesManager,
@@ -480,7 +378,7 @@ namespace MiraLor.Controls.FileMenuWindow
                     {
                         // A print view model factory is resolved here and passed in, so the item
                         // decides when to build its view model.
-                        return new PrintFileMenuItem(fileMenu, applicationMode, navigationAnalyticsTracker, CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<FileMenuPrintViewModel>>());
+                        return new PrintFileMenuItem(fileMenu, applicationMode, navigationAnalyticsTracker, global::CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<FileMenuPrintViewModel>>());
                     }
                 },
                 // share
@@ -494,7 +392,7 @@ namespace MiraLor.Controls.FileMenuWindow
                 {
                     FileMenuItemId.ExportToPDF, () =>
                     {
-                        ExportToPdfFileMenuItem exportToPdfFileMenuItem = new ExportToPdfFileMenuItem(fileMenu, applicationMode, this.functionalitySupport, this.navigationAnalyticsTracker);
+                        ExportToPdfFileMenuItem exportToPdfFileMenuItem = new ExportToPdfFileMenuItem(fileMenu);
                         return exportToPdfFileMenuItem;
                     }
                 },
@@ -507,12 +405,12 @@ namespace MiraLor.Controls.FileMenuWindow
                             brivoViaService,
                             applicationMode,
                             applicationModeService,
-                            CommonServiceLocator.ServiceLocator.Current.GetInstance<BrivoViaAppInfo>(),
+                            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<BrivoViaAppInfo>(),
                             dialogService,
-                            CommonServiceLocator.ServiceLocator.Current.GetInstance<AutoUpdate.IUpdateChannelStore>(),
-                            CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<Account.ViewModels.IBetaChannelViewModel>>(),
-                            CommonServiceLocator.ServiceLocator.Current.GetInstance<Partners.IPartnerProvider>(),
-                            CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<UserInfo>>(),
+                            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<AutoUpdate.IUpdateChannelStore>(),
+                            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<Account.ViewModels.IBetaChannelViewModel>>(),
+                            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<Partners.IPartnerProvider>(),
+                            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<UserInfo>>(),
                             functionalitySupport,
                             navigationAnalyticsTracker);
                     }
@@ -525,11 +423,11 @@ namespace MiraLor.Controls.FileMenuWindow
                         {
                             // The flag is captured when Get runs, so changing the deployment or
                             // product after that point does not affect items already built.
-                            return CommonServiceLocator.ServiceLocator.Current
+                            return global::CommonServiceLocator.ServiceLocator.Current
                                 .GetInstance<Func<bool, Settings.ViewModels.FileMenuSettingsViewModel>>()(
                                                                 enableReceiveNotificationsOption);
                         },
-                        CommonServiceLocator.ServiceLocator.Current.GetInstance<INavigationAnalyticsTracker>(),
+                        global::CommonServiceLocator.ServiceLocator.Current.GetInstance<INavigationAnalyticsTracker>(),
                         "SettingsItem",
                         "miStartFileMenuSettings");
                     }
@@ -595,14 +493,6 @@ namespace MiraLor.Controls.FileMenuWindow
                 retVal = ovm.FileOpenExtensions();
 
             return retVal;
-        }
-
-        private Top10SharedWithMeFilesViewModel CreateSharedWithMeViewModel(IFileMenu fileMenu, IDialogsService dialogService, IBrivoViaService brivoVia)
-        {
-            // Resolves a factory keyed by the menu, so shared files open through this particular
-            // menu.
-            ISharedFileOpener sharedFileOpener = CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<IFileMenu, ISharedFileOpener>>()(fileMenu);
-            return new Top10SharedWithMeFilesViewModel(brivoVia, openFilesFilter, dialogService, sharedFileOpener);
         }
     }
 }

@@ -29,6 +29,8 @@ public static class DependencyConfig
         RegisterPlatformSpecificDependencies(services);
 
         services.RegisterRecentFilesRepository();
+        services.AddTransient<MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageDisplayManager, MiraLor.Controls.SurveyDuringUsage.SurveyDuringUsageDisplayManager>();
+        services.AddTransient<MiraLor.NewFeatures.WhatIsNewFeatures, SlidesWhatIsNew>();
     }
 
     private static void RegisterPlatformSpecificDependencies(IServiceCollection services)

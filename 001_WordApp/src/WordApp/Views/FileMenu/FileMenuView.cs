@@ -13,6 +13,7 @@ namespace WordApp.Views.FileMenu
         {
             this.viewModel = viewModel;
             DataContext = viewModel;
+            Content = new FileMenuControl();
         }
 
         public void SelectFileMenu(string selectedMenu, bool disableBackCommand = false, IFileMenuItemParameters parameters = null)

@@ -76,7 +76,16 @@ public class FileMenuSaveAsViewModel : SaveAsOptionVisitorViewModel
         if (fileSelector.TryGetFileName(directory, key, out string filePath, out string fileName, out string fileTypeExtension))
         {
             fileMenu.Close();
-            await ((MSWindow)EldaNix.Current.MainWindow).SaveAsLocalFile(filePath, fileName, fileTypeExtension);
+            try
+            {
+                await ((MSWindow)EldaNix.Current.MainWindow).SaveAsLocalFile(filePath, fileName, fileTypeExtension);
+            }
+            catch (Exception)
+            {
+                // The window has told the failure (MSWindow.SetRunningTask); the folder is not added to the recent ones.
+                return;
+            }
+
             AddFolderToRecents(filePath);
         }
     }
