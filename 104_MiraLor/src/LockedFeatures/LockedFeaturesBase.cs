@@ -43,6 +43,9 @@ public abstract class LockedFeaturesBase : ILockedFeatures
         }
     }
 
+    /// <summary>Every registered feature, each a new view model.</summary>
+    public IEnumerable<LockedFeatureViewModel> Features => FeatureFactory.Values.Select(createFeature => createFeature()).ToList();
+
     public bool TryGetFeature(string featureId, out LockedFeatureViewModel feature)
     {
         // An empty id also throws ArgumentNullException. An unknown id returns false with feature
