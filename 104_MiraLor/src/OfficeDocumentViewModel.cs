@@ -2223,6 +2223,7 @@ namespace MiraLor
                 else
                 {
                     FileStream tempStream = null;
+                    bool targetExisted = fileSystem.FileExists(filePath);
                     try
                     {
                         // OpenOrCreate lets Save As create a new target. FileShare.Read lets other
@@ -2235,13 +2236,15 @@ namespace MiraLor
                         ReleaseFileLock();
                         lockStream = tempStream;
                     }
-                    catch (OperationCanceledException)
+                    catch (Exception ex)
                     {
-                        // A cancelled save closes the new handle and deletes the target, which may
-                        // be a half-written or newly created file. Other failures leave the target
-                        // and the old lock as they are.
+                        // A failed save closes the new handle and keeps the old lock. A cancelled
+                        // save deletes the target, which may be a half-written or newly created
+                        // file; another failure deletes it only when the save created it (the
+                        // content of a file that was there is replaced only after a whole write).
                         tempStream?.Close();
-                        fileSystem.DeleteFileSafely(filePath);
+                        if (ex is OperationCanceledException || !targetExisted)
+                            fileSystem.DeleteFileSafely(filePath);
                         throw;
                     }
                 }

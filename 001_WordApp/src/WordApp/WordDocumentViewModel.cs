@@ -202,8 +202,10 @@ namespace WordApp
 
         private void CopyDocumentTo(string filepath)
         {
-            if (!string.IsNullOrEmpty(LocalFilePath) && System.IO.File.Exists(LocalFilePath)
-                && !string.Equals(Path.GetFullPath(LocalFilePath), Path.GetFullPath(filepath), StringComparison.OrdinalIgnoreCase))
+            if (string.IsNullOrEmpty(LocalFilePath) || !System.IO.File.Exists(LocalFilePath))
+                throw new NotSupportedException("A new document is written by the document engine's document, which no part holds.");
+
+            if (!string.Equals(Path.GetFullPath(LocalFilePath), Path.GetFullPath(filepath), StringComparison.OrdinalIgnoreCase))
             {
                 System.IO.File.Copy(LocalFilePath, filepath, true);
             }
