@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Controls;
 using CommonServiceLocator;
 using MiraLor;
 using MiraLor.Controls.FileMenuWindow.Info;
@@ -18,24 +21,24 @@ namespace WordApp
     /// <summary>
     /// The word processor's document: what WordWindow reads and commands (its page view with the
     /// comments, undo and redo, the editing restriction, the web view and the comments side bar), on
-    /// 104's OfficeDocumentViewModel, which keeps its file. The document engine (WordBEDotNet) is a
-    /// native renderer that is not rebuilt and has no document wrapper in any part: here the file is
-    /// kept as it is on disk (an open reads its type from its extension, a save copies it) and there
-    /// is no edit to undo.
+    /// 104's OfficeDocumentViewModel, which keeps its file. The document itself is the engine's
+    /// (MainWordDocument, WBEWordDocument of the native WordBEDotNet, which is not rebuilt): a new
+    /// document is made, opened, saved, protected, restricted and exported by it, and its main text
+    /// is shown and edited through the page view's presentation and editor.
     /// </summary>
     public class WordDocumentViewModel : OfficeDocumentViewModel, ICurrentAuthorProvider
     {
-        private bool documentLoaded;
         private bool commentsSidebarExpanded;
         private bool inWebView;
-        private EditRestrictionType restriction = EditRestrictionType.None;
-        private string restrictionPassword;
 
         public WordDocumentViewModel(DocumentViewModelDependencies dependencies) : base(dependencies)
         {
             PagesViewModel = new WordPagesViewModel(this,
                 new WordThreadedCommentsViewModel(this, ServiceLocator.Current.GetInstance<IMessageBoxDialogService>()));
         }
+
+        /// <summary>The engine's document; null while none is loaded.</summary>
+        public WBEWordDocument MainWordDocument { get; private set; }
 
         public WordPagesViewModel PagesViewModel { get; }
 
@@ -49,12 +52,12 @@ namespace WordApp
         public WordPagesViewModel ActiveEditingViewModel => PagesViewModel;
 
         /// <summary>True once a document is loaded (new, opened or recovered) and until it is closed.</summary>
-        public bool hasDocument => documentLoaded;
+        public bool hasDocument => MainWordDocument != null;
 
         /// <summary>The document may only be read: the user's view mode or a read-only file.</summary>
         public bool InViewMode => ApplicationMode.ViewMode.IsViewMode || IsReadOnly;
 
-        public bool HasRestriction => restriction != EditRestrictionType.None;
+        public bool HasRestriction => MainWordDocument != null && MainWordDocument.getEditRestriction() != EditRestrictionType.None;
 
         public bool CommentsSidebarExpanded
         {
@@ -83,7 +86,7 @@ namespace WordApp
                 return false;
             if ((flags & CommandTypeFlags.LoadingCommand) != 0)
                 return true;
-            if (!documentLoaded)
+            if (!hasDocument)
                 return false;
             if ((flags & CommandTypeFlags.ReadCommand) != 0)
                 return true;
@@ -96,42 +99,54 @@ namespace WordApp
 
         public void ToggleCommentsSidebarExpanded() => CommentsSidebarExpanded = !CommentsSidebarExpanded;
 
-        public bool CanSwitchPageWebView() => documentLoaded && !PagesViewModel.InPrintPreviewMode;
+        public bool CanSwitchPageWebView() => hasDocument && !PagesViewModel.InPrintPreviewMode;
 
         /// <summary>Switches between the page view and the web view (the text without pages).</summary>
         public void SwitchPageWebView() => InWebView = !InWebView;
 
-        /// <summary>Restricts the editing of the document to the given kind, removable with the password.</summary>
+        /// <summary>Restricts the editing of the document to the given kind, removable with the password; the engine's document keeps it.</summary>
         public void RestrictDocument(EditRestrictionType restrictionType, string password)
         {
-            restriction = restrictionType;
-            restrictionPassword = password ?? string.Empty;
+            MainWordDocument.setEditRestriction(restrictionType, password ?? string.Empty);
             IsModified = true;
         }
 
         /// <summary>Removes the restriction when the password is the one it was set with.</summary>
         public bool RemoveRestriction(string password)
         {
-            if (!HasRestriction || (password ?? string.Empty) != restrictionPassword)
+            if (!HasRestriction || !MainWordDocument.removeEditRestriction(password ?? string.Empty))
                 return false;
 
-            restriction = EditRestrictionType.None;
-            restrictionPassword = null;
             IsModified = true;
             return true;
         }
 
-        public bool CanUndo() => false;
-
-        public void Undo()
+        /// <summary>Protects the document with the password that opening it will ask for; the engine's document keeps it.</summary>
+        public override void ProtectDocument(string password)
         {
+            MainWordDocument.protectDocument(password);
+            HasProtection = MainWordDocument.isPasswordProtected();
+            IsModified = true;
         }
 
-        public bool CanRedoRepeat() => false;
-
-        public void RedoRepeat()
+        /// <summary>False for a wrong password, which leaves the protection as it is.</summary>
+        public override bool RemoveProtection(string password)
         {
+            if (!MainWordDocument.removeProtection(password))
+                return false;
+
+            HasProtection = MainWordDocument.isPasswordProtected();
+            IsModified = true;
+            return true;
         }
+
+        public bool CanUndo() => PagesViewModel.Editor?.canUndo() == true;
+
+        public void Undo() => PagesViewModel.Change(editor => editor.undo());
+
+        public bool CanRedoRepeat() => PagesViewModel.Editor?.canRedoRepeat() == true;
+
+        public void RedoRepeat() => PagesViewModel.Change(editor => editor.redoRepeat());
 
         /// <summary>The document may close while no save runs.</summary>
         public bool CanClose() => !IsSaving;
@@ -141,7 +156,7 @@ namespace WordApp
             Log.WriteRelease(nameof(WordDocumentViewModel), "Close refused: the document is being saved");
         }
 
-        /// <summary>No local auto-save synchronizer runs (LocalAutoSaveFileSyncronizer stays out: it needs the engine's auto-save manager).</summary>
+        /// <summary>No local auto-save synchronizer runs (LocalAutoSaveFileSyncronizer stays out: nothing starts it).</summary>
         public Task StopLocalAutoSaveSynchronizer() => Task.CompletedTask;
 
         public override void LoadDocumentProperties(BindingList<FileMenuInfoPropertyViewModel> properties)
@@ -167,13 +182,21 @@ namespace WordApp
 
         protected override Task New(string tempFolder)
         {
-            documentLoaded = true;
+            LoadDocument(new WBEWordDocument(tempFolder));
             return Task.CompletedTask;
         }
 
+        /// <summary>The engine reads the file; its type is its extension, with the dot, as the save formats have it.</summary>
         protected override Task<string> OpenAsync(string filepath, string tempDir)
         {
-            documentLoaded = true;
+            var document = new WBEWordDocument(tempDir);
+            if (!document.openDocument(filepath))
+            {
+                document.Dispose();
+                throw new IOException("The document engine could not read " + filepath);
+            }
+
+            LoadDocument(document);
             return Task.FromResult(Path.GetExtension(filepath).ToLowerInvariant());
         }
 
@@ -183,32 +206,67 @@ namespace WordApp
 
         protected override Task<string> SaveAsAsync(string filepath, string fileType, string selectedSaveExtension = "")
         {
-            CopyDocumentTo(filepath);
+            WriteDocumentTo(filepath, fileType);
             return Task.FromResult(fileType);
         }
 
         protected override Task SaveCopyCoreAsync(string fileName, string fileType)
         {
-            CopyDocumentTo(fileName);
+            WriteDocumentTo(fileName, fileType);
             return Task.CompletedTask;
         }
 
-        protected override void Close()
+        protected override Task ExportToPdfAsync(string filepath) => ExportToPdfAsync(filepath, null);
+
+        /// <summary>The engine writes the PDF: the pages and markups of the export page's settings (ExportToPDFSettings), or its page ranges, or all.</summary>
+        protected override Task ExportToPdfAsync(string filepath, object parameter)
         {
-            documentLoaded = false;
-            restriction = EditRestrictionType.None;
-            restrictionPassword = null;
+            var settings = parameter as ExportToPDFSettings;
+            string pages = FormatPages(settings?.PageRanges ?? parameter as List<PageRange>);
+            if (MainWordDocument == null || !MainWordDocument.exportToPdf(filepath, pages, settings?.PrintMarkups ?? true))
+                throw new IOException("The document engine could not write " + filepath);
+            return Task.CompletedTask;
         }
 
-        private void CopyDocumentTo(string filepath)
+        /// <summary>The pages to print, laid out by the engine and written as an XPS document.</summary>
+        internal void ExportToXps(string filepath, List<PageRange> pageRanges, bool printMarkups)
         {
-            if (string.IsNullOrEmpty(LocalFilePath) || !System.IO.File.Exists(LocalFilePath))
-                throw new NotSupportedException("A new document is written by the document engine's document, which no part holds.");
+            if (MainWordDocument == null || !MainWordDocument.exportToXps(filepath, FormatPages(pageRanges), printMarkups))
+                throw new IOException("The document engine could not write " + filepath);
+        }
 
-            if (!string.Equals(Path.GetFullPath(LocalFilePath), Path.GetFullPath(filepath), StringComparison.OrdinalIgnoreCase))
-            {
-                System.IO.File.Copy(LocalFilePath, filepath, true);
-            }
+        internal int PagesCount => MainWordDocument?.getPagesCount() ?? 0;
+
+        protected override void Close()
+        {
+            PagesViewModel.Detach();
+            MainWordDocument?.Dispose();
+            MainWordDocument = null;
+        }
+
+        private void LoadDocument(WBEWordDocument document)
+        {
+            Close();
+            MainWordDocument = document;
+            HasProtection = document.isPasswordProtected();
+            PagesViewModel.Attach(document.createPresentation(DocumentEditorTextId.mainText));
+        }
+
+        /// <summary>
+        /// The engine writes the document; with no engine document (none loaded) or when the engine
+        /// can't write it, the save fails, so a document that isn't written is never reported saved.
+        /// </summary>
+        private void WriteDocumentTo(string filepath, string fileType)
+        {
+            if (MainWordDocument == null || !MainWordDocument.saveDocument(filepath, fileType))
+                throw new IOException("The document engine could not write " + filepath);
+        }
+
+        /// <summary>The engine's form of page ranges: "1-3,5"; empty for all pages.</summary>
+        private static string FormatPages(List<PageRange> pageRanges)
+        {
+            return pageRanges == null ? string.Empty
+                : string.Join(",", pageRanges.Select(range => range.PageFrom == range.PageTo ? range.PageFrom.ToString() : range.PageFrom + "-" + range.PageTo));
         }
     }
 }

@@ -1,32 +1,26 @@
 using System.Windows.Input;
 using MiraLor;
-using WordApp.BaseWordView;
 using WordApp.Sidebars.Comments;
+using quarefen.wordbe;
 
 namespace WordApp.PageView
 {
     /// <summary>
-    /// The page view of a word document: the view that shows its pages, the editor commands that act
-    /// on it, whether it shows the print preview, and the document's comments.
+    /// The page view of a word document: the presentation of its main text (WordBasePresenterViewModel,
+    /// with the editor that the editing commands act on), whether it shows the print preview, and the
+    /// document's comments.
     /// </summary>
-    public class WordPagesViewModel : ViewModelBase
+    public class WordPagesViewModel : WordBasePresenterViewModel
     {
-        private readonly WordDocumentViewModel documentViewModel;
         private bool inPrintPreviewMode;
 
         public WordPagesViewModel(WordDocumentViewModel documentViewModel, WordThreadedCommentsViewModel threadedCommentsVM)
+            : base(documentViewModel, DocumentEditorTextId.mainText)
         {
-            this.documentViewModel = documentViewModel;
             ThreadedCommentsVM = threadedCommentsVM;
-            DocumentEditorCommands = new WordDocumentEditorCommands();
         }
 
         public WordThreadedCommentsViewModel ThreadedCommentsVM { get; }
-
-        public WordDocumentEditorCommands DocumentEditorCommands { get; }
-
-        /// <summary>The view that shows the pages (a WordBaseView), set when the view is loaded.</summary>
-        public object ActiveView { get; set; }
 
         public bool InPrintPreviewMode
         {
@@ -37,19 +31,20 @@ namespace WordApp.PageView
         /// <summary>A comment can be added to a loaded document that may be changed, while no comment is edited.</summary>
         public bool CanInsertComment()
         {
-            return documentViewModel.CanExecuteCommandWithFlags(CommandTypeFlags.ChangeCommand) && !ThreadedCommentsVM.IsEditingComment;
+            return DocumentViewModel.CanExecuteCommandWithFlags(CommandTypeFlags.ChangeCommand) && !ThreadedCommentsVM.IsEditingComment;
         }
 
         /// <summary>The paste options are shown: the paste commands ask again whether they can run with what the clipboard holds.</summary>
         public void NotifyPasteTypes()
         {
+            DocumentEditorCommands.PasteCommand.RaiseCanExecuteChanged();
             CommandManager.InvalidateRequerySuggested();
         }
 
         /// <summary>Opens the comments side bar with a new, empty comment in edit.</summary>
         public void InsertComment()
         {
-            documentViewModel.CommentsSidebarExpanded = true;
+            DocumentViewModel.CommentsSidebarExpanded = true;
             ThreadedCommentsVM.AddTemporaryThreadCommand.Execute(null);
         }
     }

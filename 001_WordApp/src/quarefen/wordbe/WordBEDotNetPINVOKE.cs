@@ -620,6 +620,133 @@ class WordBEDotNetPINVOKE {
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_isoPairToLangCode")]
   public static extern IntPtr isoPairToLangCode(string jarg1);
+
+  // The engine's document, its presentations and their editors (WBEWordDocument, WBEDocPresentation, EditorView).
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_WBEWordDocument")]
+  public static extern void delete_WBEWordDocument(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_new_WBEWordDocument")]
+  public static extern IntPtr new_WBEWordDocument(string jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_openDocument")]
+  public static extern bool WBEWordDocument_openDocument(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_saveDocument")]
+  public static extern bool WBEWordDocument_saveDocument(HandleRef jarg1, string jarg2, string jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_createPresentation")]
+  public static extern IntPtr WBEWordDocument_createPresentation(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_protectDocument")]
+  public static extern void WBEWordDocument_protectDocument(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_removeProtection")]
+  public static extern bool WBEWordDocument_removeProtection(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_isPasswordProtected")]
+  public static extern bool WBEWordDocument_isPasswordProtected(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_setEditRestriction")]
+  public static extern void WBEWordDocument_setEditRestriction(HandleRef jarg1, int jarg2, string jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_removeEditRestriction")]
+  public static extern bool WBEWordDocument_removeEditRestriction(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_getEditRestriction")]
+  public static extern int WBEWordDocument_getEditRestriction(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_getPagesCount")]
+  public static extern int WBEWordDocument_getPagesCount(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_exportToPdf")]
+  public static extern bool WBEWordDocument_exportToPdf(HandleRef jarg1, string jarg2, string jarg3, bool jarg4);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_exportToXps")]
+  public static extern bool WBEWordDocument_exportToXps(HandleRef jarg1, string jarg2, string jarg3, bool jarg4);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_WBEDocPresentation")]
+  public static extern void delete_WBEDocPresentation(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEDocPresentation_getEditorView")]
+  public static extern IntPtr WBEDocPresentation_getEditorView(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_EditorView")]
+  public static extern void delete_EditorView(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setViewSize")]
+  public static extern void EditorView_setViewSize(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_draw")]
+  public static extern void EditorView_draw(HandleRef jarg1, IntPtr jarg2, int jarg3, int jarg4, int jarg5);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_canUndo")]
+  public static extern bool EditorView_canUndo(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_undo")]
+  public static extern void EditorView_undo(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_canRedoRepeat")]
+  public static extern bool EditorView_canRedoRepeat(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_redoRepeat")]
+  public static extern void EditorView_redoRepeat(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_canPaste")]
+  public static extern bool EditorView_canPaste(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_paste")]
+  public static extern void EditorView_paste(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_startFormatPainter")]
+  public static extern void EditorView_startFormatPainter(HandleRef jarg1, bool jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_stopFormatPainter")]
+  public static extern void EditorView_stopFormatPainter(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_isFormatPainterActive")]
+  public static extern bool EditorView_isFormatPainterActive(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getFontName")]
+  public static extern string EditorView_getFontName(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setFontName")]
+  public static extern void EditorView_setFontName(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getFontSize")]
+  public static extern float EditorView_getFontSize(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setFontSize")]
+  public static extern void EditorView_setFontSize(HandleRef jarg1, float jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getStylesCount")]
+  public static extern int EditorView_getStylesCount(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getStyleName")]
+  public static extern string EditorView_getStyleName(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getCurrentStyleName")]
+  public static extern string EditorView_getCurrentStyleName(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_applyStyle")]
+  public static extern void EditorView_applyStyle(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setRevisionsVisualizationMode")]
+  public static extern void EditorView_setRevisionsVisualizationMode(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertComment")]
+  public static extern int EditorView_insertComment(HandleRef jarg1, string jarg2, string jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertCommentReply")]
+  public static extern int EditorView_insertCommentReply(HandleRef jarg1, int jarg2, string jarg3, string jarg4);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_deleteComment")]
+  public static extern void EditorView_deleteComment(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertPicture")]
+  public static extern void EditorView_insertPicture(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertShape")]
+  public static extern void EditorView_insertShape(HandleRef jarg1, int jarg2);
 }
 
 }

@@ -8,32 +8,54 @@ using OfficeSuite.Wpf.Controls.Comments.BaseClasses;
 namespace WordApp.Sidebars.Comments
 {
     /// <summary>
-    /// The comments of a word document, as the comments side bar shows them: a new comment becomes a
-    /// thread at the top, a reply is added to its thread, each under the current author with the
-    /// next free id.
+    /// The comments of a word document, as the comments side bar shows them: a new comment is added to
+    /// the document by its editor (the engine's EditorView, at the selection) and becomes a thread at
+    /// the top, a reply is added to its thread, each under the current author with the id the engine
+    /// gives it; a deleted comment leaves the document too.
     /// </summary>
     public class WordThreadedCommentsViewModel : ThreadedCommentsViewModel
     {
-        private int lastId;
+        private readonly WordDocumentViewModel document;
 
-        public WordThreadedCommentsViewModel(ICurrentAuthorProvider currentAuthorProvider, IMessageBoxDialogService dialogService)
-            : base(currentAuthorProvider, dialogService)
+        public WordThreadedCommentsViewModel(WordDocumentViewModel document, IMessageBoxDialogService dialogService)
+            : base(document, dialogService)
         {
+            this.document = document;
+        }
+
+        public override void DeleteComment(int id)
+        {
+            document.ActiveEditingViewModel.Change(editor => editor.deleteComment(id));
+            base.DeleteComment(id);
         }
 
         protected override void InsertCommentImpl(object param)
         {
             base.InsertCommentImpl(param);
-            CommentThreadViewModel thread = new CommentThreadViewModel(this, CurrentAuthorName, ((InsertCommentCommandParameter)param).Text, ++lastId, DateTime.Now);
-            Threads.Insert(0, thread);
-            SelectComment(thread.Id);
+            string text = ((InsertCommentCommandParameter)param).Text;
+            int? id = null;
+            document.ActiveEditingViewModel.Change(editor => id = editor.insertComment(CurrentAuthorName, text));
+            if (id != null)
+            {
+                CommentThreadViewModel thread = new CommentThreadViewModel(this, CurrentAuthorName, text, id.Value, DateTime.Now);
+                Threads.Insert(0, thread);
+                SelectComment(thread.Id);
+            }
         }
 
         protected override void InsertReplyImpl(object param)
         {
             InsertReplyCommandParameter reply = (InsertReplyCommandParameter)param;
             CommentThreadViewModel thread = Threads.FirstOrDefault(t => t.Id == reply.ParentId);
-            thread?.Replies.Add(new CommentViewModel(this, CurrentAuthorName, reply.Text, ++lastId, DateTime.Now, thread));
+            int? id = null;
+            if (thread != null)
+            {
+                document.ActiveEditingViewModel.Change(editor => id = editor.insertCommentReply(thread.Id, CurrentAuthorName, reply.Text));
+            }
+            if (id != null)
+            {
+                thread.Replies.Add(new CommentViewModel(this, CurrentAuthorName, reply.Text, id.Value, DateTime.Now, thread));
+            }
         }
 
         protected override bool CanDiscardCommentEditImpl(object param) => IsEditingComment;
