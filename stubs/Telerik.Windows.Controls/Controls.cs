@@ -116,6 +116,8 @@ namespace Telerik.Windows.Controls
         {
             popup = new Popup { PlacementTarget = this, Placement = PlacementMode.Bottom, StaysOpen = false };
             popup.Closed += (sender, e) => IsOpen = false;
+            // The drop-down is the button's logical child, so its content binds to the button's data context.
+            AddLogicalChild(popup);
         }
 
         public event RoutedEventHandler DropDownOpening;

@@ -19,7 +19,7 @@ namespace WordApp
 {
     /// <summary>
     /// The word processor's application, on 104's OfficeDocumentApplication: its start registers the services
-    /// (DependencyConfig), then shows WordWindow on the WordWindowViewModel that it makes from the window view model's
+    /// (DependencyConfig) and merges its resources (WordAppResources: the comments side bar), then shows WordWindow on the WordWindowViewModel that it makes from the window view model's
     /// parameters, and runs the start command of the program's arguments (104's StartupCommandFactory: a file given opens
     /// in the window, else the file menu shows).
     /// </summary>
@@ -40,6 +40,7 @@ namespace WordApp
             DependencyConfig.Setup();
             SetApplicationID(ApplicationID.Documents);
             SetApplicationName("OfficeSuite Documents");
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("pack://application:,,,/OfficeSuite;component/WordAppResources.xaml") });
             base.OnStartup(e);
         }
 

@@ -3,8 +3,9 @@ using MiraLor.LockedFeatures;
 namespace WordApp
 {
     /// <summary>
-    /// The word processor's premium features that WordWindow's commands name: protecting the document and threaded
-    /// comments, each with the texts that the spreadsheet's locked features show for them.
+    /// The word processor's premium features that WordWindow's commands and the file menu name: protecting the document,
+    /// threaded comments, printing and exporting to PDF (the last two continued with a watermark, as the spreadsheet's),
+    /// each with the texts that the spreadsheet's locked features show for them.
     /// </summary>
     public class WordLockedFeatures : LockedFeaturesBase
     {
@@ -12,6 +13,10 @@ namespace WordApp
         {
             AddFeature("Protect Document", ProtectDocumentTitleKey, ProtectDocumentMsgKey, "ProtectDocument");
             AddFeature("Threaded Comment", "ThreadedCommentsPremiumFeatureDialogTitleNew", "ThreadedCommentsPremiumFeatureDialogMessage", "InsertComment");
+            AddFeature("Print", PrintDocumentTitleKey, PrintDocumentMsgKey, "Print", null,
+                QuareFen.Localization.Resources.SharedStrings.ContinueWithWatermark, continueOnCancel: true);
+            AddFeature("Export To PDF", ExportToPdfTitleKey, ExportToPdfMsgKey, "ExportToPDF", null,
+                QuareFen.Localization.Resources.SharedStrings.ContinueWithWatermark, continueOnCancel: true);
         }
     }
 }

@@ -69,6 +69,7 @@ namespace WordApp
 
             SetupCommandBindings();
             AppStartupInfo.RecordCheckpoint("SetupCommandBindings");
+            DataContextChanged += (sender, e) => UpdateSidebarsDataContext();
 
             DelegateAndRoutedCommandsManager.RegisterWindow(this);
             AppStartupInfo.RecordCheckpoint("DelegateAndRoutedCommandsManager.RegisterWindow");
@@ -475,6 +476,9 @@ namespace WordApp
             //document restriction commands
             AddCommandBinding(OfficeCommandsBase.AddDocumentRestrictionFillForms, RestrictEditForms, CanChangeDocumentRestricions, CommandTypeFlags.LoadingCommand);
             AddCommandBinding(OfficeCommandsBase.RemoveDocumentRestrictionFillForms, UnrestrictEditForms, CanChangeDocumentRestricions, CommandTypeFlags.ReadCommand);
+            // insertions at the selection
+            AddCommandBinding(WordCommands.InsertPicture, InsertPictureExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
+            AddCommandBinding(WordCommands.InsertShape, InsertShapeExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
         }
 
         private void AddCommandBinding(RoutedCommand cmd, ExecutedRoutedEventHandler handler, CanExecuteRoutedEventHandler handlerCanExecute, CommandTypeFlags flags, string premiumFeatureId = null)
@@ -503,6 +507,23 @@ namespace WordApp
         private void CanExecuteUndo(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = DocumentViewModel?.CanUndo() == true;
 
         private void UndoExecuted(object sender, EventArgs args) => DocumentViewModel?.Undo();
+
+        #endregion
+
+        #region Insert
+
+        private void CanExecuteInsert(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = PagesVM?.Editor != null;
+
+        /// <summary>Asks for a picture file, which the editor inserts at the selection.</summary>
+        private void InsertPictureExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            var dialog = new OpenFileDialog { Filter = "*.png;*.jpg;*.jpeg;*.gif;*.bmp;*.tif;*.tiff;*.emf;*.wmf|*.png;*.jpg;*.jpeg;*.gif;*.bmp;*.tif;*.tiff;*.emf;*.wmf" };
+            if (dialog.ShowDialog(this) == true)
+                PagesVM.Change(editor => editor.insertPicture(dialog.FileName));
+        }
+
+        /// <summary>The editor inserts the shape whose type the command's parameter gives.</summary>
+        private void InsertShapeExecuted(object sender, ExecutedRoutedEventArgs e) => PagesVM.Change(editor => editor.insertShape(Convert.ToInt32(e.Parameter, CultureInfo.InvariantCulture)));
 
         #endregion
 

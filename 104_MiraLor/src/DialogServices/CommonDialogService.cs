@@ -1279,8 +1279,10 @@ namespace MiraLor.DialogServices
         {
         }
 
+        /// <summary>Shows the main window's file menu on its print page.</summary>
         public virtual void ShowPrintDialog()
         {
+            (GetMainWindow() as MSWindow)?.ShowFileMenu(true, MiraLor.Controls.FileMenuWindow.FileMenuItemId.Print);
         }
     }
 }
