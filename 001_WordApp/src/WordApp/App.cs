@@ -29,6 +29,9 @@ namespace WordApp
         {
         }
 
+        /// <summary>The document of the main window (WordWindow); null before it is shown.</summary>
+        internal static WordDocumentViewModel GetWordDocument() => (Current?.MainWindow as WordWindow)?.DocumentViewModel;
+
         public override ILockedFeatures LockedFeatures => ServiceLocator.Current.GetInstance<ILockedFeatures>();
 
         public override ITipsOfTheDay TipsOfTheDay => null;

@@ -74,6 +74,16 @@ namespace WordApp
             OnViewChanged();
         }
 
+        /// <summary>Runs a change of the editor's view only (zoom, page, preview): the view is drawn again.</summary>
+        internal void ChangeView(Action<EditorView> change)
+        {
+            if (Editor == null)
+                return;
+
+            change(Editor);
+            OnViewChanged();
+        }
+
         protected void OnViewChanged() => ViewChanged?.Invoke(this, EventArgs.Empty);
     }
 }

@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DocumentFormat.OpenXml.Presentation;
 using MiraLor;
-using MiraLor.DependencyInjection;
 
 namespace WordApp
 {

@@ -101,6 +101,13 @@ namespace WordApp
 
         public bool CanSwitchPageWebView() => hasDocument && !PagesViewModel.InPrintPreviewMode;
 
+        /// <summary>Shows the pages as they print (for printing, or for an export to PDF) in the page view, or the editing view again.</summary>
+        public void SetPrintPreviewMode(bool inPrintPreview, bool forPrint)
+        {
+            PagesViewModel.InPrintPreviewMode = inPrintPreview;
+            PagesViewModel.ChangeView(editor => editor.setPrintPreviewMode(inPrintPreview, forPrint));
+        }
+
         /// <summary>Switches between the page view and the web view (the text without pages).</summary>
         public void SwitchPageWebView() => InWebView = !InWebView;
 

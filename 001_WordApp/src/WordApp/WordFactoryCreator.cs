@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 using System.Windows.Controls;
 using MiraLor;
@@ -7,16 +6,22 @@ using MiraLor.AppMode;
 namespace WordApp
 {
     /// <summary>
-    /// The word processor's file-menu views. Its print page (WordFileMenuPrintViewModel, WordDocumentPrintPreview and
-    /// their settings view) renders through the document engine and is in no part: as the Organizer's MailFactoryCreator
-    /// does for what it lacks, asking for it fails.
+    /// The word processor's file-menu views: the print page's settings (WordFileMenuPrintSettings, with PrintWhatPanel),
+    /// view model (WordFileMenuPrintViewModel) and preview (WordDocumentPrintPreview, the page view in print preview
+    /// mode), and the export to PDF page's settings, view model and preview in the same forms.
     /// </summary>
     public class WordFactoryCreator : MSFactoryCreater
     {
-        public override UIElement CreateFileMenuPrintSettingsView() => throw new NotSupportedException("The word processor's print settings view is in no part.");
+        public override UIElement CreateFileMenuPrintSettingsView() => new WordFileMenuPrintSettings();
 
-        public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(IApplicationModeViewModel applicationMode) => throw new NotSupportedException("WordFileMenuPrintViewModel is in no part.");
+        public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(IApplicationModeViewModel applicationMode) => new WordFileMenuPrintViewModel(applicationMode);
 
-        public override UserControl CreateFileMenuPrintPreview() => throw new NotSupportedException("WordDocumentPrintPreview's view is in no part.");
+        public override UserControl CreateFileMenuPrintPreview() => new WordDocumentPrintPreview(true);
+
+        public override UIElement CreateFileMenuExportToPDFSettings() => new WordFileMenuExportToPDFSettings();
+
+        public override FileMenuPrintViewModel CreateFileMenuExportToPDFSettingsViewModel(IApplicationModeViewModel applicationMode) => new WordFileMenuExportToPdfViewModel();
+
+        public override UserControl CreateFileMenuExportToPDFPreview() => new WordDocumentPrintPreview(false);
     }
 }

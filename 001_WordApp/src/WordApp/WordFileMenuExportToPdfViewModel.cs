@@ -16,11 +16,11 @@ namespace WordApp
             List<PrintWhatItemViewModel> list = new List<PrintWhatItemViewModel>()
             {
                 new PrintWhatItemViewModel(PrintWhatEnum.AllPages,
-                    nameof(Strings.Resources.ExportWhatAllPages)),
+                    "ExportWhatAllPages", null),
                 new PrintWhatItemViewModel(PrintWhatEnum.CurrentPage,
-                    nameof(Strings.Resources.ExportWhatCurrentPage)),
-                new PrintWhatItemViewModel(PrintWhatEnum.CustomPrint,
-                    nameof(Strings.Resources.ExportWhatCustomPrint)),
+                    "ExportWhatCurrentPage", null),
+                new PrintWhatItemViewModel(PrintWhatEnum.CustomRange,
+                    "ExportWhatCustomPrint", null),
 
             };
             PrintWhatList = list;

@@ -479,6 +479,7 @@ namespace WordApp
             // insertions at the selection
             AddCommandBinding(WordCommands.InsertPicture, InsertPictureExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(WordCommands.InsertShape, InsertShapeExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
+            AddCommandBinding(OfficeCommandsBase.ExportToPDF, ExportToPdfExecuted, CanExecuteExportToPdf, CommandTypeFlags.ReadCommand, "Export To PDF");
         }
 
         private void AddCommandBinding(RoutedCommand cmd, ExecutedRoutedEventHandler handler, CanExecuteRoutedEventHandler handlerCanExecute, CommandTypeFlags flags, string premiumFeatureId = null)
@@ -524,6 +525,37 @@ namespace WordApp
 
         /// <summary>The editor inserts the shape whose type the command's parameter gives.</summary>
         private void InsertShapeExecuted(object sender, ExecutedRoutedEventArgs e) => PagesVM.Change(editor => editor.insertShape(Convert.ToInt32(e.Parameter, CultureInfo.InvariantCulture)));
+
+        #endregion
+
+        #region Export to PDF
+
+        private void CanExecuteExportToPdf(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = DocumentViewModel?.hasDocument == true;
+
+        /// <summary>
+        /// Asks where to write the PDF, which the engine writes with the settings that the export page hands in its
+        /// parameter (a CallbackWithResultCommand, told the result), or all pages.
+        /// </summary>
+        private async void ExportToPdfExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            var callback = e.Parameter as CallbackWithResultCommand;
+            bool exported = false;
+            var dialog = new SaveFileDialog { Filter = "PDF|*.pdf", FileName = Path.ChangeExtension(ViewModel.Document.CurrentFile?.FileName ?? string.Empty, ".pdf") };
+            if (dialog.ShowDialog(this) == true)
+            {
+                try
+                {
+                    await ViewModel.Document.ExportToPdfInternal(dialog.FileName, callback?.Parameter);
+                    exported = true;
+                }
+                catch (Exception ex)
+                {
+                    Log.WriteRelease(nameof(WordWindow), $"Export to PDF failed: {ex}");
+                    GaldeTix.Show(string.Format(QuareFen.Localization.Resources.SharedStrings.SaveAsFailedError, dialog.FileName));
+                }
+            }
+            callback?.Execute(exported);
+        }
 
         #endregion
 

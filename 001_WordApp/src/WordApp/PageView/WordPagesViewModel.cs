@@ -18,7 +18,24 @@ namespace WordApp.PageView
             : base(documentViewModel, DocumentEditorTextId.mainText)
         {
             ThreadedCommentsVM = threadedCommentsVM;
+            ZoomFitPage = new DelegateCommand(() => ChangeView(editor => editor.zoomFitPage()), () => Editor != null);
+            NextPageCommand = new DelegateCommand(() => ChangeView(editor => editor.goToNextPage()), () => Editor != null);
+            PreviousPageCommand = new DelegateCommand(() => ChangeView(editor => editor.goToPreviousPage()), () => Editor != null);
         }
+
+        /// <summary>The editor's zoom (1 is 100%); 1 while no document is loaded.</summary>
+        public float ZoomScale
+        {
+            get => Editor?.getZoom() ?? 1f;
+            set => ChangeView(editor => editor.setZoom(value));
+        }
+
+        /// <summary>Zooms so that a whole page fits the view.</summary>
+        public ICommand ZoomFitPage { get; }
+
+        public ICommand NextPageCommand { get; }
+
+        public ICommand PreviousPageCommand { get; }
 
         public WordThreadedCommentsViewModel ThreadedCommentsVM { get; }
 

@@ -197,6 +197,43 @@ public class EditorView : IDisposable {
     WordBEDotNetPINVOKE.EditorView_insertShape(swigCPtr, shapeType);
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
   }
+
+  /// <summary>
+  /// Shows the pages as they print (for printing, or for an export when forPrint is false), or the editing view again.
+  /// </summary>
+  public void setPrintPreviewMode(bool inPrintPreview, bool forPrint) {
+    WordBEDotNetPINVOKE.EditorView_setPrintPreviewMode(swigCPtr, inPrintPreview, forPrint);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  public float getZoom() {
+    float ret = WordBEDotNetPINVOKE.EditorView_getZoom(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public void setZoom(float zoom) {
+    WordBEDotNetPINVOKE.EditorView_setZoom(swigCPtr, zoom);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>
+  /// Zooms so that a whole page fits the view.
+  /// </summary>
+  public void zoomFitPage() {
+    WordBEDotNetPINVOKE.EditorView_zoomFitPage(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  public void goToNextPage() {
+    WordBEDotNetPINVOKE.EditorView_goToNextPage(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  public void goToPreviousPage() {
+    WordBEDotNetPINVOKE.EditorView_goToPreviousPage(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
 }
 
 }

@@ -747,6 +747,24 @@ class WordBEDotNetPINVOKE {
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertShape")]
   public static extern void EditorView_insertShape(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setPrintPreviewMode")]
+  public static extern void EditorView_setPrintPreviewMode(HandleRef jarg1, bool jarg2, bool jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getZoom")]
+  public static extern float EditorView_getZoom(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setZoom")]
+  public static extern void EditorView_setZoom(HandleRef jarg1, float jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_zoomFitPage")]
+  public static extern void EditorView_zoomFitPage(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_goToNextPage")]
+  public static extern void EditorView_goToNextPage(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_goToPreviousPage")]
+  public static extern void EditorView_goToPreviousPage(HandleRef jarg1);
 }
 
 }
