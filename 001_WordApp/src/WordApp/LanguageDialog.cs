@@ -1,6 +1,5 @@
-using Microsoft.Practices.Unity;
 using MiraLor;
-using MiraLor.Office;
+using OfficeSuite.Localization;
 using quarefen.wordbe;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
@@ -11,6 +10,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
+using String = System.String;
 
 namespace WordApp
 {
@@ -136,7 +136,7 @@ namespace WordApp.Dialogs
             _languageCodeItems.Sort(new LanguageCodeItemComparer());
 
             var header = false;
-            var languages = LanguageCodes.getCurrentKeyboardLanguages();
+            var languages = LanguageCodes.GetCurrentKeyboardLanguages();
             var insertedKeyboards = new List<InputLanguage>();
             foreach (var keyb in languages)
             {

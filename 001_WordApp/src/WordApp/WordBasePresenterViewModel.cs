@@ -20,6 +20,7 @@ namespace WordApp
             DocumentViewModel = documentViewModel;
             DocumentTextId = documentTextId;
             DocumentEditorCommands = new WordDocumentEditorCommands(this);
+            CurrentParagraphProperties = new DocProperties.ParagraphPropertiesViewModel(this);
         }
 
         /// <summary>Raised after a change of the editor's content or view: the view draws it again.</summary>
@@ -40,6 +41,9 @@ namespace WordApp
         public EditorView Editor { get; private set; }
 
         public WordDocumentEditorCommands DocumentEditorCommands { get; }
+
+        /// <summary>The properties of the selection's paragraphs that the editor sets.</summary>
+        public DocProperties.ParagraphPropertiesViewModel CurrentParagraphProperties { get; }
 
         /// <summary>The view that shows the presentation (a WordBaseView), set when the view is loaded.</summary>
         public object ActiveView { get; set; }

@@ -13,6 +13,7 @@ namespace WordApp.BaseWordView
     /// </summary>
     public class WordBaseView : UserControl
     {
+        private readonly TextDirectionSwitcher textDirectionSwitcher = new TextDirectionSwitcher();
         private readonly Image image = new Image { Stretch = Stretch.None, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
 
         public WordBaseView()
@@ -29,6 +30,20 @@ namespace WordApp.BaseWordView
         public void FocusCursor()
         {
             Keyboard.Focus(this);
+        }
+
+        /// <summary>The keys go to the text direction switcher (Ctrl with a Shift switches the paragraph's direction).</summary>
+        protected override void OnPreviewKeyDown(KeyEventArgs e)
+        {
+            base.OnPreviewKeyDown(e);
+            textDirectionSwitcher.OnKeyDown(e.Key == Key.System ? e.SystemKey : e.Key);
+        }
+
+        protected override void OnPreviewKeyUp(KeyEventArgs e)
+        {
+            base.OnPreviewKeyUp(e);
+            textDirectionSwitcher.WordDocumentViewModel = Presenter?.DocumentViewModel;
+            textDirectionSwitcher.OnKeyUp(e.Key == Key.System ? e.SystemKey : e.Key, Keyboard.Modifiers, Keyboard.IsKeyDown);
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

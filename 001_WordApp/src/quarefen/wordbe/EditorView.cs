@@ -234,6 +234,14 @@ public class EditorView : IDisposable {
     WordBEDotNetPINVOKE.EditorView_goToPreviousPage(swigCPtr);
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
   }
+
+  /// <summary>
+  /// Sets the direction of the selection's paragraphs: right to left, or left to right.
+  /// </summary>
+  public void setParagraphRightToLeft(bool rightToLeft) {
+    WordBEDotNetPINVOKE.EditorView_setParagraphRightToLeft(swigCPtr, rightToLeft);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
 }
 
 }

@@ -765,6 +765,31 @@ class WordBEDotNetPINVOKE {
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_goToPreviousPage")]
   public static extern void EditorView_goToPreviousPage(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setParagraphRightToLeft")]
+  public static extern void EditorView_setParagraphRightToLeft(HandleRef jarg1, bool jarg2);
+
+  // The engine's spell checker and the string vector it answers with (WindowsSpellChecker, StringVector).
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_WindowsSpellChecker")]
+  public static extern void delete_WindowsSpellChecker(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WindowsSpellChecker_create")]
+  public static extern IntPtr WindowsSpellChecker_create();
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WindowsSpellChecker_isInitializedOk")]
+  public static extern bool WindowsSpellChecker_isInitializedOk(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WindowsSpellChecker_getSupportedLanguages")]
+  public static extern IntPtr WindowsSpellChecker_getSupportedLanguages(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_StringVector")]
+  public static extern void delete_StringVector(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_StringVector_size")]
+  public static extern uint StringVector_size(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_StringVector_getitem")]
+  public static extern string StringVector_getitem(HandleRef jarg1, int jarg2);
 }
 
 }
