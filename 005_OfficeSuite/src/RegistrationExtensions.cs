@@ -99,6 +99,12 @@ public static partial class RegistrationExtensions
         // The factory is a singleton, but each invocation resolves the proxy again from the
         // provider.
         services.AddSingleton<Func<IIndexingServiceProxy>>(provider => () => provider.GetService<IndexingServiceProxyImpl>());
+        // The indexer's pipe under the user's name, the words of a mail's HTML that the indexers ask it for, and the
+        // indexer process itself, a worker started with the others under the settings' MailIndexerServiceName.
+        services.AddSingleton<QuareFen.Ipc.IUserPipeNameProvider, QuareFen.Ipc.UserPipeNameProvider>();
+        services.AddSingleton<IHtmlWordExtractor>(HtmlWordExtractorFactory);
+        services.AddSingleton<OfficeSuite.Framework.ProcessManagment.IChildProcessManager, OfficeSuite.Framework.ProcessManagment.ChildProcessManager>();
+        services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.Workers.IWorkerService, WordsFromHtmlExtractorService>(nameof(WordsFromHtmlExtractorService));
 
         services.AddSingleton<ITranslationAnalyticsService, TranslationAnalyticsService>();
 

@@ -668,6 +668,8 @@ namespace OfficeSuite.Organizer.App
                 AppStartupInfo.RecordCheckpoint("Application.RunAsync started");
                 await application.RunAsync();
                 AppStartupInfo.RecordCheckpoint("Application.RunAsync completed");
+                // The worker services (the mail indexer's process, the calendar's clock, meetings) start on the main thread.
+                serviceProvider.GetService<OfficeSuite.Organizer.Core.ServiceInterfaces.Workers.IWorkersManager>().Activate();
 
                 //create RPC service
                 commandServiceServer = serviceProvider.GetService<CommandServiceServer>();
@@ -1028,6 +1030,7 @@ namespace OfficeSuite.Organizer.App
 
                 if (application != null)
                 {
+                    serviceProvider.GetService<OfficeSuite.Organizer.Core.ServiceInterfaces.Workers.IWorkersManager>().Deactivate();
                     await application.ShutdownAsync();
 
                     using (var performanceMonitor = new OfficeSuite.Framework.PerformanceMonitor(Logger, $"{nameof(UIApplication)}.{nameof(uiApplication.ShutdownAsync)}"))
