@@ -67,15 +67,23 @@ namespace QuareFen.Windows
             int length = 0;
             StringBuilder sb = new StringBuilder(0);
 
-            // The first call, with an empty buffer, only fills in the required length; the second
-            // call reads the name into a buffer of that size.
-            GetCurrentPackageFullName(ref length, sb);
+            try
+            {
+                // The first call, with an empty buffer, only fills in the required length; the second
+                // call reads the name into a buffer of that size.
+                GetCurrentPackageFullName(ref length, sb);
 
-            sb = new StringBuilder(length);
+                sb = new StringBuilder(length);
 
-            var retVal = GetCurrentPackageFullName(ref length, sb);
+                var retVal = GetCurrentPackageFullName(ref length, sb);
 
-            return !(retVal == APPMODEL_ERROR_NO_PACKAGE);
+                return !(retVal == APPMODEL_ERROR_NO_PACKAGE);
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // A system without package identities (as Windows 7 above) runs no packaged process.
+                return false;
+            }
         }
 
         private static bool IsWindows7OrLower

@@ -32,12 +32,19 @@ namespace OfficeSuite.Mail.Indexer
         }
         static void Main(string[] args)
         {
-            // SetErrorMode only returns the current mode by setting a new one, so this call reads
-            // the existing flags and the next line restores them with the suppression bits added.
-            ErrorModes previousErrorModes = NativeMethods.SetErrorMode(ErrorModes.SYSTEM_DEFAULT);
-            // Adds flags rather than replacing them, keeping any modes already in force while
-            // stopping fault and critical-error dialogs from blocking an unattended process.
-            NativeMethods.SetErrorMode(previousErrorModes | ErrorModes.SEM_NOGPFAULTERRORBOX | ErrorModes.SEM_FAILCRITICALERRORS | ErrorModes.SEM_NOOPENFILEERRORBOX);
+            try
+            {
+                // SetErrorMode only returns the current mode by setting a new one, so this call reads
+                // the existing flags and the next line restores them with the suppression bits added.
+                ErrorModes previousErrorModes = NativeMethods.SetErrorMode(ErrorModes.SYSTEM_DEFAULT);
+                // Adds flags rather than replacing them, keeping any modes already in force while
+                // stopping fault and critical-error dialogs from blocking an unattended process.
+                NativeMethods.SetErrorMode(previousErrorModes | ErrorModes.SEM_NOGPFAULTERRORBOX | ErrorModes.SEM_FAILCRITICALERRORS | ErrorModes.SEM_NOOPENFILEERRORBOX);
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // A system without Windows' error dialogs has no error mode to set.
+            }
 
             using (var processExitEvent = new ManualResetEvent(false))
             {
