@@ -141,6 +141,11 @@ namespace OfficeSuite.Tests.Mail
             services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
             services.AddSingleton<IUserManager>(new FreeUserManager());
             scope.AddMailCoreApplicationServices();
+            // The Organizer's presentation services (005), which the composition root adds after the mail core (the
+            // indexers' word extractor among them); the test's main thread and free user stay in place of the window's.
+            services.AddOrganizerPresentationServices();
+            services.AddSingleton<IDispatcher>(new MainThreadDispatcher(mainThread));
+            services.AddSingleton<IUserManager>(new FreeUserManager());
             return scope;
         }
 
@@ -166,7 +171,8 @@ namespace OfficeSuite.Tests.Mail
                     var handlers = new CommandHandlerMapRegistrator();
                     handlers.RegisterImapCommandHandlerMappings();
                     mailScope.Services.AddSingleton(handlers.BuildProvider());
-                    // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
+                    // 073's account registration gives an IMAP account its MailAccountIndexer, whose full-text index store
+                    // loads FTS5 from the native SQLite interop library, which has no Linux build.
                     mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
                 });
             });

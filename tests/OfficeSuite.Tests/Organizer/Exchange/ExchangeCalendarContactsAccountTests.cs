@@ -117,11 +117,9 @@ namespace OfficeSuite.Tests.Organizer.Exchange
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             scope.Services.AddSingleton<IExchangeSettings>(new ExchangeSettings());
             scope.Services.AddSingleton<OfficeSuite.Calendar.Core.Configuration.ICalendarSettings>(new CalendarSettings());
-            // The mail account's indexer, which stays out of the build.
+            // The mail account's indexer: 073's MailAccountIndexer, whose full-text index store loads FTS5 from the native
+            // SQLite interop library, which has no Linux build.
             scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
-            // The indexers' word extractor, as 005's presentation registration (out) gives it; no indexer process runs here.
-            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
-                ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
