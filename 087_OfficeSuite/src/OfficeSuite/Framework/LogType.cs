@@ -14,6 +14,8 @@ namespace OfficeSuite.Framework
         Warning = 4,
         Error = 8,
         Information = 16,
-        Development = 32
+        Development = 32,
+        // A listener's state (the unseen-messages notificator's), written as information.
+        Status = 64
     }
 }

@@ -97,6 +97,7 @@ namespace OfficeSuite.Organizer.Shell
 
         public event EventHandler<CertificateValidationErrorEventArgs> MailAccountCertificateValidationError;
         public event EventHandler<MailAccountFolderSynchronizationCompletedEventArgs> MailFolderSynchronizationCompleted;
+        public event EventHandler<OfficeSuite.Mail.Core.Messages.AccountUnseenMessagesCreatedEventArgs> UnseenMessagesCreated;
         public event EventHandler<ActivityInfo> ActivityEvent;
         public event EventHandler<MeetingCreatedAction> MeetingCreated;
         public event EventHandler<MeetingUpdatedAction> MeetingUpdated;
@@ -202,7 +203,10 @@ namespace OfficeSuite.Organizer.Shell
 
             IMailAccount mailAccount = organizerAccount.GetAccount<IMailAccount>();
             if (mailAccount != null)
+            {
                 mailAccount.FolderSynchronizationCompleted += MailAccount_FolderSynchronizationCompleted;
+                mailAccount.UnseenMessagesCreated += MailAccount_UnseenMessagesCreated;
+            }
 
             AccountAdded?.Invoke(this, new AccountEventArgs { Account = account });
 
@@ -226,7 +230,10 @@ namespace OfficeSuite.Organizer.Shell
 
             IMailAccount mailAccount = organizerAccount.GetAccount<IMailAccount>();
             if (mailAccount != null)
+            {
                 mailAccount.FolderSynchronizationCompleted -= MailAccount_FolderSynchronizationCompleted;
+                mailAccount.UnseenMessagesCreated -= MailAccount_UnseenMessagesCreated;
+            }
 
             await organizerAccount.ShutdownAsync();
             accounts.Remove(organizerAccount);
@@ -254,6 +261,12 @@ namespace OfficeSuite.Organizer.Shell
         /// </summary>
         private void MailAccount_FolderSynchronizationCompleted(object sender, OfficeSuite.Mail.Core.Messages.MailFolderSynchronizationCompleted e)
             => MailFolderSynchronizationCompleted?.Invoke(this, new MailAccountFolderSynchronizationCompletedEventArgs(((IMailAccount)sender).Account, e));
+
+        /// <summary>
+        /// A mail account's unseen messages delivered since its folder's previous sync are told as the application's.
+        /// </summary>
+        private void MailAccount_UnseenMessagesCreated(object sender, OfficeSuite.Mail.Core.Messages.AccountUnseenMessagesCreatedEventArgs e)
+            => UnseenMessagesCreated?.Invoke(this, e);
 
         public IOrganizerAccount GetAccount(Account account) => FindOrganizerAccount(account);
 

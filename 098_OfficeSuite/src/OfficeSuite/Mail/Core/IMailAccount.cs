@@ -38,6 +38,11 @@ namespace OfficeSuite.Mail.Core
         event System.EventHandler<Messages.MailFolderSynchronizationCompleted> FolderSynchronizationCompleted;
 
         /// <summary>
+        /// The unseen messages that a folder's sync found delivered since its previous one.
+        /// </summary>
+        event System.EventHandler<Messages.AccountUnseenMessagesCreatedEventArgs> UnseenMessagesCreated;
+
+        /// <summary>
         /// The account's message summaries as its store adds, changes and removes them, raised once the write's lock is
         /// released.
         /// </summary>

@@ -27,6 +27,11 @@ namespace OfficeSuite.Mail.Core
         /// Occurs when a mail account folder synchronization has completed.
         /// </summary>
         event EventHandler<MailAccountFolderSynchronizationCompletedEventArgs> MailFolderSynchronizationCompleted;
+
+        /// <summary>
+        /// Occurs when a mail account's sync finds unseen messages delivered since its previous one.
+        /// </summary>
+        event EventHandler<AccountUnseenMessagesCreatedEventArgs> UnseenMessagesCreated;
         /// <summary>
         /// Activity updates are reported through this event.
         /// </summary>

@@ -287,6 +287,7 @@ namespace OfficeSuite.Mail.Core
         public event EventHandler<FoldersDeleted<IFolder>> FoldersDeleted;
         public event EventHandler<FolderUpdated<IFolder>> FolderUpdated;
         public event EventHandler<Messages.MailFolderSynchronizationCompleted> FolderSynchronizationCompleted;
+        public event EventHandler<Messages.AccountUnseenMessagesCreatedEventArgs> UnseenMessagesCreated;
         public event EventHandler<Messages.MailMessagesCreated> MailMessagesCreated;
         public event EventHandler<MailMessagesModifications> MailMessagesUpdated;
         public event EventHandler<Messages.MailMessagesDeleted> MailMessagesDeleted;
@@ -503,13 +504,26 @@ namespace OfficeSuite.Mail.Core
         }
 
         /// <summary>
-        /// The folder's unread messages are counted; those delivered after the previous sync are the new ones.
+        /// The folder's unread messages are counted; those delivered after the previous sync are the new ones. After a
+        /// previous sync they are also told as unseen messages created; those that a sync outside the account's full
+        /// synchronisation found came while it idled online, and the folder's notice leaves them to that event.
         /// </summary>
         private void Spooler_FolderSynchronizationCompleted(object sender, SpoolerFolderSynchronizationCompleted e)
         {
             var unread = mailAccountDbContext.MailMessageSummaries.GetUnreadMessagesByFolderId(e.FolderId);
-            var newMessageIds = unread.Where(m => e.OldSyncDate == null || m.UtcDeliveryDate > e.OldSyncDate).Select(m => m.Id).ToList();
+            var newMessages = unread.Where(m => e.OldSyncDate == null || m.UtcDeliveryDate > e.OldSyncDate).ToList();
+            var inIdle = !IsSynchronizing && e.OldSyncDate != null;
+            var newMessageIds = inIdle ? new List<ulong>() : newMessages.Select(m => m.Id).ToList();
             AddToEventsBuffer(new Messages.MailFolderSynchronizationCompleted(e.FolderId, e.OldSyncDate, unread.Count, newMessageIds));
+            if (e.OldSyncDate != null && newMessages.Count > 0)
+            {
+                AddToEventsBuffer(new Messages.AccountUnseenMessagesCreatedEventArgs(Account, newMessages)
+                {
+                    DestinationFolderAttributes = mailAccountDbContext.Folders.Find(e.FolderId)?.FolderAttributes ?? MailFolderAttributes.None,
+                    SyncDate = e.OldSyncDate,
+                    InIdle = inIdle
+                });
+            }
         }
 
         private void MailAccountDbContext_WriteLockReleased(object sender, bool e) => ExecuteBufferedEvents();
@@ -596,6 +610,9 @@ namespace OfficeSuite.Mail.Core
                     break;
                 case Messages.MailFolderSynchronizationCompleted c:
                     FolderSynchronizationCompleted?.Invoke(this, c);
+                    break;
+                case Messages.AccountUnseenMessagesCreatedEventArgs c:
+                    UnseenMessagesCreated?.Invoke(this, c);
                     break;
             }
         }

@@ -1,12 +1,15 @@
 using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Messages;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Wpf.Core.Data;
+using OfficeSuite.ReactiveExtensions;
 using Prism.Interactivity.InteractionRequest;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Windows;
 
 namespace OfficeSuite.Mail.Wpf.Core
@@ -21,6 +24,7 @@ namespace OfficeSuite.Mail.Wpf.Core
         private readonly ILogger logger;
         private readonly IMailApplication mailApplication;
         private readonly MiraLor.Localization.ILocalization localization;
+        private IDisposable unseenMessagesSubscription;
 
         public InteractionRequest<Notification> ToastNotificationInteractionRequest { get; set; } = new InteractionRequest<Notification>();
         public InteractionRequest<Notification> OverlayIconInteractionRequest { get; set; } = new InteractionRequest<Notification>();
@@ -37,6 +41,47 @@ namespace OfficeSuite.Mail.Wpf.Core
             // application; weak handlers let the application event outlive this object.
             WeakEventManager<IMailApplication, MailAccountFolderSynchronizationCompletedEventArgs>.RemoveHandler(mailApplication, nameof(IMailApplication.MailFolderSynchronizationCompleted), OnFolderSynchronizationCompleted);
             WeakEventManager<IMailApplication, MailAccountFolderSynchronizationCompletedEventArgs>.AddHandler(mailApplication, nameof(IMailApplication.MailFolderSynchronizationCompleted), OnFolderSynchronizationCompleted);
+
+            WeakEventManager<IMailApplication, AccountUnseenMessagesCreatedEventArgs>.RemoveHandler(mailApplication, nameof(IMailApplication.UnseenMessagesCreated), OnRecentMessagesCreated);
+            WeakEventManager<IMailApplication, AccountUnseenMessagesCreatedEventArgs>.AddHandler(mailApplication, nameof(IMailApplication.UnseenMessagesCreated), OnRecentMessagesCreated);
+
+            // Idle arrivals into the inbox are flattened to one item per message, then batched
+            // until two seconds pass with no new arrival, so a burst gives one toast and not one
+            // per message.
+            unseenMessagesSubscription = System.Reactive.Linq.Observable
+                .FromEventPattern<AccountUnseenMessagesCreatedEventArgs>(mailApplication, nameof(IMailApplication.UnseenMessagesCreated))
+                .Where(e => e.EventArgs.InIdle && e.EventArgs.DestinationFolderAttributes.HasFlag(MailFolderAttributes.Inbox))
+                .SelectMany(m => m.EventArgs.MessageIds, (m, messageId) => new AccountMessage(m.EventArgs.Account, messageId))
+                .BufferUntilCalm(TimeSpan.FromSeconds(2))
+                .Where(buffer => buffer.Count > 0)
+                .Catch<IList<AccountMessage>, Exception>(ex =>
+                {
+                    logger.Log(LogType.Status, "NewMessagesArrivedListener: Observe<UnreadMessagesCreated>");
+                    logger.LogException(ex);
+                    return System.Reactive.Linq.Observable.Empty<IList<AccountMessage>>();
+                })
+                .ObserveOnDispatcher()
+                .Subscribe(accountMessages =>
+                {
+                    UnseenMessagesCreatedHandler(accountMessages);
+                });
+        }
+
+        /// <summary>
+        /// One message gives a toast with its sender and subject, more than one gives a count-only
+        /// toast, and zero gives nothing.
+        /// </summary>
+        private void UnseenMessagesCreatedHandler(IList<AccountMessage> accountMessages)
+        {
+            if (accountMessages.Count() == 1)
+            {
+                var accountMessage = accountMessages.First();
+                RaiseOneUnseenMessageReceivedNotification(accountMessage.Account, accountMessage.MessageId);
+            }
+            else if (accountMessages.Count() > 1)
+            {
+                RaiseManyUnseenMessagesReceivedNotification(accountMessages.Count());
+            }
         }
 
         /// <summary>
@@ -97,28 +142,54 @@ namespace OfficeSuite.Mail.Wpf.Core
             if (e.FolderId == mailApplication.GetMailAccount(e.Account)?.Folders.InboxFolder?.Id)
             {
                 var unseenMessageIds = e.NewMailMessageIds?.ToList() ?? new List<ulong>();
-                if (e.OldSyncDate.HasValue && unseenMessageIds.Count > 0)
+                if (e.OldSyncDate.HasValue)
                 {
                     if (unseenMessageIds.Count == 1)
                     {
                         RaiseOneUnseenMessageReceivedNotification(e.Account, unseenMessageIds.First());
                     }
-                    else
+                    else if (unseenMessageIds.Count > 1)
                     {
                         RaiseManyUnseenMessagesReceivedNotification(unseenMessageIds.Count);
                     }
+                }
+            }
+        }
 
-                    // Updates the taskbar overlay with the number of new inbox messages.
-                    OverlayIconInteractionRequest.Raise(new Notification
+        /// <summary>
+        /// Updates the taskbar overlay with the number of new inbox messages, but only for events
+        /// that carry a sync date, and tells the mail shell.
+        /// </summary>
+        private void OnRecentMessagesCreated(object sender, AccountUnseenMessagesCreatedEventArgs e)
+        {
+            if (e.DestinationFolderAttributes.HasFlag(MailFolderAttributes.Inbox))
+            {
+                if (e.SyncDate.HasValue)
+                {
+                    var notification = new Notification
                     {
                         Content = new DesktopNotificationContent
                         {
-                            NumberOfMessages = unseenMessageIds.Count
+                            NumberOfMessages = e.MessageIds.Count()
                         }
-                    });
+                    };
+                    OverlayIconInteractionRequest.Raise(notification);
                     UnseenMessagesReceived?.Invoke(this, EventArgs.Empty);
                 }
             }
+        }
+
+        private class AccountMessage
+        {
+            public AccountMessage(Account account, ulong messageId)
+            {
+                MessageId = messageId;
+                Account = account;
+            }
+
+            public ulong MessageId { get; private set; }
+
+            public Account Account { get; private set; }
         }
     }
 }

@@ -45,6 +45,11 @@ internal class SyncFolderServerToClientCommandHandler : FolderCommandHandlerBase
         {
             remoteFolder.Open(FolderAccess.ReadOnly, shutdownCancellationToken);
         }
+        else
+        {
+            // The server tells an open folder of the messages that came since it was opened only when next asked.
+            context.ImapClient.NoOp(shutdownCancellationToken);
+        }
 
         // Another UIDVALIDITY means that the stored UIDs no longer name the server's messages.
         if (folder.UidValidity != remoteFolder.UidValidity)
