@@ -347,12 +347,12 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
                         // The local state flips before the account call, as in the read toggle.
                         // The operation sent, Clear or Set, always matches the new local value.
                         IsFlagged = false;
-                        account.MailMessages.ClearFlags(new[] { Id }, MailMessageFlags.Flagged);
+                        await account.ModifyFlags(new[] {this}, MailMessageFlags.Flagged, FlagOperation.Clear);
                     }
                     else
                     {
                         IsFlagged = true;
-                        account.MailMessages.SetFlags(new[] { Id }, MailMessageFlags.Flagged);
+                        await account.ModifyFlags(new[] {this}, MailMessageFlags.Flagged, FlagOperation.Set);
                     }
                 }
             }
@@ -389,12 +389,12 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
                         // ModifyFlags then records the same change for the account. Setting Unread
                         // to true clears Seen, and setting it to false sets Seen.
                         Unread = true;
-                        account.MailMessages.ClearFlags(new[] { Id }, MailMessageFlags.Seen);
+                        await account.ModifyFlags(new[] { this }, MailMessageFlags.Seen, FlagOperation.Clear).ConfigureAwait(true);
                     }
                     else
                     {
                         Unread = false;
-                        account.MailMessages.SetFlags(new[] { Id }, MailMessageFlags.Seen);
+                        await account.ModifyFlags(new[] { this }, MailMessageFlags.Seen, FlagOperation.Set).ConfigureAwait(true);
                     }
                 }
             }
