@@ -8,6 +8,11 @@ namespace OfficeSuite.Organizer.Core.Enums
     {
         AddLast,
         Prepend,
-        PrependAndCancelExecutingWithTheSamePriority
+        PrependAndCancelExecutingWithTheSamePriority,
+        /// <summary>
+        /// Takes the place of a waiting operation of the same priority that does the same work (an equal command), or
+        /// goes last when none waits.
+        /// </summary>
+        ReplacePending
     }
 }

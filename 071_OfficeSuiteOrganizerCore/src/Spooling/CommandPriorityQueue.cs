@@ -27,5 +27,25 @@ namespace OfficeSuite.Organizer.Core.Spooling
             });
             return result;
         }
+
+        /// <summary>
+        /// Puts the task in the place of a waiting one of its priority whose command is equal to its own; the task that
+        /// it replaces ends as cancelled. False when none waits.
+        /// </summary>
+        public bool Replace(ICommandTask commandTask)
+        {
+            if (!Queues.TryGetValue(commandTask.Priority, out var queue))
+                return false;
+
+            var index = queue.FindIndex(x => x.Command.Equals(commandTask.Command));
+            if (index < 0)
+                return false;
+
+            var replaced = queue[index];
+            queue[index] = commandTask;
+            replaced.TrySetCanceled();
+            replaced.Dispose();
+            return true;
+        }
     }
 }

@@ -358,7 +358,7 @@ namespace OfficeSuite.Organizer.Core.Spooling
                 {
                     priorityQueue.InsertFirst(commandTask);
                 }
-                else
+                else if (orderingBehavior != OrderingBehavior.ReplacePending || !priorityQueue.Replace(commandTask))
                 {
                     priorityQueue.Enqueue(commandTask);
                 }

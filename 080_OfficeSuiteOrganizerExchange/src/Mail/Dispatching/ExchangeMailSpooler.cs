@@ -59,7 +59,8 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
         GetFoldersForNotificationsSubscribe().Select(f => f.UniqueId).ToList();
 
         // Each event type is grouped by parent folder and queued as one high-priority job per
-        // folder, at the end of its priority's queue.
+        // folder. ReplacePending lets a newer job for the same work take the place of one still
+        // waiting.
         foreach (var newItemIdsFolderGroup in e
             .OfType<ItemEvent>()
             .Where(i => i.EventType == EventType.NewMail)
@@ -70,7 +71,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             var folder = mailAccountDbContext.Folders.AsEnumerable().FirstOrDefault(f => f.RemoteId == newItemIdsFolderGroup.Key);
             if (folder != null)
             {
-                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, newItemIdsFolderGroup, null, null), ExecutionPriority.Immediate, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
+                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, newItemIdsFolderGroup, null, null), ExecutionPriority.Immediate, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
             }
         }
 
@@ -82,7 +83,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             var folder = mailAccountDbContext.Folders.AsEnumerable().FirstOrDefault(f => f.RemoteId == updatedItemIdsFolderGroup.Key);
             if (folder != null)
             {
-                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, updatedItemIdsFolderGroup, null), ExecutionPriority.Immediate, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
+                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, updatedItemIdsFolderGroup, null), ExecutionPriority.Immediate, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
             }
         }
 
@@ -94,7 +95,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             var folder = mailAccountDbContext.Folders.AsEnumerable().FirstOrDefault(f => f.RemoteId == deletedItemIdsFolderGroup.Key);
             if (folder != null)
             {
-                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, null, deletedItemIdsFolderGroup), ExecutionPriority.Immediate, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
+                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, null, deletedItemIdsFolderGroup), ExecutionPriority.Immediate, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
             }
         }
 
@@ -109,7 +110,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
             var folder = mailAccountDbContext.Folders.AsEnumerable().FirstOrDefault(f => f.RemoteId == movedOldItemIdsFolderGroup.Key);
             if (folder != null)
             {
-                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, null, movedOldItemIdsFolderGroup), ExecutionPriority.Immediate, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
+                this.ExecuteCommandAsync(new SyncItemsServerToClientCommand(folder, null, null, movedOldItemIdsFolderGroup), ExecutionPriority.Immediate, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
             }
         }
     }
@@ -140,7 +141,7 @@ internal class ExchangeMailSpooler : ExchangeSpooler<ExchangeCommandExecutionCon
 
             // This runs on every assignment, not only when the value changes. Setting the same
             // folder again still queues a server-to-client sync of it.
-            this.ExecuteCommandAsync(new SyncFolderServerToClientCommand(selectedFolderId, uiTriggered: false), ExecutionPriority.Foreground, OrderingBehavior.AddLast, CancellationToken.None).Forget(logger);
+            this.ExecuteCommandAsync(new SyncFolderServerToClientCommand(selectedFolderId, uiTriggered: false), ExecutionPriority.Foreground, OrderingBehavior.ReplacePending, CancellationToken.None).Forget(logger);
         }
     }
 

@@ -12,5 +12,12 @@ namespace OfficeSuite.Mail.Core.Commands
         }
 
         public bool UiTriggered { get; }
+
+        /// <summary>
+        /// A sync of the same folder is the same work, however it was asked for (a queue's ReplacePending).
+        /// </summary>
+        public override bool Equals(object obj) => obj is SyncFolderServerToClientCommand command && command.FolderId == FolderId;
+
+        public override int GetHashCode() => FolderId;
     }
 }
