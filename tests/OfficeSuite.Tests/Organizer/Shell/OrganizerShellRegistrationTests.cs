@@ -79,11 +79,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
         private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container) Started()
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
-            // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
+            // 073's account registration gives an IMAP account its MailAccountIndexer, whose full-text index store loads
+            // FTS5 from the native SQLite interop library, which has no Linux build.
             scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
-            // The contacts indexer's word extractor, as 005's presentation registration (out) gives it; no indexer process runs here.
-            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
-                ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
@@ -829,6 +827,90 @@ namespace OfficeSuite.Tests.Organizer.Shell
             for (var deadline = DateTime.UtcNow.AddSeconds(30); selection.HasSelectedItems && DateTime.UtcNow < deadline; Thread.Sleep(200)) { }
             Assert.False(selection.HasSelectedItems);
             mainThread.Factory.StartNew(list.Dispose).Wait(TimeSpan.FromSeconds(30));
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// The reading view's flag (073's MailMessageViewModel, whose toggle calls the account's ModifyFlags with the
+        /// message; the view model itself stands on WPF's generic weak events, which Mono's WindowsBase lacks): the message
+        /// is flagged in the mail store and on the server.
+        /// </summary>
+        [Fact]
+        public void A_message_flagged_as_the_reading_view_flags_it_is_flagged_on_the_server()
+        {
+            using var mail = new DovecotServer();
+            using var other = MailAccountRegistrationTests.Deliver(mail, "Minutes of Monday");
+            var (_, container, application) = AddedAccount(mail);
+            using var __ = container;
+            var mailAccount = application.GetMailAccount(account);
+            var heard = new System.Collections.Concurrent.BlockingCollection<MailAccountFolderSynchronizationCompletedEventArgs>();
+            application.MailFolderSynchronizationCompleted += (sender, e) => heard.Add(e);
+            MailAccountRegistrationTests.GoOnline(mainThread, mailAccount);
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            MailAccountFolderSynchronizationCompletedEventArgs inbox;
+            while (heard.TryTake(out inbox, TimeSpan.FromSeconds(30)) && inbox.FolderId != mailAccount.Folders.InboxFolder?.Id) { }
+            var message = mailAccount.MailMessages.GetMessageSummary(Assert.Single(inbox.NewMailMessageIds));
+
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.ModifyFlags(new[] { message }, MailMessageFlags.Flagged, FlagOperation.Set)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            var flagged = false;
+            for (var deadline = DateTime.UtcNow.AddSeconds(30); !flagged && DateTime.UtcNow < deadline; Thread.Sleep(200))
+            {
+                other.Inbox.Open(MailKit.FolderAccess.ReadOnly);
+                flagged = other.Inbox.Fetch(0, -1, new MailKit.FetchRequest(MailKit.MessageSummaryItems.Flags)).Single().Flags.Value.HasFlag(MailKit.MessageFlags.Flagged);
+            }
+            Assert.True(mailAccount.MailMessages.GetMessageSummary(message.Id).CombinedFlags.HasFlag(MailMessageFlags.Flagged));
+            Assert.True(flagged);
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// New mail that a sync of the inbox finds while the account idles online (outside its full synchronisation, as
+        /// its check for changes syncs a folder through its remote service): each sync's unseen messages are told through
+        /// the application as arrivals in idle to the inbox, after its previous sync, which the unseen-messages notificator
+        /// batches into one toast (a WPF path: its weak events and dispatcher are not in Mono); the folder's notice names
+        /// none of them, so none is told twice.
+        /// </summary>
+        [Fact]
+        public void Unseen_messages_found_while_the_account_idles_online_are_told_through_the_application_as_arrivals_in_idle()
+        {
+            using var mail = new DovecotServer();
+            using var other = MailAccountRegistrationTests.Deliver(mail, "Minutes of Monday");
+            var (provider, container, application) = AddedAccount(mail);
+            using var __ = container;
+            var mailAccount = application.GetMailAccount(account);
+            var heard = new System.Collections.Concurrent.BlockingCollection<MailAccountFolderSynchronizationCompletedEventArgs>();
+            var unseen = new System.Collections.Concurrent.BlockingCollection<OfficeSuite.Mail.Core.Messages.AccountUnseenMessagesCreatedEventArgs>();
+            application.MailFolderSynchronizationCompleted += (sender, e) => heard.Add(e);
+            application.UnseenMessagesCreated += (sender, e) => unseen.Add(e);
+            MailAccountRegistrationTests.GoOnline(mainThread, mailAccount);
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            var inbox = mailAccount.Folders.InboxFolder.Id;
+            while (heard.TryTake(out var e, TimeSpan.FromSeconds(30)) && e.FolderId != inbox) { }
+            var remote = provider.GetService<OfficeSuite.Organizer.Shell.Data.ServiceProviderMap<Account>>()[account]
+                .GetService<OfficeSuite.Organizer.Shell.Data.ServiceProviderMap<AccountType>>()[AccountType.Mail].GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>();
+
+            foreach (var subject in new[] { "Budget for March", "Budget for April" })
+            {
+                // The server dates a message to the second: each comes a second after the sync before it.
+                Thread.Sleep(1100);
+                other.Inbox.Append(new MailKit.AppendRequest(new MimeKit.MimeMessage(
+                    new[] { new MimeKit.MailboxAddress("Bob", "bob@example.org") }, new[] { new MimeKit.MailboxAddress("Ann", "ann@example.org") },
+                    subject, new MimeKit.TextPart("plain") { Text = "Attached." })));
+                Assert.True(remote.SyncFolderServerToClientAsync(inbox, OfficeSuite.Organizer.Core.Enums.ExecutionPriority.HighUI, CancellationToken.None).Wait(TimeSpan.FromSeconds(60)));
+            }
+
+            var told = new System.Collections.Generic.List<OfficeSuite.Mail.Core.Messages.AccountUnseenMessagesCreatedEventArgs>();
+            while (told.SelectMany(e => e.Messages).Count() < 2 && unseen.TryTake(out var e, TimeSpan.FromSeconds(30)))
+                told.Add(e);
+            Assert.Equal(new[] { "Budget for March", "Budget for April" }, told.SelectMany(e => e.Messages).Select(m => m.Subject));
+            Assert.All(told, e =>
+            {
+                Assert.Same(account, e.Account);
+                Assert.True(e.InIdle);
+                Assert.True(e.DestinationFolderAttributes.HasFlag(MailFolderAttributes.Inbox));
+                Assert.NotNull(e.SyncDate);
+            });
+            Assert.DoesNotContain(heard.Where(e => e.FolderId == inbox), e => e.NewMailMessageIds.Any());
             mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
         }
     }
