@@ -33,8 +33,15 @@ namespace OfficeSuite.Framework.ProcessManagment
             {
                 foreach (var process in processes)
                 {
-                    if (IsRunning(process))
-                        process.Kill();
+                    try
+                    {
+                        if (!process.HasExited)
+                            process.Kill();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // It has ended meanwhile, or the service has let it go.
+                    }
                 }
                 processes.Clear();
             }
