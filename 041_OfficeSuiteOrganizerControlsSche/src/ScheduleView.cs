@@ -43,6 +43,11 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 
         public static readonly DependencyProperty WorkShiftDefinitionProperty = DaysViewInternalProperties.WorkShiftDefinitionProperty.AddOwner(typeof(ScheduleView));
 
+        /// <summary>
+        /// The days that the days view shows as its columns, inherited by its panels.
+        /// </summary>
+        public static readonly DependencyProperty DaysProperty = DaysViewInternalProperties.DaysProperty.AddOwner(typeof(ScheduleView));
+
         public static readonly DependencyProperty DaysViewGoToPreviousPeriodCommandProperty = DependencyProperty.Register(nameof(DaysViewGoToPreviousPeriodCommand), typeof(ICommand), typeof(ScheduleView));
 
         public static readonly DependencyProperty DaysViewGoToNextPeriodCommandProperty = DependencyProperty.Register(nameof(DaysViewGoToNextPeriodCommand), typeof(ICommand), typeof(ScheduleView));
@@ -122,6 +127,12 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         {
             get => (Occurrence)GetValue(NewOccurrencePlaceholderProperty);
             set => SetValue(NewOccurrencePlaceholderProperty, value);
+        }
+
+        public IReadOnlyList<DateOnly> Days
+        {
+            get => (IReadOnlyList<DateOnly>)GetValue(DaysProperty);
+            set => SetValue(DaysProperty, value);
         }
 
         public IWorkShiftDefinition WorkShiftDefinition
@@ -219,6 +230,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
                 var monthsView = new FullMonthsView(this, items, verticalLinesContainers, horizontalLinesContainers, dayOfWeekContainers,
                     selectionContainers, occurrenceContainers, this);
                 monthsView.SetBinding(FullMonthsView.FirstVisibleDayProperty, new Binding { Source = this, Path = new PropertyPath(MonthsView.FirstVisibleDayProperty), Mode = BindingMode.OneWay });
+                monthsView.SetBinding(MonthsViewPanel.VisibleWeeksCountProperty, new Binding { Source = this, Path = new PropertyPath(MonthsView.VisibleWeeksCountProperty), Mode = BindingMode.OneWay });
                 Child = monthsView;
             }
             else

@@ -241,6 +241,9 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
             // The generic new-item command creates an event.
             this.NewItemCommand = NewEventCommand;
 
+            // A new calendar goes under the folder tree's selected item, named in place.
+            this.NewFolderCommand = new DelegateCommand(() => (this.CalendarFoldersViewModel.DataSource as CalendarTreeViewDataSource)?.SelectedItem?.NewFolderCommand.Execute());
+
             this.SetTodayViewCommand = new DelegateCommand(SetTodayViewCommandExecuted);
             this.SetNextSevenDaysViewCommand = new DelegateCommand(SetNextSevenDaysViewCommandExecuted);
             this.SetDayViewCommand = new DelegateCommand(SetDayViewCommandExecuted);
@@ -681,6 +684,8 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
 
         private void ExecuteDeleteEvents(DeleteEventNotification notification)
         {
+            // A null notification, as from the ribbon or the Delete key, deletes the schedule's selection.
+            notification ??= ScheduleSelection.DeleteSelectedEventsNotification;
             this.DeleteEventInteraction.RaiseAsync(notification).Forget(logger);
         }
 

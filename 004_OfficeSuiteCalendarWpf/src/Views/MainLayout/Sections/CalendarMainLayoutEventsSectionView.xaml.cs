@@ -15,7 +15,12 @@ using OfficeSuite.Organizer.Wpf.ServiceInterfaces;
 using OfficeSuite.Calendar.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Controls.ScheduleView;
+using OfficeSuite.Organizer.Wpf.Models;
+using OfficeSuite.Organizer.Wpf.Extensions;
+using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using Prism.Commands;
+using ScheduleViewControl = OfficeSuite.Organizer.Controls.ScheduleView.ScheduleView;
 
 namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
 {
@@ -27,6 +32,11 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
         {
             InitializeComponent();
             Loaded += CalendarMainLayoutEventsSectionView_Loaded;
+
+            // The schedule's gestures become the shell's requests: a double-clicked event opens in its editor and an
+            // event drawn (typed) in the schedule opens the new-event window on its times; Delete is handled below.
+            AddHandler(ScheduleViewControl.OccurrenceEditingEvent, new RoutedEventHandler(ScheduleView_OccurrenceEditing));
+            AddHandler(ScheduleViewControl.OccurrenceCreatedEvent, new RoutedEventHandler(ScheduleView_OccurrenceCreated));
 
             // Each view gets two shortcuts. The indexer initializer assigns rather than adds, so a
             // duplicate shortcut silently replaces the earlier action. Every resource must exist
@@ -85,6 +95,7 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
             CompositeCommandBindings.Bind(this, commands.SetTodayView, () => ViewModel.SetTodayViewCommand, (DelegateCommand) ViewModel.SetTodayViewCommand);
             CompositeCommandBindings.Bind(this, commands.SetNextSevenDaysView, () => ViewModel.SetNextSevenDaysViewCommand, (DelegateCommand) ViewModel.SetNextSevenDaysViewCommand);
             CompositeCommandBindings.Bind(this, commands.MeetNowCommand, () => ViewModel.MeetNowCommand, (DelegateCommand) ViewModel.MeetNowCommand);
+            CompositeCommandBindings.Bind(this, commands.Print, () => ViewModel.PrintCommand, ViewModel.PrintCommand);
 
             // The shell's event requests open their windows over this view's window, and a forwarded event its
             // compose window, wired once.
@@ -130,6 +141,33 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
             {
                 var scheduleView = this.FindChild<CalendarScheduleView>("calendarEventsView");
                 scheduleView?.FocusScheduleView();
+            }
+        }
+
+        private void ScheduleView_OccurrenceEditing(object sender, RoutedEventArgs e)
+        {
+            var occurrence = ((OccurrenceEventArgs)e).Occurrence;
+            var eventData = new EventNotificationData { Account = occurrence.Id.Account, EventId = occurrence.Id.Id, RecurrenceId = occurrence.Id.RecurrenceId };
+            ViewModel?.EditEventsCommand.Execute(eventData.GetEditEventNotification(RecurrencePreference.Choose));
+            e.Handled = true;
+        }
+
+        private void ScheduleView_OccurrenceCreated(object sender, RoutedEventArgs e)
+        {
+            var occurrence = ((OccurrenceEventArgs)e).Occurrence;
+            ViewModel?.NewEventCommand.Execute(new CreateEventNotification { StartDate = occurrence.TimeSpan.Start, EndDate = occurrence.TimeSpan.End });
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// Delete, with no modifier, removes the schedule's selected events.
+        /// </summary>
+        private void CalendarEventsView_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Delete && Keyboard.Modifiers == ModifierKeys.None && ViewModel?.CalendarScheduleViewModel2.SelectedItems.Count > 0)
+            {
+                ViewModel.DeleteEventsCommand.Execute(null);
+                e.Handled = true;
             }
         }
 
