@@ -108,8 +108,19 @@ public class CalendarFoldersViewModel : CalendarBaseViewModel
     {
         get { return selectedItem; }
         // The folder opens only when the value actually changes, so setting the same item again
-        // does not reopen it.
-        set { if (SetProperty(ref selectedItem, value)) OpenFolder(value); }
+        // does not reopen it; a selected item is remembered as the last selected folder.
+        set
+        {
+            if (SetProperty(ref selectedItem, value))
+            {
+                if (value is not null)
+                {
+                    LastSelectedFolder = value;
+                }
+
+                OpenFolder(value);
+            }
+        }
     }
 
     public Controls.TreeView.CalendarAccountItemViewModel LastSelectedFolder

@@ -49,6 +49,12 @@ public class ContactsFoldersViewModel : BindableBase
 		{
 			if (SetProperty(ref selectedItem, value))
 			{
+				// A selected item is remembered as the last selected folder.
+				if (value != null)
+				{
+					LastSelectedFolder = value;
+				}
+
 				OpenFolder(value);
 			}
 		}

@@ -1,0 +1,62 @@
+using System;
+using System.Linq;
+using System.Windows;
+using CommonServiceLocator;
+using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Wpf.Commands;
+using OfficeSuite.Organizer.Wpf.Controls.TreeView;
+using OfficeSuite.Organizer.Wpf.Core;
+
+namespace OfficeSuite.Calendar.Wpf.Controls.TreeView;
+
+/// <summary>
+/// The calendar's account tree: it hears the calendar tree's events (a new calendar named in place, the
+/// confirmations), selects the first checked calendar at first, and takes the window's new and rename calendar
+/// commands (BindCommands, which the calendar picker's tree leaves empty).
+/// </summary>
+public class CalendarAccountItemsTreeView : AccountItemsTreeView
+{
+    public CalendarAccountItemsTreeView() : base(
+        ServiceLocator.Current.GetInstance<IObservable<TreeEventArgs>>(AccountType.Calendar.ToString()),
+        ServiceLocator.Current.GetInstance<ILayoutSettings>(),
+        MainLayoutType.Calendar)
+    {
+    }
+
+    protected override void SelectDefaultItem(AccountItemsDataSource dataSource)
+    {
+        var defaultItem = dataSource.GetCheckedNodes().FirstOrDefault(x => x.ViewModel is CalendarFolderViewModel) ?? dataSource.Root as AccountItemNode;
+        if (defaultItem != null)
+        {
+            defaultItem.IsSelected = true;
+            FocusNode(defaultItem);
+        }
+    }
+
+    protected virtual void BindCommands()
+    {
+        var commands = WindowCommandsProvider.GetCommands(this);
+        if (commands != null)
+        {
+            CompositeCommandBindings.Clear(this);
+            CompositeCommandBindings.Bind(this, commands.NewCalendarFolder, () => NewFolderCommand, NewFolderCommand);
+            CompositeCommandBindings.Bind(this, commands.RenameCalendarFolder, () => RenameCommand, RenameCommand);
+        }
+    }
+
+    protected override void OnLoaded()
+    {
+        BindCommands();
+        base.OnLoaded();
+    }
+
+    protected override DependencyObject GetContainerForItemOverride()
+    {
+        return new CalendarAccountTreeViewItem();
+    }
+
+    protected override bool IsItemItsOwnContainerOverride(object item)
+    {
+        return item is CalendarAccountTreeViewItem;
+    }
+}
