@@ -9,6 +9,7 @@ using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Adapters.ToReccurrenceCalculations;
 using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Calendar.Domain.Adapters.ToStorage;
 using OfficeSuite.Calendar.Storage.Data;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Calendar.Wpf.Enums;
@@ -121,6 +122,10 @@ namespace OfficeSuite.Calendar.Wpf.Services
         {
             var viewModel = this.viewModelFactory(this.appointmentViewModelStateServiceFactory(calendarEvent, calendarEventStateSaver));
             viewModel.IsNew = isCreator;
+            viewModel.EventData = isCreator ? null : new OfficeSuite.Organizer.Wpf.Models.Notifications.EventNotificationData
+            {
+                Account = account, EventId = dataset?.Root?.Id ?? calendarEvent.Id, RecurrenceId = calendarEvent.RecurrenceId
+            };
             var general = viewModel.GeneralViewModel;
             general.ChangeCurrentCalendar(new CalendarIdentifier(account.Id, folderId));
             general.Organizer = new AppointmentOrganizerViewModel(account, calendarEvent.GetOrganizerEmail() ?? accountEmailAddress, calendarEvent.OrganizerDisplayName);
@@ -143,6 +148,9 @@ namespace OfficeSuite.Calendar.Wpf.Services
             {
                 viewModel.Invitees.Add(invitee);
             }
+
+            // The event's reminders, so that a save writes them back rather than an empty list.
+            viewModel.Reminders.AddRange(calendarEvent.Reminders.Select(r => r.ToReminderViewModel(calendarEvent.IsAllDay)));
 
             viewModel.IsMeeting = viewModel.Invitees.Count > 0;
             viewModel.CanEdit = isCreator || calendarEvent.GetOrganizerEmail() == null || calendarEvent.OrganizerEmailEquals(accountEmailAddress);

@@ -35,4 +35,34 @@ public static class AppointmentReminderExtensions
             TriggerDuration = (int)trigger.TotalSeconds,
         };
     }
+
+    /// <summary>
+    /// The editor's reminder of a stored one, the reverse of ToReminderModel: a timed event's lead
+    /// time in the largest whole unit (90 minutes stay minutes, 2 hours are hours); an all-day
+    /// event's in whole days before its day, with the time of day it rings at.
+    /// </summary>
+    public static AppointmentReminderViewModel ToReminderViewModel(this CalendarReminder reminder, bool isAllDay)
+    {
+        var viewModel = new AppointmentReminderViewModel { ReminderId = reminder.Id };
+        int trigger = reminder.TriggerDuration ?? 0;
+        const int day = 24 * 60 * 60;
+        if (isAllDay)
+        {
+            int days = Math.Max(0, (-trigger + day - 1) / day);
+            viewModel.TimeType = AppointmentReminderTimeType.Days;
+            viewModel.TimeValue = days;
+            viewModel.StartAtTime = TimeSpan.FromSeconds(trigger + days * day);
+            return viewModel;
+        }
+
+        int offset = Math.Max(0, -trigger);
+        (viewModel.TimeType, viewModel.TimeValue) = offset switch
+        {
+            _ when offset > 0 && offset % (7 * day) == 0 => (AppointmentReminderTimeType.Weeks, offset / (7 * day)),
+            _ when offset > 0 && offset % day == 0 => (AppointmentReminderTimeType.Days, offset / day),
+            _ when offset > 0 && offset % 3600 == 0 => (AppointmentReminderTimeType.Hours, offset / 3600),
+            _ => (AppointmentReminderTimeType.Minutes, offset / 60),
+        };
+        return viewModel;
+    }
 }
