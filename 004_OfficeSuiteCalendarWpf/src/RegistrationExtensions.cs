@@ -131,6 +131,8 @@ namespace OfficeSuite.Calendar.Wpf
                 provider.GetService<AppointmentViewModel>(DependencyOverride.With(stateService)));
             services.AddTransient<Func<AppointmentDataViewModel, AppointmentProposeNewTimeViewModel>>(provider => appointmentData =>
                 provider.GetService<AppointmentProposeNewTimeViewModel>(DependencyOverride.With(appointmentData)));
+            services.AddTransient<Func<AppointmentDataViewModel, AppointmentSchedulingAssistantViewModel>>(provider => appointmentData =>
+                provider.GetService<AppointmentSchedulingAssistantViewModel>(DependencyOverride.With(appointmentData)));
             services.AddTransient<Func<AppointmentTimeViewModel>>(provider => () => provider.GetService<AppointmentTimeViewModel>());
             services.AddTransient<Func<CalendarEvent, ICalendarEventStateSaver, IAppointmentViewModelStateService>>(provider => (calendarEvent, saver) =>
                 provider.GetService<AppointmentViewModelStateService>(DependencyOverride.With(calendarEvent), DependencyOverride.With(saver)));

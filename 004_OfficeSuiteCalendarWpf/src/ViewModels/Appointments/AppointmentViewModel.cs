@@ -1,5 +1,6 @@
 namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 {
+    using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -8,6 +9,8 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
     using OfficeSuite.Calendar.Core.Sync.Services.Data.Options;
     using OfficeSuite.Calendar.Wpf.Services;
     using OfficeSuite.Framework;
+    using OfficeSuite.Organizer.Common;
+    using OfficeSuite.Organizer.Core.Services;
     using Prism.Commands;
     using Prism.Mvvm;
     using QuareFen.Wpf.InteractionRequest;
@@ -21,14 +24,19 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
     public class AppointmentViewModel : BindableBase
     {
         private readonly IAppointmentViewModelStateService stateService;
+        private readonly ILogger logger;
+        private readonly IOnlineMeetingService onlineMeetingService;
         private AppointmentRecurrenceViewModel recurrenceViewModel;
         private AppointmentRecurrenceViewModel initialRecurrenceViewModel;
         private bool isMeeting;
         private bool changesAreSaved;
 
-        public AppointmentViewModel(IAppointmentViewModelStateService stateService, AppointmentGeneralViewModel generalViewModel, ILogger logger)
+        public AppointmentViewModel(IAppointmentViewModelStateService stateService, AppointmentGeneralViewModel generalViewModel, ILogger logger,
+            IOnlineMeetingService onlineMeetingService = null)
         {
             this.stateService = stateService;
+            this.logger = logger;
+            this.onlineMeetingService = onlineMeetingService;
             this.GeneralViewModel = generalViewModel;
             this.SaveCommand = new DelegateCommand(() => this.SaveAsync().Forget(logger));
             this.ToggleIsMeetingCommand = new DelegateCommand(() => this.IsMeeting = !this.IsMeeting);
@@ -95,6 +103,12 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
         /// </summary>
         public bool IsNew { get; set; }
 
+        /// <summary>
+        /// The stored event (its series' id and the occurrence's recurrence id) that the window deletes; null for an
+        /// event being created.
+        /// </summary>
+        public OfficeSuite.Organizer.Wpf.Models.Notifications.EventNotificationData EventData { get; set; }
+
         public bool IsMeeting
         {
             get => this.isMeeting;
@@ -135,6 +149,11 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
                 return;
             }
 
+            if (this.InitializeOnlineMeeting && !this.GeneralViewModel.IsOnlineMeeting)
+            {
+                await this.CreateOnlineMeetingAsync();
+            }
+
             var hasRecurrenceChanges = this.HasRecurrenceChanges;
             var isRescheduling = !this.IsNew && (this.GeneralViewModel.TimeViewModel.HasChanges ||
                 (hasRecurrenceChanges && !this.recurrenceViewModel.ReschedulingPropertiesEqual(this.initialRecurrenceViewModel)));
@@ -145,6 +164,39 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
                 this.IsMeeting ? SendEmailOptions.SendEmail : SendEmailOptions.DontSend);
 
             this.ChangesAreSaved = true;
+        }
+
+        /// <summary>
+        /// An event created as an online meeting gets its meeting from the online meeting service when it is first
+        /// saved, and keeps its join link; a meeting that cannot be created is logged and the event saved without it.
+        /// </summary>
+        private async Task CreateOnlineMeetingAsync()
+        {
+            var general = this.GeneralViewModel;
+            var time = general.TimeViewModel;
+            try
+            {
+                var meeting = await this.onlineMeetingService.CreateMeetingAsync(new OnlineMeetingRequest
+                {
+                    StartTime = time.IsAllDay ? time.StartDateTime : TimeZoneInfo.ConvertTimeToUtc(time.StartDateTime, time.StartTimeZone),
+                    EndTime = time.IsAllDay ? time.EndDateTime : TimeZoneInfo.ConvertTimeToUtc(time.EndDateTime, time.EndTimeZone),
+                    Subject = general.Title,
+                    Location = general.Location,
+                    Organizer = general.Organizer?.Email,
+                    Participants = this.Invitees.Select(x => x.EmailAddress.Address).ToArray(),
+                });
+                if (meeting != null)
+                {
+                    general.OnlineMeetingUrl = meeting.JoinUrl;
+                    general.OnlineMeetingUpdateUrl = meeting.UpdateUrl;
+                    general.OnlineMeetingConfLink = meeting.ConfLink;
+                    general.OnlineMeetingProperties = meeting.Properties;
+                }
+            }
+            catch (Exception ex)
+            {
+                this.logger.LogError(ex);
+            }
         }
     }
 }

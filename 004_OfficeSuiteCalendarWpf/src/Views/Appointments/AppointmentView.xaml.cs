@@ -10,6 +10,15 @@ namespace OfficeSuite.Calendar.Wpf.Views.Appointments
         public AppointmentView()
         {
             InitializeComponent();
+
+            // The event's description is what its body editor holds.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is OfficeSuite.Calendar.Wpf.ViewModels.Appointments.AppointmentViewModel viewModel)
+                {
+                    viewModel.GeneralViewModel.ContentProvider = htmlEditor;
+                }
+            };
         }
     }
 }

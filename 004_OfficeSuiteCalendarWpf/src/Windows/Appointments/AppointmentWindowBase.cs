@@ -16,6 +16,8 @@ using OfficeSuite.Calendar.Wpf.ServiceInterfaces.Appointments;
 using System.Windows;
 using OfficeSuite.Framework;
 using OfficeSuite.Localization.Resources;
+using OfficeSuite.Organizer.Wpf.Extensions;
+using OfficeSuite.Organizer.Wpf.Models;
 using MessageBoxResult = QuareFen.Wpf.Dialogs.MessageBoxResult;
 
 namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
@@ -42,7 +44,13 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 			ShowRecurrenceWindowCommand = new DelegateCommand(OnShowRecurrenceWindow);
 			ShowRemindersWindowCommand = new DelegateCommand(OnShowRemindersWindow);
 			ShowPeopleWindowCommand = new DelegateCommand(OnShowPeopleWindow);
+			ShowSchedulingAssistantCommand = new DelegateCommand(OnShowSchedulingAssistant);
+			DeleteCommand = new DelegateCommand(OnDelete);
 		}
+
+		public DelegateCommand ShowSchedulingAssistantCommand { get; }
+
+		public DelegateCommand DeleteCommand { get; }
 
 		public DelegateCommand ShowRecurrenceWindowCommand { get; }
 
@@ -80,6 +88,10 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 			var confirmationSaveAction = new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNoCancel };
 			confirmationSaveAction.Attach(this);
 			new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = ViewModel.ConfirmationSaveInteraction }.Actions.Add(confirmationSaveAction);
+			// Why the event cannot be saved (an end before its start) shows in a message box over this window.
+			var notificationAction = new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OK };
+			notificationAction.Attach(this);
+			new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = ViewModel.NotificationDialogInteraction }.Actions.Add(notificationAction);
 
 			if (isModal)
 			{
@@ -189,6 +201,42 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 				ViewModel.Invitees.AddRange(people.Invitees);
 				ViewModel.IsMeeting = ViewModel.Invitees.Count > 0;
 			}
+		}
+
+		/// <summary>
+		/// The scheduling assistant opens over this window on copies of the event's times and recurrence, which the
+		/// event takes when the assistant applies its changes.
+		/// </summary>
+		private void OnShowSchedulingAssistant()
+		{
+			var data = new AppointmentDataViewModel(ViewModel.CanEdit, ViewModel.GeneralViewModel.Organizer, ViewModel.EventData?.RecurrenceId ?? 0,
+				ViewModel.Invitees.ToList(), ViewModel.GeneralViewModel.TimeViewModel.Clone(), ViewModel.RecurrenceViewModel?.Clone(), ViewModel.GeneralViewModel.CanEditAttendees);
+			var assistant = CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<AppointmentDataViewModel, AppointmentSchedulingAssistantViewModel>>()(data);
+			var window = new SchedulingAssistantWindow { Owner = this, DataContext = assistant };
+			window.ShowDialog();
+			if (assistant.CanEdit && assistant.ShouldApplyChanges)
+			{
+				ViewModel.GeneralViewModel.TimeViewModel = assistant.TimeViewModel;
+				if (assistant.HasRecurrenceChanges)
+				{
+					ViewModel.ApplyRecurrence(assistant.RecurrenceViewModel);
+				}
+			}
+		}
+
+		/// <summary>
+		/// A stored event is deleted as the calendar deletes it (asking occurrence or series, and whether to tell the
+		/// attendees); the window closes. An event being created is only closed.
+		/// </summary>
+		private void OnDelete()
+		{
+			if (ViewModel.EventData != null)
+			{
+				var globalCommands = CommonServiceLocator.ServiceLocator.Current.GetInstance<IGlobalCommands>();
+				globalCommands.DeleteEvents.Execute(ViewModel.EventData.GetDeleteEventNotification(RecurrencePreference.Choose, DeleteEventResponsePreference.Choose));
+			}
+
+			Close();
 		}
 
 		private IAppointmentMiniWindowsFactoryService GetMiniWindows()

@@ -19,6 +19,12 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 			{
 				if (args.NewValue is AppointmentSchedulingAssistantViewModel viewModel)
 				{
+					// The window closes once the view model has committed its changes; why they cannot be
+					// committed shows in a message box over it.
+					viewModel.CloseWindowEvent += (s, e) => Close();
+					var notificationAction = new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OK };
+					notificationAction.Attach(this);
+					new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = viewModel.NotificationDialogInteraction }.Actions.Add(notificationAction);
 					viewModel.ShowRecurrence.Raised += (s, e) =>
 					{
 						var miniWindows = CommonServiceLocator.ServiceLocator.Current.GetInstance<IAppointmentMiniWindowsFactoryService>();
@@ -31,5 +37,13 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 		}
 
 		protected IFreeBusyAnalyticsService Analytics { get; }
+
+		/// <summary>
+		/// Cancel closes the window without committing.
+		/// </summary>
+		protected void CancelButtonOnClick(object sender, RoutedEventArgs e)
+		{
+			Close();
+		}
 	}
 }
