@@ -34,6 +34,17 @@ public partial class AlarmsListView : UserControlBase
 		ScrollToSelectedAlarm();
 	}
 
+	/// <summary>
+	/// Open shows the reminder's event (its occurrence) in the event window, through the calendar's edit request.
+	/// </summary>
+	private void OpenButton_Click(object sender, RoutedEventArgs e)
+	{
+		if ((sender as FrameworkElement)?.DataContext is AlarmViewModel alarm)
+		{
+			CommonServiceLocator.ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.Core.IGlobalCommands>().EditEvents.Execute(alarm.OpenAppointmentEditorNotification);
+		}
+	}
+
 	private void OnUnloaded(object sender, RoutedEventArgs e)
 	{
 		ViewModel.Alarms.CollectionChanged -= AlarmsOnCollectionChanged;

@@ -17,6 +17,7 @@ namespace OfficeSuite.Organizer.Shell
     using OfficeSuite.Mail.Core.ServiceInterfaces;
     using OfficeSuite.Organizer.Common;
     using OfficeSuite.Organizer.Common.Data;
+    using OfficeSuite.Organizer.Common.Enums;
     using OfficeSuite.Organizer.Core;
     using OfficeSuite.Organizer.Core.Enums;
     using OfficeSuite.Organizer.Core.EventArguments;
@@ -204,6 +205,8 @@ namespace OfficeSuite.Organizer.Shell
             if (mailAccount != null)
                 mailAccount.FolderSynchronizationCompleted += MailAccount_FolderSynchronizationCompleted;
 
+            ForwardCalendarAndContactsEvents(organizerAccount);
+
             AccountAdded?.Invoke(this, new AccountEventArgs { Account = account });
 
             if (organizerAccount.IsLocal || organizerAccount.IsTemp)
@@ -254,6 +257,61 @@ namespace OfficeSuite.Organizer.Shell
         /// </summary>
         private void MailAccount_FolderSynchronizationCompleted(object sender, OfficeSuite.Mail.Core.Messages.MailFolderSynchronizationCompleted e)
             => MailFolderSynchronizationCompleted?.Invoke(this, new MailAccountFolderSynchronizationCompletedEventArgs(((IMailAccount)sender).Account, e));
+
+        /// <summary>
+        /// The account's calendar and contacts events are told as the application's, each with the account; the
+        /// calendar's invitation mails go out through the account's mail.
+        /// </summary>
+        private void ForwardCalendarAndContactsEvents(IOrganizerAccount organizerAccount)
+        {
+            Account account = organizerAccount.Account;
+            ICalendarAccount calendarAccount = organizerAccount.GetAccount<ICalendarAccount>();
+            if (calendarAccount != null)
+            {
+                calendarAccount.CalendarOperationSuccessfullyExecuted += (s, e) => CalendarOperationSuccessfullyExecuted?.Invoke(this, e);
+                calendarAccount.SynchronizationCompleted += (s, e) => CalendarSynchronizationCompleted?.Invoke(this,
+                    new CalendarSynchronizationCompletedAction { Account = account, PreviousSyncDateUtc = e.PreviousSyncDateUtc, SyncDateUtc = e.SyncDateUtc });
+                calendarAccount.FolderSynchronizationCompleted += (s, e) => CalendarFolderSynchronizationCompleted?.Invoke(this, new AccountFolderSynchronizationCompletedEventArgs(account, e));
+                calendarAccount.AlarmsTriggered += (s, e) => AlarmsTriggered?.Invoke(this, e);
+                calendarAccount.AlarmsUpdated += (s, e) => AlarmsUpdated?.Invoke(this, new CalendarAlarmsUpdatedAction { Account = account, Alarms = e.Alarms });
+                calendarAccount.AlarmsRemoved += (s, e) => AlarmsRemoved?.Invoke(this, new CalendarAlarmsRemovedAction { Account = account, AlarmIdentifiers = e.AlarmIdentifiers });
+                calendarAccount.InvitationEmailCreated += (s, e) => SendInvitationEmailAsync(account, e.EmailData).Forget(logger);
+            }
+
+            IContactsAccount contactsAccount = organizerAccount.GetAccount<IContactsAccount>();
+            if (contactsAccount != null)
+            {
+                contactsAccount.ContactCreated += (s, e) => ContactCreated?.Invoke(this, e);
+                contactsAccount.ContactUpdated += (s, e) => ContactUpdated?.Invoke(this, e);
+                contactsAccount.ContactDeleted += (s, e) => ContactDeleted?.Invoke(this, e);
+                contactsAccount.GroupCreated += (s, e) => GroupCreated?.Invoke(this, e);
+                contactsAccount.GroupUpdated += (s, e) => GroupUpdated?.Invoke(this, e);
+                contactsAccount.GroupDeleted += (s, e) => GroupDeleted?.Invoke(this, e);
+                contactsAccount.SynchronizationCompleted += (s, e) => ContactsSynchronizationCompleted?.Invoke(this,
+                    new ContactsSynchronizationCompletedAction { Account = account, PreviousSyncDateUtc = e.PreviousSyncDateUtc, SyncDateUtc = e.SyncDateUtc });
+                contactsAccount.FolderSynchronizationCompleted += (s, e) => ContactsFolderSynchronizationCompleted?.Invoke(this, new AccountFolderSynchronizationCompletedEventArgs(account, e));
+            }
+        }
+
+        /// <summary>
+        /// A calendar's request, update, cancellation, reply or counter-proposal mail is built as a message of the
+        /// account's mail, put in its outbox and sent; an account with no mail or no outbox sends nothing.
+        /// </summary>
+        private async Task SendInvitationEmailAsync(Account account, EmailData emailData)
+        {
+            IMailAccount mailAccount = GetAccount<IMailAccount>(account);
+            var outbox = mailAccount?.Folders.OutboxFolder;
+            if (outbox == null)
+            {
+                logger.LogError($"The invitation mail \"{emailData.Subject}\" has no outbox to go out from.");
+                return;
+            }
+
+            var message = MailComposition.BuildMessage(account, emailData);
+            message.FolderId = outbox.Id;
+            mailAccount.MailMessages.SaveMessage(message);
+            await mailAccount.SendOutboxMessages();
+        }
 
         public IOrganizerAccount GetAccount(Account account) => FindOrganizerAccount(account);
 
@@ -472,7 +530,11 @@ namespace OfficeSuite.Organizer.Shell
         private static NotSupportedException AccountStacksMissing(string job)
             => new NotSupportedException(job + " is not yet written through the organizer account stacks");
 
-        public void DeclineCounterProposal(Account account, ICalendarEvent iCalEvent, string proposer, string proposerDisplayName) => throw AccountStacksMissing(nameof(DeclineCounterProposal));
+        public void DeclineCounterProposal(Account account, ICalendarEvent iCalEvent, string proposer, string proposerDisplayName)
+        {
+            ICalendarAccount calendarAccount = GetAccount<ICalendarAccount>(account);
+            calendarAccount?.DeclineProposal(iCalEvent, string.Empty, proposer, proposerDisplayName, calendarAccount.EmailAddress);
+        }
 
         public OfficeSuite.Organizer.Storage.Interfaces.IIgnoredEmailAddresses GetIgnoredEmailAddresses() => throw AccountStacksMissing(nameof(GetIgnoredEmailAddresses));
 
@@ -486,19 +548,36 @@ namespace OfficeSuite.Organizer.Shell
 
         public IAccountGroup GetGroupById(Account account, ulong groupId) => throw AccountStacksMissing(nameof(GetGroupById));
 
-        public void AcceptInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail) => throw AccountStacksMissing(nameof(AcceptInvitationByEventId));
+        /// <summary>
+        /// The answers to an invitation are the account's own participation in the event (or its occurrence), which
+        /// its calendar stores and, when asked, mails to the organizer.
+        /// </summary>
+        public void AcceptInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail)
+            => GetAccount<ICalendarAccount>(account)?.Events.UpdateAttendeeStatusByEventId(eventId, recurrenceId, ParticipationStatus.Accepted, sendEmail);
 
-        public void DeclineInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail) => throw AccountStacksMissing(nameof(DeclineInvitationByEventId));
+        public void DeclineInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail)
+            => GetAccount<ICalendarAccount>(account)?.Events.UpdateAttendeeStatusByEventId(eventId, recurrenceId, ParticipationStatus.Declined, sendEmail);
 
-        public void TentativeAcceptInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail) => throw AccountStacksMissing(nameof(TentativeAcceptInvitationByEventId));
+        public void TentativeAcceptInvitationByEventId(Account account, ulong eventId, long recurrenceId, bool sendEmail)
+            => GetAccount<ICalendarAccount>(account)?.Events.UpdateAttendeeStatusByEventId(eventId, recurrenceId, ParticipationStatus.Tentative, sendEmail);
 
-        public IEnumerable<ICalendarEvent> GetMeetingInformation(Account account, string invitationUid, string accountEmailAddress) => throw AccountStacksMissing(nameof(GetMeetingInformation));
+        /// <summary>
+        /// The meeting as the account's calendar holds it (null or empty when it holds none).
+        /// </summary>
+        public IEnumerable<ICalendarEvent> GetMeetingInformation(Account account, string invitationUid, string accountEmailAddress)
+            => GetAccount<ICalendarAccount>(account)?.Events.GetMeeting(invitationUid) ?? Enumerable.Empty<ICalendarEvent>();
 
-        public ICalendarEvent GetMeetingInformation(Account account, string invitationUid, long recurrenceId, string accountEmailAddress) => throw AccountStacksMissing(nameof(GetMeetingInformation));
+        public ICalendarEvent GetMeetingInformation(Account account, string invitationUid, long recurrenceId, string accountEmailAddress)
+            => GetAccount<ICalendarAccount>(account)?.Events.GetMeeting(invitationUid, recurrenceId);
 
-        public ICalendarEvent GetMeetingInformation(Account account, ulong eventId, long recurrenceId) => throw AccountStacksMissing(nameof(GetMeetingInformation));
+        public ICalendarEvent GetMeetingInformation(Account account, ulong eventId, long recurrenceId)
+            => GetAccount<ICalendarAccount>(account)?.Events.GetMeeting(eventId, recurrenceId);
 
-        public void AcceptCounter(Account account, string invitationUid, long recurrenceId, DateTime newStartDate, DateTime newEndDate, IEnumerable<IAttendee> attendees, string accountEmailAddress) => throw AccountStacksMissing(nameof(AcceptCounter));
+        /// <summary>
+        /// An accepted counter-proposal moves the meeting (or its occurrence) to the proposed times.
+        /// </summary>
+        public void AcceptCounter(Account account, string invitationUid, long recurrenceId, DateTime newStartDate, DateTime newEndDate, IEnumerable<IAttendee> attendees, string accountEmailAddress)
+            => GetAccount<ICalendarAccount>(account)?.Events.UpdateEventTime(invitationUid, recurrenceId, newStartDate, newEndDate, attendees);
 
         public void SaveMailAddressesToAddressBook(Account account, IEnumerable<ulong> messageIds) => throw AccountStacksMissing(nameof(SaveMailAddressesToAddressBook));
 
