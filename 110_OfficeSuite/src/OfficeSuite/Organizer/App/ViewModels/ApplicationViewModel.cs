@@ -160,17 +160,70 @@ namespace OfficeSuite.Organizer.App.ViewModels
         public CalendarShellViewModel CalendarShellViewModel => mainLayoutViewModelProvider.GetShellViewModel(MainLayoutType.Calendar) as CalendarShellViewModel;
 
         /// <summary>
-        /// Switches to the calendar view, moves it to the notification's start date and scrolls to
-        /// the occurrence named by its first entry. Nothing more happens when there is no entry.
+        /// Switches to the calendar view and focuses the event named by the notification's first
+        /// entry. Nothing happens when either the appointment or the account cannot be found.
         /// </summary>
         private void ViewEventInCalendarExecute(SelectEventNotification notification)
         {
             if (notification.Events.FirstOrDefault() is EventNotificationData eventData)
             {
                 ChangeMainLayoutTypeCommand.Execute(MainLayoutType.Calendar);
-                CalendarShellViewModel.CalendarScheduleViewModel2.GoToDateCommand.Execute(notification.StartDate);
-                CalendarShellViewModel.CalendarScheduleViewModel2.ScrollToOccurrence = new OccurrenceId(eventData.Account, eventData.EventId, eventData.RecurrenceId);
+
+                var account = application.GetAccount<ICalendarAccount>(eventData.Account);
+                var dataset = account?.Events.GetEventDataset(eventData.EventId);
+                var appointment = dataset?.FirstOrDefault(e => e.Id == eventData.EventId) ?? dataset?.Root;
+
+                if (appointment != null && account != null)
+                {
+                    // A folder that is not shown in the calendar is checked, so the focused
+                    // appointment is visible.
+                    if (account.Folders.GetFolder(appointment.FolderId) is Folder appointmentFolder && appointmentFolder.IsChecked != true)
+                    {
+                        appointmentFolder.IsChecked = true;
+                        account.Folders.UpdateFolder(appointmentFolder, true);
+                    }
+
+                    // A non-zero recurrence id means one occurrence of a recurring event. If no
+                    // stored exception matches it, the occurrence is made from the series.
+                    if (eventData.RecurrenceId != 0 && appointment.RecurrenceId != eventData.RecurrenceId)
+                    {
+                        appointment = dataset.FirstOrDefault(e => e.RecurrenceId == eventData.RecurrenceId)
+                            ?? dataset.CreateOccurrence(eventData.RecurrenceId, account.Settings.RecurrenceChildrenHasSameRemoteIdAsRoot)
+                            ?? appointment;
+                    }
+
+                    CalendarShellViewModel.CalendarScheduleViewModel2.FocusedAppointment = new FocusedAppointment(ToOccurrence(eventData, appointment, account));
+                }
             }
+        }
+
+        /// <summary>
+        /// The schedule's occurrence of a stored event: its id as the schedule loads it (the series' id with the
+        /// occurrence's recurrence id), its times in local time (an all-day event's as stored) and its calendar's colour.
+        /// </summary>
+        private static Occurrence ToOccurrence(EventNotificationData eventData, CalendarEvent calendarEvent, ICalendarAccount account)
+        {
+            return new Occurrence
+            {
+                Id = new OccurrenceId(eventData.Account, eventData.EventId, eventData.RecurrenceId),
+                TimeSpan = calendarEvent.IsAllDay
+                    ? new DateTimeSpan(calendarEvent.StartDateTime, calendarEvent.EndDateTime)
+                    : new DateTimeSpan(OfficeSuite.Organizer.Core.DateTimeExtensions.FromUtcToLocalTimeZone(calendarEvent.StartDateTime), OfficeSuite.Organizer.Core.DateTimeExtensions.FromUtcToLocalTimeZone(calendarEvent.EndDateTime)),
+                Name = calendarEvent.Summary,
+                AllDayEvent = calendarEvent.IsAllDay,
+                OccurrenceType = eventData.RecurrenceId != 0 ? OccurrenceType.Overridden : OccurrenceType.Single,
+                Location = calendarEvent.Location,
+                OrganizerName = calendarEvent.OrganizerDisplayName,
+                OrganizerAddress = OfficeSuite.Calendar.Core.DataServices.EmailAddressExtensions.GetOrganizerEmail(calendarEvent),
+                IsReadOnly = false,
+                FolderId = calendarEvent.FolderId,
+                Transparency = calendarEvent.Transparency,
+                EventStatus = ParticipationStatus.None,
+                AttendeeStatus = null,
+                Color = account.Folders.GetFolder(calendarEvent.FolderId)?.Color,
+                IsMeeting = calendarEvent.Attendees.Count > 0,
+                ComponentId = calendarEvent.ComponentIdentifier,
+            };
         }
 
         /// <summary>

@@ -44,6 +44,7 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
         private IReadOnlyList<DateOnly> visibleDays = Array.Empty<DateOnly>();
         private ObservableCollection<Occurrence> items = new ObservableCollection<Occurrence>();
         private OccurrenceId? scrollToOccurrence;
+        private OfficeSuite.Organizer.Wpf.Controls.ScheduleView.FocusedAppointment focusedAppointment;
         private AppointmentSelectionInfo appointmentSelectionViewModel;
         private (DateOnly Start, DateOnly End)? loadedRange;
         private Task loadTask = Task.CompletedTask;
@@ -170,6 +171,24 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
             set => SetProperty(ref scrollToOccurrence, value);
         }
 
+        /// <summary>
+        /// The occurrence to bring forward: setting it selects its day in the shown view, loads it, scrolls to it and,
+        /// once loaded, selects it.
+        /// </summary>
+        public OfficeSuite.Organizer.Wpf.Controls.ScheduleView.FocusedAppointment FocusedAppointment
+        {
+            get => focusedAppointment;
+            set
+            {
+                if (SetProperty(ref focusedAppointment, value) && value?.Occurrence is Occurrence occurrence)
+                {
+                    GoToDateTime(occurrence.TimeSpan.Start);
+                    ScrollToOccurrence = occurrence.Id;
+                    SelectFocusedAppointment();
+                }
+            }
+        }
+
         public AppointmentSelectionInfo AppointmentSelectionViewModel
         {
             get => appointmentSelectionViewModel;
@@ -282,7 +301,22 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
             }
 
             Items = new ObservableCollection<Occurrence>(occurrences);
+            SelectFocusedAppointment();
             OnLoadedFromView(triggerActions);
+        }
+
+        /// <summary>
+        /// The focused occurrence becomes the selection once the loaded items hold it.
+        /// </summary>
+        private void SelectFocusedAppointment()
+        {
+            var focusedId = (focusedAppointment?.Occurrence as Occurrence)?.Id;
+            var loaded = Items.FirstOrDefault(item => item.Id == focusedId);
+            if (loaded != null)
+            {
+                SelectedItems.Clear();
+                SelectedItems.Add(loaded);
+            }
         }
 
         private void DaysView_PropertyChanged(object sender, PropertyChangedEventArgs e)
