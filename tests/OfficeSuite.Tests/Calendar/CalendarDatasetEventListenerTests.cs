@@ -64,7 +64,7 @@ namespace OfficeSuite.Tests.Calendar
 
             public T Object => (T)GetTransparentProxy();
 
-            public void Raise(string name, EventArgs args) => handlers[name].DynamicInvoke(Object, args);
+            public void Raise(string name, object args) => handlers[name].DynamicInvoke(Object, args);
 
             public override IMessage Invoke(IMessage message)
             {
