@@ -188,8 +188,7 @@ namespace OfficeSuite.Organizer.App.ViewModels
                     if (eventData.RecurrenceId != 0 && appointment.RecurrenceId != eventData.RecurrenceId)
                     {
                         appointment = dataset.FirstOrDefault(e => e.RecurrenceId == eventData.RecurrenceId)
-                            ?? dataset.CreateOccurrence(eventData.RecurrenceId, account.Settings.RecurrenceChildrenHasSameRemoteIdAsRoot)
-                            ?? appointment;
+                            ?? (dataset.HasRoot ? dataset.CreateOccurrence(eventData.RecurrenceId, account.Settings.RecurrenceChildrenHasSameRemoteIdAsRoot) : appointment);
                     }
 
                     CalendarShellViewModel.CalendarScheduleViewModel2.FocusedAppointment = new FocusedAppointment(ToOccurrence(eventData, appointment, account));

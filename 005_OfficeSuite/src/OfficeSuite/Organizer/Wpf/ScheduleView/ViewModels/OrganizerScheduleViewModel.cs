@@ -306,7 +306,8 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
         }
 
         /// <summary>
-        /// The focused occurrence becomes the selection once the loaded items hold it.
+        /// The focused occurrence becomes the selection once the loaded items hold it, once: later loads keep the user's
+        /// selection.
         /// </summary>
         private void SelectFocusedAppointment()
         {
@@ -314,6 +315,7 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
             var loaded = Items.FirstOrDefault(item => item.Id == focusedId);
             if (loaded != null)
             {
+                focusedAppointment = null;
                 SelectedItems.Clear();
                 SelectedItems.Add(loaded);
             }
