@@ -1,28 +1,71 @@
 // Stand-in for the account service's server (BrivoVia): an outside service, not rebuilt. It listens on
-// 127.0.0.1, on a port of its own, and holds no account: every call that names an identity (sign-in,
-// sign-up, password reset, code exchange) is answered with the service's error "identityNotFound", and
-// every other call (the applications API's translations too, in that API's own error form) with "invalidToken",
-// as no session exists. The client is pointed at it through its API address, so the user stays signed out
-// and free.
+// 127.0.0.1 and answers the suite's clients (MiraLor.BrivoVia.BrivoViaAPI, OfficeSuite.BrivoVia.Contracts.EldaNixsApi)
+// in the service's form: a posted form (path, command, account, tkn and the call's parameters as JSON) answered
+// with {"result": "<JSON>"} or {"code": "<error>"}.
+// With no settings it holds no account: every call that names an identity (sign-in, sign-up, password reset,
+// code exchange) is answered with the service's error "identityNotFound", every other call (the applications
+// API's translations too, in that API's own error form) with "invalidToken", as no session exists.
+// With its settings file it signs in the one user written there (its e-mail and password; another password is
+// refused with "passwordDoesNotMatch", another identity with "identityNotFound"), answers that user's plan as
+// free, and serves the drive's calls (list, upload, download, delete, rename, move, quota, versions) from a
+// folder of its own (see Drive). Any other call of a signed-in user is answered "clientError".
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace BrivoViaServer
 {
+    /// <summary>
+    /// The stand-in's settings file (JSON): its address, the one account it signs in and the folder of its drive,
+    /// relative to the settings file, with the drive's quota in bytes.
+    /// </summary>
+    public sealed class Settings
+    {
+        public string Url { get; set; }
+        public string Account { get; set; }
+        public string Email { get; set; }
+        public string Password { get; set; }
+        public string Name { get; set; }
+        public string Folder { get; set; }
+        public long Quota { get; set; }
+
+        public static Settings Load(string path)
+        {
+            var settings = JsonConvert.DeserializeObject<Settings>(File.ReadAllText(path));
+            settings.Folder = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), settings.Folder ?? "drive");
+            return settings;
+        }
+    }
+
     public sealed class AccountServiceStandIn : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
+        private readonly Settings settings;
+        private readonly Drive drive;
+        private readonly HashSet<string> tokens = new HashSet<string>();
 
-        public AccountServiceStandIn()
+        /// <summary>
+        /// A stand-in with no account, on a free port.
+        /// </summary>
+        public AccountServiceStandIn() : this(null)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-            probe.Stop();
+        }
+
+        public AccountServiceStandIn(Settings settings)
+        {
+            this.settings = settings;
+            Url = settings?.Url ?? FreeUrl();
+            if (settings != null)
+            {
+                drive = new Drive(settings.Folder, settings.Account, Url, settings.Quota);
+            }
+
             listener.Prefixes.Add(Url);
             listener.Start();
             Task.Run(Serve);
@@ -35,6 +78,15 @@ namespace BrivoViaServer
 
         public void Dispose() => listener.Close();
 
+        private static string FreeUrl()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            return url;
+        }
+
         private async Task Serve()
         {
             while (listener.IsListening)
@@ -43,30 +95,195 @@ namespace BrivoViaServer
                 try { context = await listener.GetContextAsync(); }
                 catch (Exception) { return; }
 
-                string form = new StreamReader(context.Request.InputStream).ReadToEnd();
-                string path = Field(form, "path");
-                string code = path == "auth" || path == "connect" ? "identityNotFound" : "invalidToken";
-                // The applications API (translations, under /translate) answers in its own error form.
-                byte[] body = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath.Contains("/translate/")
-                    ? "{\"error\":\"" + code + "\",\"message\":\"No session exists.\"}"
-                    : "{\"code\":\"" + code + "\"}");
-                context.Response.ContentType = "application/json";
-                context.Response.KeepAlive = false;
-                context.Response.ContentLength64 = body.Length;
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                _ = Task.Run(() => Handle(context));
             }
         }
 
-        private static string Field(string form, string name)
+        private void Handle(HttpListenerContext context)
         {
+            string path = context.Request.Url.AbsolutePath;
+            int status = 200;
+            byte[] body;
+            try
+            {
+                if (drive != null && path.StartsWith("/upload/"))
+                {
+                    drive.Receive(path.Substring("/upload/".Length), context.Request.InputStream);
+                    body = new byte[0];
+                }
+                else if (drive != null && path.StartsWith("/download/"))
+                {
+                    string[] parts = path.Substring("/download/".Length).Split('/');
+                    body = drive.Download(parts[0], parts[1]);
+                    status = body == null ? 404 : 200;
+                    body = body ?? new byte[0];
+                }
+                else
+                {
+                    var form = Form(new StreamReader(context.Request.InputStream).ReadToEnd());
+                    body = Encoding.UTF8.GetBytes(path.Contains("/translate/") ? TranslationAnswer(form) : Answer(form).ToString(Formatting.None));
+                }
+            }
+            catch (Exception e)
+            {
+                status = 500;
+                body = Encoding.UTF8.GetBytes(e.Message);
+            }
+
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.KeepAlive = false;
+            context.Response.ContentLength64 = body.Length;
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
+        }
+
+        /// <summary>
+        /// The applications API (translations, under /translate) answers in its own error form; it is not served.
+        /// </summary>
+        private string TranslationAnswer(Dictionary<string, string> form)
+        {
+            string code = HasSession(form) ? "clientError" : "invalidToken";
+            return "{\"error\":\"" + code + "\",\"message\":\"No session exists.\"}";
+        }
+
+        private JObject Answer(Dictionary<string, string> form)
+        {
+            form.TryGetValue("path", out string path);
+            form.TryGetValue("command", out string command);
+            try
+            {
+                if (path == "auth" || path == "connect")
+                {
+                    return Identity(command, form);
+                }
+
+                if (!HasSession(form))
+                {
+                    return Error("invalidToken");
+                }
+
+                if (path == "files-sync")
+                {
+                    return Result(drive.Sync(command, Json(form, SyncRequestName(command))));
+                }
+
+                switch (path + "/" + command)
+                {
+                    case "profile/refresh-access":
+                        return Result(LoginData(form["tkn"]));
+                    case "profile/sign-out":
+                        lock (tokens) tokens.Remove(form["tkn"]);
+                        return new JObject();
+                    case "payments/get-extended-features":
+                        return Result(new JObject
+                        {
+                            ["user"] = new JObject { ["status"] = "no", ["features"] = new JObject() },
+                            ["keys"] = new JObject(),
+                            ["subscriptions"] = new JArray(),
+                        });
+                    case "payments/get-channel-products":
+                        return Result(new JArray());
+                    case "files/storage":
+                        return Result(drive.Storage());
+                    case "files/list-revisions":
+                        return Result(drive.Revisions((string)Json(form, "id")["key"]));
+                    case "files/restore-revision":
+                        return Result(drive.Restore((string)Json(form, "id")["key"], (string)Json(form, "revision")));
+                    default:
+                        return Error("clientError");
+                }
+            }
+            catch (DriveException e)
+            {
+                return Error(e.Code);
+            }
+        }
+
+        /// <summary>
+        /// The calls that name an identity: only the settings' user is known, by its e-mail and password.
+        /// </summary>
+        private JObject Identity(string command, Dictionary<string, string> form)
+        {
+            bool known = settings != null && string.Equals((string)Json(form, "id"), settings.Email, StringComparison.OrdinalIgnoreCase);
+            if (known && command == "identity-info")
+            {
+                return Result(new JObject { ["custom"] = true, ["facebook"] = false, ["google"] = false, ["verified"] = true });
+            }
+
+            if (known && command == "sign-in")
+            {
+                if ((string)Json(form, "password") != settings.Password)
+                {
+                    return Error("passwordDoesNotMatch");
+                }
+
+                string token = Guid.NewGuid().ToString("N");
+                lock (tokens) tokens.Add(token);
+                return Result(LoginData(token));
+            }
+
+            return Error("identityNotFound");
+        }
+
+        private JObject LoginData(string token) => new JObject
+        {
+            ["token"] = token,
+            ["accountId"] = settings.Account,
+            ["expiresInMs"] = (long)TimeSpan.FromDays(1).TotalMilliseconds,
+            ["verified"] = true,
+            ["profile"] = new JObject { ["email"] = settings.Email, ["name"] = settings.Name, ["currentAlias"] = settings.Email, ["hasEmail"] = true },
+        };
+
+        private bool HasSession(Dictionary<string, string> form)
+        {
+            if (settings == null || !form.TryGetValue("tkn", out string token) || !form.TryGetValue("account", out string account))
+            {
+                return false;
+            }
+
+            lock (tokens) return account == settings.Account && tokens.Contains(token);
+        }
+
+        /// <summary>
+        /// The one parameter that each drive call sends its request in.
+        /// </summary>
+        private static string SyncRequestName(string command)
+        {
+            switch (command)
+            {
+                case "list-all":
+                case "list-all-calc-hashes": return "options";
+                case "stream-create": return "stream-create-request";
+                case "stream-commit": return "stream-commit-request";
+                case "mkdir": return "mkdir-request";
+                case "delete":
+                case "delete-to-bin": return "file-delete-request";
+                case "rename": return "file-rename-request";
+                case "move-to": return "move-to-request";
+                case "multi-details": return "ids";
+                case "url-and-revision-adv": return "url-request";
+                default: return null;
+            }
+        }
+
+        private static JToken Json(Dictionary<string, string> form, string name) =>
+            name != null && form.TryGetValue(name, out string value) ? JToken.Parse(value) : null;
+
+        private static JObject Result(JToken result) => new JObject { ["result"] = result.ToString(Formatting.None) };
+
+        private static JObject Error(string code) => new JObject { ["code"] = code };
+
+        private static Dictionary<string, string> Form(string form)
+        {
+            var fields = new Dictionary<string, string>();
             foreach (string pair in form.Split('&'))
             {
                 string[] parts = pair.Split(new[] { '=' }, 2);
-                if (parts.Length == 2 && WebUtility.UrlDecode(parts[0]) == name)
-                    return WebUtility.UrlDecode(parts[1]);
+                if (parts.Length == 2)
+                    fields[WebUtility.UrlDecode(parts[0])] = WebUtility.UrlDecode(parts[1]);
             }
-            return null;
+            return fields;
         }
     }
 }
