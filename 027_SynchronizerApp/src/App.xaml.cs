@@ -30,6 +30,7 @@ using SynchronizerApp.Configurations;
 using SynchronizerApp.DialogServices;
 using SynchronizerApp.DIConfig;
 using SynchronizerApp.Services;
+using SynchronizerApp.TagManager;
 using SynchronizerApp.ViewModels;
 using SynchronizerApp.Windows;
 using Unity;
@@ -74,15 +75,16 @@ public partial class App : RenriNia
 
         bool isUwp = new UwpIdentifier().IsRunningAsUwp();
 
-        MessagingType messagingType = GetMessagingType(isUwp);
-
         var isUwpOfficeSuite = false;
         if (isUwp)
         {
             isUwpOfficeSuite = new UwpOfficeSuiteOneOffIdentifier().Detect();
         }
 
-        DependencyConfig.Setup(container, isUwp, isUwpOfficeSuite, messagingType);
+        // The push channel is read from the edition's tag manager provider, which the container makes: Setup asks
+        // for it once that provider can be made.
+        MessagingType messagingType = default;
+        DependencyConfig.Setup(container, isUwp, isUwpOfficeSuite, () => messagingType = GetMessagingType(isUwp));
         // The program's identity to the analytics and to the web and upgrade links is its analytics module.
         container.RegisterInstance(new EldaNixIdentity(AnalyticsModuleName));
 
@@ -291,11 +293,11 @@ public partial class App : RenriNia
 
         if (isUwp)
         {
-            synchronizerConfiguration = SynchronizerConfiguration.DefaultUwp;
+            synchronizerConfiguration = container.Resolve<UwpTagManagerConfigProvider>().GetSynchronizerConfiguration();
         }
         else
         {
-            synchronizerConfiguration = SynchronizerConfiguration.DefaultWpf;
+            synchronizerConfiguration = container.Resolve<DraraTorTagManagerConfigProvider>().GetSynchronizerConfiguration();
         }
 
         MessagingType messagingType;

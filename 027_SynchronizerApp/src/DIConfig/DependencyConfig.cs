@@ -99,16 +99,18 @@ namespace SynchronizerApp.DIConfig;
 
 public static class DependencyConfig
 {
-    public static void Setup(IUnityContainer container, bool runningAsUwp, bool isUwpOneOff, MessagingType messagingType)
+    /// <summary>
+    /// The push channel is asked for last, once everything that the edition's tag manager provider takes is registered.
+    /// </summary>
+    public static void Setup(IUnityContainer container, bool runningAsUwp, bool isUwpOneOff, Func<MessagingType> messagingType)
     {
         // The service locator is pointed at this container first, so code that reads
         // ServiceLocator sees every registration made below. It resolves lazily, so registrations
         // added later in this method are still found.
         ServiceLocator.SetLocatorProvider(() => new UnityServiceLocator(container));
-        // This uses Application.Current, so Setup must run after the WPF Application object
-        // exists. Otherwise the window service is built around a null application.
-        var widgetWindowService = new WidgetWindowService(Application.Current);
-        _ = container.RegisterInstance(widgetWindowService);
+        // The window service is made on the running WPF Application when it is first resolved (App's start does, once the
+        // Application object exists); the container can be built where WPF is not loaded (the tests under Mono).
+        _ = container.RegisterFactory<WidgetWindowService>(static _ => new WidgetWindowService(Application.Current), new ContainerControlledLifetimeManager());
         _ = container.RegisterSingleton<AppData>();
         _ = container.RegisterType<IDbConfiguration, AppData>();
         _ = container.RegisterType<IAppConfig, AppData>();
@@ -346,8 +348,6 @@ public static class DependencyConfig
             c.Resolve<Func<string, Owned<QuareFen.Threading.ICrossProcessEventHandler>>>()), new ContainerControlledLifetimeManager());
         _ = container.RegisterFactory<OfficeSuite.Settings.ISharedSettingsRepository>(static c => new OfficeSuite.Settings.SharedSettingsRepository(c.Resolve<AppData>().SharedSettingsDataFile,
             c.Resolve<Func<string, Owned<QuareFen.Threading.ICrossProcessEventHandler>>>()), new ContainerControlledLifetimeManager());
-        // The notification channel is chosen independently of the edition.
-        SetupCloudMessaging(container, messagingType);
         _ = container.RegisterSingleton<IDispatcher, MainThreadDispatcher>();
         _ = container.RegisterType<SynchronizerApp.Windows.Login.ISyncFolder, SynchronizerApp.Windows.Login.SyncFolder>();
         _ = container.RegisterType<IConflictPathGenerator, ConflictPathGenerator>();
@@ -423,6 +423,8 @@ public static class DependencyConfig
             var dispatcher = container.Resolve<IDispatcher>();
             return new SingleSign(factory, brivoViaApiMethods, loginDataHandler, dispatcher, logger, container.Resolve<ITelemetry>(), appInfo.AppId);
         }));
+        // The notification channel is chosen independently of the edition.
+        SetupCloudMessaging(container, messagingType());
     }
 
     /// <summary>
