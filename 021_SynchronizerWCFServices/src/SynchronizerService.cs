@@ -82,11 +82,12 @@ namespace Synchronizer.WCF.Services
         public long GetApiVersion() => ServiceApiVersion;
 
         /// <summary>
-        /// The recent files list belongs to the synchroniser app (027), which is not in the build.
+        /// No part holds what a program's recent-file request does: the synchroniser's recent files (027's
+        /// RecentFilesViewModel) are the ones that its sync adds to its own repository.
         /// </summary>
         public void RecentFileRequest(string filePath, string recentFileCategory)
         {
-            throw new NotSupportedException("Recent file requests are handled by the synchroniser app.");
+            throw new NotSupportedException("Recent file requests are not served: the recent files are those that the sync adds.");
         }
 
         public SyncedFile GetSyncedFileByKey(string account, string key)

@@ -40,5 +40,14 @@ namespace Synchronizer.WCF.Contracts
 
 		[OperationContract(IsOneWay = true)]
 		void Send(FileInfoNotification notification);
+
+		/// <summary>
+		/// The sync folder and a localized text, as the shell extension (050) asks for them.
+		/// </summary>
+		[OperationContract(IsOneWay = false)]
+		string GetRootFolder();
+
+		[OperationContract(IsOneWay = false)]
+		string Localize(string key);
 	}
 }
