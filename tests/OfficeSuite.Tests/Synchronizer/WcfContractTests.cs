@@ -68,6 +68,11 @@ namespace OfficeSuite.Tests.Synchronizer
             Assert.Equal(new Uri(desktop.FullAddress), client.Endpoint.Address.Uri);
 
             Assert.NotEqual(desktop.FullAddress, new UwpServiceConfiguration().FullAddress);
+
+            // Each call of the extension's contract is an operation of the contract that the app serves on that pipe.
+            var served = System.ServiceModel.Description.ContractDescription.GetContract(typeof(ITelreZoService)).Operations.Select(o => o.Messages[0].Action);
+            var called = System.ServiceModel.Description.ContractDescription.GetContract(typeof(MiraLor.WCF.ITelreZoService)).Operations.Select(o => o.Messages[0].Action);
+            Assert.Empty(called.Except(served));
         }
 
         [Fact]

@@ -13,7 +13,7 @@ using OfficeSuite.Tests.Helpers;
 namespace OfficeSuite.Tests.Synchronizer.Engine
 {
     /// <summary>
-    /// The drive's sync calls over an in-memory tree; file bytes go up and down through a server on
+    /// The drive's sync calls over an in-memory tree (deletes, renames and moves included); file bytes go up and down through a server on
     /// 127.0.0.1 at the URLs that CreateStream and UrlAndRevisionAdvanced hand out, as the service does.
     /// </summary>
     internal sealed class FakeDrive : IFilesSync, IDisposable
@@ -133,12 +133,64 @@ namespace OfficeSuite.Tests.Synchronizer.Engine
 
         public Task<FileSyncResult<Pager<FileResult>>> ListSyncRecursive(string account, string token, FileId root, ListOptions options, CancellationToken ct) => throw new NotSupportedException();
         public Task<FileSyncResult<FileDetails[]>> MultiFileDetails(string account, string token, FileId[] ids, CancellationToken ct) => throw new NotSupportedException();
-        public Task<FileSyncResult<FileResult>> Rename(string account, string token, FileRenameRequest request, CancellationToken ct) => throw new NotSupportedException();
-        public Task<FileSyncResult<FileResult>> MoveTo(string account, string token, MoveToRequest request, CancellationToken ct) => throw new NotSupportedException();
         public Task<FileSyncResult<FileResult>> Copy(string account, string token, CopyRequest request, CancellationToken ct) => throw new NotSupportedException();
         public Task<FileSyncResult<FileResult>> QuickFile(string account, string token, QuickFileRequest request, CancellationToken ct) => throw new NotSupportedException();
-        public Task<FileSyncResult<bool>> Delete(string account, string token, FileDeleteRequest request, CancellationToken ct) => throw new NotSupportedException();
-        public Task<FileSyncResult<bool>> DeleteToBin(string account, string token, FileDeleteRequest request, CancellationToken ct) => throw new NotSupportedException();
+
+        public Task<FileSyncResult<FileResult>> Rename(string account, string token, FileRenameRequest request, CancellationToken ct)
+        {
+            lock (nodes)
+            {
+                Calls.Add("Rename " + request.NewName);
+                return Result(Copy(RenameFile(request.Id.Key, request.NewName)));
+            }
+        }
+
+        public Task<FileSyncResult<FileResult>> MoveTo(string account, string token, MoveToRequest request, CancellationToken ct)
+        {
+            lock (nodes)
+            {
+                Calls.Add("MoveTo " + request.Source.Key);
+                FileResult node = nodes[request.Source.Key];
+                node.Parent = new FileId { Account = Account, Key = request.Destination?.Key };
+                node.WriteOpTimestamp = ++writeOps;
+                return Result(Copy(node));
+            }
+        }
+
+        public Task<FileSyncResult<bool>> Delete(string account, string token, FileDeleteRequest request, CancellationToken ct)
+        {
+            lock (nodes)
+            {
+                Calls.Add("Delete " + request.Id.Key);
+                DeleteFile(request.Id.Key);
+                return Result(true);
+            }
+        }
+
+        public Task<FileSyncResult<bool>> DeleteToBin(string account, string token, FileDeleteRequest request, CancellationToken ct) => Delete(account, token, request, ct);
+
+        public FileResult RenameFile(string key, string name)
+        {
+            lock (nodes)
+            {
+                FileResult node = nodes[key];
+                node.Name = name;
+                node.WriteOpTimestamp = ++writeOps;
+                return node;
+            }
+        }
+
+        public void DeleteFile(string key)
+        {
+            lock (nodes)
+            {
+                foreach (string child in nodes.Values.Where(x => x.Parent.Key == key).Select(x => x.Key).ToList())
+                    DeleteFile(child);
+                nodes.Remove(key);
+                contents.Remove(key);
+                writeOps++;
+            }
+        }
 
         private (int, string) Respond(string request)
         {

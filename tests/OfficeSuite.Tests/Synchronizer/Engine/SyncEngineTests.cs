@@ -115,6 +115,37 @@ namespace OfficeSuite.Tests.Synchronizer.Engine
         }
 
         [Fact]
+        public async Task ALocalDeleteAndRenameReachTheDrive()
+        {
+            File.WriteAllText(Local("old.txt"), "old");
+            File.WriteAllText(Local("draft.txt"), "draft");
+            await Sync();
+
+            File.Delete(Local("old.txt"));
+            File.Move(Local("draft.txt"), Local("final.txt"));
+            await Sync();
+
+            Assert.Equal(new[] { "final.txt" }, drive.Names());
+            Assert.Equal("draft", drive.Content("final.txt"));
+            Assert.Null(syncedNodes.GetNodeByRelativeLocalPath("old.txt"));
+        }
+
+        [Fact]
+        public async Task ADeleteAndARenameOnTheDriveReachTheFolder()
+        {
+            string gone = drive.AddFile("gone.txt", "gone");
+            string renamed = drive.AddFile("before.txt", "kept");
+            await Sync();
+
+            drive.DeleteFile(gone);
+            drive.RenameFile(renamed, "after.txt");
+            await Sync();
+
+            Assert.Equal(new[] { "after.txt" }, Directory.GetFiles(root).Select(Path.GetFileName));
+            Assert.Equal("kept", File.ReadAllText(Local("after.txt")));
+        }
+
+        [Fact]
         public async Task BothSidesChangedKeepsTheLocalVersionAsAConflictCopy()
         {
             File.WriteAllText(Local("doc.txt"), "first");
