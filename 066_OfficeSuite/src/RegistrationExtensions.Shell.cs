@@ -19,6 +19,7 @@ using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.Organizer.Core.Sync.Data;
 using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Exchange;
+using OfficeSuite.Organizer.Graph;
 using OfficeSuite.Organizer.Shell;
 using OfficeSuite.Organizer.Shell.Data;
 using OfficeSuite.Organizer.Shell.MigrationActions;
@@ -118,12 +119,14 @@ public static partial class RegistrationExtensions
             [AccountType.Calendar] = provider.GetService<OfficeSuite.Calendar.Core.Services.CalendarAccountConfigurator>(),
         });
 
-        // An Exchange account's sync operations run on the Exchange executor and its server services, as the mail kind's
-        // settings name it.
+        // An Exchange account's sync operations run on the Exchange executor and its server services, a Microsoft 365 (Graph)
+        // account's on its Graph client, as the mail kind's settings name it.
         bool isExchange = accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType) == MailAccountType.Exchange;
         organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange);
         if (isExchange)
             organizerScope.RegisterOrganizerExchangeAccountServices();
+        else if (accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType) == MailAccountType.Graph)
+            organizerScope.RegisterOrganizerGraphAccountServices();
         organizerScope.AddMailStorageOrganizerAccountServices();
         organizerScope.AddCalendarStorageOrganizerAccountServices();
         organizerScope.AddContactsStorageOrganizerAccountServices();
@@ -153,6 +156,11 @@ public static partial class RegistrationExtensions
             mappings.RegisterMailExchangeCommandHandlerMappings();
             mailScope.RegisterExchangeAccountServices();
         }
+        else if (context.MailAccountType == MailAccountType.Graph)
+        {
+            mappings.RegisterMailGraphCommandHandlerMappings();
+            mailScope.RegisterGraphAccountServices();
+        }
         mailScope.Services.AddSingleton(mappings.BuildProvider());
         // The mail store's migration action that the account's migration result handler runs on the account's results.
         mailScope.Services.AddTransient<OfficeSuite.Organizer.Storage.IMigrationActionHandler, CalendarInitialMigrationActionHandler>(nameof(CalendarInitialMigrationActionHandler));
@@ -176,6 +184,11 @@ public static partial class RegistrationExtensions
             mappings.RegisterCalendarExchangeCommandHandlerMappings();
             calendarScope.RegisterExchangeAccountServices();
         }
+        else if (context.CalendarAccountType == OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Graph)
+        {
+            mappings.RegisterCalendarGraphCommandHandlerMappings();
+            calendarScope.RegisterGraphAccountServices();
+        }
         calendarScope.Services.AddSingleton(mappings.BuildProvider());
         calendarScope.Services.AddSingleton<OfficeSuite.Calendar.Core.ICalendarAccount>(sp => sp.CreateCalendarAccount(sp.GetService<Account>()));
     }
@@ -193,6 +206,11 @@ public static partial class RegistrationExtensions
         {
             mappings.RegisterContactsExchangeCommandHandlerMappings();
             contactsScope.RegisterExchangeAccountServices();
+        }
+        else if (context.ContactsAccountType == ContactsAccountType.Graph)
+        {
+            mappings.RegisterContactsGraphCommandHandlerMappings();
+            contactsScope.RegisterGraphAccountServices();
         }
         contactsScope.Services.AddSingleton(mappings.BuildProvider());
         contactsScope.Services.AddSingleton<IContactsAccount>(sp => sp.CreateContactsAccount(sp.GetService<Account>()));

@@ -12,8 +12,7 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
 {
     /// <summary>
     /// Turns what the wizard gathered into the configurations that the application creates (or reconfigures) the
-    /// account from: the mail account always, the contacts account when the wizard found its host (the calendar
-    /// account's configuration, 003's CalendarAccountConfiguration, is out of the build yet). New mail, replies and
+    /// account from: the mail account always, the calendar and contacts accounts when the wizard found their hosts. New mail, replies and
     /// forwards start with the system's default signature.
     /// </summary>
     internal class AccountConfigurationContextFactory : IAccountConfigurationContextFactory
@@ -51,6 +50,23 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
                     NoCredentials = context.IsOAuth
                 }
             };
+
+            // The calendar whose host the wizard found (a Microsoft 365 account's, on the mail's server), with the calendar
+            // login that the wizard took.
+            if (context.CalendarHostData != null)
+            {
+                configurations.Add(new OfficeSuite.Calendar.Core.CalendarAccountConfiguration
+                {
+                    CalendarAccountType = context.CalendarHostData.ServerType,
+                    Name = personalData.EmailAddress,
+                    DisplayName = personalData.DisplayName,
+                    Username = context.CalendarPersonalData.UserName,
+                    Password = context.CalendarPersonalData.Password,
+                    CalendarServerAddress = context.CalendarHostData.CalendarHost,
+                    CalendarServersSupportsFolderCreation = context.CalendarHostData.SupportsFolderManipulation,
+                    NoCredentials = context.CalendarHostData.SupportsOAuth && context.IsOAuth
+                });
+            }
 
             if (context.ContactsHostData != null)
             {

@@ -654,9 +654,9 @@ public static class RegistrationExtensions
         services.AddTransient<IConnectionTester, OfficeSuite.Organizer.Exchange.ConnectionTesting.ExchangeConnectionTester>(nameof(ServerType.Exchange));
         services.AddTransient(sp => new Func<string, OfficeSuite.Organizer.Exchange.ConnectionTesting.IExchangeConnectionTestClient>(host => sp.GetService<OfficeSuite.Organizer.Exchange.ConnectionTesting.ExchangeConnectionTestClient>()));
         services.AddTransient<OfficeSuite.Organizer.Exchange.AutoDiscover.IExchangeAutoDiscoverService, OfficeSuite.Organizer.Exchange.AutoDiscover.ExchangeAutoDiscoverService>();
+        services.AddTransient<IConnectionTester, OfficeSuite.Organizer.Graph.GraphConnectionTester>(nameof(ServerType.Graph));
 
-        // Testers are resolved by server type name; the Graph tester is not registered in this
-        // method. Any other server type throws.
+        // Testers are resolved by server type name. Any other server type throws.
         services.AddTransient<Func<ServerType, IConnectionTester>>(sp =>
             serverType => serverType switch
             {
