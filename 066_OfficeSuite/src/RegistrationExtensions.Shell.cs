@@ -119,14 +119,12 @@ public static partial class RegistrationExtensions
             [AccountType.Calendar] = provider.GetService<OfficeSuite.Calendar.Core.Services.CalendarAccountConfigurator>(),
         });
 
-        // An Exchange account's sync operations run on the Exchange executor and its server services, a Microsoft 365 (Graph)
-        // account's on its Graph client, as the mail kind's settings name it.
+        // An Exchange account's sync operations run on the Exchange executor and its server services, as the mail kind's
+        // settings name it.
         bool isExchange = accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType) == MailAccountType.Exchange;
         organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange);
         if (isExchange)
             organizerScope.RegisterOrganizerExchangeAccountServices();
-        else if (accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAccountType) == MailAccountType.Graph)
-            organizerScope.RegisterOrganizerGraphAccountServices();
         organizerScope.AddMailStorageOrganizerAccountServices();
         organizerScope.AddCalendarStorageOrganizerAccountServices();
         organizerScope.AddContactsStorageOrganizerAccountServices();

@@ -142,10 +142,12 @@ namespace GraphServer
                 case "GET messages/{}/$value":
                     return mime.TryGetValue(id, out byte[] content) ? (200, content) : NotFound();
                 case "POST messages/{}/move":
-                    if (!items.TryGetValue(id, out var moved) || !items.ContainsKey(Resolve((string)JObject.Parse(Encoding.UTF8.GetString(body))["destinationId"])))
+                    // The action's parameter is named DestinationId; Graph reads names in any case.
+                    string destination = Resolve((string)JObject.Parse(Encoding.UTF8.GetString(body)).GetValue("destinationId", StringComparison.OrdinalIgnoreCase));
+                    if (!items.TryGetValue(id, out var moved) || !items.ContainsKey(destination))
                         return NotFound();
                     // A moved message gets a new id in its new folder.
-                    string newId = Add("message", Resolve((string)JObject.Parse(Encoding.UTF8.GetString(body))["destinationId"]), moved.Item);
+                    string newId = Add("message", destination, moved.Item);
                     mime[newId] = mime[id];
                     Remove(id);
                     return Created(newId);

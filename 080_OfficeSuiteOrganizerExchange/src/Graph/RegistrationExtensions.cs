@@ -28,9 +28,9 @@ using ContactsProtocol = OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.C
 namespace OfficeSuite.Organizer.Graph;
 
 /// <summary>
-/// The Microsoft 365 (Graph) account, registered in the form of the Exchange one: its Graph client and sign-in check in the
-/// organizer account's scope; in its mail, calendar and contacts scopes the accounts of the kind's name "Graph", on their
-/// spoolers, with the handler maps and synchronizers that they run. The calendar and contacts run the calendar and contacts
+/// The Microsoft 365 (Graph) account, registered in the form of the Exchange one: in its mail, calendar and contacts scopes
+/// the accounts of the kind's name "Graph", on their spoolers and Graph clients, with the handler maps and synchronizers that
+/// they run. The calendar and contacts run the calendar and contacts
 /// cores' own handlers, spoolers and client-to-server passes (as a CalDAV or CardDAV account's) on Graph's protocol pieces.
 /// </summary>
 public static class RegistrationExtensions
@@ -69,18 +69,16 @@ public static class RegistrationExtensions
             .Map<AuthenticateCommand, AuthenticateCommandHandler>();
 
     /// <summary>
-    /// The account's Graph client, on the server address that its settings name and its OAuth access token, and the sign-in
-    /// check that its spoolers run.
+    /// A kind's Graph client, on the server address that the account's settings name and its OAuth access token, and the
+    /// sign-in check that its spooler runs. Each kind's scope has its own: the kinds' scopes are made once the account's
+    /// settings name them, while the organizer account's scope of a new account is made before its settings are written.
     /// </summary>
-    public static IServiceScope<IOrganizerAccount> RegisterOrganizerGraphAccountServices(this IServiceScope<IOrganizerAccount> organizerAccountScope)
-    {
-        organizerAccountScope.Services
+    private static IServiceCollection AddGraphClient(this IServiceCollection services) =>
+        services
             .AddSingleton(provider => GraphClient.Create(
                 provider.GetService<IAccountSettingsService>().GetValue<string>(MailAccountSettingsDefinitions.IncomingServerAddress),
                 provider.GetService<IAccessToken>().GetValueAsync))
             .AddSingleton<IStatelessConnectionTester, GraphStatelessConnectionTester>();
-        return organizerAccountScope;
-    }
 
     /// <summary>
     /// The Graph mail account, which the mail core resolves by its kind's name, with the Exchange account's synchronizator and
@@ -89,18 +87,20 @@ public static class RegistrationExtensions
     public static IServiceScope<IMailAccount> RegisterGraphAccountServices(this IServiceScope<IMailAccount> accountScope)
     {
         accountScope.Services
+            .AddGraphClient()
             .AddTransient<IMailAccount, GraphMailAccount>(Graph)
             .AddTransient<IMailSynchronizator, ExchangeMailSynchronizator>(Graph)
             .AddSingleton<IMailFolderStructure, ExchangeFolderStructure>(Graph)
-            .AddSpooler<GraphMailSpooler, GraphMailSpooler>(Graph)
-            .AddSingleton<IInboundSpooler>(provider => provider.GetService<GraphMailSpooler>(), Graph)
-            .AddSingleton<IOutboundSpooler>(provider => provider.GetService<GraphMailSpooler>(), Graph);
+            .AddSpooler<IGraphMailSpooler, GraphMailSpooler>(Graph)
+            .AddSingleton<IInboundSpooler>(provider => provider.GetService<IGraphMailSpooler>(), Graph)
+            .AddSingleton<IOutboundSpooler>(provider => provider.GetService<IGraphMailSpooler>(), Graph);
         return accountScope;
     }
 
     public static IServiceScope<ICalendarAccount> RegisterGraphAccountServices(this IServiceScope<ICalendarAccount> accountScope)
     {
         accountScope.Services
+            .AddGraphClient()
             .AddTransient<ICalendarAccount, GraphCalendarAccount>(Graph)
             .AddTransient<ICommandBus, CommandBus>()
             .AddSpooler<OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Dispatching.ICalendarSpooler, OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Dispatching.CalDavCalendarSpooler>(Graph)
@@ -134,6 +134,7 @@ public static class RegistrationExtensions
     public static IServiceScope<IContactsAccount> RegisterGraphAccountServices(this IServiceScope<IContactsAccount> accountScope)
     {
         accountScope.Services
+            .AddGraphClient()
             .AddTransient<IContactsAccount, GraphContactsAccount>(Graph)
             .AddTransient<ICommandBus, CommandBus>()
             .AddSpooler<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Dispatching.IContactsSpooler, OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Dispatching.CardDavContactsSpooler>(Graph)

@@ -138,11 +138,13 @@ internal class GraphEventSynchronizer(ILogger logger, GraphServiceClient client,
                 if (known.VersionIdentifier != remote.ChangeKey && !serverDatasetService.UpdateIfUnchanged(known, server, new UpdateOptions { SendEmailOptions = SendEmailOptions.DontSend }))
                     logger.LogInfo($"{nameof(GraphEventSynchronizer)}: event {remote.Id} changed on the server is kept as the user changed it");
             }
-            else if (datasetProvider.GetByComponentIdAndFolder(server.ComponentIdentifier, folderId) is null)
+            else if (datasetProvider.GetByComponentIdAndFolder(server.ComponentIdentifier, folderId) is null
+                && !serverDatasetService.Insert(server, new InsertOptions { CalculateReminders = true, RaiseEvent = true }))
             {
-                serverDatasetService.Insert(server, new InsertOptions { CalculateReminders = true, RaiseEvent = true });
+                logger.LogWarn($"{nameof(GraphEventSynchronizer)}: event {remote.Id} of the server could not be stored");
             }
         }
+        logger.LogInfo($"{nameof(GraphEventSynchronizer)}: calendar {folderId} synchronized, {remoteEvents.Count} events on the server");
 
         var remoteIds = new HashSet<string>(remoteEvents.Select(e => e.Id));
         foreach (EventDataset gone in local.Values.Where(d => !remoteIds.Contains(d.RemoteId)))

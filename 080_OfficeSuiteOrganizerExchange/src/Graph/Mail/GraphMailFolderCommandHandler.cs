@@ -7,6 +7,7 @@ using Microsoft.Graph;
 using Microsoft.Graph.Models;
 using MimeKit;
 using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Commands;
@@ -17,6 +18,7 @@ using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Core.Sync;
 using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
 using Folder = OfficeSuite.Mail.Storage.Entities.Folder;
@@ -34,6 +36,7 @@ internal class GraphMailFolderCommandHandler(
     ILogger logger,
     GraphServiceClient client,
     Account account,
+    IAccountSettingsService accountSettingsService,
     IMailAccountDbContext store,
     IMailFolderStructure folderStructure,
     Pop3EntityFactory entityFactory,
@@ -64,7 +67,7 @@ internal class GraphMailFolderCommandHandler(
         Folder root = store.Folders.Find(FolderColumn.ParentFolderId, null).SingleOrDefault();
         if (root is null)
         {
-            root = new Folder { Name = account.ToString(), Local = true };
+            root = new Folder { Name = accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAddress), Local = true };
             store.Folders.Insert(root);
         }
 

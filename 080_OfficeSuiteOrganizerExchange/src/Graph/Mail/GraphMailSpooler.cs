@@ -25,7 +25,7 @@ namespace OfficeSuite.Organizer.Graph.Mail;
 /// the account's authentication error, and the spooler signs in again (its AuthenticateCommand) before it goes on.
 /// </summary>
 internal class GraphMailSpooler(ILogger logger, ITelemetry telemetry, ICommandBus commandBus, IThreadExecutionContext executionContext, IStatelessConnectionTester connectionTester)
-    : OrganizerSpoolerBase(logger, telemetry, commandBus, executionContext, connectionTester), IInboundSpooler, IOutboundSpooler
+    : OrganizerSpoolerBase(logger, telemetry, commandBus, executionContext, connectionTester), IGraphMailSpooler
 {
     private volatile int selectedFolderId;
 
@@ -65,4 +65,11 @@ internal class GraphMailSpooler(ILogger logger, ITelemetry telemetry, ICommandBu
         if (command is SyncFolderServerToClientCommand or OpenFolderCommand)
             RaiseFolderSynchronizationCompleted((ulong)((FolderCommand)command).FolderId, null);
     }
+}
+
+/// <summary>
+/// The one spooler of both directions, under which its scope keeps it.
+/// </summary>
+internal interface IGraphMailSpooler : IInboundSpooler, IOutboundSpooler
+{
 }
