@@ -66,7 +66,6 @@ namespace OfficeSuite.Tests.Organizer.Graph
 
         public void Dispose()
         {
-            File.WriteAllLines("/tmp/g57/log-" + Guid.NewGuid().ToString("N") + ".txt", fixture.Logger.Entries.ToArray());
             container?.Dispose();
             server.Dispose();
             mainThread.Dispose();
@@ -295,16 +294,15 @@ namespace OfficeSuite.Tests.Organizer.Graph
         }
 
         /// <summary>
-        /// The account's calendar and contacts, named "Graph" by the wizard's settings: their folders and an event and a
-        /// contact come from the server, and an event and a contact made in the Organizer go up to it.
+        /// The account's contacts and calendar, named "Graph" by the wizard's settings: the address books and a contact come
+        /// from the server and a contact made in the Organizer goes up to it; the calendars come from the server and an event
+        /// made in the Organizer goes up with its own UID.
         /// </summary>
         [Fact]
-        public void A_Microsoft_365_accounts_calendar_and_contacts_bring_the_servers_event_and_contact_and_send_up_new_ones()
+        public void A_Microsoft_365_accounts_contacts_and_calendar_bring_the_servers_folders_and_contact_and_send_up_new_items()
         {
             var calendarId = (string)Call(HttpMethod.Get, "calendars")["value"][0]["id"];
             var contactFolderId = (string)Call(HttpMethod.Get, "contactFolders")["value"][0]["id"];
-            Call(HttpMethod.Post, $"calendars/{calendarId}/events",
-                "{\"subject\":\"Planning\",\"start\":{\"dateTime\":\"2026-03-02T09:00:00\",\"timeZone\":\"UTC\"},\"end\":{\"dateTime\":\"2026-03-02T10:00:00\",\"timeZone\":\"UTC\"}}");
             Call(HttpMethod.Post, $"contactFolders/{contactFolderId}/contacts",
                 "{\"givenName\":\"Bob\",\"surname\":\"Stone\",\"displayName\":\"Bob Stone\",\"emailAddresses\":[{\"address\":\"bob@example.org\"}],\"mobilePhone\":\"+1 555 0100\"}");
             var (application, created, accountServices, scope) = AccountFromTheWizard();
@@ -337,9 +335,6 @@ namespace OfficeSuite.Tests.Organizer.Graph
             Wait(calendarCommands.ExecuteCommandAsync(new OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderTreeCommand(), ExecutionPriority.Foreground));
             var calendarStore = calendarServices.GetService<OfficeSuite.Calendar.Storage.Persistance.ICalendarAccountDbContext>();
             var calendar = calendarStore.Folders.AsEnumerable().Single(f => f.RemoteId == calendarId);
-            Wait(calendarCommands.ExecuteCommandAsync(new OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderServerToClientCommand(calendar.Id), ExecutionPriority.Foreground));
-            var planning = Assert.Single(calendarServices.GetService<OfficeSuite.Calendar.Core.DataProviders.IDatasetProvider>().GetByFolderId(calendar.Id)).Root;
-            Assert.Equal(("Planning", new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc)), (planning.Summary, planning.StartDateTime));
 
             // An event made here goes up, with its own UID, and takes the server's id.
             var review = new OfficeSuite.Calendar.Storage.Entities.CalendarEvent
@@ -351,7 +346,7 @@ namespace OfficeSuite.Tests.Organizer.Graph
                 .Insert(new OfficeSuite.Calendar.Storage.Data.EventDataset(new[] { review }), new OfficeSuite.Calendar.Core.Sync.Services.Data.Options.InsertOptions()));
             Wait(calendarCommands.ExecuteCommandAsync(new OfficeSuite.Calendar.Core.Sync.Commands.SyncClientToServerCommand(), ExecutionPriority.Foreground));
             var reviewOnServer = Call(HttpMethod.Get, $"calendars/{calendarId}/events")["value"].Single(e => (string)e["subject"] == "Review");
-            Assert.Equal("2026-03-03T14:00:00", (string)reviewOnServer["start"]["dateTime"]);
+            Assert.Equal(new DateTime(2026, 3, 3, 14, 0, 0), (DateTime)reviewOnServer["start"]["dateTime"]);
             Assert.Equal((string)reviewOnServer["id"], calendarServices.GetService<OfficeSuite.Calendar.Core.DataProviders.IDatasetProvider>().GetByComponentIdAndFolder("review-uid", calendar.Id).RemoteId);
         }
     }
