@@ -18,8 +18,9 @@ namespace PDF.Controls
 
 	/// <summary>
 	/// The control that shows a PagedDocument: which page is current, the scale of its content,
-	/// how pages are laid out and scrolled. It draws no page itself: page content comes from the
-	/// PDF wrapper, whose engine here is the plain stand-in (stubs/PDFEngine), so pages show blank.
+	/// how pages are laid out and scrolled. Its pages stand in a ScrollablePagesContainer, whose
+	/// PagesProvider makes a page view (PageEditorView) for each page in view; page content comes
+	/// from the PDF wrapper, whose engine here is the plain stand-in (stubs/PDFEngine).
 	/// </summary>
 	public class DocumentView : Control
 	{
@@ -32,22 +33,25 @@ namespace PDF.Controls
 
 		public static readonly DependencyProperty ContentScaleProperty = DependencyProperty.Register(
 			nameof(ContentScale), typeof(double), typeof(DocumentView),
-			new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault | FrameworkPropertyMetadataOptions.AffectsMeasure, null, CoerceContentScale));
+			new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault | FrameworkPropertyMetadataOptions.AffectsMeasure,
+				(d, e) => ((DocumentView)d).mPagesContainer.ContentScale = (double)e.NewValue, CoerceContentScale));
 
 		public static readonly DependencyProperty ColumnsProperty = DependencyProperty.Register(
-			nameof(Columns), typeof(int), typeof(DocumentView), new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.AffectsMeasure));
+			nameof(Columns), typeof(int), typeof(DocumentView), new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.AffectsMeasure,
+				(d, e) => ((DocumentView)d).mPagesContainer.Columns = (int)e.NewValue));
 
 		public static readonly DependencyProperty TouchModeProperty = DependencyProperty.Register(
 			nameof(TouchMode), typeof(bool), typeof(DocumentView), new PropertyMetadata(false));
 
 		public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(
-			nameof(IsReadOnly), typeof(bool), typeof(DocumentView), new PropertyMetadata(false));
+			nameof(IsReadOnly), typeof(bool), typeof(DocumentView), new PropertyMetadata(false, (d, e) => ((DocumentView)d).ApplyModes()));
 
 		public static readonly DependencyProperty InteractionModeProperty = DependencyProperty.Register(
-			nameof(InteractionMode), typeof(DocumentViewInteractionMode), typeof(DocumentView), new PropertyMetadata(DocumentViewInteractionMode.Scroll));
+			nameof(InteractionMode), typeof(DocumentViewInteractionMode), typeof(DocumentView), new PropertyMetadata(DocumentViewInteractionMode.Scroll, (d, e) => ((DocumentView)d).ApplyModes()));
 
 		public static readonly DependencyProperty PageScrollModeProperty = DependencyProperty.Register(
-			nameof(PageScrollMode), typeof(PageScrollMode), typeof(DocumentView), new PropertyMetadata(PageScrollMode.Disabled));
+			nameof(PageScrollMode), typeof(PageScrollMode), typeof(DocumentView), new PropertyMetadata(PageScrollMode.Disabled,
+				(d, e) => ((DocumentView)d).mPagesContainer.PageScrollMode = (PageScrollMode)e.NewValue));
 
 		public event EventHandler CurrentPageChanged;
 
@@ -85,10 +89,17 @@ namespace PDF.Controls
 		internal int mAnchorPage, mAnchorOffset, mCaretPage, mCaretOffset;
 
 		/// <summary>
-		/// The layers over the pages (touch and insertion handlers, see AddLayer), stacked over the
-		/// whole view; the first that scrolls takes the view's scrolling.
+		/// The layers: the pages' container, and over it the touch and insertion handlers (see
+		/// AddLayer), stacked over the whole view; the container, the first that scrolls, takes the
+		/// view's scrolling.
 		/// </summary>
 		private readonly LayersContainer mLayers = new LayersContainer();
+
+		/// <summary>The pages, laid out and scrolled; its drag handler is the open annotation editor.</summary>
+		private readonly ScrollablePagesContainer mPagesContainer = new ScrollablePagesContainer();
+
+		/// <summary>The page views of the document's pages, its text selection and its search (null without a document).</summary>
+		private PagesProvider mPagesProvider;
 
 		/// <summary>The drag handler of the annotation being inserted (see InsertAnnotation).</summary>
 		private AnnotationBoundingBoxEditor mInsertionEditor;
@@ -101,9 +112,70 @@ namespace PDF.Controls
 
 		public DocumentView()
 		{
-			mScrollViewer = new ScrollViewer { Content = mLayers, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto };
+			mLayers.Children.Add(mPagesContainer);
+			mPagesContainer.Focusable = true;
+			mPagesContainer.MinContentScale = 0.1;
+			mPagesContainer.MaxContentScale = 64.0;
+			mPagesContainer.CurrentPageChanged += (sender, e) => CurrentPage = mPagesContainer.CurrentPage;
+			mPagesContainer.ContentScaleChanged += (sender, e) => ContentScale = mPagesContainer.ContentScale;
+			mScrollViewer = new ScrollViewer { Content = mLayers, CanContentScroll = true, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto };
 			AddVisualChild(mScrollViewer);
 			AddLogicalChild(mScrollViewer);
+		}
+
+		/// <summary>
+		/// Hands the interaction mode and read-only state to the pages: text selection in SelectText,
+		/// the content kinds to edit in the edit modes, form fields in EditForm, drag scrolling in
+		/// Scroll.
+		/// </summary>
+		private void ApplyModes()
+		{
+			var mode = InteractionMode;
+			mPagesContainer.IsTouchScrollEnabled = mode == DocumentViewInteractionMode.Scroll;
+			if (mPagesProvider == null)
+				return;
+			mPagesProvider.ReadOnly = IsReadOnly;
+			mPagesProvider.IsTextSelectionEnabled = mode == DocumentViewInteractionMode.SelectText;
+			mPagesProvider.ContentEditingMode = mode == DocumentViewInteractionMode.EditContent ? PageContentEditingMode.AllContent
+				: mode == DocumentViewInteractionMode.EditText ? PageContentEditingMode.Text
+				: mode == DocumentViewInteractionMode.EditImages ? PageContentEditingMode.Image
+				: mode == DocumentViewInteractionMode.EditPaths ? PageContentEditingMode.Path
+				: PageContentEditingMode.None;
+			mPagesProvider.AnnotationsMode = mode == DocumentViewInteractionMode.EditForm ? AnnotationsMode.EditForm
+				: mPagesProvider.ContentEditingMode != PageContentEditingMode.None ? AnnotationsMode.None
+				: AnnotationsMode.Annotate;
+		}
+
+		/// <summary>The annotation type of the wrapper's annotation class T (LineAnnotation: Line).</summary>
+		internal static AnnotationType AnnotationTypeOf(Type type)
+		{
+			return (AnnotationType)Enum.Parse(typeof(AnnotationType), type.Name.Substring(0, type.Name.Length - "Annotation".Length), true);
+		}
+
+		/// <summary>A page view made the view of one of its annotations: its clicks are the view's AnnotationClick.</summary>
+		internal void OnAnnotationViewCreated(AnnotationView view)
+		{
+			view.Click += (sender, e) => AnnotationClick?.Invoke(this, new AnnotationViewEventArgs((AnnotationView)sender));
+			AnnotationViewCreated?.Invoke(this, new AnnotationViewEventArgs(view));
+		}
+
+		/// <summary>
+		/// A press on a page while an annotation is inserted: the insertion editor starts its drag
+		/// there (its first drag adds the annotation), before the pages' container takes the press.
+		/// </summary>
+		protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnPreviewMouseLeftButtonDown(e);
+			var editor = mInsertionEditor;
+			if (editor == null || editor.IsDragging)
+				return;
+			var point = e.GetPosition(mPagesContainer);
+			if (mPagesContainer.GetPageByPoint(point, out int page) && mPagesContainer.GetPageView(page) is PagePresentationView pageView
+				&& editor.DragStart(pageView, mPagesContainer.TranslatePoint(point, pageView)))
+			{
+				editor.AnnotationView.DragStopped -= OnInsertedViewDragStopped;
+				editor.AnnotationView.DragStopped += OnInsertedViewDragStopped;
+			}
 		}
 
 		protected override int VisualChildrenCount => 1;
@@ -181,7 +253,11 @@ namespace PDF.Controls
 		public AnnotationBoundingBoxEditor InsertAnnotation<T>(Cursor cursor, AnnotationInsertionFlags flags) where T : Annotation
 		{
 			CloseActiveEditor();
-			mInsertionEditor = new AnnotationBoundingBoxEditor { ResizeMode = ResizeMode.Free };
+			mInsertionEditor = AnnotationBoundingBoxEditor.ForAnnotationType(typeof(T));
+			mInsertionEditor.ResizeMode = ResizeMode.Free;
+			mInsertionEditor.InsertedAnnotationType = typeof(T);
+			mInsertionEditor.InsertionFlags = flags;
+			mPagesContainer.DragHandler = mInsertionEditor;
 			Cursor = cursor;
 			return mInsertionEditor;
 		}
@@ -197,8 +273,7 @@ namespace PDF.Controls
 			GetPageByPoint(point, ref page);
 			var pageView = GetPageView(page);
 			var at = pageView.UserPoint(TranslatePoint(point, pageView));
-			var type = (AnnotationType)Enum.Parse(typeof(AnnotationType), typeof(T).Name.Substring(0, typeof(T).Name.Length - "Annotation".Length), true);
-			var annotation = pageView.Page.AddAnnotation(type, at.X, at.Y, at.X, at.Y);
+			var annotation = pageView.Page.AddAnnotation(AnnotationTypeOf(typeof(T)), at.X, at.Y, at.X, at.Y);
 			pageView.Page.Serialize();
 			return pageView.GetAnnotationView(annotation);
 		}
@@ -313,12 +388,14 @@ namespace PDF.Controls
 			return new TextMarkupOperation<T>(Pages, mAnchorPage, mAnchorOffset, mCaretPage, mCaretOffset) { Color = color, Author = author }.Start();
 		}
 
-		private SearchResultsIterator mSearchResultsIterator;
 		private string mSearchedText;
 		private SearchFlags mSearchFlags;
 
-		/// <summary>The search of SearchedText through the document's pages, from the current page; the find dialog steps through its matches.</summary>
-		public SearchResultsIterator SearchResultsIterator => mSearchResultsIterator ??= new SearchResultsIterator(Pages);
+		/// <summary>
+		/// The search of SearchedText through the document's pages, from the current page; the find
+		/// dialog steps through its matches, each selected (PagesProvider) and its page shown.
+		/// </summary>
+		public SearchResultsIterator SearchResultsIterator => mPagesProvider?.SearchResultsIterator;
 
 		/// <summary>The text that the view searches for; null for none. A new text starts the search again at the current page.</summary>
 		public string SearchedText
@@ -344,10 +421,26 @@ namespace PDF.Controls
 
 		private void RestartSearch()
 		{
-			if (mSearchedText == null)
-				mSearchResultsIterator?.Cancel();
-			else
-				SearchResultsIterator.Reset(CurrentPage, mSearchedText, mSearchFlags);
+			if (mPagesProvider != null && Pages.Count > 0)
+				mPagesProvider.UpdateSerachResults(mSearchedText, mSearchFlags, CurrentPage);
+		}
+
+		/// <summary>The search stepped to a match: its page comes into view.</summary>
+		private void OnSearchPositionChanged(object sender, EventArgs e)
+		{
+			var iterator = (SearchResultsIterator)sender;
+			if (iterator.CurrentResult >= 0 && iterator.CurrentResult < iterator.CurrentPageMatches.Count)
+				GoToPage(iterator.CurrentPage, false);
+		}
+
+		/// <summary>The provider moved the ends of the selected text.</summary>
+		private void OnProviderSelectionChanged(object sender, EventArgs e)
+		{
+			mAnchorPage = mPagesProvider.AnchorPage;
+			mAnchorOffset = mPagesProvider.AnchorOffset;
+			mCaretPage = mPagesProvider.CaretPage;
+			mCaretOffset = mPagesProvider.CaretOffset;
+			SelectionChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>Shows the page that destination points at.</summary>
@@ -361,20 +454,64 @@ namespace PDF.Controls
 		{
 			if (mInsertionEditor != null)
 			{
-				var editor = mInsertionEditor;
 				mInsertionEditor = null;
 				Cursor = null;
-				editor.OnDettach(null);
+				mPagesContainer.DragHandler = null;
 			}
 
+			CloseActiveAnnotationView();
+		}
+
+		private void CloseActiveAnnotationView()
+		{
 			var view = ActiveAnnotationView;
 			if (view != null)
 			{
 				ActiveAnnotationView = null;
+				if (mPagesContainer.DragHandler == view.DragHandler && mInsertionEditor == null)
+					mPagesContainer.DragHandler = null;
 				if (view.IsKeyboardFocusWithin)
 					Focus();
 				AnnotationEndEditing?.Invoke(this, new AnnotationViewEventArgs(view));
+				// An inserted annotation is new until its first editing ends.
+				view.IsNewAnnotation = false;
 			}
+		}
+
+		/// <summary>
+		/// The view's own editor (see AnnotationBoundingBoxEditor.ForAnnotationType), which the pages'
+		/// container hands the drags on the view and its arrow keys move.
+		/// </summary>
+		private void GiveEditor(AnnotationView view)
+		{
+			var editor = AnnotationBoundingBoxEditor.ForAnnotationType(view.AnnotationType);
+			editor.AnnotationView = view;
+			view.DragHandler = editor;
+			if (mInsertionEditor == null)
+				mPagesContainer.DragHandler = editor;
+		}
+
+		/// <summary>
+		/// The drag that drew the inserted annotation ended: an insertion of one annotation
+		/// (PersistentContextMenu or JustOne) ends and the new annotation is edited with its own
+		/// editor; otherwise the insertion editor waits for the next one. Free drawing goes on
+		/// adding strokes to its annotation.
+		/// </summary>
+		private void OnInsertedViewDragStopped(object sender, EventArgs e)
+		{
+			var view = (AnnotationView)sender;
+			view.DragStopped -= OnInsertedViewDragStopped;
+			var editor = mInsertionEditor;
+			if (editor == null || editor.AnnotationView != view || editor is FreeDrawEditor)
+				return;
+			if ((editor.InsertionFlags & (AnnotationInsertionFlags.PersistentContextMenu | AnnotationInsertionFlags.JustOne)) != 0)
+			{
+				mInsertionEditor = null;
+				Cursor = null;
+			}
+			else
+				editor.AnnotationView = null;
+			GiveEditor(view);
 		}
 
 		/// <summary>Opens the editor of the annotation annotationId on page: its view takes the focus.</summary>
@@ -393,10 +530,23 @@ namespace PDF.Controls
 			while (element != null && element != this && element is not AnnotationView)
 				element = VisualTreeHelper.GetParent(element);
 			var view = element as AnnotationView;
-			if (view == null || view == ActiveAnnotationView)
+			if (view == null)
+			{
+				// A press on the pages, off the annotations, ends the editing of the active one.
+				if (e.NewFocus == mPagesContainer && mInsertionEditor == null)
+					CloseActiveAnnotationView();
 				return;
-			CloseActiveEditor();
+			}
+			if (view == ActiveAnnotationView)
+				return;
+			var inserted = mInsertionEditor != null && mInsertionEditor.AnnotationView == view;
+			if (inserted)
+				CloseActiveAnnotationView();
+			else
+				CloseActiveEditor();
 			ActiveAnnotationView = view;
+			if (!inserted)
+				GiveEditor(view);
 			AnnotationBeginEditing?.Invoke(this, new AnnotationViewEventArgs(view));
 		}
 
@@ -448,31 +598,12 @@ namespace PDF.Controls
 			pageView.Children.Add(popoutView);
 		}
 
-		/// <summary>The views of the pages that the view holds, by page number.</summary>
-		private IEnumerable<PagePresentationView> PageViews
-		{
-			get
-			{
-				var elements = new Stack<DependencyObject>();
-				elements.Push(this);
-				while (elements.Count > 0)
-				{
-					var element = elements.Pop();
-					if (element is PagePresentationView pageView)
-					{
-						yield return pageView;
-						continue;
-					}
-					for (int i = VisualTreeHelper.GetChildrenCount(element) - 1; i >= 0; i--)
-						elements.Push(VisualTreeHelper.GetChild(element, i));
-				}
-			}
-		}
+		/// <summary>The views of the pages that the view holds (the pages in and near view).</summary>
+		private IEnumerable<PagePresentationView> PageViews => mPagesContainer.Children.OfType<PagePresentationView>();
 
 		private PagePresentationView GetPageView(int page)
 		{
-			var pages = Pages;
-			return page < 0 || pages == null || page >= pages.Count ? null : PageViews.FirstOrDefault(v => v.Page == pages[page]);
+			return mPagesContainer.GetPageView(page) as PagePresentationView;
 		}
 
 		/// <summary>Where page stands in this view; Rect.Empty when the view holds no view of it.</summary>
@@ -602,9 +733,17 @@ namespace PDF.Controls
 			set { SetValue(ContentScaleProperty, value); }
 		}
 
-		public double MinContentScale { get; set; } = 0.1;
+		public double MinContentScale
+		{
+			get { return mPagesContainer.MinContentScale; }
+			set { mPagesContainer.MinContentScale = value; }
+		}
 
-		public double MaxContentScale { get; set; } = 64.0;
+		public double MaxContentScale
+		{
+			get { return mPagesContainer.MaxContentScale; }
+			set { mPagesContainer.MaxContentScale = value; }
+		}
 
 		public int Columns
 		{
@@ -624,10 +763,11 @@ namespace PDF.Controls
 			set { SetValue(IsReadOnlyProperty, value); }
 		}
 
-		/// <summary>Makes page the current page; the engine is told which page is in view.</summary>
+		/// <summary>Makes page the current page and scrolls it into view; the engine is told which page is in view.</summary>
 		public void GoToPage(int page, bool scrollToTop)
 		{
 			CurrentPage = page;
+			mPagesContainer.GoTo(CurrentPage);
 		}
 
 		public void ScrollToPage(int page)
@@ -665,12 +805,29 @@ namespace PDF.Controls
 		private static void OnDocumentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var view = (DocumentView)d;
+			view.CloseActiveEditor();
 			if (e.OldValue is PagedDocument oldDocument)
 				oldDocument.Pages.CollectionChanged -= view.OnPagesChanged;
+			if (view.mPagesProvider != null)
+			{
+				view.mPagesProvider.SearchResultsIterator.Cancel();
+				view.mPagesProvider.SearchResultsIterator.PositionChanged -= view.OnSearchPositionChanged;
+				view.mPagesProvider.SelectionChanged -= view.OnProviderSelectionChanged;
+				view.mPagesContainer.PagesProvider = null;
+				view.mPagesProvider.Dispose();
+				view.mPagesProvider = null;
+			}
 			if (e.NewValue is PagedDocument newDocument)
+			{
 				newDocument.Pages.CollectionChanged += view.OnPagesChanged;
-			view.mSearchResultsIterator?.Cancel();
-			view.mSearchResultsIterator = null;
+				view.mPagesProvider = new PagesProvider(newDocument.Pages);
+				view.mPagesProvider.PageViewAdd += (sender, args) => args.View.DocumentView = view;
+				view.mPagesProvider.SelectionChanged += view.OnProviderSelectionChanged;
+				view.mPagesProvider.SearchResultsIterator.PositionChanged += view.OnSearchPositionChanged;
+				view.ApplyModes();
+				view.mPagesContainer.PagesProvider = view.mPagesProvider;
+			}
+			view.mAnchorPage = view.mAnchorOffset = view.mCaretPage = view.mCaretOffset = 0;
 			view.CoerceValue(CurrentPageProperty);
 		}
 
@@ -694,6 +851,8 @@ namespace PDF.Controls
 			var document = view.Document;
 			if (document != null && document.Pages.Count > 0)
 				document.Document.SetCurrentPage((int)e.NewValue);
+			if (view.mPagesContainer.CurrentPage != (int)e.NewValue)
+				view.mPagesContainer.GoTo((int)e.NewValue);
 			view.CurrentPageChanged?.Invoke(view, EventArgs.Empty);
 		}
 

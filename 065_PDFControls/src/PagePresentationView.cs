@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using PDF.Controls.Annotations;
 
@@ -12,9 +15,11 @@ namespace PDF.Controls
 
     /// <summary>
     /// The view of one page in the document view: the page's content (its PageViewportV2) and, above
-    /// it, the views of the page's annotations, each placed over the annotation's box. It maps
-    /// between the page's user space (PDF points, Y up) and its own device space (pixels, Y down)
-    /// through the engine's transform of the page's content onto the view's size.
+    /// it, the views of the page's annotations, each placed over the annotation's box, and the
+    /// highlights of the selected text and of the searched text's matches. It maps between the page's
+    /// user space (PDF points, Y up) and its own device space (pixels, Y down) through the engine's
+    /// transform of the page's content onto the view's size. The pages' provider (PagesProvider)
+    /// makes one for each page in view and hands it its page.
     /// </summary>
     public class PagePresentationView : Canvas
     {
@@ -26,22 +31,63 @@ namespace PDF.Controls
             ContentAndAnnotations
         }
 
-        public PagePresentationView(DocumentView documentView, PDF.Page page)
+        private PDF.Page mPage;
+        private readonly System.Windows.Shapes.Path mSearchHighlight = new System.Windows.Shapes.Path { Fill = new SolidColorBrush(Color.FromArgb(0x60, 0xFF, 0xC1, 0x07)), IsHitTestVisible = false };
+        private readonly System.Windows.Shapes.Path mSelectionHighlight = new System.Windows.Shapes.Path { Fill = new SolidColorBrush(Color.FromArgb(0x50, 0x33, 0x99, 0xFF)), IsHitTestVisible = false };
+        private int mSelectionAnchor, mSelectionCaret;
+        private string mHighlightedText;
+        private SearchFlags mHighlightFlags;
+        private List<ContentRange> mUriRanges;
+
+        public PagePresentationView()
         {
-            DocumentView = documentView;
-            Page = page;
-            ViewportCtrl = new PageViewportV2 { Page = page };
+            ViewportCtrl = new PageViewportV2();
             Children.Add(ViewportCtrl);
+            Children.Add(mSearchHighlight);
+            Children.Add(mSelectionHighlight);
             ClipToBounds = true;
         }
 
-        public DocumentView DocumentView { get; }
+        /// <summary>The document view that shows the page (set when its pages' provider adds the view).</summary>
+        public DocumentView DocumentView { get; internal set; }
 
-        public PDF.Page Page { get; }
+        /// <summary>
+        /// The page shown; null once the view is released. A new page brings the views of its
+        /// annotations, and no selection or highlight of the page before.
+        /// </summary>
+        public PDF.Page Page
+        {
+            get { return mPage; }
+            set
+            {
+                if (mPage == value)
+                    return;
+                mPage = value;
+                ViewportCtrl.Page = value;
+                mSelectionAnchor = mSelectionCaret = 0;
+                mUriRanges = null;
+                ReloadAnnotationViews();
+                UpdateHighlights();
+            }
+        }
 
         public PageViewportV2 ViewportCtrl { get; }
 
-        public bool IsReadOnly => DocumentView != null && DocumentView.IsReadOnly;
+        public bool IsReadOnly { get; set; }
+
+        /// <summary>Where the page comes in the tab order of the pages (its number).</summary>
+        public int TabIndex
+        {
+            get { return KeyboardNavigation.GetTabIndex(this); }
+            set { KeyboardNavigation.SetTabIndex(this, value); }
+        }
+
+        public Brush BorderBrush { get; set; }
+
+        public Thickness BorderThickness { get; set; }
+
+        /// <summary>Whether URIs written in the page's text act as links (see UriRanges).</summary>
+        public bool IdentifyURIs { get; set; }
 
         /// <summary>The part of the page that the container shows, in this view's coordinates.</summary>
         public Rect Viewport { get; set; }
@@ -103,9 +149,186 @@ namespace PDF.Controls
             view.Height = rect.Height;
         }
 
+        /// <summary>
+        /// The view of the page's annotation. The views of the annotations that the page holds are
+        /// made with the page; one made here is the view of an annotation just added (new).
+        /// </summary>
         public AnnotationView GetAnnotationView(PDF.Annotation annotation)
         {
-            return Children.OfType<AnnotationView>().FirstOrDefault(v => annotation.Equals(v.Annotation));
+            return Children.OfType<AnnotationView>().FirstOrDefault(v => annotation.Equals(v.Annotation)) ?? AddAnnotationView(annotation, true);
+        }
+
+        private void ReloadAnnotationViews()
+        {
+            PopoutView = null;
+            foreach (var child in Children.OfType<FrameworkElement>().Where(c => c is AnnotationView || c is PopoutView).ToList())
+                Children.Remove(child);
+            if (mPage == null)
+                return;
+            foreach (var annotation in mPage.Annotations)
+                AddAnnotationView(annotation, false);
+        }
+
+        /// <summary>Reloads the views of the page's annotations (another kind of view for them, see PageEditorView.AnnotationsMode).</summary>
+        internal void ReloadAnnotations() => ReloadAnnotationViews();
+
+        private AnnotationView AddAnnotationView(PDF.Annotation annotation, bool isNew)
+        {
+            var view = CreateAnnotationView(annotation);
+            if (view == null)
+                return null;
+            view.IsNewAnnotation = isNew;
+            view.Annotation = annotation;
+            Children.Add(view);
+            ArrangeAnnotationView(view);
+            DocumentView?.OnAnnotationViewCreated(view);
+            return view;
+        }
+
+        /// <summary>
+        /// The view of an annotation, by its type: form fields by their field, markups by their kind;
+        /// a popup has none (it shows through its markup's popout).
+        /// </summary>
+        protected virtual AnnotationView CreateAnnotationView(PDF.Annotation annotation)
+        {
+            switch (annotation)
+            {
+                case PDF.WidgetAnnotation widget:
+                    switch (widget.Field)
+                    {
+                        case PDF.TextFormField _: return new TextWidget();
+                        case PDF.ChoiceFormField choice: return choice.IsCombo ? new ComboWidget() : new ListWidget();
+                        case PDF.SignatureFormField _: return new SignatureWidget();
+                        case PDF.ButtonFormField _: return new ButtonWidget();
+                        default: return new WidgetView();
+                    }
+                case PDF.LinkAnnotation _: return new LinkAnnotationView();
+                case PDF.FreeTextAnnotation _: return new FreeTextEditor();
+                case PDF.LineAnnotation _: return new LineAnnotationView();
+                case PDF.PolygonAnnotation _: return new PolygonAnnotationView();
+                case PDF.PolylineAnnotation _: return new PolylineAnnotationView();
+                case PDF.ShapeAnnotation _: return new ShapeAnnotationView();
+                case PDF.InkAnnotation _: return new InkAnnotationView();
+                case PDF.StampAnnotation _: return new StampEditor();
+                case PDF.TextAnnotation _: return new TextAnnotationView();
+                case PDF.FileAttachmentAnnotation _: return new FileAttachmentView();
+                case PDF.SoundAnnotation _: return new SoundAnnotationView();
+                case PDF.RedactAnnotation _: return new RedactAnnotationView();
+                case PDF.MarkupAnnotation _: return new MarkupAnnotationView();
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// The drag that selects page content objects under a press (ScrollablePagesContainer). The
+        /// content editor's selection drag (PageElementDragHandler, with the engine's hit test of the
+        /// page's layout elements) is in no part: there is none, and the press goes on to the text
+        /// selection and the links.
+        /// </summary>
+        internal IDragHandler CreateObjectsSelectionDragHandleer()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The offset in the page's text of the character at point (this view's); with approximate,
+        /// the nearest one. False when the page has no text there.
+        /// </summary>
+        public bool GetTextOffset(Point point, bool approximate, out int offset)
+        {
+            offset = 0;
+            var text = Page?.GetText(true);
+            return text != null && text.GetOffset(UserPoint(point), approximate, out offset);
+        }
+
+        /// <summary>
+        /// Marks one end of the selected text at offset: the anchor, or with keepAnchor the caret
+        /// (the pages' provider sets both, the anchor first).
+        /// </summary>
+        public void SetCursor(int offset, bool keepAnchor)
+        {
+            if (!keepAnchor)
+                mSelectionAnchor = offset;
+            mSelectionCaret = offset;
+            UpdateHighlights();
+        }
+
+        /// <summary>Highlights every match of text (null for none) in the page's text, matched as flags say.</summary>
+        public void HighlightText(string text, SearchFlags flags)
+        {
+            mHighlightedText = string.IsNullOrEmpty(text) ? null : text;
+            mHighlightFlags = flags;
+            UpdateHighlights();
+        }
+
+        /// <summary>
+        /// The ranges of the page's text that are URIs (http, https or www. up to the next space),
+        /// while IdentifyURIs; null otherwise or while the page has no text.
+        /// </summary>
+        public IReadOnlyList<ContentRange> UriRanges
+        {
+            get
+            {
+                var text = IdentifyURIs ? Page?.GetText() : null;
+                if (text == null)
+                    return null;
+                if (mUriRanges == null)
+                {
+                    mUriRanges = new List<ContentRange>();
+                    foreach (Match match in UriPattern.Matches(text.Extract(0, text.ContentLength)))
+                        mUriRanges.Add(new ContentRange { Offset = match.Index, Length = match.Length });
+                }
+                return mUriRanges;
+            }
+        }
+
+        private static readonly Regex UriPattern = new Regex(@"\b(https?://|www\.)[^\s<>""]*[^\s<>"".,;:!?)\]]", RegexOptions.IgnoreCase);
+
+        /// <summary>The URI written in the page's text at offset (see UriRanges); null when none is there.</summary>
+        public string GetUri(int offset)
+        {
+            foreach (var range in UriRanges ?? new List<ContentRange>())
+            {
+                if (offset < range.Offset || offset >= range.Offset + range.Length)
+                    continue;
+                var uri = Page.GetText().Extract(range.Offset, range.Length);
+                return uri.StartsWith("www.", StringComparison.OrdinalIgnoreCase) ? "http://" + uri : uri;
+            }
+            return null;
+        }
+
+        /// <summary>Draws the selected text's and the matches' boxes from the page's text, in this view's space.</summary>
+        private void UpdateHighlights()
+        {
+            var text = Page?.GetText();
+            mSelectionHighlight.Data = text == null || mSelectionAnchor == mSelectionCaret ? null
+                : TextGeometry(text, new[] { new ContentRange { Offset = System.Math.Min(mSelectionAnchor, mSelectionCaret), Length = System.Math.Abs(mSelectionCaret - mSelectionAnchor) } });
+            mSearchHighlight.Data = text == null || mHighlightedText == null ? null
+                : TextGeometry(text, text.FindAll(mHighlightedText, (mHighlightFlags & SearchFlags.MatchCase) != 0, (mHighlightFlags & SearchFlags.MatchWholeWord) != 0));
+        }
+
+        private Geometry TextGeometry(PDF.PageRichText text, IEnumerable<ContentRange> ranges)
+        {
+            var geometry = new StreamGeometry();
+            using (var context = geometry.Open())
+            {
+                foreach (var range in ranges)
+                {
+                    foreach (var quad in text.Quadrilaterals(range.Offset, range.Length))
+                    {
+                        context.BeginFigure(DevicePoint(quad.Point1), true, true);
+                        context.PolyLineTo(new[] { DevicePoint(quad.Point2), DevicePoint(quad.Point3), DevicePoint(quad.Point4) }, false, false);
+                    }
+                }
+            }
+            return geometry;
+        }
+
+        protected override void OnRender(DrawingContext drawingContext)
+        {
+            base.OnRender(drawingContext);
+            if (BorderBrush != null && BorderThickness.Left > 0)
+                drawingContext.DrawRectangle(null, new Pen(BorderBrush, BorderThickness.Left), new Rect(RenderSize));
         }
 
         /// <summary>Removes the view's annotation from the page, and the view from this one.</summary>
@@ -174,6 +397,8 @@ namespace PDF.Controls
             PopoutView = null;
         }
 
+        private Size mHighlightedSize;
+
         protected override Size ArrangeOverride(Size arrangeSize)
         {
             ViewportCtrl.Width = arrangeSize.Width;
@@ -181,6 +406,11 @@ namespace PDF.Controls
             var size = base.ArrangeOverride(arrangeSize);
             foreach (var view in Children.OfType<AnnotationView>().ToList())
                 ArrangeAnnotationView(view);
+            if (arrangeSize != mHighlightedSize)
+            {
+                mHighlightedSize = arrangeSize;
+                UpdateHighlights();
+            }
             return size;
         }
     }

@@ -11,7 +11,8 @@ namespace PDF.Controls.Annotations
     /// <summary>
     /// Drag handler of one annotation view: moves the annotation's box, or resizes it by the edge or
     /// corner under the pointer, in the page view's device coordinates. The polyline, line, ink and
-    /// stamp editors derive from it.
+    /// stamp editors derive from it. An insertion editor (DocumentView.InsertAnnotation) has no view
+    /// yet: its first drag adds its annotation under the pointer (InsertAnnotationAtPoint).
     /// </summary>
     public class AnnotationBoundingBoxEditor : IDragHandler
     {
@@ -38,13 +39,60 @@ namespace PDF.Controls.Annotations
 
         public AnnotationView AnnotationView { get; set; }
 
+        /// <summary>The type of the annotation that the editor inserts; null for the editor of an existing annotation.</summary>
+        internal Type InsertedAnnotationType { get; set; }
+
+        /// <summary>How the editor inserts (see DocumentView.InsertAnnotation).</summary>
+        internal AnnotationInsertionFlags InsertionFlags { get; set; }
+
+        /// <summary>
+        /// The editor of an annotation of type: lines, polygons, polylines, ink and stamps have their
+        /// own; the others move and resize their box.
+        /// </summary>
+        internal static AnnotationBoundingBoxEditor ForAnnotationType(Type type)
+        {
+            if (typeof(PDF.LineAnnotation).IsAssignableFrom(type))
+                return new LineBoundingBoxEditor();
+            if (typeof(PDF.PolygonAnnotation).IsAssignableFrom(type))
+                return new PolygonBoundingBoxEditor();
+            if (typeof(PDF.PolylineAnnotation).IsAssignableFrom(type))
+                return new PolylineBoundingBoxEditor();
+            if (typeof(PDF.InkAnnotation).IsAssignableFrom(type))
+                return new FreeDrawEditor();
+            if (typeof(PDF.StampAnnotation).IsAssignableFrom(type))
+                return new StampBoundingBoxEditor();
+            return new AnnotationBoundingBoxEditor();
+        }
+
+        /// <summary>
+        /// Adds an annotation of the inserted type at point (pageView's device space) to pageView's
+        /// page, through Page.AddAnnotation, and makes its view (new, handled by this editor) the
+        /// one this editor drags; the view takes the focus when the insertion asks for an interactive
+        /// editor. False when the editor inserts nothing or there is no page to insert on.
+        /// </summary>
+        protected bool InsertAnnotationAtPoint(PagePresentationView pageView, Point point)
+        {
+            if (InsertedAnnotationType == null || pageView?.Page == null || pageView.IsReadOnly)
+                return false;
+            var at = pageView.UserPoint(point);
+            var annotation = pageView.Page.AddAnnotation(DocumentView.AnnotationTypeOf(InsertedAnnotationType), at.X, at.Y, at.X, at.Y);
+            var view = pageView.GetAnnotationView(annotation);
+            if (view == null)
+                return false;
+            view.DragHandler = this;
+            AnnotationView = view;
+            if ((InsertionFlags & AnnotationInsertionFlags.InteractiveEditor) != 0)
+                view.Focus();
+            return true;
+        }
+
         public PDF.Annotation Annotation => AnnotationView?.Annotation;
 
         public PagePresentationView PageView => AnnotationView?.PagePresentationView;
 
         public UIElement Page => PageView;
 
-        public bool IsDragging { get; private set; }
+        public bool IsDragging => mDraggingFlags != DraggingFlags.Empty;
 
         /// <summary>Free while a new annotation is drawn, None while an existing one is edited.</summary>
         public ResizeMode ResizeMode { get; set; } = ResizeMode.None;
@@ -89,7 +137,9 @@ namespace PDF.Controls.Annotations
 
         public virtual bool DragStart(UIElement page, Point point)
         {
-            if (AnnotationView == null || PageView == null || page != PageView)
+            if (AnnotationView == null && !InsertAnnotationAtPoint(page as PagePresentationView, point))
+                return false;
+            if (PageView == null || page != PageView)
                 return false;
             mInitialRect = PageView.GetAnnotationRect(Annotation);
             mDraggingFlags = GetDraggingFlags(point, mInitialRect, AnnotationView.IsNewAnnotation);
@@ -100,7 +150,6 @@ namespace PDF.Controls.Annotations
             mX0 = point.X;
             mY0 = point.Y;
             mLastPoint = point;
-            IsDragging = true;
             AnnotationView.OnDragStarted();
             return true;
         }
@@ -142,7 +191,6 @@ namespace PDF.Controls.Annotations
         {
             if (!IsDragging)
                 return;
-            IsDragging = false;
             mDraggingFlags = DraggingFlags.Empty;
             AnnotationView.SaveChanges();
             AnnotationView.OnDragStopped();

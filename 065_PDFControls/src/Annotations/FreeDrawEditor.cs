@@ -84,10 +84,10 @@ namespace PDF.Controls.Annotations
             DraggingFlags flags = base.GetDraggingFlags(pt, annotationBox, newAnnotation);
             switch (flags)
             {
-                case DraggingFlags.TopLeft:
-                case DraggingFlags.BottomRight:
-                case DraggingFlags.TopRight:
-                case DraggingFlags.BottomLeft:
+                case DraggingFlags.ResizeTopLeft:
+                case DraggingFlags.ResizeBottomRight:
+                case DraggingFlags.ResizeTopRight:
+                case DraggingFlags.ResizeBottomLeft:
                     // Corner drags keep proportions only when both sides are non-zero, as a ratio
                     // with a zero side cannot be held.
                     if (annotationBox.Width != 0 && annotationBox.Height != 0)

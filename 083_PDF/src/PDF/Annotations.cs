@@ -770,6 +770,20 @@ public class InkAnnotation : MarkupAnnotation
 		Error.ThrowIfError(Module1.iwk((CPdfInkAnnotation*)m_pAnnotation));
 		GC.KeepAlive(this);
 	}
+
+	/// <summary>Starts a new path of the ink at point (page user space).</summary>
+	public unsafe void MoveTo(Point point)
+	{
+		Error.ThrowIfError(Module1.InkAnnotationMoveTo((CPdfInkAnnotation*)m_pAnnotation, point.X, point.Y));
+		GC.KeepAlive(this);
+	}
+
+	/// <summary>Draws the current path on to point (page user space).</summary>
+	public unsafe void AddPoint(Point point)
+	{
+		Error.ThrowIfError(Module1.InkAnnotationAddPoint((CPdfInkAnnotation*)m_pAnnotation, point.X, point.Y));
+		GC.KeepAlive(this);
+	}
 }
 public partial class ShapeAnnotation : MarkupAnnotation
 {

@@ -2,7 +2,7 @@ using System;
 
 namespace PDF
 {
-    // The half of PageRichText that 065's PagesProvider (the text selection over the pages) calls:
+    // The half of PageRichText that 065's PagesProvider and page views (the text selection over the pages) call:
     // each hands its arguments to the engine and turns the engine's error code into an Error.
     public partial class PageRichText
     {
@@ -17,6 +17,19 @@ namespace PDF
             top = new Point(points[0], points[1]);
             bottom = new Point(points[2], points[3]);
             GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The offset of the character at point (page content coordinates); with approximate, of
+        /// the nearest one. False when no character is there.
+        /// </summary>
+        public unsafe bool GetOffset(Point point, bool approximate, out int offset)
+        {
+            int o = -1;
+            Error.ThrowIfError(Module1.PageRichTextGetOffset(m_text, point.X, point.Y, approximate, &o));
+            offset = o < 0 ? 0 : o;
+            GC.KeepAlive(this);
+            return o >= 0;
         }
 
         /// <summary>
