@@ -121,6 +121,7 @@ namespace PDF.Controls
 			mScrollViewer = new ScrollViewer { Content = mLayers, CanContentScroll = true, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto };
 			AddVisualChild(mScrollViewer);
 			AddLogicalChild(mScrollViewer);
+			ApplyModes();
 		}
 
 		/// <summary>
