@@ -7,6 +7,7 @@ using DocumentEnvironment = global::PDF.DocumentEnvironment;
 using DocumentInfo = global::PDF.DocumentInfo;
 using Error = global::PDF.Error;
 using ErrorCode = global::PDF.ErrorCode;
+using InkAnnotation = global::PDF.InkAnnotation;
 using JSEventQueue = global::PDF.JSEventQueue;
 using LinkAnnotation = global::PDF.LinkAnnotation;
 using PageLabelStyle = global::PDF.PageLabelStyle;
@@ -125,6 +126,17 @@ namespace OfficeSuite.Tests.PDF
 
             Assert.True(popup.Equals(new PopupAnnotation(null, null)));
             Assert.False(popup.Equals(new LinkAnnotation(null, null)));
+        }
+
+        [Fact]
+        public unsafe void AFreeDrawStrokeHandsEachOfItsPointsToTheEnginesInkPath()
+        {
+            // The free-draw editor starts a stroke with MoveTo and draws it on with AddPoint, in the
+            // page's user space; the engine's stand-in refuses both.
+            var ink = new InkAnnotation(null, null);
+
+            Assert.Equal(-989, Assert.Throws<Error>(() => ink.MoveTo(new global::PDF.Point(72, 700))).Code);
+            Assert.Equal(-989, Assert.Throws<Error>(() => ink.AddPoint(new global::PDF.Point(80, 690))).Code);
         }
     }
 }
