@@ -29,6 +29,34 @@ public abstract class OAuthProvider
             [nameof(UserDataEndpoint)] = "https://api.login.aol.com/openid/v1/userinfo",
             [nameof(Scope)] = "openid mail-w",
         },
+        [ServerProviderType.Gmail] = new()
+        {
+            [nameof(AuthorizationEndpoint)] = "https://accounts.google.com/o/oauth2/v2/auth",
+            [nameof(TokenEndpoint)] = "https://oauth2.googleapis.com/token",
+            [nameof(UserDataEndpoint)] = "https://openidconnect.googleapis.com/v1/userinfo",
+            [nameof(Scope)] = "openid email profile https://mail.google.com/",
+        },
+        [ServerProviderType.OutlookHotmail] = new()
+        {
+            [nameof(AuthorizationEndpoint)] = "https://login.microsoftonline.com/consumers/oauth2/v2.0/authorize",
+            [nameof(TokenEndpoint)] = "https://login.microsoftonline.com/consumers/oauth2/v2.0/token",
+            [nameof(UserDataEndpoint)] = "https://graph.microsoft.com/oidc/userinfo",
+            [nameof(Scope)] = "openid profile email offline_access https://outlook.office.com/IMAP.AccessAsUser.All https://outlook.office.com/SMTP.Send",
+        },
+        [ServerProviderType.Yahoo] = new()
+        {
+            [nameof(AuthorizationEndpoint)] = "https://api.login.yahoo.com/oauth2/request_auth",
+            [nameof(TokenEndpoint)] = "https://api.login.yahoo.com/oauth2/get_token",
+            [nameof(UserDataEndpoint)] = "https://api.login.yahoo.com/openid/v1/userinfo",
+            [nameof(Scope)] = "openid mail-w",
+        },
+        [ServerProviderType.Microsoft365Exchange] = new()
+        {
+            [nameof(AuthorizationEndpoint)] = "https://login.microsoftonline.com/common/oauth2/v2.0/authorize",
+            [nameof(TokenEndpoint)] = "https://login.microsoftonline.com/common/oauth2/v2.0/token",
+            [nameof(UserDataEndpoint)] = "https://graph.microsoft.com/oidc/userinfo",
+            [nameof(Scope)] = "openid profile email offline_access https://outlook.office365.com/EWS.AccessAsUser.All",
+        },
     };
 
     protected OAuthProvider(ServerProviderType serverProviderType)
@@ -89,6 +117,30 @@ public abstract class OAuthProvider
     protected static string BuildUrlParameters(IDictionary<string, string> parameters)
     {
         return string.Join("&", parameters.Select(parameter => parameter.Key + "=" + parameter.Value));
+    }
+
+    /// <summary>
+    /// The user that the ID token's "name" and "email" claims name (the first of each, by any
+    /// case), or null for an empty or unreadable token or one with neither claim.
+    /// </summary>
+    protected static AuthUserData UserDataFromIdToken(string idToken)
+    {
+        if (string.IsNullOrEmpty(idToken))
+        {
+            return null;
+        }
+
+        try
+        {
+            var claims = new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(idToken).Claims;
+            var name = claims.FirstOrDefault(claim => string.Equals(claim.Type, "name", System.StringComparison.OrdinalIgnoreCase));
+            var email = claims.FirstOrDefault(claim => string.Equals(claim.Type, "email", System.StringComparison.OrdinalIgnoreCase));
+            return name == null && email == null ? null : new AuthUserData { DisplayName = name?.Value, EmailAddress = email?.Value };
+        }
+        catch
+        {
+            return null;
+        }
     }
 
     private string Setting(string name)

@@ -17,6 +17,10 @@ internal class OAuthProviderService : IOAuthProviderService
         {
             new AolOAuthProvider(),
             new Microsoft365GraphOAuthProvider(),
+            new GmailOAuthProvider(),
+            new OutlookHotmailOAuthProvider(),
+            new YahooOAuthProvider(),
+            new Microsoft365ExchangeOAuthProvider(),
         }.ToDictionary(provider => provider.ServerProviderType);
     }
 
