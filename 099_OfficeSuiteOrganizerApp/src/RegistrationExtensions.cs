@@ -540,6 +540,8 @@ public static partial class RegistrationExtensions
             // service that finds the accounts to reconnect, over the tag manager's migration setting, and the avatars.
             .AddTransient<IGraphReconnectDialogWindowService, GraphReconnectDialogWindowService>()
             .AddTransient<IAccountConfigurationContextFactory, AccountConfigurationContextFactory>()
+            // The known hosts' settings of an address (the wizard's pages, the account details, the migrations).
+            .AddSingleton<OfficeSuite.Organizer.Wpf.Setup.IAccountHostDataProvider, OfficeSuite.Organizer.App.Setup.AccountHostDataProvider>()
             .AddSingleton<IGraphAccountWizardContextService, GraphAccountWizardContextService>()
             .AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IGraphMigrationConfigurationProvider, OfficeSuite.Organizer.Core.Interfaces.GraphMigrationConfigurationProvider>()
             .AddSingleton<OfficeSuite.Mail.Core.GraphMigration.IGraphMigrationService, OfficeSuite.Mail.Core.GraphMigration.GraphMigrationService>()
