@@ -5,18 +5,32 @@ using System.Reflection;
 
 namespace Microsoft.Xaml.Behaviors
 {
+    /// <summary>A trigger on an element (Interaction.GetTriggers) with the actions it runs.</summary>
+    public abstract class TriggerBase : AttachableBase
+    {
+        internal TriggerBase()
+            : base(typeof(System.Windows.DependencyObject))
+        {
+        }
+
+        public List<TriggerAction> Actions { get; } = new List<TriggerAction>();
+    }
+
     /// <summary>Runs its actions, with the event's arguments, each time its source object raises the named event.</summary>
-    public class EventTrigger
+    public class EventTrigger : TriggerBase
     {
         private readonly string eventName;
         private object sourceObject;
+
+        public EventTrigger()
+            : this("Loaded")
+        {
+        }
 
         public EventTrigger(string eventName)
         {
             this.eventName = eventName;
         }
-
-        public List<TriggerAction> Actions { get; } = new List<TriggerAction>();
 
         public object SourceObject
         {

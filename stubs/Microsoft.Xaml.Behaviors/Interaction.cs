@@ -47,8 +47,57 @@ namespace Microsoft.Xaml.Behaviors
         }
     }
 
+    /// <summary>The triggers of an element: each one added is attached to it.</summary>
+    public sealed class TriggerCollection : FreezableCollection<TriggerBase>
+    {
+        private DependencyObject owner;
+
+        public TriggerCollection()
+        {
+            ((INotifyCollectionChanged)this).CollectionChanged += (s, e) => Synchronize();
+        }
+
+        internal void Attach(DependencyObject dependencyObject)
+        {
+            owner = dependencyObject;
+            Synchronize();
+        }
+
+        private void Synchronize()
+        {
+            foreach (IAttachedObject trigger in this)
+            {
+                if (owner != null && trigger.AssociatedObject == null)
+                {
+                    trigger.Attach(owner);
+                }
+            }
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return new TriggerCollection();
+        }
+    }
+
     public static class Interaction
     {
+        private static readonly DependencyProperty TriggersProperty =
+            DependencyProperty.RegisterAttached("ShadowTriggers", typeof(TriggerCollection), typeof(Interaction), new FrameworkPropertyMetadata(null));
+
+        /// <summary>The triggers of the element, created and attached on first use.</summary>
+        public static TriggerCollection GetTriggers(DependencyObject obj)
+        {
+            var triggers = (TriggerCollection)obj.GetValue(TriggersProperty);
+            if (triggers == null)
+            {
+                triggers = new TriggerCollection();
+                obj.SetValue(TriggersProperty, triggers);
+                triggers.Attach(obj);
+            }
+            return triggers;
+        }
+
         private static readonly DependencyProperty BehaviorsProperty =
             DependencyProperty.RegisterAttached("ShadowBehaviors", typeof(BehaviorCollection), typeof(Interaction), new FrameworkPropertyMetadata(null));
 

@@ -210,6 +210,11 @@ namespace OfficeSuite.Mail.Wpf.Views
                 var folderAction = new OfficeSuite.Organizer.Wpf.Actions.SelectFolderDialogAction();
                 folderAction.Attach(this);
                 folderTrigger.Actions.Add(folderAction);
+
+                var triggers = Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this);
+                triggers.Add(composeTrigger);
+                triggers.Add(translationErrorTrigger);
+                triggers.Add(folderTrigger);
             }
 
             if (composeDetails != null)

@@ -44,7 +44,9 @@ public partial class AccountWizardWindow : OfficeSuiteWindow
         ViewModel.WizardCompleted += OnWizardCompleted;
         var closeWindowAction = new global::OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction();
         closeWindowAction.Attach(this);
-        new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = ViewModel.CloseInteraction }.Actions.Add(closeWindowAction);
+        var closeTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = ViewModel.CloseInteraction };
+        closeTrigger.Actions.Add(closeWindowAction);
+        Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this).Add(closeTrigger);
         // Every close, the user's or the wizard's own, goes through the view model's confirmation.
         Closing += (sender, args) => ViewModel.ConfirmCloseDelegate().Forget(ErrorHandler.DoNothing);
         ViewModel.PropertyChanged += (sender, args) =>
@@ -92,6 +94,7 @@ public partial class AccountWizardWindow : OfficeSuiteWindow
         action.Attach(this);
         trigger.Actions.Add(action);
         pageTriggers.Add(trigger);
+        Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this).Add(trigger);
     }
 
     public AccountWizardMainViewModel ViewModel => DataContext as AccountWizardMainViewModel;
