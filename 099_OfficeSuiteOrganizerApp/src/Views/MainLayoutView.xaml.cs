@@ -200,6 +200,7 @@ namespace OfficeSuite.Organizer.App.Views
 							};
 							action.Attach(this);
 							trigger.Actions.Add(action);
+							Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this).Add(trigger);
 						}
 					}
 
@@ -211,6 +212,7 @@ namespace OfficeSuite.Organizer.App.Views
 						folderAction.Attach(this);
 						folderTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = mailViewModel.MainLayoutMailListViewModel?.OpenFolderDialogInteraction };
 						folderTrigger.Actions.Add(folderAction);
+						Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this).Add(folderTrigger);
 
 						var toastTrigger = new System.Windows.Interactivity.EventTrigger("Raised") { SourceObject = mailViewModel.UnseenMessagesNotificator.ToastNotificationInteractionRequest };
 						toastTrigger.Actions.Add(new GalreRex.Mail.Wpf.Core.ToastNotificationAction { DesktopNotificationFactory = () => ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.DesktopNotifications.IDesktopNotifier>() });
