@@ -144,6 +144,12 @@ namespace Fluent
             set => SetValue(SizeProperty, value);
         }
 
+        public object Header
+        {
+            get => GetValue(HeaderProperty);
+            set => SetValue(HeaderProperty, value);
+        }
+
         static DropDownButton()
         {
             // A dismiss request raised inside the drop-down closes it.

@@ -305,6 +305,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 			// Existing bindings are cleared before binding again, so a repeated Loaded does not
 			// register each command twice.
 			CompositeCommandBindings.Clear(this);			
+			CompositeCommandBindings.Bind(this, commands.Send, () => viewModel.SendCommand, viewModel.SendCommand);
 			CompositeCommandBindings.Bind(this, commands.Save, () => viewModel.SaveCommand, viewModel.SaveCommand);
 			CompositeCommandBindings.Bind(this, commands.InsertEmoji, () => this.InsertEmojiCommand, this.InsertEmojiCommand);
 			CompositeCommandBindings.Bind(this, commands.InsertAttachment, () => viewModel.AttachCommand, viewModel.AttachCommand);
