@@ -21,6 +21,15 @@ namespace OfficeSuite.Mail.Wpf.Views
         /// Closes the attachment context menu on every touch down. TryFindResource searches this
         /// view and its ancestors; if the resource is missing, nothing happens.
         /// </summary>
+        /// <summary>
+        /// The menu's commands depend on the attachments selected, so their state is refreshed as it
+        /// opens.
+        /// </summary>
+        private void AttachmentsViewContextMenu_OnOpened(object sender, RoutedEventArgs e)
+        {
+            (DataContext as ViewModels.IAttachmentEvents)?.RaiseAttachmentRelatedEvents();
+        }
+
         private void MailAttachmentView_TouchDown(object sender, TouchEventArgs e)
         {
             ContextMenu menu = TryFindResource("attachmentsViewContextMenu") as ContextMenu;

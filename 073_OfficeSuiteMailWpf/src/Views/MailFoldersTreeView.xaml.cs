@@ -53,12 +53,21 @@ namespace OfficeSuite.Mail.Wpf.Views
 
                 CompositeCommandBindings.Bind(this, mainWindowCommands.PasteMessages,
                     () => PasteMessagesCommand, PasteMessagesCommand);
+
+                // The ribbon's folder buttons act on the tree's selected folder.
+                CompositeCommandBindings.Bind(this, mainWindowCommands.NewMailFolder, () => treeView.NewFolderCommand, treeView.NewFolderCommand);
+                CompositeCommandBindings.Bind(this, mainWindowCommands.RenameMailFolder, () => treeView.RenameCommand, treeView.RenameCommand);
+                CompositeCommandBindings.Bind(this, mainWindowCommands.DeleteFolder, () => treeView.DeleteFolderCommand, treeView.DeleteFolderCommand);
+                CompositeCommandBindings.Bind(this, mainWindowCommands.PermanentDeleteFolder, () => treeView.DeleteFolderPermanentlyCommand, treeView.DeleteFolderPermanentlyCommand);
             }
         }
 
         private void TreeViewOnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             PasteMessagesCommand.RaiseCanExecuteChanged();
+            treeView.RenameCommand.RaiseCanExecuteChanged();
+            treeView.DeleteFolderCommand.RaiseCanExecuteChanged();
+            treeView.DeleteFolderPermanentlyCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
