@@ -49,6 +49,7 @@ namespace OfficeSuite.Organizer.Shell
         private readonly IStorageManager storageManager;
         private readonly Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory;
         private readonly OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler;
+        private readonly OfficeSuite.Organizer.Configuration.IGlobalSettings globalSettings;
         private readonly OrganizerAccountsList accounts = new OrganizerAccountsList(Thread.CurrentThread.ManagedThreadId);
         private readonly List<Account> invalidAccounts = new List<Account>();
         private Account defaultAccount;
@@ -64,8 +65,10 @@ namespace OfficeSuite.Organizer.Shell
             OfficeSuite.Organizer.Storage.Data.IAppStoreDbContext appStore,
             IStorageManager storageManager,
             Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory,
-            OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler)
+            OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler,
+            OfficeSuite.Organizer.Configuration.IGlobalSettings globalSettings = null)
         {
+            this.globalSettings = globalSettings;
             this.migrationResultHandler = migrationResultHandler;
             this.applicationSettingsService = applicationSettingsService;
             this.appStore = appStore;
@@ -325,11 +328,36 @@ namespace OfficeSuite.Organizer.Shell
                 FindOrganizerAccount(account)?.ProcessMigrationResults(migrationResults);
             }
 
+            AddTempAccountIfMissing();
             foreach (IOrganizerAccount organizerAccount in accounts.ToList())
             {
                 organizerAccount.Run();
                 await organizerAccount.StartLocalServicesAsync();
             }
+        }
+
+        /// <summary>
+        /// The temp account, whose mail account holds the messages being composed (the composition folder), is stored
+        /// at the first start, under the settings' temp account Guid: a mail account of the temp kind, with no servers.
+        /// </summary>
+        private void AddTempAccountIfMissing()
+        {
+            if (globalSettings == null || appStore.Accounts.AsEnumerable().Any(e => e.Guid == globalSettings.TempAccountGuid))
+                return;
+
+            var entity = new OfficeSuite.Organizer.Storage.Entities.AccountEntity(globalSettings.TempAccountGuid);
+            appStore.Accounts.Insert(entity);
+            Account account = entity.ToAccount();
+            var migrationResults = storageManager.MigrateAccountStorage(account).ToList();
+            IOrganizerAccount organizerAccount = organizerAccountFactory(account);
+            var noServer = new MailConnectionSettings(new MailServerSettings(ServerType.None, string.Empty, 0, MailSecureSocketOptions.None),
+                false, false, Enumerable.Empty<string>(), false);
+            Configure(account, new AccountConfigurationContext(new IAccountConfiguration[]
+            {
+                new MailAccountConfiguration { MailAccountType = MailAccountType.Temp, NoCredentials = true, MailSettings = new MailConnectionSettingsPair(noServer, noServer) },
+            }));
+            Add(organizerAccount);
+            organizerAccount.ProcessMigrationResults(migrationResults);
         }
 
         public async Task GoOnlineAsync()
