@@ -129,9 +129,10 @@ namespace OfficeSuite.Mail.Core.Services
                         UpdatePartBody(messagePart, mailAccount, compositionMailMessage.Body);
                     }
 
-                    // The header rewrite runs only when extra headers are present. It reloads the
-                    // message with its parts so that the stored header part can be found.
-                    if (compositionMailMessage.AdditionalHeaders.Any())
+                    // The message's own header takes the composition's addresses, subject and
+                    // extra headers, so that the draft and the outbox copy made from the message's
+                    // MIME carry what was composed. It reloads the message with its parts so that
+                    // the stored header part can be found.
                     {
                         var mailMessage = mailAccount.MailMessages.GetWithAddressesAndParts((ulong)accountMessage.Id);
 
@@ -146,6 +147,7 @@ namespace OfficeSuite.Mail.Core.Services
                                 using (var stream = await mailAccount.MessageParts.GetHeaderStream(messageHeaderPart.Id))
                                 using (var mimeMessage = MimeMessage.Load(stream))
                                 {
+                                    ApplyComposition(mimeMessage, compositionMailMessage);
                                     UpdatePartHeader(messageHeaderPart, mailAccount, mimeMessage);
                                 }
                             }
@@ -246,6 +248,32 @@ namespace OfficeSuite.Mail.Core.Services
                         //ignore
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The header fields that the composition gives: its senders and recipients (groups
+        /// expanded), its subject and its extra headers.
+        /// </summary>
+        private void ApplyComposition(MimeMessage mimeMessage, ICompositionMailMessage compositionMailMessage)
+        {
+            void SetAddresses(InternetAddressList list, IEnumerable<MailMessageAddress> addresses)
+            {
+                list.Clear();
+                list.AddRange(mailGroupExpander.ExpandAddresses(addresses).Select(a => new MailboxAddress(a.Name, a.Address)));
+            }
+
+            SetAddresses(mimeMessage.From, compositionMailMessage.From);
+            SetAddresses(mimeMessage.To, compositionMailMessage.To);
+            SetAddresses(mimeMessage.Cc, compositionMailMessage.Cc);
+            SetAddresses(mimeMessage.Bcc, compositionMailMessage.Bcc);
+            SetAddresses(mimeMessage.ReplyTo, compositionMailMessage.ReplyTo);
+            var sender = compositionMailMessage.Sender?.FirstOrDefault();
+            mimeMessage.Sender = sender == null ? null : new MailboxAddress(sender.Name, sender.Address);
+            mimeMessage.Subject = compositionMailMessage.Subject ?? string.Empty;
+            foreach (var header in compositionMailMessage.AdditionalHeaders)
+            {
+                mimeMessage.Headers[header.Key] = header.Value;
             }
         }
 
