@@ -10,7 +10,7 @@ namespace OfficeSuite.Tests.Helpers
 {
     /// <summary>
     /// Debian's dovecot on 127.0.0.1: IMAP, POP3 and SMTP submission on free ports, without TLS, in a
-    /// folder of its own, a maildir for each user. Stopped, and its folder removed, on Dispose.
+    /// folder of its own, a maildir for each user (its Drafts and Sent, where a client makes them, marked as such). Stopped, and its folder removed, on Dispose.
     /// </summary>
     public sealed class DovecotServer : IDisposable
     {
@@ -66,6 +66,15 @@ service pop3-login {{
 service submission-login {{
   inet_listener submission {{
     port = {SubmissionPort}
+  }}
+}}
+namespace inbox {{
+  inbox = yes
+  mailbox Drafts {{
+    special_use = \Drafts
+  }}
+  mailbox Sent {{
+    special_use = \Sent
   }}
 }}
 ");

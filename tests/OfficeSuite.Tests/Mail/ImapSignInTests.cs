@@ -337,14 +337,6 @@ namespace OfficeSuite.Tests.Mail
         private readonly MainThreadDispatcher mainThread = new MainThreadDispatcher();
 
         /// <summary>
-        /// The known mail hosts' settings, which the folder tree sync reads for folders to leave out: none for the local server.
-        /// </summary>
-        private sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
-        {
-            public string GetString(string key) => key == "MailHostsData" ? "<AutoSetupAccounts />" : null;
-        }
-
-        /// <summary>
         /// The account's IMAP mail account over its spooler chain and store; what its sign-in path doesn't reach is left out.
         /// </summary>
         private (IServiceProvider Provider, ImapMailAccount Account) ImapAccount(DovecotServer mail, string password)
@@ -357,7 +349,8 @@ namespace OfficeSuite.Tests.Mail
                 services.AddSingleton<OfficeSuite.Organizer.Core.Threading.IMailFolderActionThreadPoolDispatcher, OfficeSuite.Mail.Core.Threading.FolderActionThreadPoolDispatcher>();
                 services.AddSingleton<OfficeSuite.Mail.Core.ServiceInterfaces.IFolderDataService, OfficeSuite.Mail.Core.Services.FolderDataService>();
                 services.AddSingleton<IMailFolderStructure, ImapFolderStructure>();
-                services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IResourceProvider>(new NoKnownMailHosts());
+                // The known mail hosts' settings, which the folder tree sync reads for folders to leave out (071's registration).
+                services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IResourceProvider, OfficeSuite.Organizer.Core.Resources.CoreResourcesProvider>();
                 services.AddSingleton<OfficeSuite.Mail.Core.ServiceInterfaces.IMailHostDataService, OfficeSuite.Mail.Core.Services.MailHostDataService>();
                 services.AddSingleton<OfficeSuite.Mail.Core.ServiceInterfaces.IMailProviderDataService, OfficeSuite.Mail.Core.Services.MailProviderDataService>();
                 services.AddSingleton<Func<IImapClient, OfficeSuite.Organizer.Core.Interfaces.IFolderHierarchySynchronizer<Folder>>>(sp =>

@@ -82,7 +82,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The user of the free tier: the tests stay behind the premium checks.
         /// </summary>
-        private sealed class FreeUserManager : IUserManager, IUser
+        internal sealed class FreeUserManager : IUserManager, IUser
         {
             public IUser User => this;
             public SubscriptionType SubscriptionType => SubscriptionType.Free;
@@ -99,7 +99,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The program's main thread: callbacks run on a thread of its own.
         /// </summary>
-        private sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
+        internal sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
         {
             public Task InvokeAsync(Action callback) => thread.Factory.StartNew(callback);
             public Task InvokeAsync(Action callback, DispatcherPriority priority) => InvokeAsync(callback);
@@ -107,14 +107,6 @@ namespace OfficeSuite.Tests.Mail
             public Task<T> InvokeAsyncIfNecessary<T>(Func<T> callback) => CheckAccess() ? Task.FromResult(callback()) : InvokeAsync(callback);
             public bool CheckAccess() => Nito.AsyncEx.AsyncContext.Current == thread.Context;
             public void VerifyAccess() { if (!CheckAccess()) throw new InvalidOperationException("Not on the main thread."); }
-        }
-
-        /// <summary>
-        /// The known mail hosts' settings: none for the local server.
-        /// </summary>
-        private sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
-        {
-            public string GetString(string key) => key == "MailHostsData" ? "<AutoSetupAccounts />" : null;
         }
 
         /// <summary>
@@ -134,7 +126,6 @@ namespace OfficeSuite.Tests.Mail
             services.AddSingleton<ITelemetry, NullTelemetry>();
             services.AddSingleton<IImapSettings>(new ImapSettings());
             services.AddSingleton<IDispatcher>(new MainThreadDispatcher(mainThread));
-            services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IResourceProvider>(new NoKnownMailHosts());
             services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
             services.AddOAuth2Services();
             services.AddApplicationOrganizerStorageServices();

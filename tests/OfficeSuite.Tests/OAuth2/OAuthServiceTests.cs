@@ -122,5 +122,41 @@ namespace OfficeSuite.Tests.OAuth2
             Assert.Contains("&state=state-1&", url);
             Assert.EndsWith("&login_hint=someone", url);
         }
+
+        /// <summary>
+        /// The providers that the account wizard offers OAuth for each sign in through the local server: their sign-in
+        /// page gets the redirect and the PKCE challenge, and the code comes back to their token endpoint with its verifier.
+        /// </summary>
+        [Fact]
+        public async Task SignIn_WithEachProviderThatTheWizardOffers_TradesTheCodeAtItsTokenEndpoint()
+        {
+            var providers = new OAuthProviderService();
+            using var tokenServer = new LocalHttpServer(_ => (200, "{\"access_token\":\"at-1\",\"refresh_token\":\"rt-1\",\"expires_in\":3600}"));
+            var service = new OAuthService(new TestLogger(), providers, new OAuthRedirectUrlProvider());
+            using var browser = new HttpClient();
+            foreach (var (type, signInPage) in new[]
+            {
+                (ServerProviderType.Gmail, "https://accounts.google.com/"),
+                (ServerProviderType.OutlookHotmail, "https://login.microsoftonline.com/consumers/"),
+                (ServerProviderType.Yahoo, "https://api.login.yahoo.com/"),
+                (ServerProviderType.Microsoft365Exchange, "https://login.microsoftonline.com/common/"),
+            })
+            {
+                providers.GetProvider(type).TokenEndpoint = tokenServer.Url + "token";
+                Task<OAuthResult> signIn = service.SendAuthenticateRequest(type, "signed in", "failed", "ann@example.com", CancellationToken.None);
+                string url = await service.GetCurrentAuthorizationUrl();
+                Assert.StartsWith(signInPage, url);
+                Assert.Equal("S256", Query(url, "code_challenge_method"));
+
+                await browser.GetStringAsync($"{Query(url, "redirect_uri")}?code=code-{type}&state={Query(url, "state")}");
+                OAuthResult result = await signIn;
+
+                Assert.Equal(("at-1", type), (result.Token, result.ServerProviderType));
+                string tokenRequest = tokenServer.Requests.Last();
+                Assert.Contains($"code=code-{type}", tokenRequest);
+                Assert.Contains("grant_type=authorization_code", tokenRequest);
+                Assert.Contains("code_verifier=", tokenRequest);
+            }
+        }
     }
 }

@@ -51,7 +51,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// The account's settings, mail and contacts stores as the storage manager makes them, without its full-text
         /// index stores: their FTS5 extension is the native SQLite interop library, which has no Linux build.
         /// </summary>
-        private sealed class AccountStores(StorageFixture fixture) : OfficeSuite.Organizer.Core.Interfaces.IStorageManager
+        internal sealed class AccountStores(StorageFixture fixture) : OfficeSuite.Organizer.Core.Interfaces.IStorageManager
         {
             public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateAccountStorage(Account account)
             {
@@ -372,7 +372,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.Empty(nextApplication.AllAccounts);
             Assert.True(mainThread.Factory.StartNew(() => nextApplication.RunAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
 
-            Assert.Equal(new[] { created }, nextApplication.AllAccounts);
+            // Its start stores the temp account beside the created one.
+            Assert.Equal(new[] { created }, nextApplication.UserAccounts);
+            Assert.NotNull(nextApplication.TempAccount);
             Assert.Equal(created, nextApplication.DefaultAccount);
             Assert.IsType<Pop3MailAccount>(nextApplication.GetMailAccount(created));
             Assert.Equal("ann@example.org", nextApplication.GetMailAddress(created));
