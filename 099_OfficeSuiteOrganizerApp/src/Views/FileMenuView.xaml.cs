@@ -61,6 +61,9 @@ namespace OfficeSuite.Organizer.App.Views
 
         public void SelectFileMenu(string selectedMenu)
         {
+            // Cleared first, so the page is activated again when it is the one already named (the binding that
+            // MainWindow sets reads "Info" at once).
+            SelectedMenu = null;
             SelectedMenu = selectedMenu;
         }
 

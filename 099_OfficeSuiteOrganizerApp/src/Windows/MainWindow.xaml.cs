@@ -143,6 +143,8 @@ namespace OfficeSuite.Organizer.App.Windows
         public override void HideFileMenuWindow()
         {
             this.fileMenuWindow?.FileMenuDeactivated();
+            // The file menu covers the window only while it is shown.
+            this.fileMenuWindowContentPresenter.Visibility = Visibility.Collapsed;
         }
 
         /// <summary>
@@ -155,6 +157,7 @@ namespace OfficeSuite.Organizer.App.Windows
             // CreateFileMenu can leave the view null while the presenter is missing.
             if (this.fileMenuWindow != null)
             {
+                this.fileMenuWindowContentPresenter.Visibility = Visibility.Visible;
                 this.fileMenuWindow.SelectFileMenu(selectedMenu);
             }
         }
