@@ -15,6 +15,7 @@ using MiraLor.Commands;
 using MiraLor.Controls;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.DialogServices.Parameters;
+using SaveAsCloudFileParameters = MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels.SaveAsCloudFileParameters;
 using MiraLor.FileDialogs;
 using MiraLor.FileOpening;
 using MiraLor.FileSystemInteractions;
@@ -306,6 +307,16 @@ namespace PDFEditorApp
         #endregion
 
         #region File Menu Elements
+        /// <summary>The editor's file menu (FileMenuView on its PdfExtraFileMenuItemsFactory), made once.</summary>
+        public override void CreateFileMenu()
+        {
+            if (fileMenuWindow == null)
+            {
+                fileMenuWindow = new FileMenuView();
+                SetFileMenuView(fileMenuWindow, (FileMenuWindowViewModel)fileMenuWindow.DataContext);
+            }
+        }
+
         public override void ShowFileMenuWindow(string selectedMenu, bool disableBackCommand = false, IFileMenuItemParameters parameters = null)
         {
             CreateFileMenu();
@@ -1693,8 +1704,8 @@ namespace PDFEditorApp
             var saveExtensionKey = new ConvertSaveExtensionKey("SaveFileDialogFilter" + format.ToUpper());
             var fileSaver = new FileSaver(this, fileTransfer);
 
-            MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels.SaveAsCloudFileParameters cloudFileParameters = null;
-            if (fileSaver.TryGetLocalFilePath(out string saveFilePath, forcedFileName, "*." + format))
+            if (fileSaver.TryGetFilePath(out string saveFilePath, out SaveAsCloudFileParameters? cloudFileParameters,
+                new SaveAsDialogParameters(forcedFileName, saveExtensionKey, null)))
             {
                 try
                 {

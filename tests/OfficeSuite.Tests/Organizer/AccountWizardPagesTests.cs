@@ -48,9 +48,6 @@ namespace OfficeSuite.Tests.Organizer
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
             scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
-            // The contacts indexer's word extractor, as 005's presentation registration (out) gives it; no indexer process runs here.
-            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.ServiceInterfaces.IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
-                ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
             scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new OrganizerShellRegistrationTests.AccountStores(fixture));
