@@ -82,7 +82,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The user of the free tier: the tests stay behind the premium checks.
         /// </summary>
-        private sealed class FreeUserManager : IUserManager, IUser
+        internal sealed class FreeUserManager : IUserManager, IUser
         {
             public IUser User => this;
             public SubscriptionType SubscriptionType => SubscriptionType.Free;
@@ -99,7 +99,7 @@ namespace OfficeSuite.Tests.Mail
         /// <summary>
         /// The program's main thread: callbacks run on a thread of its own.
         /// </summary>
-        private sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
+        internal sealed class MainThreadDispatcher(Nito.AsyncEx.AsyncContextThread thread) : IDispatcher
         {
             public Task InvokeAsync(Action callback) => thread.Factory.StartNew(callback);
             public Task InvokeAsync(Action callback, DispatcherPriority priority) => InvokeAsync(callback);
@@ -107,14 +107,6 @@ namespace OfficeSuite.Tests.Mail
             public Task<T> InvokeAsyncIfNecessary<T>(Func<T> callback) => CheckAccess() ? Task.FromResult(callback()) : InvokeAsync(callback);
             public bool CheckAccess() => Nito.AsyncEx.AsyncContext.Current == thread.Context;
             public void VerifyAccess() { if (!CheckAccess()) throw new InvalidOperationException("Not on the main thread."); }
-        }
-
-        /// <summary>
-        /// The known mail hosts' settings: none for the local server.
-        /// </summary>
-        private sealed class NoKnownMailHosts : OfficeSuite.Organizer.Common.Interfaces.IResourceProvider
-        {
-            public string GetString(string key) => key == "MailHostsData" ? "<AutoSetupAccounts />" : null;
         }
 
         /// <summary>
@@ -134,13 +126,17 @@ namespace OfficeSuite.Tests.Mail
             services.AddSingleton<ITelemetry, NullTelemetry>();
             services.AddSingleton<IImapSettings>(new ImapSettings());
             services.AddSingleton<IDispatcher>(new MainThreadDispatcher(mainThread));
-            services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IResourceProvider>(new NoKnownMailHosts());
             services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
             services.AddOAuth2Services();
             services.AddApplicationOrganizerStorageServices();
             services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
             services.AddSingleton<IUserManager>(new FreeUserManager());
             scope.AddMailCoreApplicationServices();
+            // The Organizer's presentation services (005), which the composition root adds after the mail core (the
+            // indexers' word extractor among them); the test's main thread and free user stay in place of the window's.
+            services.AddOrganizerPresentationServices();
+            services.AddSingleton<IDispatcher>(new MainThreadDispatcher(mainThread));
+            services.AddSingleton<IUserManager>(new FreeUserManager());
             return scope;
         }
 
@@ -166,7 +162,8 @@ namespace OfficeSuite.Tests.Mail
                     var handlers = new CommandHandlerMapRegistrator();
                     handlers.RegisterImapCommandHandlerMappings();
                     mailScope.Services.AddSingleton(handlers.BuildProvider());
-                    // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
+                    // 073's account registration gives an IMAP account its MailAccountIndexer, whose full-text index store
+                    // loads FTS5 from the native SQLite interop library, which has no Linux build.
                     mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
                 });
             });
