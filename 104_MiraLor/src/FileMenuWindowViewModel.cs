@@ -66,6 +66,32 @@ namespace MiraLor
             FirstOpen = true;
         }
 
+        /// <summary>
+        /// The common file menu (CommonFileMenuItemsFactory) on the services of the program's
+        /// container, with the given About page. The language names the templates of the New page,
+        /// which is out of the build.
+        /// </summary>
+        public FileMenuWindowViewModel(string language, FileMenuAboutViewModel aboutViewModel)
+            : this(CreateCommonFileMenuItemsFactory(aboutViewModel),
+                global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IApplicationModeViewModel>(),
+                global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IEventAggregator>())
+        {
+        }
+
+        private static CommonFileMenuItemsFactory CreateCommonFileMenuItemsFactory(FileMenuAboutViewModel aboutViewModel)
+        {
+            global::CommonServiceLocator.IServiceLocator locator = global::CommonServiceLocator.ServiceLocator.Current;
+            var navigationAnalyticsTracker = locator.GetInstance<Utils.Analytics.INavigationAnalyticsTracker>();
+            return new CommonFileMenuItemsFactory(aboutViewModel, locator.GetInstance<OfficeSuiteUrl.IOfficeSuiteUrlBuilder>(), locator.GetInstance<IEventAggregator>(),
+                locator.GetInstance<IRecoveryFilesManager>(), locator.GetInstance<IApplicationModeViewModel>(), locator.GetInstance<IApplicationMode>(),
+                locator.GetInstance<Controls.FileMenuWindow.FileNew.IPaidTemplates>(), locator.GetInstance<Services.ProfileImages>(),
+                locator.GetInstance<global::OfficeSuite.Settings.ISharedSettingsRepository>(), global::QuareFen.Windows.DeploymentTypeDetector.DeploymentType,
+                locator.GetInstance<global::QuareFen.Core.Contracts.Interfaces.IDispatcher>(), locator.GetInstance<Cloud.ITelreZoIntegration>(),
+                locator.GetInstance<Cloud.ITelreZoLocations>(), locator.GetInstance<global::QuareFen.BrivoVia.IBrivoViaService>(), null, null, null,
+                locator.GetInstance<Controls.Dialogs.GoPremium.FunctionalitySupport.IFunctionalitySupport>(), navigationAnalyticsTracker,
+                locator.GetInstance<global::QuareFen.Core.Contracts.Interfaces.ILogger>());
+        }
+
         #endregion
 
         #region Destructor - Dispose

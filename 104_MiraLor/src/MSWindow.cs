@@ -126,28 +126,23 @@ namespace MiraLor
 
         /// <summary>
         /// The common file menu (104's CommonFileMenuItemsFactory) on the services of the program's
-        /// container, as the PDF programs' file menu views make theirs.
+        /// container, as the PDF programs' file menu views make theirs; a program's window may make
+        /// its own form of it.
         /// </summary>
-        protected FileMenuWindowViewModel CreateFileMenuViewModel()
+        protected virtual FileMenuWindowViewModel CreateFileMenuViewModel()
+        {
+            return new FileMenuWindowViewModel(FourLetterLanguageProvider.Instance.Code, CreateFileMenuAboutViewModel());
+        }
+
+        /// <summary>The file menu's About page on the services of the program's container.</summary>
+        protected static FileMenuAboutViewModel CreateFileMenuAboutViewModel()
         {
             IServiceLocator locator = ServiceLocator.Current;
-            var applicationMode = locator.GetInstance<AppMode.IApplicationModeViewModel>();
-            var applicationModeService = locator.GetInstance<AppMode.IApplicationMode>();
-            var navigationAnalyticsTracker = locator.GetInstance<INavigationAnalyticsTracker>();
-            var messenger = locator.GetInstance<Prism.Events.IEventAggregator>();
-            var aboutViewModel = new FileMenuAboutViewModel(locator.GetInstance<AutoUpdate.IUpdateChannelStore>(),
+            return new FileMenuAboutViewModel(locator.GetInstance<AutoUpdate.IUpdateChannelStore>(),
                 locator.GetInstance<Func<Controls.FileMenuWindow.Account.ViewModels.IBetaChannelViewModel>>(), locator.GetInstance<NewFeatures.WhatIsNewFeatures>(),
-                new Controls.FileMenuWindow.About.OfficeSuiteLibrariesUsedProvider(), FourLetterLanguageProvider.Instance.Code, applicationMode, applicationModeService,
-                navigationAnalyticsTracker, locator.GetInstance<AutoUpdate.IPackageUpdateStatusProvider>(), new AboutFileMenuItemLabels());
-            var itemsFactory = new CommonFileMenuItemsFactory(aboutViewModel, locator.GetInstance<OfficeSuiteUrl.IOfficeSuiteUrlBuilder>(), messenger,
-                locator.GetInstance<IRecoveryFilesManager>(), applicationMode, applicationModeService,
-                locator.GetInstance<Controls.FileMenuWindow.FileNew.IPaidTemplates>(), locator.GetInstance<Services.ProfileImages>(),
-                locator.GetInstance<global::OfficeSuite.Settings.ISharedSettingsRepository>(), global::QuareFen.Windows.DeploymentTypeDetector.DeploymentType,
-                locator.GetInstance<global::QuareFen.Core.Contracts.Interfaces.IDispatcher>(), locator.GetInstance<Cloud.ITelreZoIntegration>(),
-                locator.GetInstance<Cloud.ITelreZoLocations>(), locator.GetInstance<global::QuareFen.BrivoVia.IBrivoViaService>(), null, null, null,
-                locator.GetInstance<Controls.Dialogs.GoPremium.FunctionalitySupport.IFunctionalitySupport>(), navigationAnalyticsTracker,
-                locator.GetInstance<global::QuareFen.Core.Contracts.Interfaces.ILogger>());
-            return new FileMenuWindowViewModel(itemsFactory, applicationMode, messenger);
+                new Controls.FileMenuWindow.About.OfficeSuiteLibrariesUsedProvider(), FourLetterLanguageProvider.Instance.Code, locator.GetInstance<AppMode.IApplicationModeViewModel>(),
+                locator.GetInstance<AppMode.IApplicationMode>(), locator.GetInstance<INavigationAnalyticsTracker>(), locator.GetInstance<AutoUpdate.IPackageUpdateStatusProvider>(),
+                new AboutFileMenuItemLabels());
         }
 
         /// <summary>

@@ -340,6 +340,9 @@ namespace Fluent
     public class InRibbonGallery : Selector
     {
         public bool IsDropDownOpen { get; set; }
+
+        /// <summary>The items' property that groups them (their group's header); the stand-in shows them in one list.</summary>
+        public string GroupBy { get; set; }
     }
 
     public class IconPresenter : FrameworkElement

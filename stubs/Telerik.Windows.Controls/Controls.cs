@@ -116,6 +116,8 @@ namespace Telerik.Windows.Controls
         {
             popup = new Popup { PlacementTarget = this, Placement = PlacementMode.Bottom, StaysOpen = false };
             popup.Closed += (sender, e) => IsOpen = false;
+            // The drop-down's content binds to the button's data context.
+            popup.SetBinding(DataContextProperty, new System.Windows.Data.Binding(nameof(DataContext)) { Source = this });
         }
 
         public event RoutedEventHandler DropDownOpening;

@@ -1,5 +1,5 @@
-// Stand-in for Telerik UI for WPF's ribbon (Telerik.Windows.Controls): the ribbon view, its tabs and groups and the
-// items of its combo box, which the suite's windows and ribbons declare in XAML and derive from. The ribbon shows one
+// Stand-in for Telerik UI for WPF's ribbon (Telerik.Windows.Controls): the ribbon view, its tabs and groups, the
+// items of its combo box and its tooltip, which the suite's windows and ribbons declare in XAML and derive from. The ribbon shows one
 // tab at a time, each tab its groups side by side; only the members the suite calls.
 using System.Windows;
 using System.Windows.Controls;
@@ -55,5 +55,38 @@ namespace Telerik.Windows.Controls
 
     public class RadRibbonComboBoxItem : RadComboBoxItem
     {
+    }
+}
+
+namespace Telerik.Windows.Controls
+{
+    /// <summary>
+    /// The ribbon's tooltip: its title over its description.
+    /// </summary>
+    public class ScreenTip : ToolTip
+    {
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
+            nameof(Title), typeof(string), typeof(ScreenTip), new PropertyMetadata(null, OnTextChanged));
+
+        public static readonly DependencyProperty DescriptionProperty = DependencyProperty.Register(
+            nameof(Description), typeof(string), typeof(ScreenTip), new PropertyMetadata(null, OnTextChanged));
+
+        public string Title
+        {
+            get => (string)GetValue(TitleProperty);
+            set => SetValue(TitleProperty, value);
+        }
+
+        public string Description
+        {
+            get => (string)GetValue(DescriptionProperty);
+            set => SetValue(DescriptionProperty, value);
+        }
+
+        private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var tip = (ScreenTip)d;
+            tip.Content = string.IsNullOrEmpty(tip.Description) ? tip.Title : tip.Title + "\n" + tip.Description;
+        }
     }
 }

@@ -4189,6 +4189,13 @@ class CommonDotNetBEPINVOKE {
 
   [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_Matrix3_mapRect")]
   public static extern bool Matrix3_mapRect(HandleRef jarg1, HandleRef jarg2);
+
+  // 121's presentations: the slide selections that PowerPoint.PowerPointViewModel hands the engine.
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_new_IntVector__SWIG_0")]
+  public static extern IntPtr new_IntVector__SWIG_0();
+
+  [DllImport("CommonDotNetBE", EntryPoint="CSharp_DocumentLibrary_IntVector_Add")]
+  public static extern void IntVector_Add(HandleRef jarg1, int jarg2);
 }
 
 }

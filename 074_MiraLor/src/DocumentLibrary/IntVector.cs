@@ -37,6 +37,13 @@ public class IntVector : IDisposable {
     }
   }
 
+  public IntVector() : this(CommonDotNetBEPINVOKE.new_IntVector__SWIG_0(), true) {
+  }
+
+  public void Add(int x) {
+    CommonDotNetBEPINVOKE.IntVector_Add(swigCPtr, x);
+  }
+
   public int this[int index]  {
     get {
       return getitem(index);

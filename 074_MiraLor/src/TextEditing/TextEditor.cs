@@ -27,6 +27,14 @@ namespace TextEditing
             set { SetValue(EditorViewModelProperty, value); }
         }
 
+        /// <summary>
+        /// The shortcuts of the paragraphs' direction, as Windows' text boxes take them: Ctrl with the left Shift for
+        /// left to right, with the right Shift for right to left.
+        /// </summary>
+        public static readonly KeyGesture LTRGesture = new KeyGesture(Key.LeftShift, ModifierKeys.Control | ModifierKeys.Shift, "Ctrl+Left Shift");
+
+        public static readonly KeyGesture RTLGesture = new KeyGesture(Key.RightShift, ModifierKeys.Control | ModifierKeys.Shift, "Ctrl+Right Shift");
+
         /// <summary>The text cursor, which takes the keyboard (and the IME's input) while text is edited.</summary>
         protected readonly IMECursor TextCursor = new IMECursor { Visibility = Visibility.Collapsed };
 

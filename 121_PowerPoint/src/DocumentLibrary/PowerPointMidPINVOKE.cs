@@ -933,6 +933,289 @@ class PowerPointMidPINVOKE {
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_AnimationManager")]
   public static extern void delete_AnimationManager(HandleRef jarg1);
+
+  // The presentation's document, its hyperlinks, transitions and slide timings, as PowerPoint.PowerPointViewModel calls them.
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_new_PowerPointDocument")]
+  public static extern IntPtr new_PowerPointDocument();
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_PowerPointDocument")]
+  public static extern void delete_PowerPointDocument(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_createNew")]
+  public static extern bool PowerPointDocument_createNew(HandleRef jarg1, string jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_open")]
+  public static extern bool PowerPointDocument_open(HandleRef jarg1, string jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_save")]
+  public static extern bool PowerPointDocument_save(HandleRef jarg1, string jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_exportToPdf")]
+  public static extern bool PowerPointDocument_exportToPdf(HandleRef jarg1, string jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isModified")]
+  public static extern bool PowerPointDocument_isModified(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getAutoShapes")]
+  public static extern IntPtr PowerPointDocument_getAutoShapes(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getShapesEditor")]
+  public static extern IntPtr PowerPointDocument_getShapesEditor(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getInkEditor")]
+  public static extern IntPtr PowerPointDocument_getInkEditor(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getAnimationManager")]
+  public static extern IntPtr PowerPointDocument_getAnimationManager(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_canUndo")]
+  public static extern bool PowerPointDocument_canUndo(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_undo")]
+  public static extern void PowerPointDocument_undo(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_canRedo")]
+  public static extern bool PowerPointDocument_canRedo(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_redo")]
+  public static extern void PowerPointDocument_redo(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSlidesCount")]
+  public static extern int PowerPointDocument_getSlidesCount(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSlideSize")]
+  public static extern IntPtr PowerPointDocument_getSlideSize(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_drawSlide")]
+  public static extern void PowerPointDocument_drawSlide(HandleRef jarg1, int jarg2, IntPtr jarg3, int jarg4, int jarg5, HandleRef jarg6, HandleRef jarg7);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isSlideHidden")]
+  public static extern bool PowerPointDocument_isSlideHidden(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_slideHasTransition")]
+  public static extern bool PowerPointDocument_slideHasTransition(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_slideHasAnimations")]
+  public static extern bool PowerPointDocument_slideHasAnimations(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSlideTransition")]
+  public static extern IntPtr PowerPointDocument_getSlideTransition(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSlideId")]
+  public static extern int PowerPointDocument_getSlideId(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertSlide__SWIG_0")]
+  public static extern void PowerPointDocument_insertSlide__SWIG_0(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertSlide__SWIG_1")]
+  public static extern void PowerPointDocument_insertSlide__SWIG_1(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_deleteSlides")]
+  public static extern void PowerPointDocument_deleteSlides(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_duplicateSlides")]
+  public static extern void PowerPointDocument_duplicateSlides(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_moveSlides")]
+  public static extern void PowerPointDocument_moveSlides(HandleRef jarg1, HandleRef jarg2, int jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_copySlides")]
+  public static extern void PowerPointDocument_copySlides(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_canPaste")]
+  public static extern bool PowerPointDocument_canPaste(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_paste")]
+  public static extern int PowerPointDocument_paste(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_copyFormat")]
+  public static extern void PowerPointDocument_copyFormat(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_pasteFormat")]
+  public static extern void PowerPointDocument_pasteFormat(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setSlidesLayout")]
+  public static extern void PowerPointDocument_setSlidesLayout(HandleRef jarg1, HandleRef jarg2, int jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getMastersCount")]
+  public static extern int PowerPointDocument_getMastersCount(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getMasterName")]
+  public static extern string PowerPointDocument_getMasterName(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getLayoutsCount")]
+  public static extern int PowerPointDocument_getLayoutsCount(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getLayoutId")]
+  public static extern int PowerPointDocument_getLayoutId(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getLayoutName")]
+  public static extern string PowerPointDocument_getLayoutName(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_drawLayout")]
+  public static extern void PowerPointDocument_drawLayout(HandleRef jarg1, int jarg2, IntPtr jarg3, int jarg4, int jarg5, HandleRef jarg6, HandleRef jarg7);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSlideNotes")]
+  public static extern string PowerPointDocument_getSlideNotes(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setSlideNotes")]
+  public static extern void PowerPointDocument_setSlideNotes(HandleRef jarg1, int jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_findText")]
+  public static extern int PowerPointDocument_findText(HandleRef jarg1, string jarg2, bool jarg3, bool jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSearchResultSlideIndex")]
+  public static extern int PowerPointDocument_getSearchResultSlideIndex(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isSearchResultInNotes")]
+  public static extern bool PowerPointDocument_isSearchResultInNotes(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSearchResultOutline")]
+  public static extern IntPtr PowerPointDocument_getSearchResultOutline(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_replaceSearchResult")]
+  public static extern bool PowerPointDocument_replaceSearchResult(HandleRef jarg1, int jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_replaceAllSearchResults")]
+  public static extern int PowerPointDocument_replaceAllSearchResults(HandleRef jarg1, string jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_clearSearch")]
+  public static extern void PowerPointDocument_clearSearch(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getShape")]
+  public static extern IntPtr PowerPointDocument_getShape(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isShapeTableCell")]
+  public static extern bool PowerPointDocument_isShapeTableCell(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isSelectedShapeTableCell")]
+  public static extern bool PowerPointDocument_isSelectedShapeTableCell(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getMediaSource")]
+  public static extern IntPtr PowerPointDocument_getMediaSource(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_hitHyperlink")]
+  public static extern IntPtr PowerPointDocument_hitHyperlink(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSelectionHyperlink")]
+  public static extern IntPtr PowerPointDocument_getSelectionHyperlink(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_addEmailHyperlink")]
+  public static extern void PowerPointDocument_addEmailHyperlink(HandleRef jarg1, string jarg2, string jarg3, string jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_addJumpHyperlink")]
+  public static extern void PowerPointDocument_addJumpHyperlink(HandleRef jarg1, int jarg2, int jarg3, string jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_addSpecialJumpHyperlink")]
+  public static extern void PowerPointDocument_addSpecialJumpHyperlink(HandleRef jarg1, int jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_addUrlHyperlink")]
+  public static extern void PowerPointDocument_addUrlHyperlink(HandleRef jarg1, string jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_removeHyperlink")]
+  public static extern void PowerPointDocument_removeHyperlink(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isLoopContinuously")]
+  public static extern bool PowerPointDocument_isLoopContinuously(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setLoopContinuously")]
+  public static extern void PowerPointDocument_setLoopContinuously(HandleRef jarg1, bool jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getPenColor")]
+  public static extern uint PowerPointDocument_getPenColor(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setPenColor")]
+  public static extern void PowerPointDocument_setPenColor(HandleRef jarg1, uint jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getAdvanceType")]
+  public static extern int PowerPointDocument_getAdvanceType(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setAdvanceType")]
+  public static extern void PowerPointDocument_setAdvanceType(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getAutoAdvanceAfter")]
+  public static extern int PowerPointDocument_getAutoAdvanceAfter(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setAutoAdvanceAfter")]
+  public static extern void PowerPointDocument_setAutoAdvanceAfter(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_applySlideTimings")]
+  public static extern void PowerPointDocument_applySlideTimings(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_slideShowStarted")]
+  public static extern void PowerPointDocument_slideShowStarted(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_slideShowEnded")]
+  public static extern void PowerPointDocument_slideShowEnded(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_beginFreeform")]
+  public static extern void PowerPointDocument_beginFreeform(HandleRef jarg1, int jarg2, HandleRef jarg3, HandleRef jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_addFreeformPoint")]
+  public static extern void PowerPointDocument_addFreeformPoint(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_endFreeform")]
+  public static extern void PowerPointDocument_endFreeform(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_hasUnsavedFreeforms")]
+  public static extern bool PowerPointDocument_hasUnsavedFreeforms(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_saveFreeforms")]
+  public static extern void PowerPointDocument_saveFreeforms(HandleRef jarg1, bool jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_clearFreeforms")]
+  public static extern void PowerPointDocument_clearFreeforms(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_drawFreeforms")]
+  public static extern void PowerPointDocument_drawFreeforms(HandleRef jarg1, int jarg2, IntPtr jarg3, int jarg4, int jarg5, HandleRef jarg6, HandleRef jarg7);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getThemesCount")]
+  public static extern int PowerPointDocument_getThemesCount(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getThemeName")]
+  public static extern string PowerPointDocument_getThemeName(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_applyTheme")]
+  public static extern void PowerPointDocument_applyTheme(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getActiveSheetType")]
+  public static extern int PowerPointDocument_getActiveSheetType(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setActiveSheetType")]
+  public static extern void PowerPointDocument_setActiveSheetType(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PPHyperlink_getType")]
+  public static extern int PPHyperlink_getType(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PPHyperlink_getDisplayText")]
+  public static extern string PPHyperlink_getDisplayText(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PPHyperlink_getAddress")]
+  public static extern string PPHyperlink_getAddress(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PPHyperlink_getSubject")]
+  public static extern string PPHyperlink_getSubject(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PPHyperlink_getTargetSlideIndex")]
+  public static extern int PPHyperlink_getTargetSlideIndex(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PPHyperlink_getTooltip")]
+  public static extern string PPHyperlink_getTooltip(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_Transition")]
+  public static extern void delete_Transition(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_Transition_getDuration")]
+  public static extern float Transition_getDuration(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_new_SlideTimingVector")]
+  public static extern IntPtr new_SlideTimingVector();
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_SlideTimingVector")]
+  public static extern void delete_SlideTimingVector(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_SlideTimingVector_Add")]
+  public static extern void SlideTimingVector_Add(HandleRef jarg1, float jarg2);
 }
 
 }

@@ -20,13 +20,13 @@ namespace PowerPoint
 {
     /// <summary>
     /// The presentations program's application, on 104's OfficeDocumentApplication: its start registers the services
-    /// (DependencyConfig), then shows the main window (its ribbon, PPTRibbon) on the SlidesWindowViewModel that it makes from the window view
+    /// (DependencyConfig), then shows the main window (PPTWindow: its ribbon and slide area) on the SlidesWindowViewModel that it makes from the window view
     /// model's parameters, and runs the start command of the program's arguments (SlidesStartupCommandFactory: a file
     /// given opens in the window, else a new blank presentation).
     /// </summary>
     public class App : OfficeDocumentApplication
     {
-        private readonly SlidesLockedFeatures lockedFeatures = new SlidesLockedFeatures();
+        private readonly PowerpointLockedFeatures lockedFeatures = new PowerpointLockedFeatures();
 
         public App() : base("OfficeSuite Slides")
         {
@@ -55,7 +55,7 @@ namespace PowerPoint
             return new RecentFilesViewModel(BrivoVia.Instance, recentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, recentFileFilter, new Logger()));
         }
 
-        protected override MSWindow CreateWindow() => new MSWindow { Content = new PPTRibbon() };
+        protected override MSWindow CreateWindow() => new PPTWindow();
 
         protected override OfficeWindowViewModel CreateViewModel(IWindowViewModelParams windowViewModelParams) => new SlidesWindowViewModel(windowViewModelParams);
 

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Media;
 using DocumentLibrary;
 using TextEditing;
+using Color = System.Windows.Media.Color;
 
 namespace PowerPoint
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Controls;
 
 namespace PowerPoint
@@ -14,6 +15,15 @@ namespace PowerPoint
         public OfficeSuiteSlideLayoutMenuItem()
         {
             InitializeComponent();
+        }
+
+        /// <summary>Raised when the entry is chosen, with the layout it shows (its data context).</summary>
+        public event EventHandler<object> SelectionChanged;
+
+        protected override void OnClick()
+        {
+            base.OnClick();
+            SelectionChanged?.Invoke(this, DataContext);
         }
     }
 }

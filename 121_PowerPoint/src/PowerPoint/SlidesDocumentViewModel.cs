@@ -1,4 +1,3 @@
-using System;
 using System.ComponentModel;
 using System.IO;
 using System.Threading.Tasks;
@@ -9,25 +8,40 @@ using MiraLor.ViewModels;
 namespace PowerPoint
 {
     /// <summary>
-    /// The presentations program's document on 104's OfficeDocumentViewModel, which keeps its file. The presentation
-    /// engine's document (DocumentLibrary's PowerPointDocument) and the editor's view model (PowerPointViewModel) are in
-    /// no part: a new presentation is an empty document, an opened one is kept as it is on disk (its type read from its
-    /// extension), and a save writes that file again; a new presentation has nothing to write.
+    /// The presentations program's document on 104's OfficeDocumentViewModel, which keeps its file. Its presentation is
+    /// the editor's view model (PowerPointViewModel, on the engine's PowerPointDocument), which the window's ribbon and
+    /// slide area show: a new presentation, an opened one, a save, a save as and the export to PDF go through the engine;
+    /// the document is modified when the engine says so.
     /// </summary>
     public class SlidesDocumentViewModel : OfficeDocumentViewModel
     {
         public SlidesDocumentViewModel(DocumentViewModelDependencies dependencies) : base(dependencies)
         {
+            Presentation = new PowerPointViewModel(() => ApplicationMode.ViewMode.IsViewMode || IsReadOnly, () => IsSaving);
+            Presentation.DocumentChanged += (s, e) => IsModified = Presentation.IsModified;
         }
+
+        /// <summary>The presentation that the window edits.</summary>
+        public PowerPointViewModel Presentation { get; }
+
+        protected override string NewFileFormat => "New Presentation {0}.pptx";
 
         /// <summary>The properties of the presentation come from the engine's document: none here.</summary>
         public override void LoadDocumentProperties(BindingList<FileMenuInfoPropertyViewModel> properties)
         {
         }
 
-        protected override Task New(string tempFolder) => Task.CompletedTask;
+        protected override Task New(string tempFolder)
+        {
+            Presentation.New(tempFolder);
+            return Task.CompletedTask;
+        }
 
-        protected override Task<string> OpenAsync(string filepath, string tempDir) => Task.FromResult(Path.GetExtension(filepath));
+        protected override Task<string> OpenAsync(string filepath, string tempDir)
+        {
+            Presentation.Open(filepath, tempDir);
+            return Task.FromResult(Path.GetExtension(filepath).ToLowerInvariant());
+        }
 
         protected override Task<string> OpenTemplateAsync(string filePath, string tempDir) => OpenAsync(filePath, tempDir);
 
@@ -35,27 +49,27 @@ namespace PowerPoint
 
         protected override Task<string> SaveAsAsync(string filepath, string fileType, string selectedSaveExtension = "")
         {
-            CopyDocumentTo(filepath);
+            Presentation.Save(filepath, fileType);
             return Task.FromResult(fileType);
         }
 
         protected override Task SaveCopyCoreAsync(string fileName, string fileType)
         {
-            CopyDocumentTo(fileName);
+            Presentation.Save(fileName, fileType);
             return Task.CompletedTask;
         }
 
-        protected override void Close()
+        protected override Task ExportToPdfAsync(string filepath)
         {
+            Presentation.ExportToPdf(filepath);
+            return Task.CompletedTask;
         }
 
-        private void CopyDocumentTo(string filepath)
-        {
-            if (string.IsNullOrEmpty(LocalFilePath) || !File.Exists(LocalFilePath))
-                throw new NotSupportedException("A new presentation is written by the presentation engine's document, which no part holds.");
+        protected override Task ExportToPdfAsync(string filepath, object parameter) => ExportToPdfAsync(filepath);
 
-            if (!string.Equals(Path.GetFullPath(LocalFilePath), Path.GetFullPath(filepath), StringComparison.OrdinalIgnoreCase))
-                File.Copy(LocalFilePath, filepath, true);
+        protected override void Close()
+        {
+            Presentation.Close();
         }
     }
 }

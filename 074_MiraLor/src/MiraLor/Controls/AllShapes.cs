@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Media;
 using QuareFen.Wpf.Controls.Imaging;
 using QuareFen.Wpf.Themes;
+using AutoShapes = quarefen.wordbe.SWIGTYPE_p_quarefen__shapes__AutoShapes;
 
 namespace MiraLor.Controls;
 

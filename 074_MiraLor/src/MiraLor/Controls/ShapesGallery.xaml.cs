@@ -1,4 +1,4 @@
-using MiraLor.commonDotNetWithSWIG.Descriptors;
+using commonDotNetWithSWIG.Descriptors;
 using System;
 using System.Linq;
 using System.Windows;

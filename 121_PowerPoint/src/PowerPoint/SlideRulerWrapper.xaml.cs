@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace PowerPoint
+{
+    /// <summary>The current slide (SlideInstance) in the middle of the slide area, with its context menu.</summary>
+    public partial class SlideRulerWrapper : UserControl
+    {
+        public SlideRulerWrapper()
+        {
+            InitializeComponent();
+        }
+    }
+}
