@@ -138,7 +138,7 @@ internal class GraphEventSynchronizer(ILogger logger, GraphServiceClient client,
                 if (known.VersionIdentifier != remote.ChangeKey && !serverDatasetService.UpdateIfUnchanged(known, server, new UpdateOptions { SendEmailOptions = SendEmailOptions.DontSend }))
                     logger.LogInfo($"{nameof(GraphEventSynchronizer)}: event {remote.Id} changed on the server is kept as the user changed it");
             }
-            else if (datasetProvider.GetByComponentIdAndFolder(server.ComponentIdentifier, folderId) is null
+            else if (datasetProvider.GetByComponentIdAndFolder(server.ComponentIdentifier, folderId)?.Any() != true
                 && !serverDatasetService.Insert(server, new InsertOptions { CalculateReminders = true, RaiseEvent = true }))
             {
                 logger.LogWarn($"{nameof(GraphEventSynchronizer)}: event {remote.Id} of the server could not be stored");
