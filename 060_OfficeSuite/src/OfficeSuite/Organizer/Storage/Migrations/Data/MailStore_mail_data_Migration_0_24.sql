@@ -11,3 +11,6 @@ CREATE INDEX [MailMessageSummaryAddress_SummaryId] ON [MailMessageSummaryAddress
 CREATE TABLE [MailMessageSummaryMetadata] ([Id] INTEGER PRIMARY KEY, [Key] TEXT NOT NULL, [Value] TEXT, [EntityId] INTEGER NOT NULL, UNIQUE ([EntityId], [Key]));
 CREATE TABLE [MailAddress] ([Id] INTEGER PRIMARY KEY, [Address] TEXT, [Name] TEXT, [IsDeleted] INTEGER NOT NULL DEFAULT 0);
 CREATE TABLE [MailOperation] ([Id] INTEGER PRIMARY KEY, [FolderId] INTEGER NOT NULL, [MessageIds] TEXT, [OperationType] INTEGER NOT NULL, [SourceFolderId] INTEGER, [DestinationFolderId] INTEGER, [Name] TEXT, [OldName] TEXT, [OldParentId] INTEGER);
+-- A deleted message lets go of its parts (left for the cleaner, which removes part rows of no message with their content),
+-- addresses and metadata, so that a message given its id later holds only its own.
+CREATE TRIGGER [MailMessageSummary_Deleted] AFTER DELETE ON [MailMessageSummary] BEGIN UPDATE [MailMessagePart] SET [SummaryId] = NULL WHERE [SummaryId] = old.[Id]; DELETE FROM [MailMessageSummaryAddress] WHERE [SummaryId] = old.[Id]; DELETE FROM [MailMessageSummaryMetadata] WHERE [EntityId] = old.[Id]; END;
