@@ -203,6 +203,18 @@ namespace OfficeSuite.Tests.Organizer.Graph
             var onServer = Call(HttpMethod.Get, "messages/" + summary.RemoteId);
             Assert.Equal((true, "flagged"), ((bool)onServer["isRead"], (string)onServer["flag"]["flagStatus"]));
             Wait(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap());
+            var archiveFolder = store.Folders.AsEnumerable().Single(f => f.RemoteId == (string)archive["id"]);
+            mailAccount.MailMessages.MoveMessagesTo(inbox.Id, archiveFolder.Id, new[] { summary.Id });
+            Wait(mainThread.Factory.StartNew(() => mailAccount.ExecuteCommandsQueueAsync()).Unwrap());
+            Assert.Empty(Call(HttpMethod.Get, "mailFolders/inbox/messages")["value"]);
+            var moved = store.MailMessageSummaries.Find(summary.Id);
+            Assert.Equal((string)Assert.Single(Call(HttpMethod.Get, $"mailFolders/{archive["id"]}/messages")["value"])["id"], moved.RemoteId);
+
+            // A deleted message leaves the server.
+            mailAccount.MailMessages.MarkMessagesAsDeleted(new[] { summary.Id }, archiveFolder.Id);
+            Wait(mainThread.Factory.StartNew(() => mailAccount.SyncFolderClientToServerAsync(archiveFolder.Id, ExecutionPriority.HighUI)).Unwrap());
+            Assert.Empty(Call(HttpMethod.Get, $"mailFolders/{archive["id"]}/messages")["value"]);
+
             // A mail put in the outbox is sent, and then lists in Sent.
             var message = new MimeKit.MimeMessage();
             message.From.Add(new MimeKit.MailboxAddress("Ann", "ann@example.org"));
@@ -218,19 +230,6 @@ namespace OfficeSuite.Tests.Organizer.Graph
             Assert.Equal("Lunch on Friday", (string)Assert.Single(Call(HttpMethod.Get, "mailFolders/sentitems/messages")["value"])["subject"]);
             Wait(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap());
             Assert.Equal("Lunch on Friday", Assert.Single(store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, sent.Id)).Subject);
-
-            var archiveFolder = store.Folders.AsEnumerable().Single(f => f.RemoteId == (string)archive["id"]);
-            mailAccount.MailMessages.MoveMessagesTo(inbox.Id, archiveFolder.Id, new[] { summary.Id });
-            Wait(mainThread.Factory.StartNew(() => mailAccount.ExecuteCommandsQueueAsync()).Unwrap());
-            Assert.Empty(Call(HttpMethod.Get, "mailFolders/inbox/messages")["value"]);
-            var moved = store.MailMessageSummaries.Find(summary.Id);
-            Assert.Equal((string)Assert.Single(Call(HttpMethod.Get, $"mailFolders/{archive["id"]}/messages")["value"])["id"], moved.RemoteId);
-
-            // A deleted message leaves the server.
-            mailAccount.MailMessages.MarkMessagesAsDeleted(new[] { summary.Id }, archiveFolder.Id);
-            Wait(mainThread.Factory.StartNew(() => mailAccount.SyncFolderClientToServerAsync(archiveFolder.Id, ExecutionPriority.HighUI)).Unwrap());
-            Assert.Empty(Call(HttpMethod.Get, $"mailFolders/{archive["id"]}/messages")["value"]);
-
         }
 
         /// <summary>
@@ -295,14 +294,16 @@ namespace OfficeSuite.Tests.Organizer.Graph
 
         /// <summary>
         /// The account's contacts and calendar, named "Graph" by the wizard's settings: the address books and a contact come
-        /// from the server and a contact made in the Organizer goes up to it; the calendars come from the server and an event
-        /// made in the Organizer goes up with its own UID.
+        /// from the server and a contact made in the Organizer goes up to it; the calendars and an event come from the server
+        /// into the calendar store and an event made in the Organizer goes up with its own UID.
         /// </summary>
         [Fact]
-        public void A_Microsoft_365_accounts_contacts_and_calendar_bring_the_servers_folders_and_contact_and_send_up_new_items()
+        public void A_Microsoft_365_accounts_contacts_and_calendar_bring_the_servers_folders_contact_and_event_and_send_up_new_items()
         {
             var calendarId = (string)Call(HttpMethod.Get, "calendars")["value"][0]["id"];
             var contactFolderId = (string)Call(HttpMethod.Get, "contactFolders")["value"][0]["id"];
+            Call(HttpMethod.Post, $"calendars/{calendarId}/events",
+                "{\"subject\":\"Planning\",\"start\":{\"dateTime\":\"2026-03-02T09:00:00\",\"timeZone\":\"UTC\"},\"end\":{\"dateTime\":\"2026-03-02T10:00:00\",\"timeZone\":\"UTC\"}}");
             Call(HttpMethod.Post, $"contactFolders/{contactFolderId}/contacts",
                 "{\"givenName\":\"Bob\",\"surname\":\"Stone\",\"displayName\":\"Bob Stone\",\"emailAddresses\":[{\"address\":\"bob@example.org\"}],\"mobilePhone\":\"+1 555 0100\"}");
             var (application, created, accountServices, scope) = AccountFromTheWizard();
@@ -335,6 +336,9 @@ namespace OfficeSuite.Tests.Organizer.Graph
             Wait(calendarCommands.ExecuteCommandAsync(new OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderTreeCommand(), ExecutionPriority.Foreground));
             var calendarStore = calendarServices.GetService<OfficeSuite.Calendar.Storage.Persistance.ICalendarAccountDbContext>();
             var calendar = calendarStore.Folders.AsEnumerable().Single(f => f.RemoteId == calendarId);
+            Wait(calendarCommands.ExecuteCommandAsync(new OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderServerToClientCommand(calendar.Id), ExecutionPriority.Foreground));
+            var planning = Assert.Single(calendarServices.GetService<OfficeSuite.Calendar.Core.DataProviders.IDatasetProvider>().GetByFolderId(calendar.Id)).Root;
+            Assert.Equal(("Planning", new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc)), (planning.Summary, planning.StartDateTime));
 
             // An event made here goes up, with its own UID, and takes the server's id.
             var review = new OfficeSuite.Calendar.Storage.Entities.CalendarEvent
