@@ -1,10 +1,12 @@
 // Stand-in for the PubNub SDK (PubnubApi), which no registry serves here. PubNub is an outside push-messaging
 // service and is not rebuilt: this client keeps its configuration, its listeners and the channels it is asked to
-// subscribe to, and writes what it does to the configured log; no service is reached, so no message or status
-// arrives at the listeners.
+// subscribe to, and writes what it does to the configured log. A subscribe succeeds as the real client's does once
+// the service answers: each listener's status callback gets the subscribe operation's connected status, on a thread
+// of its own; no service is reached, so no message arrives.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace PubnubApi
 {
@@ -176,6 +178,13 @@ namespace PubnubApi
                 if (configuration.LogVerbosity != PNLogVerbosity.NONE)
                     configuration.PubnubLog?.WriteToLog($"Subscribe: uuid {configuration.Uuid}, channels {string.Join(",", channels)}; no push service is reached");
             }
+
+            var connected = new PNStatus { Operation = PNOperationType.PNSubscribeOperation, Category = PNStatusCategory.PNConnectedCategory, StatusCode = 200, Uuid = configuration.Uuid };
+            SubscribeCallbackExt[] callbacks;
+            lock (listeners)
+                callbacks = listeners.OfType<SubscribeCallbackExt>().ToArray();
+            foreach (SubscribeCallbackExt callback in callbacks)
+                Task.Run(() => callback.StatusCallback?.Invoke(this, connected));
         }
     }
 }

@@ -10,7 +10,6 @@ using CommonServiceLocator;
 using MiraLor;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Help;
-using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.Tests.BrivoVia;
 using OfficeSuite.Tests.Synchronizer.Engine;
 using QuareFen.Localization.Resources;
@@ -19,6 +18,7 @@ using QuareFen.Storage.SQLite.Migrations;
 using QuareFen.Windows;
 using Synchronizer.Core;
 using Synchronizer.Core.Synchronization;
+using Synchronizer.Core.Threading;
 using Synchronizer.FileSystem;
 using SynchronizerApp.DIConfig;
 using SynchronizerApp.Windows.Login.ViewModels;
@@ -33,8 +33,8 @@ namespace OfficeSuite.Tests.SynchronizerApp
     /// <summary>
     /// The synchroniser against the account service's stand-in, started as the README starts it (the program with its
     /// settings file): the container as the synchroniser's start builds it (DependencyConfig.Setup), its setup wizard's
-    /// sign-in step, and the sync engine that the container makes for the signed-in user (as the wizard's folder step
-    /// hands it on), between a sync folder and the stand-in's own folder.
+    /// sign-in step, and the MainSyncFolder that the container makes for the signed-in user (as the wizard's folder step
+    /// hands it on), started as the widget starts it, between a sync folder and the stand-in's own folder.
     /// </summary>
     [Collection(nameof(AccountServiceInstanceTests))]
     public class DriveStandInTests : IDisposable
@@ -51,9 +51,13 @@ namespace OfficeSuite.Tests.SynchronizerApp
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
             DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
-            DependencyConfig.Setup(container, false, false, () => MessagingType.Firebase);
+            // The push channel as App reads it where the tag manager's UsePubNub alone is set (the desktop edition's default,
+            // Firebase, registers through Google's hosts).
+            DependencyConfig.Setup(container, false, false, () => MessagingType.PubNub);
             // App's own registration after Setup: the program's identity to the analytics and the web links.
             container.RegisterInstance(new EldaNixIdentity("Synchronizer"));
+            // The suite's file system facade, reading index nodes on Linux where it opens a Windows handle.
+            container.RegisterInstance<IFileSystemFacade>(new UnixIndexFileSystemFacade());
             container.Resolve<IMigrationsExecutor>().Migrate();
             standIn = StartStandIn(out string url);
             // The program's App.config points the account service at the stand-in's usual address; this one has its own port.
@@ -84,21 +88,26 @@ namespace OfficeSuite.Tests.SynchronizerApp
 
             string root = Path.Combine(folder, "TelreZo");
             Directory.CreateDirectory(root);
-            ISyncEngine engine = Engine(new SyncUser(account.UserAccount, account.UserToken, account.CurrentUser.Name, root + Path.DirectorySeparatorChar));
+            var user = new SyncUser(account.UserAccount, account.UserToken, account.CurrentUser.Name, root + Path.DirectorySeparatorChar);
 
+            // The widget's view model makes the folder's MainSyncFolder and starts it on the sync thread; with the PubNub
+            // listener, whose subscribe reports it connected, a run starts at once.
             File.WriteAllText(Path.Combine(root, "local.txt"), "made here");
             File.WriteAllText(Path.Combine(Drive, "remote.txt"), "made on the drive");
-            await Sync(engine);
+            using MainSyncFolder syncFolder = container.Resolve<Func<ISyncUser, MainSyncFolder>>()(user);
+            await OnSyncThread(syncFolder.Start);
 
+            await WaitUntil(() => File.Exists(Path.Combine(Drive, "local.txt")) && File.Exists(Path.Combine(root, "remote.txt")));
             Assert.Equal("made here", File.ReadAllText(Path.Combine(Drive, "local.txt")));
             Assert.Equal("made on the drive", File.ReadAllText(Path.Combine(root, "remote.txt")));
 
-            File.Delete(Path.Combine(root, "local.txt"));
+            // A deletion on the drive comes down with the next run, which the sync folder's own deletion starts.
             File.Delete(Path.Combine(Drive, "remote.txt"));
-            await Sync(engine);
-
+            File.Delete(Path.Combine(root, "local.txt"));
+            await WaitUntil(() => !File.Exists(Path.Combine(Drive, "local.txt")) && !File.Exists(Path.Combine(root, "remote.txt")));
             Assert.False(File.Exists(Path.Combine(Drive, "local.txt")));
             Assert.False(File.Exists(Path.Combine(root, "remote.txt")));
+            await OnSyncThread(syncFolder.Stop);
         }
 
         [Fact]
@@ -124,32 +133,15 @@ namespace OfficeSuite.Tests.SynchronizerApp
             login.ContinueCommand.Execute(new PasswordFeed(password));
             await WaitUntil(() => !login.IsBusy && login.HasCustomAccount);
             login.ContinueCommand.Execute(new PasswordFeed(password));
-            await WaitUntil(() => !login.IsBusy && !string.IsNullOrEmpty(login.ErrorMessage) || AccountService.Instance.CurrentUser.IsLogged);
+            await WaitUntil(() => !login.IsBusy && (!string.IsNullOrEmpty(login.ErrorMessage) || AccountService.Instance.CurrentUser.IsLogged));
             return wizard;
         }
 
         /// <summary>
-        /// The engine that the container makes for a sync user (as its MainSyncFolder factory does), on the file system
-        /// facade that reads index nodes on Linux.
+        /// As the widget's view model runs the sync folder's Start and Stop: on the sync thread.
         /// </summary>
-        private ISyncEngine Engine(ISyncUser user)
-        {
-            IUnityContainer child = container.CreateChildContainer();
-            child.RegisterInstance(user);
-            child.RegisterType<ICommandsFactory, CommandsFactory>();
-            child.RegisterInstance<IFileSystemFacade>(new UnixIndexFileSystemFacade());
-            return child.Resolve<ISyncEngine>();
-        }
-
-        /// <summary>
-        /// A full run, as MainSyncFolder starts one: at the drive's write-operation count.
-        /// </summary>
-        private async Task Sync(ISyncEngine engine)
-        {
-            AccountService account = AccountService.Instance;
-            long count = await container.Resolve<IFilesSync>().WriteOpsCount(account.UserAccount, account.UserToken, CancellationToken.None);
-            await engine.Start(new EngineContext(count, true), CancellationToken.None);
-        }
+        private Task OnSyncThread(Action action) =>
+            Task.Factory.StartNew(action, CancellationToken.None, TaskCreationOptions.None, container.Resolve<SingleThreadTaskScheduler>());
 
         /// <summary>
         /// The stand-in program (Mono runs it here) on its settings file: its user, a free port and its drive folder.

@@ -13,7 +13,7 @@ namespace OfficeSuite.Tests.Synchronizer.Engine
 {
     /// <summary>
     /// The suite's FileSystemFacade, with the index node and volume read from Mono's POSIX layer
-    /// (inode and device) where the facade opens a Windows handle: Mono runs the tests on Linux.
+    /// (inode and device) where the facade opens a Windows handle, and no handle that keeps the sync folder from deletion: Mono runs the tests on Linux.
     /// </summary>
     internal sealed class UnixIndexFileSystemFacade : IFileSystemFacade
     {
@@ -58,7 +58,8 @@ namespace OfficeSuite.Tests.Synchronizer.Engine
         public long GetAvailableFreeSpace(string driveName) => facade.GetAvailableFreeSpace(driveName);
         public string GetFullPath(IFileSystemInfo fileSystemInfo) => facade.GetFullPath(fileSystemInfo);
         public string GetFullPath(string path) => facade.GetFullPath(path);
-        public SafeHandle PreventDirectoryDelete(string path) => facade.PreventDirectoryDelete(path);
+        // Linux locks no folder through an open handle; MainSyncFolder keeps none then.
+        public SafeHandle PreventDirectoryDelete(string path) => null;
         public string GetFileName(string path) => facade.GetFileName(path);
         public IEnumerable<string> EnumerateFileSystemEntries(string searchPath, string searchPattern, Func<string, bool> ignoreFilter) => facade.EnumerateFileSystemEntries(searchPath, searchPattern, ignoreFilter);
         public IEnumerable<DirectoryData> EnumerateDirectoriesData(string searchPath, string searchPattern, Func<string, bool> ignoreFilter) => facade.EnumerateDirectoriesData(searchPath, searchPattern, ignoreFilter);
