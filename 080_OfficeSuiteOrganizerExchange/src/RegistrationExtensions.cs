@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions;
@@ -49,6 +50,10 @@ using OfficeSuite.Organizer.Exchange.Notifications;
 using OfficeSuite.Organizer.Core.Sync.CommandHandlers;
 using OfficeSuite.Organizer.Exchange.Synchronization;
 using OfficeSuite.Organizer.Exchange.Threading;
+
+using CalendarEvents = OfficeSuite.Calendar.Core.Sync.Services.Events;
+using CalendarFolders = OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Folders;
+using CalendarProtocol = OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Events;
 
 namespace OfficeSuite.Organizer.Exchange;
 
@@ -183,6 +188,33 @@ namespace OfficeSuite.Organizer.Exchange;
             .AddTransient<OfficeSuite.Organizer.Exchange.Calendar.Services.Events.IExchangeAppointmentSetDownloader, OfficeSuite.Organizer.Exchange.Calendar.Services.Events.ExchangeAppointmentSetDownloader>()
             .AddTransient<IExchangeEventDatasetFactory, ExchangeEventDatasetFactory>()
             .AddTransient<IExchangeCalendarEventFactory, ExchangeCalendarEventFactory>();
+        // The client-to-server handler's synchronizer for the spooler's service: the calendar core's calendar and event passes
+        // (as a CalDAV account's) on the Exchange folder and dataset synchronizers, which write to that service.
+        accountScope.Services
+            .AddTransient<Func<ExchangeService, OfficeSuite.Calendar.Core.Sync.Services.IClientToServerSynchronizer>>(provider => exchangeService =>
+                provider.GetService<OfficeSuite.Calendar.Core.Sync.Services.ClientToServerSynchronizer>(DependencyOverride.With(exchangeService)))
+            .AddTransient<OfficeSuite.Calendar.Core.Sync.Services.Folders.IFolderSynchronizer, Calendar.Services.Folders.ExchangeFolderSynchronizer>()
+            .AddTransient<CalendarFolders.INewFolderSynchronizer, Calendar.Services.Folders.ExchangeNewFolderSynchronizer>()
+            .AddTransient<CalendarFolders.IUpdatedFolderSynchronizer, Calendar.Services.Folders.ExchangeUpdatedFolderSynchronizer>()
+            .AddTransient<CalendarFolders.IRemovedFolderSynchronizer, Calendar.Services.Folders.ExchangeRemovedFolderSynchronizer>()
+            .AddTransient<CalendarEvents.IDatasetSynchronizer, Calendar.Services.Events.ExchangeDatasetSynchronizer>()
+            .AddTransient<CalendarEvents.INewDatasetSynchronizer, CalendarEvents.NewDatasetSynchronizer>()
+            .AddTransient<CalendarEvents.IUpdatedDatasetSynchronizer, CalendarEvents.UpdatedDatasetSynchronizer>()
+            .AddTransient<CalendarEvents.IRemovedDatasetSynchronizer, CalendarEvents.RemovedDatasetSynchronizer>()
+            .AddTransient<CalendarEvents.IDatasetToServerSynchronizer, CalendarEvents.DatasetToServerSynchronizer>()
+            .AddTransient<CalendarEvents.IDatasetFromServerSynchronizer, CalendarEvents.DatasetFromServerSynchronizer>()
+            .AddTransient<CalendarEvents.ISynchronizableDatasetProvider, CalendarEvents.SynchronizableDatasetProvider>()
+            .AddTransient<CalendarEvents.IClientOnlyDeletedOccurrencesProvider, CalendarEvents.ClientOnlyDeletedOccurrencesProvider>()
+            .AddTransient<CalendarEvents.IStaleInboxDatasetChecker, CalendarEvents.StaleInboxDatasetChecker>()
+            .AddTransient<CalendarEvents.IDatasetSequenceUpdater, CalendarEvents.DatasetSequenceUpdater>()
+            .AddTransient<CalendarEvents.IClientDatasetToServerDatasetComparer, CalendarEvents.ClientDatasetToServerDatasetComparer>()
+            .AddTransient<CalendarProtocol.IDatasetToServerProtocolSynchronizer, Calendar.Services.Events.ExchangeDatasetToServerSynchronizer>()
+            .AddTransient<CalendarProtocol.IDatasetFromServerProtocolSynchronizer, Calendar.Services.Events.ExchangeDatasetFromServerSynchronizer>()
+            .AddTransient<CalendarProtocol.IDatasetDownloader, Calendar.Services.Events.ExchangeDatasetDownloader>()
+            .AddTransient<IExchangeAppointmentUpdater, ExchangeAppointmentUpdater>()
+            .AddTransient<IExchangeOccurrenceNumberCalculator, ExchangeOccurrenceNumberCalculator>()
+            .AddTransient<IExchangeRecurrenceFactory, ExchangeRecurrenceFactory>()
+            .AddTransient<IEqualityComparer<Recurrence>, RecurrenceComparer>();
 
         return accountScope;
     }

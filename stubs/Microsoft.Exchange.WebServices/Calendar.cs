@@ -40,6 +40,10 @@ namespace Microsoft.Exchange.WebServices.Data
         {
         }
 
+        public Attendee(string name, string smtpAddress) : base(name, smtpAddress)
+        {
+        }
+
         public MeetingResponseType? ResponseType { get; set; }
     }
 

@@ -24,6 +24,7 @@ namespace Microsoft.Exchange.WebServices.Data
         ErrorInvalidSyncStateData,
         ErrorNonExistentMailbox,
         ErrorDelegateUserNotSpecified,
+        ErrorCalendarIsOrganizerForDecline,
     }
 
     /// <summary>A request that failed on its way (the transport's exception is the inner one).</summary>

@@ -96,6 +96,11 @@ namespace Microsoft.Exchange.WebServices.Data
         public ItemId(string uniqueId) : base(uniqueId)
         {
         }
+
+        public static implicit operator ItemId(string uniqueId)
+        {
+            return new ItemId(uniqueId);
+        }
     }
 
     /// <summary>The client of one mailbox. No Exchange server can be had here: every request fails as an unreachable server does.</summary>
@@ -378,6 +383,13 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public class StringList : List<string>
     {
+        public StringList()
+        {
+        }
+
+        public StringList(IEnumerable<string> strings) : base(strings)
+        {
+        }
     }
 
     public partial class Folder : ServiceObject
@@ -419,6 +431,7 @@ namespace Microsoft.Exchange.WebServices.Data
 
         public string Name { get; set; }
         public string Address { get; set; }
+        public ItemId Id { get; set; }
     }
 
     public class EmailAddressCollection : List<EmailAddress>

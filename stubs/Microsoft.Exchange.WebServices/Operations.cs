@@ -81,7 +81,7 @@ namespace Microsoft.Exchange.WebServices.Data
             throw Unreachable();
         }
 
-        public ServiceResponseCollection<ServiceResponse> DeleteItems(IEnumerable<ItemId> itemIds, DeleteMode deleteMode, SendCancellationsMode? sendCancellationsMode, AffectedTaskOccurrence? affectedTaskOccurrences, CancellationToken token)
+        public ServiceResponseCollection<ServiceResponse> DeleteItems(IEnumerable<ItemId> itemIds, DeleteMode deleteMode, SendCancellationsMode? sendCancellationsMode, AffectedTaskOccurrence? affectedTaskOccurrences, CancellationToken cancellationToken)
         {
             throw Unreachable();
         }

@@ -245,6 +245,8 @@ namespace Microsoft.Exchange.WebServices.Data
     public enum SendInvitationsOrCancellationsMode
     {
         SendToNone,
+        SendOnlyToChanged,
+        SendToChangedAndSaveCopy,
     }
 
     public enum SendInvitationsMode

@@ -8,6 +8,7 @@ using OfficeSuite.Organizer.Core.Sync.Data;
 using OfficeSuite.Organizer.Core.Sync.Enums;
 using System.Threading;
 using System.Threading.Tasks;
+using OfficeSuite.Framework;
 using ILogger = OfficeSuite.Framework.ILogger;
 using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
@@ -15,8 +16,7 @@ using OfficeSuite.Organizer.Exchange.Helpers;
 namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events;
 
 /// <summary>
-/// Wraps a server download in a SyncOperationResult. Failures leave State as Pending with no Data
-/// rather than marking it Failure, even though the log message says Failure.
+/// Wraps a server download in a SyncOperationResult. Failures leave State as Failure with no Data.
 /// </summary>
 internal class ExchangeDatasetFromServerSynchronizer : IDatasetFromServerProtocolSynchronizer
 {
@@ -40,11 +40,11 @@ internal class ExchangeDatasetFromServerSynchronizer : IDatasetFromServerProtoco
 
         this.logger.LogInfo($"{nameof(ExchangeDatasetFromServerSynchronizer)}: Executed for dataset {dataset?.FirstOrDefault()?.Summary} with Component ID {dataset?.ComponentIdentifier}");
 
-        // Pending is the value reported on every caught failure, because only a successful
+        // Failure is the value reported on every caught failure, because only a successful
         // download changes it.
         SyncOperationResult<EventDataset> result = new()
         {
-            State = SyncOperationState.Pending
+            State = SyncOperationState.Failure
         };
 
         try

@@ -8,13 +8,15 @@ using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
-using OfficeSuite.Organizer.Core.Sync.Extensions;
 using OfficeSuite.Organizer.Core.Sync.Enums;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal;
 using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
 using OfficeSuite.Storage.Collections;
+using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
+using Folder = OfficeSuite.Calendar.Storage.Entities.Folder;
+using ILogger = OfficeSuite.Framework.ILogger;
 
 namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events;
 
@@ -84,15 +86,15 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 			!dataset.Children.Any(oc => c.Id.UniqueId == oc.RemoteId));
 		IEnumerable<CalendarEvent> existsInBoth = dataset.Children.Except(firstNotSecond);
 
-		DatasetRootComparison rootState = DatasetRootComparison.None;
+		DatasetRootComparison rootState = DatasetRootComparison.Rootless;
 		if (dataset.HasRoot)
 		{
-			rootState |= DatasetRootComparison.Root1;
+			rootState |= DatasetRootComparison.RootInFirst;
 		}
 
 		if (exchangeRootEvent != null)
 		{
-			rootState |= DatasetRootComparison.Root2;
+			rootState |= DatasetRootComparison.RootInSecond;
 		}
 
 		return new StateComparison(firstNotSecond, secondNotFirst, existsInBoth, rootState);
@@ -130,12 +132,12 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 	{
 		var result = Microsoft.Exchange.WebServices.Data.SendInvitationsOrCancellationsMode.SendToNone;
 
-		if (calendarEvent.SyncFlag.HasFlag(SyncFlag.Email))
+		if (calendarEvent.SyncFlag.HasFlag(SyncFlag.SendEmail))
 		{
 			result = Microsoft.Exchange.WebServices.Data.SendInvitationsOrCancellationsMode
 				.SendOnlyToChanged;
 			// If there is at least one attendee without the Email flag, use a different mode
-			if (calendarEvent.Attendees.Any(x => !x.SyncFlag.HasFlag(SyncFlag.Email)))
+			if (calendarEvent.Attendees.Any(x => !x.SyncFlag.HasFlag(SyncFlag.SendEmail)))
 			{
 				result = Microsoft.Exchange.WebServices.Data.SendInvitationsOrCancellationsMode
 					.SendToChangedAndSaveCopy;
@@ -154,7 +156,7 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 		Microsoft.Exchange.WebServices.Data.Recurrence? recurrence,
 		CancellationToken cancellationToken)
 	{
-		bool sendEmails = rootEvent.SyncFlag.HasFlag(SyncFlag.Email);
+		bool sendEmails = rootEvent.SyncFlag.HasFlag(SyncFlag.SendEmail);
 
 		Microsoft.Exchange.WebServices.Data.Appointment? rootAppointment = null;
 
@@ -209,7 +211,7 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 
 	private bool ShouldSendEmail(CalendarEvent calendarEvent)
 	{
-		return calendarEvent.SyncFlag.HasFlag(SyncFlag.Email);
+		return calendarEvent.SyncFlag.HasFlag(SyncFlag.SendEmail);
 	}
 
 	/// <summary>
@@ -220,9 +222,9 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 	private void SyncRemovedOccurrences(CalendarEvent rootEvent, Appointment rootAppointment,
 		CancellationToken cancellationToken)
 	{
-		if (rootEvent.RecurrenceType == EventRecurrenceType.Occurring)
+		if (rootEvent.RecurrenceType == EventRecurrenceType.Recurring)
 		{
-			SingleColumnLongCollection calendarEventRemovedOccurences = rootEvent.DeletedOcurrences;
+			SingleColumnLongCollection calendarEventRemovedOccurences = (SingleColumnLongCollection)rootEvent.DeletedOcurrences;
 
 			if (calendarEventRemovedOccurences.Count > 0)
 			{
@@ -505,7 +507,7 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 
 		SyncDatasetToServerResult result = new SyncDatasetToServerResult
 		{
-			OperationResult = SyncOperationState.Pending
+			OperationResult = SyncOperationState.NotUpdated
 		};
 
 		try
@@ -515,7 +517,7 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 			if (operationType is SyncToServerOperationType.Create or SyncToServerOperationType.Update)
 			{
 				Microsoft.Exchange.WebServices.Data.Recurrence? recurrence = null;
-				if (dataset.Root?.RecurrenceType == EventRecurrenceType.Occurring)
+				if (dataset.Root?.RecurrenceType == EventRecurrenceType.Recurring)
 				{
 					recurrence = recurrenceFactory.Create(dataset.Root);
 					logger.LogInfo($"ExchangeDatasetToServerSynchronizer: The root event is recurring.");
@@ -557,7 +559,7 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 
 					// Server children that have no local counterpart are hard-deleted, unless the
 					// dataset is marked DeleteLocally. In that case the server copy is kept.
-					if (!dataset.HasSyncFlag(SyncFlag.DeleteLocally))
+					if (!dataset.HasSyncFlag(SyncFlag.SyncSkip))
 					{
 						List<Microsoft.Exchange.WebServices.Data.Appointment> removedAppointments = allOccurrences
 							.Where(c => !dataset.Children.Any(oc => c.Id.UniqueId == oc.RemoteId)).ToList();
@@ -589,12 +591,12 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 					eventMetadatas[localEvent.RecurrenceId] = GetResourceMetadata(serverEvent);
 				}
 			}
-			else if (operationType is SyncToServerOperationType.SoftDelete && dataset.RemoteId is not null)
+			else if (operationType is SyncToServerOperationType.Delete && dataset.RemoteId is not null)
 			{
 				List<CalendarEvent> removedOccurrences = [];
-				if (dataset.HasRoot && dataset.Root.SyncFlag.HasFlag(SyncFlag.DeleteOnServer))
+				if (dataset.HasRoot && dataset.Root.SyncFlag.HasFlag(SyncFlag.Removed))
 				{
-					bool sendEmail = dataset.HasSyncFlag(SyncFlag.Email);
+					bool sendEmail = dataset.HasSyncFlag(SyncFlag.SendEmail);
 
 					Microsoft.Exchange.WebServices.Data.Appointment appointment =
 						Microsoft.Exchange.WebServices.Data.Appointment.Bind(exchangeService,
@@ -608,14 +610,14 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 				else
 				{
 					foreach (CalendarEvent overridenOccurrence in dataset.Children
-						         .Where(x => x.SyncFlag.HasFlag(SyncFlag.DeleteOnServer)))
+						         .Where(x => x.SyncFlag.HasFlag(SyncFlag.Removed)))
 					{
 						Microsoft.Exchange.WebServices.Data.Appointment appointment =
 							Microsoft.Exchange.WebServices.Data.Appointment.Bind(exchangeService,
 								new Microsoft.Exchange.WebServices.Data.ItemId(dataset.RemoteId),
 								ExchangeHelper.CalendarAppointmentPropertySet, cancellationToken);
 
-						bool sendEmail = dataset.HasSyncFlag(SyncFlag.Email);
+						bool sendEmail = dataset.HasSyncFlag(SyncFlag.SendEmail);
 						DeleteAppointment(appointment, sendEmail, cancellationToken);
 						removedOccurrences.Add(overridenOccurrence);
 					}
@@ -633,7 +635,7 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 
 			result = new SyncDatasetToServerResult
 			{
-				OperationResult = SyncOperationState.Done,
+				OperationResult = SyncOperationState.Success,
 				EventMetadatas = eventMetadatas
 			};
 		}

@@ -166,7 +166,7 @@ internal class ExchangeNewFolderSynchronizer(
                 folderToCreate.RemoteId = newFolder.Id.UniqueId;
                 // Clearing IsNew only after the remote id is set keeps an unlinked folder queued
                 // for another try.
-                folderToCreate.ClearFolderFlags(FolderFlags.IsNew);
+                folderToCreate.ClearFolderFlags(FolderFlags.New);
 
                 dbContext.Folders.Update([folderToCreate]);
 

@@ -4,6 +4,7 @@ using OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Folders;
 using OfficeSuite.Calendar.Storage.Persistance;
 using System.Threading;
 using System.Threading.Tasks;
+using OfficeSuite.Framework;
 using ILogger = OfficeSuite.Framework.ILogger;
 using Task = System.Threading.Tasks.Task;
 using OfficeSuite.Organizer.Exchange.Extensions;
@@ -14,7 +15,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Folders;
 
 /// <summary>
 /// Pushes a local folder rename to the server. Failures never propagate except spooler-handled
-/// ones; they are recorded as SyncError on the local folder instead.
+/// ones; they are recorded as ErrorSyncing on the local folder instead.
 /// </summary>
 internal class ExchangeUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
 {
@@ -63,7 +64,7 @@ internal class ExchangeUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
         try
         {
             // Bind fetches the folder by its stored remote id. A folder that no longer exists on
-            // the server surfaces as a ServiceResponseException, which sets SyncError below.
+            // the server surfaces as a ServiceResponseException, which sets ErrorSyncing below.
             var remoteFolder = Folder.Bind(
                 exchangeService,
                 new FolderId(cacheFolder.RemoteId),
@@ -80,9 +81,8 @@ internal class ExchangeUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
                 // Reload after Update so the bound object reflects what the server accepted.
                 remoteFolder.Load(ExchangeHelper.CalendarFolderPropertySet, gracefulToken);
 
-                // Reaching here proves the folder exists remotely, so a stale NotExists flag is
-                // cleared.
-                cacheFolder.ClearFolderFlags(Organizer.Common.Enums.FolderFlags.NotExists);
+                // The rename reached the server, so the Modified flag that queued it is cleared.
+                cacheFolder.ClearFolderFlags(Organizer.Common.Enums.FolderFlags.Modified);
 
                 this.dbContext.Folders.Update(cacheFolder);
             }
@@ -104,7 +104,7 @@ internal class ExchangeUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
 
             // The failed rename is kept locally and only marked, so the local name stays as the
             // user set it.
-            cacheFolder.SyncStatus = OfficeSuite.Storage.Enums.SyncStatus.SyncError;
+            cacheFolder.SyncStatus = OfficeSuite.Storage.Enums.SyncStatus.ErrorSyncing;
             this.dbContext.Folders.Update(new[] { cacheFolder });
         }
         catch (System.Exception exception)
@@ -112,7 +112,7 @@ internal class ExchangeUpdatedFolderSynchronizer : IUpdatedFolderSynchronizer
             this.logger.LogError($"UpdateFolderCommand: The server refused to execute RENAME operation. Exception: {exception.Message}", exception);
             this.telemetry.SendException(exception, false);
 
-            cacheFolder.SyncStatus = OfficeSuite.Storage.Enums.SyncStatus.SyncError;
+            cacheFolder.SyncStatus = OfficeSuite.Storage.Enums.SyncStatus.ErrorSyncing;
             this.dbContext.Folders.Update(new[] { cacheFolder });
         }
     }

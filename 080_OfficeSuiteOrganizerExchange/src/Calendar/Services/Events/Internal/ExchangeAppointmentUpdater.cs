@@ -1,5 +1,6 @@
 using Microsoft.Exchange.WebServices.Data;
 using QuareFen;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Domain;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Framework;
@@ -7,7 +8,8 @@ using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.ServiceInterfaces;
 using OfficeSuite.Organizer.Exchange.Helpers;
-using OfficeSuite.Organizer.Exchange.ServiceInterfaces.Calendar.Events.Internal;
+using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
+using Attendee = Microsoft.Exchange.WebServices.Data.Attendee;
 using OfficeSuite.Organizer.Storage;
 using OfficeSuite.Storage.Collections;
 using System;
@@ -62,7 +64,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
         {
             // check for any calendar attendee changes
             var attendee = calendarEvent.Attendees.FirstOrDefault(a => a.EmailEquals(accountEmailAddress));
-            if (attendee is not null && attendee.RoleEnum != CalendarAttendeeRole.Owner)
+            if (attendee is not null && attendee.RoleEnum != CalendarAttendeeRole.OrganizingAttendee)
             {
                 bool isChanged = false;
                 // All-day items are compared by midnight of the local dates, converted to UTC,
@@ -81,7 +83,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
 
                 // The proposed new time is sent only for occurrences and exceptions. On a series
                 // root, a moved date sends no proposal by itself.
-                if ((calendarEvent.RecurrenceType != EventRecurrenceType.Root) && isChanged)
+                if ((calendarEvent.RecurrenceType != EventRecurrenceType.Recurring) && isChanged)
                     dateChange = true;
 
                 CalendarResponseMessage<MeetingResponse>? responseMessage = null;
@@ -128,7 +130,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
 
                 if (responseMessage is not null)
                 {
-                    if (attendee.SyncFlag.HasFlag(SyncFlag.SendUpdate))
+                    if (attendee.SyncFlag.HasFlag(SyncFlag.SendEmail))
                     {
                         appointment = responseMessage.SendAndSaveCopy(CancellationToken.None).Appointment;
                     } else
@@ -142,7 +144,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                 // their own remote id. If neither applies, the appointment stays null.
                 if (appointment is null)
                 {
-                    if (calendarEvent.RecurrenceType == EventRecurrenceType.Exception && root is not null && root.RecurrenceType == EventRecurrenceType.Root)
+                    if (calendarEvent.RecurrenceType == EventRecurrenceType.Overridden && root is not null && root.RecurrenceType == EventRecurrenceType.Recurring)
                     {
                         appointment = Appointment.BindToOccurrence(exchangeService, new ItemId(root.RemoteId), occurentNumber, ExchangeHelper.CalendarAppointmentPropertySet, CancellationToken.None);
                     } 
@@ -192,14 +194,14 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                 if (!appointment.TryGetProperty(AppointmentSchema.StartTimeZone, out TimeZoneInfo startTimezone) || (startTimezone ?? TimeZoneInfo.Utc).Id != calendarEvent.StartDateTimeZoneId)
                 {
                     TimeZoneInfo? windowsStartTimeZone = default;
-                    DateTimeExtensions.TryGetWindowsTimeZoneFromId(calendarEvent.StartDateTimeZoneId, ref windowsStartTimeZone);
+                    if (OfficeSuite.Organizer.Core.DateTimeExtensions.TryGetWindowsTimeZoneFromId(calendarEvent.StartDateTimeZoneId, out var startZone)) windowsStartTimeZone = startZone;
                     appointment.StartTimeZone = windowsStartTimeZone;
                 }
 
                 if (!appointment.TryGetProperty(AppointmentSchema.EndTimeZone, out TimeZoneInfo endTimezone) || (endTimezone ?? TimeZoneInfo.Utc).Id != calendarEvent.EndDateTimeZoneId)
                 {
                     TimeZoneInfo? windowsEndTimeZone = default;
-                    DateTimeExtensions.TryGetWindowsTimeZoneFromId(calendarEvent.EndDateTimeZoneId, ref windowsEndTimeZone);
+                    if (OfficeSuite.Organizer.Core.DateTimeExtensions.TryGetWindowsTimeZoneFromId(calendarEvent.EndDateTimeZoneId, out var endZone)) windowsEndTimeZone = endZone;
                     appointment.EndTimeZone = windowsEndTimeZone;
                 }
 
@@ -215,7 +217,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
             }
 
             bool recurrenceExists = appointment.TryGetProperty(AppointmentSchema.Recurrence, out Recurrence? appointmentRecurrence);
-            if (calendarEvent.RecurrenceType == EventRecurrenceType.Root)
+            if (calendarEvent.RecurrenceType == EventRecurrenceType.Recurring)
             {
                 // A null root would fail here, so callers must pass the root event when the event
                 // itself is a recurrence root.
@@ -275,7 +277,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                     {
                         resources.Add(exchangeAttendee);
                     }
-                    else if (calendarEventAttendee.RoleEnum == CalendarAttendeeRole.Required)
+                    else if (calendarEventAttendee.RoleEnum == CalendarAttendeeRole.RequiredAttendee)
                     {
                         requiredAttendees.Add(exchangeAttendee);
                     }
@@ -346,8 +348,8 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
 
             // The identifier is set for series roots, single events, and any event without a root.
             // Exceptions that have a root keep the one from the series.
-            if (calendarEvent.RecurrenceType == EventRecurrenceType.Root ||
-                calendarEvent.RecurrenceType == EventRecurrenceType.None ||
+            if (calendarEvent.RecurrenceType == EventRecurrenceType.Recurring ||
+                calendarEvent.RecurrenceType == EventRecurrenceType.Single ||
                 root is null)
             {
                 //handle the ICalUid in this case
@@ -401,7 +403,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
         /// </summary>
         private LegacyFreeBusyStatus EventTransparencyToBusyStatus(EventTransparency transparency)
         {
-            if (transparency == EventTransparency.Free)
+            if (transparency == EventTransparency.Transparent)
             {
                 return LegacyFreeBusyStatus.Free;
             }
@@ -411,12 +413,12 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                 return LegacyFreeBusyStatus.OOF;
             }
 
-            if (transparency == EventTransparency.NoData)
+            if (transparency == EventTransparency.None)
             {
                 return LegacyFreeBusyStatus.NoData;
             }
 
-            if (transparency == EventTransparency.Booked)
+            if (transparency == EventTransparency.Opaque)
             {
                 return LegacyFreeBusyStatus.Busy;
             }

@@ -1,8 +1,10 @@
 using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.Calendar.Domain;
+using OfficeSuite.Organizer.Common;
 using OfficeSuite.Calendar.Storage.Collections;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Storage.Collections;
+using CalendarEvent = OfficeSuite.Calendar.Storage.Entities.CalendarEvent;
 
 namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
 {
@@ -58,7 +60,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                         {
                             foreach (var day in byday)
                             {
-                                daysOfWeek.Add(day.DayOfWeek);
+                                daysOfWeek.Add((DayOfTheWeek)day.DayOfWeek);
                             }
                         }
                         else
@@ -101,7 +103,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                                     break;
 
                                 default:
-                                    firstDayOfWeek = current.DayOfWeek;
+                                    firstDayOfWeek = (DayOfTheWeek)current.DayOfWeek;
                                     break;
                             }
 
@@ -160,7 +162,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                                     break;
 
                                 default:
-                                    firstDayOfWeek = temp.DayOfWeek;
+                                    firstDayOfWeek = (DayOfTheWeek)temp.DayOfWeek;
                                     break;
                             }
 
