@@ -189,7 +189,8 @@ namespace OfficeSuite.Organizer.Exchange;
             .AddTransient<IExchangeEventDatasetFactory, ExchangeEventDatasetFactory>()
             .AddTransient<IExchangeCalendarEventFactory, ExchangeCalendarEventFactory>();
         // The client-to-server handler's synchronizer for the spooler's service: the calendar core's calendar and event passes
-        // (as a CalDAV account's) on the Exchange folder and dataset synchronizers, which write to that service.
+        // (as a CalDAV account's) on the Exchange folder and dataset synchronizers, which write to that service, and the calendar
+        // address service that the dataset downloader takes, as a CalDAV account's.
         accountScope.Services
             .AddTransient<Func<ExchangeService, OfficeSuite.Calendar.Core.Sync.Services.IClientToServerSynchronizer>>(provider => exchangeService =>
                 provider.GetService<OfficeSuite.Calendar.Core.Sync.Services.ClientToServerSynchronizer>(DependencyOverride.With(exchangeService)))
@@ -211,6 +212,7 @@ namespace OfficeSuite.Organizer.Exchange;
             .AddTransient<CalendarProtocol.IDatasetToServerProtocolSynchronizer, Calendar.Services.Events.ExchangeDatasetToServerSynchronizer>()
             .AddTransient<CalendarProtocol.IDatasetFromServerProtocolSynchronizer, Calendar.Services.Events.ExchangeDatasetFromServerSynchronizer>()
             .AddTransient<CalendarProtocol.IDatasetDownloader, Calendar.Services.Events.ExchangeDatasetDownloader>()
+            .AddTransient<OfficeSuite.Calendar.Core.ServiceInterfaces.ICalendarAddressService, OfficeSuite.Calendar.Core.Services.CalendarAddressService>()
             .AddTransient<IExchangeAppointmentUpdater, ExchangeAppointmentUpdater>()
             .AddTransient<IExchangeOccurrenceNumberCalculator, ExchangeOccurrenceNumberCalculator>()
             .AddTransient<IExchangeRecurrenceFactory, ExchangeRecurrenceFactory>()

@@ -237,6 +237,55 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         }
 
         /// <summary>
+        /// An event that the user makes in an Exchange calendar, and one that the user deletes there, through the client-to-server
+        /// handler that the calendar's map names and the synchronizer that the calendar scope makes for the spooler's service:
+        /// the new event is written into an appointment that is saved in its calendar, the deleted one is looked up by its remote
+        /// id to be deleted; the unreachable server refuses both, which the upload logs, and the events stay flagged for the next pass.
+        /// </summary>
+        [Fact]
+        public async Task Events_made_and_deleted_in_an_Exchange_calendar_are_sent_to_the_server_by_its_client_to_server_pass()
+        {
+            var (calendarServices, _) = ExchangeCalendar();
+            var store = calendarServices.GetService<ICalendarAccountDbContext>();
+            var work = new OfficeSuite.Calendar.Storage.Entities.Folder { Name = "Work", RemoteId = "work-id", IsCurrentPrincipal = true };
+            mainThread.Factory.StartNew(() => store.Folders.Insert(new[] { work })).Wait();
+            var context = new OfficeSuite.Organizer.Exchange.Dispatching.ExchangeCommandExecutionContext(new Ews.ExchangeService(), 1);
+            var handler = calendarServices.GetService<OfficeSuite.Organizer.Exchange.Calendar.Handlers.SyncClientToServerCommandHandler>();
+            var client = calendarServices.GetService<OfficeSuite.Calendar.Core.Sync.Services.Data.ClientToServer.IClientDatasetService>();
+            Task Pass() => handler.Execute(new OfficeSuite.Calendar.Core.Sync.Commands.SyncClientToServerCommand(), context, CancellationToken.None, CancellationToken.None);
+            OfficeSuite.Calendar.Storage.Data.EventDataset Event(string summary, string remoteId)
+            {
+                var start = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);
+                return new OfficeSuite.Calendar.Storage.Data.EventDataset(new[] { new OfficeSuite.Calendar.Storage.Entities.CalendarEvent
+                {
+                    FolderId = work.Id, ComponentIdentifier = summary, RemoteId = remoteId, Summary = summary,
+                    StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddMinutes(15).Ticks, EndDateTimeZoneId = "UTC",
+                } });
+            }
+            void AssertRefused(string summary, string remoteId)
+            {
+                var entries = fixture.Logger.Entries;
+                int failed = entries.LastIndexOf($"Error: ExchangeDatasetToServerSynchronizer.Synchronize: Failed to synchronize dataset {summary} with RemoteId {remoteId}. Exception:");
+                Assert.True(failed >= 0, string.Join("\n", entries));
+                Assert.Equal("Exception: The request failed: no Exchange server can be reached.", entries[failed + 1]);
+            }
+
+            Assert.True(mainThread.Factory.StartNew(() => client.Insert(Event("Review", null), new OfficeSuite.Calendar.Core.Sync.Services.Data.Options.InsertOptions())).Result);
+            await Pass();
+
+            AssertRefused("Review", null);
+            Assert.True(Assert.Single(store.Events.FindEventsByComponentIdAndFolder("Review", work.Id)).SyncFlag.HasFlag(SyncFlag.New));
+
+            var synced = Event("Retro", "appointment-id");
+            mainThread.Factory.StartNew(() => store.Events.Insert(synced.Single())).Wait();
+            Assert.True(mainThread.Factory.StartNew(() => client.Delete(synced, new OfficeSuite.Calendar.Core.Sync.Services.Data.Options.DeleteOptions())).Result);
+            await Pass();
+
+            AssertRefused("Retro", "appointment-id");
+            Assert.True(Assert.Single(store.Events.FindEventsByComponentIdAndFolder("Retro", work.Id)).SyncFlag.HasFlag(SyncFlag.Removed));
+        }
+
+        /// <summary>
         /// A weekly series that the server gives with a moved occurrence, through the dataset factory that the calendar scope
         /// makes: the master is the recurring root (its days, count and deleted dates), the moved occurrence its overridden event.
         /// </summary>
