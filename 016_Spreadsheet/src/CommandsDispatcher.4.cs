@@ -241,7 +241,7 @@ namespace Spreadsheet
         private void StartEditInFormulaBar(object sender, ExecutedRoutedEventArgs e)
         {
             //++ move the caret to formula bar
-            Spreadsheet.Views.FormulaBox fb = Control?.FormulaBar?.FormulaBox;
+            System.Windows.UIElement fb = Control?.FormulaBox;
             // A missing or hidden formula bar cannot usefully take keyboard focus, so editing
             // falls back to the in-cell editor rather than doing nothing.
             if (fb == null || fb.IsVisible == false)
@@ -262,7 +262,7 @@ namespace Spreadsheet
         /// </summary>
         private void DoErrorCheckingOptions(object sender, ExecutedRoutedEventArgs e)
         {
-            (MiraLor.EldaNix.CurrentMSApp?.MainWindow as MiraLor.FileMenuWindowBase)
+            (MiraLor.EldaNix.CurrentMSApp?.MainWindow as MiraLor.MSWindow)
                 ?.ShowFileMenu(true, "Settings", false, new MiraLor.Controls.FileMenuWindow.SubMenuItemParameters() { SelectedOption = 2 });
         }
 

@@ -1,52 +1,16 @@
 namespace Spreadsheet
 {
     using ExcelApp;
-    using QuareFen.Office;
-    using QuareFen.Office.AppCommon;
-    using QuareFen.Office.OfficeCommon.Collaboration;
-    using QuareFen.Office.SpreadsheetCommon;
-    using QuareFen.Office.SpreadsheetCommon.AutoFilters;
-    using Spreadsheet.Config;
     using Spreadsheet.ViewModels;
-    using Spreadsheet.ViewModels.Design;
     using Spreadsheet.ViewModels.Ribbon;
     using Spreadsheet.ViewModels.SideBars;
     using Spreadsheet.Views;
-    using Spreadsheet.Views.Ribbon.Formulas;
-    using Spreadsheet.Views.SideBar;
     using System.Windows;
     using System.Windows.Documents;
     using System.Windows.Input;
-    using ExceptionHandling;
-    using QuareFen.BaseApp.Dialog;
-    using QuareFen.BaseApp.Logic.Ribbon;
-    using QuareFen.Editors.Spreadsheet.AppCommands;
-    using QuareFen.Office.Analytics;
-    using QuareFen.Office.Localization;
-    using QuareFen.OfficeSuite.AppCommands;
     using QuareFen.Utils;
-    using MsgBox;
-    using MVVM.Dialog;
-    using MSApp;
-    using MSApp.ViewModels;
-    using MSApp.ViewModels.Ribbon;
-    using MSApp.ViewModels.ShareMode;
-    using Spreadsheet.ViewModels.SideBars.Design;
-    using Spreadsheet.Views.Design;
-    using QuareFen.BaseApp.Design;
-    using QuareFen.BaseApp.MVVM.Commands;
-    using QuareFen.Office.SpreadsheetCommon.Images;
-    using QuareFen.BaseApp.Views.Design;
-    using QuareFen.BaseApp.Logic.Ribbon.CommandBindings.Commands;
-    using QuareFen.BaseApp.Logic.Ribbon.CommandBindings;
-    using MSApp.Resources;
-    using MSApp.Views.ShareMode;
     using MiraLor.Commands;
-    using Spreadsheet.Config.Commands;
     using Spreadsheet.EventSources;
-    using Spreadsheet.Logic.Ribbon;
-    using Spreadsheet.ViewModels.Ribbon.FormulasTab;
-    using Spreadsheet.Views.SideBar.Formulas;
 
 
     internal partial class CommandsDispatcher
@@ -85,7 +49,7 @@ namespace Spreadsheet
         private ChartFormatViewModel chart() => selection().ChartFormatViewModel;
 
         internal ExcelView View { get; set; }
-        internal ExcelControl Control { get; set; }
+        internal SpreadsheetApp.ExcelWindow Control { get; set; }
 
         /// <summary>
         /// Plain binding. When canExecute is null, WPF treats the command as always executable.

@@ -270,6 +270,10 @@ public class BaseView : IDisposable {
   public void handleTouchUp(Point startPt, Point pt, ref bool startedEdit) {
     ExcelLibPINVOKE.BaseView_handleTouchUp(swigCPtr, startPt.X, startPt.Y, pt.X, pt.Y, ref startedEdit);
   }
+
+  public void moveActiveReference(int direction, bool extend) {
+    ExcelLibPINVOKE.BaseView_moveActiveReference(swigCPtr, direction, extend);
+  }
 }
 
 }

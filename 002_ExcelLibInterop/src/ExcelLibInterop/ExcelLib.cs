@@ -311,6 +311,9 @@ public partial class ExcelLib {
   }
 
   public static bool IsActiveSheetRtl {
+    set {
+      ExcelLibPINVOKE.IsActiveSheetRtl_set(value);
+    }
     get {
       bool ret = ExcelLibPINVOKE.IsActiveSheetRtl_get();
       return ret;
@@ -1070,6 +1073,914 @@ public partial class ExcelLib {
 
   public static string DataCheckPoint() {
     string ret = ExcelLibPINVOKE.DataCheckPoint__SWIG_1();
+    return ret;
+  }
+
+  public static void AddConditionalFormat(ConditionalFormatData data) {
+    global::System.Runtime.InteropServices.GCHandle dataHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(data);
+    try {
+      ExcelLibPINVOKE.AddConditionalFormat(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(dataHandle));
+    } finally {
+      dataHandle.Free();
+    }
+  }
+
+  public static void AddPredefinedConditionalFormat(ECFRuleType ruleType, string preset) {
+    ExcelLibPINVOKE.AddPredefinedConditionalFormat((int)ruleType, preset);
+  }
+
+  public static void ApplyActivePageSetup(PageSetupUIOptions options) {
+    global::System.Runtime.InteropServices.GCHandle optionsHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(options);
+    try {
+      ExcelLibPINVOKE.ApplyActivePageSetup(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(optionsHandle));
+    } finally {
+      optionsHandle.Free();
+    }
+  }
+
+  public static void ApplyCheckBoxFormat() {
+    ExcelLibPINVOKE.ApplyCheckBoxFormat();
+  }
+
+  public static void ApplyFormatPainter() {
+    ExcelLibPINVOKE.ApplyFormatPainter();
+  }
+
+  public static void ApplyPredefinedBorders(int preset) {
+    ExcelLibPINVOKE.ApplyPredefinedBorders(preset);
+  }
+
+  public static bool ArePanesFrozen() {
+    bool ret = ExcelLibPINVOKE.ArePanesFrozen();
+    return ret;
+  }
+
+  public static void AutoFitColumns() {
+    ExcelLibPINVOKE.AutoFitColumns();
+  }
+
+  public static void AutoFitRows() {
+    ExcelLibPINVOKE.AutoFitRows();
+  }
+
+  public static void AutoSum(string function) {
+    ExcelLibPINVOKE.AutoSum(function);
+  }
+
+  public static bool CanAddName() {
+    bool ret = ExcelLibPINVOKE.CanAddName();
+    return ret;
+  }
+
+  public static bool CanApplyConditionalFormat() {
+    bool ret = ExcelLibPINVOKE.CanApplyConditionalFormat();
+    return ret;
+  }
+
+  public static bool CanChangeSheets() {
+    bool ret = ExcelLibPINVOKE.CanChangeSheets();
+    return ret;
+  }
+
+  public static bool CanClear(DocComponent what) {
+    bool ret = ExcelLibPINVOKE.CanClear((int)what);
+    return ret;
+  }
+
+  public static bool CanCopy() {
+    bool ret = ExcelLibPINVOKE.CanCopy();
+    return ret;
+  }
+
+  public static bool CanDeleteCells() {
+    bool ret = ExcelLibPINVOKE.CanDeleteCells();
+    return ret;
+  }
+
+  public static bool CanDeleteColumns() {
+    bool ret = ExcelLibPINVOKE.CanDeleteColumns();
+    return ret;
+  }
+
+  public static bool CanDeleteRows() {
+    bool ret = ExcelLibPINVOKE.CanDeleteRows();
+    return ret;
+  }
+
+  public static bool CanExpandCollapseActivePivotItem() {
+    bool ret = ExcelLibPINVOKE.CanExpandCollapseActivePivotItem();
+    return ret;
+  }
+
+  public static bool CanFilterByActiveCell() {
+    bool ret = ExcelLibPINVOKE.CanFilterByActiveCell();
+    return ret;
+  }
+
+  public static bool CanGroupActivePivotField() {
+    bool ret = ExcelLibPINVOKE.CanGroupActivePivotField();
+    return ret;
+  }
+
+  public static bool CanGroupSelection() {
+    bool ret = ExcelLibPINVOKE.CanGroupSelection();
+    return ret;
+  }
+
+  public static bool CanInsertCells() {
+    bool ret = ExcelLibPINVOKE.CanInsertCells();
+    return ret;
+  }
+
+  public static bool CanInsertColumns() {
+    bool ret = ExcelLibPINVOKE.CanInsertColumns();
+    return ret;
+  }
+
+  public static bool CanInsertPageBreak() {
+    bool ret = ExcelLibPINVOKE.CanInsertPageBreak();
+    return ret;
+  }
+
+  public static bool CanInsertRows() {
+    bool ret = ExcelLibPINVOKE.CanInsertRows();
+    return ret;
+  }
+
+  public static bool CanInsertTable() {
+    bool ret = ExcelLibPINVOKE.CanInsertTable();
+    return ret;
+  }
+
+  public static bool CanPaste() {
+    bool ret = ExcelLibPINVOKE.CanPaste();
+    return ret;
+  }
+
+  public static bool CanShowOutlineDetail(bool show) {
+    bool ret = ExcelLibPINVOKE.CanShowOutlineDetail(show);
+    return ret;
+  }
+
+  public static bool CanSort() {
+    bool ret = ExcelLibPINVOKE.CanSort();
+    return ret;
+  }
+
+  public static bool CanTextToColumns() {
+    bool ret = ExcelLibPINVOKE.CanTextToColumns();
+    return ret;
+  }
+
+  public static bool CanToggleAutoFilter() {
+    bool ret = ExcelLibPINVOKE.CanToggleAutoFilter();
+    return ret;
+  }
+
+  public static bool CanUnProtectSheet() {
+    bool ret = ExcelLibPINVOKE.CanUnProtectSheet();
+    return ret;
+  }
+
+  public static bool CanUngroupSelection() {
+    bool ret = ExcelLibPINVOKE.CanUngroupSelection();
+    return ret;
+  }
+
+  public static void ChangeSelectionDecimals(int delta) {
+    ExcelLibPINVOKE.ChangeSelectionDecimals(delta);
+  }
+
+  public static void Clear(DocComponent what) {
+    ExcelLibPINVOKE.Clear((int)what);
+  }
+
+  public static void ClearConditionalFormats(bool selectionOnly) {
+    ExcelLibPINVOKE.ClearConditionalFormats(selectionOnly);
+  }
+
+  public static void ClearFilters() {
+    ExcelLibPINVOKE.ClearFilters();
+  }
+
+  public static void ClearOutlines() {
+    ExcelLibPINVOKE.ClearOutlines();
+  }
+
+  public static void ClearPrintArea() {
+    ExcelLibPINVOKE.ClearPrintArea();
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void ClearSelectedPivotTable(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.ClearSelectedPivotTable(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void ConvertSelectionToNumber() {
+    ExcelLibPINVOKE.ConvertSelectionToNumber();
+  }
+
+  public static void Copy(bool cut) {
+    ExcelLibPINVOKE.Copy(cut);
+  }
+
+  public static void CopyFromCellAbove(bool formula) {
+    ExcelLibPINVOKE.CopyFromCellAbove(formula);
+  }
+
+  public static void CopySheet(int sheet, int before) {
+    ExcelLibPINVOKE.CopySheet(sheet, before);
+  }
+
+  public static void DeleteActiveSheet() {
+    ExcelLibPINVOKE.DeleteActiveSheet();
+  }
+
+  public static void DeleteCells(bool shiftUp) {
+    ExcelLibPINVOKE.DeleteCells(shiftUp);
+  }
+
+  public static void DeleteColumns() {
+    ExcelLibPINVOKE.DeleteColumns();
+  }
+
+  public static void DeleteRows() {
+    ExcelLibPINVOKE.DeleteRows();
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void DeveloperRestore(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.DeveloperRestore(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void EnterSelectRefMode(string formula, string sheetName, int caretPosition, bool insertReference, bool absolute, bool threeDimensional, bool resolveNames) {
+    ExcelLibPINVOKE.EnterSelectRefMode(formula, sheetName, caretPosition, insertReference, absolute, threeDimensional, resolveNames);
+  }
+
+  public static void FilterByActiveCellColor() {
+    ExcelLibPINVOKE.FilterByActiveCellColor();
+  }
+
+  public static void FilterByActiveCellFontColor() {
+    ExcelLibPINVOKE.FilterByActiveCellFontColor();
+  }
+
+  public static void FilterByActiveCellValue() {
+    ExcelLibPINVOKE.FilterByActiveCellValue();
+  }
+
+  public static void FreezePanes(bool freeze) {
+    ExcelLibPINVOKE.FreezePanes(freeze);
+  }
+
+  public static ErrorCheckKindNET GetActiveCellErrorChecks() {
+    ErrorCheckKindNET ret = (ErrorCheckKindNET)ExcelLibPINVOKE.GetActiveCellErrorChecks();
+    return ret;
+  }
+
+  public static bool GetActivePivotFieldGroupOptions(PivotDateGroupOptions options) {
+    global::System.Runtime.InteropServices.GCHandle optionsHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(options);
+    try {
+      bool ret = ExcelLibPINVOKE.GetActivePivotFieldGroupOptions(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(optionsHandle));
+      return ret;
+    } finally {
+      optionsHandle.Free();
+    }
+  }
+
+  public static int GetActivePivotFieldIndex() {
+    int ret = ExcelLibPINVOKE.GetActivePivotFieldIndex();
+    return ret;
+  }
+
+  public static int GetActivePivotValueFieldIndex() {
+    int ret = ExcelLibPINVOKE.GetActivePivotValueFieldIndex();
+    return ret;
+  }
+
+  public static string GetActiveSheetHeaderFooter(bool header) {
+    string ret = ExcelLibPINVOKE.GetActiveSheetHeaderFooter(header);
+    return ret;
+  }
+
+  public static void GetActiveSheetMargins(out double left, out double top, out double right, out double bottom, out double header, out double footer) {
+    ExcelLibPINVOKE.GetActiveSheetMargins(out left, out top, out right, out bottom, out header, out footer);
+  }
+
+  public static void GetActiveSheetPrintScaling(out bool fitToPage, out uint fitToWidth, out uint fitToHeight, out double scale) {
+    ExcelLibPINVOKE.GetActiveSheetPrintScaling(out fitToPage, out fitToWidth, out fitToHeight, out scale);
+  }
+
+  public static bool GetPrevCellComment(ref int row, ref int col) {
+    bool ret = ExcelLibPINVOKE.GetPrevCellComment(ref row, ref col);
+    return ret;
+  }
+
+  public static double GetSelectionColumnWidth() {
+    double ret = ExcelLibPINVOKE.GetSelectionColumnWidth();
+    return ret;
+  }
+
+  public static double GetSelectionRowHeight() {
+    double ret = ExcelLibPINVOKE.GetSelectionRowHeight();
+    return ret;
+  }
+
+  public static global::System.Collections.Generic.List<int> GetSheetsWithErrorChecks() {
+    int[] ret = ExcelLibPINVOKE.GetSheetsWithErrorChecks();
+    return new global::System.Collections.Generic.List<int>(ret);
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void GroupActivePivotField(PivotDateGroupOptions options, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle optionsHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(options);
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    try {
+      ExcelLibPINVOKE.GroupActivePivotField(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(optionsHandle), global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+    } finally {
+      optionsHandle.Free();
+    }
+  }
+
+  public static void GroupSelection(bool rows) {
+    ExcelLibPINVOKE.GroupSelection(rows);
+  }
+
+  public static bool HasAppliedFilters() {
+    bool ret = ExcelLibPINVOKE.HasAppliedFilters();
+    return ret;
+  }
+
+  public static bool HasConditionalFormats(bool selectionOnly) {
+    bool ret = ExcelLibPINVOKE.HasConditionalFormats(selectionOnly);
+    return ret;
+  }
+
+  public static bool HasExternalLinks() {
+    bool ret = ExcelLibPINVOKE.HasExternalLinks();
+    return ret;
+  }
+
+  public static bool HasHiddenColumns() {
+    bool ret = ExcelLibPINVOKE.HasHiddenColumns();
+    return ret;
+  }
+
+  public static bool HasHiddenRows() {
+    bool ret = ExcelLibPINVOKE.HasHiddenRows();
+    return ret;
+  }
+
+  public static bool HasManualPageBreaks() {
+    bool ret = ExcelLibPINVOKE.HasManualPageBreaks();
+    return ret;
+  }
+
+  public static bool HasOutlines() {
+    bool ret = ExcelLibPINVOKE.HasOutlines();
+    return ret;
+  }
+
+  public static bool HasPageBreakAtActiveCell() {
+    bool ret = ExcelLibPINVOKE.HasPageBreakAtActiveCell();
+    return ret;
+  }
+
+  public static bool HasPivotTables() {
+    bool ret = ExcelLibPINVOKE.HasPivotTables();
+    return ret;
+  }
+
+  public static bool HasPrintArea() {
+    bool ret = ExcelLibPINVOKE.HasPrintArea();
+    return ret;
+  }
+
+  public static void IgnoreSelectionErrors(ErrorCheckKindNET kinds) {
+    ExcelLibPINVOKE.IgnoreSelectionErrors((int)kinds);
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void ImportTextFile(string path, TextExportOptions options, string destination, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.ImportTextFile(path, TextExportOptions.getCPtr(options), destination, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void InsertCells(bool shiftDown) {
+    ExcelLibPINVOKE.InsertCells(shiftDown);
+  }
+
+  public static void InsertChart(DocumentLibrary.InsertType type, bool inNewSheet) {
+    ExcelLibPINVOKE.InsertChart((int)type, inNewSheet);
+  }
+
+  public static void InsertColumns(bool right) {
+    ExcelLibPINVOKE.InsertColumns(right);
+  }
+
+  public static void InsertCurrentDateTime(bool time) {
+    ExcelLibPINVOKE.InsertCurrentDateTime(time);
+  }
+
+  public static void InsertPageBreak() {
+    ExcelLibPINVOKE.InsertPageBreak();
+  }
+
+  public static void InsertPaste(bool shiftDown) {
+    ExcelLibPINVOKE.InsertPaste(shiftDown);
+  }
+
+  public static void InsertPicture(string path) {
+    ExcelLibPINVOKE.InsertPicture(path);
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void InsertPivotTable(string source, string destination, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.InsertPivotTable(source, destination, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void InsertRows(bool below) {
+    ExcelLibPINVOKE.InsertRows(below);
+  }
+
+  public static void InsertSheet(int before) {
+    ExcelLibPINVOKE.InsertSheet(before);
+  }
+
+  public static void InsertTable(string range, bool hasHeaders) {
+    ExcelLibPINVOKE.InsertTable(range, hasHeaders);
+  }
+
+  public static void InsertTextBox() {
+    ExcelLibPINVOKE.InsertTextBox();
+  }
+
+  public static bool InvalidDataCircled {
+    set {
+      ExcelLibPINVOKE.InvalidDataCircled_set(value);
+    }
+    get {
+      bool ret = ExcelLibPINVOKE.InvalidDataCircled_get();
+      return ret;
+    }
+  }
+
+  public static bool IsActiveCellInPivotTable() {
+    bool ret = ExcelLibPINVOKE.IsActiveCellInPivotTable();
+    return ret;
+  }
+
+  public static bool IsActiveCellInPivotValueField() {
+    bool ret = ExcelLibPINVOKE.IsActiveCellInPivotValueField();
+    return ret;
+  }
+
+  public static bool IsActiveCellInTable() {
+    bool ret = ExcelLibPINVOKE.IsActiveCellInTable();
+    return ret;
+  }
+
+  public static bool IsActivePivotFieldGrouped() {
+    bool ret = ExcelLibPINVOKE.IsActivePivotFieldGrouped();
+    return ret;
+  }
+
+  public static bool IsActiveSheetPasswordProtected() {
+    bool ret = ExcelLibPINVOKE.IsActiveSheetPasswordProtected();
+    return ret;
+  }
+
+  public static bool IsSelectionMerged() {
+    bool ret = ExcelLibPINVOKE.IsSelectionMerged();
+    return ret;
+  }
+
+  public static void MergeAndCenterSelection() {
+    ExcelLibPINVOKE.MergeAndCenterSelection();
+  }
+
+  public static void MoveSheet(int sheet, int before) {
+    ExcelLibPINVOKE.MoveSheet(sheet, before);
+  }
+
+  public static bool PageBreakPreviewMode {
+    set {
+      ExcelLibPINVOKE.PageBreakPreviewMode_set(value);
+    }
+    get {
+      bool ret = ExcelLibPINVOKE.PageBreakPreviewMode_get();
+      return ret;
+    }
+  }
+
+  public static bool PageBreaksVisible {
+    set {
+      ExcelLibPINVOKE.PageBreaksVisible_set(value);
+    }
+    get {
+      bool ret = ExcelLibPINVOKE.PageBreaksVisible_get();
+      return ret;
+    }
+  }
+
+  public static void Paste(PasteFormat format) {
+    ExcelLibPINVOKE.Paste((int)format);
+  }
+
+  public static void PasteClipboardFormat(string format, bool asPng) {
+    ExcelLibPINVOKE.PasteClipboardFormat(format, asPng);
+  }
+
+  public static void PasteSpecial(EDocComponent component, bool skipBlanks, bool transpose, PasteOperationType operation) {
+    ExcelLibPINVOKE.PasteSpecial((int)component, skipBlanks, transpose, (int)operation);
+  }
+
+  public static void ProtectActiveSheet(string password) {
+    ExcelLibPINVOKE.ProtectActiveSheet(password);
+  }
+
+  public static void QuitSelectRefMode() {
+    ExcelLibPINVOKE.QuitSelectRefMode();
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void Recalculate(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.Recalculate(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void RecordMacro(bool record) {
+    ExcelLibPINVOKE.RecordMacro(record);
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void RefreshAllPivotTables(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.RefreshAllPivotTables(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void RefreshExternalLinks(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.RefreshExternalLinks(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void RefreshSelectedPivotTable(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.RefreshSelectedPivotTable(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void RemoveActivePivotField(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.RemoveActivePivotField(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void RemoveDuplicates(List<int> columns, bool hasHeaders) {
+    ExcelLibPINVOKE.RemoveDuplicates(columns.ToArray(), columns.Count, hasHeaders);
+  }
+
+  public static void RemovePageBreak() {
+    ExcelLibPINVOKE.RemovePageBreak();
+  }
+
+  public static bool RenameSheet(int sheet, string name) {
+    bool ret = ExcelLibPINVOKE.RenameSheet(sheet, name);
+    return ret;
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void ReplayMacro(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.ReplayMacro(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void ResetAllPageBreaks() {
+    ExcelLibPINVOKE.ResetAllPageBreaks();
+  }
+
+  public static void SelectCurrentRegion() {
+    ExcelLibPINVOKE.SelectCurrentRegion();
+  }
+
+  public static void SelectEntireTableColumn() {
+    ExcelLibPINVOKE.SelectEntireTableColumn();
+  }
+
+  public static void SelectNextErrorCheck() {
+    ExcelLibPINVOKE.SelectNextErrorCheck();
+  }
+
+  public static void SelectObject(int index) {
+    ExcelLibPINVOKE.SelectObject(index);
+  }
+
+  public static void SelectTableColumnData() {
+    ExcelLibPINVOKE.SelectTableColumnData();
+  }
+
+  public static void SelectTableRow() {
+    ExcelLibPINVOKE.SelectTableRow();
+  }
+
+  public static bool SelectionHasAdjacentData() {
+    bool ret = ExcelLibPINVOKE.SelectionHasAdjacentData();
+    return ret;
+  }
+
+  public static bool SelectionHasHeaders() {
+    bool ret = ExcelLibPINVOKE.SelectionHasHeaders();
+    return ret;
+  }
+
+  public static void SetActiveCellText(string text) {
+    ExcelLibPINVOKE.SetActiveCellText(text);
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void SetActivePivotItemExpanded(bool expand, bool entireField, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.SetActivePivotItemExpanded(expand, entireField, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void SetActiveSheetHeaderFooter(string header, string footer) {
+    ExcelLibPINVOKE.SetActiveSheetHeaderFooter(header, footer);
+  }
+
+  public static void SetActiveSheetMargins(double left, double top, double right, double bottom, double header, double footer) {
+    ExcelLibPINVOKE.SetActiveSheetMargins(left, top, right, bottom, header, footer);
+  }
+
+  public static void SetActiveSheetPrintScaling(bool fitToPage, uint fitToWidth, uint fitToHeight, double scale) {
+    ExcelLibPINVOKE.SetActiveSheetPrintScaling(fitToPage, fitToWidth, fitToHeight, scale);
+  }
+
+  public static void SetColumnsHidden(bool hidden) {
+    ExcelLibPINVOKE.SetColumnsHidden(hidden);
+  }
+
+  public static void SetFocusCellHighlight(bool show, uint color) {
+    ExcelLibPINVOKE.SetFocusCellHighlight(show, color);
+  }
+
+  public static void SetPrintArea(bool add) {
+    ExcelLibPINVOKE.SetPrintArea(add);
+  }
+
+  public static void SetRangeText(string text) {
+    ExcelLibPINVOKE.SetRangeText(text);
+  }
+
+  public static void SetRowsHidden(bool hidden) {
+    ExcelLibPINVOKE.SetRowsHidden(hidden);
+  }
+
+  public static void SetSelectionColumnWidth(double width) {
+    ExcelLibPINVOKE.SetSelectionColumnWidth(width);
+  }
+
+  public static void SetSelectionRowHeight(double height) {
+    ExcelLibPINVOKE.SetSelectionRowHeight(height);
+  }
+
+  public static void SetSheetHidden(int sheet, bool hidden) {
+    ExcelLibPINVOKE.SetSheetHidden(sheet, hidden);
+  }
+
+  public static void ShowOutlineDetail(bool show) {
+    ExcelLibPINVOKE.ShowOutlineDetail(show);
+  }
+
+  public static void SortByActiveCellColor(bool fontColor) {
+    ExcelLibPINVOKE.SortByActiveCellColor(fontColor);
+  }
+
+  public static void SortSelection(bool descending) {
+    ExcelLibPINVOKE.SortSelection(descending);
+  }
+
+  public static void StartFormatPainter(bool persistent) {
+    ExcelLibPINVOKE.StartFormatPainter(persistent);
+  }
+
+  public static void StopFormatPainter() {
+    ExcelLibPINVOKE.StopFormatPainter();
+  }
+
+  public static void TestingTrigger(string name) {
+    ExcelLibPINVOKE.TestingTrigger(name);
+  }
+
+  public static void TextToColumns() {
+    ExcelLibPINVOKE.TextToColumns();
+  }
+
+  public static void ToggleAutoFilter() {
+    ExcelLibPINVOKE.ToggleAutoFilter();
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void TogglePivotExpandButtons(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.TogglePivotExpandButtons(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void UngroupActivePivotField(AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.UngroupActivePivotField(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static void UngroupSelection(bool rows) {
+    ExcelLibPINVOKE.UngroupSelection(rows);
+  }
+
+  public static void UnmergeSelection() {
+    ExcelLibPINVOKE.UnmergeSelection();
+  }
+
+  public static bool UnprotectActiveSheet(string password) {
+    bool ret = ExcelLibPINVOKE.UnprotectActiveSheet(password);
+    return ret;
+  }
+
+  public static int getSelectedDrawingIndex() {
+    int ret = ExcelLibPINVOKE.getSelectedDrawingIndex();
+    return ret;
+  }
+
+  public static bool isEmptyForMerge() {
+    bool ret = ExcelLibPINVOKE.isEmptyForMerge();
+    return ret;
+  }
+
+  public static bool AddName(string name, string refersTo, string comment, int scope) {
+    bool ret = ExcelLibPINVOKE.AddName(name, refersTo, comment, scope);
+    return ret;
+  }
+
+  public static bool ModifyName(string oldName, int oldScope, string name, string refersTo, string comment, int scope) {
+    bool ret = ExcelLibPINVOKE.ModifyName(oldName, oldScope, name, refersTo, comment, scope);
+    return ret;
+  }
+
+  public static void DeleteName(string name, int scope) {
+    ExcelLibPINVOKE.DeleteName(name, scope);
+  }
+
+  public static int GetDefinedNameCount() {
+    int ret = ExcelLibPINVOKE.GetDefinedNameCount();
+    return ret;
+  }
+
+  public static bool GetDefinedName(int index, NameData data) {
+    global::System.Runtime.InteropServices.GCHandle dataHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(data);
+    try {
+      bool ret = ExcelLibPINVOKE.GetDefinedName(index, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(dataHandle));
+      return ret;
+    } finally {
+      dataHandle.Free();
+    }
+  }
+
+  public static void SetHyperlink(HyperlinkProperties properties) {
+    ExcelLibPINVOKE.SetHyperlink(HyperlinkProperties.getCPtr(properties));
+  }
+
+  public static int GetConditionalFormatCount(bool selectionOnly) {
+    int ret = ExcelLibPINVOKE.GetConditionalFormatCount(selectionOnly);
+    return ret;
+  }
+
+  public static bool GetConditionalFormat(int index, ConditionalFormatData data) {
+    global::System.Runtime.InteropServices.GCHandle dataHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(data);
+    try {
+      bool ret = ExcelLibPINVOKE.GetConditionalFormat(index, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(dataHandle));
+      return ret;
+    } finally {
+      dataHandle.Free();
+    }
+  }
+
+  public static void SetConditionalFormat(ConditionalFormatData data) {
+    global::System.Runtime.InteropServices.GCHandle dataHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(data);
+    try {
+      ExcelLibPINVOKE.SetConditionalFormat(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(dataHandle));
+    } finally {
+      dataHandle.Free();
+    }
+  }
+
+  public static void DeleteConditionalFormat(uint ruleId) {
+    ExcelLibPINVOKE.DeleteConditionalFormat(ruleId);
+  }
+
+  public static void SortSelectionBy(SortOptions options) {
+    global::System.Runtime.InteropServices.GCHandle optionsHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(options);
+    try {
+      ExcelLibPINVOKE.SortSelectionBy(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(optionsHandle));
+    } finally {
+      optionsHandle.Free();
+    }
+  }
+
+  public static void RemoveSubtotals() {
+    ExcelLibPINVOKE.RemoveSubtotals();
+  }
+
+  public static void AddSubtotals(int groupByColumn, SubtotalType function, List<int> columns, bool replaceCurrent, bool pageBreakBetweenGroups, bool summaryBelowData) {
+    ExcelLibPINVOKE.AddSubtotals(groupByColumn, (int)function, columns.ToArray(), columns.Count, replaceCurrent, pageBreakBetweenGroups, summaryBelowData);
+  }
+
+  public static string FixFormulaString(string formula) {
+    string ret = ExcelLibPINVOKE.FixFormulaString(formula);
+    return ret;
+  }
+
+  public static string GetNameForAddress(string address) {
+    string ret = ExcelLibPINVOKE.GetNameForAddress(address);
+    return ret;
+  }
+
+  // The rule is plain managed data: the engine's glue reads it through a GC handle while it draws the preview.
+  public static global::System.Windows.Media.ImageSource GetPreviewForConditionalFormat(global::System.Windows.Size size, ConditionalFormatData data, int dpiX, int dpiY, bool forRightToLeft) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(data);
+    try {
+      return CellStylePreview(size, dpiX, dpiY, (pixels, width, height) => ExcelLibPINVOKE.GetPreviewForConditionalFormat(pixels, width, height, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle), forRightToLeft));
+    } finally {
+      handle.Free();
+    }
+  }
+
+  public static int GetFixableErrorChecks(int sheet) {
+    int ret = ExcelLibPINVOKE.GetFixableErrorChecks(sheet);
+    return ret;
+  }
+
+  public static void FixErrorChecks(int sheet, ErrorCheckKindNET kinds) {
+    ExcelLibPINVOKE.FixErrorChecks(sheet, (int)kinds);
+  }
+
+  public static void IgnoreErrors(int sheet, ErrorCheckKindNET kinds) {
+    ExcelLibPINVOKE.IgnoreErrors(sheet, (int)kinds);
+  }
+
+  public static int GetVisualIndexForSheet(int sheet) {
+    int ret = ExcelLibPINVOKE.GetVisualIndexForSheet(sheet);
+    return ret;
+  }
+
+  public static bool IsValidPivotDataRange(string range) {
+    bool ret = ExcelLibPINVOKE.IsValidPivotDataRange(range);
+    return ret;
+  }
+
+  public static bool CanInsertPivotOnRange(string range) {
+    bool ret = ExcelLibPINVOKE.CanInsertPivotOnRange(range);
+    return ret;
+  }
+
+  public static bool IsValidPivotDestRange(string range) {
+    bool ret = ExcelLibPINVOKE.IsValidPivotDestRange(range);
+    return ret;
+  }
+
+  public static bool RefusesNumberFormat(NumberFormat format) {
+    bool ret = ExcelLibPINVOKE.RefusesNumberFormat(NumberFormat.getCPtr(format));
+    return ret;
+  }
+
+  public static int GetSelectRefReferenceCount() {
+    int ret = ExcelLibPINVOKE.GetSelectRefReferenceCount();
+    return ret;
+  }
+
+  public static string GetSelectRefReferenceRange(int index) {
+    string ret = ExcelLibPINVOKE.GetSelectRefReferenceRange(index);
+    return ret;
+  }
+
+  public static bool GetSelectRefReference(int index, out int textPosition, out int textLength, out uint color, out bool isEdited) {
+    bool ret = ExcelLibPINVOKE.GetSelectRefReference(index, out textPosition, out textLength, out color, out isEdited);
+    return ret;
+  }
+
+  public static bool FindNext(string text, bool matchCase, bool wholeCell, bool inSelection, bool inWorkbook, bool inValues, bool backward) {
+    bool ret = ExcelLibPINVOKE.FindNext(text, matchCase, wholeCell, inSelection, inWorkbook, inValues, backward);
+    return ret;
+  }
+
+  public static bool ReplaceNext(string text, string replacement, bool matchCase, bool wholeCell, bool inWorkbook) {
+    bool ret = ExcelLibPINVOKE.ReplaceNext(text, replacement, matchCase, wholeCell, inWorkbook);
+    return ret;
+  }
+
+  public static int ReplaceAll(string text, string replacement, bool matchCase, bool wholeCell, bool inSelection, bool inWorkbook) {
+    int ret = ExcelLibPINVOKE.ReplaceAll(text, replacement, matchCase, wholeCell, inSelection, inWorkbook);
     return ret;
   }
 }

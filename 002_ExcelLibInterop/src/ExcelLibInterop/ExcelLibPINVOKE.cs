@@ -1051,6 +1051,624 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataCheckPoint__SWIG_1", CharSet=CharSet.Unicode)]
   public static extern string DataCheckPoint__SWIG_1();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddConditionalFormat")]
+  public static extern void AddConditionalFormat(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddPredefinedConditionalFormat", CharSet=CharSet.Unicode)]
+  public static extern void AddPredefinedConditionalFormat(int jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplyActivePageSetup")]
+  public static extern void ApplyActivePageSetup(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplyCheckBoxFormat")]
+  public static extern void ApplyCheckBoxFormat();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplyFormatPainter")]
+  public static extern void ApplyFormatPainter();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplyPredefinedBorders")]
+  public static extern void ApplyPredefinedBorders(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ArePanesFrozen")]
+  public static extern bool ArePanesFrozen();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AutoFitColumns")]
+  public static extern void AutoFitColumns();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AutoFitRows")]
+  public static extern void AutoFitRows();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AutoSum", CharSet=CharSet.Unicode)]
+  public static extern void AutoSum(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanAddName")]
+  public static extern bool CanAddName();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanApplyConditionalFormat")]
+  public static extern bool CanApplyConditionalFormat();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanChangeSheets")]
+  public static extern bool CanChangeSheets();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanClear")]
+  public static extern bool CanClear(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanCopy")]
+  public static extern bool CanCopy();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanDeleteCells")]
+  public static extern bool CanDeleteCells();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanDeleteColumns")]
+  public static extern bool CanDeleteColumns();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanDeleteRows")]
+  public static extern bool CanDeleteRows();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanExpandCollapseActivePivotItem")]
+  public static extern bool CanExpandCollapseActivePivotItem();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanFilterByActiveCell")]
+  public static extern bool CanFilterByActiveCell();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanGroupActivePivotField")]
+  public static extern bool CanGroupActivePivotField();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanGroupSelection")]
+  public static extern bool CanGroupSelection();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertCells")]
+  public static extern bool CanInsertCells();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertColumns")]
+  public static extern bool CanInsertColumns();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertPageBreak")]
+  public static extern bool CanInsertPageBreak();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertRows")]
+  public static extern bool CanInsertRows();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertTable")]
+  public static extern bool CanInsertTable();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanPaste")]
+  public static extern bool CanPaste();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanShowOutlineDetail")]
+  public static extern bool CanShowOutlineDetail(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanSort")]
+  public static extern bool CanSort();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanTextToColumns")]
+  public static extern bool CanTextToColumns();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanToggleAutoFilter")]
+  public static extern bool CanToggleAutoFilter();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanUnProtectSheet")]
+  public static extern bool CanUnProtectSheet();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanUngroupSelection")]
+  public static extern bool CanUngroupSelection();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ChangeSelectionDecimals")]
+  public static extern void ChangeSelectionDecimals(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Clear")]
+  public static extern void Clear(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ClearConditionalFormats")]
+  public static extern void ClearConditionalFormats(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ClearFilters")]
+  public static extern void ClearFilters();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ClearOutlines")]
+  public static extern void ClearOutlines();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ClearPrintArea")]
+  public static extern void ClearPrintArea();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ClearSelectedPivotTable")]
+  public static extern void ClearSelectedPivotTable(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ConvertSelectionToNumber")]
+  public static extern void ConvertSelectionToNumber();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Copy")]
+  public static extern void Copy(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CopyFromCellAbove")]
+  public static extern void CopyFromCellAbove(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CopySheet")]
+  public static extern void CopySheet(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeleteActiveSheet")]
+  public static extern void DeleteActiveSheet();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeleteCells")]
+  public static extern void DeleteCells(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeleteColumns")]
+  public static extern void DeleteColumns();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeleteRows")]
+  public static extern void DeleteRows();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeveloperRestore")]
+  public static extern void DeveloperRestore(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_EnterSelectRefMode", CharSet=CharSet.Unicode)]
+  public static extern void EnterSelectRefMode(string jarg1, string jarg2, int jarg3, bool jarg4, bool jarg5, bool jarg6, bool jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FilterByActiveCellColor")]
+  public static extern void FilterByActiveCellColor();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FilterByActiveCellFontColor")]
+  public static extern void FilterByActiveCellFontColor();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FilterByActiveCellValue")]
+  public static extern void FilterByActiveCellValue();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FreezePanes")]
+  public static extern void FreezePanes(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveCellErrorChecks")]
+  public static extern int GetActiveCellErrorChecks();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActivePivotFieldGroupOptions")]
+  public static extern bool GetActivePivotFieldGroupOptions(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActivePivotFieldIndex")]
+  public static extern int GetActivePivotFieldIndex();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActivePivotValueFieldIndex")]
+  public static extern int GetActivePivotValueFieldIndex();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveSheetHeaderFooter", CharSet=CharSet.Unicode)]
+  public static extern string GetActiveSheetHeaderFooter(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveSheetMargins")]
+  public static extern void GetActiveSheetMargins(out double jarg1, out double jarg2, out double jarg3, out double jarg4, out double jarg5, out double jarg6);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveSheetPrintScaling")]
+  public static extern void GetActiveSheetPrintScaling(out bool jarg1, out uint jarg2, out uint jarg3, out double jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPrevCellComment")]
+  public static extern bool GetPrevCellComment(ref int jarg1, ref int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectionColumnWidth")]
+  public static extern double GetSelectionColumnWidth();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectionRowHeight")]
+  public static extern double GetSelectionRowHeight();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSheetsWithErrorChecks")]
+  public static extern int[] GetSheetsWithErrorChecks();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GroupActivePivotField")]
+  public static extern void GroupActivePivotField(IntPtr jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GroupSelection")]
+  public static extern void GroupSelection(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasAppliedFilters")]
+  public static extern bool HasAppliedFilters();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasConditionalFormats")]
+  public static extern bool HasConditionalFormats(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasExternalLinks")]
+  public static extern bool HasExternalLinks();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasHiddenColumns")]
+  public static extern bool HasHiddenColumns();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasHiddenRows")]
+  public static extern bool HasHiddenRows();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasManualPageBreaks")]
+  public static extern bool HasManualPageBreaks();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasOutlines")]
+  public static extern bool HasOutlines();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasPageBreakAtActiveCell")]
+  public static extern bool HasPageBreakAtActiveCell();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasPivotTables")]
+  public static extern bool HasPivotTables();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasPrintArea")]
+  public static extern bool HasPrintArea();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IgnoreSelectionErrors")]
+  public static extern void IgnoreSelectionErrors(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ImportTextFile", CharSet=CharSet.Unicode)]
+  public static extern void ImportTextFile(string jarg1, HandleRef jarg2, string jarg3, IntPtr jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertCells")]
+  public static extern void InsertCells(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertChart")]
+  public static extern void InsertChart(int jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertColumns")]
+  public static extern void InsertColumns(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertCurrentDateTime")]
+  public static extern void InsertCurrentDateTime(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertPageBreak")]
+  public static extern void InsertPageBreak();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertPaste")]
+  public static extern void InsertPaste(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertPicture", CharSet=CharSet.Unicode)]
+  public static extern void InsertPicture(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertPivotTable", CharSet=CharSet.Unicode)]
+  public static extern void InsertPivotTable(string jarg1, string jarg2, IntPtr jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertRows")]
+  public static extern void InsertRows(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertSheet")]
+  public static extern void InsertSheet(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertTable", CharSet=CharSet.Unicode)]
+  public static extern void InsertTable(string jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InsertTextBox")]
+  public static extern void InsertTextBox();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InvalidDataCircled_set")]
+  public static extern void InvalidDataCircled_set(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_InvalidDataCircled_get")]
+  public static extern bool InvalidDataCircled_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveCellInPivotTable")]
+  public static extern bool IsActiveCellInPivotTable();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveCellInPivotValueField")]
+  public static extern bool IsActiveCellInPivotValueField();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveCellInTable")]
+  public static extern bool IsActiveCellInTable();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActivePivotFieldGrouped")]
+  public static extern bool IsActivePivotFieldGrouped();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveSheetPasswordProtected")]
+  public static extern bool IsActiveSheetPasswordProtected();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsSelectionMerged")]
+  public static extern bool IsSelectionMerged();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_MergeAndCenterSelection")]
+  public static extern void MergeAndCenterSelection();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_MoveSheet")]
+  public static extern void MoveSheet(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PageBreakPreviewMode_set")]
+  public static extern void PageBreakPreviewMode_set(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PageBreakPreviewMode_get")]
+  public static extern bool PageBreakPreviewMode_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PageBreaksVisible_set")]
+  public static extern void PageBreaksVisible_set(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PageBreaksVisible_get")]
+  public static extern bool PageBreaksVisible_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Paste")]
+  public static extern void Paste(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PasteClipboardFormat", CharSet=CharSet.Unicode)]
+  public static extern void PasteClipboardFormat(string jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PasteSpecial")]
+  public static extern void PasteSpecial(int jarg1, bool jarg2, bool jarg3, int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ProtectActiveSheet", CharSet=CharSet.Unicode)]
+  public static extern void ProtectActiveSheet(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_QuitSelectRefMode")]
+  public static extern void QuitSelectRefMode();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Recalculate")]
+  public static extern void Recalculate(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RecordMacro")]
+  public static extern void RecordMacro(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RefreshAllPivotTables")]
+  public static extern void RefreshAllPivotTables(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RefreshExternalLinks")]
+  public static extern void RefreshExternalLinks(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RefreshSelectedPivotTable")]
+  public static extern void RefreshSelectedPivotTable(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemoveActivePivotField")]
+  public static extern void RemoveActivePivotField(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemoveDuplicates")]
+  public static extern void RemoveDuplicates(int[] jarg1, int jarg2, bool jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemovePageBreak")]
+  public static extern void RemovePageBreak();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RenameSheet", CharSet=CharSet.Unicode)]
+  public static extern bool RenameSheet(int jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ReplayMacro")]
+  public static extern void ReplayMacro(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ResetAllPageBreaks")]
+  public static extern void ResetAllPageBreaks();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectCurrentRegion")]
+  public static extern void SelectCurrentRegion();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectEntireTableColumn")]
+  public static extern void SelectEntireTableColumn();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectNextErrorCheck")]
+  public static extern void SelectNextErrorCheck();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectObject")]
+  public static extern void SelectObject(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectTableColumnData")]
+  public static extern void SelectTableColumnData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectTableRow")]
+  public static extern void SelectTableRow();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectionHasAdjacentData")]
+  public static extern bool SelectionHasAdjacentData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SelectionHasHeaders")]
+  public static extern bool SelectionHasHeaders();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetActiveCellText", CharSet=CharSet.Unicode)]
+  public static extern void SetActiveCellText(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetActivePivotItemExpanded")]
+  public static extern void SetActivePivotItemExpanded(bool jarg1, bool jarg2, IntPtr jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetActiveSheetHeaderFooter", CharSet=CharSet.Unicode)]
+  public static extern void SetActiveSheetHeaderFooter(string jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetActiveSheetMargins")]
+  public static extern void SetActiveSheetMargins(double jarg1, double jarg2, double jarg3, double jarg4, double jarg5, double jarg6);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetActiveSheetPrintScaling")]
+  public static extern void SetActiveSheetPrintScaling(bool jarg1, uint jarg2, uint jarg3, double jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetColumnsHidden")]
+  public static extern void SetColumnsHidden(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetFocusCellHighlight")]
+  public static extern void SetFocusCellHighlight(bool jarg1, uint jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetPrintArea")]
+  public static extern void SetPrintArea(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetRangeText", CharSet=CharSet.Unicode)]
+  public static extern void SetRangeText(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetRowsHidden")]
+  public static extern void SetRowsHidden(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectionColumnWidth")]
+  public static extern void SetSelectionColumnWidth(double jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectionRowHeight")]
+  public static extern void SetSelectionRowHeight(double jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSheetHidden")]
+  public static extern void SetSheetHidden(int jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ShowOutlineDetail")]
+  public static extern void ShowOutlineDetail(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SortByActiveCellColor")]
+  public static extern void SortByActiveCellColor(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SortSelection")]
+  public static extern void SortSelection(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_StartFormatPainter")]
+  public static extern void StartFormatPainter(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_StopFormatPainter")]
+  public static extern void StopFormatPainter();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TestingTrigger", CharSet=CharSet.Unicode)]
+  public static extern void TestingTrigger(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TextToColumns")]
+  public static extern void TextToColumns();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ToggleAutoFilter")]
+  public static extern void ToggleAutoFilter();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_TogglePivotExpandButtons")]
+  public static extern void TogglePivotExpandButtons(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_UngroupActivePivotField")]
+  public static extern void UngroupActivePivotField(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_UngroupSelection")]
+  public static extern void UngroupSelection(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_UnmergeSelection")]
+  public static extern void UnmergeSelection();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_UnprotectActiveSheet", CharSet=CharSet.Unicode)]
+  public static extern bool UnprotectActiveSheet(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_getSelectedDrawingIndex")]
+  public static extern int getSelectedDrawingIndex();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_isEmptyForMerge")]
+  public static extern bool isEmptyForMerge();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_AbsoluteAddress_get", CharSet=CharSet.Unicode)]
+  public static extern string ExcelRange_AbsoluteAddress_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_AbsoluteFullAddress_get", CharSet=CharSet.Unicode)]
+  public static extern string ExcelRange_AbsoluteFullAddress_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_moveActiveReference")]
+  public static extern void BaseView_moveActiveReference(HandleRef jarg1, int jarg2, bool jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_Clone")]
+  public static extern IntPtr NumberFormat_Clone(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_Type_set")]
+  public static extern void NumberFormat_Type_set(HandleRef jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_Type_get")]
+  public static extern int NumberFormat_Type_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_FormatCode_set", CharSet=CharSet.Unicode)]
+  public static extern void NumberFormat_FormatCode_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_FormatCode_get", CharSet=CharSet.Unicode)]
+  public static extern string NumberFormat_FormatCode_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_General")]
+  public static extern IntPtr NumberFormat_General();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_FromType")]
+  public static extern IntPtr NumberFormat_FromType(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_FromCode", CharSet=CharSet.Unicode)]
+  public static extern IntPtr NumberFormat_FromCode(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_Accounting__SWIG_1", CharSet=CharSet.Unicode)]
+  public static extern IntPtr NumberFormat_Accounting__SWIG_1(string jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddName", CharSet=CharSet.Unicode)]
+  public static extern bool AddName(string jarg1, string jarg2, string jarg3, int jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ModifyName", CharSet=CharSet.Unicode)]
+  public static extern bool ModifyName(string jarg1, int jarg2, string jarg3, string jarg4, string jarg5, int jarg6);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeleteName", CharSet=CharSet.Unicode)]
+  public static extern void DeleteName(string jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDefinedNameCount")]
+  public static extern int GetDefinedNameCount();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDefinedName")]
+  public static extern bool GetDefinedName(int jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetHyperlink")]
+  public static extern void SetHyperlink(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetConditionalFormatCount")]
+  public static extern int GetConditionalFormatCount(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetConditionalFormat")]
+  public static extern bool GetConditionalFormat(int jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetConditionalFormat")]
+  public static extern void SetConditionalFormat(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeleteConditionalFormat")]
+  public static extern void DeleteConditionalFormat(uint jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SortSelectionBy")]
+  public static extern void SortSelectionBy(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemoveSubtotals")]
+  public static extern void RemoveSubtotals();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_AddSubtotals")]
+  public static extern void AddSubtotals(int jarg1, int jarg2, int[] jarg3, int jarg4, bool jarg5, bool jarg6, bool jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FixFormulaString", CharSet=CharSet.Unicode)]
+  public static extern string FixFormulaString(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetNameForAddress", CharSet=CharSet.Unicode)]
+  public static extern string GetNameForAddress(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_HyperlinkProperties")]
+  public static extern IntPtr new_HyperlinkProperties();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPreviewForConditionalFormat")]
+  public static extern bool GetPreviewForConditionalFormat([Out] byte[] jarg1, int jarg2, int jarg3, IntPtr jarg4, bool jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveSheetRtl_set")]
+  public static extern void IsActiveSheetRtl_set(bool jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_ExcelRange__SWIG_3")]
+  public static extern IntPtr new_ExcelRange__SWIG_3(IntPtr jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_UIData_get")]
+  public static extern void NumberFormat_UIData_get(HandleRef jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_Accounting__SWIG_0")]
+  public static extern IntPtr NumberFormat_Accounting__SWIG_0(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_NumberFormat_BuiltIn")]
+  public static extern IntPtr NumberFormat_BuiltIn(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetFixableErrorChecks")]
+  public static extern int GetFixableErrorChecks(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FixErrorChecks")]
+  public static extern void FixErrorChecks(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IgnoreErrors")]
+  public static extern void IgnoreErrors(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetVisualIndexForSheet")]
+  public static extern int GetVisualIndexForSheet(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidPivotDataRange", CharSet=CharSet.Unicode)]
+  public static extern bool IsValidPivotDataRange(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertPivotOnRange", CharSet=CharSet.Unicode)]
+  public static extern bool CanInsertPivotOnRange(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidPivotDestRange", CharSet=CharSet.Unicode)]
+  public static extern bool IsValidPivotDestRange(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RefusesNumberFormat")]
+  public static extern bool RefusesNumberFormat(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectRefReferenceCount")]
+  public static extern int GetSelectRefReferenceCount();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectRefReferenceRange", CharSet=CharSet.Unicode)]
+  public static extern string GetSelectRefReferenceRange(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectRefReference")]
+  public static extern bool GetSelectRefReference(int jarg1, out int jarg2, out int jarg3, out uint jarg4, out bool jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FindNext", CharSet=CharSet.Unicode)]
+  public static extern bool FindNext(string jarg1, bool jarg2, bool jarg3, bool jarg4, bool jarg5, bool jarg6, bool jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ReplaceNext", CharSet=CharSet.Unicode)]
+  public static extern bool ReplaceNext(string jarg1, string jarg2, bool jarg3, bool jarg4, bool jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ReplaceAll", CharSet=CharSet.Unicode)]
+  public static extern int ReplaceAll(string jarg1, string jarg2, bool jarg3, bool jarg4, bool jarg5, bool jarg6);
 }
 
 }

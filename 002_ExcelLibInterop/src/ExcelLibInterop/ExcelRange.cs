@@ -136,6 +136,33 @@ public class ExcelRange : IDisposable {
 
   public ExcelRange(CellAddress cell) : this(ExcelLibPINVOKE.new_ExcelRange__SWIG_2(cell.Row, cell.Col), true) {
   }
+
+  public string AbsoluteAddress {
+    get {
+      string ret = ExcelLibPINVOKE.ExcelRange_AbsoluteAddress_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public string AbsoluteFullAddress {
+    get {
+      string ret = ExcelLibPINVOKE.ExcelRange_AbsoluteFullAddress_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  // The selection is plain managed data: the engine's glue reads it through a GC handle.
+  public ExcelRange(TableSelection selection) : this(NewFromSelection(selection), true) {
+  }
+
+  private static IntPtr NewFromSelection(TableSelection selection) {
+    GCHandle handle = GCHandle.Alloc(selection);
+    try {
+      return ExcelLibPINVOKE.new_ExcelRange__SWIG_3(GCHandle.ToIntPtr(handle));
+    } finally {
+      handle.Free();
+    }
+  }
 }
 
 }

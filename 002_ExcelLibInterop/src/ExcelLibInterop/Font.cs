@@ -39,5 +39,7 @@ namespace ExcelLibInterop
     public int? Scheme { get; set; }
 
     public int? Weight { get; set; }
+
+    internal object MemberwiseCopy() => MemberwiseClone();
   }
 }

@@ -24,6 +24,9 @@ public class HyperlinkProperties : IDisposable {
     return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
   }
 
+  public HyperlinkProperties() : this(ExcelLibPINVOKE.new_HyperlinkProperties(), true) {
+  }
+
   ~HyperlinkProperties() {
     Dispose();
   }

@@ -50,6 +50,82 @@ public class NumberFormat : IDisposable {
     double ret = ExcelLibPINVOKE.NumberFormat_TimeValue(value);
     return ret;
   }
+
+  public NumberFormat Clone() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.NumberFormat_Clone(swigCPtr);
+    NumberFormat ret = (cPtr == global::System.IntPtr.Zero) ? null : new NumberFormat(cPtr, true);
+    return ret;
+  }
+
+  public EFormatTypes Type {
+    set {
+      ExcelLibPINVOKE.NumberFormat_Type_set(swigCPtr, (int)value);
+    }
+    get {
+      EFormatTypes ret = (EFormatTypes)ExcelLibPINVOKE.NumberFormat_Type_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public string FormatCode {
+    set {
+      ExcelLibPINVOKE.NumberFormat_FormatCode_set(swigCPtr, value);
+    }
+    get {
+      string ret = ExcelLibPINVOKE.NumberFormat_FormatCode_get(swigCPtr);
+      return ret;
+    }
+  }
+
+  public static NumberFormat General() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.NumberFormat_General();
+    NumberFormat ret = (cPtr == global::System.IntPtr.Zero) ? null : new NumberFormat(cPtr, true);
+    return ret;
+  }
+
+  public static NumberFormat FromType(EFormatTypes type, int decimals) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.NumberFormat_FromType((int)type, decimals);
+    NumberFormat ret = (cPtr == global::System.IntPtr.Zero) ? null : new NumberFormat(cPtr, true);
+    return ret;
+  }
+
+  public static NumberFormat FromCode(string code) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.NumberFormat_FromCode(code);
+    NumberFormat ret = (cPtr == global::System.IntPtr.Zero) ? null : new NumberFormat(cPtr, true);
+    return ret;
+  }
+
+  public static NumberFormat Accounting(string currency, int decimals) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.NumberFormat_Accounting__SWIG_1(currency, decimals);
+    NumberFormat ret = (cPtr == global::System.IntPtr.Zero) ? null : new NumberFormat(cPtr, true);
+    return ret;
+  }
+
+  // The UI data is plain managed data: the engine's glue fills it through a GC handle.
+  public NumberFormatUIData UIData {
+    get {
+      NumberFormatUIData ret = new NumberFormatUIData();
+      GCHandle handle = GCHandle.Alloc(ret);
+      try {
+        ExcelLibPINVOKE.NumberFormat_UIData_get(swigCPtr, GCHandle.ToIntPtr(handle));
+      } finally {
+        handle.Free();
+      }
+      return ret;
+    }
+  }
+
+  public static NumberFormat Accounting(int locale, int decimals) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.NumberFormat_Accounting__SWIG_0(locale, decimals);
+    NumberFormat ret = (cPtr == global::System.IntPtr.Zero) ? null : new NumberFormat(cPtr, true);
+    return ret;
+  }
+
+  public static NumberFormat BuiltIn(int id) {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.NumberFormat_BuiltIn(id);
+    NumberFormat ret = (cPtr == global::System.IntPtr.Zero) ? null : new NumberFormat(cPtr, true);
+    return ret;
+  }
 }
 
 }

@@ -8,7 +8,8 @@ namespace ExcelLibInterop
   /// </summary>
   public enum Orientation
   {
-    msoPortrait
+    msoPortrait,
+    msoLandscape
   }
 
   /// <summary>

@@ -9,5 +9,7 @@ namespace ExcelLibInterop
     public bool? Locked { get; set; }
 
     public bool? FormulaHidden { get; set; }
+
+    internal object MemberwiseCopy() => MemberwiseClone();
   }
 }

@@ -46,3 +46,26 @@ namespace ExcelLibInterop
     public Gradient Gradient { get; set; }
   }
 }
+
+namespace ExcelLibInterop
+{
+  /// <summary>A custom sort of the selection, as the engine takes it: its levels in order, and whether the first row holds headings.</summary>
+  public class SortOptions
+  {
+    public bool HasHeaders { get; set; }
+
+    public System.Collections.Generic.List<SortLevelOptions> Levels { get; set; } = new System.Collections.Generic.List<SortLevelOptions>();
+  }
+
+  /// <summary>One level of a custom sort: the column (from the selection's first), what it sorts on, its order and, for a colour sort, the colour.</summary>
+  public class SortLevelOptions
+  {
+    public int Index { get; set; }
+
+    public SortType Type { get; set; }
+
+    public bool Ascending { get; set; }
+
+    public SortCriteria Criteria { get; set; }
+  }
+}

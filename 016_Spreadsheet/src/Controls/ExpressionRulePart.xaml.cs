@@ -10,7 +10,13 @@ namespace Spreadsheet.Controls
     /// Interaction logic for ExpressionRulePart.xaml
     /// </summary>
     public partial class ExpressionRulePart : UserControl
-    {        
+    {
+        /// <summary>
+        /// The browse buttons of the rule parts: the dialog that holds them lets the user pick the cells for the field
+        /// that the parameter names (Arg1, Arg2, ConditionalFormula).
+        /// </summary>
+        public static readonly System.Windows.Input.RoutedCommand BrowseForReferenceCommand = new System.Windows.Input.RoutedCommand(nameof(BrowseForReferenceCommand), typeof(ExpressionRulePart));
+
         /// <summary>
         /// Fields and behaviour for the expression rule come from the markup alone.
         /// </summary>

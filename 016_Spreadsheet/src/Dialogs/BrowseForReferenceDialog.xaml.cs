@@ -188,7 +188,7 @@ public partial class BrowseForReferenceDialog : DialogWindow2, System.ComponentM
 
 		// The flag set above stays true until this deferred update finishes. Edit events raised
 		// before then are ignored.
-		App.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.DataBind,
+		Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.DataBind,
 			new Action(() =>
 			{
 				_in_reference_replace = true;

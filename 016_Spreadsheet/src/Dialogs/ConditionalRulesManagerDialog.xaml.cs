@@ -71,6 +71,11 @@ namespace Spreadsheet.Dialogs
             }
             else
             {
+                // A new rule that its editor confirmed joins the list (it goes to the workbook with the manager's OK).
+                if (selected_item != null && ret == true)
+                {
+                    (DataContext as Spreadsheet.ViewModels.Dialogs.ConditionalRulesManagerDialogViewModel)?.Add(selected_item);
+                }
                 old_state.PrivateData["SelectedItem"] = null;
             }
         }
@@ -183,7 +188,7 @@ namespace Spreadsheet.Dialogs
             rule.Data.OperatorType = ExcelLibInterop.ECFOperator.Any;
             rule.Data.Format = new ExcelLibInterop.Format
             {
-                Pattern = new ExcelLibInterop.Pattern { ForeColor = (Application.Current.Resources["InvariantSetCellBackgroundBrush"] as SolidColorBrush).Color, Type = ExcelLibInterop.EPatternType.PATTERN_SOLID }
+                Pattern = new ExcelLibInterop.Pattern { ForeColor = (Application.Current.Resources["InvariantSetCellBackgroundBrush"] as SolidColorBrush).Color, Type = ExcelLibInterop.EPatternType.xlPatternSolid }
             };
 
             var edit_dialog_data_context = new Spreadsheet.ViewModels.Dialogs.EditConditionalRuleDialogViewModel(rule.Data, true);

@@ -31,12 +31,12 @@ namespace Spreadsheet.Dialogs
         /// </summary>
         private static NumberFormat AccountingFor(NumberFormat current)
         {
-            if (current != null && current.Type == EFormatTypes.Accounting)
+            if (current != null && current.Type == EFormatTypes.eFormatAccounting)
             {
                 return current;
             }
 
-            if (current != null && current.Type == EFormatTypes.Currency)
+            if (current != null && current.Type == EFormatTypes.eFormatCurrency)
             {
                 int dec = current.UIData.DecimalPlaces ?? 2;
                 // A locale above zero wins over the currency string; with neither set, the
@@ -68,7 +68,7 @@ namespace Spreadsheet.Dialogs
             data = new ExcelLibInterop.Format();
             data.NumberFormat = NumberFormatDialog.NumberFormat;
 
-            if (NumberFormatDialog.NumberFormat.Type == EFormatTypes.Accounting || NumberFormatDialog.NumberFormat.Type == EFormatTypes.Currency)
+            if (NumberFormatDialog.NumberFormat.Type == EFormatTypes.eFormatAccounting || NumberFormatDialog.NumberFormat.Type == EFormatTypes.eFormatCurrency)
             {
                 int? locale = NumberFormatDialog.NumberFormat.UIData.Locale;
                 // The last used locale is remembered only for accounting or currency formats that

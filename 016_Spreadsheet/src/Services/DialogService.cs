@@ -1,7 +1,6 @@
 using Spreadsheet.Dialogs;
 using Spreadsheet.EventSources;
-using Spreadsheet.ViewModels;
-using Spreadsheet.ViewModels.ViewModelsFactory;
+using static Spreadsheet.ViewModels.ViewModelsFactory;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -22,5 +22,15 @@ namespace Spreadsheet.Utils
                 GlobalControlEvents.OnSharedSettingsChanged(null, new PropertyChangedEventArgs(nameof(InsertPasteSettings)));
             }
         }
+
+        public static ErrorCheckingSettings ErrorChecking
+        {
+            get => Settings.ErrorChecking ?? new ErrorCheckingSettings();
+            set
+            {
+                Settings.ErrorChecking = value;
+                GlobalControlEvents.OnSharedSettingsChanged(null, new PropertyChangedEventArgs(nameof(ErrorChecking)));
+            }
+        }
     }
 }

@@ -19,6 +19,7 @@ namespace Spreadsheet.ViewModels
         private string formulaText = string.Empty;
         private bool inPlaceEditVisible;
         private bool boxIsBeingEdited;
+        private bool isExpanded;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -169,6 +170,94 @@ namespace Spreadsheet.ViewModels
         internal void CanInsertAutoSumFunction(object sender, CanExecuteRoutedEventArgs e)
         {
             CanDoInsertFunction(sender, e);
+        }
+
+        /// <summary>The formula bar shows several lines (expanded) or one.</summary>
+        public bool IsExpanded
+        {
+            get => isExpanded;
+            set
+            {
+                if (isExpanded != value)
+                {
+                    isExpanded = value;
+                    OnPropertyChanged(nameof(IsExpanded));
+                }
+            }
+        }
+
+        /// <summary>The formula bar and the in-place editor's commands run while the workbook can be changed.</summary>
+        internal void CommonCanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = ViewModelsFactory.DocumentViewModelOrNull?.CanModifyDocument == true;
+        }
+
+        /// <summary>Starts editing the active cell in place, in edit mode unless the parameter says false.</summary>
+        internal void DoEditCell(object sender, ExecutedRoutedEventArgs e)
+        {
+            if (!ExcelLib.ProtectionForbidsSetActiveCellText())
+            {
+                EditMode = e.Parameter as bool? ?? true;
+                EditedCell = ExcelLib.ActiveRange?.ActiveCell;
+                InPlaceEditVisible = true;
+            }
+            e.Handled = true;
+        }
+
+        /// <summary>Ctrl+Enter: the edited text goes into every cell of the selection.</summary>
+        internal void DoSetRangeText(object sender, ExecutedRoutedEventArgs e)
+        {
+            ExcelLib.SetRangeText(FormulaText);
+            FinishEditing();
+            e.Handled = true;
+        }
+
+        /// <summary>The edited text goes into the cell, and the active cell moves the way the parameter says (Tab, arrows).</summary>
+        internal void DoApplyTextChangesAndMoveActiveCell(object sender, ExecutedRoutedEventArgs e)
+        {
+            Commit();
+            if (e.Parameter is SelectionMoveDirection direction)
+            {
+                ExcelCommands.MoveActiveCell.Execute(direction, Keyboard.FocusedElement);
+            }
+            e.Handled = true;
+        }
+
+        /// <summary>The edited text goes into the cell, and the active cell moves as Enter (or Shift+Enter) does.</summary>
+        internal void DoApplyTextChangesAndMoveActiveCellOnEnter(object sender, ExecutedRoutedEventArgs e)
+        {
+            Commit();
+            var move = e.Parameter is SelectionMoveDirection.NavigateBackwardInEnterDirection ? ExcelCommands.MoveCellOnShiftEnterKey : ExcelCommands.MoveCellOnEnterKey;
+            move.Execute(null, Keyboard.FocusedElement);
+            e.Handled = true;
+        }
+
+        internal void ToggleExpand(object sender, ExecutedRoutedEventArgs e)
+        {
+            IsExpanded = !IsExpanded;
+            e.Handled = true;
+        }
+
+        internal void CanToggleExpand(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = true;
+        }
+
+        /// <summary>A changed text is set in the edited cell by the engine; the edit ends either way.</summary>
+        private void Commit()
+        {
+            if (IsModified)
+            {
+                ExcelLib.SetActiveCellText(FormulaText);
+            }
+            FinishEditing();
+        }
+
+        private void FinishEditing()
+        {
+            ExcelLib.EndCellEditing();
+            EndEditing();
+            GlobalControlEvents.OnFinishedCellEditing(this, new BooleanEventArgs(true));
         }
 
         private void EndEditing()

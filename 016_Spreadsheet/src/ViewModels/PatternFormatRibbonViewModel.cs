@@ -1,10 +1,11 @@
 using System.ComponentModel;
+using System.Windows.Input;
 using ExcelLibInterop;
 
 namespace Spreadsheet.ViewModels
 {
     /// <summary>
-    /// The fill (pattern) part of the selection's format, as the ribbon's fill commands set it; ViewModelsFactory hands
+    /// The fill (pattern) part of the selection's format, as the ribbon's fill command sets it; ViewModelsFactory hands
     /// out the one instance. Whether its commands can run follows the same rule as the font's, which asks it to
     /// re-evaluate when its own state flips.
     /// </summary>
@@ -29,6 +30,24 @@ namespace Spreadsheet.ViewModels
             }
 
             return canExecute;
+        }
+
+        internal void CommonCanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = CanExecute();
+        }
+
+        /// <summary>
+        /// Fills the selection with the colour of the command's parameter (a solid fill); no colour (the no-fill
+        /// choice) clears the fill.
+        /// </summary>
+        internal void DoSetFillColor(object sender, ExecutedRoutedEventArgs e)
+        {
+            var pattern = e.Parameter is System.Windows.Media.Color color
+                ? new Pattern { Type = EPatternType.xlPatternSolid, ForeColor = color }
+                : new Pattern { Type = EPatternType.xlPatternNone };
+            ExcelLib.ApplySelectionFormat(new Format { Pattern = pattern });
+            e.Handled = true;
         }
     }
 }

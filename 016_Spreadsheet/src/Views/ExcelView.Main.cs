@@ -524,7 +524,7 @@ namespace Spreadsheet.Views
         /// <summary>
         /// Opens the drop-down over the active cell: its validation list, or the table total's function list.
         /// </summary>
-        private void OpenDropDown()
+        internal void OpenDropDown()
         {
             IGridAnchoredObject dropDown = (GetOverlayObjectWithId(ValidationListDropDown) ?? GetOverlayObjectWithId(TableTotalsListDropDown)) as IGridAnchoredObject;
             dropDown?.Open();

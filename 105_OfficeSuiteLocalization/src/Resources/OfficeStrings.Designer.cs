@@ -94,6 +94,18 @@ namespace OfficeSuite.Localization.Resources {
             }
         }
         
+        public static string SortOnValues {
+            get {
+                return ResourceManager.GetString("SortOnValues", resourceCulture);
+            }
+        }
+        
+        public static string AlertMsg_InvalidName {
+            get {
+                return ResourceManager.GetString("AlertMsg_InvalidName", resourceCulture);
+            }
+        }
+        
         public static string AtoZItem {
             get {
                 return ResourceManager.GetString("AtoZItem", resourceCulture);

@@ -23,8 +23,8 @@ namespace Spreadsheet.ViewModels.Dialogs
             // do not alter the rendered sample; a null format stays null.
             previewData = new ConditionalFormatData
             {
-                RuleType = 1,
-                OperatorType = 6,
+                RuleType = (ECFRuleType)1,
+                OperatorType = (ECFOperator)6,
                 Format = format?.Clone()
             };
         }

@@ -1,9 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Input;
+using ExcelLibInterop;
+using Spreadsheet.Dialogs;
+using Spreadsheet.Services;
+
 namespace Spreadsheet.ViewModels.Ribbon
 {
     /// <summary>
-    /// The number format of the selection, as the ribbon's number-format commands set it; the SelectionViewModel holds it and ViewModelsFactory hands it on. Its members come with the callers that use them (CommandsDispatcher, the number-format dialogs: left out).
+    /// The number format of the selection, as the ribbon's number-format commands set it; the SelectionViewModel holds
+    /// it and ViewModelsFactory hands it on. The Home tab's number format box lists the predefined formats (each shown by
+    /// its format code, with the active cell's value as its preview) and takes a typed format code too; the buttons set
+    /// the engine's default format of a kind, or step the selection's decimals. It is the number format page's model when
+    /// that page edits the selection without a dialog (modeless).
     /// </summary>
-    public class NumberFormatRibbonViewModel
+    public class NumberFormatRibbonViewModel : Bindables.BindableNumberFormatBase
     {
+        /// <summary>The kinds the number format box offers, in its order.</summary>
+        private static readonly EFormatTypes[] PredefinedTypes =
+        {
+            EFormatTypes.eFormatGeneral, EFormatTypes.eFormatNumber, EFormatTypes.eFormatCurrency, EFormatTypes.eFormatAccounting,
+            EFormatTypes.eFormatDateTime, EFormatTypes.eFormatPercentage, EFormatTypes.eFormatFraction, EFormatTypes.eFormatScientific,
+            EFormatTypes.eFormatText
+        };
+
+        private List<PredefinedNumberFormatUIData> predefinedFormats;
+        private PredefinedNumberFormatUIData selectedFormat;
+        private string formatText;
+
+        /// <summary>The number format box's items, made on first use (their previews follow the active cell).</summary>
+        public List<PredefinedNumberFormatUIData> PredefinedFormats => predefinedFormats ??= PredefinedTypes
+            .Select(type => NumberFormat.FromType(type, type == EFormatTypes.eFormatGeneral || type == EFormatTypes.eFormatText ? 0 : 2))
+            .Select(format => new PredefinedNumberFormatUIData(format.FormatCode, null, format) { ShouldUpdateFromModel = true })
+            .ToList();
+
+        /// <summary>The locale of the last currency or accounting format chosen in a number format dialog.</summary>
+        public int LastUsedLocale { get; set; }
+
+        /// <summary>The item picked in the number format box.</summary>
+        public PredefinedNumberFormatUIData SelectedFormat
+        {
+            get => selectedFormat;
+            set { selectedFormat = value; OnPropertyChanged(nameof(SelectedFormat)); }
+        }
+
+        /// <summary>The number format box's text: a picked item's code, or a code the user typed.</summary>
+        public string FormatText
+        {
+            get => formatText;
+            set { formatText = value; OnPropertyChanged(nameof(FormatText)); }
+        }
+
+        private static void Apply(ExecutedRoutedEventArgs e, NumberFormat format)
+        {
+            ExcelLib.ApplySelectionFormat(new Format { NumberFormat = format });
+            e.Handled = true;
+        }
+
+        internal void CommonCanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = AlignmentFormatRibbonViewModel.CanApplyFormat;
+        }
+
+        internal void DoSetDefaultAccountingFormat(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromType(EFormatTypes.eFormatAccounting, 2));
+
+        /// <summary>The accounting format in the currency of the command's parameter (a currency symbol), else the default.</summary>
+        internal void DoSetPredefinedAccounting(object sender, ExecutedRoutedEventArgs e) =>
+            Apply(e, e.Parameter is string currency && currency.Length > 0 ? NumberFormat.Accounting(currency, 2) : NumberFormat.FromType(EFormatTypes.eFormatAccounting, 2));
+
+        internal void DoSetPercentageFormat(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromType(EFormatTypes.eFormatPercentage, 0));
+
+        internal void DoApplyDefaultPercentageFormat(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromType(EFormatTypes.eFormatPercentage, 0));
+
+        /// <summary>Thousands separators and two decimals, without a currency.</summary>
+        internal void DoSetPredefinedCommaStyle(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromCode("#,##0.00"));
+
+        internal void DoNumberFormatWTwoPlaces(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromCode("#,##0.00"));
+
+        internal void DoApplyDefaultTimeFormat(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromCode("h:mm:ss AM/PM"));
+
+        internal void DoDateFormatDDMMYYYY(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromCode("dd/mm/yyyy"));
+
+        internal void DoApplyDefaultCurrencyFormat(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromType(EFormatTypes.eFormatCurrency, 2));
+
+        internal void DoApplyDefaultScientificFormat(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.FromType(EFormatTypes.eFormatScientific, 2));
+
+        internal void DoApplyGeneralFormat(object sender, ExecutedRoutedEventArgs e) => Apply(e, NumberFormat.General());
+
+        internal void DoIncreaseDecimal(object sender, ExecutedRoutedEventArgs e)
+        {
+            ExcelLib.ChangeSelectionDecimals(1);
+            e.Handled = true;
+        }
+
+        internal void DoDecreaseDecimal(object sender, ExecutedRoutedEventArgs e)
+        {
+            ExcelLib.ChangeSelectionDecimals(-1);
+            e.Handled = true;
+        }
+
+        /// <summary>The More Accounting Formats dialog: an accounting format in any currency, for the selection.</summary>
+        internal void DoMoreAccounting(object sender, ExecutedRoutedEventArgs e)
+        {
+            NumberFormat current = ExcelLib.GetSelectionFormat(out Format format) ? format.NumberFormat : null;
+            var dialog = new MoreAccountingFormatsDialog(current);
+            if (DialogService.ShowDialog(dialog, sender) == true)
+            {
+                ExcelLib.ApplySelectionFormat(dialog.Format);
+            }
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// The number format box's Enter or pick ("#do#") applies the picked item's format, or the typed code; Escape
+        /// ("#dont#") shows the selection's format again.
+        /// </summary>
+        internal void DoApplyPredefinedNumberFormat(object sender, ExecutedRoutedEventArgs e)
+        {
+            if (e.Parameter as string == "#do#")
+            {
+                if (SelectedFormat != null && SelectedFormat.ToString() == FormatText)
+                    Apply(e, SelectedFormat.NumberFormat);
+                else if (!string.IsNullOrEmpty(FormatText))
+                    Apply(e, NumberFormat.FromCode(FormatText));
+            }
+            else
+            {
+                FormatText = ExcelLib.GetSelectionFormat(out Format format) ? format.NumberFormat?.FormatCode : null;
+                e.Handled = true;
+            }
+        }
     }
 }
