@@ -24,11 +24,16 @@ namespace SpreadsheetApp
     {
         private readonly CommandsDispatcher dispatcher;
         private ExcelView excelView;
+        private static bool resourcesAdded;
 
         public ExcelWindow()
         {
             InitializeComponent();
-            Application.Current?.Resources.MergedDictionaries.Add(new SpreadsheetResources());
+            if (Application.Current != null && !resourcesAdded)
+            {
+                Application.Current.Resources.MergedDictionaries.Add(new SpreadsheetResources());
+                resourcesAdded = true;
+            }
             dispatcher = new CommandsDispatcher { Control = this };
             dispatcher.SetupCommandBindings(CommandBindings);
             GlobalControlEvents.SideBarOpen += OnSideBarOpen;

@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace SpreadsheetApp
 {
-    /// <summary>The spreadsheet's side bars and the template of its dialogs' reference box, which ExcelWindow adds to the application's resources.</summary>
+    /// <summary>The spreadsheet's side bars, its format commands' first colours and the template of its dialogs' reference box, which the first ExcelWindow adds to the application's resources.</summary>
     public partial class SpreadsheetResources : ResourceDictionary
     {
         public SpreadsheetResources()

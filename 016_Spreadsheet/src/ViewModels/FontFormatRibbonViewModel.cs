@@ -404,7 +404,7 @@ public class FontFormatRibbonViewModel : BindableFontFormatBase
 
     internal void DoSetFontName(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
     {
-        ApplyFont(new Font { Name = e.Parameter as string });
+        ApplyFont(new Font { Name = e.Parameter as string ?? (e.Parameter as FontFamily)?.Source });
     }
 
     internal void DoDecreaseFontSize(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)

@@ -1,7 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Linq;
 using System.Windows.Input;
 using ExcelLibInterop;
 using Spreadsheet.Dialogs;
@@ -11,47 +7,14 @@ namespace Spreadsheet.ViewModels.Ribbon
 {
     /// <summary>
     /// The number format of the selection, as the ribbon's number-format commands set it; the SelectionViewModel holds
-    /// it and ViewModelsFactory hands it on. The Home tab's number format box lists the predefined formats (each shown by
-    /// its format code, with the active cell's value as its preview) and takes a typed format code too; the buttons set
-    /// the engine's default format of a kind, or step the selection's decimals. It is the number format page's model when
+    /// it and ViewModelsFactory hands it on. The Home tab's number format box applies a format code picked from its list
+    /// or typed in it; the buttons set the engine's default format of a kind, or step the selection's decimals. It is the number format page's model when
     /// that page edits the selection without a dialog (modeless).
     /// </summary>
     public class NumberFormatRibbonViewModel : Bindables.BindableNumberFormatBase
     {
-        /// <summary>The kinds the number format box offers, in its order.</summary>
-        private static readonly EFormatTypes[] PredefinedTypes =
-        {
-            EFormatTypes.eFormatGeneral, EFormatTypes.eFormatNumber, EFormatTypes.eFormatCurrency, EFormatTypes.eFormatAccounting,
-            EFormatTypes.eFormatDateTime, EFormatTypes.eFormatPercentage, EFormatTypes.eFormatFraction, EFormatTypes.eFormatScientific,
-            EFormatTypes.eFormatText
-        };
-
-        private List<PredefinedNumberFormatUIData> predefinedFormats;
-        private PredefinedNumberFormatUIData selectedFormat;
-        private string formatText;
-
-        /// <summary>The number format box's items, made on first use (their previews follow the active cell).</summary>
-        public List<PredefinedNumberFormatUIData> PredefinedFormats => predefinedFormats ??= PredefinedTypes
-            .Select(type => NumberFormat.FromType(type, type == EFormatTypes.eFormatGeneral || type == EFormatTypes.eFormatText ? 0 : 2))
-            .Select(format => new PredefinedNumberFormatUIData(format.FormatCode, null, format) { ShouldUpdateFromModel = true })
-            .ToList();
-
         /// <summary>The locale of the last currency or accounting format chosen in a number format dialog.</summary>
         public int LastUsedLocale { get; set; }
-
-        /// <summary>The item picked in the number format box.</summary>
-        public PredefinedNumberFormatUIData SelectedFormat
-        {
-            get => selectedFormat;
-            set { selectedFormat = value; OnPropertyChanged(nameof(SelectedFormat)); }
-        }
-
-        /// <summary>The number format box's text: a picked item's code, or a code the user typed.</summary>
-        public string FormatText
-        {
-            get => formatText;
-            set { formatText = value; OnPropertyChanged(nameof(FormatText)); }
-        }
 
         private static void Apply(ExecutedRoutedEventArgs e, NumberFormat format)
         {
@@ -114,23 +77,24 @@ namespace Spreadsheet.ViewModels.Ribbon
         }
 
         /// <summary>
-        /// The number format box's Enter or pick ("#do#") applies the picked item's format, or the typed code; Escape
-        /// ("#dont#") shows the selection's format again.
+        /// The number format box: a format code picked from its list (the parameter) or typed in it ("#do#", on Enter:
+        /// the box's text) is applied to the selection; Escape ("#dont#") shows the selection's format in the box again.
         /// </summary>
         internal void DoApplyPredefinedNumberFormat(object sender, ExecutedRoutedEventArgs e)
         {
-            if (e.Parameter as string == "#do#")
+            var box = e.OriginalSource as System.Windows.Controls.TextBox;
+            string code = e.Parameter as string;
+            if (code == "#dont#")
             {
-                if (SelectedFormat != null && SelectedFormat.ToString() == FormatText)
-                    Apply(e, SelectedFormat.NumberFormat);
-                else if (!string.IsNullOrEmpty(FormatText))
-                    Apply(e, NumberFormat.FromCode(FormatText));
-            }
-            else
-            {
-                FormatText = ExcelLib.GetSelectionFormat(out Format format) ? format.NumberFormat?.FormatCode : null;
+                if (box != null)
+                    box.Text = ExcelLib.GetSelectionFormat(out Format format) ? format.NumberFormat?.FormatCode : string.Empty;
                 e.Handled = true;
+                return;
             }
+            if (code == "#do#")
+                code = box?.Text ?? (e.OriginalSource as System.Windows.Controls.ComboBox)?.Text;
+            if (!string.IsNullOrEmpty(code))
+                Apply(e, NumberFormat.FromCode(code));
         }
     }
 }
