@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using CommonServiceLocator;
+using ExcelLibInterop;
+using MiraLor.LockedFeatures;
+using OfficeSuite.Localization.Resources;
+using Spreadsheet.LockedFeatures;
+using Spreadsheet.ViewModels.Dialogs;
+using Xunit;
+
+namespace OfficeSuite.Tests.Spreadsheet
+{
+    /// <summary>
+    /// The spreadsheet's commands as ExcelWindow's CommandsDispatcher binds them (016's CommandsDispatcher*.cs,
+    /// SetupCommandBindings) and as the ribbon's tabs (120's Views/Ribbon/Tabs) fire them. WPF's command bindings
+    /// don't run under Mono, so the bindings are read from the dispatcher's own lines: AddCB, AddEditCB, AddBubbleEditCB and
+    /// AddPremiumCB (with the locked feature's id), or a binding added to cb directly.
+    /// </summary>
+    [Collection(nameof(ServiceLocator))]
+    public class CommandsDispatcherTests
+    {
+        private static readonly Regex Binding = new Regex(
+            @"(?:Add\w*CB\(\s*cb,|cb\.Add\(new \w+\()\s*(?:ExcelApp\.)?(?:ExcelCommands|OfficeCommandsBase)\.(\w+)\s*,\s*(?:""([^""]+)"")?");
+
+        private static string Folder(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Spreadsheet", name);
+
+        private static Match[] Bindings() =>
+            Directory.GetFiles(Folder("Dispatcher"), "CommandsDispatcher*.cs")
+                .SelectMany(file => Binding.Matches(File.ReadAllText(file)).Cast<Match>())
+                .ToArray();
+
+        [Fact]
+        public void EveryCommandOfTheRibbonsTabsHasABindingOnceTheDispatcherIsSetUp()
+        {
+            var bound = Bindings().Select(binding => binding.Groups[1].Value).ToHashSet();
+            var buttons = Directory.GetFiles(Folder("Ribbon"), "*.xaml")
+                .SelectMany(tab => XDocument.Load(tab).Descendants())
+                .Where(control => ((string)control.Attribute("Command"))?.StartsWith("{x:Static") == true)
+                .ToArray();
+
+            Assert.True(buttons.Length > 150, buttons.Length.ToString());
+            foreach (var button in buttons)
+            {
+                string command = ((string)button.Attribute("Command")).Split('.').Last().TrimEnd('}');
+                Assert.True(bound.Contains(command), command);
+            }
+        }
+
+        [Fact]
+        public void EachPremiumCommandShowsTheLockedFeatureDialogToAFreeUser()
+        {
+            using (new TempDataHome("sheets-premium-"))
+            {
+                DocumentFramework.DocumentProgramsStartTests.Setup("Sheets");
+                var locker = ServiceLocator.Current.GetInstance<IFeatureLocker>();
+                Assert.True(ServiceLocator.Current.GetInstance<MiraLor.AppMode.ApplicationMode>().IsFree);
+                var lockedFeatures = new ExcelLockedFeatures(new ExcelRelatedFeatures());
+
+                var featureIds = Bindings().Where(binding => binding.Value.StartsWith("AddPremiumCB") && binding.Groups[2].Success).Select(binding => binding.Groups[2].Value).ToArray();
+                Assert.True(featureIds.Length >= 28, featureIds.Length.ToString());
+                // The program's list doesn't name this one, so it shows no dialog and runs for everyone (as the
+                // first commit has it).
+                Assert.Equal(new[] { "Create Names from Selection" }, featureIds.Where(id => !lockedFeatures.TryGetFeature(id, out _)));
+                foreach (string featureId in featureIds.Distinct())
+                {
+                    Assert.True(locker.ShouldLock(featureId), featureId);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnInvalidDefinedNameGivesItsNoticeAndAValidOneNone()
+        {
+            foreach (string name in new[] { "", "1st", "Sales 2024", "A1", "xfd1048576", "R2C3", "C", new string('n', 256) })
+            {
+                Assert.Equal(OfficeStrings.AlertMsg_InvalidName, new NameDialogViewModel(new NameData { Name = name }).NameError);
+            }
+            foreach (string name in new[] { "Sales_2024", "_total", @"\rate", "Tax.Rate", new string('n', 255) })
+            {
+                Assert.Null(new NameDialogViewModel(new NameData { Name = name }).NameError);
+            }
+        }
+    }
+}
