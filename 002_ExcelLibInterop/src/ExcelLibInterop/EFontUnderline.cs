@@ -1,7 +1,7 @@
 namespace ExcelLibInterop
 {
   /// <summary>
-  /// A font's kind of underline, in the order the format dialog lists them.
+  /// A font's kind of underline, in the order the format dialog lists them (the upper-case names are the formula box's for the same five).
   /// </summary>
   public enum EFontUnderline
   {
@@ -9,6 +9,11 @@ namespace ExcelLibInterop
     xlFontUnderlineSingle,
     xlFontUnderlineDouble,
     xlFontUnderlineSingleAccountant,
-    xlFontUnderlineDoubleAccountant
+    xlFontUnderlineDoubleAccountant,
+    NONE = xlFontUnderlineNone,
+    SINGLE = xlFontUnderlineSingle,
+    DOUBLE = xlFontUnderlineDouble,
+    SINGLE_ACCOUNTANT = xlFontUnderlineSingleAccountant,
+    DOUBLE_ACCOUNTANT = xlFontUnderlineDoubleAccountant
   }
 }

@@ -1,7 +1,7 @@
 namespace ExcelLibInterop
 {
   /// <summary>
-  /// A font's position against the baseline: on it (none), raised or lowered; the VertAlign names are the ribbon's for the same three.
+  /// A font's position against the baseline: on it (none), raised or lowered; the VertAlign names are the ribbon's for the same three, the others the in-cell editor's.
   /// </summary>
   public enum EFontVertAlign
   {
@@ -10,6 +10,10 @@ namespace ExcelLibInterop
     xlFontVertAlignSubscript,
     VertAlignBaseline = xlFontVertAlignNone,
     VertAlignSuperscript = xlFontVertAlignSuperscript,
-    VertAlignSubscript = xlFontVertAlignSubscript
+    VertAlignSubscript = xlFontVertAlignSubscript,
+    xlFontVertAlignBaseline = xlFontVertAlignNone,
+    BASELINE = xlFontVertAlignNone,
+    SUPERSCRIPT = xlFontVertAlignSuperscript,
+    SUBSCRIPT = xlFontVertAlignSubscript
   }
 }

@@ -777,9 +777,9 @@ public partial class ExcelLib {
     ExcelLibPINVOKE.DeliverEvent(eventType, DocEventData.getCPtr(data), handle);
   }
 
-  // The engine keeps the subscriber (a GCHandle) and hands it each document event; the one it held before is released.
+  // The engine keeps the subscriber (a director object) and hands it each document event; the one it held before is released.
   public static void SetEventsSubscriber(EventsSubscriber subscriber) {
-    ExcelLibPINVOKE.SetEventsSubscriber(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(global::System.Runtime.InteropServices.GCHandle.Alloc(subscriber)));
+    ExcelLibPINVOKE.SetEventsSubscriber(EventsSubscriber.getCPtr(subscriber));
   }
 
   public static void FinishAsyncCommand(int errCode) {
@@ -1071,6 +1071,159 @@ public partial class ExcelLib {
   public static string DataCheckPoint() {
     string ret = ExcelLibPINVOKE.DataCheckPoint__SWIG_1();
     return ret;
+  }
+
+  // The sheet view's, the formula box's and the sheet tabs' calls, and printing.
+
+  public static bool CanUnProtectSheet() {
+    bool ret = ExcelLibPINVOKE.CanUnProtectSheet();
+    return ret;
+  }
+
+  public static void DeleteActiveSheet() {
+    ExcelLibPINVOKE.DeleteActiveSheet();
+  }
+
+  public static bool RenameSheet(int sheet, string name) {
+    bool ret = ExcelLibPINVOKE.RenameSheet(sheet, name);
+    return ret;
+  }
+
+  public static string GetDocId() {
+    string ret = ExcelLibPINVOKE.GetDocId();
+    return ret;
+  }
+
+  // The sheet crosses as the copy's serialized data, which the other window's drag handed over.
+  public static void PasteNativeCopy(string sheetName, string sheetData, int index) {
+    ExcelLibPINVOKE.PasteNativeCopy(sheetName, sheetData, index);
+  }
+
+  public static bool IsSelectionMerged() {
+    bool ret = ExcelLibPINVOKE.IsSelectionMerged();
+    return ret;
+  }
+
+  public static string GetNameForAddress(string address) {
+    string ret = ExcelLibPINVOKE.GetNameForAddress(address);
+    return ret;
+  }
+
+  public static bool HasExternalLinks() {
+    bool ret = ExcelLibPINVOKE.HasExternalLinks();
+    return ret;
+  }
+
+  public static ExcelSelection CurrentSelection {
+    get {
+      global::System.IntPtr cPtr = ExcelLibPINVOKE.CurrentSelection_get();
+      ExcelSelection ret = (cPtr == global::System.IntPtr.Zero) ? null : new ExcelSelection(cPtr, true);
+      return ret;
+    }
+  }
+
+  public static string GetCellTextDisplayValue(CellAddress cell) {
+    string ret = ExcelLibPINVOKE.GetCellTextDisplayValue(cell.Row, cell.Col);
+    return ret;
+  }
+
+  public static string GetCellFormulaValue(CellAddress cell) {
+    string ret = ExcelLibPINVOKE.GetCellFormulaValue(cell.Row, cell.Col);
+    return ret;
+  }
+
+  public static void StartCellEditing(CellAddress cell) {
+    ExcelLibPINVOKE.StartCellEditing(cell.Row, cell.Col);
+  }
+
+  public static string FormulaTextForEditing {
+    get {
+      string ret = ExcelLibPINVOKE.FormulaTextForEditing_get();
+      return ret;
+    }
+  }
+
+  public static string autoComplete(string text, int row, int col) {
+    string ret = ExcelLibPINVOKE.autoComplete(text, row, col);
+    return ret;
+  }
+
+  // Colours cross as ARGB values.
+  public static global::System.Windows.Media.Color RemapColor(global::System.Windows.Media.Color color) {
+    uint ret = ExcelLibPINVOKE.RemapColor((uint)(color.A << 24 | color.R << 16 | color.G << 8 | color.B));
+    return global::System.Windows.Media.Color.FromArgb((byte)(ret >> 24), (byte)(ret >> 16), (byte)(ret >> 8), (byte)ret);
+  }
+
+  public static bool EnterSelectRefMode(string formula, string sheetName, int caretPosition, bool insertReference, bool absolute, bool threeDimensional, bool resolveNames) {
+    bool ret = ExcelLibPINVOKE.EnterSelectRefMode(formula, sheetName, caretPosition, insertReference, absolute, threeDimensional, resolveNames);
+    return ret;
+  }
+
+  public static void QuitSelectRefMode() {
+    ExcelLibPINVOKE.QuitSelectRefMode();
+  }
+
+  public static bool ChangeToInitialSheetWhileInSelectRefMode() {
+    bool ret = ExcelLibPINVOKE.ChangeToInitialSheetWhileInSelectRefMode();
+    return ret;
+  }
+
+  public static void SetSelectedRefPos(int position) {
+    ExcelLibPINVOKE.SetSelectedRefPos(position);
+  }
+
+  public static int GetSelectRefReferenceCount() {
+    int ret = ExcelLibPINVOKE.GetSelectRefReferenceCount();
+    return ret;
+  }
+
+  public static string GetSelectRefReferenceRange(int index) {
+    string ret = ExcelLibPINVOKE.GetSelectRefReferenceRange(index);
+    return ret;
+  }
+
+  public static bool GetSelectRefReference(int index, out int textPosition, out int textLength, out uint color, out bool isEdited) {
+    bool ret = ExcelLibPINVOKE.GetSelectRefReference(index, out textPosition, out textLength, out color, out isEdited);
+    return ret;
+  }
+
+  // The selection crosses by reference, so that the engine hands back where the cycled reference now stands.
+  public static global::System.Tuple<string, int, int> CycleActiveFormulaAbsRelValues(string selectedText, int selectionStart) {
+    int selStart = selectionStart;
+    int selEnd = selectionStart + (selectedText ?? string.Empty).Length;
+    string ret = ExcelLibPINVOKE.CycleActiveFormulaAbsRelValues(selectedText, ref selStart, ref selEnd);
+    return global::System.Tuple.Create(ret ?? string.Empty, selStart, selEnd);
+  }
+
+  public static string EvaluateFormula(string formula, CellAddress cell, bool isWhole) {
+    string ret = ExcelLibPINVOKE.EvaluateFormula(formula, cell.Row, cell.Col, isWhole);
+    return ret;
+  }
+
+  public static global::System.Collections.Generic.List<string> GetFunctionNames() {
+    return new global::System.Collections.Generic.List<string>(ExcelLibPINVOKE.GetFunctionNames());
+  }
+
+  public static string GetFunctionDescription(string functionName) {
+    string ret = ExcelLibPINVOKE.GetFunctionDescription(functionName);
+    return ret;
+  }
+
+  public static global::System.Collections.Generic.List<ColoredListValue> GetDataValidationListValues(CellAddress cell) {
+    ColoredListValue[] ret = ExcelLibPINVOKE.GetDataValidationListValues(cell.Row, cell.Col);
+    return ret == null ? new global::System.Collections.Generic.List<ColoredListValue>() : new global::System.Collections.Generic.List<ColoredListValue>(ret);
+  }
+
+  public static string GetDataValidationDataValue(CellAddress cell, int index) {
+    string ret = ExcelLibPINVOKE.GetDataValidationDataValue(cell.Row, cell.Col, index);
+    return ret;
+  }
+
+  // The pages go to the printer of the given name; the tracker goes to the engine's glue through a GC handle, which the glue frees when the job ends.
+  public static void Print(string printerName, int copies, PageSetupUIOptions options, AsyncProgressTracker tracker) {
+    SendPageSetupOptions(options);
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(tracker);
+    ExcelLibPINVOKE.Print(printerName, copies, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle));
   }
 }
 

@@ -598,10 +598,10 @@ class ExcelLibPINVOKE {
   public static extern IntPtr baseView_get();
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_BaseView")]
-  public static extern IntPtr new_BaseView(IntPtr jarg1);
+  public static extern IntPtr new_BaseView();
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetEventsSubscriber")]
-  public static extern void SetEventsSubscriber(IntPtr jarg1);
+  public static extern void SetEventsSubscriber(HandleRef jarg1);
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_BaseView")]
   public static extern void delete_BaseView(HandleRef jarg1);
@@ -1051,6 +1051,142 @@ class ExcelLibPINVOKE {
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataCheckPoint__SWIG_1", CharSet=CharSet.Unicode)]
   public static extern string DataCheckPoint__SWIG_1();
+
+  // The sheet view's, the formula box's and the sheet tabs' calls, and printing.
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_EventsSubscriber")]
+  public static extern void delete_EventsSubscriber(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_EventsSubscriber")]
+  public static extern IntPtr new_EventsSubscriber();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_EventsSubscriber_director_connect")]
+  public static extern void EventsSubscriber_director_connect(HandleRef jarg1, EventsSubscriber.SwigDelegateEventsSubscriber_0 delegate0, EventsSubscriber.SwigDelegateEventsSubscriber_1 delegate1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_director_connect")]
+  public static extern void BaseView_director_connect(HandleRef jarg1, BaseView.SwigDelegateBaseView_0 delegate0, BaseView.SwigDelegateBaseView_1 delegate1, BaseView.SwigDelegateBaseView_2 delegate2, BaseView.SwigDelegateBaseView_2 delegate3, BaseView.SwigDelegateBaseView_4 delegate4, BaseView.SwigDelegateBaseView_4 delegate5, BaseView.SwigDelegateBaseView_4 delegate6, BaseView.SwigDelegateBaseView_7 delegate7, BaseView.SwigDelegateBaseView_4 delegate8, BaseView.SwigDelegateBaseView_9 delegate9, BaseView.SwigDelegateBaseView_9 delegate10, BaseView.SwigDelegateBaseView_4 delegate11, BaseView.SwigDelegateBaseView_12 delegate12, BaseView.SwigDelegateBaseView_4 delegate13, BaseView.SwigDelegateBaseView_14 delegate14, BaseView.SwigDelegateBaseView_14 delegate15, BaseView.SwigDelegateBaseView_16 delegate16, BaseView.SwigDelegateBaseView_17 delegate17, BaseView.SwigDelegateBaseView_18 delegate18, BaseView.SwigDelegateBaseView_19 delegate19, BaseView.SwigDelegateBaseView_19 delegate20, BaseView.SwigDelegateBaseView_4 delegate21, BaseView.SwigDelegateBaseView_4 delegate22);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_BaseView_Draw")]
+  public static extern bool BaseView_Draw(HandleRef jarg1, IntPtr jarg2, int jarg3, int jarg4, int jarg5, double jarg6);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelRange_AbsoluteFullAddress_get", CharSet=CharSet.Unicode)]
+  public static extern string ExcelRange_AbsoluteFullAddress_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_FormulaChecker")]
+  public static extern void delete_FormulaChecker(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_FormulaChecker")]
+  public static extern IntPtr new_FormulaChecker();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FormulaChecker_SetFormulaString", CharSet=CharSet.Unicode)]
+  public static extern bool FormulaChecker_SetFormulaString(HandleRef jarg1, string jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FormulaChecker_NameOrFunctionPrefix_get", CharSet=CharSet.Unicode)]
+  public static extern string FormulaChecker_NameOrFunctionPrefix_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FormulaChecker_CurrentEditingFunction_get", CharSet=CharSet.Unicode)]
+  public static extern string FormulaChecker_CurrentEditingFunction_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FormulaChecker_PositionOfCurrentEditingFunction_get")]
+  public static extern int FormulaChecker_PositionOfCurrentEditingFunction_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FormulaChecker_CleanState")]
+  public static extern void FormulaChecker_CleanState(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_ExcelSelection")]
+  public static extern void delete_ExcelSelection(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ExcelSelection_Range_get")]
+  public static extern IntPtr ExcelSelection_Range_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanUnProtectSheet")]
+  public static extern bool CanUnProtectSheet();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DeleteActiveSheet")]
+  public static extern void DeleteActiveSheet();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RenameSheet", CharSet=CharSet.Unicode)]
+  public static extern bool RenameSheet(int jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDocId", CharSet=CharSet.Unicode)]
+  public static extern string GetDocId();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PasteNativeCopy", CharSet=CharSet.Unicode)]
+  public static extern void PasteNativeCopy(string jarg1, string jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsSelectionMerged")]
+  public static extern bool IsSelectionMerged();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetNameForAddress", CharSet=CharSet.Unicode)]
+  public static extern string GetNameForAddress(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_HasExternalLinks")]
+  public static extern bool HasExternalLinks();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CurrentSelection_get")]
+  public static extern IntPtr CurrentSelection_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCellTextDisplayValue", CharSet=CharSet.Unicode)]
+  public static extern string GetCellTextDisplayValue(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCellFormulaValue", CharSet=CharSet.Unicode)]
+  public static extern string GetCellFormulaValue(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_StartCellEditing")]
+  public static extern void StartCellEditing(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_FormulaTextForEditing_get", CharSet=CharSet.Unicode)]
+  public static extern string FormulaTextForEditing_get();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_autoComplete", CharSet=CharSet.Unicode)]
+  public static extern string autoComplete(string jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemapColor")]
+  public static extern uint RemapColor(uint jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_EnterSelectRefMode", CharSet=CharSet.Unicode)]
+  public static extern bool EnterSelectRefMode(string jarg1, string jarg2, int jarg3, bool jarg4, bool jarg5, bool jarg6, bool jarg7);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_QuitSelectRefMode")]
+  public static extern void QuitSelectRefMode();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ChangeToInitialSheetWhileInSelectRefMode")]
+  public static extern bool ChangeToInitialSheetWhileInSelectRefMode();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectedRefPos")]
+  public static extern void SetSelectedRefPos(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectRefReferenceCount")]
+  public static extern int GetSelectRefReferenceCount();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectRefReferenceRange", CharSet=CharSet.Unicode)]
+  public static extern string GetSelectRefReferenceRange(int jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectRefReference")]
+  public static extern bool GetSelectRefReference(int jarg1, out int jarg2, out int jarg3, out uint jarg4, out bool jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CycleActiveFormulaAbsRelValues", CharSet=CharSet.Unicode)]
+  [return: MarshalAs(UnmanagedType.BStr)]
+  public static extern string CycleActiveFormulaAbsRelValues(string jarg1, ref int jarg2, ref int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_EvaluateFormula", CharSet=CharSet.Unicode)]
+  public static extern string EvaluateFormula(string jarg1, int jarg2, int jarg3, bool jarg4);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetFunctionNames")]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)]
+  public static extern string[] GetFunctionNames();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetFunctionDescription", CharSet=CharSet.Unicode)]
+  public static extern string GetFunctionDescription(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidationListValues", CharSet=CharSet.Unicode)]
+  public static extern ColoredListValue[] GetDataValidationListValues(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidationDataValue", CharSet=CharSet.Unicode)]
+  public static extern string GetDataValidationDataValue(int jarg1, int jarg2, int jarg3);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Print", CharSet=CharSet.Unicode)]
+  public static extern void Print(string jarg1, int jarg2, IntPtr jarg3);
 }
 
 }

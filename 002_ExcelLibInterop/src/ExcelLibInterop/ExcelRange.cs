@@ -136,6 +136,16 @@ public class ExcelRange : IDisposable {
 
   public ExcelRange(CellAddress cell) : this(ExcelLibPINVOKE.new_ExcelRange__SWIG_2(cell.Row, cell.Col), true) {
   }
+
+  public ExcelRange(TableSelection sel) : this(sel.Active) {
+  }
+
+  public string AbsoluteFullAddress {
+    get {
+      string ret = ExcelLibPINVOKE.ExcelRange_AbsoluteFullAddress_get(swigCPtr);
+      return ret;
+    }
+  }
 }
 
 }
