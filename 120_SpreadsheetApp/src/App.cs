@@ -21,7 +21,7 @@ namespace SpreadsheetApp
 {
     /// <summary>
     /// The spreadsheet's application, on 104's OfficeDocumentApplication: its start registers the services
-    /// (DependencyConfig) and the spreadsheet's localizer, then shows ExcelWindow on the ExcelWindowViewModel that it
+    /// (DependencyConfig), the spreadsheet's localizer and its resources (SheetsAppResources.xaml), then shows ExcelWindow on the ExcelWindowViewModel that it
     /// makes from the window view model's parameters and the Bootstrapper's MainViewModelsManager, and runs the start
     /// command of the program's arguments (104's StartupCommandFactory: a file given opens in the window, else the file
     /// menu shows).
@@ -47,6 +47,8 @@ namespace SpreadsheetApp
         {
             DependencyConfig.Setup();
             ViewModelsFactory.Initialize();
+            // The sheet view's and the formula boxes' keys and context menus, which the window's views look up.
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("pack://application:,,,/OfficeSuite;component/SheetsAppResources.xaml") });
             SetApplicationID(ApplicationID.Sheets);
             SetApplicationName("OfficeSuite Sheets");
             base.OnStartup(e);

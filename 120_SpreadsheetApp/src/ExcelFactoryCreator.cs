@@ -20,6 +20,7 @@ namespace SpreadsheetApp
 
         public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode)
         {
+            pagesetupOptions = ExcelLib.GetActivePageSetup();
             PagesetupOptions.IsExporting = false;
             return new PrintSettingsFileMenuViewModel(PagesetupOptions, applicationMode);
         }
@@ -29,12 +30,15 @@ namespace SpreadsheetApp
             return new PrintPreview();
         }
 
+        private PageSetupUIOptions pagesetupOptions;
+
         /// <summary>
-        /// Fetched from ExcelLib on every access, so it follows the active page setup.
+        /// The active page setup, read from ExcelLib when a print or export page is made (or on first use) and kept, so
+        /// that what the page and the export set on it (IsExporting) stays.
         /// </summary>
         internal PageSetupUIOptions PagesetupOptions
         {
-            get { return ExcelLib.GetActivePageSetup(); }
+            get { return pagesetupOptions ??= ExcelLib.GetActivePageSetup(); }
         }
 
         /// <summary>
@@ -53,6 +57,7 @@ namespace SpreadsheetApp
         public override FileMenuPrintViewModel CreateFileMenuExportToPDFSettingsViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode)
         {
             // Sets the exporting flag, which the print view model clears.
+            pagesetupOptions = ExcelLib.GetActivePageSetup();
             PagesetupOptions.IsExporting = true;
             return new ExportToPDFSettingsViewModel(PagesetupOptions, applicationMode);
         }

@@ -45,12 +45,18 @@ namespace SpreadsheetApp
         /// </summary>
         public override string FileOpenExtensions()
         {
-            return "Spreadsheets|" + string.Join(";", SaveExtensions())
+            return "Spreadsheets|" + string.Join(";", WorkbookExtensions())
                 + "|" + LocalizersRegistry.Localize("OpenFileDialogFilterAllFiles");
         }
 
-        /// <summary>The extensions of the engine's eight workbook file types (ExcelUtils.FileTypeToFileExt 1 to 8).</summary>
+        /// <summary>The workbook's types, and PDF, which the engine exports (a Save As to it exports the workbook).</summary>
         protected internal override IEnumerable<string> SaveExtensions()
+        {
+            return WorkbookExtensions().Concat(new[] { "*.pdf" });
+        }
+
+        /// <summary>The extensions of the engine's eight workbook file types (ExcelUtils.FileTypeToFileExt 1 to 8).</summary>
+        private static IEnumerable<string> WorkbookExtensions()
         {
             return Enumerable.Range(1, 8).Select(fileType => "*" + ExcelUtils.FileTypeToFileExt(fileType));
         }

@@ -22,5 +22,16 @@ namespace Spreadsheet.Utils
                 GlobalControlEvents.OnSharedSettingsChanged(null, new PropertyChangedEventArgs(nameof(InsertPasteSettings)));
             }
         }
+
+        /// <summary>Whether the in-cell editor completes what is typed from the column's other values (on until the user turns it off).</summary>
+        public static AutoCompleteSettings AutoComplete
+        {
+            get => Settings.AutoComplete ?? new AutoCompleteSettings { AutoComplete = true };
+            set
+            {
+                Settings.AutoComplete = value;
+                GlobalControlEvents.OnSharedSettingsChanged(null, new PropertyChangedEventArgs(nameof(AutoComplete)));
+            }
+        }
     }
 }

@@ -5,5 +5,7 @@ namespace Spreadsheet.ViewModels
     /// </summary>
     public class AlignmentFormatRibbonViewModel
     {
+        /// <summary>The selection's text wraps in its cells (the in-cell editor then grows down rather than sideways).</summary>
+        public bool Wrap => ExcelLibInterop.ExcelLib.GetSelectionFormat(out ExcelLibInterop.Format format) && format.Alignment?.WrapText == true;
     }
 }

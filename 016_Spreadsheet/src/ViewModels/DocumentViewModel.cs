@@ -168,6 +168,24 @@ namespace Spreadsheet.ViewModels
             OperationProgress = 0;
         }
 
+        /// <summary>The defined name of an address (the formula box writes a picked range by its name); null when it has none.</summary>
+        public string GetNameForAddress(string address) => ExcelLib.GetNameForAddress(address);
+
+        /// <summary>Where the cells begin in the sheet's view, right of the row headings: the in-cell editor grows no further left.</summary>
+        public double LeftConstraint => ExcelLib.GetHeadingsSize().Width;
+
+        /// <summary>
+        /// After a sheet came in from another workbook: when the workbook now has external links, the window's banderol
+        /// offers to refresh them.
+        /// </summary>
+        public void ShowRefreshExternalLinksBanderolIfNeeded()
+        {
+            if (ExcelLib.HasExternalLinks() && (Application.Current.MainWindow?.DataContext as MiraLor.ViewModels.OfficeWindowViewModel)?.BanderolsViewModel is MiraLor.Banderols.UI.IBanderolsViewModel banderols)
+            {
+                banderols.AddBanderol(new MiraLor.Banderols.UI.ExternalLinksBanderol.ExternalLinksBanderolViewModel { UpdateExternalLinks = ExcelApp.ExcelCommands.DataRefreshExternalLinks });
+            }
+        }
+
         private void OnDocumentLoaded(object sender, EventArgs e)
         {
             loaded = true;

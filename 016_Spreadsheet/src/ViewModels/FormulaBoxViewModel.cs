@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
@@ -19,6 +22,11 @@ namespace Spreadsheet.ViewModels
         private string formulaText = string.Empty;
         private bool inPlaceEditVisible;
         private bool boxIsBeingEdited;
+        private TextWithFormat textWithFormat;
+        private CellAddress editedCell;
+        private CollectionViewSource filteredFunctionNames;
+        private string formulaPrefix;
+        private List<string> functionNames;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -37,7 +45,15 @@ namespace Spreadsheet.ViewModels
         }
 
         /// <summary>The text with its character formatting, as the editor last built it.</summary>
-        public TextWithFormat TextWithFormat { get; set; }
+        public TextWithFormat TextWithFormat
+        {
+            get => textWithFormat;
+            set
+            {
+                textWithFormat = value;
+                OnPropertyChanged(nameof(TextWithFormat));
+            }
+        }
 
         /// <summary>The user changed the text since the edit began.</summary>
         public bool IsModified { get; set; }
@@ -68,8 +84,19 @@ namespace Spreadsheet.ViewModels
             }
         }
 
-        /// <summary>The cell whose text is being edited; null outside an edit.</summary>
-        public CellAddress EditedCell { get; set; }
+        /// <summary>The cell whose text is being edited; null outside an edit. Its box in the sheet's view (EditedCellBox) places the in-cell editor.</summary>
+        public CellAddress EditedCell
+        {
+            get => editedCell;
+            set
+            {
+                editedCell = value;
+                EditedCellBox = value == null || ExcelLib.baseView == null ? Rect.Empty : ExcelLib.baseView.CellBoundingBox(value, true);
+                OnPropertyChanged(nameof(EditedCellBox));
+            }
+        }
+
+        public Rect EditedCellBox { get; private set; } = Rect.Empty;
 
         /// <summary>True while an edit is being cancelled, so that the editors end it without committing.</summary>
         public bool CancelingEdit { get; private set; }
@@ -78,10 +105,77 @@ namespace Spreadsheet.ViewModels
         public bool EditMode { get; set; }
 
         /// <summary>The functions whose names match the typed prefix; the editors clear it when they leave a function name.</summary>
-        public CollectionViewSource FilteredFunctionNames { get; set; }
+        public CollectionViewSource FilteredFunctionNames
+        {
+            get => filteredFunctionNames;
+            set
+            {
+                filteredFunctionNames = value;
+                OnPropertyChanged(nameof(FilteredFunctionNames));
+            }
+        }
+
+        /// <summary>The name being typed in a formula (the editors' FormulaPrefix): FilteredFunctionNames gets the engine's functions that begin with it.</summary>
+        public string FormulaPrefix
+        {
+            get => formulaPrefix;
+            set
+            {
+                formulaPrefix = value ?? string.Empty;
+                functionNames ??= ExcelLib.GetFunctionNames();
+                FilteredFunctionNames = new CollectionViewSource
+                {
+                    Source = functionNames.Where(name => name.StartsWith(formulaPrefix, StringComparison.OrdinalIgnoreCase)).Select(name => new FunctionUIData { Name = name }).ToList()
+                };
+            }
+        }
+
+        public FormulaBoxViewModel()
+        {
+            GlobalControlEvents.RequestCellEditing += OnRequestCellEditing;
+            GlobalControlEvents.SelectionChanged += OnSelectionChanged;
+            GlobalControlEvents.FormulaBoxEditorUpdate += OnFormulaBoxEditorUpdate;
+        }
 
         public void Initialize(ExcelViewModel parent)
         {
+        }
+
+        /// <summary>
+        /// Typing on the sheet, or a cell's drop-down, starts the in-cell editor on the cell, with the typed text (which
+        /// counts as a change) or the cell's own; typed text starts in enter mode, where arrows pick references.
+        /// </summary>
+        private void OnRequestCellEditing(object sender, RequestCellEditingEventArgs e)
+        {
+            if (e.InitialText != null)
+            {
+                TextWithFormat = TextWithFormat.Create(e.InitialText, null);
+                FormulaText = e.InitialText;
+            }
+            IsModified = e.InitialText != null || e.MarkAsModified;
+            EditMode = e.EditMode ?? false;
+            EditedCell = e.Cell;
+            InPlaceEditVisible = true;
+        }
+
+        /// <summary>Outside an edit the bars show the new active cell's text.</summary>
+        private void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            CellAddress cell = ExcelLib.ActiveRange?.ActiveCell;
+            if (EditedCell == null && cell != null)
+            {
+                SetFormulaText(ExcelLib.GetCellFormulaValue(cell), false);
+                TextWithFormat = TextWithFormat.Create(FormulaText, null);
+            }
+        }
+
+        /// <summary>What an editor's user types is the edit's text, which a commit hands to the engine.</summary>
+        private void OnFormulaBoxEditorUpdate(object sender, FormulaBoxEditorUpdateEventArgs e)
+        {
+            if (e.newState != null)
+            {
+                SetFormulaText(e.newState.Text(), true);
+            }
         }
 
         public void Shutdown(ExcelViewModel parent)

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using ExcelLibInterop;
 using MiraLor;
 using MiraLor.AppMode;
@@ -6,7 +7,7 @@ namespace Spreadsheet.ViewModels
 {
     /// <summary>
     /// The file menu's print page for a workbook: the common print settings of FileMenuPrintViewModel, over the active
-    /// sheet's page setup options that ExcelFactoryCreator reads from the engine.
+    /// sheet's page setup options that ExcelFactoryCreator reads from the engine; the engine prints.
     /// </summary>
     public class PrintSettingsFileMenuViewModel : FileMenuPrintViewModel
     {
@@ -16,6 +17,17 @@ namespace Spreadsheet.ViewModels
             : base(applicationMode)
         {
             this.pageSetupOptions = pageSetupOptions;
+        }
+
+        /// <summary>
+        /// The engine prints the workbook on the chosen printer with the page setup, as many copies as asked; the task
+        /// ends when the engine has finished (or the user cancelled).
+        /// </summary>
+        public override Task PrintCore()
+        {
+            base.PrintCore();
+            var tracker = new PrintProgressTracker();
+            return tracker.Execute(() => ExcelLib.Print(Printer?.PrinterFullName, NumberOfCopies, pageSetupOptions, tracker));
         }
     }
 

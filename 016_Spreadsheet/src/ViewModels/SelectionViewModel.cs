@@ -84,6 +84,9 @@ namespace Spreadsheet.ViewModels
         /// <summary>False while an element of the selected chart (a series, an axis, a title …) is selected in the chart editor.</summary>
         public bool ChartElementNotSelected => !(Spreadsheet.Utils.ExcelUIChartEditor.Instance?.hasElementSelection() ?? false);
 
+        /// <summary>The selection holds merged cells (the in-cell editor then spans the merged box).</summary>
+        public bool HasMerged => ExcelLib.IsSelectionMerged();
+
         /// <summary>A filter changed which rows show: the selection stays where it is, its display is updated.</summary>
         public void filterChanged()
         {

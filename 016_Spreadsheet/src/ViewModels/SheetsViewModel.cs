@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Windows.Input;
+using System.Windows.Media;
 using ExcelLibInterop;
 using Spreadsheet.EventSources;
 
@@ -50,11 +52,25 @@ namespace Spreadsheet.ViewModels
 
                     OnPropertyChanged(nameof(SelectedSheet));
                     OnPropertyChanged(nameof(SelectedSheetItem));
+                    OnPropertyChanged(nameof(SelectedSheetTabItem));
                 }
             }
         }
 
         public SheetTabItem SelectedSheetItem => selectedSheet >= 0 && selectedSheet < SheetNames.Count ? SheetNames[selectedSheet] : null;
+
+        /// <summary>The sheet tabs' names as the tab strip (SheetsSelector) binds them: the tabs of SheetNames.</summary>
+        public ObservableCollection<SheetTabItem> SheetTabItems => SheetNames;
+
+        /// <summary>The tab strip's selected tab, which is SelectedSheet's.</summary>
+        public SheetTabItem SelectedSheetTabItem
+        {
+            get => SelectedSheetItem;
+            set => SelectedSheet = SheetNames.IndexOf(value);
+        }
+
+        /// <summary>The tab strip's add button inserts a sheet (the spreadsheet's AddSheet command).</summary>
+        public ICommand AddSheetCommand => ExcelApp.ExcelCommands.AddSheet;
 
         /// <summary>Reads the sheets from the engine again and selects the tab of its active sheet.</summary>
         public void Reload()
@@ -69,7 +85,7 @@ namespace Spreadsheet.ViewModels
                 if (!ExcelLib.IsSheetHidden(i))
                 {
                     tabSheets.Add(i);
-                    SheetNames.Add(new SheetTabItem { Name = sheets[i].Name });
+                    SheetNames.Add(new SheetTabItem { Name = sheets[i].Name, Color = Colors.Transparent });
                 }
             }
 

@@ -364,10 +364,6 @@ namespace Spreadsheet.Views
 
             ViewModelsFactory.ZoomViewModel.Zoom = excelView.Zoom;
 
-            // This runs on every sheet change and on document load, and each call adds the whole
-            // set of command bindings again.
-            InitInputBindings();
-
             // Another component can set this flag through MainViewForbidTakingFocusOnSheetChange
             // to keep keyboard focus away from the grid when the sheet changes.
             if (isTakingFocusForbiddenOnSheetChange == false)

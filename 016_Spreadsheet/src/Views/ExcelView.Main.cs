@@ -6,10 +6,12 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using ExcelApp;
 using ExcelLibInterop;
 using MiraLor;
+using MiraLor.Commands;
 using Spreadsheet.EventSources;
 using Spreadsheet.Utils;
 using Spreadsheet.ViewModels;
@@ -101,6 +103,18 @@ namespace Spreadsheet.Views
         private bool _scrollTimerBlocked;
         private Point _scrollPoint;
 
+        // The engine's drawing of the view, at the screen's pixels.
+        private WriteableBitmap _sheetImage;
+
+        private ICommand __autoFillCommand;
+        private ICommand __dragCellsCommand;
+
+        /// <summary>The fill handle's menu (AutofillContextMenu) runs its choices through it: a FillOptions number.</summary>
+        public ICommand AutoFillCommand => __autoFillCommand ??= ViewModelsFactory.EditCommandFactory().Create(new DelegateCommand(DoApplyAutoFill, CanApplyAutoFill));
+
+        /// <summary>The cells drag's menu (DragCellsContextMenu) runs its choices through it: a DropSelectionType number, -1 to cancel.</summary>
+        public ICommand DragCellsCommand => __dragCellsCommand ??= ViewModelsFactory.EditCommandFactory().Create(new DelegateCommand(DoDragCells, CanDragCells));
+
         internal bool NeedToUpdateOverlayObjectsPositions { get; set; }
 
         /// <summary>
@@ -145,6 +159,7 @@ namespace Spreadsheet.Views
             ViewModelsFactory.ZoomViewModel.PropertyChanged += Zoom_Changed;
             ContextPopupService.AddContextPopupOpeningHandler(this, FrameworkElement_ContextPopupOpening);
             CommandBindings.Add(new CommandBinding(ExcelCommands.EditCell, EditCell_Executed));
+            InitInputBindings();
         }
 
         private KeyboardFlags KeyboardFlags
@@ -189,8 +204,43 @@ namespace Spreadsheet.Views
         protected override void OnRender(DrawingContext drawingContext)
         {
             base.OnRender(drawingContext);
-            // The engine draws the sheet over this background, which lets the element take mouse input everywhere.
+            // The engine's drawing stands over this background, which lets the element take mouse input everywhere.
             drawingContext.DrawRectangle(Brushes.White, null, new Rect(RenderSize));
+            if (_sheetImage != null)
+            {
+                drawingContext.DrawImage(_sheetImage, new Rect(0, 0, _sheetImage.Width, _sheetImage.Height));
+            }
+        }
+
+        /// <summary>
+        /// The engine's sheet view draws the visible part of the active sheet (cells, headings, selection, drawing objects)
+        /// into the view's bitmap, at the screen's pixels.
+        /// </summary>
+        private void DrawSheet()
+        {
+            if (excelView == null || ActualWidth < 1 || ActualHeight < 1)
+            {
+                return;
+            }
+            DpiScale dpi = VisualTreeHelper.GetDpi(this);
+            int width = (int)Math.Ceiling(ActualWidth * dpi.DpiScaleX);
+            int height = (int)Math.Ceiling(ActualHeight * dpi.DpiScaleY);
+            if (_sheetImage == null || _sheetImage.PixelWidth != width || _sheetImage.PixelHeight != height)
+            {
+                _sheetImage = new WriteableBitmap(width, height, dpi.PixelsPerInchX, dpi.PixelsPerInchY, PixelFormats.Pbgra32, null);
+            }
+            _sheetImage.Lock();
+            try
+            {
+                if (excelView.Draw(_sheetImage.BackBuffer, width, height, _sheetImage.BackBufferStride, dpi.DpiScaleX))
+                {
+                    _sheetImage.AddDirtyRect(new Int32Rect(0, 0, width, height));
+                }
+            }
+            finally
+            {
+                _sheetImage.Unlock();
+            }
         }
 
         internal void UpdateDisplay(RenderReason reason)
@@ -220,6 +270,7 @@ namespace Spreadsheet.Views
             {
                 UpdateOverlayObjectsPositions();
             }
+            DrawSheet();
             InvalidateVisual();
         }
 

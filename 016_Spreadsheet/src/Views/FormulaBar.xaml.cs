@@ -48,7 +48,7 @@ namespace Spreadsheet.Views
                     // selection change with change_sheet true and reset_selection false, so the
                     // sheet view refreshes without clearing the current selection.
                     ExcelCommands.GotoName.Execute("#do#" + string.Empty, null);
-                    GlobalControlEvents.OnSelectionDidChanged(this, new Spreadsheet.EventSources.SelectionChangedEventArgs(reset_selection: false, change_sheet: true));
+                    GlobalControlEvents.OnSelectionDidChanged(this, new Spreadsheet.EventSources.SelectionChangedEventArgs(false, true));
                     e.Handled = true;
                     break;
 

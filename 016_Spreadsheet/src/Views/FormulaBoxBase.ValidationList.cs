@@ -12,6 +12,7 @@ using ExcelApp;
 using ExcelLibInterop;
 using Spreadsheet.Utils;
 using Spreadsheet.ViewModels;
+using Point = System.Windows.Point;
 
 namespace Spreadsheet.Views
 {

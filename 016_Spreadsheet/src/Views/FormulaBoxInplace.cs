@@ -3,7 +3,6 @@ using QuareFen.Telemetry;
 using QuareFen.Wpf.Utils;
 using Spreadsheet.Dialogs;
 using Spreadsheet.EventSources;
-using Spreadsheet.Helpers;
 using Spreadsheet.Utils;
 using Spreadsheet.ViewModels;
 using Spreadsheet.ViewModels.Dialogs;
@@ -147,9 +146,9 @@ namespace Spreadsheet.Views
                         font.Underline = !(font.UnderlineKind == EFontUnderline.xlFontUnderlineNone);
                         TextDecorationCollection collection = new TextDecorationCollection();
                         if (font.UnderlineKind == EFontUnderline.xlFontUnderlineSingle)
-                            collection.Add(TextDecorations.Underline);
+                            collection.Add(System.Windows.TextDecorations.Underline);
                         if (font.Strikethrough == true)
-                            collection.Add(TextDecorations.Strikethrough);
+                            collection.Add(System.Windows.TextDecorations.Strikethrough);
                         range.ApplyPropertyValue(Inline.TextDecorationsProperty, collection);
                         break;
                     case FormulaBoxFontUpdateEventArgs.FontUpdateOperation.ToggleDoubleUnderline: //double->none;single->double
@@ -170,11 +169,11 @@ namespace Spreadsheet.Views
                         // A double underline is drawn as an underline plus a baseline decoration.
                         if (font.UnderlineKind == EFontUnderline.xlFontUnderlineDouble)
                         {
-                            td.Add(TextDecorations.Underline);
-                            td.Add(TextDecorations.Baseline);
+                            td.Add(System.Windows.TextDecorations.Underline);
+                            td.Add(System.Windows.TextDecorations.Baseline);
                         }
                         if (font.Strikethrough == true)
-                            td.Add(TextDecorations.Strikethrough);
+                            td.Add(System.Windows.TextDecorations.Strikethrough);
                         range.ApplyPropertyValue(Inline.TextDecorationsProperty, td);
                         break;
                     case FormulaBoxFontUpdateEventArgs.FontUpdateOperation.ToggleStrikethrough:
@@ -186,19 +185,19 @@ namespace Spreadsheet.Views
                         {
                             case EFontUnderline.xlFontUnderlineSingle:
                             case EFontUnderline.xlFontUnderlineSingleAccountant:
-                                textDecorationCollection.Add(TextDecorations.Underline);
+                                textDecorationCollection.Add(System.Windows.TextDecorations.Underline);
                                 break;
                             case EFontUnderline.xlFontUnderlineDouble:
                             case EFontUnderline.xlFontUnderlineDoubleAccountant:
-                                textDecorationCollection.Add(TextDecorations.Underline);
-                                textDecorationCollection.Add(TextDecorations.Baseline);
+                                textDecorationCollection.Add(System.Windows.TextDecorations.Underline);
+                                textDecorationCollection.Add(System.Windows.TextDecorations.Baseline);
                                 break;
                             case EFontUnderline.xlFontUnderlineNone:
                                 break;
                         }
                         font.Strikethrough = !(font.Strikethrough ?? false);
                         if (font.Strikethrough.Value == true)
-                            textDecorationCollection.Add(TextDecorations.Strikethrough);
+                            textDecorationCollection.Add(System.Windows.TextDecorations.Strikethrough);
                         range.ApplyPropertyValue(Inline.TextDecorationsProperty, textDecorationCollection);
                         break;
                     case FormulaBoxFontUpdateEventArgs.FontUpdateOperation.ToggleSuperscript:
@@ -479,7 +478,7 @@ namespace Spreadsheet.Views
         /// </summary>
         private void CalcMaxSizes()                                                                 // calc sizes based on viewport
         {
-            var canvas = FindParent<Canvas>(this, false);
+            var canvas = this.FindParent<Canvas>(false);
 
             if (canvas != null)
             {

@@ -1,7 +1,6 @@
 using MiraLor;
 using Spreadsheet.EventSources;
 using Spreadsheet.ViewModels;
-using Spreadsheet.Log;
 using Spreadsheet.Utils;
 using Spreadsheet.ViewModels.SideBars.PivotTables;
 using System;
@@ -12,11 +11,12 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using static OfficeSuite.Wpf.WpfHelpers;
 using System.Linq;
 using ExcelLibInterop;
 using MiraLor.ResourceManagement;
-using MiraLor.SheetsIntegration;
+using QuareFen.Wpf.Controls;
+using Point = System.Windows.Point;
+using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
 
 namespace Spreadsheet.Views
 {
@@ -179,7 +179,7 @@ namespace Spreadsheet.Views
                         // the sheet could not be taken. This shows the locked feature dialog.
                         if (result == DragDropEffects.None && !_moveHandled)
                         {
-                            EldaNix.Current.LockedFeaturesDialogService.ShowLockedFeatureDialog("Move or Copy Sheet", triggeredBySource: MiraLor.Utils.Analytics.TriggeredBySource.DragAndDropOutsideOfSpreadsheet);
+                            EldaNix.Current.LockedFeaturesDialogService.ShowLockedFeatureDialog("Move or Copy Sheet", triggeredBy: MiraLor.Utils.Analytics.TriggeredBySource.DragAndDropOutsideOfSpreadsheet);
                         }
                         else if (result == DragDropEffects.Move && !_moveHandled)
                         {

@@ -14,5 +14,8 @@ namespace Spreadsheet.ViewModels.SideBars
         /// as its areas' icons are the view's resources.
         /// </summary>
         public FieldsViewModel PivotFields => pivotFields ??= new FieldsViewModel();
+
+        /// <summary>The pivot table is rebuilt from the side bar's fields (a field dropped outside of them is gone).</summary>
+        public void ApplyChanges() => PivotFields.ApplyChanges();
     }
 }

@@ -65,6 +65,7 @@ namespace MiraLor.Utils.Analytics
         PremiumArea,
         PremiumAreaFromSplashScreen,
         AutoRepeat,
-        UpgradeTierAccounts
+        UpgradeTierAccounts,
+        DragAndDropOutsideOfSpreadsheet
     }
 }

@@ -28,6 +28,12 @@ namespace QuareFen.Wpf.Utils
             return GetCurrentDPI() / 96.0;
         }
 
+        /// <summary>The screen's dots per inch, or (asScale) its pixels per device-independent pixel, 1.0 at 96.</summary>
+        public static double GetDPI(bool asScale)
+        {
+            return asScale ? GetCurrentDPIScaleFactor() : GetCurrentDPI();
+        }
+
         /// <summary>Binds the command on the element to the delegates (a null answer of canExecute disables it); the routed events stop there.</summary>
         public static void AddHandledCommandBinding(this UIElement element, ICommand command, Action<object> execute, Func<bool?> canExecute)
         {
