@@ -350,6 +350,9 @@ public class BaseView : IDisposable {
   private SwigDelegateBaseView_19 swigDelegate20;
   private SwigDelegateBaseView_4 swigDelegate21;
   private SwigDelegateBaseView_4 swigDelegate22;
+  public void moveActiveReference(int direction, bool extend) {
+    ExcelLibPINVOKE.BaseView_moveActiveReference(swigCPtr, direction, extend);
+  }
 }
 
 }

@@ -33,5 +33,15 @@ namespace Spreadsheet.Utils
                 GlobalControlEvents.OnSharedSettingsChanged(null, new PropertyChangedEventArgs(nameof(AutoComplete)));
             }
         }
+
+        public static ErrorCheckingSettings ErrorChecking
+        {
+            get => Settings.ErrorChecking ?? new ErrorCheckingSettings();
+            set
+            {
+                Settings.ErrorChecking = value;
+                GlobalControlEvents.OnSharedSettingsChanged(null, new PropertyChangedEventArgs(nameof(ErrorChecking)));
+            }
+        }
     }
 }

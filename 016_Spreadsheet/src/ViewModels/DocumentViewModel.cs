@@ -168,9 +168,6 @@ namespace Spreadsheet.ViewModels
             OperationProgress = 0;
         }
 
-        /// <summary>The defined name of an address (the formula box writes a picked range by its name); null when it has none.</summary>
-        public string GetNameForAddress(string address) => ExcelLib.GetNameForAddress(address);
-
         /// <summary>Where the cells begin in the sheet's view, right of the row headings: the in-cell editor grows no further left.</summary>
         public double LeftConstraint => ExcelLib.GetHeadingsSize().Width;
 
