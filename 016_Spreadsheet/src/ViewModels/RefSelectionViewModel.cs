@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Media;
 using ExcelLibInterop;
 using Spreadsheet.Utils;
@@ -32,5 +34,11 @@ namespace Spreadsheet.ViewModels
             References = references;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(References)));
         }
+
+        /// <summary>The formula box's references, in the order of its text.</summary>
+        public List<ReferenceProperties> AllReferences => References.ToList();
+
+        /// <summary>A reference of the formula is being picked on the grid, so arrows move it rather than leave the cell.</summary>
+        public bool HasActiveRef => References.Any(reference => reference.IsEdited);
     }
 }

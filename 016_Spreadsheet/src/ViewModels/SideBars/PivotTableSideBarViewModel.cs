@@ -23,6 +23,8 @@ namespace Spreadsheet.ViewModels.SideBars
         /// </summary>
         public FieldsViewModel PivotFields => pivotFields ??= new FieldsViewModel();
 
+        /// <summary>The pivot table is rebuilt from the side bar's fields (a field dropped outside of them is gone).</summary>
+        public void ApplyChanges() => PivotFields.ApplyChanges();
         /// <summary>The engine's long operations report to the workbook's document view model.</summary>
         private static AsyncTaskCallback Document => ViewModelsFactory.DocumentViewModel;
 
