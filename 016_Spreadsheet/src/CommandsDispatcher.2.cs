@@ -170,6 +170,8 @@ namespace Spreadsheet
             // The handler does nothing, so this binding only controls enablement through the
             // wrapped CanDoFormatButton.
             AddCB(cb, ExcelApp.ExcelCommands.FormatButton, DoNothing, EnabledWhileEditingRestricted(CanDoFormatButton));
+            // The Format Cells dialog (the ribbon's More Borders opens it on its Border page).
+            AddEditCB(cb, ExcelApp.ExcelCommands.FormatCellsDialog, DoFormatCellsDialog, FontCommonCanExecute);
             AddEditCB(cb, ExcelApp.ExcelCommands.CopyFormulaFromCellAboveInActiveCell, DoCopyFormulaFromCellAboveInActiveCell, SelectionCommonCanExecute);
 
             // These paste-option variants use the normal paste check, not CanPasteSpecial.

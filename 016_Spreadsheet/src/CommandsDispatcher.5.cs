@@ -846,6 +846,11 @@ namespace Spreadsheet
             selection()?.CanClearFormats(sender, e);
         }
 
+        private void DoFormatCellsDialog(object sender, ExecutedRoutedEventArgs e)
+        {
+            selection()?.DoFormatCellsDialog(sender, e);
+        }
+
         private void DoClearContents(object sender, ExecutedRoutedEventArgs e)
         {
             selection()?.DoClearContents(sender, e);

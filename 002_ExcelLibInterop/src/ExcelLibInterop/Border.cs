@@ -12,5 +12,7 @@ namespace ExcelLibInterop
     public EBorderWeight Weight { get; set; }
 
     public Color Color { get; set; }
+
+    public Border Clone() => (Border)MemberwiseClone();
   }
 }

@@ -284,6 +284,21 @@ public partial class ExcelLib {
     }
   }
 
+  // The Format Cells dialog's format, with the borders between the selection's cells (null: unchanged).
+  public static bool ApplySelectionFormat(Format format, Border innerH, Border innerV) {
+    global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(format);
+    global::System.Runtime.InteropServices.GCHandle handleH = global::System.Runtime.InteropServices.GCHandle.Alloc(innerH);
+    global::System.Runtime.InteropServices.GCHandle handleV = global::System.Runtime.InteropServices.GCHandle.Alloc(innerV);
+    try {
+      bool ret = ExcelLibPINVOKE.ApplySelectionFormat__SWIG_1(global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handle), global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handleH), global::System.Runtime.InteropServices.GCHandle.ToIntPtr(handleV));
+      return ret;
+    } finally {
+      handle.Free();
+      handleH.Free();
+      handleV.Free();
+    }
+  }
+
   public static bool CalcPasteRegion(bool insert, bool entireRows, bool entireColumns, PasteType pasteType) {
     bool ret = ExcelLibPINVOKE.CalcPasteRegion(insert, entireRows, entireColumns, (int)pasteType);
     return ret;

@@ -375,6 +375,9 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplySelectionFormat")]
   public static extern bool ApplySelectionFormat(IntPtr jarg1);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ApplySelectionFormat__SWIG_1")]
+  public static extern bool ApplySelectionFormat__SWIG_1(IntPtr jarg1, IntPtr jarg2, IntPtr jarg3);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CalcPasteRegion")]
   public static extern bool CalcPasteRegion(bool jarg1, bool jarg2, bool jarg3, int jarg4);
 

@@ -15,9 +15,14 @@ namespace Spreadsheet.Controls
             InitializeComponent();
         }
 
+        /// <summary>Enter in the size box takes the size typed in it.</summary>
         private void RadRibbonComboBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-           
+            if (e.Key == Key.Enter)
+            {
+                xSizeComboBox.GetBindingExpression(ComboBox.TextProperty)?.UpdateSource();
+                e.Handled = true;
+            }
         }
     }
 }

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Spreadsheet;
-using Controls;
+using Spreadsheet.Controls;
 
 namespace Spreadsheet.Dialogs
 {

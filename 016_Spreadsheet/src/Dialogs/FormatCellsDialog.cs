@@ -155,7 +155,7 @@ public partial class FormatCellsDialog : DialogWindow2
 			Close();
 			// The locale is remembered only for a modified Number or Date format that carries a
 			// locale.
-			if (NumberFormatDialog.IsModified && (NumberFormatDialog.NumberFormat.Type == EFormatTypes.Number || NumberFormatDialog.NumberFormat.Type == EFormatTypes.Date) && NumberFormatDialog.NumberFormat.UIData.Locale != null)
+			if (NumberFormatDialog.IsModified && (NumberFormatDialog.NumberFormat.Type == EFormatTypes.eFormatNumber || NumberFormatDialog.NumberFormat.Type == EFormatTypes.eFormatDateTime) && NumberFormatDialog.NumberFormat.UIData.Locale != null)
 			{
 				ViewModelsFactory.NumberFormatRibbonViewModel.LastUsedLocale = NumberFormatDialog.NumberFormat.UIData.Locale.Value;
 			}

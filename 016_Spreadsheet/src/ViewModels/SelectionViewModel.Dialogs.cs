@@ -55,6 +55,17 @@ namespace Spreadsheet.ViewModels
 
         internal void CanSetColumnWidth(object sender, CanExecuteRoutedEventArgs e) => Allow(e, ExcelLib.CanResizeRowColumn);
 
+        /// <summary>
+        /// The Format Cells dialog on the selection's format, at the page that the command names (the ribbon's More Borders:
+        /// its Border page); its OK applies the format through the engine.
+        /// </summary>
+        internal void DoFormatCellsDialog(object sender, ExecutedRoutedEventArgs e)
+        {
+            ExcelLib.GetSelectionFormat(out Format format);
+            DialogService.ShowDialog(int.TryParse(e.Parameter?.ToString(), out int page) ? new FormatCellsDialog(format, page) : new FormatCellsDialog(format), sender);
+            e.Handled = true;
+        }
+
         #region Names
 
         /// <summary>A new name for the selection (its reference), checked and added by the name dialog's model.</summary>

@@ -14,7 +14,7 @@ namespace Spreadsheet.ViewModels.Dialogs
     /// <summary>
     /// A conditional format rule as its dialogs edit it (the highlight, top/bottom and formula rule dialogs, and the rule
     /// editor of the rules manager): its comparison and the values or formula it compares with, or its rank, and the
-    /// format it shows, picked among the presets or set in the font dialog. CFData is the rule the engine takes.
+    /// format it shows, picked among the presets or set in the conditional Format Cells dialog. CFData is the rule the engine takes.
     /// </summary>
     public class EditConditionalRuleDialogViewModel : INotifyPropertyChanged
     {
@@ -142,43 +142,17 @@ namespace Spreadsheet.ViewModels.Dialogs
             }
         }
 
-        public bool Bold
-        {
-            get => CFData.Format.Font?.Bold == true;
-            set { Font.Bold = value; Changed(nameof(Bold)); }
-        }
-
-        public bool Italic
-        {
-            get => CFData.Format.Font?.Italic == true;
-            set { Font.Italic = value; Changed(nameof(Italic)); }
-        }
-
-        public Color TextColor
-        {
-            get => CFData.Format.Font?.Color ?? Colors.Black;
-            set { Font.Color = value; Changed(nameof(TextColor)); }
-        }
-
-        public Color FillColor
-        {
-            get => CFData.Format.Pattern?.ForeColor ?? Colors.Transparent;
-            set { CFData.Format.Pattern = new Pattern { Type = EPatternType.xlPatternSolid, ForeColor = value }; Changed(nameof(FillColor)); }
-        }
-
-        private Font Font => CFData.Format.Font ??= new Font();
-
-        /// <summary>The rule's dialog opens the font dialog (its Format button) on the rule's own format.</summary>
+        /// <summary>The rule's dialog opens the conditional Format Cells dialog (its Format button) on the rule's own format.</summary>
         public void SetupCommandBindings(CommandBindingCollection bindings)
         {
             bindings.Add(new CommandBinding(ExcelCommands.ConditionalFormatCellsDialog, (sender, e) =>
             {
                 ConditionalFormatData before = CFData.Clone();
-                if (DialogService.ShowChildDialog(new StandaloneFontFormatDialog { DataContext = this }, sender as System.Windows.Window) != true)
+                if (DialogService.ShowChildDialog(new ConditionalFormatCellsdialog(CFData.Format), sender as System.Windows.Window) != true)
                 {
                     CFData.Format = before.Format;
-                    Changed(string.Empty);
                 }
+                Changed(string.Empty);
             }));
         }
 
