@@ -479,6 +479,7 @@ namespace WordApp
             // insertions at the selection
             AddCommandBinding(WordCommands.InsertPicture, InsertPictureExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(WordCommands.InsertShape, InsertShapeExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
+            AddCommandBinding(WordCommands.OpenParagraphDialog, OpenParagraphDialogExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(OfficeCommandsBase.ExportToPDF, ExportToPdfExecuted, CanExecuteExportToPdf, CommandTypeFlags.ReadCommand, "Export To PDF");
         }
 
@@ -525,6 +526,17 @@ namespace WordApp
 
         /// <summary>The editor inserts the shape whose type the command's parameter gives.</summary>
         private void InsertShapeExecuted(object sender, ExecutedRoutedEventArgs e) => PagesVM.Change(editor => editor.insertShape(Convert.ToInt32(e.Parameter, CultureInfo.InvariantCulture)));
+
+        /// <summary>
+        /// Shows 074's paragraph dialog on the selection's paragraph properties; on OK the editor sets the ones
+        /// that the user changed.
+        /// </summary>
+        private void OpenParagraphDialogExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            var dialog = new MiraLor.Controls.ParagraphSettingsDialog(PagesVM.CurrentParagraphProperties) { Owner = this };
+            if (dialog.ShowDialog() == true)
+                PagesVM.Change(editor => editor.setParagraphFormatting(dialog.ParagraphProperties));
+        }
 
         #endregion
 

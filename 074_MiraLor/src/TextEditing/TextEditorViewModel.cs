@@ -29,7 +29,7 @@ using Color = System.Windows.Media.Color;
 
 namespace TextEditing
 {
-    public class TextEditorViewModel : ViewModelBase, ITextEditor
+    public class TextEditorViewModel : ViewModelBase, ITextEditor, IParagraphSettingsViewModel
     {
         #region [Fields]
         private const string TAG = "TextEditor";

@@ -242,6 +242,42 @@ public class EditorView : IDisposable {
     WordBEDotNetPINVOKE.EditorView_setParagraphRightToLeft(swigCPtr, rightToLeft);
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
   }
+
+  /// <summary>
+  /// The text and paragraph properties of the selection (the shared shapes library's, which the
+  /// paragraph dialog reads); the editor keeps them.
+  /// </summary>
+  public DocumentLibrary.TextSelectionProperties getTextSelectionProperties() {
+    IntPtr cPtr = WordBEDotNetPINVOKE.EditorView_getTextSelectionProperties(swigCPtr);
+    DocumentLibrary.TextSelectionProperties ret = (cPtr == IntPtr.Zero) ? null : new DocumentLibrary.TextSelectionProperties(cPtr, false);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The range of a paragraph's indentation, in points, written through the refs.</summary>
+  public void getIndentationRangeInPoints(ref float minIndent, ref float maxIndent) {
+    WordBEDotNetPINVOKE.EditorView_getIndentationRangeInPoints(swigCPtr, ref minIndent, ref maxIndent);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>The range of a paragraph's spacing, in points, written through the refs.</summary>
+  public void getSpacingRangeInPoints(ref float minSpacing, ref float maxSpacing) {
+    WordBEDotNetPINVOKE.EditorView_getSpacingRangeInPoints(swigCPtr, ref minSpacing, ref maxSpacing);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>The range of a paragraph's line spacing, in lines, written through the refs.</summary>
+  public void getSpacingRangeInLines(ref float minLines, ref float maxLines) {
+    WordBEDotNetPINVOKE.EditorView_getSpacingRangeInLines(swigCPtr, ref minLines, ref maxLines);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>Sets on the selection's paragraphs the properties that paragraphProperties holds.</summary>
+  public bool setParagraphFormatting(DocumentLibrary.ParagraphProperties paragraphProperties) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_setParagraphFormatting(swigCPtr, DocumentLibrary.ParagraphProperties.getCPtr(paragraphProperties));
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
 }
 
 }

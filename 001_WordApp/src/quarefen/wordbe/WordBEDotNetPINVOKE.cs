@@ -769,6 +769,21 @@ class WordBEDotNetPINVOKE {
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setParagraphRightToLeft")]
   public static extern void EditorView_setParagraphRightToLeft(HandleRef jarg1, bool jarg2);
 
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getTextSelectionProperties")]
+  public static extern IntPtr EditorView_getTextSelectionProperties(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getIndentationRangeInPoints")]
+  public static extern void EditorView_getIndentationRangeInPoints(HandleRef jarg1, ref float jarg2, ref float jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getSpacingRangeInPoints")]
+  public static extern void EditorView_getSpacingRangeInPoints(HandleRef jarg1, ref float jarg2, ref float jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getSpacingRangeInLines")]
+  public static extern void EditorView_getSpacingRangeInLines(HandleRef jarg1, ref float jarg2, ref float jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setParagraphFormatting")]
+  public static extern bool EditorView_setParagraphFormatting(HandleRef jarg1, HandleRef jarg2);
+
   // The engine's spell checker and the string vector it answers with (WindowsSpellChecker, StringVector).
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_WindowsSpellChecker")]
   public static extern void delete_WindowsSpellChecker(HandleRef jarg1);

@@ -37,12 +37,12 @@ namespace MiraLor.Controls
 			OfficeSuite.Localization.LocalizersRegistry.Localize("ParagraphDialog_FirstLineIndentHanging"),
 		};
 
-		private TextEditing.TextEditorViewModel ViewModel
+		private IParagraphSettingsViewModel ViewModel
 		{
 			get;
 		}
 
-		public ParagraphSettingsDialog(TextEditing.TextEditorViewModel vm)
+		public ParagraphSettingsDialog(IParagraphSettingsViewModel vm)
 		{
 			InitializeComponent();
 
