@@ -24,6 +24,8 @@ namespace SpreadsheetApp
     {
         private readonly CommandsDispatcher dispatcher;
         private ExcelView excelView;
+        /// <summary>The engine's viewer of the workbook shown, kept while the engine calls back through its delegates.</summary>
+        private ExcelViewerBridge viewer;
         private static bool resourcesAdded;
 
         public ExcelWindow()
@@ -47,6 +49,7 @@ namespace SpreadsheetApp
             if (excelView == null)
             {
                 excelView = new ExcelView();
+                ExcelLib.SetViewer(viewer = new ExcelViewerBridge(excelView, CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>()));
                 ExcelHost.Content = excelView;
                 dispatcher.View = excelView;
             }

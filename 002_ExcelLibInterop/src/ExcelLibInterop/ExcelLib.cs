@@ -46,6 +46,20 @@ public partial class ExcelLib {
     ExcelLibPINVOKE.RemoveLog(LogWriter.getCPtr(writer));
   }
 
+  // The engine keeps the viewer (a director object) and calls it back for the document it shows.
+  public static void SetViewer(Viewer viewer) {
+    ExcelLibPINVOKE.SetViewer(Viewer.getCPtr(viewer));
+  }
+
+  public static void SetObjectRotation(int objectIndex, int angle) {
+    ExcelLibPINVOKE.SetObjectRotation(objectIndex, angle);
+  }
+
+  public static string GetCellFormulaValue(CellAddress cell) {
+    string ret = ExcelLibPINVOKE.GetCellFormulaValue(cell.Row, cell.Col);
+    return ret;
+  }
+
   public static DataValidationValidity CanSetDataValidation(DataValidationUIOptions options) {
     DataValidationValidity ret = (DataValidationValidity)ExcelLibPINVOKE.CanSetDataValidation(DataValidationUIOptions.getCPtr(options));
     return ret;

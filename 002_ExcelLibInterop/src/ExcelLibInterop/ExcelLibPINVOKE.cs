@@ -78,6 +78,24 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RemoveLog")]
   public static extern void RemoveLog(HandleRef jarg1);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_Viewer")]
+  public static extern IntPtr new_Viewer();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_Viewer")]
+  public static extern void delete_Viewer(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_Viewer_director_connect")]
+  public static extern void Viewer_director_connect(HandleRef jarg1, Viewer.SwigDelegateViewer_0 delegate0, Viewer.SwigDelegateViewer_1 delegate1, Viewer.SwigDelegateViewer_2 delegate2, Viewer.SwigDelegateViewer_3 delegate3, Viewer.SwigDelegateViewer_3 delegate4, Viewer.SwigDelegateViewer_5 delegate5, Viewer.SwigDelegateViewer_6 delegate6, Viewer.SwigDelegateViewer_3 delegate7, Viewer.SwigDelegateViewer_3 delegate8, Viewer.SwigDelegateViewer_9 delegate9, Viewer.SwigDelegateViewer_9 delegate10, Viewer.SwigDelegateViewer_11 delegate11, Viewer.SwigDelegateViewer_12 delegate12, Viewer.SwigDelegateViewer_13 delegate13, Viewer.SwigDelegateViewer_14 delegate14, Viewer.SwigDelegateViewer_15 delegate15, Viewer.SwigDelegateViewer_16 delegate16, Viewer.SwigDelegateViewer_17 delegate17, Viewer.SwigDelegateViewer_18 delegate18, Viewer.SwigDelegateViewer_19 delegate19, Viewer.SwigDelegateViewer_19 delegate20, Viewer.SwigDelegateViewer_19 delegate21, Viewer.SwigDelegateViewer_22 delegate22, Viewer.SwigDelegateViewer_23 delegate23, Viewer.SwigDelegateViewer_24 delegate24, Viewer.SwigDelegateViewer_25 delegate25, Viewer.SwigDelegateViewer_25 delegate26, Viewer.SwigDelegateViewer_3 delegate27, Viewer.SwigDelegateViewer_9 delegate28, Viewer.SwigDelegateViewer_29 delegate29, Viewer.SwigDelegateViewer_25 delegate30, Viewer.SwigDelegateViewer_23 delegate31, Viewer.SwigDelegateViewer_32 delegate32, Viewer.SwigDelegateViewer_33 delegate33, Viewer.SwigDelegateViewer_34 delegate34, Viewer.SwigDelegateViewer_35 delegate35, Viewer.SwigDelegateViewer_36 delegate36, Viewer.SwigDelegateViewer_37 delegate37, Viewer.SwigDelegateViewer_38 delegate38, Viewer.SwigDelegateViewer_25 delegate39, Viewer.SwigDelegateViewer_25 delegate40, Viewer.SwigDelegateViewer_41 delegate41, Viewer.SwigDelegateViewer_42 delegate42, Viewer.SwigDelegateViewer_25 delegate43, Viewer.SwigDelegateViewer_3 delegate44, Viewer.SwigDelegateViewer_45 delegate45, Viewer.SwigDelegateViewer_46 delegate46, Viewer.SwigDelegateViewer_47 delegate47, Viewer.SwigDelegateViewer_3 delegate48, Viewer.SwigDelegateViewer_49 delegate49, Viewer.SwigDelegateViewer_50 delegate50, Viewer.SwigDelegateViewer_51 delegate51, Viewer.SwigDelegateViewer_52 delegate52, Viewer.SwigDelegateViewer_3 delegate53, Viewer.SwigDelegateViewer_24 delegate54, Viewer.SwigDelegateViewer_55 delegate55, Viewer.SwigDelegateViewer_3 delegate56, Viewer.SwigDelegateViewer_57 delegate57, Viewer.SwigDelegateViewer_3 delegate58, Viewer.SwigDelegateViewer_59 delegate59, Viewer.SwigDelegateViewer_60 delegate60);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetViewer")]
+  public static extern void SetViewer(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetObjectRotation")]
+  public static extern void SetObjectRotation(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetCellFormulaValue", CharSet=CharSet.Unicode)]
+  public static extern string GetCellFormulaValue(int jarg1, int jarg2);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_LogWriter")]
   public static extern void delete_LogWriter(HandleRef jarg1);
 

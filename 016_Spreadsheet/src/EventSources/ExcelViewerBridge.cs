@@ -7,7 +7,6 @@ using Spreadsheet.Utils;
 using System.Windows.Media.Imaging;
 using Spreadsheet.Services;
 using Spreadsheet.Views;
-using Spreadsheet.Resources;
 using MiraLor;
 using Spreadsheet.ViewModels;
 using Spreadsheet.ViewModels.Dialogs;

@@ -28,7 +28,7 @@ namespace Spreadsheet.Services
 
         internal static bool WantsBrowseForArgs { get; set; } = false;
         internal static BrowseForReferenceMode BrowseForArgsMode { get; set; }
-        internal static bool? ShowDialog(Window dialog, Object sender)
+        internal static bool? ShowDialog(Window dialog, Object sender = null)
         {
             // Reset so only requests made while this dialog is shown count.
             WantsBrowseForArgs = false;

@@ -36,10 +36,14 @@ namespace Spreadsheet.ViewModels
         public string DocumentName { get; set; }
 
         /// <summary>The engine's file type of the open workbook (ExcelUtils' numbering: 3 is .xlsx); 0 when unknown.</summary>
-        public int FileType { get; private set; }
+        public int FileType { get; set; }
 
-        /// <summary>".xlsx", ".csv", …: the extension of FileType; empty when it is unknown.</summary>
-        public string FileExtension => ExcelUtils.FileTypeToFileExt(FileType);
+        /// <summary>".xlsx", ".csv", …: the extension of FileType; empty when it is unknown. Setting it sets FileType.</summary>
+        public string FileExtension
+        {
+            get => ExcelUtils.FileTypeToFileExt(FileType);
+            set => FileType = ExcelUtils.FileExtToFileType(value);
+        }
 
         public bool Modified
         {

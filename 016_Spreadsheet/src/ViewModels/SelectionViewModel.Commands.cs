@@ -260,7 +260,7 @@ namespace Spreadsheet.ViewModels
         internal void CanAutoFillTap(object sender, CanExecuteRoutedEventArgs e) => Allow(e, () => SelectionByFinger || IsInFillTapMode);
 
         /// <summary>The selected column's text splits into the columns to its right at the separator the engine finds.</summary>
-        internal void DoTextToColumns(object sender, ExecutedRoutedEventArgs e) => Run(e, ExcelLib.TextToColumns);
+        internal void DoTextToColumns(object sender, ExecutedRoutedEventArgs e) => Run(e, () => QuickTextToColumsViewModel.Execute(ExcelLib.TextToColumns));
 
         internal void CanDoTextToColumns(object sender, CanExecuteRoutedEventArgs e) => Allow(e, ExcelLib.CanTextToColumns);
 

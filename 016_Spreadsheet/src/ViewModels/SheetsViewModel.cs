@@ -98,6 +98,12 @@ namespace Spreadsheet.ViewModels
             }
         }
 
+        /// <summary>Selects the tab at the given position (the engine's viewer sets it).</summary>
+        public void ChangeSelectedSheet(int index) => SelectedSheet = index;
+
+        /// <summary>The engine inserted a sheet: the tabs are read from it again.</summary>
+        public void InsertSheet(int index, string name) => Reload();
+
         public void UpdateSelectedSheet()
         {
             SelectedSheet = tabSheets.IndexOf(ExcelLib.ActiveSheet);
