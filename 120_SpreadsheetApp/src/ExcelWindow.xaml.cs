@@ -1,9 +1,16 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
 using ExcelLibInterop;
 using MiraLor;
+using MiraLor.Commands;
+using MiraLor.Dialogs.Utils;
+using MiraLor.ResourceManagement;
+using MiraLor.Utils;
 using Spreadsheet;
 using Spreadsheet.Dialogs;
 using Spreadsheet.EventSources;
@@ -14,11 +21,14 @@ using Spreadsheet.Views;
 namespace SpreadsheetApp
 {
     /// <summary>
-    /// The spreadsheet's main window: it hosts 016's ExcelView while a workbook is open (EnsureExcelControl creates it,
-    /// ReleaseExcelControl lets it go when the workbook closes); its file menu and document commands are MSWindow's.
-    /// The spreadsheet's commands are bound here by 016's CommandsDispatcher, with this window as the host of the zoom
-    /// and go-to dialogs and of the comment editor over the sheet view; the side bars that the commands open
-    /// (SideBarsService, by their resource names in SpreadsheetResources) stand beside the document.
+    /// The spreadsheet's main window: while a workbook is open (EnsureExcelControl, until ReleaseExcelControl) it shows
+    /// the formula bar, 016's ExcelView in a scroll viewer with the in-cell editor over it, the sheet tabs and the zoom,
+    /// on the workbook's view models; its file menu and document commands are MSWindow's. The spreadsheet's commands are
+    /// bound here by 016's CommandsDispatcher (Translate among them), with this window as the host of the zoom and go-to
+    /// dialogs, of the comment editor over the sheet view and of the formula bar's text box; the side bars that the
+    /// commands open (SideBarsService, by their resource names in SpreadsheetResources) stand beside the document.
+    /// Export to PDF asks where and the engine exports (past the locked-feature check); the print page's Print has the
+    /// engine print.
     /// </summary>
     public partial class ExcelWindow : MSWindow
     {
@@ -26,6 +36,7 @@ namespace SpreadsheetApp
         private ExcelView excelView;
         /// <summary>The engine's viewer of the workbook shown, kept while the engine calls back through its delegates.</summary>
         private ExcelViewerBridge viewer;
+        private FormulaBoxViewModel formulaBox;
         private static bool resourcesAdded;
 
         public ExcelWindow()
@@ -39,6 +50,8 @@ namespace SpreadsheetApp
             dispatcher = new CommandsDispatcher { Control = this };
             dispatcher.SetupCommandBindings(CommandBindings);
             GlobalControlEvents.SideBarOpen += OnSideBarOpen;
+            CommandBindings.Add(new CommandBinding(OfficeCommandsBase.ExportToPDF, ExportToPdfExecuted,
+                (s, e) => e.CanExecute = ViewModel?.HasDocument == true && !HasRunningTask));
         }
 
         /// <summary>The formula bar's text box, which takes the focus to edit in the formula bar; null while the window shows none.</summary>
@@ -48,9 +61,16 @@ namespace SpreadsheetApp
         {
             if (excelView == null)
             {
+                formulaBox = ViewModelsFactory.FormulaBoxViewModel;
+                formulaBox.PropertyChanged += FormulaBox_PropertyChanged;
+                FormulaBar.DataContext = InplaceEditor.DataContext = formulaBox;
+                SheetTabs.DataContext = ViewModelsFactory.SheetsViewModel;
+                ZoomBar.DataContext = ViewModelsFactory.ZoomViewModel;
                 excelView = new ExcelView();
                 ExcelLib.SetViewer(viewer = new ExcelViewerBridge(excelView, CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>()));
                 ExcelHost.Content = excelView;
+                SheetArea.Visibility = Visibility.Visible;
+                FormulaBox = FormulaBar.FormulaBox;
                 dispatcher.View = excelView;
             }
         }
@@ -59,11 +79,72 @@ namespace SpreadsheetApp
         {
             if (excelView != null)
             {
+                SheetArea.Visibility = Visibility.Collapsed;
+                formulaBox.PropertyChanged -= FormulaBox_PropertyChanged;
+                FormulaBox = null;
                 dispatcher.View = null;
                 ExcelHost.Content = null;
                 excelView.Dispose();
                 excelView = null;
             }
+        }
+
+        /// <summary>
+        /// An edit begun on the sheet (typing, F2, a cell's drop-down) goes on in the in-cell editor, which takes the keys
+        /// with the caret after its text; when the edit ends, the sheet view takes them back. An edit in the formula bar
+        /// keeps its focus.
+        /// </summary>
+        private void FormulaBox_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(FormulaBoxViewModel.InPlaceEditVisible) || FormulaBar.IsKeyboardFocusWithin)
+            {
+                return;
+            }
+            if (formulaBox.InPlaceEditVisible)
+            {
+                Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+                {
+                    InplaceEditor.Focus();
+                    InplaceEditor.CaretPosition = InplaceEditor.Document.ContentEnd;
+                }));
+            }
+            else
+            {
+                GlobalControlEvents.OnMainViewShouldTakeFocus(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Ctrl+P and the file menu show the print page; the page's Print, past its locked-feature check, hands its
+        /// settings back with the command and the engine prints them.
+        /// </summary>
+        protected override void FileMenuPrintExecuted(object sender, EventArgs args)
+        {
+            if ((args as ExecutedRoutedEventArgs)?.Parameter is FileMenuPrintViewModelBase printPage)
+            {
+                SetRunningTask(printPage.PrintTheDocument() ?? Task.CompletedTask, "ExcelWindow.Print");
+            }
+            else
+            {
+                base.FileMenuPrintExecuted(sender, args);
+            }
+        }
+
+        /// <summary>
+        /// Asks where to write the PDF; the export page's command has passed the locked-feature check and exports with
+        /// the page's settings, the file menu's item saves as PDF, whose check Save As makes.
+        /// </summary>
+        private async void ExportToPdfExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            var callback = e.Parameter as CallbackWithResultCommand;
+            bool exported = false;
+            if (new FileSaver(this).TryGetLocalFilePath(out string filePath, forcedFilter: "*.pdf"))
+            {
+                Task export = callback != null ? ViewModel.Document.ExportToPdfInternal(filePath, callback.Parameter) : ViewModel.SaveAsLocalFile(filePath, ".pdf", "*.pdf");
+                await SetRunningTask(export, "ExcelWindow.ExportToPDF", "SaveAsFailedError", filePath);
+                exported = export.Status == TaskStatus.RanToCompletion;
+            }
+            CloseFileMenuCallback(callback, exported);
         }
 
         /// <summary>A side bar that SideBarsService opened stands beside the document.</summary>
