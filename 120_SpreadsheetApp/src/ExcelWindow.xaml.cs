@@ -34,6 +34,8 @@ namespace SpreadsheetApp
     {
         private readonly CommandsDispatcher dispatcher;
         private ExcelView excelView;
+        /// <summary>The engine's viewer of the workbook shown, kept while the engine calls back through its delegates.</summary>
+        private ExcelViewerBridge viewer;
         private FormulaBoxViewModel formulaBox;
         private static bool resourcesAdded;
 
@@ -65,6 +67,7 @@ namespace SpreadsheetApp
                 SheetTabs.DataContext = ViewModelsFactory.SheetsViewModel;
                 ZoomBar.DataContext = ViewModelsFactory.ZoomViewModel;
                 excelView = new ExcelView();
+                ExcelLib.SetViewer(viewer = new ExcelViewerBridge(excelView, CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>()));
                 ExcelHost.Content = excelView;
                 SheetArea.Visibility = Visibility.Visible;
                 FormulaBox = FormulaBar.FormulaBox;
