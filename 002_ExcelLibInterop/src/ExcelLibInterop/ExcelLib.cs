@@ -1609,6 +1609,26 @@ public partial class ExcelLib {
     return ret;
   }
 
+  public static string GetActiveTableName() {
+    string ret = ExcelLibPINVOKE.GetActiveTableName();
+    return ret;
+  }
+
+  public static bool RenameActiveTable(string name) {
+    bool ret = ExcelLibPINVOKE.RenameActiveTable(name);
+    return ret;
+  }
+
+  public static string GetActiveTableRange() {
+    string ret = ExcelLibPINVOKE.GetActiveTableRange();
+    return ret;
+  }
+
+  public static bool ResizeActiveTable(string range) {
+    bool ret = ExcelLibPINVOKE.ResizeActiveTable(range);
+    return ret;
+  }
+
   public static bool IsActivePivotFieldGrouped() {
     bool ret = ExcelLibPINVOKE.IsActivePivotFieldGrouped();
     return ret;

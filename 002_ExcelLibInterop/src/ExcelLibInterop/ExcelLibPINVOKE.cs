@@ -1426,6 +1426,18 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActiveCellInTable")]
   public static extern bool IsActiveCellInTable();
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveTableName", CharSet=CharSet.Unicode)]
+  public static extern string GetActiveTableName();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_RenameActiveTable", CharSet=CharSet.Unicode)]
+  public static extern bool RenameActiveTable(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveTableRange", CharSet=CharSet.Unicode)]
+  public static extern string GetActiveTableRange();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ResizeActiveTable", CharSet=CharSet.Unicode)]
+  public static extern bool ResizeActiveTable(string jarg1);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActivePivotFieldGrouped")]
   public static extern bool IsActivePivotFieldGrouped();
 

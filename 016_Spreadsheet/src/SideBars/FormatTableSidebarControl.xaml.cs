@@ -6,7 +6,6 @@ using ExcelLibInterop;
 using Spreadsheet.Controls;
 using Spreadsheet.EventSources;
 using Spreadsheet.ViewModels;
-using Spreadsheet.ViewModels.PaneViewModels;
 
 namespace Spreadsheet.SideBars
 {
@@ -188,7 +187,7 @@ namespace Spreadsheet.SideBars
             }
         }
 
-        private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void ListBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             ScrollStyles(sender as ListBox);
         }
