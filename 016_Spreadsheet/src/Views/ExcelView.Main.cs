@@ -158,7 +158,15 @@ namespace Spreadsheet.Views
             GlobalControlEvents.CellsDragAndDropStarted += OnCellsDragAndDropStarted;
             ViewModelsFactory.ZoomViewModel.PropertyChanged += Zoom_Changed;
             ContextPopupService.AddContextPopupOpeningHandler(this, FrameworkElement_ContextPopupOpening);
-            CommandBindings.Add(new CommandBinding(ExcelCommands.EditCell, EditCell_Executed));
+            // EditCell_Executed acts on what lies under the pointer and leaves a plain cell to the window's binding
+            // (the dispatcher's DoEditCell); a CommandBinding here would mark every EditCell handled.
+            CommandManager.AddPreviewExecutedHandler(this, (sender, e) =>
+            {
+                if (e.Command == ExcelCommands.EditCell)
+                {
+                    EditCell_Executed(sender, e);
+                }
+            });
             InitInputBindings();
         }
 
