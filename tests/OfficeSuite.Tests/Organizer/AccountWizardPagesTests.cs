@@ -137,7 +137,10 @@ namespace OfficeSuite.Tests.Organizer
             Assert.Equal(("imap.gmail.com", 993, MailSecureSocketOptions.SslTlsOnConnect),
                 (wizard.Context.MailSettings.IncomingSettings.ServerSettings.ServerAddress, wizard.Context.MailSettings.IncomingSettings.ServerSettings.ServerPort,
                  wizard.Context.MailSettings.IncomingSettings.ServerSettings.SocketOptions));
-            string url = await provider.GetService<IOAuthService>().GetCurrentAuthorizationUrl();
+            // The OAuth page starts the sign-in after it shows; until then the service has no address (null, not a task).
+            var oauth = provider.GetService<IOAuthService>();
+            WaitFor(() => oauth.GetCurrentAuthorizationUrl() != null, "the sign-in to start");
+            string url = await oauth.GetCurrentAuthorizationUrl();
             Assert.StartsWith("https://accounts.google.com/o/oauth2/v2/auth?", url);
             Assert.Contains("login_hint=ann%40gmail.com", url);
 
