@@ -21,6 +21,7 @@ namespace WordApp
             DocumentTextId = documentTextId;
             DocumentEditorCommands = new WordDocumentEditorCommands(this);
             CurrentParagraphProperties = new DocProperties.ParagraphPropertiesViewModel(this);
+            CurrentBulletProperties = new DocProperties.BulletPropertiesViewModel(this);
         }
 
         /// <summary>Raised after a change of the editor's content or view: the view draws it again.</summary>
@@ -44,6 +45,9 @@ namespace WordApp
 
         /// <summary>The properties of the selection's paragraphs that the editor sets.</summary>
         public DocProperties.ParagraphPropertiesViewModel CurrentParagraphProperties { get; }
+
+        /// <summary>The bullets and numbering of the selection's paragraphs that the bullets and numbering dialogs show and the editor sets.</summary>
+        public DocProperties.BulletPropertiesViewModel CurrentBulletProperties { get; }
 
         /// <summary>The view that shows the presentation (a WordBaseView), set when the view is loaded.</summary>
         public object ActiveView { get; set; }

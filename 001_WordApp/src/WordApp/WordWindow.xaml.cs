@@ -480,6 +480,8 @@ namespace WordApp
             AddCommandBinding(WordCommands.InsertPicture, InsertPictureExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(WordCommands.InsertShape, InsertShapeExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(WordCommands.OpenParagraphDialog, OpenParagraphDialogExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
+            AddCommandBinding(OfficeCommandsBase.SetBulletValueCommon, SetBulletValueExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
+            AddCommandBinding(OfficeCommandsBase.SetNumberingValueCommon, SetNumberingValueExecuted, CanExecuteSetNumberingValue, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(OfficeCommandsBase.ExportToPDF, ExportToPdfExecuted, CanExecuteExportToPdf, CommandTypeFlags.ReadCommand, "Export To PDF");
         }
 
@@ -536,6 +538,40 @@ namespace WordApp
             var dialog = new MiraLor.Controls.ParagraphSettingsDialog(PagesVM.CurrentParagraphProperties) { Owner = this };
             if (dialog.ShowDialog() == true)
                 PagesVM.Change(editor => editor.setParagraphFormatting(dialog.ParagraphProperties));
+        }
+
+        private void CanExecuteSetNumberingValue(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = PagesVM?.Editor != null && PagesVM.CurrentBulletProperties.CanSetNumberingValue;
+
+        /// <summary>
+        /// Shows 074's bullets dialog (whose Symbol button opens 104's symbol dialog) on the selection's bullets; on OK
+        /// the editor sets the chosen picture, or the scheme or symbol with the colour and size.
+        /// </summary>
+        private void SetBulletValueExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            DocProperties.BulletPropertiesViewModel bullets = PagesVM.CurrentBulletProperties;
+            var dialog = new MiraLor.Controls.SetBulletDialog(bullets.SelectedBullet, bullets.BulletSize,
+                DefaultColorPaletteItems.MainPaletteItems, DefaultColorPaletteItems.HeaderPaletteItems, DefaultColorPaletteItems.StandardPaletteItems,
+                bullets.BulletColor, System.Windows.Media.Colors.Black, bullets.HasAnyPictureBullet, bullets.HasSamePictureBullet,
+                bullets.BulletSymbol, bullets.BulletFont, bullets.GetBullets) { Owner = this };
+            if (dialog.ShowDialog() != true)
+                return;
+
+            if (!string.IsNullOrEmpty(dialog.PicturePath))
+                bullets.SetBulletPicture(dialog.PicturePath, dialog.PictureMime, (double?)dialog.Size);
+            else
+                bullets.SetAdvancedPredefinedBullets(dialog.Scheme, dialog.Symbol, dialog.Font, dialog.Color, dialog.IsAutoColor, (double?)dialog.Size);
+        }
+
+        /// <summary>Shows 074's numbering dialog on the selection's numbering; on OK the editor sets the scheme, start number, colour and size.</summary>
+        private void SetNumberingValueExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            DocProperties.BulletPropertiesViewModel numbering = PagesVM.CurrentBulletProperties;
+            var dialog = new MiraLor.Controls.SetStartNumberDialog(numbering.NumberingStart, DocumentLibrary.ParagraphProperties.MAX_NUMBERING_VALUE, numbering.IsRightToLeft,
+                numbering.SelectedNumberingBullet, numbering.BulletSize,
+                DefaultColorPaletteItems.MainPaletteItems, DefaultColorPaletteItems.HeaderPaletteItems, DefaultColorPaletteItems.StandardPaletteItems,
+                numbering.BulletColor, System.Windows.Media.Colors.Black, numbering.GetNumberingBullets) { Owner = this };
+            if (dialog.ShowDialog() == true)
+                numbering.SetAdvancedNumbering(dialog.Scheme, dialog.StartNumber, dialog.Color, dialog.IsAutoColor, (double?)dialog.Size);
         }
 
         #endregion

@@ -278,6 +278,61 @@ public class EditorView : IDisposable {
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
+  /// <summary>A preview of a bullet scheme in the given colour, drawn by the engine (the bullets dialog's gallery).</summary>
+  public DocumentLibrary.SkBitmapWrapper previewBullet(DocumentLibrary.BulletScheme scheme, DocumentLibrary.DrawMLColor color, int imageWidth, int imageHeight) {
+    DocumentLibrary.SkBitmapWrapper ret = new DocumentLibrary.SkBitmapWrapper(WordBEDotNetPINVOKE.EditorView_previewBullet(swigCPtr, DocumentLibrary.BulletScheme.getCPtr(scheme), DocumentLibrary.DrawMLColor.getCPtr(color), imageWidth, imageHeight), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>A preview of the selection's own bullet (a picture bullet that its paragraphs share).</summary>
+  public DocumentLibrary.SkBitmapWrapper previewCustomBulletForSelection(int imageWidth, int imageHeight) {
+    DocumentLibrary.SkBitmapWrapper ret = new DocumentLibrary.SkBitmapWrapper(WordBEDotNetPINVOKE.EditorView_previewCustomBulletForSelection(swigCPtr, imageWidth, imageHeight), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>A preview of a numbering scheme from its start number in the given colour (the numbering dialog's gallery).</summary>
+  public DocumentLibrary.SkBitmapWrapper previewNumbering(DocumentLibrary.NumberingScheme numbering, int startNumber, DocumentLibrary.DrawMLColor color, int imageWidth, int imageHeight) {
+    DocumentLibrary.SkBitmapWrapper ret = new DocumentLibrary.SkBitmapWrapper(WordBEDotNetPINVOKE.EditorView_previewNumbering(swigCPtr, (int)numbering, startNumber, DocumentLibrary.DrawMLColor.getCPtr(color), imageWidth, imageHeight), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Gives the selection's paragraphs the bullet scheme (a predefined one or a symbol in a font), with the settings.</summary>
+  public bool setBulletScheme(DocumentLibrary.BulletScheme scheme, DocumentLibrary.BulletSettings settings) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_setBulletScheme(swigCPtr, DocumentLibrary.BulletScheme.getCPtr(scheme), DocumentLibrary.BulletSettings.getCPtr(settings));
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Gives the selection's paragraphs a picture bullet (the picture's bytes and MIME type), with the settings.</summary>
+  public bool setBulletPicture(byte[] imageData, uint dataSize, string mime, DocumentLibrary.BulletSettings settings) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_setBulletPicture(swigCPtr, imageData, dataSize, mime, DocumentLibrary.BulletSettings.getCPtr(settings));
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Sets the colour and size of the selection's bullets or numbers.</summary>
+  public bool setBulletSettings(DocumentLibrary.BulletSettings settings) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_setBulletSettings(swigCPtr, DocumentLibrary.BulletSettings.getCPtr(settings));
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Numbers the selection's paragraphs in the scheme from the start number, with the settings.</summary>
+  public bool setAdvancedNumbering(DocumentLibrary.NumberingScheme newNumberingScheme, int newStartNumber, DocumentLibrary.BulletSettings settings) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_setAdvancedNumbering(swigCPtr, (int)newNumberingScheme, newStartNumber, DocumentLibrary.BulletSettings.getCPtr(settings));
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>A drawing colour as the screen shows it (ARGB), in the document's theme.</summary>
+  public uint drawMLColorToRGB(DocumentLibrary.DrawMLColor color) {
+    uint ret = WordBEDotNetPINVOKE.EditorView_drawMLColorToRGB(swigCPtr, DocumentLibrary.DrawMLColor.getCPtr(color));
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
 }
 
 }

@@ -784,6 +784,30 @@ class WordBEDotNetPINVOKE {
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setParagraphFormatting")]
   public static extern bool EditorView_setParagraphFormatting(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_previewBullet")]
+  public static extern IntPtr EditorView_previewBullet(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3, int jarg4, int jarg5);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_previewCustomBulletForSelection")]
+  public static extern IntPtr EditorView_previewCustomBulletForSelection(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_previewNumbering")]
+  public static extern IntPtr EditorView_previewNumbering(HandleRef jarg1, int jarg2, int jarg3, HandleRef jarg4, int jarg5, int jarg6);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setBulletScheme")]
+  public static extern bool EditorView_setBulletScheme(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setBulletPicture")]
+  public static extern bool EditorView_setBulletPicture(HandleRef jarg1, byte[] jarg2, uint jarg3, string jarg4, HandleRef jarg5);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setBulletSettings")]
+  public static extern bool EditorView_setBulletSettings(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setAdvancedNumbering")]
+  public static extern bool EditorView_setAdvancedNumbering(HandleRef jarg1, int jarg2, int jarg3, HandleRef jarg4);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_drawMLColorToRGB")]
+  public static extern uint EditorView_drawMLColorToRGB(HandleRef jarg1, HandleRef jarg2);
+
   // The engine's spell checker and the string vector it answers with (WindowsSpellChecker, StringVector).
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_WindowsSpellChecker")]
   public static extern void delete_WindowsSpellChecker(HandleRef jarg1);
