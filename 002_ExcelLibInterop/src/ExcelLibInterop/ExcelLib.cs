@@ -1638,6 +1638,22 @@ public partial class ExcelLib {
     return ret;
   }
 
+  public static StTableProperties GetActiveTableProperties() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetActiveTableProperties();
+    StTableProperties ret = (cPtr == global::System.IntPtr.Zero) ? null : new StTableProperties(cPtr, true);
+    return ret;
+  }
+
+  public static bool SetActiveTableProperties(StTableProperties properties) {
+    bool ret = ExcelLibPINVOKE.SetActiveTableProperties(StTableProperties.getCPtr(properties));
+    return ret;
+  }
+
+  // A table style's sample, drawn by the engine with the table's properties given, as the cell styles' previews are.
+  public static global::System.Windows.Media.ImageSource GetPreviewForTableStyle(global::System.Windows.Size size, string styleName, int dpiX, int dpiY, StTableProperties properties) {
+    return CellStylePreview(size, dpiX, dpiY, (pixels, width, height) => ExcelLibPINVOKE.GetPreviewForTableStyle(pixels, width, height, styleName, StTableProperties.getCPtr(properties)));
+  }
+
   public static bool IsActivePivotFieldGrouped() {
     bool ret = ExcelLibPINVOKE.IsActivePivotFieldGrouped();
     return ret;

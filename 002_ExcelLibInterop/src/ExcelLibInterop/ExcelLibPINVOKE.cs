@@ -1453,6 +1453,24 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ResizeActiveTable", CharSet=CharSet.Unicode)]
   public static extern bool ResizeActiveTable(string jarg1);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetActiveTableProperties")]
+  public static extern IntPtr GetActiveTableProperties();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetActiveTableProperties")]
+  public static extern bool SetActiveTableProperties(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPreviewForTableStyle", CharSet=CharSet.Unicode)]
+  public static extern bool GetPreviewForTableStyle([Out] byte[] jarg1, int jarg2, int jarg3, string jarg4, HandleRef jarg5);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_StTableProperties")]
+  public static extern void delete_StTableProperties(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_StTableProperties_StyleName_set", CharSet=CharSet.Unicode)]
+  public static extern void StTableProperties_StyleName_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_StTableProperties_StyleName_get", CharSet=CharSet.Unicode)]
+  public static extern string StTableProperties_StyleName_get(HandleRef jarg1);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsActivePivotFieldGrouped")]
   public static extern bool IsActivePivotFieldGrouped();
 
