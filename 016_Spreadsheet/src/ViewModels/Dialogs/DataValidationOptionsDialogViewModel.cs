@@ -1,5 +1,10 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Input;
+using System.Windows.Media;
 using ExcelLibInterop;
 using MiraLor;
 using OfficeSuite.Localization.Resources;
@@ -11,8 +16,8 @@ namespace Spreadsheet.ViewModels.Dialogs
     /// <summary>
     /// The editor of one data validation rule (in the data validations side bar): it edits a copy of the rule
     /// (ModifiedData); applying checks the rule's bounds for its type, asks the engine whether it can set it, and sets
-    /// it on the rule's ranges. Editing a list rule's values one by one, with their colours, comes with the list's entries
-    /// (DVValueListItem, left out); here a list rule's source is edited as its text.
+    /// it on the rule's ranges. A list rule's values are edited one by one, with their colours (ValuesList), unless the
+    /// editor was opened for a list taken from the sheet, whose source is edited as its text.
     /// </summary>
     public class DataValidationOptionsDialogViewModel : INotifyPropertyChanged
     {
@@ -22,7 +27,88 @@ namespace Spreadsheet.ViewModels.Dialogs
         {
             original = data;
             ModifiedData = data.Clone();
+            EditValuesAsList = editValuesAsList;
+            ValuesList = new ObservableCollection<DVValueListItem>(ListEntries(ModifiedData).Select(ToValueListItem));
         }
+
+        /// <summary>Whether the list's values are edited one by one (ValuesList) rather than as the source's text.</summary>
+        public bool EditValuesAsList { get; }
+
+        /// <summary>A literal list rule's entries (split from Value1 on the culture's list separator), with their colours.</summary>
+        public ObservableCollection<DVValueListItem> ValuesList { get; }
+
+        private DVValueListItem _selectedValue;
+
+        public DVValueListItem SelectedValue
+        {
+            get => _selectedValue;
+            set
+            {
+                if (value != _selectedValue)
+                {
+                    _selectedValue = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedValue)));
+                }
+            }
+        }
+
+        /// <summary>A new empty entry after the selected one (or at the end), which becomes the selected one.</summary>
+        public ICommand AddNewValueCommand => new DelegateCommand(o =>
+        {
+            var item = new DVValueListItem(string.Empty);
+            int index = SelectedValue == null ? ValuesList.Count : ValuesList.IndexOf(SelectedValue) + 1;
+            ValuesList.Insert(index, item);
+            SelectedValue = item;
+        });
+
+        /// <summary>True once, where the editor was opened to pick the list's source on the sheet as it shows.</summary>
+        internal bool ConsumeBrowseListSourceOnLoad()
+        {
+            bool browse = ShouldBrowseListSourceOnLoad;
+            ShouldBrowseListSourceOnLoad = false;
+            return browse;
+        }
+
+        private static string[] ListEntries(DataValidationUIOptions data)
+        {
+            if (data.ValidationType != DVType.List || string.IsNullOrEmpty(data.Value1) || data.Value1[0] == '=')
+                return new string[0];
+            return data.Value1.Split(new[] { CultureInfo.CurrentCulture.TextInfo.ListSeparator }, StringSplitOptions.None)
+                .Where(entry => !string.IsNullOrWhiteSpace(entry)).ToArray();
+        }
+
+        private DVValueListItem ToValueListItem(string entry)
+        {
+            var item = new DVValueListItem(entry);
+            ColoredListValue colored = ModifiedData.ColoredListValues?.FirstOrDefault(c => c.Value == entry);
+            if (colored?.HasBackground == true)
+                item.Background = new SolidColorBrush(ToColor(colored.Background));
+            if (colored?.HasForeground == true)
+                item.Foreground = new SolidColorBrush(ToColor(colored.Foreground));
+            return item;
+        }
+
+        /// <summary>A list rule edited value by value takes its entries back: Value1 joins them, ColoredListValues keeps their colours.</summary>
+        private void StoreValuesList()
+        {
+            if (!EditValuesAsList || ModifiedData.ValidationType != DVType.List || (ModifiedData.Value1?.StartsWith("=") ?? false))
+                return;
+            var entries = ValuesList.Where(v => !string.IsNullOrWhiteSpace(v.Value)).ToList();
+            ModifiedData.Value1 = string.Join(CultureInfo.CurrentCulture.TextInfo.ListSeparator, entries.Select(v => v.Value));
+            ModifiedData.ColoredListValues = entries.Select(v => new ColoredListValue
+            {
+                Value = v.Value,
+                Background = ToUInt32(v.Background.Color),
+                HasBackground = v.HasCustomBackground,
+                Foreground = ToUInt32(v.Foreground.Color),
+                HasForeground = v.HasCustomForeground,
+            }).ToList();
+        }
+
+        // The engine's colours are ARGB with alpha in the top byte.
+        private static Color ToColor(uint color) => Color.FromArgb((byte)(color >> 24), (byte)(color >> 16), (byte)(color >> 8), (byte)color);
+
+        private static uint ToUInt32(Color color) => (uint)color.A << 24 | (uint)color.R << 16 | (uint)color.G << 8 | color.B;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -41,6 +127,7 @@ namespace Spreadsheet.ViewModels.Dialogs
         /// </summary>
         internal bool DoApplyChange()
         {
+            StoreValuesList();
             try
             {
                 Validate();
