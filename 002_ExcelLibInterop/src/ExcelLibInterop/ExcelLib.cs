@@ -2049,6 +2049,69 @@ public partial class ExcelLib {
     return ret;
   }
 
+  public static PivotTableUIData GetSelectedPivotTableData() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetSelectedPivotTableData();
+    PivotTableUIData ret = (cPtr == global::System.IntPtr.Zero) ? null : new PivotTableUIData(cPtr, true);
+    return ret;
+  }
+
+  public static void SetSelectedPivotTableData(PivotTableUIData data) {
+    ExcelLibPINVOKE.SetSelectedPivotTableData(PivotTableUIData.getCPtr(data));
+  }
+
+  public static bool IsValidPivotTableName(string name) {
+    bool ret = ExcelLibPINVOKE.IsValidPivotTableName(name);
+    return ret;
+  }
+
+  public static PivotTableOptions GetSelectedPivotTableOptions() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetSelectedPivotTableOptions();
+    PivotTableOptions ret = (cPtr == global::System.IntPtr.Zero) ? null : new PivotTableOptions(cPtr, true);
+    return ret;
+  }
+
+  public static void ModifySelectedPivotTableOptions(PivotTableOptions options) {
+    ExcelLibPINVOKE.ModifySelectedPivotTableOptions(PivotTableOptions.getCPtr(options));
+  }
+
+  public static PivotStyleUIData GetSelectedPivotStyleData() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetSelectedPivotStyleData();
+    PivotStyleUIData ret = (cPtr == global::System.IntPtr.Zero) ? null : new PivotStyleUIData(cPtr, true);
+    return ret;
+  }
+
+  public static void SetSelectedPivotStyleData(PivotStyleUIData data) {
+    ExcelLibPINVOKE.SetSelectedPivotStyleData(PivotStyleUIData.getCPtr(data));
+  }
+
+  public static PivotGrandTotalsUIData GetSelectedPivotGrandTotalData() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetSelectedPivotGrandTotalData();
+    PivotGrandTotalsUIData ret = (cPtr == global::System.IntPtr.Zero) ? null : new PivotGrandTotalsUIData(cPtr, true);
+    return ret;
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void SetSelectedPivotGrandTotalData(PivotGrandTotalsUIData data, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.SetSelectedPivotGrandTotalData(PivotGrandTotalsUIData.getCPtr(data), global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static PivotSubtotalsUIData GetSelectedPivotSubtotalData() {
+    global::System.IntPtr cPtr = ExcelLibPINVOKE.GetSelectedPivotSubtotalData();
+    PivotSubtotalsUIData ret = (cPtr == global::System.IntPtr.Zero) ? null : new PivotSubtotalsUIData(cPtr, true);
+    return ret;
+  }
+
+  // The callback goes to the engine's glue through a GC handle, which the glue frees when the task ends.
+  public static void SetSelectedPivotSubtotalData(PivotSubtotalsUIData data, AsyncTaskCallback callback) {
+    global::System.Runtime.InteropServices.GCHandle callbackHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(callback);
+    ExcelLibPINVOKE.SetSelectedPivotSubtotalData(PivotSubtotalsUIData.getCPtr(data), global::System.Runtime.InteropServices.GCHandle.ToIntPtr(callbackHandle));
+  }
+
+  public static global::System.Windows.Media.ImageSource GetPreviewForPivotTableStyle(global::System.Windows.Size size, string styleName, int dpiX, int dpiY, PivotStyleUIData styleData, PivotGrandTotalsUIData grandTotalsData) {
+    return CellStylePreview(size, dpiX, dpiY, (pixels, width, height) => ExcelLibPINVOKE.GetPreviewForPivotTableStyle(pixels, width, height, styleName, PivotStyleUIData.getCPtr(styleData), PivotGrandTotalsUIData.getCPtr(grandTotalsData)));
+  }
+
   public static bool IsValidPivotDestRange(string range) {
     bool ret = ExcelLibPINVOKE.IsValidPivotDestRange(range);
     return ret;

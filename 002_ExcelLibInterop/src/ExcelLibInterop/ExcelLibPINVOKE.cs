@@ -1749,6 +1749,156 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_CanInsertPivotOnRange", CharSet=CharSet.Unicode)]
   public static extern bool CanInsertPivotOnRange(string jarg1);
 
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_PivotTableUIData")]
+  public static extern void delete_PivotTableUIData(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotTableUIData_Name_set", CharSet=CharSet.Unicode)]
+  public static extern void PivotTableUIData_Name_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotTableUIData_Name_get", CharSet=CharSet.Unicode)]
+  public static extern string PivotTableUIData_Name_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotTableUIData_SourceDataRange_set", CharSet=CharSet.Unicode)]
+  public static extern void PivotTableUIData_SourceDataRange_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotTableUIData_SourceDataRange_get", CharSet=CharSet.Unicode)]
+  public static extern string PivotTableUIData_SourceDataRange_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_PivotTableOptions")]
+  public static extern void delete_PivotTableOptions(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotTableOptions_ShowExpandCollapseButtons_set")]
+  public static extern void PivotTableOptions_ShowExpandCollapseButtons_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotTableOptions_ShowExpandCollapseButtons_get")]
+  public static extern bool PivotTableOptions_ShowExpandCollapseButtons_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_PivotStyleUIData")]
+  public static extern IntPtr new_PivotStyleUIData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_PivotStyleUIData")]
+  public static extern void delete_PivotStyleUIData(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_StyleName_set", CharSet=CharSet.Unicode)]
+  public static extern void PivotStyleUIData_StyleName_set(HandleRef jarg1, string jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_StyleName_get", CharSet=CharSet.Unicode)]
+  public static extern string PivotStyleUIData_StyleName_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_ShowRowHeaders_set")]
+  public static extern void PivotStyleUIData_ShowRowHeaders_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_ShowRowHeaders_get")]
+  public static extern bool PivotStyleUIData_ShowRowHeaders_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_ShowColHeaders_set")]
+  public static extern void PivotStyleUIData_ShowColHeaders_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_ShowColHeaders_get")]
+  public static extern bool PivotStyleUIData_ShowColHeaders_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_BandedRows_set")]
+  public static extern void PivotStyleUIData_BandedRows_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_BandedRows_get")]
+  public static extern bool PivotStyleUIData_BandedRows_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_BandedCols_set")]
+  public static extern void PivotStyleUIData_BandedCols_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_BandedCols_get")]
+  public static extern bool PivotStyleUIData_BandedCols_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_Equals")]
+  public static extern bool PivotStyleUIData_Equals(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotStyleUIData_Clone")]
+  public static extern IntPtr PivotStyleUIData_Clone(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_PivotGrandTotalsUIData")]
+  public static extern IntPtr new_PivotGrandTotalsUIData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_PivotGrandTotalsUIData")]
+  public static extern void delete_PivotGrandTotalsUIData(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotGrandTotalsUIData_OnRows_set")]
+  public static extern void PivotGrandTotalsUIData_OnRows_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotGrandTotalsUIData_OnRows_get")]
+  public static extern bool PivotGrandTotalsUIData_OnRows_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotGrandTotalsUIData_OnCols_set")]
+  public static extern void PivotGrandTotalsUIData_OnCols_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotGrandTotalsUIData_OnCols_get")]
+  public static extern bool PivotGrandTotalsUIData_OnCols_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotGrandTotalsUIData_Equals")]
+  public static extern bool PivotGrandTotalsUIData_Equals(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotGrandTotalsUIData_Clone")]
+  public static extern IntPtr PivotGrandTotalsUIData_Clone(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_new_PivotSubtotalsUIData")]
+  public static extern IntPtr new_PivotSubtotalsUIData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_delete_PivotSubtotalsUIData")]
+  public static extern void delete_PivotSubtotalsUIData(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotSubtotalsUIData_Show_set")]
+  public static extern void PivotSubtotalsUIData_Show_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotSubtotalsUIData_Show_get")]
+  public static extern bool PivotSubtotalsUIData_Show_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotSubtotalsUIData_OnTop_set")]
+  public static extern void PivotSubtotalsUIData_OnTop_set(HandleRef jarg1, bool jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotSubtotalsUIData_OnTop_get")]
+  public static extern bool PivotSubtotalsUIData_OnTop_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotSubtotalsUIData_Equals")]
+  public static extern bool PivotSubtotalsUIData_Equals(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_PivotSubtotalsUIData_Clone")]
+  public static extern IntPtr PivotSubtotalsUIData_Clone(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectedPivotTableData")]
+  public static extern IntPtr GetSelectedPivotTableData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectedPivotTableData")]
+  public static extern void SetSelectedPivotTableData(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidPivotTableName", CharSet=CharSet.Unicode)]
+  public static extern bool IsValidPivotTableName(string jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectedPivotTableOptions")]
+  public static extern IntPtr GetSelectedPivotTableOptions();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_ModifySelectedPivotTableOptions")]
+  public static extern void ModifySelectedPivotTableOptions(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectedPivotStyleData")]
+  public static extern IntPtr GetSelectedPivotStyleData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectedPivotStyleData")]
+  public static extern void SetSelectedPivotStyleData(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectedPivotGrandTotalData")]
+  public static extern IntPtr GetSelectedPivotGrandTotalData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectedPivotGrandTotalData")]
+  public static extern void SetSelectedPivotGrandTotalData(HandleRef jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectedPivotSubtotalData")]
+  public static extern IntPtr GetSelectedPivotSubtotalData();
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetSelectedPivotSubtotalData")]
+  public static extern void SetSelectedPivotSubtotalData(HandleRef jarg1, IntPtr jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetPreviewForPivotTableStyle", CharSet=CharSet.Unicode)]
+  public static extern bool GetPreviewForPivotTableStyle([Out] byte[] jarg1, int jarg2, int jarg3, string jarg4, HandleRef jarg5, HandleRef jarg6);
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsValidPivotDestRange", CharSet=CharSet.Unicode)]
   public static extern bool IsValidPivotDestRange(string jarg1);
 

@@ -11,6 +11,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Collections.Generic;
 using Spreadsheet.Dialogs;
+using Spreadsheet.Views;
+using QuareFen.Wpf.Controls;
 
 namespace Spreadsheet.Controls
 {
@@ -224,7 +226,7 @@ namespace Spreadsheet.Controls
                     SourceItem = clickedItem,
                     Index = FieldsListBox.Items.IndexOf(clickedItem.DataContext)
                 });
-                data.SetData("Quarefen.Sheets.AppId", new SheetsAppId { Id = _myDocId });
+                data.SetData("Quarefen.Sheets.AppId", _myDocId);
 
                 var drag = new Label() { Content = (clickedItem.DataContext as AxisField).DisplayName };
                 drag.Style = this.Resources["DragVisualStyle"] as Style;

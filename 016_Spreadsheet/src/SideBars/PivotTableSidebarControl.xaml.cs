@@ -1,11 +1,7 @@
 #define TRACE
-using Microsoft.Xaml.Behaviors.Core;
-using QuareFen.Framework.Wpf.Settings;
 using QuareFen.TagManager.Configurations;
 using MiraLor.NewFeatures;
 using OfficeSuite.Localization.Resources;
-using QuareFen.Office;
-using QuareFen.Wpf.Controls.ConverterParameters;
 using QuareFen.Wpf.Utils;
 using System;
 using System.Windows;
@@ -13,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using ExcelLibInterop;
-using QuareFen.Monetization.AppPopUp;
 
 namespace Spreadsheet.SideBars;
 

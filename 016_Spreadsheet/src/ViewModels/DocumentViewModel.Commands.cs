@@ -355,10 +355,10 @@ namespace Spreadsheet.ViewModels
         internal void FormatTable(object sender, ExecutedRoutedEventArgs e) =>
             Run(e, () => SideBarsService.ShowSideBar("FormatTableSideBar", SideBarPosition.Right, ViewModelsFactory.FormatTableSideBarViewModel));
 
-        /// <summary>The pivot table side bar: the fields of the pivot table under the active cell, in its areas.</summary>
+        /// <summary>The pivot table side bar: the fields of the pivot table under the active cell, in its areas, its name, source range, options and style.</summary>
         internal void DoShowPivotTableSidebar(object sender, ExecutedRoutedEventArgs e)
         {
-            ViewModelsFactory.PivotTableSideBarViewModel.PivotFields.UpdateFromModel();
+            ViewModelsFactory.PivotTableSideBarViewModel.UpdateFromModel();
             Run(e, () => SideBarsService.ShowSideBar("PivotTableSideBar", SideBarPosition.Right, ViewModelsFactory.PivotTableSideBarViewModel));
         }
 

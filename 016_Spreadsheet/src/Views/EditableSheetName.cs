@@ -32,11 +32,15 @@ namespace Spreadsheet.Views
     }
 
     /// <summary>
-    /// The data of a list box item being dragged out of its list (a pivot field of the side bar's areas): the item's
-    /// container.
+    /// The data of a list box item being dragged out of its list (a pivot field of the side bar's areas): the list, the
+    /// item's container and its index.
     /// </summary>
     public class ListBoxDragSourceInfo
     {
+        public System.Windows.Controls.ListBox Source { get; set; }
+
         public object SourceItem { get; set; }
+
+        public int Index { get; set; }
     }
 }

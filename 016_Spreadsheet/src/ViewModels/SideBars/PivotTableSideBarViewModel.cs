@@ -23,6 +23,26 @@ namespace Spreadsheet.ViewModels.SideBars
         /// </summary>
         public FieldsViewModel PivotFields => pivotFields ??= new FieldsViewModel();
 
+        private PivotOptionsViewModel pivotOptions;
+        private PivotStyleViewModel pivotStyle;
+
+        /// <summary>The selected pivot table's name, source range and options, which the side bar edits.</summary>
+        public PivotOptionsViewModel PivotOptions => pivotOptions ??= new PivotOptionsViewModel();
+
+        /// <summary>The selected pivot table's style, headers, banding, subtotals and grand totals, which the side bar edits.</summary>
+        public PivotStyleViewModel PivotStyle => pivotStyle ??= new PivotStyleViewModel();
+
+        /// <summary>The text typed in the side bar's name box, staged until the box loses focus and it becomes the name.</summary>
+        public string CurrentlyModifiedName { get; set; }
+
+        /// <summary>The side bar reads the selected pivot table's fields, options and style from the engine.</summary>
+        internal void UpdateFromModel()
+        {
+            PivotFields.UpdateFromModel();
+            PivotOptions.UpdateFromModel(ExcelLib.GetSelectedPivotTableData(), ExcelLib.GetSelectedPivotTableOptions());
+            PivotStyle.UpdateFromModel(ExcelLib.GetSelectedPivotStyleData(), ExcelLib.GetSelectedPivotGrandTotalData(), ExcelLib.GetSelectedPivotSubtotalData());
+        }
+
         /// <summary>The pivot table is rebuilt from the side bar's fields (a field dropped outside of them is gone).</summary>
         public void ApplyChanges() => PivotFields.ApplyChanges();
         /// <summary>The engine's long operations report to the workbook's document view model.</summary>
