@@ -528,6 +528,7 @@ namespace Spreadsheet {
             // An existing control is kept, so repeated calls do not stack controls.
             if (!Selections[0].HasExternalControl) {
                 ExcelChartControl chartControl = new ExcelChartControl();
+                chartControl.DataContext = new Spreadsheet.ViewModels.Chart.ChartColorSchemeViewModel(Spreadsheet.Utils.ExcelUIChartEditor.Instance);
                 bool chartSheetActive = ExcelLib.IsChartSheetActive();
                 Selections[0].AddExternalControl(chartControl, this, ShapeSelection.HorizontalControlAlignment.Right,
                     ShapeSelection.VerticalControlAlignment.Top, 8, chartSheetActive ? 8 : 0, true, true, true, true, chartSheetActive);
