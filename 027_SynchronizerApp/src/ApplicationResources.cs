@@ -46,7 +46,7 @@ internal class ApplicationResources : CommonThemeResources, IApplicationResource
         base.AddDictionary("pack://application:,,,/QuareFen.Themes;component/Resources/Dialogs/DialogComponentsMetrics.xaml");
         base.AddDictionary("pack://application:,,,/commonDotNet;component/Themes/WindowBaseStyle.xaml");
         base.AddDictionary("pack://application:,,,/commonDotNet;component/Themes/StatusLineStyles.xaml");
-        base.AddDictionary("pack://application:,,,/commonDotNet;component/Themes/LoginWindowStyle.xaml");
+        base.AddDictionary("pack://application:,,,/OfficeSuite;component/loginwindowstyle.xaml");
         base.AddDictionary("pack://application:,,,/commonDotNet;component/Themes/CommonStyles.xaml");
         base.AddDictionary("pack://application:,,,/commonDotNet;component/Themes/FileMenuStyles.xaml");
         base.AddDictionary("pack://application:,,,/commonDotNet;component/Themes/ReversibleRibbonButtonStyles.xaml");

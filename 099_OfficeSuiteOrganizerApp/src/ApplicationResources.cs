@@ -75,7 +75,7 @@ namespace OfficeSuite.Organizer.App
 			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/MenuStyles.xaml");
 			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Resources/BaseContextMenus.xaml");
 			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/ShapeEditorViewStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/LoginWindowStyle.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/loginwindowstyle.xaml");
 			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/CommonStyles.xaml");
 			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/NamedStyles/DialogWindowStyles.xaml");
 			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/StatusLineStyles.xaml");
