@@ -50,7 +50,7 @@ namespace MiraLor.Themes
             // ApplicationTheme.Default and the dark file for any other value.
             var otherModuleTheme = new ResourceDictionary
             {
-                Source = new Uri(applicationTheme == ApplicationTheme.Default ? "pack://application:,,,/QuareFen.Themes;component/Default/DefaultThemeColors.xaml" : "pack://application:,,,/QuareFen.Themes;component/DarkTheme/DarkDefaultThemeColors.xaml", UriKind.RelativeOrAbsolute)
+                Source = new Uri(applicationTheme == ApplicationTheme.Default ? "pack://application:,,,/OfficeSuite;component/defaultthemecolors.xaml" : "pack://application:,,,/OfficeSuite;component/darkdefaultthemecolors.xaml", UriKind.RelativeOrAbsolute)
             };
             var additionalThemeResources = new List<ResourceDictionary> { otherModuleTheme };
             // Module resources are appended after the shared XAML, so they come later in the
