@@ -7,7 +7,6 @@ using MiraLor;
 using MiraLor.Utils;
 using QuareFen.Wpf.Utils;
 using TextEditing;
-using Color = System.Windows.Media.Color;
 
 namespace WordApp.DocProperties
 {
@@ -168,8 +167,7 @@ namespace WordApp.DocProperties
 
         private ColorItem ToColorItem(DrawMLColor color)
         {
-            uint argb = presenter.Editor.drawMLColorToRGB(color);
-            return new ColorItem(Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb));
+            return new ColorItem(ColorConverterHelper.ColorFromInt(presenter.Editor.drawMLColorToRGB(color)));
         }
     }
 }

@@ -82,9 +82,9 @@ namespace Spreadsheet.ViewModels.Dialogs
             var item = new DVValueListItem(entry);
             ColoredListValue colored = ModifiedData.ColoredListValues?.FirstOrDefault(c => c.Value == entry);
             if (colored?.HasBackground == true)
-                item.Background = new SolidColorBrush(ToColor(colored.Background));
+                item.Background = new SolidColorBrush(ColorConverterHelper.ColorFromInt(colored.Background));
             if (colored?.HasForeground == true)
-                item.Foreground = new SolidColorBrush(ToColor(colored.Foreground));
+                item.Foreground = new SolidColorBrush(ColorConverterHelper.ColorFromInt(colored.Foreground));
             return item;
         }
 
@@ -98,17 +98,12 @@ namespace Spreadsheet.ViewModels.Dialogs
             ModifiedData.ColoredListValues = entries.Select(v => new ColoredListValue
             {
                 Value = v.Value,
-                Background = ToUInt32(v.Background.Color),
+                Background = (uint)ColorConverterHelper.ColorToInt(v.Background.Color),
                 HasBackground = v.HasCustomBackground,
-                Foreground = ToUInt32(v.Foreground.Color),
+                Foreground = (uint)ColorConverterHelper.ColorToInt(v.Foreground.Color),
                 HasForeground = v.HasCustomForeground,
             }).ToList();
         }
-
-        // The engine's colours are ARGB with alpha in the top byte.
-        private static Color ToColor(uint color) => Color.FromArgb((byte)(color >> 24), (byte)(color >> 16), (byte)(color >> 8), (byte)color);
-
-        private static uint ToUInt32(Color color) => (uint)color.A << 24 | (uint)color.R << 16 | (uint)color.G << 8 | color.B;
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -25,25 +25,4 @@ public class ThemeColorsViewModel : ViewModelBase
     }
 
     public IEnumerable<ColorItem> StandardPaletteItems => DefaultColorPaletteItems.StandardPaletteItems;
-
-    /// <summary>Where a colour stands in the header palette, or -1 where it is not there (or is null).</summary>
-    public int IndexOfHeaderPaletteColor(ColorItem item) => IndexOf(HeaderPaletteColors, item);
-
-    /// <summary>Where a colour stands in the main palette, or -1.</summary>
-    public int IndexOfMainPaletteColor(ColorItem item) => IndexOf(MainPaletteColors, item);
-
-    /// <summary>Where a colour stands in the standard palette, or -1.</summary>
-    public int IndexOfStandardPaletteColor(ColorItem item) => IndexOf(StandardPaletteItems, item);
-
-    private static int IndexOf(IEnumerable<ColorItem> colors, ColorItem item)
-    {
-        int index = 0;
-        foreach (var color in colors)
-        {
-            if (color.Equals(item))
-                return index;
-            index++;
-        }
-        return -1;
-    }
 }
