@@ -1,4 +1,5 @@
 using System.IO;
+using CommonServiceLocator;
 using MiraLor;
 using MiraLor.BrivoVia.AppInfo;
 using MiraLor.BrivoVia.Features;
@@ -52,6 +53,10 @@ namespace AutoUpdate.DIConfig
                     services.RegisterCommonDesktopDependencies();
                 }
             }
+
+            // The updater's notifications and dialogs localize their keys over its string tables.
+            LocalizersRegistry.ActiveLocalizer = id =>
+                ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>().GetString(id) ?? id;
         }
     }
 }

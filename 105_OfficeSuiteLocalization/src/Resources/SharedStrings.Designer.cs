@@ -304,6 +304,12 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
+        public static string AppUpToDAte {
+            get {
+                return ResourceManager.GetString("AppUpToDAte", resourceCulture);
+            }
+        }
+        
         public static string AREA {
             get {
                 return ResourceManager.GetString("AREA", resourceCulture);
@@ -1105,6 +1111,12 @@ namespace QuareFen.Localization.Resources {
         public static string InsertTableDialogTitle {
             get {
                 return ResourceManager.GetString("InsertTableDialogTitle", resourceCulture);
+            }
+        }
+        
+        public static string InstallButton {
+            get {
+                return ResourceManager.GetString("InstallButton", resourceCulture);
             }
         }
         
@@ -3814,6 +3826,18 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
+        public static string NewUpdateAvailable {
+            get {
+                return ResourceManager.GetString("NewUpdateAvailable", resourceCulture);
+            }
+        }
+        
+        public static string NewUpdateAvailableTooltip {
+            get {
+                return ResourceManager.GetString("NewUpdateAvailableTooltip", resourceCulture);
+            }
+        }
+        
         public static string NoConnectionError {
             get {
                 return ResourceManager.GetString("NoConnectionError", resourceCulture);
@@ -6373,6 +6397,12 @@ namespace QuareFen.Localization.Resources {
         public static string SizeMenuInchFormat {
             get {
                 return ResourceManager.GetString("SizeMenuInchFormat", resourceCulture);
+            }
+        }
+        
+        public static string SkipButton {
+            get {
+                return ResourceManager.GetString("SkipButton", resourceCulture);
             }
         }
         

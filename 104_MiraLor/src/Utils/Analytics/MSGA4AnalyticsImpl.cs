@@ -21,8 +21,25 @@ namespace MiraLor.Utils.Analytics
         private readonly ILogger logger;
         private readonly bool logTimeMeasurement;
 
+        /// <summary>
+        /// Takes the tracker and logger that the program's registrations give through the service
+        /// locator; a program that registers no tracker (the synchroniser) drops its events.
+        /// </summary>
         public MSGA4AnalyticsImpl()
+            : this(FromRegistrations<IAnalyticsTracker>(), FromRegistrations<ILogger>(), AppConfiguration.LogTimeMeasurement)
         {
+        }
+
+        private static T FromRegistrations<T>() where T : class
+        {
+            try
+            {
+                return global::CommonServiceLocator.ServiceLocator.Current.GetInstance<T>();
+            }
+            catch (global::CommonServiceLocator.ActivationException)
+            {
+                return null;
+            }
         }
 
         public MSGA4AnalyticsImpl(IAnalyticsTracker analyticsTracker, ILogger logger, bool logTimeMeasurement)
