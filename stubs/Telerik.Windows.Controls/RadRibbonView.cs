@@ -1,6 +1,7 @@
 // Stand-in for Telerik UI for WPF's ribbon (Telerik.Windows.Controls): the ribbon view, its tabs and groups, the
 // items of its combo box and its tooltip, which the suite's windows and ribbons declare in XAML and derive from. The ribbon shows one
-// tab at a time, each tab its groups side by side; only the members the suite calls.
+// tab at a time, each tab its groups side by side, each group its items over its header (the tab and the group build their
+// templates in code, so that they show with no theme's help); only the members the suite calls.
 using System.Windows;
 using System.Windows.Controls;
 
@@ -23,13 +24,18 @@ namespace Telerik.Windows.Controls
     }
 
     /// <summary>
-    /// One page of the ribbon: its groups stand side by side.
+    /// One page of the ribbon: its groups stand side by side (the ribbon view shows its header on the tab).
     /// </summary>
     public class RadRibbonTab : HeaderedItemsControl
     {
         static RadRibbonTab()
         {
             ItemsPanelProperty.OverrideMetadata(typeof(RadRibbonTab), new FrameworkPropertyMetadata(HorizontalPanel()));
+        }
+
+        public RadRibbonTab()
+        {
+            Template = new ControlTemplate(typeof(RadRibbonTab)) { VisualTree = new FrameworkElementFactory(typeof(ItemsPresenter)) };
         }
 
         internal static ItemsPanelTemplate HorizontalPanel()
@@ -43,13 +49,38 @@ namespace Telerik.Windows.Controls
     }
 
     /// <summary>
-    /// A titled group of ribbon controls, side by side.
+    /// A titled group of ribbon controls: its items side by side over its header.
     /// </summary>
     public class RadRibbonGroup : HeaderedItemsControl
     {
         static RadRibbonGroup()
         {
             ItemsPanelProperty.OverrideMetadata(typeof(RadRibbonGroup), new FrameworkPropertyMetadata(RadRibbonTab.HorizontalPanel()));
+        }
+
+        public RadRibbonGroup()
+        {
+            Template = CreateTemplate();
+        }
+
+        private static ControlTemplate CreateTemplate()
+        {
+            var header = new FrameworkElementFactory(typeof(ContentPresenter));
+            header.SetValue(ContentPresenter.ContentProperty, new TemplateBindingExtension(HeaderProperty));
+            header.SetValue(ContentPresenter.ContentTemplateProperty, new TemplateBindingExtension(HeaderTemplateProperty));
+            header.SetValue(DockPanel.DockProperty, Dock.Bottom);
+            header.SetValue(HorizontalAlignmentProperty, HorizontalAlignment.Center);
+
+            var panel = new FrameworkElementFactory(typeof(DockPanel));
+            panel.AppendChild(header);
+            panel.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
+
+            var border = new FrameworkElementFactory(typeof(Border));
+            border.SetValue(Border.PaddingProperty, new Thickness(4, 2, 4, 2));
+            border.SetValue(Border.BorderBrushProperty, SystemColors.ControlDarkBrush);
+            border.SetValue(Border.BorderThicknessProperty, new Thickness(0, 0, 1, 0));
+            border.AppendChild(panel);
+            return new ControlTemplate(typeof(RadRibbonGroup)) { VisualTree = border };
         }
     }
 
