@@ -44,69 +44,69 @@ namespace OfficeSuite.Organizer.App
 			base.AddDictionary("pack://application:,,,/OfficeSuite.Contacts.Wpf;component/Resources.xaml");
 
 			// Common resources
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/BaseResources.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/FontDetails.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/baseresources.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/fontdetails.xaml");
 
 			// Styles
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/Generic.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/Shadows.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/generic.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/shadows.xaml");
 
 			// Unlike the neighbouring calls, these mix base.AddDictionary and
 			// SharedResourceDictionary. Only the AddSharedResourceDictionary calls are shown to
 			// merge straight into Application.Current.Resources.
-			AddSharedResourceDictionary("pack://application:,,,/QuareFen.Themes;component/Resources/QuareFen.Windows.Controls.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/quarefen.windows.controls.xaml");
 			base.AddDictionary("pack://application:,,,/QuareFen.Themes;component/Resources/FluentRibbon/MSFluentStyles.xaml");
 			base.AddDictionary("pack://application:,,,/QuareFen.Themes;component/Resources/QuareFen.Dialogs.Styles.xaml");
 			base.AddDictionary("pack://application:,,,/commonDotNet;component/Themes/Styles/OfficeSuite.Dialogs.Styles.xaml");
 
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/DefaultContextMenuStyle.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Resources/BaseContextMenus.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/RibbonDropDownStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/DialogControlMetrics.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/defaultcontextmenustyle.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/basecontextmenus.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/ribbondropdownstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/dialogcontrolmetrics.xaml");
 
 			// Styles
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/Generic.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/BaseControlsStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/SideBarsStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/OfficeWindowStyle.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/DialogControlMetrics.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/QuareFen.Themes;component/Resources/Dialogs/DialogComponentsMetrics.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/WindowBaseStyle.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/MenuStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Resources/BaseContextMenus.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/ShapeEditorViewStyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/generic.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/basecontrolsstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/sidebarsstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/officewindowstyle.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/dialogcontrolmetrics.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/dialogcomponentsmetrics.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/windowbasestyle.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/menustyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/basecontextmenus.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/shapeeditorviewstyles.xaml");
 			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/loginwindowstyle.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/CommonStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/NamedStyles/DialogWindowStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/StatusLineStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/RecoverySideBar.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/FileMenuStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/LineStyleListBoxStyle.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/QuareFen.Themes;component/Resources/Windows/StandardTitleBarStyle.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/ColorPickers.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/QuareFen.Themes;component/Resources/StartupResources.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/commonDotNet;component/Themes/SplitMenuItemStyle.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/commonstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themes/namedstyles/dialogwindowstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/statuslinestyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/recoverysidebar.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/filemenustyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/linestylelistboxstyle.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/standardtitlebarstyle.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/colorpickers.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/startupresources.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/splitmenuitemstyle.xaml");
 
 			// The default organizer theme colours are merged here, after the common styles and
 			// before the Ocean theme dictionaries. Keys redefined in the Ocean dictionaries below
 			// therefore override these colours.
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Organizer.Themes.Default;component/ThemeColors.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/QuareFen.Themes;component/Resources/Windows/WindowCloseButtonStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/NamedStyles/CommonControlsStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/NamedStyles/ButtonStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/NamedStyles/ContextMenuStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/BaseControlStyles/Styles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/NamedStyles/TextStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/NamedStyles/ScrollViewerStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Themes/OfficeSuite.Mail.Themes.Ocean.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themecolors.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/windowclosebuttonstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themes/namedstyles/commoncontrolsstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themes/namedstyles/buttonstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themes/namedstyles/contextmenustyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themes/basecontrolstyles/styles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themes/namedstyles/textstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themes/namedstyles/scrollviewerstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/themes/officesuite.mail.themes.ocean.xaml");
 			// These paths are relative rather than pack URIs. UriKind.RelativeOrAbsolute in
 			// AddSharedResourceDictionary accepts them, and WPF resolves them against the
 			// application.
-			AddSharedResourceDictionary("/OfficeSuite.Calendar.Wpf;component/Styles/CustomTimePickerStyles.xaml");
-			AddSharedResourceDictionary("/OfficeSuite.Calendar.Wpf;component/Styles/MiniCalendarStyles.xaml");
-			AddSharedResourceDictionary("/OfficeSuite.Calendar.Wpf;component/Styles/CustomDatePickerStyles.xaml");
-			AddSharedResourceDictionary("/OfficeSuite.Calendar.Wpf;component/Styles/CalendarWindowsStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Themes.Ocean;component/Styles/OfficeSuite.Themes.Ocean.xaml");
+			AddSharedResourceDictionary("/OfficeSuite;component/styles/customtimepickerstyles.xaml");
+			AddSharedResourceDictionary("/OfficeSuite;component/styles/minicalendarstyles.xaml");
+			AddSharedResourceDictionary("/OfficeSuite;component/styles/customdatepickerstyles.xaml");
+			AddSharedResourceDictionary("/OfficeSuite;component/styles/calendarwindowsstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/styles/officesuite.themes.ocean.xaml");
 
 			// OfficeSuite.Controls.Wpf
 			base.AddDictionary("pack://application:,,,/OfficeSuite.Controls.Wpf;component/Styles/OfficeSuite.Controls.Wpf.xaml");
@@ -115,17 +115,17 @@ namespace OfficeSuite.Organizer.App
 			base.AddDictionary("pack://application:,,,/OfficeSuite.Contacts.Wpf;component/Styles/OfficeSuite.Contacts.Wpf.xaml");
 
 			// Organizer
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Organizer.Wpf;component/Styles/OfficeSuite.Organizer.Wpf.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/styles/officesuite.organizer.wpf.xaml");
 
 			// Mail
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Mail.Wpf;component/Styles/OfficeSuite.Mail.Wpf.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/styles/officesuite.mail.wpf.xaml");
 
 			// OfficeSuite Theme
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Organizer.App;component/Styles/GlobalStyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/styles/globalstyles.xaml");
 
 			// Calendar
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Calendar.Wpf;component/Popups/Styles/EventPopupStyles.xaml");
-			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite.Calendar.Wpf;component/Popups/Styles/AppointmentListPopupStyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/popups/styles/eventpopupstyles.xaml");
+			AddSharedResourceDictionary("pack://application:,,,/OfficeSuite;component/popups/styles/appointmentlistpopupstyles.xaml");
 
 			// Organizer resources
 			base.AddDictionary("/OfficeSuite.Organizer.Wpf;component/Resources.xaml");

@@ -196,11 +196,11 @@ namespace MiraLor
             {
                 case "ja-JP":
                     // Japanese
-                    InitializeUIFont("pack://application:,,,/commonDotNet;component/Themes/FontDetailsJA.xaml");
+                    InitializeUIFont("pack://application:,,,/OfficeSuite;component/fontdetailsja.xaml");
                     break;
                 case "zh-CN":
                     // simplified chinese
-                    InitializeUIFont("pack://application:,,,/commonDotNet;component/Themes/FontDetailsZH.xaml");
+                    InitializeUIFont("pack://application:,,,/OfficeSuite;component/fontdetailszh.xaml");
                     break;
             }
         }

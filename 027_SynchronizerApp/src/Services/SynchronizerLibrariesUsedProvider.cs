@@ -16,10 +16,10 @@ namespace SynchronizerApp.Services
             // assembly makes loading fail.
             var commonLibraries =
                 new Uri(
-                    "pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/CommonLibs.xml");
+                    "pack://application:,,,/OfficeSuite;component/commonlibs.xml");
 
             var synchronizerLibraries =
-                new Uri("pack://application:,,,/TelreZo;component/Services/SynchronizerLibs.xml");
+                new Uri("pack://application:,,,/OfficeSuite;component/synchronizerlibs.xml");
 
             var combined = new List<LibsUsed>
             {

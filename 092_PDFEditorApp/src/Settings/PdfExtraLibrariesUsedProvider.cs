@@ -11,8 +11,8 @@ namespace PDFEditorApp.Settings
         /// </summary>
         public IEnumerable<LibsUsed> Provide()
         {
-            Uri commonLibsUri = new Uri("pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/CommonLibs.xml");
-            Uri pdfLibsUri = new Uri("pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/PDFLibs.xml");
+            Uri commonLibsUri = new Uri("pack://application:,,,/OfficeSuite;component/commonlibs.xml");
+            Uri pdfLibsUri = new Uri("pack://application:,,,/OfficeSuite;component/pdflibs.xml");
 
             return new List<LibsUsed>
             {

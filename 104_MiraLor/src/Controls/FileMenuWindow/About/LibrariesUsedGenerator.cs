@@ -93,7 +93,7 @@ public static class LibrariesUsedGenerator
     private static string LoadTemplate()
     {
         return LoadResource(
-            new Uri("pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/LibsUsedTemplate.html"));
+            new Uri("pack://application:,,,/OfficeSuite;component/libsusedtemplate.html"));
     }
 
     private static string LoadResource(Uri uri)

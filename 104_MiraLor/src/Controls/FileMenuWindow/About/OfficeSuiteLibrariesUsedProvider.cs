@@ -9,13 +9,13 @@ public class OfficeSuiteLibrariesUsedProvider : ILibrariesUsedProvider
     public IEnumerable<LibsUsed> Provide()
     {
         var commonLibsUri =
-            new Uri("pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/CommonLibs.xml");
+            new Uri("pack://application:,,,/OfficeSuite;component/commonlibs.xml");
 
         var officeSuiteLibsUri =
-            new Uri("pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/OfficeSuiteLibs.xml");
+            new Uri("pack://application:,,,/OfficeSuite;component/officesuitelibs.xml");
 
         var pdfLibsUsedUri =
-            new Uri("pack://application:,,,/commonDotNet;component/Controls/FileMenuWindow/About/PDFLibs.xml");
+            new Uri("pack://application:,,,/OfficeSuite;component/pdflibs.xml");
 
         return new List<LibsUsed>
         {
