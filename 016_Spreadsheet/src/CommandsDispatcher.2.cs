@@ -97,7 +97,7 @@ namespace Spreadsheet
             // Both clear-rules commands pass "Clear Rules".
             AddPremiumCB(cb, ExcelApp.ExcelCommands.HighlightCellRulles, "Highlight Cell Rules", DoHighlightCellRulles, CanApplyConditionalFormat);
 
-            AddEditCB(cb, ExcelApp.ExcelCommands.CustomFormulaRules, DoCustomFormulaRules, CanApplyConditionalFormat);
+            AddPremiumCB(cb, ExcelApp.ExcelCommands.CustomFormulaRules, "Custom Formula", DoCustomFormulaRules, CanApplyConditionalFormat);
             AddPremiumCB(cb, ExcelApp.ExcelCommands.TopBottomAverageRules, "Top Bottom Average Rules", DoTopBottomAverageRules, CanApplyConditionalFormat);
 
             AddEditCB(cb, ExcelApp.ExcelCommands.PredefinedDataBarCF, DoPredefinedDataBarCF, CanApplyConditionalFormat);

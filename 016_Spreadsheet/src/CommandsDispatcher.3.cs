@@ -379,7 +379,7 @@ namespace Spreadsheet
             AddEditCB(cb, ExcelCommands.Recalculate,
                 (DoRecalculate), (CanRecalculate));
 
-            AddCB(cb, ExcelCommands.DVCircles,
+            AddPremiumCB(cb, ExcelCommands.DVCircles, "Validate Circle Data",
                 (DoDVCircles),
                 (CanDoDVCircles));
 
@@ -463,8 +463,8 @@ namespace Spreadsheet
                 (CanToggleRTLSheetOrientation));
 
             // Online picture insertion shares CanInsertPicture with InsertPicture, so both picture
-            // sources are enabled together.
-            AddEditCB(cb, ExcelCommands.InsertOnlinePicture, 
+            // sources are enabled together; it is a premium feature.
+            AddPremiumCB(cb, ExcelCommands.InsertOnlinePicture, "Insert Online Picture",
                 DoInsertOnlinePictures, 
                 CanInsertPicture);
 

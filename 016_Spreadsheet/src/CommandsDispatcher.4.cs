@@ -25,6 +25,9 @@ namespace Spreadsheet
             // CancelEditing runs the same handler as CancelChanges but has its own enablement
             // check, so the two can differ in whether they are available.
             AddCB(cb, ExcelApp.ExcelCommands.CancelEditing, DoCancelChanges, CanCancelChanges);
+            // Escape in a formula box (and a box that loses the focus with its text unchanged) sends CancelTextChanges:
+            // the edit ends and the cell keeps its text, as with CancelEditing.
+            AddCB(cb, ExcelApp.ExcelCommands.CancelTextChanges, DoCancelChanges, CanCancelChanges);
             // CommitEditing has its own enablement check, separate from the common formula bar one
             // used above.
             AddCB(cb, ExcelApp.ExcelCommands.CommitEditing, DoCommitEditing, CanCommitChanges);

@@ -20,7 +20,6 @@ namespace SpreadsheetApp
 
         public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode)
         {
-            pagesetupOptions = ExcelLib.GetActivePageSetup();
             PagesetupOptions.IsExporting = false;
             return new PrintSettingsFileMenuViewModel(PagesetupOptions, applicationMode);
         }
@@ -30,15 +29,12 @@ namespace SpreadsheetApp
             return new PrintPreview();
         }
 
-        private PageSetupUIOptions pagesetupOptions;
-
         /// <summary>
-        /// The active page setup, read from ExcelLib when a print or export page is made (or on first use) and kept, so
-        /// that what the page and the export set on it (IsExporting) stays.
+        /// Fetched from ExcelLib on every access, so it follows the active page setup.
         /// </summary>
         internal PageSetupUIOptions PagesetupOptions
         {
-            get { return pagesetupOptions ??= ExcelLib.GetActivePageSetup(); }
+            get { return ExcelLib.GetActivePageSetup(); }
         }
 
         /// <summary>
@@ -57,7 +53,6 @@ namespace SpreadsheetApp
         public override FileMenuPrintViewModel CreateFileMenuExportToPDFSettingsViewModel(MiraLor.AppMode.IApplicationModeViewModel applicationMode)
         {
             // Sets the exporting flag, which the print view model clears.
-            pagesetupOptions = ExcelLib.GetActivePageSetup();
             PagesetupOptions.IsExporting = true;
             return new ExportToPDFSettingsViewModel(PagesetupOptions, applicationMode);
         }

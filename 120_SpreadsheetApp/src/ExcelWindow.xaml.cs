@@ -22,11 +22,11 @@ namespace SpreadsheetApp
 {
     /// <summary>
     /// The spreadsheet's main window: while a workbook is open (EnsureExcelControl, until ReleaseExcelControl) it shows
-    /// the formula bar, 016's ExcelView in a scroll viewer with the in-cell editor over it, the sheet tabs and the zoom,
-    /// on the workbook's view models; its file menu and document commands are MSWindow's. The spreadsheet's commands are
+    /// the formula bar, 016's ExcelView in a scroll viewer with the in-cell editor over it, the sheet tabs, the document's
+    /// status and the zoom, on the workbook's view models; its file menu and document commands are MSWindow's. The spreadsheet's commands are
     /// bound here by 016's CommandsDispatcher (Translate among them), with this window as the host of the zoom and go-to
     /// dialogs, of the comment editor over the sheet view and of the formula bar's text box; the side bars that the
-    /// commands open (SideBarsService, by their resource names in SpreadsheetResources) stand beside the document.
+    /// commands open (SideBarsService, by their resource names in SpreadsheetResources) stand beside the workbook's area.
     /// Export to PDF asks where and the engine exports (past the locked-feature check); the print page's Print has the
     /// engine print.
     /// </summary>
@@ -66,6 +66,7 @@ namespace SpreadsheetApp
                 FormulaBar.DataContext = InplaceEditor.DataContext = formulaBox;
                 SheetTabs.DataContext = ViewModelsFactory.SheetsViewModel;
                 ZoomBar.DataContext = ViewModelsFactory.ZoomViewModel;
+                StatusArea.DataContext = ViewModelsFactory.DocumentViewModel;
                 excelView = new ExcelView();
                 ExcelLib.SetViewer(viewer = new ExcelViewerBridge(excelView, CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>()));
                 ExcelHost.Content = excelView;
@@ -154,6 +155,16 @@ namespace SpreadsheetApp
             {
                 ShowSideBar(sideBar);
             }
+        }
+
+        /// <summary>The side bar stands in the window's side-bar host, beside the workbook's area (added there the first time), expanded.</summary>
+        public override void ShowSideBar(SideBarBase sideBar)
+        {
+            if (sideBar.Parent == null)
+            {
+                SideBarHost.Children.Add(sideBar);
+            }
+            sideBar.IsExpanded = true;
         }
 
         /// <summary>The zoom dialog, at the sheet's zoom; OK sets the zoom it shows.</summary>

@@ -25,7 +25,8 @@ namespace Telerik.Windows.Controls
     }
 
     /// <summary>
-    /// A ribbon combo box that executes its Command with the chosen item when the selection changes.
+    /// A ribbon combo box that executes its Command with the chosen item when the selection changes: a combo box item's
+    /// content (the text of a RadRibbonComboBoxItem), else the item itself.
     /// </summary>
     public class RadRibbonComboBox : RadComboBox
     {
@@ -41,9 +42,10 @@ namespace Telerik.Windows.Controls
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);
-            if (SelectedItem != null && Command?.CanExecute(SelectedItem) == true)
+            object chosen = SelectedItem is ComboBoxItem item ? item.Content : SelectedItem;
+            if (chosen != null && Command?.CanExecute(chosen) == true)
             {
-                Command.Execute(SelectedItem);
+                Command.Execute(chosen);
             }
         }
     }

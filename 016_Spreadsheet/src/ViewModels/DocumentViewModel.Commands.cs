@@ -263,8 +263,23 @@ namespace Spreadsheet.ViewModels
             e.Handled = true;
         }
 
-        /// <summary>Selects the defined name (or address) of the parameter.</summary>
-        internal void DoGotoName(object sender, ExecutedRoutedEventArgs e) => Run(e, () => ExcelLib.Goto(e.Parameter as string ?? string.Empty));
+        /// <summary>Selects the defined name (or address) that the name box sends (GotoTarget); an empty one (Escape) goes nowhere.</summary>
+        internal void DoGotoName(object sender, ExecutedRoutedEventArgs e)
+        {
+            string target = GotoTarget(e.Parameter);
+            Run(e, () =>
+            {
+                if (target.Length > 0)
+                    ExcelLib.Goto(target);
+            });
+        }
+
+        /// <summary>The name or address of a go-to: the name box (FormulaBar) sends it after "#do#" (typed, or picked from its list).</summary>
+        internal static string GotoTarget(object parameter)
+        {
+            string text = parameter as string ?? string.Empty;
+            return text.StartsWith("#do#", StringComparison.Ordinal) ? text.Substring("#do#".Length) : text;
+        }
 
         internal void CanGotoName(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = loaded;
 

@@ -28,6 +28,7 @@ namespace Spreadsheet.ViewModels
         private string formulaPrefix;
         private List<string> functionNames;
         private bool isExpanded;
+        private string selectionName;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -105,6 +106,17 @@ namespace Spreadsheet.ViewModels
         /// <summary>The in-place editor starts in edit mode (arrows move the caret) rather than enter mode.</summary>
         public bool EditMode { get; set; }
 
+        /// <summary>The name box's text: the selection's defined name, else its address.</summary>
+        public string SelectionName
+        {
+            get => selectionName;
+            private set
+            {
+                selectionName = value;
+                OnPropertyChanged(nameof(SelectionName));
+            }
+        }
+
         /// <summary>The functions whose names match the typed prefix; the editors clear it when they leave a function name.</summary>
         public CollectionViewSource FilteredFunctionNames
         {
@@ -159,10 +171,16 @@ namespace Spreadsheet.ViewModels
             InPlaceEditVisible = true;
         }
 
-        /// <summary>Outside an edit the bars show the new active cell's text.</summary>
+        /// <summary>Outside an edit the bars show the new active cell's text; the name box shows the selection's name or address.</summary>
         private void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            CellAddress cell = ExcelLib.ActiveRange?.ActiveCell;
+            ExcelRange range = ExcelLib.ActiveRange;
+            if (range != null)
+            {
+                string name = ExcelLib.GetNameForAddress(range.AbsoluteFullAddress);
+                SelectionName = string.IsNullOrEmpty(name) ? range.Address : name;
+            }
+            CellAddress cell = range?.ActiveCell;
             if (EditedCell == null && cell != null)
             {
                 SetFormulaText(ExcelLib.GetCellFormulaValue(cell), false);
@@ -242,10 +260,21 @@ namespace Spreadsheet.ViewModels
             e.Handled = true;
         }
 
-        /// <summary>The command's parameter names the function; the editor that is editing inserts it.</summary>
+        /// <summary>
+        /// The command's parameter names the function; the editor that is editing inserts it. Outside an edit (the
+        /// Formulas tab's button, the formula bar's function list) the formula bar takes the focus first and edits the
+        /// cell, with the function where one is named.
+        /// </summary>
         internal void DoInsertFunction(object sender, ExecutedRoutedEventArgs e)
         {
-            GlobalControlEvents.OnRequestInsertFunction(this, new RequestInsertFunctionEventArgs { Name = e.Parameter as string });
+            if (!BoxIsBeingEdited && !InPlaceEditVisible)
+            {
+                GlobalControlEvents.OnTopFormulaBoxShouldTakeFocus(this, EventArgs.Empty);
+            }
+            if (e.Parameter is string name)
+            {
+                GlobalControlEvents.OnRequestInsertFunction(this, new RequestInsertFunctionEventArgs { Name = name });
+            }
             e.Handled = true;
         }
 

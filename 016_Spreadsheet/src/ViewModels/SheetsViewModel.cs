@@ -235,7 +235,8 @@ namespace Spreadsheet.ViewModels
 
         /// <summary>
         /// The developer's side bars, on the window's right, by their resource names; one that the program does not
-        /// ship (the macro window and the HTML paste bar: no part holds their views) does not open.
+        /// ship (the macro window and the HTML paste bar: no part holds their views; the formula dependencies, left out
+        /// for the reason that 016's props give, so no tab offers it) does not open.
         /// </summary>
         private static void ShowDeveloperSideBar(ExecutedRoutedEventArgs e, string name)
         {

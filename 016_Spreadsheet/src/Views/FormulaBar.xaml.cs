@@ -97,6 +97,18 @@ namespace Spreadsheet.Views
                 GaldeTix.Show(OfficeStrings.ProtectionPreventsCellChange, InternationalStrings.SheetsApplicationName);
                 InsertFunctionDropDownButton.IsDropDownOpen = false;
             }
+            else if (InsertFunctionDropDownButton.Items.Count == 0)
+            {
+                // The engine's functions, an item each, which MenuItemStyleSelector styles to send InserFunction
+                // with the function's name.
+                var selector = new MenuItemStyleSelector();
+                foreach (string name in ExcelLib.GetFunctionNames())
+                {
+                    var item = new Fluent.MenuItem { Header = name };
+                    item.Style = selector.SelectStyle(new FunctionUIData { Name = name }, item);
+                    InsertFunctionDropDownButton.Items.Add(item);
+                }
+            }
         }
     }
 

@@ -8,6 +8,7 @@ using ExcelLibInterop;
 using MiraLor.LockedFeatures;
 using OfficeSuite.Localization.Resources;
 using Spreadsheet.LockedFeatures;
+using Spreadsheet.ViewModels;
 using Spreadsheet.ViewModels.Dialogs;
 using Xunit;
 
@@ -68,7 +69,34 @@ namespace OfficeSuite.Tests.Spreadsheet
                 {
                     Assert.True(locker.ShouldLock(featureId), featureId);
                 }
+                // Custom formula rules, circling invalid data and online pictures are checked as their features.
+                var premium = Bindings().Where(binding => binding.Value.StartsWith("AddPremiumCB")).ToLookup(binding => binding.Groups[1].Value, binding => binding.Groups[2].Value);
+                Assert.Equal(new[] { "Custom Formula" }, premium["CustomFormulaRules"]);
+                Assert.Equal(new[] { "Validate Circle Data" }, premium["DVCircles"]);
+                Assert.Equal(new[] { "Insert Online Picture" }, premium["InsertOnlinePicture"]);
             }
+        }
+
+        [Fact]
+        public void EscapeInAFormulaBoxCancelsTheEditAsCancelEditingDoes()
+        {
+            // The formula boxes send CancelTextChanges on Escape (FormulaBoxKeyBindings) and when they lose the focus
+            // with their text unchanged: the edit ends through the formula box's CancelEditing, the cell keeps its text.
+            var handlers = Directory.GetFiles(Folder("Dispatcher"), "CommandsDispatcher*.cs")
+                .SelectMany(file => Regex.Matches(File.ReadAllText(file), @"AddCB\(cb, ExcelApp\.ExcelCommands\.(Cancel\w+), (\w+), (\w+)\)").Cast<Match>())
+                .ToDictionary(binding => binding.Groups[1].Value, binding => binding.Groups[2].Value + " " + binding.Groups[3].Value);
+
+            Assert.Equal("DoCancelChanges CanCancelChanges", handlers["CancelEditing"]);
+            Assert.Equal(handlers["CancelEditing"], handlers["CancelTextChanges"]);
+        }
+
+        [Fact]
+        public void TheNameBoxsGoToReachesTheEngineWithTheBareNameAndAnEmptyOneNowhere()
+        {
+            // FormulaBar sends GotoName "#do#" and the typed or picked name (Escape: nothing after it).
+            Assert.Equal("Sales_2024", DocumentViewModel.GotoTarget("#do#Sales_2024"));
+            Assert.Equal("Sheet2!B2:C4", DocumentViewModel.GotoTarget("#do#Sheet2!B2:C4"));
+            Assert.Equal(string.Empty, DocumentViewModel.GotoTarget("#do#"));
         }
 
         [Fact]

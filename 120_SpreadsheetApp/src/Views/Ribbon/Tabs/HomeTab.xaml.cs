@@ -32,6 +32,7 @@ namespace SpreadsheetApp.Views.Ribbon.Tabs
 		public HomeTab()
 		{
 			InitializeComponent();
+            FontColorPicker.CommandParameter = FontColorPicker.AutomaticColor;
             GlobalControlEvents.ReturnFocus += GlobalControlEvents_ReturnFocus;
         }
 
@@ -83,6 +84,16 @@ namespace SpreadsheetApp.Views.Ribbon.Tabs
                 NumberFormat_combo.Command.Execute("#do#");
             }));
 		}
+
+        /// <summary>
+        /// The font and fill colour pickers run their command with the colour picked; the font's starts at its
+        /// automatic colour (its no-colour choice), the fill's at none (no fill).
+        /// </summary>
+        private void ColorPicker_SelectedColorChanged(object sender, EventArgs e)
+        {
+            var picker = (RadColorPicker)sender;
+            picker.CommandParameter = picker.SelectedColor;
+        }
 
 		private void RadRibbonToggleButton_MouseDoubleClick(object sender, MouseButtonEventArgs e)
 		{
