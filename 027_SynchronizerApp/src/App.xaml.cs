@@ -117,8 +117,12 @@ public partial class App : RenriNia
         {
             // Only the first copy runs the base startup and everything below.
             base.OnStartup(e);
+            // The tray icon keeps the program running when the widget closes; Exit (MainWindowViewModel) ends it.
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
 
             SetupVisualStudio2013PaletteUIOverrides();
+            // The localizer reads its texts from the English and current-language LString dictionaries.
+            Resources.MergedDictionaries.Add(new LocalizationDictionaries().GetMerged());
             SetupLocalization();
 
             // Palette brushes and the localizer are set up before the embedded browser starts.

@@ -190,6 +190,12 @@ namespace Synchronizer.Localization.Resources {
             }
         }
         
+        public static string OSS_CopyShareableLinkShellContextMenu {
+            get {
+                return ResourceManager.GetString("OSS_CopyShareableLinkShellContextMenu", resourceCulture);
+            }
+        }
+        
         public static string OSS_DeletedItemInfo {
             get {
                 return ResourceManager.GetString("OSS_DeletedItemInfo", resourceCulture);
@@ -535,6 +541,18 @@ namespace Synchronizer.Localization.Resources {
         public static string OSS_miStartSyncing {
             get {
                 return ResourceManager.GetString("OSS_miStartSyncing", resourceCulture);
+            }
+        }
+        
+        public static string OSS_ShareFileFailed {
+            get {
+                return ResourceManager.GetString("OSS_ShareFileFailed", resourceCulture);
+            }
+        }
+        
+        public static string OSS_ShareLinkCopiedNotificationText {
+            get {
+                return ResourceManager.GetString("OSS_ShareLinkCopiedNotificationText", resourceCulture);
             }
         }
         

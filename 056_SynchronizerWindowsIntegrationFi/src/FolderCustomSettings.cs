@@ -32,7 +32,7 @@ public class FolderCustomSettings : IFolderCustomSettings
 
     private string GetIconsAssemblyPath()
     {
-        // The icon is read from this library's own file on disk.
-        return Assembly.GetAssembly(typeof(FolderCustomSettings)).Location;
+        // The icon is read from the program's own file on disk (the synchroniser's TelreZo.exe).
+        return Assembly.GetEntryAssembly().Location;
     }
 }

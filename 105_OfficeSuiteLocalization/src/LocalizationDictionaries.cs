@@ -45,9 +45,9 @@ namespace OfficeSuite.Localization
             mergedUris = new List<string>
             {
                 // Optimization: load English as default strings 
-                "/OfficeSuite.Localization;component/Languages/GlobalResourceDictionary.en-US.xaml",
+                "/OfficeSuite;component/languages/globalresourcedictionary.en-us.xaml",
                 // Override with global current language dictionary only
-                "/OfficeSuite.Localization;component/Languages/GlobalResourceDictionary.xaml"
+                "/OfficeSuite;component/languages/globalresourcedictionary.xaml"
             };
         }
 

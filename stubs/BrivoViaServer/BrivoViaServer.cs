@@ -49,6 +49,8 @@ namespace BrivoViaServer
         private readonly Settings settings;
         private readonly Drive drive;
         private readonly HashSet<string> tokens = new HashSet<string>();
+        /// <summary>The exchange codes issued, each bound to the session token that asked for it.</summary>
+        private readonly Dictionary<string, string> exchangeCodes = new Dictionary<string, string>();
 
         /// <summary>
         /// A stand-in with no account, on a free port.
@@ -190,6 +192,12 @@ namespace BrivoViaServer
                         return Result(drive.Revisions((string)Json(form, "id")["key"]));
                     case "files/restore-revision":
                         return Result(drive.Restore((string)Json(form, "id")["key"], (string)Json(form, "revision")));
+                    case "files/share-publicly-with-access":
+                        return Result(drive.Share((string)Json(form, "id")["key"], Json(form, "access").ToString(Formatting.None)));
+                    case "profile/issue-xchange-code":
+                        string code = Guid.NewGuid().ToString("N");
+                        lock (exchangeCodes) exchangeCodes[code] = form["tkn"];
+                        return Result(code);
                     default:
                         return Error("clientError");
                 }

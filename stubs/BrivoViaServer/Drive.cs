@@ -146,6 +146,19 @@ namespace BrivoViaServer
         }
 
         /// <summary>
+        /// The public link of a file that the drive holds, with the access that it was shared with.
+        /// </summary>
+        public string Share(string key, string access)
+        {
+            lock (state)
+            {
+                Scan();
+                Entry entry = Find(key);
+                return url + "share/" + Uri.EscapeDataString(entry.Key) + "?access=" + Uri.EscapeDataString(access.Trim('"'));
+            }
+        }
+
+        /// <summary>
         /// A revision's bytes: the head from the folder, an older one from the state folder; null when it is gone.
         /// </summary>
         public byte[] Download(string key, string revision)

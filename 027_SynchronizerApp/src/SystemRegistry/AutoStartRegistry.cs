@@ -56,7 +56,7 @@ namespace SynchronizerApp.SystemRegistry
 
         private string RegistryValue()
         {
-            string codeLocation = Assembly.GetExecutingAssembly().Location;
+            string codeLocation = Assembly.GetEntryAssembly().Location;
             // The path is quoted so it still works with spaces, e.g. "C:\Program
             // Files\App\TelreZo.exe" /autostart.
             return $"\"{codeLocation}\" /autostart";

@@ -135,7 +135,7 @@ namespace SynchronizerApp.SystemRegistry
         private string GetIconResource()
         {
             // ",0" selects the first icon resource embedded in the executable.
-            return $@"{Assembly.GetExecutingAssembly().Location},0";
+            return $@"{Assembly.GetEntryAssembly().Location},0";
         }
 
         private void RegisterExtensionInNamespaceRoot()

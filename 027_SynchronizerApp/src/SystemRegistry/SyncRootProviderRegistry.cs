@@ -85,7 +85,7 @@ namespace SynchronizerApp.SystemRegistry
 
         private string GetIconResource()
         {
-            return $@"{Assembly.GetExecutingAssembly().Location},0";
+            return $@"{Assembly.GetEntryAssembly().Location},0";
         }
     }
 }

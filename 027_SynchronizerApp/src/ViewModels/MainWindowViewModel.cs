@@ -675,6 +675,12 @@ namespace SynchronizerApp.ViewModels
         /// </summary>
         private async Task CleanUp()
         {
+            // Nothing was set up (no sync folder yet): there is no sync to stop.
+            if (mainSyncFolder == null)
+            {
+                return;
+            }
+
             pausing = true;
             // Handlers are detached first. A late SyncStarted or SyncFinished can then no longer
             // flip the status back after it is set to Paused below.

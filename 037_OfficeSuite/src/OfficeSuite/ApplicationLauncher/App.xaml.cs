@@ -42,6 +42,8 @@ namespace OfficeSuite.ApplicationLauncher
 			// This must run before RunApp, because RunApp resolves ILogger through ServiceLocator.
 			DependencyConfig.Setup();
 
+			// The localizer reads its texts from the English and current-language LString dictionaries.
+			Resources.MergedDictionaries.Add(new LocalizationDictionaries().GetMerged());
 			SetupLocalization();
 
 			base.OnStartup(e);
