@@ -9,6 +9,7 @@ using CommonServiceLocator;
 using MiraLor;
 using MiraLor.Controls.FileMenuWindow.Info;
 using MiraLor.DialogServices;
+using MiraLor.LockedFeatures;
 using MiraLor.ViewModels;
 using OfficeSuite.Localization;
 using QuareFen.Logging;
@@ -108,8 +109,12 @@ namespace WordApp
             PagesViewModel.ChangeView(editor => editor.setPrintPreviewMode(inPrintPreview, forPrint));
         }
 
-        /// <summary>Switches between the page view and the web view (the text without pages).</summary>
-        public void SwitchPageWebView() => InWebView = !InWebView;
+        /// <summary>Switches between the page view and the web view (the text without pages), which the editor lays out.</summary>
+        public void SwitchPageWebView()
+        {
+            InWebView = !InWebView;
+            PagesViewModel.ChangeView(editor => editor.setLayoutMode(InWebView));
+        }
 
         /// <summary>Restricts the editing of the document to the given kind, removable with the password; the engine's document keeps it.</summary>
         public void RestrictDocument(EditRestrictionType restrictionType, string password)
@@ -225,12 +230,17 @@ namespace WordApp
 
         protected override Task ExportToPdfAsync(string filepath) => ExportToPdfAsync(filepath, null);
 
-        /// <summary>The engine writes the PDF: the pages and markups of the export page's settings (ExportToPDFSettings), or its page ranges, or all.</summary>
+        /// <summary>
+        /// The engine writes the PDF: the pages and markups of the export page's settings (ExportToPDFSettings), or its
+        /// page ranges, or all; with the watermark while Export To PDF is locked (a free user who went on from the
+        /// locked-feature dialog "with watermark").
+        /// </summary>
         protected override Task ExportToPdfAsync(string filepath, object parameter)
         {
             var settings = parameter as ExportToPDFSettings;
             string pages = FormatPages(settings?.PageRanges ?? parameter as List<PageRange>);
-            if (MainWordDocument == null || !MainWordDocument.exportToPdf(filepath, pages, settings?.PrintMarkups ?? true))
+            bool watermark = ServiceLocator.Current.GetInstance<IFeatureLocker>().ShouldLock("Export To PDF");
+            if (MainWordDocument == null || !MainWordDocument.exportToPdf(filepath, pages, settings?.PrintMarkups ?? true, watermark))
                 throw new IOException("The document engine could not write " + filepath);
             return Task.CompletedTask;
         }
@@ -247,6 +257,7 @@ namespace WordApp
         protected override void Close()
         {
             PagesViewModel.Detach();
+            PagesViewModel.ThreadedCommentsVM.LoadComments(null);
             MainWordDocument?.Dispose();
             MainWordDocument = null;
         }
@@ -256,7 +267,11 @@ namespace WordApp
             Close();
             MainWordDocument = document;
             HasProtection = document.isPasswordProtected();
+            MiraLor.Controls.AllShapes.AutoShapes = document.getAutoShapes();
             PagesViewModel.Attach(document.createPresentation(DocumentEditorTextId.mainText));
+            if (InWebView)
+                PagesViewModel.ChangeView(editor => editor.setLayoutMode(true));
+            PagesViewModel.ThreadedCommentsVM.LoadComments(PagesViewModel.Editor);
         }
 
         /// <summary>

@@ -483,6 +483,17 @@ namespace WordApp
             AddCommandBinding(OfficeCommandsBase.SetBulletValueCommon, SetBulletValueExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(OfficeCommandsBase.SetNumberingValueCommon, SetNumberingValueExecuted, CanExecuteSetNumberingValue, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(OfficeCommandsBase.ExportToPDF, ExportToPdfExecuted, CanExecuteExportToPdf, CommandTypeFlags.ReadCommand, "Export To PDF");
+            // the clipboard, select all, find and replace at the page view's selection
+            AddCommandBinding(ApplicationCommands.Copy, (s, e) => PagesVM.CopyText(), CanExecuteCopy, CommandTypeFlags.ReadCommand);
+            AddCommandBinding(ApplicationCommands.Cut, (s, e) => PagesVM.CutText(), CanExecuteCut, CommandTypeFlags.ChangeInFillForms);
+            AddCommandBinding(ApplicationCommands.Paste, (s, e) => ((ICommand)PagesVM.DocumentEditorCommands.PasteCommand).Execute(null), CanExecutePaste, CommandTypeFlags.ChangeCommand);
+            AddCommandBinding(ApplicationCommands.SelectAll, (s, e) => PagesVM.SelectAll(), CanExecuteInsert, CommandTypeFlags.ReadCommand);
+            AddCommandBinding(ApplicationCommands.Find, (s, e) => ShowFindDialog(false), CanExecuteFind, CommandTypeFlags.ReadCommand);
+            AddCommandBinding(ApplicationCommands.Replace, (s, e) => ShowFindDialog(true), CanExecuteReplace, CommandTypeFlags.ChangeCommand);
+            // the file menu's Share page
+            AddCommandBinding(OfficeCommandsBase.ShareEmailDocument, (s, e) => _ = ViewModel.ShareDocumentViaEmail(), CanExecuteShare, CommandTypeFlags.ReadCommand);
+            AddCommandBinding(OfficeCommandsBase.ShareZipAndEmailDocument, (s, e) => _ = ViewModel.ShareZipedDocumentViaEmail(), CanExecuteShare, CommandTypeFlags.ReadCommand);
+            AddCommandBinding(OfficeCommandsBase.ShareEmailDocumentAsPDF, (s, e) => _ = ViewModel.ShareDocumentAsPDF(), CanExecuteShare, CommandTypeFlags.ReadCommand, "Export To PDF");
         }
 
         private void AddCommandBinding(RoutedCommand cmd, ExecutedRoutedEventHandler handler, CanExecuteRoutedEventHandler handlerCanExecute, CommandTypeFlags flags, string premiumFeatureId = null)
@@ -607,6 +618,42 @@ namespace WordApp
 
         #endregion
 
+        #region Clipboard and find
+
+        private Dialogs.FindReplaceDialog findDialog;
+
+        private void CanExecuteCopy(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = PagesVM?.CanCopyText == true;
+
+        private void CanExecuteCut(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = PagesVM?.CanCopyText == true && PagesVM.CanEditText;
+
+        private void CanExecutePaste(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = PagesVM != null && ((ICommand)PagesVM.DocumentEditorCommands.PasteCommand).CanExecute(null);
+
+        private void CanExecuteFind(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = PagesVM?.CanFind == true;
+
+        private void CanExecuteReplace(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = PagesVM?.CanReplace == true;
+
+        /// <summary>The find dialog, or with replace its replace part too, on the page view; one stays open beside the window.</summary>
+        private void ShowFindDialog(bool replace)
+        {
+            PagesVM.FindReplace.DoReplace = replace;
+            if (findDialog == null)
+            {
+                findDialog = new Dialogs.FindReplaceDialog { Owner = this, DataContext = PagesVM };
+                findDialog.Closed += (s, e) => findDialog = null;
+                findDialog.Show();
+            }
+            findDialog.Activate();
+        }
+
+        #endregion
+
+        #region Share
+
+        /// <summary>The document is shared (as it is, zipped or as a PDF) while the window is not busy and shares nothing else.</summary>
+        private void CanExecuteShare(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = ViewModel?.HasDocumentAndNotBusy == true && !ViewModel.IsSharingDocument;
+
+        #endregion
+
         #region Comments
 
         private void CanExecuteShowComments(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = PagesVM != null;
@@ -665,7 +712,7 @@ namespace WordApp
         private void UnrestrictEditForms(object sender, ExecutedRoutedEventArgs e) => CloseFileMenuCallback(e.Parameter, UnrestrictDocumentExecuted(quarefen.wordbe.EditRestrictionType.Forms));
 
         private void CanChangeDocumentRestricions(object sender, CanExecuteRoutedEventArgs e)
-            => e.CanExecute = !HasRunningTask && DocumentViewModel?.InViewMode == false && (DocumentViewModel?.Collaboration?.CollabModelVersion >= 2 || DocumentViewModel?.Collaboration?.CollabModelVersion < 0);
+            => e.CanExecute = !HasRunningTask && DocumentViewModel?.hasDocument == true && DocumentViewModel.InViewMode == false && (DocumentViewModel?.Collaboration?.CollabModelVersion >= 2 || DocumentViewModel?.Collaboration?.CollabModelVersion < 0);
 
         #endregion
 

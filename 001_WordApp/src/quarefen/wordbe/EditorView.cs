@@ -333,6 +333,275 @@ public class EditorView : IDisposable {
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
+
+  /// <summary>The text of the presentation as the editor edits it (the positions of the selection index it).</summary>
+  public string getEditedText() {
+    string ret = WordBEDotNetPINVOKE.EditorView_getEditedText(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The selected text.</summary>
+  public string getSelectedText() {
+    string ret = WordBEDotNetPINVOKE.EditorView_getSelectedText(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The selection: its start and end cursors.</summary>
+  public DocumentLibrary.TextSelectionRange getTextSelection() {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getTextSelection(swigCPtr), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Selects the range (an empty one puts the cursor there).</summary>
+  public void setTextSelection(DocumentLibrary.TextSelectionRange selection) {
+    WordBEDotNetPINVOKE.EditorView_setTextSelection(swigCPtr, DocumentLibrary.TextSelectionRange.getCPtr(selection));
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>The text position at a point of the view (in pixels); approximate takes the nearest one.</summary>
+  public DocumentLibrary.TextCursorPosition getTextPositionFromPoint(DocumentLibrary.PointF point, bool approximate) {
+    DocumentLibrary.TextCursorPosition ret = new DocumentLibrary.TextCursorPosition(WordBEDotNetPINVOKE.EditorView_getTextPositionFromPoint(swigCPtr, DocumentLibrary.PointF.getCPtr(point), approximate), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The word at the position (a double click).</summary>
+  public DocumentLibrary.TextSelectionRange getWordSelectionRangeForPosition(DocumentLibrary.TextCursorPosition pos) {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getWordSelectionRangeForPosition(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(pos)), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The paragraph at the position (a triple click).</summary>
+  public DocumentLibrary.TextSelectionRange getParagraphSelectionRangeForPosition(DocumentLibrary.TextCursorPosition pos) {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getParagraphSelectionRangeForPosition(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(pos)), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The cursor's rectangle at the position, in the view's pixels.</summary>
+  public DocumentLibrary.RectF getCursorRectForPosition(DocumentLibrary.TextCursorPosition pos, bool useLineHeight) {
+    DocumentLibrary.RectF ret = new DocumentLibrary.RectF(WordBEDotNetPINVOKE.EditorView_getCursorRectForPosition(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(pos), useLineHeight), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The cursor one character to the left of the selection.</summary>
+  public DocumentLibrary.TextCursorPosition getLeftCursorPosition() {
+    DocumentLibrary.TextCursorPosition ret = new DocumentLibrary.TextCursorPosition(WordBEDotNetPINVOKE.EditorView_getLeftCursorPosition(swigCPtr), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The cursor one character to the right of the selection.</summary>
+  public DocumentLibrary.TextCursorPosition getRightCursorPosition() {
+    DocumentLibrary.TextCursorPosition ret = new DocumentLibrary.TextCursorPosition(WordBEDotNetPINVOKE.EditorView_getRightCursorPosition(swigCPtr), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The start of the selection's line (Home).</summary>
+  public DocumentLibrary.TextCursorPosition getLeftLineCursorPosition() {
+    DocumentLibrary.TextCursorPosition ret = new DocumentLibrary.TextCursorPosition(WordBEDotNetPINVOKE.EditorView_getLeftLineCursorPosition(swigCPtr), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The end of the selection's line (End).</summary>
+  public DocumentLibrary.TextCursorPosition getRightLineCursorPosition() {
+    DocumentLibrary.TextCursorPosition ret = new DocumentLibrary.TextCursorPosition(WordBEDotNetPINVOKE.EditorView_getRightLineCursorPosition(swigCPtr), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The position at the same place on another line, lineOffset lines down (up when negative).</summary>
+  public DocumentLibrary.TextCursorPosition mapPositionToAnotherLine(DocumentLibrary.TextCursorPosition cursorPos, int lineOffset) {
+    DocumentLibrary.TextCursorPosition ret = new DocumentLibrary.TextCursorPosition(WordBEDotNetPINVOKE.EditorView_mapPositionToAnotherLine(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(cursorPos), lineOffset), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The selection from the base position extended by a character to the left.</summary>
+  public DocumentLibrary.TextSelectionRange getLeftExtendedSelectionByCharacter(DocumentLibrary.TextCursorPosition basePosition) {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getLeftExtendedSelectionByCharacter(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(basePosition)), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The selection from the base position extended by a character to the right.</summary>
+  public DocumentLibrary.TextSelectionRange getRightExtendedSelectionByCharacter(DocumentLibrary.TextCursorPosition basePosition) {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getRightExtendedSelectionByCharacter(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(basePosition)), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The selection from the base position extended to the line above.</summary>
+  public DocumentLibrary.TextSelectionRange getUpperLineExtendedSelection(DocumentLibrary.TextCursorPosition basePosition) {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getUpperLineExtendedSelection(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(basePosition)), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The selection from the base position extended to the line below.</summary>
+  public DocumentLibrary.TextSelectionRange getLowerLineExtendedSelection(DocumentLibrary.TextCursorPosition basePosition) {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getLowerLineExtendedSelection(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(basePosition)), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The selection from the base position extended to the start of the line.</summary>
+  public DocumentLibrary.TextSelectionRange getLeftExtendedSelectionByLine(DocumentLibrary.TextCursorPosition basePosition) {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getLeftExtendedSelectionByLine(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(basePosition)), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The selection from the base position extended to the end of the line.</summary>
+  public DocumentLibrary.TextSelectionRange getRightExtendedSelectionByLine(DocumentLibrary.TextCursorPosition basePosition) {
+    DocumentLibrary.TextSelectionRange ret = new DocumentLibrary.TextSelectionRange(WordBEDotNetPINVOKE.EditorView_getRightExtendedSelectionByLine(swigCPtr, DocumentLibrary.TextCursorPosition.getCPtr(basePosition)), true);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Deletes the selection, or the character after the cursor (Delete).</summary>
+  public bool deleteForward() {
+    bool ret = WordBEDotNetPINVOKE.EditorView_deleteForward(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Deletes the selection, or the character before the cursor (Backspace).</summary>
+  public bool deleteBackward() {
+    bool ret = WordBEDotNetPINVOKE.EditorView_deleteBackward(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Types the text at the selection, in the input language (the engine's language code).</summary>
+  public bool insertText(string text, int languageCode) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_insertText(swigCPtr, text, languageCode);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Types a tab at the selection.</summary>
+  public bool insertTab(int languageCode) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_insertTab(swigCPtr, languageCode);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Types a line break (not a new paragraph) at the selection.</summary>
+  public bool insertLineBreak(int languageCode) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_insertLineBreak(swigCPtr, languageCode);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Replaces the text from start to end (the IME's composition) with the text.</summary>
+  public bool replaceText(int start, int end, string text, int languageCode) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_replaceText(swigCPtr, start, end, text, languageCode);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Puts the text from start to end on the system clipboard (the engine's clipboard formats) and deletes it.</summary>
+  public bool cutText(int start, int end) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_cutText(swigCPtr, start, end);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Puts the text from start to end on the system clipboard (the engine's clipboard formats).</summary>
+  public bool copyText(int start, int end) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_copyText(swigCPtr, start, end);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Searches the text; answers the number of results.</summary>
+  public int findText(string text, bool matchCase, bool wholeWords) {
+    int ret = WordBEDotNetPINVOKE.EditorView_findText(swigCPtr, text, matchCase, wholeWords);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Selects a result of the last search and scrolls the view to it.</summary>
+  public void selectSearchResult(int index) {
+    WordBEDotNetPINVOKE.EditorView_selectSearchResult(swigCPtr, index);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>Replaces a result of the last search with the text.</summary>
+  public bool replaceSearchResult(int index, string text) {
+    bool ret = WordBEDotNetPINVOKE.EditorView_replaceSearchResult(swigCPtr, index, text);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Replaces every result of the last search with the text; answers how many.</summary>
+  public int replaceAllSearchResults(string text) {
+    int ret = WordBEDotNetPINVOKE.EditorView_replaceAllSearchResults(swigCPtr, text);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Ends the search (its results are no longer marked).</summary>
+  public void clearSearch() {
+    WordBEDotNetPINVOKE.EditorView_clearSearch(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>The number of the document's comments (threads and replies).</summary>
+  public int getCommentsCount() {
+    int ret = WordBEDotNetPINVOKE.EditorView_getCommentsCount(swigCPtr);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The id of the comment at the index, as insertComment answers it.</summary>
+  public int getCommentId(int index) {
+    int ret = WordBEDotNetPINVOKE.EditorView_getCommentId(swigCPtr, index);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The id of the comment that the one at the index answers; -1 for a thread's first comment.</summary>
+  public int getCommentParentId(int index) {
+    int ret = WordBEDotNetPINVOKE.EditorView_getCommentParentId(swigCPtr, index);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The author of the comment at the index.</summary>
+  public string getCommentAuthor(int index) {
+    string ret = WordBEDotNetPINVOKE.EditorView_getCommentAuthor(swigCPtr, index);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>The text of the comment at the index.</summary>
+  public string getCommentText(int index) {
+    string ret = WordBEDotNetPINVOKE.EditorView_getCommentText(swigCPtr, index);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>When the comment at the index was written, in seconds since 1970-01-01 UTC.</summary>
+  public long getCommentTime(int index) {
+    long ret = WordBEDotNetPINVOKE.EditorView_getCommentTime(swigCPtr, index);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Lays the text out as a web page (no pages, the width of the view) or back as pages.</summary>
+  public void setLayoutMode(bool webLayout) {
+    WordBEDotNetPINVOKE.EditorView_setLayoutMode(swigCPtr, webLayout);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
 }
 
 }

@@ -108,6 +108,16 @@ public class WBEWordDocument : IDisposable {
     return ret;
   }
 
+  /// <summary>
+  /// The engine's shapes (their geometry), which the shapes gallery draws its icons from.
+  /// </summary>
+  public SWIGTYPE_p_quarefen__shapes__AutoShapes getAutoShapes() {
+    IntPtr cPtr = WordBEDotNetPINVOKE.WBEWordDocument_getAutoShapes(swigCPtr);
+    SWIGTYPE_p_quarefen__shapes__AutoShapes ret = (cPtr == IntPtr.Zero) ? null : new SWIGTYPE_p_quarefen__shapes__AutoShapes(cPtr, false);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public int getPagesCount() {
     int ret = WordBEDotNetPINVOKE.WBEWordDocument_getPagesCount(swigCPtr);
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
@@ -115,10 +125,11 @@ public class WBEWordDocument : IDisposable {
   }
 
   /// <summary>
-  /// pages: the 1-based pages to write, as "1-3,5"; empty for all of them.
+  /// pages: the 1-based pages to write, as "1-3,5"; empty for all of them. watermark: the engine draws its watermark
+  /// on every page (a free user's export).
   /// </summary>
-  public bool exportToPdf(string filePath, string pages, bool printMarkups) {
-    bool ret = WordBEDotNetPINVOKE.WBEWordDocument_exportToPdf(swigCPtr, filePath, pages, printMarkups);
+  public bool exportToPdf(string filePath, string pages, bool printMarkups, bool watermark) {
+    bool ret = WordBEDotNetPINVOKE.WBEWordDocument_exportToPdf(swigCPtr, filePath, pages, printMarkups, watermark);
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

@@ -659,7 +659,10 @@ class WordBEDotNetPINVOKE {
   public static extern int WBEWordDocument_getPagesCount(HandleRef jarg1);
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_exportToPdf")]
-  public static extern bool WBEWordDocument_exportToPdf(HandleRef jarg1, string jarg2, string jarg3, bool jarg4);
+  public static extern bool WBEWordDocument_exportToPdf(HandleRef jarg1, string jarg2, string jarg3, bool jarg4, bool jarg5);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_getAutoShapes")]
+  public static extern IntPtr WBEWordDocument_getAutoShapes(HandleRef jarg1);
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_exportToXps")]
   public static extern bool WBEWordDocument_exportToXps(HandleRef jarg1, string jarg2, string jarg3, bool jarg4);
@@ -807,6 +810,123 @@ class WordBEDotNetPINVOKE {
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_drawMLColorToRGB")]
   public static extern uint EditorView_drawMLColorToRGB(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getEditedText")]
+  public static extern string EditorView_getEditedText(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getSelectedText")]
+  public static extern string EditorView_getSelectedText(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getTextSelection")]
+  public static extern IntPtr EditorView_getTextSelection(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setTextSelection")]
+  public static extern void EditorView_setTextSelection(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getTextPositionFromPoint")]
+  public static extern IntPtr EditorView_getTextPositionFromPoint(HandleRef jarg1, HandleRef jarg2, bool jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getWordSelectionRangeForPosition")]
+  public static extern IntPtr EditorView_getWordSelectionRangeForPosition(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getParagraphSelectionRangeForPosition")]
+  public static extern IntPtr EditorView_getParagraphSelectionRangeForPosition(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getCursorRectForPosition")]
+  public static extern IntPtr EditorView_getCursorRectForPosition(HandleRef jarg1, HandleRef jarg2, bool jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getLeftCursorPosition")]
+  public static extern IntPtr EditorView_getLeftCursorPosition(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getRightCursorPosition")]
+  public static extern IntPtr EditorView_getRightCursorPosition(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getLeftLineCursorPosition")]
+  public static extern IntPtr EditorView_getLeftLineCursorPosition(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getRightLineCursorPosition")]
+  public static extern IntPtr EditorView_getRightLineCursorPosition(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_mapPositionToAnotherLine")]
+  public static extern IntPtr EditorView_mapPositionToAnotherLine(HandleRef jarg1, HandleRef jarg2, int jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getLeftExtendedSelectionByCharacter")]
+  public static extern IntPtr EditorView_getLeftExtendedSelectionByCharacter(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getRightExtendedSelectionByCharacter")]
+  public static extern IntPtr EditorView_getRightExtendedSelectionByCharacter(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getUpperLineExtendedSelection")]
+  public static extern IntPtr EditorView_getUpperLineExtendedSelection(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getLowerLineExtendedSelection")]
+  public static extern IntPtr EditorView_getLowerLineExtendedSelection(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getLeftExtendedSelectionByLine")]
+  public static extern IntPtr EditorView_getLeftExtendedSelectionByLine(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getRightExtendedSelectionByLine")]
+  public static extern IntPtr EditorView_getRightExtendedSelectionByLine(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_deleteForward")]
+  public static extern bool EditorView_deleteForward(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_deleteBackward")]
+  public static extern bool EditorView_deleteBackward(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertText")]
+  public static extern bool EditorView_insertText(HandleRef jarg1, string jarg2, int jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertTab")]
+  public static extern bool EditorView_insertTab(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertLineBreak")]
+  public static extern bool EditorView_insertLineBreak(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_replaceText")]
+  public static extern bool EditorView_replaceText(HandleRef jarg1, int jarg2, int jarg3, string jarg4, int jarg5);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_cutText")]
+  public static extern bool EditorView_cutText(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_copyText")]
+  public static extern bool EditorView_copyText(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_findText")]
+  public static extern int EditorView_findText(HandleRef jarg1, string jarg2, bool jarg3, bool jarg4);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_selectSearchResult")]
+  public static extern void EditorView_selectSearchResult(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_replaceSearchResult")]
+  public static extern bool EditorView_replaceSearchResult(HandleRef jarg1, int jarg2, string jarg3);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_replaceAllSearchResults")]
+  public static extern int EditorView_replaceAllSearchResults(HandleRef jarg1, string jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_clearSearch")]
+  public static extern void EditorView_clearSearch(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getCommentsCount")]
+  public static extern int EditorView_getCommentsCount(HandleRef jarg1);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getCommentId")]
+  public static extern int EditorView_getCommentId(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getCommentParentId")]
+  public static extern int EditorView_getCommentParentId(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getCommentAuthor")]
+  public static extern string EditorView_getCommentAuthor(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getCommentText")]
+  public static extern string EditorView_getCommentText(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_getCommentTime")]
+  public static extern long EditorView_getCommentTime(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setLayoutMode")]
+  public static extern void EditorView_setLayoutMode(HandleRef jarg1, bool jarg2);
 
   // The engine's spell checker and the string vector it answers with (WindowsSpellChecker, StringVector).
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_WindowsSpellChecker")]

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using MiraLor;
 using MiraLor.DialogServices;
 using OfficeSuite.Wpf.Controls.Comments;
 using OfficeSuite.Wpf.Controls.Comments.BaseClasses;
+using quarefen.wordbe;
 
 namespace WordApp.Sidebars.Comments
 {
@@ -11,7 +14,7 @@ namespace WordApp.Sidebars.Comments
     /// The comments of a word document, as the comments side bar shows them: a new comment is added to
     /// the document by its editor (the engine's EditorView, at the selection) and becomes a thread at
     /// the top, a reply is added to its thread, each under the current author with the id the engine
-    /// gives it; a deleted comment leaves the document too.
+    /// gives it; a deleted comment leaves the document too. An opened document's comments are read from it.
     /// </summary>
     public class WordThreadedCommentsViewModel : ThreadedCommentsViewModel
     {
@@ -21,6 +24,32 @@ namespace WordApp.Sidebars.Comments
             : base(document, dialogService)
         {
             this.document = document;
+        }
+
+        /// <summary>
+        /// The document's comments as the engine's editor reads them when the document opens (its threads in the
+        /// document's order, each reply under the thread it answers); none without an editor (no document).
+        /// </summary>
+        public void LoadComments(EditorView editor)
+        {
+            StopEditComments();
+            tempThread = null;
+            var threads = new ObservableCollection<CommentThreadViewModel>();
+            int count = editor?.getCommentsCount() ?? 0;
+            var replies = new List<int>();
+            for (int i = 0; i < count; i++)
+            {
+                if (editor.getCommentParentId(i) < 0)
+                    threads.Add(new CommentThreadViewModel(this, editor.getCommentAuthor(i), editor.getCommentText(i), editor.getCommentId(i), CommentTime(editor, i)));
+                else
+                    replies.Add(i);
+            }
+            foreach (int i in replies)
+            {
+                CommentThreadViewModel thread = threads.FirstOrDefault(t => t.Id == editor.getCommentParentId(i));
+                thread?.Replies.Add(new CommentViewModel(this, editor.getCommentAuthor(i), editor.getCommentText(i), editor.getCommentId(i), CommentTime(editor, i), thread));
+            }
+            Threads = threads;
         }
 
         public override void DeleteComment(int id)
@@ -59,6 +88,8 @@ namespace WordApp.Sidebars.Comments
         }
 
         protected override bool CanDiscardCommentEditImpl(object param) => IsEditingComment;
+
+        private static DateTime CommentTime(EditorView editor, int index) => DateTimeOffset.FromUnixTimeSeconds(editor.getCommentTime(index)).LocalDateTime;
 
         protected override bool CanAddTemporaryThreadImpl(object param) => tempThread == null && !IsEditingComment;
     }

@@ -20,6 +20,13 @@ namespace WordApp.Views.Ribbon.Tabs
 			InitializeComponent();
 		}
 
+		/// <summary>The shape chosen in the Insert group's gallery is inserted by the window's InsertShape, its type the parameter.</summary>
+		private void ShapesGallery_ShapeSelectionChanged(object sender, MiraLor.Controls.InsertAutoShapeEventArgs e)
+		{
+			WordCommands.InsertShape.Execute(e.ShapeType, this);
+			((MiraLor.Controls.ShapesGallery)sender).SelectedItem = null;
+		}
+
 		private void PasteOptions_Loaded(object sender, RoutedEventArgs e)
 		{
 			(base.DataContext as WordDocumentViewModel)?.ActiveViewModel?.NotifyPasteTypes();
