@@ -80,6 +80,8 @@ public static partial class RegistrationExtensions
                 ConstructorParameterOverride.With("isSingleAccount", isSingleAccount)));
 
         services.AddTransient<IHtmlEditorDialogService, HtmlEditorDialogService>();
+        // The compose window's and the signature editor's emoji window.
+        services.AddTransient<OfficeSuite.Organizer.Wpf.Emojis.IEmojiWindowService, OfficeSuite.Organizer.Wpf.Emojis.EmojiWindowService>();
         services.AddTransient<IComposeEmailValidator, ComposeEmailValidator>();
         // The empty-field check of the mail's details and the localized strings' lookup of its unseen-messages notice (the older start registered both).
         services.AddTransient<OfficeSuite.Framework.Wpf.Validation.IEmptyValidator, OfficeSuite.Framework.Wpf.Validation.EmptyValidator>();

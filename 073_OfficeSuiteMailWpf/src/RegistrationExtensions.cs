@@ -135,6 +135,7 @@ namespace OfficeSuite.Mail.Wpf
 
             services.AddTransient<MailEditor.ISignatureProvider, Core.SignatureProvider>();
             services.AddTransient<SignatureEditor.ISignatureEditorRequestContextManager, SignatureEditor.SignatureEditorRequestContextManager>();
+            services.AddTransient<MailEditor.IMailEditorRequestContextManager, MailEditor.MailEditorRequestContextManager>();
 
             services.AddSingleton<IMailPreferencesStorageService, MailPreferencesStorageService>();
             services.AddSingleton<IMailPreferencesService, MailPreferencesService>();

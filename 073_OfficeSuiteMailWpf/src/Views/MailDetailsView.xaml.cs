@@ -183,13 +183,15 @@ namespace OfficeSuite.Mail.Wpf.Views
         private readonly Microsoft.Xaml.Behaviors.EventTrigger composeTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private readonly Microsoft.Xaml.Behaviors.EventTrigger translationErrorTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private readonly Microsoft.Xaml.Behaviors.EventTrigger folderTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
+        private readonly Microsoft.Xaml.Behaviors.EventTrigger viewerTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private MailDetailsViewModel composeDetails;
 
         /// <summary>
         /// The message actions' compose requests (reply, reply all, forward) open the compose window
         /// over this view's window; the trigger follows the actions of the message the details show.
         /// A failed translation's notice shows in a message box over the same window, and saving
-        /// attachments asks for their folder in the folder picker.
+        /// attachments asks for their folder in the folder picker. An attached message opens in its own viewer window, and
+        /// the details' print request prints the message through the viewer's PrintCommand.
         /// </summary>
         private void FollowDetailsRequests(MailDetailsViewModel details)
         {
@@ -211,20 +213,42 @@ namespace OfficeSuite.Mail.Wpf.Views
                 folderAction.Attach(this);
                 folderTrigger.Actions.Add(folderAction);
 
+                var viewerAction = new OpenMailViewerWindowAction
+                {
+                    MailViewerWindowService = ServiceLocator.Current.GetInstance<Windows.Services.IMailViewerWindowService>()
+                };
+                viewerAction.Attach(this);
+                viewerTrigger.Actions.Add(viewerAction);
+
                 var triggers = Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this);
                 triggers.Add(composeTrigger);
                 triggers.Add(translationErrorTrigger);
                 triggers.Add(folderTrigger);
+                triggers.Add(viewerTrigger);
             }
 
             if (composeDetails != null)
+            {
                 composeDetails.PropertyChanged -= ComposeDetails_PropertyChanged;
+                composeDetails.PrintInteractionRequest.Raised -= PrintInteractionRequest_Raised;
+            }
             composeDetails = details;
             if (composeDetails != null)
+            {
                 composeDetails.PropertyChanged += ComposeDetails_PropertyChanged;
+                composeDetails.PrintInteractionRequest.Raised += PrintInteractionRequest_Raised;
+            }
             composeTrigger.SourceObject = composeDetails?.MailMessageActions?.OpenComposeEmailWindowInteraction;
             translationErrorTrigger.SourceObject = composeDetails?.TranslationErrorInteraction;
             folderTrigger.SourceObject = composeDetails?.OpenFolderDialogInteraction;
+            viewerTrigger.SourceObject = composeDetails?.OpenMailViewerWindowInteraction;
+        }
+
+        private void PrintInteractionRequest_Raised(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)
+        {
+            if (mailViewer.PrintCommand?.CanExecute(null) == true)
+                mailViewer.PrintCommand.Execute(null);
+            e.Callback(null);
         }
 
         private void ComposeDetails_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

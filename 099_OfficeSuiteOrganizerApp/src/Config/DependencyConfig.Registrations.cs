@@ -16,7 +16,7 @@ namespace OfficeSuite.Organizer.App.Config
 		/// <summary>
 		/// The Organizer's composition root: the application scope gets the registrations of every part (the
 		/// common, configuration and storage services, the core and mail core, calendar, contacts and meetings), then
-		/// the mail views' (073), the shell's (066: the application object), the archive import's (058: the import wizard's PST service), the Organizer's presentation services and desktop notifications (005) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
+		/// the mail views' (073), the mail viewer's (100) and the mail browser's (019), the shell's (066: the application object), the archive import's (058: the import wizard's PST service), the Organizer's presentation services and desktop notifications (005) and 099's, through their RegistrationExtensions, before CreateServiceProvider builds the container from it.
 		/// </summary>
 		private static void AddRegistrations(ApplicationServiceScope serviceScope)
 		{
@@ -31,6 +31,9 @@ namespace OfficeSuite.Organizer.App.Config
 				.AddContactsStorageDataServices()
 				.AddTeamsServices();
 			serviceScope.Services.AddMailPresentationServices();
+			// The mail viewer's request context and scheme handlers (100) and the mail browser's handlers (019), which the
+			// viewer and the editors built on HtmlView resolve.
+			serviceScope.Services.AddMailViewerServices().AddCefServices();
 			serviceScope.Services.AddCalendarPresentationServices();
 			OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(serviceScope.Services);
 			serviceScope.AddOrganizerShellApplicationServices();

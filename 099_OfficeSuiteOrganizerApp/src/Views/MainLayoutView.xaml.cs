@@ -217,6 +217,34 @@ namespace OfficeSuite.Organizer.App.Views
 						var toastTrigger = new System.Windows.Interactivity.EventTrigger("Raised") { SourceObject = mailViewModel.UnseenMessagesNotificator.ToastNotificationInteractionRequest };
 						toastTrigger.Actions.Add(new GalreRex.Mail.Wpf.Core.ToastNotificationAction { DesktopNotificationFactory = () => ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.DesktopNotifications.IDesktopNotifier>() });
 						System.Windows.Interactivity.Interaction.GetTriggers(Window.GetWindow(this)).Add(toastTrigger);
+
+						// The list's permanent delete and its actions on selected groups ask first (OK goes on, the tick stops
+						// the asking), a sent message's Edit opens it in its own viewer window, and the list's print prints the
+						// message that the details show.
+						var list = mailViewModel.MainLayoutMailListViewModel;
+						if (list != null)
+						{
+							AttachInteraction(list.ConfirmationPermanentDeleteInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
+							{
+								MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OKCancel,
+								CheckBoxText = QuareFen.Localization.Resources.SharedStrings.DontAskAgain,
+							});
+							AttachInteraction(list.ConfirmGroupItemCommandInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
+							{
+								MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OKCancel,
+								Text = "The command runs on every message of the selected groups.",
+								CheckBoxText = QuareFen.Localization.Resources.SharedStrings.DontAskAgain,
+							});
+							AttachInteraction(list.OpenMailViewerWindowInteraction, new OfficeSuite.Mail.Wpf.Core.OpenMailViewerWindowAction
+							{
+								MailViewerWindowService = ServiceLocator.Current.GetInstance<OfficeSuite.Mail.Wpf.Windows.Services.IMailViewerWindowService>()
+							});
+							list.PrintInteractionRequest.Raised += (sender, args) =>
+							{
+								_ = mailViewModel.MailDetailsViewModel?.PrintInteractionRequest.RaiseAsync();
+								args.Callback(null);
+							};
+						}
 					}
 
 					appViewModel.RunOnStartup();
@@ -225,6 +253,14 @@ namespace OfficeSuite.Organizer.App.Views
 		}
 
 		private List<Microsoft.Xaml.Behaviors.EventTrigger> composeTriggers;
+
+		private void AttachInteraction(object request, Microsoft.Xaml.Behaviors.TriggerAction<FrameworkElement> action)
+		{
+			var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
+			action.Attach(this);
+			trigger.Actions.Add(action);
+			Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this).Add(trigger);
+		}
 		private Microsoft.Xaml.Behaviors.EventTrigger folderTrigger;
 
 		private void OnOpenApplicationSettingsRequested(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)

@@ -98,6 +98,16 @@ namespace OfficeSuite.Tests.Organizer.Shell
         private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IMailApplication Application) AddedAccount(DovecotServer mail = null, AccountType kinds = AccountType.Mail, string contactsServer = null)
         {
             var (provider, container) = Started();
+            var application = Added(provider, account, mail, kinds, contactsServer);
+            return (provider, container, application);
+        }
+
+        /// <summary>
+        /// The account, its stores, settings and logins written as the account wizard writes them, added to the
+        /// application on the main thread.
+        /// </summary>
+        private IMailApplication Added(OfficeSuite.DependencyInjection.IServiceProvider provider, Account account, DovecotServer mail = null, AccountType kinds = AccountType.Mail, string contactsServer = null)
+        {
             // The account's stores and settings as the account wizard writes them.
             Assert.All(new AccountStores(fixture).MigrateAccountStorage(account), r => Assert.True(r.IsSuccessful));
             using (var store = new AccountSettingsDbContext(new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
@@ -125,7 +135,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 return made;
             });
             Assert.True(adding.Wait(TimeSpan.FromSeconds(60)));
-            return (provider, container, adding.Result);
+            return adding.Result;
         }
 
         private sealed class ComposeWindows : OfficeSuite.Organizer.App.IComposeWindowLauncher
@@ -914,6 +924,82 @@ namespace OfficeSuite.Tests.Organizer.Shell
             });
             Assert.DoesNotContain(heard.Where(e => e.FolderId == inbox), e => e.NewMailMessageIds.Any());
             mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+    
+        /// <summary>
+        /// Send/Receive (the mail shell's SyncMail, on the application's SynchronizeAllAccounts) on an account that is
+        /// already online: its synchronization runs, and the message delivered since the last one lands in its inbox.
+        /// </summary>
+        [Fact]
+        public void Send_receive_synchronises_an_account_that_is_already_online()
+        {
+            using var mail = new DovecotServer();
+            using var other = MailAccountRegistrationTests.Deliver(mail, "Minutes of Monday");
+            var (_, container, application) = AddedAccount(mail);
+            using var __ = container;
+            var mailAccount = application.GetMailAccount(account);
+            var heard = new System.Collections.Concurrent.BlockingCollection<MailAccountFolderSynchronizationCompletedEventArgs>();
+            application.MailFolderSynchronizationCompleted += (sender, e) => heard.Add(e);
+            MailAccountRegistrationTests.GoOnline(mainThread, mailAccount);
+            Assert.True(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            while (heard.TryTake(out _, TimeSpan.FromSeconds(2))) { }
+
+            // The server dates a message to the second: the next one comes a second after the sync.
+            Thread.Sleep(1100);
+            other.Inbox.Append(new MailKit.AppendRequest(new MimeKit.MimeMessage(
+                new[] { new MimeKit.MailboxAddress("Bob", "bob@example.org") }, new[] { new MimeKit.MailboxAddress("Ann", "ann@example.org") },
+                "Budget for March", new MimeKit.TextPart("plain") { Text = "Attached." })));
+            Assert.True(mainThread.Factory.StartNew(() => application.SynchronizeAllAccounts()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            var inbox = mailAccount.Folders.InboxFolder.Id;
+            MailAccountFolderSynchronizationCompletedEventArgs told = null;
+            while (told == null && heard.TryTake(out var e, TimeSpan.FromSeconds(10)))
+                if (e.FolderId == inbox && e.NewMailMessageIds.Any())
+                    told = e;
+            Assert.NotNull(told);
+            Assert.Equal("Budget for March", mailAccount.MailMessageLoader.LoadAsync(Assert.Single(told.NewMailMessageIds)).Result.Subject);
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// A free user's application goes online with the default account only; the user's other account stays offline.
+        /// </summary>
+        [Fact]
+        public void A_free_user_with_two_accounts_goes_online_with_the_default_one_only()
+        {
+            using var mail = new DovecotServer();
+            var (provider, container, application) = AddedAccount(mail);
+            using var __ = container;
+            var second = new Account(9, "5f0c2d1e-0000-4000-8000-000000000009");
+            Added(provider, second, mail);
+            Assert.Same(account, application.DefaultAccount);
+
+            Assert.True(mainThread.Factory.StartNew(() => application.GoOnlineAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            Assert.True(application.GetMailAccount(account).IsOnline);
+            Assert.False(application.GetMailAccount(second).IsOnline);
+            mainThread.Factory.StartNew(() => application.GoOfflineAsync(ApplicationOfflineReason.UserRequested)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// A multipart/alternative message (its text and its HTML) saved in an account, as an attached .eml is: its
+        /// container is no attachment, and its bodies are its text and HTML.
+        /// </summary>
+        [Fact]
+        public void A_multipart_alternative_message_has_no_attachment()
+        {
+            var (_, container, application) = AddedAccount();
+            using var __ = container;
+            var mailAccount = application.GetMailAccount(account);
+            var message = new MimeKit.MimeMessage(new[] { new MimeKit.MailboxAddress("Bob", "bob@example.org") }, new[] { new MimeKit.MailboxAddress("Ann", "ann@example.org") },
+                "Lunch", new MimeKit.MultipartAlternative { new MimeKit.TextPart("plain") { Text = "At noon." }, new MimeKit.TextPart("html") { Text = "<p>At noon.</p>" } });
+            var stream = new System.IO.MemoryStream();
+            message.WriteTo(stream);
+            stream.Position = 0;
+
+            var saved = mainThread.Factory.StartNew(() => mailAccount.MailMessages.SaveStreamAsSummary(stream)).Result;
+            var loaded = mailAccount.MailMessageLoader.LoadAsync(saved.Id).Result;
+            Assert.Empty(loaded.Attachments);
+            Assert.Equal(new[] { "plain", "html" }, loaded.Bodies.Select(p => p.ContentMediaSubType));
         }
     }
 }

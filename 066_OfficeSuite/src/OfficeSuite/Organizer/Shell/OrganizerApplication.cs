@@ -52,6 +52,7 @@ namespace OfficeSuite.Organizer.Shell
         private readonly OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler;
         private readonly OfficeSuite.Organizer.Core.Interfaces.IIgnoredEmailAddressesService ignoredEmailAddresses;
         private readonly OfficeSuite.Organizer.Configuration.IGlobalSettings globalSettings;
+        private readonly OfficeSuite.Organizer.Common.Interfaces.IUserManager userManager;
         private readonly OrganizerAccountsList accounts = new OrganizerAccountsList(Thread.CurrentThread.ManagedThreadId);
         private readonly List<Account> invalidAccounts = new List<Account>();
         private Account defaultAccount;
@@ -69,9 +70,11 @@ namespace OfficeSuite.Organizer.Shell
             Func<Account, IOrganizerAccountConfigurator> accountConfiguratorFactory,
             OfficeSuite.Organizer.Storage.IMigrationResultHandler migrationResultHandler,
             OfficeSuite.Organizer.Core.Interfaces.IIgnoredEmailAddressesService ignoredEmailAddresses,
-            OfficeSuite.Organizer.Configuration.IGlobalSettings globalSettings = null)
+            OfficeSuite.Organizer.Configuration.IGlobalSettings globalSettings = null,
+            OfficeSuite.Organizer.Common.Interfaces.IUserManager userManager = null)
         {
             this.globalSettings = globalSettings;
+            this.userManager = userManager;
             this.migrationResultHandler = migrationResultHandler;
             this.ignoredEmailAddresses = ignoredEmailAddresses;
             this.applicationSettingsService = applicationSettingsService;
@@ -436,9 +439,17 @@ namespace OfficeSuite.Organizer.Shell
 
         public async Task GoOnlineAsync()
         {
-            await Task.WhenAll(accounts.Select(a => a.GoOnlineAsync()).ToList());
+            await Task.WhenAll(accounts.Where(MayGoOnline).Select(a => a.GoOnlineAsync()).ToList());
             SetOnline(true, ApplicationOfflineReason);
         }
+
+        /// <summary>
+        /// A free user syncs only the default account; a premium user syncs every account. The local and temp accounts
+        /// hold no server account and go online either way.
+        /// </summary>
+        private bool MayGoOnline(IOrganizerAccount organizerAccount)
+            => userManager?.User?.SubscriptionType == OfficeSuite.Organizer.Common.Interfaces.SubscriptionType.Premium
+               || organizerAccount.Account == DefaultAccount || organizerAccount.IsLocal || organizerAccount.IsTemp;
 
         public async Task GoOfflineAsync(ApplicationOfflineReason offlineReason)
         {
@@ -467,12 +478,16 @@ namespace OfficeSuite.Organizer.Shell
 
         public Task InitialAccountSynchronization() => GoOnlineAsync();
 
-        public Task SynchronizeAllAccounts() => GoOnlineAsync();
+        /// <summary>
+        /// Send/Receive: each mail account runs its synchronization (one that is not online returns at once).
+        /// </summary>
+        public Task SynchronizeAllAccounts()
+            => Task.WhenAll(GetAccounts<IMailAccount>().Select(mailAccount => mailAccount.SynchronizeAsync(CancellationToken.None)).ToList());
 
         public async Task<bool> TryStartRemoteServices(Account account)
         {
             IOrganizerAccount organizerAccount = FindOrganizerAccount(account);
-            if (organizerAccount == null)
+            if (organizerAccount == null || !MayGoOnline(organizerAccount))
                 return false;
 
             try

@@ -21,6 +21,8 @@ public class MailFileMenuSettingsViewModel : FileMenuSettingsViewModelBase
 	{
 		this.officeSuitePreferencesViewModel = officeSuitePreferencesViewModel;
 		this.mailPreferencesViewModel = mailPreferencesViewModel;
+		// The general preferences' button shows their page.
+		officeSuitePreferencesViewModel.ActionCommand = new Prism.Commands.DelegateCommand(() => SelectedOption = officeSuitePreferencesViewModel);
 	}
 
 	/// <summary>

@@ -15,5 +15,10 @@ namespace OfficeSuite.Organizer.App.ViewModels.FileMenu.Settings
                 QuareFen.Localization.Resources.SharedStrings.FileMenuSettings_GeneralPreferences,
                 SettingsImage.Settings.GetDescription(),
                 "GeneralPreferencesItem") {}
+
+        /// <summary>
+        /// Shows this section's page (the settings page that lists it sets it).
+        /// </summary>
+        public System.Windows.Input.ICommand ActionCommand { get; set; }
     }
 }

@@ -192,11 +192,11 @@ namespace OfficeSuite.Mail.Storage.Entities
 
 		/// <summary>
 		/// A part counts as an attachment when it is flagged so, or when its media type is not
-		/// exactly "image" (ignoring case) and its type is undefined or an alternative body;
-		/// secondary bodies are then added without duplicates.
+		/// exactly "image" (ignoring case) and its type is undefined; secondary bodies (an
+		/// alternative's other text or HTML) are then added without duplicates.
 		/// </summary>
 		public IEnumerable<MailMessagePart>? Attachments => MessageParts?
-			.Where(p => p.Types.HasFlag(MailMessagePartTypes.Attachment) || string.Compare(p.ContentMediaType, "image", StringComparison.InvariantCultureIgnoreCase) != 0 && (p.Types == MailMessagePartTypes.Unknown || p.Types == MailMessagePartTypes.Multipart))
+			.Where(p => p.Types.HasFlag(MailMessagePartTypes.Attachment) || string.Compare(p.ContentMediaType, "image", StringComparison.InvariantCultureIgnoreCase) != 0 && p.Types == MailMessagePartTypes.Unknown)
 			.Union(NonDisplayedBodies);
 
 		/// <summary>
