@@ -12,7 +12,7 @@ public class OpenMailViewerWindowAction : TriggerAction<FrameworkElement>
     protected override void Invoke(object parameter)
     {
         // The viewer opens only when the context is this notification type and carries a
-        // MailViewContext. Otherwise nothing happens and no callback is made.
+        // MailViewContext. The request is answered either way, so the caller's await ends.
         var args = parameter as InteractionRequestedEventArgs<OpenMailViewerWindowNotification>;
 
         if (args.Context is OpenMailViewerWindowNotification openMailViewerNotification)
@@ -28,5 +28,7 @@ public class OpenMailViewerWindowAction : TriggerAction<FrameworkElement>
                 MailViewerWindowService.ShowMailViewerWindow(mailViewContext, null, parentWindow, true);
             }
         }
+
+        args.Callback(args.Context as OpenMailViewerWindowNotification);
     }
 }

@@ -65,6 +65,29 @@ namespace OfficeSuite.Mail.Wpf.Views
             {
                 vm.PropertyChanged += ViewModel_PropertyChanged;
             }
+
+            FollowTranslation(DataContext as MailDetailsViewModel);
+        }
+
+        private TranslationViewModel translation;
+
+        /// <summary>
+        /// The translation options' settings button opens the application settings window over this view's window.
+        /// </summary>
+        private void FollowTranslation(MailDetailsViewModel vm)
+        {
+            if (translation != null)
+                translation.OpenApplicationSettingsInteraction.Raised -= OnOpenApplicationSettingsRequested;
+            translation = vm?.TranslationViewModel;
+            if (translation != null)
+                translation.OpenApplicationSettingsInteraction.Raised += OnOpenApplicationSettingsRequested;
+        }
+
+        private void OnOpenApplicationSettingsRequested(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)
+        {
+            ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.Windows.Services.IApplicationSettingsWindowService>()
+                .ShowWindow(((OpenApplicationSettingsNotification)e.Context).Category, Window.GetWindow(this));
+            e.Callback(null);
         }
 
         /// <summary>
@@ -73,6 +96,11 @@ namespace OfficeSuite.Mail.Wpf.Views
         /// </summary>
         private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            if (e.PropertyName == nameof(MailDetailsViewModel.TranslationViewModel))
+            {
+                FollowTranslation(sender as MailDetailsViewModel);
+            }
+
             if (e.PropertyName == nameof(MailDetailsViewModel.ScheduleViewModel))
             {
                 IsExpanded = true;
