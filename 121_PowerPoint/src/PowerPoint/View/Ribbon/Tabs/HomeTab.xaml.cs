@@ -48,6 +48,19 @@ namespace PowerPoint.View.Ribbon.Tabs
         }
 
         /// <summary>
+        /// The layout menu's items stand in a popup outside the tab's name scope, so the chosen layout is sent to the
+        /// view model here, as a new slide's is.
+        /// </summary>
+        private void SetLayout_Click(object sender, RoutedEventArgs e)
+        {
+            var layoutInfoWin = (sender as FrameworkElement)?.DataContext as LayoutInfoWin;
+            if (layoutInfoWin != null && ViewModel?.SetLayoutCommand.CanExecute(layoutInfoWin.ItemID) == true)
+                ViewModel.SetLayoutCommand.Execute(layoutInfoWin.ItemID);
+
+            this.LayoutDropDown.IsOpen = false;
+        }
+
+        /// <summary>
         /// Moving back to the Normal visual state on every mouse move suppresses the hover
         /// highlight on these items.
         /// </summary>
