@@ -10,9 +10,13 @@ namespace MiraLor
         public FileMenuInfo()
         {
             this.InitializeComponent();
-            // The protection panel is always added first. The restriction panel follows only when
-            // the factory returns one.
-            this.xFileMenuInfoDocumentProtection.Children.Add(MSFactoryCreater.FactoryCreater.CreateFileMenuInfoDocumentProtection());
+            // The protection panel comes first, then the restriction panel, each only when the factory returns one
+            // (a program whose engine has no protection returns none).
+            var protection = MSFactoryCreater.FactoryCreater.CreateFileMenuInfoDocumentProtection();
+            if (protection != null)
+            {
+                this.xFileMenuInfoDocumentProtection.Children.Add(protection);
+            }
             var userControl = MSFactoryCreater.FactoryCreater.CreateFileMenuInfoDocumentRestriction();
             if (userControl != null)
             {

@@ -1,6 +1,12 @@
+using System;
+using System.IO;
 using System.Windows;
 using System.Windows.Input;
+using Microsoft.Win32;
 using MiraLor;
+using MiraLor.Commands;
+using MiraLor.ResourceManagement;
+using QuareFen.Logging;
 using OfficeSuite.Localization;
 using PowerPoint.Utils;
 using PowerPoint.ViewModel.FileMenu;
@@ -31,6 +37,7 @@ namespace PowerPoint
             CommandBindings.Add(new CommandBinding(NavigationCommands.GoToPage, GoToPageExecuted, (s, e) => e.CanExecute = Presentation?.Loaded == true));
             CommandBindings.Add(new CommandBinding(SlideShowFromBeginning, (s, e) => StartSlideShow(0), CanStartSlideShow));
             CommandBindings.Add(new CommandBinding(SlideShowFromCurrentSlide, (s, e) => StartSlideShow(Presentation.Idx), CanStartSlideShow));
+            CommandBindings.Add(new PremiumFeatureCommandBinding(OfficeCommandsBase.ExportToPDF, "Export To PDF", ExportToPdfExecuted, (s, e) => e.CanExecute = Presentation?.Loaded == true));
         }
 
         /// <summary>The window's presentation: its document's.</summary>
@@ -41,6 +48,34 @@ namespace PowerPoint
         /// <summary>The presentations' own file menu (121's FileMenuViewModel) on the common items.</summary>
         protected override FileMenuWindowViewModel CreateFileMenuViewModel() =>
             new FileMenuViewModel(FourLetterLanguageProvider.Instance.Code, CreateFileMenuAboutViewModel());
+
+        /// <summary>The presentation engine prints no slides: Ctrl+P and the file menu's Print are not offered.</summary>
+        protected override bool CanExecutePrint() => false;
+
+        /// <summary>
+        /// Asks where to write the PDF, which the engine writes (SlidesDocumentViewModel's export); the file menu's export
+        /// hands a CallbackWithResultCommand in the parameter, told the result.
+        /// </summary>
+        private async void ExportToPdfExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            var callback = e.Parameter as CallbackWithResultCommand;
+            bool exported = false;
+            var dialog = new SaveFileDialog { Filter = "PDF|*.pdf", FileName = Path.ChangeExtension(ViewModel.Document.CurrentFile?.FileName ?? string.Empty, ".pdf") };
+            if (dialog.ShowDialog(this) == true)
+            {
+                try
+                {
+                    await ViewModel.Document.ExportToPdfInternal(dialog.FileName, callback?.Parameter);
+                    exported = true;
+                }
+                catch (Exception ex)
+                {
+                    Log.WriteRelease(nameof(PPTWindow), $"Export to PDF failed: {ex}");
+                    GaldeTix.Show(string.Format(QuareFen.Localization.Resources.SharedStrings.SaveAsFailedError, dialog.FileName));
+                }
+            }
+            callback?.Execute(exported);
+        }
 
         /// <summary>The find dialog, or with replace its replace part too; one stays open beside the window.</summary>
         private void ShowFindDialog(bool replace)

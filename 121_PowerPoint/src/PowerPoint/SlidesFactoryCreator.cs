@@ -7,15 +7,18 @@ using MiraLor.AppMode;
 namespace PowerPoint
 {
     /// <summary>
-    /// The presentations program's file-menu views. Its print page renders the slides through the presentation engine
-    /// and is in no part: as the word processor's WordFactoryCreator does, asking for it fails.
+    /// The presentations program's file-menu views. The presentation engine has no call that prints slides, so the window
+    /// offers no print (PPTWindow and SlidesWindowViewModel refuse it) and its print views are never asked for; nor has it
+    /// a protection of the presentation, so the Info page shows none.
     /// </summary>
     public class SlidesFactoryCreator : MSFactoryCreater
     {
-        public override UIElement CreateFileMenuPrintSettingsView() => throw new NotSupportedException("The presentations' print settings view is in no part.");
+        public override UserControl CreateFileMenuInfoDocumentProtection() => null;
 
-        public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(IApplicationModeViewModel applicationMode) => throw new NotSupportedException("The presentations' print view model is in no part.");
+        public override UIElement CreateFileMenuPrintSettingsView() => throw new NotSupportedException("The presentation engine prints no slides.");
 
-        public override UserControl CreateFileMenuPrintPreview() => throw new NotSupportedException("The presentations' print preview is in no part.");
+        public override FileMenuPrintViewModel CreateFileMenuPrintViewModel(IApplicationModeViewModel applicationMode) => throw new NotSupportedException("The presentation engine prints no slides.");
+
+        public override UserControl CreateFileMenuPrintPreview() => throw new NotSupportedException("The presentation engine prints no slides.");
     }
 }

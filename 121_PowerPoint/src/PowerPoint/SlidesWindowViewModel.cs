@@ -20,6 +20,9 @@ namespace PowerPoint
 
         public override bool SupportsNew => true;
 
+        /// <summary>The presentation engine prints no slides: the print page is not offered.</summary>
+        protected override bool CanExecuteOpenPrint(object source) => false;
+
         protected internal override string DriveRecentFilesApplicationName => "slides";
 
         protected override OfficeDocumentViewModel CreateDocumentViewModel(DocumentViewModelDependencies dependencies)
