@@ -7,6 +7,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using DocumentLibrary;
+using MiraLor.LockedFeatures;
 using Color = System.Windows.Media.Color;
 
 namespace PowerPoint
@@ -222,8 +223,13 @@ namespace PowerPoint
 
         private void Arrow_Click(object sender, RoutedEventArgs e) => viewModel.Pointer = PointerOptions.Arrow;
 
+        /// <summary>The pen is the Inking feature: a user whose plan locks it sees the locked-feature dialog first, as the Review tab's inking does, and draws only when going on from it.</summary>
         private void PenColor_Click(object sender, RoutedEventArgs e)
         {
+            LockedFeatureDialogResult result = MiraLor.EldaNix.Current.LockedFeaturesDialogService.ShowLockedFeatureDialogIfNeeded(PowerpointLockedFeatures.Inking, this);
+            if (result.IsDisplayed && !result.Continue)
+                return;
+
             viewModel.PenColor = (Color)ColorConverter.ConvertFromString((string)((MenuItem)sender).Tag);
             viewModel.Pointer = PointerOptions.Pen;
         }
