@@ -34,7 +34,7 @@ namespace WordApp
 
         public override ILockedFeatures LockedFeatures => ServiceLocator.Current.GetInstance<ILockedFeatures>();
 
-        public override ITipsOfTheDay TipsOfTheDay => null;
+        public override ITipsOfTheDay TipsOfTheDay => new WordTipsOfTheDay(LockedFeatures);
 
         protected override string[] TemplateExtensions { get; } = { ".dotx", ".dot", ".dotm" };
 

@@ -34,7 +34,7 @@ namespace PowerPoint
 
         public override ILockedFeatures LockedFeatures => lockedFeatures;
 
-        public override ITipsOfTheDay TipsOfTheDay => null;
+        public override ITipsOfTheDay TipsOfTheDay => new SlidesTipsOfTheDay(lockedFeatures);
 
         protected override string[] TemplateExtensions { get; } = { ".potx", ".pot", ".potm" };
 

@@ -1,7 +1,10 @@
+using System;
 using System.ComponentModel;
 using System.IO;
 using System.Threading.Tasks;
+using CommonServiceLocator;
 using MiraLor;
+using MiraLor.FileOpening;
 using MiraLor.Controls.FileMenuWindow.Info;
 using MiraLor.ViewModels;
 
@@ -10,7 +13,7 @@ namespace PowerPoint
     /// <summary>
     /// The presentations program's document on 104's OfficeDocumentViewModel, which keeps its file. Its presentation is
     /// the editor's view model (PowerPointViewModel, on the engine's PowerPointDocument), which the window's ribbon and
-    /// slide area show: a new presentation, an opened one, a save, a save as and the export to PDF go through the engine;
+    /// slide area show: a new presentation, an opened one (an Apple iWork one converted first), a save, a save as and the export to PDF go through the engine;
     /// the document is modified when the engine says so.
     /// </summary>
     public class SlidesDocumentViewModel : OfficeDocumentViewModel
@@ -37,10 +40,22 @@ namespace PowerPoint
             return Task.CompletedTask;
         }
 
-        protected override Task<string> OpenAsync(string filepath, string tempDir)
+        /// <summary>
+        /// A format the program converts (an Apple iWork presentation) goes through the registered converter first, which
+        /// asks the user and the feature's lock; the engine opens the converted presentation.
+        /// </summary>
+        protected override async Task<string> OpenAsync(string filepath, string tempDir)
         {
+            var converter = ServiceLocator.Current.GetInstance<IOpenFileConverter>();
+            if (converter.NeedsConversion(filepath))
+            {
+                if (!converter.ConfirmConvertAndOpen(Path.GetFileName(filepath)))
+                    throw new OperationCanceledException();
+                filepath = await converter.ConvertAsync(filepath);
+            }
+
             Presentation.Open(filepath, tempDir);
-            return Task.FromResult(Path.GetExtension(filepath).ToLowerInvariant());
+            return Path.GetExtension(filepath).ToLowerInvariant();
         }
 
         protected override Task<string> OpenTemplateAsync(string filePath, string tempDir) => OpenAsync(filePath, tempDir);

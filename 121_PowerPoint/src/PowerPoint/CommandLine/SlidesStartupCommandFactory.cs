@@ -3,7 +3,6 @@ using CommonServiceLocator;
 using MiraLor;
 using MiraLor.CommandLine.Commands;
 using Prism.Events;
-using QuareFen.Core.Contracts.Interfaces;
 
 namespace PowerPoint.CommandLine
 {
@@ -20,9 +19,10 @@ namespace PowerPoint.CommandLine
         /// </summary>
         protected override IStartupCommand CreateDefaultCommand(IDictionary<string, string> arguments)
         {
-            // Resolved per call from the global service locator; a failure to open is logged there.
-            var logger = ServiceLocator.Current.GetInstance<ILogger>();
-            return new OpenNewFileCommand(this._window, logger);
+            // Resolved per call from the global service locator, so recovery files are considered
+            // at startup.
+            var recovery = ServiceLocator.Current.GetInstance<IRecoveryFilesManager>();
+            return new OpenNewFileCommand(this._window, recovery);
         }
     }
 }

@@ -22,6 +22,8 @@ public static class DependencyConfig
         IServiceScope scope = ServiceScope.CreateApplicationScope();
         var services = scope.Services;
 
+        services.AddTransient<MiraLor.Controls.Dialogs.WelcomeOnboarding.IWelcomeDialogData, SlidesWelcomeDialogData>();
+        services.AddTransient<MiraLor.Controls.Dialogs.Trial.TrialWithoutCard.ITrialDialogData, SlidesTrialDialogData>();
         services.RegisterApplicationSettingsDependencies(Path.Combine(
             PathConstants.ApplicationDataDirectory, ApplicationSettingsPath));
         services.RegisterCommonDependencies(ProcessType.Slides);
