@@ -427,6 +427,80 @@ public class PowerPointDocument : IDisposable {
   public void setActiveSheetType(SheetType sheetType) {
     PowerPointMidPINVOKE.PowerPointDocument_setActiveSheetType(swigCPtr, (int)sheetType);
   }
+
+  /// <summary>The presentation's slide show, as the slide transition editor changes it; the document keeps it.</summary>
+  public SlideShow getSlideShow() {
+    IntPtr cPtr = PowerPointMidPINVOKE.PowerPointDocument_getSlideShow(swigCPtr);
+    return (cPtr == IntPtr.Zero) ? null : new SlideShow(cPtr, false);
+  }
+
+  /// <summary>The presentation's undo stack, which the slide transition editor records its changes on.</summary>
+  public SWIGTYPE_p_quarefen__powerpoint__UndoStack getUndoStack() {
+    IntPtr cPtr = PowerPointMidPINVOKE.PowerPointDocument_getUndoStack(swigCPtr);
+    return (cPtr == IntPtr.Zero) ? null : new SWIGTYPE_p_quarefen__powerpoint__UndoStack(cPtr, false);
+  }
+
+  public void setTheme(ThemeID themeId) {
+    PowerPointMidPINVOKE.PowerPointDocument_setTheme(swigCPtr, ThemeID.getCPtr(themeId));
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>The position guides of the slide (the lines a moved shape snaps to).</summary>
+  public PPGuideVector getGuides(int slideIndex) {
+    return new PPGuideVector(PowerPointMidPINVOKE.PowerPointDocument_getGuides(swigCPtr, slideIndex), true);
+  }
+
+  public int getSlideAnimationsCount(int slideIndex) {
+    return PowerPointMidPINVOKE.PowerPointDocument_getSlideAnimationsCount(swigCPtr, slideIndex);
+  }
+
+  public AnimationInfo getSlideAnimation(int slideIndex, int animationIndex) {
+    IntPtr cPtr = PowerPointMidPINVOKE.PowerPointDocument_getSlideAnimation(swigCPtr, slideIndex, animationIndex);
+    return (cPtr == IntPtr.Zero) ? null : new AnimationInfo(cPtr, true);
+  }
+
+  /// <summary>Removes the slide's animation of the id.</summary>
+  public void removeSlideAnimation(int slideIndex, int animationId) {
+    PowerPointMidPINVOKE.PowerPointDocument_removeSlideAnimation(swigCPtr, slideIndex, animationId);
+  }
+
+  /// <summary>The misspelled word at the text cursor, or null where the word there is spelled right.</summary>
+  public PPTSpellCheckResult getMisspelledWordAtCursor() {
+    IntPtr cPtr = PowerPointMidPINVOKE.PowerPointDocument_getMisspelledWordAtCursor(swigCPtr);
+    return (cPtr == IntPtr.Zero) ? null : new PPTSpellCheckResult(cPtr, true);
+  }
+
+  public StringVector getSpellingSuggestions(PPTSpellCheckResult result) {
+    return new StringVector(PowerPointMidPINVOKE.PowerPointDocument_getSpellingSuggestions(swigCPtr, PPTSpellCheckResult.getCPtr(result)), true);
+  }
+
+  public void replaceMisspelledWord(PPTSpellCheckResult result, string replacement) {
+    PowerPointMidPINVOKE.PowerPointDocument_replaceMisspelledWord(swigCPtr, PPTSpellCheckResult.getCPtr(result), replacement);
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>The misspelled words of the slide (or its notes) that the spell checker underlines.</summary>
+  public int getSpellcheckResultsCount(int slideIndex, bool isNotes) {
+    return PowerPointMidPINVOKE.PowerPointDocument_getSpellcheckResultsCount(swigCPtr, slideIndex, isNotes);
+  }
+
+  public PointFVector getSpellcheckResultOutline(int slideIndex, bool isNotes, int resultIndex) {
+    return new PointFVector(PowerPointMidPINVOKE.PowerPointDocument_getSpellcheckResultOutline(swigCPtr, slideIndex, isNotes, resultIndex), true);
+  }
+
+  /// <summary>Inserts the picture of the file on the slide (in its picture placeholder where the selection is one); false when the engine can't read it.</summary>
+  public bool insertPicture(int slideIndex, string imagePath) {
+    bool ret = PowerPointMidPINVOKE.PowerPointDocument_insertPicture(swigCPtr, slideIndex, imagePath);
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>Inserts the video of the file on the slide; false when the engine can't read it.</summary>
+  public bool insertVideo(int slideIndex, string videoPath) {
+    bool ret = PowerPointMidPINVOKE.PowerPointDocument_insertVideo(swigCPtr, slideIndex, videoPath);
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
 }
 
 }

@@ -1216,6 +1216,66 @@ class PowerPointMidPINVOKE {
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_SlideTimingVector_Add")]
   public static extern void SlideTimingVector_Add(HandleRef jarg1, float jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_SlideShow")]
+  public static extern void delete_SlideShow(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_AnimationInfo")]
+  public static extern void delete_AnimationInfo(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_AnimationInfo_getId")]
+  public static extern int AnimationInfo_getId(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_ThemeID")]
+  public static extern void delete_ThemeID(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_new_ThemeID")]
+  public static extern IntPtr new_ThemeID(int jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_delete_PPTSpellCheckResult")]
+  public static extern void delete_PPTSpellCheckResult(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSlideShow")]
+  public static extern IntPtr PowerPointDocument_getSlideShow(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getUndoStack")]
+  public static extern IntPtr PowerPointDocument_getUndoStack(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setTheme")]
+  public static extern void PowerPointDocument_setTheme(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getGuides")]
+  public static extern IntPtr PowerPointDocument_getGuides(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSlideAnimationsCount")]
+  public static extern int PowerPointDocument_getSlideAnimationsCount(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSlideAnimation")]
+  public static extern IntPtr PowerPointDocument_getSlideAnimation(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_removeSlideAnimation")]
+  public static extern void PowerPointDocument_removeSlideAnimation(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getMisspelledWordAtCursor")]
+  public static extern IntPtr PowerPointDocument_getMisspelledWordAtCursor(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSpellingSuggestions")]
+  public static extern IntPtr PowerPointDocument_getSpellingSuggestions(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_replaceMisspelledWord")]
+  public static extern void PowerPointDocument_replaceMisspelledWord(HandleRef jarg1, HandleRef jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSpellcheckResultsCount")]
+  public static extern int PowerPointDocument_getSpellcheckResultsCount(HandleRef jarg1, int jarg2, bool jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSpellcheckResultOutline")]
+  public static extern IntPtr PowerPointDocument_getSpellcheckResultOutline(HandleRef jarg1, int jarg2, bool jarg3, int jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertPicture")]
+  public static extern bool PowerPointDocument_insertPicture(HandleRef jarg1, int jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertVideo")]
+  public static extern bool PowerPointDocument_insertVideo(HandleRef jarg1, int jarg2, string jarg3);
 }
 
 }

@@ -26,15 +26,13 @@ namespace PowerPoint
     /// </summary>
     public class App : OfficeDocumentApplication
     {
-        private readonly PowerpointLockedFeatures lockedFeatures = new PowerpointLockedFeatures();
-
         public App() : base("OfficeSuite Slides")
         {
         }
 
-        public override ILockedFeatures LockedFeatures => lockedFeatures;
+        public override ILockedFeatures LockedFeatures => ServiceLocator.Current.GetInstance<ILockedFeatures>();
 
-        public override ITipsOfTheDay TipsOfTheDay => new SlidesTipsOfTheDay(lockedFeatures);
+        public override ITipsOfTheDay TipsOfTheDay => new SlidesTipsOfTheDay(LockedFeatures);
 
         protected override string[] TemplateExtensions { get; } = { ".potx", ".pot", ".potm" };
 

@@ -24,7 +24,8 @@ namespace PowerPoint
     /// dialog and the slide show use it. The current slide is Idx, the selected ones Idxs; every change goes through the
     /// engine, and DocumentChanged tells the document that the presentation changed.
     /// </summary>
-    public class PowerPointViewModel : ViewModelBase, IViewModelBase, IViewModelSearch, IViewModelFindReplace, IViewModelThumbnails, IViewModelFullscreen, IReplaceControlAdapter
+    public class PowerPointViewModel : ViewModelBase, IViewModelBase, IViewModelSearch, IViewModelFindReplace, IViewModelThumbnails, IViewModelFullscreen, IReplaceControlAdapter,
+        IViewModelHyperlink, IViewModelFreeform, IViewModelThemes, IViewModelTransitions, IViewModelShapeGuides, IViewModelAnimations, IViewModelSpellcheck
     {
         /// <summary>The distance in model units within which a click hits a shape.</summary>
         private const float HitTolerance = 10.1f;
@@ -86,6 +87,16 @@ namespace PowerPoint
             TogglePresenterViewCommand = Command(() => UsePresenterView = !UsePresenterView, () => Loaded);
             ParagraphLTRCommand = Command(() => SetParagraphDirection(ParagraphDirection.LTR), () => CanEdit && HasSelectedShape);
             ParagraphRTLCommand = Command(() => SetParagraphDirection(ParagraphDirection.RTL), () => CanEdit && HasSelectedShape);
+            BringForwardCommand = Command(BringForward, () => CanBringForward);
+            BringToFrontCommand = Command(BringToFront, () => CanBringToFront);
+            SendBackwardCommand = Command(SendBackward, () => CanSendBackward);
+            SendToBackCommand = Command(SendToBack, () => CanSendToBack);
+            GroupCommand = Command(Group, () => CanGroup);
+            UngroupCommand = Command(Ungroup, () => CanUngroup);
+            ApplyTransitionToAllCommand = Command(ApplyToAll, CanApplyToAll);
+            RemoveAnimationCommand = Command(RemoveAnimation, () => CanEdit && HasSelectedAnimation);
+            InsertPictureCommand = Command(InsertPicture, () => CanEditSlide);
+            InsertVideoCommand = Command(InsertVideo, () => CanEditSlide);
         }
 
         #region Events
@@ -149,6 +160,24 @@ namespace PowerPoint
         /// <summary>The paragraphs of the selection (its text, or all the selected shape's) read left to right.</summary>
         public ICommand ParagraphLTRCommand { get; }
         public ICommand ParagraphRTLCommand { get; }
+
+        /// <summary>The Home tab's arrange and group commands on the selected shapes.</summary>
+        public ICommand BringForwardCommand { get; }
+        public ICommand BringToFrontCommand { get; }
+        public ICommand SendBackwardCommand { get; }
+        public ICommand SendToBackCommand { get; }
+        public ICommand GroupCommand { get; }
+        public ICommand UngroupCommand { get; }
+
+        /// <summary>The Transitions tab's Apply To All: the current slide's transition on every slide.</summary>
+        public ICommand ApplyTransitionToAllCommand { get; }
+
+        /// <summary>The Animations tab's Remove: the selected animation of the current slide.</summary>
+        public ICommand RemoveAnimationCommand { get; }
+
+        /// <summary>The Insert tab's Pictures and Video: a file the user picks, on the current slide.</summary>
+        public ICommand InsertPictureCommand { get; }
+        public ICommand InsertVideoCommand { get; }
 
         #endregion
 
@@ -519,6 +548,8 @@ namespace PowerPoint
 
         private void OnSelectionChanged()
         {
+            selectedAnimationId = null;
+            NotifyPropertyChanged(nameof(SlideAnimations));
             NotifyPropertyChanged(nameof(Idx));
             NotifyPropertyChanged(nameof(Idxs));
             NotifyPropertyChanged(nameof(NotesText));
@@ -735,6 +766,194 @@ namespace PowerPoint
             Ink.Eraser = new PresetEraser { Type = EraserType.ERASER_SUBPATH, Width = 12 };
             RaiseCommandsChanged();
         }
+
+        #endregion
+
+        #region Pictures and video
+
+        /// <summary>The current slide can be edited: the presentation is open for editing, in the slides' editor.</summary>
+        public bool CanEditSlide => CanEdit && Idx < SlideCount;
+
+        /// <summary>Asks for a picture file and inserts it on the current slide.</summary>
+        public void InsertPicture()
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Pictures|*.png;*.jpg;*.jpeg;*.gif;*.bmp;*.tif;*.tiff;*.emf;*.wmf;*.svg|All files|*.*" };
+            if (dialog.ShowDialog() == true)
+                InsertPicture(dialog.FileName);
+        }
+
+        public void InsertPicture(string imagePath)
+        {
+            if (!document.insertPicture(Idx, imagePath))
+                throw new InvalidDataException($"The presentation engine could not insert the picture {imagePath}.");
+            NotifyPropertyChanged(nameof(HasSelectedShape));
+            OnSlideChanged();
+        }
+
+        /// <summary>Asks for a video file and inserts it on the current slide.</summary>
+        public void InsertVideo()
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Videos|*.mp4;*.m4v;*.mov;*.wmv;*.avi;*.mpg;*.mpeg|All files|*.*" };
+            if (dialog.ShowDialog() != true)
+                return;
+            if (!document.insertVideo(Idx, dialog.FileName))
+                throw new InvalidDataException($"The presentation engine could not insert the video {dialog.FileName}.");
+            NotifyPropertyChanged(nameof(HasSelectedShape));
+            OnSlideChanged();
+        }
+
+        #endregion
+
+        #region Arrange and group
+
+        public bool CanBringForward => CanEdit && HasSelectedShape && shapesEditor.canBringSelectedShapesForward();
+
+        public bool CanBringToFront => CanBringForward;
+
+        public bool CanSendBackward => CanEdit && HasSelectedShape && shapesEditor.canSendSelectedShapesBackward();
+
+        public bool CanSendToBack => CanSendBackward;
+
+        public bool CanGroup => CanEdit && HasSelectedShape && shapesEditor.canGroupSelection();
+
+        public bool CanUngroup => CanEdit && HasSelectedShape && shapesEditor.canUngroupSelection();
+
+        public void BringForward() => ChangeSelectedShapes(shapesEditor.bringSelectedShapesForward);
+
+        public void BringToFront() => ChangeSelectedShapes(shapesEditor.bringSelectedShapesToFront);
+
+        public void SendBackward() => ChangeSelectedShapes(shapesEditor.sendSelectedShapesBackward);
+
+        public void SendToBack() => ChangeSelectedShapes(shapesEditor.sendSelectedShapesToBack);
+
+        public void Group() => ChangeSelectedShapes(shapesEditor.groupSelection);
+
+        public void Ungroup() => ChangeSelectedShapes(shapesEditor.ungroupSelection);
+
+        /// <summary>A change of the selected shapes that the engine made (it says so) redraws the slide; the selection may have changed too.</summary>
+        private void ChangeSelectedShapes(Func<bool> change)
+        {
+            if (change())
+                OnSlideChanged();
+            NotifyPropertyChanged(nameof(HasSelectedShape));
+        }
+
+        #endregion
+
+        #region Themes, transitions, guides, animations, spelling
+
+        public void SetTheme(ThemeID themeId)
+        {
+            document.setTheme(themeId);
+            layoutGroups = null;
+            NotifyPropertyChanged(nameof(LayoutGroups));
+            OnSlidesChanged();
+        }
+
+        /// <summary>The engine's transition editor on the selected slides; the document keeps its slide show and undo stack.</summary>
+        private SlideTransitionEditor CreateTransitionEditor() => new SlideTransitionEditor(document, document.getSlideShow(), document.getUndoStack());
+
+        public bool CanApplyToAll()
+        {
+            if (!CanChangeSlide || ActiveSlideEditorType != SheetType.Slide)
+                return false;
+            using SlideTransitionEditor editor = CreateTransitionEditor();
+            return editor.canApplyToAll();
+        }
+
+        public void ApplyToAll()
+        {
+            using (SlideTransitionEditor editor = CreateTransitionEditor())
+            {
+                if (!editor.applyTransitionToAllSlides())
+                    return;
+            }
+            for (int slide = 0; slide < SlideCount; slide++)
+                HasTransitionOrAnimationChanged?.Invoke(this, slide);
+            OnSlidesChanged();
+        }
+
+        /// <summary>The current slide's position guides.</summary>
+        public IEnumerable<PPGuide> PositionGuides
+        {
+            get
+            {
+                if (!Loaded)
+                    return Enumerable.Empty<PPGuide>();
+                using PPGuideVector guides = document.getGuides(Idx);
+                return guides.ToList();
+            }
+        }
+
+        private int? selectedAnimationId;
+
+        /// <summary>The Animations tab is shown: its list and its commands are on the current slide's animations.</summary>
+        public bool IsEditingAnimations { get; set; }
+
+        public IEnumerable<AnimationInfo> SlideAnimations => Loaded && Idx < SlideCount
+            ? Enumerable.Range(0, document.getSlideAnimationsCount(Idx)).Select(index => document.getSlideAnimation(Idx, index)).ToList()
+            : Enumerable.Empty<AnimationInfo>();
+
+        public bool HasSelectedAnimation => SelectedAnimationId.HasValue;
+
+        public int? SelectedAnimationId => selectedAnimationId;
+
+        public void SelectAnimation(AnimationInfo aa)
+        {
+            selectedAnimationId = aa?.getId();
+            OnSelectedAnimationsChanged();
+        }
+
+        public bool IsAnimationSelected(AnimationInfo aa) => aa != null && selectedAnimationId == aa.getId();
+
+        public void UnselectAnimations()
+        {
+            selectedAnimationId = null;
+            OnSelectedAnimationsChanged();
+        }
+
+        public void RemoveAnimation()
+        {
+            document.removeSlideAnimation(Idx, selectedAnimationId.Value);
+            selectedAnimationId = null;
+            NotifyPropertyChanged(nameof(SlideAnimations));
+            OnSelectedAnimationsChanged();
+            OnSlideChanged();
+        }
+
+        private void OnSelectedAnimationsChanged()
+        {
+            NotifyPropertyChanged(nameof(HasSelectedAnimation));
+            NotifyPropertyChanged(nameof(SelectedAnimationId));
+            SelectedAnimationsChanged?.Invoke(this, EventArgs.Empty);
+            RaiseCommandsChanged();
+        }
+
+        public event EventHandler SpellcheckChanged;
+
+        public PPTSpellCheckResult getMisspelledWordAtCurrentCursor() => Loaded ? document.getMisspelledWordAtCursor() : null;
+
+        public IList<string> getSuggestionsForWord(PPTSpellCheckResult result)
+        {
+            using StringVector suggestions = document.getSpellingSuggestions(result);
+            return suggestions.ToList();
+        }
+
+        public void ReplaceResult(PPTSpellCheckResult result, string replaceString)
+        {
+            document.replaceMisspelledWord(result, replaceString);
+            SpellcheckChanged?.Invoke(this, EventArgs.Empty);
+            OnSlideChanged();
+        }
+
+        /// <summary>The underlines of the current slide's (or its notes') misspelled words, in model units.</summary>
+        public IEnumerable<IEnumerable<Point>> SpellcheckResults(bool isNotes) => Loaded && Idx < SlideCount
+            ? Enumerable.Range(0, document.getSpellcheckResultsCount(Idx, isNotes)).Select(result =>
+            {
+                using PointFVector outline = document.getSpellcheckResultOutline(Idx, isNotes, result);
+                return (IEnumerable<Point>)outline.Select(point => (Point)point).ToList();
+            }).ToList()
+            : Enumerable.Empty<IEnumerable<Point>>();
 
         #endregion
 

@@ -32,6 +32,27 @@ namespace OfficeSuite.Tests.Presentations
             Assert.Null(none);
         }
 
+        /// <summary>
+        /// The window's Export to PDF (its PremiumFeatureCommandBinding "Export To PDF") and the slide show's pen (Inking)
+        /// ask the locked-feature dialog service, which the program builds on its registered locked features: for a free
+        /// user the feature is there and locked, so the dialog shows (the dialog itself is WPF, which Mono lacks).
+        /// </summary>
+        [Fact]
+        public void AFreeUsersExportToPdfAndSlideShowPenMeetTheLockedFeatureDialog()
+        {
+            using (new TempDataHome("slides-export-"))
+            {
+                var locator = DocumentFramework.DocumentProgramsStartTests.Setup("Slides");
+                var features = locator.GetInstance<ILockedFeatures>();
+
+                foreach (string featureId in new[] { "Export To PDF", PowerpointLockedFeatures.Inking })
+                {
+                    Assert.True(features.TryGetFeature(featureId, out _), featureId);
+                    Assert.True(locator.GetInstance<IFeatureLocker>().ShouldLock(featureId), featureId);
+                }
+            }
+        }
+
         [Fact]
         public void TheLockedTabsItemsAreLockedForAFreeUser()
         {

@@ -22,6 +22,7 @@ public static class DependencyConfig
         IServiceScope scope = ServiceScope.CreateApplicationScope();
         var services = scope.Services;
 
+        services.AddSingleton<MiraLor.LockedFeatures.ILockedFeatures, PowerpointLockedFeatures>();
         services.AddTransient<MiraLor.Controls.Dialogs.WelcomeOnboarding.IWelcomeDialogData, SlidesWelcomeDialogData>();
         services.AddTransient<MiraLor.Controls.Dialogs.Trial.TrialWithoutCard.ITrialDialogData, SlidesTrialDialogData>();
         services.RegisterApplicationSettingsDependencies(Path.Combine(
