@@ -97,6 +97,8 @@ namespace PowerPoint
             RemoveAnimationCommand = Command(RemoveAnimation, () => CanEdit && HasSelectedAnimation);
             InsertPictureCommand = Command(InsertPicture, () => CanEditSlide);
             InsertVideoCommand = Command(InsertVideo, () => CanEditSlide);
+            InsertHyperlinkCommand = Command(AskAndInsertHyperlink, () => CanEdit && SelectedShapeSupportsHyperlink);
+            RemoveHyperlinkCommand = Command(RemoveHyperlink, () => CanEdit && HasHyperlink);
         }
 
         #region Events
@@ -178,6 +180,10 @@ namespace PowerPoint
         /// <summary>The Insert tab's Pictures and Video: a file the user picks, on the current slide.</summary>
         public ICommand InsertPictureCommand { get; }
         public ICommand InsertVideoCommand { get; }
+
+        /// <summary>The Insert tab's Link: the hyperlink dialog's link on the selection; and its Remove Link.</summary>
+        public ICommand InsertHyperlinkCommand { get; }
+        public ICommand RemoveHyperlinkCommand { get; }
 
         #endregion
 
@@ -1000,6 +1006,44 @@ namespace PowerPoint
         public void AddUrlHyperlink(string url, string textToDisplay) => ChangeHyperlink(() => document.addUrlHyperlink(url, textToDisplay));
 
         public void RemoveHyperlink() => ChangeHyperlink(document.removeHyperlink);
+
+        /// <summary>The link that the hyperlink dialog fills in, of its kind (IViewModelHyperlink.HyperlinkType's numbers), on the selection.</summary>
+        public void InsertHyperlink(ViewModelHyperlink vm)
+        {
+            switch (vm.HyperlinkType)
+            {
+                case 0:
+                    AddUrlHyperlink(vm.WebAddress, vm.DisplayText);
+                    break;
+                case 1:
+                    AddEmailHyperlink(vm.EmailAddress, vm.Subject, vm.DisplayText);
+                    break;
+                case 2:
+                    if (vm.Jump != null)
+                        AddJumpHyperlink(vm.Jump.SlideId, vm.Jump.SlideIndex, vm.DisplayText);
+                    break;
+                default:
+                    AddSpecialJumpHyperlink(vm.SpecialLocation, vm.DisplayText);
+                    break;
+            }
+        }
+
+        /// <summary>Shows the hyperlink dialog on the selection's link (a new web address where it has none) and inserts what it says.</summary>
+        private void AskAndInsertHyperlink()
+        {
+            var hyperlink = new ViewModelHyperlink
+            {
+                HyperlinkType = HasHyperlink ? Math.Max(0, Math.Min(HyperlinkType, 2)) : 0,
+                DisplayText = DisplayText,
+                WebAddress = WebAddress,
+                EmailAddress = EmailAddress,
+                Subject = Subject,
+            };
+            var slides = Enumerable.Range(0, SlideCount).Select(slide => new Item((slide + 1).ToString(), document.getSlideId(slide), slide)).ToList();
+            var dialog = new HyperlinkDialog(hyperlink, slides) { Owner = Application.Current?.MainWindow };
+            if (dialog.ShowDialog() == true)
+                InsertHyperlink(hyperlink);
+        }
 
         private void ChangeHyperlink(Action change)
         {
