@@ -38,7 +38,7 @@ namespace OfficeSuite.Tests.AppMode
                 (StorageAddOn, Plan("yearly", 9.99m, "€9,99", 9.99m, "€9,99", null, 50L << 30)));
             var upgrader = new RecordingUpgrader();
             var offer = new OneOffLifetimeDialogViewModel(upgrader, pricing, new FullPriceNow(), new UpsellConfig(),
-                null, new MSGA4AnalyticsImpl(), new RecordingLogger(), null);
+                null, new MSGA4AnalyticsImpl(null, null, false), new RecordingLogger(), null);
 
             offer.OnDialogOpened(new OneOffLifetimeDialogParameters("file menu", new GA4UserFlowData("file menu", TriggeredBySource.file_menu)));
 
@@ -67,7 +67,7 @@ namespace OfficeSuite.Tests.AppMode
         {
             var wizard = new RecordingWizard();
             var activator = new QueuedActivator();
-            var step = new ActivateWithKeyViewModel(wizard, null, "file menu", new RecordingLogger(), new MSGA4AnalyticsImpl(),
+            var step = new ActivateWithKeyViewModel(wizard, null, "file menu", new RecordingLogger(), new MSGA4AnalyticsImpl(null, null, false),
                 null, null, activator);
             step.ActivationKey = "KEY-1";
 

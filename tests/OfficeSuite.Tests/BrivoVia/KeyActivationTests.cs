@@ -26,7 +26,7 @@ namespace OfficeSuite.Tests.BrivoVia
             service.ApiUrl = server.Url;
             ApplicationMode mode = ApplicationModeTests.Mode();
             mode.UpdateBrivoViaPurchase(new PurchaseInfoModel(), false, null);
-            var activator = new KeyActivator(service, new SynchronizerPurchaseVerifier(), new MSGA4AnalyticsImpl(),
+            var activator = new KeyActivator(service, new SynchronizerPurchaseVerifier(), new MSGA4AnalyticsImpl(null, null, false),
                 new DraraTorRelevantFeatures(), mode, null, new RecordingLogger());
 
             ActivationResult result = await activator.ActivateWithKeyAsync("AAAA-BBBB-CCCC", "file menu");

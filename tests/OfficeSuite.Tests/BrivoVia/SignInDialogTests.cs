@@ -23,7 +23,7 @@ namespace OfficeSuite.Tests.BrivoVia
             service.ApiUrl = server.Url;
             // Only what the address step and the sign-up step reach is given; the rest comes in with a sign-in.
             var dialog = new LoginDialogViewModel(new NullLogger(), null, null, service, null, null, null,
-                new MSGA4AnalyticsImpl(), null, null, null, null, null, null, null, null);
+                new MSGA4AnalyticsImpl(null, null, false), null, null, null, null, null, null, null, null);
 
             // As most callers open it: with no step named.
             dialog.OnDialogOpened(new LoginDialogParameters("Account"));

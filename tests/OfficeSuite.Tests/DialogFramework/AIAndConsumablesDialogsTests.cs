@@ -29,7 +29,7 @@ namespace OfficeSuite.Tests.DialogFramework
                 {
                     var permission = new AIAnnouncementDialogPermissionChecker(repository);
                     Assert.True(permission.ShouldDisplay());
-                    var announcement = new AIAnnouncementDialogViewModel(events, permission, new MSGA4AnalyticsImpl());
+                    var announcement = new AIAnnouncementDialogViewModel(events, permission, new MSGA4AnalyticsImpl(null, null, false));
                     int closed = 0;
                     announcement.RequestClose += result => closed++;
 

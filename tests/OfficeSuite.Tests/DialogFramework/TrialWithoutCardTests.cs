@@ -17,7 +17,7 @@ namespace OfficeSuite.Tests.DialogFramework
         public void TheEndedTrialsReminderClosesAndOpensGoPremiumWithWhatShowedIt()
         {
             var upgrader = new Upgrader();
-            var reminder = new TrialWithoutCardReminderViewModel(upgrader, new MSGA4AnalyticsImpl());
+            var reminder = new TrialWithoutCardReminderViewModel(upgrader, new MSGA4AnalyticsImpl(null, null, false));
             int closed = 0;
             reminder.RequestClose += result => closed++;
             var userFlowData = new GA4UserFlowData("No CC trial end", TriggeredBySource.banderol);
@@ -39,7 +39,7 @@ namespace OfficeSuite.Tests.DialogFramework
         public void ARemindersFlowDuringTheTrialIsTheUpgradeDuringTheTrialAndSkipOnlyCloses()
         {
             var upgrader = new Upgrader();
-            var reminder = new TrialWithoutCardReminderViewModel(upgrader, new MSGA4AnalyticsImpl());
+            var reminder = new TrialWithoutCardReminderViewModel(upgrader, new MSGA4AnalyticsImpl(null, null, false));
             int closed = 0;
             reminder.RequestClose += result => closed++;
             var userFlowData = GA4UserFlowData.GetEmpty();

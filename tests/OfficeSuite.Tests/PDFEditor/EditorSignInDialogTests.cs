@@ -16,7 +16,7 @@ namespace OfficeSuite.Tests.PDFEditor
         private static PdfExtraLogInDialogViewModel Open(bool isLoginMandatory)
         {
             // Only what opening the sign-in step reaches is given.
-            var dialog = new PdfExtraLogInDialogViewModel(new NullLogger(), null, null, new MSGA4AnalyticsImpl(), null,
+            var dialog = new PdfExtraLogInDialogViewModel(new NullLogger(), null, null, new MSGA4AnalyticsImpl(null, null, false), null,
                 AccountService.Instance, null, null, null, null, null, null, null, null, null, null);
             dialog.OnDialogOpened(new LoginDialogParameters("Mandatory Login After Purchase", "SelectLogin",
                 "Sign in", "After your purchase", "label", isLoginMandatory));

@@ -237,7 +237,7 @@ namespace OfficeSuite.Tests.PDFEditor
             var plans = Opened();
             var wizard = new Wizard();
             var table = new WpfFeaturesViewModel(wizard, new PdfEditorGeneralPremiumFeatures(), plans.UltimatePersonal, plans.Yearly,
-                plans.OneOff, null, store, new MSGA4AnalyticsImpl(), new OfficeSuite.Tests.QuareFen.RecordingLogger(), plans.ClickedBy,
+                plans.OneOff, null, store, new MSGA4AnalyticsImpl(null, null, false), new OfficeSuite.Tests.QuareFen.RecordingLogger(), plans.ClickedBy,
                 plans.UserFlowData, plans.DiscountCode, config, config);
 
             Assert.Same(table.Ultimate, table.SelectedPlan);
@@ -282,7 +282,7 @@ namespace OfficeSuite.Tests.PDFEditor
             var config = new PdfExtraTagManagerConfigProvider(() => remote, ApplicationModeTests.Mode(), new LooplessDispatcher());
             var dialogs = new DialogsRecorder();
             var install = new Install { DeploymentType = DeploymentType.MicrosoftStore };
-            WelcomeDialogViewModel Welcome() => new WelcomeDialogViewModel(dialogs.Service, new MSGA4AnalyticsImpl(), new StoreTrials("yearly"), install, config);
+            WelcomeDialogViewModel Welcome() => new WelcomeDialogViewModel(dialogs.Service, new MSGA4AnalyticsImpl(null, null, false), new StoreTrials("yearly"), install, config);
 
             Welcome().StartTrialCommand.Execute(null);
             install.DeploymentType = DeploymentType.Desktop;

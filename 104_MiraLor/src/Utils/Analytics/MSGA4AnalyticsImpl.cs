@@ -23,7 +23,7 @@ namespace MiraLor.Utils.Analytics
 
         /// <summary>
         /// Takes the tracker and logger that the program's registrations give through the service
-        /// locator; a program that registers no tracker (the synchroniser) drops its events.
+        /// locator; with no tracker registered (the synchroniser), or no locator set, it drops its events.
         /// </summary>
         public MSGA4AnalyticsImpl()
             : this(FromRegistrations<IAnalyticsTracker>(), FromRegistrations<ILogger>(), AppConfiguration.LogTimeMeasurement)
@@ -36,7 +36,7 @@ namespace MiraLor.Utils.Analytics
             {
                 return global::CommonServiceLocator.ServiceLocator.Current.GetInstance<T>();
             }
-            catch (global::CommonServiceLocator.ActivationException)
+            catch (Exception e) when (e is global::CommonServiceLocator.ActivationException || e is InvalidOperationException)
             {
                 return null;
             }
