@@ -234,6 +234,20 @@ namespace OfficeSuite.Organizer.Exchange;
             .AddSingleton<OfficeSuite.Contacts.Core.Sync.Services.ServerToClient.IServerContactsDataService, OfficeSuite.Contacts.Core.Sync.Services.ServerToClient.ServerContactsDataService>()
             .AddTransient<Func<ExchangeService, IExchangeFolderContentSynchronizer<OfficeSuite.Contacts.Storage.Entities.Folder>>>(provider => exchangeService =>
                 provider.GetService<ExchangeContactsFolderContentSynchronizer>(DependencyOverride.With(exchangeService)));
+        // The client-to-server handler's synchronizer for the spooler's service: the contacts core's address book and contact
+        // passes (as a CardDAV account's) on the Exchange folder and contact synchronizers, which write to that service.
+        accountScope.Services
+            .AddTransient<Func<ExchangeService, OfficeSuite.Contacts.Core.Sync.Services.IClientToServerSynchronizer>>(provider => exchangeService =>
+                provider.GetService<OfficeSuite.Contacts.Core.Sync.Services.ClientToServerSynchronizer>(DependencyOverride.With(exchangeService)))
+            .AddTransient<OfficeSuite.Contacts.Core.Sync.Services.Folders.IFolderSynchronizer, Contacts.Services.Folders.ExchangeFolderSynchronizer>()
+            .AddTransient<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Folders.INewFolderSynchronizer, Contacts.Services.Folders.ExchangeNewFolderSynchronizer>()
+            .AddTransient<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Folders.IUpdatedFolderSynchronizer, Contacts.Services.Folders.ExchangeUpdatedFolderSynchronizer>()
+            .AddTransient<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Folders.IRemovedFolderSynchronizer, Contacts.Services.Folders.ExchangeRemovedFolderSynchronizer>()
+            .AddTransient<OfficeSuite.Contacts.Core.Sync.Services.Contacts.IContactSynchronizer, Contacts.Services.Contacts.ExchangeContactSynchronizer>()
+            .AddTransient<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Contacts.INewContactSynchronizer, Contacts.Services.Contacts.ExchangeNewContactSynchronizer>()
+            .AddTransient<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Contacts.IUpdatedContactSynchronizer, Contacts.Services.Contacts.ExchangeUpdatedContactSynchronizer>()
+            .AddTransient<OfficeSuite.Contacts.Core.Sync.Protocols.Abstractions.Contacts.IRemovedContactSynchronizer, Contacts.Services.Contacts.ExchangeRemovedContactSynchronizer>()
+            .AddTransient<Contacts.Services.Contacts.Internal.IExchangeContactUpdater, Contacts.Services.Contacts.Internal.ExchangeContactUpdater>();
 
         return accountScope;
     }

@@ -88,6 +88,14 @@ namespace Microsoft.Exchange.WebServices.Data
         }
     }
 
+    /// <summary>A contacts folder (an address book).</summary>
+    public class ContactsFolder : Folder
+    {
+        public ContactsFolder(ExchangeService service) : base(service)
+        {
+        }
+    }
+
     public partial class FindFoldersResults
     {
         public IList<Folder> Folders => this;

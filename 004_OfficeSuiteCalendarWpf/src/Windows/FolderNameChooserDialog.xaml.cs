@@ -12,7 +12,9 @@ public partial class FolderNameChooserDialog : DialogWindow2
 	/// </summary>
 	public FolderNameChooserDialog()
 	{
-		// Only builds the XAML-defined content; no other setup happens here.
 		InitializeComponent();
+		// The dialog closes when its view model asks to (after OK or Cancel set its DialogResult).
+		OfficeSuite.Contacts.Wpf.Views.InteractionTriggers.Follow<OfficeSuite.Calendar.Wpf.ViewModels.FolderNameChooserViewModel>(this,
+			(viewModel => viewModel.CloseInteraction, new OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction()));
 	}
 }

@@ -59,6 +59,7 @@ namespace OfficeSuite.Tests.Calendar
         private readonly Folder home = new Folder { Name = "Home" };
         private readonly ICalendarAccountDbContext store;
         private readonly ICalendarApplication application;
+        private readonly ICalendarAccount calendarAccount;
         private readonly IEventDataService events;
         private readonly ILocalizationService localization =
             new Events.Events<ILocalizationService>(call =>
@@ -94,8 +95,13 @@ namespace OfficeSuite.Tests.Calendar
             store = calendarScope.GetService<ICalendarAccountDbContext>();
             store.Folders.Insert(new[] { home });
             events = calendarScope.GetService<IEventDataService>();
+            var folders = calendarScope.GetService<OfficeSuite.Calendar.Core.ServiceInterfaces.IFolderDataService>();
+            var commands = new Events.Events<OfficeSuite.Calendar.Core.ServiceInterfaces.ICalendarCommandsService>(call => System.Threading.Tasks.Task.CompletedTask).Object;
             var calendar = new Events.Events<ICalendarAccount>(call =>
-                call.MethodName == "get_Events" ? events : call.MethodName == "get_Account" ? account : null);
+                call.MethodName == "get_Events" ? events : call.MethodName == "get_Account" ? account
+                : call.MethodName == "get_Folders" ? folders : call.MethodName == "get_Commands" ? commands
+                : call.MethodName == "get_CanManipulateFolders" ? true : null);
+            calendarAccount = calendar.Object;
             application = new Events.Events<ICalendarApplication>(call => call.MethodName == "GetAccount" ? calendar.Object : null).Object;
         }
 
@@ -206,6 +212,76 @@ namespace OfficeSuite.Tests.Calendar
             Assert.Equal(third, child.RecurrenceId);
             Assert.Equal("Stand-up, later", child.Summary);
             Assert.Equal("Stand-up", stored.Root.Summary);
+        }
+
+        /// <summary>
+        /// An event dragged to another time in the schedule: the schedule's edited event hands the moved occurrence to
+        /// the registered editor service's QuickEdit, which writes the new times into the calendar store.
+        /// </summary>
+        [Fact]
+        public void A_moved_event_s_new_time_reaches_the_store_through_QuickEdit()
+        {
+            var start = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
+            var dentist = new CalendarEvent
+            {
+                Summary = "Dentist", FolderId = home.Id,
+                StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddHours(1).Ticks, EndDateTimeZoneId = "UTC",
+            };
+            Assert.True(new AppointmentDataCreatorService(application).Create(account, dentist));
+            var movedStart = new DateTime(2027, 3, 2, 14, 0, 0, DateTimeKind.Local);
+            var moved = new Occurrence
+            {
+                Id = new OccurrenceId(account, dentist.Id, 0), TimeSpan = new DateTimeSpan(movedStart, movedStart.AddHours(1)), Name = "Dentist",
+                AllDayEvent = false, OccurrenceType = OccurrenceType.Single, Location = "", OrganizerName = "", OrganizerAddress = "",
+                IsReadOnly = false, FolderId = home.Id, Transparency = EventTransparency.Opaque, EventStatus = default, AttendeeStatus = null,
+                Color = "", IsMeeting = false, ComponentId = dentist.ComponentIdentifier,
+            };
+
+            Assert.True(Joined().GetService<IAppointmentDataEditorService>().QuickEdit(moved));
+
+            var stored = Assert.Single(store.Events.FindEventsByComponentIdAndFolder(dentist.ComponentIdentifier, home.Id));
+            Assert.Equal(movedStart.ToUniversalTime().Ticks, stored.StartDate);
+            Assert.Equal(movedStart.AddHours(1).ToUniversalTime().Ticks, stored.EndDate);
+        }
+
+        /// <summary>
+        /// A calendar deleted from the calendar tree (its menu's Delete, or the Delete key, which runs the same command): the
+        /// node that the calendar's registered factories make runs its DeleteCommand, which asks the tree (answered yes here, as
+        /// the tree view answers) and deletes the calendar from the account's store.
+        /// </summary>
+        [Fact]
+        public void A_calendar_deleted_through_its_tree_nodes_command_leaves_the_account()
+        {
+            var provider = Joined();
+            var asked = new List<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType>();
+            provider.GetService<IObservable<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs>>("Calendar").Subscribe(new TreeAnswer(e =>
+            {
+                asked.Add(e.EventType);
+                if (e.EventType == OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.DeleteCalendarPermanently)
+                {
+                    e.Data = true;
+                }
+            }));
+            home.UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges.All;
+            var folder = provider.GetService<Func<ICalendarAccount, Folder, bool, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarFolderViewModel>>()(calendarAccount, home, true);
+            var node = provider.GetService<Func<IObserver<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs>, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarAccountItemViewModel, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarAccountItemNode>>()(
+                provider.GetService<IObserver<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs>>("Calendar"), folder);
+
+            node.Delete(new OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode[] { node });
+
+            Assert.Contains(OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.DeleteCalendarPermanently, asked);
+            Assert.Null(store.Folders.Find(home.Id));
+        }
+
+        private sealed class TreeAnswer(Action<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs> next) : IObserver<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs>
+        {
+            public void OnNext(OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs value) => next(value);
+
+            public void OnError(Exception error) => throw error;
+
+            public void OnCompleted()
+            {
+            }
         }
 
         /// <summary>

@@ -6,7 +6,9 @@ using QuareFen.Wpf.Behaviors;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.App.ImportWizard.Data;
 using OfficeSuite.Organizer.App.ImportWizard.ViewModels;
+using OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages;
 using OfficeSuite.Organizer.App.ImportWizard.Views.Events;
+using OfficeSuite.Organizer.Wpf.Actions;
 using OfficeSuite.Organizer.Wpf.EventArguments;
 using OfficeSuite.Organizer.Wpf.Interfaces;
 using OfficeSuite.Organizer.Wpf.Windows;
@@ -38,6 +40,40 @@ public partial class ImportWizardWindow
         WindowClosing += ImportWizardWindow_Closing;
         Loaded += ImportWizardWindow_Loaded;
 
+        // The current page's requests show their dialogs over this window: an import error in a message box, the
+        // duplicates warning as a Yes/No question and a new calendar's name in the folder name dialog.
+        var errorTrigger = CreateTrigger(new ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OK });
+        var duplicatesTrigger = CreateTrigger(new ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+        var folderNameTrigger = CreateTrigger(new ShowDialogAction<OfficeSuite.Calendar.Wpf.Windows.FolderNameChooserDialog, object>());
+        void FollowCurrentPage()
+        {
+            var page = ViewModel.CurrentWizardPage;
+            errorTrigger.SourceObject = page switch
+            {
+                ChooseImportSourcePage source => source.ImportErrorInteraction,
+                SelectCalendarPage calendar => calendar.ImportErrorInteraction,
+                SelectAddressBookPage addressBook => addressBook.ImportErrorInteraction,
+                SelectTargetFolderForPstImportPage pst => pst.ImportErrorInteraction,
+                _ => null,
+            };
+            duplicatesTrigger.SourceObject = page switch
+            {
+                SelectCalendarPage calendar => calendar.ImportDuplicatesWarningInteraction,
+                SelectAddressBookPage addressBook => addressBook.ImportDuplicatesWarningInteraction,
+                _ => null,
+            };
+            folderNameTrigger.SourceObject = (page as SelectCalendarPage)?.FolderNameChooserInteraction;
+        }
+
+        ViewModel.PropertyChanged += (sender, args) =>
+        {
+            if (args.PropertyName == nameof(ImportWizardMainViewModel.CurrentWizardPage))
+            {
+                FollowCurrentPage();
+            }
+        };
+        FollowCurrentPage();
+
         // A window taller than the work area is pinned to the top and shrunk to fit the screen.
         if (Height > SystemParameters.WorkArea.Height)
         {
@@ -48,6 +84,14 @@ public partial class ImportWizardWindow
         // Each page view raises this bubbling event when loaded, so the window hears pages as they
         // change.
         AddHandler(ImportWizardPageViewEvents.ImportWizardPageViewLoadedEvent, new RoutedEventHandler(OnImportWizardPageViewLoaded));
+    }
+
+    private Microsoft.Xaml.Behaviors.EventTrigger CreateTrigger(Microsoft.Xaml.Behaviors.TriggerAction action)
+    {
+        action.Attach(this);
+        var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
+        trigger.Actions.Add(action);
+        return trigger;
     }
 
     private void OnImportWizardPageViewLoaded(object sender, RoutedEventArgs e)

@@ -130,6 +130,19 @@ public partial class AccountItemsSectionView : UserControlBase, ICompactControl
         }
     }
 
+    /// <summary>
+    /// A colour picked in a calendar's menu: the folders view model changes the right-clicked calendar's colour.
+    /// </summary>
+    private void ColourMenuItem_Click(object sender, RoutedEventArgs e)
+    {
+        if (e.OriginalSource is MenuItem { DataContext: string color } && sender is MenuItem { DataContext: OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarAccountItemNode node }
+            && node.ViewModel is OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarFolderViewModel folder
+            && DataContext is OfficeSuite.Calendar.Wpf.ViewModels.CalendarFoldersViewModel foldersViewModel)
+        {
+            ((System.Windows.Input.ICommand)foldersViewModel.ColorChangedCommand).Execute(new OfficeSuite.Calendar.Wpf.Models.ChangeCalendarColorModel { CalendarFolderViewModel = folder, CalendarFolderColor = color });
+        }
+    }
+
     private void TreeView_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
     {
         CompactLayoutIfFloating();

@@ -366,5 +366,30 @@ namespace OfficeSuite.Tests.Organizer.Exchange
                     new OfficeSuite.Organizer.Exchange.Dispatching.ExchangeCommandExecutionContext(new Ews.ExchangeService(), 1), CancellationToken.None, CancellationToken.None));
             Assert.Equal(DateTime.MinValue, accountServices.GetService<IAccountSettingsService>().GetValue(ContactsAccountSettingsDefinitions.LastSyncDateTimeUTC));
         }
-    }
+    
+        /// <summary>
+        /// A contact that the user makes in an Exchange address book, through the client-to-server handler that the contacts'
+        /// map names and the synchronizer that the contacts scope makes for the spooler's service (the contacts core's pass on
+        /// the Exchange contact synchronizers): the new contact goes to the server, which refuses it, and it stays flagged for the
+        /// next pass.
+        /// </summary>
+        [Fact]
+        public async Task A_contact_made_in_an_Exchange_address_book_is_sent_by_its_client_to_server_pass()
+        {
+            var (_, accountServices) = AddedExchangeAccount();
+            var store = accountServices.GetService<OfficeSuite.Contacts.Storage.Persistence.IContactsAccountDbContext>();
+            var people = new OfficeSuite.Contacts.Storage.Entities.Folder { Name = "People", RemoteId = "people-id" };
+            mainThread.Factory.StartNew(() => store.Folders.Insert(new[] { people })).Wait();
+            var ada = new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = people.Id, ComponentIdentifier = "ada", DisplayName = "Ada Lovelace", FirstName = "Ada", SyncFlag = SyncFlag.New };
+            mainThread.Factory.StartNew(() => store.Contacts.Insert(ada)).Wait();
+            var contactsServices = accountServices.GetService<ServiceProviderMap<AccountType>>()[AccountType.Contacts];
+
+            var handler = contactsServices.GetService<OfficeSuite.Organizer.Exchange.Contacts.Handlers.SyncClientToServerCommandHandler>();
+            await handler.Execute(new OfficeSuite.Contacts.Core.Sync.Commands.SyncClientToServerCommand(),
+                new OfficeSuite.Organizer.Exchange.Dispatching.ExchangeCommandExecutionContext(new Ews.ExchangeService(), 1), CancellationToken.None, CancellationToken.None);
+
+            Assert.Contains(fixture.Logger.Entries, e => e.StartsWith("Error: ExchangeContactSynchronizer.SynchronizeInternal: Failed to synchronize contact"));
+            Assert.True(mainThread.Factory.StartNew(() => store.Contacts.Find(ada.Id)).Result.SyncFlag.HasFlag(SyncFlag.New));
+        }
+}
 }

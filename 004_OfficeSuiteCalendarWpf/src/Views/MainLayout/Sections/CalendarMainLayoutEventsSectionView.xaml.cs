@@ -34,8 +34,10 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
             Loaded += CalendarMainLayoutEventsSectionView_Loaded;
 
             // The schedule's gestures become the shell's requests: a double-clicked event opens in its editor and an
-            // event drawn (typed) in the schedule opens the new-event window on its times; Delete is handled below.
+            // event drawn (typed) in the schedule opens the new-event window on its times, an event moved or resized is
+            // saved; Delete is handled below.
             AddHandler(ScheduleViewControl.OccurrenceEditingEvent, new RoutedEventHandler(ScheduleView_OccurrenceEditing));
+            AddHandler(ScheduleViewControl.OccurrenceEditedEvent, new RoutedEventHandler(ScheduleView_OccurrenceEdited));
             AddHandler(ScheduleViewControl.OccurrenceCreatedEvent, new RoutedEventHandler(ScheduleView_OccurrenceCreated));
 
             // Each view gets two shortcuts. The indexer initializer assigns rather than adds, so a
@@ -149,6 +151,14 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
             var occurrence = ((OccurrenceEventArgs)e).Occurrence;
             var eventData = new EventNotificationData { Account = occurrence.Id.Account, EventId = occurrence.Id.Id, RecurrenceId = occurrence.Id.RecurrenceId };
             ViewModel?.EditEventsCommand.Execute(eventData.GetEditEventNotification(RecurrencePreference.Choose));
+            e.Handled = true;
+        }
+
+        private void ScheduleView_OccurrenceEdited(object sender, RoutedEventArgs e)
+        {
+            var args = (OccurrenceEditedEventArgs)e;
+            // An edit that is not saved is vetoed, and the schedule puts the occurrence back.
+            args.Data.Cancel = ViewModel?.CalendarScheduleViewModel2.QuickEdit(args.Occurrence) != true;
             e.Handled = true;
         }
 

@@ -5,7 +5,7 @@ using OfficeSuite.Contacts.Storage.Persistence;
 using OfficeSuite.Contacts.Storage.RepositoryInterfaces;
 using OfficeSuite.Framework;
 using OfficeSuite.Organizer.Common.Enums;
-using OfficeSuite.Organizer.Data.Extensions;
+using OfficeSuite.Organizer.Data;
 using OfficeSuite.Organizer.Exchange.Helpers;
 using System;
 using System.Linq;
@@ -163,9 +163,9 @@ namespace OfficeSuite.Organizer.Exchange.Contacts.Services.Folders
                     // local RemoteId.
                     remoteFolder.Load(ExchangeHelper.ContactsFolderPropertySet, gracefulToken);
                     folderToCreate.RemoteId = remoteFolder.Id.UniqueId;
-                    // LateCreation is cleared only after the RemoteId is set, so the folder counts
+                    // New is cleared only after the RemoteId is set, so the folder counts
                     // as created only when it is linked.
-                    folderToCreate.ClearFolderFlags(FolderFlags.LateCreation);
+                    folderToCreate.ClearFolderFlags(FolderFlags.New);
                     dbContext.Folders.Update(new Folder[] { folderToCreate });
                     logger.LogInfo($"CreateFolder: New remote folder created: '{parentCacheFolder?.Name}" + "\\" + $"{folderToCreate.Name}'");
                 }

@@ -449,6 +449,20 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                 && ((node.Parent as AccountItemNode)?.ViewModel.Id != this.ViewModel.Id);
         }
 
+        /// <summary>
+        /// The Delete key runs each node's own delete command (the tree's confirmation, then the stored folder's delete).
+        /// </summary>
+        public override void Delete(OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode[] nodes)
+        {
+            foreach (AccountItemNode node in nodes.OfType<AccountItemNode>())
+            {
+                if (node.DeleteCommand.CanExecute())
+                {
+                    node.DeleteCommand.Execute();
+                }
+            }
+        }
+
         public override void DeleteWithoutConfirmation(OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode[] nodes)
         {
             foreach (AccountItemNode node in nodes.OfType<AccountItemNode>())

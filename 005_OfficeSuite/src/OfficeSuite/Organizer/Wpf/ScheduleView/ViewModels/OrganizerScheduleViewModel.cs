@@ -35,6 +35,7 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
         private readonly IDispatcher dispatcher;
         private readonly IOccurrenceLoader occurrenceLoader;
         private readonly IAppointmentSelectionInfoFactory appointmentSelectionInfoFactory;
+        private readonly IAppointmentDataEditorService appointmentDataEditorService;
         private readonly ILocalizationService localizationService;
         private readonly int loadBufferCountInDays;
 
@@ -70,6 +71,7 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
             this.dispatcher = dispatcher;
             this.occurrenceLoader = occurrenceLoader;
             this.appointmentSelectionInfoFactory = appointmentSelectionInfoFactory;
+            this.appointmentDataEditorService = appointmentDataEditorService;
             this.localizationService = localizationService;
             this.loadBufferCountInDays = loadBufferCountInDays;
             AccountContext = accountContext;
@@ -86,6 +88,23 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
         {
             GoToPreviousPeriodCommand = new DelegateCommand(GoToPreviousPeriodInternal);
             GoToNextPeriodCommand = new DelegateCommand(GoToNextPeriodInternal);
+        }
+
+        /// <summary>
+        /// Saves an occurrence moved or resized in the schedule (no mail is sent); false when nothing was saved, so
+        /// the schedule puts the occurrence back.
+        /// </summary>
+        public bool QuickEdit(Occurrence occurrence)
+        {
+            try
+            {
+                return appointmentDataEditorService.QuickEdit(occurrence);
+            }
+            catch (Exception e)
+            {
+                logger.LogException(e);
+                return false;
+            }
         }
 
         public ICommand GoToPreviousPeriodCommand { get; private set; }
