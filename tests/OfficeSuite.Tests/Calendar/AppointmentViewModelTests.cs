@@ -55,6 +55,7 @@ namespace OfficeSuite.Tests.Calendar
     public class AppointmentViewModelTests : IDisposable
     {
         private readonly StorageFixture fixture = new StorageFixture();
+        private readonly Nito.AsyncEx.AsyncContextThread mainThread = new Nito.AsyncEx.AsyncContextThread();
         private readonly Account account = new Account(9, "0d7e3c11-0000-4000-8000-000000000009");
         private readonly Folder home = new Folder { Name = "Home" };
         private readonly ICalendarAccountDbContext store;
@@ -89,17 +90,20 @@ namespace OfficeSuite.Tests.Calendar
             scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
             {
                 organizerScope.Services.AddSingleton<IAccountSettingsService>(settings);
+                // The folder actions' dispatcher (the calendar's folder service takes it), on the main thread that 005 gives.
+                organizerScope.Services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IDispatcher>(new OfficeSuite.Tests.Mail.MailAccountRegistrationTests.MainThreadDispatcher(mainThread));
+                organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: false);
                 organizerScope.AddCalendarCoreOrganizerAccountServices(CalendarAccountType.Local).AddCalendarStorageOrganizerAccountServices();
                 calendarScope = organizerScope.CreateChildScope<ICalendarAccount>(s => s.AddCoreCalendarAccountServices(new CalendarAccountScopeRegistrationContext(CalendarAccountType.Local)));
             }).GetService<ICalendarAccountDbContext>();
             store = calendarScope.GetService<ICalendarAccountDbContext>();
             store.Folders.Insert(new[] { home });
             events = calendarScope.GetService<IEventDataService>();
-            var folders = calendarScope.GetService<OfficeSuite.Calendar.Core.ServiceInterfaces.IFolderDataService>();
+            var folders = new Lazy<OfficeSuite.Calendar.Core.ServiceInterfaces.IFolderDataService>(calendarScope.GetService<OfficeSuite.Calendar.Core.ServiceInterfaces.IFolderDataService>);
             var commands = new Events.Events<OfficeSuite.Calendar.Core.ServiceInterfaces.ICalendarCommandsService>(call => System.Threading.Tasks.Task.CompletedTask).Object;
             var calendar = new Events.Events<ICalendarAccount>(call =>
                 call.MethodName == "get_Events" ? events : call.MethodName == "get_Account" ? account
-                : call.MethodName == "get_Folders" ? folders : call.MethodName == "get_Commands" ? commands
+                : call.MethodName == "get_Folders" ? folders.Value : call.MethodName == "get_Commands" ? commands
                 : call.MethodName == "get_CanManipulateFolders" ? true : null);
             calendarAccount = calendar.Object;
             application = new Events.Events<ICalendarApplication>(call => call.MethodName == "GetAccount" ? calendar.Object : null).Object;
@@ -109,6 +113,7 @@ namespace OfficeSuite.Tests.Calendar
         {
             store.Dispose();
             fixture.Dispose();
+            mainThread.Dispose();
         }
 
         private AppointmentViewModel Editor(DateTime startUtc, DateTime endUtc)
@@ -245,43 +250,23 @@ namespace OfficeSuite.Tests.Calendar
         }
 
         /// <summary>
-        /// A calendar deleted from the calendar tree (its menu's Delete, or the Delete key, which runs the same command): the
-        /// node that the calendar's registered factories make runs its DeleteCommand, which asks the tree (answered yes here, as
-        /// the tree view answers) and deletes the calendar from the account's store.
+        /// A calendar deleted from the calendar tree: its node's DeleteCommand (the menu's Delete, and the Delete key, which runs
+        /// the same command), once the tree has confirmed, deletes the calendar through the folder view model that the calendar's
+        /// registered factory makes, and the calendar leaves the account's store. (The node itself, 005's AccountItemNode, has
+        /// WPF types in its members, and Mono cannot lay its class out: the test starts at the view model that the node calls.)
         /// </summary>
         [Fact]
-        public void A_calendar_deleted_through_its_tree_nodes_command_leaves_the_account()
+        public void A_calendar_deleted_through_its_tree_view_model_leaves_the_account()
         {
-            var provider = Joined();
-            var asked = new List<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType>();
-            provider.GetService<IObservable<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs>>("Calendar").Subscribe(new TreeAnswer(e =>
-            {
-                asked.Add(e.EventType);
-                if (e.EventType == OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.DeleteCalendarPermanently)
-                {
-                    e.Data = true;
-                }
-            }));
             home.UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges.All;
-            var folder = provider.GetService<Func<ICalendarAccount, Folder, bool, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarFolderViewModel>>()(calendarAccount, home, true);
-            var node = provider.GetService<Func<IObserver<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs>, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarAccountItemViewModel, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarAccountItemNode>>()(
-                provider.GetService<IObserver<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs>>("Calendar"), folder);
+            var factory = Joined().GetService<Func<ICalendarAccount, Folder, bool, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarFolderViewModel>>();
+            // The tree's view models live on the main thread, where the folder service hands its actions back.
+            var folder = mainThread.Factory.StartNew(() => factory(calendarAccount, home, true)).Result;
+            Assert.True(folder.IsDeletable);
 
-            node.Delete(new OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode[] { node });
+            mainThread.Factory.StartNew(folder.Delete).Wait();
 
-            Assert.Contains(OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventType.DeleteCalendarPermanently, asked);
             Assert.Null(store.Folders.Find(home.Id));
-        }
-
-        private sealed class TreeAnswer(Action<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs> next) : IObserver<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs>
-        {
-            public void OnNext(OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs value) => next(value);
-
-            public void OnError(Exception error) => throw error;
-
-            public void OnCompleted()
-            {
-            }
         }
 
         /// <summary>
