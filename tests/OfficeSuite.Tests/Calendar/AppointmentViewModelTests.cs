@@ -55,10 +55,12 @@ namespace OfficeSuite.Tests.Calendar
     public class AppointmentViewModelTests : IDisposable
     {
         private readonly StorageFixture fixture = new StorageFixture();
+        private readonly Nito.AsyncEx.AsyncContextThread mainThread = new Nito.AsyncEx.AsyncContextThread();
         private readonly Account account = new Account(9, "0d7e3c11-0000-4000-8000-000000000009");
         private readonly Folder home = new Folder { Name = "Home" };
         private readonly ICalendarAccountDbContext store;
         private readonly ICalendarApplication application;
+        private readonly ICalendarAccount calendarAccount;
         private readonly IEventDataService events;
         private readonly ILocalizationService localization =
             new Events.Events<ILocalizationService>(call =>
@@ -88,14 +90,22 @@ namespace OfficeSuite.Tests.Calendar
             scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
             {
                 organizerScope.Services.AddSingleton<IAccountSettingsService>(settings);
+                // The folder actions' dispatcher (the calendar's folder service takes it), on the main thread that 005 gives.
+                organizerScope.Services.AddSingleton<OfficeSuite.Organizer.Common.Interfaces.IDispatcher>(new OfficeSuite.Tests.Mail.MailAccountRegistrationTests.MainThreadDispatcher(mainThread));
+                organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: false);
                 organizerScope.AddCalendarCoreOrganizerAccountServices(CalendarAccountType.Local).AddCalendarStorageOrganizerAccountServices();
                 calendarScope = organizerScope.CreateChildScope<ICalendarAccount>(s => s.AddCoreCalendarAccountServices(new CalendarAccountScopeRegistrationContext(CalendarAccountType.Local)));
             }).GetService<ICalendarAccountDbContext>();
             store = calendarScope.GetService<ICalendarAccountDbContext>();
             store.Folders.Insert(new[] { home });
             events = calendarScope.GetService<IEventDataService>();
+            var folders = new Lazy<OfficeSuite.Calendar.Core.ServiceInterfaces.IFolderDataService>(calendarScope.GetService<OfficeSuite.Calendar.Core.ServiceInterfaces.IFolderDataService>);
+            var commands = new Events.Events<OfficeSuite.Calendar.Core.ServiceInterfaces.ICalendarCommandsService>(call => System.Threading.Tasks.Task.CompletedTask).Object;
             var calendar = new Events.Events<ICalendarAccount>(call =>
-                call.MethodName == "get_Events" ? events : call.MethodName == "get_Account" ? account : null);
+                call.MethodName == "get_Events" ? events : call.MethodName == "get_Account" ? account
+                : call.MethodName == "get_Folders" ? folders.Value : call.MethodName == "get_Commands" ? commands
+                : call.MethodName == "get_CanManipulateFolders" ? true : null);
+            calendarAccount = calendar.Object;
             application = new Events.Events<ICalendarApplication>(call => call.MethodName == "GetAccount" ? calendar.Object : null).Object;
         }
 
@@ -103,6 +113,7 @@ namespace OfficeSuite.Tests.Calendar
         {
             store.Dispose();
             fixture.Dispose();
+            mainThread.Dispose();
         }
 
         private AppointmentViewModel Editor(DateTime startUtc, DateTime endUtc)
@@ -206,6 +217,56 @@ namespace OfficeSuite.Tests.Calendar
             Assert.Equal(third, child.RecurrenceId);
             Assert.Equal("Stand-up, later", child.Summary);
             Assert.Equal("Stand-up", stored.Root.Summary);
+        }
+
+        /// <summary>
+        /// An event dragged to another time in the schedule: the schedule's edited event hands the moved occurrence to
+        /// the registered editor service's QuickEdit, which writes the new times into the calendar store.
+        /// </summary>
+        [Fact]
+        public void A_moved_event_s_new_time_reaches_the_store_through_QuickEdit()
+        {
+            var start = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
+            var dentist = new CalendarEvent
+            {
+                Summary = "Dentist", FolderId = home.Id,
+                StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddHours(1).Ticks, EndDateTimeZoneId = "UTC",
+            };
+            Assert.True(new AppointmentDataCreatorService(application).Create(account, dentist));
+            var movedStart = new DateTime(2027, 3, 2, 14, 0, 0, DateTimeKind.Local);
+            var moved = new Occurrence
+            {
+                Id = new OccurrenceId(account, dentist.Id, 0), TimeSpan = new DateTimeSpan(movedStart, movedStart.AddHours(1)), Name = "Dentist",
+                AllDayEvent = false, OccurrenceType = OccurrenceType.Single, Location = "", OrganizerName = "", OrganizerAddress = "",
+                IsReadOnly = false, FolderId = home.Id, Transparency = EventTransparency.Opaque, EventStatus = default, AttendeeStatus = null,
+                Color = "", IsMeeting = false, ComponentId = dentist.ComponentIdentifier,
+            };
+
+            Assert.True(Joined().GetService<IAppointmentDataEditorService>().QuickEdit(moved));
+
+            var stored = Assert.Single(store.Events.FindEventsByComponentIdAndFolder(dentist.ComponentIdentifier, home.Id));
+            Assert.Equal(movedStart.ToUniversalTime().Ticks, stored.StartDate);
+            Assert.Equal(movedStart.AddHours(1).ToUniversalTime().Ticks, stored.EndDate);
+        }
+
+        /// <summary>
+        /// A calendar deleted from the calendar tree: its node's DeleteCommand (the menu's Delete, and the Delete key, which runs
+        /// the same command), once the tree has confirmed, deletes the calendar through the folder view model that the calendar's
+        /// registered factory makes, and the calendar leaves the account's store. (The node itself, 005's AccountItemNode, has
+        /// WPF types in its members, and Mono cannot lay its class out: the test starts at the view model that the node calls.)
+        /// </summary>
+        [Fact]
+        public void A_calendar_deleted_through_its_tree_view_model_leaves_the_account()
+        {
+            home.UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges.All;
+            var factory = Joined().GetService<Func<ICalendarAccount, Folder, bool, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarFolderViewModel>>();
+            // The tree's view models live on the main thread, where the folder service hands its actions back.
+            var folder = mainThread.Factory.StartNew(() => factory(calendarAccount, home, true)).Result;
+            Assert.True(folder.IsDeletable);
+
+            mainThread.Factory.StartNew(folder.Delete).Wait();
+
+            Assert.Null(store.Folders.Find(home.Id));
         }
 
         /// <summary>
