@@ -1684,6 +1684,9 @@ namespace PDFCommon
                     try
                     {
                         var convertDialogResult = await Convert(localFilePath!, convertOptionsResult.SelectedLanguages, convertOptionsResult.OcrEnabled, targetFormat, cloudParameters);
+                        // No result: the conversion has shown its notice (no connection, the account service's error).
+                        if (convertDialogResult == null)
+                            return;
                         string resultFileName = convertDialogResult!.CloudParameters != null ? convertDialogResult.CloudParameters.FileName : convertDialogResult.ConvertedFilePath;
                         bool savedInCloud = convertDialogResult.CloudParameters != null;
                         OnConvertCompleted(resultFileName, moduleToOpenIn, savedInCloud);
@@ -2368,7 +2371,7 @@ namespace PDFCommon
                     // save is cancelled or fails, the continuation resets it, so the document
                     // keeps its previous protection. The continuation runs on the UI
                     // synchronization context because it touches the model.
-                    new FileSaver(this, fileTransfer).GetLocalSaveTask().ContinueWith(saveTask =>
+                    new FileSaver(this, fileTransfer).GetSaveTask().ContinueWith(saveTask =>
                     {
                         if (saveTask.IsCanceled || saveTask.IsFaulted)
                         {
@@ -2996,7 +2999,7 @@ namespace PDFCommon
                     // Signing takes effect only when the file is saved. A cancelled or failed save
                     // rolls the document back to mRollbackStateId, so every caller of Sign must
                     // set mRollbackStateId before calling it.
-                    new FileSaver(this, fileTransfer).GetLocalSaveTask().ContinueWith(saveTask =>
+                    new FileSaver(this, fileTransfer).GetSaveTask().ContinueWith(saveTask =>
                     {
                         if (saveTask.IsCanceled || saveTask.IsFaulted)
                         {
@@ -3288,7 +3291,7 @@ namespace PDFCommon
                 // Timestamping, like signing, is applied by saving. A cancelled or failed save
                 // rolls back to mRollbackStateId and clears the signing parameters so the next
                 // save is not timestamped.
-                new FileSaver(this, fileTransfer).GetLocalSaveTask().ContinueWith(saveTask =>
+                new FileSaver(this, fileTransfer).GetSaveTask().ContinueWith(saveTask =>
                 {
                     if (saveTask.IsCanceled || saveTask.IsFaulted)
                     {

@@ -122,7 +122,31 @@ namespace PDF.Controls
 			AddVisualChild(mScrollViewer);
 			AddLogicalChild(mScrollViewer);
 			ApplyModes();
+			CommandBindings.Add(new CommandBinding(NavigationCommands.IncreaseZoom, (sender, e) => ContentScale *= ZoomStep,
+				(sender, e) => e.CanExecute = Document != null && ContentScale < MaxContentScale));
+			CommandBindings.Add(new CommandBinding(NavigationCommands.DecreaseZoom, (sender, e) => ContentScale /= ZoomStep,
+				(sender, e) => e.CanExecute = Document != null && ContentScale > MinContentScale));
+			CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseBack, (sender, e) => { mHistory.MoveBack(); ShowDestination(mHistory.Destination); },
+				(sender, e) => e.CanExecute = Document != null && mHistory.CanMoveBack));
+			CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseForward, (sender, e) => { mHistory.MoveForward(); ShowDestination(mHistory.Destination); },
+				(sender, e) => e.CanExecute = Document != null && mHistory.CanMoveForward));
+			CommandBindings.Add(new CommandBinding(ApplicationCommands.Copy, async (sender, e) => await CopySelectedText(),
+				(sender, e) => e.CanExecute = Document != null && HasSelection));
 		}
+
+		/// <summary>Puts the selected text (ExtractTextOperation over its ends) on the clipboard.</summary>
+		private async Task CopySelectedText()
+		{
+			var operation = new ExtractTextOperation(Pages, mAnchorPage, mAnchorOffset, mCaretPage, mCaretOffset);
+			await operation.Start();
+			ClipboardSafe.SetText(operation.Text);
+		}
+
+		/// <summary>The factor of one zoom step (IncreaseZoom, DecreaseZoom), as the pages' own wheel zoom.</summary>
+		private const double ZoomStep = 1.2;
+
+		/// <summary>The destinations gone to (GoTo), for BrowseBack and BrowseForward; cleared with the document.</summary>
+		private readonly NavigationHistory mHistory = new NavigationHistory();
 
 		/// <summary>
 		/// Hands the interaction mode and read-only state to the pages: text selection in SelectText,
@@ -446,6 +470,12 @@ namespace PDF.Controls
 
 		/// <summary>Shows the page that destination points at.</summary>
 		public void GoTo(Destination destination)
+		{
+			mHistory.Push(destination);
+			ShowDestination(destination);
+		}
+
+		private void ShowDestination(Destination destination)
 		{
 			GoToPage(destination.GetPage(Document.Document), true);
 		}
@@ -807,6 +837,7 @@ namespace PDF.Controls
 		{
 			var view = (DocumentView)d;
 			view.CloseActiveEditor();
+			view.mHistory.Clear();
 			if (e.OldValue is PagedDocument oldDocument)
 				oldDocument.Pages.CollectionChanged -= view.OnPagesChanged;
 			if (view.mPagesProvider != null)

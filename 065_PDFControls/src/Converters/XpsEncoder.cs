@@ -338,7 +338,7 @@ namespace PDF.Controls.Converters
             /// <summary>
             /// Created lazily, so pages that never use a global resource get no dictionary link.
             /// </summary>
-            protected string GlobalResourceDictionary
+            public string GlobalResourceDictionary
             {
                 get
                 {
@@ -467,7 +467,7 @@ namespace PDF.Controls.Converters
                 }
             }
 
-            protected string FindFont(FontDescriptor descriptor, string cidFontCollection)
+            public string FindFont(FontDescriptor descriptor, string cidFontCollection)
             {
                 SystemFont systemFont = Environment.FindSystemFont(descriptor, cidFontCollection);
                 if (systemFont == null)
@@ -484,7 +484,7 @@ namespace PDF.Controls.Converters
                     using (Stream fontStream = new GlyphTypeface(uri).GetFontStream())
                     {
                         byte[] bytes = new byte[fontStream.Length];
-                        fontStream.Read(bytes, 0, bytes.Length);
+                        fontStream.ReadExactly(bytes, 0, bytes.Length);
 
                         var fontUri = AddFont(bytes);
                         CachedFonts.Add(key, fontUri);
@@ -506,7 +506,7 @@ namespace PDF.Controls.Converters
             /// Returns the file path of a matching installed face, falling back to "Segoe UI" when
             /// no family is given. Returns null when no glyph typeface can be resolved.
             /// </summary>
-            protected string FindWatermarkFont(string family, int weight, bool italic, int stretch)
+            public string FindWatermarkFont(string family, int weight, bool italic, int stretch)
             {
                 if (!new Typeface(new FontFamily(string.IsNullOrEmpty(family) ? "Segoe UI" : family),
                     italic ? FontStyles.Italic : FontStyles.Normal,
@@ -528,7 +528,7 @@ namespace PDF.Controls.Converters
             /// Returns width and height of -1 with a null result when the image has not been
             /// written yet. That signals the caller to encode it through AddImage.
             /// </summary>
-            protected string FindImage(ObjectId id, out int width, out int height)
+            public string FindImage(ObjectId id, out int width, out int height)
             {
                 string objName = PdfObjectName(id);
 
@@ -557,7 +557,7 @@ namespace PDF.Controls.Converters
                 return DocumentResources.AddResource(key, type);
             }
 
-            protected bool ContainsResource(string key)
+            public bool ContainsResource(string key)
             {
                 return DocumentResources.FindResource(key) != null;
             }

@@ -47,7 +47,7 @@ namespace PDFEditorApp.Dialogs
 
     #endregion
 
-    public class PdfEditorDialogService : PdfDialogService
+    public class PdfEditorDialogService : PdfDialogService, IDialogsService
     {
         /// <summary>
         /// Static, so one flag is shared by every instance of this service. It is true only while
@@ -296,6 +296,12 @@ namespace PDFEditorApp.Dialogs
             wpfDialog.DataContext = viewModel;
             wpfDialog.ShowDialog();
         }
+
+        /// <summary>
+        /// The common post-load director's expired-subscription step (IDialogsService) opens the
+        /// editor's wizard below.
+        /// </summary>
+        void IDialogsService.ShowWpfSubscriptionExpiredDialog() => ShowWpfSubscriptionExpiredDialog().Forget(GetInstance<QuareFen.Core.Contracts.Interfaces.ILogger>());
 
         public async Task ShowWpfSubscriptionExpiredDialog()
         {

@@ -102,7 +102,7 @@ namespace PDFEditorApp.ViewModels
 
             try
             {
-                await fileSaver.GetLocalSaveTask();
+                await fileSaver.GetSaveTask();
             }
             catch
             {

@@ -73,6 +73,28 @@ namespace MiraLor.Utils
             return window.SaveAsLocalFile(outputDirectory, pureFileName, newExtension);
         }
 
+        /// <summary>
+        /// Saves the document where the user chooses in the Save As dialog (TryGetFilePath): a place on
+        /// this computer saves there; the drive saves into the fresh folder that the dialog gives, which
+        /// is then uploaded. Cancelled when the dialog closes without a choice.
+        /// </summary>
+        public async Task GetSaveTask(SaveAsDialogParameters parameters = null)
+        {
+            var keys = window.ViewModel.SaveExtensions().ToList();
+            if (!TryGetFilePath(out string filePath, out SaveAsCloudFileParameters cloudParameters,
+                parameters ?? new SaveAsDialogParameters(window.ViewModel.Document?.CurrentFile?.FileName, null)))
+            {
+                throw new TaskCanceledException();
+            }
+
+            int index = FileSavers.IndexFileType.GetIndexByFileType(Path.GetExtension(filePath), keys);
+            await window.SaveAsLocalFile(filePath, FileSavers.IndexFileType.GetFileTypeByIndex(index, keys), index < keys.Count ? keys[index] : null);
+            if (cloudParameters != null)
+                await TryUploadToTelreZo(cloudParameters, CancellationToken.None);
+            else
+                recentFoldersStorage.AddOrUpdateRecentFolder(Path.GetDirectoryName(filePath));
+        }
+
         public bool TryGetLocalFilePath(out string filePath, string forcedFileName = null, string forcedFilter = null)
         {
             var saveAsFileSelector = new SaveAsFileSelector();

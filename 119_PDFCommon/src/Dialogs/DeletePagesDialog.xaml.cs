@@ -24,6 +24,12 @@ namespace PDFCommon.Dialogs
             // let the dialog itself validate its contents
             //
             this.DialogValidator = new ModalDialogValidator(this);
+            // The page selection's OK (OkCommand) validates through the dialog's validator.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is PDFCommon.ViewModels.PageSelectionViewModel viewModel)
+                    viewModel.Validator = DialogValidator;
+            };
         }
     }
 
@@ -45,6 +51,12 @@ namespace PDFCommon.Dialogs
             // let the dialog itself validate its contents
             //
             this.DialogValidator = new ModalDialogValidator(this);
+            // The page selection's OK (OkCommand) validates through the dialog's validator.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is PDFCommon.ViewModels.PageSelectionViewModel viewModel)
+                    viewModel.Validator = DialogValidator;
+            };
         }
     }
 }

@@ -247,7 +247,7 @@ namespace PDFCommon.ViewModels
             try
             {
                 pdfDocumentViewModel.CompressionOptions = GetCompressionOptions();
-                await new FileSaver((MSWindow)EldaNix.Current.MainWindow).GetLocalSaveTask();
+                await new FileSaver((MSWindow)EldaNix.Current.MainWindow).GetSaveTask();
             }
             finally
             {

@@ -96,7 +96,7 @@ namespace PDFCommon.ViewModels
 				PDFApplication.ActivePdfDocumentViewModel.SetFlatten(true);
 
 				FileSaver fileSaver = new FileSaver(Application.Current.MainWindow as MiraLor.MSWindow);
-				fileSaver.GetLocalSaveTask(parameters.ForcedFileName)
+				fileSaver.GetSaveTask(parameters)
 				    .ContinueWith((task) =>
 				    {
 					    if (task.IsCanceled || task.IsFaulted)
