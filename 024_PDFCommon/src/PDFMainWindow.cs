@@ -1786,6 +1786,9 @@ namespace PDFCommon
 
         protected override string[] DragDropFileOpenExtensions => new string[] { ".pdf" };
 
+        /// <summary>The PDF programs' file menus have no New page.</summary>
+        protected override bool HasNewFileMenuPage => false;
+
         protected override void FileMenuPrintExecuted(object sender, EventArgs args)
         {
             messenger.GetEvent<ReadModeClosedEvent>().Publish();

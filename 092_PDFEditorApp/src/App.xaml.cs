@@ -126,8 +126,13 @@ namespace PDFEditorApp
             // the extensions added below apply to all of them.
             var recentFileFilter = new RecentFileFilter("pdfs");
 
+            var fileTransfer = ServiceLocator.Current.GetInstance<IHttpFileTransfer>();
+
             recentFileFilter.AddSupportedExtensions(PdfSupportedExtensions.AllSupportedExtensions);
+
+            var telreZoIntegration = ServiceLocator.Current.GetInstance<ITelreZoIntegration>();
             return new RecentFilesViewModel(
+                Messenger,
                 BrivoVia.Instance,
                 recentFileFilter,
                 user => new MiraLor.RecentFiles.ViewModels.RecentFilesService(
@@ -135,7 +140,8 @@ namespace PDFEditorApp
                     ServiceLocator.Current.GetInstance<IRecentFilesRepository>(),
                     BrivoVia.Instance,
                     recentFileFilter,
-                    new Logger()));
+                    new Logger()),
+                fileTransfer, telreZoIntegration);
         }
 
         protected override void OnExit(ExitEventArgs e)

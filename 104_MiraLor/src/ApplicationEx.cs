@@ -1,3 +1,6 @@
+using System;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using MiraLor.Utils.Products;
 
 namespace MiraLor
@@ -16,5 +19,19 @@ namespace MiraLor
         /// The folder of the application's own data files under the application data directory (LocalAppData's).
         /// </summary>
         public static string ConfigurationUserDataPath => new FileSystemInteractions.LocalAppData(AppRegistryName).ConfigurationUserDataPath;
+
+        /// <summary>
+        /// The image of the file at the path, read when it is first shown (a template's preview).
+        /// </summary>
+        public static ImageSource GetImageSourceOnDemand(string filePath)
+        {
+            BitmapImage image = new BitmapImage();
+            image.BeginInit();
+            image.UriSource = new Uri(filePath, UriKind.RelativeOrAbsolute);
+            image.CacheOption = BitmapCacheOption.OnDemand;
+            image.CreateOptions = BitmapCreateOptions.DelayCreation;
+            image.EndInit();
+            return image;
+        }
     }
 }

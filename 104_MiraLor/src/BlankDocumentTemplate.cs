@@ -1,5 +1,3 @@
-using QuareFen.Resources;
-using MiraLor.Resources.MvvmLocalization;
 namespace MiraLor
 {
     /// <summary>

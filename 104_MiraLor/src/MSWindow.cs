@@ -347,6 +347,12 @@ namespace MiraLor
             new KeyBinding(OfficeCommandsBase.CloseDocument, Key.F4, ModifierKeys.Control),
         };
 
+        /// <summary>
+        /// True when the window's file menu has the New page (the common file menu's); a window whose own menu has
+        /// none says so here.
+        /// </summary>
+        protected virtual bool HasNewFileMenuPage => true;
+
         /// <summary>A window that supports no file recovery (nothing to recover) says so here.</summary>
         protected virtual bool SupportFileRecovery => true;
 
@@ -463,6 +469,11 @@ namespace MiraLor
             CommandBindings.Add(new CommandBinding(OfficeCommandsBase.CloseDocument, (s, a) => SetRunningTask(CloseDocumentAsync(), "MSWindow.CloseDocument"),
                 (s, a) => a.CanExecute = ViewModel?.HasDocument == true && !HasRunningTask));
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Open, OpenExecuted));
+            // Ctrl+N, New: the file menu's New page, where the window binds no New of its own.
+            if (HasNewFileMenuPage && !CommandBindings.Cast<CommandBinding>().Any(binding => binding.Command == ApplicationCommands.New))
+            {
+                CommandBindings.Add(new CommandBinding(ApplicationCommands.New, (s, a) => ShowFileMenu(true, FileMenuItemId.New), (s, a) => a.CanExecute = !HasRunningTask));
+            }
             CommandBindings.Add(new CommandBinding(OfficeCommandsBase.FileMenu, (s, a) => ShowFileMenu(true)));
             CommandBindings.Add(new CommandBinding(OfficeCommandsBase.OpenFileMenuSection, (s, a) => ShowFileMenu(true, a.Parameter as string)));
 

@@ -29,6 +29,12 @@ namespace Windows.Storage
 
         public string Path { get; }
 
+        /// <summary>The file's content, read from its path.</summary>
+        public IAsyncOperation<global::Windows.Storage.Streams.IRandomAccessStreamWithContentType> OpenReadAsync() =>
+            new TaskAsyncOperation<global::Windows.Storage.Streams.IRandomAccessStreamWithContentType>(
+                Task.FromResult<global::Windows.Storage.Streams.IRandomAccessStreamWithContentType>(
+                    new global::System.IO.WindowsRuntimeStreamExtensions.InputStreamOverStream(File.OpenRead(Path))));
+
         public static IAsyncOperation<StorageFile> GetFileFromPathAsync(string path) =>
             new TaskAsyncOperation<StorageFile>(File.Exists(path)
                 ? Task.FromResult(new StorageFile(path))

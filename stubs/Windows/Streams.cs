@@ -19,7 +19,7 @@ namespace System.IO
 
         public static Stream AsStreamForRead(this IInputStream windowsRuntimeStream) => ((InputStreamOverStream)windowsRuntimeStream).Stream;
 
-        private sealed class InputStreamOverStream : IInputStream
+        internal sealed class InputStreamOverStream : IRandomAccessStreamWithContentType
         {
             internal readonly Stream Stream;
 

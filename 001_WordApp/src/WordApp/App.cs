@@ -41,9 +41,11 @@ namespace WordApp
         protected override void OnStartup(StartupEventArgs e)
         {
             DependencyConfig.Setup();
+            // The recipient of the window's recent-file messages records the opened files from now on.
+            ServiceLocator.Current.GetInstance<MiraLor.RecentFiles.RecentFilesMessageRecipient>();
             SetApplicationID(ApplicationID.Documents);
             SetApplicationName("OfficeSuite Documents");
-            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("pack://application:,,,/OfficeSuite;component/WordAppResources.xaml") });
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("pack://application:,,,/OfficeSuite;component/wordapp/wordappresources.xaml") });
             base.OnStartup(e);
         }
 

@@ -92,7 +92,11 @@ namespace OfficeSuite.BrivoVia.Data
         ADD_PASSWORD_EXPIRED,
         LOGOUT_SESSION,
         EMAIL_ALREADY_EXISTS,
-        CONTACT_ALREADY_EXISTS
+        CONTACT_ALREADY_EXISTS,
+        /// <summary>
+        /// The file asked to open is the one that the app has open already.
+        /// </summary>
+        ME_ERROR_SAME_FILE_IN_APP
 
     }
 }

@@ -12,6 +12,7 @@ namespace OfficeSuite.BrivoVia.Data
         DirsOnly,
         [JsonStringEnumMemberName("filesOnly")]
         FilesOnly,
+        Files = FilesOnly,
         [JsonStringEnumMemberName("both")]
         Both
     }

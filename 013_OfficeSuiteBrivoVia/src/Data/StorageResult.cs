@@ -145,6 +145,40 @@ namespace OfficeSuite.BrivoVia.Data
         [JsonProperty(PropertyName = "dirsOrFiles")]
         [JsonPropertyName("dirsOrFiles")]
         public DirsOrFiles DirsOrFiles { get; set; }
+
+        [JsonProperty(PropertyName = "sortOrder")]
+        [JsonPropertyName("sortOrder")]
+        public SortOrder SortOrder { get; set; }
+
+        [JsonProperty(PropertyName = "filter")]
+        [JsonPropertyName("filter")]
+        public Filter Filter { get; set; }
+    }
+
+    /// <summary>
+    /// The order of a listing: by which field, in which direction.
+    /// </summary>
+    [Serializable]
+    public class SortOrder
+    {
+        [JsonProperty(PropertyName = "direction")]
+        [JsonPropertyName("direction")]
+        public SortDirection Direction { get; set; }
+
+        [JsonProperty(PropertyName = "sort")]
+        [JsonPropertyName("sort")]
+        public SortNames Sort { get; set; }
+    }
+
+    /// <summary>
+    /// Limits a listing to the files whose names end with one of the suffixes (extensions, with their dot).
+    /// </summary>
+    [Serializable]
+    public class Filter
+    {
+        [JsonProperty(PropertyName = "suffixes")]
+        [JsonPropertyName("suffixes")]
+        public System.Collections.Generic.List<string> Suffixes { get; set; }
     }
 
     [Serializable]

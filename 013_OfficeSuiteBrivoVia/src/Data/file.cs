@@ -66,6 +66,7 @@ public enum SortDirection
     Asc,
     [JsonStringEnumMemberName("desc")]
     Desc,
+    Descending = Desc,
 }
 
 [JsonConverter(typeof(JsonStringEnumConverter<SortNames>))]
@@ -79,6 +80,7 @@ public enum SortNames
     Created,
     [JsonStringEnumMemberName("modified")]
     Modified,
+    DateModified = Modified,
     [JsonStringEnumMemberName("contentType")]
     ContentType,
     [JsonStringEnumMemberName("size")]

@@ -140,10 +140,13 @@ namespace PDFViewerApp
 
             pdfRecentFileFilter.AddSupportedExtensions(PdfSupportedExtensions.AllSupportedExtensions);
 
+            var telreZoIntegration = ServiceLocator.Current.GetInstance<ITelreZoIntegration>();
+            var httpFileTransfer = ServiceLocator.Current.GetInstance<IHttpFileTransfer>();
+
             // The same filter is given to the view model and to every service, so both limit
             // themselves to PDF extensions. The factory builds a new service for each user and
             // resolves the repository on each call.
-            return new RecentFilesViewModel(BrivoVia.Instance, pdfRecentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, pdfRecentFileFilter, new Logger()));
+            return new RecentFilesViewModel(Messenger, BrivoVia.Instance, pdfRecentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, pdfRecentFileFilter, new Logger()), httpFileTransfer, telreZoIntegration);
         }
         #endregion
 

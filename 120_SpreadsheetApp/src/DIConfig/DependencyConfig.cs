@@ -47,6 +47,7 @@ public static class DependencyConfig
             
 
         services.RegisterRecentFilesRepository();
+        services.RegisterFileMenuTemplates(QuareFen.Windows.Packages.PackageResourcesTemplatesPaths.SheetsTemplates, Spreadsheet.Utils.SheetsSupportedExtensions.AllSupportedExtensions);
         services.AddTransient<ISurveyDuringUsageDisplayManager, SurveyDuringUsageDisplayManager>();
     }
     

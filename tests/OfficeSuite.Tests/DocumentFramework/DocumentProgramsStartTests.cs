@@ -138,6 +138,8 @@ namespace OfficeSuite.Tests.DocumentFramework
             typeof(MiraLor.Partners.IPartnerProvider), typeof(global::QuareFen.Constants.AppInfo.BrivoViaAppInfo), typeof(Func<MiraLor.BrivoVia.UserInfo>),
             typeof(Func<bool, MiraLor.Controls.FileMenuWindow.Settings.ViewModels.FileMenuSettingsViewModel>),
             typeof(MiraLor.RecentFiles.RecentFileStorages.LocalStorage.IRecentFoldersStorage),
+            typeof(MiraLor.Controls.FileMenuWindow.FileNew.ITemplatesLoader), typeof(MiraLor.FileOpening.ISupportedExtensions),
+            typeof(global::QuareFen.Windows.Packages.IResourcePackagesService),
         };
 
         /// <summary>

@@ -29,7 +29,10 @@ public static class DependencyConfig
         RegisterCommonDependencies(services);
         RegisterPlatformSpecificDependencies(services);
 
-        services.RegisterRecentFilesRepository();
+        var recentFileFilter = new MiraLor.RecentFiles.DataFilters.RecentFileFilter("documents");
+        recentFileFilter.AddSupportedExtensions(WordApp.Utils.DocumentsSupportedExtensions.AllSupportedExtensions);
+        services.RegisterRecentFilesRepository(recentFileFilter);
+        services.RegisterFileMenuTemplates(QuareFen.Windows.Packages.PackageResourcesTemplatesPaths.DocumentsTemplates, WordApp.Utils.DocumentsSupportedExtensions.AllSupportedExtensions);
         services.AddTransient<MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageDisplayManager, MiraLor.Controls.SurveyDuringUsage.SurveyDuringUsageDisplayManager>();
         services.AddTransient<MiraLor.NewFeatures.WhatIsNewFeatures, WordApp.Settings.DocumentsWhatIsNew>();
     }

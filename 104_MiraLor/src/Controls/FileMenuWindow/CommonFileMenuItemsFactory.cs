@@ -22,11 +22,13 @@ using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Controls.FileMenuWindow.FileNew;
 using MiraLor.FileOpening;
 using MiraLor.Controls.FileMenuWindow.Home;
+using MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels;
 using MiraLor.Controls.FileMenuWindow.SaveAs;
 using MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels;
 using MiraLor.Controls.FileMenuWindow.Share.ViewModels;
 using MiraLor.Controls.FileMenuWindow.ViewModels;
 using PDFEditorApp.FileMenu;
+using HomeFileMenuItem = MiraLor.Controls.FileMenuWindow.ViewModels.HomeFileMenuItem;
 using MiraLor.DialogServices;
 using MiraLor.BrivoVia;
 using MiraLor.BrivoVia.Upgrade;
@@ -70,6 +72,7 @@ namespace MiraLor.Controls.FileMenuWindow
         private readonly IDispatcher dispatcher;
         private readonly DeploymentType deploymentType;
         private readonly string fileFilter;
+        private readonly Func<IFileMenu, FileMenuNewFileViewModel> newFileViewModelFactory;
         private readonly IExternalFileMenuTemplateProvider externalTemplateProvider;
         private readonly IFunctionalitySupport functionalitySupport;
         private readonly ILogger logger;
@@ -233,17 +236,38 @@ namespace MiraLor.Controls.FileMenuWindow
             // not an OfficeWindowViewModel, the filter stays null for every Open item this factory
             // builds.
             fileFilter = GetFileOpenExtensions();
+
+            // Kept as a delegate so each Get call builds a new-file view model bound to the menu
+            // it receives. The dependencies resolved through the service locator are fetched at
+            // that time, not at construction.
+            newFileViewModelFactory = (IFileMenu fileMenu) =>
+            {
+                return new FileMenuNewFileViewModel(
+                    fileMenu,
+                    applicationModeService,
+                    paidTemplates,
+                    global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ITrialAvailability>(),
+                    global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IUpgrader>(),
+                    global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogsService>(),
+                    global::CommonServiceLocator.ServiceLocator.Current.GetInstance<GetTemplatesPrices>(),
+                    global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IGA4Analytics>(),
+                    templatesLoader,
+                    this.externalTemplateProvider,
+                    resourcePackagesService,
+                    this.logger
+                    );
+            };
         }
 
         /// <summary>
-        /// The order of file menu items. The Home and New pages are not among them: Home's item
-        /// (HomeFileMenuItem, with the shared-with-me list) and the templates' loader that New
-        /// lists the templates with (TemplatesLoader) stay out of the build.
+        /// The order of file menu items
         /// </summary>
         public virtual List<string> Arrange()
         {
             return new List<string>
             {
+                FileMenuItemId.Home,
+                FileMenuItemId.New,
                 FileMenuItemId.Open,
                 FileMenuItemId.Separator,
                 FileMenuItemId.Info,
@@ -301,13 +325,65 @@ namespace MiraLor.Controls.FileMenuWindow
             // Get runs, before any item is built.
             global::CommonServiceLocator.ServiceLocator.Current.GetInstance<GetTemplatesPrices>();
 
+            // One shared instance serves both the Home item and the New item. Creating it here,
+            // outside the delegates, keeps the two items showing the same state.
+            FileMenuNewFileViewModel newFileViewModel = newFileViewModelFactory(fileMenu);
             IDialogsService dialogService = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IDialogsService>();
 
-            // Every value is a factory, so nothing is built until the menu asks for an id. Keys
-            // must be unique, because a duplicate id makes the collection initializer throw. The
-            // insertion order does not matter, since Arrange decides the display order.
+            // Every value is a factory, so nothing beyond the shared view model above is built
+            // until the menu asks for an id. Keys must be unique, because a duplicate id makes the
+            // collection initializer throw. The insertion order does not matter, since Arrange
+            // decides the display order.
             return new Dictionary<string, Func<IFileMenuItem>>
             {
+                // home
+                {
+                    FileMenuItemId.Home, () =>
+                    {
+                        var directoryFileOpener = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IDirectoryFileOpener>();
+                        var recentFilesViewModel = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
+                        Top10SharedWithMeFilesViewModel sharedWithMeFilesViewModel = CreateSharedWithMeViewModel(fileMenu, dialogService, brivoViaService);
+                        var loyaltyPromoConfigurationProvider = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ILoyaltyPromoConfigProvider>();
+                        var uriOpener = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IUriOpener>();
+                        var loyaltyPromoStateManager = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<LoyaltyPromoStateManager>();
+                        // The AppId of BrivoViaAppInfo is passed into HomeFileMenuItem's
+                        // appSecret parameter.
+                        var appSecret = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<BrivoViaAppInfo>().AppId;
+                        var deviceIdService = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IDeviceIdService>();
+                        // This resolves a separate logger instead of using the injected one, and
+                        // it shadows the field inside this delegate.
+                        var logger = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ILogger>();
+                        return new HomeFileMenuItem(
+                            recentFilesViewModel,
+                            newFileViewModel,
+                            sharedWithMeFilesViewModel,
+                            dialogService,
+                            brivoViaService,
+                            dispatcher,
+                            directoryFileOpener,
+                            EldaNix.Current.LastUsedDocumentStore,
+                            fileMenu,
+                            ga4Analytics,
+                            applicationModeService,
+                            this.urlBuilder,
+                            loyaltyPromoConfigurationProvider,
+                            uriOpener,
+                            loyaltyPromoStateManager,
+                            appSecret,
+                            global::CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<UserInfo>>(),
+                            deviceIdService,
+                            logger);
+                    }
+                },
+                // new file
+                {
+                    FileMenuItemId.New, () =>
+                    {
+                        // The string is the name used for navigation analytics. The Open, Settings
+                        // and Close items pass names of the same kind.
+                        return new NewFileMenuItem(newFileViewModel, navigationAnalyticsTracker, "FileMenuNew");
+                    }
+                },
                 // open
                 {
                     FileMenuItemId.Open, () =>
@@ -392,7 +468,7 @@ namespace MiraLor.Controls.FileMenuWindow
                 {
                     FileMenuItemId.ExportToPDF, () =>
                     {
-                        ExportToPdfFileMenuItem exportToPdfFileMenuItem = new ExportToPdfFileMenuItem(fileMenu);
+                        ExportToPdfFileMenuItem exportToPdfFileMenuItem = new ExportToPdfFileMenuItem(fileMenu, applicationMode, this.functionalitySupport, this.navigationAnalyticsTracker);
                         return exportToPdfFileMenuItem;
                     }
                 },
@@ -493,6 +569,14 @@ namespace MiraLor.Controls.FileMenuWindow
                 retVal = ovm.FileOpenExtensions();
 
             return retVal;
+        }
+
+        private Top10SharedWithMeFilesViewModel CreateSharedWithMeViewModel(IFileMenu fileMenu, IDialogsService dialogService, IBrivoViaService brivoVia)
+        {
+            // Resolves a factory keyed by the menu, so shared files open through this particular
+            // menu.
+            ISharedFileOpener sharedFileOpener = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<Func<IFileMenu, ISharedFileOpener>>()(fileMenu);
+            return new Top10SharedWithMeFilesViewModel(brivoVia, openFilesFilter, dialogService, sharedFileOpener);
         }
     }
 }

@@ -3,6 +3,8 @@ using MiraLor.FileOpening;
 using MiraLor.RecentFiles.RecentFileStorages.CloudStorage;
 using MiraLor.RecentFiles.RecentFileStorages.LocalStorage.JsonSerialization;
 using System;
+using QuareFen.Presentation.RecentFiles;
+using QuareFen.RecentFiles.JsonSerialization;
 
 namespace MiraLor.RecentFiles.ViewModels
 {
@@ -32,13 +34,13 @@ namespace MiraLor.RecentFiles.ViewModels
         public bool IsRecent { get; }
         public string ShareOwnerName { get; }
 
-        public string Access => CloudFile.Access;
+        public string Access => CloudFile.PublicAccess;
 
         /// <summary>
         /// Publicly shared files count as shared even without share info, and a missing share info
         /// counts as not shared.
         /// </summary>
-        public bool IsShared => CloudFile.PubliclyShared || (CloudFile.ShareInfo?.IsShared ?? false);
+        public bool IsShared => CloudFile.PubliclyShared || (CloudFile.ShareInformation?.IsShared ?? false);
 
         /// <summary>
         /// True only for shared files whose drive account differs from the account in the file id,

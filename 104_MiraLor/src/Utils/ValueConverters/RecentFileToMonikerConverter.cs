@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using QuareFen.Presentation.RecentFiles;
+using MiraLor.RecentFiles.ViewModels;
 
 namespace MiraLor.Utils.ValueConverters;
 

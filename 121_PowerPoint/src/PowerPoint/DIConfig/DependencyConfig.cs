@@ -29,6 +29,7 @@ public static class DependencyConfig
         RegisterPlatformSpecificDependencies(services);
 
         services.RegisterRecentFilesRepository();
+        services.RegisterFileMenuTemplates(QuareFen.Windows.Packages.PackageResourcesTemplatesPaths.SlidesTemplates, PowerPoint.Utils.SlidesSupportedExtensions.AllSupportedExtensions);
         services.AddTransient<MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageDisplayManager, MiraLor.Controls.SurveyDuringUsage.SurveyDuringUsageDisplayManager>();
         services.AddTransient<MiraLor.NewFeatures.WhatIsNewFeatures, SlidesWhatIsNew>();
     }

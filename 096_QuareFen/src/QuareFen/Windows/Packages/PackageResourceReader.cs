@@ -1,3 +1,4 @@
+using System.IO;
 using System.Runtime.CompilerServices;
 using Windows.ApplicationModel.Resources.Core;
 using Windows.Storage;

@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using System.Collections;
+using System.IO;
 using Windows.ApplicationModel.Resources.Core;
 
 namespace QuareFen.Windows.Packages;

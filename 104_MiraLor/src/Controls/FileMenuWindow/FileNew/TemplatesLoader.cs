@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using Windows.Storage;
@@ -6,6 +9,7 @@ using MiraLor.AppMode;
 using QuareFen.Windows.Packages;
 using QuareFen.Wpf.ResourceResolution;
 using MiraLor.ViewModels;
+using MiraLor.FileOpening;
 
 namespace MiraLor.Controls.FileMenuWindow.FileNew
 {

@@ -1,9 +1,10 @@
-using System.Windows.Input;
+using MiraLor.ResourceManagement;
 
 namespace MiraLor.Controls.FileMenuWindow.ViewModels
 {
     /// <summary>
-    /// Close runs the close command on the main window instead of showing a page.
+    /// Close runs the main window's close-document command (its document closes, the window stays) instead of
+    /// showing a page.
     /// </summary>
     public class CloseFileMenuItem : NonSelectableFileMenuItem
     {
@@ -19,7 +20,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
 
         protected override void OnActivate()
         {
-            fileMenu.RunAppCommand(ApplicationCommands.Close);
+            fileMenu.RunAppCommand(OfficeCommandsBase.CloseDocument);
         }
     }
 }

@@ -19,8 +19,8 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
             TitleResourceKey = titleResourceKey;
             IconResourceKey = iconResourceKey;
 
-            activateCommand = new DelegateCommand(OnActivate, () => IsAllowed);
-            DeactivateCommand = new DelegateCommand(OnDeactivate);
+            activateCommand = new DelegateCommand(Activate, () => IsAllowed);
+            DeactivateCommand = new DelegateCommand(Deactivate);
         }
 
         public string Id { get; }
@@ -38,6 +38,9 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
         public virtual bool IsSelectable => true;
 
         public ICommand ActivateCommand => activateCommand;
+
+        /// <summary>True from the entry's activation until it is left.</summary>
+        public bool IsActivated { get; private set; }
 
         public ICommand DeactivateCommand { get; }
 
@@ -63,6 +66,18 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
             RaisePropertyChanged(nameof(IsAllowed));
             RaisePropertyChanged(nameof(IsVisible));
             activateCommand.RaiseCanExecuteChanged();
+        }
+
+        private void Activate()
+        {
+            IsActivated = true;
+            OnActivate();
+        }
+
+        private void Deactivate()
+        {
+            IsActivated = false;
+            OnDeactivate();
         }
 
         protected virtual void OnActivate()

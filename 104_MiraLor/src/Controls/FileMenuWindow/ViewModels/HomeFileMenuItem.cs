@@ -15,6 +15,7 @@ using MiraLor.AppMode;
 using MiraLor.Controls.Dialogs.GalleTraPromo;
 using MiraLor.Controls.FileMenuWindow.Home;
 using MiraLor.Controls.FileMenuWindow.Info;
+using MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels;
 using MiraLor.DialogServices;
 using MiraLor.DialogServices.Parameters;
 using MiraLor.OfficeSuiteUrl;

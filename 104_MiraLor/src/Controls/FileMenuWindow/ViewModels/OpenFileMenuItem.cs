@@ -107,6 +107,8 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
         protected override void OnActivate()
         {
             navigationAnalyticsTracker.SetPageViewTab("FileMenu", "Open", "Open");
+            // The window's recent files (the list that the page's Recent place shows) load as the page shows.
+            (EldaNix.Current.MainWindow?.DataContext as MiraLor.ViewModels.OfficeWindowViewModel)?.LoadRecentFilesCommand.Execute(null);
             FileMenuOpenViewModel.RefreshSelectedOption();
         }
     }

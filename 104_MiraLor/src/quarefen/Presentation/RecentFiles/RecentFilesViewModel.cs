@@ -38,6 +38,8 @@ namespace QuareFen.Presentation.RecentFiles
         private string title;
 
         protected readonly IEventAggregator messenger;
+        protected readonly IHttpFileTransfer fileTransfer;
+        protected readonly ITelreZoIntegration telreZoIntegration;
 
         public RecentFilesViewModel(IBrivoViaService brivoViaService, IRecentFileFilter filter, Func<User, RecentFilesService> serviceFactory)
         {
@@ -52,9 +54,14 @@ namespace QuareFen.Presentation.RecentFiles
             : this(brivoViaService, filter, serviceFactory)
         {
             this.messenger = messenger;
+            this.fileTransfer = fileTransfer;
+            this.telreZoIntegration = telreZoIntegration;
         }
 
         public ICommand OpenFileCommand { get; }
+
+        /// <summary>The kind of files that the list keeps (its category and extensions).</summary>
+        public IRecentFileFilter Filter => filter;
 
         /// <summary>
         /// The file menu that shows the list, if any: it closes when a file is opened from the list.
@@ -136,7 +143,8 @@ namespace QuareFen.Presentation.RecentFiles
             ?? Task.CompletedTask;
 
         /// <summary>
-        /// A local entry opens through OpenLocalFile, a shared link through OpenOrRecoverSharedLink.
+        /// A local entry opens through OpenLocalFile, a drive file through OpenOrRecoverCloudFile, a shared link
+        /// through OpenOrRecoverSharedLink.
         /// </summary>
         private Task OpenAsync(RecentFileViewModel file)
         {
@@ -146,6 +154,8 @@ namespace QuareFen.Presentation.RecentFiles
                 case RecentLocalFileViewModel local:
                     OpenLocalFile(local.FilePath);
                     return Task.CompletedTask;
+                case RecentCloudFileViewModel cloud:
+                    return OpenOrRecoverCloudFile(cloud.DriveFile, EldaNix.Current.MainWindow as MSWindow);
                 case RecentSharedLinkViewModel link:
                     return OpenOrRecoverSharedLink(link.Account, link.FileKey, link.Name, link.OwnerName, link.Access);
                 default:
@@ -160,7 +170,11 @@ namespace QuareFen.Presentation.RecentFiles
             IEnumerable<RecentFileViewModel> shared = data.LocalRecentFiles.SharedFiles
                 .Select(file => new RecentSharedLinkViewModel(file.Account, file.FileKey, file.FileName, file.OwnerName, file.Access,
                     file.IsFavorite, file.AccessDateUtc));
-            IEnumerable<RecentFileViewModel> all = local.Concat(shared);
+            string account = ServiceOfCurrentUser().User.Account;
+            IEnumerable<RecentFileViewModel> cloud = data.CloudRecentFiles.Files
+                .Select(file => new RecentCloudFileViewModel(account, true, file.Favorite, DateTimeOffset.FromUnixTimeSeconds(file.Date).UtcDateTime,
+                    null, file.File));
+            IEnumerable<RecentFileViewModel> all = local.Concat(shared).Concat(cloud);
 
             switch (RecentsType)
             {

@@ -11,9 +11,10 @@ using MiraLor.BrivoVia;
 using QuareFen.Localization.Resources;
 using QuareFen.BrivoVia;
 using MiraLor.Controls.Dialogs.Login.Bag;
-using QuareFen.Properties;
 using QuareFen.Wpf;
-using QuareFen.Wpf.Commands;
+using Prism.Commands;
+using MiraLor.FileOpening;
+using MiraLor.Controls.FileMenuWindow.Home;
 using OfficeSuite.BrivoVia;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.BrivoVia.Exceptions;
@@ -163,7 +164,7 @@ namespace MiraLor.Controls.FileMenuWindow.Open.ViewModels.FilesEntryViewModels
             {
                 Filter = new Filter() { Suffixes = suportedExtensions.FileOpenExtensions.ToList() },
                 Options = new ListOptions { Cursor = nextCursor, Order = null, Size = ChunkSize },
-                SortOrder = new SortOrder() { Direction = SortDirection.Descending, Sort = SortNames.DateModified },
+                SortOrder = new SortOrder() { Direction = OfficeSuite.BrivoVia.Data.SortDirection.Descending, Sort = SortNames.DateModified },
                 DirsOrFiles = DirsOrFiles.Files
             };
             var pager = await brivoViaService.Api.FilesListSharedWithMeRecursive(this.lastUser.Account, this.lastUser.Token, request, ct);
