@@ -51,7 +51,7 @@ namespace MiraLor
             this.logger = logger;
 
             string language = FourLetterLanguageProvider.Instance.Code ?? CultureInfo.CurrentUICulture.Name;
-            SelectedTemplateLanguage = new DisplayLanguageDetails(CultureInfo.GetCultureInfo(language).NativeName, language);
+            SelectedTemplateLanguage = new DisplayLanguageDetails(CultureInfo.CurrentUICulture.NativeName, language);
             TemplatesLanguages = new ObservableCollection<DisplayLanguageDetails> { SelectedTemplateLanguage };
             NewFileCommand = new DelegateCommand<FileMenuNewFileItemTemplates>(template => _ = CreateAsync(template));
         }

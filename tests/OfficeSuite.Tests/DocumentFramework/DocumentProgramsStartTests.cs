@@ -139,7 +139,10 @@ namespace OfficeSuite.Tests.DocumentFramework
             typeof(Func<bool, MiraLor.Controls.FileMenuWindow.Settings.ViewModels.FileMenuSettingsViewModel>),
             typeof(MiraLor.RecentFiles.RecentFileStorages.LocalStorage.IRecentFoldersStorage),
             typeof(MiraLor.Controls.FileMenuWindow.FileNew.ITemplatesLoader), typeof(MiraLor.FileOpening.ISupportedExtensions),
-            typeof(global::QuareFen.Windows.Packages.IResourcePackagesService),
+            typeof(global::QuareFen.Windows.Packages.IResourcePackagesService), typeof(MiraLor.Controls.FileMenuWindow.Home.IDirectoryFileOpener),
+            typeof(MiraLor.TagManager.Providers.LoyaltyPromo.ILoyaltyPromoConfigProvider), typeof(MiraLor.Utils.IUriOpener),
+            typeof(MiraLor.Controls.Dialogs.GalleTraPromo.LoyaltyPromoStateManager), typeof(global::QuareFen.BrivoVia.DeviceIdentification.IDeviceIdService),
+            typeof(Func<MiraLor.Controls.FileMenuWindow.IFileMenu, MiraLor.Controls.FileMenuWindow.Home.ISharedFileOpener>), typeof(MiraLor.Utils.Analytics.IGA4Analytics),
         };
 
         /// <summary>

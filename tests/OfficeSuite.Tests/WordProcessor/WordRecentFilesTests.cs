@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using CommonServiceLocator;
 using CommunityToolkit.Mvvm.Messaging;
+using MiraLor;
 using MiraLor.Logging;
 using MiraLor.PubSubEvents;
 using MiraLor.RecentFiles;
