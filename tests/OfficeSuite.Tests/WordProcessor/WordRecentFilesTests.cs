@@ -1,9 +1,10 @@
 using System.IO;
-using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using CommonServiceLocator;
 using CommunityToolkit.Mvvm.Messaging;
 using MiraLor;
+using MiraLor.Cloud;
 using MiraLor.Logging;
 using MiraLor.PubSubEvents;
 using MiraLor.RecentFiles;
@@ -13,6 +14,7 @@ using OfficeSuite.Tests.DocumentFramework;
 using QuareFen.BrivoVia;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Presentation.RecentFiles;
+using Unity;
 using Xunit;
 
 namespace OfficeSuite.Tests.WordProcessor
@@ -21,6 +23,8 @@ namespace OfficeSuite.Tests.WordProcessor
     /// The word processor's recent files, as its registrations join them: the window's message that it opened a local
     /// file (OfficeWindowViewModel's LocalRecentPayload) reaches the recorder through the recipient that the start
     /// makes, and the file is in the recent files list (the application's, on the same store) when it loads again.
+    /// The file synchroniser's service, which the recorder asks whether the file is in the drive's synced folder, is
+    /// reached over WCF duplex named pipes, which Mono lacks: it answers as it does where the synchroniser is not running.
     /// </summary>
     [Collection(nameof(ServiceLocator))]
     public class WordRecentFilesTests
@@ -32,6 +36,7 @@ namespace OfficeSuite.Tests.WordProcessor
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(PathConstants.RecentFilesFileName));
                 IServiceLocator locator = DocumentProgramsStartTests.Setup("Documents");
+                locator.GetInstance<IUnityContainer>().RegisterInstance<ITelreZoIntegration>(new SynchroniserNotRunning());
                 locator.GetInstance<RecentFilesMessageRecipient>();
                 string file = Path.Combine(home.Folder, "Report.docx");
 
@@ -51,6 +56,33 @@ namespace OfficeSuite.Tests.WordProcessor
                 Assert.Equal(file, ((RecentLocalFileViewModel)Assert.Single(list.Files)).FilePath);
                 repository.Dispose();
             }
+        }
+
+        private sealed class SynchroniserNotRunning : ITelreZoIntegration
+        {
+            public Task<Result<SyncedFileResponce>> TryGetSyncedFileByPath(string account, string path, CancellationToken cancellationToken = default) =>
+                Task.FromResult(new Result<SyncedFileResponce>(false, null));
+
+            public Task<Result<SyncedFileResponce>> TryGetLastKnownSyncedFileByPath(string account, string path, CancellationToken cancellationToken) =>
+                Task.FromResult(new Result<SyncedFileResponce>(false, null));
+
+            public Task<Result<ProfileResponce>> IsFileInsideTelreZoSyncFolder(string filePath, CancellationToken cancellationToken = default) =>
+                Task.FromResult(new Result<ProfileResponce>(false, null));
+
+            public bool IsTelreZoInstalled() => false;
+
+            public Task<Result<SyncPausedResponce>> TryGetTelreZoIsPaused(CancellationToken cancellationToken) =>
+                Task.FromResult(new Result<SyncPausedResponce>(false, new SyncPausedResponce()));
+
+            public Task StartTelreZo() => Task.CompletedTask;
+
+            public Task<Result<ProfileResponce>> TryGetTelreZoProfile(CancellationToken cancellationToken = default) =>
+                Task.FromResult(new Result<ProfileResponce>(false, null));
+
+            public bool TryAddOrUpdateAutoSaveSession(string syncRoot, string filePath, string checksum) => false;
+
+            public Task<Result<SyncedFileResponce>> TryGetSyncedFileByKey(string account, string key, CancellationToken cancellationToken) =>
+                Task.FromResult(new Result<SyncedFileResponce>(false, null));
         }
     }
 }
