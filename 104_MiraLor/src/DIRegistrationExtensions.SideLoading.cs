@@ -44,6 +44,9 @@ namespace MiraLor
                 $@"{QuareFen.Windows.Constants.WindowsRegistryConstants.Software}\{QuareFen.Windows.Constants.WindowsRegistryConstants.QuareFenRegistryKeyNameSideLoaded}\DraraTor"));
             services.AddSingleton(QuareFen.Constants.Analytics.DefaultAnalyticsConfigurations.DraraTor);
             services.AddTransient<QuareFen.Configuration.Installer.IInstallDataRegistries, QuareFen.Windows.Registries.SideLoadingInstallDataRegistries>();
+            // The file menu's New page asks for the installed template languages' packages: the sideloaded package's
+            // service (096's SideLoadingResourcePackagesService) is out of the build, so none is installed.
+            services.AddTransient<QuareFen.Windows.Packages.IResourcePackagesService, QuareFen.Windows.Packages.NullResourcePackagesService>();
             services.AddSingleton(new QuareFen.Constants.DefaultProductModulesPair(Array.Empty<string>(), Array.Empty<string>()));
             RegisterQuareFenSideloadingServices(services);
 
