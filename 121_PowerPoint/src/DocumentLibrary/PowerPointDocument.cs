@@ -501,6 +501,168 @@ public class PowerPointDocument : IDisposable {
     if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
+
+  public ShapeIdType getSelectedTableId() {
+    IntPtr cPtr = PowerPointMidPINVOKE.PowerPointDocument_getSelectedTableId(swigCPtr);
+    return (cPtr == IntPtr.Zero) ? null : new ShapeIdType(cPtr, true);
+  }
+
+  public void switchToTableSelection() {
+    PowerPointMidPINVOKE.PowerPointDocument_switchToTableSelection(swigCPtr);
+  }
+
+  public void resizeTableRow(int row, double pos) {
+    PowerPointMidPINVOKE.PowerPointDocument_resizeTableRow(swigCPtr, row, pos);
+  }
+
+  public int getSelectedRowBorder(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_getSelectedRowBorder(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public void resizeTableColumn(int column, double pos) {
+    PowerPointMidPINVOKE.PowerPointDocument_resizeTableColumn(swigCPtr, column, pos);
+  }
+
+  public int getSelectedColumnBorder(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_getSelectedColumnBorder(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public void extendTableCellSelection(int slideIndex, PointF point) {
+    PowerPointMidPINVOKE.PowerPointDocument_extendTableCellSelection(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public RectFVector getTableSelectionRects() {
+    return new RectFVector(PowerPointMidPINVOKE.PowerPointDocument_getTableSelectionRects(swigCPtr), true);
+  }
+
+  public void selectTableRow(int slideIndex, PointF point) {
+    PowerPointMidPINVOKE.PowerPointDocument_selectTableRow(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public void selectTableColumn(int slideIndex, PointF point) {
+    PowerPointMidPINVOKE.PowerPointDocument_selectTableColumn(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public bool isOverOutsideTableRowSelector(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_isOverOutsideTableRowSelector(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public bool isOverOutsideTableColumnSelector(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_isOverOutsideTableColumnSelector(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public bool isOverHorizontalTableBorder(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_isOverHorizontalTableBorder(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public bool isOverVerticalTableBorder(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_isOverVerticalTableBorder(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public int getOutsideTableRow(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_getOutsideTableRow(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public int getOutsideTableColumn(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_getOutsideTableColumn(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public bool canEditTable() {
+    return PowerPointMidPINVOKE.PowerPointDocument_canEditTable(swigCPtr);
+  }
+
+  public void traverseTableCellLeft() {
+    PowerPointMidPINVOKE.PowerPointDocument_traverseTableCellLeft(swigCPtr);
+  }
+
+  public void traverseTableCellRight() {
+    PowerPointMidPINVOKE.PowerPointDocument_traverseTableCellRight(swigCPtr);
+  }
+
+  public void traverseTableCellTop() {
+    PowerPointMidPINVOKE.PowerPointDocument_traverseTableCellTop(swigCPtr);
+  }
+
+  public void traverseTableCellBottom() {
+    PowerPointMidPINVOKE.PowerPointDocument_traverseTableCellBottom(swigCPtr);
+  }
+
+  public RectF getTableRowBorderRect(int row, double pos) {
+    IntPtr cPtr = PowerPointMidPINVOKE.PowerPointDocument_getTableRowBorderRect(swigCPtr, row, pos);
+    return (cPtr == IntPtr.Zero) ? null : new RectF(cPtr, true);
+  }
+
+  public RectF getTableColumnBorderRect(int column, double pos) {
+    IntPtr cPtr = PowerPointMidPINVOKE.PowerPointDocument_getTableColumnBorderRect(swigCPtr, column, pos);
+    return (cPtr == IntPtr.Zero) ? null : new RectF(cPtr, true);
+  }
+
+  public bool isOverTableCell(int slideIndex, PointF point) {
+    return PowerPointMidPINVOKE.PowerPointDocument_isOverTableCell(swigCPtr, slideIndex, PointF.getCPtr(point));
+  }
+
+  public bool isSelectionInsideTable() {
+    return PowerPointMidPINVOKE.PowerPointDocument_isSelectionInsideTable(swigCPtr);
+  }
+
+  public bool copySelectedShapes() {
+    return PowerPointMidPINVOKE.PowerPointDocument_copySelectedShapes(swigCPtr);
+  }
+
+  public bool pastePicture(int slideIndex) {
+    return PowerPointMidPINVOKE.PowerPointDocument_pastePicture(swigCPtr, slideIndex);
+  }
+
+  public bool insertPictureOfType(int slideIndex, string imagePath, string mime) {
+    bool ret = PowerPointMidPINVOKE.PowerPointDocument_insertPictureOfType(swigCPtr, slideIndex, imagePath, mime);
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public bool insertPictureInShape(int slideIndex, ShapeIdType shapeId, string imagePath) {
+    bool ret = PowerPointMidPINVOKE.PowerPointDocument_insertPictureInShape(swigCPtr, slideIndex, ShapeIdType.getCPtr(shapeId), imagePath);
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public bool isSelectedShapePicturePlaceholder() {
+    return PowerPointMidPINVOKE.PowerPointDocument_isSelectedShapePicturePlaceholder(swigCPtr);
+  }
+
+  public bool selectedShapeHasVideo() {
+    return PowerPointMidPINVOKE.PowerPointDocument_selectedShapeHasVideo(swigCPtr);
+  }
+
+  public bool selectedShapeHasAudio() {
+    return PowerPointMidPINVOKE.PowerPointDocument_selectedShapeHasAudio(swigCPtr);
+  }
+
+  public RectF getShapeFrame(int slideIndex, ShapeIdType shapeId) {
+    IntPtr cPtr = PowerPointMidPINVOKE.PowerPointDocument_getShapeFrame(swigCPtr, slideIndex, ShapeIdType.getCPtr(shapeId));
+    return (cPtr == IntPtr.Zero) ? null : new RectF(cPtr, true);
+  }
+
+  public bool setSlideBackgroundPicture(int slideIndex, string imagePath) {
+    bool ret = PowerPointMidPINVOKE.PowerPointDocument_setSlideBackgroundPicture(swigCPtr, slideIndex, imagePath);
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public bool pasteSlideBackgroundPicture(int slideIndex) {
+    return PowerPointMidPINVOKE.PowerPointDocument_pasteSlideBackgroundPicture(swigCPtr, slideIndex);
+  }
+
+  public void applySlideBackgroundToAll(int slideIndex) {
+    PowerPointMidPINVOKE.PowerPointDocument_applySlideBackgroundToAll(swigCPtr, slideIndex);
+  }
+
+  public void resetSlideBackground(int slideIndex) {
+    PowerPointMidPINVOKE.PowerPointDocument_resetSlideBackground(swigCPtr, slideIndex);
+  }
+
+  public bool slideHasCustomBackground(int slideIndex) {
+    return PowerPointMidPINVOKE.PowerPointDocument_slideHasCustomBackground(swigCPtr, slideIndex);
+  }
 }
 
 }

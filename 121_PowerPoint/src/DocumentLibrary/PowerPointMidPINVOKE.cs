@@ -1276,6 +1276,120 @@ class PowerPointMidPINVOKE {
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertVideo")]
   public static extern bool PowerPointDocument_insertVideo(HandleRef jarg1, int jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSelectedTableId")]
+  public static extern IntPtr PowerPointDocument_getSelectedTableId(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_switchToTableSelection")]
+  public static extern void PowerPointDocument_switchToTableSelection(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_resizeTableRow")]
+  public static extern void PowerPointDocument_resizeTableRow(HandleRef jarg1, int jarg2, double jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSelectedRowBorder")]
+  public static extern int PowerPointDocument_getSelectedRowBorder(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_resizeTableColumn")]
+  public static extern void PowerPointDocument_resizeTableColumn(HandleRef jarg1, int jarg2, double jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getSelectedColumnBorder")]
+  public static extern int PowerPointDocument_getSelectedColumnBorder(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_extendTableCellSelection")]
+  public static extern void PowerPointDocument_extendTableCellSelection(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getTableSelectionRects")]
+  public static extern IntPtr PowerPointDocument_getTableSelectionRects(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_selectTableRow")]
+  public static extern void PowerPointDocument_selectTableRow(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_selectTableColumn")]
+  public static extern void PowerPointDocument_selectTableColumn(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isOverOutsideTableRowSelector")]
+  public static extern bool PowerPointDocument_isOverOutsideTableRowSelector(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isOverOutsideTableColumnSelector")]
+  public static extern bool PowerPointDocument_isOverOutsideTableColumnSelector(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isOverHorizontalTableBorder")]
+  public static extern bool PowerPointDocument_isOverHorizontalTableBorder(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isOverVerticalTableBorder")]
+  public static extern bool PowerPointDocument_isOverVerticalTableBorder(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getOutsideTableRow")]
+  public static extern int PowerPointDocument_getOutsideTableRow(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getOutsideTableColumn")]
+  public static extern int PowerPointDocument_getOutsideTableColumn(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_canEditTable")]
+  public static extern bool PowerPointDocument_canEditTable(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_traverseTableCellLeft")]
+  public static extern void PowerPointDocument_traverseTableCellLeft(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_traverseTableCellRight")]
+  public static extern void PowerPointDocument_traverseTableCellRight(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_traverseTableCellTop")]
+  public static extern void PowerPointDocument_traverseTableCellTop(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_traverseTableCellBottom")]
+  public static extern void PowerPointDocument_traverseTableCellBottom(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getTableRowBorderRect")]
+  public static extern IntPtr PowerPointDocument_getTableRowBorderRect(HandleRef jarg1, int jarg2, double jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getTableColumnBorderRect")]
+  public static extern IntPtr PowerPointDocument_getTableColumnBorderRect(HandleRef jarg1, int jarg2, double jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isOverTableCell")]
+  public static extern bool PowerPointDocument_isOverTableCell(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isSelectionInsideTable")]
+  public static extern bool PowerPointDocument_isSelectionInsideTable(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_copySelectedShapes")]
+  public static extern bool PowerPointDocument_copySelectedShapes(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_pastePicture")]
+  public static extern bool PowerPointDocument_pastePicture(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertPictureOfType")]
+  public static extern bool PowerPointDocument_insertPictureOfType(HandleRef jarg1, int jarg2, string jarg3, string jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertPictureInShape")]
+  public static extern bool PowerPointDocument_insertPictureInShape(HandleRef jarg1, int jarg2, HandleRef jarg3, string jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isSelectedShapePicturePlaceholder")]
+  public static extern bool PowerPointDocument_isSelectedShapePicturePlaceholder(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_selectedShapeHasVideo")]
+  public static extern bool PowerPointDocument_selectedShapeHasVideo(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_selectedShapeHasAudio")]
+  public static extern bool PowerPointDocument_selectedShapeHasAudio(HandleRef jarg1);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getShapeFrame")]
+  public static extern IntPtr PowerPointDocument_getShapeFrame(HandleRef jarg1, int jarg2, HandleRef jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setSlideBackgroundPicture")]
+  public static extern bool PowerPointDocument_setSlideBackgroundPicture(HandleRef jarg1, int jarg2, string jarg3);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_pasteSlideBackgroundPicture")]
+  public static extern bool PowerPointDocument_pasteSlideBackgroundPicture(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_applySlideBackgroundToAll")]
+  public static extern void PowerPointDocument_applySlideBackgroundToAll(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_resetSlideBackground")]
+  public static extern void PowerPointDocument_resetSlideBackground(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_slideHasCustomBackground")]
+  public static extern bool PowerPointDocument_slideHasCustomBackground(HandleRef jarg1, int jarg2);
 }
 
 }

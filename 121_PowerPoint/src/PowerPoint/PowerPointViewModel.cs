@@ -24,7 +24,7 @@ namespace PowerPoint
     /// dialog and the slide show use it. The current slide is Idx, the selected ones Idxs; every change goes through the
     /// engine, and DocumentChanged tells the document that the presentation changed.
     /// </summary>
-    public class PowerPointViewModel : ViewModelBase, IViewModelBase, IViewModelSearch, IViewModelFindReplace, IViewModelThumbnails, IViewModelFullscreen, IReplaceControlAdapter,
+    public partial class PowerPointViewModel : ViewModelBase, IViewModelBase, IViewModelSearch, IViewModelFindReplace, IViewModelThumbnails, IViewModelFullscreen, IReplaceControlAdapter,
         IViewModelHyperlink, IViewModelFreeform, IViewModelThemes, IViewModelTransitions, IViewModelShapeGuides, IViewModelAnimations, IViewModelSpellcheck
     {
         /// <summary>The distance in model units within which a click hits a shape.</summary>
@@ -99,6 +99,8 @@ namespace PowerPoint
             InsertVideoCommand = Command(InsertVideo, () => CanEditSlide);
             InsertHyperlinkCommand = Command(AskAndInsertHyperlink, () => CanEdit && SelectedShapeSupportsHyperlink);
             RemoveHyperlinkCommand = Command(RemoveHyperlink, () => CanEdit && HasHyperlink);
+            InsertOnlinePictureCommand = Command(InsertOnlinePicture, () => CanEditSlide);
+            ReplaceMisspelledWordCommand = Command(suggestion => ReplaceMisspelledWord((string)suggestion), suggestion => CanEdit && suggestion is string);
         }
 
         #region Events
@@ -184,6 +186,12 @@ namespace PowerPoint
         /// <summary>The Insert tab's Link: the hyperlink dialog's link on the selection; and its Remove Link.</summary>
         public ICommand InsertHyperlinkCommand { get; }
         public ICommand RemoveHyperlinkCommand { get; }
+
+        /// <summary>The Insert tab's Online Pictures: the online gallery's pictures on the current slide.</summary>
+        public ICommand InsertOnlinePictureCommand { get; }
+
+        /// <summary>The Review tab's Spelling: the misspelled word at the cursor replaced by the suggestion of the parameter.</summary>
+        public ICommand ReplaceMisspelledWordCommand { get; }
 
         #endregion
 
@@ -734,9 +742,11 @@ namespace PowerPoint
 
         public AnimationManager GetAnimationManager() => document.getAnimationManager();
 
-        /// <summary>Ends what is being edited on the slide: a shape being inserted, the pen.</summary>
+        /// <summary>Ends what is being edited on the slide: the text being typed, a shape being inserted, the pen.</summary>
         public void StopAllEditing()
         {
+            if (shapesEditor?.isEditingText() == true)
+                shapesEditor.endTextEditing();
             if (IsInsertingShape)
                 shapesEditor.insertShapeCancel(Idx);
             PendingShapeType = null;

@@ -12,8 +12,9 @@ namespace PowerPoint
     /// The slide area's current slide, drawn by the engine at the control's size (the slide's proportions kept), with
     /// its selected shapes or the shape being inserted, its ink and the find's results over it. A drag inserts the
     /// pending shape or text box (ShapeInserted tells when it is in), draws or erases ink while the pen is on; a click
-    /// selects the shape under it, Ctrl+click follows a hyperlink; Delete deletes the selected shape and Escape ends
-    /// what is being edited.
+    /// selects the shape under it (with Ctrl or Shift, adds it to the selection), Ctrl+click follows a hyperlink; a drag on
+    /// the selection moves it; a second click on a shape starts editing its text, which the keys then type into;
+    /// Delete deletes the selected shape and Escape ends what is being edited.
     /// </summary>
     public class Slide : FrameworkElement
     {
@@ -24,6 +25,7 @@ namespace PowerPoint
         private ImageSource shapesImage;
         private ImageSource inkImage;
         private bool dragging;
+        private Point? moveStart;
 
         public Slide()
         {
@@ -97,9 +99,16 @@ namespace PowerPoint
                 link.Match(location => viewModel.HandleHyperlink(slide => viewModel.Idx = slide, location, viewModel.Idx), () => { });
                 return;
             }
+            else if (e.ClickCount == 1 && Keyboard.Modifiers == ModifierKeys.None && !viewModel.IsViewMode && viewModel.HasSelectedShape
+                && !viewModel.ShapesEditor.isEditingText() && viewModel.IsOverSameShapeGroup(modelPoint))
+            {
+                // A drag on the selection moves it, in one change of the engine's.
+                moveStart = modelPoint;
+                viewModel.BeginChanges();
+            }
             else
             {
-                viewModel.SlideHit(modelPoint);
+                viewModel.SlideHit(modelPoint, e.ClickCount, Keyboard.Modifiers != ModifierKeys.None);
                 return;
             }
 
@@ -121,7 +130,9 @@ namespace PowerPoint
                 return;
             }
 
-            if (!viewModel.Ink.IsEditingInk)
+            if (moveStart is Point start)
+                viewModel.ChangeSelectedShapePosition(new Point(modelPoint.X - start.X, modelPoint.Y - start.Y));
+            else if (!viewModel.Ink.IsEditingInk)
                 viewModel.ResizeInsertShape(modelPoint, Keyboard.Modifiers == ModifierKeys.Shift);
             else if (viewModel.Ink.PendingEraseInk)
                 viewModel.Ink.EraseInk(modelPoint);
@@ -138,6 +149,12 @@ namespace PowerPoint
             dragging = false;
             ReleaseMouseCapture();
             PowerPointViewModel viewModel = ViewModel;
+            if (moveStart != null)
+            {
+                moveStart = null;
+                viewModel.CommitChanges();
+                return;
+            }
             if (!viewModel.Ink.IsEditingInk)
             {
                 viewModel.EndInsertShape();
@@ -161,9 +178,17 @@ namespace PowerPoint
             if (viewModel?.Loaded != true)
                 return;
 
-            if (e.Key == Key.Delete && viewModel.HasSelectedShape && !viewModel.IsViewMode)
+            if (e.Key == Key.Delete && viewModel.HasSelectedShape && !viewModel.IsViewMode && !viewModel.ShapesEditor.isEditingText())
             {
                 viewModel.DeleteShape();
+                e.Handled = true;
+            }
+            else if (e.Key == Key.Back && viewModel.ShapesEditor.isEditingText() && !viewModel.IsViewMode)
+            {
+                // Backspace takes out the selected text, or the character before the cursor.
+                int start = viewModel.ShapesEditor.getCursorStart().getTextPosition(), end = viewModel.ShapesEditor.getCursorEnd().getTextPosition();
+                if (start < end || start > 0)
+                    viewModel.ReplaceText(start < end ? start : start - 1, end, string.Empty, -1, -1);
                 e.Handled = true;
             }
             else if (e.Key == Key.Escape)
@@ -190,6 +215,18 @@ namespace PowerPoint
                 newViewModel.CurrentTextSearchResultChanged += ViewModel_Changed;
             }
             ViewModel_Changed(this, EventArgs.Empty);
+        }
+
+        /// <summary>Text typed while a text box or shape's text is edited goes into it (at the cursor, over the selected text).</summary>
+        protected override void OnTextInput(TextCompositionEventArgs e)
+        {
+            PowerPointViewModel viewModel = ViewModel;
+            if (viewModel?.Loaded != true || viewModel.IsViewMode || !viewModel.ShapesEditor.isEditingText() || string.IsNullOrEmpty(e.Text))
+                return;
+
+            int start = viewModel.ShapesEditor.getCursorStart().getTextPosition(), end = viewModel.ShapesEditor.getCursorEnd().getTextPosition();
+            viewModel.ReplaceText(start < end ? start : -1, end, e.Text, -1, -1);
+            e.Handled = true;
         }
 
         private void ViewModel_Changed(object sender, EventArgs e)
