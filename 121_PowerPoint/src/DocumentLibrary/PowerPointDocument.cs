@@ -663,6 +663,11 @@ public class PowerPointDocument : IDisposable {
   public bool slideHasCustomBackground(int slideIndex) {
     return PowerPointMidPINVOKE.PowerPointDocument_slideHasCustomBackground(swigCPtr, slideIndex);
   }
+
+  /// <summary>Inserts a table of the rows and columns on the slide (selected); false when the engine can't.</summary>
+  public bool insertTable(int slideIndex, int rows, int columns) {
+    return PowerPointMidPINVOKE.PowerPointDocument_insertTable(swigCPtr, slideIndex, rows, columns);
+  }
 }
 
 }

@@ -1390,6 +1390,9 @@ class PowerPointMidPINVOKE {
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_slideHasCustomBackground")]
   public static extern bool PowerPointDocument_slideHasCustomBackground(HandleRef jarg1, int jarg2);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertTable")]
+  public static extern bool PowerPointDocument_insertTable(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
 }
 
 }

@@ -18,7 +18,7 @@ namespace PowerPoint
     /// resized, rotated and cropped through the engine's shapes editor (074's ShapesSheetEditor), the text typed into
     /// the edited text box or shape (ITextEditor), pictures, backgrounds and tables, each through the engine's glue.
     /// </summary>
-    public partial class PowerPointViewModel : IViewModelSlide
+    public partial class PowerPointViewModel : IViewModelSlide, IViewModelInk
     {
         private double zoom = 1;
 
@@ -433,6 +433,17 @@ namespace PowerPoint
 
         #region Tables
 
+        private void AskAndInsertTable()
+        {
+            var dialog = new SlideTableDialog { Owner = System.Windows.Application.Current?.MainWindow };
+            if (dialog.ShowDialog() != true)
+                return;
+            if (!document.insertTable(Idx, dialog.Rows, dialog.Columns))
+                throw new InvalidDataException("The presentation engine could not insert the table.");
+            OnShapeSelectionChanged();
+            OnSlideChanged();
+        }
+
         public ShapeIdType SelectedTableId => document.getSelectedTableId();
 
         public void SwitchToTableSelection()
@@ -529,6 +540,35 @@ namespace PowerPoint
             using (rect)
                 return new Rect(rect.left, rect.top, rect.right - rect.left, rect.bottom - rect.top);
         }
+
+        #endregion
+
+        #region Ink (IViewModelInk: the pen and eraser of the Review tab, on 074's InkViewModel)
+
+        public void BeginInkSubpath(Point modelPoint, float? force = null) => Ink.BeginInkSubpath(modelPoint, force);
+
+        public void AddInkPoint(Point modelPoint, float? force = null) => Ink.AddInkPoint(modelPoint, force);
+
+        public void EndInkSubpath() => Ink.EndInkSubpath();
+
+        public void EndInking() => Ink.EndInking();
+
+        public bool IsInking => Ink.IsInking;
+
+        public void ClearInk() => Ink.ClearInk();
+
+        public RectF EraseInk(Point modelPoint, float? force = null) => Ink.EraseInk(modelPoint, force);
+
+        public void EndInkErasing() => Ink.EndInkErasing();
+
+        public void StopInkErasingMode() => Ink.StopInkErasingMode();
+
+        public bool PendingEraseInk => Ink.PendingEraseInk;
+
+        public TextEditing.Maybe<ImageSource> DrawInk(Size shapesPixelSize, Rect shapesViewPort, ImageSource source) =>
+            new TextEditing.Maybe<ImageSource>(Ink.DrawInk(shapesPixelSize, shapesViewPort, source));
+
+        public MiraLor.Controls.PresetEraser Eraser => Ink.Eraser;
 
         #endregion
 

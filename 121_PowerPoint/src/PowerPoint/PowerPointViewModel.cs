@@ -100,6 +100,7 @@ namespace PowerPoint
             InsertHyperlinkCommand = Command(AskAndInsertHyperlink, () => CanEdit && SelectedShapeSupportsHyperlink);
             RemoveHyperlinkCommand = Command(RemoveHyperlink, () => CanEdit && HasHyperlink);
             InsertOnlinePictureCommand = Command(InsertOnlinePicture, () => CanEditSlide);
+            InsertTableCommand = Command(AskAndInsertTable, () => CanEditSlide);
             ReplaceMisspelledWordCommand = Command(suggestion => ReplaceMisspelledWord((string)suggestion), suggestion => CanEdit && suggestion is string);
         }
 
@@ -189,6 +190,9 @@ namespace PowerPoint
 
         /// <summary>The Insert tab's Online Pictures: the online gallery's pictures on the current slide.</summary>
         public ICommand InsertOnlinePictureCommand { get; }
+
+        /// <summary>The Insert tab's Table: a table of the columns and rows that the table dialog asks, on the current slide.</summary>
+        public ICommand InsertTableCommand { get; }
 
         /// <summary>The Review tab's Spelling: the misspelled word at the cursor replaced by the suggestion of the parameter.</summary>
         public ICommand ReplaceMisspelledWordCommand { get; }
