@@ -668,6 +668,11 @@ public class PowerPointDocument : IDisposable {
   public bool insertTable(int slideIndex, int rows, int columns) {
     return PowerPointMidPINVOKE.PowerPointDocument_insertTable(swigCPtr, slideIndex, rows, columns);
   }
+
+  /// <summary>The drawing colour as the screen shows it (ARGB), in the presentation's theme.</summary>
+  public uint drawMLColorToRGB(DrawMLColor color) {
+    return PowerPointMidPINVOKE.PowerPointDocument_drawMLColorToRGB(swigCPtr, DrawMLColor.getCPtr(color));
+  }
 }
 
 }

@@ -1393,6 +1393,9 @@ class PowerPointMidPINVOKE {
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_insertTable")]
   public static extern bool PowerPointDocument_insertTable(HandleRef jarg1, int jarg2, int jarg3, int jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_drawMLColorToRGB")]
+  public static extern uint PowerPointDocument_drawMLColorToRGB(HandleRef jarg1, HandleRef jarg2);
 }
 
 }

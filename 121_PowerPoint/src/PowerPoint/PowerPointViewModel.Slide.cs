@@ -18,7 +18,7 @@ namespace PowerPoint
     /// resized, rotated and cropped through the engine's shapes editor (074's ShapesSheetEditor), the text typed into
     /// the edited text box or shape (ITextEditor), pictures, backgrounds and tables, each through the engine's glue.
     /// </summary>
-    public partial class PowerPointViewModel : IViewModelSlide, IViewModelInk
+    public partial class PowerPointViewModel : IViewModelSlide, IViewModelInk, TextEditing.ICommonTextEditor
     {
         private double zoom = 1;
 
@@ -569,6 +569,27 @@ namespace PowerPoint
             new TextEditing.Maybe<ImageSource>(Ink.DrawInk(shapesPixelSize, shapesViewPort, source));
 
         public MiraLor.Controls.PresetEraser Eraser => Ink.Eraser;
+
+        #endregion
+
+        #region Font and paragraph (074's text editor view model on the slides' shapes editor)
+
+        /// <summary>Home's Font and Paragraph groups: the font, its size and the alignment of the selection or the edited text.</summary>
+        public TextEditing.TextEditorViewModel TextEditor { get; }
+
+        ShapesSheetEditor TextEditing.ICommonTextEditor.ShapesSheetEditor => shapesEditor;
+
+        public MiraLor.ColorItem ToColorItem(DrawMLColor c)
+        {
+            if (c == null)
+                return null;
+            uint argb = document.drawMLColorToRGB(c);
+            return new MiraLor.DrawMLColorItem(c, System.Windows.Media.Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb));
+        }
+
+        public DrawMLColor ToDrawMLColor(MiraLor.ColorItem colorItem) => (colorItem as MiraLor.DrawMLColorItem)?.DrawMLColor;
+
+        public MiraLor.Controls.ThemeColorsViewModel ThemeColorsViewModel { get; } = new MiraLor.Controls.ThemeColorsViewModel();
 
         #endregion
 

@@ -101,6 +101,10 @@ namespace PowerPoint
             RemoveHyperlinkCommand = Command(RemoveHyperlink, () => CanEdit && HasHyperlink);
             InsertOnlinePictureCommand = Command(InsertOnlinePicture, () => CanEditSlide);
             InsertTableCommand = Command(AskAndInsertTable, () => CanEditSlide);
+            TextEditor = new TextEditorViewModel(this, canEditDocument: () => CanEdit);
+            BoldCommand = Command(() => TextEditor.ToggleBold(), () => CanEdit && HasSelectedShape);
+            ItalicCommand = Command(() => TextEditor.ToggleItalic(), () => CanEdit && HasSelectedShape);
+            UnderlineCommand = Command(() => TextEditor.ToggleUnderline(), () => CanEdit && HasSelectedShape);
             ReplaceMisspelledWordCommand = Command(suggestion => ReplaceMisspelledWord((string)suggestion), suggestion => CanEdit && suggestion is string);
         }
 
@@ -193,6 +197,11 @@ namespace PowerPoint
 
         /// <summary>The Insert tab's Table: a table of the columns and rows that the table dialog asks, on the current slide.</summary>
         public ICommand InsertTableCommand { get; }
+
+        /// <summary>Home's Font group: the selection's (or the edited text's) bold, italic and underline, through 074's text editor view model.</summary>
+        public ICommand BoldCommand { get; }
+        public ICommand ItalicCommand { get; }
+        public ICommand UnderlineCommand { get; }
 
         /// <summary>The Review tab's Spelling: the misspelled word at the cursor replaced by the suggestion of the parameter.</summary>
         public ICommand ReplaceMisspelledWordCommand { get; }
