@@ -24,7 +24,7 @@ namespace PowerPoint
     /// dialog and the slide show use it. The current slide is Idx, the selected ones Idxs; every change goes through the
     /// engine, and DocumentChanged tells the document that the presentation changed.
     /// </summary>
-    public class PowerPointViewModel : ViewModelBase, IViewModelBase, IViewModelSearch, IViewModelFindReplace, IViewModelThumbnails, IViewModelFullscreen, IReplaceControlAdapter,
+    public partial class PowerPointViewModel : ViewModelBase, IViewModelBase, IViewModelSearch, IViewModelFindReplace, IViewModelThumbnails, IViewModelFullscreen, IReplaceControlAdapter,
         IViewModelHyperlink, IViewModelFreeform, IViewModelThemes, IViewModelTransitions, IViewModelShapeGuides, IViewModelAnimations, IViewModelSpellcheck
     {
         /// <summary>The distance in model units within which a click hits a shape.</summary>
@@ -99,6 +99,13 @@ namespace PowerPoint
             InsertVideoCommand = Command(InsertVideo, () => CanEditSlide);
             InsertHyperlinkCommand = Command(AskAndInsertHyperlink, () => CanEdit && SelectedShapeSupportsHyperlink);
             RemoveHyperlinkCommand = Command(RemoveHyperlink, () => CanEdit && HasHyperlink);
+            InsertOnlinePictureCommand = Command(InsertOnlinePicture, () => CanEditSlide);
+            InsertTableCommand = Command(AskAndInsertTable, () => CanEditSlide);
+            TextEditor = new TextEditorViewModel(this, canEditDocument: () => CanEdit);
+            BoldCommand = Command(() => TextEditor.ToggleBold(), () => CanEdit && HasSelectedShape);
+            ItalicCommand = Command(() => TextEditor.ToggleItalic(), () => CanEdit && HasSelectedShape);
+            UnderlineCommand = Command(() => TextEditor.ToggleUnderline(), () => CanEdit && HasSelectedShape);
+            ReplaceMisspelledWordCommand = Command(suggestion => ReplaceMisspelledWord((string)suggestion), suggestion => CanEdit && suggestion is string);
         }
 
         #region Events
@@ -184,6 +191,20 @@ namespace PowerPoint
         /// <summary>The Insert tab's Link: the hyperlink dialog's link on the selection; and its Remove Link.</summary>
         public ICommand InsertHyperlinkCommand { get; }
         public ICommand RemoveHyperlinkCommand { get; }
+
+        /// <summary>The Insert tab's Online Pictures: the online gallery's pictures on the current slide.</summary>
+        public ICommand InsertOnlinePictureCommand { get; }
+
+        /// <summary>The Insert tab's Table: a table of the columns and rows that the table dialog asks, on the current slide.</summary>
+        public ICommand InsertTableCommand { get; }
+
+        /// <summary>Home's Font group: the selection's (or the edited text's) bold, italic and underline, through 074's text editor view model.</summary>
+        public ICommand BoldCommand { get; }
+        public ICommand ItalicCommand { get; }
+        public ICommand UnderlineCommand { get; }
+
+        /// <summary>The Review tab's Spelling: the misspelled word at the cursor replaced by the suggestion of the parameter.</summary>
+        public ICommand ReplaceMisspelledWordCommand { get; }
 
         #endregion
 
@@ -734,9 +755,11 @@ namespace PowerPoint
 
         public AnimationManager GetAnimationManager() => document.getAnimationManager();
 
-        /// <summary>Ends what is being edited on the slide: a shape being inserted, the pen.</summary>
+        /// <summary>Ends what is being edited on the slide: the text being typed, a shape being inserted, the pen.</summary>
         public void StopAllEditing()
         {
+            if (shapesEditor?.isEditingText() == true)
+                shapesEditor.endTextEditing();
             if (IsInsertingShape)
                 shapesEditor.insertShapeCancel(Idx);
             PendingShapeType = null;
