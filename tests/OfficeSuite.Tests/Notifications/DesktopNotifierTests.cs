@@ -21,7 +21,8 @@ namespace OfficeSuite.Tests.Notifications
                 Data = new[] { new KeyValuePair<string, string>("ImagePath", "C:/logo.png"), new KeyValuePair<string, string>("MessageId", "42") },
             });
 
-            string xml = shown.Skip(before).Single().Content.GetXml();
+            // Other tests' toasts may be shown at the same time: this one is the toast from Ada.
+            string xml = shown.Skip(before).Select(t => t.Content.GetXml()).Single(x => x.Contains("From Ada"));
             Assert.Contains("<text>New mail</text><text>From Ada</text>", xml);
             Assert.Contains("src=\"C:/logo.png\"", xml);
             Assert.Contains("MessageId", xml);
