@@ -46,6 +46,8 @@ namespace SpreadsheetApp
         protected override void OnStartup(StartupEventArgs e)
         {
             DependencyConfig.Setup();
+            // The recipient of the window's recent-file messages records the opened files from now on.
+            ServiceLocator.Current.GetInstance<MiraLor.RecentFiles.RecentFilesMessageRecipient>();
             ViewModelsFactory.Initialize();
             // The sheet view's and the formula boxes' keys and context menus, which the window's views look up.
             Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("pack://application:,,,/OfficeSuite;component/SheetsAppResources.xaml") });

@@ -46,7 +46,9 @@ public static class DependencyConfig
         RegisterPlatformSpecificDependencies(services);
             
 
-        services.RegisterRecentFilesRepository();
+        var recentFileFilter = new MiraLor.RecentFiles.DataFilters.RecentFileFilter("sheets");
+        recentFileFilter.AddSupportedExtensions(Spreadsheet.Utils.SheetsSupportedExtensions.AllSupportedExtensions);
+        services.RegisterRecentFilesRepository(recentFileFilter);
         services.RegisterFileMenuTemplates(QuareFen.Windows.Packages.PackageResourcesTemplatesPaths.SheetsTemplates, Spreadsheet.Utils.SheetsSupportedExtensions.AllSupportedExtensions);
         services.AddTransient<ISurveyDuringUsageDisplayManager, SurveyDuringUsageDisplayManager>();
     }

@@ -248,6 +248,34 @@ public class PowerPointDocument : IDisposable {
     PowerPointMidPINVOKE.PowerPointDocument_setSlideNotes(swigCPtr, slideIndex, text);
   }
 
+  /// <summary>The height (model units) that the slide's notes take when laid out at the width (model units).</summary>
+  public float getNotesHeight(int slideIndex, float width, bool ignoreLeftMargin) {
+    return PowerPointMidPINVOKE.PowerPointDocument_getNotesHeight(swigCPtr, slideIndex, width, ignoreLeftMargin);
+  }
+
+  /// <summary>
+  /// Draws the slide's notes, laid out at the width (model units), with the cursor and selection of the notes being
+  /// edited, into a caller-owned buffer of width by height Pbgra32 pixels, through the matrix from model units to pixels.
+  /// </summary>
+  public void drawNotes(int slideIndex, float width, bool ignoreLeftMargin, IntPtr pixels, int pixelWidth, int pixelHeight, Matrix3 grMatrix, DisplayInfo displayInfo) {
+    PowerPointMidPINVOKE.PowerPointDocument_drawNotes(swigCPtr, slideIndex, width, ignoreLeftMargin, pixels, pixelWidth, pixelHeight, Matrix3.getCPtr(grMatrix), DisplayInfo.getCPtr(displayInfo));
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>
+  /// A hit at the point (model units) of the slide's notes: the shapes editor edits the notes' text from there (the
+  /// cursor at the point; a repeated hit selects the word, then the paragraph).
+  /// </summary>
+  public void notesHit(int slideIndex, PointF point, int hitCount) {
+    PowerPointMidPINVOKE.PowerPointDocument_notesHit(swigCPtr, slideIndex, PointF.getCPtr(point), hitCount);
+    if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  /// <summary>The shapes editor edits the text of a slide's notes (not of a shape on the slide).</summary>
+  public bool isEditingNotes() {
+    return PowerPointMidPINVOKE.PowerPointDocument_isEditingNotes(swigCPtr);
+  }
+
   /// <summary>Finds the text in the slides and their notes; answers the number of results, kept until clearSearch.</summary>
   public int findText(string text, bool matchCase, bool wholeWords) {
     return PowerPointMidPINVOKE.PowerPointDocument_findText(swigCPtr, text, matchCase, wholeWords);

@@ -1061,6 +1061,18 @@ class PowerPointMidPINVOKE {
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_setSlideNotes")]
   public static extern void PowerPointDocument_setSlideNotes(HandleRef jarg1, int jarg2, string jarg3);
 
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_getNotesHeight")]
+  public static extern float PowerPointDocument_getNotesHeight(HandleRef jarg1, int jarg2, float jarg3, bool jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_drawNotes")]
+  public static extern void PowerPointDocument_drawNotes(HandleRef jarg1, int jarg2, float jarg3, bool jarg4, IntPtr jarg5, int jarg6, int jarg7, HandleRef jarg8, HandleRef jarg9);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_notesHit")]
+  public static extern void PowerPointDocument_notesHit(HandleRef jarg1, int jarg2, HandleRef jarg3, int jarg4);
+
+  [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isEditingNotes")]
+  public static extern bool PowerPointDocument_isEditingNotes(HandleRef jarg1);
+
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_findText")]
   public static extern int PowerPointDocument_findText(HandleRef jarg1, string jarg2, bool jarg3, bool jarg4);
 

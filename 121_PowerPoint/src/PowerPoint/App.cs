@@ -39,6 +39,8 @@ namespace PowerPoint
         protected override void OnStartup(StartupEventArgs e)
         {
             DependencyConfig.Setup();
+            // The recipient of the window's recent-file messages records the opened files from now on.
+            ServiceLocator.Current.GetInstance<MiraLor.RecentFiles.RecentFilesMessageRecipient>();
             SetApplicationID(ApplicationID.Slides);
             SetApplicationName("OfficeSuite Slides");
             base.OnStartup(e);

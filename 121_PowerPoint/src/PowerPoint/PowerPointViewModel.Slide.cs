@@ -591,6 +591,16 @@ namespace PowerPoint
 
         public MiraLor.Controls.ThemeColorsViewModel ThemeColorsViewModel { get; } = new MiraLor.Controls.ThemeColorsViewModel();
 
+        /// <summary>
+        /// The selection or the edited text changed (the slide or the current slide changed): the text editor view model
+        /// reads the selection's text properties again, so Home's font boxes show its font, as 074's shape editor does after a hit.
+        /// </summary>
+        private void UpdateTextProps()
+        {
+            if (shapesEditor != null)
+                TextEditor.UpdateTextProps();
+        }
+
         #endregion
 
         #region Typing into the edited text box or shape (ITextEditor)

@@ -101,7 +101,9 @@ namespace PowerPoint
             RemoveHyperlinkCommand = Command(RemoveHyperlink, () => CanEdit && HasHyperlink);
             InsertOnlinePictureCommand = Command(InsertOnlinePicture, () => CanEditSlide);
             InsertTableCommand = Command(AskAndInsertTable, () => CanEditSlide);
-            TextEditor = new TextEditorViewModel(this, canEditDocument: () => CanEdit);
+            TextEditor = new TextEditorViewModel(this, afterShapeChange: OnSlideChanged, canEditDocument: () => CanEdit);
+            SlideChanged += (sender, e) => UpdateTextProps();
+            SlideIndexChanged += (sender, e) => UpdateTextProps();
             BoldCommand = Command(() => TextEditor.ToggleBold(), () => CanEdit && HasSelectedShape);
             ItalicCommand = Command(() => TextEditor.ToggleItalic(), () => CanEdit && HasSelectedShape);
             UnderlineCommand = Command(() => TextEditor.ToggleUnderline(), () => CanEdit && HasSelectedShape);
@@ -768,8 +770,8 @@ namespace PowerPoint
             Ink.IsEditingInk = false;
         }
 
-        /// <summary>The notes are edited in the window's notes pane, not on the engine's notes sheet.</summary>
-        public bool IsEditingNoteText => false;
+        /// <summary>The shapes editor edits the current slide's notes (after a hit in them, IViewModelNotes.NotesHit).</summary>
+        public bool IsEditingNoteText => document?.isEditingNotes() == true;
 
         /// <summary>A stroke of the pen or the eraser changed the current slide's ink.</summary>
         public void OnInkChanged() => OnSlideChanged();

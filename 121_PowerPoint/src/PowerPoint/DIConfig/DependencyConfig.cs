@@ -31,7 +31,9 @@ public static class DependencyConfig
         services.RegisterThemesDependencies<QuareFen.Wpf.Controls.Themes.ThemesSettings, MiraLor.Themes.DocumentThemeResources, QuareFen.Wpf.Controls.Themes.MultipleThemesSupport, SynchronizerApp.SynchronizerImageLibrary>();
         RegisterPlatformSpecificDependencies(services);
 
-        services.RegisterRecentFilesRepository();
+        var recentFileFilter = new MiraLor.RecentFiles.DataFilters.RecentFileFilter("slides");
+        recentFileFilter.AddSupportedExtensions(PowerPoint.Utils.SlidesSupportedExtensions.AllSupportedExtensions);
+        services.RegisterRecentFilesRepository(recentFileFilter);
         services.RegisterFileMenuTemplates(QuareFen.Windows.Packages.PackageResourcesTemplatesPaths.SlidesTemplates, PowerPoint.Utils.SlidesSupportedExtensions.AllSupportedExtensions);
         services.AddTransient<MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageDisplayManager, MiraLor.Controls.SurveyDuringUsage.SurveyDuringUsageDisplayManager>();
         services.AddTransient<MiraLor.NewFeatures.WhatIsNewFeatures, SlidesWhatIsNew>();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,41 +11,44 @@ using MiraLor.PubSubEvents;
 using MiraLor.RecentFiles;
 using MiraLor.RecentFiles.DataFilters;
 using MiraLor.RecentFiles.ViewModels;
-using OfficeSuite.Tests.DocumentFramework;
 using QuareFen.BrivoVia;
 using QuareFen.Configuration.LocalStorageSettings;
 using QuareFen.Presentation.RecentFiles;
 using Unity;
 using Xunit;
 
-namespace OfficeSuite.Tests.WordProcessor
+namespace OfficeSuite.Tests.DocumentFramework
 {
     /// <summary>
-    /// The word processor's recent files, as its registrations join them: the window's message that it opened a local
-    /// file (OfficeWindowViewModel's LocalRecentPayload) reaches the recorder through the recipient that the start
-    /// makes, and the file is in the recent files list (the application's, on the same store) when it loads again.
+    /// The recent files of the word processor, the spreadsheet and presentations, as each program's registrations join
+    /// them: the window's message that it opened a local file (OfficeWindowViewModel's LocalRecentPayload) reaches the
+    /// recorder through the recipient that the program's start makes, and the file is in the program's recent files list
+    /// (its application's, on the same store, with the program's filter) when it loads again.
     /// The file synchroniser's service, which the recorder asks whether the file is in the drive's synced folder, is
     /// reached over WCF duplex named pipes, which Mono lacks: it answers as it does where the synchroniser is not running.
     /// </summary>
     [Collection(nameof(ServiceLocator))]
-    public class WordRecentFilesTests
+    public class DocumentRecentFilesTests
     {
-        [Fact]
-        public async Task AnOpenedFileIsRecordedAndListedWhenTheListLoadsAgain()
+        [Theory]
+        [InlineData("Documents", "documents", "Report.docx")]
+        [InlineData("Sheets", "sheets", "Budget.xlsx")]
+        [InlineData("Slides", "slides", "Talk.pptx")]
+        public async Task AnOpenedFileIsRecordedAndListedWhenTheListLoadsAgain(string program, string category, string fileName)
         {
-            using (var home = new TempDataHome("word-recents-"))
+            using (var home = new TempDataHome("recents-"))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(PathConstants.RecentFilesFileName));
-                IServiceLocator locator = DocumentProgramsStartTests.Setup("Documents");
+                IServiceLocator locator = DocumentProgramsStartTests.Setup(program);
                 locator.GetInstance<IUnityContainer>().RegisterInstance<ITelreZoIntegration>(new SynchroniserNotRunning());
                 locator.GetInstance<RecentFilesMessageRecipient>();
-                string file = Path.Combine(home.Folder, "Report.docx");
+                string file = Path.Combine(home.Folder, fileName);
 
                 locator.GetInstance<IMessenger>().Send(new LocalRecentPayload(file));
 
                 var brivoVia = locator.GetInstance<IBrivoViaService>();
-                var filter = new RecentFileFilter("documents");
-                filter.AddSupportedExtensions(global::WordApp.Utils.DocumentsSupportedExtensions.AllSupportedExtensions);
+                var filter = new RecentFileFilter(category);
+                filter.AddSupportedExtensions(SupportedExtensions[program]);
                 var repository = locator.GetInstance<IRecentFilesRepository>();
                 var list = new RecentFilesViewModel(brivoVia, filter, user => new RecentFilesService(user, repository, brivoVia, filter, new Logger()));
                 for (int attempt = 0; attempt < 100 && list.Files.Count == 0; attempt++)
@@ -57,6 +61,14 @@ namespace OfficeSuite.Tests.WordProcessor
                 repository.Dispose();
             }
         }
+
+        /// <summary>The extensions that each program's application lists its recent files with (its CreateRecentFilesViewModel).</summary>
+        private static readonly Dictionary<string, string[]> SupportedExtensions = new Dictionary<string, string[]>
+        {
+            ["Documents"] = global::WordApp.Utils.DocumentsSupportedExtensions.AllSupportedExtensions,
+            ["Sheets"] = global::Spreadsheet.Utils.SheetsSupportedExtensions.AllSupportedExtensions,
+            ["Slides"] = global::PowerPoint.Utils.SlidesSupportedExtensions.AllSupportedExtensions,
+        };
 
         private sealed class SynchroniserNotRunning : ITelreZoIntegration
         {
