@@ -43,6 +43,24 @@ public class ShapeIdType : IDisposable {
     uint ret = CommonDotNetBEPINVOKE.ShapeIdType_getValue(swigCPtr);
     return ret;
   }
+
+  // Two proxies of the same shape id are equal (the editors compare ids with == and Except, and Maybe's ToMaybe with
+  // MAX_SHAPE_ID); a null compares without reaching the engine.
+  public override bool Equals(object obj) {
+    return ReferenceEquals(this, obj) || (obj is ShapeIdType other && getValue() == other.getValue());
+  }
+
+  public override int GetHashCode() {
+    return getValue().GetHashCode();
+  }
+
+  public static bool operator ==(ShapeIdType left, ShapeIdType right) {
+    return ReferenceEquals(left, right) || (!ReferenceEquals(left, null) && left.Equals(right));
+  }
+
+  public static bool operator !=(ShapeIdType left, ShapeIdType right) {
+    return !(left == right);
+  }
 }
 
 }

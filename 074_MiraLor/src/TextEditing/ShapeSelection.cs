@@ -440,7 +440,7 @@ namespace TextEditing
             {
                 Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary
                 {
-                    Source = new Uri("pack://application:,,,/commonDotNetWithSWIG;component/Controls/ShapeEditor/ShapeSelectionStyles.xaml", UriKind.Absolute)
+                    Source = new Uri("pack://application:,,,/OfficeSuite;component/shapeselectionstyles.xaml", UriKind.Absolute)
                 });
             }
             catch (Exception e)

@@ -18,7 +18,7 @@ namespace PowerPoint
     /// resized, rotated and cropped through the engine's shapes editor (074's ShapesSheetEditor), the text typed into
     /// the edited text box or shape (ITextEditor), pictures, backgrounds and tables, each through the engine's glue.
     /// </summary>
-    public partial class PowerPointViewModel : IViewModelSlide, IViewModelInk, TextEditing.ICommonTextEditor
+    public partial class PowerPointViewModel : IViewModelSlide, IViewModelInk, TextEditing.ICommonShapeEditor
     {
         private double zoom = 1;
 
@@ -100,10 +100,12 @@ namespace PowerPoint
 
         /// <summary>
         /// A click on the current slide: with multiSelection it adds the shape to the selection (or takes it out); a
-        /// second click on a shape with text starts typing into it.
+        /// second click on a shape with text starts typing into it. A click off the picture being cropped ends the crop.
         /// </summary>
         public void SlideHit(Point point, int hitCount, bool multiSelection)
         {
+            if (IsCrop)
+                ToggleCrop();
             if (!multiSelection)
             {
                 if (hitCount > 1 && HasSelectedShape && shapesEditor.canStartTextEditing())
@@ -384,17 +386,14 @@ namespace PowerPoint
 
         #region Crop
 
+        /// <summary>Through the shape editor view model, whose crop the slide's shape editor shows (its crop frame and handles).</summary>
         public void ToggleCrop()
         {
-            if (IsCrop)
-            {
-                shapesEditor.cropModeEnd();
-                CropEnded?.Invoke(this, EventArgs.Empty);
-            }
-            else if (shapesEditor.cropModeStart())
-            {
-                CropStarted?.Invoke(this, EventArgs.Empty);
-            }
+            bool wasCrop = IsCrop;
+            TextEditor.ToggleCrop();
+            if (IsCrop != wasCrop)
+                (IsCrop ? CropStarted : CropEnded)?.Invoke(this, EventArgs.Empty);
+            NotifyPropertyChanged(nameof(IsCrop));
             OnSlideChanged();
         }
 
@@ -574,8 +573,11 @@ namespace PowerPoint
 
         #region Font and paragraph (074's text editor view model on the slides' shapes editor)
 
-        /// <summary>Home's Font and Paragraph groups: the font, its size and the alignment of the selection or the edited text.</summary>
-        public TextEditing.TextEditorViewModel TextEditor { get; }
+        /// <summary>
+        /// Home's Font and Paragraph groups: the font, its size and the alignment of the selection or the edited text; the
+        /// slide's shape editor (SlideShapeEditor) resizes, rotates, adjusts and crops the selection through it.
+        /// </summary>
+        public TextEditing.ShapeEditorViewModel TextEditor { get; }
 
         ShapesSheetEditor TextEditing.ICommonTextEditor.ShapesSheetEditor => shapesEditor;
 

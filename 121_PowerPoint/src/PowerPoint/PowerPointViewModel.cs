@@ -101,7 +101,9 @@ namespace PowerPoint
             RemoveHyperlinkCommand = Command(RemoveHyperlink, () => CanEdit && HasHyperlink);
             InsertOnlinePictureCommand = Command(InsertOnlinePicture, () => CanEditSlide);
             InsertTableCommand = Command(AskAndInsertTable, () => CanEditSlide);
-            TextEditor = new TextEditorViewModel(this, canEditDocument: () => CanEdit);
+            TextEditor = new ShapeEditorViewModel(this, afterCommitChanges: OnSlideChanged, canEditDocument: () => CanEdit,
+                afterShapeChange: () => SlideChanged?.Invoke(this, EventArgs.Empty));
+            CropCommand = Command(ToggleCrop, () => IsCrop || CanCrop);
             BoldCommand = Command(() => TextEditor.ToggleBold(), () => CanEdit && HasSelectedShape);
             ItalicCommand = Command(() => TextEditor.ToggleItalic(), () => CanEdit && HasSelectedShape);
             UnderlineCommand = Command(() => TextEditor.ToggleUnderline(), () => CanEdit && HasSelectedShape);
@@ -176,6 +178,7 @@ namespace PowerPoint
         public ICommand SendBackwardCommand { get; }
         public ICommand SendToBackCommand { get; }
         public ICommand GroupCommand { get; }
+        public ICommand CropCommand { get; }
         public ICommand UngroupCommand { get; }
 
         /// <summary>The Transitions tab's Apply To All: the current slide's transition on every slide.</summary>

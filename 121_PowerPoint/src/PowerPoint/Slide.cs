@@ -100,9 +100,9 @@ namespace PowerPoint
                 return;
             }
             else if (e.ClickCount == 1 && Keyboard.Modifiers == ModifierKeys.None && !viewModel.IsViewMode && viewModel.HasSelectedShape
-                && !viewModel.ShapesEditor.isEditingText() && viewModel.IsOverSameShapeGroup(modelPoint))
+                && !viewModel.ShapesEditor.isEditingText() && (viewModel.IsOverSameShapeGroup(modelPoint) || viewModel.IsCrop && viewModel.IsOverCropArea(modelPoint)))
             {
-                // A drag on the selection moves it, in one change of the engine's.
+                // A drag on the selection moves it (while cropped, its picture), in one change of the engine's.
                 moveStart = modelPoint;
                 viewModel.BeginChanges();
             }
