@@ -45,12 +45,10 @@ namespace PowerPoint
             if (EditorViewModel == null || ViewModel?.Loaded != true)
                 return;
 
+            // The crop picture is drawn at the editor's size (its image takes the bitmap's size), as ExcelShapeEditor draws.
             DrawSelections();
-            if (EditorViewModel.IsCrop && ActualWidth > 0 && ActualHeight > 0)
-            {
-                DpiScale dpi = VisualTreeHelper.GetDpi(this);
-                DrawCrop(new Size(ActualWidth * dpi.DpiScaleX, ActualHeight * dpi.DpiScaleY), new Rect(SlideSize));
-            }
+            if (EditorViewModel.IsCrop)
+                DrawCrop(RenderSize, new Rect(SlideSize));
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
