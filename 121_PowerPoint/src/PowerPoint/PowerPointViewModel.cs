@@ -178,8 +178,10 @@ namespace PowerPoint
         public ICommand SendBackwardCommand { get; }
         public ICommand SendToBackCommand { get; }
         public ICommand GroupCommand { get; }
-        public ICommand CropCommand { get; }
         public ICommand UngroupCommand { get; }
+
+        /// <summary>Shape Format's Crop: the selected picture's crop on (its crop handles on the slide) or off.</summary>
+        public ICommand CropCommand { get; }
 
         /// <summary>The Transitions tab's Apply To All: the current slide's transition on every slide.</summary>
         public ICommand ApplyTransitionToAllCommand { get; }
