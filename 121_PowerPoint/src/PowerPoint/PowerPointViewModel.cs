@@ -101,9 +101,11 @@ namespace PowerPoint
             RemoveHyperlinkCommand = Command(RemoveHyperlink, () => CanEdit && HasHyperlink);
             InsertOnlinePictureCommand = Command(InsertOnlinePicture, () => CanEditSlide);
             InsertTableCommand = Command(AskAndInsertTable, () => CanEditSlide);
-            TextEditor = new TextEditorViewModel(this, afterShapeChange: OnSlideChanged, canEditDocument: () => CanEdit);
+            TextEditor = new ShapeEditorViewModel(this, afterCommitChanges: OnSlideChanged, canEditDocument: () => CanEdit,
+                afterShapeChange: OnSlideChanged);
             SlideChanged += (sender, e) => UpdateTextProps();
             SlideIndexChanged += (sender, e) => UpdateTextProps();
+            CropCommand = Command(ToggleCrop, () => IsCrop || CanCrop);
             BoldCommand = Command(() => TextEditor.ToggleBold(), () => CanEdit && HasSelectedShape);
             ItalicCommand = Command(() => TextEditor.ToggleItalic(), () => CanEdit && HasSelectedShape);
             UnderlineCommand = Command(() => TextEditor.ToggleUnderline(), () => CanEdit && HasSelectedShape);
@@ -179,6 +181,9 @@ namespace PowerPoint
         public ICommand SendToBackCommand { get; }
         public ICommand GroupCommand { get; }
         public ICommand UngroupCommand { get; }
+
+        /// <summary>Shape Format's Crop: the selected picture's crop on (its crop handles on the slide) or off.</summary>
+        public ICommand CropCommand { get; }
 
         /// <summary>The Transitions tab's Apply To All: the current slide's transition on every slide.</summary>
         public ICommand ApplyTransitionToAllCommand { get; }
