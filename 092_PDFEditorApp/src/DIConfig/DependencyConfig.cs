@@ -59,6 +59,7 @@ using PDFEditorApp.Dialogs;
 using PDFEditorApp.GoPremium;
 using PDFEditorApp.InApps;
 using PDFEditorApp.LockedFeatures;
+using PDFEditorApp.PostLoadActions;
 using PDFEditorApp.Settings;
 using PDFEditorApp.TagManager;
 using PDFEditorApp.TagManager.Configurations;
@@ -243,7 +244,7 @@ namespace PDFEditorApp.DIConfig
                 services.AddTransient<IAppInfo, WpfPdfEditorAppInfo>();
                 services.AddTransient<IUpgrader, WpfPdfEditorUpgraderViewModel>();
                 services.AddTransient<IPdfExtraUpgrader, WpfPdfEditorUpgraderViewModel>();
-                services.AddTransient<IPostLoadActionsDirectorFactory, DraraTorSideloadingPostloadActionsDirectorFactory>();
+                services.AddTransient<IPostLoadActionsDirectorFactory, WpfPdfEditorPostloadActionsDirectorFactory>();
 
                 // These mappings to the settings provider apply only outside the store. The
                 // editor-wide list registers some of the same interfaces again.

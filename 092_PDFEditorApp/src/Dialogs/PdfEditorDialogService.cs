@@ -393,7 +393,7 @@ namespace PDFEditorApp.Dialogs
                 parameters: parameters);
         }
 
-        public void ShowWelcomeDialog()
+        public override void ShowWelcomeDialog()
         {
             this.ShowDialog(
                 dialogWindow: new WelcomeDialog(),

@@ -1,15 +1,17 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using QuareFen.Framework.Wpf.DialogService.Dialogs.ActivateLicense;
 using QuareFen.Logging;
 using MSApp = MiraLor;
 using OfficeSuite.BrivoVia.Data;
+using OfficeSuite.BrivoVia.Extensions;
 using OfficeSuite.Settings;
 using OfficeSuite.TagManager.Trial;
 using PDFCommon.Utils;
 using PDFEditorApp.Banderols;
 using PDFEditorApp.Dialogs;
+using PDFEditorApp.InApps;
+using PDFEditorApp.InApps.Promos;
 using PDFEditorApp.Utils;
 
 namespace PDFEditorApp.PostLoadActions
@@ -52,8 +54,9 @@ namespace PDFEditorApp.PostLoadActions
             MSApp.EULA.IEulaAdmission eulaAdmission,
             QuareFen.BrivoVia.IBrivoViaService brivoViaService,
             MSApp.WebServices.ICheckoutService checkoutService,
-            MSApp.Controls.Dialogs.Trial.TrialDurationGetter trialDurationGetter)
-            : base(appMode, partner, dispatcher, whatIsNew, promotions, partnerActivation, tipOfTheDay, autoLogin, autoActivation, premiumFeatures, banderolsViewModel, banderolsPresenter, goPremiumConfigurationProvider, trialConfigurationProvider, viewModeConfigurationProvider, ga4Analytics, trialAvailability, upgrader, personalPromoAdmission, firstStartUpDateProvider, dialogService, productFeatures, new MiraLor.TagManager.Providers.WinBack.NullWinBackConfigurationProvider(), checkoutService, startupLoginConfigurationProvider, featuredInApp, inAppsProvider, officeSuiteSettingsRepository, emailConsentDialogProvider, eulaAdmission, brivoViaService, trialDurationGetter)
+            MSApp.Controls.Dialogs.Trial.TrialDurationGetter trialDurationGetter,
+            bool isFirstModuleLaunch)
+            : base(appMode, partner, dispatcher, whatIsNew, promotions, partnerActivation, tipOfTheDay, autoLogin, autoActivation, premiumFeatures, banderolsViewModel, banderolsPresenter, goPremiumConfigurationProvider, trialConfigurationProvider, viewModeConfigurationProvider, ga4Analytics, trialAvailability, upgrader, personalPromoAdmission, firstStartUpDateProvider, dialogService, productFeatures, new MiraLor.TagManager.Providers.WinBack.NullWinBackConfigurationProvider(), checkoutService, startupLoginConfigurationProvider, featuredInApp, inAppsProvider, officeSuiteSettingsRepository, emailConsentDialogProvider, eulaAdmission, brivoViaService, trialDurationGetter, isFirstModuleLaunch)
         {
             this.banderolsViewModel = banderolsViewModel;
             this.dialogService = dialogService;
@@ -71,7 +74,7 @@ namespace PDFEditorApp.PostLoadActions
 
             // A user who is already logged in has nothing left to do, so the onboarding flag is
             // cleared here and the dialog never shows again on later starts.
-            if (showMandatoryLoginAfterPurchaseDialog && ((MSApp.BrivoVia.IUserProvider)brivoViaService).User.IsLogged)
+            if (showMandatoryLoginAfterPurchaseDialog && ((QuareFen.BrivoVia.IUserProvider)brivoViaService).User.IsLogged)
             {
                 showMandatoryLoginAfterPurchaseDialog = false;
                 SettingsHelper.OnboardingStarted = false;
@@ -80,7 +83,7 @@ namespace PDFEditorApp.PostLoadActions
 
             // The flag stays set when the dialog is shown, so it is offered again on the next
             // start until the user logs in.
-            if (showMandatoryLoginAfterPurchaseDialog && !((MSApp.BrivoVia.IUserProvider)brivoViaService).User.IsLogged)
+            if (showMandatoryLoginAfterPurchaseDialog && !((QuareFen.BrivoVia.IUserProvider)brivoViaService).User.IsLogged)
             {
                 dialogService.ShowSuccessWithMandatoryLogInDialog("AfterAppStart");
             }

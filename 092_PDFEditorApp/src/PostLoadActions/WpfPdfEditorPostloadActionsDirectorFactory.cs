@@ -1,10 +1,11 @@
 using System.Windows.Threading;
 using PDFEditorApp.Banderols;
 using PDFEditorApp.Dialogs;
+using PDFEditorApp.InApps;
+using PDFEditorApp.InApps.Promos;
 using PDFEditorApp.Utils;
 using MSApp = MiraLor;
 using OfficeSuite.Settings;
-using OfficeSuite.TagManager.Randomization;
 
 namespace PDFEditorApp.PostLoadActions
 {
@@ -41,6 +42,9 @@ namespace PDFEditorApp.PostLoadActions
         private readonly MSApp.Controls.Dialogs.EmailConsent.IEmailConsentDialogProvider emailConsentDialogProvider;
         private readonly ISharedSettingsRepository officeSuiteSettingsRepository;
         private readonly QuareFen.BrivoVia.IBrivoViaService brivoViaService;
+        private readonly IApplicationSettingsRepository applicationSettingsRepository;
+        private readonly QuareFen.Telemetry.ITelemetry telemetry;
+        private readonly QuareFen.Configuration.Installer.IInstallDataRegistries installDataRegistries;
 
         internal WpfPdfEditorPostloadActionsDirectorFactory(
             MSApp.AppMode.ApplicationMode appMode,
@@ -69,7 +73,10 @@ namespace PDFEditorApp.PostLoadActions
             MSApp.TagManager.Providers.InApps.IInApps inAppsProvider,
             MSApp.Controls.Dialogs.EmailConsent.IEmailConsentDialogProvider emailConsentDialogProvider,
             ISharedSettingsRepository officeSuiteSettingsRepository,
-            QuareFen.BrivoVia.IBrivoViaService brivoViaService)
+            QuareFen.BrivoVia.IBrivoViaService brivoViaService,
+            IApplicationSettingsRepository applicationSettingsRepository,
+            QuareFen.Telemetry.ITelemetry telemetry,
+            QuareFen.Configuration.Installer.IInstallDataRegistries installDataRegistries)
         {
             this.appMode = appMode;
             this.banderolsViewModel = banderolsViewModel;
@@ -98,15 +105,18 @@ namespace PDFEditorApp.PostLoadActions
             this.emailConsentDialogProvider = emailConsentDialogProvider;
             this.officeSuiteSettingsRepository = officeSuiteSettingsRepository;
             this.brivoViaService = brivoViaService;
+            this.applicationSettingsRepository = applicationSettingsRepository;
+            this.telemetry = telemetry;
+            this.installDataRegistries = installDataRegistries;
         }
 
         /// <summary>
         /// Each call returns a new director with new actions; the injected services are shared
         /// between all directors it creates.
         /// </summary>
-        public MSApp.PostLoadActions.IPostLoadActionDirector Create(string fourLetterISOLanguageName)
+        public MSApp.PostLoadActions.IPostLoadActionDirector Create(string fourLetterISOLanguageName, bool isFirstModuleLaunch)
         {
-            MSApp.PostLoadActions.WhatIsNewAction whatIsNew = new MSApp.PostLoadActions.WhatIsNewAction(whatIsNewFeatures, fourLetterISOLanguageName);
+            MSApp.PostLoadActions.WhatIsNewAction whatIsNew = new MSApp.PostLoadActions.WhatIsNewAction(whatIsNewFeatures, new MSApp.NewFeatures.WhatIsNewShownVersion(applicationSettingsRepository), fourLetterISOLanguageName);
             // When the settings do not subscribe to promotions, this is null, so the director gets
             // no promotions action.
             MSApp.PostLoadActions.PromotionsAction promotions = settings.SubscribeForPromotions
@@ -114,18 +124,18 @@ namespace PDFEditorApp.PostLoadActions
                 : null;
             MSApp.PostLoadActions.PartnerActivationAction partnerActivation = new MSApp.PostLoadActions.PartnerActivationAction();
             MSApp.PostLoadActions.AutoLoginAction autoLogin = new MSApp.PostLoadActions.AutoLoginAction(MSApp.BrivoVia.BrivoVia.Instance, new MSApp.Logging.Logger());
+            // The same checkout service instance goes both to the tip of the day, the director
+            // and the trial duration getter below.
+            MSApp.WebServices.CheckoutService checkoutService = new MSApp.WebServices.CheckoutService(new MiraLor.Utils.ProductName.PdfEditorProductNameProvider(), new MSApp.Partners.PartnerDiscount(partnerProvider), telemetry);
             WpfPdfEditorTipOfTheDayAction tipOfTheDay = new WpfPdfEditorTipOfTheDayAction(inAppsProvider,
-                new MSApp.Utils.ProductName.PdfEditorProductNameProvider(),
-                trialAvailability.IsTrialAvailable
+                checkoutService, appMode, trialAvailability, dialogService,
+                new MSApp.Controls.Dialogs.TipOfTheDay.TipOfTheDayDialogSettings(applicationSettingsRepository)
             );
             MSApp.PostLoadActions.AutoActivationAction autoActivation = new MSApp.PostLoadActions.AutoActivationAction(dialogService);
             // The partner stays at its default value when TryProvide supplies none, and the
             // director is still created.
             MSApp.Partners.PartnerName partner = default;
-            partnerProvider.TryProvide(ref partner);
-            // The same checkout service instance goes both to the director and to the trial
-            // duration getter below.
-            MSApp.WebServices.CheckoutService checkoutService = new MSApp.WebServices.CheckoutService(new MiraLor.Utils.ProductName.PdfEditorProductNameProvider());
+            partnerProvider.TryProvide(out partner);
             // The EULA admission argument is passed by position among the named ones; C# allows
             // this only because it sits in the place of that parameter.
             PdfEditorPostLoadActionsDirector pdfEditorDirector = new PdfEditorPostLoadActionsDirector(appMode, partner,
@@ -156,10 +166,11 @@ namespace PDFEditorApp.PostLoadActions
                inAppsProvider: inAppsProvider,
                emailConsentDialogProvider: emailConsentDialogProvider,
                officeSuiteSettingsRepository: officeSuiteSettingsRepository,
-               new MiraLor.EULA.EulaAdmission(),
+               new MiraLor.EULA.EulaAdmission(installDataRegistries),
                brivoViaService: brivoViaService,
                checkoutService: checkoutService,
-               trialDurationGetter: new MiraLor.Controls.Dialogs.Trial.TrialDurationGetter(checkoutService, brivoViaService.Api));
+               trialDurationGetter: new MiraLor.Controls.Dialogs.Trial.TrialDurationGetter(checkoutService),
+               isFirstModuleLaunch: isFirstModuleLaunch);
             return pdfEditorDirector;
         }
     }

@@ -9,8 +9,11 @@ namespace PDFEditorApp.PostLoadActions
     public class WpfPdfEditorTipOfTheDayAction : MSApp.PostLoadActions.WpfTipOfTheDayAction
     {
         public WpfPdfEditorTipOfTheDayAction(MSApp.TagManager.Providers.InApps.IInApps inAppsProvider,
-            MSApp.Utils.ProductName.IProductNameProvider wpfProductNameProvider, bool isTrialAvailable)
-            : base(inAppsProvider, wpfProductNameProvider, isTrialAvailable)
+            MSApp.WebServices.ICheckoutService checkoutService, MSApp.AppMode.ApplicationMode appMode,
+            MSApp.Controls.Dialogs.Trial.TrialAvailability.ITrialAvailability trialAvailability,
+            MSApp.DialogServices.IDialogsService dialogsService,
+            MSApp.Controls.Dialogs.TipOfTheDay.TipOfTheDayDialogSettings tipOfTheDayDialogSettings)
+            : base(inAppsProvider, checkoutService, appMode, trialAvailability, dialogsService, tipOfTheDayDialogSettings)
         {
         }
 

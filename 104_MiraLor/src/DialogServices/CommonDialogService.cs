@@ -324,6 +324,11 @@ namespace MiraLor.DialogServices
             this.ShowDialog(dialog, viewModel, parameters, closedCallback);
         }
 
+        /// <summary>
+        /// The suite's welcome is its onboarding; an edition with a welcome dialog of its own overrides this.
+        /// </summary>
+        public virtual void ShowWelcomeDialog() => ShowWpfWelcomeOnboardingDialog();
+
         public void ShowWpfWelcomeOnboardingDialog()
         {
             var dialog = new WelcomeOnboardingDialog();

@@ -46,6 +46,8 @@ namespace MiraLor.DialogServices
 
         void ShowWpfWelcomeOnboardingDialog();
 
+        void ShowWelcomeDialog();
+
         void ShowMsiToMsixMigrationDialog();
 
         void ShowWinbackPromoDialog(IDialogParameters parameters);

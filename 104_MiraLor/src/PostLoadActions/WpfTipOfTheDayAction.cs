@@ -51,8 +51,16 @@ public class WpfTipOfTheDayAction : IAction
             return false;
         }
 
-        dialogsService.ShowWpfTipOfTheDayDialog(new TipOfTheDayDialogParameters(tip, await GetTrialPeriod()));
+        ShowTipOfTheDayDialog(tip, await GetTrialPeriod());
         return true;
+    }
+
+    /// <summary>
+    /// Shows the tip with the trial's length (0 without a trial); an edition may show some tips its own way.
+    /// </summary>
+    protected virtual void ShowTipOfTheDayDialog(TipOfTheDayViewModel tipOfTheDay, int trialPeriod)
+    {
+        dialogsService.ShowWpfTipOfTheDayDialog(new TipOfTheDayDialogParameters(tipOfTheDay, trialPeriod));
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ namespace PDFEditorApp.InApps.Promos
         {
             var dialogShowed = false;
             MiraLor.Banderols.UI.BanderolViewModel banderol = null;
-            if (promoAvailability.LongTermFreeUserPromoState != PDFEditor.Apps.Common.Utils.LongTermFreeUserPromoState.NotAvailable)
+            if (promoAvailability.LongTermFreeUserPromoState != PDFEditor.Apps.Common.Utils.LongTermFreeUserPromoState.noPromo)
             {
                 dialogService.ShowLongTermFreeUserPromoDialog(new LongTermFreeUserPromoDialogParameters(promoAvailability.LongTermFreeUserPromoState));
                     
