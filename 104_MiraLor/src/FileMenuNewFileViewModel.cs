@@ -1,6 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -10,6 +12,7 @@ using MiraLor.Controls.Dialogs.Trial.TrialAvailability;
 using MiraLor.Controls.FileMenuWindow;
 using MiraLor.Controls.FileMenuWindow.FileNew;
 using MiraLor.DialogServices;
+using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Localization;
 using Prism.Commands;
@@ -24,7 +27,8 @@ namespace MiraLor
     /// The file menu's New page (and the Home page's new-file strip): a blank document, the templates of the UI
     /// language, loaded once through the templates loader, and the external provider's templates. Choosing one makes
     /// the new document in the window (a template opens as a new, unsaved copy); a paid template that the user does
-    /// not own is offered for purchase instead.
+    /// not own is offered for purchase instead (its price asked for when the templates load, the offer told to the
+    /// analytics with the trial's availability), and becomes owned when the application mode gains its add-on.
     /// </summary>
     public class FileMenuNewFileViewModel : BindableBase, IFileMenuHomeScreenNew, IDisposable
     {
@@ -34,6 +38,15 @@ namespace MiraLor
         private readonly ITemplatesLoader templatesLoader;
         private readonly IExternalFileMenuTemplateProvider externalTemplateProvider;
         private readonly ILogger logger;
+        private readonly IApplicationMode applicationMode;
+        private readonly ITrialAvailability trialAvailability;
+        private readonly IDialogsService dialogsService;
+        private readonly GetTemplatesPrices getTemplatesPrices;
+        private readonly IGA4Analytics ga4Analytics;
+        private readonly IResourcePackagesService resourcePackagesService;
+        private readonly GA4UserFlowData userFlowData = new GA4UserFlowData("FileMenuNew", TriggeredBySource.file_menu);
+        private DateTime paidTemplatesShownUtc = DateTime.UtcNow;
+        private Dictionary<string, string> templatesPrices = new Dictionary<string, string>();
         private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
         private bool templatesLoaded;
         private bool isHomeScreen;
@@ -49,6 +62,13 @@ namespace MiraLor
             this.templatesLoader = templatesLoader;
             this.externalTemplateProvider = externalTemplateProvider;
             this.logger = logger;
+            this.applicationMode = applicationMode;
+            this.trialAvailability = trialAvailability;
+            this.dialogsService = dialogsService;
+            this.getTemplatesPrices = getTemplatesPrices;
+            this.ga4Analytics = ga4Analytics;
+            this.resourcePackagesService = resourcePackagesService;
+            applicationMode.ModeChanged += OnApplicationModeChanged;
 
             string language = FourLetterLanguageProvider.Instance.Code ?? CultureInfo.CurrentUICulture.Name;
             SelectedTemplateLanguage = new DisplayLanguageDetails(CultureInfo.CurrentUICulture.NativeName, language);
@@ -73,7 +93,15 @@ namespace MiraLor
             set => SetProperty(ref isHomeScreen, value);
         }
 
-        public bool HasTemplateLanguagesInstalled => TemplatesLanguages.Count > 0;
+        public bool HasTemplateLanguagesInstalled =>
+            TemplatesLanguages.Any(language => resourcePackagesService.IsInstalled(resourcePackagesService.GetResourceId(language.LangCode)));
+
+        /// <summary>The prices of the paid templates offered, by their in-app ids (empty until the templates load).</summary>
+        public Dictionary<string, string> TemplatesPrices
+        {
+            get => templatesPrices;
+            private set => SetProperty(ref templatesPrices, value);
+        }
 
         public ObservableCollection<DisplayLanguageDetails> TemplatesLanguages { get; }
 
@@ -96,6 +124,15 @@ namespace MiraLor
             }
 
             TemplatesLoaded = true;
+
+            // The paid templates that the user does not own are offered: their prices are asked for once they show.
+            List<string> notOwned = Templates.Where(template => !template.IsOwned).Select(template => template.FileNameWithoutExtension).ToList();
+            if (notOwned.Count > 0)
+            {
+                paidTemplatesShownUtc = DateTime.UtcNow;
+                ga4Analytics.TrackPremiumHintShown(userFlowData, trialAvailability.IsTrialAvailable);
+                TemplatesPrices = await getTemplatesPrices(paidTemplates.GetInAppsByTemplateIds(notOwned));
+            }
         }
 
         /// <summary>
@@ -108,7 +145,8 @@ namespace MiraLor
             {
                 if (!template.IsOwned)
                 {
-                    await upgrader.BuyAddOn("FileMenuNew", paidTemplates.GetInAppByTemplateId(template.FileNameWithoutExtension), null);
+                    ga4Analytics.TrackPremiumHintClicked(userFlowData, trialAvailability.IsTrialAvailable, paidTemplatesShownUtc.SinceUtcNow());
+                    await upgrader.BuyAddOn("FileMenuNew", paidTemplates.GetInAppByTemplateId(template.FileNameWithoutExtension), userFlowData);
                     return;
                 }
 
@@ -130,6 +168,20 @@ namespace MiraLor
             catch (Exception ex)
             {
                 logger.LogError("Creating a new document failed.", ex);
+                dialogsService.ShowGenericErrorDialog();
+            }
+        }
+
+        /// <summary>A paid template is owned while the application mode holds the add-on of its feature.</summary>
+        private void OnApplicationModeChanged(object sender, ApplicationModeChangedEventArgs e)
+        {
+            List<string> ownedAddOns = applicationMode.OwnedAddOns.ToList();
+            foreach (FileMenuNewFileItemTemplates template in Templates)
+            {
+                if (paidTemplates.IsPaid(template.FileNameWithoutExtension, out TemplateData templateData))
+                {
+                    template.IsOwned = ownedAddOns.Contains(templateData.Feature);
+                }
             }
         }
 
@@ -137,6 +189,7 @@ namespace MiraLor
         public void Dispose()
         {
             cancellation.Cancel();
+            applicationMode.ModeChanged -= OnApplicationModeChanged;
         }
     }
 }

@@ -297,18 +297,25 @@ namespace MiraLor.Controls.FileMenuWindow
             // reading this field.
             this.fileMenu = fileMenu;
 
-            // Deferred so the last used document store is read only when Save As is actually
-            // built, not when the menu is assembled.
+            // Deferred so the recent folders storage and the last used document store are read
+            // only when Save As is actually built, not when the menu is assembled.
             var saveAsFactory = () =>
             {
+                var recentFoldersStorage = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IRecentFoldersStorage>();
                 return new FileMenuSaveAsViewModel(
                     fileMenu,
                     this.urlBuilder,
                     EldaNix.Current.LastUsedDocumentStore,
-                    new CommonSaveExtensionKey(),
+                    this.saveExtensionKey,
                     this.recoveryFilesManager,
                     this.ga4Analytics,
-                    this.sharedSettingsRepository);
+                    this.sharedSettingsRepository,
+                    this.telreZoIntegration,
+                    this.telreZoLocations,
+                    this.brivoViaService,
+                    recentFoldersStorage,
+                    this.functionalitySupport,
+                    this.messenger);
             };
 
             // If the registry value cannot be read, the out value keeps its default of false. In

@@ -1,5 +1,6 @@
 using CommonServiceLocator;
 using Prism.Commands;
+using Prism.Events;
 using MiraLor.Cloud;
 using MiraLor.Controls.FileMenuWindow.Common.ViewModels;
 using MiraLor.DialogServices;
@@ -30,13 +31,32 @@ public class FileMenuSaveAsViewModel : SaveAsOptionVisitorViewModel
         IRecoveryFilesManager recoveryFilesManager,
         IGA4Analytics ga4Analytics,
         ISharedSettingsRepository sharedSettingsRepository)
-        : base(
+        : this(fileMenu, urlBuilder, lastUsedFileStore, new SaveExtensionOfKey(saveExtensionKey), recoveryFilesManager,
+            ga4Analytics, sharedSettingsRepository,
             ServiceLocator.Current.GetInstance<ITelreZoIntegration>(),
             ServiceLocator.Current.GetInstance<ITelreZoLocations>(),
             ServiceLocator.Current.GetInstance<IBrivoViaService>(),
             ServiceLocator.Current.GetInstance<IRecentFoldersStorage>(),
-            new SaveExtensionOfKey(saveExtensionKey),
-            ServiceLocator.Current.GetInstance<IFunctionalitySupport>())
+            ServiceLocator.Current.GetInstance<IFunctionalitySupport>(),
+            ServiceLocator.Current.GetInstance<IEventAggregator>())
+    {
+    }
+
+    public FileMenuSaveAsViewModel(
+        IFileMenu fileMenu,
+        IOfficeSuiteUrlBuilder urlBuilder,
+        FileDialogStore lastUsedFileStore,
+        ISaveExtension saveExtension,
+        IRecoveryFilesManager recoveryFilesManager,
+        IGA4Analytics ga4Analytics,
+        ISharedSettingsRepository sharedSettingsRepository,
+        ITelreZoIntegration telreZoIntegration,
+        ITelreZoLocations telreZoLocations,
+        IBrivoViaService brivoViaService,
+        IRecentFoldersStorage recentFoldersStorage,
+        IFunctionalitySupport functionalitySupport,
+        IEventAggregator messenger)
+        : base(telreZoIntegration, telreZoLocations, brivoViaService, recentFoldersStorage, saveExtension, functionalitySupport)
     {
         this.fileMenu = fileMenu;
         this.urlBuilder = urlBuilder;
