@@ -307,6 +307,9 @@ namespace MiraLor
             services.AddSingleton<IRecoveryFilesManager>(sp =>
                 new RecoveryFilesManager(sp.GetService<ILocalAppData>()));
             services.AddTransient<MiraLor.RecentFiles.RecentFileStorages.LocalStorage.IRecentFoldersStorage, MiraLor.RecentFiles.RecentFileStorages.LocalStorage.RecentFoldersStorage>();
+            // The recent files list is the document application's own (its CreateRecentFilesViewModel), one for its
+            // window and its file menu's pages.
+            services.AddTransient(_ => ((OfficeDocumentApplication)System.Windows.Application.Current).RecentFilesViewModel);
 
             services.AddSingleton<IFileSystem, FileSystem>();
             RegisterConvertOnOpen(services);

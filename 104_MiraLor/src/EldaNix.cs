@@ -685,7 +685,7 @@ namespace MiraLor
             var getThemeSelector = ServiceLocator.Current.GetInstance<Func<IApplicationThemeSelector>>();
             var getAppSwitcher = ServiceLocator.Current.GetInstance<Func<IAppSwitcher>>();
             var getCelloViewModel = ServiceLocator.Current.GetInstance<Func<CelloReferralViewModel>>();
-            var recentFilesVM = this.RecentFilesViewModel;
+            var recentFilesVM = ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
             var feedbackUploads = ServiceLocator.Current.GetInstance<QuareFen.Feedback.IFeedbackUploadCoordinator>();
 
             // Positional arguments must follow the constructor's parameter order. Swapping two of

@@ -522,6 +522,11 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
   }
 
   /// <summary>
+  /// Each document program makes its own recent files list (its filter); the container hands that one out.
+  /// </summary>
+  protected abstract override QuareFen.Presentation.RecentFiles.RecentFilesViewModel CreateRecentFilesViewModel();
+
+  /// <summary>
   /// The document programs' start commands need only the arguments and the main window.
   /// </summary>
   protected abstract MiraLor.CommandLine.Commands.IStartupCommand CreateStartupCommand(

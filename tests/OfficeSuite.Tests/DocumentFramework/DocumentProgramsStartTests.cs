@@ -119,6 +119,22 @@ namespace OfficeSuite.Tests.DocumentFramework
             }
         }
 
+        /// <summary>
+        /// The recent files list that the window's view model and the file menu's Home and Open pages resolve is the
+        /// application's own (the container can't build one: it has no filter to give it).
+        /// </summary>
+        [Theory]
+        [MemberData(nameof(DocumentPrograms))]
+        public void EachProgramsRegistrations_HandOutTheApplicationsRecentFiles(string program)
+        {
+            using (new TempDataHome("recent-files-"))
+            {
+                var container = Setup(program).GetInstance<IUnityContainer>();
+
+                Assert.True(container.IsRegistered(typeof(global::QuareFen.Presentation.RecentFiles.RecentFilesViewModel)));
+            }
+        }
+
         private static readonly Type[] FileMenuServices =
         {
             typeof(MiraLor.AutoUpdate.IUpdateChannelStore), typeof(Func<MiraLor.Controls.FileMenuWindow.Account.ViewModels.IBetaChannelViewModel>),

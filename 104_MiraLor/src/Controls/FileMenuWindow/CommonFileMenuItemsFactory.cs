@@ -396,9 +396,9 @@ namespace MiraLor.Controls.FileMenuWindow
                     FileMenuItemId.Open, () =>
                     {
                         // Each Open item gets its own opener. The recent files view model, by
-                        // contrast, is the application's.
+                        // contrast, comes from the service locator.
                         var localFileOpener = new LocalFileOpener(this.messenger);
-                        var recentFilesViewModel = EldaNix.Current.RecentFilesViewModel;
+                        var recentFilesViewModel = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
                         return new OpenFileMenuItem(
                             fileMenu,
                             this.recoveryFilesManager,
