@@ -29,6 +29,7 @@ namespace Spreadsheet.ViewModels
         private List<string> functionNames;
         private bool isExpanded;
         private string selectionName;
+        private DefinedNamesWithCategoryViewModel definedNames;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -117,6 +118,17 @@ namespace Spreadsheet.ViewModels
             }
         }
 
+        /// <summary>The name box's drop-down list: the workbook's defined names, table names and the others each under its section.</summary>
+        public DefinedNamesWithCategoryViewModel DefinedNames
+        {
+            get => definedNames;
+            private set
+            {
+                definedNames = value;
+                OnPropertyChanged(nameof(DefinedNames));
+            }
+        }
+
         /// <summary>The functions whose names match the typed prefix; the editors clear it when they leave a function name.</summary>
         public CollectionViewSource FilteredFunctionNames
         {
@@ -148,6 +160,8 @@ namespace Spreadsheet.ViewModels
             GlobalControlEvents.RequestCellEditing += OnRequestCellEditing;
             GlobalControlEvents.SelectionChanged += OnSelectionChanged;
             GlobalControlEvents.FormulaBoxEditorUpdate += OnFormulaBoxEditorUpdate;
+            GlobalControlEvents.DocumentLoaded += OnDefinedNamesChanged;
+            GlobalControlEvents.DefinedNamesChanged += OnDefinedNamesChanged;
         }
 
         public void Initialize(ExcelViewModel parent)
@@ -186,6 +200,19 @@ namespace Spreadsheet.ViewModels
                 SetFormulaText(ExcelLib.GetCellFormulaValue(cell), false);
                 TextWithFormat = TextWithFormat.Create(FormulaText, null);
             }
+        }
+
+        /// <summary>A loaded workbook, or a name added, changed or deleted, lists the engine's defined names anew.</summary>
+        private void OnDefinedNamesChanged(object sender, EventArgs e)
+        {
+            var names = new List<NameData>();
+            for (int i = 0, count = ExcelLib.GetDefinedNameCount(); i < count; i++)
+            {
+                var data = new NameData();
+                if (ExcelLib.GetDefinedName(i, data))
+                    names.Add(data);
+            }
+            DefinedNames = new DefinedNamesWithCategoryViewModel(names);
         }
 
         /// <summary>What an editor's user types is the edit's text, which a commit hands to the engine.</summary>
