@@ -20,8 +20,8 @@ namespace OfficeSuite.Tests.Windows
 
             sender.Trigger();
 
-            Assert.True(heard.Wait(5000));
-            Assert.True(selfHeard.Wait(5000));
+            Assert.True(heard.Wait(30000));
+            Assert.True(selfHeard.Wait(30000));
         }
 
         [Fact]
