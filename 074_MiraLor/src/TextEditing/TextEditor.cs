@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using MiraLor;
@@ -12,8 +13,8 @@ namespace TextEditing
     /// <summary>
     /// The shapes' text-editing surface: a canvas laid over the document view that maps the pointer between UI and
     /// model coordinates (UIToModel, given by each document's editor), keeps the text cursor (104's IMECursor, fed by
-    /// the editor view model) where the view model's cursor is, binds the text commands, and shows the context menu
-    /// that the editor names for the keyboard's menu key.
+    /// the editor view model, whose text selection it shares) where the view model's cursor is and highlights the
+    /// selected text, binds the text commands, and shows the context menu that the editor names for the keyboard's menu key.
     /// </summary>
     public abstract class TextEditor : Canvas
     {
@@ -38,10 +39,24 @@ namespace TextEditing
         /// <summary>The text cursor, which takes the keyboard (and the IME's input) while text is edited.</summary>
         protected readonly IMECursor TextCursor = new IMECursor { Visibility = Visibility.Collapsed };
 
+        private static readonly Brush SelectionBrush = CreateSelectionBrush();
+
+        /// <summary>The highlight over the selected text while text is edited (the view model's SelectionPath).</summary>
+        private readonly System.Windows.Shapes.Path SelectionHighlight = new System.Windows.Shapes.Path { Fill = SelectionBrush, IsHitTestVisible = false };
+
         protected TextEditor()
         {
             Focusable = true;
             Children.Add(TextCursor);
+            Children.Add(SelectionHighlight);
+            SizeChanged += (s, e) => UpdateTextCursor();
+        }
+
+        private static Brush CreateSelectionBrush()
+        {
+            var brush = new SolidColorBrush(Color.FromArgb(0x60, SystemColors.HighlightColor.R, SystemColors.HighlightColor.G, SystemColors.HighlightColor.B));
+            brush.Freeze();
+            return brush;
         }
 
         /// <summary>The transform from this editor's coordinates to the model's.</summary>
@@ -75,6 +90,11 @@ namespace TextEditing
             TextCursor.TextEditor = EditorViewModel;
             if (EditorViewModel != null)
             {
+                // The cursor's selection is the view model's both ways (the IME moves it too); it holds while a drag selects.
+                TextCursor.SetBinding(IMECursor.SelectionProperty,
+                    new Binding(nameof(TextEditorViewModel.IMETextSelection)) { Source = EditorViewModel, Mode = BindingMode.TwoWay });
+                TextCursor.SetBinding(IMECursor.DisableSelectionChangesProperty,
+                    new Binding(nameof(TextEditorViewModel.DisableSelectionChanges)) { Source = EditorViewModel });
                 EditorViewModel.TextSelectionChanged += (s, e) => UpdateTextCursor();
                 EditorViewModel.TextUnselected += (s, e) => UpdateTextCursor();
                 EditorViewModel.ShapeChanged += (s, e) => UpdateTextCursor();
@@ -132,14 +152,24 @@ namespace TextEditing
             return ContextPopupService.ShowPopup(this, new ContextPopupEventArgs(position.X, position.Y));
         }
 
-        /// <summary>Puts the text cursor on the view model's cursor line while text is edited, and hides it otherwise.</summary>
+        /// <summary>
+        /// Puts the text cursor on the view model's cursor line and the highlight on the selected text while text is
+        /// edited (the cursor takes no typing where the document can't be edited), and hides both otherwise.
+        /// </summary>
         private void UpdateTextCursor()
         {
             if (EditorViewModel == null || !EditorViewModel.IsEditingText)
             {
                 TextCursor.Visibility = Visibility.Collapsed;
+                SelectionHighlight.Data = null;
                 return;
             }
+
+            Geometry selection = EditorViewModel.HasMultiCharTextSelection ? EditorViewModel.SelectionPath : null;
+            if (selection != null)
+                selection.Transform = ModelToUI as Transform;
+            SelectionHighlight.Data = selection;
+            TextCursor.IsReadonly = !EditorViewModel.CanEditDocumentF();
 
             var (start, end) = EditorViewModel.TextCursor;
             Point top = ModelToUI.Transform(start);

@@ -100,7 +100,10 @@ namespace PowerPoint
 
         /// <summary>
         /// A click on the current slide: with multiSelection it adds the shape to the selection (or takes it out); a
-        /// second click on a shape with text starts typing into it. A click off the picture being cropped ends the crop.
+        /// second click on a shape with text starts typing into it, at the point. A click in the text being edited puts
+        /// the cursor there (a double click selects the word, a triple click the paragraph); one elsewhere ends the
+        /// editing. The text editing goes through TextEditor, which tells the slide's shape editor where the text
+        /// cursor and the selected text are. A click off the picture being cropped ends the crop.
         /// </summary>
         public void SlideHit(Point point, int hitCount, bool multiSelection)
         {
@@ -108,16 +111,20 @@ namespace PowerPoint
                 ToggleCrop();
             if (!multiSelection)
             {
+                if (IsEditingText && IsOverSameShapeGroup(point) && TextEditor.IsOverText(point))
+                {
+                    TextEditor.PositionCursor(point, hitCount);
+                    return;
+                }
                 if (hitCount > 1 && HasSelectedShape && shapesEditor.canStartTextEditing())
                 {
-                    shapesEditor.startTextEditing();
+                    TextEditor.StartTextEditing(point);
                     TextChanged?.Invoke();
                     NotifyPropertyChanged(nameof(SpellingSuggestions));
                     SlideChanged?.Invoke(this, EventArgs.Empty);
                     return;
                 }
-                if (shapesEditor.isEditingText())
-                    shapesEditor.endTextEditing();
+                TextEditor.StopTextEditing();
                 SlideHit(point);
                 return;
             }
@@ -614,37 +621,23 @@ namespace PowerPoint
 
         private bool IsEditingText => shapesEditor?.isEditingText() == true;
 
-        private static string Language => InputLanguage.CurrentInputLanguage.Culture.ToString();
-
         public int GetTextLength() => IsEditingText ? shapesEditor.getEditedText().Length : 0;
 
         public string GetText(int startTextPosition, int endTextPosition) =>
             IsEditingText ? shapesEditor.getEditedText().Substring(startTextPosition, endTextPosition - startTextPosition) : string.Empty;
 
-        /// <summary>A non-empty range is replaced; otherwise the text goes in at start (or at the cursor when start is negative).</summary>
+        /// <summary>
+        /// A non-empty range is replaced; otherwise the text goes in at start (or at the cursor when start is negative).
+        /// Through TextEditor, which tells the text cursor where the text now is (and the spelling suggestions are read
+        /// again) and has the slide drawn again.
+        /// </summary>
         public void ReplaceText(int start, int end, string newText, int compositionStart, int compositionEnd)
         {
             if (!IsEditingText)
                 return;
 
-            if (start < end && start >= 0)
-            {
-                shapesEditor.replaceText(start, end, newText, Language, true, false);
-            }
-            else
-            {
-                if (start >= 0)
-                {
-                    using var pos = new TextCursorPosition(start);
-                    using var range = new TextSelectionRange(pos, pos);
-                    shapesEditor.setTextSelection(range);
-                }
-                if (newText.Length > 0)
-                    shapesEditor.insertText(newText, Language);
-            }
+            TextEditor.ReplaceText(start, end, newText, compositionStart, compositionEnd);
             TextChanged?.Invoke();
-            NotifyPropertyChanged(nameof(SpellingSuggestions));
-            OnSlideChanged();
         }
 
         public (int startCursorPos, int endCursorPos, string kind) GetCursorLoad(TextSelection selection)

@@ -104,6 +104,7 @@ namespace PowerPoint
             TextEditor = new ShapeEditorViewModel(this, afterCommitChanges: OnSlideChanged, canEditDocument: () => CanEdit,
                 afterShapeChange: OnSlideChanged);
             SlideChanged += (sender, e) => UpdateTextProps();
+            TextEditor.TextSelectionChanged += (sender, e) => NotifyPropertyChanged(nameof(SpellingSuggestions));
             SlideIndexChanged += (sender, e) => UpdateTextProps();
             CropCommand = Command(ToggleCrop, () => IsCrop || CanCrop);
             BoldCommand = Command(() => TextEditor.ToggleBold(), () => CanEdit && HasSelectedShape);
@@ -766,7 +767,7 @@ namespace PowerPoint
         public void StopAllEditing()
         {
             if (shapesEditor?.isEditingText() == true)
-                shapesEditor.endTextEditing();
+                TextEditor.StopTextEditing();
             if (IsInsertingShape)
                 shapesEditor.insertShapeCancel(Idx);
             PendingShapeType = null;

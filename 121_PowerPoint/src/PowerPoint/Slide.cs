@@ -13,8 +13,9 @@ namespace PowerPoint
     /// its selected shapes or the shape being inserted, its ink and the find's results over it. A drag inserts the
     /// pending shape or text box (ShapeInserted tells when it is in), draws or erases ink while the pen is on; a click
     /// selects the shape under it (with Ctrl or Shift, adds it to the selection), Ctrl+click follows a hyperlink; a drag on
-    /// the selection moves it; a second click on a shape starts editing its text, which the keys then type into;
-    /// Delete deletes the selected shape and Escape ends what is being edited.
+    /// the selection moves it; a second click on a shape starts editing its text, which the keys then type into (the
+    /// shape editor over the slide shows its text cursor); a click or a drag in the edited text places the cursor or
+    /// selects the text; Delete deletes the selected shape and Escape ends what is being edited.
     /// </summary>
     public class Slide : FrameworkElement
     {
@@ -25,6 +26,7 @@ namespace PowerPoint
         private ImageSource shapesImage;
         private ImageSource inkImage;
         private bool dragging;
+        private bool selectingText;
         private Point? moveStart;
 
         public Slide()
@@ -109,7 +111,10 @@ namespace PowerPoint
             else
             {
                 viewModel.SlideHit(modelPoint, e.ClickCount, Keyboard.Modifiers != ModifierKeys.None);
-                return;
+                // A drag from a click in the edited text selects the text up to the pointer.
+                if (e.ClickCount > 1 || !viewModel.TextEditor.IsEditingText)
+                    return;
+                selectingText = true;
             }
 
             dragging = true;
@@ -130,7 +135,9 @@ namespace PowerPoint
                 return;
             }
 
-            if (moveStart is Point start)
+            if (selectingText)
+                viewModel.TextEditor.ExtendSelection(modelPoint);
+            else if (moveStart is Point start)
                 viewModel.ChangeSelectedShapePosition(new Point(modelPoint.X - start.X, modelPoint.Y - start.Y));
             else if (!viewModel.Ink.IsEditingInk)
                 viewModel.ResizeInsertShape(modelPoint, Keyboard.Modifiers == ModifierKeys.Shift);
@@ -149,6 +156,12 @@ namespace PowerPoint
             dragging = false;
             ReleaseMouseCapture();
             PowerPointViewModel viewModel = ViewModel;
+            if (selectingText)
+            {
+                selectingText = false;
+                viewModel.TextEditor.StopSelection();
+                return;
+            }
             if (moveStart != null)
             {
                 moveStart = null;

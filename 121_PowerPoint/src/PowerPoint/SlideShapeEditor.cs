@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using TextEditing;
 
@@ -11,7 +14,9 @@ namespace PowerPoint
     /// the picture's crop while the selection is cropped), and a drag on them resizes, rotates, adjusts or crops the
     /// selection through the presentation's shape editor view model (PowerPointViewModel.TextEditor) on the engine's
     /// shapes editor, in one engine change. It has no background: elsewhere the slide takes the mouse (selecting, moving,
-    /// typing). Whenever the slide changes, its selections follow the engine's.
+    /// typing). Whenever the slide changes, its selections follow the engine's. While a shape's text is edited, its text
+    /// cursor (TextEditor's) stands at the view model's cursor over the selected text's highlight and takes the keyboard:
+    /// the typing goes through it into TextEditor, and the editing keys go to TextEditor before its text box could take them.
     /// </summary>
     public class SlideShapeEditor : ShapeEditor
     {
@@ -49,6 +54,68 @@ namespace PowerPoint
             DrawSelections();
             if (EditorViewModel.IsCrop)
                 DrawCrop(RenderSize, new Rect(SlideSize));
+        }
+
+        /// <summary>The text cursor takes the keyboard whenever the edited text's selection changes (the editing starts, a click in the text).</summary>
+        protected override void EditorViewModelChanged()
+        {
+            base.EditorViewModelChanged();
+            if (EditorViewModel != null)
+                EditorViewModel.TextSelectionChanged += (s, e) =>
+                {
+                    if (EditorViewModel?.IsEditingText == true)
+                        TextCursor.Focus();
+                };
+        }
+
+        /// <summary>
+        /// While text is edited: the arrows (with Ctrl by word, or up and down by paragraph), Home and End (with Ctrl the
+        /// text's start and end) move the cursor, and with Shift extend the selection; Backspace and Delete (with Ctrl a
+        /// word), Enter (with Shift a line break) and Tab (with Shift less indent) edit where the document can be edited;
+        /// Ctrl+A selects all the text; Escape ends the editing and gives the keyboard back to the slide.
+        /// </summary>
+        protected override void OnPreviewKeyDown(KeyEventArgs e)
+        {
+            base.OnPreviewKeyDown(e);
+            ShapeEditorViewModel editor = EditorViewModel;
+            if (e.Handled || editor?.IsEditingText != true || (Keyboard.Modifiers & ModifierKeys.Alt) != 0)
+                return;
+
+            bool shift = (Keyboard.Modifiers & ModifierKeys.Shift) != 0, ctrl = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+            bool canEdit = editor.CanEditDocumentF();
+            Action action = e.Key switch
+            {
+                Key.Left when ctrl => shift ? editor.SelectLeftByWord : editor.MoveLeftByWord,
+                Key.Left => shift ? editor.SelectLeftByCharacter : () => editor.MoveLeftByCharacter(),
+                Key.Right when ctrl => shift ? editor.SelectRightByWord : editor.MoveRightByWord,
+                Key.Right => shift ? editor.SelectRightByCharacter : () => editor.MoveRightByCharacter(),
+                Key.Up when ctrl => shift ? editor.SelectUpByParagraph : editor.MoveUpByParagraph,
+                Key.Up => shift ? editor.SelectUpByLine : () => editor.MoveUpByLine(),
+                Key.Down when ctrl => shift ? editor.SelectDownByParagraph : editor.MoveDownByParagraph,
+                Key.Down => shift ? editor.SelectDownByLine : () => editor.MoveDownByLine(),
+                Key.Home when ctrl => shift ? editor.SelectToDocumentStart : editor.MoveToTextStart,
+                Key.Home => shift ? editor.SelectToLineStart : editor.MoveToLineStart,
+                Key.End when ctrl => shift ? editor.SelectToDocumentEnd : editor.MoveToTextEnd,
+                Key.End => shift ? editor.SelectToLineEnd : editor.MoveToLineEnd,
+                Key.A when ctrl => editor.SelectAll,
+                Key.Back when canEdit => ctrl ? editor.DeletePreviousWord : editor.Backspace,
+                Key.Delete when canEdit => ctrl ? editor.DeleteNextWord : editor.Delete,
+                Key.Enter when canEdit => shift ? editor.EnterLineBreak : editor.EnterParagraphBreak,
+                Key.Tab when canEdit => shift ? editor.TabBackward : editor.Tab,
+                Key.Escape => () =>
+                {
+                    ViewModel?.StopAllEditing();
+                    (Parent as Panel)?.Children.OfType<Slide>().FirstOrDefault()?.Focus();
+                },
+                _ => null
+            };
+            if (action == null)
+                return;
+
+            action();
+            // The text cursor's text box loads the text again around the new selection.
+            editor.RequestTextChanged();
+            e.Handled = true;
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
