@@ -37,7 +37,7 @@ namespace TextEditing
         public static readonly KeyGesture RTLGesture = new KeyGesture(Key.RightShift, ModifierKeys.Control | ModifierKeys.Shift, "Ctrl+Right Shift");
 
         /// <summary>The text cursor, which takes the keyboard (and the IME's input) while text is edited.</summary>
-        protected readonly IMECursor TextCursor = new IMECursor { Visibility = Visibility.Collapsed };
+        protected readonly IMECursor TextCursor = new IMECursor { Visibility = Visibility.Collapsed, IsHitTestVisible = false };
 
         private static readonly Brush SelectionBrush = CreateSelectionBrush();
 
@@ -47,6 +47,12 @@ namespace TextEditing
         protected TextEditor()
         {
             Focusable = true;
+            // The cursor's text box only takes the keyboard and the IME's input (the document draws the text); the caret
+            // is the cursor's frame, painted with the cursor's image of what lies under it in this editor's view.
+            TextCursor.ImeText.Opacity = 0;
+            TextCursor.CursorFrame.HorizontalAlignment = HorizontalAlignment.Left;
+            TextCursor.CursorFrame.SetBinding(Control.BackgroundProperty, new Binding(nameof(IMECursor.CursorImage)) { Source = TextCursor });
+            IMECursor.SetIsCursorContainer(this, true);
             Children.Add(TextCursor);
             Children.Add(SelectionHighlight);
             SizeChanged += (s, e) => UpdateTextCursor();
