@@ -72,7 +72,8 @@ namespace PowerPoint
         /// While text is edited: the arrows (with Ctrl by word, or up and down by paragraph), Home and End (with Ctrl the
         /// text's start and end) move the cursor, and with Shift extend the selection; Backspace and Delete (with Ctrl a
         /// word), Enter (with Shift a line break) and Tab (with Shift less indent) edit where the document can be edited;
-        /// Ctrl+A selects all the text; Escape ends the editing and gives the keyboard back to the slide.
+        /// Ctrl+A selects all the text; Ctrl+Z and Ctrl+Y end the editing and undo or redo in the presentation (as the window's keys do, which
+        /// the text box would otherwise take for its own copy of the text); Escape ends the editing and gives the keyboard back to the slide.
         /// </summary>
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
@@ -98,6 +99,8 @@ namespace PowerPoint
                 Key.End when ctrl => shift ? editor.SelectToDocumentEnd : editor.MoveToTextEnd,
                 Key.End => shift ? editor.SelectToLineEnd : editor.MoveToLineEnd,
                 Key.A when ctrl => editor.SelectAll,
+                Key.Z when ctrl => () => ExecuteIfEnabled(ViewModel?.UndoCommand),
+                Key.Y when ctrl => () => ExecuteIfEnabled(ViewModel?.RedoCommand),
                 Key.Back when canEdit => ctrl ? editor.DeletePreviousWord : editor.Backspace,
                 Key.Delete when canEdit => ctrl ? editor.DeleteNextWord : editor.Delete,
                 Key.Enter when canEdit => shift ? editor.EnterLineBreak : editor.EnterParagraphBreak,
@@ -116,6 +119,14 @@ namespace PowerPoint
             // The text cursor's text box loads the text again around the new selection.
             editor.RequestTextChanged();
             e.Handled = true;
+        }
+
+        /// <summary>Ends the text editing (its engine change is committed first) and runs the window's undo or redo.</summary>
+        private void ExecuteIfEnabled(ICommand command)
+        {
+            ViewModel?.StopAllEditing();
+            if (command?.CanExecute(null) == true)
+                command.Execute(null);
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
