@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -22,12 +23,18 @@ namespace WordApp.BaseWordView
     {
         private readonly TextDirectionSwitcher textDirectionSwitcher = new TextDirectionSwitcher();
         private readonly Image image = new Image { Stretch = Stretch.None, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
-        private readonly IMECursor textCursor = new IMECursor();
+        private readonly IMECursor textCursor = new IMECursor { IsHitTestVisible = false };
         private readonly Canvas cursorLayer = new Canvas { ClipToBounds = true };
 
         public WordBaseView()
         {
             Focusable = true;
+            // The cursor's text box only takes the keyboard and the IME's input (the engine draws the text); the caret
+            // is the cursor's frame, painted with the cursor's image of what lies under it in this view.
+            textCursor.ImeText.Opacity = 0;
+            textCursor.CursorFrame.HorizontalAlignment = HorizontalAlignment.Left;
+            textCursor.CursorFrame.SetBinding(Control.BackgroundProperty, new Binding(nameof(IMECursor.CursorImage)) { Source = textCursor });
+            IMECursor.SetIsCursorContainer(this, true);
             cursorLayer.Children.Add(textCursor);
             var content = new Grid();
             content.Children.Add(image);
