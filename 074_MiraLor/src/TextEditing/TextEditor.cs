@@ -47,11 +47,7 @@ namespace TextEditing
         protected TextEditor()
         {
             Focusable = true;
-            // The cursor's text box only takes the keyboard and the IME's input (the document draws the text); the caret
-            // is the cursor's frame, painted with the cursor's image of what lies under it in this editor's view.
-            TextCursor.ImeText.Opacity = 0;
-            TextCursor.CursorFrame.HorizontalAlignment = HorizontalAlignment.Left;
-            TextCursor.CursorFrame.SetBinding(Control.BackgroundProperty, new Binding(nameof(IMECursor.CursorImage)) { Source = TextCursor });
+            // The cursor paints its caret with its image of what lies under it in this editor (its container).
             IMECursor.SetIsCursorContainer(this, true);
             Children.Add(TextCursor);
             Children.Add(SelectionHighlight);

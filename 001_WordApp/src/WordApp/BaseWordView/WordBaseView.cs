@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -29,11 +28,7 @@ namespace WordApp.BaseWordView
         public WordBaseView()
         {
             Focusable = true;
-            // The cursor's text box only takes the keyboard and the IME's input (the engine draws the text); the caret
-            // is the cursor's frame, painted with the cursor's image of what lies under it in this view.
-            textCursor.ImeText.Opacity = 0;
-            textCursor.CursorFrame.HorizontalAlignment = HorizontalAlignment.Left;
-            textCursor.CursorFrame.SetBinding(Control.BackgroundProperty, new Binding(nameof(IMECursor.CursorImage)) { Source = textCursor });
+            // The cursor paints its caret with its image of what lies under it in this view (its container).
             IMECursor.SetIsCursorContainer(this, true);
             cursorLayer.Children.Add(textCursor);
             var content = new Grid();
