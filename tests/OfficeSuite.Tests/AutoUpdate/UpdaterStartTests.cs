@@ -1,8 +1,23 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using CommonServiceLocator;
+using MiraLor;
+using MiraLor.AutoUpdate;
+using MiraLor.BrivoVia.AppInfo;
+using MiraLor.OfficeSuiteUrl;
+using MiraLor.Partners;
+using MiraLor.TagManager.Providers.AppLinks;
+using MiraLor.Utils;
 using MiraLor.Utils.Analytics;
+using MiraLor.Utils.ProductName;
 using OfficeSuite.Localization;
+using OfficeSuite.Settings;
 using OfficeSuite.Tests.DocumentFramework;
+using OfficeSuite.Tests.Helpers;
+using QuareFen.Configuration.Installer;
 using Unity;
 using Xunit;
 
@@ -27,6 +42,65 @@ namespace OfficeSuite.Tests.AutoUpdate
             finally
             {
                 LocalizersRegistry.ActiveLocalizer = null;
+            }
+        }
+
+        // The updater's start builds its feed's address from UpdatesFeedUrl in its own App.config (the program's built
+        // configuration, in a domain of its own), on this machine, and its update service asks that feed at once.
+        [Fact]
+        public void TheStartReadsTheFeedAddressFromItsConfigAndAsksTheFeed()
+        {
+            string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Replace(Path.Combine("tests", "OfficeSuite.Tests"),
+                Path.Combine("build", "apps", "AutoUpdate")), "OfficeSuiteAutoUpdate.exe.config");
+            AppDomain domain = AppDomain.CreateDomain("updater", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            try
+            {
+                var start = (UpdaterStart)domain.CreateInstanceAndUnwrap(typeof(UpdaterStart).Assembly.FullName, typeof(UpdaterStart).FullName);
+                var (url, request) = start.AskTheFeed();
+
+                Assert.StartsWith("http://127.0.0.1:8650/updates/", url);
+                Assert.StartsWith("GET " + new Uri(url).PathAndQuery, request);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>
+        /// The start's lines that give the feed's address and start the update service (its App is WPF's).
+        /// </summary>
+        public sealed class UpdaterStart : MarshalByRefObject
+        {
+            public (string Url, string Request) AskTheFeed()
+            {
+                using var home = new TempDataHome("officesuite-updater-");
+                global::AutoUpdate.DIConfig.DependencyConfig.Setup();
+                IServiceLocator locator = ServiceLocator.Current;
+                var installDataRegistries = locator.GetInstance<IInstallDataRegistries>();
+                var builder = new DraraTorUrlBuilder(new PartnerRegistryProvider(installDataRegistries), locator.GetInstance<IProductNameProvider>(),
+                    locator.GetInstance<IAppLinksConfigProvider>(), installDataRegistries, new EldaNixIdentity("OfficeSuite"));
+                string url = builder.BuildUpdatesFeedUrl(locator.GetInstance<IAppInfo>().AppId, new BinaryPlatform().GetPlatform(),
+                    MiraLor.BrivoVia.BrivoVia.Instance.ApplicationMode.OneOffEdition, new OperatingSystemVersionProvider().CurrentBuild,
+                    locator.GetInstance<IUpdateChannelStore>().GetUpdateChannel());
+
+                using var feed = new LocalHttpServer(request => (200, "<rss version=\"2.0\"><channel /></rss>"), "application/rss+xml",
+                    new Uri(url).GetLeftPart(UriPartial.Authority) + "/");
+                var service = new global::AutoUpdate.AutoUpdateService(url, locator.GetInstance<ISharedSettingsRepository>());
+                var checkedAt = new ManualResetEventSlim();
+                service.CheckForUpdateExecuted += (sender, e) => checkedAt.Set();
+                Assert.True(service.StartService());
+                try
+                {
+                    Assert.True(checkedAt.Wait(10000));
+                    return (url, feed.Requests.Single());
+                }
+                finally
+                {
+                    service.StopService();
+                    ServiceLocator.SetLocatorProvider(null);
+                }
             }
         }
 

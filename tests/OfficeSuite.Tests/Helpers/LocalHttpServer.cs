@@ -16,11 +16,12 @@ namespace OfficeSuite.Tests.Helpers
     {
         private readonly HttpListener listener = new HttpListener();
 
-        public LocalHttpServer(Func<string, (int Status, string Body)> respond, string contentType = "application/json")
+        /// <param name="url">where it listens (an address that a program's settings give); by default a free port</param>
+        public LocalHttpServer(Func<string, (int Status, string Body)> respond, string contentType = "application/json", string url = null)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            Url = url ?? $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
             probe.Stop();
             listener.Prefixes.Add(Url);
             listener.Start();
