@@ -7,7 +7,7 @@
 // API's translations too, in that API's own error form) with "invalidToken", as no session exists.
 // With its settings file it signs in the one user written there (its e-mail and password; another password is
 // refused with "passwordDoesNotMatch", another identity with "identityNotFound"), answers that user's plan as
-// free, and serves the drive's calls (list, upload, download, delete, rename, move, quota, versions) from a
+// free, and serves the drive's calls (list, details, upload, download, delete, rename, move, copy, quota, versions) from a
 // folder of its own (see Drive). Any other call of a signed-in user is answered "clientError".
 using System;
 using System.Collections.Generic;
@@ -188,6 +188,10 @@ namespace BrivoViaServer
                         return Result(new JArray());
                     case "files/storage":
                         return Result(drive.Storage());
+                    case "files/details":
+                        JObject details = drive.Details((string)Json(form, "id")["key"]);
+                        details["ownerProfile"] = new JObject { ["id"] = settings.Account, ["name"] = settings.Name, ["email"] = settings.Email };
+                        return Result(details);
                     case "files/list-revisions":
                         return Result(drive.Revisions((string)Json(form, "id")["key"]));
                     case "files/restore-revision":
@@ -269,6 +273,7 @@ namespace BrivoViaServer
                 case "delete-to-bin": return "file-delete-request";
                 case "rename": return "file-rename-request";
                 case "move-to": return "move-to-request";
+                case "copy-file": return "copy-request";
                 case "multi-details": return "ids";
                 case "url-and-revision-adv": return "url-request";
                 default: return null;

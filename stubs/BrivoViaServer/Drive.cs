@@ -87,6 +87,9 @@ namespace BrivoViaServer
                     case "move-to":
                         result = Move(Find(Key(request["source"])), Key(request["destination"]));
                         break;
+                    case "copy-file":
+                        result = Copy(Find(Key(request["source"])), Key(request["destination"]), Clean((string)request["destinationName"]));
+                        break;
                     case "url-and-revision-adv":
                         Entry entry = Find(Key(request["id"]));
                         result = new JObject { ["url"] = url + "download/" + entry.Key + "/" + entry.Head.Id, ["revision"] = entry.Head.Id };
@@ -108,6 +111,18 @@ namespace BrivoViaServer
             {
                 Scan();
                 return new JObject { ["size"] = Used(), ["maximum"] = quota };
+            }
+        }
+
+        /// <summary>
+        /// A file's or folder's entry, as the listing gives it.
+        /// </summary>
+        public JObject Details(string key)
+        {
+            lock (state)
+            {
+                Scan();
+                return Node(Find(key));
             }
         }
 
@@ -267,6 +282,22 @@ namespace BrivoViaServer
             state.Entries[entry.Key] = entry;
             Directory.CreateDirectory(FullPath(entry));
             Changed(entry);
+            return Node(entry);
+        }
+
+        /// <summary>
+        /// A new file in the given folder under the given name, holding a copy of the source's head revision.
+        /// </summary>
+        private JObject Copy(Entry source, string parent, string name)
+        {
+            FindFolder(parent);
+            if (Exists(parent, name))
+                throw new DriveException("faeEntryAlreadyExists");
+            string copy = Path.Combine(stateFolder, "uploads", NextId("r"));
+            File.Copy(FullPath(source), copy);
+            var entry = new Entry { Key = NextId("k"), Parent = parent, Name = name, Created = Now() };
+            state.Entries[entry.Key] = entry;
+            Write(entry, copy, Path.GetFileName(copy));
             return Node(entry);
         }
 

@@ -653,8 +653,11 @@ namespace SynchronizerApp.ViewModels
                 shouldRefreshUser = false;
                 await CleanUp();
                 // Syncing is stopped before the session is ended, so no sync work runs with a
-                // token that is about to become invalid.
-                await brivoVia.TryLogout();
+                // token that is about to become invalid. Once signed out, the folder can be set up again.
+                if (await brivoVia.TryLogout())
+                {
+                    IsConfigured = false;
+                }
 
                 // Close belonging windows
                 goPremiumWindow?.Close();
@@ -1567,8 +1570,8 @@ namespace SynchronizerApp.ViewModels
 
             MiraLor.GaldeTixResult dialogResult = dialogService.AskProblemWithRootFolderQuestion(message);
 
-            // OK keeps the app running and shows the main window. Any other answer exits.
-            if (dialogResult == MiraLor.GaldeTixResult.OK) 
+            // Yes keeps the app running and shows the main window. Any other answer exits.
+            if (dialogResult == MiraLor.GaldeTixResult.Yes) 
             {
                 RequestShowCore();
             }

@@ -29,5 +29,15 @@ namespace OfficeSuite.Tests.Launcher
             Assert.True(File.Exists(program), program);
             Assert.True(File.Exists(Path.Combine(OutputOf(project), "OfficeSuiteAutoUpdate.exe")), project);
         }
+
+        // The synchroniser's menu starts a new document, spreadsheet or presentation by the program's name, from beside it.
+        [Fact]
+        public void TheDocumentProgramsAreBesideTheSynchroniser()
+        {
+            var synchroniserFolder = OutputOf("SynchronizerApp");
+            Assert.True(File.Exists(Path.Combine(synchroniserFolder, "TelreZo.exe")), synchroniserFolder);
+
+            Assert.All(new[] { "Documents.exe", "Sheets.exe", "Slides.exe" }, program => Assert.True(File.Exists(Path.Combine(synchroniserFolder, program)), program));
+        }
     }
 }

@@ -110,6 +110,29 @@ namespace OfficeSuite.Tests.SynchronizerApp
             await OnSyncThread(syncFolder.Stop);
         }
 
+        // A copy of a synced file in the sync folder holds the same bytes, which the engine asks the drive to copy
+        // (files-sync/copy-file) rather than upload.
+        [Fact]
+        public async Task ACopyOfASyncedFileReachesTheDriveAsACopy()
+        {
+            await SignIn(Password);
+            AccountService account = AccountService.Instance;
+            string root = Path.Combine(folder, "TelreZo");
+            Directory.CreateDirectory(root);
+            var user = new SyncUser(account.UserAccount, account.UserToken, account.CurrentUser.Name, root + Path.DirectorySeparatorChar);
+            File.WriteAllText(Path.Combine(root, "report.txt"), "synced first");
+            using MainSyncFolder syncFolder = container.Resolve<Func<ISyncUser, MainSyncFolder>>()(user);
+            await OnSyncThread(syncFolder.Start);
+            await WaitUntil(() => File.Exists(Path.Combine(Drive, "report.txt")));
+
+            File.Copy(Path.Combine(root, "report.txt"), Path.Combine(root, "report copy.txt"));
+            await WaitUntil(() => File.Exists(Path.Combine(Drive, "report copy.txt")));
+
+            Assert.Equal("synced first", File.ReadAllText(Path.Combine(Drive, "report copy.txt")));
+            Assert.True(File.Exists(Path.Combine(Drive, "report.txt")));
+            await OnSyncThread(syncFolder.Stop);
+        }
+
         [Fact]
         public async Task AWrongPasswordIsRefusedWithTheServicesError()
         {
