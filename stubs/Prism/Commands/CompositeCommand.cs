@@ -8,11 +8,22 @@ namespace Prism.Commands
 {
     /// <summary>
     /// A command made of registered commands: it may run when all of them may, and running it runs
-    /// each of them.
+    /// each of them. One built to monitor command activity counts, of the registered commands that
+    /// are IActiveAware, only those whose IsActive is true, and tells of a change of their IsActive.
     /// </summary>
     public class CompositeCommand : ICommand
     {
         private readonly List<ICommand> registeredCommands = new List<ICommand>();
+        private readonly bool monitorCommandActivity;
+
+        public CompositeCommand()
+        {
+        }
+
+        public CompositeCommand(bool monitorCommandActivity)
+        {
+            this.monitorCommandActivity = monitorCommandActivity;
+        }
 
         public event EventHandler CanExecuteChanged;
 
@@ -46,6 +57,10 @@ namespace Prism.Commands
                 registeredCommands.Add(command);
             }
             command.CanExecuteChanged += OnRegisteredCommandCanExecuteChanged;
+            if (monitorCommandActivity && command is IActiveAware activeAware)
+            {
+                activeAware.IsActiveChanged += OnRegisteredCommandCanExecuteChanged;
+            }
             OnCanExecuteChanged();
         }
 
@@ -59,22 +74,35 @@ namespace Prism.Commands
             if (removed)
             {
                 command.CanExecuteChanged -= OnRegisteredCommandCanExecuteChanged;
+                if (monitorCommandActivity && command is IActiveAware activeAware)
+                {
+                    activeAware.IsActiveChanged -= OnRegisteredCommandCanExecuteChanged;
+                }
                 OnCanExecuteChanged();
             }
         }
 
         public virtual bool CanExecute(object parameter)
         {
-            var commands = RegisteredCommands;
+            var commands = RegisteredCommands.Where(ShouldExecute).ToList();
             return commands.Count > 0 && commands.All(c => c.CanExecute(parameter));
         }
 
         public virtual void Execute(object parameter)
         {
-            foreach (var command in RegisteredCommands)
+            foreach (var command in RegisteredCommands.Where(ShouldExecute))
             {
                 command.Execute(parameter);
             }
+        }
+
+        /// <summary>
+        /// Whether the command takes part in CanExecute and Execute: every one, unless this
+        /// composite monitors activity and the command is an inactive IActiveAware.
+        /// </summary>
+        private bool ShouldExecute(ICommand command)
+        {
+            return !monitorCommandActivity || !(command is IActiveAware activeAware) || activeAware.IsActive;
         }
 
         protected virtual void OnCanExecuteChanged()

@@ -142,6 +142,38 @@ namespace OfficeSuite.Tests.Organizer
             Assert.False(commands.Delete.CanExecute(null));
         }
 
+        /// <summary>
+        /// The main window's Print monitors its commands' activity (as the first commit sets it: the message list's
+        /// print active, the reading pane's and the calendar's not): Ctrl+P prints once, through the list's, and a
+        /// print that turns active takes part from then on, the window's Print told of it.
+        /// </summary>
+        [Fact]
+        public void MainWindowCommands_Print_RunsOnlyItsActivePrints()
+        {
+            var printed = new List<string>();
+            var commands = new OfficeSuite.Organizer.Wpf.Core.MainWindowCommands();
+            var listPrint = new Prism.Commands.DelegateCommand(() => printed.Add("list")) { IsActive = true };
+            var detailsPrint = new Prism.Commands.DelegateCommand(() => printed.Add("details"));
+            var calendarPrint = new Prism.Commands.DelegateCommand(() => printed.Add("calendar"));
+            commands.Print.RegisterCommand(listPrint);
+            commands.Print.RegisterCommand(detailsPrint);
+            commands.Print.RegisterCommand(calendarPrint);
+
+            commands.Print.Execute(null);
+            Assert.Equal(new[] { "list" }, printed);
+
+            int changes = 0;
+            commands.Print.CanExecuteChanged += (s, e) => changes++;
+            listPrint.IsActive = false;
+            Assert.False(commands.Print.CanExecute(null));
+            calendarPrint.IsActive = true;
+            printed.Clear();
+            commands.Print.Execute(null);
+
+            Assert.Equal(2, changes);
+            Assert.Equal(new[] { "calendar" }, printed);
+        }
+
         private sealed class RecordingServiceProvider(List<Type> asked) : IServiceProvider
         {
             public object GetService(Type serviceType)

@@ -8,7 +8,11 @@ namespace OfficeSuite.Organizer.Wpf.Core;
 /// </summary>
 public class MainWindowCommands : IMainWindowCommands
 {
-    public CompositeCommand Print { get; } = new CompositeCommand();
+    /// <summary>
+    /// Monitors its commands' activity: of the list's, the reading pane's and the calendar's print, only the
+    /// active ones run.
+    /// </summary>
+    public CompositeCommand Print { get; } = new CompositeCommand(true);
 
     public CompositeCommand Undo { get; } = new CompositeCommand();
 
