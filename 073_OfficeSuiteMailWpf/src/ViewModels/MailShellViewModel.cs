@@ -107,8 +107,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
             bindings.Add(MainLayoutMailListViewModel.BindProperty(m => m.MailViewContext).ToCommand(LoadMailViewContext));
 
+            // The menu bar's filter goes through the list's FilterCommand, which refreshes the list (its
+            // FilterColumns setter alone does not).
             bindings.Add(this.MailMenuBarViewModel.BindProperty(o => o.MailMessagesFilterColumns)
-                .ToProperty(MainLayoutMailListViewModel, o => o.FilterColumns));
+                .ToCommand(filterColumns => MainLayoutMailListViewModel.FilterCommand.Execute(filterColumns)));
 
             bindings.Add(this.MailMenuBarViewModel.BindProperty(o => o.MailMessagesSortType)
                 .ToProperty(MainLayoutMailListViewModel, o => o.SortType));

@@ -7,6 +7,7 @@ using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Organizer.Wpf.Commands;
 using CommonServiceLocator;
 using OfficeSuite.Mail.Wpf.Windows;
+using OfficeSuite.Organizer.Wpf.Actions;
 using OfficeSuite.Organizer.Wpf.Core;
 
 namespace OfficeSuite.Mail.Wpf.Views
@@ -184,6 +185,8 @@ namespace OfficeSuite.Mail.Wpf.Views
         private readonly Microsoft.Xaml.Behaviors.EventTrigger translationErrorTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private readonly Microsoft.Xaml.Behaviors.EventTrigger folderTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private readonly Microsoft.Xaml.Behaviors.EventTrigger viewerTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
+        private Microsoft.Xaml.Behaviors.EventTrigger notificationTrigger;
+        private Microsoft.Xaml.Behaviors.EventTrigger errorTrigger;
         private MailDetailsViewModel composeDetails;
 
         /// <summary>
@@ -191,7 +194,9 @@ namespace OfficeSuite.Mail.Wpf.Views
         /// over this view's window; the trigger follows the actions of the message the details show.
         /// A failed translation's notice shows in a message box over the same window, and saving
         /// attachments asks for their folder in the folder picker. An attached message opens in its own viewer window, and
-        /// the details' print request prints the message through the viewer's PrintCommand.
+        /// the details' print request prints the message through the viewer's PrintCommand. The details' notices and
+        /// errors (an attachment that could not be opened or saved) show in message boxes, and a vCard attachment opens
+        /// in the contact window.
         /// </summary>
         private void FollowDetailsRequests(MailDetailsViewModel details)
         {
@@ -225,23 +230,38 @@ namespace OfficeSuite.Mail.Wpf.Views
                 triggers.Add(translationErrorTrigger);
                 triggers.Add(folderTrigger);
                 triggers.Add(viewerTrigger);
+
+                notificationTrigger = this.AttachInteraction(null, new ShowSimpleMessageBoxDialogAction());
+                errorTrigger = this.AttachInteraction(null, new ShowSimpleMessageBoxDialogAction());
             }
 
             if (composeDetails != null)
             {
                 composeDetails.PropertyChanged -= ComposeDetails_PropertyChanged;
                 composeDetails.PrintInteractionRequest.Raised -= PrintInteractionRequest_Raised;
+                composeDetails.OpenVCardInteractionRequest.Raised -= OpenVCardInteractionRequest_Raised;
             }
             composeDetails = details;
             if (composeDetails != null)
             {
                 composeDetails.PropertyChanged += ComposeDetails_PropertyChanged;
                 composeDetails.PrintInteractionRequest.Raised += PrintInteractionRequest_Raised;
+                composeDetails.OpenVCardInteractionRequest.Raised += OpenVCardInteractionRequest_Raised;
             }
             composeTrigger.SourceObject = composeDetails?.MailMessageActions?.OpenComposeEmailWindowInteraction;
             translationErrorTrigger.SourceObject = composeDetails?.TranslationErrorInteraction;
             folderTrigger.SourceObject = composeDetails?.OpenFolderDialogInteraction;
             viewerTrigger.SourceObject = composeDetails?.OpenMailViewerWindowInteraction;
+            notificationTrigger.SourceObject = composeDetails?.NotificationDialogInteraction;
+            errorTrigger.SourceObject = composeDetails?.ErrorDialogInteraction;
+        }
+
+        private void OpenVCardInteractionRequest_Raised(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)
+        {
+            var vCard = (OpenVCardStreamEventArgs)e.Context;
+            ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.ServiceInterfaces.IVCardViewer>()
+                .Show(vCard.Account, vCard.VCard, Window.GetWindow(this));
+            e.Callback(null);
         }
 
         private void PrintInteractionRequest_Raised(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)

@@ -7,6 +7,7 @@ using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Mail.Wpf.Views;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Data;
+using OfficeSuite.Organizer.Wpf.Actions;
 using OfficeSuite.Organizer.Wpf.Core;
 using OfficeSuite.Organizer.Wpf.Windows;
 using Prism.Commands;
@@ -19,6 +20,11 @@ using System.Windows;
 using System.Windows.Input;
 using QuareFen.Core.Contracts;
 using System.Threading.Tasks;
+using MiraLor.LockedFeatures;
+using MiraLor.Utils.Analytics;
+using QuareFen.Localization.Resources;
+using QuareFen.Wpf.InteractionRequest;
+using MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton;
 
 namespace OfficeSuite.Mail.Wpf.Windows
 {
@@ -38,6 +44,31 @@ namespace OfficeSuite.Mail.Wpf.Windows
 
             // IsActive is set at creation, so the command counts as active from the start.
             this.CreateComposeWindowCommand = new DelegateCommand(this.OnCreateComposeWindow) { IsActive = true };
+
+            // The composition's requests come to this window: it closes when asked, asks whether to save a changed
+            // draft and whether to send without a subject, shows its notices and errors, asks with a tick box
+            // whether to expand a group, and shows a free user the locked feature's dialog.
+            if (dataContext?.ComposeEmailViewModel is ComposeEmailViewModel composition)
+            {
+                this.AttachInteraction(composition.CloseInteraction, new Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction());
+                this.AttachInteraction(composition.ConfirmationSaveInteraction, new ShowSimpleMessageBoxDialogAction { MessageBoxButton = MessageBoxButton.YesNo });
+                this.AttachInteraction(composition.ConfirmationSendInteraction, new ShowSimpleMessageBoxDialogAction { MessageBoxButton = MessageBoxButton.YesNo });
+                this.AttachInteraction(composition.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                this.AttachInteraction(composition.ErrorDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                this.AttachInteraction(composition.NotificationDialogWithCheckInteraction, new ShowCheckBoxMessageBoxDialogAction
+                {
+                    MessageBoxButton = MessageBoxButton.YesNo,
+                    CheckBoxText = SharedStrings.DontAskAgain,
+                });
+                composition.ShowPremiumDialog.Raised += OnShowPremiumDialog;
+            }
+        }
+
+        private void OnShowPremiumDialog(object sender, InteractionRequestedEventArgs<object> e)
+        {
+            ServiceLocator.Current.GetInstance<ILockedFeatureDialogService>()
+                .ShowLockedFeatureDialog(((Organizer.Wpf.ViewModels.LockedPremiumFeature)e.Context).FeatureId, this, TriggeredBySource.PremiumFeature);
+            e.Callback(null);
         }
 
         public DelegateCommand CreateComposeWindowCommand { get; }

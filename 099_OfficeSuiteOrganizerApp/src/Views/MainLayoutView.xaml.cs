@@ -12,6 +12,7 @@ using OfficeSuite.Framework;
 using OfficeSuite.Organizer.App.ViewModels;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
+using OfficeSuite.Organizer.Wpf.Actions;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls;
 using OfficeSuite.Organizer.Wpf.Controls.TreeView;
@@ -224,21 +225,23 @@ namespace OfficeSuite.Organizer.App.Views
 						var list = mailViewModel.MainLayoutMailListViewModel;
 						if (list != null)
 						{
-							AttachInteraction(list.ConfirmationPermanentDeleteInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
+							this.AttachInteraction(list.ConfirmationPermanentDeleteInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
 							{
 								MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OKCancel,
 								CheckBoxText = QuareFen.Localization.Resources.SharedStrings.DontAskAgain,
 							});
-							AttachInteraction(list.ConfirmGroupItemCommandInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
+							this.AttachInteraction(list.ConfirmGroupItemCommandInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
 							{
 								MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OKCancel,
 								Text = "The command runs on every message of the selected groups.",
 								CheckBoxText = QuareFen.Localization.Resources.SharedStrings.DontAskAgain,
 							});
-							AttachInteraction(list.OpenMailViewerWindowInteraction, new OfficeSuite.Mail.Wpf.Core.OpenMailViewerWindowAction
+							this.AttachInteraction(list.OpenMailViewerWindowInteraction, new OfficeSuite.Mail.Wpf.Core.OpenMailViewerWindowAction
 							{
 								MailViewerWindowService = ServiceLocator.Current.GetInstance<OfficeSuite.Mail.Wpf.Windows.Services.IMailViewerWindowService>()
 							});
+							// Its notices (a message that could not be saved) show in a message box.
+							this.AttachInteraction(list.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
 							list.PrintInteractionRequest.Raised += (sender, args) =>
 							{
 								_ = mailViewModel.MailDetailsViewModel?.PrintInteractionRequest.RaiseAsync();
@@ -254,13 +257,6 @@ namespace OfficeSuite.Organizer.App.Views
 
 		private List<Microsoft.Xaml.Behaviors.EventTrigger> composeTriggers;
 
-		private void AttachInteraction(object request, Microsoft.Xaml.Behaviors.TriggerAction<FrameworkElement> action)
-		{
-			var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
-			action.Attach(this);
-			trigger.Actions.Add(action);
-			Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this).Add(trigger);
-		}
 		private Microsoft.Xaml.Behaviors.EventTrigger folderTrigger;
 
 		private void OnOpenApplicationSettingsRequested(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)

@@ -27,21 +27,14 @@ namespace OfficeSuite.Organizer.App.Windows
             {
                 if (e.NewValue is AccountSettingsViewModel viewModel)
                 {
-                    AttachInteraction(viewModel.CloseInteraction, new global::OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction());
+                    this.AttachInteraction(viewModel.CloseInteraction, new global::OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction());
                     // Its notices, errors, certificate and help prompts show as dialogs over this window.
-                    AttachInteraction(viewModel.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
-                    AttachInteraction(viewModel.ErrorDialogInteraction, new ShowSimpleMessageBoxDialogAction());
-                    AttachInteraction(viewModel.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
-                    AttachInteraction(viewModel.HelpInteraction, new ShowHelpDialogAction());
+                    this.AttachInteraction(viewModel.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                    this.AttachInteraction(viewModel.ErrorDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                    this.AttachInteraction(viewModel.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+                    this.AttachInteraction(viewModel.HelpInteraction, new ShowHelpDialogAction());
                 }
             };
-        }
-
-        private void AttachInteraction(object request, Microsoft.Xaml.Behaviors.TriggerAction action)
-        {
-            var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
-            action.Attach(this);
-            trigger.Actions.Add(action);
         }
     }
 }

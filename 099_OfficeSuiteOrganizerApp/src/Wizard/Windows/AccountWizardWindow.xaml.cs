@@ -72,12 +72,12 @@ public partial class AccountWizardWindow : OfficeSuiteWindow
             return;
         }
 
-        AttachInteraction(page.AutoConfigurationConnectionErrorInteraction, new ShowManualSetupRetryDialogAction { Title = OfficeStrings.OSM_CannotConnectToServerCaption });
-        AttachInteraction(page.ConnectionErrorInteraction, new ShowHelpAction { Title = OfficeStrings.OSM_CannotConnectToServerCaption });
-        AttachInteraction(page.AuthenticationErrorInteraction, new ShowSimpleMessageBoxDialogAction { Title = OfficeStrings.OSM_CannotAuthenticateToServerCaption });
-        AttachInteraction(page.UnsupportedServerErrorInteraction, new ShowSimpleMessageBoxDialogAction());
+        pageTriggers.Add(this.AttachInteraction(page.AutoConfigurationConnectionErrorInteraction, new ShowManualSetupRetryDialogAction { Title = OfficeStrings.OSM_CannotConnectToServerCaption }));
+        pageTriggers.Add(this.AttachInteraction(page.ConnectionErrorInteraction, new ShowHelpAction { Title = OfficeStrings.OSM_CannotConnectToServerCaption }));
+        pageTriggers.Add(this.AttachInteraction(page.AuthenticationErrorInteraction, new ShowSimpleMessageBoxDialogAction { Title = OfficeStrings.OSM_CannotAuthenticateToServerCaption }));
+        pageTriggers.Add(this.AttachInteraction(page.UnsupportedServerErrorInteraction, new ShowSimpleMessageBoxDialogAction()));
         // The page trusts the certificate on Yes.
-        AttachInteraction(page.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+        pageTriggers.Add(this.AttachInteraction(page.ConfirmationCertificateInteraction, new ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo }));
         if (page is OAuthSetupPage oAuthPage)
         {
             oAuthPage.ActivateInteraction.Raised += (sender, args) =>
@@ -86,15 +86,6 @@ public partial class AccountWizardWindow : OfficeSuiteWindow
                 args.Callback(null);
             };
         }
-    }
-
-    private void AttachInteraction(object request, TriggerAction<FrameworkElement> action)
-    {
-        var trigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised") { SourceObject = request };
-        action.Attach(this);
-        trigger.Actions.Add(action);
-        pageTriggers.Add(trigger);
-        Microsoft.Xaml.Behaviors.Interaction.GetTriggers(this).Add(trigger);
     }
 
     public AccountWizardMainViewModel ViewModel => DataContext as AccountWizardMainViewModel;
