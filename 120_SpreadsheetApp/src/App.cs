@@ -7,6 +7,7 @@ using MiraLor.LockedFeatures;
 using MiraLor.BrivoVia;
 using MiraLor.Logging;
 using MiraLor.RecentFiles.DataFilters;
+using MiraLor.ResourceManagement;
 using MiraLor.RecentFiles.ViewModels;
 using QuareFen.Presentation.RecentFiles;
 using QuareFen.Configuration.LocalStorageSettings;
@@ -16,12 +17,14 @@ using MiraLor.ViewModels;
 using Spreadsheet.LockedFeatures;
 using Spreadsheet.ViewModels;
 using SpreadsheetApp.DIConfig;
+using ExcelApp;
 
 namespace SpreadsheetApp
 {
     /// <summary>
     /// The spreadsheet's application, on 104's OfficeDocumentApplication: its start registers the services
-    /// (DependencyConfig), the spreadsheet's localizer and its resources (SheetsAppResources.xaml), then shows ExcelWindow on the ExcelWindowViewModel that it
+    /// (DependencyConfig), gives ControlsManager the spreadsheet's command descriptors (ExcelCommands), which the
+    /// ribbon's controls read by id, the spreadsheet's localizer and its resources (SheetsAppResources.xaml), then shows ExcelWindow on the ExcelWindowViewModel that it
     /// makes from the window view model's parameters and the Bootstrapper's MainViewModelsManager, and runs the start
     /// command of the program's arguments (104's StartupCommandFactory: a file given opens in the window, else the file
     /// menu shows).
@@ -46,6 +49,9 @@ namespace SpreadsheetApp
         protected override void OnStartup(StartupEventArgs e)
         {
             DependencyConfig.Setup();
+            // The ribbon's controls find their descriptors (titles, icons, keys) by their ids; a descriptor reads its
+            // strings through the registered string tables.
+            ControlsManager.Initialize(new ExcelCommands(), "");
             // The recipient of the window's recent-file messages records the opened files from now on.
             ServiceLocator.Current.GetInstance<MiraLor.RecentFiles.RecentFilesMessageRecipient>();
             ViewModelsFactory.Initialize();

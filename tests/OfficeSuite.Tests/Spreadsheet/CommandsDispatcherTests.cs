@@ -51,6 +51,29 @@ namespace OfficeSuite.Tests.Spreadsheet
         }
 
         [Fact]
+        public void EachIdOfTheRibbonsTabsNamesADescriptorOfTheSpreadsheetsCommands()
+        {
+            // App.OnStartup gives ControlsManager the spreadsheet's ExcelCommands, whose InitializeCommandDescriptors
+            // registers a descriptor (titles, icons, access key) an id; its base holds WPF's routed commands, which
+            // don't load under Mono, so its registrations are read from its lines.
+            var registered = Directory.GetFiles(Folder("Commands"), "ExcelCommands*.cs")
+                .SelectMany(file => Regex.Matches(File.ReadAllText(file), @"AddDescriptor\(\s*""(\w+)""").Cast<Match>())
+                .Select(descriptor => descriptor.Groups[1].Value)
+                .ToHashSet();
+            var ids = Directory.GetFiles(Folder("Ribbon"), "*.xaml")
+                .SelectMany(tab => XDocument.Load(tab).Descendants().Attributes())
+                .Where(attribute => attribute.Name.LocalName == "RibbonControl.Id")
+                .Select(attribute => attribute.Value)
+                .ToArray();
+
+            Assert.True(ids.Length > 150, ids.Length.ToString());
+            foreach (string id in ids)
+            {
+                Assert.True(registered.Contains(id), id);
+            }
+        }
+
+        [Fact]
         public void EachPremiumCommandShowsTheLockedFeatureDialogToAFreeUser()
         {
             using (new TempDataHome("sheets-premium-"))
