@@ -389,9 +389,10 @@ namespace Spreadsheet.ViewModels
             e.Handled = true;
         }
 
-        /// <summary>The comments side bar, on the workbook's threaded comments.</summary>
+        /// <summary>The comments side bar, on the workbook's threaded comments: it shows the active sheet's threads.</summary>
         internal void DoShowCommentsSideBar()
         {
+            ThreadedCommentsViewModel.CurrentThreadedCommentControl = ThreadedCommentsViewModel.EnsureSideBarControlForActiveSheet();
             SideBarsService.ShowSideBar("CommentsSideBar", SideBarPosition.Right, ThreadedCommentsViewModel);
         }
 

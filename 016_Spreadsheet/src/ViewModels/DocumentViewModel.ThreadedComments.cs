@@ -6,7 +6,21 @@ namespace Spreadsheet.ViewModels
     {
         private SheetsRootThreadedCommentsViewModel threadedCommentsViewModel;
 
-        /// <summary>The workbook's threaded comments: the threads of the comments side bar and the one that floats beside a cell.</summary>
-        public SheetsRootThreadedCommentsViewModel ThreadedCommentsViewModel => threadedCommentsViewModel ??= new SheetsRootThreadedCommentsViewModel();
+        /// <summary>
+        /// The workbook's threaded comments: the threads of the comments side bar and the one that floats beside a cell;
+        /// from its making on it follows the workbook's events (sheets, selection, comments, the application's closing).
+        /// </summary>
+        public SheetsRootThreadedCommentsViewModel ThreadedCommentsViewModel
+        {
+            get
+            {
+                if (threadedCommentsViewModel == null)
+                {
+                    threadedCommentsViewModel = new SheetsRootThreadedCommentsViewModel();
+                    threadedCommentsViewModel.AttachToEvents();
+                }
+                return threadedCommentsViewModel;
+            }
+        }
     }
 }

@@ -449,6 +449,11 @@ namespace Spreadsheet.ViewModels.ThreadedComments
         private void OnActiveSheetChanged(object sender, EventArgs args)
         {
             GlobalControlEvents.OnHideCommentPopupsRequested(this, EventArgs.Empty);
+            // The open comments side bar follows the active sheet.
+            if (SideBarsService.IsSideBarVisible("CommentsSideBar"))
+            {
+                CurrentThreadedCommentControl = EnsureSideBarControlForActiveSheet();
+            }
         }
 
         private void OnSelectionChanged(object sender, SelectionChangedEventArgs args)
