@@ -61,5 +61,13 @@ namespace SpreadsheetApp
         {
             return new PrintPreview();
         }
+
+        /// <summary>The settings page: 104's settings view on the page's settings view model (its item's SettingsViewModel), as the word processor's.</summary>
+        public override UserControl CreateFileMenuSettingsColumn1View()
+        {
+            var view = new MiraLor.Controls.FileMenuWindow.Settings.FileMenuSettingView();
+            view.SetBinding(FrameworkElement.DataContextProperty, nameof(MiraLor.Controls.FileMenuWindow.Settings.ViewModels.FileMenuSettingsItem.SettingsViewModel));
+            return view;
+        }
     }
 }

@@ -3,11 +3,15 @@ using System.Windows.Controls;
 namespace Spreadsheet.Controls
 {
     /// <summary>
-    /// The file menu's print settings view for a workbook, on the print page's view model (PrintSettingsFileMenuViewModel).
-    /// No part holds its layout, so it is a plain view that shows no settings of its own.
+    /// The file menu's print settings view for a workbook: ExcelFactoryCreator gives it to the print page, whose item
+    /// (PrintFileMenuItem) is its data context.
     /// </summary>
-    public class PrintSettingsFileMenu : UserControl
+    public partial class PrintSettingsFileMenu : UserControl
     {
+        public PrintSettingsFileMenu()
+        {
+            InitializeComponent();
+        }
     }
 
     /// <summary>
