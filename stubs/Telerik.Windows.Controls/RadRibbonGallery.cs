@@ -1,13 +1,13 @@
 // Stand-in for Telerik UI for WPF's ribbon gallery (Telerik.Windows.Controls): a selector of items (the cell styles)
 // whose drop-down part opens and closes; only the members the suite calls.
-using System.Windows.Controls.Primitives;
+using System.Windows.Controls;
 
 namespace Telerik.Windows.Controls
 {
     /// <summary>
-    /// The base of Telerik's selectors: its SelectedItem is the one chosen.
+    /// The base of Telerik's selectors: its SelectedItem is the one chosen (clicked).
     /// </summary>
-    public class ItemsControlSelector : Selector
+    public class ItemsControlSelector : ListBox
     {
     }
 

@@ -49,7 +49,7 @@ namespace Spreadsheet.ViewModels
         public DocumentViewModel DocumentViewModelOrNull => Find<DocumentViewModel>();
         public GraphicsViewModel GraphicsViewModel => Get(() => new GraphicsViewModel());
         public RefSelectionViewModel RefSelectionViewModel => Get(() => new RefSelectionViewModel());
-        public CellStylesViewModel CellStylesViewModel => Get(() => new CellStylesViewModel());
+        public CellStylesViewModel CellStylesViewModel => Get(() => new CellStylesViewModel(), vm => vm.Initialize(), vm => vm.Shutdown());
         public FormatTableSideBarViewModel FormatTableSideBarViewModel => Get(() => new FormatTableSideBarViewModel());
         public PivotTableSideBarViewModel PivotTableSideBarViewModel => SelectionViewModel.PivotsViewModel;
         public ChartTypesViewModel ChartTypesViewModel => Get(() => new ChartTypesViewModel());
