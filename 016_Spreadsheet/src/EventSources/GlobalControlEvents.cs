@@ -689,6 +689,12 @@ namespace Spreadsheet.EventSources
                 CloseFunctions(sender, args);
         }
 
+        internal static event EventHandler ShowFunctions;
+        internal static void OnShowFunctions(object sender, EventArgs args)
+        {
+            ShowFunctions?.Invoke(sender, args);
+        }
+
         #region Undo/Redo Events
 
         internal static event UndoRedoEventHandler UndoRedoEvent;

@@ -290,7 +290,8 @@ namespace Spreadsheet.ViewModels
         /// <summary>
         /// The command's parameter names the function; the editor that is editing inserts it. Outside an edit (the
         /// Formulas tab's button, the formula bar's function list) the formula bar takes the focus first and edits the
-        /// cell, with the function where one is named.
+        /// cell, with the function where one is named; where none is (the Formulas tab's button) the formula bar's
+        /// function list opens.
         /// </summary>
         internal void DoInsertFunction(object sender, ExecutedRoutedEventArgs e)
         {
@@ -301,6 +302,10 @@ namespace Spreadsheet.ViewModels
             if (e.Parameter is string name)
             {
                 GlobalControlEvents.OnRequestInsertFunction(this, new RequestInsertFunctionEventArgs { Name = name });
+            }
+            else
+            {
+                GlobalControlEvents.OnShowFunctions(this, EventArgs.Empty);
             }
             e.Handled = true;
         }

@@ -29,6 +29,8 @@ namespace Spreadsheet.Views
         public FormulaBar()
         {
             InitializeComponent();
+            // Insert Function with no function named (the Formulas tab's button) opens the function list (fx).
+            GlobalControlEvents.ShowFunctions += (sender, e) => InsertFunctionDropDownButton.IsDropDownOpen = true;
         }
 
         private void ActiveRangeCombo_PreviewKeyUp(object sender, KeyEventArgs e)
