@@ -5,24 +5,21 @@ using Xunit;
 namespace OfficeSuite.Tests.DocumentFramework
 {
     /// <summary>
-    /// The native document engine is not part of the build: a call through a SWIG wrapper stops at its P/Invoke module,
-    /// which cannot load the engine's library, and leaves no pending native exception behind.
+    /// The native document engine is not rebuilt: a call through a SWIG wrapper goes through its P/Invoke module to the
+    /// engine's stand-in (stubs/DocumentEngine, its Linux build beside the tests), which answers empty values, and
+    /// leaves no pending native exception behind.
     /// </summary>
     public class DocumentEngineTests
     {
         [Fact]
-        public void AWrapperCallStopsAtItsPInvokeModuleWhenTheEngineIsAbsent()
+        public void AWrapperCallGetsTheEnginesEmptyAnswer()
         {
-            Exception thrown = Record.Exception(() => DisplayInfo.defaultScreenInfo());
-
-            Exception inner = thrown;
-            while (inner != null && !(inner is DllNotFoundException))
+            using (DisplayInfo info = DisplayInfo.defaultScreenInfo())
             {
-                inner = inner.InnerException;
+                Assert.NotEqual(IntPtr.Zero, DisplayInfo.getCPtr(info).Handle);
+                Assert.Equal(0, info._displayWidth);
+                Assert.False(info._vectorOutput);
             }
-            Assert.IsType<TypeInitializationException>(thrown);
-            Assert.NotNull(inner);
-            Assert.Contains("CommonDotNetBE", inner.Message);
             Assert.False(CommonDotNetBEPINVOKE.SWIGPendingException.Pending);
         }
     }
