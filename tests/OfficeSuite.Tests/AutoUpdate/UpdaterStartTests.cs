@@ -54,18 +54,12 @@ namespace OfficeSuite.Tests.AutoUpdate
                 Path.Combine("build", "apps", "AutoUpdate")), "OfficeSuiteAutoUpdate.exe.config");
             AppDomain domain = AppDomain.CreateDomain("updater", null,
                 new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            try
-            {
-                var start = (UpdaterStart)domain.CreateInstanceAndUnwrap(typeof(UpdaterStart).Assembly.FullName, typeof(UpdaterStart).FullName);
-                var (url, request) = start.AskTheFeed();
+            // The domain stays loaded: Mono's AppDomain.Unload crashed the test process here.
+            var start = (UpdaterStart)domain.CreateInstanceAndUnwrap(typeof(UpdaterStart).Assembly.FullName, typeof(UpdaterStart).FullName);
+            var (url, request) = start.AskTheFeed();
 
-                Assert.StartsWith("http://127.0.0.1:8650/updates/", url);
-                Assert.StartsWith("GET " + new Uri(url).PathAndQuery, request);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            Assert.StartsWith("http://127.0.0.1:8650/updates/", url);
+            Assert.StartsWith("GET " + new Uri(url).PathAndQuery, request);
         }
 
         /// <summary>
