@@ -2427,12 +2427,14 @@ namespace PDFCommon
 
         protected void OnDecreaseZoom(object sender, ExecutedRoutedEventArgs e)
         {
-            NavigationCommands.DecreaseZoom.Execute(null, DocumentView);
+            if (NavigationCommands.DecreaseZoom.CanExecute(null, DocumentView))
+                NavigationCommands.DecreaseZoom.Execute(null, DocumentView);
         }
 
         protected void OnIncreaseZoom(object sender, ExecutedRoutedEventArgs e)
         {
-            NavigationCommands.IncreaseZoom.Execute(null, DocumentView);
+            if (NavigationCommands.IncreaseZoom.CanExecute(null, DocumentView))
+                NavigationCommands.IncreaseZoom.Execute(null, DocumentView);
         }
 
         protected void CanShowMarkupPopout(object sender, CanExecuteRoutedEventArgs e)

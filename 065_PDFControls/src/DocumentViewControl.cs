@@ -122,14 +122,15 @@ namespace PDF.Controls
 			AddVisualChild(mScrollViewer);
 			AddLogicalChild(mScrollViewer);
 			ApplyModes();
+			// Each query is answered here, whatever the answer: the windows' bindings of these commands ask the view again.
 			CommandBindings.Add(new CommandBinding(NavigationCommands.IncreaseZoom, (sender, e) => ContentScale *= ZoomStep,
-				(sender, e) => e.CanExecute = Document != null && ContentScale < MaxContentScale));
+				(sender, e) => { e.CanExecute = Document != null && ContentScale < MaxContentScale; e.Handled = true; }));
 			CommandBindings.Add(new CommandBinding(NavigationCommands.DecreaseZoom, (sender, e) => ContentScale /= ZoomStep,
-				(sender, e) => e.CanExecute = Document != null && ContentScale > MinContentScale));
+				(sender, e) => { e.CanExecute = Document != null && ContentScale > MinContentScale; e.Handled = true; }));
 			CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseBack, (sender, e) => { mHistory.MoveBack(); ShowDestination(mHistory.Destination); },
-				(sender, e) => e.CanExecute = Document != null && mHistory.CanMoveBack));
+				(sender, e) => { e.CanExecute = Document != null && mHistory.CanMoveBack; e.Handled = true; }));
 			CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseForward, (sender, e) => { mHistory.MoveForward(); ShowDestination(mHistory.Destination); },
-				(sender, e) => e.CanExecute = Document != null && mHistory.CanMoveForward));
+				(sender, e) => { e.CanExecute = Document != null && mHistory.CanMoveForward; e.Handled = true; }));
 			CommandBindings.Add(new CommandBinding(ApplicationCommands.Copy, async (sender, e) => await CopySelectedText(),
 				(sender, e) => e.CanExecute = Document != null && HasSelection));
 		}
