@@ -10,11 +10,12 @@ using Xunit;
 namespace OfficeSuite.Tests.PDF
 {
     /// <summary>
-    /// The premium commands that the PDF windows' XAML binds through 104's PremiumFeatureCommandBinding (with no
-    /// feature of their own: the binding finds it by the command's name in 119's PdfPremiumFeatures.Commands, which
-    /// the window base hands it). A free user, under the program's own registrations, gets the locked-feature dialog
-    /// for each: the program's list registers the feature (else no dialog shows and the command runs) and its locker
-    /// locks it.
+    /// The premium commands that the PDF windows' XAML binds through 104's PremiumFeatureCommandBinding (its feature
+    /// where the binding names one, else the one it finds by the command's name in 119's PdfPremiumFeatures.Commands,
+    /// which the window base hands it) and, in the editor, the conversions bound through 092's
+    /// ConvertFeatureCommandBinding (its feature). A free user, under the program's own registrations, gets the
+    /// locked-feature dialog for each: the program's list registers the feature (else no dialog shows and the command
+    /// runs) and its locker locks it.
     /// </summary>
     [Collection(nameof(ServiceLocator))]
     public class PdfPremiumCommandBindingsTests
@@ -42,15 +43,20 @@ namespace OfficeSuite.Tests.PDF
                 Assert.True(ServiceLocator.Current.GetInstance<MiraLor.AppMode.ApplicationMode>().IsFree);
 
                 XNamespace controls = "clr-namespace:MiraLor.Commands";
-                string[] commands = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDF", window + ".xaml"))
-                    .Descendants(controls + "PremiumFeatureCommandBinding")
-                    .Select(binding => ((string)binding.Attribute("Command")).Split('.').Last().TrimEnd('}'))
-                    .ToArray();
-                Assert.NotEmpty(commands);
+                XNamespace editorCommands = "clr-namespace:PDFEditorApp.Commands";
+                var bindings = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDF", window + ".xaml"))
+                    .Descendants()
+                    .Where(binding => binding.Name == controls + "PremiumFeatureCommandBinding" || binding.Name == editorCommands + "ConvertFeatureCommandBinding")
+                    .ToDictionary(binding => ((string)binding.Attribute("Command")).Split('.').Last().TrimEnd('}'), binding => (string)binding.Attribute("FeatureId"));
+                Assert.NotEmpty(bindings);
+                if (window == "PDFEditorWindow")
+                    Assert.Equal("Export To Word", bindings["ExportToWord"]);
 
-                foreach (string command in commands)
+                foreach (var binding in bindings)
                 {
-                    Assert.True(PdfPremiumFeatures.Commands.TryGetValue(command, out string featureId), command);
+                    string command = binding.Key;
+                    string featureId = binding.Value;
+                    Assert.True(featureId != null || PdfPremiumFeatures.Commands.TryGetValue(command, out featureId), command);
                     Assert.True(lockedFeatures.TryGetFeature(featureId, out _), featureId);
                     Assert.True(locker.ShouldLock(featureId), featureId);
                 }
