@@ -150,12 +150,12 @@ namespace PDFCommon.ViewModels.FileMenu
         }
 
         /// <summary>
-        /// Passes false to the drive-info loader in place of whatever the base class does for
-        /// shared info.
+        /// Passes false to the drive-info loader in place of the base's default: a shared link's
+        /// details load only for a signed-in user.
         /// </summary>
-        protected virtual System.Threading.Tasks.Task LoadSharedInfo(MiraLor.OfficeDocumentViewModel documentVm)
+        protected override System.Threading.Tasks.Task LoadSharedInfo(MiraLor.OfficeDocumentViewModel documentVm)
         {
-            return InfoViewModel.LoadDriveFileInfo(documentVm);
+            return InfoViewModel.LoadDriveFileInfo(documentVm, false);
         }
     }
 }

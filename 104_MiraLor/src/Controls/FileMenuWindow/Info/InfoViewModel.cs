@@ -149,9 +149,10 @@ public class InfoViewModel : BindableBase, IDisposable
     /// <summary>
     /// Only cloud keys, shared links and local files with a mapped cloud copy trigger a load. All
     /// failures are swallowed. DriveInfoLoaded then stays false, and fileDetails keeps any earlier
-    /// value.
+    /// value. A shared link's details load with no one signed in only where sharedLinkSignedOut is
+    /// true.
     /// </summary>
-    public async Task LoadDriveFileInfo(OfficeDocumentViewModel document)
+    public async Task LoadDriveFileInfo(OfficeDocumentViewModel document, bool sharedLinkSignedOut = true)
     {
         try
         {
@@ -161,8 +162,8 @@ public class InfoViewModel : BindableBase, IDisposable
             }
             else if (document.CurrentFile.FileKey is SharedLinkKey sharedFile)
             {
-                // Passing true lets shared links load details even when no user is signed in.
-                await LoadDriveInfo(sharedFile.FileId.Account, sharedFile.FileId.FileKey, true);
+                // True (the default) lets shared links load details even when no user is signed in.
+                await LoadDriveInfo(sharedFile.FileId.Account, sharedFile.FileId.FileKey, sharedLinkSignedOut);
             }
             else if (document.CurrentFile.FileKey is LocalFileKey localFile && localFile.MappedFile is not null)
             {
@@ -184,7 +185,7 @@ public class InfoViewModel : BindableBase, IDisposable
     /// Properties and drive info load concurrently. Drive info is skipped while the document is
     /// saving; the save event refreshes it afterwards.
     /// </summary>
-    public virtual async Task Load()
+    public virtual async Task Load(Func<OfficeDocumentViewModel, Task> loadSharedInfo = null)
     {
         var doc = documentViewModelProvider();
         Document = doc;
@@ -196,7 +197,7 @@ public class InfoViewModel : BindableBase, IDisposable
             // present.
             if (CanManageFileVersion && doc.IsSaving is false && doc.CurrentFile is not null)
             {
-                tasks.Add(LoadDriveFileInfo(doc));
+                tasks.Add(loadSharedInfo != null ? loadSharedInfo(doc) : LoadDriveFileInfo(doc));
             }
 
             await Task.WhenAll(tasks);

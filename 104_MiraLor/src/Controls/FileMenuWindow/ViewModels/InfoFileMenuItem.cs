@@ -122,6 +122,15 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
 
             return viewModel;
         }
+
+        /// <summary>
+        /// Loads the drive details of the document (its owner and versions) as the page is shown;
+        /// a program's page may load them in its own way.
+        /// </summary>
+        protected virtual Task LoadSharedInfo(OfficeDocumentViewModel documentVm)
+        {
+            return InfoViewModel.LoadDriveFileInfo(documentVm);
+        }
         #endregion
         
         #region Private 
@@ -143,7 +152,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
             InfoViewModel = CreateInfoViewModel(() => EldaNix.CurrentMSApp.WindowViewModel.Document);
             InfoViewModel.RequestCloseFileMenu += InfoViewModel_RequestCloseFileMenu;
 
-            await InfoViewModel.Load();
+            await InfoViewModel.Load(LoadSharedInfo);
         }
         private void InfoViewModel_RequestCloseFileMenu(object sender, EventArgs e)
         {
