@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using CommonServiceLocator;
+using OfficeSuite.Localization.Resources;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls.TreeView;
@@ -11,7 +12,7 @@ namespace OfficeSuite.Calendar.Wpf.Controls.TreeView;
 
 /// <summary>
 /// The calendar's account tree: it hears the calendar tree's events (a new calendar named in place, the
-/// confirmations), selects the first checked calendar at first, and takes the window's new and rename calendar
+/// confirmations, a calendar's delete asked as the contacts tree asks an address book's), selects the first checked calendar at first, and takes the window's new and rename calendar
 /// commands (BindCommands, which the calendar picker's tree leaves empty).
 /// </summary>
 public class CalendarAccountItemsTreeView : AccountItemsTreeView
@@ -30,6 +31,19 @@ public class CalendarAccountItemsTreeView : AccountItemsTreeView
         {
             defaultItem.IsSelected = true;
             FocusNode(defaultItem);
+        }
+    }
+
+    protected override void OnTreeEvent(TreeEventArgs args)
+    {
+        if (args.EventType == TreeEventType.DeleteCalendarPermanently)
+        {
+            // The answer replaces args.Data (the calendar's name), which the node reads back.
+            args.Data = AskForConfirmation(OfficeStrings.OSM_Calendar_ConfirmDeleteMessage);
+        }
+        else
+        {
+            base.OnTreeEvent(args);
         }
     }
 
