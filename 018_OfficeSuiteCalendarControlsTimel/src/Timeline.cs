@@ -6,7 +6,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
 using CommonServiceLocator;
 using OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Data;
@@ -426,6 +428,103 @@ namespace OfficeSuite.Calendar.Controls.Timeline
             this.VisiblePeriodStart = this.DateService.RoundDateInterval(DateTime.Now, true);
 
             this.logger = logger;
+            this.BuildTemplate();
+        }
+
+        /// <summary>
+        /// The timeline's own look, built here as the schedule view builds its own: the hour and day labels on top;
+        /// under them the grid, the day separators, the attendees' rows (a TimelineItemPanel for each item, on the
+        /// items' VirtualizingStackPanel), the selection and the current time; the slider at the bottom. Each part
+        /// registers on the timeline. The styles draw the separators, labels and periods, which draw nothing of their own.
+        /// </summary>
+        private void BuildTemplate()
+        {
+            var root = new FrameworkElementFactory(typeof(Grid));
+            foreach (var height in new[] { new GridLength(40), GridLength.Auto, GridLength.Auto })
+            {
+                var row = new FrameworkElementFactory(typeof(RowDefinition));
+                row.SetValue(RowDefinition.HeightProperty, height);
+                root.AppendChild(row);
+            }
+
+            root.AppendChild(Part(typeof(TimelineGridPanel), 0, 2));
+            root.AppendChild(Part(typeof(DaySeparatorPanel), 0, 2));
+            root.AppendChild(Part(typeof(TimeIndicatorsPanel), 0, 1));
+            var items = new FrameworkElementFactory(typeof(ItemsPresenter));
+            items.SetValue(Grid.RowProperty, 1);
+            root.AppendChild(items);
+            root.AppendChild(Part(typeof(TimelineSelectionPanel), 1, 1));
+            root.AppendChild(Part(typeof(TimelineCurrentTimePanel), 0, 2));
+            var slider = Part(typeof(TimelineSlider), 2, 1);
+            slider.SetValue(ScrollBar.OrientationProperty, Orientation.Horizontal);
+            root.AppendChild(slider);
+            this.Template = new ControlTemplate(typeof(Timeline)) { VisualTree = root };
+
+            var itemsPanel = new FrameworkElementFactory(typeof(VirtualizingStackPanel));
+            itemsPanel.SetValue(RegisterOnTimelineControl.IsEnabledProperty, true);
+            this.ItemsPanel = new ItemsPanelTemplate(itemsPanel);
+            var itemPanel = new FrameworkElementFactory(typeof(TimelineItemPanel));
+            itemPanel.SetValue(HeightProperty, 24d);
+            this.ItemTemplate = new DataTemplate { VisualTree = itemPanel };
+
+            this.Resources.Add(typeof(GridSeparator), StyleOf<GridSeparator>(new Setter(Border.BackgroundProperty, Brushes.LightGray)));
+            this.Resources.Add(typeof(DaySeparator), StyleOf<DaySeparator>(new Setter(Border.BackgroundProperty, Brushes.Gray)));
+            this.Resources.Add(typeof(CurrentTimeBorder), StyleOf<CurrentTimeBorder>(new Setter(Border.BackgroundProperty, Brushes.Red)));
+            this.Resources.Add(typeof(HourIndicator), StyleOf<HourIndicator>(new Setter(TemplateProperty, TextTemplate(typeof(HourIndicator)))));
+            this.Resources.Add(typeof(DayIndicator), StyleOf<DayIndicator>(new Setter(TemplateProperty, TextTemplate(typeof(DayIndicator)))));
+
+            // A period's colour: the selection's (a plain DateTimePeriod) unless it is an attendee's period of a given type.
+            var period = new FrameworkElementFactory(typeof(Border));
+            period.SetBinding(Border.BackgroundProperty, new Binding(nameof(Background)) { RelativeSource = RelativeSource.TemplatedParent });
+            var periodStyle = StyleOf<DateTimePeriodControl>(
+                new Setter(BackgroundProperty, new SolidColorBrush(Color.FromArgb(0x40, 0x1E, 0x90, 0xFF))),
+                new Setter(TemplateProperty, new ControlTemplate(typeof(DateTimePeriodControl)) { VisualTree = period }));
+            var periodBrushes = new Dictionary<TimelinePeriodType, Brush>
+            {
+                [TimelinePeriodType.Free] = Brushes.Transparent,
+                [TimelinePeriodType.Busy] = Brushes.SteelBlue,
+                [TimelinePeriodType.Tentative] = Brushes.LightSteelBlue,
+                [TimelinePeriodType.OutOfOffice] = Brushes.MediumPurple,
+                [TimelinePeriodType.NoInformation] = Brushes.Gainsboro,
+            };
+            foreach (var periodBrush in periodBrushes)
+            {
+                var trigger = new DataTrigger { Binding = new Binding(nameof(TimelinePeriod.PeriodType)), Value = periodBrush.Key };
+                trigger.Setters.Add(new Setter(BackgroundProperty, periodBrush.Value));
+                periodStyle.Triggers.Add(trigger);
+            }
+
+            this.Resources.Add(typeof(DateTimePeriodControl), periodStyle);
+        }
+
+        private static FrameworkElementFactory Part(Type type, int row, int rowSpan)
+        {
+            var part = new FrameworkElementFactory(type);
+            part.SetValue(RegisterOnTimelineControl.IsEnabledProperty, true);
+            part.SetValue(Grid.RowProperty, row);
+            part.SetValue(Grid.RowSpanProperty, rowSpan);
+            return part;
+        }
+
+        /// <summary>
+        /// An hour's or day's label: the text of its TimeIndicatorDataContext.
+        /// </summary>
+        private static ControlTemplate TextTemplate(Type targetType)
+        {
+            var text = new FrameworkElementFactory(typeof(TextBlock));
+            text.SetBinding(TextBlock.TextProperty, new Binding(nameof(TimeIndicatorDataContext.Value)));
+            return new ControlTemplate(targetType) { VisualTree = text };
+        }
+
+        private static Style StyleOf<T>(params Setter[] setters)
+        {
+            var style = new Style(typeof(T));
+            foreach (var setter in setters)
+            {
+                style.Setters.Add(setter);
+            }
+
+            return style;
         }
 
         private void InitializeFormats()

@@ -166,13 +166,15 @@ namespace OfficeSuite.Calendar.Controls.Timeline
     }
 
     /// <summary>
-    /// The periods of one account of the timeline (its data context): busy, tentative and the like.
+    /// The periods of one account of the timeline (its data context, one of the timeline's items): busy, tentative
+    /// and the like, as the timeline's TimelinePeriods give them for that account.
     /// </summary>
     public class TimelineItemPanel : TimelinePeriodsPanel
     {
         protected override IEnumerable<DateTimePeriod> GetPeriods()
         {
-            return (DataContext as ITimelineAccountData)?.TimelinePeriods ?? Enumerable.Empty<DateTimePeriod>();
+            return Owner.TimelinePeriods?.FirstOrDefault(data => Equals(data.Account, DataContext))?.TimelinePeriods
+                ?? Enumerable.Empty<DateTimePeriod>();
         }
     }
 }
