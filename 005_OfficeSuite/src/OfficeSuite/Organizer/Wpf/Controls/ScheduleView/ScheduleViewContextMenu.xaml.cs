@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -7,6 +8,7 @@ using OfficeSuite.Organizer.Wpf.Extensions;
 using OfficeSuite.Organizer.Wpf.Models;
 using OfficeSuite.Organizer.Wpf.Models.Notifications;
 using OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels;
+using Prism.Commands;
 
 namespace OfficeSuite.Organizer.Wpf.Controls.ScheduleView
 {
@@ -35,15 +37,43 @@ namespace OfficeSuite.Organizer.Wpf.Controls.ScheduleView
         /// </summary>
         private void Reply_Click(object sender, RoutedEventArgs e)
         {
+            if (sender is MenuItem { Tag: AppointmentInviteeStateType response })
+            {
+                Send(commands => commands.ReplyToEvents,
+                    eventData => eventData.GetReplyToEventNotification(RecurrencePreference.Occurrence, response, InviteeResponsePreference.SendResponse));
+            }
+        }
+
+        /// <summary>
+        /// The selected event goes to the calendar shell's forward through the global ForwardEvents command.
+        /// </summary>
+        private void Forward_Click(object sender, RoutedEventArgs e)
+        {
+            Send(commands => commands.ForwardEvents, eventData => eventData.GetForwardEventNotification(RecurrencePreference.Choose));
+        }
+
+        /// <summary>
+        /// The selected event goes to the calendar shell's propose-new-time through the global ProposeNewTimeForEvents command.
+        /// </summary>
+        private void ProposeNewTime_Click(object sender, RoutedEventArgs e)
+        {
+            Send(commands => commands.ProposeNewTimeForEvents, eventData => eventData.GetProposeEventNotification(RecurrencePreference.Choose));
+        }
+
+        /// <summary>
+        /// Sends the notification made for the schedule's first selected event through the chosen global command.
+        /// </summary>
+        private void Send(Func<IGlobalCommands, CompositeCommand> command, Func<EventNotificationData, object> notificationOf)
+        {
             var occurrence = (DataContext as OrganizerScheduleViewModel)?.SelectedItems.FirstOrDefault();
-            if (occurrence is not null && sender is MenuItem { Tag: AppointmentInviteeStateType response })
+            if (occurrence is not null)
             {
                 var eventData = new EventNotificationData { Account = occurrence.Id.Account, EventId = occurrence.Id.Id, RecurrenceId = occurrence.Id.RecurrenceId };
-                var notification = eventData.GetReplyToEventNotification(RecurrencePreference.Occurrence, response, InviteeResponsePreference.SendResponse);
-                var replyToEvents = CommonServiceLocator.ServiceLocator.Current.GetInstance<IGlobalCommands>().ReplyToEvents;
-                if (replyToEvents.CanExecute(notification))
+                var notification = notificationOf(eventData);
+                var globalCommand = command(CommonServiceLocator.ServiceLocator.Current.GetInstance<IGlobalCommands>());
+                if (globalCommand.CanExecute(notification))
                 {
-                    replyToEvents.Execute(notification);
+                    globalCommand.Execute(notification);
                 }
             }
         }
