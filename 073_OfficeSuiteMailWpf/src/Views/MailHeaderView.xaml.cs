@@ -108,6 +108,20 @@ namespace OfficeSuite.Mail.Wpf.Views
             }
         }
 
+        /// <summary>
+        /// An invitation's View in calendar: its event's notification goes through the global ViewEventInCalendar command,
+        /// which the application answers by showing the event in the calendar.
+        /// </summary>
+        private void ViewInCalendar_Click(object sender, RoutedEventArgs e)
+        {
+            var notification = ((sender as FrameworkElement)?.DataContext as ViewModels.Invitations.InvitationViewModelBase)?.ViewEventInCalendarNotification;
+            var viewEventInCalendar = ServiceLocator.Current.GetInstance<IGlobalCommands>().ViewEventInCalendar;
+            if (notification != null && viewEventInCalendar.CanExecute(notification))
+            {
+                viewEventInCalendar.Execute(notification);
+            }
+        }
+
         public IInputElement HtmlEditorCommandTarget
         {
             get { return (IInputElement)GetValue(HtmlEditorCommandTargetPropert); }
