@@ -64,8 +64,8 @@ public class PowerPointDocument : IDisposable {
     return ret;
   }
 
-  public bool exportToPdf(string filePath) {
-    bool ret = PowerPointMidPINVOKE.PowerPointDocument_exportToPdf(swigCPtr, filePath);
+  public bool exportToPdf(string filePath, bool watermark) {
+    bool ret = PowerPointMidPINVOKE.PowerPointDocument_exportToPdf(swigCPtr, filePath, watermark);
     if (PowerPointMidPINVOKE.SWIGPendingException.Pending) throw PowerPointMidPINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

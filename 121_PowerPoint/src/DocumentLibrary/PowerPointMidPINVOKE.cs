@@ -951,7 +951,7 @@ class PowerPointMidPINVOKE {
   public static extern bool PowerPointDocument_save(HandleRef jarg1, string jarg2, string jarg3);
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_exportToPdf")]
-  public static extern bool PowerPointDocument_exportToPdf(HandleRef jarg1, string jarg2);
+  public static extern bool PowerPointDocument_exportToPdf(HandleRef jarg1, string jarg2, bool jarg3);
 
   [DllImport("PowerPointMid", EntryPoint="CSharp_DocumentLibrary_PowerPointDocument_isModified")]
   public static extern bool PowerPointDocument_isModified(HandleRef jarg1);

@@ -20,7 +20,7 @@ namespace PowerPoint
         public void NotesHit(Point point, int hitCount)
         {
             document.notesHit(Idx, point, hitCount);
-            TextChanged?.Invoke();
+            TextEditor.RequestTextChanged();
             SelectedNotesChanged?.Invoke(this, EventArgs.Empty);
             SlideChanged?.Invoke(this, EventArgs.Empty);
         }

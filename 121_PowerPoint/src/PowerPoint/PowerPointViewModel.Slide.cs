@@ -16,7 +16,7 @@ namespace PowerPoint
     /// <summary>
     /// The slide editor that IViewModelSlide describes: the selection of the current slide's shapes drawn, hit, moved,
     /// resized, rotated and cropped through the engine's shapes editor (074's ShapesSheetEditor), the text typed into
-    /// the edited text box or shape (ITextEditor), pictures, backgrounds and tables, each through the engine's glue.
+    /// the edited text box or shape (ITextEditor, on 074's TextEditor), pictures, backgrounds and tables, each through the engine's glue.
     /// </summary>
     public partial class PowerPointViewModel : IViewModelSlide, IViewModelInk, TextEditing.ICommonShapeEditor
     {
@@ -119,7 +119,7 @@ namespace PowerPoint
                 if (hitCount > 1 && HasSelectedShape && shapesEditor.canStartTextEditing())
                 {
                     TextEditor.StartTextEditing(point);
-                    TextChanged?.Invoke();
+                    TextEditor.RequestTextChanged();
                     NotifyPropertyChanged(nameof(SpellingSuggestions));
                     SlideChanged?.Invoke(this, EventArgs.Empty);
                     return;
@@ -239,7 +239,7 @@ namespace PowerPoint
 
         #endregion
 
-        #region Cut, copy, duplicate
+        #region Cut, copy, paste, duplicate
 
         public bool CanCutShape => CanEdit && HasSelectedShape && shapesEditor.canDeleteSelectedShapes();
 
@@ -256,6 +256,54 @@ namespace PowerPoint
         }
 
         public void DuplicateShapes() => ChangeSelectedShapes(shapesEditor.duplicateSelectedShapes);
+
+        private bool IsEditingText => TextEditor.IsEditingText;
+
+        /// <summary>Text is edited or shapes are selected: Home's Cut and Copy act on them, not on the slides.</summary>
+        private bool HasSlideSelection => HasSelectedShape || IsEditingText;
+
+        /// <summary>
+        /// The slide's Cut, Copy and Paste (SlideShapeEditor's bindings): while text is edited, the edited text's selection
+        /// through the clipboard's text (074's TextEditor, as the spreadsheet's shape editor does); else the selected shapes
+        /// (the engine's clipboard; Paste as Home's).
+        /// </summary>
+        public bool CanCutSelection => IsEditingText ? TextEditor.CanCutText : CanCutShape;
+
+        public bool CanCopySelection => IsEditingText ? TextEditor.CanCopyText : CanCopyShape;
+
+        public bool CanPasteSelection => IsEditingText ? TextEditor.CanEditDocumentF() && System.Windows.Clipboard.ContainsText() : PasteCommand.CanExecute(null);
+
+        public void CutSelection()
+        {
+            if (!IsEditingText)
+            {
+                CutShape();
+                return;
+            }
+            CopySelection();
+            TextEditor.CutText();
+        }
+
+        public void CopySelection()
+        {
+            if (IsEditingText)
+                System.Windows.Clipboard.SetText(TextEditor.GetText(TextEditor.Start.getTextPosition(), TextEditor.End.getTextPosition()));
+            else
+                CopyShape();
+        }
+
+        /// <summary>The clipboard's text replaces the selected text (the cursor after it), or the engine pastes on the slide.</summary>
+        public void PasteSelection()
+        {
+            if (!IsEditingText)
+            {
+                Paste(0);
+                return;
+            }
+            string text = System.Windows.Clipboard.GetText();
+            int start = TextEditor.Start.getTextPosition();
+            TextEditor.ReplaceText(start, TextEditor.End.getTextPosition(), text, start + text.Length, start + text.Length);
+        }
 
         #endregion
 
@@ -612,45 +660,34 @@ namespace PowerPoint
 
         #endregion
 
-        #region Typing into the edited text box or shape (ITextEditor)
+        #region ITextEditor (IViewModelSlide's and IViewModelNotes'): the typing is 074's TextEditor's, which the text cursor types through
 
-        public event Action TextChanged;
-        public event Action CompleteComposition;
-
-        public int MaxTextLoad { get; set; } = 7500;
-
-        private bool IsEditingText => shapesEditor?.isEditingText() == true;
-
-        public int GetTextLength() => IsEditingText ? shapesEditor.getEditedText().Length : 0;
-
-        public string GetText(int startTextPosition, int endTextPosition) =>
-            IsEditingText ? shapesEditor.getEditedText().Substring(startTextPosition, endTextPosition - startTextPosition) : string.Empty;
-
-        /// <summary>
-        /// A non-empty range is replaced; otherwise the text goes in at start (or at the cursor when start is negative).
-        /// Through TextEditor, which tells the text cursor where the text now is (and the spelling suggestions are read
-        /// again) and has the slide drawn again.
-        /// </summary>
-        public void ReplaceText(int start, int end, string newText, int compositionStart, int compositionEnd)
+        public event Action TextChanged
         {
-            if (!IsEditingText)
-                return;
+            add => TextEditor.TextChanged += value;
+            remove => TextEditor.TextChanged -= value;
+        }
 
+        public event Action CompleteComposition
+        {
+            add => TextEditor.CompleteComposition += value;
+            remove => TextEditor.CompleteComposition -= value;
+        }
+
+        public int MaxTextLoad
+        {
+            get => TextEditor.MaxTextLoad;
+            set => TextEditor.MaxTextLoad = value;
+        }
+
+        public int GetTextLength() => TextEditor.GetTextLength();
+
+        public string GetText(int startTextPosition, int endTextPosition) => TextEditor.GetText(startTextPosition, endTextPosition);
+
+        public void ReplaceText(int start, int end, string newText, int compositionStart, int compositionEnd) =>
             TextEditor.ReplaceText(start, end, newText, compositionStart, compositionEnd);
-            TextChanged?.Invoke();
-        }
 
-        public (int startCursorPos, int endCursorPos, string kind) GetCursorLoad(TextSelection selection)
-        {
-            int start = selection.Start;
-            int end = selection.End;
-            if (!selection.IsCursor() && MaxTextLoad < selection.End - selection.Start)
-                end = start;
-
-            int precedingStart = Math.Max(start - MaxTextLoad, 0);
-            int followingEnd = Math.Min(end + MaxTextLoad, GetTextLength());
-            return (precedingStart, followingEnd, GetText(precedingStart, followingEnd));
-        }
+        public (int startCursorPos, int endCursorPos, string kind) GetCursorLoad(TextSelection selection) => TextEditor.GetCursorLoad(selection);
 
         #endregion
     }

@@ -67,6 +67,8 @@ namespace PowerPoint
             DeleteSlideCommand = Command(DeleteSlide, () => CanDeleteSlide);
             CutSlideCommand = Command(CutSlide, () => CanCutSlide);
             CopySlideCommand = Command(CopySlide, () => CanCopySlide);
+            CutCommand = Command(() => { if (HasSlideSelection) CutSelection(); else CutSlide(); }, () => HasSlideSelection ? CanCutSelection : CanCutSlide);
+            CopyCommand = Command(() => { if (HasSlideSelection) CopySelection(); else CopySlide(); }, () => HasSlideSelection ? CanCopySelection : CanCopySlide);
             PasteCommand = Command(option => Paste(Convert.ToInt32(option)), _ => CanEdit && document.canPaste());
             MoveSlideUpCommand = Command(() => MoveSlide(Idxs.Min() - 1), () => CanChangeSlide && Idxs.Min() > 0);
             MoveSlideDownCommand = Command(() => MoveSlide(Idxs.Min() + 1), () => CanChangeSlide && Idxs.Max() < SlideCount - 1);
@@ -104,7 +106,12 @@ namespace PowerPoint
             TextEditor = new ShapeEditorViewModel(this, afterCommitChanges: OnSlideChanged, canEditDocument: () => CanEdit,
                 afterShapeChange: OnSlideChanged);
             SlideChanged += (sender, e) => UpdateTextProps();
-            TextEditor.TextSelectionChanged += (sender, e) => NotifyPropertyChanged(nameof(SpellingSuggestions));
+            TextEditor.TextSelectionChanged += (sender, e) =>
+            {
+                NotifyPropertyChanged(nameof(SpellingSuggestions));
+                // Home's Cut and Copy follow the edited text's selection.
+                RaiseCommandsChanged();
+            };
             SlideIndexChanged += (sender, e) => UpdateTextProps();
             CropCommand = Command(ToggleCrop, () => IsCrop || CanCrop);
             BoldCommand = Command(() => TextEditor.ToggleBold(), () => CanEdit && HasSelectedShape);
@@ -150,6 +157,10 @@ namespace PowerPoint
         public ICommand DeleteSlideCommand { get; }
         public ICommand CutSlideCommand { get; }
         public ICommand CopySlideCommand { get; }
+
+        /// <summary>Home's Cut and Copy: the edited text or the selected shapes (as the slide's Ctrl+X and Ctrl+C), else the selected slides.</summary>
+        public ICommand CutCommand { get; }
+        public ICommand CopyCommand { get; }
 
         /// <summary>Pastes the clipboard with the paste option of its parameter (0, the destination's theme, when none).</summary>
         public ICommand PasteCommand { get; }
@@ -250,9 +261,10 @@ namespace PowerPoint
             RaiseDocumentChanged();
         }
 
-        internal void ExportToPdf(string filePath)
+        /// <summary>Writes the presentation as a PDF, with the watermark that a free user's export carries.</summary>
+        internal void ExportToPdf(string filePath, bool watermark)
         {
-            if (!document.exportToPdf(filePath))
+            if (!document.exportToPdf(filePath, watermark))
                 throw new IOException($"The presentation engine could not export {filePath}.");
         }
 

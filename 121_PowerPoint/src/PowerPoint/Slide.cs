@@ -9,13 +9,14 @@ using MiraLor.Utils;
 namespace PowerPoint
 {
     /// <summary>
-    /// The slide area's current slide, drawn by the engine at the control's size (the slide's proportions kept), with
-    /// its selected shapes or the shape being inserted, its ink and the find's results over it. A drag inserts the
-    /// pending shape or text box (ShapeInserted tells when it is in), draws or erases ink while the pen is on; a click
-    /// selects the shape under it (with Ctrl or Shift, adds it to the selection), Ctrl+click follows a hyperlink; a drag on
-    /// the selection moves it; a second click on a shape starts editing its text, which the keys then type into (the
-    /// shape editor over the slide shows its text cursor); a click or a drag in the edited text places the cursor or
-    /// selects the text; Delete deletes the selected shape and Escape ends what is being edited.
+    /// The slide area's current slide, drawn by the engine at the control's size (the slide's proportions kept, fitted to
+    /// its area and scaled by the zoom), with its selected shapes or the shape being inserted, its ink and the find's
+    /// results over it. A drag inserts the pending shape or text box (ShapeInserted tells when it is in), draws or erases
+    /// ink while the pen is on; a click selects the shape under it (with Ctrl or Shift, adds it to the selection),
+    /// Ctrl+click follows a hyperlink; a drag on the selection moves it; a second click on a shape starts editing its
+    /// text (the shape editor over the slide shows its text cursor, which the typing goes through); a click or a drag in
+    /// the edited text places the cursor or selects the text; Delete deletes the selected shape and Escape ends what is
+    /// being edited.
     /// </summary>
     public class Slide : FrameworkElement
     {
@@ -52,13 +53,37 @@ namespace PowerPoint
             }
         }
 
+        public static readonly DependencyProperty ZoomProperty = DependencyProperty.Register(nameof(Zoom), typeof(double), typeof(Slide),
+            new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.AffectsMeasure));
+
+        public static readonly DependencyProperty AreaProperty = DependencyProperty.Register(nameof(Area), typeof(Size), typeof(Slide),
+            new FrameworkPropertyMetadata(new Size(960, 540), FrameworkPropertyMetadataOptions.AffectsMeasure));
+
+        /// <summary>The view model's zoom: the slide's size is its size fitted to Area, times the zoom.</summary>
+        public double Zoom
+        {
+            get => (double)GetValue(ZoomProperty);
+            set => SetValue(ZoomProperty, value);
+        }
+
+        /// <summary>The room that the slide fits at a zoom of 1 (SlideRulerWrapper gives its scroll viewer's).</summary>
+        public Size Area
+        {
+            get => (Size)GetValue(AreaProperty);
+            set => SetValue(AreaProperty, value);
+        }
+
         protected override Size MeasureOverride(Size availableSize)
         {
             if (ViewModel?.Loaded != true)
                 return new Size();
-            return ViewModel.FitViewportForSize(double.IsInfinity(availableSize.Width) ? 960 : availableSize.Width,
-                double.IsInfinity(availableSize.Height) ? 540 : availableSize.Height);
+            Size fit = ViewModel.FitViewportForSize(Area.Width, Area.Height);
+            return new Size(fit.Width * Zoom, fit.Height * Zoom);
         }
+
+        /// <summary>The slide keeps its proportions in the room it is given, centred there.</summary>
+        protected override Size ArrangeOverride(Size finalSize) =>
+            ViewModel?.Loaded == true ? ViewModel.FitViewportForSize(finalSize.Width, finalSize.Height) : finalSize;
 
         protected override void OnRender(DrawingContext drawingContext)
         {
@@ -196,14 +221,6 @@ namespace PowerPoint
                 viewModel.DeleteShape();
                 e.Handled = true;
             }
-            else if (e.Key == Key.Back && viewModel.ShapesEditor.isEditingText() && !viewModel.IsViewMode)
-            {
-                // Backspace takes out the selected text, or the character before the cursor.
-                int start = viewModel.ShapesEditor.getCursorStart().getTextPosition(), end = viewModel.ShapesEditor.getCursorEnd().getTextPosition();
-                if (start < end || start > 0)
-                    viewModel.ReplaceText(start < end ? start : start - 1, end, string.Empty, -1, -1);
-                e.Handled = true;
-            }
             else if (e.Key == Key.Escape)
             {
                 viewModel.StopAllEditing();
@@ -228,18 +245,6 @@ namespace PowerPoint
                 newViewModel.CurrentTextSearchResultChanged += ViewModel_Changed;
             }
             ViewModel_Changed(this, EventArgs.Empty);
-        }
-
-        /// <summary>Text typed while a text box or shape's text is edited goes into it (at the cursor, over the selected text).</summary>
-        protected override void OnTextInput(TextCompositionEventArgs e)
-        {
-            PowerPointViewModel viewModel = ViewModel;
-            if (viewModel?.Loaded != true || viewModel.IsViewMode || !viewModel.ShapesEditor.isEditingText() || string.IsNullOrEmpty(e.Text))
-                return;
-
-            int start = viewModel.ShapesEditor.getCursorStart().getTextPosition(), end = viewModel.ShapesEditor.getCursorEnd().getTextPosition();
-            viewModel.ReplaceText(start < end ? start : -1, end, e.Text, -1, -1);
-            e.Handled = true;
         }
 
         private void ViewModel_Changed(object sender, EventArgs e)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -24,7 +25,18 @@ namespace PowerPoint
         {
             DataContextChanged += OnDataContextChanged;
             SizeChanged += (s, e) => Draw();
+
+            // Cut, Copy and Paste: the edited text's selection while text is edited, else the selected shapes (as 016's
+            // ExcelShapeEditor binds them); SlideRulerWrapper hands the same bindings to the slide, which has the keyboard
+            // while shapes are selected.
+            AddEditTextCommandBinding(ApplicationCommands.Cut, (s, e) => ViewModel.CutSelection(), (s, e) => e.CanExecute = ViewModel?.CanCutSelection == true);
+            AddTextCommandBinding(ApplicationCommands.Copy, (s, e) => ViewModel.CopySelection(), (s, e) => e.CanExecute = ViewModel?.CanCopySelection == true);
+            AddEditTextCommandBinding(ApplicationCommands.Paste, (s, e) => ViewModel.PasteSelection(), (s, e) => e.CanExecute = ViewModel?.CanPasteSelection == true);
         }
+
+        /// <summary>The bindings of Cut, Copy and Paste, which the slide takes too.</summary>
+        public IEnumerable<CommandBinding> ClipboardBindings => CommandBindings.OfType<CommandBinding>()
+            .Where(binding => binding.Command == ApplicationCommands.Cut || binding.Command == ApplicationCommands.Copy || binding.Command == ApplicationCommands.Paste);
 
         private PowerPointViewModel ViewModel => DataContext as PowerPointViewModel;
 
@@ -73,7 +85,8 @@ namespace PowerPoint
         /// text's start and end) move the cursor, and with Shift extend the selection; Backspace and Delete (with Ctrl a
         /// word), Enter (with Shift a line break) and Tab (with Shift less indent) edit where the document can be edited;
         /// Ctrl+A selects all the text; Ctrl+Z and Ctrl+Y end the editing and undo or redo in the presentation (as the window's keys do, which
-        /// the text box would otherwise take for its own copy of the text); Escape ends the editing and gives the keyboard back to the slide.
+        /// the text box would otherwise take for its own copy of the text); Ctrl+X, Ctrl+C and Ctrl+V cut, copy and paste through this
+        /// editor's bindings (not the text box's); Escape ends the editing and gives the keyboard back to the slide.
         /// </summary>
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
@@ -101,6 +114,9 @@ namespace PowerPoint
                 Key.A when ctrl => editor.SelectAll,
                 Key.Z when ctrl => () => ExecuteIfEnabled(ViewModel?.UndoCommand),
                 Key.Y when ctrl => () => ExecuteIfEnabled(ViewModel?.RedoCommand),
+                Key.X when ctrl => () => ExecuteOnEditor(ApplicationCommands.Cut),
+                Key.C when ctrl => () => ExecuteOnEditor(ApplicationCommands.Copy),
+                Key.V when ctrl => () => ExecuteOnEditor(ApplicationCommands.Paste),
                 Key.Back when canEdit => ctrl ? editor.DeletePreviousWord : editor.Backspace,
                 Key.Delete when canEdit => ctrl ? editor.DeleteNextWord : editor.Delete,
                 Key.Enter when canEdit => shift ? editor.EnterLineBreak : editor.EnterParagraphBreak,
@@ -127,6 +143,13 @@ namespace PowerPoint
             ViewModel?.StopAllEditing();
             if (command?.CanExecute(null) == true)
                 command.Execute(null);
+        }
+
+        /// <summary>Runs the clipboard command on this editor, whose binding takes it.</summary>
+        private void ExecuteOnEditor(RoutedCommand command)
+        {
+            if (command.CanExecute(null, this))
+                command.Execute(null, this);
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

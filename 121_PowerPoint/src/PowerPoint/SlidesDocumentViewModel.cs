@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using CommonServiceLocator;
 using MiraLor;
 using MiraLor.FileOpening;
+using MiraLor.LockedFeatures;
 using MiraLor.Controls.FileMenuWindow.Info;
 using MiraLor.ViewModels;
 
@@ -13,7 +14,7 @@ namespace PowerPoint
     /// <summary>
     /// The presentations program's document on 104's OfficeDocumentViewModel, which keeps its file. Its presentation is
     /// the editor's view model (PowerPointViewModel, on the engine's PowerPointDocument), which the window's ribbon and
-    /// slide area show: a new presentation, an opened one (an Apple iWork one converted first), a save, a save as and the export to PDF go through the engine;
+    /// slide area show: a new presentation, an opened one (an Apple iWork one converted first), a save, a save as and the export to PDF (a free user's with a watermark) go through the engine;
     /// the document is modified when the engine says so.
     /// </summary>
     public class SlidesDocumentViewModel : OfficeDocumentViewModel
@@ -74,9 +75,13 @@ namespace PowerPoint
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// The engine writes the PDF, with the watermark while Export To PDF is locked (a free user who went on from the
+        /// locked-feature dialog "with watermark"), as the word processor's export does.
+        /// </summary>
         protected override Task ExportToPdfAsync(string filepath)
         {
-            Presentation.ExportToPdf(filepath);
+            Presentation.ExportToPdf(filepath, ServiceLocator.Current.GetInstance<IFeatureLocker>().ShouldLock("Export To PDF"));
             return Task.CompletedTask;
         }
 

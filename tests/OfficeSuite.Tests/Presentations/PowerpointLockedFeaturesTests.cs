@@ -33,19 +33,21 @@ namespace OfficeSuite.Tests.Presentations
         }
 
         /// <summary>
-        /// The window's Export to PDF (its PremiumFeatureCommandBinding "Export To PDF") and the slide show's pen (Inking)
-        /// ask the locked-feature dialog service, which the program builds on its registered locked features: for a free
-        /// user the feature is there and locked, so the dialog shows (the dialog itself is WPF, which Mono lacks).
+        /// The window's Export to PDF (its PremiumFeatureCommandBinding "Export To PDF"), the slide show's pen (Inking) and
+        /// Insert's Online Pictures (093's OnlineGallery.ShowGallery, "Insert Online Picture") ask the locked-feature
+        /// dialog service, which the program builds on its registered locked features: for a free user the feature is
+        /// there and locked, so the dialog shows (the dialog itself is WPF, which Mono lacks); a feature that is not there
+        /// would show none and let the user through.
         /// </summary>
         [Fact]
-        public void AFreeUsersExportToPdfAndSlideShowPenMeetTheLockedFeatureDialog()
+        public void AFreeUsersExportToPdfSlideShowPenAndOnlinePicturesMeetTheLockedFeatureDialog()
         {
             using (new TempDataHome("slides-export-"))
             {
                 var locator = DocumentFramework.DocumentProgramsStartTests.Setup("Slides");
                 var features = locator.GetInstance<ILockedFeatures>();
 
-                foreach (string featureId in new[] { "Export To PDF", PowerpointLockedFeatures.Inking })
+                foreach (string featureId in new[] { "Export To PDF", PowerpointLockedFeatures.Inking, "Insert Online Picture" })
                 {
                     Assert.True(features.TryGetFeature(featureId, out _), featureId);
                     Assert.True(locator.GetInstance<IFeatureLocker>().ShouldLock(featureId), featureId);

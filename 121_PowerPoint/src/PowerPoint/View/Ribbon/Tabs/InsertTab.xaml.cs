@@ -4,6 +4,8 @@ using Telerik.Windows.Controls;
 using DocumentLibrary;
 using System.Collections.Generic;
 using MiraLor;
+using System;
+using System.Windows;
 
 namespace PowerPoint.View.Ribbon.Tabs
 {
@@ -15,6 +17,25 @@ namespace PowerPoint.View.Ribbon.Tabs
         public InsertTab()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// After a shape is inserted on the slide, the gallery's selection is cleared (as Home's gallery's), so the same
+        /// shape can be picked again.
+        /// </summary>
+        private void InsertTab_Loaded(object sender, RoutedEventArgs e)
+        {
+            Slide slideInstance = (Application.Current.MainWindow as PPTWindow)?.PPTViewer?.SlideRulerWrapper?.SlideInstance;
+            if (slideInstance != null)
+            {
+                slideInstance.ShapeInserted -= SlideInstance_ShapeInserted;
+                slideInstance.ShapeInserted += SlideInstance_ShapeInserted;
+            }
+        }
+
+        private void SlideInstance_ShapeInserted(object sender, EventArgs e)
+        {
+            this.ShapesGallery.SelectedItem = null;
         }
 
         /// <summary>
