@@ -36,18 +36,12 @@ namespace CSharpAnalytics
         }
     }
 
-    /// <summary>A measurement session of a WPF application, kept under the given session and queue storage names.</summary>
+    /// <summary>A measurement session of a WPF application.</summary>
     public class WpfAutoMeasurement
     {
         public WpfAutoMeasurement(string sessionStorageName, string queueStorageName)
         {
-            SessionStorageName = sessionStorageName;
-            QueueStorageName = queueStorageName;
         }
-
-        public string SessionStorageName { get; }
-
-        public string QueueStorageName { get; }
 
         public MeasurementConfiguration Configuration { get; private set; }
 

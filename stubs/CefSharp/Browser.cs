@@ -156,15 +156,12 @@ namespace CefSharp
         {
             Browser = browser;
             CanGoBack = canGoBack;
-            CanGoForward = canGoForward;
             IsLoading = isLoading;
         }
 
         public IBrowser Browser { get; }
 
         public bool CanGoBack { get; }
-
-        public bool CanGoForward { get; }
 
         public bool IsLoading { get; }
     }

@@ -150,8 +150,6 @@ namespace CefSharp
         public int Width { get; set; }
 
         public int Height { get; set; }
-
-        public bool Draggable { get; set; }
     }
 
     public interface ILifeSpanHandler

@@ -58,7 +58,7 @@ namespace Fluent
             nameof(LargeIcon), typeof(object), typeof(Button));
 
         public static readonly DependencyProperty KeyTipProperty = DependencyProperty.Register(
-            nameof(KeyTip), typeof(string), typeof(Button));
+            "KeyTip", typeof(string), typeof(Button));
 
         public static readonly DependencyProperty SizeProperty = DependencyProperty.Register(
             nameof(Size), typeof(RibbonControlSize), typeof(Button), new PropertyMetadata(RibbonControlSize.Large));
@@ -79,12 +79,6 @@ namespace Fluent
         {
             get => GetValue(LargeIconProperty);
             set => SetValue(LargeIconProperty, value);
-        }
-
-        public string KeyTip
-        {
-            get => (string)GetValue(KeyTipProperty);
-            set => SetValue(KeyTipProperty, value);
         }
 
         public RibbonControlSize Size

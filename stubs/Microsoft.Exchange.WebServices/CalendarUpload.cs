@@ -73,11 +73,9 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         internal AcceptDeclineMessage(Appointment referenceItem, MeetingResponseType responseType)
         {
-            ReferenceItem = referenceItem;
             ResponseType = responseType;
         }
 
-        public Appointment ReferenceItem { get; }
         public MeetingResponseType ResponseType { get; }
     }
 
@@ -99,9 +97,6 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         public AppointmentOccurrenceId(string recurringMasterUniqueId, int occurrenceIndex) : base(recurringMasterUniqueId)
         {
-            OccurrenceIndex = occurrenceIndex;
         }
-
-        public int OccurrenceIndex { get; }
     }
 }

@@ -26,20 +26,17 @@ namespace Microsoft.Exchange.WebServices.Data
         public ExtendedPropertyDefinition(int tag, MapiPropertyType mapiType)
         {
             Tag = tag;
-            MapiType = mapiType;
         }
 
         public ExtendedPropertyDefinition(DefaultExtendedPropertySet propertySet, string name, MapiPropertyType mapiType)
         {
             PropertySet = propertySet;
             Name = name;
-            MapiType = mapiType;
         }
 
         public int? Tag { get; }
         public DefaultExtendedPropertySet? PropertySet { get; }
         public string Name { get; }
-        public MapiPropertyType MapiType { get; }
     }
 
     public partial class PropertySet : List<PropertyDefinitionBase>

@@ -93,12 +93,9 @@ namespace QuareFen.ScreenRecording
         public RecordingLimits(TimeSpan maxDuration, long maxBytes)
         {
             MaxDuration = maxDuration;
-            MaxBytes = maxBytes;
         }
 
         public TimeSpan MaxDuration { get; }
-
-        public long MaxBytes { get; }
     }
 
     /// <summary>
