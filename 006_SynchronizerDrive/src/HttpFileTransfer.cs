@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using OfficeSuite.BrivoVia.FileTransfer;
 using Synchronizer.Drive.Exceptions;
 using ILogger = QuareFen.Core.Contracts.Interfaces.ILogger;
 
@@ -13,7 +14,7 @@ namespace Synchronizer.Drive
     /// Streams file bodies to and from HTTP URLs in BufferSize chunks on a worker thread, checking
     /// cancellation between chunks.
     /// </summary>
-    public class HttpFileTransfer : IHttpFileTransfer
+    public class HttpFileTransfer : IHttpFileTransfer, OfficeSuite.BrivoVia.FileTransfer.IHttpFileTransfer
     {
         private const int BufferSize = 4096;
         
@@ -21,9 +22,17 @@ namespace Synchronizer.Drive
 
         private readonly ILogger logger;
 
+        private readonly IHttpRequestHeaderUserAgent userAgent;
+
         public HttpFileTransfer(ILogger logger)
         {
             this.logger = logger;
+        }
+
+        /// <summary>Puts the product's user agent on every request (the documents' transfer).</summary>
+        public HttpFileTransfer(ILogger logger, IHttpRequestHeaderUserAgent userAgent) : this(logger)
+        {
+            this.userAgent = userAgent;
         }
 
         public async Task DownloadFileAsync(
@@ -108,6 +117,51 @@ namespace Synchronizer.Drive
         }
 
         /// <summary>
+        /// Sends the file in parts of chunkSize bytes with the given method, each with its Content-Range; the service
+        /// answers a part before the last with 308 (resume incomplete).
+        /// </summary>
+        public async Task UploadFileAsync(
+            string url,
+            string filePath,
+            long chunkSize,
+            string method,
+            CancellationToken token)
+        {
+            if (url == null)
+            {
+                throw new ArgumentNullException(nameof(url));
+            }
+            if (filePath == null)
+            {
+                throw new ArgumentNullException(nameof(filePath));
+            }
+
+            try
+            {
+                await Task.Run(() =>
+                {
+                    using (var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+                    {
+                        do
+                        {
+                            token.ThrowIfCancellationRequested();
+                            this.UploadChunk(url, method, fileStream, chunkSize, token);
+                        }
+                        while (fileStream.Position < fileStream.Length);
+                    }
+                },
+                token);
+            }
+            catch (Exception e)
+            {
+                token.ThrowIfCancellationRequested();
+                ThrowIfHttpTransferException(e);
+
+                throw;
+            }
+        }
+
+        /// <summary>
         /// Converts an IOException that wraps a WebException or SocketException, or a bare
         /// SocketException, into HttpTransferException. Otherwise it returns normally so the caller
         /// rethrows.
@@ -135,6 +189,7 @@ namespace Synchronizer.Drive
             var request = (HttpWebRequest)WebRequest.Create(url);
             
             request.Method = "GET";
+            request.UserAgent = this.userAgent?.GetAgent();
             // Disables buffering so the body is read as a stream instead of being held in memory.
             request.AllowReadStreamBuffering = false;
             // No overall timeout, so large transfers can run as long as they need. Stalls are
@@ -173,6 +228,7 @@ namespace Synchronizer.Drive
             var request = (HttpWebRequest)WebRequest.Create(url);
 
             request.Method = "POST";
+            request.UserAgent = this.userAgent?.GetAgent();
             // With buffering off, ContentLength must be set before the request stream is opened,
             // so the exact file length is sent up front.
             request.AllowWriteStreamBuffering = false;
@@ -206,6 +262,55 @@ namespace Synchronizer.Drive
                     {
                         return streamReader.ReadToEnd();
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends the next part of the file, from its position, of at most chunkSize bytes.
+        /// </summary>
+        private void UploadChunk(
+            string url,
+            string method,
+            Stream fileStream,
+            long chunkSize,
+            CancellationToken token)
+        {
+            long offset = fileStream.Position;
+            long count = Math.Min(chunkSize, fileStream.Length - offset);
+            var request = (HttpWebRequest)WebRequest.Create(url);
+
+            request.Method = method;
+            request.UserAgent = this.userAgent?.GetAgent();
+            request.AllowWriteStreamBuffering = false;
+            request.AllowAutoRedirect = false;
+            request.ContentLength = count;
+            request.Headers[HttpRequestHeader.ContentRange] = count > 0
+                ? $"bytes {offset}-{offset + count - 1}/{fileStream.Length}"
+                : $"bytes */{fileStream.Length}";
+            request.Timeout = -1;
+            request.ReadWriteTimeout = (int)this.readWriteTimeout.TotalMilliseconds;
+
+            using (var requestStream = request.GetRequestStream())
+            {
+                var buffer = new byte[BufferSize];
+
+                int bytesRead;
+
+                while (count > 0 && (bytesRead = fileStream.Read(buffer, 0, (int)Math.Min(buffer.Length, count))) != 0)
+                {
+                    token.ThrowIfCancellationRequested();
+                    requestStream.Write(buffer, 0, bytesRead);
+                    count -= bytesRead;
+                }
+            }
+
+            using (var response = (HttpWebResponse)request.GetResponse())
+            {
+                // An answer of 400 or above has thrown; a redirect other than a part's 308 is no success either.
+                if ((int)response.StatusCode >= 300 && !((int)response.StatusCode == 308 && fileStream.Position < fileStream.Length))
+                {
+                    throw new WebException(response.StatusDescription, WebExceptionStatus.ProtocolError);
                 }
             }
         }

@@ -357,11 +357,11 @@ namespace MiraLor
 
             // The user agent is built once from the identified product name and the running
             // version. A singleton keeps that value for the process lifetime.
-            services.AddSingleton<IHttpFileTransfer>(_ =>
+            services.AddSingleton<IHttpFileTransfer>(sp =>
             {
                 var productName = new ProductIdentifier().Identify().ProductName;
                 var productVersion = ApplicationVersion.GetCurrentApplicationVersion().ToString();
-                return new HttpFileTransfer(new HttpRequestHeaderUserAgent(productName, productVersion));
+                return new Synchronizer.Drive.HttpFileTransfer(sp.GetService<ILogger>(), new HttpRequestHeaderUserAgent(productName, productVersion));
             });
 
             services.AddSingleton<QuareFen.Core.Contracts.Interfaces.IAutoSaveSessionsStorage>(sp =>

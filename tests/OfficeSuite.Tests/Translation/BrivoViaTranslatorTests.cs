@@ -7,6 +7,7 @@ using OfficeSuite.BrivoVia.Contracts;
 using OfficeSuite.BrivoVia.Exceptions;
 using OfficeSuite.BrivoVia.FileTransfer;
 using OfficeSuite.Tests.Helpers;
+using OfficeSuite.Tests.QuareFen;
 using OfficeSuite.Translation;
 using Xunit;
 
@@ -22,7 +23,7 @@ namespace OfficeSuite.Tests.Translation
         public void Dispose() => Directory.Delete(folder, true);
 
         private static BrivoViaTranslator Translator(string url) =>
-            new BrivoViaTranslator(new EldaNixsApi("app", "device", url), new HttpFileTransfer(new HttpRequestHeaderUserAgent("OfficeSuite", "1.0")));
+            new BrivoViaTranslator(new EldaNixsApi("app", "device", url), new global::Synchronizer.Drive.HttpFileTransfer(new RecordingLogger(), new HttpRequestHeaderUserAgent("OfficeSuite", "1.0")));
 
         private Task<DocumentTranslationResult> Translate(BrivoViaTranslator translator, FileInfo destination)
         {
