@@ -127,15 +127,6 @@ namespace Synchronizer.Drive
             string method,
             CancellationToken token)
         {
-            if (url == null)
-            {
-                throw new ArgumentNullException(nameof(url));
-            }
-            if (filePath == null)
-            {
-                throw new ArgumentNullException(nameof(filePath));
-            }
-
             try
             {
                 await Task.Run(() =>
