@@ -136,8 +136,9 @@ namespace MiraLor
         }
 
         /// <summary>
-        /// A blank entry makes a new document, an owned template opens as a new copy, an external one opens itself;
-        /// the file menu then closes. A template that the user has not bought is offered through the add-on purchase.
+        /// A blank entry makes a new document, an owned template opens as a new copy (both in another instance where the
+        /// window holds a file), an external one opens itself; the file menu then closes. A template that the user has
+        /// not bought is offered through the add-on purchase.
         /// </summary>
         private async Task CreateAsync(FileMenuNewFileItemTemplates template)
         {
@@ -155,6 +156,10 @@ namespace MiraLor
                 if (template is ExternalFileMenuTemplate external)
                 {
                     await external.OpenAsync(cancellation.Token);
+                }
+                else if (template.IsBlankDocument && window.ShouldRunAnotherInstance())
+                {
+                    InstanceRunner.Runner.OpenInSameModule(QuareFen.Windows.CommandLine.ArgumentsBuilder.GetOpenNewFileArguments());
                 }
                 else if (template.IsBlankDocument)
                 {

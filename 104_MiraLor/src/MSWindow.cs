@@ -24,13 +24,15 @@ using MiraLor.ViewModels.Collaboration;
 using OfficeSuite.Localization;
 using QuareFen.Localization.Resources;
 using QuareFen.Logging;
+using QuareFen.Windows.CommandLine;
 
 namespace MiraLor
 {
     /// <summary>
     /// The main window of a document program: it holds the program's OfficeWindowViewModel as its
     /// data context, shows and hides the file menu, and opens or recovers local, cloud and
-    /// shared-link files into its document through that view model. A program's window derives
+    /// shared-link files into its document through that view model (another file, while it holds
+    /// one, in another instance of the program). A program's window derives
     /// from it and supplies the file menu view. It owns the document commands (save, save as, print,
     /// protect, close document, file menu) and their shortcuts, keeps the one running task that
     /// holds the window open, asks to save a modified document before the window closes, and opens
@@ -254,6 +256,11 @@ namespace MiraLor
         {
             IRecoveryFilesManager recoveryFilesManager = ServiceLocator.Current.GetInstance<IRecoveryFilesManager>();
             LocalFileKey fileKey = recoveryFilesManager.GetLocalKeyByPath(filePath) ?? new LocalFileKey(filePath);
+            if (OpenInAnotherInstance(fileKey, ArgumentsBuilder.GetOpenLocalFileArguments(filePath)))
+            {
+                return;
+            }
+
             if (recoveryFilesManager.GetState(fileKey) == FileState.Recover)
             {
                 await ViewModel.RecoverLocalFile(filePath, CancellationToken.None);
@@ -269,9 +276,15 @@ namespace MiraLor
         /// cloud file is downloaded to a new local copy, with its collaboration started where the
         /// file supports it, and opened at its latest version.
         /// </summary>
-        public async Task OpenOrRecoverCloudFile(DriveFile driveFile, IOpenFileProgress openFileProgress = null)
+        public Task OpenOrRecoverCloudFile(DriveFile driveFile, IOpenFileProgress openFileProgress = null)
         {
             CloudFileKey fileKey = new CloudFileKey(driveFile.Account, driveFile.FileId.Account, driveFile.FileId.Key);
+            return OpenInAnotherInstance(fileKey, ArgumentsBuilder.GetOpenCloudFileArguments(driveFile.FileId.Key, driveFile.Account, driveFile.Name, driveFile.FilePath, driveFile.FileId.Account))
+                ? Task.CompletedTask : OpenOrRecoverCloudFileHere(driveFile, fileKey, openFileProgress);
+        }
+
+        private async Task OpenOrRecoverCloudFileHere(DriveFile driveFile, CloudFileKey fileKey, IOpenFileProgress openFileProgress)
+        {
             IRecoveryFilesManager recoveryFilesManager = ServiceLocator.Current.GetInstance<IRecoveryFilesManager>();
             if (recoveryFilesManager.GetState(fileKey) == FileState.Recover)
             {
@@ -302,6 +315,11 @@ namespace MiraLor
         {
             SharedLinkKey fileKey = new SharedLinkKey(sharedFile.Account, sharedFile.Key, sharedFile.OwnerName, sharedFile.Access);
             IRecoveryFilesManager recoveryFilesManager = ServiceLocator.Current.GetInstance<IRecoveryFilesManager>();
+            if (OpenInAnotherInstance(fileKey, ArgumentsBuilder.GetOpenSharedLinkArguments(sharedFile.Account, sharedFile.Key, sharedFile.FileName)))
+            {
+                return;
+            }
+
             if (recoveryFilesManager.GetState(fileKey) == FileState.Recover)
             {
                 await ViewModel.RecoverSharedLink(fileKey, sharedFile.FileName, null);
@@ -536,13 +554,18 @@ namespace MiraLor
             cancellationToken.ThrowIfCancellationRequested();
 
             progress?.Report(SharedStrings.OpeningDocument);
-            await OpenOrRecoverCloudFile(new DriveFile(account, account, fileKey, fileName, document.CurrentFile.FilePath));
+            DriveFile driveFile = new DriveFile(account, account, fileKey, fileName, document.CurrentFile.FilePath);
+            await OpenOrRecoverCloudFileHere(driveFile, new CloudFileKey(account, account, fileKey), null);
         }
 
-        /// <summary>Closes the window's document; the window stays, empty.</summary>
-        public Task CloseDocumentAsync()
+        /// <summary>
+        /// Closes the window's document once a changed one is saved or left (SaveDocumentBeforeClose; Cancel keeps
+        /// it open); the window stays, empty.
+        /// </summary>
+        public async Task CloseDocumentAsync()
         {
-            return ViewModel?.Document?.CloseAsync() ?? Task.CompletedTask;
+            await SaveDocumentBeforeClose();
+            await (ViewModel?.Document?.CloseAsync() ?? Task.CompletedTask);
         }
 
         #endregion
@@ -693,6 +716,22 @@ namespace MiraLor
             return ViewModel?.HasDocument == true && ViewModel.Document.HasCurrentFile;
         }
 
+        /// <summary>
+        /// Where the window holds a file, another file opens in another instance of the program with these
+        /// arguments (InstanceRunner), as a recovered shared link does, and true is returned; the window's own
+        /// file opens here again (a reopen).
+        /// </summary>
+        private bool OpenInAnotherInstance(FileKey fileKey, string arguments)
+        {
+            if (!ShouldRunAnotherInstance() || fileKey.Equals(ViewModel.Document.CurrentFileKey))
+            {
+                return false;
+            }
+
+            InstanceRunner.Runner.OpenInSameModule(arguments);
+            return true;
+        }
+
         /// <summary>The extensions of the window's own templates (a template opens as a new document).</summary>
         protected virtual string[] GetUserTemplateFileExtensions()
         {
@@ -726,9 +765,18 @@ namespace MiraLor
             return ViewModel.RecoverNewFile(fileName);
         }
 
-        /// <summary>Opens a copy of the file as a new document, named by tempFileName where one is given.</summary>
+        /// <summary>
+        /// Opens a copy of the file as a new document, named by tempFileName where one is given; a window that
+        /// holds a file opens it in another instance.
+        /// </summary>
         public Task OpenTemporaryFile(string filePath, string tempFileName)
         {
+            if (ShouldRunAnotherInstance())
+            {
+                InstanceRunner.Runner.OpenTemporaryFile(filePath, tempFileName);
+                return Task.CompletedTask;
+            }
+
             return OpenTemplateFileInSameInstance(filePath,
                 string.IsNullOrEmpty(tempFileName) ? null : new NewFileNameFormatter(tempFileName, Path.GetExtension(tempFileName)));
         }

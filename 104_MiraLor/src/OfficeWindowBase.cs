@@ -8,11 +8,32 @@ namespace MiraLor
     /// <summary>
     /// The base of the document windows (MSWindow and the programs' main windows): the layout root
     /// and main content grid of its template, and the actions that wait until the template is
-    /// applied (a bar that a window attaches before it has a layout root, for instance).
+    /// applied (a bar that a window attaches before it has a layout root, for instance). A window
+    /// that gives its Ribbon takes the base's layout (OfficeWindowTemplate, the window styles'): the
+    /// ribbon above the main content grid, which holds the window's SideBar and content (the
+    /// document's view only) and the side bars that ShowSideBar adds.
     /// </summary>
     public class OfficeWindowBase : WindowBase
     {
+        public static readonly DependencyProperty RibbonProperty = DependencyProperty.Register(nameof(Ribbon), typeof(object), typeof(OfficeWindowBase),
+            new PropertyMetadata(null, (d, e) => ((OfficeWindowBase)d).SetResourceReference(TemplateProperty, "OfficeWindowTemplate")));
+
+        public static readonly DependencyProperty SideBarProperty = DependencyProperty.Register(nameof(SideBar), typeof(object), typeof(OfficeWindowBase));
+
         private readonly Queue<Func<bool>> pendingActions = new Queue<Func<bool>>();
+
+        public object Ribbon
+        {
+            get { return GetValue(RibbonProperty); }
+            set { SetValue(RibbonProperty, value); }
+        }
+
+        /// <summary>The side bar that stands beside the window's content.</summary>
+        public object SideBar
+        {
+            get { return GetValue(SideBarProperty); }
+            set { SetValue(SideBarProperty, value); }
+        }
 
         /// <summary>The template's root element; null until the template is applied.</summary>
         public FrameworkElement LayoutRoot { get; private set; }

@@ -245,14 +245,20 @@ namespace WordApp
             return Task.CompletedTask;
         }
 
-        /// <summary>The pages to print, laid out by the engine and written as an XPS document.</summary>
+        /// <summary>
+        /// The pages to print, laid out by the engine and written as an XPS document; with the watermark while Print is
+        /// locked (a free user who went on from the locked-feature dialog "with watermark").
+        /// </summary>
         internal void ExportToXps(string filepath, List<PageRange> pageRanges, bool printMarkups)
         {
-            if (MainWordDocument == null || !MainWordDocument.exportToXps(filepath, FormatPages(pageRanges), printMarkups))
+            bool watermark = ServiceLocator.Current.GetInstance<IFeatureLocker>().ShouldLock("Print");
+            if (MainWordDocument == null || !MainWordDocument.exportToXps(filepath, FormatPages(pageRanges), printMarkups, watermark))
                 throw new IOException("The document engine could not write " + filepath);
         }
 
         internal int PagesCount => MainWordDocument?.getPagesCount() ?? 0;
+
+        protected override string NewFileFormat => "New Document {0}.docx";
 
         protected override void Close()
         {

@@ -66,7 +66,7 @@ namespace OfficeSuite.Tests.Resources
         }
 
         [Theory]
-        [InlineData("windowbasestyle.baml", "DialogWindowBaseStyle")]
+        [InlineData("windowbasestyle.baml", "DialogWindowBaseStyle,OfficeWindowTemplate")]
         [InlineData("pdfmainwindowresources.baml", "AnnotationToolTipStyle")]
         [InlineData("shapeselectionstyles.baml", "ShapeSelectionFrameStyle,ShapeResizerStyle0,ShapeResizerStyle1,ShapeResizerStyle2,ShapeResizerStyle3,ShapeResizerStyle4,ShapeResizerStyle5,ShapeResizerStyle6,ShapeResizerStyle7,RotatorFrameThumbStyle,ShapeFeatureHandleStyle,ShapeTextFeatureHandleStyle,ElementResizerStyle,ChartElementSelectionFrameStyle,ChartElementSelectionFrameStyleNonResizable,ChartMarkerStyle")]
         [InlineData("comments/threadedcommentsresources.baml", "CollapsedThreadContentTemplate,ExpandedThreadContentTemplate,ReplyTemplate,NewReplyTemplate,EditCommentTemplate,EditingButtonsTemplate,MissingContentTemplate,RepliesTemplate,DefaultCommentThreadControlStyle,DefaultAdditionalControlsStyle")]

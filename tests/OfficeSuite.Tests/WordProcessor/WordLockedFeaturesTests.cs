@@ -30,12 +30,13 @@ namespace OfficeSuite.Tests.WordProcessor
         }
 
         /// <summary>
-        /// Export to PDF (the window's premium binding and the Save As to PDF) asks the program's locked-feature dialog
-        /// service, which shows the dialog for a feature of the program's list that the locker locks: so a free user
-        /// gets it, and may go on with the watermark, as the spreadsheet's user does.
+        /// Export to PDF (the window's premium binding and the Save As to PDF) and Print ask the program's locked-feature
+        /// dialog service, which shows the dialog for a feature of the program's list that the locker locks: so a free
+        /// user gets it, and may go on with the watermark (which the engine draws while the locker locks the feature), as
+        /// the spreadsheet's user does.
         /// </summary>
         [Fact]
-        public void ExportToPdfShowsTheLockedFeatureDialogToAFreeUser()
+        public void ExportToPdfAndPrintShowTheLockedFeatureDialogToAFreeUser()
         {
             using (new TempDataHome("word-export-"))
             {
@@ -45,6 +46,10 @@ namespace OfficeSuite.Tests.WordProcessor
                 Assert.True(locator.GetInstance<ILockedFeatures>().TryGetFeature("Export To PDF", out LockedFeatureViewModel export));
                 Assert.True(export.ContinueOnCancel);
                 Assert.True(locator.GetInstance<IFeatureLocker>().ShouldLock("Export To PDF"));
+
+                Assert.True(locator.GetInstance<ILockedFeatures>().TryGetFeature("Print", out LockedFeatureViewModel print));
+                Assert.True(print.ContinueOnCancel);
+                Assert.True(locator.GetInstance<IFeatureLocker>().ShouldLock("Print"));
             }
         }
     }

@@ -55,7 +55,7 @@ namespace WordApp.BaseWordView
                 if (revisionMode != value)
                 {
                     revisionMode = value;
-                    presenter.Editor?.setRevisionsVisualizationMode((int)value);
+                    presenter.ChangeView(editor => editor.setRevisionsVisualizationMode((int)value));
                     Notify(nameof(RevisionMode));
                 }
             }

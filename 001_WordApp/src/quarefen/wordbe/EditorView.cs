@@ -188,6 +188,12 @@ public class EditorView : IDisposable {
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
   }
 
+  /// <summary>Sets the text of the comment (or reply) of that id.</summary>
+  public void setCommentText(int commentId, string text) {
+    WordBEDotNetPINVOKE.EditorView_setCommentText(swigCPtr, commentId, text);
+    if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
+  }
+
   public void insertPicture(string filePath) {
     WordBEDotNetPINVOKE.EditorView_insertPicture(swigCPtr, filePath);
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();

@@ -135,10 +135,10 @@ public class WBEWordDocument : IDisposable {
   }
 
   /// <summary>
-  /// The pages laid out for printing, written as an XPS document; pages as exportToPdf takes them.
+  /// The pages laid out for printing, written as an XPS document; pages and the watermark as exportToPdf takes them.
   /// </summary>
-  public bool exportToXps(string filePath, string pages, bool printMarkups) {
-    bool ret = WordBEDotNetPINVOKE.WBEWordDocument_exportToXps(swigCPtr, filePath, pages, printMarkups);
+  public bool exportToXps(string filePath, string pages, bool printMarkups, bool watermark) {
+    bool ret = WordBEDotNetPINVOKE.WBEWordDocument_exportToXps(swigCPtr, filePath, pages, printMarkups, watermark);
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

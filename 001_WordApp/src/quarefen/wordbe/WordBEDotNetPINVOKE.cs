@@ -665,7 +665,7 @@ class WordBEDotNetPINVOKE {
   public static extern IntPtr WBEWordDocument_getAutoShapes(HandleRef jarg1);
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_WBEWordDocument_exportToXps")]
-  public static extern bool WBEWordDocument_exportToXps(HandleRef jarg1, string jarg2, string jarg3, bool jarg4);
+  public static extern bool WBEWordDocument_exportToXps(HandleRef jarg1, string jarg2, string jarg3, bool jarg4, bool jarg5);
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_delete_WBEDocPresentation")]
   public static extern void delete_WBEDocPresentation(HandleRef jarg1);
@@ -744,6 +744,9 @@ class WordBEDotNetPINVOKE {
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_deleteComment")]
   public static extern void EditorView_deleteComment(HandleRef jarg1, int jarg2);
+
+  [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_setCommentText")]
+  public static extern void EditorView_setCommentText(HandleRef jarg1, int jarg2, string jarg3);
 
   [DllImport("WordBEDotNet", EntryPoint="CSharp_quarefen_wordbe_EditorView_insertPicture")]
   public static extern void EditorView_insertPicture(HandleRef jarg1, string jarg2);

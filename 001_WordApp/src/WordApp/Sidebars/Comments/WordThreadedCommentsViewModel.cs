@@ -14,7 +14,8 @@ namespace WordApp.Sidebars.Comments
     /// The comments of a word document, as the comments side bar shows them: a new comment is added to
     /// the document by its editor (the engine's EditorView, at the selection) and becomes a thread at
     /// the top, a reply is added to its thread, each under the current author with the id the engine
-    /// gives it; a deleted comment leaves the document too. An opened document's comments are read from it.
+    /// gives it; an edited comment is written to it and a deleted one leaves it too. An opened document's comments are
+    /// read from it.
     /// </summary>
     public class WordThreadedCommentsViewModel : ThreadedCommentsViewModel
     {
@@ -84,6 +85,28 @@ namespace WordApp.Sidebars.Comments
             if (id != null)
             {
                 thread.Replies.Add(new CommentViewModel(this, CurrentAuthorName, reply.Text, id.Value, DateTime.Now, thread));
+            }
+        }
+
+        /// <summary>An edited comment's text is written to the document by its editor.</summary>
+        protected override void SubmitCommentEditImpl(object param)
+        {
+            base.SubmitCommentEditImpl(param);
+            if (param is EditCommentCommandParameter edit)
+            {
+                document.ActiveEditingViewModel.Change(editor => editor.setCommentText(edit.CommentId, edit.Text));
+            }
+        }
+
+        /// <summary>
+        /// A new comment (the side bar's New Comment as well as the window's comment command, which asks it first)
+        /// asks the "Threaded Comment" lock: a free user meets the locked-feature dialog.
+        /// </summary>
+        protected override void AddTemporaryThreadImpl(object param)
+        {
+            if (!EldaNix.Current.FeatureIsLocked("Threaded Comment"))
+            {
+                base.AddTemporaryThreadImpl(param);
             }
         }
 

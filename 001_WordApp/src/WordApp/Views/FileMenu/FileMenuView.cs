@@ -1,11 +1,13 @@
-using System.Windows.Controls;
 using MiraLor;
 using MiraLor.Controls.FileMenuWindow;
 
 namespace WordApp.Views.FileMenu
 {
-    /// <summary>The word processor's file menu: it shows the pages of its file menu view model.</summary>
-    public class FileMenuView : UserControl
+    /// <summary>
+    /// The word processor's file menu: 104's FileMenuControl (the one view of the common file menu, which MSWindow shows
+    /// in the other document programs) on its file menu view model, shown at a page or deactivated.
+    /// </summary>
+    public class FileMenuView : FileMenuControl
     {
         private readonly FileMenuWindowViewModel viewModel;
 
@@ -13,7 +15,6 @@ namespace WordApp.Views.FileMenu
         {
             this.viewModel = viewModel;
             DataContext = viewModel;
-            Content = new FileMenuControl();
         }
 
         public void SelectFileMenu(string selectedMenu, bool disableBackCommand = false, IFileMenuItemParameters parameters = null)

@@ -7,10 +7,13 @@ using MiraLor.Utils.Analytics;
 namespace MiraLor.Controls.FileMenuWindow.ViewModels
 {
     /// <summary>
-    /// Export to PDF runs the application's export command instead of showing a page. In the document programs'
-    /// menu it shows where the edition supports the export, and its use is tracked as a page view.
+    /// Export to PDF: in the document programs' menu (where the edition supports the export, its use tracked as a page
+    /// view) the page of the program's export settings, the view model of its factory (MSFactoryCreater's
+    /// CreateFileMenuExportToPDFSettingsViewModel, which FileMenuExportToPDF shows with the factory's settings view and
+    /// preview; its Export runs the application's export command with the settings). Where the program has no such
+    /// settings (the PDF programs', presentations') it runs the application's export command instead of showing a page.
     /// </summary>
-    public class ExportToPdfFileMenuItem : NonSelectableFileMenuItem
+    public class ExportToPdfFileMenuItem : FileMenuItem
     {
         private const string ExportToPdfTitleResourceKey = "miStartFileMenuExportToPDF";
         private const string ExportToPdfAutomationId = "ExportToPdfItem";
@@ -18,6 +21,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
         private readonly IFileMenu fileMenu;
         private readonly IFunctionalitySupport functionalitySupport;
         private readonly INavigationAnalyticsTracker navigationAnalyticsTracker;
+        private FileMenuPrintViewModel exportToPdfViewModel;
 
         public ExportToPdfFileMenuItem(IFileMenu fileMenu) :
             base("ExportToPDF", ExportToPdfAutomationId, ExportToPdfTitleResourceKey)
@@ -39,10 +43,36 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
 
         public override bool IsVisible => functionalitySupport?.SupportsExportToPdf ?? true;
 
-        protected override void OnActivate()
+        public override bool IsSelectable => ExportToPdfVM != null;
+
+        /// <summary>The export page's settings, made once by the program's factory (the menu closes when they export); null without a page.</summary>
+        public FileMenuPrintViewModel ExportToPdfVM
+        {
+            get
+            {
+                if (exportToPdfViewModel == null && ApplicationMode != null)
+                {
+                    exportToPdfViewModel = MSFactoryCreater.FactoryCreater.CreateFileMenuExportToPDFSettingsViewModel(ApplicationMode);
+                    if (exportToPdfViewModel != null)
+                        exportToPdfViewModel.ExportedToPDF += (s, e) => fileMenu.Close();
+                }
+                return exportToPdfViewModel;
+            }
+        }
+
+        protected override async void OnActivate()
         {
             navigationAnalyticsTracker?.SetPageViewTab("FileMenu", "ExportToPDF", "ExportToPDF");
-            fileMenu.RunAppCommand(OfficeCommandsBase.ExportToPDF);
+            if (ExportToPdfVM == null)
+            {
+                fileMenu.RunAppCommand(OfficeCommandsBase.ExportToPDF);
+            }
+            else if (!ExportToPdfVM.IsLoading)
+            {
+                await ExportToPdfVM.Init();
+            }
         }
+
+        protected override void OnDeactivate() => exportToPdfViewModel?.OnDeactivated();
     }
 }

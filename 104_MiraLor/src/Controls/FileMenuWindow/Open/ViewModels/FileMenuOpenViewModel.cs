@@ -223,6 +223,7 @@ public class FileMenuOpenViewModel : OptionVisitorViewModel
                     _dialogService, localFileOpener, brivoViaService, _telreZoIntegration, telreZoLocations, logger);
             }
 
+            openLocalViewModel.Refresh();
             SelectedViewModel = openLocalViewModel;
         }
         else
