@@ -95,16 +95,19 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             this.SearchBarViewModel.SearchExecuted += SearchBarViewModel_SearchExecuted;
 
             // Switching to the Mail layout clears the unseen flag. Unseen messages are only
-            // signalled in other layouts, as the handler further down shows.
+            // signalled in other layouts, as the handler further down shows. The window's Print runs the
+            // message list's print only while the Mail layout shows.
             bindings.Add(layoutSettings.BindProperty(p => p.MainLayoutType)
                 .ToCommand(value =>
                 {
+                    MainLayoutMailListViewModel.PrintCommand.IsActive = value == MainLayoutType.Mail;
                     if (value == MainLayoutType.Mail)
                     {
                         HasUnseenMessages = false;
                     }
                 }));
 
+            MainLayoutMailListViewModel.PrintCommand.IsActive = layoutSettings.MainLayoutType == MainLayoutType.Mail;
             bindings.Add(MainLayoutMailListViewModel.BindProperty(m => m.MailViewContext).ToCommand(LoadMailViewContext));
 
             // The menu bar's filter goes through the list's FilterCommand, which refreshes the list (its

@@ -152,7 +152,17 @@ namespace OfficeSuite.Organizer.App.ViewModels
             }
             set
             {
+                // The window's Print runs the shown shell's print (the calendar's registers with it), not a hidden one's.
+                if (currentShellViewModel != null)
+                {
+                    currentShellViewModel.PrintCommand.IsActive = false;
+                }
+
                 SetProperty(ref currentShellViewModel, value);
+                if (value != null)
+                {
+                    value.PrintCommand.IsActive = true;
+                }
             }
         }
 
