@@ -14,7 +14,7 @@ namespace MiraLor
     /// </summary>
     public class SideBarBase : ContentControl
     {
-        /// <summary>The side bar's layout: its header (the close button, shown while expanded) over its content.</summary>
+        /// <summary>The side bar's layout: its header (the close button, PART_CloseButton, shown while expanded) over its content.</summary>
         private static readonly ControlTemplate LayoutTemplate = CreateLayoutTemplate();
 
         public SideBarBase()
@@ -74,7 +74,7 @@ namespace MiraLor
 
         private static ControlTemplate CreateLayoutTemplate()
         {
-            var close = new FrameworkElementFactory(typeof(Button));
+            var close = new FrameworkElementFactory(typeof(Button), "PART_CloseButton");
             close.SetValue(ContentProperty, "\u2715");
             close.SetValue(HorizontalAlignmentProperty, HorizontalAlignment.Right);
             close.SetValue(DockPanel.DockProperty, Dock.Top);
