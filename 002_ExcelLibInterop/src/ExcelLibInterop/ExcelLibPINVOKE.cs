@@ -424,6 +424,7 @@ class ExcelLibPINVOKE {
   public static extern uint GetCellStylesRevision();
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetGalleryCustomStyleNames")]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)]
   public static extern string[] GetGalleryCustomStyleNames();
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_IsBuiltinStyleNameTaken")]
@@ -538,12 +539,14 @@ class ExcelLibPINVOKE {
   public static extern void DataValidationUIOptions_Ranges_set(HandleRef jarg1, string[] jarg2);
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_Ranges_get", CharSet=CharSet.Unicode)]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)]
   public static extern string[] DataValidationUIOptions_Ranges_get(HandleRef jarg1);
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_OldRanges_set", CharSet=CharSet.Unicode)]
   public static extern void DataValidationUIOptions_OldRanges_set(HandleRef jarg1, string[] jarg2);
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_OldRanges_get", CharSet=CharSet.Unicode)]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)]
   public static extern string[] DataValidationUIOptions_OldRanges_get(HandleRef jarg1);
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ColoredListValues_set", CharSet=CharSet.Unicode)]
@@ -1323,6 +1326,7 @@ class ExcelLibPINVOKE {
   public static extern double GetSelectionRowHeight();
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSheetsWithErrorChecks")]
+  [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_I4)]
   public static extern int[] GetSheetsWithErrorChecks();
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GroupActivePivotField")]
