@@ -162,8 +162,14 @@ public class DataValidationUIOptions : IDisposable {
       ExcelLibPINVOKE.DataValidationUIOptions_ColoredListValues_set(swigCPtr, value?.ToArray());
     }
     get {
-      ColoredListValue[] ret = ExcelLibPINVOKE.DataValidationUIOptions_ColoredListValues_get(swigCPtr);
-      return ret == null ? null : new global::System.Collections.Generic.List<ColoredListValue>(ret);
+      var ret = new global::System.Collections.Generic.List<ColoredListValue>();
+      int count = ExcelLibPINVOKE.DataValidationUIOptions_ColoredListValuesCount_get(swigCPtr);
+      for (int i = 0; i < count; i++) {
+        var value = new ColoredListValue();
+        ExcelLibPINVOKE.DataValidationUIOptions_GetColoredListValue(swigCPtr, i, value);
+        ret.Add(value);
+      }
+      return ret;
     }
   }
 

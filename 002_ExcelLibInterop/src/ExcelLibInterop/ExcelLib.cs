@@ -2176,8 +2176,14 @@ public partial class ExcelLib {
   }
 
   public static global::System.Collections.Generic.List<ColoredListValue> GetDataValidationListValues(CellAddress cell) {
-    ColoredListValue[] ret = ExcelLibPINVOKE.GetDataValidationListValues(cell.Row, cell.Col);
-    return ret == null ? new global::System.Collections.Generic.List<ColoredListValue>() : new global::System.Collections.Generic.List<ColoredListValue>(ret);
+    var ret = new global::System.Collections.Generic.List<ColoredListValue>();
+    int count = ExcelLibPINVOKE.GetDataValidationListValuesCount(cell.Row, cell.Col);
+    for (int i = 0; i < count; i++) {
+      var value = new ColoredListValue();
+      ExcelLibPINVOKE.GetDataValidationListValue(cell.Row, cell.Col, i, value);
+      ret.Add(value);
+    }
+    return ret;
   }
 
   public static string GetDataValidationDataValue(CellAddress cell, int index) {

@@ -552,8 +552,11 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ColoredListValues_set", CharSet=CharSet.Unicode)]
   public static extern void DataValidationUIOptions_ColoredListValues_set(HandleRef jarg1, ColoredListValue[] jarg2);
 
-  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ColoredListValues_get", CharSet=CharSet.Unicode)]
-  public static extern ColoredListValue[] DataValidationUIOptions_ColoredListValues_get(HandleRef jarg1);
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_ColoredListValuesCount_get")]
+  public static extern int DataValidationUIOptions_ColoredListValuesCount_get(HandleRef jarg1);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_DataValidationUIOptions_GetColoredListValue", CharSet=CharSet.Unicode)]
+  public static extern void DataValidationUIOptions_GetColoredListValue(HandleRef jarg1, int jarg2, [In, Out] ColoredListValue jarg3);
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetSelectionDataValidation")]
   public static extern IntPtr GetSelectionDataValidation(bool jarg1);
@@ -1950,8 +1953,11 @@ class ExcelLibPINVOKE {
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetFunctionDescription", CharSet=CharSet.Unicode)]
   public static extern string GetFunctionDescription(string jarg1);
 
-  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidationListValues", CharSet=CharSet.Unicode)]
-  public static extern ColoredListValue[] GetDataValidationListValues(int jarg1, int jarg2);
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidationListValuesCount")]
+  public static extern int GetDataValidationListValuesCount(int jarg1, int jarg2);
+
+  [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidationListValue", CharSet=CharSet.Unicode)]
+  public static extern void GetDataValidationListValue(int jarg1, int jarg2, int jarg3, [In, Out] ColoredListValue jarg4);
 
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_GetDataValidationDataValue", CharSet=CharSet.Unicode)]
   public static extern string GetDataValidationDataValue(int jarg1, int jarg2, int jarg3);

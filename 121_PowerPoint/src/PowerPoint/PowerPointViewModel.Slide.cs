@@ -315,7 +315,10 @@ namespace PowerPoint
         public void InsertPicture(string imagePath, string MIME)
         {
             if (!document.insertPictureOfType(Idx, imagePath, MIME))
-                throw new InvalidDataException($"The presentation engine could not insert the picture {imagePath}.");
+            {
+                ShowRefusal($"The presentation engine could not insert the picture {imagePath}.");
+                return;
+            }
             NotifyPropertyChanged(nameof(HasSelectedShape));
             OnSlideChanged();
         }
@@ -493,7 +496,10 @@ namespace PowerPoint
             if (dialog.ShowDialog() != true)
                 return;
             if (!document.insertTable(Idx, dialog.Rows, dialog.Columns))
-                throw new InvalidDataException("The presentation engine could not insert the table.");
+            {
+                ShowRefusal("The presentation engine could not insert the table.");
+                return;
+            }
             OnShapeSelectionChanged();
             OnSlideChanged();
         }

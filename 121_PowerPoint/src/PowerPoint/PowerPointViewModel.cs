@@ -12,6 +12,7 @@ using DocumentLibrary;
 using MiraLor;
 using MiraLor.Controls;
 using MiraLor.Utils;
+using QuareFen.Logging;
 using TextEditing;
 using Color = System.Windows.Media.Color;
 using PointF = DocumentLibrary.PointF;
@@ -834,7 +835,10 @@ namespace PowerPoint
         public void InsertPicture(string imagePath)
         {
             if (!document.insertPicture(Idx, imagePath))
-                throw new InvalidDataException($"The presentation engine could not insert the picture {imagePath}.");
+            {
+                ShowRefusal($"The presentation engine could not insert the picture {imagePath}.");
+                return;
+            }
             NotifyPropertyChanged(nameof(HasSelectedShape));
             OnSlideChanged();
         }
@@ -846,9 +850,19 @@ namespace PowerPoint
             if (dialog.ShowDialog() != true)
                 return;
             if (!document.insertVideo(Idx, dialog.FileName))
-                throw new InvalidDataException($"The presentation engine could not insert the video {dialog.FileName}.");
+            {
+                ShowRefusal($"The presentation engine could not insert the video {dialog.FileName}.");
+                return;
+            }
             NotifyPropertyChanged(nameof(HasSelectedShape));
             OnSlideChanged();
+        }
+
+        /// <summary>Tells the user that the engine refused an insertion, which the command then leaves, as the window's export does.</summary>
+        private static void ShowRefusal(string message)
+        {
+            Log.WriteRelease(nameof(PowerPointViewModel), message);
+            GaldeTix.Show(message);
         }
 
         #endregion

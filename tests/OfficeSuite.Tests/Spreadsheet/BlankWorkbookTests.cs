@@ -1,5 +1,6 @@
 using System.IO;
 using ExcelLibInterop;
+using Spreadsheet.EventSources;
 using Spreadsheet.ViewModels;
 using Xunit;
 
@@ -21,6 +22,36 @@ namespace OfficeSuite.Tests.Spreadsheet
             Assert.Equal(".xlsx", workbook.FileExtension);
             Assert.Empty(ExcelLib.GetSheetInfos());
             Assert.False(ExcelLib.IsModified());
+        }
+
+        /// <summary>
+        /// The workbook's commands wait for the engine's evtDocLoaded, which it raises through the events subscriber that
+        /// ExcelView hands it: the program's ExcelEventsBridge, which here handles the event at once in place of the
+        /// WPF dispatcher that Mono lacks.
+        /// </summary>
+        [Fact]
+        public void ABlankWorkbookCanExecuteItsCommandsOnceTheEngineHasLoadedIt()
+        {
+            var workbook = new ExcelViewModel();
+            var bridge = new BridgeWithoutDispatcher();
+            ExcelLib.SetEventsSubscriber(bridge);
+            try
+            {
+                Assert.False(workbook.CanExecuteCommands());
+
+                workbook.New(string.Empty, Path.GetTempPath());
+
+                Assert.True(workbook.CanExecuteCommands());
+            }
+            finally
+            {
+                ExcelLib.SetEventsSubscriber(null);
+            }
+        }
+
+        private sealed class BridgeWithoutDispatcher : ExcelEventsBridge
+        {
+            public override bool OnEvent(int EventType, DocEventData data, string docId) => HandleEventOnNextRunCycle(EventType, data);
         }
     }
 }

@@ -1,0 +1,27 @@
+using System.IO;
+using DocumentLibrary;
+using Xunit;
+
+namespace OfficeSuite.Tests.Presentations
+{
+    /// <summary>
+    /// A new presentation (SlidesDocumentViewModel.New, PowerPointViewModel.Load) is created by the engine's
+    /// PowerPointDocument, here on its stand-in (stubs/DocumentEngine). Neither view model loads under Mono (104's
+    /// OfficeDocumentViewModel and PowerPointViewModel have WPF members), so the test makes Load's calls on the document:
+    /// the engine creates the presentation, which Load then takes with its editors.
+    /// </summary>
+    public class NewPresentationTests
+    {
+        [Fact]
+        public void TheEngineCreatesANewPresentationWithItsEditors()
+        {
+            using (var document = new PowerPointDocument())
+            {
+                Assert.True(document.createNew(Path.GetTempPath()));
+                Assert.NotNull(document.getShapesEditor());
+                Assert.NotNull(document.getInkEditor());
+                Assert.False(document.isModified());
+            }
+        }
+    }
+}
