@@ -66,8 +66,7 @@ namespace SpreadsheetApp
 
         protected override RecentFilesViewModel CreateRecentFilesViewModel()
         {
-            var recentFileFilter = new RecentFileFilter("sheets");
-            recentFileFilter.AddSupportedExtensions(SheetsSupportedExtensions.AllSupportedExtensions);
+            var recentFileFilter = ServiceLocator.Current.GetInstance<IRecentFileFilter>();
             return new RecentFilesViewModel(BrivoVia.Instance, recentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, recentFileFilter, new Logger()));
         }
 

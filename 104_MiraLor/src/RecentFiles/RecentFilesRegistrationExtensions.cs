@@ -18,9 +18,9 @@ namespace MiraLor
     /// <summary>
     /// Registers the recent files store that each program's DependencyConfig asks for, in the form of the suite's other
     /// local stores (RegisterOfficeSuiteDependencies): one store a process, on the suite's file, disposed when the
-    /// application shuts down. Given the program's recent files filter, it also registers what records the files that
-    /// the program opens into that store (the recorder, and the recipient of the window's recent-file messages, one a
-    /// process, which the program makes at its start).
+    /// application shuts down. Given the program's recent files filter, it also registers the filter (which the program's
+    /// recent files list takes) and what records the files that the program opens into that store (the recorder, and the
+    /// recipient of the window's recent-file messages, one a process, which the program makes at its start).
     /// </summary>
     public static class RecentFilesRegistrationExtensions
     {
@@ -34,6 +34,7 @@ namespace MiraLor
         public static IServiceCollection RegisterRecentFilesRepository(this IServiceCollection services, IRecentFileFilter filter)
         {
             services.RegisterRecentFilesRepository();
+            services.AddSingleton(filter);
             services.AddSingleton<IRecentFilesRecorder>(provider => new RecentFilesRecorder(provider.GetService<IBrivoViaService>(),
                 provider.GetService<ITelreZoIntegration>(), filter,
                 user => new RecentFilesService(user, provider.GetService<IRecentFilesRepository>(), provider.GetService<IBrivoViaService>(), filter, new Logger()),

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -23,7 +22,7 @@ namespace OfficeSuite.Tests.DocumentFramework
     /// The recent files of the word processor, the spreadsheet and presentations, as each program's registrations join
     /// them: the window's message that it opened a local file (OfficeWindowViewModel's LocalRecentPayload) reaches the
     /// recorder through the recipient that the program's start makes, and the file is in the program's recent files list
-    /// (its application's, on the same store, with the program's filter) when it loads again.
+    /// (its application's, on the same store, with the program's registered filter) when it loads again.
     /// The file synchroniser's service, which the recorder asks whether the file is in the drive's synced folder, is
     /// reached over WCF duplex named pipes, which Mono lacks: it answers as it does where the synchroniser is not running.
     /// </summary>
@@ -47,8 +46,8 @@ namespace OfficeSuite.Tests.DocumentFramework
                 locator.GetInstance<IMessenger>().Send(new LocalRecentPayload(file));
 
                 var brivoVia = locator.GetInstance<IBrivoViaService>();
-                var filter = new RecentFileFilter(category);
-                filter.AddSupportedExtensions(SupportedExtensions[program]);
+                var filter = locator.GetInstance<IRecentFileFilter>();
+                Assert.Equal(category, filter.Category);
                 var repository = locator.GetInstance<IRecentFilesRepository>();
                 var list = new RecentFilesViewModel(brivoVia, filter, user => new RecentFilesService(user, repository, brivoVia, filter, new Logger()));
                 for (int attempt = 0; attempt < 100 && list.Files.Count == 0; attempt++)
@@ -61,14 +60,6 @@ namespace OfficeSuite.Tests.DocumentFramework
                 repository.Dispose();
             }
         }
-
-        /// <summary>The extensions that each program's application lists its recent files with (its CreateRecentFilesViewModel).</summary>
-        private static readonly Dictionary<string, string[]> SupportedExtensions = new Dictionary<string, string[]>
-        {
-            ["Documents"] = global::WordApp.Utils.DocumentsSupportedExtensions.AllSupportedExtensions,
-            ["Sheets"] = global::Spreadsheet.Utils.SheetsSupportedExtensions.AllSupportedExtensions,
-            ["Slides"] = global::PowerPoint.Utils.SlidesSupportedExtensions.AllSupportedExtensions,
-        };
 
         private sealed class SynchroniserNotRunning : ITelreZoIntegration
         {

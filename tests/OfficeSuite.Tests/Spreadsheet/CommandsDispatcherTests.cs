@@ -100,6 +100,29 @@ namespace OfficeSuite.Tests.Spreadsheet
             }
         }
 
+        /// <summary>
+        /// The comments side bar's New Comment and its threads' Reply (016's SheetsThreadedCommentsViewModel) ask the lock first, as
+        /// the ribbon's comment commands do; its dialog is WPF, which Mono lacks, so the feature they ask is read from their lines.
+        /// </summary>
+        [Fact]
+        public void TheCommentsSideBarsNewCommentAndReplyShowTheLockedFeatureDialogToAFreeUser()
+        {
+            var asked = Regex.Matches(File.ReadAllText(Path.Combine(Folder("SideBar"), "SheetsThreadedCommentsViewModel.cs")),
+                    @"override void (\w+)\(object param\)\s*\{\s*if \(EldaNix\.Current\.FeatureIsLocked\(""([^""]+)""\)\)\s*\{\s*return;")
+                .Cast<Match>().ToDictionary(ask => ask.Groups[1].Value, ask => ask.Groups[2].Value);
+            Assert.Equal("Threaded Comment", asked["AddTemporaryThreadImpl"]);
+            Assert.Equal("Threaded Comment", asked["InsertReplyImpl"]);
+
+            using (new TempDataHome("sheets-comments-"))
+            {
+                var locator = DocumentFramework.DocumentProgramsStartTests.Setup("Sheets");
+                Assert.True(locator.GetInstance<MiraLor.AppMode.ApplicationMode>().IsFree);
+                Assert.True(new ExcelLockedFeatures(new ExcelRelatedFeatures()).TryGetFeature("Threaded Comment", out var comments));
+                Assert.False(comments.ContinueOnCancel);
+                Assert.True(locator.GetInstance<IFeatureLocker>().ShouldLock("Threaded Comment"));
+            }
+        }
+
         [Fact]
         public void EscapeInAFormulaBoxCancelsTheEditAsCancelEditingDoes()
         {

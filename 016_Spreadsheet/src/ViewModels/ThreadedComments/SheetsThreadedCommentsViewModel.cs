@@ -210,8 +210,14 @@ namespace Spreadsheet.ViewModels.ThreadedComments
 			_parent.OnCommentInserted(this);
 		}
 
+		/// <summary>A reply (the side bar's and the floating comment's) asks the "Threaded Comment" lock first.</summary>
 		protected override void InsertReplyImpl(object param)
 		{
+			if (EldaNix.Current.FeatureIsLocked("Threaded Comment"))
+			{
+				return;
+			}
+
 			if (param is InsertReplyCommandParameter rcp &&
 					TryFindComment(rcp.ParentId, out CommentViewModel parentComment))
 			{
@@ -354,8 +360,17 @@ namespace Spreadsheet.ViewModels.ThreadedComments
 			AddTemporaryThreadImpl(this);
 		}
 
+		/// <summary>
+		/// A new comment (the side bar's New Comment as well as the window's comment commands, which ask it first)
+		/// asks the "Threaded Comment" lock: a free user meets the locked-feature dialog.
+		/// </summary>
 		protected override void AddTemporaryThreadImpl(object param)
 		{
+			if (EldaNix.Current.FeatureIsLocked("Threaded Comment"))
+			{
+				return;
+			}
+
 			ThreadedCommentUI data = new();
 			int n = Threads.Count;
 
