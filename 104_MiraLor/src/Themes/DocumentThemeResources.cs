@@ -9,7 +9,8 @@ namespace MiraLor.Themes
     /// <summary>
     /// The document programs' theme resources (the word processor, spreadsheet, presentations and PDF programs): the
     /// shared colour tables and image monikers, and the shared pages that their common code looks up by key (the dialog
-    /// window style, the comments' templates); each program's App.xaml merges its own dictionaries.
+    /// window style, the comments' templates) or by type (the banderols panel's style and its banderols' templates); each
+    /// program's App.xaml merges its own dictionaries.
     /// </summary>
     public class DocumentThemeResources : CommonThemeResources, IApplicationResources
     {
@@ -20,6 +21,7 @@ namespace MiraLor.Themes
 
         protected override void LoadApplicationResources()
         {
+            base.AddDictionary("pack://application:,,,/OfficeSuite;component/generic.xaml");
             base.AddDictionary("pack://application:,,,/OfficeSuite;component/windowbasestyle.xaml");
             base.AddDictionary("pack://application:,,,/OfficeSuite;component/comments/threadedcommentsresources.xaml");
         }

@@ -7203,5 +7203,17 @@ namespace QuareFen.Localization.Resources {
                 return ResourceManager.GetString("ZoomLevel_Percent", resourceCulture);
             }
         }
+        
+        public static string PossibleDataLossBanderolMessage {
+            get {
+                return ResourceManager.GetString("PossibleDataLossBanderolMessage", resourceCulture);
+            }
+        }
+        
+        public static string ExternalLinksBanderolUpdateButton {
+            get {
+                return ResourceManager.GetString("ExternalLinksBanderolUpdateButton", resourceCulture);
+            }
+        }
     }
 }

@@ -78,6 +78,21 @@ namespace OfficeSuite.Tests.Resources
             Assert.Empty(keys.Split(',').Where(key => !baml.Contains(key)));
         }
 
+        /// <summary>
+        /// The spreadsheet window's BanderolsPanelControl draws the .csv file's banderol: the panel's default style (its
+        /// DefaultStyleKey is its own type, and the library has no theme dictionary) and the banderol's template, with its
+        /// warning and close button, are in a page that the document programs' DocumentThemeResources merges at their start.
+        /// </summary>
+        [Fact]
+        public void TheBanderolsPanelsStyleAndTheCsvBanderolsTemplateAreInAPageThatTheDocumentProgramsMerge()
+        {
+            var pages = Regex.Matches(Source("104_MiraLor/src/Themes/DocumentThemeResources.cs"), @"AddDictionary\(""([^""]+)""\)")
+                .Cast<Match>().Select(match => Encoding.UTF8.GetString(LibraryPages[LibraryPageName(match.Groups[1].Value)])).ToList();
+
+            Assert.Contains(pages, baml => new[] { "BanderolsPanelControl", "PossibleDataLossBanderolViewModel", "PossibleDataLossBanderolMessage", "CloseCommand" }
+                .All(part => baml.Contains(part)));
+        }
+
         [Fact]
         public void TheAboutPagesListsAndTemplateAreResourcesOfTheLibrary()
         {
