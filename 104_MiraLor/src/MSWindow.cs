@@ -394,10 +394,20 @@ namespace MiraLor
             return ViewModel?.Document != null && !HasRunningTask && !ViewModel.Document.IsReadOnly;
         }
 
-        /// <summary>The file menu's print page shows the print settings and the preview.</summary>
+        /// <summary>
+        /// Ctrl+P and the file menu show the print page (its print settings and preview); the page's Print, past its
+        /// locked-feature check, hands the page back with the command and the page prints.
+        /// </summary>
         protected virtual void FileMenuPrintExecuted(object sender, EventArgs args)
         {
-            ShowFileMenu(true, "Print");
+            if ((args as ExecutedRoutedEventArgs)?.Parameter is FileMenuPrintViewModelBase printPage)
+            {
+                SetRunningTask(printPage.PrintTheDocument() ?? Task.CompletedTask, "MSWindow.Print");
+            }
+            else
+            {
+                ShowFileMenu(true, "Print");
+            }
         }
 
         /// <summary>

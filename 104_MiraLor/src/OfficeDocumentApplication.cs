@@ -169,6 +169,8 @@ public abstract class OfficeDocumentApplication : EldaNix, QuareFen.Windows.Comm
     QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider resourcesProvider = serviceLocator.GetInstance<
       QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider
     >();
+    // The programs' prompts, labels and file filters localize their ids over the program's string tables.
+    OfficeSuite.Localization.LocalizersRegistry.ActiveLocalizer = id => resourcesProvider.GetString(id) ?? id;
 
     MiraLor.Localization.CultureSelector cultureSelector = new MiraLor.Localization.CultureSelector(
       uILanguageStore,

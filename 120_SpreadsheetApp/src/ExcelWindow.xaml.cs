@@ -116,22 +116,6 @@ namespace SpreadsheetApp
         }
 
         /// <summary>
-        /// Ctrl+P and the file menu show the print page; the page's Print, past its locked-feature check, hands its
-        /// settings back with the command and the engine prints them.
-        /// </summary>
-        protected override void FileMenuPrintExecuted(object sender, EventArgs args)
-        {
-            if ((args as ExecutedRoutedEventArgs)?.Parameter is FileMenuPrintViewModelBase printPage)
-            {
-                SetRunningTask(printPage.PrintTheDocument() ?? Task.CompletedTask, "ExcelWindow.Print");
-            }
-            else
-            {
-                base.FileMenuPrintExecuted(sender, args);
-            }
-        }
-
-        /// <summary>
         /// Asks where to write the PDF; the export page's command has passed the locked-feature check and exports with
         /// the page's settings, the file menu's item saves as PDF, whose check Save As makes.
         /// </summary>

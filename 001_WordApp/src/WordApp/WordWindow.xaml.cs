@@ -482,7 +482,8 @@ namespace WordApp
             AddCommandBinding(WordCommands.OpenParagraphDialog, OpenParagraphDialogExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(OfficeCommandsBase.SetBulletValueCommon, SetBulletValueExecuted, CanExecuteInsert, CommandTypeFlags.ChangeCommand);
             AddCommandBinding(OfficeCommandsBase.SetNumberingValueCommon, SetNumberingValueExecuted, CanExecuteSetNumberingValue, CommandTypeFlags.ChangeCommand);
-            AddCommandBinding(OfficeCommandsBase.ExportToPDF, ExportToPdfExecuted, CanExecuteExportToPdf, CommandTypeFlags.ReadCommand, "Export To PDF");
+            // the export page's command has asked for the Export To PDF lock (FileMenuPrintViewModel.ExportToPdfCommand)
+            AddCommandBinding(OfficeCommandsBase.ExportToPDF, ExportToPdfExecuted, CanExecuteExportToPdf, CommandTypeFlags.ReadCommand);
             // the clipboard, select all, find and replace at the page view's selection
             AddCommandBinding(ApplicationCommands.Copy, (s, e) => PagesVM.CopyText(), CanExecuteCopy, CommandTypeFlags.ReadCommand);
             AddCommandBinding(ApplicationCommands.Cut, (s, e) => PagesVM.CutText(), CanExecuteCut, CommandTypeFlags.ChangeInFillForms);

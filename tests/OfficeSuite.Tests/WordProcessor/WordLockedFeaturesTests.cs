@@ -30,7 +30,7 @@ namespace OfficeSuite.Tests.WordProcessor
         }
 
         /// <summary>
-        /// Export to PDF (the window's premium binding and the Save As to PDF) and Print ask the program's locked-feature
+        /// Export to PDF (the export page's command and the Save As to PDF) and Print ask the program's locked-feature
         /// dialog service, which shows the dialog for a feature of the program's list that the locker locks: so a free
         /// user gets it, and may go on with the watermark (which the engine draws while the locker locks the feature), as
         /// the spreadsheet's user does.
