@@ -52,12 +52,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string AccessDeniedError {
-            get {
-                return ResourceManager.GetString("AccessDeniedError", resourceCulture);
-            }
-        }
-        
         public static string AccessRightsChangedTitle {
             get {
                 return ResourceManager.GetString("AccessRightsChangedTitle", resourceCulture);
@@ -202,30 +196,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string AIFeatureEnhancedWriting {
-            get {
-                return ResourceManager.GetString("AIFeatureEnhancedWriting", resourceCulture);
-            }
-        }
-        
-        public static string AIFeatureEnhancedWritingDescription {
-            get {
-                return ResourceManager.GetString("AIFeatureEnhancedWritingDescription", resourceCulture);
-            }
-        }
-        
-        public static string AIFeatureParaphrasing {
-            get {
-                return ResourceManager.GetString("AIFeatureParaphrasing", resourceCulture);
-            }
-        }
-        
-        public static string AIFeatureParaphrasingDescription {
-            get {
-                return ResourceManager.GetString("AIFeatureParaphrasingDescription", resourceCulture);
-            }
-        }
-        
         public static string AIFixGrammarButtonTitle {
             get {
                 return ResourceManager.GetString("AIFixGrammarButtonTitle", resourceCulture);
@@ -346,12 +316,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string AttachingFileText {
-            get {
-                return ResourceManager.GetString("AttachingFileText", resourceCulture);
-            }
-        }
-        
         public static string AutoSave {
             get {
                 return ResourceManager.GetString("AutoSave", resourceCulture);
@@ -466,18 +430,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string BookmarkGoToActionDialogTitle {
-            get {
-                return ResourceManager.GetString("BookmarkGoToActionDialogTitle", resourceCulture);
-            }
-        }
-        
-        public static string BookmarkWebLinkDialogTitle {
-            get {
-                return ResourceManager.GetString("BookmarkWebLinkDialogTitle", resourceCulture);
-            }
-        }
-        
         public static string BrivoViaNotLoggedError {
             get {
                 return ResourceManager.GetString("BrivoViaNotLoggedError", resourceCulture);
@@ -493,12 +445,6 @@ namespace QuareFen.Localization.Resources {
         public static string btCheckForUpdates {
             get {
                 return ResourceManager.GetString("btCheckForUpdates", resourceCulture);
-            }
-        }
-        
-        public static string btDeleteAllAnnotations {
-            get {
-                return ResourceManager.GetString("btDeleteAllAnnotations", resourceCulture);
             }
         }
         
@@ -616,24 +562,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string ConvertPackTitle {
-            get {
-                return ResourceManager.GetString("ConvertPackTitle", resourceCulture);
-            }
-        }
-        
-        public static string ConvertPdfDialogTitle {
-            get {
-                return ResourceManager.GetString("ConvertPdfDialogTitle", resourceCulture);
-            }
-        }
-        
-        public static string CorruptedFileError {
-            get {
-                return ResourceManager.GetString("CorruptedFileError", resourceCulture);
-            }
-        }
-        
         public static string CreateAnAccountButtonText {
             get {
                 return ResourceManager.GetString("CreateAnAccountButtonText", resourceCulture);
@@ -646,171 +574,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string DeleteAllAnnotationsDialogMessage {
-            get {
-                return ResourceManager.GetString("DeleteAllAnnotationsDialogMessage", resourceCulture);
-            }
-        }
-        
-        public static string DeletePages_EmptyCustomRange {
-            get {
-                return ResourceManager.GetString("DeletePages_EmptyCustomRange", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_ChainStatus_path_building_failed {
-            get {
-                return ResourceManager.GetString("DigitalSignature_ChainStatus_path_building_failed", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_ChainStatus_path_successfully_built {
-            get {
-                return ResourceManager.GetString("DigitalSignature_ChainStatus_path_successfully_built", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_Description {
-            get {
-                return ResourceManager.GetString("DigitalSignature_Description", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_RevocationChecks_Done {
-            get {
-                return ResourceManager.GetString("DigitalSignature_RevocationChecks_Done", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_RevocationChecks_NotRequired {
-            get {
-                return ResourceManager.GetString("DigitalSignature_RevocationChecks_NotRequired", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_RevocationChecks_RequiredSkipped {
-            get {
-                return ResourceManager.GetString("DigitalSignature_RevocationChecks_RequiredSkipped", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_Status_INVALID {
-            get {
-                return ResourceManager.GetString("DigitalSignature_Status_INVALID", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_Status_VALID {
-            get {
-                return ResourceManager.GetString("DigitalSignature_Status_VALID", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignature_UNKNOWN_Description {
-            get {
-                return ResourceManager.GetString("DigitalSignature_UNKNOWN_Description", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignatures_status_description_Invalid {
-            get {
-                return ResourceManager.GetString("DigitalSignatures_status_description_Invalid", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignatures_status_description_NotTrusted {
-            get {
-                return ResourceManager.GetString("DigitalSignatures_status_description_NotTrusted", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignatures_status_description_NotValidated {
-            get {
-                return ResourceManager.GetString("DigitalSignatures_status_description_NotValidated", resourceCulture);
-            }
-        }
-        
-        public static string DigitalSignatures_status_description_Valid {
-            get {
-                return ResourceManager.GetString("DigitalSignatures_status_description_Valid", resourceCulture);
-            }
-        }
-        
-        public static string DocumentConversionError {
-            get {
-                return ResourceManager.GetString("DocumentConversionError", resourceCulture);
-            }
-        }
-        
         public static string DocumentDeletedWhileCollaborating {
             get {
                 return ResourceManager.GetString("DocumentDeletedWhileCollaborating", resourceCulture);
-            }
-        }
-        
-        public static string DocumentOperationAllowed {
-            get {
-                return ResourceManager.GetString("DocumentOperationAllowed", resourceCulture);
-            }
-        }
-        
-        public static string DocumentOperationNotAllowed {
-            get {
-                return ResourceManager.GetString("DocumentOperationNotAllowed", resourceCulture);
-            }
-        }
-        
-        public static string DocumentRestrictionCommenting {
-            get {
-                return ResourceManager.GetString("DocumentRestrictionCommenting", resourceCulture);
-            }
-        }
-        
-        public static string DocumentRestrictionContentCopying {
-            get {
-                return ResourceManager.GetString("DocumentRestrictionContentCopying", resourceCulture);
-            }
-        }
-        
-        public static string DocumentRestrictionContentCopyingForAccessibility {
-            get {
-                return ResourceManager.GetString("DocumentRestrictionContentCopyingForAccessibility", resourceCulture);
-            }
-        }
-        
-        public static string DocumentRestrictionDocumentAssembly {
-            get {
-                return ResourceManager.GetString("DocumentRestrictionDocumentAssembly", resourceCulture);
-            }
-        }
-        
-        public static string DocumentRestrictionFillInForms {
-            get {
-                return ResourceManager.GetString("DocumentRestrictionFillInForms", resourceCulture);
-            }
-        }
-        
-        public static string DocumentRestrictionPageExtraction {
-            get {
-                return ResourceManager.GetString("DocumentRestrictionPageExtraction", resourceCulture);
-            }
-        }
-        
-        public static string DocumentRestrictionPrinting {
-            get {
-                return ResourceManager.GetString("DocumentRestrictionPrinting", resourceCulture);
-            }
-        }
-        
-        public static string DocumentRestrictionSigning {
-            get {
-                return ResourceManager.GetString("DocumentRestrictionSigning", resourceCulture);
-            }
-        }
-        
-        public static string DocumentsDefaultAppDialogTitle {
-            get {
-                return ResourceManager.GetString("DocumentsDefaultAppDialogTitle", resourceCulture);
             }
         }
         
@@ -874,12 +640,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string EditUrl_EmptyUrl {
-            get {
-                return ResourceManager.GetString("EditUrl_EmptyUrl", resourceCulture);
-            }
-        }
-        
         public static string ElranexDocsCartPurchaseWithTrialMessage {
             get {
                 return ResourceManager.GetString("ElranexDocsCartPurchaseWithTrialMessage", resourceCulture);
@@ -889,36 +649,6 @@ namespace QuareFen.Localization.Resources {
         public static string ElranexSlidesCartPurchaseWithTrialMessage {
             get {
                 return ResourceManager.GetString("ElranexSlidesCartPurchaseWithTrialMessage", resourceCulture);
-            }
-        }
-        
-        public static string EmailRegistration_AccountAlreadyExist {
-            get {
-                return ResourceManager.GetString("EmailRegistration_AccountAlreadyExist", resourceCulture);
-            }
-        }
-        
-        public static string EmailRegistration_ConfirmEmailDescription {
-            get {
-                return ResourceManager.GetString("EmailRegistration_ConfirmEmailDescription", resourceCulture);
-            }
-        }
-        
-        public static string EmailRegistration_ConfirmEmailTitle {
-            get {
-                return ResourceManager.GetString("EmailRegistration_ConfirmEmailTitle", resourceCulture);
-            }
-        }
-        
-        public static string EmailRegistration_TrialAlreadyActive {
-            get {
-                return ResourceManager.GetString("EmailRegistration_TrialAlreadyActive", resourceCulture);
-            }
-        }
-        
-        public static string EmailRegistration_TrialConsumedError {
-            get {
-                return ResourceManager.GetString("EmailRegistration_TrialConsumedError", resourceCulture);
             }
         }
         
@@ -958,36 +688,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string EncryptionAlgorithmCombo_AESV2 {
-            get {
-                return ResourceManager.GetString("EncryptionAlgorithmCombo_AESV2", resourceCulture);
-            }
-        }
-        
-        public static string EncryptionAlgorithmCombo_AESV3 {
-            get {
-                return ResourceManager.GetString("EncryptionAlgorithmCombo_AESV3", resourceCulture);
-            }
-        }
-        
-        public static string EncryptionAlgorithmCombo_V2 {
-            get {
-                return ResourceManager.GetString("EncryptionAlgorithmCombo_V2", resourceCulture);
-            }
-        }
-        
-        public static string EnterOwnerPassword {
-            get {
-                return ResourceManager.GetString("EnterOwnerPassword", resourceCulture);
-            }
-        }
-        
-        public static string EnterPassword {
-            get {
-                return ResourceManager.GetString("EnterPassword", resourceCulture);
-            }
-        }
-        
         public static string ErrorOccuredTitle {
             get {
                 return ResourceManager.GetString("ErrorOccuredTitle", resourceCulture);
@@ -1000,39 +700,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string ExpertPackTitle {
-            get {
-                return ResourceManager.GetString("ExpertPackTitle", resourceCulture);
-            }
-        }
-        
         public static string Export {
             get {
                 return ResourceManager.GetString("Export", resourceCulture);
-            }
-        }
-        
-        public static string ExportCollapsed_Header {
-            get {
-                return ResourceManager.GetString("ExportCollapsed_Header", resourceCulture);
-            }
-        }
-        
-        public static string ExportedFileIsTooLongMessage {
-            get {
-                return ResourceManager.GetString("ExportedFileIsTooLongMessage", resourceCulture);
-            }
-        }
-        
-        public static string ExportedFileIsTooLongTitle {
-            get {
-                return ResourceManager.GetString("ExportedFileIsTooLongTitle", resourceCulture);
-            }
-        }
-        
-        public static string ExportFileStatusText {
-            get {
-                return ResourceManager.GetString("ExportFileStatusText", resourceCulture);
             }
         }
         
@@ -1057,12 +727,6 @@ namespace QuareFen.Localization.Resources {
         public static string ExtendLicenseBanderolMessage {
             get {
                 return ResourceManager.GetString("ExtendLicenseBanderolMessage", resourceCulture);
-            }
-        }
-        
-        public static string ExtendLicenseBanderolMessage2 {
-            get {
-                return ResourceManager.GetString("ExtendLicenseBanderolMessage2", resourceCulture);
             }
         }
         
@@ -1126,18 +790,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string FileMenuInfoDocumentRestrictionsSummary {
-            get {
-                return ResourceManager.GetString("FileMenuInfoDocumentRestrictionsSummary", resourceCulture);
-            }
-        }
-        
-        public static string FileMenuInfoKeywords {
-            get {
-                return ResourceManager.GetString("FileMenuInfoKeywords", resourceCulture);
-            }
-        }
-        
         public static string FileMenuSettings_CurrentApp_Preferences {
             get {
                 return ResourceManager.GetString("FileMenuSettings_CurrentApp_Preferences", resourceCulture);
@@ -1186,21 +838,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string FillAndSignAnnotationWarning {
-            get {
-                return ResourceManager.GetString("FillAndSignAnnotationWarning", resourceCulture);
-            }
-        }
-        
         public static string FillFormsBanderolMessage {
             get {
                 return ResourceManager.GetString("FillFormsBanderolMessage", resourceCulture);
-            }
-        }
-        
-        public static string FindReplaceDialog_EOD {
-            get {
-                return ResourceManager.GetString("FindReplaceDialog_EOD", resourceCulture);
             }
         }
         
@@ -1240,18 +880,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string GeneralDialog_Close {
-            get {
-                return ResourceManager.GetString("GeneralDialog_Close", resourceCulture);
-            }
-        }
-        
-        public static string GeneralDialog_Confirm {
-            get {
-                return ResourceManager.GetString("GeneralDialog_Confirm", resourceCulture);
-            }
-        }
-        
         public static string GeneralDialog_DontAskAgain {
             get {
                 return ResourceManager.GetString("GeneralDialog_DontAskAgain", resourceCulture);
@@ -1270,21 +898,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string GeneralDialog_ReadOnly {
-            get {
-                return ResourceManager.GetString("GeneralDialog_ReadOnly", resourceCulture);
-            }
-        }
-        
         public static string GeneralDialog_Retry {
             get {
                 return ResourceManager.GetString("GeneralDialog_Retry", resourceCulture);
-            }
-        }
-        
-        public static string GeneralDialog_SaveACopy {
-            get {
-                return ResourceManager.GetString("GeneralDialog_SaveACopy", resourceCulture);
             }
         }
         
@@ -1300,33 +916,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string GeneralFailedMessage {
-            get {
-                return ResourceManager.GetString("GeneralFailedMessage", resourceCulture);
-            }
-        }
-        
-        public static string Generic_MoreColors {
-            get {
-                return ResourceManager.GetString("Generic_MoreColors", resourceCulture);
-            }
-        }
-        
         public static string Generic_NoColorsAutomatic {
             get {
                 return ResourceManager.GetString("Generic_NoColorsAutomatic", resourceCulture);
-            }
-        }
-        
-        public static string Generic_RecentColors {
-            get {
-                return ResourceManager.GetString("Generic_RecentColors", resourceCulture);
-            }
-        }
-        
-        public static string Generic_StandardColors {
-            get {
-                return ResourceManager.GetString("Generic_StandardColors", resourceCulture);
             }
         }
         
@@ -1384,45 +976,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string Icon_MissingIcon {
-            get {
-                return ResourceManager.GetString("Icon_MissingIcon", resourceCulture);
-            }
-        }
-        
-        public static string IconGroup {
-            get {
-                return ResourceManager.GetString("IconGroup", resourceCulture);
-            }
-        }
-        
         public static string IgnoreAllSpellCheckMenuItem {
             get {
                 return ResourceManager.GetString("IgnoreAllSpellCheckMenuItem", resourceCulture);
-            }
-        }
-        
-        public static string ImportedClipboardImageLabel {
-            get {
-                return ResourceManager.GetString("ImportedClipboardImageLabel", resourceCulture);
-            }
-        }
-        
-        public static string ImportingPagesMessage {
-            get {
-                return ResourceManager.GetString("ImportingPagesMessage", resourceCulture);
-            }
-        }
-        
-        public static string InserPagesDialog_Of {
-            get {
-                return ResourceManager.GetString("InserPagesDialog_Of", resourceCulture);
-            }
-        }
-        
-        public static string InserPagesDialog_Title {
-            get {
-                return ResourceManager.GetString("InserPagesDialog_Title", resourceCulture);
             }
         }
         
@@ -1564,12 +1120,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string InvalidCertificateError {
-            get {
-                return ResourceManager.GetString("InvalidCertificateError", resourceCulture);
-            }
-        }
-        
         public static string InvalidEmail {
             get {
                 return ResourceManager.GetString("InvalidEmail", resourceCulture);
@@ -1582,27 +1132,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string InvalidPageNumberMessage {
-            get {
-                return ResourceManager.GetString("InvalidPageNumberMessage", resourceCulture);
-            }
-        }
-        
-        public static string InvalidPageNumberSequenceMessage {
-            get {
-                return ResourceManager.GetString("InvalidPageNumberSequenceMessage", resourceCulture);
-            }
-        }
-        
         public static string InvalidPageRangeMessage {
             get {
                 return ResourceManager.GetString("InvalidPageRangeMessage", resourceCulture);
-            }
-        }
-        
-        public static string InvalidTimestampError {
-            get {
-                return ResourceManager.GetString("InvalidTimestampError", resourceCulture);
             }
         }
         
@@ -1681,12 +1213,6 @@ namespace QuareFen.Localization.Resources {
         public static string IssueReportZipFileType {
             get {
                 return ResourceManager.GetString("IssueReportZipFileType", resourceCulture);
-            }
-        }
-        
-        public static string Label_Untitled {
-            get {
-                return ResourceManager.GetString("Label_Untitled", resourceCulture);
             }
         }
         
@@ -3790,48 +3316,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string LicenseDurationBilledForManyMonths {
-            get {
-                return ResourceManager.GetString("LicenseDurationBilledForManyMonths", resourceCulture);
-            }
-        }
-        
-        public static string LicenseDurationBilledForManyYears {
-            get {
-                return ResourceManager.GetString("LicenseDurationBilledForManyYears", resourceCulture);
-            }
-        }
-        
-        public static string LicenseDurationBilledForOneMonth {
-            get {
-                return ResourceManager.GetString("LicenseDurationBilledForOneMonth", resourceCulture);
-            }
-        }
-        
-        public static string LicenseDurationBilledForOneYear {
-            get {
-                return ResourceManager.GetString("LicenseDurationBilledForOneYear", resourceCulture);
-            }
-        }
-        
-        public static string LicenseDurationMonthlySubscription {
-            get {
-                return ResourceManager.GetString("LicenseDurationMonthlySubscription", resourceCulture);
-            }
-        }
-        
-        public static string LicenseDurationYearlySubscription {
-            get {
-                return ResourceManager.GetString("LicenseDurationYearlySubscription", resourceCulture);
-            }
-        }
-        
-        public static string LicenseExpiredMessage {
-            get {
-                return ResourceManager.GetString("LicenseExpiredMessage", resourceCulture);
-            }
-        }
-        
         public static string LINE {
             get {
                 return ResourceManager.GetString("LINE", resourceCulture);
@@ -3847,12 +3331,6 @@ namespace QuareFen.Localization.Resources {
         public static string LinkSharingIsOff {
             get {
                 return ResourceManager.GetString("LinkSharingIsOff", resourceCulture);
-            }
-        }
-        
-        public static string LinkTooltipTitle {
-            get {
-                return ResourceManager.GetString("LinkTooltipTitle", resourceCulture);
             }
         }
         
@@ -3943,72 +3421,6 @@ namespace QuareFen.Localization.Resources {
         public static string miCut {
             get {
                 return ResourceManager.GetString("miCut", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoApplication {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoApplication", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoCreated {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoCreated", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoLastModified {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoLastModified", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoNotSavedYet {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoNotSavedYet", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoPages {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoPages", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoPageSize {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoPageSize", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoPDFVersion {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoPDFVersion", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoProducer {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoProducer", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoSize {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoSize", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoSubject {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoSubject", resourceCulture);
-            }
-        }
-        
-        public static string miFileMenuInfoTitle {
-            get {
-                return ResourceManager.GetString("miFileMenuInfoTitle", resourceCulture);
             }
         }
         
@@ -4168,12 +3580,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string MissingUserPasswordWarning {
-            get {
-                return ResourceManager.GetString("MissingUserPasswordWarning", resourceCulture);
-            }
-        }
-        
         public static string miStartFileMenuBoxDrive {
             get {
                 return ResourceManager.GetString("miStartFileMenuBoxDrive", resourceCulture);
@@ -4195,12 +3601,6 @@ namespace QuareFen.Localization.Resources {
         public static string miStartFileMenuGoogleDrive {
             get {
                 return ResourceManager.GetString("miStartFileMenuGoogleDrive", resourceCulture);
-            }
-        }
-        
-        public static string miStartFileMenuNew {
-            get {
-                return ResourceManager.GetString("miStartFileMenuNew", resourceCulture);
             }
         }
         
@@ -4456,21 +3856,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string NoSelectionPagesErrorMessage {
-            get {
-                return ResourceManager.GetString("NoSelectionPagesErrorMessage", resourceCulture);
-            }
-        }
-        
         public static string NoSuggestionsSpellCheckMenuItem {
             get {
                 return ResourceManager.GetString("NoSuggestionsSpellCheckMenuItem", resourceCulture);
-            }
-        }
-        
-        public static string NotAvailable {
-            get {
-                return ResourceManager.GetString("NotAvailable", resourceCulture);
             }
         }
         
@@ -4501,12 +3889,6 @@ namespace QuareFen.Localization.Resources {
         public static string NumberAndUnitDisplayPosition {
             get {
                 return ResourceManager.GetString("NumberAndUnitDisplayPosition", resourceCulture);
-            }
-        }
-        
-        public static string OCRSettingsDialogTitle {
-            get {
-                return ResourceManager.GetString("OCRSettingsDialogTitle", resourceCulture);
             }
         }
         
@@ -4723,12 +4105,6 @@ namespace QuareFen.Localization.Resources {
         public static string OpenFailedError {
             get {
                 return ResourceManager.GetString("OpenFailedError", resourceCulture);
-            }
-        }
-        
-        public static string OpenFileDialogFilterAllFiles {
-            get {
-                return ResourceManager.GetString("OpenFileDialogFilterAllFiles", resourceCulture);
             }
         }
         
@@ -5548,18 +4924,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string OutOfMemoryError {
-            get {
-                return ResourceManager.GetString("OutOfMemoryError", resourceCulture);
-            }
-        }
-        
-        public static string PageLabelsDialog_Title {
-            get {
-                return ResourceManager.GetString("PageLabelsDialog_Title", resourceCulture);
-            }
-        }
-        
         public static string PageSetup_PaperTab_PaperSource_DefaultTray {
             get {
                 return ResourceManager.GetString("PageSetup_PaperTab_PaperSource_DefaultTray", resourceCulture);
@@ -6262,54 +5626,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string PdfChangePasswordWarning {
-            get {
-                return ResourceManager.GetString("PdfChangePasswordWarning", resourceCulture);
-            }
-        }
-        
-        public static string PdfErr_CharSpacing_OutOfRange {
-            get {
-                return ResourceManager.GetString("PdfErr_CharSpacing_OutOfRange", resourceCulture);
-            }
-        }
-        
-        public static string PdfErr_HorizScaling_OutOfRange {
-            get {
-                return ResourceManager.GetString("PdfErr_HorizScaling_OutOfRange", resourceCulture);
-            }
-        }
-        
-        public static string PDFExportDialogTitle {
-            get {
-                return ResourceManager.GetString("PDFExportDialogTitle", resourceCulture);
-            }
-        }
-        
-        public static string PDFExporUploadingDocument {
-            get {
-                return ResourceManager.GetString("PDFExporUploadingDocument", resourceCulture);
-            }
-        }
-        
-        public static string PDFExtraPrintWatermark {
-            get {
-                return ResourceManager.GetString("PDFExtraPrintWatermark", resourceCulture);
-            }
-        }
-        
-        public static string PdfSaveAsReadOnly {
-            get {
-                return ResourceManager.GetString("PdfSaveAsReadOnly", resourceCulture);
-            }
-        }
-        
-        public static string PdfSnapshot_PlateText {
-            get {
-                return ResourceManager.GetString("PdfSnapshot_PlateText", resourceCulture);
-            }
-        }
-        
         public static string PdfTableFeature2 {
             get {
                 return ResourceManager.GetString("PdfTableFeature2", resourceCulture);
@@ -6367,18 +5683,6 @@ namespace QuareFen.Localization.Resources {
         public static string PrintAndExportToPdfsFeature {
             get {
                 return ResourceManager.GetString("PrintAndExportToPdfsFeature", resourceCulture);
-            }
-        }
-        
-        public static string PrintCustomScaleOutOfRangeError {
-            get {
-                return ResourceManager.GetString("PrintCustomScaleOutOfRangeError", resourceCulture);
-            }
-        }
-        
-        public static string PrintDocumentFailed {
-            get {
-                return ResourceManager.GetString("PrintDocumentFailed", resourceCulture);
             }
         }
         
@@ -6556,12 +5860,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string PrintWatermark {
-            get {
-                return ResourceManager.GetString("PrintWatermark", resourceCulture);
-            }
-        }
-        
         public static string ProductNotFoundTitle {
             get {
                 return ResourceManager.GetString("ProductNotFoundTitle", resourceCulture);
@@ -6577,18 +5875,6 @@ namespace QuareFen.Localization.Resources {
         public static string ProofingOptionsBanderolUnsupportedLanguageMessage {
             get {
                 return ResourceManager.GetString("ProofingOptionsBanderolUnsupportedLanguageMessage", resourceCulture);
-            }
-        }
-        
-        public static string ProtectDocumentDialog_Title {
-            get {
-                return ResourceManager.GetString("ProtectDocumentDialog_Title", resourceCulture);
-            }
-        }
-        
-        public static string ProtectedPDFExportIsNotSupported {
-            get {
-                return ResourceManager.GetString("ProtectedPDFExportIsNotSupported", resourceCulture);
             }
         }
         
@@ -6748,36 +6034,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string RemoveDocumentRestrictionDialog_EnterPassword {
-            get {
-                return ResourceManager.GetString("RemoveDocumentRestrictionDialog_EnterPassword", resourceCulture);
-            }
-        }
-        
-        public static string RemoveProtectionDialog_Title {
-            get {
-                return ResourceManager.GetString("RemoveProtectionDialog_Title", resourceCulture);
-            }
-        }
-        
-        public static string RemoveProtectionDialog_WrongPassword {
-            get {
-                return ResourceManager.GetString("RemoveProtectionDialog_WrongPassword", resourceCulture);
-            }
-        }
-        
-        public static string RemoveRestrictionDialog_Title {
-            get {
-                return ResourceManager.GetString("RemoveRestrictionDialog_Title", resourceCulture);
-            }
-        }
-        
-        public static string RemoveRestrictionDialog_WrongPasswordMessage {
-            get {
-                return ResourceManager.GetString("RemoveRestrictionDialog_WrongPasswordMessage", resourceCulture);
-            }
-        }
-        
         public static string RemoveWatermarkBanderolButton {
             get {
                 return ResourceManager.GetString("RemoveWatermarkBanderolButton", resourceCulture);
@@ -6796,33 +6052,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string RestrictDocument_FillForms_Dialog_Message {
-            get {
-                return ResourceManager.GetString("RestrictDocument_FillForms_Dialog_Message", resourceCulture);
-            }
-        }
-        
-        public static string RestrictDocumentDialog_Title {
-            get {
-                return ResourceManager.GetString("RestrictDocumentDialog_Title", resourceCulture);
-            }
-        }
-        
-        public static string RestrictionText {
-            get {
-                return ResourceManager.GetString("RestrictionText", resourceCulture);
-            }
-        }
-        
         public static string RootDirectory {
             get {
                 return ResourceManager.GetString("RootDirectory", resourceCulture);
-            }
-        }
-        
-        public static string RotatePagesDialog_Title {
-            get {
-                return ResourceManager.GetString("RotatePagesDialog_Title", resourceCulture);
             }
         }
         
@@ -6946,12 +6178,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string SaveChangesText {
-            get {
-                return ResourceManager.GetString("SaveChangesText", resourceCulture);
-            }
-        }
-        
         public static string SavedWithWatermarkBenefitConvert {
             get {
                 return ResourceManager.GetString("SavedWithWatermarkBenefitConvert", resourceCulture);
@@ -7009,60 +6235,6 @@ namespace QuareFen.Localization.Resources {
         public static string ScrollViewerPageIndicatorFormat {
             get {
                 return ResourceManager.GetString("ScrollViewerPageIndicatorFormat", resourceCulture);
-            }
-        }
-        
-        public static string SecurityWarningTitle {
-            get {
-                return ResourceManager.GetString("SecurityWarningTitle", resourceCulture);
-            }
-        }
-        
-        public static string SelectAreaForCheckboxTooltip {
-            get {
-                return ResourceManager.GetString("SelectAreaForCheckboxTooltip", resourceCulture);
-            }
-        }
-        
-        public static string SelectAreaForDropdownTooltip {
-            get {
-                return ResourceManager.GetString("SelectAreaForDropdownTooltip", resourceCulture);
-            }
-        }
-        
-        public static string SelectAreaForHighlightTooltip {
-            get {
-                return ResourceManager.GetString("SelectAreaForHighlightTooltip", resourceCulture);
-            }
-        }
-        
-        public static string SelectAreaForListboxTooltip {
-            get {
-                return ResourceManager.GetString("SelectAreaForListboxTooltip", resourceCulture);
-            }
-        }
-        
-        public static string SelectAreaForPushButtonTooltip {
-            get {
-                return ResourceManager.GetString("SelectAreaForPushButtonTooltip", resourceCulture);
-            }
-        }
-        
-        public static string SelectAreaForRadioButtonTooltip {
-            get {
-                return ResourceManager.GetString("SelectAreaForRadioButtonTooltip", resourceCulture);
-            }
-        }
-        
-        public static string SelectAreaForSignatureTooltip {
-            get {
-                return ResourceManager.GetString("SelectAreaForSignatureTooltip", resourceCulture);
-            }
-        }
-        
-        public static string SelectAreaForTextFieldTooltip {
-            get {
-                return ResourceManager.GetString("SelectAreaForTextFieldTooltip", resourceCulture);
             }
         }
         
@@ -7153,12 +6325,6 @@ namespace QuareFen.Localization.Resources {
         public static string ShareReadOnlyAccessBanderolMessage {
             get {
                 return ResourceManager.GetString("ShareReadOnlyAccessBanderolMessage", resourceCulture);
-            }
-        }
-        
-        public static string SignatureWidget_SignerInfo {
-            get {
-                return ResourceManager.GetString("SignatureWidget_SignerInfo", resourceCulture);
             }
         }
         
@@ -7273,12 +6439,6 @@ namespace QuareFen.Localization.Resources {
         public static string StandaloneTrialNormalSeverityBanderolMessage {
             get {
                 return ResourceManager.GetString("StandaloneTrialNormalSeverityBanderolMessage", resourceCulture);
-            }
-        }
-        
-        public static string StarterPackTitle {
-            get {
-                return ResourceManager.GetString("StarterPackTitle", resourceCulture);
             }
         }
         
@@ -7630,39 +6790,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string ThreadedComments_ResumeDiscardMessage {
-            get {
-                return ResourceManager.GetString("ThreadedComments_ResumeDiscardMessage", resourceCulture);
-            }
-        }
-        
         public static string ThreadedComments_ViewXMoreReplies {
             get {
                 return ResourceManager.GetString("ThreadedComments_ViewXMoreReplies", resourceCulture);
-            }
-        }
-        
-        public static string TimeStampNameURLErrorMessage {
-            get {
-                return ResourceManager.GetString("TimeStampNameURLErrorMessage", resourceCulture);
-            }
-        }
-        
-        public static string TimeStampServer_EditTitle {
-            get {
-                return ResourceManager.GetString("TimeStampServer_EditTitle", resourceCulture);
-            }
-        }
-        
-        public static string TimeStampServer_NewTitle {
-            get {
-                return ResourceManager.GetString("TimeStampServer_NewTitle", resourceCulture);
-            }
-        }
-        
-        public static string TimeStampServerError_Title {
-            get {
-                return ResourceManager.GetString("TimeStampServerError_Title", resourceCulture);
             }
         }
         
@@ -7702,45 +6832,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string TorlatixFeature1Subtitle {
-            get {
-                return ResourceManager.GetString("TorlatixFeature1Subtitle", resourceCulture);
-            }
-        }
-        
-        public static string TorlatixFeature1Title {
-            get {
-                return ResourceManager.GetString("TorlatixFeature1Title", resourceCulture);
-            }
-        }
-        
-        public static string TorlatixFeature2Subtitle {
-            get {
-                return ResourceManager.GetString("TorlatixFeature2Subtitle", resourceCulture);
-            }
-        }
-        
-        public static string TorlatixFeature2Title {
-            get {
-                return ResourceManager.GetString("TorlatixFeature2Title", resourceCulture);
-            }
-        }
-        
         public static string ToUseItToTheFullestText {
             get {
                 return ResourceManager.GetString("ToUseItToTheFullestText", resourceCulture);
-            }
-        }
-        
-        public static string TranslatingDocumentMessage {
-            get {
-                return ResourceManager.GetString("TranslatingDocumentMessage", resourceCulture);
-            }
-        }
-        
-        public static string TranslatingDocumentTitle {
-            get {
-                return ResourceManager.GetString("TranslatingDocumentTitle", resourceCulture);
             }
         }
         
@@ -7804,18 +6898,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string TrialExpiredBanderol {
-            get {
-                return ResourceManager.GetString("TrialExpiredBanderol", resourceCulture);
-            }
-        }
-        
-        public static string TrialFallbackStartTrialButtonText {
-            get {
-                return ResourceManager.GetString("TrialFallbackStartTrialButtonText", resourceCulture);
-            }
-        }
-        
         public static string TrialStarted_Month {
             get {
                 return ResourceManager.GetString("TrialStarted_Month", resourceCulture);
@@ -7825,48 +6907,6 @@ namespace QuareFen.Localization.Resources {
         public static string TrialStarted_Week {
             get {
                 return ResourceManager.GetString("TrialStarted_Week", resourceCulture);
-            }
-        }
-        
-        public static string TrialWithNoCardHelpCenterTip1 {
-            get {
-                return ResourceManager.GetString("TrialWithNoCardHelpCenterTip1", resourceCulture);
-            }
-        }
-        
-        public static string TrialWithNoCardHelpCenterTip2 {
-            get {
-                return ResourceManager.GetString("TrialWithNoCardHelpCenterTip2", resourceCulture);
-            }
-        }
-        
-        public static string TrialWithNoCardHelpCenterTip3 {
-            get {
-                return ResourceManager.GetString("TrialWithNoCardHelpCenterTip3", resourceCulture);
-            }
-        }
-        
-        public static string TrialWithoutCardReminderFeature1 {
-            get {
-                return ResourceManager.GetString("TrialWithoutCardReminderFeature1", resourceCulture);
-            }
-        }
-        
-        public static string TrialWithoutCardReminderFeature2 {
-            get {
-                return ResourceManager.GetString("TrialWithoutCardReminderFeature2", resourceCulture);
-            }
-        }
-        
-        public static string TrialWithoutCardReminderFeature3 {
-            get {
-                return ResourceManager.GetString("TrialWithoutCardReminderFeature3", resourceCulture);
-            }
-        }
-        
-        public static string TrialWithoutCardReminderFeature4 {
-            get {
-                return ResourceManager.GetString("TrialWithoutCardReminderFeature4", resourceCulture);
             }
         }
         
@@ -8014,24 +7054,6 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string UnsupportedCertificate {
-            get {
-                return ResourceManager.GetString("UnsupportedCertificate", resourceCulture);
-            }
-        }
-        
-        public static string UnsupportedEncryptionMethod {
-            get {
-                return ResourceManager.GetString("UnsupportedEncryptionMethod", resourceCulture);
-            }
-        }
-        
-        public static string UnsupportedFormatError {
-            get {
-                return ResourceManager.GetString("UnsupportedFormatError", resourceCulture);
-            }
-        }
-        
         public static string UnsupportedPivotFeaturesBanderol {
             get {
                 return ResourceManager.GetString("UnsupportedPivotFeaturesBanderol", resourceCulture);
@@ -8062,63 +7084,9 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
-        public static string UserRightsExtractionCombo_Copy {
-            get {
-                return ResourceManager.GetString("UserRightsExtractionCombo_Copy", resourceCulture);
-            }
-        }
-        
-        public static string UserRightsExtractionCombo_Extract {
-            get {
-                return ResourceManager.GetString("UserRightsExtractionCombo_Extract", resourceCulture);
-            }
-        }
-        
-        public static string UserRightsExtractionCombo_None {
-            get {
-                return ResourceManager.GetString("UserRightsExtractionCombo_None", resourceCulture);
-            }
-        }
-        
-        public static string UserRightsPrintingCombo_Hight {
-            get {
-                return ResourceManager.GetString("UserRightsPrintingCombo_Hight", resourceCulture);
-            }
-        }
-        
-        public static string UserRightsPrintingCombo_Low {
-            get {
-                return ResourceManager.GetString("UserRightsPrintingCombo_Low", resourceCulture);
-            }
-        }
-        
-        public static string UserRightsPrintingCombo_None {
-            get {
-                return ResourceManager.GetString("UserRightsPrintingCombo_None", resourceCulture);
-            }
-        }
-        
-        public static string Validation_CommonNumericEmptyValueDefault {
-            get {
-                return ResourceManager.GetString("Validation_CommonNumericEmptyValueDefault", resourceCulture);
-            }
-        }
-        
-        public static string Validation_CommonNumericIncorrectValueDefault {
-            get {
-                return ResourceManager.GetString("Validation_CommonNumericIncorrectValueDefault", resourceCulture);
-            }
-        }
-        
         public static string Validation_EntryNotPositiveInteger {
             get {
                 return ResourceManager.GetString("Validation_EntryNotPositiveInteger", resourceCulture);
-            }
-        }
-        
-        public static string Validation_ValidatedNumericEntryNotInRange {
-            get {
-                return ResourceManager.GetString("Validation_ValidatedNumericEntryNotInRange", resourceCulture);
             }
         }
         
@@ -8203,18 +7171,6 @@ namespace QuareFen.Localization.Resources {
         public static string WinbackPromoBanderolMessage {
             get {
                 return ResourceManager.GetString("WinbackPromoBanderolMessage", resourceCulture);
-            }
-        }
-        
-        public static string WordConfigureFileAssociations {
-            get {
-                return ResourceManager.GetString("WordConfigureFileAssociations", resourceCulture);
-            }
-        }
-        
-        public static string WordConfigureFileAssociationsWin10 {
-            get {
-                return ResourceManager.GetString("WordConfigureFileAssociationsWin10", resourceCulture);
             }
         }
         
