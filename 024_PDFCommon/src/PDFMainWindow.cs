@@ -548,6 +548,9 @@ namespace PDFCommon
                 ((DigitalSignaturesView)((ContentControl)DigitalSignaturesSideBar!).Content).ItemClick += OnEditWidget;
             }
 
+            // The attached files are listed while the side bar shows.
+            if (AttachmentsSideBar == null)
+                ((SideBarBase)Application.Current.Resources["AttachmentsSideBar"]).IsVisibleChanged += (sender, e) => Model.IsAttachmentsViewExpanded = (bool)e.NewValue;
             AttachmentsSideBar ??= Application.Current.Resources["AttachmentsSideBar"] as SideBarBase;
             LayersSideBar ??= Application.Current.Resources["LayersSideBar"] as SideBarBase;
 

@@ -89,8 +89,27 @@ namespace PDF.Controls
         /// <summary>Whether URIs written in the page's text act as links (see UriRanges).</summary>
         public bool IdentifyURIs { get; set; }
 
-        /// <summary>The part of the page that the container shows, in this view's coordinates.</summary>
-        public Rect Viewport { get; set; }
+        private Rect mViewport;
+
+        /// <summary>
+        /// The part of the page that the container shows, in this view's coordinates: the page's
+        /// viewport covers it and shows the page at this view's size from there.
+        /// </summary>
+        public Rect Viewport
+        {
+            get { return mViewport; }
+            set
+            {
+                mViewport = value;
+                SetLeft(ViewportCtrl, value.X);
+                SetTop(ViewportCtrl, value.Y);
+                ViewportCtrl.Width = value.Width;
+                ViewportCtrl.Height = value.Height;
+                ViewportCtrl.ApplyTemplate();
+                ViewportCtrl.SetContentSize(ActualWidth, ActualHeight);
+                ViewportCtrl.SetContentOffset(value.X, value.Y);
+            }
+        }
 
         /// <summary>Where the open markup popout stands, in this view's coordinates.</summary>
         public Rect PopoutRect { get; set; }

@@ -209,6 +209,7 @@ namespace PDFCommon
 				SignatureViewModel = CreateSignatureViewModel(value);
 
 				NotifyPropertyChanged(nameof(IslayersViewExpanded));
+				NotifyPropertyChanged(nameof(OptionalItems));
 				NotifyPropertyChanged(nameof(IsAttachmentsViewExpanded));
 				NotifyPropertyChanged(nameof(IsCoverPageEnabled));
 
@@ -1347,6 +1348,9 @@ namespace PDFCommon
 				RaisePropertyChanged(nameof(AttachmentsSideBarVM));
 			}
 		}
+
+		/// <summary>The layers side bar's items: the top items of the document's optional content.</summary>
+		public List<OptionalItemViewModel> OptionalItems => Document?.OptionalContent?.Items.Select(item => new OptionalItemViewModel(Document.OptionalContent, item, true)).ToList();
 
 		public bool IslayersViewExpanded
 		{

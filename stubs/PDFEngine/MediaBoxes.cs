@@ -1,6 +1,6 @@
 // Stand-in for the PDF engine's functions that the set-page-size dialog calls through the wrapper
-// (083's MediaBoxCalls.cs): the engine is a renderer and is not rebuilt. A page has no size here:
-// every call answers -989 (unsupported), the preview's transform its empty value.
+// (083's MediaBoxCalls.cs): the engine is a renderer and is not rebuilt. A page keeps no media box
+// here: every call answers -989 (unsupported), the preview's transform its empty value.
 namespace PDFEngine {
 public unsafe partial class Module1 {
     public static int PageGetMediaBox(CPdfPage* a0, CPdfRect* a1) { return -989; }

@@ -1,11 +1,15 @@
 // Stand-in for the PDF engine's native half, the C++ library that 083_PDF's wrapper calls: its
 // types (CPdf..., CXps..., NativeCppBlock..., Handle...) as unsafe structs and its global functions
 // (PDFEngine.Module1, the base of the wrapper's Module1), with exactly the members and signatures
-// that the wrapper uses. The engine is a renderer and is not rebuilt: nothing here parses, renders
-// or keeps a document. A document has no pages, text and rendering calls give empty results, and a
-// call whose result the wrapper checks answers -989, the engine's code for an unsupported
+// that the wrapper uses. The engine is a renderer and is not rebuilt: DocumentOpen reads a file
+// through PdfPig only for its page count and each page's size and rotation, and rendering draws a
+// blank white page. A page has no content, text or annotations; the other queries give empty results,
+// and a call whose result the wrapper checks answers -989, the engine's code for an unsupported
 // operation, so that the wrapper's own error path runs.
+using System;
+using System.Runtime.InteropServices;
 using tesseract;
+using UglyToad.PdfPig.Tokens;
 
 public enum __scrt_native_startup_state { __scrt_native_startup_not_started }
 public unsafe struct abm { }
@@ -126,6 +130,9 @@ public unsafe struct CPdfDictionary { }
 public unsafe struct CPdfDimensionAnnotation { }
 public unsafe struct CPdfDocument {
     public unsafe struct PageRange { }
+    // What DocumentOpen read of the file: its pages, in native memory that the stand-in keeps.
+    public int PageCount;
+    public CPdfPage* Pages;
     public int GetSignaturesStatus() { return default; }
     public long GetOriginalFileSize() { return default; }
     public int Save(char* a0, bool a1, bool a2) { return -989; }
@@ -151,7 +158,7 @@ public unsafe struct CPdfDocument {
     public CPdfForm* GetForm() { return default; }
     public ulong GetFullAccessPermissions() { return default; }
     public CPdfOutline* GetOutline() { return default; }
-    public int GetPageCount() { return default; }
+    public int GetPageCount() { fixed (CPdfDocument* self = &this) return self != null ? PageCount : 0; }
     public int GetPageLabelStyle(uint a0) { return default; }
     public char* GetPasswordString() { return default; }
     public ulong GetPermissions() { return default; }
@@ -312,6 +319,9 @@ public unsafe struct CPdfOutlineItem {
     public CPdfAction* GetAction() { return default; }
 }
 public unsafe struct CPdfPage {
+    // The page's size (its crop box in its rotation, in user units), unit and rotation, as PdfPig read them.
+    public double Width, Height, UserUnit;
+    public int Rotation;
     public void Release() { }
 }
 public unsafe struct CPdfPageImporter {
@@ -638,7 +648,10 @@ namespace tesseract {
 }
 public unsafe struct TextHandle { }
 public unsafe struct TPdfBitmap {
-    public void Release() { }
+    // Width x height pixels of 4 bytes (BGRA) over the caller's buffer.
+    public int Width, Height;
+    public byte* Pixels;
+    public void Release() { fixed (TPdfBitmap* self = &this) Marshal.FreeHGlobal((IntPtr)self); }
 }
 public unsafe struct TPdfPixelFormat { }
 public unsafe struct TreeHandle {
@@ -762,7 +775,11 @@ public unsafe partial class Module1 {
     public static int NameDictionaryRemoveEmbeddedFile(CPdfDocument* a0, char* a1) { return -989; }
     public static int NameDictionaryCommitModifications(CPdfDocument* a0) { return -989; }
     public static int DestinationGetPage(CPdfDestination* a0, CPdfDocument* a1, int* a2) { return -989; }
-    public static int DocumentLoadPage(CPdfDocument* a0, uint a1, CPdfPage** a2) { return -989; }
+    public static int DocumentLoadPage(CPdfDocument* a0, uint a1, CPdfPage** a2) {
+        if (a0 == null || a1 >= a0->PageCount) return -989;
+        *a2 = a0->Pages + a1;
+        return 0;
+    }
     public static int DocumentGetPageNumberById(CPdfDocument* a0, uint a1, uint a2, int* a3) { return -989; }
     public static CPdfFileSpecification* FileAttachmentAnnotationGetFileSpecification(CPdfFileAttachmentAnnotation* a0) { return null; }
     public static uint NameDictionaryGetEmbeddedFilesCount(CPdfDocument* a0) { return 0; }
@@ -1013,8 +1030,27 @@ public unsafe partial class Module1 {
     public static bool MatrixEquals(CPdfMatrix* a0, CPdfMatrix* a1) { return default; }
     public static int @new(ulong a0) { return default; }
     public static void NotifyOptionalContentItems(CPdfOptionalContentObserver* a0, object a1) { }
-    public static int OpenCachedDocument(object a0, char* a1, bool a2, CPdfDocumentEnvironmentImpl** a3) { return -989; }
-    public static int DocumentOpen(CPdfDocumentEnvironmentImpl* a0, char* a1, CPdfDocument** a2) { return -989; }
+    // The stand-in keeps no cache: the environment is empty.
+    public static int OpenCachedDocument(object a0, char* a1, bool a2, CPdfDocumentEnvironmentImpl** a3) { *a3 = null; return 0; }
+    // A file that PdfPig reads opens with its pages; any other answers -989.
+    public static int DocumentOpen(CPdfDocumentEnvironmentImpl* a0, char* a1, CPdfDocument** a2) {
+        try {
+            using (var file = UglyToad.PdfPig.PdfDocument.Open(new string(a1))) {
+                var document = (CPdfDocument*)Marshal.AllocHGlobal(sizeof(CPdfDocument));
+                document->PageCount = file.NumberOfPages;
+                document->Pages = (CPdfPage*)Marshal.AllocHGlobal(sizeof(CPdfPage) * Math.Max(1, file.NumberOfPages));
+                for (int i = 0; i < file.NumberOfPages; i++) {
+                    var page = file.GetPage(i + 1);
+                    document->Pages[i] = new CPdfPage { Width = page.Width, Height = page.Height, Rotation = page.Rotation.Value,
+                        UserUnit = page.Dictionary.TryGet(NameToken.Create("UserUnit"), out NumericToken unit) ? unit.Double : 1 };
+                }
+                *a2 = document;
+                return 0;
+            }
+        } catch (Exception) {
+            return -989;
+        }
+    }
     public static CPdfCertificate* SignatureGetCertificate(CPdfSignature* a0) { return null; }
     public static CPdfTimeStamp* SignatureGetTimeStamp(CPdfSignature* a0) { return null; }
     public static char* SignatureGetSignerName(CPdfSignature* a0) { return null; }

@@ -1,6 +1,7 @@
 // Stand-in for the PDF engine's functions that the page views call through the wrapper (083's
-// PageViewCalls.cs): the engine is a renderer and is not rebuilt. A page has no annotations, no
-// content and no size here: a checked call answers -989 (unsupported), a query its empty value.
+// PageViewCalls.cs): the engine is a renderer and is not rebuilt. A page has the size and rotation
+// that DocumentOpen read, draws blank (white) and has no annotations or content: a checked call
+// answers -989 (unsupported), a query its empty value.
 namespace PDFEngine {
 public unsafe partial class Module1 {
     public static bool PageGetDrawForegroundContents(CPdfPage* a0) { return false; }
@@ -13,8 +14,15 @@ public unsafe partial class Module1 {
     public static int PagePasteAnnotation(CPdfPage* a0, byte* a1, int a2, double a3, double a4, CPdfAnnotation** a5) { return -989; }
     public static int PageAddWidget(CPdfPage* a0, CPdfFormField* a1, double a2, double a3, double a4, double a5, CPdfAnnotation** a6) { return -989; }
     public static int PageGetLayout(CPdfPage* a0, bool a1, void** a2) { return -989; }
-    public static int PageLoadBitmap(CPdfPage* a0, CPdfMatrix* a1, TPdfBitmap* a2, int a3) { return -989; }
-    public static TPdfBitmap* CreateBitmap(int a0, int a1, void* a2) { return null; }
+    public static int PageLoadBitmap(CPdfPage* a0, CPdfMatrix* a1, TPdfBitmap* a2, int a3) {
+        for (long i = 0; i < 4L * a2->Width * a2->Height; i++) a2->Pixels[i] = 0xFF;
+        return 0;
+    }
+    public static TPdfBitmap* CreateBitmap(int a0, int a1, void* a2) {
+        var bitmap = (TPdfBitmap*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(TPdfBitmap));
+        *bitmap = new TPdfBitmap { Width = a0, Height = a1, Pixels = (byte*)a2 };
+        return bitmap;
+    }
     public static bool AnnotationGetReadOnly(CPdfAnnotation* a0) { return false; }
     public static int AnnotationSetReadOnly(CPdfAnnotation* a0, bool a1) { return -989; }
     public static bool AnnotationGetModified(CPdfAnnotation* a0) { return false; }
@@ -50,10 +58,10 @@ public unsafe partial class Module1 {
     public static char* DocumentGetAnnotationIconName(CPdfDocument* a0, char* a1, int a2) { return null; }
     public static char* AnnotationGetIconName(CPdfAnnotation* a0) { return null; }
     public static int AnnotationSetIconName(CPdfAnnotation* a0, char* a1) { return -989; }
-    public static int PageGetRotation(CPdfPage* a0) { return 0; }
-    public static double PageGetContentWidth(CPdfPage* a0) { return 0; }
-    public static double PageGetContentHeight(CPdfPage* a0) { return 0; }
-    public static double PageGetUserUnit(CPdfPage* a0) { return 0; }
+    public static int PageGetRotation(CPdfPage* a0) { return a0->Rotation; }
+    public static double PageGetContentWidth(CPdfPage* a0) { return a0->Width; }
+    public static double PageGetContentHeight(CPdfPage* a0) { return a0->Height; }
+    public static double PageGetUserUnit(CPdfPage* a0) { return a0->UserUnit; }
     public static bool PageIsSimpleScan(CPdfPage* a0) { return false; }
     public static int PageGetCropBox(CPdfPage* a0, CPdfRect* a1) { return -989; }
     public static int FormContentLayoutCreate(CPdfDocument* a0, CPdfLayoutRoot** a1) { return -989; }

@@ -16,16 +16,37 @@ using Utils = global::PDF.Utils;
 
 namespace OfficeSuite.Tests.PDF
 {
-    // The wrapper of the PDF engine (083), on the engine's stand-in: it answers each call that the
-    // wrapper checks with -989, the engine's code for an unsupported operation.
+    // The wrapper of the PDF engine (083), on the engine's stand-in: it opens a PDF with its pages
+    // and answers the other calls that the wrapper checks with -989, the engine's code for an
+    // unsupported operation.
     public class PdfWrapperTests
     {
         [Fact]
-        public void OpeningADocumentEnvironmentEndsInTheEnginesUnsupportedError()
+        public async System.Threading.Tasks.Task APdfOpensAsTheViewerOpensItWithItsPagesAndTheirSizes()
         {
-            var error = Assert.Throws<Error>(() => DocumentEnvironment.CreateEnvironment(new SimpleSinglethreadedEnvironment(), Path.GetTempPath(), false));
+            // PdfDocumentViewModel.OpenAsync's own calls (the view model holds WPF types, which Mono
+            // doesn't load): the viewer's environment, its cache folder and PagedDocument.OpenAsync.
+            var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
+            builder.AddPage(200, 300);
+            builder.AddPage(400, 100);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            File.WriteAllBytes(path, builder.Build());
+            try
+            {
+                var document = await global::PDF.Controls.PagedDocument.OpenAsync(path, DocumentEnvironment.CreateEnvironment(
+                    new PDFCommon.Environment(System.Windows.Threading.Dispatcher.CurrentDispatcher, 134217728, "PDF"), Path.GetTempPath(), false));
 
-            Assert.Equal(ErrorCode.NotSupported, (ErrorCode)error.Code);
+                Assert.False(document.Document.RequiresPassword);
+                Assert.Equal(2, document.Pages.Count);
+                Assert.Equal(400, document.Pages[1].ContentWidth);
+                Assert.Equal(100, document.Pages[1].ContentHeight);
+                Assert.Equal(0, document.Outline.ChildCount);
+                Assert.Null(document.OptionalContent);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         [Fact]
