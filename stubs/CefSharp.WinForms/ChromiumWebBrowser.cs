@@ -1,6 +1,6 @@
 // Stand-in for CefSharp's WinForms host (the Chromium engine is not served here): the browser
-// control keeps its address, settings, handlers and bound objects, and raises its events, but no
-// engine creates a browser behind it, so GetBrowser answers null and IsBrowserInitialized stays false.
+// control keeps its address, settings, handlers and bound objects, but no engine creates a browser
+// behind it, so none of its events is raised, GetBrowser answers null and IsBrowserInitialized stays false.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -57,18 +57,6 @@ namespace CefSharp.WinForms
         {
             Address = url;
         }
-
-        protected virtual void OnLoadingStateChanged(LoadingStateChangedEventArgs args)
-        {
-            IsLoading = args.IsLoading;
-            LoadingStateChanged?.Invoke(this, args);
-        }
-
-        protected virtual void OnFrameLoadStart(FrameLoadStartEventArgs args) => FrameLoadStart?.Invoke(this, args);
-
-        protected virtual void OnLoadError(LoadErrorEventArgs args) => LoadError?.Invoke(this, args);
-
-        protected virtual void OnIsBrowserInitializedChanged(EventArgs args) => IsBrowserInitializedChanged?.Invoke(this, args);
     }
 
     /// <summary>

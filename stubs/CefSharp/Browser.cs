@@ -122,7 +122,6 @@ namespace CefSharp
 
     public class BindingOptions
     {
-        public static BindingOptions DefaultBinder => new BindingOptions();
     }
 
     /// <summary>

@@ -271,11 +271,6 @@ namespace CefSharp.Handler
             return CefReturnValue.Continue;
         }
 
-        protected virtual IResourceHandler GetResourceHandler(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request)
-        {
-            return null;
-        }
-
         public virtual void Dispose()
         {
         }

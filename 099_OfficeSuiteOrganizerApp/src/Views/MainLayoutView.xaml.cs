@@ -219,6 +219,9 @@ namespace OfficeSuite.Organizer.App.Views
 						toastTrigger.Actions.Add(new GalreRex.Mail.Wpf.Core.ToastNotificationAction { DesktopNotificationFactory = () => ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.DesktopNotifications.IDesktopNotifier>() });
 						System.Windows.Interactivity.Interaction.GetTriggers(Window.GetWindow(this)).Add(toastTrigger);
 
+						// A mail account's untrusted server certificate asks Yes or No, the tick trusting it for good.
+						this.AttachInteraction(mailViewModel.ConfirmationCertificateInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+
 						// The list's permanent delete and its actions on selected groups ask first (OK goes on, the tick stops
 						// the asking), a sent message's Edit opens it in its own viewer window, and the list's print prints the
 						// message that the details show.

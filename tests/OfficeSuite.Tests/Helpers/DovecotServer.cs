@@ -9,7 +9,8 @@ using System.Threading;
 namespace OfficeSuite.Tests.Helpers
 {
     /// <summary>
-    /// Debian's dovecot on 127.0.0.1: IMAP, POP3 and SMTP submission on free ports, without TLS, in a
+    /// Debian's dovecot on 127.0.0.1: IMAP, POP3 and SMTP submission on free ports, without TLS (or with STARTTLS on a
+    /// self-signed certificate, which no client trusts), in a
     /// folder of its own, a maildir for each user (its Drafts and Sent, where a client makes them, marked as such). Stopped, and its folder removed, on Dispose.
     /// </summary>
     public sealed class DovecotServer : IDisposable
@@ -19,7 +20,7 @@ namespace OfficeSuite.Tests.Helpers
         private readonly string config;
 
         /// <param name="submissionRelayPort">where the submission service hands on what it is given (an SMTP server on 127.0.0.1)</param>
-        public DovecotServer(int submissionRelayPort = 25)
+        public DovecotServer(int submissionRelayPort = 25, bool selfSignedTls = false)
         {
             var probes = Enumerable.Range(0, 3).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
             probes.ForEach(p => p.Start());
@@ -28,12 +29,18 @@ namespace OfficeSuite.Tests.Helpers
 
             Directory.CreateDirectory(folder);
             config = Path.Combine(folder, "dovecot.conf");
+            string ssl = "ssl = no";
+            if (selfSignedTls)
+            {
+                Process.Start(new ProcessStartInfo("openssl", $"req -x509 -newkey rsa:2048 -nodes -days 1 -subj /CN=localhost -keyout \"{folder}/key.pem\" -out \"{folder}/cert.pem\"") { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+                ssl = $"ssl = yes\nssl_cert = <{folder}/cert.pem\nssl_key = <{folder}/key.pem";
+            }
             File.WriteAllText(config, $@"base_dir = {folder}/run
 state_dir = {folder}/state
 log_path = {folder}/log
 protocols = imap pop3 submission
 listen = 127.0.0.1
-ssl = no
+{ssl}
 disable_plaintext_auth = no
 first_valid_uid = 1
 mail_location = maildir:~/Maildir

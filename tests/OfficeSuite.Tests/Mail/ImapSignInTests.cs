@@ -452,6 +452,32 @@ namespace OfficeSuite.Tests.Mail
             return (provider, mailAccount);
         }
 
+        /// <summary>
+        /// A server whose certificate the user never allowed: the POP3 spooler's sign-in fails its check, and the account
+        /// tells it as its own (which the application hands on to the main layout's question), its failure the certificate's.
+        /// </summary>
+        [Fact]
+        public void Pop3Account_AtAServerWithAnUntrustedCertificate_ReportsTheCertificateAsTheAccounts()
+        {
+            using var mail = new DovecotServer(selfSignedTls: true);
+            var (provider, mailAccount) = Pop3Account(mail);
+            provider.GetService<IAccountSettingsService>().SetValue(MailAccountSettingsDefinitions.IncomingSecureConnection, MailSecureSocketOptions.StartTls);
+            string thumbprint = null;
+            var certificateError = new ManualResetEventSlim();
+            mailAccount.CertificateValidationError += (sender, e) =>
+            {
+                thumbprint = e.CertificateInfo.Thumbprint;
+                certificateError.Set();
+            };
+
+            mainThread.InvokeAsync(() => mailAccount.GoOnlineAsync(CancellationToken.None)).Result.Wait();
+
+            Assert.True(certificateError.Wait(TimeSpan.FromSeconds(60)));
+            Assert.NotEmpty(thumbprint);
+            Assert.Equal(OfficeSuite.Organizer.Common.NetworkFailureReason.CertificateValidationFailed, mainThread.InvokeAsync(() => mailAccount.LastNetworkFailureReason).Result);
+            mailAccount.Dispose();
+        }
+
         [Fact]
         public void Pop3Account_Synchronize_DownloadsTheDeliveredMessageIntoTheInbox()
         {

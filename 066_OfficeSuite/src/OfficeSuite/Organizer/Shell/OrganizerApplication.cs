@@ -216,6 +216,7 @@ namespace OfficeSuite.Organizer.Shell
             {
                 mailAccount.FolderSynchronizationCompleted += MailAccount_FolderSynchronizationCompleted;
                 mailAccount.UnseenMessagesCreated += MailAccount_UnseenMessagesCreated;
+                mailAccount.CertificateValidationError += MailAccount_CertificateValidationError;
             }
 
             ForwardCalendarAndContactsEvents(organizerAccount);
@@ -245,6 +246,7 @@ namespace OfficeSuite.Organizer.Shell
             {
                 mailAccount.FolderSynchronizationCompleted -= MailAccount_FolderSynchronizationCompleted;
                 mailAccount.UnseenMessagesCreated -= MailAccount_UnseenMessagesCreated;
+                mailAccount.CertificateValidationError -= MailAccount_CertificateValidationError;
             }
 
             await organizerAccount.ShutdownAsync();
@@ -279,6 +281,21 @@ namespace OfficeSuite.Organizer.Shell
         /// </summary>
         private void MailAccount_UnseenMessagesCreated(object sender, OfficeSuite.Mail.Core.Messages.AccountUnseenMessagesCreatedEventArgs e)
             => UnseenMessagesCreated?.Invoke(this, e);
+
+        /// <summary>
+        /// A mail account's untrusted server certificate is told as the application's, with the account as its sender.
+        /// </summary>
+        private void MailAccount_CertificateValidationError(object sender, CertificateValidationErrorEventArgs e)
+        {
+            try
+            {
+                MailAccountCertificateValidationError?.Invoke(sender, e);
+            }
+            catch (Exception ex)
+            {
+                logger.LogException(ex);
+            }
+        }
 
         /// <summary>
         /// The account's calendar and contacts events are told as the application's, each with the account; the

@@ -124,6 +124,8 @@ namespace OfficeSuite.Mail.Core
             inboundSpooler.AuthenticationError += Spooler_AuthenticationError;
             inboundSpooler.FolderSynchronizationCompleted += Spooler_FolderSynchronizationCompleted;
             inboundSpooler.Error += Spooler_Error;
+            foreach (var spooler in CertificateCheckingSpoolers)
+                spooler.CertificateValidationError += Spooler_CertificateValidationError;
 
             // Storage changes go into the events buffer and are raised once the write that made them releases its lock.
             mailAccountDbContext.Folders.AddedItemIds += FolderRepository_AddedItems;
@@ -504,6 +506,18 @@ namespace OfficeSuite.Mail.Core
         }
 
         /// <summary>
+        /// The spoolers that check the server's certificate (the IMAP and POP3 inbound ones, the outbound one), each once.
+        /// </summary>
+        private IEnumerable<Interfaces.IMailSpooler> CertificateCheckingSpoolers
+            => new object[] { inboundSpooler, outboundSpooler }.OfType<Interfaces.IMailSpooler>().Distinct();
+
+        /// <summary>
+        /// A server certificate that a spooler does not trust is told as the account's, on the main thread.
+        /// </summary>
+        private void Spooler_CertificateValidationError(object sender, CertificateValidationErrorEventArgs e)
+            => DispatcherInvokeIfNecessary(() => OnCertificateValidationError(e));
+
+        /// <summary>
         /// The folder's unread messages are counted; those delivered after the previous sync are the new ones. After a
         /// previous sync they are also told as unseen messages created; those that a sync outside the account's full
         /// synchronisation found came while it idled online, and the folder's notice leaves them to that event.
@@ -626,6 +640,8 @@ namespace OfficeSuite.Mail.Core
                 inboundSpooler.AuthenticationError -= Spooler_AuthenticationError;
                 inboundSpooler.FolderSynchronizationCompleted -= Spooler_FolderSynchronizationCompleted;
                 inboundSpooler.Error -= Spooler_Error;
+                foreach (var spooler in CertificateCheckingSpoolers)
+                    spooler.CertificateValidationError -= Spooler_CertificateValidationError;
                 mailAccountDbContext.Folders.AddedItemIds -= FolderRepository_AddedItems;
                 mailAccountDbContext.Folders.ModifiedItemIds -= Folders_ModifiedItemIds;
                 mailAccountDbContext.Folders.RemovedItems -= FolderRepository_RemovedItems;

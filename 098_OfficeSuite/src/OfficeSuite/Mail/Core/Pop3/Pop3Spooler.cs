@@ -47,7 +47,7 @@ namespace OfficeSuite.Mail.Core.Pop3;
 /// queue, disconnects, and then waits for a new post, for deactivation, or for AutoSyncTimeout to
 /// elapse.
 /// </summary>
-internal class Pop3Spooler : IInboundSpooler
+internal class Pop3Spooler : IInboundSpooler, IMailSpooler
 {
     /// <summary>
     /// Pause between failed connect attempts. Deactivation cuts the pause short.
