@@ -255,7 +255,11 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
             Resources.Add("TimeIndicatorStyle", StyleOf<TextBlock>(new Setter(TextBlock.MarginProperty, new Thickness(4, 0, 0, 0))));
             Resources.Add("DaysViewMonthsViewAppointmentsHostScrollViewerStyle", StyleOf<ScrollViewer>(new Setter(ScrollViewer.VerticalScrollBarVisibilityProperty, ScrollBarVisibility.Auto)));
             Resources.Add("OccurrenceTextBoxStyle", StyleOf<TextBox>(new Setter(TextBox.BorderThicknessProperty, new Thickness(0))));
-            Resources.Add("OccurrenceBackgroundStyle", StyleOf<Border>(new Setter(Border.BackgroundProperty, Brushes.LightSteelBlue)));
+            // Each event wears its calendar's colour (the occurrence's, the container's DataContext), full while it is selected.
+            var eventColor = new MultiBinding { Converter = new OfficeSuite.Organizer.Wpf.Converters.EventBackgroundColorConverter() };
+            eventColor.Bindings.Add(new Binding(nameof(Occurrence.Color)));
+            eventColor.Bindings.Add(new Binding { RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(OccurrenceContainerPanel), 1), Path = new PropertyPath(OccurrenceContainerPanel.IsSelectedProperty) });
+            Resources.Add("OccurrenceBackgroundStyle", StyleOf<Border>(new Setter(Border.BackgroundProperty, eventColor)));
             Resources.Add("OccurrenceBackgroundMaskStyle", StyleOf<Border>(new Setter(Border.BackgroundProperty, Brushes.Transparent)));
             Resources.Add("OccurrenceStatusIndicatorStyle", StyleOf<Border>(new Setter(Border.BackgroundProperty, Brushes.SteelBlue)));
             Resources.Add("OccurrenceResizeThumbStartStyle", StyleOf<Border>(new Setter(Border.CursorProperty, Cursors.SizeNS), new Setter(Border.BackgroundProperty, Brushes.Transparent)));

@@ -62,6 +62,7 @@ namespace OfficeSuite.Tests.Calendar
         private readonly ICalendarApplication application;
         private readonly ICalendarAccount calendarAccount;
         private readonly IEventDataService events;
+        private readonly IOccurrencesDataService occurrences;
         private readonly ILocalizationService localization =
             new Events.Events<ILocalizationService>(call =>
                 call.MethodName == "get_CultureInfo" ? CultureInfo.InvariantCulture : call.MethodName == "Localize" ? call.Args[0] : null).Object;
@@ -99,6 +100,7 @@ namespace OfficeSuite.Tests.Calendar
             store = calendarScope.GetService<ICalendarAccountDbContext>();
             store.Folders.Insert(new[] { home });
             events = calendarScope.GetService<IEventDataService>();
+            occurrences = calendarScope.GetService<IOccurrencesDataService>();
             var folders = new Lazy<OfficeSuite.Calendar.Core.ServiceInterfaces.IFolderDataService>(calendarScope.GetService<OfficeSuite.Calendar.Core.ServiceInterfaces.IFolderDataService>);
             var commands = new Events.Events<OfficeSuite.Calendar.Core.ServiceInterfaces.ICalendarCommandsService>(call => System.Threading.Tasks.Task.CompletedTask).Object;
             var calendar = new Events.Events<ICalendarAccount>(call =>
@@ -267,6 +269,32 @@ namespace OfficeSuite.Tests.Calendar
             mainThread.Factory.StartNew(folder.Delete).Wait();
 
             Assert.Null(store.Folders.Find(home.Id));
+        }
+
+        /// <summary>
+        /// A calendar shown and hidden by its check box in the calendar tree: its node hands the check to the folder view model
+        /// that the calendar's registered factory makes (the test starts there: the node's class does not load under Mono, as
+        /// above), which stores it; the schedule's query (the account's occurrences, as 004's OccurrenceLoader asks them) takes
+        /// only the checked calendars' events.
+        /// </summary>
+        [Fact]
+        public void A_calendar_unchecked_through_its_tree_view_model_leaves_the_schedule_s_query()
+        {
+            var start = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
+            Assert.True(new AppointmentDataCreatorService(application).Create(account, new CalendarEvent
+            {
+                Summary = "Dentist", FolderId = home.Id,
+                StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddHours(1).Ticks, EndDateTimeZoneId = "UTC",
+            }));
+            var factory = Joined().GetService<Func<ICalendarAccount, Folder, bool, OfficeSuite.Calendar.Wpf.Controls.TreeView.CalendarFolderViewModel>>();
+            var folder = mainThread.Factory.StartNew(() => factory(calendarAccount, home, true)).Result;
+            IReadOnlyList<OccurrenceInfo> Schedule() => occurrences.GetOccurrenceInfos(start.AddDays(-1).Ticks, start.AddDays(1).Ticks, false);
+
+            mainThread.Factory.StartNew(() => folder.IsChecked = true).Wait();
+            Assert.Equal("Dentist", Assert.Single(Schedule()).Summary);
+
+            mainThread.Factory.StartNew(() => folder.IsChecked = false).Wait();
+            Assert.Empty(Schedule());
         }
 
         /// <summary>

@@ -37,6 +37,15 @@ public class CalendarAccountItemNode : AccountItemNode
 
     public override bool IsCheckable => true;
 
+    /// <summary>
+    /// The calendar's check state is its view model's, which stores it and tells the tree (and so the schedule) of a change.
+    /// </summary>
+    public override bool? IsChecked
+    {
+        get => ViewModel.IsChecked;
+        set => ViewModel.IsChecked = value;
+    }
+
     public new CalendarAccountItemViewModel ViewModel => base.ViewModel as CalendarAccountItemViewModel;
 
     protected override string DropObjectFormat => "CalendarObjectData";

@@ -260,6 +260,12 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             this.bindings.Add(startTimeZoneBinding);
             this.bindings.Add(endTimeZoneBinding);
 
+            // As the schedule's (CalendarShellViewModel): the zoom level is a percentage and the timeline's scale factor a
+            // multiplier, 150 giving 1.5.
+            this.bindings.Add(this.ZoomViewModel.BindProperty(z => z.ZoomLevel)
+                .ToProperty(this, c => c.ScaleFactor)
+                .Convert(z => z / 100));
+
             ShowRecurrenceWindowCommand = new DelegateCommand(() => TaskExtensions.Forget(ShowRecurrenceWindow(), logger));
             // Only organizers can open the address book. AddAttendeeCommand below has no such
             // check and only requires a recipient.
@@ -359,6 +365,17 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
         public bool ChangesAreSaved { get; private set; }
 
         public AssistantZoomViewModel ZoomViewModel { get; } = new AssistantZoomViewModel();
+
+        private double scaleFactor = 1;
+
+        /// <summary>
+        /// The timeline's scale factor, which follows ZoomViewModel's zoom level.
+        /// </summary>
+        public double ScaleFactor
+        {
+            get => this.scaleFactor;
+            set => this.SetProperty(ref this.scaleFactor, value);
+        }
 
         public ObservableCollection<ITimelineAccount> Accounts { get; }
 

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Media;
-using GalreRex.Organizer.Core.Colors;
+using OfficeSuite.Organizer.Core.Colors;
 
-namespace GalreRex.Organizer.Wpf.Colors
+namespace OfficeSuite.Organizer.Wpf.Colors
 {
     public static class ColorExtensions
     {

@@ -7,12 +7,13 @@ using System.Windows.Media;
 namespace OfficeSuite.Controls.Wpf.SharpTreeView
 {
     /// <summary>
-    /// The row of one node: indented by CalculateIndent, an expander for a node with children, and
-    /// the node's Text, or an EditTextBox while the node is being edited.
+    /// The row of one node: indented by CalculateIndent, an expander for a node with children, a check
+    /// box on a checkable node's IsChecked, and the node's Text, or an EditTextBox while the node is being edited.
     /// </summary>
     public class SharpTreeNodeView : Control
     {
         private readonly ToggleButton expander = new ToggleButton { Width = 16, Focusable = false, VerticalAlignment = VerticalAlignment.Center };
+        private readonly CheckBox checkBox = new CheckBox { Focusable = false, VerticalAlignment = VerticalAlignment.Center };
         private readonly ContentPresenter text = new ContentPresenter { VerticalAlignment = VerticalAlignment.Center };
         private readonly DockPanel panel = new DockPanel();
         private EditTextBox editBox;
@@ -20,10 +21,13 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
         public SharpTreeNodeView()
         {
             DockPanel.SetDock(expander, Dock.Left);
+            DockPanel.SetDock(checkBox, Dock.Left);
             panel.Children.Add(expander);
+            panel.Children.Add(checkBox);
             panel.Children.Add(text);
             AddVisualChild(panel);
             expander.SetBinding(ToggleButton.IsCheckedProperty, new Binding(nameof(SharpTreeNode.IsExpanded)) { Mode = BindingMode.TwoWay });
+            checkBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding(nameof(SharpTreeNode.IsChecked)) { Mode = BindingMode.TwoWay });
             text.SetBinding(ContentPresenter.ContentProperty, new Binding(nameof(SharpTreeNode.Text)));
             DataContextChanged += (s, e) => Refresh();
             Loaded += (s, e) => Refresh();
@@ -61,6 +65,7 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
             panel.Margin = new Thickness(CalculateIndent(), 0, 0, 0);
             bool isRootRow = ParentTreeView?.Root == node;
             expander.Visibility = node.HasChildren && (!isRootRow || ParentTreeView.ShowRootExpander) ? Visibility.Visible : Visibility.Hidden;
+            checkBox.Visibility = node.IsCheckable ? Visibility.Visible : Visibility.Collapsed;
             UpdateEditing(node);
         }
 
