@@ -59,6 +59,8 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
             Logger = logger;
             TreeObserver = treeObserver;
             ViewModel = viewModel;
+            // A check state that changes elsewhere (a sync, the default address book) shows on the row's check box.
+            viewModel.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(IsChecked)) RaisePropertyChanged(nameof(IsChecked)); };
             // Children are built by LoadChildren on first expansion. HasChildren comes from the
             // view model so the expander shows before anything loads.
             LazyLoading = true;
