@@ -234,8 +234,8 @@ namespace Synchronizer.Core
                             // notification here.
                             {
                                 // Renames carry the old name, relocations carry the source and
-                                // destination parents, and all other actions carry only a folder
-                                // flag.
+                                // destination parents, and all other actions carry only whether
+                                // they delete the node (the others have it read again).
                                 var isCurrentPathChanged = e.Action == NotificationAction.FileRenamed || e.Action == NotificationAction.DirectoryRenamed;
                                 CloudInfoEventArgs notificationArguments;
                                 var name = NameCleaner.Clean(e.Entry.Name);
@@ -250,9 +250,8 @@ namespace Synchronizer.Core
                                 }
                                 else
                                 {
-                                    var isFolder = e.Action is NotificationAction.DirectoryCreated or NotificationAction.DirectoryDeleted
-                                        or NotificationAction.DirectoryCopied or NotificationAction.DirectoryShareChanged;
-                                    notificationArguments = new CloudInfoEventArgs(e.Entry.Account, e.Entry.Key, name, e.WriteOperationsCount, isFolder);
+                                    var isDeleted = e.Action is NotificationAction.FileDeleted or NotificationAction.DirectoryDeleted;
+                                    notificationArguments = new CloudInfoEventArgs(e.Entry.Account, e.Entry.Key, name, e.WriteOperationsCount, isDeleted);
                                 }
 
                                 this.OnCloudNotficationReceived(notificationArguments);

@@ -9,11 +9,16 @@
 // refused with "passwordDoesNotMatch", another identity with "identityNotFound"), answers that user's plan as
 // free, and serves the drive's calls (list, details, upload, download, delete, rename, move, copy, quota, versions) from a
 // folder of its own (see Drive). Any other call of a signed-in user is answered "clientError".
+// With its settings it also stands in for two outside services on its address: the push service's subscribe call
+// (/v2/subscribe/..., long-polled by the PubNub stand-in, see Drive.Subscribe) and the tag manager's container download
+// (/tagmanager/<container>.zip, see Rules).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -23,7 +28,7 @@ namespace BrivoViaServer
 {
     /// <summary>
     /// The stand-in's settings file (JSON): its address, the one account it signs in and the folder of its drive,
-    /// relative to the settings file, with the drive's quota in bytes.
+    /// relative to the settings file, with the drive's quota in bytes. The tag manager's rules are TagManager.json beside it.
     /// </summary>
     public sealed class Settings
     {
@@ -34,11 +39,14 @@ namespace BrivoViaServer
         public string Name { get; set; }
         public string Folder { get; set; }
         public long Quota { get; set; }
+        [JsonIgnore]
+        public string Rules { get; private set; }
 
         public static Settings Load(string path)
         {
             var settings = JsonConvert.DeserializeObject<Settings>(File.ReadAllText(path));
             settings.Folder = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), settings.Folder ?? "drive");
+            settings.Rules = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), "TagManager.json");
             return settings;
         }
     }
@@ -120,6 +128,15 @@ namespace BrivoViaServer
                     status = body == null ? 404 : 200;
                     body = body ?? new byte[0];
                 }
+                else if (drive != null && path.StartsWith("/v2/subscribe/"))
+                {
+                    string after = context.Request.QueryString["tt"];
+                    body = Encoding.UTF8.GetBytes(drive.Subscribe(after == null ? (long?)null : long.Parse(after)).ToString(Formatting.None));
+                }
+                else if (drive != null && path.StartsWith("/tagmanager/"))
+                {
+                    body = Rules(context.Response, context.Request.HttpMethod == "HEAD");
+                }
                 else
                 {
                     var form = Form(new StreamReader(context.Request.InputStream).ReadToEnd());
@@ -138,6 +155,24 @@ namespace BrivoViaServer
             context.Response.ContentLength64 = body.Length;
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
+        }
+
+        /// <summary>
+        /// The tag manager's container that the updater downloads (089's TagManagerPeriodicDownloaderCreator, from its
+        /// TagManagerUrl): the rules file zipped, with its version and the zip's MD5 in the headers that the download reads.
+        /// </summary>
+        private byte[] Rules(HttpListenerResponse response, bool head)
+        {
+            string json = File.ReadAllText(settings.Rules);
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            using (var writer = new StreamWriter(archive.CreateEntry("TagManager.json").Open()))
+                writer.Write(json);
+            byte[] bytes = zip.ToArray();
+            response.Headers["x-goog-meta-containerversionid"] = (string)JObject.Parse(json)["containerVersionId"];
+            using (var md5 = MD5.Create())
+                response.Headers["x-goog-hash"] = "md5=" + Convert.ToBase64String(md5.ComputeHash(bytes));
+            return head ? new byte[0] : bytes;
         }
 
         /// <summary>

@@ -2,12 +2,15 @@
 // its own, so a file put there is on the drive and one uploaded is written there. Its bookkeeping (each entry's
 // key, revisions and write-operation stamp, and the account's write-operation count) is kept beside that folder,
 // in "<folder>.state", with the contents of the revisions that an upload or a restore replaced. A change made
-// in the folder itself is found at the next call and counts as one write operation, as the service's own do.
+// in the folder itself is found at the next call, or within a second while a push subscriber waits, and counts as one
+// write operation, as the service's own do. Each write operation is published to the push subscribers (Subscribe) as
+// the service's push message.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -28,6 +31,8 @@ namespace BrivoViaServer
         private readonly string url;
         private readonly long quota;
         private readonly Dictionary<string, (string Key, string Parent, string Name)> uploads = new Dictionary<string, (string, string, string)>();
+        /// <summary>The push messages published since the stand-in started, each with its write-operation count.</summary>
+        private readonly List<(long Count, JObject Message)> published = new List<(long, JObject)>();
         private State state;
 
         /// <summary>
@@ -103,6 +108,27 @@ namespace BrivoViaServer
         }
 
         /// <summary>
+        /// The push service's subscribe call, long-polled: with no count, the account's write-operation count at once;
+        /// with one, the messages of the write operations after it, once there are any (the folder looked at each
+        /// second), or none after 30 seconds. "t" is the count to ask after next, "m" the messages.
+        /// </summary>
+        public JObject Subscribe(long? after)
+        {
+            lock (state)
+            {
+                Scan();
+                DateTime until = DateTime.UtcNow.AddSeconds(30);
+                while (after != null && state.WriteOps <= after && DateTime.UtcNow < until)
+                {
+                    Monitor.Wait(state, 1000);
+                    Scan();
+                }
+
+                return new JObject { ["t"] = state.WriteOps, ["m"] = new JArray(published.Where(m => m.Count > after).Select(m => m.Message)) };
+            }
+        }
+
+        /// <summary>
         /// The bytes used by the account's files and its quota.
         /// </summary>
         public JObject Storage()
@@ -155,7 +181,7 @@ namespace BrivoViaServer
                     throw new DriveException("faeRevisionNotFound");
                 string copy = Path.Combine(stateFolder, "uploads", NextId("r"));
                 File.Copy(source, copy);
-                Write(entry, copy, Path.GetFileName(copy));
+                Write(entry, copy, Path.GetFileName(copy), "restoreVersion");
                 return Node(entry);
             }
         }
@@ -243,14 +269,14 @@ namespace BrivoViaServer
                 state.Entries[key] = entry;
             }
 
-            Write(entry, upload, revision);
+            Write(entry, upload, revision, "create");
             return Node(entry);
         }
 
         /// <summary>
         /// Writes the given bytes as the file's new head revision, keeping the bytes of the head it replaces.
         /// </summary>
-        private void Write(Entry entry, string content, string revision)
+        private void Write(Entry entry, string content, string revision, string action)
         {
             string path = FullPath(entry);
             long size = new FileInfo(content).Length;
@@ -270,7 +296,7 @@ namespace BrivoViaServer
             File.Delete(content);
             entry.Versions.Add(NewVersion(revision, path));
             entry.Stamp = File.GetLastWriteTimeUtc(path).Ticks;
-            Changed(entry);
+            Changed(entry, action);
         }
 
         private JObject MakeDirectory(string parent, string name)
@@ -281,7 +307,7 @@ namespace BrivoViaServer
             var entry = new Entry { Key = NextId("k"), Parent = parent, Name = name, Dir = true, Created = Now() };
             state.Entries[entry.Key] = entry;
             Directory.CreateDirectory(FullPath(entry));
-            Changed(entry);
+            Changed(entry, "create");
             return Node(entry);
         }
 
@@ -297,7 +323,7 @@ namespace BrivoViaServer
             File.Copy(FullPath(source), copy);
             var entry = new Entry { Key = NextId("k"), Parent = parent, Name = name, Created = Now() };
             state.Entries[entry.Key] = entry;
-            Write(entry, copy, Path.GetFileName(copy));
+            Write(entry, copy, Path.GetFileName(copy), "copy");
             return Node(entry);
         }
 
@@ -308,8 +334,9 @@ namespace BrivoViaServer
                 Directory.Delete(path, true);
             else
                 File.Delete(path);
+            JObject node = Node(entry);
             Forget(entry);
-            Changed(null);
+            Changed(null, "delete", node);
         }
 
         private JObject Rename(Entry entry, string name)
@@ -318,7 +345,7 @@ namespace BrivoViaServer
                 throw new DriveException("faeEntryAlreadyExists");
             string from = FullPath(entry);
             entry.Name = name;
-            Relocate(from, entry);
+            Relocate(from, entry, "rename", new JObject { ["metadata"] = new JObject { ["old-name"] = Path.GetFileName(from) } });
             return Node(entry);
         }
 
@@ -334,18 +361,19 @@ namespace BrivoViaServer
             if (Exists(parent, entry.Name))
                 throw new DriveException("faeEntryAlreadyExists");
             string from = FullPath(entry);
+            var source = Id(entry.Parent);
             entry.Parent = parent;
-            Relocate(from, entry);
+            Relocate(from, entry, "move", new JObject { ["srcParent"] = source, ["dstParent "] = Id(parent) });
             return Node(entry);
         }
 
-        private void Relocate(string from, Entry entry)
+        private void Relocate(string from, Entry entry, string action, JObject details)
         {
             if (entry.Dir)
                 Directory.Move(from, FullPath(entry));
             else
                 File.Move(from, FullPath(entry));
-            Changed(entry);
+            Changed(entry, action, details: details);
         }
 
         /// <summary>
@@ -376,8 +404,9 @@ namespace BrivoViaServer
             {
                 if (state.Entries.ContainsKey(gone.Key))
                 {
+                    JObject node = Node(gone);
                     Forget(gone);
-                    Changed(null);
+                    Changed(null, "delete", node);
                 }
             }
         }
@@ -392,7 +421,7 @@ namespace BrivoViaServer
                 {
                     entry = new Entry { Key = NextId("k"), Parent = parent, Name = name, Dir = true, Created = Now() };
                     state.Entries[entry.Key] = entry;
-                    Changed(entry);
+                    Changed(entry, "create");
                 }
 
                 seen.Add(entry.Key);
@@ -421,7 +450,7 @@ namespace BrivoViaServer
                 entry.Versions.Add(NewVersion(NextId("r"), file));
                 entry.Stamp = stamp;
                 seen.Add(entry.Key);
-                Changed(entry);
+                Changed(entry, "create");
             }
         }
 
@@ -435,12 +464,21 @@ namespace BrivoViaServer
                 Directory.Delete(versions, true);
         }
 
-        private void Changed(Entry entry)
+        /// <summary>
+        /// Counts one write operation and publishes it as the service's push message: the action on the entry (a removed
+        /// one's node given), with the count after it and the action's details.
+        /// </summary>
+        private void Changed(Entry entry, string action, JObject node = null, JObject details = null)
         {
             state.WriteOps++;
             if (entry != null)
                 entry.WriteOp = state.WriteOps;
             Save();
+            node = node ?? Node(entry);
+            var info = new JObject { ["action"] = action, ["entry"] = node, ["file"] = !(bool)node["dir"], ["date"] = Now(), ["metadata"] = new JObject { ["write-ops-count"] = state.WriteOps } };
+            info.Merge(details);
+            published.Add((state.WriteOps, new JObject { ["data"] = new JObject { ["type"] = "filesystem", ["payload"] = info.ToString(Formatting.None) } }));
+            Monitor.PulseAll(state);
         }
 
         private void Save() => File.WriteAllText(Path.Combine(stateFolder, "index.json"), JsonConvert.SerializeObject(state));

@@ -1,12 +1,17 @@
 // Stand-in for the PubNub SDK (PubnubApi), which no registry serves here. PubNub is an outside push-messaging
 // service and is not rebuilt: this client keeps its configuration, its listeners and the channels it is asked to
-// subscribe to, and writes what it does to the configured log. A subscribe succeeds as the real client's does once
-// the service answers: each listener's status callback gets the subscribe operation's connected status, on a thread
-// of its own; no service is reached, so no message arrives.
+// subscribe to, and writes what it does to the configured log. A subscribe long-polls the service's subscribe call at
+// the PubNubOrigin address of the program's settings (the account service's stand-in serves it, publishing each
+// change of its drive), on a thread of its own: once the service answers, each listener's status callback gets the
+// subscribe operation's connected status, and each message published after it reaches the message callbacks; while
+// the service can't be reached, the status is network issues, and a second later it asks again (reconnected).
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
-using System.Threading.Tasks;
+using System.Net;
+using System.Threading;
+using Newtonsoft.Json.Linq;
 
 namespace PubnubApi
 {
@@ -151,6 +156,7 @@ namespace PubnubApi
         private readonly PNConfiguration configuration;
         private readonly List<SubscribeCallback> listeners = new List<SubscribeCallback>();
         private readonly HashSet<string> channels = new HashSet<string>();
+        private Thread subscription;
 
         public Pubnub(PNConfiguration configuration)
         {
@@ -175,16 +181,80 @@ namespace PubnubApi
             lock (channels)
             {
                 channels.UnionWith(added.Where(c => !string.IsNullOrEmpty(c)));
-                if (configuration.LogVerbosity != PNLogVerbosity.NONE)
-                    configuration.PubnubLog?.WriteToLog($"Subscribe: uuid {configuration.Uuid}, channels {string.Join(",", channels)}; no push service is reached");
+                Log($"Subscribe: uuid {configuration.Uuid}, channels {string.Join(",", channels)}");
+                if (subscription == null)
+                {
+                    subscription = new Thread(Subscribe) { IsBackground = true };
+                    subscription.Start();
+                }
             }
+        }
 
-            var connected = new PNStatus { Operation = PNOperationType.PNSubscribeOperation, Category = PNStatusCategory.PNConnectedCategory, StatusCode = 200, Uuid = configuration.Uuid };
+        /// <summary>
+        /// Asks the service for the messages after the last time token, each answer as soon as there are any.
+        /// </summary>
+        private void Subscribe()
+        {
+            string timetoken = null;
+            PNStatusCategory? state = null;
+            using (var client = new WebClient())
+            {
+                while (true)
+                {
+                    string address;
+                    lock (channels)
+                        address = $"{ConfigurationManager.AppSettings["PubNubOrigin"]?.TrimEnd('/')}/v2/subscribe/{configuration.SubscribeKey}/{string.Join(",", channels)}/0?uuid={configuration.Uuid}"
+                            + (timetoken == null ? string.Empty : "&tt=" + timetoken);
+                    try
+                    {
+                        JObject answer = JObject.Parse(client.DownloadString(address));
+                        if (state != PNStatusCategory.PNConnectedCategory)
+                        {
+                            Notify(callback => callback.StatusCallback?.Invoke(this, Status(state == null ? PNStatusCategory.PNConnectedCategory : PNStatusCategory.PNReconnectedCategory)));
+                            state = PNStatusCategory.PNConnectedCategory;
+                        }
+
+                        timetoken = (string)answer["t"];
+                        foreach (JToken message in answer["m"])
+                        {
+                            Log("Message: " + message.ToString(Newtonsoft.Json.Formatting.None));
+                            Notify(callback => callback.MessageCallback?.Invoke(this, new PNMessageResult<object> { Message = message }));
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Log($"Subscribe at {address} failed: {e.Message}");
+                        if (state != PNStatusCategory.PNNetworkIssuesCategory)
+                            Notify(callback => callback.StatusCallback?.Invoke(this, Status(PNStatusCategory.PNNetworkIssuesCategory)));
+                        state = PNStatusCategory.PNNetworkIssuesCategory;
+                        Thread.Sleep(1000);
+                    }
+                }
+            }
+        }
+
+        private PNStatus Status(PNStatusCategory category) => new PNStatus
+        {
+            Operation = PNOperationType.PNSubscribeOperation,
+            Category = category,
+            Error = category == PNStatusCategory.PNNetworkIssuesCategory,
+            StatusCode = category == PNStatusCategory.PNNetworkIssuesCategory ? 0 : 200,
+            Uuid = configuration.Uuid,
+        };
+
+        private void Notify(Action<SubscribeCallbackExt> call)
+        {
             SubscribeCallbackExt[] callbacks;
             lock (listeners)
                 callbacks = listeners.OfType<SubscribeCallbackExt>().ToArray();
             foreach (SubscribeCallbackExt callback in callbacks)
-                Task.Run(() => callback.StatusCallback?.Invoke(this, connected));
+                call(callback);
+        }
+
+        private void Log(string text)
+        {
+            if (configuration.LogVerbosity != PNLogVerbosity.NONE)
+                configuration.PubnubLog?.WriteToLog(text);
         }
     }
 }

@@ -5,22 +5,28 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using BrivoViaServer;
+using AutoUpdate.TagManager;
 using CommonServiceLocator;
 using MiraLor;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Help;
+using MiraLor.TagManager.Providers;
+using Newtonsoft.Json.Linq;
+using OfficeSuite.Settings;
+using OfficeSuite.TagManager.GarnoVia.Fetch;
 using OfficeSuite.Tests.BrivoVia;
 using OfficeSuite.Tests.Synchronizer.Engine;
 using QuareFen.Localization.Resources;
 using QuareFen.Platform;
 using QuareFen.Storage.SQLite.Migrations;
 using QuareFen.Windows;
+using QuareFen.Windows.TagManager;
 using Synchronizer.Core;
 using Synchronizer.Core.Synchronization;
 using Synchronizer.Core.Threading;
 using Synchronizer.FileSystem;
 using SynchronizerApp.DIConfig;
+using SynchronizerApp.TagManager;
 using SynchronizerApp.Windows.Login.ViewModels;
 using Unity;
 using Unity.Injection;
@@ -32,36 +38,124 @@ namespace OfficeSuite.Tests.SynchronizerApp
 {
     /// <summary>
     /// The synchroniser against the account service's stand-in, started as the README starts it (the program with its
-    /// settings file): the container as the synchroniser's start builds it (DependencyConfig.Setup), its setup wizard's
-    /// sign-in step, and the MainSyncFolder that the container makes for the signed-in user (as the wizard's folder step
-    /// hands it on), started as the widget starts it, between a sync folder and the stand-in's own folder.
+    /// settings file and the tag manager's rules beside it), in a domain whose configuration points the programs' settings
+    /// at it, as their App.config do (the account service, the PubNub stand-in's subscribe call, the updater's tag manager
+    /// download): the updater's download of the rules, the container as the synchroniser's start builds it
+    /// (DependencyConfig.Setup, its push channel read from the rules), its setup wizard's sign-in step, and the
+    /// MainSyncFolder that the container makes for the signed-in user (as the wizard's folder step hands it on), started
+    /// as the widget starts it, between a sync folder and the stand-in's own folder.
     /// </summary>
     [Collection(nameof(AccountServiceInstanceTests))]
     public class DriveStandInTests : IDisposable
     {
-        private const string Email = "user@example.com";
-        private const string Password = "secret";
+        internal const string Email = "user@example.com";
+        internal const string Password = "secret";
         private readonly string folder = Path.Combine(Path.GetTempPath(), "officesuite-standin-" + Guid.NewGuid().ToString("N"));
-        private readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         private readonly Process standIn;
-        private readonly IUnityContainer container = new UnityContainer();
+        private readonly Synchroniser synchroniser;
 
         public DriveStandInTests()
         {
             Directory.CreateDirectory(folder);
+            standIn = StartStandIn(out string url);
+            string config = Path.Combine(folder, "TelreZo.exe.config");
+            File.WriteAllText(config, $"<configuration><appSettings><add key=\"BrivoViaApiUrl\" value=\"{url}\" /><add key=\"PubNubOrigin\" value=\"{url}\" />"
+                + $"<add key=\"TagManagerUrl\" value=\"{url}tagmanager/\" /></appSettings></configuration>");
+            // The domain stays loaded: Mono's AppDomain.Unload crashed the test process (UpdaterStartTests).
+            AppDomain domain = AppDomain.CreateDomain("synchroniser", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            synchroniser = (Synchroniser)domain.CreateInstanceAndUnwrap(typeof(Synchroniser).Assembly.FullName, typeof(Synchroniser).FullName,
+                false, 0, null, new object[] { folder, url }, null, null);
+        }
+
+        public void Dispose()
+        {
+            synchroniser.Dispose();
+            standIn.Kill();
+            standIn.WaitForExit();
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TheWizardSignsInTheStandInsUserAndTheSyncFolderAndTheDriveFollowEachOther() =>
+            synchroniser.Run(nameof(Synchroniser.TheWizardSignsInTheStandInsUserAndTheSyncFolderAndTheDriveFollowEachOther));
+
+        [Fact]
+        public void ACopyOfASyncedFileReachesTheDriveAsACopy() => synchroniser.Run(nameof(Synchroniser.ACopyOfASyncedFileReachesTheDriveAsACopy));
+
+        [Fact]
+        public void AFolderAndAFileUploadedIntoItOnTheDriveComeDownWithNoLocalChange() =>
+            synchroniser.Run(nameof(Synchroniser.AFolderAndAFileUploadedIntoItOnTheDriveComeDownWithNoLocalChange));
+
+        [Fact]
+        public void AWrongPasswordIsRefusedWithTheServicesError() => synchroniser.Run(nameof(Synchroniser.AWrongPasswordIsRefusedWithTheServicesError));
+
+        /// <summary>
+        /// The stand-in program (Mono runs it here) on its settings file (its user, a free port and its drive folder) and
+        /// the rules file that it ships.
+        /// </summary>
+        private Process StartStandIn(out string url)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            string settings = Path.Combine(folder, "BrivoViaServer.json");
+            File.WriteAllText(settings, "{\"Url\":\"" + url + "\",\"Account\":\"account-1\",\"Email\":\"" + Email + "\",\"Password\":\"" + Password
+                + "\",\"Name\":\"Example User\",\"Folder\":\"drive\",\"Quota\":1000000}");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TagManager.json"), Path.Combine(folder, "TagManager.json"));
+            string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BrivoViaServer.exe");
+            bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+            var process = Process.Start(new ProcessStartInfo(windows ? program : "mono", (windows ? "" : "\"" + program + "\" ") + "\"" + settings + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            // The program says where it listens once it does.
+            process.StandardOutput.ReadLine();
+            return process;
+        }
+    }
+
+    /// <summary>
+    /// The synchroniser in the test's domain (see DriveStandInTests), on a data folder of its own.
+    /// </summary>
+    public sealed class Synchroniser : MarshalByRefObject, IDisposable
+    {
+        private const string Email = DriveStandInTests.Email;
+        private const string Password = DriveStandInTests.Password;
+        private readonly string folder;
+        private readonly string url;
+        private readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        private readonly IUnityContainer container = new UnityContainer();
+
+        public Synchroniser(string folder, string url)
+        {
+            this.folder = folder;
+            this.url = url;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
             DeploymentTypeDetector.RegisterDetectAction(() => DeploymentType.Desktop);
-            // The push channel as App reads it where the tag manager's UsePubNub alone is set (the desktop edition's default,
-            // Firebase, registers through Google's hosts).
-            DependencyConfig.Setup(container, false, false, () => MessagingType.PubNub);
+            // The updater's download of the tag manager's rules (089's, from its TagManagerUrl) into the suite's data folder.
+            using (var updaterSettings = new ApplicationSettingsRepository(Path.Combine(folder, "application.db"), null))
+            using (TagManagerFilePeriodicDownloader download = new TagManagerPeriodicDownloaderCreator("OS-Windows-Wpf", new AutoUpdateTagManagerSettingsStorage(updaterSettings)).Create())
+            {
+                download.Start(SyncMode.UpdateOnlyIfExpired);
+                WaitUntil(() => File.Exists(TagManagerFiles.Under(PathConstants.OfficeSuiteDataDirectory).JsonFileName)).Wait();
+            }
+
+            // The push channel as App reads it from the edition's tag manager provider: the rules' PubNub (the desktop
+            // edition's default, Firebase, registers through Google's hosts).
+            DependencyConfig.Setup(container, false, false, () => container.Resolve<DraraTorTagManagerConfigProvider>().GetSynchronizerConfiguration() switch
+            {
+                { UsePubNub: true, UseFirebase: true } => MessagingType.Both,
+                { UsePubNub: true } => MessagingType.PubNub,
+                _ => MessagingType.Firebase,
+            });
             // App's own registration after Setup: the program's identity to the analytics and the web links.
             container.RegisterInstance(new EldaNixIdentity("Synchronizer"));
             // The suite's file system facade, reading index nodes on Linux where it opens a Windows handle.
             container.RegisterInstance<IFileSystemFacade>(new UnixIndexFileSystemFacade());
             container.Resolve<IMigrationsExecutor>().Migrate();
-            standIn = StartStandIn(out string url);
-            // The program's App.config points the account service at the stand-in's usual address; this one has its own port.
-            container.Resolve<AccountService>().ApiUrl = url;
         }
 
         private string Drive => Path.Combine(folder, "drive");
@@ -71,12 +165,23 @@ namespace OfficeSuite.Tests.SynchronizerApp
             AccountService.Instance.TryLogout().Wait();
             ServiceLocator.SetLocatorProvider(null);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-            standIn.Kill();
-            standIn.WaitForExit();
-            Directory.Delete(folder, true);
         }
 
-        [Fact]
+        /// <summary>
+        /// Runs the named test here; its failure is handed back as its text (xunit's exceptions don't cross domains).
+        /// </summary>
+        public void Run(string test)
+        {
+            try
+            {
+                ((Task)GetType().GetMethod(test).Invoke(this, null)).GetAwaiter().GetResult();
+            }
+            catch (Exception e)
+            {
+                throw new Exception(e.ToString());
+            }
+        }
+
         public async Task TheWizardSignsInTheStandInsUserAndTheSyncFolderAndTheDriveFollowEachOther()
         {
             // The step signs the user in; under Mono it goes no further, at the WPF device-limit dialog that its sign-in names.
@@ -91,7 +196,7 @@ namespace OfficeSuite.Tests.SynchronizerApp
             var user = new SyncUser(account.UserAccount, account.UserToken, account.CurrentUser.Name, root + Path.DirectorySeparatorChar);
 
             // The widget's view model makes the folder's MainSyncFolder and starts it on the sync thread; with the PubNub
-            // listener, whose subscribe reports it connected, a run starts at once.
+            // listener, connected once the stand-in answers its subscribe, a run starts at once.
             File.WriteAllText(Path.Combine(root, "local.txt"), "made here");
             File.WriteAllText(Path.Combine(Drive, "remote.txt"), "made on the drive");
             using MainSyncFolder syncFolder = container.Resolve<Func<ISyncUser, MainSyncFolder>>()(user);
@@ -101,7 +206,7 @@ namespace OfficeSuite.Tests.SynchronizerApp
             Assert.Equal("made here", File.ReadAllText(Path.Combine(Drive, "local.txt")));
             Assert.Equal("made on the drive", File.ReadAllText(Path.Combine(root, "remote.txt")));
 
-            // A deletion on the drive comes down with the next run, which the sync folder's own deletion starts.
+            // A deletion on the drive comes down, and one in the sync folder goes up.
             File.Delete(Path.Combine(Drive, "remote.txt"));
             File.Delete(Path.Combine(root, "local.txt"));
             await WaitUntil(() => !File.Exists(Path.Combine(Drive, "local.txt")) && !File.Exists(Path.Combine(root, "remote.txt")));
@@ -112,7 +217,6 @@ namespace OfficeSuite.Tests.SynchronizerApp
 
         // A copy of a synced file in the sync folder holds the same bytes, which the engine asks the drive to copy
         // (files-sync/copy-file) rather than upload.
-        [Fact]
         public async Task ACopyOfASyncedFileReachesTheDriveAsACopy()
         {
             await SignIn(Password);
@@ -133,7 +237,36 @@ namespace OfficeSuite.Tests.SynchronizerApp
             await OnSyncThread(syncFolder.Stop);
         }
 
-        [Fact]
+        // Another device's new folder and upload into it through the service's calls: the drive publishes them, and the
+        // PubNub listener's messages start the run that brings them down (the new folder read again, not taken as deleted).
+        public async Task AFolderAndAFileUploadedIntoItOnTheDriveComeDownWithNoLocalChange()
+        {
+            await SignIn(Password);
+            AccountService account = AccountService.Instance;
+            string root = Path.Combine(folder, "TelreZo");
+            Directory.CreateDirectory(root);
+            var user = new SyncUser(account.UserAccount, account.UserToken, account.CurrentUser.Name, root + Path.DirectorySeparatorChar);
+            using MainSyncFolder syncFolder = container.Resolve<Func<ISyncUser, MainSyncFolder>>()(user);
+            int runs = 0;
+            syncFolder.SyncFinished += (sender, e) => runs++;
+            await OnSyncThread(syncFolder.Start);
+            await WaitUntil(() => runs > 0);
+
+            using (var client = new WebClient())
+            {
+                JToken Call(string command, string name, JObject request) => JObject.Parse((string)JObject.Parse(client.UploadString(url,
+                    $"path=files-sync&command={command}&account={account.UserAccount}&tkn={account.UserToken}&{name}={WebUtility.UrlEncode(request.ToString())}"))["result"])["result"];
+                JToken remote = Call("mkdir", "mkdir-request", new JObject { ["parent"] = null, ["name"] = "remote" });
+                JToken stream = Call("stream-create", "stream-create-request", new JObject { ["parent"] = remote, ["name"] = "remote.txt" });
+                client.UploadString((string)stream["url"], "made elsewhere");
+                Call("stream-commit", "stream-commit-request", new JObject { ["id"] = stream["id"], ["revision"] = stream["revisionId"] });
+            }
+
+            await WaitUntil(() => File.Exists(Path.Combine(root, "remote", "remote.txt")));
+            Assert.Equal("made elsewhere", File.ReadAllText(Path.Combine(root, "remote", "remote.txt")));
+            await OnSyncThread(syncFolder.Stop);
+        }
+
         public async Task AWrongPasswordIsRefusedWithTheServicesError()
         {
             SetupDriveWizardViewModel wizard = await SignIn("wrong");
@@ -165,30 +298,6 @@ namespace OfficeSuite.Tests.SynchronizerApp
         /// </summary>
         private Task OnSyncThread(Action action) =>
             Task.Factory.StartNew(action, CancellationToken.None, TaskCreationOptions.None, container.Resolve<SingleThreadTaskScheduler>());
-
-        /// <summary>
-        /// The stand-in program (Mono runs it here) on its settings file: its user, a free port and its drive folder.
-        /// </summary>
-        private Process StartStandIn(out string url)
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-            probe.Stop();
-            string settings = Path.Combine(folder, "BrivoViaServer.json");
-            File.WriteAllText(settings, "{\"Url\":\"" + url + "\",\"Account\":\"account-1\",\"Email\":\"" + Email + "\",\"Password\":\"" + Password
-                + "\",\"Name\":\"Example User\",\"Folder\":\"drive\",\"Quota\":1000000}");
-            string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BrivoViaServer.exe");
-            bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
-            var process = Process.Start(new ProcessStartInfo(windows ? program : "mono", (windows ? "" : "\"" + program + "\" ") + "\"" + settings + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            // The program says where it listens once it does.
-            process.StandardOutput.ReadLine();
-            return process;
-        }
 
         private static async Task WaitUntil(Func<bool> condition)
         {

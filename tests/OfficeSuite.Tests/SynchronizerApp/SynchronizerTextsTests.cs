@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Xml.Linq;
+using MiraLor.Controls.Dialogs.GoPremium.Features;
 using OfficeSuite.Localization;
 using Xunit;
 
@@ -19,7 +20,7 @@ namespace OfficeSuite.Tests.SynchronizerApp
     public class SynchronizerTextsTests
     {
         [Fact]
-        public void TheMergedDictionariesArePagesOfTheLibrary_AndTheMoveAndSpaceMessagesTakeTheirCallersArguments()
+        public void TheMergedDictionariesArePagesOfTheLibrary_AndTheMoveAndSpaceMessagesTakeTheirCallersArguments_AndTheFeaturesHaveTexts()
         {
             var uris = (List<string>)typeof(LocalizationDictionaries)
                 .GetField("mergedUris", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new LocalizationDictionaries());
@@ -49,6 +50,8 @@ namespace OfficeSuite.Tests.SynchronizerApp
             Assert.Contains(@"D:\Sync", string.Format((string)english["OSS_MovedSuccessfully"].Attribute("Value"), @"D:\Sync"));
             Assert.Contains(@"D:\Sync", string.Format((string)english["OSS_MissingRootFolderQuestion"].Attribute("Value"), "user@example.com", @"D:\Sync"));
             Assert.Contains("5 GB", string.Format((string)english["OSS_CloudSpace"].Attribute("Value"), "1 GB", "5 GB"));
+            // The go-premium window's features, shown through their DescriptionKey.
+            Assert.All(new GeneralPremiumFeatures().GetFeatures(), feature => Assert.Contains(feature.DescriptionKey, english.Keys));
         }
     }
 }
