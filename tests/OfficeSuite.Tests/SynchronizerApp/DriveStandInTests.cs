@@ -73,7 +73,20 @@ namespace OfficeSuite.Tests.SynchronizerApp
             synchroniser.Dispose();
             standIn.Kill();
             standIn.WaitForExit();
-            Directory.Delete(folder, true);
+            // The push listener's subscription outlives the test (the first commit's PubNubListener never unsubscribes) and
+            // logs its reconnection attempts into the data folder, so the folder is deleted again when a log was being written.
+            for (int attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    Directory.Delete(folder, true);
+                    return;
+                }
+                catch (IOException) when (attempt < 20)
+                {
+                    Thread.Sleep(100);
+                }
+            }
         }
 
         [Fact]
