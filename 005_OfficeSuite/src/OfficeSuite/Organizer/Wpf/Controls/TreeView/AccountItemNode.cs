@@ -59,8 +59,6 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
             Logger = logger;
             TreeObserver = treeObserver;
             ViewModel = viewModel;
-            // A check state that changes elsewhere (a sync, the default address book) shows on the row's check box.
-            viewModel.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(IsChecked)) RaisePropertyChanged(nameof(IsChecked)); };
             // Children are built by LoadChildren on first expansion. HasChildren comes from the
             // view model so the expander shows before anything loads.
             LazyLoading = true;
@@ -102,12 +100,22 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
             {
                 if (value != viewModel)
                 {
+                    // A check state that changes elsewhere (a sync, the default address book) shows on the row's check box,
+                    // also after a new folder's placeholder takes the stored folder's view model.
+                    if (viewModel != null) viewModel.PropertyChanged -= ViewModel_PropertyChanged;
                     this.viewModel = value;
+                    if (value != null) value.PropertyChanged += ViewModel_PropertyChanged;
                     // Model is raised as well because GetModel returns this view model.
                     RaisePropertyChanged(nameof(Model));
                     RaisePropertyChanged(nameof(ViewModel));
+                    RaisePropertyChanged(nameof(IsChecked));
                 }
             }
+        }
+
+        private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(IsChecked)) RaisePropertyChanged(nameof(IsChecked));
         }
 
         protected override object GetModel()
