@@ -214,9 +214,9 @@ namespace MiraLor
 
                 // Non-selectable items run their own activate command and leave the current
                 // selection unchanged.
-                if (item is NonSelectableFileMenuItem nonSelectableItem)
+                if (!item.IsSelectable)
                 {
-                    nonSelectableItem.ActivateCommand.Execute(null);
+                    item.ActivateCommand.Execute(null);
                 }
                 else
                 {

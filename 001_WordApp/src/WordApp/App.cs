@@ -53,8 +53,7 @@ namespace WordApp
 
         protected override RecentFilesViewModel CreateRecentFilesViewModel()
         {
-            var recentFileFilter = new RecentFileFilter("documents");
-            recentFileFilter.AddSupportedExtensions(DocumentsSupportedExtensions.AllSupportedExtensions);
+            var recentFileFilter = ServiceLocator.Current.GetInstance<IRecentFileFilter>();
             return new RecentFilesViewModel(BrivoVia.Instance, recentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, recentFileFilter, new Logger()));
         }
 

@@ -66,9 +66,9 @@ public class SelectionFileMenuListBoxBehavior : Behavior<ListBox>
                 {
                     // Non-selectable items run their command without becoming the selection;
                     // marking the event handled stops the ListBox from selecting them.
-                    if (menuItem is NonSelectableFileMenuItem nonSelectableMenuItem)
+                    if (!menuItem.IsSelectable)
                     {
-                        nonSelectableMenuItem.ActivateCommand.Execute(null);
+                        menuItem.ActivateCommand.Execute(null);
                         e.Handled = true;
                     }
 
@@ -85,9 +85,9 @@ public class SelectionFileMenuListBoxBehavior : Behavior<ListBox>
 
         if (elementClicked.DataContext is IFileMenuItem menuItem)
         {
-            if (menuItem is NonSelectableFileMenuItem nonSelectableMenuItem)
+            if (!menuItem.IsSelectable)
             {
-                nonSelectableMenuItem.ActivateCommand.Execute(null);
+                menuItem.ActivateCommand.Execute(null);
                 e.Handled = true;
             }
 
