@@ -12,7 +12,6 @@ using DocumentLibrary;
 using MiraLor;
 using MiraLor.Controls;
 using MiraLor.Utils;
-using QuareFen.Logging;
 using TextEditing;
 using Color = System.Windows.Media.Color;
 using PointF = DocumentLibrary.PointF;
@@ -836,7 +835,7 @@ namespace PowerPoint
         {
             if (!document.insertPicture(Idx, imagePath))
             {
-                ShowRefusal($"The presentation engine could not insert the picture {imagePath}.");
+                MSWindow.ShowErrorMessage($"The presentation engine could not insert the picture {imagePath}.");
                 return;
             }
             NotifyPropertyChanged(nameof(HasSelectedShape));
@@ -851,18 +850,11 @@ namespace PowerPoint
                 return;
             if (!document.insertVideo(Idx, dialog.FileName))
             {
-                ShowRefusal($"The presentation engine could not insert the video {dialog.FileName}.");
+                MSWindow.ShowErrorMessage($"The presentation engine could not insert the video {dialog.FileName}.");
                 return;
             }
             NotifyPropertyChanged(nameof(HasSelectedShape));
             OnSlideChanged();
-        }
-
-        /// <summary>Tells the user that the engine refused an insertion, which the command then leaves, as the window's export does.</summary>
-        private static void ShowRefusal(string message)
-        {
-            Log.WriteRelease(nameof(PowerPointViewModel), message);
-            GaldeTix.Show(message);
         }
 
         #endregion
