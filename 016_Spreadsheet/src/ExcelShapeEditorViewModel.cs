@@ -12,7 +12,7 @@ namespace Spreadsheet
 {
     /// <summary>
     /// The spreadsheet's shape editor view model: 074's ShapeEditorViewModel on the sheet's shapes, with the clipboard of
-    /// the text being edited in a shape (ExcelShapeEditor binds cut, copy and paste to it), the selection checks that
+    /// the text being edited in a shape (ExcelShapeEditor binds cut, copy and paste to the base's), the selection checks that
     /// the shape format panel asks, and the ribbon's text and fill commands on the selected shapes (CommandsDispatcher
     /// binds them ahead of the cells' own, so they act while shapes are selected).
     /// </summary>
@@ -26,27 +26,6 @@ namespace Spreadsheet
         public bool CanCopy => CanCopyText;
 
         public bool CanCut => CanCutText;
-
-        public bool CanPaste => IsEditingText && CanEditDocumentF() && Clipboard.ContainsText();
-
-        public void DoCopy(object sender, ExecutedRoutedEventArgs e)
-        {
-            Clipboard.SetText(GetText(Start.getTextPosition(), End.getTextPosition()));
-        }
-
-        public void DoCut(object sender, ExecutedRoutedEventArgs e)
-        {
-            DoCopy(sender, e);
-            CutText();
-        }
-
-        /// <summary>The clipboard's text replaces the selected text, and the cursor stands after it.</summary>
-        public void DoPaste(object sender, ExecutedRoutedEventArgs e)
-        {
-            string text = Clipboard.GetText();
-            int start = Start.getTextPosition();
-            ReplaceText(start, End.getTextPosition(), text, start + text.Length, start + text.Length);
-        }
 
         /// <summary>The text selection of the shape being edited shrinks to its end; editing goes on.</summary>
         public void unselectText()

@@ -872,6 +872,31 @@ namespace TextEditing
             ModifyShapeSelection(() => ShapesSheetEditor.duplicateSelectedShapes());
         }
         #endregion Duplicate
+
+        #region Clipboard of the edited text (the spreadsheet's and the presentations' Cut, Copy and Paste)
+
+        public bool CanPaste => IsEditingText && CanEditDocumentF() && Clipboard.ContainsText();
+
+        public void DoCopy(object sender, ExecutedRoutedEventArgs e)
+        {
+            Clipboard.SetText(GetText(Start.getTextPosition(), End.getTextPosition()));
+        }
+
+        public void DoCut(object sender, ExecutedRoutedEventArgs e)
+        {
+            DoCopy(sender, e);
+            CutText();
+        }
+
+        /// <summary>The clipboard's text replaces the selected text, and the cursor stands after it.</summary>
+        public void DoPaste(object sender, ExecutedRoutedEventArgs e)
+        {
+            string text = Clipboard.GetText();
+            int start = Start.getTextPosition();
+            ReplaceText(start, End.getTextPosition(), text, start + text.Length, start + text.Length);
+        }
+
+        #endregion
         
         public bool CanSaveAsPicture => HasSelectedShape;
         public void SaveAsPicture() => ShapesSheetEditor.SaveAsPicture();

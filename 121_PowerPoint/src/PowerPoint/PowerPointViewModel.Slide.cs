@@ -264,45 +264,37 @@ namespace PowerPoint
 
         /// <summary>
         /// The slide's Cut, Copy and Paste (SlideShapeEditor's bindings): while text is edited, the edited text's selection
-        /// through the clipboard's text (074's TextEditor, as the spreadsheet's shape editor does); else the selected shapes
-        /// (the engine's clipboard; Paste as Home's).
+        /// through the clipboard's text (074's ShapeEditorViewModel, as the spreadsheet's shape editor has it); else the
+        /// selected shapes (the engine's clipboard; Paste as Home's).
         /// </summary>
         public bool CanCutSelection => IsEditingText ? TextEditor.CanCutText : CanCutShape;
 
         public bool CanCopySelection => IsEditingText ? TextEditor.CanCopyText : CanCopyShape;
 
-        public bool CanPasteSelection => IsEditingText ? TextEditor.CanEditDocumentF() && System.Windows.Clipboard.ContainsText() : PasteCommand.CanExecute(null);
+        public bool CanPasteSelection => IsEditingText ? TextEditor.CanPaste : PasteCommand.CanExecute(null);
 
         public void CutSelection()
         {
-            if (!IsEditingText)
-            {
+            if (IsEditingText)
+                TextEditor.DoCut(null, null);
+            else
                 CutShape();
-                return;
-            }
-            CopySelection();
-            TextEditor.CutText();
         }
 
         public void CopySelection()
         {
             if (IsEditingText)
-                System.Windows.Clipboard.SetText(TextEditor.GetText(TextEditor.Start.getTextPosition(), TextEditor.End.getTextPosition()));
+                TextEditor.DoCopy(null, null);
             else
                 CopyShape();
         }
 
-        /// <summary>The clipboard's text replaces the selected text (the cursor after it), or the engine pastes on the slide.</summary>
         public void PasteSelection()
         {
-            if (!IsEditingText)
-            {
+            if (IsEditingText)
+                TextEditor.DoPaste(null, null);
+            else
                 Paste(0);
-                return;
-            }
-            string text = System.Windows.Clipboard.GetText();
-            int start = TextEditor.Start.getTextPosition();
-            TextEditor.ReplaceText(start, TextEditor.End.getTextPosition(), text, start + text.Length, start + text.Length);
         }
 
         #endregion
@@ -316,7 +308,7 @@ namespace PowerPoint
         {
             if (!document.insertPictureOfType(Idx, imagePath, MIME))
             {
-                ShowRefusal($"The presentation engine could not insert the picture {imagePath}.");
+                MiraLor.MSWindow.ShowErrorMessage($"The presentation engine could not insert the picture {imagePath}.");
                 return;
             }
             NotifyPropertyChanged(nameof(HasSelectedShape));
@@ -497,7 +489,7 @@ namespace PowerPoint
                 return;
             if (!document.insertTable(Idx, dialog.Rows, dialog.Columns))
             {
-                ShowRefusal("The presentation engine could not insert the table.");
+                MiraLor.MSWindow.ShowErrorMessage("The presentation engine could not insert the table.");
                 return;
             }
             OnShapeSelectionChanged();
