@@ -420,8 +420,6 @@ namespace PDF.Controls
 
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            ViewportCtrl.Width = arrangeSize.Width;
-            ViewportCtrl.Height = arrangeSize.Height;
             var size = base.ArrangeOverride(arrangeSize);
             foreach (var view in Children.OfType<AnnotationView>().ToList())
                 ArrangeAnnotationView(view);
