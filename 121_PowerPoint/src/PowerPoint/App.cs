@@ -50,8 +50,7 @@ namespace PowerPoint
 
         protected override RecentFilesViewModel CreateRecentFilesViewModel()
         {
-            var recentFileFilter = new RecentFileFilter("slides");
-            recentFileFilter.AddSupportedExtensions(SlidesSupportedExtensions.AllSupportedExtensions);
+            var recentFileFilter = ServiceLocator.Current.GetInstance<IRecentFileFilter>();
             return new RecentFilesViewModel(BrivoVia.Instance, recentFileFilter, user => new RecentFilesService(user, ServiceLocator.Current.GetInstance<IRecentFilesRepository>(), BrivoVia.Instance, recentFileFilter, new Logger()));
         }
 
