@@ -179,7 +179,15 @@ namespace OfficeSuite.Cef
         public TResult EvaluateScript<TResult>(string script, TimeSpan timeout)
         {
             var task = EvaluateScriptAsync<TResult>(script, timeout);
-            return task.Wait(timeout) ? task.Result : default;
+            try
+            {
+                return task.Wait(timeout) ? task.Result : default;
+            }
+            catch (AggregateException)
+            {
+                // The script failed, or no browser was created to run it.
+                return default;
+            }
         }
 
         public async Task<TResult> EvaluateScriptAsync<TResult>(string script, TimeSpan timeout)

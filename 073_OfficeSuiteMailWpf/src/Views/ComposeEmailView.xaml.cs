@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using CommonServiceLocator;
@@ -213,6 +214,14 @@ namespace OfficeSuite.Mail.Wpf.Views
 			htmlEditor.ContentLoaded += HtmlEditorOnContentLoaded;
 			htmlEditor.FocusAcquired += HtmlEditorOnFocusAcquired;
 			htmlEditor.BrowserContextMenu.Opening += BrowserContextMenuOnOpening;
+			// What the editor's page tells goes to the view model's commands: its start (which starts the autosave),
+			// a pasted image, dropped files, pasted messages or message parts and a paste with nothing to paste.
+			htmlEditor.EditorInitialized += (sender, e) => (DataContext as ComposeEmailViewModel)?.EditorInitializedCommand.Execute();
+			htmlEditor.ImagePasted += (sender, e) => (DataContext as ComposeEmailViewModel)?.ImagePastedCommand.Execute();
+			htmlEditor.FileListDropped += (sender, e) => (DataContext as ComposeEmailViewModel)?.FileListDroppedCommand.Execute(e.DroppedFiles.ToArray());
+			htmlEditor.MailMessagesPasted += (sender, e) => (DataContext as ComposeEmailViewModel)?.MailMessagesPastedCommand.Execute(e.Items);
+			htmlEditor.MailMessagePartsPasted += (sender, e) => (DataContext as ComposeEmailViewModel)?.MailMessagePartsPastedCommand.Execute(e.Items);
+			htmlEditor.EmptyClipboardPasted += (sender, e) => (DataContext as ComposeEmailViewModel)?.EmptyClipboardPastedCommand.Execute();
 
 			this.Loaded += ComposeEmailView_Loaded;
 			
