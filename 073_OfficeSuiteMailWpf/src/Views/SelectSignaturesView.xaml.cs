@@ -25,6 +25,24 @@ public partial class SelectSignaturesView : UserControl
         BeginEditCommand = new DelegateCommand(() => StartEdit()) { IsActive = true };
         signaturesDataGrid.BeginningEdit += SignaturesDataGrid_BeginningEdit;
         signaturesDataGrid.CellEditEnding += SignaturesDataGrid_CellEditEnding;
+        // The view model's BeginEdit (a new signature, Rename) starts renaming the selected row.
+        DataContextChanged += (sender, e) =>
+        {
+            if (e.OldValue is SelectSignatureViewModel oldViewModel)
+            {
+                oldViewModel.BeginEdit -= ViewModel_BeginEdit;
+            }
+
+            if (e.NewValue is SelectSignatureViewModel newViewModel)
+            {
+                newViewModel.BeginEdit += ViewModel_BeginEdit;
+            }
+        };
+    }
+
+    private void ViewModel_BeginEdit(object sender, EventArgs e)
+    {
+        BeginEditCommand.Execute(null);
     }
 
     /// <summary>
@@ -114,12 +132,13 @@ public partial class SelectSignaturesView : UserControl
 
     /// <summary>
     /// EditString is seeded here, before the editing TextBox binds to it. Items whose CanEdit is
-    /// false never enter edit mode.
+    /// false never enter edit mode; a free user's edit is the Rename command's, which shows the lock.
     /// </summary>
     private void SignaturesDataGrid_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
     {
         var item = (SignatureViewModel)e.Row.Item;
-        if (item.CanEdit)
+        var viewModel = DataContext as SelectSignatureViewModel;
+        if (item.CanEdit && viewModel?.CurrentUserViewModel.IsPremium != false)
         {
             itemEditing = item;
             EditString = itemEditing.Name;
@@ -127,6 +146,10 @@ public partial class SelectSignaturesView : UserControl
         else
         {
             e.Cancel = true;
+            if (item.CanEdit)
+            {
+                viewModel.RenameSignatureCommand.Execute();
+            }
         }
     }
 

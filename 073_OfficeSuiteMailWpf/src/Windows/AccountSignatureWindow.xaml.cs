@@ -4,6 +4,11 @@ using OfficeSuite.Mail.Wpf.ViewModels.SignatureManager;
 using CommonServiceLocator;
 using System;
 using System.Windows;
+using MiraLor.LockedFeatures;
+using MiraLor.Utils.Analytics;
+using OfficeSuite.Organizer.Wpf.Actions;
+using QuareFen.Wpf.InteractionRequest;
+using MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton;
 
 namespace OfficeSuite.Mail.Wpf.Windows
 {
@@ -23,6 +28,20 @@ namespace OfficeSuite.Mail.Wpf.Windows
             dataContext.SelectSignatureViewModel.SelectAccountSignature(account);
             DataContext = dataContext;
             Closed += AccountSignatureWindow_Closed;
+
+            // The signature list's requests come to this window: whether to save the edited signature and whether to
+            // delete one are asked Yes or No, and a free user is shown the locked feature's dialog.
+            var signatures = dataContext.SelectSignatureViewModel;
+            this.AttachInteraction(signatures.ConfirmSaveSignatureContentInteraction, new ShowSimpleMessageBoxDialogAction { MessageBoxButton = MessageBoxButton.YesNo });
+            this.AttachInteraction(signatures.ConfirmDeleteSignatureInteraction, new ShowSimpleMessageBoxDialogAction { MessageBoxButton = MessageBoxButton.YesNo });
+            signatures.ShowPremiumDialog.Raised += OnShowPremiumDialog;
+        }
+
+        private void OnShowPremiumDialog(object sender, InteractionRequestedEventArgs<object> e)
+        {
+            ServiceLocator.Current.GetInstance<ILockedFeatureDialogService>()
+                .ShowLockedFeatureDialog(((Organizer.Wpf.ViewModels.LockedPremiumFeature)e.Context).FeatureId, this, TriggeredBySource.PremiumFeature);
+            e.Callback(null);
         }
 
         private void AccountSignatureWindow_Closed(object sender, EventArgs e)
