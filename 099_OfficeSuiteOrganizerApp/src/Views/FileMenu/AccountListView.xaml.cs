@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using OfficeSuite.Organizer.App.ViewModels.FileMenu;
+using OfficeSuite.Organizer.Wpf.Actions;
 using OfficeSuite.Organizer.Wpf.Commands;
 
 namespace OfficeSuite.Organizer.App.Views.FileMenu
@@ -11,6 +12,8 @@ namespace OfficeSuite.Organizer.App.Views.FileMenu
     /// </summary>
     public partial class AccountListView : UserControl
     {
+        private Microsoft.Xaml.Behaviors.EventTrigger confirmationDeleteAccountTrigger;
+
         public AccountListView()
         {
             InitializeComponent();
@@ -28,6 +31,10 @@ namespace OfficeSuite.Organizer.App.Views.FileMenu
 
             CompositeCommandBindings.Clear(this);
             CompositeCommandBindings.Bind(this, windowCommands.DeleteAccount, () => viewModel.DeleteAccountCommand, viewModel.DeleteAccountCommand);
+
+            // Removing an account asks Yes or No first.
+            confirmationDeleteAccountTrigger ??= this.AttachInteraction(null, new ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+            confirmationDeleteAccountTrigger.SourceObject = viewModel?.ConfirmationDeleteAccountInteraction;
         }
 
         //// Release capture when mouse move
