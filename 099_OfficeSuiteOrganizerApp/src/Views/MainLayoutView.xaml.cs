@@ -220,7 +220,11 @@ namespace OfficeSuite.Organizer.App.Views
 						System.Windows.Interactivity.Interaction.GetTriggers(Window.GetWindow(this)).Add(toastTrigger);
 
 						// A mail account's untrusted server certificate asks Yes or No, the tick trusting it for good.
-						this.AttachInteraction(mailViewModel.ConfirmationCertificateInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+						this.AttachInteraction(mailViewModel.ConfirmationCertificateInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
+						{
+							MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo,
+							CheckBoxText = QuareFen.Localization.Resources.SharedStrings.GeneralDialog_DontAskAgain,
+						});
 
 						// The list's permanent delete and its actions on selected groups ask first (OK goes on, the tick stops
 						// the asking), a sent message's Edit opens it in its own viewer window, and the list's print prints the
