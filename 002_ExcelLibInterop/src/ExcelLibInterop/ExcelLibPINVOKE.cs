@@ -12,6 +12,55 @@ using System.Runtime.InteropServices;
 
 class ExcelLibPINVOKE {
 
+  // A long task's AsyncTaskCallback and AsyncProgressTracker go to the engine as the GC handle that ExcelLib allocates;
+  // the engine calls them back through these delegates, registered once (as SWIG registers its string callback), and
+  // the task's End or Finish frees the handle.
+  protected class SWIGAsyncCallbacksHelper {
+
+    public delegate bool StartDelegate(IntPtr callback);
+    public delegate void EndDelegate(IntPtr callback, bool result);
+    public delegate bool TrackerStartDelegate(IntPtr tracker, int operation);
+    public delegate bool TrackerFinishDelegate(IntPtr tracker, bool succeeded);
+
+    static StartDelegate startDelegate = new StartDelegate(Start);
+    static EndDelegate endDelegate = new EndDelegate(End);
+    static TrackerStartDelegate trackerStartDelegate = new TrackerStartDelegate(TrackerStart);
+    static TrackerFinishDelegate trackerFinishDelegate = new TrackerFinishDelegate(TrackerFinish);
+
+    [DllImport("ExcelLib", EntryPoint="SWIGRegisterAsyncCallbacks_ExcelLib")]
+    public static extern void SWIGRegisterAsyncCallbacks_ExcelLib(StartDelegate startDelegate, EndDelegate endDelegate, TrackerStartDelegate trackerStartDelegate, TrackerFinishDelegate trackerFinishDelegate);
+
+    static bool Start(IntPtr callback) {
+      return ((AsyncTaskCallback)GCHandle.FromIntPtr(callback).Target).Start();
+    }
+
+    static void End(IntPtr callback, bool result) {
+      GCHandle handle = GCHandle.FromIntPtr(callback);
+      ((AsyncTaskCallback)handle.Target).End(result);
+      handle.Free();
+    }
+
+    static bool TrackerStart(IntPtr tracker, int operation) {
+      return ((AsyncProgressTracker)GCHandle.FromIntPtr(tracker).Target).Start((AsyncOperationType)operation);
+    }
+
+    static bool TrackerFinish(IntPtr tracker, bool succeeded) {
+      GCHandle handle = GCHandle.FromIntPtr(tracker);
+      bool ret = ((AsyncProgressTracker)handle.Target).Finish(succeeded);
+      handle.Free();
+      return ret;
+    }
+
+    static SWIGAsyncCallbacksHelper() {
+      SWIGRegisterAsyncCallbacks_ExcelLib(startDelegate, endDelegate, trackerStartDelegate, trackerFinishDelegate);
+    }
+  }
+
+  static protected SWIGAsyncCallbacksHelper swigAsyncCallbacksHelper = new SWIGAsyncCallbacksHelper();
+
+  static ExcelLibPINVOKE() {
+  }
+
   [DllImport("ExcelLib", EntryPoint="CSharp_ExcelLibInterop_SetOperationCancelled")]
   public static extern void SetOperationCancelled();
 

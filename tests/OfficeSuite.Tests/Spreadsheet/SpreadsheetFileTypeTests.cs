@@ -1,4 +1,6 @@
+using System.IO;
 using Spreadsheet.Utils;
+using Spreadsheet.ViewModels;
 using Xunit;
 
 namespace OfficeSuite.Tests.Spreadsheet
@@ -12,6 +14,19 @@ namespace OfficeSuite.Tests.Spreadsheet
             Assert.Equal(".csv", ExcelUtils.FileTypeToFileExt(ExcelUtils.FileExtToFileType(".csv")));
             Assert.Equal(".xlsx", ExcelUtils.FileTypeToFileExt(9));
             Assert.Equal(".xls", ExcelUtils.FileTypeToFileExt(10));
+        }
+
+        /// <summary>
+        /// The engine answers an opened file's type (here its stand-in, by the path's extension), which the workbook keeps and
+        /// saves in.
+        /// </summary>
+        [Fact]
+        public void AnOpenedCsvFileAnswersTheCsvType()
+        {
+            var workbook = new ExcelViewModel();
+
+            Assert.Equal(".csv", workbook.Open(Path.Combine(Path.GetTempPath(), "Sales.csv"), "Sales.csv", Path.GetTempPath()).Result);
+            Assert.Equal(".csv", workbook.FileExtension);
         }
 
         [Fact]
