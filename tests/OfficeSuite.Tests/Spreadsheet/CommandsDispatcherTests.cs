@@ -74,6 +74,34 @@ namespace OfficeSuite.Tests.Spreadsheet
         }
 
         [Fact]
+        public void EachButtonOfTheRibbonsTabsFindsItsTitleInTheProgramsTables()
+        {
+            // A button shows its descriptor's ButtonTitle, which reads the descriptor's button title id through the
+            // registered string tables.
+            var titleIds = Directory.GetFiles(Folder("Commands"), "ExcelCommands*.cs")
+                .SelectMany(file => Regex.Matches(File.ReadAllText(file),
+                    @"AddDescriptor\(\s*""(\w+)""\s*,\s*new\s+[\w.]*RibbonControlDescriptor\(\s*""\w+""\s*,\s*(?:null|""\w+"")\s*,\s*(?:null|""\w+"")\s*,\s*""(\w+)""").Cast<Match>())
+                .ToDictionary(descriptor => descriptor.Groups[1].Value, descriptor => descriptor.Groups[2].Value);
+            var ids = Directory.GetFiles(Folder("Ribbon"), "*.xaml")
+                .SelectMany(tab => XDocument.Load(tab).Descendants().Attributes())
+                .Where(attribute => attribute.Name.LocalName == "RibbonControl.Id")
+                .Select(attribute => attribute.Value)
+                .ToArray();
+
+            using (new TempDataHome("sheets-titles-"))
+            {
+                var tables = DocumentFramework.DocumentProgramsStartTests.Setup("Sheets").GetInstance<global::QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>();
+
+                Assert.True(ids.Length > 150, ids.Length.ToString());
+                foreach (string id in ids)
+                {
+                    Assert.True(titleIds.ContainsKey(id), id);
+                    Assert.False(string.IsNullOrEmpty(tables.GetStringSafe(titleIds[id])), titleIds[id]);
+                }
+            }
+        }
+
+        [Fact]
         public void EachPremiumCommandShowsTheLockedFeatureDialogToAFreeUser()
         {
             using (new TempDataHome("sheets-premium-"))
