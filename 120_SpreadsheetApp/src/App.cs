@@ -24,7 +24,7 @@ namespace SpreadsheetApp
     /// <summary>
     /// The spreadsheet's application, on 104's OfficeDocumentApplication: its start registers the services
     /// (DependencyConfig), gives ControlsManager the spreadsheet's command descriptors (ExcelCommands), which the
-    /// ribbon's controls read by id, the spreadsheet's localizer and its resources (SheetsAppResources.xaml), then shows ExcelWindow on the ExcelWindowViewModel that it
+    /// ribbon's controls read by id, the spreadsheet's localizer and its resources (SheetsAppResources.xaml) and caches the sheet's icons, then shows ExcelWindow on the ExcelWindowViewModel that it
     /// makes from the window view model's parameters and the Bootstrapper's MainViewModelsManager, and runs the start
     /// command of the program's arguments (104's StartupCommandFactory: a file given opens in the window, else the file
     /// menu shows).
@@ -57,6 +57,9 @@ namespace SpreadsheetApp
             ViewModelsFactory.Initialize();
             // The sheet view's and the formula boxes' keys and context menus, which the window's views look up.
             Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("pack://application:,,,/OfficeSuite;component/SheetsAppResources.xaml") });
+            // The icons that the sheet view and the engine draw (filter arrows, comment indicator, hidden, hint), for the
+            // sheet's theme.
+            Spreadsheet.SheetsResources.CacheLibraryImages(ServiceLocator.Current.GetInstance<Spreadsheet.Services.IExcelSettingsService>().DocumentTheme == QuareFen.Wpf.Themes.ApplicationTheme.Dark);
             SetApplicationID(ApplicationID.Sheets);
             SetApplicationName("OfficeSuite Sheets");
             base.OnStartup(e);
