@@ -6,8 +6,10 @@
 // code exchange) is answered with the service's error "identityNotFound", every other call (the applications
 // API's translations too, in that API's own error form) with "invalidToken", as no session exists.
 // With its settings file it signs in the one user written there (its e-mail and password; another password is
-// refused with "passwordDoesNotMatch", another identity with "identityNotFound"), answers that user's plan as
-// free, and serves the drive's calls (list, details, upload, download, delete, rename, move, copy, quota, versions) from a
+// refused with "passwordDoesNotMatch", another identity with "identityNotFound"), signs that user in again by a
+// token that it issued and that was not signed out (sign-in-by-token, with the account id; another token is refused
+// with "invalidToken"), keeping the tokens in the drive's state file so that they outlive a restart, answers that
+// user's plan as free, and serves the drive's calls (list, details, upload, download, delete, rename, move, copy, quota, versions, and the public share, which its records give) from a
 // folder of its own (see Drive). Any other call of a signed-in user is answered "clientError".
 // With its settings it also stands in for two outside services on its address: the push service's subscribe call
 // (/v2/subscribe/..., long-polled by the PubNub stand-in, see Drive.Subscribe) and the tag manager's container download
@@ -56,7 +58,6 @@ namespace BrivoViaServer
         private readonly HttpListener listener = new HttpListener();
         private readonly Settings settings;
         private readonly Drive drive;
-        private readonly HashSet<string> tokens = new HashSet<string>();
         /// <summary>The exchange codes issued, each bound to the session token that asked for it.</summary>
         private readonly Dictionary<string, string> exchangeCodes = new Dictionary<string, string>();
 
@@ -210,7 +211,7 @@ namespace BrivoViaServer
                     case "profile/refresh-access":
                         return Result(LoginData(form["tkn"]));
                     case "profile/sign-out":
-                        lock (tokens) tokens.Remove(form["tkn"]);
+                        drive.Revoke(form["tkn"]);
                         return new JObject();
                     case "payments/get-extended-features":
                         return Result(new JObject
@@ -232,7 +233,8 @@ namespace BrivoViaServer
                     case "files/restore-revision":
                         return Result(drive.Restore((string)Json(form, "id")["key"], (string)Json(form, "revision")));
                     case "files/share-publicly-with-access":
-                        return Result(drive.Share((string)Json(form, "id")["key"], Json(form, "access").ToString(Formatting.None)));
+                        string link = drive.Share((string)Json(form, "id")["key"], (string)Json(form, "access"));
+                        return link == null ? new JObject() : Result(link);
                     case "profile/issue-xchange-code":
                         string code = Guid.NewGuid().ToString("N");
                         lock (exchangeCodes) exchangeCodes[code] = form["tkn"];
@@ -248,10 +250,17 @@ namespace BrivoViaServer
         }
 
         /// <summary>
-        /// The calls that name an identity: only the settings' user is known, by its e-mail and password.
+        /// The calls that name an identity: only the settings' user is known, by its e-mail and password, or by its
+        /// account id and a token that was issued to it.
         /// </summary>
         private JObject Identity(string command, Dictionary<string, string> form)
         {
+            if (settings != null && command == "sign-in-by-token" && (string)Json(form, "id") == settings.Account)
+            {
+                string issued = (string)Json(form, "token");
+                return drive.Issued(issued) ? Result(LoginData(issued)) : Error("invalidToken");
+            }
+
             bool known = settings != null && string.Equals((string)Json(form, "id"), settings.Email, StringComparison.OrdinalIgnoreCase);
             if (known && command == "identity-info")
             {
@@ -266,7 +275,7 @@ namespace BrivoViaServer
                 }
 
                 string token = Guid.NewGuid().ToString("N");
-                lock (tokens) tokens.Add(token);
+                drive.Issue(token);
                 return Result(LoginData(token));
             }
 
@@ -289,7 +298,7 @@ namespace BrivoViaServer
                 return false;
             }
 
-            lock (tokens) return account == settings.Account && tokens.Contains(token);
+            return account == settings.Account && drive.Issued(token);
         }
 
         /// <summary>

@@ -1,7 +1,8 @@
 // The stand-in's drive (see BrivoViaServer.cs): the account's files are the files and folders of a folder of
 // its own, so a file put there is on the drive and one uploaded is written there. Its bookkeeping (each entry's
-// key, revisions and write-operation stamp, and the account's write-operation count) is kept beside that folder,
-// in "<folder>.state", with the contents of the revisions that an upload or a restore replaced. A change made
+// key, revisions, write-operation stamp and public share, the account's write-operation count and the session tokens
+// that the service issued) is kept beside that folder, in "<folder>.state", with the contents of the revisions that an
+// upload or a restore replaced. A change made
 // in the folder itself is found at the next call, or within a second while a push subscriber waits, and counts as one
 // write operation, as the service's own do. Each write operation is published to the push subscribers (Subscribe) as
 // the service's push message.
@@ -187,7 +188,8 @@ namespace BrivoViaServer
         }
 
         /// <summary>
-        /// The public link of a file that the drive holds, with the access that it was shared with.
+        /// Shares a file that the drive holds with the given access and answers its public link; the access "none"
+        /// stops sharing it and answers no link. The file's entry keeps its share.
         /// </summary>
         public string Share(string key, string access)
         {
@@ -195,8 +197,37 @@ namespace BrivoViaServer
             {
                 Scan();
                 Entry entry = Find(key);
-                return url + "share/" + Uri.EscapeDataString(entry.Key) + "?access=" + Uri.EscapeDataString(access.Trim('"'));
+                entry.Access = access == "none" ? null : access;
+                Save();
+                return Link(entry);
             }
+        }
+
+        /// <summary>
+        /// The session tokens that the service issued and that were not signed out, kept in the state file, so that
+        /// they outlive a restart.
+        /// </summary>
+        public void Issue(string token)
+        {
+            lock (state)
+            {
+                state.Tokens.Add(token);
+                Save();
+            }
+        }
+
+        public void Revoke(string token)
+        {
+            lock (state)
+            {
+                state.Tokens.Remove(token);
+                Save();
+            }
+        }
+
+        public bool Issued(string token)
+        {
+            lock (state) return token != null && state.Tokens.Contains(token);
         }
 
         /// <summary>
@@ -497,7 +528,13 @@ namespace BrivoViaServer
             ["headRevision"] = entry.Head?.Id,
             ["md5"] = entry.Head?.Md5,
             ["writeOpTimestamp"] = entry.WriteOp,
+            ["publiclyShared"] = entry.Access != null,
+            ["publicAccess"] = entry.Access,
+            ["shareInformation"] = new JObject { ["isShared"] = entry.Access != null, ["publicShareLink"] = Link(entry) },
         };
+
+        private string Link(Entry entry) =>
+            entry.Access == null ? null : url + "share/" + Uri.EscapeDataString(entry.Key) + "?access=" + Uri.EscapeDataString(entry.Access);
 
         /// <summary>
         /// A folder's id with its ancestors' names up to the root, which has no key or name.
@@ -559,6 +596,7 @@ namespace BrivoViaServer
             public long WriteOps;
             public long LastId;
             public Dictionary<string, Entry> Entries = new Dictionary<string, Entry>();
+            public HashSet<string> Tokens = new HashSet<string>();
         }
 
         private sealed class Entry
@@ -570,6 +608,8 @@ namespace BrivoViaServer
             public long Created;
             public long WriteOp;
             public long Stamp;
+            /// <summary>The access that the file's public link gives; none while it is not shared.</summary>
+            public string Access;
             public List<Version> Versions = new List<Version>();
 
             [JsonIgnore]

@@ -263,7 +263,7 @@ namespace OfficeSuite.Tests.AppMode
             public DateTime Today => DateTime.Today;
         }
 
-        private sealed class InlineDispatcher : IDispatcher
+        internal sealed class InlineDispatcher : IDispatcher
         {
             public void Invoke<T>(Action callback) => callback();
             public T InvokeFunc<T>(Func<T> callback) => callback();

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -10,12 +11,17 @@ using CommonServiceLocator;
 using MiraLor;
 using MiraLor.Controls.Dialogs;
 using MiraLor.Help;
+using MiraLor.SingleSign;
 using MiraLor.TagManager.Providers;
 using Newtonsoft.Json.Linq;
+using OfficeSuite.BrivoVia.Contracts;
+using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.Settings;
 using OfficeSuite.TagManager.GarnoVia.Fetch;
+using OfficeSuite.Tests.AppMode;
 using OfficeSuite.Tests.BrivoVia;
 using OfficeSuite.Tests.Synchronizer.Engine;
+using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Localization.Resources;
 using QuareFen.Platform;
 using QuareFen.Storage.SQLite.Migrations;
@@ -43,7 +49,8 @@ namespace OfficeSuite.Tests.SynchronizerApp
     /// download): the updater's download of the rules, the container as the synchroniser's start builds it
     /// (DependencyConfig.Setup, its push channel read from the rules), its setup wizard's sign-in step, and the
     /// MainSyncFolder that the container makes for the signed-in user (as the wizard's folder step hands it on), started
-    /// as the widget starts it, between a sync folder and the stand-in's own folder.
+    /// as the widget starts it, between a sync folder and the stand-in's own folder; a second start on the same data
+    /// folder, and the drive's share calls.
     /// </summary>
     [Collection(nameof(AccountServiceInstanceTests))]
     public class DriveStandInTests : IDisposable
@@ -52,20 +59,16 @@ namespace OfficeSuite.Tests.SynchronizerApp
         internal const string Password = "secret";
         private readonly string folder = Path.Combine(Path.GetTempPath(), "officesuite-standin-" + Guid.NewGuid().ToString("N"));
         private readonly Process standIn;
+        private readonly string url;
         private readonly Synchroniser synchroniser;
 
         public DriveStandInTests()
         {
             Directory.CreateDirectory(folder);
-            standIn = StartStandIn(out string url);
-            string config = Path.Combine(folder, "TelreZo.exe.config");
-            File.WriteAllText(config, $"<configuration><appSettings><add key=\"BrivoViaApiUrl\" value=\"{url}\" /><add key=\"PubNubOrigin\" value=\"{url}\" />"
+            standIn = StartStandIn(out url);
+            File.WriteAllText(Path.Combine(folder, "TelreZo.exe.config"), $"<configuration><appSettings><add key=\"BrivoViaApiUrl\" value=\"{url}\" /><add key=\"PubNubOrigin\" value=\"{url}\" />"
                 + $"<add key=\"TagManagerUrl\" value=\"{url}tagmanager/\" /></appSettings></configuration>");
-            // The domain stays loaded: Mono's AppDomain.Unload crashed the test process (UpdaterStartTests).
-            AppDomain domain = AppDomain.CreateDomain("synchroniser", null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            synchroniser = (Synchroniser)domain.CreateInstanceAndUnwrap(typeof(Synchroniser).Assembly.FullName, typeof(Synchroniser).FullName,
-                false, 0, null, new object[] { folder, url }, null, null);
+            synchroniser = StartSynchroniser();
         }
 
         public void Dispose()
@@ -102,6 +105,31 @@ namespace OfficeSuite.Tests.SynchronizerApp
 
         [Fact]
         public void AWrongPasswordIsRefusedWithTheServicesError() => synchroniser.Run(nameof(Synchroniser.AWrongPasswordIsRefusedWithTheServicesError));
+
+        // The synchroniser started again (in a domain of its own, as a new process) on the same data folder as the one that
+        // the user signed in to.
+        [Fact]
+        public void ASignedInSynchroniserStartedAgainIsSignedInThroughItsStoredToken()
+        {
+            synchroniser.Run(nameof(Synchroniser.TheWizardSignsTheUserInAndStoresItsToken));
+            using Synchroniser again = StartSynchroniser();
+            again.Run(nameof(Synchroniser.TheStartSignsTheSavedUserInThroughItsStoredToken));
+        }
+
+        [Fact]
+        public void AFileSharedAndThenUnsharedHasNoLink() => synchroniser.Run(nameof(Synchroniser.AFileSharedAndThenUnsharedHasNoLink));
+
+        /// <summary>
+        /// The synchroniser in a domain of its own, whose configuration points it at the stand-in.
+        /// </summary>
+        private Synchroniser StartSynchroniser()
+        {
+            // The domain stays loaded: Mono's AppDomain.Unload crashed the test process (UpdaterStartTests).
+            AppDomain domain = AppDomain.CreateDomain("synchroniser", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Path.Combine(folder, "TelreZo.exe.config") });
+            return (Synchroniser)domain.CreateInstanceAndUnwrap(typeof(Synchroniser).Assembly.FullName, typeof(Synchroniser).FullName,
+                false, 0, null, new object[] { folder, url }, null, null);
+        }
 
         /// <summary>
         /// The stand-in program (Mono runs it here) on its settings file (its user, a free port and its drive folder) and
@@ -168,6 +196,9 @@ namespace OfficeSuite.Tests.SynchronizerApp
             container.RegisterInstance(new EldaNixIdentity("Synchronizer"));
             // The suite's file system facade, reading index nodes on Linux where it opens a Windows handle.
             container.RegisterInstance<IFileSystemFacade>(new UnixIndexFileSystemFacade());
+            // The program's UI dispatcher (MainThreadDispatcher, on WPF's running Application), which Mono lacks: here what
+            // it is handed runs at once, as the application mode's change after a sign-in.
+            container.RegisterInstance<IDispatcher>(new ApplicationModeTests.InlineDispatcher());
             container.Resolve<IMigrationsExecutor>().Migrate();
         }
 
@@ -287,6 +318,50 @@ namespace OfficeSuite.Tests.SynchronizerApp
             var login = Assert.IsType<SelectLoginViewModel>(wizard.CurrentStep);
             Assert.Equal(SharedStrings.MSCEpasswordDoesNotMatch, login.ErrorMessage);
             Assert.False(AccountService.Instance.CurrentUser.IsLogged);
+        }
+
+        // The wizard's sign-in stores the user's token for the next start.
+        public async Task TheWizardSignsTheUserInAndStoresItsToken()
+        {
+            await SignIn(Password);
+            using ISingleSignStore store = container.Resolve<ISingleSignStore>();
+            await WaitUntil(() => store.Read() != null);
+            Assert.Equal(AccountService.Instance.UserToken, store.Read()?.Token);
+        }
+
+        // The start (MainWindowViewModel.Init) signs in first through 104's SingleSign, with the token that the wizard's
+        // sign-in stored (auth/sign-in-by-token).
+        public async Task TheStartSignsTheSavedUserInThroughItsStoredToken()
+        {
+            Assert.False(AccountService.Instance.CurrentUser.IsLogged);
+            using (SingleSign singleSign = container.Resolve<Func<SingleSign>>()())
+                await singleSign.Manage();
+
+            Assert.True(AccountService.Instance.CurrentUser.IsLogged);
+            Assert.Equal("account-1", AccountService.Instance.UserAccount);
+        }
+
+        // The synchroniser's share calls (its file share's and Share dialog's): a shared file's record gives its link, and
+        // once sharing is stopped (the access none), none.
+        public async Task AFileSharedAndThenUnsharedHasNoLink()
+        {
+            await SignIn(Password);
+            AccountService account = AccountService.Instance;
+            File.WriteAllText(Path.Combine(Drive, "shared.txt"), "shared");
+            var files = container.Resolve<IFiles>();
+            FileResult file = (await container.Resolve<IFilesSync>().ListAll(account.UserAccount, account.UserToken, new ListOptions { Size = 100 }, default)).Result.Items
+                .Single(f => f.Name == "shared.txt");
+            var id = new FileId { Account = file.Account, Key = file.Key };
+
+            string link = await files.SharePubliclyWithAccess(account.UserAccount, account.UserToken, id, ShareAccess.Read, default);
+            FileDetails shared = await files.FileDetails(account.UserAccount, account.UserToken, file.Account, file.Key, default);
+            Assert.True(shared.PubliclyShared);
+            Assert.Equal(link, shared.ShareInformation.PublicShareLink);
+
+            await files.SharePubliclyWithAccess(account.UserAccount, account.UserToken, id, ShareAccess.None, default);
+            FileDetails unshared = await files.FileDetails(account.UserAccount, account.UserToken, file.Account, file.Key, default);
+            Assert.False(unshared.PubliclyShared);
+            Assert.Null(unshared.ShareInformation?.PublicShareLink);
         }
 
         /// <summary>
