@@ -76,6 +76,7 @@ namespace OfficeSuite.Tests.AutoUpdate
         {
             Assert.Equal(new Version(2, 1, 5, 0), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(2, 1, 5)));
             Assert.Equal(new Version(2, 1, 5, 7), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(2, 1, 5, 7)));
+            Assert.Equal(new Version(0, 9, 0, 0), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(0, 9)));
         }
     }
     // The found version is read back through the process-wide ServiceLocator, as the updater's start reads it.
@@ -121,7 +122,7 @@ namespace OfficeSuite.Tests.AutoUpdate
                 var container = new Unity.UnityContainer();
                 Unity.UnityContainerExtensions.RegisterInstance<ISharedSettingsRepository>(container, settings);
                 CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => new Unity.ServiceLocation.UnityServiceLocator(container));
-                Assert.True(Check(Feed(("0.0.1.0", "old.msi"), ("999.2.0", "/files/new.msi"), ("999.1.0.5", "mid.exe")), settings, out var service));
+                Assert.True(Check(Feed(("0.0.1.0", "old.msi"), ("0.9", "two-part.msi"), ("999.2.0", "/files/new.msi"), ("999.1.0.5", "mid.exe")), settings, out var service));
 
                 Assert.Equal("999.2.0.0", service.UpdateVersion);
                 Assert.True(service.SilentInstallSupported);
