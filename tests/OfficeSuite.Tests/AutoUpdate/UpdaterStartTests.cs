@@ -36,6 +36,7 @@ namespace OfficeSuite.Tests.AutoUpdate
             {
                 Assert.Equal("Install", "InstallButton".Localize());
                 Assert.Equal("Skip", "SkipButton".Localize());
+                Assert.Equal("Dismiss", "DismissToastButton".Localize());
                 Assert.Contains("10.2", string.Format("NewUpdateAvailable".Localize(), "10.2"));
                 Assert.NotEqual("AppUpToDAte", "AppUpToDAte".Localize());
             }
