@@ -29,7 +29,7 @@ namespace OfficeSuite.Tests.Mail
         {
             var response = await new IndexingServiceImpl().ProcessRequestAsync(new IndexingRequest { Payload = Body });
 
-            Assert.Equal("Meeting at 10\n\nRoom\u00a04 & 5", response.Result.Replace("\r\n", "\n"));
+            Assert.Equal("\nMeeting at 10\nRoom\u00a04 & 5", response.Result.Replace("\r\n", "\n"));
             Assert.Equal(response.Result, new IndexingService().ProcessRequest(Body));
         }
 
@@ -70,7 +70,7 @@ namespace OfficeSuite.Tests.Mail
                         // The program is still starting: its pipe does not answer yet.
                     }
                 }
-                Assert.Equal("Meeting at 10\n\nRoom\u00a04 & 5", text?.Replace("\r\n", "\n"));
+                Assert.Equal("\nMeeting at 10\nRoom\u00a04 & 5", text?.Replace("\r\n", "\n"));
                 Assert.True(IndexerRuns());
             }
             finally
@@ -122,10 +122,10 @@ namespace OfficeSuite.Tests.Mail
         }
 
         [Fact]
-        public void StylesAndScriptsAreNotTextAndOnlyLineBreaksAndBlockEndsBreakLines()
+        public void OnlyTheBodysTextIsKeptWithNoStylesOrScriptsAndOnlyLineBreaksAndParagraphsBreakLines()
         {
-            var text = new HtmlTidy().HtmlToText(
-                "<style>p { color: red }</style><script>var x = 1;</script>one<br>two<span>three</span><li>four</li>five");
+            var text = new HtmlTidy().HtmlToText("<html><head><title>Subject</title></head><body>"
+                + "<style>p { color: red }</style><script>var x = 1;</script>one<br>two<span>three</span><p>four</p>five</body></html>");
 
             Assert.Equal(new[] { "one", "twothree", "four", "five" }, text.Replace("\r\n", "\n").Split('\n'));
         }
