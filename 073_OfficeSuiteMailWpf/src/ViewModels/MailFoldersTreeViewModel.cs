@@ -73,9 +73,9 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             // The cast assumes the factory returns a MailTreeViewDataSource for AccountType.Mail;
             // any other type makes mailDataSource null and the next line throws.
             var mailDataSource = DataSource as MailTreeViewDataSource;
-            // One-way-to-source binding: the view model's selection is pushed into the data
-            // source, never read back from it. Dispose detaches it.
-            bindings.Add(mailDataSource.BindProperty(p => p.SelectedMailAccountItemViewModel).ToProperty(this, p => p.SelectedMailAccountItem, mode: Mode.OneWayToSource));
+            // Two-way binding: the view model's selection is pushed into the data source (the
+            // tree), and a folder picked in the tree comes back to it. Dispose detaches it.
+            bindings.Add(mailDataSource.BindProperty(p => p.SelectedMailAccountItemViewModel).ToProperty(this, p => p.SelectedMailAccountItem, mode: Mode.TwoWay));
 
             this.application = application;
             cancellationTokenSource = new CancellationTokenSource();

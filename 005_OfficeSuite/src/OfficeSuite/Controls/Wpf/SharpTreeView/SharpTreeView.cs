@@ -95,7 +95,11 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
 
         private void Root_TreeChanged(object sender, System.EventArgs e) => Flatten();
 
-        /// <summary>Rebuilds the list of visible nodes, keeping the selected ones selected.</summary>
+        /// <summary>
+        /// Brings the list of visible nodes up to date: the rows that leave are removed and the new ones
+        /// inserted, so a selected row that stays is never unselected (the selection, bound to a data source,
+        /// would pass through null).
+        /// </summary>
         private void Flatten()
         {
             var visible = new List<SharpTreeNode>();
@@ -112,12 +116,17 @@ namespace OfficeSuite.Controls.Wpf.SharpTreeView
             }
             if (visible.SequenceEqual(flatNodes))
                 return;
-            var selected = flatNodes.Where(n => n.IsSelected).ToList();
-            flatNodes.Clear();
-            foreach (var node in visible)
-                flatNodes.Add(node);
-            foreach (var node in selected.Where(visible.Contains))
-                SelectedItems.Add(node);
+            for (int i = flatNodes.Count - 1; i >= 0; i--)
+                if (!visible.Contains(flatNodes[i]))
+                    flatNodes.RemoveAt(i);
+            for (int i = 0; i < visible.Count; i++)
+            {
+                int index = flatNodes.IndexOf(visible[i]);
+                if (index < 0)
+                    flatNodes.Insert(i, visible[i]);
+                else if (index != i)
+                    flatNodes.Move(index, i);
+            }
         }
 
         private static void AddVisible(SharpTreeNode node, List<SharpTreeNode> visible)
