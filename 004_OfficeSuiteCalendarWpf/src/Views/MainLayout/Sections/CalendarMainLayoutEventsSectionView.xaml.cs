@@ -33,9 +33,10 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
             InitializeComponent();
             Loaded += CalendarMainLayoutEventsSectionView_Loaded;
 
-            // The schedule's gestures become the shell's requests: a double-clicked event opens in its editor and an
-            // event drawn (typed) in the schedule opens the new-event window on its times, an event moved or resized is
-            // saved; Delete is handled below.
+            // The schedule's gestures become the shell's requests: a double-clicked event opens in its editor; an event
+            // typed into the schedule is refused with a notice in a read-only calendar, else drawn, and opens the
+            // new-event window on its times; an event moved or resized is saved; Delete is handled below.
+            AddHandler(ScheduleViewControl.InlineOccurrenceCreatingEvent, new RoutedEventHandler(ScheduleView_InlineOccurrenceCreating));
             AddHandler(ScheduleViewControl.OccurrenceEditingEvent, new RoutedEventHandler(ScheduleView_OccurrenceEditing));
             AddHandler(ScheduleViewControl.OccurrenceEditedEvent, new RoutedEventHandler(ScheduleView_OccurrenceEdited));
             AddHandler(ScheduleViewControl.OccurrenceCreatedEvent, new RoutedEventHandler(ScheduleView_OccurrenceCreated));
@@ -111,6 +112,7 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
                     CreateTrigger(ViewModel.DeleteEventInteraction, new DeleteCalendarEventAction { CalendarEventRemover = services.GetInstance<ICalendarEventRemover>() }),
                     CreateTrigger(ViewModel.ProposeNewTimeInteraction, new ProposeNewTimeAction { CalendarEventNewTimeProposer = services.GetInstance<ICalendarEventNewTimeProposer>() }),
                     CreateTrigger(ViewModel.ForwardEventInteraction, new ForwardCalendarEventAction { CalendarEventForwarder = services.GetInstance<ICalendarEventForwarder>() }),
+                    CreateTrigger(ViewModel.CalendarScheduleViewModel2.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction()),
                     CreateTrigger(ViewModel.ShowComposeEmailWindowInteraction.FollowUpMailRequest, new OpenComposeEmailWindowAction
                     {
                         ComposeWindowService = services.GetInstance<IComposeWindowService>(),
@@ -144,6 +146,15 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
                 var scheduleView = this.FindChild<CalendarScheduleView>("calendarEventsView");
                 scheduleView?.FocusScheduleView();
             }
+        }
+
+        /// <summary>
+        /// The schedule view model's notice (a read-only calendar) is shown in a message box before the raiser reads Cancel.
+        /// </summary>
+        private void ScheduleView_InlineOccurrenceCreating(object sender, RoutedEventArgs e)
+        {
+            ViewModel?.CalendarScheduleViewModel2.OnInlineOccurrenceCreating(((CancellableEventArgs)e).Data);
+            e.Handled = true;
         }
 
         private void ScheduleView_OccurrenceEditing(object sender, RoutedEventArgs e)

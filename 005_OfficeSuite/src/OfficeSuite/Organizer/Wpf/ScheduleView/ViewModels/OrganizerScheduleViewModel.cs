@@ -113,7 +113,7 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
 
         public IScheduleViewAccountContext AccountContext { get; }
 
-        public InteractionRequest<Notification> NotificationDialogInteraction { get; } = new InteractionRequest<Notification>();
+        public InteractionRequest<Notification, QuareFen.Wpf.Dialogs.MessageBoxResult> NotificationDialogInteraction { get; } = new();
 
         public IViewDefinition ViewDefinition
         {
@@ -223,6 +223,11 @@ namespace OfficeSuite.Organizer.Wpf.ScheduleView.ViewModels
         /// Asked before an occurrence is drawn in the view; setting data.Cancel stops it.
         /// </summary>
         protected abstract Task CreatingInlineOccurrence(CancellableData data);
+
+        /// <summary>
+        /// The view's InlineOccurrenceCreating: the schedule asks before an event typed into it is drawn.
+        /// </summary>
+        public Task OnInlineOccurrenceCreating(CancellableData data) => CreatingInlineOccurrence(data);
 
         protected abstract Task LoadFromView();
 
