@@ -29,7 +29,7 @@ namespace OfficeSuite.Contacts.Wpf
     {
         /// <summary>
         /// Registers the contacts shell, its list layout (one instance, which the status bar counts), the list's
-        /// factories, the contact and group windows' services and view models and the address book; returns the same collection for chaining.
+        /// factories, the contact and group windows' services and view models, the address book and the mail address popup; returns the same collection for chaining.
         /// </summary>
         internal static IServiceCollection AddContactsPresentationServices(this IServiceCollection services)
         {
@@ -117,6 +117,16 @@ namespace OfficeSuite.Contacts.Wpf
             services.AddTransient<Func<GroupContact, IGroupContactViewModel>>(c => groupContact =>
                 c.GetService<GroupContactViewModel>(DependencyOverride.With(groupContact)));
             services.AddSingleton<IEmailsFromAddressbookService, EmailsFromAddressbookService>();
+            // The popup of an address in a mail's header (005's MailAddressPopupHolderBehaviour): the stored contact of the
+            // address to open, or a new one to add, and a mail to write to it.
+            services.AddSingleton<IMailAddressPopupService, MailAddressPopupService>();
+            services.AddTransient<Func<string, string, Account, Account, ulong, Organizer.Wpf.Controls.ViewModels.IMailAddressPopupViewModel>>(c => (email, displayName, contactAccount, outgoingMailAccount, id) =>
+                c.GetService<MailAddressPopupViewModel>(
+                    ConstructorParameterOverride.With(nameof(email), email),
+                    ConstructorParameterOverride.With(nameof(displayName), displayName),
+                    ConstructorParameterOverride.With(nameof(contactAccount), contactAccount),
+                    ConstructorParameterOverride.With(nameof(outgoingMailAccount), outgoingMailAccount),
+                    ConstructorParameterOverride.With(nameof(id), id)));
             // The contacts layout's details pane: the selected contact's (editable as its folder allows) or group's.
             services.AddTransient<Func<IContactsAccount, Contact, bool, ViewModels.MainLayout.ContactDetailsViewModel>>(c => (contactsAccount, contact, canEdit) =>
                 c.GetService<ViewModels.MainLayout.ContactDetailsViewModel>(
