@@ -10,6 +10,7 @@ namespace OfficeSuite.Tests.Spreadsheet
     /// The spreadsheet's start creates a blank workbook through the engine's glue (SpreadsheetDocumentViewModel.New calls
     /// the workbook's model), here on the engine's stand-in (stubs/DocumentEngine), which holds no sheet.
     /// </summary>
+    [Collection("spreadsheet engine")]
     public class BlankWorkbookTests
     {
         [Fact]

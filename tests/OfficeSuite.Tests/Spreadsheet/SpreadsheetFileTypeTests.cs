@@ -5,6 +5,7 @@ using Xunit;
 
 namespace OfficeSuite.Tests.Spreadsheet
 {
+    [Collection("spreadsheet engine")]
     public class SpreadsheetFileTypeTests
     {
         [Fact]
