@@ -130,9 +130,12 @@ public unsafe struct CPdfDictionary { }
 public unsafe struct CPdfDimensionAnnotation { }
 public unsafe struct CPdfDocument {
     public unsafe struct PageRange { }
-    // What DocumentOpen read of the file: its pages, in native memory that the stand-in keeps.
+    // What DocumentOpen read of the file: its pages, in native memory that the stand-in keeps; its
+    // form, which holds no field; and the rotation of its view, which turns every page.
     public int PageCount;
     public CPdfPage* Pages;
+    public CPdfForm* Form;
+    public int Rotation;
     public int GetSignaturesStatus() { return default; }
     public long GetOriginalFileSize() { return default; }
     public int Save(char* a0, bool a1, bool a2) { return -989; }
@@ -155,13 +158,14 @@ public unsafe struct CPdfDocument {
     public int ExportXFA(char* a0, char* a1) { return -989; }
     public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { return -989; }
     public int GetCurrentStateId() { return default; }
-    public CPdfForm* GetForm() { return default; }
-    public ulong GetFullAccessPermissions() { return default; }
+    public CPdfForm* GetForm() { return Form; }
+    // A document that the stand-in opened has no restrictions (-1, every permission).
+    public ulong GetFullAccessPermissions() { fixed (CPdfDocument* self = &this) return self != null ? ulong.MaxValue : 0; }
     public CPdfOutline* GetOutline() { return default; }
     public int GetPageCount() { fixed (CPdfDocument* self = &this) return self != null ? PageCount : 0; }
     public int GetPageLabelStyle(uint a0) { return default; }
     public char* GetPasswordString() { return default; }
-    public ulong GetPermissions() { return default; }
+    public ulong GetPermissions() { fixed (CPdfDocument* self = &this) return self != null ? ulong.MaxValue : 0; }
     public int HasAnyIdsMarkedAsQuickSign() { return default; }
     public int ImportPages(CPdfDocument* a0, uint a1, uint a2, uint a3, bool a4) { return -989; }
     public int ImportXFA(char* a0, char* a1) { return -989; }
@@ -188,7 +192,7 @@ public unsafe struct CPdfDocument {
     public void SetCurrentPage(CPdfPage* a0) { }
     public void SetCurrentPage(ulong a0) { }
     public int SetPassword(char* a0) { return default; }
-    public int SetRotation(int a0) { return -989; }
+    public int SetRotation(int a0) { Rotation = a0; return 0; }
     public int CanUndo() { return default; }
     public int CanRedo() { return default; }
     public int Undo() { return -989; }
@@ -319,9 +323,12 @@ public unsafe struct CPdfOutlineItem {
     public CPdfAction* GetAction() { return default; }
 }
 public unsafe struct CPdfPage {
-    // The page's size (its crop box in its rotation, in user units), unit and rotation, as PdfPig read them.
-    public double Width, Height, UserUnit;
+    // The page's crop box (unrotated, in user units), unit and rotation, as PdfPig read them, and its document.
+    public double Left, Bottom, Width, Height, UserUnit;
     public int Rotation;
+    public CPdfDocument* Document;
+    // The rotation that the page is shown in: its own and its document's view's, in 0, 90, 180 or 270.
+    public int ShownRotation { get { int rotation = (Rotation + Document->Rotation) % 360; return rotation < 0 ? rotation + 360 : rotation; } }
     public void Release() { }
 }
 public unsafe struct CPdfPageImporter {
@@ -826,7 +833,7 @@ public unsafe partial class Module1 {
     public static int FormFieldResetValue(CPdfFormField* a0) { return -989; }
     public static int FormFieldSetFlags(CPdfFormField* a0, int a1, int a2) { return -989; }
     public static int FormFieldSetTextAlignment(CPdfFormField* a0, int a1) { return -989; }
-    public static bool FormIsEmpty(CPdfForm* a0) { return default; }
+    public static bool FormIsEmpty(CPdfForm* a0) { return true; }
     public static int FormLockFields(CPdfForm* a0) { return -989; }
     public static int FormRemoveField(CPdfForm* a0, CPdfFormField* a1) { return -989; }
     public static bool fvm(CPdfWidgetAnnotation* a0) { return default; }
@@ -1038,10 +1045,14 @@ public unsafe partial class Module1 {
             using (var file = UglyToad.PdfPig.PdfDocument.Open(new string(a1))) {
                 var document = (CPdfDocument*)Marshal.AllocHGlobal(sizeof(CPdfDocument));
                 document->PageCount = file.NumberOfPages;
+                document->Form = (CPdfForm*)Marshal.AllocHGlobal(sizeof(CPdfForm));
+                document->Rotation = 0;
                 document->Pages = (CPdfPage*)Marshal.AllocHGlobal(sizeof(CPdfPage) * Math.Max(1, file.NumberOfPages));
                 for (int i = 0; i < file.NumberOfPages; i++) {
                     var page = file.GetPage(i + 1);
-                    document->Pages[i] = new CPdfPage { Width = page.Width, Height = page.Height, Rotation = page.Rotation.Value,
+                    var box = page.CropBox.Bounds;
+                    document->Pages[i] = new CPdfPage { Left = box.Left, Bottom = box.Bottom, Width = box.Width, Height = box.Height,
+                        Rotation = page.Rotation.Value, Document = document,
                         UserUnit = page.Dictionary.TryGet(NameToken.Create("UserUnit"), out NumericToken unit) ? unit.Double : 1 };
                 }
                 *a2 = document;

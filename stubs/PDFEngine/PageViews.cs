@@ -5,7 +5,17 @@
 namespace PDFEngine {
 public unsafe partial class Module1 {
     public static bool PageGetDrawForegroundContents(CPdfPage* a0) { return false; }
-    public static void PageMakeTransformMappingContentToRect(CPdfPage* a0, double a1, double a2, double a3, double a4, CPdfMatrix* a5) { }
+    // Maps the page's crop box, turned by the rotation that it is shown in, onto the a3 x a4 rectangle at (a1, a2),
+    // Y down: a5 is the matrix (a, b, c, d, e, f) of x' = a x + c y + e, y' = b x + d y + f.
+    public static void PageMakeTransformMappingContentToRect(CPdfPage* a0, double a1, double a2, double a3, double a4, CPdfMatrix* a5) {
+        int rotation = a0->ShownRotation;
+        double sx = a3 / PageGetContentWidth(a0), sy = a4 / PageGetContentHeight(a0), l = a0->Left, b = a0->Bottom, w = a0->Width, h = a0->Height;
+        double[] m = rotation == 90 ? new[] { 0, sy, sx, 0, a1 - b * sx, a2 - l * sy }
+            : rotation == 180 ? new[] { -sx, 0, 0, sy, a1 + (l + w) * sx, a2 - b * sy }
+            : rotation == 270 ? new[] { 0, -sy, -sx, 0, a1 + (b + h) * sx, a2 + (l + w) * sy }
+            : new[] { sx, 0, 0, -sy, a1 - l * sx, a2 + (b + h) * sy };
+        for (int i = 0; i < 6; i++) ((double*)a5)[i] = m[i];
+    }
     public static int PageGetAnnotationRect(CPdfPage* a0, CPdfAnnotation* a1, CPdfRect* a2) { return -989; }
     public static int PageSetAnnotationRect(CPdfPage* a0, CPdfAnnotation* a1, CPdfRect* a2) { return -989; }
     public static CPdfAnnotation* PageGetAnnotationAtPoint(CPdfPage* a0, double a1, double a2, double a3) { return null; }
@@ -59,8 +69,8 @@ public unsafe partial class Module1 {
     public static char* AnnotationGetIconName(CPdfAnnotation* a0) { return null; }
     public static int AnnotationSetIconName(CPdfAnnotation* a0, char* a1) { return -989; }
     public static int PageGetRotation(CPdfPage* a0) { return a0->Rotation; }
-    public static double PageGetContentWidth(CPdfPage* a0) { return a0->Width; }
-    public static double PageGetContentHeight(CPdfPage* a0) { return a0->Height; }
+    public static double PageGetContentWidth(CPdfPage* a0) { return a0->ShownRotation % 180 == 0 ? a0->Width : a0->Height; }
+    public static double PageGetContentHeight(CPdfPage* a0) { return a0->ShownRotation % 180 == 0 ? a0->Height : a0->Width; }
     public static double PageGetUserUnit(CPdfPage* a0) { return a0->UserUnit; }
     public static bool PageIsSimpleScan(CPdfPage* a0) { return false; }
     public static int PageGetCropBox(CPdfPage* a0, CPdfRect* a1) { return -989; }

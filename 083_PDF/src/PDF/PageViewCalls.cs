@@ -54,8 +54,29 @@ namespace PDF
 		/// <summary>Raised by the engine when the page's content changed.</summary>
 		public event EventHandler<PageContentChangedEventArgs> ContentChanged;
 
-		/// <summary>Raised by the engine when the page's size or rotation changed.</summary>
-		public event EventHandler<object> SizeChanged;
+		private EventHandler<object> mSizeChanged;
+
+		/// <summary>
+		/// Raised by the engine when the page's size or rotation changed; the rotation of the
+		/// document's view (Document.Rotation) turns every page.
+		/// </summary>
+		public event EventHandler<object> SizeChanged
+		{
+			add
+			{
+				if (mSizeChanged == null)
+					Document.RotationChanged += OnDocumentRotationChanged;
+				mSizeChanged += value;
+			}
+			remove
+			{
+				mSizeChanged -= value;
+				if (mSizeChanged == null)
+					Document.RotationChanged -= OnDocumentRotationChanged;
+			}
+		}
+
+		private void OnDocumentRotationChanged(object sender, EventArgs e) => mSizeChanged?.Invoke(this, e);
 
 		/// <summary>Raised by the engine when a layer of the page was shown or hidden.</summary>
 		public event EventHandler<object> OptionalContentVisibilityChanged;

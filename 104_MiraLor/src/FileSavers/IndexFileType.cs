@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using OfficeSuite.Localization;
 
 namespace MiraLor.FileSavers;
 
@@ -29,11 +30,12 @@ internal static class IndexFileType
 	}
 
 	/// <summary>
-	/// Keeps the text after the first '*' and lowercases it, so "*.DOCX" becomes ".docx". A key
-	/// without '*' is kept whole.
+	/// Reads each key's localized value (a key that no string table holds is its own value, as
+	/// "*.docx"; "SaveFileDialogFilterPDF" is "PDF files|*.pdf"), keeps the text after its first '*'
+	/// and lowercases it, so "*.DOCX" becomes ".docx". A value without '*' is kept whole.
 	/// </summary>
 	internal static IEnumerable<string> GetSupportedFormats(IEnumerable<string> extensionKeys)
 	{
-		return extensionKeys.Select(s => s.Substring(s.IndexOf('*') + 1).ToLower());
+		return extensionKeys.Select(s => s.Localize()).Select(s => s.Substring(s.IndexOf('*') + 1).ToLower());
 	}
 }

@@ -11,6 +11,7 @@ using InkAnnotation = global::PDF.InkAnnotation;
 using JSEventQueue = global::PDF.JSEventQueue;
 using LinkAnnotation = global::PDF.LinkAnnotation;
 using PageLabelStyle = global::PDF.PageLabelStyle;
+using Permissions = global::PDF.Controls.Permissions;
 using PopupAnnotation = global::PDF.PopupAnnotation;
 using Utils = global::PDF.Utils;
 
@@ -47,6 +48,63 @@ namespace OfficeSuite.Tests.PDF
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task APdfThatTheStandInOpensIsPermittedToPrintAndToTakeAnnotations()
+        {
+            string path = WriteTestPdf(200, 300);
+            try
+            {
+                var document = await global::PDF.Controls.PagedDocument.OpenAsync(path, DocumentEnvironment.CreateEnvironment(
+                    new PDFCommon.Environment(System.Windows.Threading.Dispatcher.CurrentDispatcher, 134217728, "PDF"), Path.GetTempPath(), false));
+
+                // -1: the restriction banner's "no restrictions" (119's RestrictionsInfoBanderolHelper.ShouldDisplay).
+                Assert.Equal(-1L, (long)document.Permissions);
+                Assert.True(document.EffectivePermissions.HasFlag(Permissions.PrintHighQuality | Permissions.AnnotationsCreate | Permissions.FormFillIn));
+                Assert.True(document.IsFormEmpty);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task TurningTheViewTurnsEveryPageAndMapsItsCornersOntoTheView()
+        {
+            // View › Rotate: 024's PDFMainWindow adds 90 degrees to the document's rotation.
+            string path = WriteTestPdf(200, 300);
+            try
+            {
+                var document = await global::PDF.Controls.PagedDocument.OpenAsync(path, DocumentEnvironment.CreateEnvironment(
+                    new PDFCommon.Environment(System.Windows.Threading.Dispatcher.CurrentDispatcher, 134217728, "PDF"), Path.GetTempPath(), false));
+                var page = document.Pages[0];
+                int sizeChanges = 0;
+                page.SizeChanged += (sender, e) => sizeChanges++;
+
+                document.Document.Rotation += 90;
+
+                Assert.Equal(1, sizeChanges);
+                Assert.Equal(new[] { 300.0, 200.0 }, new[] { page.ContentWidth, page.ContentHeight });
+                // Shown at half size: the page's lower left corner is the view's top left, its upper left the top right.
+                var transform = page.MakeTransformMappingContentToRect(0, 0, 150, 100);
+                Assert.Equal(new global::PDF.Point(0, 0), transform.ConvertPoint(new global::PDF.Point(0, 0)));
+                Assert.Equal(new global::PDF.Point(150, 0), transform.ConvertPoint(new global::PDF.Point(0, 300)));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        private static string WriteTestPdf(double width, double height)
+        {
+            var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
+            builder.AddPage(width, height);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            File.WriteAllBytes(path, builder.Build());
+            return path;
         }
 
         [Fact]

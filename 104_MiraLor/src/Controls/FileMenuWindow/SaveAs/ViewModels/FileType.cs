@@ -1,19 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using OfficeSuite.Localization;
 
 namespace MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels
 {
     /// <summary>
     /// One entry of the Save As type list, made from a save extension key such as "*.docx" (or
-    /// "*.htm;*.html" for a type with several extensions).
+    /// "*.htm;*.html" for a type with several extensions), or a key whose localized value is a
+    /// filter such as "PDF files|*.pdf".
     /// </summary>
     public class FileType
     {
         public FileType(string extension)
         {
             Extension = extension;
-            FileExtenstions = extension.Split(';')
+            FileExtenstions = extension.Localize().Split(';')
                 .Select(part => part.Substring(part.IndexOf('*') + 1).Trim().ToLower())
                 .ToList();
         }
