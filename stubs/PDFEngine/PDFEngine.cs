@@ -2,10 +2,12 @@
 // types (CPdf..., CXps..., NativeCppBlock..., Handle...) as unsafe structs and its global functions
 // (PDFEngine.Module1, the base of the wrapper's Module1), with exactly the members and signatures
 // that the wrapper uses. The engine is a renderer and is not rebuilt: DocumentOpen reads a file
-// through PdfPig only for its page count and each page's size and rotation, and rendering draws a
-// blank white page. A page has no content, text or annotations; the other queries give empty results,
-// and a call whose result the wrapper checks answers -989, the engine's code for an unsupported
-// operation, so that the wrapper's own error path runs.
+// through PdfPig only for its page count and each page's boxes and rotation; the document has no
+// restrictions, and rendering draws a blank white page. A page has no content or text, and keeps the
+// annotations added to it (Annotations.cs); the other queries give empty results, and a call whose
+// result the wrapper checks answers -989, the engine's code for an unsupported operation, so that
+// the program's own error path runs, except where no such path would catch it and the program would
+// end: there the call answers done, and a setter keeps its value (the view's rotation, a page's).
 using System;
 using System.Runtime.InteropServices;
 using tesseract;
@@ -86,9 +88,14 @@ public unsafe struct CPdfAnnotation {
     public enum TLineEnding {    }
     public enum TType { Unknown, Text, Link, FreeText, Line, Square, Circle, Polygon, PolyLine, Highlight, Underline, StrikeOut, Stamp, Ink, Popup, FileAttachment, Widget, Redact, Sound }
     public long m_pName;
+    // What PageAddAnnotation made (Annotations.cs): the type, page, id and rectangle of an annotation that the stand-in keeps.
+    public TType Type;
+    public CPdfPage* Page;
+    public uint Id;
+    public double Left, Bottom, Right, Top;
     public void Release() { }
-    public TType GetAnnotationType() { return TType.Unknown; }
-    public uint GetObjectNumber() { return default; }
+    public TType GetAnnotationType() { fixed (CPdfAnnotation* self = &this) return self != null ? Type : TType.Unknown; }
+    public uint GetObjectNumber() { fixed (CPdfAnnotation* self = &this) return self != null ? Id : 0; }
     public uint GetGenerationNumber() { return default; }
 }
 public unsafe struct CPdfAnnotationAppearance { }
@@ -156,7 +163,8 @@ public unsafe struct CPdfDocument {
     public void EnableModifications() { }
     public int EvaluateScript(char* a0, char* a1) { return -989; }
     public int ExportXFA(char* a0, char* a1) { return -989; }
-    public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { return -989; }
+    // The stand-in draws no page labels: a new label range answers done and is not kept (a page has none).
+    public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { return 0; }
     public int GetCurrentStateId() { return default; }
     public CPdfForm* GetForm() { return Form; }
     // A document that the stand-in opened has no restrictions (-1, every permission).
@@ -323,8 +331,8 @@ public unsafe struct CPdfOutlineItem {
     public CPdfAction* GetAction() { return default; }
 }
 public unsafe struct CPdfPage {
-    // The page's crop box (unrotated, in user units), unit and rotation, as PdfPig read them, and its document.
-    public double Left, Bottom, Width, Height, UserUnit;
+    // The page's crop and media boxes (unrotated, in user units), unit and rotation, as PdfPig read them, and its document.
+    public double Left, Bottom, Width, Height, MediaLeft, MediaBottom, MediaRight, MediaTop, UserUnit;
     public int Rotation;
     public CPdfDocument* Document;
     // The rotation that the page is shown in: its own and its document's view's, in 0, 90, 180 or 270.
@@ -671,26 +679,28 @@ public unsafe struct TreeLz { }
 public unsafe struct TreeMa { }
 public unsafe struct TreeNodeEntry { }
 public unsafe struct UintHandle { }
+// The PDF objects that the wrapper builds (a stamp's appearance, an image): the stand-in draws and
+// saves none of them, so their entries are taken and not kept.
 public unsafe struct UnsafeNativeMethods {
-    public static int AppendToPdfArray(CPdfArray* a0, uint a1, uint a2) { return -989; }
-    public static int AppendToPdfArray(CPdfArray* a0, int a1) { return -989; }
-    public static int AppendToPdfArray(CPdfArray* a0, float a1) { return -989; }
-    public static int AppendToPdfArray(CPdfArray* a0, sbyte* a1) { return -989; }
+    public static int AppendToPdfArray(CPdfArray* a0, uint a1, uint a2) { return 0; }
+    public static int AppendToPdfArray(CPdfArray* a0, int a1) { return 0; }
+    public static int AppendToPdfArray(CPdfArray* a0, float a1) { return 0; }
+    public static int AppendToPdfArray(CPdfArray* a0, sbyte* a1) { return 0; }
     public static CPdfArray* CreatePdfArray() { return default; }
     public static CPdfDictionary* CreatePdfDictionary() { return default; }
     public static int GetPdfArraySize(CPdfArray* a0) { return default; }
     public static void ReleasePdfArray(CPdfArray* a0) { }
-    public static int AppendToPdfArray(CPdfArray* a0, double a1) { return -989; }
-    public static int AppendToPdfArray(CPdfArray* a0, byte* a1, uint a2) { return -989; }
+    public static int AppendToPdfArray(CPdfArray* a0, double a1) { return 0; }
+    public static int AppendToPdfArray(CPdfArray* a0, byte* a1, uint a2) { return 0; }
     public static int GetPdfDictionarySize(CPdfDictionary* a0) { return default; }
     public static void ReleasePdfDictionary(CPdfDictionary* a0) { }
-    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, int a2) { return -989; }
-    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, double a2) { return -989; }
-    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, uint a2, uint a3) { return -989; }
-    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, CPdfArray* a2) { return -989; }
-    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, CPdfDictionary* a2) { return -989; }
-    public static int SetPdfDictionaryName(CPdfDictionary* a0, sbyte* a1, sbyte* a2) { return -989; }
-    public static int SetPdfDictionaryString(CPdfDictionary* a0, sbyte* a1, char* a2) { return -989; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, int a2) { return 0; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, double a2) { return 0; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, uint a2, uint a3) { return 0; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, CPdfArray* a2) { return 0; }
+    public static int SetPdfDictionaryValue(CPdfDictionary* a0, sbyte* a1, CPdfDictionary* a2) { return 0; }
+    public static int SetPdfDictionaryName(CPdfDictionary* a0, sbyte* a1, sbyte* a2) { return 0; }
+    public static int SetPdfDictionaryString(CPdfDictionary* a0, sbyte* a1, char* a2) { return 0; }
 }
 public unsafe struct UriHolder { }
 public unsafe struct ValueTypeHandle { }
@@ -749,7 +759,7 @@ public unsafe partial class Module1 {
     public static CPdfActionSequence* ActionSequenceConstruct(CPdfActionSequence* a0) { return a0; }
     public static CPdfAction* ActionSequenceGetAction(CPdfActionSequence* a0, ulong a1) { return default; }
     public static ulong ActionSequenceGetCount(CPdfActionSequence* a0) { return default; }
-    public static int ActionSequenceLoad(CPdfActionSequence* a0, CPdfDocument* a1, CPdfAction* a2) { return -989; }
+    public static int ActionSequenceLoad(CPdfActionSequence* a0, CPdfDocument* a1, CPdfAction* a2) { return a2 == null ? 0 : -989; }
     public static void ActionSequenceRemoveAction(CPdfActionSequence* a0, ulong a1) { }
     public static int CertificateGetChainStatus(CPdfCertificate* a0) { return default; }
     public static int CertificateGetStatus(CPdfCertificate* a0) { return default; }
@@ -762,7 +772,6 @@ public unsafe partial class Module1 {
     public static int CreateEnvironmentWrapper(object a0, IPdfEnvironment** a1) { return -989; }
     public static int CreateJSEventQueue(IPdfEnvironment* a0, void* a1, bool a2, void* a3) { return -989; }
     public static CPdfLock* CreateLock() { return default; }
-    public static void delete(void* a0, ulong a1) { }
     public static void DestroyJSEventQueue(void* a0) { }
     public static void DestroyLayoutNodeValue(LayoutNodeValue* a0) { }
     public static void DestroyTreeNodes(HandleUf* a0) { }
@@ -788,12 +797,10 @@ public unsafe partial class Module1 {
         return 0;
     }
     public static int DocumentGetPageNumberById(CPdfDocument* a0, uint a1, uint a2, int* a3) { return -989; }
-    public static CPdfFileSpecification* FileAttachmentAnnotationGetFileSpecification(CPdfFileAttachmentAnnotation* a0) { return null; }
     public static uint NameDictionaryGetEmbeddedFilesCount(CPdfDocument* a0) { return 0; }
     public static int NameDictionaryGetEmbeddedFileAt(CPdfDocument* a0, uint a1, char** a2, CPdfFileSpecification** a3) { return -989; }
     public static int NameDictionaryGetEmbeddedFile(CPdfDocument* a0, char* a1, CPdfFileSpecification** a2) { *a2 = null; return 0; }
     public static int DocumentGetAnnotation(CPdfDocument* a0, uint a1, uint a2, CPdfAnnotation** a3) { return -989; }
-    public static int AnnotationGetPageId(CPdfAnnotation* a0, uint* a1, uint* a2) { return -989; }
     public static uint DocumentGetSignaturesCount(CPdfDocument* a0) { return 0; }
     public static int DocumentGetSignature(CPdfDocument* a0, uint a1, CPdfSignature** a2) { return -989; }
     public static int SignatureGetFormFieldId(CPdfSignature* a0, uint* a1, uint* a2) { return -989; }
@@ -807,20 +814,11 @@ public unsafe partial class Module1 {
     public static int PageRichTextExtract(CPdfPageRichText* a0, int a1, int a2, char** a3) { return -989; }
     public static int PageRichTextGetQuadrilateralsCount(CPdfPageRichText* a0, int a1, int a2, uint* a3) { return -989; }
     public static int PageRichTextGetQuadrilateral(CPdfPageRichText* a0, int a1, int a2, uint a3, double* a4) { return -989; }
-    public static int PageAddAnnotation(CPdfPage* a0, CPdfAnnotation.TType a1, double a2, double a3, double a4, double a5, CPdfAnnotation** a6) { return -989; }
-    public static int MarkupAnnotationSetTitle(CPdfAnnotation* a0, char* a1) { return -989; }
-    public static int TextMarkupAnnotationAddQuadrilateral(CPdfTextMarkupAnnotation* a0, double a1, double a2, double a3, double a4, double a5, double a6, double a7, double a8) { return -989; }
-    public static int DocumentAddObject(CPdfDocument* a0, CPdfDictionary* a1, byte* a2, uint a3, bool a4, uint* a5, uint* a6) { return -989; }
-    public static int DocumentSetObject(CPdfDocument* a0, uint a1, uint a2, CPdfDictionary* a3, byte* a4, uint a5, bool a6) { return -989; }
-    public static char* AnnotationGetContents(CPdfAnnotation* a0) { return default; }
+    // A new object gets the next id and, like a replaced one, is not kept (UnsafeNativeMethods).
+    public static int DocumentAddObject(CPdfDocument* a0, CPdfDictionary* a1, byte* a2, uint a3, bool a4, uint* a5, uint* a6) { lock (pageAnnotations) *a5 = ++lastObjectId; *a6 = 0; return 0; }
+    public static int DocumentSetObject(CPdfDocument* a0, uint a1, uint a2, CPdfDictionary* a3, byte* a4, uint a5, bool a6) { return 0; }
     public static char* AnnotationGetModificationDate(CPdfAnnotation* a0) { return default; }
-    public static char* MarkupAnnotationGetTitle(CPdfAnnotation* a0) { return default; }
-    public static int PageGetId(CPdfPage* a0, uint* a1, uint* a2) { return -989; }
-    public static uint PageGetAnnotationsCount(CPdfPage* a0) { return 0; }
-    public static int PageGetAnnotation(CPdfPage* a0, uint a1, CPdfAnnotation** a2) { return -989; }
-    public static int PageRemoveAnnotation(CPdfPage* a0, CPdfAnnotation* a1, bool a2) { return -989; }
-    public static int PageSerialize(CPdfPage* a0) { return -989; }
-    public static int PageRotate(CPdfPage* a0, int a1) { return -989; }
+    public static int PageRotate(CPdfPage* a0, int a1) { a0->Rotation = ((a0->Rotation + a1) % 360 + 360) % 360; return 0; }
     public static bool PageIsTextLoaded(CPdfPage* a0) { return true; }
     public static int PageGetText(CPdfPage* a0, bool a1, CPdfPageRichText** a2) { *a2 = null; return 0; }
     public static int PageRichTextFind(CPdfPageRichText* a0, string a1, bool a2, bool a3, int a4, int* a5, int* a6) { *a5 = -1; *a6 = 0; return 0; }
@@ -889,7 +887,6 @@ public unsafe partial class Module1 {
     public static void iqh(CPdfRedactAnnotation* a0, CPdfRichTextStyle* a1) { }
     public static int iql(CPdfWidgetAnnotation* a0, bool a1) { return -989; }
     public static bool iqm(CPdfWidgetAnnotation* a0) { return default; }
-    public static void iqv(CPdfFileAttachmentAnnotation* a0, CPdfFileSpecification* a1) { }
     public static int iqz(CPdfWidgetAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
     public static int ira(CPdfWidgetAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
     public static bool irb(CPdfWidgetAnnotation* a0) { return default; }
@@ -904,58 +901,20 @@ public unsafe partial class Module1 {
     public static int irp(CPdfWidgetAnnotation* a0, ulong a1) { return -989; }
     public static int isa(CPdfWidgetAnnotation* a0) { return default; }
     public static int isc(CPdfWidgetAnnotation* a0, CPdfAction* a1) { return -989; }
-    public static int ise(CPdfFreeTextAnnotation* a0, bool a1) { return -989; }
-    public static bool isf(CPdfFreeTextAnnotation* a0) { return default; }
-    public static uint isg(CPdfFreeTextAnnotation* a0) { return default; }
-    public static int ish(CPdfFreeTextAnnotation* a0, uint a1) { return -989; }
-    public static int isi(CPdfFreeTextAnnotation* a0, ulong a1, ulong a2, CPdfRichTextStyle* a3) { return -989; }
-    public static int isk(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1, bool a2) { return -989; }
-    public static int isl(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
-    public static int ism(CPdfFreeTextAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
-    public static int isy(CPdfFreeTextAnnotation* a0) { return default; }
-    public static void itf(CPdfTextMarkupAnnotation* a0) { }
-    public static bool ith(CPdfTextMarkupAnnotation* a0) { return default; }
     public static int itj(CPdfLinkAnnotation* a0, CPdfAction* a1) { return -989; }
     public static bool itl(CPdfDocumentBase* a0, HandleDj* a1, CPdfObject* a2) { return default; }
-    public static int its(CPdfAnnotation* a0, CPdfPage* a1) { return -989; }
     public static int iun(CPdfLayoutElement* a0) { return -989; }
-    public static int iuo(CPdfPolyLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
-    public static int iup(CPdfPolyLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
-    public static void iur(CPdfBasePolyLineAnnotation* a0) { }
-    public static int ius(CPdfBasePolyLineAnnotation* a0) { return -989; }
     public static void iuw(CPdfRedactAnnotation* a0, bool a1) { }
     public static bool iux(CPdfRedactAnnotation* a0) { return default; }
     public static void iuy(CPdfRedactAnnotation* a0) { }
     public static int iuz(CPdfRedactAnnotation* a0, byte a1, byte a2, byte a3) { return -989; }
     public static void ivb(CPdfRedactAnnotation* a0) { }
     public static void ivc(CPdfRedactAnnotation* a0, byte a1, byte a2, byte a3) { }
-    public static int ive(CPdfLineAnnotation* a0, double a1) { return -989; }
-    public static double ivf(CPdfLineAnnotation* a0) { return default; }
-    public static int ivg(CPdfLineAnnotation* a0, double a1) { return -989; }
-    public static double ivh(CPdfLineAnnotation* a0) { return default; }
-    public static int ivi(CPdfLineAnnotation* a0, CPdfLineAnnotation.CaptionPosition a1) { return -989; }
-    public static int ivj(CPdfLineAnnotation* a0) { return default; }
-    public static int ivk(CPdfLineAnnotation* a0, bool a1) { return -989; }
-    public static bool ivl(CPdfLineAnnotation* a0) { return default; }
-    public static int ivm(CPdfLineAnnotation* a0, double a1) { return -989; }
-    public static double ivn(CPdfLineAnnotation* a0) { return default; }
-    public static int ivo(CPdfLineAnnotation* a0, double a1) { return -989; }
-    public static double ivp(CPdfLineAnnotation* a0) { return default; }
-    public static int ivq(CPdfLineAnnotation* a0, double a1) { return -989; }
-    public static double ivr(CPdfLineAnnotation* a0) { return default; }
-    public static int ivs(CPdfLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
-    public static int ivt(CPdfLineAnnotation* a0) { return default; }
-    public static int ivu(CPdfLineAnnotation* a0, CPdfAnnotation.TLineEnding a1) { return -989; }
-    public static int ivv(CPdfLineAnnotation* a0) { return default; }
     public static void iwc(CPdfNumberFormat* a0, bool a1) { }
     public static bool iwd(CPdfNumberFormat* a0) { return default; }
     public static void iwe(CPdfNumberFormat* a0, int a1) { }
     public static int iwf(CPdfNumberFormat* a0) { return default; }
     public static double iwg(CPdfNumberFormat* a0) { return default; }
-    public static int iwh(CPdfShapeAnnotation* a0) { return -989; }
-    public static int iwi(CPdfShapeAnnotation* a0, byte a1, byte a2, byte a3) { return -989; }
-    public static int iwk(CPdfInkAnnotation* a0) { return -989; }
-    public static bool iwn(CPdfInkAnnotation* a0) { return default; }
     public static int iwo(CPdfLinkAnnotation* a0) { return -989; }
     public static void iwp(CPdfLinkAnnotation* a0, CPdfAnnotationAppearanceBase.THighlightMode a1) { }
     public static CPdfAnnotationAppearanceBase.THighlightMode iwq(CPdfLinkAnnotation* a0) { return default; }
@@ -970,27 +929,12 @@ public unsafe partial class Module1 {
     public static void ixb(CPdfWidgetAnnotation* a0, CPdfAnnotationAppearanceBase.THighlightMode a1) { }
     public static CPdfAnnotationAppearanceBase.THighlightMode ixc(CPdfWidgetAnnotation* a0) { return default; }
     public static int ixf(CPdfWidgetAnnotation* a0, CPdfFormField* a1) { return -989; }
-    public static void ixh(CPdfAnnotation* a0, byte a1) { }
-    public static byte ixi(CPdfAnnotation* a0) { return default; }
-    public static void ixj(CPdfAnnotation* a0, byte a1) { }
-    public static byte ixk(CPdfAnnotation* a0) { return default; }
     public static bool ixl(CPdfAnnotation* a0) { return default; }
-    public static int ixm(CPdfAnnotation* a0, CPdfAnnotation.TBorderStyle a1) { return -989; }
-    public static CPdfAnnotation.TBorderStyle ixn(CPdfAnnotation* a0) { return default; }
-    public static void ixp(CPdfAnnotation* a0, int a1) { }
-    public static int ixq(CPdfAnnotation* a0) { return default; }
-    public static void ixr(CPdfAnnotation* a0) { }
-    public static void ixs(CPdfAnnotation* a0, byte a1, byte a2, byte a3) { }
-    public static int ixu(CPdfAnnotation* a0) { return -989; }
-    public static int ixv(CPdfAnnotation* a0) { return -989; }
-    public static void ixw(CPdfAnnotation* a0, bool a1) { }
-    public static bool ixx(CPdfAnnotation* a0) { return default; }
     public static bool ixy(CPdfAnnotation* a0) { return default; }
     public static bool ixz(CPdfAnnotation* a0) { return default; }
     public static bool iya(CPdfAnnotation* a0) { return default; }
     public static void iyb(CPdfAnnotation* a0) { }
     public static bool iyc(CPdfAnnotation* a0) { return default; }
-    public static bool iyd(CPdfAnnotation* a0) { return default; }
     public static int iyg(CPdfSignatureFormField* a0, CPdfSignatureReference.TFieldLockAction a1) { return -989; }
     public static CPdfSignatureReference.TFieldLockAction iyh(CPdfSignatureFormField* a0) { return default; }
     public static void ize(CPdfFormField* a0, int a1, int a2) { }
@@ -1035,7 +979,6 @@ public unsafe partial class Module1 {
     public static int LayoutPageAtPoint(CPdfPageLayoutRoot* a0, CPdfPoint a1, CPdfRichTextStyle* a2, void* a3, void* a4, CPdfVariableTextBlock** a5) { return -989; }
     public static int LayoutToStyledBlock(CPdfLayoutRoot* a0, CPdfRichTextStyle* a1, void* a2, void* a3, CPdfVariableTextBlock** a4) { return -989; }
     public static bool MatrixEquals(CPdfMatrix* a0, CPdfMatrix* a1) { return default; }
-    public static int @new(ulong a0) { return default; }
     public static void NotifyOptionalContentItems(CPdfOptionalContentObserver* a0, object a1) { }
     // The stand-in keeps no cache: the environment is empty.
     public static int OpenCachedDocument(object a0, char* a1, bool a2, CPdfDocumentEnvironmentImpl** a3) { *a3 = null; return 0; }
@@ -1051,7 +994,9 @@ public unsafe partial class Module1 {
                 for (int i = 0; i < file.NumberOfPages; i++) {
                     var page = file.GetPage(i + 1);
                     var box = page.CropBox.Bounds;
+                    var media = page.MediaBox.Bounds;
                     document->Pages[i] = new CPdfPage { Left = box.Left, Bottom = box.Bottom, Width = box.Width, Height = box.Height,
+                        MediaLeft = media.Left, MediaBottom = media.Bottom, MediaRight = media.Right, MediaTop = media.Top,
                         Rotation = page.Rotation.Value, Document = document,
                         UserUnit = page.Dictionary.TryGet(NameToken.Create("UserUnit"), out NumericToken unit) ? unit.Double : 1 };
                 }
@@ -1084,22 +1029,6 @@ public unsafe partial class Module1 {
     public static int RenderInkAnnotationCore(CPdfInkAnnotation* a0, bool a1, CPdfGraphics* a2, msdraw.IncrementalIterationHandle* a3, uint* a4) { return default; }
     public static int ReplaceBlockText(CPdfVariableTextBlock* a0, ulong a1, int a2, NativeTextBuffer* a3, void* a4, bool a5) { return default; }
     public static LayoutRootHandle* ResolveLayoutRoot(LayoutRootHandle* a0) { return default; }
-    public static CPdfRichTextStyle* RichTextStyleConstruct(CPdfRichTextStyle* a0) { return default; }
-    public static int RichTextStyleCopy(CPdfRichTextStyle* a0, CPdfRichTextStyle* a1, bool a2) { return -989; }
-    public static void RichTextStyleDestroy(CPdfRichTextStyle* a0) { }
-    public static int RichTextStyleMerge(CPdfRichTextStyle* a0, CPdfRichTextStyle* a1) { return -989; }
-    public static int RichTextStyleSetFontSize(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static int RichTextStyleSetFontStretch(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static void RichTextStyleSetItalic(CPdfRichTextStyle* a0, bool a1) { }
-    public static int RichTextStyleSetLetterSpacing(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static int RichTextStyleSetLineHeight(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static int RichTextStyleSetMarginBottom(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static int RichTextStyleSetMarginLeft(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static int RichTextStyleSetMarginRight(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static int RichTextStyleSetMarginTop(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static int RichTextStyleSetTextAlign(CPdfRichTextStyle* a0, CPdfRichTextStyle.TAlign a1) { return -989; }
-    public static int RichTextStyleSetVerticalAlign(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
-    public static int RichTextStyleSetXfaHorizontalScale(CPdfRichTextStyle* a0, double a1, CPdfRichTextStyle.Unit a2) { return -989; }
     public static int SetImageBitmap(CPdfImageLayout* a0, TPdfPixelFormat a1, TPdfBitmap* a2) { return default; }
     public static int SetXObjectLayoutObject(CPdfXObjectLayout* a0, CPdfObjectIdentifier* a1) { return default; }
     public static int SignatureGetPermissions(CPdfSignature* a0) { return default; }

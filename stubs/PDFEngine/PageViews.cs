@@ -1,7 +1,7 @@
 // Stand-in for the PDF engine's functions that the page views call through the wrapper (083's
-// PageViewCalls.cs): the engine is a renderer and is not rebuilt. A page has the size and rotation
-// that DocumentOpen read, draws blank (white) and has no annotations or content: a checked call
-// answers -989 (unsupported), a query its empty value.
+// PageViewCalls.cs): the engine is a renderer and is not rebuilt. A page has the boxes and rotation
+// that DocumentOpen read, draws blank (white) and has no content (its annotations are in
+// Annotations.cs): a checked call answers -989 (unsupported), a query its empty value.
 namespace PDFEngine {
 public unsafe partial class Module1 {
     public static bool PageGetDrawForegroundContents(CPdfPage* a0) { return false; }
@@ -16,10 +16,6 @@ public unsafe partial class Module1 {
             : new[] { sx, 0, 0, -sy, a1 - l * sx, a2 + (b + h) * sy };
         for (int i = 0; i < 6; i++) ((double*)a5)[i] = m[i];
     }
-    public static int PageGetAnnotationRect(CPdfPage* a0, CPdfAnnotation* a1, CPdfRect* a2) { return -989; }
-    public static int PageSetAnnotationRect(CPdfPage* a0, CPdfAnnotation* a1, CPdfRect* a2) { return -989; }
-    public static CPdfAnnotation* PageGetAnnotationAtPoint(CPdfPage* a0, double a1, double a2, double a3) { return null; }
-    public static CPdfAnnotation* PageGetAnnotationWithId(CPdfPage* a0, uint a1, uint a2) { return null; }
     public static int PageCopyAnnotation(CPdfPage* a0, CPdfAnnotation* a1, byte** a2, int* a3) { return -989; }
     public static int PagePasteAnnotation(CPdfPage* a0, byte* a1, int a2, double a3, double a4, CPdfAnnotation** a5) { return -989; }
     public static int PageAddWidget(CPdfPage* a0, CPdfFormField* a1, double a2, double a3, double a4, double a5, CPdfAnnotation** a6) { return -989; }
@@ -33,27 +29,9 @@ public unsafe partial class Module1 {
         *bitmap = new TPdfBitmap { Width = a0, Height = a1, Pixels = (byte*)a2 };
         return bitmap;
     }
-    public static bool AnnotationGetReadOnly(CPdfAnnotation* a0) { return false; }
-    public static int AnnotationSetReadOnly(CPdfAnnotation* a0, bool a1) { return -989; }
     public static bool AnnotationGetModified(CPdfAnnotation* a0) { return false; }
-    public static bool AnnotationGetColor(CPdfAnnotation* a0, byte* a1, byte* a2, byte* a3) { return false; }
-    public static double AnnotationGetBorderWidth(CPdfAnnotation* a0) { return 0; }
-    public static int AnnotationSetBorderWidth(CPdfAnnotation* a0, double a1) { return -989; }
-    public static int AnnotationGetBorderDashCount(CPdfAnnotation* a0) { return 0; }
-    public static double AnnotationGetBorderDash(CPdfAnnotation* a0, int a1) { return 0; }
-    public static int AnnotationSetBorderDashPattern(CPdfAnnotation* a0, double* a1, int a2) { return -989; }
     public static int AnnotationLoadPieceInfo(CPdfAnnotation* a0, char* a1, CPdfDictionary** a2) { return -989; }
-    public static int AnnotationSetContents(CPdfAnnotation* a0, char* a1) { return -989; }
-    public static char* MarkupAnnotationGetSubject(CPdfAnnotation* a0) { return null; }
-    public static int MarkupAnnotationSetSubject(CPdfAnnotation* a0, char* a1) { return -989; }
     public static void MarkupAnnotationGetPopup(CPdfAnnotation* a0, uint* a1, uint* a2) { }
-    public static bool ShapeAnnotationGetInteriorColor(CPdfShapeAnnotation* a0, byte* a1, byte* a2, byte* a3) { return false; }
-    public static int BasePolylineAnnotationGetVertexCount(CPdfBasePolyLineAnnotation* a0) { return 0; }
-    public static void BasePolylineAnnotationGetVertex(CPdfBasePolyLineAnnotation* a0, int a1, CPdfPoint* a2) { }
-    public static int BasePolylineAnnotationSetVertex(CPdfBasePolyLineAnnotation* a0, int a1, CPdfPoint* a2) { return -989; }
-    public static int BasePolylineAnnotationSetNextVertex(CPdfBasePolyLineAnnotation* a0, CPdfPoint* a1) { return -989; }
-    public static int PolylineAnnotationGetLineEnding1(CPdfPolyLineAnnotation* a0) { return 0; }
-    public static int PolylineAnnotationGetLineEnding2(CPdfPolyLineAnnotation* a0) { return 0; }
     public static CPdfDictionary* DictionaryGetDictionaryValue(CPdfDictionary* a0, char* a1) { return null; }
     public static char* DictionaryGetNameValue(CPdfDictionary* a0, char* a1) { return null; }
 }
@@ -66,21 +44,21 @@ public unsafe partial class Module1 {
     public static int DocumentDrawAnnotationIcon(CPdfDocument* a0, char* a1, char* a2, byte a3, byte a4, byte a5, TPdfBitmap* a6) { return -989; }
     public static int DocumentGetAnnotationIconNamesCount(CPdfDocument* a0, char* a1) { return 0; }
     public static char* DocumentGetAnnotationIconName(CPdfDocument* a0, char* a1, int a2) { return null; }
-    public static char* AnnotationGetIconName(CPdfAnnotation* a0) { return null; }
-    public static int AnnotationSetIconName(CPdfAnnotation* a0, char* a1) { return -989; }
     public static int PageGetRotation(CPdfPage* a0) { return a0->Rotation; }
     public static double PageGetContentWidth(CPdfPage* a0) { return a0->ShownRotation % 180 == 0 ? a0->Width : a0->Height; }
     public static double PageGetContentHeight(CPdfPage* a0) { return a0->ShownRotation % 180 == 0 ? a0->Height : a0->Width; }
     public static double PageGetUserUnit(CPdfPage* a0) { return a0->UserUnit; }
     public static bool PageIsSimpleScan(CPdfPage* a0) { return false; }
-    public static int PageGetCropBox(CPdfPage* a0, CPdfRect* a1) { return -989; }
+    public static int PageGetCropBox(CPdfPage* a0, CPdfRect* a1) {
+        var rect = (double*)a1;
+        rect[0] = a0->Left; rect[1] = a0->Bottom; rect[2] = a0->Left + a0->Width; rect[3] = a0->Bottom + a0->Height;
+        return 0;
+    }
     public static int FormContentLayoutCreate(CPdfDocument* a0, CPdfLayoutRoot** a1) { return -989; }
     public static int FormContentLayoutSetBoundingBox(CPdfLayoutElement* a0, CPdfRect* a1) { return -989; }
     public static int FormContentLayoutAddImage(CPdfLayoutElement* a0, uint a1, uint a2, CPdfImageLayout** a3) { return -989; }
     public static int FormContentLayoutTransform(CPdfLayoutElement* a0, CPdfLayoutElement* a1, CPdfMatrix* a2) { return -989; }
     public static int DocumentInsertPage(CPdfDocument* a0, int a1, CPdfLayoutElement* a2, bool a3) { return -989; }
-    public static int AnnotationSetAppearanceStream(CPdfAnnotation* a0, uint a1, uint a2) { return -989; }
-    public static int DocumentGetPageId(CPdfDocument* a0, int a1, uint* a2, uint* a3) { return -989; }
     public static char* ActionURIGetURI(CPdfAction* a0) { return null; }
     public static int ActionURICreate(CPdfDocument* a0, char* a1, bool a2, CPdfAction** a3) { return -989; }
     public static int ActionGoToCreateXYZ(CPdfDocument* a0, uint a1, uint a2, double a3, double a4, double a5, bool a6, CPdfAction** a7) { return -989; }
@@ -89,15 +67,10 @@ public unsafe partial class Module1 {
 namespace PDFEngine {
 public unsafe partial class Module1 {
     public static char* DimensionAnnotationGetDimension(CPdfAnnotation* a0) { return null; }
-    public static void LineAnnotationGetPoint(CPdfAnnotation* a0, int a1, CPdfPoint* a2) { }
-    public static int LineAnnotationSetPoint(CPdfAnnotation* a0, int a1, CPdfPoint* a2) { return -989; }
     public static bool RedactAnnotationGetColor(CPdfAnnotation* a0, bool a1, byte* a2, byte* a3, byte* a4) { return false; }
     public static char* RedactAnnotationGetOverlayText(CPdfAnnotation* a0) { return null; }
     public static int RedactAnnotationSetOverlayText(CPdfAnnotation* a0, char* a1) { return -989; }
     public static int RedactAnnotationGetDefaultStyle(CPdfAnnotation* a0, CPdfRichTextStyle* a1) { return -989; }
-    public static bool RichTextStyleGetItalic(CPdfRichTextStyle* a0) { return false; }
-    public static int RichTextStyleGetFontWeight(CPdfRichTextStyle* a0) { return 400; }
-    public static int RichTextStyleSetFontWeight(CPdfRichTextStyle* a0, int a1) { return -989; }
     public static char* FormFieldGetAlternateName(CPdfFormField* a0) { return null; }
     public static int FormFieldSetAlternateName(CPdfFormField* a0, char* a1) { return -989; }
     public static int CreateMouseEvent(CPdfWidgetAnnotation* a0, bool a1, CPdfEvent** a2) { return -989; }
@@ -137,7 +110,8 @@ public unsafe partial class Module1 {
 }
 namespace PDFEngine {
 public unsafe partial class Module1 {
-    public static int DocumentRemovePages(CPdfDocument* a0, uint a1, uint a2) { return -989; }
+    // The stand-in tells no one of a change of its pages (the wrapper's PagesRemoved): removing pages answers done and keeps them.
+    public static int DocumentRemovePages(CPdfDocument* a0, uint a1, uint a2) { return 0; }
     public static int DocumentLoadSecurityHandler(CPdfDocument* a0, CPdfSecurityHandler** a1) { *a1 = null; return 0; }
     public static bool SecurityHandlerIsStandard(CPdfSecurityHandler* a0) { return false; }
     public static char* StandardSecurityHandlerGetUserPassword(CPdfSecurityHandler* a0) { return null; }

@@ -107,6 +107,7 @@ namespace PDF
 		{
 			Error.ThrowIfError(Module1.PageRotate(m_pPage, degrees));
 			GC.KeepAlive(this);
+			mSizeChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>

@@ -57,8 +57,8 @@ namespace PDF
 		private EventHandler<object> mSizeChanged;
 
 		/// <summary>
-		/// Raised by the engine when the page's size or rotation changed; the rotation of the
-		/// document's view (Document.Rotation) turns every page.
+		/// Raised by the engine when the page's size or rotation changed (Rotate); the rotation of
+		/// the document's view (Document.Rotation) turns every page.
 		/// </summary>
 		public event EventHandler<object> SizeChanged
 		{

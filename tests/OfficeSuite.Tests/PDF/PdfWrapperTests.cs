@@ -17,25 +17,20 @@ using Utils = global::PDF.Utils;
 
 namespace OfficeSuite.Tests.PDF
 {
-    // The wrapper of the PDF engine (083), on the engine's stand-in: it opens a PDF with its pages
-    // and answers the other calls that the wrapper checks with -989, the engine's code for an
-    // unsupported operation.
+    // The wrapper of the PDF engine (083), on the engine's stand-in: it opens a PDF with its pages,
+    // keeps the annotations drawn on them, and answers the other calls that the wrapper checks with
+    // -989, the engine's code for an unsupported operation.
     public class PdfWrapperTests
     {
         [Fact]
-        public async System.Threading.Tasks.Task APdfOpensAsTheViewerOpensItWithItsPagesAndTheirSizes()
+        public async System.Threading.Tasks.Task APdfOpensAsTheViewerOpensItWithItsPagesTheirSizesAndEveryPermission()
         {
             // PdfDocumentViewModel.OpenAsync's own calls (the view model holds WPF types, which Mono
             // doesn't load): the viewer's environment, its cache folder and PagedDocument.OpenAsync.
-            var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
-            builder.AddPage(200, 300);
-            builder.AddPage(400, 100);
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
-            File.WriteAllBytes(path, builder.Build());
+            string path = WriteTestPdf((200, 300), (400, 100));
             try
             {
-                var document = await global::PDF.Controls.PagedDocument.OpenAsync(path, DocumentEnvironment.CreateEnvironment(
-                    new PDFCommon.Environment(System.Windows.Threading.Dispatcher.CurrentDispatcher, 134217728, "PDF"), Path.GetTempPath(), false));
+                var document = await OpenAsTheViewerDoes(path);
 
                 Assert.False(document.Document.RequiresPassword);
                 Assert.Equal(2, document.Pages.Count);
@@ -43,23 +38,8 @@ namespace OfficeSuite.Tests.PDF
                 Assert.Equal(100, document.Pages[1].ContentHeight);
                 Assert.Equal(0, document.Outline.ChildCount);
                 Assert.Null(document.OptionalContent);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
-        [Fact]
-        public async System.Threading.Tasks.Task APdfThatTheStandInOpensIsPermittedToPrintAndToTakeAnnotations()
-        {
-            string path = WriteTestPdf(200, 300);
-            try
-            {
-                var document = await global::PDF.Controls.PagedDocument.OpenAsync(path, DocumentEnvironment.CreateEnvironment(
-                    new PDFCommon.Environment(System.Windows.Threading.Dispatcher.CurrentDispatcher, 134217728, "PDF"), Path.GetTempPath(), false));
-
-                // -1: the restriction banner's "no restrictions" (119's RestrictionsInfoBanderolHelper.ShouldDisplay).
+                // Permitted to print and to take annotations; -1 is the restriction banner's "no restrictions"
+                // (119's RestrictionsInfoBanderolHelper.ShouldDisplay).
                 Assert.Equal(-1L, (long)document.Permissions);
                 Assert.True(document.EffectivePermissions.HasFlag(Permissions.PrintHighQuality | Permissions.AnnotationsCreate | Permissions.FormFillIn));
                 Assert.True(document.IsFormEmpty);
@@ -74,11 +54,10 @@ namespace OfficeSuite.Tests.PDF
         public async System.Threading.Tasks.Task TurningTheViewTurnsEveryPageAndMapsItsCornersOntoTheView()
         {
             // View › Rotate: 024's PDFMainWindow adds 90 degrees to the document's rotation.
-            string path = WriteTestPdf(200, 300);
+            string path = WriteTestPdf((200, 300));
             try
             {
-                var document = await global::PDF.Controls.PagedDocument.OpenAsync(path, DocumentEnvironment.CreateEnvironment(
-                    new PDFCommon.Environment(System.Windows.Threading.Dispatcher.CurrentDispatcher, 134217728, "PDF"), Path.GetTempPath(), false));
+                var document = await OpenAsTheViewerDoes(path);
                 var page = document.Pages[0];
                 int sizeChanges = 0;
                 page.SizeChanged += (sender, e) => sizeChanges++;
@@ -98,10 +77,17 @@ namespace OfficeSuite.Tests.PDF
             }
         }
 
-        private static string WriteTestPdf(double width, double height)
+        private static System.Threading.Tasks.Task<global::PDF.Controls.PagedDocument> OpenAsTheViewerDoes(string path)
+        {
+            return global::PDF.Controls.PagedDocument.OpenAsync(path, DocumentEnvironment.CreateEnvironment(
+                new PDFCommon.Environment(System.Windows.Threading.Dispatcher.CurrentDispatcher, 134217728, "PDF"), Path.GetTempPath(), false));
+        }
+
+        private static string WriteTestPdf(params (double Width, double Height)[] pages)
         {
             var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
-            builder.AddPage(width, height);
+            foreach (var page in pages)
+                builder.AddPage(page.Width, page.Height);
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
             File.WriteAllBytes(path, builder.Build());
             return path;
@@ -208,14 +194,41 @@ namespace OfficeSuite.Tests.PDF
         }
 
         [Fact]
-        public unsafe void AFreeDrawStrokeHandsEachOfItsPointsToTheEnginesInkPath()
+        public async System.Threading.Tasks.Task AnAnnotationDrawnOnAPageStaysOnItWithItsBoxAndTheValuesItIsGiven()
         {
-            // The free-draw editor starts a stroke with MoveTo and draws it on with AddPoint, in the
-            // page's user space; the engine's stand-in refuses both.
-            var ink = new InkAnnotation(null, null);
+            // 065's insertion editor adds the annotation at the press and drags its box; the new annotation's editor view
+            // model gives it the author and the default colour and border; a free-draw stroke fills an ink annotation.
+            string path = WriteTestPdf((200, 300));
+            try
+            {
+                var document = await OpenAsTheViewerDoes(path);
+                var page = document.Pages[0];
 
-            Assert.Equal(-989, Assert.Throws<Error>(() => ink.MoveTo(new global::PDF.Point(72, 700))).Code);
-            Assert.Equal(-989, Assert.Throws<Error>(() => ink.AddPoint(new global::PDF.Point(80, 690))).Code);
+                var square = (global::PDF.SquareAnnotation)page.AddAnnotation(global::PDF.AnnotationType.Square, 50, 60, 50, 60);
+                page.SetAnnotationRect(square, new global::PDF.Rect(new global::PDF.Point(150, 120), new global::PDF.Point(50, 60)));
+                square.Title = "Ann";
+                square.BorderWidth = 2;
+                square.SetColor(255, 0, 0);
+                var ink = (InkAnnotation)page.AddAnnotation(global::PDF.AnnotationType.Ink, 10, 10, 10, 10);
+                ink.MoveTo(new global::PDF.Point(10, 10));
+                ink.AddPoint(new global::PDF.Point(20, 15));
+
+                Assert.Equal(new global::PDF.Annotation[] { square, ink }, page.Annotations);
+                Assert.Equal(new global::PDF.Rect(new global::PDF.Point(50, 60), new global::PDF.Point(150, 120)), page.AnnotationRect(square));
+                Assert.Equal("Ann", ((global::PDF.SquareAnnotation)page.Annotations[0]).Title);
+                Assert.Equal(2, square.BorderWidth);
+                Assert.Equal(new global::PDF.Rgb(255, 0, 0), square.Color);
+                Assert.True(square.HasReservedId);
+                Assert.NotEqual(square.Id, ink.Id);
+                Assert.False(ink.IsEmpty);
+
+                page.RemoveAnnotation(square, true);
+                Assert.Equal(new global::PDF.Annotation[] { ink }, page.Annotations);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
     }
 }
