@@ -349,6 +349,8 @@ namespace MiraLor.Controls.FileMenuWindow
                     {
                         var directoryFileOpener = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IDirectoryFileOpener>();
                         var recentFilesViewModel = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
+                        // The application's one list closes the menu that shows it when a file is opened from it.
+                        recentFilesViewModel.FileMenu = fileMenu;
                         Top10SharedWithMeFilesViewModel sharedWithMeFilesViewModel = CreateSharedWithMeViewModel(fileMenu, dialogService, brivoViaService);
                         var loyaltyPromoConfigurationProvider = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<ILoyaltyPromoConfigProvider>();
                         var uriOpener = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<IUriOpener>();
@@ -399,6 +401,7 @@ namespace MiraLor.Controls.FileMenuWindow
                         // contrast, comes from the service locator.
                         var localFileOpener = new LocalFileOpener(this.messenger);
                         var recentFilesViewModel = global::CommonServiceLocator.ServiceLocator.Current.GetInstance<RecentFilesViewModel>();
+                        recentFilesViewModel.FileMenu = fileMenu;
                         return new OpenFileMenuItem(
                             fileMenu,
                             this.recoveryFilesManager,
