@@ -22,5 +22,11 @@ namespace PowerPoint.View.Ribbon.Tabs
         {
             OtherExtensions.HandlePremiumRadMenuItem(sender, nameof(PowerpointLockedFeatures.Themes));
         }
+
+        /// <summary>Enter on the item, from the keyboard, goes through the same check.</summary>
+        private void RadMenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            e.Handled = e.Key == Key.Enter && OtherExtensions.HandlePremiumRadMenuItem(sender, nameof(PowerpointLockedFeatures.Themes));
+        }
     }
 }
