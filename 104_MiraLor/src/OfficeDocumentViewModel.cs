@@ -1335,6 +1335,28 @@ namespace MiraLor
 
         public abstract void LoadDocumentProperties(BindingList<FileMenuInfoPropertyViewModel> properties);
 
+        /// <summary>The Info page's rows of the document's file: its size, last change and creation (an unsaved document's say so).</summary>
+        protected void LoadFileProperties(BindingList<FileMenuInfoPropertyViewModel> properties)
+        {
+            FileInfo file = string.IsNullOrEmpty(LocalFilePath) ? null : new FileInfo(LocalFilePath);
+            bool saved = file?.Exists == true;
+            properties.Add(new FileMenuInfoPropertyViewModel
+            {
+                PropertyName = OfficeSuite.Localization.LocalizersRegistry.Localize("miFileMenuInfoSize"),
+                PropertyValue = saved ? file.Length.ToKBytesString(1) : OfficeSuite.Localization.LocalizersRegistry.Localize("miFileMenuInfoNotSavedYet"),
+            });
+            properties.Add(new FileMenuInfoPropertyViewModel
+            {
+                PropertyName = OfficeSuite.Localization.LocalizersRegistry.Localize("miFileMenuInfoLastModified"),
+                PropertyValue = saved ? file.LastWriteTime.ToString("g") : "...",
+            });
+            properties.Add(new FileMenuInfoPropertyViewModel
+            {
+                PropertyName = OfficeSuite.Localization.LocalizersRegistry.Localize("miFileMenuInfoCreated"),
+                PropertyValue = saved ? file.CreationTime.ToString("g") : "...",
+            });
+        }
+
         internal async Task ExportToHtmlInternal(string filePath)
         {
             using var cursorScope = waitCursor.Begin();

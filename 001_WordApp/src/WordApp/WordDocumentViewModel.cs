@@ -11,7 +11,6 @@ using MiraLor.Controls.FileMenuWindow.Info;
 using MiraLor.DialogServices;
 using MiraLor.LockedFeatures;
 using MiraLor.ViewModels;
-using OfficeSuite.Localization;
 using QuareFen.Logging;
 using WordApp.PageView;
 using WordApp.Sidebars.Comments;
@@ -171,26 +170,7 @@ namespace WordApp
         /// <summary>No local auto-save synchronizer runs (LocalAutoSaveFileSyncronizer stays out: nothing starts it).</summary>
         public Task StopLocalAutoSaveSynchronizer() => Task.CompletedTask;
 
-        public override void LoadDocumentProperties(BindingList<FileMenuInfoPropertyViewModel> properties)
-        {
-            FileInfo file = string.IsNullOrEmpty(LocalFilePath) ? null : new FileInfo(LocalFilePath);
-            bool saved = file?.Exists == true;
-            properties.Add(new FileMenuInfoPropertyViewModel
-            {
-                PropertyName = LocalizersRegistry.Localize("miFileMenuInfoSize"),
-                PropertyValue = saved ? file.Length.ToKBytesString(1) : LocalizersRegistry.Localize("miFileMenuInfoNotSavedYet"),
-            });
-            properties.Add(new FileMenuInfoPropertyViewModel
-            {
-                PropertyName = LocalizersRegistry.Localize("miFileMenuInfoLastModified"),
-                PropertyValue = saved ? file.LastWriteTime.ToString("g") : "...",
-            });
-            properties.Add(new FileMenuInfoPropertyViewModel
-            {
-                PropertyName = LocalizersRegistry.Localize("miFileMenuInfoCreated"),
-                PropertyValue = saved ? file.CreationTime.ToString("g") : "...",
-            });
-        }
+        public override void LoadDocumentProperties(BindingList<FileMenuInfoPropertyViewModel> properties) => LoadFileProperties(properties);
 
         protected override Task New(string tempFolder)
         {

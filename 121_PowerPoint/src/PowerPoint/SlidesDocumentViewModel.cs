@@ -30,10 +30,7 @@ namespace PowerPoint
 
         protected override string NewFileFormat => "New Presentation {0}.pptx";
 
-        /// <summary>The properties of the presentation come from the engine's document: none here.</summary>
-        public override void LoadDocumentProperties(BindingList<FileMenuInfoPropertyViewModel> properties)
-        {
-        }
+        public override void LoadDocumentProperties(BindingList<FileMenuInfoPropertyViewModel> properties) => LoadFileProperties(properties);
 
         protected override Task New(string tempFolder)
         {
