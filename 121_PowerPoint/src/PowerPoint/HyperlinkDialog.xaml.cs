@@ -4,8 +4,9 @@ using System.Windows;
 namespace PowerPoint
 {
     /// <summary>
-    /// The Insert tab's hyperlink dialog: what a ViewModelHyperlink holds (its kind, text, address, e-mail and subject, or
-    /// a slide of the presentation), which IViewModelSlide.InsertHyperlink puts on the selection when the user says OK.
+    /// The Insert tab's hyperlink dialog: what a ViewModelHyperlink holds (its kind, text and address in 104's
+    /// HyperlinkTabControl, e-mail and subject, or a slide of the presentation), which IViewModelSlide.InsertHyperlink puts
+    /// on the selection when the user says OK.
     /// </summary>
     public partial class HyperlinkDialog : Window
     {
