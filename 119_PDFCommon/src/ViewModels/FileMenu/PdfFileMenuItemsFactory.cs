@@ -100,6 +100,8 @@ namespace PDFCommon.ViewModels.FileMenu
             bool enableUpdateOptions = deploymentType.IsDesktop() && !noUpdatesIsRegSet;
             bool enableReceiveNotificationsOption = deploymentType.IsDesktop();
 
+            // The recent files list closes this menu when a file is opened from it, as the editor's factory sets it.
+            EldaNix.Current.RecentFilesViewModel.FileMenu = fileMenu;
             return new Dictionary<string, Func<IFileMenuItem>>()
             {
                 { "Info", () => CreateInfoFileMenuItem(fileMenu, messenger) },
