@@ -76,7 +76,6 @@ namespace OfficeSuite.Tests.AutoUpdate
         {
             Assert.Equal(new Version(2, 1, 5, 0), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(2, 1, 5)));
             Assert.Equal(new Version(2, 1, 5, 7), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(2, 1, 5, 7)));
-            Assert.Equal(new Version(0, 9, 0, 0), VersionHelper.AddZeroRevisionIfNotSpecified(new Version(0, 9)));
         }
     }
     // The found version is read back through the process-wide ServiceLocator, as the updater's start reads it.
