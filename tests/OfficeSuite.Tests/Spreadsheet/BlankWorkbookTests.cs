@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using ExcelLibInterop;
 using Spreadsheet.EventSources;
@@ -47,6 +48,9 @@ namespace OfficeSuite.Tests.Spreadsheet
             finally
             {
                 ExcelLib.SetEventsSubscriber(null);
+                // The engine holds the subscriber's native half only: the bridge (and the delegates that it hands the
+                // engine) lives until here, as ExcelView keeps its bridge in a field.
+                GC.KeepAlive(bridge);
             }
         }
 
