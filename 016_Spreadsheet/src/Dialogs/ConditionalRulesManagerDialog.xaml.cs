@@ -35,6 +35,8 @@ namespace Spreadsheet.Dialogs
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = true;
+            // The instance that closes with OK (a rebuilt one after New Rule..., Edit Rule... or a browse) applies the rules.
+            (DataContext as ViewModels.Dialogs.ConditionalRulesManagerDialogViewModel).Apply();
             (DataContext as ViewModels.Dialogs.ConditionalRulesManagerDialogViewModel).Shutdown();
         }
 

@@ -84,6 +84,7 @@ namespace Spreadsheet.Dialogs
                 Width = old_state.WindowRect.Width;
                 Height = old_state.WindowRect.Height;
                 DataContext = old_state.DataContext;
+                (DataContext as ViewModels.Dialogs.EditConditionalRuleDialogViewModel)?.SetupCommandBindings(CommandBindings);
                 Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new Action(() =>
                 {
                     // ArgName selects the target box. Any value other than ConditionalFormula or

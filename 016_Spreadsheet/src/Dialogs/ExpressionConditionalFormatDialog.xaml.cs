@@ -38,6 +38,7 @@ namespace Spreadsheet.Dialogs
                 Width = old_state.WindowRect.Width;
                 Height = old_state.WindowRect.Height;
                 DataContext = old_state.DataContext;
+                (DataContext as ViewModels.Dialogs.EditConditionalRuleDialogViewModel)?.SetupCommandBindings(CommandBindings);
                 Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new Action(() =>
                 {
                     if (old_state.PrivateData["ArgName"] as string == "ConditionalFormula")

@@ -29,6 +29,7 @@ namespace Spreadsheet.Dialogs
 				Width = old_state.WindowRect.Width;
 				Height = old_state.WindowRect.Height;
 				DataContext = old_state.DataContext;
+				(DataContext as ViewModels.Dialogs.EditConditionalRuleDialogViewModel)?.SetupCommandBindings(CommandBindings);
 
 				// The field text is written in a later dispatcher pass. stored_state is cleared
 				// there, so StoreState returns null until another browse starts.

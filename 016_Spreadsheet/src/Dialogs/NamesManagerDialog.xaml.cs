@@ -66,6 +66,9 @@ namespace Spreadsheet.Dialogs
 			if (old_state != null)
 			{
 				InternalRestoreState(old_state);
+				// A name that the child dialog (New... or Edit...) confirmed goes to the workbook before the list refreshes.
+				if (ret == true && old_state.PrivateData.TryGetValue("EditorDialogContext", out object editor))
+					(editor as Spreadsheet.ViewModels.Dialogs.NameDialogViewModel).Apply();
 				// Deferred so the selection and text are applied after the restored DataContext
 				// has refreshed the list; the refresh command runs once and is then cleared.
 				Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(delegate
@@ -111,6 +114,7 @@ namespace Spreadsheet.Dialogs
 			InternalStoreState();
 			Spreadsheet.ViewModels.Dialogs.NameDialogViewModel model = new Spreadsheet.ViewModels.Dialogs.NameDialogViewModel();
 			NameDialog nameDialog = new NameDialog() { DataContext = model };
+			stored_state.PrivateData.Add("EditorDialogContext", model);
 			Spreadsheet.Services.DialogService.ShowChilDialogAndHideCurrent(nameDialog, this);
 		}
 

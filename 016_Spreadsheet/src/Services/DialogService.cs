@@ -28,7 +28,8 @@ namespace Spreadsheet.Services
 
         internal static bool WantsBrowseForArgs { get; set; } = false;
         internal static BrowseForReferenceMode BrowseForArgsMode { get; set; }
-        internal static bool? ShowDialog(Window dialog, Object sender = null)
+        /// <summary>apply runs on the instance that closes with OK: a rebuilt one after a reference browse.</summary>
+        internal static bool? ShowDialog(Window dialog, Object sender = null, Action<Window> apply = null)
         {
             // Reset so only requests made while this dialog is shown count.
             WantsBrowseForArgs = false;
@@ -43,6 +44,8 @@ namespace Spreadsheet.Services
             }
             dialog.Owner = parent as Window;
             var ret = dialog.ShowDialog();
+            if (ret == true)
+                apply?.Invoke(dialog);
 
             if (WantsBrowseForArgs == true)
             {
@@ -59,6 +62,7 @@ namespace Spreadsheet.Services
                         stored.parent = dialog.Owner;
                         if (stored.parent == null)
                             stored.parent = parent as Window;
+                        stored.apply = apply;
                         stored_data.Push(stored);
 
                         // Set before the browse dialog is shown. Its non-modal Show returns at
@@ -147,7 +151,7 @@ namespace Spreadsheet.Services
             // The mode always returns to Relative after each browse. Callers must set
             // BrowseForArgsMode again before the next one.
             BrowseForArgsMode = BrowseForReferenceMode.Relative;
-            ShowDialog(instance, stored.parent);
+            ShowDialog(instance, stored.parent, stored.apply);
         }
         static bool ShowBrowseForReferenceDialog(CommonBrowseForRefsState state, Window Parent)
         {

@@ -15,6 +15,9 @@ internal class DialogData
     internal Window? parent;
 
     internal object data;
+
+    /// <summary>What the reopened dialog does when it closes with OK (the caller's apply).</summary>
+    internal Action<Window> apply;
 }
 
 internal class BrowseForReferenceDialogParameters

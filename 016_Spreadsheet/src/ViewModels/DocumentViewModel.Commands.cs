@@ -342,10 +342,7 @@ namespace Spreadsheet.ViewModels
             TableHasHeaders = ExcelLib.SelectionHasHeaders();
             var dialog = new InsertTableDialog { DataContext = this, OldRange = oldRange };
             dialog.TableRange.Text = ExcelLib.ActiveRange.Address;
-            if (DialogService.ShowDialog(dialog, sender) == true)
-            {
-                ExcelLib.InsertTable(dialog.TableRange.Text, TableHasHeaders);
-            }
+            DialogService.ShowDialog(dialog, sender, ok => ExcelLib.InsertTable(((InsertTableDialog)ok).TableRange.Text, TableHasHeaders));
             e.Handled = true;
         }
 
@@ -357,10 +354,11 @@ namespace Spreadsheet.ViewModels
             ExcelLib.SelectCurrentRegion();
             var dialog = new InsertPivotTableDialog();
             dialog.SourceData.Text = ExcelLib.ActiveRange.AbsoluteFullAddress;
-            if (DialogService.ShowDialog(dialog, sender) == true)
+            DialogService.ShowDialog(dialog, sender, ok =>
             {
-                ExcelLib.InsertPivotTable(dialog.SourceData.Text, dialog.PivotDestinationRange.IsEnabled ? dialog.PivotDestinationRange.Text : string.Empty, this);
-            }
+                var pivot = (InsertPivotTableDialog)ok;
+                ExcelLib.InsertPivotTable(pivot.SourceData.Text, pivot.PivotDestinationRange.IsEnabled ? pivot.PivotDestinationRange.Text : string.Empty, this);
+            });
             e.Handled = true;
         }
 
@@ -468,16 +466,14 @@ namespace Spreadsheet.ViewModels
             var dialog = new ImportTextDataDialog { DataContext = options };
             if (DialogService.ShowDialog(dialog, sender) != true)
                 return;
-            string destination = string.Empty;
             if (dialog.ImportWithOptions)
             {
                 var destinationDialog = new ImportTextDataDestinationDialog();
                 destinationDialog.DestinationRange.Text = ExcelLib.ActiveRange.Address;
-                if (DialogService.ShowDialog(destinationDialog, sender) != true)
-                    return;
-                destination = destinationDialog.DestinationRange.Text;
+                DialogService.ShowDialog(destinationDialog, sender, ok => ExcelLib.ImportTextFile(file.FileName, options.Result, ((ImportTextDataDestinationDialog)ok).DestinationRange.Text, this));
+                return;
             }
-            ExcelLib.ImportTextFile(file.FileName, options.Result, destination, this);
+            ExcelLib.ImportTextFile(file.FileName, options.Result, string.Empty, this);
         }
 
         internal void CanImportTextData(object sender, CanExecuteRoutedEventArgs e) => Allow(e, () => true);

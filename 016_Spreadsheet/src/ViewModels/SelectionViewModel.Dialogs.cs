@@ -72,10 +72,7 @@ namespace Spreadsheet.ViewModels
         internal void OnAddName(object sender, ExecutedRoutedEventArgs e)
         {
             var model = new NameDialogViewModel();
-            if (DialogService.ShowDialog(new NameDialog { DataContext = model }, sender) == true)
-            {
-                model.Apply();
-            }
+            DialogService.ShowDialog(new NameDialog { DataContext = model }, sender, _ => model.Apply());
             e.Handled = true;
         }
 
@@ -107,10 +104,7 @@ namespace Spreadsheet.ViewModels
         internal void OnInsertHyperlink(object sender, ExecutedRoutedEventArgs e)
         {
             var model = new InsertHyperlinkViewModel();
-            if (DialogService.ShowDialog(new InsertHyperlinkDialog { DataContext = model }, sender) == true)
-            {
-                model.Apply();
-            }
+            DialogService.ShowDialog(new InsertHyperlinkDialog { DataContext = model }, sender, _ => model.Apply());
             e.Handled = true;
         }
 
@@ -178,10 +172,7 @@ namespace Spreadsheet.ViewModels
         {
             var dialog = expression ? (System.Windows.Window)new ExpressionConditionalFormatDialog { DataContext = model } : new HighlightCellRulesDialog { DataContext = model };
             model.SetupCommandBindings(dialog.CommandBindings);
-            if (DialogService.ShowDialog(dialog, sender) == true)
-            {
-                ExcelLib.AddConditionalFormat(model.CFData);
-            }
+            DialogService.ShowDialog(dialog, sender, _ => ExcelLib.AddConditionalFormat(model.CFData));
             e.Handled = true;
         }
 
@@ -203,11 +194,7 @@ namespace Spreadsheet.ViewModels
         /// <summary>The rules of the selection (or the sheet): the manager edits, adds and deletes them.</summary>
         internal void OnManageRules(object sender, ExecutedRoutedEventArgs e)
         {
-            var model = new ConditionalRulesManagerDialogViewModel();
-            if (DialogService.ShowDialog(new ConditionalRulesManagerDialog { DataContext = model }, sender) == true)
-            {
-                model.Apply();
-            }
+            DialogService.ShowDialog(new ConditionalRulesManagerDialog { DataContext = new ConditionalRulesManagerDialogViewModel() }, sender);
             e.Handled = true;
         }
 
