@@ -241,9 +241,6 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
             // The generic new-item command creates an event.
             this.NewItemCommand = NewEventCommand;
 
-            // A new calendar goes under the folder tree's selected item, named in place.
-            this.NewFolderCommand = new DelegateCommand(() => (this.CalendarFoldersViewModel.DataSource as CalendarTreeViewDataSource)?.SelectedItem?.NewFolderCommand.Execute());
-
             this.SetTodayViewCommand = new DelegateCommand(SetTodayViewCommandExecuted);
             this.SetNextSevenDaysViewCommand = new DelegateCommand(SetNextSevenDaysViewCommandExecuted);
             this.SetDayViewCommand = new DelegateCommand(SetDayViewCommandExecuted);

@@ -28,6 +28,12 @@ public partial class AppointmentRecurrencyTypeDialog : DialogWindow2
 
         // The first radio is checked by default, so a plain OK picks Series.
         FirstRadioButton.IsChecked = true;
+
+        // The choices read as what they give: OK takes the series (either radio), the other button this occurrence.
+        FirstRadioButton.Content = OfficeStrings.OSM_Calendar_AppointmentRecurringType_WholeSeries;
+        SecondRadioButton.Content = OfficeStrings.OSM_Calendar_AppointmentRecurringType_ThisAndFollowingOccurrences;
+        OKButton.Content = OfficeStrings.OSM_Calendar_AppointmentRecurringType_OK;
+        CancelButton.Content = OfficeStrings.OSM_Calendar_AppointmentRecurringType_ThisOccurrence;
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public partial class AddressbookView : UserControlBase
         InitializeComponent();
         // A delete asks first; a new meeting with the checked entries opens the event creator.
         InteractionTriggers.Follow<AddressbookViewModel>(this,
-            (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+            (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo }),
             (viewModel => viewModel.CreateMeeting, InteractionTriggers.CreateEventAction()));
     }
 

@@ -15,9 +15,9 @@ namespace OfficeSuite.Contacts.Wpf.Windows
             // The contact's confirmations and notices ask in message boxes; a new meeting with it opens the event
             // creator.
             Views.InteractionTriggers.Follow<ContactWindowViewModel>(this,
-                (viewModel => viewModel.ConfirmSaveContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmSaveContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNoCancel }),
                 (viewModel => viewModel.NotificationDialogInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
-                (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo }),
                 (viewModel => viewModel.CreateMeeting, Views.InteractionTriggers.CreateEventAction()),
                 (viewModel => viewModel.CloseInteraction, new OfficeSuite.Organizer.Wpf.ViewModels.AccountMigration.CloseWindowAction()));
         }

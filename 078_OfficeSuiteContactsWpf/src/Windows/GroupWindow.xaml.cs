@@ -15,8 +15,8 @@ namespace OfficeSuite.Contacts.Wpf.Windows
             // The group's confirmations (save, delete, its missing contacts) ask in message boxes; a new meeting with
             // its members opens the event creator.
             Views.InteractionTriggers.Follow<GroupViewModel>(this,
-                (viewModel => viewModel.ConfirmSaveGroupInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
-                (viewModel => viewModel.ConfirmDeleteGroupInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmSaveGroupInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo }),
+                (viewModel => viewModel.ConfirmDeleteGroupInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo }),
                 (viewModel => viewModel.ConfirmMissingContactsInteraction, new OfficeSuite.Organizer.Wpf.Actions.MissingContactDialogAction()),
                 (viewModel => viewModel.ConfirmDeleteMissingContactsInteraction, new OfficeSuite.Organizer.Wpf.Actions.DeleteMissingContactDialogAction()),
                 (viewModel => viewModel.CreateMeeting, Views.InteractionTriggers.CreateEventAction()),

@@ -5488,6 +5488,30 @@ namespace OfficeSuite.Localization.Resources {
             }
         }
         
+        public static string OSM_Calendar_AppointmentRecurringType_OK {
+            get {
+                return ResourceManager.GetString("OSM_Calendar_AppointmentRecurringType_OK", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Calendar_AppointmentRecurringType_ThisAndFollowingOccurrences {
+            get {
+                return ResourceManager.GetString("OSM_Calendar_AppointmentRecurringType_ThisAndFollowingOccurrences", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Calendar_AppointmentRecurringType_ThisOccurrence {
+            get {
+                return ResourceManager.GetString("OSM_Calendar_AppointmentRecurringType_ThisOccurrence", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Calendar_AppointmentRecurringType_WholeSeries {
+            get {
+                return ResourceManager.GetString("OSM_Calendar_AppointmentRecurringType_WholeSeries", resourceCulture);
+            }
+        }
+        
         public static string OSM_Calendar_AppointmentRecurringTypeDeleteMessage {
             get {
                 return ResourceManager.GetString("OSM_Calendar_AppointmentRecurringTypeDeleteMessage", resourceCulture);

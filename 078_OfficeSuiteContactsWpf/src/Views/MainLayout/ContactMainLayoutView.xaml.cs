@@ -16,7 +16,7 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
             InitializeComponent();
             // A delete from the details pane asks first.
             InteractionTriggers.Follow<ViewModels.MainLayout.ContactDetailsViewModel>(this,
-                (viewModel => viewModel.ConfirmationInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()));
+                (viewModel => viewModel.ConfirmationInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo }));
         }
     }
 }

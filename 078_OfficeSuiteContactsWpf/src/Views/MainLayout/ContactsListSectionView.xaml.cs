@@ -107,7 +107,7 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
 
             // A delete asks first; a new meeting with the selected contacts opens the event creator.
             InteractionTriggers.Follow<ContactsListLayoutViewModel>(this,
-                (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmDeleteContactInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo }),
                 (viewModel => viewModel.CreateMeeting, InteractionTriggers.CreateEventAction()));
         }
 

@@ -18,7 +18,7 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
             InitializeComponent();
             // A delete asks first; a message to a group with missing contacts asks what to do with them.
             InteractionTriggers.Follow<ViewModels.MainLayout.GroupDetailsViewModel>(this,
-                (viewModel => viewModel.ConfirmationInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction()),
+                (viewModel => viewModel.ConfirmationInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo }),
                 (viewModel => viewModel.ConfirmMissingContactsInteraction, new OfficeSuite.Organizer.Wpf.Actions.MissingContactDialogAction()));
         }
 
