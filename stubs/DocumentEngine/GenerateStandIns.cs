@@ -3,7 +3,7 @@
 // declaration's parameters, that answers its return type's empty value (engine.h) and writes the empty value of each
 // `out` parameter; an action's bool (create, open, save, insert…) answers true, a question's (is…, has…, can…) false.
 // SWIG's callback registrations, as every void function, do nothing, except those of a library's hand-written
-// NAME.events.c, which its source includes in place of the generated ones.
+// NAME.*.c, which its source includes in place of the generated ones.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -23,7 +23,7 @@ public class GenerateStandIns : Task
     /// <summary>Where NAME.c of each library is written.</summary>
     [Required] public string OutputDirectory { get; set; }
 
-    /// <summary>The hand-written C of the entry points that do more than answer, NAME.events.c for the library NAME.</summary>
+    /// <summary>The hand-written C of the entry points that do more than answer, NAME.*.c for the library NAME.</summary>
     public ITaskItem[] Written { get; set; }
 
     /// <summary>The verbs of the engine's actions, whose bool says whether the engine did what it was asked.</summary>

@@ -43,3 +43,10 @@ static void *empty_bstr(void)
 #else
 #define empty_safearray(type) NULL
 #endif
+
+/* The blocks that one library's hand-written entry points fill and another's read: a vector's count of items
+   (CommonDotNetBE's IntVector, which PowerPointMid's slide selection reads) and a size (PowerPointMid's slide size, which
+   CommonDotNetBE's SizeF getters read). */
+typedef struct { int count; } int_vector;
+
+typedef struct { float width, height; } size_f;

@@ -604,7 +604,8 @@ namespace Fluent
 
     /// <summary>
     /// A gallery of items in the ribbon: a list box (a click selects the item, raising SelectionChanged) whose items
-    /// wrap in rows.
+    /// wrap in rows: a few items wide and as high as a ribbon's three rows of small buttons, its further rows scrolled to,
+    /// so that the controls after it stay on screen.
     /// </summary>
     public class InRibbonGallery : ListBox
     {
@@ -616,6 +617,8 @@ namespace Fluent
         public InRibbonGallery()
         {
             ScrollViewer.SetHorizontalScrollBarVisibility(this, ScrollBarVisibility.Disabled);
+            MaxWidth = 240;
+            MaxHeight = 66;
         }
 
         public bool IsDropDownOpen { get; set; }

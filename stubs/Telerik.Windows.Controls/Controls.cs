@@ -147,7 +147,10 @@ namespace Telerik.Windows.Controls
         protected override void OnClick()
         {
             base.OnClick();
-            IsOpen = !IsOpen;
+            if (!(this is RadSplitButton))
+            {
+                IsOpen = !IsOpen;
+            }
         }
 
         private static void OnIsOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -172,8 +175,34 @@ namespace Telerik.Windows.Controls
         }
     }
 
+    /// <summary>
+    /// A drop-down button in two parts, on a template built in code: a click on its main part (its content) runs its
+    /// command, raising Click; its arrow opens and closes the drop-down.
+    /// </summary>
     public class RadSplitButton : RadDropDownButton
     {
+        public RadSplitButton()
+        {
+            var content = new FrameworkElementFactory(typeof(ContentPresenter));
+            content.SetValue(MarginProperty, new Thickness(4, 2, 4, 2));
+            content.SetValue(VerticalAlignmentProperty, VerticalAlignment.Center);
+
+            var arrow = new FrameworkElementFactory(typeof(ToggleButton));
+            arrow.SetValue(ContentProperty, "\u25BE");
+            arrow.SetValue(DockPanel.DockProperty, Dock.Right);
+            arrow.SetBinding(ToggleButton.IsCheckedProperty, new System.Windows.Data.Binding(nameof(IsOpen)) { RelativeSource = System.Windows.Data.RelativeSource.TemplatedParent, Mode = System.Windows.Data.BindingMode.TwoWay });
+
+            var panel = new FrameworkElementFactory(typeof(DockPanel));
+            panel.AppendChild(arrow);
+            panel.AppendChild(content);
+
+            var border = new FrameworkElementFactory(typeof(Border));
+            border.SetValue(Border.BackgroundProperty, Brushes.Transparent);
+            border.SetValue(Border.BorderBrushProperty, SystemColors.ControlDarkBrush);
+            border.SetValue(Border.BorderThicknessProperty, new Thickness(1));
+            border.AppendChild(panel);
+            Template = new ControlTemplate(typeof(RadSplitButton)) { VisualTree = border };
+        }
     }
 
     public class RadRibbonDropDownButton : RadDropDownButton

@@ -23,5 +23,32 @@ namespace OfficeSuite.Tests.Presentations
                 Assert.False(document.isModified());
             }
         }
+
+        /// <summary>
+        /// The view model's SlideCount, SlideSize, AddSlide and DeleteSlide read and edit the presentation through these
+        /// calls (the size through 074's SizeF).
+        /// </summary>
+        [Fact]
+        public void ANewPresentationHasOneSlideOfItsSizeAndInsertionsAndDeletionsAreCounted()
+        {
+            using (var document = new PowerPointDocument())
+            {
+                document.createNew(Path.GetTempPath());
+                using (SizeF size = document.getSlideSize())
+                {
+                    Assert.True(size.width > 0 && size.height > 0);
+                }
+
+                Assert.Equal(1, document.getSlidesCount());
+                document.insertSlide(1);
+                Assert.Equal(2, document.getSlidesCount());
+                using (var selection = new SlideSelection(1))
+                {
+                    document.deleteSlides(selection);
+                }
+
+                Assert.Equal(1, document.getSlidesCount());
+            }
+        }
     }
 }
