@@ -250,13 +250,25 @@ namespace MiraLor
 
         /// <summary>
         /// As above, for the local copy that the file synchroniser keeps of a cloud file: the
-        /// document is opened with that copy's mapping.
+        /// document is opened with that copy's mapping. One of the window's templates opens as a new
+        /// document, and a file that it converts as a new document of what the conversion returns.
         /// </summary>
         public async Task OpenOrRecoverLocalFile(string filePath, SyncedFileResponce syncedFile, bool openAsImport)
         {
             IRecoveryFilesManager recoveryFilesManager = ServiceLocator.Current.GetInstance<IRecoveryFilesManager>();
             LocalFileKey fileKey = recoveryFilesManager.GetLocalKeyByPath(filePath) ?? new LocalFileKey(filePath);
             if (OpenInAnotherInstance(fileKey, ArgumentsBuilder.GetOpenLocalFileArguments(filePath)))
+            {
+                return;
+            }
+
+            if (GetUserTemplateFileExtensions().Contains(Path.GetExtension(filePath), StringComparer.OrdinalIgnoreCase))
+            {
+                await ViewModel.Document.OpenUserTemplateFile(filePath);
+                return;
+            }
+
+            if (await OpenConvertedFile(filePath))
             {
                 return;
             }
@@ -720,10 +732,13 @@ namespace MiraLor
 
         #region Opening
 
-        /// <summary>A window with a document opens another file in another instance.</summary>
+        /// <summary>
+        /// A window with a document opens another file in another instance; one whose document is still empty (the
+        /// start's untouched blank document, a closed one, or a failed open) opens it itself.
+        /// </summary>
         public bool ShouldRunAnotherInstance()
         {
-            return ViewModel?.HasDocument == true && ViewModel.Document.HasCurrentFile;
+            return ViewModel?.HasDocument == true && ViewModel.Document.HasCurrentFile && !(ViewModel.Document.IsEmpty && !ViewModel.Document.IsModified);
         }
 
         /// <summary>
@@ -757,6 +772,33 @@ namespace MiraLor
         protected virtual bool ShouldConvertPdf()
         {
             return false;
+        }
+
+        /// <summary>
+        /// A PDF (where the window converts PDF files) or an Apple iWork file goes to the registered converter, which
+        /// asks the user and the feature's lock (a refusal throws OperationCanceledException, so nothing opens); the
+        /// converted file opens as a new document named after the source. False for any other file.
+        /// </summary>
+        private async Task<bool> OpenConvertedFile(string filePath)
+        {
+            if (string.Equals(Path.GetExtension(filePath), ".pdf", StringComparison.OrdinalIgnoreCase) && !(ShouldConvertPdf() && GetConvertFromPDFFormat() != null))
+            {
+                return false;
+            }
+
+            IOpenFileConverter converter = ServiceLocator.Current.GetInstance<IOpenFileConverter>();
+            if (!converter.NeedsConversion(filePath))
+            {
+                return false;
+            }
+
+            if (converter.ConfirmConvertAndOpen(Path.GetFileName(filePath)))
+            {
+                string convertedFilePath = await converter.ConvertAsync(filePath);
+                await OpenTemplateFileInSameInstance(convertedFilePath, new NewFileNameFormatter(filePath, Path.GetExtension(convertedFilePath)));
+            }
+
+            return true;
         }
 
         /// <summary>Asks to make the program the default one for the opened file's type; a program that asks overrides it.</summary>

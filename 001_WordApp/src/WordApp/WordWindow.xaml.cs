@@ -723,6 +723,9 @@ namespace WordApp
 
         private void CanExecuteProtectDocumentCommand(object sender, CanExecuteRoutedEventArgs e) => e.CanExecute = CanExecuteProtectDocument();
 
+        /// <summary>Protecting needs the engine's document, which there is none of while Home shows or after Close (MSWindow's binding asks this too).</summary>
+        protected override bool CanExecuteProtectDocument() => base.CanExecuteProtectDocument() && DocumentViewModel?.hasDocument == true;
+
         private bool RestrictDocumentExecuted(quarefen.wordbe.EditRestrictionType restrictionType)
         {
             if (DocumentViewModel.HasRestriction)

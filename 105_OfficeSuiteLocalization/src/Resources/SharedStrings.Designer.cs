@@ -7215,5 +7215,35 @@ namespace QuareFen.Localization.Resources {
                 return ResourceManager.GetString("ExternalLinksBanderolUpdateButton", resourceCulture);
             }
         }
+        
+        public static string LicenceLimitBanderolMessage {
+            get {
+                return ResourceManager.GetString("LicenceLimitBanderolMessage", resourceCulture);
+            }
+        }
+        
+        public static string LicenceLimitBanderolButton {
+            get {
+                return ResourceManager.GetString("LicenceLimitBanderolButton", resourceCulture);
+            }
+        }
+        
+        public static string CrashReloadBanderolMessage {
+            get {
+                return ResourceManager.GetString("CrashReloadBanderolMessage", resourceCulture);
+            }
+        }
+        
+        public static string CrashReloadBanderolSendButton {
+            get {
+                return ResourceManager.GetString("CrashReloadBanderolSendButton", resourceCulture);
+            }
+        }
+        
+        public static string CrashReloadBanderolExportButton {
+            get {
+                return ResourceManager.GetString("CrashReloadBanderolExportButton", resourceCulture);
+            }
+        }
     }
 }
