@@ -776,8 +776,9 @@ namespace MiraLor
 
         /// <summary>
         /// A PDF (where the window converts PDF files) or an Apple iWork file goes to the registered converter, which
-        /// asks the user and the feature's lock (a refusal throws OperationCanceledException, so nothing opens); the
-        /// converted file opens as a new document named after the source. False for any other file.
+        /// asks the user and the feature's lock (a refusal ends in OperationCanceledException: nothing opens, and no caller
+        /// takes it for a failure, so the command line's open keeps the window); the converted file opens as a new document
+        /// named after the source. False for any other file.
         /// </summary>
         private async Task<bool> OpenConvertedFile(string filePath)
         {
@@ -792,10 +793,16 @@ namespace MiraLor
                 return false;
             }
 
-            if (converter.ConfirmConvertAndOpen(Path.GetFileName(filePath)))
+            try
             {
-                string convertedFilePath = await converter.ConvertAsync(filePath);
-                await OpenTemplateFileInSameInstance(convertedFilePath, new NewFileNameFormatter(filePath, Path.GetExtension(convertedFilePath)));
+                if (converter.ConfirmConvertAndOpen(Path.GetFileName(filePath)))
+                {
+                    string convertedFilePath = await converter.ConvertAsync(filePath);
+                    await OpenTemplateFileInSameInstance(convertedFilePath, new NewFileNameFormatter(filePath, Path.GetExtension(convertedFilePath)));
+                }
+            }
+            catch (OperationCanceledException)
+            {
             }
 
             return true;
