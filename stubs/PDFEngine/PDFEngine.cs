@@ -4,7 +4,8 @@
 // that the wrapper uses. The engine is a renderer and is not rebuilt: DocumentOpen reads a file
 // through PdfPig only for its page count and each page's boxes and rotation; the document has no
 // restrictions, and rendering draws a blank white page. A page has no content or text, and keeps the
-// annotations added to it (Annotations.cs); the other queries give empty results, and a call whose
+// annotations added to it (Annotations.cs); a save writes the file as it was opened to the path asked
+// (signing and time-stamping answer -989); the other queries give empty results, and a call whose
 // result the wrapper checks answers -989, the engine's code for an unsupported operation, so that
 // the program's own error path runs, except where no such path would catch it and the program would
 // end: there the call answers done, and a setter keeps its value (the view's rotation, a page's).
@@ -138,19 +139,33 @@ public unsafe struct CPdfDimensionAnnotation { }
 public unsafe struct CPdfDocument {
     public unsafe struct PageRange { }
     // What DocumentOpen read of the file: its pages, in native memory that the stand-in keeps; its
-    // form, which holds no field; and the rotation of its view, which turns every page.
+    // form, which holds no field; the rotation of its view, which turns every page; and the file's path.
     public int PageCount;
     public CPdfPage* Pages;
     public CPdfForm* Form;
     public int Rotation;
+    public char* FilePath;
     public int GetSignaturesStatus() { return default; }
     public long GetOriginalFileSize() { return default; }
-    public int Save(char* a0, bool a1, bool a2) { return -989; }
-    public int SaveEncrypted(char* a0, char* a1, char* a2, int a3, bool a4, int a5) { return -989; }
+    // A save writes the file as it was opened to the path asked (the stand-in draws no changes, so it writes none).
+    public int Save(char* a0, bool a1, bool a2) { return WriteFile(a0); }
+    public int SaveEncrypted(char* a0, char* a1, char* a2, int a3, bool a4, int a5) { return WriteFile(a0); }
     public int Sign(char* a0, byte* a1, int a2, bool a3, int a4, int a5, CPdfSignatureFormField* a6) { return -989; }
     public int Timestamp(char* a0, char* a1) { return -989; }
-    public int SaveCopy(char* a0) { return -989; }
-    public int SaveRevision(char* a0, int a1) { return -989; }
+    public int SaveCopy(char* a0) { return WriteFile(a0); }
+    public int SaveRevision(char* a0, int a1) { return WriteFile(a0); }
+    private int WriteFile(char* path) {
+        fixed (CPdfDocument* self = &this) {
+            try {
+                string source = new string(self->FilePath), target = new string(path);
+                if (!string.Equals(System.IO.Path.GetFullPath(source), System.IO.Path.GetFullPath(target), StringComparison.OrdinalIgnoreCase))
+                    System.IO.File.Copy(source, target, true);
+                return 0;
+            } catch (Exception) {
+                return -989;
+            }
+        }
+    }
     public int ResetForm(CPdfAction* a0) { return -989; }
     public bool CanSaveWritableForm() { return default; }
     public void ClearFocus() { }
@@ -188,7 +203,7 @@ public unsafe struct CPdfDocument {
     public int IsSigned() { return default; }
     public int IsTagged() { return default; }
     public int LockFile(char* a0, CPdfFile** a1) { return -989; }
-    public int OnSaveSuccess() { return -989; }
+    public int OnSaveSuccess() { return 0; }
     public void PauseScripts() { }
     public int PostEvent(CPdfEvent* a0) { return -989; }
     public int PushState(CPdfDictionary* a0, bool a1) { return -989; }
@@ -990,6 +1005,7 @@ public unsafe partial class Module1 {
                 document->PageCount = file.NumberOfPages;
                 document->Form = (CPdfForm*)Marshal.AllocHGlobal(sizeof(CPdfForm));
                 document->Rotation = 0;
+                document->FilePath = (char*)Marshal.StringToHGlobalUni(new string(a1));
                 document->Pages = (CPdfPage*)Marshal.AllocHGlobal(sizeof(CPdfPage) * Math.Max(1, file.NumberOfPages));
                 for (int i = 0; i < file.NumberOfPages; i++) {
                     var page = file.GetPage(i + 1);

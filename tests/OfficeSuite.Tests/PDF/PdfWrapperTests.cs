@@ -18,7 +18,7 @@ using Utils = global::PDF.Utils;
 namespace OfficeSuite.Tests.PDF
 {
     // The wrapper of the PDF engine (083), on the engine's stand-in: it opens a PDF with its pages,
-    // keeps the annotations drawn on them, and answers the other calls that the wrapper checks with
+    // keeps the annotations drawn on them, saves it as it was opened, and answers the other calls that the wrapper checks with
     // -989, the engine's code for an unsupported operation.
     public class PdfWrapperTests
     {
@@ -47,6 +47,28 @@ namespace OfficeSuite.Tests.PDF
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task SavingAnOpenedPdfToAnotherPathLeavesAFileThatOpensWithTheSamePages()
+        {
+            // Save As: PdfDocumentViewModel's plain save (no password, flattening or compression).
+            string path = WriteTestPdf((200, 300), (400, 100));
+            string target = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            try
+            {
+                var document = await OpenAsTheViewerDoes(path);
+                await document.SaveAsync(target, false, System.Threading.CancellationToken.None, null);
+
+                var saved = await OpenAsTheViewerDoes(target);
+                Assert.Equal(2, saved.Pages.Count);
+                Assert.Equal(new[] { 400.0, 100.0 }, new[] { saved.Pages[1].ContentWidth, saved.Pages[1].ContentHeight });
+            }
+            finally
+            {
+                File.Delete(path);
+                File.Delete(target);
             }
         }
 
