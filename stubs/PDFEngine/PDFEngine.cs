@@ -211,7 +211,7 @@ public unsafe struct CPdfDocument {
     public int RequiresPassword() { return default; }
     public int RestoreLastStableState() { return -989; }
     public void ResumeScripts() { }
-    public int SaveOptimized(char* a0, bool a1, int a2, double a3) { return -989; }
+    public int SaveOptimized(char* a0, bool a1, int a2, double a3) { return WriteFile(a0); }
     public void SetCurrentPage(CPdfPage* a0) { }
     public void SetCurrentPage(ulong a0) { }
     public int SetPassword(char* a0) { return default; }
