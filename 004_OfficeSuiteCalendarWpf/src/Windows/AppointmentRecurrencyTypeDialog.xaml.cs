@@ -29,9 +29,10 @@ public partial class AppointmentRecurrencyTypeDialog : DialogWindow2
         // The first radio is checked by default, so a plain OK picks Series.
         FirstRadioButton.IsChecked = true;
 
-        // The choices read as what they give: OK takes the series (either radio), the other button this occurrence.
+        // The choices read as what they give: OK takes the whole series, the other button this occurrence. The second radio
+        // stays hidden: no choice here splits a series, so it too would take the whole series.
         FirstRadioButton.Content = OfficeStrings.OSM_Calendar_AppointmentRecurringType_WholeSeries;
-        SecondRadioButton.Content = OfficeStrings.OSM_Calendar_AppointmentRecurringType_ThisAndFollowingOccurrences;
+        SecondRadioButton.Visibility = Visibility.Collapsed;
         OKButton.Content = OfficeStrings.OSM_Calendar_AppointmentRecurringType_OK;
         CancelButton.Content = OfficeStrings.OSM_Calendar_AppointmentRecurringType_ThisOccurrence;
     }

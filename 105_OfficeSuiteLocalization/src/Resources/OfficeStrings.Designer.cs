@@ -5494,12 +5494,6 @@ namespace OfficeSuite.Localization.Resources {
             }
         }
         
-        public static string OSM_Calendar_AppointmentRecurringType_ThisAndFollowingOccurrences {
-            get {
-                return ResourceManager.GetString("OSM_Calendar_AppointmentRecurringType_ThisAndFollowingOccurrences", resourceCulture);
-            }
-        }
-        
         public static string OSM_Calendar_AppointmentRecurringType_ThisOccurrence {
             get {
                 return ResourceManager.GetString("OSM_Calendar_AppointmentRecurringType_ThisOccurrence", resourceCulture);
