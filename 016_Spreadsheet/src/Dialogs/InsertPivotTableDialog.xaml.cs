@@ -66,7 +66,7 @@ namespace Spreadsheet.Dialogs
 
         /// <summary>
         /// Returns false for any other state type; otherwise restores window geometry, DataContext
-        /// and which field was browsing.
+        /// and which field was browsing, then both fields and the destination choice.
         /// </summary>
         public bool RestoreState(object state, bool? ret)
         {
@@ -92,6 +92,10 @@ namespace Spreadsheet.Dialogs
                     {
                         fieldText = fieldText.Substring(1);
                     }
+                    // The other field and the destination choice come back too, so OK inserts what was set.
+                    SourceData.Text = old_state.PrivateData["SourceData"] as string;
+                    PivotDestinationRange.Text = old_state.PrivateData["PivotDestinationRange"] as string;
+                    existingSheet.IsChecked = old_state.PrivateData["ExistingSheet"] as bool?;
                     // An id other than the two known names yields null and this line throws.
                     BrowseFieldById(active_edit_name).Text = fieldText;
                     stored_state = null;
@@ -148,6 +152,9 @@ namespace Spreadsheet.Dialogs
             stored_state.DataContext = DataContext;
 
             stored_state.FieldText = BrowseFieldById(active_edit_name).Text;
+            stored_state.PrivateData.Add("SourceData", SourceData.Text);
+            stored_state.PrivateData.Add("PivotDestinationRange", PivotDestinationRange.Text);
+            stored_state.PrivateData.Add("ExistingSheet", existingSheet.IsChecked);
 
             DialogService.BrowseForArgsMode = BrowseForReferenceMode.AbsoluteFull;
             DialogService.WantsBrowseForArgs = true;
