@@ -1,6 +1,6 @@
 // Stand-in for Telerik UI for WPF's ribbon (Telerik.Windows.Controls): the ribbon view, its tabs and groups, the
 // items of its combo box and its tooltip, which the suite's windows and ribbons declare in XAML and derive from. The ribbon shows one
-// tab at a time, each tab its groups side by side, each group its items over its header (the tab and the group build their
+// tab at a time, each tab its groups side by side (in further rows past the window's width), each group its items over its header (the tab and the group build their
 // templates in code, so that they show with no theme's help); only the members the suite calls.
 using System.Windows;
 using System.Windows.Controls;
@@ -24,13 +24,16 @@ namespace Telerik.Windows.Controls
     }
 
     /// <summary>
-    /// One page of the ribbon: its groups stand side by side (the ribbon view shows its header on the tab).
+    /// One page of the ribbon: its groups stand side by side, those past the window's width in a further row (the ribbon
+    /// view shows its header on the tab).
     /// </summary>
     public class RadRibbonTab : HeaderedItemsControl
     {
         static RadRibbonTab()
         {
-            ItemsPanelProperty.OverrideMetadata(typeof(RadRibbonTab), new FrameworkPropertyMetadata(HorizontalPanel()));
+            var panel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(WrapPanel)));
+            panel.Seal();
+            ItemsPanelProperty.OverrideMetadata(typeof(RadRibbonTab), new FrameworkPropertyMetadata(panel));
         }
 
         public RadRibbonTab()
