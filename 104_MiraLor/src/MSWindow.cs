@@ -286,7 +286,8 @@ namespace MiraLor
         /// <summary>
         /// Recovers a cloud file that the recovery list holds from its downloaded copy; any other
         /// cloud file is downloaded to a new local copy, with its collaboration started where the
-        /// file supports it, and opened at its latest version.
+        /// file supports it, and opened at its latest version; one that the window converts opens
+        /// as a new document of what the conversion returns, as a local one does.
         /// </summary>
         public Task OpenOrRecoverCloudFile(DriveFile driveFile, IOpenFileProgress openFileProgress = null)
         {
@@ -313,6 +314,13 @@ namespace MiraLor
                 cloudDataManager.RemoveAndAdd(fileKey, localFilePath, driveFile.Name, driveFile.FilePath);
                 ICollaborationViewModel collaboration = await document.DownloadFileAndStartCollaborationIfEnabled(driveFile.FileId, localFilePath,
                     tryToReconnectToFile: true, openFileProgress ?? new HostReportedOpenFileProgress(Dispatcher), CancellationToken.None);
+                if (await OpenConvertedFile(localFilePath, driveFile.Name))
+                {
+                    await collaboration.Stop(document);
+                    recoveryFilesManager.Remove(fileKey);
+                    return;
+                }
+
                 await document.OpenDriveFileLatestVersion(new FileEntry(fileKey, driveFile.Name, driveFile.FilePath), collaboration, localFilePath);
             }
             catch
@@ -778,10 +786,11 @@ namespace MiraLor
         /// A PDF (where the window converts PDF files) or an Apple iWork file goes to the registered converter, which
         /// asks the user and the feature's lock (a refusal ends in OperationCanceledException: nothing opens, and no caller
         /// takes it for a failure, so the command line's open keeps the window); the converted file opens as a new document
-        /// named after the source. False for any other file.
+        /// named after the source (a drive file's local copy: after the drive file's name). False for any other file.
         /// </summary>
-        private async Task<bool> OpenConvertedFile(string filePath)
+        private async Task<bool> OpenConvertedFile(string filePath, string fileName = null)
         {
+            fileName ??= filePath;
             if (string.Equals(Path.GetExtension(filePath), ".pdf", StringComparison.OrdinalIgnoreCase) && !(ShouldConvertPdf() && GetConvertFromPDFFormat() != null))
             {
                 return false;
@@ -798,7 +807,7 @@ namespace MiraLor
                 if (converter.ConfirmConvertAndOpen(Path.GetFileName(filePath)))
                 {
                     string convertedFilePath = await converter.ConvertAsync(filePath);
-                    await OpenTemplateFileInSameInstance(convertedFilePath, new NewFileNameFormatter(filePath, Path.GetExtension(convertedFilePath)));
+                    await OpenTemplateFileInSameInstance(convertedFilePath, new NewFileNameFormatter(fileName, Path.GetExtension(convertedFilePath)));
                 }
             }
             catch (OperationCanceledException)
