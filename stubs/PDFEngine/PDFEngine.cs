@@ -155,15 +155,13 @@ public unsafe struct CPdfDocument {
     public int SaveCopy(char* a0) { return WriteFile(a0); }
     public int SaveRevision(char* a0, int a1) { return WriteFile(a0); }
     private int WriteFile(char* path) {
-        fixed (CPdfDocument* self = &this) {
-            try {
-                string source = new string(self->FilePath), target = new string(path);
-                if (!string.Equals(System.IO.Path.GetFullPath(source), System.IO.Path.GetFullPath(target), StringComparison.OrdinalIgnoreCase))
-                    System.IO.File.Copy(source, target, true);
-                return 0;
-            } catch (Exception) {
-                return -989;
-            }
+        try {
+            string source = new string(FilePath), target = new string(path);
+            if (!string.Equals(System.IO.Path.GetFullPath(source), System.IO.Path.GetFullPath(target), StringComparison.OrdinalIgnoreCase))
+                System.IO.File.Copy(source, target, true);
+            return 0;
+        } catch (Exception) {
+            return -989;
         }
     }
     public int ResetForm(CPdfAction* a0) { return -989; }
