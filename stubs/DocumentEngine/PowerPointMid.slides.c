@@ -2,7 +2,8 @@
    PowerPointMid's source in place of these entry points): a presentation (the zeroed block of new_PowerPointDocument)
    keeps its count of slides, one once it is created or opened; an inserted slide adds one, and duplicating or deleting a
    selection adds or takes away the selection's count (one slide's, or the count of the IntVector it is made of). The
-   slides' size is 16:9, 960 by 540, read through CommonDotNetBE's SizeF getters. Nothing is drawn. */
+   slides' size is 16:9, 960 by 540, read through CommonDotNetBE's SizeF getters. Nothing is drawn, so a slide holds no
+   hyperlink: hitHyperlink answers none (a null handle). */
 typedef struct { int slides; } presentation;
 
 typedef struct { int count; } slide_selection;
@@ -64,4 +65,9 @@ EXPORT void CSharp_DocumentLibrary_PowerPointDocument_duplicateSlides(void *a0, 
 EXPORT void CSharp_DocumentLibrary_PowerPointDocument_deleteSlides(void *a0, void *a1)
 {
     ((presentation *)a0)->slides -= ((slide_selection *)a1)->count;
+}
+
+EXPORT void *CSharp_DocumentLibrary_PowerPointDocument_hitHyperlink(void *a0, int a1, void *a2)
+{
+    return NULL;
 }

@@ -6382,6 +6382,12 @@ namespace QuareFen.Localization.Resources {
             }
         }
         
+        public static string SignOutButtonText {
+            get {
+                return ResourceManager.GetString("SignOutButtonText", resourceCulture);
+            }
+        }
+        
         public static string SingleSignedOutMessage {
             get {
                 return ResourceManager.GetString("SingleSignedOutMessage", resourceCulture);

@@ -4,13 +4,17 @@ using MiraLor.BrivoVia.AppInfo;
 using MiraLor.Controls.FileMenuWindow.Account.ViewModels;
 using MiraLor.Controls.FileMenuWindow.Common.ViewModels;
 using MiraLor.DialogServices;
+using MiraLor.DialogServices.Parameters;
 using MiraLor.TagManager.Providers.AIAssistant;
+using Prism.Commands;
+using QuareFen.BrivoVia;
 
 namespace MiraLor.Controls.FileMenuWindow.ViewModels
 {
     /// <summary>
     /// File menu page for the signed-in account: the account service, the application mode, and
-    /// the update channel and beta information that the About page shows too.
+    /// the update channel and beta information that the About page shows too. Sign in opens the
+    /// login dialog while no one is signed in; Sign out signs the user out while one is.
     /// </summary>
     public class AccountFileMenuItem : FileMenuItem
     {
@@ -30,6 +34,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
             BrivoVia = brivoVia;
             ApplicationMode = applicationMode;
             AccountInfoViewModel = new AccountInfoViewModel(updateChannelStore, betaChannelViewModel, applicationMode);
+            InitCommands(brivoVia, dialogsService);
         }
 
         /// <summary>
@@ -54,6 +59,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
             BrivoVia = brivoViaService as MiraLor.BrivoVia.BrivoVia;
             ApplicationMode = applicationModeService as AppMode.ApplicationMode;
             AccountInfoViewModel = new AccountInfoViewModel(updateChannelStore, betaChannelViewModel, applicationModeService);
+            InitCommands(brivoViaService, dialogsService);
         }
 
         public MiraLor.BrivoVia.BrivoVia BrivoVia { get; }
@@ -61,5 +67,25 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
         public AppMode.ApplicationMode ApplicationMode { get; }
 
         public AccountInfoViewModel AccountInfoViewModel { get; }
+
+        public DelegateCommand SignInCommand { get; private set; }
+
+        public DelegateCommand SignOutCommand { get; private set; }
+
+        /// <summary>
+        /// Each command is available in its login state; a change of user raises them again, and
+        /// BrivoVia, so that the page reads the account again.
+        /// </summary>
+        private void InitCommands(IBrivoViaService brivoViaService, IDialogsService dialogsService)
+        {
+            SignInCommand = new DelegateCommand(() => dialogsService.ShowLoginDialog(new LoginDialogParameters("Account")), () => !brivoViaService.User.IsLogged);
+            SignOutCommand = new DelegateCommand(async () => await brivoViaService.TryLogout(), () => brivoViaService.User.IsLogged);
+            brivoViaService.UserInfoChanged += (sender, args) =>
+            {
+                RaisePropertyChanged(nameof(BrivoVia));
+                SignInCommand.RaiseCanExecuteChanged();
+                SignOutCommand.RaiseCanExecuteChanged();
+            };
+        }
     }
 }
