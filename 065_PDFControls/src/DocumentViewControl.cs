@@ -188,10 +188,27 @@ namespace PDF.Controls
 		/// <summary>
 		/// A press on a page while an annotation is inserted: the insertion editor starts its drag
 		/// there (its first drag adds the annotation), before the pages' container takes the press.
+		/// In text editing with AutomaticallyInsertText set, a press on a page inserts a text block
+		/// there (InsertTextBlock, in TextStyleProvider's style); the engine's refusal is shown as the
+		/// program's error, and the press goes on to the pages.
 		/// </summary>
 		protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
 			base.OnPreviewMouseLeftButtonDown(e);
+			var pressed = e.GetPosition(this);
+			if (AutomaticallyInsertText && InteractionMode == DocumentViewInteractionMode.EditText && CanInsertObjectAtPoint(pressed))
+			{
+				try
+				{
+					InsertTextBlock(pressed, null);
+					e.Handled = true;
+				}
+				catch (Exception ex)
+				{
+					PDFCommon.PDFApplication.HandleError(ex, true);
+				}
+				return;
+			}
 			var editor = mInsertionEditor;
 			if (editor == null || editor.IsDragging)
 				return;

@@ -23,9 +23,18 @@ public unsafe partial class Module1 {
             return values;
         }
     }
-    private static int Keep(void* owner, string name, object value) { lock (keptValues) ValuesOf(owner)[name] = value; return 0; }
+    private static int Keep(void* owner, string name, object value) { lock (keptValues) ValuesOf(owner)[name] = value; return Changed(owner, name); }
     private static T Kept<T>(void* owner, string name, T otherwise) { lock (keptValues) return ValuesOf(owner).TryGetValue(name, out object value) ? (T)value : otherwise; }
-    private static int Forget(void* owner, string name) { lock (keptValues) ValuesOf(owner).Remove(name); return 0; }
+    private static int Forget(void* owner, string name) { lock (keptValues) ValuesOf(owner).Remove(name); return Changed(owner, name); }
+    // A value kept on an annotation of a page modifies the page's document; a text style's values are no
+    // change until they are copied into an annotation, nor is the text extracted for reading.
+    private static int Changed(void* owner, string name) {
+        lock (pageAnnotations) {
+            foreach (var page in pageAnnotations)
+                if (name != "Extracted" && page.Value.Contains((IntPtr)owner)) ((CPdfPage*)page.Key)->Document->Modified = true;
+            return 0;
+        }
+    }
     // A text is kept in native memory, which the getter hands out as the engine does (the wrapper copies it).
     private static int KeepText(void* owner, string name, char* text) {
         lock (keptValues) {
@@ -48,7 +57,8 @@ public unsafe partial class Module1 {
         lock (keptValues) {
             var kept = Kept(annotation, "DefaultStyle", IntPtr.Zero);
             if (kept == IntPtr.Zero) Keep(annotation, "DefaultStyle", kept = Marshal.AllocHGlobal(1));
-            return CopyValues(style, (void*)kept);
+            CopyValues(style, (void*)kept);
+            return Changed(annotation, "DefaultStyle");
         }
     }
 
@@ -64,6 +74,7 @@ public unsafe partial class Module1 {
         lock (pageAnnotations) {
             *annotation = new CPdfAnnotation { Type = a1, Page = a0, Id = ++lastObjectId };
             AnnotationsOf(a0).Add((IntPtr)annotation);
+            a0->Document->Modified = true;
         }
         SetRect(annotation, a2, a3, a4, a5);
         *a6 = annotation;
@@ -78,7 +89,7 @@ public unsafe partial class Module1 {
             return 0;
         }
     }
-    public static int PageRemoveAnnotation(CPdfPage* a0, CPdfAnnotation* a1, bool a2) { lock (pageAnnotations) AnnotationsOf(a0).Remove((IntPtr)a1); return 0; }
+    public static int PageRemoveAnnotation(CPdfPage* a0, CPdfAnnotation* a1, bool a2) { lock (pageAnnotations) AnnotationsOf(a0).Remove((IntPtr)a1); a0->Document->Modified = true; return 0; }
     public static CPdfAnnotation* PageGetAnnotationAtPoint(CPdfPage* a0, double a1, double a2, double a3) {
         lock (pageAnnotations) {
             var annotations = AnnotationsOf(a0);
@@ -101,7 +112,7 @@ public unsafe partial class Module1 {
         rect[0] = a1->Left; rect[1] = a1->Bottom; rect[2] = a1->Right; rect[3] = a1->Top;
         return 0;
     }
-    public static int PageSetAnnotationRect(CPdfPage* a0, CPdfAnnotation* a1, CPdfRect* a2) { var rect = (double*)a2; return SetRect(a1, rect[0], rect[1], rect[2], rect[3]); }
+    public static int PageSetAnnotationRect(CPdfPage* a0, CPdfAnnotation* a1, CPdfRect* a2) { var rect = (double*)a2; a0->Document->Modified = true; return SetRect(a1, rect[0], rect[1], rect[2], rect[3]); }
     private static int SetRect(CPdfAnnotation* annotation, double x1, double y1, double x2, double y2) {
         annotation->Left = Math.Min(x1, x2); annotation->Bottom = Math.Min(y1, y2);
         annotation->Right = Math.Max(x1, x2); annotation->Top = Math.Max(y1, y2);

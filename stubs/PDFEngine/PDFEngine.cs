@@ -140,11 +140,14 @@ public unsafe struct CPdfDocument {
     public unsafe struct PageRange { }
     // What DocumentOpen read of the file: its pages, in native memory that the stand-in keeps; its
     // form, which holds no field; the rotation of its view, which turns every page; and the file's path.
+    // Modified: a change was taken (an annotation, a page's rotation, removed pages, a page label range)
+    // since the file was opened or last saved (OnSaveSuccess); the view's rotation is none.
     public int PageCount;
     public CPdfPage* Pages;
     public CPdfForm* Form;
     public int Rotation;
     public char* FilePath;
+    public bool Modified;
     public int GetSignaturesStatus() { return default; }
     public long GetOriginalFileSize() { return default; }
     // A save writes the file as it was opened to the path asked (the stand-in draws no changes, so it writes none).
@@ -165,7 +168,8 @@ public unsafe struct CPdfDocument {
         }
     }
     public int ResetForm(CPdfAction* a0) { return -989; }
-    public bool CanSaveWritableForm() { return default; }
+    // The form holds no field, so nothing stops it being saved writable.
+    public bool CanSaveWritableForm() { return true; }
     public void ClearFocus() { }
     public static void Close(CPdfDocument* a0, bool a1) { }
     public void DisableInteractiveFeatures() { }
@@ -177,7 +181,7 @@ public unsafe struct CPdfDocument {
     public int EvaluateScript(char* a0, char* a1) { return -989; }
     public int ExportXFA(char* a0, char* a1) { return -989; }
     // The stand-in draws no page labels: a new label range answers done and is not kept (a page has none).
-    public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { return 0; }
+    public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { Modified = true; return 0; }
     public int GetCurrentStateId() { return default; }
     public CPdfForm* GetForm() { return Form; }
     // A document that the stand-in opened has no restrictions (-1, every permission).
@@ -194,14 +198,14 @@ public unsafe struct CPdfDocument {
     public bool InteractiveFeaturesEnabled() { return default; }
     public int IsBeingSaved() { return default; }
     public int IsClosed() { return default; }
-    public int IsDocumentModified() { return default; }
+    public int IsDocumentModified() { return Modified ? 1 : 0; }
     public bool IsEventQueueEmpty() { return default; }
     public bool IsProcessingScript() { return default; }
     public int IsReadOnly() { return default; }
     public int IsSigned() { return default; }
     public int IsTagged() { return default; }
     public int LockFile(char* a0, CPdfFile** a1) { return -989; }
-    public int OnSaveSuccess() { return 0; }
+    public int OnSaveSuccess() { Modified = false; return 0; }
     public void PauseScripts() { }
     public int PostEvent(CPdfEvent* a0) { return -989; }
     public int PushState(CPdfDictionary* a0, bool a1) { return -989; }
@@ -831,7 +835,7 @@ public unsafe partial class Module1 {
     public static int DocumentAddObject(CPdfDocument* a0, CPdfDictionary* a1, byte* a2, uint a3, bool a4, uint* a5, uint* a6) { lock (pageAnnotations) *a5 = ++lastObjectId; *a6 = 0; return 0; }
     public static int DocumentSetObject(CPdfDocument* a0, uint a1, uint a2, CPdfDictionary* a3, byte* a4, uint a5, bool a6) { return 0; }
     public static char* AnnotationGetModificationDate(CPdfAnnotation* a0) { return default; }
-    public static int PageRotate(CPdfPage* a0, int a1) { a0->Rotation = ((a0->Rotation + a1) % 360 + 360) % 360; return 0; }
+    public static int PageRotate(CPdfPage* a0, int a1) { a0->Rotation = ((a0->Rotation + a1) % 360 + 360) % 360; a0->Document->Modified = true; return 0; }
     public static bool PageIsTextLoaded(CPdfPage* a0) { return true; }
     public static int PageGetText(CPdfPage* a0, bool a1, CPdfPageRichText** a2) { *a2 = null; return 0; }
     public static int PageRichTextFind(CPdfPageRichText* a0, string a1, bool a2, bool a3, int a4, int* a5, int* a6) { *a5 = -1; *a6 = 0; return 0; }
@@ -1004,6 +1008,7 @@ public unsafe partial class Module1 {
                 document->Form = (CPdfForm*)Marshal.AllocHGlobal(sizeof(CPdfForm));
                 document->Rotation = 0;
                 document->FilePath = (char*)Marshal.StringToHGlobalUni(new string(a1));
+                document->Modified = false;
                 document->Pages = (CPdfPage*)Marshal.AllocHGlobal(sizeof(CPdfPage) * Math.Max(1, file.NumberOfPages));
                 for (int i = 0; i < file.NumberOfPages; i++) {
                     var page = file.GetPage(i + 1);

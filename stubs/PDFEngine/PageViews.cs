@@ -111,7 +111,7 @@ public unsafe partial class Module1 {
 namespace PDFEngine {
 public unsafe partial class Module1 {
     // The stand-in tells no one of a change of its pages (the wrapper's PagesRemoved): removing pages answers done and keeps them.
-    public static int DocumentRemovePages(CPdfDocument* a0, uint a1, uint a2) { return 0; }
+    public static int DocumentRemovePages(CPdfDocument* a0, uint a1, uint a2) { a0->Modified = true; return 0; }
     public static int DocumentLoadSecurityHandler(CPdfDocument* a0, CPdfSecurityHandler** a1) { *a1 = null; return 0; }
     public static bool SecurityHandlerIsStandard(CPdfSecurityHandler* a0) { return false; }
     public static char* StandardSecurityHandlerGetUserPassword(CPdfSecurityHandler* a0) { return null; }
