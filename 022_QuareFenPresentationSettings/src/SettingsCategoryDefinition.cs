@@ -1,5 +1,6 @@
 #nullable enable
 using System;
+using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -7,9 +8,10 @@ namespace QuareFen.Presentation.Settings
 {
     /// <summary>
     /// A category of a settings dialog and its page, which is created and loaded the first time
-    /// the category is shown.
+    /// the category is shown; ViewModel is announced once the page is loaded, so that a window showing the selected
+    /// category's ViewModel shows the page that its first activation creates.
     /// </summary>
-    public class SettingsCategoryDefinition<T>
+    public class SettingsCategoryDefinition<T> : INotifyPropertyChanged
     {
         private readonly Func<ISettingsPageViewModel> viewModelFactory;
         private Task? loadTask;
@@ -19,6 +21,8 @@ namespace QuareFen.Presentation.Settings
             Name = name;
             this.viewModelFactory = viewModelFactory;
         }
+
+        public event PropertyChangedEventHandler? PropertyChanged;
 
         public T Name { get; }
 
@@ -32,6 +36,8 @@ namespace QuareFen.Presentation.Settings
             {
                 ViewModel = viewModelFactory();
                 loadTask = ViewModel.LoadAsync(cancellationToken);
+                await loadTask;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ViewModel)));
             }
 
             await loadTask!;

@@ -62,8 +62,6 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
             this.ShowAddressbookCommand = new DelegateCommand(ShowAddressbookCommandExecuted) { IsActive = true };
             this.NewContactCommand = new DelegateCommand<CreateContactNotification>(ExecuteNewContactCommand) { IsActive = true };
             this.NewGroupCommand = new DelegateCommand<CreateGroupNotification>(ExecuteNewGroupCommand) { IsActive = true };
-            // A new address book goes under the tree's selected item, named in place.
-            this.NewFolderCommand = new DelegateCommand(() => (contactsFoldersViewModel.DataSource as ContactsTreeViewDataSource)?.SelectedItem?.NewFolderCommand.Execute());
 
             this.ContactsFoldersViewModel = contactsFoldersViewModel;
             this.ContactsListLayoutViewModel = contactsListLayoutViewModel;
@@ -224,8 +222,6 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
         }
 
         public override ICommand NewItemCommand => this.NewContactCommand;
-
-        public override ICommand NewFolderCommand { get; }
 
         public ICommand NewContactCommand { get; }
 

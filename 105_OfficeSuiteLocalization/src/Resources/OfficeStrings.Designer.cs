@@ -5038,6 +5038,42 @@ namespace OfficeSuite.Localization.Resources {
             }
         }
         
+        public static string OSM_AccountSettings_AppendToSentFolder_Text {
+            get {
+                return ResourceManager.GetString("OSM_AccountSettings_AppendToSentFolder_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_AccountSettings_DisplayName_Text {
+            get {
+                return ResourceManager.GetString("OSM_AccountSettings_DisplayName_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_AccountSettings_Password_Text {
+            get {
+                return ResourceManager.GetString("OSM_AccountSettings_Password_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_AccountSettings_ReplyToAddress_Text {
+            get {
+                return ResourceManager.GetString("OSM_AccountSettings_ReplyToAddress_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_AccountSettings_ServerAddress_Text {
+            get {
+                return ResourceManager.GetString("OSM_AccountSettings_ServerAddress_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_AccountSettings_Username_Text {
+            get {
+                return ResourceManager.GetString("OSM_AccountSettings_Username_Text", resourceCulture);
+            }
+        }
+        
         public static string OSM_AccountSettingsConnection {
             get {
                 return ResourceManager.GetString("OSM_AccountSettingsConnection", resourceCulture);
@@ -7042,9 +7078,57 @@ namespace OfficeSuite.Localization.Resources {
             }
         }
         
+        public static string OSM_Settings_CheckDefaultMailNow_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_CheckDefaultMailNow_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_CheckDefaultMailOnStartup_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_CheckDefaultMailOnStartup_Text", resourceCulture);
+            }
+        }
+        
         public static string OSM_Settings_ConfirmedAsDefault_Text {
             get {
                 return ResourceManager.GetString("OSM_Settings_ConfirmedAsDefault_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_ConfirmPermanentDelete_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_ConfirmPermanentDelete_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_DefaultEventDuration_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_DefaultEventDuration_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_DefaultTranslationLanguage_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_DefaultTranslationLanguage_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_FirstDayOfWeek_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_FirstDayOfWeek_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_FirstWeekOfYear_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_FirstWeekOfYear_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_ManageSignatures_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_ManageSignatures_Text", resourceCulture);
             }
         }
         
@@ -7054,9 +7138,33 @@ namespace OfficeSuite.Localization.Resources {
             }
         }
         
+        public static string OSM_Settings_Shortcuts_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_Shortcuts_Text", resourceCulture);
+            }
+        }
+        
         public static string OSM_Settings_StartupPromptDefaultMail_Text {
             get {
                 return ResourceManager.GetString("OSM_Settings_StartupPromptDefaultMail_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_WaitBeforeSetUnseen_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_WaitBeforeSetUnseen_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_WorkTimeEnd_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_WorkTimeEnd_Text", resourceCulture);
+            }
+        }
+        
+        public static string OSM_Settings_WorkTimeStart_Text {
+            get {
+                return ResourceManager.GetString("OSM_Settings_WorkTimeStart_Text", resourceCulture);
             }
         }
         

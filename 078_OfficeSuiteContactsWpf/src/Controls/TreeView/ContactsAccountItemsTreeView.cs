@@ -376,6 +376,8 @@ public class ContactsAccountItemsTreeView : AccountItemsTreeView
         {
             // Clearing first stops a repeated Load from binding the rename command more than once.
             CompositeCommandBindings.Clear(this);
+            // The window's New address book runs the tree's NewFolderCommand, which asks its selected node whether it can.
+            CompositeCommandBindings.Bind(this, wnd.NewContactsFolder, () => NewFolderCommand, NewFolderCommand);
             CompositeCommandBindings.Bind(this,
                 wnd.RenameContactsFolder,
                 () => RenameCommand,

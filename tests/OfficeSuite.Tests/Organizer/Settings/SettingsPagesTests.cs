@@ -72,8 +72,12 @@ namespace OfficeSuite.Tests.Organizer.Settings
         {
             var category = CalendarCategory();
             Assert.False(category.IsViewModelCreated);
+            // The window's page follows ViewModel, which the first activation announces once the page is loaded.
+            string announced = null;
+            category.PropertyChanged += (sender, e) => announced = e.PropertyName;
 
             await category.ActivateAsync(CancellationToken.None);
+            Assert.Equal(nameof(category.ViewModel), announced);
             var page = (CalendarSettingsViewModel)category.ViewModel;
             // An unset first day of the week shows the culture's.
             Assert.Equal((int)DayOfWeek.Wednesday, page.FirstDayOfWeek);
