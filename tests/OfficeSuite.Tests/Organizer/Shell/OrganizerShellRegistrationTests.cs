@@ -482,6 +482,71 @@ namespace OfficeSuite.Tests.Organizer.Shell
             mainThread.Factory.StartNew(making.Result.Dispose).Wait(TimeSpan.FromSeconds(30));
         }
 
+        /// <summary>
+        /// A group of the account's contacts as a recipient: found by its name (typed into To, or an invitee), given by its
+        /// id (a new message on the group) and expanded to its members' addresses (the send's check and expansion).
+        /// </summary>
+        [Fact]
+        public void A_contacts_group_is_found_by_its_name_and_id_and_gives_its_members_addresses()
+        {
+            var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts);
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            var group = new OfficeSuite.Contacts.Storage.Entities.Group { Name = "Team" };
+            mainThread.Factory.StartNew(() =>
+            {
+                contacts.EnsureLocalFolders();
+                group.FolderId = contacts.Folders.GetDefaultFolder().Id;
+                foreach (var (name, address) in new[] { ("Alice", "alice@example.org"), ("Bob", "bob@example.org") })
+                    group.GroupContacts.Add(new OfficeSuite.Contacts.Storage.Entities.GroupContact { ContactDisplayName = name, ContactEmail = address });
+                contacts.Groups.Insert(group);
+            }).Wait();
+
+            var found = Assert.Single(application.GetGroupsByName("Team"));
+            Assert.Equal((account, group.Id), (found.Account, found.Id));
+            Assert.Equal("Team", application.GetGroupById(account, group.Id).Name);
+            Assert.Null(application.GetGroupById(account, group.Id + 1));
+            Assert.Empty(application.GetGroupsByName("Tea"));
+            Assert.Equal(new[] { "Alice <alice@example.org>", "Bob <bob@example.org>" },
+                application.GetGroupEmailAddresses(account, group.Id).Select(a => $"{a.Name} <{a.Address}>").OrderBy(a => a));
+        }
+
+        /// <summary>
+        /// The recipients of a sent message join the sending account's contacts (the compose window's send asks it once
+        /// the message is in the outbox): a new address once, in the default address book, a known one not again.
+        /// </summary>
+        [Fact]
+        public void The_recipients_of_a_sent_message_that_no_contact_holds_join_the_accounts_contacts_once()
+        {
+            var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts);
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            static OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress Address(MailMessageSummaryAddressTypes type, string address, string name = null)
+                => new OfficeSuite.Mail.Storage.Entities.MailMessageSummaryAddress { Type = type, Address = address, Name = name };
+            var message = new OfficeSuite.Mail.Storage.Entities.MailMessageSummary
+            {
+                Addresses =
+                {
+                    Address(MailMessageSummaryAddressTypes.From, "ann@example.org"), Address(MailMessageSummaryAddressTypes.To, "Bob@example.org"),
+                    Address(MailMessageSummaryAddressTypes.To, "carol@example.org", "Carol"), Address(MailMessageSummaryAddressTypes.Cc, "carol@example.org"),
+                },
+            };
+            var folder = mainThread.Factory.StartNew(() =>
+            {
+                contacts.EnsureLocalFolders();
+                var made = contacts.Folders.GetDefaultFolder();
+                var bob = new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = made.Id, FirstName = "Bob" };
+                bob.Emails.Add(new OfficeSuite.Contacts.Storage.Entities.ContactEmail { Email = "bob@example.org" });
+                Assert.True(contacts.Contacts.CreateContact(bob));
+                application.GetMailAccount(account).MailMessages.SaveMessage(message);
+                application.SaveMailAddressesToAddressBook(account, new[] { message.Id });
+                return made;
+            }).Result;
+
+            Assert.Equal(new[] { "Bob", "Carol" }, contacts.Contacts.GetByFolderId(folder.Id).Select(c => c.DisplayName).OrderBy(n => n));
+            Assert.Single(contacts.EmailContacts.Search("carol@example.org"));
+        }
+
         private sealed class Localization : OfficeSuite.Organizer.Wpf.ServiceInterfaces.ILocalizationService
         {
             public string LanguageCode => "en";

@@ -601,10 +601,7 @@ namespace OfficeSuite.Organizer.Shell
 
         #region Jobs that need the account stacks
         // The group and invitation jobs run through the mail, calendar and
-        // contacts accounts of the organizer accounts; they are not yet written through them, and until they
-        // are these say so instead of answering.
-        private static NotSupportedException AccountStacksMissing(string job)
-            => new NotSupportedException(job + " is not yet written through the organizer account stacks");
+        // contacts accounts of the organizer accounts.
 
         public void DeclineCounterProposal(Account account, ICalendarEvent iCalEvent, string proposer, string proposerDisplayName)
         {
@@ -619,11 +616,30 @@ namespace OfficeSuite.Organizer.Shell
 
         public void RemoveIgnoredEmailAddresses(IEnumerable<IEmailAddress> emailAddresses) => ignoredEmailAddresses.RemoveIgnoredEmailAddresses(emailAddresses);
 
-        public IEnumerable<IAccountGroup> GetGroupsByName(string groupName) => throw AccountStacksMissing(nameof(GetGroupsByName));
+        /// <summary>
+        /// The groups of that name in every contacts account; none found gives an empty list.
+        /// </summary>
+        public IEnumerable<IAccountGroup> GetGroupsByName(string groupName)
+            => GetAccounts<IContactsAccount>().SelectMany(contactsAccount => contactsAccount.Groups.GetByName(groupName)
+                .Select(group => (IAccountGroup)new OfficeSuite.Contacts.Core.Data.AccountGroup(contactsAccount.Account, group.Id, group.Name))).ToList();
 
-        public IEnumerable<IEmailAddress> GetGroupEmailAddresses(Account account, ulong groupId) => throw AccountStacksMissing(nameof(GetGroupEmailAddresses));
+        /// <summary>
+        /// The members' addresses as the group keeps them; an account with no contacts gives none.
+        /// </summary>
+        public IEnumerable<IEmailAddress> GetGroupEmailAddresses(Account account, ulong groupId)
+            => GetAccount<IContactsAccount>(account)?.Groups.GetContactsByGroupId(groupId)
+                .Select(member => (IEmailAddress)new EmailAddress { Address = member.ContactEmail, Name = member.ContactDisplayName }).ToList()
+               ?? Enumerable.Empty<IEmailAddress>();
 
-        public IAccountGroup GetGroupById(Account account, ulong groupId) => throw AccountStacksMissing(nameof(GetGroupById));
+        /// <summary>
+        /// Null when the account has no contacts or no such group.
+        /// </summary>
+        public IAccountGroup GetGroupById(Account account, ulong groupId)
+        {
+            IContactsAccount contactsAccount = GetAccount<IContactsAccount>(account);
+            var group = contactsAccount?.Groups.GetGroupById(groupId);
+            return group == null ? null : new OfficeSuite.Contacts.Core.Data.AccountGroup(account, group.Id, group.Name);
+        }
 
         /// <summary>
         /// The answers to an invitation are the account's own participation in the event (or its occurrence), which
@@ -656,7 +672,37 @@ namespace OfficeSuite.Organizer.Shell
         public void AcceptCounter(Account account, string invitationUid, long recurrenceId, DateTime newStartDate, DateTime newEndDate, IEnumerable<IAttendee> attendees, string accountEmailAddress)
             => GetAccount<ICalendarAccount>(account)?.Events.UpdateEventTime(invitationUid, recurrenceId, newStartDate, newEndDate, attendees);
 
-        public void SaveMailAddressesToAddressBook(Account account, IEnumerable<ulong> messageIds) => throw AccountStacksMissing(nameof(SaveMailAddressesToAddressBook));
+        /// <summary>
+        /// The recipients (To, Cc, Bcc) of the account's stored messages that no contact of the account holds become
+        /// contacts in its default address book; an account with no contacts store, or no address book yet (its root
+        /// folder is made at its run or first sync), adds nothing.
+        /// </summary>
+        public void SaveMailAddressesToAddressBook(Account account, IEnumerable<ulong> messageIds)
+        {
+            IMailAccount mailAccount = GetAccount<IMailAccount>(account);
+            IContactsAccount contactsAccount = GetAccount<IContactsAccount>(account);
+            var folder = contactsAccount?.Folders.GetRootFolder() == null ? null : contactsAccount.Folders.GetDefaultFolder();
+            if (mailAccount == null || folder == null)
+                return;
+
+            var types = new[] { MailMessageSummaryAddressTypes.To, MailMessageSummaryAddressTypes.Cc, MailMessageSummaryAddressTypes.Bcc };
+            foreach (var recipient in messageIds.SelectMany(id => types.SelectMany(type => mailAccount.MailMessages.GetAddresses(id, type))).ToList())
+            {
+                if (string.IsNullOrEmpty(recipient.Address) || contactsAccount.EmailContacts.Search(recipient.Address).Any())
+                    continue;
+
+                // The name is split into its parts, from which the store makes the contact's display name, as a group's
+                // member is made a contact.
+                var name = new OfficeSuite.Contacts.Wpf.Core.NameParser().Parse(string.IsNullOrEmpty(recipient.Name) ? recipient.Address : recipient.Name);
+                var contact = new OfficeSuite.Contacts.Storage.Entities.Contact
+                {
+                    FolderId = folder.Id, Prefix = name.Salutation ?? string.Empty, FirstName = name.FirstName ?? string.Empty,
+                    MiddleName = name.MiddleInitials ?? string.Empty, LastName = name.LastName ?? string.Empty, Suffix = name.Suffix ?? string.Empty,
+                };
+                contact.Emails.Add(new OfficeSuite.Contacts.Storage.Entities.ContactEmail { Email = recipient.Address });
+                contactsAccount.Contacts.CreateContact(contact);
+            }
+        }
 
         public void RaiseMessageFlagChanged(Account account, ulong messageId, MailMessageFlags flags, int modifiedFlagsBits, ClientFlags clientFlags)
             => MessageFlagsChanged?.Invoke(this, new AccountMessageFlagsChangedEventArgs(account, unchecked((int)messageId), flags, modifiedFlagsBits, clientFlags));
