@@ -155,6 +155,16 @@ namespace Spreadsheet {
                                 (s, e) => { e.CanExecute = (((ExcelShapeEditorViewModel)this.EditorViewModel)?.CanPaste == true);
                                 });
 
+            // Delete and Backspace on selected objects (OnEditorKey) remove them; the edited text takes its own keys. With
+            // nothing left selected, listeners are told with -1, as after Escape.
+            CommandBindings.Add(new MiraLor.Commands.EditCommandBinding(EditingCommands.Delete,
+                                (s, e) => {
+                                    ((ExcelShapeEditorViewModel)EditorViewModel).DeleteSelectedShapes();
+                                    if (!EditorViewModel.HasSelectedShape)
+                                        GlobalControlEvents.OnObjectSelected(this, -1);
+                                },
+                                (s, e) => e.CanExecute = EditorViewModel?.HasSelectedShape == true && !EditorViewModel.IsEditingText));
+
             InputBindings.Add(new KeyBinding(OfficeCommandsBase.DuplicateShape, Key.D, ModifierKeys.Control));
         }
 
@@ -299,8 +309,15 @@ namespace Spreadsheet {
             base.EditorViewModelChanged();
             // The handler is attached to each new view model so that Select All in text redraws
             // the editor.
-            if (EditorViewModel != null)
+            if (EditorViewModel != null) {
                 EditorViewModel.TextSelected += OnTextSelected;
+                // The text cursor takes the keyboard when the text's editing starts (a click, typing on a text box,
+                // Edit Object) and wherever its cursor moves, so the typing goes into the object's text.
+                EditorViewModel.TextSelectionChanged += (s, e) => {
+                    if (EditorViewModel?.IsEditingText == true)
+                        TextCursor.Focus();
+                };
+            }
         }
 
         protected override bool CanExecuteTextCommand {

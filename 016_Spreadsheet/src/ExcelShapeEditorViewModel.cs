@@ -12,7 +12,8 @@ namespace Spreadsheet
 {
     /// <summary>
     /// The spreadsheet's shape editor view model: 074's ShapeEditorViewModel on the sheet's shapes, with the clipboard of
-    /// the text being edited in a shape (ExcelShapeEditor binds cut, copy and paste to the base's), the selection checks that
+    /// the text being edited in a shape (ExcelShapeEditor binds cut, copy and paste to the base's), the deletion of the selected
+    /// shapes (ExcelShapeEditor's Delete), the selection checks that
     /// the shape format panel asks, and the ribbon's text and fill commands on the selected shapes (CommandsDispatcher
     /// binds them ahead of the cells' own, so they act while shapes are selected).
     /// </summary>
@@ -35,6 +36,9 @@ namespace Spreadsheet
                 SetTextSelection(End, End);
             }
         }
+
+        /// <summary>The selected objects leave the sheet (the shape editor's Delete), and with them their handles.</summary>
+        public void DeleteSelectedShapes() => ModifyShapeSelection(() => ShapesSheetEditor.deleteSelectedShapes());
 
         public bool HasPictureInSelection()
         {

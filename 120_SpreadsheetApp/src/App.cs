@@ -33,14 +33,13 @@ namespace SpreadsheetApp
     {
         private readonly MainViewModelsManager viewModelsManager;
         private readonly ExcelRelatedFeatures relatedFeatures = new ExcelRelatedFeatures();
-        private ILockedFeatures lockedFeatures;
 
         internal App(MainViewModelsManager viewModelsManager) : base(PathConstants.SheetsSettingFile, "OfficeSuite Sheets")
         {
             this.viewModelsManager = viewModelsManager;
         }
 
-        public override ILockedFeatures LockedFeatures => lockedFeatures ??= new ExcelLockedFeatures(relatedFeatures);
+        public override ILockedFeatures LockedFeatures => ServiceLocator.Current.GetInstance<ILockedFeatures>();
 
         public override ITipsOfTheDay TipsOfTheDay => new ExcelTipsOfTheDay(relatedFeatures);
 

@@ -11,19 +11,22 @@ using MiraLor.Commands;
 using MiraLor.Dialogs.Utils;
 using MiraLor.ResourceManagement;
 using MiraLor.Utils;
+using MiraLor.Utils.FilesConversion;
 using Spreadsheet;
 using Spreadsheet.Dialogs;
 using Spreadsheet.EventSources;
 using Spreadsheet.Services;
 using Spreadsheet.ViewModels;
+using Spreadsheet.ViewModels.SideBars;
 using Spreadsheet.Views;
 
 namespace SpreadsheetApp
 {
     /// <summary>
     /// The spreadsheet's main window: while a workbook is open (EnsureExcelControl, until ReleaseExcelControl) it shows
-    /// the formula bar, 016's ExcelView in a scroll viewer with the in-cell editor over it, the sheet tabs, the document's
-    /// status and the zoom, on the workbook's view models; its file menu and document commands are MSWindow's. The spreadsheet's commands are
+    /// the formula bar, 016's ExcelView in a scroll viewer with 016's ExcelShapeEditor (the pictures, text boxes, shapes and
+    /// charts: selected, moved, resized, rotated, deleted, their text typed) and the in-cell editor over it, the sheet tabs,
+    /// the document's status and the zoom, on the workbook's view models; its file menu and document commands are MSWindow's. The spreadsheet's commands are
     /// bound here by 016's CommandsDispatcher (Translate among them), with this window as the host of the zoom and go-to
     /// dialogs, of the comment editor over the sheet view and of the formula bar's text box; the side bars that the
     /// commands open (SideBarsService, by their resource names in SpreadsheetResources) stand beside the workbook's area.
@@ -50,6 +53,7 @@ namespace SpreadsheetApp
             dispatcher = new CommandsDispatcher { Control = this };
             dispatcher.SetupCommandBindings(CommandBindings);
             GlobalControlEvents.SideBarOpen += OnSideBarOpen;
+            GlobalControlEvents.ObjectSelected += OnObjectSelected;
             CommandBindings.Add(new CommandBinding(OfficeCommandsBase.ExportToPDF, ExportToPdfExecuted,
                 (s, e) => e.CanExecute = ViewModel?.HasDocument == true && !HasRunningTask));
         }
@@ -70,6 +74,11 @@ namespace SpreadsheetApp
                 excelView = new ExcelView();
                 ExcelLib.SetViewer(viewer = new ExcelViewerBridge(excelView, CommonServiceLocator.ServiceLocator.Current.GetInstance<QuareFen.Core.Contracts.Interfaces.IAppResourcesProvider>()));
                 ExcelHost.Content = excelView;
+                // The shape editor (registered as the selection's ExcelShapeEditor when the window was built) works on the
+                // sheet view's drawing objects through the engine's shapes editor of the active sheet.
+                ShapeEditor.ExcelView = excelView;
+                ShapeEditor.EditorViewModel = new ExcelShapeEditorViewModel(new SheetShapeEditor(ViewModelsFactory.ShapeFormatViewModel),
+                    editCommandFactory: ViewModelsFactory.EditCommandFactory());
                 SheetArea.Visibility = Visibility.Visible;
                 FormulaBox = FormulaBar.FormulaBox;
                 dispatcher.View = excelView;
@@ -84,6 +93,8 @@ namespace SpreadsheetApp
                 formulaBox.PropertyChanged -= FormulaBox_PropertyChanged;
                 FormulaBox = null;
                 dispatcher.View = null;
+                ShapeEditor.EditorViewModel = null;
+                ShapeEditor.ExcelView = null;
                 ExcelHost.Content = null;
                 excelView.Dispose();
                 excelView = null;
@@ -110,6 +121,15 @@ namespace SpreadsheetApp
                 }));
             }
             else
+            {
+                GlobalControlEvents.OnMainViewShouldTakeFocus(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>When no drawing object stays selected (Escape, a deleted object), the sheet view takes the keys back.</summary>
+        private void OnObjectSelected(object sender, IntEventArgs e)
+        {
+            if (e.Value == -1)
             {
                 GlobalControlEvents.OnMainViewShouldTakeFocus(this, EventArgs.Empty);
             }
@@ -149,6 +169,17 @@ namespace SpreadsheetApp
                 SideBarHost.Children.Add(sideBar);
             }
             sideBar.IsExpanded = true;
+        }
+
+        /// <summary>A PDF that the window opens goes to the conversion first (MSWindow asks it, and its lock), to a workbook.</summary>
+        protected override bool ShouldConvertPdf()
+        {
+            return true;
+        }
+
+        protected override PDFExportFormat? GetConvertFromPDFFormat()
+        {
+            return PDFExportFormat.XLSX;
         }
 
         /// <summary>The zoom dialog, at the sheet's zoom; OK sets the zoom it shows.</summary>

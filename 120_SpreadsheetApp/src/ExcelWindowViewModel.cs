@@ -10,8 +10,9 @@ namespace SpreadsheetApp
 {
     /// <summary>
     /// The spreadsheet's main-window view model: it creates the SpreadsheetDocumentViewModel that ExcelWindow reads as
-    /// its document and makes it the active one of the Bootstrapper's MainViewModelsManager, and opens and saves the
-    /// workbook extensions that the engine's file types have (ExcelUtils).
+    /// its document and makes it the active one of the Bootstrapper's MainViewModelsManager; it opens what the program
+    /// opens (SheetsSupportedExtensions: PDF and Numbers files are converted first) and saves the workbook extensions that
+    /// the engine's file types have (ExcelUtils).
     /// </summary>
     public class ExcelWindowViewModel : OfficeWindowViewModel
     {
@@ -41,11 +42,11 @@ namespace SpreadsheetApp
         }
 
         /// <summary>
-        /// "Spreadsheets|*.csv;*.xls;…|All files|*.*": the supported extensions, then the all-files filter.
+        /// "Spreadsheets|*.xlsx;*.xls;…;*.pdf;…;*.numbers|All files|*.*": the supported extensions, then the all-files filter.
         /// </summary>
         public override string FileOpenExtensions()
         {
-            return "Spreadsheets|" + string.Join(";", WorkbookExtensions())
+            return "Spreadsheets|" + string.Join(";", SheetsSupportedExtensions.AllSupportedExtensions.Select(e => "*" + e))
                 + "|" + LocalizersRegistry.Localize("OpenFileDialogFilterAllFiles");
         }
 

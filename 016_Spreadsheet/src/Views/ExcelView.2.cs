@@ -551,7 +551,9 @@ namespace Spreadsheet.Views
 
             if (Keyboard.FocusedElement != this)
             {
-                if (this.SheetsShapeEditor?.IsVisible ?? false)
+                // The shape editor over the sheet takes the keys while it has a drawing object selected (its text cursor
+                // while the object's text is edited); otherwise the typing and the sheet's keys go to the cells.
+                if ((this.SheetsShapeEditor?.IsVisible ?? false) && this.SheetsShapeEditor.EditorViewModel?.HasSelectedShape == true)
                 {
                     this.SheetsShapeEditor.TakeFocus();
                 }

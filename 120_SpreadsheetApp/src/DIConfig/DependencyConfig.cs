@@ -9,6 +9,7 @@ using OfficeSuite.DependencyInjection.UnityAdapter;
 using OfficeSuite.Settings;
 using OfficeSuite.Settings.Migrations;
 using MiraLor;
+using MiraLor.LockedFeatures;
 using MiraLor.NewFeatures;
 using Spreadsheet;
 using Spreadsheet.LockedFeatures;
@@ -40,6 +41,9 @@ public static class DependencyConfig
             QuareFen.Wpf.Controls.Callouts.InfoCalloutService>();
         services.AddTransient<IWelcomeDialogData, ExcelWelcomeDialogData>();
         services.AddTransient<ITrialDialogData, ExcelTrialDialogData>();
+        // The premium features' texts, which the locked-feature dialogs and the conversions on open (104's
+        // OfficeOpenFileConverter) read.
+        services.AddSingleton<ILockedFeatures>(_ => new ExcelLockedFeatures(new ExcelRelatedFeatures()));
 
         RegisterCommonDependencies(services);
         services.RegisterSpreadsheetDependencies();

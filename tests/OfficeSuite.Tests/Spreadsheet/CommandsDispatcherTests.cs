@@ -5,9 +5,14 @@ using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using CommonServiceLocator;
 using ExcelLibInterop;
+using MiraLor;
+using MiraLor.Controls.Dialogs.GoPremium.FunctionalitySupport;
+using MiraLor.FileOpening;
 using MiraLor.LockedFeatures;
+using MiraLor.Utils.FilesConversion;
 using OfficeSuite.Localization.Resources;
 using Spreadsheet.LockedFeatures;
+using Spreadsheet.Utils;
 using Spreadsheet.ViewModels;
 using Spreadsheet.ViewModels.Dialogs;
 using Xunit;
@@ -101,15 +106,27 @@ namespace OfficeSuite.Tests.Spreadsheet
             }
         }
 
+        /// <summary>
+        /// A PDF that the spreadsheet opens goes to 104's OfficeOpenFileConverter first (ExcelWindow converts PDF files, to
+        /// XLSX, and MSWindow asks the converter), which converts it on the formats of the spreadsheet's id and asks the
+        /// conversion's lock, whose dialog is built from the program's registered list: still locked after it, nothing
+        /// opens. The window and the start that sets the program's id are WPF, which Mono does not load.
+        /// </summary>
         [Fact]
-        public void EachPremiumCommandShowsTheLockedFeatureDialogToAFreeUser()
+        public void EachPremiumCommandAndAPdfOnOpenShowTheLockedFeatureDialogToAFreeUser()
         {
+            Assert.Equal(PDFExportFormat.XLSX, new OfficeConversionFormats(ApplicationID.Sheets).ConvertFromPdfFormat);
+            Assert.Contains(".pdf", SheetsSupportedExtensions.AllSupportedExtensions);
+
             using (new TempDataHome("sheets-premium-"))
             {
                 DocumentFramework.DocumentProgramsStartTests.Setup("Sheets");
                 var locker = ServiceLocator.Current.GetInstance<IFeatureLocker>();
                 Assert.True(ServiceLocator.Current.GetInstance<MiraLor.AppMode.ApplicationMode>().IsFree);
-                var lockedFeatures = new ExcelLockedFeatures(new ExcelRelatedFeatures());
+                var lockedFeatures = ServiceLocator.Current.GetInstance<ILockedFeatures>();
+                Assert.True(ServiceLocator.Current.GetInstance<IFunctionalitySupport>().SupportsConvert);
+                Assert.True(lockedFeatures.TryGetFeature("Convert From PDF", out _));
+                Assert.True(locker.ShouldLock("Convert From PDF"));
 
                 var featureIds = Bindings().Where(binding => binding.Value.StartsWith("AddPremiumCB") && binding.Groups[2].Success).Select(binding => binding.Groups[2].Value).ToArray();
                 Assert.True(featureIds.Length >= 28, featureIds.Length.ToString());

@@ -42,6 +42,26 @@ namespace OfficeSuite.Tests.Spreadsheet
         }
 
         [Fact]
+        public void TheRulesManagersDeleteRuleTurnsOnWhenARuleIsSelectedAndRemovesIt()
+        {
+            // The dialog binds Delete Rule once: its command tells the button when the grid's selection changes.
+            var manager = new ConditionalRulesManagerDialogViewModel();
+            var rule = new CondtionalFormatRule(uint.MaxValue);
+            manager.Rules.Add(rule);
+            var delete = manager.DeleteRuleCommand;
+            bool changed = false;
+            delete.CanExecuteChanged += (s, e) => changed = true;
+            Assert.False(delete.CanExecute(null));
+
+            manager.SelectedRule = rule;
+
+            Assert.True(changed);
+            Assert.True(delete.CanExecute(null));
+            delete.Execute(null);
+            Assert.Empty(manager.Rules);
+        }
+
+        [Fact]
         public void APivotValueFunctionIsNamedForAutomationByItsFunctionWhateverItsShownName()
         {
             Assert.Equal("FunctionXlCountNumsItem", new SummarizingFunction { DisplayName = "Count Numbers", SubtotalType = SubtotalType.xlCountNums }.AutomationId);

@@ -82,7 +82,7 @@ namespace Spreadsheet.ViewModels.Dialogs
             if (SelectedRule.RuleId != uint.MaxValue)
                 deleted.Add(SelectedRule.RuleId);
             Rules.Remove(SelectedRule);
-        }, _ => SelectedRule != null);
+        }, _ => SelectedRule != null).ObservesProperty(() => SelectedRule);
 
         private void Load()
         {

@@ -269,6 +269,18 @@ namespace Spreadsheet.ViewModels.SideBars
         public ShapesSheetEditor ShapesSheetEditor { get { return null; } }
     }
 
+    /// <summary>
+    /// The shape editor's implementer over the sheet (ExcelWindow gives it to ExcelShapeEditor's view model): the engine's
+    /// shapes editor of the active sheet.
+    /// </summary>
+    public sealed class SheetShapeEditor : CommonEditor, ICommonShapeEditor, ICommonTextEditor
+    {
+        public SheetShapeEditor( ShapeFormatViewModel vm )
+            : base( vm ) { }
+
+        public ShapesSheetEditor ShapesSheetEditor { get { return ViewModel.ShapesSheetEditor; } }
+    }
+
 
     public class ShapeFormatViewModel : ViewModelBase
     {
