@@ -140,7 +140,7 @@ public unsafe struct CPdfDocument {
     public unsafe struct PageRange { }
     // What DocumentOpen read of the file: its pages, in native memory that the stand-in keeps; its
     // form, which holds no field; the rotation of its view, which turns every page; and the file's path.
-    // Modified: a change was taken (an annotation, a page's rotation, removed pages, a page label range)
+    // Modified: a change was taken (an annotation, a page's rotation, removed pages)
     // since the file was opened or last saved (OnSaveSuccess); the view's rotation is none.
     public int PageCount;
     public CPdfPage* Pages;
@@ -181,7 +181,7 @@ public unsafe struct CPdfDocument {
     public int EvaluateScript(char* a0, char* a1) { return -989; }
     public int ExportXFA(char* a0, char* a1) { return -989; }
     // The stand-in draws no page labels: a new label range answers done and is not kept (a page has none).
-    public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { Modified = true; return 0; }
+    public int ExtendPrecedingPageLabelRange(uint a0, uint a1) { return 0; }
     public int GetCurrentStateId() { return default; }
     public CPdfForm* GetForm() { return Form; }
     // A document that the stand-in opened has no restrictions (-1, every permission).
