@@ -49,7 +49,9 @@ namespace Spreadsheet.ViewModels
             }
         }
 
-        public Visibility ShapeEditorVisible => ExcelShapeEditor?.Visibility ?? Visibility.Collapsed;
+        /// <summary>Visible while the shape editor, which stands over the sheet view, has a drawing object selected (a menu
+        /// opened from the sheet view's keyboard goes to the object), else collapsed.</summary>
+        public Visibility ShapeEditorVisible => ShapeEditorViewModel?.HasSelectedShape == true ? Visibility.Visible : Visibility.Collapsed;
 
         public bool CanFormatShape => ExcelShapeEditor?.CanFormatShape() ?? false;
 

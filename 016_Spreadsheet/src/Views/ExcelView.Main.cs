@@ -139,6 +139,9 @@ namespace Spreadsheet.Views
             AttachToBaseViewListener(_viewListener);
             ExcelLib.SetEventsSubscriber(_eventsBridge);
             excelView = new BaseView(_viewListener);
+            // The engine's base view is this one from its making, as its events subscriber is: ExcelShapeEditor, made with
+            // the window before any sheet view, reads it on a workbook's first events, ahead of this view's handlers.
+            ExcelLib.baseView = excelView;
 
             GlobalControlEvents.SelectionDidChange += GlobalControlEvents_SelectionDidChange;
             GlobalControlEvents.SelectionChanged += OnSelectionChanged;
