@@ -401,6 +401,8 @@ public static partial class RegistrationExtensions
             .AddTransient<IRelatedFeatures, OrganizerRelatedFeatures>()
             .AddTransient<ILockedFeatures, OrganizerLockedFeatures>()
             .AddTransient<ITipsOfTheDay, OrganizerTipsOfTheDay>()
+            // The what's-new list that the file menu's About page (FileMenuAboutViewModel, below) takes.
+            .AddTransient<WhatIsNewFeatures, OrganizerWhatIsNew>()
             .AddTransient<IWelcomeDialogData, OrganizerWelcomeDialogData>()
             .AddSingleton<ILocalAppData>(provider => new LocalAppData("LorvoTec"));
 
