@@ -29,11 +29,11 @@ public unsafe partial class Module1 {
     // A value kept on an annotation of a page modifies the page's document; a text style's values are no
     // change until they are copied into an annotation, nor is the text extracted for reading.
     private static int Changed(void* owner, string name) {
-        lock (pageAnnotations) {
+        if (name == "Extracted") return 0;
+        lock (pageAnnotations)
             foreach (var page in pageAnnotations)
-                if (name != "Extracted" && page.Value.Contains((IntPtr)owner)) ((CPdfPage*)page.Key)->Document->Modified = true;
-            return 0;
-        }
+                if (page.Value.Contains((IntPtr)owner)) ((CPdfPage*)page.Key)->Document->Modified = true;
+        return 0;
     }
     // A text is kept in native memory, which the getter hands out as the engine does (the wrapper copies it).
     private static int KeepText(void* owner, string name, char* text) {
