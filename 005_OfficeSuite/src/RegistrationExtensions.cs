@@ -42,6 +42,8 @@ public static partial class RegistrationExtensions
         services.AddTransient<IProfileUtils, ProfileUtils>();
         services.AddSingleton<IDispatcher, MainThreadDispatcher>();
         services.AddSingleton<IRecipientSuggestions, RecipientSuggestions>();
+        // The suggestions' choice of one recipient among those of the same address.
+        services.AddTransient<IAccountRecipientFilter, AccountRecipientFilter>();
         // Registered as one singleton, so the set of recipient sources is resolved once and reused
         // for the app's lifetime.
         services.AddSingleton<IEnumerable<IRecipientSource>>(provider => provider.GetAllServices<IRecipientSource>());
@@ -61,6 +63,8 @@ public static partial class RegistrationExtensions
         // The accounts' migration wizards: the mail accounts' (the menu bar, the folder tree and the calendar's add popup count its accounts) and the contacts accounts' (the menu bar and the contact window offer it).
         services.AddSingleton<IAccountMigrationWindowService, AccountMigrationWindowService>();
         services.AddSingleton<IContactsAccountMigrationWindowService, ContactsAccountMigrationWindowService>();
+        // The start's migration of the mail accounts that wait for it (App, once the main window shows).
+        services.AddSingleton<IAccountMigrationService, AccountMigrationService>();
         services.AddSingleton<IGlobalCommands, GlobalCommands>();
         services.AddTransient<IErrorDialogService, ErrorDialogService>();
         services.AddSingleton<ILayoutSettings, LayoutSettings>();

@@ -221,6 +221,9 @@ namespace OfficeSuite.Mail.Wpf
             // One subject instance for the application, so every subscriber sees the same
             // UnseenMessagesMarkedAsSeen notifications.
             services.AddSingletonObservableSubjectRegistration<UnseenMessagesMarkedAsSeen>();
+            // One subject for the application too: the main window's and the viewer windows' message details
+            // (MailDetailsViewModel) tell each other of a message's translation.
+            services.AddSingletonObservableSubjectRegistration<OfficeSuite.Organizer.Wpf.Translation.MailMessageTranslationEventArgs>();
 
             services.AddTransient<Func<Account, AccountSignatureViewModel>>(provider => account =>
                 provider.GetService<AccountSignatureViewModel>(

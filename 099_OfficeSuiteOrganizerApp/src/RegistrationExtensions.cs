@@ -404,6 +404,9 @@ public static partial class RegistrationExtensions
             // The what's-new list that the file menu's About page (FileMenuAboutViewModel, below) takes.
             .AddTransient<WhatIsNewFeatures, OrganizerWhatIsNew>()
             .AddTransient<IWelcomeDialogData, OrganizerWelcomeDialogData>()
+            // The start's language provider (its Code is set from the chosen culture) and the main window's survey display manager.
+            .AddSingleton(_ => FourLetterLanguageProvider.Instance)
+            .AddTransient<MiraLor.Controls.SurveyDuringUsage.ISurveyDuringUsageDisplayManager, MiraLor.Controls.SurveyDuringUsage.SurveyDuringUsageDisplayManager>()
             .AddSingleton<ILocalAppData>(provider => new LocalAppData("LorvoTec"));
 
         return services;
@@ -546,6 +549,8 @@ public static partial class RegistrationExtensions
             .AddSingleton<OfficeSuite.Organizer.Wpf.Setup.IAccountHostDataProvider, OfficeSuite.Organizer.App.Setup.AccountHostDataProvider>()
             .AddSingleton<IGraphAccountWizardContextService, GraphAccountWizardContextService>()
             .AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IGraphMigrationConfigurationProvider, OfficeSuite.Organizer.Core.Interfaces.GraphMigrationConfigurationProvider>()
+            // The mail translations' configuration (the translation service, its rate limiter), from the tag manager's.
+            .AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IOrganizerConfigurationProvider, OfficeSuite.Organizer.Core.Interfaces.OrganizerConfigurationProvider>()
             .AddSingleton<OfficeSuite.Mail.Core.GraphMigration.IGraphMigrationService, OfficeSuite.Mail.Core.GraphMigration.GraphMigrationService>()
             .AddTransient<MiraLor.Cloud.IProfileImages, MiraLor.Services.ProfileImages>()
             .AddSingleton<ApplicationViewModel>()

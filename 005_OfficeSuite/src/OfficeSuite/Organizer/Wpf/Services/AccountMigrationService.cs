@@ -1,7 +1,7 @@
 using MiraLor.Utils.Analytics;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.ServiceInterfaces;
-using OfficeSuite.Calendar.Storage.DataSync.DataServices;
+using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.OAuth2;
 using OfficeSuite.Organizer.Common.Data;
@@ -98,7 +98,7 @@ namespace OfficeSuite.Organizer.Wpf.Services
                         DisplayName = account.Email,
                         Username = username,
                         Password = password,
-                        CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Caldav,
+                        CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav,
                         NeedsImportFromLocalAccount = true
                     }
                 })
@@ -148,7 +148,7 @@ namespace OfficeSuite.Organizer.Wpf.Services
                     DisplayName = account.Email,
                     Username = username,
                     Password = password,
-                    CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Caldav,
+                    CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav,
                     NeedsImportFromLocalAccount = true
                 });
             }
@@ -163,7 +163,7 @@ namespace OfficeSuite.Organizer.Wpf.Services
                     {
                         Name = account.Email, // do not change this otherwise the calendars in calendar page will be duplicated
                         DisplayName = account.Email,
-                        CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.OnDevice,
+                        CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Local,
                         CalendarServersSupportsFolderCreation = true,
                         NeedsImportFromLocalAccount = false
                     });
@@ -177,7 +177,7 @@ namespace OfficeSuite.Organizer.Wpf.Services
 
                 serviceConfigurations.Add(new ContactsAccountConfiguration()
                 {
-                    ContactsAccountType = Contacts.Common.ContactsAccountType.Cardav,
+                    ContactsAccountType = Contacts.Common.ContactsAccountType.CardDav,
                     Username = username,
                     Password = password,
                     DisplayName = account.Email,
@@ -200,7 +200,7 @@ namespace OfficeSuite.Organizer.Wpf.Services
                 {
                     serviceConfigurations.Add(new ContactsAccountConfiguration()
                     {
-                        ContactsAccountType = Contacts.Common.ContactsAccountType.Device,
+                        ContactsAccountType = Contacts.Common.ContactsAccountType.Local,
                         DisplayName = account.Email,
                         SupportsFolderManipulation = true
                     });
