@@ -52,7 +52,7 @@ namespace PDFViewerApp
 
         #region Activation Manager and Splash Screen
 
-        public override ITipsOfTheDay TipsOfTheDay { get; }
+        public override ITipsOfTheDay TipsOfTheDay { get; } = new PDFCommon.LockedFeatures.PdfTipsOfTheDay(new PdfViewerRelatedFeatures());
         #endregion
 
         protected override MSWindow CreateWindow()
