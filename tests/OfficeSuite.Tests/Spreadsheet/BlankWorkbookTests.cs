@@ -54,6 +54,21 @@ namespace OfficeSuite.Tests.Spreadsheet
             }
         }
 
+        /// <summary>
+        /// View › Freeze Panes (the dispatcher's CanToggleFreeze, DocumentViewModel's) is allowed on a sheet that the engine
+        /// reports as no drawing sheet (ExcelLib.GetActiveSheetType, which Data Validation and the shape editor's moving
+        /// read too); the handler takes WPF's CanExecuteRoutedEventArgs, which Mono lacks, so its engine call is made here.
+        /// </summary>
+        [Fact]
+        public void FreezePanesCanExecuteOnANewWorkbooksSheet()
+        {
+            var workbook = new ExcelViewModel();
+
+            workbook.New(string.Empty, Path.GetTempPath());
+
+            Assert.NotEqual(ESheetType.stDrawing, ExcelLib.GetActiveSheetType());
+        }
+
         private sealed class BridgeWithoutDispatcher : ExcelEventsBridge
         {
             public override bool OnEvent(int EventType, DocEventData data, string docId) => HandleEventOnNextRunCycle(EventType, data);
