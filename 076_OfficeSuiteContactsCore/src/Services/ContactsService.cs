@@ -278,14 +278,15 @@ internal class ContactsService : IContactsService
         List<Contact> newContacts = [];
         List<Contact> existingContacts = [];
 
-        // AllowDuplicates inserts everything. None skips contacts whose identifier already exists
-        // in the folder. ReplaceDuplicates turns those matches into updates. Any other option leaves
-        // both lists empty, so nothing is imported.
+        // AllowDuplicates inserts everything. None and DoNotImportDuplicates (the import page's
+        // default) skip contacts whose identifier already exists in the folder. ReplaceDuplicates
+        // turns those matches into updates. Any other option leaves both lists empty, so nothing is
+        // imported.
         if (importOptions == ImportOptions.AllowDuplicates)
         {
             newContacts = modifiedContacts.ToList();
         }
-        else if (importOptions == ImportOptions.None)
+        else if (importOptions is ImportOptions.None or ImportOptions.DoNotImportDuplicates)
         {
             newContacts = modifiedContacts.Where(c => !originalContacts.Any(copy => copy.ComponentIdentifier == c.ComponentIdentifier && copy.FolderId == c.FolderId)).ToList();
         }

@@ -300,9 +300,12 @@ class AppointmentWindowFactoryService : IAppointmentWindowFactoryService
                 newEvent.EndDateTimeZoneId = null;
             }
 
-            // Only e-mail recipients become attendees, and each one is added as optional
-            // and asked to reply. When recipients is null, no attendees are added.
-            IEnumerable<EmailAddress> recpientsAsAttendees = recipients?.Where(e => e.RecipientType == RecipientType.Email).Select(e => new EmailAddress { Name = e.DisplayName, Address = e.Email });
+            // E-mail recipients and the members of group recipients (those with an address, as the
+            // group expander gives them) become attendees, and each one is added as optional and
+            // asked to reply. When recipients is null, no attendees are added.
+            IEnumerable<EmailAddress> recpientsAsAttendees = recipients?.Where(e => e.RecipientType == RecipientType.Email).Select(e => new EmailAddress { Name = e.DisplayName, Address = e.Email })
+                .Concat(recipients.Where(e => e.RecipientType == RecipientType.Group).SelectMany(g => application.GetGroupEmailAddresses(g.Account, g.Id))
+                    .Where(m => !string.IsNullOrEmpty(m.Address)).Select(m => new EmailAddress { Name = m.Name, Address = m.Address }));
 
             if (recpientsAsAttendees is not null)
             {

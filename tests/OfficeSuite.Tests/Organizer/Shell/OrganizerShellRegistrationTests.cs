@@ -512,6 +512,36 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// File › Import of a vCard into an address book with the import page's default choice (099's SelectAddressBookPage,
+        /// DoNotImportDuplicates), through the account's deserializer and contacts service as the page calls them: the
+        /// card's contact is inserted once, and the same card imported again is not inserted a second time.
+        /// </summary>
+        [Fact]
+        public void A_vcard_imported_without_duplicates_is_inserted_once_and_not_again()
+        {
+            var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts);
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            var folder = mainThread.Factory.StartNew(() =>
+            {
+                contacts.EnsureLocalFolders();
+                return contacts.Folders.GetDefaultFolder();
+            }).Result;
+            int Import()
+            {
+                var read = contacts.ContactsDeserializer.Deserialize("BEGIN:VCARD\r\nVERSION:3.0\r\nUID:ada-1\r\nFN:Ada Lovelace\r\nN:Lovelace;Ada;;;\r\nEMAIL:ada@example.org\r\nEND:VCARD\r\n").ToList();
+                var toImport = contacts.Contacts.GetComponentIdsForImport(contacts.Contacts.GetComponentIds(folder.Id), read.Select(c => c.ComponentIdentifier), folder.Id, ImportOptions.DoNotImportDuplicates);
+                Assert.True(Task.Run(() => contacts.Contacts.ImportContacts(read, folder.Id, ImportOptions.DoNotImportDuplicates, null, true)).Wait(TimeSpan.FromSeconds(30)));
+                return toImport.Count;
+            }
+
+            Assert.Equal(1, Import());
+            Assert.Equal("Ada", Assert.Single(contacts.Contacts.GetByFolderId(folder.Id)).FirstName);
+            Assert.Equal(0, Import());
+            Assert.Single(contacts.Contacts.GetByFolderId(folder.Id));
+        }
+
+        /// <summary>
         /// The recipients of a sent message join the sending account's contacts (the compose window's send asks it once
         /// the message is in the outbox): a new address once, in the default address book, a known one not again.
         /// </summary>
