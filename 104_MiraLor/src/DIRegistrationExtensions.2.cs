@@ -122,6 +122,8 @@ namespace MiraLor
             // Runs before everything else in this method, so the library-level services exist when
             // the registrations below are resolved.
             RegisterCommonLibraryDependencies(services, processType);
+            // The system's idle time, which the happy flow's prompt waits for (096's Windows registrations).
+            QuareFen.Windows.RegistrationExtensions.RegisterElranexSystemWindowsDependencies(services);
             // The document applications look their strings up through this at start (OfficeDocumentApplication).
             services.AddLocalizations(new IResourceManager[] { new SharedResourceManager(), new InternationalResourceManager() });
 
@@ -413,6 +415,12 @@ namespace MiraLor
             services.AddSingleton<IApplicationThemeSelector, ApplicationThemeSelector>();
             services.AddSingleton<MiraLor.ViewModels.AppSwitcher.IAppSwitcher, AppSwitcherViewModel>();
             services.AddTransient<CelloReferralViewModel>();
+            // The window's help centre, on the help links of the UI language that the start has set.
+            services.AddTransient(sp => new HelpCenterViewModel(sp.GetService<IDialogsService>(), sp.GetService<IUserResearchService>(),
+                sp.GetService<IIssueReportDialogService>(), sp.GetService<IRecordFeedbackDialogService>(), sp.GetService<MiraLor.Feedback.IRecordFeedbackSession>(),
+                sp.GetService<MiraLor.TagManager.Providers.HelpCenter.IHelpCenterConfigProvider>(),
+                sp.GetService<MiraLor.TagManager.Providers.HelpCenter.ISendDiagnosticLogsConfigProvider>(), sp.GetService<MiraLor.Help.HelpCenter>(),
+                sp.GetService<IUriOpener>(), OfficeSuite.Localization.FourLetterLanguageProvider.Instance.Code));
             services.AddTransient<IEulaAdmission, EulaAdmission>();
             services.AddTransient<QuareFen.Account.Authorization.IBrowserLauncher, QuareFen.Account.Authorization.ShellBrowserLauncher>();
             services.AddTransient<IUriOpenFailureDisplay, MessageBoxUriOpenFailureDisplay>();

@@ -310,6 +310,8 @@ namespace MiraLor
             // The subscribeForPromotions flag is passed through only here. It controls whether the
             // post-load actions director subscribes to promotions.
             RegisterSideloadingPostLoadActionsDirectorFactory(services, subscribeForPromotions);
+            // The standalone trial that the post-load actions start (DraraTorSideloadingPostloadActionsDirectorFactory).
+            services.AddTransient<IStandaloneTrialStarter, StandaloneTrialStarter>();
             services.AddTransient<MiraLor.AppMode.Purchases.IPurchaseVerifier, OfficePurchaseVerifier>();
             services.AddTransient<ICheckoutService, CheckoutService>();
 

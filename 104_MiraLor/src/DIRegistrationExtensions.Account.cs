@@ -53,15 +53,17 @@ namespace MiraLor
 
         /// <summary>
         /// The single sign-on store shared by the publisher's programs: each call of the factory opens it anew
-        /// (the sign-in, the log-in dialogs and the automation's auto-login take it so).
+        /// (the start's SingleSign takes it as the observable store; the log-in dialogs and the automation's auto-login
+        /// take the same factory as a plain store).
         /// </summary>
         private static void RegisterSingleSignStore(IServiceCollection services)
         {
             services.AddSingleton<IPublisherSettingsStore>(_ => new PublisherSettingsStore());
-            services.AddTransient<Func<ISingleSignStore>>(sp => () => SingleSignStoreFactory.Create(
+            services.AddTransient<Func<IObservableSingleSignStore>>(sp => () => SingleSignStoreFactory.Create(
                 sp.GetService<IPublisherSettingsStore>(),
                 sp.GetService<ILogger>(),
                 sp.GetService<QuareFen.Telemetry.ITelemetry>()));
+            services.AddTransient<Func<ISingleSignStore>>(sp => sp.GetService<Func<IObservableSingleSignStore>>());
         }
 
         private static void RegisterDateTimeProvider(IServiceCollection services)
@@ -124,7 +126,10 @@ namespace MiraLor
         {
             services.AddTransient<IUpgradeButtonViewModel, UpgradeButtonViewModel>();
             services.AddTransient<Func<bool, FileMenuSettingsViewModel>>(
-                provider => enableReceiveNotificationsOption => provider.GetService<FileMenuSettingsViewModel>(DependencyOverride.With(enableReceiveNotificationsOption)));
+                provider => enableReceiveNotificationsOption => new FileMenuSettingsViewModel(enableReceiveNotificationsOption,
+                    provider.GetService<IApplicationModeViewModel>(), provider.GetService<IBrivoViaService>(),
+                    provider.GetService<OfficeSuite.Settings.ISharedSettingsRepository>(), provider.GetService<OfficeSuite.Settings.IApplicationSettingsRepository>(),
+                    provider.GetService<MiraLor.Utils.Analytics.INavigationAnalyticsTracker>()));
             services.AddTransient<Func<string, SaveAsLocalViewModel>>(
                 provider => root => provider.GetService<SaveAsLocalViewModel>(DependencyOverride.With(root)));
         }

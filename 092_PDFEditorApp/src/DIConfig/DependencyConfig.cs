@@ -116,6 +116,8 @@ namespace PDFEditorApp.DIConfig
             services.AddTransient<IUpdateMessages, PdfExtraUpdateMassages>();
             services.AddTransient<ShareMessageBodyProvider, PdfExtraShareMessageBodyProvider>();
             services.AddTransient<IFeatureLocker, PdfExtraFeatureLocker>();
+            // The premium features' texts, which the conversion on open (104's OfficeOpenFileConverter) reads.
+            services.AddSingleton<ILockedFeatures>(_ => new PdfExtraLockedFeatures(new PdfEditorRelatedFeatures()));
             // This editor-wide purchase verifier is registered after the deployment-specific
             // verifiers for the same interface.
             services.AddTransient<MiraLor.AppMode.Purchases.IPurchaseVerifier, PdfEditorPurchaseVerifier>();

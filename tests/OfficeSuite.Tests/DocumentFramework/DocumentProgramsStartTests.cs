@@ -70,6 +70,13 @@ namespace OfficeSuite.Tests.DocumentFramework
                 Assert.True(locator.GetInstance<global::QuareFen.Wpf.Themes.IThemesSettings>().MultipleThemesSupportEnabled);
                 foreach (Type service in WindowPreparationServices)
                     AssertGives(locator, service);
+                // Built, as far as Mono can: the idle time that the window view model's happy flow takes (HappyFlowProcessor
+                // itself names WPF's Window, which Mono can't load), the post-load actions' standalone trial and the single
+                // sign-on's store (CreateSingleSign).
+                Assert.NotNull(locator.GetInstance<global::QuareFen.Windows.IIdleTimeProvider>());
+                Assert.NotNull(locator.GetInstance<MiraLor.BrivoVia.Upgrade.StandaloneTrial.IStandaloneTrialStarter>());
+                using (var singleSignStore = locator.GetInstance<Func<global::QuareFen.Windows.SingleSign.IObservableSingleSignStore>>()())
+                    Assert.NotNull(singleSignStore);
             }
         }
 
@@ -115,6 +122,9 @@ namespace OfficeSuite.Tests.DocumentFramework
                 {
                     foreach (Type service in CommonFileMenuItemsServices)
                         AssertGives(locator, service);
+                    // File › Settings' page, from the factory that the common items' Settings calls.
+                    using (var settings = locator.GetInstance<Func<bool, MiraLor.Controls.FileMenuWindow.Settings.ViewModels.FileMenuSettingsViewModel>>()(true))
+                        Assert.NotNull(settings);
                 }
             }
         }

@@ -45,6 +45,8 @@ namespace PDFViewerApp.DIConfig
 
             // Registered as transient, so every resolve creates a new locker.
             services.AddTransient<IFeatureLocker, PdfFeatureLocker>();
+            // The premium features' texts, which the conversion on open (104's OfficeOpenFileConverter) reads.
+            services.AddSingleton<ILockedFeatures>(_ => new PdfLockedFeatures(new PDFViewerApp.LockedFeatures.PdfViewerRelatedFeatures()));
 
             services.AddTransient<IWelcomeDialogData, PdfViewerWelcomeDialogData>();
 
