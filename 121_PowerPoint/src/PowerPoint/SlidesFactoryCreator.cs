@@ -9,7 +9,7 @@ namespace PowerPoint
     /// <summary>
     /// The presentations program's file-menu views. The presentation engine has no call that prints slides, so the window
     /// offers no print (PPTWindow and SlidesWindowViewModel refuse it) and its print views are never asked for; nor has it
-    /// a protection of the presentation, so the Info page shows none. The settings page is the word processor's.
+    /// a protection of the presentation, so the Info page shows none. The settings page is 104's, as the word processor's.
     /// </summary>
     public class SlidesFactoryCreator : MSFactoryCreater
     {
