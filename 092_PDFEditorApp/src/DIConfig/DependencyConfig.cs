@@ -116,7 +116,7 @@ namespace PDFEditorApp.DIConfig
             services.AddTransient<IUpdateMessages, PdfExtraUpdateMassages>();
             services.AddTransient<ShareMessageBodyProvider, PdfExtraShareMessageBodyProvider>();
             services.AddTransient<IFeatureLocker, PdfExtraFeatureLocker>();
-            // The premium features' texts, which the conversion on open (104's OfficeOpenFileConverter) reads.
+            // The premium features' texts, which 104's OfficeOpenFileConverter takes (the window asks it of each file but a PDF).
             services.AddSingleton<ILockedFeatures>(_ => new PdfExtraLockedFeatures(new PdfEditorRelatedFeatures()));
             // This editor-wide purchase verifier is registered after the deployment-specific
             // verifiers for the same interface.

@@ -45,7 +45,7 @@ namespace PDFViewerApp.DIConfig
 
             // Registered as transient, so every resolve creates a new locker.
             services.AddTransient<IFeatureLocker, PdfFeatureLocker>();
-            // The premium features' texts, which the conversion on open (104's OfficeOpenFileConverter) reads.
+            // The premium features' texts, which 104's OfficeOpenFileConverter takes (the window asks it of each file but a PDF).
             services.AddSingleton<ILockedFeatures>(_ => new PdfLockedFeatures(new PDFViewerApp.LockedFeatures.PdfViewerRelatedFeatures()));
 
             services.AddTransient<IWelcomeDialogData, PdfViewerWelcomeDialogData>();
