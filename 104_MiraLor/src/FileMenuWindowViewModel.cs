@@ -69,8 +69,8 @@ namespace MiraLor
         /// <summary>
         /// The common file menu (CommonFileMenuItemsFactory) on the services of the program's
         /// container, with the given About page: the New page lists the templates that the program's
-        /// registered loader finds in the UI language (the language given), and the Home page the files
-        /// of the registered extensions that others share with the user.
+        /// registered loader finds in the UI language (the language given) and the registered external provider's (104's
+        /// IQuickInvoicePromoProvider), and the Home page the files of the registered extensions that others share with the user.
         /// </summary>
         public FileMenuWindowViewModel(string language, FileMenuAboutViewModel aboutViewModel)
             : this(CreateCommonFileMenuItemsFactory(aboutViewModel),
@@ -89,7 +89,8 @@ namespace MiraLor
                 locator.GetInstance<global::OfficeSuite.Settings.ISharedSettingsRepository>(), global::QuareFen.Windows.DeploymentTypeDetector.DeploymentType,
                 locator.GetInstance<global::QuareFen.Core.Contracts.Interfaces.IDispatcher>(), locator.GetInstance<Cloud.ITelreZoIntegration>(),
                 locator.GetInstance<Cloud.ITelreZoLocations>(), locator.GetInstance<global::QuareFen.BrivoVia.IBrivoViaService>(),
-                locator.GetInstance<Controls.FileMenuWindow.FileNew.ITemplatesLoader>(), locator.GetInstance<global::QuareFen.Windows.Packages.IResourcePackagesService>(),
+                locator.GetInstance<Controls.FileMenuWindow.FileNew.ITemplatesLoader>(), locator.GetInstance<QuickInvoice.IQuickInvoicePromoProvider>(),
+                locator.GetInstance<global::QuareFen.Windows.Packages.IResourcePackagesService>(),
                 locator.GetInstance<FileOpening.ISupportedExtensions>(),
                 locator.GetInstance<Controls.Dialogs.GoPremium.FunctionalitySupport.IFunctionalitySupport>(), navigationAnalyticsTracker,
                 locator.GetInstance<global::QuareFen.Core.Contracts.Interfaces.ILogger>());

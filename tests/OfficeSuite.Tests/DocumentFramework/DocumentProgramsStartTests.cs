@@ -125,6 +125,9 @@ namespace OfficeSuite.Tests.DocumentFramework
                     // File › Settings' page, from the factory that the common items' Settings calls.
                     using (var settings = locator.GetInstance<Func<bool, MiraLor.Controls.FileMenuWindow.Settings.ViewModels.FileMenuSettingsViewModel>>()(true))
                         Assert.NotNull(settings);
+                    // The external templates' provider that the common menu hands the New page, built on the program's tag
+                    // manager (its template is WPF's, which Mono lacks): the Quick Invoice promo is off until that turns it on.
+                    Assert.False(locator.GetInstance<MiraLor.QuickInvoice.IQuickInvoicePromoProvider>().IsAvailable);
                 }
             }
         }
