@@ -89,6 +89,8 @@ public static class RegistrationExtensions
         services.AddSingleton<ServiceInterfaces.ISignatureService, Services.SignatureService>();
         services.AddSingleton<ServiceInterfaces.IServerProviderTypeService, Services.ServerProviderTypeService>();
         services.AddSingleton<Interfaces.ISearchSuggestionsService, Services.SearchSuggestionsService>();
+        // The accounts' logins in Windows' credential manager (047), which the mail, calendar and contacts credentials managers take.
+        services.AddSingleton<OfficeSuite.Credentials.ICredentialsStore, OfficeSuite.Credentials.CredentialsStore>();
 
         // Registers the collection of all worker services as one singleton, resolved once.
         services.AddSingleton(sp => sp.GetAllServices<ServiceInterfaces.Workers.IWorkerService>());

@@ -116,7 +116,7 @@ namespace OfficeSuite.Tests.Mail
         /// The application's core and mail services as the Organizer's container joins them, with what the program's own
         /// registrations give.
         /// </summary>
-        internal static ApplicationServiceScope ApplicationServices(StorageFixture fixture, Nito.AsyncEx.AsyncContextThread mainThread)
+        internal static ApplicationServiceScope ApplicationServices(StorageFixture fixture, Nito.AsyncEx.AsyncContextThread mainThread, bool credentialsInMemory = true)
         {
             var scope = ServiceScope.CreateApplicationScope();
             scope.AddOrganizerCoreApplicationServices();
@@ -129,7 +129,9 @@ namespace OfficeSuite.Tests.Mail
             services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
             services.AddOAuth2Services();
             services.AddApplicationOrganizerStorageServices();
-            services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
+            // In place of 071's CredentialsStore, on Windows' credential manager (advapi32), which Mono lacks.
+            if (credentialsInMemory)
+                services.AddSingleton<ICredentialsStore>(new MemoryCredentialsStore());
             services.AddSingleton<IUserManager>(new FreeUserManager());
             scope.AddMailCoreApplicationServices();
             // The Organizer's presentation services (005), which the composition root adds after the mail core (the

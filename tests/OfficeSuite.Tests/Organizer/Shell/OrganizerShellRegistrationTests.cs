@@ -76,9 +76,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// <summary>
         /// The application's registrations as the composition root joins them, over the migrated application store.
         /// </summary>
-        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container) Started()
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container) Started(bool credentialsInMemory = true)
         {
-            var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
+            var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread, credentialsInMemory);
             // 073's account registration gives an IMAP account its MailAccountIndexer, whose full-text index store loads
             // FTS5 from the native SQLite interop library, which has no Linux build.
             scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
@@ -245,6 +245,27 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.True(dialog.DialogResult);
             Assert.Equal(("ann.b", "changed"), (mailAccount.IncomingUsername, mailAccount.IncomingPassword));
             Assert.Equal(("ann", "secret"), (mailAccount.OutgoingUsername, mailAccount.OutgoingPassword));
+        }
+
+        /// <summary>
+        /// The program's first start (the application's RunAsync) over the credentials store that the registrations give,
+        /// 047's CredentialsStore on Windows' credential manager (071's core registrations): it adds the temp account, and
+        /// the mail, calendar and contacts credentials managers take that store. The other tests swap in a store in memory,
+        /// as Mono has no advapi32 to save a login in.
+        /// </summary>
+        [Fact]
+        public void The_first_start_adds_the_temp_account_over_the_programs_credentials_store()
+        {
+            var (provider, container) = Started(credentialsInMemory: false);
+            using var _ = container;
+            var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+
+            Assert.True(mainThread.Factory.StartNew(() => application.RunAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            Assert.NotNull(application.TempAccount);
+            Assert.IsType<OfficeSuite.Credentials.CredentialsStore>(provider.GetService<OfficeSuite.Credentials.ICredentialsStore>());
+            Assert.NotNull(provider.GetService<IMailCredentialsManager>());
+            Assert.NotNull(provider.GetService<OfficeSuite.Calendar.Core.ServiceInterfaces.ICalendarCredentialsManager>());
+            Assert.NotNull(provider.GetService<OfficeSuite.Contacts.Core.Interfaces.IContactsCredentialsManager>());
         }
 
         [Fact]
