@@ -142,6 +142,9 @@ namespace OfficeSuite.Tests.Spreadsheet
                 Assert.Equal(new[] { "Custom Formula" }, premium["CustomFormulaRules"]);
                 Assert.Equal(new[] { "Validate Circle Data" }, premium["DVCircles"]);
                 Assert.Equal(new[] { "Insert Online Picture" }, premium["InsertOnlinePicture"]);
+                // The Data tab's Drop-down List asks the data validation lock.
+                Assert.Contains("ExcelCommands.DropDown}", File.ReadAllText(Path.Combine(Folder("Ribbon"), "DataTab.xaml")));
+                Assert.Equal(new[] { "Data Validation" }, premium["DropDown"]);
             }
         }
 
