@@ -14,7 +14,8 @@ using AccountService = MiraLor.BrivoVia.BrivoVia;
 
 namespace OfficeSuite.Tests.BrivoVia
 {
-    // The process's account service and the ServiceLocator are both process-wide: these tests run alone.
+    // The process's account service and the ServiceLocator are both process-wide, and Mono keeps the current user's registry
+    // in files that two writers can't open at once: these tests, and those that write that registry, run alone.
     [CollectionDefinition(nameof(AccountServiceInstanceTests), DisableParallelization = true)]
     public class AccountServiceInstanceCollection
     {

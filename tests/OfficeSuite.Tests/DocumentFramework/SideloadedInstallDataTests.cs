@@ -1,5 +1,6 @@
 using CommonServiceLocator;
 using Microsoft.Win32;
+using OfficeSuite.Tests.BrivoVia;
 using QuareFen.Configuration.Installer;
 using QuareFen.Core;
 using QuareFen.Platform;
@@ -14,7 +15,7 @@ namespace OfficeSuite.Tests.DocumentFramework
     /// A sideloaded install's data, as the word processor's registrations (its DependencyConfig) give it: kept under
     /// the sideloaded root key, in the install data that its installer wrote.
     /// </summary>
-    [Collection(nameof(ServiceLocator))]
+    [Collection(nameof(AccountServiceInstanceTests))]
     public class SideloadedInstallDataTests
     {
         private const string ProductKey = @"Software\QuarefenSideLoading\DraraTor";

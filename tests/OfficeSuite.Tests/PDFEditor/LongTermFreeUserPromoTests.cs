@@ -7,6 +7,7 @@ using MiraLor.Utils.Products;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.Settings;
 using OfficeSuite.Tests.AppMode;
+using OfficeSuite.Tests.BrivoVia;
 using PDFEditor.Apps.Common.Settings;
 using PDFEditor.Apps.Common.TagManager.Configurations;
 using PDFEditor.Apps.Common.Utils;
@@ -21,6 +22,7 @@ namespace OfficeSuite.Tests.PDFEditor
 {
     // Which stage of the long-term free user promo (its dialog, banner and notification) a user is offered: only a free
     // user whose personal subscription expired, by the age of the install that the product's registry records.
+    [Collection(nameof(AccountServiceInstanceTests))]
     public class LongTermFreeUserPromoTests : IDisposable
     {
         private static readonly string FirstStartupKey;

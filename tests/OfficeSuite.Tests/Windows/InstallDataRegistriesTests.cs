@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Win32;
+using OfficeSuite.Tests.BrivoVia;
 using OfficeSuite.Tests.QuareFen;
 using QuareFen.Configuration.Installer;
 using QuareFen.Constants;
@@ -14,6 +15,7 @@ namespace OfficeSuite.Tests.Windows
     /// A desktop install's data, which its installer writes under the product's write-once key, read
     /// as the suite reads it.
     /// </summary>
+    [Collection(nameof(AccountServiceInstanceTests))]
     public class InstallDataRegistriesTests
     {
         private readonly string product = "OfficeSuiteTests" + Guid.NewGuid().ToString("N");

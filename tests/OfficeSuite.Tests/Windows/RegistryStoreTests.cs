@@ -1,10 +1,12 @@
 using System;
 using Microsoft.Win32;
+using OfficeSuite.Tests.BrivoVia;
 using QuareFen.Core;
 using Xunit;
 
 namespace OfficeSuite.Tests.Windows
 {
+    [Collection(nameof(AccountServiceInstanceTests))]
     public class RegistryStoreTests
     {
         private readonly string keyPath = @"Software\OfficeSuiteTests\" + Guid.NewGuid().ToString("N");

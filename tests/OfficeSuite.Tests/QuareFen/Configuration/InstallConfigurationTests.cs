@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Microsoft.Win32;
+using OfficeSuite.Tests.BrivoVia;
 using QuareFen.Configuration.Installer;
 using QuareFen.Constants;
 using QuareFen.Data;
@@ -10,6 +11,7 @@ using Xunit;
 
 namespace OfficeSuite.Tests.QuareFen.Configuration
 {
+    [Collection(nameof(AccountServiceInstanceTests))]
     public class InstallConfigurationTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "officesuite-install-" + Guid.NewGuid().ToString("N"));
