@@ -96,6 +96,15 @@ namespace OfficeSuite.Tests.Mail
             public int NumberOfImapWorkers => 1;
         }
 
+        private sealed class CalendarSettings : OfficeSuite.Calendar.Core.Configuration.ICalendarSettings
+        {
+            public bool AutoRespondToInvitations => false;
+            public string AutoRespondToInvitationsDeclineComment => string.Empty;
+            public string AutoRespondToInvitationsAcceptComment => string.Empty;
+            public int AutoRespondToInvitationsAcceptMaxConflicts => 0;
+            public bool SyncSharedCalendars => false;
+        }
+
         /// <summary>
         /// The program's main thread: callbacks run on a thread of its own.
         /// </summary>
@@ -125,6 +134,7 @@ namespace OfficeSuite.Tests.Mail
             services.AddSingleton<IGlobalSettings>(fixture.Settings);
             services.AddSingleton<ITelemetry, NullTelemetry>();
             services.AddSingleton<IImapSettings>(new ImapSettings());
+            services.AddSingleton<OfficeSuite.Calendar.Core.Configuration.ICalendarSettings>(new CalendarSettings());
             services.AddSingleton<IDispatcher>(new MainThreadDispatcher(mainThread));
             services.AddSingleton<IOAuthRedirectUrlProvider, OAuthRedirectUrlProvider>();
             services.AddOAuth2Services();
@@ -137,6 +147,13 @@ namespace OfficeSuite.Tests.Mail
             services.AddOrganizerPresentationServices();
             services.AddSingleton<IDispatcher>(new MainThreadDispatcher(mainThread));
             services.AddSingleton<IUserManager>(new FreeUserManager());
+            // A calendar account's full-text index store, which its scope opens with FTS5 from the native SQLite interop
+            // library (no Linux build): here without it, beside the calendar store that it attaches (nothing here searches).
+            services.AddTransient(provider => new OfficeSuite.Calendar.Storage.Persistance.CalendarAccountIndexDbContext(
+                new DataSource(fixture.FileProvider.GetAccountStoreFileName(provider.GetService<Account>(), DbContextType.CalendarAccountIndexStore, "main"), "CalendarAccountIndexStore"),
+                DataConnectionOptions.Blocking, provider.GetService<Account>(), fixture.Logger,
+                new DataSource(fixture.FileProvider.GetAccountStoreFileName(provider.GetService<Account>(), DbContextType.CalendarAccountStore, "main"), "CalendarAccountStore"),
+                Enumerable.Empty<OfficeSuite.Organizer.Data.Functions.IDbFunction>()));
             return scope;
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using OfficeSuite.Calendar.Common.Enums;
+using OfficeSuite.Contacts.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Organizer.App.Wizard;
@@ -19,7 +21,8 @@ namespace OfficeSuite.Tests.Organizer
     /// <summary>
     /// The account wizard's end (AccountWizardMainViewModel.FinishAsync): what the setup pages left in the wizard's
     /// context becomes the configuration that the application creates the account from, its new mail, replies and
-    /// forwards starting with the application store's default signature.
+    /// forwards starting with the application store's default signature, with a calendar and an address book on the device
+    /// where the host has no server for them.
     /// </summary>
     public class AccountWizardConfigurationTests : IDisposable
     {
@@ -43,7 +46,7 @@ namespace OfficeSuite.Tests.Organizer
         }
 
         [Fact]
-        public void A_manually_set_up_account_becomes_its_mail_configuration_with_the_default_signature()
+        public void A_manually_set_up_account_becomes_its_mail_configuration_with_the_default_signature_and_a_calendar_and_address_book_on_the_device()
         {
             Assert.All(new ApplicationStoreMigrationService(fixture.LocalAccount, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(),
                 result => Assert.True(result.IsSuccessful));
@@ -56,9 +59,10 @@ namespace OfficeSuite.Tests.Organizer
 
             var made = new AccountConfigurationContextFactory(new SignatureService(store)).CreateAccountContext(context);
 
-            Assert.Equal(AccountType.Mail, made.AccountType);
+            Assert.Equal(AccountType.Mail | AccountType.Calendar | AccountType.Contacts, made.AccountType);
             Assert.Equal("Ann", made.DisplayName);
-            var mail = Assert.IsType<MailAccountConfiguration>(Assert.Single(made.AccountConfigurations));
+            Assert.Equal(3, made.AccountConfigurations.Count);
+            var mail = Assert.IsType<MailAccountConfiguration>(made.AccountConfigurations[0]);
             Assert.Equal(MailAccountType.Pop3, mail.MailAccountType);
             Assert.Same(context.MailSettings, mail.MailSettings);
             Assert.Equal("ann@example.org", mail.MailAddress);
@@ -68,6 +72,13 @@ namespace OfficeSuite.Tests.Organizer
             Assert.False(mail.NoCredentials);
             Assert.NotEqual(0UL, signature.Id);
             Assert.Equal(new[] { signature.Id, signature.Id, signature.Id }, new[] { mail.NewMailSignatureId, mail.ReplySignatureId, mail.ForwardSignatureId });
+
+            // The host has no calendar or contacts server: both are kept on the device, named by the address, their folders made freely.
+            var calendar = Assert.IsType<OfficeSuite.Calendar.Core.CalendarAccountConfiguration>(made.AccountConfigurations[1]);
+            Assert.Equal((CalendarAccountType.Local, "ann@example.org", "ann@example.org", true),
+                (calendar.CalendarAccountType, calendar.Name, calendar.DisplayName, calendar.CalendarServersSupportsFolderCreation));
+            var contacts = Assert.IsType<OfficeSuite.Contacts.Core.ContactsAccountConfiguration>(made.AccountConfigurations[2]);
+            Assert.Equal((ContactsAccountType.Local, "ann@example.org", true), (contacts.ContactsAccountType, contacts.DisplayName, contacts.SupportsFolderManipulation));
         }
     }
 }

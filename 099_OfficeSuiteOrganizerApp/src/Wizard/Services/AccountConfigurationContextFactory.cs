@@ -12,7 +12,7 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
 {
     /// <summary>
     /// Turns what the wizard gathered into the configurations that the application creates (or reconfigures) the
-    /// account from: the mail account always, the calendar and contacts accounts when the wizard found their hosts. New mail, replies and
+    /// account from: the mail account always, the calendar and contacts accounts on the hosts that the wizard found, else on the device. New mail, replies and
     /// forwards start with the system's default signature.
     /// </summary>
     internal class AccountConfigurationContextFactory : IAccountConfigurationContextFactory
@@ -67,6 +67,17 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
                     NoCredentials = context.CalendarHostData.SupportsOAuth && context.IsOAuth
                 });
             }
+            else
+            {
+                // No calendar host: the calendar is kept on the device, as the account migration's fallback.
+                configurations.Add(new OfficeSuite.Calendar.Core.CalendarAccountConfiguration
+                {
+                    CalendarAccountType = OfficeSuite.Calendar.Common.Enums.CalendarAccountType.Local,
+                    Name = personalData.EmailAddress,
+                    DisplayName = personalData.EmailAddress,
+                    CalendarServersSupportsFolderCreation = true
+                });
+            }
 
             if (context.ContactsHostData != null)
             {
@@ -88,6 +99,15 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
                     MaxPhonesCount = contactsHost.MaxPhonesCount,
                     NeedsVcfInUniqueIdentifier = contactsHost.NeedsVcfInUniqueIdentifier,
                     NoCredentials = contactsHost.SupportsOAuth && context.IsOAuth
+                });
+            }
+            else
+            {
+                configurations.Add(new ContactsAccountConfiguration
+                {
+                    ContactsAccountType = OfficeSuite.Contacts.Common.ContactsAccountType.Local,
+                    DisplayName = personalData.EmailAddress,
+                    SupportsFolderManipulation = true
                 });
             }
 

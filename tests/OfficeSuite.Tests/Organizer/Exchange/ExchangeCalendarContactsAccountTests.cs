@@ -72,15 +72,6 @@ namespace OfficeSuite.Tests.Organizer.Exchange
             public int MaxNumberOfParallelExchangeConnections => 2;
         }
 
-        private sealed class CalendarSettings : OfficeSuite.Calendar.Core.Configuration.ICalendarSettings
-        {
-            public bool AutoRespondToInvitations => false;
-            public string AutoRespondToInvitationsDeclineComment => string.Empty;
-            public string AutoRespondToInvitationsAcceptComment => string.Empty;
-            public int AutoRespondToInvitationsAcceptMaxConflicts => 0;
-            public bool SyncSharedCalendars => false;
-        }
-
         /// <summary>
         /// The account's settings, mail, calendar and contacts stores, without the full-text index stores (their FTS5
         /// extension has no Linux build).
@@ -116,7 +107,6 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             scope.Services.AddSingleton<IExchangeSettings>(new ExchangeSettings());
-            scope.Services.AddSingleton<OfficeSuite.Calendar.Core.Configuration.ICalendarSettings>(new CalendarSettings());
             // The mail account's indexer: 073's MailAccountIndexer, whose full-text index store loads FTS5 from the native
             // SQLite interop library, which has no Linux build.
             scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();

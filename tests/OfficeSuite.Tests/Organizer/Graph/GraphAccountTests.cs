@@ -99,15 +99,6 @@ namespace OfficeSuite.Tests.Organizer.Graph
             public void DeleteAccountContactsStorage(Account account) => throw new NotSupportedException();
         }
 
-        private sealed class CalendarSettings : OfficeSuite.Calendar.Core.Configuration.ICalendarSettings
-        {
-            public bool AutoRespondToInvitations => false;
-            public string AutoRespondToInvitationsDeclineComment => string.Empty;
-            public string AutoRespondToInvitationsAcceptComment => string.Empty;
-            public int AutoRespondToInvitationsAcceptMaxConflicts => 0;
-            public bool SyncSharedCalendars => false;
-        }
-
         private sealed class AutoConfigurationSettings : OfficeSuite.Mail.AutoConfiguration.IAutoConfigurationSettings
         {
             public bool EnableAutoConfigurationProtocolLog => false;
@@ -123,7 +114,6 @@ namespace OfficeSuite.Tests.Organizer.Graph
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
             scope.Services.AddSingleton<OfficeSuite.Mail.AutoConfiguration.IAutoConfigurationSettings>(new AutoConfigurationSettings());
-            scope.Services.AddSingleton<OfficeSuite.Calendar.Core.Configuration.ICalendarSettings>(new CalendarSettings());
             scope.Services.AddSingleton<IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
                 ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
@@ -141,9 +131,6 @@ namespace OfficeSuite.Tests.Organizer.Graph
             var graphSettings = new GraphAccountWizardContextService();
             graphSettings.SetMailSettings(wizard, wizard.IsOAuth, server.Url);
             graphSettings.SetCalendarAndContactsSettings(wizard, wizard.IsOAuth);
-            // The account's calendar is made in a scope of the test's (below): its index store's full-text extension has no
-            // Linux build.
-            wizard.CalendarHostData = null;
             var context = new AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
 
             var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
@@ -256,43 +243,6 @@ namespace OfficeSuite.Tests.Organizer.Graph
         }
 
         /// <summary>
-        /// The calendar scope of the account that the wizard made, as the shell configures a calendar named Graph
-        /// (ConfigureCalendarAccountScope), in an organizer scope made as the shell's, its index store opened without the
-        /// FTS5 extension, the native SQLite interop library, which has no Linux build (nothing here searches).
-        /// </summary>
-        private IServiceProvider GraphCalendarScope(ApplicationServiceScope scope, Account account, IServiceProvider accountServices)
-        {
-            var settings = accountServices.GetService<IAccountSettingsDbContext>();
-            accountServices.GetService<IAccountSettingsService>().SetValue(OfficeSuite.Calendar.Common.CalendarAccountSettingsDefinitions.CalendarAccountType, CalendarAccountType.Graph);
-            IServiceProvider calendarServices = null;
-            scope.CreateChildScope<IOrganizerAccount>(organizerScope =>
-            {
-                var services = organizerScope.Services;
-                services.AddSingleton(account);
-                services.AddSingleton<IAccountSettingsDbContext>(settings);
-                services.AddSingleton<IAccountSettingsService, AccountSettingsService>();
-                services.AddSingleton<IAccountEmailAddressService, AccountEmailAddressService>();
-                services.AddSingleton<IAccessToken, AccessTokenSource>();
-                organizerScope.AddOrganizerCoreOrganizerAccountServices(isExchange: false);
-                organizerScope.AddCalendarStorageOrganizerAccountServices();
-                organizerScope.AddCalendarCoreOrganizerAccountServices(CalendarAccountType.Graph);
-                services.AddSingleton<OfficeSuite.Calendar.Storage.Persistance.ICalendarAccountIndexDbContext>(provider => new OfficeSuite.Calendar.Storage.Persistance.CalendarAccountIndexDbContext(
-                    new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountIndexStore, "main"), "CalendarAccountIndexStore"), DataConnectionOptions.Blocking, account, fixture.Logger,
-                    new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountStore, "main"), "CalendarAccountStore"), Enumerable.Empty<OfficeSuite.Organizer.Data.Functions.IDbFunction>()));
-                calendarServices = organizerScope.CreateChildScope<OfficeSuite.Calendar.Core.ICalendarAccount>(calendarScope =>
-                {
-                    var context = new OfficeSuite.Calendar.Core.CalendarAccountScopeRegistrationContext(CalendarAccountType.Graph);
-                    calendarScope.AddCoreCalendarAccountServices(context).AddCalendarCredentialComponents(context);
-                    var mappings = new OfficeSuite.Organizer.Core.Sync.Data.CommandHandlerMapRegistrator();
-                    mappings.RegisterCalendarGraphCommandHandlerMappings();
-                    calendarScope.RegisterGraphAccountServices();
-                    calendarScope.Services.AddSingleton(mappings.BuildProvider());
-                });
-            });
-            return calendarServices;
-        }
-
-        /// <summary>
         /// The account's contacts and calendar, named "Graph" by the wizard's settings: the address books and a contact come
         /// from the server and a contact made in the Organizer goes up to it; the calendars and an event come from the server
         /// into the calendar store and an event made in the Organizer goes up with its own UID.
@@ -306,7 +256,7 @@ namespace OfficeSuite.Tests.Organizer.Graph
                 "{\"subject\":\"Planning\",\"start\":{\"dateTime\":\"2026-03-02T09:00:00\",\"timeZone\":\"UTC\"},\"end\":{\"dateTime\":\"2026-03-02T10:00:00\",\"timeZone\":\"UTC\"}}");
             Call(HttpMethod.Post, $"contactFolders/{contactFolderId}/contacts",
                 "{\"givenName\":\"Bob\",\"surname\":\"Stone\",\"displayName\":\"Bob Stone\",\"emailAddresses\":[{\"address\":\"bob@example.org\"}],\"mobilePhone\":\"+1 555 0100\"}");
-            var (application, created, accountServices, scope) = AccountFromTheWizard();
+            var (application, created, accountServices, _) = AccountFromTheWizard();
             var kinds = accountServices.GetService<ServiceProviderMap<AccountType>>();
 
             var contactsServices = kinds[AccountType.Contacts];
@@ -329,9 +279,9 @@ namespace OfficeSuite.Tests.Organizer.Graph
             var carol = Call(HttpMethod.Get, $"contactFolders/{contactFolderId}/contacts")["value"].Single(c => (string)c["displayName"] == "Carol");
             Assert.Equal((string)carol["id"], contactsServices.GetService<OfficeSuite.Contacts.Core.DataProviders.IContactsProvider>().GetByComponentIdAndFolder("carol-uid", addressBook.Id).RemoteId);
 
-            var calendarServices = GraphCalendarScope(scope, created, accountServices);
+            var calendarServices = kinds[AccountType.Calendar];
             var calendarCommands = calendarServices.GetService<OfficeSuite.Calendar.Core.Sync.Protocols.Abstractions.Dispatching.ICalendarSpooler>();
-            Assert.IsType<OfficeSuite.Organizer.Graph.Calendar.GraphCalendarAccount>(mainThread.Factory.StartNew(() => calendarServices.CreateCalendarAccount(created)).Result);
+            Assert.IsType<OfficeSuite.Organizer.Graph.Calendar.GraphCalendarAccount>(application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(created));
             Wait(calendarCommands.ActivateAsync(CancellationToken.None));
             Wait(calendarCommands.ExecuteCommandAsync(new OfficeSuite.Calendar.Core.Sync.Commands.SyncFolderTreeCommand(), ExecutionPriority.Foreground));
             var calendarStore = calendarServices.GetService<OfficeSuite.Calendar.Storage.Persistance.ICalendarAccountDbContext>();

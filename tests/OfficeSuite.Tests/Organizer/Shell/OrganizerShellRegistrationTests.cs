@@ -58,6 +58,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 System.IO.Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
                 return new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
                     .Concat(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
+                    .Concat(new CalendarAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
                     .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
             }
 
@@ -262,7 +263,8 @@ namespace OfficeSuite.Tests.Organizer.Shell
 
         /// <summary>
         /// The account wizard's finish: the configuration that it makes of a manual setup, handed to the application,
-        /// becomes a new account in its list, with the mail account of the kind and address that it names.
+        /// becomes a new account in its list, with the mail account of the kind and address that it names, and with the
+        /// calendar and address book on the device that it names for a host with no servers for them.
         /// </summary>
         [Fact]
         public void An_account_set_up_in_the_wizard_is_created_and_lands_in_the_application_list_with_its_mail_account()
@@ -283,6 +285,12 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.IsType<Pop3MailAccount>(application.GetMailAccount(created));
             Assert.Equal("ann@example.org", application.GetMailAddress(created));
             Assert.Same(created, application.GetAccountByEmailAddress("ann@example.org"));
+            // Its host has no calendar or contacts server: its calendar and address book are on the device, each with the
+            // default folder that a new event, a new contact or an import goes to.
+            Assert.True(application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(created).IsLocal);
+            Assert.NotNull(application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(created).Folders.GetDefaultFolder());
+            Assert.True(application.GetAccount<IContactsAccount>(created).IsLocal);
+            Assert.NotNull(application.GetAccount<IContactsAccount>(created).Folders.GetDefaultFolder());
         }
 
         /// <summary>

@@ -155,6 +155,11 @@ internal abstract class CalendarAccount : AccountBase, ICalendarAccount
 
     public abstract CalendarAccountType CalendarAccountType { get; }
 
+    /// <summary>
+    /// A calendar on the device, as the contacts account's IsLocal tells of its address book.
+    /// </summary>
+    public bool IsLocal => CalendarAccountType == CalendarAccountType.Local;
+
     public AccountType AccountType => AccountType.Calendar;
 
     public override string DisplayName

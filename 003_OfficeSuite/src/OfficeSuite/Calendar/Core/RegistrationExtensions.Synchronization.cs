@@ -17,7 +17,7 @@ public static partial class RegistrationExtensions
 {
     /// <summary>
     /// The account's commands executor and service and its spooler and poller: a local account runs its commands on
-    /// the local spooler and polls nothing; a CalDAV account's spooler runs on its own thread and reaches the server
+    /// the local spooler and polls nothing (its poller's synchronizator, 076's local one, does nothing); a CalDAV account's spooler runs on its own thread and reaches the server
     /// through the DAV executor on the account's own login, and its poller runs the calendar synchronizator. Exchange and Graph register theirs in their own parts.
     /// </summary>
     private static IServiceCollection AddSynchronizationServices(this IServiceCollection services,
@@ -29,6 +29,7 @@ public static partial class RegistrationExtensions
         {
             services.AddSingleton<ICalendarSpooler, LocalCalendarSpooler>();
             services.AddSingleton<IPollingService, NullPollingService>();
+            services.AddSingleton<ISynchronizator, Contacts.Core.Local.LocalContactsSynchronizator>();
         }
         else if (context.CalendarAccountType == CalendarAccountType.CalDav)
         {

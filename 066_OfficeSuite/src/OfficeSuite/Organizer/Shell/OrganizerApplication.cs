@@ -555,9 +555,10 @@ namespace OfficeSuite.Organizer.Shell
         /// <summary>
         /// The account wizard's finish: the account gets its row in the application store and its stores, the
         /// configurators of its scope write the context into its settings (the kinds that its organizer account
-        /// then loads), and it is added as any account is.
+        /// then loads), and it is added and run as the start runs each account (its local folders, such as the default
+        /// calendar and address book that a new event or contact goes to, and its local services).
         /// </summary>
-        public Task<Account> CreateNewAccount(AccountConfigurationContext context)
+        public async Task<Account> CreateNewAccount(AccountConfigurationContext context)
         {
             var entity = new OfficeSuite.Organizer.Storage.Entities.AccountEntity(System.Guid.NewGuid().ToString());
             appStore.Accounts.Insert(entity);
@@ -568,7 +569,9 @@ namespace OfficeSuite.Organizer.Shell
             Configure(account, context);
             Add(organizerAccount);
             organizerAccount.ProcessMigrationResults(migrationResults);
-            return Task.FromResult(account);
+            organizerAccount.Run();
+            await organizerAccount.StartLocalServicesAsync();
+            return account;
         }
 
         /// <summary>

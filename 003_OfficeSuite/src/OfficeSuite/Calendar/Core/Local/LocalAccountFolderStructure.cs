@@ -161,7 +161,7 @@ public class LocalAccountFolderStructure : CalendarBaseFolderStructure, Interfac
                     Color = "#ffff7537",
                     DefaultCalendar = true,
                     UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges.All,
-                    ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes.Calendar,
+                    ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes.Collection | GalreRex.Dav.Domain.Enums.ResourceTypes.Calendar,
                     Components = CalendarComponents.VEvent,
                     IsCurrentPrincipal = true
                 };
