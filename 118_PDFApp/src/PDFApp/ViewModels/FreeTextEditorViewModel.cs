@@ -13,7 +13,7 @@ namespace PDFApp.ViewModels
     /// Free-text annotation editor view model. Each property setter writes the value to the editor,
     /// records it as the default for this editor type, and then raises the change notification.
     /// </summary>
-    internal class FreeTextEditorViewModel : AnnotationEditorViewModel
+    internal class FreeTextEditorViewModel : MarkupEditorViewModel
     {
         /// <summary>
         /// Font size is clamped to [1, 1640]. Increase and decrease step by 1 up to 40 and by 10
