@@ -285,7 +285,8 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// <summary>
         /// The account wizard's finish: the configuration that it makes of a manual setup, handed to the application,
         /// becomes a new account in its list, with the mail account of the kind and address that it names, and with the
-        /// calendar and address book on the device that it names for a host with no servers for them.
+        /// calendar and address book on the device that it names for a host with no servers for them, their folders made
+        /// before the account's listeners hear of it.
         /// </summary>
         [Fact]
         public void An_account_set_up_in_the_wizard_is_created_and_lands_in_the_application_list_with_its_mail_account()
@@ -297,10 +298,16 @@ namespace OfficeSuite.Tests.Organizer.Shell
 
             // The program makes its application on its main thread, which the wizard finishes on.
             var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+            // The folder trees build the account's root nodes when it is added.
+            var rootsWhenAdded = new System.Collections.Generic.List<object>();
+            application.AccountAdded += (sender, e) => rootsWhenAdded.AddRange(new object[] { application.GetMailAccount(e.Account).Folders.RootFolder,
+                application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(e.Account).Folders.GetRootFolder(), application.GetAccount<IContactsAccount>(e.Account).Folders.GetRootFolder() });
             var creating = mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap();
             Assert.True(creating.Wait(TimeSpan.FromSeconds(60)));
             var created = creating.Result;
 
+            Assert.Equal(3, rootsWhenAdded.Count);
+            Assert.All(rootsWhenAdded, Assert.NotNull);
             Assert.Equal(new[] { created }, application.AllAccounts);
             Assert.Same(created, application.DefaultAccount);
             Assert.IsType<Pop3MailAccount>(application.GetMailAccount(created));

@@ -205,10 +205,13 @@ namespace OfficeSuite.Organizer.Shell
             Add(organizerAccountFactory(account));
         }
 
-        private void Add(IOrganizerAccount organizerAccount)
+        private void Add(IOrganizerAccount organizerAccount, bool run = false)
         {
             Account account = organizerAccount.Account;
             organizerAccount.Load();
+            // A new account makes its local folders before the trees that AccountAdded reaches build its root node.
+            if (run)
+                organizerAccount.Run();
             accounts.Add(organizerAccount);
 
             IMailAccount mailAccount = organizerAccount.GetAccount<IMailAccount>();
@@ -567,9 +570,8 @@ namespace OfficeSuite.Organizer.Shell
 
             IOrganizerAccount organizerAccount = organizerAccountFactory(account);
             Configure(account, context);
-            Add(organizerAccount);
+            Add(organizerAccount, run: true);
             organizerAccount.ProcessMigrationResults(migrationResults);
-            organizerAccount.Run();
             await organizerAccount.StartLocalServicesAsync();
             return account;
         }
