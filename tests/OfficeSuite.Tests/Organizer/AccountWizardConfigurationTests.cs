@@ -31,16 +31,16 @@ namespace OfficeSuite.Tests.Organizer
         public void Dispose() => fixture.Dispose();
 
         /// <summary>
-        /// What the manual setup pages leave in the wizard's context for a POP3 account.
+        /// What the manual setup pages leave in the wizard's context for a POP3 (or, given, an IMAP) account.
         /// </summary>
-        internal static AccountWizardContext ManualSetup()
+        internal static AccountWizardContext ManualSetup(ServerType incoming = ServerType.Pop3)
         {
             var context = new AccountWizardContext { ManualSetup = true };
             context.MailPersonalData.EmailAddress = "ann@example.org";
             context.MailPersonalData.DisplayName = "Ann";
             context.MailPersonalData.Credentials = new MailCredentialsPair(new MailCredentials("ann", "in-secret"), new MailCredentials("ann@example.org", "out-secret"));
             context.MailSettings = new MailConnectionSettingsPair(
-                new MailConnectionSettings(new MailServerSettings(ServerType.Pop3, "pop.example.org", 995, MailSecureSocketOptions.SslTlsOnConnect), true, false, Enumerable.Empty<string>(), true),
+                new MailConnectionSettings(new MailServerSettings(incoming, "pop.example.org", 995, MailSecureSocketOptions.SslTlsOnConnect), true, false, Enumerable.Empty<string>(), true),
                 new MailConnectionSettings(new MailServerSettings(ServerType.Smtp, "smtp.example.org", 587, MailSecureSocketOptions.StartTls), true, false, Enumerable.Empty<string>(), false));
             return context;
         }

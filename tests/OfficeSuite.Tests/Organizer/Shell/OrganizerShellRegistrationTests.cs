@@ -286,14 +286,16 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// The account wizard's finish: the configuration that it makes of a manual setup, handed to the application,
         /// becomes a new account in its list, with the mail account of the kind and address that it names, and with the
         /// calendar and address book on the device that it names for a host with no servers for them, their folders made
-        /// before the account's listeners hear of it.
+        /// before the account's listeners hear of it (an IMAP account's mail root too, which its folder sync fills).
         /// </summary>
-        [Fact]
-        public void An_account_set_up_in_the_wizard_is_created_and_lands_in_the_application_list_with_its_mail_account()
+        [Theory]
+        [InlineData(ServerType.Pop3, typeof(Pop3MailAccount))]
+        [InlineData(ServerType.Imap, typeof(ImapMailAccount))]
+        public void An_account_set_up_in_the_wizard_is_created_and_lands_in_the_application_list_with_its_mail_account(ServerType incoming, Type mailAccountType)
         {
             var (provider, container) = Started();
             using var _ = container;
-            var wizard = OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup();
+            var wizard = OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup(incoming);
             var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
 
             // The program makes its application on its main thread, which the wizard finishes on.
@@ -310,7 +312,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.All(rootsWhenAdded, Assert.NotNull);
             Assert.Equal(new[] { created }, application.AllAccounts);
             Assert.Same(created, application.DefaultAccount);
-            Assert.IsType<Pop3MailAccount>(application.GetMailAccount(created));
+            Assert.IsType(mailAccountType, application.GetMailAccount(created));
             Assert.Equal("ann@example.org", application.GetMailAddress(created));
             Assert.Same(created, application.GetAccountByEmailAddress("ann@example.org"));
             // Its host has no calendar or contacts server: its calendar and address book are on the device, each with the

@@ -190,14 +190,6 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
         // folder.
         if (String.IsNullOrEmpty(root.FullName))
         {
-            // A new account's store has no root row yet: it is made at the first sync, named after the account.
-            if (rootFolder == null)
-            {
-                rootFolder = new Folder { Name = accountSettingsService.GetValue<string>(MailAccountSettingsDefinitions.MailAddress), IsExpanded = true };
-                accountDbContext.Folders.Insert(rootFolder);
-                allFolders.Add(rootFolder);
-            }
-
             rootFolder.RemoteName = root.FullName;
             rootFolder.IsNamespace = root.IsNamespace;
 

@@ -35,10 +35,13 @@ internal class ImapFolderStructure : BaseFolderStructure, IMailFolderStructure, 
 	}
 
 	/// <summary>
-	/// Does nothing for IMAP accounts.
+	/// Makes the account's root folder, named after the account, where it is missing; the server's folders come under it
+	/// at the folder sync.
 	/// </summary>
 	public void EnsureLocalFolders()
 	{
+		if (!MailAccountDbContext.Folders.AsEnumerable().Any(f => f.IsAccountRoot()))
+			MailAccountDbContext.Folders.Insert(new Folder { Name = accountSettingsService.GetValue<string>(OfficeSuite.Mail.Common.MailAccountSettingsDefinitions.MailAddress), IsExpanded = true });
 	}
 
 	public override ulong CreateNewFolder(string folderName, ulong parentFolderId)
