@@ -52,14 +52,14 @@ namespace Spreadsheet.ViewModels
         public CellStylesViewModel CellStylesViewModel => Get(() => new CellStylesViewModel(), vm => vm.Initialize(), vm => vm.Shutdown());
         public FormatTableSideBarViewModel FormatTableSideBarViewModel => Get(() => new FormatTableSideBarViewModel());
         public PivotTableSideBarViewModel PivotTableSideBarViewModel => SelectionViewModel.PivotsViewModel;
-        public ChartTypesViewModel ChartTypesViewModel => Get(() => new ChartTypesViewModel());
+        public ChartTypesViewModel ChartTypesViewModel => Get(() => new ChartTypesViewModel(), vm => vm.Initialize(), vm => vm.Shutdown());
         public ChartDataOptionsViewModel ChartDataOptionsViewModel => Get(() => new ChartDataOptionsViewModel(), vm => vm.Initialize(MainModel), vm => vm.Shutdown(MainModel));
         public ChartFormatViewModel ChartFormatViewModel => Get(() => new ChartFormatViewModel());
         public ChartFormatViewModel ChartFormatViewModelOrNull => Find<ChartFormatViewModel>();
         public PageSetupPropertiesViewModel PageSetupPropertiesViewModel => DocumentViewModel.PageSetupPropertiesViewModel;
         public FindAndReplaceDialogViewModel FindAndReplaceViewModel => Get(() => new FindAndReplaceDialogViewModel());
         public ContextMenuViewModel ConteMenuViewModel => Get(() => new ContextMenuViewModel(), vm => vm.Initialize(MainModel), vm => vm.Shutdown(MainModel));
-        public ShapeFormatViewModel ShapeFormatViewModel => Get(() => new ShapeFormatViewModel(fileSystem));
+        public ShapeFormatViewModel ShapeFormatViewModel => Get(() => new ShapeFormatViewModel(fileSystem), vm => vm.Initialize(), vm => vm.Shutdown());
         public SheetsSaveExtension SaveExtensionViewModel => Get(() => new SheetsSaveExtension());
         public SheetsAuthorProvider SheetsAuthorProvider => Get(() => new SheetsAuthorProvider());
         public TestViewModel TestViewModel => Get(() => new TestViewModel(waitCursor), vm => vm.Initialize(MainModel), vm => vm.Shutdown(MainModel));

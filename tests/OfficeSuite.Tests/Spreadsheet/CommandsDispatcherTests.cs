@@ -171,6 +171,22 @@ namespace OfficeSuite.Tests.Spreadsheet
             }
         }
 
+        /// <summary>
+        /// Home › Chart (InsertDefaultChart, DocumentViewModel.DoInsertDefaultChart) inserts the first of the chart picker's
+        /// types, which its model's Initialize fills (the Format Chart side bar lists them too); the Format Shape side bar's
+        /// model follows the selected object from its Initialize. ViewModelsFactory creates both with their Initialize and
+        /// Shutdown, as their neighbours. A chart type holds a WPF image and the factory's wait cursor is WPF's, which Mono
+        /// does not load, so the factory's lines are read.
+        /// </summary>
+        [Fact]
+        public void TheFactoryInitializesTheChartPickerThatHomesChartReadsAndTheFormatShapeSideBar()
+        {
+            string factory = File.ReadAllText(Path.Combine(Folder("ViewModels"), "ViewModelsFactoryImpl.cs"));
+
+            foreach (string viewModel in new[] { "ChartTypesViewModel", "ShapeFormatViewModel" })
+                Assert.Matches(@"Get\(\(\) => new " + viewModel + @"\(\w*\), vm => vm\.Initialize\(\), vm => vm\.Shutdown\(\)\)", factory);
+        }
+
         [Fact]
         public void EscapeInAFormulaBoxCancelsTheEditAsCancelEditingDoes()
         {
