@@ -39,6 +39,8 @@ using OfficeSuite.Tests.Organizer.Storage;
 using QuareFen.Telemetry;
 using Xunit;
 using Account = OfficeSuite.Organizer.Common.Data.Account;
+using ListItemId = OfficeSuite.Organizer.Core.Data.ListItemId;
+using SearchServiceQuery = OfficeSuite.Organizer.Core.SearchServiceQuery;
 using IServiceProvider = OfficeSuite.DependencyInjection.IServiceProvider;
 
 namespace OfficeSuite.Tests.Mail
@@ -173,6 +175,7 @@ namespace OfficeSuite.Tests.Mail
                     new DataSource(sp.GetService<IStorageFileProvider>().GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
                     DataConnectionOptions.Blocking, sp.GetService<ILogger>()));
                 accountServices.AddSingleton<IAccountSettingsService, AccountSettingsService>();
+                accountServices.AddSingleton<IAccountEmailAddressService, AccountEmailAddressService>();
                 accountServices.AddSingleton<IOAuthAccessTokenProvider, OAuthAccessTokenProvider>();
                 accountServices.AddSingleton<IAccessToken, AccessTokenSource>();
                 provider = organizerScope.CreateChildScope<IMailAccount>(mailScope =>
@@ -190,6 +193,7 @@ namespace OfficeSuite.Tests.Mail
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new AccountSettingsStoreMigrationService(account, provider.GetService<IDbConnectionProvider>(), fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            Assert.All(new MailStoreTests.IndexMigration(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
             var settings = provider.GetService<IAccountSettingsService>();
             settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Imap);
             settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
@@ -287,6 +291,38 @@ namespace OfficeSuite.Tests.Mail
             SynchronizeUntil(mainThread, mailAccount, Flagged);
             Assert.True(Flagged());
             mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+            mailAccount.Dispose();
+        }
+
+        /// <summary>
+        /// The mail list's search (073's MailMessagesVirtualCollectionViewManager): the SQL that its SearchFolderHighlights
+        /// builds from the search text runs through the account's IAccount.Search on the account's index store.
+        /// </summary>
+        [Fact]
+        public void ImapAccount_FromTheRegistration_SearchFindsTheMessageWhoseIndexedSubjectHoldsTheWord()
+        {
+            using var mail = new DovecotServer();
+            var (provider, mailAccount) = ImapAccount(mail, "secret");
+            var store = provider.GetService<IMailAccountDbContext>();
+            var inbox = new Folder { Name = "INBOX" };
+            store.Folders.Insert(inbox);
+            var monday = new MailMessageSummary { FolderId = inbox.Id, Subject = "Minutes of Monday" };
+            var budget = new MailMessageSummary { FolderId = inbox.Id, Subject = "Budget for March" };
+            store.MailMessageSummaries.Insert(new[] { monday, budget });
+            provider.GetService<IMailAccountIndexDbContext>().SubjectIndexes.Insert(new[]
+            {
+                new MailMessageSubjectIndex { EntityId = monday.Id, Content = monday.Subject },
+                new MailMessageSubjectIndex { EntityId = budget.Id, Content = budget.Subject }
+            });
+            var options = new OfficeSuite.Organizer.Wpf.Data.SearchOptions { SearchText = "monday" };
+            var sql = new OfficeSuite.Organizer.Wpf.Services.SearchFolderHighlights(fixture.Logger, options).BuildSearchQuery(options.SearchText, new OfficeSuite.Mail.QueryLanguage.Mail.SqlQueryVisitor()).SqlQuery;
+            var query = new SearchServiceQuery(options.SearchText, sql, null);
+            Func<Account, ulong, ListItemId> item = (a, id) => new ListItemId(a, (int)id);
+
+            var search = ((IAccount)mailAccount).Search;
+
+            Assert.Equal(new[] { (int)monday.Id }, search.SearchAsync(query, LogicalOperator.And, item).Result.Select(i => i.Id));
+            Assert.Equal(new[] { (int)monday.Id }, search.SatisfiesSearch(new[] { item(account, budget.Id), item(account, monday.Id) }, query, LogicalOperator.And, item).Select(i => i.Id));
             mailAccount.Dispose();
         }
 

@@ -53,7 +53,7 @@ namespace OfficeSuite.Tests.Mail
         /// The index store's migration opens its file with the FTS5 entry point of the Windows interop library loaded;
         /// Debian's SQLite has FTS5 built in, so here the file is opened as the other stores are.
         /// </summary>
-        private sealed class IndexMigration(Account account, IDbConnectionProvider connectionProvider, ILogger logger, IStorageFileProvider fileProvider)
+        internal sealed class IndexMigration(Account account, IDbConnectionProvider connectionProvider, ILogger logger, IStorageFileProvider fileProvider)
             : MailAccountIndexMigrationService(account, connectionProvider, logger, fileProvider)
         {
             protected override SQLiteConnection CreateSQLiteConnection(string schema)

@@ -87,6 +87,7 @@ namespace OfficeSuite.Tests.Organizer.Exchange
                     new DataSource(sp.GetService<IStorageFileProvider>().GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
                     DataConnectionOptions.Blocking, sp.GetService<OfficeSuite.Framework.ILogger>()));
                 services.AddSingleton<IAccountSettingsService, AccountSettingsService>();
+                services.AddSingleton<IAccountEmailAddressService, AccountEmailAddressService>();
                 services.AddSingleton<IOAuthAccessTokenProvider, OAuthAccessTokenProvider>();
                 services.AddSingleton<IAccessToken, AccessTokenSource>();
                 services.AddSingleton<IExchangeSettings>(new ExchangeSettings());
