@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using OfficeSuite.Framework;
+using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Interfaces;
 using OfficeSuite.Mail.Core.ServiceInterfaces;
@@ -12,7 +13,8 @@ using IFolderStructure = OfficeSuite.Organizer.Core.Interfaces.IFolderStructure;
 namespace OfficeSuite.Organizer.Exchange.Data;
 
 /// <summary>
-/// Folder structure for a server account; no local-only folders are created.
+/// Folder structure for a server account; its one local folder is the account's root, under which the folder sync puts
+/// the server's folders.
 /// </summary>
 internal class ExchangeFolderStructure : BaseFolderStructure, IMailFolderStructure, IFolderStructure
 {
@@ -37,10 +39,13 @@ internal class ExchangeFolderStructure : BaseFolderStructure, IMailFolderStructu
     }
 
     /// <summary>
-    /// Intentionally empty: a server account keeps no local-only folders.
+    /// Makes the account's root folder, named after the account, where it is missing; local, so that the folder sync's
+    /// delete pass keeps it.
     /// </summary>
     public void EnsureLocalFolders()
     {
+        if (!MailAccountDbContext.Folders.AsEnumerable().Any(f => f.IsAccountRoot()))
+            MailAccountDbContext.Folders.Insert(new Folder { Name = accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAddress), Local = true, IsExpanded = true });
     }
 
     public override ulong GetRootFolderId(IEnumerable<Folder> allFolders)

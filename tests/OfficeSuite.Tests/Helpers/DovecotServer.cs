@@ -20,7 +20,8 @@ namespace OfficeSuite.Tests.Helpers
         private readonly string config;
 
         /// <param name="submissionRelayPort">where the submission service hands on what it is given (an SMTP server on 127.0.0.1)</param>
-        public DovecotServer(int submissionRelayPort = 25, bool selfSignedTls = false)
+        /// <param name="namespacePrefix">the personal namespace's prefix (e.g. "INBOX.", the folders then under INBOX, "." apart)</param>
+        public DovecotServer(int submissionRelayPort = 25, bool selfSignedTls = false, string namespacePrefix = "")
         {
             var probes = Enumerable.Range(0, 3).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
             probes.ForEach(p => p.Start());
@@ -77,6 +78,8 @@ service submission-login {{
 }}
 namespace inbox {{
   inbox = yes
+  prefix = {namespacePrefix}
+  separator = .
   mailbox Drafts {{
     special_use = \Drafts
   }}

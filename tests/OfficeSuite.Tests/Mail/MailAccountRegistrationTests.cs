@@ -313,6 +313,28 @@ namespace OfficeSuite.Tests.Mail
             mailAccount.Dispose();
         }
 
+        /// <summary>
+        /// A server whose personal namespace is "INBOX." (the other folders under INBOX): the account's root, which its
+        /// folder structure makes, stays over the folder syncs, with the INBOX under it.
+        /// </summary>
+        [Fact]
+        public void ImapAccount_OnAServerWhoseNamespaceIsINBOX_KeepsItsRootOverTheFolderSyncs()
+        {
+            using var mail = new DovecotServer(namespacePrefix: "INBOX.");
+            var (provider, mailAccount) = ImapAccount(mail, "secret");
+            int syncs = 0;
+            mailAccount.IsSynchronizingChanged += (sender, e) => { if (!mailAccount.IsSynchronizing) Interlocked.Increment(ref syncs); };
+            GoOnline(mainThread, mailAccount);
+            SynchronizeUntil(mainThread, mailAccount, () => Volatile.Read(ref syncs) >= 2);
+
+            var folders = provider.GetService<IMailAccountDbContext>().Folders.AsEnumerable().ToList();
+            var root = Assert.Single(folders, f => f.IsAccountRoot());
+            Assert.Equal("ann@example.org", root.Name);
+            Assert.Equal(root.Id, folders.Single(f => f.RemoteName == "INBOX").ParentFolderId);
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+            mailAccount.Dispose();
+        }
+
         [Fact]
         public void ImapAccount_FromTheRegistration_SendsTheMessageInItsOutbox_AndItReachesTheServer()
         {

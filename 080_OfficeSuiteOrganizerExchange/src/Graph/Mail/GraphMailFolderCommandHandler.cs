@@ -36,7 +36,6 @@ internal class GraphMailFolderCommandHandler(
     ILogger logger,
     GraphServiceClient client,
     Account account,
-    IAccountSettingsService accountSettingsService,
     IMailAccountDbContext store,
     IMailFolderStructure folderStructure,
     Pop3EntityFactory entityFactory,
@@ -64,12 +63,8 @@ internal class GraphMailFolderCommandHandler(
         foreach (string wellKnownName in WellKnownFolders.Keys)
             roles[(await client.Me.MailFolders[wellKnownName].GetAsync(cancellationToken: gracefulCancellationToken)).Id] = wellKnownName;
 
-        Folder root = store.Folders.Find(FolderColumn.ParentFolderId, null).SingleOrDefault();
-        if (root is null)
-        {
-            root = new Folder { Name = accountSettingsService.GetValue(MailAccountSettingsDefinitions.MailAddress), Local = true };
-            store.Folders.Insert(root);
-        }
+        // The account's root, which the folder structure makes.
+        Folder root = store.Folders.Find(FolderColumn.ParentFolderId, null).Single();
 
         var remoteIds = new HashSet<string>();
         var pending = new Queue<(MailFolder Remote, Folder Parent, string Path)>();

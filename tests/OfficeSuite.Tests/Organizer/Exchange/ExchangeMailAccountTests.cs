@@ -142,21 +142,26 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         {
             var provider = ExchangeAccountScope();
             var store = provider.GetService<IMailAccountDbContext>();
-            var root = new Folder { Name = "ann@example.org", Local = true };
-            store.Folders.Insert(root);
-            var inbox = new Folder { Name = "Inbox", RemoteId = "inbox-id", ParentFolderId = root.Id };
-            store.Folders.Insert(new[] { inbox, new Folder { Name = "Archive", RemoteId = "archive-id", ParentFolderId = root.Id } });
 
             // The account's services are made on the program's main thread, which its folder services belong to.
             var folderStructure = mainThread.Factory.StartNew(() => provider.GetService<IMailFolderStructure>()).Result;
+            var serverRoot = ServerFolder("root-id", "Top of Information Store", null, Ews.WellKnownFolderName.MsgFolderRoot);
+            var serverInbox = ServerFolder("inbox-id", "Inbox", "root-id", Ews.WellKnownFolderName.Inbox);
+            var serverOutbox = ServerFolder("outbox-id", "Outbox", "root-id", Ews.WellKnownFolderName.Outbox);
 
-            await new GivenServerTree(store, folderStructure, fixture.Logger,
-                ServerFolder("root-id", "Top of Information Store", null, Ews.WellKnownFolderName.MsgFolderRoot),
-                ServerFolder("inbox-id", "Inbox", "root-id", Ews.WellKnownFolderName.Inbox),
-                ServerFolder("outbox-id", "Outbox", "root-id", Ews.WellKnownFolderName.Outbox),
-                ServerFolder("projects-id", "Projects", "inbox-id")).SynchronizeAsync(CancellationToken.None, CancellationToken.None);
+            // The first sync puts the server's folders under the account's root, which the folder structure makes.
+            await new GivenServerTree(store, folderStructure, fixture.Logger, serverRoot, serverInbox, serverOutbox, ServerFolder("archive-id", "Archive", "root-id"))
+                .SynchronizeAsync(CancellationToken.None, CancellationToken.None);
+            var root = Assert.Single(store.Folders.AsEnumerable(), f => f.IsAccountRoot());
+            var inbox = store.Folders.AsEnumerable().Single(f => f.RemoteId == "inbox-id");
+            Assert.Equal(("ann@example.org", "root-id", (ulong?)root.Id), (root.Name, root.RemoteId, inbox.ParentFolderId));
+
+            await new GivenServerTree(store, folderStructure, fixture.Logger, serverRoot, serverInbox, serverOutbox, ServerFolder("projects-id", "Projects", "inbox-id"))
+                .SynchronizeAsync(CancellationToken.None, CancellationToken.None);
 
             var folders = store.Folders.AsEnumerable().ToList();
+            // The root stays over the syncs.
+            Assert.Equal(root.Id, Assert.Single(folders, f => f.IsAccountRoot()).Id);
             // The one outbox is the server's, where the outbox sender looks; no local one is made beside it.
             Assert.Equal("outbox-id", Assert.Single(folders, f => f.IsOutbox()).RemoteId);
             Assert.Equal(inbox.Id, folders.Single(f => f.RemoteId == "projects-id").ParentFolderId);

@@ -107,9 +107,10 @@ namespace OfficeSuite.Tests.Organizer.Graph
 
         /// <summary>
         /// The wizard's choice of Microsoft 365 (Graph) after the sign-in: its mail, calendar and contacts settings on the
-        /// server (here the stand-in's address), made into the account's configuration and created by the application.
+        /// server (here the stand-in's address), made into the account's configuration and created by the application;
+        /// <paramref name="listen"/> subscribes to the application before.
         /// </summary>
-        private (IMailApplication Application, Account Account, IServiceProvider AccountServices, ApplicationServiceScope Scope) AccountFromTheWizard()
+        private (IMailApplication Application, Account Account, IServiceProvider AccountServices, ApplicationServiceScope Scope) AccountFromTheWizard(Action<IMailApplication> listen = null)
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
@@ -134,6 +135,7 @@ namespace OfficeSuite.Tests.Organizer.Graph
             var context = new AccountConfigurationContextFactory(provider.GetService<ISignatureService>()).CreateAccountContext(wizard);
 
             var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+            listen?.Invoke(application);
             var creating = mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap();
             Assert.True(creating.Wait(TimeSpan.FromSeconds(60)));
             return (application, creating.Result, provider.GetService<ServiceProviderMap<Account>>()[creating.Result], scope);
@@ -169,7 +171,10 @@ namespace OfficeSuite.Tests.Organizer.Graph
         public void A_Microsoft_365_account_from_the_wizard_brings_its_folders_and_mail_and_sends_its_changes_and_mail_to_the_server()
         {
             Deliver("Minutes of Monday");
-            var (application, created, accountServices, _) = AccountFromTheWizard();
+            // The mail folder tree builds the account's root node when it is added.
+            Folder rootWhenAdded = null;
+            var (application, created, accountServices, _) = AccountFromTheWizard(made => made.AccountAdded += (sender, e) => rootWhenAdded = made.GetMailAccount(e.Account).Folders.RootFolder);
+            Assert.Equal("ann@example.org", rootWhenAdded?.Name);
             var mailAccount = Assert.IsType<GraphMailAccount>(application.GetMailAccount(created));
             MailAccountRegistrationTests.GoOnline(mainThread, mailAccount);
             Wait(mainThread.Factory.StartNew(() => mailAccount.SynchronizeAsync(CancellationToken.None)).Unwrap());
@@ -177,6 +182,8 @@ namespace OfficeSuite.Tests.Organizer.Graph
             var store = accountServices.GetService<ServiceProviderMap<AccountType>>()[AccountType.Mail].GetService<IMailAccountDbContext>();
             var folders = store.Folders.AsEnumerable().ToList();
             var inbox = Assert.Single(folders, f => f.FolderAttributes == MailFolderAttributes.Inbox);
+            // The server's folders come under that root.
+            Assert.Equal(rootWhenAdded.Id, inbox.ParentFolderId);
             var sent = Assert.Single(folders, f => f.FolderAttributes == MailFolderAttributes.Sent);
             var archive = Call(HttpMethod.Post, "mailFolders/msgfolderroot/childFolders", "{\"displayName\":\"Archive\"}");
             // The server's outbox is the account's one outbox.

@@ -36,12 +36,12 @@ internal class ImapFolderStructure : BaseFolderStructure, IMailFolderStructure, 
 
 	/// <summary>
 	/// Makes the account's root folder, named after the account, where it is missing; the server's folders come under it
-	/// at the folder sync.
+	/// at the folder sync, which keeps it as a local folder (a namespace such as "INBOX." is a folder of its own under it).
 	/// </summary>
 	public void EnsureLocalFolders()
 	{
 		if (!MailAccountDbContext.Folders.AsEnumerable().Any(f => f.IsAccountRoot()))
-			MailAccountDbContext.Folders.Insert(new Folder { Name = accountSettingsService.GetValue<string>(OfficeSuite.Mail.Common.MailAccountSettingsDefinitions.MailAddress), IsExpanded = true });
+			MailAccountDbContext.Folders.Insert(new Folder { Name = accountSettingsService.GetValue<string>(OfficeSuite.Mail.Common.MailAccountSettingsDefinitions.MailAddress), Local = true, IsExpanded = true });
 	}
 
 	public override ulong CreateNewFolder(string folderName, ulong parentFolderId)
