@@ -225,6 +225,44 @@ namespace OfficeSuite.Tests.Organizer
         }
 
         /// <summary>
+        /// The finish page's "Add calendar account" after the manual setup: the CalDAV server and login that the calendar
+        /// page takes (the local radicale, tested there) lead back to Finish, which gives the account that calendar in place
+        /// of the one on the device, with its root folder when the account's listeners hear of it again.
+        /// </summary>
+        [Fact]
+        public void A_calendar_added_on_the_finish_page_becomes_the_accounts_caldav_calendar()
+        {
+            using var mail = new DovecotServer();
+            using var dav = new RadicaleServer();
+            var (provider, container) = Started();
+            using var _ = container;
+            var wizard = SetUpManually(provider, mail);
+            var finish = (FinishPage)wizard.CurrentWizardPage;
+            WaitFor(() => finish.CanGoToInbox, "the account's first finish");
+            var application = provider.GetService<IApplication>();
+            var heard = new System.Collections.Concurrent.ConcurrentQueue<(OfficeSuite.Calendar.Common.Enums.CalendarAccountType, object)>();
+            application.AccountAdded += (sender, e) =>
+            {
+                var calendar = application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(e.Account);
+                heard.Enqueue((calendar.CalendarAccountType, calendar.Folders.GetRootFolder()));
+            };
+
+            mainThread.Factory.StartNew(() => finish.AddCalendarAccountCommand.Execute()).Wait();
+            WaitFor(() => wizard.CurrentWizardPageType == AccountWizardPage.CalendarCredentials, "the calendar page");
+            Next(wizard, page =>
+            {
+                var calendarPage = (CalendarCredentialsPage)page;
+                (calendarPage.ServerUrl, calendarPage.Username, calendarPage.Password) = (dav.Url + "ann/", "ann", "secret");
+            }, AccountWizardPage.Finish);
+            WaitFor(() => !heard.IsEmpty && !((FinishPage)wizard.CurrentWizardPage).IsLoading, "the account's calendar on the server");
+
+            var (type, root) = Assert.Single(heard);
+            Assert.Equal(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav, type);
+            Assert.NotNull(root);
+            Assert.Equal(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav, application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(wizard.Account).CalendarAccountType);
+        }
+
+        /// <summary>
         /// A new mail of the account that the wizard set up, composed and sent as the compose window's Send does it
         /// (ComposeEmailViewModel's load, save and send, through the composition services that the mail core registers;
         /// the view model itself is WPF's, its constructor on WindowsBase's WeakEventManager, which Mono has not): the

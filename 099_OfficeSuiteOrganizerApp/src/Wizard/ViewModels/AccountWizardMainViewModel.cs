@@ -175,8 +175,8 @@ public class AccountWizardMainViewModel : MainWizardViewModel<AccountWizardPage,
                 logger.LogInfo("AccountWizard - getting calendar configuration");
 
                 // Only an existing account being set up again as Exchange gets its calendar
-                // replaced.
-                bool calendarEnabled = context.AccountConfigurations.Any(x => x is MailAccountConfiguration { MailAccountType: Mail.Common.Enums.MailAccountType.Exchange });
+                // replaced, or one given a calendar on a server (the Finish page's "Add calendar account").
+                bool calendarEnabled = context.AccountConfigurations.Any(x => x is MailAccountConfiguration { MailAccountType: Mail.Common.Enums.MailAccountType.Exchange } or CalendarAccountConfiguration { CalendarAccountType: not Calendar.Common.Enums.CalendarAccountType.Local });
                 if (calendarEnabled)
                 {
                     logger.LogInfo("AccountWizard - application.GetAccount");

@@ -345,7 +345,8 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// <summary>
         /// A reconfigured account (the account settings' and the Graph reconnect dialog's path): the new configuration
         /// is written into its settings, and the account is added again, over its own stores, with the mail account
-        /// that it now names.
+        /// that it now names, and with the roots of the calendar and address book that it gains when its listeners hear
+        /// of it.
         /// </summary>
         [Fact]
         public void A_reconfigured_account_is_added_again_with_the_mail_account_its_new_configuration_names()
@@ -354,10 +355,15 @@ namespace OfficeSuite.Tests.Organizer.Shell
             using var _ = container;
             var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>())
                 .CreateAccountContext(OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup());
+            var rootsWhenAdded = new System.Collections.Generic.List<object>();
+            application.AccountAdded += (sender, e) => rootsWhenAdded.AddRange(new object[] {
+                application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(e.Account).Folders.GetRootFolder(), application.GetAccount<IContactsAccount>(e.Account).Folders.GetRootFolder() });
 
             var reconfiguring = mainThread.Factory.StartNew(() => application.ReconfigureAccount(account, context)).Unwrap();
             Assert.True(reconfiguring.Wait(TimeSpan.FromSeconds(60)));
 
+            Assert.Equal(2, rootsWhenAdded.Count);
+            Assert.All(rootsWhenAdded, Assert.NotNull);
             Assert.Equal(new[] { account }, application.AllAccounts);
             Assert.IsType<Pop3MailAccount>(application.GetMailAccount(account));
         }

@@ -579,7 +579,8 @@ namespace OfficeSuite.Organizer.Shell
         /// <summary>
         /// The new configuration is written into the account's settings and the account is added again, so that its
         /// organizer account loads the kinds that they now name; the removed one lets its stores go first, as a
-        /// deleted account's does, for the new one to open them.
+        /// deleted account's does, for the new one to open them. The new one is added and run as a created account is
+        /// (the local folders of its new kinds, such as a new calendar's root, and its local services).
         /// </summary>
         public async Task ReconfigureAccount(Account account, AccountConfigurationContext context)
         {
@@ -588,7 +589,9 @@ namespace OfficeSuite.Organizer.Shell
             await RemoveAccountAsync(account);
             if (previous != null)
                 await previous.DisconnectFromDatabaseAsync();
-            AddAccount(account);
+            IOrganizerAccount organizerAccount = organizerAccountFactory(account);
+            Add(organizerAccount, run: true);
+            await organizerAccount.StartLocalServicesAsync();
         }
 
         /// <summary>
