@@ -227,7 +227,8 @@ namespace OfficeSuite.Tests.Organizer
         /// <summary>
         /// The finish page's "Add calendar account" after the manual setup: the CalDAV server and login that the calendar
         /// page takes (the local radicale, tested there) lead back to Finish, which gives the account that calendar in place
-        /// of the one on the device, with its root folder when the account's listeners hear of it again.
+        /// of the one on the device, with its root folder when the account's listeners hear of it again, and its folders
+        /// synced from the server (the root is the user's calendar home there).
         /// </summary>
         [Fact]
         public void A_calendar_added_on_the_finish_page_becomes_the_accounts_caldav_calendar()
@@ -260,6 +261,7 @@ namespace OfficeSuite.Tests.Organizer
             Assert.Equal(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav, type);
             Assert.NotNull(root);
             Assert.Equal(OfficeSuite.Calendar.Common.Enums.CalendarAccountType.CalDav, application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(wizard.Account).CalendarAccountType);
+            Assert.Equal("/ann/", application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(wizard.Account).Folders.GetRootFolder().RemoteId);
         }
 
         /// <summary>

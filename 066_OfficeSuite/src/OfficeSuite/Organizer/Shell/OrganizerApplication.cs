@@ -580,18 +580,24 @@ namespace OfficeSuite.Organizer.Shell
         /// The new configuration is written into the account's settings and the account is added again, so that its
         /// organizer account loads the kinds that they now name; the removed one lets its stores go first, as a
         /// deleted account's does, for the new one to open them. The new one is added and run as a created account is
-        /// (the local folders of its new kinds, such as a new calendar's root, and its local services).
+        /// (the local folders of its new kinds, such as a new calendar's root, and its local services), stays the default
+        /// account if it was, and goes online when the application is, as the removed one was, for its kinds to sync.
         /// </summary>
         public async Task ReconfigureAccount(Account account, AccountConfigurationContext context)
         {
             Configure(account, context);
             IOrganizerAccount previous = FindOrganizerAccount(account);
+            bool wasDefault = DefaultAccount == account;
             await RemoveAccountAsync(account);
             if (previous != null)
                 await previous.DisconnectFromDatabaseAsync();
             IOrganizerAccount organizerAccount = organizerAccountFactory(account);
             Add(organizerAccount, run: true);
+            if (wasDefault)
+                DefaultAccount = account;
             await organizerAccount.StartLocalServicesAsync();
+            if (IsOnline)
+                await TryStartRemoteServices(account);
         }
 
         /// <summary>
