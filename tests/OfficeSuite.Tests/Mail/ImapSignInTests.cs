@@ -117,6 +117,8 @@ namespace OfficeSuite.Tests.Mail
             services.AddTransient<IAccountCredentials, AccountCredentials>();
             services.AddTransient<ICertificatesSettingsHelper, CertificatesSettingsHelper>();
             services.AddSingleton<ImapConnection>();
+            // The account's indexer, to which the folder syncs hand the messages that they store (nothing here searches).
+            services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
             IServiceProvider provider = accountServices == null ? scope.BuildContainer().ServiceProvider : scope.CreateChildScope(accountServices);
 
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
@@ -363,7 +365,7 @@ namespace OfficeSuite.Tests.Mail
             var mailAccount = new ImapMailAccount(account, null, null, provider.GetService<IAccountSettingsService>(), fixture.Logger, spooler, provider.GetService<IOutboundSpooler>(),
                 null, mainThread, provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IFolderDataService>(), provider.GetService<IMailFolderStructure>(), null,
                 provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>(), null, null, null, provider.GetService<IObservable<OfficeSuite.Organizer.Core.Messages.ActivityInfo>>(),
-                provider.GetService<IMailAccountIndexDbContext>(), provider.GetService<IAccountCredentials>(), null, null, null, new OfficeSuite.Organizer.Core.EventsBuffer(),
+                provider.GetService<IMailAccountIndexDbContext>(), provider.GetService<IAccountCredentials>(), null, provider.GetService<IMailAccountIndexer>(), null, new OfficeSuite.Organizer.Core.EventsBuffer(),
                 fixture.Settings, null, null, provider.GetService<IMailSynchronizator>(), null, new OfficeSuite.Mail.Core.Services.NullMailMessageThreadProcessor(), null, null, provider.GetService<IMailAccountPartContentDbContext>(),
                 provider.GetService<IMailAccountDbContext>(), null, null);
             return (provider, mailAccount);
@@ -447,7 +449,7 @@ namespace OfficeSuite.Tests.Mail
             var mailAccount = new Pop3MailAccount(account, null, null, provider.GetService<IAccountSettingsService>(), fixture.Logger, provider.GetService<IInboundSpooler>(),
                 provider.GetService<IOutboundSpooler>(), null, mainThread, null, provider.GetService<IMailFolderStructure>(), null,
                 provider.GetService<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>(), null, null, null, null, provider.GetService<IMailAccountIndexDbContext>(),
-                provider.GetService<IAccountCredentials>(), null, null, null, new OfficeSuite.Organizer.Core.EventsBuffer(), fixture.Settings, null, null,
+                provider.GetService<IAccountCredentials>(), null, provider.GetService<IMailAccountIndexer>(), null, new OfficeSuite.Organizer.Core.EventsBuffer(), fixture.Settings, null, null,
                 provider.GetService<IMailSynchronizator>(), null, new OfficeSuite.Mail.Core.Services.NullMailMessageThreadProcessor(), null, null, provider.GetService<IMailAccountPartContentDbContext>(), provider.GetService<IMailAccountDbContext>(), null, null);
             return (provider, mailAccount);
         }

@@ -161,7 +161,7 @@ namespace OfficeSuite.Tests.Mail
             return scope;
         }
 
-        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password)
+        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password, bool indexer = false)
         {
             var scope = ApplicationServices(fixture, mainThread);
             IServiceProvider provider = null;
@@ -184,9 +184,12 @@ namespace OfficeSuite.Tests.Mail
                     var handlers = new CommandHandlerMapRegistrator();
                     handlers.RegisterImapCommandHandlerMappings();
                     mailScope.Services.AddSingleton(handlers.BuildProvider());
-                    // 073's account registration gives an IMAP account its MailAccountIndexer, whose full-text index store
-                    // loads FTS5 from the native SQLite interop library, which has no Linux build.
-                    mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+                    // 073's account registration gives an IMAP account its MailAccountIndexer (on Debian's SQLite, whose FTS5 is
+                    // built in); the tests that do not search take the null one.
+                    if (indexer)
+                        mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Wpf.Services.MailAccountIndexer>();
+                    else
+                        mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
                 });
             });
 
@@ -323,6 +326,41 @@ namespace OfficeSuite.Tests.Mail
 
             Assert.Equal(new[] { (int)monday.Id }, search.SearchAsync(query, LogicalOperator.And, item).Result.Select(i => i.Id));
             Assert.Equal(new[] { (int)monday.Id }, search.SatisfiesSearch(new[] { item(account, budget.Id), item(account, monday.Id) }, query, LogicalOperator.And, item).Select(i => i.Id));
+            mailAccount.Dispose();
+        }
+
+        /// <summary>
+        /// The account's indexer, started with its local services: a message that a folder sync stores after the indexer's
+        /// first pass (three seconds after its start) is indexed, the account tells of it for the search lists, and the mail
+        /// list's search finds it by its subject and its sender.
+        /// </summary>
+        [Fact]
+        public void ImapAccount_WithItsIndexer_IndexesTheMessageThatTheFolderSyncStores()
+        {
+            using var mail = new DovecotServer();
+            var (provider, mailAccount) = ImapAccount(mail, "secret", indexer: true);
+            var indexed = new ManualResetEventSlim();
+            mailAccount.MailMessagesIndexed += (sender, e) => { if (e.Messages.Any(m => m.Subject == "Minutes of Monday")) indexed.Set(); };
+            mainThread.Factory.StartNew(() => mailAccount.StartLocalServicesAsync(CancellationToken.None)).Unwrap().Wait();
+            // The indexer's first pass, over the empty store.
+            Thread.Sleep(4000);
+            using var other = Deliver(mail, "Minutes of Monday");
+            GoOnline(mainThread, mailAccount);
+            var store = provider.GetService<IMailAccountDbContext>();
+            SynchronizeUntil(mainThread, mailAccount, () => InboxHasMail(store));
+
+            Assert.True(indexed.Wait(TimeSpan.FromSeconds(30)));
+            int Found(string text)
+            {
+                var options = new OfficeSuite.Organizer.Wpf.Data.SearchOptions { SearchText = text };
+                var sql = new OfficeSuite.Organizer.Wpf.Services.SearchFolderHighlights(fixture.Logger, options).BuildSearchQuery(text, new OfficeSuite.Mail.QueryLanguage.Mail.SqlQueryVisitor()).SqlQuery;
+                return ((IAccount)mailAccount).Search.SearchAsync(new SearchServiceQuery(text, sql, null), LogicalOperator.And, (a, id) => new ListItemId(a, (int)id)).Result.Count();
+            }
+            // By its subject and by its sender's name.
+            Assert.Equal(1, Found("monday"));
+            Assert.Equal(1, Found("bob"));
+            mainThread.Factory.StartNew(() => mailAccount.StopLocalServicesAsync(CancellationToken.None)).Unwrap().Wait();
+            mainThread.Factory.StartNew(() => mailAccount.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
             mailAccount.Dispose();
         }
 

@@ -135,6 +135,7 @@ namespace OfficeSuite.Mail.Core
             mailAccountDbContext.MailMessageSummaries.ModifiedItemIds += MailMessageSummaries_ModifiedItemIds;
             mailAccountDbContext.MailMessageSummaries.RemovedItems += MailMessageSummaries_RemovedItems;
             mailAccountDbContext.WriteLockReleased += MailAccountDbContext_WriteLockReleased;
+            mailAccountIndexer.MessageIdsIndexed += MailAccountIndexer_MessageIdsIndexed;
 
             activitySubscription = activityObservable?.Subscribe(OnActivityEvent);
         }
@@ -558,6 +559,16 @@ namespace OfficeSuite.Mail.Core
             AddToEventsBuffer(new Messages.MailMessagesCreated { Messages = mailAccountDbContext.MailMessageSummaries.Find(e.Ids) });
         }
 
+        /// <summary>
+        /// Messages that the indexer has taken into the search index are told on the main thread, so that a search list
+        /// takes in those that now match.
+        /// </summary>
+        private void MailAccountIndexer_MessageIdsIndexed(object sender, Messages.MailMessageIdsIndexed e)
+        {
+            var messages = mailAccountDbContext.MailMessageSummaries.Find(e.MessageIds.ToList());
+            DispatcherInvokeIfNecessary(() => MailMessagesIndexed?.Invoke(this, new Messages.MailMessagesIndexed { Messages = messages }));
+        }
+
         private void MailMessageSummaries_ModifiedItemIds(object sender, DataItemsChangedEventArgs<MailMessageSummaryColumn> e)
         {
             var messages = mailAccountDbContext.MailMessageSummaries.Find(e.GroupValuesById.Keys.ToList());
@@ -649,6 +660,7 @@ namespace OfficeSuite.Mail.Core
                 mailAccountDbContext.MailMessageSummaries.ModifiedItemIds -= MailMessageSummaries_ModifiedItemIds;
                 mailAccountDbContext.MailMessageSummaries.RemovedItems -= MailMessageSummaries_RemovedItems;
                 mailAccountDbContext.WriteLockReleased -= MailAccountDbContext_WriteLockReleased;
+                mailAccountIndexer.MessageIdsIndexed -= MailAccountIndexer_MessageIdsIndexed;
                 activitySubscription?.Dispose();
             }
 

@@ -16,7 +16,8 @@ namespace OfficeSuite.Mail.Core.Imap.Handlers;
 
 /// <summary>
 /// Brings one folder of the server into the account's store: messages gone from the server are removed, new ones are
-/// stored with their parts, and the server's flags of the others become their original flags.
+/// stored with their parts and addresses and handed to the account's indexer, and the server's flags of the others
+/// become their original flags.
 /// </summary>
 internal class SyncFolderServerToClientCommandHandler : FolderCommandHandlerBase<SyncFolderServerToClientCommand, ImapCommandExecutionContext>
 {
@@ -29,11 +30,13 @@ internal class SyncFolderServerToClientCommandHandler : FolderCommandHandlerBase
 
     private readonly IMailAccountDbContext store;
     private readonly IObserver<SpoolerFolderSynchronizationCompleted> folderSynchronizationCompletedObserver;
+    private readonly IMailAccountIndexer indexer;
 
-    public SyncFolderServerToClientCommandHandler(IMailAccountDbContext store, IObserver<SpoolerFolderSynchronizationCompleted> folderSynchronizationCompletedObserver)
+    public SyncFolderServerToClientCommandHandler(IMailAccountDbContext store, IObserver<SpoolerFolderSynchronizationCompleted> folderSynchronizationCompletedObserver, IMailAccountIndexer indexer)
     {
         this.store = store;
         this.folderSynchronizationCompletedObserver = folderSynchronizationCompletedObserver;
+        this.indexer = indexer;
     }
 
     public override Task ExecuteInternal(SyncFolderServerToClientCommand command, ImapCommandExecutionContext context,
@@ -69,6 +72,7 @@ internal class SyncFolderServerToClientCommandHandler : FolderCommandHandlerBase
             store.MailMessageSummaries.Delete(deleted);
         }
 
+        var added = new List<ulong>();
         foreach (var remote in remoteMessages)
         {
             gracefulCancellationToken.ThrowIfCancellationRequested();
@@ -105,8 +109,19 @@ internal class SyncFolderServerToClientCommandHandler : FolderCommandHandlerBase
                 OriginalFlags = flags,
             };
             store.MailMessageSummaries.Insert(summary);
-            SaveParts(summary, remoteFolder.GetMessage(remote.UniqueId, shutdownCancellationToken));
+            var message = remoteFolder.GetMessage(remote.UniqueId, shutdownCancellationToken);
+            SaveParts(summary, message);
+            // Its senders and recipients, which the search index reads, as the POP3 sync stores them.
+            foreach (var address in BaseEntityFactory.CreateMailMessageSummary(null, message, []).Addresses)
+            {
+                address.SummaryId = summary.Id;
+                store.MailMessageAddresses.Insert(address);
+            }
+            added.Add(summary.Id);
         }
+
+        // The account's indexer takes the new messages, with their parts, into the search index.
+        indexer.WakeUp(added);
 
         // The spooler hands the completed sync on to the account, with the date before it: what came after is new. The
         // account raises it when the folder's write below releases the store.

@@ -41,6 +41,7 @@ internal partial class Pop3SyncFolderServerToClientCommandHandler
         var inboxFolder = folders.Find(folders.InboxFolder.Id);
         var tempFolder = folders.TempFolder;
 
+        var added = new List<ulong>();
         foreach (var remoteUid in remoteUidsToInsert)
         {
             gracefulCancellationToken.ThrowIfCancellationRequested();
@@ -56,7 +57,11 @@ internal partial class Pop3SyncFolderServerToClientCommandHandler
             summary.FolderId = inboxFolder.Id;
             summary.RemoteFolderId = inboxFolder.Id;
             mailAccountDbContext.MailMessageSummaries.Update(summary);
+            added.Add(summary.Id);
         }
+
+        // The account's indexer takes the new messages, with their parts, into the search index.
+        indexer.WakeUp(added);
 
         var previousSyncDate = inboxFolder.LastSyncDateUtc;
 

@@ -37,6 +37,7 @@ internal partial class Pop3SyncFolderServerToClientCommandHandler : ICommandHand
     private readonly IGlobalSettings globalSettings;
     private readonly Account account;
     private readonly Pop3EntityFactory pop3EntityFactory;
+    private readonly IMailAccountIndexer indexer;
 
     public Pop3SyncFolderServerToClientCommandHandler(
         ILogger logger,
@@ -47,6 +48,7 @@ internal partial class Pop3SyncFolderServerToClientCommandHandler : ICommandHand
         IObserver<SpoolerFolderSynchronizationCompleted> folderSynchronizationCompletedObserver,
         IGlobalSettings globalSettings,
         Account account,
+        IMailAccountIndexer indexer,
         Pop3EntityFactory pop3EntityFactory
         )
     {
@@ -59,6 +61,7 @@ internal partial class Pop3SyncFolderServerToClientCommandHandler : ICommandHand
         this.globalSettings = globalSettings;
         this.account = account;
         this.pop3EntityFactory = pop3EntityFactory;
+        this.indexer = indexer;
     }
 
 }
