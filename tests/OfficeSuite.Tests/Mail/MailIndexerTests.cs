@@ -128,6 +128,9 @@ namespace OfficeSuite.Tests.Mail
                 + "<style>p { color: red }</style><script>var x = 1;</script>one<br>two<span>three</span><p>four</p>five</body></html>");
 
             Assert.Equal(new[] { "one", "twothree", "four", "five" }, text.Replace("\r\n", "\n").Split('\n'));
+            // A plain-text body (073's MailAccountIndexer, 003's AppointmentsIndexer) and a fragment have no body tag.
+            Assert.Equal("Lunch at noon", new HtmlTidy().HtmlToText("Lunch at noon"));
+            Assert.Equal("Lunch on Tuesday", new HtmlTidy().HtmlToText("<div>Lunch on Tuesday</div>"));
         }
     }
 }
