@@ -1,15 +1,33 @@
+using MiraLor;
 using System.Windows.Controls;
+using Telerik.Windows.Controls;
 
 namespace PDFCommon.Views
 {
-    /// <summary>
-    /// The PDF programs' document protection part of the file menu's info page (PdfFactoryCreatorClass hands it out).
-    /// </summary>
     public partial class PdfFileMenuInfoDocumentProtection : UserControl
     {
+        /// <summary>
+        /// Clearing the selection lets the same entry be picked again. The SelectionChanged this
+        /// raises has no added items, so the check above skips it.
+        /// </summary>
         public PdfFileMenuInfoDocumentProtection()
         {
             InitializeComponent();
+        }
+
+
+        private void xRadListBoxSubMenu_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0)
+            {
+                FileMenuWindowViewModel ViewModel = this.ParentOfType<FileMenuControl>()?.DataContext as FileMenuWindowViewModel;
+                if (ViewModel != null)
+                {
+                    ViewModel.Close();
+                }
+
+                xRadListBoxSubMenu.SelectedIndex = -1;
+            }
         }
     }
 }
