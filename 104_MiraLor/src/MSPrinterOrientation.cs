@@ -1,13 +1,13 @@
 namespace MiraLor
 {
     /// <summary>
-    /// The print dialog's orientation values: Portrait and Landscape are the 0 and 1 that FileMenuPrintViewModel's
-    /// Orientation holds; Auto leaves the orientation to the printer.
+    /// The PDF print page's orientation values, in the order of PdfPrintViewModel's orientation list and
+    /// ConvertIndexToPageOrientation: Auto, which leaves the orientation to the printer, then Portrait and Landscape.
     /// </summary>
     public enum MSPrinterOrientation
     {
-        Portrait = 0,
-        Landscape = 1,
-        Auto = 2
+        Auto = 0,
+        Portrait = 1,
+        Landscape = 2
     }
 }
