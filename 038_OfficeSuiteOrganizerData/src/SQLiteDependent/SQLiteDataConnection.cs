@@ -200,8 +200,7 @@ internal class SQLiteDataConnection : IDisposable
 		}
 		if (options.HasFlag(DataConnectionOptions.LoadFts5))
 		{
-			// The FTS5 extension is loaded only when the LoadFts5 option is set.
-			sQLiteConnection.LoadExtension("SQLite.Interop.dll", "sqlite3_fts5_init");
+			// The SQLite that System.Data.SQLite loads has FTS5 built in.
 		}
 		if (!readOnly)
 		{

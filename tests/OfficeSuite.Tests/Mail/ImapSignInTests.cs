@@ -691,6 +691,7 @@ namespace OfficeSuite.Tests.Mail
             handlers.Map<DeleteFolderCommand, OfficeSuite.Mail.Core.Imap.Handlers.NewDependentCommandHandlers.DeleteFolderCommandHandler>();
             services.AddSingleton(handlers.BuildProvider());
             services.AddTransient<OfficeSuite.Organizer.Core.Sync.Execution.ICommandBus, OfficeSuite.Organizer.Core.Sync.Execution.CommandBus>();
+            // The indexer to which the handlers hand the messages that they store, as in AccountServices (nothing here searches).
             services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
             services.AddSingleton<IMailMessageContentDecoder, MailMessageContentDecoder>();
             services.AddSingleton<IFailedOutboxMessagesService, FailedOutboxMessagesService>();

@@ -17,7 +17,6 @@ using OfficeSuite.Mail.Core.Configuration;
 using OfficeSuite.Mail.Storage;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
-using OfficeSuite.Mail.Storage.Migrations;
 using OfficeSuite.OAuth2;
 using OfficeSuite.OAuth2.Providers;
 using OfficeSuite.Organizer.Common.Enums;
@@ -151,17 +150,10 @@ namespace OfficeSuite.Tests.Mail
             services.AddOrganizerPresentationServices();
             services.AddSingleton<IDispatcher>(new MainThreadDispatcher(mainThread));
             services.AddSingleton<IUserManager>(new FreeUserManager());
-            // A calendar account's full-text index store, which its scope opens with FTS5 from the native SQLite interop
-            // library (no Linux build): here without it, beside the calendar store that it attaches (nothing here searches).
-            services.AddTransient(provider => new OfficeSuite.Calendar.Storage.Persistance.CalendarAccountIndexDbContext(
-                new DataSource(fixture.FileProvider.GetAccountStoreFileName(provider.GetService<Account>(), DbContextType.CalendarAccountIndexStore, "main"), "CalendarAccountIndexStore"),
-                DataConnectionOptions.Blocking, provider.GetService<Account>(), fixture.Logger,
-                new DataSource(fixture.FileProvider.GetAccountStoreFileName(provider.GetService<Account>(), DbContextType.CalendarAccountStore, "main"), "CalendarAccountStore"),
-                Enumerable.Empty<OfficeSuite.Organizer.Data.Functions.IDbFunction>()));
             return scope;
         }
 
-        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password, bool indexer = false)
+        private (IServiceProvider Provider, IMailAccount Account) ImapAccount(DovecotServer mail, string password)
         {
             var scope = ApplicationServices(fixture, mainThread);
             IServiceProvider provider = null;
@@ -184,19 +176,15 @@ namespace OfficeSuite.Tests.Mail
                     var handlers = new CommandHandlerMapRegistrator();
                     handlers.RegisterImapCommandHandlerMappings();
                     mailScope.Services.AddSingleton(handlers.BuildProvider());
-                    // 073's account registration gives an IMAP account its MailAccountIndexer (on Debian's SQLite, whose FTS5 is
-                    // built in); the tests that do not search take the null one.
-                    if (indexer)
-                        mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Wpf.Services.MailAccountIndexer>();
-                    else
-                        mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+                    // 073's account registration gives an IMAP account its MailAccountIndexer.
+                    mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Wpf.Services.MailAccountIndexer>();
                 });
             });
 
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new AccountSettingsStoreMigrationService(account, provider.GetService<IDbConnectionProvider>(), fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
-            Assert.All(new MailStoreTests.IndexMigration(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            Assert.All(new MailAccountIndexMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
             var settings = provider.GetService<IAccountSettingsService>();
             settings.SetValue(MailAccountSettingsDefinitions.MailAccountType, MailAccountType.Imap);
             settings.SetValue(MailAccountSettingsDefinitions.MailAddress, "ann@example.org");
@@ -338,7 +326,7 @@ namespace OfficeSuite.Tests.Mail
         public void ImapAccount_WithItsIndexer_IndexesTheMessageThatTheFolderSyncStores()
         {
             using var mail = new DovecotServer();
-            var (provider, mailAccount) = ImapAccount(mail, "secret", indexer: true);
+            var (provider, mailAccount) = ImapAccount(mail, "secret");
             var indexed = new ManualResetEventSlim();
             mailAccount.MailMessagesIndexed += (sender, e) => { if (e.Messages.Any(m => m.Subject == "Minutes of Monday")) indexed.Set(); };
             mainThread.Factory.StartNew(() => mailAccount.StartLocalServicesAsync(CancellationToken.None)).Unwrap().Wait();

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.Text;
 using OfficeSuite.DependencyInjection;
 using OfficeSuite.DependencyInjection.UnityAdapter;
@@ -18,10 +17,7 @@ using OfficeSuite.Organizer.Core;
 using OfficeSuite.Organizer.Core.Data;
 using OfficeSuite.Organizer.Storage;
 using OfficeSuite.Organizer.Storage.Entities;
-using OfficeSuite.Organizer.Storage.Enums;
-using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Organizer.Storage.Migrations;
-using OfficeSuite.Storage;
 using OfficeSuite.Tests.Organizer.Storage;
 using Xunit;
 using Account = OfficeSuite.Organizer.Common.Data.Account;
@@ -44,21 +40,10 @@ namespace OfficeSuite.Tests.Mail
         {
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
-            Assert.All(new IndexMigration(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            Assert.All(new MailAccountIndexMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
         }
 
         public void Dispose() => fixture.Dispose();
-
-        /// <summary>
-        /// The index store's migration opens its file with the FTS5 entry point of the Windows interop library loaded;
-        /// Debian's SQLite has FTS5 built in, so here the file is opened as the other stores are.
-        /// </summary>
-        internal sealed class IndexMigration(Account account, IDbConnectionProvider connectionProvider, ILogger logger, IStorageFileProvider fileProvider)
-            : MailAccountIndexMigrationService(account, connectionProvider, logger, fileProvider)
-        {
-            protected override SQLiteConnection CreateSQLiteConnection(string schema)
-                => (SQLiteConnection)dbConnectionProvider.GetConnection(storageFileProvider.GetAccountStoreFileName(account, DbContextType.MailAccountIndexStore, schema), new DbConnectionParams());
-        }
 
         /// <summary>
         /// A fresh account scope, as the program makes one an account: its contexts open the account's files anew.

@@ -46,11 +46,10 @@ namespace OfficeSuite.Tests.Organizer
         private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container) Started()
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
-            // 073's account registration indexes an IMAP account with an indexer that stays out of the build.
-            scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+            // 073's registrations, which give each mail account the indexer of its kind (an IMAP account's MailAccountIndexer).
+            OfficeSuite.Mail.Wpf.RegistrationExtensions.AddMailPresentationServices(scope.Services);
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
-            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new OrganizerShellRegistrationTests.AccountStores(fixture));
             scope.Services.AddOrganizerPresentationServices();
             // The program's main thread (005's dispatcher is WPF's, which Mono has not): a thread of the test's own; and the
             // user of the free tier (005's user manager asks the account service).

@@ -65,16 +65,6 @@ namespace OfficeSuite.Tests.Calendar.Storage
             public string GetCurrentAccountDisplayName() => "Me";
         }
 
-        /// <summary>
-        /// As in MailStoreTests: Debian's SQLite has FTS5 built in, so the index file is opened as the other stores are.
-        /// </summary>
-        private sealed class IndexMigration(Account account, IDbConnectionProvider connectionProvider, ILogger logger, IStorageFileProvider fileProvider)
-            : CalendarAccountIndexStoreMigrationService(account, connectionProvider, logger, fileProvider)
-        {
-            protected override System.Data.SQLite.SQLiteConnection CreateSQLiteConnection(string schema)
-                => (System.Data.SQLite.SQLiteConnection)dbConnectionProvider.GetConnection(storageFileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountIndexStore, schema), new OfficeSuite.Storage.DbConnectionParams());
-        }
-
         private Folder AddFolder(string name, ulong? parentId = null)
         {
             var folder = new Folder { Name = name, Local = true, ParentFolderId = parentId, IsChecked = true, Components = CalendarComponents.VEvent };
@@ -109,14 +99,9 @@ namespace OfficeSuite.Tests.Calendar.Storage
             store.Events.Insert(mine);
             store.Events.Insert(theirs);
 
-            Assert.All(new IndexMigration(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            Assert.All(new CalendarAccountIndexStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
             var query = new OfficeSuite.Mail.QueryLanguage.Calendar.SqlQueryVisitor().Visit("meetingstatus:organized");
-            // The registration's index context loads FTS5 from the Windows interop library; Debian's SQLite has it built in.
-            var index = accountScope.GetService<CalendarAccountIndexDbContext>(
-                ConstructorParameterOverride.With("dataSource", new OfficeSuite.Organizer.Data.DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountIndexStore, "main"), "CalendarAccountIndexStore")),
-                ConstructorParameterOverride.With("dataSourceToAttach", new OfficeSuite.Organizer.Data.DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountStore, "main"), "CalendarAccountStore")),
-                DependencyOverride.With<OfficeSuite.Organizer.Data.DataConnectionOptions>(OfficeSuite.Organizer.Data.DataConnectionOptions.MainStorage));
-            var search = accountScope.GetService<OfficeSuite.Calendar.Core.Services.SearchService>(DependencyOverride.With<ICalendarAccountIndexDbContext>(index));
+            var search = accountScope.GetService<OfficeSuite.Calendar.Core.Services.SearchService>();
             var found = await search.SearchAsync(new SearchServiceQuery("meetingstatus:organized", query.Query,
                     query.Metadata.Parameters.ToDictionary(p => p.Key, p => (SpecialKeywords)p.Value)),
                 LogicalOperator.And, (owner, id) => new ListItemId(owner, (int)id));

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -19,7 +17,6 @@ using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Core.Configuration;
-using OfficeSuite.Mail.Storage.Migrations;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
@@ -30,7 +27,6 @@ using OfficeSuite.Organizer.Exchange;
 using OfficeSuite.Organizer.Exchange.Calendar;
 using OfficeSuite.Organizer.Exchange.Contacts;
 using OfficeSuite.Organizer.Shell.Data;
-using OfficeSuite.Organizer.Storage;
 using OfficeSuite.Organizer.Storage.Data;
 using OfficeSuite.Organizer.Storage.Enums;
 using OfficeSuite.Organizer.Storage.Migrations;
@@ -73,33 +69,6 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         }
 
         /// <summary>
-        /// The account's settings, mail, calendar and contacts stores, without the full-text index stores (their FTS5
-        /// extension has no Linux build).
-        /// </summary>
-        private sealed class AccountStores(StorageFixture fixture) : OfficeSuite.Organizer.Core.Interfaces.IStorageManager
-        {
-            public IEnumerable<MigrationResult> MigrateAccountStorage(Account account)
-            {
-                Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
-                return new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
-                    .Concat(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
-                    .Concat(new CalendarAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
-                    .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
-            }
-
-            public IEnumerable<MigrationResult> MigrateApplicationStorage()
-                => new ApplicationStoreMigrationService(null, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
-
-            public Task DeleteAccountStorageAsync(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountMailStorage(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountCalendarStorage(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountContactsStorage(Account account) => throw new NotSupportedException();
-        }
-
-        /// <summary>
         /// The application's registrations as the composition root joins them, with the account's stores migrated and its
         /// settings as the account wizard writes them for an Exchange server.
         /// </summary>
@@ -107,17 +76,15 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
             scope.Services.AddSingleton<IExchangeSettings>(new ExchangeSettings());
-            // The mail account's indexer: 073's MailAccountIndexer, whose full-text index store loads FTS5 from the native
-            // SQLite interop library, which has no Linux build.
-            scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+            // 073's registrations, which give each mail account the indexer of its kind (an Exchange account's MailAccountIndexer).
+            OfficeSuite.Mail.Wpf.RegistrationExtensions.AddMailPresentationServices(scope.Services);
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
-            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
             new ApplicationStoreMigrationService(fixture.LocalAccount, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
             var built = scope.BuildContainer();
             container = built;
 
-            Assert.All(new AccountStores(fixture).MigrateAccountStorage(account), r => Assert.True(r.IsSuccessful));
+            Assert.All(built.ServiceProvider.GetService<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>().MigrateAccountStorage(account), r => Assert.True(r.IsSuccessful));
             using (var store = new AccountSettingsDbContext(new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
                 DataConnectionOptions.Blocking, fixture.Logger))
             {
@@ -135,8 +102,7 @@ namespace OfficeSuite.Tests.Organizer.Exchange
 
         /// <summary>
         /// The account's calendar scope, made as the shell makes an organizer account's (AddShellOrganizerAccountServices) and
-        /// configures its calendar scope (ConfigureCalendarAccountScope), with its calendar account. Its index store is opened
-        /// without the FTS5 extension, the native SQLite interop library, which has no Linux build (nothing here searches).
+        /// configures its calendar scope (ConfigureCalendarAccountScope), with its calendar account.
         /// </summary>
         private (IServiceProvider Services, ICalendarAccount Calendar) ExchangeCalendar()
         {
@@ -154,9 +120,6 @@ namespace OfficeSuite.Tests.Organizer.Exchange
                 organizerScope.RegisterOrganizerExchangeAccountServices();
                 organizerScope.AddCalendarStorageOrganizerAccountServices();
                 organizerScope.AddCalendarCoreOrganizerAccountServices(CalendarAccountType.Exchange);
-                services.AddSingleton<ICalendarAccountIndexDbContext>(provider => new CalendarAccountIndexDbContext(
-                    new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountIndexStore, "main"), "CalendarAccountIndexStore"), DataConnectionOptions.Blocking, account, fixture.Logger,
-                    new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.CalendarAccountStore, "main"), "CalendarAccountStore"), Enumerable.Empty<OfficeSuite.Organizer.Data.Functions.IDbFunction>()));
                 calendarServices = organizerScope.CreateChildScope<ICalendarAccount>(calendarScope =>
                 {
                     var context = new CalendarAccountScopeRegistrationContext(CalendarAccountType.Exchange);

@@ -99,7 +99,8 @@ namespace OfficeSuite.Tests.Organizer.Exchange
                     handlers.RegisterMailExchangeCommandHandlerMappings();
                     mailScope.RegisterExchangeAccountServices();
                     mailScope.Services.AddSingleton(handlers.BuildProvider());
-                    mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+                    // 073's account registration gives an Exchange account its MailAccountIndexer.
+                    mailScope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Wpf.Services.MailAccountIndexer>();
                 });
             });
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));

@@ -1,11 +1,9 @@
 using System;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Microsoft.Exchange.WebServices.Data;
 using OfficeSuite.DependencyInjection;
-using OfficeSuite.Framework;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Storage;
 using OfficeSuite.Mail.Storage.Data;
@@ -16,11 +14,7 @@ using OfficeSuite.Organizer.Exchange;
 using OfficeSuite.Organizer.Exchange.Dispatching;
 using OfficeSuite.Organizer.Exchange.Mail.Commands;
 using OfficeSuite.Organizer.Exchange.Mail.Handlers;
-using OfficeSuite.Organizer.Storage;
-using OfficeSuite.Organizer.Storage.Enums;
-using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Organizer.Storage.Migrations;
-using OfficeSuite.Storage;
 using OfficeSuite.Tests.Mail;
 using OfficeSuite.Tests.Organizer.Storage;
 using Xunit;
@@ -49,7 +43,7 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         {
             Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
             Assert.All(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
-            Assert.All(new IndexMigration(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
+            Assert.All(new MailAccountIndexMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest(), r => Assert.True(r.IsSuccessful));
 
             IServiceProvider accountMailScope = null;
             MailAccountRegistrationTests.ApplicationServices(fixture, mainThread).CreateChildScope<IOrganizerAccount>(organizerScope =>
@@ -75,13 +69,6 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         {
             mainThread.Dispose();
             fixture.Dispose();
-        }
-
-        private sealed class IndexMigration(Account account, IDbConnectionProvider connectionProvider, ILogger logger, IStorageFileProvider fileProvider)
-            : MailAccountIndexMigrationService(account, connectionProvider, logger, fileProvider)
-        {
-            protected override SQLiteConnection CreateSQLiteConnection(string schema)
-                => (SQLiteConnection)dbConnectionProvider.GetConnection(storageFileProvider.GetAccountStoreFileName(account, DbContextType.MailAccountIndexStore, schema), new DbConnectionParams());
         }
 
         private static MailMessageSummary Message(Folder folder, string remoteId) => new MailMessageSummary

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -15,7 +14,6 @@ using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Storage.Data;
 using OfficeSuite.Mail.Storage.Entities;
-using OfficeSuite.Mail.Storage.Migrations;
 using OfficeSuite.OAuth2;
 using OfficeSuite.Organizer.App.Wizard;
 using OfficeSuite.Organizer.App.Wizard.Services;
@@ -34,7 +32,6 @@ using OfficeSuite.Calendar.Core;
 using OfficeSuite.DependencyInjection.Registrations;
 using OfficeSuite.Organizer.Core.Services;
 using OfficeSuite.Organizer.Shell.Data;
-using OfficeSuite.Organizer.Storage;
 using OfficeSuite.Organizer.Storage.Migrations;
 using OfficeSuite.Tests.Mail;
 using OfficeSuite.Tests.Organizer.Storage;
@@ -72,33 +69,6 @@ namespace OfficeSuite.Tests.Organizer.Graph
             fixture.Dispose();
         }
 
-        /// <summary>
-        /// The account's settings, mail, calendar and contacts stores, without the full-text index stores (their FTS5
-        /// extension has no Linux build).
-        /// </summary>
-        private sealed class AccountStores(StorageFixture fixture) : OfficeSuite.Organizer.Core.Interfaces.IStorageManager
-        {
-            public IEnumerable<MigrationResult> MigrateAccountStorage(Account account)
-            {
-                Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
-                return new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
-                    .Concat(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
-                    .Concat(new CalendarAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
-                    .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
-            }
-
-            public IEnumerable<MigrationResult> MigrateApplicationStorage()
-                => new ApplicationStoreMigrationService(null, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
-
-            public Task DeleteAccountStorageAsync(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountMailStorage(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountCalendarStorage(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountContactsStorage(Account account) => throw new NotSupportedException();
-        }
-
         private sealed class AutoConfigurationSettings : OfficeSuite.Mail.AutoConfiguration.IAutoConfigurationSettings
         {
             public bool EnableAutoConfigurationProtocolLog => false;
@@ -113,13 +83,13 @@ namespace OfficeSuite.Tests.Organizer.Graph
         private (IMailApplication Application, Account Account, IServiceProvider AccountServices, ApplicationServiceScope Scope) AccountFromTheWizard(Action<IMailApplication> listen = null)
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread);
-            scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+            // 073's registrations, which give each mail account the indexer of its kind (a Graph account's MailAccountIndexer).
+            OfficeSuite.Mail.Wpf.RegistrationExtensions.AddMailPresentationServices(scope.Services);
             scope.Services.AddSingleton<OfficeSuite.Mail.AutoConfiguration.IAutoConfigurationSettings>(new AutoConfigurationSettings());
             scope.Services.AddSingleton<IHtmlWordExtractor>(provider => provider.GetService<OfficeSuite.Organizer.Wpf.Services.HtmlWordExtractor>(
                 ConstructorParameterOverride.With("serviceProcessName", "OfficeSuite.Mail.Indexer")));
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
-            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
             new ApplicationStoreMigrationService(fixture.LocalAccount, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
             var built = scope.BuildContainer();
             container = built;

@@ -8,7 +8,6 @@ using OfficeSuite.DependencyInjection;
 using OfficeSuite.Mail.Common;
 using OfficeSuite.Mail.Common.Enums;
 using OfficeSuite.Mail.Core;
-using OfficeSuite.Mail.Storage.Migrations;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core;
@@ -48,44 +47,15 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
-        /// The account's settings, mail and contacts stores as the storage manager makes them, without its full-text
-        /// index stores: their FTS5 extension is the native SQLite interop library, which has no Linux build.
-        /// </summary>
-        internal sealed class AccountStores(StorageFixture fixture) : OfficeSuite.Organizer.Core.Interfaces.IStorageManager
-        {
-            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateAccountStorage(Account account)
-            {
-                System.IO.Directory.CreateDirectory(fixture.FileProvider.GetFolderFullPath(account));
-                return new AccountSettingsStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()
-                    .Concat(new MailAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
-                    .Concat(new CalendarAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest())
-                    .Concat(new ContactsAccountStoreMigrationService(account, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest()).ToList();
-            }
-
-            public System.Collections.Generic.IEnumerable<OfficeSuite.Organizer.Storage.MigrationResult> MigrateApplicationStorage()
-                => new ApplicationStoreMigrationService(null, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
-
-            public Task DeleteAccountStorageAsync(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountMailStorage(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountCalendarStorage(Account account) => throw new NotSupportedException();
-
-            public void DeleteAccountContactsStorage(Account account) => throw new NotSupportedException();
-        }
-
-        /// <summary>
         /// The application's registrations as the composition root joins them, over the migrated application store.
         /// </summary>
         private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container) Started(bool credentialsInMemory = true)
         {
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread, credentialsInMemory);
-            // 073's account registration gives an IMAP account its MailAccountIndexer, whose full-text index store loads
-            // FTS5 from the native SQLite interop library, which has no Linux build.
-            scope.Services.AddSingleton<IMailAccountIndexer, OfficeSuite.Mail.Core.Indexing.NullMailAccountIndexer>();
+            // 073's registrations, which give each mail account the indexer of its kind (an IMAP account's MailAccountIndexer).
+            OfficeSuite.Mail.Wpf.RegistrationExtensions.AddMailPresentationServices(scope.Services);
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
-            scope.Services.AddSingleton<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>(new AccountStores(fixture));
 
             // The application store as the program's start leaves it.
             new ApplicationStoreMigrationService(fixture.LocalAccount, fixture.ConnectionProvider, fixture.Logger, fixture.FileProvider).MigrateToLatest().ToList();
@@ -110,7 +80,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         private IMailApplication Added(OfficeSuite.DependencyInjection.IServiceProvider provider, Account account, DovecotServer mail = null, AccountType kinds = AccountType.Mail, string contactsServer = null)
         {
             // The account's stores and settings as the account wizard writes them.
-            Assert.All(new AccountStores(fixture).MigrateAccountStorage(account), r => Assert.True(r.IsSuccessful));
+            Assert.All(provider.GetService<OfficeSuite.Organizer.Core.Interfaces.IStorageManager>().MigrateAccountStorage(account), r => Assert.True(r.IsSuccessful));
             using (var store = new AccountSettingsDbContext(new DataSource(fixture.FileProvider.GetAccountStoreFileName(account, DbContextType.AccountSettingsStore, "main"), "AccountSettingsStore"),
                 DataConnectionOptions.Blocking, fixture.Logger))
             {

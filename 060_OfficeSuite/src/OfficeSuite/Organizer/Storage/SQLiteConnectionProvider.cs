@@ -83,9 +83,7 @@ class SQLiteConnectionProvider : IDbConnectionProvider
 
    private void LoadExtensions(SQLiteConnection connection)
    {
-      // Loads the FTS5 entry point from the interop library; the index stores need it for
-      // full-text tables.
-      connection.LoadExtension("SQLite.Interop.dll", "sqlite3_fts5_init");
+      // The SQLite that System.Data.SQLite loads has FTS5 built in.
    }
 
    #endregion Private Methods
@@ -112,10 +110,9 @@ class SQLiteConnectionProvider : IDbConnectionProvider
          connParams,
          options => { options.DateTimeFormat = SQLiteDateFormats.Ticks; });
 
-      // Attaching runs before the extension loads, so every schema is present once the connection
-      // is returned.
+      // Attaching runs before the connection is returned, so every schema is present on it.
       AttachNonMainDatabases(connection, account, dbContextType);
-      // Only the three index stores get full-text search; other store types skip the extension.
+      // Only the three index stores get full-text search; other store types skip LoadExtensions.
       switch (dbContextType)
       {
          case DbContextType.MailAccountIndexStore:
