@@ -346,7 +346,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// A reconfigured account (the account settings' and the Graph reconnect dialog's path): the new configuration
         /// is written into its settings, and the account is added again, over its own stores, with the mail account
         /// that it now names, and with the roots of the calendar and address book that it gains when its listeners hear
-        /// of it.
+        /// of it. The local services (the indexers) of the mail account that it had stop, and those of its new ones run.
         /// </summary>
         [Fact]
         public void A_reconfigured_account_is_added_again_with_the_mail_account_its_new_configuration_names()
@@ -355,6 +355,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
             using var _ = container;
             var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>())
                 .CreateAccountContext(OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup());
+            var previous = application.GetMailAccount(account);
+            Assert.True(mainThread.Factory.StartNew(() => application.GetAccount(account).StartLocalServicesAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+            Assert.True(previous.LocalServicesRunning);
             var rootsWhenAdded = new System.Collections.Generic.List<object>();
             application.AccountAdded += (sender, e) => rootsWhenAdded.AddRange(new object[] {
                 application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(e.Account).Folders.GetRootFolder(), application.GetAccount<IContactsAccount>(e.Account).Folders.GetRootFolder() });
@@ -366,6 +369,9 @@ namespace OfficeSuite.Tests.Organizer.Shell
             Assert.All(rootsWhenAdded, Assert.NotNull);
             Assert.Equal(new[] { account }, application.AllAccounts);
             Assert.IsType<Pop3MailAccount>(application.GetMailAccount(account));
+            Assert.False(previous.LocalServicesRunning);
+            Assert.All(new IAccount[] { application.GetMailAccount(account), application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(account), application.GetAccount<IContactsAccount>(account) },
+                part => Assert.True(part.LocalServicesRunning));
         }
 
         /// <summary>

@@ -252,6 +252,7 @@ namespace OfficeSuite.Organizer.Shell
                 mailAccount.CertificateValidationError -= MailAccount_CertificateValidationError;
             }
 
+            await organizerAccount.StopLocalServicesAsync();
             await organizerAccount.ShutdownAsync();
             accounts.Remove(organizerAccount);
             invalidAccounts.Remove(account);
