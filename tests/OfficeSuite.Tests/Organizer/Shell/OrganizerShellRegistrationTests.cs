@@ -503,6 +503,67 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// The account's search as a search list runs it (078's contacts and 004's calendar search results: the query that
+        /// the list's query language makes of the text, on the account's full-text index store): how many items it finds,
+        /// waited for while the account's indexer works.
+        /// </summary>
+        private bool Finds(IAccount part, OfficeSuite.Mail.QueryLanguage.ISqlQueryVisitor language, string text, int count)
+        {
+            var options = new OfficeSuite.Organizer.Wpf.Data.SearchOptions { SearchText = text };
+            var sql = new OfficeSuite.Organizer.Wpf.Services.SearchFolderHighlights(fixture.Logger, options).BuildSearchQuery(text, language).SqlQuery;
+            return SpinWait.SpinUntil(() => { Thread.Sleep(100); return part.Search.SearchAsync(new OfficeSuite.Organizer.Core.SearchServiceQuery(text, sql, null), LogicalOperator.And,
+                (a, id) => new OfficeSuite.Organizer.Core.Data.ListItemId(a, (int)id)).Result.Count() == count; }, TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// A contact saved through the account's contacts service, while its local services run as the program's start
+        /// starts them, is found by its last name by the contacts search: its store queues it for the indexer, which
+        /// writes it into the account's full-text index.
+        /// </summary>
+        [Fact]
+        public void A_saved_contact_is_found_by_its_last_name_by_the_contacts_search()
+        {
+            var (provider, container) = Started();
+            using var _ = container;
+            var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>())
+                .CreateAccountContext(OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup(ServerType.Imap));
+            var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+            var contacts = application.GetAccount<IContactsAccount>(mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap().Result);
+            var bob = new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = contacts.Folders.GetDefaultFolder().Id, FirstName = "Bob", LastName = "Smith" };
+            Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.CreateContact(bob)).Result);
+
+            Assert.True(Finds(contacts, new OfficeSuite.Mail.QueryLanguage.Contacts.SqlQueryVisitor(), "Smith", 1));
+        }
+
+        /// <summary>
+        /// In one running session, an event created in the account's calendar and then renamed is found by the calendar
+        /// search by its new title, and no longer by its old one: each change of the store queues it for the indexer.
+        /// </summary>
+        [Fact]
+        public void An_event_created_and_renamed_is_found_by_its_new_title_and_not_its_old_one()
+        {
+            var (provider, container) = Started();
+            using var _ = container;
+            var context = new OfficeSuite.Organizer.App.Wizard.Services.AccountConfigurationContextFactory(provider.GetService<ISignatureService>())
+                .CreateAccountContext(OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup(ServerType.Imap));
+            var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
+            var calendar = application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap().Result);
+            var start = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
+            var dentist = new OfficeSuite.Calendar.Storage.Entities.CalendarEvent { Summary = "Dentist", ComponentIdentifier = "dentist-1", FolderId = calendar.Folders.GetDefaultFolder().Id,
+                StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddHours(1).Ticks, EndDateTimeZoneId = "UTC" };
+            Assert.True(mainThread.Factory.StartNew(() => calendar.Events.CreateEvent(new OfficeSuite.Calendar.Storage.Data.EventDataset(new[] { dentist }), false)).Result);
+            var language = new OfficeSuite.Mail.QueryLanguage.Calendar.SqlQueryVisitor();
+            Assert.True(Finds(calendar, language, "Dentist", 1));
+
+            var stored = calendar.Events.GetEventDataset(dentist.ComponentIdentifier, dentist.FolderId);
+            stored.Root.Summary = "Physiotherapy";
+            Assert.True(mainThread.Factory.StartNew(() => calendar.Events.UpdateEvents(stored, OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DontSend)).Result);
+
+            Assert.True(Finds(calendar, language, "Physiotherapy", 1));
+            Assert.True(Finds(calendar, language, "Dentist", 0));
+        }
+
+        /// <summary>
         /// A group of the account's contacts as a recipient: found by its name (typed into To, or an invitee), given by its
         /// id (a new message on the group) and expanded to its members' addresses (the send's check and expansion).
         /// </summary>

@@ -37,3 +37,29 @@ CREATE TABLE [OperationQueue] ([Id] INTEGER PRIMARY KEY, [EntityId] INTEGER NOT 
 CREATE VIEW [CalendarEventCache] AS SELECT [e].[Id] AS [Id],
     (SELECT COUNT(*) FROM [CalendarAttendee] [a] WHERE [a].[EventId] = [e].[Id] AND ([a].[SyncFlag] & 4) = 0) AS [AttendeesCount]
     FROM [CalendarEvent] [e];
+-- The INDEX operations that the account's indexer (003's AppointmentsIndexer) reads: each row names what changed, for the
+-- event whose id it holds (an attendee's change too).
+CREATE TRIGGER [CalendarEvent_Index_Insert] AFTER INSERT ON [CalendarEvent] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[Id], 'INDEX', 'Insert'); END;
+CREATE TRIGGER [CalendarEvent_Index_Delete] AFTER DELETE ON [CalendarEvent] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (OLD.[Id], 'INDEX', 'Delete'); END;
+CREATE TRIGGER [CalendarEvent_Index_Summary] AFTER UPDATE OF [Summary] ON [CalendarEvent] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[Id], 'INDEX', 'Summary'); END;
+CREATE TRIGGER [CalendarEvent_Index_Description] AFTER UPDATE OF [Description] ON [CalendarEvent] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[Id], 'INDEX', 'Description'); END;
+CREATE TRIGGER [CalendarEvent_Index_Location] AFTER UPDATE OF [Location] ON [CalendarEvent] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[Id], 'INDEX', 'Location'); END;
+CREATE TRIGGER [CalendarEvent_Index_OrganizerDisplayName] AFTER UPDATE OF [OrganizerDisplayName]
+    ON [CalendarEvent] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[Id], 'INDEX', 'OrganizerDisplayName'); END;
+CREATE TRIGGER [CalendarEvent_Index_OrganizerAddress] AFTER UPDATE OF [OrganizerAddress]
+    ON [CalendarEvent] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[Id], 'INDEX', 'OrganizerAddress'); END;
+CREATE TRIGGER [CalendarAttendee_Index_Insert] AFTER INSERT ON [CalendarAttendee] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[EventId], 'INDEX', 'InsertAttendee'); END;
+CREATE TRIGGER [CalendarAttendee_Index_Delete] AFTER DELETE ON [CalendarAttendee] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (OLD.[EventId], 'INDEX', 'DeleteAttendee'); END;
+CREATE TRIGGER [CalendarAttendee_Index_Address] AFTER UPDATE OF [Address] ON [CalendarAttendee] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[EventId], 'INDEX', 'UpdateAttendeeAddress'); END;
+CREATE TRIGGER [CalendarAttendee_Index_DisplayName] AFTER UPDATE OF [DisplayName] ON [CalendarAttendee] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [Key], [Value]) VALUES (NEW.[EventId], 'INDEX', 'UpdateAttendeeDisplayName'); END;

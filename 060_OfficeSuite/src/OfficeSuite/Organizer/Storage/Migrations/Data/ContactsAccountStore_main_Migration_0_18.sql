@@ -44,3 +44,64 @@ CREATE TABLE [GroupContact] ([Id] INTEGER PRIMARY KEY, [GroupId] INTEGER NOT NUL
 CREATE INDEX [GroupContact_GroupId] ON [GroupContact] ([GroupId]);
 CREATE TABLE [OperationQueue] ([Id] INTEGER PRIMARY KEY, [EntityId] INTEGER NOT NULL, [ItemType] INTEGER NOT NULL, [Key] TEXT,
     [Value] TEXT);
+-- The INDEX operations that the account's indexer (076's ContactsIndexer) reads: each row names what changed, for the
+-- contact (ItemType 0; a detail's change too) or group (ItemType 1) whose id it holds.
+CREATE TRIGGER [Contact_Index_Insert] AFTER INSERT ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'Insert'); END;
+CREATE TRIGGER [Contact_Index_Delete] AFTER DELETE ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (OLD.[Id], 0, 'INDEX', 'Delete'); END;
+CREATE TRIGGER [Contact_Index_FirstName] AFTER UPDATE OF [FirstName] ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'ContactFirstName'); END;
+CREATE TRIGGER [Contact_Index_LastName] AFTER UPDATE OF [LastName] ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'ContactLastName'); END;
+CREATE TRIGGER [Contact_Index_DisplayName] AFTER UPDATE OF [DisplayName] ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'ContactFullName'); END;
+CREATE TRIGGER [Contact_Index_Organization] AFTER UPDATE OF [Organization] ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'ContactCompany'); END;
+CREATE TRIGGER [Contact_Index_Department] AFTER UPDATE OF [Department] ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'ContactDepartment'); END;
+CREATE TRIGGER [Contact_Index_Title] AFTER UPDATE OF [Title] ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'ContactJobTitle'); END;
+CREATE TRIGGER [Contact_Index_Prefix] AFTER UPDATE OF [Prefix] ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'ContactPersonalTitle'); END;
+CREATE TRIGGER [Contact_Index_NickName] AFTER UPDATE OF [NickName] ON [Contact] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 0, 'INDEX', 'ContactNickName'); END;
+CREATE TRIGGER [ContactEmail_Index_Insert] AFTER INSERT ON [ContactEmail] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'InsertContactEmail'); END;
+CREATE TRIGGER [ContactEmail_Index_Delete] AFTER DELETE ON [ContactEmail] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (OLD.[ContactId], 0, 'INDEX', 'DeleteContactEmail'); END;
+CREATE TRIGGER [ContactEmail_Index_Update] AFTER UPDATE OF [Email] ON [ContactEmail] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'ContactEmail'); END;
+CREATE TRIGGER [ContactInstantMessenger_Index_Insert] AFTER INSERT ON [ContactInstantMessenger] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'InsertContactInstantMessenger'); END;
+CREATE TRIGGER [ContactInstantMessenger_Index_Delete] AFTER DELETE ON [ContactInstantMessenger] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (OLD.[ContactId], 0, 'INDEX', 'DeleteContactInstantMessenger'); END;
+CREATE TRIGGER [ContactInstantMessenger_Index_Update] AFTER UPDATE OF [Uin]
+    ON [ContactInstantMessenger] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'ContactInstantMessenger'); END;
+CREATE TRIGGER [ContactAddress_Index_Insert] AFTER INSERT ON [ContactAddress] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'InsertContactAddress'); END;
+CREATE TRIGGER [ContactAddress_Index_Delete] AFTER DELETE ON [ContactAddress] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (OLD.[ContactId], 0, 'INDEX', 'DeleteContactAddress'); END;
+CREATE TRIGGER [ContactAddress_Index_Update] AFTER UPDATE OF [MailingName], [Street], [City], [County], [Country], [Zip],
+    [Purpose], [ExtendedAddress], [GEO] ON [ContactAddress] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'ContactAddress'); END;
+CREATE TRIGGER [ContactTelephone_Index_Insert] AFTER INSERT ON [ContactTelephone] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'InsertContactPhone'); END;
+CREATE TRIGGER [ContactTelephone_Index_Delete] AFTER DELETE ON [ContactTelephone] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (OLD.[ContactId], 0, 'INDEX', 'DeleteContactPhone'); END;
+CREATE TRIGGER [ContactTelephone_Index_Update] AFTER UPDATE OF [Telephone], [Purpose], [Preference]
+    ON [ContactTelephone] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'ContactPhone'); END;
+CREATE TRIGGER [ContactUrl_Index_Insert] AFTER INSERT ON [ContactUrl] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'InsertContactWebPage'); END;
+CREATE TRIGGER [ContactUrl_Index_Delete] AFTER DELETE ON [ContactUrl] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (OLD.[ContactId], 0, 'INDEX', 'DeleteContactWebPage'); END;
+CREATE TRIGGER [ContactUrl_Index_Update] AFTER UPDATE OF [Url] ON [ContactUrl] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[ContactId], 0, 'INDEX', 'ContactWebPage'); END;
+CREATE TRIGGER [Group_Index_Insert] AFTER INSERT ON [Group] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 1, 'INDEX', 'Insert'); END;
+CREATE TRIGGER [Group_Index_Delete] AFTER DELETE ON [Group] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (OLD.[Id], 1, 'INDEX', 'Delete'); END;
+CREATE TRIGGER [Group_Index_Name] AFTER UPDATE OF [Name] ON [Group] BEGIN INSERT INTO [OperationQueue]
+    ([EntityId], [ItemType], [Key], [Value]) VALUES (NEW.[Id], 1, 'INDEX', 'GroupName'); END;
