@@ -24,6 +24,7 @@ using OfficeSuite.Tests.Mail;
 using OfficeSuite.Tests.Organizer.Storage;
 using Xunit;
 using Account = OfficeSuite.Organizer.Common.Data.Account;
+using ListItemId = OfficeSuite.Organizer.Core.Data.ListItemId;
 
 namespace OfficeSuite.Tests.Organizer.Shell
 {
@@ -54,6 +55,8 @@ namespace OfficeSuite.Tests.Organizer.Shell
             var scope = MailAccountRegistrationTests.ApplicationServices(fixture, mainThread, credentialsInMemory);
             // 073's registrations, which give each mail account the indexer of its kind (an IMAP account's MailAccountIndexer).
             OfficeSuite.Mail.Wpf.RegistrationExtensions.AddMailPresentationServices(scope.Services);
+            // 004's and 078's, as 099's DependencyConfig adds them: their search result lists among them.
+            OfficeSuite.Calendar.Wpf.RegistrationExtensions.AddCalendarPresentationServices(scope.Services);
             OfficeSuite.Contacts.Wpf.RegistrationExtensions.AddContactsPresentationServices(scope.Services);
             scope.AddOrganizerShellApplicationServices();
 
@@ -503,22 +506,34 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
-        /// The account's search as a search list runs it (078's contacts and 004's calendar search results: the query that
-        /// the list's query language makes of the text, on the account's full-text index store): how many items it finds,
-        /// waited for while the account's indexer works.
+        /// The rows (level 2, an item's, below any group header) of the search result list that the shell loads for a
+        /// search: the list view model that its registered factory makes of the search folder (with the layout's sort),
+        /// and the list manager of its VirtualItemSourceFactory, made on the main thread as the layout makes them. The
+        /// search is run again until its rows are the given ones, while the account's indexer works.
         /// </summary>
-        private bool Finds(IAccount part, OfficeSuite.Mail.QueryLanguage.ISqlQueryVisitor language, string text, int count)
+        private ListItemId[] Shown<TList>(OfficeSuite.DependencyInjection.IServiceProvider provider, OfficeSuite.Organizer.Wpf.Core.SearchFolder search,
+            Func<TList, OfficeSuite.Organizer.Wpf.DataVirtualization.IVirtualCollectionViewManager> items, params ListItemId[] expected) where TList : IDisposable
         {
-            var options = new OfficeSuite.Organizer.Wpf.Data.SearchOptions { SearchText = text };
-            var sql = new OfficeSuite.Organizer.Wpf.Services.SearchFolderHighlights(fixture.Logger, options).BuildSearchQuery(text, language).SqlQuery;
-            return SpinWait.SpinUntil(() => { Thread.Sleep(100); return part.Search.SearchAsync(new OfficeSuite.Organizer.Core.SearchServiceQuery(text, sql, null), LogicalOperator.And,
-                (a, id) => new OfficeSuite.Organizer.Core.Data.ListItemId(a, (int)id)).Result.Count() == count; }, TimeSpan.FromSeconds(30));
+            ListItemId[] shown = null;
+            SpinWait.SpinUntil(() =>
+            {
+                Thread.Sleep(200);
+                var list = mainThread.Factory.StartNew(() => provider.GetService<Func<OfficeSuite.Organizer.Wpf.Core.SearchFolder, OfficeSuite.Framework.SortDirection,
+                    OfficeSuite.Organizer.Wpf.Enums.SortType, TList>>()(search, search.SortDirection, search.SortType)).Result;
+                var manager = mainThread.Factory.StartNew(() => items(list)).Result;
+                var view = manager.View;
+                shown = Enumerable.Range(0, view.Count).Select(i => view[i]).Where(r => r.Level == 2).Select(r => r.ListItemId).OrderBy(i => i.Id).ToArray();
+                mainThread.Factory.StartNew(() => { manager.Dispose(); list.Dispose(); }).Wait(TimeSpan.FromSeconds(30));
+                return shown.SequenceEqual(expected);
+            }, TimeSpan.FromSeconds(30));
+            return shown;
         }
 
         /// <summary>
-        /// A contact saved through the account's contacts service, while its local services run as the program's start
-        /// starts them, is found by its last name by the contacts search: its store queues it for the indexer, which
-        /// writes it into the account's full-text index.
+        /// Contacts saved through the account's contacts service, while its local services run as the program's start
+        /// starts them, are found by their last names and shown by the contacts search list, in the scope that the
+        /// contacts search bar offers first (all folders): its store queues each for the indexer, which writes it into
+        /// the account's full-text index; a second contact, saved after the first was found, too.
         /// </summary>
         [Fact]
         public void A_saved_contact_is_found_by_its_last_name_by_the_contacts_search()
@@ -529,15 +544,26 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 .CreateAccountContext(OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup(ServerType.Imap));
             var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
             var contacts = application.GetAccount<IContactsAccount>(mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap().Result);
-            var bob = new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = contacts.Folders.GetDefaultFolder().Id, FirstName = "Bob", LastName = "Smith" };
-            Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.CreateContact(bob)).Result);
+            var folder = contacts.Folders.GetDefaultFolder().Id;
+            ListItemId[] Search(string text, params ListItemId[] expected) => Shown<OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels.ContactsSearchResultsViewModel>(provider,
+                new OfficeSuite.Organizer.Wpf.Core.SearchFolder(contacts.Account, text, SearchType.AllFolders, folder)
+                    { SortType = OfficeSuite.Organizer.Wpf.Enums.SortType.ContactName, SortDirection = OfficeSuite.Framework.SortDirection.Ascending },
+                list => list.VirtualItemSourceFactory(OfficeSuite.Framework.SortDirection.Ascending, OfficeSuite.Organizer.Wpf.Enums.SortType.ContactName), expected);
 
-            Assert.True(Finds(contacts, new OfficeSuite.Mail.QueryLanguage.Contacts.SqlQueryVisitor(), "Smith", 1));
+            foreach (var (first, last) in new[] { ("Bob", "Smith"), ("Carl", "Jones") })
+            {
+                var contact = new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = folder, FirstName = first, LastName = last };
+                Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.CreateContact(contact)).Result);
+                var saved = new ListItemId(contacts.Account, (int)contacts.Contacts.GetByFolderId(folder).Single(c => c.LastName == last).Id);
+                Assert.Equal(new[] { saved }, Search(last, saved));
+            }
         }
 
         /// <summary>
-        /// In one running session, an event created in the account's calendar and then renamed is found by the calendar
-        /// search by its new title, and no longer by its old one: each change of the store queues it for the indexer.
+        /// In one running session, an event created in the account's calendar and then renamed is found and shown by the
+        /// calendar search list, in the scope that the calendar search bar offers for all accounts (everywhere), by its
+        /// new title, and no longer by its old one; an event created after that is found by its title: each change of
+        /// the store queues it for the indexer.
         /// </summary>
         [Fact]
         public void An_event_created_and_renamed_is_found_by_its_new_title_and_not_its_old_one()
@@ -548,19 +574,30 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 .CreateAccountContext(OfficeSuite.Tests.Organizer.AccountWizardConfigurationTests.ManualSetup(ServerType.Imap));
             var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
             var calendar = application.GetAccount<OfficeSuite.Calendar.Core.ICalendarAccount>(mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap().Result);
+            var folder = calendar.Folders.GetDefaultFolder().Id;
             var start = new DateTime(2027, 3, 1, 10, 0, 0, DateTimeKind.Utc);
-            var dentist = new OfficeSuite.Calendar.Storage.Entities.CalendarEvent { Summary = "Dentist", ComponentIdentifier = "dentist-1", FolderId = calendar.Folders.GetDefaultFolder().Id,
-                StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddHours(1).Ticks, EndDateTimeZoneId = "UTC" };
-            Assert.True(mainThread.Factory.StartNew(() => calendar.Events.CreateEvent(new OfficeSuite.Calendar.Storage.Data.EventDataset(new[] { dentist }), false)).Result);
-            var language = new OfficeSuite.Mail.QueryLanguage.Calendar.SqlQueryVisitor();
-            Assert.True(Finds(calendar, language, "Dentist", 1));
+            ListItemId Created(string summary)
+            {
+                var made = new OfficeSuite.Calendar.Storage.Entities.CalendarEvent { Summary = summary, ComponentIdentifier = summary, FolderId = folder,
+                    StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddHours(1).Ticks, EndDateTimeZoneId = "UTC" };
+                Assert.True(mainThread.Factory.StartNew(() => calendar.Events.CreateEvent(new OfficeSuite.Calendar.Storage.Data.EventDataset(new[] { made }), false)).Result);
+                return new ListItemId(calendar.Account, (int)calendar.Events.GetEventDataset(summary, folder).Root.Id);
+            }
+            ListItemId[] Search(string text, params ListItemId[] expected) => Shown<OfficeSuite.Calendar.Wpf.ViewModels.CalendarSearchResultsViewModel>(provider,
+                new OfficeSuite.Organizer.Wpf.Core.SearchFolder(calendar.Account, text, SearchType.Everywhere, folder) { SortType = OfficeSuite.Organizer.Wpf.Enums.SortType.StartDate },
+                list => list.VirtualItemSourceFactory(OfficeSuite.Framework.SortDirection.Descending, OfficeSuite.Organizer.Wpf.Enums.SortType.StartDate), expected);
 
-            var stored = calendar.Events.GetEventDataset(dentist.ComponentIdentifier, dentist.FolderId);
+            var dentist = Created("Dentist");
+            Assert.Equal(new[] { dentist }, Search("Dentist", dentist));
+
+            var stored = calendar.Events.GetEventDataset("Dentist", folder);
             stored.Root.Summary = "Physiotherapy";
             Assert.True(mainThread.Factory.StartNew(() => calendar.Events.UpdateEvents(stored, OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DontSend)).Result);
+            Assert.Equal(new[] { dentist }, Search("Physiotherapy", dentist));
+            Assert.Empty(Search("Dentist"));
 
-            Assert.True(Finds(calendar, language, "Physiotherapy", 1));
-            Assert.True(Finds(calendar, language, "Dentist", 0));
+            var optician = Created("Optician");
+            Assert.Equal(new[] { optician }, Search("Optician", optician));
         }
 
         /// <summary>

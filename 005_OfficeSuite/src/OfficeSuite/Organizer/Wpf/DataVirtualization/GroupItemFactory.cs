@@ -28,13 +28,14 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
                 {
                     case SortPropertyType.Id:
                     case SortPropertyType.UniqueId:
+                    case SortPropertyType.EventSummary:
                         properties[i] = CreateIdValue(sortProperties[i].SortDirection);
                         break;
                     case SortPropertyType.ReceivedDate:
                         properties[i] = CreateDateValue(sortProperties[i].SortDirection);
                         break;
-                    // Only Id and Date slots can be filled with an extreme. Any other property
-                    // type throws.
+                    // Only Id slots (the appointment store's EventSummary holds the item's id) and
+                    // Date slots can be filled with an extreme. Any other property type throws.
                     default:
                         throw new NotSupportedException();
                 }

@@ -155,7 +155,7 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
                         new AccountFolder(searchFolder.Account, searchFolder.SourceFolderId),
                     };
                 }
-                else if (searchFolder.SearchType == SearchType.CurrentFolderAndSubFolders)
+                else if (searchFolder.SearchType is SearchType.CurrentFolderAndSubFolders or SearchType.CurrentNoun)
                 {
                     // If the account is not found, the scope stays empty instead of throwing.
                     TAccount account = application.GetAccount<TAccount>(searchFolder.Account);
@@ -167,7 +167,7 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
                             .ToArray();
                     }
                 }
-                else if (searchFolder.SearchType == SearchType.CurrentAccount)
+                else if (searchFolder.SearchType is SearchType.CurrentAccount or SearchType.AllFolders or SearchType.Title or SearchType.Start)
                 {
                     TAccount account = application.GetAccount<TAccount>(searchFolder.Account);
                     if (account is not null)
@@ -180,7 +180,7 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
                 }
                 // A separate if, not an else-if, but the search types are distinct values so only
                 // one branch runs.
-                if (searchFolder.SearchType == SearchType.AllAccounts)
+                if (searchFolder.SearchType is SearchType.AllAccounts or SearchType.Everywhere)
                 {
                     List<AccountFolder> tempAccountFolders = new();
                     foreach (TAccount account in application.GetAccounts<TAccount>())

@@ -32,7 +32,7 @@ CREATE TABLE [CalendarReminder] ([Id] INTEGER PRIMARY KEY,
     [LocalVersion] INTEGER NOT NULL DEFAULT 0, [Action] TEXT, [TriggerDate] INTEGER, [TriggerDuration] INTEGER,
     [Repeat] INTEGER NOT NULL DEFAULT 0, [Description] TEXT);
 CREATE INDEX [IX_CalendarReminder_EventId] ON [CalendarReminder] ([EventId]);
-CREATE TABLE [OperationQueue] ([Id] INTEGER PRIMARY KEY, [EntityId] INTEGER NOT NULL, [Key] TEXT, [Value] TEXT);
+CREATE TABLE [OperationQueue] ([Id] INTEGER PRIMARY KEY AUTOINCREMENT, [EntityId] INTEGER NOT NULL, [Key] TEXT, [Value] TEXT);
 -- The attendee count of each event, which the occurrence and appointment reads join
 CREATE VIEW [CalendarEventCache] AS SELECT [e].[Id] AS [Id],
     (SELECT COUNT(*) FROM [CalendarAttendee] [a] WHERE [a].[EventId] = [e].[Id] AND ([a].[SyncFlag] & 4) = 0) AS [AttendeesCount]

@@ -42,7 +42,7 @@ CREATE TABLE [GroupContact] ([Id] INTEGER PRIMARY KEY, [GroupId] INTEGER NOT NUL
     [ContactId] INTEGER REFERENCES [Contact] ([Id]) ON DELETE CASCADE, [ContactAccountId] INTEGER, [ContactEmail] TEXT,
     [ContactDisplayName] TEXT, [ContactOrganization] TEXT, [ContactTitle] TEXT);
 CREATE INDEX [GroupContact_GroupId] ON [GroupContact] ([GroupId]);
-CREATE TABLE [OperationQueue] ([Id] INTEGER PRIMARY KEY, [EntityId] INTEGER NOT NULL, [ItemType] INTEGER NOT NULL, [Key] TEXT,
+CREATE TABLE [OperationQueue] ([Id] INTEGER PRIMARY KEY AUTOINCREMENT, [EntityId] INTEGER NOT NULL, [ItemType] INTEGER NOT NULL, [Key] TEXT,
     [Value] TEXT);
 -- The INDEX operations that the account's indexer (076's ContactsIndexer) reads: each row names what changed, for the
 -- contact (ItemType 0; a detail's change too) or group (ItemType 1) whose id it holds.
