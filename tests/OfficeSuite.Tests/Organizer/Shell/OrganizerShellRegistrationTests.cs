@@ -506,12 +506,12 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
-        /// The rows (level 2, an item's, below any group header) of the search result list that the shell loads for a
-        /// search: the list view model that its registered factory makes of the search folder (with the layout's sort),
-        /// and the list manager of its VirtualItemSourceFactory, made on the main thread as the layout makes them. The
-        /// search is run again until its rows are the given ones, while the account's indexer works.
+        /// That the rows (level 2, an item's, below any group header) of the search result list that the shell loads for a
+        /// search (the list view model that its registered factory makes of the search folder, with the layout's sort,
+        /// and the list manager of its VirtualItemSourceFactory, made on the main thread as the layout makes them) are the
+        /// given ones: the search is run again until they are, while the account's indexer works.
         /// </summary>
-        private ListItemId[] Shown<TList>(OfficeSuite.DependencyInjection.IServiceProvider provider, OfficeSuite.Organizer.Wpf.Core.SearchFolder search,
+        private void Shows<TList>(OfficeSuite.DependencyInjection.IServiceProvider provider, OfficeSuite.Organizer.Wpf.Core.SearchFolder search,
             Func<TList, OfficeSuite.Organizer.Wpf.DataVirtualization.IVirtualCollectionViewManager> items, params ListItemId[] expected) where TList : IDisposable
         {
             ListItemId[] shown = null;
@@ -526,7 +526,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 mainThread.Factory.StartNew(() => { manager.Dispose(); list.Dispose(); }).Wait(TimeSpan.FromSeconds(30));
                 return shown.SequenceEqual(expected);
             }, TimeSpan.FromSeconds(30));
-            return shown;
+            Assert.Equal(expected, shown);
         }
 
         /// <summary>
@@ -545,7 +545,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             var application = mainThread.Factory.StartNew(() => provider.GetService<IMailApplication>()).Result;
             var contacts = application.GetAccount<IContactsAccount>(mainThread.Factory.StartNew(() => application.CreateNewAccount(context)).Unwrap().Result);
             var folder = contacts.Folders.GetDefaultFolder().Id;
-            ListItemId[] Search(string text, params ListItemId[] expected) => Shown<OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels.ContactsSearchResultsViewModel>(provider,
+            void Shown(string text, params ListItemId[] expected) => Shows<OfficeSuite.Contacts.Wpf.ViewModels.ContactsListViewModels.ContactsSearchResultsViewModel>(provider,
                 new OfficeSuite.Organizer.Wpf.Core.SearchFolder(contacts.Account, text, SearchType.AllFolders, folder)
                     { SortType = OfficeSuite.Organizer.Wpf.Enums.SortType.ContactName, SortDirection = OfficeSuite.Framework.SortDirection.Ascending },
                 list => list.VirtualItemSourceFactory(OfficeSuite.Framework.SortDirection.Ascending, OfficeSuite.Organizer.Wpf.Enums.SortType.ContactName), expected);
@@ -555,7 +555,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 var contact = new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = folder, FirstName = first, LastName = last };
                 Assert.True(mainThread.Factory.StartNew(() => contacts.Contacts.CreateContact(contact)).Result);
                 var saved = new ListItemId(contacts.Account, (int)contacts.Contacts.GetByFolderId(folder).Single(c => c.LastName == last).Id);
-                Assert.Equal(new[] { saved }, Search(last, saved));
+                Shown(last, saved);
             }
         }
 
@@ -583,21 +583,21 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 Assert.True(mainThread.Factory.StartNew(() => calendar.Events.CreateEvent(new OfficeSuite.Calendar.Storage.Data.EventDataset(new[] { made }), false)).Result);
                 return new ListItemId(calendar.Account, (int)calendar.Events.GetEventDataset(summary, folder).Root.Id);
             }
-            ListItemId[] Search(string text, params ListItemId[] expected) => Shown<OfficeSuite.Calendar.Wpf.ViewModels.CalendarSearchResultsViewModel>(provider,
+            void Shown(string text, params ListItemId[] expected) => Shows<OfficeSuite.Calendar.Wpf.ViewModels.CalendarSearchResultsViewModel>(provider,
                 new OfficeSuite.Organizer.Wpf.Core.SearchFolder(calendar.Account, text, SearchType.Everywhere, folder) { SortType = OfficeSuite.Organizer.Wpf.Enums.SortType.StartDate },
                 list => list.VirtualItemSourceFactory(OfficeSuite.Framework.SortDirection.Descending, OfficeSuite.Organizer.Wpf.Enums.SortType.StartDate), expected);
 
             var dentist = Created("Dentist");
-            Assert.Equal(new[] { dentist }, Search("Dentist", dentist));
+            Shown("Dentist", dentist);
 
             var stored = calendar.Events.GetEventDataset("Dentist", folder);
             stored.Root.Summary = "Physiotherapy";
             Assert.True(mainThread.Factory.StartNew(() => calendar.Events.UpdateEvents(stored, OfficeSuite.Calendar.Core.Sync.Services.Data.Options.SendEmailOptions.DontSend)).Result);
-            Assert.Equal(new[] { dentist }, Search("Physiotherapy", dentist));
-            Assert.Empty(Search("Dentist"));
+            Shown("Physiotherapy", dentist);
+            Shown("Dentist");
 
             var optician = Created("Optician");
-            Assert.Equal(new[] { optician }, Search("Optician", optician));
+            Shown("Optician", optician);
         }
 
         /// <summary>
