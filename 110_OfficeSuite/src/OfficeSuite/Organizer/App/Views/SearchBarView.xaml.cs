@@ -4,6 +4,7 @@ using GalaSoft.MvvmLight.Command;
 using OfficeSuite.Organizer.Wpf.Commands;
 using OfficeSuite.Organizer.Wpf.Controls;
 using OfficeSuite.Organizer.Wpf.Core;
+using OfficeSuite.Organizer.Wpf.ViewModels;
 
 namespace OfficeSuite.Organizer.App.Views
 {
@@ -46,6 +47,16 @@ namespace OfficeSuite.Organizer.App.Views
             if (mainWindowCommands != null && mainWindowCommands.FocusSearch.RegisteredCommands.Contains(focusSearchCommand))
             {
                 mainWindowCommands.FocusSearch.UnregisterCommand(focusSearchCommand);
+            }
+        }
+
+        private void SearchBox_AdvancedSearchOpening(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is SearchBarViewModel viewModel)
+            {
+                // Clearing first keeps a reopened popup from keeping the filters of the last opening.
+                viewModel.ClearAdvancedSearchFilters();
+                viewModel.PopulateAdvancedSearchFilters();
             }
         }
 
