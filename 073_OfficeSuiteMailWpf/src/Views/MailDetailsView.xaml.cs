@@ -36,6 +36,8 @@ namespace OfficeSuite.Mail.Wpf.Views
 
             Loaded += MailDetailsView_Loaded;
             mailViewer.BrowserLoaded += MailViewer_BrowserLoaded;
+            // A clicked link, or Open link, goes to the details' link handler, which opens it.
+            mailViewer.UrlChanging += (sender, e) => (DataContext as MailDetailsViewModel)?.UrlChangeHandler.OpenUrlCommand.Execute(e);
 
             this.logger = logger;
         }

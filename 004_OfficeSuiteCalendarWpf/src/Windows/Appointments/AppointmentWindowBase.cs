@@ -205,7 +205,7 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 
 		/// <summary>
 		/// The scheduling assistant opens over this window on copies of the event's times and recurrence, which the
-		/// event takes when the assistant applies its changes.
+		/// event takes when the assistant applies its changes, with the assistant's attendees as its invitees.
 		/// </summary>
 		private void OnShowSchedulingAssistant()
 		{
@@ -221,6 +221,23 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 				{
 					ViewModel.ApplyRecurrence(assistant.RecurrenceViewModel);
 				}
+
+				// An invitee that the assistant kept takes its role there; an attendee it added (the organizer's own row
+				// aside) becomes a new invitee, as the people window makes one.
+				var invitees = ViewModel.Invitees.ToList();
+				var locator = CommonServiceLocator.ServiceLocator.Current;
+				ViewModel.Invitees.Clear();
+				ViewModel.Invitees.AddRange(assistant.Accounts.OfType<TimelineAccount>()
+					.Where(attendee => attendee.Email != data.Organizer?.Email || invitees.Any(i => i.EmailAddress.Address == attendee.Email))
+					.Select(attendee =>
+					{
+						var invitee = invitees.FirstOrDefault(i => i.EmailAddress.Address == attendee.Email)
+							?? new AppointmentInviteeViewModel(locator.GetInstance<IEmailParserService>(), locator.GetInstance<OfficeSuite.Calendar.Wpf.ServiceInterfaces.IInviteeViewModelStateManager>(),
+								locator.GetInstance<OfficeSuite.Calendar.Core.ICalendarApplication>()) { EmailAddress = { Address = attendee.Email }, IsInitialEmailAdded = true };
+						invitee.Role = attendee.Role;
+						return invitee;
+					}).ToList());
+				ViewModel.IsMeeting = ViewModel.Invitees.Count > 0;
 			}
 		}
 
