@@ -189,6 +189,8 @@ namespace OfficeSuite.Mail.Wpf.Views
         private readonly Microsoft.Xaml.Behaviors.EventTrigger viewerTrigger = new Microsoft.Xaml.Behaviors.EventTrigger("Raised");
         private Microsoft.Xaml.Behaviors.EventTrigger notificationTrigger;
         private Microsoft.Xaml.Behaviors.EventTrigger errorTrigger;
+        private Microsoft.Xaml.Behaviors.EventTrigger urlConfirmationTrigger;
+        private Microsoft.Xaml.Behaviors.EventTrigger urlErrorTrigger;
         private MailDetailsViewModel composeDetails;
 
         /// <summary>
@@ -198,7 +200,8 @@ namespace OfficeSuite.Mail.Wpf.Views
         /// attachments asks for their folder in the folder picker. An attached message opens in its own viewer window, and
         /// the details' print request prints the message through the viewer's PrintCommand. The details' notices and
         /// errors (an attachment that could not be opened or saved) show in message boxes, and a vCard attachment opens
-        /// in the contact window.
+        /// in the contact window. A link that is not a web page asks Yes or No before it opens, and a link that fails to
+        /// open says so.
         /// </summary>
         private void FollowDetailsRequests(MailDetailsViewModel details)
         {
@@ -235,6 +238,8 @@ namespace OfficeSuite.Mail.Wpf.Views
 
                 notificationTrigger = this.AttachInteraction(null, new ShowSimpleMessageBoxDialogAction());
                 errorTrigger = this.AttachInteraction(null, new ShowSimpleMessageBoxDialogAction());
+                urlConfirmationTrigger = this.AttachInteraction(null, new ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+                urlErrorTrigger = this.AttachInteraction(null, new ShowSimpleMessageBoxDialogAction());
             }
 
             if (composeDetails != null)
@@ -256,6 +261,8 @@ namespace OfficeSuite.Mail.Wpf.Views
             viewerTrigger.SourceObject = composeDetails?.OpenMailViewerWindowInteraction;
             notificationTrigger.SourceObject = composeDetails?.NotificationDialogInteraction;
             errorTrigger.SourceObject = composeDetails?.ErrorDialogInteraction;
+            urlConfirmationTrigger.SourceObject = composeDetails?.UrlChangeHandler.ConfirmationDialogInteraction;
+            urlErrorTrigger.SourceObject = composeDetails?.UrlChangeHandler.ErrorDialogInteraction;
         }
 
         private void OpenVCardInteractionRequest_Raised(object sender, QuareFen.Wpf.InteractionRequest.InteractionRequestedEventArgs<object> e)

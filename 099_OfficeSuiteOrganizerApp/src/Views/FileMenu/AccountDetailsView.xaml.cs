@@ -9,7 +9,7 @@ public partial class AccountDetailsView : UserControl
     private Microsoft.Xaml.Behaviors.EventTrigger confirmationTrigger;
 
     /// <summary>
-    /// The view's layout is defined entirely in its XAML.
+    /// The view's layout is defined in its XAML; its code-behind answers the default account's confirmation.
     /// </summary>
     public AccountDetailsView()
     {
