@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Windows.Media;
 using DocumentLibrary;
 using MiraLor.Input;
+using MiraLor.Utils;
 using OnlineImageSearch;
 using PointF = DocumentLibrary.PointF;
 using Size = System.Windows.Size;
@@ -642,7 +643,8 @@ namespace PowerPoint
             return new MiraLor.DrawMLColorItem(c, System.Windows.Media.Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb));
         }
 
-        public DrawMLColor ToDrawMLColor(MiraLor.ColorItem colorItem) => (colorItem as MiraLor.DrawMLColorItem)?.DrawMLColor;
+        public DrawMLColor ToDrawMLColor(MiraLor.ColorItem colorItem) =>
+            (colorItem as MiraLor.DrawMLColorItem)?.DrawMLColor ?? DrawMLColor.createFromColor(colorItem.Color.ToLibraryColor());
 
         public MiraLor.Controls.ThemeColorsViewModel ThemeColorsViewModel { get; } = new MiraLor.Controls.ThemeColorsViewModel();
 

@@ -54,7 +54,7 @@ namespace PowerPoint
         private IEnumerable<GroupThumbnailInfoViewModel<LayoutInfoWin>> layoutGroups;
         private CollectionViewSource jumps;
 
-        public PowerPointViewModel(Func<bool> isViewMode, Func<bool> isSaving)
+        public PowerPointViewModel(Func<bool> isViewMode, Func<bool> isSaving, MiraLor.Commands.IEditCommandFactory editCommandFactory)
         {
             this.isViewMode = isViewMode;
             this.isSaving = isSaving;
@@ -104,7 +104,7 @@ namespace PowerPoint
             InsertOnlinePictureCommand = Command(InsertOnlinePicture, () => CanEditSlide);
             InsertTableCommand = Command(AskAndInsertTable, () => CanEditSlide);
             TextEditor = new ShapeEditorViewModel(this, afterCommitChanges: OnSlideChanged, canEditDocument: () => CanEdit,
-                afterShapeChange: OnSlideChanged);
+                afterShapeChange: OnSlideChanged, editCommandFactory: editCommandFactory);
             SlideChanged += (sender, e) => UpdateTextProps();
             TextEditor.TextSelectionChanged += (sender, e) =>
             {

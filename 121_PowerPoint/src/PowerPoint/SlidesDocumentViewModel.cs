@@ -21,7 +21,7 @@ namespace PowerPoint
     {
         public SlidesDocumentViewModel(DocumentViewModelDependencies dependencies) : base(dependencies)
         {
-            Presentation = new PowerPointViewModel(() => ApplicationMode.ViewMode.IsViewMode || IsReadOnly, () => IsSaving);
+            Presentation = new PowerPointViewModel(() => ApplicationMode.ViewMode.IsViewMode || IsReadOnly, () => IsSaving, dependencies.EditCommandFactory);
             Presentation.DocumentChanged += (s, e) => IsModified = Presentation.IsModified;
         }
 
