@@ -53,7 +53,7 @@ namespace WordApp.DocProperties
 
 		public void ReleaseAlignmentEditor()
 		{
-			_alignmentEditor.Dispose();
+			_alignmentEditor?.Dispose();
 			_alignmentEditor = null;
 		}
 
