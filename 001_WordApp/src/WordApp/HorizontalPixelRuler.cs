@@ -2024,8 +2024,8 @@ namespace WordApp
             // The first columnWidth and columnSpace are recomputed below for both branches, so
             // only the later assignments reach the columns. (ColumnDetails.Count - 1) /
             // (selectedColumn + 1 - ColumnDetails.Count) is integer division with a divisor that
-            // is zero for the last column and negative before it.
-            int columnWidth = (((ColumnDetails.Count - 1) / (selectedColumn + 1 - ColumnDetails.Count)) * value) + ColumnDetails[0].ColumnWidth;
+            // is zero for the last column (skipped there) and negative before it.
+            int columnWidth = (selectedColumn + 1 == ColumnDetails.Count ? 0 : ((ColumnDetails.Count - 1) / (selectedColumn + 1 - ColumnDetails.Count)) * value) + ColumnDetails[0].ColumnWidth;
             int columnSpace = (sectionWidth - (columnWidth * ColumnDetails.Count)) / (ColumnDetails.Count - 1);
 
             if (left)
@@ -2084,7 +2084,7 @@ namespace WordApp
         private static void InvalidateOnChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
         {
             // Invalidate node if property changed.
-            if (args.NewValue?.Equals(args.OldValue) == false)
+            if (!Equals(args.NewValue, args.OldValue))
             {
                 Invalidate(d);
             }
