@@ -140,10 +140,10 @@ namespace WordApp.Dialogs
             var insertedKeyboards = new List<InputLanguage>();
             foreach (var keyb in languages)
             {
-                // The first keyboard whose layout name has already been added ends the whole loop,
-                // not just that one keyboard.
+                // A keyboard whose layout name has already been added is skipped, and the loop
+                // goes on with the next keyboard.
                 if (insertedKeyboards.Contains(keyb, new InputLanguageComparer()))
-                    break;
+                    continue;
 
                 // Drops the plain entry for this culture so the language is listed only once, as
                 // its keyboard entry.
