@@ -20,6 +20,25 @@ namespace WordApp
             : base()
         {
             this.Loaded += new RoutedEventHandler(PixelRuler_Loaded);
+            this.Unloaded += new RoutedEventHandler(PixelRuler_Unloaded);
+        }
+
+        private Window _keyWindow;
+
+        private void DetachKeyHandlers()
+        {
+            if (_keyWindow != null)
+            {
+                _keyWindow.RemoveHandler(Keyboard.KeyUpEvent, new KeyEventHandler(PixelRuler_PreviewKeyUp));
+                _keyWindow.RemoveHandler(Keyboard.KeyDownEvent, new KeyEventHandler(PixelRuler_PreviewKeyDown));
+                _keyWindow = null;
+            }
+        }
+
+        void PixelRuler_Unloaded(object sender, RoutedEventArgs e)
+        {
+            MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
+            DetachKeyHandlers();
         }
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
@@ -40,13 +59,19 @@ namespace WordApp
         void PixelRuler_Loaded(object sender, RoutedEventArgs e)
         {
             this.MouseDoubleClick += PixelRuler_MouseDoubleClick;
+            MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
             MeasureUnitsManager.MeasureUnitChanged += MeasureUnitsManager_MeasureUnitChanged;
             this.MouseLeave += PixelRuler_MouseLeave;
-            // Class handlers are registered for every Window, with handledEventsToo set to true,
-            // so Alt presses are seen even when another element handled them. Class handlers
-            // cannot be removed, and this runs on every Loaded.
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyUpEvent, new KeyEventHandler(PixelRuler_PreviewKeyUp), true);
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler(PixelRuler_PreviewKeyDown), true);
+            // Key handlers are added on the containing Window, with handledEventsToo set to true,
+            // so Alt presses are seen even when another element handled them. They are removed
+            // on Unloaded.
+            DetachKeyHandlers();
+            _keyWindow = Window.GetWindow(this);
+            if (_keyWindow != null)
+            {
+                _keyWindow.AddHandler(Keyboard.KeyUpEvent, new KeyEventHandler(PixelRuler_PreviewKeyUp), true);
+                _keyWindow.AddHandler(Keyboard.KeyDownEvent, new KeyEventHandler(PixelRuler_PreviewKeyDown), true);
+            }
         }
 
         //should be overriten by derived classes
@@ -697,7 +722,8 @@ namespace WordApp
                     }
                 }
 
-                RulerSizerViewModel.Visible = false;
+                if (RulerSizerViewModel != null)
+                    RulerSizerViewModel.Visible = false;
                 // Properties are pushed to the document only when the pointer actually moved since
                 // mouse down, so a plain click does not execute the apply command.
                 if (mouseDownDelta != 0)
@@ -868,7 +894,8 @@ namespace WordApp
         {
             if (mouseDown)
             {
-                RulerSizerViewModel.Visible = false;
+                if (RulerSizerViewModel != null)
+                    RulerSizerViewModel.Visible = false;
                 mouseDown = false;
                 mousePrevPos = null;
                 mouseDownPos = null;
@@ -1317,8 +1344,8 @@ namespace WordApp
 
                 base.OnRender(drawingContext);
 
-                double lMargin = EndMarginUserUnits * pageLength / ScaleLengthUserUnits;
-                double rMargin = pageLength - (StartMarginUserUnits * pageLength / ScaleLengthUserUnits);
+                double lMargin = StartMarginUserUnits * pageLength / ScaleLengthUserUnits;
+                double rMargin = pageLength - (EndMarginUserUnits * pageLength / ScaleLengthUserUnits);
                 if (TextBoxRectangle != null)
                 {
                     // A text box overrides the page margins: the white area spans the box,
