@@ -354,6 +354,7 @@ namespace WordApp
         public void KeepFocusForMainTextCursor()
         {
             Focus();
+            GotKeyboardFocus -= WordWindow_GotKeyboardFocus;
             if (DocumentViewModel?.hasDocument == true)
                 GotKeyboardFocus += WordWindow_GotKeyboardFocus;
         }
