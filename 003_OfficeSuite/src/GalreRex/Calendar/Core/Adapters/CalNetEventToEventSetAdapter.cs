@@ -90,9 +90,9 @@ namespace OfficeSuite.Calendar.Core.Adapters
                 // Only the first recurrence rule is stored; any further rules are ignored.
                 var recurrencePattern = mainEventMetadata.RecurrenceRules.FirstOrDefault();
 
-                // Only the first date of each exception date list is taken. Ticks use the same
+                // Every date of each exception date list is taken. Ticks use the same
                 // UTC-or-floating rule as StartDate, so the values compare directly.
-                var deletedOccurrences = mainEventMetadata.ExceptionDates.Select(pl => pl.First().StartTime)
+                var deletedOccurrences = mainEventMetadata.ExceptionDates.SelectMany(pl => pl.Select(p => p.StartTime))
                     .Select(ed => Root.StartDateTimeZoneId != null ? ed.AsUtc.Ticks : ed.Ticks);
 
                 if (deletedOccurrences.Any())
