@@ -103,7 +103,7 @@ namespace OfficeSuite.Calendar.Core.Adapters
                         // With no start zone the series is all day, so the exception carries no
                         // zone.
                         newDate.TzId = null;
-                        newDate.HasTime = true;
+                        newDate.HasTime = false;
                         exDate.Add(newDate);
                     }
 
