@@ -33,15 +33,29 @@ namespace OfficeSuite.Calendar.Core.CalDav.Polling
             this.synchronizator = synchronizator;
 
             // Cancellation ends the loop silently. The timer is not restarted here, so only Start
-            // resumes polling. Other exceptions escape the async void handler.
+            // resumes polling. Other exceptions are swallowed and polling continues.
             this.syncTimer.Elapsed += async (s, o) =>
             {
+                var token = this.cancellationTokenSource.Token;
                 try
                 {
                     await this.Poll();
-                    this.syncTimer.Start();
                 }
                 catch (OperationCanceledException)
+                {
+                }
+                catch (Exception)
+                {
+                }
+
+                try
+                {
+                    if (!token.IsCancellationRequested)
+                    {
+                        this.syncTimer.Start();
+                    }
+                }
+                catch (ObjectDisposedException)
                 {
                 }
             };
@@ -53,6 +67,7 @@ namespace OfficeSuite.Calendar.Core.CalDav.Polling
             {
                 if (disposing)
                 {
+                    this.cancellationTokenSource.Cancel();
                     this.syncTimer.Dispose();
                     this.cancellationTokenSource.Dispose();
                 }
