@@ -266,6 +266,8 @@ namespace OfficeSuite.Calendar.Core.Services
                         newChild.ComponentLastModified = DateTime.UtcNow.Ticks;
                         originalDataset.AddChild(newChild);
                         storageContext.Events.Insert(newChild);
+                        this.SaveAttendees(newChild, storageContext);
+                        this.SaveReminders(newChild, storageContext);
                     }
 
                     foreach (var childToUpdate in childrenToUpdate)
