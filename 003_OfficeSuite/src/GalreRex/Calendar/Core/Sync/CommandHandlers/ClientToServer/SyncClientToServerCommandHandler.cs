@@ -106,9 +106,9 @@ internal class SyncClientToServerCommandHandler : CalDavCommandHandler<SyncClien
 			{
 				var notSyncedEventFolderIds = events.Select(e => e.FolderId).Distinct().ToList();
 
-				// Folders among these whose flags include IsCalendar count as new here, and their
+				// Folders among these still flagged New count as new here, and their
 				// events are held back from this pass.
-				newFolderIds = accountDbContext.Folders.Where(f => f.FolderFlags.HasFlag(Organizer.Common.Enums.FolderFlags.IsCalendar) && notSyncedEventFolderIds.Contains(f.Id)).Select(f => f.Id).ToList();
+				newFolderIds = accountDbContext.Folders.Where(f => f.FolderFlags.HasFlag(Organizer.Common.Enums.FolderFlags.New) && notSyncedEventFolderIds.Contains(f.Id)).Select(f => f.Id).ToList();
 			}
 
 		}
