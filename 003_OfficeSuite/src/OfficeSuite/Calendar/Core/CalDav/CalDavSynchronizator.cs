@@ -82,7 +82,7 @@ namespace OfficeSuite.Calendar.Core.CalDav
                     try
                     {
                         await this.commandExecutor.ExecuteMigrateLocalFoldersToServerAsync(cancellationToken);
-                        this.logger.Log(LogType.Error, "Successfully migrated local account");
+                        this.logger.Log(LogType.Info, "Successfully migrated local account");
                     }
                     catch (Exception ex)
                     {
@@ -97,8 +97,9 @@ namespace OfficeSuite.Calendar.Core.CalDav
                     }
                 }
             }
-            catch (AggregateException)
+            catch (AggregateException ex)
             {
+                this.logger.LogException(ex);
             }
             catch (CommandException commandException) when (commandException.InnerException is HttpException httpException && httpException.StatusCode is 403)
             {
