@@ -35,6 +35,8 @@ namespace OfficeSuite.Calendar.Core
         {
             var result = new CalendarEvent();
             SetCommonProperties(eventDataSet.Root, result);
+            // The root is the series master, so it carries no recurrence id.
+            result.RecurrenceId = null;
             // Only the root is given an RRULE, and only when it is marked Recurring.
             if (eventDataSet.Root.RecurrenceType == EventRecurrenceType.Recurring)
             {
@@ -67,7 +69,7 @@ namespace OfficeSuite.Calendar.Core
             target.Transparency = source.Transparency == EventTransparency.Default
                                           ? string.Empty
                                           : Enum.GetName(typeof(EventTransparency), source.Transparency).ToUpper();
-            // RecurrenceId is always set, even for a root event that has no recurrence id.
+            // RecurrenceId is always set here; ParseMainEvent clears it for the root event.
             target.RecurrenceId = new CalDateTime(source.RecurrenceIdDateTime, source.RecurrenceIdTimeZoneId);
             target.LastModified = new CalDateTime(source.ComponentLastModifiedDateTime);
             target.Sequence = source.ComponentSequence;
