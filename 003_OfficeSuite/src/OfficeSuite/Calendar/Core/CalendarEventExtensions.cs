@@ -37,8 +37,7 @@ namespace OfficeSuite.Calendar.Core
         }
         
         /// <summary>
-        /// Copies the pattern onto the event. The end time zone is not written back, so
-        /// EndDateTimeZoneId keeps its old value.
+        /// Copies the pattern onto the event, including both start and end time zones.
         /// </summary>
         public static void ApplyRecurrencePattern(this CalendarEvent calendarEvent, RecurrencePattern pattern)
         {
@@ -46,6 +45,7 @@ namespace OfficeSuite.Calendar.Core
             calendarEvent.StartDate = pattern.StartDateTime.Ticks;
             calendarEvent.EndDate = pattern.EndDateTime.Ticks;
             calendarEvent.StartDateTimeZoneId = pattern.StartDateTimeZoneId;
+            calendarEvent.EndDateTimeZoneId = pattern.EndDateTimeZoneId;
             calendarEvent.Frequency = pattern.Frequency;
             // Each collection is stored as one serialized string column; a null pattern collection
             // becomes a null column.
