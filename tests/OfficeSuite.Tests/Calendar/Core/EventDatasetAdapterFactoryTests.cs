@@ -84,5 +84,17 @@ END:VCALENDAR
             Assert.Equal(monday.AddDays(1).Ticks, moved.RecurrenceId);
             Assert.Equal("Stand-up (moved)", moved.Summary);
         }
+
+        [Fact]
+        public void AnOverrideWhoseIdHasAZone_IsMatchedInUtc()
+        {
+            var calendar = Ical.Net.Calendar.Load(Series.Replace("RECURRENCE-ID:20260303T090000Z", "RECURRENCE-ID;TZID=Europe/Berlin:20260303T100000"));
+
+            var dataset = factory.CreateAdapter(calendar.Events, "\"etag-1\"", "/cal/standup.ics", 7);
+
+            var tuesday = new DateTime(2026, 3, 3, 9, 0, 0, DateTimeKind.Utc).Ticks;
+            Assert.Equal(tuesday, Assert.Single(dataset.Children).RecurrenceId);
+            Assert.Equal(tuesday.ToString(), dataset.Root.OverridenRecurrenceIds);
+        }
     }
 }

@@ -21,7 +21,7 @@ public static class CalNetExtensions
         {
             // Floating or UTC values keep their ticks. A value with another TZID is moved to UTC
             // so overrides in different zones compare on one scale.
-            if (calendarEvent.RecurrenceId.TzId == default || calendarEvent.RecurrenceId.TzId == "UTC" || calendarEvent.DtStart.TimeZoneName == "UTC")
+            if (calendarEvent.RecurrenceId.TzId == default || calendarEvent.RecurrenceId.TzId == "UTC")
             {
                 recurrenceId = calendarEvent.RecurrenceId.Value.Ticks;
             }
