@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using OfficeSuite.Calendar.Common;
@@ -96,6 +97,19 @@ namespace OfficeSuite.Tests.Calendar.Core
             Assert.False(service.TryCreateException(dataset, Monday.AddDays(5).Ticks, out CalendarEvent afterTheCount));
             Assert.Null(between);
             Assert.Null(afterTheCount);
+        }
+
+        [Fact]
+        public void TryCreateException_OnTheSecondTuesdayOfAMonthlySeriesOnSecondTuesdays_GivesAnException()
+        {
+            // As the calendar store's services register it at the application's start.
+            TypeDescriptor.AddAttributes(typeof(WeekDay), new TypeConverterAttribute(typeof(WeekDayTypeConverter)));
+            var review = Daily("uid-review", Monday.AddDays(8), 3);
+            review.Root.Frequency = RecurrenceFrequency.Monthly;
+            review.Root.ByDay = new WeekDay(DayOfWeek.Tuesday, 0).ToString();
+            review.Root.BySetPos = "2";
+
+            Assert.True(service.TryCreateException(review, new DateTime(2026, 4, 14, 9, 0, 0, DateTimeKind.Utc).Ticks, out _));
         }
     }
 }

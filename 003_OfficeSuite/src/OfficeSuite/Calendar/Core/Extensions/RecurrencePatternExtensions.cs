@@ -108,7 +108,8 @@ namespace OfficeSuite.Calendar.Core.Extensions
 						// A bare weekday with no offset takes its position from BYSETPOS instead.
 						if (weekDay.Offset == 0 && (pattern.BySetPos?.Any() ?? false))
 						{
-							modifier = pattern.BySetPos.FirstOrDefault();
+							var setPos = pattern.BySetPos.FirstOrDefault();
+							modifier = setPos > 0 ? setPos - 1 : setPos;
 						}
 
 						var dayOfWeek = GetWeekDay(pattern.ByDay);
