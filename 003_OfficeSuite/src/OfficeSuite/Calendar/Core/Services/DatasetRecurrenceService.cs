@@ -135,6 +135,7 @@ namespace OfficeSuite.Calendar.Core.Services
 						StartOffset = startOffset,
 						End = e.EndDateTime.TimeOfDay,
 						EndOffset = endOffset,
+						Duration = e.EndDateTime - e.StartDateTime,
 						IsAllDay = e.IsAllDay
 					};
 				}).ToList();
@@ -181,8 +182,14 @@ namespace OfficeSuite.Calendar.Core.Services
 						TimeSpan timeSpan2 = TimeSpan.FromTicks(utcOffsetTicks2 - startTime.EndOffset);
 						TimeSpan timeSpan3 = e.StartDateTime.TimeOfDay.Add(timeSpan);
 						TimeSpan timeSpan4 = e.EndDateTime.TimeOfDay.Add(timeSpan2);
-						// Strict comparisons, so back-to-back times do not overlap; ranges
-						// crossing midnight are not handled specially.
+						// Ranges lasting a day or more, or crossing midnight on either side, are
+						// always kept for the full check.
+						if (e.EndDateTime - e.StartDateTime >= TimeSpan.FromDays(1) || startTime.Duration >= TimeSpan.FromDays(1)
+							|| timeSpan3 < TimeSpan.Zero || timeSpan4 > TimeSpan.FromDays(1) || timeSpan4 <= timeSpan3 || startTime.End <= startTime.Start)
+						{
+							return true;
+						}
+						// Strict comparisons, so back-to-back times do not overlap.
 						return timeSpan3 < startTime.End && timeSpan4 > startTime.Start;
 					}))
 					select dataset).ToList<EventDataset>();
