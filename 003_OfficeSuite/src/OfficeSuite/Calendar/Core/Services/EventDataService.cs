@@ -111,8 +111,8 @@ public class EventDataService : IEventDataService
         var dataset = DatasetProvider.GetByEventId(eventId);
         // Uses the stored event with this recurrence id, or generates one from the series when it
         // is missing. The generated occurrence is not saved.
-        var calendarEvent = dataset.FirstOrDefault(x => x.RecurrenceId == recurrenceId);
-        if (calendarEvent == null)
+        var calendarEvent = dataset?.FirstOrDefault(x => x.RecurrenceId == recurrenceId);
+        if (calendarEvent == null && dataset != null)
         {
             calendarEvent = dataset.CreateOccurrence(
                 recurrenceId,
@@ -852,14 +852,14 @@ public class EventDataService : IEventDataService
     private void CreateOrUpdateDataset(EventDataset dataset)
     {
         // When the insert fails, the dataset is taken as already stored and updated instead. A
-        // null result from the lookup would throw when the remote id is read.
+        // null result from the lookup leaves the remote ids as they are.
         if (!CreateEvent(dataset, false))
         {
             var originalDataset = DatasetProvider.GetByComponentIdAndFolder(
                 dataset.ComponentIdentifier,
                 dataset.FolderId
             );
-            if (calendarAccountSettings.RecurrenceChildrenHasSameRemoteIdAsRoot)
+            if (calendarAccountSettings.RecurrenceChildrenHasSameRemoteIdAsRoot && originalDataset != null)
             {
                 foreach (var calendarEvent in dataset)
                 {
