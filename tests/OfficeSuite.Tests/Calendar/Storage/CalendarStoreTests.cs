@@ -18,6 +18,8 @@ using OfficeSuite.Organizer.Storage.Interfaces;
 using OfficeSuite.Organizer.Storage.Migrations;
 using OfficeSuite.Tests.Organizer.Storage;
 using Xunit;
+using ResourceTypes = GalreRex.Dav.Domain.Enums.ResourceTypes;
+using UserPrivileges = GalreRex.Dav.Domain.Enums.UserPrivileges;
 
 namespace OfficeSuite.Tests.Calendar.Storage
 {
@@ -238,6 +240,20 @@ namespace OfficeSuite.Tests.Calendar.Storage
             Assert.Equal(FolderFlags.Modified, moved.FolderFlags);
             Assert.Equal(FolderFlags.New, folders.GetFolder(created.Id).FolderFlags);
             Assert.Equal(new[] { "Holidays", "Team" }, folders.GetSubFolders(work.Id).Select(f => f.Name).OrderBy(n => n));
+        }
+
+        /// <summary>
+        /// The account's default calendar is the user's own writable calendar of lowest order, also when a calendar shared
+        /// with the user has the same order.
+        /// </summary>
+        [Fact]
+        public void FolderService_DefaultCalendarIsTheUsersOwnOfLowestOrder()
+        {
+            var folders = new OfficeSuite.Calendar.Core.Services.FolderDataService(null, null, new AccountAddress(), store);
+            Folder Calendar(string name, bool mine) => new Folder { Name = name, OrderIndex = 1, IsCurrentPrincipal = mine, Components = CalendarComponents.VEvent,
+                ResourceTypes = ResourceTypes.Collection | ResourceTypes.Calendar, UserPrivileges = UserPrivileges.Write };
+
+            Assert.Equal("Mine", folders.GetDefaultFolder(new[] { Calendar("Shared", false), Calendar("Mine", true) }).Name);
         }
 
         [Fact]

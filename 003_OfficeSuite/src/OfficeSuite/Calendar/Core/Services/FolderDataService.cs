@@ -238,8 +238,8 @@ namespace OfficeSuite.Calendar.Core.Services
 
         /// <summary>
         /// Picks the current-principal folder with the smallest positive OrderIndex. Example:
-        /// indexes 0, 3 and 5 give 3. Min throws when no folder qualifies, and Single throws when
-        /// two folders share the lowest index.
+        /// indexes 0, 3 and 5 give 3. Returns null when no folder qualifies, and the first match
+        /// when two folders share the lowest index.
         /// </summary>
         protected Folder FindDefaultFolderByIndex(IEnumerable<Folder> subfolders)
         {
@@ -247,9 +247,8 @@ namespace OfficeSuite.Calendar.Core.Services
             var lowestIndex = subfolders.Where(f => f.OrderIndex > 0 && f.IsCurrentPrincipal).Min(f => f.OrderIndex);
             if (lowestIndex > 0)
             {
-                // This lookup ignores IsCurrentPrincipal, so a folder of another principal with
-                // the same index makes Single fail.
-                defaultFolder = subfolders.Single(f => f.OrderIndex == lowestIndex);
+                // Only folders of the current principal are considered; the first match wins.
+                defaultFolder = subfolders.First(f => f.OrderIndex == lowestIndex && f.IsCurrentPrincipal);
             }
             return defaultFolder;
         }
