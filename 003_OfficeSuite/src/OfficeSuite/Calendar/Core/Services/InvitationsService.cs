@@ -271,19 +271,21 @@ namespace OfficeSuite.Calendar.Core.Services
 
 		/// <summary>
 		/// Groups the incoming components by UID; each group is one mail invitation, made of a root
-		/// plus any exceptions. Each group is processed in every matching folder. The returned
-		/// result is the one from the last folder processed, so earlier results, including their
-		/// AutoResponses, are replaced.
+		/// plus any exceptions. Each group is processed in every matching folder. For each group
+		/// the result from the last folder processed is kept; the groups' AutoResponses are
+		/// combined, and OperationSucceeded is true only when every group succeeded.
 		/// </summary>
 		public ProcessInvitationResult ProcessRequestInvitation(IEnumerable<Ical.Net.CalendarComponents.CalendarEvent> events)
 		{
 			this.Logger.LogInfo($"{nameof(InvitationsService)}.{nameof(ProcessRequestInvitation)}: Processing request invitation");
 
 			ProcessInvitationResult res = new ProcessInvitationResult();
+			bool firstGroup = true;
 
 			var invitationsEventGroup = events.GroupBy(e => e.Uid).ToList();
 			foreach (var eventGroup in invitationsEventGroup) // these groups are actual mail invitations
 			{
+				ProcessInvitationResult groupRes = new ProcessInvitationResult();
 				// Copies in folders that cannot be resolved are ignored. Copies in folders of
 				// other principals are used only when none of their events has an organizer
 				// address, meaning they are not someone else's meeting.
@@ -300,7 +302,7 @@ namespace OfficeSuite.Calendar.Core.Services
 					foreach (var p in datasetFolderPairs)
 					{
 						this.Logger.LogInfo($"{nameof(InvitationsService)}.{nameof(ProcessRequestInvitation)}: Processing folder pair in folder: {p.Folder.Name}. RemoteId: {p.Folder.RemoteId}");
-						res = this.TryProcessRequestInvitationInternal(eventGroup, eventGroup.Key, p.Folder);
+						groupRes = this.TryProcessRequestInvitationInternal(eventGroup, eventGroup.Key, p.Folder);
 					}
 				}
 				else // we don't have folder pair, that means we are creating the dataset in the database
@@ -310,8 +312,19 @@ namespace OfficeSuite.Calendar.Core.Services
 					var f = Folders.GetDefaultFolder();
 					if (f != null)
 					{
-						res = this.TryProcessRequestInvitationInternal(eventGroup, eventGroup.Key, f);
+						groupRes = this.TryProcessRequestInvitationInternal(eventGroup, eventGroup.Key, f);
 					}
+				}
+
+				if (firstGroup)
+				{
+					res = groupRes;
+					firstGroup = false;
+				}
+				else
+				{
+					res.AutoResponses.AddRange(groupRes.AutoResponses);
+					res.OperationSucceeded = res.OperationSucceeded && groupRes.OperationSucceeded;
 				}
 			}
 
@@ -456,8 +469,8 @@ namespace OfficeSuite.Calendar.Core.Services
 
 		/// <summary>
 		/// Removes a cancelled meeting from each eligible copy. A recurrence id of zero on the
-		/// first adapted event deletes the whole dataset; any other value deletes only that
-		/// occurrence. A null events collection throws.
+		/// first adapted event deletes the whole dataset; otherwise each listed occurrence is
+		/// deleted. A null events collection throws.
 		/// </summary>
 		public void ProcessCancelInvitation(IEnumerable<Ical.Net.CalendarComponents.CalendarEvent> events)
 		{
@@ -518,7 +531,8 @@ namespace OfficeSuite.Calendar.Core.Services
 						else
 						{
 							this.Logger.LogInfo($"{nameof(InvitationsService)}.{nameof(ProcessCancelInvitation)}: Deleting occurrence");
-							this.EventDatasetService.DeleteOccurrence(e.Uid, datasetFolderPair.Folder.Id, recurrenceId);
+							foreach (long occurrenceId in dataset.Events.Select(ev => ev.RecurrenceId).Distinct())
+								this.EventDatasetService.DeleteOccurrence(e.Uid, datasetFolderPair.Folder.Id, occurrenceId);
 						}
 
 						// The hook and sync run even when Delete returned false.
