@@ -186,9 +186,9 @@ namespace OfficeSuite.Calendar.Core.Services
                 {
                     if (calendarEvent.SyncFlag.HasFlag(SyncFlag.New))
                     {
-                        // Newly created events take the root's sequence rather than starting their
-                        // own count.
-                        calendarEvent.ComponentSequence = dataset.Root.ComponentSequence;
+                        // Newly created events take the root's sequence, when there is a root,
+                        // rather than starting their own count.
+                        calendarEvent.ComponentSequence = dataset.HasRoot ? dataset.Root.ComponentSequence : calendarEvent.ComponentSequence;
 
                         result = true;
                     }
