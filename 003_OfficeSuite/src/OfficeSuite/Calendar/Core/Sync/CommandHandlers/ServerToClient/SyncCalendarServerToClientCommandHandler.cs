@@ -192,7 +192,7 @@ namespace OfficeSuite.Calendar.Core.Sync.CommandHandlers.ServerToClient
                        // the batches run.
                        var batch = eventsToRequest.Skip(startIndex).Take(batchSize);
 
-                       Logger.Log(LogType.Information, $"Synchronizing batch of events: {(startIndex / batchSize) + 1}/{eventsToRequest.Count / batchSize}");
+                       Logger.Log(LogType.Information, $"Synchronizing batch of events: {(startIndex / 100) + 1}/{(eventsToRequest.Count + 99) / 100}");
 
                        var response = await RequestExecutor.ExecuteAsync(
                            new CalendarEventsDataRequest(new Uri(baseUri, calendarFolder.RemoteId), batch), cancellationToken)
