@@ -64,6 +64,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Data
             this.New = new List<CalendarEventCrystallizedState>(newAttendees);
             this.Updated = new List<CalendarEventCrystallizedState>(updatedAttendees);
             this.Removed = new List<CalendarEventCrystallizedState>(removedAttendees);
+            this.RemovedOccurrences = new List<long>();
         }
 
         public IReadOnlyList<CalendarEventCrystallizedState> New { get; }
