@@ -84,6 +84,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Dispatching
 
 		public void Deactivate()
 		{
+			this.subscriptions.Clear();
 		}
 
 		public Task DeactivateAsync()
