@@ -142,6 +142,8 @@ public class LocalCalendarSpooler : ISpooler, ICalendarSpooler
 
 	public Task DeactivateAsync(CancellationToken cancellationToken)
 	{
+		subscriptions.Clear();
+
 		return Task.CompletedTask;
 	}
 
