@@ -80,10 +80,9 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.CommandHandlers.FreeBu
                     IEnumerable<FreeBusyData> data = await requestExecutor.ExecuteAsync(
                     new FreeBusyRequest(resourceAddress, command.FreeBusyRequest), context.GracefulToken);
 
-                    // Parsing is deferred, so the catch below does not cover parse errors; they
-                    // surface when the caller enumerates the result.
+                    // Parsing runs here, so the catch below also covers parse errors.
                     freeBusy = data.Where(r => !string.IsNullOrEmpty(r.Content))
-                        .Select(r => Ical.Net.Calendar.Load(r.Content)).SelectMany(c => c.FreeBusy);
+                        .Select(r => Ical.Net.Calendar.Load(r.Content)).SelectMany(c => c.FreeBusy).ToList();
                 }
             }
             catch (OperationCanceledException)
