@@ -132,7 +132,7 @@ public class CalendarDataset : IEnumerable<Folder>
 			Inbox = other.Inbox;
 			Inbox.ParentFolderId = Root.Id;
 			Inbox.ResourceTypes = ResourceTypes.ScheduleInbox;
-			Inbox.FolderFlags = FolderFlags.Tasks;
+			Inbox.FolderFlags = FolderFlags.Inbox;
 			context.Folders.Insert(new[] { Inbox });
 		}
 
