@@ -56,9 +56,9 @@ internal class CalDavDatasetFromServerSynchronizer : IDatasetFromServerProtocolS
         // before parsing.
         if (response.Any(d => d?.EventData is not null))
         {
-            // First() is taken, not the first entry that has data. If the first entry is null or
-            // has no data, a later line fails or throws.
-            var firstEvent = response.First();
+            // The first entry that has data is taken, so null or data-less entries before it are
+            // skipped.
+            var firstEvent = response.First(d => d?.EventData is not null);
 
             // A null calendar and a calendar with no Events list are both treated as a parse
             // failure.
