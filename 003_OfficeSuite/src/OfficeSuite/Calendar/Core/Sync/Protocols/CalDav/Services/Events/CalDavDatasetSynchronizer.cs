@@ -86,7 +86,7 @@ internal class CalDavDatasetSynchronizer : DatasetSynchronizer
                 // starts in this handler.
                 ExceptionDispatchInfo.Capture(authException).Throw();
             }
-            catch(Exception ex)
+            catch(Exception ex) when (ex is not OperationCanceledException and not ConnectionInterruptedException)
             {
                 // Any other failure during recovery is logged and swallowed, so the local event
                 // stays as it was.
