@@ -164,9 +164,9 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                 async Task GetNextBatch(int startIndex, int batchSize)
                 {
                     IEnumerable<string> timedEventsBatch = eventsToRequest.Skip(startIndex).Take(batchSize);
-                    // The total uses integer division, so 250 events at 100 per batch are logged
-                    // as 1/2, 2/2 and 3/2.
-                    logger.LogInfo($"Synchronizing batch of events: {startIndex / batchSize + 1}/{eventsToRequest.Count / batchSize}");
+                    // Counted in batches of 100 (batchSize is this run's size, smaller in the
+                    // last one) and rounded up, so 250 events are logged as 1/3, 2/3 and 3/3.
+                    logger.LogInfo($"Synchronizing batch of events: {startIndex / 100 + 1}/{(eventsToRequest.Count + 99) / 100}");
 
                     CalendarEventData[] eventsPropData = (await requestExecutor.ExecuteAsync(
                         new CalendarEventsDataRequest(new Uri(baseUri, calendarFolder.RemoteId), timedEventsBatch),
