@@ -26,7 +26,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
         public override async Task Synchronize(ulong folderId, FolderFlags folderFlags, CancellationToken cancellationToken)
         {
             // Looked up before the sync so the log lines can name the remote ID. The result is
-            // null if no folder has this ID, and the logging code dereferences it regardless.
+            // null if no folder has this ID, and the logging code tolerates that.
             Folder? folder = dbContext.Folders.AsEnumerable().FirstOrDefault(f => f.Id == folderId);
             try
             {
@@ -37,21 +37,29 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                 try
                 {
                     logger.LogInfo(
-                        $"{nameof(CalDavFolderSynchronizer)}: RequestForbiddenException caught for folderId: {folderId} with Remote ID {folder!.RemoteId}. \n. With FolderFlags: {folderFlags}. Testing if the server does not allow folder create.");
+                        $"{nameof(CalDavFolderSynchronizer)}: RequestForbiddenException caught for folderId: {folderId} with Remote ID {folder?.RemoteId}. \n. With FolderFlags: {folderFlags}. Testing if the server does not allow folder create.");
                     // A second forbidden response from this test counts as failed authentication;
                     // a test that succeeds means only the folder request was refused, and that
                     // refusal is swallowed.
                     await connectionTester.ConnectAsync(cancellationToken);
                     logger.LogInfo(
-                        $"{nameof(CalDavFolderSynchronizer)}: Server connection is OK. FolderId {folderId} with Remote ID {folder!.RemoteId}.");
+                        $"{nameof(CalDavFolderSynchronizer)}: Server connection is OK. FolderId {folderId} with Remote ID {folder?.RemoteId}.");
                 }
                 catch (RequestForbiddenException)
                 {
                     logger.LogInfo(
-                        $"{nameof(CalDavFolderSynchronizer)} failed to authenticate. Rethrowing {nameof(RequestForbiddenException)} to spooler during synchronization of FolderId {folderId} with Remote ID {folder!.RemoteId}.");
+                        $"{nameof(CalDavFolderSynchronizer)} failed to authenticate. Rethrowing {nameof(RequestForbiddenException)} to spooler during synchronization of FolderId {folderId} with Remote ID {folder?.RemoteId}.");
                     // Rethrows the first forbidden error with its own stack trace kept, so the
                     // caller sees the failure from the sync, not from the connection test.
                     ExceptionDispatchInfo.Capture(forbidEx).Throw();
+                }
+                catch (OperationCanceledException)
+                {
+                    throw;
+                }
+                catch (ConnectionInterruptedException)
+                {
+                    throw;
                 }
                 catch (Exception e)
                 {
