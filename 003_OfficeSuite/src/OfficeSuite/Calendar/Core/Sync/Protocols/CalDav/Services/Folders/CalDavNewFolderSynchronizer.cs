@@ -68,10 +68,11 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
             {
                 if (parentFolder != null && parentFolder.RemoteId is not null)
                 {
-                    // Only a cancel, an interrupted connection or an unexpected error sets this
-                    // false; success, a failed result and a forbidden reply all clear
-                    // NeedSendToServer in the finally block.
+                    // Only a cancel, an interrupted connection or an unexpected error before the
+                    // server creates the calendar sets this false; success, a failed result and a
+                    // forbidden reply all clear NeedSendToServer in the finally block.
                     var clearSendFlag = true;
+                    var calendarCreated = false;
                     // A fresh GUID names the new collection, so each attempt asks for a distinct
                     // path under the parent.
                     var newCalendarId = Guid.NewGuid().ToString();
@@ -87,6 +88,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                             // RemoteId is set only when the server reports success; a failed
                             // result leaves it unset but still clears the send flag.
                             calendarFolder.RemoteId = newCalendarUri.AbsolutePath;
+                            calendarCreated = true;
                             await UpdateCalendarWithServerData(calendarFolder, newCalendarUri, cancellationToken);
                         }
 
@@ -127,10 +129,13 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                     }
                     catch(Exception)
                     {
-                        // Any other error rolls back the local folder; clearing the flag would be
-                        // pointless after the delete.
-                        clearSendFlag = false;
-                        dbContext.Folders.DeleteFolderAndAllSubfoldersResursive(calendarFolder);
+                        // Any other error before the server creates the calendar rolls back the
+                        // local folder; clearing the flag would be pointless after the delete.
+                        if (!calendarCreated)
+                        {
+                            clearSendFlag = false;
+                            dbContext.Folders.DeleteFolderAndAllSubfoldersResursive(calendarFolder);
+                        }
                         throw;
                     }
                     finally
