@@ -86,7 +86,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services
                     }
                 }
             }
-            catch (AggregateException)
+            catch (AggregateException aggregateException) when (aggregateException.Flatten().InnerExceptions.All(e => e is OperationCanceledException))
             {
                 //Expected due to cancellations if any
             }
