@@ -9,6 +9,7 @@ using OfficeSuite.Calendar.Common.Enums;
 using OfficeSuite.Calendar.Core;
 using OfficeSuite.Calendar.Core.DataServices;
 using OfficeSuite.Calendar.Core.Interfaces;
+using OfficeSuite.Calendar.Core.Sync.Data;
 using OfficeSuite.Calendar.Core.Sync.Services;
 using OfficeSuite.Calendar.Core.Sync.Services.Events;
 using OfficeSuite.Calendar.Core.Sync.Services.Folders;
@@ -185,6 +186,30 @@ namespace OfficeSuite.Tests.Calendar.Core
             Assert.Equal("bob@example.org", Assert.Single(mail.To).Address);
             Assert.Equal("anna@example.org", Assert.Single(mail.From).Address);
             Assert.Contains("Stand-up", mail.Subject);
+        }
+
+        /// <summary>
+        /// Once the server has stored a sent series, an occurrence that its reply no longer lists is deleted from the store,
+        /// also when the rest of the series is unchanged.
+        /// </summary>
+        [Fact]
+        public void An_occurrence_the_servers_reply_no_longer_lists_is_deleted()
+        {
+            var root = StandUp().Single();
+            var moved = StandUp("Stand-up (moved)").Single();
+            moved.RecurrenceId = new DateTime(2026, 3, 3, 9, 0, 0, DateTimeKind.Utc).Ticks;
+            foreach (var stored in new[] { root, moved })
+            {
+                stored.RemoteId = "/anna/work/stand-up-1.ics";
+                stored.RemoteVersionId = "\"e1\"";
+                store.Events.Insert(stored);
+            }
+
+            bool changed = server.TrySetRemoteIdAndETag("stand-up-1", work.Id, new Dictionary<long, CalendarEventResourceMetadata>
+                { [0] = new CalendarEventResourceMetadata { ResourceAddress = "/anna/work/stand-up-1.ics", ResourceVersion = "\"e1\"" } });
+
+            Assert.Equal("Stand-up", Stored().Summary);
+            Assert.True(changed);
         }
 
         /// <summary>

@@ -220,7 +220,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient
 
         /// <summary>
         /// eventMetadatas is keyed by RecurrenceId, so a series master and each exception are
-        /// matched one by one. Returns true only when a RemoteId or ETag changed.
+        /// matched one by one. Returns true when a RemoteId or ETag changed or an event was deleted.
         /// </summary>
         public bool TrySetRemoteIdAndETag(string componentId, ulong folderId, Dictionary<long, CalendarEventResourceMetadata> eventMetadatas)
         {
@@ -258,11 +258,11 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.ServerToClient
                     {
                         Logger.LogWarn($"ServerDatasetService: Event with component ID: {calendarEvent.ComponentIdentifier} and recurrenceId: {calendarEvent.RecurrenceId} and subject {calendarEvent.Summary} was not retrieved from the server. It will be deleted!");
                         DbContext.Events.Delete(calendarEvent);
+                        modified = true;
                     }
                 }
 
-                // Deletes alone do not set modified, so a pass that only deletes is never
-                // committed and those deletes are discarded when the transaction is disposed.
+                // Deletes also set modified, so a pass that only deletes is committed as well.
                 if (modified)
                 {
                     transaction.Commit();
