@@ -114,10 +114,12 @@ class LocalCalendarAccountFoldersMigrator(
                     var defaultServerFolderResult =
                         folderDataService.GetDefaultFolder(defaultServerFolder);
 
-                    if (defaultServerFolderResult is not null)
+                    if (defaultServerFolderResult is null)
                     {
-                        synchronizedFolder = defaultServerFolderResult;
+                        return null;
                     }
+
+                    synchronizedFolder = defaultServerFolderResult;
 
                     logger.LogInfo(
                         $"Moving events from folder {unsynchronizedFolder.Name} to default server folder {synchronizedFolder.Name}.");
