@@ -426,6 +426,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.InboxToClient
                     else if (eventToDelete != null)
                     {
                         RemoveEvent(eventToDelete, storageContext, SendEmailOptions.DontSend);
+                        isDatasetChanged = true;
                     }
                 }
 
