@@ -42,8 +42,8 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView
             if (accountItemCollection.TryGetValue(account, appointmentLight.Id, out var appointment))
             {
                 // A move is needed only when the edit changes the entry's sort position under the
-                // comparer; otherwise the stored entry stays where it is and only its view model
-                // is refreshed.
+                // comparer; otherwise the stored entry stays where it is, its fields are copied in
+                // place and its view model is refreshed.
                 if (RequiresMessageMove(appointment, appointmentSortType, appointmentLight))
                 {
                     // The group view applies the copied fields through OnUpdateItem, so the stored
@@ -52,7 +52,11 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView
                     groupCollectionView.UpdateItem(appointment, new UpdateItemContext(appointmentLight), OnUpdateItem);
                     // Keeps the edited appointment current after it moves, so the selection
                     // follows it to its new position.
-                    groupCollectionView.MoveCurrentTo(appointmentLight);
+                    groupCollectionView.MoveCurrentTo(appointment);
+                }
+                else
+                {
+                    OnUpdateItem(appointment, new UpdateItemContext(appointmentLight));
                 }
 
                 // The view model exists only if the entry has been loaded into view; unloaded
