@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Wpf.CollectionView;
@@ -10,7 +11,7 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
     internal sealed class LocationGrouping : Grouping<LocationGroup>, Organizer.Wpf.CollectionView.IGrouping<LocationGroup, AppointmentLight>,
         IGroupObservable<LocationGroup>
     {
-        private readonly Dictionary<string, LocationGroup> groups = new Dictionary<string, LocationGroup>();
+        private readonly Dictionary<string, LocationGroup> groups = new Dictionary<string, LocationGroup>(StringComparer.OrdinalIgnoreCase);
 
         public LocationGrouping()
         {
@@ -21,8 +22,8 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
             // Null and empty locations share one group, since a Dictionary key cannot be null.
             var location = item.Location ?? string.Empty;
 
-            // The dictionary key compares case-sensitively, but Contains does not. Locations that
-            // differ only in case therefore get separate headers.
+            // The dictionary key compares case-insensitively, like Contains. Locations that
+            // differ only in case therefore share one header.
             if (!groups.ContainsKey(location))
             {
                 groups.Add(location, new LocationGroup(this, location));
