@@ -237,7 +237,7 @@ namespace OfficeSuite.Calendar.Wpf.Controls.MailEditor
                     {
                         if (o is EventHandler comboBoxClosedHandler) { comboBox.DropDownClosed -= comboBoxClosedHandler; }
 
-                        if (o is EventHandler<EventArgs> fontSizeComboBoxChanged) { comboBox.SelectionCommited -= fontSizeComboBoxChanged; }
+                        if (o is EventHandler<EventArgs> fontSizeComboBoxChanged) { comboBox.SelectionCommited -= fontSizeComboBoxChanged; comboBox.SelectedFontSizeChanged -= fontSizeComboBoxChanged; }
                     }
                 }
             }
@@ -290,6 +290,7 @@ namespace OfficeSuite.Calendar.Wpf.Controls.MailEditor
                 // This seeds the box with 12 before the command reports a real size.
                 fontSizeChanged(newCommand, new PropertyChangedEventArgs<float>(0f, 12f));
                 newCommand.FontSizeChanged += fontSizeChanged;
+                SetCommandStateChangedHandler(comboBox, fontSizeChanged);
                 eventCollection.Add(fontSizeChanged);
 
                 SetControlStateChangedHandler(comboBox, eventCollection);
@@ -419,6 +420,15 @@ namespace OfficeSuite.Calendar.Wpf.Controls.MailEditor
                         }
                         else
                         {
+                            if (e.NewValue == null)
+                            {
+                                radComboBox.Command = null;
+                                radComboBox.Text = string.Empty;
+                                radComboBox.Command = newCommand;
+
+                                return;
+                            }
+
                             radComboBox.Command = null;
                             radComboBox.SelectedValue = FontManager.GetRegisteredFonts().FirstOrDefault(font =>
                                 font.Source.ToLower() == e.NewValue.Source.ToLower());
@@ -556,7 +566,9 @@ namespace OfficeSuite.Calendar.Wpf.Controls.MailEditor
 
                     if (colorPicker != null)
                     {
+                        colorPicker.SelectedColorChanged -= selectedColorChangedHandler;
                         colorPicker.SelectedColor = e.NewValue;
+                        colorPicker.SelectedColorChanged += selectedColorChangedHandler;
                     }
                 };
 
