@@ -18,7 +18,7 @@ namespace OfficeSuite.Calendar.Wpf.Controls.ScheduleView
         public WorkShift GetWorkShift(DateOnly date)
         {
             //8 day pattern repeats
-            int index = (date.DayNumber - StartDate.DayNumber) % 8;
+            int index = ((date.DayNumber - StartDate.DayNumber) % 8 + 8) % 8;
             if (index < 4)
             {
                 if (index < 2)
