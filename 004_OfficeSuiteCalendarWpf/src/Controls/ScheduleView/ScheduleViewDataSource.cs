@@ -366,9 +366,8 @@ namespace OfficeSuite.Calendar.Wpf.Controls.ScheduleView
         }
 
         /// <summary>
-        /// folderEvents is a lazy query over Appointments and is evaluated again for Any and for
-        /// the event arguments. The added event therefore reports every appointment of the folder,
-        /// including ones that were already in the checked list.
+        /// folderEvents is a lazy query over Appointments. The added event reports only the
+        /// appointments that were not yet in the checked list.
         /// </summary>
         protected virtual void AddCheckedFolderEvents(ICalendarAccount account, Folder folder)
         {
@@ -383,9 +382,9 @@ namespace OfficeSuite.Calendar.Wpf.Controls.ScheduleView
                 this.CheckedFolderAppointments.Add(folderEvent);
             }
 
-            if (folderEvents.Any())
+            if (eventsToAdd.Any())
             {
-                this.CheckedFolderAppointmentsAdded?.Invoke(this, new AppointmentsAddedEventArgs { Appointments = folderEvents });
+                this.CheckedFolderAppointmentsAdded?.Invoke(this, new AppointmentsAddedEventArgs { Appointments = eventsToAdd });
             }
         }
 
@@ -551,7 +550,8 @@ namespace OfficeSuite.Calendar.Wpf.Controls.ScheduleView
                     && a.FolderId == e.FolderId && a.Account.Guid == e.Account.Guid).ToList();
 
                 // The identifier is in only one of the two lists, so it is copied into the other
-                // list and no dataset is read. No added event is raised for this.
+                // list and no dataset is read; it goes into the checked list only when its folder
+                // is checked. No added event is raised for this.
                 if (!existingEvents.Any() && existingCheckedEvents.Any())
                 {
                     this.Appointments.AddRange(existingCheckedEvents);
@@ -560,7 +560,12 @@ namespace OfficeSuite.Calendar.Wpf.Controls.ScheduleView
 
                 if (existingEvents.Any() && !existingCheckedEvents.Any())
                 {
-                    this.CheckedFolderAppointments.AddRange(existingEvents);
+                    if (this.checkedAccountFolders.TryGetValue(calendarAccount.Account.Guid, out var checkedFolders)
+                        && checkedFolders.Contains(e.FolderId))
+                    {
+                        this.CheckedFolderAppointments.AddRange(existingEvents);
+                    }
+
                     return;
                 }
 
