@@ -102,11 +102,11 @@ public class CalendarAccountItemsDataSource : AccountItemsDataSource
                 target.FolderColor = update.Color;
             }
 
-            // The order index is not copied here; a changed index only asks for a resort, which is
-            // expected to read the new order.
+            // A changed order index is copied and asks for a resort, which reads the new order.
             if (args.UpdatedProperties.Contains(nameof(Folder.OrderIndex))
                 && target.OrderIndex != update.OrderIndex)
             {
+                target.OrderIndex = update.OrderIndex;
                 needsResort = true;
             }
 
