@@ -43,6 +43,8 @@ namespace OfficeSuite.Calendar.Wpf.Data
 
         private readonly OccurencesCache cache = new OccurencesCache();
 
+        private int rebuildVersion;
+
         public VisibleRangeDataSource(
             IApplication application,
             IOccurrenceLoader occurrenceLoader,
@@ -75,6 +77,7 @@ namespace OfficeSuite.Calendar.Wpf.Data
         private async void RebuildCache()
         {
             cache.ClearCache();
+            var version = Interlocked.Increment(ref rebuildVersion);
 
             if (VisibleRange != default)
             {
@@ -83,7 +86,10 @@ namespace OfficeSuite.Calendar.Wpf.Data
                             DateOnly.FromDateTime(VisibleRange.End),
                             false,
                             false);
-                AddToCache(occurrences);
+                if (version == Volatile.Read(ref rebuildVersion))
+                {
+                    AddToCache(occurrences);
+                }
             }
         }
 
