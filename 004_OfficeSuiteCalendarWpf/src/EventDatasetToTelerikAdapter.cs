@@ -117,9 +117,12 @@ namespace OfficeSuite.Calendar.Wpf
             var byMonth = (SingleColumnIntCollection)dataset.Root.ByMonth;
             if (byMonth == null || !byMonth.Any())
                 return null;
-            // Only a single value in range is accepted; SingleOrDefault throws if more than one
-            // stored month passes the filter, and yields 0 if none does.
-            return byMonth.SingleOrDefault(m => m > 0 && m <= 13);
+            // Only a single value in range is used; the first stored month that passes the
+            // filter is taken, and null is returned if none does.
+            var months = byMonth.Where(m => m > 0 && m <= 12).ToArray();
+            if (months.Length == 0)
+                return null;
+            return months[0];
         }
 
         /// <summary>
@@ -198,7 +201,7 @@ namespace OfficeSuite.Calendar.Wpf
                 && pattern.DayOrdinal == null
                 && (pattern.DaysOfMonth == null || !pattern.DaysOfMonth.Any()))
             {
-                pattern.DaysOfMonth = pattern.DaysOfMonth ?? new int[] { StartDate.Day };
+                pattern.DaysOfMonth = new int[] { StartDate.Day };
             }
             
             // A yearly rule without a month takes the start month; the day is filled in only when
@@ -211,7 +214,7 @@ namespace OfficeSuite.Calendar.Wpf
                     if (pattern.DaysOfWeekMask == RecurrenceDays.None &&
                         (pattern.DaysOfMonth == null || !pattern.DaysOfMonth.Any()))
                     {
-                        pattern.DaysOfMonth = pattern.DaysOfMonth ?? new int[] { StartDate.Day };
+                        pattern.DaysOfMonth = new int[] { StartDate.Day };
                     }
                 }
                 
