@@ -56,10 +56,10 @@ namespace GalreRex.Calendar.Wpf
 
             if (!string.IsNullOrEmpty (colorName))
             {
-                // ColorConverter also accepts named colours, so a name like "Red" passes here and
-                // then fails in ConvertStringToColor; bgcolor itself is not used.
+                // ColorConverter also accepts named colours, so a name like "Red" passes here;
+                // the parsed colour is used with its alpha forced to opaque.
                 var bgcolor = (Color)ColorConverter.ConvertFromString (colorName);
-                var color = ConvertStringToColor (colorName);
+                var color = Color.FromArgb ((byte)255, bgcolor.R, bgcolor.G, bgcolor.B);
                 style.Setters.Add (new Setter (System.Windows.Controls.Control.BackgroundProperty, new SolidColorBrush(color)));
                 return style;
 
