@@ -33,7 +33,7 @@ namespace GalreRex.Calendar.Wpf.Comparers
         {
             unchecked
             {
-                return (obj.EmailAddress.GetHashCode()*397) ^ obj.EmailAddress.GetHashCode();
+                return obj.EmailAddress.Address == null ? 0 : obj.EmailAddress.Address.GetHashCode();
             }
         }
     }
