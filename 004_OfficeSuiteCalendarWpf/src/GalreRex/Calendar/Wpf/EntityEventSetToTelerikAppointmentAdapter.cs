@@ -261,7 +261,7 @@ namespace GalreRex.Calendar.Wpf
                 return null;
             }
 
-            var selectedMonth = dataSet.Root.ByMonth?.SingleOrDefault(m => m > 0 && m <= 13);            
+            var selectedMonth = dataSet.Root.ByMonth?.FirstOrDefault(m => m > 0 && m <= 12);            
 
             return selectedMonth;
         }
