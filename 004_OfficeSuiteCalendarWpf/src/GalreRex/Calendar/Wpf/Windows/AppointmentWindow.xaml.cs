@@ -105,9 +105,9 @@ namespace GalreRex.Calendar.Wpf.Windows
 				generalViewModel.EndDate.Value.Add(generalViewModel.EndTime.Value),
 				DateTimeKind.Unspecified);
 
-			// This tests the appointment's all-day flag as it was before this edit. IsAllDayEvent
+			// This tests the all-day flag as chosen in this edit. IsAllDayEvent
 			// is overwritten from IsAllDay only further down.
-			if (SchedulerAppointment.IsAllDayEvent)
+			if (generalViewModel.IsAllDay)
 			{
 				SchedulerAppointment.IanaStartTimeZone = null;
 				SchedulerAppointment.IanaEndTimeZone = null;
@@ -137,8 +137,7 @@ namespace GalreRex.Calendar.Wpf.Windows
 			SchedulerAppointment.Account = generalViewModel.CalendarAccount;
 			SchedulerAppointment.FolderId = generalViewModel.CurrentCalendar.FolderId;
 
-			// A rule is built only for repeating types. A one-time choice leaves RecurrenceRule as
-			// it was.
+			// A rule is built only for repeating types. A one-time choice clears RecurrenceRule.
 			if (recurrenceViewModel.RecurrenceType.EnumValue != Enums.AppointmentRecurrenceType.OneTime)
 			{
 				var recurrencePattern = new RecurrencePattern
@@ -197,6 +196,10 @@ namespace GalreRex.Calendar.Wpf.Windows
 				}
 
 				SchedulerAppointment.RecurrenceRule = new RecurrenceRule(recurrencePattern);
+			}
+			else
+			{
+				SchedulerAppointment.RecurrenceRule = null;
 			}
 
 			SchedulerAppointment.Invitees =
