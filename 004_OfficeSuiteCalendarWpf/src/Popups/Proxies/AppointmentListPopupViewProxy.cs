@@ -19,10 +19,10 @@ namespace OfficeSuite.Calendar.Wpf.Popups.Proxies
         public static readonly DependencyProperty AppointmentItemsProperty = AppointmentItemsPropertyKey.DependencyProperty;
 
         /// <summary>
-        /// The PropertyMetadata default of null for an int property is rejected by WPF when the
-        /// property is registered.
+        /// The day of the month; the PropertyMetadata default is 0 until the constructor sets the
+        /// value.
         /// </summary>
-        private static readonly DependencyPropertyKey DayPropertyKey = DependencyProperty.RegisterReadOnly("Day", typeof(int), typeof(AppointmentListPopupViewProxy), new PropertyMetadata(null));
+        private static readonly DependencyPropertyKey DayPropertyKey = DependencyProperty.RegisterReadOnly("Day", typeof(int), typeof(AppointmentListPopupViewProxy), new PropertyMetadata(0));
         public static readonly DependencyProperty DayProperty = DayPropertyKey.DependencyProperty;
 
         private static readonly DependencyPropertyKey MonthPropertyKey = DependencyProperty.RegisterReadOnly("Month", typeof(string), typeof(AppointmentListPopupViewProxy), new PropertyMetadata(null));
