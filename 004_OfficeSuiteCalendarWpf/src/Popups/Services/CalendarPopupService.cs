@@ -158,6 +158,11 @@ internal class CalendarPopupService : ICalendarPopupService
                 }
                 else
                 {
+                    if (popup.Content is EventListPopupViewModel previousViewModel && !ReferenceEquals(previousViewModel, proxy))
+                    {
+                        previousViewModel.Dispose();
+                    }
+
                     popup.Content = proxy;
                     popup.PlacementTarget = calendarButton;
                 }
@@ -174,6 +179,11 @@ internal class CalendarPopupService : ICalendarPopupService
                 void Popup_Closed(object sender, PopupClosedEventArgs e)
                 {
                     popup.Closed -= Popup_Closed;
+                    if (popup.Content is EventListPopupViewModel replacedViewModel && !ReferenceEquals(replacedViewModel, proxy))
+                    {
+                        replacedViewModel.Dispose();
+                    }
+
                     popup.Content = proxy;
                     popup.PlacementTarget = calendarButton;
                 }
