@@ -47,7 +47,7 @@ internal class Day2Night2Rest4ShiftDefinition : IWorkShiftDefinition
     {
         // For example, 2000-01-05 gives index 4, a rest day, and 2000-01-09 gives 8 % 8 = 0, a day
         // shift.
-        var cycleDayIndex = (date.DayNumber - StartDate.DayNumber) % (2 + 2 + 4);
+        var cycleDayIndex = ((date.DayNumber - StartDate.DayNumber) % (2 + 2 + 4) + (2 + 2 + 4)) % (2 + 2 + 4);
 
         if (cycleDayIndex >= 4)
             return WorkShift.RestDay;
@@ -75,7 +75,7 @@ internal class Night2Day2Rest4ShiftDefinition : IWorkShiftDefinition
 
     public WorkShift GetWorkShift(DateOnly date)
     {
-        var cycleDayIndex = (date.DayNumber - StartDate.DayNumber) % (2 + 2 + 4);
+        var cycleDayIndex = ((date.DayNumber - StartDate.DayNumber) % (2 + 2 + 4) + (2 + 2 + 4)) % (2 + 2 + 4);
 
         if (cycleDayIndex >= 4)
             return WorkShift.RestDay;
