@@ -12,7 +12,7 @@ internal class OccurrenceFactory : IOccurrenceFactory
     /// <summary>
     /// Lazily turns stored events into displayable items. An event with expanded occurrences gives
     /// one item for each occurrence. Otherwise it gives one item at its own start. The
-    /// forceReadOnly flag is not applied here.
+    /// forceReadOnly flag marks every item as read-only when set.
     /// </summary>
     public IEnumerable<Occurrence> CreateOccurrences(IReadOnlyList<OccurrenceInfo> occurrenceInfos, bool forceReadOnly)
     {
@@ -24,18 +24,18 @@ internal class OccurrenceFactory : IOccurrenceFactory
                 {
                     // Each occurrence value is read as UTC ticks and used as both the recurrence
                     // id and the start.
-                    yield return CreateOccurrence(rootEvent, occurrence, new DateTime(occurrence, DateTimeKind.Utc));
+                    yield return CreateOccurrence(rootEvent, occurrence, new DateTime(occurrence, DateTimeKind.Utc), forceReadOnly);
                 }
             }
             else
             {
-                var occurrence = CreateOccurrence(rootEvent, rootEvent.RecurrenceId, rootEvent.Start);
+                var occurrence = CreateOccurrence(rootEvent, rootEvent.RecurrenceId, rootEvent.Start, forceReadOnly);
                 yield return occurrence;
             }
         }
     }
 
-    private Occurrence CreateOccurrence(OccurrenceInfo root, long recurrenceId, DateTime occurrenceStartDateTimeUtc)
+    private Occurrence CreateOccurrence(OccurrenceInfo root, long recurrenceId, DateTime occurrenceStartDateTimeUtc, bool forceReadOnly)
     {
         // An event with neither a start nor an end time zone is treated as all-day. Its times are
         // kept as stored, with no conversion to local time.
@@ -66,7 +66,7 @@ internal class OccurrenceFactory : IOccurrenceFactory
             Location = root.Location,
             OrganizerName = root.OrganizerName,
             OrganizerAddress = root.OrganizerAddress,
-            IsReadOnly = root.IsReadOnly,
+            IsReadOnly = forceReadOnly || root.IsReadOnly,
             FolderId = root.FolderId,
             Transparency = root.Transparency,
             EventStatus = root.EventStatus,
