@@ -125,7 +125,6 @@ public class AlarmsWindowService : IAlarmsWindowService
         if (calendarAccount is not null)
         {
             calendarAccount.SynchronizationCompleted += this.CalendarAccount_SynchronizationCompleted;
-            WeakEventManager<IApplication, AccountEventArgs>.AddHandler(this.application, nameof(this.application.AccountAdded), this.OnAccountAdded);
         }
     }
 
