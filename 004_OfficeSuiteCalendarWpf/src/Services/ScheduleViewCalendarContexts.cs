@@ -61,7 +61,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
         /// </summary>
         public void SetActiveFolderId(int folderId)
         {
-            this.ActiveFolderId = folderId;
+            this.ActiveFolderId = (ulong)folderId;
         }
     }
 }
