@@ -66,9 +66,10 @@ namespace OfficeSuite.Calendar.Wpf
         }
 
         /// <summary>
-        /// Counts backward from the end of the month down to, but not including, date. An ordinal
-        /// of -1 therefore matches when exactly one masked day falls after date in the month. An
-        /// ordinal of 0 matches when none does.
+        /// Counts backward from the end of the month (its last day at 23:59:59) down to and
+        /// including date's own day. An ordinal of -1 therefore matches when date is the last
+        /// masked day in the month. An ordinal of 0 matches only when date itself is not a masked
+        /// day and none falls after it.
         /// </summary>
         private static bool MatchDayOrdinalNegative(DateTime date, int dayOrdinal, RecurrenceDays dayOfWeekMask)
         {
@@ -170,8 +171,8 @@ namespace OfficeSuite.Calendar.Wpf
         {
             if (!dayOrdinal.HasValue)
                 return true;
-            // Zero is sent to the negative branch, which matches only a date with no masked day
-            // after it in the month.
+            // Zero is sent to the negative branch, which matches only a date that is not a masked
+            // day and has no masked day after it in the month.
             return dayOrdinal.GetValueOrDefault() <= 0
                 ? TelerikRecurrencePatternHelper.MatchDayOrdinalNegative(date, dayOrdinal.Value, daysOfWeekMask)
                 : TelerikRecurrencePatternHelper.MatchDayOrdinalPositive(date, dayOrdinal.Value, daysOfWeekMask);
