@@ -145,7 +145,10 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Alarms
 
         public void Snooze()
         {
-            Account?.Alarms.SnoozeAlarm(_configuration.Alarm.EventId, _configuration.AlarmSnooze.Snooze.Value, _configuration.Alarm.EventStartDateUtc);
+            if (_configuration.AlarmSnooze.Snooze is { } snooze)
+            {
+                Account?.Alarms.SnoozeAlarm(_configuration.Alarm.EventId, snooze.Value, _configuration.Alarm.EventStartDateUtc);
+            }
         }
 
         public void Dismiss()
