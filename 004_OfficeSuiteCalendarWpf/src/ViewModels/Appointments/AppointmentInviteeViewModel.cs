@@ -47,9 +47,10 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             : this(emailParser, stateManager, calendarApplication, false)
         {
             // This replaces the RecipientViewModel made in the chained constructor, so the
-            // PropertyChanged handler stays on that discarded object and changes to this address
-            // are not relayed.
+            // PropertyChanged handler is moved from that discarded object to this address.
+            this.emailAddress.PropertyChanged -= this.EmailAddressOnPropertyChanged;
             this.emailAddress = emailAddressViewModel;
+            this.emailAddress.PropertyChanged += this.EmailAddressOnPropertyChanged;
             // A loaded invitee already has its address, so the initial-input step is treated as
             // done.
             this.isInitialEmailAdded = true;
@@ -294,7 +295,10 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
         /// <returns>A deep copy of this instance</returns>
         public object Clone()
         {
-            return new AppointmentInviteeViewModel(new RecipientViewModel(this.emailAddress), this.state, this.Role, this.DisplayName, this.RequiresResponse, emailParser, stateManager, calendarApplication);
+            var clone = new AppointmentInviteeViewModel(new RecipientViewModel(this.emailAddress), this.state, this.Role, this.DisplayName, this.RequiresResponse, emailParser, stateManager, calendarApplication);
+            clone.isNew = this.isNew;
+            clone.hasChanges = this.hasChanges;
+            return clone;
         }
 
         /// <summary>
@@ -356,9 +360,9 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
                 var distributionList = calendarApplication.GetGroupsByName(this.EmailAddress.Name).FirstOrDefault();
                 if (distributionList != null)
                 {
-                    // Sets the field directly: no HasChanges, EmailAddress change or IsNew check
-                    // is raised, and the new recipient has no PropertyChanged handler.
-                    this.emailAddress = new RecipientViewModel(distributionList);
+                    // Goes through the property so HasChanges, the EmailAddress change, the IsNew
+                    // check and the PropertyChanged handler are all applied.
+                    this.EmailAddress = new RecipientViewModel(distributionList);
                 }
             }
 
