@@ -361,7 +361,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 
             var invitees = this.Invitees
                 .Skip(startIndex)
-                .Take(endIndex - startIndex + 1).ToArray();
+                .Take(endIndex - Math.Max(startIndex, 0) + 1).ToArray();
 
             for (var i = 0; i < invitees.Count(); i++)
             {
