@@ -65,7 +65,14 @@ public class AppointmentRemindersViewModel : BindableBase
     
     private void DeleteReminder(AppointmentReminderViewModel reminder)
     {
-        AppointmentReminders.Remove(reminder);
+        for (var i = 0; i < AppointmentReminders.Count; i++)
+        {
+            if (ReferenceEquals(AppointmentReminders[i], reminder))
+            {
+                AppointmentReminders.RemoveAt(i);
+                return;
+            }
+        }
     }
     
     private void CommitChanges()
