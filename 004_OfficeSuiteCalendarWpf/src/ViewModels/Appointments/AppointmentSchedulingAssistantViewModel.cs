@@ -785,7 +785,8 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             try
             {
                 // Clones go to the dialog so that cancelling it leaves this view model untouched.
-                // Accepted values replace the instances here.
+                // Accepted times are copied into TimeViewModel; an accepted recurrence replaces
+                // the instance here.
                 RecurrenceWindowViewModel recurrenceWindowViewModel = recurrenceWindowViewModelFactory(
                     this.CanEdit,
                     this.RecurrenceViewModel.Clone(),
@@ -797,9 +798,9 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
                 {
                     if (recurrenceWindowViewModel.ShouldApplyTimeChanges)
                     {
-                        // This replaces the TimeViewModel instance. The property bindings created
-                        // in the constructor were attached to the earlier instance.
-                        this.TimeViewModel = recurrenceWindowViewModel.TimeViewModel;
+                        // The accepted values are copied onto the current TimeViewModel instance,
+                        // which the property bindings created in the constructor are attached to.
+                        this.TimeViewModel.CopyFrom(recurrenceWindowViewModel.TimeViewModel);
                     }
 
                     if (recurrenceWindowViewModel.ShouldApplyRecurrenceChanges)
