@@ -409,9 +409,11 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
                 }
             }
 
-            // Compares wall-clock values without their zones. This runs only after the null checks
-            // above, because StartDateTime and EndDateTime read Value.
-            if (StartDateTime > EndDateTime)
+            // Compares dates only in all-day mode, otherwise each moment converted from its own zone.
+            // This runs only after the null checks above, because these values read Value.
+            if (IsAllDay
+                ? StartDateTime > EndDateTime
+                : ToLocalDateTime(StartDate.Value, StartTime.Value, StartTimeZone) > ToLocalDateTime(EndDate.Value, EndTime.Value, EndTimeZone))
             {
                 return new Notification(OfficeStrings.OSM_Calendar_Appointment_InvalidData_Title,
                     OfficeStrings.OSM_Calendar_InvalidEndTimeMessage);
@@ -444,8 +446,8 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 
         /// <summary>
         /// The dates are copied before the times, so the start date setter shifts the end date
-        /// before the end date is overwritten. IsAllDay comes after the dates and may move EndDate
-        /// by a day when EndTime is zero.
+        /// before the end date is overwritten. EndDate is copied again last, because the start time
+        /// and IsAllDay setters may move it by a day.
         /// </summary>
         public void CopyFrom(AppointmentTimeViewModel other)
         {
@@ -456,6 +458,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
             this.StartTimeZone = other.StartTimeZone;
             this.EndTimeZone = other.EndTimeZone;
             this.IsAllDay = other.IsAllDay;
+            this.EndDate = other.EndDate;
             this.IsTimezonesSelectionActive = other.IsTimezonesSelectionActive;
         }
 
