@@ -177,7 +177,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels.Appointments
 				}
 
 				// An end date before the start would yield no occurrences.
-				if (TimeViewModel.StartDateTime > RecurrenceViewModel.RecurrenceEndsDate)
+				if (TimeViewModel.StartDate?.Date > RecurrenceViewModel.RecurrenceEndsDate?.Date)
 				{
 					var invalidDataNotification = 
 						new Notification(OfficeStrings.OSM_Calendar_Appointment_InvalidData_Title,
