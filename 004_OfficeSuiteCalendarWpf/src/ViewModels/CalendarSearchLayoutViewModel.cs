@@ -149,6 +149,19 @@ public class CalendarSearchLayoutViewModel : LayoutViewModelBase2, IConfirmable,
 
                     RaisePropertyChanged(nameof(Count));
                 }
+                else
+                {
+                    if (Items is AppointmentsVirtualCollectionViewManager items)
+                    {
+                        items.AppointmentItemDataUpdated -= CalendarViewManager_ItemDataUpdated;
+                    }
+
+                    Items = null;
+
+                    RaiseCanExecuteChanged();
+
+                    RaisePropertyChanged(nameof(Count));
+                }
             }
         }
     }
