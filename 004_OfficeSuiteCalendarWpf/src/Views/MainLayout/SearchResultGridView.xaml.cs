@@ -105,7 +105,7 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout
                 if (dataSource != null
                     && dataSource.CurrentPosition >= 0)
                 {
-                    var scrollViewer = stackPanel!.ScrollOwner;
+                    var scrollViewer = stackPanel?.ScrollOwner;
 
                     if (scrollViewer is null)
                     {
