@@ -22,7 +22,7 @@ namespace GalreRex.Organizer.Wpf.CollectionViews
 		where TGroup : IGroup<TItem>, TItem
 	{
 		private static readonly NotifyCollectionChangedEventArgs collectionReset = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
-		private static readonly PropertyChangedEventArgs culturePropertyChanged = new PropertyChangedEventArgs(nameof(Culture));
+		private static readonly PropertyChangedEventArgs culturePropertyChanged = new PropertyChangedEventArgs(nameof(ICollectionView.Culture));
 		private static readonly PropertyChangedEventArgs isCurrentBeforeFirstChanged = new PropertyChangedEventArgs(nameof(IsCurrentBeforeFirst));
 		private static readonly PropertyChangedEventArgs isCurrentAfterLastChanged = new PropertyChangedEventArgs(nameof(IsCurrentAfterLast));
 		private const string CountString = "Count";
@@ -122,6 +122,9 @@ namespace GalreRex.Organizer.Wpf.CollectionViews
 							if (IsNotExpandedGroup(i))
 							{
 								currentlyRemovingAdjustment = 1;
+								// Raised with the adjustment so that CurrentItem still reads slot
+								// index until the move below.
+								this.CurrentPosition = index + currentlyRemovingAdjustment;
 								newIndex = i + currentlyRemovingAdjustment;
 								break;
 							}
@@ -150,7 +153,10 @@ namespace GalreRex.Organizer.Wpf.CollectionViews
 						}
 					}
 
-					this.MoveCurrentToPosition(newIndex);
+					if (!this.MoveCurrentToPosition(newIndex))
+					{
+						this.CurrentPosition -= currentlyRemovingAdjustment;
+					}
 				}
 				finally
 				{
@@ -172,10 +178,23 @@ namespace GalreRex.Organizer.Wpf.CollectionViews
 
 		private void OnItemMoved(int oldIndex, int newIndex, TItem item)
 		{
-			// Only a move of the current item itself changes the position.
+			// A move of the current item follows it; a move of another item across the current
+			// position shifts the position by one.
 			if (oldIndex == this.CurrentPosition)
 			{
 				this.CurrentPosition = newIndex;
+			}
+			else if (this.CurrentPosition >= 0)
+			{
+				if (oldIndex < this.CurrentPosition)
+				{
+					this.CurrentPosition--;
+				}
+
+				if (newIndex <= this.CurrentPosition)
+				{
+					this.CurrentPosition++;
+				}
 			}
 
 			// NotifyCollectionChangedEventArgs takes the new index before the old one.
@@ -524,7 +543,7 @@ namespace GalreRex.Organizer.Wpf.CollectionViews
 		{
 			this.ThrowIfDeferred();
 			int index = this.IndexOf(item as TItem);
-			return this.MoveCurrentToPosition(index);
+			return this.MoveCurrentToPosition(index) && index >= 0;
 		}
 
 		bool ICollectionView.MoveCurrentToFirst()
@@ -562,7 +581,7 @@ namespace GalreRex.Organizer.Wpf.CollectionViews
 				return true;
 
 			int index = this.IndexOf(item);
-			return this.MoveCurrentToIndex(index);
+			return this.MoveCurrentToIndex(index) && index >= 0;
 		}
 
 		public bool MoveCurrentToPosition(int index)
@@ -572,7 +591,7 @@ namespace GalreRex.Organizer.Wpf.CollectionViews
 
 		public bool MoveCurrentToFirst()
 		{
-			int index = FindNextItem(0);
+			int index = FindNextItem(-1);
 			return MoveCurrentToIndex(index);
 		}
 
@@ -601,7 +620,7 @@ namespace GalreRex.Organizer.Wpf.CollectionViews
 		private int FindPreviousItem(int currentIndex)
 		{
 			int index = Math.Max(0, currentIndex - 1);
-			for (int i = index; i >= 0; i--)
+			for (int i = index; i >= 0 && i < list.Count; i--)
 			{
 				if (IsNotExpandedGroup(i))
 				{

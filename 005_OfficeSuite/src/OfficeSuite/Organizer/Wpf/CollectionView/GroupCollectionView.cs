@@ -470,8 +470,10 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
 
         public bool MoveCurrentTo(TItem item)
         {
-            // Moving to the item already current returns true without raising change events.
-            return (object)item == this.CurrentItem || this.MoveCurrentToIndex(this.IndexOf(item));
+            // Moving to the item already current returns true without raising change events; an
+            // item not in the view moves before the first and returns false.
+            int index = this.IndexOf(item);
+            return (object)item == this.CurrentItem || (this.MoveCurrentToIndex(index) && index >= 0);
         }
 
         public bool MoveCurrentToPosition(int index)
