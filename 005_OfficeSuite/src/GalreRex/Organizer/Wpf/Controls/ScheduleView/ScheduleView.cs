@@ -131,12 +131,12 @@ namespace GalreRex.Organizer.Wpf.Controls.ScheduleView
                 var mainWindow = Window.GetWindow(scheduleView);
                 // A minimized window has to be restored before Focus, or the event cannot be
                 // brought into view for the user.
-                if (mainWindow.WindowState == WindowState.Minimized)
+                if (mainWindow != null && mainWindow.WindowState == WindowState.Minimized)
                 {
                     mainWindow.WindowState = WindowState.Normal;
                 }
 
-                mainWindow.Focus();
+                mainWindow?.Focus();
 
                 // The day view is picked when one is defined so the focused event is shown at its
                 // time slot; with no day view the active view stays unchanged.
@@ -530,7 +530,7 @@ namespace GalreRex.Organizer.Wpf.Controls.ScheduleView
                     .Select(o => o.GetAppointment())
                     .OfType<IAppointmentData>()
                     .Select(a => a.Account)
-                    .FirstOrDefault();
+                    .FirstOrDefault(a => a != null);
 
                 if (appointmentDatas != null)
                 {
