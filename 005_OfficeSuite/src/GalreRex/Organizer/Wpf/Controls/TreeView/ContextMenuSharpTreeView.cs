@@ -235,6 +235,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
             // Only an observable set before loading is subscribed. One assigned later is picked up
             // on the next load.
             treeEventSubscription = TreeObservable?.Subscribe(OnTreeEvent);
+            dragDelayDisposable = new CompositeDisposable();
 
             // Throttle reports an item only after 1000 ms with no further DragEnterItem. ObserveOn
             // returns to the UI thread to set IsExpanded. Example: entering A at 0 ms and B at 400
