@@ -57,8 +57,7 @@ namespace GalreRex.Organizer.Wpf
 
 		private MessageBoxResult ShowCore(string text, string caption, MessageBoxButton button, MessageBoxImage image)
 		{
-			GaldeTixDontAskAgainResult result = GaldeTixDontAskAgain.Show(text, caption);
-			return ConvertResult(result);
+			return ShowCore(null, text, caption, button, image);
 		}
 	}
 	/// <summary>
