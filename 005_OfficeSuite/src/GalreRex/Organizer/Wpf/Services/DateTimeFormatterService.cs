@@ -65,7 +65,7 @@ namespace GalreRex.Organizer.Wpf.Services
         /// </summary>
         public string GetRelativeTime(TimeSpan value)
         {
-            var roundedTimeSpan = TimeSpan.FromMinutes(Math.Ceiling(value.TotalMinutes));
+            var roundedTimeSpan = TimeSpan.FromMinutes(Math.Ceiling(value.Duration().TotalMinutes));
             var timespan = roundedTimeSpan.Duration();
             string result;
 
@@ -122,7 +122,7 @@ namespace GalreRex.Organizer.Wpf.Services
 
         private RelativeDateTimePrefix ConvertTimeBeforeNowPrefix(DateTime value, DateTime currentTime)
         {
-            var diffTime = currentTime - value;
+            var diffTime = currentTime.Date - value.Date;
             var prefix = new RelativeDateTimePrefix();
             // Months are approximated as 30-day blocks, so 65 days gives "2 months". No time
             // format is set in this branch.
@@ -159,7 +159,7 @@ namespace GalreRex.Organizer.Wpf.Services
 
         private RelativeDateTimePrefix ConvertTimeAfterNowPrefix(DateTime value, DateTime currentTime)
         {
-            var diffTime = value - currentTime;
+            var diffTime = value.Date - currentTime.Date;
             var prefix = new RelativeDateTimePrefix();
             if (diffTime.Days >= 30)
             {
@@ -169,7 +169,7 @@ namespace GalreRex.Organizer.Wpf.Services
                 prefix.Value = $"{OfficeStrings.OSM_Calendar_Alarm_After} {months} {monthDisplay}";
                 prefix.Type = RelativeDateTimePrefixType.Approximate;
             }
-            else if (diffTime.Days > 1 && diffTime.Days < 30 && diffTime.Hours > 0)
+            else if (diffTime.Days > 1 && diffTime.Days < 30)
             {
                 prefix.Value = $"{OfficeStrings.OSM_Calendar_Alarm_After} {diffTime.Days} {OfficeStrings.OSM_Calendar_Alarm_Days}";
                 prefix.Type = RelativeDateTimePrefixType.Relative;
