@@ -93,7 +93,7 @@ namespace GalreRex.Organizer.Wpf.Services
         /// </summary>
         private void FirstDayOfWeekChanged(int firstDayOfWeek)
         {
-            var day = (DayOfWeek)firstDayOfWeek;
+            var day = firstDayOfWeek == -1 ? CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek : (DayOfWeek)firstDayOfWeek;
             if (CultureInfo.DateTimeFormat.FirstDayOfWeek != day)
             {
                 CultureInfo.DateTimeFormat.FirstDayOfWeek = day;
