@@ -40,11 +40,12 @@ namespace GalreRex.Organizer.Wpf.Services
         protected override void ActivateInternal()
         {
             this.activated = true;
-            // The queue is never cleared, so a later reactivation replays the same clicks again.
+            // The queue is cleared after replay, so a later reactivation does not replay the same clicks.
             foreach (var a in this.delayedActions)
             {
                 a.Invoke();
             }
+            this.delayedActions.Clear();
         }
 
         private void ToastActivator_Activated(object sender, ActivationEventArgs e)
