@@ -215,9 +215,8 @@ namespace OfficeSuite.Organizer.Wpf.ViewModels
 
         private void Search()
         {
-            // Only the empty string clears the search. A null Text still goes through the search
-            // branch and passes null to the suggestion service.
-            if (this.Text == string.Empty)
+            // A null or empty Text clears the search.
+            if (string.IsNullOrEmpty(this.Text))
             {
                 this.Clear();
             }
