@@ -78,17 +78,20 @@ namespace GalreRex.Organizer.Wpf.ViewModels
                         canOpenUri = false;
                     }
                 }
-                else if (uri.Host == settings.MailEditorDomain ||
+                else if (uri.IsAbsoluteUri &&
+                         (uri.Host == settings.MailEditorDomain ||
                          uri.Host == settings.MailViewerHostName ||
                          uri.Host == settings.SignatureDomain ||
                          uri.Host == settings.SignatureEditorDomain ||
-                         uri.Host == settings.EventEditorDomain)
+                         uri.Host == settings.EventEditorDomain))
                 {
                     // Strips the internal host segment and rebuilds the URI. The result replaces
-                    // uri, but urlToExecute still holds the earlier string.
+                    // uri and urlToExecute.
                     canOpenUri = Uri.TryCreate(uri.OriginalString.Replace(uri.Host + "/", ""), UriKind.RelativeOrAbsolute, out uri);
+                    if (canOpenUri)
+                        urlToExecute = uri.ToString();
                 }
-                else if (uri.Host == "teams.microsoft.com" &&
+                else if (uri.IsAbsoluteUri && uri.Host == "teams.microsoft.com" &&
                          onlineMeetingService.IsAuthenticated &&
                          uri.LocalPath.StartsWith("/l/meetup-join/"))
                 {
