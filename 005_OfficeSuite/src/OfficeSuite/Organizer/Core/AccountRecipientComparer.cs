@@ -22,10 +22,10 @@ namespace OfficeSuite.Organizer.Core
         {
             try
             {
-                // Null addresses become empty, so they sort first among non-matches under ordinal
-                // order, and an empty address matches only an empty search text.
-                var firstRecipientAddress = first.GetRecipientAddress() ?? string.Empty;
-                var secondRecipientAddress = second.GetRecipientAddress() ?? string.Empty;
+                // Null recipients, null addresses and failed lookups become empty, so they sort first
+                // among non-matches under ordinal order, and an empty address matches only an empty search text.
+                var firstRecipientAddress = GetAddressOrEmpty(first);
+                var secondRecipientAddress = GetAddressOrEmpty(second);
 
                 var firstStartsWithSearchText = firstRecipientAddress?.StartsWith(searchText, StringComparison.OrdinalIgnoreCase) ?? false;
                 var secondStartsWithSearchText = secondRecipientAddress?.StartsWith(searchText, StringComparison.OrdinalIgnoreCase) ?? false;
@@ -45,9 +45,20 @@ namespace OfficeSuite.Organizer.Core
             }
             catch (Exception)
             {
-                // Any failure, such as a null recipient, ranks the first argument after the
-                // second, whichever order they are passed in.
-                return 1;
+                // Any other failure treats the two recipients as equal.
+                return 0;
+            }
+        }
+
+        private static string GetAddressOrEmpty(AccountRecipient recipient)
+        {
+            try
+            {
+                return recipient?.GetRecipientAddress() ?? string.Empty;
+            }
+            catch (Exception)
+            {
+                return string.Empty;
             }
         }
     }
