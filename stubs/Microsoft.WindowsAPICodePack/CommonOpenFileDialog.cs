@@ -14,7 +14,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         Cancel = 2
     }
 
-    public class CommonOpenFileDialog
+    public class CommonOpenFileDialog : IDisposable
     {
         public string Title { get; set; }
 
@@ -44,6 +44,11 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
             }
 
             return result == Forms.DialogResult.OK ? CommonFileDialogResult.Ok : CommonFileDialogResult.Cancel;
+        }
+
+        // The real dialog is disposable; the WinForms dialogs here are released in ShowDialog.
+        public void Dispose()
+        {
         }
 
         private sealed class Owner : Forms.IWin32Window

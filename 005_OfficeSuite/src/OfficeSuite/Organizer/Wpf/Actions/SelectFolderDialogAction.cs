@@ -19,7 +19,7 @@ public class SelectFolderDialogAction : DialogAction<string, DialogResult<string
 
     protected override DialogResult<string> InvokeInternal(string notification)
     {
-        CommonOpenFileDialog dialog = new()
+        using CommonOpenFileDialog dialog = new()
         {
             Title = notification,
             EnsurePathExists = true,
