@@ -59,8 +59,10 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
             {
                 // Hooks wait for Loaded because the ScrollViewer and its Border exist only once
                 // the template has been applied.
-                treeView.Loaded += (_, _) =>
+                RoutedEventHandler onLoaded = null;
+                onLoaded = (_, _) =>
                 {
+                    treeView.Loaded -= onLoaded;
                     var border = (UIElement)GetBorder(GetScrollViewer(treeView));
                     border.ManipulationStarted +=
                         (o, args) => { SetIsMouseVisible(treeView, false); };
@@ -81,6 +83,7 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
                         if (!GetIsManipulationInProgress(treeView)) SetIsMouseVisible(treeView, true);
                     };
                 };
+                treeView.Loaded += onLoaded;
             }
         }
 
