@@ -48,7 +48,7 @@ public class ListViewLayoutManager
     {
         if (RecaculateColumnsOnResize && loaded)
         {
-            ResizeColumns(null);
+            OnColumnResize(null);
         }
     }
 
