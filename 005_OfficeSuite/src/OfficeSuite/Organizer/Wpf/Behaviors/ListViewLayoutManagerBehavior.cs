@@ -25,12 +25,12 @@ public class ListViewLayoutManagerBehavior
     }
 
     /// <summary>
-    /// Only ListView targets get a manager. The new value is not inspected, and each change stores
-    /// a newly created manager.
+    /// Only ListView targets get a manager. A manager is created only when the new value is true,
+    /// and each such change stores a newly created manager.
     /// </summary>
     private static void OnIsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (d is ListView)
+        if (d is ListView && e.NewValue is true)
         {
             SetGridViewLayoutManager(d, new ListViewLayoutManager(d as ListView));
         }
