@@ -74,9 +74,18 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
             WeakEventManager<ScheduleViewBase, AppointmentCreatingEventArgs>.AddHandler(scheduleView, "AppointmentCreating", this.OnAppointmentCreating);
 
             // When the system date changes, the view moves to today.
-            WeakEventManager<ITimeChangedService, EventArgs>.AddHandler(timeChangedService, "DateChanged", (s, e) => scheduleView.CurrentDate = DateTime.Now);
+            WeakEventManager<ITimeChangedService, EventArgs>.AddHandler(timeChangedService, "DateChanged", this.OnDateChanged);
 
             base.OnAttached();
+        }
+
+        private void OnDateChanged(object sender, EventArgs e)
+        {
+            ScheduleViewBase scheduleView = this.AssociatedObject;
+            if (scheduleView != null)
+            {
+                scheduleView.CurrentDate = DateTime.Now;
+            }
         }
 
         private void OnAppointmentCreating(object sender, AppointmentCreatingEventArgs e)
