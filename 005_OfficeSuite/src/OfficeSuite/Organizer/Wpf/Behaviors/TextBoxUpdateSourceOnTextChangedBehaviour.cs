@@ -12,14 +12,14 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
     public class TextBoxUpdateSourceOnTextChangedBehaviour : Behavior<TextBox>
     {
         /// <summary>
-        /// Adds the handler only when the Text binding already uses the PropertyChanged trigger.
-        /// Otherwise typing leaves the source untouched until the binding's own trigger fires.
+        /// Adds the handler only when the Text binding does not already use the PropertyChanged trigger.
+        /// Otherwise the binding already updates its source while typing.
         /// </summary>
         protected override void OnAttached()
         {
             BindingExpression binding = AssociatedObject.GetBindingExpression(TextBox.TextProperty);
 
-            if (binding?.ParentBinding?.UpdateSourceTrigger == UpdateSourceTrigger.PropertyChanged)
+            if (binding != null && binding.ParentBinding?.UpdateSourceTrigger != UpdateSourceTrigger.PropertyChanged)
             {
                 // The binding expression is captured once, at attach time.
                 AssociatedObject.TextChanged += (o, a) => binding.UpdateSource();
