@@ -122,13 +122,15 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
                     windowBehaviorsAssociations.Add(window, obj as WindowControlBehavior);
                 }
 
-                // Subscribes on every new window. Together with ClosedChanged and ClosingChanged
-                // the same handler can be attached more than once and then run its command more
-                // than once.
+                // Subscribes on every new window. A handler already attached is removed first, so
+                // each handler is attached once and runs its command once.
+                window.Closing -= Window_Closing;
                 window.Closing += Window_Closing;
+                window.Closed -= Window_Closed;
                 window.Closed += Window_Closed;
             }
-            else if (e.OldValue is Window)
+
+            if (e.OldValue is Window)
             {
                 window = e.OldValue as Window;
 
@@ -143,8 +145,8 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
         }
 
         /// <summary>
-        /// Static and shared by every behavior. A window stays in it until its target is cleared,
-        /// which keeps that window referenced.
+        /// Static and shared by every behavior. A window stays in it until its target is cleared
+        /// or the window closes, which keeps that window referenced until then.
         /// </summary>
         private static Dictionary<Window, WindowControlBehavior> windowBehaviorsAssociations = new Dictionary<Window, WindowControlBehavior>();
 
@@ -170,6 +172,7 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
             {
                 if (e.NewValue != null)
                 {
+                    behavior.TargetWindow.Closed -= Window_Closed;
                     behavior.TargetWindow.Closed += Window_Closed;
                 }
                 else
@@ -186,6 +189,7 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
         private static void Window_Closed(object sender, EventArgs e)
         {
             ICommand command = GetClosed(windowBehaviorsAssociations[sender as Window]);
+            windowBehaviorsAssociations.Remove(sender as Window);
             if (command != null)
             {
                 command.Execute(null);
@@ -215,6 +219,7 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
             {
                 if (e.NewValue != null)
                 {
+                    behavior.TargetWindow.Closing -= Window_Closing;
                     behavior.TargetWindow.Closing += Window_Closing;
                 }
                 else
