@@ -80,8 +80,8 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
             ////// Async load the others as the arrive because they will modify the UI (an observable add)
             var deferredResults = new AsyncEnumerable<List<TEntity>>(async yield =>
             {
-                // Exceptions, including one thrown by a single account's task, are logged and end
-                // the stream quietly, and any remaining results are lost.
+                // A single account's failed task is logged and skipped, so the remaining results
+                // still arrive. Other exceptions are logged and end the stream quietly.
                 try
                 {
                     this.logger.Log(LogType.Info, "Account list data event received");
@@ -92,7 +92,16 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
                         var loadDataTask = await Task.WhenAny(loadInitialDataTasks).ConfigureAwait(false);
                         loadInitialDataTasks.Remove(loadDataTask);
 
-                        var data = await loadDataTask.ConfigureAwait(false);
+                        List<TEntity> data;
+                        try
+                        {
+                            data = await loadDataTask.ConfigureAwait(false);
+                        }
+                        catch (System.Exception ex)
+                        {
+                            this.logger.LogException(ex);
+                            continue;
+                        }
 
                         // After cancellation the tasks are still awaited, but their results are
                         // dropped.
