@@ -83,6 +83,9 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
                             if (this.IsNotExpandedGroup(x))
                             {
                                 this.currentlyRemovingAdjustment = 1;
+                                // Raised with the adjustment so that CurrentItem still reads row
+                                // index until the move below.
+                                this.CurrentPosition = index + this.currentlyRemovingAdjustment;
                                 // Adds one because the position is set before the decrement below;
                                 // for example x = 5 gives 6, and after the decrement the position
                                 // is 5.
@@ -111,7 +114,10 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
 
                     // Moves through MoveCurrentToIndex, so CurrentChanging listeners can cancel
                     // and CurrentChanged fires while the adjustment is still in effect.
-                    this.MoveCurrentToPosition(findIndex);
+                    if (!this.MoveCurrentToPosition(findIndex))
+                    {
+                        this.CurrentPosition -= this.currentlyRemovingAdjustment;
+                    }
                 }
                 finally
                 {
@@ -130,14 +136,22 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
         }
 
         /// <summary>
-        /// Only the current item follows its move; other moves that cross the current position
-        /// leave CurrentPosition as it is.
+        /// The current item follows its move; other moves that cross the current position shift
+        /// CurrentPosition so that the same item stays current.
         /// </summary>
         private void OnItemMoved(int oldIndex, int newIndex, TItem item)
         {
             if (oldIndex == this.CurrentPosition)
             {
                 this.CurrentPosition = newIndex;
+            }
+            else if (oldIndex < this.CurrentPosition && newIndex >= this.CurrentPosition)
+            {
+                this.CurrentPosition--;
+            }
+            else if (oldIndex > this.CurrentPosition && newIndex <= this.CurrentPosition)
+            {
+                this.CurrentPosition++;
             }
 
             this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, item, newIndex, oldIndex));
@@ -433,7 +447,7 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
             this.ThrowIfDeferred();
             var itemAsTItem = item as TItem;
             int index = this.IndexOf(itemAsTItem);
-            return this.MoveCurrentToPosition(index);
+            return this.MoveCurrentToPosition(index) && index >= 0;
         }
 
         bool ICollectionView.MoveCurrentToFirst()
@@ -482,11 +496,11 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
         }
 
         /// <summary>
-        /// Starts the search at 1, so row 0 is never chosen, even when it is not an expanded group.
+        /// Starts the search at 0, so row 0 is chosen when it is not an expanded group.
         /// </summary>
         public bool MoveCurrentToFirst()
         {
-            return MoveCurrentToIndex(FindNextItem(0));
+            return MoveCurrentToIndex(FindNextItem(-1));
         }
 
         public bool MoveCurrentToLast()
@@ -510,7 +524,7 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
         {
             // Clamped at 0; if no row before is found, result stays one before currentIndex.
             int result = Math.Max(0, currentIndex - 1);
-            for (int x = result; x >= 0; x--)
+            for (int x = result; x >= 0 && x < this.list.Count; x--)
             {
                 if (this.IsNotExpandedGroup(x))
                 {
