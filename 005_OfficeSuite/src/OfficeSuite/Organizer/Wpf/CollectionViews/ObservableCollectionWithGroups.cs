@@ -56,9 +56,12 @@ namespace OfficeSuite.Organizer.Wpf.CollectionViews
                     group = grouping.Get(item);
                     viewData.Add(group);
                 }
-                // Every item is added here whether or not its group is expanded, so the starting
-                // view ignores IsExpanded.
-                viewData.Add(item);
+                // Items are added only when their group is expanded, so a collapsed group starts
+                // with just its header shown.
+                if (group.IsExpanded)
+                {
+                    viewData.Add(item);
+                }
             }
         }
 
