@@ -104,8 +104,8 @@ namespace OfficeSuite.Organizer.Wpf.CollectionViews
         public event NotifyCollectionChangedEventHandler CollectionChanged;
 
         /// <summary>
-        /// Remove and Move notices are rebuilt to carry a view-model in place of the raw item. Only
-        /// the first old item is mapped, so single-item changes are assumed. Every other notice
+        /// Add, Remove and Move notices are rebuilt to carry a view-model in place of the raw item. Only
+        /// the first new or old item is mapped, so single-item changes are assumed. Every other notice
         /// passes through unchanged and still holds raw items.
         /// </summary>
         private void GroupCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -119,6 +119,10 @@ namespace OfficeSuite.Organizer.Wpf.CollectionViews
                 // The arguments are item, new index, old index, the order the Move constructor
                 // expects.
                 CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, GetViewModel(e.OldItems[0] as TItem), e.NewStartingIndex, e.OldStartingIndex));
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Add)
+            {
+                CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, GetViewModel(e.NewItems[0] as TItem), e.NewStartingIndex));
             }
             else
             {
