@@ -264,6 +264,8 @@ namespace OfficeSuite.Organizer.Wpf.Controls.Browser
                         else if (handler is EventHandler<EventArgs> eventHandlerArgs)
                         {
                             comboBox.SelectionCommited -= eventHandlerArgs;
+                            comboBox.SelectedFontSizeChanged -= eventHandlerArgs;
+                            comboBox.FontSelectionCompleted -= eventHandlerArgs;
                         }
                     }
                 }
@@ -327,6 +329,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.Browser
                 comboBox.FontSelectionCompleted += fontSelectionCompleted;
                 // Shows 12 before the editor reports its first size; the old value 0 is not read.
                 fontSizeChangedHandler(newCommand, new PropertyChangedEventArgs<float>(0, 12));
+                SetcommandStateChangedHandler(comboBox, fontSizeChangedHandler);
                 newCommand.FontSizeChanged += fontSizeChangedHandler;
                 controlHandlerCollection.Add(fontSizeChangedHandler);
 
