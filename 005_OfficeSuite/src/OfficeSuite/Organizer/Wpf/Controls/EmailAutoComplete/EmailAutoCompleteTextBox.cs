@@ -119,7 +119,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.EmailAutoComplete
         }
         protected string[] ExtractEmails(string text)
         {
-            return text.Split(new[] { ',', ';', ' ' });
+            return text.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
