@@ -44,7 +44,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.EmailAutoComplete
             }
         }
 
-        private string TrimedSearchText => SearchText.Trim(new[] { ',', ';' });
+        private string TrimedSearchText => SearchText.IndexOfAny(new[] { ',', ';' }) >= 0 ? SearchText.Trim(new[] { ',', ';', ' ', '\t', '\r', '\n' }) : SearchText;
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
