@@ -178,6 +178,11 @@ public class MailAddressPopupHolderBehaviour : Behavior<FrameworkElement>
         // The popup is built only after the view model arrives, so a slow service delays its
         // appearance.
         var viewModel = await GetMailAddressPopupViewModel();
+        if (openedPopup?.IsOpen == true)
+        {
+            // Another hover already opened a popup for this element while the view model loaded.
+            return;
+        }
 
         // Stored both per instance and statically, so other instances can close it.
         openedPopup = staticOpenedPopup = new MailPopup(range, viewModel, PopupChildTemplate);
