@@ -14,7 +14,7 @@ public class MenuDialogControl : ContentControl
     /// Defaults to an empty string rather than null.
     /// </summary>
     public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
-    "ProgressImageVisibility", typeof(string),
+    "Title", typeof(string),
     typeof(MenuDialogControl), new PropertyMetadata(string.Empty));
 
     public static readonly DependencyProperty RightView = DependencyProperty.Register(
