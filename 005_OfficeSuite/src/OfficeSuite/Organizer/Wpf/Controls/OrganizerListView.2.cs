@@ -57,9 +57,12 @@ namespace OfficeSuite.Organizer.Wpf.Controls
 					Path = new PropertyPath(nameof(ISelectionInfo<T>.SelectedItem))
 				};
 
-				// The binding is never cleared here, so setting SelectionInfo to null leaves the
-				// last binding in place.
+				// Setting SelectionInfo to null clears this binding below.
 				mailListView.SetBinding(Selector.SelectedItemProperty, binding);
+			}
+			else if (mailListView != null)
+			{
+				BindingOperations.ClearBinding(mailListView, Selector.SelectedItemProperty);
 			}
 		}
 
@@ -309,7 +312,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls
 				var item = sender as T;
 				// Expanding a group selects its children unless a lone group is the single
 				// selection.
-				if (item != null && item.IsExpanded && (!SelectionInfo.IsSingleSelection || !SelectionInfo.SelectedItem.IsGroup))
+				if (item != null && item.IsExpanded && (SelectionInfo?.IsSingleSelection != true || !SelectionInfo.SelectedItem.IsGroup))
 				{
 					AddItemsToSelection(item);
 				}
