@@ -105,7 +105,7 @@ public class OrganizerListView2 : ListView, IOrganizerListView, IGroupItemsConta
             // Space is turned into a Down key press raised on the focused element, so it moves
             // exactly the way the Down arrow does.
             Key key = Key.Down;
-            Keyboard.FocusedElement.RaiseEvent(new KeyEventArgs(Keyboard.PrimaryDevice, PresentationSource.FromVisual(this), 0, key) { RoutedEvent = Keyboard.KeyDownEvent });
+            Keyboard.FocusedElement.RaiseEvent(new KeyEventArgs(Keyboard.PrimaryDevice, PresentationSource.FromVisual(this), 0, key) { RoutedEvent = Keyboard.PreviewKeyDownEvent });
             e.Handled = true;
             return;
         }
@@ -332,6 +332,10 @@ public class OrganizerListView2 : ListView, IOrganizerListView, IGroupItemsConta
             };
             listView.SetBinding(SelectedItemProperty, binding);
         }
+        else if (listView != null)
+        {
+            BindingOperations.ClearBinding(listView, SelectedItemProperty);
+        }
     }
 
     /// <summary>
@@ -557,7 +561,7 @@ public class OrganizerListView2 : ListView, IOrganizerListView, IGroupItemsConta
             var item = sender as VirtualItem;
             if (item?.IsExpanded == true)
             {
-                if (!Selection.IsSingleSelection || Selection.SelectedItem.Level > 0)
+                if (Selection?.IsSingleSelection != true || Selection.SelectedItem.Level > 0)
                 {
                     AddItemsToSelection(item);
                 }
@@ -585,9 +589,9 @@ public class OrganizerListView2 : ListView, IOrganizerListView, IGroupItemsConta
         {
             if (ItemContainerGenerator.Status == GeneratorStatus.ContainersGenerated)
             {
-                ItemContainerGenerator.StatusChanged -= statusChangedHandler;
                 if (ItemContainerGenerator.ContainerFromItem(anchorItem) != null)
                 {
+                    ItemContainerGenerator.StatusChanged -= statusChangedHandler;
                     AnchorItem = anchorItem;
                     tcs.SetResult(null);
                 }
