@@ -86,7 +86,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.ScheduleView
             AccountContext = activeAccountContext;
 
             // One-hour major ticks with 30-minute minor ticks on the time ruler.
-            MajorTickLength = new FixedTickProvider(new DateTimeInterval(1, 0, 0, 0));
+            MajorTickLength = new FixedTickProvider(new DateTimeInterval(0, 1, 0, 0));
             MinorTickLength = new FixedTickProvider(new DateTimeInterval(30 /*m*/, 0, 0, 0, 0));
             MinTimeRulerExtent = 1200d;
 
@@ -173,7 +173,6 @@ namespace OfficeSuite.Organizer.Wpf.Controls.ScheduleView
             get => groupFilter;
             set
             {
-                groupFilter = value;
                 SetProperty(ref groupFilter, value);
             }
         }
