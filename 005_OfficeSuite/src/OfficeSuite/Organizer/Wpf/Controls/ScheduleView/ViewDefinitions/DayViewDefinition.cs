@@ -74,6 +74,11 @@ namespace OfficeSuite.Organizer.Wpf.Controls.ScheduleView.ViewDefinitions
         protected override string FormatVisibleRangeText(IFormatProvider formatInfo, IEnumerable<DateOnly> daysPeriod)
         {
             var datePeriodBegin = daysPeriod.FirstOrDefault();
+            if (!daysPeriod.Any())
+            {
+                return "";
+            }
+
             // A single day is labelled on its own, not as a range.
             if (daysPeriod.Count() == 1)
             {
