@@ -97,7 +97,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 
         public virtual void Load()
         {
-            // Weak handlers let the account outlive this source without pinning it. Dispose never
+            // Weak handlers let the account outlive this source without pinning it. Dispose
             // removes them.
             WeakEventManager<IAccount, FoldersDeleted<IFolder>>.AddHandler(Account, nameof(IAccount.FoldersDeleted), Account_FoldersDeleted);
             WeakEventManager<IAccount, FolderCreated<IFolder>>.AddHandler(Account, nameof(IAccount.FolderCreated), Account_FolderCreated);
@@ -283,9 +283,9 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                 folder = stack.Pop();
                 while (stack.Count > 0)
                 {
-                    // If Root's Id differs from the top of the chain, nothing is popped and the
-                    // loop never ends. Root must match the topmost folder.
-                    if (result!.ViewModel!.Id == folder.Id)
+                    // If Root's Id differs from the top of the chain, the search ends with no
+                    // result. Root must match the topmost folder.
+                    if (result?.ViewModel?.Id == folder.Id)
                     {
                         folder = stack.Pop();
                         result.EnsureLazyChildren();
@@ -295,6 +295,11 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                         {
                             break;
                         }
+                    }
+                    else
+                    {
+                        result = null;
+                        break;
                     }
                 }
             }
@@ -397,10 +402,9 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                             if (e.UpdatedProperties!.Contains(nameof(folder.Name))
                                 && exisitingRequestViewModel.Name != folder.Name)
                             {
-                                // This overwrites the result of the flags check, so if both flags
-                                // and name change, only the name comparison decides whether to
-                                // re-sort.
-                                replaceNode = comparerNode.CompareTo(existingRequestNode) != 0;
+                                // This keeps the result of the flags check, so if both flags
+                                // and name change, either comparison can trigger a re-sort.
+                                replaceNode |= comparerNode.CompareTo(existingRequestNode) != 0;
                                 exisitingRequestViewModel.Name = folder.Name;
                             }
                             OnFolderUpdate(e, comparerNode, existingRequestNode, ref replaceNode);
@@ -432,12 +436,18 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
         #endregion
 
         /// <summary>
-        /// Only sets the flag. Subclasses release their own resources.
+        /// Removes the account event handlers and sets the flag. Subclasses release their own resources.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             if (!disposedValue)
             {
+                if (disposing)
+                {
+                    WeakEventManager<IAccount, FoldersDeleted<IFolder>>.RemoveHandler(Account, nameof(IAccount.FoldersDeleted), Account_FoldersDeleted);
+                    WeakEventManager<IAccount, FolderCreated<IFolder>>.RemoveHandler(Account, nameof(IAccount.FolderCreated), Account_FolderCreated);
+                    WeakEventManager<IAccount, FolderUpdated<IFolder>>.RemoveHandler(Account, nameof(IAccount.FolderUpdated), Account_FolderUpdated);
+                }
                 disposedValue = true;
             }
         }
