@@ -224,12 +224,15 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
         }
 
         /// <summary>
-        /// New-folder availability depends on the selected node, so it is re-queried on each
+        /// Command availability depends on the selected node, so it is re-queried on each
         /// selection change.
         /// </summary>
         private void AccountItemsTreeView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             NewFolderCommand?.RaiseCanExecuteChanged();
+            RenameCommand?.RaiseCanExecuteChanged();
+            DeleteFolderCommand?.RaiseCanExecuteChanged();
+            DeleteFolderPermanentlyCommand?.RaiseCanExecuteChanged();
         }
 
         private bool OnRenameCommandCanExecute()
