@@ -37,6 +37,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 			this.connectionStatusOffline = localization.Localize("OSM_ConnectionStatusOffline");
 			this.connectionStatusConnecting = localization.Localize("OSM_ConnectionStatusConnecting");
 			AccountOfflineReason = mailAccount.OfflineReason;
+			UpdateStatus(mailAccount.State);
 			// Weak handlers, so the account does not keep this node alive after the tree drops it.
 			WeakEventManager<IAccount, AccountStateChangedEventArgs>.AddHandler(mailAccount, nameof(IAccount.StateChanged), OnAccountStateChanged);
 			WeakEventManager<IAccount, EventArgs>.AddHandler(mailAccount, nameof(IAccount.OfflineReasonChanged), OnOfflineReasonChanged);
