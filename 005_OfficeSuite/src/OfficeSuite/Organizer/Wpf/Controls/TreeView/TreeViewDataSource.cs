@@ -169,6 +169,10 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
             if (index < 0)
             {
                 var accountModel = application.GetAccount<TAccount>(account);
+                if (accountModel == null)
+                {
+                    return;
+                }
                 var dataSource = accountDataSourceFactory(accountModel);
                 dataSource.IsTreeObserverEnabled = IsObserverEnabled;
                 accountDataSources.Add(dataSource);
