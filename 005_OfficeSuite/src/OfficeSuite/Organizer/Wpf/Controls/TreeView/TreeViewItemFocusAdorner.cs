@@ -34,8 +34,8 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                     var rectangle = new Rect(
                         transformOfTreeViewItem.X,
                         transformOfTreeViewItem.Y,
-                        focusedElement.ActualWidth - thicknessToUse + transformOfTreeViewItem.X,
-                        focusedElement.ActualHeight - thicknessToUse + transformOfTreeViewItem.X
+                        focusedElement.ActualWidth - thicknessToUse,
+                        focusedElement.ActualHeight - thicknessToUse
                         );
 
                     // Guidelines offset by half the pen width snap the edges to device pixels, so
