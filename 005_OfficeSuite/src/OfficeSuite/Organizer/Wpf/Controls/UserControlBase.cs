@@ -35,10 +35,12 @@ namespace OfficeSuite.Organizer.Wpf.Controls
             {
                 // Both hooks are attached on every Loaded event, and only while an Application
                 // exists.
+                Application.Current.Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
                 Application.Current.Dispatcher.ShutdownStarted += Dispatcher_ShutdownStarted;
                 Window window = Window.GetWindow(this);
                 if (window != null)
                 {
+                    window.Closed -= ParentWindow_Closed;
                     window.Closed += ParentWindow_Closed;
                 }
             }
@@ -49,6 +51,15 @@ namespace OfficeSuite.Organizer.Wpf.Controls
 
         private void UserControlBase_Unloaded(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (Application.Current != null)
+            {
+                Application.Current.Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
+            }
+            Window window = Window.GetWindow(this);
+            if (window != null)
+            {
+                window.Closed -= ParentWindow_Closed;
+            }
             CleanupInternal();
         }
 
