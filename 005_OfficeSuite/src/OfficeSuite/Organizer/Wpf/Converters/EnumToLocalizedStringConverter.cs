@@ -30,8 +30,13 @@ namespace OfficeSuite.Organizer.Wpf.Converters
         private T GetAttributeOfType<T>(Enum enumVal) where T : Attribute
         {
             // ToString returns a combined or numeric string for flag combinations and undefined
-            // values, so GetMember returns an empty array and indexing [0] throws.
-            var attributes = enumVal.GetType().GetMember(enumVal.ToString())[0].GetCustomAttributes(typeof(T), false);
+            // values, so GetMember returns an empty array and no attribute is found.
+            var members = enumVal.GetType().GetMember(enumVal.ToString());
+            if (members.Length == 0)
+            {
+                return null;
+            }
+            var attributes = members[0].GetCustomAttributes(typeof(T), false);
             return (attributes.Length > 0) ? (T)attributes[0] : null;
         }
 
