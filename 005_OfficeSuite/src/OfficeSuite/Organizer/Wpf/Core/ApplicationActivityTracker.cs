@@ -39,8 +39,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
             application.AccountAdded += Application_AccountAdded;
             application.AccountRemoved += Application_AccountRemoved;
 
-            // Accounts added later are hooked in Application_AccountAdded, which does not
-            // subscribe NetworkStatusChanged.
+            // Accounts added later are hooked in Application_AccountAdded.
             foreach (Account account in application.UserAccounts)
             {
                 IMailAccount? mailAccount = application.GetAccount<IMailAccount>(account);
@@ -132,6 +131,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
             {
                 account.MailMessagesUpdated += MailAccount_MailMessagesUpdated;
                 account.MailMessagesDeleted += MailAccount_MailMessagesDeleted;
+                account.NetworkStatusChanged += MailAccount_NetworkStatusChanged;
             }
         }
 
