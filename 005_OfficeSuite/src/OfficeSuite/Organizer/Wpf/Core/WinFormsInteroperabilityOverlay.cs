@@ -79,8 +79,10 @@ namespace OfficeSuite.Organizer.Wpf.Core
             {
                 owner.SourceInitialized += (a, b) => InitialShow();
             }
-            DependencyPropertyDescriptor.FromProperty(OpacityProperty, typeof(Window))
-                .AddValueChanged(owner, (a, b) => form.Opacity = owner.Opacity);
+            var opacityDescriptor = DependencyPropertyDescriptor.FromProperty(OpacityProperty, typeof(Window));
+            EventHandler opacityChanged = (a, b) => form.Opacity = owner.Opacity;
+            opacityDescriptor.AddValueChanged(owner, opacityChanged);
+            owner.Closed += (a, b) => opacityDescriptor.RemoveValueChanged(owner, opacityChanged);
 
             // Closing the form closes the whole owner window.
             form.FormClosing += (a, b) => owner.Close();
