@@ -39,7 +39,7 @@ namespace OfficeSuite.Organizer.Wpf.DesktopNotifications
                     {
                         BindingGeneric = new ToastBindingGeneric()
                         {
-                            AppLogoOverride = new ToastGenericAppLogo { Source = imagePath },
+                            AppLogoOverride = imagePath == null ? null : new ToastGenericAppLogo { Source = imagePath },
                             Children ={
                                 new AdaptiveText
                                 {
