@@ -92,5 +92,22 @@ namespace OfficeSuite.Tests.Organizer
 
             Assert.Equal(new[] { "anna@example.org", "joanna@example.org", "maria.anna@example.org" }, found.Select(r => r.Email));
         }
+
+        /// <summary>
+        /// Of the contacts found for one address, the one with a first and a last name is suggested, also when another
+        /// contact's name is as long.
+        /// </summary>
+        [Fact]
+        public void Of_the_contacts_with_one_address_the_one_with_a_full_name_is_suggested()
+        {
+            var account = new Account(2, "first");
+            var group = new[]
+            {
+                new AccountRecipient(account, 1, RecipientSource.Contacts, "Ann Lee", "ann@example.org", RecipientType.Email),
+                new AccountRecipient(account, 2, RecipientSource.Contacts, "Ann Ray", "ann@example.org", RecipientType.Email, "Ann", "Ray"),
+            }.GroupBy(r => r.GetRecipientAddress()).Single();
+
+            Assert.Equal("Ann Ray", new AccountRecipientFilter().FilterGroup(group).DisplayName);
+        }
     }
 }

@@ -54,10 +54,14 @@ namespace OfficeSuite.Organizer.Wpf.Services
         private AccountRecipient FilterContactByFields(List<AccountRecipient> contacts)
         {
             AccountRecipient selectedContact = null;
-            // The comparer orders by display name length only, so contacts whose names have equal
-            // length count as duplicates and only one is kept. For example, "Ann Lee" and "Bob
-            // Ray" (both 7 characters) leave a single entry.
-            SortedSet<AccountRecipient> sortedContacts = new SortedSet<AccountRecipient>(contacts, Comparer<AccountRecipient>.Create((a, b) => -a.DisplayName.Length.CompareTo(b.DisplayName.Length)));
+            // The comparer orders by display name length, longest first. Contacts whose names have
+            // equal length keep their order from the list, so none is dropped. For example, "Ann
+            // Lee" and "Bob Ray" (both 7 characters) both stay.
+            SortedSet<AccountRecipient> sortedContacts = new SortedSet<AccountRecipient>(contacts, Comparer<AccountRecipient>.Create((a, b) =>
+            {
+                int byLength = -a.DisplayName.Length.CompareTo(b.DisplayName.Length);
+                return byLength != 0 ? byLength : contacts.FindIndex(c => ReferenceEquals(c, a)).CompareTo(contacts.FindIndex(c => ReferenceEquals(c, b)));
+            }));
 
             if (!TryGetContactWithFirstAndLastName(sortedContacts, out selectedContact))
             {
