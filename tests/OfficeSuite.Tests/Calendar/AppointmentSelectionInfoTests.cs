@@ -55,7 +55,7 @@ namespace OfficeSuite.Tests.Calendar
             Assert.True(invitation.IsAttendee);
             Assert.False(invitation.IsOrganizer);
             Assert.True(invitation.IsRootlessEvent);
-            Assert.False(invitation.IsDeletable);
+            Assert.True(invitation.IsDeletable);
 
             var own = factory.CreateSelectionInfo(new[] { Occurrence(1, "mailto:ME@example.org", OccurrenceType.Single, null) });
             Assert.True(own.IsOrganizer);
@@ -63,7 +63,7 @@ namespace OfficeSuite.Tests.Calendar
 
             var both = factory.CreateSelectionInfo(new[] { Occurrence(1, "", OccurrenceType.Single, null), Occurrence(2, "", OccurrenceType.Single, null) });
             Assert.True(both.IsMultiSelection);
-            Assert.True(both.IsDeletable);
+            Assert.False(both.IsDeletable);
         }
     }
 }

@@ -81,7 +81,7 @@ namespace OfficeSuite.Organizer.Wpf.Services
                     }
                 }
 
-                info.IsDeletable = !folderAllowsEdit;
+                info.IsDeletable = folderAllowsEdit;
             }
 
             return info;
