@@ -190,7 +190,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                                     string day = string.Format(OfficeStrings.OSM_CalendarDayOfWeekLastRecurrence, dayName);
                                     builder.Append(ToLowerFirstChar(day));
                                 }
-                                else if (part.Item2 < 5)
+                                else if (part.Item2 > 0 && part.Item2 < 5)
                                 {
                                     // Each position has its own resource so translations can pick
                                     // the right ordinal form. The number is still passed as
@@ -231,7 +231,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                                     string day = string.Format(OfficeStrings.OSM_CalendarDayOfWeekLastYearlyRecurrence, dayName, monthName);
                                     builder.Append(ToLowerFirstChar(day));
                                 }
-                                else if (part.Item2 < 5)
+                                else if (part.Item2 > 0 && part.Item2 < 5)
                                 {
                                     description = part.Item2 switch
                                     {
@@ -244,9 +244,9 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                                     builder.Append(ToLowerFirstChar(description));
                                 }
                             }
-                            else if (calendarEvent.ByMonthDay.Any())
+                            else if (calendarEvent.ByMonthDay.Any() && calendarEvent.ByMonth.Any())
                             {
-                                // With an empty ByMonth this passes 0 to GetMonthName.
+                                // Only reached when ByMonth has an entry.
                                 int monthValue = calendarEvent.ByMonth.FirstOrDefault();
                                 string monthName = dateTimeFormat.GetMonthName(monthValue);
                                 string day = string.Format(OfficeStrings.OSM_CalendarDayOfMonthYearlyRecurrence, calendarEvent.ByMonthDay.First(), monthName);
@@ -420,7 +420,7 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
                                     builder.Append(ToLowerFirstChar(day));
                                 }
                             }
-                            else if (calendarEvent.ByMonthDay.Any())
+                            else if (calendarEvent.ByMonthDay.Any() && calendarEvent.ByMonth.Any())
                             {
                                 int monthValue = calendarEvent.ByMonth.FirstOrDefault();
                                 string monthName = dateTimeFormat.GetMonthName(monthValue);
