@@ -114,9 +114,9 @@ namespace OfficeSuite.Organizer.Wpf.Services
                 senderProcess.Exited -= Process_Exited;
                 // Re-checked on the dispatcher because deactivation may already have run and
                 // stopped the worker by now.
-                workerProcess.Refresh();
+                workerProcess?.Refresh();
 
-                if (IsActive && workerProcess.HasExited)
+                if (IsActive && workerProcess != null && workerProcess.HasExited)
                 {
                     numberOfWorkerProcessRestarts++;
 
