@@ -439,8 +439,8 @@ public abstract class StatusBarViewModelBase : ViewModelHandling
             && this.accountServerBusy.AccountType == eventArgs.AccountType)
         {
             var theAccount = this.Accounts.FirstOrDefault(a => a.Account == this.accountServerBusy.Account);
-            if (theAccount != null
-                && theAccount.ServerBusy == null)
+            if (theAccount == null
+                || theAccount.ServerBusy == null)
             {
                 this.accountServerBusy = null;
             }
