@@ -27,7 +27,7 @@ public class HyperlinkViewModel : BindableBase
         set
         {
             // the text is still the old url
-            if (DisplayText.Equals(Url, StringComparison.InvariantCulture))
+            if (string.Equals(DisplayText, Url, StringComparison.InvariantCulture))
                 DisplayText = value;
 
             url = value;
