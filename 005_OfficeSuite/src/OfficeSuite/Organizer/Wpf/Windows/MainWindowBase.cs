@@ -11,7 +11,7 @@ namespace OfficeSuite.Organizer.Wpf.Windows
     public class MainWindowBase : MSWindow
     {
         public static readonly DependencyProperty TitleBarProperty = DependencyProperty.Register(
-            "TitleBar", typeof(FrameworkElement), typeof(OfficeWindowBase),
+            "TitleBar", typeof(FrameworkElement), typeof(MainWindowBase),
             new PropertyMetadata(null, OnTitleBarChanged));
 
         public FrameworkElement TitleBar
