@@ -78,11 +78,12 @@ namespace OfficeSuite.Organizer.Wpf.Windows
         }
 
         /// <summary>
-        /// Truncates toward zero, for example 2 of 3 gives 66. A total of zero makes the double
-        /// division infinite or NaN before the int cast.
+        /// Truncates toward zero, for example 2 of 3 gives 66. A total of zero gives 0.
         /// </summary>
         private int CalculatePercentige(int value, int total)
         {
+            if (total == 0)
+                return 0;
             return (int)((double)value / (double)total * 100);
         }
 
