@@ -18,6 +18,8 @@ namespace Synchronizer.Drive
         private readonly IConnect connect;
         private readonly ILogger logger;
 
+        private int generation;
+
         public AutoResetBrivoViaPinger(IConnect connect, ILogger logger)
         {
             this.connect = connect ?? throw new ArgumentNullException(nameof(connect));
@@ -56,6 +58,7 @@ namespace Synchronizer.Drive
             }
 
             this.IsStarted = true;
+            this.generation++;
 
             this.PingBrivoVia(pingPeriod);
         }
@@ -65,7 +68,8 @@ namespace Synchronizer.Drive
         /// </summary>
         private async void PingBrivoVia(int pingPeriod)
         {
-            while (this.IsStarted)
+            var current = this.generation;
+            while (this.IsStarted && current == this.generation)
             {
                 try
                 {
@@ -73,7 +77,7 @@ namespace Synchronizer.Drive
 
                     // Stop may have been called while the check was pending, so no event is raised
                     // after Stop.
-                    if (this.IsStarted)
+                    if (this.IsStarted && current == this.generation)
                     {
                         this.OnConnected();
                         // Resets itself after the first success, so Start can be called again.
@@ -90,7 +94,7 @@ namespace Synchronizer.Drive
                 }
 
                 // Skipping the delay lets the loop exit as soon as it stops.
-                if (this.IsStarted)
+                if (this.IsStarted && current == this.generation)
                 {
                     await Task.Delay(pingPeriod);
                 }
