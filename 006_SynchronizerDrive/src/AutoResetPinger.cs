@@ -16,6 +16,7 @@ namespace Synchronizer.Drive
 
         private readonly ILogger logger;
         private readonly IConnectionChecker connectionChecker;
+        private int generation;
 
         public AutoResetPinger(IConnectionChecker connectionChecker, ILogger logger)
         {
@@ -47,22 +48,22 @@ namespace Synchronizer.Drive
 
             IsStarted = true;
 
-            Ping(pingPeriod);
+            Ping(pingPeriod, ++generation);
         }
 
         /// <summary>
         /// Fire-and-forget async loop; Start returns before the first check completes. Stop only
         /// takes effect between checks, since IsStarted is re-read after each check and each delay.
         /// </summary>
-        private async void Ping(int pingPeriod)
+        private async void Ping(int pingPeriod, int runGeneration)
         {
-            while (IsStarted)
+            while (IsStarted && runGeneration == generation)
             {
                 if (this.connectionChecker.IsConnected())
                 {
                     // Recheck so a Stop issued during the blocking IsConnected call suppresses the
                     // Connected event.
-                    if (IsStarted)
+                    if (IsStarted && runGeneration == generation)
                     {
                         this.OnConnected();
                         // Clearing the flag here lets a Connected handler call Start again without
