@@ -20,8 +20,10 @@ namespace Synchronizer.Drive
             {
                 using (var client = new System.Net.WebClient())
                 {
-                    var reg = token.Register(client.CancelAsync);
-                    await client.DownloadFileTaskAsync(url, path);
+                    using (var reg = token.Register(client.CancelAsync))
+                    {
+                        await client.DownloadFileTaskAsync(url, path);
+                    }
                 }
             }
             catch
