@@ -72,6 +72,7 @@ public class ChildCalendarsRequest : PropFindRequest<List<ChildCalendar>>
             Protocol.Dav.QuotaUsedBytes,
             Protocol.CalDav.CalendarTimeZone,
             Protocol.Dav.CurrentUserPrivilegeSet,
+            Protocol.Dav.SupportedReportSet,
             Protocol.CalendarServer.XmppServer,
             Protocol.CalendarServer.XmppUri,
     };
