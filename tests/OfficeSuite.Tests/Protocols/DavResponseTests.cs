@@ -6,6 +6,8 @@ using System.Text;
 using System.Threading.Tasks;
 using GalreRex.Dav.Domain.Enums;
 using OfficeSuite.Organizer.Common;
+using OfficeSuite.Protocols.Http.Dav;
+using OfficeSuite.Protocols.Http.Dav.Communication.Options;
 using OfficeSuite.Protocols.Http.Dav.Communication.Post;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropFind;
 using OfficeSuite.Protocols.Http.Dav.Communication.PropPatch;
@@ -145,6 +147,21 @@ END:VCALENDAR</C:calendar-data></C:response>
 
             Assert.Equal(("/dav/anna/work/event 1.ics", "\"e1\""), (moved.Uri, moved.ETag));
             Assert.Equal(("/dav/anna/work/new.ics", null), (stored.Uri, stored.ETag));
+        }
+
+        [Fact]
+        public async Task OptionsReply_ReadsEveryDavHeaderAndNeedsNone()
+        {
+            var response = Reply(string.Empty, HttpStatusCode.OK);
+            response.Headers.TryAddWithoutValidation("DAV", "1,2");
+            response.Headers.TryAddWithoutValidation("DAV", "calendar-access, calendarserver-private-events");
+
+            var options = await new ResourceOptionsRequestHandler().Handle(response);
+            var bare = await new ResourceOptionsRequestHandler().Handle(Reply(string.Empty, HttpStatusCode.OK));
+
+            Assert.Equal(ServerOptions.Level1 | ServerOptions.Level2 | ServerOptions.CalendarAccess | ServerOptions.CalendarServerPrivateEvents, options.ServerOptions);
+            Assert.Equal(HttpMethods.Options, options.HttpMethods);
+            Assert.Equal(ServerOptions.Level1, bare.ServerOptions);
         }
     }
 }

@@ -12,11 +12,11 @@ internal class ResourceOptionsRequestHandler : CalDavRequestHandler<ResourceOpti
     private HttpMethods GetHttpMethods(HttpResponseMessage response)
     {
         // Allow is a content header, so it is read from Content.Headers; if it is missing,
-        // FirstOrDefault yields null and the loop below throws.
+        // an empty list is used and only OPTIONS is counted.
         var httpMethods = response.Content.Headers
             .Where(h => h.Key == "Allow")
             .Select(h => h.Value)
-            .FirstOrDefault();
+            .FirstOrDefault() ?? Enumerable.Empty<string>();
 
         // OPTIONS is always counted, since the server has just answered it.
         var result = HttpMethods.Options;
@@ -57,13 +57,12 @@ internal class ResourceOptionsRequestHandler : CalDavRequestHandler<ResourceOpti
 
     private ServerOptions GetServerOptions(HttpResponseMessage response)
     {
-        // GetValues throws InvalidOperationException when the DAV header is absent. Only the first
-        // header value is read, so features sent in a second DAV header are lost.
-        var headerValues = response.Headers.GetValues("DAV")?.First();
-        // Splits only on comma plus space; "1,2" would stay one token and not match.
-        var items = headerValues?.Split(new[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
+        // All DAV header values are joined; an absent DAV header yields no tokens.
+        var headerValues = response.Headers.TryGetValues("DAV", out var davValues) ? string.Join(",", davValues) : string.Empty;
+        // Splits on commas and trims surrounding whitespace from each token.
+        var items = headerValues.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(i => i.Trim());
 
-        // Level 1 is assumed for any server that returns a DAV header.
+        // Level 1 is assumed for any server, also one that returns no DAV header.
         var result = ServerOptions.Level1;
 
         foreach (var item in items)
@@ -89,9 +88,9 @@ internal class ResourceOptionsRequestHandler : CalDavRequestHandler<ResourceOpti
         { "calendar-availability", ServerOptions.CalendarAvailablity },
         { "inbox-availability", ServerOptions.InboxAvailability },
         { "calendar-proxy", ServerOptions.CalendarProxy },
-        { "calendar-private-events", ServerOptions.CalendarServerPrivateEvents },
+        { "calendarserver-private-events", ServerOptions.CalendarServerPrivateEvents },
         { "calendarserver-private-comments", ServerOptions.CalendarServerPrivateComments },
-        { "calendar-principal-property-search", ServerOptions.CalendarServerPrincipalPropertySearch },
+        { "calendarserver-principal-property-search", ServerOptions.CalendarServerPrincipalPropertySearch },
         { "addressbook", ServerOptions.Addressbook },
         { "extended-mkcol", ServerOptions.ExtendedMkcol }
     };
