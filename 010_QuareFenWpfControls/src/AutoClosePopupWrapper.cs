@@ -63,13 +63,13 @@ namespace QuareFen.Wpf.Controls
                 else
                 {
                     hasMouseEntered = false;
+                    Popup.IsOpen = false;
                     // Releases capture only when the owner holds it, leaving capture taken by
                     // another element alone.
                     if (Mouse.Captured == Owner)
                     {
                         Mouse.Capture(null);
                     }
-                    Popup.IsOpen = false;
                 }
             }
         }
@@ -144,9 +144,9 @@ namespace QuareFen.Wpf.Controls
         private void OnLostMouseCapture(object sender, MouseEventArgs e)
         {
             IPopupWrapperOwner ownerAware = sender as IPopupWrapperOwner;
-            // Without an owner rule capture is always taken back, so the popup keeps getting
-            // outside clicks until it closes.
-            if (ownerAware == null || ownerAware.ShouldRecaptureMouse((DependencyObject)e.OriginalSource))
+            // Without an owner rule capture is always taken back while the popup is open, so the
+            // popup keeps getting outside clicks until it closes.
+            if (IsOpen && (ownerAware == null || ownerAware.ShouldRecaptureMouse((DependencyObject)e.OriginalSource)))
             {
                 Mouse.Capture(Owner, CaptureMode.SubTree);
             }
