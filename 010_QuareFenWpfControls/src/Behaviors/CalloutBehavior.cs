@@ -133,6 +133,13 @@ public class CalloutBehavior : Behavior<FrameworkElement>
         base.OnAttached();
     }
 
+    protected override void OnDetaching()
+    {
+        this.AssociatedObject.LayoutUpdated -= AssociatedObject_LayoutUpdated;
+
+        base.OnDetaching();
+    }
+
     protected virtual CalloutViewModel CreateCalloutViewModel()
     {
         return new CalloutViewModel(this.PopupId);
