@@ -53,18 +53,18 @@ namespace QuareFen.Wpf.Controls.Behaviors
             {
                 if (e.NewValue is bool isEnabled && isEnabled)
                 {
-                    element.PreviewMouseDown += Element_PreviewMouseDown;
+                    element.MouseDown += Element_PreviewMouseDown;
                 }
                 else
                 {
-                    element.PreviewMouseDown -= Element_PreviewMouseDown;
+                    element.MouseDown -= Element_PreviewMouseDown;
                 }
             }
         }
 
         /// <summary>
-        /// The preview event fires on the way down the tree, before the clicked element can handle
-        /// the press, so the dismissal always runs.
+        /// The bubbling event only arrives here when the clicked element did not handle
+        /// the press, so the dismissal runs only for unhandled clicks.
         /// </summary>
         private static void Element_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
