@@ -52,11 +52,11 @@ namespace QuareFen.Wpf.Controls.Behaviors
             {
                 if (e.NewValue is bool isEnabled && isEnabled)
                 {
-                    element.PreviewMouseUp += Element_PreviewMouseUp;
+                    element.MouseUp += Element_PreviewMouseUp;
                 }
                 else
                 {
-                    element.PreviewMouseUp -= Element_PreviewMouseUp;
+                    element.MouseUp -= Element_PreviewMouseUp;
                 }
             }
         }
