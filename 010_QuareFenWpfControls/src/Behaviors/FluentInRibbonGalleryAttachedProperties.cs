@@ -102,11 +102,11 @@ namespace QuareFen.Wpf.Controls.Behaviors
         }
 
         /// <summary>
-        /// Takes an int and stores its text form, so the property always holds a string.
+        /// Takes the description text, so the property always holds a string.
         /// </summary>
-        public static void SetDropDownButtonToolTipDescription(DependencyObject obj, int value)
+        public static void SetDropDownButtonToolTipDescription(DependencyObject obj, string value)
         {
-            obj.SetValue(DropDownButtonToolTipDescriptionProperty, value.ToString());
+            obj.SetValue(DropDownButtonToolTipDescriptionProperty, value);
         }
     }
 }
