@@ -25,8 +25,8 @@ namespace QuareFen.Wpf.Controls.Behaviors
         }
 
         /// <summary>
-        /// Only turning the setting on has an effect here; each change subscribes again and nothing
-        /// unsubscribes.
+        /// Subscribes the Enter handler when the setting is turned on and removes it when it is
+        /// turned off.
         /// </summary>
         private static void OnOpenSubMenuOnEnterChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -34,7 +34,12 @@ namespace QuareFen.Wpf.Controls.Behaviors
 
             if (fluentMenuItem != null)
             {
-                fluentMenuItem.PreviewKeyDown += FluentMenuItem_PreviewKeyDown;
+                fluentMenuItem.PreviewKeyDown -= FluentMenuItem_PreviewKeyDown;
+
+                if ((bool)e.NewValue)
+                {
+                    fluentMenuItem.PreviewKeyDown += FluentMenuItem_PreviewKeyDown;
+                }
             }
         }
 
