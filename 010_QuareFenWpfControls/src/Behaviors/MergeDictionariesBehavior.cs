@@ -52,9 +52,8 @@ namespace QuareFen.Wpf.Controls.Behaviors
 			foreach (var path in dictPaths)
 			{
 				var dict = new ResourceDictionary();
-				// Each path must be an absolute URI, because a relative string makes the Uri
-				// constructor throw.
-				dict.Source = new System.Uri(path);
+				// Each path may be an absolute or a relative URI.
+				dict.Source = new System.Uri(path, System.UriKind.RelativeOrAbsolute);
 				element.Resources.MergedDictionaries.Add(dict);
 			}
 		}
