@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace QuareFen.Wpf.Controls.Behaviors;
 
@@ -64,7 +65,7 @@ public class NestedScrollViewerBehavior
                     RoutedEvent = UIElement.MouseWheelEvent,
                     Source = sender
                 };
-                ((sender as Control).Parent as UIElement).RaiseEvent(eventArg);
+                ((scrollViewer.Parent ?? VisualTreeHelper.GetParent(scrollViewer)) as UIElement)?.RaiseEvent(eventArg);
             }
         }
     }
