@@ -47,10 +47,13 @@ public class OpenSubMenuItemBehavior : Behavior<global::Fluent.MenuItem>
                 Mouse.Capture(fluentMenuItemPanel, CaptureMode.SubTree);
             }
 
-            foreach (global::Fluent.MenuItem childMenu in fluentMenuItemPanel.ChildrenOfType<global::Fluent.MenuItem>()
-                         .Where(item => item.IsSubmenuOpen))
+            if (fluentMenuItemPanel is not null)
             {
-                childMenu.IsSubmenuOpen = false;
+                foreach (global::Fluent.MenuItem childMenu in fluentMenuItemPanel.ChildrenOfType<global::Fluent.MenuItem>()
+                             .Where(item => item.IsSubmenuOpen))
+                {
+                    childMenu.IsSubmenuOpen = false;
+                }
             }
 
             AssociatedObject.IsSubmenuOpen = true;
