@@ -38,13 +38,33 @@ public class RibbonGroupBoxAttachedProperties
             DependencyPropertyDescriptor
                 .FromProperty(RibbonGroupBox.StateProperty, typeof(RibbonGroupBox))
                 .AddValueChanged(groupBox, StateChangedHandler);
+            groupBox.Loaded += GroupBoxLoaded;
+            groupBox.Unloaded += GroupBoxUnloaded;
         }
         else
         {
             DependencyPropertyDescriptor
                 .FromProperty(RibbonGroupBox.StateProperty, typeof(RibbonGroupBox))
                 .RemoveValueChanged(groupBox, StateChangedHandler);
+            groupBox.Loaded -= GroupBoxLoaded;
+            groupBox.Unloaded -= GroupBoxUnloaded;
         }
+    }
+
+    private static void GroupBoxLoaded(object sender, RoutedEventArgs e)
+    {
+        var descriptor = DependencyPropertyDescriptor.FromProperty(RibbonGroupBox.StateProperty, typeof(RibbonGroupBox));
+        descriptor.RemoveValueChanged(sender, StateChangedHandler);
+        descriptor.AddValueChanged(sender, StateChangedHandler);
+        // The state may have changed while unloaded and unwatched.
+        StateChangedHandler(sender, EventArgs.Empty);
+    }
+
+    private static void GroupBoxUnloaded(object sender, RoutedEventArgs e)
+    {
+        DependencyPropertyDescriptor
+            .FromProperty(RibbonGroupBox.StateProperty, typeof(RibbonGroupBox))
+            .RemoveValueChanged(sender, StateChangedHandler);
     }
 
     /// <summary>
