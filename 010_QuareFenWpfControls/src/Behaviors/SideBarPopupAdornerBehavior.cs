@@ -68,6 +68,10 @@ namespace QuareFen.Wpf.Controls.Behaviors
             // Takes off any popup still shown so it does not stay on the layer after the behavior
             // leaves.
             RemoveAdorner();
+            if (scrollViewer != null)
+            {
+                scrollViewer.ScrollChanged -= Scroll_ScrollChanged;
+            }
         }
 
         /// <summary>
@@ -129,6 +133,7 @@ namespace QuareFen.Wpf.Controls.Behaviors
         {
             // Each popup gets fresh content; the template is set after the view model so it
             // renders that text.
+            RemoveAdorner();
             adornerContent = new ContentControl();
             adornerContent.Content = new SideBarPopupViewModel(text);
             adornerContent.ContentTemplate = AdornerTemplate;
