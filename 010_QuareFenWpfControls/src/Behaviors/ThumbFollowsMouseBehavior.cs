@@ -113,9 +113,9 @@ namespace QuareFen.Wpf.Controls.Behaviors
 
                     // With Minimum 0, Maximum 100 and width 200, there are 0.5 units per pixel; a
                     // pointer at X=50 gives 25, and the result is clamped to Minimum..Maximum.
-                    var unitsPerPixel = slider.Maximum / visualLength;
+                    var unitsPerPixel = (slider.Maximum - slider.Minimum) / visualLength;
                     var sliderValue = Math.Min(
-                        Math.Max(slider.Minimum, unitsPerPixel * mousePosOnVisual), slider.Maximum);
+                        Math.Max(slider.Minimum, slider.Minimum + unitsPerPixel * mousePosOnVisual), slider.Maximum);
 
                     slider.Value = sliderValue;
                     // Marking the move handled keeps the thumb's own drag handling from also
