@@ -35,6 +35,11 @@ public class CalloutService : ICalloutService<CalloutSettings>
     /// </summary>
     public Task TryShowPopup()
     {
+        if (pendingPopup == null)
+        {
+            return Task.CompletedTask;
+        }
+
         // Simply show the pending popup otherwise
         pendingPopup.IsOpen = true;
 
