@@ -75,13 +75,25 @@ namespace QuareFen.Wpf.Controls.Callouts
             if (itemToRemove != null)
             {
                 pendingPopups.Remove(itemToRemove);
+                itemToRemove.CleanHooks();
 
                 removed = true;
             }
             else if (activePopupState != null
                      && activePopupState.Settings.CalloutViewModel.Id == id)
             {
-                activePopupState.Popup.Close(false, false);
+                if (activePopupState.Popup.IsOpen)
+                {
+                    activePopupState.Popup.Close(false, false);
+                }
+                else
+                {
+                    activePopupState.Popup.Loaded -= CalloutPopup_Loaded;
+                    activePopupState.Popup.Unloaded -= CalloutPopup_Unloaded;
+                    activePopupState = null;
+
+                    TryShowPopup().Forget(logger);
+                }
 
                 removed = true;
             }
@@ -168,7 +180,7 @@ namespace QuareFen.Wpf.Controls.Callouts
 
             void PlacementTargetWindow_StateChanged(object? sender, EventArgs e)
             {
-                if (activePopupState != null)
+                if (activePopupState?.Popup == calloutPopup)
                 {
                     if (sender is Window senderWindow
                         && senderWindow.WindowState != WindowState.Minimized)
@@ -367,7 +379,7 @@ namespace QuareFen.Wpf.Controls.Callouts
                 // Only a change to visible in an already active window triggers a show; otherwise
                 // window activation triggers it later.
                 if ((bool)e.NewValue
-                    && parentWindow.IsActive)
+                    && parentWindow?.IsActive == true)
                 {
                     onCanPopupBeShown().Forget(logger);
                 }
