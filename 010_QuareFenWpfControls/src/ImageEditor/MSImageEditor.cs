@@ -146,8 +146,8 @@ namespace QuareFen.Wpf.Controls.ImageEditor
         }
 
         /// <summary>
-        /// Passing the tool that is already running detaches it and turns it off; any other tool
-        /// replaces it. Before the template is applied, only the latest request is kept.
+        /// The running tool is detached first, so passing it again attaches it anew and any other
+        /// tool replaces it. Before the template is applied, only the latest request is kept.
         /// </summary>
         public void ExecuteTool(ITool tool)
         {
@@ -181,9 +181,12 @@ namespace QuareFen.Wpf.Controls.ImageEditor
             MSImageEditor editor = (MSImageEditor)sender;
             editor.currentImage = (MSBitmap)e.NewValue;
             editor.UpdateMainImage();
-            // The running tool is detached and not attached again, because it is passed back in
-            // and so toggles off.
-            editor.ExecuteTool(editor.executingTool);
+            // The running tool is detached and attached again on the new image; with none running
+            // a tool still waiting for the template is kept.
+            if (editor.executingTool != null)
+            {
+                editor.ExecuteTool(editor.executingTool);
+            }
         }
 
         private static void CropToolChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs e)
