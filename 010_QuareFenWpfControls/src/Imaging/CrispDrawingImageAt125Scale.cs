@@ -62,16 +62,16 @@ namespace QuareFen.Wpf.Controls.Imaging
                 if (widthHasBinding || heightHasBinding)
                     return;
 
-                bool widthIsAuto = double.IsNaN(image.Width);
-                bool heightIsAuto = double.IsNaN(image.Height);
+                bool widthIsAuto = double.IsNaN(image.Width) || DependencyPropertyHelper.GetValueSource(image, FrameworkElement.WidthProperty).IsCurrent;
+                bool heightIsAuto = double.IsNaN(image.Height) || DependencyPropertyHelper.GetValueSource(image, FrameworkElement.HeightProperty).IsCurrent;
 
-                // Only sizes the image when both dimensions are Auto; any explicit size wins.
+                // Only sizes the image when both dimensions are Auto or were sized here; any explicit size wins.
                 if (widthIsAuto && heightIsAuto)
                 {
                     var newSize = new Size(drawingImage.Width * 0.8, drawingImage.Height * 0.8);
 
-                    image.Width = newSize.Width;
-                    image.Height = newSize.Height;
+                    image.SetCurrentValue(FrameworkElement.WidthProperty, newSize.Width);
+                    image.SetCurrentValue(FrameworkElement.HeightProperty, newSize.Height);
                 }
             }
         }
