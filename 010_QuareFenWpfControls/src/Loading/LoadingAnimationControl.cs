@@ -11,6 +11,11 @@ namespace QuareFen.Wpf.Controls.Loading
     /// </summary>
     public class LoadingAnimationControl : Control
     {
+        static LoadingAnimationControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(LoadingAnimationControl), new FrameworkPropertyMetadata(typeof(LoadingAnimationControl)));
+        }
+
         public static readonly DependencyProperty AnimationUriProperty =
             DependencyProperty.Register("AnimationUri", typeof(Uri), typeof(LoadingAnimationControl));
 
