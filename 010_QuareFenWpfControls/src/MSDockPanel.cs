@@ -133,8 +133,8 @@ namespace QuareFen.Wpf.Controls
                 {
                     finalX = offset;
                     finalY = topOffset;
-                    finalWidth = finalSize.Width;
-                    finalHeight = finalSize.Height;
+                    finalWidth = currentSize.Width;
+                    finalHeight = currentSize.Height;
                 }
                 else
                 {
@@ -147,7 +147,7 @@ namespace QuareFen.Wpf.Controls
                                 finalX = offset;
                                 finalY = topOffset;
                                 finalWidth = childDesiredSize.Width;
-                                finalHeight = finalSize.Height;
+                                finalHeight = currentSize.Height;
                                 offset += finalWidth;
                                 currentSize.Width = Math.Max(0, currentSize.Width - finalWidth);
                                 break;
@@ -172,7 +172,7 @@ namespace QuareFen.Wpf.Controls
                                 finalX = Math.Max(0, totalWidth - childDesiredSize.Width);
                                 finalY = topOffset;
                                 finalWidth = childDesiredSize.Width;
-                                finalHeight = finalSize.Height;
+                                finalHeight = currentSize.Height;
                                 totalWidth = Math.Max(0, totalWidth - finalWidth);
                                 currentSize.Width = Math.Max(0, currentSize.Width - finalWidth);
                                 break;
