@@ -743,6 +743,18 @@ namespace QuareFen.Wpf.Controls.Popups
 					{
 						return new PointCombination(InterestPoint.BottomRight, InterestPoint.TopRight, PlacementMode.Bottom);
 					}
+					if (!UseLegacyOppositePlacementOnly)
+					{
+						axis = PopupPrimaryAxis.Vertical;
+						if (i == 2)
+						{
+							return new PointCombination(InterestPoint.BottomLeft, InterestPoint.BottomRight, PlacementMode.Left);
+						}
+						if (i == 3)
+						{
+							return new PointCombination(InterestPoint.BottomRight, InterestPoint.BottomLeft, PlacementMode.Right);
+						}
+					}
 				}
 				else
 				{
@@ -753,6 +765,18 @@ namespace QuareFen.Wpf.Controls.Popups
 					if (i == 1)
 					{
 						return new PointCombination(InterestPoint.BottomLeft, InterestPoint.TopLeft, PlacementMode.Bottom);
+					}
+					if (!UseLegacyOppositePlacementOnly)
+					{
+						axis = PopupPrimaryAxis.Vertical;
+						if (i == 2)
+						{
+							return new PointCombination(InterestPoint.BottomRight, InterestPoint.BottomLeft, PlacementMode.Right);
+						}
+						if (i == 3)
+						{
+							return new PointCombination(InterestPoint.BottomLeft, InterestPoint.BottomRight, PlacementMode.Left);
+						}
 					}
 				}
 				break;
@@ -1197,6 +1221,11 @@ namespace QuareFen.Wpf.Controls.Popups
 			// targetPoints still holds the points from the last candidate tried, which need not be
 			// the winner. The origin is moved back by the placement offset so the monitor is
 			// chosen from the target itself and not from the offset position.
+			if (targetPoints == null)
+			{
+				targetPoints = GetPlacementTargetInterestPoints(base.Placement, bestCombination.Placement);
+				targetBounds = GetBounds(targetPoints);
+			}
 			Point origin = targetPoints[(int)originPoint];
 			if (base.FlowDirection == FlowDirection.RightToLeft)
 			{
@@ -1369,7 +1398,7 @@ namespace QuareFen.Wpf.Controls.Popups
 		/// </summary>
 		public void Reposition()
 		{
-			if (!base.IsOpen || base.Child?.Visibility != Visibility.Visible || !_secHelper.IsWindowAlive())
+			if (base.CheckAccess() && (!base.IsOpen || base.Child?.Visibility != Visibility.Visible || !_secHelper.IsWindowAlive()))
 			{
 				return;
 			}
