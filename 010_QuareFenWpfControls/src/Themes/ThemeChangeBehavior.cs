@@ -8,7 +8,7 @@ namespace QuareFen.Wpf.Controls.Themes
 {
 	/// <summary>
 	/// Attached behaviour that runs Command with the element's current application theme whenever
-	/// ThemesManager.ApplicationCurrentTheme changes on that element.
+	/// ThemesManager.ApplicationCurrentTheme changes on that element while it is loaded, and on Loaded.
 	/// </summary>
 	public static class ThemeChangeBehavior
 	{
@@ -63,6 +63,10 @@ namespace QuareFen.Wpf.Controls.Themes
 				
 				dependencyPropertyDescriptor?.AddValueChanged(element, themeChangedHandler);
 				SetThemeChangedHandler(element, themeChangedHandler);
+				element.Unloaded -= OnElementUnloaded;
+				element.Unloaded += OnElementUnloaded;
+				element.Loaded -= OnElementLoaded;
+				element.Loaded += OnElementLoaded;
 			}
 		}
 		
@@ -76,6 +80,30 @@ namespace QuareFen.Wpf.Controls.Themes
 			if(command != null && command.CanExecute( argument ))
 			{
 				command.Execute(argument);
+			}
+		}
+
+		private static void OnElementUnloaded(object sender, RoutedEventArgs e)
+		{
+			var element = (FrameworkElement)sender;
+			var themeChangedHandler = GetThemeChangedHandler(element);
+			if (themeChangedHandler != null)
+			{
+				DependencyPropertyDescriptor.FromProperty(ThemesManager.ApplicationCurrentThemeProperty, typeof(DependencyObject))?.RemoveValueChanged(element, themeChangedHandler);
+			}
+		}
+
+		private static void OnElementLoaded(object sender, RoutedEventArgs e)
+		{
+			var element = (FrameworkElement)sender;
+			var themeChangedHandler = GetThemeChangedHandler(element);
+			if (themeChangedHandler != null && GetCommand(element) != null)
+			{
+				var descriptor = DependencyPropertyDescriptor.FromProperty(ThemesManager.ApplicationCurrentThemeProperty, typeof(DependencyObject));
+				descriptor?.RemoveValueChanged(element, themeChangedHandler);
+				descriptor?.AddValueChanged(element, themeChangedHandler);
+				// The theme may have changed while unloaded and unwatched.
+				ExecuteCommand(element);
 			}
 		}
 
