@@ -135,6 +135,7 @@ public class WebView : Control
 
     private void WebView_Loaded(object sender, RoutedEventArgs e)
     {
+        isDestroyed = false;
         DataContextChanged += WebView_DataContextChanged;
         InitializeAsync().Forget(logger);
         // Hidden keeps the layout space but shows nothing until NavigationCompleted decides.
