@@ -22,6 +22,7 @@ public class LenientEnumConverter<T> : JsonConverter<T> where T : struct, Enum
             }
             // Numbers, null and objects all fall back to default(T), which is the member with
             // value zero.
+            reader.Skip();
             return default;
         }
         catch (JsonException)

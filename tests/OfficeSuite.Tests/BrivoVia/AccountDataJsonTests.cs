@@ -42,6 +42,7 @@ namespace OfficeSuite.Tests.BrivoVia
             Assert.Equal(ResultCode.MismatchingTimestamp, JsonSerializer.Deserialize<ResultCode>("\"mismatchingTimestamp\""));
             Assert.Equal(ResultCode.Success, JsonSerializer.Deserialize<ResultCode>("\"notAResult\""));
             Assert.Equal(AliasStatus.yes, JsonSerializer.Deserialize<AliasStatus>("2"));
+            Assert.Equal(AliasStatus.yes, JsonSerializer.Deserialize<AliasStatus>("{\"state\":[1,2]}"));
             Assert.Equal("\"noButCanLogin\"", JsonSerializer.Serialize(AliasStatus.noButCanLogin));
             Assert.Equal("\"mismatchingTimestamp\"", JsonSerializer.Serialize(ResultCode.MismatchingTimestamp));
         }
