@@ -77,5 +77,26 @@ namespace OfficeSuite.Tests.Calendar.Core
             Assert.Contains("DTEND;VALUE=DATE:20260407", text);
             Assert.DoesNotContain("RRULE", text);
         }
+
+        [Fact]
+        public void AllDaySeries_WritesItsDeletedOccurrencesAsDates()
+        {
+            var holidays = new CalendarEvent
+            {
+                ComponentIdentifier = "uid-holidays",
+                Summary = "Holidays",
+                StartDate = new DateTime(2026, 4, 12).Ticks,
+                EndDate = new DateTime(2026, 4, 13).Ticks,
+                RecurrenceType = EventRecurrenceType.Recurring,
+                Frequency = RecurrenceFrequency.Daily,
+                RecurrenceInterval = 1,
+                RecurrenceCount = 3,
+                DeletedOcurrences = new DateTime(2026, 4, 13).Ticks.ToString(),
+            };
+
+            string text = serializer.SerializeToString(new EventDataset(new List<CalendarEvent> { holidays }));
+
+            Assert.Contains("EXDATE;VALUE=DATE:20260413", text);
+        }
     }
 }

@@ -123,8 +123,8 @@ namespace OfficeSuite.Calendar.Core.Adapters
                 foreach (var deletedOccurrence in (SingleColumnLongCollection)entityRootEvent.DeletedOcurrences)
                 {
                     // With a start zone, stored ticks are UTC and are converted into that zone for
-                    // output. Otherwise the ticks are wall-clock time, and they are written as a
-                    // floating date-time with a time part.
+                    // output. Otherwise the series is all day, and they are written as a date with
+                    // no time, like its DTSTART.
                     if (entityRootEvent.StartDateTimeZoneId != null)
                     {
                         var deletedOccurenceAsDateTime = new DateTime(deletedOccurrence, DateTimeKind.Utc).FromUtc(entityRootEvent.StartDateTimeZoneId);
@@ -136,7 +136,7 @@ namespace OfficeSuite.Calendar.Core.Adapters
                     }
                     else
                     {
-                        adaptedMainEvent.ExceptionDates.Add(new CalDateTime(new DateTime(deletedOccurrence, DateTimeKind.Utc), null, true));
+                        adaptedMainEvent.ExceptionDates.Add(new CalDateTime(new DateTime(deletedOccurrence, DateTimeKind.Utc), null, false));
                     }
                 }
 
