@@ -103,8 +103,8 @@ namespace OfficeSuite.Calendar.Core.Sync.CommandHandlers.CalDav.Calendars
 
         /// <summary>
         /// Returns the server folder that received the events, or null when the created folder can
-        /// no longer be found. When the creation fails and there is no default folder, this can be
-        /// the folder itself, still without a RemoteId.
+        /// no longer be found, or when the creation fails and there is no default folder (the
+        /// folder and its events are then left in place).
         /// </summary>
         private async Task<Folder> GetSynchronizedFolder(Folder unsynchronizedFolder, Folder rootFolder, CommandExecutionContext context)
         {
@@ -148,12 +148,13 @@ namespace OfficeSuite.Calendar.Core.Sync.CommandHandlers.CalDav.Calendars
                                 // If the folder didn't migrate successfully, then move the events to a different folder.
                                 synchronizedFolder = defaultFolder;
                             }
+                            else
+                            {
+                                return null;
+                            }
                             Logger.Log(LogType.Info, "Moving events from folder " + unsynchronizedFolder.Name +
                                                                 " to default server folder " + synchronizedFolder.Name + ".");
 
-                            // If no default folder exists, synchronizedFolder is still the same
-                            // folder as unsynchronizedFolder, so its own events match themselves,
-                            // none are moved, and the folder is deleted.
                             MoveUniqueUnsychronizedCalendarEventsInSynchronizedFolder(unsynchronizedFolder, synchronizedFolder);
                         }
                 }
