@@ -307,6 +307,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.InboxToClient
 					else if (toDelete != null)
 					{
 						RemoveEvents(new CalendarEvent[] { toDelete }, SendEmailOptions.DontSend);
+						shouldNotifyEngines = true;
 					}
 				}
 
@@ -317,8 +318,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Services.Data.InboxToClient
 				unitOfWork.Commit();
 			}
 
-			// Observers are notified only after commit, and only on the root paths. The rootless
-			// path does not notify here.
+			// Observers are notified only after commit, and only when an occurrence was deleted.
 			if (shouldNotifyEngines)
 			{
 				EventsObserver.OnNext(new EventDatasetArgs()
