@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using OfficeSuite.Calendar.Storage.Entities;
 using OfficeSuite.Organizer.Wpf.CollectionView;
@@ -10,7 +11,7 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
     internal sealed class SummaryGrouping : Grouping<SummaryGroup>, Organizer.Wpf.CollectionView.IGrouping<SummaryGroup, AppointmentLight>,
         IGroupObservable<SummaryGroup>
     {
-        private readonly Dictionary<string, SummaryGroup> groups = new Dictionary<string, SummaryGroup>();
+        private readonly Dictionary<string, SummaryGroup> groups = new Dictionary<string, SummaryGroup>(StringComparer.OrdinalIgnoreCase);
 
         public SummaryGrouping()
         {
@@ -21,8 +22,8 @@ namespace OfficeSuite.Calendar.Wpf.CollectionView.Groups
             // A null subject maps to the empty key, since a Dictionary key cannot be null.
             var subject = item.Summary ?? string.Empty;
 
-            // The key compares case-sensitively, so subjects that differ only in case get separate
-            // headers.
+            // The key compares case-insensitively, like Contains, so subjects that differ only in
+            // case share one header.
             if (!groups.ContainsKey(subject))
             {
                 groups.Add(subject, new SummaryGroup(this, subject));
