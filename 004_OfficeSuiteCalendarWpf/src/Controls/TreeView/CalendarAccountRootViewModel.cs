@@ -43,6 +43,7 @@ namespace OfficeSuite.Calendar.Wpf.Controls.TreeView
             WeakEventManager<IAccount, EventArgs>.AddHandler(Account, nameof(IAccount.NetworkStatusChanged), OnAccountNetworkStatusChanged);
             WeakEventManager<IAccount, EventArgs>.AddHandler(Account, nameof(IAccount.OfflineReasonChanged), OnOfflineReasonChanged);
             WeakEventManager<IAccount, EventArgs>.AddHandler(Account, nameof(IAccount.IsOnlineChanged), OnIsOnlineChanged);
+            UpdateStatus();
         }
 
         public override bool IsEditable => false;
