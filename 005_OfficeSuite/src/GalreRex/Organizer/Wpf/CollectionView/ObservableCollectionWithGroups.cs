@@ -56,7 +56,11 @@ namespace GalreRex.Organizer.Wpf.CollectionView
 					currentGroup = grouping.Get(item);
 					viewData.Add(currentGroup);
 				}
-				viewData.Add(item);
+				// A collapsed group shows only its header, as in Add.
+				if (currentGroup.IsExpanded)
+				{
+					viewData.Add(item);
+				}
 			}
 		}
 
