@@ -289,9 +289,9 @@ namespace GalreRex.Organizer.Wpf.CollectionView
 		public event NotifyCollectionChangedEventHandler CollectionChanged;
 
 		/// <summary>
-		/// For Remove and Move, the raw item is swapped for its view model so that listeners get
-		/// view model objects. Only the first old item is translated, so these events are expected
-		/// to carry a single item. Other actions are forwarded without change.
+		/// For Add, Remove and Move, the raw item is swapped for its view model so that listeners get
+		/// view model objects. Only the first new or old item is translated, so these events are
+		/// expected to carry a single item. Other actions are forwarded without change.
 		/// </summary>
 		private void GroupCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
@@ -304,6 +304,10 @@ namespace GalreRex.Organizer.Wpf.CollectionView
 			else if (e.Action == NotifyCollectionChangedAction.Move)
 			{
 				CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(e.Action, (object)GetViewModel(e.OldItems[0] as TItem), e.NewStartingIndex, e.OldStartingIndex));
+			}
+			else if (e.Action == NotifyCollectionChangedAction.Add)
+			{
+				CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(e.Action, (object)GetViewModel(e.NewItems[0] as TItem), e.NewStartingIndex));
 			}
 			else
 			{
