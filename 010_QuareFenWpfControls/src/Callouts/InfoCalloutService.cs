@@ -349,7 +349,7 @@ public class InfoCalloutService : IInfoCalloutService, ICalloutService<InfoCallo
         {
             Window window = Window.GetWindow(PlacementTarget);
 
-            if ((bool)e.NewValue && window.IsActive)
+            if ((bool)e.NewValue && window?.IsActive == true)
             {
                 onCanPopupBeShown.Invoke().Forget(logger);
             }
