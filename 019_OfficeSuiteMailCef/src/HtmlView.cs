@@ -1016,14 +1016,14 @@ namespace OfficeSuite.Mail.Cef
             var urlToReturn = OfficeSuite.Cef.ShellUrlTransformer.Transform(url);
             if (System.Uri.TryCreate(urlToReturn, System.UriKind.RelativeOrAbsolute, out var uri))
             {
-                // Only these five configured hosts are stripped; any other host passes through
-                // unchanged, and a URL that fails Uri.TryCreate is returned exactly as
+                // Only these five configured hosts are stripped; any other host, or a relative URL,
+                // passes through unchanged, and a URL that fails Uri.TryCreate is returned exactly as
                 // ShellUrlTransformer produced it.
-                if (uri.Host == this.Settings.MailEditorDomain
+                if (uri.IsAbsoluteUri && (uri.Host == this.Settings.MailEditorDomain
                     || uri.Host == this.Settings.MailViewerHostName
                     || uri.Host == this.Settings.SignatureDomain
                     || uri.Host == this.Settings.SignatureEditorDomain
-                    || uri.Host == this.Settings.EventEditorDomain)
+                    || uri.Host == this.Settings.EventEditorDomain))
                 {
                     // Removes the host followed by a slash, then every occurrence of
                     // MailEditorAppPath anywhere in the string, not just a prefix. Because the
