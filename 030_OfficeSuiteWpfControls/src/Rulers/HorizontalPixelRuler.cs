@@ -1702,7 +1702,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
             }
 
             // resize the columns so that the minwidth is respected
-            int columnWidth = (ColumnDetails.Count - 1) / (selectedColumn + 1 - ColumnDetails.Count) * value + ColumnDetails[0].ColumnWidth;
+            int columnWidth = (selectedColumn + 1 == ColumnDetails.Count ? 0 : (ColumnDetails.Count - 1) / (selectedColumn + 1 - ColumnDetails.Count) * value) + ColumnDetails[0].ColumnWidth;
             int spaceWidth = (width - columnWidth * ColumnDetails.Count) / (ColumnDetails.Count - 1);
 
             if (left)
