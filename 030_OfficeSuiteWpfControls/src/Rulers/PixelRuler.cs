@@ -523,6 +523,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
         public PixelRuler()
         {
             Loaded += PixelRuler_Loaded;
+            Unloaded += PixelRuler_Unloaded;
             ThemeChangedCommand = new MiraLor.DelegateCommand(
                 param =>
                 {
@@ -561,16 +562,39 @@ namespace OfficeSuite.Wpf.Controls.Rulers
             PixelRuler_MouseMove(e.Source, e);
         }
 
+        private Window _keyWindow;
+
+        private void DetachKeyHandlers()
+        {
+            if (_keyWindow != null)
+            {
+                _keyWindow.RemoveHandler(Keyboard.KeyUpEvent, new KeyEventHandler(PixelRuler_PreviewKeyUp));
+                _keyWindow.RemoveHandler(Keyboard.KeyDownEvent, new KeyEventHandler(PixelRuler_PreviewKeyDown));
+                _keyWindow = null;
+            }
+        }
+
+        private void PixelRuler_Unloaded(object sender, RoutedEventArgs e)
+        {
+            MiraLor.MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
+            DetachKeyHandlers();
+        }
+
         private void PixelRuler_Loaded(object sender, RoutedEventArgs e)
         {
             this.MouseDoubleClick += PixelRuler_MouseDoubleClick;
+            MiraLor.MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
             MiraLor.MeasureUnitsManager.MeasureUnitChanged += MeasureUnitsManager_MeasureUnitChanged;
             MouseLeave += PixelRuler_MouseLeave;
-            // Class handlers on Window are registered with handledEventsToo so Alt is seen even
-            // when another element handles the key. Each Loaded registers again, and class
-            // handlers cannot be removed.
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyUpEvent, new KeyEventHandler(PixelRuler_PreviewKeyUp), true);
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler(PixelRuler_PreviewKeyDown), true);
+            // Key handlers are added on the containing Window with handledEventsToo so Alt is seen
+            // even when another element handles the key. They are removed on Unloaded.
+            DetachKeyHandlers();
+            _keyWindow = Window.GetWindow(this);
+            if (_keyWindow != null)
+            {
+                _keyWindow.AddHandler(Keyboard.KeyUpEvent, new KeyEventHandler(PixelRuler_PreviewKeyUp), true);
+                _keyWindow.AddHandler(Keyboard.KeyDownEvent, new KeyEventHandler(PixelRuler_PreviewKeyDown), true);
+            }
         }
 
         #region Add or remove elements
