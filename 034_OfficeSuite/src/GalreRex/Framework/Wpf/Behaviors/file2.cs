@@ -93,6 +93,13 @@ namespace GalreRex.Framework.Wpf.Behaviors
             base.OnAttached();
         }
 
+        protected override void OnDetaching()
+        {
+            AssociatedObject.LayoutUpdated -= AssociatedObject_LayoutUpdated;
+
+            base.OnDetaching();
+        }
+
         protected virtual Task ShowCallout()
         {
             var settings = new CalloutSettings();
