@@ -48,6 +48,11 @@ namespace GalreRex.Framework.Wpf.Controls.Callouts
 
         public Task TryShowPopup()
         {
+            if (pendingPopup == null)
+            {
+                return Task.CompletedTask;
+            }
+
             pendingPopup.IsOpen = true;
             // The HashSet keeps a popup opened twice from being listed twice.
             activePopups.Add(pendingPopup);
