@@ -58,7 +58,7 @@ namespace GalreRex.Framework.Wpf.Controls.Callouts
                 var window = System.Windows.Window.GetWindow(PlacementTarget);
                 // NewValue is the new IsVisible, and a retry is made only when the target's window
                 // is also active.
-                if ((bool)e.NewValue && window.IsActive)
+                if ((bool)e.NewValue && window?.IsActive == true)
                 {
                     onCanPopupBeShown()
                         .Forget(logger);
