@@ -706,6 +706,24 @@ namespace GalreRex.Framework.Wpf.Controls.Popups
                                 InterestPoint.TopRight,
                                 PlacementMode.Bottom);
                         }
+                        else if (!UseLegacyOppositePlacementOnly)
+                        {
+                            axis = System.Windows.Controls.Primitives.PopupPrimaryAxis.Vertical;
+                            if (i == 2)
+                            {
+                                return new PointCombination(
+                                    InterestPoint.BottomLeft,
+                                    InterestPoint.BottomRight,
+                                    PlacementMode.Left);
+                            }
+                            else if (i == 3)
+                            {
+                                return new PointCombination(
+                                    InterestPoint.BottomRight,
+                                    InterestPoint.BottomLeft,
+                                    PlacementMode.Right);
+                            }
+                        }
                     }
                     else
                     {
@@ -722,6 +740,24 @@ namespace GalreRex.Framework.Wpf.Controls.Popups
                                 InterestPoint.BottomLeft,
                                 InterestPoint.TopLeft,
                                 PlacementMode.Bottom);
+                        }
+                        else if (!UseLegacyOppositePlacementOnly)
+                        {
+                            axis = System.Windows.Controls.Primitives.PopupPrimaryAxis.Vertical;
+                            if (i == 2)
+                            {
+                                return new PointCombination(
+                                    InterestPoint.BottomRight,
+                                    InterestPoint.BottomLeft,
+                                    PlacementMode.Right);
+                            }
+                            else if (i == 3)
+                            {
+                                return new PointCombination(
+                                    InterestPoint.BottomLeft,
+                                    InterestPoint.BottomRight,
+                                    PlacementMode.Left);
+                            }
                         }
                     }
                     break;
@@ -1302,6 +1338,11 @@ namespace GalreRex.Framework.Wpf.Controls.Popups
             var oldTranslation = translation;
             // newPopupBounds and peerInterestPoints hold the values from the last candidate
             // evaluated in the loop, which is the one that broke out early or the final index.
+            if (peerInterestPoints == null)
+            {
+                peerInterestPoints = GetPlacementTargetInterestPoints(Placement, bestScenario.Placement);
+                newPopupBounds = GetBounds(peerInterestPoints);
+            }
             screenBounds = GetScreenBounds(newPopupBounds, peerInterestPoints[0]);
             var interestPoint = Rect.Intersect(screenBounds, wBox);
             if (!SurpassOffScreenNudge)
@@ -1472,7 +1513,7 @@ namespace GalreRex.Framework.Wpf.Controls.Popups
         /// </summary>
         public void Reposition()
         {
-            if (IsOpen && _secHelper.IsWindowAlive())
+            if (!this.CheckAccess() || (IsOpen && _secHelper.IsWindowAlive()))
             {
                 if (this.CheckAccess())
                 {
