@@ -147,9 +147,9 @@ namespace OfficeSuite.Organizer.Core.Services
 
         private RelativeDateTimePrefix ConvertTimeBeforeNowPrefix(DateTime value, DateTime currentTime)
         {
-            // Days counts whole elapsed 24-hour periods, not calendar dates. So 30 hours back is
-            // Days 1 (yesterday) and 20 hours back is Days 0 (today).
-            var diff = currentTime - value;
+            // Days counts calendar dates, not elapsed 24-hour periods. So 22:00 on the previous
+            // date is Days 1 (yesterday) even when it is only a few hours back.
+            var diff = currentTime.Date - value.Date;
             var result = new RelativeDateTimePrefix();
 
             //before 1 month or more
@@ -192,7 +192,7 @@ namespace OfficeSuite.Organizer.Core.Services
         {
             // Same thresholds as the earlier-time case, mirrored: Days 1 is tomorrow, 2-29 is
             // after n days, 30 or more is months.
-            var diff = value - currentTime;
+            var diff = value.Date - currentTime.Date;
             var result = new RelativeDateTimePrefix();
 
             //after 1 month or more
