@@ -280,12 +280,13 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailEditor
                             comboBox.DropDownClosed -= op1;
                         }
 
-                        // The snapshot handler and the selection-changed handler are both
-                        // EventHandler<EventArgs>. Only removal from SelectionCommited is done
-                        // here, so the other entries stay subscribed to their events.
+                        // The snapshot, selection-changed and selection-completed handlers are all
+                        // EventHandler<EventArgs>, so each is removed from all three events.
                         if (eventHandler is EventHandler<EventArgs> eventArgsHandler)
                         {
                             comboBox.SelectionCommited -= eventArgsHandler;
+                            comboBox.SelectedFontSizeChanged -= eventArgsHandler;
+                            comboBox.FontSelectionCompleted -= eventArgsHandler;
                         }
                     }
                 }
@@ -349,6 +350,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailEditor
                 // Sets the box to 12 as the initial size before any change has come from the
                 // editor.
                 handler(newCommand, new PropertyChangedEventArgs<float>(0.0f, 12.0f));
+                SetCommandStateChangedHandler(comboBox, handler);
                 newCommand.FontSizeChanged += handler;
                 eventHandlers.Add(handler);
 
