@@ -19,7 +19,7 @@ namespace GalreRex.Mail.Wpf.Core
             // Other contexts are skipped and their callback is never invoked.
             if (args.Context is OpenFolderDialogConfirmation openFolderDialogConfirmation)
             {
-                var openFileDialog = new CommonOpenFileDialog()
+                using var openFileDialog = new CommonOpenFileDialog()
                 {
                     Title = openFolderDialogConfirmation.Title,
                     EnsurePathExists = true,
