@@ -376,7 +376,7 @@ namespace OfficeSuite.Mail.Wpf.Views
                 // CurrentPosition of -1 means there is nothing to bring into view.
                 if (mailMessages.Items.SourceCollection is ICollectionView dataSource && dataSource.CurrentPosition >= 0)
                 {
-                    var scrollOwner = itemsHost.ScrollOwner;
+                    var scrollOwner = itemsHost?.ScrollOwner;
                     if (scrollOwner != null)
                     {
                         ScrollChangedEventHandler scrollChangedHandler = null;
