@@ -82,10 +82,10 @@ internal class CardDavContactSynchronizer : Sync.Services.Contacts.ContactSynchr
             // sees the sync failure rather than the probe.
             ExceptionDispatchInfo.Capture(forbiddenException).Throw();
         }
-        catch (Exception exception)
+        catch (Exception exception) when (exception is not OperationCanceledException and not ConnectionInterruptedException)
         {
-            // Any other probe failure is logged and swallowed, which leaves the contact and its
-            // folder unchanged.
+            // Any other probe failure, but a cancellation or an interrupted connection, is logged
+            // and swallowed, which leaves the contact and its folder unchanged.
             logger.LogError($"{nameof(CardDavContactSynchronizer)} failed with {nameof(RequestForbiddenException)}, however fault recovery failed too for contact {contact.ComponentIdentifier} with syncFlag {syncFlag} with the following exception:", exception);
         }
     }
