@@ -49,16 +49,16 @@ namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Folders
                 exception = e;
                 try
                 {
-                    logger.LogInfo($"{nameof(CardDavFolderSynchronizer)}: RequestForbiddenException caught for folderId: {folderId} with Remote ID {folder.RemoteId}. \n. With FolderFlags: {folderFlags}. Testing if the server does not allow folder create.");
+                    logger.LogInfo($"{nameof(CardDavFolderSynchronizer)}: RequestForbiddenException caught for folderId: {folderId} with Remote ID {folder?.RemoteId}. \n. With FolderFlags: {folderFlags}. Testing if the server does not allow folder create.");
                     // A fresh connection test separates "login rejected" from "this folder
                     // operation is not allowed"; if it succeeds, the forbidden reply is logged and
                     // swallowed.
                     await connectionTester.ConnectAsync(cancellationToken);
-                    logger.LogInfo($"{nameof(CardDavFolderSynchronizer)}: Server connection is OK. FolderId {folderId} with Remote ID {folder.RemoteId}.");
+                    logger.LogInfo($"{nameof(CardDavFolderSynchronizer)}: Server connection is OK. FolderId {folderId} with Remote ID {folder?.RemoteId}.");
                 }
                 catch (RequestForbiddenException)
                 {
-                    logger.LogInfo($"{nameof(CardDavFolderSynchronizer)} failed to authenticate. Rethrowing {nameof(RequestForbiddenException)} to spooler during synchronization of FolderId {folderId} with Remote ID {folder.RemoteId}.");
+                    logger.LogInfo($"{nameof(CardDavFolderSynchronizer)} failed to authenticate. Rethrowing {nameof(RequestForbiddenException)} to spooler during synchronization of FolderId {folderId} with Remote ID {folder?.RemoteId}.");
                     if (exception is Exception ex)
                     {
                         // Rethrowing through ExceptionDispatchInfo keeps the original stack trace
@@ -68,7 +68,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Protocols.CardDav.Services.Folders
 
                     throw (Exception)exception!;
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (ex is not OperationCanceledException and not ConnectionInterruptedException)
                 {
                     // Any other failure of the connection test is only logged, so the folder sync
                     // still ends without throwing.
