@@ -48,6 +48,7 @@ public class ContactsAccountRootViewModel : ContactsAccountItemViewModel, IAccou
             this.OnOfflineReasonChanged);
         WeakEventManager<IAccount, EventArgs>.AddHandler(this.Account, nameof(Organizer.Core.IAccount.IsOnlineChanged),
             this.OnIsOnlineChanged);
+        this.UpdateStatus();
     }
 
     public override bool IsEditable => false;
