@@ -30,7 +30,7 @@ namespace OfficeSuite.Organizer.Common.Enums
         ReadOnly = (1 << 17),
         System = (1 << 18),
         DefaultContacts = (1 << 19),
-        // The CalDAV folder tree's: a calendar without events (and the schedule inbox), the schedule inbox, and
+        // The CalDAV folder tree's: a calendar without events, the schedule inbox, and
         // folders of a mail account or IMAP store, to which no calendar request is sent
         Tasks = (1 << 20),
         Inbox = (1 << 21),
