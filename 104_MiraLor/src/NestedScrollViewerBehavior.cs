@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace MiraLor
 {
@@ -56,7 +57,7 @@ namespace MiraLor
                     // MouseWheel on the parent so an enclosing viewer scrolls instead.
                     e.Handled = true;
                     var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta) { RoutedEvent = UIElement.MouseWheelEvent, Source = sender };
-                    (control.Parent as UIElement).RaiseEvent(eventArg);
+                    ((control.Parent ?? VisualTreeHelper.GetParent(control)) as UIElement)?.RaiseEvent(eventArg);
                 }
             }
         }
