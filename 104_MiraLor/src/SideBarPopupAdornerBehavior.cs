@@ -62,6 +62,10 @@ namespace MiraLor
         {
             base.OnDetaching();
             RemoveAdorner();
+            if (scrollViewer != null)
+            {
+                scrollViewer.ScrollChanged -= Scroll_ScrollChanged;
+            }
         }
 
         private static void OnAdornerTemplateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -107,11 +111,12 @@ namespace MiraLor
             }
         }
         /// <summary>
-        /// Any previous adorner reference is overwritten here, so callers are expected to hide the
-        /// old popup first.
+        /// A popup still shown is removed first, so a second show without a hide does not leave
+        /// the old one on the layer.
         /// </summary>
         private void CreateAndShowAdorner(string text)
         {
+            RemoveAdorner();
             adornerContent = new ContentControl()
             {
                 Content = new SideBarPopupViewModel(text),
