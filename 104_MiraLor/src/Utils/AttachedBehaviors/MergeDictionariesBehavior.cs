@@ -52,9 +52,8 @@ namespace MiraLor.Utils.AttachedBehaviors
             foreach (var item in resourcePaths)
             {
                 ResourceDictionary resources = new ResourceDictionary();
-                // Each path must be an absolute URI; a relative one throws from the Uri
-                // constructor.
-                resources.Source = new Uri(item);
+                // Each path may be an absolute or a relative URI.
+                resources.Source = new Uri(item, UriKind.RelativeOrAbsolute);
                 element.Resources.MergedDictionaries.Add(resources);
             }
         }
