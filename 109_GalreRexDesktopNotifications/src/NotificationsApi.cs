@@ -46,8 +46,8 @@ namespace GalreRex.DesktopNotifications
 
 			try
 			{
-				// Only the first "ImagePath" entry is used; if none exists the logo source is
-				// null. A null Data throws here and is swallowed below.
+				// Only the first "ImagePath" entry is used; if none exists the toast has no
+				// logo. A null Data throws here and is swallowed below.
 				var imagePath = context.Data
 					.Where(keyValuePair => keyValuePair.Key == ImagePathKey)
 					.Select(keyValuePair => keyValuePair.Value)
@@ -60,7 +60,7 @@ namespace GalreRex.DesktopNotifications
 					{
 						BindingGeneric = new ToastBindingGeneric()
 						{
-							AppLogoOverride = new ToastGenericAppLogo()
+							AppLogoOverride = imagePath == null ? null : new ToastGenericAppLogo()
 							{
 								Source = imagePath
 							},
