@@ -65,8 +65,10 @@ namespace GalreRex.Mail.Wpf.Behaviors
             {
                 if ((bool)e.NewValue == true)
                 {
-                    treeView.Loaded += (src, argument) =>
+                    RoutedEventHandler onLoaded = null;
+                    onLoaded = (src, argument) =>
                     {
+                        treeView.Loaded -= onLoaded;
                         var border = GetBorder(GetScrollViewer(treeView));
                         // Manipulation events are taken from the Border inside the ScrollViewer.
                         // Every manipulation step marks the mouse as not visible.
@@ -92,6 +94,7 @@ namespace GalreRex.Mail.Wpf.Behaviors
                             }
                         };
                     };
+                    treeView.Loaded += onLoaded;
                 }
             }
         }
