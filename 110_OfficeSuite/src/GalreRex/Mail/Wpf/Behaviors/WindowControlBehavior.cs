@@ -114,8 +114,8 @@ namespace GalreRex.Mail.Wpf.Behaviors
         private static Dictionary<Window, WindowControlBehavior> windowBehaviorsAssociations = new Dictionary<Window, WindowControlBehavior>();
 
         /// <summary>
-        /// Hooks Closing and Closed when a Window is assigned. The hooks and the map entry are
-        /// removed only when the new value is not a Window.
+        /// Hooks Closing and Closed once when a Window is assigned. The hooks and the map entry of
+        /// the previous window are removed.
         /// </summary>
         protected static void OnTargetWindowChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
@@ -126,21 +126,21 @@ namespace GalreRex.Mail.Wpf.Behaviors
                 {
                     windowBehaviorsAssociations.Add(wnd, obj as WindowControlBehavior);
                 }
+                wnd.Closing -= Window_Closing;
                 wnd.Closing += Window_Closing;
+                wnd.Closed -= Window_Closed;
                 wnd.Closed += Window_Closed;
             }
-            else
+
+            if (e.OldValue is Window)
             {
-                if (e.OldValue is Window)
+                var wnd = e.OldValue as Window;
+                if (windowBehaviorsAssociations.ContainsKey(wnd))
                 {
-                    var wnd = e.OldValue as Window;
-                    if (windowBehaviorsAssociations.ContainsKey(wnd))
-                    {
-                        windowBehaviorsAssociations.Remove(wnd);
-                    }
-                    wnd.Closing -= Window_Closing;
-                    wnd.Closed -= Window_Closed;
+                    windowBehaviorsAssociations.Remove(wnd);
                 }
+                wnd.Closing -= Window_Closing;
+                wnd.Closed -= Window_Closed;
             }
         }
 
@@ -167,6 +167,7 @@ namespace GalreRex.Mail.Wpf.Behaviors
             {
                 if (e.NewValue != null)
                 {
+                    wcb.TargetWindow.Closed -= Window_Closed;
                     wcb.TargetWindow.Closed += Window_Closed;
                 }
                 else
@@ -198,6 +199,7 @@ namespace GalreRex.Mail.Wpf.Behaviors
             {
                 if (e.NewValue != null)
                 {
+                    wcb.TargetWindow.Closing -= Window_Closing;
                     wcb.TargetWindow.Closing += Window_Closing;
                 }
                 else
@@ -225,6 +227,8 @@ namespace GalreRex.Mail.Wpf.Behaviors
         {
             // Indexes the map directly, so the window must have been registered as a TargetWindow.
             ICommand close = WindowControlBehavior.GetClosed(windowBehaviorsAssociations[sender as Window]);
+            // A closed window cannot be shown again, so its entry is dropped here.
+            windowBehaviorsAssociations.Remove(sender as Window);
             if (close != null)
             {
                 close.Execute(null);
