@@ -12,7 +12,7 @@ namespace GalreRex.Mail.Wpf.Controls
     public class MenuDialogControl : ContentControl
     {
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
-            "ProgressImageVisibility", typeof(string), typeof(MenuDialogControl), new PropertyMetadata(string.Empty));
+            "Title", typeof(string), typeof(MenuDialogControl), new PropertyMetadata(string.Empty));
 
         public static readonly DependencyProperty RightView = DependencyProperty.Register("Message", typeof(string), typeof(MenuDialogControl));
     }
