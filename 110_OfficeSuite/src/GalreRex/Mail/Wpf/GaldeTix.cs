@@ -111,8 +111,7 @@ namespace GalreRex.Mail.Wpf
 
         private MessageBoxResult ShowCore(string text, string caption, MessageBoxButton button, MessageBoxImage image)
         {
-            var result = MiraLor.GaldeTixDontAskAgain.Show(text, caption);
-            return this.ConvertResult(result);
+            return this.ShowCore(null, text, caption, button, image);
         }
 
     }
