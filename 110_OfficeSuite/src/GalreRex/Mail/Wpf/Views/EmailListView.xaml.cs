@@ -304,7 +304,7 @@ namespace GalreRex.Mail.Wpf.Views
 				var collectionView = mailMessages.Items.SourceCollection as ICollectionView;
 				if (collectionView is { } && collectionView.CurrentPosition >= 0)
 				{
-					var scrollOwner = itemsHost.ScrollOwner;
+					var scrollOwner = itemsHost?.ScrollOwner;
 					if (scrollOwner is { })
 					{
 						ScrollChangedEventHandler scrollChangedHandler = null;
