@@ -17,7 +17,7 @@ namespace OfficeSuite.Mail.Wpf.Core
 			var args = parameter as InteractionRequestedEventArgs;
 			if (args.Context is OpenFolderDialogConfirmation notification)
 			{
-				var dialog = new CommonOpenFileDialog
+				using var dialog = new CommonOpenFileDialog
 				{
 					Title = notification.Title,
 					EnsurePathExists = true,
