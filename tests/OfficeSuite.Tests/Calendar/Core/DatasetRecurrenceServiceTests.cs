@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using OfficeSuite.Calendar.Common;
@@ -102,8 +101,8 @@ namespace OfficeSuite.Tests.Calendar.Core
         [Fact]
         public void TryCreateException_OnTheSecondTuesdayOfAMonthlySeriesOnSecondTuesdays_GivesAnException()
         {
-            // As the calendar store's services register it at the application's start.
-            TypeDescriptor.AddAttributes(typeof(WeekDay), new TypeConverterAttribute(typeof(WeekDayTypeConverter)));
+            // The WeekDay converter, as the Organizer's start registers it (the registration reads no scope).
+            global::RegistrationExtensions.AddCalendarStorageDataServices(null);
             var review = Daily("uid-review", Monday.AddDays(8), 3);
             review.Root.Frequency = RecurrenceFrequency.Monthly;
             review.Root.ByDay = new WeekDay(DayOfWeek.Tuesday, 0).ToString();
