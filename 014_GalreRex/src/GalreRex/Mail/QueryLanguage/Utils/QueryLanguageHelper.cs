@@ -152,7 +152,7 @@ namespace OfficeSuite.Mail.QueryLanguage.Utils
             } 
             else if (operatorType == Operator.LessThan)
             {
-                end = getNextPeriodDate(end, false);
+                end = getNextPeriodDate(end.AddTicks(1), false).AddTicks(-1);
                 start = DateTime.MinValue;
             }
 
