@@ -377,10 +377,9 @@ namespace OfficeSuite.Mail.QueryLanguage.Mail
             {
                 if (int.TryParse(stringValue.Substring(0, stringValue.Length - 2), out var val))
                 {
-                    // This is int arithmetic, so a number above 2097151 KB overflows, unlike the
-                    // mb and gb branches, which multiply as long. For example 5mb gives 5 ×
-                    // 1048576 = 5242880.
-                    exprContext.Value = val * kbBytes;
+                    // This multiplies as long, like the mb and gb branches. For example 5mb gives
+                    // 5 × 1048576 = 5242880.
+                    exprContext.Value = (long)val * kbBytes;
                 }
             }
             else if (StringUtils.ContainsIgnoreCase(stringValue, "mb"))
