@@ -316,6 +316,7 @@ public class SqlStringVisitor : MailQueryLanguageParserBaseVisitor<string>
         }
         else if (context.INT() != null)
         {
+            exprContext.Value = long.Parse(context.INT().GetText(), CultureInfo.InvariantCulture);
         }
         else if (context.FILESIZE() != null)
         {
