@@ -298,13 +298,13 @@ public class Period : IEquatable<Period>, IEquatable<DateTime>, IComparable<Peri
     #region Shifts
 
     /// <summary>
-    /// Spans over 1,000,000 go through Ticks. Smaller ones step the field and carry upward.
+    /// Negative spans and spans over 1,000,000 go through Ticks. Smaller ones step the field and carry upward.
     /// Example: 900 ms + 250 gives Millisecond 150, Ticks −750 ms, then a 1 s carry, so the net
     /// change is +250 ms.
     /// </summary>
     public void AddMilliseconds(long milliseconds)
     {
-        if (Math.Abs(milliseconds) > 1_000_000)
+        if (milliseconds < 0 || milliseconds > 1_000_000)
         {
             SetDataFromTicks(Ticks + milliseconds * CalendarConstants.TicksPerMillisecond);
             return;
@@ -333,11 +333,11 @@ public class Period : IEquatable<Period>, IEquatable<DateTime>, IComparable<Peri
     }
 
     /// <summary>
-    /// Same scheme as AddMilliseconds. The tick path is taken above 100,000 seconds.
+    /// Same scheme as AddMilliseconds. The tick path is taken for negative spans and above 100,000 seconds.
     /// </summary>
     public void AddSeconds(long seconds)
     {
-        if (Math.Abs(seconds) > 100_000)
+        if (seconds < 0 || seconds > 100_000)
         {
             SetDataFromTicks(Ticks + seconds * CalendarConstants.TicksPerSecond);
             return;
@@ -364,11 +364,11 @@ public class Period : IEquatable<Period>, IEquatable<DateTime>, IComparable<Peri
     }
 
     /// <summary>
-    /// Same scheme as AddMilliseconds. The tick path is taken above 10,000 minutes.
+    /// Same scheme as AddMilliseconds. The tick path is taken for negative spans and above 10,000 minutes.
     /// </summary>
     public void AddMinutes(long minutes)
     {
-        if (Math.Abs(minutes) > 10_000)
+        if (minutes < 0 || minutes > 10_000)
         {
             SetDataFromTicks(Ticks + minutes * CalendarConstants.TicksPerMinute);
             return;
@@ -394,11 +394,11 @@ public class Period : IEquatable<Period>, IEquatable<DateTime>, IComparable<Peri
     }
 
     /// <summary>
-    /// Same scheme as AddMilliseconds. The tick path is taken above 1,000 hours.
+    /// Same scheme as AddMilliseconds. The tick path is taken for negative spans and above 1,000 hours.
     /// </summary>
     public void AddHours(long hours)
     {
-        if (Math.Abs(hours) > 1_000)
+        if (hours < 0 || hours > 1_000)
         {
             SetDataFromTicks(Ticks + hours * CalendarConstants.TicksPerHour);
             return;
@@ -466,10 +466,10 @@ public class Period : IEquatable<Period>, IEquatable<DateTime>, IComparable<Peri
         } while (daysSpan != 0);
 
         // AddMonths already moved Ticks for each month step, so only the net Day change is added
-        // here.
+        // here, and the fields are then recomputed from Ticks.
         var diffInDays = Day - prevDay;
 
-        Ticks += diffInDays * CalendarConstants.TicksPerDay;
+        SetDataFromTicks(Ticks + diffInDays * CalendarConstants.TicksPerDay);
     }
 
     /// <summary>
@@ -548,7 +548,7 @@ public class Period : IEquatable<Period>, IEquatable<DateTime>, IComparable<Peri
     /// <summary>
     /// Keeps the offset from January 1 and re-anchors it to the new year's start. It moves one day
     /// when leap status changes and the offset is at or past March 1 of a common year. Month and
-    /// Day are untouched.
+    /// Day are untouched, except that February 29 becomes February 28 in a common year.
     /// </summary>
     public void AddYears(int years)
     {
@@ -564,6 +564,10 @@ public class Period : IEquatable<Period>, IEquatable<DateTime>, IComparable<Peri
 
         if ((IsLeapYear(initialYear)) && (!IsLeapYear(Year)))
         {
+            if (Month == 2 && Day == 29)
+            {
+                Day = 28;
+            }
             if (ticksWithinLaunchYear >= CalendarConstants.DaysToMonth365[2] * CalendarConstants.TicksPerDay)
             {
                 Ticks -= CalendarConstants.TicksPerDay;
