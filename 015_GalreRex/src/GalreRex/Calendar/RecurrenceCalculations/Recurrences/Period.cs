@@ -228,7 +228,7 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 		public void AddMilliseconds(long milliseconds)
 		{
 			// Large amounts are recomputed from ticks at once instead of carrying unit by unit.
-			if (Math.Abs(milliseconds) > 1000000)
+			if (milliseconds < 0 || milliseconds > 1000000)
 			{
 				SetDataFromTicks(Ticks + milliseconds * CalendarConstants.MillisecondInTicks);
 				return;
@@ -255,7 +255,7 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 		public void AddSeconds(long seconds)
 		{
 			// Large amounts are recomputed from ticks at once instead of carrying unit by unit.
-			if (Math.Abs(seconds) > 100000)
+			if (seconds < 0 || seconds > 100000)
 			{
 				SetDataFromTicks(Ticks + seconds * CalendarConstants.SecondInTicks);
 				return;
@@ -280,7 +280,7 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 		public void AddMinutes(long minutes)
 		{
 			// Large amounts are recomputed from ticks at once instead of carrying unit by unit.
-			if (Math.Abs(minutes) > 10000)
+			if (minutes < 0 || minutes > 10000)
 			{
 				SetDataFromTicks(Ticks + minutes * CalendarConstants.MinuteInTicks);
 				return;
@@ -305,7 +305,7 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 		public void AddHours(long hours)
 		{
 			// Large amounts are recomputed from ticks at once instead of carrying unit by unit.
-			if (Math.Abs(hours) > 1000)
+			if (hours < 0 || hours > 1000)
 			{
 				SetDataFromTicks(Ticks + hours * CalendarConstants.HourInTicks);
 				return;
@@ -339,6 +339,8 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 
 			long keepCount = days;
 			var previous = Day;
+			keepCount += Day - 1;
+			Day = 1;
 			do
 			{
 				var dim = DaysInMonth(Year, Month);
@@ -438,6 +440,13 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 				var leapDays = LeapDaysBetween(startDate, this);
 				Ticks -= leapDays * CalendarConstants.DayInTicks;
 			}
+
+			var dim = DaysInMonth(Year, Month);
+			if (Day > dim)
+			{
+				Ticks -= (Day - dim) * CalendarConstants.DayInTicks;
+				Day = dim;
+			}
 		}
 
 		public void AddYears(int years)
@@ -455,6 +464,11 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 
 			if (IsLeapYear(prevYear) && !IsLeapYear(Year))
 			{
+				if (Month == 2 && Day == 29)
+				{
+					Day = 28;
+				}
+
 				// Dates from March on lose the February 29 that the source year had.
 				if (inCurrentYear >= CalendarConstants.DaysToMonth365[2] * CalendarConstants.DayInTicks)
 				{
