@@ -146,6 +146,7 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 			orderedExceptions.Sort((a, b) => a.Start.CompareTo(b.Start));
 
 			var intervals = GetRecurringIntervalsInternal(rangeStart, rangeEnd.Ticks).ToArray();
+			var occurrencesCountLimit = OccurrencesCountInternal;
 
 			if (!intervals.Any())
 			{
@@ -201,8 +202,8 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 						{
 							var endOffset = NodaTimeExtensions.GetUtcOffsetTicks(
 								endTimeZone, durationStartOffset + Duration.Ticks)
-								- initialEndOffset + startOffset;
-							occurrenceDuration = Duration.Add(TimeSpan.FromTicks(endOffset));
+								- initialEndOffset - startOffset;
+							occurrenceDuration = Duration.Subtract(TimeSpan.FromTicks(endOffset));
 						}
 
 						ticks = checked(durationStartOffset - startOffset);
@@ -219,7 +220,7 @@ namespace GalreRex.Calendar.RecurrenceCalculations.Recurrences
 
 					// Once past the range, the end date or the count limit, the remaining
 					// overrides are still returned before stopping.
-					if (ticks > to.Ticks || ticks > RecursUntil || occurrencesCount > OccurrencesCountInternal)
+					if (ticks > to.Ticks || ticks > RecursUntil || occurrencesCount > occurrencesCountLimit)
 					{
 						foreach (var exception in orderedExceptions)
 						{
