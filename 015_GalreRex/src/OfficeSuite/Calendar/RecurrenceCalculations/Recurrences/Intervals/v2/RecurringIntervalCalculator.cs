@@ -36,7 +36,7 @@ namespace OfficeSuite.Calendar.RecurrenceCalculations.Recurrences.Intervals.v2
                 var startIndex = Math.Max(indexer.GetNearestOccurrenceIndex(from), 0);
                 // Remaining occurrences allowed by the pattern's count limit from the start index
                 // on, e.g. 10 occurrences starting at index 7 leaves 3.
-                indexCount = pattern.OccurrencesCount - startIndex;
+                indexCount = Math.Max(pattern.OccurrencesCount - startIndex, 0);
                 // Never more than the pattern asks for per call, and never past the count limit.
                 var count = Math.Min(pattern.IntervalsCount, indexCount);
                 // The cast to int is only for the list capacity; count is already capped by
