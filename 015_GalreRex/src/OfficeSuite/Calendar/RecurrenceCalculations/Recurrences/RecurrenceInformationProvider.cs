@@ -66,8 +66,9 @@ public class RecurrenceInformationProvider : IRecurrenceInformationProvider
 
             try
             {
-                convertedFrom = new DateTime2(convertedFromLong);
+                var shiftedFrom = new DateTime2(convertedFromLong);
                 convertedTo = new DateTime2(convertedToLong);
+                convertedFrom = shiftedFrom;
             }
             catch (ArgumentOutOfRangeException)
             {
