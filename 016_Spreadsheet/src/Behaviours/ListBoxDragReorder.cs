@@ -189,7 +189,11 @@ public static class ListBoxDragReorder
     {
         // DragLeave also fires when the pointer crosses into a child element. The indicator is
         // hidden only once the pointer is really outside the list.
-        if (sender is ListBox listBox && !listBox.IsMouseOver)
+        if (sender is not ListBox listBox)
+            return;
+
+        Point position = e.GetPosition(listBox);
+        if (position.X < 0 || position.Y < 0 || position.X >= listBox.ActualWidth || position.Y >= listBox.ActualHeight)
             HideDropIndicator(listBox);
     }
 
@@ -278,7 +282,9 @@ public static class ListBoxDragReorder
         // notifications updates the view. Without ItemsSource, the Items collection itself is
         // edited.
         IList? itemsSource = listBox.ItemsSource as IList;
-        return itemsSource ?? listBox.Items;
+        if (listBox.ItemsSource is not null)
+            return itemsSource is { IsFixedSize: false, IsReadOnly: false } ? itemsSource : null;
+        return listBox.Items;
     }
 
     private static void AutoScroll(ListBox listBox, Point listBoxPosition)
@@ -378,7 +384,7 @@ public static class ListBoxDragReorder
         ListBoxItem? item = FindAncestor<ListBoxItem>(hitObject);
 
         if (item is not null)
-            return new DropTarget(item, ShouldInsertAfter(item));
+            return new DropTarget(item, ShouldInsertAfter(item, listBox.TranslatePoint(position, item)));
 
         // Below the last item, or in empty space, the drop falls back to after the last item. That
         // works only when its container has been generated, so with virtualization this can return
@@ -396,7 +402,7 @@ public static class ListBoxDragReorder
     /// The upper half of an item inserts before it and the lower half inserts after it. Example: on
     /// a 20-high item, Y 12 means after.
     /// </summary>
-    private static bool ShouldInsertAfter(ListBoxItem item) => Mouse.GetPosition(item).Y > item.ActualHeight / 2;
+    private static bool ShouldInsertAfter(ListBoxItem item, Point itemPosition) => itemPosition.Y > item.ActualHeight / 2;
 
     private static double GetDropIndicatorY(ListBoxItem targetItem, ScrollContentPresenter scrollContentPresenter, bool showAfter)
     {
