@@ -351,6 +351,7 @@ public static class TreeViewHoverActionBehavior
                 {
                     if (!IsTreeKeyboardActive())
                     {
+                        _hoveredHeader = null;
                         RefreshState();
                     }
                 }),
@@ -459,11 +460,9 @@ public static class TreeViewHoverActionBehavior
             }
 
             _adorner.ActionSurfaceMouseLeave -= OnActionSurfaceMouseLeave;
-            // The layer is looked up again rather than cached, because the adorner may have been
-            // added to the viewer's or the presenter's layer.
-            var layer = _adorner.AdornedElement == null
-                ? null
-                : AdornerLayer.GetAdornerLayer(_adorner.AdornedElement);
+            // The layer is taken from the adorner's visual parent rather than cached, because the
+            // adorner may have been added to the viewer's or the presenter's layer.
+            var layer = VisualTreeHelper.GetParent(_adorner) as AdornerLayer;
             layer?.Remove(_adorner);
             _adorner = null;
         }
