@@ -18,6 +18,7 @@ namespace Spreadsheet.Controls
 		private Grid? _vertical;
 		private Grid? _horizontal;
 		private Border? _range;
+		private bool _templateApplied;
 
 		/// <summary>
 		/// Template parts are looked up by name; a missing part stays null and ChangeDraggingTypeTo
@@ -28,6 +29,7 @@ namespace Spreadsheet.Controls
 			_vertical = GetTemplateChild("Vertical") as Grid;
 			_horizontal = GetTemplateChild("Horizontal") as Grid;
 			_range = GetTemplateChild("Range") as Border;
+			_templateApplied = true;
 
 			_toolTip.PlacementTarget = this;
 			// Absolute placement means the offsets below are screen coordinates, not relative to
@@ -37,6 +39,7 @@ namespace Spreadsheet.Controls
 			label.Margin = new Thickness(8.0, 0, 8.0, 0);
 			_toolTip.Content = label;
 			ToolTip = _toolTip;
+			ChangeDraggingTypeTo(DraggingType);
 		}
 
 		public static readonly DependencyProperty SelectionProperty =
@@ -133,6 +136,9 @@ namespace Spreadsheet.Controls
 
 		private void ChangeDraggingTypeTo(DraggingType newValue)
 		{
+			if (!_templateApplied)
+				return;
+
 			switch (newValue)
 			{
 				case DraggingType.Range:
