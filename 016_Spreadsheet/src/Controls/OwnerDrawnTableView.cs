@@ -325,14 +325,14 @@ namespace Spreadsheet.Controls
         }
 
         /// <summary>
-        /// Moves by whole indices, 1 per line and 10 per page, clamped at zero.
+        /// Moves by whole indices, 1 per line and 10 per page, clamped at zero and at the last column or row.
         /// </summary>
         private void ChangeScroll(int dx, int dy)
         {
             _xPos += dx;
-            _xPos = Math.Max(0, _xPos);
+            _xPos = Math.Max(0, Math.Min(_xPos, (int)ExtentWidth - 1));
             _yPos += dy;
-            _yPos = Math.Max(0, _yPos);
+            _yPos = Math.Max(0, Math.Min(_yPos, (int)ExtentHeight - 1));
             ScrollOwner?.InvalidateScrollInfo();
             InvalidateVisual();
         }
@@ -357,7 +357,7 @@ namespace Spreadsheet.Controls
             foreach (var row in Cells)
             {
                 int height = 0;
-                foreach (var cell in row)
+                foreach (var cell in row ?? Enumerable.Empty<string>())
                 {
                     int this_height = 1;
                     for (int i= 0; i<cell.Length;i++)
@@ -410,10 +410,10 @@ namespace Spreadsheet.Controls
                         // entry at a time and index c always lines up.
                         if (maxlines.Count == c)
                         {
-                            maxlines.Add(new Tuple<int, int>(0, 0));
+                            maxlines.Add(new Tuple<int, int>(r, 0));
                         }
                         // Strict less-than keeps the first row on ties. A column whose cells are
-                        // all empty keeps the (0,0) entry and measures row 0's cell.
+                        // all empty keeps its first entry and measures the first row that has that cell.
                         if (maxlines[c].Item2 < rowmax)
                         {
                             maxlines[c] = new Tuple<int, int>(r, rowmax);
