@@ -98,8 +98,14 @@ namespace Spreadsheet.Controls.Tests
 
         internal void AddCheckPoint()
         {
-            // Names follow the list count, so with three snapshots the next one is named "4".
+            // Names follow the list count, so with three snapshots the next one is named "4",
+            // unless that name is already taken, in which case the count keeps going up.
             string name = (CheckPoints.Count+1).ToString();
+            int next = CheckPoints.Count + 1;
+            while (_dataCheckPoints.ContainsKey(name))
+            {
+                name = (++next).ToString();
+            }
             CheckPoints.Add(name);
             // The snapshot is stored before the name is selected below, since the selection
             // setters read it from the dictionary.
@@ -184,7 +190,7 @@ namespace Spreadsheet.Controls.Tests
         {
             string key = (sender as ListBox).SelectedItem as string;
             var str = Rename(key);
-            if (str != null)
+            if (str != null && key != null)
             { 
                 var index = CheckPoints.IndexOf(key);
                 // A name already in use leaves the dictionary, the list and both selections
@@ -212,7 +218,7 @@ namespace Spreadsheet.Controls.Tests
         {
             string key = (sender as ListBox).SelectedItem as string;
             var str = Rename(key);
-            if (str != null)
+            if (str != null && key != null)
             {
                 var index = CheckPoints.IndexOf(key);
                 if (!_dataCheckPoints.ContainsKey(str))
