@@ -110,9 +110,7 @@ public partial class BrowseForReferenceDialog : DialogWindow2, System.ComponentM
 	/// <param name="sheetName"></param>
 	string RangeNameOrAddress(ExcelRange range, string address, string sheetName)
 	{
-		string result = range.Address;
-		if (!string.IsNullOrEmpty(sheetName))
-			result = range.FullAddress;
+		string result = address;
 
 		if (!ResolveNames)
 			return result;
