@@ -55,7 +55,7 @@ namespace Spreadsheet.Dialogs
                 if (value != isSearchOptionsCollapsed)
                 {
                     isSearchOptionsCollapsed = value;
-                    RaisePropertyChanged("isSearchOptionsCollapsed");
+                    RaisePropertyChanged("IsSearchOptionsCollapsed");
                 }
             }
         }
