@@ -45,16 +45,17 @@ namespace Spreadsheet.Dialogs
                     // Cleared first so the preset getters compare against the new value; if the
                     // value matches a preset, custom mode switches off and notifies.
                     isCustomZoom = false;
-                    IsCustomZoom = !Is200Zoom && !Is100Zoom && !Is75Zoom && !Is50Zoom && !Is25Zoom;                    
+                    isCustomZoom = !Is200Zoom && !Is100Zoom && !Is75Zoom && !Is50Zoom && !Is25Zoom;
+                    UpdateAllProperties();
                 }
             }
         }
 
-        public Boolean Is200Zoom { get { return IsZoom("200"); } set { SetZoom("200"); } }
-        public Boolean Is100Zoom { get { return IsZoom("100"); } set { SetZoom("100"); } }
-        public Boolean Is75Zoom { get { return IsZoom("75"); } set { SetZoom("75"); } }
-        public Boolean Is50Zoom { get { return IsZoom("50"); } set { SetZoom("50"); } }
-        public Boolean Is25Zoom { get { return IsZoom("25"); } set { SetZoom("25"); } }
+        public Boolean Is200Zoom { get { return IsZoom("200"); } set { if (value) SetZoom("200"); } }
+        public Boolean Is100Zoom { get { return IsZoom("100"); } set { if (value) SetZoom("100"); } }
+        public Boolean Is75Zoom { get { return IsZoom("75"); } set { if (value) SetZoom("75"); } }
+        public Boolean Is50Zoom { get { return IsZoom("50"); } set { if (value) SetZoom("50"); } }
+        public Boolean Is25Zoom { get { return IsZoom("25"); } set { if (value) SetZoom("25"); } }
         public Boolean IsCustomZoom {
             get { return isCustomZoom; }
             set
@@ -105,7 +106,7 @@ namespace Spreadsheet.Dialogs
 
         private void SetZoom(String zoom)
         {
-            // Setter ignores the bound value, so unchecking a radio also applies that preset.
+            // Called only when a radio is checked; unchecking a radio applies nothing.
             this.zoom = zooms[zoom];
             isCustomZoom = false;
             this.UpdateAllProperties();
