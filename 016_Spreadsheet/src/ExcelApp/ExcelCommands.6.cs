@@ -867,8 +867,8 @@ namespace ExcelApp
             // The label slot is null, so this command has no "bt" label resource.
             ControlsManager.AddDescriptor("ChangeChartType", new RibbonControlDescriptor("ChangeChartType", "ttChangeChartType", "tdChangeChartType", null, "miChangeChartType", "ChangeChartType", "ChangeChartType_large", "atChangeChartType"));
 
-            // The access-key slot holds the menu key "miFormatChartSideBar", not an "at" key.
-            ControlsManager.AddDescriptor("FormatChartSideBar", new RibbonControlDescriptor("FormatChartSideBar", "ttFormatChartSideBar", "tdFormatChartSideBar", "miFormatChartSideBar", "miFormatChartSideBar", "CustomSettings", "FormatChartSideBar_large", "miFormatChartSideBar"));
+            // The label slot holds the menu key "miFormatChartSideBar", not a "bt" key.
+            ControlsManager.AddDescriptor("FormatChartSideBar", new RibbonControlDescriptor("FormatChartSideBar", "ttFormatChartSideBar", "tdFormatChartSideBar", "miFormatChartSideBar", "miFormatChartSideBar", "CustomSettings", "FormatChartSideBar_large", "atFormatChartSideBar"));
 
             ControlsManager.AddDescriptor("ExpandField", new RibbonControlDescriptor(
                 "ExpandField", "ttExpandField", "tdExpandField", "btExpandField", "miExpandField", "Expand_Field", "Expand_Field_large", "atExpandField"));
