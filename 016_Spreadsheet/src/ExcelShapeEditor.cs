@@ -778,9 +778,11 @@ namespace Spreadsheet {
 
             if (EditorViewModel.HasSelectedShape
                 && !EditorViewModel.IsEditingText && EditorViewModel.CanEditText) {
-                // Typing starts editing only when none of the ignored keys is held and no mouse
-                // drag is under way.
+                // Typing starts editing only when none of the ignored keys is held, the key is not
+                // Escape, Delete or Backspace (handled below and on key-up), and no mouse drag is
+                // under way.
                 if (!_ignoredKeys.Any(Keyboard.IsKeyDown)
+                        && e.Key != Key.Escape && e.Key != Key.Delete && e.Key != Key.Back
                         && DragStart == null) {
                     EditorViewModel.StartTextEditingAtEnd();
                     _textEditInProgress = EditorViewModel.IsEditingText;
