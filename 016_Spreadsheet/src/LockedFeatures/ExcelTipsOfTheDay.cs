@@ -99,7 +99,7 @@ namespace Spreadsheet.LockedFeatures
                         "SheetsThreadedComments",
                         "ThreadedCommentsPremiumFeatureDialogTitleNew",
                         "ThreadedCommentsPremiumFeatureDialogMessage",
-                        "Insert Pivot Table", relatedFeatures.GetRelatedFeatures("Threaded Comment"), false)}
+                        "Threaded Comment", relatedFeatures.GetRelatedFeatures("Threaded Comment"), false)}
                 };
             }
         }
