@@ -42,6 +42,7 @@ namespace Spreadsheet.MVVM
         internal bool SetValueNoNotify(T value)
         {
             bool notification = !this._valid;
+            this._valid = true;
             if (!EqualityComparer<T>.Default.Equals(_cache, value))
             {
                 _cache = value;
