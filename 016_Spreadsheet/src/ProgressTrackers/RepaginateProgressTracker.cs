@@ -30,7 +30,7 @@ namespace Spreadsheet.ProgressTrackers
         {
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new Action(() =>
             {
-                ViewModels.ViewModelsFactory.DocumentViewModel.StatusText = OfficeSuite.Localization.Resources.OfficeStrings.PreparingPagesStatusText;
+                ViewModels.ViewModelsFactory.DocumentViewModel.StatusText = OfficeSuite.Localization.Resources.OfficeStrings.PreparingStatusText;
             }));
             return base.Start(operation);
         }
