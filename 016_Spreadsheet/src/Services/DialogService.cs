@@ -215,6 +215,12 @@ namespace Spreadsheet.Services
             if (string.IsNullOrEmpty(text))
                 text = "=";
             browseForArgsDialog.BrowserText = text.StartsWith("=") ? text : "=" + text;
+            var shownDialog = browseForArgsDialog;
+            shownDialog.Closed += (s, e) =>
+            {
+                if (browseForArgsDialog == shownDialog)
+                    browseForArgsDialog = null;
+            };
 
             browseForArgsDialog.Show();
             browseForArgsDialog.Browser.txtBox.Text = browseForArgsDialog.BrowserText;
