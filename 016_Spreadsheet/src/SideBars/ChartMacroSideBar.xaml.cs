@@ -21,6 +21,7 @@ namespace Spreadsheet.SideBars
                 _executor = new ChartJsonExecutor(dlg.FileName);
                 if (_executor.Load())
                 {
+                    RecordedActions.Items.Clear();
                     foreach (var line in _executor.GetCommands())
                     {
                         RecordedActions.Items.Add(new ActionLine() { Code = line } );
