@@ -16,9 +16,15 @@ namespace Spreadsheet.SideBars
         {
             InitializeComponent();
             Updatecounter.DataContext = this;
-            // Subscribes to a shared view model with no matching unsubscribe, so the handler keeps
-            // this panel reachable for as long as that view model lives.
+            // Subscribes to a shared view model; the handler is removed on Unloaded and added back on
+            // Loaded, so the view model does not keep this panel reachable once it is closed.
             ViewModelsFactory.FontFormatViewModel.PropertyChanged += FontFormatViewModel_PropertyChanged;
+            Loaded += (s, e) =>
+            {
+                ViewModelsFactory.FontFormatViewModel.PropertyChanged -= FontFormatViewModel_PropertyChanged;
+                ViewModelsFactory.FontFormatViewModel.PropertyChanged += FontFormatViewModel_PropertyChanged;
+            };
+            Unloaded += (s, e) => ViewModelsFactory.FontFormatViewModel.PropertyChanged -= FontFormatViewModel_PropertyChanged;
         }
 
         /// <summary>
