@@ -137,11 +137,19 @@ namespace Spreadsheet.SideBars
         }
 
         /// <summary>
-        /// Picking may end elsewhere, for example on a sheet change; this only clears the flag, and
-        /// the handlers stay attached until QuitSelectRefMode runs with the flag set.
+        /// Picking may end elsewhere, for example on a sheet change; this clears the flag and
+        /// detaches the global handlers attached on entry.
         /// </summary>
         void OnBrowseForArgFinished(object sender, EventArgs e)
         {
+            if (_inBrowseMode)
+            {
+                GlobalControlEvents.ActiveSheetChanged -= GlobalControlEvents_ActiveSheetChanged;
+                GlobalControlEvents.BrowseForArgFinished -= OnBrowseForArgFinished;
+                GlobalControlEvents.ReferenceChanged -= OnReferenceChanged;
+                GlobalControlEvents.ReferenceReplaced -= OnReferenceReplaced;
+                GlobalControlEvents.ReferencePicked -= OnReferencePicked;
+            }
             _inBrowseMode = false; //used fo quit sellect on change of sheet
         }
 
