@@ -35,7 +35,8 @@ public partial class FuncErrSideBar : UserControl
         var vm = (Application.Current.MainWindow as MSWindow)?.ViewModel.BanderolsViewModel
             ?.Banderols?.OfType<FormulaErrorsBanderolViewModel>().FirstOrDefault();
 
-        vm.IsButtonsVisible = true;
+        if (vm != null)
+            vm.IsButtonsVisible = true;
     }
 
     public void SelectionChanged(object sender, SelectionChangedEventArgs e)
