@@ -23,13 +23,26 @@ public partial class LiveLogSideBar : UserControl
     public LiveLogSideBar()
     {
         InitializeComponent();
+        GlobalControlEvents.SideBarClosed += GlobalControlEvents_SideBarClosed;
+        GlobalControlEvents.SideBarOpen += GlobalControlEvents_SideBarOpen;
     }
 
     private void GlobalControlEvents_SideBarClosed(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
+        // Only this panel's own close matters; the event is raised for every side bar.
+        if (e.PropertyName != "LiveLogSideBar")
+            return;
         // Detaches the writer so the log stops feeding a closed panel.
         ExcelLib.RemoveLog(_writer);
         _writer = null;
+    }
+
+    private void GlobalControlEvents_SideBarOpen(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        // A reopened panel stays loaded, so Loaded does not come again; the writer is registered
+        // here instead.
+        if (e.PropertyName == "LiveLogSideBar" && IsLoaded)
+            UserControl_Loaded(this, null);
     }
 
     private void UserControl_Loaded(object sender, RoutedEventArgs e)
