@@ -18,7 +18,12 @@ public partial class PatternVMDump : UserControl, System.ComponentModel.INotifyP
         InitializeComponent();
         // The counter label binds to this control so UpdateCount shows directly.
         Updatecounter.DataContext = this;
-        ViewModelsFactory.PatternViewModel.PropertyChanged += PatternVMDump_PropertyChanged;
+        Loaded += (s, e) =>
+        {
+            ViewModelsFactory.PatternViewModel.PropertyChanged -= PatternVMDump_PropertyChanged;
+            ViewModelsFactory.PatternViewModel.PropertyChanged += PatternVMDump_PropertyChanged;
+        };
+        Unloaded += (s, e) => ViewModelsFactory.PatternViewModel.PropertyChanged -= PatternVMDump_PropertyChanged;
     }
 
     private void PatternVMDump_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
