@@ -43,9 +43,6 @@ public partial class PivotTableSidebarControl : UserControl
             in_browse_mode = false;
             ExcelLib.QuitSelectRefMode();
             EventSources.GlobalControlEvents.ActiveSheetChanged -= GlobalControlEvents_ActiveSheetChanged;
-            // BrowseForArgFinished is raised before our own handler is detached, and
-            // OnBrowseForArgFinished only clears in_browse_mode, which was already cleared above.
-            EventSources.GlobalControlEvents.OnBrowseForArgFinished(Range, EventArgs.Empty);
             EventSources.GlobalControlEvents.BrowseForArgFinished -= OnBrowseForArgFinished;
             EventSources.GlobalControlEvents.ReferenceChanged -= OnReferenceChanged;
             EventSources.GlobalControlEvents.ReferenceReplaced -= OnReferenceReplaced;
@@ -151,6 +148,14 @@ public partial class PivotTableSidebarControl : UserControl
 
     private void OnBrowseForArgFinished(object sender, EventArgs e)
     {
+        if (in_browse_mode)
+        {
+            EventSources.GlobalControlEvents.ActiveSheetChanged -= GlobalControlEvents_ActiveSheetChanged;
+            EventSources.GlobalControlEvents.BrowseForArgFinished -= OnBrowseForArgFinished;
+            EventSources.GlobalControlEvents.ReferenceChanged -= OnReferenceChanged;
+            EventSources.GlobalControlEvents.ReferenceReplaced -= OnReferenceReplaced;
+            EventSources.GlobalControlEvents.ReferencePicked -= OnReferencePicked;
+        }
         in_browse_mode = false;
     }
 
