@@ -320,13 +320,16 @@ namespace Spreadsheet.Utils
                 return false;
             }
 
-            if (_storedData.ContainsKey(format))
+            return Application.Current.Dispatcher.Invoke(() =>
             {
-                return true;
-            }
+                if (_storedData.ContainsKey(format))
+                {
+                    return true;
+                }
 
-            EnsureAvailableFormats();
-            return _availableData.ContainsKey(format);
+                EnsureAvailableFormats();
+                return _availableData.ContainsKey(format);
+            });
         }
 
         public string[] GetFormats()
@@ -336,7 +339,7 @@ namespace Spreadsheet.Utils
 
         public string[] GetFormats(bool autoConvert)
         {
-            return MergeFormats();
+            return Application.Current.Dispatcher.Invoke(() => MergeFormats());
         }
 
         public object GetData(string format)
