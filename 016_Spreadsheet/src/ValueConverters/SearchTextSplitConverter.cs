@@ -49,14 +49,15 @@ namespace Spreadsheet.ValueConverters
                     retStr = searchText;
                     break;
                 case 2:
-                    if (completeText.EndsWith(searchText))
+                    int matchIndex = completeText.IndexOf(searchText, StringComparison.Ordinal);
+                    if (matchIndex < 0)
                     {
-                        retStr = string.Empty;
+                        retStr = completeText;
                     }
                     else
                     {
-                        // The last piece is the text after the final match.
-                        retStr = completeText.Split(spliters, StringSplitOptions.RemoveEmptyEntries).Last();
+                        // The text after the first match.
+                        retStr = completeText.Substring(matchIndex + searchText.Length);
                     }
 
                     break;
