@@ -31,7 +31,7 @@ public class BindablePatternFormat : IPatternFormat, IBaseViewModel, INotifyProp
         get => data.BackColor.Value;
         set
         {
-            if (data.BackColor.Value != value)
+            if (data.BackColor != value)
             {
                 data.BackColor = value;
                 OnPropertyChanged("BackColor");
@@ -87,11 +87,13 @@ public class BindablePatternFormat : IPatternFormat, IBaseViewModel, INotifyProp
         get => data.Type ?? 0;
         set
         {
-            // The derived colors also depend on Type, but this setter raises only "Type".
+            // The derived colors also depend on Type, so they are raised together with Type.
             if (data.Type != value)
             {
                 data.Type = value;
                 OnPropertyChanged("Type");
+                OnPropertyChanged("ForeColorOrDefault");
+                OnPropertyChanged("RemappedForeColorOrDefault");
             }
         }
     }
