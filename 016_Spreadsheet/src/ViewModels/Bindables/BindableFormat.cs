@@ -95,12 +95,12 @@ namespace Spreadsheet.ViewModels.Bindables
 				PropertyChangeTracker tracker = new PropertyChangeTracker();
 				// All comparisons are made before this.data is replaced, while the old parts are
 				// still readable.
-				tracker.Track("Alignment", this.data.Alignment == data.Alignment);
-				tracker.Track("Borders", this.data.Borders == data.Borders);
-				tracker.Track("Font", this.data.Font == data.Font);
-				tracker.Track("Pattern", this.data.Pattern == data.Pattern);
-				tracker.Track("Protection", this.data.Protection == data.Protection);
-				tracker.Track("NumberFormat", this.data.NumberFormat == data.NumberFormat);
+				tracker.Track("Alignment", this.data.Alignment != data.Alignment);
+				tracker.Track("Borders", this.data.Borders != data.Borders);
+				tracker.Track("Font", this.data.Font != data.Font);
+				tracker.Track("Pattern", this.data.Pattern != data.Pattern);
+				tracker.Track("Protection", this.data.Protection != data.Protection);
+				tracker.Track("NumberFormat", this.data.NumberFormat != data.NumberFormat);
 				this.data = data;
 
 				// Notifications are raised after the swap, so handlers read the new values.
