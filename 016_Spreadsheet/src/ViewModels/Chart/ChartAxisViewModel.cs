@@ -60,7 +60,7 @@ public class ChartAxisViewModel : ChartBaseViewModel
             if (value != IsDeleted)
             {
                 // we need this check here to avoid asserts from immediately deleting the axis after we select the pie chart.
-                changeChart(() => { chartEditor().setAxisDeleted(_axisIndex, value); });
+                changeChart(() => { chartEditor()?.setAxisDeleted(_axisIndex, value); });
                 RaisePropertyChanged(nameof(IsDeleted));
             }
         }
