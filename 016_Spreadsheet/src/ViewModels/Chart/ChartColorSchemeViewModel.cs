@@ -62,7 +62,7 @@ namespace Spreadsheet.ViewModels.Chart
             PredefinedColorPreviewVector vect = chartEditor()?.getColorsPreview();
             // Without an editor this is -1, which matches no palette, so no scheme gets selected.
             int colorIndex = (int) (chartEditor()?.getPredefinedColor() ?? (PredefinedColor) (-1));
-            for (int i = 0; i < vect.Count; i++)
+            for (int i = 0; vect != null && i < vect.Count; i++)
             {
                 _colorSchemes.Add(new ColorScheme()
                 {
