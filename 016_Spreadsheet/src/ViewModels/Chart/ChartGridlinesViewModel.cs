@@ -113,6 +113,7 @@ namespace Spreadsheet.ViewModels.Chart
                     AttachTo(_chartHorizontalAxisViewModel);
                     RaisePropertyChanged("HorizontalAxisViewModel");
                     RaisePropertyChanged("HasAnyGridlines");
+                    RaisePropertyChanged("SupportGridlines");
                 }
             }
         }
