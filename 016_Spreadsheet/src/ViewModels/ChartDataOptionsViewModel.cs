@@ -286,7 +286,7 @@ namespace Spreadsheet.ViewModels
                     // When there is no validator, any value is accepted. When validation fails,
                     // the field is left as it was, but the refresh below still runs, so the view
                     // shows the chart's current labels again.
-                    if (ChartFormulaValidator?.IsValidChartHorizontalLabels(value, true) ?? true)
+                    if (ChartSeriesDataViewModel != null && (ChartFormulaValidator?.IsValidChartHorizontalLabels(value, true) ?? true))
                     {
                         _horizontalDataLabels = value;
                         ChartAnalytics.LogAction("EditDataRange",_chartType);
