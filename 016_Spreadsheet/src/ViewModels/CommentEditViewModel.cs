@@ -66,7 +66,7 @@ namespace Spreadsheet.ViewModels
             }
 
             // A null body still adds an empty paragraph, so the document always has a body block.
-            p1.Inlines.Add(textBody);
+            p1.Inlines.Add(textBody ?? string.Empty);
             this.commentContent.Blocks.Add(p1);
         }
 
