@@ -397,7 +397,7 @@ namespace Spreadsheet.ViewModels
             {
                 if (!hasAnyHyperlink.HasValue)
                 {
-                    hasAnyHyperlink = ExcelLib.ActiveRange.HasActiveCellHyperlink;
+                    hasAnyHyperlink = ExcelLib.ContainsHyperlinks();
                 }
                 return hasAnyHyperlink.Value;
             }
