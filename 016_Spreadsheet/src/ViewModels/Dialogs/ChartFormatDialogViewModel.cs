@@ -202,7 +202,7 @@ namespace Spreadsheet.ViewModels.Dialogs
 		{
 			get { return (data.IsSeriesInColumns.GetValueOrDefault() == false) ? 1 : 0; }
 			set{
-				if (value != ((data.IsSeriesInColumns.GetValueOrDefault() == false) ? 0 : 1)){
+				if (value != ((data.IsSeriesInColumns.GetValueOrDefault() == false) ? 1 : 0)){
 					// make sure we don't fool ourselves with the changes we make
 					data.DataRange = originalDataRange;
 					data.IsSeriesInColumns = (value == 0);
