@@ -20,8 +20,8 @@ namespace Spreadsheet.ViewModels.Dialogs
             }
             try
             {
-                _ = (double)checkValue(val1, val1name);
-                _ = (double)checkValue(val2, val2name);
+                _ = checkValue(val1, val1name);
+                _ = checkValue(val2, val2name);
             }
             catch
             {
