@@ -118,6 +118,7 @@ public class DVValueListItem : INotifyPropertyChanged
 
                 RaisePropertyChanged(nameof(SelectedForeColorItem));
                 RaisePropertyChanged(nameof(Background));
+                RaisePropertyChanged(nameof(HasCustomBackground));
 
                 RecalcForeground();
             }
