@@ -281,8 +281,8 @@ namespace Spreadsheet.ViewModels.Dialogs.DataValidations
 
             try
             {
-                _ = (double)checkValue(val1, val1name);
-                _ = (double)checkValue(val2, val2name);
+                _ = checkValue(val1, val1name);
+                _ = checkValue(val2, val2name);
             }
             catch
             {
@@ -374,8 +374,8 @@ namespace Spreadsheet.ViewModels.Dialogs.DataValidations
 
             try
             {
-                _ = (double)checkValue(val1, val1name);
-                _ = (double)checkValue(val2, val2name);
+                _ = checkValue(val1, val1name);
+                _ = checkValue(val2, val2name);
             }
             catch
             {
