@@ -187,6 +187,9 @@ namespace Spreadsheet.ViewModels.Dialogs
             RaisePropertyChanged("FormualsAndNF");
             RaisePropertyChanged("ValuesAndNF");
             RaisePropertyChanged("Validations");
+            RaisePropertyChanged("ColumnWidths");
+            RaisePropertyChanged("SkipBlanks");
+            RaisePropertyChanged("Transpose");
         }
 
         private void RaisePropertyChanged(string property_name)
