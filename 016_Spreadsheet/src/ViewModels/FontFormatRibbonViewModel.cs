@@ -288,6 +288,7 @@ public class FontFormatRibbonViewModel : BindableFontFormatBase
         OnPropertyChanged(nameof(LastUsedFontValue));
         OnPropertyChanged(nameof(IsUnderline));
         OnPropertyChanged(nameof(IsDoubleUnderline));
+        OnPropertyChanged(nameof(IsStrikeThrough));
         OnPropertyChanged(nameof(TextDecorations));
 
         OnPropertyChanged(nameof(IsSuperscript));
