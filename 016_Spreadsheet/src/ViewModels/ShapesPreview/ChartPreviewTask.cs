@@ -34,8 +34,7 @@ namespace Spreadsheet.ViewModels.ShapesPreview
                     ShapeEditorChangeLock.Release();
                 }
 
-                if (callback.isDrawingCanceled())
-                    result = false;
+                result = !callback.isDrawingCanceled();
             }
 
             // onEnd is called on every path, whether the drawing was cancelled or not.
