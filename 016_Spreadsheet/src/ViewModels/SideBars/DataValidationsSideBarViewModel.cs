@@ -553,7 +553,11 @@ namespace Spreadsheet.ViewModels.SideBars
             // The list is refreshed first so the panel behind the editor matches the sheet. With
             // no rule on the active cell, nothing is opened.
             UpdateFromModel();
-            DataValidationUIOptions item = ExcelLib.GetDataValidation(ExcelLib.ActiveRange.ActiveCell, false);
+            DataValidationUIOptions item;
+            using (ExcelRange activeRange = ExcelLib.ActiveRange)
+            {
+                item = ExcelLib.GetDataValidation(activeRange.ActiveCell, false);
+            }
             if (item == null)
                 return;
 
@@ -811,7 +815,11 @@ namespace Spreadsheet.ViewModels.SideBars
                 case DVAddType.ValueList:
                     // If the active cell already offers drop-down values, those values seed the
                     // new rule. Missing ranges and sheet name are filled from the selection.
-                    DataValidationUIOptions existingDropdownData = ExcelLib.BuildDropdownData(ExcelLib.ActiveRange.ActiveCell);
+                    DataValidationUIOptions existingDropdownData;
+                    using (ExcelRange activeRange = ExcelLib.ActiveRange)
+                    {
+                        existingDropdownData = ExcelLib.BuildDropdownData(activeRange.ActiveCell);
+                    }
                     if (HasDropdownValues(existingDropdownData))
                     {
                         if (existingDropdownData.Ranges == null || existingDropdownData.Ranges.Count == 0)
