@@ -596,7 +596,7 @@ namespace Spreadsheet.ViewModels.SideBars.PivotTables
                     }
 
                     // Other values that become negative when cast to int are skipped.
-                    if ((int)i < -1)
+                    if ((int)i < 0)
                         continue;
 
                     var field = pivotFields.ElementAt((int)i);
@@ -791,7 +791,7 @@ namespace Spreadsheet.ViewModels.SideBars.PivotTables
                 if (c.Index == field.Index.ToString())
                     break;
             }
-            if (index > -1)
+            if (index > -1 && this.Fields[index].Index == field.Index.ToString())
                 DeleteField(index, apply);
         }
         public void ApplyChanges()
