@@ -586,6 +586,8 @@ namespace Spreadsheet.ViewModels.SideBars.PivotTables
 
                 ExcelLib.SetSelectedPivotSubtotalData(original_sub_totals_data, ViewModelsFactory.DocumentViewModel);
 
+                UpdatePreview();
+
                 RaisePropertyChanged("HasSubtotalsBottom");
                 RaisePropertyChanged("HasSubtotalsTop");
                 RaisePropertyChanged("HasSubtotalsNone");
@@ -610,6 +612,8 @@ namespace Spreadsheet.ViewModels.SideBars.PivotTables
                 original_sub_totals_data.Show = true;
 
                 ExcelLib.SetSelectedPivotSubtotalData(original_sub_totals_data, ViewModelsFactory.DocumentViewModel);
+
+                UpdatePreview();
 
                 RaisePropertyChanged("HasSubtotalsBottom");
                 RaisePropertyChanged("HasSubtotalsTop");
