@@ -441,6 +441,7 @@ namespace Spreadsheet.ViewModels.SideBars
 
             set
             {
+                _textEditor = value;
                 OnPropertyChanged( "TextEditor" );
             }
         }
