@@ -58,6 +58,7 @@ namespace Spreadsheet.ViewModels.SideBars
             Desription = name;
             InternalName = name;
             CustomPosition = custom_position;
+            _builtInName = $"TableStyleCustom{custom_position}";
 
             TableProps = table_props;
             UpdatePreview();
@@ -83,7 +84,7 @@ namespace Spreadsheet.ViewModels.SideBars
         /// <summary>
         /// Only a CustomPosition above zero yields a custom id. Built-in entries keep the default
         /// 0, so a custom style at position 0 falls back to _builtInName, which that constructor
-        /// never sets.
+        /// sets from its position.
         /// </summary>
         public string AutomationId => CustomPosition > 0 ? $"TableStyleCustom{CustomPosition}Item" : _builtInName + "Item";
 
