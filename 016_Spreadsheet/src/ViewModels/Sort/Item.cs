@@ -271,10 +271,11 @@ namespace Spreadsheet.ViewModels.Sort
         /// </summary>
         internal void UpdateOrderItems()
         {
-            if (SelectedSortTypeItem == null || SelectedSortTypeItem.SortType == SortType.NormalText)
+            if (SelectedSortTypeItem == null || SelectedSortTypeItem.SortType == SortType.NormalText ||
+                SelectedSortTypeItem.SortType is SortType.CustomList)
             {
-                // Text sorts, and the case with no type selected, offer A to Z (true) and Z to A
-                // (false).
+                // Text and custom list sorts, and the case with no type selected, offer A to Z
+                // (true) and Z to A (false).
                 OrderItems = new List<OrderItem>()
                 {
                     new OrderItem(OfficeStrings.AtoZItem, true),
