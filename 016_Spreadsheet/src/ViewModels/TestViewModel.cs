@@ -203,6 +203,7 @@ namespace Spreadsheet.ViewModels
 			}
 			catch (Exception)
 			{
+				_failedUndoRedoAll = true;
 				failed = true;
 			}
 			bool shouldStop = failed;
@@ -321,6 +322,14 @@ namespace Spreadsheet.ViewModels
 			ViewModelsFactory.MainModel.SaveCopyAsync(file, "xlsx")
 				.ContinueWith(t =>
 				{
+					if (t.IsFaulted)
+					{
+						var message = t.Exception.GetBaseException().Message;
+						Application.Current.Dispatcher.BeginInvoke(new Action(() => GaldeTix.Show("Save copy failed\n" + message, "")));
+						return;
+					}
+					if (t.IsCanceled)
+						return;
 					var p = new Process
 					{
 						StartInfo =
@@ -360,7 +369,7 @@ namespace Spreadsheet.ViewModels
 		{
 			var handler = this.PropertyChanged;
 			if (handler != null)
-				handler(propertyName, new PropertyChangedEventArgs(propertyName));
+				handler(this, new PropertyChangedEventArgs(propertyName));
 		}
 
 		#endregion
