@@ -171,9 +171,9 @@ namespace Spreadsheet.ViewModels.ThreadedComments
             {
                 var dataContext = (CurrentFloatingCommentControl as FrameworkElement).DataContext as SheetsThreadedCommentsViewModel;
                 dataContext.DettachFromEvents();
-                // This unhooks ChildModelPropertyChanged, while floating models are hooked with
-                // ChildFloatingModelProperttyChanged.
-                dataContext.PropertyChanged -= ChildModelPropertyChanged;
+                // This unhooks ChildFloatingModelProperttyChanged, the handler floating models are
+                // hooked with.
+                dataContext.PropertyChanged -= ChildFloatingModelProperttyChanged;
                 dataContext.DettachFromEvents();
 
                 // A pop-up with an open edit keeps its DataContext, its dictionary entry and its
@@ -216,6 +216,7 @@ namespace Spreadsheet.ViewModels.ThreadedComments
                     viewModel.AttachToEvents();
                     viewModel.PropertyChanged += ChildFloatingModelProperttyChanged;
                     CurrentFloatingCommentControl = _controls[_editedFloatingComment];
+                    CurrentFloatingCommentControl.RequestFocusEditedComment -= RequestFocusEditedComment;
                     CurrentFloatingCommentControl.RequestFocusEditedComment += RequestFocusEditedComment;
                     return CurrentFloatingCommentControl;
                 }
@@ -355,6 +356,7 @@ namespace Spreadsheet.ViewModels.ThreadedComments
             // enumeration after Remove changes the dictionary.
             foreach ((var k, var v) in _controls)
             {
+                if (k == _floatingComment || k == _editedFloatingComment) continue;
                 if (allSheets.FindIndex(obj => obj.Name == k) < 0)
                 {
                     sheetName = k;
