@@ -30,6 +30,12 @@ namespace Spreadsheet.Views
 			DataContextChanged += _DataContextChanged;
 			Loaded += _Loaded;
 			controlEventSrc.ChartPreviewLayoutRequested += controlEventSrc_ChartPreviewLayoutRequested;
+			Loaded += (s, e) =>
+			{
+				controlEventSrc.ChartPreviewLayoutRequested -= controlEventSrc_ChartPreviewLayoutRequested;
+				controlEventSrc.ChartPreviewLayoutRequested += controlEventSrc_ChartPreviewLayoutRequested;
+			};
+			Unloaded += (s, e) => controlEventSrc.ChartPreviewLayoutRequested -= controlEventSrc_ChartPreviewLayoutRequested;
 			InitializeComponent();
 
 			EventYard.ShapesPreviewRequested += EventYard_ShapesPreviewRequested;
@@ -45,7 +51,7 @@ namespace Spreadsheet.Views
 			// Unsubscribed here so the refresh that follows runs only on the first Loaded.
 			Loaded -= _Loaded;
 			controlEventSrc_ChartPreviewStyleRequested(null, EventArgs.Empty);
-			controlEventSrc_ChartPreviewLayoutRequested(this, null);
+			controlEventSrc_ChartPreviewLayoutRequested(null, EventArgs.Empty);
 		}
 
 		private void _DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
