@@ -212,8 +212,9 @@ namespace Spreadsheet.Views
 
             te.StaysOpen = true;
             te.MouseEnter += ThreadedEditor_MouseEnter;
-            // This subscribes to the application-wide Deactivated event on every call and is not
-            // removed here, so each editor created adds one more handler.
+            // This subscribes to the application-wide Deactivated event, removing any earlier
+            // subscription first so only one handler is kept.
+            Application.Current.Deactivated -= App_Deactivated;
             Application.Current.Deactivated += App_Deactivated;
             te.PreviewMouseDown += CommentPopupPreviewMouseDown;
             te.IsKeyboardFocusWithinChanged += CommentPopupIsKeyboardFocusWithinChanged;
@@ -410,9 +411,9 @@ namespace Spreadsheet.Views
 
             _commentTimer.Cell = addr;
             _commentTimer.Interval = new TimeSpan(0, 0, 0, 0, interval);
-            // The handler is added on every re-arm of the same timer and never removed here, so
-            // each call adds another subscription; the Handled flag keeps the repeated calls from
-            // showing the popup twice.
+            // The handler is removed before being added on every re-arm of the same timer, so
+            // only one subscription is kept.
+            _commentTimer.Tick -= commentTimer_Tick;
             _commentTimer.Tick += commentTimer_Tick;
             _commentTimer.Start();
         }
