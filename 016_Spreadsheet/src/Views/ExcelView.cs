@@ -370,6 +370,7 @@ namespace Spreadsheet.Views
                 if (canBeginResize && excelView.canBeginMoveHPageBreakAtPoint(lp, hpC, ref firstRow, ref firstCol, ref startPoint, ref minimalPosition, ref maximalPosition))
                 {
                     RequestMovePageBreakArg rmp = new RequestMovePageBreakArg();
+                    rmp.startMousePoint = pt;
                     rmp.IsVertical = false;
                     rmp.startCell = hpC;
                     rmp.MinRC = firstRow;
