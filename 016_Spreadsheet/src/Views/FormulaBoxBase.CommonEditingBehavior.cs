@@ -114,7 +114,7 @@ namespace Spreadsheet.Views
                         {
                             TextRange tr = Editor.MapStringPosToTextRange(
                                 oldState.TextBefore.Length +
-                                oldState.TextInside.Length,
+                                newState.TextInside.Length,
                                 oldState.TextAfter.Length - newState.TextAfter.Length);
 
                             tr.Text = String.Empty;
