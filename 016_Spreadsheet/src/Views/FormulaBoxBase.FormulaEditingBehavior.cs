@@ -175,6 +175,8 @@ namespace Spreadsheet.Views
                 catch (Exception e2)
                 {
                     ChangeBlockLog.Exception(e2, "OnTextChanged");
+                    _inTextChange = false;
+                    Editor.DoEndChange();
                     throw;
                 }
 
