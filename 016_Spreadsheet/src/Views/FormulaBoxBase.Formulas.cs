@@ -235,6 +235,11 @@ namespace Spreadsheet.Views
                     Application.Current.Dispatcher.BeginInvoke(
                         System.Windows.Threading.DispatcherPriority.ApplicationIdle, new Action(() =>
                             {
+                                if (token.IsCancellationRequested)
+                                {
+                                    return;
+                                }
+
                                 if (txt.Length > 100)
                                 {
                                     txt = txt.Substring(0, 97) + "...";
@@ -422,7 +427,7 @@ namespace Spreadsheet.Views
                 {
                     newText = '=' + newText;
                     txt += newText;
-                    newSelStart = 1;
+                    newSelStart = newText.Length;
                 }
                 else
                 {
@@ -515,7 +520,7 @@ namespace Spreadsheet.Views
                 this.Selection.Text = newRefRange;
                 ViewModels.ViewModelsFactory.RefSelectionViewModel.UpdateReferneces();
                 DoRecolor(_focused);
-                this.Select(args.pos + newRefRange.Length, 0);
+                this.Select(pos + newRefRange.Length, 0);
                 this.EndChange();
             }
             catch (Exception e)
