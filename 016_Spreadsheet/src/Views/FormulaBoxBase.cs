@@ -392,7 +392,7 @@ namespace Spreadsheet.Views
 
             // Keeps the bindings the control was built with, so InitInputBindings can restore them
             // each time it rebuilds the collection.
-            _defaultBindings = this.InputBindings;
+            _defaultBindings = new InputBindingCollection(this.InputBindings);
             InitInputBindings(false);
 
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.Undo, OnUndo, HasUndo));
@@ -1240,14 +1240,23 @@ namespace Spreadsheet.Views
 
                 ViewModelsFactory.SelectionViewModel.SelectionByFinger = false;
 
+                GlobalControlEvents.RequestInsertFunction -= GlobalControlEvents_RequestInsertFunction;
                 GlobalControlEvents.RequestInsertFunction += GlobalControlEvents_RequestInsertFunction;
+                GlobalControlEvents.RequestInsertAutoSumFunction -= GlobalControlEvents_RequestInsertAutoSumFunction;
                 GlobalControlEvents.RequestInsertAutoSumFunction += GlobalControlEvents_RequestInsertAutoSumFunction;
+                GlobalControlEvents.SelectionBeginsToChange -= OnSelectionBeginsToChange;
                 GlobalControlEvents.SelectionBeginsToChange += OnSelectionBeginsToChange;
+                GlobalControlEvents.ReferenceReplaced -= OnReferenceReplaced;
                 GlobalControlEvents.ReferenceReplaced += OnReferenceReplaced;
+                GlobalControlEvents.ReferencePicked -= OnReferencePicked;
                 GlobalControlEvents.ReferencePicked += OnReferencePicked;
+                GlobalControlEvents.ReferenceChanged -= OnReferenceChanged;
                 GlobalControlEvents.ReferenceChanged += OnReferenceChanged;
+                GlobalControlEvents.CanCloseApplication -= GlobalControlEvents_CanCloseApplication;
                 GlobalControlEvents.CanCloseApplication += GlobalControlEvents_CanCloseApplication;
+                GlobalControlEvents.BrowseForArgStarted -= GlobalControlEvents_BrowseForArgStarted;
                 GlobalControlEvents.BrowseForArgStarted += GlobalControlEvents_BrowseForArgStarted;
+                GlobalControlEvents.BrowseForArgFinished -= GlobalControlEvents_BrowseForArgFinished;
                 GlobalControlEvents.BrowseForArgFinished += GlobalControlEvents_BrowseForArgFinished;
             }
 
@@ -2673,7 +2682,7 @@ namespace Spreadsheet.Views
             // checked to exist (row > 0).
             if (--cellAddAbove.Row > 0)
             {
-                setTextInTheBox(ExcelLibInterop.ExcelLib.GetCellTextDisplayValue(currentCellAdd));
+                setTextInTheBox(ExcelLibInterop.ExcelLib.GetCellTextDisplayValue(cellAddAbove));
             }
         }
 
@@ -2687,7 +2696,7 @@ namespace Spreadsheet.Views
 
             if (--cellAddAbove.Row > 0)
             {
-                setTextInTheBox(ExcelLibInterop.ExcelLib.GetCellFormulaValue(currentCellAdd));
+                setTextInTheBox(ExcelLibInterop.ExcelLib.GetCellFormulaValue(cellAddAbove));
             }
         }
 
