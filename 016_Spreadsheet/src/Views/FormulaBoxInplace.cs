@@ -502,7 +502,7 @@ namespace Spreadsheet.Views
                     {
                         case HorizontalAlignment.Left:
                             // Left-aligned text may extend to the right edge of the canvas.
-                            maxWidth = canvas.ActualWidth - _boundingBox.Left - ViewModelsFactory.DocumentViewModel.LeftConstraint;
+                            maxWidth = canvas.ActualWidth - _boundingBox.Left;
                             break;
                         case HorizontalAlignment.Center:
                             // Centred text grows to both sides, so its limit is twice the smaller
@@ -591,8 +591,9 @@ namespace Spreadsheet.Views
         }
 
         /// <summary>
-        /// The document is walked in order, yielding each Run and Paragraph where its element
-        /// starts, so the order matches the character order of the document's text.
+        /// The document is walked in order, yielding each Run where its element starts and each
+        /// Paragraph where it ends (its line break follows its text), so the order matches the
+        /// character order of the document's text.
         /// </summary>
         private IEnumerable<TextElement> GetRunsAndParagraphs(FlowDocument doc)
         {
@@ -601,18 +602,18 @@ namespace Spreadsheet.Views
             {
                 if (position.GetPointerContext(LogicalDirection.Forward) == TextPointerContext.ElementStart)
                 {
-                    Run run = position.Parent as Run;
+                    Run run = position.GetAdjacentElement(LogicalDirection.Forward) as Run;
                     if (run != null)
                     {
                         yield return run;
                     }
-                    else
+                }
+                else if (position.GetPointerContext(LogicalDirection.Forward) == TextPointerContext.ElementEnd)
+                {
+                    Paragraph paragraph = position.Parent as Paragraph;
+                    if (paragraph != null)
                     {
-                        Paragraph paragraph = position.Parent as Paragraph;
-                        if (paragraph != null)
-                        {
-                            yield return paragraph;
-                        }
+                        yield return paragraph;
                     }
                 }
 
