@@ -57,7 +57,7 @@ namespace Spreadsheet.Views
 
             pen = new Pen(BorderBrush, penSize);
             
-            row_col = 0;
+            row_col = isVertical ? a_startCell.Col : a_startCell.Row;
             startCell = a_startCell;
             Mouse.Capture(this);
             this.ExcelView.PrepareForScrolling(startMousePoint);
@@ -118,10 +118,11 @@ namespace Spreadsheet.Views
         protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
         {
             // Releasing capture first hides the control through OnLostMouseCapture. The break is
-            // moved only when the target differs from the start.
+            // moved only when the target lies within MinRC..MaxRC and differs from the start.
             Mouse.Capture(null);
-            if ((isVertical && row_col != startCell.Col) ||
-                (!isVertical && row_col != startCell.Row))
+            if (MinRC <= row_col && row_col <= MaxRC &&
+                ((isVertical && row_col != startCell.Col) ||
+                (!isVertical && row_col != startCell.Row)))
             {
                 ExcelLib.MovePageBreak(isVertical, startCell, row_col);
             }
