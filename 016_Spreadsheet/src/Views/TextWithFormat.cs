@@ -53,6 +53,8 @@ namespace Spreadsheet.Views
                 // Each run spans from its own Pos up to the next run's Pos, clamped to the text
                 // length; the last run takes the rest. Example: "abcdef" with runs at 0 and 4
                 // gives "abcd" and "ef". Runs starting at or past the end are skipped.
+                if (runs[0].Pos > 0)
+                    text.Runs.Add(new FormattedTextRun { Format = null, Text = formulaText.Substring(0, System.Math.Min(formulaText.Length, runs[0].Pos)) });
                 for (int i = 0; i < runs.Count; i++)
                     if (formulaText.Length > runs[i].Pos)
                         if (i == runs.Count - 1)
@@ -61,7 +63,7 @@ namespace Spreadsheet.Views
                             text.Runs.Add(new FormattedTextRun { Format = runs[i].Font, Text = formulaText.Substring(runs[i].Pos, System.Math.Min(formulaText.Length, runs[i + 1].Pos) - runs[i].Pos) });
             }
             else
-                text.Runs.Add(new FormattedTextRun { Format = null, Text = formulaText });
+                text.Runs.Add(new FormattedTextRun { Format = null, Text = formulaText ?? string.Empty });
             return text;
         }
     }
