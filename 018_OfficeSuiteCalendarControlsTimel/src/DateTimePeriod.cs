@@ -81,7 +81,7 @@ namespace OfficeSuite.Calendar.Controls.Timeline
 
         public bool Equals(DateTimePeriod other)
         {
-            return Start == other.Start && End == other.End;
+            return other != null && Start == other.Start && End == other.End;
         }
 
         /// <summary>
