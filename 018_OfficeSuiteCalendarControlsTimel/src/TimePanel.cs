@@ -91,7 +91,7 @@ public abstract class TimePanel : Panel
         {
             if (startPosition != GridColumnPosition.AfterVisiblePeriod)
             {
-                width = size.Width + (snap ? Owner.DevicePixelSnap.SnapValue(outsideVisiblePeriodArrangeOffset) : outsideVisiblePeriodArrangeOffset);
+                width = size.Width + (snap ? Owner.DevicePixelSnap.SnapValue(outsideVisiblePeriodArrangeOffset) : outsideVisiblePeriodArrangeOffset) - startOffset;
             }
         }
         else if (endPosition == GridColumnPosition.BeforeVisiblePeriod)
