@@ -354,7 +354,7 @@ namespace OfficeSuite.Calendar.Controls.Timeline
         {
             // Until the grid has produced a VisualizationInfo, a selection change neither scrolls
             // nor attempts the initial refresh.
-            if (d is Timeline timeline && timeline.visualizationInfo != null)
+            if (d is Timeline timeline && timeline.visualizationInfo != null && timeline.SelectionPeriod != null)
             {
                 // The first selection after none always recentres the slider on it.
                 if (e.OldValue == null)
@@ -605,13 +605,13 @@ namespace OfficeSuite.Calendar.Controls.Timeline
             // Show the formatted am/pm hour if it is the start or end of the day or the hour is equal to 0 in the 12 hour format
             return dateTime.Hour % 12 == 0 || dateTime.Hour == this.DateService.WorkdayStart.Hours ||
                    dateTime.Hour == this.DateService.LastIntervalTimeOfDay.Hours
-                ? dateTime.ToString("%h tt")
+                ? dateTime.ToString("%h tt", this.Culture)
                 : dateTime.ToString("%h");
         }
 
         internal string FormatDateLong(DateTime dateTime)
         {
-            return dateTime.ToString(this.Culture.DateTimeFormat.LongDatePattern);
+            return dateTime.ToString(this.Culture.DateTimeFormat.LongDatePattern, this.Culture);
         }
 
         internal string FormatDateShort(DateTime dateTime)
@@ -625,7 +625,7 @@ namespace OfficeSuite.Calendar.Controls.Timeline
                 dateFormat = "ddd " + dateFormat;
             }
 
-            return dateTime.ToString(dateFormat);
+            return dateTime.ToString(dateFormat, this.Culture);
         }
 
         internal string FormatDateShortest(DateTime dateTime)
@@ -633,7 +633,7 @@ namespace OfficeSuite.Calendar.Controls.Timeline
             // Day-then-month order is fixed. Only the separator follows the culture, so "/" gives
             // "dd/MM".
             string dateFormat = "dd" + this.Culture.DateTimeFormat.DateSeparator + "MM";
-            return dateTime.ToString(dateFormat);
+            return dateTime.ToString(dateFormat, this.Culture);
         }
 
         private void Slider_TimeOffsetChange(object sender, DateTime e)
