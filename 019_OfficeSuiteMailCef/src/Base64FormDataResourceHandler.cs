@@ -68,6 +68,8 @@ internal class Base64FormDataResourceHandler : ResourceHandler, IBase64FormDataR
 
 			Task.Run(async () =>
 			{
+				try
+				{
 				byte[] elementBytes = request.PostData.Elements.First().Bytes;
 
 				/* ------------------------------------------------------------ */
@@ -103,7 +105,7 @@ internal class Base64FormDataResourceHandler : ResourceHandler, IBase64FormDataR
 					// finds ';' at index 14, so base64Index becomes 22.
 					for (int i = dataUrlPrefix.Length + 1; i < elementBytes.Length; i++)
 					{
-						if (elementBytes[i] == 59 && elementBytes.Length >= base64Bytes.Length + i) // ends with ;
+						if (elementBytes[i] == 59 && elementBytes.Length > base64Bytes.Length + i) // ends with ;
 						{
 							base64 = true;
 							indexEnd = i;
@@ -188,8 +190,12 @@ internal class Base64FormDataResourceHandler : ResourceHandler, IBase64FormDataR
 				StatusCode = 200;
 				Stream = stream;
 
-				// Called on every path inside the task; without it the request would hang.
-				callback.Continue();
+				}
+				finally
+				{
+					// Called on every path inside the task; without it the request would hang.
+					callback.Continue();
+				}
 			});
 		}
 
