@@ -50,11 +50,15 @@ namespace OfficeSuite.Mail.Cef
             // Special treatment for ComboBox, since it loses the focus to it's Popup when opening
             var comboBox = uiElement as ComboBox;
 
-            // This handler is added on every change, even when disabling, so toggling the property
-            // several times attaches it more than once.
+            // This handler is attached only while enabled, and at most once.
             if (comboBox != null)
             {
-                comboBox.DropDownClosed += ComboBox_DropDownClosed;
+                comboBox.DropDownClosed -= ComboBox_DropDownClosed;
+
+                if ((bool)e.NewValue)
+                {
+                    comboBox.DropDownClosed += ComboBox_DropDownClosed;
+                }
             }
 
             if (uiElement != null)
