@@ -48,8 +48,13 @@ public class CommandStateNotifications
 
 	private string CleanFontName(string htmlFontName)
 	{
-		// Example: "\"Segoe UI\", Arial" becomes "Segoe UI". A null name throws on Contains.
+		// Example: "\"Segoe UI\", Arial" becomes "Segoe UI". A null name is returned as is.
 		string result = htmlFontName;
+
+		if (htmlFontName == null)
+		{
+			return null;
+		}
 
 		if (htmlFontName.Contains(','))
 		{
