@@ -103,7 +103,7 @@ namespace OfficeSuite.Mail.Cef.Commands
 
         private string GetUriMimeType(string imageAddress)
         {
-            return MediaTypeUtils.GetMimeTypeFromExtension(Path.GetExtension(imageAddress));
+            return MediaTypeUtils.GetMimeTypeFromExtension(Path.GetExtension(new Uri(imageAddress).AbsolutePath));
         }
 
         private string GetBase64MimeType(string imageAddress)
