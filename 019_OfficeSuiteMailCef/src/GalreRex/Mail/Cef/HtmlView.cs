@@ -454,7 +454,7 @@ namespace GalreRex.Mail.Cef
                 // The doubled braces are literal braces for string.Format. Any earlier
                 // 'scroll-style' element is removed first, so repeated zooms leave exactly one
                 // rule.
-                var script = string.Format(@"(function(){{
+                var script = string.Format(System.Globalization.CultureInfo.InvariantCulture, @"(function(){{
                 var scrollBarStylesTagId = 'scroll-style';
                 var head = document.head || document.getElementsByTagName('head')[0];
                 var existingScrollBarStyleElement = document.getElementById(scrollBarStylesTagId);
@@ -614,8 +614,8 @@ namespace GalreRex.Mail.Cef
                 }
                 catch (SException exception)
                 {
-                    // Logger is not null-checked here, unlike in EvaluateScript.
-                    Logger.LogException(exception);
+                    // Logger is null-checked here, as in EvaluateScript.
+                    Logger?.LogException(exception);
                 }
             }
         }
