@@ -376,6 +376,7 @@ namespace OfficeSuite.Mail.Cef
                 browser.FileListDragStart -= Editor_FileListDragStart;
                 browser.LoadingStateChanged -= Editor_LoadingStateChanged;
                 browser.KeyEvent -= Editor_KeyEvent;
+                browser.FocusAcquired -= Editor_FocusAcquired;
                 browser.MailMessagesDropped -= Editor_MailMessagesDropped;
                 browser.JavascriptObjectRepository?.UnRegisterAll();
             }
@@ -388,7 +389,7 @@ namespace OfficeSuite.Mail.Cef
                 browser.FileListDragStart += Editor_FileListDragStart;
                 browser.LoadingStateChanged += Editor_LoadingStateChanged;
                 browser.KeyEvent += Editor_KeyEvent;
-                browser.FocusAcquired += FocusAcquired;
+                browser.FocusAcquired += Editor_FocusAcquired;
                 browser.MailMessagesDropped += Editor_MailMessagesDropped;
                 
                 // These names are the objects that page script uses to call back into the host;
@@ -457,6 +458,11 @@ namespace OfficeSuite.Mail.Cef
         private void Editor_MailMessagesDropped(object sender, MailMessageListDroppedEventArgs e)
         {
             this.MailMessagesDropped?.Invoke(this, e);
+        }
+
+        private void Editor_FocusAcquired(object sender, EventArgs e)
+        {
+            this.FocusAcquired?.Invoke(this, e);
         }
 
         #endregion
@@ -529,6 +535,7 @@ namespace OfficeSuite.Mail.Cef
             // each Add would otherwise stack another binding on the window.
             if (window != null && !commandsRegistered)
             {
+                commandsRegistered = true;
                 //RegisterCommands - related to Platform only 
                 window.CommandBindings.Add(new CommandBinding(
                     ApplicationCommands.Cut,
@@ -808,7 +815,7 @@ namespace OfficeSuite.Mail.Cef
 
         internal void InsertHtml(string html)
         {
-            ExecuteScriptAsync($"if (window.application) {{ window.application.insertHtml('{html}'); }}");
+            ExecuteScriptAsync($"if (window.application) {{ window.application.insertHtml('{JavascriptStringEncoder.JavaScriptStringEncode(html)}'); }}");
         }
 
         internal string ToHtmlHexColorString(System.Windows.Media.Color color)
