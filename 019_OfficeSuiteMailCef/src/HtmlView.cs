@@ -538,9 +538,9 @@ namespace OfficeSuite.Mail.Cef
 
         private void GestureRecognizer_ManipulationDelta(object sender, ManipulationDeltaEventArgs e)
         {
-            // Adds the gesture's scale factor straight to the percentage, so a Scale.X of 1.1
-            // raises the zoom by 1.1 points, not by 10 percent.
-            ZoomLevel += e.ManipulationDelta.Scale.X;
+            // Multiplies the percentage by the gesture's scale factor, so a Scale.X of 1.1
+            // raises the zoom by 10 percent and a Scale.X below 1 lowers it.
+            ZoomLevel *= e.ManipulationDelta.Scale.X;
         }
 
         private void WinFormsWebBrowser_TouchDownInterop(object sender, OfficeSuite.Cef.TouchEventArgs e)
@@ -591,7 +591,8 @@ namespace OfficeSuite.Mail.Cef
                 // The page may not have defined window.application yet. In that case the level is
                 // stored in window.initializationData.zoomLevel so the page can read it during its
                 // own start-up.
-                var script = $"(function(){{ try {{ window.application.setZoomLevel({zoomLevel}); }} catch(e) {{ if(!window.initializationData) {{ window.initializationData = {{}} }} window.initializationData.zoomLevel = {zoomLevel} }} }})()";
+                var zoomText = zoomLevel.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                var script = $"(function(){{ try {{ window.application.setZoomLevel({zoomText}); }} catch(e) {{ if(!window.initializationData) {{ window.initializationData = {{}} }} window.initializationData.zoomLevel = {zoomText} }} }})()";
                 // The script only runs when a document is present and not loading. A call made
                 // during a load is dropped, which is why FrameLoadStart applies the zoom again for
                 // the main frame.
@@ -820,11 +821,11 @@ namespace OfficeSuite.Mail.Cef
             if (presentationSource != null)
             {
                 bool handled = false;
-                // Shift+Tab moves WPF focus to the next element and is not passed on as a WPF key
+                // Shift+Tab moves WPF focus to the previous element and is not passed on as a WPF key
                 // event.
                 if ((int)e.WindowsKeyCode == (int)System.Windows.Forms.Keys.Tab && ((int)e.Modifiers & (int)CefSharp.CefEventFlags.ShiftDown) == (int)CefSharp.CefEventFlags.ShiftDown)
                 {
-                    WindowsFormsHost.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+                    WindowsFormsHost.MoveFocus(new TraversalRequest(FocusNavigationDirection.Previous));
                     handled = true;
                 }
                 else if (e.WindowsKeyCode < 20
