@@ -30,7 +30,9 @@ internal class LocalImageFileFormDataResourceHandler : ResourceHandler, ILocalIm
 
 			Task.Run(async () =>
 			{
-				if (Uri.TryCreate(Encoding.UTF8.GetString(request.PostData.Elements.First().Bytes), UriKind.RelativeOrAbsolute, out Uri? fileUri) && fileUri.Scheme == Uri.UriSchemeFile)
+				try
+				{
+				if (Uri.TryCreate(Encoding.UTF8.GetString(request.PostData.Elements.First().Bytes), UriKind.RelativeOrAbsolute, out Uri? fileUri) && fileUri.IsAbsoluteUri && fileUri.Scheme == Uri.UriSchemeFile)
 				{
 					var path = fileUri.LocalPath;
 					var result = await imageFileProcessor.ProcessAsync(path);
@@ -56,7 +58,11 @@ internal class LocalImageFileFormDataResourceHandler : ResourceHandler, ILocalIm
 					Stream = stream;
 				}
 
-				callback.Continue();
+				}
+				finally
+				{
+					callback.Continue();
+				}
 			});
 		}
 
