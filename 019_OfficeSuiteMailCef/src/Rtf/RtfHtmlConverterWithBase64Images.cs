@@ -35,7 +35,7 @@ class RtfHtmlConverterWithBase64Images : RtfHtmlConverter
 
 		ImageFormat imageAdapterImageFormat = Settings.ImageAdapter.GetImageFormat(format);
 
-		return "data:image/" + imageAdapterImageFormat.ToString().ToLower() + ";base64," + Convert.ToBase64String(imageData);
+		return "data:image/" + imageAdapterImageFormat.ToString().ToLower() + ";base64," + global::System.Convert.ToBase64String(imageData);
 
 	}
 }
