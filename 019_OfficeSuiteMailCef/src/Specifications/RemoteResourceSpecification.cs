@@ -21,7 +21,7 @@ public class RemoteResourceSpecification : CompositeSpecification<IRequest>
 		    var url = new Uri(candidate.Url);
 		    foreach (var localResourceHostName in localResourceHostNames)
 		    {
-			    if (url.Host.StartsWith(localResourceHostName))
+			    if (string.Equals(url.Host, localResourceHostName, StringComparison.OrdinalIgnoreCase))
 			    {
 				    result = false;
 				    break;
