@@ -16,7 +16,7 @@ public static class Mouse
 
     public static void ShowCursor()
     {
-        const Int32 IDC_ARROW = 32649;
+        const Int32 IDC_ARROW = 32512;
         var curArrow = Mouse.LoadCursor(IntPtr.Zero, IDC_ARROW);
         Mouse.SetCursor(curArrow);
 
