@@ -88,7 +88,9 @@ namespace Synchronizer.WCF.Services
 
         private static bool PathIsInsideRootFolder(string path, string rootFolder)
         {
-            return path.ToLower().StartsWith(rootFolder.ToLower());
+            var root = rootFolder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).ToLower();
+            var lowerPath = path.ToLower();
+            return lowerPath == root || lowerPath.StartsWith(root + Path.DirectorySeparatorChar);
         }
 
         public void ClickMenuItem(string[] selectedPaths, int menuItemId)
@@ -133,7 +135,7 @@ namespace Synchronizer.WCF.Services
         private string GetRootFolder()
         {
             var account = accountInfoRepository.Read();
-            return account.Path;
+            return account?.Path;
         }
 
         private static byte[] GetImageByName(string imageName)
