@@ -10,6 +10,7 @@ namespace Synchronizer.WCF.Services
         [OperationContract(IsOneWay = false)]
         bool CanShowContextMenu(string[] selectedPaths);
 
+        [FaultContract(typeof(ErrorInfo))]
         [OperationContract(IsOneWay = false)]
         IEnumerable<MenuItem> GetMenuItems(string[] selectedPaths);
 
