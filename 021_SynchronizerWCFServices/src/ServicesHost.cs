@@ -41,10 +41,18 @@ namespace Synchronizer.WCF.Services
             telreZoHost.Open();
             LogServiceStarted("TelreZo", telreZoHost);
 
-            contextMenuHost = new ServiceHost(contextMenuService, new Uri(configurations.ShellContextMenu.BaseAddress));
-            contextMenuHost.AddServiceEndpoint(typeof(IContextMenuService), new NetNamedPipeBinding(), configurations.ShellContextMenu.EndPointAddress);
-            contextMenuHost.Open();
-            LogServiceStarted("ShellContextMenu", contextMenuHost);
+            try
+            {
+                contextMenuHost = new ServiceHost(contextMenuService, new Uri(configurations.ShellContextMenu.BaseAddress));
+                contextMenuHost.AddServiceEndpoint(typeof(IContextMenuService), new NetNamedPipeBinding(), configurations.ShellContextMenu.EndPointAddress);
+                contextMenuHost.Open();
+                LogServiceStarted("ShellContextMenu", contextMenuHost);
+            }
+            catch
+            {
+                telreZoHost.Abort();
+                throw;
+            }
 
             Started = true;
         }
