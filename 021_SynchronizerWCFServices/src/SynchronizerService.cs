@@ -45,7 +45,10 @@ namespace Synchronizer.WCF.Services
             var accountInfo = accountInfoRepository.Read();
             ThrowIf(accountInfo == null, MissingAccountInfo);
             ThrowIf(accountInfo.Account != account, InvalidAccount);
-            ThrowIf(!filePath.StartsWith(accountInfo.Path), InvalidRoot);
+            ThrowIf(!filePath.StartsWith(accountInfo.Path, StringComparison.OrdinalIgnoreCase), InvalidRoot);
+            ThrowIf(filePath.Length > accountInfo.Path.Length
+                && filePath[accountInfo.Path.Length] != Path.DirectorySeparatorChar
+                && !accountInfo.Path.EndsWith(Path.DirectorySeparatorChar.ToString()), InvalidRoot);
 
             if (string.Equals(accountInfo.Path, filePath, StringComparison.OrdinalIgnoreCase))
             {
@@ -100,7 +103,7 @@ namespace Synchronizer.WCF.Services
             ThrowIf(syncedNode == null, NotSyncedFile);
 
             string localPath = syncedNodeRepository.GetRelativeLocalPath(key);
-            string filePath = Path.Combine(accountInfoRepository.Read().Path, localPath);
+            string filePath = Path.Combine(accountInfo.Path, localPath);
                          
             return new SyncedFile
             {
@@ -145,6 +148,7 @@ namespace Synchronizer.WCF.Services
         public Profile GetUserData()
         {
             AccountInfo account = accountInfoRepository.Read();
+            ThrowIf(account == null, MissingAccountInfo);
             var profile = new Profile
             {
                 Account = account.Account,
@@ -156,6 +160,7 @@ namespace Synchronizer.WCF.Services
         public string GetRootFolder()
         {
             var account = accountInfoRepository.Read();
+            ThrowIf(account == null, MissingAccountInfo);
             return account.Path;
         }
 
