@@ -3294,6 +3294,8 @@ namespace PDFCommon
                     return;
                 }
 
+                mRollbackStateId = Document!.Document.CurrentStateId;
+
                 Model.SetSigningParams(serverUri);
 
                 // Timestamping, like signing, is applied by saving. A cancelled or failed save
