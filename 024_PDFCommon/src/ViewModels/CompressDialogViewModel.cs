@@ -263,7 +263,7 @@ internal class CompressDialogViewModel : DialogAware
             // the baseline is raised to the current computed size before comparing.
             if (pdfDocumentViewModel.IsModified)
             {
-                long num = await pdfDocumentViewModel.Document.CalcSizeAsync(pdfDocumentViewModel.TempDir, cancellationTokenSource.Token, null, compressionOptions);
+                long num = await pdfDocumentViewModel.Document.CalcSizeAsync(pdfDocumentViewModel.TempDir, cancellationTokenSource.Token, null, null);
                 if (num > FileSize)
                 {
                     FileSize = num;
