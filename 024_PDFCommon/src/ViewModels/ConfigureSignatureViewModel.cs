@@ -57,6 +57,7 @@ namespace PDFCommon.ViewModels
         private ICommand configureSignaturesListCommand;
         private IEnumerable<DrawingsStorageItem> signatures;
         private Task<PagedDocument> openLogoFileTask;
+        private string logoTempFilePath;
         private PagedDocument watermarkDocument;
 
         private readonly string defaultStyleKey = "DefaultStyleKey"; // Internal - no need for localization
@@ -98,7 +99,29 @@ namespace PDFCommon.ViewModels
         {
             base.OnDialogClosed();
 
-            this.openLogoFileTask.Result.Document.Close(false);
+            if (this.openLogoFileTask != null)
+            {
+                try
+                {
+                    this.openLogoFileTask.Result?.Document?.Close(false);
+                }
+                catch (AggregateException ex)
+                {
+                    Log.WriteError(nameof(ConfigureSignatureViewModel), $"Opening logo file failed: {ex.Message}");
+                }
+            }
+
+            if (this.logoTempFilePath != null)
+            {
+                try
+                {
+                    File.Delete(this.logoTempFilePath);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    Log.WriteError(nameof(ConfigureSignatureViewModel), $"Deleting logo file failed: {ex.Message}");
+                }
+            }
         }
 
         public SignatureViewModel SignatureViewModel { get; }
@@ -133,9 +156,9 @@ namespace PDFCommon.ViewModels
             }
         }
 
-        public bool IsDefaultStyle => this.SelectedSignature?.Id.Equals(defaultStyleKey) ?? false;
+        public bool IsDefaultStyle => string.Equals(this.SelectedSignature?.Id, defaultStyleKey);
 
-        public bool IsWithoutGraphicStyle => this.SelectedSignature?.Id.Equals(withoutGraphicKey) ?? false;
+        public bool IsWithoutGraphicStyle => string.Equals(this.SelectedSignature?.Id, withoutGraphicKey);
 
         public X509Certificate2Collection Certificates
         {
@@ -761,7 +784,7 @@ namespace PDFCommon.ViewModels
                 {
                     builder.Append(LocalizersRegistry.Localize("SignatureSignerInfo"));
                 }
-                builder.Append(SelectedCertificate.GetNameInfo(X509NameType.SimpleName, false));
+                builder.Append(SelectedCertificate?.GetNameInfo(X509NameType.SimpleName, false));
             }
 
             if (this.IsDateIncluded)
@@ -792,7 +815,7 @@ namespace PDFCommon.ViewModels
                 {
                     builder.Append(LocalizersRegistry.Localize("SignatureDNInfo"));
                 }
-                builder.Append(SelectedCertificate.Subject);
+                builder.Append(SelectedCertificate?.Subject);
             }
 
             if (this.IsPDFVersionIncluded)
@@ -863,7 +886,10 @@ namespace PDFCommon.ViewModels
             StreamResourceInfo logoPDFResource = Application.GetResourceStream(pdfLogoUri);
             if (logoPDFResource != null)
             {
-                string tempFilePathLocation = Path.GetTempFileName() + ".pdf";
+                string tempFileName = Path.GetTempFileName();
+                File.Delete(tempFileName);
+                string tempFilePathLocation = tempFileName + ".pdf";
+                this.logoTempFilePath = tempFilePathLocation;
                 string tempFolder = Path.GetTempPath();
                 using (FileStream fileStream = new FileStream(tempFilePathLocation, FileMode.Create, FileAccess.Write))
                 {
