@@ -181,7 +181,7 @@ namespace PDFCommon.ViewModels
                 // the cached drawing so UpdateDrawing reloads it with its original colours.
                 if (!Editor.Color.HasValue)
                 {
-                    if (isCustomStamp && StampId != XMarkId && StampId != CheckMarkId)
+                    if (IsQuickSignatureStamp)
                         Editor.Color = ColorConverter.ConvertFromString("#FF0000B0") as Color?;
                     else
                         Drawing = null; //reset the drawing cache
