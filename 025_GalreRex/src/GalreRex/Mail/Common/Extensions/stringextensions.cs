@@ -32,8 +32,12 @@ public static class StringExtensions
 			{
 				result = result.Replace(@"\r", Environment.NewLine);
 			}
-			// The combined reference goes first for the same reason; the single references then
-			// pick up anything left over.
+			// The combined references, in either order, go first for the same reason; the single
+			// references then pick up anything left over.
+			if (result.Contains("&#x0d;&#x0a;"))
+			{
+				result = result.Replace("&#x0d;&#x0a;", Environment.NewLine);
+			}
 			if (result.Contains("&#x0a;&#x0d;"))
 			{
 				result = result.Replace("&#x0a;&#x0d;", Environment.NewLine);
@@ -45,6 +49,10 @@ public static class StringExtensions
 			if (result.Contains("&#x0d;"))
 			{
 				result = result.Replace("&#x0d;", Environment.NewLine);
+			}
+			if (result.Contains("&#13;&#10;"))
+			{
+				result = result.Replace("&#13;&#10;", Environment.NewLine);
 			}
 			if (result.Contains("&#10;&#13;"))
 			{
