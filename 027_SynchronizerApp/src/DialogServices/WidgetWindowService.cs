@@ -26,6 +26,11 @@ namespace SynchronizerApp.DialogServices
 
         public void Activate()
         {
+            if ((DateTime.Now - widgetDeactivationTime).TotalMilliseconds < NotifyIconDisplayThresholdMs)
+            {
+                return;
+            }
+
             // The main window must exist before it is positioned or shown, even when
             // ConfigureWidget has not run yet; its DataContext is then null.
             EnsureWidgetCinfigured();
@@ -70,6 +75,7 @@ namespace SynchronizerApp.DialogServices
             // RequestShow run Activate twice.
             this.widgetAware.RequestShow += Activate;
             EnsureWidgetCinfigured();
+            application.MainWindow.DataContext = this.widgetAware;
         }
 
         private void EnsureWidgetCinfigured()
