@@ -170,8 +170,13 @@ namespace SynchronizerApp.DriveNotifications.Firebase
             Check.IsTrue(!string.IsNullOrEmpty(category));
             Check.IsTrue(appMessageCounts.ContainsKey(category));
             // The category counter must already exist here because this reuses the add path, which
-            // applies the per-category limit and increments the counter again; the return value of
-            // that call is not checked.
+            // applies the per-category limit and increments the counter, so the count of any message
+            // already stored under this id is released first; the return value of that call is not
+            // checked.
+            if (outgoingMessages.TryGetValue(persistentId, out IMessage existing) && existing is McsProto.DataMessageStanza old && appMessageCounts.ContainsKey(old.Category))
+            {
+                appMessageCounts[old.Category]--;
+            }
             AddOutgoingMessage(persistentId, message, callback);
         }
 
