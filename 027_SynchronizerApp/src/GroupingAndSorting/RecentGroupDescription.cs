@@ -60,18 +60,18 @@ namespace SynchronizerApp.GroupingAndSorting
         }
 
         /// <summary>
-        /// Week numbers follow the current culture's week rule and first weekday; requiring the
-        /// same year keeps week 10 of two different years apart.
+        /// Weeks start on the current culture's first weekday; comparing the start dates of the
+        /// weeks keeps week 10 of two different years apart and joins a week spanning New Year.
         /// </summary>
         private bool AreFallingInSameWeek(DateTime date1, DateTime date2)
         {
             var cultureInfo = DateTimeFormatInfo.CurrentInfo;
-            var weekOfCurrentMonth1 =
-                cultureInfo.Calendar.GetWeekOfYear(date1, cultureInfo.CalendarWeekRule, cultureInfo.FirstDayOfWeek);
-            var weekOfCurrentMonth2 =
-                cultureInfo.Calendar.GetWeekOfYear(date2, cultureInfo.CalendarWeekRule, cultureInfo.FirstDayOfWeek);
+            var startOfWeek1 =
+                date1.Date.AddDays(-(((int)date1.DayOfWeek - (int)cultureInfo.FirstDayOfWeek + 7) % 7));
+            var startOfWeek2 =
+                date2.Date.AddDays(-(((int)date2.DayOfWeek - (int)cultureInfo.FirstDayOfWeek + 7) % 7));
 
-            return date1.Year == date2.Year && weekOfCurrentMonth1 == weekOfCurrentMonth2;
+            return startOfWeek1 == startOfWeek2;
         }
     }
 }
