@@ -16,7 +16,7 @@ namespace SynchronizerApp.Media
 
             // The path goes in a writable buffer because the Win32 call treats this argument as
             // in/out.
-            StringBuilder builder = new StringBuilder();
+            StringBuilder builder = new StringBuilder(260);
             builder.Append(filePath);
 
             IntPtr hicon = Shell32.ExtractAssociatedIconW(IntPtr.Zero, builder, ref exe_index);
