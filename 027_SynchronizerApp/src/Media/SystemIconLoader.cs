@@ -39,8 +39,8 @@ namespace SynchronizerApp.Media
                 fileAttribute |= Shell32.SHGFI.SHGFI_DIRECTORY;
             }
 
-            // Only ExtraSmall maps to the small shell icon; every other size gets the large one.
-            if (size == IconSize.ExtraSmall)
+            // Only Small maps to the small shell icon; every other size gets the large one.
+            if (size == IconSize.Small)
             {
                 flags |= Shell32.SHGFI.SHGFI_SMALLICON;
             }
