@@ -75,7 +75,7 @@ namespace SynchronizerApp.Services
             {
                 // Any failure here leaves link null, so the user gets the "failed" toast instead
                 // of an exception.
-                link = await files.SharePubliclyWithAccess(syncUser.User.Account, syncUser.User.Token, new FileId { Account = this.SyncUser.User.Account, Key = node.Cloud.Key }, ShareAccess.Read, ct);
+                link = await files.SharePubliclyWithAccess(syncUser.User.Account, syncUser.User.Token, new FileId { Account = syncUser.User.Account, Key = node.Cloud.Key }, ShareAccess.Read, ct);
             }
             catch
             {
