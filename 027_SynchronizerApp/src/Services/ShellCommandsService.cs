@@ -106,8 +106,7 @@ namespace SynchronizerApp.Services
                     var fileInfo = new FileInfo(selectedPath);
 
                     // Items already under the synced folder are skipped. The prefix test is
-                    // case-insensitive, and a sibling folder whose name starts with the root name
-                    // also matches.
+                    // case-insensitive and only matches at a folder boundary.
                     if (PathIsInsideFolder(fileInfo.FullName, elranexFolderPath))
                     {
                         continue;
@@ -267,7 +266,9 @@ namespace SynchronizerApp.Services
 
         private bool PathIsInsideFolder(string path, string folder)
         {
-            return path.ToLower().StartsWith(folder.ToLower());
+            var root = folder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            return path.Equals(root, StringComparison.OrdinalIgnoreCase)
+                || path.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
         }
 
         private void ExecuteVersionHistory(string fullPath)
