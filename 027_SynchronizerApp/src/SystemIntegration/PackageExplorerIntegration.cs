@@ -202,11 +202,12 @@ namespace SynchronizerApp.SystemIntegration
                         WindowStyle = ProcessWindowStyle.Hidden
                     };
 
-                    var process = Process.Start(processStartInfo);
-
-                    if (!process.WaitForExit(TimeSpan.FromSeconds(3)))
+                    using (var process = Process.Start(processStartInfo))
                     {
-                        this.logger.LogError("CleanMsiRegistries.bat does not exited on time!");
+                        if (!process.WaitForExit(TimeSpan.FromSeconds(3)))
+                        {
+                            this.logger.LogError("CleanMsiRegistries.bat does not exited on time!");
+                        }
                     }
                 });               
             }
