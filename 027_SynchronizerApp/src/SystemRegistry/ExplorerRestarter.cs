@@ -92,12 +92,21 @@ namespace SynchronizerApp.SystemRegistry
                     var isWindowsExplorer = process.MainModule.FileName.ToLower().EndsWith(@":\windows\explorer.exe");
                     if (isWindowsExplorer)
                     {
+                        foreach (var other in processes)
+                        {
+                            other.Dispose();
+                        }
+
                         return;
                     }
                 }
                 catch
                 {
                     // Do nothing
+                }
+                finally
+                {
+                    process.Dispose();
                 }
             }
 
