@@ -69,10 +69,10 @@ namespace SynchronizerApp.SystemRegistry
             var extensionView = Environment.Is64BitOperatingSystem && !Environment.Is64BitProcess ? RegistryView.Registry64 : RegistryView.Default;
             using (var currentUser = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, extensionView))
             {
-                // DeleteSubKeyTree throws when the key is missing, so Delete without an earlier
-                // Create fails here.
-                currentUser.DeleteSubKeyTree(namespaceExtensionKeyPath);
-                currentUser.DeleteSubKeyTree(namespaceRootKeyPath);
+                // Missing keys are skipped, so Delete also works without an earlier or complete
+                // Create.
+                currentUser.DeleteSubKeyTree(namespaceExtensionKeyPath, false);
+                currentUser.DeleteSubKeyTree(namespaceRootKeyPath, false);
             }
 
             using (RegistryKey hideFromDesktopKey = Registry.CurrentUser.OpenSubKey(HideFromDesktopKeyPath, true))
@@ -83,7 +83,7 @@ namespace SynchronizerApp.SystemRegistry
                 }
 
                 // DeleteValue without a false flag throws if the value is absent.
-                hideFromDesktopKey.DeleteValue(CLSID);
+                hideFromDesktopKey.DeleteValue(CLSID, false);
             }
         }
 
