@@ -41,12 +41,14 @@ namespace SynchronizerApp.ViewModels
                     return;
                 }
 
-                Process process = new Process();
-                process.StartInfo = new ProcessStartInfo(fullPath);
-                // Shell execute is what lets a document path, not only an executable, start its
-                // associated application.
-                process.StartInfo.UseShellExecute = true;
-                process.Start();
+                using (Process process = new Process())
+                {
+                    process.StartInfo = new ProcessStartInfo(fullPath);
+                    // Shell execute is what lets a document path, not only an executable, start its
+                    // associated application.
+                    process.StartInfo.UseShellExecute = true;
+                    process.Start();
+                }
             }
             catch (Exception e)
             {
