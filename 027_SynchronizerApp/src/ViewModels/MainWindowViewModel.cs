@@ -1292,10 +1292,11 @@ namespace SynchronizerApp.ViewModels
                 }
                 else
                 {
-                    // A logged-out user stops syncing through CleanUp. The sign-out itself is not
-                    // repeated.
+                    // A logged-out user stops syncing through CleanUp and, as after a sign-out, is
+                    // no longer configured. The sign-out itself is not repeated.
                     singleSignedIn = false;
                     await CleanUp();
+                    IsConfigured = false;
                 }
             });
         }
@@ -1438,7 +1439,7 @@ namespace SynchronizerApp.ViewModels
 
                     // A target under the current root is refused and the picker is shown again.
                     // Moving the root into itself is not possible.
-                    if (newPath.StartsWith(SyncUser.RootPath))
+                    if (newPath.StartsWith(SyncUser.RootPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                     {
                         dialogService.ShowErrorNotification(OfficeSuite.Localization.LocalizersRegistry.Localize("OSS_FolderInsideRootSelectedForMove"), OfficeSuite.Localization.LocalizersRegistry.Localize("OSS_MessageBoxTitle"));
                         MoveRootFolderCore();
@@ -1554,7 +1555,10 @@ namespace SynchronizerApp.ViewModels
                 int w = (int)(SystemParameters.SmallIconWidth * dpiScale);
                 int h = (int)(SystemParameters.SmallIconHeight * dpiScale);
 
+                var previousIcon = notifyIcon.Icon;
                 notifyIcon.Icon = new System.Drawing.Icon(iconStream, w, h);
+                previousIcon?.Dispose();
+                iconStream.Dispose();
                 notifyIcon.Text = ApplicationTitle;
             }
             catch (Exception ex)
