@@ -20,7 +20,7 @@ namespace SynchronizerApp.ViewModels
 
         /// <summary>
         /// Starts at 1 so Percentage never divides by zero before the first progress event; a later
-        /// event reporting zero total files would still give a non-numeric result.
+        /// event reporting zero total files shows zero percent.
         /// </summary>
         private int totalFiles = 1;
         private int completedFiles = 0;
@@ -64,7 +64,7 @@ namespace SynchronizerApp.ViewModels
         /// <summary>
         /// Rounded to the nearest whole percent, e.g. 2 of 3 files gives 66.67, shown as 67.
         /// </summary>
-        public int Percentage => (int)Math.Round((double)CompletedFiles / TotalFiles * 100);
+        public int Percentage => TotalFiles == 0 ? 0 : (int)Math.Round((double)CompletedFiles / TotalFiles * 100);
 
         public override bool CanCloseDialog()
         {
@@ -80,12 +80,18 @@ namespace SynchronizerApp.ViewModels
         }
 
         /// <summary>
-        /// Async void, so an exception from the move escapes to the dispatcher and finished stays
-        /// false.
+        /// Async void, so an exception other than cancellation from the move escapes to the dispatcher
+        /// and finished stays false.
         /// </summary>
         public override async void OnDialogOpened(IDialogParameters parameters)
         {
-            await (parameters as MoveRootFolderDialogParameters).ExecuteMoveFunc(cts.Token);
+            try
+            {
+                await (parameters as MoveRootFolderDialogParameters).ExecuteMoveFunc(cts.Token);
+            }
+            catch (OperationCanceledException)
+            {
+            }
             finished = true;
 
             // Only reached after the move completes, so CanCloseDialog now allows the close.
