@@ -123,9 +123,18 @@ namespace SynchronizerApp.ViewModels
                     break;
             }
 
+            ((DelegateCommand)ChangeSyncFolderCommand).RaiseCanExecuteChanged();
+
             // Runs for both parameter types, so the checkbox starts from the actual auto-start
             // registration rather than from stored settings.
-            StartOnSystemStartup = await autoStart.IsAppRegisteredToAutoStart();
+            try
+            {
+                StartOnSystemStartup = await autoStart.IsAppRegisteredToAutoStart();
+            }
+            catch (Exception ex)
+            {
+                logger.LogError("Auto-start registration cannot be read", ex);
+            }
         }
 
         private void ManageAccount()
@@ -154,7 +163,7 @@ namespace SynchronizerApp.ViewModels
         private bool CanExecuteChangeSyncFolder()
         {
             // Evaluated when the command is created and when it is re-queried. IsConfigured is set
-            // later, in OnDialogOpened, and nothing here raises CanExecuteChanged.
+            // later, in OnDialogOpened, which then raises CanExecuteChanged.
             return IsConfigured;
         }
 
