@@ -192,6 +192,10 @@ namespace SynchronizerApp.ViewModels
                 periodicUpdateTimer.Dispose();
                 // Null until the first activation has loaded the list, hence the null-conditional.
                 repoNotificationUnsubscriber?.Dispose();
+                foreach (var recentFile in RecentFiles)
+                {
+                    recentFile.Dispose();
+                }
                 EnsureVersionHistoryWindowIsClosed();
                 EnsureShareWindowIsClosed();
             }
@@ -588,8 +592,8 @@ namespace SynchronizerApp.ViewModels
                     foreach (var item in repoNotification.NewItems)
                     {
                         var vm = RecentFiles.First(rf => rf.CloudFileKey == item.CloudFileKey);
-                        // A temporary view model is used only to resolve the full path; its own
-                        // timer subscription is never disposed.
+                        // A temporary view model is used only to resolve the full path; it is
+                        // disposed once its values are copied.
                         var itemViewModel = ToViewModel(item);
                         vm.Accessed = itemViewModel.Accessed;
                         vm.FullPath = itemViewModel.FullPath;
@@ -597,6 +601,7 @@ namespace SynchronizerApp.ViewModels
                         vm.SharedLink = itemViewModel.SharedLink;
                         vm.SizeInBytes = itemViewModel.SizeInBytes;
                         vm.Status = itemViewModel.Status;
+                        itemViewModel.Dispose();
                         if (activated)
                         {
                             UpdateIcons(new[] { vm });
