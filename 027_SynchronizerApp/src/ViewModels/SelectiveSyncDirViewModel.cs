@@ -195,7 +195,7 @@ namespace SynchronizerApp.ViewModels
 
         private void Children_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            RaisePropertyChanged(nameof(TotalSize));
+            RefreshTotalSize();
         }
 
     }
