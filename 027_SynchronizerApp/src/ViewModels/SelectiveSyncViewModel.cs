@@ -218,12 +218,12 @@ namespace SynchronizerApp.ViewModels
                 }
             }
 
-            if (viewModelsToSave.Any())
+            if (viewModelsToSave.Any() || savedDirsThatHaveBeenDeleted.Any())
             {
                 SaveViewModels(viewModelsToSave, savedDirsThatHaveBeenDeleted);
             }
 
-            // The dialog result is true only when something was written.
+            // The dialog result is true only when a selection was changed.
             SelectiveSyncDialogResult result = new SelectiveSyncDialogResult(viewModelsToSave.Any());
             RaiseRequestClose(result);
         }
@@ -362,9 +362,18 @@ namespace SynchronizerApp.ViewModels
                 {
                     RootDirectories.Remove(viewModel);
                 }
-                // Only the deleted key leaves the lookup; the keys of its descendants stay behind.
-                allViewModels.Remove(e.Key);
+                // The deleted key and the keys of all its descendants leave the lookup.
+                RemoveFromLookup(viewModel);
                 Refresh();
+            }
+        }
+
+        private void RemoveFromLookup(SelectiveSyncDirViewModel viewModel)
+        {
+            allViewModels.Remove(viewModel.Key);
+            foreach (var childDir in viewModel.Children)
+            {
+                RemoveFromLookup(childDir);
             }
         }
 
