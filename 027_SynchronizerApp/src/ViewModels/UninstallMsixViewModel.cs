@@ -172,7 +172,7 @@ namespace SynchronizerApp.ViewModels
                         logger.LogInfo($"Uninstalling {package.Id.FullName}");
 
                         // The token only stops the wait and raises OperationCanceledException.
-                        // That lands in the catch below, which shows the generic error and closes.
+                        // That lands in its own catch below; Cancel already closes the dialog.
                         DeploymentResult result = await opResult.AsTask(cancellationToken);
 
                         // Any error text or extended code counts as failure. Throwing stops the
@@ -185,12 +185,15 @@ namespace SynchronizerApp.ViewModels
 
                         logger.LogInfo("Uninstall completed");
                     }
-                    StatusMessage = IsSideLoading ? DriveStrings.OSS_UninstallSideLoadingCompleted :
-                        DriveStrings.OSS_UninstallMicrosoftStoreCompleted;
-                    // Set after each package, so Status is already Success while later packages
-                    // are still being removed.
-                    Status = UninstallStatus.Success;
                 }
+                StatusMessage = IsSideLoading ? DriveStrings.OSS_UninstallSideLoadingCompleted :
+                    DriveStrings.OSS_UninstallMicrosoftStoreCompleted;
+                // Set once all packages have been processed.
+                Status = UninstallStatus.Success;
+            }
+            catch (OperationCanceledException)
+            {
+                logger.LogInfo("Uninstall canceled");
             }
             catch (Exception ex)
             {
