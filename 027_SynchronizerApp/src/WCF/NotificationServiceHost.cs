@@ -29,8 +29,16 @@ namespace SynchronizerApp.WCF
             // the host fails.
             host = new System.ServiceModel.ServiceHost(singletonInstance, new Uri(configuration.BaseAddress));
             // The endpoint address is resolved against the base address from configuration.
-            host.AddServiceEndpoint(typeof(INotificationService), new NetNamedPipeBinding(), configuration.EndPointAddress);
-            host.Open();
+            try
+            {
+                host.AddServiceEndpoint(typeof(INotificationService), new NetNamedPipeBinding(), configuration.EndPointAddress);
+                host.Open();
+            }
+            catch
+            {
+                host.Abort();
+                throw;
+            }
             logger.LogInfo("Notification Service started. Available in following endpoints");
             foreach (var endpoint in host.Description.Endpoints)
             {
