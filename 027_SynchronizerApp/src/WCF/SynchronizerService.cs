@@ -45,9 +45,12 @@ namespace SynchronizerApp.WCF
             ThrowIf(accountInfo == null, MissingAccountInfo);
             // Requests for any account other than the one signed in are refused as faults.
             ThrowIf(accountInfo.Account != account, InvalidAccount);
-            // Ordinal prefix match, so only the root recorded for the account passes; a path of
-            // another folder sharing that prefix also passes.
+            // Ordinal prefix match, so only the root recorded for the account passes; the prefix
+            // must end at a directory boundary so a sibling folder sharing it does not pass.
             ThrowIf(!filePath.StartsWith(accountInfo.Path), InvalidRoot);
+            ThrowIf(filePath.Length > accountInfo.Path.Length
+                && filePath[accountInfo.Path.Length] != Path.DirectorySeparatorChar
+                && !accountInfo.Path.EndsWith(Path.DirectorySeparatorChar.ToString()), InvalidRoot);
 
             var relativePathStart = accountInfo.Path.Length;
             // The separator left after the root is trimmed so the lookup key is relative, e.g.
@@ -71,9 +74,8 @@ namespace SynchronizerApp.WCF
             ThrowIf(node == null, NotSyncedFile);
 
             var relativePath = syncedNodeRepository.GetRelativeLocalPath(key);
-            // The account info is read a second time here, so the root used may differ from the
-            // one checked above if it changed in between.
-            var absPath = Path.Combine(accountInfoRepository.Read().Path, relativePath);
+            // The root comes from the account info checked above.
+            var absPath = Path.Combine(accountInfo.Path, relativePath);
 
             return new SyncedFile { Account = accountInfo.Account, Key = node.Cloud.Key, Path = absPath };
         }
@@ -98,15 +100,16 @@ namespace SynchronizerApp.WCF
 
         public Profile GetUserData()
         {
-            // No null check here, unlike the lookups: a missing account surfaces as a
-            // NullReferenceException rather than a named fault.
+            // As in the lookups, a missing account surfaces as a named fault.
             var accountInfo = accountInfoRepository.Read();
+            ThrowIf(accountInfo == null, MissingAccountInfo);
             return new Profile { Account = accountInfo.Account, SyncRoot = accountInfo.Path };
         }
 
         public string GetRootFolder()
         {
             var accountInfo = accountInfoRepository.Read();
+            ThrowIf(accountInfo == null, MissingAccountInfo);
             return accountInfo.Path;
         }
 
