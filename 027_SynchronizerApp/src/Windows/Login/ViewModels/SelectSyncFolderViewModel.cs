@@ -187,7 +187,7 @@ namespace SynchronizerApp.Windows.Login.ViewModels
             }
             catch (SystemException)
             {
-                var rootPath = Path.GetPathRoot(SyncFolderPath);
+                var rootPath = syncFolder.GetRoot();
                 var createDirectoryRestricted =
                     string.Format(LocalizersRegistry.Localize("OSS_ErrorCreatingSelectedRootPath"), rootPath);
                 dialogService.ShowErrorNotification(createDirectoryRestricted,
