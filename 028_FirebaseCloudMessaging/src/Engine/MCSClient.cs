@@ -817,7 +817,7 @@ namespace Firebase.Cloud.Messaging.Engine
 
             if (packetInfo.Tag == MCSProtoTag.DataMessageStanzaTag)
             {
-                var dataMessage = new DataMessageStanza((DataMessageStanza)packetInfo.Protobuf);
+                var dataMessage = (DataMessageStanza)packetInfo.Protobuf;
                 var sentMs = dataMessage.Sent;
 
                 Check.Greater(sentMs, 0);
