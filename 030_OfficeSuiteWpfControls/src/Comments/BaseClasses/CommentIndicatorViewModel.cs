@@ -43,9 +43,9 @@ namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
         public CommentIndicatorViewModel(ThreadedCommentsViewModel threadedCommentsVM)
         {
             ThreadedCommentsVM = threadedCommentsVM;
-            // The indicator subscribes to the view model's events and never unsubscribes, so it
-            // stays reachable for as long as that view model lives.
-            ThreadedCommentsVM.PropertyChanged += ThreadedCommentsVM_PropertyChanged;
+            // The indicator listens through a weak event, so the view model does not keep it
+            // reachable.
+            PropertyChangedEventManager.AddHandler(ThreadedCommentsVM, ThreadedCommentsVM_PropertyChanged, string.Empty);
         }
 
         private void ThreadedCommentsVM_PropertyChanged(object? sender, PropertyChangedEventArgs e)
@@ -94,9 +94,13 @@ namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
 
         public override int GetHashCode()
         {
-            // The hash comes from the sequence reference while Equals compares contents, so equal
-            // indicators can have different hashes.
-            return CommentIds?.GetHashCode() ?? 0;
+            // The hash comes from the ids in order, matching Equals.
+            if (CommentIds == null)
+                return 0;
+            var hash = new HashCode();
+            foreach (var id in CommentIds)
+                hash.Add(id);
+            return hash.ToHashCode();
         }
         public bool Equals(CommentIndicatorViewModel other)
         {
