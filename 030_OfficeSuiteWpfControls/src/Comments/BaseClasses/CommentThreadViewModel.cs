@@ -21,6 +21,7 @@ namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
         public CommentThreadViewModel(ThreadedCommentsViewModel threadedCommentsViewModel, string author, string text, int id, DateTime dateTime)
           : base(threadedCommentsViewModel, author, text, id, dateTime, null)
         {
+            replies.CollectionChanged += NotifyNumberOfRepliesChanged;
         }
 
         public ICommand InsertReplyCommand =>
@@ -33,9 +34,8 @@ namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
 
         public int ShowLastXReplies
         {
-            // The change is raised for LastXReplies and not for ShowLastXReplies.
-            // HiddenNumberOfReplies is not re-raised either.
-            get => showLastXReplies; set => SetProperty(ref showLastXReplies, value, nameof(LastXReplies));
+            // The change is raised for ShowLastXReplies, LastXReplies and HiddenNumberOfReplies.
+            get => showLastXReplies; set => SetProperty(ref showLastXReplies, value, () => { NotifyPropertyChanged(nameof(LastXReplies)); NotifyPropertyChanged(nameof(HiddenNumberOfReplies)); });
         }
 
         /// <summary>
@@ -66,9 +66,7 @@ namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
 
                 if (replies != null)
                 {
-                    // The collection created by the field initializer is never hooked up here, so
-                    // its changes raise no count notifications until Replies is set through this
-                    // setter.
+                    // The collection created by the field initializer is hooked up in the constructor.
                     replies.CollectionChanged += NotifyNumberOfRepliesChanged;
                 }
 
