@@ -74,7 +74,12 @@ namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
                     new MiraLor.DelegateCommand(_ =>
                     {
                         // Wraps from the last thread to the first; from -1 it goes to index 0.
-                        // Throws on an empty list.
+                        // Does nothing on an empty list.
+                        if (Threads.Count == 0)
+                        {
+                            return;
+                        }
+
                         SelectedThreadIndex = (SelectedThreadIndex + 1) % Threads.Count;
                     }));
 
@@ -425,6 +430,12 @@ namespace OfficeSuite.Wpf.Controls.Comments.BaseClasses
         private void OnThreadsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             NotifyPropertyChanged(nameof(HasComments));
+
+            if (e.Action == NotifyCollectionChangedAction.Remove)
+            {
+                CommentThreadViewModel selected = Threads.FirstOrDefault(thread => thread.Id == SelectedThreadId);
+                SelectedThreadIndex = selected == null ? -1 : Threads.IndexOf(selected);
+            }
 
             ThreadsChanged?.Invoke(sender, e);
         }
