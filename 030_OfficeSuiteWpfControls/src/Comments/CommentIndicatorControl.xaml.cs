@@ -49,6 +49,7 @@ namespace OfficeSuite.Wpf.Controls.Comments
             // Needed here because the change callback never fires while PointsToMultipleComments
             // stays at its default of false.
             SetupImages();
+            Click -= CommentIndicatorControl_Click;
             Click += CommentIndicatorControl_Click;
         }
 
