@@ -55,11 +55,12 @@ namespace OfficeSuite.Wpf.Controls.Comments
         }
 
         /// <summary>
-        /// Assigns straight to the button once it exists. Otherwise the command is stored for
+        /// Assigns straight to the button once it exists. The command is always stored for
         /// OnApplyTemplate.
         /// </summary>
         public void SetPostCommand(ICommand command)
         {
+            postCommand = command;
             if (postButton != null)
             {
                 postButton.Command = command;
@@ -72,6 +73,7 @@ namespace OfficeSuite.Wpf.Controls.Comments
 
         public void SetDiscardCommand(ICommand command)
         {
+            discardCommand = command;
             if (discardButton != null)
             {
                 discardButton.Command = command;
