@@ -325,8 +325,7 @@ namespace OfficeSuite.Wpf.Controls.Comments
         private EditCommentControlBase? currentlyEditedComment;
         /// <summary>
         /// Assigning a new-reply control sets EditingThreadId and assigning an edit control sets
-        /// EditingCommentId. Only null clears both, so moving from one kind of editor to the other
-        /// leaves the earlier id set.
+        /// EditingCommentId, clearing the other id first. Null clears both.
         /// </summary>
         public EditCommentControlBase? CurrentlyEditedComment
         {
@@ -338,10 +337,12 @@ namespace OfficeSuite.Wpf.Controls.Comments
                 {
                     // SetCurrentValue keeps any two-way binding on these properties in place; a
                     // plain SetValue would replace the binding with a local value.
+                    this.SetCurrentValue(EditingCommentIdProperty, null);
                     this.SetCurrentValue(EditingThreadIdProperty, newReplyControl.Id);
                 }
                 else if (value is EditCommentControl editCommentControl)
                 {
+                    this.SetCurrentValue(EditingThreadIdProperty, null);
                     this.SetCurrentValue(EditingCommentIdProperty, editCommentControl.Id);
                 }
                 else if (value is null)
