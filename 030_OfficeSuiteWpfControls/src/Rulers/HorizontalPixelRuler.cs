@@ -1091,7 +1091,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
             const int size = 8; // must be an even number
             // Converts the position to user units, then to pixels using length over
             // scaleLengthUserUnits.
-            double position = (Double)ValueConverter.Convert(start, typeof(double), null, null) * length / scaleLengthUserUnits;
+            double position = (ValueConverter != null ? (Double)ValueConverter.Convert(start, typeof(double), null, null) : start) * length / scaleLengthUserUnits;
 
             Pen pen = Palette.ThumbBorderPen;
             if (toBeDeleted)
