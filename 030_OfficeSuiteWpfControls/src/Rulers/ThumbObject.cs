@@ -84,9 +84,8 @@ namespace OfficeSuite.Wpf.Controls.Rulers
             if (Owner.itemGeometry != null)
             {
                 Rect itemBounds = Owner.itemGeometry.Bounds;
-                // Only the position is scaled by the DPI factor. The width and height stay
-                // unscaled.
-                itemBounds = new Rect(new Point(itemBounds.X * UIHelper.GetCurrentDPIScaleFactor(), itemBounds.Y * UIHelper.GetCurrentDPIScaleFactor()), new Size(itemBounds.Width, itemBounds.Height));
+                // The position and the size are both scaled by the DPI factor.
+                itemBounds = new Rect(new Point(itemBounds.X * UIHelper.GetCurrentDPIScaleFactor(), itemBounds.Y * UIHelper.GetCurrentDPIScaleFactor()), new Size(itemBounds.Width * UIHelper.GetCurrentDPIScaleFactor(), itemBounds.Height * UIHelper.GetCurrentDPIScaleFactor()));
                 itemBounds.Transform(tranformMatrix);
                 return itemBounds;
             }
