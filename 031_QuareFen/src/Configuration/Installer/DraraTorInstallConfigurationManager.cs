@@ -38,9 +38,12 @@ public class DraraTorInstallConfigurationManager : DefaultInstallConfigurationMa
 
         InstallConfigurationData returnData = CreateConfigurationDataForProduct(modulePair.ProductName, modulePair.RegistryPath);
 
-        // The hierarchical read overwrites returnData. If it fails, the method returns null, not
-        // the result of the previous line.
-        installConfigurationDataSourceFactory.CreateHierarchical(draraTorPair.RegistryPath, modulePair.RegistryPath).TryRead(out returnData);
+        // The hierarchical read replaces returnData only when it succeeds. If it fails, the result of
+        // the previous line is kept.
+        if (installConfigurationDataSourceFactory.CreateHierarchical(draraTorPair.RegistryPath, modulePair.RegistryPath).TryRead(out InstallConfigurationData hierarchicalData))
+        {
+            returnData = hierarchicalData;
+        }
 
         return returnData;
     }
