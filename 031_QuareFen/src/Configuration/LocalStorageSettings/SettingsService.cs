@@ -168,7 +168,7 @@ namespace QuareFen.Configuration.LocalStorageSettings
             {
                 lock (this.syncRoot)
                 {
-                    var utcNowTicks = DateTime.Now.Ticks;
+                    var utcNowTicks = DateTime.UtcNow.Ticks;
                     // Expired buckets are dropped before counting, so the threshold check sees
                     // only writes from the last minute.
                     this.RemoveExpiredEntries(utcNowTicks);
