@@ -83,7 +83,7 @@ namespace OfficeSuite.Mail.Storage.Entities
                 // Worked example: a stored length of 740 gives 740 / 74 = 10 delimiters. Then (740
                 // - 10) / 73 * 54 - 2 = 538, and Ceiling leaves it at 538. The division is done in
                 // double, so partial lines still add a fraction of 54 before rounding up.
-                size = (long)Math.Ceiling((double)(size - delimiters) / chunkSize * contentLineSize - 2);
+                size = Math.Max(0L, (long)Math.Ceiling((double)(size - delimiters) / chunkSize * contentLineSize - 2));
             }
             return size;
         }
