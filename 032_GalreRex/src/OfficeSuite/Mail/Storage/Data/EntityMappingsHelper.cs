@@ -157,9 +157,8 @@ namespace OfficeSuite.Mail.Storage.Data
             entity.ContentLength = (record["ContentLength"] == System.DBNull.Value) ? (int?)null : (int)(long)record["ContentLength"];
             entity.ContentLocation = record["ContentLocation"] != System.DBNull.Value ? (string)record["ContentLocation"] : null;
             entity.ContentId = record["ContentId"] != System.DBNull.Value ? (string)record["ContentId"] : null;
-            // There is no DBNull check here, so a NULL SummaryId throws even though the property
-            // is nullable.
-            entity.SummaryId = (int?)(long)record["SummaryId"];
+            // A NULL SummaryId is mapped to null, matching the nullable property.
+            entity.SummaryId = (record["SummaryId"] == System.DBNull.Value) ? (int?)null : (int)(long)record["SummaryId"];
             ResetNewAndDirtyProperties(entity);
         }
 
