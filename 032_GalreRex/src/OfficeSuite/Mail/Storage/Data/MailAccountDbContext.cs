@@ -171,10 +171,10 @@ internal class MailAccountDbContext : DataContext, IMailAccountDbContext
 
     public void ExecuteWalCheckpoint()
     {
-        // REFRESH checkpoint of the write-ahead log, run through the normal write path.
-        Write(executionContext =>
+        // TRUNCATE checkpoint of the write-ahead log, run outside a transaction.
+        WriteNoTransaction(executionContext =>
         {
-            using (DataCommand command = CreateCommand(executionContext, "PRAGMA wal_checkpoint(REFRESH);", 0))
+            using (DataCommand command = CreateCommand(executionContext, "PRAGMA wal_checkpoint(TRUNCATE);", 0))
             {
                 executionContext.ExecuteNonQuery(command);
             }
