@@ -85,13 +85,13 @@ namespace OfficeSuite.Mail.Storage.Data
         #region Public Methods
 
         /// <summary>
-        /// Routes through the query overload, which may also raise a Deleted event; this overload
-        /// then raises a second one for the same entity.
+        /// Deletes the row through the base query delete, which raises no event; this overload
+        /// then raises the one Deleted event for the entity.
         /// </summary>
         public override void Delete(MailMessageSummary entity)
         {
             Query<MailMessageSummary> query = new Query<MailMessageSummary>().Where(x => x.Id == entity.Id);
-            this.Delete(query);
+            base.Delete(query);
 
             this.mailMessagesObserver.OnNext(new MailMessagesEventArgs { EventType = MailMessageEventType.Deleted, Messages = new[] { entity } });
         }
