@@ -56,7 +56,7 @@ public class ImmutableMailMessageSummary : IThreadable, IHasUid
 				// Reuses the References array itself when nothing has to be added.
 				relatedMessageIds = References;
 
-				bool addInReplyTo = InReplyTo != null, addMessageId = MessageId != null;
+				bool addInReplyTo = !string.IsNullOrEmpty(InReplyTo), addMessageId = !string.IsNullOrEmpty(MessageId);
 				for(int i = 0; i < References.Length; i++)
 				{
 					// The comparison ignores case, so an in-reply-to id that is already in
