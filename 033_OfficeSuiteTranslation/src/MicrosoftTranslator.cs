@@ -133,8 +133,8 @@ namespace OfficeSuite.Translation
                 {
                     // Any status other than Succeeded is logged through Error, including statuses
                     // that may carry no error details.
-                    Log.WriteRelease(TagName, $"Error Code: {document.Error.Code}");
-                    Log.WriteRelease(TagName, $"Message: {document.Error.Message}");
+                    Log.WriteRelease(TagName, $"Error Code: {document.Error?.Code}");
+                    Log.WriteRelease(TagName, $"Message: {document.Error?.Message}");
                 }
             }
         }
@@ -228,16 +228,16 @@ namespace OfficeSuite.Translation
                         progressFrom0To1, 0.75f, 0.95f, TimeSpan.FromSeconds(1.5), 5);
                 }
 
-                // A Failed status throws here, while the finally block still deletes both
+                // Any status other than Succeeded throws here, while the finally block still deletes both
                 // containers.
-                if (translateOp.Status == DocumentTranslationStatus.Failed)
+                if (translateOp.Status != DocumentTranslationStatus.Succeeded)
                 {
                     var errorCodeAndMessage = await GetDocumentErrorCodeAndMessage(translateOp);
                     throw new TranslationError(TranslationErrorReason.ServerError, errorCodeAndMessage);
                 }
 
-                // This is reached for any status other than Failed, including ones where no
-                // download happened, and it still returns destinationFile.
+                // This is reached only for a Succeeded status, after the download, and it
+                // returns destinationFile.
                 var translatedFile = destinationFile;
                 int chargedCharacters = await GetChargedCharacters(translateOp);
                 return new DocumentTranslationResult(translatedFile, chargedCharacters);
@@ -266,12 +266,12 @@ namespace OfficeSuite.Translation
             var stringResult = await rawResult.Content.ReadAsStringAsync();
             var response = JsonConvert.DeserializeObject<MicrosftSupportedLanguages>(stringResult);
 
-            _supportedLanguages = new Dictionary<string, SupportedLanguage>();
+            var languages = new Dictionary<string, SupportedLanguage>();
             foreach(var pair in response.LangTwoLetterCodeToLangInfoMap)
             {
                 // Keys are lowercased; if two keys differ only by case, Add throws
                 // ArgumentException.
-                _supportedLanguages.Add(pair.Key.ToLower(), new SupportedLanguage
+                languages.Add(pair.Key.ToLower(), new SupportedLanguage
                 {
                     ISOCode = pair.Key.ToLower(),
                     LanguageNameInEnglish = pair.Value.LanguageNameInEnglish,
@@ -281,7 +281,8 @@ namespace OfficeSuite.Translation
                 });
             }
 
-            return _supportedLanguages;
+            _supportedLanguages = languages;
+            return languages;
         }
     }
 }
