@@ -105,10 +105,8 @@ namespace GalreRex.Framework.Wpf.Behaviors
             var settings = new CalloutSettings();
             ConfigureSettings(settings);
             calloutService.PreparePopup(settings, AssociatedObject);
-            // Not awaited, so the returned task is always already completed.
-            calloutService.TryShowPopup();
-
-            return Task.CompletedTask;
+            // Returned, so the dispatcher callback awaits it and any failure surfaces there.
+            return calloutService.TryShowPopup();
         }
 
         /// <summary>
