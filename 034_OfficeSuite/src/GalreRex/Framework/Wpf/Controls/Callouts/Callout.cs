@@ -238,6 +238,11 @@ namespace GalreRex.Framework.Wpf.Controls.Callouts
         /// </summary>
         protected virtual Geometry GetArrowGeometry()
         {
+            if (container == null)
+            {
+                return null;
+            }
+
             var figures = new PathGeometry();
 
             double width = container.ActualWidth;
