@@ -382,7 +382,7 @@ namespace GalreRex.Framework.Wpf.Controls
 
         private ThumbData[] CreateThumbs()
         {
-            var thumbCount = LayoutPartsDefinitions.Count - 1;
+            var thumbCount = Math.Max(0, LayoutPartsDefinitions.Count - 1);
             var thumbPairs = new ThumbData[thumbCount];
 
             for (var i = 0; i < thumbCount; i++)
