@@ -13,6 +13,8 @@ public class AutoRepositionPopupBehavior : Behavior<Popup>
 {
     private const int WM_MOVING = 0x0216;
 
+    private HwndSource? _source;
+
     private DependencyObject GetTopmostParent(DependencyObject element)
     {
         var target = element;
@@ -36,15 +38,23 @@ public class AutoRepositionPopupBehavior : Behavior<Popup>
 
         AssociatedObject.Loaded += (_, _) =>
         {
-            // The hook is added on each Loaded, so a popup loaded several times adds several
-            // hooks. A null placement target finds no window and adds none.
-            if (GetTopmostParent(AssociatedObject.PlacementTarget) is Window parent)
+            // The hook from an earlier Loaded is removed first, so a popup loaded several times
+            // keeps a single hook. A null placement target finds no window and adds none.
+            if (AssociatedObject is not null && GetTopmostParent(AssociatedObject.PlacementTarget) is Window parent)
             {
                 var parentWindowInteropHelper = new WindowInteropHelper(parent);
-                var source = HwndSource.FromHwnd(parentWindowInteropHelper.Handle);
-                source?.AddHook(HwndMessageHook);
+                _source?.RemoveHook(HwndMessageHook);
+                _source = HwndSource.FromHwnd(parentWindowInteropHelper.Handle);
+                _source?.AddHook(HwndMessageHook);
             }
         };
+    }
+
+    protected override void OnDetaching()
+    {
+        _source?.RemoveHook(HwndMessageHook);
+        _source = null;
+        base.OnDetaching();
     }
 
     private IntPtr HwndMessageHook(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam, ref bool bHandled)
@@ -64,6 +74,10 @@ public class AutoRepositionPopupBehavior : Behavior<Popup>
     /// </summary>
     public void Update()
     {
+        if (AssociatedObject is null)
+        {
+            return;
+        }
         var current = AssociatedObject.Placement;
         AssociatedObject.Placement = PlacementMode.Relative;
         AssociatedObject.Placement = current;
