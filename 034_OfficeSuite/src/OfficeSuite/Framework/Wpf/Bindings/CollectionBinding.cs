@@ -72,6 +72,7 @@ namespace OfficeSuite.Framework.Wpf.Bindings
 
 				var oldItems = bindedSource;
 				bindedSource = CollectionGetter(Source);
+				var newItems = bindedSource;
 
 				// Items of the replaced collection are reported removed before those of the new
 				// one are reported added.
@@ -82,11 +83,11 @@ namespace OfficeSuite.Framework.Wpf.Bindings
 						Notify(oldItems, OnItemsRemoved);
 					}
 
-					Notify(bindedSource, OnItemsAdded);
+					Notify(newItems, OnItemsAdded);
 
-					if (bindedSource != null)
+					if (newItems != null && ReferenceEquals(newItems, bindedSource))
 					{
-						WeakEventManager<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>.AddHandler(bindedSource, nameof(INotifyCollectionChanged.CollectionChanged), OnCollectionChange);
+						WeakEventManager<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>.AddHandler(newItems, nameof(INotifyCollectionChanged.CollectionChanged), OnCollectionChange);
 					}
 				};
 
@@ -151,7 +152,14 @@ namespace OfficeSuite.Framework.Wpf.Bindings
 		public IBinding OnAdd(Action<IEnumerable<TProperty>> onAdded)
 		{
 			// Replaces the delegate given at construction.
+			var addedWasUnset = OnItemsAdded == null;
 			OnItemsAdded = onAdded;
+			// Items already in the collection were not reported at construction; report them now.
+			// In async mode the queued first report reads the delegate when it runs and reports them.
+			if (addedWasUnset && !Async)
+			{
+				Notify(bindedSource, OnItemsAdded);
+			}
 			return this;
 		}
 
