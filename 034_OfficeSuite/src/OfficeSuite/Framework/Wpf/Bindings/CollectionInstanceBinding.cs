@@ -120,7 +120,13 @@ internal class CollectionInstanceBinding<TProperty, TCollection> : ICollectionAd
     /// </summary>
     public IBinding OnAdd(Action<IEnumerable<TProperty>> onAdded)
     {
+        var addedWasUnset = OnItemsAdded is null;
         OnItemsAdded = onAdded;
+        if (addedWasUnset)
+        {
+            // Items already in the collection were not reported at construction; report them now.
+            Notify(bindedSource, OnItemsAdded);
+        }
         return this;
     }
 
