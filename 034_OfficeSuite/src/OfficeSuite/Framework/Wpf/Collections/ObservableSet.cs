@@ -38,7 +38,7 @@ namespace OfficeSuite.Framework.Wpf.Collections
 
 		protected override void SetItem(int index, T item)
 		{
-			var indexOfSameItem = IndexOf(item);
+			var indexOfSameItem = this.ToList().FindIndex(x => EqualityComparer.Equals(x, item));
 			if (indexOfSameItem >= 0 && indexOfSameItem != index)
 			{
 				throw new ArgumentException(nameof(item));
@@ -55,10 +55,10 @@ namespace OfficeSuite.Framework.Wpf.Collections
 		{
 			var updated = false;
 
-			var existingItem = this.FirstOrDefault(x => EqualityComparer.Equals(x, item));
-			if (existingItem != null)
+			var existingIndex = this.ToList().FindIndex(x => EqualityComparer.Equals(x, item));
+			if (existingIndex >= 0)
 			{
-				var index = IndexOf(existingItem);
+				var index = existingIndex;
 				if (index >= 0)
 				{
 					base.SetItem(index, item);
