@@ -37,9 +37,11 @@ namespace OfficeSuite.Framework.Wpf.Collections
 		{
 			var sortedItemsList = sortedItems.ToList();
 
-			foreach (var item in sortedItemsList)
+			for (int i = 0; i < sortedItemsList.Count; i++)
 			{
-				Move(IndexOf(item), sortedItemsList.IndexOf(item));
+				int oldIndex = i;
+				while (!EqualityComparer<T>.Default.Equals(Items[oldIndex], sortedItemsList[i])) oldIndex++;
+				Move(oldIndex, i);
 			}
 		}
 
