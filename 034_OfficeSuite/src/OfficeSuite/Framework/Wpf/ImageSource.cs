@@ -19,8 +19,9 @@ namespace OfficeSuite.Framework.Wpf
             if (ImageLoader != null)
             {
                 // Right-to-left uses the mirrored asset, so "arrow" becomes "arrow_rtl".
-                if (FlowDirection == FlowDirection.RightToLeft) Name = Name + "_rtl";
-                return ImageLoader.LoadImage(Name);
+                var name = Name;
+                if (FlowDirection == FlowDirection.RightToLeft) name = name + "_rtl";
+                return ImageLoader.LoadImage(name);
             }
 
             // Without a loader the markup yields no image.
