@@ -137,7 +137,11 @@ public abstract class ValidatableBase : BindableBase, INotifyDataErrorInfo
     {
         var propertyNames = errors.Keys.ToList();
         errors.Clear();
-        propertyNames.ForEach(RaisePropertyChanged);
+        propertyNames.ForEach(name =>
+        {
+            RaisePropertyChanged(name);
+            RaiseErrorsChanged(name);
+        });
     }
 
     private void SetErrors(string propertyName, IEnumerable<ValidationResult> validationResults)
