@@ -138,6 +138,11 @@ public sealed class Validation : IValidation
             // errors.
             validatable.RaisePropertyChanged(propertyName);
         }
+
+        if (propertyNames.Count > 0)
+        {
+            validatable.RaisePropertyChanged(nameof(HasErrors));
+        }
     }
 
     private void SetErrors(string propertyName, IEnumerable<ValidationResult> validationResults)
