@@ -57,7 +57,7 @@ namespace QuareFen.Authorization.BrivoViaApi
                 server = await HttpServer.StartServerAsync(cancellationToken);
                 // Closing the listener on cancellation makes a pending GetContextAsync throw
                 // ObjectDisposedException, which the catch below turns into TaskCanceledException.
-                cancellationToken.Register(() =>
+                using var registration = cancellationToken.Register(() =>
                 {
                     server.Close();
                 });
