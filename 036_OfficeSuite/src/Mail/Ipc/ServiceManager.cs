@@ -11,8 +11,13 @@ namespace OfficeSuite.Mail.Ipc {
 
         public void StartService(IService service, Type serviceType, string serviceAddress) {
             ServiceHost serviceHost = new ServiceHost(service, BaseAddress);
-            serviceHost.AddServiceEndpoint(serviceType, new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), serviceAddress);
-            serviceHost.Open();
+            try {
+                serviceHost.AddServiceEndpoint(serviceType, new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), serviceAddress);
+                serviceHost.Open();
+            } catch {
+                serviceHost.Abort();
+                throw;
+            }
             serviceHosts.Add(serviceHost);
         }
 
