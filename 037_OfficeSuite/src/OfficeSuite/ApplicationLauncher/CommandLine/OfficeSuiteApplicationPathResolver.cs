@@ -47,7 +47,7 @@ namespace OfficeSuite.ApplicationLauncher.CommandLine
             {
                 throw new InvalidOperationException("Unsupported application type.");
             }
-            return GetFullPath(exeFileName);
+            return GetFullPath(exeFileName.Trim());
         }
 
         /// <summary>
