@@ -31,13 +31,11 @@ namespace TextEditing {
                 } finally { 
                     ShapeEditorChangeLock.Release();
                 }
-                if (callback.isDrawingCanceled()) {
-                    apply = false;
-                }
+                apply = !callback.isDrawingCanceled();
             }
             // onEnd is always called, cancelled or not.
             callback.onEnd();
-            // Always false in this code.
+            // True only when the change ran and was not cancelled.
             return apply;
         }
     }
