@@ -256,6 +256,11 @@ namespace QuareFen.Wpf.Controls.Callouts
 
         protected virtual Geometry GetArrowGeometry()
         {
+            if (container == null)
+            {
+                return null;
+            }
+
             var geometry = new PathGeometry();
 
             var containerWidth = container.ActualWidth;
