@@ -96,10 +96,11 @@ namespace GalreRex.Framework.Wpf.Controls.Callouts
         /// </summary>
         private readonly SimplePriorityQueue<PendingPopup, InfoCalloutPriority> pendingPopups = new SimplePriorityQueue<PendingPopup, InfoCalloutPriority>(false);
         /// <summary>
-        /// Set from ShowPopup until the Closed handler clears it, including while waiting for a
-        /// minimized window, so the slot stays taken.
+        /// Set from ShowPopup until the Closed handler or a cancelled minimized wait clears it,
+        /// including while waiting for a minimized window, so the slot stays taken.
         /// </summary>
         private CalloutPopup activePopup;
+        private Action cancelDeferredOpen;
         private readonly ILogger logger;
 
         public InfoCalloutService(IInfoPopupSettingsService infoPopupSettingsService, ILogger logger)
@@ -195,17 +196,34 @@ namespace GalreRex.Framework.Wpf.Controls.Callouts
                 if (placementWindow.WindowState == WindowState.Minimized)
                 {
                     EventHandler stateChangedHandler = null;
+                    EventHandler windowClosedHandler = null;
+                    Action cancel = null;
+                    cancel = () =>
+                    {
+                        placementWindow.StateChanged -= stateChangedHandler;
+                        placementWindow.Closed -= windowClosedHandler;
+                        if (cancelDeferredOpen == cancel)
+                            cancelDeferredOpen = null;
+                        if (activePopup == calloutPopup)
+                            activePopup = null;
+                    };
+                    cancelDeferredOpen = cancel;
+                    windowClosedHandler = (sender, _args) => cancel();
                     stateChangedHandler = (sender, _args) =>
                     {
                         if (activePopup != null && sender is Window window && window.WindowState != WindowState.Minimized)
                         {
                             placementWindow.StateChanged -= stateChangedHandler;
+                            placementWindow.Closed -= windowClosedHandler;
+                            if (cancelDeferredOpen == cancel)
+                                cancelDeferredOpen = null;
                             calloutPopup.IsOpen = true;
                             // Closed is hooked only once the popup has really opened.
                             calloutPopup.Closed += CalloutPopup_Closed;
                         }
                     };
                     placementWindow.StateChanged += stateChangedHandler;
+                    placementWindow.Closed += windowClosedHandler;
                 }
                 else
                 {
@@ -257,7 +275,11 @@ namespace GalreRex.Framework.Wpf.Controls.Callouts
         /// </summary>
         public void CloseAll()
         {
-            if (activePopup != null)
+            if (cancelDeferredOpen != null)
+            {
+                cancelDeferredOpen();
+            }
+            else if (activePopup != null)
             {
                 activePopup.IsOpen = false;
             }
