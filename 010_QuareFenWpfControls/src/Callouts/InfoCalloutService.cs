@@ -27,6 +27,7 @@ public class InfoCalloutService : IInfoCalloutService, ICalloutService<InfoCallo
         new SimplePriorityQueue<PendingPopup, InfoCalloutPriority>(false);
 
     private CalloutPopup activePopup;
+    private Action cancelDeferredOpen;
     private bool popupsEnabled;
 
     public InfoCalloutService(IInfoPopupSettingsService infoPopupSettingsService, ILogger logger)
@@ -111,7 +112,11 @@ public class InfoCalloutService : IInfoCalloutService, ICalloutService<InfoCallo
     /// </summary>
     public void CloseAll()
     {
-        if (activePopup != null)
+        if (cancelDeferredOpen != null)
+        {
+            cancelDeferredOpen();
+        }
+        else if (activePopup != null)
         {
             activePopup.IsOpen = false;
         }
@@ -169,7 +174,7 @@ public class InfoCalloutService : IInfoCalloutService, ICalloutService<InfoCallo
                         {
                             if (window.WindowState != WindowState.Minimized)
                             {
-                                placementWindow.StateChanged -= OnWindowStateChanged;
+                                StopWaiting();
 
                                 CalloutShow();
                             }
@@ -177,7 +182,29 @@ public class InfoCalloutService : IInfoCalloutService, ICalloutService<InfoCallo
                     }
                 }
 
+                // Closing the window, or CloseAll, while it is still minimized gives the slot
+                // back, so later popups can show.
+                void CancelDeferredOpen()
+                {
+                    StopWaiting();
+                    if (activePopup == calloutPopup)
+                    {
+                        activePopup = null;
+                    }
+                }
+
+                void StopWaiting()
+                {
+                    placementWindow.StateChanged -= OnWindowStateChanged;
+                    placementWindow.Closed -= OnWindowClosed;
+                    cancelDeferredOpen = null;
+                }
+
+                void OnWindowClosed(object sender, EventArgs e) => CancelDeferredOpen();
+
+                cancelDeferredOpen = CancelDeferredOpen;
                 placementWindow.StateChanged += OnWindowStateChanged;
+                placementWindow.Closed += OnWindowClosed;
             }
         }
 
