@@ -138,6 +138,10 @@ namespace QuareFen.Wpf.Controls.Callouts
 
         public void CloseAll()
         {
+            // A popup still waiting for its minimized window is given up, not left to open on
+            // restore.
+            cancelDeferredOpen?.Invoke();
+
             if (activePopupState != null)
             {
                 // Only the active popup is closed; queued popups stay queued and may show
@@ -173,7 +177,9 @@ namespace QuareFen.Wpf.Controls.Callouts
 
                 // A minimized window keeps its content hidden, so Loaded would not fire; opening
                 // is deferred until the window state changes.
+                cancelDeferredOpen = CancelDeferredOpen;
                 placementWindow.StateChanged += PlacementTargetWindow_StateChanged;
+                placementWindow.Closed += PlacementTargetWindow_Closed;
             }
 
             return;
@@ -187,12 +193,37 @@ namespace QuareFen.Wpf.Controls.Callouts
                     {
                         // Unsubscribes on the first non-minimized state so the popup is opened
                         // once only.
-                        placementWindow.StateChanged -= PlacementTargetWindow_StateChanged;
+                        StopWaiting();
 
                         InvokePopupShown();
                     }
                 }
             }
+
+            // Closing the window, or CloseAll, while it is still minimized gives the slot back,
+            // so later popups can show.
+            void CancelDeferredOpen()
+            {
+                StopWaiting();
+                if (activePopupState?.Popup == calloutPopup)
+                {
+                    calloutPopup.Loaded -= CalloutPopup_Loaded;
+                    calloutPopup.Unloaded -= CalloutPopup_Unloaded;
+                    activePopupState = null;
+                }
+            }
+
+            void StopWaiting()
+            {
+                placementWindow.StateChanged -= PlacementTargetWindow_StateChanged;
+                placementWindow.Closed -= PlacementTargetWindow_Closed;
+                if (cancelDeferredOpen == (Action)CancelDeferredOpen)
+                {
+                    cancelDeferredOpen = null;
+                }
+            }
+
+            void PlacementTargetWindow_Closed(object? sender, EventArgs e) => CancelDeferredOpen();
 
             void InvokePopupShown()
             {
@@ -308,6 +339,7 @@ namespace QuareFen.Wpf.Controls.Callouts
 
         private readonly ILogger logger;
         private ActivePopupState? activePopupState;
+        private Action? cancelDeferredOpen;
         private bool popupsEnabled;
         /// <summary>
         /// Ordered by PendingPopupPriority, so lower enum values are served first.
