@@ -24,7 +24,7 @@ namespace QuareFen.Authorization.BrivoViaApi
 
                 // Closing the server on cancellation makes the pending context wait throw
                 // ObjectDisposedException, which the catch turns into TaskCanceledException.
-                cancelationToken.Register(() =>
+                using var registration = cancelationToken.Register(() =>
                 {
                     server.Close();
                 });
