@@ -32,7 +32,7 @@ namespace MiraLor.BrivoVia.BrivoViaApi
 
                 // Closing the listener makes the pending GetContextAsync throw
                 // ObjectDisposedException, and that is mapped to cancellation below.
-                cancelationToken.Register(() => { server.Close(); });
+                using var registration = cancelationToken.Register(() => { server.Close(); });
 
                 string redirectUrl = server.GetAddress();
                 await StartWebBrowser(redirectUrl, triggeredBy);
