@@ -38,8 +38,16 @@ namespace OfficeSuite.Ipc
 
         private void AddServiceEndpoint(ServiceHost serviceHost, Type implementedContract, string serviceAddress)
         {
-            serviceHost.AddServiceEndpoint(implementedContract, new UnboundedNetNamedBinding(), serviceAddress);
-            serviceHost.Open();
+            try
+            {
+                serviceHost.AddServiceEndpoint(implementedContract, new UnboundedNetNamedBinding(), serviceAddress);
+                serviceHost.Open();
+            }
+            catch
+            {
+                serviceHost.Abort();
+                throw;
+            }
             this.serviceHosts.Add(serviceHost);
         }
 
