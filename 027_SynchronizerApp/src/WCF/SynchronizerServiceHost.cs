@@ -32,8 +32,16 @@ namespace SynchronizerApp.WCF
 
             host = new ServiceHost(singletonInstance, new Uri(configuration.BaseAddress));
             // Named pipes only, so the endpoint is reachable by processes on this machine.
-            host.AddServiceEndpoint(typeof(ITelreZoService), new NetNamedPipeBinding(), configuration.EndPointAddress);
-            host.Open();
+            try
+            {
+                host.AddServiceEndpoint(typeof(ITelreZoService), new NetNamedPipeBinding(), configuration.EndPointAddress);
+                host.Open();
+            }
+            catch
+            {
+                host.Abort();
+                throw;
+            }
 
             logger.LogInfo("Notification Service started. Available in following endpoints");
             foreach (var endpoint in host.Description.Endpoints)
