@@ -36,7 +36,7 @@ namespace TelreZo.ShellExtensions.ContextMenu
                 client.Close();
                 // Case-insensitive prefix test, so the menu shows if at least one selected item
                 // lies outside the root folder.
-                return SelectedItemPaths.Any(x => !x.ToLower().StartsWith(rootFolder.ToLower()));
+                return SelectedItemPaths.Any(x => !PathIsInsideFolder(x, rootFolder));
             }
             catch (Exception)
             {
@@ -140,7 +140,7 @@ namespace TelreZo.ShellExtensions.ContextMenu
                 var fileInfo = new FileInfo(path);
                 // Items already under the root folder are skipped by the same prefix test the menu
                 // uses.
-                if (!fileInfo.FullName.ToLower().StartsWith(rootFolder.ToLower()))
+                if (!PathIsInsideFolder(fileInfo.FullName, rootFolder))
                 {
                     var destinationPath = Path.Combine(rootFolder, fileInfo.Name);
                     try
@@ -181,6 +181,13 @@ namespace TelreZo.ShellExtensions.ContextMenu
             // with spaces intact.
             var arg = "/select, \"" + path + "\"";
             System.Diagnostics.Process.Start("explorer.exe", arg);
+        }
+
+        private static bool PathIsInsideFolder(string path, string folder)
+        {
+            var root = folder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            return path.Equals(root, StringComparison.OrdinalIgnoreCase)
+                || path.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
         }
     }
 }
