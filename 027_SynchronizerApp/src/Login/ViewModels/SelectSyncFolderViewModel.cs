@@ -226,8 +226,8 @@ public class SelectSyncFolderViewModel : WizardStepViewModel
                 }
                 catch (SystemException ex)
                 {
-                    string drive = Path.GetPathRoot(SyncFolderPath);
-                    string message = string.Format(DriveStrings.OSS_ErrorCreatingSelectedRootPath, drive);
+                    string rootPath = syncFolder.GetRoot();
+                    string message = string.Format(DriveStrings.OSS_ErrorCreatingSelectedRootPath, rootPath);
                     dialogService.ShowErrorNotification(message, DriveStrings.OSS_MessageBoxTitle);
                     stepTransition.GoToState("SetupSyncFolder");
 
