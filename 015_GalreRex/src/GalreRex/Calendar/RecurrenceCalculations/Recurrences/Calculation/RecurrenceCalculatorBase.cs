@@ -80,12 +80,12 @@ abstract class RecurrenceCalculatorBase<TResult> : IRecurrenceCalculator<TResult
                     long ticksDiff = GetStartTimeZoneDifference(oiTicks, info.InitialStartOffset, info.StartTimeZone);
                     ticks = checked(oiTicks - ticksDiff);
 
-                    // When the end zone differs, the duration is adjusted by that zone's offset
-                    // change together with the start shift.
+                    // When the end zone differs, the duration is shortened by that zone's offset
+                    // change less the start shift.
                     if (info.Pattern.StartTimeZone != info.Pattern.EndTimeZone)
                     {
-                        long endTicksDiff = info.EndTimeZone.GetUtcOffsetTicks(oiTicks + info.Pattern.Duration.Ticks) - info.InitialEndOffset + ticksDiff;
-                        occurrenceDuration = info.Pattern.Duration.Add(TimeSpan.FromTicks(endTicksDiff));
+                        long endTicksDiff = info.EndTimeZone.GetUtcOffsetTicks(oiTicks + info.Pattern.Duration.Ticks) - info.InitialEndOffset - ticksDiff;
+                        occurrenceDuration = info.Pattern.Duration.Subtract(TimeSpan.FromTicks(endTicksDiff));
                     }
                 }
                 catch (OverflowException)
