@@ -2733,10 +2733,11 @@ namespace PDFCommon
         MSWindow.ShowErrorForException((Window) this, ex);
         return;
       }
+      this.mRollbackStateId = this.Document.CurrentStateId;
       this.Model.SetSigningParams(serverUri);
       // Saving with the timestamp server set performs the timestamping. On cancel or fault, the
-      // document rolls back to mRollbackStateId and the signing parameters are cleared. This
-      // method does not set that state id itself.
+      // document rolls back to mRollbackStateId, read above, and the signing parameters are
+      // cleared.
       new FileSaver((MSWindow) this).GetSaveTask().ContinueWith((Action<Task>) (saveTask =>
       {
         if (saveTask.IsCanceled || saveTask.IsFaulted)
