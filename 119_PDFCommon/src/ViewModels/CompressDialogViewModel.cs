@@ -175,7 +175,7 @@ namespace PDFCommon.ViewModels
                 // baseline is never below the file on disk.
                 if (pdfDocumentViewModel.IsModified)
                 {
-                    long length = await pdfDocumentViewModel.Document.CalcSizeAsync(pdfDocumentViewModel.TempDir, cancellationTokenSource.Token, null, compressionOptions);
+                    long length = await pdfDocumentViewModel.Document.CalcSizeAsync(pdfDocumentViewModel.TempDir, cancellationTokenSource.Token, null, null);
                     if (length > FileSize)
                     {
                         FileSize = length;
