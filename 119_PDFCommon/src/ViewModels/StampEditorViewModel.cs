@@ -159,7 +159,7 @@ namespace PDFCommon.ViewModels
                 {
                     // X Mark or Check Mark stamps are Specific Markers and are doings drawing
                     // without altering their color.
-                    if (isCustomStamp && StampId != XMarkId && StampId != CheckMarkId)
+                    if (IsQuickSignatureStamp)
                         Editor.Color = (Color)System.Windows.Media.ColorConverter.ConvertFromString("#FF0000B0");
                     else
                         Drawing = null;
