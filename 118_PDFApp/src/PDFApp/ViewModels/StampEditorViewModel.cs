@@ -151,7 +151,7 @@ namespace PDFApp.ViewModels
                     // Clearing the colour of a custom stamp applies a fixed default colour; for
                     // built-in marks the drawing is dropped and rebuilt so its original colours
                     // come back.
-                    if (this.isCustomStamp == true && StampId != XMarkId && StampId != CheckMarkId)
+                    if (StampId != null && StampId != XMarkId && StampId != CheckMarkId)
                     {
                         Editor.Color = (Color)ColorConverter.ConvertFromString("#FF0000B0");  
                     }
