@@ -1237,7 +1237,7 @@ namespace WordApp
             // Compute figure values
             int thumbSize = 8;
             // Twips to pixels: converted position times pixel length over scale length.
-            double pos = (double)(ValueConverter.Convert(start, typeof(double), null, null)) * length /
+            double pos = (ValueConverter != null ? (double)(ValueConverter.Convert(start, typeof(double), null, null)) : start) * length /
                 scaleLengthUserUnits;
 
             Pen borderPen = PixelRuler.ThumbBorderPen;
