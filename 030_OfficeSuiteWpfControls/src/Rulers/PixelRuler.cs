@@ -582,6 +582,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
 
         private void PixelRuler_Loaded(object sender, RoutedEventArgs e)
         {
+            this.MouseDoubleClick -= PixelRuler_MouseDoubleClick;
             this.MouseDoubleClick += PixelRuler_MouseDoubleClick;
             MiraLor.MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
             MiraLor.MeasureUnitsManager.MeasureUnitChanged += MeasureUnitsManager_MeasureUnitChanged;
@@ -888,7 +889,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
         /// <summary>
         /// Applies a pixel drag delta to the tracked thumb. The delta is scaled by ScaleLength +
         /// BalloonPaneWidth, the same span Length covers. positionInModel advances before
-        /// updateAction decides, so it moves even when the update is rejected.
+        /// updateAction decides and is restored when the update is rejected.
         /// </summary>
         private bool MoveThumb(ThumbObject trackingObj, double delta)
         {
@@ -897,6 +898,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                 // Example: delta 8 pixels, Length 800 and scale span 16000 give a model change of
                 // 160.
                 var newValue = delta / Length * (ScaleLength + BalloonPaneWidth);
+                var oldPosition = TrackingThumb.positionInModel;
                 TrackingThumb.positionInModel += new quarefen.MeasureTypes.Twips(Convert.ToInt32(newValue));
 
                 // A false result means the move was rejected, for example a margin would fall
@@ -907,6 +909,8 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                     InvalidateVisual();
                     return true;
                 }
+
+                TrackingThumb.positionInModel = oldPosition;
             }
 
             return false;
@@ -1572,7 +1576,8 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                 }
 
                 // Table border thumbs are only drawn here for the vertical ruler; a horizontal
-                // ruler is expected to handle them in a derived class.
+                // ruler is expected to handle them in a derived class. Without a table no border
+                // thumb keeps a geometry, so none can be hit.
                 if (HasTable && IsVertical)
                 {
                     int thumbInd = 0;
@@ -1591,6 +1596,13 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                     for (int i = thumbInd; i < ThumbItems[RulerThumbTypes.TableBorders].Count; i++)
                     {
                         ThumbItems[RulerThumbTypes.TableBorders][i].itemGeometry = null;
+                    }
+                }
+                else if (!HasTable)
+                {
+                    foreach (var border in ThumbItems[RulerThumbTypes.TableBorders])
+                    {
+                        border.itemGeometry = null;
                     }
                 }
             }
