@@ -58,6 +58,7 @@ namespace WordApp
 
         void PixelRuler_Loaded(object sender, RoutedEventArgs e)
         {
+            this.MouseDoubleClick -= PixelRuler_MouseDoubleClick;
             this.MouseDoubleClick += PixelRuler_MouseDoubleClick;
             MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
             MeasureUnitsManager.MeasureUnitChanged += MeasureUnitsManager_MeasureUnitChanged;
