@@ -118,6 +118,10 @@ namespace OfficeSuite.Tests.Calendar
             var pattern = new DailyPattern { Start = Utc(2024, 3, 30, 8), Interval = 1, StartTimeZone = "Europe/Berlin", EndTimeZone = "Europe/Berlin", OccurrencesCount = 3 };
 
             Assert.Equal(new[] { Utc(2024, 3, 30, 8), Utc(2024, 3, 31, 7), Utc(2024, 4, 1, 7) }, Starts(pattern));
+
+            // Ending at 09:00 in London, which moves to summer time the same night, the 31st's hour is still 07:00-08:00 UTC.
+            var twoZones = new DailyPattern { Start = Utc(2024, 3, 30, 8), Interval = 1, Duration = TimeSpan.FromHours(1), StartTimeZone = "Europe/Berlin", EndTimeZone = "Europe/London", OccurrencesCount = 2 };
+            Assert.Equal(Utc(2024, 3, 31, 8), Factory.CreateRecurrence(twoZones).Last().End);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using OfficeSuite.Mail.QueryLanguage;
+using OfficeSuite.Mail.QueryLanguage.Utils;
 using Xunit;
 using MailVisitor = OfficeSuite.Mail.QueryLanguage.Mail.SqlQueryVisitor;
 
@@ -41,6 +42,11 @@ namespace OfficeSuite.Tests.Mail
                 Mail("NOT read:yes AND messagesize>5mb").Query);
             Assert.EndsWith("WHERE Size BETWEEN 1048577 AND 5242880", Mail("messagesize:large").Query);
             Assert.EndsWith($"WHERE UtcDeliveryDate>={new DateTime(2024, 1, 1).ToUniversalTime().Ticks}", Mail("received>=2024").Query);
+            Assert.EndsWith("WHERE Size>3072000000", Mail("messagesize>3000000kb").Query);
+
+            // "received<thismonth" on 15 April, as the visitor joins the two steps: the range ends with 31 March.
+            var (start, end) = QueryLanguageHelper.GetDateEnumPeriod(DateEnum.ThisMonth, new DateTime(2024, 4, 15, 10, 0, 0), new DateTime(2024, 4, 15), DayOfWeek.Monday);
+            Assert.Equal(new DateTime(2024, 4, 1).AddTicks(-1), QueryLanguageHelper.AdjustPeriodToOperator(start, end, Period.Month, Operator.LessThan).endPeriod);
         }
 
         [Fact]

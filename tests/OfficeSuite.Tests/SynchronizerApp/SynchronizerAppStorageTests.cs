@@ -149,6 +149,7 @@ namespace OfficeSuite.Tests.SynchronizerApp
             Assert.Equal(root, service.GetRootFolder());
             Assert.Equal("invalid account", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("other", Path.Combine(root, "a.txt"))).Message);
             Assert.Equal("invalid root", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("user", Path.Combine(folder, "Other", "a.txt"))).Message);
+            Assert.Equal("invalid root", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("user", Path.Combine(folder, "Drive2", "a.txt"))).Message);
             Assert.Equal("not synced file", Assert.Throws<FaultException>(() => service.GetSyncedFileByPath("user", Path.Combine(root, "a.txt"))).Message);
             Assert.Equal("not synced file", Assert.Throws<FaultException>(() => service.GetSyncedFileByKey("user", "k1")).Message);
         }
