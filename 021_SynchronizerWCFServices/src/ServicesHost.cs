@@ -50,6 +50,7 @@ namespace Synchronizer.WCF.Services
             }
             catch
             {
+                contextMenuHost?.Abort();
                 telreZoHost.Abort();
                 throw;
             }

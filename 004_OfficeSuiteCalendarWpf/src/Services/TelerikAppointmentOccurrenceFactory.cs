@@ -77,7 +77,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
             bool hasAttendees = calendarEvent.Attendees.Any();
             // Attendees whose email equals the organizer's are not counted as invitees. This means
             // an organizer-only attendee list gives hasAttendees true and hasInvitees false.
-            bool hasInvitees = calendarEvent.Attendees.Any(a => !string.Equals(a.GetEmail(), calendarEvent.GetOrganizerEmail(), System.StringComparison.OrdinalIgnoreCase));
+            bool hasInvitees = calendarEvent.Attendees.Any(a => a.GetEmail() != calendarEvent.GetOrganizerEmail());
             
             CalendarAppointment appointment = new CalendarAppointment(adapter, this.application, this.folder.Color,  this.folder.IsCurrentPrincipal, inviteeStateType, hasAttendees, hasInvitees)
             {

@@ -91,6 +91,8 @@ namespace QuareFen.Wpf.Controls.Callouts
                     activePopupState.Popup.Loaded -= CalloutPopup_Loaded;
                     activePopupState.Popup.Unloaded -= CalloutPopup_Unloaded;
                     activePopupState = null;
+                    // One still waiting for its minimized window stops waiting, as in CloseAll.
+                    cancelDeferredOpen?.Invoke();
 
                     TryShowPopup().Forget(logger);
                 }

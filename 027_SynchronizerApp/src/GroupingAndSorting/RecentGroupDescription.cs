@@ -65,11 +65,8 @@ namespace SynchronizerApp.GroupingAndSorting
         /// </summary>
         private bool AreFallingInSameWeek(DateTime date1, DateTime date2)
         {
-            var cultureInfo = DateTimeFormatInfo.CurrentInfo;
-            var startOfWeek1 =
-                date1.Date.AddDays(-(((int)date1.DayOfWeek - (int)cultureInfo.FirstDayOfWeek + 7) % 7));
-            var startOfWeek2 =
-                date2.Date.AddDays(-(((int)date2.DayOfWeek - (int)cultureInfo.FirstDayOfWeek + 7) % 7));
+            var startOfWeek1 = date1.Date.AddDays(-date1.DaysSinceStartOfWeek());
+            var startOfWeek2 = date2.Date.AddDays(-date2.DaysSinceStartOfWeek());
 
             return startOfWeek1 == startOfWeek2;
         }

@@ -1,4 +1,4 @@
-// Polyfill: the timed and cancellable waits of Task in newer .NET, which .NET Framework 4.8 lacks.
+// Polyfill: the timed wait of Task in newer .NET, which .NET Framework 4.8 lacks.
 namespace System.Threading.Tasks
 {
     internal static class TaskPolyfills
@@ -19,23 +19,6 @@ namespace System.Threading.Tasks
                 delayCancellation.Cancel();
                 await task.ConfigureAwait(false);
             }
-        }
-
-        /// <summary>
-        /// Ends as the task ends, or with an OperationCanceledException once the token is cancelled first.
-        /// </summary>
-        public static async Task<TResult> WaitAsync<TResult>(this Task<TResult> task, CancellationToken cancellationToken)
-        {
-            var cancelled = new TaskCompletionSource<bool>();
-            using (cancellationToken.Register(() => cancelled.TrySetResult(true)))
-            {
-                if (await Task.WhenAny(task, cancelled.Task).ConfigureAwait(false) != task)
-                {
-                    throw new OperationCanceledException(cancellationToken);
-                }
-            }
-
-            return await task.ConfigureAwait(false);
         }
     }
 }

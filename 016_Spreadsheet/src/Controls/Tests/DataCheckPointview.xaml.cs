@@ -189,8 +189,10 @@ namespace Spreadsheet.Controls.Tests
         private void ListBox1_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             string key = (sender as ListBox).SelectedItem as string;
+            if (key == null)
+                return;
             var str = Rename(key);
-            if (str != null && key != null)
+            if (str != null)
             { 
                 var index = CheckPoints.IndexOf(key);
                 // A name already in use leaves the dictionary, the list and both selections
@@ -217,8 +219,10 @@ namespace Spreadsheet.Controls.Tests
         private void ListBox2_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             string key = (sender as ListBox).SelectedItem as string;
+            if (key == null)
+                return;
             var str = Rename(key);
-            if (str != null && key != null)
+            if (str != null)
             {
                 var index = CheckPoints.IndexOf(key);
                 if (!_dataCheckPoints.ContainsKey(str))

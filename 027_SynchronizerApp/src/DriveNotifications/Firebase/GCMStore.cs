@@ -170,13 +170,10 @@ namespace SynchronizerApp.DriveNotifications.Firebase
             Check.IsTrue(!string.IsNullOrEmpty(category));
             Check.IsTrue(appMessageCounts.ContainsKey(category));
             // The category counter must already exist here because this reuses the add path, which
-            // applies the per-category limit and increments the counter, so the count of any message
-            // already stored under this id is released first; the return value of that call is not
-            // checked.
-            if (outgoingMessages.TryGetValue(persistentId, out IMessage existing) && existing is McsProto.DataMessageStanza old && appMessageCounts.ContainsKey(old.Category))
-            {
-                appMessageCounts[old.Category]--;
-            }
+            // applies the per-category limit and increments the counter, so the message already
+            // stored under this id is removed first, releasing its count; the return value of that
+            // call is not checked.
+            RemoveOutgoingMessage(persistentId, callback);
             AddOutgoingMessage(persistentId, message, callback);
         }
 

@@ -22,10 +22,10 @@ namespace OfficeSuite.Organizer.Core
         {
             try
             {
-                // Null recipients, null addresses and failed lookups become empty, so they sort first
-                // among non-matches under ordinal order, and an empty address matches only an empty search text.
-                var firstRecipientAddress = GetAddressOrEmpty(first);
-                var secondRecipientAddress = GetAddressOrEmpty(second);
+                // Null recipients and null addresses become empty, so they sort first among
+                // non-matches under ordinal order, and an empty address matches only an empty search text.
+                var firstRecipientAddress = first?.GetRecipientAddress() ?? string.Empty;
+                var secondRecipientAddress = second?.GetRecipientAddress() ?? string.Empty;
 
                 var firstStartsWithSearchText = firstRecipientAddress?.StartsWith(searchText, StringComparison.OrdinalIgnoreCase) ?? false;
                 var secondStartsWithSearchText = secondRecipientAddress?.StartsWith(searchText, StringComparison.OrdinalIgnoreCase) ?? false;
@@ -47,18 +47,6 @@ namespace OfficeSuite.Organizer.Core
             {
                 // Any other failure treats the two recipients as equal.
                 return 0;
-            }
-        }
-
-        private static string GetAddressOrEmpty(AccountRecipient recipient)
-        {
-            try
-            {
-                return recipient?.GetRecipientAddress() ?? string.Empty;
-            }
-            catch (Exception)
-            {
-                return string.Empty;
             }
         }
     }

@@ -126,7 +126,7 @@ public class BrivoViaAiService : IAiService
         // Each line is one event: an optional "data:" prefix is stripped and leading whitespace
         // trimmed before parsing, so both plain JSON lines and server-sent-event lines are
         // accepted.
-        while (null != (content = await httpReader.ReadLineAsync().WaitAsync(cancellationToken)))
+        while (null != (content = await httpReader.ReadLineAsync().DoNotWaitIfCancelled(cancellationToken)))
         {
             cancellationToken.ThrowIfCancellationRequested();
 

@@ -119,7 +119,7 @@ namespace OfficeSuite.Calendar.Core.Adapters
                 var recurrenceRule = new Ical.Net.DataTypes.RecurrencePattern();
 
                 // Each deleted occurrence becomes its own EXDATE property holding a single date.
-                // This mirrors the reading side, which takes only the first entry of each list.
+                // The reading side takes every entry of each list, so this reads back the same.
                 foreach (var deletedOccurrence in (SingleColumnLongCollection)entityRootEvent.DeletedOcurrences)
                 {
                     // With a start zone, stored ticks are UTC and are converted into that zone for

@@ -63,7 +63,7 @@ namespace GalreRex.Organizer.Wpf.ViewModels
 
                 var urlToExecute = uri.ToString();
                 // A UNC path is shown in its local form in dialogs, otherwise the text as given.
-                displayPath = uri.IsUnc ? uri.LocalPath : uri.OriginalString;
+                displayPath = uri.IsAbsoluteUri && uri.IsUnc ? uri.LocalPath : uri.OriginalString;
                 var canOpenUri = true;
                 // The file prefix is checked on the text as well, so file links prompt even when
                 // not parsed as absolute.

@@ -11,6 +11,8 @@ namespace OfficeSuite.Organizer.Wpf.Controls
 {
     public class UserControlBase : UserControl
     {
+        private Window parentWindow;
+
         public UserControlBase() : base()
         {
             // Cleanup runs on unload, and also at dispatcher shutdown for controls that never get
@@ -43,6 +45,9 @@ namespace OfficeSuite.Organizer.Wpf.Controls
                     window.Closed -= ParentWindow_Closed;
                     window.Closed += ParentWindow_Closed;
                 }
+                // Kept for Unloaded, where the control is already out of the tree and
+                // Window.GetWindow no longer finds the window.
+                parentWindow = window;
             }
             // The model is notified only after the shutdown and window hooks are in place.
             if (this.DataContext is ILoadNotificatable)
@@ -55,10 +60,10 @@ namespace OfficeSuite.Organizer.Wpf.Controls
             {
                 Application.Current.Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
             }
-            Window window = Window.GetWindow(this);
-            if (window != null)
+            if (parentWindow != null)
             {
-                window.Closed -= ParentWindow_Closed;
+                parentWindow.Closed -= ParentWindow_Closed;
+                parentWindow = null;
             }
             CleanupInternal();
         }

@@ -32,11 +32,11 @@ namespace OfficeSuite.Organizer.Wpf.Services
         }
 
         /// <summary>
-        /// Picks, in the set's order (longest display name first), a contact with both first and
+        /// Picks, in the list's order (longest display name first), a contact with both first and
         /// last name whose display name is not its address. If there is none, it falls back to the
         /// first contact with a full name.
         /// </summary>
-        private bool TryGetContactWithFirstAndLastName(SortedSet<AccountRecipient> sortedContacts, out AccountRecipient contactWithFirstAndLastName)
+        private bool TryGetContactWithFirstAndLastName(List<AccountRecipient> sortedContacts, out AccountRecipient contactWithFirstAndLastName)
         {
             contactWithFirstAndLastName = null;
 
@@ -54,14 +54,10 @@ namespace OfficeSuite.Organizer.Wpf.Services
         private AccountRecipient FilterContactByFields(List<AccountRecipient> contacts)
         {
             AccountRecipient selectedContact = null;
-            // The comparer orders by display name length, longest first. Contacts whose names have
-            // equal length keep their order from the list, so none is dropped. For example, "Ann
-            // Lee" and "Bob Ray" (both 7 characters) both stay.
-            SortedSet<AccountRecipient> sortedContacts = new SortedSet<AccountRecipient>(contacts, Comparer<AccountRecipient>.Create((a, b) =>
-            {
-                int byLength = -a.DisplayName.Length.CompareTo(b.DisplayName.Length);
-                return byLength != 0 ? byLength : contacts.FindIndex(c => ReferenceEquals(c, a)).CompareTo(contacts.FindIndex(c => ReferenceEquals(c, b)));
-            }));
+            // Ordered by display name length, longest first. The sort is stable, so contacts whose
+            // names have equal length keep their order from the list and none is dropped. For
+            // example, "Ann Lee" and "Bob Ray" (both 7 characters) both stay.
+            List<AccountRecipient> sortedContacts = contacts.OrderByDescending(c => c.DisplayName.Length).ToList();
 
             if (!TryGetContactWithFirstAndLastName(sortedContacts, out selectedContact))
             {
