@@ -83,7 +83,7 @@ namespace OfficeSuite.ApplicationLauncher.Logging
             string outstr = string.Empty;
 
             // When details is null, the message is used as is, so braces stay literal. On a
-            // FormatException, the entry is written with an empty message.
+            // FormatException, the message is written unformatted.
             if (details != null)
             {
                 try
@@ -94,6 +94,7 @@ namespace OfficeSuite.ApplicationLauncher.Logging
                 catch (FormatException fexp)
                 {
                     fexp.ToString();//ignore this exception; do NOT log it...
+                    outstr = message;
                 }
             }
             else
