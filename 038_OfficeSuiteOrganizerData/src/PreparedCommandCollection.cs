@@ -117,9 +117,15 @@ namespace OfficeSuite.Organizer.Data
 			ThrowIfDisposed();
 			lock (syncRoot)
 			{
-				// Removing does not dispose the container, so commands it already built stay
-				// undisposed.
-				return preparedCommands.Remove(name);
+				// Removing disposes the container, so commands it already built are released.
+				DataCommandContainer dataCommandContainer;
+				if (!preparedCommands.TryGetValue(name, out dataCommandContainer))
+				{
+					return false;
+				}
+				preparedCommands.Remove(name);
+				dataCommandContainer.Dispose();
+				return true;
 			}
 		}
 
