@@ -200,6 +200,11 @@ public class QueryBuilder<TColumn> where TColumn : Enum
 
     public QueryBuilder<TColumn> WhereParameter(SqlParameter sqlParameter, MatchOperator matchOperator, object value)
     {
+        if (sqlParameter == SqlParameter.Next)
+        {
+            parametersCount++;
+        }
+
         if (value == SqlParameter.Next)
         {
             parametersCount++;
