@@ -4,6 +4,7 @@ using System.Text;
 using OfficeSuite.Organizer.Common;
 using OfficeSuite.Organizer.Common.Enums;
 using System.Data.SQLite;
+using System.Globalization;
 using System.Linq;
 
 namespace OfficeSuite.Organizer.Data;
@@ -399,7 +400,7 @@ public class QueryStringBuilder<TColumns> where TColumns : Enum
         }
         else
         {
-            stringBuilder.Append(value != null ? value.ToString() : "NULL");
+            stringBuilder.Append(value != null ? Convert.ToString(value, CultureInfo.InvariantCulture) : "NULL");
         }
     }
 }
