@@ -23,7 +23,10 @@ internal class Blob : IBlob, IDisposable
 		using (IDataReader dataReader = executionContext.ExecuteReader(command, CommandBehavior.KeyInfo, null))
 		{
 			SQLiteDataReaderWrapper sQLiteDataReaderWrapper = (SQLiteDataReaderWrapper)(object)dataReader;
-			sQLiteDataReaderWrapper.Read();
+			if (!dataReader.Read())
+			{
+				return null;
+			}
 			DateTime now = DateTime.Now;
 			while (now.AddMinutes(1.0) > DateTime.Now)
 			{
