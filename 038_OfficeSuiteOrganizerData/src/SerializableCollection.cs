@@ -60,8 +60,7 @@ public class SerializableCollection<T> : ICollection<T>, IReadOnlyCollection<T>
 
     public SerializableCollection(string rawValue)
     {
-        // A null raw value is stored as empty text, and splitting empty text yields one empty
-        // item, which goes through ConvertFromString rather than giving an empty set.
+        // A null raw value is stored as empty text, and empty text gives an empty set.
         this.rawValue = rawValue ?? string.Empty;
     }
 
@@ -75,7 +74,7 @@ public class SerializableCollection<T> : ICollection<T>, IReadOnlyCollection<T>
     {
         if (data == null)
         {
-            if (rawValue != null)
+            if (!string.IsNullOrEmpty(rawValue))
             {
                 var list = rawValue.Split(SerializableCollectionDefaults.DefaultValueSeparatorChar)
                         .Select(x => ConvertFromString(x));

@@ -79,6 +79,9 @@ namespace OfficeSuite.Tests.Contacts
             Assert.Equal(contact.Emails.Select(e => e.Email), again.Emails.Select(e => e.Email));
             Assert.Equal(("London", "SW1Y 4JH", "UK"), (again.Addresses.Single().City, again.Addresses.Single().Zip, again.Addresses.Single().Country));
             Assert.Equal("X-UNKNOWN;X-P=1:kept as it is", Assert.Single(again.CustomExtensions).CustomExtension);
+
+            // A card without categories is written back without them.
+            Assert.DoesNotContain("CATEGORIES", new ContactToVCardAdapter(Read("BEGIN:VCARD\r\nVERSION:3.0\r\nFN:B\r\nTEL:1\r\nEND:VCARD"), settings).Content);
         }
 
         [Fact]
