@@ -281,11 +281,12 @@ public class SharedCache
             // the uncommitted cache always uses hard references.
             committedCache.MergeTransactionCache(uncommittedCache);
             uncommittedCache.Clear();
+            UncommitedRemovedIds.Clear();
         }
     }
 
     /// <summary>
-    /// UncommitedRemovedIds is not cleared here or in Commit, so pending removals stay in the set
+    /// UncommitedRemovedIds is cleared here and in Commit, so pending removals do not stay in the set
     /// after either call.
     /// </summary>
     public void Rollback()
@@ -294,6 +295,7 @@ public class SharedCache
         {
             transactionThreadId = -1;
             uncommittedCache.Clear();
+            UncommitedRemovedIds.Clear();
         }
     }
 }
