@@ -114,13 +114,12 @@ namespace OfficeSuite.Organizer.Data
                 else
                 {
                     builder.Append(DataCommand.GetParameterName(parameterCount++));
+                }
 
-                    // The comma is written only after parameter columns, so if the content column
-                    // is not last in AllFields the SQL lacks a comma.
-                    if (i + 1 < AllFields.Count)
-                    {
-                        builder.AppendComma(trailingWhitespace: true);
-                    }
+                // The comma is written after every value except the last.
+                if (i + 1 < AllFields.Count)
+                {
+                    builder.AppendComma(trailingWhitespace: true);
                 }
             }
 
@@ -174,16 +173,17 @@ namespace OfficeSuite.Organizer.Data
                     command.SetParameter(0, item.Id);
                 }
 
+                int parameterIndex = 1;
+
                 for (int i = 1; i < allFieldCount; i++)
                 {
                     var column = AllFields[i];
 
                     if (!AreEqual(column, ContentColumn))
                     {
-                        // Uses field index i as the parameter index, which matches the numbering
-                        // in CreateInsertZeroBlobStatement only while the content column is the
-                        // last field.
-                        command.SetParameter(i, GetValue(item, AllFields[i]));
+                        // Parameter numbers skip the content column, as in
+                        // CreateInsertZeroBlobStatement.
+                        command.SetParameter(parameterIndex++, GetValue(item, AllFields[i]));
                     }
                 }
 
@@ -252,8 +252,8 @@ namespace OfficeSuite.Organizer.Data
         }
 
         /// <summary>
-        /// The prepared command is stored under one fixed name, so the where column of the first
-        /// call is used by every later call.
+        /// The prepared command name includes the where column so each where column gets its own
+        /// prepared command.
         /// </summary>
         private void CreateHasContentCommand(TColumn whereColumn)
         {
@@ -262,12 +262,13 @@ namespace OfficeSuite.Organizer.Data
                 FieldsToColumnNameMap[whereColumn],
                 out int parameterCount);
 
-            AddPreparedCommand(HasContentCommandName, hasContentStatement, parameterCount);
+            AddPreparedCommand(FieldsToColumnNameMap[whereColumn] + HasContentCommandName, hasContentStatement, parameterCount);
         }
 
         private bool HasContent(IExecutionContext executionContext, TColumn whereColumn, object whereValue)
         {
-            var hasContentCommand = GetOrAddPreparedCommand(executionContext, HasContentCommandName, () => CreateHasContentCommand(whereColumn));
+            string commandName = FieldsToColumnNameMap[whereColumn] + HasContentCommandName;
+            var hasContentCommand = GetOrAddPreparedCommand(executionContext, commandName, () => CreateHasContentCommand(whereColumn));
             hasContentCommand.SetParameter(0, whereValue);
 
             bool hasContent = false;
