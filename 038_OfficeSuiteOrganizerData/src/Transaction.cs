@@ -56,6 +56,11 @@ public class Transaction : IDisposable
 		{
 			return;
 		}
+		if (innerTransactionHasRolledBack)
+		{
+			Rollback();
+			return;
+		}
 		DbTransaction.Commit();
 		committed = true;
 		Notification?.Invoke(this, new TransactionNotificationEventArgs

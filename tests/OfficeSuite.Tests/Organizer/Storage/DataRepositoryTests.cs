@@ -62,6 +62,19 @@ namespace OfficeSuite.Tests.Organizer.Storage
             }
 
             Assert.Single(store.Signatures.FindIds(SignatureColumn.Name, "Kept"));
+
+            // A rollback at the inner level undoes the whole transaction, though the outer level commits.
+            using (Transaction outer = store.BeginTransaction())
+            {
+                using (Transaction inner = store.BeginTransaction())
+                {
+                    store.Signatures.Insert(NewSignature("Dropped"));
+                    inner.Rollback();
+                }
+                outer.Commit();
+            }
+
+            Assert.Empty(store.Signatures.FindIds(SignatureColumn.Name, "Dropped"));
         }
 
         [Fact]
