@@ -269,9 +269,9 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 				container.DataContext = segment.Occurrence;
 			}
 
-			if (container.OccurrenceSegmentTimeSpan != segment.Occurrence.TimeSpan)
+			if (container.OccurrenceSegmentTimeSpan != segment.TimeSpan)
 			{
-				container.OccurrenceSegmentTimeSpan = segment.Occurrence.TimeSpan;
+				container.OccurrenceSegmentTimeSpan = segment.TimeSpan;
 			}
 
 			PrepareContainerForSegmentOverride(container, segment);
