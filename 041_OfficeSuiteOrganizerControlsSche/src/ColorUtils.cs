@@ -6,9 +6,10 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 	{
 		public static (byte R, byte G, byte B) GetARGBWithSameColor(byte r, byte g, byte b, byte a, byte bgR, byte bgG, byte bgB)
 		{
-			byte resultR = (byte)Math.Round(r - ((bgR - r) * (255 - a) / 255.0));
-			byte resultG = (byte)Math.Round(g - ((bgG - g) * (255 - a) / 255.0));
-			byte resultB = (byte)Math.Round(b - ((bgB - b) * (255 - a) / 255.0));
+			double factor = a == 0 ? 0.0 : (255 - a) / (double)a;
+			byte resultR = (byte)Math.Round(Math.Min(255.0, Math.Max(0.0, r - ((bgR - r) * factor))));
+			byte resultG = (byte)Math.Round(Math.Min(255.0, Math.Max(0.0, g - ((bgG - g) * factor))));
+			byte resultB = (byte)Math.Round(Math.Min(255.0, Math.Max(0.0, b - ((bgB - b) * factor))));
 			return (resultR, resultG, resultB);
 		}
 
