@@ -36,6 +36,11 @@ class DayOccurrenceSegmentsMapProvider : IDayOccurrenceSegmentsMapProvider
 
 		var map = new Dictionary<int, List<DayViewOccurrenceSegment>>();
 
+		for (int i = 0; i < daysViewTimeGrid.Days.Count; i++)
+		{
+			map.Add(i, new List<DayViewOccurrenceSegment>(30));
+		}
+
 		foreach (var occurrence in occurrences)
 		{
 			for (int eachDayInViewport = 0; eachDayInViewport < daysViewTimeGrid.Days.Count; eachDayInViewport++)
