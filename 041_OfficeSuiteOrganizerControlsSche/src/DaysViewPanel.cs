@@ -364,6 +364,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
                             var verticalAppointmentScrollSteps = (int)(((anchorTouchState.Point.Y - currentTouchState.Point.Y) / 22));
                             if (verticalAppointmentScrollSteps != 0)
                             {
+                                anchorTouchState = anchorTouchState with { Point = new Point(anchorTouchState.Point.X, anchorTouchState.Point.Y - verticalAppointmentScrollSteps * 22) };
                                 monthsViewScrollbar.ScrollAppointments(verticalAppointmentScrollSteps);
                             }
                         }
@@ -451,9 +452,9 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 
         public void ShowTimeInViewport(TimeOnly timeOnly)
         {
-            // One cell of context is left above the time shown. The ?? applies to the whole
-            // subtraction, so before the grid exists the time is used without that offset.
-            ScrollToTime(TimeOnly.FromTimeSpan(TimeSpan.FromTicks(Math.Max(0, timeOnly.Ticks - daysViewTimeGrid?.CellTimeSpan.Ticks ?? 0))));
+            // One cell of context is left above the time shown. Before the grid exists the time
+            // is used without that offset.
+            ScrollToTime(TimeOnly.FromTimeSpan(TimeSpan.FromTicks(Math.Max(0, timeOnly.Ticks - (daysViewTimeGrid?.CellTimeSpan.Ticks ?? 0)))));
         }
 
         private void SnapSelectionPeriodToGridIfNecessary()
