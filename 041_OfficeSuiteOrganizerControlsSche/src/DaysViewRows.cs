@@ -79,6 +79,8 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 			}
 
 			lastCellsPerDay = cellsPerDay;
+			lastRowHeight = RowHeight;
+			lastTicksPerPixel = TicksPerPixel;
 			return lastLayoutCalculations;
 		}
 
