@@ -123,7 +123,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         }
 
         /// <summary>
-        /// A time between grid lines maps to the next cell rather than the one containing it. Times
+        /// A time between grid lines maps to the cell containing it. Times
         /// past the last line clamp to the last cell.
         /// </summary>
         public int FindCellIndex(TimeSpan TimeOfDay)
@@ -133,6 +133,11 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
             if (cellIndex < 0)
             {
                 cellIndex = ~cellIndex;
+
+                if (cellIndex > 0)
+                {
+                    cellIndex--;
+                }
             }
 
             if (cellIndex >= rowsTimeOffset.Length)
