@@ -447,7 +447,10 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
             // moved from where MeasureOverride last put it. For example, if FirstVisibleDay is 14
             // days after today, measure sets Value to 54. Dragging to 56 gives 52 + 2 - 56 = -2,
             // and the view scrolls 2 weeks forward.
-            int offset = 52 + (int)oldDaysUntilMonth - (int)e.NewValue;
+            // The scroll bar keeps its Value within Minimum..Maximum, so the expected value is
+            // limited the same way.
+            var shownValue = Math.Max(monthsViewScrollBar.Minimum, Math.Min(monthsViewScrollBar.Maximum, 52 + oldDaysUntilMonth));
+            int offset = (int)shownValue - (int)e.NewValue;
             if (offset != 0)
             {
                 ScrollWeeks(-offset);
