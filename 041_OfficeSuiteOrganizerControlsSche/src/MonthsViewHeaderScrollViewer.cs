@@ -44,7 +44,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
         /// </summary>
         public void ScrollToSlotIndex(int index)
         {
-            if (index > 0 &&
+            if (index >= 0 &&
                 ScrollInfo is ScrollContentPresenter scrollContentPresenter)
             {
                 double rowHeight = ScheduleView.DevicePixelSnap.SnapValue(22d);
