@@ -50,6 +50,11 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
             {
                 if (scrollViewer != value)
                 {
+                    if (scrollViewer != null)
+                    {
+                        scrollViewer.RemoveHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(BoundScrollChanged));
+                    }
+
                     scrollViewer = value;
                     UpdateBindings();
                 }
@@ -58,8 +63,9 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 
         private void UpdateBindings()
         {
-            // Handlers are added on every assignment and never removed. Setting the scroll viewer
-            // more than once therefore attaches extra handlers.
+            // Handlers are attached once per scroll viewer; the previous viewer's handler is
+            // removed when a new scroll viewer is assigned.
+            RemoveHandler(ScrollBar.ScrollEvent, new ScrollEventHandler(OnScroll));
             AddHandler(ScrollBar.ScrollEvent, new ScrollEventHandler(OnScroll));
             scrollViewer.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(BoundScrollChanged));
 
