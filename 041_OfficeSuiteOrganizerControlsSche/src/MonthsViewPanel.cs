@@ -46,8 +46,8 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 			daysHeaderItemContainers;
 
 		/// <summary>
-		/// Reused on every measure pass; it is cleared and refilled, not reallocated. The same
-		/// instance is handed to the past-days highlight panel, which is why the SequenceEqual
+		/// Reused on every measure pass; it is cleared and refilled, not reallocated. A copy is
+		/// handed to the past-days highlight panel, which is why the SequenceEqual
 		/// check compares against that panel's current periods.
 		/// </summary>
 		private readonly List<DateTimeSpan> daysBeforeToday = new List<DateTimeSpan>();
@@ -793,7 +793,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 				if (daysInThePastHighlightPanel.HighlightPeriods == null ||
 					!daysInThePastHighlightPanel.HighlightPeriods.SequenceEqual(daysBeforeToday))
 				{
-					daysInThePastHighlightPanel.HighlightPeriods = daysBeforeToday;
+					daysInThePastHighlightPanel.HighlightPeriods = daysBeforeToday.ToList();
 				}
 			}
 		}
