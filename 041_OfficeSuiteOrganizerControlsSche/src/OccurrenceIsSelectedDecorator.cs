@@ -127,12 +127,12 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 
 		protected override Size MeasureOverride(Size availableSize)
 		{
-			// Any other display mode leaves an existing adorner where it is.
-			if (DisplayMode == OccurrenceDisplayMode.Edit)
+			// Any display mode other than resize handles removes an existing adorner.
+			if (DisplayMode != OccurrenceDisplayMode.ResizeHandles)
 			{
 				RemoveResizeHandlesIfNecessary();
 			}
-			else if (DisplayMode == OccurrenceDisplayMode.ResizeHandles)
+			else
 			{
 				AddResizeHandlesIfNecessary();
 			}
