@@ -29,7 +29,15 @@ namespace NetSparkle
         /// <param name="processId">process of the window that should be brought up</param>
         public bool BringWindowToFront(int processId)
         {
-            var process = Process.GetProcessById(processId);
+            Process process;
+            try
+            {
+                process = Process.GetProcessById(processId);
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
 
             if (process != null)
             {
