@@ -35,7 +35,7 @@ namespace Synchronizer.Storage.Data
         public LocalNodeStatusEntity(LocalNodeStatusEntity source, int syncingChildrenCountDelta)
         {
             this.Status = source.Status;
-            DateModifiedBySynchronizerUtc = null;
+            DateModifiedBySynchronizerUtc = source.DateModifiedBySynchronizerUtc;
             SyncingChildrenCount = source.SyncingChildrenCount + syncingChildrenCountDelta;
             LastChangedDateUtc = source.LastChangedDateUtc;
         }

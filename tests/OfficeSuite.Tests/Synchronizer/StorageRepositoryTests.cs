@@ -216,6 +216,12 @@ namespace OfficeSuite.Tests.Synchronizer
 
             Assert.Equal(Status.Syncing, storage.GetStatus("C:\\Sync\\B\\f.txt"));
             Assert.Equal(Status.None, storage.GetStatus("C:\\Sync\\A\\f.txt"));
+
+            // The time the synchroniser last wrote the folder stays when the count of its syncing children changes.
+            var written = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);
+            storage.SetDateModifiedBySynchronizer("C:\\Sync\\B", written);
+            storage.ChangeSyncingChildrenCount("C:\\Sync\\B", -1);
+            Assert.Equal(written, storage.GetDateModifiedBySynchronizer("C:\\Sync\\B"));
         }
 
         private sealed class MissingScript : IMigrationsDefinition
