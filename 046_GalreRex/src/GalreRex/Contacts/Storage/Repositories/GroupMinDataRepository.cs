@@ -95,7 +95,8 @@ public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepositor
 				stringBuilder.Append(",");
 			}
 		}
-		return stringBuilder.ToString();
+		string text = stringBuilder.ToString().TrimEnd(',');
+		return (text.Length > 0) ? text : "g.Id";
 	}
 
 	private IComparable[] ReadSortProperties(IDataReader reader, Account account, SortProperty[] sortProperties)
