@@ -203,9 +203,9 @@ namespace OfficeSuite.Tests.Mail
             var guesses = (await new HeuristicAutoConfigurationSource(new TestLogger()).DiscoverAsync(Ann, CancellationToken.None)).ToList();
 
             Assert.Equal(new[] { "imap.example.org", "mail.example.org", "pop3.example.org", "smtp.example.org" }, guesses.Select(c => c.Host).Distinct().OrderBy(h => h));
-            Assert.Equal(new[] { 993, 993, 143 }, guesses.Where(c => c.ServerType == ServerType.Imap && c.Host == "imap.example.org").Select(c => c.Port));
-            Assert.Equal(new[] { 465, 587, 2525, 465, 587, 2525, 25 }, guesses.Where(c => c.Host == "smtp.example.org").Select(c => c.Port));
-            Assert.Contains(guesses, c => (c.ServerType, c.Host, c.Port, c.SocketType) == (ServerType.Pop3, "mail.example.org", 995, SocketType.STARTTLS));
+            Assert.Equal(new[] { 993, 143, 143 }, guesses.Where(c => c.ServerType == ServerType.Imap && c.Host == "imap.example.org").Select(c => c.Port));
+            Assert.Equal(new[] { 465, 587, 2525, 25, 587, 2525, 25 }, guesses.Where(c => c.Host == "smtp.example.org").Select(c => c.Port));
+            Assert.Contains(guesses, c => (c.ServerType, c.Host, c.Port, c.SocketType) == (ServerType.Pop3, "mail.example.org", 110, SocketType.STARTTLS));
         }
 
         [Fact]

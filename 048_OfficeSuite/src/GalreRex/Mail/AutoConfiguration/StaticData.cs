@@ -4,7 +4,7 @@ using OfficeSuite.Mail.Common.Enums;
 namespace OfficeSuite.Mail.AutoConfiguration
 {
     /// <summary>
-    /// SSL and STARTTLS share the same port lists for each server type; only Plain differs.
+    /// SSL, STARTTLS and Plain each have their own port lists for each server type.
     /// </summary>
     internal class StaticData
     {
@@ -22,7 +22,7 @@ namespace OfficeSuite.Mail.AutoConfiguration
                     ServerType.Imap, new Dictionary<SocketType, int[]>
                     {
                         {SocketType.SSL, new[] {993}},
-                        {SocketType.STARTTLS, new[] {993}},
+                        {SocketType.STARTTLS, new[] {143}},
                         {SocketType.Plain, new[] {143}}
                     }
                 },
@@ -30,7 +30,7 @@ namespace OfficeSuite.Mail.AutoConfiguration
                     ServerType.Smtp, new Dictionary<SocketType, int[]>
                     {
                         {SocketType.SSL, new[] {465, 587, 2525}},
-                        {SocketType.STARTTLS, new[] {465, 587, 2525}},
+                        {SocketType.STARTTLS, new[] {25, 587, 2525}},
                         {SocketType.Plain, new[] {25}}
                     }
                 },
@@ -38,7 +38,7 @@ namespace OfficeSuite.Mail.AutoConfiguration
                     ServerType.Pop3, new Dictionary<SocketType, int[]>
                     {
                         {SocketType.SSL, new[] {995}},
-                        {SocketType.STARTTLS, new[] {995}},
+                        {SocketType.STARTTLS, new[] {110}},
                         {SocketType.Plain, new[] {110}}
                     }
                 }
