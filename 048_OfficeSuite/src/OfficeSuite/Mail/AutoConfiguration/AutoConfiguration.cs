@@ -72,6 +72,7 @@ internal class AutoConfiguration : IAutoConfiguration
     {
         var sources = new List<IAutoConfigurationSource>();
 
+        sources.Add(exchangeOffice365Source);
         sources.Add(graphOffice365Source);
 
         // One Exchange XML source per injected URL factory, in enumeration order.
