@@ -58,8 +58,8 @@ public class AutoConfigurationSourceExecutor : IAutoConfigurationSourceExecutor
         }
         else
         {
-            // A token already cancelled before discovery still reports IsCancelled as false.
-            result = new AutoConfigurationExecutionResult(false, false);
+            // A token already cancelled before discovery reports IsCancelled as true.
+            result = new AutoConfigurationExecutionResult(false, true);
         }
 
         return result;
