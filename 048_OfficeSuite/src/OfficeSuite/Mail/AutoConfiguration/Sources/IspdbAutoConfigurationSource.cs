@@ -34,7 +34,7 @@ namespace OfficeSuite.Mail.AutoConfiguration.Sources
 
             try
             {
-                using HttpResponseMessage response = await GetIspdbResponseAsync(email);
+                using HttpResponseMessage response = await GetIspdbResponseAsync(email, cancellationToken);
 
                 // A non-success status returns an empty list without logging.
                 if (response.IsSuccessStatusCode == true)
@@ -51,13 +51,14 @@ namespace OfficeSuite.Mail.AutoConfiguration.Sources
             return configurations;
         }
 
-        private async Task<HttpResponseMessage> GetIspdbResponseAsync(EmailAddress email)
+        private async Task<HttpResponseMessage> GetIspdbResponseAsync(EmailAddress email,
+                                                                      CancellationToken cancellationToken)
         {
             string uri = serverConfigurationUrl.GetUrl(email);
             using HttpClient client = httpClientFactory();
-            // This request has no cancellation token or source timeout, so it runs until the
+            // This request stops when the caller's token is cancelled; otherwise it runs until the
             // client's own timeout.
-            return await client.GetAsync(uri);
+            return await client.GetAsync(uri, cancellationToken);
         }
 
         private IEnumerable<ServerConfiguration> ParseServerConfigurations(Stream stream)
