@@ -96,21 +96,26 @@ namespace OfficeSuite.Calendar.Storage.Persistance
                 }
             });
 
-            Write(executionContext =>
+            try
             {
-                using (var command = CreateCommand(executionContext, sqlMigration))
+                Write(executionContext =>
                 {
-                    executionContext.ExecuteNonQuery(command);
-                }
-            });
-
-            WriteNoTransaction(executionContext =>
+                    using (var command = CreateCommand(executionContext, sqlMigration))
+                    {
+                        executionContext.ExecuteNonQuery(command);
+                    }
+                });
+            }
+            finally
             {
-                using (var afterCommand = CreateCommand(executionContext, pragmaAfterSql))
+                WriteNoTransaction(executionContext =>
                 {
-                    executionContext.ExecuteNonQuery(afterCommand);
-                }
-            });
+                    using (var afterCommand = CreateCommand(executionContext, pragmaAfterSql))
+                    {
+                        executionContext.ExecuteNonQuery(afterCommand);
+                    }
+                });
+            }
         }
 
         /// <summary>
