@@ -236,8 +236,14 @@ public class CalendarEventRepository
 
 			while (dataReader.Read())
 			{
+				// A row without a component identifier cannot be used as a key and is skipped.
+				if (dataReader.IsDBNull(0))
+				{
+					continue;
+				}
+
 				var componentId = dataReader.GetString(0);
-				var versionId = dataReader.GetString(1);
+				var versionId = dataReader.IsDBNull(1) ? null : dataReader.GetString(1);
 				// The indexer keeps the version of the last row read for a repeated component
 				// identifier, where Add would throw.
 				componentVersionIdDictionary[componentId] = versionId;
