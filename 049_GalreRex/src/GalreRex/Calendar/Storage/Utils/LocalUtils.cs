@@ -21,7 +21,7 @@ public class LocalUtils
     /// </summary>
     public void ClearSyncState(EventDataset dataset)
     {
-        dataset.ResetSyncStatus();
+        dataset?.ResetSyncStatus();
         if (dataset?.Any() == true)
         {
             dbContext.Events.Update(dataset.Events);
