@@ -63,7 +63,10 @@ namespace OfficeSuiteAutoUpdate.Notifications
 				var toastAction = new ToastAction(promotion.Payload.ActionText, action) { ActivationType = ToastActivationType.Foreground };
 
                 notificationDetails.ToastActions = new System.Collections.Generic.List<ToastAction>() { toastAction };
+            }
 
+            if (promotion.Payload.ActionUrl != null)
+            {
 				// Prefix the url with the key to check for on the receiving application.
                 string args = PrefixToastNotificationArguments(promotion.Payload.ActionUrl);
                 notificationDetails.NotificationTapArgs = args;
