@@ -80,6 +80,7 @@ namespace OfficeSuite.Settings.Migrations
                     {
                         // when source file doesn't exist it indicates that at least one process already
                         // went through the migration so our in-memory data is obsolete
+                        mutex.ReleaseMutex();
                         return;
                     }
 
