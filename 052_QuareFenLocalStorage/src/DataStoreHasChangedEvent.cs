@@ -98,7 +98,10 @@ namespace QuareFen.LocalStorage
 				}
 
 				if (sharedEventWaitHandle != null)
+				{
 					sharedEventHandleRegistration.Unregister(sharedEventWaitHandle.WaitHandle);
+					sharedEventWaitHandle.Dispose();
+				}
 
 				registrationCompletedEvent.Dispose();
 
