@@ -76,7 +76,8 @@ namespace PdfEditorAutoUpdate.CustomNotifications.LongTermFreeUserNotification
 
         /// <summary>
         /// Stops the timer first so overlapping triggers never leave two schedules running; the
-        /// timer restarts only when the conditions pass, even if the state is None.
+        /// timer restarts when the conditions pass, even if the state is None, or when they only
+        /// wait on the delay or frequency.
         /// </summary>
         private void CheckForNotification()
         {
@@ -92,7 +93,12 @@ namespace PdfEditorAutoUpdate.CustomNotifications.LongTermFreeUserNotification
                 }
 
                 // For example, a frequency of 7 days gives an interval of 604,800,000 ms.
-                notificationTimer.Interval = checkAgainAfter;
+                notificationTimer.Interval = Math.Min(checkAgainAfter, int.MaxValue);
+                notificationTimer.Start();
+            }
+            else if (checkAgainAfter > 0)
+            {
+                notificationTimer.Interval = Math.Min(checkAgainAfter, int.MaxValue);
                 notificationTimer.Start();
             }
         }
@@ -117,9 +123,21 @@ namespace PdfEditorAutoUpdate.CustomNotifications.LongTermFreeUserNotification
                 return true;
             }
 
-            // Zero is never used as an interval because the timer is only started on the true
-            // path.
+            // Zero means no re-check is scheduled; otherwise it is the time left until the delay
+            // and frequency have both elapsed.
             checkAgainAfter = 0;
+            if (config.IsEnabled && lastUsageClosed != default)
+            {
+                var nextCheck = lastUsageClosed.AddDays(config.NotificationDelayDays);
+                if (lastNotificationDisplayed != default &&
+                    lastNotificationDisplayed.AddDays(config.NotificationFrequencyDays) > nextCheck)
+                {
+                    nextCheck = lastNotificationDisplayed.AddDays(config.NotificationFrequencyDays);
+                }
+
+                checkAgainAfter = (nextCheck - currentDate).TotalMilliseconds;
+            }
+
             return false;
         }
 
@@ -150,6 +168,11 @@ namespace PdfEditorAutoUpdate.CustomNotifications.LongTermFreeUserNotification
 
         private void ShowNotification(LongTermFreeUserPromoState promoState)
         {
+            if (activeNotification != null)
+            {
+                HideNotification(activeNotification);
+            }
+
             activeNotification = new LongTermFreeUserPromoNotification(promoState, upgradeCommand, closeCommand);
             ShowNotification(activeNotification);
             // LastDisplayed is recorded in UTC, matching the UtcNow comparisons in
