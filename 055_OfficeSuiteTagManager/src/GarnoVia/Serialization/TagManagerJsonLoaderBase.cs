@@ -28,9 +28,9 @@ namespace OfficeSuite.TagManager.GarnoVia.Serialization
 
         protected virtual Stream GetReadStream(string fileName)
         {
-            // OpenOrCreate with read-only access throws when the file does not exist, since a file
-            // cannot be created without write access.
-            return File.Open(fileName, FileMode.OpenOrCreate, FileAccess.Read);
+            // Open with read-only access throws when the file does not exist, since the file
+            // is never created here.
+            return File.Open(fileName, FileMode.Open, FileAccess.Read);
         }
     }
 }
