@@ -82,16 +82,31 @@ public class TagManagerSystemTextJsonLoader : ITagManagerLoader, ITagManagerJson
 
         foreach (Types.Trigger trigger in config.Trigger)
         {
+            if (trigger == null)
+            {
+                continue;
+            }
+
             trigger.Filters ??= [];
 
             foreach (Types.Filter filter in trigger.Filters)
             {
+                if (filter == null)
+                {
+                    continue;
+                }
+
                 filter.Parameters ??= [];
             }
         }
 
         foreach (Types.Variable variable in config.Variable)
         {
+            if (variable == null)
+            {
+                continue;
+            }
+
             variable.Parameters ??= [];
             variable.EnablingTriggers ??= [];
             variable.DisablingTriggers ??= [];
