@@ -657,7 +657,7 @@ namespace OfficeSuite.TagManager
             var result = JToken.Parse(response)[configItem];
 
             // The selected item is turned back into JSON text and deserialized into T on its own.
-            return GetResult<T>(result);
+            return result == null ? default(T) : GetResult<T>(result);
         }
     
         private async Task<WinBackJsonConfiguration> GetWpfWinBackConfiguration(string containerId)
