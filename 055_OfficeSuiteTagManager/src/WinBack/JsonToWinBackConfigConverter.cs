@@ -7,16 +7,14 @@ namespace OfficeSuite.TagManager.WinBack
     public class JsonToWinBackConfigConverter
     {
         /// <summary>
-        /// Severities is passed through as the same dictionary reference; only display rules are
-        /// converted.
+        /// Severity names such as "high" become WinBackSeverity keys, ignoring case, with their
+        /// values unchanged; display rules are converted.
         /// </summary>
         public WinBackConfiguration Convert(WinBackJsonConfiguration config)
         {
-            var winBackConfiguration = new WinBackConfiguration()
-            {
-                Severities = config.Severities,
-                DisplayRules = ConvertDisplayRules(config.DisplayRules)
-            };
+            var winBackConfiguration = new WinBackConfiguration(
+                config.Severities.ToDictionary(s => (WinBackSeverity)Enum.Parse(typeof(WinBackSeverity), s.Key, true), s => s.Value),
+                ConvertDisplayRules(config.DisplayRules));
 
             return winBackConfiguration;
         }
@@ -31,13 +29,11 @@ namespace OfficeSuite.TagManager.WinBack
                 // rules than the payload.
                 if (this.TryParsePeriod(displayRuleJsonConfig.Period, out var period))
                 {
-                    var displayRuleConfig = new DisplayRuleConfig()
-                    {
-                        Frequency = displayRuleJsonConfig.Frequency,
-                        MaxViews = displayRuleJsonConfig.MaxViews,
-                        MaxViewsPerDay = displayRuleJsonConfig.MaxViewsPerDay,
-                        Period = period
-                    };
+                    var displayRuleConfig = new DisplayRuleConfig(
+                        period,
+                        displayRuleJsonConfig.MaxViews,
+                        displayRuleJsonConfig.MaxViewsPerDay,
+                        displayRuleJsonConfig.Frequency);
 
                     displayRuleConfigs.Add(displayRuleConfig);
                 }
@@ -53,11 +49,7 @@ namespace OfficeSuite.TagManager.WinBack
                 // "3-10" gives Min 3 and Max 10. A missing second value throws and is caught;
                 // extra parts such as "1-2-3" are ignored. Min > Max is not checked.
                 var parsedPeriod = periodAsString.Split('-').Select(int.Parse).ToArray();
-                period = new DisplayRulePeriod()
-                {
-                    Min = parsedPeriod[0],
-                    Max = parsedPeriod[1]
-                };
+                period = new DisplayRulePeriod(parsedPeriod[0], parsedPeriod[1]);
 
                 return true;
             }
