@@ -123,7 +123,7 @@ internal class ImportPstEventDatasetFactory(
         {
             SingleColumnLongCollection overriddedRecurrenceIds = [];
             overriddedRecurrenceIds.AddRange(
-                    recurrencePattern.ExceptionInfos.Select(x => this.GetRecurrenceId(pstAppointment, x)));
+                    recurrencePattern.ExceptionInfos.Where(x => x != null).Select(x => this.GetRecurrenceId(pstAppointment, x!)));
             if (overriddedRecurrenceIds.Count > 0)
             {
                 root.OverridenRecurrenceIds = overriddedRecurrenceIds.SerializedValue;
