@@ -565,7 +565,12 @@ namespace OfficeSuite.Organizer.Import.Pst
 			bool result = false;
 			if (context.ImportEvents && context.CalendarAccount != null)
 			{
-				if (accountFolderId.HasValue)
+				bool? canImportNid = cache.GetCanImportNid(MapiItemImportType.Appointment, item.Nid.dwValue);
+				if (canImportNid.HasValue)
+				{
+					result = canImportNid.Value;
+				}
+				else if (accountFolderId.HasValue)
 				{
 					global::XstReader.PstAppointment appointment = new global::XstReader.PstAppointment(item, pstFile);
 					pstFile.ReadItemDetails(appointment, new global::XstReader.PropertyGetters<global::XstReader.PstAppointment>(), global::XstReader.PstAppointment.ComponentIdGuidMappers);
