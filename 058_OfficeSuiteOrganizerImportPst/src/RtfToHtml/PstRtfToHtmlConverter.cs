@@ -172,14 +172,12 @@ namespace OfficeSuite.Organizer.Import.Pst.RtfToHtml
             int scaleHeightPercent,
             string imageDataHex)
         {
-            // The stream is disposed right after decoding; an image format that reads lazily from
-            // its stream may fail later. Invalid image data makes FromStream throw, which ends the
+            // The stream stays open for the image's lifetime, since an image format may read lazily
+            // from its stream. Invalid image data makes FromStream throw, which ends the
             // whole conversion.
-            using (MemoryStream ms = new MemoryStream(HexStringToBytes(imageDataHex)))
-            {
-                Image img = Image.FromStream(ms);
-                images.Add(new RtfImageInfo { Image = img, RtfImageFormat = format });
-            }
+            MemoryStream ms = new MemoryStream(HexStringToBytes(imageDataHex));
+            Image img = Image.FromStream(ms);
+            images.Add(new RtfImageInfo { Image = img, RtfImageFormat = format });
         }
 
         /// <summary>
