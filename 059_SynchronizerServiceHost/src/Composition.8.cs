@@ -38,10 +38,10 @@ namespace Synchronizer.ServiceHost
                             nr();
                             QuareFen.Core.Configuration.IReadOnlyConfiguration localConfigurationM05D27di940 = na._rootM05D27di._singletonServiceHostConfigurationM05D27di197;
                             var localLoggerFactoryM05D27di941 = na._rootM05D27di._singletonServiceLoggerFactoryM05D27di57;
-                            // The log directory is taken from the "Product:Name" setting. The
-                            // tile-pinning logger uses "Product:SettingsDirectoryName" instead, so
-                            // changing one key moves only that service's log file.
-                            var localStringM05D27di942 = Path.Combine(QuareFen.Windows.MSEnvironment.GetLogsDirectory(localConfigurationM05D27di940["Product:Name"]), "resource-package-installation-service.log.txt");
+                            // The log directory is taken from the "Product:SettingsDirectoryName"
+                            // setting, the same key the tile-pinning logger uses, so both log
+                            // files go to the same directory.
+                            var localStringM05D27di942 = Path.Combine(QuareFen.Windows.MSEnvironment.GetLogsDirectory(localConfigurationM05D27di940["Product:SettingsDirectoryName"]), "resource-package-installation-service.log.txt");
                             na._rootM05D27di._singletonILoggerM05D27di66 = localLoggerFactoryM05D27di941.CreateLogger(localStringM05D27di942);
                         }
             }
