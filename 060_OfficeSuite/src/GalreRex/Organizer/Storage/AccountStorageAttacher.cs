@@ -53,12 +53,21 @@ namespace OfficeSuite.Organizer.Storage
           // The alias comes from the schema key through the settings template; two keys that
           // format to the same alias would make the second ATTACH fail.
           string alias = string.Format(this.settings.AttachedDatabaseAliasTemplate, kvp.Key);
-          // The alias is recorded before the ATTACH runs, so if an attach throws partway, the
-          // aliases attached earlier are never handed back and stay attached.
-          attachedAliases.Add(alias);
           attachCommand.Parameters.AddWithValue("@alias", alias);
 
-          dbQueryExecutor.ExecuteNonQuery(attachCommand, CommandBehavior.Default);
+          try
+          {
+            dbQueryExecutor.ExecuteNonQuery(attachCommand, CommandBehavior.Default);
+          }
+          catch
+          {
+            this.Detach(account, dbQueryExecutor, attachedAliases);
+            throw;
+          }
+
+          // The alias is recorded only after its ATTACH runs, so if an attach throws partway, the
+          // aliases attached earlier are detached before the exception propagates.
+          attachedAliases.Add(alias);
         }
       }
 
