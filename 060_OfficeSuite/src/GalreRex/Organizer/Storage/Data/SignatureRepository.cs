@@ -107,8 +107,8 @@ namespace GalreRex.Organizer.Storage.Data
                     if (reader.Read())
                     {
                         // GetString fails on a NULL column, so a row whose content was never set
-                        // throws instead of returning null.
-                        content = reader.GetString(0);
+                        // is checked first and yields null.
+                        content = reader.IsDBNull(0) ? null : reader.GetString(0);
                     }
                 }
             }
