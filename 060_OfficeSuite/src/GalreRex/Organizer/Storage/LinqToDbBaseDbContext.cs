@@ -50,7 +50,7 @@ namespace GalreRex.Organizer.Storage
 
             using (var command = new SQLiteCommand(commandText, Connection as SQLiteConnection))
             {
-                var sqLiteDataReader = command.ExecuteReader();
+                using var sqLiteDataReader = command.ExecuteReader();
 
                 // Only the first column of each row is read, so scalar types and strings are the
                 // only supported results.
