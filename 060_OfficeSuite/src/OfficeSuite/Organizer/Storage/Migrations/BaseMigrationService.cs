@@ -65,15 +65,14 @@ namespace OfficeSuite.Organizer.Storage.Migrations
                         }
                     }
 
-                    // The reported from and to versions span the steps of every schema in this
-                    // run, not just this group; for example schemas at 1 to 2 and 3 to 5 both
-                    // report 1 to 5.
+                    // The reported from and to versions span only the steps of this schema; for
+                    // example schemas at 1 to 2 and 3 to 5 report 1 to 2 and 3 to 5.
                     var result = new MigrationResult(
                         account,
                         GetContextType(),
                         schemaMigrationsGroup.Key,
-                        migrationsToApply.Min(m => m.SourceVersion),
-                        migrationsToApply.Max(m => m.TargetVersion),
+                        schemaMigrationsGroup.Min(m => m.SourceVersion),
+                        schemaMigrationsGroup.Max(m => m.TargetVersion),
                         success);
 
                     results.Add(result);
