@@ -185,12 +185,11 @@ namespace OfficeSuite.Organizer.Storage.Repositories
                         }
                         else
                         {
-                            if (data[oldFolders[i].Id].FolderFlags != oldFolders[i].FolderFlags)
+                            if (data[oldFolders[i].Id].FolderFlags != oldFolders[i].FolderFlags && oldFolders[i].ParentFolderId.HasValue)
                             {
                                 // Binning a folder with an unchanged parent removes it from that
-                                // parent's count; taking it out of the bin adds it back. The
-                                // parent id is read with .Value, so this expects the folder to
-                                // have a parent.
+                                // parent's count; taking it out of the bin adds it back. A
+                                // folder without a parent has no count to change and is skipped.
                                 if (data[oldFolders[i].Id].FolderFlags.HasFlag(FolderFlags.Recyclebin) && !oldFolders[i].FolderFlags.HasFlag(FolderFlags.Recyclebin))
                                 {
                                     if (!diff.ContainsKey(oldFolders[i].ParentFolderId.Value))
@@ -263,21 +262,27 @@ namespace OfficeSuite.Organizer.Storage.Repositories
                     {
                         isCacheInitializing = true;
 
-                        using (var transaction = BeginTransaction())
+                        try
                         {
-                            var ids = GetAllIds();
-
-                            foreach (var folder in Find(ids))
+                            using (var transaction = BeginTransaction())
                             {
-                                UpdateCachedFolder(folder);
-                            }
+                                var ids = GetAllIds();
 
-                            // The flags are reset only after commit. If loading throws,
-                            // isCacheInitializing stays true and later calls never retry.
-                            transaction.Commit();
+                                foreach (var folder in Find(ids))
+                                {
+                                    UpdateCachedFolder(folder);
+                                }
+
+                                // isCacheInitialized is set only after commit. If loading throws,
+                                // isCacheInitializing is cleared and a later call retries.
+                                transaction.Commit();
+                            }
+                        }
+                        finally
+                        {
+                            isCacheInitializing = false;
                         }
 
-                        isCacheInitializing = false;
                         isCacheInitialized = true;
                     }
                 }
