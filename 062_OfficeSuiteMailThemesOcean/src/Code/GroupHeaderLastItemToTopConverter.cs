@@ -20,10 +20,17 @@ namespace OfficeSuite.Mail.Themes.Ocean.Code
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            double groupHeaderHeight = (double)values[3];
+            if (!(values[3] is double groupHeaderHeight))
+            {
+                return DependencyProperty.UnsetValue;
+            }
             _ = values[4];
 
             GroupHeader groupHeader = values[0] as GroupHeader;
+            if (groupHeader == null)
+            {
+                return groupHeaderHeight;
+            }
 
             IEnumerable<IAppointment> groupAppointments = groupHeader.Items.Cast<IAppointment>();
 
