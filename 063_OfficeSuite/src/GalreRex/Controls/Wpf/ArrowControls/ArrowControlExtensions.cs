@@ -38,9 +38,8 @@ namespace OfficeSuite.Controls.Wpf.ArrowControls
         private static void PositionHorizontalArrow(this IArrowControl arrowControl, FrameworkElement target, string arrowName, Point distanceFromTarget)
         {
             var arrow = arrowControl.ContentControl.FindChild<Path>(arrowName);
-            // Collapsed rather than Hidden, which is the opposite of what its name suggests; the
-            // template decides whether this shows.
-            arrow.Visibility = Visibility.Collapsed;
+            // Only the chosen arrow is made visible; the others stay hidden.
+            arrow.Visibility = Visibility.Visible;
             var margin = arrow.Margin;
             margin.Left = CalculateArrowMargin(arrowControl.ContentControlWidth, target.ActualWidth, distanceFromTarget.X);
             arrow.Margin = margin;
@@ -49,7 +48,7 @@ namespace OfficeSuite.Controls.Wpf.ArrowControls
         private static void PositionVerticalArrow(this IArrowControl arrowControl, FrameworkElement target, string arrowName, Point distanceFromTarget)
         {
             var arrow = arrowControl.ContentControl.FindChild<Path>(arrowName);
-            arrow.Visibility = Visibility.Collapsed;
+            arrow.Visibility = Visibility.Visible;
             var margin = arrow.Margin;
             margin.Top = CalculateArrowMargin(arrowControl.ContentControlHeight, target.ActualHeight, distanceFromTarget.Y);
             arrow.Margin = margin;
