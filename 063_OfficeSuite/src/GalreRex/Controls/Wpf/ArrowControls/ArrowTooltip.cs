@@ -30,6 +30,7 @@ namespace OfficeSuite.Controls.Wpf.ArrowControls
 
         protected override void OnOpened(RoutedEventArgs e)
         {
+            base.OnOpened(e);
             this.OnOpened();
         }
 
