@@ -166,6 +166,7 @@ namespace OfficeSuite.Controls.Wpf.FontControls
 
         private bool hasChanges;
         private float? initialFontSize;
+        private Window subscribedWindow;
 
         public FontSizeComboBox()
         {
@@ -174,6 +175,7 @@ namespace OfficeSuite.Controls.Wpf.FontControls
             SelectionChanged += FontSizeComboBox_SelectionChanged;
             PreviewKeyDown += FontSizeComboBox_PreviewKeyDown;
             Loaded += FontSizeComboBox_Loaded;
+            Unloaded += FontSizeComboBox_Unloaded;
             DropDownClosed += FontSizeComboBox_DropDownClosed;
 
             AddHandler(TextBoxBase.TextChangedEvent, new TextChangedEventHandler(OnTextChanged));
@@ -218,6 +220,16 @@ namespace OfficeSuite.Controls.Wpf.FontControls
                 // removed before it is added.
                 window.Deactivated -= Window_Deactivated;
                 window.Deactivated += Window_Deactivated;
+                subscribedWindow = window;
+            }
+        }
+
+        private void FontSizeComboBox_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (subscribedWindow != null)
+            {
+                subscribedWindow.Deactivated -= Window_Deactivated;
+                subscribedWindow = null;
             }
         }
 
@@ -235,7 +247,7 @@ namespace OfficeSuite.Controls.Wpf.FontControls
                 // Unparseable text clears the box, and SelectedFontSize becomes null.
                 if (value == null)
                     Text = string.Empty;
-                initialFontSize = null;
+                initialFontSize = value;
                 SelectedFontSize = value;
                 RaiseSelectionCommited();
             }
@@ -346,7 +358,7 @@ namespace OfficeSuite.Controls.Wpf.FontControls
         {
             if (value == null)
                 return string.Empty;
-            return value.ToString();
+            return value.Value.ToString(CultureInfo.InvariantCulture);
         }
 
         public void IncrementFontSize()
