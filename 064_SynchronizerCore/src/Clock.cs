@@ -117,18 +117,22 @@ namespace Synchronizer.Core
                         {
                             await this.retryStrategy.ExecuteWithRetryAsync(this.OnAlarm, this.ShouldRetry, this.cts.Token);
                         }
-
-                        // Checked again because Stop may have been called while the alarm was
-                        // running.
-                        if (this.started)
-                        {
-                            this.timer.Interval = this.period.TotalMilliseconds;
-                            this.timer.Start();
-                        }
                     }
                 }
                 catch (OperationCanceledException)
                 { }
+                catch (Exception)
+                {
+                    // A failed alarm is tried again at the next period.
+                }
+
+                // Checked again because Stop may have been called while the alarm was
+                // running.
+                if (this.started)
+                {
+                    this.timer.Interval = this.period.TotalMilliseconds;
+                    this.timer.Start();
+                }
             });
         }
 
