@@ -118,7 +118,7 @@ namespace Synchronizer.Core.Commands
             {
                 //create temporary copy that will be used for upload, and make sure it's deleted afterwards
                 string tempPath = this.tempDirectory.PrepareTempFilePath();
-                string existingKey = null;
+                string existingKey = storedNode?.Cloud.Key;
                 try
                 {
                     cancellationToken.ThrowIfCancellationRequested();
