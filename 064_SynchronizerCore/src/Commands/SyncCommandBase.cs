@@ -97,7 +97,7 @@ namespace Synchronizer.Core.Commands
         protected LocalNode CreateLocalNode(IFileSystemInfo fileSystemInfo)
         {
             string fullPath = fileSystemFacade.GetFullPath(fileSystemInfo);
-            IDirectoryInfo parentDirectoryInfo = fileSystemFacade.GetDirectoryInfo(fullPath);
+            IDirectoryInfo parentDirectoryInfo = fileSystemFacade.GetDirectoryInfo(Path.GetDirectoryName(fullPath));
             FileInformation parentFileHandleInformation = fileSystemFacade.GetFileInformationByFileInfo(parentDirectoryInfo);
 
             FileInformation fileHandleInformation = fileSystemFacade.GetFileInformationByFileInfo(fileSystemInfo);
