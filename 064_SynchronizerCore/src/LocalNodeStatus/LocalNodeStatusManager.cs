@@ -43,12 +43,19 @@ namespace Synchronizer.Core.LocalNodeStatus
             // A separator is appended so that renaming "a" does not also rewrite paths under "ab".
             string strOldPath = oldPath + Path.DirectorySeparatorChar;
             string strNewPath = newPath + Path.DirectorySeparatorChar;
-            IEnumerable<string> replacedPaths = this.localNodeStatusStorage.ReplacePath(strOldPath, strNewPath);
+            IEnumerable<string> replacedPaths = this.localNodeStatusStorage.ReplacePath(strOldPath, strNewPath).ToList();
 
             // Deleting through DeleteStatusCore first decreases the ancestor counts when the old
             // status was Other; SetStatusCore then counts the new path.
             this.DeleteStatus(oldPath);
             this.SetStatusCore(newPath, newStatus, true);
+
+            // The moved descendants in status Other are counted again on the new folder record.
+            int syncingChildren = replacedPaths.Count(p => this.localNodeStatusStorage.GetStatus(p) == Status.Other);
+            if (syncingChildren != 0 && this.localNodeStatusStorage.GetStatusWithChildren(newPath) != Status.None)
+            {
+                this.localNodeStatusStorage.ChangeSyncingChildrenCount(newPath.ToLower(), syncingChildren);
+            }
 
             foreach (string path in replacedPaths)
             {
