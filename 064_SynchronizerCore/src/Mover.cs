@@ -108,6 +108,10 @@ namespace Synchronizer.Core
             {
                 return false;
             }
+            catch (ShellOperationException)
+            {
+                return false;
+            }
         }
  
         /// <summary>
@@ -223,7 +227,7 @@ namespace Synchronizer.Core
             }
             catch (SystemException e)
             {
-                throw new MoveRootFolderException(MoveFailReason.NoAccessToNewDirectory, e);
+                throw new MoveRootFolderException(MoveFailReason.NoAccessToNewDirectory, !this.TryDeleteFolder(newRootPath), e);
             }
  
             this.OnProgress(0, allEntries.Count);
