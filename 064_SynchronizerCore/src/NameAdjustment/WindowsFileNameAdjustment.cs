@@ -50,7 +50,7 @@ namespace Synchronizer.Core.NameAdjustment
                 {
                     var escapedName = GetEscapedFileName(fileNameWithoutExtension, index, extension);
                     syncedNodeWithSameName = this.syncedNodeRepository.GetNodeByParentKeyAndLocalNameCaseInsensitive(parentKey, escapedName);
-                    if (syncedNodeWithSameName == null || syncedNodeWithSameName.Local.Name.Equals(newCloudName, StringComparison.InvariantCulture))
+                    if (syncedNodeWithSameName == null || syncedNodeWithSameName.Cloud.Name.Equals(newCloudName, StringComparison.InvariantCulture))
                     {
                         return escapedName;
                     }
