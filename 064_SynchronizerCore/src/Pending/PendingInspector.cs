@@ -100,13 +100,14 @@ public class PendingInspector : IPendingInspector
     /// <summary>
     /// Runs until started is false. A cancelled cloud query is swallowed, and other cloud-check
     /// errors are logged and raised through Error. UnauthorizedAccessException from the local
-    /// checks is reported as a warning; any other exception from them ends the loop after the
-    /// delay.
+    /// checks is reported as a warning; any other exception from them is logged as an error and
+    /// raised through Error.
     /// </summary>
     private async Task StartCore(int dueTime, int period)
     {
+        var token = this.cts.Token;
         await Task.Delay(dueTime);
-        while (this.started)
+        while (this.started && !token.IsCancellationRequested)
         {
             try
             {
@@ -116,10 +117,10 @@ public class PendingInspector : IPendingInspector
                 var localSpaceResult = this.CheckLocalFreeSpace();
                 try
                 {
-                    var cloudFreeSpaceResult = await this.CheckCloudFreeSpaceAsync(this.cts.Token);
+                    var cloudFreeSpaceResult = await this.CheckCloudFreeSpaceAsync(token);
                     // Checks started again so that no event is raised if Stop came during the
                     // cloud query.
-                    if (this.started && (lockedResult || localSpaceResult || cloudFreeSpaceResult))
+                    if (this.started && !token.IsCancellationRequested && (lockedResult || localSpaceResult || cloudFreeSpaceResult))
                     {
                         this.OnPendingChanged(new(true));
                     }
@@ -137,6 +138,11 @@ public class PendingInspector : IPendingInspector
             catch (UnauthorizedAccessException ex)
             {
                 this.logger.LogWarn("Unauthorized exception in PendingInspecion", ex);
+                this.OnError(new PendingErrorEventArgs(ex));
+            }
+            catch (Exception ex)
+            {
+                this.logger.LogError("Pending inspection error", ex);
                 this.OnError(new PendingErrorEventArgs(ex));
             }
             finally
@@ -332,8 +338,8 @@ public class PendingInspector : IPendingInspector
 
     /// <summary>
     /// Pairs each pending upload still on disk with its current length, sorted ascending. A missing
-    /// file drops its entry. An entry whose file index changed is deleted from the repository but
-    /// is still returned for this pass.
+    /// file drops its entry. An entry whose file index changed is deleted from the repository and
+    /// is dropped too.
     /// </summary>
     private List<(PendingLocalNode, long)> ProcessAndSortPendingUploads(IReadOnlyList<PendingLocalNode> pendingUploadFiles)
     {
@@ -348,6 +354,7 @@ public class PendingInspector : IPendingInspector
                 if (fileIndex != item.LocalIndexNode)
                 {
                     this.pendingNodeRepository.DeletePendingLocalNode(item.LocalRelativePath);
+                    continue;
                 }
 
                 res.Add((item, fileInfo.Length));
