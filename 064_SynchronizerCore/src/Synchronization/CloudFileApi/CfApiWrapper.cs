@@ -121,6 +121,7 @@ namespace Synchronizer.Core.Synchronization.CloudFileApi
             var placeholderInfoArray = new CF_PLACEHOLDER_CREATE_INFO[] { placeholderInfo };
 
             HRESULT result = CldApi.CfCreatePlaceholders(folder, placeholderInfoArray, 1, CF_CREATE_FLAGS.CF_CREATE_FLAG_NONE, out var _);
+            Marshal.FreeCoTaskMem(placeholderInfo.FileIdentity);
             if (!result.Succeeded)
             {
                 logger.LogWarn($"Couldn't create placeholder info for {path}");
@@ -131,7 +132,7 @@ namespace Synchronizer.Core.Synchronization.CloudFileApi
 
             // Set the default pin state inherited from the parent folder
             var parentPath = Path.GetDirectoryName(path);
-            var found = TryFindPlaceholderInfo(parentPath, isDirectory, out var parentDirInfo);
+            var found = TryFindPlaceholderInfo(parentPath, true, out var parentDirInfo);
             if (found)
             {
                 // Only a pinned parent is copied explicitly. Every other parent state gives the
