@@ -26,10 +26,11 @@ namespace Synchronizer.Core.Synchronization.CloudFileApi
             }
 
             // The reference must be taken before the Win32 handle is read; the protected handle is
-            // not closed on this failure path.
+            // closed on this failure path.
             if (!CfReferenceProtectedHandle(hcffile))
             {
                 var error = GetLastError();
+                hcffile.Dispose();
                 var errorMsg = $"Could not open handle for directory: {path} with error {error}";
                 throw error.GetException(errorMsg);
             }
@@ -39,8 +40,9 @@ namespace Synchronizer.Core.Synchronization.CloudFileApi
             {
                 // The reference taken above is released before throwing, because Dispose never
                 // runs for a constructor that throws.
-                CfReleaseProtectedHandle(hcffile);
                 var error = GetLastError();
+                CfReleaseProtectedHandle(hcffile);
+                hcffile.Dispose();
                 var errorMsg = $"Could not open handle for file: {path} with error {error}";
                 throw error.GetException(errorMsg);
             }
