@@ -371,7 +371,7 @@ namespace Synchronizer.Core.Synchronization
         /// Called on each scheduler alarm with the retry attempt number. Throwing a SyncException
         /// asks the scheduler to retry; any other exception is not retried. When the attempt number
         /// passes maxRetryCount (10 by default), the limit event is raised and the thrown
-        /// SyncException ends the retries.
+        /// exception, which is not a SyncException, ends the retries.
         /// </summary>
         private async Task ScheduleNextSynchronization(int retryAttemp)
         {
@@ -383,7 +383,7 @@ namespace Synchronizer.Core.Synchronization
             if (retryAttemp > this.maxRetryCount)
             {
                 this.OnRetryLimitExceeded(EventArgs.Empty);
-                throw new SyncException("Retry limit exceeded!");
+                throw new InvalidOperationException("Retry limit exceeded!");
             }
 
             // Runs only when started, online, allowed, idle, and at least one reason to sync
@@ -399,8 +399,7 @@ namespace Synchronizer.Core.Synchronization
                     || this.transitionToConnectedStatus
                     || this.hasResolvedPendingNodes
                     || this.notReliableFileDetected
-                    || this.localDiscoveryChanges.Any()
-                    || this.cloudDiscoveryChanges.Any()))
+                    || this.HasDiscoveredChanges()))
             {
                 this.syncRunning = true;
                 var fullSyncRequired = false;
@@ -448,6 +447,7 @@ namespace Synchronizer.Core.Synchronization
                         context = new EngineContext(
                             serverWriteOperationsCount,
                             serverWriteOperationsCount != lastProcessedWriteOperationCount);
+                        this.ClearDiscoveredData();
                     }
                     else
                     {
@@ -455,13 +455,17 @@ namespace Synchronizer.Core.Synchronization
 
                         // Copies are taken because the lists are cleared right after and keep
                         // receiving notices during the run.
-                        var localChanges = this.localDiscoveryChanges.ToList();
-                        var cloudChanges = this.cloudDiscoveryChanges.ToList();
+                        List<LocalChangeDiscovery> localChanges;
+                        List<CloudChangeDiscovery> cloudChanges;
+                        lock (this.locker)
+                        {
+                            localChanges = this.localDiscoveryChanges.ToList();
+                            cloudChanges = this.cloudDiscoveryChanges.ToList();
+                            this.ClearDiscoveredData();
+                        }
 
                         context = new EngineContext(serverWriteOperationsCount, localChanges, cloudChanges);
                     }
-
-                    this.ClearDiscoveredData();
 
                     await this.syncEngine.Start(context, this.cts.Token);
 
@@ -605,9 +609,20 @@ namespace Synchronizer.Core.Synchronization
 
         private void ClearDiscoveredData()
         {
-            this.localDiscoveryChanges.Clear();
-            this.cloudDiscoveryChanges.Clear();
-            this.notificationWriteIndexes.Clear();
+            lock (this.locker)
+            {
+                this.localDiscoveryChanges.Clear();
+                this.cloudDiscoveryChanges.Clear();
+                this.notificationWriteIndexes.Clear();
+            }
+        }
+
+        private bool HasDiscoveredChanges()
+        {
+            lock (this.locker)
+            {
+                return this.localDiscoveryChanges.Any() || this.cloudDiscoveryChanges.Any();
+            }
         }
 
         /// <summary>
@@ -701,7 +716,10 @@ namespace Synchronizer.Core.Synchronization
                 if (!this.reservedNames.ContainsReservedName(fileName, this.syncUser.RootPath))
                 {
                     var changed = new CloudChangeDiscovery(nodeKey, isDeleted);
-                    this.cloudDiscoveryChanges.Add(changed);
+                    lock (this.locker)
+                    {
+                        this.cloudDiscoveryChanges.Add(changed);
+                    }
                 }
             }
         }
@@ -773,7 +791,10 @@ namespace Synchronizer.Core.Synchronization
             }
             else
             {
-                this.localDiscoveryChanges.Add(new LocalChangeDiscovery(args));
+                lock (this.locker)
+                {
+                    this.localDiscoveryChanges.Add(new LocalChangeDiscovery(args));
+                }
             }
         }
 
@@ -784,7 +805,10 @@ namespace Synchronizer.Core.Synchronization
                 return;
             }
 
-            this.localDiscoveryChanges.Add(new LocalChangeDiscovery(args));
+            lock (this.locker)
+            {
+                this.localDiscoveryChanges.Add(new LocalChangeDiscovery(args));
+            }
         }
         #endregion
     }
