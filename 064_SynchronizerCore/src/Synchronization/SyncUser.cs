@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Synchronizer.Drive;
 
 namespace Synchronizer.Core.Synchronization
@@ -36,13 +37,20 @@ namespace Synchronizer.Core.Synchronization
         public string RootPath { get; }
 
         /// <summary>
-        /// Removes every occurrence of the root path, not only a leading one, then trims
+        /// Removes a leading root path (ignoring letter case, whole folder names only), then trims
         /// backslashes from both ends. For example, root "C:\Sync" and "C:\Sync\a\b.txt" give
         /// "a\b.txt".
         /// </summary>
         public string GetRelativePath(string fullPath)
         {
-            return fullPath.Replace(this.RootPath, string.Empty).Trim('\\');
+            string root = this.RootPath.TrimEnd('\\', Path.DirectorySeparatorChar);
+            if (fullPath.StartsWith(root, StringComparison.OrdinalIgnoreCase)
+                && (fullPath.Length == root.Length || fullPath[root.Length] == '\\' || fullPath[root.Length] == Path.DirectorySeparatorChar))
+            {
+                return fullPath.Substring(root.Length).Trim('\\', Path.DirectorySeparatorChar);
+            }
+
+            return fullPath.Trim('\\');
         }
     }
 }
