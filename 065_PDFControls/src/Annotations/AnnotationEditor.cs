@@ -102,7 +102,7 @@ namespace PDF.Controls.Annotations
 
             IsEditing = true;
 
-            var document = Page?.Document;
+            var document = Document = Page?.Document;
             if (document != null)
             {
                 // Pushes the current permissions before subscribing, so the subclass starts from
