@@ -190,10 +190,10 @@ namespace PDF.Controls.Annotations
 					Image.Source = System.Windows.Media.Imaging.BitmapSource.Create (iw, ih, 96, 96,
 						PixelFormats.Bgra32, null, buffer, b.Width * b.Height * 4, b.Width * 4);
 				}
-				catch (Exception) {
+				finally {
+					// Runs whether or not loading the content throws.
+					b.ReleasePixels ();
 				}
-				// Runs whether or not loading the content throws.
-				b.ReleasePixels ();
 			}
         }
 
