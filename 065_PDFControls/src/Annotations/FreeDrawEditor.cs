@@ -63,10 +63,10 @@ namespace PDF.Controls.Annotations
                 this.AnnotationView.InvalidateContent();
                 mDraggingFlags = DraggingFlags.Empty;
 
-                // Save failures are swallowed so ending a stroke never throws out of the mouse
-                // handler.
+                // Save failures are reported to the user so ending a stroke never throws out of
+                // the mouse handler.
                 try { this.AnnotationView.SaveChanges(); }
-                catch (Exception) { }
+                catch (Exception e) { MessageBox.Show(e.Message); }
             }
             else base.DragStop(point);
         }
