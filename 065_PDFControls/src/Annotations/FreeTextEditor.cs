@@ -153,10 +153,10 @@ namespace PDF.Controls.Annotations
                 {
                     Intent = "FreeTextTypeWriter";
                 }
-                else
+                else if (Intent == "FreeTextTypeWriter")
                 {
-                    // Clearing typewriter mode removes the intent completely, so any other intent
-                    // that was set before is lost too.
+                    // Clearing typewriter mode removes the typewriter intent; any other intent
+                    // that was set before is kept.
                     Intent = null;
                 }
             }
@@ -380,9 +380,9 @@ namespace PDF.Controls.Annotations
                 FreeTextAnnotation.AlignInPage(Page, IsAutoResizingEnabled);
                 // Relayout the editor to match the new size
                 PagePresentationView.ArrangeAnnotationView(this);
-                // Resets the caret to offset 0 so the editor's caret is computed again after the
+                // Refreshes the caret and selection so they are computed again after the
                 // border change has moved the text.
-                Editor?.TryMoveCaret(0, false);
+                Editor?.UpdateSelection();
             }
         }
         #endregion
