@@ -166,6 +166,9 @@ namespace PDF.Controls.Annotations
                 // Both endpoints get the same offset, so the line keeps its length and direction.
                 LineAnnotation.Point1 = PagePresentationView.UserPoint(a);
                 LineAnnotation.Point2 = PagePresentationView.UserPoint(b);
+                // Redisplay the line at its new place
+                InvalidateContent();
+                PagePresentationView.ArrangeAnnotationView(this);
             }
         }
 
