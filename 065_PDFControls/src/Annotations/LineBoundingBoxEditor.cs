@@ -233,7 +233,7 @@ namespace PDF.Controls.Annotations
                     LineAnnotation.Point2 = PageView.UserPoint(new Point(mInintialPoint2.X + dx, mInintialPoint2.Y + dy));
                 }
             }
-            else if (mDraggingFlags == DraggingFlags.MovePoint3 || mDraggingFlags == DraggingFlags.MovePoint4)
+            else if ((mDraggingFlags & ~DraggingFlags.KeepAspectRatio) == DraggingFlags.MovePoint3 || (mDraggingFlags & ~DraggingFlags.KeepAspectRatio) == DraggingFlags.MovePoint4)
             {
                 PDF.Point endPoint = PageView.UserPoint(point);
                 PDF.Point annotPoint = PageView.UserPoint(mInintialPoint3);
