@@ -97,9 +97,9 @@ namespace PDF.Controls.Annotations
                 var buffer = PagePresentationView.Page.CopyAnnotation(Annotation);
                 System.Windows.Clipboard.SetData(ContentType, buffer);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -116,9 +116,9 @@ namespace PDF.Controls.Annotations
                 System.Windows.Clipboard.SetData(ContentType, buffer);
                 PagePresentationView.DeleteAnnotation(this);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
         }
 
