@@ -89,6 +89,7 @@ namespace PDF.Controls.Annotations {
         // The edited copy has to be written back, since changing the local style alone does not
         // update the annotation.
         RedactAnnotation.SetDefaultStyle(style);
+        InvalidateContent();
       }
       catch (System.Exception) {
       }
@@ -104,6 +105,7 @@ namespace PDF.Controls.Annotations {
         } else
           style.FontWeight = 700;
         RedactAnnotation.SetDefaultStyle(style);
+        InvalidateContent();
       }
       catch (System.Exception) {
       }
