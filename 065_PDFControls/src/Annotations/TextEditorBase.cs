@@ -313,13 +313,13 @@ namespace PDF.Controls.Annotations {
 			// Room left after the selected text is removed. With MaxLength 4000, content 3990 and
 			// 5 selected, capacity is 15.
 			var charCapacity = MaxLength - TextPresenter.ContentLength + (selEnd - selStart);
-			if (charCapacity <= 0) {
+			if (charCapacity <= 0 && replacement.Length > 0) {
 				SystemSounds.Asterisk.Play();
 				return;
 			}
 			// Only reached when capacity is at least 1, so the substring is never empty. Pasting
 			// 20 chars with capacity 15 keeps the first 15.
-			if (replacement.Length + TextPresenter.ContentLength - (selEnd - selStart) > MaxLength) {
+			if (replacement.Length > 0 && replacement.Length + TextPresenter.ContentLength - (selEnd - selStart) > MaxLength) {
 				// Attempting to paste more text than available capacity. Limit the text to as much as there's room for (which will be at least 1 char).
 				replacement = replacement.Substring(0, charCapacity);
 			}
