@@ -250,7 +250,8 @@ namespace PDF.Controls.Annotations
                 {
                     VerticalScrollBar.SmallChange = maximum;
                 }
-                VerticalScrollBar.LargeChange = height - VerticalScrollBar.SmallChange;
+                if (VerticalScrollBar.ViewportSize > VerticalScrollBar.SmallChange)
+                    VerticalScrollBar.LargeChange = VerticalScrollBar.ViewportSize - VerticalScrollBar.SmallChange;
             }
             VerticalScrollBar.Visibility = visibility;
             maximum = width;
@@ -272,7 +273,8 @@ namespace PDF.Controls.Annotations
                 {
                     HorizontalScrollBar.SmallChange = maximum;
                 }
-                HorizontalScrollBar.LargeChange = width - HorizontalScrollBar.SmallChange;
+                if (HorizontalScrollBar.ViewportSize > HorizontalScrollBar.SmallChange)
+                    HorizontalScrollBar.LargeChange = HorizontalScrollBar.ViewportSize - HorizontalScrollBar.SmallChange;
             }
             HorizontalScrollBar.Visibility = visibility;
         }
