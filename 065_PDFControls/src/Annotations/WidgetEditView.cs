@@ -524,8 +524,9 @@ namespace PDF.Controls.Annotations
                 {
                     this.PagePresentationView.DeleteAnnotation(this);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                 }
             }
         }
