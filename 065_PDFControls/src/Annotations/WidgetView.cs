@@ -62,9 +62,9 @@ namespace PDF.Controls.Annotations
                 {
                     Document?.Post(new MouseUpEvent(Widget));
                 }
-                catch (Exception)
+                catch (Exception ex)
                 { 
-                
+                    System.Diagnostics.Trace.TraceError("Posting mouse up event failed: " + ex);
                 }
             }
             base.OnMouseLeftButtonUp(e);
