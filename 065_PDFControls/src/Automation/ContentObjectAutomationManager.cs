@@ -84,6 +84,11 @@ internal sealed class ContentObjectAutomationManager
         // layout and input.
         pageView.Dispatcher.BeginInvoke(new Action(() =>
         {
+            if (!refreshPending)
+            {
+                return;
+            }
+
             refreshPending = false;
 
             var effectiveRefreshKind = fullRefreshPending ? RefreshKind.Full : RefreshKind.Light;
