@@ -25,7 +25,11 @@ namespace PDF.Controls.Collections
 			{
 				if (mDocument == value)
 					return;
+				if (mDocument != null)
+					mDocument.PropertyChanged -= OnDocumentPropertyChanged;
 				mDocument = value;
+				if (mDocument != null)
+					mDocument.PropertyChanged += OnDocumentPropertyChanged;
 				// Switching documents rewires the name-dictionary handlers and loads its embedded
 				// files.
 				NameDictionary = value?.NameDictionary;
@@ -44,6 +48,15 @@ namespace PDF.Controls.Collections
 					mNameDictionary.ItemInserted -= OnItemInserted;
 					mNameDictionary.ItemRemoved -= OnItemRemoved;
 					mNameDictionary.ItemModified -= OnItemModified;
+
+					for (int i = mItems.Count - 1; i >= 0; i--)
+					{
+						var oldItem = mItems[i];
+						if (oldItem.Name == null)
+							continue;
+						mItems.RemoveAt(i);
+						CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, oldItem, i));
+					}
 				}
 
 				mNameDictionary = value;
@@ -87,6 +100,14 @@ namespace PDF.Controls.Collections
 				if (mPages != null)
 				{
 					mPages.CollectionChanged -= OnPagesChanged;
+					foreach (var oldPage in mPages)
+					{
+						if (oldPage == null)
+							continue;
+						oldPage.AnnotationChanged -= OnPageAnnotationChanged;
+						oldPage.AnnotationInserted -= OnPageAnnotationChanged;
+						oldPage.AnnotationRemoved -= OnPageAnnotationRemoved;
+					}
 				}
 
 				// Everything is cleared and Reset raised before the new pages are read, so no item
