@@ -68,9 +68,10 @@ namespace PDF.Controls.Collections
 		private Task RotatePage(int pageNumber)
 		{
 			// Replaced on every page; only one page can be pending at a time.
-			CompletionSource = new();
+			TaskCompletionSource<int> completion = new();
+			CompletionSource = completion;
 
-			return Task.Factory.StartNew(() =>
+			Task.Factory.StartNew(() =>
 			{
 				var page = Pages[pageNumber];
 				if (page == null)
@@ -85,24 +86,27 @@ namespace PDF.Controls.Collections
 				}
 
 				RotatePage(page);
-			}, CancellationToken.None, TaskCreationOptions.None, Scheduler);
+			}, CancellationToken.None, TaskCreationOptions.None, Scheduler)
+				.ContinueWith(t => completion.TrySetException(t.Exception!.InnerExceptions), TaskContinuationOptions.OnlyOnFaulted);
+			return completion.Task;
 		}
 
 		private void OnPagesChanged(object? sender, NotifyCollectionChangedEventArgs e)
 		{
-			// Unsubscribe, as we are attending now here.
-			Pages.CollectionChanged -= OnPagesChanged;
-
-			// Only a Replace is expected, as a loaded page takes the place of its virtual entry.
+			// Only a Replace is handled, as a loaded page takes the place of its virtual entry.
 			if (e.Action != NotifyCollectionChangedAction.Replace)
-				throw new NotSupportedException();
+				return;
 
 			var page = Pages[PendingPageNumber];
 			// Small protection.
 			// Probably this protection must throw an exception instead,
 			// but this makes programmer's testing much easier.
 			if (page != null)
+			{
+				// Unsubscribe, as we are attending now here.
+				Pages.CollectionChanged -= OnPagesChanged;
 				RotatePage(page);
+			}
 		}
 
 		private void RotatePage(Page page)
