@@ -295,8 +295,10 @@ namespace PDF.Controls.Collections
 				mTask = null;
 
 				// Cancellation comes from replacing Pages, which has already cleared both
-				// collections, so the chain stops here.
-				if ( task.IsCanceled ) {
+				// collections. A page without an entry was removed or belongs to a replaced
+				// collection. In both cases the result is dropped and the next pending page starts.
+				if ( task.IsCanceled || !mThumbnails.ContainsKey( pageId ) ) {
+					LoadNextAsync( );
 					return;
 				}
 
