@@ -16,8 +16,8 @@ namespace PDF.Controls
 
         protected override void ProcessPage(Page page)
         {
-            // Removal passes false; the collection is enumerated while items are removed from it.
-            foreach (var annotation in page.Annotations.OfType<MarkupAnnotation>())
+            // Removal passes false; the matching annotations are copied to a list before items are removed.
+            foreach (var annotation in page.Annotations.OfType<MarkupAnnotation>().ToList())
             {
                 page.RemoveAnnotation(annotation, false);
             }
