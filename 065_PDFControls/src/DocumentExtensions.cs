@@ -126,12 +126,15 @@ namespace PDF.Controls
 
             var handler = new EventHandler<object>((e, a) =>
             {
-                tcs.SetResult();
+                tcs.TrySetResult();
             });
 
-            // The handler is attached after IsProcessingScript is checked, so an end that happens
-            // in between is not observed and the await does not finish.
+            // The handler is attached after IsProcessingScript is checked, so the state is checked
+            // again to observe an end that happened in between.
             document.Environment.Environment.EventProcessingEnded += handler;
+
+            if (!document.IsProcessingScript)
+                tcs.TrySetResult();
 
             await tcs.Task;
 
