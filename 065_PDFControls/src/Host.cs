@@ -229,7 +229,7 @@ namespace PDF.Controls
         {
             if (scriptObject.GetProperty("toString") is IScriptObject function)
             {
-                return function.Invoke(false);
+                return scriptObject.InvokeMethod("toString");
             }
 
             return scriptObject.ToString();
