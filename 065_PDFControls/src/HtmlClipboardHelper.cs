@@ -1,6 +1,7 @@
 using PDF.Controls.Editing;
 using System;
 using System.Linq;
+using System.Text;
 using System.Windows;
 
 namespace PDF.Controls {
@@ -21,24 +22,25 @@ namespace PDF.Controls {
 
 			// Read the start offset of the HTML
 			startHeaderIndex = GetIntAt(htmlDataString, startHeaderIndex + "StartHTML:".Length);
-			// Offsets in the CF_HTML header count characters of this string here, so a start past
+			// Offsets in the CF_HTML header count UTF-8 bytes of this string, so a start past
 			// its end means the header is unusable.
-			if (startHeaderIndex < 0 || startHeaderIndex > htmlDataString.Length)
+			byte[] htmlBytes = Encoding.UTF8.GetBytes(htmlDataString);
+			if (startHeaderIndex < 0 || startHeaderIndex > htmlBytes.Length)
 				return null;
 
 			int endHeaderIndex = htmlDataString.IndexOf("EndHTML:");
 			if (endHeaderIndex < 0)
 				return null;
 
-			// An EndHTML smaller than StartHTML gives a negative length and makes Substring throw.
+			// An EndHTML smaller than StartHTML gives a negative length and makes GetString throw.
 			endHeaderIndex = GetIntAt(htmlDataString, endHeaderIndex + "EndHTML:".Length);
 
 			// Clamp the end offset to the length of the string
-			if (endHeaderIndex > htmlDataString.Length)
-				endHeaderIndex = htmlDataString.Length;
+			if (endHeaderIndex > htmlBytes.Length)
+				endHeaderIndex = htmlBytes.Length;
 
 			// Take the HTML between the start and end offsets
-			return htmlDataString.Substring(startHeaderIndex, endHeaderIndex - startHeaderIndex);
+			return Encoding.UTF8.GetString(htmlBytes, startHeaderIndex, endHeaderIndex - startHeaderIndex);
 		}
 
 		public static void Paste(TextBlockEditor textEditor, bool isReadOnly) {
