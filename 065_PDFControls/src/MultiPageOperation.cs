@@ -45,8 +45,8 @@ namespace PDF.Controls
             }
 
             mPages = pages;
-            mStartPage = anchorPage;
-            mEndPage = cursorPage;
+            mStartPage = Math.Min(anchorPage, cursorPage);
+            mEndPage = Math.Max(anchorPage, cursorPage);
             this.progress = progress;
             this.cancellationToken = cancellationToken;
         }
@@ -96,6 +96,7 @@ namespace PDF.Controls
             // A fresh source per page; the operation must not start a second page before this one
             // completes.
             mTaskCompletionSource = new TaskCompletionSource<ProcessPageResult>();
+            var completionSource = mTaskCompletionSource;
 
             Task.Factory.StartNew(() =>
            {
@@ -110,7 +111,8 @@ namespace PDF.Controls
 
                ProcessPage(page);
 
-           }, cancellationToken, TaskCreationOptions.None, scheduler);
+           }, cancellationToken, TaskCreationOptions.None, scheduler)
+               .ContinueWith(t => completionSource.TrySetCanceled(), CancellationToken.None, TaskContinuationOptions.OnlyOnCanceled, TaskScheduler.Default);
 
             return mTaskCompletionSource.Task;
         }
