@@ -59,7 +59,7 @@ namespace PDF.Controls.Packaging
 			{
 				// The file must already exist, since FileMode.Open does not create it. mMax is
 				// taken from the open stream's length, so mStream has to be assigned first.
-				mStream = new FileStream(path, FileMode.Open);
+				mStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				mMax = this.Length;
 				mProgress = progress;
 
