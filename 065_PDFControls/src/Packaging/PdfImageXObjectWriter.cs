@@ -67,7 +67,7 @@ public class PdfImageXObjectWriter
                 return false;
             }
 
-            if (BitmapSource.Format == PixelFormats.Bgra32)
+            if (BitmapSource.Format == PixelFormats.Bgra32 || BitmapSource.Format == PixelFormats.Pbgra32)
             {
                 return true;
             }
@@ -308,7 +308,8 @@ public class PdfImageXObjectWriter
 
         // Written after the colour space, so it replaces the CMYK-free Decode only on this
         // uncompressed path.
-        if (Decode != null)
+        if (Decode != null && (BitmapSource.Format == PixelFormats.Bgra32 || BitmapSource.Format == PixelFormats.Pbgra32 ||
+                               BitmapSource.Format == PixelFormats.Bgr32 || BitmapSource.Format == PixelFormats.Bgr24))
         {
             var array = new Array();
             foreach (var v in Decode)
@@ -394,13 +395,14 @@ public class PdfImageXObjectWriter
     {
         try
         {
+            using var file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
             var jpeg = new JpegBitmapDecoder(
-                new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read), BitmapCreateOptions.PreservePixelFormat,
-                BitmapCacheOption.Default);
+                file, BitmapCreateOptions.PreservePixelFormat,
+                BitmapCacheOption.OnLoad);
             BitmapSource = jpeg.Frames[0];
-            // The file is opened a second time so the embedded stream starts at byte zero,
+            // The file is read a second time into memory so the embedded stream starts at byte zero,
             // independent of the decoder's stream.
-            JpegStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+            JpegStream = new MemoryStream(File.ReadAllBytes(path));
         }
         catch (System.Exception)
         {
