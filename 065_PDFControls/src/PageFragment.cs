@@ -115,10 +115,10 @@ namespace PDF.Controls
             mTask = page.LoadBitmapAsync(ctm, this.Bitmap, flags, cancellationToken).ContinueWith<PageFragment>(task =>
             {
                 mTask = null;
-                if (!task.IsFaulted)
+                if (!task.IsFaulted && !task.IsCanceled && !cancellationToken.IsCancellationRequested)
                     SetLoaded();
-                // Runs after SetLoaded, so a cancelled load can still be marked loaded while the
-                // returned task ends cancelled.
+                // A cancelled load leaves the fragment unloaded, and the returned task ends
+                // cancelled.
                 cancellationToken.ThrowIfCancellationRequested();
                 return this;
             }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
@@ -245,7 +245,7 @@ namespace PDF.Controls
                     else
                         ++c;
                 }
-                if (drop)
+                if (drop || row.Count == 0)
                     mRows.Remove(row);
                 else
                     ++r;
