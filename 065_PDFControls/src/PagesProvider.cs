@@ -151,6 +151,8 @@ namespace PDF.Controls
 				// Views still alive lose their page so they stop drawing released content.
 				foreach (PagePresentationView view in mPageView2NumberMap.Keys)
 				{
+					if (view.Page != null)
+						view.Page.LayoutInvalidated -= OnPageLayoutInvalidated;
 					view.Page = null;
 				}
 			}
@@ -289,7 +291,11 @@ namespace PDF.Controls
 				foreach (PagePresentationView pageView in mPageView2NumberMap.Keys)
 				{
 					var number = mPageView2NumberMap[pageView];
+					if (pageView.Page != null)
+						pageView.Page.LayoutInvalidated -= OnPageLayoutInvalidated;
 					pageView.Page = Pages.GetPage(number);
+					if (pageView.Page != null)
+						pageView.Page.LayoutInvalidated += OnPageLayoutInvalidated;
 				}
 			}
 			else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
