@@ -157,6 +157,11 @@ using PDF;
             {
                 // Runs on the UI thread; it also runs after a fault or cancel, where search.Result
                 // rethrows.
+                if (ct.IsCancellationRequested)
+                {
+                    return search.Result;
+                }
+
                 mCanExit = canExit;
                 mTask = null;
                 mPageChanged = pageChanged;
@@ -217,6 +222,7 @@ using PDF;
 
             mCancellationtokenSource.Cancel();
             mCancellationtokenSource = null;
+            mTask = null;
         }
 
         private bool mCanExit;
@@ -251,6 +257,12 @@ using PDF;
             {
                 mCancellationToken = cancellationToken;
 
+                cancellationToken.Register(() =>
+                {
+                    mTaskCompletionSource.TrySetCanceled();
+                    Task.Factory.StartNew(Unsubscribe, CancellationToken.None, TaskCreationOptions.None, scheduler);
+                });
+
                 Task.Factory.StartNew(() => { UpdateResults(); }, cancellationToken, TaskCreationOptions.None, scheduler);
 
                 return mTaskCompletionSource.Task;
@@ -260,7 +272,7 @@ using PDF;
             {
                 if (mCancellationToken.IsCancellationRequested)
                 {
-                    mTaskCompletionSource.SetCanceled();
+                    mTaskCompletionSource.TrySetCanceled();
                     return;
                 }
 
@@ -304,6 +316,16 @@ using PDF;
 
                 mPages.CollectionChanged -= OnPagesCollectionChanged;
                 UpdateResults();
+            }
+
+            private void Unsubscribe()
+            {
+                mPages.CollectionChanged -= OnPagesCollectionChanged;
+                var page = mPages[mPage];
+                if (page != null)
+                {
+                    page.LayoutInvalidated -= OnPageLayoutInvalidated;
+                }
             }
 
             private void OnPageLayoutInvalidated(object sender, object e)
