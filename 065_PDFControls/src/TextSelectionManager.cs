@@ -329,10 +329,9 @@ namespace PDF.Controls
                 e.Handled = true;
                 base.OnManipulationInertiaStarting(e);
 
-                // The point is in the owner's coordinates while the event's handle owner is the
-                // adorned element, so GetPosition can differ from the drag events when they are
-                // different elements.
-                RoutedEventArgs arg = new TextHandleEventArgs(HandleReleaseEvent, this.AdornedElement, mStartPoint, mSelectedHandle);
+                // The point is in the owner's coordinates, so the event's handle owner is the
+                // handle's owner, as in the drag events.
+                RoutedEventArgs arg = new TextHandleEventArgs(HandleReleaseEvent, mHandles[mSelectedHandle].Owner, mStartPoint, mSelectedHandle);
                 mHandles[mSelectedHandle].Owner.RaiseEvent(arg);
             }
 
