@@ -168,6 +168,18 @@ namespace PDF.Controls
                 return;
             }
 
+            if (e.Action == NotifyCollectionChangedAction.Move)
+            {
+                int from = Math.Min(e.OldStartingIndex, e.NewStartingIndex);
+                int to = Math.Max(e.OldStartingIndex, e.NewStartingIndex) + e.OldItems.Count - 1;
+
+                for (int i = from; i <= to && i < Pages.Count; i++)
+                    this[i].Page = Pages[i];
+
+                UpdateLabels(from, to);
+                return;
+            }
+
             if (e.Action == NotifyCollectionChangedAction.Remove)
             {
                 for (int i = 0; i < e.OldItems.Count; i++)
@@ -239,12 +251,21 @@ namespace PDF.Controls
 
             if (e.Action == NotifyCollectionChangedAction.Reset)
             {
-                // Pages are cleared before Clear so removed thumbnails keep no page references; no
-                // thumbnails are rebuilt here.
+                // Pages are cleared before Clear so removed thumbnails keep no page references;
+                // thumbnails are then rebuilt from the current Pages.
                 foreach (Thumbnail item in this)
                     item.Page = null;
 
                 Clear();
+
+                for (int i = 0; i < Pages.Count; i++)
+                {
+                    Thumbnail thumb = new Thumbnail();
+                    thumb.Page = Pages[i];
+                    Add(thumb);
+                }
+
+                UpdateLabels(0, Pages.Count);
                 return;
             }
         }
