@@ -108,6 +108,10 @@ namespace OfficeSuite.Organizer.Shell
 					if (legacyLocalAccountFolder != null)
 					{
 						var migratedLocalAccountFolder = EnsureMigratedAccountHasLegacyAccountFolder(migratedLocalAccount, legacyLocalAccountFolder);
+						if (migratedLocalAccountFolder == null)
+						{
+							continue;
+						}
 						// This rewrites the legacy datasets in place before the copy, so they no
 						// longer carry their original address or folder id.
 						PrepareDatasetsForImport(datasets, migratedLocalAccountFolder);
