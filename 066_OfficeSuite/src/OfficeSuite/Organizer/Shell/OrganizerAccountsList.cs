@@ -99,10 +99,12 @@ namespace OfficeSuite.Organizer.Shell
                 accounts.Remove(accountToMove);
                 accounts.Insert(index, accountToMove);
 
-                // Renumbers every account except the last two. Those keep their own order values.
-                for (int i = 0; i < accounts.Count - 2; i++)
+                // Renumbers every user account so the order values match the list. The local and temp
+                // accounts keep their own order values, which hold them last.
+                for (int i = 0; i < accounts.Count; i++)
                 {
-                    accounts[i].AccountOrder = i;
+                    if (!accounts[i].IsLocal && !accounts[i].IsTemp)
+                        accounts[i].AccountOrder = i;
                 }
 
                 return true;
