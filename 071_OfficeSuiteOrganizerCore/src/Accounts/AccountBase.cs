@@ -323,9 +323,9 @@ namespace OfficeSuite.Organizer.Core.Accounts
 
             if (!isRemoteServicesRunning)
             {
+                await remoteServicesAsyncLock.WaitAsync(cancellationToken);
                 try
                 {
-                    await remoteServicesAsyncLock.WaitAsync(cancellationToken);
                     remoteServiceAsyncOperationsTracker = new AsyncOperationsTracker();
 
                     if (!isRemoteServicesRunning)
@@ -364,10 +364,9 @@ namespace OfficeSuite.Organizer.Core.Accounts
 
             if (isRemoteServicesRunning)
             {
+                await remoteServicesAsyncLock.WaitAsync(cancellationToken);
                 try
                 {
-                    await remoteServicesAsyncLock.WaitAsync(cancellationToken);
-
                     if (isRemoteServicesRunning)
                     {
                         // This also cancels every tracked operation through the tracker's shared
@@ -452,10 +451,9 @@ namespace OfficeSuite.Organizer.Core.Accounts
             {
                 if (!IsOnline)
                 {
+                    await onlineOfflineAsyncLock.WaitAsync(cancellationToken);
                     try
                     {
-                        await onlineOfflineAsyncLock.WaitAsync(cancellationToken);
-
                         if (!IsOnline)
                         {
                             await OnGoingOnlineAsync(cancellationToken);
@@ -557,7 +555,14 @@ namespace OfficeSuite.Organizer.Core.Accounts
             {
                 if (e.SpoolerError == SpoolerError.ServerNotFound)
                 {
-                    await GoOfflineAsync(Enums.OfflineReason.ServerNotFound, CancellationToken.None);
+                    try
+                    {
+                        await GoOfflineAsync(Enums.OfflineReason.ServerNotFound, CancellationToken.None);
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.LogError(ex);
+                    }
                 }
                 else if (e.SpoolerError == SpoolerError.ServerBusy)
                 {
