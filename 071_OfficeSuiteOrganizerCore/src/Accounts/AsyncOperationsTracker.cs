@@ -64,7 +64,7 @@ namespace OfficeSuite.Organizer.Core.Accounts
 		{
             CheckDisposed();
 
-            using var cancellationTokenSrc = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cancellationTokenSource.Token);
+            using var cancellationTokenSrc = CreateLinkedTokenSource(cancellationToken);
 
             var task = operation(cancellationTokenSrc.Token);
 
@@ -97,7 +97,7 @@ namespace OfficeSuite.Organizer.Core.Accounts
             [CallerMemberName] string callerMemberName = null)
 		{
             CheckDisposed();
-            using var cancellationTokenSrc = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cancellationTokenSource.Token);
+            using var cancellationTokenSrc = CreateLinkedTokenSource(cancellationToken);
 
             var task = operation(cancellationTokenSrc.Token);
             var taskKey = callerMemberName ?? UnnamedCallerMemberName;
@@ -124,6 +124,14 @@ namespace OfficeSuite.Organizer.Core.Accounts
                 }
             }
             return result;
+		}
+
+		private CancellationTokenSource CreateLinkedTokenSource(CancellationToken cancellationToken)
+		{
+			lock (runningOperations)
+			{
+				return CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cancellationTokenSource.Token);
+			}
 		}
 
 		private void CheckDisposed()
@@ -162,8 +170,11 @@ namespace OfficeSuite.Organizer.Core.Accounts
             {
                 // A fresh source lets operations tracked afterwards be cancelled again; tokens
                 // already handed out keep the cancelled state.
-                cancellationTokenSource.Dispose();
-				cancellationTokenSource = new CancellationTokenSource();
+                lock (runningOperations)
+                {
+                    cancellationTokenSource.Dispose();
+                    cancellationTokenSource = new CancellationTokenSource();
+                }
 			}
 		}
 
