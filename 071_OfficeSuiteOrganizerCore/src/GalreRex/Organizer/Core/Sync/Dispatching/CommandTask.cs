@@ -119,7 +119,8 @@ public abstract class CommandTaskBase : IDisposable
     }
 
     // This could throw ObjectDisposedException
-    gracefulCancellationToken = CancellationTokenSource.CreateLinkedTokenSource(GracefulCancelationToken, gracefulCancellationToken).Token;
+    using var linkedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(GracefulCancelationToken, gracefulCancellationToken);
+    gracefulCancellationToken = linkedCancellationTokenSource.Token;
 
     this.ExecuteInternal(commandBus, context, gracefulCancellationToken, shutdownCancellationToken);
   }
