@@ -31,7 +31,7 @@ namespace OfficeSuite.Organizer.Core
                         phrases.Add(processedPhrase);
                         // The phrase is removed so that its words are not added a second time as
                         // single keywords.
-                        searchText = searchText.Replace("\"" + matchValue + "\"", string.Empty);
+                        searchText = searchText.Replace(match.Value, string.Empty);
                     }
 
                     searchedKeyWords.AddRange(phrases);
@@ -173,7 +173,7 @@ namespace OfficeSuite.Organizer.Core
         /// </summary>
         private static string PrepareKeywordForMatch(string keyword)
         {
-            var tokens = Regex.Split(keyword, @"[\p{P}\s]").Where(x => !string.IsNullOrEmpty(x));
+            var tokens = Regex.Split(Regex.Unescape(keyword), @"[\p{P}\s]").Where(x => !string.IsNullOrEmpty(x)).Select(x => Regex.Escape(x));
             return string.Join("[^\\p{L}0-9]+", tokens);
         }
     }
