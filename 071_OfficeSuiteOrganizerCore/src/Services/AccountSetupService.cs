@@ -41,9 +41,8 @@ namespace OfficeSuite.Organizer.Core.Services
 
       foreach (AccountType configurationType in this.accountConfigurators.Keys)
       {
-        // Every configurator whose type is set in the combined value runs with this same context,
-        // including types configured earlier.
-        if (newAccountType.HasFlag(configurationType))
+        // Only configurators whose type is set in this context's type run with this context.
+        if (configurationType != AccountType.None && context.AccountType.HasFlag(configurationType))
         {
           // The factory is invoked on every call.
           this.accountConfigurators[configurationType]().Configure(context);
