@@ -156,9 +156,15 @@ namespace OfficeSuite.Organizer.Core.Services
                 this.cts?.Cancel();
                 // Waits for both loops to observe cancellation before the token source is
                 // disposed.
-                await Task.WhenAll(this.timerTask, this.serviceTask);
-                this.cts?.Dispose();
-                this.isRunning = false;
+                try
+                {
+                    await Task.WhenAll(this.timerTask, this.serviceTask);
+                }
+                finally
+                {
+                    this.cts?.Dispose();
+                    this.isRunning = false;
+                }
             }
         }
 
