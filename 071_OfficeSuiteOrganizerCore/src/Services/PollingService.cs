@@ -53,7 +53,7 @@ namespace OfficeSuite.Organizer.Core.Services
                 // Not reached on failure; the catch decides whether to restart.
                 syncTimer.Start();
             }
-            catch
+            catch (Exception ex)
             {
                 // if cancellation requested, no need to restart the timer
                 if (cancellationToken.IsCancellationRequested)
@@ -71,6 +71,7 @@ namespace OfficeSuite.Organizer.Core.Services
 
                 // Any non-cancellation failure still reschedules, so a single failed sync does not
                 // stop polling.
+                logger.LogInfo($"Polling failed: {ex}");
                 syncTimer.Start();
             }
         }
