@@ -43,11 +43,16 @@ namespace OfficeSuite.Organizer.Core.Spooling
 
         /// <summary>
         /// Used by Clone so that copies share one completion source. The registration made by the
-        /// chained constructor reads the field when it fires, so it completes the shared source.
+        /// chained constructor reads the field when it fires later, so it completes the shared source;
+        /// a token already cancelled fires before the field is set, so the shared source is cancelled here.
         /// </summary>
         protected CommandTask(TCommand command, ExecutionPriority priority, CancellationToken gracefulCancellationToken, TaskCompletionSource<TResult> taskCompletionSource) : this(command, priority, gracefulCancellationToken)
         {
             this.taskCompletionSource = taskCompletionSource;
+            if (gracefulCancellationToken.IsCancellationRequested)
+            {
+                this.taskCompletionSource.TrySetCanceled(gracefulCancellationToken);
+            }
         }
 
         public async Task ExecuteAsync<TContext>(ICommandBus commandBus, TContext context, CancellationToken priorityCancellationToken, CancellationToken shutdownCancellationToken)
