@@ -185,6 +185,9 @@ namespace QuareFen.Packages
                 case "arm":
                     return ProcessorArchitecture.Arm;
 
+                case "arm64":
+                    return ProcessorArchitecture.Arm64;
+
                 case "x64":
                     return ProcessorArchitecture.X64;
 
@@ -211,8 +214,11 @@ namespace QuareFen.Packages
             if (processorArchitecture == ProcessorArchitecture.X86 && currentMachineArchitecture == Architecture.X86)
                 return true;
 
-            // Arm packages match any Arm process, including Arm64. There is no separate Arm64
-            // value, so arm64 strings from the installer map to Unknown and never match.
+            // Arm packages match any Arm process, including Arm64. Arm64 packages match only
+            // Arm64 processes.
+            if (processorArchitecture == ProcessorArchitecture.Arm64 && currentMachineArchitecture == Architecture.Arm64)
+                return true;
+
             if (processorArchitecture == ProcessorArchitecture.Arm)
             {
                 switch (currentMachineArchitecture)
