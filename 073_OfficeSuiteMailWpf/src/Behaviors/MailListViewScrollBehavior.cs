@@ -70,7 +70,7 @@ namespace OfficeSuite.Mail.Wpf.Behaviors
                     // Each small step counts for at most 30 in its direction, so four
                     // same-direction events are needed to reach 120. For example a delta of 50
                     // adds 30, while -10 adds -10.
-                    deltaAccumulator += Math.Min(30 * Math.Sign(e.Delta), e.Delta);
+                    deltaAccumulator += Math.Sign(e.Delta) * Math.Min(30, Math.Abs(e.Delta));
                 }
 
                 if (TryScroll(deltaAccumulator, inputElement))
