@@ -47,5 +47,18 @@ namespace OfficeSuite.Tests.Mail
             Assert.False(unreadGroup.CombinedFlags.HasFlag(MailMessageFlags.Seen));
             Assert.True(readGroup.Contains(read));
         }
+
+        [Fact]
+        public void TheSenderGrouping_PutsSendersThatDifferOnlyInCaseInOneGroup()
+        {
+            var grouping = new FromGrouping();
+            var first = new MailMessageSummaryLight { Id = 1, SenderCache = "Ann Lee <ann@example.org>" };
+            var second = new MailMessageSummaryLight { Id = 2, SenderCache = "ann lee <ANN@example.org>" };
+
+            FromGroup group = grouping.Get(first);
+
+            Assert.Same(group, grouping.Get(second));
+            Assert.True(group.Contains(second));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Wpf.CollectionView.Comparers;
@@ -34,15 +35,15 @@ namespace OfficeSuite.Mail.Wpf.CollectionView.Groups
 
 		public override bool Contains(MailMessageSummaryLight item)
 		{
-			// This comparison ignores case, while Get keys groups by the exact sender string, so
-			// senders differing only in case produce distinct groups.
+			// This comparison ignores case, and Get keys groups by sender ignoring case as well, so
+			// senders differing only in case share one group.
 			return UnicodeNoCaseSqlCollation.Compare(SenderCache, item.SenderCache) == 0;
 		}
 	}
 
 	internal sealed class FromGrouping : GroupingUnit, Option, IGroupObservable<FromGroup>
 	{
-		private readonly Dictionary<string, FromGroup> groups = new Dictionary<string, FromGroup>();
+		private readonly Dictionary<string, FromGroup> groups = new Dictionary<string, FromGroup>(StringComparer.OrdinalIgnoreCase);
 
 		public FromGroup Get(MailMessageSummaryLight item)
 		{
