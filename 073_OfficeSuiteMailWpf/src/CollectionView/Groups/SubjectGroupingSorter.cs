@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Wpf.CollectionView.Comparers;
@@ -34,14 +35,14 @@ namespace OfficeSuite.Mail.Wpf.CollectionView.Groups
 
 		public override bool Contains(MailMessageSummaryLight item)
 		{
-			// Membership ignores case, but Get keys groups by the exact subject string.
+			// Membership ignores case, and Get keys groups by subject ignoring case as well.
 			return UnicodeNoCaseSqlCollation.Compare(Subject, item.Subject) == 0;
 		}
 	}
 
 	internal sealed class SubjectGrouping : GroupingUnit, Option, IGroupObservable<SubjectGroup>
 	{
-		private readonly Dictionary<string, SubjectGroup> groups = new Dictionary<string, SubjectGroup>();
+		private readonly Dictionary<string, SubjectGroup> groups = new Dictionary<string, SubjectGroup>(StringComparer.OrdinalIgnoreCase);
 
 		public SubjectGroup Get(MailMessageSummaryLight item)
 		{
