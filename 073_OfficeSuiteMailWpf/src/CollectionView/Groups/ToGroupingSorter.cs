@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Wpf.CollectionView.Comparers;
@@ -35,16 +36,15 @@ namespace OfficeSuite.Mail.Wpf.CollectionView.Groups
 
 		public override bool Contains(MailMessageSummaryLight item)
 		{
-			// Membership uses the case-insensitive collation, while Get keys groups by exact
-			// string, so addresses differing only in case get separate groups that each claim
-			// both.
+			// Membership uses the case-insensitive collation, and Get keys groups ignoring case
+			// as well, so addresses differing only in case share one group.
 			return UnicodeNoCaseSqlCollation.Compare(ToCache, item.ToCache) == 0;
 		}
 	}
 
 	internal sealed class ToGrouping : GroupingUnit, Option, IGroupObservable<ToGroup>
 	{
-		private readonly Dictionary<string, ToGroup> groups = new Dictionary<string, ToGroup>();
+		private readonly Dictionary<string, ToGroup> groups = new Dictionary<string, ToGroup>(StringComparer.OrdinalIgnoreCase);
 
 		public ToGroup Get(MailMessageSummaryLight item)
 		{
