@@ -238,9 +238,9 @@ namespace OfficeSuite.Mail.Wpf.CollectionView
                 IEnumerable<IMailMessageSummaryLight> removedMessages = messages.Where(m => m.CombinedFlags.HasFlag(MailMessageFlags.DeletedFromStore));
                 if (removedMessages.Any())
                 {
-                    // Every message in the batch is passed in, not only removedMessages; removing
-                    // messages that are not in the view is expected to do nothing.
-                    MailMessageDeletedHandlerCore(account, messages);
+                    // Only removedMessages are passed in; removing messages that are not in the
+                    // view is expected to do nothing.
+                    MailMessageDeletedHandlerCore(account, removedMessages);
                 }
 
                 // Except uses default equality, so the two sets are split by reference or Equals,
@@ -248,7 +248,7 @@ namespace OfficeSuite.Mail.Wpf.CollectionView
                 IEnumerable<IMailMessageSummaryLight> others = messages.Except(removedMessages);
                 if (others.Any())
                 {
-                    messages = await FilterItemsAsync(account, messages.Select(m => m.ToSummaryLight()).ToList());
+                    messages = await FilterItemsAsync(account, others.Select(m => m.ToSummaryLight()).ToList());
 
                     foreach (IMailMessageSummaryLight msg in messages)
                     {
