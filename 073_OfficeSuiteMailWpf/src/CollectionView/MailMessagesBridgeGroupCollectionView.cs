@@ -55,16 +55,15 @@ namespace OfficeSuite.Mail.Wpf.CollectionView
                     OnUpdateItem);
             }
             
-            // Flags are copied onto the message only when it has a view model; a message that was
-            // moved has already been updated by the callback.
+            // Flags are always copied onto the message; the view model is updated only when it exists.
+            message.ModifiedFlagsBits = modifiedFlagsBits;
+            message.OriginalFlags = flags;
+            message.ClientFlags = clientFlags;
+
             if (itemViewModelMap.TryGetValue(message, out MailMessageSummaryViewModel messageViewModel))
             {
                 messageViewModel.UpdateFlags(flags, modifiedFlagsBits);
                 messageViewModel.ClientFlags = clientFlags;
-                
-                message.ModifiedFlagsBits = modifiedFlagsBits;
-                message.OriginalFlags = flags;
-                message.ClientFlags = clientFlags;
             }
         }
 
@@ -93,7 +92,7 @@ namespace OfficeSuite.Mail.Wpf.CollectionView
                 {
                     SortType.Flagged => flagsDifference.HasFlag(MailMessageFlags.Flagged),
                     SortType.Read => flagsDifference.HasFlag(MailMessageFlags.Read),
-                    SortType.Unread => flagsDifference.HasFlag(MailMessageFlags.SeenReportSent),
+                    SortType.Unread => flagsDifference.HasFlag(MailMessageFlags.Read),
                     _ => false
                 };
             }
