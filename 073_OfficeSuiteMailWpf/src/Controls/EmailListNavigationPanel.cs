@@ -62,7 +62,7 @@ internal class EmailListNavigationPanel : Panel
                 // The medium list hides the filter shortcuts and gives their width to the search
                 // bar.
                 arrangeFilterShortcuts = false;
-                searchBarWidth = availableSize.Width - pagingComponent.DesiredSize.Width;
+                searchBarWidth = Math.Max(0, availableSize.Width - pagingComponent.DesiredSize.Width);
                 searchBar.Measure(new(searchBarWidth, availableSize.Height));
                 size.Height = Math.Max(searchBar.DesiredSize.Height, pagingComponent.DesiredSize.Height);
             }
@@ -70,9 +70,9 @@ internal class EmailListNavigationPanel : Panel
             {
                 arrangeFilterShortcuts = true;
                 // The search bar gets what is left after paging and shortcuts; with 600 available,
-                // 80 paging and 120 shortcuts it is measured at 400. This can go negative on a
-                // narrow panel.
-                searchBarWidth = availableSize.Width - pagingComponent.DesiredSize.Width - filterShortcuts.DesiredSize.Width;
+                // 80 paging and 120 shortcuts it is measured at 400. On a narrow panel it stops at
+                // zero.
+                searchBarWidth = Math.Max(0, availableSize.Width - pagingComponent.DesiredSize.Width - filterShortcuts.DesiredSize.Width);
                 searchBar.Measure(new(searchBarWidth, availableSize.Height));
                 size.Height = Math.Max(searchBar.DesiredSize.Height, pagingComponent.DesiredSize.Height);
                 size.Height = Math.Max(size.Height, filterShortcuts.DesiredSize.Height);
@@ -121,7 +121,7 @@ internal class EmailListNavigationPanel : Panel
             else
                 filterShortcuts.Arrange(default);
 
-            double width = finalSize.Width - left - pagingComponent.DesiredSize.Width;
+            double width = Math.Max(0, finalSize.Width - left - pagingComponent.DesiredSize.Width);
             searchBar.Arrange(new(left, 0, width, height));
             left += devicePixelSnap.SnapValue(width);
 
