@@ -23,6 +23,8 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
             set { SetValue(IsExpandedProperty, value); }
         }
 
+        private ToggleButton partToggleButton;
+
         public GroupHeader()
         {
             MouseDoubleClick += GroupHeader_MouseDoubleClick;
@@ -32,10 +34,11 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
         {
             base.OnApplyTemplate();
 
+            partToggleButton = GetTemplateChild("PART_ToggleButton") as ToggleButton;
             if (GetTemplateChild("PART_ToggleButton") is ToggleButton toggleButton)
             {
-                // Swallows double-clicks on the toggle so they do not also reach the header's
-                // double-click handler and flip IsExpanded a second time.
+                // Swallows double-clicks on the toggle; the header still gets its own double-click,
+                // which skips clicks inside the toggle so IsExpanded is not flipped a second time.
                 toggleButton.MouseDoubleClick += (s, e) => { e.Handled = true; };
                 toggleButton.MouseLeftButtonDown += ToggleButton_MouseLeftButtonDown;
             }
@@ -51,6 +54,10 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
 
         private void GroupHeader_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
+            if (partToggleButton != null && e.OriginalSource is System.Windows.Media.Visual source && partToggleButton.IsAncestorOf(source))
+            {
+                return;
+            }
             RemoveParentListViewSelectionIfNeeded(sender);
             e.Handled = true;
             this.IsExpanded = !this.IsExpanded;
