@@ -157,6 +157,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
         /// </summary>
         void MailListView2_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            clickWillNOTTriggerSelectionChange = false;
             if (GetSourceDataContext(e.OriginalSource) is VirtualItem virtualItem)
             {
                 if (SelectedItem == virtualItem)
