@@ -21,10 +21,12 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
             e.Handled = true;
         }
         /// <summary>
-        /// Left empty so the base handler is skipped.
+        /// Toggles through the base handler and marks the press handled so the row does not receive it.
         /// </summary>
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
+            base.OnMouseLeftButtonDown(e);
+            e.Handled = true;
         }
 
     }
