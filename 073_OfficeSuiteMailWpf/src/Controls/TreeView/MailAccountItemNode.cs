@@ -335,7 +335,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
         /// </summary>
         private int GetSpecialFolderIndexOf(AccountItemViewModel accountItem)
         {
-            if (accountItem != null)
+            if (accountItem != null && !(accountItem is MailAccountRootViewModel))
             {
                 MailAccountItemViewModel mailAccountItem = accountItem as MailAccountItemViewModel;
 
