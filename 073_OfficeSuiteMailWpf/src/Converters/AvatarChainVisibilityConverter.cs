@@ -16,12 +16,10 @@ internal class AvatarChainVisibilityConverter : IMultiValueConverter
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
     {
         var result = AvatarChainVisibility.None;
-        // values[2] is not null-checked, so a null there throws on the bool unbox.
-        if (values[0] != null && values[1] != null)
+        // Values that are null or unset leave the result at None.
+        if (values[0] is ViewMode mode && values[1] != null && values[2] is bool useThreadedItems)
         {
-            var mode = (ViewMode)values[0];
             var itemType = values[1].GetType();
-            var useThreadedItems = (bool)values[2];
 
             // In thread mode a message shows the chain, and a thread does only when threaded items
             // are in use.
