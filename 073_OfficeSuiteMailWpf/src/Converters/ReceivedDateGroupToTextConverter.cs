@@ -51,9 +51,9 @@ namespace OfficeSuite.Mail.Wpf.Converters
                 return localization.CultureInfo.DateTimeFormat.GetDayName(obj.UtcDeliveryDate.DayOfWeek);
             }
 
-            // Types without an entry, such as MonthRange and Year, make the dictionary indexer
-            // throw KeyNotFoundException.
-            return groupTypeToString[obj.Type];
+            // Types without an entry, such as MonthRange and Year, get empty header text.
+            string text;
+            return groupTypeToString.TryGetValue(obj.Type, out text) ? text : string.Empty;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
