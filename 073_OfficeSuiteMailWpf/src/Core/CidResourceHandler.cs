@@ -57,9 +57,19 @@ public class CidResourceHandler : ResourceHandler, ICidResourceHandler
 			contentStream = await Task.Run( async () =>
 			{
 				Stream result = recyclableMemoryStreamManager.GetStream();
-				var mailMessagePart = account.MailMessageLoader.GetMessagePart( (ulong)message.Id, cid );
+				bool loaded;
+				try
+				{
+					var mailMessagePart = account.MailMessageLoader.GetMessagePart( (ulong)message.Id, cid );
+					loaded = await account.MailMessageLoader.LoadMessagePartAsync( mailMessagePart, result, tcs.Token );
+				}
+				catch
+				{
+					result?.Dispose();
+					throw;
+				}
 				// has message bodies, but the id is not in one of those entities
-				if( !await account.MailMessageLoader.LoadMessagePartAsync( mailMessagePart, result, tcs.Token ) )
+				if( !loaded )
 				{
 					try
 					{
