@@ -122,7 +122,14 @@ namespace OfficeSuite.Mail.Wpf.Core.DragAndDrop
       var tasks = assembleTasks.ToArray();
       // Blocks the UI thread until every account task ends; faulted tasks are left out below
       // instead of rethrowing.
-      Task.WaitAll(tasks);
+      try
+      {
+        Task.WaitAll(tasks);
+      }
+      catch (AggregateException ex)
+      {
+        logger.LogError(ex);
+      }
 
       var fileDescriptors = new List<AsyncDataObject.FileDescriptor>();
       var templateItems = new List<MailMessagesListHtmlTemplateDataItem>();
@@ -261,7 +268,15 @@ namespace OfficeSuite.Mail.Wpf.Core.DragAndDrop
       var messagePartInfos = new List<MailMessagePartInfo>();
       foreach (var mailAttachment in attachments)
       {
-        fileDescriptors.Add(CreateAttachmentFileDescriptor(mailAttachment));
+        var fileDescriptor = CreateAttachmentFileDescriptor(mailAttachment);
+        var streamContents = fileDescriptor.StreamContents;
+        fileDescriptor.StreamContents = () =>
+        {
+          var stream = streamContents();
+          disposableResources.Add(stream);
+          return stream;
+        };
+        fileDescriptors.Add(fileDescriptor);
         // The view model id is cast to ulong; the same id serves the part transfer data and the
         // content download.
         messagePartIds.Add(new AccountMessagePartId(mailAttachment.Account, (ulong)mailAttachment.Id));
