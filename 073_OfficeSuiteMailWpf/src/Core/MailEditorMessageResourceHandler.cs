@@ -250,8 +250,8 @@ namespace OfficeSuite.Mail.Wpf.Core
         {
             using (callback)
             {
-                // The whole capacity of dataOut is read and reported as written, whatever
-                // contentStream actually returned.
+                // Up to the capacity of dataOut is read, and only the bytes contentStream
+                // actually returned are written and reported.
                 var bytesToRead = (int)dataOut.Length;
                 bytesRead = 0;
                 var pool = ArrayPool<byte>.Shared;
@@ -260,7 +260,7 @@ namespace OfficeSuite.Mail.Wpf.Core
                 var buffer = pool.Rent(bytesToRead);
                 try
                 {
-                    contentStream.Read(buffer, 0, bytesToRead);
+                    bytesToRead = contentStream.Read(buffer, 0, bytesToRead);
                     dataOut.Write(buffer, 0, bytesToRead);
                 }
                 finally
