@@ -69,8 +69,8 @@ namespace OfficeSuite.Mail.Wpf.Core
 
 					if (options.Columns.HasFlag(FilterColumns.IsNotUnread) == true)
 					{
-						// IsNotUnread keeps only messages without the Seen flag.
-						expressions.Add(m => m.CombinedFlags.HasFlag(MailMessageFlags.Seen) == false);
+						// IsNotUnread keeps only messages with the Seen flag.
+						expressions.Add(m => m.CombinedFlags.HasFlag(MailMessageFlags.Seen) == true);
 					}
 				}
 			}
