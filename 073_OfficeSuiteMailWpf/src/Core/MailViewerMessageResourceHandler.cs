@@ -227,7 +227,7 @@ namespace OfficeSuite.Mail.Wpf.Core
         {
             using (callback)
             {
-                // The whole capacity of dataOut is claimed as written, whatever Read returned.
+                // Up to the capacity of dataOut is read; only the bytes actually read are written.
                 var bytesToRead = (int)dataOut.Length;
                 bytesRead = 0;
                 var pool = ArrayPool<byte>.Shared;
@@ -236,18 +236,16 @@ namespace OfficeSuite.Mail.Wpf.Core
                 var buffer = pool.Rent(bytesToRead);
                 try
                 {
-                    contentStream.Read(buffer, 0, bytesToRead);
-                    dataOut.Write(buffer, 0, bytesToRead);
+                    bytesRead = contentStream.Read(buffer, 0, bytesToRead);
+                    dataOut.Write(buffer, 0, bytesRead);
                 }
                 finally
                 {
                     pool.Return(buffer);
                 }
-                bytesRead = bytesToRead;
-
                 pos += bytesRead;
 
-                return true;
+                return bytesRead > 0;
             }
         }
 
