@@ -303,11 +303,9 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
 			IEnumerable<MailMessageSummary> deletedMessages = messages.Where((MailMessageSummary m) => m.CombinedFlags.HasFlag(MailMessageFlags.Deleted));
 			if (deletedMessages.Any())
 			{
-				// The whole batch is passed here, not just the deleted subset, so every message in
-				// it raises a delete first. Messages that still pass the filter are raised again
-				// as updates below. Since no view model is created for them, they reach the list
-				// only through the later update path.
-				MailMessageDeletedHandler(account, messages);
+				// Only the deleted subset is passed here, so only those messages raise a delete.
+				// The other messages stay in the list and are handled by the update path below.
+				MailMessageDeletedHandler(account, deletedMessages);
 			}
 			// Returns early when every message in the batch carries the Deleted flag, so the
 			// filter query is skipped.
