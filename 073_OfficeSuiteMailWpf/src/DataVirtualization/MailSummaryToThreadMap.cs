@@ -44,12 +44,18 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
 
         public bool RemoveThread(ListItemId threadId)
         {
-            // Only the thread-id entry is removed. Message-id entries and summaries stay in the
-            // other two maps.
-            var res = this.threadIdToThread.TryGetValue(threadId, out var _);
+            // The thread-id entry is removed, along with the message-id entries and summaries of
+            // the thread's messages in the other two maps.
+            var res = this.threadIdToThread.TryGetValue(threadId, out var removedThread);
             if (res)
             {
                 this.threadIdToThread.Remove(threadId);
+                foreach (var message in removedThread!.Messages)
+                {
+                    var summaryId = this.messageGetIdFunc(message);
+                    this.summaryIdToThread.Remove(summaryId);
+                    this.summaryIdsMap.Remove(summaryId);
+                }
             }
             return res;
         }
@@ -166,12 +172,12 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                 // Do a binary search.
                 var indexOf = this.messages.BinarySearch(item, comparer);
                 // A non-negative result means an equal element already exists. In that case the
-                // list is left unchanged.
+                // message is inserted at that element's position.
                 if (indexOf < 0)
                 {
                     indexOf = ~indexOf;
-                    this.messages.Insert(indexOf, item);
                 }
+                this.messages.Insert(indexOf, item);
             }
 
             public bool RemoveMessage(IComparable[] item)
