@@ -827,7 +827,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
             IEnumerable<IMailMessageSummaryLight> filteredMessages = messages.Where(m =>
                 !deletedMessages.Select(x => x.Id).Contains(m.Id));
 
-            messages = await FilterItemsAsync(account, messages, true);
+            messages = await FilterItemsAsync(account, filteredMessages, true);
 
             // Only messages that pass the list query are raised as new items. The loaded thread
             // view model is updated first, so the row reflects the message when it is re-sorted.
@@ -921,7 +921,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                 var remainingMessages = messages.Except(messagesWithToBeDeletedDeleted);
                 if (remainingMessages.Any())
                 {
-                    var filteredMessages = await FilterItemsAsync(account, messages, includeFilterColumns);
+                    var filteredMessages = await FilterItemsAsync(account, remainingMessages, includeFilterColumns);
                     foreach (var message in filteredMessages)
                     {
                         UpdateLoadedThreadsMapOnMessageUpdated(message);
@@ -1262,7 +1262,11 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                         if (threadId >= 0)
                         {
                             var threadAccountItem = new ListItemId(item.ListItemId.Account, threadId);
-                            this.loadedThreadsMap.TryGetValue(threadAccountItem, out var threadViewModel);
+                            if (!this.loadedThreadsMap.TryGetValue(threadAccountItem, out var threadViewModel))
+                            {
+                                logger.LogWarn($"Thread view model was not loaded for {item.ListItemId}");
+                                continue;
+                            }
                             // A child row's data is the matching message view model from its
                             // loaded thread.
                             item.Data = threadViewModel.AllMailMessages.FirstOrDefault(m => m.AccountItem == item.ListItemId);
