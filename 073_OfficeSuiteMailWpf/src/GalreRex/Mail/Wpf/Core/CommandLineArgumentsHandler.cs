@@ -141,7 +141,7 @@ namespace GalreRex.Mail.Wpf.Core
 
                 // Only the recipient part needs decoding here, since the query values are already
                 // decoded.
-                var to = HttpUtility.UrlDecode(match.Groups[1].Value);
+                var to = Uri.UnescapeDataString(match.Groups[1].Value);
                 var mailContext = new MailMessageDataContext()
                 {
                     To = this.CreateMessageSummaryAddressList(to, MailMessageSummaryAddressTypes.To),
