@@ -52,10 +52,10 @@ namespace GalreRex.Mail.Wpf.Core
             MailMessageSummary loadedMessage;
             if (this.sourceMessageId != null)
             {
-                if (this.sourceAccount != null)
+                if (this.mailMessageLoader != null)
                 {
-                    // If the account loader is null, awaiting the null task throws
-                    // NullReferenceException.
+                    // Without a resolved account loader the source message is read through
+                    // the temp loader.
                     loadedMessage = await (this.mailMessageLoader?.LoadAsync(this.sourceMessageId.Value, cancellationToken));
                 }
                 else
@@ -93,7 +93,7 @@ namespace GalreRex.Mail.Wpf.Core
 
             if (this.sourceMessageId != null)
             {
-                if (this.sourceAccount != null)
+                if (this.mailMessageLoader != null)
                 {
                     loaded = await this.mailMessageLoader.LoadMessagePartAsync(this.sourceMessageId.Value, cid, outputStream, cancellationToken);
                 }
