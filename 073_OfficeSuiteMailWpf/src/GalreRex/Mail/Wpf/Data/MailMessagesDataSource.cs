@@ -21,6 +21,9 @@ namespace GalreRex.Mail.Wpf.Data
     {
         private readonly MailMessagesSortType sortType;
 
+        // Old index of the item being moved, held per instance between FlagsChanging and FlagsChanged.
+        private int pendingOldIndex = -1;
+
         public MailMessagesDataSource(ILogger logger, 
             IDataLoader<MailMessageSummaryViewModel, IMailMessageSummaryLight> dataLoader, 
             IDataChangeNotifier<MailMessageSummaryViewModel> dataChangeNotifier,
@@ -48,7 +51,7 @@ namespace GalreRex.Mail.Wpf.Data
 
         /// <summary>
         /// The item is removed while it still has its old flags, because the binary search can find
-        /// it only under the old sort key. Its old index is kept in e.Index for the move that
+        /// it only under the old sort key. Its old index is kept in this instance for the move that
         /// follows.
         /// </summary>
         private void MailMessageSummaryViewModel_FlagsChanging(object sender, MailMessageSummaryViewModelFlagsChangedEventArgs e)
@@ -59,6 +62,7 @@ namespace GalreRex.Mail.Wpf.Data
             {
                 int oldIndex = BinarySearch((MailMessageSummaryViewModel)sender);
                 e.Index = oldIndex;
+                pendingOldIndex = oldIndex;
                 if (oldIndex >= 0)
                 {
                     RemoveItem(oldIndex, false);
@@ -72,8 +76,9 @@ namespace GalreRex.Mail.Wpf.Data
 
             if (HasFlagChanges(sortType, e.FlagsChanged))
             {
-                // If the item was not found earlier, e.Index is negative and nothing is moved.
-                int oldIndex = e.Index;
+                // If the item was not found earlier, the kept index is negative and nothing is moved.
+                int oldIndex = pendingOldIndex;
+                pendingOldIndex = -1;
                 if (oldIndex >= 0)
                 {
                     MailMessageSummaryViewModel mailMessageSummary = (MailMessageSummaryViewModel)sender;
