@@ -121,7 +121,7 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
             {
                 // Exceptions are logged and swallowed so a failing notifier cannot break the
                 // account's event raising. Failures after the await in MailMessageCreatedHandler
-                // are not caught here, because an async void method returns at its first await.
+                // are logged there, because an async void method returns at its first await.
                 this.logger.LogException(ex);
             }
         }
@@ -246,8 +246,20 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 
             // The ids are loaded through the loader so the new items come back as fully built view
             // models. The folder is not checked here.
-            var vms = await System.Threading.Tasks.Task.Run(() => this.loader.LoadItems(messages.Select(m => m.Id)));
-            this.DataAdded?.Invoke(this, new DataItemsEventArgs<MailMessageSummaryViewModel> { DataItems = vms });
+            try
+            {
+                var vms = await System.Threading.Tasks.Task.Run(() => this.loader.LoadItems(messages.Select(m => m.Id)));
+                if (this.disposed.Value)
+                {
+                    return;
+                }
+
+                this.DataAdded?.Invoke(this, new DataItemsEventArgs<MailMessageSummaryViewModel> { DataItems = vms });
+            }
+            catch (Exception ex)
+            {
+                this.logger.LogException(ex);
+            }
         }
         #endregion
     }
