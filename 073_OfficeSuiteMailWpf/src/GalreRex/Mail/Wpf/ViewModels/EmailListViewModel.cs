@@ -59,6 +59,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
 		private readonly Func<string, PerformanceMonitor> performanceMonitor;
 		private readonly IMailApplication application;
 		private readonly IMailPreferencesStorageService preferencesStorageService;
+		private readonly IDateChangedNotifier dateChangedNotifier;
 		private readonly Func<MailMessageSummaryViewModel, MailMessageViewModel> mailMessageViewModelFactory;
 		private readonly Func<IMailAccount, int, IQuery<GalreRex.Mail.Storage.Entities.IMailMessageSummaryLight>, IQuery<GalreRex.Mail.Storage.Entities.IMailMessageSummaryLight>, SearchOptions, MailMessagesSortType, OrderedCollectionView<MailMessageSummaryViewModel>> dataSourceFactory;
 		private Folder currentFolder;
@@ -111,6 +112,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
 			this.mailMessageViewModelFactory = mailMessageViewModelFactory;
 			this.MessengerInstance = (IMessenger)messageBroker;
 			this.messageBroker = messageBroker;
+			this.dateChangedNotifier = dateChangedNotifier;
 			dateChangedNotifier.DateChanged += DateChangedNotifierOnDateChanged;
 
 			MarkAsUnreadCommand = new RelayCommand(OnMarkAsUnreadAsync, () => this.SelectedMailMessages.Any(m => !m.Unread));
@@ -1350,6 +1352,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
 		public override void Cleanup()
 		{
 			globalCommands.Search.UnregisterCommand(SearchCommand);
+			dateChangedNotifier.DateChanged -= DateChangedNotifierOnDateChanged;
 			base.Cleanup();
 		}
 
