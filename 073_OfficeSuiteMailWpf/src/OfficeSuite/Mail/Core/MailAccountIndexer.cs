@@ -108,9 +108,8 @@ namespace OfficeSuite.Mail.Core
             IList<int> messageIdsToIndex;
             using (var accountDbContext = accountDbContextFactory.CreateReadOnly())
             {
-                // HasFlag with both flags combined matches only folders that have Deleted and
-                // Invisible set together.
-                var folderIdsToExclude = accountDbContext.Folders.Where(f => f.FolderFlags.HasFlag(FolderFlags.Deleted | FolderFlags.Invisible)).Select(f => f.Id).ToList();
+                // Folders that have either Deleted or Invisible set are excluded.
+                var folderIdsToExclude = accountDbContext.Folders.Where(f => f.FolderFlags.HasFlag(FolderFlags.Deleted) || f.FolderFlags.HasFlag(FolderFlags.Invisible)).Select(f => f.Id).ToList();
                 messageIdsToIndex = accountDbContext.MailMessageSummaries.Where(m => folderIdsToExclude.Contains(m.FolderId) == false).Select(m => m.Id).ToList();
             }
 
