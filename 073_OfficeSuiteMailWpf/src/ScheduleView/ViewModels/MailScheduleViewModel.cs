@@ -159,14 +159,14 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
             CalendarEvent calendarEvent = null;
             HashSet<ulong> currentPrincipalFolderIds = null;
             ICalendarAccount calendarAccount = application.GetAccount<ICalendarAccount>(account);
-            if (calendarAccount != null)
+            if (calendarAccount != null && Event != null)
             {
                 currentPrincipalFolderIds = ((IEnumerable<Folder>)calendarAccount.Folders.GetFolders())
                     .Where(f => f.IsCurrentPrincipal)
                     .Select(f => f.Id)
                     .ToHashSet();
-                // Event is dereferenced here without a null check, so this path assumes the
-                // invitation has an event.
+                // Event is dereferenced here; the check above ensures the invitation has an
+                // event.
                 long recurrenceId = Event.GetRecurrenceId();
                 calendarEvent = GetCalendarEventInternal(calendarAccount, Event.Uid, recurrenceId, currentPrincipalFolderIds);
                 if (calendarEvent == null && calendarAccount.CalendarAccountType == CalendarAccountType.Graph && recurrenceId != 0)
@@ -219,6 +219,10 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
                     .Where(f => f.IsCurrentPrincipal)
                     .Select(f => f.Id)
                     .ToHashSet();
+            }
+            if (Event == null)
+            {
+                return null;
             }
             long recurrenceId = Event.GetRecurrenceId();
             Occurrence occurrence = GetOccurrenceInternal(Event.Uid, recurrenceId, currentPrincipalFolderIds);
