@@ -629,10 +629,10 @@ public abstract class InvitationViewModelBase : BindableBase
     }
 
     /// <summary>
-    /// Resets every change flag except IsDescriptionChanged and IsUpdated, then sets the flags that
+    /// Resets every change flag, then sets the flags that
     /// differ from the calendar copy. A null currentEvent leaves all those flags false, and only
-    /// the organizer fields are updated. IsUpdated is never set back to false here except when the
-    /// event is rescheduled, so once a field has differed it stays true across later syncs.
+    /// the organizer fields are updated. IsUpdated is also set back to false when the
+    /// event is rescheduled.
     /// </summary>
     private void CompareEvents(ICalendarEvent currentEvent)
     {
@@ -645,6 +645,8 @@ public abstract class InvitationViewModelBase : BindableBase
         IsRescheduled = false;
         IsWhenChanged = false;
         IsUpdateNotAppliedYet = false;
+        IsDescriptionChanged = false;
+        IsUpdated = false;
 
         if (currentEvent != null)
         {
@@ -704,9 +706,8 @@ public abstract class InvitationViewModelBase : BindableBase
                     UpdatePropertyDifferent();
                 }
 
-                // This reads currentEvent.Organizer without a null check. A calendar copy without
-                // an organizer throws here.
-                if (!string.Equals(Event.Organizer?.Email ?? string.Empty, currentEvent.Organizer.Email ?? string.Empty,
+                // A calendar copy without an organizer is compared as an empty organizer email.
+                if (!string.Equals(Event.Organizer?.Email ?? string.Empty, currentEvent.Organizer?.Email ?? string.Empty,
                         StringComparison.CurrentCultureIgnoreCase))
                 {
                     IsOrganizerChanged = true;
@@ -824,12 +825,12 @@ public abstract class InvitationViewModelBase : BindableBase
     /// invitation's list first. Attendees that exist only in the calendar copy are ignored when
     /// they are the organizer or the account's own address, and any other extra one makes the lists
     /// unequal. Whatever is left unmatched in the invitation list also makes them unequal.
-    /// Event.Organizer is read without a null check.
+    /// An invitation without an organizer has no organizer taken out or ignored.
     /// </summary>
     private bool AttendeesEqual(IEnumerable<IAttendee> eventAttendees, IEnumerable<IAttendee> currentEventAttendees)
     {
         var eventAttendeesList = eventAttendees.ToList();
-        var organizer = eventAttendeesList.FirstOrDefault(x => x.Email.Equals(Event.Organizer.Email, StringComparison.InvariantCultureIgnoreCase));
+        var organizer = eventAttendeesList.FirstOrDefault(x => x.Email.Equals(Event.Organizer?.Email, StringComparison.InvariantCultureIgnoreCase));
         if (organizer != null)
         {
             eventAttendeesList.Remove(organizer);
@@ -843,7 +844,7 @@ public abstract class InvitationViewModelBase : BindableBase
             var eventAttendee = eventAttendeesList.FirstOrDefault(x => x.Email.Equals(attendee.Email, StringComparison.InvariantCultureIgnoreCase));
             if (eventAttendee == null)
             {
-                if (attendee.Email.Equals(Event.Organizer.Email, StringComparison.CurrentCultureIgnoreCase) ||
+                if (attendee.Email.Equals(Event.Organizer?.Email, StringComparison.CurrentCultureIgnoreCase) ||
                     (currentlyProcessedByEmailAddress != null && attendee.Email.Equals(currentlyProcessedByEmailAddress.Email, StringComparison.InvariantCultureIgnoreCase)))
                 {
                     continue;
@@ -1109,9 +1110,9 @@ public abstract class InvitationViewModelBase : BindableBase
     {
         var accountSettings = application.GetAccount<ICalendarAccount>(account);
 
-        // This reads ProcessMailInvitations without a null check on the calendar account, unlike
+        // Without a calendar account the missing notice is kept, as in
         // AddGeneralInfoMessages.
-        if (accountSettings.ProcessMailInvitations)
+        if (accountSettings?.ProcessMailInvitations == true)
         {
             var deliveryDate = MailMessage.UtcDeliveryDate;
             var accountCreationDate = MailAccount?.Settings.AccountCreatedDateUTC;
