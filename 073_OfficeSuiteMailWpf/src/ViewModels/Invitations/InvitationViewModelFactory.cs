@@ -78,10 +78,14 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.Invitations
             }
 
             // With no match the first event and its first attendee are used. An empty event list
-            // leaves the event null, and reading its attendees then throws.
+            // produces no view model.
             if (calendarEvent == null) 
             {
                     calendarEvent = calendar.Events.FirstOrDefault();
+                    if (calendarEvent == null)
+                    {
+                        return null;
+                    }
                     attendee = calendarEvent.Attendees.FirstOrDefault();
             }
 
