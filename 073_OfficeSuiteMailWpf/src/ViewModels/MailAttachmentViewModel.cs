@@ -195,7 +195,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
             try
             {
-                var icon = IconReader.GetFileIcon(FileName.Name, IconReader.IconSize.Small, false);
+                using var icon = IconReader.GetFileIcon(FileName.Name, IconReader.IconSize.Small, false);
 
                 if (icon != null)
                 {
@@ -212,6 +212,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             if (fileIcon != null)
             {
                 imageSource = BitmapToImageSource(fileIcon);
+                fileIcon.Dispose();
             }
 
             return imageSource;
