@@ -75,6 +75,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
 						mailAccount.MailMessages.MoveMessagesTo(sourceFolder.Id, trashFolder.Id, messageIds);
 					}
 				});
+				if (trashFolder == null)
+				{
+					mailAccount.MailMessages.MarkMessagesAsDeleted(messageIds, sourceFolder.Id);
+				}
 			}
 			else
 			{
