@@ -63,7 +63,11 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels.Commands
                     // Only messages not already in the target state are changed: for Unset the
                     // group with Flagged true is taken, for Set the group with Flagged false.
                     var messageGroup = messages.GroupBy(m => m.Flagged)
-                                               .First(g => g.Key == (operation == FlagOperation.Unset));
+                                               .FirstOrDefault(g => g.Key == (operation == FlagOperation.Unset));
+                    if (messageGroup == null)
+                    {
+                        return;
+                    }
 
                     foreach (var message in messageGroup)
                     {
