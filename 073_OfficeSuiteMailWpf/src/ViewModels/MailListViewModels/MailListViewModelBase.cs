@@ -171,6 +171,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
                                 }
 
                                 newFileName = originalName.GenerateNonExistingFileName(destinationDirectory);
+                                fullPath = Path.Combine(destinationDirectory, newFileName.Name);
                             }
                         }
                         while (!success);
