@@ -105,12 +105,9 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             this.logger = logger;
             this.profileUtils = profileUtils;
             this.folderOptions = folderOptions;
-            // This runs before Id and the fields are set. A nonzero starting combination reports a
-            // change with Id still 0 and fires the static events during construction.
-            this.UpdateFlags(mailMessageSummary.OriginalFlags, mailMessageSummary.ModifiedFlagsBits);
-            // Item is the summary passed to base. Its client flags are reported here, and then
-            // assigned again at the end of the constructor without any report.
-            this.ClientFlags = this.Item.ClientFlags;
+            // Item is the summary passed to base. Its client flags are stored here without any
+            // report, and assigned again at the end of the constructor.
+            this.clientFlags = this.Item.ClientFlags;
 
             Id = mailMessageSummary.Id;
             originalFlags = mailMessageSummary.OriginalFlags;
@@ -154,8 +151,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             {
                 if (matchesSubject == null)
                 {
-                    // The matches are built lazily and cached. Changing Subject raises
-                    // MatchesSubject, but the cached value stays as it was.
+                    // The matches are built lazily and cached. Changing Subject clears the cache
+                    // and raises MatchesSubject.
                     matchesSubject = new HighlightMatches
                     {
                         Collection = SearchKeywordsUtils.GetMatches(Subject, highlights?.GetHighlights("subject")),
@@ -392,6 +389,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 if (this.subject != newValue)
                 {
                     this.subject = newValue;
+                    this.matchesSubject = null;
                     this.RaisePropertyChanged(nameof(this.Subject));
                     this.RaisePropertyChanged(nameof(this.MatchesSubject));
                 }
@@ -411,6 +409,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 if (this.title != value)
                 {
                     this.title = value;
+                    this.matchesTitle = null;
                     this.RaisePropertyChanged(nameof(this.Title));
                     this.RaisePropertyChanged(nameof(this.MatchesTitle));
                 }
