@@ -560,8 +560,11 @@ namespace OfficeSuite.Storage.Data
                 // the blob's database name.
                 using (SQLiteDataReader SQLiteDataReader = queryExecutor.ExecuteReader(selectRowIdCommand, CommandBehavior.KeyInfo) as SQLiteDataReader)
                 {
-                    // The result of Read is not checked, so a missing row throws from GetInt64.
-                    SQLiteDataReader.Read();
+                    // A missing row gives null, as a blob that stays busy does.
+                    if (!SQLiteDataReader.Read())
+                    {
+                        return null;
+                    }
                     rowId = SQLiteDataReader.GetInt64(0);
 					databaseName = SQLiteDataReader.GetDatabaseName(0);
                 }
