@@ -124,7 +124,7 @@ internal class ContactsAccountDbContext : DataContext, IContactsAccountDbContext
 		}
 
 		// The before and after statements run outside a transaction and only the migration runs
-		// inside one, so a failed migration leaves the after statement unrun.
+		// inside one; the after statement runs even when the migration fails.
 		WriteNoTransaction(executionContext =>
 		{
 			using (var dataCommand = CreateCommand(executionContext, pragmaBeforeSql, DataFunctionOptions.None))
@@ -133,21 +133,26 @@ internal class ContactsAccountDbContext : DataContext, IContactsAccountDbContext
 			}
 		});
 
-		Write(executionContext =>
+		try
 		{
-			using (var dataCommand = CreateCommand(executionContext, sqlMigration, DataFunctionOptions.None))
+			Write(executionContext =>
 			{
-				executionContext.ExecuteNonQuery(dataCommand);
-			}
-		});
-
-		WriteNoTransaction(executionContext =>
+				using (var dataCommand = CreateCommand(executionContext, sqlMigration, DataFunctionOptions.None))
+				{
+					executionContext.ExecuteNonQuery(dataCommand);
+				}
+			});
+		}
+		finally
 		{
-			using (var dataCommand = CreateCommand(executionContext, pragmaAfterSql, DataFunctionOptions.None))
+			WriteNoTransaction(executionContext =>
 			{
-				executionContext.ExecuteNonQuery(dataCommand);
-			}
-		});
+				using (var dataCommand = CreateCommand(executionContext, pragmaAfterSql, DataFunctionOptions.None))
+				{
+					executionContext.ExecuteNonQuery(dataCommand);
+				}
+			});
+		}
 	}
 
 	public IFolderRepository Folders { get; }
