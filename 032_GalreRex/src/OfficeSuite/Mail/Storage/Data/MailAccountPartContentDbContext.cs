@@ -87,20 +87,25 @@ internal class MailAccountPartContentDbContext : DataContext, IMailAccountPartCo
             }
         });
 
-        Write(executionContext =>
+        try
         {
-            using (DataCommand command = CreateCommand(executionContext, sqlMigration, 0))
+            Write(executionContext =>
             {
-                executionContext.ExecuteNonQuery(command);
-            }
-        });
-
-        WriteNoTransaction(executionContext =>
+                using (DataCommand command = CreateCommand(executionContext, sqlMigration, 0))
+                {
+                    executionContext.ExecuteNonQuery(command);
+                }
+            });
+        }
+        finally
         {
-            using (DataCommand command = CreateCommand(executionContext, pragmaAfterSql, 0))
+            WriteNoTransaction(executionContext =>
             {
-                executionContext.ExecuteNonQuery(command);
-            }
-        });
+                using (DataCommand command = CreateCommand(executionContext, pragmaAfterSql, 0))
+                {
+                    executionContext.ExecuteNonQuery(command);
+                }
+            });
+        }
     }
 }
