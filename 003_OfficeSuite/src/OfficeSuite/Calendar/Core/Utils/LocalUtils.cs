@@ -34,7 +34,7 @@ namespace OfficeSuite.Calendar.Core.Utils
         /// </summary>
         public void ClearSyncState(EventDataset dataset)
         {
-            dataset.ResetSyncStatus();
+            dataset?.ResetSyncStatus();
             UpdateSyncFlagsAndLocalVersion(dataset);
         }
 
