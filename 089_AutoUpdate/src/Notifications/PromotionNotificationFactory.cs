@@ -62,8 +62,8 @@ namespace AutoUpdate.Notifications
             ToastAction dismissToastButton = GetDismissAction();
 
             var toastActions = new List<ToastAction>() { dismissToastButton };
-            // Without action text there is no open button and no tap arguments, so tapping the
-            // toast body carries no action.
+            // Without action text there is no open button; tapping the toast body still opens
+            // the action link when there is one, as the balloon does.
             if (promotion.Payload.ActionText != null)
             {
                 // Button and tap share the same prefixed URL, so both open the promotion the same
@@ -74,7 +74,10 @@ namespace AutoUpdate.Notifications
                     ActivationType = Microsoft.Toolkit.Uwp.Notifications.ToastActivationType.Foreground
                 };
                 toastActions.Add(openActionUrlToastButton);
+            }
 
+            if (promotion.Payload.ActionUrl != null)
+            {
                 var notificationTapArgs = PrefixToastNotificationArguments(promotion.Payload.ActionUrl);
                 toastNotificationDetails.NotificationTapArgs = notificationTapArgs;
             }
