@@ -156,9 +156,9 @@ namespace OfficeSuite.Storage.Data
             using (SQLiteCommand command = new SQLiteCommand(commandText))
             {
                 AttachConnectionAndTransaction(command);
-                // This reader is never disposed, so it stays open until the command or connection
-                // is closed.
-                var reader = command.ExecuteReader();
+                // The reader is disposed with this block, so the statement does not stay open on
+                // the connection.
+                using var reader = command.ExecuteReader();
                 // Scalar and string results read only the first column of each row; extra columns
                 // are ignored and a DBNull fails the conversion.
                 if (typeof(T).IsValueType || typeof(T) == typeof(string))
