@@ -250,6 +250,7 @@ namespace OfficeSuite.Controls.Wpf.ArrowControls
         #endregion
         protected override void OnOpened(EventArgs e)
         {
+            base.OnOpened(e);
             // ArrowTooltip makes the same parameterless OnOpened call, so both controls share one
             // opening path.
             this.OnOpened();
