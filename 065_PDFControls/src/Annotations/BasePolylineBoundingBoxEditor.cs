@@ -135,7 +135,7 @@ namespace PDF.Controls.Annotations
 
         public override void Drag(Point current_point)
         {
-            if (mDraggingFlags == DraggingFlags.Move)
+            if (mDraggingFlags == DraggingFlags.Move || mDraggingFlags == (DraggingFlags.Move | DraggingFlags.KeepAspectRatio))
             {
                 base.Drag(current_point);
                 return;
