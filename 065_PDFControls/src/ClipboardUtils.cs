@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -89,14 +90,15 @@ namespace PDF.Controls
             // is a typo in the online text: The correct tag is EndHTML, not HTMLEnd.)
 
             int startHtml = htmlDataString.IndexOf("StartHTML:");
-            // The header gives byte offsets but they are used as character indexes, which match
-            // only while the header text is single-byte.
+            // The header gives byte offsets, so they are used as indexes into the UTF-8 bytes of
+            // the data.
             if (startHtml < 0)
                 return null;
 
             startHtml = GetIntAt(htmlDataString, startHtml + "StartHTML:".Length);
-            // A start offset past the end would make Substring throw, so null is returned instead.
-            if (startHtml < 0 || startHtml > htmlDataString.Length)
+            // A start offset past the end would make GetString throw, so null is returned instead.
+            byte[] htmlBytes = Encoding.UTF8.GetBytes(htmlDataString);
+            if (startHtml < 0 || startHtml > htmlBytes.Length)
                 return null;
 
             int endHtml = htmlDataString.IndexOf("EndHTML:");
@@ -104,12 +106,12 @@ namespace PDF.Controls
                 return null;
 
             endHtml = GetIntAt(htmlDataString, endHtml + "EndHTML:".Length);
-            // EndHTML is clamped to the string length; for example, EndHTML 900 on a 850-character
-            // string takes text up to 850.
-            if (endHtml > htmlDataString.Length)
-                endHtml = htmlDataString.Length;
+            // EndHTML is clamped to the data length; for example, EndHTML 900 on 850 bytes of data
+            // takes text up to 850.
+            if (endHtml > htmlBytes.Length)
+                endHtml = htmlBytes.Length;
 
-            return htmlDataString.Substring(startHtml, endHtml - startHtml);
+            return Encoding.UTF8.GetString(htmlBytes, startHtml, endHtml - startHtml);
         }
 
         /// <summary>
