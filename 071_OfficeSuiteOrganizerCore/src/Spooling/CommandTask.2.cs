@@ -38,11 +38,16 @@ namespace OfficeSuite.Organizer.Core.Spooling
 
         /// <summary>
         /// Used by Clone so that copies share the completion source. The registration reads the
-        /// field when it fires, so it targets the shared source.
+        /// field when it fires later, so it targets the shared source; a token already cancelled
+        /// fires before the field is set, so the shared source is cancelled here.
         /// </summary>
         protected CommandTask(TCommand command, ExecutionPriority priority, CancellationToken gracefulCancellationToken, TaskCompletionSource<int> taskCompletionSource) : this(command, priority, gracefulCancellationToken)
         {
             this.taskCompletionSource = taskCompletionSource;
+            if (gracefulCancellationToken.IsCancellationRequested)
+            {
+                this.taskCompletionSource.TrySetCanceled(gracefulCancellationToken);
+            }
         }
 
         public async Task ExecuteAsync<TContext>(ICommandBus commandBus, TContext context, CancellationToken priorityCancellationToken, CancellationToken shutdownCancellationToken)
