@@ -155,12 +155,13 @@ public class PackageDependenciesService
 
     private static ProcessorArchitecture ConvertToPackageArchitecture(string packageArchitectureString)
     {
-        // The comparison ignores case, so "X64" and "x64" both map to X64. Any other string,
-        // including "arm64", maps to Unknown and is then filtered out as non-matching.
+        // The comparison ignores case, so "X64" and "x64" both map to X64. Any other string
+        // maps to Unknown and is then filtered out as non-matching.
         return packageArchitectureString.ToLower() switch
         {
             "x86" => ProcessorArchitecture.X86,
             "arm" => ProcessorArchitecture.Arm,
+            "arm64" => ProcessorArchitecture.Arm64,
             "x64" => ProcessorArchitecture.X64,
             "neutral" => ProcessorArchitecture.Neutral,
             _ => ProcessorArchitecture.Unknown
@@ -168,7 +169,7 @@ public class PackageDependenciesService
     }
     /// <summary>
     /// Neutral packages match every machine. Arm packages match Arm, Armv6 and Arm64 processes,
-    /// while x64 and x86 match only the same process architecture. Unknown, and any other value,
+    /// while x64, x86 and Arm64 match only the same process architecture. Unknown, and any other value,
     /// never matches. The check uses the architecture of the running process, which can differ from
     /// the machine's own.
     /// </summary>
@@ -186,6 +187,11 @@ public class PackageDependenciesService
         }
 
         if (processorArchitecture == ProcessorArchitecture.X86 && machineArchitecture == Architecture.X86)
+        {
+            return true;
+        }
+
+        if (processorArchitecture == ProcessorArchitecture.Arm64 && machineArchitecture == Architecture.Arm64)
         {
             return true;
         }
