@@ -415,6 +415,14 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailEditor
                         }
                         else//they are not items
                         {
+                            if (e.NewValue == null)
+                            {
+                                radComboBox.Command = null;
+                                radComboBox.Text = string.Empty;
+                                radComboBox.Command = newCommand;
+                                return;
+                            }
+
                             radComboBox.Command = null;
                             // Fonts are matched by name without regard to case. An unregistered
                             // font still shows its name through the text and SelectedFontName.
@@ -559,9 +567,11 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailEditor
                     // set the color picker value 
                     if (colorPicker != null)
                     {
-                        // Setting SelectedColor raises SelectedColorChanged, which executes the
-                        // command again with the same colour.
+                        // The selected-colour handler is detached meanwhile so that showing the
+                        // colour does not apply it again.
+                        colorPicker.SelectedColorChanged -= selectedColorChangedHandler;
                         colorPicker.SelectedColor = e.NewValue;
+                        colorPicker.SelectedColorChanged += selectedColorChangedHandler;
                     }
                 };
 
