@@ -371,6 +371,14 @@ namespace OfficeSuite.Organizer.Wpf.Controls.Browser
                     // list.
                     if (radComboBox.Items.Count > 0)
                     {
+                        if (e.NewValue == null)
+                        {
+                            radComboBox.Command = null;
+                            radComboBox.Text = string.Empty;
+                            radComboBox.Command = newCommand;
+                            return;
+                        }
+
                         // Detached so that setting SelectedValue from the editor does not execute
                         // the command and reapply the font.
                         radComboBox.Command = null;
@@ -545,7 +553,11 @@ namespace OfficeSuite.Organizer.Wpf.Controls.Browser
                 {
                     if (colorPicker != null)
                     {
+                        // The selected-colour handler is detached meanwhile so that showing the
+                        // colour does not apply it again.
+                        colorPicker.SelectedColorChanged -= selectedColorChangedHandler;
                         colorPicker.SelectedColor = color;
+                        colorPicker.SelectedColorChanged += selectedColorChangedHandler;
                     }
                 };
 
