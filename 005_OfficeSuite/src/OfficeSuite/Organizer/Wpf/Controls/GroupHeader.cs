@@ -36,7 +36,8 @@ public class GroupHeader : Control
         ToggleButton btn = GetTemplateChild("PART_ToggleButton") as ToggleButton;
         if (btn is not null)
         {
-            // Double clicks on the button are marked handled, so handlers further up ignore them.
+            // Double clicks on the button are marked handled; the header still gets its own
+            // double-click, which skips clicks inside the button.
             btn.MouseDoubleClick += (s, e) => { e.Handled = true; };
             btn.MouseLeftButtonDown += ToggleButton_MouseLeftButtonDown;
         }
@@ -54,6 +55,10 @@ public class GroupHeader : Control
 
     private void GroupHeader_MouseDoubleClick(object sender, MouseButtonEventArgs e)
     {
+        if (GetTemplateChild("PART_ToggleButton") is ToggleButton btn && e.OriginalSource is System.Windows.Media.Visual source && btn.IsAncestorOf(source))
+        {
+            return;
+        }
         RemoveParentListViewSelectionIfNeeded(sender);
         e.Handled = true;
         IsExpanded = !IsExpanded;
