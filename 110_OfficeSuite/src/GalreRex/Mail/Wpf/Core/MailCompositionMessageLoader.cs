@@ -45,10 +45,10 @@ namespace GalreRex.Mail.Wpf.Core
             // message is loaded in its place.
             if (sourceMessageId != null)
             {
-                if (sourceAccount != null)
+                if (mailMessageLoader != null)
                 {
-                    // When the account loader is null the null-conditional gives a null task, and
-                    // awaiting it throws rather than returning null.
+                    // Without a resolved account loader the source message is read through the
+                    // temp loader.
                     message = await mailMessageLoader?.LoadAsync(sourceMessageId.Value, cancellationToken);
                 }
                 else
@@ -86,7 +86,7 @@ namespace GalreRex.Mail.Wpf.Core
             // whenever that returns false or no source id is set.
             if (sourceMessageId != null)
             {
-                if (sourceAccount != null)
+                if (mailMessageLoader != null)
                 {
                     isLoaded = await mailMessageLoader.LoadMessagePartAsync(sourceMessageId.Value, cid, outputStream, cancellationToken);
                 }
