@@ -179,7 +179,7 @@ namespace OfficeSuite.Organizer.App
 
                 // The query values are already decoded by ParseQueryString, but the recipient part
                 // is still raw, so only it is URL-decoded here.
-                var to = HttpUtility.UrlDecode(match.Groups[1].Value);
+                var to = Uri.UnescapeDataString(match.Groups[1].Value);
 
                 var mailMessageContext = new MailMessageDataContext
                 {
