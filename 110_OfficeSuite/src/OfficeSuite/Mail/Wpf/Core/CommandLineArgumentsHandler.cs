@@ -128,7 +128,7 @@ namespace OfficeSuite.Mail.Wpf.Core
 				}
 				// ParseQueryString decodes the query values itself; only the address part before
 				// '?' needs explicit decoding.
-				string to = HttpUtility.UrlDecode(match.Groups[1].Value);
+				string to = Uri.UnescapeDataString(match.Groups[1].Value);
 				MailMessageDataContext mailMessageContext = new MailMessageDataContext
 				{
 					To = CreateMessageSummaryAddressList(to, MailMessageSummaryAddressTypes.To),
