@@ -218,7 +218,7 @@ namespace OfficeSuite.Mail.Wpf.Core
                 var buffer = pool.Rent(count);
                 try
                 {
-                    contentStream.Read(buffer, 0, count);
+                    count = contentStream.Read(buffer, 0, count);
                     dataOut.Write(buffer, 0, count);
                 }
                 finally
