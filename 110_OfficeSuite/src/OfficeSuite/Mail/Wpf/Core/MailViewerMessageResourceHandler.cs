@@ -188,7 +188,7 @@ namespace OfficeSuite.Mail.Wpf.Core
                 var buffer = pool.Rent(count);
                 try
                 {
-                    contentStream.Read(buffer, 0, count);
+                    count = contentStream.Read(buffer, 0, count);
                     dataOut.Write(buffer, 0, count);
                 }
                 finally
@@ -200,7 +200,7 @@ namespace OfficeSuite.Mail.Wpf.Core
 
                 bytesRead = count;
                 pos += bytesRead;
-                return true;
+                return bytesRead > 0;
             }
         }
 
