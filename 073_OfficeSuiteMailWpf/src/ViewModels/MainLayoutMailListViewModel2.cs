@@ -632,6 +632,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                             }
 
                             initialFileName = originalName.GenerateNonExistingFileName(destinationDirectory);
+                            fullPath = Path.Combine(destinationDirectory, initialFileName.Name);
                         }
                     }
                 }
