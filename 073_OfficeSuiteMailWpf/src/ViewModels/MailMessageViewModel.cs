@@ -532,14 +532,17 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
 
             // A message that is not already in Trash and is not being deleted permanently is moved
             // to the Trash folder. Otherwise it is marked as deleted in place. If the account has
-            // no Trash folder, the non-permanent path makes no local change, but the sync below
-            // still runs.
+            // no Trash folder, the non-permanent path marks it as deleted in place too.
             if (!isPermanent && !FolderAttributes.HasFlag(MailFolderAttributes.Trash))
             {
                 trashFolder = mailAccount.Folders.TrashFolder;
                 if (trashFolder != null)
                 {
                     mailAccount.MailMessages.MoveMessagesTo(folderId, trashFolder.Id, new[] {id});
+                }
+                else
+                {
+                    mailAccount.MailMessages.MarkMessagesAsDeleted(new[] {id}, folderId);
                 }
             }
             else
