@@ -17,6 +17,9 @@ namespace GalreRex.Mail.Wpf.Data
     {
         private readonly MailMessagesSortType sortType;
 
+        // Old index of the item being moved, held per instance between FlagsChanging and FlagsChanged.
+        private int pendingOldIndex = -1;
+
         public MailMessagesDataSource(ILogger logger, IDataLoader<MailMessageSummaryViewModel> dataLoader,
             IDataChangeNotifier<MailMessageSummaryViewModel> dataChangeNotifier, Func<string, PerformanceMonitor> performanceMonitor, MailMessagesSortType sortType)
             : base(logger, dataLoader, dataChangeNotifier, performanceMonitor)
@@ -44,9 +47,10 @@ namespace GalreRex.Mail.Wpf.Data
                 // Search runs before the flag changes, so the message is still found at its old
                 // sorted position.
                 int index = BinarySearch((MailMessageSummaryViewModel)sender);
-                // The old index travels in the event args to the FlagsChanged handler; a negative
+                // The old index is kept in this instance for the FlagsChanged handler; a negative
                 // value means the message was not in the list.
                 e.Index = index;
+                pendingOldIndex = index;
                 if (index >= 0)
                 {
                     ListRemoveAt(index);
@@ -61,7 +65,8 @@ namespace GalreRex.Mail.Wpf.Data
             if (HasFlagChanges(sortType, e.FlagsChanged))
             {
                 // A negative index means nothing was removed beforehand, so nothing is reinserted.
-                int index = e.Index;
+                int index = pendingOldIndex;
+                pendingOldIndex = -1;
                 if (index >= 0)
                 {
                     MailMessageSummaryViewModel item = (MailMessageSummaryViewModel)sender;
