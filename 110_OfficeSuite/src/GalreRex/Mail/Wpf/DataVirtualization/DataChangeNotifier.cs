@@ -132,24 +132,37 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 		}
 
 		/// <summary>
-		/// async void: an exception from LoadItems is not caught by the Catch in the pipeline.
+		/// async void: an exception from LoadItems is not caught by the Catch in the pipeline, so
+		/// it is logged here.
 		/// </summary>
 		private async void MailMessageCreatedHandler(IEnumerable<IMailMessageSummaryLight> messages)
 		{
 			if (!disposed.Value)
 			{
-				// Loading runs off the dispatcher; after the await the code is back on it, which
-				// is why DataAdded is raised there.
-				var mailMessages = await Task.Run(() =>
+				try
 				{
-					var ids = messages.Select(m => m.Id);
-					var viewModels = this.loader.LoadItems(ids);
-					return viewModels;
-				});
+					// Loading runs off the dispatcher; after the await the code is back on it, which
+					// is why DataAdded is raised there.
+					var mailMessages = await Task.Run(() =>
+					{
+						var ids = messages.Select(m => m.Id);
+						var viewModels = this.loader.LoadItems(ids);
+						return viewModels;
+					});
 
-				// Disposal is not rechecked after the await, so a batch loaded during Dispose can
-				// still be raised.
-				this.DataAdded?.Invoke(this, new DataItemsEventArgs<MailMessageSummaryViewModel> { DataItems = mailMessages });
+					// Disposal is rechecked after the await, so a batch loaded during Dispose is
+					// not raised.
+					if (disposed.Value)
+					{
+						return;
+					}
+
+					this.DataAdded?.Invoke(this, new DataItemsEventArgs<MailMessageSummaryViewModel> { DataItems = mailMessages });
+				}
+				catch (Exception ex)
+				{
+					this.logger.LogException(ex);
+				}
 			}
 		}
 
