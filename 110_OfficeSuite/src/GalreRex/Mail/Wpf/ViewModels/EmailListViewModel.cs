@@ -73,6 +73,8 @@ namespace GalreRex.Mail.Wpf.ViewModels
 
         private readonly IMailPreferencesStorageService preferencesStorageService;
 
+        private readonly IDateChangedNotifier dateChangedNotifier;
+
         private readonly Func<MailMessageSummaryViewModel, MailMessageViewModel> mailMessageViewModelFactory;
 
         private readonly Func<IMailAccount, int, IQuery<IMailMessageSummaryLight>, IQuery<IMailMessageSummaryLight>, SearchOptions, MailMessagesSortType, OrderedCollectionView<MailMessageSummaryViewModel>> dataSourceFactory;
@@ -152,6 +154,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
 
             userSettings.Load();
 
+            this.dateChangedNotifier = dateChangedNotifier;
             dateChangedNotifier.DateChanged += DateChangedNotifierOnDateChanged;
 
             this.MarkAsUnreadCommand = new RelayCommand(
@@ -1489,6 +1492,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
         public override void Cleanup()
         {
             this.globalCommands.Search.UnregisterCommand(this.SearchCommand);
+            this.dateChangedNotifier.DateChanged -= DateChangedNotifierOnDateChanged;
             base.Cleanup();
         }
 
