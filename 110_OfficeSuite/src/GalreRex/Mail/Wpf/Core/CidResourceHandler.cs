@@ -72,7 +72,17 @@ namespace GalreRex.Mail.Wpf.Core
 				// For example "cid:logo123" becomes "logo123", used both as the part id and as the
 				// fallback file name.
 				var cid = request.Url.Replace("cid:", string.Empty);
-				if (!await this.mailMessageLoader.LoadMessagePartAsync(this.mailContext.MessageId, cid, recyclableMemoryStream, this.tcs.Token))
+				bool loaded;
+				try
+				{
+					loaded = await this.mailMessageLoader.LoadMessagePartAsync(this.mailContext.MessageId, cid, recyclableMemoryStream, this.tcs.Token);
+				}
+				catch
+				{
+					recyclableMemoryStream?.Dispose();
+					throw;
+				}
+				if (!loaded)
 				{
 					try
 					{
