@@ -75,9 +75,15 @@ namespace GalreRex.Mail.Wpf.Core.DragAndDrop
                 }
             }
             var taskArray = tasks.ToArray();
-            // WaitAll rethrows an AggregateException if any task faults, so the filter below only
-            // runs when all tasks succeeded.
-            Task.WaitAll(taskArray);
+            // WaitAll rethrows an AggregateException if any task faults; it is caught so the filter
+            // below leaves out only the faulted accounts.
+            try
+            {
+                Task.WaitAll(taskArray);
+            }
+            catch (AggregateException)
+            {
+            }
             fileDescriptors = new List<AsyncDataObject.FileDescriptor>();
             foreach (var task in tasks)
             {
