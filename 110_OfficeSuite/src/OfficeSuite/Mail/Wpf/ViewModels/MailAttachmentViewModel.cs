@@ -192,7 +192,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
             try
             {
-				var icon = IconReader.GetFileIcon(FileNameWithReplacedIllegalChars, IconReader.IconSize.Large, false);
+				using var icon = IconReader.GetFileIcon(FileNameWithReplacedIllegalChars, IconReader.IconSize.Large, false);
 				if (icon != null)
                     bitmap = icon.ToBitmap();
             }
@@ -202,7 +202,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             }
 
 			if (bitmap != null)
+			{
 				resultImage = BitmapToImageSource(bitmap);
+				bitmap.Dispose();
+			}
 
 			return resultImage;
 		}
