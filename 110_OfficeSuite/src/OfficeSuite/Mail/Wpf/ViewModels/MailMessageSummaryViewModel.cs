@@ -96,8 +96,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         public string HighlightText => this.SearchOptions?.SearchText ?? string.Empty;
 
         /// <summary>
-        /// Built once and cached; the Subject setter raises this property but does not clear the
-        /// cache, so later reads return matches for the first subject.
+        /// Built once and cached; the Subject setter clears the cache and raises this property, so
+        /// later reads return matches for the new subject.
         /// </summary>
         public HighlightMatches MatchesSubject
         {
@@ -265,6 +265,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 if (this.subject != value)
                 {
                     this.subject = value;
+                    this.matchesSubject = null;
                     this.RaisePropertyChanged("Subject");
                     this.RaisePropertyChanged("MatchesSubject");
                 }
@@ -279,6 +280,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 if (this.title != value)
                 {
                     this.title = value;
+                    this.matchesTitle = null;
                     this.RaisePropertyChanged("Title");
                     this.RaisePropertyChanged("MatchesTitle");
                 }
