@@ -57,8 +57,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
             SelectedAppointment = GetCurrentAppointment();
             // With no matching appointment, the view opens on the invitation's own local start,
-            // which then must have a value.
-            CurrentDate = SelectedAppointment?.Start ?? Event.DtStartLocal.Value;
+            // which then must have a value; an invitation without an event keeps the current date.
+            CurrentDate = SelectedAppointment?.Start ?? Event?.DtStartLocal.Value ?? CurrentDate;
 
             if (SelectedAppointment == null)
             {
@@ -86,6 +86,11 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         /// </summary>
         private Telerik.Windows.Controls.ScheduleView.IOccurrence GetCurrentAppointment()
         {
+            if (Event == null)
+            {
+                return null;
+            }
+
             var recurrenceId = Event.GetRecurrenceId();
             var appointmentData = DataSource.GetByComponentId(account, Event.Uid, recurrenceId);
 
@@ -119,6 +124,11 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         private Telerik.Windows.Controls.ScheduleView.IOccurrence GetCurrentMasterAppointment()
         {
             // Recurrence id 0 addresses the series master.
+            if (Event == null)
+            {
+                return null;
+            }
+
             return DataSource.GetByComponentId(account, Event.Uid, 0) as Telerik.Windows.Controls.ScheduleView.IOccurrence;
         }
 
@@ -128,6 +138,11 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         /// </summary>
         public Telerik.Windows.Controls.ScheduleView.IOccurrence GetCurrentAppointment(System.Collections.Generic.IEnumerable<IAppointmentData> appointments)
         {
+            if (Event == null)
+            {
+                return null;
+            }
+
             return appointments
                 .Where(a => a.Account == account && a.ComponentIdentifier == Event.Uid)
                 .SelectMany(a => a)
@@ -136,7 +151,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
         /// <summary>
         /// Only the first event of the calendar is used; it is null for an empty calendar, and the
-        /// members that read Event then throw.
+        /// lookups that read Event then find nothing.
         /// </summary>
         public ICalendarEvent Event => calendar.Events.FirstOrDefault();
 
