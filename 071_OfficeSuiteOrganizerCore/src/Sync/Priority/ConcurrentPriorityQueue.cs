@@ -6,8 +6,8 @@ using System.Linq;
 namespace OfficeSuite.Organizer.Core.Sync.Priority
 {
   /// <summary>
-  /// A generic interface of a priority queue in which the smaller value of the priorities represents a higher priority
-  /// e.g. priority 1 is higher than priority 2 and the queue will dequeue task from the queue with priority 1.
+  /// A generic interface of a priority queue in which the larger value of the priorities represents a higher priority
+  /// e.g. priority 2 is higher than priority 1 and the queue will dequeue task from the queue with priority 2.
   /// The queue stores task for each priority and priority is defined in <see cref="ExecutionPriority"/>.
   /// </summary>
   /// <typeparam name="TPriorityItem">A class which impelents the <see cref="IPriorityItem"/> interface.</typeparam>
