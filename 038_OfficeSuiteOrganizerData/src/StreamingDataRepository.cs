@@ -255,20 +255,20 @@ namespace OfficeSuite.Organizer.Data
         /// The prepared command name includes the where column so each where column gets its own
         /// prepared command.
         /// </summary>
-        private void CreateHasContentCommand(TColumn whereColumn)
+        private void CreateHasContentCommand(string commandName, TColumn whereColumn)
         {
             string hasContentStatement = SqlStringFactory.CreateHasContent(TableName,
                 FieldsToColumnNameMap[ContentColumn],
                 FieldsToColumnNameMap[whereColumn],
                 out int parameterCount);
 
-            AddPreparedCommand(FieldsToColumnNameMap[whereColumn] + HasContentCommandName, hasContentStatement, parameterCount);
+            AddPreparedCommand(commandName, hasContentStatement, parameterCount);
         }
 
         private bool HasContent(IExecutionContext executionContext, TColumn whereColumn, object whereValue)
         {
             string commandName = FieldsToColumnNameMap[whereColumn] + HasContentCommandName;
-            var hasContentCommand = GetOrAddPreparedCommand(executionContext, commandName, () => CreateHasContentCommand(whereColumn));
+            var hasContentCommand = GetOrAddPreparedCommand(executionContext, commandName, () => CreateHasContentCommand(commandName, whereColumn));
             hasContentCommand.SetParameter(0, whereValue);
 
             bool hasContent = false;

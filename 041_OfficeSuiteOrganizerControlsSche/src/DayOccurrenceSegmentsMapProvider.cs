@@ -36,6 +36,7 @@ class DayOccurrenceSegmentsMapProvider : IDayOccurrenceSegmentsMapProvider
 
 		var map = new Dictionary<int, List<DayViewOccurrenceSegment>>();
 
+		// Every day gets a list, even an empty one, so callers can index any shown day.
 		for (int i = 0; i < daysViewTimeGrid.Days.Count; i++)
 		{
 			map.Add(i, new List<DayViewOccurrenceSegment>(30));
@@ -45,12 +46,7 @@ class DayOccurrenceSegmentsMapProvider : IDayOccurrenceSegmentsMapProvider
 		{
 			for (int eachDayInViewport = 0; eachDayInViewport < daysViewTimeGrid.Days.Count; eachDayInViewport++)
 			{
-				// Every day gets a list, even an empty one, so callers can index any shown day.
-				if (!map.TryGetValue(eachDayInViewport, out var segmentsInDayList))
-				{
-					segmentsInDayList = new List<DayViewOccurrenceSegment>(30);
-					map.Add(eachDayInViewport, segmentsInDayList);
-				}
+				var segmentsInDayList = map[eachDayInViewport];
 
 				// Occurrences spanning several days are cut into one segment per day they overlap.
 				if (DateTimeSpan.Intersection(daysViewTimeGrid.Days[eachDayInViewport].TimeSpan, occurrence.TimeSpan, out var segmentTimeSpan))

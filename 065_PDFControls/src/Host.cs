@@ -227,7 +227,7 @@ namespace PDF.Controls
         /// </summary>
         private static object InvokeToString(IScriptObject scriptObject)
         {
-            if (scriptObject.GetProperty("toString") is IScriptObject function)
+            if (scriptObject.GetProperty("toString") is IScriptObject)
             {
                 return scriptObject.InvokeMethod("toString");
             }

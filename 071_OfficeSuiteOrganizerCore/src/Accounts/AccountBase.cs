@@ -551,18 +551,11 @@ namespace OfficeSuite.Organizer.Core.Accounts
         /// </summary>
         protected void Spooler_Error(object sender, SpoolerErrorEventArgs e)
         {
-            DispatcherInvokeIfNecessary(async () =>
+            DispatcherInvokeIfNecessary(() =>
             {
                 if (e.SpoolerError == SpoolerError.ServerNotFound)
                 {
-                    try
-                    {
-                        await GoOfflineAsync(Enums.OfflineReason.ServerNotFound, CancellationToken.None);
-                    }
-                    catch (Exception ex)
-                    {
-                        logger.LogError(ex);
-                    }
+                    GoOfflineAsync(Enums.OfflineReason.ServerNotFound, CancellationToken.None).Forget(logger);
                 }
                 else if (e.SpoolerError == SpoolerError.ServerBusy)
                 {

@@ -260,15 +260,13 @@ namespace OfficeSuite.Mail.Wpf.Core
                 var buffer = pool.Rent(bytesToRead);
                 try
                 {
-                    bytesToRead = contentStream.Read(buffer, 0, bytesToRead);
-                    dataOut.Write(buffer, 0, bytesToRead);
+                    bytesRead = contentStream.Read(buffer, 0, bytesToRead);
+                    dataOut.Write(buffer, 0, bytesRead);
                 }
                 finally
                 {
                     pool.Return(buffer);
                 }
-                bytesRead = bytesToRead;
-
                 pos += bytesRead;
 
                 return true;

@@ -123,12 +123,12 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
         private Telerik.Windows.Controls.ScheduleView.IOccurrence GetCurrentMasterAppointment()
         {
-            // Recurrence id 0 addresses the series master.
             if (Event == null)
             {
                 return null;
             }
 
+            // Recurrence id 0 addresses the series master.
             return DataSource.GetByComponentId(account, Event.Uid, 0) as Telerik.Windows.Controls.ScheduleView.IOccurrence;
         }
 

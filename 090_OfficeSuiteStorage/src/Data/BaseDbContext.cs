@@ -195,7 +195,7 @@ namespace OfficeSuite.Storage.Data
             using (SQLiteCommand command = new SQLiteCommand(commandText))
             {
                 AttachConnectionAndTransaction(command);
-                var reader = command.ExecuteReader();
+                using var reader = command.ExecuteReader();
                 while (reader.Read())
                 {
                     object value = reader[0];
@@ -236,7 +236,7 @@ namespace OfficeSuite.Storage.Data
             {
                 AttachConnectionAndTransaction(command);
 
-                // The reader is disposed here, unlike in ExecuteSqlQuery, before the command is
+                // The reader is disposed here, as in ExecuteSqlQuery, before the command is
                 // disposed.
                 using (var reader = ExecuteReader(command))
                 {

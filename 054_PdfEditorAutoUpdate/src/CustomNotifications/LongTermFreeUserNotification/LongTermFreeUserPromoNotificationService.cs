@@ -91,13 +91,11 @@ namespace PdfEditorAutoUpdate.CustomNotifications.LongTermFreeUserNotification
                 {
                     ShowNotification(promoSate);
                 }
-
-                // For example, a frequency of 7 days gives an interval of 604,800,000 ms.
-                notificationTimer.Interval = Math.Min(checkAgainAfter, int.MaxValue);
-                notificationTimer.Start();
             }
-            else if (checkAgainAfter > 0)
+
+            if (shouldShowNotification || checkAgainAfter > 0)
             {
+                // For example, a frequency of 7 days gives an interval of 604,800,000 ms.
                 notificationTimer.Interval = Math.Min(checkAgainAfter, int.MaxValue);
                 notificationTimer.Start();
             }

@@ -35,7 +35,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
             base.OnApplyTemplate();
 
             partToggleButton = GetTemplateChild("PART_ToggleButton") as ToggleButton;
-            if (GetTemplateChild("PART_ToggleButton") is ToggleButton toggleButton)
+            if (partToggleButton is ToggleButton toggleButton)
             {
                 // Swallows double-clicks on the toggle; the header still gets its own double-click,
                 // which skips clicks inside the toggle so IsExpanded is not flipped a second time.

@@ -268,15 +268,7 @@ namespace OfficeSuite.Mail.Wpf.Core.DragAndDrop
       var messagePartInfos = new List<MailMessagePartInfo>();
       foreach (var mailAttachment in attachments)
       {
-        var fileDescriptor = CreateAttachmentFileDescriptor(mailAttachment);
-        var streamContents = fileDescriptor.StreamContents;
-        fileDescriptor.StreamContents = () =>
-        {
-          var stream = streamContents();
-          disposableResources.Add(stream);
-          return stream;
-        };
-        fileDescriptors.Add(fileDescriptor);
+        fileDescriptors.Add(CreateAttachmentFileDescriptor(mailAttachment, disposableResources));
         // The view model id is cast to ulong; the same id serves the part transfer data and the
         // content download.
         messagePartIds.Add(new AccountMessagePartId(mailAttachment.Account, (ulong)mailAttachment.Id));
@@ -308,7 +300,7 @@ namespace OfficeSuite.Mail.Wpf.Core.DragAndDrop
       return result;
     }
 
-    private AsyncDataObject.FileDescriptor CreateAttachmentFileDescriptor(MailAttachmentViewModel mailAttachment)
+    private AsyncDataObject.FileDescriptor CreateAttachmentFileDescriptor(MailAttachmentViewModel mailAttachment, ConcurrentBag<IDisposable> disposableResources)
     {
       // The descriptor name is a full path under the user temp directory.
       var name = settings.UserTempDir + @"\" + mailAttachment.FileName.Name;
@@ -317,7 +309,12 @@ namespace OfficeSuite.Mail.Wpf.Core.DragAndDrop
       {
         Name = name,
         ChangeTimeUtc = DateTime.Now,
-        StreamContents = () => GetContentStreamAsync(mailAccount, mailAttachment.Id).GetAwaiter().GetResult()
+        StreamContents = () =>
+        {
+          var stream = GetContentStreamAsync(mailAccount, mailAttachment.Id).GetAwaiter().GetResult();
+          disposableResources.Add(stream);
+          return stream;
+        }
       };
     }
 

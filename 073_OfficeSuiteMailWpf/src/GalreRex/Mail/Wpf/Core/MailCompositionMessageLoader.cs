@@ -54,12 +54,12 @@ namespace GalreRex.Mail.Wpf.Core
             {
                 if (this.mailMessageLoader != null)
                 {
-                    // Without a resolved account loader the source message is read through
-                    // the temp loader.
                     loadedMessage = await (this.mailMessageLoader?.LoadAsync(this.sourceMessageId.Value, cancellationToken));
                 }
                 else
                 {
+                    // Without a resolved account loader the source message is read through
+                    // the temp loader.
                     loadedMessage = await (this.tempMailMessageLoader?.LoadAsync(this.sourceMessageId.Value, cancellationToken));
                 }
             }

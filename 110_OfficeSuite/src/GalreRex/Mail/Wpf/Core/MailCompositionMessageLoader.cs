@@ -47,12 +47,12 @@ namespace GalreRex.Mail.Wpf.Core
             {
                 if (mailMessageLoader != null)
                 {
-                    // Without a resolved account loader the source message is read through the
-                    // temp loader.
                     message = await mailMessageLoader?.LoadAsync(sourceMessageId.Value, cancellationToken);
                 }
                 else
                 {
+                    // Without a resolved account loader the source message is read through the
+                    // temp loader.
                     message = await tempMailMessageLoader?.LoadAsync(sourceMessageId.Value, cancellationToken);
                 }
             }
