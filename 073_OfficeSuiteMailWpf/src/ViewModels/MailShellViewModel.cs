@@ -459,9 +459,9 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                         if (mailFolderTags != null)
                         {
                             mailFolderTags.InitialSelectedMessageId = (ulong)accountItem.Id;
-                            // The thread id is set to the fixed value 2 together with the message
-                            // id taken from the account item.
-                            mailFolderTags.InitialSelectedThreadId = 2;
+                            // The thread id is taken from the account's thread service together
+                            // with the message id taken from the account item.
+                            mailFolderTags.InitialSelectedThreadId = (ulong)account.MailMessageThreadService.GetThreadId(message.Id);
                             MainLayoutMailListViewModel.Load(mailFolderTags);
                         }
                     }
