@@ -90,8 +90,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             if (messageViewModel != null)
             {
                 // Detached while fields are written, so each assignment does not trigger its own
-                // recalculation; it is reattached only when the message is newly added as a
-                // dependency child.
+                // recalculation; it is reattached whenever the message is a dependency child.
                 messageViewModel.PropertyChanged -= MailMessageViewModel_PropertyChanged;
 
                 messageViewModel.Subject = data.Subject;
@@ -106,10 +105,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
                 if (dependencyChild)
                 {
-                    if (AddToDependencyChildren(messageViewModel))
-                    {
-                        messageViewModel.PropertyChanged += MailMessageViewModel_PropertyChanged;
-                    }
+                    AddToDependencyChildren(messageViewModel);
+                    messageViewModel.PropertyChanged += MailMessageViewModel_PropertyChanged;
                 }
                 else
                 {
@@ -207,6 +204,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
             if (RemoveMessageInternal(mailMessageViewModel))
             {
+                messageRemoved = true;
+
                 // Dependency membership is checked after removing from the list; a message not in
                 // the set only lowers MessageCount.
                 isDependencyChild = RemoveFromDependencyChildren(mailMessageViewModel);

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using OfficeSuite.Mail.Core;
 using OfficeSuite.Mail.Storage.Entities;
 using OfficeSuite.Mail.Wpf.Core;
 using OfficeSuite.Mail.Wpf.ViewModels;
 using OfficeSuite.Organizer.Common.Data;
 using OfficeSuite.Organizer.Common.Enums;
 using OfficeSuite.Organizer.Core.Data;
+using OfficeSuite.Tests.Calendar;
 using OfficeSuite.Tests.Helpers;
 using Xunit;
 
@@ -23,8 +25,8 @@ namespace OfficeSuite.Tests.Mail
             Comparer<MailMessageListItemViewModel>.Create((x, y) => y.UtcDeliveryDate.CompareTo(x.UtcDeliveryDate));
 
         // Unread messages: the flags they start with change nothing, so the application is not told.
-        private static MailMessageListItemViewModel Message(int id, string subject, string from, int day) =>
-            new MailMessageListItemViewModelFactory(new TestLogger(), null, TitleDisplayMode.Senders).Create(new MailMessageSummary
+        private static MailMessageListItemViewModel Message(int id, string subject, string from, int day, IMailApplication application = null) =>
+            new MailMessageListItemViewModelFactory(new TestLogger(), application, TitleDisplayMode.Senders).Create(new MailMessageSummary
             {
                 Account = Work,
                 Id = (ulong)id,
@@ -62,6 +64,25 @@ namespace OfficeSuite.Tests.Mail
             Assert.Equal(2, thread.UnreadCount);
             Assert.Equal(2, thread.MessageCount);
             Assert.Equal(reply.UtcDeliveryDate, thread.UtcDeliveryDate);
+        }
+
+        /// <summary>
+        /// A message of the row refreshed from the store (as the list does when the store reports it again) and then read:
+        /// the row no longer counts it as unread.
+        /// </summary>
+        [Fact]
+        public void AMessageRefreshedInItsThreadAndThenReadIsNoLongerCountedUnread()
+        {
+            var application = new CalendarDatasetEventListenerTests.Events<IMailApplication>(call => null).Object;
+            var first = Message(1, "Plans", "Ann <ann@example.org>", 1, application);
+            var reply = Message(2, "Re: Plans", "bob@example.org", 2, application);
+            var thread = new MailThreadListItemViewModelFactory(new TestLogger(), application, TitleDisplayMode.Senders, NewestFirst)
+                .Create(new ListItemId(Work, 100), new[] { first, reply });
+
+            thread.UpdateMessage(new MailMessageSummary { Account = Work, Id = 2, Subject = "Re: Plans", SenderCache = "bob@example.org", FolderId = 7 }, true);
+            reply.Unread = false;
+
+            Assert.Equal(1, thread.UnreadCount);
         }
 
         [Fact]
