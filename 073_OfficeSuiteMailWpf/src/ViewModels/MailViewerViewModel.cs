@@ -51,8 +51,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             bindings.Add(zoomViewModel
                 .BindProperty(s => s.ZoomLevel)
                 .ToProperty(MailDetails, v => v.ZoomLevel));
-            // Set after the binding, so the saved zoom level is what the details view starts with.
-            MailDetails.ZoomLevel = layoutSettings.MainWindowMailViewerZoomLevel;
+            // Set on the zoom model after the binding, so the saved zoom level reaches the details view.
+            zoomViewModel.ZoomLevel = layoutSettings.MainWindowMailViewerZoomLevel;
         }
 
         public MailViewContext Context
