@@ -714,6 +714,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 {
                     listViewModel.InvalidationRequired -= CalendarListViewModel_InvalidationRequired;
                     listViewModel.SelectionInfo.SelectionChanged -= SelectionInfo_SelectionChanged;
+                    listViewModel.CountChanged -= CalendarListViewModel_CountChanged;
                     // The replaced list is disposed here, so the old instance must not be used
                     // after the switch.
                     listViewModel.Dispose();
