@@ -190,10 +190,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         }
 
         /// <summary>
-        /// A new view model is built on every read, and there is no null check, unlike the
-        /// constructor.
+        /// A new view model is built on every read; null when the service has no default
+        /// language, as in the constructor.
         /// </summary>
-        public TranslationLanguageViewModel DefaultLanguage => translationLanguagesService.DefaultLanguage.ToViewModel();
+        public TranslationLanguageViewModel DefaultLanguage => translationLanguagesService.DefaultLanguage?.ToViewModel();
 
         public bool IsTranslated
         {
