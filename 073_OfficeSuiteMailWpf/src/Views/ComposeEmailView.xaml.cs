@@ -321,8 +321,14 @@ namespace OfficeSuite.Mail.Wpf.Views
 
 			if (parentWindow != null)
 			{
+				parentWindow.WindowClosing -= Window_WindowClosing;
+				parentWindow.Closed -= Window_Closed;
 				parentWindow.WindowClosing += Window_WindowClosing;
 				parentWindow.Closed += Window_Closed;
+			}
+			else
+			{
+				return;
 			}
 
 			IComposeWindowCommands commands = parentWindow.GetComposeWindowCommands();
