@@ -29,7 +29,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 
         public static readonly DependencyProperty AddressTextProperty =
             DependencyProperty.Register("AddressText", typeof(ObservableCollection<RecipientViewModel>), typeof(LabelAddressView),
-                new PropertyMetadata(new ObservableCollection<RecipientViewModel>()));
+                new PropertyMetadata(null));
 
         public string LabelText
         {
@@ -90,6 +90,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 
         public LabelAddressView()
         {
+            SetCurrentValue(AddressTextProperty, new ObservableCollection<RecipientViewModel>());
             InitializeComponent();
         }
 
