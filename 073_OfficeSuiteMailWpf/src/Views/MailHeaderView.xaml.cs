@@ -61,6 +61,10 @@ namespace OfficeSuite.Mail.Wpf.Views
 
         private void MailHeaderView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is MailDetailsViewModel oldVm)
+            {
+                oldVm.PropertyChanged -= ViewModel_PropertyChanged;
+            }
             if (DataContext is MailDetailsViewModel vm)
             {
                 vm.PropertyChanged += ViewModel_PropertyChanged;
