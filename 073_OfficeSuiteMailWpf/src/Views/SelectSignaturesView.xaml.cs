@@ -218,6 +218,11 @@ public partial class SelectSignaturesView : UserControl
     /// </summary>
     private void StartEdit()
     {
+        if (signaturesDataGrid.SelectedCells.Count == 0)
+        {
+            return;
+        }
+
         signaturesDataGrid.ScrollIntoView(signaturesDataGrid.SelectedItem);
         signaturesDataGrid.UpdateLayout();
 
