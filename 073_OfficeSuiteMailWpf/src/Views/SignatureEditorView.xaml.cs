@@ -35,6 +35,7 @@ public partial class SignatureEditorView
     private readonly IEmojiWindowService emojiWindowService;
     private readonly IFileSystem fileSystem;
     private bool isInCodeView;
+    private bool areCommandsRegistered;
 
     public event EventHandler<EventArgs> SignatureEditorInitialized;
     public event EventHandler<EventArgs> SignatureEditorContentLoaded;
@@ -195,8 +196,9 @@ public partial class SignatureEditorView
         {
             IAccountSignatureWindowCommands windowCommands = WindowCommandsProvider.GetAccountSignatureWindowCommands(this);
 
-            if (windowCommands != null)
+            if (windowCommands != null && !areCommandsRegistered)
             {
+                areCommandsRegistered = true;
                 CompositeCommandBindings.Bind(this,
                     windowCommands.Print, () => signatureEditor.PrintCommand, signatureEditor.PrintCommand);
                 CompositeCommandBindings.Bind(this,
@@ -273,7 +275,7 @@ public partial class SignatureEditorView
     /// </summary>
     private async Task InsertOnlinePicture()
     {
-        DisposableList<ImageResult> imagesSelected = OnlineGallery.ShowGallery(
+        using DisposableList<ImageResult> imagesSelected = OnlineGallery.ShowGallery(
             ["image/jpg", "image/jpeg", "image/png", "image/bmp"],
             fileSystem,
             false,
