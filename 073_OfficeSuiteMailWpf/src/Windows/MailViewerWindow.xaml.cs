@@ -117,12 +117,14 @@ namespace OfficeSuite.Mail.Wpf.Windows
                     // Configure the Registry settings for OfficeSuite
                     try
                     {
-                        // A failure while writing the associations is swallowed, and the dialog's
-                        // do-not-ask choice is still stored afterwards.
+                        // A failure while writing the associations is shown to the user, and the
+                        // dialog's do-not-ask choice is then not stored.
                         FileAssociationsUtils.ConfigureAssocations();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MessageBox.Show(parent, ex.Message, dialogTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                        return;
                     }
                 }
 
