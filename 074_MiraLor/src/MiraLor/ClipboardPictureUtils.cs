@@ -234,7 +234,8 @@ namespace MiraLor
                         {
                             // The Metafile is built inside the try, so the conversion runs while
                             // the clipboard is still open.
-                            return func(file, new Metafile(hEmf, true));
+                            using (var emf = new Metafile(hEmf, false))
+                                return func(file, emf);
                         }
                     }
                 }
@@ -262,12 +263,12 @@ namespace MiraLor
                     newFormatedBitmapSource.DestinationFormat = System.Windows.Media.PixelFormats.Rgb24;
                     newFormatedBitmapSource.EndInit();
 
-                    // The encoder writes PNG data even though the method reports "image/bmp".
+                    // The encoder writes PNG data, and the method reports "image/png".
                     BitmapEncoder encoder = new PngBitmapEncoder();
                     encoder.Frames.Add(BitmapFrame.Create(newFormatedBitmapSource));
                     encoder.Save(destination);
 
-                    return "image/bmp";
+                    return "image/png";
                 }
             }
             catch (Exception ex)
