@@ -32,7 +32,11 @@ namespace MiraLor.Context
         private static void OnArrowNavigationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ListBox list)
-                list.PreviewKeyDown += List_PreviewKeyDown;
+            {
+                list.PreviewKeyDown -= List_PreviewKeyDown;
+                if ((bool)e.NewValue)
+                    list.PreviewKeyDown += List_PreviewKeyDown;
+            }
         }
 
         private static void setSelectedIndex(ListBox list, int item_idx)
