@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Windows.Data;
 using System.Globalization;
 
@@ -20,9 +21,11 @@ namespace MiraLor.Context
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Null or non-string input becomes an empty string, which Single.Parse rejects with
-            // FormatException.
-            Single val = Single.Parse((value as String) ?? string.Empty);
+            // Null or non-string input becomes an empty string, which does not parse, so the
+            // source is left unset.
+            Single val;
+            if (!Single.TryParse((value as String) ?? string.Empty, out val))
+                return DependencyProperty.UnsetValue;
             return val;
         }
 
