@@ -39,7 +39,7 @@ namespace MiraLor.Controls
             DocumentLibrary.ChartElementId selectedId = implementer.Editor.hasElementSelection() ?
                     implementer.Editor.getSelectedChartElementId() : null;
 
-            for (int i = 0; i < _chartElementsInfo.Count; i++)
+            for (int i = 0; _chartElementsInfo != null && i < _chartElementsInfo.Count; i++)
             {
                 if (equal(selectedId, _chartElementsInfo[i].ChartElementId))
                 {
@@ -80,7 +80,7 @@ namespace MiraLor.Controls
                     // Uses the list entry when the index is in range, otherwise the standalone
                     // entry built above; a null result leaves CurrentEditor unset, which makes
                     // IsSupported false.
-                    DocumentLibrary.ChartElementInformation chElementInfo = ((_selectedChartElementsIndex >= 0) &&
+                    DocumentLibrary.ChartElementInformation chElementInfo = ((_selectedChartElementsIndex >= 0) && _chartElementsInfo != null &&
                          (_selectedChartElementsIndex < _chartElementsInfo.Count)) ? _chartElementsInfo[_selectedChartElementsIndex].Information : _chartElementInfo?.Information;
                     if (chElementInfo == null)
                         break;
@@ -105,9 +105,12 @@ namespace MiraLor.Controls
                     }
                     break;
                 case DocumentLibrary.ChartElementId.SelectedChartElement.ErrorBars:
-                    // Indexes the list directly, so this relies on the error bars having been
-                    // found in _chartElementsInfo; an index of -1 or a null list would throw here.
-                    this.CurrentEditor = new ErrorBarsPropertiesViewModel(this, this._chartElementsInfo[_selectedChartElementsIndex].Information);
+                    // Uses the list entry when the index is in range, otherwise the standalone
+                    // entry built above; a null result leaves CurrentEditor unset.
+                    DocumentLibrary.ChartElementInformation errInfo = ((_selectedChartElementsIndex >= 0) && _chartElementsInfo != null &&
+                         (_selectedChartElementsIndex < _chartElementsInfo.Count)) ? _chartElementsInfo[_selectedChartElementsIndex].Information : _chartElementInfo?.Information;
+                    if (errInfo != null)
+                        this.CurrentEditor = new ErrorBarsPropertiesViewModel(this, errInfo);
                     break;
                 case DocumentLibrary.ChartElementId.SelectedChartElement.Trendline:
                     this.CurrentEditor = new TrendlinePropertiesViewModel(this, setSelectedElementId);
@@ -147,7 +150,7 @@ namespace MiraLor.Controls
         {
             get
             {
-                if (_selectedChartElementsIndex >= 0 && _selectedChartElementsIndex < _chartElementsInfo.Count)
+                if (_selectedChartElementsIndex >= 0 && _chartElementsInfo != null && _selectedChartElementsIndex < _chartElementsInfo.Count)
                 {
                     return GetChartFormatElementString(_chartElementsInfo[_selectedChartElementsIndex].ChartElementId);
                 }
