@@ -20,7 +20,7 @@ namespace MiraLor.Controls
 
         /// <summary>
         /// Preset separators offered in the picker. Text is what gets written to the chart, and
-        /// DisplayText is the localized name. The space preset holds two spaces. UpdateSeparator
+        /// DisplayText is the localized name. The space preset holds a single space. UpdateSeparator
         /// may append one extra entry for a separator not in this list.
         /// </summary>
         private readonly ObservableCollection<DataLabelSeparatorItem> _separators =
@@ -30,7 +30,7 @@ namespace MiraLor.Controls
                 new DataLabelSeparatorItem(OfficeStrings.ChartDLabelSeparatorSemicolon, "; "),
                 new DataLabelSeparatorItem(OfficeStrings.ChartDLabelSeparatorPeriod, ". "),
                 new DataLabelSeparatorItem(OfficeStrings.ChartDLabelSeparatorNewLine, "\n"),
-                new DataLabelSeparatorItem(OfficeStrings.ChartDLabelSeparatorSpace, "  "),
+                new DataLabelSeparatorItem(OfficeStrings.ChartDLabelSeparatorSpace, " "),
             };
 
         private DataLabelSeparatorItem _dataLabelSelectedSeparator;
