@@ -75,6 +75,7 @@ namespace MiraLor.Controls
                 _model.changeChart(delegate { _model.chartEditor()?.setAxisLowerBoundString(value); }, true);
                 RaisePropertyChanged("MinimumBound");
                 RaisePropertyChanged("IsMinimumBoundNotAuto");
+                RaisePropertyChanged("CrossesValue");
             }
         }
 
@@ -89,6 +90,7 @@ namespace MiraLor.Controls
             _model.changeChart(delegate { _model.chartEditor()?.resetAxisLowerBound(); }, true);
             RaisePropertyChanged("MinimumBound");
             RaisePropertyChanged("IsMinimumBoundNotAuto");
+            RaisePropertyChanged("CrossesValue");
         });
 
         public string MaximumBound
@@ -192,8 +194,9 @@ namespace MiraLor.Controls
             {
                 ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
                 _model.changeChart(delegate { _model.chartEditor()?.setAxisBaseTimeUnits(value); }, true);
-                // IsBaseUnitNotAuto is not raised here, unlike in the reset command.
+                // IsBaseUnitNotAuto is raised here, as in the reset command.
                 RaisePropertyChanged("BaseTimeUnit");
+                RaisePropertyChanged("IsBaseUnitNotAuto");
             }
         }
 
