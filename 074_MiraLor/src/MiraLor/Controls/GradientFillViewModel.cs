@@ -111,6 +111,7 @@ namespace MiraLor.Controls
                 this.SetShapeGradientProperty(() =>
                 {
                     this.IShapeEditor.setGradientFillPreset(value);
+                    this.GradientIndex = 0;
                     this.NotifyPropertyChanged("GradientType");
                     this.NotifyPropertyChanged("FillType");
                     this.NotifyPropertyChanged("CanRotateWithShape");
