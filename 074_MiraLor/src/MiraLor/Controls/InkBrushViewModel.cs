@@ -138,6 +138,8 @@ internal abstract class InkBrushViewModel : InkToolViewModel
         // if none is saved.
         if (brush == this.Brush)
             ChooseBrush(this.Brushes.FirstOrDefault(b => b.Saved) ?? this.DefaultBrush);
+        else
+            SaveBrushes();
 
         NotifyPropertyChanged("HasSavedPens");
     }
@@ -170,7 +172,7 @@ internal abstract class InkBrushViewModel : InkToolViewModel
     /// <summary>
     /// Maps 0–100 onto 0–255 and truncates: 50 gives 127.5, which becomes 127; 100 gives 255.
     /// </summary>
-    private static byte ToAlpha(int opacity) => (byte)(opacity * 2.55);
+    private static byte ToAlpha(int opacity) => (byte)(opacity * 255 / 100);
 
     /// <summary>
     /// 255 gives 100 and 127 gives 50.
