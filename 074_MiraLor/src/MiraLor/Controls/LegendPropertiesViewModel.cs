@@ -54,10 +54,10 @@ namespace MiraLor.Controls
             }
             set
            {
-                if (value != CanLegendOverlap)
+                if (value != CanLegendOverlap && _model.chartEditor() != null)
                 {
                     ChartAnalytics.LogAction("EditLegend", _model.chartEditor().getChartType());
-                    _model.changeChart(() => { _model.chartEditor().setLegendOverlay(!value); });
+                    _model.changeChart(() => { _model.chartEditor()?.setLegendOverlay(!value); });
                     RaisePropertyChanged("CanLegendOverlap");
                 }
             }
@@ -66,6 +66,10 @@ namespace MiraLor.Controls
         // Private
         private void SetLegendPos( LegendPosition pos)
         {
+            if (_model.chartEditor() == null)
+            {
+                return;
+            }
             ChartAnalytics.LogAction("EditLegend", _model.chartEditor().getChartType());
             // A chart without a legend gets one added at the chosen position rather than having a
             // missing legend moved.
