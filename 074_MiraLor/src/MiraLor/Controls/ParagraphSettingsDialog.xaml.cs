@@ -161,6 +161,9 @@ namespace MiraLor.Controls
 				}
 
 				int lineSpacingIdx = ((Selector)LineSpacingCombo).SelectedIndex;
+				// An empty numeric for "exactly" or "multiple" is treated as no selection.
+				if ((lineSpacingIdx == 3 && !LineSpacingInPointsNumeric.Value.HasValue) || (lineSpacingIdx == 4 && !LineSpacingInLinesNumeric.Value.HasValue))
+					lineSpacingIdx = -1;
 				// This is evaluated before the -1 check, and the 0 it yields for -1 is never used.
 				float lineSpacingValue = LineSpacingValue(lineSpacingIdx);
 				if (lineSpacingIdx != -1)
