@@ -62,7 +62,7 @@ internal class ShapePositionViewModel : ShapeSheetPropertiesViewModel<IShapeShee
 			if (value == HorizontalPositionOrigin) return;
 			var value2 = HorizontalPosition;
 			SetProperty(ref horizontalPositionOrigin, value);
-			HorizontalPosition = value2;
+			if (value2 != null) HorizontalPosition = value2;
 			CommitChange();
 		}
 	}
@@ -84,7 +84,7 @@ internal class ShapePositionViewModel : ShapeSheetPropertiesViewModel<IShapeShee
 			if (value == VerticalPositionOrigin) return;
 			var value2 = VerticalPosition;
 			SetProperty(ref verticalPositionOrigin, value);
-			VerticalPosition = value2;
+			if (value2 != null) VerticalPosition = value2;
 			CommitChange();
 		}
 	}
