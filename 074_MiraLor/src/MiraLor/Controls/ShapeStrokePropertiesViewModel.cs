@@ -138,6 +138,11 @@ namespace MiraLor.Controls
             => new DelegateCommand(arg =>
             {
                 SetShapeStrokeProperty(() => IShapeEditor.removeLine(), true);
+
+                NotifyPropertyChanged("StrokeType");
+                NotifyPropertyChanged("StrokeColor");
+                NotifyPropertyChanged("StrokeWidth");
+                NotifyPropertyChanged("StrokeTypes");
             });
 
         private void OnStrokeTypeChanged()
