@@ -47,9 +47,9 @@ public partial class ShapesGallery: InRibbonGallery
         }
         else
         {
-            // The handler is never removed, so the static event keeps this gallery alive and fires
-            // for it on every later set.
-            AllShapes.AutoShapesInitialized += (s, e) => OnAutoShapesLoaded();
+            // The handler removes itself on the first set that loads shapes, so the static event
+            // does not keep this gallery alive or fire for it on later sets.
+            AllShapes.AutoShapesInitialized += OnAutoShapesInitialized;
         }
         ThemeChangedCommand = new DelegateCommand(currentTheme => OnThemeChanged());
     }
@@ -70,6 +70,13 @@ public partial class ShapesGallery: InRibbonGallery
         {
             OnAutoShapesLoaded();
         }
+    }
+
+    private void OnAutoShapesInitialized(object sender, EventArgs e)
+    {
+        if (AllShapes.ShapesLoaded)
+            AllShapes.AutoShapesInitialized -= OnAutoShapesInitialized;
+        OnAutoShapesLoaded();
     }
 
     private void OnAutoShapesLoaded()
