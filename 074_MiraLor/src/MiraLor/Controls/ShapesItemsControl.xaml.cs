@@ -37,11 +37,15 @@ namespace MiraLor.Controls
             }
             else
             {
-                AllShapes.AutoShapesInitialized += (a, b) =>
-                {
-                    OnAutoShapesLoaded();
-                };
+                AllShapes.AutoShapesInitialized += AllShapes_AutoShapesInitialized;
             }
+        }
+
+        private void AllShapes_AutoShapesInitialized(object sender, EventArgs e)
+        {
+            if (AllShapes.ShapesLoaded)
+                AllShapes.AutoShapesInitialized -= AllShapes_AutoShapesInitialized;
+            OnAutoShapesLoaded();
         }
 
         private void OnAutoShapesLoaded()
