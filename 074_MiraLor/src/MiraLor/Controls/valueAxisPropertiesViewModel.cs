@@ -41,7 +41,7 @@ namespace MiraLor.Controls
 				{
 					// A lower bound equal to or above the upper bound is rejected, so the axis
 					// never gets an empty or inverted range.
-					if (_model.chartEditor() != null && doubleValue >= _model.chartEditor().getAxisUpperBound())
+					if (_model.chartEditor() == null || doubleValue >= _model.chartEditor().getAxisUpperBound())
 						return;
 
 					ChartAnalytics.LogAction("EditAxis", _model.chartEditor().getChartType());
