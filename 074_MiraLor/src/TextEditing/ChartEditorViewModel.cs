@@ -1180,13 +1180,13 @@ namespace TextEditing
             {
                 // An existing trendline keeps the options enabled, so its type can still be
                 // changed.
-                return ChartEditor.selectionSupportsTrendlines() || HasTrendline;
+                return ChartEditor?.selectionSupportsTrendlines() == true || HasTrendline;
             }
         }
 
         public bool HasTrendline
         {
-            get { return ChartEditor.selectionHasTrendlines(); }
+            get { return ChartEditor?.selectionHasTrendlines() == true; }
 
             set
             {
