@@ -47,6 +47,8 @@ namespace TextEditing
 
         private IApplicationMode applicationMode;
 
+        private ShapeEditorViewModel attachedViewModel;
+
         public ShapeEditorViewModel EditorViewModel
         {
             get { return (ShapeEditorViewModel)this.GetValue(TextEditor.EditorViewModelProperty); }
@@ -269,16 +271,43 @@ namespace TextEditing
         protected override void EditorViewModelChanged()
         {
             base.EditorViewModelChanged();
+
+            var old = this.attachedViewModel;
+            if (old != null)
+            {
+                old.ShapeSelectionChanged -= ViewModel_ShapeSelectionChanged;
+                old.ShapeSelectionChanged -= this.ViewModel_ShapeSelectionChangedDraw;
+                old.ShapeSelectionNeedsRefresh -= this.ViewModel_ShapeSelectionNeedsRefresh;
+                old.ShapeSelectionNeedsRefresh -= this.ViewModel_ShapeSelectionNeedsRefreshDraw;
+                old.ShapeChanged -= this.ViewModel_SelectedShapeChanged;
+                old.OnBeginChanges -= this.ViewModel_OnBeginChanges;
+                old.OnEndChanges -= this.ViewModel_OnEndChanges;
+                old.CropStarted -= this.ViewModel_OnCropStarted;
+                old.CropEnded -= this.ViewModel_OnCropEnded;
+                old.ShapeGeometryChanged -= this.ViewModel_ShapeGeometryChanged;
+            }
+
+            this.attachedViewModel = EditorViewModel;
             
             if (EditorViewModel != null)
             {
                 EditorViewModel.ShapeSelectionChanged += ViewModel_ShapeSelectionChanged;
                 // The selections are redrawn after the selection-change handler, since handlers
                 // run in the order they were attached.
-                EditorViewModel.ShapeSelectionChanged += (a, b) => this.DrawSelections();
+                EditorViewModel.ShapeSelectionChanged += this.ViewModel_ShapeSelectionChangedDraw;
                 EditorViewModel.ShapeSelectionNeedsRefresh += this.ViewModel_ShapeSelectionNeedsRefresh;
-                EditorViewModel.ShapeSelectionNeedsRefresh += (a, b) => this.DrawSelections();
+                EditorViewModel.ShapeSelectionNeedsRefresh += this.ViewModel_ShapeSelectionNeedsRefreshDraw;
             }
+        }
+
+        private void ViewModel_ShapeSelectionChangedDraw(object sender, ShapeEditorViewModel.ShapeSelectionChangedEventArgs args)
+        {
+            this.DrawSelections();
+        }
+
+        private void ViewModel_ShapeSelectionNeedsRefreshDraw(object sender, EventArgs e)
+        {
+            this.DrawSelections();
         }
         
         protected void DoShapeSelection()
