@@ -794,10 +794,10 @@ namespace TextEditing
                         return;
                     }
 
-                    // The delta is added up, but the model point passed on uses the sum before
-                    // this step is added, so the move applied lags by one event.
+                    // The delta is added up, and the model point passed on uses the sum
+                    // including this step.
                     DragDelta = Add(d, new Point(x, y));
-                    MouseMove(sender, UIToModel(Add(s, d)));
+                    MouseMove(sender, UIToModel(Add(s, DragDelta.Value)));
                 }
             }
         }
