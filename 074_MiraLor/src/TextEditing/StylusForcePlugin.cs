@@ -31,9 +31,9 @@ namespace TextEditing
 
         private void UpdateStylusForce(RawStylusInput rawStylusInput)
         {
-            // Only the first point of each input batch is read; the other points in that batch are
+            // Only the last point of each input batch is read; the other points in that batch are
             // ignored.
-            var stylusPoint = rawStylusInput.GetStylusPoints().First();
+            var stylusPoint = rawStylusInput.GetStylusPoints().Last();
             StylusForce = stylusPoint.PressureFactor;
         }
 
