@@ -633,9 +633,9 @@ namespace TextEditing
         {
             var start = Start.getTextPosition();
             var end = End.getTextPosition();
-            // Here, start past the anchor means the moving end is start; otherwise the end is
+            // Here, start before the anchor means the moving end is start; otherwise the end is
             // extended.
-            var next = start > TextAnchor ? NextWordPos(start) : NextWordPos(end);
+            var next = start < TextAnchor ? NextWordPos(start) : NextWordPos(end);
             SetTextSelection(new TextCursorPosition(TextAnchor), new TextCursorPosition(next));
         }
 
