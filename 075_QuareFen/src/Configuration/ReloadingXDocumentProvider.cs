@@ -94,9 +94,12 @@ namespace QuareFen.Configuration
             // It is done in a separate Task and properly awaited.
             await Task.Run(() => this.xDocumentLoader.TryLoadDocument(this.documentPath, out newDocument)).ConfigureAwait(false);
 
-            // The loader's result is stored as it comes, including null, and kept until the next
-            // reload.
-            Interlocked.Exchange(ref this.lastLoadedXDocument, newDocument);
+            // A loaded document is stored and kept until the next successful reload; a failed
+            // load leaves the previous document in place.
+            if (newDocument != null)
+            {
+                Interlocked.Exchange(ref this.lastLoadedXDocument, newDocument);
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using QuareFen.Configuration;
 using QuareFen.Constants;
 using QuareFen.Core.Contracts.Interfaces;
@@ -109,6 +110,24 @@ namespace OfficeSuite.Tests.QuareFen.Configuration
             Assert.Equal(30, configuration.RefreshTokenInMinutes);
 
             File.WriteAllText(path, "<Config><RefreshTokenInMinutes>45</RefreshTokenInMinutes></Config>");
+
+            Assert.Equal(30, configuration.RefreshTokenInMinutes);
+        }
+
+        /// <summary>
+        /// A reload that finds the file gone for a moment (as while it is replaced) keeps the values last read.
+        /// </summary>
+        [Fact]
+        public void ReloadingProviderKeepsTheLastDocumentWhenAReloadFails()
+        {
+            File.WriteAllText(path, "<Config><RefreshTokenInMinutes>30</RefreshTokenInMinutes></Config>");
+            var configuration = new TestConfiguration(new ReloadingXDocumentProvider(new XDocumentLoader(logger), path, TimeSpan.FromMilliseconds(1)));
+            Assert.Equal(30, configuration.RefreshTokenInMinutes);
+
+            File.Delete(path);
+            Thread.Sleep(50);
+            Assert.Equal(30, configuration.RefreshTokenInMinutes);
+            Thread.Sleep(500);
 
             Assert.Equal(30, configuration.RefreshTokenInMinutes);
         }
