@@ -85,7 +85,7 @@ namespace QuareFen.Net
                 // committed offset. Anything else, Completed included, ends the upload without
                 // sending a byte.
                 var query = await QueryCommittedOffsetAsync(sessionUri, total, token).ConfigureAwait(false);
-                if (query.Outcome != ResumableUploadOutcome.Transient)
+                if (query.Outcome != ResumableUploadOutcome.Transient || query.Error != null)
                 {
                     return query;
                 }
@@ -132,8 +132,13 @@ namespace QuareFen.Net
                 // so a round that produces none is a miss rather than progress.
                 if (result.BytesSent <= offset)
                 {
-                    return ResumableUploadResult.Failed(ResumableUploadOutcome.Transient, offset, result.Error ??
-                                                        "The upload stopped making progress.");
+                    if (result.Error != null)
+                    {
+                        return ResumableUploadResult.Failed(ResumableUploadOutcome.Transient, offset, result.Error ??
+                                                            "The upload stopped making progress.");
+                    }
+                    round++;
+                    continue;
                 }
 
                 // The next chunk starts at what the server committed, not at offset + length, so a
