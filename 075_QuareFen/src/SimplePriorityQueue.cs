@@ -89,24 +89,54 @@ namespace QuareFen
             {
                 throw new ArgumentNullException(nameof(item));
             }
-            // This runs without the lock even in thread-safe mode, so it must not overlap other
-            // calls.
-            queues[priority].Insert(0, item);
+            // The lock is taken only when the queue was built thread-safe.
+            if (threadSafe)
+            {
+                lock (syncRoot)
+                {
+                    queues[priority].Insert(0, item);
+                }
+            }
+            else
+            {
+                queues[priority].Insert(0, item);
+            }
         }
 
         public bool Remove(TPriorityItem item, TPriority priority)
         {
+            if (threadSafe)
+            {
+                lock (syncRoot)
+                {
+                    return queues[priority].Remove(item);
+                }
+            }
+
             return queues[priority].Remove(item);
         }
 
         /// <summary>
-        /// Removes at most one matching item from each level, without the lock.
+        /// Removes at most one matching item from each level.
         /// </summary>
         public void Remove(TPriorityItem item)
         {
-            foreach (var queue in queues.Values)
+            if (threadSafe)
             {
-                queue.Remove(item);
+                lock (syncRoot)
+                {
+                    foreach (var queue in queues.Values)
+                    {
+                        queue.Remove(item);
+                    }
+                }
+            }
+            else
+            {
+                foreach (var queue in queues.Values)
+                {
+                    queue.Remove(item);
+                }
             }
         }
 
