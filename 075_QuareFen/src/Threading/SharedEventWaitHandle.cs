@@ -71,7 +71,16 @@ namespace QuareFen.Threading
 
         public void Dispose()
         {
-            UnregisterSelf();
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
+
+            if (registrations != null)
+            {
+                UnregisterSelf();
+            }
             registrationMutex.Dispose();
         }
 
@@ -163,6 +172,7 @@ namespace QuareFen.Threading
         private readonly string registrationsName;
 
         private int localWaitHandleId;
+        private bool disposed;
         private EventWaitHandle localWaitHandle;
         private readonly Mutex registrationMutex;
         private static string EnsureLessThanOrEqualMaxLength(string eventHandleName)
@@ -219,8 +229,14 @@ namespace QuareFen.Threading
         {            
             var ids = ReadListenerIds();
 
+            long capacity;
+            using (var accessor = registrations.CreateViewAccessor())
+            {
+                capacity = accessor.Capacity;
+            }
+
             // Max number of listeners check
-            if (ids.Count >= MaxListeners)
+            if (ids.Count >= MaxListeners || sizeof(Int32) * ((long)ids.Count + 2) > capacity)
             {
                 throw new InvalidOperationException("Cannot register self with SharedEvent - no more room in the shared memory's registration list. Increase 'MaxListeners'.");
             }
