@@ -212,9 +212,9 @@ namespace OfficeSuite.Contacts.Core.Adapters
 					}
 
 					AddEmail(email);
-					// StartsWith on the bare prefix also matches longer prefixes, e.g. "item1"
-					// claims "item10.TEL" too.
-					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey)));
+					// Matching the prefix with its dot keeps e.g. "item1" from claiming
+					// "item10.TEL".
+					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey + ".")));
 				}
 				catch (Exception exception)
 				{
@@ -240,7 +240,7 @@ namespace OfficeSuite.Contacts.Core.Adapters
 					}
 
 					AddAddress(address);
-					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey)));
+					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey + ".")));
 				}
 				catch (Exception exception)
 				{
@@ -265,7 +265,7 @@ namespace OfficeSuite.Contacts.Core.Adapters
 					};
 
 					AddTelephone(telephone);
-					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey)));
+					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey + ".")));
 				}
 				catch (Exception exception)
 				{
@@ -285,7 +285,7 @@ namespace OfficeSuite.Contacts.Core.Adapters
 					});
 
 					var itemKey = GetKnownCustomExtensionKey(vCardExtensionUrl);
-					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey)));
+					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey + ".")));
 				}
 				catch (Exception exception)
 				{
@@ -304,7 +304,7 @@ namespace OfficeSuite.Contacts.Core.Adapters
 					AddInstantMessenger(impp);
 
 					var itemKey = GetKnownCustomExtensionKey(vCardExtensionImpp);
-					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey)));
+					usedExtensions.AddRange(vCard.CustomExtensions.Where(x => x.Key.StartsWith(itemKey + ".")));
 				}
 				catch (Exception exception)
 				{
