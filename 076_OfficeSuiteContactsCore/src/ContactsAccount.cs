@@ -304,8 +304,9 @@ namespace OfficeSuite.Contacts.Core
                     spooler.AuthenticationError -= Spooler_AuthenticationError;
                     spooler.FolderSynchronizationCompleted -= Spooler_FolderSynchronizationCompleted;
                     spooler.Error -= Spooler_Error;
-                    // The WriteLockReleased handler attached in the constructor is not detached
-                    // here.
+                    // The WriteLockReleased handler attached in the constructor is detached
+                    // here as well.
+                    dbContext.WriteLockReleased -= MailAccountDbContext_WriteLockReleased;
                     contactsIndexer.ContactIndexed -= ContactsIndexer_ContactIndexed;
 
                     dbContext.Folders.AddedItemIds -=FolderRepository_AddedItems;
