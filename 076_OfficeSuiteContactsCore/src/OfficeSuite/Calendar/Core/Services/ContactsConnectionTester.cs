@@ -82,7 +82,6 @@ internal class ContactsConnectionTester : IContactsConnectionTester
         {
             logger.LogInfo($"ContactsConnectionTester.TestConnection failed: {err.Message}");
             result.Error = err.Message;
-            result.StatusCode = err.Message;
         }
 
         return result;
