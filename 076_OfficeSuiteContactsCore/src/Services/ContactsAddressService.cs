@@ -27,7 +27,7 @@ internal class ContactsAddressService : IContactsAddressService
 
         // A path already under the home path replaces it rather than being appended, e.g.
         // "/dav/books/a.vcf" under "/dav/books/" stays as is.
-        if (resourceRelativeUri.StartsWith(collectionHomeUri.LocalPath))
+        if (resourceRelativeUri.StartsWith(collectionHomeUri.AbsolutePath))
         {
             return new UriBuilder(homeAddress)
             {
