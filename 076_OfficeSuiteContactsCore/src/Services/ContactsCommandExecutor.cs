@@ -86,8 +86,8 @@ internal class ContactsCommandExecutor : IContactsCommandsExecutor
     {
         try
         {
-            // Queued at Background priority regardless of the backgroundPriority argument.
-            await spooler.ExecuteCommandAsync(new SyncClientToServerCommand(), ExecutionPriority.Background, cancellationToken);
+            // Queued at Background priority when backgroundPriority is set, otherwise at Foreground priority.
+            await spooler.ExecuteCommandAsync(new SyncClientToServerCommand(), backgroundPriority ? ExecutionPriority.Background : ExecutionPriority.Foreground, cancellationToken);
         }
         catch (OperationCanceledException)
         {
