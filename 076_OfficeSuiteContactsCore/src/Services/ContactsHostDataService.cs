@@ -37,14 +37,15 @@ internal class ContactsHostDataService : IContactsHostDataService
         using (var reader = XmlReader.Create(sr))
         {
             reader.MoveToContent();
+            reader.Read();
 
-            while (reader.Read())
+            while (!reader.EOF)
             {
                 if (reader.NodeType == XmlNodeType.Element && reader.Name == "AutoSetupAccount")
                 {
 
                     // ReadFrom consumes the whole element and moves the reader past it, so the
-                    // next Read continues with the following sibling.
+                    // loop continues with the following sibling without another Read.
                     if (XNode.ReadFrom(reader) is XElement element)
                     {
                         var autoSetupDomainPattern = element.Attribute("autoSetupDomainPattern");
@@ -56,6 +57,10 @@ internal class ContactsHostDataService : IContactsHostDataService
                             }
                         }
                     }
+                }
+                else
+                {
+                    reader.Read();
                 }
             }
         }
