@@ -401,7 +401,8 @@ internal class ContactsService : IContactsService
 
     public bool DeleteContact(ulong contactId)
     {
-        return DeleteContact(GetContactById(contactId));
+        Contact contact = GetContactById(contactId);
+        return contact is not null && DeleteContact(contact);
     }
 
     public bool DeleteContact(Contact contact)
