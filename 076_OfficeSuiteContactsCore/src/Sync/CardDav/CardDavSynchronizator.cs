@@ -45,6 +45,10 @@ namespace OfficeSuite.Contacts.Core.Sync.CardDav
                 folderStructure.EnsureLocalFolders();
                 await commandExecutor.SyncClientToServerAsync(cancellationToken);
                 await commandExecutor.SyncServerToClientAsync(ExecutionPriority.Immediate, cancellationToken);
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    return;
+                }
 
                 DateTime? previousSyncDateUtc = accountSettingsService.GetValue(ContactsAccountSettingsDefinitions.LastSyncDateTimeUTC);
                 // The stored default means no earlier sync happened. In that case it is reported
@@ -59,7 +63,10 @@ namespace OfficeSuite.Contacts.Core.Sync.CardDav
                 accountSettingsService.SetValue(ContactsAccountSettingsDefinitions.LastSyncDateTimeUTC, syncDateUtc);
                 synchronizationCompletedObserver.OnNext(new SynchronizationCompletedEventArgs { PreviousSyncDateUtc = previousSyncDateUtc, SyncDateUtc = syncDateUtc });
             }
-            catch (AggregateException) { }
+            catch (AggregateException e)
+            {
+                logger.LogException(e);
+            }
             catch (Exception e)
             {
                 logger.LogException(e);
