@@ -27,6 +27,7 @@ namespace OfficeSuite.Contacts.Core.Sync.CommandExecutor
         private readonly IContactsCommandDispatcher dispatcher;
         private readonly IObserver<ContactsOperationStateChangedEventArgs> stateChangedObserver;
         private readonly IContactsAccountDbContext dbContext;
+        private int activeFolderSyncs;
 
         public ContactsCommandExecutor(
             IContactsCommandDispatcher dispatcher,
@@ -80,8 +81,9 @@ namespace OfficeSuite.Contacts.Core.Sync.CommandExecutor
             {
                 // Idle is published in the finally block, so it also follows cancellation or a
                 // failed post. Without it, listeners would stay in the syncing state.
+                Interlocked.Increment(ref activeFolderSyncs);
                 stateChangedObserver.OnNext(new ContactsOperationStateChangedEventArgs { State = ContactsOperationState.SyncingContacts });
-                var priority = backgroundPriority ? ExecutionPriority.Immediate : ExecutionPriority.Normal;
+                var priority = backgroundPriority ? ExecutionPriority.Normal : ExecutionPriority.Immediate;
                 // The cast is unchecked. A negative id such as -1 wraps to 18446744073709551615
                 // instead of throwing.
                 var command = new SyncContactsServerToClientCommand((ulong)folderId);
@@ -92,7 +94,10 @@ namespace OfficeSuite.Contacts.Core.Sync.CommandExecutor
             }
             finally
             {
-                stateChangedObserver.OnNext(new ContactsOperationStateChangedEventArgs { State = ContactsOperationState.Idle });
+                if (Interlocked.Decrement(ref activeFolderSyncs) == 0)
+                {
+                    stateChangedObserver.OnNext(new ContactsOperationStateChangedEventArgs { State = ContactsOperationState.Idle });
+                }
             }
         }
 
@@ -147,8 +152,8 @@ namespace OfficeSuite.Contacts.Core.Sync.CommandExecutor
                     .Select(f => f.Id)
                     .ToList();
 
-                // All dirty folders sync at the same time. Each one publishes its own
-                // SyncingContacts and then Idle.
+                // All dirty folders sync at the same time. Each one publishes SyncingContacts,
+                // and Idle follows once the last running folder sync ends.
                 var syncFolderTasks = dirtyFolders
                     .Select(folderId => ExecuteSyncFolderServerToClientAsync((int)folderId, cancellationToken, backgroundPriority: true))
                     .ToList();
