@@ -106,7 +106,7 @@ internal class DeleteAndRecreateContactCommandHandler : ContactCommandHandler<De
                 ContactsDataService.Delete(contact);
             }
         }
-        else
+        else if (syncResult == SyncOperationState.Failed)
         {
             // Reached after five unsuccessful creates; the local copy is removed because the
             // server no longer holds the contact.
