@@ -74,8 +74,8 @@ namespace OfficeSuite.Contacts.Core.Sync.CommandHandlers.ClientToServer
                 throw new ArgumentNullException(nameof(context));
             }
 
-            // SyncingContacts is reported only once, before the loop. The Idle sent after each
-            // contact overrides it, so progress shows as Idle between contacts.
+            // SyncingContacts is reported only once, before the loop, and holds until every
+            // contact has been sent.
             this.StateChanged.OnNext(
                 new ContactsOperationStateChangedEventArgs()
                 {
@@ -96,28 +96,30 @@ namespace OfficeSuite.Contacts.Core.Sync.CommandHandlers.ClientToServer
                 }
                 catch (OperationCanceledException)
                 {
+                    // Idle is reported when the sync stops early.
+                    this.StateChanged.OnNext(
+                        new ContactsOperationStateChangedEventArgs()
+                        {
+                            State = ContactsOperationState.Idle
+                        });
                     throw;
                 }
                 catch (ConnectionInterruptedException)
                 {
+                    this.StateChanged.OnNext(
+                        new ContactsOperationStateChangedEventArgs()
+                        {
+                            State = ContactsOperationState.Idle
+                        });
                     throw;
                 }
                 catch (Exception e)
                 {
                     this.Logger.LogException(e);
                 }
-                finally
-                {
-                    // Idle is reported after every contact whether or not its sync worked.
-                    this.StateChanged.OnNext(
-                        new ContactsOperationStateChangedEventArgs()
-                        {
-                            State = ContactsOperationState.Idle
-                        });
-                }
             }
 
-            // Idle is reported again at the end so that observers see Idle even when there was
+            // Idle is reported at the end, so that observers see Idle even when there was
             // nothing to send.
             this.StateChanged.OnNext(
                 new ContactsOperationStateChangedEventArgs()
