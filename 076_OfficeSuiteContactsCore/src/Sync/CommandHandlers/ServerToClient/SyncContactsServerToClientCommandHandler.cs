@@ -117,14 +117,15 @@ namespace OfficeSuite.Contacts.Core.Sync.CommandHandlers.ServerToClient
                     cancellationToken.ThrowIfCancellationRequested();
                     // Contacts are fetched in requests of at most 100, so 250 changed contacts
                     // take three requests.
-                    Batch batch = new Batch(100, contactsToRequest.Count);
+                    const int maxBatchSize = 100;
+                    Batch batch = new Batch(maxBatchSize, contactsToRequest.Count);
 
                     await batch.ExecuteBatchAsync(async (startIndex, batchSize) =>
                     {
                         var currentBatch = contactsToRequest.Skip(startIndex).Take(batchSize);
 
                         this.Logger.Log(
-                            LogType.Info, $"Synchronizing batch of contacts: {startIndex / batchSize + 1}/{contactsToRequest.Count / batchSize}");
+                            LogType.Info, $"Synchronizing batch of contacts: {startIndex / maxBatchSize + 1}/{(contactsToRequest.Count + maxBatchSize - 1) / maxBatchSize}");
 
                         var dataResponse = await this.RequestExecutor.ExecuteAsync(
                             new ContactDataRequest(new Uri(baseUri, contactsFolder.RemoteId), currentBatch), cancellationToken);
