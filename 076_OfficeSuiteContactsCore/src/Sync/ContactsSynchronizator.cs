@@ -69,9 +69,10 @@ public class ContactsSynchronizator : ISynchronizator
                     SyncDateUtc = syncDateUtc,
                 });
         }
-        catch (AggregateException)
+        catch (AggregateException exception)
         {
-            // Do not react to aggregate exceptions
+            // Aggregate exceptions are logged like any other error
+            logger.LogError(exception);
         }
         catch (Exception exception)
         {
