@@ -46,7 +46,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Dispatching
 			: base(uiDispatcher, logger, commandBus)
 		{
 			this.stateChangedObservable = stateChangedObservable;
-			stateChangedObservable.Subscribe(this.OnStateChanged);
+			this.subscriptions.Add(stateChangedObservable.Subscribe(this.OnStateChanged));
 			this.accountSettingsService = accountSettingsService;
 			this.connectionTester = connectionTester;
 			this.contactsSynchronizationCompletedObservable = contactsSynchronizationCompletedObservable;
@@ -214,6 +214,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Dispatching
 		protected override void OnActivation()
 		{
 			// These subscriptions are cleared on deactivation and added again on each activation.
+			this.subscriptions.Clear();
 			this.subscriptions.Add(this.stateChangedObservable.Subscribe(this.OnStateChanged));
 			this.subscriptions.Add(this.contactsSynchronizationCompletedObservable.Subscribe(this.OnEventSynchronizationCompleted));
 			base.OnActivation();
