@@ -32,9 +32,12 @@ internal class CardDavNewContactSynchronizer : INewContactSynchronizer
     public async Task Synchronize(Contact contact, Folder folder, CancellationToken cancellationToken)
     {
         var toResult = await toServerSynchronizer.Synchronize(contact, cancellationToken, SyncToServerOperationType.Create);
-        // Checked before anything is recorded locally. A cancelled run therefore stores no remote
-        // id, even after a successful upload.
-        cancellationToken.ThrowIfCancellationRequested();
+        // Checked before anything is recorded locally. A successful upload first stores its remote
+        // id and ETag, so a cancelled run does not upload the contact again.
+        if (toResult.OperationResult != SyncOperationState.Success)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+        }
         
         if (toResult.OperationResult == SyncOperationState.Success)
         {
@@ -43,6 +46,7 @@ internal class CardDavNewContactSynchronizer : INewContactSynchronizer
             // and the log lines use the server values.
             contact.RemoteId = toResult.ResourceAddress;
             contact.RemoteVersionId = toResult.ETag;
+            cancellationToken.ThrowIfCancellationRequested();
             logger.LogInfo($"{nameof(ContactSynchronizer)}.CreateContactAsync: contact {contact.ComponentIdentifier} in folder {contact.FolderId} with remoteId {contact.RemoteId} successfully synced TO server.");
             
             var fromResult = await fromServerSynchronizer.Synchronize(contact, cancellationToken, true, true);
