@@ -23,9 +23,10 @@ internal class CardDavUpdatedContactSynchronizer(
             .Synchronize(contact, cancellationToken, SyncToServerOperationType.Update)
             .ConfigureAwait(false);
 
-        // Cancellation is checked only after the push returns, so a cancelled run keeps no record
-        // of a successful push: no remote id or ETag is stored.
-        cancellationToken.ThrowIfCancellationRequested();
+        // Cancellation is checked after the push returns; a successful push first stores its
+        // remote id and ETag below.
+        if (result.OperationResult != SyncOperationState.Success)
+            cancellationToken.ThrowIfCancellationRequested();
 
         if (result.OperationResult == SyncOperationState.Success)
         {
@@ -35,6 +36,7 @@ internal class CardDavUpdatedContactSynchronizer(
             contact.RemoteId = result.ResourceAddress;
             contact.RemoteVersionId = result.ETag;
             logger.LogInfo($"{nameof(ContactSynchronizer)}.UpdateContactAsync: contact {contact.ComponentIdentifier} in folder {contact.FolderId} with remoteId {contact.RemoteId} successfully synced TO server.");
+            cancellationToken.ThrowIfCancellationRequested();
             // The re-read ignores the dirty flag here, unlike after a rejection, so the server
             // copy applies to the pushed contact.
             var syncFromServerResult = await fromServerSynchronizer
