@@ -54,8 +54,8 @@ internal class CardDavContactDownloader(
             baseUri: new Uri(fullPath),
             eventUris: [ originalContact.RemoteId ]);
 
-        // Attempts run back to back with no delay between them; the shutdown token only reaches
-        // the request itself.
+        // Attempts are spaced by a growing delay; the shutdown token reaches the request and the
+        // delay.
         for (var i = 1; i <= maxRetries; i++)
         {
             logger.LogInfo($"ContactCommandHandler.RetryGetContactData: Attempt {i}/{maxRetries}: Syncing contact {originalContact.RemoteId} with DisplayName \"{originalContact.DisplayName}\" from server");
@@ -76,6 +76,8 @@ internal class CardDavContactDownloader(
             }
 
             logger.LogWarn("Contacts server did not return any data. Retrying...");
+
+            await Task.Delay(TimeSpan.FromSeconds(i), shutdownToken);
         }
 
         return contactData;
