@@ -81,6 +81,10 @@ internal class CardDavNewFolderSynchronizer : INewFolderSynchronizer
                 folder.RemoteId = folderUri.AbsolutePath;
                 await UpdateFolderWithServerData(folder, folderUri, cancellationToken);
             }
+            else
+            {
+                saveSucceeded = false;
+            }
         }
         catch (OperationCanceledException)
         {
@@ -121,7 +125,7 @@ internal class CardDavNewFolderSynchronizer : INewFolderSynchronizer
         finally
         {
             // Only when saving still counts as succeeded is the pending-create flag cleared and
-            // the row written; this also runs when the server answered without success.
+            // the row written.
             if (saveSucceeded)
             {
                 folder!.ClearFolderFlags(Organizer.Common.Enums.FolderFlags.New);
