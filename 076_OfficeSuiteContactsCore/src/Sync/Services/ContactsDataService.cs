@@ -181,7 +181,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services
                 });
             }
 
-            return true;
+            return success;
         }
 
         public void DeleteByFolder(int folderId)
