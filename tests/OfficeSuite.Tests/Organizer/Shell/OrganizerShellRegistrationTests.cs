@@ -468,6 +468,28 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// An address book deleted from the folder tree (078's folder view model asks the account's folders to delete it)
+        /// takes its contacts with it: the folder no longer lists them.
+        /// </summary>
+        [Fact]
+        public void A_deleted_address_book_no_longer_lists_its_contacts()
+        {
+            var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts);
+            using var _ = container;
+            var contacts = application.GetAccount<IContactsAccount>(account);
+            var folder = mainThread.Factory.StartNew(() =>
+            {
+                contacts.EnsureLocalFolders();
+                var made = contacts.Folders.CreateNewFolderEntity("Club", contacts.Folders.GetDefaultFolder().Id);
+                Assert.True(contacts.Contacts.CreateContact(new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = made.Id, FirstName = "Bob", LastName = "Smith" }));
+                contacts.Folders.DeleteFolder(made.Id);
+                return made;
+            }).Result;
+
+            Assert.Empty(contacts.Contacts.GetByFolderId(folder.Id));
+        }
+
+        /// <summary>
         /// The contacts list of a checked folder (078's folders list as the contacts list layout makes it through the
         /// container, the folder added as the layout adds it): the folder's contacts and groups side by side, sorted by
         /// display name, each row naming its contact (type 0) or group (type 1).

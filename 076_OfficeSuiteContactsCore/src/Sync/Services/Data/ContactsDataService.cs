@@ -160,7 +160,7 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.Data
                 });
             }
 
-            return true;
+            return updated;
         }
 
         protected abstract void PrepareContactUpdate(Contact originalContact);
@@ -170,12 +170,13 @@ namespace OfficeSuite.Contacts.Core.Sync.Services.Data
         public void DeleteByFolder(int folderId)
         {
             IEnumerable<Contact> deletedContacts;
-            using (DbContext.BeginTransaction())
+            using (Transaction transaction = DbContext.BeginTransaction())
             {
                 // All contacts in the folder are loaded and flagged together. The same set is
                 // reported to listeners one by one.
                 deletedContacts = DbContext.Contacts.Find(ContactColumn.FolderId, folderId);
                 DeleteContacts(deletedContacts);
+                transaction.Commit();
             }
 
             foreach (Contact contact in deletedContacts)
