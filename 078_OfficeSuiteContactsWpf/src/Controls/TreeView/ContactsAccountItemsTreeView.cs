@@ -28,8 +28,8 @@ public class ContactsAccountItemsTreeView : AccountItemsTreeView
     }
 
     /// <summary>
-    /// The default collection in the metadata is one instance shared by every tree that never
-    /// assigns its own, so OnLoaded replaces it when the data source disagrees.
+    /// The default collection in the metadata is one instance shared by every tree, so the
+    /// constructor gives each tree its own and OnLoaded replaces it when the data source disagrees.
     /// </summary>
     public static readonly DependencyProperty CheckedItemsProperty =
         DependencyProperty.Register(nameof(CheckedItems), typeof(ObservableCollection<AccountItemViewModel>),
@@ -52,6 +52,7 @@ public class ContactsAccountItemsTreeView : AccountItemsTreeView
         ServiceLocator.Current.GetInstance<ILayoutSettings>(),
         MainLayoutType.Contacts)
     {
+        SetCurrentValue(CheckedItemsProperty, new ObservableCollection<AccountItemViewModel>());
     }
 
     public ObservableCollection<AccountItemViewModel> CheckedItems
@@ -88,8 +89,11 @@ public class ContactsAccountItemsTreeView : AccountItemsTreeView
             }
 
             // Runs even when CheckedItems did not change, so children always follow the parent's
-            // current state.
-            HandleCheckForChildItems(contactsViewModel);
+            // checked or unchecked state. An indeterminate parent leaves its children as they are.
+            if (contactsViewModel.IsChecked != null)
+            {
+                HandleCheckForChildItems(contactsViewModel);
+            }
         }
     }
 
