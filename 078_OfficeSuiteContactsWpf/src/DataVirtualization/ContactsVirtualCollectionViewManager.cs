@@ -558,7 +558,7 @@ namespace OfficeSuite.Contacts.Wpf.DataVirtualization
                     CreateContactListItemId));
             }
 
-            if (itemIds.Any(x => x.Type == 1))
+            if (itemIds.Any(x => x.Type == 1) && options.SearchQueries.Count > 1)
             {
                 var groupsSearchQuery = options.SearchQueries[1]?.SqlQuery ?? string.Empty;
                 result.AddRange(account.Search.SatisfiesSearch(
