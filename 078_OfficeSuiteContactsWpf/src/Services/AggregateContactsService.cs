@@ -98,7 +98,12 @@ internal class AggregateContactsService : IAggregateContactsService
     {
         var contactsAccount = GetContactsAccount(account);
 
-        var contact = contactsAccount.Contacts.GetContactMinDataById(contactId);
+        var contact = contactsAccount?.Contacts.GetContactMinDataById(contactId);
+
+        if (contactsAccount is null || contact is null)
+        {
+            return null;
+        }
 
         var folder = contactsAccount.Folders.GetFolder(contact.FolderId);
 
@@ -190,12 +195,12 @@ internal class AggregateContactsService : IAggregateContactsService
 
     public Contact? GetContact(ulong contactId, Organizer.Common.Data.Account account)
     {
-        return GetContactsAccount(account).Contacts.GetContactById(contactId);
+        return GetContactsAccount(account)?.Contacts.GetContactById(contactId);
     }
 
     public Group? GetGroup(ulong groupId, Organizer.Common.Data.Account account)
     {
-        return GetContactsAccount(account).Groups.GetById(groupId);
+        return GetContactsAccount(account)?.Groups.GetById(groupId);
     }
 
     public void SaveContact(Contact contact, Organizer.Common.Data.Account account)
