@@ -213,10 +213,9 @@ public class ContactWindowViewModel : BindableBase, ICloseNotifiable
         {
             if (result.IsConfirmed)
             {
-                // The save is not awaited here. The message is composed from the view model's
-                // values whether or not the save has finished or succeeded.
-                this.SaveContactAsync()
-                    .Forget(this.logger);
+                // The save is awaited here. The message is composed from the view model's values
+                // whether or not the save has succeeded.
+                await this.SaveContactAsync();
             }
 
             var email = this.Contact.Emails.FirstOrDefault();
@@ -269,7 +268,7 @@ public class ContactWindowViewModel : BindableBase, ICloseNotifiable
         {
             if (result.IsConfirmed)
             {
-                // Unlike NewMessage, the meeting is only created after the save completes.
+                // As with NewMessage, the meeting is only created after the save completes.
                 await this.SaveContactAsync();
             }
 
@@ -376,7 +375,10 @@ public class ContactWindowViewModel : BindableBase, ICloseNotifiable
             {
                 await this.SaveContactAsync();
 
-                saveResult = SaveContactResult.Saved;
+                // A failed save leaves the entry new or changed, so the window stays open.
+                saveResult = this.ContactIsNewOrHasChanges()
+                    ? SaveContactResult.Cancelled
+                    : SaveContactResult.Saved;
 
             }
             else if (result.RequiresConfirmation && result.IsCanceled)
@@ -583,6 +585,7 @@ public class ContactWindowViewModel : BindableBase, ICloseNotifiable
             }
             catch (Exception e)
             {
+                args.Cancel = true;
                 this.logger.LogError(e);
             }
         }
