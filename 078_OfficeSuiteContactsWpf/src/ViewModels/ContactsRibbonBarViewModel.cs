@@ -22,9 +22,9 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels
         /// </summary>
         private readonly List<IBinding> bindings = new List<IBinding>();
 
-        public override CreateEventNotification NewEventNotification { get; } = new CreateEventNotification { HasAttendees = true };
+        public override CreateEventNotification NewEventNotification { get; } = new CreateEventNotification();
 
-        public override CreateEventNotification NewMeetingNotification { get; } = new CreateEventNotification();
+        public override CreateEventNotification NewMeetingNotification { get; } = new CreateEventNotification { HasAttendees = true };
 
         public ContactsRibbonBarViewModel(ContactsFoldersViewModel contactsFoldersViewModel, IGlobalCommands globalCommands)
         {
