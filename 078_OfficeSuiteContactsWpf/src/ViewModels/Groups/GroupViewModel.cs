@@ -104,9 +104,9 @@ namespace OfficeSuite.Contacts.Wpf.ViewModels.Groups
 
             NewMessageCommand = new DelegateCommand(NewMessage);
             NewMeetingCommand = new DelegateCommand(NewMeeting);
-            // The command can run only while a member is selected. This command is built without a
-            // change handler on SelectedContact.
-            OpenContactCommand = new DelegateCommand(OpenContact, () => SelectedContact != null);
+            // The command can run only while a member is selected. Its can-execute state is
+            // re-raised whenever SelectedContact changes.
+            OpenContactCommand = new DelegateCommand(OpenContact, () => SelectedContact != null).ObservesProperty(() => SelectedContact);
             UpdateCommand = new DelegateCommand(Update);
 
             // This snapshot is the baseline HasChanges compares against, so it is taken after all
