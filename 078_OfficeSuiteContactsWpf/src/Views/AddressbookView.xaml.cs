@@ -44,7 +44,7 @@ public partial class AddressbookView : UserControlBase
         if (e.Column.SortMemberPath == "IsChecked")
         {
             if (e.Column.SortDirection == null)
-                e.Column.SortDirection = ListSortDirection.Ascending;
+                e.Column.SortDirection = ListSortDirection.Descending;
         }
         else if (e.Column == IconColumn)
         {
