@@ -227,6 +227,7 @@ namespace OfficeSuite.Contacts.Wpf.Views.MainLayout
             if (commands != null)
             {
                 ContactsListLayoutViewModel viewModel = (ContactsListLayoutViewModel)DataContext;
+                viewModel.Selection.SelectionChanged -= OnSelectionChanged;
                 viewModel.Selection.SelectionChanged += OnSelectionChanged;
 
                 // Loaded can fire more than once. Clearing first keeps each composite command
