@@ -37,8 +37,8 @@ namespace OfficeSuite.Organizer.Exchange.AutoDiscover
 			// This result is returned only when an exception escapes none of the catches, which
 			// cannot happen because unmatched exceptions propagate.
 			var autoDiscoverResult = AutoDiscoverResult.CreateFailed("");
-			// The 10-second timeout source is linked with the caller token, but the requests below
-			// are given only the caller token.
+			// The 10-second timeout source is linked with the caller token, and the requests below
+			// are given the linked token.
 			using var autoCancellation = new CancellationTokenSource(TimeSpan.FromSeconds(10));
 			using var linkedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(autoCancellation.Token, cancellationToken);
 
@@ -59,7 +59,7 @@ namespace OfficeSuite.Organizer.Exchange.AutoDiscover
 				{
 					ExchangeService.Credentials = new NetworkCredential(username, password);
 				}
-				ExchangeService.AutodiscoverUrl(username, cancellationToken);
+				ExchangeService.AutodiscoverUrl(username, linkedCancellationTokenSource.Token);
 
 				var autodiscoverService = new AutodiscoverService(ExchangeService);
 				autodiscoverService.ServerCertificateValidationCallback = certificateValidator.ServerCertificateValidationCallback;
@@ -67,7 +67,7 @@ namespace OfficeSuite.Organizer.Exchange.AutoDiscover
 				
 				string primarySmtpAddress = null;
 				// Despite the variable name, the value read here is the user's display name.
-				var response = autodiscoverService.GetUserSettings(username, cancellationToken, UserSettingName.UserDisplayName);
+				var response = autodiscoverService.GetUserSettings(username, linkedCancellationTokenSource.Token, UserSettingName.UserDisplayName);
 				if (response != null)
 					primarySmtpAddress = (string)response.Settings[UserSettingName.UserDisplayName];
 				
