@@ -93,6 +93,23 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         }
 
         /// <summary>
+        /// A yearly event whose rule names no month (as a PST import writes it) goes to the server on its start's month and day.
+        /// </summary>
+        [Fact]
+        public void A_yearly_rule_without_a_month_repeats_on_the_start_date()
+        {
+            var start = new DateTime(2026, 5, 14, 9, 0, 0, DateTimeKind.Utc);
+            var birthday = new OfficeSuite.Calendar.Storage.Entities.CalendarEvent
+            {
+                StartDate = start.Ticks, StartDateTimeZoneId = "UTC", EndDate = start.AddHours(1).Ticks, EndDateTimeZoneId = "UTC",
+                Frequency = OfficeSuite.Calendar.Domain.RecurrenceFrequency.Yearly, RecurrenceInterval = 1,
+            };
+
+            var yearly = Assert.IsType<Recurrence.YearlyPattern>(new ExchangeRecurrenceFactory().Create(birthday));
+            Assert.Equal((Month.May, 14), (yearly.Month, yearly.DayOfMonth));
+        }
+
+        /// <summary>
         /// A local contact written onto a server contact and read back keeps its names and e-mails; the server has three
         /// e-mail slots, so a fourth address is not sent, and a slot whose address was removed locally is cleared.
         /// </summary>

@@ -65,7 +65,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                         }
                         else
                         {
-                            DateTime inTime = calendarEvent.StartDateTime.FromUtc(calendarEvent.StartDateTimeZoneId);
+                            DateTime inTime = localStart;
                             daysOfWeek.Add((DayOfTheWeek)inTime.DayOfWeek);
                         }
 
@@ -127,7 +127,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                         {
                             // With neither weekdays nor month days given, the day of the start in
                             // its own zone is used.
-                            DateTime inTime = calendarEvent.StartDateTime.FromUtc(calendarEvent.StartDateTimeZoneId);
+                            DateTime inTime = localStart;
                             recurrence = new Recurrence.MonthlyPattern(localStart, calendarEvent.RecurrenceInterval, inTime.Day);
                         }
                     }
@@ -139,8 +139,9 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                         var bymonthday = (SingleColumnIntCollection)calendarEvent.ByMonthDay;
                         var byday = (SingleDayOfWeekCollection)calendarEvent.ByDay;
 
-                        // Yearly rules read their month from the first month value.
-                        Month month = (Month)bymonth.First();
+                        // Yearly rules read their month from the first month value, or from the
+                        // start month when none is given.
+                        Month month = bymonth.Count > 0 ? (Month)bymonth.First() : (Month)localStart.Month;
 
                         if (byday.Count > 0)
                         {
@@ -178,7 +179,7 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
                         }
                         else
                         {
-                            DateTime inTime = calendarEvent.StartDateTime.FromUtc(calendarEvent.StartDateTimeZoneId);
+                            DateTime inTime = localStart;
                             recurrence = new Recurrence.YearlyPattern(localStart, (Month)inTime.Month, inTime.Day);
                         }
                     }
