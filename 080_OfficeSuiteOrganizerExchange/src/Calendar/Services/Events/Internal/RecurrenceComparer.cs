@@ -46,11 +46,11 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
         }
 
         /// <summary>
-        /// Uses the pattern's own hash, not one based on the rule Equals applies.
+        /// Returns a constant hash so that recurrences Equals reports as equal always share a hash.
         /// </summary>
         public int GetHashCode([DisallowNull] Recurrence obj)
         {
-            return obj.GetHashCode();
+            return 0;
         }
     }
 }
