@@ -60,6 +60,7 @@ internal class ExchangeRemovedFolderSynchronizer(
                     $"DeleteFolderCommand: Remote folder with name '{cacheFolder.RemoteId}' failed to delete. Exception:");
                 logger.LogServiceResponseException(sException);
                 telemetry.SendServiceResponseException(sException, nameof(DeleteFolder));
+                return;
             }
             catch (Exception ex)
             {
@@ -67,9 +68,10 @@ internal class ExchangeRemovedFolderSynchronizer(
                     $"DeleteFolderCommand: Remote folder with name '{cacheFolder.RemoteId}' failed to delete. Exception:",
                     exception: ex);
                 telemetry.SendException(ex);
+                return;
             }
 
-            // This runs even after a caught delete failure, since the catches above do not return.
+            // This runs only after a successful delete, since the catches above return.
             logger.LogInfo(
                 $"DeleteFolderCommand: Deleted remote folder '{cacheFolder.Name}', UniqueId '{folder.Id.UniqueId}'");
         }
