@@ -46,11 +46,14 @@ internal class ExchangeNewContactSynchronizer : INewContactSynchronizer
 
         // The UniqueId and ChangeKey exist only after Save returns, which is why this step must
         // follow it.
-        contactsDataService.TrySetRemoteIdAndETag(
+        if (!contactsDataService.TrySetRemoteIdAndETag(
             contact.ComponentIdentifier,
             contact.FolderId,
             newRemoteContact.Id.UniqueId,
-            newRemoteContact.Id.ChangeKey);
+            newRemoteContact.Id.ChangeKey))
+        {
+            return Task.CompletedTask;
+        }
 
         // The New flag is cleared last, so if storing the ids fails the contact is still treated
         // as new.
