@@ -139,6 +139,7 @@ internal class ExchangeContactUpdater : IExchangeContactUpdater
 
         // Only the first telephone per purpose is kept; later duplicates are not sent.
         var phoneNumberMap = contact.Telephones
+            .Where(x => x.Purpose != null)
             .GroupBy(x => x.Purpose)
             .ToDictionary(i => i.Key, gr => gr.First());
 
