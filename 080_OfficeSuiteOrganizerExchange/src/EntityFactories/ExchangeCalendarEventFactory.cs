@@ -433,6 +433,9 @@ namespace OfficeSuite.Organizer.Exchange.EntityFactories
 		{
 			Uri? uri = null;
 
+			if (emailAddress.Address == null)
+				throw new UriFormatException("Email address is null.");
+
 			if (!Uri.TryCreate(emailAddress.Address, UriKind.Absolute, out uri))
 			{
 				int i = emailAddress.Address.LastIndexOf(":");

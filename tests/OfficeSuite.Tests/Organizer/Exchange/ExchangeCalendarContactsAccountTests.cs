@@ -274,6 +274,30 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         }
 
         /// <summary>
+        /// A meeting that the server gives with an attendee that has a name but no address (a room it could not resolve), through
+        /// the dataset factory that the calendar scope makes: the meeting reads with the attendees that have one.
+        /// </summary>
+        [Fact]
+        public void An_Exchange_meeting_with_an_attendee_without_an_address_reads_with_its_other_attendees()
+        {
+            var (calendarServices, _) = ExchangeCalendar();
+            var service = new Ews.ExchangeService();
+            var factory = calendarServices.GetService<OfficeSuite.Organizer.Exchange.EntityFactories.IExchangeEventDatasetFactory>(DependencyOverride.With(service));
+            var start = new DateTime(2026, 3, 2, 9, 0, 0, DateTimeKind.Utc);
+            var meeting = new Ews.Appointment(service)
+            {
+                Id = new Ews.ItemId("meeting-id"), ICalUid = "meeting-uid", Subject = "Review", Body = "Plans", Start = start, End = start.AddHours(1),
+                StartTimeZone = TimeZoneInfo.Utc, EndTimeZone = TimeZoneInfo.Utc,
+            };
+            meeting.RequiredAttendees.Add(new Ews.Attendee("Ann", "ann@example.org"));
+            meeting.RequiredAttendees.Add(new Ews.Attendee("Board room", null));
+
+            var dataset = factory.Create(account, 7, new[] { meeting });
+
+            Assert.Equal("Ann", Assert.Single(dataset.Root.Attendees).DisplayName);
+        }
+
+        /// <summary>
         /// An attendees' free/busy query of an Exchange calendar, through the handler that the calendar's map names and the
         /// provider that the calendar scope makes for the spooler's service: an unreachable server answers no free/busy
         /// rather than failing the query; a server's legacy statuses read as the calendar's, time with no data as busy.
