@@ -172,7 +172,9 @@ internal class ExchangeMailMessageFactory :
             // GetDateTimeUtc only relabels Unspecified values as UTC; Local values are converted
             // here by ToUniversalTime.
             mailMessage.UtcDate =
-                GetDateTimeUtc(protocolEntity.DateTimeCreated).ToUniversalTime();
+                GetDateTimeUtc(protocolEntity.TryGetProperty(ItemSchema.DateTimeSent, out DateTime dateTimeSent)
+                    ? dateTimeSent
+                    : protocolEntity.DateTimeCreated).ToUniversalTime();
 
             mailMessage.UtcDeliveryDate =
                 GetDateTimeUtc(protocolEntity.DateTimeReceived).ToUniversalTime();
