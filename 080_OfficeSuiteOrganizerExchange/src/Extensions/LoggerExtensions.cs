@@ -29,8 +29,7 @@ namespace OfficeSuite.Organizer.Exchange.Extensions
             log.Append("ErrorCode: ");
             log.Append(ex.ErrorCode);
 
-            // Response may be null here, which the null-conditional allows for, but the
-            // ErrorProperties check further down dereferences Response directly.
+            // Response may be null here, which the null-conditional allows for.
             if (ex.Response?.ErrorDetails != null)
             {
                 // The header is written only when at least one detail follows.
@@ -50,7 +49,7 @@ namespace OfficeSuite.Organizer.Exchange.Extensions
                 }
             }
 
-            if (ex.Response.ErrorProperties != null)
+            if (ex.Response?.ErrorProperties != null)
             {
                 if (ex.Response.ErrorProperties.Any())
                 {
@@ -109,7 +108,7 @@ namespace OfficeSuite.Organizer.Exchange.Extensions
                 }
             }
 
-            if (ex.Response.ErrorProperties != null)
+            if (ex.Response?.ErrorProperties != null)
             {
                 int errorPropertyIndex = 0;
                 foreach (PropertyDefinitionBase errorProperty in ex.Response.ErrorProperties)
