@@ -34,7 +34,14 @@ namespace Microsoft.Exchange.WebServices.Data
             Name = name;
         }
 
+        public ExtendedPropertyDefinition(DefaultExtendedPropertySet propertySet, int id, MapiPropertyType mapiType)
+        {
+            PropertySet = propertySet;
+            Id = id;
+        }
+
         public int? Tag { get; }
+        public int? Id { get; }
         public DefaultExtendedPropertySet? PropertySet { get; }
         public string Name { get; }
     }

@@ -163,6 +163,7 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         Appointment,
         PublicStrings,
+        Meeting,
     }
 
     public enum BasePropertySet

@@ -27,15 +27,15 @@ internal static class ExchangeHelper
         new(0x6849, MapiPropertyType.Integer);
     
     /// <summary>
-    /// This tag and PidLidGlobalObjectId below are numeric ids passed without a property set, which
-    /// is only how the API addresses tagged properties. Named ids like these resolve against their
+    /// This tag and PidLidGlobalObjectId below are numeric ids passed with the Meeting property set,
+    /// so the API addresses them as named properties. Named ids like these resolve against their
     /// property set, so they are only correct if the definition carries the set they belong to.
     /// </summary>
     public static ExtendedPropertyDefinition PidLidCleanGlobalObjectId =
-        new(0x23, MapiPropertyType.Binary);
+        new(DefaultExtendedPropertySet.Meeting, 0x23, MapiPropertyType.Binary);
     
     public static ExtendedPropertyDefinition PidLidGlobalObjectId =
-        new(0x03, MapiPropertyType.Binary);
+        new(DefaultExtendedPropertySet.Meeting, 0x03, MapiPropertyType.Binary);
     
     /// <summary>
     /// These four PublicStrings definitions share their names with the X_ONLINE_MEETING definitions
