@@ -225,7 +225,7 @@ namespace OfficeSuite.Organizer.Exchange.Helpers
              */
 
             return (int)serviceResponseException.ErrorCode == 455 //ErrorMailboxStoreUnavailable
-                   || (int)serviceResponseException.ErrorCode == 372 //ErrorOutOfDateHierarchy
+                   || (int)serviceResponseException.ErrorCode == 380 //ErrorOutOfDateHierarchy
                    || (int)serviceResponseException.ErrorCode == 339 //ErrorStaleObject
                    || (int)serviceResponseException.ErrorCode == 263 //ERROR_CALENDAR_IS_GROUPMAILBOX_DISABLED
                    || (int)serviceResponseException.ErrorCode == 104 //ErrorSubscriptionNotFound
