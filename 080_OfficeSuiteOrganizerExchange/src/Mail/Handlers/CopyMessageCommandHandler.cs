@@ -13,6 +13,7 @@ using OfficeSuite.Organizer.Exchange.Extensions;
 using OfficeSuite.Organizer.Exchange.Helpers;
 using System.Collections.Generic;
 using Activity = OfficeSuite.Organizer.Core.Enums.Activity;
+using Task = System.Threading.Tasks.Task;
 
 namespace OfficeSuite.Organizer.Exchange.Mail.Handlers;
 
