@@ -124,6 +124,7 @@ internal class CreateFolderCommandHandler : DependentCommandHandlerBase<CreateFo
                     {
                         // The server reported a clash but the search found no folder with that
                         // name, so the pending cache entry is dropped and the user is told.
+                        remoteFolder = null;
                         accountDbContext.Folders.Delete(folderToCreate);
                         logger.LogInfo(
                             $"CreateFolder: Could not find folder with name: '{destinationFolder?.RemoteName}\\{folderToCreate.Name}' on the server.");
