@@ -18,6 +18,7 @@ internal class GetQuotaCommandHandler(ILogger logger) : ICommandHandler<GetQuota
         CancellationToken gracefulCancellationToken, CancellationToken shutdownCancellationToken)
     {
         uint? storageQuotaUsedMB = null;
+        long? storageQuotaUsedBytes = null;
         uint? prohibitReceiveQuotaMB = null;
 
         // int.MaxValue asks for all folders in one page with a deep traversal, so no paging loop
@@ -36,7 +37,7 @@ internal class GetQuotaCommandHandler(ILogger logger) : ICommandHandler<GetQuota
             {
                 // Sums stay null when no folder exposes the property, so the result can tell
                 // "unknown" from zero.
-                storageQuotaUsedMB = (storageQuotaUsedMB ?? 0) + (uint)extendedSize;
+                storageQuotaUsedBytes = (storageQuotaUsedBytes ?? 0) + extendedSize;
             }
 
             if (folder.TryGetProperty<int>(ExchangeHelper.PR_PROHIBIT_RECEIVE_QUOTA, out var prohibitIncomingSize))
@@ -46,8 +47,7 @@ internal class GetQuotaCommandHandler(ILogger logger) : ICommandHandler<GetQuota
         }
 
         // Division by 1024 on a nullable leaves null as null; for example a sum of 5120 becomes 5.
-        storageQuotaUsedMB /= 1024;
-        prohibitReceiveQuotaMB /= 1024;
+        storageQuotaUsedMB = (uint?)(storageQuotaUsedBytes / 1024);
 
         return Task.FromResult(new Quota(storageQuotaUsedMB, prohibitReceiveQuotaMB));
     }
