@@ -23,6 +23,7 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         public ServiceResult Result { get; set; }
         public ServiceError ErrorCode { get; set; }
+        public string ErrorMessage { get; set; }
     }
 
     /// <summary>A request that the client refused before sending it.</summary>

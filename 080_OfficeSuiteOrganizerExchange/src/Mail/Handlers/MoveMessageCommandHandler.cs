@@ -85,6 +85,16 @@ internal class MoveMessageCommandHandler(ILogger logger, IObserver<ActivityInfo>
                                     UpdateMovedMessage(messageToMove, moveCopyResult.Item!.Id!.UniqueId,
                                         destinationFolder.Id, command.MailOperation, operationMessageIds);
                                 }
+                                else
+                                {
+                                    logger.LogInfo(
+                                        $"MoveMessageCommand: Moving message {messageToMove.Id} failed: {moveCopyResult.ErrorCode} {moveCopyResult.ErrorMessage}");
+                                    activityObserver.OnNext(new ActivityInfo(Activity.MessageMoveOperationFailed, ActivityType.Error,
+                                        [sourceFolder?.RemoteName ?? "", destinationFolder?.RemoteName ?? ""], moveCopyResult.ErrorMessage));
+
+                                    messageToMove.FolderId = sourceFolder.Id;
+                                    mailAccountDbContext.MailMessageSummaries.Update(messageToMove);
+                                }
                             }
 
                             catch (Exception exception) when (ServiceExceptionHelper.IsSpoolerHandledException(exception))
