@@ -220,6 +220,11 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
                         // for messages the server accepted.
                         isDataSent = true;
                     }
+                    catch (OperationCanceledException) when (gracefulCancellationToken.IsCancellationRequested)
+                    {
+                        shouldDeleteUserMessageOnUserRequestCancellation = true;
+                        throw;
+                    }
                     catch (Exception ex) when (ServiceExceptionHelper.IsSpoolerHandledException(ex))
                     {
                         // Only a WebException as the inner exception sets the flag and is reported
@@ -315,17 +320,16 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers
         private async Task SendAppointmentResponseMessageAsync(ulong messageId, MimeMessage mimeMessage, ResponseMessage responseMessage, CancellationToken cancellationToken)
         {
             responseMessage.Subject = mimeMessage.Subject;
-            // Cast throws InvalidCastException when a recipient list contains a group address
-            // rather than a mailbox.
-            foreach (var to in mimeMessage.To.Cast<MailboxAddress>())
+            // Mailboxes also yields the mailboxes that are members of group addresses.
+            foreach (var to in mimeMessage.To.Mailboxes)
             {
                 responseMessage.ToRecipients.Add(to.Address);
             }
-            foreach (var cc in mimeMessage.Cc.Cast<MailboxAddress>())
+            foreach (var cc in mimeMessage.Cc.Mailboxes)
             {
                 responseMessage.CcRecipients.Add(cc.Address);
             }
-            foreach (var bcc in mimeMessage.Bcc.Cast<MailboxAddress>())
+            foreach (var bcc in mimeMessage.Bcc.Mailboxes)
             {
                 responseMessage.BccRecipients.Add(bcc.Address);
             }
