@@ -37,7 +37,7 @@ internal class ExchangeMimeEntityData : IMimeEntityData
         {
             // The content type is split on '/', e.g. "image/png" gives "image" and "png"; a value
             // without a slash makes index 1 fail.
-            string[] contentType = attachment.ContentType.Split('/');
+            string[] contentType = (attachment.ContentType ?? (attachment is Microsoft.Exchange.WebServices.Data.ItemAttachment ? "message/rfc822" : null)).Split('/');
 
             // File attachments carry raw bytes; item attachments carry an embedded server item,
             // whose MIME content is used instead.
@@ -64,7 +64,10 @@ internal class ExchangeMimeEntityData : IMimeEntityData
                     }
                     else if (mimeEntity is MessagePart messagePart)
                     {
-                        messagePart.Message = MimeMessage.Load(this.GetContentStream(fileAttachment.Content));
+                        using (MemoryStream contentStream = this.GetContentStream(fileAttachment.Content))
+                        {
+                            messagePart.Message = MimeMessage.Load(contentStream);
+                        }
                     }
 
                     this.attachments.Add(mimeEntity);
@@ -86,7 +89,10 @@ internal class ExchangeMimeEntityData : IMimeEntityData
                     }
                     else if (mimeEntity is MessagePart messagePart)
                     {
-                        messagePart.Message = MimeMessage.Load(this.GetContentStream(fileAttachment.Content));
+                        using (MemoryStream contentStream = this.GetContentStream(fileAttachment.Content))
+                        {
+                            messagePart.Message = MimeMessage.Load(contentStream);
+                        }
                     }
 
                     this.linkedResources.Add(mimeEntity);
@@ -105,7 +111,10 @@ internal class ExchangeMimeEntityData : IMimeEntityData
 
                     if (mimeEntity is MessagePart messagePart)
                     {
-                        messagePart.Message = MimeMessage.Load(this.GetContentStream(itemAttachment.Item.MimeContent.Content));
+                        using (MemoryStream contentStream = this.GetContentStream(itemAttachment.Item.MimeContent.Content))
+                        {
+                            messagePart.Message = MimeMessage.Load(contentStream);
+                        }
                     }
                     else if(mimeEntity is MimePart mimePart)
                     {
@@ -133,7 +142,10 @@ internal class ExchangeMimeEntityData : IMimeEntityData
                     }
                     else if (mimeEntity is MessagePart messagePart)
                     {
-                        messagePart.Message = MimeMessage.Load(this.GetContentStream(itemAttachment.Item.MimeContent.Content));
+                        using (MemoryStream contentStream = this.GetContentStream(itemAttachment.Item.MimeContent.Content))
+                        {
+                            messagePart.Message = MimeMessage.Load(contentStream);
+                        }
                     }
 
                     this.linkedResources.Add(mimeEntity);
