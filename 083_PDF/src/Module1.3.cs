@@ -593,7 +593,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool AreTreeIteratorsEqual(RedBlackTree.Iterator* iterator, RedBlackTree.Iterator* other)
 	{
-		return ((*(long*)iterator != *(long*)other) ? 1 : 0) != 0;
+		return ((*(long*)iterator == *(long*)other) ? 1 : 0) != 0;
 	}
 
 	internal unsafe static RedBlackTree.Iterator* ResetTreeIterator(RedBlackTree* tree, RedBlackTree.Iterator* iterator)
