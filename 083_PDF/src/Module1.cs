@@ -322,7 +322,7 @@ internal partial class Module1
             differs = 0;
         else
             differs = 1;
-        return differs != 0;
+        return differs == 0;
     }
     internal static unsafe TreeHandle.TreeKeyHandle* CopyTreeKey(TreeHandle.TreeCursorHandle* this_, TreeHandle.TreeKeyHandle* j)
     {
