@@ -777,7 +777,7 @@ public unsafe partial class Module1 {
     public static CPdfAction* ActionSequenceGetAction(CPdfActionSequence* a0, ulong a1) { return default; }
     public static ulong ActionSequenceGetCount(CPdfActionSequence* a0) { return default; }
     public static int ActionSequenceLoad(CPdfActionSequence* a0, CPdfDocument* a1, CPdfAction* a2) { return a2 == null ? 0 : -989; }
-    public static void ActionSequenceRemoveAction(CPdfActionSequence* a0, ulong a1) { }
+    public static int ActionSequenceRemoveAction(CPdfActionSequence* a0, ulong a1) { return 0; }
     public static int CertificateGetChainStatus(CPdfCertificate* a0) { return default; }
     public static int CertificateGetStatus(CPdfCertificate* a0) { return default; }
     public static bool CertificateIsTrusted(CPdfCertificate* a0) { return default; }

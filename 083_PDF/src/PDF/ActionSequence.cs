@@ -119,9 +119,9 @@ namespace PDF
         [CLSCompliant(false)]
         public unsafe void RemoveAction(int index)
         {
-            // The native result is ignored here, so an index out of range throws nothing at this
+            // The native result is checked here, so an index out of range throws at this
             // level.
-            Module1.ActionSequenceRemoveAction(m_pActionSequence, (ulong)index);
+            Error.ThrowIfError(Module1.ActionSequenceRemoveAction(m_pActionSequence, (ulong)index));
             GC.KeepAlive(this);
         }
 
