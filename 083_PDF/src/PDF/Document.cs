@@ -441,10 +441,11 @@ namespace PDF
 			{
 				if (mContainsXFA)
 				{
-					ulong retval = m_pDocument->GetPermissions();
+					ulong retval = m_pDocument->GetFullAccessPermissions();
+					GC.KeepAlive(this);
 
-					// The XFA case skips GetFullAccessPermissions and clears the same bits as
-					// Permissions, so both properties agree for XFA documents.
+					// The XFA case clears the same bits from the full-access permissions as
+					// Permissions does.
 					retval &= ~0xA8000600UL;
 
 					return (Permissions)retval;
