@@ -357,15 +357,14 @@ namespace PDF
 				}
 				else
 				{
-					// If the outline has been collected, owner stays null and owner.Document
-					// throws NullReferenceException.
+					// If the outline has been collected, InvalidOperationException is thrown.
 					outline = null;
 					if (mOutline.TryGetTarget(out outline)) {
 						GC.KeepAlive(this);
 						owner = outline;
 					}
 					else {
-						owner = null;
+						throw new InvalidOperationException("The outline that owns this item is no longer available.");
 					}
 					action = actionSequence.CreateCompositeAction(owner.Document);
 					pdfAction = ((action != null) ? action.PdfAction : null);
