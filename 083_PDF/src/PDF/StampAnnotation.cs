@@ -15,7 +15,7 @@ namespace PDF
             {
                 IntPtr pStdString = new IntPtr(m_pAnnotation->m_pName);                
                 // A null native name pointer reads back as null, not an empty string.
-                if (pStdString.ToInt32() == 0)
+                if (pStdString == IntPtr.Zero)
                     return null;
                 return new string((sbyte*)pStdString.ToPointer());
             }
