@@ -99,9 +99,9 @@ namespace PDF
         {
             int count = Module1.ihc(m_pText);
             GC.KeepAlive(this);
-            // Only the upper bound is checked here; a negative line is not rejected and reaches
-            // the native call cast to ulong as a very large index.
-            if (line >= count)
+            // Both bounds are checked here, so a negative line never reaches the native call
+            // cast to ulong as a very large index.
+            if (line < 0 || line >= count)
             {
                 // Same -996 code that GetLineIndex uses for a failed lookup.
                 Error.ThrowIfError(-996);
@@ -119,7 +119,7 @@ namespace PDF
         {
             int count = Module1.ihc(m_pText);
             GC.KeepAlive(this);
-            if (line >= count)
+            if (line < 0 || line >= count)
             {
                 Error.ThrowIfError(-996);
             }
