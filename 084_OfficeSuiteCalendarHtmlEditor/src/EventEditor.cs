@@ -34,6 +34,7 @@ namespace OfficeSuite.Calendar.HtmlEditor
             this.settings = settings;
 
             this.Loaded += CalendarEditor_Loaded;
+            this.Unloaded += CalendarEditor_Unloaded;
             this.RequestContextManager = requestContextManager;
         }
 
@@ -44,8 +45,10 @@ namespace OfficeSuite.Calendar.HtmlEditor
         private void CalendarEditor_Loaded(object sender, RoutedEventArgs e)
         {
             var parent = Window.GetWindow(this);
+            DetachWindowHandlers();
             parent.Activated += Parent_ActivatedDeactivated;
             parent.Deactivated += Parent_ActivatedDeactivated;
+            parentWindow = parent;
 
             this.ContentProvider = this;
             this.Interactions = this;
@@ -53,6 +56,21 @@ namespace OfficeSuite.Calendar.HtmlEditor
             // Chooses the editor menu only when the context is an event context that allows
             // editing; any other or missing context gets the viewer menu.
             BrowserContextMenu = (Context as EventEditorContext)?.CanEditContent == true ? EditorContextMenu : ViewerContextMenu;
+        }
+
+        private void CalendarEditor_Unloaded(object sender, RoutedEventArgs e)
+        {
+            DetachWindowHandlers();
+        }
+
+        private void DetachWindowHandlers()
+        {
+            if (parentWindow != null)
+            {
+                parentWindow.Activated -= Parent_ActivatedDeactivated;
+                parentWindow.Deactivated -= Parent_ActivatedDeactivated;
+                parentWindow = null;
+            }
         }
 
         private void Parent_ActivatedDeactivated(object sender, EventArgs e)
@@ -197,6 +215,7 @@ namespace OfficeSuite.Calendar.HtmlEditor
         public IBrowserContextMenu ViewerContextMenu { get; set; }
 
         private readonly IGlobalSettings settings;
+        private Window parentWindow;
 
         public void RemoveTeamsSignature()
         {
