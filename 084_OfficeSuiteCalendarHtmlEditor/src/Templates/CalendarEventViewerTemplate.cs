@@ -111,9 +111,9 @@ namespace OfficeSuite.Calendar.HtmlEditor.Templates
             
             #line default
             #line hidden
-            // The doubled braces are written literally, since this text is not passed through
+            // The braces are written literally, since this text is not passed through
             // string formatting.
-            this.Write("</style>\r\n\t<style id=\'scroll-style\' class=\'_osm-remove\'>::-webkit-scrollbar {{ width: " +
+            this.Write("</style>\r\n\t<style id=\'scroll-style\' class=\'_osm-remove\'>::-webkit-scrollbar { width: " +
                     "");
             
             #line 25 "CalendarEventViewerTemplate.tt"
@@ -131,7 +131,7 @@ namespace OfficeSuite.Calendar.HtmlEditor.Templates
             #line default
             #line hidden
             // The body holds only a line break; the viewer scripts fill in the content.
-            this.Write("px !important; }}</style>\r\n</head>\r\n<body>\r\n\t<br />\r\n</body>\r\n</html>\r\n\r\n");
+            this.Write("px !important; }</style>\r\n</head>\r\n<body>\r\n\t<br />\r\n</body>\r\n</html>\r\n\r\n");
             return this.GenerationEnvironment.ToString();
         }
 
