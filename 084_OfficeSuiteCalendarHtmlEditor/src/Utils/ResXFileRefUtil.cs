@@ -18,6 +18,8 @@ public static class ResXFileRefUtil
         // The working directory is switched because file references inside the resx resolve
         // relative to it; it is restored afterwards.
         Directory.SetCurrentDirectory(resourcesPath);
+        try
+        {
 
         using (var resxFile = new System.Resources.ResXResourceReader(resxFilePath) { UseResXDataNodes = true })
         {
@@ -28,12 +30,18 @@ public static class ResXFileRefUtil
             {
                 // File-reference entries resolve to a full path beside the resx; other entries
                 // return their string value.
-                pathResult = Path.Combine(resourcesPath, resxData.FileRef?.FileName);
+                pathResult = resxData.FileRef != null
+                    ? Path.Combine(resourcesPath, resxData.FileRef.FileName)
+                    : resxData.GetValue((System.ComponentModel.Design.ITypeResolutionService)null)?.ToString();
             }
         }
 
-        // Not restored if reading throws, leaving the process in the resource folder.
-        Directory.SetCurrentDirectory(applicationDirectory);
+        }
+        finally
+        {
+            // Restored even if reading throws, so the process does not stay in the resource folder.
+            Directory.SetCurrentDirectory(applicationDirectory);
+        }
         return pathResult;
     }
 }
