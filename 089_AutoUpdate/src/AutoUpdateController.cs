@@ -249,10 +249,13 @@ namespace AutoUpdate
             // gives null and reading Stream throws.
             Stream iconStream = Application.GetResourceStream(new Uri(iconPath, UriKind.Relative)).Stream;
             _notifyIcon.Icon = new System.Drawing.Icon(iconStream);
-            // Handlers are added on every call, so showing the balloon again makes one click run
-            // InstallUpdate more than once. The dispatcher work is queued that many times.
+            // Handlers are removed before being added, so showing the balloon again still makes
+            // one click run InstallUpdate once.
+            _notifyIcon.BalloonTipClicked -= NotifyIcon_Click;
             _notifyIcon.BalloonTipClicked += NotifyIcon_Click;
+            _notifyIcon.Click -= NotifyIcon_Click;
             _notifyIcon.Click += NotifyIcon_Click;
+            _notifyIcon.DoubleClick -= NotifyIcon_Click;
             _notifyIcon.DoubleClick += NotifyIcon_Click;
             _notifyIcon.Visible = true;
             // 20000 ms is the requested display time. Windows may show the balloon for a different
@@ -565,8 +568,9 @@ namespace AutoUpdate
             {
                 if (CanInstallUpdate())
                 {
-                    // The wait for apps to close is over, so the flag is cleared. A later blocked
-                    // attempt will subscribe again.
+                    // The wait for apps to close is over, so the flag and the subscription are
+                    // cleared. A later blocked attempt will subscribe again.
+                    AutoUpdateSettings.ApplicationClosed -= AutoUpdateSettings_ApplicationClosed;
                     _startInstallerOnAllWindowsClosed = false;
                     await InstallUpdateAfterRandomTime();
                 }
