@@ -24,12 +24,12 @@ namespace AutoUpdate.Notifications
         {
             _notifyIcon.BalloonTipTitle = _notificationDetails.Title;
             _notifyIcon.BalloonTipText = _notificationDetails.Content;
-            _notifyIcon.Text = _notificationDetails.Content;
+            _notifyIcon.Text = _notificationDetails.Content?.Length > 63 ? _notificationDetails.Content.Substring(0, 63) : _notificationDetails.Content;
 
             // iconPath is resolved as a relative WPF resource URI, so it must name a resource
             // packed in the application.
-            var iconStream = System.Windows.Application.GetResourceStream(new Uri(iconPath, UriKind.Relative)).Stream;
-            _notifyIcon.Icon = new System.Drawing.Icon(iconStream);
+            using (var iconStream = System.Windows.Application.GetResourceStream(new Uri(iconPath, UriKind.Relative)).Stream)
+                _notifyIcon.Icon = new System.Drawing.Icon(iconStream);
 
             // Balloon click, tray click and double click all route to the same handler, so any of
             // them hides the icon and opens the action.
