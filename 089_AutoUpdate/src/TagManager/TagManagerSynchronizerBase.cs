@@ -78,7 +78,7 @@ namespace AutoUpdate.TagManager
 
 		private bool ShouldSync()
 		{
-			return (DateTime.Now - tagManagerSynchronizationInfo.LastSynchronizationUtc).TotalMilliseconds >= syncIntervalMs;
+			return (DateTime.UtcNow - tagManagerSynchronizationInfo.LastSynchronizationUtc).TotalMilliseconds >= syncIntervalMs;
 		}
 
 		/// <summary>
