@@ -7,6 +7,8 @@ namespace AutoUpdate.TagManager
         private readonly double syncIntervalMs;
         private readonly double timerIntervalMs = TimeSpan.FromMinutes(10).TotalMilliseconds;
         private System.Timers.Timer syncTimer;
+        private readonly object timerLock = new object();
+        private bool stopped;
 
         public WpfTagManagerSynchronizerBase(double syncIntervalMs, MiraLor.TagManager.ITagManagerSynchronizationInfo tagManagerSynchronizationInfo) : base(tagManagerSynchronizationInfo)
         {
@@ -22,26 +24,44 @@ namespace AutoUpdate.TagManager
         public void Start()
         {
             // The timer starts after the first sync finishes, whether it succeeded or failed.
+            lock (timerLock)
+            {
+                stopped = false;
+            }
             SyncVariablesAsync()
                 .ContinueWith(task => StartTimer(timerIntervalMs));
         }
 
         public void Stop()
         {
-            // Stop called before the first sync completes finds no timer, and StartTimer may still
-            // create one afterwards.
-            syncTimer?.Stop();
-            syncTimer?.Dispose();
+            // Stop called before the first sync completes finds no timer; the stopped flag keeps
+            // StartTimer from creating one afterwards.
+            lock (timerLock)
+            {
+                stopped = true;
+                syncTimer?.Stop();
+                syncTimer?.Dispose();
+                syncTimer = null;
+            }
         }
 
         private void StartTimer(double syncIntervalMs)
         {
-            syncTimer = new System.Timers.Timer(syncIntervalMs)
+            lock (timerLock)
             {
-                AutoReset = true,
-            };
-            syncTimer.Elapsed += SyncTimer_Elapsed;
-            syncTimer.Start();
+                if (stopped)
+                {
+                    return;
+                }
+                syncTimer?.Stop();
+                syncTimer?.Dispose();
+                syncTimer = new System.Timers.Timer(syncIntervalMs)
+                {
+                    AutoReset = true,
+                };
+                syncTimer.Elapsed += SyncTimer_Elapsed;
+                syncTimer.Start();
+            }
         }
 
         private void SyncTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
