@@ -12,9 +12,9 @@ namespace AutoUpdate
         /// <returns></returns>
         internal static async Task<string> AddAccountToken(string url)
         {
-            // A url that already carries "/?" gets the code after "&"; any other url gets "/?"
+            // A url that already carries "?" gets the code after "&"; any other url gets "/?"
             // plus the code.
-            var isUrlWithParams = url.Contains("/?");
+            var isUrlWithParams = url.Contains("?");
             // Waits for the sign-in exchange parameters on each call.
             var code = await BrivoVia.Instance.GetExchangeCodeParameters();
 
