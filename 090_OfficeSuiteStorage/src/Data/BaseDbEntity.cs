@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using OfficeSuite.Organizer.Common.Interfaces;
@@ -23,6 +24,9 @@ namespace OfficeSuite.Storage.Data
         /// <inheritdoc />
         public HashSet<string> DirtyProperties { get; private set; } = new HashSet<string>();
 
+        private readonly Dictionary<string, EventHandler> collectionChangedHandlers =
+            new Dictionary<string, EventHandler>();
+
         protected void SetProperty<T>(ref T property, T value, [CallerMemberName] string propertyName = null)
         {
             // Setting a property to an equal value leaves it clean, so repeating an assignment
@@ -47,21 +51,23 @@ namespace OfficeSuite.Storage.Data
             // No intention to check elements of collections for equality, so using SerializedValue property.
             if (propertyValueAsString != valueAsString)
             {
-                if (property != null)
+                if (property != null && collectionChangedHandlers.TryGetValue(propertyName, out var oldHandler))
                 {
-                    // This removal builds a new lambda, which never matches the one added earlier,
-                    // so the handler on the old collection stays attached and can keep marking the
-                    // property dirty.
-                    property.CollectionChanged -=
-                        (sender, eventArgs) => AddDirtyProperty(propertyName);
+                    // The handler stored for this property is the one added earlier, so removing it
+                    // detaches the old collection.
+                    property.CollectionChanged -= oldHandler;
                 }
                 property = value;
                 AddDirtyProperty(propertyName);
                 
                 if (property != null)
                 {
-                    property.CollectionChanged +=
-                        (sender, eventArgs) => AddDirtyProperty(propertyName);
+                    if (!collectionChangedHandlers.TryGetValue(propertyName, out var handler))
+                    {
+                        handler = (sender, eventArgs) => AddDirtyProperty(propertyName);
+                        collectionChangedHandlers[propertyName] = handler;
+                    }
+                    property.CollectionChanged += handler;
                 }   
             }
         }
