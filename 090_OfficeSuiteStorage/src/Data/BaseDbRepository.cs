@@ -210,8 +210,11 @@ namespace OfficeSuite.Storage.Data
                 .Where(x => entity.DirtyProperties.Contains(x))
                 .ToList();
 
-            // With no dirty required properties the column list is empty and the SELECT is invalid
-            // SQL.
+            // With no dirty required properties there is nothing to read, so no query is run.
+            if (dirtyRequiredProperties.Count == 0)
+            {
+                return dirtyPropertyValues;
+            }
             var sqlParameterNames = dirtyRequiredProperties.Select(x => x.AsEscapedSQLParameterName());
             string propertiesExpression = string.Join(", ", sqlParameterNames);
             using (var command = new SQLiteCommand(string.Format("SELECT {0} FROM {1} WHERE Id = {2};",
@@ -321,9 +324,17 @@ namespace OfficeSuite.Storage.Data
             TEntity result;
             using (var command = new SelectQueryTranslator(this.EntityMapProvider).Translate(query))
             {
+                // For value types the default is never null, so emptiness is checked on the rows.
+                if (typeof(TEntity).IsValueType)
+                {
+                    var rows = GetInternal(command).ToList();
+                    if (rows.Count == 0)
+                    {
+                        throw new InvalidOperationException("Sequence contains no elements.");
+                    }
+                    return rows[0];
+                }
                 result = FirstOrDefaultInternal(command);
-                // For value types the default is never null, so First returns the default instead
-                // of throwing on an empty result.
                 if (result == null)
                 {
                     throw new InvalidOperationException("Sequence contains no elements.");
@@ -374,9 +385,21 @@ namespace OfficeSuite.Storage.Data
 
             using (var command = new SelectQueryTranslator(this.EntityMapProvider).Translate(query))
             {
+                // As with First, value-type results are checked on the rows themselves.
+                if (typeof(TEntity).IsValueType)
+                {
+                    var rows = GetInternal(command).ToList();
+                    if (rows.Count == 0)
+                    {
+                        throw new InvalidOperationException("Sequence contains no elements.");
+                    }
+                    if (rows.Count > 1)
+                    {
+                        throw new InvalidOperationException("Sequence contains more than one element.");
+                    }
+                    return rows[0];
+                }
                 result = SingleOrDefaultInternal(command);
-                // As with First, a value-type query with no rows returns the default instead of
-                // throwing.
                 if (result == null)
                 {
                     throw new InvalidOperationException("Sequence contains no elements.");
@@ -407,8 +430,7 @@ namespace OfficeSuite.Storage.Data
             {
                 if (reader.Read())
                 {
-                    // The check for a second row applies only to entities; scalar results return
-                    // the first row even when more follow.
+                    // The check for a second row applies to both entities and scalar results.
                     if (typeof(TEntity).IsValueType || typeof(TEntity) == typeof(String))
                     {
                         result = (TEntity)Convert.ChangeType(reader[0], typeof(TEntity));
@@ -418,10 +440,10 @@ namespace OfficeSuite.Storage.Data
                         result = CreateInstance();
                         this.EntityMapProvider.GetMapping<TEntity>().Map(reader, result);
                         TryResetDirtyProperties(result);
-                        if (reader.Read())
-                        {
-                            throw new InvalidOperationException("Sequence contains more than one element.");
-                        }
+                    }
+                    if (reader.Read())
+                    {
+                        throw new InvalidOperationException("Sequence contains more than one element.");
                     }
                 }
             }
@@ -505,28 +527,28 @@ namespace OfficeSuite.Storage.Data
                 command.Transaction = queryExecutor.CurrentTransaction;
             }
 
-            // This reader is not disposed; the caller's command keeps it until the command or
-            // connection is closed.
-            var reader = command.ExecuteReader();
-
-            if (typeof(TEntity).IsValueType || typeof(TEntity) == typeof(String))
+            // The reader is disposed before returning so it does not stay open on the connection.
+            using (var reader = command.ExecuteReader())
             {
-                // Value types do not have properties.
-                while (reader.Read())
+                if (typeof(TEntity).IsValueType || typeof(TEntity) == typeof(String))
                 {
-                    Object value = reader[0];
-                    result.Add((TEntity)Convert.ChangeType(value, typeof(TEntity)));
+                    // Value types do not have properties.
+                    while (reader.Read())
+                    {
+                        Object value = reader[0];
+                        result.Add((TEntity)Convert.ChangeType(value, typeof(TEntity)));
+                    }
                 }
-            }
-            else
-            {
-                var mapping = this.EntityMapProvider.GetMapping<TEntity>();
-                while (reader.Read())
+                else
                 {
-                    TEntity entity = CreateInstance();
-                    mapping.Map(reader, entity);
-                    TryResetDirtyProperties(entity);
-                    result.Add(entity);
+                    var mapping = this.EntityMapProvider.GetMapping<TEntity>();
+                    while (reader.Read())
+                    {
+                        TEntity entity = CreateInstance();
+                        mapping.Map(reader, entity);
+                        TryResetDirtyProperties(entity);
+                        result.Add(entity);
+                    }
                 }
             }
             return result;
