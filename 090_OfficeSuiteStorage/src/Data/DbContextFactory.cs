@@ -35,9 +35,8 @@ namespace OfficeSuite.Storage.Data
 
         public virtual T CreateReadOnly(DbConnectionParams connParams, DbContextOptions dbContextOptions = default(DbContextOptions))
         {
-            // The given connection parameters are not passed on; the delegate receives the default
-            // value.
-            return dbContextFactory(default(DbConnectionParams), dbContextOptions);
+            // The given connection parameters are passed on to the delegate.
+            return dbContextFactory(connParams, dbContextOptions);
         }
     }
 }
