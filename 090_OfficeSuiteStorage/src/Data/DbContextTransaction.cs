@@ -66,7 +66,7 @@ namespace OfficeSuite.Storage.Data
                 if (disposing)
                 {
                     // Managed resources should be disposed here
-                    transaction.Dispose();
+                    transaction?.Dispose();
                     // The callback must not be null, since it is invoked without a check.
                     onDisposeAction.Invoke();
                     disposed = true;
