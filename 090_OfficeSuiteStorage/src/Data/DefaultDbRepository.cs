@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using OfficeSuite.Storage.Translators;
 
 namespace OfficeSuite.Storage.Data
@@ -31,9 +32,10 @@ namespace OfficeSuite.Storage.Data
             using (var sqlCommand = new SelectQueryTranslator(EntityMapProvider, tableName).Translate(query))
             {
                 entity = FirstOrDefaultInternal(sqlCommand);
-                // A missing row comes back as null from FirstOrDefaultInternal. It is turned into
+                // A missing row comes back as default from FirstOrDefaultInternal, so a default result
+                // is checked against the rows. It is turned into
                 // the same exception LINQ First throws on an empty sequence.
-                if (entity == null)
+                if (EqualityComparer<TEntity>.Default.Equals(entity, default) && !ExecuteSqlQuery(sqlCommand).Any())
                 {
                     throw new InvalidOperationException("Sequence contains no elements.");
                 }
@@ -59,7 +61,7 @@ namespace OfficeSuite.Storage.Data
                 entity = SingleOrDefaultInternal(sqlCommand);
                 // Only the no-row case is handled here. Any check for more than one row is left to
                 // SingleOrDefaultInternal.
-                if (entity == null)
+                if (EqualityComparer<TEntity>.Default.Equals(entity, default) && !ExecuteSqlQuery(sqlCommand).Any())
                 {
                     throw new InvalidOperationException("Sequence contains no elements.");
                 }
