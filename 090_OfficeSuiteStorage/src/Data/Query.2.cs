@@ -58,7 +58,7 @@ namespace OfficeSuite.Storage.Data
         {
             // The table comes from TSource's mapping, because the projection still reads the
             // source table.
-            var tableName = Repository.EntityMapProvider.GetMapping(typeof(TSource)).Table;
+            var tableName = Repository?.EntityMapProvider.GetMapping(typeof(TSource)).Table;
 
             // The projection keeps this query's filters and sorts and reads through a
             // DefaultDbRepository<TKey>.
