@@ -7,13 +7,13 @@ namespace OfficeSuite.Storage.Data
     {
         public static Query<T> All<T>() where T : IDbEntity
         {
-            return AllQuery<T>.Instance;
+            return new Query<T>();
         }
 
 
         /// <summary>
-        /// The nested holder creates one shared Query&lt;T&gt; per T, on the first call to
-        /// All&lt;T&gt;.
+        /// The nested holder creates one shared Query&lt;T&gt; per T, on first access to
+        /// Instance.
         /// </summary>
         private class AllQuery<T> where T : IDbEntity
         {
