@@ -77,7 +77,7 @@ namespace OfficeSuite.Storage.Data
 
             if (n > 0)
             {
-                Guard.Against<ArgumentException>(position + n >= 0, "position + n >= 0");
+                Guard.Against<ArgumentException>(position + n < 0, "position + n < 0");
                 blob.Read(buffer, n, position);
                 position += n;
             }
