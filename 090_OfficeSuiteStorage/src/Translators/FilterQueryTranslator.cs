@@ -400,8 +400,8 @@ namespace OfficeSuite.Storage.Translators
                 throw new NotSupportedException("The method call '" + node.Method.Name + "' is not supported.");
             }
 
-            // The collection is evaluated now and inlined as literals, not parameters; strings are
-            // quoted and escaped, and bools become 1 or 0.
+            // The collection is evaluated now; strings are inlined quoted and escaped, bools become
+            // 1 or 0, and other values are sent as parameters.
             var ce = (IEnumerable)this.GetValue(collection);
             List<string> valueArray = new List<string>();
 
@@ -422,7 +422,9 @@ namespace OfficeSuite.Storage.Translators
                     }
                     else
                     {
-                        valueArray.Add(newValue.ToString());
+                        string sqlParameter = "@p" + ++parameterCount;
+                        parameters.Add(new SQLiteParameter(sqlParameter, newValue));
+                        valueArray.Add(sqlParameter);
                     }
                 }
                 else
@@ -576,6 +578,7 @@ namespace OfficeSuite.Storage.Translators
             likeClauseMetadata = new LikeClauseMetadata("%", "%");
      
             Visit(node.Arguments[0]);
+            likeClauseMetadata = null;
             // The backslash escape character must match the one used by
             // LikeClauseSpecialCharacters.
             stringBuilder.Append(" ESCAPE '\\'");
@@ -681,6 +684,7 @@ namespace OfficeSuite.Storage.Translators
             likeClauseMetadata = new LikeClauseMetadata("", "%");
 
             Visit(node.Arguments[0]);
+            likeClauseMetadata = null;
             stringBuilder.Append(" ESCAPE '\\'");
         }     
         
@@ -784,6 +788,7 @@ namespace OfficeSuite.Storage.Translators
             likeClauseMetadata = new LikeClauseMetadata("%", "");
      
             Visit(node.Arguments[0]);
+            likeClauseMetadata = null;
             stringBuilder.Append(" ESCAPE '\\'");
         }
         
