@@ -222,13 +222,14 @@ namespace OfficeSuite.Storage.Translators
                 throw new NotSupportedException();
             }
 
-            // With no constant on either side the comparison is treated as being against true.
+            // With no constant or captured variable on either side the comparison is treated as
+            // being against true.
             bool compareWithTrue = true;
-            if (node.Left is ConstantExpression)
+            if (node.Left is ConstantExpression || (node.Left is MemberExpression && (node.Left as MemberExpression).Expression is ConstantExpression))
             {
                 compareWithTrue = (bool)GetValue(node.Left);
             }
-            else if (node.Right is ConstantExpression)
+            else if (node.Right is ConstantExpression || (node.Right is MemberExpression && (node.Right as MemberExpression).Expression is ConstantExpression))
             {
                 compareWithTrue = (bool)GetValue(node.Right);
             }
