@@ -67,7 +67,7 @@ namespace OfficeSuite.Storage.Translators
         {
             // For example, dirty names A and B give " A = @A, B = @B", with column names escaped
             // and parameter names left raw.
-            var setClause = string.Join(",", dirtyPropertyNames.Select(dp => $" {dp.AsEscapedSQLParameterName()} = @{dp}"));
+            var setClause = dirtyPropertyNames.Count == 0 ? " Id = Id" : string.Join(",", dirtyPropertyNames.Select(dp => $" {dp.AsEscapedSQLParameterName()} = @{dp}"));
             return string.Format(
                                         UPDATEDCOMMANDTEXTFORMAT,
                                         mapping.Table,
