@@ -85,6 +85,7 @@ namespace PDFEditorApp.Controls
 
         // The list object stays the same; setting it again does not refresh the view on its own.
         propertyControl.combo.ItemsSource = items;
+        propertyControl.combo.Items.Refresh();
         propertyControl.combo.SelectedItem = itemToAdd;
       }
     }
