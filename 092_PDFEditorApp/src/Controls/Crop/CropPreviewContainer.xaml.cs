@@ -67,7 +67,7 @@ namespace PDFEditorApp.Controls.Crop
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
             RoutedUICommand command;
-            if (e.Delta / 120 < 0)
+            if (e.Delta < 0)
             {
                 command = NavigationCommands.NextPage;
             }
@@ -205,6 +205,7 @@ namespace PDFEditorApp.Controls.Crop
             {
                 CropTool.CropRect = PageCropBoxToCropToolCropRect(cropBox, transformMatrix, pageWidth, pageHeight);
             };
+            updateCropToolCropRect(CurrentPdfCropRect);
 
             await page.LoadBitmapAsync(transformMatrix, bitmap,
                 LoadContentFlags.Full, cancellationToken);
