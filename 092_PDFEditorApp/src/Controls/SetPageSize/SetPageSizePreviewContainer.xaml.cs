@@ -51,9 +51,9 @@ namespace PDFEditorApp.Controls.SetPageSize
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
             RoutedUICommand command;
-            // Integer division. A full notch down (-120) gives -1 and moves to the next page. Any
-            // result of zero or more goes to the previous page.
-            if (e.Delta / 120 < 0)
+            // Any negative delta (scrolling down) moves to the next page. A delta of zero or more
+            // goes to the previous page.
+            if (e.Delta < 0)
             {
                 command = NavigationCommands.NextPage;
             }
