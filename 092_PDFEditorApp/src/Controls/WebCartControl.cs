@@ -62,6 +62,8 @@ namespace PDFEditorApp.Controls
         private Guid trackingId;
         private ContentPresenter webView2Presenter;
         private SizeChangedEventHandler scrollViewerSizeChangedHandler;
+        private ScrollViewer sizeChangedScrollViewer;
+        private bool cardLoaded;
 
         public string CartName
         {
@@ -105,6 +107,15 @@ namespace PDFEditorApp.Controls
             // Paired with the unsubscribe in DestroyBrowser; a null DataContext tears the browser
             // down.
             DataContextChanged += WebCartControl_DataContextChanged;
+            if (CollapseWhenCut && sizeChangedScrollViewer == null)
+            {
+                sizeChangedScrollViewer = this.FindParent<ScrollViewer>(false);
+                if (sizeChangedScrollViewer != null)
+                {
+                    scrollViewerSizeChangedHandler = (s, args) => Sv_SizeChanged(s, args, this);
+                    sizeChangedScrollViewer.SizeChanged += scrollViewerSizeChangedHandler;
+                }
+            }
             InitializeAsync().Forget(logger);
             // Hidden rather than Collapsed, so the card keeps its layout space until
             // NavigationCompleted decides whether to show it.
@@ -171,10 +182,12 @@ namespace PDFEditorApp.Controls
                         // CollapseWhenCut turns false.
                         webView2.scrollViewerSizeChangedHandler = (s, args) => Sv_SizeChanged(s, args, webView2);
                         scrollViewer.SizeChanged += webView2.scrollViewerSizeChangedHandler;
+                        webView2.sizeChangedScrollViewer = scrollViewer;
                     }
                     else
                     {
                         scrollViewer.SizeChanged -= webView2.scrollViewerSizeChangedHandler;
+                        webView2.sizeChangedScrollViewer = null;
                     }
                 }
             }
@@ -183,7 +196,12 @@ namespace PDFEditorApp.Controls
         private static void Sv_SizeChanged(object sender, SizeChangedEventArgs e, WebCartControl webView2)
         {
             // Collapses only when a width change leaves horizontal scrolling; any other size
-            // change, height-only included, shows the card.
+            // change, height-only included, shows the card once it has loaded.
+            if (!webView2.cardLoaded)
+            {
+                return;
+            }
+
             webView2.Visibility = e.WidthChanged && sender is ScrollViewer scrollViewer && scrollViewer.ScrollableWidth > 0 ? Visibility.Collapsed : Visibility.Visible;
         }
 
@@ -270,12 +288,14 @@ namespace PDFEditorApp.Controls
             if (domLoaded && e.IsSuccess)
             {
                 Visibility = Visibility.Visible;
+                cardLoaded = true;
                 trackingId = Guid.NewGuid();
                 TrackCartShown();
             }
             else
             {
                 Visibility = Visibility.Collapsed;
+                cardLoaded = false;
             }
 
             // Reset so the next navigation must raise DOMContentLoaded again before the card is
@@ -355,6 +375,12 @@ namespace PDFEditorApp.Controls
             // After teardown, app exit no longer deletes the user data folder from this control.
             Application.Current.Exit -= OnAppExit;
             DataContextChanged -= WebCartControl_DataContextChanged;
+            if (sizeChangedScrollViewer != null)
+            {
+                sizeChangedScrollViewer.SizeChanged -= scrollViewerSizeChangedHandler;
+                sizeChangedScrollViewer = null;
+            }
+            cardLoaded = false;
             webView2Presenter.Content = null;
             webView2?.Dispose();
             webView2 = null;
