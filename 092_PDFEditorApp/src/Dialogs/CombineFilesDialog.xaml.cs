@@ -22,7 +22,7 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
 
     private Point origPos;
     private ListBoxItem clickItem;
-    private int destinationIndex;
+    private int destinationIndex = -1;
 
     public CombineFilesDialog()
     {
@@ -129,11 +129,13 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
                 else
                 {
                     Model.DropIndex = -1;
+                    destinationIndex = -1;
                 }
             }
             else
             {
                 Model.DropIndex = -1;
+                destinationIndex = -1;
             }
         }
     }
@@ -143,8 +145,8 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
         object data = (e.Data as DataObject).GetData(c_dragDataName);
         if (data != null && data is int dragedItemIndex)
         {
-            // destinationIndex comes from the last DragOver. It is -1 when reset after a previous
-            // drop and 0 before any drag.
+            // destinationIndex comes from the last DragOver. It is -1 before any drag, after a
+            // previous drop, or when the pointer is not over another item.
             Model.DoMove(dragedItemIndex, destinationIndex);
             destinationIndex = -1;
         }
