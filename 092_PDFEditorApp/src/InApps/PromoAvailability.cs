@@ -102,6 +102,8 @@ namespace PDFEditorApp.InApps
         {
             var oldWinbackState = WinbackState;
             WinbackState = WinbackState.noPromo;
+            WinBackBanderolAvailable = false;
+            WinBackDialogAvailable = false;
 
             var config = tagManagerConfigProvider.GetWinBackConfig();
 
@@ -171,7 +173,7 @@ namespace PDFEditorApp.InApps
                     ClearWinBackSettings(expirationTime);
                 }
 
-                // These flags are only ever set to true here.
+                // These flags are cleared in InitWinBack and set to true only here.
                 if (ShouldDisplayWinBack(daysLeft, config, banderolSettings))
                 {
                     WinBackBanderolAvailable = true;
