@@ -285,12 +285,18 @@ namespace PDFEditorApp.NewFile.ViewModels
             tempDirectories.Value.Add(tempDirectory);
 
             PDF.Document document = PDF.Document.Create(PDF.DocumentEnvironment.CreateTempEnvironment(PDF.DocumentEnvironment.CreateEnvironment(PDFApplication.Environment, tempDirectory)));
-            await new ImageImporter().Import(sourceFilePath, document);
+            try
+            {
+                await new ImageImporter().Import(sourceFilePath, document);
 
-            string filepath = Path.Combine(tempDirectory, Path.GetFileNameWithoutExtension(sourceFilePath)) + ".pdf";
-            document.Save(filepath);
-            document.Close(false);
-            return filepath;
+                string filepath = Path.Combine(tempDirectory, Path.GetFileNameWithoutExtension(sourceFilePath)) + ".pdf";
+                document.Save(filepath);
+                return filepath;
+            }
+            finally
+            {
+                document.Close(false);
+            }
         }
 
         private bool IsPdf(string filePath)
@@ -413,6 +419,10 @@ namespace PDFEditorApp.NewFile.ViewModels
                             pageRange.Page = PDF.Page.Open(pageRange.Document, pageId);
                             mPageRanges.Add(pageRange);
                         }
+                        else
+                        {
+                            task.Result.Close(false);
+                        }
                     }
                     finally
                     {
@@ -482,12 +492,24 @@ namespace PDFEditorApp.NewFile.ViewModels
                 {
                     // Extraction has been canceled
                 }
+                catch
+                {
+                    outputPDF.Close(false);
+                    tempDir.Delete(true);
+                    throw;
+                }
 
                 // Runs after a cancel too, saving the pages imported so far. The continuation then
                 // doesn't close the dialog, because the token is cancelled.
-                outputPDF.Save(sourceFilePath);
-                outputPDF.Close(false);
-                tempDir.Delete(true);
+                try
+                {
+                    outputPDF.Save(sourceFilePath);
+                }
+                finally
+                {
+                    outputPDF.Close(false);
+                    tempDir.Delete(true);
+                }
             }, tokenSource.Token, TaskCreationOptions.None, TaskScheduler.Default)
             .ContinueWith(task =>
             {
@@ -731,8 +753,8 @@ namespace PDFEditorApp.NewFile.ViewModels
             // check if range are exist.
             CombineFilesPageRange firstRange = null;
             CombineFilesPageRange lastRange = null;
-            // Index 0 is never taken as the first neighbour, because the test is > 0.
-            if (firstRangeIndex > 0)
+            // Index -1 means there is no first neighbour.
+            if (firstRangeIndex >= 0)
                 firstRange = mPageRanges[firstRangeIndex];
             if (lastRangeIndex < mPageRanges.Count)
                 lastRange = mPageRanges[lastRangeIndex];
