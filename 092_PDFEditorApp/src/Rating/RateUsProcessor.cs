@@ -19,6 +19,7 @@ internal class RateUsProcessor
     private readonly PdfEditorDialogService dialogService;
     private readonly IApplicationSettingsRepository applicationSettingsRepository;
     private readonly RateUsConfiguration rateUsConfiguration;
+    private DispatcherTimer idleTimer;
 
     public RateUsProcessor(IRateUsConfigProvider rateUsConfigProvider, PdfEditorDialogService dialogService, IApplicationSettingsRepository applicationSettingsRepository)
     {
@@ -120,7 +121,13 @@ internal class RateUsProcessor
     /// </summary>
     private void ShowRateUsDialogOnApplicationIdle(string triggeredBy)
     {
+        if (idleTimer != null)
+        {
+            return;
+        }
+
         var timer = new DispatcherTimer {Interval = TimeSpan.FromSeconds(1)};
+        idleTimer = timer;
         EventHandler onTick = null;
         onTick = (o, a) =>
         {
@@ -129,6 +136,7 @@ internal class RateUsProcessor
             {
                 timer.Tick -= onTick;
                 timer.Stop();
+                idleTimer = null;
 
                 ShowRateUsDialog(triggeredBy);
             }
