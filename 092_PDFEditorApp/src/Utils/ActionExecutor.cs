@@ -241,6 +241,9 @@ public class ActionExecutor
         bool password_set = false;
         while (true)
         {
+            if (PDFApplication.ActivePdfDocumentViewModel == null)
+                break;
+
             string filename = PDFApplication.ActivePdfDocumentViewModel.CurrentFile.FileName;
 
             var passwordBetaDialog = new PasswordBetaDialog() { PasswordLabel = PDFCommon.Utils.Utils.CreateOwnerPasswordDescription(filename) };
