@@ -40,7 +40,7 @@ namespace PDFEditorApp.ViewModels
         /// </summary>
         private System.Collections.Generic.Queue<string> buffer;
 
-        public ICommand CancelCommand;
+        public ICommand CancelCommand { get; }
 
         public ConvertFromTxtDialogViewModel(ILogger logger)
         {
@@ -103,6 +103,10 @@ namespace PDFEditorApp.ViewModels
                     }
                 });
             }
+            catch (OperationCanceledException)
+            {
+                await Dispatcher.CurrentDispatcher.InvokeAsync(() => RaiseRequestClose(null));
+            }
             catch (Exception ex)
             {
                 await Dispatcher.CurrentDispatcher.InvokeAsync(() =>
@@ -121,59 +125,69 @@ namespace PDFEditorApp.ViewModels
                 string tempFilePath = tempFolder + Guid.NewGuid().ToString() + ".pdf";
                 DirectoryInfo tempFolderInfo = Directory.CreateDirectory(tempFolder + Guid.NewGuid().ToString());
                 PDF.Document dstDoc = PDF.Document.Create(PDF.DocumentEnvironment.CreateTempEnvironment(PDF.DocumentEnvironment.CreateEnvironment(PDFApplication.Environment, tempFolderInfo.FullName)));
-                // FontSize arrives as a string; a value that does not parse throws here and is
-                // reported by the catch in Convert.
-                PDF.RichTextStyle textStyle = new PDF.RichTextStyle() { FontFamily = parameters.FontName, FontSize = double.Parse(parameters.FontSize), Color = new PDF.Rgb(0, 0, 0), TextAlign = PDF.TextAlign.Left };
-                PDF.Rect pageSize = new PDF.Rect(DefaultPageWidth, DefaultPageHeight);
-                PDF.Page tempPage = InsertPage(dstDoc, pageSize); ;
-                PDF.VariableTextBlock textBlock;
-                PDF.PageLayout layout;
-
-                InsertLayoutAndTextBlock(tempPage, textStyle, out layout, out textBlock);
-
-                using (FileStream stream = File.OpenRead(parameters.SourceFilePath))
+                try
                 {
-                    using (StreamReader reader = new StreamReader(stream, parameters.Encoding.GetEncoding()))
+                    // FontSize arrives as a string; a value that does not parse throws here and is
+                    // reported by the catch in Convert.
+                    PDF.RichTextStyle textStyle = new PDF.RichTextStyle() { FontFamily = parameters.FontName, FontSize = double.Parse(parameters.FontSize), Color = new PDF.Rgb(0, 0, 0), TextAlign = PDF.TextAlign.Left };
+                    PDF.Rect pageSize = new PDF.Rect(DefaultPageWidth, DefaultPageHeight);
+                    PDF.Page tempPage = InsertPage(dstDoc, pageSize); ;
+                    PDF.VariableTextBlock textBlock;
+                    PDF.PageLayout layout;
+
+                    InsertLayoutAndTextBlock(tempPage, textStyle, out layout, out textBlock);
+
+                    using (FileStream stream = File.OpenRead(parameters.SourceFilePath))
                     {
-                        while (!AllTextRead(reader))
+                        using (StreamReader reader = new StreamReader(stream, parameters.Encoding.GetEncoding()))
                         {
-                            ct.ThrowIfCancellationRequested();
-
-                            string nextWord = GetNextWord(reader);
-                            textBlock.Replace(textBlock.ContentLength, 0, nextWord);
-
-                            // Usable height is 792 - 2 * 36 = 720 points; the word that crossed it
-                            // is removed and moved to a fresh page.
-                            if (textBlock.BoundingBox.Height > DefaultPageHeight - 2 * VerticalPadding)
+                            while (!AllTextRead(reader))
                             {
-                                textBlock.Replace(textBlock.ContentLength - nextWord.Length, nextWord.Length, string.Empty);
+                                ct.ThrowIfCancellationRequested();
 
-                                // The block is detached and saved before the next page is made, so
-                                // each page keeps only the text that fit.
-                                layout.SetForegroundElement(null);
-                                layout.SaveChanges();
+                                string nextWord = GetNextWord(reader);
+                                textBlock.Replace(textBlock.ContentLength, 0, nextWord);
 
-                                tempPage = InsertPage(dstDoc, pageSize);
-                                InsertLayoutAndTextBlock(tempPage, textStyle, out layout, out textBlock);
+                                // Usable height is 792 - 2 * 36 = 720 points; the word that crossed it
+                                // is removed and moved to a fresh page.
+                                if (textBlock.BoundingBox.Height > DefaultPageHeight - 2 * VerticalPadding)
+                                {
+                                    textBlock.Replace(textBlock.ContentLength - nextWord.Length, nextWord.Length, string.Empty);
 
-                                textBlock.Replace(0, 0, nextWord);
+                                    // The block is detached and saved before the next page is made, so
+                                    // each page keeps only the text that fit.
+                                    layout.SetForegroundElement(null);
+                                    layout.SaveChanges();
+
+                                    tempPage = InsertPage(dstDoc, pageSize);
+                                    InsertLayoutAndTextBlock(tempPage, textStyle, out layout, out textBlock);
+
+                                    textBlock.Replace(0, 0, nextWord);
+                                }
                             }
+
+                            layout.SetForegroundElement(null);
+                            layout.SaveChanges();
+                            // Keeps the last page object alive until the document has been saved.
+                            GC.KeepAlive(tempPage);
+                            dstDoc.PushState();
+                            dstDoc.Save(tempFilePath, null);
+
+                            dstDoc.Close(true);
+                            // The temporary environment folder is removed here on success and in
+                            // the catch below otherwise; the PDF itself stays in the temp path for
+                            // the caller.
+                            tempFolderInfo.Delete();
+
+                            return tempFilePath;
                         }
-
-                        layout.SetForegroundElement(null);
-                        layout.SaveChanges();
-                        // Keeps the last page object alive until the document has been saved.
-                        GC.KeepAlive(tempPage);
-                        dstDoc.PushState();
-                        dstDoc.Save(tempFilePath, null);
-
-                        dstDoc.Close(true);
-                        // The temporary environment folder is removed only on success; the PDF
-                        // itself stays in the temp path for the caller.
-                        tempFolderInfo.Delete();
-
-                        return tempFilePath;
                     }
+                }
+                catch
+                {
+                    dstDoc.Close(true);
+                    tempFolderInfo.Delete(true);
+                    throw;
                 }
             }, ct);
         }
