@@ -123,6 +123,7 @@ internal class ExportToImageDialogViewModel : DialogAware
         var stateDescriptionTemplate = LocalizersRegistry.Localize("ConvertToImageProgress");
 
         cancellationTokenSource = new CancellationTokenSource();
+        var cancellationToken = cancellationTokenSource.Token;
         var createdFiles = new Queue<string>();
         PagesCollection pages = PDFApplication.ActivePdfDocumentViewModel.Document.Pages;
         try
@@ -138,8 +139,14 @@ internal class ExportToImageDialogViewModel : DialogAware
                 while (currentPage == null)
                 {
                     pages.CollectionChanged += OnPagesCollectionChanged;
-                    await semaphore.WaitAsync(cancellationTokenSource.Token);
-                    pages.CollectionChanged -= OnPagesCollectionChanged;
+                    try
+                    {
+                        await semaphore.WaitAsync(cancellationToken);
+                    }
+                    finally
+                    {
+                        pages.CollectionChanged -= OnPagesCollectionChanged;
+                    }
 
                     currentPage = pages[i];
                 }
@@ -152,13 +159,13 @@ internal class ExportToImageDialogViewModel : DialogAware
 
                 const int pixelsLimit = int.MaxValue;
                 // At 4 bytes per pixel, the byte count must fit in an int. Both sides are scaled
-                // by the same ratio, which shrinks the byte count by ratio squared and leaves it
-                // below the limit.
+                // by the same ratio and rounded down, which shrinks the byte count by ratio squared
+                // and leaves it at or below the limit.
                 if (pageHeight * pageWidth * 4 > pixelsLimit)
                 {
-                    var ratio = pixelsLimit / (pageHeight * pageWidth * 4);
-                    pageWidth *= ratio;
-                    pageHeight *= ratio;
+                    var ratio = Math.Sqrt(pixelsLimit / (pageHeight * pageWidth * 4));
+                    pageWidth = Math.Floor(pageWidth * ratio);
+                    pageHeight = Math.Floor(pageHeight * ratio);
                 }
 
                 var transform = currentPage.MakeTransformMappingContentToRect(0, 0, pageWidth, pageHeight);
@@ -166,7 +173,7 @@ internal class ExportToImageDialogViewModel : DialogAware
                 const LoadContentFlags flags = LoadContentFlags.Annotations |
                                                LoadContentFlags.Chop |
                                                LoadContentFlags.InheritClip;
-                await currentPage.LoadBitmapAsync(transform, bitmap, flags, cancellationTokenSource.Token);
+                await currentPage.LoadBitmapAsync(transform, bitmap, flags, cancellationToken);
                 const BitmapPalette palette = null;
                 var bitmapSource = BitmapSource.Create(bitmap.Width, bitmap.Height, dpi, dpi,
                     System.Windows.Media.PixelFormats.Bgra32, palette, bitmap.LockPixels(), bitmap.Width * bitmap.Height * 4, bitmap.Width * 4);
@@ -186,6 +193,10 @@ internal class ExportToImageDialogViewModel : DialogAware
 
                 bitmapSource.SaveAsPicture(filePath);
                 createdFiles.Enqueue(filePath);
+                if (i == 0)
+                {
+                    firstFilePath = filePath;
+                }
             }
 
             return firstFilePath;
