@@ -154,22 +154,22 @@ public class OpenDialogViewModel : DialogAware
         }
     }
 
-    private void OpenLocalFile(string filePath)
+    private async void OpenLocalFile(string filePath)
     {
         if (!WindowActivator.IsFileAlreadyOpened(new LocalFileKey(filePath), recoveryFilesManager, out _))
         {
             // The dialog and file menu are closed before opening. Any exception from the open is
-            // swallowed, so a failure leaves neither visible.
+            // shown to the user in a message.
             RaiseRequestClose(null);
             fileMenu.Close();
             try
             {
-                ((PDFEditorWindow)PDFCommon.PDFApplication.MainWindow).OpenOrRecoverLocalFile(filePath, feature);
+                await ((PDFEditorWindow)PDFCommon.PDFApplication.MainWindow).OpenOrRecoverLocalFile(filePath, feature);
             }
 
-            catch
+            catch (System.Exception ex)
             {
-
+                _ = GaldeTix.Show(ex.Message, MiraLor.EldaNix.ApplicationName);
             }
         }
         else
@@ -178,7 +178,7 @@ public class OpenDialogViewModel : DialogAware
         }
     }
 
-    private void OpenDriveFile(DriveFile driveFile)
+    private async void OpenDriveFile(DriveFile driveFile)
     {
         if (!WindowActivator.IsFileAlreadyOpened(new CloudFileKey(driveFile.Account, driveFile.FileId.Account, driveFile.FileId.Key),
             recoveryFilesManager, out _))
@@ -187,11 +187,11 @@ public class OpenDialogViewModel : DialogAware
             fileMenu.Close();
             try
             {
-                ((PDFEditorWindow)PDFCommon.PDFApplication.MainWindow).OpenOrRecoverCloudFile(driveFile, feature);
+                await ((PDFEditorWindow)PDFCommon.PDFApplication.MainWindow).OpenOrRecoverCloudFile(driveFile, feature);
             }
-            catch
+            catch (System.Exception ex)
             {
-
+                _ = GaldeTix.Show(ex.Message, MiraLor.EldaNix.ApplicationName);
             }
         }
         else
