@@ -94,7 +94,7 @@ namespace PDFEditorApp.ViewModels
         }
 
         /// <summary>
-        /// Errors and cancellation from the save flow are swallowed here.
+        /// Cancellation of the save flow is ignored here; errors are logged and shown to the user.
         /// </summary>
         public async void ShowSaveAs()
         {
@@ -104,8 +104,13 @@ namespace PDFEditorApp.ViewModels
             {
                 await fileSaver.GetSaveTask();
             }
-            catch
+            catch (OperationCanceledException)
             {
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Trace.TraceError(ex.ToString());
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
 
