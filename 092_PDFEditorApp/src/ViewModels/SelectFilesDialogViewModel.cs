@@ -89,7 +89,7 @@ namespace PDFEditorApp.ViewModels
                 // selected.
                 if (filteredAvailableFiles.Any())
                 {
-                    RaiseRequestClose(new LocalFilesSelectedResult(filteredAvailableFiles.ToArray()));
+                    Close(new LocalFilesSelectedResult(filteredAvailableFiles.ToArray()));
                 }
             }
         }
