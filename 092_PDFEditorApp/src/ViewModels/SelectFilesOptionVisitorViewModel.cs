@@ -340,15 +340,11 @@ namespace PDFEditorApp.ViewModels
         }
 
         /// <summary>
-        /// Hides the host dialog before the modal system file dialog opens. If the user cancels,
-        /// nothing is published and the host stays hidden.
+        /// Hides the host dialog once the modal system file dialog returns a selection. If the user
+        /// cancels, nothing is published and the host stays visible.
         /// </summary>
         private void SelectLocalFile(string directory)
         {
-            messenger
-                .GetEvent<DialogHiddenEvent>()
-                .Publish();
-
             var fileSelector = new OpenFileSelector(lastUsedFileStore);
 
             // The multiselect flag decides whether one path or several come back; the result types
@@ -359,6 +355,9 @@ namespace PDFEditorApp.ViewModels
                 {
                     IDialogResult result = new LocalFilesSelectedResult(filePaths);
                     messenger
+                        .GetEvent<DialogHiddenEvent>()
+                        .Publish();
+                    messenger
                         .GetEvent<SelectDialogClosedEvent>()
                         .Publish(result);
                 }
@@ -368,6 +367,9 @@ namespace PDFEditorApp.ViewModels
                 if (fileSelector.TryGetFileNameFromInitialDirectory(fileFilter, directory, out string filePath))
                 {
                     IDialogResult result = new LocalFileSelectedResult(filePath);
+                    messenger
+                        .GetEvent<DialogHiddenEvent>()
+                        .Publish();
                     messenger
                         .GetEvent<SelectDialogClosedEvent>()
                         .Publish(result);
