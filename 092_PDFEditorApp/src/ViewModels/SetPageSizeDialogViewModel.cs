@@ -268,7 +268,8 @@ namespace PDFEditorApp.ViewModels
 
             if (cancelled)
             {
-                MainModel.Document.Document.RestoreLastStableState(); // Undo any changes that were applied.
+                // Undo any changes that were applied, once the page still being resized has finished.
+                task.ContinueWith(_ => MainModel.Document.Document.RestoreLastStableState(), TaskScheduler.FromCurrentSynchronizationContext());
             }
             else if (errorIndex != null)
             {
@@ -358,6 +359,7 @@ namespace PDFEditorApp.ViewModels
                 }
                 else if (page.TextLoaded)
                 {
+                    page.ContentChanged -= OnContentChanged;
                     tcs.SetException(new NullReferenceException("Could not load layout."));
                 }
             }
@@ -561,7 +563,7 @@ namespace PDFEditorApp.ViewModels
                 // The offset is half the size difference. For a 612-point page widened to 712
                 // points, xoffset becomes 50.
                 var offset = currentMediaBoxRect.Width - SelectedPdfPage.MediaWidth;
-                if (xoffset != offset)
+                if (xoffset != offset / 2)
                 {
                     xoffset = offset / 2;
                     RaisePropertyChanged(nameof(Xoffset));
@@ -579,7 +581,7 @@ namespace PDFEditorApp.ViewModels
             else if (centerContentChecked == true)
             {
                 var offset = currentMediaBoxRect.Height - SelectedPdfPage.MediaHeight;
-                if (yoffset != offset)
+                if (yoffset != offset / 2)
                 {
                     yoffset = offset / 2;
                     RaisePropertyChanged(nameof(Yoffset));
