@@ -245,9 +245,14 @@ namespace PDFEditorApp.ViewModels
         {
             var ranges = new List<PageRange>();
 
-            // Indexes are 0-based page starts, in bookmark order. Each range ends on the page just
+            // Indexes are 0-based page starts, sorted into page order first. Each range ends on the page just
             // before the next start, except the last one, which ends on the final page itself. For
             // [0,4,9] the ranges are 1-4 and 5-10.
+            pageIndexes.Sort();
+            if (pageIndexes.Count == 1)
+            {
+                ranges.Add(new PageRange(pageIndexes[0] + 1, pageIndexes[0] + 1));
+            }
             for (int index = 0; index < pageIndexes.Count - 1; index++)
             {
                 ranges.Add(new PageRange(pageIndexes[index] + 1,
