@@ -170,8 +170,8 @@ namespace PDFEditorApp.ViewModels
                         var outFileName = $"{fileNameNoExtension}_{fileIndex}.pdf";
                         if (fileIndex == 1)
                         {
-                            // Records the planned path of the first file for the result dialog,
-                            // before any rename below.
+                            // Records the planned path of the first file for the result dialog;
+                            // updated below if the file is renamed.
                             firstFilePath = Path.Combine(outputFolder, outFileName);
                         }
 
@@ -184,6 +184,11 @@ namespace PDFEditorApp.ViewModels
                             while (File.Exists(fullPath))
                             {
                                 fullPath = Path.ChangeExtension(fullPath, null) + " (1).pdf";
+                            }
+
+                            if (fileIndex == 1)
+                            {
+                                firstFilePath = fullPath;
                             }
                         }
 
