@@ -250,15 +250,15 @@ namespace PDFEditorApp.ViewModels
         }
 
         /// <summary>
-        /// Writes MaxLength even when the limit option is off, so editing the number alone imposes
-        /// a limit in the view.
+        /// Writes MaxLength only while the plain limit owns it, so editing the number alone imposes
+        /// no limit in the view.
         /// </summary>
         public int LimitCharacters
         {
             get => limitCharacters;
             set
             {
-                if (SetProperty(ref limitCharacters, value)) 
+                if (SetProperty(ref limitCharacters, value) && isLimitCharacters && !widgetEditView.IsComb) 
                 {
                     widgetEditView.MaxLength = value;
                     SaveChanges();
@@ -271,7 +271,7 @@ namespace PDFEditorApp.ViewModels
             get => combCharacters;
             set
             {
-                if (SetProperty(ref combCharacters, value)) 
+                if (SetProperty(ref combCharacters, value) && isCombCharacters && widgetEditView.IsComb) 
                 {
                     widgetEditView.MaxLength = value;
                     SaveChanges();
