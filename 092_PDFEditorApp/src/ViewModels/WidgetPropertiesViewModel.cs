@@ -257,7 +257,7 @@ namespace PDFEditorApp.ViewModels
         {
             var sequence = ActionsViewModel.ActionSequence;
             // An empty action sequence removes the field action rather than storing an empty
-            // composite. This path does not call SaveChanges.
+            // composite. The change is then saved like any other property edit.
             if (sequence == null || sequence.Count() == 0)
             {
                 editView.Action = null;
@@ -266,6 +266,7 @@ namespace PDFEditorApp.ViewModels
             {
                 editView.Action = sequence.CreateCompositeAction(PDFApplication.ActivePdfDocumentViewModel.Document.Document);
             }
+            SaveChanges();
         }
 
         #endregion
