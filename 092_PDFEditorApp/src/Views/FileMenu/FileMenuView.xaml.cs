@@ -26,16 +26,15 @@ namespace PDFEditorApp.Views.FileMenu;
 public partial class FileMenuView 
 {
     /// <summary>
-    /// Static, so every FileMenuView shares one view model and the latest constructed instance
-    /// replaces it for all of them.
+    /// Per instance, so each FileMenuView drives the view model it is bound to.
     /// </summary>
-    private static FileMenuWindowViewModel _fileMenuWindowViewModel;
+    private FileMenuWindowViewModel _fileMenuWindowViewModel;
 
     public ICommand BackCommand
     {
         get
         {
-            // Null until the first FileMenuView has been constructed.
+            // Null until this view's constructor has created the view model.
             return _fileMenuWindowViewModel?.BackCommand;
         }
     }
@@ -47,8 +46,7 @@ public partial class FileMenuView
         _fileMenuWindowViewModel = CreateViewModel();
 
         DataContext = _fileMenuWindowViewModel;
-        // The static view model keeps a reference to each view that subscribes here, since the
-        // handler is never detached.
+        // The view model keeps a reference to this view, since the handler is never detached.
         _fileMenuWindowViewModel.CloseRequested += FileMenuCloseRequestedHandler;
 
         this.InitializeComponent();
