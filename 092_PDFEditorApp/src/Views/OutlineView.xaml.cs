@@ -102,6 +102,10 @@ namespace PDFEditorApp.Views
 
             // Root view models have no parent. A null outline leaves ItemsSource null, which is
             // what IsEmpty reports.
+            if (e.OldValue is PDF.Outline oldOutline)
+            {
+                oldOutline.CollectionChanged -= view.OutlineCollectionChanged;
+            }
             view.rootItems = null;
             if (newOutline != null)
             {
@@ -299,6 +303,7 @@ namespace PDFEditorApp.Views
 
                 TreeViewItem clickedTreeItem = TryGetClickedItem(e);
                 ExecuteBookmarkActions(clickedTreeItem.DataContext as OutlineItemViewModel);
+                return;
             }
 
             e.Handled = (e.Key == Key.Left) || (e.Key == Key.Right) || (e.Key == Key.Up) || (e.Key == Key.Down);
