@@ -45,7 +45,9 @@ public partial class OrganizePagesTab
     private void OrganizePagesTab_Loaded(object sender, RoutedEventArgs e)
     {
         // Handlers are attached on Loaded because ribbonView is only usable then; Loaded can fire
-        // more than once, and each time adds the handlers again.
+        // more than once, so any earlier attachment is removed before attaching again.
+        ribbonView.IsMinimizedChanged -= RibbonView_IsMinimizedChanged;
+        ribbonView.SelectedTabChanged -= RibbonView_SelectedTabChanged;
         ribbonView.IsMinimizedChanged += RibbonView_IsMinimizedChanged;
         ribbonView.SelectedTabChanged += RibbonView_SelectedTabChanged;
     }
