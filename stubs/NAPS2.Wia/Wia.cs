@@ -29,7 +29,7 @@ namespace NAPS2.Wia
         public string DeviceID { get; internal set; }
     }
 
-    public class WiaDeviceManager
+    public class WiaDeviceManager : IDisposable
     {
         private readonly List<WiaDeviceInfo> deviceInfos = new List<WiaDeviceInfo>();
 
@@ -39,11 +39,15 @@ namespace NAPS2.Wia
         {
             return null;
         }
+
+        public void Dispose() { }
     }
 
-    public class WiaDevice
+    public class WiaDevice : IDisposable
     {
         internal WiaDevice() { }
+
+        public void Dispose() { }
 
         public WiaPropertyCollection Properties { get; } = new WiaPropertyCollection();
 

@@ -38,8 +38,8 @@ public class ScannersManager
     {
         var images = new List<Image>();
 
-        var deviceManager = new WiaDeviceManager();
-        var device = deviceManager.FindDevice(scannerId);
+        using var deviceManager = new WiaDeviceManager();
+        using var device = deviceManager.FindDevice(scannerId);
         if (device == null)
         {
             var availableDevices = "";
@@ -64,7 +64,7 @@ public class ScannersManager
                     {
                         // check every time we scan a page for a cancellation request
                         token.ThrowIfCancellationRequested();
-                        var bitmap = new Bitmap(args.Stream);
+                        using var bitmap = new Bitmap(args.Stream);
 
                         //workaround because constructor Image.FromStream(args.Stream, true); creates a Gdi+ exception
                         var filePath = Path.GetTempFileName();
