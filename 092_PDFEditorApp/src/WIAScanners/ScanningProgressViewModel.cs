@@ -134,7 +134,7 @@ namespace PDFEditorApp.WIAScanners
                             msgDisplay = "The scanning process has been cancelled.";
                         }
                         // The device is offline. Make sure the device is powered on and connected to the PC.
-                        else if (hResult == 210005u)
+                        else if (hResult == 80210005u)
                         {
                             msgDisplay = "The device is offline. Make sure the device is powered on and connected to the PC.";
                         }
