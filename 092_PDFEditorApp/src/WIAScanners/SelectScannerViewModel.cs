@@ -48,10 +48,10 @@ namespace PDFEditorApp.WIAScanners
             SelectCommand = new DelegateCommand(Select);
             AddScannerCommand = new DelegateCommand(AddScanner);
             CancelCommand = new DelegateCommand(Cancel);
-            // Its enabled state is re-checked when HasScanners changes, not when SelectedScanner
-            // changes.
+            // Its enabled state is re-checked when HasScanners or SelectedScanner changes.
             ShowScannerPropertesCommand = new DelegateCommand(ShowScannerPropertes, CanShowScannerProperies)
-                .ObservesProperty(() => HasScanners);
+                .ObservesProperty(() => HasScanners)
+                .ObservesProperty(() => SelectedScanner);
 
             // Without OCR, the saved choice is ignored and recognition stays off.
             if (OCRVisibleHelper.OCRAvailable)
