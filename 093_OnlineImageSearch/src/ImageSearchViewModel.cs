@@ -323,7 +323,7 @@ namespace OnlineImageSearch
             // Disable caching of search
             var previousCachePolicy = WebRequest.DefaultCachePolicy;
             WebRequest.DefaultCachePolicy = new System.Net.Cache.RequestCachePolicy(
-                System.Net.Cache.RequestCacheLevel.Default);
+                System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
 
             await Task.Run(() =>
             {
@@ -408,6 +408,7 @@ namespace OnlineImageSearch
 
             CommandManager.InvalidateRequerySuggested();
             IsSearching = false;
+            IsProgressVisible = false;
 
             // Revert caching a cleanup
             WebRequest.DefaultCachePolicy = previousCachePolicy;
