@@ -30,6 +30,7 @@ namespace OfficeSuite.Mail.Ole32
         {
             try
             {
+                canDrop = false;
                 var fmtetc = GetFormatEtc();
                 if (dataObject.QueryGetData(ref fmtetc) == NativeMethods.S_OK)
                 {
@@ -82,6 +83,7 @@ namespace OfficeSuite.Mail.Ole32
             Point pt,
             ref int pdwEffect)
         {
+            pdwEffect = (int)DROPEFFECT.DROPEFFECT_NONE;
             try
             {
                 var fmtetc = GetFormatEtc();
@@ -115,6 +117,7 @@ namespace OfficeSuite.Mail.Ole32
 
                         if (files.Count() > 0)
                         {
+                            pdwEffect = (int)DROPEFFECT.DROPEFFECT_COPY;
                             OnFileListDroppped(files);
                         }
                     }

@@ -51,8 +51,11 @@ namespace OfficeSuite.Tests.Mail
             target.DragOver(0, Point.Empty, ref effect);
             Assert.Equal((int)DROPEFFECT.DROPEFFECT_NONE, effect);
 
+            // The source offers copy or move (DROPEFFECT_MOVE is 2): nothing was dropped, so it must keep its data.
+            effect = (int)DROPEFFECT.DROPEFFECT_COPY | 2;
             target.Drop(data, 0, Point.Empty, ref effect);
             Assert.Null(target.Dropped);
+            Assert.Equal((int)DROPEFFECT.DROPEFFECT_NONE, effect);
         }
     }
 }
