@@ -32,7 +32,10 @@ public class UpdateChannelStore : IUpdateChannelStore, IUpdateChannel
     /// </summary>
     public void SetUpdateChannel(UpdateChannel updateChannel)
     {
-        installDataRegistries.TryWriteUpdateChannel(updateChannel);
+        if (!installDataRegistries.TryWriteUpdateChannel(updateChannel))
+        {
+            return;
+        }
 
         tagManagerSetup.UpdateIsBetaUser(updateChannel.IsBetaChannel());
 
