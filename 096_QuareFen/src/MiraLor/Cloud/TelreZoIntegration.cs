@@ -65,9 +65,9 @@ namespace MiraLor.Cloud
                     return new Result<ProfileResponce>(false, null);
                 }
                 var telreZoProfile = await telreZoService.TryGetTelreZoProfile(token);
-                // Plain ordinal prefix match on the sync root; a sibling folder whose name begins
-                // with the root's name also matches.
-                if (telreZoProfile.IsSuccess && filePath.StartsWith(telreZoProfile.Response.SyncRoot))
+                // Ordinal, case-insensitive prefix match on the sync root that must end at a
+                // folder boundary.
+                if (telreZoProfile.IsSuccess && IsUnderRoot(telreZoProfile.Response.SyncRoot, filePath))
                 {
                     return telreZoProfile;
                 }
@@ -128,13 +128,24 @@ namespace MiraLor.Cloud
         /// </summary>
         public bool TryAddOrUpdateAutoSaveSession(string syncRoot, string filePath, string checksum)
         {
-            if (filePath.StartsWith(syncRoot))
+            if (IsUnderRoot(syncRoot, filePath))
             {
                 var path = filePath.Substring(syncRoot.Length, filePath.Length - syncRoot.Length).TrimStart(Path.DirectorySeparatorChar);
                 storage.AddOrUpdateSession(path, checksum);
                 return true;
             }
             return false;
+        }
+
+        private static bool IsUnderRoot(string root, string path)
+        {
+            if (!path.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+                return false;
+            return path.Length == root.Length
+                || root.EndsWith(Path.DirectorySeparatorChar.ToString())
+                || root.EndsWith(Path.AltDirectorySeparatorChar.ToString())
+                || path[root.Length] == Path.DirectorySeparatorChar
+                || path[root.Length] == Path.AltDirectorySeparatorChar;
         }
 
         private async Task<Result<T>> WithinCallTimeout<T>(Func<CancellationToken, Task<Result<T>>> call, CancellationToken cancellationToken)
@@ -173,9 +184,14 @@ namespace MiraLor.Cloud
                 UseShellExecute = true
             };
 
-            var process = Process.Start(startInfo);
-            // Lets the started app bring its window to the front; the result is not used.
-            var isAllowed = User32.AllowSetForegroundWindow(process.Id);
+            using (var process = Process.Start(startInfo))
+            {
+                // Lets the started app bring its window to the front; the result is not used.
+                if (process != null)
+                {
+                    var isAllowed = User32.AllowSetForegroundWindow(process.Id);
+                }
+            }
         }
     }
 }
