@@ -351,9 +351,9 @@ namespace MiraLor.OfficeSuiteUrl
         }
         public void AppendTimeZoneOffset(double offset)
         {
-            // ToString uses the current culture, so a half-hour offset may come out as "5.5" or
-            // "5,5" depending on the machine.
-            AppendParameter(ParamTimeZoneOffset, offset.ToString());
+            // ToString uses the invariant culture, so a half-hour offset always comes out as "5.5"
+            // whatever the machine.
+            AppendParameter(ParamTimeZoneOffset, offset.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public void AppendInAppId(string inApp)
