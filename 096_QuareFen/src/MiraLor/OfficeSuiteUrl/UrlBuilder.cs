@@ -28,7 +28,7 @@ namespace MiraLor.OfficeSuiteUrl
 
             // '?' is always appended, so an empty query string leaves a trailing '?', and an empty
             // segment array leaves "host/?".
-            url.Append(SegmentDelimeter).Append(urlEnding).Append(QueryDelimeter).Append(queryParams);
+            url.Append(SegmentDelimeter).Append(urlEnding).Append(QueryDelimeter).Append(queryParams?.TrimStart(QueryDelimeter));
             return url.ToString();
         }
 
