@@ -30,7 +30,7 @@ namespace MiraLor.ShareFiles
             var tempFilePath = GetOrCreateTempPath();
             var filePath = await cloudFileDownloader.DownloadAndGetPath(tempFilePath, user, fileId, fileName);
 
-            await ShareDocumentViaEmail(filePath);
+            await ShareZipedDocumentViaEmail(filePath);
         }
 
         public async Task ShareDriveFile(User? user, FileId fileId, string fileName)
@@ -46,7 +46,7 @@ namespace MiraLor.ShareFiles
             var tempFilePath = GetOrCreateTempPath();
             var filePath = await cloudFileDownloader.DownloadAndGetPath(tempFilePath, null, fileId, fileName);
 
-            await ShareDocumentViaEmail(filePath);
+            await ShareZipedDocumentViaEmail(filePath);
         }
 
         /// <summary>
@@ -87,6 +87,7 @@ namespace MiraLor.ShareFiles
                 .ExecuteAsync(async () =>
                     {
                         var before = new FileInfo(sourceFile);
+                        before.Refresh();
                         await CopyFileAsync(sourceFile, destinationFile, token);
 
                         var after = new FileInfo(sourceFile);
