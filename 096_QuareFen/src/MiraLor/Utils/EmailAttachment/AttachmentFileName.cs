@@ -23,7 +23,7 @@ namespace MiraLor.Utils.EmailAttachment
             {
                 // Each call creates a fresh random folder, so two attachments with the same name
                 // never overwrite each other.
-                result = Path.Combine(GetTemporaryDirectory(), fileName);
+                result = Path.Combine(GetTemporaryDirectory(), Path.GetFileName(fileName));
             }
             catch { }
 
