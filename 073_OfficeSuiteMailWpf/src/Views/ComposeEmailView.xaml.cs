@@ -463,7 +463,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 
 		private async Task InsertOnlinePicture()
 		{
-			var imageResults = OnlineGallery.ShowGallery(
+			using var imageResults = OnlineGallery.ShowGallery(
 				new[] { "image/jpg", "image/jpeg", "image/png", "image/bmp" },
 				fileSystem: fileSystem,
 				owner: Window.GetWindow(this));
