@@ -37,9 +37,9 @@ namespace PowerPoint
 
         private void UpdateStylusForce(RawStylusInput rawStylusInput)
         {
-            // Only the first point of each packet is read; other points in the same packet do not
+            // Only the last point of each packet is read; other points in the same packet do not
             // change the force.
-            StylusForce = rawStylusInput.GetStylusPoints().First().PressureFactor;
+            StylusForce = rawStylusInput.GetStylusPoints().Last().PressureFactor;
         }
 
         private void ResetStylusForce() {
