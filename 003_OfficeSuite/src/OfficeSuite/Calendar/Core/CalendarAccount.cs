@@ -418,6 +418,7 @@ internal abstract class CalendarAccount : AccountBase, ICalendarAccount
             dbContext.Folders.AddedItemIds -= FolderRepository_AddedItems;
             dbContext.Folders.ModifiedItemIds -= Folders_ModifiedItemIds;
             dbContext.Folders.RemovedItems -= FolderRepository_RemovedItems;
+            dbContext.WriteLockReleased -= DbContext_WriteLockReleased;
             alarmScheduler.AlarmsTriggered -= AlarmScheduler_AlarmsTriggered;
             alarmScheduler.AlarmsUpdated -= AlarmScheduler_AlarmsUpdated;
             alarmScheduler.AlarmsRemoved -= AlarmScheduler_AlarmsRemoved;
