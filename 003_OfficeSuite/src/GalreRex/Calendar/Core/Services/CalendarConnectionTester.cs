@@ -81,8 +81,6 @@ internal class CalendarConnectionTester : ICalendarConnectionTester
         {
             logger.LogInfo($"{nameof(CalendarConnectionTester)}.{nameof(TestConnection)} failed: {ex.Message}");
             result.Error = ex.Message;
-            // No status code is available here, so the message text is stored in its place.
-            result.StatusCode = ex.Message;
         }
 
         return result;
