@@ -27,7 +27,7 @@ internal class CalendarAddressService : ICalendarAddressService
         string baseUri = accountSettingsService.GetValue<string>(CalendarAccountSettingsDefinitions.CalendarServerAddress);
 
         Uri calendarHome = new Uri(baseUri);
-        if (resourceRelativeUri.StartsWith(calendarHome.LocalPath))
+        if (resourceRelativeUri.StartsWith(calendarHome.AbsolutePath))
         {
             return new UriBuilder(baseUri) { Path = resourceRelativeUri }.Uri;
         }
