@@ -63,8 +63,9 @@ namespace OfficeSuite.Mail.Core.Services
             {
                 // Positions the reader on the root element so the loop walks its descendants.
                 reader.MoveToContent();
+                reader.Read();
 
-                while (reader.Read())
+                while (!reader.EOF)
                 {
                     if (reader.NodeType == XmlNodeType.Element && reader.Name == "AutoSetupAccount")
                     {
@@ -86,6 +87,10 @@ namespace OfficeSuite.Mail.Core.Services
                             }
                         }
                     }
+                    else
+                    {
+                        reader.Read();
+                    }
                 }
             }
         }
@@ -96,13 +101,18 @@ namespace OfficeSuite.Mail.Core.Services
             using (var reader = XmlReader.Create(new StringReader(resourceProvider.GetString("MailHostsData"))))
             {
                 reader.MoveToContent();
+                reader.Read();
 
-                while (reader.Read())
+                while (!reader.EOF)
                 {
                     if (reader.NodeType == XmlNodeType.Element && reader.Name == "AutoSetupAccount")
                     {
                         var element = XNode.ReadFrom(reader) as XElement;
                         result.Add(new EmailHostDataXml(element, "host"));
+                    }
+                    else
+                    {
+                        reader.Read();
                     }
                 }
             }
