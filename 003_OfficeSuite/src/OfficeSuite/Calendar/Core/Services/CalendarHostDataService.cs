@@ -29,10 +29,11 @@ public class CalendarHostDataService : ICalendarHostDataService
 		using (XmlReader reader = XmlReader.Create(new StringReader(resourceProvider.GetString("MailHostsData"))))
 		{
 			reader.MoveToContent();
-			while (reader.Read())
+			reader.Read();
+			while (!reader.EOF)
 			{
-				// XNode.ReadFrom advances the reader past the element, so the following Read moves
-				// on to the next sibling rather than descending into it.
+				// XNode.ReadFrom advances the reader past the element onto the next sibling, so
+				// only other nodes need a Read to move on.
 				if (reader.NodeType == XmlNodeType.Element && reader.Name == "AutoSetupAccount" && XNode.ReadFrom(reader) is XElement xelement)
 				{
 					XAttribute xattribute = xelement.Attribute("autoSetupDomainPattern");
@@ -43,6 +44,10 @@ public class CalendarHostDataService : ICalendarHostDataService
 							yield return new CalendarHostDataXml(xelement);
 						}
 					}
+				}
+				else
+				{
+					reader.Read();
 				}
 			}
 		}
