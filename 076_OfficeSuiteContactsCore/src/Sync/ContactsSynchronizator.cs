@@ -48,6 +48,10 @@ public class ContactsSynchronizator : ISynchronizator
             // over them.
             await this.commandExecutor.SyncClientToServerAsync(cancellationToken);
             await this.commandExecutor.SyncServerToClientAsync(ExecutionPriority.Background, cancellationToken);
+            if (cancellationToken.IsCancellationRequested)
+            {
+                return;
+            }
 
             // The stored default counts as no earlier sync, so listeners get null rather than the
             // default value.
