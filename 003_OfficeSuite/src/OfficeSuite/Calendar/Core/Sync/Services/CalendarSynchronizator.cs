@@ -43,6 +43,10 @@ namespace OfficeSuite.Calendar.Core.Sync.Services
                 // reflects them.
                 await commandExecutor.SyncClientToServerAsync(cancellationToken: cancellationToken);
                 await commandExecutor.SyncServerToClientAsync(executionPriority: ExecutionPriority.Foreground, cancellationToken);
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    return;
+                }
 
                 // Read before it is overwritten, so subscribers get both the previous and the new
                 // sync time.
