@@ -56,6 +56,10 @@ namespace OfficeSuite.Calendar.Core.CalDav
                 // state after this device's edits.
                 await this.commandExecutor.SyncClientToServerAsync(cancellationToken);
                 await this.commandExecutor.SyncServerToClientAsync(ExecutionPriority.HighPriority, cancellationToken);
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    return;
+                }
 
                 // The stored setting holds its default value until the first sync; that default is
                 // turned into null so listeners can tell a first sync apart.
