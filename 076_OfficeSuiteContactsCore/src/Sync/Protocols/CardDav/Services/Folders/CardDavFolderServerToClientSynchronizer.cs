@@ -89,12 +89,12 @@ internal class CardDavFolderServerToClientSynchronizer : IFolderServerToClientSy
 				cancellationToken.ThrowIfCancellationRequested();
 				// Fetches the changed contacts in batches of 100. Each batch is given its start
 				// index and size, and the final batch can be smaller than 100.
-				await new Batch(100, contactsToRequest.Count).ExecuteBatchAsync(async delegate(int startIndex, int batchSize)
+				const int maxBatchSize = 100;
+				await new Batch(maxBatchSize, contactsToRequest.Count).ExecuteBatchAsync(async delegate(int startIndex, int batchSize)
 				{
 					IEnumerable<string> enumerable = contactsToRequest.Skip(startIndex).Take(batchSize);
-					// The total is integer division, so it can be lower than the batch number.
-					// With 250 contacts it logs 1/2, 2/2, 3/2.
-					logger.LogInfo($"Synchronizing batch of contacts: {startIndex / batchSize + 1}/{contactsToRequest.Count / batchSize}");
+					// The total is rounded up, so 250 contacts log 1/3, 2/3, 3/3.
+					logger.LogInfo($"Synchronizing batch of contacts: {startIndex / maxBatchSize + 1}/{(contactsToRequest.Count + maxBatchSize - 1) / maxBatchSize}");
 					IEnumerable<ContactData> enumerable2 = await requestExecutor.ExecuteAsync(new ContactDataRequest(new Uri(baseUri, contactsFolder.RemoteId), enumerable), cancellationToken);
 					foreach (ContactData item in enumerable2.Where((ContactData e) => e.AddressData != null))
 					{
