@@ -87,8 +87,18 @@ namespace TextEditing
         {
         }
 
+        /// <summary>The view model whose events the editor follows, so that they are let go when another one is set.</summary>
+        private TextEditorViewModel attachedViewModel;
+
         protected virtual void EditorViewModelChanged()
         {
+            if (attachedViewModel != null)
+            {
+                attachedViewModel.TextSelectionChanged -= EditorViewModel_Changed;
+                attachedViewModel.TextUnselected -= EditorViewModel_Changed;
+                attachedViewModel.ShapeChanged -= EditorViewModel_Changed;
+            }
+            attachedViewModel = EditorViewModel;
             TextCursor.TextEditor = EditorViewModel;
             if (EditorViewModel != null)
             {
@@ -97,12 +107,14 @@ namespace TextEditing
                     new Binding(nameof(TextEditorViewModel.IMETextSelection)) { Source = EditorViewModel, Mode = BindingMode.TwoWay });
                 TextCursor.SetBinding(IMECursor.DisableSelectionChangesProperty,
                     new Binding(nameof(TextEditorViewModel.DisableSelectionChanges)) { Source = EditorViewModel });
-                EditorViewModel.TextSelectionChanged += (s, e) => UpdateTextCursor();
-                EditorViewModel.TextUnselected += (s, e) => UpdateTextCursor();
-                EditorViewModel.ShapeChanged += (s, e) => UpdateTextCursor();
+                EditorViewModel.TextSelectionChanged += EditorViewModel_Changed;
+                EditorViewModel.TextUnselected += EditorViewModel_Changed;
+                EditorViewModel.ShapeChanged += EditorViewModel_Changed;
             }
             UpdateTextCursor();
         }
+
+        private void EditorViewModel_Changed(object sender, EventArgs e) => UpdateTextCursor();
 
         /// <summary>A text command (copy): it runs only where CanExecuteTextCommand allows.</summary>
         protected void AddTextCommandBinding(ICommand command, ExecutedRoutedEventHandler executed, CanExecuteRoutedEventHandler canExecute)
