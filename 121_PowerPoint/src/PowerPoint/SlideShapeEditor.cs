@@ -68,16 +68,24 @@ namespace PowerPoint
                 DrawCrop(RenderSize, new Rect(SlideSize));
         }
 
+        /// <summary>The view model whose events the editor follows, so that they are let go when another one is set.</summary>
+        private ShapeEditorViewModel attachedViewModel;
+
         /// <summary>The text cursor takes the keyboard whenever the edited text's selection changes (the editing starts, a click in the text).</summary>
         protected override void EditorViewModelChanged()
         {
             base.EditorViewModelChanged();
+            if (attachedViewModel != null)
+                attachedViewModel.TextSelectionChanged -= ViewModel_TextSelectionChanged;
+            attachedViewModel = EditorViewModel;
             if (EditorViewModel != null)
-                EditorViewModel.TextSelectionChanged += (s, e) =>
-                {
-                    if (EditorViewModel?.IsEditingText == true)
-                        TextCursor.Focus();
-                };
+                EditorViewModel.TextSelectionChanged += ViewModel_TextSelectionChanged;
+        }
+
+        private void ViewModel_TextSelectionChanged(object sender, EventArgs e)
+        {
+            if (EditorViewModel?.IsEditingText == true)
+                TextCursor.Focus();
         }
 
         /// <summary>
