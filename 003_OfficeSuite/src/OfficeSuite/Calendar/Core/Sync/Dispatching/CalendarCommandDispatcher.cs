@@ -71,7 +71,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Dispatching
 			// drive ChangeState.
 			this.stateChangedObservable = stateChangedObservable;
 			this.accountSettingsService = accountSettingsService;
-			this.stateChangedObservable.Subscribe(this.OnStateChanged);
+			this.subscriptions.Add(this.stateChangedObservable.Subscribe(this.OnStateChanged));
 			this.connectionTester = connectionTester;
 			this.eventSynchronizationCompletedObservable = eventSynchronizationCompletedObservable;
 			this.cancelInvitationCreatedObservable = cancelInvitationCreatedObservable;
@@ -340,6 +340,7 @@ namespace OfficeSuite.Calendar.Core.Sync.Dispatching
 		protected override void OnActivation()
 		{
 			// The subscriptions are collected so OnDeactivation can dispose them all in one call.
+			this.subscriptions.Clear();
 			this.subscriptions.Add(this.stateChangedObservable.Subscribe(this.OnStateChanged));
 			this.subscriptions.Add(this.eventSynchronizationCompletedObservable.Subscribe(this.OnEventSynchronizationCompleted));
 			this.subscriptions.Add(this.cancelInvitationCreatedObservable.Subscribe(this.OnCancelInvitationCreated));
