@@ -208,14 +208,15 @@ namespace OfficeSuite.Contacts.Core.Sync.CommandHandlers.CardDav.Contacts.Base
                 // Entries that are null or lack address data count as an empty answer. The first
                 // usable entry wins.
                 result = (await RequestExecutor.ExecuteAsync(contactDataRequest, shutdownToken)).FirstOrDefault(d => d?.AddressData != null);
-                // Stops on the last attempt so the counter never passes the maximum. There is no
-                // delay between attempts.
+                // Stops on the last attempt so the counter never passes the maximum. Attempts are
+                // spaced by a growing delay.
                 if (numRetries == SyncFromServerMaxRetries || result != null)
                 {
                     break;
                 }
                 numRetries++;
                 Logger.Log(LogType.Error, "Contacts server did not return any data. Retrying...");
+                await Task.Delay(TimeSpan.FromSeconds(numRetries - 1), shutdownToken);
             }
             // Null when every attempt came back empty.
             return result;
