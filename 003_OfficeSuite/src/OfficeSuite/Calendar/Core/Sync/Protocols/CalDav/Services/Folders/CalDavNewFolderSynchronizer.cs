@@ -68,9 +68,9 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
             {
                 if (parentFolder != null && parentFolder.RemoteId is not null)
                 {
-                    // Only a cancel, an interrupted connection or an unexpected error before the
-                    // server creates the calendar sets this false; success, a failed result and a
-                    // forbidden reply all clear NeedSendToServer in the finally block.
+                    // Only a cancel, an interrupted connection, a failed result or an unexpected
+                    // error before the server creates the calendar sets this false; success and a
+                    // forbidden reply clear NeedSendToServer in the finally block.
                     var clearSendFlag = true;
                     var calendarCreated = false;
                     // A fresh GUID names the new collection, so each attempt asks for a distinct
@@ -86,10 +86,14 @@ namespace OfficeSuite.Calendar.Core.Sync.Protocols.CalDav.Services.Folders
                         if (result.Succeeded)
                         {
                             // RemoteId is set only when the server reports success; a failed
-                            // result leaves it unset but still clears the send flag.
+                            // result leaves it unset and keeps the send flag.
                             calendarFolder.RemoteId = newCalendarUri.AbsolutePath;
                             calendarCreated = true;
                             await UpdateCalendarWithServerData(calendarFolder, newCalendarUri, cancellationToken);
+                        }
+                        else
+                        {
+                            clearSendFlag = false;
                         }
 
                         // Runs even when creation did not succeed, since the default calendar is
