@@ -74,15 +74,16 @@ namespace OfficeSuite.Organizer.Exchange.Contacts.Services.Folders
                     logger.LogError($"DeleteFolderCommand: Remote folder with name '{cacheFolder.RemoteId}' failed to delete. Exception:");
                     logger.LogServiceResponseException(ex);
                     telemetry.SendServiceResponseException(ex, nameof(DeleteFolder));
+                    return;
                 }
                 catch (Exception ex)
                 {
                     logger.LogError($"DeleteFolderCommand: Remote folder with name '{cacheFolder.RemoteId}' failed to delete. Exception:", ex);
                     telemetry.SendException(ex, false);
+                    return;
                 }
 
-                // Runs after the catches as well, so this line is also written when the delete
-                // failed and was logged above.
+                // Runs only after a successful delete, since the catches above return.
                 logger.LogInfo($"DeleteFolderCommand: Deleted remote folder '{cacheFolder.Name}', UniqueId '{remoteFolder.Id.UniqueId}'");
             }
             else
