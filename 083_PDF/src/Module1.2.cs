@@ -28,7 +28,7 @@ internal partial class Module1
 	internal static unsafe WeakNameEntry* ReadPointer(HandleUf.ConstNodeIterator* pointer) => *(WeakNameEntry**)pointer;
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ArePointersEqual(HandleUf.ConstNodeIterator* pointer, HandleUf.ConstNodeIterator* it) => *(long*)pointer != *(long*)it;
+	internal static unsafe bool ArePointersEqual(HandleUf.ConstNodeIterator* pointer, HandleUf.ConstNodeIterator* it) => *(long*)pointer == *(long*)it;
 
 	/// <summary>
 	/// Iterators are a single 64-bit node address. Copying that value makes both iterators refer to
@@ -181,7 +181,7 @@ internal partial class Module1
 	internal static unsafe CPdfObjectIdentifier* ReadIdentifierPointer(HandleFz.ConstNodeIterator* pointer) => *(CPdfObjectIdentifier**)pointer;
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool AreIteratorsEqual(HandleFz.ConstNodeIterator* pointer, HandleFz.ConstNodeIterator* it) => *(long*)pointer != *(long*)it;
+	internal static unsafe bool AreIteratorsEqual(HandleFz.ConstNodeIterator* pointer, HandleFz.ConstNodeIterator* it) => *(long*)pointer == *(long*)it;
 
 	internal static unsafe HandleFz.ConstNodeIterator* CopyIterator(HandleFz.NodeIterator* source, HandleFz.ConstNodeIterator* target)
 	{
