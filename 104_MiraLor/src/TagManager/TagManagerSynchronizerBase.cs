@@ -55,8 +55,11 @@ public abstract class TagManagerSynchronizerBase : ITagManagerSynchronizer, IDis
             isStarted = true;
             await InitialSync();
             // The first check runs only after the initial sync has been awaited, so the two cannot
-            // overlap.
-            StartTimer(timerIntervalMs);
+            // overlap. A Stop during the initial sync leaves no timer started.
+            if (isStarted)
+            {
+                StartTimer(timerIntervalMs);
+            }
         }
     }
 
