@@ -16,6 +16,10 @@ namespace AutoUpdate.TagManager
 
 		private Timer syncTimer;
 
+		private readonly object timerLock = new object();
+
+		private bool stopped;
+
 		protected readonly ApplicationMode applicationMode;
 
 		protected readonly ITagManagerSynchronizationInfo tagManagerSynchronizationInfo;
@@ -40,7 +44,8 @@ namespace AutoUpdate.TagManager
 		public void Start()
 		{
 			// The continuation runs whether the first sync succeeds or faults, so the timer starts
-			// either way.
+			// either way, unless Stop was called before the sync finished.
+			stopped = false;
 			SyncVariablesAsync().ContinueWith(delegate
 			{
 				StartTimer(timerIntervalMs);
@@ -49,19 +54,30 @@ namespace AutoUpdate.TagManager
 
 		public void Stop()
 		{
-			syncTimer?.Stop();
-			syncTimer?.Dispose();
+			lock (timerLock)
+			{
+				stopped = true;
+				syncTimer?.Stop();
+				syncTimer?.Dispose();
+			}
 		}
 
 		private void StartTimer(double syncIntervalMs)
 		{
 			// AutoReset keeps the timer firing on every interval until Stop disposes it.
-			syncTimer = new Timer(syncIntervalMs)
+			lock (timerLock)
 			{
-				AutoReset = true
-			};
-			syncTimer.Elapsed += SyncTimer_Elapsed;
-			syncTimer.Start();
+				if (stopped)
+				{
+					return;
+				}
+				syncTimer = new Timer(syncIntervalMs)
+				{
+					AutoReset = true
+				};
+				syncTimer.Elapsed += SyncTimer_Elapsed;
+				syncTimer.Start();
+			}
 		}
 
 		private void SyncTimer_Elapsed(object sender, ElapsedEventArgs e)
