@@ -152,6 +152,10 @@ public class OpenDialogViewModel : DialogAware
         {
             OpenLocalFile(filePath);
         }
+        else
+        {
+            IsVisible = true;
+        }
     }
 
     private async void OpenLocalFile(string filePath)
