@@ -17,10 +17,9 @@ namespace PDFViewerApp.Views.FileMenu
   public partial class FileMenuView
   {
     /// <summary>
-    /// Static, so the most recently built view makes this the model that every FileMenuView
-    /// instance's commands and calls reach.
+    /// Per instance, so each FileMenuView drives the view model it is bound to.
     /// </summary>
-    private static FileMenuWindowViewModel _fileMenuWindowViewModel;
+    private FileMenuWindowViewModel _fileMenuWindowViewModel;
 
     public FileMenuView()
     {
