@@ -22,10 +22,9 @@ namespace PDFViewerApp.Views.FileMenu;
 public partial class FileMenuView : UserControl
 {
     /// <summary>
-    /// Static: each new FileMenuView overwrites it, so members of every instance act on the view
-    /// model created last.
+    /// Per instance, so each FileMenuView drives the view model it is bound to.
     /// </summary>
-    private static FileMenuWindowViewModel _fileMenuWindowViewModel;
+    private FileMenuWindowViewModel _fileMenuWindowViewModel;
 
     public FileMenuView()
     {
