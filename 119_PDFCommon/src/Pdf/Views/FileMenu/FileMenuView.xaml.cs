@@ -40,10 +40,9 @@ namespace Pdf.Views.FileMenu
         #region Properties
 
         /// <summary>
-        /// Static, so SelectFileMenu always acts on the view model of the most recently constructed
-        /// view.
+        /// Per instance, so SelectFileMenu acts on the view model this view is bound to.
         /// </summary>
-        private static FileMenuWindowViewModel _fileMenuWindowViewModel;  
+        private FileMenuWindowViewModel _fileMenuWindowViewModel;  
 
         #endregion
 
