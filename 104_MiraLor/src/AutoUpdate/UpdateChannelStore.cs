@@ -43,9 +43,12 @@ public class UpdateChannelStore : IUpdateChannelStore, IUpdateChannel
 
     public void SetUpdateChannel(UpdateChannel updateChannel)
     {
-        // The write result is ignored, so the beta flag and broadcast still go out if the write
-        // fails.
-        installDataRegistries.TryWriteUpdateChannel(updateChannel);
+        // A failed write leaves the beta flag and other processes as they are.
+        if (!installDataRegistries.TryWriteUpdateChannel(updateChannel))
+        {
+            return;
+        }
+
         tagManagerSetup.UpdateIsBetaUser(updateChannel.IsBetaChannel());
         updateChannelBroadcaster.Send(UpdateChannelChangedMessage, true);
     }
