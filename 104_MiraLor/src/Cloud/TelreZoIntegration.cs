@@ -89,9 +89,9 @@ internal class TelreZoIntegration : ITelreZoIntegration
             return new Result<ProfileResponce>(false, null);
         }
         
-        // Plain prefix comparison using the current culture; a sibling folder whose name starts
-        // with the sync root also matches.
-        if (filePath.StartsWith(profileResponce.Response.SyncRoot))
+        // Ordinal, case-insensitive prefix match on the sync root that must end at a folder
+        // boundary.
+        if (IsUnderRoot(profileResponce.Response.SyncRoot, filePath))
         {
             return profileResponce;
         }
@@ -154,7 +154,7 @@ internal class TelreZoIntegration : ITelreZoIntegration
     public bool TryAddOrUpdateAutoSaveSession(string syncRoot, string filePath, string checksum)
     {
         // Files outside the sync root are not recorded and return false.
-        if (filePath.StartsWith(syncRoot))
+        if (IsUnderRoot(syncRoot, filePath))
         {
             // The identifier is the path relative to the sync root without leading separators,
             // e.g. root C:\Sync and file C:\Sync\a\b.docx give a\b.docx.
@@ -165,6 +165,17 @@ internal class TelreZoIntegration : ITelreZoIntegration
         }
 
         return false;
+    }
+
+    private static bool IsUnderRoot(string root, string path)
+    {
+        if (!path.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+            return false;
+        return path.Length == root.Length
+            || root.EndsWith(Path.DirectorySeparatorChar.ToString())
+            || root.EndsWith(Path.AltDirectorySeparatorChar.ToString())
+            || path[root.Length] == Path.DirectorySeparatorChar
+            || path[root.Length] == Path.AltDirectorySeparatorChar;
     }
 
     private static TelreZoInfo GetTelreZoInfo(string path)
@@ -230,9 +241,13 @@ internal class TelreZoIntegration : ITelreZoIntegration
             UseShellExecute = true,
         };
 
-        var process = System.Diagnostics.Process.Start(startInfo);
-
-        // Lets the started client bring its own window to the foreground.
-        NativeWrappers.User.User32.AllowSetForegroundWindow(process.Id);
+        using (var process = System.Diagnostics.Process.Start(startInfo))
+        {
+            // Lets the started client bring its own window to the foreground.
+            if (process != null)
+            {
+                NativeWrappers.User.User32.AllowSetForegroundWindow(process.Id);
+            }
+        }
     }
 }
