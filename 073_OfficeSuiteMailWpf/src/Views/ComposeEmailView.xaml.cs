@@ -321,8 +321,14 @@ namespace OfficeSuite.Mail.Wpf.Views
 
 			if (parentWindow != null)
 			{
+				parentWindow.WindowClosing -= Window_WindowClosing;
+				parentWindow.Closed -= Window_Closed;
 				parentWindow.WindowClosing += Window_WindowClosing;
 				parentWindow.Closed += Window_Closed;
+			}
+			else
+			{
+				return;
 			}
 
 			IComposeWindowCommands commands = parentWindow.GetComposeWindowCommands();
@@ -457,7 +463,7 @@ namespace OfficeSuite.Mail.Wpf.Views
 
 		private async Task InsertOnlinePicture()
 		{
-			var imageResults = OnlineGallery.ShowGallery(
+			using var imageResults = OnlineGallery.ShowGallery(
 				new[] { "image/jpg", "image/jpeg", "image/png", "image/bmp" },
 				fileSystem: fileSystem,
 				owner: Window.GetWindow(this));

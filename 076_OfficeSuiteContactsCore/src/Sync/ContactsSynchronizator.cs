@@ -48,6 +48,10 @@ public class ContactsSynchronizator : ISynchronizator
             // over them.
             await this.commandExecutor.SyncClientToServerAsync(cancellationToken);
             await this.commandExecutor.SyncServerToClientAsync(ExecutionPriority.Background, cancellationToken);
+            if (cancellationToken.IsCancellationRequested)
+            {
+                return;
+            }
 
             // The stored default counts as no earlier sync, so listeners get null rather than the
             // default value.
@@ -69,9 +73,10 @@ public class ContactsSynchronizator : ISynchronizator
                     SyncDateUtc = syncDateUtc,
                 });
         }
-        catch (AggregateException)
+        catch (AggregateException exception)
         {
-            // Do not react to aggregate exceptions
+            // Aggregate exceptions are logged like any other error
+            logger.LogError(exception);
         }
         catch (Exception exception)
         {
