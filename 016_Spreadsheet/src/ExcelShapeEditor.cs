@@ -305,21 +305,23 @@ namespace Spreadsheet {
             Draw();
         }
 
-        /// <summary>The view model whose events the editor follows, so that they are let go when another one is set.</summary>
-        private ShapeEditorViewModel attachedViewModel;
+        /// <summary>
+        /// The view model whose events the editor follows, so that they are let go when another one is set.
+        /// </summary>
+        private ShapeEditorViewModel _attachedViewModel;
 
         protected override void EditorViewModelChanged() {
             base.EditorViewModelChanged();
-            if (attachedViewModel != null) {
-                attachedViewModel.TextSelected -= OnTextSelected;
-                attachedViewModel.TextSelectionChanged -= ViewModel_TextSelectionChanged;
+            if (_attachedViewModel != null) {
+                _attachedViewModel.TextSelected -= OnTextSelected;
+                _attachedViewModel.TextSelectionChanged -= OnTextSelectionChanged;
             }
-            attachedViewModel = EditorViewModel;
+            _attachedViewModel = EditorViewModel;
             // The handler is attached to each new view model so that Select All in text redraws
             // the editor.
             if (EditorViewModel != null) {
                 EditorViewModel.TextSelected += OnTextSelected;
-                EditorViewModel.TextSelectionChanged += ViewModel_TextSelectionChanged;
+                EditorViewModel.TextSelectionChanged += OnTextSelectionChanged;
             }
         }
 
@@ -327,7 +329,7 @@ namespace Spreadsheet {
         /// The text cursor takes the keyboard when the text's editing starts (a click, typing on a text box,
         /// Edit Object) and wherever its cursor moves, so the typing goes into the object's text.
         /// </summary>
-        private void ViewModel_TextSelectionChanged(object sender, EventArgs e) {
+        private void OnTextSelectionChanged(object sender, EventArgs e) {
             if (EditorViewModel?.IsEditingText == true)
                 TextCursor.Focus();
         }

@@ -134,8 +134,7 @@ namespace QuareFen.Net
                 {
                     if (result.Error != null)
                     {
-                        return ResumableUploadResult.Failed(ResumableUploadOutcome.Transient, offset, result.Error ??
-                                                            "The upload stopped making progress.");
+                        return ResumableUploadResult.Failed(ResumableUploadOutcome.Transient, offset, result.Error);
                     }
                     round++;
                     continue;

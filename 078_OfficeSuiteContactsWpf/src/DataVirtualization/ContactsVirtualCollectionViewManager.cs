@@ -537,8 +537,9 @@ namespace OfficeSuite.Contacts.Wpf.DataVirtualization
         }
 
         /// <summary>
-        /// The same index rule applies: a group-typed id needs SearchQueries[1] to exist. The ids
-        /// are split by Type so that each half is checked with its own query and id factory.
+        /// The same index rule applies: group-typed ids are checked only when SearchQueries[1]
+        /// exists. The ids are split by Type so that each half is checked with its own query and id
+        /// factory.
         /// </summary>
         protected override IEnumerable<ListItemId> SatisfiesSearch(IAccount account, IReadOnlyList<ListItemId> itemIds, ListQueryOptions options)
         {

@@ -20,22 +20,20 @@ public static class ResXFileRefUtil
         Directory.SetCurrentDirectory(resourcesPath);
         try
         {
-
-        using (var resxFile = new System.Resources.ResXResourceReader(resxFilePath) { UseResXDataNodes = true })
-        {
-            var pathAsResource = resxFile.Cast<DictionaryEntry>().ToList().Where(r => r.Key.ToString() == resourceKey).FirstOrDefault();
-            // Missing keys give a default entry whose value is null, so the result is null.
-            pathResult = pathAsResource.Value?.ToString();
-            if (pathAsResource.Value is System.Resources.ResXDataNode resxData)
+            using (var resxFile = new System.Resources.ResXResourceReader(resxFilePath) { UseResXDataNodes = true })
             {
-                // File-reference entries resolve to a full path beside the resx; other entries
-                // return their string value.
-                pathResult = resxData.FileRef != null
-                    ? Path.Combine(resourcesPath, resxData.FileRef.FileName)
-                    : resxData.GetValue((System.ComponentModel.Design.ITypeResolutionService)null)?.ToString();
+                var pathAsResource = resxFile.Cast<DictionaryEntry>().ToList().Where(r => r.Key.ToString() == resourceKey).FirstOrDefault();
+                // Missing keys give a default entry whose value is null, so the result is null.
+                pathResult = pathAsResource.Value?.ToString();
+                if (pathAsResource.Value is System.Resources.ResXDataNode resxData)
+                {
+                    // File-reference entries resolve to a full path beside the resx; other entries
+                    // return their string value.
+                    pathResult = resxData.FileRef != null
+                        ? Path.Combine(resourcesPath, resxData.FileRef.FileName)
+                        : resxData.GetValue((System.ComponentModel.Design.ITypeResolutionService)null)?.ToString();
+                }
             }
-        }
-
         }
         finally
         {

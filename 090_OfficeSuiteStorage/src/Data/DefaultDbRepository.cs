@@ -32,8 +32,7 @@ namespace OfficeSuite.Storage.Data
             using (var sqlCommand = new SelectQueryTranslator(EntityMapProvider, tableName).Translate(query))
             {
                 entity = FirstOrDefaultInternal(sqlCommand);
-                // A missing row comes back as default from FirstOrDefaultInternal, so a default result
-                // is checked against the rows. It is turned into
+                // A default result is checked against the rows, and a missing row is turned into
                 // the same exception LINQ First throws on an empty sequence.
                 if (EqualityComparer<TEntity>.Default.Equals(entity, default) && !ExecuteSqlQuery(sqlCommand).Any())
                 {

@@ -170,8 +170,8 @@ namespace PDFEditorApp.Controls
         {
             if (d is WebCartControl webView2)
             {
-                // The ScrollViewer is looked up only when the property changes; if none is found
-                // then, nothing is attached.
+                // The ScrollViewer is looked up when the property changes and again on Loaded; if
+                // none is found then, nothing is attached.
                 var scrollViewer = webView2.FindParent<ScrollViewer>(false);
 
                 if (scrollViewer != null)

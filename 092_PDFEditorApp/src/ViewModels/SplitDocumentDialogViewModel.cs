@@ -245,7 +245,7 @@ namespace PDFEditorApp.ViewModels
         {
             var ranges = new List<PageRange>();
 
-            // Indexes are 0-based page starts, sorted into page order first. Each range ends on the page just
+            // Indexes are 0-based page starts, sorted first. Each range ends on the page just
             // before the next start, except the last one, which ends on the final page itself. For
             // [0,4,9] the ranges are 1-4 and 5-10.
             pageIndexes.Sort();

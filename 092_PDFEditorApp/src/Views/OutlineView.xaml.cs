@@ -99,13 +99,13 @@ namespace PDFEditorApp.Views
         {
             OutlineView view = d as OutlineView;
             PDF.Outline newOutline = e.NewValue as PDF.Outline;
-
-            // Root view models have no parent. A null outline leaves ItemsSource null, which is
-            // what IsEmpty reports.
             if (e.OldValue is PDF.Outline oldOutline)
             {
                 oldOutline.CollectionChanged -= view.OutlineCollectionChanged;
             }
+
+            // Root view models have no parent. A null outline leaves ItemsSource null, which is
+            // what IsEmpty reports.
             view.rootItems = null;
             if (newOutline != null)
             {

@@ -170,7 +170,10 @@ internal class TelreZoIntegration : ITelreZoIntegration
     private static bool IsUnderRoot(string root, string path)
     {
         if (!path.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+        {
             return false;
+        }
+
         return path.Length == root.Length
             || root.EndsWith(Path.DirectorySeparatorChar.ToString())
             || root.EndsWith(Path.AltDirectorySeparatorChar.ToString())

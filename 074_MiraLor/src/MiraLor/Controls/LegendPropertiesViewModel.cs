@@ -57,7 +57,7 @@ namespace MiraLor.Controls
                 if (value != CanLegendOverlap && _model.chartEditor() != null)
                 {
                     ChartAnalytics.LogAction("EditLegend", _model.chartEditor().getChartType());
-                    _model.changeChart(() => { _model.chartEditor()?.setLegendOverlay(!value); });
+                    _model.changeChart(() => { _model.chartEditor().setLegendOverlay(!value); });
                     RaisePropertyChanged("CanLegendOverlap");
                 }
             }

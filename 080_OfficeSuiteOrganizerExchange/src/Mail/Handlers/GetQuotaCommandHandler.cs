@@ -10,7 +10,7 @@ namespace OfficeSuite.Organizer.Exchange.Mail.Handlers;
 
 /// <summary>
 /// Sums size and receive-quota properties over every mail folder under the message root and reports
-/// both in MB.
+/// both in KB.
 /// </summary>
 internal class GetQuotaCommandHandler(ILogger logger) : ICommandHandler<GetQuotaCommand, ExchangeCommandExecutionContext, Quota>
 {

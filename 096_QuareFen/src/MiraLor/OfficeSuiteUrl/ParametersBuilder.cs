@@ -351,8 +351,8 @@ namespace MiraLor.OfficeSuiteUrl
         }
         public void AppendTimeZoneOffset(double offset)
         {
-            // ToString uses the invariant culture, so a half-hour offset always comes out as "5.5"
-            // whatever the machine.
+            // ToString uses the invariant culture, so a fraction is always written with a dot
+            // ("5.5", never "5,5") whatever the machine.
             AppendParameter(ParamTimeZoneOffset, offset.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 

@@ -32,8 +32,8 @@ internal class CardDavNewContactSynchronizer : INewContactSynchronizer
     public async Task Synchronize(Contact contact, Folder folder, CancellationToken cancellationToken)
     {
         var toResult = await toServerSynchronizer.Synchronize(contact, cancellationToken, SyncToServerOperationType.Create);
-        // Checked before anything is recorded locally. A successful upload first stores its remote
-        // id and ETag, so a cancelled run does not upload the contact again.
+        // An unsuccessful upload is checked before anything is recorded locally. A successful one
+        // first stores its remote id and ETag, so a cancelled run does not upload the contact again.
         if (toResult.OperationResult != SyncOperationState.Success)
         {
             cancellationToken.ThrowIfCancellationRequested();

@@ -26,7 +26,9 @@ internal class CardDavUpdatedContactSynchronizer(
         // Cancellation is checked after the push returns; a successful push first stores its
         // remote id and ETag below.
         if (result.OperationResult != SyncOperationState.Success)
+        {
             cancellationToken.ThrowIfCancellationRequested();
+        }
 
         if (result.OperationResult == SyncOperationState.Success)
         {
