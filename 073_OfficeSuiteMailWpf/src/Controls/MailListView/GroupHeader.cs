@@ -23,8 +23,6 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
             set { SetValue(IsExpandedProperty, value); }
         }
 
-        private ToggleButton partToggleButton;
-
         public GroupHeader()
         {
             MouseDoubleClick += GroupHeader_MouseDoubleClick;
@@ -34,8 +32,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
         {
             base.OnApplyTemplate();
 
-            partToggleButton = GetTemplateChild("PART_ToggleButton") as ToggleButton;
-            if (partToggleButton is ToggleButton toggleButton)
+            if (GetTemplateChild("PART_ToggleButton") is ToggleButton toggleButton)
             {
                 // Swallows double-clicks on the toggle; the header still gets its own double-click,
                 // which skips clicks inside the toggle so IsExpanded is not flipped a second time.
@@ -54,7 +51,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailListView
 
         private void GroupHeader_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            if (partToggleButton != null && e.OriginalSource is System.Windows.Media.Visual source && partToggleButton.IsAncestorOf(source))
+            if (GetTemplateChild("PART_ToggleButton") is ToggleButton toggleButton && e.OriginalSource is System.Windows.Media.Visual source && toggleButton.IsAncestorOf(source))
             {
                 return;
             }
