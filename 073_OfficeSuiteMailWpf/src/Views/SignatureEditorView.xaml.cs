@@ -35,7 +35,6 @@ public partial class SignatureEditorView
     private readonly IEmojiWindowService emojiWindowService;
     private readonly IFileSystem fileSystem;
     private bool isInCodeView;
-    private bool areCommandsRegistered;
 
     public event EventHandler<EventArgs> SignatureEditorInitialized;
     public event EventHandler<EventArgs> SignatureEditorContentLoaded;
@@ -196,9 +195,9 @@ public partial class SignatureEditorView
         {
             IAccountSignatureWindowCommands windowCommands = WindowCommandsProvider.GetAccountSignatureWindowCommands(this);
 
-            if (windowCommands != null && !areCommandsRegistered)
+            if (windowCommands != null)
             {
-                areCommandsRegistered = true;
+                CompositeCommandBindings.Clear(this);
                 CompositeCommandBindings.Bind(this,
                     windowCommands.Print, () => signatureEditor.PrintCommand, signatureEditor.PrintCommand);
                 CompositeCommandBindings.Bind(this,
