@@ -47,8 +47,6 @@ namespace TextEditing
 
         private IApplicationMode applicationMode;
 
-        private ShapeEditorViewModel attachedViewModel;
-
         public ShapeEditorViewModel EditorViewModel
         {
             get { return (ShapeEditorViewModel)this.GetValue(TextEditor.EditorViewModelProperty); }
@@ -270,9 +268,10 @@ namespace TextEditing
         
         protected override void EditorViewModelChanged()
         {
+            // The base class replaces the view model it follows, so the old one is read first.
+            var old = this.attachedViewModel as ShapeEditorViewModel;
             base.EditorViewModelChanged();
 
-            var old = this.attachedViewModel;
             if (old != null)
             {
                 old.ShapeSelectionChanged -= ViewModel_ShapeSelectionChanged;
@@ -286,8 +285,6 @@ namespace TextEditing
                 old.CropEnded -= this.ViewModel_OnCropEnded;
                 old.ShapeGeometryChanged -= this.ViewModel_ShapeGeometryChanged;
             }
-
-            this.attachedViewModel = EditorViewModel;
             
             if (EditorViewModel != null)
             {

@@ -88,7 +88,7 @@ namespace TextEditing
         }
 
         /// <summary>The view model whose events the editor follows, so that they are let go when another one is set.</summary>
-        private TextEditorViewModel attachedViewModel;
+        protected TextEditorViewModel attachedViewModel;
 
         protected virtual void EditorViewModelChanged()
         {
