@@ -324,18 +324,10 @@ namespace OfficeSuite.Storage.Data
             TEntity result;
             using (var command = new SelectQueryTranslator(this.EntityMapProvider).Translate(query))
             {
-                // For value types the default is never null, so emptiness is checked on the rows.
-                if (typeof(TEntity).IsValueType)
-                {
-                    var rows = GetInternal(command).ToList();
-                    if (rows.Count == 0)
-                    {
-                        throw new InvalidOperationException("Sequence contains no elements.");
-                    }
-                    return rows[0];
-                }
                 result = FirstOrDefaultInternal(command);
-                if (result == null)
+                // A default result is checked against the rows, as DefaultDbRepository does, since
+                // a value type's default is never null.
+                if (EqualityComparer<TEntity>.Default.Equals(result, default) && !GetInternal(command).Any())
                 {
                     throw new InvalidOperationException("Sequence contains no elements.");
                 }
@@ -385,22 +377,9 @@ namespace OfficeSuite.Storage.Data
 
             using (var command = new SelectQueryTranslator(this.EntityMapProvider).Translate(query))
             {
-                // As with First, value-type results are checked on the rows themselves.
-                if (typeof(TEntity).IsValueType)
-                {
-                    var rows = GetInternal(command).ToList();
-                    if (rows.Count == 0)
-                    {
-                        throw new InvalidOperationException("Sequence contains no elements.");
-                    }
-                    if (rows.Count > 1)
-                    {
-                        throw new InvalidOperationException("Sequence contains more than one element.");
-                    }
-                    return rows[0];
-                }
                 result = SingleOrDefaultInternal(command);
-                if (result == null)
+                // As with First, a default result is checked against the rows.
+                if (EqualityComparer<TEntity>.Default.Equals(result, default) && !GetInternal(command).Any())
                 {
                     throw new InvalidOperationException("Sequence contains no elements.");
                 }
