@@ -305,18 +305,14 @@ namespace Spreadsheet {
             Draw();
         }
 
-        /// <summary>
-        /// The view model whose events the editor follows, so that they are let go when another one is set.
-        /// </summary>
-        private ShapeEditorViewModel _attachedViewModel;
-
         protected override void EditorViewModelChanged() {
+            // The base class replaces the view model it follows, so the old one is read first.
+            var old = attachedViewModel as ShapeEditorViewModel;
             base.EditorViewModelChanged();
-            if (_attachedViewModel != null) {
-                _attachedViewModel.TextSelected -= OnTextSelected;
-                _attachedViewModel.TextSelectionChanged -= OnTextSelectionChanged;
+            if (old != null) {
+                old.TextSelected -= OnTextSelected;
+                old.TextSelectionChanged -= OnTextSelectionChanged;
             }
-            _attachedViewModel = EditorViewModel;
             // The handler is attached to each new view model so that Select All in text redraws
             // the editor.
             if (EditorViewModel != null) {

@@ -68,16 +68,14 @@ namespace PowerPoint
                 DrawCrop(RenderSize, new Rect(SlideSize));
         }
 
-        /// <summary>The view model whose events the editor follows, so that they are let go when another one is set.</summary>
-        private ShapeEditorViewModel attachedViewModel;
-
         /// <summary>The text cursor takes the keyboard whenever the edited text's selection changes (the editing starts, a click in the text).</summary>
         protected override void EditorViewModelChanged()
         {
+            // The base class replaces the view model it follows, so the old one is read first.
+            var old = attachedViewModel as ShapeEditorViewModel;
             base.EditorViewModelChanged();
-            if (attachedViewModel != null)
-                attachedViewModel.TextSelectionChanged -= ViewModel_TextSelectionChanged;
-            attachedViewModel = EditorViewModel;
+            if (old != null)
+                old.TextSelectionChanged -= ViewModel_TextSelectionChanged;
             if (EditorViewModel != null)
                 EditorViewModel.TextSelectionChanged += ViewModel_TextSelectionChanged;
         }
