@@ -110,7 +110,7 @@ namespace PDFEditorApp.ViewModels
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.TraceError(ex.ToString());
-                System.Windows.MessageBox.Show(ex.Message);
+                PDFApplication.HandleError(ex, true);
             }
         }
 
