@@ -56,7 +56,7 @@ namespace QuareFen.Windows.Appx
 
             // Newest previous version first, so callers picking the first match per app id see the
             // latest record.
-            var previousPackages = packagesRegistry.Packages.Where(x => x.PackageInfo.FamilyName == registryPackageInfo.FamilyName && x.PackageInfo.Version != registryPackageInfo.Version).OrderByDescending(x => x.PackageInfo.Version);
+            var previousPackages = packagesRegistry.Packages.Where(x => x.PackageInfo.FamilyName == registryPackageInfo.FamilyName && x.PackageInfo.Version != registryPackageInfo.Version).OrderByDescending(x => System.Version.TryParse(x.PackageInfo.Version, out var parsedVersion) ? parsedVersion : new System.Version()).ThenByDescending(x => x.PackageInfo.Version);
 
             foreach (var previousPackage in previousPackages)
             {
