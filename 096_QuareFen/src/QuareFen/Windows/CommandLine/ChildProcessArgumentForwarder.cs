@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 
 namespace QuareFen.Windows.CommandLine
@@ -31,10 +32,21 @@ namespace QuareFen.Windows.CommandLine
             ArgumentNullException.ThrowIfNull(hostArguments);
 
             var result = new List<string>(hostArguments.Count);
-            foreach (var arg in hostArguments)
+            for (int i = 0; i < hostArguments.Count; i++)
             {
+                var arg = hostArguments[i];
                 if (IsHostOnly(arg))
                 {
+                    // A switch given without '=' takes the next non-switch token as its value,
+                    // as the parser does: an existing file given last stays a separate token.
+                    if (arg.IndexOf("=", StringComparison.Ordinal) < 0
+                        && i + 1 < hostArguments.Count
+                        && (i + 1 < hostArguments.Count - 1 || !File.Exists(hostArguments[i + 1]))
+                        && !hostArguments[i + 1].StartsWith("/", StringComparison.Ordinal))
+                    {
+                        i++;
+                    }
+
                     continue;
                 }
 
