@@ -14,7 +14,8 @@ public class DataPackageSharer(DataPackage dataPackage)
 
 		// Cancellation only completes the task; the handler stays attached until the sheet asks
 		// for data.
-		cancellationToken.Register(() => tcs.TrySetCanceled(cancellationToken));
+		var registration = cancellationToken.Register(() => tcs.TrySetCanceled(cancellationToken));
+		tcs.Task.ContinueWith(_ => registration.Dispose(), CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
 
 		DataTransferManager? dataTransferManager = null;
 
@@ -30,6 +31,7 @@ public class DataPackageSharer(DataPackage dataPackage)
 		}
 		catch (Exception exception)
 		{
+			RemoveHandler();
 			tcs.SetException(exception);
 		}
 
