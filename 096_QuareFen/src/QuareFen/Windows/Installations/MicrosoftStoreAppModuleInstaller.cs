@@ -32,6 +32,7 @@ namespace QuareFen.Windows.Installations
                     Log.WriteError(
                         nameof(MicrosoftStoreAppModuleInstaller),
                         $"The Store listing for module '{module}' could not be opened ({link}).");
+                    return AppAcquireResult.Failed;
                 }
             }
             catch (Exception ex)
@@ -40,10 +41,11 @@ namespace QuareFen.Windows.Installations
                     nameof(MicrosoftStoreAppModuleInstaller),
                     $"Failed to open the Store listing for module '{module}'.",
                     ex);
+                return AppAcquireResult.Failed;
             }
 
-            // Returns HandedOff even when the listing failed to open, because failures are only
-            // logged and the caller still gets a handed-off result.
+            // Returns HandedOff only when the listing was opened; failures are logged and reported
+            // to the caller as a failed result.
             return AppAcquireResult.HandedOff;
         }
 
