@@ -91,7 +91,7 @@ public class AppInstallerInstallConfigurationDataSource(ILogger logger, ITelemet
                     {
                         // The value is URL-decoded, then Base64-decoded into UTF-8 JSON, and then
                         // parsed case-insensitively into InstallConfigurationData.
-                        var decodedInstallationData = HttpUtility.UrlDecode(installationData);
+                        var decodedInstallationData = installationData;
                         var data = Encoding.UTF8.GetString(Convert.FromBase64String(decodedInstallationData));
                         logger.LogDebug($"Found uri install data: {data}");
                         // Deserializing the JSON literal null yields null, so the method returns
