@@ -100,7 +100,7 @@ public class ToastNotificationService(ILogger logger) : IToastNotificationServic
             Values =
             {
                 ["progressValue"] = progressToastNotification.ProgressValue.ToString(CultureInfo.InvariantCulture),
-                ["progressValueString"] = (progressToastNotification.ProgressValue * 100).ToString(CultureInfo.InvariantCulture) + "%",
+                ["progressValueString"] = (progressToastNotification.ProgressValue * 100).ToString("0", CultureInfo.InvariantCulture) + "%",
                 ["progressStatus"] = progressToastNotification.ProgressStatus,
             },
         };
