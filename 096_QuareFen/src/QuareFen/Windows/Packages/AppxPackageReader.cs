@@ -33,12 +33,13 @@ public class AppxPackageReader : IAppxPackageReader, IDisposable
     public ArchiveEntryHandle ReadFile(string filePath)
     {
         EnsureNotDisposed();
+        ZipArchive? archive = null;
         try
         {
             // The archive is handed on inside the returned handle, so disposing that handle is
             // left to the caller. Every failure, not-found included, surfaces as
             // InvalidOperationException.
-            var archive = new ZipArchive(stream, ZipArchiveMode.Read, leaveOpen: true);
+            archive = new ZipArchive(stream, ZipArchiveMode.Read, leaveOpen: true);
             var entry = archive.GetEntry(filePath);
 
             if (entry == null)
@@ -50,6 +51,7 @@ public class AppxPackageReader : IAppxPackageReader, IDisposable
         }
         catch (Exception e)
         {
+            archive?.Dispose();
             throw new InvalidOperationException($"Failed to read {filePath} from the package stream", e);
         }
     }
