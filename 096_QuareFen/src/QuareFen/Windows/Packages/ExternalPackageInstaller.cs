@@ -169,9 +169,9 @@ namespace QuareFen.Windows.Packages
             var filter = comInstanceProvider.CreateInstance<PackageMatchFilter>() ?? throw new InvalidOperationException("Failed to Create instance of PackageMatchFilter");
             filter.Field = PackageMatchField.Id;
             filter.Value = packageId;
-            // Prefix match, so an id that is the start of several package ids can find more than
-            // one; only the first match is installed.
-            filter.Option = PackageFieldMatchOption.StartsWithCaseInsensitive;
+            // Exact match, so an id that is the start of other package ids finds only the
+            // requested package; only the first match is installed.
+            filter.Option = PackageFieldMatchOption.EqualsCaseInsensitive;
             findPackagesOptions.Filters.Add(filter);
 
             FindPackagesResult findResult = connectResult.PackageCatalog.FindPackages(findPackagesOptions) ?? throw new InvalidOperationException("connectResult.PackageCatalog returned null");
