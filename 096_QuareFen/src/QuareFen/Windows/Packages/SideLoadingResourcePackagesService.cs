@@ -50,8 +50,8 @@ public class SideLoadingResourcePackagesService : ResourcePackagesService
     }
 
     /// <summary>
-    /// Returns true when no DeploymentResult was captured, which includes cancellation and thrown
-    /// exceptions, not only a completed registration.
+    /// Returns true when registration completed without an error or was cancelled; thrown
+    /// exceptions and failed DeploymentResults return false.
     /// </summary>
     public override bool RegisterInstalledResourcePackages(IEnumerable<string> resourceIds, CancellationToken cancellationToken)
     {
@@ -60,6 +60,7 @@ public class SideLoadingResourcePackagesService : ResourcePackagesService
         PackageManager packageManager = new PackageManager();
 
         DeploymentResult? deploymentResult = null;
+        bool registrationFailed = false;
 
         try
         {
@@ -88,20 +89,26 @@ public class SideLoadingResourcePackagesService : ResourcePackagesService
         }
         catch (System.Runtime.InteropServices.COMException comException)
         {
+            registrationFailed = true;
             logger.LogError(comException);
 
             telemetry.SendComException(comException);
         }
         catch (Exception ex)
         {
+            registrationFailed = true;
             logger.LogError(ex);
 
             telemetry.SendException(ex);
         }
         finally
         {
-            // Any non-null result is treated as a failure, even one that carries no error code.
-            if (deploymentResult == null)
+            // A result that carries an error code or error text is treated as a failure.
+            if (registrationFailed)
+            {
+                success = false;
+            }
+            else if (deploymentResult == null || (deploymentResult.ExtendedErrorCode == null && string.IsNullOrEmpty(deploymentResult.ErrorText)))
             {
                 logger.LogInfo("Package update registered successfully.");
 
