@@ -76,8 +76,9 @@ public class WebView2InstallationDetector : IWebView2InstallationDetector
             }
 
             object? pv = key.GetValue("pv");
-            // A present key with a missing or malformed "pv" counts as not installed.
-            if (pv is string versionString && Version.TryParse(versionString, out Version? parsedVersion))
+            // A present key with a missing, malformed or all-zero "pv" counts as not installed.
+            if (pv is string versionString && Version.TryParse(versionString, out Version? parsedVersion)
+                && !(parsedVersion.Major == 0 && parsedVersion.Minor == 0 && parsedVersion.Build <= 0 && parsedVersion.Revision <= 0))
             {
                 version = parsedVersion;
                 return true;
