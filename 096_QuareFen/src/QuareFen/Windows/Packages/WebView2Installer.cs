@@ -42,6 +42,7 @@ internal class WebView2Installer(ILogger logger) : IWebView2Installer
         {
             var errorMessage = $"WebView2 Runtime installation failed with exit code {exitCode}.";
             logger.LogError(errorMessage);
+            this.TryCleanupInstaller(installerPath);
             throw new InvalidOperationException(errorMessage);
         }
 
@@ -109,8 +110,8 @@ internal class WebView2Installer(ILogger logger) : IWebView2Installer
         // Wait for installation to complete.
         process.WaitForExit();
 
-        // Any nonzero exit code is treated as a failure by the caller, which then throws before
-        // cleanup runs.
+        // Any nonzero exit code is treated as a failure by the caller, which then cleans up and
+        // throws.
         return process.ExitCode;
     }
 
