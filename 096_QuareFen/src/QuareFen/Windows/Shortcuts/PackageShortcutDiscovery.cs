@@ -63,7 +63,7 @@ public sealed class PackageShortcutDiscovery : IPackageShortcutDiscovery
 
             // A .lnk matches our package if EITHER:
             //   (a) target is under our alias folder, or
-            //   (b) target is in the WindowsApps folder and contains BOTH "<packageName>_" and publisherId.
+            //   (b) target is in a WindowsApps folder whose name starts with "<packageName>_" and contains publisherId.
             string packageAliasBasePath = packageAliasFolderName;
             // The trailing underscore keeps "App" from matching a target in the folder of a
             // package such as "AppPro".
@@ -94,10 +94,10 @@ public sealed class PackageShortcutDiscovery : IPackageShortcutDiscovery
 
                 // WindowsApps filter requires all three pieces:
                 //   - starts with the WindowsApps root,
-                //   - contains the package family prefix "<packageName>_",
+                //   - the package folder name starts with the package family prefix "<packageName>_",
                 //   - contains the publisher id.
                 bool isPackageFolderMatch = target.StartsWith(windowsAppsPath, StringComparison.OrdinalIgnoreCase)
-                    && target.IndexOf(packageFolderFilter, StringComparison.OrdinalIgnoreCase) >= 0
+                    && target.Substring(windowsAppsPath.Length).TrimStart('\\', '/').StartsWith(packageFolderFilter, StringComparison.OrdinalIgnoreCase)
                     && target.IndexOf(publisherId, StringComparison.OrdinalIgnoreCase) >= 0;
 
                 bool matches = isAliasFolderPath || isPackageFolderMatch;
