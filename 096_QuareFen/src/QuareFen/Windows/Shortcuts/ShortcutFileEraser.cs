@@ -17,7 +17,7 @@ public sealed class ShortcutFileEraser : IShortcutFileEraser
     private static readonly TimeSpan PerFileRetryBudget = TimeSpan.FromSeconds(1);
     private static readonly TimeSpan RetryDelay = TimeSpan.FromMilliseconds(50);
 
-    private const int SHCNE_DELETE = 0x00000002;
+    private const int SHCNE_DELETE = 0x00000004;
     private const int SHCNE_ASSOCCHANGED = 0x08000000;
     private const uint SHCNF_PATHW = 0x00000005;
     private const uint SHCNF_IDLIST = 0x00000000;
