@@ -111,11 +111,13 @@ namespace QuareFen.Windows.Threading
         {
             var currentProcess = processRegistry.CurrentProcessRegistration;
             var message = new Message(data, currentProcess.Id, currentProcess.Type, currentProcess.Pid);
+            var registeredPids = new HashSet<long>();
             foreach (var otherProcess in processRegistry.GetProcesses())
             {
                 // This is the target's pid. It keys the client entry and suffixes the channel
                 // name.
                 long currentProcessId = otherProcess.Pid;
+                registeredPids.Add(currentProcessId);
 
                 if (receiverProcessType != BroadcastToAllProcessTypes && otherProcess.Type != receiverProcessType)
                 {
@@ -141,6 +143,13 @@ namespace QuareFen.Windows.Threading
                 }
 
                 PrepareAndSendMessage(currentProcessId, otherProcess, message);
+            }
+
+            // Entries of processes that are no longer registered are disposed and removed.
+            foreach (var pid in new List<long>(clients.Keys))
+            {
+                if (!registeredPids.Contains(pid))
+                    DisposeAndRemoveClientInfo(pid);
             }
         }
 
@@ -245,7 +254,15 @@ namespace QuareFen.Windows.Threading
                 while (await actionQueue.OutputAvailableAsync(cancellationToken))
                 {
                     var action = await actionQueue.ReceiveAsync();
-                    action?.Invoke();
+                    try
+                    {
+                        action?.Invoke();
+                    }
+                    catch (Exception ex)
+                    {
+                        // log and continue with the next queued action
+                        logger.LogError("Error occurred while executing a queued send action.", ex);
+                    }
                 }
             }
             catch (OperationCanceledException)
