@@ -28,8 +28,8 @@ public class TimerTaskService<TTimerTask> where TTimerTask: ITimerTask
 		string taskName = taskInstance.GetType().Name;
 		logger.LogInfo($"TimerTaskService<{taskName}>: Starting...");
 
-		// Loops until cancelled; cancellation inside the task or a delay is swallowed, so this
-		// check is the only exit.
+		// Loops until cancelled; cancellation by this token inside the task or a delay is
+		// swallowed, so this check is the only exit.
 		while (!cancellationToken.IsCancellationRequested)
 		{
 			bool isNetworkError = false;
@@ -48,7 +48,7 @@ public class TimerTaskService<TTimerTask> where TTimerTask: ITimerTask
 				{
 					isNetworkError = true;
 				}
-				catch (OperationCanceledException)
+				catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
 				{
 				}
 				catch (Exception ex)
