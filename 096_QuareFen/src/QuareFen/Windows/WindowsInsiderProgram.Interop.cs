@@ -22,9 +22,12 @@ internal interface IApplicationActivationManager
     /// <summary>
     /// Returns an HRESULT; the process id is valid only on success.
     /// </summary>
+    [PreserveSig]
     int ActivateApplication([In] string appUserModelId, [In] string? arguments, [In] ActivateOptions options, out uint processId);
 
+    [PreserveSig]
     int ActivateForFile([In] string appUserModelId, [In] nint pShellItemArray, [In] string verb, out uint processId);
 
+    [PreserveSig]
     int ActivateForProtocol([In] string appUserModelId, [In] nint pShellItemArray, out uint processId);
 }
