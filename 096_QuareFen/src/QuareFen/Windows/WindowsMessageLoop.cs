@@ -173,7 +173,7 @@ public class WindowsMessageLoop : IWindowsMessageLoop
     {
         this.windowProcDelegate = WindowProc;
         
-        var CLASS_NAME = "WndMsgClass";
+        var CLASS_NAME = "WndMsgClass" + Guid.NewGuid().ToString("N");
         var wc = new WNDCLASSEX
         {
             cbSize = Marshal.SizeOf(typeof(WNDCLASSEX)),
