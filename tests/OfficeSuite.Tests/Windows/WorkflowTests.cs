@@ -69,7 +69,7 @@ namespace OfficeSuite.Tests.Windows
             };
             var logger = new RecordingLogger();
 
-            await new StartupPipeline("startup", steps, logger).RunAsync(new WorkflowContext(), cancellation.Token);
+            await Assert.ThrowsAsync<OperationCanceledException>(() => new StartupPipeline("startup", steps, logger).RunAsync(new WorkflowContext(), cancellation.Token));
 
             Assert.False(secondRan);
             Assert.Contains(logger.Entries, e => e.Message.Contains("was cancelled"));

@@ -37,7 +37,7 @@ public class Workflow : IWorkflow
                 if (cancellationToken.IsCancellationRequested)
                 {
                     this.logger.LogWarn($"Workflow '{this.tag}' was cancelled. Halting execution.");
-                    break;
+                    cancellationToken.ThrowIfCancellationRequested();
                 }
 
                 IWorkflowStep step;
