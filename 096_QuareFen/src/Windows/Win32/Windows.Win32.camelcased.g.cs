@@ -266,9 +266,9 @@ namespace Windows.Win32
 				{
 					lpUserSid.DangerousRelease();
 				}
-				foreach (global::System.Runtime.InteropServices.GCHandle handle in lpStrings_gen_pinnedPointerHandle)
+				for (int i = 0; i < lpStrings.Length; i++)
 				{
-					handle.Free();
+					lpStrings_gen_pinnedPointerHandle[i].Free();
 				}
 				global::System.Buffers.ArrayPool<global::System.Runtime.InteropServices.GCHandle>.Shared.Return(lpStrings_gen_pinnedPointerHandle, clearArray: false);
 				global::System.Buffers.ArrayPool<global::Windows.Win32.Foundation.PCWSTR>.Shared.Return(lpStrings_gen_arrayFromPool, clearArray: false);
