@@ -241,9 +241,9 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
                 appendingSummaries = accountDbContext.MailMessageSummaries.Where(m => m.FolderId == cacheFolder.Id && m.Append == true).OrderBy(m => m.Id).ToList();
                 foreach (var appendItem in appendingSummaries)
                 {
-                    // The Append marker is cleared and committed before any upload. A message
-                    // whose upload fails here is therefore not picked up again by a later run.
-                    appendItem.Append = false;
+                    // The Append marker is cleared here only for messages already on the server.
+                    // The others keep it until their upload succeeds, so a later run retries them.
+                    appendItem.Append = appendItem.UniqueId == 0;
                 }
 
                 accountDbContext.MailMessageSummaries.Update(appendingSummaries);
@@ -286,6 +286,7 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
                         {
                             logger?.Log(LogType.Error, $"remoteFolder.Append failed for message with Id:{fullMessage.Id}, Server message: {ex.Message}");
                             this.activityObserver.OnNext(new ActivityInfo(Activity.UploadingSentMessage, ActivityType.Error, new[] { remoteFolder?.FullName ?? "" }, ex.Message ?? ""));
+                            continue;
                         }
 
                         // Append returns a UID only when the server supports UIDPLUS. Otherwise
@@ -328,6 +329,7 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
 
                         using (var accountDbContext = this.accountDbContextFactory.Create())
                         {
+                            fullMessage.Append = false;
                             accountDbContext.MailMessageSummaries.Update(fullMessage);
                         }
                     }
