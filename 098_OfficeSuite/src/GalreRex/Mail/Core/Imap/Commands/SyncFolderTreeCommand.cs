@@ -222,9 +222,9 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
 			{
 				foreach (var childNode in folderNode.Children)
 				{
-					// Recursive calls pass no shutdown token, so below the top level only the
-					// graceful token stops remote calls.
-					SynchronizeFoldersServerToClientRecursive(cacheFolder?.Id ?? rootCachedFolderId, @namespace, childNode, remoteFoldersSynchronized, gracefulToken);
+					// Recursive calls pass both tokens, so remote calls at every level observe
+					// shutdown.
+					SynchronizeFoldersServerToClientRecursive(cacheFolder?.Id ?? rootCachedFolderId, @namespace, childNode, remoteFoldersSynchronized, gracefulToken, shutdownToken);
 				}
 			}
 		}
