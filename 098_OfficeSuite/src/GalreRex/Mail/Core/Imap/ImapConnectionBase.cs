@@ -106,13 +106,15 @@ namespace OfficeSuite.Mail.Core.Imap
             }
             set
             {
-                // This check reads status outside the lock, so two concurrent setters can both
-                // pass it; the assignment itself happens under the lock.
+                // This check reads status outside the lock as a quick test; it is repeated under
+                // the lock so that only one concurrent setter applies a given change.
                 if (status != value)
                 {
                     ConnectionStatusEventArgs e;
 					EventHandler<ConnectionStatusEventArgs> ev = null;
 					lock (statusLock) {
+						if (status == value)
+							return;
 						e = new ConnectionStatusEventArgs { OldStatus = status };
 						status = value;
 						e.NewStatus = value;
