@@ -113,6 +113,12 @@ namespace OfficeSuite.Mail.Core.Imap
             {
                 idleCancellationTokenSource?.Dispose();
                 idleCancellationTokenSource = new CancellationTokenSource();
+
+                if (priorityQueue.Count > 0)
+                {
+                    // work was queued before this idle began; run it instead of waiting for server push
+                    return true;
+                }
             }
 
             logger.Log(LogType.Development, $"ImapSpool enter idle");
@@ -144,7 +150,10 @@ namespace OfficeSuite.Mail.Core.Imap
         {
             try
             {
-                idleCancellationTokenSource?.Cancel();
+                lock (syncRoot)
+                {
+                    idleCancellationTokenSource?.Cancel();
+                }
             }
             catch (ObjectDisposedException)
             {
