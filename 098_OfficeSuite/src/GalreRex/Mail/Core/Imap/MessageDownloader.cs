@@ -137,10 +137,9 @@ namespace OfficeSuite.Mail.Core.Imap
                                                     catch (Exception ex)
                                                     {
                                                         this.logger.LogException(ex);
-                                                        // Leaves the do-while loop and keeps whatever bytes
-                                                        // were already written, which are stored as they
-                                                        // are.
-                                                        break;
+                                                        // Propagates the failure so that a partial body
+                                                        // is not stored as if it were complete.
+                                                        throw;
                                                     }
                                                 }
                                             }
@@ -161,7 +160,7 @@ namespace OfficeSuite.Mail.Core.Imap
                                     storage.MailMessagePartBodies.Insert(new MailMessagePartBody()
                                     {
                                         Id = messagePart.MessagePart.Id,
-                                        Content = contentBody != null ? contentBody.GetBuffer() : null,
+                                        Content = contentBody != null ? contentBody.ToArray() : null,
                                     });
                                 }
                             }
