@@ -215,19 +215,23 @@ namespace OfficeSuite.Mail.Core.Services
 			var cancelTask = new TaskCompletionSource<bool>();
 			// Completes when the token fires, so waiting ends at cancellation even if the posted
 			// command keeps running.
-			cancellationToken.Register(s => ((TaskCompletionSource<bool>)s).SetResult(true), cancelTask);
+			var registration = cancellationToken.Register(s => ((TaskCompletionSource<bool>)s).SetResult(true), cancelTask);
 			var isCancelled = cancelTask.Task;
 			
 			try
 			{
 				var command = downloadMessageCommandFactory(CommandType.DownloadMessage, messageId, fileName);
 				var commandTask = mailTaskDispatcher.PostAsync(command, ExecutionPriority.High, cancellationToken);
-				// Returns on whichever comes first; a command fault is not rethrown here because
-				// WhenAny does not observe it.
-				await Task.WhenAny(commandTask, isCancelled);
+				// Returns on whichever comes first; awaiting the finished task rethrows a command fault.
+				var finished = await Task.WhenAny(commandTask, isCancelled);
+				await finished;
 			}
 			catch (OperationCanceledException ex)
 			{
+			}
+			finally
+			{
+				registration.Dispose();
 			}
 		}
 
