@@ -158,10 +158,6 @@ namespace OfficeSuite.Mail.Core.Services
         /// </summary>
         public int CreateReplyMessage(MailComposeType mailComposeType, int messageId, IMailAccount mailAccount)
         {
-            // The draft is inserted first without a body, so it already has an Id before the
-            // addresses below are saved under it.
-            var messageSummary = CreateMessage(false);
-
             MailMessageSummary originalMessageSummary = null;
 
             if (mailAccount != null)
@@ -173,8 +169,16 @@ namespace OfficeSuite.Mail.Core.Services
                 originalMessageSummary = GetWithAddressesAndParts(messageId);
             }
 
-            // A missing original gives a null here and throws, even though the address code below
-            // guards against null.
+            // A missing original creates no draft; 0 tells the caller that none was made.
+            if (originalMessageSummary == null)
+            {
+                return 0;
+            }
+
+            // The draft is inserted first without a body, so it already has an Id before the
+            // addresses below are saved under it.
+            var messageSummary = CreateMessage(false);
+
             messageSummary.CopyOf = originalMessageSummary.Id;
 
             // Forward is threaded with InReplyTo and IsReply as well, so it is linked to the
@@ -265,9 +269,8 @@ namespace OfficeSuite.Mail.Core.Services
                 // "RE:" or "re:" are not prefixed again.
                 if (!originalMessageSummary.Subject.StartsWith(replyPrefix.Trim(), System.StringComparison.OrdinalIgnoreCase))
                 {
-                    // The prefix already ends in a space and one more is added, so the result is
-                    // "Re:  Subject" with two spaces.
-                    messageSummary.Subject = replyPrefix + " " + originalMessageSummary.Subject;
+                    // The prefix already ends in a space, so the result is "Re: Subject".
+                    messageSummary.Subject = replyPrefix + originalMessageSummary.Subject;
                 }
                 else
                 {
@@ -280,8 +283,8 @@ namespace OfficeSuite.Mail.Core.Services
                 if (!originalMessageSummary.Subject.StartsWith(forwardPrefix.Trim(), System.StringComparison.OrdinalIgnoreCase))
                 {
                     // Same rule as for replies: "fwd:" in any case is kept as it is, anything else
-                    // gets "Fwd:" plus two spaces.
-                    messageSummary.Subject = forwardPrefix + " " + originalMessageSummary.Subject;
+                    // gets "Fwd: " in front.
+                    messageSummary.Subject = forwardPrefix + originalMessageSummary.Subject;
                 }
                 else
                 {
