@@ -29,7 +29,8 @@ internal class ByReferenceThreaderStorage : MailMessageThreaderStorageBase
         {
             string relatedMessageId = message.RelatedMessageIds[i];
 
-            if (messageIdToThreadMap.TryGetValue(relatedMessageId, out var threads))
+            if (!string.IsNullOrEmpty(relatedMessageId) &&
+                messageIdToThreadMap.TryGetValue(relatedMessageId, out var threads))
             {
                 foreach (var thread in threads)
                 {
@@ -123,7 +124,8 @@ internal class ByReferenceThreaderStorage : MailMessageThreaderStorageBase
         if (string.IsNullOrEmpty(message.MessageId)
             || !thread.Messages.Any(x => string.Compare(x.MessageId, message.MessageId, StringComparison.OrdinalIgnoreCase) == 0))
         {
-            if (messageIdToThreadMap.TryGetValue(message.MessageId, out var messageIdThreads))
+            if (!string.IsNullOrEmpty(message.MessageId) &&
+                messageIdToThreadMap.TryGetValue(message.MessageId, out var messageIdThreads))
             {
                 if (messageIdThreads.Contains(thread))
                 {
