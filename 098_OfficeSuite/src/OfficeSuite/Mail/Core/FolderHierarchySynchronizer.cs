@@ -116,10 +116,10 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
                 if (ccRezultat == null)
                 {
                     var lastSepInParentPath = parentPath.LastIndexOf(directorySeparator);
-                    // A placeholder is created only when the parent path itself contains a
-                    // separator after its first character. For "A/B/C", the missing parent "A/B"
-                    // gets a placeholder and a missing "A" does not.
-                    if (lastSepInParentPath > 0)
+                    // A placeholder is created for any missing, non-empty parent path. For
+                    // "A/B/C", the missing parent "A/B" gets a placeholder, and so does a missing
+                    // "A".
+                    if (parentPath.Length > 0)
                     {
                         ccRezultat = new Folder();
                         ccRezultat.Name = parentPath[(lastSepInParentPath + 1)..];
@@ -300,7 +300,8 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
     }
 
     /// <summary>
-    /// A cached folder is reused only when both the remote path and UidValidity match. A changed
+    /// A cached folder is reused only when the remote path matches and UidValidity matches or is
+    /// unknown (0 on a folder that is not a placeholder, when the status query failed). A changed
     /// UidValidity yields a new folder, and the old row is not put into the path map. The final
     /// delete pass then removes it.
     /// </summary>
@@ -310,6 +311,7 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
     {
         Folder ccRezultat = null;
         var foldersForDelete = new List<Folder>();
+        var uidValidityUnknown = remoteFolder.UidValidity == 0 && !IsPlaceholder(remoteFolder);
 
         var possibleFolders = allFolders.Where(f => f.RemoteName == remoteFolder.FullName).ToList();
 
@@ -321,14 +323,14 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
                 // When several cached rows share the path, the first one with the current
                 // UidValidity is kept and the rest are deleted. If none match, all of them are
                 // deleted and a new folder is created.
-                ccRezultat = possibleFolders.Where(f => f.UidValidity == (long)remoteFolder.UidValidity).FirstOrDefault(); //get the first valid
+                ccRezultat = possibleFolders.Where(f => f.UidValidity == (long)remoteFolder.UidValidity || uidValidityUnknown).FirstOrDefault(); //get the first valid
                 foldersForDelete.AddRange(possibleFolders.Except(new[] { ccRezultat })); //add the other to be removed
             }
             else
             {
                 var cached = possibleFolders.First();
                 //has changed the uidvalidity then it is recreated. This is due to the fact that one folder path could have multiple uidvalidty on different moments in time.
-                if (cached.UidValidity == (long)remoteFolder.UidValidity)
+                if (cached.UidValidity == (long)remoteFolder.UidValidity || uidValidityUnknown)
                 {
                     ccRezultat = cached;
                 }
@@ -366,7 +368,10 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
             ccRezultat.FolderAttributes,
             remoteFolder,
             specialFolders);
-        ccRezultat.UidValidity = (long)remoteFolder.UidValidity;
+        if (!uidValidityUnknown)
+        {
+            ccRezultat.UidValidity = (long)remoteFolder.UidValidity;
+        }
         ccRezultat.RemoteName = remoteFolder.FullName;
         ccRezultat.IsNamespace = remoteFolder.IsNamespace;
         // A successful listing clears an earlier SyncFailed mark.
