@@ -313,11 +313,8 @@ namespace OfficeSuite.Mail.Core
             result.IsNamespace = remoteFolder.IsNamespace;
             result.ClearFolderFlags(Organizer.Common.Enums.FolderFlags.ApplySyncDateForUnseen);
 
-            // is added only if the path isn't mapped yet
-            if (!remotePathToCacheFolder.ContainsKey(remoteFolder.FullName))
-            {
-                remotePathToCacheFolder.Add(remoteFolder.FullName, result);
-            }
+            // maps the path to the folder synced in this run, replacing any earlier mapping
+            remotePathToCacheFolder[remoteFolder.FullName] = result;
 
             return result;
         }
