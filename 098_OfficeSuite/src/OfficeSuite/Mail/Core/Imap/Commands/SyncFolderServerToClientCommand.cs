@@ -117,7 +117,9 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
            
             if (remoteFolder != null && cacheFolder != null)
             {
-                if (!remoteFolder.IsOpen)
+                if (!remoteFolder.IsOpen
+                    && !remoteFolder.Attributes.HasFlag(FolderAttributes.NonExistent)
+                    && !remoteFolder.Attributes.HasFlag(FolderAttributes.NoSelect))
                 {
                     remoteFolder.Open(FolderAccess.ReadWrite);
                 }
@@ -317,6 +319,8 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
                                         uniqueIdsForFlagUpdate = uniqueIdsForFlagUpdate.Union(uniqueIdsFromDroppedMessages);
                                     }
 
+                                    messagesCounter = 0;
+
                                     if (uniqueIdsForFlagUpdate.Count() > 0)
                                     {
                                         new Batch(fetchFlagsMessagesBatchSize, uniqueIdsForFlagUpdate.Count()).ExecuteBatch((startIndex, batchSize) =>
@@ -380,10 +384,9 @@ namespace OfficeSuite.Mail.Core.Imap.Commands
                                                      }
                                                  }
 
-                                                 // This is assignment, not +=, so the log below shows
-                                                 // only the last flag batch or the created count,
-                                                 // whichever was set last.
-                                                 messagesCounter = updatedMessageIds.Count;
+                                                 // The count adds up across flag batches, so the log
+                                                 // below shows the total number of updated messages.
+                                                 messagesCounter += updatedMessageIds.Count;
                                              }
                                          });
                                     }
