@@ -74,7 +74,7 @@ namespace OfficeSuite.Mail.Core.Imap
             Func<IReadOnlyList<IImapSpoolWorker>, IImapSpoolWorkersBehavior> spoolWorkerBehaviorFactory,
             Func<string, int, IImapSpoolWorker> spoolWorkerFactory)
         {
-            this.telemetry = new NullTelemetry();
+            this.telemetry = telemetry;
             this.numberOfWorkers = numberOfWorkers;
             this.logger = logger;
             this.imapCommandMetadata = imapCommandMetadata;
@@ -563,7 +563,9 @@ namespace OfficeSuite.Mail.Core.Imap
         private Task AddAccountCommandToQueue<TCommand>(TCommand command, ExecutionPriority priority, CancellationToken uiCancellationToken)
             where TCommand : class, ICommand
         {
-            var commandTask = new CommandTask<TCommand>(command, priority, CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken).Token, shutdownToken);
+            var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken);
+            var commandTask = new CommandTask<TCommand>(command, priority, linkedSource.Token, shutdownToken);
+            commandTask.Task.ContinueWith(_ => linkedSource.Dispose(), TaskScheduler.Default);
             synchronizationAccount.Enqueue(commandTask);
             Signal();
             return commandTask.Task;
@@ -572,7 +574,9 @@ namespace OfficeSuite.Mail.Core.Imap
         private Task<TResult> AddAccountCommandToQueue<TCommand, TResult>(TCommand command, ExecutionPriority priority, CancellationToken uiCancellationToken)
             where TCommand : class, ICommand<TResult>
         {
-            var commandTask = new CommandTask<TCommand, TResult>(command, priority, CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken).Token, shutdownToken);
+            var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken);
+            var commandTask = new CommandTask<TCommand, TResult>(command, priority, linkedSource.Token, shutdownToken);
+            commandTask.Task.ContinueWith(_ => linkedSource.Dispose(), TaskScheduler.Default);
             synchronizationAccount.Enqueue(commandTask);
             Signal();
             return commandTask.Task;
@@ -581,7 +585,9 @@ namespace OfficeSuite.Mail.Core.Imap
         private Task AddFolderCommandToQueue<TCommand>(IFolderCommand command, ExecutionPriority priority, CancellationToken uiCancellationToken)
            where TCommand : class, ICommand
         {
-            var commandTask = new CommandTask<TCommand>(command as TCommand, priority, CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken).Token, shutdownToken);
+            var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken);
+            var commandTask = new CommandTask<TCommand>(command as TCommand, priority, linkedSource.Token, shutdownToken);
+            commandTask.Task.ContinueWith(_ => linkedSource.Dispose(), TaskScheduler.Default);
             synchronizationFolders.Enqueue(commandTask as IBaseCommandTask<IFolderCommand>);
             Signal();
             return commandTask.Task;
@@ -590,7 +596,9 @@ namespace OfficeSuite.Mail.Core.Imap
         private Task<TResult> AddFolderCommandToQueue<TCommand, TResult>(IFolderCommand command, ExecutionPriority priority, CancellationToken uiCancellationToken)
             where TCommand : class, ICommand<TResult>
         {
-            var commandTask = new CommandTask<TCommand, TResult>(command as TCommand, priority, CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken).Token, shutdownToken);
+            var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken);
+            var commandTask = new CommandTask<TCommand, TResult>(command as TCommand, priority, linkedSource.Token, shutdownToken);
+            commandTask.Task.ContinueWith(_ => linkedSource.Dispose(), TaskScheduler.Default);
             synchronizationFolders.Enqueue(commandTask as IBaseCommandTask<IFolderCommand>);
             Signal();
             return commandTask.Task;
