@@ -136,7 +136,7 @@ internal class ImapClientImpl : ImapClient, IImapClient
 				System.Net.NetworkCredential networkCredential = new System.Net.NetworkCredential(accountNetworkCredentialsProvider.UserName, accountNetworkCredentialsProvider.Password);
 				// Thrown as AuthenticationException so a missing credential goes through the same
 				// retry path as a server rejection.
-				if (networkCredential.UserName == null || networkCredential.Password == null)
+				if (string.IsNullOrEmpty(networkCredential.UserName) || string.IsNullOrEmpty(networkCredential.Password))
 				{
 					throw new AuthenticationException("Missing username and/or password");
 				}
