@@ -82,11 +82,10 @@ public class ImapEntityFactory
 		if (!string.IsNullOrEmpty(deliveryDateStr))
 		{
 			// The delivery date follows the last ';' in the Received header: "from x by y; Tue, 1
-			// Jan 2030 10:00:00 +0000" gives that date. If parsing fails, date keeps its default
-			// value and that is stored anyway.
+			// Jan 2030 10:00:00 +0000" gives that date. If parsing fails, the message date is
+			// used instead.
 			string[] parts = deliveryDateStr.Split(';');
-			DateUtils.TryParse(parts[parts.Length - 1], out var date);
-			mailMessage.UtcDeliveryDate = date.UtcDateTime;
+			mailMessage.UtcDeliveryDate = DateUtils.TryParse(parts[parts.Length - 1], out var date) ? date.UtcDateTime : mailMessage.UtcDate;
 		}
 		else
 		{
