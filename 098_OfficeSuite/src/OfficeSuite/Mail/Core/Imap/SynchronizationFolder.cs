@@ -85,7 +85,7 @@ internal class SynchronizationFolder : IDisposable
                 StopIdle(),
                 this.logger);
         }
-        else if (this.worker.RequestCancelIfNecessary(this.imapCommandMetadata, task, priority))
+        else if (this.worker != null && this.worker.RequestCancelIfNecessary(this.imapCommandMetadata, task, priority))
         {
             this.logger.LogDebug($"SynchronizationFolder with {nameof(this.FolderId)}={this.FolderId}: Request for cancelling current command with priority {this.worker.ExecutingCommandPriority} was sent, because command with higher priority {priority} was queued.");
         }
@@ -198,7 +198,7 @@ internal class SynchronizationFolder : IDisposable
             // A private source lets StopIdle end only this session, while the linked token still
             // reacts to graceful cancellation.
             this.cancelIdleCancellationTokenSource = new CancellationTokenSource();
-            var combinedCts = CancellationTokenSource.CreateLinkedTokenSource(
+            using var combinedCts = CancellationTokenSource.CreateLinkedTokenSource(
                 gracefullCancellationToken,
                 this.cancelIdleCancellationTokenSource.Token);
 
