@@ -111,7 +111,7 @@ public class ImapFolderUtils
     /// or the folder found does not implement IRemoteFolder.
     /// </summary>
     internal IRemoteFolder? GetRemoteFolder(IImapClient imapClient, Folder? cachedFolder, CancellationToken cancellationToken = default)
-        => GetRemoteFolder(imapClient as ImapClient, cachedFolder, cancellationToken) as IRemoteFolder;
+        => imapClient is ImapClient client ? GetRemoteFolder(client, cachedFolder, cancellationToken) as IRemoteFolder : null;
 
     /// <summary>
     /// The server folder of a local folder, where a new or moved folder goes: the account's top level (its first
