@@ -437,16 +437,15 @@ namespace OfficeSuite.Mail.Core
 
                 if (runAsync)
                 {
-                    await mailAccount.GoOfflineAsync(OfflineReason.None).ConfigureAwait(false);
+                    await mailAccount.GoOfflineAsync(OfflineReason.None);
                 }
                 else
                 {
                     mailAccount.GoOffline(OfflineReason.None);
                 }
 
-                // After the awaits above use ConfigureAwait(false), the async path may be running
-                // on a pool thread here, in which case VerifyAccess can fail. The synchronous path
-                // stays on the caller's thread.
+                // The await above resumes on the captured context, so the async path is back on
+                // the caller's thread here. The synchronous path stays on the caller's thread.
                 this.uiDispatcher.VerifyAccess();
 
                 if (runAsync)
@@ -907,9 +906,9 @@ namespace OfficeSuite.Mail.Core
             {
                 // The wait happens inside the try, so if WaitAsync throws, the finally block still
                 // releases a semaphore that was never acquired.
-                await this.onlineOfflineLock.WaitAsync().ConfigureAwait(false);
-                // The State setter calls VerifyAccess. After an awaited WaitAsync with
-                // ConfigureAwait(false), this line may run on a pool thread.
+                await this.onlineOfflineLock.WaitAsync();
+                // The State setter calls VerifyAccess. The awaited WaitAsync resumes on the
+                // captured context, so this line runs on the caller's thread.
                 this.State = ApplicationState.Online;
 
                 await this.ForeachMailAccountExecuteInParallelAsync(
@@ -934,7 +933,7 @@ namespace OfficeSuite.Mail.Core
         {
             try
             {
-                await this.onlineOfflineLock.WaitAsync().ConfigureAwait(false);
+                await this.onlineOfflineLock.WaitAsync();
                 this.State = ApplicationState.Offline;
                 await this.ForeachMailAccountExecuteInParallelAsync(
                     async mailAccount =>
