@@ -49,8 +49,8 @@ public class HtmlToPrettyTextConverter : TextConverter
     }
 
     /// <summary>
-    /// Current blockquote depth. It is kept on the instance, so it carries over if the same
-    /// converter is reused.
+    /// Current blockquote depth. It is kept on the instance and reset at the start of each
+    /// conversion.
     /// </summary>
     int blockQuoteLevel;
 
@@ -61,6 +61,7 @@ public class HtmlToPrettyTextConverter : TextConverter
 
         if (writer == null)
             throw new ArgumentNullException(nameof(writer));
+        blockQuoteLevel = 0;
         if (!string.IsNullOrEmpty(Header))
         {
             if (HeaderFormat == HeaderFooterFormat.Html)
