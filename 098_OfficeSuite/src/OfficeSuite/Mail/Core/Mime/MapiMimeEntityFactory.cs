@@ -64,8 +64,8 @@ namespace OfficeSuite.Mail.Core.Mime
         {
             FileInfo file = new FileInfo(filePath);
             KeyValuePair<string, string> contentType = MediaTypeUtils.GetMediaType(file.Extension);
-            // The open stream becomes the attachment's content or is parsed into a nested message,
-            // so it is not disposed here.
+            // The open stream becomes the attachment's content, so it is not disposed here unless
+            // it is parsed into a nested message.
             Stream stream = File.OpenRead(file.FullName);
             
             MimeEntity entity = CreateAttachmentMimeEntity(contentType.Key, contentType.Value, file.Name);
@@ -74,7 +74,10 @@ namespace OfficeSuite.Mail.Core.Mime
             // parsed into a nested message instead of being carried as raw bytes.
             if (entity.ContentType.MediaType == "message" && entity.ContentType.MediaSubtype == "rfc822")
             {
-                (entity as MessagePart).Message = MimeMessage.Load(stream);
+                using (stream)
+                {
+                    (entity as MessagePart).Message = MimeMessage.Load(stream);
+                }
             }
             else
             {
@@ -87,7 +90,7 @@ namespace OfficeSuite.Mail.Core.Mime
         {
             MimeEntity entity;
 
-            if (mimeType != "message" && mimeSubType != "rfc822")
+            if (mimeType != "message" || mimeSubType != "rfc822")
             {
                 MimePart mimePart = new MimePart(mimeType, mimeSubType)
                 {
