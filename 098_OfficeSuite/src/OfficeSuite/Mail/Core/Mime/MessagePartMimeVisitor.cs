@@ -35,7 +35,14 @@ namespace OfficeSuite.Mail.Core.Mime
             AppendMessageHeadersToEntityIfNeeded(entity);
             // The part is numbered, but the message inside it is not walked, so its inner entities
             // get no numbers.
-            messageParts.Add(new MailMessagePartMetadata(entity, CombinePartName(paths.Peek().PartName, ++paths.Peek().LastIndex)));
+            if (paths.Count == 0)
+            {
+                messageParts.Add(new MailMessagePartMetadata(entity, string.Empty));
+            }
+            else
+            {
+                messageParts.Add(new MailMessagePartMetadata(entity, CombinePartName(paths.Peek().PartName, ++paths.Peek().LastIndex)));
+            }
         }
 
         protected override void VisitMultipart(Multipart multipart)
