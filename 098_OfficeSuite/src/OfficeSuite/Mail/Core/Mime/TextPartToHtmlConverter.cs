@@ -12,7 +12,7 @@ public class TextPartToHtmlConverter : ITextPartToHtmlConverter
     private readonly HtmlTagCallback htmlTagCallback = (HtmlTagContext tagContext, HtmlWriter htmlWriter) =>
     {
         tagContext.WriteTag(htmlWriter, true);
-        if (tagContext.TagId == HtmlTagId.BlockQuote)
+        if (tagContext.TagId == HtmlTagId.BlockQuote && !tagContext.IsEndTag)
         {
             htmlWriter.WriteAttribute(HtmlAttributeId.Style, "border:none;border-left:solid #CCCCCC 1.0pt;padding:0cm 0cm 0cm 8.0pt;margin-left:3.75pt;margin-top:2.25pt;margin-right:0cm;margin-bottom:5.0pt");
         }
