@@ -53,8 +53,8 @@ public class TrueBodyBuilder
             }
         }
 
-        // An empty but non-null HtmlBody still produces an HTML part, though it did not trigger an
-        // alternative.
+        // An empty but non-null HtmlBody still produces an HTML part, which becomes the body only
+        // when no text body exists.
         if (HtmlBody != null)
         {
             var html = new TextPart("html");
@@ -88,7 +88,7 @@ public class TrueBodyBuilder
             {
                 alternative.Add(entity);
             }
-            else
+            else if (body == null)
             {
                 body = entity;
             }
