@@ -56,9 +56,9 @@ internal class Pop3DownloadMessageCommandHandler : ICommandHandler<DownloadMessa
                     // POP3 addresses messages by their position in the current listing, so the UID
                     // is turned into a zero-based index.
                     using var stream = context.Pop3Connection.GetStream(remoteIndex, false, shutdownCancellationToken);
-                    // OpenWrite does not truncate, so an existing longer file keeps its trailing
-                    // bytes after the copy.
-                    using var fileStream = File.OpenWrite(command.FilePath);
+                    // FileMode.Create truncates an existing file, so no trailing bytes remain after
+                    // the copy.
+                    using var fileStream = new FileStream(command.FilePath, FileMode.Create, FileAccess.Write);
 
                     stream.CopyTo(fileStream);
                 }
