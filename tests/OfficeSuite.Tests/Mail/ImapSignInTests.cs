@@ -649,6 +649,23 @@ namespace OfficeSuite.Tests.Mail
             Assert.NotNull(store.Folders.Find(summary.FolderId).LastSyncDateUtc);
         }
 
+        /// <summary>
+        /// A POP3 sign-in that was cancelled (the account went offline while connecting) does not stop the next one.
+        /// </summary>
+        [Fact]
+        public void Pop3Connector_AfterACancelledConnect_ConnectsOnTheNextCall()
+        {
+            using var mail = new DovecotServer();
+            var (provider, mailAccount) = Pop3Account(mail);
+            var connector = provider.GetService<IInboundConnectionConnector>();
+
+            Assert.ThrowsAny<OperationCanceledException>(() => connector.ConnectAndAuthenticate(new CancellationToken(true)));
+            connector.ConnectAndAuthenticate(CancellationToken.None);
+
+            Assert.True(((OfficeSuite.Mail.Core.Pop3.Pop3Connection)provider.GetService<IInboundConnection>()).IsAuthenticated);
+            mailAccount.Dispose();
+        }
+
         [Fact]
         public void SyncClientToServer_CarriesALocallySetFlagToTheServer()
         {

@@ -46,7 +46,19 @@ namespace OfficeSuite.Mail.Core.Pop3
 			{
 				// Waits for an earlier connect that is still running before deciding to open
 				// another.
-				connectionTask?.GetAwaiter().GetResult();
+				if (connectionTask != null)
+				{
+					try
+					{
+						connectionTask.GetAwaiter().GetResult();
+					}
+					catch (Exception)
+					{
+						// The outcome of an earlier attempt was already reported to its own caller.
+					}
+
+					connectionTask = null;
+				}
 				if (!IsConnected)
 				{
 					// Unsubscribes first so repeated connects never attach the same handler twice
