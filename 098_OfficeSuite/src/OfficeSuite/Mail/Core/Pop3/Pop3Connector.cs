@@ -91,7 +91,7 @@ namespace OfficeSuite.Mail.Core.Pop3
 
 					// Fails before sending anything to the server when either credential is
 					// missing.
-					if (networkCredential.UserName == null || networkCredential.Password == null)
+					if (string.IsNullOrEmpty(networkCredential.UserName) || string.IsNullOrEmpty(networkCredential.Password))
 					{
 						throw new AuthenticationException("Missing username and/or password");
 					}
