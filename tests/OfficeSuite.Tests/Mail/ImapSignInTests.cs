@@ -666,6 +666,22 @@ namespace OfficeSuite.Tests.Mail
             mailAccount.Dispose();
         }
 
+        /// <summary>
+        /// The compose window's search of the server's addresses, which a POP3 account's spooler turns away: the search
+        /// ends cancelled.
+        /// </summary>
+        [Fact]
+        public void Pop3Account_FindMailAddressesRemote_EndsCancelled()
+        {
+            using var mail = new DovecotServer();
+            var (_, mailAccount) = Pop3Account(mail);
+
+            var search = mailAccount.FindMailAddressesRemoteAsync("bob", CancellationToken.None);
+
+            Assert.ThrowsAny<OperationCanceledException>(() => search.GetAwaiter().GetResult());
+            mailAccount.Dispose();
+        }
+
         [Fact]
         public void SyncClientToServer_CarriesALocallySetFlagToTheServer()
         {

@@ -333,14 +333,16 @@ internal class Pop3Spooler : IInboundSpooler, IMailSpooler
         if (activated.Value && !IsIgnoredCommand<TCommand>(command))
         {
             // The command is canceled either by the caller's token or by deactivation.
-            var task2 = new CommandTask<TCommand, TResult>(command, priority, CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, DeactivationToken).Token, DeactivationToken);
+            var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, DeactivationToken);
+            var task2 = new CommandTask<TCommand, TResult>(command, priority, linkedTokenSource.Token, DeactivationToken);
             PostInternal(task2);
+            task2.Task.ContinueWith(_ => linkedTokenSource.Dispose(), TaskScheduler.Default);
 
             task = task2.Task;
         }
         else
         {
-            task = Task.FromCanceled<TResult>(DeactivationToken);
+            task = Task.FromCanceled<TResult>(new CancellationToken(true));
             logger.LogWarn("A task was posted on Pop3Spooler while it was deactivated");
         }
 
@@ -353,14 +355,16 @@ internal class Pop3Spooler : IInboundSpooler, IMailSpooler
 
         if (activated.Value && !this.IsIgnoredCommand<TCommand>(command))
         {
-            var task2 = new CommandTask<TCommand>(command, priority, CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, DeactivationToken).Token, this.DeactivationToken);
+            var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, DeactivationToken);
+            var task2 = new CommandTask<TCommand>(command, priority, linkedTokenSource.Token, this.DeactivationToken);
             PostInternal(task2);
+            task2.Task.ContinueWith(_ => linkedTokenSource.Dispose(), TaskScheduler.Default);
 
             task = task2.Task;
         }
         else
         {
-            task = Task.FromCanceled(this.DeactivationToken);
+            task = Task.FromCanceled(new CancellationToken(true));
             logger.LogWarn("A task was posted on Pop3Spooler while it was deactivated");
         }
 
