@@ -32,11 +32,14 @@ namespace OfficeSuite.Mail.Core
 
                     var preparedPhrase = ProcessPhrase(rawPhrase);
 
-                    phrases.Add(preparedPhrase);
+                    if (!string.IsNullOrWhiteSpace(preparedPhrase))
+                    {
+                        phrases.Add(preparedPhrase);
+                    }
 
                     // Removes the phrase and its quotes so its words are not added again as single
                     // keywords.
-                    searchText = searchText.Replace("\"" + rawPhrase + "\"", string.Empty);
+                    searchText = searchText.Replace(phraseMatch.Value, string.Empty);
                 }
 
                 results.AddRange(phrases);
