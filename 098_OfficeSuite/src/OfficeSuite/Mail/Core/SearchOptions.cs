@@ -102,9 +102,9 @@ namespace OfficeSuite.Mail.Core
                 string remainingText = this.SearchText;
                 foreach (string phrase in quotes)
                 {
-                    // Every occurrence of the whole phrase is removed, quoted or not, so its words
-                    // do not come back as separate keywords.
-                    remainingText = remainingText.Replace(phrase, "");
+                    // Every occurrence of the whole phrase that is not part of a longer word is
+                    // removed, quoted or not, so its words do not come back as separate keywords.
+                    remainingText = Regex.Replace(remainingText, @"(?<!\p{L})" + Regex.Escape(phrase) + @"(?!\p{L})", "");
                 }
 
                 remainingText = NormalizeSearchText(remainingText);
@@ -148,7 +148,7 @@ namespace OfficeSuite.Mail.Core
             if (keywords.Count() > 0)
             {
                 //Build Regex to match words in brackets:
-                pattern = @"(?<!\p{L})(" + string.Join("|", keywords) + ")";
+                pattern = @"(?<!\p{L})(" + string.Join("|", keywords.Select(Regex.Escape)) + ")";
             }
             return pattern;
         }
