@@ -98,6 +98,10 @@ namespace OfficeSuite.Mail.Core.Tasks
             {
                 tcs.TrySetException(e);
             }
+            finally
+            {
+                gracefulCancellationTokenSource.Dispose();
+            }
         }
 
         public void Cancel()
@@ -105,7 +109,16 @@ namespace OfficeSuite.Mail.Core.Tasks
             // Commands that cannot be cancelled ignore this; shutdownToken is separate and not
             // touched here.
             if (mailCommand.CanBeCancelled)
-                gracefulCancellationTokenSource.Cancel();
+            {
+                try
+                {
+                    gracefulCancellationTokenSource.Cancel();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // Already executed; nothing left to cancel.
+                }
+            }
         }
 
         public MailTask CloneForRequeue()
