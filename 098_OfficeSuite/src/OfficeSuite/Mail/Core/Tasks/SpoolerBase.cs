@@ -355,7 +355,9 @@ namespace OfficeSuite.Mail.Core.Tasks
 		{
 			// The task is cancelled by either the caller's token or deactivation, whichever fires
 			// first.
-			MailTask taskToExecute = new MailTask(mailCommand, priority, CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, DeactivationToken).Token, DeactivationToken);
+			var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, DeactivationToken);
+			MailTask taskToExecute = new MailTask(mailCommand, priority, linkedTokenSource.Token, DeactivationToken);
+			taskToExecute.tcs.Task.ContinueWith(t => linkedTokenSource.Dispose(), TaskScheduler.Default);
 
 			lock (syncRoot)
 			{
