@@ -832,10 +832,18 @@ namespace OfficeSuite.Organizer.App
             {
                 while (activateLoopCondition)
                 {
-                    // WaitAny returns 0 for activateEvent and 1 for closeEvent; only the close
-                    // signal is acted on in this loop.
+                    // WaitAny returns 0 for activateEvent and 1 for closeEvent.
                     var activateOrClose = WaitHandle.WaitAny(new WaitHandle[] { activateEvent, closeEvent });
-                    if (activateOrClose == 1)
+                    if (activateOrClose == 0 && activateLoopCondition)
+                    {
+                        Dispatcher.InvokeAsync(() =>
+                        {
+                            windowManager.ActivateActiveWindow(
+                                GetDefaultMailAccount(),
+                                new string[] { });
+                        });
+                    }
+                    else if (activateOrClose == 1)
                     {
                         // Window work is sent to the UI thread because this loop runs on its own
                         // long-running thread.
