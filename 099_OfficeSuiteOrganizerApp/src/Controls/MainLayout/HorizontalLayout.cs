@@ -19,10 +19,10 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
     public class HorizontalLayout : LayoutBase
     {
         /// <summary>
-        /// The registered name is "horizontalLayoutType", not the nameof form used below, so any
-        /// XAML or lookup by name must use that exact spelling.
+        /// The registered name matches the accessor name, so any XAML or lookup by name uses
+        /// HorizontalLayoutType.
         /// </summary>
-        public static readonly DependencyProperty HorizontalLayoutTypeProperty = DependencyProperty.RegisterAttached("horizontalLayoutType", typeof(HorizontalLayoutType), typeof(HorizontalLayout), new PropertyMetadata(HorizontalLayoutType.None));
+        public static readonly DependencyProperty HorizontalLayoutTypeProperty = DependencyProperty.RegisterAttached(nameof(HorizontalLayoutType), typeof(HorizontalLayoutType), typeof(HorizontalLayout), new PropertyMetadata(HorizontalLayoutType.None));
 
         public static readonly DependencyProperty HorizontalLayoutPartTypeProperty = DependencyProperty.RegisterAttached(nameof(HorizontalLayoutPartType), typeof(HorizontalLayoutPartType), typeof(HorizontalLayout), new PropertyMetadata(HorizontalLayoutPartType.None));
 
