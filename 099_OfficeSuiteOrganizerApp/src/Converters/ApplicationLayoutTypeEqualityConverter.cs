@@ -15,10 +15,12 @@ namespace OfficeSuite.Organizer.App.Converters
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             // Both values must be MainLayoutType; a null values array or an unset value makes this
-            // throw instead of returning false.
+            // return false.
             var newValues = values?.Take(2)
-                .Cast<MainLayoutType>()
+                .OfType<MainLayoutType>()
                 .ToList();
+            if (newValues == null || newValues.Count < 2)
+                return false;
             var currentLayoutType = (MainLayoutType)newValues[0];
             var layoutTypeOption = (MainLayoutType)newValues[1];
 
