@@ -270,9 +270,10 @@ namespace OfficeSuite.Organizer.App.Core
                 ActivateAndFocusWindow(MainWindow);
             }
 
-            // Also subscribed on every ShowMainWindow call, including the Reinitialize path, so
-            // repeated calls add further Activated handlers.
+            // Also subscribed on every ShowMainWindow call, including the Reinitialize path; the
+            // handler is removed first, so repeated calls keep a single Activated handler.
             var currentInstance = AppInstance.GetCurrent();
+            currentInstance.Activated -= CurrentInstance_Activated;
             currentInstance.Activated += CurrentInstance_Activated;
 
             // Command-line arguments and the activation arguments are handled after the window is
@@ -545,7 +546,7 @@ namespace OfficeSuite.Organizer.App.Core
                     // After WhenAll returns normally, every task has completed, so this check
                     // holds whenever it is reached.
                     bool allCompleted = closeChildWindowTasks.All(t => t.IsCompleted || t.IsFaulted);
-                    if (allCompleted)
+                    if (allCompleted && hasOpenWindows)
                     {
                         // Posted to the dispatcher so that the second Close runs outside the
                         // Closing handler that is still on the stack.
