@@ -123,8 +123,13 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
         {
             bool result = false;
             // An empty SelectedFileName means no file has been opened yet, so the dialog is shown.
-            // Once a file is chosen, going forward again only re-applies the selected source and
-            // reuses that file.
+            // Once a file is chosen, going forward again with the same source reuses that file.
+            // A different source clears the chosen file so the dialog is shown again.
+            if (context.ImportType != this.SelectedImportSource)
+            {
+                context.SelectedFileName = string.Empty;
+            }
+
             if (string.IsNullOrEmpty(context.SelectedFileName))
             {
                 context.ImportType = this.SelectedImportSource;
