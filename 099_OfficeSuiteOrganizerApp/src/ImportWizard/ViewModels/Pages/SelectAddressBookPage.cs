@@ -181,6 +181,14 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                 catch (Exception e)
                 {
                     this.logger.LogError(e);
+
+                    Notification notification = new Notification(
+                        OfficeStrings.OSM_ImportWizard_ImportErrorDialogTitle,
+                        string.Format(OfficeStrings.OSM_ImportWizard_ImportErrorDialogMessage,
+                            context.SelectedFileName)
+                    );
+
+                    await this.ImportErrorInteraction.RaiseAsync(notification);
                 }
             }
 
