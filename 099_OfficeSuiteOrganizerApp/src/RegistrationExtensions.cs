@@ -157,8 +157,6 @@ public static partial class RegistrationExtensions
     /// </summary>
     private static IApplicationScope AddMailComposerWindowScope(this IApplicationScope applicationScope)
     {
-        OfficeSuite.DependencyInjection.IServiceProvider mailCompositionServices = null;
-
         applicationScope.Services
             .AddSingleton(
                 provider => new Func<MailCompositionContext, MailComposerWindow>(
@@ -166,7 +164,7 @@ public static partial class RegistrationExtensions
                     {
                         // A fresh child scope per window keeps the scope singletons registered
                         // below separate between composer windows.
-                        mailCompositionServices = applicationScope.CreateChildScope<IMailCompositionService>(
+                        OfficeSuite.DependencyInjection.IServiceProvider mailCompositionServices = applicationScope.CreateChildScope<IMailCompositionService>(
                             mailCompositionScope =>
                             {
                                 mailCompositionScope.AddMailCompositionRegistrations();
