@@ -93,13 +93,24 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                 string username = mailAccount.IsOauth ? mailAccount.IncomingUsername : Username;
                 // Fetching the token happens once, outside the retry loop, so a repeated test
                 // after accepting a certificate reuses the same token.
-                string password = mailAccount.IsOauth ? await mailAccount.GetOAuthAccessTokenAsync(cancellationTaskToken) : Password;
+                string password;
+                try
+                {
+                    password = mailAccount.IsOauth ? await mailAccount.GetOAuthAccessTokenAsync(cancellationTaskToken) : Password;
+                }
+                catch
+                {
+                    testConnectionCts = null;
+                    throw;
+                }
 
                 // Repeats only when the user accepts an untrusted certificate, so the retry runs
                 // with that certificate in the allowed list.
                 do
                 {
                     repeatConnectionTest = false;
+                    authenticationTestResult = null;
+                    errorMessage = null;
                     IsConnectionTestInProgress = true;
 
                     try
@@ -321,10 +332,10 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
 
             if (validationResult)
             {
-                // Credential changes force a test only for OAuth accounts; for password accounts
+                // Credential changes force a test only for password accounts; for OAuth accounts
                 // only an address change does.
                 if (uri.IsChanged
-                    || (IsOAuth && (username.IsChanged || password.IsChanged)))
+                    || (!IsOAuth && (username.IsChanged || password.IsChanged)))
                 {
                     validationResult = (await TestConnectionAsync())?.IsSuccessful == true;
                 }
