@@ -98,6 +98,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             using (var cancellationTokenTaskSource = new CancellationTokenTaskSource(testConnectionCts.Token))
             {
                 var cancellationToken = testConnectionCts.Token;
+                var currentTestCts = testConnectionCts;
                 string errorMessage = null;
                 ConnectionTestResult authenticationTestResult = null;
                 bool repeatConnectionTest = false;
@@ -112,6 +113,8 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                 {
                     // Reset each pass so that only the certificate dialog can start another round.
                     repeatConnectionTest = false;
+                    authenticationTestResult = null;
+                    testConnectionCts = currentTestCts;
                     IsConnectionTestInProgress = true;
 
                     try
