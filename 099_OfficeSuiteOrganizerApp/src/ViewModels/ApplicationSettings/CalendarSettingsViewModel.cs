@@ -144,9 +144,11 @@ namespace OfficeSuite.Organizer.App.ViewModels.ApplicationSettings
             // 288,000,000,000 ticks.
             startTime = new ChangeTracking<TimeSpan>(new TimeSpan(sourceStartTimeInTicks));
             sourceUpdater.Add(startTime, UpdateStartTimeSource);
+            FillClockItems(StartClockItems, startTime.Value);
 
             endTime = new ChangeTracking<TimeSpan>(new TimeSpan(sourceEndTimeInTicks));
             sourceUpdater.Add(endTime, UpdateEndTimeSource);
+            FillClockItems(EndClockItems, endTime.Value);
 
             firstWeekOfYear = new ChangeTracking<CalendarWeekRule>(sourceWeekSystemType);
             sourceUpdater.Add(firstWeekOfYear, UpdateFirstWeekOfYearSource);
