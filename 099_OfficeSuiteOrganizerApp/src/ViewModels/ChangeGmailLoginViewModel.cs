@@ -148,9 +148,8 @@ namespace OfficeSuite.Organizer.App.ViewModels
             set
             {
                 accountName = value;
-                // The raised name is the field name "accountName", not the property name, so
-                // bindings to AccountName receive no notification from this setter.
-                RaisePropertyChanged(nameof(accountName));
+                // The raised name is the property name, so bindings to AccountName are notified.
+                RaisePropertyChanged(nameof(AccountName));
             }
         }
 
