@@ -171,9 +171,9 @@ namespace OfficeSuite.Organizer.App.ViewModels
             set 
             { 
                 accountName = value;
-                // The raised name is the field name "accountName", so bindings to AccountName are
-                // not notified.
-                RaisePropertyChanged(nameof(accountName));
+                // The raised name is the property name "AccountName", so bindings to AccountName are
+                // notified.
+                RaisePropertyChanged(nameof(AccountName));
             }
         }
 
