@@ -197,7 +197,7 @@ public class AccountListViewModel : ViewModelHandling
         }
 
         // Taken before the delete, while the selection still refers to the account being removed.
-        bool deletedSelectedAccount = this.SelectedAccount.Account.Id == accountViewModel.Account.Id;
+        bool deletedSelectedAccount = this.SelectedAccount?.Account.Id == accountViewModel.Account.Id;
 
         // An account with neither a mail nor a calendar counterpart is treated as broken; its
         // removal may raise no change event, so the list is rebuilt by hand.
