@@ -99,8 +99,8 @@ public class ShortcutsViewModel : BindableBase
 		this.AddShortcut(OfficeStrings.OSM_ShortcutAlignParagraphCenter, this.GetShortcut("AlignParagraphCenterShortcut"));
 		this.AddShortcut(OfficeStrings.OSM_IndentTooltipDescriptionShort, this.GetShortcut("IndentShortcut"));
 		this.AddShortcut(OfficeStrings.OSM_OutdentTooltipDescriptionShort, this.GetShortcut("OutdentShortcut"));
-		this.AddShortcut(OfficeStrings.OSM_ShortcutLeftToRight, this.GetShortcut("RightToLeftShortcut"));
-		this.AddShortcut(OfficeStrings.OSM_ShortcutRightToLeft, this.GetShortcut("LeftToRightShortcut"));
+		this.AddShortcut(OfficeStrings.OSM_ShortcutLeftToRight, this.GetShortcut("LeftToRightShortcut"));
+		this.AddShortcut(OfficeStrings.OSM_ShortcutRightToLeft, this.GetShortcut("RightToLeftShortcut"));
 		this.AddShortcut(OfficeStrings.OSM_InsertHyperlinkToolTipHeader, this.GetShortcut("InsertHyperlinkShortcut"));
 		this.AddShortcut(OfficeStrings.OSM_ShortcutHelp, this.GetShortcut("HelpShortcut"));
 		this.AddShortcut(OfficeStrings.OSM_MailEditorPasteWithoutFormatting, this.GetShortcut("PasteWithoutFormattingShortcut"));
