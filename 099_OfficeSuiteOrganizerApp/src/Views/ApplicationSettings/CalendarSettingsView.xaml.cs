@@ -16,15 +16,16 @@ namespace OfficeSuite.Organizer.App.Views.ApplicationSettings
         /// </summary>
         private void ManageSignatures_Click(object sender, RoutedEventArgs e)
         {
-            // Any exception from creating or showing the window is swallowed, so the settings view
+            // Any exception from creating or showing the window is caught and shown to the user, so the settings view
             // stays open.
             try
             {
                 var w = new OfficeSuite.Mail.Wpf.Windows.AccountSignatureWindow(null);
                 w.ShowDialog();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "Signatures", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
     }
