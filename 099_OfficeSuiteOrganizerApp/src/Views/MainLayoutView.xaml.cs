@@ -51,6 +51,7 @@ namespace OfficeSuite.Organizer.App.Views
 			AddHandler(AccountItemsTreeView.FolderFocusShiftEvent, new RoutedEventHandler(OnFolderFocusShift));
 			AddHandler(MailMessagesListView2.MessagesCopiedEvent, new RoutedEventHandler(OnMessagesCopied));
 			Loaded += MainLayoutView_Loaded;
+			Unloaded += MainLayoutView_Unloaded;
 
 			ProxyCommand = new DelegateCommand<AccountItem>(accountItem =>
 			{
@@ -150,7 +151,8 @@ namespace OfficeSuite.Organizer.App.Views
 						CompositeCommandBindings.Bind(this, commands.OpenFolderAndSelectMessage, () => ProxyCommand, ProxyCommand);
 						CompositeCommandBindings.Bind(this, commands.ShowLoginWindow, () => appViewModel.ShowLoginWindowCommand, appViewModel.ShowLoginWindowCommand);
 						CompositeCommandBindings.Bind(this, commands.TranslateEmail, () => TranslateEmailCommand, TranslateEmailCommand);
-						CompositeCommandBindings.Bind(this, commands.GoToDateOneDayViewCommand, () => calendarViewModel.CalendarScheduleViewModel2.GoToDateOneDayViewCommand, calendarViewModel.CalendarScheduleViewModel2.GoToDateOneDayViewCommand);
+						if (calendarViewModel != null)
+							CompositeCommandBindings.Bind(this, commands.GoToDateOneDayViewCommand, () => calendarViewModel.CalendarScheduleViewModel2.GoToDateOneDayViewCommand, calendarViewModel.CalendarScheduleViewModel2.GoToDateOneDayViewCommand);
 					}
 
 					if (calendarViewModel != null)
@@ -176,8 +178,13 @@ namespace OfficeSuite.Organizer.App.Views
 
 					// Translate availability depends on both the list selection and the details
 					// command, so either change re-queries it.
-					appViewModel.MailShellViewModel.MainLayoutMailListViewModel.Selection.SelectionChanged += Selection_SelectionChanged;
-					appViewModel.MailShellViewModel.MailDetailsViewModel.TranslateCommand.CanExecuteChanged += TranslateCommand_CanExecuteChanged;
+					if (mailViewModel != null)
+					{
+						mailViewModel.MainLayoutMailListViewModel.Selection.SelectionChanged -= Selection_SelectionChanged;
+						mailViewModel.MailDetailsViewModel.TranslateCommand.CanExecuteChanged -= TranslateCommand_CanExecuteChanged;
+						mailViewModel.MainLayoutMailListViewModel.Selection.SelectionChanged += Selection_SelectionChanged;
+						mailViewModel.MailDetailsViewModel.TranslateCommand.CanExecuteChanged += TranslateCommand_CanExecuteChanged;
+					}
 
 					// A shell's request for the application settings window opens it over this view's window.
 					foreach (var shell in new OfficeSuite.Organizer.Wpf.ViewModels.Base.ShellViewModelBase[] { mailViewModel, calendarViewModel, contactsViewModel }.Where(shell => shell != null))
@@ -271,6 +278,16 @@ namespace OfficeSuite.Organizer.App.Views
 			ServiceLocator.Current.GetInstance<OfficeSuite.Organizer.Wpf.Windows.Services.IApplicationSettingsWindowService>()
 				.ShowWindow(((OpenApplicationSettingsNotification)e.Context).Category, Window.GetWindow(this));
 			e.Callback(null);
+		}
+
+		private void MainLayoutView_Unloaded(object sender, RoutedEventArgs e)
+		{
+			var mailViewModel = ViewModel?.MailShellViewModel;
+			if (mailViewModel != null)
+			{
+				mailViewModel.MainLayoutMailListViewModel.Selection.SelectionChanged -= Selection_SelectionChanged;
+				mailViewModel.MailDetailsViewModel.TranslateCommand.CanExecuteChanged -= TranslateCommand_CanExecuteChanged;
+			}
 		}
 
 		/// <summary>
