@@ -23,6 +23,9 @@ public partial class CalendarSettingsView : UserControl
             // ShowDialog blocks until the signature window closes, so this handler returns only
             // after the user is done.
             window.ShowDialog();
-        } catch (Exception) { }
+        } catch (Exception ex) {
+            System.Diagnostics.Trace.TraceError(ex.ToString());
+            MessageBox.Show(ex.Message, "Signatures", MessageBoxButton.OK, MessageBoxImage.Error);
+        }
     }
 }
