@@ -23,6 +23,9 @@ public partial class MailSettingsView : UserControl
             // Opens the same signature window as the calendar page; ShowDialog blocks until it is
             // closed.
             window.ShowDialog();
-        } catch (Exception) { }
+        } catch (Exception ex) {
+            System.Diagnostics.Trace.TraceError(ex.ToString());
+            MessageBox.Show(ex.Message);
+        }
     }
 }
