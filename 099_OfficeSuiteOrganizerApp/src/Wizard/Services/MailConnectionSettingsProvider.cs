@@ -245,7 +245,8 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
                         ?? GetConnectionResult(authenticatableConnections, ServerType.Exchange);
 
                     authenticationResult.OutgoingResult = GetConnectionResult(authenticatableConnections, ServerType.Graph)
-                        ?? GetConnectionResult(authenticatableConnections, ServerType.Exchange);
+                        ?? GetConnectionResult(authenticatableConnections, ServerType.Exchange)
+                        ?? authenticationResult.OutgoingResult;
 
                     if (authenticationResult.IncomingResult == null)
                     {
