@@ -143,7 +143,10 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base
 
         protected async Task HandleAuthenticationErrorAsync(AccountWizardContext context)
         {
-            await AuthenticationErrorInteraction.RaiseAsync(null);
+            if (!IsClosed)
+            {
+                await AuthenticationErrorInteraction.RaiseAsync(null);
+            }
         }
 
         protected Task HandleMailAuthenticationErrorAsync(AccountWizardContext context, ConnectionTestResult connectionTestResult)
