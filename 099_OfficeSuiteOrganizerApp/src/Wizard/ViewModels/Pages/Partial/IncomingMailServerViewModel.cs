@@ -85,9 +85,9 @@ public class IncomingMailServerViewModel : MailServerViewModel
 
     protected override void SetDefaultSecurityTypePort()
     {
-        // Only an explicit None picks the plain ports 143/110; every other option, Auto included,
-        // picks 993/995.
-        if (SecurityType.EnumValue == MailSecureSocketOptions.None) // none
+        // Only SslTlsOnConnect and Auto pick the implicit-TLS ports 993/995; every other option,
+        // None and STARTTLS included, picks the plain ports 143/110.
+        if (SecurityType.EnumValue != MailSecureSocketOptions.SslTlsOnConnect && SecurityType.EnumValue != MailSecureSocketOptions.Auto) // none or STARTTLS
         {
             // Any type other than IMAP gets the POP3 port, since IMAP and POP3 are the only types
             // left in MailTypes.
