@@ -205,6 +205,57 @@ namespace OfficeSuite.Tests.Organizer
         }
 
         /// <summary>
+        /// The manual setup page, reached as in <see cref="SetUpManually"/>.
+        /// </summary>
+        private ManualSetupPage ManualSetup(OfficeSuite.DependencyInjection.IServiceProvider provider)
+        {
+            var wizard = Wizard(provider);
+            Next(wizard, page =>
+            {
+                ((WelcomePage)page).EmailAddress = "ann@example.org";
+                ((WelcomePage)page).ManualSetup = true;
+            }, AccountWizardPage.ChooseKnownServer);
+            mainThread.Factory.StartNew(() => ((ChooseKnownServerPage)wizard.CurrentWizardPage).ProviderSelectedCommand.Execute(ServerProviderType.Other)).Wait();
+            WaitFor(() => wizard.CurrentWizardPageType == AccountWizardPage.AutomaticSetup, "the password page");
+            Next(wizard, page =>
+            {
+                ((AutomaticSetupPage)page).DisplayName = "Ann";
+                ((AutomaticSetupPage)page).Password = "secret";
+            }, AccountWizardPage.ManualSetup);
+            return (ManualSetupPage)wizard.CurrentWizardPage;
+        }
+
+        /// <summary>
+        /// SSL/TLS on connect for the outgoing server brings SMTP's implicit-TLS port, 465.
+        /// </summary>
+        [Fact]
+        public void The_manual_setup_gives_the_outgoing_server_on_connect_TLS_its_port()
+        {
+            var (provider, container) = Started();
+            using var _ = container;
+            var manual = ManualSetup(provider);
+
+            mainThread.Factory.StartNew(() => manual.OutgoingServer.SecurityType = manual.OutgoingServer.SecurityTypes.First(type => type.EnumValue == MailSecureSocketOptions.SslTlsOnConnect)).Wait();
+
+            Assert.Equal(465, manual.OutgoingServer.ServerPort);
+        }
+
+        /// <summary>
+        /// STARTTLS for the incoming IMAP server brings IMAP's plain port, 143, where STARTTLS is offered.
+        /// </summary>
+        [Fact]
+        public void The_manual_setup_gives_the_incoming_server_STARTTLS_its_port()
+        {
+            var (provider, container) = Started();
+            using var _ = container;
+            var manual = ManualSetup(provider);
+
+            mainThread.Factory.StartNew(() => manual.IncomingServer.SecurityType = manual.IncomingServer.SecurityTypes.First(type => type.EnumValue == MailSecureSocketOptions.StartTls)).Wait();
+
+            Assert.Equal(143, manual.IncomingServer.ServerPort);
+        }
+
+        /// <summary>
         /// The account set up manually is stored, and its mail account brings the server's folders.
         /// </summary>
         [Fact]

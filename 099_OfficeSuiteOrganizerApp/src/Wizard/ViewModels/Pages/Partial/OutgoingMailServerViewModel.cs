@@ -12,6 +12,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
             MailSecureSocketOptions.StartTls;
 
         private const int SecureSmtpPort = 587;
+        private const int SslOnConnectSmtpPort = 465;
         private const int NonSecureSmtpPort = 25;
 
         public OutgoingMailServerViewModel(ILocalizationService localizationService) : base(
@@ -32,10 +33,12 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
 
         protected override void SetDefaultSecurityTypePort()
         {
-            // Every choice other than None, including SslOnConnect, gets 587.
+            // SslTlsOnConnect gets 465; every other choice except None gets 587.
             ServerPort = SecurityType.EnumValue == MailSecureSocketOptions.None
                 ? NonSecureSmtpPort
-                : SecureSmtpPort;
+                : SecurityType.EnumValue == MailSecureSocketOptions.SslTlsOnConnect
+                    ? SslOnConnectSmtpPort
+                    : SecureSmtpPort;
             base.SetDefaultSecurityTypePort();
         }
     }
