@@ -267,8 +267,9 @@ namespace OfficeSuite.Mail.MailViewer
                         mailViewerWinForms.JavascriptObjectRepository.Register("mailViewerHost", mailViewerHost, options: null);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    System.Diagnostics.Trace.TraceError($"Failed to register script objects: {ex}");
                 }
             }
         }
