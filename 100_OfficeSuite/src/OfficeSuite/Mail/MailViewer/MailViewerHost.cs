@@ -48,19 +48,19 @@ namespace OfficeSuite.Mail.MailViewer
         {
             // Each call replaces the token source, so a later cancel reaches only the newest
             // request.
+            CancellationToken cancellationToken;
             lock (syncRoot)
             {
                 translateCancellationTokenSource?.Dispose();
                 translateCancellationTokenSource = new CancellationTokenSource();
+                cancellationToken = translateCancellationTokenSource.Token;
             }
             
             IReadOnlyList<string> translations = new List<string>();
             bool success = false;
             MailTranslationsRateLimiterResult rateLimiterResult = MailTranslationsRateLimiterResult.Success;
 
-            // The token is read outside the lock, so a concurrent call may already have replaced
-            // the source.
-            var cancellationToken = translateCancellationTokenSource.Token;
+            // The token is read inside the lock, so it always belongs to this call's source.
 
             // The semaphore runs one translation at a time; a call that was cancelled while
             // waiting returns an empty list.
