@@ -16,7 +16,7 @@ namespace OfficeSuite.Mail.Indexer.Contacts
         }
 
         [DataMember]
-        public string Message { get; }
+        public string Message { get; private set; }
     }
 
     [ServiceContract]
