@@ -65,8 +65,8 @@ namespace MiraLor.ABTests
         private int Generate()
         {
             var random = new Random();
-            // The upper bound is exclusive, so results run from 0 to 998.
-            return random.Next(0, 999);
+            // The upper bound is exclusive, so results run from 0 to 999.
+            return random.Next(0, 1000);
         }
 
         private int GetPermile(int timeoutMs)
