@@ -88,7 +88,7 @@ namespace MiraLor.Banderols.UI.ProofingOptionsBanderol
         {
             activeBanderols.Remove(banderol);
 
-            if (pendingLanguages.Count > 0)
+            while (pendingLanguages.Count > 0 && activeBanderols.Count < visibleBanderolsLimit)
             {
                 // Shows the oldest queued language; a slot is free here because the closed
                 // banderol was just removed.
