@@ -13,12 +13,12 @@ namespace MiraLor.Behaviors
             DependencyProperty.RegisterAttached("CustomToolTipPlacement", typeof(CustomToolTipPlacement), typeof(ToolTipPlacementsBehavior),
                 new PropertyMetadata(CustomToolTipPlacement.None, OnCustomToolTipPlacementChanged));
 
-        public static CustomToolTipPlacement GetCustomToolTipPlacementProperty(DependencyObject obj)
+        public static CustomToolTipPlacement GetCustomToolTipPlacement(DependencyObject obj)
         {
             return (CustomToolTipPlacement)obj.GetValue(CustomToolTipPlacementProperty);
         }
 
-        public static void SetCustomToolTipPlacementProperty(DependencyObject obj, CustomToolTipPlacement value)
+        public static void SetCustomToolTipPlacement(DependencyObject obj, CustomToolTipPlacement value)
         {
             obj.SetValue(CustomToolTipPlacementProperty, value);
         }
