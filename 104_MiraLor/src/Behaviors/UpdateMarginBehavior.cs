@@ -42,6 +42,10 @@ namespace MiraLor.Behaviors
             // Grid must be set before the behavior attaches; the handler is bound to that instance
             // and is not moved if Grid later changes.
             Grid.SizeChanged += AdsGridSizeChanged;
+            if (Column != null)
+            {
+                UpdateMargin(Column.ActualWidth);
+            }
         }
 
         protected override void OnDetaching()
@@ -54,7 +58,7 @@ namespace MiraLor.Behaviors
         static void OnColumnChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // A cleared Column (null) leaves the last margin as it is.
-            if (e.NewValue is ColumnDefinition column)
+            if (e.NewValue is ColumnDefinition column && ((UpdateMarginBehavior)d).AssociatedObject != null)
             {
                 ((UpdateMarginBehavior)d).UpdateMargin(column.ActualWidth);
             }
