@@ -726,7 +726,7 @@ namespace MiraLor.BrivoVia
             var data = new NameValueCollection();
             data["meta"] = Stringify(meta);
 
-            var uploadData = CreateUploadData("profile", "save-profile-picture", account, token, data);
+            var uploadData = CreateUploadData("profile", "save-meta", account, token, data);
 
             return CallApi(uploadData, ct);
 
