@@ -42,10 +42,13 @@ public class BrivoViaFileDownloader {
         }
 
         // The handler is attached only for the duration of this download. If the download throws,
-        // the detach line is skipped and the handler stays subscribed.
+        // the handler is still detached.
         this.fileDownloader.DownloadProgressChanged += DownloadProgressChanged;
-        await this.fileDownloader.DownloadFileAsync(urlRevisionAndSession.Url, fileName, cancellationToken);
-        this.fileDownloader.DownloadProgressChanged -= DownloadProgressChanged;
+        try {
+            await this.fileDownloader.DownloadFileAsync(urlRevisionAndSession.Url, fileName, cancellationToken);
+        } finally {
+            this.fileDownloader.DownloadProgressChanged -= DownloadProgressChanged;
+        }
 
         return urlRevisionAndSession;
 
