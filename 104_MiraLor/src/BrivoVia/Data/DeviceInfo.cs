@@ -136,9 +136,10 @@ namespace OfficeSuite.BrivoVia.Data
         {
             try
             {
-                var search = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
+                using var search = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
+                using var collection = search.Get();
 
-                var result = search.Get().Cast<ManagementObject>().Select(x =>
+                var result = collection.Cast<ManagementObject>().Select(x =>
                 {
                     return x.GetPropertyValue("Caption");
                 }).FirstOrDefault();
