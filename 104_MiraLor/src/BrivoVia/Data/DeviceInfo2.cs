@@ -154,8 +154,21 @@ public class DeviceInfo2
         {
             // Reads the Caption of the first Win32_OperatingSystem instance and returns "Unknown"
             // if there is none or the query fails.
-            var name = (from x in new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem").Get().Cast<ManagementObject>()
-                        select x.GetPropertyValue("Caption")).FirstOrDefault();
+            using var searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
+            using var results = searcher.Get();
+            object? name = null;
+            var isFirst = true;
+            foreach (ManagementObject x in results)
+            {
+                using (x)
+                {
+                    if (isFirst)
+                    {
+                        name = x.GetPropertyValue("Caption");
+                        isFirst = false;
+                    }
+                }
+            }
             return name != null ? name.ToString() : "Unknown";
         }
         catch (Exception ex)
