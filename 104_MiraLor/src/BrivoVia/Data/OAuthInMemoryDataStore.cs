@@ -88,9 +88,8 @@ namespace OfficeSuite.BrivoVia.Data
 
             try
             {
-                // Dictionary.Add throws on a duplicate key, so storing an existing key twice
-                // faults the task and the old value stays.
-                _values.Add(CreateKey<T>(key), value);
+                // The indexer replaces any value already stored under the key.
+                _values[CreateKey<T>(key)] = value;
                 tcs.SetResult(null);
             }
             catch (Exception e)
