@@ -171,7 +171,7 @@ namespace MiraLor.Cloud.DataStorage
 			}
 			catch (Exception e)
 			{
-				_ = string.Format("Cloud data storage cannot delete the file: {0}", e.ToString());
+				Log.WriteError(nameof(CloudDataManager), string.Format("Cloud data storage cannot delete the file: {0}", e.ToString()));
 			}
 		}
 
