@@ -13,7 +13,7 @@ namespace MiraLor.Cloud
             {
                 FileName = path,
                 UseShellExecute = true,
-            });
+            })?.Dispose();
         }
 
         public Task OpenFileUsingAssociatedApplicationAsync(string fileName)
