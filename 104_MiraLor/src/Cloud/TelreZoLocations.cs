@@ -51,18 +51,20 @@ namespace MiraLor.Cloud
                     {
                         connection.Open();
 
-                        var reader = command.ExecuteReader();
-                        // The result of Read is not checked, so an empty table throws on the
-                        // column access and ends in the catch below.
-                        reader.Read();
-
-                        // A database NULL comes back as DBNull, not null, so this check only
-                        // guards against a non-null column value being absent.
-                        if (reader["Path"] != null && reader["Account"] != null)
+                        using (var reader = command.ExecuteReader())
                         {
-                            var telreZoFilesPath = reader["Path"].ToString();
+                            // The result of Read is not checked, so an empty table throws on the
+                            // column access and ends in the catch below.
+                            reader.Read();
 
-                            return new TelreZoInfo(reader["Account"].ToString(), telreZoFilesPath);
+                            // A database NULL comes back as DBNull, not null, so this check only
+                            // guards against a non-null column value being absent.
+                            if (reader["Path"] != null && reader["Account"] != null)
+                            {
+                                var telreZoFilesPath = reader["Path"].ToString();
+
+                                return new TelreZoInfo(reader["Account"].ToString(), telreZoFilesPath);
+                            }
                         }
                     }
                 }
