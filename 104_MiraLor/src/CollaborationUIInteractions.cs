@@ -178,9 +178,14 @@ namespace MiraLor
 
                 // The close runs on the UI thread through the current synchronization context,
                 // because a WPF window can only be closed from the thread that owns it.
+                var currentFileName = window.ViewModel?.Document?.CurrentFile?.FileName;
                 var exportTask = window.SaveDocumentAndReopenWithCollaboration(viewModel.CancellationToken, viewModel).ContinueWith(task =>
                     {
                         exportDialog.Close();
+                        if (task.IsFaulted)
+                        {
+                            task.GetAwaiter().GetResult();
+                        }
                     },
                     TaskScheduler.FromCurrentSynchronizationContext()
                 );
@@ -188,7 +193,15 @@ namespace MiraLor
                 // ShowDialog blocks until the continuation closes the dialog; awaiting afterwards
                 // passes on any fault from the continuation.
                 exportDialog.ShowDialog();
-                await exportTask;
+                try
+                {
+                    await exportTask;
+                }
+                catch (Exception ex)
+                {
+                    new ShowErrorHandler(window, SharedStrings.SaveFailedError, currentFileName).HandleError(ex);
+                    return;
+                }
 
                 // The document is read again here because the reopen may have replaced the
                 // document and its collaboration object.
