@@ -25,7 +25,11 @@ namespace MiraLor
 
             try
             {
-                icon = new System.Drawing.Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(path), new System.Drawing.Size(iconSize, iconSize)).ToImageSource();
+                using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(path))
+                using (var sizedIcon = new System.Drawing.Icon(stream, new System.Drawing.Size(iconSize, iconSize)))
+                {
+                    icon = sizedIcon.ToImageSource();
+                }
             }
             catch
             {
