@@ -289,6 +289,9 @@ public class ContextPopupService
 			// ContextMenuChanged.
 			if (element != null && GetContextMenu(element) == null)
 			{
+				element.MouseRightButtonUp -= OnMouseButtonUp;
+				element.KeyUp -= Element_KeyUp;
+				element.PreviewKeyDown -= Element_PreviewKeyDown;
 				element.MouseRightButtonUp += OnMouseButtonUp;
 				element.KeyUp += Element_KeyUp;
 				element.PreviewKeyDown += Element_PreviewKeyDown;
@@ -319,9 +322,9 @@ public class ContextPopupService
 				return;
 			}
 
-			// Key events bubble from the focused child, so the source is used as the target rather
-			// than the sender.
-			var element = e.Source as FrameworkElement;
+			// Key events bubble from the focused child, so the sender, which holds the menu, is used
+			// as the target rather than the source.
+			var element = sender as FrameworkElement;
 			if (!GetIsEnabled(element))
 			{
 				e.Handled = true;
@@ -378,9 +381,9 @@ public class ContextPopupService
 			}
 		}
 
-		if (contextMenu == sender_menu && sender_menu != null)
+		if (contextMenu == sender && contextMenu != null)
 		{
-			if (!sender_menu.IsOpen)
+			if (!contextMenu.IsOpen)
 			{
 				var element = contextMenu.PlacementTarget as FrameworkElement;
 				if (element != null)
@@ -400,10 +403,17 @@ public class ContextPopupService
 	{
 		if (d is Button button)
 		{
-			// Any change of the value, true or false, hooks the button's left-button release to
-			// close the menu.
-			button.PreviewMouseLeftButtonUp += (s, arg) => { HidePopup(); };
+			// A true value hooks the button's left-button release to close the menu; false
+			// unhooks it.
+			button.PreviewMouseLeftButtonUp -= OnCloseButtonMouseUp;
+			if ((bool)e.NewValue)
+				button.PreviewMouseLeftButtonUp += OnCloseButtonMouseUp;
 		}
+	}
+
+	private static void OnCloseButtonMouseUp(object sender, MouseButtonEventArgs e)
+	{
+		HidePopup();
 	}
 
 	private static void FloatingToolbarChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
