@@ -26,7 +26,6 @@ namespace MiraLor.Controls.Collaboration
       // Keep the no-hover ellipse sized to the cursor
       xCursorRect.SizeChanged += CursorRectSizeChanged;
       DataContextChanged += CollaborationCursorControl_DataContextChanged;
-      ScaleAnimation.Completed += ScaleAnimation_Completed;
 
       UpdateUiOnMouseOver();
     }
@@ -60,12 +59,14 @@ namespace MiraLor.Controls.Collaboration
       // Temporarily stop the dynamic resizing
       xCursorRect.SizeChanged -= CursorRectSizeChanged;
       // Scales the cursor from double height down to normal over 250 ms.
-      scaleTransform.BeginAnimation(ScaleTransform.ScaleYProperty, ScaleAnimation);
+      AnimationClock clock = ScaleAnimation.CreateClock();
+      clock.Completed += ScaleAnimation_Completed;
+      scaleTransform.ApplyAnimationClock(ScaleTransform.ScaleYProperty, clock);
     }
 
     /// <summary>
-    /// ScaleAnimation is static and shared by every cursor. Any cursor's completion re-adds this
-    /// control's handler, and a control that never played the animation gets a duplicate.
+    /// ScaleAnimation is static and shared by every cursor. Each play uses its own clock, so only
+    /// this control's completion re-adds this control's handler.
     /// </summary>
     private void ScaleAnimation_Completed(object sender, EventArgs e)
     {
