@@ -42,11 +42,7 @@ public partial class CollaborationUsersList : ToolBar
       typeof(ToolBar),
       Mouse.MouseDownEvent,
       new MouseButtonEventHandler(OnMouseButtonDown), true);
-  }
 
-  public CollaborationUsersList()
-  {
-    InitializeComponent();
     PropertyMetadata metadataToolBar =
       IsOverflowOpenProperty.GetMetadata(typeof(ToolBar));
 
@@ -56,6 +52,11 @@ public partial class CollaborationUsersList : ToolBar
       new FrameworkPropertyMetadata(
         metadataToolBar.DefaultValue,
         OnIsOverflowOpenChanged));
+  }
+
+  public CollaborationUsersList()
+  {
+    InitializeComponent();
   }
 
   /// <summary>
@@ -228,8 +229,11 @@ public partial class CollaborationUsersList : ToolBar
   private static void OnMouseButtonDown(object sender, MouseButtonEventArgs e)
   {
     // The handler is registered for every ToolBar, so the sender may not be this type. In that
-    // case the event is still marked handled, but nothing closes.
+    // case the event is left untouched.
     var toolbar = sender as CollaborationUsersList;
+
+    if (toolbar == null)
+      return;
 
     if (!e.Handled)
     {
