@@ -16,7 +16,7 @@ namespace MiraLor.Controls.Collaboration
     public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
     {
       if (values.Length < 3 ||
-          values.FirstOrDefault(v => v is not double) != null)
+          values.Any(v => v is not double))
         return DependencyProperty.UnsetValue;
 
       var items = values.Cast<double>();
