@@ -83,11 +83,18 @@ public partial class UserCard
 
         // UseShellExecute is required so the mailto: URI goes to the default mail handler instead
         // of being run as an executable.
-        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
+        try
         {
-            FileName = $"mailto:{email}",
-            UseShellExecute = true
-        });
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
+            {
+                FileName = $"mailto:{email}",
+                UseShellExecute = true
+            });
+        }
+        catch (Exception ex)
+        {
+            QuareFen.Logging.Log.WriteError(nameof(UserCard), $"Failed to send email:\n{ex}");
+        }
 
         e.Handled = true;
 
