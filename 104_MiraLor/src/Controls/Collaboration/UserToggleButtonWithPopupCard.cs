@@ -26,6 +26,8 @@ public partial class UserToggleButtonWithPopupCard
             DefaultValue = PlacementMode.Bottom,
         });
 
+    private ScrollViewer? _parentScrollViewer;
+
     /// <summary>
     /// The card opens by binding the popup's IsOpen to IsChecked, so every close path only has to
     /// clear IsChecked.
@@ -77,6 +79,7 @@ public partial class UserToggleButtonWithPopupCard
                         if (IsChecked == true)
                         {
                             Close();
+                            e.Handled = true;
                             MoveFocus(request: new Input.TraversalRequest(focusNavigationDirection: Input.FocusNavigationDirection.First));
                         }
 
@@ -90,12 +93,13 @@ public partial class UserToggleButtonWithPopupCard
     }
 
     /// <summary>
-    /// Unsubscribes from the same ScrollViewer found at Load; if the element moves to another
-    /// ScrollViewer before unloading, the first handler stays attached.
+    /// Unsubscribes from the same ScrollViewer found at Load, kept because the control is already
+    /// out of the visual tree here.
     /// </summary>
     private void UserToggleButtonWithPopupCard_Unloaded(object sender, RoutedEventArgs e)
     {
-        var parentScrollViewer = this.FindParent<ScrollViewer>(includingSelf: false);
+        var parentScrollViewer = _parentScrollViewer;
+        _parentScrollViewer = null;
 
         if (parentScrollViewer != null)
             parentScrollViewer.ScrollChanged -= ParentScrollViewer_ScrollChanged;
@@ -103,7 +107,11 @@ public partial class UserToggleButtonWithPopupCard
 
     private void UserToggleButtonWithPopupCard_Loaded(object sender, RoutedEventArgs e)
     {
+        if (_parentScrollViewer != null)
+            _parentScrollViewer.ScrollChanged -= ParentScrollViewer_ScrollChanged;
+
         var parentScrollViewer = this.FindParent<ScrollViewer>(includingSelf: false);
+        _parentScrollViewer = parentScrollViewer;
 
         if (parentScrollViewer != null)
             parentScrollViewer.ScrollChanged += ParentScrollViewer_ScrollChanged;
