@@ -54,10 +54,12 @@ namespace MiraLor.Controls.ContextMenu
             var location = this.PointToScreen (new SwPoint (0, 0));
             // PointToScreen yields device pixels; the composition target's transform converts them
             // to device-independent units before the comparison.
-            var dpiAwareContextMenuLocation = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(location);
+            var fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+            var dpiAwareContextMenuLocation = fromDevice.Transform(location);
+            var dpiAwareMousePosition = fromDevice.Transform(new SwPoint (mousePosition.X, mousePosition.Y));
             // True when the menu's top edge lies above the pointer, meaning the menu opened above
             // it.
-            IsVerticalyAdjusted = dpiAwareContextMenuLocation.Y < mousePosition.Y;
+            IsVerticalyAdjusted = dpiAwareContextMenuLocation.Y < dpiAwareMousePosition.Y;
             // Set before the base call so the flag is already current during the base opening
             // logic.
             base.OnOpened (e);
