@@ -90,17 +90,18 @@ public abstract class WebLoginViewModel : SignableViewModelBase
 	{
 		IsExchangeSignInFailed = false;
 		AutorizationResult autorizationResult;
+		CancellationTokenSource tokenSource = new CancellationTokenSource();
 		try
 		{
-			cancellationTokenSource = new CancellationTokenSource();
-			autorizationResult = await ReceiveCodeAsync(cancellationTokenSource.Token);
+			cancellationTokenSource = tokenSource;
+			autorizationResult = await ReceiveCodeAsync(tokenSource.Token);
 			// Busy is set only after the code arrives, so the view stays usable while the user is
 			// in the browser.
 			IsBusy = true;
 			try
 			{
-				LoginData loginData = await SignToBrivoVia(autorizationResult, cancellationTokenSource.Token);
-				await HandleLogin(loginData, LoginType, cancellationTokenSource.Token, clickedBy);
+				LoginData loginData = await SignToBrivoVia(autorizationResult, tokenSource.Token);
+				await HandleLogin(loginData, LoginType, tokenSource.Token, clickedBy);
 			}
 			catch (ServerCodeErrorException ex)
 			{
@@ -124,8 +125,11 @@ public abstract class WebLoginViewModel : SignableViewModelBase
 		finally
 		{
 			IsBusy = false;
-			cancellationTokenSource.Dispose();
-			cancellationTokenSource = null;
+			tokenSource.Dispose();
+			if (cancellationTokenSource == tokenSource)
+			{
+				cancellationTokenSource = null;
+			}
 		}
 	}
 
