@@ -24,7 +24,7 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration
             this.logger = logger;
         }
 
-        public void UninstallBundle(string command)
+        public Process UninstallBundle(string command)
         {
             // Runs through cmd.exe /C, so a stored UninstallString with quotes and arguments runs
             // as one command line. No window is shown.
@@ -40,13 +40,14 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration
             {
                 logger.LogInfo("Uninstall started.");
                 logger.LogInfo("Please wait...");
-                // Starts the process and returns without waiting, so the exit code and completion
-                // are never observed. Only a failure to start is logged.
-                Process.Start(startInfo);
+                // Starts the process and returns it without waiting; a caller that must know when
+                // the uninstall ends waits on it. Only a failure to start is logged.
+                return Process.Start(startInfo);
             }
             catch( Exception ex)
             {
                 logger.LogError($"An error occurred while uninstalling the WIX bundle: {ex.Message}");
+                return null;
             }         
         }
 

@@ -1,6 +1,7 @@
 #nullable enable
 
 using System;
+using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -84,20 +85,36 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration.Cleanup
 		private void CleanMsi(object? obj)
 		{
 			// Lock for the sibling app uninstalling the MSI bundle post MSIX migration
-			using (var crossAppMutex = new CrossProcessSynchronizationMutex(MigrationCleanupMutexName))
+			var crossAppMutex = new CrossProcessSynchronizationMutex(MigrationCleanupMutexName);
 			{
 				// Only the process that created the mutex starts the uninstall; another app
 				// already holding it means cleanup is under way there.
 				if (crossAppMutex.CreatedNew)
 				{
-					// Purposely fire-and-forget
-					Uninstall().Forget(logger);
+					// Purposely fire-and-forget; the mutex is held until the uninstall ends
+					UninstallAndRelease(crossAppMutex).Forget(logger);
+				}
+				else
+				{
+					crossAppMutex.Dispose();
 				}
 			}
 
 			// The step finishes whether or not this process started the uninstall, so the wizard
 			// never waits on it.
 			stepTransition.Finish();
+		}
+
+		private async Task UninstallAndRelease(CrossProcessSynchronizationMutex crossAppMutex)
+		{
+			try
+			{
+				await Uninstall();
+			}
+			finally
+			{
+				crossAppMutex.Dispose();
+			}
 		}
 
 		private async Task Uninstall()
@@ -128,7 +145,14 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration.Cleanup
 				logger.LogInfo("msi is detected for uninstall.");
 				// The start is tracked only when a bundle is actually found, not on every click.
 				analytics.TrackMigrationCleanupStart(trackingId, Id);
-				msiUninstaller.UninstallBundle(result.UninstallCommand);
+				using (Process uninstall = msiUninstaller.UninstallBundle(result.UninstallCommand))
+				{
+					// Waited on so that the caller's mutex is held until the uninstall ends.
+					if (uninstall != null)
+					{
+						await Task.Run(() => uninstall.WaitForExit());
+					}
+				}
 			}
 		}
 
