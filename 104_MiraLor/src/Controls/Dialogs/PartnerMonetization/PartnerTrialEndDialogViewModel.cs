@@ -52,10 +52,10 @@ namespace MiraLor.Controls.Dialogs.PartnerMonetization
 
             // Activation, sign-in and sign-out are disabled while IsBusy is true; upgrade has no
             // such guard.
-            ActivateKeyCommand = new DelegateCommand(ActivateKey, () => !IsBusy);
+            ActivateKeyCommand = new DelegateCommand(ActivateKey, () => !IsBusy).ObservesProperty(() => IsBusy);
             UpgradeCommand = new DelegateCommand(Upgrader);
-            SignInCommand = new DelegateCommand(SignIn, () => !IsBusy);
-            SignOutCommand = new DelegateCommand(SignOut, () => !IsBusy);
+            SignInCommand = new DelegateCommand(SignIn, () => !IsBusy).ObservesProperty(() => IsBusy);
+            SignOutCommand = new DelegateCommand(SignOut, () => !IsBusy).ObservesProperty(() => IsBusy);
         }
 
         public bool IsTrialConsumed
@@ -136,6 +136,7 @@ namespace MiraLor.Controls.Dialogs.PartnerMonetization
         /// </summary>
         private async void SignOut()
         {
+            IsBusy = true;
             try
             {
                 await brivoViaService.TryLogout();
