@@ -51,7 +51,7 @@ namespace MiraLor.Controls.Dialogs
             // raises no PropertyChanged, so its setter refreshes the command itself.
             this.signInCommand.ObservesProperty(() => this.Email).ObservesProperty(() => this.IsBusy);
             this.resetPasswordCommand = new DelegateCommand(this.ResetPassword, this.CanExecuteResetPassword);
-            this.resetPasswordCommand.ObservesProperty(() => this.IsBusy);
+            this.resetPasswordCommand.ObservesProperty(() => this.Email).ObservesProperty(() => this.IsBusy);
 
             // Starts true so sign-in stays disabled until the view reports a password.
             this.isPasswordEmpty = true;
@@ -158,11 +158,15 @@ namespace MiraLor.Controls.Dialogs
                 // Navigates to this same step id, carrying the email.
                 this.stepTransition.GoToState("PasswordRecoveryFinish", emailContext);
             }
-            catch (ServerCodeErrorException)
+            catch (ServerCodeErrorException exception)
             {
+                this.ErrorMessage = exception.GetLocalizedErrorMessage();
+                this.logger.LogError("Reset password failed!", exception);
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                this.ErrorMessage = exception.Message;
+                this.logger.LogError("Reset password failed!", exception);
             }
             finally
             {
