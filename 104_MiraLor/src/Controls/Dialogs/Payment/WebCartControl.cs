@@ -93,8 +93,11 @@ namespace MiraLor.Controls.Dialogs.Payment
         {
             // Page scripts reach the channel by this name. It is registered on Loaded, so a page
             // that calls it before then finds no object.
-            HtmlBrowser.JavascriptObjectRepository.Register("hostCommunicationChannel",
-                    hostCommunicationChannel, null);
+            if (!HtmlBrowser.JavascriptObjectRepository.IsBound("hostCommunicationChannel"))
+            {
+                HtmlBrowser.JavascriptObjectRepository.Register("hostCommunicationChannel",
+                        hostCommunicationChannel, null);
+            }
         }
         private void HostCommunicationChannel_CloseCartRequested(object? sender, EventArgs e)
         {
