@@ -5,11 +5,13 @@ namespace MiraLor.Controls.Dialogs.PersonalPromo
     public class PersonalPromoAdmission: IPersonalPromoAdmission
     {
         #region Private fields
-        private readonly PersonalPromoConfiguration personalPromoConfiguration;
+        private readonly IPersonalPromoConfigProvider personalPromoConfigProvider;
+        private PersonalPromoConfiguration personalPromoConfiguration;
         #endregion
 
         public PersonalPromoAdmission(IPersonalPromoConfigProvider personalPromoConfigProvider)
         {
+            this.personalPromoConfigProvider = personalPromoConfigProvider;
             personalPromoConfiguration = personalPromoConfigProvider.GetPersonalPromoConfig();
         }
 
@@ -20,6 +22,8 @@ namespace MiraLor.Controls.Dialogs.PersonalPromo
 
         public bool ShouldDisplay()
         {
+            personalPromoConfiguration = personalPromoConfigProvider.GetPersonalPromoConfig();
+
             // All three conditions must hold. A discount code of only whitespace counts as unset.
             if (personalPromoConfiguration.IsEnabled &&
                 personalPromoConfiguration.DiscountPercentage != 0 &&
