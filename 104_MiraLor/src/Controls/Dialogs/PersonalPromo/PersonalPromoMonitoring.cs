@@ -15,6 +15,7 @@ namespace MiraLor.Controls.Dialogs.PersonalPromo
 
         private System.Timers.Timer promoTimer;
         private bool oldHasPersonalPromo;
+        private bool isMonitoring;
 
         /// <summary>
         /// Default interval is one day (86,400,000 ms).
@@ -71,11 +72,13 @@ namespace MiraLor.Controls.Dialogs.PersonalPromo
             promoTimer.Elapsed += PromoTimer_Elapsed;
             // One-shot timer; the handler re-arms it after each check so checks never overlap.
             promoTimer.AutoReset = false;
+            isMonitoring = true;
             promoTimer.Start();
         }
 
         public void Stop()
         {
+            isMonitoring = false;
             promoTimer?.Stop();
         }
 
@@ -91,6 +94,11 @@ namespace MiraLor.Controls.Dialogs.PersonalPromo
             // HasPersonalPromo is read on the dispatcher thread because Elapsed runs on a
             // thread-pool thread.
             bool newHasPersonalPromo = await dispatcher.InvokeFuncAsync(() => personalPromoAdmission.HasPersonalPromo);
+
+            if (!isMonitoring)
+            {
+                return;
+            }
 
             if (oldHasPersonalPromo != newHasPersonalPromo)
             {
