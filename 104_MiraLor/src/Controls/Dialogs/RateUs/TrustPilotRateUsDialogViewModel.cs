@@ -23,8 +23,8 @@ namespace MiraLor.Controls.Dialogs.RateUs
         private OfficeSuite.TagManager.RateUs.RateUsConfiguration rateUsConfig;
 
         /// <summary>
-        /// Starts empty, so a positive rating chosen before the lookup below completes yields an
-        /// empty URL.
+        /// Starts empty and holds the anonymous link from dialog open until the lookup below
+        /// completes.
         /// </summary>
         private string rateUrl = string.Empty;
 
@@ -52,6 +52,7 @@ namespace MiraLor.Controls.Dialogs.RateUs
         /// </summary>
         public override async void OnDialogOpened(IDialogParameters parameters)
         {
+            this.rateUrl = this.rateUsConfig.RateUsPositiveAnonymousUrl;
             base.OnDialogOpened(parameters);
 
             this.rateUrl = await GetRateApplicationUrl();
