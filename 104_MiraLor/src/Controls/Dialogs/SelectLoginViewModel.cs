@@ -345,7 +345,8 @@ namespace MiraLor.Controls.Dialogs
             return IsBusy == false
                    && EmailAddress.IsWellFormed(Email)
                    && IdentificationFailed == false
-                   && HasOnlySocialAccount == false;
+                   && HasOnlySocialAccount == false
+                   && (HasCustomAccount == false || IsPasswordEmpty == false);
         }
 
         /// <summary>
