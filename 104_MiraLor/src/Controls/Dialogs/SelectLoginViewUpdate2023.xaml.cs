@@ -21,7 +21,7 @@ namespace MiraLor.Controls.Dialogs;
         viewModel = element.DataContext as SelectLoginViewModel;
 
         if (viewModel is null)
-            throw new ArgumentNullException("DataContext cannot be null.");
+            throw new ArgumentNullException(nameof(viewModel), "DataContext cannot be null.");
     }
 
     private void AccountIdControlLoaded(object sender, RoutedEventArgs e)
@@ -35,8 +35,9 @@ namespace MiraLor.Controls.Dialogs;
     private void PasswordBoxLoaded(object sender, RoutedEventArgs e)
     {
         passBox = (RadPasswordBox)sender;
-        // This subscribes again every time the box loads, so a box that loads twice gets two
-        // handlers.
+        // The handler is removed before it is added, so a box that loads twice keeps one
+        // handler.
+        passBox.PasswordChanged -= Password_PasswordChanged;
         passBox.PasswordChanged += Password_PasswordChanged;
 
         if (!string.IsNullOrWhiteSpace(viewModel.Email))
