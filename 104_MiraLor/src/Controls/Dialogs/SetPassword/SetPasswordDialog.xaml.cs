@@ -154,7 +154,12 @@ public class SetPasswordViewModel : DialogAware
         {
             // Clearing the busy flag re-enables the command through ObservesProperty, letting the
             // user retry after an error.
+            string requestError = ErrorText;
             IsBusy = false;
+            if (string.IsNullOrEmpty(ErrorText))
+            {
+                ErrorText = requestError;
+            }
         }
     }
 
