@@ -53,10 +53,10 @@ namespace MiraLor.Controls.Dialogs.ViewModels
             get => name;
             set
             {
+                // Validation runs on every edit before the change is raised, so isValidName and
+                // InvalidMessage always reflect the latest text.
+                ValidateName(value);
                 SetProperty(ref name, value);
-                // Validation runs after every edit, so isValidName and InvalidMessage always
-                // reflect the latest text.
-                ValidateName(name);
             }
         }
 
