@@ -95,6 +95,7 @@ public class RecordFeedbackViewModel : DialogAware, IDisposable
 			if (SetProperty(ref isMicrophoneEnabled, value, "IsMicrophoneEnabled"))
 			{
 				RaisePropertyChanged("IsSilentByChoice");
+				RaisePropertyChanged("MicrophoneMoniker");
 			}
 		}
 	}
@@ -751,9 +752,11 @@ public class RecordFeedbackViewModel : DialogAware, IDisposable
 		if (IncludeDocument && !HasDocumentCopy && submission.CanIncludeDocument)
 		{
 			freezingDocument = true;
+			string videoPath = RecordedFilePath;
+			string copyPath = null;
 			try
 			{
-				documentCopyPath = await submission.CreateDocumentCopyAsync(RecordedFilePath, CancellationToken.None);
+				copyPath = await submission.CreateDocumentCopyAsync(videoPath, CancellationToken.None);
 			}
 			catch (Exception ex)
 			{
@@ -765,10 +768,12 @@ public class RecordFeedbackViewModel : DialogAware, IDisposable
 			}
 			// Making the copy is awaited, and meanwhile the dialog may have been disposed or moved
 			// on by Retry or Discard; in that case nothing is sent.
-			if (disposed || State != RecordFeedbackState.Review)
+			if (disposed || State != RecordFeedbackState.Review || RecordedFilePath != videoPath)
 			{
+				FeedbackTakeReporting.TryDelete(copyPath);
 				return;
 			}
+			documentCopyPath = copyPath;
 		}
 		// The document is attached only when a copy file really exists, so a failed copy sends the
 		// video without the document.
