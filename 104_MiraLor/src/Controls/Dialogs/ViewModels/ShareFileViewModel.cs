@@ -332,6 +332,7 @@ namespace MiraLor.Controls.Dialogs.ViewModels
             catch (Exception ex)
             {
                 Text = SharedStrings.LinkSharingIsNotAvailable;
+                IsShared = false;
                 HasError = true;
                 logger.LogError("File share failed:", ex);
             }
