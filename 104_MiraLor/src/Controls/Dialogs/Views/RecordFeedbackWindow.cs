@@ -274,10 +274,12 @@ namespace MiraLor.Controls.Dialogs.Views
                                                 SharedStrings.RecordFeedbackPreviewPause,
                                                 SharedStrings.RecordFeedbackPreviewPosition));
             }
-            catch (Exception exception) when (!closing)
+            catch (Exception exception)
             {
                 // Errors raised while closing are ignored, since the player is already being
                 // disposed.
+                if (closing)
+                    return;
                 ShowPreviewUnavailable("The take could not be previewed.", exception);
             }
         }
@@ -346,6 +348,7 @@ namespace MiraLor.Controls.Dialogs.Views
         private void OnTargetResized(object sender, SizeChangedEventArgs e)
         {
             TrackRecordedArea();
+            PlaceToolbar();
             PlaceOverOwner();
         }
 
