@@ -14,7 +14,7 @@ namespace MiraLor.Controls.FileMenuWindow.About.Controls
             this.Unloaded += OnUnloaded;
         }
 
-        public static readonly DependencyProperty HtmlProperty = DependencyProperty.Register(nameof(Html), typeof(string), typeof(WebContentControl), new PropertyMetadata(null, OnHtmlChanged));
+        public static readonly DependencyProperty HtmlProperty = DependencyProperty.Register(nameof(Html), typeof(string), typeof(LibsUsedViewer), new PropertyMetadata(null, OnHtmlChanged));
         public string? Html
         {
             get { return (string)this.GetValue(HtmlProperty); }
