@@ -140,13 +140,13 @@ public abstract class LocalBrowserViewModel : BrowserViewModelBase
     }
 
     /// <summary>
-    /// Throws before any work when the path is outside Root, because GetNavigatedItems walks parent
-    /// directories until it reaches Root exactly and would not stop otherwise. The prefix test is a
-    /// plain string match, so a sibling such as Root plus "2" also passes it.
+    /// Throws before any work when the path is outside Root, whatever its casing. The prefix test
+    /// has no separator boundary, so a sibling such as Root plus "2" also passes it; GetNavigatedItems
+    /// then throws, and the generic error is shown.
     /// </summary>
     protected async void LoadFileInfosForFile(string path)
     {
-        if (!path.StartsWith(Root))
+        if (!path.StartsWith(Root, StringComparison.OrdinalIgnoreCase))
         {
             throw new InvalidOperationException($"{path} does not start with: {Root}");
         }
@@ -424,6 +424,7 @@ public abstract class LocalBrowserViewModel : BrowserViewModelBase
                 // The entry is removed from the list only after the delete succeeds on disk. Any
                 // failure leaves the list as it was and shows the generic error instead.
                 fileInfos.Remove(fileInfoToDelete);
+                RaisePropertyChanged(nameof(IsCurrentFolderEmpty));
             }
             catch
             {
@@ -539,12 +540,17 @@ public abstract class LocalBrowserViewModel : BrowserViewModelBase
     {
         var navigatedItems = new List<LocalNavigatedItemViewModel>();
 
+        var root = Root.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         var directoryName = Path.GetDirectoryName(fileName);
-        // Ends only when a parent equals Root exactly as a string. The file must therefore lie
-        // under Root, and Root must be written with the same casing and trailing separator that
-        // Path.GetDirectoryName returns.
-        while (directoryName != Root)
+        // Ends when a parent equals Root, whatever its casing or trailing separator, and throws if
+        // the walk runs out of parents first. The file must therefore lie under Root.
+        while (!string.Equals(directoryName?.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), root, StringComparison.OrdinalIgnoreCase))
         {
+            if (directoryName == null)
+            {
+                throw new InvalidOperationException($"{fileName} is not under: {Root}");
+            }
+
             var name = Path.GetFileName(directoryName);
             var item = new LocalNavigatedItemViewModel(directoryName, name, false);
             // Each parent is inserted at the front, so the list reads from Root down to the file's
