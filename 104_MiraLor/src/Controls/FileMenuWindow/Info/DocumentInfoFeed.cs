@@ -5,17 +5,20 @@ namespace MiraLor.Controls.FileMenuWindow.Info;
 
 /// <summary>
 /// The main window's DataContext must be an OfficeWindowViewModel or the cast throws; with no
-/// document, Load does nothing and Get returns null.
+/// document, LoadDocumentProperties does nothing and Authors is null.
 /// </summary>
 public class DocumentInfoFeed : IAuthorsFeed, IDocumentPropertiesFeed
 {
-	void IDocumentPropertiesFeed.Load(BindingList<FileMenuInfoPropertyViewModel> properties)
+	void IDocumentPropertiesFeed.LoadDocumentProperties(BindingList<FileMenuInfoPropertyViewModel> properties)
 	{
 		((OfficeWindowViewModel)EldaNix.CurrentMSApp.MainWindow.DataContext).Document?.LoadDocumentProperties(properties);
 	}
 
-	AuthorsViewModel IAuthorsFeed.Get()
+	AuthorsViewModel IAuthorsFeed.Authors
 	{
-		return ((OfficeWindowViewModel)EldaNix.CurrentMSApp.MainWindow.DataContext).Document?.Authors;
+		get
+		{
+			return ((OfficeWindowViewModel)EldaNix.CurrentMSApp.MainWindow.DataContext).Document?.Authors;
+		}
 	}
 }
