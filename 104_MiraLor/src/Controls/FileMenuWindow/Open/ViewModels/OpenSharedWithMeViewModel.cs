@@ -80,6 +80,8 @@ public class OpenSharedWithMeViewModel : OpenCloudMyFilesViewModel
     {
         ClearFilesList();
         allItems.Clear();
+        lastAccount = null;
+        lastToken = null;
 
         string nextCursor = null;
         // Stays false if a page request throws or the load is cancelled, since the loop then never
