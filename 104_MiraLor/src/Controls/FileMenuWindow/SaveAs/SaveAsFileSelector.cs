@@ -118,9 +118,9 @@ namespace MiraLor.Controls.FileMenuWindow.SaveAs
                 }
                 else
                 {
-                    // The as-cast yields null for keys that are not local files, which throws and
-                    // is caught below, leaving the empty result.
-                    lastSaveAsFolder = Path.GetDirectoryName((viewModel.CurrentFile.FileKey as FileSystemInteractions.XmlSerialization.LocalFileKey).FilePath);
+                    // The as-cast yields null for keys that are not local files, which leaves the
+                    // empty result.
+                    lastSaveAsFolder = Path.GetDirectoryName((viewModel.CurrentFile.FileKey as FileSystemInteractions.XmlSerialization.LocalFileKey)?.FilePath) ?? string.Empty;
                 }
 
                 // Folders are stored in one dictionary keyed by application ID, so each app in the
