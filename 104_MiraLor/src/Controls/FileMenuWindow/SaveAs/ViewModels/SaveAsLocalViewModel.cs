@@ -88,7 +88,7 @@ public class SaveAsLocalViewModel : LocalBrowserViewModel, ISaveAsViewModel
     }
 
     public bool FileNameContainsInvalidSymbols => string.IsNullOrWhiteSpace(FileName)
-        || IsValidFileName();
+        || !IsValidFileName();
 
     public void Refresh(string preferedFilePath)
     {
