@@ -224,7 +224,7 @@ namespace MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels
                     // Open the panel at the document's own folder only when the file already sits
                     // under the sync root; elsewhere it opens at the root.
                     if (openedFile?.FileKey is LocalFileKey localFileKey &&
-                        localFileKey.FilePath.StartsWith(saveAsLocalViewModel.Root))
+                        localFileKey.FilePath.StartsWith(saveAsLocalViewModel.Root.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                     {
                         saveAsLocalViewModel.Refresh(openedFile.FilePath);
                     }
