@@ -103,7 +103,7 @@ namespace MiraLor.Controls.FileMenuWindow.SaveAs.ViewModels
                 SelectCurrentFileNameAndType(target, existingEntry);
 
                 bool hasPath = existingEntry.FileKey is LocalFileKey local
-                    && local.FilePath.StartsWith(target.Root, StringComparison.OrdinalIgnoreCase);
+                    && local.FilePath.StartsWith(target.Root.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
 
                 if (hasPath)
                 {
