@@ -21,6 +21,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
         private readonly Func<FileMenuPrintViewModel> fileMenuPrintFactory;
         private FileMenuPrintViewModel _fileMenuPrintViewModel;
         private RegistryMonitor _printersMonitor;
+        private bool _isPageActive;
         #endregion
 
         #region Const
@@ -61,6 +62,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
         /// </summary>
         public override void FileMenuDeactivated()
         {
+            _isPageActive = false;
             FileMenuPrintVM?.OnDeactivated();
 
             _printersMonitor.Stop();
@@ -68,6 +70,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
 
         protected override void OnDeactivate()
         {
+            _isPageActive = false;
             FileMenuPrintVM?.OnDeactivated();
 
             _printersMonitor.Stop();
@@ -75,6 +78,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
 
         protected override async void OnActivate()
         {
+            _isPageActive = true;
             navigationAnalyticsTracker.SetPageViewTab("FileMenu", "Print", "Print");
             // The print view model is created once and reused; the Printed handler is attached
             // only at creation, so it is never added twice.
@@ -92,7 +96,7 @@ namespace MiraLor.Controls.FileMenuWindow.ViewModels
             }
 
             await FileMenuPrintVM.Init();
-            if (!_printersMonitor.IsMonitoring)
+            if (_isPageActive && !_printersMonitor.IsMonitoring)
             {
                 _printersMonitor.Start();
             }
