@@ -23,8 +23,8 @@ namespace MiraLor.Controls
             DependencyProperty.Register("CommandTarget", typeof(IInputElement), typeof(OfficeGotoPageEditorBase), new PropertyMetadata(null));
 
         /// <summary>
-        /// Element focused before this box; kept until it is restored, then cleared so the next
-        /// edit records a new one.
+        /// Element focused before this box; kept until it is restored or editing ends, then cleared
+        /// so the next edit records a new one.
         /// </summary>
         private IInputElement oldFocus;
 
@@ -150,9 +150,10 @@ namespace MiraLor.Controls
 
         protected override void OnLostFocus(RoutedEventArgs e)
         {
-            // Losing focus cancels: no command runs, the box just hides.
+            // Losing focus cancels: no command runs, the box hides and forgets the saved element.
             FinishEditing(false);
             Visibility = Visibility.Collapsed;
+            oldFocus = null;
             base.OnLostFocus(e);
         }
 
@@ -187,6 +188,7 @@ namespace MiraLor.Controls
             // returns to the saved element.
             if (fmc != null)
             {
+                oldFocus = null;
                 EldaNix.CurrentObdeTix.Dispatcher.Invoke(new System.Action(() =>
                 {
                     if (Keyboard.FocusedElement is UIElement element)
