@@ -918,7 +918,7 @@ namespace MiraLor.Controls
                     }
                     else
                     {
-                        dx = size.X - prevSize.X;
+                        dx = (size.X - prevSize.X) * xidx;
                     }
                 }
             }
@@ -934,7 +934,7 @@ namespace MiraLor.Controls
                     }
                     else
                     {
-                        dy = size.Y - prevSize.Y;
+                        dy = (size.Y - prevSize.Y) * yidx;
                     }
                 }
             }
@@ -1267,7 +1267,7 @@ namespace MiraLor.Controls
         {
             if (e.Canceled)
             {
-                _rotateTransform.Angle = _startAngle;
+                Rotation = _startAngle;
                 InvalidateMeasure();
             }
             else
@@ -1551,6 +1551,7 @@ namespace MiraLor.Controls
             if (_isInKeyboardModification && this.CompleteEditCommand != null)
             {
                 this.CompleteEditCommand.Execute(this);
+                _isInKeyboardModification = false;
                 return true;
             }
             _isInKeyboardModification = false;
