@@ -135,13 +135,16 @@ public class CustomizeFontsControl : ContentControl
 		}
 		this.leftArrowButton.Click += LeftArrowButton_Click;
 		this.rightArrowButton.Click += RightArrowButton_Click;
-		// The first preview follows the active keyboard input language.
-		WinForms.InputLanguage inputLanguage = WinForms.InputLanguage.CurrentInputLanguage;
-		this.HandleLanguageChange(inputLanguage.Culture.Name);
 		// Preview languages must be set before SetPreviewBrowse, which enables the arrows from
 		// their count.
 		this.SetPreviewLanguages(this.SelectedFontScript);
 		this.SetPreviewBrowse();
+		// The first preview follows the active keyboard input language when it is in the list,
+		// otherwise the first language of the list.
+		WinForms.InputLanguage inputLanguage = WinForms.InputLanguage.CurrentInputLanguage;
+		int languageIndex = Array.IndexOf(this.previewLanguages, inputLanguage.Culture);
+		this.currentInputLanguageIndex = Math.Max(languageIndex, 0);
+		this.HandleLanguageChange((languageIndex < 0 && this.previewLanguages.Length > 0) ? this.previewLanguages[0].Name : inputLanguage.Culture.Name);
 	}
 
 	private static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
