@@ -48,8 +48,8 @@ public class FontScriptViewModel : BindableBase
 	/// </summary>
 	public FontScriptViewModel(FontScript fontScript, FontScriptType scriptType)
 	{
-		this.MajorFont = new FontListItemViewModel(fontScript.MajorFont, FontListItemViewModel.EFontListItemType.RegularFont, FontScriptType.Latin, FontListItemViewModel.EFontListItemCollection.RegularFonts);
-		this.MinorFont = new FontListItemViewModel(fontScript.MinorFont, FontListItemViewModel.EFontListItemType.RegularFont, FontScriptType.Latin, FontListItemViewModel.EFontListItemCollection.RegularFonts);
+		this.MajorFont = new FontListItemViewModel(fontScript.MajorFont, FontListItemViewModel.EFontListItemType.RegularFont, scriptType, FontListItemViewModel.EFontListItemCollection.RegularFonts);
+		this.MinorFont = new FontListItemViewModel(fontScript.MinorFont, FontListItemViewModel.EFontListItemType.RegularFont, scriptType, FontListItemViewModel.EFontListItemCollection.RegularFonts);
 		this.ScriptType = scriptType;
 	}
 }
