@@ -28,7 +28,7 @@ public class FontScript
 
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return unchecked(((this.MajorFont?.GetHashCode() ?? 0) * 397) ^ (this.MinorFont?.GetHashCode() ?? 0));
 	}
 
 	private bool Equals(FontScript other)
