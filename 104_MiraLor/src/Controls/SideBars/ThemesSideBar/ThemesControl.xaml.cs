@@ -37,6 +37,8 @@ public partial class ThemesControl
 
     private LanguageUtils languageUtils;
 
+    private int loadVersion;
+
     public ThemesControl()
     {
         InitializeComponent();
@@ -160,9 +162,15 @@ public partial class ThemesControl
 
             if (applyColorSetCommand != null && themeImplementer != null && applyFontSetCommand != null)
             {
+                var version = ++themesControl.loadVersion;
                 // Loads the built-in theme files; the view model is assigned after this completes.
                 var buildInThemes = await GetBuildInThemes(themeImplementer);
+                if (version != themesControl.loadVersion)
+                {
+                    return;
+                }
                 var viewModel = new ThemesSideBarViewModel(themeImplementer, applyColorSetCommand, applyFontSetCommand, buildInThemes, themesControl.languageUtils, themesControl.ThemeFontsViewModel, themesControl.ColorOptionsImplementer, themesControl.FontOptionsImplementer, ServiceLocator.Current.GetInstance<OfficeSuite.Settings.IApplicationSettingsRepository>());
+                themesControl.ThemesControlViewModel?.Dispose();
                 themesControl.ThemesControlViewModel = viewModel;
             }
         }
@@ -174,6 +182,7 @@ public partial class ThemesControl
     /// </summary>
     private void Sidebar_CloseSideBar()
     {
+        loadVersion++;
         ThemesControlViewModel?.Dispose();
         ThemesControlViewModel = null;
     }
