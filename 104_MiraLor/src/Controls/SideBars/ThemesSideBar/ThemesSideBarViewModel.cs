@@ -122,7 +122,7 @@ internal class ThemesSideBarViewModel : BindableBase
     private void HandleFontSetMultipleSelection()
     {
         var currentThemes = this.ThemesViewModel.ThemeGroups?.First()?.Items?.Where(e => e.IsCurrent).ToList();
-        var allDifferentFonts = currentThemes.Select(e => e.FontScripts.LatinScript.MajorFont + " - " + e.FontScripts.LatinScript.MinorFont).Distinct().Count();
+        var allDifferentFonts = currentThemes?.Select(e => e.FontScripts.LatinScript.MajorFont + " - " + e.FontScripts.LatinScript.MinorFont).Distinct().Count() ?? 0;
         if (allDifferentFonts == 1)
         {
             var col = currentThemes.First();
