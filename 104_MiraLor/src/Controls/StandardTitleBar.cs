@@ -78,8 +78,8 @@ namespace MiraLor.Controls
         [Bindable(true)]
         public object? WindowButtonsContent
         {
-            get { return this.GetValue(ContentControl.ContentProperty); }
-            set { this.SetValue(ContentControl.ContentProperty, value); }
+            get { return this.GetValue(StandardTitleBar.WindowButtonsContentProperty); }
+            set { this.SetValue(StandardTitleBar.WindowButtonsContentProperty, value); }
         }
 
         public static void SetParentWindow(UIElement element, ChromeWindow value)
@@ -102,6 +102,7 @@ namespace MiraLor.Controls
         {
             base.OnApplyTemplate();
 
+            parts.Clear();
             foreach (var key in buttonsParts.Keys)
             {
                 // A named child that is not a Button is not recorded.
