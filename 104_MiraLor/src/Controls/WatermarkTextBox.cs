@@ -180,7 +180,7 @@ namespace MiraLor.Controls
         /// </summary>
         private bool GetIsFocused()
         {
-            var focusedElement = FocusManager.GetFocusedElement(this) as UIElement;
+            var focusedElement = FocusManager.GetFocusedElement(FocusManager.GetFocusScope(this)) as UIElement;
 
             return focusedElement != null && (focusedElement == this || IsAncestorOf(focusedElement));
         }
