@@ -54,10 +54,11 @@ namespace MiraLor.Controls
             if (!e.Handled)
             {
                 var command = e.Command as RoutedCommand;
-                if (command != null)
+                if (command != null && (DefaultCommandTarget != null || !IsKeyboardFocusWithin))
                 {
                     // When DefaultCommandTarget is null, WPF routes the command from the element
-                    // with keyboard focus.
+                    // with keyboard focus; focus inside this toolbar would route it back here, so
+                    // then the command is left to bubble as usual.
                     command.Execute(e.Parameter, DefaultCommandTarget);
                     e.Handled = true;
                 }
@@ -69,7 +70,7 @@ namespace MiraLor.Controls
             if (!e.Handled)
             {
                 var command = e.Command as RoutedCommand;
-                if (command != null)
+                if (command != null && (DefaultCommandTarget != null || !IsKeyboardFocusWithin))
                 {
                     e.CanExecute = command.CanExecute(e.Parameter, DefaultCommandTarget);
                     e.Handled = true;
