@@ -51,6 +51,7 @@ namespace MiraLor.Device
             if (processAddDevice != null
                     && processAddDevice.HasExited)
             {
+                processAddDevice.Dispose();
                 processAddDevice = null;
                 OnAddFinished();
             }
