@@ -184,7 +184,7 @@ public static class DialogFrameworkValidation
         if (!defaults.TryGetValue(dependency, out descriptor)
             && dependency.IsGenericType
             && defaults.TryGetValue(dependency.GetGenericTypeDefinition(), out descriptor)
-            && descriptor.ImplementationType.IsGenericTypeDefinition)
+            && (descriptor.ImplementationType ?? descriptor.ServiceType).IsGenericTypeDefinition)
         {
             // IView<ViewModel> resolves by closing the registration with its arguments.
             isSingleton = descriptor.Lifetime != RegistrationLifetime.Transient;
@@ -193,7 +193,8 @@ public static class DialogFrameworkValidation
             {
                 // Arguments that break the implementation's constraints throw, and that dependency
                 // is then not followed.
-                return descriptor.ImplementationType.MakeGenericType(dependency.GetGenericArguments());
+                return (descriptor.ImplementationType ?? descriptor.ServiceType)
+                    .MakeGenericType(dependency.GetGenericArguments());
             }
             catch (ArgumentException)
             {
