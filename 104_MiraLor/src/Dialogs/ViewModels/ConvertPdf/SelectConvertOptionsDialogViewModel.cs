@@ -205,7 +205,7 @@ namespace MiraLor.Dialogs.ViewModels.ConvertPdf
             new ConvertLanguageViewModel("Udmurt", null, null, null),
             new ConvertLanguageViewModel("UighurCyrillic", "Uighur (Cyrillic)", null, null),
             new ConvertLanguageViewModel("UighurLatin", "Uighur (Latin)", null, null),
-            new ConvertLanguageViewModel("Ukrainian", null, null, "ua"),
+            new ConvertLanguageViewModel("Ukrainian", null, null, "uk"),
             new ConvertLanguageViewModel("UzbekCyrillic", "Uzbek (Cyrillic)", null, null),
             new ConvertLanguageViewModel("UzbekLatin", "Uzbek (Latin)", null, null),
             new ConvertLanguageViewModel("Vietnamese", null, null, null),
