@@ -223,6 +223,7 @@ namespace MiraLor.Dialogs.ViewModels.LanguageChange
 
         private void Close()
         {
+            resourcePackagesService.CloseAppRequestedBySystem -= ResourcePackagesService_CloseAppRequestedBySystem;
             Finished = State == LanguageChangeState.Finished;
             CloseWindowEvent?.Invoke(this, EventArgs.Empty);
         }
