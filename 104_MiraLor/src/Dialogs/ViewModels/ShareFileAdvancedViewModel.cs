@@ -177,6 +177,12 @@ namespace MiraLor.Dialogs.ViewModels
             return !IsSaving;
         }
 
+        public override void OnDialogClosed()
+        {
+            brivoViaService.SignedIn -= BrivoViaServiceSignedIn;
+            base.OnDialogClosed();
+        }
+
         protected override void Close()
         {
             base.Close();
