@@ -163,6 +163,25 @@ namespace MiraLor
 
             // Detaching on unload drops the control's handlers from the document's hyperlinks.
             this.DetachHyperlinkEventHandlers();
+
+            // Reattach when the control is loaded again.
+            this.Loaded -= this.EulaControl_Loaded;
+            this.Loaded += this.EulaControl_Loaded;
+        }
+
+        /// <summary>
+        /// Event handler for the control loaded event after an unload; reattaches the hyperlink event handlers.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">
+        /// The <see cref="RoutedEventArgs"/> instance containing the event data.
+        /// </param>
+        private void EulaControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.Loaded -= this.EulaControl_Loaded;
+            this.AttachHyperlinkEventHandlers();
+            this.Unloaded -= this.EulaControl_Unloaded;
+            this.Unloaded += this.EulaControl_Unloaded;
         }
 
         /// <summary>
