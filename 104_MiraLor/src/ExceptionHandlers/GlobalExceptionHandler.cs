@@ -76,7 +76,8 @@ public class GlobalExceptionHandler : ExceptionHandlerBase
             e.Handled = true;
 
             // No message box in automation test mode, so tests are not blocked by a modal dialog.
-            if (!this.alreadyShown && !this.automationTestModeEnabled)
+            // A user-initiated cancel shows no message box either.
+            if (!this.alreadyShown && !this.automationTestModeEnabled && e.Exception is not (OperationCanceledException or BrivoViaCanceled))
             {
                 this.alreadyShown = true;
 
