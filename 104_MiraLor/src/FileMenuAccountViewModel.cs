@@ -362,6 +362,7 @@ public class FileMenuAccountViewModel : BindableBase
         if (!brivoViaService.User.IsLogged)
         {
             EldaNix.Current.Shutdown();
+            return;
         }
 
         // A login without a premium subscription gets one chance to subscribe.
