@@ -102,11 +102,17 @@ namespace MiraLor
                 if (_printerQueue == null)
                 {
                     Log.WriteRelease("PrintPreview", $"get_PrinterQueue start");
-                    LocalPrintServer printServer = new LocalPrintServer();
-                    PrintQueueCollection pqc = printServer.GetPrintQueues(new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections });
-                    // Matched by PrinterName, while the rest of the class uses full names. The
-                    // result is cached until a selection resets _printerQueue.
-                    _printerQueue = pqc.FirstOrDefault(pq => pq.Name == Printer.PrinterName);
+                    using (LocalPrintServer printServer = new LocalPrintServer())
+                    {
+                        PrintQueueCollection pqc = printServer.GetPrintQueues(new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections });
+                        // Matched by PrinterName, while the rest of the class uses full names. The
+                        // result is cached until a selection resets _printerQueue.
+                        _printerQueue = pqc.FirstOrDefault(pq => pq.Name == Printer.PrinterName);
+                        foreach (PrintQueue other in pqc)
+                        {
+                            if (other != _printerQueue) other.Dispose();
+                        }
+                    }
                     Log.WriteRelease("PrintPreview", $"get_PrinterQueue end");
                 }
                 return _printerQueue;
@@ -306,7 +312,11 @@ namespace MiraLor
                         OnPrinted();
                     }
                 }
-                catch { }
+                catch (Exception e)
+                {
+                    Log.WriteRelease("Print", $"Failed to add the print job. Exception: {e}");
+                    throw;
+                }
             });
         }
 
@@ -314,24 +324,35 @@ namespace MiraLor
         {
             try
             {
-                PrintTicketConverter ptc = new PrintTicketConverter(PrinterQueue.FullName, PrinterQueue.ClientPrintSchemaVersion);
-                IntPtr windowHandle = new WindowInteropHelper(EldaNix.Current.MainWindow).Handle;
-                byte[] tmpDevMode = ptc.ConvertPrintTicketToDevMode(UpdatedPrintTicket, BaseDevModeType.UserDefault);
-                // Pinned so DocumentProperties writes into this same managed array, which is then
-                // read back below.
-                GCHandle devModeHandle = GCHandle.Alloc(tmpDevMode, GCHandleType.Pinned);
-                IntPtr pDevMode = devModeHandle.AddrOfPinnedObject();
+                using (PrintTicketConverter ptc = new PrintTicketConverter(PrinterQueue.FullName, PrinterQueue.ClientPrintSchemaVersion))
+                {
+                    IntPtr windowHandle = new WindowInteropHelper(EldaNix.Current.MainWindow).Handle;
+                    byte[] tmpDevMode = ptc.ConvertPrintTicketToDevMode(UpdatedPrintTicket, BaseDevModeType.UserDefault);
+                    // Pinned so DocumentProperties writes into this same managed array, which is then
+                    // read back below.
+                    GCHandle devModeHandle = GCHandle.Alloc(tmpDevMode, GCHandleType.Pinned);
+                    try
+                    {
+                        IntPtr pDevMode = devModeHandle.AddrOfPinnedObject();
 
-                // DM_IN_BUFFER | DM_IN_PROMPT | DM_OUT_BUFFER
-                PrinterPropertiesDialog.DocumentProperties(windowHandle, IntPtr.Zero, PrinterQueue.FullName, pDevMode, pDevMode, 14);
+                        // DM_IN_BUFFER | DM_IN_PROMPT | DM_OUT_BUFFER
+                        PrinterPropertiesDialog.DocumentProperties(windowHandle, IntPtr.Zero, PrinterQueue.FullName, pDevMode, pDevMode, 14);
 
-                // Read back from the buffer the dialog filled in; UpdateSettingsFromTicket then
-                // copies the result into the panel settings.
-                this.selectedPrintTicket = ptc.ConvertDevModeToPrintTicket(tmpDevMode);
-                devModeHandle.Free();
-                UpdateSettingsFromTicket(selectedPrintTicket);
+                        // Read back from the buffer the dialog filled in; UpdateSettingsFromTicket then
+                        // copies the result into the panel settings.
+                        this.selectedPrintTicket = ptc.ConvertDevModeToPrintTicket(tmpDevMode);
+                    }
+                    finally
+                    {
+                        devModeHandle.Free();
+                    }
+                    UpdateSettingsFromTicket(selectedPrintTicket);
+                }
             }
-            catch { }
+            catch (Exception e)
+            {
+                Log.WriteRelease("Print", $"Failed to open printer properties. Exception: {e}");
+            }
         }
 
         public void InstallNewPrinter(object arg)
