@@ -68,7 +68,7 @@ namespace MiraLor.FileSystemInteractions
 				DataChanged?.Invoke(data);
 			}
 
-			return data;
+			return data != null ? data : new T();
 		}
 
 		/// <summary>
@@ -86,46 +86,52 @@ namespace MiraLor.FileSystemInteractions
 			{
 				DataChanged?.Invoke(data);
 			}
-			return data;
+			return data != null ? data : new T();
 		}
 
 		public async Task UpdateDataAsync(Func<T, bool> updater)
 		{
 			_fileWathcer.EnableRaisingEvents = false;
-			await Task.Run(() =>
+			try
 			{
-				using (var f = WaitForFile(FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+				await Task.Run(() =>
 				{
-					var formatter = new BinaryFormatter();
-					var data = default(T);
-					try
+					using (var f = WaitForFile(FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
 					{
-						var obj = formatter.Deserialize(f);
-						if (obj is T tData)
+						var formatter = new BinaryFormatter();
+						var data = default(T);
+						try
 						{
-							data = tData;
+							var obj = formatter.Deserialize(f);
+							if (obj is T tData)
+							{
+								data = tData;
+							}
+							else
+							{
+								data = new T();
+								data.UpgradeFrom(obj);
+							}
 						}
-						else
+						catch (Exception e)
 						{
+							Log.WriteError(nameof(SyncedFileDataStore<T>), $"Failed to load data {e}");
 							data = new T();
-							data.UpgradeFrom(obj);
+						}
+
+						if (updater.Invoke(data))
+						{
+							f.Seek(0, SeekOrigin.Begin);
+							f.SetLength(0);
+							formatter.Serialize(f, data);
 						}
 					}
-					catch (Exception e)
-					{
-						Log.WriteError(nameof(SyncedFileDataStore<T>), $"Failed to load data {e}");
-						data = new T();
-					}
-
-					if (updater.Invoke(data))
-					{
-						f.Seek(0, SeekOrigin.Begin);
-						f.SetLength(0);
-						formatter.Serialize(f, data);
-					}
-				}
-			}).ConfigureAwait(false);
-			_fileWathcer.EnableRaisingEvents = true;
+				}).ConfigureAwait(false);
+			}
+			finally
+			{
+				_fileWathcer.EnableRaisingEvents = true;
+			}
 		}
 
 		private void File_Changed(object sender, FileSystemEventArgs e)
