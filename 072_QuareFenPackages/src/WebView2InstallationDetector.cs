@@ -92,8 +92,8 @@ public class WebView2InstallationDetector : IWebView2InstallationDetector
     [SuppressMessage("Security", "CA1416:Validate platform compatibility")]
     private bool TryGetWebView2VersionFromRegistry(RegistryHive hive, string subKeyPath, out Version? version)
     {
-        // A key with no "pv" value, or a value that does not parse as a version, counts as not
-        // installed.
+        // A key with no "pv" value, a value that does not parse as a version, or an all-zero
+        // version, counts as not installed.
         version = null;
 
         // Registry failures such as denied access are logged and reported, then treated as not
@@ -108,7 +108,8 @@ public class WebView2InstallationDetector : IWebView2InstallationDetector
                 return false;
 
             // "pv" holds the product version if present.
-            if (subKey.GetValue("pv") is string versionString && Version.TryParse(versionString, out var ver))
+            if (subKey.GetValue("pv") is string versionString && Version.TryParse(versionString, out var ver)
+                && !(ver.Major == 0 && ver.Minor == 0 && ver.Build <= 0 && ver.Revision <= 0))
             {
                 version = ver;
                 return true;
