@@ -8,7 +8,7 @@ namespace QuareFen.Packages
 {
     /// <summary>
     /// Downloads the WebView2 bootstrapper to the temp folder, runs it silently and deletes it
-    /// after a successful install.
+    /// after the install, whether it succeeded or failed.
     /// </summary>
     class WebView2Installer : IWebView2Installer
     {
@@ -52,10 +52,11 @@ namespace QuareFen.Packages
             }
             else
             {
-                // Throwing here skips the cleanup below, so after a failed install the downloaded
-                // file stays in the temp folder.
+                // The downloaded file is removed before throwing, so a failed install leaves
+                // nothing in the temp folder.
                 string errorMsg = $"WebView2 Runtime installation failed with exit code {exitCode}.";
                 logger.LogError(errorMsg);
+                TryCleanupInstaller(installerPath);
                 throw new InvalidOperationException(errorMsg);
             }
 
