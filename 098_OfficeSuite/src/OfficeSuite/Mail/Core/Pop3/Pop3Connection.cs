@@ -132,6 +132,12 @@ namespace OfficeSuite.Mail.Core.Pop3
 
 					lock (syncRoot)
 					{
+						// Checked again under the lock, so only one concurrent setter applies a change.
+						if (status == value)
+						{
+							return;
+						}
+
 						connectionStatusEventArgs = new ConnectionStatusEventArgs { OldStatus = status };
 						status = value;
 						connectionStatusEventArgs.NewStatus = value;
