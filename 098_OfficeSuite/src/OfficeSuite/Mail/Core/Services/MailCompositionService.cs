@@ -743,14 +743,15 @@ internal class MailCompositionService : IMailCompositionService
         if (repliedAccountMessage != null)
         {
             var repliedMailAccount = mailApplication.GetAccount<IMailAccount>(repliedAccountMessage.Account);
-            if (repliedMailAccount != null)
+            // A replied message no longer in the store gives no reply, and no temp message is made.
+            var repliedMessageSummary = repliedMailAccount?.MailMessages.GetWithAddressesAndBodies((ulong)repliedAccountMessage.Id);
+            if (repliedMessageSummary != null)
             {
                 var messageBody = GetMessageBody(repliedMailAccount, (ulong)repliedAccountMessage.Id);
                 // The new message starts with the body text of the replied message.
                 var newMessage = CreateMessage(outgoingAccount, messageBody, additionalHeaders: additionalHeaders);
 
                 // Copy information from the repliedMessage
-                var repliedMessageSummary = repliedMailAccount.MailMessages.GetWithAddressesAndBodies((ulong)repliedAccountMessage.Id);
                 if (mailComposeType == MailComposeType.Forward || mailComposeType == MailComposeType.Edit)
                 {
                     newMessage.Importance = repliedMessageSummary.Importance;
