@@ -107,9 +107,10 @@ internal class SmtpSpooler : ISmtpSpooler
                 return Task.FromCanceled<TResult>(new CancellationToken(true));
             }
 
-            var commandTask = new CommandTask<TCommand, TResult>(command, priority,
-                CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, deactivationTokenSource.Token).Token, deactivationTokenSource.Token);
+            var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, deactivationTokenSource.Token);
+            var commandTask = new CommandTask<TCommand, TResult>(command, priority, linkedTokenSource.Token, deactivationTokenSource.Token);
             Post(commandTask);
+            commandTask.Task.ContinueWith(_ => linkedTokenSource.Dispose(), TaskScheduler.Default);
             return commandTask.Task;
         }
     }
@@ -124,9 +125,10 @@ internal class SmtpSpooler : ISmtpSpooler
                 return Task.FromCanceled(new CancellationToken(true));
             }
 
-            var commandTask = new CommandTask<TCommand>(command, priority,
-                CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, deactivationTokenSource.Token).Token, deactivationTokenSource.Token);
+            var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, deactivationTokenSource.Token);
+            var commandTask = new CommandTask<TCommand>(command, priority, linkedTokenSource.Token, deactivationTokenSource.Token);
             Post(commandTask);
+            commandTask.Task.ContinueWith(_ => linkedTokenSource.Dispose(), TaskScheduler.Default);
             return commandTask.Task;
         }
     }
