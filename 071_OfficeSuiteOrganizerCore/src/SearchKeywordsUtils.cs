@@ -28,7 +28,10 @@ namespace OfficeSuite.Organizer.Core
                     {
                         string matchValue = match.Groups[1].Value.Trim();
                         var processedPhrase = ProcessPhrase(matchValue);
-                        phrases.Add(processedPhrase);
+                        if (!string.IsNullOrWhiteSpace(processedPhrase))
+                        {
+                            phrases.Add(processedPhrase);
+                        }
                         // The phrase is removed so that its words are not added a second time as
                         // single keywords.
                         searchText = searchText.Replace(match.Value, string.Empty);
