@@ -104,10 +104,9 @@ namespace OfficeSuite.Mail.Core
 
                             var pathLength = parentPath.LastIndexOf(directorySeparator);
 
-                            // A missing intermediate level is created as a NonExistent placeholder
-                            // and its own parent resolved recursively; a parent path starting at
-                            // position 0 with the separator is not created.
-                            if (pathLength > 0)
+                            // A missing level, top level included, is created as a NonExistent
+                            // placeholder and its own parent resolved recursively.
+                            if (parentPath.Length > 0)
                             {
                                 parent = new Folder() { Name = parentPath.Substring(pathLength + 1, parentPath.Length - pathLength - 1), RemoteName = parentPath, FolderAttributes = MailFolderAttributes.NonExistent };
                                 AssignParent(root, parent, parentPath, directorySeparator);
@@ -246,13 +245,15 @@ namespace OfficeSuite.Mail.Core
         }
 
         /// <summary>
-        /// Reuses a cached row only when the UidValidity matches; otherwise a fresh folder is made,
-        /// so a path whose UidValidity changed starts empty.
+        /// Reuses a cached row only when the UidValidity matches or is unknown (0 on a folder that is
+        /// not a placeholder, when its status query failed); otherwise a fresh folder is made, so a
+        /// path whose UidValidity changed starts empty.
         /// </summary>
         private Folder GetCacheFolder(IMailFolder remoteFolder, SpecialFolders specialFolders)
         {
             Folder result = null;
             bool remoteFolderIsCurrent;
+            var uidValidityUnknown = remoteFolder.UidValidity == 0 && !IsPlaceholder(remoteFolder);
 
             using (var dbContext = accountDbContextFactory.Create())
             {
@@ -267,7 +268,7 @@ namespace OfficeSuite.Mail.Core
                     if (cachedFolders.Count() > 1)
                     {
                         // case: imap path was changed but our folder identifiers remain the same
-                        result = cachedFolders.Where(f => f.UidValidity == remoteFolder.UidValidity).FirstOrDefault();
+                        result = cachedFolders.Where(f => f.UidValidity == remoteFolder.UidValidity || uidValidityUnknown).FirstOrDefault();
                         // When none matches, result is null and all rows for the path are marked
                         // dead.
                         deadFolders.AddRange(cachedFolders.Except(new[] { result }));
@@ -280,7 +281,7 @@ namespace OfficeSuite.Mail.Core
                         // case: remote folder was deleted and readded with the same path
 
                         // if the peek check does not pass then the cache folder has been invalidated 
-                        if (cacheFolder.UidValidity == remoteFolder.UidValidity)
+                        if (cacheFolder.UidValidity == remoteFolder.UidValidity || uidValidityUnknown)
                         {
                             result = cacheFolder;
                         }
@@ -308,7 +309,10 @@ namespace OfficeSuite.Mail.Core
             result.Local = false;
             result.Name = remoteFolder.Name;
             result.FolderAttributes = ComputeMailFolderAttributes(result.FolderAttributes, remoteFolder, specialFolders);
-            result.UidValidity = remoteFolder.UidValidity;
+            if (!uidValidityUnknown)
+            {
+                result.UidValidity = remoteFolder.UidValidity;
+            }
             result.RemoteName = remoteFolder.FullName;
             result.IsNamespace = remoteFolder.IsNamespace;
             result.ClearFolderFlags(Organizer.Common.Enums.FolderFlags.ApplySyncDateForUnseen);
