@@ -36,8 +36,8 @@ namespace GalreRex.Mail.Mapi
         }
         
         /// <summary>
-        /// The opened stream is not disposed here; the attachment content reads from it when the
-        /// message is written.
+        /// The opened stream is not disposed here, unless it is parsed into a nested message; the
+        /// attachment content reads from it when the message is written.
         /// </summary>
         private static MimeEntity CreateMimeAttachment(MapiFileInfo mapiFile)
         {
@@ -58,7 +58,10 @@ namespace GalreRex.Mail.Mapi
             }
             else
             {
-                (mimeAttachment as MessagePart).Message = MimeMessage.Load(stream);
+                using (stream)
+                {
+                    (mimeAttachment as MessagePart).Message = MimeMessage.Load(stream);
+                }
             }
 
             return mimeAttachment;
@@ -75,7 +78,7 @@ namespace GalreRex.Mail.Mapi
 
             // The name parameters are replaced with RFC 2047-encoded copies so names with
             // non-ASCII characters keep their form.
-            if (mimeType != "message" && mimeSubType != "rfc822")
+            if (mimeType != "message" || mimeSubType != "rfc822")
             {
                 var mimePart = new MimePart(mimeType, mimeSubType)
                 {
