@@ -189,6 +189,9 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
             catch (Exception ex)
             {
                 logger.LogError(ex);
+                var notification = new Notification(OfficeStrings.OSM_ImportWizard_ImportErrorDialogTitle,
+                    string.Format(OfficeStrings.OSM_ImportWizard_ImportErrorDialogMessage, context.SelectedFileName));
+                await ImportErrorInteraction.RaiseAsync(notification);
             }
             finally
             {
