@@ -82,6 +82,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             using (var cancellationToken = new CancellationTokenTaskSource(testConnectionCts.Token))
             {
                 var cancellationTaskToken = testConnectionCts.Token;
+                var currentTestCts = testConnectionCts;
 
                 string errorMessage = null;
                 OfficeSuite.Mail.Common.DataTransfer.ConnectionTestResult authenticationTestResult = null;
@@ -111,6 +112,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                     repeatConnectionTest = false;
                     authenticationTestResult = null;
                     errorMessage = null;
+                    testConnectionCts = currentTestCts;
                     IsConnectionTestInProgress = true;
 
                     try
@@ -150,8 +152,8 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                     {
                         // The source is disposed when the using block ends, so the field is
                         // cleared here to stop the cancel command and deactivation from touching
-                        // it afterwards. On a retry the field stays null, so the second attempt
-                        // cannot be cancelled.
+                        // it afterwards. A retry sets it again, so the second attempt can be
+                        // cancelled.
                         testConnectionCts = null;
                         IsConnectionTestInProgress = false;
                     }
