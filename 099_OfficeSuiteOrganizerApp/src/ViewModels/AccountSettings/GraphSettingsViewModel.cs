@@ -107,7 +107,16 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                 // certificate reuses the same token.
                 var mailAccount = application.GetAccount<IMailAccount>(account);
                 var username = mailAccount.IncomingUsername;
-                var password = await mailAccount.GetOAuthAccessTokenAsync(cancellationToken);
+                string password;
+                try
+                {
+                    password = await mailAccount.GetOAuthAccessTokenAsync(cancellationToken);
+                }
+                catch
+                {
+                    testConnectionCts = null;
+                    throw;
+                }
 
                 do
                 {
