@@ -230,7 +230,10 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base
 
         protected async Task HandleUnsupportedServerErrorAsync(AccountWizardContext context)
         {
-            await UnsupportedServerErrorInteraction.RaiseAsync(null);
+            if (!IsClosed)
+            {
+                await UnsupportedServerErrorInteraction.RaiseAsync(null);
+            }
         }
 
         protected internal override Task PageShownAsync(AccountWizardContext context)
