@@ -200,7 +200,7 @@ internal class TelreZoIntegration : ITelreZoIntegration
                 {
                     cn.Open();
 
-                    System.Data.SQLite.SQLiteDataReader reader = command.ExecuteReader();
+                    using System.Data.SQLite.SQLiteDataReader reader = command.ExecuteReader();
                     // Only the first row of account_info is read.
                     reader.Read();
                     if (reader["Path"] != null && reader["Account"] != null)
