@@ -46,6 +46,7 @@ namespace MiraLor.Controls.Dialogs
                 this.passBox?.Focus();
             }
 
+            this.passBox.PasswordChanged -= this.Password_PasswordChanged;
             this.passBox.PasswordChanged += this.Password_PasswordChanged;
         }
 
