@@ -29,7 +29,8 @@ namespace MiraLor.Controls.Dialogs
             if (_passBox == null)
                 throw new ArgumentNullException("RadPasswordBox expected.");
 
-            // Loaded can fire more than once, and each time adds another handler.
+            // Loaded can fire more than once, so any earlier handler is removed before adding it.
+            _passBox.PasswordChanged -= Password_PasswordChanged;
             _passBox.PasswordChanged += Password_PasswordChanged;
         }
 
