@@ -21,7 +21,7 @@ namespace MiraLor.Controls.Dialogs
 
             if (this.viewModel == null)
             {
-                throw new ArgumentNullException("DataContext cannot be null.");
+                throw new ArgumentNullException(nameof(viewModel), "DataContext cannot be null.");
             }
         }
 
@@ -42,8 +42,10 @@ namespace MiraLor.Controls.Dialogs
         {
             this.passBox = (RadPasswordBox)sender;
 
+            this.passBox.PasswordChanged -= this.Password_PasswordChanged;
             this.passBox.PasswordChanged += this.Password_PasswordChanged;
 
+            this.passBox.IsVisibleChanged -= this.PassBox_IsVisibleChanged;
             this.passBox.IsVisibleChanged += this.PassBox_IsVisibleChanged;
         }
 
