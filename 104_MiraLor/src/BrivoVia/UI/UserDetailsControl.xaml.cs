@@ -202,6 +202,7 @@ namespace MiraLor.BrivoVia.UI
             if (!BrivoVia.Instance.CurrentUser.IsLogged)
             {
                 EldaNix.Current.Shutdown();
+                return;
             }
 
             if (!BrivoVia.Instance.ApplicationMode.IsPremium)
