@@ -34,7 +34,8 @@ public class PackageDependenciesService
 
     /// <summary>
     /// This method does not throw for errors raised while resolving dependencies. It logs them and
-    /// raises OnGetDependencyPackagesError before falling back.
+    /// raises OnGetDependencyPackagesError before falling back. A cancel of the caller's token is
+    /// not caught.
     /// </summary>
     public async Task<PackageDependencies> GetPackageDependenciesNeededToInstallAsync(AppInstaller installer, CancellationToken cancellationToken)
     {
@@ -42,7 +43,7 @@ public class PackageDependenciesService
         {
             return await GetPackageDependenciesNeededToInstallAsyncInternal(installer, cancellationToken);
         }
-        catch (Exception exception)
+        catch (Exception exception) when (!(exception is OperationCanceledException && cancellationToken.IsCancellationRequested))
         {
             logger.LogError(exception);
             OnGetDependencyPackagesError?.Invoke(this, exception);
@@ -129,10 +130,10 @@ public class PackageDependenciesService
         var missingAppxDependencies = new List<AppxManifestDependency>();
         foreach (var missingDependency in missingDependencies)
         {
-            // An installer entry is matched by name and publisher only, not by version or
-            // architecture, so the first entry with those values is returned even if it targets
-            // another architecture.
-            var package = installer.DependencyPackages.FirstOrDefault(dep => dep.Name == missingDependency.Name && dep.Publisher == missingDependency.Publisher);
+            // An installer entry is matched by name, publisher and architecture, not by version,
+            // so the first entry with those values that suits the current architecture is returned.
+            var package = installer.DependencyPackages.FirstOrDefault(dep => dep.Name == missingDependency.Name && dep.Publisher == missingDependency.Publisher
+                && IsPackageProcessorArchitectureMatchingCurrentMachineProcessorArchitecture(ConvertToPackageArchitecture(dep.ProcessorArchitecture)));
             if (package != null)
             {
                 dependencyPackages.Add(package);
