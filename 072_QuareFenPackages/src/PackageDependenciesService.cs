@@ -30,16 +30,16 @@ namespace QuareFen.Packages
             try
             {
                 // Errors are logged and raised through OnGetDependencyPackagesError, not rethrown.
-                // Callers always get a result.
+                // Callers always get a result, unless they cancel the token.
                 return await GetPackageDependenciesNeededToInstallAsyncInternal(installer, cancellationToken).ConfigureAwait(false);
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is OperationCanceledException && cancellationToken.IsCancellationRequested))
             {
                 logger.LogError(e);
                 OnGetDependencyPackagesError?.Invoke(this, e);
             }
 
-            // This fallback runs after any failure in the lookup, including cancellation. It
+            // This fallback runs after any failure in the lookup but a cancel of the token. It
             // returns every installer dependency for this architecture, so the caller may download
             // packages that are already installed. Entries with an unrecognised architecture
             // string map to Unknown and are always dropped.
@@ -150,10 +150,10 @@ namespace QuareFen.Packages
             var missingPackages = new List<AppxManifestDependency>();
             foreach (var missingDependency in missingDependencies)
             {
-                // Only the first installer entry with the same name and publisher is used. If the
-                // installer lists several architectures for one name, the entry picked may not
-                // match this machine.
-                var dependencyPackageFromAppInstaller = installer.DependencyPackages.FirstOrDefault(dep => dep.Name == missingDependency.Name && dep.Publisher == missingDependency.Publisher);
+                // Only the first installer entry with the same name and publisher that suits this
+                // machine's architecture is used.
+                var dependencyPackageFromAppInstaller = installer.DependencyPackages.FirstOrDefault(dep => dep.Name == missingDependency.Name && dep.Publisher == missingDependency.Publisher
+                    && IsPackageProcessorArchitectureMatchingCurrentMachineProcessorArchitecture(ConvertToPackageArchitecture(dep.ProcessorArchitecture)));
                 if(dependencyPackageFromAppInstaller is not null)
                 {
                     dependencyPackages.Add(dependencyPackageFromAppInstaller);
