@@ -203,7 +203,8 @@ internal class TelreZoIntegration : ITelreZoIntegration
                     using System.Data.SQLite.SQLiteDataReader reader = command.ExecuteReader();
                     // Only the first row of account_info is read.
                     reader.Read();
-                    if (reader["Path"] != null && reader["Account"] != null)
+                    if (reader["Path"] != null && reader["Account"] != null
+                        && !(reader["Path"] is DBNull) && !(reader["Account"] is DBNull))
                     {
                         var uri = reader["Path"].ToString();
                         return new TelreZoInfo(reader["Account"].ToString(), uri);
