@@ -57,9 +57,9 @@ namespace MiraLor.Cloud
                             // column access and ends in the catch below.
                             reader.Read();
 
-                            // A database NULL comes back as DBNull, not null, so this check only
-                            // guards against a non-null column value being absent.
-                            if (reader["Path"] != null && reader["Account"] != null)
+                            // A database NULL comes back as DBNull, not null, so both are checked.
+                            if (reader["Path"] != null && reader["Account"] != null
+                                && !(reader["Path"] is DBNull) && !(reader["Account"] is DBNull))
                             {
                                 var telreZoFilesPath = reader["Path"].ToString();
 
