@@ -649,6 +649,39 @@ namespace OfficeSuite.Tests.Mail
             Assert.NotNull(store.Folders.Find(summary.FolderId).LastSyncDateUtc);
         }
 
+        /// <summary>
+        /// A POP3 sign-in that was cancelled (the account went offline while connecting) does not stop the next one.
+        /// </summary>
+        [Fact]
+        public void Pop3Connector_AfterACancelledConnect_ConnectsOnTheNextCall()
+        {
+            using var mail = new DovecotServer();
+            var (provider, mailAccount) = Pop3Account(mail);
+            var connector = provider.GetService<IInboundConnectionConnector>();
+
+            Assert.ThrowsAny<OperationCanceledException>(() => connector.ConnectAndAuthenticate(new CancellationToken(true)));
+            connector.ConnectAndAuthenticate(CancellationToken.None);
+
+            Assert.True(((OfficeSuite.Mail.Core.Pop3.Pop3Connection)provider.GetService<IInboundConnection>()).IsAuthenticated);
+            mailAccount.Dispose();
+        }
+
+        /// <summary>
+        /// The compose window's search of the server's addresses, which a POP3 account's spooler turns away: the search
+        /// ends cancelled.
+        /// </summary>
+        [Fact]
+        public void Pop3Account_FindMailAddressesRemote_EndsCancelled()
+        {
+            using var mail = new DovecotServer();
+            var (_, mailAccount) = Pop3Account(mail);
+
+            var search = mailAccount.FindMailAddressesRemoteAsync("bob", CancellationToken.None);
+
+            Assert.ThrowsAny<OperationCanceledException>(() => search.GetAwaiter().GetResult());
+            mailAccount.Dispose();
+        }
+
         [Fact]
         public void SyncClientToServer_CarriesALocallySetFlagToTheServer()
         {

@@ -82,6 +82,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             using (var cancellationToken = new CancellationTokenTaskSource(testConnectionCts.Token))
             {
                 var cancellationTaskToken = testConnectionCts.Token;
+                var currentTestCts = testConnectionCts;
 
                 string errorMessage = null;
                 OfficeSuite.Mail.Common.DataTransfer.ConnectionTestResult authenticationTestResult = null;
@@ -93,13 +94,25 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                 string username = mailAccount.IsOauth ? mailAccount.IncomingUsername : Username;
                 // Fetching the token happens once, outside the retry loop, so a repeated test
                 // after accepting a certificate reuses the same token.
-                string password = mailAccount.IsOauth ? await mailAccount.GetOAuthAccessTokenAsync(cancellationTaskToken) : Password;
+                string password;
+                try
+                {
+                    password = mailAccount.IsOauth ? await mailAccount.GetOAuthAccessTokenAsync(cancellationTaskToken) : Password;
+                }
+                catch
+                {
+                    testConnectionCts = null;
+                    throw;
+                }
 
                 // Repeats only when the user accepts an untrusted certificate, so the retry runs
                 // with that certificate in the allowed list.
                 do
                 {
                     repeatConnectionTest = false;
+                    authenticationTestResult = null;
+                    errorMessage = null;
+                    testConnectionCts = currentTestCts;
                     IsConnectionTestInProgress = true;
 
                     try
@@ -139,8 +152,8 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                     {
                         // The source is disposed when the using block ends, so the field is
                         // cleared here to stop the cancel command and deactivation from touching
-                        // it afterwards. On a retry the field stays null, so the second attempt
-                        // cannot be cancelled.
+                        // it afterwards. A retry sets it again, so the second attempt can be
+                        // cancelled.
                         testConnectionCts = null;
                         IsConnectionTestInProgress = false;
                     }
@@ -321,10 +334,10 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
 
             if (validationResult)
             {
-                // Credential changes force a test only for OAuth accounts; for password accounts
+                // Credential changes force a test only for password accounts; for OAuth accounts
                 // only an address change does.
                 if (uri.IsChanged
-                    || (IsOAuth && (username.IsChanged || password.IsChanged)))
+                    || (!IsOAuth && (username.IsChanged || password.IsChanged)))
                 {
                     validationResult = (await TestConnectionAsync())?.IsSuccessful == true;
                 }

@@ -98,6 +98,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
             using (var cancellationTokenTaskSource = new CancellationTokenTaskSource(testConnectionCts.Token))
             {
                 var cancellationToken = testConnectionCts.Token;
+                var currentTestCts = testConnectionCts;
                 string errorMessage = null;
                 ConnectionTestResult authenticationTestResult = null;
                 bool repeatConnectionTest = false;
@@ -106,12 +107,23 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                 // certificate reuses the same token.
                 var mailAccount = application.GetAccount<IMailAccount>(account);
                 var username = mailAccount.IncomingUsername;
-                var password = await mailAccount.GetOAuthAccessTokenAsync(cancellationToken);
+                string password;
+                try
+                {
+                    password = await mailAccount.GetOAuthAccessTokenAsync(cancellationToken);
+                }
+                catch
+                {
+                    testConnectionCts = null;
+                    throw;
+                }
 
                 do
                 {
                     // Reset each pass so that only the certificate dialog can start another round.
                     repeatConnectionTest = false;
+                    authenticationTestResult = null;
+                    testConnectionCts = currentTestCts;
                     IsConnectionTestInProgress = true;
 
                     try
