@@ -176,9 +176,9 @@ namespace MiraLor
                 exportDialog.Title = SharedStrings.AutoSave;
                 exportDialog.DataContext = viewModel;
 
+                var currentFileName = window.ViewModel?.Document?.CurrentFile?.FileName;
                 // The close runs on the UI thread through the current synchronization context,
                 // because a WPF window can only be closed from the thread that owns it.
-                var currentFileName = window.ViewModel?.Document?.CurrentFile?.FileName;
                 var exportTask = window.SaveDocumentAndReopenWithCollaboration(viewModel.CancellationToken, viewModel).ContinueWith(task =>
                     {
                         exportDialog.Close();

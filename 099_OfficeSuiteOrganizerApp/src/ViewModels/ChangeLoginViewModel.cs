@@ -171,8 +171,8 @@ namespace OfficeSuite.Organizer.App.ViewModels
             set 
             { 
                 accountName = value;
-                // The raised name is the property name "AccountName", so bindings to AccountName are
-                // notified.
+                // The raised name is the property name "AccountName", so bindings to AccountName
+                // are notified.
                 RaisePropertyChanged(nameof(AccountName));
             }
         }

@@ -905,8 +905,8 @@ namespace MiraLor.Controls
             size.Y += dy * yidx;
 
             // NaN means no minimum. When the size is already at the minimum, the axis index is
-            // zeroed so the center stops moving. Otherwise dx becomes the size change that was
-            // still allowed.
+            // zeroed so the center stops moving. Otherwise dx becomes the delta that was still
+            // allowed: the size change times the index, so it keeps the drag's direction.
             if (!double.IsNaN(MinSizeX))
             {
                 if (size.X < MinSizeX)

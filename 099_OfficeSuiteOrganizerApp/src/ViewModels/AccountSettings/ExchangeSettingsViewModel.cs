@@ -111,7 +111,6 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
                 {
                     repeatConnectionTest = false;
                     authenticationTestResult = null;
-                    errorMessage = null;
                     testConnectionCts = currentTestCts;
                     IsConnectionTestInProgress = true;
 

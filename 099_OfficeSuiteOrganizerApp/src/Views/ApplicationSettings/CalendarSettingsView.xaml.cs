@@ -16,8 +16,8 @@ namespace OfficeSuite.Organizer.App.Views.ApplicationSettings
         /// </summary>
         private void ManageSignatures_Click(object sender, RoutedEventArgs e)
         {
-            // Any exception from creating or showing the window is caught and shown to the user, so the settings view
-            // stays open.
+            // Any exception from creating or showing the window is caught and shown to the user,
+            // so the settings view stays open.
             try
             {
                 var w = new OfficeSuite.Mail.Wpf.Windows.AccountSignatureWindow(null);

@@ -68,7 +68,8 @@ namespace MiraLor.Controls.Dialogs
                 _passBox?.Focus();
             }
 
-            // Subscribes on every Loaded, removing any earlier subscription so a reloaded box keeps one handler.
+            // Subscribes on every Loaded, removing any earlier subscription so a reloaded box keeps
+            // one handler.
             _passBox.PasswordChanged -= Password_PasswordChanged;
             _passBox.PasswordChanged += Password_PasswordChanged;
         }

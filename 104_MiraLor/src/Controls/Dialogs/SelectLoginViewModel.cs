@@ -335,10 +335,11 @@ namespace MiraLor.Controls.Dialogs
         }
 
         /// <summary>
-        /// Continue re-queries this only when IsBusy or Email changes. IdentificationFailed and
-        /// HasOnlySocialAccount change while IsBusy is true, so resetting IsBusy in finally is what
-        /// refreshes the button. For example, an address with no identity sets IdentificationFailed
-        /// to true, and this returns false until Email changes.
+        /// Continue re-queries this only when IsBusy or Email changes, or when the view sets
+        /// IsPasswordEmpty. IdentificationFailed and HasOnlySocialAccount change while IsBusy is
+        /// true, so resetting IsBusy in finally is what refreshes the button. For example, an
+        /// address with no identity sets IdentificationFailed to true, and this returns false until
+        /// Email changes.
         /// </summary>
         private bool CanExecuteContinue(IPasswordFeed arg)
         {

@@ -24,8 +24,9 @@ namespace QuareFen.Windows.CommandLine
         }
 
         /// <summary>
-        /// Removes any argument whose switch name is in the host-only set. Non-switch tokens
-        /// (e.g. positional file paths) and unknown switches are preserved verbatim.
+        /// Removes any argument whose switch name is in the host-only set, with the value that
+        /// follows it as a separate token. Other non-switch tokens (e.g. positional file paths)
+        /// and unknown switches are preserved verbatim.
         /// </summary>
         public IReadOnlyList<string> FilterForwardable(IReadOnlyList<string> hostArguments)
         {

@@ -89,10 +89,9 @@ public class AppInstallerInstallConfigurationDataSource(ILogger logger, ITelemet
 
                     if (installationData is not null)
                     {
-                        // The value is URL-decoded, then Base64-decoded into UTF-8 JSON, and then
-                        // parsed case-insensitively into InstallConfigurationData.
-                        var decodedInstallationData = installationData;
-                        var data = Encoding.UTF8.GetString(Convert.FromBase64String(decodedInstallationData));
+                        // The value (URL-decoded by ParseQueryString) is Base64-decoded into UTF-8
+                        // JSON, and then parsed case-insensitively into InstallConfigurationData.
+                        var data = Encoding.UTF8.GetString(Convert.FromBase64String(installationData));
                         logger.LogDebug($"Found uri install data: {data}");
                         // Deserializing the JSON literal null yields null, so the method returns
                         // false.

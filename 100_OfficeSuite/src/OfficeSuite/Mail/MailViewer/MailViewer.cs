@@ -269,7 +269,7 @@ namespace OfficeSuite.Mail.MailViewer
                 }
                 catch (Exception ex)
                 {
-                    System.Diagnostics.Trace.TraceError($"Failed to register script objects: {ex}");
+                    Logger.LogException(ex);
                 }
             }
         }

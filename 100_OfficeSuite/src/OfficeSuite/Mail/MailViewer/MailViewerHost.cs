@@ -53,14 +53,13 @@ namespace OfficeSuite.Mail.MailViewer
             {
                 translateCancellationTokenSource?.Dispose();
                 translateCancellationTokenSource = new CancellationTokenSource();
+                // The token is read inside the lock, so it always belongs to this call's source.
                 cancellationToken = translateCancellationTokenSource.Token;
             }
             
             IReadOnlyList<string> translations = new List<string>();
             bool success = false;
             MailTranslationsRateLimiterResult rateLimiterResult = MailTranslationsRateLimiterResult.Success;
-
-            // The token is read inside the lock, so it always belongs to this call's source.
 
             // The semaphore runs one translation at a time; a call that was cancelled while
             // waiting returns an empty list.

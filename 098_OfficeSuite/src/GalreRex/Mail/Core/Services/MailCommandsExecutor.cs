@@ -222,7 +222,8 @@ namespace OfficeSuite.Mail.Core.Services
 			{
 				var command = downloadMessageCommandFactory(CommandType.DownloadMessage, messageId, fileName);
 				var commandTask = mailTaskDispatcher.PostAsync(command, ExecutionPriority.High, cancellationToken);
-				// Returns on whichever comes first; awaiting the finished task rethrows a command fault.
+				// Returns on whichever comes first; awaiting the finished task rethrows a command
+				// fault.
 				var finished = await Task.WhenAny(commandTask, isCancelled);
 				await finished;
 			}

@@ -132,7 +132,8 @@ namespace OfficeSuite.Mail.Core.Pop3
 
 					lock (syncRoot)
 					{
-						// Checked again under the lock, so only one concurrent setter applies a change.
+						// Checked again under the lock, so only one concurrent setter applies a
+						// change.
 						if (status == value)
 						{
 							return;

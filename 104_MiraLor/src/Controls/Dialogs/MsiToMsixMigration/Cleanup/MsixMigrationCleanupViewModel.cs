@@ -1,7 +1,6 @@
 #nullable enable
 
 using System;
-using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -86,18 +85,16 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration.Cleanup
 		{
 			// Lock for the sibling app uninstalling the MSI bundle post MSIX migration
 			var crossAppMutex = new CrossProcessSynchronizationMutex(MigrationCleanupMutexName);
+			// Only the process that created the mutex starts the uninstall; another app
+			// already holding it means cleanup is under way there.
+			if (crossAppMutex.CreatedNew)
 			{
-				// Only the process that created the mutex starts the uninstall; another app
-				// already holding it means cleanup is under way there.
-				if (crossAppMutex.CreatedNew)
-				{
-					// Purposely fire-and-forget; the mutex is held until the uninstall ends
-					UninstallAndRelease(crossAppMutex).Forget(logger);
-				}
-				else
-				{
-					crossAppMutex.Dispose();
-				}
+				// Purposely fire-and-forget; the mutex is held until the uninstall ends
+				UninstallAndRelease(crossAppMutex).Forget(logger);
+			}
+			else
+			{
+				crossAppMutex.Dispose();
 			}
 
 			// The step finishes whether or not this process started the uninstall, so the wizard
@@ -145,7 +142,7 @@ namespace MiraLor.Controls.Dialogs.MsiToMsixMigration.Cleanup
 				logger.LogInfo("msi is detected for uninstall.");
 				// The start is tracked only when a bundle is actually found, not on every click.
 				analytics.TrackMigrationCleanupStart(trackingId, Id);
-				using (Process uninstall = msiUninstaller.UninstallBundle(result.UninstallCommand))
+				using (var uninstall = msiUninstaller.UninstallBundle(result.UninstallCommand))
 				{
 					// Waited on so that the caller's mutex is held until the uninstall ends.
 					if (uninstall != null)
