@@ -28,7 +28,7 @@ public class FontScript
 
 	public override int GetHashCode()
 	{
-		return unchecked(((this.MajorFont?.GetHashCode() ?? 0) * 397) ^ (this.MinorFont?.GetHashCode() ?? 0));
+		return HashCode.Combine(this.MajorFont, this.MinorFont);
 	}
 
 	private bool Equals(FontScript other)
