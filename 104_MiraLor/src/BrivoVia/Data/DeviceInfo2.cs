@@ -156,19 +156,8 @@ public class DeviceInfo2
             // if there is none or the query fails.
             using var searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
             using var results = searcher.Get();
-            object? name = null;
-            var isFirst = true;
-            foreach (ManagementObject x in results)
-            {
-                using (x)
-                {
-                    if (isFirst)
-                    {
-                        name = x.GetPropertyValue("Caption");
-                        isFirst = false;
-                    }
-                }
-            }
+            using var first = results.Cast<ManagementObject>().FirstOrDefault();
+            var name = first?.GetPropertyValue("Caption");
             return name != null ? name.ToString() : "Unknown";
         }
         catch (Exception ex)
