@@ -563,9 +563,7 @@ namespace OfficeSuite.Mail.Core.Imap
         private Task AddAccountCommandToQueue<TCommand>(TCommand command, ExecutionPriority priority, CancellationToken uiCancellationToken)
             where TCommand : class, ICommand
         {
-            var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken);
-            var commandTask = new CommandTask<TCommand>(command, priority, linkedSource.Token, shutdownToken);
-            commandTask.Task.ContinueWith(_ => linkedSource.Dispose(), TaskScheduler.Default);
+            var commandTask = new CommandTask<TCommand>(command, priority, uiCancellationToken, shutdownToken);
             synchronizationAccount.Enqueue(commandTask);
             Signal();
             return commandTask.Task;
@@ -574,9 +572,7 @@ namespace OfficeSuite.Mail.Core.Imap
         private Task<TResult> AddAccountCommandToQueue<TCommand, TResult>(TCommand command, ExecutionPriority priority, CancellationToken uiCancellationToken)
             where TCommand : class, ICommand<TResult>
         {
-            var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken);
-            var commandTask = new CommandTask<TCommand, TResult>(command, priority, linkedSource.Token, shutdownToken);
-            commandTask.Task.ContinueWith(_ => linkedSource.Dispose(), TaskScheduler.Default);
+            var commandTask = new CommandTask<TCommand, TResult>(command, priority, uiCancellationToken, shutdownToken);
             synchronizationAccount.Enqueue(commandTask);
             Signal();
             return commandTask.Task;
@@ -585,9 +581,7 @@ namespace OfficeSuite.Mail.Core.Imap
         private Task AddFolderCommandToQueue<TCommand>(IFolderCommand command, ExecutionPriority priority, CancellationToken uiCancellationToken)
            where TCommand : class, ICommand
         {
-            var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken);
-            var commandTask = new CommandTask<TCommand>(command as TCommand, priority, linkedSource.Token, shutdownToken);
-            commandTask.Task.ContinueWith(_ => linkedSource.Dispose(), TaskScheduler.Default);
+            var commandTask = new CommandTask<TCommand>(command as TCommand, priority, uiCancellationToken, shutdownToken);
             synchronizationFolders.Enqueue(commandTask as IBaseCommandTask<IFolderCommand>);
             Signal();
             return commandTask.Task;
@@ -596,9 +590,7 @@ namespace OfficeSuite.Mail.Core.Imap
         private Task<TResult> AddFolderCommandToQueue<TCommand, TResult>(IFolderCommand command, ExecutionPriority priority, CancellationToken uiCancellationToken)
             where TCommand : class, ICommand<TResult>
         {
-            var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, shutdownToken);
-            var commandTask = new CommandTask<TCommand, TResult>(command as TCommand, priority, linkedSource.Token, shutdownToken);
-            commandTask.Task.ContinueWith(_ => linkedSource.Dispose(), TaskScheduler.Default);
+            var commandTask = new CommandTask<TCommand, TResult>(command as TCommand, priority, uiCancellationToken, shutdownToken);
             synchronizationFolders.Enqueue(commandTask as IBaseCommandTask<IFolderCommand>);
             Signal();
             return commandTask.Task;
