@@ -333,10 +333,8 @@ internal class Pop3Spooler : IInboundSpooler, IMailSpooler
         if (activated.Value && !IsIgnoredCommand<TCommand>(command))
         {
             // The command is canceled either by the caller's token or by deactivation.
-            var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, DeactivationToken);
-            var task2 = new CommandTask<TCommand, TResult>(command, priority, linkedTokenSource.Token, DeactivationToken);
+            var task2 = new CommandTask<TCommand, TResult>(command, priority, cancellationToken, DeactivationToken);
             PostInternal(task2);
-            task2.Task.ContinueWith(_ => linkedTokenSource.Dispose(), TaskScheduler.Default);
 
             task = task2.Task;
         }
@@ -355,10 +353,8 @@ internal class Pop3Spooler : IInboundSpooler, IMailSpooler
 
         if (activated.Value && !this.IsIgnoredCommand<TCommand>(command))
         {
-            var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, DeactivationToken);
-            var task2 = new CommandTask<TCommand>(command, priority, linkedTokenSource.Token, this.DeactivationToken);
+            var task2 = new CommandTask<TCommand>(command, priority, cancellationToken, this.DeactivationToken);
             PostInternal(task2);
-            task2.Task.ContinueWith(_ => linkedTokenSource.Dispose(), TaskScheduler.Default);
 
             task = task2.Task;
         }
