@@ -107,10 +107,8 @@ internal class SmtpSpooler : ISmtpSpooler
                 return Task.FromCanceled<TResult>(new CancellationToken(true));
             }
 
-            var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, deactivationTokenSource.Token);
-            var commandTask = new CommandTask<TCommand, TResult>(command, priority, linkedTokenSource.Token, deactivationTokenSource.Token);
+            var commandTask = new CommandTask<TCommand, TResult>(command, priority, uiCancellationToken, deactivationTokenSource.Token);
             Post(commandTask);
-            commandTask.Task.ContinueWith(_ => linkedTokenSource.Dispose(), TaskScheduler.Default);
             return commandTask.Task;
         }
     }
@@ -125,10 +123,8 @@ internal class SmtpSpooler : ISmtpSpooler
                 return Task.FromCanceled(new CancellationToken(true));
             }
 
-            var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(uiCancellationToken, deactivationTokenSource.Token);
-            var commandTask = new CommandTask<TCommand>(command, priority, linkedTokenSource.Token, deactivationTokenSource.Token);
+            var commandTask = new CommandTask<TCommand>(command, priority, uiCancellationToken, deactivationTokenSource.Token);
             Post(commandTask);
-            commandTask.Task.ContinueWith(_ => linkedTokenSource.Dispose(), TaskScheduler.Default);
             return commandTask.Task;
         }
     }
