@@ -44,6 +44,7 @@ namespace MiraLor
 				{
 					mFindText = value;
 					NotifyPropertyChanged(FindTextProperty);
+					NotifyPropertyChanged(FindNextTruncatedProperty);
 					NotifyPropertyChanged("IsFindEnabled");
 				}
 			}
@@ -53,7 +54,7 @@ namespace MiraLor
 		{
 			get
 			{
-				if (FindText.Length > 240) // since we compute "Find Next"/"Find Prev" for every button, limit how much has to be drawn
+				if (FindText != null && FindText.Length > 240) // since we compute "Find Next"/"Find Prev" for every button, limit how much has to be drawn
 				{
 					// For example, a 300-character search gives its first 240 characters plus
 					// "...", 243 in all.
@@ -175,7 +176,7 @@ namespace MiraLor
 					// Clears the task on the UI thread after it finishes, faults or is cancelled.
 					// FromCurrentSynchronizationContext needs a synchronization context, so set
 					// this from the UI thread.
-					mCurrentFindOperation.ContinueWith(task => FindOperation = null, TaskScheduler.FromCurrentSynchronizationContext());
+					mCurrentFindOperation.ContinueWith(task => { if (mCurrentFindOperation == task) FindOperation = null; }, TaskScheduler.FromCurrentSynchronizationContext());
 				}
 
 				NotifyPropertyChanged("IsFindEnabled");
