@@ -117,6 +117,11 @@ namespace MiraLor.HappyFlow
                 return pendingPrompt?.IsSave == false;
             }
 
+            if (!EmbeddedTabContent.CanShowAutomaticDialog(ownerWindow))
+            {
+                return pendingPrompt != null;
+            }
+
             // A pending save prompt is kept as is, while a pending open prompt is replaced, so
             // save takes precedence over open.
             if (pendingPrompt != null)
