@@ -120,9 +120,10 @@ internal sealed class OfficeHappyFlowStateStore(
 				settings.CurrentSurveyVersion = configuration.SurveyVersion;
 			}
 
-			// Launch counts never decrease, and an existing cooldown expiry is never shortened.
+			// Launch counts never decrease, and an existing display time or cooldown expiry is never
+			// moved earlier.
 			settings.ProductLaunches = Math.Max(settings.ProductLaunches, legacyLaunches);
-			settings.LastDisplay = legacyLastDisplay;
+			settings.LastDisplay = LaterOf(settings.LastDisplay, legacyLastDisplay);
 			settings.HappyFlowOutcomeCooldownExpiryUtc = LaterOf(settings.HappyFlowOutcomeCooldownExpiryUtc, cooldown);
 		});
 	}

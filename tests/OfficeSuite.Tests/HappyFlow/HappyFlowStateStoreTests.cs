@@ -84,6 +84,28 @@ namespace OfficeSuite.Tests.HappyFlow
             }
         }
 
+        [Fact]
+        public void AStoreInstallKeepsALaterDisplayAlreadyInTheSharedSettings()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "officesuite-happyflow-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using var repository = new SharedSettingsRepository(Path.Combine(folder, "shared.db"), null);
+                repository.Write((IRateUsSettings settings) => settings.LastDisplay = Shown);
+                var store = Store(repository, DeploymentType.MicrosoftStore,
+                    new LegacyRating { LastDisplay = Shown.AddDays(-20) });
+
+                store.MigrateLegacyState(Configuration);
+
+                Assert.Equal(Shown, store.Read().LastDisplayUtc);
+            }
+            finally
+            {
+                try { Directory.Delete(folder, true); } catch (IOException) { }
+            }
+        }
+
         private static OfficeHappyFlowStateStore Store(ISharedSettingsRepository repository, DeploymentType deploymentType, IRateProductSettingsProvider legacy) =>
             new OfficeHappyFlowStateStore(repository, legacy, new Deployment(deploymentType),
                 new BrivoViaService(null, null, null, ApplicationModeTests.StoreMode(), new BrivoViaServiceTests.ProductFeatures(),
