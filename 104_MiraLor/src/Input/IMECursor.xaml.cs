@@ -1698,7 +1698,7 @@ namespace MiraLor.Input
                         return fe;
                     }
                 }
-                else if (fe is Control c)
+                else if (fe is Control c && !(fe is Window))
                 {
                     if (IsOpaque(c.Background))
                     {
