@@ -60,7 +60,7 @@ namespace MiraLor
                 else if (vm.NumRowsValidator != null)
                 {
                     var validatorError = vm.NumRowsValidator((int)vm.NumberRows);
-                    if (validatorError != null)
+                    if (!string.IsNullOrEmpty(validatorError))
                     {
                         wrongControl = xNumberRows;
                         validationMessage = validatorError;
