@@ -53,7 +53,7 @@ public class UILanguageStore : IUILanguageStore
         {
             this.language = language;
             var detailedLanguage = languageSettings.LanguageDetails;
-            if (detailedLanguage?.LangCode != this.language.LangCode)
+            if (detailedLanguage != null && detailedLanguage.LangCode != this.language.LangCode)
             {
                 detailedLanguage.LangCode = language.LangCode;
                 languageSettings.LanguageDetails = detailedLanguage;
