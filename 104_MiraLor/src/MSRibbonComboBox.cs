@@ -116,7 +116,7 @@ namespace MiraLor
             if (e.Key == Key.Enter)
             {
                 // If the text has been changed but not committed yet
-                if (!string.Equals(Text, Value.ToString()))
+                if (!string.Equals(Text, string.Format(ValueFormat, Value)))
                 {
                     var editableText = this.FindChild<TextBox>("PART_EditableTextBox");
                     // Enter is taken over only while the editable text box holds keyboard focus;
