@@ -40,7 +40,7 @@ namespace MiraLor
             return priority switch
             {
                 QuareFen.Core.Contracts.Interfaces.DispatcherPriority.Background => System.Windows.Threading.DispatcherPriority.Background,
-                QuareFen.Core.Contracts.Interfaces.DispatcherPriority.Render => System.Windows.Threading.DispatcherPriority.Send,
+                QuareFen.Core.Contracts.Interfaces.DispatcherPriority.Render => System.Windows.Threading.DispatcherPriority.Render,
                 _ => System.Windows.Threading.DispatcherPriority.Normal
             };
         }
