@@ -335,12 +335,12 @@ namespace MiraLor
         {
             if (rounding == false)
             {
-                // Both branches end in an int cast, which truncates toward zero: 2.9 → 2 and -2.9
-                // → -2. RoundingMode.None leaves the value unchanged in the second branch.
+                // This branch ends in an int cast, which truncates toward zero: 2.9 → 2 and -2.9
+                // → -2. The second branch rounds to the nearest twip step before the cast.
                 return new Twips((int)twips);
             }
 
-            return new Twips((int) ApplyRounding(twips, RoundingMode.None, TwipsPrecision));
+            return new Twips((int) ApplyRounding(twips, RoundingMode.RoundToNearest, TwipsPrecision));
         }
 
         /// <summary>
@@ -485,7 +485,7 @@ namespace MiraLor
                     {
                         int index = 0;
                         userUnitsCollection[index++] = SharedStrings.SystemDefault + ": " + 
-                            (new RegionInfo(System.Globalization.CultureInfo.CurrentCulture.Name).IsMetric == true ? _unitsCollection[(int)UnitType.Centimeter].Name : _unitsCollection[(int)UnitType.Inch].Name);
+                            (CurrentCultureMeasureUnits == UnitType.Centimeter ? _unitsCollection[(int)UnitType.Centimeter].Name : _unitsCollection[(int)UnitType.Inch].Name);
                         userUnitsCollection[index++] = _unitsCollection[(int)UnitType.Inch].Name;
                         userUnitsCollection[index++] = _unitsCollection[(int)UnitType.Millimeter].Name;
                         userUnitsCollection[index++] = _unitsCollection[(int)UnitType.Centimeter].Name;
