@@ -79,7 +79,10 @@ namespace MiraLor
 
             AssociatedObject.PreviewMouseDown -= ScrollViewer_PreviewMouseDown;
 
-            CancelScrolling();
+            if (scrollStarted)
+            {
+                CancelScrolling();
+            }
         }
 
         private static void OnIsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
