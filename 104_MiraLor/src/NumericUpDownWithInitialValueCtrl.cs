@@ -166,6 +166,7 @@ namespace MiraLor
             if (minValueToStart < MinimumInUnits)
             {
                 minValueToStart = MinimumInUnits;
+                value = (decimal)minValueToStart;
             }else
             if (minValueToStart != null)
             {
@@ -261,11 +262,12 @@ namespace MiraLor
             {
                 ResetToInitialValueCommand?.Execute(null);
 
-                // Path replaces the "ValueText" given to the constructor, so the box shows
-                // PastMinValueDisplayText.
+                // ValueText carries PastMinValueDisplayText, so the box shows it while typed
+                // text still reaches ValueText.
+                ValueText = PastMinValueDisplayText;
                 Binding binding = new("ValueText")
                 {
-                    Path = new PropertyPath("PastMinValueDisplayText"),
+                    Path = new PropertyPath("ValueText"),
                     Source = this,
                     Mode = BindingMode.TwoWay,
                     Converter = ValueConverter
