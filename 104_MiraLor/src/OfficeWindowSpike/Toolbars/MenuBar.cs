@@ -25,9 +25,17 @@ namespace OfficeWindowSpike.Toolbars
         {
             base.OnApplyTemplate();
 
-            // A Menu set before this runs is never added, because the change handler ignores it
+            // A Menu set before this runs is added here, because the change handler ignores it
             // while container is null.
+            var previousContainer = this.container;
             this.container = GetRequiredTemplateChild<Grid>("PART_MenuContainer");
+
+            if (this.Menu is Menu menu && !this.container.Children.Contains(menu))
+            {
+                previousContainer?.Children.Remove(menu);
+                Grid.SetColumn(menu, 0);
+                this.container.Children.Add(menu);
+            }
         }
 
         private static void OnMenuPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
