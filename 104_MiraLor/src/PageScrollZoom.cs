@@ -308,7 +308,7 @@ namespace MiraLor
         {
             // Rounds to the nearest page. With Height 1000, offset 2400 gives page 2 and 2600
             // gives page 3.
-            int page = (int)((offset + VirtualViewPort.Height / 2) / VirtualViewPort.Height);
+            int page = Math.Min((int)((offset + VirtualViewPort.Height / 2) / VirtualViewPort.Height), PageCount - 1);
             if (page != CurrentPage)
             {
                 // CurrentPage must change before VerticalOffset is read below, because
@@ -469,7 +469,8 @@ namespace MiraLor
         {
             if (WholePage)
             {
-                CurrentPage += y.Sign() - x.Sign();
+                if (y.Sign() - x.Sign() > 0 ? CanPageDown : CanPageUp)
+                    CurrentPage += y.Sign() - x.Sign();
                 return;
             }
 
