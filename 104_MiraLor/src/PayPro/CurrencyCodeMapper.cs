@@ -17,7 +17,8 @@ namespace MiraLor.PayPro
             SymbolsByCode = new Dictionary<string, string>();
             // Specific cultures are used because RegionInfo can only be built from those names.
             var regionInfos = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
-                .Select(x => new RegionInfo(x.Name));
+                .Select(x => TryCreateRegion(x.Name))
+                .Where(x => x != null);
             
             foreach (var region in regionInfos)
             {
@@ -26,6 +27,18 @@ namespace MiraLor.PayPro
                 {
                     SymbolsByCode.Add(region.ISOCurrencySymbol, region.CurrencySymbol);
                 }
+            }
+        }
+
+        private static RegionInfo TryCreateRegion(string name)
+        {
+            try
+            {
+                return new RegionInfo(name);
+            }
+            catch (System.ArgumentException)
+            {
+                return null;
             }
         }
 
