@@ -54,9 +54,13 @@ namespace MiraLor
                             IntPtr _hDevMode = System.Runtime.InteropServices.Marshal.AllocHGlobal(SizeNeeded);
                             if (_hDevMode != IntPtr.Zero)
                             {
-                                printerSettings.SetHdevmode(_hDevMode);
+                                // DM_IN_BUFFER | DM_OUT_BUFFER: the driver fills the buffer without a dialog.
+                                if (DocumentProperties(pHandle, IntPtr.Zero, printerSettings.PrinterName, _hDevMode, pDevMode, 10) > 0)
+                                {
+                                    printerSettings.SetHdevmode(_hDevMode);
 
-                                printerSettings.DefaultPageSettings.SetHdevmode(_hDevMode);
+                                    printerSettings.DefaultPageSettings.SetHdevmode(_hDevMode);
+                                }
 
                                 System.Runtime.InteropServices.Marshal.FreeHGlobal(_hDevMode);
 
@@ -173,7 +177,14 @@ namespace MiraLor
             int fMode = 0; // Use MOde to specify how to use the input location
             // The first call sizes the output buffer. The second call, in DM_OUT_BUFFER mode, lets
             // the driver write the edited DEVMODE into it.
-            IntPtr _hDevMode = System.Runtime.InteropServices.Marshal.AllocHGlobal(DocumentProperties(pHandle, IntPtr.Zero, printerSettings.PrinterName, IntPtr.Zero, pDevMode, fMode));
+            int sizeNeeded = DocumentProperties(pHandle, IntPtr.Zero, printerSettings.PrinterName, IntPtr.Zero, pDevMode, fMode);
+            if (sizeNeeded <= 0)
+            {
+                GlobalUnlock(hDevMode);
+                GlobalFree(hDevMode);
+                return result;
+            }
+            IntPtr _hDevMode = System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeNeeded);
             fMode = DM_OUT_BUFFER;
             int returnValue = DocumentProperties(pHandle, IntPtr.Zero, printerSettings.PrinterName, _hDevMode, pDevMode, fMode);
 
