@@ -175,8 +175,10 @@ public static class PrinterUtils
             return;
         }
 
+        using LocalPrintServer ownedPrintServer = localPrintServer;
+
         // Both local queues and connections to shared network queues are listed.
-        PrintQueueCollection printQueues = localPrintServer.GetPrintQueues(
+        using PrintQueueCollection printQueues = localPrintServer.GetPrintQueues(
             new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections });
         IEnumerator printersEnumerator = printQueues.GetEnumerator();
 
@@ -289,6 +291,11 @@ public static class PrinterUtils
                 printers.Add(printerInfo);
             }
             catch { }
+            finally
+            {
+                printQueue?.Dispose();
+                printQueue = null;
+            }
         }
     }
 
@@ -359,7 +366,7 @@ public static class PrinterUtils
 
         try
         {
-            PrintQueue printQueue = GetPrintQueueByName(printQueueName);
+            using PrintQueue printQueue = GetPrintQueueByName(printQueueName);
 
             if (printQueue == null)
             {
@@ -502,7 +509,7 @@ public static class PrinterUtils
 
     private static PrintQueue GetPrintQueueByName(string printQueueName)
     {
-        LocalPrintServer localPrintServer = new LocalPrintServer();
+        using LocalPrintServer localPrintServer = new LocalPrintServer();
 
         try
         {
@@ -516,9 +523,21 @@ public static class PrinterUtils
             // When lookup by name fails, queues are enumerated and matched on either the short or
             // the full name. Null is returned when nothing matches, and GetCapabilities handles
             // that.
-            return localPrintServer.GetPrintQueues(
-                new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections })
-                .FirstOrDefault(pq => pq.Name == printQueueName || pq.FullName == printQueueName);
+            PrintQueue match = null;
+            foreach (PrintQueue pq in localPrintServer.GetPrintQueues(
+                new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections }))
+            {
+                if (match == null && (pq.Name == printQueueName || pq.FullName == printQueueName))
+                {
+                    match = pq;
+                }
+                else
+                {
+                    pq.Dispose();
+                }
+            }
+
+            return match;
         }
     }
 
@@ -772,11 +791,13 @@ public static class PrinterUtils
                     Guid tempGuid = Shell32.IID_IShellFolder;
                     sfDesktop.BindToObject(idPrinters, IntPtr.Zero, ref tempGuid, ref ptrISF);
                     object comobject = Marshal.GetTypedObjectForIUnknown(ptrISF, ShellFolderType);
+                    Marshal.Release(ptrISF);
                     try
                     {
                         IShellFolder sfPrinters = (IShellFolder)comobject;
                         sfPrinters.EnumObjects(hwndOwner, ESHCONTF.SHCONTF_NONFOLDERS, out IntPtr ptrEnum);
                         object comobject2 = Marshal.GetTypedObjectForIUnknown(ptrEnum, EnumIDListType);
+                        Marshal.Release(ptrEnum);
                         try
                         {
                             IEnumIDList enumPrinters = (IEnumIDList)comobject2;
@@ -799,6 +820,7 @@ public static class PrinterUtils
 
                                     SHFILEINFO shinfo = new SHFILEINFO();
                                     SHGetFileInfo(fullPidl, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), SHGFI.SHGFI_ICON | SHGFI.SHGFI_ADDOVERLAYS | SHGFI.SHGFI_PIDL);
+                                    ILFree(fullPidl);
 
                                     // Icon.FromHandle does not own the native handle, so a managed
                                     // clone is taken before the handle is destroyed on the next
@@ -811,6 +833,8 @@ public static class PrinterUtils
                                     // the printers then get the generic image.
                                     map.Add(printername, iconForPrinter);
                                 }
+
+                                ILFree(idChild[0]);
                             }
                         }
                         finally
