@@ -11,6 +11,7 @@ namespace MiraLor.Printing;
 public class MicrosoftXpsDocumentWriter : IXpsDocumentWriter
 {
     private readonly XpsDocumentWriter xpsDocumentWriter;
+    private CancellationTokenRegistration cancellationRegistration;
 
     public event EventHandler<WritingCompletedEventArgs>? WritingCompleted;
     public event EventHandler<WritingPrintTicketRequiredEventArgs>? WritingPrintTicketRequired;
@@ -23,9 +24,17 @@ public class MicrosoftXpsDocumentWriter : IXpsDocumentWriter
     {
         this.xpsDocumentWriter = xpsDocumentWriter;
 
-        this.xpsDocumentWriter.WritingCompleted += (s, e) => WritingCompleted?.Invoke(this, e);
+        this.xpsDocumentWriter.WritingCompleted += (s, e) =>
+        {
+            cancellationRegistration.Dispose();
+            WritingCompleted?.Invoke(this, e);
+        };
         this.xpsDocumentWriter.WritingPrintTicketRequired += (s, e) => WritingPrintTicketRequired?.Invoke(this, e);
-        this.xpsDocumentWriter.WritingCancelled += (s, e) => WritingCancelled?.Invoke(this, e);
+        this.xpsDocumentWriter.WritingCancelled += (s, e) =>
+        {
+            cancellationRegistration.Dispose();
+            WritingCancelled?.Invoke(this, e);
+        };
         // Only the page number from the WPF progress args is carried over into the shared args
         // type.
         this.xpsDocumentWriter.WritingProgressChanged += (s, e) => WritingProgressChanged?.Invoke(this, new PrintProgressChangedEventArgs(e.Number));
@@ -43,5 +52,7 @@ public class MicrosoftXpsDocumentWriter : IXpsDocumentWriter
         {
             xpsDocumentWriter.WriteAsync(data.FixedDocumentSequence, data.PrintTicket);
         }
+
+        cancellationRegistration = cancellationToken.Register(() => xpsDocumentWriter.CancelAsync());
     }
 }
