@@ -172,8 +172,8 @@ namespace MiraLor
         }
 
         /// <summary>
-        /// Trims first, then inserts at the front. If the column count is 10, a full list is cut to
-        /// 10 and then grows to 11, and the next call trims it back. The automatic colour and
+        /// Trims, inserts at the front, then trims again, so the list never exceeds the column
+        /// count. The automatic colour and
         /// colours already present are skipped, and an existing colour is not moved to the front.
         /// </summary>
         private void AddToRecentColors(Color newitem)
@@ -186,6 +186,7 @@ namespace MiraLor
                 !resentItems.Contains(item))
             {
                 resentItems.Insert(0, item);
+                ReduceRecentItemsIfNeeded(resentItems);
             }
         }
 
