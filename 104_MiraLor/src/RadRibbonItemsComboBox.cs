@@ -251,8 +251,17 @@ namespace MiraLor
             if (e.Key == System.Windows.Input.Key.Return || e.Key == System.Windows.Input.Key.Tab)
             {
                 this.IsDropDownOpen = false;
-                AddToRecent(this.Text);
-                this.SelectedObject = this.Text;
+                bool bValid = IsValidInput(this.Text);
+                if (bValid)
+                {
+                    AddToRecent(this.Text);
+                    this.SelectedObject = this.Text;
+                }
+                else
+                {
+                    // Rejected text is reverted to the last committed value.
+                    this.Text = this.SelectedObject;
+                }
 
                 if (e.Key == System.Windows.Input.Key.Return)
                 {
@@ -260,12 +269,12 @@ namespace MiraLor
                     // command runs before focus moves to the neighbouring element.
                     RestoreFocus();
 
-                    if (Command != null)
+                    if (bValid && Command != null)
                         Command.Execute(CommandParameter);
                 }
                 if (e.Key == System.Windows.Input.Key.Tab)
                 {
-                    if (Command != null)
+                    if (bValid && Command != null)
                         Command.Execute(CommandParameter);
 
                     // Shift+Tab moves focus left, Tab alone moves right.
