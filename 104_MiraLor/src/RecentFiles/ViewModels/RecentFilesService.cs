@@ -603,8 +603,8 @@ namespace MiraLor.RecentFiles.ViewModels
             string cloudRecentJson = repository.GetCloudRecentData(Account);
 
             CloudRecentFiles recents = GetOrDefault<CloudRecentFiles>(cloudRecentJson);
-            // Matching here uses the key alone, unlike the account-and-key match used elsewhere.
-            CloudRecentFile? file = recents.Files.FirstOrDefault(rf => rf.File.Key == fileId.Key);
+            // Matching here uses account and key together, like the match used elsewhere.
+            CloudRecentFile? file = recents.Files.FirstOrDefault(rf => rf.File.Account == fileId.Account && rf.File.Key == fileId.Key);
             if (file != null)
             {
                 file.Favorite = favorite;
