@@ -461,7 +461,7 @@ namespace MiraLor
             // NotForRecovery.
             if (currentOwner >= 0)
             {
-                var openFile = openFilesManager.Find(key);
+                var openFile = this.FindOpenFile(openFilesManager, key);
 
                 if (currentOwner == processId)
                 {
@@ -474,7 +474,7 @@ namespace MiraLor
                 }
                 else
                 {
-                    var state = this.GetStateCore(openFilesManager, key);
+                    var state = openFile?.State;
                     // A collaborative modified file is taken over only when the caller cannot
                     // collaborate.
                     if (state == FileState.OpenedModified ||
@@ -563,9 +563,10 @@ namespace MiraLor
                 if (openFile != null)
                 {
                     // Reopening a modified file that has been left behind takes it over for
-                    // recovery. Any other existing state means the file is already open somewhere,
+                    // recovery. Any other case means the file is already open somewhere,
                     // and the method throws.
-                    if (openFile.State == FileState.OpenedModified || openFile.State == FileState.OpenedModifiedWithCollaboration)
+                    if ((openFile.State == FileState.OpenedModified || openFile.State == FileState.OpenedModifiedWithCollaboration) &&
+                        (openFile.ProcessId == procid || !this.IsAppProcessAlive(openFile.ProcessId)))
                     {
                         openFile.State = FileState.Recover;
                         openFile.ProcessId = procid;
@@ -685,7 +686,7 @@ namespace MiraLor
         {
             this.ModifyLocked(openFilesManager =>
             {
-                if (openFilesManager.Find(key).FileKey is MiraLor.FileSystemInteractions.XmlSerialization.LocalFileKey localFileKey)
+                if (openFilesManager.Find(key)?.FileKey is MiraLor.FileSystemInteractions.XmlSerialization.LocalFileKey localFileKey)
                 {
                     localFileKey.MappedFile = mappedFile;
                     return true;
