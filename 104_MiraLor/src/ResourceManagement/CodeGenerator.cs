@@ -116,20 +116,19 @@ namespace MiraLor.ResourceManagement
 				}
 
 				var done = false;
-				// Retries until the write succeeds, swallowing every exception.
+				// Writes the file once; any exception is passed on to the caller.
 				while (!done)
 				{
 					try
 					{
-						// \r\n is turned into \n first so that it does not become two line breaks;
-						// repeating this on a retry changes nothing.
+						// \r\n is turned into \n first so that it does not become two line breaks.
 						newCommands = newCommands.Replace("\r\n", "\n");
 						newCommands = newCommands.Replace("\r", "\n");
 						newCommands = newCommands.Replace("\n", System.Environment.NewLine);
 						File.WriteAllText(filepath, newCommands.ToString());
 						done = true;
 					}
-					catch { }
+					catch { throw; }
 				}
 			}
 		}
@@ -189,7 +188,7 @@ namespace MiraLor.ResourceManagement
 					File.WriteAllText(filepath, newCommands.ToString());
 					done = true;
 				}
-				catch { }
+				catch { throw; }
 			}
 		}
 	}
