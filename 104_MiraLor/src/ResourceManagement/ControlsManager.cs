@@ -353,7 +353,8 @@ namespace MiraLor.ResourceManagement
                 // default is created for them.
                 if (controlDescriptors.TryGetValue(val.ToString(), out descriptor))
                 {
-                    descriptor.InputBindings.Add(item);
+                    if (!descriptor.InputBindings.Contains(item))
+                        descriptor.InputBindings.Add(item);
                 }
             }
 
