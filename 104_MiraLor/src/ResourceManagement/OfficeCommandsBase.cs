@@ -183,6 +183,7 @@ namespace MiraLor.ResourceManagement
 
         public override List<string> GetCommandsOrder()
         {
+            EnsureCommands();
             return cmdOrder;
         }
 
@@ -198,6 +199,7 @@ namespace MiraLor.ResourceManagement
             if (!cmds.ContainsKey(id))
             {
                 cmds.Add(id, new CommandHolder(false, new RoutedCommand(id, typeof(MSWindow))));
+                cmdOrder.Add(id);
             }
 
             return cmds[id].Command;
@@ -214,6 +216,7 @@ namespace MiraLor.ResourceManagement
                 throw new System.Exception(id);
             }
             cmds.Add(id, new CommandHolder(false, new RoutedCommand(id, typeof(MSWindow))));
+            cmdOrder.Add(id);
         }
 
         /// <summary>
@@ -226,6 +229,7 @@ namespace MiraLor.ResourceManagement
             if (!cmds.ContainsKey(id))
             {
                 cmds[id] = new CommandHolder(true, cmd);
+                cmdOrder.Add(id);
             }
 
             return cmds[id].Command;
@@ -240,6 +244,7 @@ namespace MiraLor.ResourceManagement
             if (!cmds.ContainsKey(id))
             {
                 cmds[id] = new CommandHolder(true, new RoutedCommand());
+                cmdOrder.Add(id);
             }
 
             return cmds[id].Command;
@@ -255,6 +260,7 @@ namespace MiraLor.ResourceManagement
             if (cmds == null)
             {
                 cmds = new Dictionary<string, CommandHolder>();
+                cmdOrder = new List<string>();
                 // The built-in names are registered before the delegates run. Because the first
                 // registration wins, a delegate cannot replace these entries through the Ensure
                 // methods. EnsureCommandId would throw on them instead.
