@@ -23,6 +23,11 @@ namespace MiraLor
         /// </summary>
         private bool fromKeyboard;
 
+        /// <summary>
+        /// The scroll viewer whose ScrollChanged was subscribed after a key scroll, if any.
+        /// </summary>
+        private ScrollViewer subscribedScrollViewer;
+
         #endregion
 
         #region Life Cycle
@@ -64,6 +69,13 @@ namespace MiraLor
                     item.PreviewKeyDown -= Item_PreviewKeyDown;
                 }
                 item.PreviewMouseMove -= PreviewMouseMove;
+                item.PreviewMouseMove -= GroupScroll_PreviewMouseMove;
+                item.PreviewMouseMove -= ItemScroll_PreviewMouseMove;
+            }
+            if (subscribedScrollViewer != null)
+            {
+                subscribedScrollViewer.ScrollChanged -= ScrollChanged;
+                subscribedScrollViewer = null;
             }
         }
 
@@ -99,6 +111,8 @@ namespace MiraLor
                         scrollViewer.ScrollChanged -= ScrollChanged;
                         scrollViewer.ScrollChanged += ScrollChanged;
 
+                        subscribedScrollViewer = scrollViewer;
+
                         parent.PreviewMouseMove -= GroupScroll_PreviewMouseMove;
                         parent.PreviewMouseMove += GroupScroll_PreviewMouseMove;
                     }
@@ -124,6 +138,8 @@ namespace MiraLor
                         fromKeyboard = true;
                         scrollViewer.ScrollChanged -= ScrollChanged;
                         scrollViewer.ScrollChanged += ScrollChanged;
+
+                        subscribedScrollViewer = scrollViewer;
 
                         parent.PreviewMouseMove -= ItemScroll_PreviewMouseMove;
                         parent.PreviewMouseMove += ItemScroll_PreviewMouseMove;
