@@ -90,7 +90,7 @@ namespace MiraLor
         {
             // The adorned element must be a FrameworkElement, otherwise the cast yields null and
             // this throws.
-            return new Size(constraint.Width, (this.AdornedElement as FrameworkElement).ActualWidth);
+            return new Size(constraint.Width, (this.AdornedElement as FrameworkElement).ActualHeight);
         }
 
         /// <summary>
