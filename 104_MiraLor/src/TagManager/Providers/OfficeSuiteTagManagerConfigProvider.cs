@@ -170,7 +170,7 @@ public abstract class OfficeSuiteTagManagerConfigProvider : TagManagerConfigProv
         else
         {
             // The built-in list holds 28 two-letter codes and is used only when the key is absent.
-            return "AT;BE;BG;HR;CY;CZ;DK;EE;FI;FR;DE;GR;HU;IE;IT;LV;LT;LU;MT;NL;PL;PT;RO;SK;SL;ES;SE;GB";
+            return "AT;BE;BG;HR;CY;CZ;DK;EE;FI;FR;DE;GR;HU;IE;IT;LV;LT;LU;MT;NL;PL;PT;RO;SK;SI;ES;SE;GB";
         }
     }
 
