@@ -124,15 +124,17 @@ public abstract class TagManagerConfigProvider<T> : IChangeable, IDisposable
     {
         TagManagerProxy tagManager = GetGarnoVia();
 
-        // View mode is configured only when enableViewMode exists; the other two flags default to
-        // false when absent.
-        if (tagManager.TryGetBool("enableViewMode", out bool enableViewMode))
+        bool enableInDebug = enableViewModeInDebug && !this.isBuildTypeProd();
+
+        // View mode is configured only when enableViewMode exists or is enabled for a debug build;
+        // the other two flags default to false when absent.
+        if (tagManager.TryGetBool("enableViewMode", out bool enableViewMode) || enableInDebug)
         {
             tagManager.TryGetBool("signInToEdit", out bool restrictEditingToSignedInUsers);
             tagManager.TryGetBool("showOnboarding", out bool showOnboarding);
 
             return new ViewModeConfiguration(
-                enableViewMode,
+                enableViewMode || enableInDebug,
                 restrictEditingToSignedInUsers,
                 showOnboarding);
         }
