@@ -53,7 +53,15 @@ public abstract class TagManagerSynchronizerBase : ITagManagerSynchronizer, IDis
         if (!isStarted)
         {
             isStarted = true;
-            await InitialSync();
+            try
+            {
+                await InitialSync();
+            }
+            catch
+            {
+                isStarted = false;
+                throw;
+            }
             // The first check runs only after the initial sync has been awaited, so the two cannot
             // overlap. A Stop during the initial sync leaves no timer started.
             if (isStarted)
@@ -173,10 +181,22 @@ public abstract class TagManagerSynchronizerBase : ITagManagerSynchronizer, IDis
         // The sync runs on the main thread dispatcher, not on the timer's thread-pool thread.
         dispatcher.InvokeAsync(async () =>
         {
-            await SyncIfNeeded();
+            try
+            {
+                await SyncIfNeeded();
+            }
+            catch (Exception ex)
+            {
+                Log.WriteError(nameof(TagManagerSynchronizerBase), "Periodic synchronization failed: {0}", ex);
+            }
 
-            // Re-armed even when no sync was needed, keeping the periodic check alive. This also
-            // restarts it after Stop if a tick was already queued.
+            // Re-armed even when no sync was needed, keeping the periodic check alive. It is not
+            // restarted after Stop or Dispose if a tick was already queued.
+            if (!isStarted || disposed)
+            {
+                return;
+            }
+
             syncTimer.Interval = timerIntervalMs;
             syncTimer.Start();
         });
