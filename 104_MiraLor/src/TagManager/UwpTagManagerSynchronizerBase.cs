@@ -11,7 +11,7 @@ namespace MiraLor.TagManager
             : base(syncIntervalMs, tagManagerSynchronizationInfo)
         {
         }
-        protected override Task SyncIfNeeded()
+        protected override async Task SyncIfNeeded()
         {
             // Only the process that newly creates the named mutex syncs; any other process skips
             // this round instead of waiting.
@@ -19,9 +19,9 @@ namespace MiraLor.TagManager
             {
                 if (!mutex.CreatedNew)
                 {
-                    return Task.CompletedTask;
+                    return;
                 }
-                return base.SyncIfNeeded();
+                await base.SyncIfNeeded();
             }
         }
         protected override bool ShouldSync()
