@@ -73,8 +73,10 @@ namespace MiraLor
 				{
 					using (XmlReader reader = XmlReader.Create(fs, settings))
 					{
-						while (reader.Read())
+						bool skipRead = false;
+						while (skipRead || reader.Read())
 						{
+							skipRead = false;
 							if (reader.IsStartElement())
 							{
 								if (reader.Name == TagThemeSets)
@@ -113,6 +115,7 @@ namespace MiraLor
 								{
 									String val = reader.GetAttribute(TagTheme);
 									FillListColors(reader.ReadElementContentAsString(), cset, val);
+									skipRead = true;
 								}
 							}
 						}
