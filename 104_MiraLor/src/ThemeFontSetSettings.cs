@@ -42,12 +42,12 @@ namespace MiraLor
 		internal void OnDeserializedMethod(StreamingContext context)
 		{
 			// Null Latin script marks old data. Missing strings become empty, and the old
-			// properties are cleared once moved.
+			// properties keep matching the Latin pair.
 			if (LatinScript == null)
 			{
 				LatinScript = new FontScript(MajorFont ?? string.Empty, MinorFont ?? string.Empty);
-				MajorFont = null;
-				MinorFont = null;
+				MajorFont = MajorFont ?? string.Empty;
+				MinorFont = MinorFont ?? string.Empty;
 			}
 			// Afterwards no script is null, whichever format was read.
 			if (EastAsianScript == null)
