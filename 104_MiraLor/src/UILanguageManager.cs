@@ -140,11 +140,11 @@ namespace MiraLor
 				string currentUserCulture = System.Threading.Thread.CurrentThread.CurrentUICulture.Name;
 				foreach (var item in res)
 				{
-					// Codes are lowercased in place, e.g. "ZH_CN" becomes "zh_cn". That never
-					// equals a culture name like "zh-cn", so Chinese only matches through the
-					// two-letter check, and "zh_cn" never equals "zh".
+					// Codes are lowercased in place, e.g. "ZH_CN" becomes "zh_cn". The culture
+					// name check reads the underscore as a hyphen and ignores case, so "zh_cn"
+					// matches a culture name like "zh-CN".
 					item.LangCode = item.LangCode.ToLowerInvariant();
-					if (currentUserCulture.CompareTo(item.LangCode) == 0 || currentTwoLetterUICulture.CompareTo(item.LangCode) == 0)
+					if (string.Equals(currentUserCulture, item.LangCode.Replace('_', '-'), StringComparison.OrdinalIgnoreCase) || currentTwoLetterUICulture.CompareTo(item.LangCode) == 0)
 						if (String.IsNullOrEmpty(res[0].LangCode))
 						{
 							// The match's name is appended to entry 0, e.g. "System language
@@ -171,7 +171,7 @@ namespace MiraLor
 		{
 			UILanguageDetails langName = parameter;
 
-			if (langName == null && langName == LanguageList[0])
+			if (langName == null || langName == LanguageList[0])
 				langName = null;
 
 			// Settings are only rewritten, and the restart message only shown, when the stored
