@@ -159,7 +159,7 @@ namespace MiraLor
             }
             else
             {
-                dValue = ((double)value);
+                dValue = System.Convert.ToDouble(value, culture);
             }
 
             // Defaults: the value is in the system unit and is displayed in the user's unit.
