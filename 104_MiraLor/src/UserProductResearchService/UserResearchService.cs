@@ -25,6 +25,7 @@ public class UserResearchService : IUserResearchService
 	private readonly IUriOpener uriOpener;
 	private readonly IMainWindowActivity mainWindowActivity;
 	private readonly IEngagementDialogsSessionState engagementDialogsSessionState;
+	private EventHandler changed;
 
 	public UserResearchService(IUserResearchConfigurationProvider configProvider,
 		IUserResearchSettingsProvider settingsProvider,
@@ -45,10 +46,10 @@ public class UserResearchService : IUserResearchService
 
 	public event EventHandler Changed
 	{
-		// Subscribers attach directly to the configuration provider, so they hear config changes
-		// only.
-		add => configProvider.Changed += value;
-		remove => configProvider.Changed -= value;
+		// Subscribers attach to the configuration provider for config changes and are also told
+		// when the invite is answered or closed.
+		add { configProvider.Changed += value; changed += value; }
+		remove { configProvider.Changed -= value; changed -= value; }
 	}
 
 	public string InviteUrl => configProvider.GetUserResearchConfig().UserResearchInviteUrl;
@@ -99,6 +100,7 @@ public class UserResearchService : IUserResearchService
 	public void OnInviteClosed()
 	{
 		sessionState.WasInviteHandledThisSession = true;
+		changed?.Invoke(this, EventArgs.Empty);
 	}
 
 	private bool IsEligible(UserResearchConfiguration config)
@@ -122,5 +124,6 @@ public class UserResearchService : IUserResearchService
 		// answering.
 		settingsProvider.HandledResearchVersion = configProvider.GetUserResearchConfig().UserResearchVersion;
 		sessionState.WasInviteHandledThisSession = true;
+		changed?.Invoke(this, EventArgs.Empty);
 	}
 }
