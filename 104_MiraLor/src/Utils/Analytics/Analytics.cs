@@ -1915,7 +1915,7 @@ namespace MiraLor.Utils.Analytics
         public void TrackWebConversionWindowButtonClick(string feature, bool isTrialAvailable)
         {
             string action = isTrialAvailable ? "Start Trial" : "Upgrade";
-            string label = feature + "." + action + "." + action;
+            string label = feature + "." + action + "." + "Button Click";
 
             MSAnalytics.TrackWebEvent(
                "PremiumFeature" + "." + "Button Click",
