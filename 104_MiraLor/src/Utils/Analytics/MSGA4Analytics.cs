@@ -341,11 +341,18 @@ namespace MiraLor.Utils.Analytics
                     // The factory is built lazily on a pool thread because it reads country,
                     // device info and the client id, which may block; awaiting keeps sends one at
                     // a time.
-                    await Task.Run(() =>
+                    try
                     {
-                        requestFactory ??= BuildRequestFactory();
-                        ga4Analytics?.SendEvent(requestFactory.Build(message.Event), message.Config);
-                    });
+                        await Task.Run(() =>
+                        {
+                            requestFactory ??= BuildRequestFactory();
+                            ga4Analytics?.SendEvent(requestFactory.Build(message.Event), message.Config);
+                        });
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.WriteError("GA4Analytics", "Could not send event: " + ex);
+                    }
                 }
             }
         }
