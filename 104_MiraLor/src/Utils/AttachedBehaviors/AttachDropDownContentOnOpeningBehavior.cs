@@ -54,7 +54,9 @@ namespace MiraLor.Utils.AttachedBehaviors
                 button.DropDownOpening -= Button_DropDownOpening;
                 // The template is read now, so the value set last before the first opening is the
                 // one used.
-                button.DropDownContent = GetDataTemplate(button).LoadContent();
+                var template = GetDataTemplate(button);
+                if (template != null)
+                    button.DropDownContent = template.LoadContent();
                 return;
             }
 
@@ -63,7 +65,9 @@ namespace MiraLor.Utils.AttachedBehaviors
             if (splitButton != null)
             {
                 splitButton.DropDownOpening -= Button_DropDownOpening;
-                splitButton.DropDownContent = GetDataTemplate(splitButton).LoadContent();
+                var splitTemplate = GetDataTemplate(splitButton);
+                if (splitTemplate != null)
+                    splitButton.DropDownContent = splitTemplate.LoadContent();
             }
         }
     }
