@@ -49,7 +49,7 @@ namespace MiraLor.Utils.AttachedBehaviors
             // Read at load time rather than from the change event, so the latest assigned paths
             // win.
             IEnumerable<string> resourcePaths = (IEnumerable<string>)element.GetValue(ResourcePathsProperty);
-            foreach (var item in resourcePaths)
+            foreach (var item in resourcePaths ?? new string[0])
             {
                 ResourceDictionary resources = new ResourceDictionary();
                 // Each path may be an absolute or a relative URI.
