@@ -70,7 +70,7 @@ namespace MiraLor.Utils.AttachedBehaviors
                         // This reads the window at the moment the property changes. If the
                         // window's DataContext is not an OfficeWindowViewModel, the callout is
                         // added without the ShowBetaChannelNotification binding.
-                        var viewModel = window.DataContext as OfficeWindowViewModel;
+                        var viewModel = window?.DataContext as OfficeWindowViewModel;
                         if (viewModel != null)
                         {
                             // The binding source is fixed to this view model instance, so a later
