@@ -59,11 +59,13 @@ public static class SaveRestoreWindowPositionBehavior
         {
             window.Initialized += Window_Initialized;
             window.Closing += Window_Closing;
+            window.Closed += Window_Closed;
         }
         else
         {
             window.Initialized -= Window_Initialized;
             window.Closing -= Window_Closing;
+            window.Closed -= Window_Closed;
         }
     }
 
@@ -167,11 +169,6 @@ public static class SaveRestoreWindowPositionBehavior
         if (sender is not Window window)
             return;
 
-        // Handlers are detached when the window closes so the static events do not keep the closed
-        // window referenced.
-        window.Closing -= Window_Closing;
-        window.Initialized -= Window_Initialized;
-
         // Failing to persist the placement must not stop or disturb the window from closing.
         try
         {
@@ -181,6 +178,18 @@ public static class SaveRestoreWindowPositionBehavior
         {
             // ignored
         }
+    }
+
+    private static void Window_Closed(object? sender, EventArgs e)
+    {
+        if (sender is not Window window)
+            return;
+
+        // Handlers are detached when the window closes so the static events do not keep the closed
+        // window referenced.
+        window.Closing -= Window_Closing;
+        window.Initialized -= Window_Initialized;
+        window.Closed -= Window_Closed;
     }
 
     /// <summary>
