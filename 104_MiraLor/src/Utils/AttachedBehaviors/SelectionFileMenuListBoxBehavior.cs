@@ -131,12 +131,23 @@ public class SelectionFileMenuListBoxBehavior : Behavior<ListBox>
         }
 
         //revert to a selectable index
-        int newSelectedIndex = lastSelectedIndex >= 0 && lastSelectedIndex < listBox.Items.Count ? lastSelectedIndex : 0;
+        int newSelectedIndex = lastSelectedIndex >= 0 && lastSelectedIndex < listBox.Items.Count ? lastSelectedIndex : FirstSelectableIndex(listBox);
         if (listBox.SelectedIndex != newSelectedIndex)
         {
             isResetting = true;
             listBox.SelectedIndex = newSelectedIndex;
         }
+    }
+
+    private static int FirstSelectableIndex(ListBox listBox)
+    {
+        for (int i = 0; i < listBox.Items.Count; i++)
+        {
+            if (listBox.Items[i] is IFileMenuItem item && item.IsSelectable)
+                return i;
+        }
+
+        return -1;
     }
 
     private void DeactivatePreviousSelection(IList removedItems)
