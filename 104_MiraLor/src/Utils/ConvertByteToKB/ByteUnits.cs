@@ -8,7 +8,7 @@ namespace MiraLor.Utils.ConvertByteToKB
     [Flags]
     public enum ByteUnits
     {
-        Kb = 0,
+        Kb = 8,
         Mb = 1,
         Gb = 2,
         Tb = 4,
