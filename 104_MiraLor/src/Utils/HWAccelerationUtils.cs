@@ -71,8 +71,8 @@ namespace MiraLor.Utils
         {
             try
             {
-                var managementObjectSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * from Win32_VideoController");
-                var objects = managementObjectSearcher.Get();
+                using var managementObjectSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * from Win32_VideoController");
+                using var objects = managementObjectSearcher.Get();
                 // Only the first video controller is used; other adapters are ignored.
                 foreach (var v in objects)
                 {
@@ -133,7 +133,7 @@ namespace MiraLor.Utils
                         return false;
                     for (var i = 0; i < parts.Length; i++)
                     {
-                        if (int.Parse(parts[i]) < int.Parse(vciVersions[i]))
+                        if (parts[i] != "*" && int.Parse(parts[i]) != int.Parse(vciVersions[i]))
                             return false;
                     }
 
