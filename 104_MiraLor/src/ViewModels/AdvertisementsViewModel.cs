@@ -118,6 +118,7 @@ namespace MiraLor.ViewModels
                 rotationTimer.Dispose();
                 brivoViaService.ApplicationMode.ModeChanged -= ApplicationModeChanged;
                 brivoViaService.InitFinished -= BrivoViaServiceInitFinished;
+                adsConfigProvider.Changed -= AdsConfigProviderChanged;
             }
 
             disposed = true;
@@ -222,6 +223,10 @@ namespace MiraLor.ViewModels
                     // bound to the UI. If any image fails, the whole batch is dropped and the old
                     // ads stay.
                     await Task.WhenAll(viewModels).ConfigureAwait(true);
+                    if (disposed || ct.IsCancellationRequested)
+                    {
+                        return;
+                    }
 
                     // Old ads are cleared only after every new image has loaded, so a failure
                     // keeps the previous set on screen.
