@@ -114,6 +114,7 @@ namespace MiraLor.ViewModels
                 this.themesSettings.ApplicationThemeChanged -= this.ThemeSettings_ApplicationThemeChanged;
                 this.themesSettings.DocumentThemeChanged -= this.ThemesSettings_DocumentThemeChanged;
                 this.themesManager.ApplicationThemeApplied -= this.ThemesManager_ApplicationThemeApplied;
+                this.themesManager.DocumentThemeApplied -= this.ThemesManager_DocumentThemeApplied;
             }
 
             this.disposed = true;
