@@ -376,7 +376,7 @@ namespace MiraLor.ViewModels.Collaboration
                     }
                     if (DateTime.Now - startTime > limitSaveSync)
                     {
-                        _logger.LogError("Collaboration save operation timeout");
+                        _logger?.LogError("Collaboration save operation timeout");
                         SendTelemetryEventWithLogs("Collaboration: Save timeout", level: SeverityLevel.Error);
                         break;
                     }
@@ -778,7 +778,10 @@ namespace MiraLor.ViewModels.Collaboration
                     // view model can run before one exists.
                     var stopTask = Stop(collaborationDocumentViewModel);
                     SetErrorState(new AccessToFileRemovedException(), true);
-                    await stopTask;
+                    // During the initial sync, Stop waits for that sync to end, so it is not
+                    // awaited here.
+                    if (_makeInitialSyncTask.IsCompleted)
+                        await stopTask;
                     break;
             }
         }
