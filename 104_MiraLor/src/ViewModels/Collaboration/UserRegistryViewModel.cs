@@ -153,7 +153,7 @@ public class UserRegistryViewModel(string fileAccount, string fileId, IBrivoViaS
         ImageSource myImage = null;
         // Only the current user's own entries that are not yet loaded; they are labelled locally
         // and never sent to the account service.
-        var users = usersData.Where(u => !u.InfoLoaded && u.UserId.Equals(myAccountId));
+        var users = usersData.Where(u => !u.InfoLoaded && u.UserId.Equals(myAccountId)).ToList();
         foreach (var u in users)
         {
             var key = new UserOnDeviceKey(u.UserId, u.DeviceId, u.ClientId);
