@@ -163,6 +163,7 @@ namespace MiraLor.ViewModels
         private readonly IApplicationRestartRegister applicationRestartRegister;
         private readonly ISessionEndTracker sessionEndTracker;
         private readonly Func<IDataShareService> dataShareService;
+        private readonly List<IDisposable> settingsSubscriptions = new List<IDisposable>();
         private readonly Func<IApplicationThemeSelector> applicationThemeSelectorFactory;
         private IApplicationThemeSelector applicationThemeSelector;
         private readonly Func<IAppSwitcher> appSwitcherFactory;
@@ -307,6 +308,11 @@ namespace MiraLor.ViewModels
             get => documentViewModel;
             set
             {
+                if (ReferenceEquals(documentViewModel, value))
+                {
+                    return;
+                }
+
                 UnsubscribeEvents(documentViewModel);
 
                 if (SetProperty(ref documentViewModel, value))
@@ -566,14 +572,14 @@ namespace MiraLor.ViewModels
 
             settingsRepository = parameters.SettingsRepository;
 
-            settingsRepository.SubscribeForNotifications<IPurchaseNotificationSettings>(OnPurchaseNotificationSettingsChanged);
-            settingsRepository.SubscribeForNotifications<IRateUsSettings>(RateUsSettings_PropertiesChanged, SynchronizationContext.Current);
-            settingsRepository.SubscribeForNotifications<IRateProductSettings>(RateUsSettings_PropertiesChanged, SynchronizationContext.Current);
-            settingsRepository.SubscribeForNotifications<IUserResearchSettings>(UserResearchSettings_PropertiesChanged, SynchronizationContext.Current);
+            settingsSubscriptions.Add(settingsRepository.SubscribeForNotifications<IPurchaseNotificationSettings>(OnPurchaseNotificationSettingsChanged));
+            settingsSubscriptions.Add(settingsRepository.SubscribeForNotifications<IRateUsSettings>(RateUsSettings_PropertiesChanged, SynchronizationContext.Current));
+            settingsSubscriptions.Add(settingsRepository.SubscribeForNotifications<IRateProductSettings>(RateUsSettings_PropertiesChanged, SynchronizationContext.Current));
+            settingsSubscriptions.Add(settingsRepository.SubscribeForNotifications<IUserResearchSettings>(UserResearchSettings_PropertiesChanged, SynchronizationContext.Current));
 
-            settingsRepository.SubscribeForNotifications<ICustomPromotionNotificationSettings>(OnCustomPromoNotificationSettingsChanged);
+            settingsSubscriptions.Add(settingsRepository.SubscribeForNotifications<ICustomPromotionNotificationSettings>(OnCustomPromoNotificationSettingsChanged));
 
-            settingsRepository.SubscribeForNotifications<IActivationProcessSettings>(OnActivationProcessSettingsChanged);
+            settingsSubscriptions.Add(settingsRepository.SubscribeForNotifications<IActivationProcessSettings>(OnActivationProcessSettingsChanged));
 
             cartActivator = parameters.CartActivator;
             winbackActivator = parameters.WinbackActivator;
@@ -1178,6 +1184,18 @@ namespace MiraLor.ViewModels
 
             if (disposing)
             {
+                brivoViaService.SignedIn -= BrivoViaServiceSignedIn;
+                brivoViaService.SignedOut -= BrivoViaServiceSignedOut;
+                brivoViaService.SingleSignedIn -= BrivoViaServiceSingleSignedIn;
+                brivoViaService.SingleSignedOut -= BrivoViaServiceSingleSignedOut;
+                ApplicationMode.ModeChanged -= ApplicationModeChanged;
+                rateUsConfigProvider.Changed -= RateUsConfigProvider_Changed;
+                userResearchService.Changed -= UserResearchService_Changed;
+                updateChannelStore.UpdateChannelChanged -= OnUpdateChannelSettingsChanged;
+                sessionEndTracker.EndSessionMessageReceived -= SessionEndTracker_EndSessionMessageReceived;
+                themeManager.ApplicationThemeApplied -= ThemeManagerApplicationThemeApplied;
+                themeManager.DocumentThemeApplied -= ThemeManagerDocumentThemeApplied;
+                settingsSubscriptions.ForEach(s => s.Dispose());
                 Document?.Dispose();
             }
 
