@@ -14,7 +14,7 @@ namespace WinRT
     /// event to .NET subscribers through the shared EventSource plumbing, so many .NET handlers
     /// share one native registration.
     /// </summary>
-    internal sealed class _EventSource_global__Windows_Foundation_TypedEventHandler_global__EvviTo_MSPrintDocument__global__EvviTo_PrintTicketRequestedEventArgs_ : EventSource<global::Windows.Foundation.TypedEventHandler<global::EvviTo.MSPrintDocument, global::EvviTo.PrintTicketRequestedEventArgs>>
+    internal sealed partial class _EventSource_global__Windows_Foundation_TypedEventHandler_global__EvviTo_MSPrintDocument__global__EvviTo_PrintTicketRequestedEventArgs_ : EventSource<global::Windows.Foundation.TypedEventHandler<global::EvviTo.MSPrintDocument, global::EvviTo.PrintTicketRequestedEventArgs>>
     {
         private static readonly bool initialized;
 
