@@ -29,7 +29,7 @@ public class ContinueEditingDialogViewModel : DialogAware
         this.IsSignInMessageVisible = viewModeConfigProvider?.GetViewModeConfig()?.SignInToEdit ?? false;
 
         // Both sign-in events lead to the same handler. They stay subscribed until one of them
-        // fires.
+        // fires or the dialog is dismissed.
         brivoViaService.SignedIn += this.BrivoViaService_SignedIn;
         brivoViaService.SingleSignedIn += this.BrivoViaService_SignedIn;
     }
@@ -62,16 +62,22 @@ public class ContinueEditingDialogViewModel : DialogAware
     /// </summary>
     private void Close()
     {
+        this.brivoViaService.SignedIn -= this.BrivoViaService_SignedIn;
+        this.brivoViaService.SingleSignedIn -= this.BrivoViaService_SignedIn;
         this.RaiseRequestClose(null!);
     }
 
     private void SignIn()
     {
+        this.brivoViaService.SignedIn -= this.BrivoViaService_SignedIn;
+        this.brivoViaService.SingleSignedIn -= this.BrivoViaService_SignedIn;
         this.RaiseRequestClose(new ContinueEditingDialogResult(true, false));
     }
 
     private void StartFreeTrial()
     {
+        this.brivoViaService.SignedIn -= this.BrivoViaService_SignedIn;
+        this.brivoViaService.SingleSignedIn -= this.BrivoViaService_SignedIn;
         this.RaiseRequestClose(new ContinueEditingDialogResult(false, true));
     }
 }
