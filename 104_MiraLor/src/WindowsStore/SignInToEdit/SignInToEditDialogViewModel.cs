@@ -59,6 +59,8 @@ namespace MiraLor.WindowsStore.SignInToEdit
 
         private void Close()
         {
+            brivoViaService.SignedIn -= BrivoViaService_SignedIn;
+            brivoViaService.SingleSignedIn -= BrivoViaService_SignedIn;
             RaiseRequestClose(null);
         }
 
@@ -68,6 +70,8 @@ namespace MiraLor.WindowsStore.SignInToEdit
         /// </summary>
         private void SignIn()
         {
+            brivoViaService.SignedIn -= BrivoViaService_SignedIn;
+            brivoViaService.SingleSignedIn -= BrivoViaService_SignedIn;
             SignInToEditDialogResult res = new SignInToEditDialogResult(true);
             RaiseRequestClose(res);
         }
