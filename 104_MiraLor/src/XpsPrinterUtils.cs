@@ -52,7 +52,7 @@ namespace MiraLor
         public static IEnumerable<XmlValue> GetInputBinsXmlNames(
             string printerName) // the display name of the printer or UNC full name for NETWORK printers
         {
-            PrintServer ps = new LocalPrintServer();
+            using PrintServer ps = new LocalPrintServer();
             PrintQueue pq = null;
             try // first try regular queues (works also for connections it seems)
             {
@@ -64,12 +64,22 @@ namespace MiraLor
                 
                 try // fallback: directly search the network queues
                 {
-                    pq = ps.GetPrintQueues(new[]
+                    using PrintQueueCollection queues = ps.GetPrintQueues(new[]
                                                  {
                                                      EnumeratedPrintQueueTypes.Local,
                                                      EnumeratedPrintQueueTypes.Connections
-                                                 })
-                           .FirstOrDefault(pq => pq.Name == printerName || pq.FullName == printerName);
+                                                 });
+                    foreach (PrintQueue queue in queues)
+                    {
+                        if (pq == null && (queue.Name == printerName || queue.FullName == printerName))
+                        {
+                            pq = queue;
+                        }
+                        else
+                        {
+                            queue.Dispose();
+                        }
+                    }
                 }
                 catch (PrintQueueException e2)
                 {
@@ -79,7 +89,14 @@ namespace MiraLor
             }
             
             // A failed lookup yields an empty list, so callers never get null here.
-            return pq == null ? new List<XmlValue>() : GetInputBinsXmlNames(pq);
+            try
+            {
+                return pq == null ? new List<XmlValue>() : GetInputBinsXmlNames(pq);
+            }
+            finally
+            {
+                pq?.Dispose();
+            }
         }
 
         public static IEnumerable<XmlValue> GetInputBinsXmlNames(PrintQueue printQueue)
