@@ -142,6 +142,9 @@ namespace MiraLor
 			{
 				_zoomValue = value / 100;
 				Zoom = _zoomValue;
+				_zoomValue = Zoom;
+				OnPropertyChanged(ZoomPercentProperty);
+				OnPropertyChanged(ZoomSliderProperty);
 			}
 		}
 		/// <summary>
@@ -457,14 +460,15 @@ namespace MiraLor
 		private void RestoreFocus()
 		{
 			DisplayPopup(false);
+			bool focusRestored = false;
 			if (_oldFocus != null)
 			{
-				_oldFocus.Focus();
+				focusRestored = _oldFocus.Focus();
 				_oldFocus = null;
 			}
 
 			Window win = Window.GetWindow(this);
-			if (win != null)
+			if (win != null && !focusRestored)
 			{
 				win.Focus();
 				Keyboard.Focus(win);
