@@ -166,7 +166,18 @@ TextAlignmentChangedCallback));
     {
         InitializeComponent();
         SyncTextValueBindings();
+        Loaded += (s, e) =>
+        {
+            if (_followsMeasureUnits)
+            {
+                MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
+                MeasureUnitsManager.MeasureUnitChanged += MeasureUnitsManager_MeasureUnitChanged;
+            }
+        };
+        Unloaded += (s, e) => MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
     }
+
+    private bool _followsMeasureUnits;
     #endregion
 
     public void SelectAll()
@@ -558,9 +569,10 @@ DependencyPropertyChangedEventArgs e)
         var numericUpDown = d as NumericUpDownCrtl;
         if (numericUpDown != null)
         {
-            // Any change of IgnoreScroll detaches the wheel stepping handler; nothing here
-            // attaches it again.
+            // Setting IgnoreScroll detaches the wheel stepping handler; clearing it attaches it again.
             numericUpDown.TextBoxCtrl.PreviewMouseWheel -= numericUpDown.TextBoxCtrl_PreviewMouseWheel;
+            if (args.NewValue is bool ignore && !ignore)
+                numericUpDown.TextBoxCtrl.PreviewMouseWheel += numericUpDown.TextBoxCtrl_PreviewMouseWheel;
         }
     }
 
@@ -753,6 +765,8 @@ DependencyPropertyChangedEventArgs e)
 
                 // Subscribed only when both bindings exist, so without a Value binding unit
                 // changes are not followed.
+                _followsMeasureUnits = true;
+                MeasureUnitsManager.MeasureUnitChanged -= MeasureUnitsManager_MeasureUnitChanged;
                 MeasureUnitsManager.MeasureUnitChanged += MeasureUnitsManager_MeasureUnitChanged;
             }
         }));
