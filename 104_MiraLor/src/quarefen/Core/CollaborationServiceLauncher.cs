@@ -60,7 +60,7 @@ public class CollaborationServiceLauncher : IServiceLauncher
             Arguments = "/runAsChild"
         };
 
-        var process = new Process { StartInfo = processInfo };
+        using var process = new Process { StartInfo = processInfo };
         process.Start();
     }
 
