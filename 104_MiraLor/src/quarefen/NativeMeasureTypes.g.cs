@@ -3,6 +3,7 @@ namespace quarefen {
 using System;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using System.Windows;
 
 /// <summary>
@@ -294,13 +295,20 @@ public class InchesRect : IDisposable, IEquatable<InchesRect>
         return (origin.x.Value, origin.y.Value, size.width.Value, size.height.Value).GetHashCode();
     }
 
+    private static readonly ConditionalWeakTable<InchesPoint, InchesRect> swigOriginOwners = new ConditionalWeakTable<InchesPoint, InchesRect>();
+    private static readonly ConditionalWeakTable<InchesSize, InchesRect> swigSizeOwners = new ConditionalWeakTable<InchesSize, InchesRect>();
+
     public InchesPoint origin {
         set {
             MeasureTypesPINVOKE.InchesRect_origin_set(swigCPtr, InchesPoint.getCPtr(value));
         } 
         get {
             IntPtr cPtr = MeasureTypesPINVOKE.InchesRect_origin_get(swigCPtr);
-            return (cPtr == IntPtr.Zero) ? null : new InchesPoint(cPtr, false);
+            if(cPtr == IntPtr.Zero)
+                return null;
+            InchesPoint ret = new InchesPoint(cPtr, false);
+            swigOriginOwners.Add(ret, this);
+            return ret;
         } 
     }
 
@@ -310,7 +318,11 @@ public class InchesRect : IDisposable, IEquatable<InchesRect>
         } 
         get {
             IntPtr cPtr = MeasureTypesPINVOKE.InchesRect_size_get(swigCPtr);
-            return (cPtr == IntPtr.Zero) ? null : new InchesSize(cPtr, false);
+            if(cPtr == IntPtr.Zero)
+                return null;
+            InchesSize ret = new InchesSize(cPtr, false);
+            swigSizeOwners.Add(ret, this);
+            return ret;
         } 
     }
 
