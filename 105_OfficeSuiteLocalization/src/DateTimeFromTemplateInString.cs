@@ -70,9 +70,8 @@ namespace OfficeSuite.Localization
         }
 
         /// <summary>
-        /// Replaces each run of ASCII digits with the localizer's text. The search restarts from
-        /// the start after each replacement, so the localizer must return no ASCII digits, or the
-        /// loop never ends.
+        /// Replaces each run of ASCII digits with the localizer's text. The search resumes just
+        /// after each replacement, so text the localizer returns is not matched again.
         /// </summary>
         private static string LocalizeNumbers(string date, Func<int, string> numericLocalizer)
         {
@@ -91,7 +90,7 @@ namespace OfficeSuite.Localization
                 }
                 date = date.Remove(currentMatch.Index, currentMatch.Value.Length);
                 date = date.Insert(currentMatch.Index, convertedValue);
-                currentMatch = numbers_regex.Match(date);
+                currentMatch = numbers_regex.Match(date, currentMatch.Index + convertedValue.Length);
             }
             return date;
         }
