@@ -10,7 +10,7 @@ namespace OfficeSuite.Localization
         /// </summary>
         private readonly static Dictionary<string, int> LCIDCodes = new Dictionary<string, int>
         {
-            { "ar-EG", 0x1401 },
+            { "ar-EG", 0x0c01 },
             { "bg-BG", 0x0402 },
             { "de-DE", 0x0407 },
             { "es-ES", 0x040a },
@@ -30,7 +30,7 @@ namespace OfficeSuite.Localization
             { "pt-BR", 0x0416 },       //  Portuguese-Brazil
             { "pt-PT", 0x0816 },       //  Portuguese-Portugal
             { "tr-TR", 0x041f },       //  Turkish
-            { "kk-KZ", 0x0437 },       //  Kazakh
+            { "kk-KZ", 0x043f },       //  Kazakh
         };
 
         /// <summary>
