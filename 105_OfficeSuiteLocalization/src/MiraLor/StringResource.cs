@@ -110,9 +110,9 @@ namespace MiraLor
             }
             else
             {
-                // A missing key yields null here and ToString throws NullReferenceException, so
-                // every referenced key must exist in the merged dictionaries.
-                returned = resource.ToString();
+                // A missing key yields null here, in which case the key itself is shown so the
+                // view still loads.
+                returned = resource?.ToString() ?? ResourceKey.ToString();
             }
 
             // Removes every underscore, not only the first access-key marker, so "Save_As_"
