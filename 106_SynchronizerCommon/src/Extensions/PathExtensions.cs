@@ -7,9 +7,14 @@ namespace Synchronizer.Common.Extensions
     {
         public static string GetRelativePath(this string rootPath, string fullPath)
         {
-            // Plain ordinal-culture prefix check with no separator handling, so "C:\ab" matches
-            // root "C:\a".
-            if (!fullPath.StartsWith(rootPath))
+            // Prefix check that also requires a separator at the boundary, so "C:\ab" does not
+            // match root "C:\a".
+            if (!fullPath.StartsWith(rootPath)
+                || (rootPath.Length > 0 && fullPath.Length > rootPath.Length
+                    && rootPath[rootPath.Length - 1] != Path.DirectorySeparatorChar
+                    && rootPath[rootPath.Length - 1] != Path.AltDirectorySeparatorChar
+                    && fullPath[rootPath.Length] != Path.DirectorySeparatorChar
+                    && fullPath[rootPath.Length] != Path.AltDirectorySeparatorChar))
             {
                 throw new ArgumentException("Could not find rootPath in fullPath when calculating relative path.");
             }

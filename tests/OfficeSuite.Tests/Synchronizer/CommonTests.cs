@@ -24,6 +24,12 @@ namespace OfficeSuite.Tests.Synchronizer
         }
 
         [Fact]
+        public void AFolderBesideTheRootWhoseNameBeginsLikeItIsNotUnderIt()
+        {
+            Assert.Throws<ArgumentException>(() => PathExtensions.GetRelativePath(S + "Drive", S + "Drive2" + S + "a.docx"));
+        }
+
+        [Fact]
         public void TempNameKeepsTheExtensionAndFitsTheNameLimit()
         {
             string name = PathExtensions.GenerateTempName(new string('n', 300) + ".docx");
