@@ -182,7 +182,7 @@ internal class OAuthService : IOAuthService
 
             if (oAuthProvider.WebRequestRequiresAcceptHeader)
             {
-                refreshAccessTokenRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
+                refreshAccessTokenRequest.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
             }
 
             if (oAuthProvider.WebRequestRequiresBasicAuthorizationHeader)
@@ -260,7 +260,7 @@ internal class OAuthService : IOAuthService
         {
             HttpWebRequest refreshAccesTokenRequest = (HttpWebRequest)WebRequest.Create(oAuthProvider.TokenEndpoint);
             refreshAccesTokenRequest.Method = "POST";
-            refreshAccesTokenRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
+            refreshAccesTokenRequest.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
 
             SetRefreshTokenBody(refreshAccesTokenRequest, oAuthProvider.GetRefreshTokenRequestBody(refreshToken));
 
