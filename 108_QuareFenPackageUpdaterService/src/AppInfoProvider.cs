@@ -45,6 +45,19 @@ namespace QuareFen.PackageUpdater.Service
         /// <summary>
         /// Check this before the other members when the process may run unpackaged.
         /// </summary>
-        public bool HasPackage => Package.Current != null;
+        public bool HasPackage
+        {
+            get
+            {
+                try
+                {
+                    return Package.Current != null;
+                }
+                catch (System.InvalidOperationException)
+                {
+                    return false;
+                }
+            }
+        }
     }
 }
