@@ -86,7 +86,8 @@ namespace GalreRex.Mail.Wpf
         private const string mapiServiceAddress = "mapi";
         private bool _isBrivoviaInitialized;
         private bool _isMainWindowLoaded;
-        private bool mainWindowShown = true;
+        private bool mainWindowShown = false;
+        private bool startWindowShown;
         private bool checkedForDefaultClient;
         private bool _contentLoaded;
 
@@ -115,6 +116,12 @@ namespace GalreRex.Mail.Wpf
         {
             this.windowManager.MainWindowShown -= this.WindowManager_MainWindowShown;
             this.mainWindowShown = true;
+
+            if (this.startWindowShown && !this.checkedForDefaultClient)
+            {
+                this.EnsureIsDefaultMailClient();
+                this.checkedForDefaultClient = true;
+            }
         }
 
         private void StartWindowManager_MainWindowCreatedEventArgs(object sender, WindowEventArgs e)
@@ -123,9 +130,9 @@ namespace GalreRex.Mail.Wpf
 
             OfficeDocumentViewModel mainWndViewModel = this.CreateViewModel();
 
-            (this.MainWindow as MSWindow).ViewModel = mainWndViewModel;
-
             this.MainWindow = e.Window;
+
+            (this.MainWindow as MSWindow).ViewModel = mainWndViewModel;
 
             ServiceLocator.Current.GetInstance<IAutoUpdaterLauncher>().Launch();
         }
@@ -133,6 +140,7 @@ namespace GalreRex.Mail.Wpf
         private void StartWindowManagerStartWindowShown(object sender, EventArgs e)
         {
             this.KillSplashScreen();
+            this.startWindowShown = true;
 
             if (this.mainWindowShown && !this.checkedForDefaultClient)
             {
