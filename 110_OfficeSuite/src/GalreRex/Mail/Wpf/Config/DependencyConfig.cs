@@ -559,7 +559,7 @@ namespace GalreRex.Mail.Wpf.Config
                     accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingServerAddress, createContext.MailHostData.OutgoingServerAddress);
                     accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, createContext.MailHostData.OutgoingServerPort);
 
-                    accountSettingsService.SetValue(MailAccountSettingsDefinitions.MailAddress, createContext?.MailAddress?.ToLower());
+                    accountSettingsService.SetValue(MailAccountSettingsDefinitions.MailAddress, createContext?.MailAddress?.ToLowerInvariant());
                     // Missing usernames or passwords are stored as empty strings rather than null.
                     accountCredentials.SaveIncomingCredentials(createContext?.IncomingUsername ?? string.Empty, createContext?.IncomingPassword ?? string.Empty);
                     accountCredentials.SaveOutgoingCredentials(createContext?.OutgoingUsername ?? string.Empty, createContext?.OutgoingPassword ?? string.Empty);
