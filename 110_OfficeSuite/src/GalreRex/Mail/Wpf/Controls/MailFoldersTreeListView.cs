@@ -261,6 +261,11 @@ namespace GalreRex.Mail.Wpf.Controls
         /// </summary>
         private void MailFoldersTreeListView_Loaded(object sender, RoutedEventArgs e)
         {
+            if (AddNewFolderCommand != null)
+            {
+                return;
+            }
+
             AddNewFolderCommand = new RelayCommand<TreeListViewRow>(OnAddNewFolderExecuted, OnCanAddNewFolderExecuted);
             CurrentWindowCommands.NewFolder.RegisterCommand(AddNewFolderCommand);
 
@@ -320,7 +325,7 @@ namespace GalreRex.Mail.Wpf.Controls
                 if (ContextMenu != null && ContextMenu.IsOpen)
                 {
                     row = ContextMenu.PlacementTarget as TreeListViewRow;
-                    dataItem = row.DataContext as ITreeViewDataItem;
+                    dataItem = row?.DataContext as ITreeViewDataItem;
                 }
                 else
                 {
