@@ -158,7 +158,7 @@ namespace GalreRex.Mail.Wpf.Controls.TreeView
             if (AskForConfirmation(TreeEventType.EmptyTrashFolderConfirmation, ViewModel.Name))
             {
                 var folder = node.ViewModel as MailFolderViewModel;
-                Children.Remove(node);
+                node.Children.Clear();
                 folder.DeleteAllSubfoldersAndTheirContent().Forget(logger);
             }
         }
