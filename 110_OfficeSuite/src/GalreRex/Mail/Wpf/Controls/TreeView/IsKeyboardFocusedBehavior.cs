@@ -42,7 +42,7 @@ namespace GalreRex.Mail.Wpf.Controls.TreeView
 
                 // Skipped when focus is already inside, which avoids pulling focus from a child
                 // and looping back through GotKeyboardFocus.
-                if ((bool)e.NewValue && !frameworkElement.IsKeyboardFocusWithin)
+                if ((bool?)e.NewValue == true && !frameworkElement.IsKeyboardFocusWithin)
                 {
                     SetKeyboardFocus(frameworkElement);
                 }
@@ -79,7 +79,7 @@ namespace GalreRex.Mail.Wpf.Controls.TreeView
         {
             var frameworkElement = (FrameworkElement)sender;
 
-            if (frameworkElement.IsEnabled && (bool)((FrameworkElement)sender).GetValue(IsKeyboardFocusedProperty))
+            if (frameworkElement.IsEnabled && (bool?)((FrameworkElement)sender).GetValue(IsKeyboardFocusedProperty) == true)
             {
                 frameworkElement.IsEnabledChanged -= IsEnabledChanged;
                 SetKeyboardFocus(frameworkElement);
@@ -90,7 +90,7 @@ namespace GalreRex.Mail.Wpf.Controls.TreeView
         {
             var frameworkElement = (FrameworkElement)sender;
 
-            if (frameworkElement.IsVisible && (bool)((FrameworkElement)sender).GetValue(IsKeyboardFocusedProperty))
+            if (frameworkElement.IsVisible && (bool?)((FrameworkElement)sender).GetValue(IsKeyboardFocusedProperty) == true)
             {
                 frameworkElement.IsVisibleChanged -= IsVisibleChanged;
                 SetKeyboardFocus(frameworkElement);
