@@ -26,7 +26,7 @@ namespace GalreRex.Mail.Wpf.Controls.TreeView {
             if (focusedItem.ActualWidth <= 0 || focusedItem.ActualHeight <= 0)
                 return;
             
-            var focusRectangle = new Rect(point.X, point.Y, focusedItem.ActualWidth  - pixelSize + point.X,focusedItem.ActualHeight - pixelSize + point.X);
+            var focusRectangle = new Rect(point.X, point.Y, focusedItem.ActualWidth  - pixelSize,focusedItem.ActualHeight - pixelSize);
                     
                     
             // Guidelines offset by half the pen width snap the edges to whole pixels, so the line
