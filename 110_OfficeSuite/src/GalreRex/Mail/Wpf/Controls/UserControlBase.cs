@@ -41,6 +41,12 @@ namespace GalreRex.Mail.Wpf.Controls
                 }
             }
 
+            if (Application.Current != null)
+            {
+                Application.Current.Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
+                Application.Current.Dispatcher.ShutdownStarted += Dispatcher_ShutdownStarted;
+            }
+
             if (this.DataContext is ILoadNotificatable)
             {
                 (this.DataContext as ILoadNotificatable).Loaded();
@@ -49,6 +55,11 @@ namespace GalreRex.Mail.Wpf.Controls
 
         private void UserControlBase_Unloaded(object sender, RoutedEventArgs e)
         {
+            if (Application.Current != null)
+            {
+                Application.Current.Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
+            }
+
             CleanupInternal();
         }
 
@@ -71,6 +82,8 @@ namespace GalreRex.Mail.Wpf.Controls
                 {
                     viewModel.Cleanup();
                 }
+
+                Cleanup();
             }
             catch (Exception e)
             {
