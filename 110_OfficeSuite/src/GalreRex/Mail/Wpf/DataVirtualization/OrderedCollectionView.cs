@@ -137,9 +137,9 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 		/// <inheritdoc />
 		public int IndexOf(T item)
 		{
-			// If the item is absent, this returns the bitwise complement of its insertion point,
-			// not -1.
-			return BinarySearch(item);
+			// If the item is absent, this returns -1.
+			var index = BinarySearch(item);
+			return index >= 0 ? index : -1;
 		}
 
 		/// <summary>
@@ -389,6 +389,9 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 			// bound to it are changed only on that thread.
 			Application.Current.Dispatcher.VerifyAccess();
 
+			if (list == null)
+				return;
+
 			foreach (var updatedItem in e.DataItems)
 			{
 				var updatedTempSummary = updatedItem as IMailMessageSummaryLight;
@@ -409,7 +412,7 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 						// that now matches is added. This keeps the list equal to the filtered
 						// set.
 						var dataItemsEventArgs = new DataItemsEventArgs<T>();
-						dataItemsEventArgs.DataItems = new[] { updatedItem };
+						dataItemsEventArgs.DataItems = new[] { listItem };
 
 						DataRemovedHandler(dataItemsEventArgs);
 					}
@@ -433,6 +436,9 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 		private void DataChangeNotifier_DataRemoved(object sender, DataItemsEventArgs<T> e)
 		{
 			Application.Current.Dispatcher.VerifyAccess();
+
+			if (list == null)
+				return;
 
 			DataRemovedHandler(e);
 		}
@@ -506,7 +512,7 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 				{
 					oldListOrginalIndex = oldListIndex;
 				}
-				else
+				else if (oldListIndex >= 0)
 				{
 					oldListOrginalIndex = --oldListOrginalIndex;
 				}
@@ -533,6 +539,9 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 		private void DataChangeNotifier_DataAdded(object sender, DataItemsEventArgs<T> e)
 		{
 			Application.Current.Dispatcher.VerifyAccess();
+
+			if (list == null)
+				return;
 
 			DataAddedHandler(e);
 		}
@@ -741,8 +750,12 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 					else
 						SetCurrent(this[position], position);
 				}
+				else
+				{
+					return false;
+				}
 			}
-			return true;
+			return !isCurrentBeforeFirst && !isCurrentAfterLast;
 		}
 
 		private bool OnCurrentChanging()
