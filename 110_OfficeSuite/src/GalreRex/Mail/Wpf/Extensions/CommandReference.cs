@@ -27,9 +27,9 @@ namespace GalreRex.Mail.Wpf.Extensions
 			var newCommand = e.NewValue as ICommand;
 
 			if (oldCommand != null)
-				oldCommand.CanExecuteChanged -= commandReference.CanExecuteChanged;
+				oldCommand.CanExecuteChanged -= commandReference.OnInnerCanExecuteChanged;
 			if (newCommand != null)
-				newCommand.CanExecuteChanged += commandReference.CanExecuteChanged;
+				newCommand.CanExecuteChanged += commandReference.OnInnerCanExecuteChanged;
 		}
 
 		/// <summary>
@@ -53,5 +53,10 @@ namespace GalreRex.Mail.Wpf.Extensions
 		}
 
 		public event EventHandler CanExecuteChanged;
+
+		private void OnInnerCanExecuteChanged(object sender, EventArgs e)
+		{
+			CanExecuteChanged?.Invoke(sender, e);
+		}
 	}
 }
