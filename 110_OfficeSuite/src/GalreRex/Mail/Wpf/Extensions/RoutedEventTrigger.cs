@@ -10,6 +10,8 @@ namespace GalreRex.Mail.Wpf.Extensions
     public class RoutedEventTrigger : EventTriggerBase<DependencyObject>
     {
         private RoutedEvent _routedEvent;
+        private FrameworkElement _attachedElement;
+        private RoutedEvent _attachedEvent;
 
         /// <summary>
         /// Gets or sets the RoutedEvent to monitor.
@@ -50,7 +52,23 @@ namespace GalreRex.Mail.Wpf.Extensions
             if (RoutedEvent != null)
             {
                 associatedElement.AddHandler(RoutedEvent, new RoutedEventHandler(OnRoutedEvent));
+                _attachedElement = associatedElement;
+                _attachedEvent = RoutedEvent;
             }
+        }
+
+        /// <summary>
+        /// Called when the trigger is being detached from its AssociatedObject.
+        /// </summary>
+        protected override void OnDetaching()
+        {
+            if (_attachedElement != null && _attachedEvent != null)
+            {
+                _attachedElement.RemoveHandler(_attachedEvent, new RoutedEventHandler(OnRoutedEvent));
+            }
+
+            _attachedElement = null;
+            _attachedEvent = null;
         }
 
         private void OnRoutedEvent(object sender, RoutedEventArgs args)
