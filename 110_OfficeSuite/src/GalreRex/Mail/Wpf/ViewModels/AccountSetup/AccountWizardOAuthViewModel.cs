@@ -126,6 +126,10 @@ namespace GalreRex.Mail.Wpf.ViewModels.AccountSetup
             {
                 this.logger.LogException(ex);
             }
+            finally
+            {
+                this.AuthorizingInProgress = false;
+            }
         }
 
         public OAuthResult AuthorizeResult
