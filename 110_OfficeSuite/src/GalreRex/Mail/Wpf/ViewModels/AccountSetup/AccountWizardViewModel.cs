@@ -1169,7 +1169,10 @@ namespace GalreRex.Mail.Wpf.ViewModels.AccountSetup
             finally
             {
                 createAccountInProgress = false;
-                FinishedViewModel.CanGoToInbox = true;
+                if (FinishedViewModel != null)
+                {
+                    FinishedViewModel.CanGoToInbox = true;
+                }
             }
         }
 
