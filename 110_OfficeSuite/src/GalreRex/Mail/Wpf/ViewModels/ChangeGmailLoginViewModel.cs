@@ -144,7 +144,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
 							{
 								Title = localization.Localize("OSM_ErrorGettingUserDataFromGoogleTitle"),
 								Content =
-									localization.Localize("OSM_ErrorGettingUserDataFromGoogleMessage ")
+									localization.Localize("OSM_ErrorGettingUserDataFromGoogleMessage")
 							};
 
 						NotificationDialogInteraction.ShowDialog(notification);
