@@ -927,7 +927,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
         {
             bool result = false;
 
-            if (!CurrentFolder.FolderAttributes.HasFlag(MailFolderAttributes.Inbox) && !IsOutbox)
+            if (CurrentFolder != null && !CurrentFolder.FolderAttributes.HasFlag(MailFolderAttributes.Inbox) && !IsOutbox)
             {
                 result = true;
             }
@@ -1246,7 +1246,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
                 }
                 else
                 {
-                    this.MailMessagesSortType = CurrentFolder.FolderAttributes.HasFlag(MailFolderAttributes.Drafts) || CurrentFolder.FolderAttributes.HasFlag(MailFolderAttributes.SentItems) || IsOutbox
+                    this.MailMessagesSortType = CurrentFolder != null && (CurrentFolder.FolderAttributes.HasFlag(MailFolderAttributes.Drafts) || CurrentFolder.FolderAttributes.HasFlag(MailFolderAttributes.SentItems)) || IsOutbox
                                 ? MessageSort.DateSent
                                 : MessageSort.DateReceived;
                 }
