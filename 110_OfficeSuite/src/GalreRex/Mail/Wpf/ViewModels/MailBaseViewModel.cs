@@ -284,8 +284,8 @@ namespace GalreRex.Mail.Wpf.ViewModels
 
         
         /// <summary>
-        /// async void: exceptions in the RFC822 branch are not caught here and are not observed by
-        /// the command.
+        /// async void: exceptions while fetching content are logged here, since the command does
+        /// not observe them.
         /// </summary>
         protected async void OnOpenAttachment(MailAttachmentViewModel attachmentViewModel)
         {
@@ -294,10 +294,19 @@ namespace GalreRex.Mail.Wpf.ViewModels
             if (attachmentViewModel.MessagePart.Types.HasFlag(MailMessagePartTypes.MessageRfc822))
             {
                 
-                var mailMessagePartSummary = await this.mailApplication
+                IMailMessageSummaryLight mailMessagePartSummary;
+                try
+                {
+                    mailMessagePartSummary = await this.mailApplication
                                                        .Temp
                                                        .SaveRfc822MessageAsSummary(attachmentViewModel.MailAccount,
                                                                                    attachmentViewModel.Id);
+                }
+                catch (Exception ex)
+                {
+                    logger.LogException(ex);
+                    return;
+                }
                 var mailSummaryViewModel = (mailMessageSummaryViewModelFactory.Create(null,
                                                                                      new IMailMessageSummaryLight[] { mailMessagePartSummary },
                                                                                      new SearchOptions(),
