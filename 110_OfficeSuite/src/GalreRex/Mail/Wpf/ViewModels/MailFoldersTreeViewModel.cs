@@ -96,6 +96,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
 
             //commands
             NewMailCommand = new RelayCommand(OnNewMail);
+            OnLoadedCommand = new RelayCommand(OnLoaded);
             CopyInteraction = new ClosableDialogInteraction();
             DeleteConfirmationInteraction = new ConfirmationDialogInteraction();
             OpenComposeEmailWindowInteraction = new OpenComposeEmailWindowInteraction();
