@@ -108,8 +108,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
             this.globalCommands = globalCommands;
             this.mailMessageViewModelFactory = mailMessageViewModelFactory;
             MessengerInstance = messageBroker;
-            // Only the authentication handler is removed in Cleanup. The certificate handler stays
-            // attached for as long as mailApplication lives.
+            // Both handlers are removed in Cleanup.
             mailApplication.MailAccountAuthenticationError += OnAuthenticationError;
             mailApplication.MailAccountCertificateValidationError += MailApplication_MailAccountCertificateValidationError;
             ConfirmationInteraction = new ConfirmationDialogWithCheckInteraction();
@@ -279,6 +278,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
         public override void Cleanup()
         {
             this.mailApplication.MailAccountAuthenticationError -= this.OnAuthenticationError;
+            this.mailApplication.MailAccountCertificateValidationError -= this.MailApplication_MailAccountCertificateValidationError;
             base.Cleanup();
         }
 
