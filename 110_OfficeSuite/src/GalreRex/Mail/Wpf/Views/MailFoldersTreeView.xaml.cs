@@ -172,7 +172,7 @@ namespace GalreRex.Mail.Wpf.Views
             }
 
             // Modifications to TreeView selection should not be allowed because it will disable dragging.
-            if (e.SystemGesture == SystemGesture.HoldLeave)
+            if (e.SystemGesture == SystemGesture.HoldEnter)
             {
                 treeView.PreventDrag = false;
                 var scroll = GetScrollViewer(treeView);
