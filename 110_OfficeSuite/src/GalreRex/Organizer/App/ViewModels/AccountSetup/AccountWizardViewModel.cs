@@ -404,9 +404,9 @@ namespace GalreRex.Organizer.App.ViewModels.AccountSetup
                 else
                 {
                     MailHostData mailHostData = null;
-                    // Matched host data takes precedence over the typed server settings. The
-                    // Advanced form's values are used only when the address had no match.
-                    if (this.hostData != null)
+                    // The typed server settings on the Advanced form, which were just tested, are
+                    // used. Matched host data is used only when no Advanced form exists.
+                    if (this.hostData != null && this.AdvancedViewModel == null)
                     {
                         mailHostData = this.hostData.MailHostData;
                     }
@@ -871,7 +871,7 @@ namespace GalreRex.Organizer.App.ViewModels.AccountSetup
 
         /// <summary>
         /// Yes keeps the thumbprint in the permanent list and Ok keeps it in the session list. Any
-        /// answer other than No, Cancel included, re-runs the handler for CurrentView, so the
+        /// answer other than No or Cancel re-runs the handler for CurrentView, so the
         /// failed test repeats with the updated exclusion list.
         /// </summary>
         private void CertificateDialogCallBack(DialogWithCheckConfirmation confirmation)
@@ -885,7 +885,7 @@ namespace GalreRex.Organizer.App.ViewModels.AccountSetup
                 this.excludedCertificatesSession.Add(this.certificateThumb);
             }
 
-            if (confirmation.ConfirmResult != MessageBoxWithCheckResult.No)
+            if (confirmation.ConfirmResult != MessageBoxWithCheckResult.No && confirmation.ConfirmResult != MessageBoxWithCheckResult.Cancel)
             {
                 this.HandleStep(new AccountWizardChangeStepRequest { IsAdvancedSettingsRequest = false, IsNext = true, WizardStep = this.CurrentView }).Forget(this.logger);
             }
