@@ -87,11 +87,11 @@ namespace OfficeSuite.Mail.Wpf.Core
 					{
 						// Runs without being awaited; Forget hands any failure to the logger
 						// instead of the caller.
-						MapiHandlerAsync(mailAccount, arguments[1]).Forget(logger);
+						MapiHandlerAsync(mailAccount, arguments.ElementAtOrDefault(1)).Forget(logger);
 					}
 					else if (arguments[0] == "-mapierror")
 					{
-						MapiErrorHandlerAsync(arguments[1]).Forget(logger);
+						MapiErrorHandlerAsync(arguments.ElementAtOrDefault(1)).Forget(logger);
 					}
 					else if (File.Exists(arguments[0]))
 					{
