@@ -152,6 +152,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.AccountSetup
         {
             // Both servers are validated every time, even when the first already fails, so every
             // field shows its errors at once.
+            ApplyValidationRules();
             incomingServer.ApplyValidationRules();
             outgoingServer.ApplyValidationRules();
 
