@@ -967,15 +967,16 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                     this.BeginSyncFolder(folderId);
                 }
 
-                if (this.MailEditorContext.MailContext.MailComposeType == MailComposeType.Reply
+                if ((this.MailEditorContext.MailContext.MailComposeType == MailComposeType.Reply
                     || this.MailEditorContext.MailContext.MailComposeType == MailComposeType.ReplyAll
-                    || this.MailEditorContext.MailContext.MailComposeType == MailComposeType.Forward
+                    || this.MailEditorContext.MailContext.MailComposeType == MailComposeType.Forward)
+                    && this.Context.SourceMessageId.HasValue
                    )
                 {
-                    // For replies and forwards the answered flag is set on the context's message
-                    // id.
-                    int folderId = this.SelectedMailAccount.MailMessages.SetAnsweredFlag(this.Context.MessageId);
-                    this.BeginSyncFolder(folderId);
+                    // For replies and forwards the answered flag is set on the context's source
+                    // message id, in the source message's own account.
+                    int folderId = this.MailAccount.MailMessages.SetAnsweredFlag(this.Context.SourceMessageId.Value);
+                    this.BeginSyncFolder(folderId, this.MailAccount);
                 }
             }
 
@@ -1104,13 +1105,13 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         /// </summary>
         private IMailAccount SelectedMailAccount => this.application.GetMailAccount(SelectedAccount.Account);
 
-        private void BeginSyncFolder(int folderId)
+        private void BeginSyncFolder(int folderId, IMailAccount mailAccount = null)
         {
             // A folder id of 0 or less means there is nothing to sync.
             if (folderId > 0)
             {
 
-                this.SelectedMailAccount.Commands.ExecuteFolderCommandsAsync(folderId).Forget(this.logger);
+                (mailAccount ?? this.SelectedMailAccount).Commands.ExecuteFolderCommandsAsync(folderId).Forget(this.logger);
             }
         }
 
