@@ -831,7 +831,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.FileMenu
         private void CertificateDialogCallBack(DialogWithCheckConfirmation confirmation)
         {
             var mailAccount = mailApplication.GetMailAccount(account);
-            if (confirmation.ConfirmResult == MessageBoxWithCheckResult.Ok)
+            if (confirmation.ConfirmResult == MessageBoxWithCheckResult.OK)
             {
                 mailAccount.CertificatesSettingsHelper.AddAllowedUntrustedCertificatePermanent(certificate);
             }
