@@ -76,10 +76,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.FileMenu
         public string AccountType { get; }
 
         /// <summary>
-        /// Reads MailAccount, which returns null after a failed lookup, so this throws when the
-        /// account cannot be loaded.
+        /// Reads MailAccount, which returns null after a failed lookup, so the display name is
+        /// left empty when the account cannot be loaded.
         /// </summary>
-        public string FullAccountName => MailAccount.DisplayName + " <" + EmailAddress + ">";
+        public string FullAccountName => MailAccount?.DisplayName + " <" + EmailAddress + ">";
 
         public string Initials { get; }
 
