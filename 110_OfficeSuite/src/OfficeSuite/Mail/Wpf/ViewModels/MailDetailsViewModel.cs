@@ -169,10 +169,14 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
 					// nastavit vlajku, zda všechny soubory byly uloženy v pořádku
 					var allBodiesFetchedSuccessfully = true;
+					var usedPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 					// uložení všech nahraných příloh zvoleným uživatelem
 					foreach (var attachment in Attachments)
 					{
-						var path = Path.Combine(folderName, attachment.FileNameWithReplacedIllegalChars);
+						var fileName = attachment.FileNameWithReplacedIllegalChars;
+						var path = Path.Combine(folderName, fileName);
+						for (var i = 1; !usedPaths.Add(path); i++)
+							path = Path.Combine(folderName, Path.GetFileNameWithoutExtension(fileName) + " (" + i + ")" + Path.GetExtension(fileName));
 
 						Stream attachmentStream = null;
 						try
@@ -367,7 +371,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             {
             }
 
-            return string.Format("{0:#.#} {1}", length, suf[place]);
+            return string.Format("{0:0.#} {1}", length, suf[place]);
         }
 
 		public MailMessageAddressViewModel From
