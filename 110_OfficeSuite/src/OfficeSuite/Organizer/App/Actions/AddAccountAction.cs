@@ -20,6 +20,7 @@ internal class AddAccountAction : TriggerAction<FrameworkElement>
 			Window owner = Window.GetWindow(AssociatedObject);
 
 			AccountWizardWindow accountWizardWindow = AccountWizardWindowFactory.CreateAccountWizardWindow();
+			accountWizardWindow.Owner = owner;
 			// The data context is read but not used further in this method.
 			object dataContext = accountWizardWindow.DataContext;
 
