@@ -375,8 +375,8 @@ namespace OfficeSuite.Organizer.App
 
                     if (string.Compare(fileInfo.Extension, ".ics", true) == 0)
                     {
-                        // The calendar account is looked up from the mail account, but the ics
-                        // file below is opened against the default account, not this one.
+                        // The calendar account is looked up from the mail account, and the ics
+                        // file below is opened against this account.
                         var calendarAccount = this.applicationLazy.Value.GetAccount<ICalendarAccount>(mailAccount.Account);
                         this.HandleIcsFile(calendarAccount, fileInfo);
                         return;
@@ -403,7 +403,7 @@ namespace OfficeSuite.Organizer.App
 
             // The stream is handed over to the opener, and this method does not dispose of it.
             var fileStream = File.Open(fileInfo.FullName, FileMode.Open, FileAccess.Read);
-            this.calendarFileOpener.OpenCalendarFile(this.applicationLazy.Value.DefaultAccount, fileStream);
+            this.calendarFileOpener.OpenCalendarFile(calendarAccount?.Account ?? this.applicationLazy.Value.DefaultAccount, fileStream);
         }
 
         private async Task<Stream> GetContentStreamAsync(IMailAccount mailAccount, ulong messagePartId)
