@@ -31,9 +31,8 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
 
             Owner = panel;
 
-            // The variable names are crossed with the thumb types they look up, so the
-            // drag-started and drag-completed handlers end up on the LeftThumb element. Both
-            // thumbs share the drag-delta handler, so the swap does not affect resizing.
+            // The variable names are crossed with the thumb types they look up. Both thumbs
+            // share every handler, so the swap does not affect resizing or notifications.
             var leftThumbElement = Owner.Children.OfType<Thumb>().First(t => GetHorizontalLayoutPartType(t) == HorizontalLayoutPartType.RightThumb);
             var rightThumbElement = Owner.Children.OfType<Thumb>().First(t => GetHorizontalLayoutPartType(t) == HorizontalLayoutPartType.LeftThumb);
 
@@ -43,6 +42,8 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
             WeakEventManager<Thumb, System.Windows.Controls.Primitives.DragDeltaEventArgs>.AddHandler(rightThumbElement, "DragDelta", Thumb_DragDelta);
             WeakEventManager<Thumb, System.Windows.Controls.Primitives.DragCompletedEventArgs>.AddHandler(rightThumbElement, "DragCompleted", Thumb_DragCompleted);
             WeakEventManager<Thumb, System.Windows.Controls.Primitives.DragStartedEventArgs>.AddHandler(rightThumbElement, "DragStarted", Thumb_DragStarted);
+            WeakEventManager<Thumb, System.Windows.Controls.Primitives.DragCompletedEventArgs>.AddHandler(leftThumbElement, "DragCompleted", Thumb_DragCompleted);
+            WeakEventManager<Thumb, System.Windows.Controls.Primitives.DragStartedEventArgs>.AddHandler(leftThumbElement, "DragStarted", Thumb_DragStarted);
 
         }
 
