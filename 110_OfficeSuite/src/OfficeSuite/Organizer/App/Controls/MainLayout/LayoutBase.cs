@@ -191,12 +191,12 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
 
             if (DoubleUtil.GreaterThan(newlValue, lvalue.MaxValue))
             {
-                newrValue += lvalue.MaxValue - newlValue;
+                newrValue += newlValue - lvalue.MaxValue;
                 newlValue = lvalue.MaxValue;
             }
             else if (DoubleUtil.GreaterThan(newrValue, rvalue.MaxValue))
             {
-                newlValue += rvalue.MaxValue - newrValue;
+                newlValue += newrValue - rvalue.MaxValue;
                 newrValue = rvalue.MaxValue;
             }
 
