@@ -109,7 +109,8 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
         /// <summary>
         /// Keeps the account list out of the range between its compact maximum and expanded
         /// minimum. A width there snaps up to the expanded minimum if it is past the compact
-        /// maximum, or down to MinWidth otherwise, and the right column absorbs the difference.
+        /// maximum and the right column stays at or above its minimum, or down to MinWidth
+        /// otherwise, and the right column absorbs the difference.
         /// Example: with compact max 60, expanded min 200 and width 150, the list grows by 50 to
         /// 200 and the right column shrinks by 50.
         /// </summary>
@@ -121,7 +122,8 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
             
             if (DoubleUtil.LessThan(itemLayoutPartDef.Width, itemLayoutPartDef.MinExpandedWidth))
             {
-                if (DoubleUtil.GreaterThan(itemLayoutPartDef.Width, itemLayoutPartDef.MaxCompactWidth))
+                if (DoubleUtil.GreaterThan(itemLayoutPartDef.Width, itemLayoutPartDef.MaxCompactWidth)
+                    && !DoubleUtil.LessThan(rightColumnWidth - (itemLayoutPartDef.MinExpandedWidth - itemLayoutPartDef.Width), rightColumnWidthMinValue))
                 {
                     // Expand AccountItems part
                     double itemsExpansion = itemLayoutPartDef.MinExpandedWidth - itemLayoutPartDef.Width;
