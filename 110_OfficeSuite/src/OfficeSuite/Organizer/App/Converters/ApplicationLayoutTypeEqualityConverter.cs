@@ -18,8 +18,9 @@ namespace OfficeSuite.Organizer.App.Converters
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // Cast throws InvalidCastException on enumeration if either value is not a
-            // MainLayoutType, such as an unset value.
+            // If either value is not a MainLayoutType, such as an unset value, the result is false.
+            if (values != null && values.Take(2).Any(v => !(v is MainLayoutType)))
+                return false;
             var layouts = values?.Take(2).Cast<MainLayoutType>();
             return layouts?.All(v => v == layouts.First()) ?? false;
         }
