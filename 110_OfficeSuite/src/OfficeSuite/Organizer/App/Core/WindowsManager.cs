@@ -451,8 +451,16 @@ namespace OfficeSuite.Organizer.App.Core
 				{
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				Task.FromException(ex).Forget(logger);
+				if (e.Cancel)
+				{
+					System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
+					{
+						this.MainWindow.Close();
+					});
+				}
 			}
 		}
 
