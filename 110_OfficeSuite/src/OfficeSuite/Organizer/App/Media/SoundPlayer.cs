@@ -68,6 +68,7 @@ namespace OfficeSuite.Organizer.App.Media
                     if (package.PartExists(uri))
                     {
                         var packagePart = package.GetPart(uri);
+                        Directory.CreateDirectory(this.globalSettings.ResourcesCacheDirectory);
                         using (var fileStream = File.Create(fileToWrite))
                         {
                             packagePart.GetStream().CopyTo(fileStream);
