@@ -137,6 +137,10 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSetup
                 // URL retrieval.
                 this.logger.LogException(exception);
             }
+            finally
+            {
+                this.AuthorizingInProgress = false;
+            }
         }
 
         #endregion
