@@ -204,7 +204,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.FileMenu
             {
                 // The selected flag is computed before removal because afterwards the list is
                 // rebuilt and the selected view model no longer matches the deleted account.
-                bool deletedSelectedAccount = SelectedAccount.Account.Id == accountViewModel.Account.Id;
+                bool deletedSelectedAccount = SelectedAccount?.Account.Id == accountViewModel.Account.Id;
                 //If mailAccount in accountViewModel is null then Invalid Account is deleted. If it is deleted we need to Load all
                 //accounts again so we can refresh the list.
                 bool deleteBrokenAccount = (application.GetMailAccount(accountViewModel.Account) == null) 
