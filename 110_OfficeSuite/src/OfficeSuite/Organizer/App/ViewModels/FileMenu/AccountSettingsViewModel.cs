@@ -364,10 +364,8 @@ namespace OfficeSuite.Organizer.App.ViewModels.FileMenu
             }
             else if (!this.ServerSettingsHasErrors)
             {
-                if (await this.SaveSettings())
-                {
-                    await this.CloseInteraction.RaiseAsync();
-                }
+                // SaveSettings closes the dialog itself when the save succeeds.
+                await this.SaveSettings();
             }
             else
             {
