@@ -158,6 +158,8 @@ namespace OfficeSuite.Organizer.App.ViewModels.FileMenu
             try
             {
                 var manager = ServiceLocator.Current.GetInstance<IMapiRegistryManager>();
+                manager.DefaulMailClientConfirmed -= OnDefaulMailClientConfirmed;
+                manager.PromptForDefaultMailClient -= OnPromptForDefaultMailClient;
                 manager.DefaulMailClientConfirmed += OnDefaulMailClientConfirmed;
                 manager.PromptForDefaultMailClient += OnPromptForDefaultMailClient;
                 manager.EnsureIsDefaultMailClient();
