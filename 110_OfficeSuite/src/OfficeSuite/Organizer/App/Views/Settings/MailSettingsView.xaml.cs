@@ -23,8 +23,9 @@ namespace OfficeSuite.Organizer.App.Views.Settings
                 var window = new AccountSignatureWindow(null);
                 window.ShowDialog();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
     }
