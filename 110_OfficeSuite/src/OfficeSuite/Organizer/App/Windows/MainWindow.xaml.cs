@@ -86,7 +86,7 @@ namespace OfficeSuite.Organizer.App.Windows
                 if (isBusy != value)
                 {
                     isBusy = value;
-                    PropertyChanged(this, new PropertyChangedEventArgs(nameof(IsBusy)));
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsBusy)));
                 }
             }
         }
