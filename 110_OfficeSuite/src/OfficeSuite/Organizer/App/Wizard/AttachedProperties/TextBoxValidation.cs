@@ -64,7 +64,7 @@ namespace OfficeSuite.Organizer.App.Wizard.AttachedProperties
 
 		/// <summary>
 		/// Detaches the handlers when the box unloads, so the static handlers do not keep running
-		/// for it. If the same box is loaded again, IsPort must change before they are attached
+		/// for it. If the same box is loaded again while IsPort is still set, they are attached
 		/// again.
 		/// </summary>
 		private static void Unloaded(object sender, RoutedEventArgs e)
@@ -73,6 +73,25 @@ namespace OfficeSuite.Organizer.App.Wizard.AttachedProperties
 			if ((textBox = sender as TextBox) != null)
 			{
 				RemoveHandlers(textBox);
+				textBox.Loaded -= Loaded;
+				textBox.Loaded += Loaded;
+			}
+		}
+
+		private static void Loaded(object sender, RoutedEventArgs e)
+		{
+			TextBox textBox;
+			if ((textBox = sender as TextBox) != null)
+			{
+				textBox.Loaded -= Loaded;
+				if (GetIsPort(textBox))
+				{
+					RemoveHandlers(textBox);
+					textBox.Unloaded += Unloaded;
+					textBox.PreviewTextInput += PreviewTextInput;
+					textBox.LostFocus += LostFocus;
+					DataObject.AddPastingHandler(textBox, Paste);
+				}
 			}
 		}
 
