@@ -124,7 +124,10 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Base
 
         protected async Task HandleAuthenticationErrorAsync(AccountWizardContext context)
         {
-            await AuthenticationErrorInteraction.RaiseAsync(null);
+            if (!IsClosed)
+            {
+                await AuthenticationErrorInteraction.RaiseAsync(null);
+            }
         }
 
         protected Task HandleMailAuthenticationErrorAsync(AccountWizardContext context,
