@@ -214,7 +214,8 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
         protected override Task PageShownAsync(AccountWizardContext context)
         {
             // Fields are filled from the context only when both incoming and outgoing settings
-            // exist; otherwise both server views are reset and only the passwords are kept.
+            // exist; otherwise both server views are reset, the user name is taken from the
+            // address and only the passwords are kept.
             if (context.MailSettings?.IncomingSettings != null && context.MailSettings?.OutgoingSettings != null)
             {
                 // First (not FirstOrDefault) throws if the server type is not among MailTypes,
@@ -242,8 +243,10 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
                 // used as is; an empty address gives an empty name.
                 var userName = context.MailPersonalData.EmailAddress.Split('@')[0];
                 IncomingServer.ResetData();
+                IncomingServer.Username = userName;
                 IncomingServer.Password = context.MailPersonalData.Credentials?.IncomingCredentials.Password;
                 OutgoingServer.ResetData();
+                OutgoingServer.Username = userName;
                 OutgoingServer.Password = context.MailPersonalData.Credentials?.OutgoingCredentials.Password;
             }
 
