@@ -31,6 +31,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
         private string password;
         private bool isOAuth;
         EnumDescriptionMapping<MailSecureSocketOptions> securityType;
+        private readonly MailSecureSocketOptions defaultSecurityOption;
 
         /// <summary>
         /// Setting this flag in either direction clears Dirty, so both the start and the end of an
@@ -53,6 +54,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
         public MailServerViewModel(ILocalizationService localizationService, MailSecureSocketOptions defaultOption)
         {
             this.localizationService = localizationService;
+            this.defaultSecurityOption = defaultOption;
             this.SecurityTypes = new List<EnumDescriptionMapping<MailSecureSocketOptions>>();
             this.InitSecurityTypes(localizationService);
             this.securityType = this.SecurityTypes.First(secTypes => secTypes.EnumValue == defaultOption);
@@ -68,15 +70,15 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
         }
 
         /// <summary>
-        /// The security type is reset to the first listed option, which is None when it has a
-        /// description. The port is left as it is unless a subclass resets it.
+        /// The security type is reset to the default option passed to the constructor. The port
+        /// is left as it is unless a subclass resets it.
         /// </summary>
         public virtual void ResetData()
         {
             this.ServerAddress = null;
             // When this changes the security type, the setter also applies that type's default
             // port, unless UpdatingInternally is set.
-            this.SecurityType = this.SecurityTypes.First();
+            this.SecurityType = this.SecurityTypes.First(secTypes => secTypes.EnumValue == this.defaultSecurityOption);
             this.Username = null;
             this.Password = null;
         }
@@ -111,8 +113,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
 
         #region Init security type
         /// <summary>
-        /// This order fixes the order of the drop-down and which entry ResetData takes as the
-        /// first.
+        /// This order fixes the order of the drop-down.
         /// </summary>
         private readonly MailSecureSocketOptions[] orderedSocketOptions =
         {

@@ -20,7 +20,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
         public OutgoingMailServerViewModel(ILocalizationService localizationService) : base(localizationService, DefaultOutgoingSecurityType) // Default outgoing port and security type
         {
             this.ResetData();
-            // Needed because ResetData may move the security type to the first entry, and that
+            // Needed because ResetData may move the security type to the default entry, and that
             // setter can replace the port with the one for that type.
             this.ServerPort = DefaultOutgoingPort;
         }
