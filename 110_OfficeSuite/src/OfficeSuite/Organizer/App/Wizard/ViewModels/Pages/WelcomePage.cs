@@ -217,7 +217,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
         }
 
         /// <summary>
-        /// Returns a failed, non-cancelled result when the provider is cancelled. When
+        /// Returns a cancelled result when the provider is cancelled. When
         /// GetConnectableSettingsAsync returns null, the caller does nothing further.
         /// </summary>
         private async Task<AccountWizardMailConfiguration> GetConfigurationAsync(AccountWizardContext context)
@@ -242,6 +242,7 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages
             catch (OperationCanceledException)
             {
                 logger.Log(LogType.Event, "AccountWizardViewModel: AutoConfiguration cancelled.");
+                configuration.ConnectionResult = ConnectionTestResult.CreateCancelled();
             }
             finally
             {
