@@ -76,10 +76,9 @@ namespace OfficeSuite.Organizer.Wpf.Core
             {
                 case SQLiteException sqLiteException:
                 {
-                    // IoErr is treated as disk full too, so any SQLite I/O error leads to the
-                    // warning and exit.
-                    if (sqLiteException.ErrorCode == (int)SQLiteErrorCode.Full || 
-                        sqLiteException.ErrorCode == (int)SQLiteErrorCode.IoErr)
+                    // Only Full is treated as disk full; other SQLite I/O errors are left to the
+                    // caller.
+                    if (sqLiteException.ErrorCode == (int)SQLiteErrorCode.Full)
                     {
                         isDiskFull = true;
                     }
