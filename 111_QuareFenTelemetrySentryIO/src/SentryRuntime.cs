@@ -93,6 +93,7 @@ namespace QuareFen.Telemetry.SentryIO
 				int hash = ComputeEventHash(sentryEvent);
 
 				// Two distinct events whose hashes collide count as one, so the later is dropped.
+				lock (sendEventsHash)
 				if (!sendEventsHash.Contains(hash))
 				{
 					sendEventsHash.Add(hash);
