@@ -345,6 +345,9 @@ namespace OfficeSuiteAutoUpdate
         {
             base.OnExit(e);
 
+            this.receivedFilesNotificationService?.Stop();
+            this.brivoViaNotificationListener?.Stop();
+
             this.gcmDbFileHandle?.Dispose();
             this.subscriptionMessagesDebouncer?.Dispose();
 

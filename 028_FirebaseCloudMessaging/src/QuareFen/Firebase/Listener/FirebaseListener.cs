@@ -41,6 +41,11 @@ namespace QuareFen.Firebase.Listener
             this.taskRunner.Post(() => this.gcmClient.Start());
         }
 
+        public void Stop()
+        {
+            this.taskRunner.Post(() => this.gcmClient.Stop());
+        }
+
         /// <summary>
         /// Messages of other types are ignored; a malformed one is logged and dropped.
         /// </summary>

@@ -12,5 +12,7 @@ namespace QuareFen.Firebase.Listener
         event EventHandler<BrivoViaSubscriptionEventArgs> SubscriptionChanged;
 
         void Start();
+
+        void Stop();
     }
 }
