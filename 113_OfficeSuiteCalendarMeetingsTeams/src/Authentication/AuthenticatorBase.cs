@@ -143,9 +143,9 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Authentication
             }
             catch (Exception ex)
             {
-                // Unlike the methods above, this ignores EnableFallback and always tries the
-                // fallback.
+                // Like the methods above, this tries the fallback only when EnableFallback is set.
                 logger.LogError(ex);
+                if (EnableFallback == false) throw;
                 logger.LogInfo("AuthenticatorBase.GetAccessToken: Falling back using custom resourceUri");
                 var fallbackValue = OneAuthAuthenticator.GetFallbackAccessToken(logger, appSettings, resourceUri);
                 if (string.IsNullOrEmpty(fallbackValue)) throw;
@@ -153,20 +153,19 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Authentication
             }
         }
 
-        public virtual Task<string> GetUserObjectIdAsync()
+        public virtual async Task<string> GetUserObjectIdAsync()
         {
             try
             {
-                // The task is returned without await, so only exceptions thrown before it is
-                // created are caught. A faulted task reaches the caller unchanged.
-                return GetUserObjectIdDerivedAsync();
+                // The task is awaited, so failures inside it are caught as well.
+                return await GetUserObjectIdDerivedAsync();
             }
             catch (Exception ex)
             {
                 logger.LogError(ex);
                 logger.LogInfo("AuthenticatorBase.GetUserObjectIdAsync: Falling back using custom resourceUri");
-                // This also ignores EnableFallback.
-                return Task.FromResult(appSettings.TeamsUserOID);
+                // This ignores EnableFallback.
+                return appSettings.TeamsUserOID;
             }
         }
 
