@@ -285,7 +285,11 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Services
                     meeting = await response.Content.ReadAsAsync<MeetingMetadata>();
                 }
 
-                meeting.ETag = response.Headers.ETag.Tag;
+                if (meeting != null)
+                {
+                    meeting.ETag = response.Headers.ETag.Tag;
+                }
+
                 // Broadcast responses from the PATCH path come back without the group context
                 // type, so it is filled in here. This applies only when the broadcast PATCH flag
                 // is on.
@@ -329,7 +333,7 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Services
                 var meetingCancelRequest = new MeetingCancelRequest() { IsCancelled = true };
                 // The first argument means "use POST". With EnablePatchForMeetingDelete off this
                 // is a POST, and with it on it is a PATCH.
-                response = this.SendRequestAsJsonAsync<MeetingCancelRequest>(!appSettings.EnablePatchForMeetingDelete, meetingUri, meetingCancelRequest, headers).Result;
+                response = await this.SendRequestAsJsonAsync<MeetingCancelRequest>(!appSettings.EnablePatchForMeetingDelete, meetingUri, meetingCancelRequest, headers);
 
                 if (!response.IsSuccessStatusCode)
                 {

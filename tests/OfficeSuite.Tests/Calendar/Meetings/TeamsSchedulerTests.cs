@@ -74,6 +74,18 @@ namespace OfficeSuite.Tests.Calendar.Meetings
         }
 
         [Fact]
+        public async Task UpdateMeeting_AnsweredWithNoContentSucceedsWithNoMeeting()
+        {
+            using var server = new LocalHttpServer(_ => (204, string.Empty));
+            var scheduler = Scheduler(server.Url, new SignedIn(), out _);
+
+            var meeting = await scheduler.UpdateMeetingAsync(new Uri(server.Url + "teams/v1/meetings/m1"), new MeetingRequest { Subject = "Review", ETag = "\"1\"" });
+
+            Assert.Null(meeting);
+            Assert.StartsWith("POST /teams/v1/meetings/m1 ", Assert.Single(server.Requests));
+        }
+
+        [Fact]
         public async Task CreateMeeting_WithoutSignInSendsNothing()
         {
             using var server = new LocalHttpServer(_ => (200, "{}"));
