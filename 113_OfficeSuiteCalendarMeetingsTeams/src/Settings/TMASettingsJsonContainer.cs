@@ -102,12 +102,14 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
 
 
 
-            // Only updates the cached primary OID and logs the change; the settings below are
-            // applied whatever its value.
-            if (!string.Equals(primaryTeamsUserOid, primaryTMAConfig.oid) || !previousUserOids.Contains(primaryTMAConfig.oid))
+            // Updates the cached primary OID and clears user settings when the primary or the set
+            // of users changes; the settings below are applied whatever its value.
+            if (!string.Equals(primaryTeamsUserOid, primaryTMAConfig.oid) || !previousUserOids.Contains(primaryTMAConfig.oid)
+                || previousUserOids.Any(userOid => config.activeUsers?.accounts?.Any(a => a != null && a.oid == userOid) != true))
             {
                 logger.LogDebug($"TMASettingsJsonContainer.ApplySettings: Setting primary user from {primaryTeamsUserOid} to {primaryTMAConfig.oid}");
                 primaryTeamsUserOid = primaryTMAConfig.oid;
+                ResetUserSettings();
             }
 
             // Update Settings
@@ -192,7 +194,7 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
         }
 
         /// <summary>
-        /// Clears every user entry and the fallback entry; nothing in this class calls it.
+        /// Clears every user entry; the fallback values are kept outside userSettings.
         /// </summary>
         private void ResetUserSettings()
         {
@@ -249,7 +251,7 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
         private void TrackDesktopConfigChanges(DesktopConfig config)
         {
 
-            this.CheckForChanges(Setting.IsUserLoggedInToTeams, config.IsLoggedOut);
+            this.CheckForChanges(Setting.IsUserLoggedInToTeams, !config.IsLoggedOut);
             this.CheckForChanges(Setting.TeamsDeviceId, config.DeviceInfoId);
             this.CheckForChanges(Setting.TeamsMachineId, config.MachineId);
             this.CheckForChanges(Setting.TeatordaNoSessionId, config.DesktopSessionId);
