@@ -49,9 +49,9 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
             // as in TeatordaNoConfigContainer.
             string fallbackKey = string.Empty;
 
-            // IsLoggedOut is stored under IsUserLoggedInToTeams without being inverted; the field
+            // IsLoggedOut is inverted before being stored under IsUserLoggedInToTeams; the field
             // order matches TeatordaNoConfigContainer.
-            this.CheckChangesForUserOrFallback(fallbackKey, Setting.IsUserLoggedInToTeams, config.IsLoggedOut);
+            this.CheckChangesForUserOrFallback(fallbackKey, Setting.IsUserLoggedInToTeams, !config.IsLoggedOut);
             this.CheckChangesForUserOrFallback(fallbackKey, Setting.TeamsDeviceId, config.DeviceInfoId);
             this.CheckChangesForUserOrFallback(fallbackKey, Setting.TeamsUserOID, config.UserOID);
             this.CheckChangesForUserOrFallback(fallbackKey, Setting.TeamsMachineId, config.MachineId);
