@@ -254,9 +254,9 @@ internal class TeamsService(
 
     public void CreateChat(IEnumerable<string> participants, string topic)
     {
-        var users = string.Join(",", participants);
-        // Participants are joined with commas as given, for example "a@x,b@y".
-        var meetingUrl = @"https://teams.microsoft.com/l/chat/0/0?users=" + users + @"&topicName=" + topic;
+        var users = string.Join(",", participants.Select(WebUtility.UrlEncode));
+        // Each participant is URL-encoded, then they are joined with commas, for example "a%40x,b%40y".
+        var meetingUrl = @"https://teams.microsoft.com/l/chat/0/0?users=" + users + @"&topicName=" + WebUtility.UrlEncode(topic);
 
         OpenTeamsUrl(meetingUrl);
     }
