@@ -20,7 +20,7 @@ internal class TeamsLibraryLoader : ITeamsLibraryLoader
     /// LoadLibrary is always given as a full path.
     /// </summary>
     [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
-    [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Ansi)]
+    [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode, EntryPoint = "LoadLibraryW")]
     static extern IntPtr LoadLibrary(string dllToLoad);
 
     public TeamsLibraryLoader(ILogger logger)
