@@ -24,9 +24,12 @@ internal class UrlUtils
     /// </returns>
     private static bool IsUriSchemeValid(string uriToValidate)
     {
-        // Throws UriFormatException for a string that only passed the escaped well-formed check,
-        // so an unescaped invalid string can end here with an exception.
-        var result = new Uri(uriToValidate);
+        // A string that only passed the escaped well-formed check may not parse as-is,
+        // so an unescaped invalid string is rejected here.
+        if (!Uri.TryCreate(uriToValidate, UriKind.Absolute, out var result))
+        {
+            return false;
+        }
 
         // Allow only http(s)
         if ((result.Scheme != Uri.UriSchemeHttp) && (result.Scheme != Uri.UriSchemeHttps))
@@ -130,11 +133,11 @@ internal class UrlUtils
     /// <param name="context">Application from where the Join Meeting was invoked e.g. Skype, TFL, etc.</param>
     internal static void AppendJoinLauncherParameters(string host, ref NameValueCollection query, string context)
     {
-        // Add appends rather than replaces, so a link that already carries these names ends up
-        // with both values; a fresh GUID is made on every call.
-        query.Add("deeplinkId", Guid.NewGuid().ToString());
-        query.Add("fqdn", host);
-        query.Add("launchAgent", context);
-        query.Add("anon", "true");
+        // Set replaces any existing value, so a link that already carries these names keeps
+        // one value each; a fresh GUID is made on every call.
+        query.Set("deeplinkId", Guid.NewGuid().ToString());
+        query.Set("fqdn", host);
+        query.Set("launchAgent", context);
+        query.Set("anon", "true");
     }
 }
