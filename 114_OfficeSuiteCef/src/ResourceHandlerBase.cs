@@ -77,7 +77,7 @@ namespace OfficeSuite.Cef
                 {
                     arrayPool.Return(buffer);
                 }
-                return true;
+                return bytesRead > 0;
             }
         }
 

@@ -60,7 +60,8 @@ namespace OfficeSuite.Tests.Cef
                 {
                     var chunk = new MemoryStream(new byte[8]);
                     var callback = new Callback();
-                    Assert.True(handler.ReadResponse(chunk, out bytesRead, callback));
+                    var more = handler.ReadResponse(chunk, out bytesRead, callback);
+                    Assert.Equal(bytesRead > 0, more);
                     Assert.True(callback.Disposed);
                     served.Write(chunk.ToArray(), 0, bytesRead);
                     Assert.InRange(bytesRead, 0, 8);
