@@ -176,7 +176,7 @@ namespace GalreRex.Mail.Mapi
             var folderPathCurr = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // Mail.exe is expected in the same folder as this assembly; the .eml path is passed as
             // the argument after -mapi.
-            Process.Start($"{folderPathCurr}\\Mail.exe", $" -mapi {msgPath}");
+            Process.Start($"{folderPathCurr}\\Mail.exe", $" -mapi \"{msgPath}\"");
         }
 
         private static OfficeSuite.Framework.ILogger CreateLogger()
