@@ -80,6 +80,10 @@ namespace PDFApp
                 return;
             }
             PropertyPairs pairs;
+            if (Properties == null)
+            {
+                Properties = new System.Collections.Generic.Dictionary<AnnotationEditorType, PropertyPairs>();
+            }
             if (!Properties.TryGetValue(editorType, out pairs))
             {
                 pairs = new PropertyPairs();
@@ -96,7 +100,7 @@ namespace PDFApp
         
         internal bool HasDefaultProperty(AnnotationEditorType editorType, string propertyName)
         {
-            return Properties.ContainsKey(editorType) && Properties[editorType].ContainsKey(propertyName);
+            return Properties != null && Properties.ContainsKey(editorType) && Properties[editorType].ContainsKey(propertyName);
         }
         
         public void StoreXamlFilePath(string path)
