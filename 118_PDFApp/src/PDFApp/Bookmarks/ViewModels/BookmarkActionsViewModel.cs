@@ -107,8 +107,8 @@ namespace PDFApp.Bookmarks.ViewModels
         }
 
         /// <summary>
-        /// BookmarkActions and _actionSequence are kept index-aligned, so the edited action is
-        /// swapped at the same position in the sequence.
+        /// BookmarkActions lists only GoTo and URI actions, so the row index is mapped to its
+        /// position in _actionSequence before the edited action is swapped there.
         /// </summary>
         private void EditAction(IActionViewModel<PDF.Action> actionViewModel)
         {
@@ -116,7 +116,7 @@ namespace PDFApp.Bookmarks.ViewModels
             // sequence is left as it was.
             if (actionViewModel.TryEdit())
             {
-                var index = BookmarkActions.IndexOf(actionViewModel);
+                var index = ToSequenceIndex(BookmarkActions.IndexOf(actionViewModel));
                 _actionSequence.RemoveAction(index);
                 _actionSequence.InsertAction(index, actionViewModel.PdfAction);
             }
@@ -126,9 +126,22 @@ namespace PDFApp.Bookmarks.ViewModels
         {
             // The index must be read before removing from BookmarkActions, since removal shifts
             // the later items.
-            var index = BookmarkActions.IndexOf(actionToDelete);
+            var index = ToSequenceIndex(BookmarkActions.IndexOf(actionToDelete));
             _actionSequence.RemoveAction(index);
             BookmarkActions.Remove(actionToDelete);
+        }
+
+        private int ToSequenceIndex(int listIndex)
+        {
+            for (int i = 0; i < _actionSequence.Count(); i++)
+            {
+                var action = _actionSequence.GetAction(i);
+                if ((action is PDF.ActionGoTo || action is PDF.ActionURI) && listIndex-- == 0)
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
 
         private void Cancel()
