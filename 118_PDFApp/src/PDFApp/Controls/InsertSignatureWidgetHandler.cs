@@ -164,7 +164,9 @@ namespace PDFApp.Controls
             StartPoint = pt;
             Dragging = true;
 
-            // The rectangle keeps its size from the previous drag until the first ExtendRect call.
+            // The rectangle starts with zero size until the first ExtendRect call.
+            Rect.Width = 0;
+            Rect.Height = 0;
             Rect.Visibility = Visibility.Visible;
             Canvas.SetLeft(Rect, pt.X);
             Canvas.SetTop(Rect, pt.Y);
