@@ -186,6 +186,14 @@ namespace PDFApp.Controls
                                      this.mCancelationTokenScource.Token)
                           .ContinueWith((Task<PageFragment> task) =>
                           {
+                              if (task.Exception != null || task.IsCanceled)
+                              {
+                                  if (task.Exception != null)
+                                  {
+                                      QuareFen.Logging.Log.WriteError("PRINT_PREVIEW", "{0}", task.Exception.InnerException);
+                                  }
+                                  return;
+                              }
                               // A later Reload or Cancel replaces or clears mFragment, so a result
                               // that arrives late is dropped. Without this check, an older page
                               // could overwrite the preview of the one now selected.
@@ -345,9 +353,9 @@ namespace PDFApp.Controls
             else
             {
                 this.xPaperMargins.BorderThickness = new Thickness(Math.Max(0, this.PaperHardMargins.Top / 1440.0 * scale),
-                                                                   Math.Max(0, this.PaperHardMargins.Left / 1440.0 * scale),
+                                                                   Math.Max(0, this.PaperHardMargins.Right / 1440.0 * scale),
                                                                    Math.Max(0, this.PaperHardMargins.Bottom / 1440.0 * scale),
-                                                                   Math.Max(0, this.PaperHardMargins.Right / 1440.0 * scale));
+                                                                   Math.Max(0, this.PaperHardMargins.Left / 1440.0 * scale));
 
             }
 
