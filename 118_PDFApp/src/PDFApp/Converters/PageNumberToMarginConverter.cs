@@ -57,8 +57,7 @@ namespace PDFApp.Converters
         private bool ShouldNotAdjustDropIndicator(int pageNumber, int rowOrColumn) => IsFirstItem(pageNumber) || IsRightOrBottomDropIndicator(rowOrColumn);
         private bool IsPageInFirstColumn(int page, int columns)
         {
-            _ = page % columns;
-            return page == 0;
+            return page % columns == 0;
         }
     }
 }
