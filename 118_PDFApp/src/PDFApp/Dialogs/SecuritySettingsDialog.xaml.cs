@@ -358,10 +358,10 @@ namespace PDFApp.Dialogs
 
             /// <summary>
             /// Item order is the index mapping used by Permissions: 0 none, 1 print, 2 high quality
-            /// print. The localized keys do not follow that order.
+            /// print. The localized keys follow that order.
             /// </summary>
-            private BindingList<String> printingValues = new BindingList<String>() { LocalizersRegistry.Localize("UserRightsPrintingCombo_Low"),
-                                                                                      LocalizersRegistry.Localize("UserRightsPrintingCombo_None"),
+            private BindingList<String> printingValues = new BindingList<String>() { LocalizersRegistry.Localize("UserRightsPrintingCombo_None"),
+                                                                                      LocalizersRegistry.Localize("UserRightsPrintingCombo_Low"),
                                                                                       LocalizersRegistry.Localize("UserRightsPrintingCombo_Hight")  };
 
             public BindingList<String> PrintingValues { get { return (printingValues); } }
