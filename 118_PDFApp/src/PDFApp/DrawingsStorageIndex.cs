@@ -47,6 +47,7 @@ namespace PDFApp
             }
             catch (System.Exception )
             {
+                throw;
             }
         }
 
@@ -63,6 +64,7 @@ namespace PDFApp
             }
             catch (System.Exception )
             {
+                throw;
             }
         }
     }
