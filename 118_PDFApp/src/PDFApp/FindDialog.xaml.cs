@@ -94,6 +94,11 @@ namespace PDFApp
             }
             catch (Exception ex)
             {
+                // A search cancelled by the user or replaced by another one is not an error.
+                if (!(ex.GetBaseException() is OperationCanceledException))
+                {
+                    GaldeTix.Show(ex.GetBaseException().Message);
+                }
             }
         }
 
@@ -110,6 +115,11 @@ namespace PDFApp
             }
             catch (Exception ex)
             {
+                // A search cancelled by the user or replaced by another one is not an error.
+                if (!(ex.GetBaseException() is OperationCanceledException))
+                {
+                    GaldeTix.Show(ex.GetBaseException().Message);
+                }
             }
         }
 
