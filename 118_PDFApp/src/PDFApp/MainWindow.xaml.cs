@@ -592,7 +592,7 @@ namespace PDFApp
 
 				if ((insertionMode & InsertAnnotationMode.Repeat) == 0)
 				{
-					mode = AnnotationInsertionFlags.AllResizeModes;
+					mode |= AnnotationInsertionFlags.AllResizeModes;
 				}
 			}
 			else
@@ -1027,9 +1027,11 @@ namespace PDFApp
 				{
 					CreateStampTouchHandler(mode);
 				}
-				catch
+				catch (Exception ex)
 				{
+					Log.WriteDebug("INSERT_STAMP", ex.Message);
 					cursor = PDF.Controls.Cursors.FreeDraw;
+					DocumentView.Cursor = cursor;
 				}
 
 				return;
@@ -2787,7 +2789,10 @@ namespace PDFApp
 						Attachment attachment = new Attachment(attachmentView);
 						await attachment.SaveFileAsync(dialog.FileName);
 					}
-					catch { }
+					catch (Exception ex)
+					{
+						App.HandleError(ex, true);
+					}
 				}
 			}
 		}
