@@ -1306,7 +1306,7 @@ namespace PDFApp
         {
             get
             {
-                List<string> documentAuthors = TryGetDocumentAuthors();
+                List<string> documentAuthors = TryGetDocumentAuthors() ?? new List<string>();
                 if (documentAuthors.Count() == 0)
                 {
                     string unknownAuthor = LocalizersRegistry.Localize("UnknownAuthor");
@@ -1325,7 +1325,7 @@ namespace PDFApp
         {
             try
             {
-                // Returns null when there is no document; the getter above then fails on Count.
+                // Returns null when there is no document; the getter above then starts from an empty list.
                 return Document?.GetDocInfoPropertyAsList(AuthorProperty);
             }
             catch (Exception ex)
