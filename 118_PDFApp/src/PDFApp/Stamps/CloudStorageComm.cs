@@ -100,9 +100,10 @@ namespace PDFApp.Stamps
             }
             catch (Exception)
             {
+                throw;
             }
-            // Any failure in the fetch is swallowed and gives an empty list, so callers cannot
-            // tell an error from no signatures.
+            // Any failure in the fetch reaches the caller, so an error is not mistaken for
+            // no signatures.
             return cloudItems;
         }
 
