@@ -381,9 +381,10 @@ namespace PDFApp.Stamps
 
             if (geometry is StreamGeometry)
             {
-                // A StreamGeometry has no readable segments, so it is changed to its outline path
-                // first; this stores the outline, not the original stroke path.
-                geometry = ((StreamGeometry)geometry).GetOutlinedPathGeometry();
+                // A StreamGeometry has no readable segments, so it is changed to its flattened
+                // path geometry first; this keeps the original stroke path, with arcs and curves
+                // as polylines.
+                geometry = ((StreamGeometry)geometry).GetFlattenedPathGeometry();
             }
 
             var pathGeometry = geometry as PathGeometry;
@@ -396,7 +397,19 @@ namespace PDFApp.Stamps
                 foreach (var p in pathGeometry.Figures)
                 {
                     var drawingPath = new DrawingPath { Points = new List<PathPoint>() };
-                    drawingPath.Points.AddRange(p.Segments.SelectMany(s => GetPathPointsFromSegment(s, transform)));
+                    var startPoints = GetPathPointsFromSegment(new LineSegment(p.StartPoint, true), transform);
+                    var figurePoints = p.Segments.SelectMany(s => GetPathPointsFromSegment(s, transform)).ToList();
+                    // The reader takes the first stored point as the figure start, so the start is
+                    // written first when the first segment does not begin there.
+                    if ((figurePoints.Count < 1) || (figurePoints[0].X != startPoints[0].X) || (figurePoints[0].Y != startPoints[0].Y))
+                    {
+                        drawingPath.Points.AddRange(startPoints);
+                    }
+                    drawingPath.Points.AddRange(figurePoints);
+                    if (p.IsClosed)
+                    {
+                        drawingPath.Points.AddRange(GetPathPointsFromSegment(new LineSegment(p.StartPoint, true), transform));
+                    }
 
                     contentObject.DrawingPaths.Add(drawingPath);
                 }
