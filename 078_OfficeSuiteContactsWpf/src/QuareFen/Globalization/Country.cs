@@ -24,8 +24,8 @@ public sealed class Country
     /// Every country once, in name order.
     /// </summary>
     public static IReadOnlyList<Country> All { get; } = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
-        .Select(culture => new RegionInfo(culture.Name))
-        .Where(region => region.TwoLetterISORegionName.Length == 2 && char.IsLetter(region.TwoLetterISORegionName[0]))
+        .Select(culture => { try { return new RegionInfo(culture.Name); } catch (ArgumentException) { return null; } })
+        .Where(region => region != null && region.TwoLetterISORegionName.Length == 2 && char.IsLetter(region.TwoLetterISORegionName[0]))
         .GroupBy(region => region.TwoLetterISORegionName, StringComparer.OrdinalIgnoreCase)
         .Select(group => new Country(group.First().EnglishName, group.Key.ToUpperInvariant()))
         .OrderBy(country => country.Name, StringComparer.CurrentCulture)
