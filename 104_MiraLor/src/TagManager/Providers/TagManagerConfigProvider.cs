@@ -222,14 +222,16 @@ public abstract class TagManagerConfigProvider : ITagManagerBoolProvider, IChang
     protected ViewModeConfiguration GetViewModeConfigOrDefault(bool enableViewModeInDebug)
     {
         ViewModeConfiguration viewModeConfiguration;
-        // The sign-in flags are only read when enableViewMode is present. Any of them that is
-        // missing stays false through its out parameter.
-        if (this.GarnoVia.TryGetBool("enableViewMode", out bool enableViewMode))
+        bool enableInDebug = enableViewModeInDebug && !AppConfiguration.IsProductionEnvironment;
+        // The sign-in flags are only read when enableViewMode is present or view mode is enabled
+        // for a non-production build. Any of them that is missing stays false through its out
+        // parameter.
+        if (this.GarnoVia.TryGetBool("enableViewMode", out bool enableViewMode) || enableInDebug)
         {
             this.GarnoVia.TryGetBool("signInToEdit", out bool signInToEditEnabled);
             this.GarnoVia.TryGetBool("isSignInToEditDialogEnabled", out bool isSignInToEditDialogEnabled);
             this.GarnoVia.TryGetBool("isSignInToEditImprovementsEnabled", out bool isSignInToEditImprovementsEnabled);
-            viewModeConfiguration = new ViewModeConfiguration(enableViewMode, signInToEditEnabled, isSignInToEditDialogEnabled, isSignInToEditImprovementsEnabled);
+            viewModeConfiguration = new ViewModeConfiguration(enableViewMode || enableInDebug, signInToEditEnabled, isSignInToEditDialogEnabled, isSignInToEditImprovementsEnabled);
         }
         else
         {
