@@ -49,7 +49,7 @@ namespace QuareFen.Wpf.Controls.Behaviors
 			element.Loaded -= Element_Loaded;
 
 			var dictPaths = (IEnumerable<string>)element.GetValue(ResourcePathsProperty);
-			foreach (var path in dictPaths)
+			foreach (var path in dictPaths ?? new string[0])
 			{
 				var dict = new ResourceDictionary();
 				// Each path may be an absolute or a relative URI.
