@@ -111,12 +111,14 @@ namespace MiraLor.Utils.AttachedBehaviors
                     window.Initialized += Window_Initialized;
                     window.SourceInitialized += Window_SourceInitialized;
                     window.Closing += Window_Closing;
+                    window.Closed += Window_Closed;
                 }
                 else
                 {
                     window.Initialized -= Window_Initialized;
                     window.SourceInitialized -= Window_SourceInitialized;
                     window.Closing -= Window_Closing;
+                    window.Closed -= Window_Closed;
                 }
             }
         }
@@ -310,12 +312,7 @@ namespace MiraLor.Utils.AttachedBehaviors
             Window window = sender as Window;
             if (window != null)
             {
-                // The handlers come off before saving, so each window saves at most once. Because
-                // this happens whether or not the close is later cancelled, a cancelled window
-                // stops saving. Save errors are ignored so closing is never blocked.
-                window.Closing -= Window_Closing;
-                window.Initialized -= Window_Initialized;
-                window.SourceInitialized -= Window_SourceInitialized;
+                // Save errors are ignored so closing is never blocked.
                 try
                 {
                     SavePlacement(window);
@@ -324,6 +321,20 @@ namespace MiraLor.Utils.AttachedBehaviors
                 catch (Exception)
                 {
                 }
+            }
+        }
+
+        private static void Window_Closed(object sender, EventArgs e)
+        {
+            Window window = sender as Window;
+            if (window != null)
+            {
+                // The handlers come off once the window has closed, so a cancelled close still
+                // saves when the window closes later.
+                window.Closing -= Window_Closing;
+                window.Initialized -= Window_Initialized;
+                window.SourceInitialized -= Window_SourceInitialized;
+                window.Closed -= Window_Closed;
             }
         }
 
