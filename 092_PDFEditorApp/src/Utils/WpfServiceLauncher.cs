@@ -42,7 +42,7 @@ namespace QuareFen.Core
             {
                 FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, serviceExeName),
                 UseShellExecute = false
-            });
+            })?.Dispose();
         }
 
         public int GetRunningServiceProccessId()
