@@ -38,7 +38,8 @@ namespace Synchronizer.Core.ReservedNames
         public bool ContainsReservedName(string path, string rootPath)
         {
             string relativeCheckedPath = string.Empty;
-            if (!string.IsNullOrWhiteSpace(rootPath) && path.StartsWith(rootPath))
+            if (!string.IsNullOrWhiteSpace(rootPath) && path.StartsWith(rootPath)
+                && (path.Length == rootPath.Length || rootPath[rootPath.Length - 1] == Path.DirectorySeparatorChar || path[rootPath.Length] == Path.DirectorySeparatorChar))
             {
                 relativeCheckedPath = rootPath.GetRelativePath(path);
             }
