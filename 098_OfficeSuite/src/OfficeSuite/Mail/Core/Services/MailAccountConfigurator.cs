@@ -43,7 +43,7 @@ namespace OfficeSuite.Mail.Core.Services
 			accountSettingsService.SetValue(MailAccountSettingsDefinitions.OutgoingServerPort, mailConfiguration.MailSettings.OutgoingSettings.ServerSettings.ServerPort);
 
 			// The address is stored lower-cased so later comparisons need not normalize it.
-			accountSettingsService.SetValue(MailAccountSettingsDefinitions.MailAddress, mailConfiguration?.MailAddress?.ToLower());
+			accountSettingsService.SetValue(MailAccountSettingsDefinitions.MailAddress, mailConfiguration?.MailAddress?.ToLowerInvariant());
 
 			// Credentials are skipped entirely for accounts that need none; authentication flags
 			// are still written below.
