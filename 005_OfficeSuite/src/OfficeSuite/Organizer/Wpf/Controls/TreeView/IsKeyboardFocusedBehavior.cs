@@ -94,7 +94,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
         {
             var uiElement = (FrameworkElement)sender;
 
-            if (uiElement.IsEnabled && (bool)((FrameworkElement)sender).GetValue(IsKeyboardFocusedProperty))
+            if (uiElement.IsEnabled && (bool?)((FrameworkElement)sender).GetValue(IsKeyboardFocusedProperty) == true)
             {
                 uiElement.IsEnabledChanged -= IsEnabledChanged;
                 SetKeyboardFocus(uiElement);
@@ -105,7 +105,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
         {
             var uiElement = (FrameworkElement)sender;
 
-            if (uiElement.IsVisible && (bool)((FrameworkElement)sender).GetValue(IsKeyboardFocusedProperty))
+            if (uiElement.IsVisible && (bool?)((FrameworkElement)sender).GetValue(IsKeyboardFocusedProperty) == true)
             {
                 uiElement.IsVisibleChanged -= IsVisibleChanged;
                 SetKeyboardFocus(uiElement);
