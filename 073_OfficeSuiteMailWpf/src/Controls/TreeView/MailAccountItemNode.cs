@@ -168,7 +168,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
             if (AskForConfirmation(TreeEventType.EmptyTrashFolderConfirmation, ViewModel.Name))
             {
                 MailFolderViewModel viewModel = node.ViewModel as MailFolderViewModel;
-                Children.Remove(node);
+                node.Children.Clear();
                 TaskProgress.Track(async (progressReportObserver, progressReportCancellationToken) => await viewModel.DeleteAllSubfoldersAndTheirContent(progressReportObserver, progressReportCancellationToken), AsyncOperationType.Delete,
                         showProgressInteractionRequest)
                     .Forget(Logger);
