@@ -111,7 +111,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
             if (touchDevice == null || null == e?.StylusDevice || e.StylusDevice.Id != touchDevice.Id)
                 return;
 
-            if (e.SystemGesture == SystemGesture.HoldLeave)
+            if (e.SystemGesture == SystemGesture.HoldEnter)
             {
                 TreeView.PreventDrag = false;
 
