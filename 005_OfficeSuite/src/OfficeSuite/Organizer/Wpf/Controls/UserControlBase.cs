@@ -83,6 +83,8 @@ namespace OfficeSuite.Organizer.Wpf.Controls
                 {
                     cleanable.Cleanup();
                 }
+
+                Cleanup();
             }
             catch (Exception ex)
             {
