@@ -151,6 +151,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSetup
         /// </summary>
         internal override bool CheckForErrors()
         {
+            ApplyValidationRules();
             this.incomingServer.ApplyValidationRules();
             this.outgoingServer.ApplyValidationRules();
             return HasErrors || this.incomingServer.HasErrors || this.outgoingServer.HasErrors;
