@@ -859,8 +859,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 order++;
                 length = length / 1024;
             }
-            // The "#.#" format prints nothing for a zero size, so zero attachments show as " B".
-            var result = string.Format("{0:#.#} {1}", length, sizes[order]);
+            var result = string.Format("{0:0.#} {1}", length, sizes[order]);
             return result;
         }
 
