@@ -164,12 +164,12 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 		}
 
 		/// <summary>
-		/// Returns the raw binary search result, so a missing item gives the complement of its
-		/// insertion point rather than always -1.
+		/// A missing item gives -1.
 		/// </summary>
 		public int IndexOf(T item)
 		{
-			return BinarySearch(item);
+			int index = BinarySearch(item);
+			return index >= 0 ? index : -1;
 		}
 
 		protected int BinarySearch(T item)
@@ -313,8 +313,7 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 			ThrowIfDeferred();
 
 			T tItem = item as T;
-			// A missing item yields a negative index; ~0 is -1 and moves current before the first
-			// item, while anything lower is out of range and throws.
+			// A missing item yields -1, which moves current before the first item.
 			int index = IndexOf(tItem);
 
 			return MoveCurrentToPosition(index);
@@ -380,7 +379,7 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 					{
 						DataItemsEventArgs<T> removeEventArgs = new DataItemsEventArgs<T>
 						{
-							DataItems = new[] { dataItem }
+							DataItems = new[] { tListItem }
 						};
 
 						DataRemovedHandler(removeEventArgs);
@@ -756,10 +755,14 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 				throw new ArgumentOutOfRangeException("position");
 			}
 
-			// Returns true whenever the position is in range, including when a CurrentChanging
-			// handler cancels the move.
-			if (position != currentPosition && OnCurrentChanging())
+			// Returns false when a CurrentChanging handler cancels the move.
+			if (position != currentPosition)
 			{
+				if (!OnCurrentChanging())
+				{
+					return false;
+				}
+
 				// Positions -1 and Count are the before-first and after-last positions, which have
 				// no current item.
 				if (position == -1 || position == this.Count)
@@ -772,7 +775,7 @@ namespace GalreRex.Mail.Wpf.DataVirtualization
 				}
 			}
 
-			return true;
+			return !isCurrentBeforeFirst && !isCurrentAfterLast;
 		}
 
 		private bool OnCurrentChanging()
