@@ -51,10 +51,11 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
             // layouts.
             WeakEventManager<Thumb, DragDeltaEventArgs>.AddHandler(rightThumb, nameof(Thumb.DragDelta), this.Thumb_DragDelta);
             WeakEventManager<Thumb, DragDeltaEventArgs>.AddHandler(leftThumb, nameof(Thumb.DragDelta), this.Thumb_DragDelta);
-            // Only the left splitter raises resizing started and completed. A right-splitter drag
-            // resizes without these notifications.
+            // Both splitters raise resizing started and completed.
             WeakEventManager<Thumb, DragCompletedEventArgs>.AddHandler(leftThumb, nameof(Thumb.DragCompleted), this.Thumb_DragCompleted);
             WeakEventManager<Thumb, DragStartedEventArgs>.AddHandler(leftThumb, nameof(Thumb.DragStarted), this.Thumb_DragStarted);
+            WeakEventManager<Thumb, DragCompletedEventArgs>.AddHandler(rightThumb, nameof(Thumb.DragCompleted), this.Thumb_DragCompleted);
+            WeakEventManager<Thumb, DragStartedEventArgs>.AddHandler(rightThumb, nameof(Thumb.DragStarted), this.Thumb_DragStarted);
         }
 
         private void Thumb_DragStarted(object sender, DragStartedEventArgs e)
