@@ -175,12 +175,12 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
 
             if (DoubleUtil.GreaterThan(lNewWidth, lvalue.MaxValue))
             {
-                rNewWidth += lvalue.MaxValue - lNewWidth;
+                rNewWidth += lNewWidth - lvalue.MaxValue;
                 lNewWidth = lvalue.MaxValue;
             }
             else if (DoubleUtil.GreaterThan(rNewWidth, rvalue.MaxValue))
             {
-                lNewWidth += rvalue.MaxValue - rNewWidth;
+                lNewWidth += rNewWidth - rvalue.MaxValue;
                 rNewWidth = rvalue.MaxValue;
             }
 
