@@ -196,12 +196,12 @@ namespace GalreRex.Mail.Wpf.Controls.MainLayout
 
             if (DoubleUtil.GreaterThan(lValue, lvalue.MaxValue))
             {
-                rValue += lvalue.MaxValue - lValue;
+                rValue += lValue - lvalue.MaxValue;
                 lValue = lvalue.MaxValue;
             }
             else if (DoubleUtil.GreaterThan(rValue, rvalue.MaxValue))
             {
-                lValue += rvalue.MaxValue - rValue;
+                lValue += rValue - rvalue.MaxValue;
                 rValue = rvalue.MaxValue;
             }
 
