@@ -560,8 +560,16 @@ namespace OfficeSuite.Organizer.App.Core
                 {
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Task.FromException(ex).Forget(logger);
+                if (e.Cancel)
+                {
+                    Application.Current.Dispatcher.InvokeAsync(() =>
+                    {
+                        MainWindow.Close();
+                    });
+                }
             }
         }
 
