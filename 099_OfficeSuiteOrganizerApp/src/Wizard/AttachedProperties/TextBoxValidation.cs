@@ -66,13 +66,32 @@ namespace OfficeSuite.Organizer.App.Wizard.AttachedProperties
         }
 
         /// <summary>
-        /// Detaches everything IsPortChanged attached once the box is unloaded.
+        /// Detaches everything IsPortChanged attached once the box is unloaded, and attaches it
+        /// again when the box loads while IsPort is still set.
         /// </summary>
         private static void Unloaded(object sender, RoutedEventArgs e)
         {
             if (sender is TextBox textBox)
             {
                 RemoveHandlers(textBox);
+                textBox.Loaded -= Loaded;
+                textBox.Loaded += Loaded;
+            }
+        }
+
+        private static void Loaded(object sender, RoutedEventArgs e)
+        {
+            if (sender is TextBox textBox)
+            {
+                textBox.Loaded -= Loaded;
+                if (GetIsPort(textBox))
+                {
+                    RemoveHandlers(textBox);
+                    textBox.Unloaded += Unloaded;
+                    textBox.PreviewTextInput += PreviewTextInput;
+                    textBox.LostFocus += LostFocus;
+                    DataObject.AddPastingHandler(textBox, Paste);
+                }
             }
         }
 
