@@ -24,7 +24,6 @@ namespace OfficeSuite.Organizer.Wpf.Core
     public class GlobalExceptionHandler : ExceptionHandlerBase
     {
         private const int SqliteFull = 13;
-        private const int SqliteIoError = 10;
         private const int ErrorHandleDiskFull = 39;
         private const int ErrorDiskFull = 112;
 
@@ -77,9 +76,7 @@ namespace OfficeSuite.Organizer.Wpf.Core
             // SQLiteException errors: https://www.sqlite.org/rescode.html
             if (e.Exception is SQLiteException sqliteException)
             {
-                if (sqliteException.ErrorCode == SqliteFull ||
-                    sqliteException.ErrorCode == SqliteIoError
-                )
+                if (sqliteException.ErrorCode == SqliteFull)
                 {
                     diskFull = true;
                 }
