@@ -79,9 +79,8 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
             // The empty key writes to the fallback entry, not to any single user's entry.
             string fallbackKey = string.Empty;
 
-            // IsLoggedOut is stored under IsUserLoggedInToTeams exactly as read from the file,
-            // without inverting it.
-            this.CheckChangesForUserOrFallback(fallbackKey, Setting.IsUserLoggedInToTeams, config.IsLoggedOut);
+            // IsLoggedOut is inverted before being stored under IsUserLoggedInToTeams.
+            this.CheckChangesForUserOrFallback(fallbackKey, Setting.IsUserLoggedInToTeams, !config.IsLoggedOut);
             this.CheckChangesForUserOrFallback(fallbackKey, Setting.TeamsDeviceId, config.DeviceInfoId);
             this.CheckChangesForUserOrFallback(fallbackKey, Setting.TeamsUserOID, config.UserOID);
             this.CheckChangesForUserOrFallback(fallbackKey, Setting.TeamsMachineId, config.MachineId);
