@@ -119,6 +119,10 @@ namespace PDFCommon
             }
 
             PropertyPairs pairs;
+            if (Properties == null)
+            {
+                Properties = new Dictionary<AnnotationEditorType, PropertyPairs>();
+            }
             if (!Properties.TryGetValue(editorType, out pairs))
             {
                 pairs = new PropertyPairs();
@@ -143,7 +147,7 @@ namespace PDFCommon
         /// <returns></returns>
         internal bool HasDefaultProperty(AnnotationEditorType editorType, string propertyName)
         {
-            return Properties.ContainsKey(editorType) 
+            return Properties != null && Properties.ContainsKey(editorType) 
                 && Properties[editorType].ContainsKey(propertyName);
         }
 
