@@ -185,6 +185,14 @@ namespace PDFCommon.Controls
                 {
                     return;
                 }
+                if (task.Exception != null || task.IsCanceled)
+                {
+                    if (task.Exception != null)
+                    {
+                        QuareFen.Logging.Log.WriteError("PRINT_PREVIEW", "{0}", task.Exception.InnerException);
+                    }
+                    return;
+                }
 
                 mTask = null;
                 mCancelationTokenScource = null;
@@ -354,7 +362,7 @@ namespace PDFCommon.Controls
 
             // Hard margins are in 1/1440 inch. For example, 360 = 0.25 in = 24 units at 96 per
             // inch. When the displayed paper is turned relative to PaperSize, the margins rotate
-            // with it: top becomes left, left becomes top, bottom becomes right, and right becomes
+            // with it: top becomes left, right becomes top, bottom becomes right, and left becomes
             // bottom. Negative margins are clamped to 0.
             if (paperHeight == PaperSize.Height)
             {
@@ -370,13 +378,13 @@ namespace PDFCommon.Controls
             else
             {
                 xPaperMargins.BorderThickness = new Thickness(  Math.Max(0, PaperHardMargins.Top   /1440*scale), // left
-                                                                Math.Max(0, PaperHardMargins.Left  /1440*scale), // top
+                                                                Math.Max(0, PaperHardMargins.Right /1440*scale), // top
                                                                 Math.Max(0, PaperHardMargins.Bottom/1440*scale), // right
-                                                                Math.Max(0, PaperHardMargins.Right /1440*scale));// bottom
+                                                                Math.Max(0, PaperHardMargins.Left  /1440*scale));// bottom
                 xWatermarkView.PaperHardMargins = new Thickness(Math.Max(0, PaperHardMargins.Top    /1440*96), // left
-                                                                Math.Max(0, PaperHardMargins.Left   /1440*96), // top
+                                                                Math.Max(0, PaperHardMargins.Right  /1440*96), // top
                                                                 Math.Max(0, PaperHardMargins.Bottom /1440*96), // right
-                                                                Math.Max(0, PaperHardMargins.Right  /1440*96));// bottom
+                                                                Math.Max(0, PaperHardMargins.Left   /1440*96));// bottom
             }
 
             // The paper and the page are both centred in the canvas, so any overflow is split
