@@ -41,11 +41,12 @@ namespace PDFCommon
             try
             {
                 Paths.Add(id);
-                // Save errors are ignored, so the id stays in memory even if it was not written.
+                // Save errors reach the caller; the id stays in memory even if it was not written.
                 Save();
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -62,6 +63,7 @@ namespace PDFCommon
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
