@@ -101,9 +101,13 @@ namespace PDFCommon
                     ShowNotFoundDialog();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 //probably trying to find next after cancel, nothing bad happened, so lets not crash
+                if (!(ex.GetBaseException() is OperationCanceledException))
+                {
+                    GaldeTix.Show(ex.GetBaseException().Message, this.Title);
+                }
             }
         }
 
@@ -146,9 +150,13 @@ namespace PDFCommon
                     ShowNotFoundDialog();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 //probably trying to find next after cancel, nothing bad happened, so lets not crash
+                if (!(ex.GetBaseException() is OperationCanceledException))
+                {
+                    GaldeTix.Show(ex.GetBaseException().Message, this.Title);
+                }
             }
         }
 
