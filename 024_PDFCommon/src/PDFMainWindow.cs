@@ -1318,8 +1318,8 @@ namespace PDFCommon
             else if (typeof(T).IsEquivalentTo(typeof(StampAnnotation)))
             {
                 // Stamps hide the system cursor; InsertStampTouchHandler draws a preview of the
-                // stamp in its place. If the handler cannot be created, the fallback cursor is
-                // assigned but not used because the method returns.
+                // stamp in its place. If the handler cannot be created, the error is logged and the
+                // fallback cursor is shown instead.
                 cursor = System.Windows.Input.Cursors.None;
 
                 DocumentView.InsertAnnotation<T>(cursor, mode).Close += OnMarkupBoundingBoxeEditorClose;
@@ -1329,9 +1329,11 @@ namespace PDFCommon
                 {
                     CreateStampTouchHandler(mode);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Log.WriteDebug("INSERT_STAMP", ex.Message);
                     cursor = PDF.Controls.Cursors.FreeDraw;
+                    DocumentView.Cursor = cursor;
                 }
                 return;
             }
