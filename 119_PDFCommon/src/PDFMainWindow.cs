@@ -1121,14 +1121,16 @@ namespace PDFCommon
           // instead.
           this.DocumentView.InsertAnnotation<T>(none, mode).Close += new EventHandler(this.OnMarkupBoundingBoxeEditorClose);
           this.UpdateCursor();
-          // A failure while building the stamp preview is swallowed. Insertion then continues
-          // without a preview.
+          // A failure while building the stamp preview is logged. Insertion then continues
+          // without a preview, under the free-draw cursor.
           try
           {
             this.CreateStampTouchHandler(mode);
           }
-          catch
+          catch (Exception ex)
           {
+            Log.WriteDebug("INSERT_STAMP", ex.Message);
+            this.DocumentView.Cursor = PDF.Controls.Cursors.FreeDraw;
           }
           return;
         }
