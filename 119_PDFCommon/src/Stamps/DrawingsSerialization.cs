@@ -410,10 +410,10 @@ namespace PDFCommon.Stamps
                 return contentObject;
             }
 
-            // A StreamGeometry cannot be enumerated, so it is converted to its outline path
-            // geometry first.
+            // A StreamGeometry cannot be enumerated, so it is converted to its flattened path
+            // geometry first, which keeps open strokes.
             if (geometry is System.Windows.Media.StreamGeometry)            
-                geometry = (geometry as System.Windows.Media.StreamGeometry).GetOutlinedPathGeometry();
+                geometry = (geometry as System.Windows.Media.StreamGeometry).GetFlattenedPathGeometry();
             
 
             if ((geometry as System.Windows.Media.PathGeometry) is var pathGeometry && null != pathGeometry)
@@ -456,6 +456,13 @@ namespace PDFCommon.Stamps
                         drawingPath.Points.First().SegmentType = null; //delete this type since we will insert one more point on position 0.                        
 
                         drawingPath.Points.Insert(0, firstPoint);
+
+                        // The closed flag is not stored, so a closed figure ends with a line back
+                        // to its start.
+                        if (figure.IsClosed)
+                        {
+                            drawingPath.Points.AddRange(GetPathPointsFromSegment(new LineSegment(figure.StartPoint, true), transform));
+                        }
                     }
 
                     contentObject.DrawingPaths.Add(drawingPath);
