@@ -68,7 +68,7 @@ namespace GalreRex.Mail.Wpf.Core
 			// wait for callback.Continue.
 			_ = Task.Run(async () =>
 			{
-				var recyclableMemoryStream = this.recyclableMemoryStreamManager.GetStream();
+				Stream recyclableMemoryStream = this.recyclableMemoryStreamManager.GetStream();
 				// For example "cid:logo123" becomes "logo123", used both as the part id and as the
 				// fallback file name.
 				var cid = request.Url.Replace("cid:", string.Empty);
@@ -108,6 +108,7 @@ namespace GalreRex.Mail.Wpf.Core
 				if (task.IsFaulted)
 				{
 					this.logger.LogException(task.Exception);
+					callback.Cancel();
 				}
 				else
 				{
