@@ -14,6 +14,6 @@ namespace GalreRex.Mail.Wpf.Controls
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
             "Title", typeof(string), typeof(MenuDialogControl), new PropertyMetadata(string.Empty));
 
-        public static readonly DependencyProperty RightView = DependencyProperty.Register("Message", typeof(string), typeof(MenuDialogControl));
+        public static readonly DependencyProperty RightView = DependencyProperty.Register("RightView", typeof(object), typeof(MenuDialogControl));
     }
 }
