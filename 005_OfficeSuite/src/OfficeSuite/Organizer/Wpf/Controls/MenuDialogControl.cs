@@ -18,6 +18,6 @@ public class MenuDialogControl : ContentControl
     typeof(MenuDialogControl), new PropertyMetadata(string.Empty));
 
     public static readonly DependencyProperty RightView = DependencyProperty.Register(
-   "Message", typeof(string),
+   "RightView", typeof(object),
    typeof(MenuDialogControl));
 }
