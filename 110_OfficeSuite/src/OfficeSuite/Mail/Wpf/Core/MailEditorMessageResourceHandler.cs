@@ -71,8 +71,8 @@ namespace OfficeSuite.Mail.Wpf.Core
             var bodyTypes = mailContext.MailComposeType == MailComposeType.New
                 ? MailMessagePartTypes.NoBody
                 : (mailMessageSummary?.Body != null && mailMessageSummary.Body.Types.HasFlag(MailMessagePartTypes.Html)
-                    ? MailMessagePartTypes.Text
-                    : MailMessagePartTypes.Html);
+                    ? MailMessagePartTypes.Html
+                    : MailMessagePartTypes.Text);
 
             var contextObject = new
             {
@@ -171,6 +171,11 @@ namespace OfficeSuite.Mail.Wpf.Core
                         {
                             logger.LogException(task.Exception);
                         }
+                        else if (cancellationTokenSource.IsCancellationRequested)
+                        {
+                            if (task.Status == TaskStatus.RanToCompletion)
+                                task.Result?.Dispose();
+                        }
                         else
                         {
                             contentStream = task.Result;
@@ -211,6 +216,10 @@ namespace OfficeSuite.Mail.Wpf.Core
             {
                 int count = (int)dataOut.Length;
                 bytesRead = 0;
+                if (contentStream == null)
+                {
+                    return false;
+                }
 
                 var pool = ArrayPool<byte>.Shared;
                 // The rented array may be longer than count. Only the first count bytes are copied
@@ -229,7 +238,7 @@ namespace OfficeSuite.Mail.Wpf.Core
 
                 bytesRead = count;
                 pos += bytesRead;
-                return true;
+                return bytesRead > 0;
             }
         }
 
@@ -251,6 +260,7 @@ namespace OfficeSuite.Mail.Wpf.Core
 
         public void Cancel()
         {
+            cancellationTokenSource.Cancel();
         }
 
         public void Dispose()
