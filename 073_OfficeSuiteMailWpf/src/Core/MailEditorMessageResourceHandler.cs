@@ -38,8 +38,8 @@ namespace OfficeSuite.Mail.Wpf.Core
         private readonly IMailMessageLoader mailMessageLoader;
 
         /// <summary>
-        /// Its token only stops the background task before it starts; nothing here calls Cancel on
-        /// it, and Dispose releases it.
+        /// Cancel cancels it, so a page still loading when the browser cancels is disposed, not
+        /// served; Dispose releases it.
         /// </summary>
         private readonly CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
 
@@ -205,6 +205,11 @@ namespace OfficeSuite.Mail.Wpf.Core
                         {
                             logger.LogException(task.Exception);
                         }
+                        else if (cancellationTokenSource.IsCancellationRequested)
+                        {
+                            if (task.Status == TaskStatus.RanToCompletion)
+                                task.Result?.Dispose();
+                        }
                         else
                         {
                             contentStream = task.Result;
@@ -254,6 +259,10 @@ namespace OfficeSuite.Mail.Wpf.Core
                 // actually returned are written and reported.
                 var bytesToRead = (int)dataOut.Length;
                 bytesRead = 0;
+                if (contentStream == null)
+                {
+                    return false;
+                }
                 var pool = ArrayPool<byte>.Shared;
                 // Rent may hand back a larger array; only the first bytesToRead bytes are used,
                 // and the array is returned in finally even if Read or Write throws.
@@ -269,7 +278,7 @@ namespace OfficeSuite.Mail.Wpf.Core
                 }
                 pos += bytesRead;
 
-                return true;
+                return bytesRead > 0;
             }
         }
 
@@ -290,7 +299,7 @@ namespace OfficeSuite.Mail.Wpf.Core
 
         public void Cancel()
         {
-
+            cancellationTokenSource.Cancel();
         }
 
         /// <summary>
