@@ -142,6 +142,11 @@ namespace OfficeSuite.Mail.Wpf.Core
                         {
                             logger.LogException(task.Exception);
                         }
+                        else if (cancellationTokenSource.IsCancellationRequested)
+                        {
+                            if (task.Status == TaskStatus.RanToCompletion)
+                                task.Result?.Dispose();
+                        }
                         else
                         {
                             contentStream = task.Result;
@@ -222,6 +227,7 @@ namespace OfficeSuite.Mail.Wpf.Core
 
         public void Cancel()
         {
+            cancellationTokenSource.Cancel();
         }
 
         public void Dispose()
