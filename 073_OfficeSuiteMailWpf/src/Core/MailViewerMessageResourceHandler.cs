@@ -41,8 +41,8 @@ namespace OfficeSuite.Mail.Wpf.Core
         private readonly IMailMessageLoader mailMessageLoader;
 
         /// <summary>
-        /// Its token only stops the background task before it starts; nothing here calls Cancel on
-        /// it.
+        /// Cancel cancels it, so a page still loading when the browser cancels is disposed, not
+        /// served.
         /// </summary>
         private readonly CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
 
@@ -182,6 +182,11 @@ namespace OfficeSuite.Mail.Wpf.Core
                         {
                             logger.LogException(task.Exception);
                         }
+                        else if (cancellationTokenSource.IsCancellationRequested)
+                        {
+                            if (task.Status == TaskStatus.RanToCompletion)
+                                task.Result?.Dispose();
+                        }
                         else
                         {
                             contentStream = task.Result;
@@ -263,7 +268,7 @@ namespace OfficeSuite.Mail.Wpf.Core
 
         public void Cancel()
         {
-
+            cancellationTokenSource.Cancel();
         }
 
         public void Dispose()
