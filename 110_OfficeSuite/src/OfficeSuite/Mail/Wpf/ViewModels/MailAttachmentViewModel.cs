@@ -56,7 +56,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 				if (fileNameDecorated != value)
 				{
 					fileNameDecorated = value;
-					RaisePropertyChanged("fileNameDecorated");
+					RaisePropertyChanged("FileNameDecorated");
 				}
 			}
 		}
