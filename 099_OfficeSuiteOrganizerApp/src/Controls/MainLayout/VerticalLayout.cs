@@ -202,9 +202,9 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
             if (accountItemsLayoutPart.Width.LessThan(accountItemsLayoutPart.MinExpandedWidth))
             {
                 // A width above the compact maximum is widened to the expanded minimum when the
-                // right column stays at or above its minimum. For
-                // example, with MaxCompactWidth 60, MinExpandedWidth 200 and Width 120, the
-                // account column grows by 80 and the right column shrinks by 80.
+                // right column stays at or above its minimum. For example, with MaxCompactWidth
+                // 60, MinExpandedWidth 200 and Width 120, the account column grows by 80 and the
+                // right column shrinks by 80.
                 if (accountItemsLayoutPart.Width.GreaterThan(accountItemsLayoutPart.MaxCompactWidth)
                     && !(rightColumnWidth - (accountItemsLayoutPart.MinExpandedWidth - accountItemsLayoutPart.Width)).LessThan(rightColumnWidthMinValue))
                 {
