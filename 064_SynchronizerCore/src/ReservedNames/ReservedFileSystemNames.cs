@@ -39,7 +39,9 @@ namespace Synchronizer.Core.ReservedNames
         {
             string relativeCheckedPath = string.Empty;
             if (!string.IsNullOrWhiteSpace(rootPath) && path.StartsWith(rootPath)
-                && (path.Length == rootPath.Length || rootPath[rootPath.Length - 1] == Path.DirectorySeparatorChar || path[rootPath.Length] == Path.DirectorySeparatorChar))
+                && (path.Length == rootPath.Length
+                    || rootPath[rootPath.Length - 1] == Path.DirectorySeparatorChar
+                    || path[rootPath.Length] == Path.DirectorySeparatorChar))
             {
                 relativeCheckedPath = rootPath.GetRelativePath(path);
             }
