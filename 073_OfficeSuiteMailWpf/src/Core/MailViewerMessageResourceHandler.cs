@@ -185,7 +185,9 @@ namespace OfficeSuite.Mail.Wpf.Core
                         else if (cancellationTokenSource.IsCancellationRequested)
                         {
                             if (task.Status == TaskStatus.RanToCompletion)
+                            {
                                 task.Result?.Dispose();
+                            }
                         }
                         else
                         {
