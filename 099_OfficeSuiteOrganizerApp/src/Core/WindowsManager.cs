@@ -562,7 +562,7 @@ namespace OfficeSuite.Organizer.App.Core
             }
             catch (Exception ex)
             {
-                Task.FromException(ex).Forget(logger);
+                logger.LogError(ex);
                 if (e.Cancel)
                 {
                     Application.Current.Dispatcher.InvokeAsync(() =>
