@@ -173,9 +173,9 @@ namespace MiraLor
 
 				if (mCurrentFindOperation != null)
 				{
-					// Clears the task on the UI thread after it finishes, faults or is cancelled.
-					// FromCurrentSynchronizationContext needs a synchronization context, so set
-					// this from the UI thread.
+					// Clears the task on the UI thread after it finishes, faults or is cancelled,
+					// unless a newer task has replaced it. FromCurrentSynchronizationContext needs
+					// a synchronization context, so set this from the UI thread.
 					mCurrentFindOperation.ContinueWith(task => { if (mCurrentFindOperation == task) FindOperation = null; }, TaskScheduler.FromCurrentSynchronizationContext());
 				}
 
