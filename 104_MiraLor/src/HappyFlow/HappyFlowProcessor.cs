@@ -260,11 +260,6 @@ namespace MiraLor.HappyFlow
 
         private void ScheduleSavePrompt(System.Windows.Window ownerWindow, object documentIdentity, bool deferPresentationUntilIdle)
         {
-            if (!EmbeddedTabContent.CanShowAutomaticDialog(ownerWindow))
-            {
-                return;
-            }
-
             PendingPrompt prompt = new PendingPrompt("SaveFilesHappyFlow", ownerWindow, documentIdentity, true);
             pendingPrompt = prompt;
             AttachOwnerHandlers(ownerWindow);
