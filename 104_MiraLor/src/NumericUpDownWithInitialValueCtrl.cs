@@ -267,7 +267,6 @@ namespace MiraLor
                 ValueText = PastMinValueDisplayText;
                 Binding binding = new("ValueText")
                 {
-                    Path = new PropertyPath("ValueText"),
                     Source = this,
                     Mode = BindingMode.TwoWay,
                     Converter = ValueConverter
