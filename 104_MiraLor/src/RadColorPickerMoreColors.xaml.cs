@@ -173,8 +173,8 @@ namespace MiraLor
 
         /// <summary>
         /// Trims, inserts at the front, then trims again, so the list never exceeds the column
-        /// count. The automatic colour and
-        /// colours already present are skipped, and an existing colour is not moved to the front.
+        /// count. The automatic colour and colours already present are skipped, and an existing
+        /// colour is not moved to the front.
         /// </summary>
         private void AddToRecentColors(Color newitem)
         {
