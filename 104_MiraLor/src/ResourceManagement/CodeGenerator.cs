@@ -115,21 +115,12 @@ namespace MiraLor.ResourceManagement
 					}
 				}
 
-				var done = false;
-				// Writes the file once; any exception is passed on to the caller.
-				while (!done)
-				{
-					try
-					{
-						// \r\n is turned into \n first so that it does not become two line breaks.
-						newCommands = newCommands.Replace("\r\n", "\n");
-						newCommands = newCommands.Replace("\r", "\n");
-						newCommands = newCommands.Replace("\n", System.Environment.NewLine);
-						File.WriteAllText(filepath, newCommands.ToString());
-						done = true;
-					}
-					catch { throw; }
-				}
+				// Writes the file once; any exception is passed on to the caller. \r\n is turned
+				// into \n first so that it does not become two line breaks.
+				newCommands = newCommands.Replace("\r\n", "\n");
+				newCommands = newCommands.Replace("\r", "\n");
+				newCommands = newCommands.Replace("\n", System.Environment.NewLine);
+				File.WriteAllText(filepath, newCommands.ToString());
 			}
 		}
 
@@ -177,19 +168,10 @@ namespace MiraLor.ResourceManagement
 				}
 			}
 
-			var done = false;
-			while (!done)
-			{
-				try
-				{
-					newCommands = newCommands.Replace("\r\n", "\n");
-					newCommands = newCommands.Replace("\r", "\n");
-					newCommands = newCommands.Replace("\n", System.Environment.NewLine);
-					File.WriteAllText(filepath, newCommands.ToString());
-					done = true;
-				}
-				catch { throw; }
-			}
+			newCommands = newCommands.Replace("\r\n", "\n");
+			newCommands = newCommands.Replace("\r", "\n");
+			newCommands = newCommands.Replace("\n", System.Environment.NewLine);
+			File.WriteAllText(filepath, newCommands.ToString());
 		}
 	}
 }
