@@ -569,7 +569,8 @@ DependencyPropertyChangedEventArgs e)
         var numericUpDown = d as NumericUpDownCrtl;
         if (numericUpDown != null)
         {
-            // Setting IgnoreScroll detaches the wheel stepping handler; clearing it attaches it again.
+            // Setting IgnoreScroll detaches the wheel stepping handler; clearing it attaches it
+            // again.
             numericUpDown.TextBoxCtrl.PreviewMouseWheel -= numericUpDown.TextBoxCtrl_PreviewMouseWheel;
             if (args.NewValue is bool ignore && !ignore)
                 numericUpDown.TextBoxCtrl.PreviewMouseWheel += numericUpDown.TextBoxCtrl_PreviewMouseWheel;
