@@ -19,10 +19,6 @@ namespace GalreRex.Mail.Wpf.Controls
         {
             this.Unloaded += UserControlBase_Unloaded;
             this.Loaded += UserControlBase_Loaded;
-            if (Application.Current != null)
-            {
-                Application.Current.Dispatcher.ShutdownStarted += Dispatcher_ShutdownStarted;
-            }
         }
         
         /// <summary>
