@@ -403,17 +403,9 @@ namespace GalreRex.Organizer.App.ViewModels.AccountSetup
                 }
                 else
                 {
-                    MailHostData mailHostData = null;
                     // The typed server settings on the Advanced form, which were just tested, are
-                    // used. Matched host data is used only when no Advanced form exists.
-                    if (this.hostData != null && this.AdvancedViewModel == null)
-                    {
-                        mailHostData = this.hostData.MailHostData;
-                    }
-                    else
-                    {
-                        mailHostData = this.GetMailHostData(this.AdvancedViewModel);
-                    }
+                    // used, not the matched host data.
+                    MailHostData mailHostData = this.GetMailHostData(this.AdvancedViewModel);
 
                     if (skipDialog)
                     {
