@@ -166,7 +166,7 @@ namespace OfficeSuite.Mail.Wpf.Core
                     }, cancellationTokenSource.Token).ContinueWith(task =>
                     {
                         // A fault is logged and contentStream keeps its previous value. Continue
-                        // runs in both branches.
+                        // runs in every branch.
                         if (task.IsFaulted && task.Exception != null)
                         {
                             logger.LogException(task.Exception);
@@ -174,7 +174,9 @@ namespace OfficeSuite.Mail.Wpf.Core
                         else if (cancellationTokenSource.IsCancellationRequested)
                         {
                             if (task.Status == TaskStatus.RanToCompletion)
+                            {
                                 task.Result?.Dispose();
+                            }
                         }
                         else
                         {
