@@ -145,7 +145,9 @@ namespace OfficeSuite.Mail.Wpf.Core
                         else if (cancellationTokenSource.IsCancellationRequested)
                         {
                             if (task.Status == TaskStatus.RanToCompletion)
+                            {
                                 task.Result?.Dispose();
+                            }
                         }
                         else
                         {
