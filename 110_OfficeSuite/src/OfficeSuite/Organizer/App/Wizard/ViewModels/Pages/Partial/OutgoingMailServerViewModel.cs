@@ -14,15 +14,12 @@ namespace OfficeSuite.Organizer.App.Wizard.ViewModels.Pages.Partial
         private const int DefaultOutgoingPort = SecureSmtpPort;
 
         /// <summary>
-        /// The base constructor runs first with StartTlsWhenAvailable. The assignments below then
-        /// set the default port.
+        /// The base constructor runs first with StartTlsWhenAvailable. ResetData then sets the
+        /// default port.
         /// </summary>
         public OutgoingMailServerViewModel(ILocalizationService localizationService) : base(localizationService, DefaultOutgoingSecurityType) // Default outgoing port and security type
         {
             this.ResetData();
-            // Needed because ResetData may move the security type to the default entry, and that
-            // setter can replace the port with the one for that type.
-            this.ServerPort = DefaultOutgoingPort;
         }
 
         public override void ResetData()
