@@ -94,13 +94,15 @@ namespace QuareFen.Telemetry.SentryIO
 
 				// Two distinct events whose hashes collide count as one, so the later is dropped.
 				lock (sendEventsHash)
-				if (!sendEventsHash.Contains(hash))
 				{
-					sendEventsHash.Add(hash);
-				}
-				else
-				{
-					sentryEvent = null;
+					if (!sendEventsHash.Contains(hash))
+					{
+						sendEventsHash.Add(hash);
+					}
+					else
+					{
+						sentryEvent = null;
+					}
 				}
 			}
 
