@@ -1325,7 +1325,8 @@ namespace PDFApp
         {
             try
             {
-                // Returns null when there is no document; the getter above then starts from an empty list.
+                // Returns null when there is no document; the getter above then starts from an
+                // empty list.
                 return Document?.GetDocInfoPropertyAsList(AuthorProperty);
             }
             catch (Exception ex)
