@@ -255,7 +255,8 @@ internal class TeamsService(
     public void CreateChat(IEnumerable<string> participants, string topic)
     {
         var users = string.Join(",", participants.Select(WebUtility.UrlEncode));
-        // Each participant is URL-encoded, then they are joined with commas, for example "a%40x,b%40y".
+        // Each participant is URL-encoded, then they are joined with commas, for example
+        // "a%40x,b%40y".
         var meetingUrl = @"https://teams.microsoft.com/l/chat/0/0?users=" + users + @"&topicName=" + WebUtility.UrlEncode(topic);
 
         OpenTeamsUrl(meetingUrl);
