@@ -65,9 +65,6 @@ namespace quarefen.wordbe {
     if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
   }
 
-  private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<TwipsPoint, TwipsRect> swigOriginOwners = new System.Runtime.CompilerServices.ConditionalWeakTable<TwipsPoint, TwipsRect>();
-  private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<TwipsSize, TwipsRect> swigSizeOwners = new System.Runtime.CompilerServices.ConditionalWeakTable<TwipsSize, TwipsRect>();
-
   public TwipsPoint origin {
     set {
       WordBEDotNetPINVOKE.TwipsRect_origin_set(swigCPtr, TwipsPoint.getCPtr(value));
@@ -78,7 +75,7 @@ namespace quarefen.wordbe {
       // The point is not owned: it points into this rectangle's native memory, so it must not be
       // used after this rectangle is disposed, and disposing it frees nothing.
       TwipsPoint ret = (cPtr == IntPtr.Zero) ? null : new TwipsPoint(cPtr, false);
-      if (ret != null) swigOriginOwners.Add(ret, this);
+      if (ret != null) DocumentLibrary.CommonDotNetBE.SwigKeepOwnerAlive(ret, this);
       if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
       return ret;
     } 
@@ -93,7 +90,7 @@ namespace quarefen.wordbe {
       IntPtr cPtr = WordBEDotNetPINVOKE.TwipsRect_size_get(swigCPtr);
       // Like origin, the size is not owned and is only valid while this rectangle lives.
       TwipsSize ret = (cPtr == IntPtr.Zero) ? null : new TwipsSize(cPtr, false);
-      if (ret != null) swigSizeOwners.Add(ret, this);
+      if (ret != null) DocumentLibrary.CommonDotNetBE.SwigKeepOwnerAlive(ret, this);
       if (WordBEDotNetPINVOKE.SWIGPendingException.Pending) throw WordBEDotNetPINVOKE.SWIGPendingException.Retrieve();
       return ret;
     } 
