@@ -165,8 +165,7 @@ namespace MiraLor
             // A start below the minimum jumps straight to the minimum without adding a step.
             if (minValueToStart < MinimumInUnits)
             {
-                minValueToStart = MinimumInUnits;
-                value = (decimal)minValueToStart;
+                value = MinimumInUnits;
             }else
             if (minValueToStart != null)
             {
