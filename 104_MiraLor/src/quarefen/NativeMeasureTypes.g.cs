@@ -3,7 +3,6 @@ namespace quarefen {
 using System;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
 using System.Windows;
 
 /// <summary>
@@ -295,9 +294,6 @@ public class InchesRect : IDisposable, IEquatable<InchesRect>
         return (origin.x.Value, origin.y.Value, size.width.Value, size.height.Value).GetHashCode();
     }
 
-    private static readonly ConditionalWeakTable<InchesPoint, InchesRect> swigOriginOwners = new ConditionalWeakTable<InchesPoint, InchesRect>();
-    private static readonly ConditionalWeakTable<InchesSize, InchesRect> swigSizeOwners = new ConditionalWeakTable<InchesSize, InchesRect>();
-
     public InchesPoint origin {
         set {
             MeasureTypesPINVOKE.InchesRect_origin_set(swigCPtr, InchesPoint.getCPtr(value));
@@ -307,7 +303,7 @@ public class InchesRect : IDisposable, IEquatable<InchesRect>
             if(cPtr == IntPtr.Zero)
                 return null;
             InchesPoint ret = new InchesPoint(cPtr, false);
-            swigOriginOwners.Add(ret, this);
+            DocumentLibrary.CommonDotNetBE.SwigKeepOwnerAlive(ret, this);
             return ret;
         } 
     }
@@ -321,7 +317,7 @@ public class InchesRect : IDisposable, IEquatable<InchesRect>
             if(cPtr == IntPtr.Zero)
                 return null;
             InchesSize ret = new InchesSize(cPtr, false);
-            swigSizeOwners.Add(ret, this);
+            DocumentLibrary.CommonDotNetBE.SwigKeepOwnerAlive(ret, this);
             return ret;
         } 
     }
