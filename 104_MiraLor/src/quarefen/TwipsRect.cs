@@ -43,9 +43,6 @@ public class TwipsRect : IDisposable, IEquatable<TwipsRect> {
     }
   }
 
-  private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<TwipsPoint, TwipsRect> swigOriginOwners = new System.Runtime.CompilerServices.ConditionalWeakTable<TwipsPoint, TwipsRect>();
-  private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<TwipsSize, TwipsRect> swigSizeOwners = new System.Runtime.CompilerServices.ConditionalWeakTable<TwipsSize, TwipsRect>();
-
   public TwipsPoint origin {
     set {
       // A null origin reaches native code as a zero handle.
@@ -56,7 +53,7 @@ public class TwipsRect : IDisposable, IEquatable<TwipsRect> {
       // The returned point is built with cMemoryOwn false, so disposing it never deletes the
       // memory it refers to; a zero pointer yields null.
       TwipsPoint ret = (cPtr == IntPtr.Zero) ? null : new TwipsPoint(cPtr, false);
-      if (ret != null) swigOriginOwners.Add(ret, this);
+      if (ret != null) DocumentLibrary.CommonDotNetBE.SwigKeepOwnerAlive(ret, this);
       return ret;
     } 
   }
@@ -70,7 +67,7 @@ public class TwipsRect : IDisposable, IEquatable<TwipsRect> {
       IntPtr cPtr = MeasureTypesPINVOKE.TwipsRect_size_get(swigCPtr);
       // As with origin, the returned size owns nothing, and a zero pointer yields null.
       TwipsSize ret = (cPtr == IntPtr.Zero) ? null : new TwipsSize(cPtr, false);
-      if (ret != null) swigSizeOwners.Add(ret, this);
+      if (ret != null) DocumentLibrary.CommonDotNetBE.SwigKeepOwnerAlive(ret, this);
       return ret;
     } 
   }
