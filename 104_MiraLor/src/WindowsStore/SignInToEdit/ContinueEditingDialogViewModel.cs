@@ -29,7 +29,7 @@ public class ContinueEditingDialogViewModel : DialogAware
         this.IsSignInMessageVisible = viewModeConfigProvider?.GetViewModeConfig()?.SignInToEdit ?? false;
 
         // Both sign-in events lead to the same handler. They stay subscribed until one of them
-        // fires or the dialog is dismissed.
+        // fires or the dialog closes.
         brivoViaService.SignedIn += this.BrivoViaService_SignedIn;
         brivoViaService.SingleSignedIn += this.BrivoViaService_SignedIn;
     }
@@ -41,6 +41,12 @@ public class ContinueEditingDialogViewModel : DialogAware
     public ICommand FreeTrialCommand { get; }
 
     public bool IsSignInMessageVisible { get; }
+
+    public override void OnDialogClosed()
+    {
+        this.brivoViaService.SignedIn -= this.BrivoViaService_SignedIn;
+        this.brivoViaService.SingleSignedIn -= this.BrivoViaService_SignedIn;
+    }
 
     private void BrivoViaService_SignedIn(object? sender, UserInfoArgs e)
     {
@@ -62,22 +68,16 @@ public class ContinueEditingDialogViewModel : DialogAware
     /// </summary>
     private void Close()
     {
-        this.brivoViaService.SignedIn -= this.BrivoViaService_SignedIn;
-        this.brivoViaService.SingleSignedIn -= this.BrivoViaService_SignedIn;
         this.RaiseRequestClose(null!);
     }
 
     private void SignIn()
     {
-        this.brivoViaService.SignedIn -= this.BrivoViaService_SignedIn;
-        this.brivoViaService.SingleSignedIn -= this.BrivoViaService_SignedIn;
         this.RaiseRequestClose(new ContinueEditingDialogResult(true, false));
     }
 
     private void StartFreeTrial()
     {
-        this.brivoViaService.SignedIn -= this.BrivoViaService_SignedIn;
-        this.brivoViaService.SingleSignedIn -= this.BrivoViaService_SignedIn;
         this.RaiseRequestClose(new ContinueEditingDialogResult(false, true));
     }
 }
