@@ -57,10 +57,14 @@ namespace MiraLor.WindowsStore.SignInToEdit
 
         public ICommand SignInCommand { get; }
 
-        private void Close()
+        public override void OnDialogClosed()
         {
             brivoViaService.SignedIn -= BrivoViaService_SignedIn;
             brivoViaService.SingleSignedIn -= BrivoViaService_SignedIn;
+        }
+
+        private void Close()
+        {
             RaiseRequestClose(null);
         }
 
@@ -70,8 +74,6 @@ namespace MiraLor.WindowsStore.SignInToEdit
         /// </summary>
         private void SignIn()
         {
-            brivoViaService.SignedIn -= BrivoViaService_SignedIn;
-            brivoViaService.SingleSignedIn -= BrivoViaService_SignedIn;
             SignInToEditDialogResult res = new SignInToEditDialogResult(true);
             RaiseRequestClose(res);
         }
