@@ -45,19 +45,6 @@ namespace QuareFen.PackageUpdater.Service
         /// <summary>
         /// Check this before the other members when the process may run unpackaged.
         /// </summary>
-        public bool HasPackage
-        {
-            get
-            {
-                try
-                {
-                    return Package.Current != null;
-                }
-                catch (System.InvalidOperationException)
-                {
-                    return false;
-                }
-            }
-        }
+        public bool HasPackage => MSPackage.TryGetCurrent(out _);
     }
 }
