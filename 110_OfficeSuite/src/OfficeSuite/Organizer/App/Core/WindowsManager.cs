@@ -453,7 +453,7 @@ namespace OfficeSuite.Organizer.App.Core
 			}
 			catch (Exception ex)
 			{
-				Task.FromException(ex).Forget(logger);
+				logger.LogException(ex);
 				if (e.Cancel)
 				{
 					System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
