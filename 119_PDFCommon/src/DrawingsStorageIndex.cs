@@ -38,33 +38,19 @@ namespace PDFCommon
 
         protected override void DoAddDrawing(string id)
         {
-            try
-            {
-                Paths.Add(id);
-                // Save errors reach the caller; the id stays in memory even if it was not written.
-                Save();
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            Paths.Add(id);
+            // Save errors reach the caller; the id stays in memory even if it was not written.
+            Save();
         }
 
         protected override void DoRemoveDrawing(string id)
         {
-            try
-            {
-                // The index is saved before the file is deleted, so a failed delete leaves a file
-                // the index no longer names.
-                Paths.Remove(id);
-                Save();
+            // The index is saved before the file is deleted, so a failed delete leaves a file
+            // the index no longer names.
+            Paths.Remove(id);
+            Save();
 
-                File.Delete(Path.Combine(DrawingsStoragePaths.Location.FullName, id));
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            File.Delete(Path.Combine(DrawingsStoragePaths.Location.FullName, id));
         }
     }
 }
