@@ -40,32 +40,18 @@ namespace PDFApp
         protected override void DoAddDrawing(string id)
         {
             // The id is added in memory even if saving then fails.
-            try
-            {
-                Paths.Add(id);
-                Save();
-            }
-            catch (System.Exception )
-            {
-                throw;
-            }
+            Paths.Add(id);
+            Save();
         }
 
         protected override void DoRemoveDrawing(string id)
         {
-            try
-            {
-                Paths.Remove(id);
-                Save();
+            Paths.Remove(id);
+            Save();
 
-                // The file is deleted only after the index has been saved; if saving throws, the
-                // file stays on disk.
-                File.Delete(Path.Combine(DrawingsStoragePaths.Location.FullName, id));
-            }
-            catch (System.Exception )
-            {
-                throw;
-            }
+            // The file is deleted only after the index has been saved; if saving throws, the
+            // file stays on disk.
+            File.Delete(Path.Combine(DrawingsStoragePaths.Location.FullName, id));
         }
     }
 }
