@@ -88,22 +88,13 @@ namespace PDFApp.Stamps
         public async static Task<List<Blob>> LoadSignaturesFromCloudAsync(List<string> keysToLoad)
         {
             var cloudItems = new List<Blob>();
-            try
+            // Skips the request when there is nothing to fetch; any failure in the fetch reaches
+            // the caller, so an error is not mistaken for no signatures.
+            if (keysToLoad.Count > 0)
             {
-
-                // Skips the request when there is nothing to fetch.
-                if (keysToLoad.Count > 0)
-                {
-                    List<Blob> loadedCloudItems = await BrivoVia.Instance.StorageBinGetKeys(keysToLoad, CancellationToken.None);
-                    cloudItems.AddRange(loadedCloudItems);
-                }
+                List<Blob> loadedCloudItems = await BrivoVia.Instance.StorageBinGetKeys(keysToLoad, CancellationToken.None);
+                cloudItems.AddRange(loadedCloudItems);
             }
-            catch (Exception)
-            {
-                throw;
-            }
-            // Any failure in the fetch reaches the caller, so an error is not mistaken for
-            // no signatures.
             return cloudItems;
         }
 
