@@ -408,7 +408,7 @@ namespace PDFApp.Stamps
                     drawingPath.Points.AddRange(figurePoints);
                     if (p.IsClosed)
                     {
-                        drawingPath.Points.AddRange(GetPathPointsFromSegment(new LineSegment(p.StartPoint, true), transform));
+                        drawingPath.Points.AddRange(startPoints);
                     }
 
                     contentObject.DrawingPaths.Add(drawingPath);
