@@ -6,13 +6,11 @@ namespace MiraLor.Controls.Dialogs.PersonalPromo
     {
         #region Private fields
         private readonly IPersonalPromoConfigProvider personalPromoConfigProvider;
-        private PersonalPromoConfiguration personalPromoConfiguration;
         #endregion
 
         public PersonalPromoAdmission(IPersonalPromoConfigProvider personalPromoConfigProvider)
         {
             this.personalPromoConfigProvider = personalPromoConfigProvider;
-            personalPromoConfiguration = personalPromoConfigProvider.GetPersonalPromoConfig();
         }
 
         /// <summary>
@@ -22,7 +20,7 @@ namespace MiraLor.Controls.Dialogs.PersonalPromo
 
         public bool ShouldDisplay()
         {
-            personalPromoConfiguration = personalPromoConfigProvider.GetPersonalPromoConfig();
+            var personalPromoConfiguration = personalPromoConfigProvider.GetPersonalPromoConfig();
 
             // All three conditions must hold. A discount code of only whitespace counts as unset.
             if (personalPromoConfiguration.IsEnabled &&
