@@ -148,17 +148,9 @@ namespace OfficeSuite.Mail.Core.Imap
         /// </summary>
         private void CancelIdle()
         {
-            try
+            lock (syncRoot)
             {
-                lock (syncRoot)
-                {
-                    idleCancellationTokenSource?.Cancel();
-                }
-            }
-            catch (ObjectDisposedException)
-            {
-                // This exception can occur if deactivation ends for some reason and must be ignored
-                // because thread can by wake up from idle when it is not
+                idleCancellationTokenSource?.Cancel();
             }
         }
 
