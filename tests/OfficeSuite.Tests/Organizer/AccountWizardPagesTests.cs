@@ -178,19 +178,7 @@ namespace OfficeSuite.Tests.Organizer
         /// </summary>
         private AccountWizardMainViewModel SetUpManually(OfficeSuite.DependencyInjection.IServiceProvider provider, DovecotServer mail)
         {
-            var wizard = Wizard(provider);
-            Next(wizard, page =>
-            {
-                ((WelcomePage)page).EmailAddress = "ann@example.org";
-                ((WelcomePage)page).ManualSetup = true;
-            }, AccountWizardPage.ChooseKnownServer);
-            mainThread.Factory.StartNew(() => ((ChooseKnownServerPage)wizard.CurrentWizardPage).ProviderSelectedCommand.Execute(ServerProviderType.Other)).Wait();
-            WaitFor(() => wizard.CurrentWizardPageType == AccountWizardPage.AutomaticSetup, "the password page");
-            Next(wizard, page =>
-            {
-                ((AutomaticSetupPage)page).DisplayName = "Ann";
-                ((AutomaticSetupPage)page).Password = "secret";
-            }, AccountWizardPage.ManualSetup);
+            var wizard = AtManualSetup(provider);
             Next(wizard, page =>
             {
                 var manual = (ManualSetupPage)page;
@@ -205,9 +193,9 @@ namespace OfficeSuite.Tests.Organizer
         }
 
         /// <summary>
-        /// The manual setup page, reached as in <see cref="SetUpManually"/>.
+        /// The wizard on the manual setup page: Welcome (set up manually), Other server, the name and password.
         /// </summary>
-        private ManualSetupPage ManualSetup(OfficeSuite.DependencyInjection.IServiceProvider provider)
+        private AccountWizardMainViewModel AtManualSetup(OfficeSuite.DependencyInjection.IServiceProvider provider)
         {
             var wizard = Wizard(provider);
             Next(wizard, page =>
@@ -222,7 +210,7 @@ namespace OfficeSuite.Tests.Organizer
                 ((AutomaticSetupPage)page).DisplayName = "Ann";
                 ((AutomaticSetupPage)page).Password = "secret";
             }, AccountWizardPage.ManualSetup);
-            return (ManualSetupPage)wizard.CurrentWizardPage;
+            return wizard;
         }
 
         /// <summary>
@@ -233,7 +221,7 @@ namespace OfficeSuite.Tests.Organizer
         {
             var (provider, container) = Started();
             using var _ = container;
-            var manual = ManualSetup(provider);
+            var manual = (ManualSetupPage)AtManualSetup(provider).CurrentWizardPage;
 
             mainThread.Factory.StartNew(() => manual.OutgoingServer.SecurityType = manual.OutgoingServer.SecurityTypes.First(type => type.EnumValue == MailSecureSocketOptions.SslTlsOnConnect)).Wait();
 
@@ -248,7 +236,7 @@ namespace OfficeSuite.Tests.Organizer
         {
             var (provider, container) = Started();
             using var _ = container;
-            var manual = ManualSetup(provider);
+            var manual = (ManualSetupPage)AtManualSetup(provider).CurrentWizardPage;
 
             mainThread.Factory.StartNew(() => manual.IncomingServer.SecurityType = manual.IncomingServer.SecurityTypes.First(type => type.EnumValue == MailSecureSocketOptions.StartTls)).Wait();
 
