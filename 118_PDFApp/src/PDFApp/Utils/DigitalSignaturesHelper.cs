@@ -108,7 +108,12 @@ namespace PDFApp.Utils
                 // Saves only the signed byte range, then opens that file on the UI thread.
                 mainWindow.SetRunningTask(mainWindow.Model.SaveRevision(
                     signature.Field.Signature.SignedContentSize, path).ContinueWith(
-                    t => InstanceRunner.Runner.OpenDocumentRevision(path),
+                    t =>
+                    {
+                        // Rethrows a save failure so the revision file is not opened.
+                        t.GetAwaiter().GetResult();
+                        InstanceRunner.Runner.OpenDocumentRevision(path);
+                    },
                     TaskScheduler.FromCurrentSynchronizationContext()));
             }
         }
@@ -173,7 +178,13 @@ namespace PDFApp.Utils
                 CancellationTokenSource = null;
                 // Blocks until the cancelled task ends; called on the UI thread, the continuation
                 // that clears ValidationTask runs only afterwards.
-                ValidationTask.Wait();
+                try
+                {
+                    ValidationTask.Wait();
+                }
+                catch (AggregateException e) when (e.InnerExceptions.All(x => x is OperationCanceledException))
+                {
+                }
             }
         }
     }
