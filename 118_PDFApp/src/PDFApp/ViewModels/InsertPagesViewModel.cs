@@ -219,8 +219,8 @@ namespace PDFApp.ViewModels
 
         /// <summary>
         /// An empty document is always valid. With logical pages, the label is valid when
-        /// GetPageNumber does not throw. Otherwise the text must parse as an integer no greater
-        /// than the page count.
+        /// GetPageNumber does not throw. Otherwise the text must parse as an integer from 1 to
+        /// the page count.
         /// </summary>
         private bool ValidatePage()
         {
@@ -239,7 +239,7 @@ namespace PDFApp.ViewModels
                 else
                 {
                     int page;
-                    if (!int.TryParse(RelatedPage, out page) || _model.Document.Pages.Count < page)
+                    if (!int.TryParse(RelatedPage, out page) || page < 1 || _model.Document.Pages.Count < page)
                     {
                         isValid = false;
                     }
