@@ -140,13 +140,13 @@ namespace PDFApp.ViewModels
                     foreach (var parsedRange in parsedRanges)
                     {
                         // Custom input is one-based and may be reversed: "7-3" becomes indices
-                        // 2..6.
+                        // 2..6. An end past the document is cut to the last page.
                         int startPageIndex = Math.Min(parsedRange.PageFrom, parsedRange.PageTo) - 1;
-                        int endPageIndex = Math.Max(parsedRange.PageFrom, parsedRange.PageTo) - 1;
+                        int endPageIndex = Math.Min(Math.Max(parsedRange.PageFrom, parsedRange.PageTo), this._model.Document.Pages.Count) - 1;
 
-                        // A range that covers the page count or more replaces all earlier ranges
+                        // A range that covers every page replaces all earlier ranges
                         // with the whole document, and any later ranges are ignored.
-                        if ((endPageIndex - startPageIndex + 1) >= this._model.Document.Pages.Count)
+                        if (startPageIndex <= 0 && endPageIndex >= this._model.Document.Pages.Count - 1)
                         {
                             ranges.Clear();
                             ranges.Add(new PageRange(0, this._model.Document.Pages.Count - 1));
