@@ -266,7 +266,7 @@ namespace PDFCommon.ViewModels
 							// After a sync, reload only when the active index's order of paths
 							// differs from the ids shown, so the menu doesn't flicker needlessly.
 							var idx = await Stamps.DrawingsStorageIndexFactory.LoadActiveIndexAsync();
-							if (!Enumerable.SequenceEqual(idx.Paths, this.signaturesList.Select(i => i.Id)))
+							if (this.signaturesList == null || !Enumerable.SequenceEqual(idx.Paths, this.signaturesList.Select(i => i.Id)))
 							{
 								this.signaturesList = await DrawingsStorage.LoadDrawingsAsync();
 								this.Notify();
