@@ -74,13 +74,14 @@ namespace PDFApp.Views
 		/// </summary>
 		private void OnFlipHorizontally(object sender, ExecutedRoutedEventArgs e)
 		{
-			// Any exception from the flip is swallowed and the command is still marked handled.
+			// Any exception from the flip is reported and the command is still marked handled.
 			try
 			{
 				ViewModel?.Editor?.FlipHorizontally();
 			}
-			catch (Exception)
+			catch (Exception exc)
 			{
+				App.HandleError(exc);
 			}
 			finally
 			{
@@ -97,8 +98,9 @@ namespace PDFApp.Views
 			{
 				ViewModel?.Editor?.FlipVertically();
 			}
-			catch (Exception)
+			catch (Exception exc)
 			{
+				App.HandleError(exc);
 			}
 			finally
 			{
@@ -136,8 +138,9 @@ namespace PDFApp.Views
 			{
 				ViewModel?.Editor?.Rotate(-90);
 			}
-			catch (Exception)
+			catch (Exception exc)
 			{
+				App.HandleError(exc);
 			}
 			finally
 			{
@@ -154,8 +157,9 @@ namespace PDFApp.Views
 			{
 				ViewModel?.Editor?.Rotate(90);
 			}
-			catch (Exception)
+			catch (Exception exc)
 			{
+				App.HandleError(exc);
 			}
 			finally
 			{
