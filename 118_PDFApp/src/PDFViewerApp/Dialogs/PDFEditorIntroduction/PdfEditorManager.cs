@@ -133,7 +133,7 @@ namespace PDFViewerApp.Dialogs.PDFEditorIntroduction
 
                 string parameters = ArgumentsBuilder.FormatArguments(parameterSign, parameterKey, path);
 
-                System.Diagnostics.Process.Start("PDFExtra.exe", parameters);
+                System.Diagnostics.Process.Start("PDFExtra.exe", parameters)?.Dispose();
             }
             catch (Exception e)
             {
