@@ -68,9 +68,8 @@ namespace PDFViewerApp.Views
         ExecuteBookmarkActions(originalItem);
       }
 
-      // This overwrites the Handled set for Enter, so Enter ends up unhandled; only arrow keys are
-      // marked handled here.
-      e.Handled = e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down;
+      // Keeps the Handled set for Enter; arrow keys are also marked handled here.
+      e.Handled = e.Handled || e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down;
     }
 
     private void ExecuteBookmarkActions(TreeViewItem clickedItem)
