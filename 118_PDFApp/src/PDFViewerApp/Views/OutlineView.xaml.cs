@@ -62,7 +62,7 @@ namespace PDFViewerApp.Views
             }
             // Arrow keys are marked handled here so they stop at this item instead of bubbling on
             // to enclosing items.
-            e.Handled = e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down;
+            e.Handled |= e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down;
         }
 
         private void ExecuteBookmarkActions(TreeViewItem clickedItem)
