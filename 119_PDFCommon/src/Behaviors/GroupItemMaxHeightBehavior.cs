@@ -34,7 +34,7 @@ namespace PDFCommon.Behaviors
             // Unsubscribes first, so the cap is computed only once per attach.
             this.groupItem.Initialized -= MenuGroupItem_Initialized;
 
-            double itemHeight = (double)(this.groupItem.ItemContainerStyle.Setters
+            double itemHeight = (double)(this.groupItem.ItemContainerStyle?.Setters
                 .Where(s => s is Setter)
                 .Select(s => s as Setter)
                 .FirstOrDefault(setr => setr.Property.Name.StartsWith("Height"))?.Value ?? DefaultItemHeight);
