@@ -169,6 +169,7 @@ namespace PDFCommon.Controls
                 return false;
 
             StartPoint = pt;
+            CurrentPoint = pt;
             Dragging = true;
 
             tooltipBorder.Visibility = Visibility.Hidden;
@@ -176,6 +177,8 @@ namespace PDFCommon.Controls
             rect.Visibility = Visibility.Visible;
             Canvas.SetLeft(rect, pt.X);
             Canvas.SetTop(rect, pt.Y);
+            rect.Width = 0;
+            rect.Height = 0;
 
             return true;
         }
