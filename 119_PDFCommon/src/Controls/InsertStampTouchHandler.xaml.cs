@@ -52,9 +52,11 @@ namespace PDFCommon.Controls
             if (DocumentView.InputHitTest(mousePosition) is DependencyObject)
             {
                 Preview.Visibility = Visibility.Visible;
-                // The new size is not laid out yet, so centring waits for the next size change;
-                // the handler removes itself after one use.
-                SizeChanged += InsertStampTouchHandler_SizeChanged;
+                // The new size is not laid out yet, so centring waits for the preview's next size
+                // change; the handler removes itself after one use.
+                UpdatePreviewPosition(Mouse.GetPosition(this));
+                Preview.SizeChanged -= InsertStampTouchHandler_SizeChanged;
+                Preview.SizeChanged += InsertStampTouchHandler_SizeChanged;
             }
         }
 
@@ -138,7 +140,7 @@ namespace PDFCommon.Controls
 
         private void InsertStampTouchHandler_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            SizeChanged -= InsertStampTouchHandler_SizeChanged;
+            Preview.SizeChanged -= InsertStampTouchHandler_SizeChanged;
             UpdatePreviewPosition(Mouse.GetPosition(this));
         }
     }
