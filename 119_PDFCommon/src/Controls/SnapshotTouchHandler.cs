@@ -216,10 +216,11 @@ namespace PDFCommon.Controls
                 BeginTime = TimeSpan.FromSeconds(0.5),
                 FillBehavior = FillBehavior.Stop
             };
+            var textAnim = anim.Clone();
             anim.Completed += AnimationPlate_Completed;
 
             PlateBrush.BeginAnimation(Brush.OpacityProperty, anim);
-            PlateTextBrush.BeginAnimation(Brush.OpacityProperty, anim);
+            PlateTextBrush.BeginAnimation(Brush.OpacityProperty, textAnim);
         }
 
         protected override void OnRender(DrawingContext drawingContext)
