@@ -34,6 +34,11 @@ namespace PDFCommon.Converters
                 return FontWeights.Normal;
             }
 
+            if (selectedIndex < 0 || selectedIndex >= values1.Count)
+            {
+                return FontWeights.Normal;
+            }
+
             // Drops the last three characters, so "300dpi" becomes "300" and is compared with the
             // selected DPI as text.
             var thumbnailDpi = currentTextBlockValue.Remove(currentTextBlockValue.Length - 3);
