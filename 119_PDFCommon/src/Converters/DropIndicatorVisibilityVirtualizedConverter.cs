@@ -17,7 +17,8 @@ namespace PDFCommon.Converters
         public override object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             if (values[0] != DependencyProperty.UnsetValue
-                && values[1] != DependencyProperty.UnsetValue)
+                && values[1] != DependencyProperty.UnsetValue
+                && values[2] != DependencyProperty.UnsetValue)
             {
                 var item = values[0] as CombineFilesPageRange;
                 var listOfRanges = values[1] as ReadOnlyObservableCollection<CombineFilesPageRange>;
