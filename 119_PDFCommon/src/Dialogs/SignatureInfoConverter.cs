@@ -22,12 +22,12 @@ namespace PDFCommon.Dialogs
             Signature signature = (Signature)value;
 
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine(string.Format(LocalizersRegistry.Localize("DigitalSignature_Signed_By"), DigitalSignaturesHelper.GetSignerInfo(signature)));
+            sb.Append(string.Format(LocalizersRegistry.Localize("DigitalSignature_Signed_By"), DigitalSignaturesHelper.GetSignerInfo(signature)));
 
             if (signature.SigningTime != null)
             {
-                // No line break comes before the time, so it runs straight on after the signer
-                // line's own break.
+                // A line break comes before the time, as for every other optional part.
+                sb.AppendLine();
                 sb.AppendFormat(LocalizersRegistry.Localize("DigitalSignature_Signing_Time"), signature.SigningTime);
             }
 
