@@ -214,6 +214,8 @@ namespace PDFCommon
 				NotifyPropertyChanged(nameof(IsCoverPageEnabled));
 
 				NotifyPropertyChanged(nameof(HasPages));
+				attachmentsSideBarViewModel?.Dispose();
+				attachmentsSideBarViewModel = null;
 				// Raising AttachmentsSideBarVM makes its getter run again, which builds or
 				// disposes the side-bar model for the new document.
 				NotifyPropertyChanged(nameof(AttachmentsSideBarVM));
@@ -950,6 +952,7 @@ namespace PDFCommon
 					{
 						// Dismissing the prompt throws OperationCanceledException, so callers
 						// treat the open as cancelled rather than failed.
+						await document.Document.CloseAsync();
 						var cancelTokenSource = new CancellationTokenSource();
 						cancelTokenSource.Cancel();
 						cancelTokenSource.Token.ThrowIfCancellationRequested();
@@ -1758,6 +1761,7 @@ namespace PDFCommon
 			var supportedFormats = new [] { "image/jpg", "image/jpeg", "image/png", "image/bmp" };
 			const bool selectMultipleSupported = true;
 			// The result list is kept in a field, but only the first selection is returned.
+			images?.Dispose();
 			images = OnlineGallery.ShowGallery(
 				supportedFormats, ServiceLocator.Current.GetInstance<MiraLor.FileSystemIO.IFileSystem>(), !selectMultipleSupported, null);	
 			return images.FirstOrDefault();
