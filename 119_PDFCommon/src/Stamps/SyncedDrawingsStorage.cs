@@ -331,7 +331,7 @@ namespace PDFCommon.Stamps
                     var deleteResult = await CloudStorageComm.UpdateSignature(id, null, timestamp);
                     var syncedIndex = await DrawingsStorageIndexFactory.LoadActiveIndexAsync() as ISyncedDrawingsStorageIndex;
 
-                    if (syncedIndex != null)
+                    if (syncedIndex != null && deleteResult.ResultCode == ResultCode.Success)
                         await syncedIndex.FinalizeDeletionAsync(id, deleteResult.Timestamp);
                 }
                 catch (Exception)
