@@ -73,10 +73,15 @@ namespace PDFCommon.Stamps
             if (!mutex.WaitOne(-1))
                 throw new Exception("Could not acquire mutex for drawing storage write operation.");
 
-            if (method != null)
-                method();
-
-            mutex.ReleaseMutex();
+            try
+            {
+                if (method != null)
+                    method();
+            }
+            finally
+            {
+                mutex.ReleaseMutex();
+            }
         }
 
         private static T ExecuteLocked<T>(Func<T> method)
@@ -88,30 +93,29 @@ namespace PDFCommon.Stamps
                 return default(T);
             }
 
-            var result = method();
-            mutex.ReleaseMutex();
-            return result;
+            try
+            {
+                return method();
+            }
+            finally
+            {
+                mutex.ReleaseMutex();
+            }
         }
         #endregion
 
         protected override void DoAddDrawing(string id)
         {
-            try
+            // A new drawing starts pending upload with timestamp 0.
+            ExecuteLocked(() =>
             {
-                // A new drawing starts pending upload with timestamp 0.
-                ExecuteLocked(() =>
-                {
-                    Entries.Add(new SyncedIndexEntry(id, 0));
-                    this.Save();
-                    // Not awaited; the upload runs on its own task and takes the mutex again when
-                    // it finalizes.
-                    SyncedDrawingsStorage.Instance.UploadDrawingAsync(id);
-                });
-            }
-            catch (Exception)
-            {
-
-            }
+                LoadMostRecentIndexContents();
+                Entries.Add(new SyncedIndexEntry(id, 0));
+                this.Save();
+                // Not awaited; the upload runs on its own task and takes the mutex again when
+                // it finalizes.
+                SyncedDrawingsStorage.Instance.UploadDrawingAsync(id);
+            });
         }
 
         private void LoadMostRecentIndexContents()
