@@ -90,6 +90,10 @@ namespace PDFCommon.Utils
                 {
                     return signature;
                 }
+                if (signature.Field == null)
+                {
+                    continue;
+                }
                 foreach (var widgetId in signature.Field?.WidgetIds)
                 {
                     if (widgetId == widget.AnnotationId)
@@ -158,6 +162,7 @@ namespace PDFCommon.Utils
                 ContinueWith(
                         (t) =>
                         {
+                            t.GetAwaiter().GetResult();
                             MiraLor.InstanceRunner.Runner.OpenDocumentRevision(filename);
                         }, TaskScheduler.FromCurrentSynchronizationContext()), "PDF.OpenDocumentRevision");
         }
