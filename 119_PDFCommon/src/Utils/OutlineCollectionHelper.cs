@@ -76,6 +76,10 @@ namespace PDFCommon.Utils
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
+                    foreach (OutlineItemViewModel oldModel in children.ToList())
+                    {
+                        oldModel.UnSubscribe();
+                    }
                     children.Clear();
                     break;
             }
