@@ -75,7 +75,7 @@ namespace PDFCommon.Utils
                 Directory.CreateDirectory(ocrDir);
             }
 
-            HttpClient _httpClient = new HttpClient();
+            using HttpClient _httpClient = new HttpClient();
             _httpClient.Timeout = TimeSpan.FromSeconds(30);
 
             // The count splits the 0–1 progress range evenly across files. With no codes, nothing
@@ -90,7 +90,7 @@ namespace PDFCommon.Utils
                 var path = GetPath(languageCode);
                 // Writes straight to the final path. A download that fails partway leaves a short
                 // file, which a later HasLanguage call deletes by size.
-                using (var fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write))
+                using (var fileStream = new FileStream(path, FileMode.Create, FileAccess.Write))
                 {
                     await DownloadAsync(_httpClient, dataLanguageUrl, fileStream, progress, filesDone, filesCount, ct);
                 }
@@ -102,13 +102,13 @@ namespace PDFCommon.Utils
         {
             // Blocks until the headers arrive. Network failures surface as exceptions, and it
             // returns null when the server sends no length.
-            HttpClient _httpClient = new HttpClient();
+            using HttpClient _httpClient = new HttpClient();
 
             var dataLanguageUrl = downloadUri + languageCode + tesseractExt;
 
-            using (var response = _httpClient.GetAsync(dataLanguageUrl, HttpCompletionOption.ResponseHeadersRead))
+            using (var response = _httpClient.GetAsync(dataLanguageUrl, HttpCompletionOption.ResponseHeadersRead).Result)
             {
-                var length = response.Result.Content.Headers.ContentLength;
+                var length = response.Content.Headers.ContentLength;
                 return length;
             }
         }
@@ -119,6 +119,7 @@ namespace PDFCommon.Utils
             // being copied.
             using (var response = await client.GetAsync(requestUri, HttpCompletionOption.ResponseHeadersRead))
             {
+                response.EnsureSuccessStatusCode();
                 var contentLength = response.Content.Headers.ContentLength;
 
                 using (var download = await response.Content.ReadAsStreamAsync())
