@@ -65,11 +65,9 @@ namespace PDFCommon.ViewModels
         public AnnotationLineStylesViewModel(AnnotationView view)
         {
             this.view = view;
-            // Matching compares values as sets, so order and repeats are ignored. {1, 3, 5, 3} and
-            // {5, 3, 1, 3, 1, 3} are both the set {1, 3, 5}, so the earlier entry,
-            // LD_SYS_DASH_DOT, wins. A pattern with no match yields default(LineDashType).
-            CurrentLineStyle = stylesMapping.FirstOrDefault(sm => !sm.Value.Except(view.BorderDashPattern).Any()
-                                                                  && !view.BorderDashPattern.Except(sm.Value).Any()).Key;
+            // Matching compares values in order, including repeats, so a pattern must equal an
+            // entry exactly. A pattern with no match yields default(LineDashType).
+            CurrentLineStyle = stylesMapping.FirstOrDefault(sm => sm.Value.SequenceEqual(view.BorderDashPattern)).Key;
             this.setLineStyleCommand = new DelegateCommand<object>(this.SetLineStyle);
         }
 
