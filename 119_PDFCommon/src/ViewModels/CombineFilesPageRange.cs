@@ -38,6 +38,8 @@ namespace PDFCommon.ViewModels
             set
             {
                 SetProperty(ref this.firstPage, value);
+
+                this.RaisePropertyChanged(nameof(this.CanCollapse));
             }
         }
         public int ExpandablePagesCount
