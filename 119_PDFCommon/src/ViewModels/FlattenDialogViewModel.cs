@@ -68,8 +68,18 @@ namespace PDFCommon.ViewModels
 #pragma warning disable VSTHRD003 // Avoid awaiting foreign Tasks. Warning added because this.FileSize is updated on a different thread.
 					// FileSize is assigned off the UI thread and relies on the change notification
 					// being marshalled by bindings.
-					_ = Task.Run(async () => this.FileSize = await this.pdfDocumentViewModel.Document.CalcSizeAsync(
-						this.pdfDocumentViewModel.TempDir, CancellationToken.None));
+					_ = Task.Run(async () =>
+					{
+						try
+						{
+							this.FileSize = await this.pdfDocumentViewModel.Document.CalcSizeAsync(
+								this.pdfDocumentViewModel.TempDir, CancellationToken.None);
+						}
+						catch (Exception ex)
+						{
+							this.logger.LogError("Error calculating FileSize", ex);
+						}
+					});
 #pragma warning restore VSTHRD003
 				}
 
