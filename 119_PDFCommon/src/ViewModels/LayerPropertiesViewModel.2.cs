@@ -125,9 +125,8 @@ namespace PDFCommon.ViewModels
 
             try
             {
-                // Throws a NullReferenceException when the item has no name; that exception is
-                // caught below.
-                if (!item.Name.Equals(Name))
+                // An item with no name compares as different from any non-null Name.
+                if (!string.Equals(item.Name, Name))
                 {
                     item.Name = Name;
                     isChanged = true;
