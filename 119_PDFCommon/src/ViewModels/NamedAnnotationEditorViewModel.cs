@@ -89,6 +89,7 @@ namespace PDFCommon.ViewModels
             if (name.Equals(nameof(Color)))
             {
                 Icons.Clear();
+                selectedIcon = null;
                 InitIcons();
             }
         }
