@@ -65,12 +65,12 @@ namespace PDFCommon.ViewModels
             get => isParentTurnedOn;
             set
             {
-                // Cascades to the whole subtree and overwrites each descendant's value, whatever
-                // that descendant's own IsTurnedOn is.
+                // Cascades to the whole subtree; each child receives true when this item is on or
+                // disabled, as at construction.
                 isParentTurnedOn = value;
                 foreach (var child in children)
                 {
-                    child.IsParentTurnedOn = isParentTurnedOn;
+                    child.IsParentTurnedOn = Item.IsTurnedOn || !Item.IsEnabled;
                 }
 
                 RaisePropertyChanged("IsParentTurnedOn");
