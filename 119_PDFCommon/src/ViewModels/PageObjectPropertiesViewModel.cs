@@ -438,7 +438,7 @@ namespace PDFCommon.ViewModels
 
             // Compare against the same display form that FontFamily shows, so choosing the name
             // already shown does nothing.
-            string oldName = GetModifiedFontFamilyName(editor.Typeface);
+            string oldName = editor.Typeface != null ? GetModifiedFontFamilyName(editor.Typeface) : null;
             if (familyName != oldName)
             {
                 var typeface = new Typeface(familyName);
@@ -451,14 +451,14 @@ namespace PDFCommon.ViewModels
                     // Take the weight from the new font when it has a non-normal weight, or when
                     // the current weight is neither Normal nor Bold, such as Light. A Light weight
                     // tied to the old family should not carry over.
-                    if (glyphTypeface.Weight != FontWeights.Normal || (editor.Typeface.Weight != FontWeights.Normal && editor.Typeface.Weight != FontWeights.Bold) )
+                    if (glyphTypeface.Weight != FontWeights.Normal || (editor.Typeface != null && editor.Typeface.Weight != FontWeights.Normal && editor.Typeface.Weight != FontWeights.Bold) )
                     {
                         fontWeight = glyphTypeface.Weight;
                     }
 
                     // Same rule for stretch: take it from the new font when either the new font or
                     // the current text is not Normal stretch.
-                    if (glyphTypeface.Stretch != FontStretches.Normal || editor.Typeface.Stretch != FontStretches.Normal)
+                    if (glyphTypeface.Stretch != FontStretches.Normal || (editor.Typeface != null && editor.Typeface.Stretch != FontStretches.Normal))
                     {
                         fontStretch = glyphTypeface.Stretch;
                     }
