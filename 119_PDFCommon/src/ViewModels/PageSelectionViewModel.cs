@@ -127,11 +127,11 @@ namespace PDFCommon.ViewModels
         /// </summary>
         protected bool PageRangeCoversAllPages(IEnumerable<PageRange> ranges)
         {
-            // Only the number of distinct pages is compared with the page count, not which pages
-            // they are. For example, in a 5-page document, 1-3 and 2-5 give 5 distinct pages, so
+            // Only distinct pages that lie within the document are counted and compared with the
+            // page count. For example, in a 5-page document, 1-3 and 2-5 give 5 distinct pages, so
             // the result is true.
             var distinctPages = GetDistinctPageNumbers(ranges).ToList();
-            int rangesDocPagesCount = distinctPages.Count;
+            int rangesDocPagesCount = distinctPages.Count(p => p >= 1 && p <= _document.Pages.Count);
             distinctPages.Clear();
 
             return rangesDocPagesCount >= _document.Pages.Count;
