@@ -197,7 +197,9 @@ namespace PDFCommon.ViewModels
                         int pageFrom = Math.Min(range.PageFrom, range.PageTo) - 1;
                         int pageTo = Math.Max(range.PageFrom, range.PageTo) - 1;
                         // An end past the document is cut to the last page, so "3-99" in a 10-page
-                        // file becomes 2..9. Only the end is clamped, not the start.
+                        // file becomes 2..9. A range that starts past the document is skipped.
+                        if (pageFrom >= PagesCount)
+                            continue;
                         if (pageTo >= PagesCount)
                             pageTo = PagesCount - 1;
                         newRanges.Add(new PageRange(pageFrom, pageTo));
