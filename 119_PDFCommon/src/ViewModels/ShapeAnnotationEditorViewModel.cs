@@ -143,7 +143,7 @@ namespace PDFCommon.ViewModels
                 // and then changing its style restores what was there before.
                 if (value != Colors.Transparent)
                     mDefaultColor = value;
-                else
+                else if (this.Color != Colors.Transparent)
                     mDefaultColor = this.Color;
 
                 base.Color = value;
