@@ -410,7 +410,8 @@ namespace PDFCommon.Views
         private void TreeViewItem_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             RadTreeViewItem item = sender as RadTreeViewItem;
-            if (item != null && item.IsInEditMode && !item.IsFocused)
+            if (item != null && item.IsInEditMode && !item.IsFocused
+                && !(e.NewFocus is System.Windows.Media.Visual newFocus && item.IsAncestorOf(newFocus)))
             {
                 item.CommitEdit();
             }
@@ -572,7 +573,7 @@ namespace PDFCommon.Views
 
             // Arrow keys are marked handled so the enclosing item containers don't act on the same
             // keystroke again.
-            e.Handled = e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down;
+            e.Handled |= e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down;
         }
 
         /// <summary>
