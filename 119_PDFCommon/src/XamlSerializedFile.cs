@@ -150,7 +150,13 @@ namespace PDFCommon
                 else if (TryLoadFromOldAssemblyNames(path, out obj, out lastException))
                 {
                     //resave file. It doesn't matter if resaving is not possible
-                    Save(obj);
+                    try
+                    {
+                        Save(obj);
+                    }
+                    catch (Exception)
+                    {
+                    }
                     return obj;
                 }
                 else if (throwOnLoadingError && lastException != null)
