@@ -48,6 +48,7 @@ namespace SpreadsheetApp
             // active does nothing.
             if (!active)
             {
+                active = true;
                 AttachListeners();
                 if (CurrentFile != null && !string.IsNullOrEmpty(TempDir))
                 {
@@ -64,8 +65,8 @@ namespace SpreadsheetApp
 
         internal void Deactivate()
         {
-            // Once false, Close skips releasing the control and closing the file, and nothing in
-            // this class sets it back to true.
+            // Once false, Close skips releasing the control and closing the file until Activate
+            // sets it back to true.
             active = false;
             DetachListeners();
         }
@@ -156,6 +157,7 @@ namespace SpreadsheetApp
                         excelWindow.EnsureExcelControl(); 
                     }
                 }));
+                task.GetAwaiter().GetResult();
             });
         }
         public override void ProtectDocument(string password)
