@@ -83,14 +83,20 @@ namespace PowerPoint.View.Ribbon.Tabs
         {
             // The handler is attached only if the slide exists when the tab loads. After a shape
             // is inserted, the text box and gallery insert modes are cleared.
-            if (SlideInstance != null)
-                SlideInstance.ShapeInserted += (s, ev) =>
+            var slide = SlideInstance;
+            if (slide != null && slide != subscribedSlide)
+            {
+                subscribedSlide = slide;
+                slide.ShapeInserted += (s, ev) =>
                 {
                     this.InsertTextBoxBtn.IsChecked = false;
                     this.ShapesGallery.SelectedItem = null;
                 };
+            }
 
         }
+
+        private Slide subscribedSlide;
 
         /// <summary>
         /// Choosing the text box tool drops any gallery shape selection, so only one insert mode is
@@ -131,6 +137,9 @@ namespace PowerPoint.View.Ribbon.Tabs
 
         private void OfficeRadRibbonTab_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldViewModel = e.OldValue as PowerPointViewModel;
+            if (oldViewModel != null)
+                oldViewModel.InsertAutoShape -= ViewModel_InsertAutoShape;
             if (ViewModel != null)
             {
                 // Removing the handler before adding it keeps a single subscription when the
