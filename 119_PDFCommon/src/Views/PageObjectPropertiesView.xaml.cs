@@ -32,9 +32,9 @@ namespace PDFCommon.Views
             {
                 ViewModel?.Editor?.FlipHorizontally();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // do nothing is there is an error on flip.
+                PDFApplication.HandleError(ex, true);
             }
             finally
             {
@@ -50,9 +50,9 @@ namespace PDFCommon.Views
             {
                 ViewModel?.Editor?.FlipVertically();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // do nothing is there is an error on flip.
+                PDFApplication.HandleError(ex, true);
             }
             finally
             {
@@ -83,9 +83,9 @@ namespace PDFCommon.Views
                 // unchanged, so a positive angle turns counterclockwise.
                 ViewModel?.Editor?.Rotate(-1 * AcroObjectEditor.RotateAngle);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                //do nothing if there is an error on rotate
+                PDFApplication.HandleError(ex, true);
             }
             finally
             {
@@ -99,9 +99,9 @@ namespace PDFCommon.Views
             {
                 ViewModel?.Editor?.Rotate(AcroObjectEditor.RotateAngle);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                //do nothing if there is an error on rotate
+                PDFApplication.HandleError(ex, true);
             }
             finally
             {
