@@ -36,7 +36,7 @@ namespace PDFCommon.Behaviors
 
             // Uses the first setter whose property name starts with "Height", falling back to 48
             // when none exists or no style is set.
-            var fakeItemHeight = (double)((from s in groupItem.ItemContainerStyle.Setters.Where(s => s is Setter)
+            var fakeItemHeight = (double)((from s in (groupItem.ItemContainerStyle ?? new Style()).Setters.Where(s => s is Setter)
                                            let setr = s as Setter
                                            where setr.Property.Name.StartsWith("Height")
                                            select setr).FirstOrDefault()?.Value ?? DefaultItemHeight);
