@@ -35,7 +35,7 @@ namespace PDFApp.Behaviors
 
             // Takes the first setter whose property name starts with "Height"; its value must box
             // a double or the cast throws.
-            double itemHeight = (double)(this.groupItem.ItemContainerStyle.Setters
+            double itemHeight = (double)(this.groupItem.ItemContainerStyle?.Setters
                 .Where(s => s is Setter)
                 .Select(s => (s as Setter))
                 .FirstOrDefault(setr => setr.Property.Name.StartsWith("Height"))?.Value
