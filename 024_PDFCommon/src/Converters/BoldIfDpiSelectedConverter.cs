@@ -14,10 +14,10 @@ namespace PDFCommon.Converters
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            if (values[0] is int intValue && values[1] is List<int> listDpi && values[2] is string textValue && textValue!=null && textValue.Length>3)
+            if (values[0] is int intValue && values[1] is List<int> listDpi && values[2] is string textValue && textValue!=null && textValue.Length>3 && intValue >= 0 && intValue < listDpi.Count)
             {
                 // E.g. label "300dpi" becomes "300" and is bold when listDpi[index] is 300; an
-                // index outside the list throws.
+                // index outside the list gives normal weight.
                 return textValue.Remove(textValue.Length-3).Equals(listDpi[intValue].ToString()) ? FontWeights.Bold : FontWeights.Normal;
 
             }
