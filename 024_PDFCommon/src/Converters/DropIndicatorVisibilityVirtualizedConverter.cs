@@ -12,9 +12,10 @@ namespace PDFCommon.Converters
         public override object Convert(object[] values, Type targetType, Object parameter, CultureInfo culture)
         {
             // values are the target page range, the ranges collection and the dragged item's
-            // index; values[2] is not checked for UnsetValue and is cast directly.
+            // index; an UnsetValue in any of them hides the marker.
             if (values[0] != DependencyProperty.UnsetValue
-                && values[1] != DependencyProperty.UnsetValue)
+                && values[1] != DependencyProperty.UnsetValue
+                && values[2] != DependencyProperty.UnsetValue)
             {
                 var targetPageRange  = values[0] as CombineFilesPageRange;
                 var targetIndex      = (values[1] as ReadOnlyObservableCollection<CombineFilesPageRange>).IndexOf(targetPageRange);
