@@ -600,6 +600,7 @@ namespace PDFApp
                                 // Dismissing the password dialog cancels this continuation's own
                                 // token and throws, so the returned task ends as canceled rather
                                 // than faulted and Document is never assigned.
+                                t.Result.Close();
                                 cancellationTokenSource.Cancel();
                                 cancellationToken.ThrowIfCancellationRequested();
                                 return null;
@@ -1374,6 +1375,7 @@ namespace PDFApp
 
             // The gallery result is kept in a field so it outlives this call; only its first item
             // is returned.
+            images?.Dispose();
             images = OnlineImageSearch.OnlineGallery.ShowGallery(supportedTypes, saveUsageRights);
                 
             // only the first value is taken
