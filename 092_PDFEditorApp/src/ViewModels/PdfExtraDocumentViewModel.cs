@@ -61,8 +61,8 @@ namespace PDFEditorApp.ViewModels
                     return null;
                 }
 
-                // The cached instance stays bound to the document it was built with until the
-                // document becomes null.
+                // The cached instance stays bound to the document it was built with; the base
+                // class's Document setter drops it when the document changes.
                 if (attachmentsSideBarViewModel == null)
                 {
                     attachmentsSideBarViewModel = new PDFExtraAttachmentsSideBarViewModel(Document);
