@@ -94,7 +94,7 @@ namespace PDFCommon.ViewModels
 
             try
             {
-                if (!item.Name.Equals(Name))
+                if (!string.Equals(item.Name, Name))
                 {
                     item.Name = Name;
                     valueChanged = true;
