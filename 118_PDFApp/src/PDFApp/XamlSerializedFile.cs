@@ -29,7 +29,13 @@ namespace PDFApp
                 if (TryLoadFromOldAssemblyNames<T>(path, out obj, out lastException))
                 {
                     //resave object with the new namespace
-                    Save(obj);
+                    try
+                    {
+                        Save(obj);
+                    }
+                    catch (Exception)
+                    {
+                    }
 
                     return obj;
                 }
