@@ -2823,7 +2823,7 @@ namespace PDFCommon
           // but the document still reports it can be saved, the loop prompts again.
           if (!this.CanExecuteSaveDocument())
           {
-            this.CloseDocumentInViewer();
+            await this.CloseDocumentInViewer();
             await action();
             this.Close();
           }
