@@ -3411,9 +3411,9 @@ namespace PDFCommon
                         if (CanExecuteSaveDocument())
                             continue;
 
-                        // Runs the action after the document close has started, then closes the
-                        // window once the action's task completes.
-                        CloseDocumentInViewer();
+                        // Runs the action once the document has closed, then closes the window
+                        // once the action's task completes.
+                        await CloseDocumentInViewer();
                         await action.Invoke();
                         Close();
                     }
