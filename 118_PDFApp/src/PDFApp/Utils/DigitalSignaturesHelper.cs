@@ -178,13 +178,7 @@ namespace PDFApp.Utils
                 CancellationTokenSource = null;
                 // Blocks until the cancelled task ends; called on the UI thread, the continuation
                 // that clears ValidationTask runs only afterwards.
-                try
-                {
-                    ValidationTask.Wait();
-                }
-                catch (AggregateException e) when (e.InnerExceptions.All(x => x is OperationCanceledException))
-                {
-                }
+                ValidationTask.IgnoreCancel().Wait();
             }
         }
     }
