@@ -52,8 +52,8 @@ namespace PDFCommon.Controls
             if (DocumentView.InputHitTest(mousePosition) is DependencyObject)
             {
                 Preview.Visibility = Visibility.Visible;
-                // The new size is not laid out yet, so centring waits for the preview's next size
-                // change; the handler removes itself after one use.
+                // The new size is not laid out yet, so the preview is centred now and again on its
+                // next size change; the handler removes itself after one use.
                 UpdatePreviewPosition(Mouse.GetPosition(this));
                 Preview.SizeChanged -= InsertStampTouchHandler_SizeChanged;
                 Preview.SizeChanged += InsertStampTouchHandler_SizeChanged;
