@@ -68,18 +68,8 @@ namespace PDFCommon.ViewModels
 #pragma warning disable VSTHRD003 // Avoid awaiting foreign Tasks. Warning added because this.FileSize is updated on a different thread.
 					// FileSize is assigned off the UI thread and relies on the change notification
 					// being marshalled by bindings.
-					_ = Task.Run(async () =>
-					{
-						try
-						{
-							this.FileSize = await this.pdfDocumentViewModel.Document.CalcSizeAsync(
-								this.pdfDocumentViewModel.TempDir, CancellationToken.None);
-						}
-						catch (Exception ex)
-						{
-							this.logger.LogError("Error calculating FileSize", ex);
-						}
-					});
+					Task.Run(async () => this.FileSize = await this.pdfDocumentViewModel.Document.CalcSizeAsync(
+						this.pdfDocumentViewModel.TempDir, CancellationToken.None)).Forget(this.logger);
 #pragma warning restore VSTHRD003
 				}
 
