@@ -76,7 +76,7 @@ namespace PDFCommon.Utils
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
-                    foreach (OutlineItemViewModel oldModel in children.ToList())
+                    foreach (OutlineItemViewModel oldModel in children)
                     {
                         oldModel.UnSubscribe();
                     }
