@@ -94,7 +94,7 @@ namespace PDFCommon.Utils
                 {
                     continue;
                 }
-                foreach (var widgetId in signature.Field?.WidgetIds)
+                foreach (var widgetId in signature.Field.WidgetIds)
                 {
                     if (widgetId == widget.AnnotationId)
                     {
