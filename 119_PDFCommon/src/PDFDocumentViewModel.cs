@@ -216,8 +216,8 @@ namespace PDFCommon
 				NotifyPropertyChanged(nameof(HasPages));
 				attachmentsSideBarViewModel?.Dispose();
 				attachmentsSideBarViewModel = null;
-				// Raising AttachmentsSideBarVM makes its getter run again, which builds or
-				// disposes the side-bar model for the new document.
+				// Raising AttachmentsSideBarVM makes its getter run again, which builds the
+				// side-bar model for the new document when the panel is expanded.
 				NotifyPropertyChanged(nameof(AttachmentsSideBarVM));
 
 				if (mPagedDocument != null)
