@@ -465,16 +465,16 @@ namespace MiraLor
 
                 if (currentOwner == processId)
                 {
-                    savedKey = openFile?.FileKey;
+                    savedKey = openFile.FileKey;
                     result = RecoveryClaimResult.Claimed;
                 }
-                else if (openFile is not null && this.IsAppProcessAlive(currentOwner))
+                else if (this.IsAppProcessAlive(currentOwner))
                 {
                     result = RecoveryClaimResult.ClaimedByOther;
                 }
                 else
                 {
-                    var state = openFile?.State;
+                    var state = openFile.State;
                     // A collaborative modified file is taken over only when the caller cannot
                     // collaborate.
                     if (state == FileState.OpenedModified ||
