@@ -54,9 +54,7 @@ namespace MiraLor.Utils.AttachedBehaviors
                 button.DropDownOpening -= Button_DropDownOpening;
                 // The template is read now, so the value set last before the first opening is the
                 // one used.
-                var template = GetDataTemplate(button);
-                if (template != null)
-                    button.DropDownContent = template.LoadContent();
+                button.DropDownContent = GetDataTemplate(button)?.LoadContent();
                 return;
             }
 
@@ -65,9 +63,7 @@ namespace MiraLor.Utils.AttachedBehaviors
             if (splitButton != null)
             {
                 splitButton.DropDownOpening -= Button_DropDownOpening;
-                var splitTemplate = GetDataTemplate(splitButton);
-                if (splitTemplate != null)
-                    splitButton.DropDownContent = splitTemplate.LoadContent();
+                splitButton.DropDownContent = GetDataTemplate(splitButton)?.LoadContent();
             }
         }
     }
