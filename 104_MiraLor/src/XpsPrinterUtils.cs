@@ -89,13 +89,9 @@ namespace MiraLor
             }
             
             // A failed lookup yields an empty list, so callers never get null here.
-            try
+            using (pq)
             {
                 return pq == null ? new List<XmlValue>() : GetInputBinsXmlNames(pq);
-            }
-            finally
-            {
-                pq?.Dispose();
             }
         }
 
