@@ -34,6 +34,7 @@ using OfficeSuite.Mail.Wpf.Extensions;
 using OfficeSuite.Mail.Wpf.Utils;
 using OfficeSuite.ReactiveExtensions;
 using OfficeSuite.Organizer.Configuration;
+using OfficeSuite.Organizer.Core;
 using Prism.Interactivity.InteractionRequest;
 
 namespace OfficeSuite.Mail.Wpf.ViewModels
@@ -169,14 +170,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
 
 					// nastavit vlajku, zda všechny soubory byly uloženy v pořádku
 					var allBodiesFetchedSuccessfully = true;
-					var usedPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 					// uložení všech nahraných příloh zvoleným uživatelem
 					foreach (var attachment in Attachments)
 					{
-						var fileName = attachment.FileNameWithReplacedIllegalChars;
-						var path = Path.Combine(folderName, fileName);
-						for (var i = 1; !usedPaths.Add(path); i++)
-							path = Path.Combine(folderName, Path.GetFileNameWithoutExtension(fileName) + " (" + i + ")" + Path.GetExtension(fileName));
+						var path = Path.Combine(folderName, new FileName(attachment.FileNameWithReplacedIllegalChars).GenerateNonExistingFileName(folderName).Name);
 
 						Stream attachmentStream = null;
 						try
