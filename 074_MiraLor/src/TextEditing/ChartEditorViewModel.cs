@@ -210,8 +210,8 @@ namespace TextEditing
             {
                 if (ChartEditor != null)
                 {
-                    uint num = ChartEditor.getAxesCount();
-                    for (uint i = 0; i < num; i++)
+                    uint axesCount = ChartEditor.getAxesCount();
+                    for (uint i = 0; i < axesCount; i++)
                         if (!ChartEditor.axisDeleted(i))
                             return true;
                 }
@@ -277,8 +277,8 @@ namespace TextEditing
         public bool AddDefaultAxesAndSelect()
         {
             MiraLor.Controls.ChartAnalytics.LogAction("EditAxis", ChartEditor.getChartType());
-            uint num = ChartEditor.getAxesCount();
-            for (uint i = 0; i < num; i++)
+            uint axesCount = ChartEditor.getAxesCount();
+            for (uint i = 0; i < axesCount; i++)
             {
                 if (!ChartEditor.axisDeleted(i))
                 {
@@ -288,7 +288,7 @@ namespace TextEditing
             }
             changeChart(() =>
             {
-                for (uint i = 0; i < num; i++)
+                for (uint i = 0; i < axesCount; i++)
                     ChartEditor.setAxisDeleted(i, false);
             });
             SelectChartElement(new ChartElementId(ChartElementId.SelectedChartElement.Axis, 0));
@@ -532,9 +532,9 @@ namespace TextEditing
         /// </summary>
         public bool AddDefaultGridlinesAndSelect()
         {
-            var num = ChartEditor.getAxesCount();
+            var axesCount = ChartEditor.getAxesCount();
             MiraLor.Controls.ChartAnalytics.LogAction("EditGridlines", ChartEditor.getChartType());
-            for (uint i = 0; i < num; i++)
+            for (uint i = 0; i < axesCount; i++)
             {
                 if (ChartEditor.hasMajorGridlines(i))
                 {
@@ -548,7 +548,7 @@ namespace TextEditing
                     return true;
                 }
             }
-            for (uint i = 0; i < num; i++)
+            for (uint i = 0; i < axesCount; i++)
             {
                 if (ChartEditor.getAxisInfo(i)._type == EditorAxisInfo.Type.VALUE)
                 {
@@ -557,7 +557,7 @@ namespace TextEditing
                     return true;
                 }
             }
-            if (num > 0)
+            if (axesCount > 0)
             {
                 changeChart(() => ChartEditor.setMajorGridlines(0, true));
                 SelectChartElement(new ChartElementId(ChartElementId.SelectedChartElement.MajorGridline, 0));
@@ -568,10 +568,10 @@ namespace TextEditing
 
         public void RemoveAllGridlines()
         {
-            var num = ChartEditor.getAxesCount();
+            var axesCount = ChartEditor.getAxesCount();
             MiraLor.Controls.ChartAnalytics.LogAction("EditGridlines", ChartEditor.getChartType());
             bool hasGridlinesToRemove = false;
-            for (uint i = 0; i < num; i++)
+            for (uint i = 0; i < axesCount; i++)
             {
                 if (ChartEditor.hasMajorGridlines(i))
                 {
@@ -599,9 +599,9 @@ namespace TextEditing
         /// </summary>
         public bool AddDefaultGridlines()
         {
-            var num = ChartEditor.getAxesCount();
+            var axesCount = ChartEditor.getAxesCount();
             MiraLor.Controls.ChartAnalytics.LogAction("EditGridlines", ChartEditor.getChartType());
-            for (uint i = 0; i < num; i++)
+            for (uint i = 0; i < axesCount; i++)
             {
                 if (ChartEditor.getAxisInfo(i)._type == EditorAxisInfo.Type.VALUE)
                 {
@@ -609,7 +609,7 @@ namespace TextEditing
                     return true;
                 }
             }
-            if (num > 0)
+            if (axesCount > 0)
             {
                 SelectChartElement(new ChartElementId(ChartElementId.SelectedChartElement.MajorGridline, 0));
                 return true;
@@ -1378,11 +1378,11 @@ namespace TextEditing
             }
             if (ChartEditor == null)
                 return;
-            uint num = ChartEditor.getChartLayoutsCount();
-            if (num > 0)
+            uint layoutsCount = ChartEditor.getChartLayoutsCount();
+            if (layoutsCount > 0)
             {
                 _predefinedChartLayouts = new List<PredefinedChartLayoutItem>();
-                for (uint i = 0; i < num; i++)
+                for (uint i = 0; i < layoutsCount; i++)
                 {
                     var it = new PredefinedChartLayoutItem(ChartEditor, _resourcesProvider);
                     it.Index = i;
@@ -1589,9 +1589,9 @@ namespace TextEditing
         {
             get
             {
-                var tmp = mainModel?.GetChartEditor();
-                if (tmp != null && tmp.hasChartSelection())
-                    return tmp;
+                var chartEditor = mainModel?.GetChartEditor();
+                if (chartEditor != null && chartEditor.hasChartSelection())
+                    return chartEditor;
                 return null;
             }
         }
