@@ -31,13 +31,13 @@ namespace MiraLor.Controls
             get { return _model.chartEditor()?.getAxisLabelSkip() + ""; }
             set
             {
-                uint num;
+                uint labelSkip;
                 // Only whole numbers of 1 or more are written. Zero, negatives and non-numbers are
                 // ignored.
-                if (uint.TryParse(value, out num) && num >= 1u)
+                if (uint.TryParse(value, out labelSkip) && labelSkip >= 1u)
                 {
                     ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
-                    _model.changeChart(delegate { _model.chartEditor()?.setAxisLabelSkip(num); }, true);
+                    _model.changeChart(delegate { _model.chartEditor()?.setAxisLabelSkip(labelSkip); }, true);
                 }
                 // Raised even on rejected input, so the field reverts to the stored value.
                 RaisePropertyChanged("LabelSkip");
@@ -49,11 +49,11 @@ namespace MiraLor.Controls
             get { return _model.chartEditor()?.getAxisTickMarkSkip() + ""; }
             set
             {
-                uint num;
-                if (uint.TryParse(value, out num) && num >= 1u)
+                uint tickMarkSkip;
+                if (uint.TryParse(value, out tickMarkSkip) && tickMarkSkip >= 1u)
                 {
                     ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
-                    _model.changeChart(delegate { _model.chartEditor()?.setAxisTickMarkSkip(num); }, true);
+                    _model.changeChart(delegate { _model.chartEditor()?.setAxisTickMarkSkip(tickMarkSkip); }, true);
                 }
                 RaisePropertyChanged("TickMarkSkip");
             }
