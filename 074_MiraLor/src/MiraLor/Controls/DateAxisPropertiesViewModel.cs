@@ -129,13 +129,13 @@ namespace MiraLor.Controls
             }
             set
             {
-                double num;
+                double majorUnits;
                 // Text that does not parse is dropped without notice and without raising a change.
                 // Parsing uses the current culture.
-                if (double.TryParse(value, out num))
+                if (double.TryParse(value, out majorUnits))
                 {
                     ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
-                    _model.changeChart(delegate { _model.chartEditor()?.setAxisMajorUnits(num); }, true);
+                    _model.changeChart(delegate { _model.chartEditor()?.setAxisMajorUnits(majorUnits); }, true);
                     RaisePropertyChanged("MajorUnit");
                     RaisePropertyChanged("IsMajorUnitNotAuto");
                 }
@@ -162,11 +162,11 @@ namespace MiraLor.Controls
             }
             set
             {
-                double num;
-                if (double.TryParse(value, out num))
+                double minorUnits;
+                if (double.TryParse(value, out minorUnits))
                 {
                     ChartAnalytics.LogAction("EditAxis", _model.chartEditor()!.getChartType());
-                    _model.changeChart(delegate { _model.chartEditor()?.setAxisMinorUnits(num); }, true);
+                    _model.changeChart(delegate { _model.chartEditor()?.setAxisMinorUnits(minorUnits); }, true);
                     RaisePropertyChanged("MinorUnit");
                     RaisePropertyChanged("IsMinorUnitNotAuto");
                 }
