@@ -60,9 +60,9 @@ internal class ShapePositionViewModel : ShapeSheetPropertiesViewModel<IShapeShee
 			// same number back under the new one. Shapes move so that the same number now refers
 			// to the new reference point.
 			if (value == HorizontalPositionOrigin) return;
-			var value2 = HorizontalPosition;
+			var horizontalPosition = HorizontalPosition;
 			SetProperty(ref horizontalPositionOrigin, value);
-			if (value2 != null) HorizontalPosition = value2;
+			if (horizontalPosition != null) HorizontalPosition = horizontalPosition;
 			CommitChange();
 		}
 	}
@@ -82,9 +82,9 @@ internal class ShapePositionViewModel : ShapeSheetPropertiesViewModel<IShapeShee
 		set
 		{
 			if (value == VerticalPositionOrigin) return;
-			var value2 = VerticalPosition;
+			var verticalPosition = VerticalPosition;
 			SetProperty(ref verticalPositionOrigin, value);
-			if (value2 != null) VerticalPosition = value2;
+			if (verticalPosition != null) VerticalPosition = verticalPosition;
 			CommitChange();
 		}
 	}
