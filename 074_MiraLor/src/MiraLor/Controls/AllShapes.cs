@@ -278,14 +278,14 @@ public static class AllShapes
         {
             // Images are built only once shapes are available; before that the empty cache is
             // returned, so callers indexing it by shape type get a KeyNotFoundException.
-            Dictionary<ShapeType, ImageSource> dictionary = ShapesLoaded && shapeImages.Count == 0
+            Dictionary<ShapeType, ImageSource> images = ShapesLoaded && shapeImages.Count == 0
                 ? GenerateImages()
                 : shapeImages;
 
             // Stores the freshly built dictionary so later reads reuse it instead of redrawing
             // every icon.
-            shapeImages = dictionary;
-            return dictionary;
+            shapeImages = images;
+            return images;
         }
     }
 
