@@ -557,18 +557,18 @@ public const string CLICKED_BY_Preferences = "Preferences";
                 {
                     // Copying into a new mutable dictionary means the caller's read-only map is
                     // never modified. A null custom becomes an empty map.
-                    var dictionary = custom?.ToDictionary(
+                    var dimensions = custom?.ToDictionary(
                         pair => pair.Key,
                         pair => pair.Value) ?? new Dictionary<Dimension, string>();
 
                     // Caller-supplied entries are copied first, so they are never replaced by
                     // these defaults. For example, if custom holds MODULE = "Sheets" and
                     // ModuleString is "Docs", the event carries "Sheets".
-                    AddReferrer(dictionary);
+                    AddReferrer(dimensions);
                     // abTestGroup is dereferenced without a null check, so Init must have received
                     // a non-null provider. On this path a failure is caught below and the event is
                     // dropped.
-                    AddAbTestGroup(dictionary, abTestGroup.ABTestGroup);
+                    AddAbTestGroup(dimensions, abTestGroup.ABTestGroup);
                     // The channel is fetched on every event, so a change in the provider shows up
                     // in later events without re-initialising.
                     var channel = dimensionChannel.Get();
@@ -576,15 +576,15 @@ public const string CLICKED_BY_Preferences = "Preferences";
                     {
                         // AddChannel also drops whitespace-only values, so "   " is never sent
                         // even though it passes the check above.
-                        AddChannel(dictionary, channel);
+                        AddChannel(dimensions, channel);
                     }
 
                     // Module and premium state are always added when the caller did not supply
                     // them, including a null ModuleString when Init never ran.
-                    AddDimensionIfNotPresented(dictionary, Dimension.MODULE, ModuleString);
-                    AddDimensionIfNotPresented(dictionary, Dimension.IS_PREMIUM, GetIsPremium());
+                    AddDimensionIfNotPresented(dimensions, Dimension.MODULE, ModuleString);
+                    AddDimensionIfNotPresented(dimensions, Dimension.IS_PREMIUM, GetIsPremium());
 
-                    analytics.TrackEvent(action, category, label, dictionary, value, nonInteraction);
+                    analytics.TrackEvent(action, category, label, dimensions, value, nonInteraction);
                 }
                 catch (Exception exception)
                 {
@@ -608,16 +608,16 @@ public const string CLICKED_BY_Preferences = "Preferences";
             int? value = null,
             bool nonInteraction = false)
         {
-            var dictionary = custom?.ToDictionary(
+            var dimensions = custom?.ToDictionary(
                 pair => pair.Key,
                 pair => pair.Value) ?? new Dictionary<WebDimension, string>();
 
-            AddWebReferrer(dictionary);
+            AddWebReferrer(dimensions);
             // Only referrer and A/B group are added for web events. Channel, module and premium
             // state are never attached on this path.
-            AddWebAbTestGroup(dictionary, abTestGroup.ABTestGroup);
+            AddWebAbTestGroup(dimensions, abTestGroup.ABTestGroup);
 
-            webAnalytics.TrackEvent(action, category, label, dictionary, value, nonInteraction);
+            webAnalytics.TrackEvent(action, category, label, dimensions, value, nonInteraction);
         }
 
         /// <summary>
