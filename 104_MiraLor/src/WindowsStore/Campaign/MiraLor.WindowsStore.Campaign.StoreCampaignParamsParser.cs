@@ -29,24 +29,24 @@ namespace MiraLor.WindowsStore.Campaign
         {
             if (!string.IsNullOrEmpty(parameters))
             {
-                var dictionary = Split(parameters);
+                var parameterValues = Split(parameters);
 
-                if (!dictionary.TryGetValue(CampaignParamName, out string campaign))
+                if (!parameterValues.TryGetValue(CampaignParamName, out string campaign))
                 {
                     campaign = string.Empty;
                 }
 
-                if (!dictionary.TryGetValue(ReferrerParamName, out string referrer))
+                if (!parameterValues.TryGetValue(ReferrerParamName, out string referrer))
                 {
                     referrer = string.Empty;
                 }
 
-                if (!dictionary.TryGetValue(MediaSourceParamName, out string source))
+                if (!parameterValues.TryGetValue(MediaSourceParamName, out string source))
                 {
                     source = string.Empty;
                 }
 
-                if (!dictionary.TryGetValue(MediumParamName, out string medium))
+                if (!parameterValues.TryGetValue(MediumParamName, out string medium))
                 {
                     medium = string.Empty;
                 }
@@ -68,7 +68,7 @@ namespace MiraLor.WindowsStore.Campaign
 
         private Dictionary<string, string> Split(string parameters)
         {
-            var dictionary = new Dictionary<string, string>();
+            var parameterValues = new Dictionary<string, string>();
             if (parameters.StartsWith(ParamsSeparator.ToString()))
             {
                 var pairs = parameters.Split(
@@ -83,12 +83,12 @@ namespace MiraLor.WindowsStore.Campaign
 
                     if (keyValue.Length == 2)
                     {
-                        dictionary[keyValue.First()] = keyValue.Last();
+                        parameterValues[keyValue.First()] = keyValue.Last();
                     }
                 }
             }
 
-            return dictionary;
+            return parameterValues;
         }
     }
 }
