@@ -110,13 +110,13 @@ internal static class IPossibleDataLossSettingsExtensions
         // class declares, so other "Banderols" keys never reach the action.
         return repository.SubscribeForValueChanges(IPossibleDataLossSettingsImpl.CategoryName, delegate (IEnumerable<string> changedKeyNames)
         {
-            List<string> list = (from x in changedKeyNames.Where(IPossibleDataLossSettingsImpl.DeclaresKey).Select(IPossibleDataLossSettingsImpl.GetPropertyName)
+            List<string> changedProperties = (from x in changedKeyNames.Where(IPossibleDataLossSettingsImpl.DeclaresKey).Select(IPossibleDataLossSettingsImpl.GetPropertyName)
                                  select x).ToList();
             // The action is skipped when no declared key changed, so callers never receive an
             // empty list.
-            if (list.Count > 0)
+            if (changedProperties.Count > 0)
             {
-                action(list);
+                action(changedProperties);
             }
 
         }, observeOnSynchronizationContext);
