@@ -126,12 +126,12 @@ namespace MiraLor.Settings
 			{
 				// Changed keys from this category that this class does not declare are dropped
 				// before mapping to property names.
-				List<string> list = changedKeyNames.Where(IEmailConsentCheckPeriodSettingsImpl.DeclaresKey).Select(IEmailConsentCheckPeriodSettingsImpl.GetPropertyName).ToList();
+				List<string> changedProperties = changedKeyNames.Where(IEmailConsentCheckPeriodSettingsImpl.DeclaresKey).Select(IEmailConsentCheckPeriodSettingsImpl.GetPropertyName).ToList();
 				// The callback is skipped entirely when none of the changed keys belong to this
 				// class.
-				if (list.Count > 0)
+				if (changedProperties.Count > 0)
 				{
-					action(list);
+					action(changedProperties);
 				}
 			}, observeOnSynchronizationContext);
 		}
