@@ -140,11 +140,11 @@ namespace MiraLor.Settings
 			{
 				// Only keys declared here survive the filter, and they are reported by property
 				// name.
-				List<string> list = changedKeyNames.Where(IGalleTraPromotionDialogSettingsImpl.DeclaresKey).Select(IGalleTraPromotionDialogSettingsImpl.GetPropertyName).ToList();
+				List<string> changedProperties = changedKeyNames.Where(IGalleTraPromotionDialogSettingsImpl.DeclaresKey).Select(IGalleTraPromotionDialogSettingsImpl.GetPropertyName).ToList();
 				// Notifications with no relevant keys are suppressed.
-				if (list.Count > 0)
+				if (changedProperties.Count > 0)
 				{
-					action(list);
+					action(changedProperties);
 				}
 			}, observeOnSynchronizationContext);
 		}
