@@ -165,11 +165,11 @@ namespace MiraLor.Settings
 			return repository.SubscribeForValueChanges(IGeneralOfficeSettingsImpl.CategoryName, delegate(IEnumerable<string> changedKeyNames)
 			{
 				// Reduces the changed keys to this class's declared properties.
-				List<string> list = changedKeyNames.Where(IGeneralOfficeSettingsImpl.DeclaresKey).Select(IGeneralOfficeSettingsImpl.GetPropertyName).ToList();
+				List<string> changedProperties = changedKeyNames.Where(IGeneralOfficeSettingsImpl.DeclaresKey).Select(IGeneralOfficeSettingsImpl.GetPropertyName).ToList();
 				// The action is not called for changes that touch none of these properties.
-				if (list.Count > 0)
+				if (changedProperties.Count > 0)
 				{
-					action(list);
+					action(changedProperties);
 				}
 			}, observeOnSynchronizationContext);
 		}
