@@ -124,11 +124,11 @@ namespace MiraLor.Settings
 			{
 				// Foreign keys in this category are filtered out, then the rest are translated to
 				// property names.
-				List<string> list = changedKeyNames.Where(IInfoPopupSettingsImpl.DeclaresKey).Select(IInfoPopupSettingsImpl.GetPropertyName).ToList();
+				List<string> changedProperties = changedKeyNames.Where(IInfoPopupSettingsImpl.DeclaresKey).Select(IInfoPopupSettingsImpl.GetPropertyName).ToList();
 				// The action is invoked only when at least one declared key changed.
-				if (list.Count > 0)
+				if (changedProperties.Count > 0)
 				{
-					action(list);
+					action(changedProperties);
 				}
 			}, observeOnSynchronizationContext);
 		}
