@@ -135,11 +135,11 @@ namespace MiraLor.Settings
 			return repository.SubscribeForValueChanges(ITipOfTheDayDialogSettingsImpl.CategoryName, delegate(IEnumerable<string> changedKeyNames)
 			{
 				// Undeclared keys are discarded and the rest are converted to property names.
-				List<string> list = changedKeyNames.Where(ITipOfTheDayDialogSettingsImpl.DeclaresKey).Select(ITipOfTheDayDialogSettingsImpl.GetPropertyName).ToList();
+				List<string> changedProperties = changedKeyNames.Where(ITipOfTheDayDialogSettingsImpl.DeclaresKey).Select(ITipOfTheDayDialogSettingsImpl.GetPropertyName).ToList();
 				// An empty result means no callback is made.
-				if (list.Count > 0)
+				if (changedProperties.Count > 0)
 				{
-					action(list);
+					action(changedProperties);
 				}
 			}, observeOnSynchronizationContext);
 		}
