@@ -121,11 +121,11 @@ namespace MiraLor.Settings
 			return repository.SubscribeForValueChanges(IWhatIsNewSettingsImpl.CategoryName, delegate(IEnumerable<string> changedKeyNames)
 			{
 				// Undeclared keys are discarded and the rest are converted to property names.
-				List<string> list = changedKeyNames.Where(IWhatIsNewSettingsImpl.DeclaresKey).Select(IWhatIsNewSettingsImpl.GetPropertyName).ToList();
+				List<string> changedProperties = changedKeyNames.Where(IWhatIsNewSettingsImpl.DeclaresKey).Select(IWhatIsNewSettingsImpl.GetPropertyName).ToList();
 				// An empty result means no callback is made.
-				if (list.Count > 0)
+				if (changedProperties.Count > 0)
 				{
-					action(list);
+					action(changedProperties);
 				}
 			}, observeOnSynchronizationContext);
 		}
