@@ -128,10 +128,10 @@ namespace MiraLor.UserProductResearchService.UserProductResearchSettingsProvider
 			{
 				// Keys of other settings in the same category are dropped, and the callback is
 				// skipped when none remain.
-				List<string> list = changedKeyNames.Where(new Func<string, bool>(IUserResearchSettingsExtensions.IUserResearchSettingsImpl.DeclaresKey)).Select(new Func<string, string>(IUserResearchSettingsExtensions.IUserResearchSettingsImpl.GetPropertyName)).ToList();
-				if (list.Count > 0)
+				List<string> changedProperties = changedKeyNames.Where(new Func<string, bool>(IUserResearchSettingsExtensions.IUserResearchSettingsImpl.DeclaresKey)).Select(new Func<string, string>(IUserResearchSettingsExtensions.IUserResearchSettingsImpl.GetPropertyName)).ToList();
+				if (changedProperties.Count > 0)
 				{
-					action(list);
+					action(changedProperties);
 				}
 			}, observeOnSynchronizationContext);
 		}
