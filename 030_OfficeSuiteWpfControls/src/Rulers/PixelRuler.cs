@@ -1680,17 +1680,17 @@ namespace OfficeSuite.Wpf.Controls.Rulers
         /// which covers DPI and font size changes, since geometry built at another size would be
         /// wrong.
         /// </summary>
-        private Geometry GetTextGeometry(string str, FormattedText ft)
+        private Geometry GetTextGeometry(string text, FormattedText ft)
         {
             if (ft.Height != GeometryTextHeight)
             {
                 _textGeometryList = new Dictionary<string, Geometry>();
                 GeometryTextHeight = ft.Height;
             }
-            if (!_textGeometryList.TryGetValue(str, out var result))
+            if (!_textGeometryList.TryGetValue(text, out var result))
             {
                 result = ft.BuildGeometry(new Point(0, 0));
-                _textGeometryList.Add(str, result);
+                _textGeometryList.Add(text, result);
             }
             return result;
         }
@@ -2220,8 +2220,8 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                     transf.Matrix = new Matrix(-1, 0, 0, 1, -(int)(linex + lengthOffset) - pixelOffset, (int)liney + pixelOffset);
                 }
                 drawingContext.PushTransform(transf);
-                var str = GetTextGeometry(displayString, ft);
-                drawingContext.DrawGeometry(Palette.NumbersBrush, null, str);
+                var textGeometry = GetTextGeometry(displayString, ft);
+                drawingContext.DrawGeometry(Palette.NumbersBrush, null, textGeometry);
                 drawingContext.Pop();
                 drawingContext.Pop();
             }
@@ -2248,8 +2248,8 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                     transf.Matrix = new Matrix(-1, 0, 0, 1, (int)(linex + lengthOffset) + pixelOffset, (int)liney + pixelOffset);
                 }
                 drawingContext.PushTransform(transf);
-                var str = GetTextGeometry(displayString, ft);
-                drawingContext.DrawGeometry(Palette.NumbersBrush, null, str);
+                var textGeometry = GetTextGeometry(displayString, ft);
+                drawingContext.DrawGeometry(Palette.NumbersBrush, null, textGeometry);
                 drawingContext.Pop();
             }
         }
