@@ -299,10 +299,10 @@ namespace MiraLor.ResourceManagement
             foreach (InputBinding binding in bindings)
             {
                 // Reads the RibbonControl.Id attached property from the binding itself.
-                object val = binding.GetValue(RibbonControl.IdProperty);
+                object id = binding.GetValue(RibbonControl.IdProperty);
                 // A null Id, or one whose string form is empty, sends the binding to the command
                 // path.
-                if (val != null && !String.IsNullOrEmpty(val.ToString()))
+                if (id != null && !String.IsNullOrEmpty(id.ToString()))
                 {
                     iditems.Add(binding);
                 }
@@ -346,12 +346,12 @@ namespace MiraLor.ResourceManagement
             {
                 // Never null here, because the first loop only queued bindings with a non-null,
                 // non-empty Id.
-                object val = item.GetValue(RibbonControl.IdProperty);
+                object id = item.GetValue(RibbonControl.IdProperty);
 
                 RibbonControlDescriptor descriptor;
                 // Matched by dictionary key. Ids with no registered descriptor are ignored, and no
                 // default is created for them.
-                if (controlDescriptors.TryGetValue(val.ToString(), out descriptor))
+                if (controlDescriptors.TryGetValue(id.ToString(), out descriptor))
                 {
                     if (!descriptor.InputBindings.Contains(item))
                         descriptor.InputBindings.Add(item);
