@@ -1230,14 +1230,14 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                     double clampedOldPosition = setChangeMrgPosition.Clamp(StartMargin, ScaleLength - EndMargin);
                     double mdBegin = (mouseDownPos.Value.X - PageStart) * fact;
                     double diff = trackingObjectOriginMouseDelta.Value.X * fact;
-                    double val = Math.Abs(clampedOldPosition - mdBegin + diff) * Math.Sign(mouseDownDelta);
+                    double clampedOffset = Math.Abs(clampedOldPosition - mdBegin + diff) * Math.Sign(mouseDownDelta);
                     // Returns false when the clamped offset equals the stored one. That tells the
                     // caller that nothing moved.
-                    ret = TabStopsList[tabStopsListIndex].PositionOffsetTw == Convert.ToInt32(val) ? false : true;
-                    TabStopsList[tabStopsListIndex].PositionOffsetTw = Convert.ToInt32(val);
+                    ret = TabStopsList[tabStopsListIndex].PositionOffsetTw == Convert.ToInt32(clampedOffset) ? false : true;
+                    TabStopsList[tabStopsListIndex].PositionOffsetTw = Convert.ToInt32(clampedOffset);
                     // Keeps the dashed guide line at the clamped position, converted back from
                     // user units to pixels.
-                    dashLineDelta = val / fact;
+                    dashLineDelta = clampedOffset / fact;
                 }
 
                 return ret;
