@@ -555,13 +555,13 @@ namespace MiraLor
 			}
 			else
 			{
-				double val = Math.Round((Zoom + ZoomStep), 4);
+				double nextZoom = Math.Round((Zoom + ZoomStep), 4);
 				if (ZoomStep != 0)
 				{
 					// Snaps up to the next multiple of ZoomStep. For example, Zoom 1.23 with step
 					// 0.1 gives 1.33, then 13.3, floored to 13, so 1.3 - 1.23 = 0.07. Rounding
 					// before Floor keeps 12.9999… from flooring to 12.
-					retValue = Math.Floor(Math.Round((val / ZoomStep), 4)) * ZoomStep - Zoom;
+					retValue = Math.Floor(Math.Round((nextZoom / ZoomStep), 4)) * ZoomStep - Zoom;
 				}
 
 
@@ -593,17 +593,17 @@ namespace MiraLor
 			}
 			else
 			{
-				double val = Math.Round((Zoom - ZoomStep), 4);
+				double previousZoom = Math.Round((Zoom - ZoomStep), 4);
 				// Keeps a zoom below one step from snapping to a negative multiple.
-				if (val < 0)
+				if (previousZoom < 0)
 				{
-					val = 0;
+					previousZoom = 0;
 				}
 				if (ZoomStep != 0)
 				{
 					// For example, Zoom 1.23 with step 0.1 gives 1.13, then 11.3, ceiled to 12, so
 					// 1.23 - 1.2 = 0.03. If Zoom is exactly 1.2, the step is a full 0.1.
-					retValue = Zoom - Math.Ceiling(Math.Round((val / ZoomStep), 4)) * ZoomStep;
+					retValue = Zoom - Math.Ceiling(Math.Round((previousZoom / ZoomStep), 4)) * ZoomStep;
 				}
 			}
 
