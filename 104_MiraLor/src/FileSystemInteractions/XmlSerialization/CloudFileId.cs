@@ -37,9 +37,9 @@ public class CloudFileId
 
 	public override bool Equals(object obj)
 	{
-		CloudFileId tmp = obj as CloudFileId;
+		CloudFileId other = obj as CloudFileId;
 
-		return tmp != null && Account == tmp.Account && FileKey == tmp.FileKey;
+		return other != null && Account == other.Account && FileKey == other.FileKey;
 	}
 
 	public override int GetHashCode()
