@@ -60,10 +60,10 @@ public class CloudFileKey : FileKey
 
 	public override bool Equals(object obj)
 	{
-		CloudFileKey tmp = obj as CloudFileKey;
+		CloudFileKey other = obj as CloudFileKey;
 
-		return tmp != null && Account == tmp.Account && FileId.Equals(tmp.FileId) &&
-		       string.Equals(Version, tmp.Version);
+		return other != null && Account == other.Account && FileId.Equals(other.FileId) &&
+		       string.Equals(Version, other.Version);
 	}
 
 	public override int GetHashCode()
