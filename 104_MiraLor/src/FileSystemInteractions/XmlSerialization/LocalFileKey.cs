@@ -34,10 +34,10 @@ public class LocalFileKey : FileKey
 
 	public override bool Equals(object obj)
 	{
-		LocalFileKey tmp = obj as LocalFileKey;
+		LocalFileKey other = obj as LocalFileKey;
 
 		// Comparison is ordinal, so "C:\a.doc" and "c:\a.doc" are different keys.
-		return tmp != null && FilePath == tmp.FilePath;
+		return other != null && FilePath == other.FilePath;
 	}
 
 	public override int GetHashCode()
