@@ -27,9 +27,9 @@ public class NewFileKey : FileKey
 
 	public override bool Equals(object obj)
 	{
-		NewFileKey tmp = obj as NewFileKey;
+		NewFileKey other = obj as NewFileKey;
 
-		return tmp != null && FileName == tmp.FileName;
+		return other != null && FileName == other.FileName;
 	}
 
 	public override int GetHashCode()
