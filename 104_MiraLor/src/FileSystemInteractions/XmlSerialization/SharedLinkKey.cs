@@ -42,9 +42,9 @@ public class SharedLinkKey : FileKey
 
 	public override bool Equals(object obj)
 	{
-		SharedLinkKey tmp = obj as SharedLinkKey;
+		SharedLinkKey other = obj as SharedLinkKey;
 
-		return tmp != null && FileId.Equals(tmp.FileId);
+		return other != null && FileId.Equals(other.FileId);
 	}
 
 	public override int GetHashCode()
