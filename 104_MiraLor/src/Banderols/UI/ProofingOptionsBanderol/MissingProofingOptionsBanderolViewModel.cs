@@ -74,11 +74,11 @@ namespace MiraLor.Banderols.UI.ProofingOptionsBanderol
         {
             // Works on a copy because closing raises OnBanderolClosed, which would otherwise
             // change the list being walked.
-            var tmp = new List<MissingProofingOptionsBanderolViewModel>(activeBanderols);
+            var banderolsToClose = new List<MissingProofingOptionsBanderolViewModel>(activeBanderols);
             activeBanderols.Clear();
             pendingLanguages.Clear();
 
-            foreach (var banderol in tmp)
+            foreach (var banderol in banderolsToClose)
             {
                 banderolsViewModel.CloseBanderolCommand.Execute(banderol);
             }
