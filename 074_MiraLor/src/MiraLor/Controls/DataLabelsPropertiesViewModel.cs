@@ -272,22 +272,22 @@ namespace MiraLor.Controls
         /// </summary>
         private void UpdateSeparator()
         {
-            var temp = _model.chartEditor()?.getDataLabelSeparator();
-            _setDataLabelSeparator = string.IsNullOrEmpty(temp);
+            var separator = _model.chartEditor()?.getDataLabelSeparator();
+            _setDataLabelSeparator = string.IsNullOrEmpty(separator);
             if (_setDataLabelSeparator)
             {
-                temp = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator + " ";
+                separator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator + " ";
             }
-            var selectedIndex = DataLabelSeparatorToItem(temp);
-            if (selectedIndex == null)
+            var selectedItem = DataLabelSeparatorToItem(separator);
+            if (selectedItem == null)
             {
-                selectedIndex = new DataLabelSeparatorItem(temp, temp);
-                _separators.Add(selectedIndex);
+                selectedItem = new DataLabelSeparatorItem(separator, separator);
+                _separators.Add(selectedItem);
             }
 
-            if (!ReferenceEquals(_dataLabelSelectedSeparator,selectedIndex))
+            if (!ReferenceEquals(_dataLabelSelectedSeparator,selectedItem))
             {
-                _dataLabelSelectedSeparator = selectedIndex;
+                _dataLabelSelectedSeparator = selectedItem;
             }
 
             // Raised even when the selection did not change, so a freshly built view always picks
