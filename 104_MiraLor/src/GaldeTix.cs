@@ -200,8 +200,8 @@ namespace MiraLor
 
         private static List<KeyValuePair<string, object>> GetButtons(GaldeTixButton button)
         {
-            var list = new List<KeyValuePair<string, object>>();
-            void Add(string label, GaldeTixResult result) => list.Add(new KeyValuePair<string, object>(label, result));
+            var buttons = new List<KeyValuePair<string, object>>();
+            void Add(string label, GaldeTixResult result) => buttons.Add(new KeyValuePair<string, object>(label, result));
 
             switch (button)
             {
@@ -248,7 +248,7 @@ namespace MiraLor
                     break;
             }
 
-            return list;
+            return buttons;
         }
     }
 }
