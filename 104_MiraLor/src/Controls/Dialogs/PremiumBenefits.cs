@@ -72,18 +72,18 @@ namespace MiraLor.Controls.Dialogs
 
         private IEnumerable<string> GetPdfExtraLoggedOutPremiumBenefits()
         {
-            IList<string> list = new List<string>();
-            list.Add(SharedStrings.PremiumBenefit4);
+            IList<string> benefits = new List<string>();
+            benefits.Add(SharedStrings.PremiumBenefit4);
             // Same zero-storage rule as the office lists, but here the formatted size text is
             // shown.
             if (_storageSize > 0)
             {
-                list.Add(string.Format(
+                benefits.Add(string.Format(
                     SharedStrings.PremiumBenefit2,
                     _storageSizeText));
             }
 
-            return list;
+            return benefits;
         }
 
         private IEnumerable<string> GetOfficeSuiteLoggedOutPremiumBenefits()
@@ -97,30 +97,30 @@ namespace MiraLor.Controls.Dialogs
 
         private IEnumerable<string> GetDraraTorMandatorySignInPremiumBenefits()
         {
-            IList<string> list = new List<string>();
-            list.Add(SharedStrings.AccessAllPremiumFeaturesPremiumBenefit);
+            IList<string> benefits = new List<string>();
+            benefits.Add(SharedStrings.AccessAllPremiumFeaturesPremiumBenefit);
             if (_isSubscriptionSupportingMobileDevices)
             {
-                list.Add(SharedStrings.SyncYourDocumentsAcrossAllDevicesPremiumBenefit);
+                benefits.Add(SharedStrings.SyncYourDocumentsAcrossAllDevicesPremiumBenefit);
             }
             if (_maxAccounts > 1)
             {
                 // Counts accounts beyond the user's own, e.g. maxAccounts 5 shows 4; the default
                 // of -1 or a value of 1 falls through to the billing line.
-                list.Add(string.Format(SharedStrings.PremiumBenefit7, _maxAccounts - 1));
+                benefits.Add(string.Format(SharedStrings.PremiumBenefit7, _maxAccounts - 1));
             }
             else
             {
-                list.Add(SharedStrings.ManageSubscriptionAndBillingPremiumBenefit);
+                benefits.Add(SharedStrings.ManageSubscriptionAndBillingPremiumBenefit);
             }
             // Zero or negative storage omits the storage line, so the list has two to four
             // entries.
             if (_storageSize > 0)
             {
-                list.Add(SharedStrings.AccesToStoragePremiumBenefit);
+                benefits.Add(SharedStrings.AccesToStoragePremiumBenefit);
             }
 
-            return list;
+            return benefits;
         }
 
         private IEnumerable<string> GetAddOnBenefits()
