@@ -22,27 +22,27 @@ internal class SetGroupDescription : GroupDescription
     /// </summary>
     public override object GroupNameFromItem(object item, int level, CultureInfo culture)
     {
-        List<string> list = null;
+        List<string> groupNames = null;
 
         IGroupSet set = item as IGroupSet;
         if (set != null)
         {
-            list = new List<string>();
+            groupNames = new List<string>();
             if (set.IsCurrent)
             {
-                list.Add(currentGroup);
+                groupNames.Add(currentGroup);
             }
 
             if (set.Type == SetType.BuildIn)
             {
-                list.Add(buildInGroup);
+                groupNames.Add(buildInGroup);
             }
             else if (set.Type == SetType.Custom && set.IsSavedSet)
             {
-                list.Add(customGroup);
+                groupNames.Add(customGroup);
             }
         }
 
-        return list;
+        return groupNames;
     }
 }
