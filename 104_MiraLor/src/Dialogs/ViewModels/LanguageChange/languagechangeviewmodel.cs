@@ -166,13 +166,13 @@ namespace MiraLor.Dialogs.ViewModels.LanguageChange
             // read and write.
             string resourceIds = localAppSettings.Get<string>("InstallResourcePackageLanguagesKey");
             
-            System.Collections.Generic.List<string> list;
+            System.Collections.Generic.List<string> resourceIdsToInstall;
             if (string.IsNullOrEmpty(resourceIds))
-                list = [];
+                resourceIdsToInstall = [];
             else
-                list = [..resourceIds.Split(',').Distinct()];
+                resourceIdsToInstall = [..resourceIds.Split(',').Distinct()];
 
-            return list;
+            return resourceIdsToInstall;
         }
 
         private void SetResourceIdsToInstall(System.Collections.Generic.List<string> resourceIds)
