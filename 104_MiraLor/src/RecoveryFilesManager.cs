@@ -375,7 +375,7 @@ namespace MiraLor
         {
             var keyProcessIds = this.FindLocked(openFilesManager =>
             {
-                System.Collections.Generic.List<(FileSystemInteractions.XmlSerialization.FileKey FileKey, int ProcessId)> list = new();
+                System.Collections.Generic.List<(FileSystemInteractions.XmlSerialization.FileKey FileKey, int ProcessId)> fileProcessIds = new();
                 foreach (var item in openFilesManager.GetAll())
                 {
                     // Only unversioned cloud keys or local files mapped to the same cloud file
@@ -383,11 +383,11 @@ namespace MiraLor
                     if ((item.Key is FileSystemInteractions.XmlSerialization.CloudFileKey openFile && openFile.FileId.Account == account && openFile.FileId.FileKey == key && string.IsNullOrEmpty(openFile.Version))
                         || (item.Key is FileSystemInteractions.XmlSerialization.LocalFileKey localFile && localFile.MappedFile is not null && localFile.MappedFile.Account == account && localFile.MappedFile.FileKey == key))
                     {
-                        list.Add((item.Key, item.Value.ProcessId));
+                        fileProcessIds.Add((item.Key, item.Value.ProcessId));
                     }
                 }
 
-                return list;
+                return fileProcessIds;
             });
 
             int currentProcessId = System.Diagnostics.Process.GetCurrentProcess().Id;
