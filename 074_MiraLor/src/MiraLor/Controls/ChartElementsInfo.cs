@@ -21,12 +21,12 @@ namespace MiraLor.Controls
         {
             // A null or empty format leaves Name unchanged.
             if (string.IsNullOrEmpty(localized)) return;
-            string o = OrientationName.GetName((ChartElementInformation.Orientation)sel.getOrientation());
-            string t = AxisTypeName.GetName((ChartElementInformation.AxisType)sel.getAxisType());
-            string p = AxisOrderName.GetName(sel.getAxisOrder(), false); // false: In name, use "primary" and "secondary", not the placement
+            string orientation = OrientationName.GetName((ChartElementInformation.Orientation)sel.getOrientation());
+            string axisType = AxisTypeName.GetName((ChartElementInformation.AxisType)sel.getAxisType());
+            string axisOrder = AxisOrderName.GetName(sel.getAxisOrder(), false); // false: In name, use "primary" and "secondary", not the placement
             // The format receives orientation, type and order as {0}, {1} and {2}; a translation
             // may reorder or omit them.
-            Name = string.Format(localized, o, t, p);
+            Name = string.Format(localized, orientation, axisType, axisOrder);
             FixEmptyParams();
         }
 
