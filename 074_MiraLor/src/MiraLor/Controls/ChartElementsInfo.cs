@@ -21,8 +21,8 @@ namespace MiraLor.Controls
         {
             // A null or empty format leaves Name unchanged.
             if (string.IsNullOrEmpty(localized)) return;
-            string orientation = OrientationName.GetName((ChartElementInformation.Orientation)sel.getOrientation());
-            string axisType = AxisTypeName.GetName((ChartElementInformation.AxisType)sel.getAxisType());
+            string orientation = OrientationName.GetName(sel.getOrientation());
+            string axisType = AxisTypeName.GetName(sel.getAxisType());
             string axisOrder = AxisOrderName.GetName(sel.getAxisOrder(), false); // false: In name, use "primary" and "secondary", not the placement
             // The format receives orientation, type and order as {0}, {1} and {2}; a translation
             // may reorder or omit them.
