@@ -54,18 +54,18 @@ namespace OfficeSuite.BrivoVia.Data
 
             try
             {
-                object obj = null;
-                if (_values.TryGetValue(CreateKey<T>(key), out obj))
+                object storedValue = null;
+                if (_values.TryGetValue(CreateKey<T>(key), out storedValue))
                 {
-                    if (obj is T)
+                    if (storedValue is T)
                     {
-                        tcs.SetResult((T)obj);
+                        tcs.SetResult((T)storedValue);
                     }
                     else
                     {
                         // A stored value of another type is converted through Convert.ChangeType;
                         // if no conversion exists the task faults.
-                        tcs.SetResult((T)Convert.ChangeType(obj, typeof(T)));
+                        tcs.SetResult((T)Convert.ChangeType(storedValue, typeof(T)));
                     }
                 }
                 else
