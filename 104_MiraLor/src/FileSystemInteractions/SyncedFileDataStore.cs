@@ -102,15 +102,15 @@ namespace MiraLor.FileSystemInteractions
 						var data = default(T);
 						try
 						{
-							var obj = formatter.Deserialize(f);
-							if (obj is T tData)
+							var deserialized = formatter.Deserialize(f);
+							if (deserialized is T tData)
 							{
 								data = tData;
 							}
 							else
 							{
 								data = new T();
-								data.UpgradeFrom(obj);
+								data.UpgradeFrom(deserialized);
 							}
 						}
 						catch (Exception e)
