@@ -116,8 +116,8 @@ namespace MiraLor.Dialogs.ViewModels
         {
             Action action = () => 
             {
-                object o = configProvider();          
-                SendToOutput(o, o == defaultConfig);
+                object config = configProvider();          
+                SendToOutput(config, config == defaultConfig);
             };
 
             NameActionPair pair = new(configProvider.Method.Name, action);
