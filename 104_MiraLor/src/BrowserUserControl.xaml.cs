@@ -28,7 +28,7 @@ namespace MiraLor
         /// </summary>
         public static readonly DependencyProperty NestedScrollerAncestorLevelProperty
             = DependencyProperty.Register("NestedScrollerAncestorLevel", typeof(int), typeof(BrowserUserControl),
-            new PropertyMetadata((int)1, new PropertyChangedCallback(NestedScrollerAncestorLevelChanged)));
+            new PropertyMetadata(1, new PropertyChangedCallback(NestedScrollerAncestorLevelChanged)));
 
         public Visibility UploadFileVisibility
         {
