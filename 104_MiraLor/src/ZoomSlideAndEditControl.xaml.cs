@@ -718,7 +718,7 @@ namespace MiraLor
 			double? Retval = null;
 			if (val is int)
 			{
-				Retval = (double)(int)val;
+				Retval = (int)val;
 			}
 			if (val is double)
 			{
