@@ -19,11 +19,11 @@ public class DriveFileUploadControl : Control
     /// Defaults to false, so the control shows the not-saving state until the caller sets it.
     /// </summary>
     public static readonly DependencyProperty IsSavingProperty =
-        DependencyProperty.Register(nameof (IsSaving), typeof (bool), typeof (DriveFileUploadControl), new PropertyMetadata((object) false));
+        DependencyProperty.Register(nameof (IsSaving), typeof (bool), typeof (DriveFileUploadControl), new PropertyMetadata(false));
     public static readonly DependencyProperty FileNameWithoutExtensionProperty = 
         DependencyProperty.Register(nameof (FileNameWithoutExtension), typeof (string), typeof (DriveFileUploadControl));
     public static readonly DependencyProperty FileExtensionProperty = 
-        DependencyProperty.Register(nameof (FileExtension), typeof (string), typeof (DriveFileUploadControl), new PropertyMetadata((object) FileExtensionProperty));
+        DependencyProperty.Register(nameof (FileExtension), typeof (string), typeof (DriveFileUploadControl), new PropertyMetadata(FileExtensionProperty));
     /// <summary>
     /// UserName and UserAlias are separate properties so the template can show either form of the
     /// account.
@@ -34,36 +34,36 @@ public class DriveFileUploadControl : Control
     public string UploadMessage
     {
         get => (string) this.GetValue(DriveFileUploadControl.UploadMessageProperty);
-        set => this.SetValue(DriveFileUploadControl.UploadMessageProperty, (object) value);
+        set => this.SetValue(DriveFileUploadControl.UploadMessageProperty, value);
     }
 
     public bool IsSaving
     {
         get => (bool) this.GetValue(DriveFileUploadControl.IsSavingProperty);
-        set => this.SetValue(DriveFileUploadControl.IsSavingProperty, (object) value);
+        set => this.SetValue(DriveFileUploadControl.IsSavingProperty, value);
     }
 
     public string FileNameWithoutExtension
     {
         get => (string) this.GetValue(DriveFileUploadControl.FileNameWithoutExtensionProperty);
-        set => this.SetValue(DriveFileUploadControl.FileNameWithoutExtensionProperty, (object) value);
+        set => this.SetValue(DriveFileUploadControl.FileNameWithoutExtensionProperty, value);
     }
 
     public string FileExtension
     {
         get => (string) this.GetValue(DriveFileUploadControl.FileExtensionProperty);
-        set => this.SetValue(DriveFileUploadControl.FileExtensionProperty, (object) value);
+        set => this.SetValue(DriveFileUploadControl.FileExtensionProperty, value);
     }
 
     public string UserName
     {
         get => (string) this.GetValue(DriveFileUploadControl.UserNameProperty);
-        set => this.SetValue(DriveFileUploadControl.UserNameProperty, (object) value);
+        set => this.SetValue(DriveFileUploadControl.UserNameProperty, value);
     }
 
     public string UserAlias
     {
         get => (string) this.GetValue(DriveFileUploadControl.UserAliasProperty);
-        set => this.SetValue(DriveFileUploadControl.UserAliasProperty, (object) value);
+        set => this.SetValue(DriveFileUploadControl.UserAliasProperty, value);
     }
 }
