@@ -19,7 +19,7 @@ public class ManageFile : Control
     /// <summary>
     /// Defaults to true, so the first edit selects all the text unless turned off.
     /// </summary>
-    public static readonly DependencyProperty HighlightTextOnFirstSetProperty = DependencyProperty.Register(nameof (HighlightTextOnFirstSet), typeof (bool), typeof (ManageFile), new PropertyMetadata((object) true));
+    public static readonly DependencyProperty HighlightTextOnFirstSetProperty = DependencyProperty.Register(nameof (HighlightTextOnFirstSet), typeof (bool), typeof (ManageFile), new PropertyMetadata(true));
     private TextBox promptTextBox;
     /// <summary>
     /// Set once and never reset, so the select-all happens at most once per control instance.
@@ -29,37 +29,37 @@ public class ManageFile : Control
     public string FileExtension
     {
         get => (string) this.GetValue(ManageFile.FileExtensionProperty);
-        set => this.SetValue(ManageFile.FileExtensionProperty, (object) value);
+        set => this.SetValue(ManageFile.FileExtensionProperty, value);
     }
 
     public string OperationName
     {
         get => (string) this.GetValue(ManageFile.OperationNameProperty);
-        set => this.SetValue(ManageFile.OperationNameProperty, (object) value);
+        set => this.SetValue(ManageFile.OperationNameProperty, value);
     }
 
     public string InvalidMessage
     {
         get => (string) this.GetValue(ManageFile.InvalidMessageProperty);
-        set => this.SetValue(ManageFile.InvalidMessageProperty, (object) value);
+        set => this.SetValue(ManageFile.InvalidMessageProperty, value);
     }
 
     public string Text
     {
         get => (string) this.GetValue(ManageFile.TextProperty);
-        set => this.SetValue(ManageFile.TextProperty, (object) value);
+        set => this.SetValue(ManageFile.TextProperty, value);
     }
 
     public bool IsBusy
     {
         get => (bool) this.GetValue(ManageFile.IsBusyProperty);
-        set => this.SetValue(ManageFile.IsBusyProperty, (object) value);
+        set => this.SetValue(ManageFile.IsBusyProperty, value);
     }
 
     public bool HighlightTextOnFirstSet
     {
         get => (bool) this.GetValue(ManageFile.HighlightTextOnFirstSetProperty);
-        set => this.SetValue(ManageFile.HighlightTextOnFirstSetProperty, (object) value);
+        set => this.SetValue(ManageFile.HighlightTextOnFirstSetProperty, value);
     }
 
     public override void OnApplyTemplate()
