@@ -17,34 +17,34 @@ public class FileRevisionsControl : ContentControl
         nameof (Title),
         typeof (string),
         typeof (FileRevisionsControl),
-        new PropertyMetadata((object) "Title"));
+        new PropertyMetadata("Title"));
     public static readonly DependencyProperty FileNameProperty = DependencyProperty.Register(
         nameof (FileName),
         typeof (string),
         typeof (FileRevisionsControl),
-        new PropertyMetadata((object) "File Name"));
+        new PropertyMetadata("File Name"));
     /// <summary>
     /// Defaults to false, so no busy state shows until it is set.
     /// </summary>
     public static readonly DependencyProperty IsBusyProperty = 
         DependencyProperty.Register(nameof (IsBusy), typeof (bool), typeof (FileRevisionsControl), 
-            new PropertyMetadata((object) false));
+            new PropertyMetadata(false));
 
     public bool IsBusy
     {
         get => (bool) this.GetValue(FileRevisionsControl.IsBusyProperty);
-        set => this.SetValue(FileRevisionsControl.IsBusyProperty, (object) value);
+        set => this.SetValue(FileRevisionsControl.IsBusyProperty, value);
     }
 
     public string FileName
     {
         get => (string) this.GetValue(FileRevisionsControl.FileNameProperty);
-        set => this.SetValue(FileRevisionsControl.FileNameProperty, (object) value);
+        set => this.SetValue(FileRevisionsControl.FileNameProperty, value);
     }
 
     public string Title
     {
         get => (string) this.GetValue(FileRevisionsControl.TitleProperty);
-        set => this.SetValue(FileRevisionsControl.TitleProperty, (object) value);
+        set => this.SetValue(FileRevisionsControl.TitleProperty, value);
     }
 }
