@@ -17,12 +17,12 @@ public partial class MenuAccountInfoControl : AutomatableContentControl
         nameof (ShowNotification),
         typeof (bool),
         typeof (MenuAccountInfoControl),
-        new PropertyMetadata((object) false));
+        new PropertyMetadata(false));
 
     public bool ShowNotification
     {
         get => (bool) this.GetValue(MenuAccountInfoControl.ShowNotificationProperty);
-        set => this.SetValue(MenuAccountInfoControl.ShowNotificationProperty, (object) value);
+        set => this.SetValue(MenuAccountInfoControl.ShowNotificationProperty, value);
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ public partial class MenuAccountInfoControl : AutomatableContentControl
         nameof (TriggeredBySource),
         typeof (TriggeredBySource),
         typeof (MenuAccountInfoControl),
-        new PropertyMetadata((object) TriggeredBySource.TopBarPremiumButton));
+        new PropertyMetadata(TriggeredBySource.TopBarPremiumButton));
 
     public TriggeredBySource TriggeredBySource
     {
@@ -43,7 +43,7 @@ public partial class MenuAccountInfoControl : AutomatableContentControl
         }
         set
         {
-            this.SetValue(MenuAccountInfoControl.TriggeredBySourceProperty, (object) value);
+            this.SetValue(MenuAccountInfoControl.TriggeredBySourceProperty, value);
         }
     }
 
