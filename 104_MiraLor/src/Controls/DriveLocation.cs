@@ -20,12 +20,12 @@ public class DriveLocation : Control
     public string UserName
     {
         get => (string) this.GetValue(DriveLocation.UserNameProperty);
-        set => this.SetValue(DriveLocation.UserNameProperty, (object) value);
+        set => this.SetValue(DriveLocation.UserNameProperty, value);
     }
 
     public string UserAlias
     {
         get => (string) this.GetValue(DriveLocation.UserAliasProperty);
-        set => this.SetValue(DriveLocation.UserAliasProperty, (object) value);
+        set => this.SetValue(DriveLocation.UserAliasProperty, value);
     }
 }
