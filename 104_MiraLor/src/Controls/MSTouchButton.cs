@@ -21,7 +21,7 @@ public class MSTouchButton : System.Windows.Controls.Button
         EventHandler isPressedChanged = this.IsPressedChanged;
         if (isPressedChanged == null)
             return;
-        isPressedChanged((object) this, new EventArgs());
+        isPressedChanged(this, new EventArgs());
     }
 
     protected override void OnTouchDown(TouchEventArgs e)
