@@ -12,7 +12,7 @@ namespace MiraLor.Controls;
 /// </summary>
 public class EmptyDocumentOverlay : Control
 {
-    public EmptyDocumentOverlay() => this.DefaultStyleKey = (object) typeof (EmptyDocumentOverlay);
+    public EmptyDocumentOverlay() => this.DefaultStyleKey = typeof (EmptyDocumentOverlay);
 
     /// <summary>
     /// The peer type depends on a global switch read each time a peer is created.
