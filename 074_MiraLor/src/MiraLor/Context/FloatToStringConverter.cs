@@ -23,10 +23,10 @@ namespace MiraLor.Context
         {
             // Null or non-string input becomes an empty string, which does not parse, so the
             // source is left unset.
-            Single val;
-            if (!Single.TryParse((value as String) ?? string.Empty, out val))
+            Single number;
+            if (!Single.TryParse((value as String) ?? string.Empty, out number))
                 return DependencyProperty.UnsetValue;
-            return val;
+            return number;
         }
 
         #endregion
