@@ -578,8 +578,8 @@ namespace MiraLor
                 }
                 else
                 {
-                    var openFile2 = this.CreateEntry(key, FileState.Opening, procid);
-                    openFilesManager.Add(key, openFile2);
+                    var newOpenFile = this.CreateEntry(key, FileState.Opening, procid);
+                    openFilesManager.Add(key, newOpenFile);
                 }
 
                 return true;
@@ -955,8 +955,8 @@ namespace MiraLor
         private void AddToFilesManager(FileSystemInteractions.OpenFilesManager openFilesManager, FileSystemInteractions.XmlSerialization.FileKey fileKey)
         {
             int procid = System.Diagnostics.Process.GetCurrentProcess().Id;
-            var openFile2 = this.CreateEntry(fileKey, FileState.Opening, procid);
-            openFilesManager.Add(fileKey, openFile2);
+            var newOpenFile = this.CreateEntry(fileKey, FileState.Opening, procid);
+            openFilesManager.Add(fileKey, newOpenFile);
         }
 
         private bool IsFileOpened(FileSystemInteractions.XmlSerialization.OpenFile openFile)
