@@ -517,11 +517,11 @@ namespace MiraLor.ViewModels.Translation
             }
 
             var splitLangCode = langCode.Split('-');
-            var languageData2 = languagesCollection.FirstOrDefault(sl => sl.ISOCode == splitLangCode[0]);
+            var baseLanguageData = languagesCollection.FirstOrDefault(sl => sl.ISOCode == splitLangCode[0]);
 
-            if (splitLangCode.Length > 0 && languageData2 != null)
+            if (splitLangCode.Length > 0 && baseLanguageData != null)
             {
-                SelectedDestinationLanguage = languageData2;
+                SelectedDestinationLanguage = baseLanguageData;
                 return true;
             }
 
