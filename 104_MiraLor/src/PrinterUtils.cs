@@ -790,17 +790,17 @@ public static class PrinterUtils
                     IntPtr ptrISF = IntPtr.Zero;
                     Guid tempGuid = Shell32.IID_IShellFolder;
                     sfDesktop.BindToObject(idPrinters, IntPtr.Zero, ref tempGuid, ref ptrISF);
-                    object comobject = Marshal.GetTypedObjectForIUnknown(ptrISF, ShellFolderType);
+                    object printersFolderObject = Marshal.GetTypedObjectForIUnknown(ptrISF, ShellFolderType);
                     Marshal.Release(ptrISF);
                     try
                     {
-                        IShellFolder sfPrinters = (IShellFolder)comobject;
+                        IShellFolder sfPrinters = (IShellFolder)printersFolderObject;
                         sfPrinters.EnumObjects(hwndOwner, ESHCONTF.SHCONTF_NONFOLDERS, out IntPtr ptrEnum);
-                        object comobject2 = Marshal.GetTypedObjectForIUnknown(ptrEnum, EnumIDListType);
+                        object printersEnumObject = Marshal.GetTypedObjectForIUnknown(ptrEnum, EnumIDListType);
                         Marshal.Release(ptrEnum);
                         try
                         {
-                            IEnumIDList enumPrinters = (IEnumIDList)comobject2;
+                            IEnumIDList enumPrinters = (IEnumIDList)printersEnumObject;
                             IntPtr[] idChild = new IntPtr[1];
                             int celtFetched = 0;
                             STRRET name = default;
@@ -841,12 +841,12 @@ public static class PrinterUtils
                         {
                             // COM objects are released innermost first, and the desktop folder
                             // last.
-                            Marshal.ReleaseComObject(comobject2);
+                            Marshal.ReleaseComObject(printersEnumObject);
                         }
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(comobject);
+                        Marshal.ReleaseComObject(printersFolderObject);
                     }
                 }
                 finally
