@@ -602,7 +602,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                             // Left and top borders clear only the margin after the border. The
                             // other borders also clear MarginBefore, which ends at the border
                             // position.
-                            var clear = ClearTableBorderMargin(
+                            var clearAfterMargin = ClearTableBorderMargin(
                                        dScaleZeroPosition,
                                        topRuler,
                                        bottomRuler,
@@ -611,14 +611,14 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                                        r,
                                        info.MarginAfter);
 
-                            if (clear != null)
+                            if (clearAfterMargin != null)
                             {
-                                drawingContext.DrawDrawing(clear);
+                                drawingContext.DrawDrawing(clearAfterMargin);
                             }
                         }
                         else
                         {
-                            var clear = ClearTableBorderMargin(
+                            var clearAfterMargin = ClearTableBorderMargin(
                                 dScaleZeroPosition,
                                 topRuler,
                                 bottomRuler,
@@ -627,12 +627,12 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                                 r,
                                 info.MarginAfter);
 
-                            if (clear != null)
+                            if (clearAfterMargin != null)
                             {
-                                drawingContext.DrawDrawing(clear);
+                                drawingContext.DrawDrawing(clearAfterMargin);
                             }
 
-                            var clear2 = ClearTableBorderMargin(
+                            var clearBeforeMargin = ClearTableBorderMargin(
                                 dScaleZeroPosition,
                                 topRuler,
                                 bottomRuler,
@@ -641,9 +641,9 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                                 r - info.MarginBefore,
                                 info.MarginBefore);
 
-                            if (clear2 != null)
+                            if (clearBeforeMargin != null)
                             {
-                                drawingContext.DrawDrawing(clear2);
+                                drawingContext.DrawDrawing(clearBeforeMargin);
                             }
                         }
                     }
