@@ -828,17 +828,17 @@ namespace MiraLor
             return System.Convert.ToSingle(Convert(from, to, value, null));
         }
 
-        public static double TwipsToMM(double val)
+        public static double TwipsToMM(double twips)
         {
             // Rounded to 0.1 mm: 567 twips → 10.0012 → 10.
-            return Convert(UnitType.Twips, UnitType.Millimeter, val);
+            return Convert(UnitType.Twips, UnitType.Millimeter, twips);
         }
 
-        public static int MMToTwips(double val)
+        public static int MMToTwips(double millimeters)
         {
             // 10 mm → 10 / 25.4 * 1440 ≈ 566.93. Convert rounds this to 567 before the cast, so
             // the cast does not truncate it.
-            return (int)Convert(UnitType.Millimeter, UnitType.Twips, val);
+            return (int)Convert(UnitType.Millimeter, UnitType.Twips, millimeters);
         }
 
         public static int InchToTwips(double inch)
