@@ -150,9 +150,9 @@ namespace quarefen
 			[MarshalAs(UnmanagedType.I4)]
 			int _value;
 
-			public Twips (int val)
+			public Twips (int value)
 			{
-				this._value = val;
+				this._value = value;
 			}
 
 			public int Value
@@ -271,9 +271,9 @@ namespace quarefen
 			[MarshalAs(UnmanagedType.R4)]
 			float _value;
 
-			public Pixels (float val)
+			public Pixels (float value)
 			{
-				this._value = val;
+				this._value = value;
 			}
 
 			public float Value
@@ -362,9 +362,9 @@ namespace quarefen
 			[MarshalAs(UnmanagedType.R4)]
 			float _value;
 
-			public Points (float val)
+			public Points (float value)
 			{
-				this._value = val;
+				this._value = value;
 			}
 
 			public float Value
@@ -465,9 +465,9 @@ namespace quarefen
 			[MarshalAs(UnmanagedType.I8)]
 			long _value;
 			
-			public EMUs (long val)
+			public EMUs (long value)
 			{
-				this._value = val;
+				this._value = value;
 			}
 			
 			public long Value
@@ -572,9 +572,9 @@ namespace quarefen
 			[MarshalAs(UnmanagedType.R4)]
 			float _value;
 
-			public TwipsF (float val)
+			public TwipsF (float value)
 			{
-				this._value = val;
+				this._value = value;
 			}
 
 			public float Value
@@ -675,9 +675,9 @@ namespace quarefen
 			[MarshalAs(UnmanagedType.R8)]
 			double _value;
 
-			public Inches (double val)
+			public Inches (double value)
 			{
-				this._value = val;
+				this._value = value;
 			}
 
 			public double Value
