@@ -986,10 +986,10 @@ namespace TextEditing
             {
                 if (_allowedDataLabelsPositions == null)
                 {
-                    var res = new HashSet<DataLabelPosition>();
+                    var allowedPositions = new HashSet<DataLabelPosition>();
                     foreach (var v in ChartEditor.getAllowedDataLabelPositions())
-                        res.Add(v);
-                    _allowedDataLabelsPositions = res;
+                        allowedPositions.Add(v);
+                    _allowedDataLabelsPositions = allowedPositions;
                 }
                 return _allowedDataLabelsPositions.Contains(pos);
             }
@@ -1263,10 +1263,10 @@ namespace TextEditing
             {
                 if (_allowedTrendlineTypes == null)
                 {
-                    var res = new HashSet<TrendlineType>();
+                    var allowedTypes = new HashSet<TrendlineType>();
                     foreach (var v in ChartEditor.getPossibleTrendlineTypesForData())
-                        res.Add(v);
-                    _allowedTrendlineTypes = res;
+                        allowedTypes.Add(v);
+                    _allowedTrendlineTypes = allowedTypes;
                 }
                 return _allowedTrendlineTypes.Contains(type);
             }
@@ -1616,23 +1616,23 @@ namespace TextEditing
         {
             if (inPreview)
                 CancelPreviews();
-            bool res = false;
+            bool changed = false;
             if (!mainModel.IsPerformingChanges)
                 mainModel.BeginChanges();
             mainModel.ChangeShape(() =>
             {
-                res = false;
+                changed = false;
                 if (ChartEditor != null)
                 {
                     action();
-                    res = true;
+                    changed = true;
                 }
             });
             // Callers pass commit false to batch several edits. A later call with commit true,
             // even with an empty action, commits them all together.
-            if (res && commit)
+            if (changed && commit)
                 mainModel.CommitChanges();
-            return res;
+            return changed;
         }
 
         bool inPreview;
