@@ -20,32 +20,32 @@ internal class OfficeSuiteOneOffDetails : IOneOffPlans
 	/// </summary>
 	public string GetPlanName(string oneOffEdition)
 	{
-		string text = string.Empty;
+		string planName = string.Empty;
 		switch (oneOffEdition)
 		{
 		case "OSP-W-2019":
-			text = "Home & Business 2020";
+			planName = "Home & Business 2020";
 			break;
 		case "OSP-W-2021":
-			text = "Home & Business 2021";
+			planName = "Home & Business 2021";
 			break;
 		}
-		return text;
+		return planName;
 	}
 
 	public string GetDownloadUrl(string oneOffEdition)
 	{
-		string text = string.Empty;
+		string downloadUrl = string.Empty;
 		switch (oneOffEdition)
 		{
 		case "OSP-W-2019":
-			text = appLinksProvider.GetOfficeSuite2020DownloadUrl();
+			downloadUrl = appLinksProvider.GetOfficeSuite2020DownloadUrl();
 			break;
 		case "OSP-W-2021":
-			text = appLinksProvider.GetOfficeSuite2021DownloadUrl();
+			downloadUrl = appLinksProvider.GetOfficeSuite2021DownloadUrl();
 			break;
 		}
-		return text;
+		return downloadUrl;
 	}
 
 	/// <summary>
