@@ -147,15 +147,15 @@ namespace MiraLor.Controls.Dialogs.EmailConsent
         /// </summary>
         public static Dictionary<string, DateTime> GetLastShowUTC(ISharedSettingsRepository settings)
         {
-            string value = settings.Read<IEmailConsentCheckPeriodSettings>().LastShownUTC;
+            string lastShownUtc = settings.Read<IEmailConsentCheckPeriodSettings>().LastShownUTC;
             // A null setting means nothing was ever recorded, and the empty dictionary makes every
             // account due.
-            if (value == null)
+            if (lastShownUtc == null)
             {
                 return new Dictionary<string, DateTime>();
             }
             Dictionary<string, DateTime> result = ObjectSerializer.DeserializeFromJson<Dictionary<string, DateTime>>(
-                value, JsonSourceGenerationContext.Default.DictionaryStringDateTime);
+                lastShownUtc, JsonSourceGenerationContext.Default.DictionaryStringDateTime);
             return result;
         }
 
