@@ -22,15 +22,15 @@ namespace MiraLor
 
         public ProgressControl()
         {
-            var text = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 8) };
-            text.SetBinding(TextBlock.TextProperty, new Binding(nameof(Text)) { Source = this });
+            var textBlock = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 8) };
+            textBlock.SetBinding(TextBlock.TextProperty, new Binding(nameof(Text)) { Source = this });
 
             var bar = new ProgressBar { Minimum = 0, Maximum = 100, Height = 6 };
             bar.SetBinding(RangeBase.ValueProperty, new Binding(nameof(Progress)) { Source = this });
             bar.SetBinding(ProgressBar.IsIndeterminateProperty, new Binding(nameof(IsIndeterminate)) { Source = this });
 
             var panel = new StackPanel { Margin = new Thickness(16) };
-            panel.Children.Add(text);
+            panel.Children.Add(textBlock);
             panel.Children.Add(bar);
             Content = panel;
         }
