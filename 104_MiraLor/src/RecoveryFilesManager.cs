@@ -375,7 +375,7 @@ namespace MiraLor
         {
             var keyProcessIds = this.FindLocked(openFilesManager =>
             {
-                System.Collections.Generic.List<(FileSystemInteractions.XmlSerialization.FileKey FileKey, int ProcessId)> list = new();
+                System.Collections.Generic.List<(FileSystemInteractions.XmlSerialization.FileKey FileKey, int ProcessId)> fileProcessIds = new();
                 foreach (var item in openFilesManager.GetAll())
                 {
                     // Only unversioned cloud keys or local files mapped to the same cloud file
@@ -383,11 +383,11 @@ namespace MiraLor
                     if ((item.Key is FileSystemInteractions.XmlSerialization.CloudFileKey openFile && openFile.FileId.Account == account && openFile.FileId.FileKey == key && string.IsNullOrEmpty(openFile.Version))
                         || (item.Key is FileSystemInteractions.XmlSerialization.LocalFileKey localFile && localFile.MappedFile is not null && localFile.MappedFile.Account == account && localFile.MappedFile.FileKey == key))
                     {
-                        list.Add((item.Key, item.Value.ProcessId));
+                        fileProcessIds.Add((item.Key, item.Value.ProcessId));
                     }
                 }
 
-                return list;
+                return fileProcessIds;
             });
 
             int currentProcessId = System.Diagnostics.Process.GetCurrentProcess().Id;
@@ -578,8 +578,8 @@ namespace MiraLor
                 }
                 else
                 {
-                    var openFile2 = this.CreateEntry(key, FileState.Opening, procid);
-                    openFilesManager.Add(key, openFile2);
+                    var newOpenFile = this.CreateEntry(key, FileState.Opening, procid);
+                    openFilesManager.Add(key, newOpenFile);
                 }
 
                 return true;
@@ -955,8 +955,8 @@ namespace MiraLor
         private void AddToFilesManager(FileSystemInteractions.OpenFilesManager openFilesManager, FileSystemInteractions.XmlSerialization.FileKey fileKey)
         {
             int procid = System.Diagnostics.Process.GetCurrentProcess().Id;
-            var openFile2 = this.CreateEntry(fileKey, FileState.Opening, procid);
-            openFilesManager.Add(fileKey, openFile2);
+            var newOpenFile = this.CreateEntry(fileKey, FileState.Opening, procid);
+            openFilesManager.Add(fileKey, newOpenFile);
         }
 
         private bool IsFileOpened(FileSystemInteractions.XmlSerialization.OpenFile openFile)

@@ -602,7 +602,7 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                             // Left and top borders clear only the margin after the border. The
                             // other borders also clear MarginBefore, which ends at the border
                             // position.
-                            var clear = ClearTableBorderMargin(
+                            var clearAfterMargin = ClearTableBorderMargin(
                                        dScaleZeroPosition,
                                        topRuler,
                                        bottomRuler,
@@ -611,14 +611,14 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                                        r,
                                        info.MarginAfter);
 
-                            if (clear != null)
+                            if (clearAfterMargin != null)
                             {
-                                drawingContext.DrawDrawing(clear);
+                                drawingContext.DrawDrawing(clearAfterMargin);
                             }
                         }
                         else
                         {
-                            var clear = ClearTableBorderMargin(
+                            var clearAfterMargin = ClearTableBorderMargin(
                                 dScaleZeroPosition,
                                 topRuler,
                                 bottomRuler,
@@ -627,12 +627,12 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                                 r,
                                 info.MarginAfter);
 
-                            if (clear != null)
+                            if (clearAfterMargin != null)
                             {
-                                drawingContext.DrawDrawing(clear);
+                                drawingContext.DrawDrawing(clearAfterMargin);
                             }
 
-                            var clear2 = ClearTableBorderMargin(
+                            var clearBeforeMargin = ClearTableBorderMargin(
                                 dScaleZeroPosition,
                                 topRuler,
                                 bottomRuler,
@@ -641,9 +641,9 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                                 r - info.MarginBefore,
                                 info.MarginBefore);
 
-                            if (clear2 != null)
+                            if (clearBeforeMargin != null)
                             {
-                                drawingContext.DrawDrawing(clear2);
+                                drawingContext.DrawDrawing(clearBeforeMargin);
                             }
                         }
                     }
@@ -1230,14 +1230,14 @@ namespace OfficeSuite.Wpf.Controls.Rulers
                     double clampedOldPosition = setChangeMrgPosition.Clamp(StartMargin, ScaleLength - EndMargin);
                     double mdBegin = (mouseDownPos.Value.X - PageStart) * fact;
                     double diff = trackingObjectOriginMouseDelta.Value.X * fact;
-                    double val = Math.Abs(clampedOldPosition - mdBegin + diff) * Math.Sign(mouseDownDelta);
+                    double clampedOffset = Math.Abs(clampedOldPosition - mdBegin + diff) * Math.Sign(mouseDownDelta);
                     // Returns false when the clamped offset equals the stored one. That tells the
                     // caller that nothing moved.
-                    ret = TabStopsList[tabStopsListIndex].PositionOffsetTw == Convert.ToInt32(val) ? false : true;
-                    TabStopsList[tabStopsListIndex].PositionOffsetTw = Convert.ToInt32(val);
+                    ret = TabStopsList[tabStopsListIndex].PositionOffsetTw == Convert.ToInt32(clampedOffset) ? false : true;
+                    TabStopsList[tabStopsListIndex].PositionOffsetTw = Convert.ToInt32(clampedOffset);
                     // Keeps the dashed guide line at the clamped position, converted back from
                     // user units to pixels.
-                    dashLineDelta = val / fact;
+                    dashLineDelta = clampedOffset / fact;
                 }
 
                 return ret;

@@ -1,103 +1,129 @@
 using System;
-using System.Linq;
-using System.Windows.Input;
 using DocumentLibrary;
-using QuareFen.Wpf.Utils;
 
-namespace MiraLor.Controls;
+#pragma warning disable SA1300 // Element should begin with an upper-case letter (underscored name)
 
-public abstract class BaseShapeFillPropertiesViewModel<T> : BaseShapePropertiesViewModel<T>
-        where T : IShapeEditor
+#nullable disable
+
+namespace MiraLor.Controls
 {
-    #region Properties
-    private SolidFillViewModel<T>? solid;
-    public SolidFillViewModel<T>? Solid
-    {
-        get => solid;
-        set => SetProperty(ref solid, value);
-    }
-
-    private GradientFillViewModel<T>? gradient;
-    public GradientFillViewModel<T>? Gradient
-    {
-        get => gradient;
-        set => SetProperty(ref gradient, value);
-    }
-    #endregion
-
-
-    #region Constructoors
-    public BaseShapeFillPropertiesViewModel(IShapeGenericEdit<T> implementer) : base(implementer)
-    {
-        // Only the solid child forwards property changes to this view model; the gradient child
-        // does not.
-        solid = new SolidFillViewModel<T>(Implementer!);
-        solid.PropertyChanged += OnChildPropertyChanged;
-        gradient = new GradientFillViewModel<T>(Implementer!);
-    }
-    protected void OnChildPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-    {        
-        NotifyPropertyChanged(e.PropertyName);
-    }
-    #endregion
-
-    #region Permissions
-    public bool CanEditGradient => GetShapeFillProperty(() => IShapeEditor.canSetGradientFill());
-    public bool CanEditPicture => GetShapeFillProperty(() => IShapeEditor.canSetPictureFill());
-    public bool CanEditPattern => GetShapeFillProperty(() => IShapeEditor.canSetPatternFill());
-    #endregion
-
-    #region SetFill
-    public ICommand SetFillTypeCmd => new DelegateCommand(arg =>
-    {
-        // Acts when the type differs, or when the selection has mixed fills so applying one type
-        // unifies them.
-        if (arg is FillType type &&
-            (type != FillType || !SelectionHasSameKindOfFill))
-        {
-            SetShapeFillProperty(() =>
-            {
-                // MIN_VALUE stands for no fill, so it removes the fill instead of setting a type.
-                if (type == FillType.MIN_VALUE)
-                {
-                    IShapeEditor.removeFill();
-                }
-                else
-                {
-                    IShapeEditor.setFillType(type);
-                }
-            }, true);
-            OnFillTypeChangedPrv();
-        }
-    });
-
-    private void OnFillTypeChangedPrv()
-    {
-        NotifyPropertyChanged(nameof(FillType));
-        NotifyPropertyChanged(nameof(SelectionHasSameKindOfFill));
-
-        // Rebuilds only the child matching the new type; the other keeps its previous instance.
-        if (FillType == FillType.FILL_SOLID)
-        {
-            Solid = new SolidFillViewModel<T>(Implementer!);
-            // Each new solid child must be hooked again, or its changes stop reaching this view
-            // model.
-            Solid.PropertyChanged += OnChildPropertyChanged;
-        }
-        else if (GradientFillViewModel<IShapeEditor>.GRADIENT_TYPES.Contains(FillType))
-        {
-            Gradient = new GradientFillViewModel<T>(Implementer!);
-        }
-
-        OnFillTypeChanged();
-    }
-
     /// <summary>
-    /// Called after the fill type has changed and the matching solid or gradient
-    /// child view model has been rebuilt. Derived classes can override this.
+    /// Runs getters and setters only while the current fill type is in the allowed list. Otherwise
+    /// getters yield default(R), and setters skip the edit but still commit when asked.
     /// </summary>
-    protected virtual void OnFillTypeChanged() { }
+    internal class BaseShapeFillPropertiesViewModel : BaseShapePropertiesViewModel
+    {
+        public BaseShapeFillPropertiesViewModel(IShapeEdit implementer)
+            : base(implementer)
+        {
+        }
 
-    #endregion
+        public bool SupportsFill
+        {
+            get
+            {
+                return this.IShapeEditor?.supportsFill() ?? false;
+            }
+        }
 
+        public FillType FillType
+        {
+            get
+            {
+                return this.IShapeEditor?.getFillType() ?? FillType.MIN_VALUE;
+            }
+        }
+
+        public bool IsNotGroupFill
+        {
+            get
+            {
+                // Comparing with false makes a missing editor give false rather than true.
+                return this.IShapeEditor?.hasGroupFill() == false;
+            }
+        }
+
+        /// <summary>
+        /// An empty type list means no restriction.
+        /// </summary>
+        protected R GetShapeFillProperty<R>(Func<R> getter, params FillType[] types)
+        {
+            if (!this.CheckImplementer(types))
+            {
+                return default(R);
+            }
+
+            return getter();
+        }
+
+        /// <summary>
+        /// This function is meant to set the <see cref="IShapeEdit"/>'s shape's fill properties
+        /// If the <paramref name="commit"/> parameter is true, after executing the <paramref name="setter"/> action
+        /// the Implementer <see cref="IShapeEdit"/> will commit the changes to the shape,
+        /// so that after the call it will not notify the parent dialog about any changes
+        /// otherwise it will notify it and the parent dialog needs to commit the changes to the shape (or discard them)
+        /// </summary>
+        /// <remarks>
+        /// If this function commits the changes (<paramref name="commit"/> is true),
+        /// then the call of this function will be saved in the undo stack
+        /// </remarks>
+        /// <param name="setter">The action that actually sets the <see cref="IShapeEdit"/>'s shape's properties</param>
+        /// <param name="commit">If the shape change needs to be committed</param>
+        /// <param name="types">The fill types to check before executing the <paramref name="setter"/></param>
+        protected void SetShapeFillProperty(Action setter, bool commit, params FillType[] types)
+        {
+            this.SetShapeFillProperty<int>(() =>
+            {
+                setter();
+                // The dummy result lets the Action overload reuse the Func path.
+                return 0;
+            }, commit, types);
+        }
+
+        /// <summary>
+        /// This function is meant to set the <see cref="IShapeEdit"/>'s shape's fill properties
+        /// If the <paramref name="commit"/> parameter is true, after executing the <paramref name="setter"/> action
+        /// the Implementer <see cref="IShapeEdit"/> will commit the changes to the shape,
+        /// so that after the call it will not notify the parent dialog about any changes
+        /// otherwise it will notify it and the parent dialog needs to commit the changes to the shape (or discard them)
+        /// </summary>
+        /// <remarks>
+        /// If this function commits the changes (<paramref name="commit"/> is true),
+        /// then the call of this function will be saved in the undo stack
+        /// </remarks>
+        /// <param name="setter">The function that actually sets the <see cref="IShapeEdit"/>'s shape's properties</param>
+        /// <param name="commit">If the shape change needs to be committed</param>
+        /// <param name="types">The fill types to check before executing the <paramref name="setter"/></param>
+        /// <typeparam name="R">The type of the <paramref name="setter"/> return value</typeparam>
+        protected R SetShapeFillProperty<R>(Func<R> setter, bool commit, params FillType[] types)
+        {
+            try
+            {
+                return this.ChangeShape(() =>
+                {
+                    // The type check runs inside ChangeShape, so even a skipped setter goes
+                    // through the shape change.
+                    return this.GetShapeFillProperty(setter, types);
+                });
+            }
+            finally
+            {
+                // Being in finally, the commit happens even when the setter throws or the type
+                // check skipped it.
+                if (commit)
+                {
+                    this.CommitChange();
+                }
+            }
+        }
+
+        /// <summary>
+        /// An empty list always passes. Otherwise the current fill type must be listed.
+        /// </summary>
+        private bool CheckImplementer(params FillType[] types)
+        {
+            return (types != null && types.Length == 0)
+                || Array.IndexOf(types, this.FillType) != -1;
+        }
+    }
 }

@@ -1,65 +1,113 @@
-using System;
+using System.Collections.Generic;
+using System.Windows.Input;
 using DocumentLibrary;
-using MiraLor.Utils;
-using MiraLor.Utils.Analytics;
-using Prism.Mvvm;
 
-namespace MiraLor.Controls;
+#nullable disable
+#pragma warning disable SA1300 // Element should begin with an upper-case letter (underscored name)
 
-public abstract class BaseShapePropertiesViewModel<T> : ShapeSheetPropertiesViewModel<IShapeGenericEdit<T>>
-    where T : IShapeEditor
+namespace MiraLor.Controls
 {
-    public T? IShapeEditor => Implementer is null ? default : Implementer.IShapeEditor;
-
-    public BaseShapePropertiesViewModel(IShapeGenericEdit<T> implementer) : base(implementer)
+    /// <summary>
+    /// Base for shape property dialogs. Every edit goes through Implementer, which may be null;
+    /// then most members return null and the palettes fall back to defaults.
+    /// </summary>
+    internal abstract class BaseShapePropertiesViewModel : ViewModelBase
     {
-    }
-
-    public bool SupportsFill => IShapeEditor?.supportsFill() == true;
-
-    public bool SupportsNoFill => IShapeEditor?.supportsNoFill() == true;
-
-    /// <summary>
-    /// With no editor, the fill type reads as MIN_VALUE, the same as no fill.
-    /// </summary>
-    public FillType FillType => IShapeEditor?.getFillType() ?? FillType.MIN_VALUE;
-
-    /// <summary>
-    /// False when the selection has a group fill, even if all fills are of one kind.
-    /// </summary>
-    public bool SelectionHasSameKindOfFill => IShapeEditor?.hasGroupFill() == false && IShapeEditor?.selectionHasSameKindOfFill() == true;
-
-    /// <summary>
-    /// With no types given the getter always runs; otherwise it runs only when the current fill
-    /// type is listed, else default is returned.
-    /// </summary>
-    protected R? GetShapeFillProperty<R>(Func<R> getter, params FillType[] types)
-    {
-        if (CheckImplementer(types))
+        /// <summary>
+        /// Gets a <see cref="IShapeEditor"/> that can be passed to modal dialogs to edit the values of a currently selected drawing
+        /// </summary>
+        public IShapeEditor IShapeEditor
         {
-            return getter();
+            get
+            {
+                return this.Implementer?.IShapeEditor;
+            }
         }
-        return default;
-    }
 
-    protected void SetShapeFillProperty(Action setter, bool commit)
-    {
-        SetShapeProperty(() =>
+        /// <summary>
+        /// Temporarily commits change to the shape in order to access information/ get or set properties.
+        /// It generates an undo point for undo and when finished and user cancelled property change rolls it back to the original state.
+        /// </summary>
+        /// <param name="func">function to execute.</param>
+        /// <typeparam name="R">function return type</typeparam>
+        /// <returns>returns the result of the passed function</returns>
+        public R ChangeShape<R>(System.Func<R> func)
+        {
+            // Unlike the other members there is no null check, so Implementer must be set before
+            // this is called.
+            return this.Implementer.ChangeShape(func);
+        }
+
+        /// <summary>
+        /// Finalize change on the shape (should be used with ChangeShape). Call this method when user clicks on OK button in order to finalize change.
+        /// </summary>
+        public void CommitChange()
+        {
+            this.Implementer?.CommitChange();
+        }
+
+        /// <summary>
+        /// Command to commit shape's property changes
+        /// </summary>
+        /// <remarks>Needs to be public explicitly, since it is used as a default command for Telerik's color picker</remarks>
+        public ICommand CommitChangeCmd
+        {
+            get
+            {
+                // A new command is built on every read, and its argument is ignored.
+                return new DelegateCommand((arg) =>
                 {
-                    setter();
-                    NotifyPropertyChanged(nameof(FillType));
-                    return 0;
-                }, commit);
-    }
-
-    private bool CheckImplementer(params FillType[]? types)
-    {
-        // A null array is not treated as empty here; it falls through and matches nothing.
-        if (types?.Length == 0)
-        {
-            return true;
+                    this.CommitChange();
+                });
+            }
         }
 
-        return Array.IndexOf(types ?? [], FillType) != -1;
+        /// <summary>
+        /// Converts DrawMLColor to ColorItem
+        /// </summary>
+        /// <param name="drawMLColor">Color in DrawML format</param>
+        /// <returns>Color in ColorItem format</returns>
+        public ColorItem ToColorItem(DrawMLColor drawMLColor)
+        {
+            return this.Implementer?.ToColorItem(drawMLColor);
+        }
+
+        /// <summary>
+        /// Converts ColorItem to DrawMLColor
+        /// </summary>
+        /// <param name="colorItem">Color in ColorItem format</param>
+        /// <returns>Color in DrawML format</returns>
+        public DrawMLColor ToDrawMLColor(ColorItem colorItem)
+        {
+            return this.Implementer?.ToDrawMLColor(colorItem);
+        }
+
+        public IEnumerable<ColorItem> HeaderPaletteColors
+        {
+            get
+            {
+                // Falls back to the defaults both when there is no Implementer and when it
+                // supplies no palette.
+                return this.Implementer?.HeaderPaletteColors ?? DefaultColorPaletteItems.HeaderPaletteItems;
+            }
+        }
+
+        public IEnumerable<ColorItem> MainPaletteColors
+        {
+            get
+            {
+                return this.Implementer?.MainPaletteColors ?? DefaultColorPaletteItems.MainPaletteItems;
+            }
+        }
+
+        /// <summary>
+        /// Set once in the constructor; may be null.
+        /// </summary>
+        protected readonly IShapeEdit Implementer;
+
+        public BaseShapePropertiesViewModel(IShapeEdit implementer)
+        {
+            this.Implementer = implementer;
+        }
     }
 }
