@@ -38,17 +38,15 @@ public partial class ChoiceFormField : FormField
 		{
 			// The setter passes the same value as mask and flags: true sets the bit, false clears
 			// it, and other flag bits are left as they are.
-			int num;
+			int flags;
 			if (!value)
 			{
-				num = 0;
+				flags = 0;
 			}
 			else
 			{
-				int num2 = 131072;
-				num = num2;
+				flags = 131072;
 			}
-			int flags = num;
 			Module1.ize(PdfFormField(), 131072, flags);
 			GC.KeepAlive(this);
 		}
@@ -80,17 +78,15 @@ public partial class ChoiceFormField : FormField
 		[param: MarshalAs(UnmanagedType.U1)]
 		set
 		{
-			int num;
+			int flags;
 			if (!value)
 			{
-				num = 0;
+				flags = 0;
 			}
 			else
 			{
-				int num2 = 2097152;
-				num = num2;
+				flags = 2097152;
 			}
-			int flags = num;
 			Module1.ize(PdfFormField(), 2097152, flags);
 			GC.KeepAlive(this);
 		}
@@ -120,17 +116,15 @@ public partial class ChoiceFormField : FormField
 		[param: MarshalAs(UnmanagedType.U1)]
 		set
 		{
-			int num;
+			int flags;
 			if (!value)
 			{
-				num = 0;
+				flags = 0;
 			}
 			else
 			{
-				int num2 = 67108864;
-				num = num2;
+				flags = 67108864;
 			}
-			int flags = num;
 			Module1.ize(PdfFormField(), 67108864, flags);
 			GC.KeepAlive(this);
 		}
@@ -148,17 +142,15 @@ public partial class ChoiceFormField : FormField
 		[param: MarshalAs(UnmanagedType.U1)]
 		set
 		{
-			int num;
+			int flags;
 			if (!value)
 			{
-				num = 0;
+				flags = 0;
 			}
 			else
 			{
-				int num2 = 524288;
-				num = num2;
+				flags = 524288;
 			}
-			int flags = num;
 			Module1.ize(PdfFormField(), 524288, flags);
 			GC.KeepAlive(this);
 		}
@@ -176,17 +168,15 @@ public partial class ChoiceFormField : FormField
 		[param: MarshalAs(UnmanagedType.U1)]
 		set
 		{
-			int num;
+			int flags;
 			if (!value)
 			{
-				num = 0;
+				flags = 0;
 			}
 			else
 			{
-				int num2 = 262144;
-				num = num2;
+				flags = 262144;
 			}
-			int flags = num;
 			Module1.ize(PdfFormField(), 262144, flags);
 			GC.KeepAlive(this);
 		}
