@@ -411,16 +411,16 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsAnnotationVisible(CPdfAnnotation* annotation, [MarshalAs(UnmanagedType.U1)] bool print)
     {
-        int num;
+        int isVisible;
         if ((ixq(annotation) & 2) != 0)
         {
-            num = 0;
+            isVisible = 0;
         }
         else
         {
-            num = (print ? ((int)((uint)(ixq(annotation) >> 2) & 1u)) : ((int)((byte)(~(ixq(annotation) >> 5)) & 1)));
+            isVisible = (print ? ((int)((uint)(ixq(annotation) >> 2) & 1u)) : ((int)((byte)(~(ixq(annotation) >> 5)) & 1)));
         }
-        return (byte)num != 0;
+        return (byte)isVisible != 0;
     }
 
     internal static unsafe CPdfAnnotationAppearance* GetAppearancePointer(NativeCppBlock005* handle)
@@ -601,16 +601,16 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ShouldRunNativeExit()
     {
-        int num;
+        int shouldRun;
         if ((imf() && !fkt) || (img() && !fkz && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_not_started))
         {
-            num = 1;
+            shouldRun = 1;
         }
         else
         {
-            num = 0;
+            shouldRun = 0;
         }
-        return (byte)num != 0;
+        return (byte)shouldRun != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -714,9 +714,9 @@ internal partial class Module1
         {
             // The count is taken before the exit callbacks run, but ina runs only after them, and
             // only for the caller that brought fku to zero.
-            bool num = Interlocked.Decrement(ref fku) == 0;
+            bool wasLastReference = Interlocked.Decrement(ref fku) == 0;
             RunAppExitCallback();
-            if (num)
+            if (wasLastReference)
             {
                 ina();
             }
@@ -734,9 +734,9 @@ internal partial class Module1
     {
         try
         {
-            bool num = Interlocked.Decrement(ref fku) == 0;
+            bool wasLastReference = Interlocked.Decrement(ref fku) == 0;
             RunAppExitCallback();
-            if (num)
+            if (wasLastReference)
             {
                 ina();
             }
@@ -778,7 +778,7 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal static unsafe void LoadNativeModule(LanguageSupport* languageSupport)
     {
-        bool flag = false;
+        bool referenceTaken = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
@@ -795,13 +795,13 @@ internal partial class Module1
                 // change together. An asynchronous interruption cannot land between them and leave
                 // the count raised with no rollback.
                 Interlocked.Increment(ref fku);
-                flag = true;
+                referenceTaken = true;
             }
             imx(languageSupport);
         }
         catch (Exception innerException)
         {
-            if (flag)
+            if (referenceTaken)
             {
                 ReleaseDomainReference(languageSupport, innerException);
             }
@@ -811,7 +811,7 @@ internal partial class Module1
         }
         catch
         {
-            if (flag)
+            if (referenceTaken)
             {
                 ReleaseDomainReference(languageSupport, null);
             }
@@ -896,16 +896,16 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasLockObject()
     {
-        int num;
+        int hasLockObject;
         if (inn() == null)
         {
-            num = 0;
+            hasLockObject = 0;
         }
         else
         {
-            num = 1;
+            hasLockObject = 1;
         }
-        return (byte)num != 0;
+        return (byte)hasLockObject != 0;
     }
 
     /// <summary>
@@ -1008,9 +1008,8 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal unsafe static int _initatexit_m()
     {
-        bool flag = true;
         int result = 0;
-        if (EnsureLockObject() == flag)
+        if (EnsureLockObject())
         {
             global::System.IntPtr intPtr = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
             fmw = (delegate*<void>*)EncodePointer((void*)intPtr);
@@ -1029,8 +1028,7 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal unsafe static int _initatexit_app_domain()
     {
-        bool flag = true;
-        if (EnsureLockObject() == flag)
+        if (EnsureLockObject())
         {
             global::System.IntPtr intPtr = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
             __onexitbegin_app_domain = (delegate*<void>*)EncodePointer((void*)intPtr);
@@ -1162,18 +1160,18 @@ namespace PDF
         /// </summary>
         public void ConvertPoint(ref double x, ref double y)
         {
-            double num = ScaleX;
-            double num2 = ShearY;
-            double num3 = ShearX;
-            double num4 = ScaleY;
-            double num5 = TranslateX;
-            double num6 = TranslateY;
-            double num7 = x;
-            double num8 = y;
-            double num9 = num8 * num3 + num7 * num + num5;
-            double num10 = num8 * num4 + num7 * num2 + num6;
-            x = num9;
-            y = num10;
+            double scaleX = ScaleX;
+            double shearY = ShearY;
+            double shearX = ShearX;
+            double scaleY = ScaleY;
+            double translateX = TranslateX;
+            double translateY = TranslateY;
+            double oldX = x;
+            double oldY = y;
+            double newX = oldY * shearX + oldX * scaleX + translateX;
+            double newY = oldY * scaleY + oldX * shearY + translateY;
+            x = newX;
+            y = newY;
         }
 
         /// <summary>
@@ -1182,15 +1180,15 @@ namespace PDF
         /// </summary>
         public Point ConvertVector(Point vec)
         {
-            double num = ScaleX;
-            double num2 = ShearY;
-            double num3 = ShearX;
-            double num4 = ScaleY;
+            double scaleX = ScaleX;
+            double shearY = ShearY;
+            double shearX = ShearX;
+            double scaleY = ScaleY;
             double x = vec.x;
             double y = vec.y;
             Point result = default(Point);
-            result.x = y * num3 + x * num;
-            result.y = y * num4 + x * num2;
+            result.x = y * shearX + x * scaleX;
+            result.y = y * scaleY + x * shearY;
             return result;
         }
 
