@@ -20,10 +20,9 @@ public class BindableProtectionFormat : IProtectionFormat, INotifyPropertyChange
 		set
 		{
 			bool? formulaHidden = data.FormulaHidden;
-			bool? flag = value;
 			// Writes and notifies when the value differs, and also when the flag is unset, so
 			// assigning false to an unset flag still stores it.
-			if (formulaHidden.GetValueOrDefault() != flag.GetValueOrDefault() || !formulaHidden.HasValue)
+			if (formulaHidden.GetValueOrDefault() != value || !formulaHidden.HasValue)
 			{
 				data.FormulaHidden = value;
 				OnInternalDataChanged();
@@ -41,8 +40,7 @@ public class BindableProtectionFormat : IProtectionFormat, INotifyPropertyChange
 		set
 		{
 			bool? locked = data.Locked;
-			bool? flag = value;
-			if (locked.GetValueOrDefault() != flag.GetValueOrDefault() || !locked.HasValue)
+			if (locked.GetValueOrDefault() != value || !locked.HasValue)
 			{
 				data.Locked = value;
 				OnInternalDataChanged();
@@ -78,18 +76,14 @@ public class BindableProtectionFormat : IProtectionFormat, INotifyPropertyChange
 		if (this.data != null)
 		{
 			PropertyChangeTracker propertyChangeTracker = new PropertyChangeTracker();
-			PropertyChangeTracker propertyChangeTracker2 = propertyChangeTracker;
-			string propertyName = "FormulaHidden";
 			bool formulaHidden = FormulaHidden;
-			bool? flag = data.FormulaHidden;
+			bool? newFormulaHidden = data.FormulaHidden;
 			// An unset incoming flag always counts as changed, even though it reads as false
 			// afterwards.
-			propertyChangeTracker2.Track(propertyName, formulaHidden != flag.GetValueOrDefault() || !flag.HasValue);
-			PropertyChangeTracker propertyChangeTracker3 = propertyChangeTracker;
-			string propertyName2 = "Locked";
+			propertyChangeTracker.Track("FormulaHidden", formulaHidden != newFormulaHidden.GetValueOrDefault() || !newFormulaHidden.HasValue);
 			bool locked = Locked;
-			flag = data.Locked;
-			propertyChangeTracker3.Track(propertyName2, locked != flag.GetValueOrDefault() || !flag.HasValue);
+			bool? newLocked = data.Locked;
+			propertyChangeTracker.Track("Locked", locked != newLocked.GetValueOrDefault() || !newLocked.HasValue);
 			// This must stay after both Track calls, or they would compare the new data with
 			// itself.
 			this.data = data;
