@@ -62,15 +62,15 @@ namespace PDF
                 return url;
             }
             // A descriptor with no weight is looked up as 400.
-            float num = 400f;
+            float weight = 400f;
             if (descriptor.Weight != null)
             {
-                num = descriptor.Weight.Value;
+                weight = descriptor.Weight.Value;
             }
             // Flags and weight are passed as unsigned; a fractional weight such as 450.7 is
             // truncated to 450.
             string t = Module1.edu(
-                descriptor.BaseFont, cidFontCollection, (uint) ((int) descriptor.Flags), (uint) num, fallbackLevel);
+                descriptor.BaseFont, cidFontCollection, (uint) ((int) descriptor.Flags), (uint) weight, fallbackLevel);
             // A null path gives a null Uri instead of a UriFormatException.
             if (t == null)
             {
