@@ -311,12 +311,12 @@ public class PdfImageXObjectWriter
         if (Decode != null && (BitmapSource.Format == PixelFormats.Bgra32 || BitmapSource.Format == PixelFormats.Pbgra32 ||
                                BitmapSource.Format == PixelFormats.Bgr32 || BitmapSource.Format == PixelFormats.Bgr24))
         {
-            var array = new Array();
+            var decodeArray = new Array();
             foreach (var v in Decode)
             {
-                array.Append(v);
+                decodeArray.Append(v);
             }
-            xobject.SetValue("Decode", array);
+            xobject.SetValue("Decode", decodeArray);
         }
         
         // The raw pixel bytes are passed with compression requested.
@@ -348,14 +348,14 @@ public class PdfImageXObjectWriter
                 {
                     // Indices are packed from the most significant bit; the shift and mask extract
                     // one bps-wide index.
-                    var num = imageData[sourceLength * y + x * bps / 8];
-                    num >>= 8 - bps - bitoffset;
-                    num &= mask;
+                    var paletteIndex = imageData[sourceLength * y + x * bps / 8];
+                    paletteIndex >>= 8 - bps - bitoffset;
+                    paletteIndex &= mask;
                     bitoffset += bps;
                     // Wraps back to bit 0 after each full byte so the next pixel reads from the
                     // top of the next byte.
                     bitoffset &= 7;
-                    alpha[y * BitmapSource.PixelWidth + x] = BitmapSource.Palette.Colors[num].A;
+                    alpha[y * BitmapSource.PixelWidth + x] = BitmapSource.Palette.Colors[paletteIndex].A;
                 }
             }
 
