@@ -411,13 +411,13 @@ namespace Spreadsheet.ViewModels.ThreadedComments
                     // ps the old name is not in the list of sheets so this
                     // is the entry we are searching for, so we rename it
 
-                    var val = _controls[id];
+                    var control = _controls[id];
                     // The entry is removed and re-added under the new name, then the loop breaks
                     // at once. Breaking here keeps enumeration from going on over a dictionary
                     // that has just been changed.
                     _controls.Remove(id);
-                    _controls[toReplace] = val;
-                    var ptc = val.DataContext as SheetsThreadedCommentsViewModel;
+                    _controls[toReplace] = control;
+                    var ptc = control.DataContext as SheetsThreadedCommentsViewModel;
                     ptc.SheetName = toReplace;
                     break;
                 }
