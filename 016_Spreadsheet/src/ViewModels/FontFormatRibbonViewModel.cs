@@ -268,9 +268,9 @@ public class FontFormatRibbonViewModel : BindableFontFormatBase
 
         // Rounds the size to a whole number so it can match the string entries of FontSizes. A
         // size that is not listed leaves no item matched.
-        var val = string.Format("{0:0}", FontSizeRibbon);
+        var roundedSize = string.Format("{0:0}", FontSizeRibbon);
 
-        SelectedFontSizeItem = FontSizes.Find(v => v == val);
+        SelectedFontSizeItem = FontSizes.Find(v => v == roundedSize);
 
         // When the font carries no color, the previously shown color is kept, not reset.
         if (data.Color.HasValue)
