@@ -181,10 +181,10 @@ namespace Spreadsheet.Controls
             AxisFieldsViewModel axisFields = DataContext as AxisFieldsViewModel;
             var dlgVM = new PivotValueFieldSettingsDialogViewModel(e.Parameter as AxisField, axisFields.Fields);
             PivotValueFieldSettingsDialog dlg = new PivotValueFieldSettingsDialog() { DataContext = dlgVM };
-            bool? b = dlg.ShowDialog();
+            bool? dialogResult = dlg.ShowDialog();
             // The dialog result is applied only when it returns true. False or null, meaning
             // closed or cancelled, leaves the field unchanged.
-            if (b.GetValueOrDefault(false))
+            if (dialogResult.GetValueOrDefault(false))
             {
                 (DataContext as AxisFieldsViewModel).ReplaceField(e.Parameter as AxisField, dlgVM.Result);
             }
