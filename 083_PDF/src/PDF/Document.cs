@@ -310,13 +310,13 @@ namespace PDF
 		/// </summary>
 		protected unsafe void OnStateRestored(CPdfDictionary* userData, bool backward)
 		{
-			Dictionary userData2;
+			Dictionary userDataDictionary;
 			if (userData != null)
-				userData2 = new Dictionary(userData);
+				userDataDictionary = new Dictionary(userData);
 			else
-				userData2 = null;
+				userDataDictionary = null;
 
-			RaiseStateRestored(new StateChangeEventArgs(userData2, backward));
+			RaiseStateRestored(new StateChangeEventArgs(userDataDictionary, backward));
 		}
 
 		public void PushState(bool disableUndo)
