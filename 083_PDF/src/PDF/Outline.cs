@@ -413,9 +413,9 @@ namespace PDF
 				item = mChildren[nSubIndex];
 				if (indexPath.Count > indexLevel + 1)
 				{
-					PDF.Outline.Item item2 = item.DeleteSuccessorItem(indexPath, indexLevel + 1);
+					PDF.Outline.Item deletedItem = item.DeleteSuccessorItem(indexPath, indexLevel + 1);
 					GC.KeepAlive(this);
-					return item2;
+					return deletedItem;
 				}
 				mChildren.RemoveAt(nSubIndex);
 				raise_CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, nSubIndex));
