@@ -300,11 +300,11 @@ public class AnnotationsGroupEditor : AnnotationEditor
             if (a is FreeTextAnnotation || a is WidgetAnnotation)
             {
                 var rect = this.PagePresentationView.GetAnnotationRect(a);
-                var rect2 = rect;
-                rect2.Inflate(VariableTextExtend, VariableTextExtend);
+                var inflatedRect = rect;
+                inflatedRect.Inflate(VariableTextExtend, VariableTextExtend);
                 // Only the ring between the rectangle and its inflated copy counts,
                 // VariableTextExtend units wide on each side.
-                if (rect2.Contains(point) && !rect.Contains(point))
+                if (inflatedRect.Contains(point) && !rect.Contains(point))
                 {
                     return a;
                 }
