@@ -480,21 +480,21 @@ namespace Spreadsheet.ViewModels.ThreadedComments
 			{
 				int row = sel.Active.Row;
 				int col = sel.Active.Col;
-				int row2 = row;
+				int commentRow = row;
 				// The search starts one column to the left, so a comment on the active cell itself
 				// is found when the search returns that cell.
-				int col2 = col - 1;
+				int commentCol = col - 1;
 				DontChangeSelection = true;
-				if (ExcelLibInterop.ExcelLib.GetNextCellComment(ref row2, ref col2))
+				if (ExcelLibInterop.ExcelLib.GetNextCellComment(ref commentRow, ref commentCol))
 				{
-					if (row == row2 && col == col2)
+					if (row == commentRow && col == commentCol)
 					{
 						foreach (CommentThreadViewModel th in Threads)
 						{
 							if (th is SheetsCommentThreadViewModel sh &&
 									sh.CommentData != null &&
-									sh.CommentData.row == row2 &&
-									sh.CommentData.col == col2)
+									sh.CommentData.row == commentRow &&
+									sh.CommentData.col == commentCol)
 							{
 								found = sh.Id;
 								selectedComment = sh;
