@@ -325,9 +325,9 @@ namespace Spreadsheet.ViewModels.SideBars.PivotTables
             if (fields != null && fields.Count() > 0)
             {
                 var new_name = c.AutoGenName();
-                var fields2 = fields.Where((el) => { return el.DisplayName == new_name && el != ignored; });
+                var sameNameFields = fields.Where((el) => { return el.DisplayName == new_name && el != ignored; });
 
-                if (fields2 != null && fields2.Count() > 0)
+                if (sameNameFields != null && sameNameFields.Count() > 0)
                 {
                     bool last_is_digit = false;
                     if (!String.IsNullOrEmpty(c.CustomName))
@@ -345,8 +345,8 @@ namespace Spreadsheet.ViewModels.SideBars.PivotTables
                         // fields is a lazy query, so each pass filters col again against the new
                         // candidate.
                         new_name = c.AutoGenName(postfix + count.ToString());
-                        fields2 = fields.Where((el) => { return el.DisplayName == new_name && el != ignored; });
-                        if (fields2 == null || fields2.Count() == 0)
+                        sameNameFields = fields.Where((el) => { return el.DisplayName == new_name && el != ignored; });
+                        if (sameNameFields == null || sameNameFields.Count() == 0)
                         {
                             c.CustomName = new_name;
                             return;
