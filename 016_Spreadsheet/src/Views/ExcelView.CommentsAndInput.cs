@@ -288,7 +288,6 @@ namespace Spreadsheet.Views
                     RepositionComment(_commentPopup, this, r);
                 }
 
-                // EXCEL-13603
                 if (_commentPopup != null)
                 {
                     var tvm = ViewModelsFactory.DocumentViewModel.ThreadedCommentsViewModel;
@@ -364,7 +363,6 @@ namespace Spreadsheet.Views
             base.OnIsKeyboardFocusWithinChanged(e);
             if (!IsKeyboardFocusWithin)
             {
-                // EXCEL-13603
                 if ((Keyboard.FocusedElement as FrameworkElement)?.FindParent<ThreadedCommentsControl>(false) == null)
                 {
                     HidePopups(true);
@@ -374,7 +372,6 @@ namespace Spreadsheet.Views
 
         private void startCommentTimer(ExcelLibInterop.CellAddress addr)
         {
-            // EXCEL-13696
             if (addr == null && _commentPopup == null)
             {
                 commentTimer_Tick(null, null);
@@ -388,7 +385,6 @@ namespace Spreadsheet.Views
                 return;
             }
 
-            // EXCEL-13696
             if (_commentPopup != null && (_commentPopup.DataContext as SheetsRootThreadedCommentsViewModel).ActiveFloatingModel.IsFocused)
             {
                 commentTimer_Tick(null, null);
