@@ -64,7 +64,7 @@ namespace PDF.Controls.Annotations
         {
             // Ignores a click on the only vertex, so a zero-length first segment is never
             // committed.
-            if (NumberOfVertices == 1 && currentPoint.Equals(InitialVertex)) // #18329
+            if (NumberOfVertices == 1 && currentPoint.Equals(InitialVertex))
             {
                 return;
             }
@@ -189,7 +189,7 @@ namespace PDF.Controls.Annotations
                 return true;
             }
             // A click on the single starting vertex keeps drawing and only records the click time.
-            if (NumberOfVertices == 1 && currentPoint.Equals(InitialVertex)) // #18329
+            if (NumberOfVertices == 1 && currentPoint.Equals(InitialVertex))
             {
                 mLastClickTimestamp = clickTimestamp;
                 return false;
