@@ -221,7 +221,7 @@ internal partial class Module1
     internal static unsafe adm* SetXpsResourcesHandle(adm* handle, PDF.IXpsResources t)
     {
         global::System.IntPtr intPtr = (nint)global::System.Runtime.InteropServices.GCHandle.Alloc(t);
-        *(ulong*)handle = (ulong)(ulong)intPtr.ToPointer();
+        *(ulong*)handle = (ulong)intPtr.ToPointer();
         return handle;
     }
 
@@ -250,7 +250,7 @@ internal partial class Module1
     internal static unsafe adn* SetXmlWriterHandle(adn* handle, global::System.Xml.XmlWriter t)
     {
         global::System.IntPtr intPtr = (nint)global::System.Runtime.InteropServices.GCHandle.Alloc(t);
-        *(ulong*)handle = (ulong)(ulong)intPtr.ToPointer();
+        *(ulong*)handle = (ulong)intPtr.ToPointer();
         return handle;
     }
 
@@ -502,7 +502,7 @@ internal partial class Module1
     internal static unsafe ads* AllocStringBuilderHandle(ads* handle)
     {
         global::System.IntPtr intPtr = (nint)global::System.Runtime.InteropServices.GCHandle.Alloc(null);
-        *(ulong*)handle = (ulong)(ulong)intPtr.ToPointer();
+        *(ulong*)handle = (ulong)intPtr.ToPointer();
         return handle;
     }
 
@@ -860,7 +860,7 @@ internal partial class Module1
     internal static unsafe ErrorMessageHandle* AllocErrorMessageHandle(ErrorMessageHandle* handle)
     {
         global::System.IntPtr intPtr = (nint)global::System.Runtime.InteropServices.GCHandle.Alloc(null);
-        *(ulong*)handle = (ulong)(ulong)intPtr.ToPointer();
+        *(ulong*)handle = (ulong)intPtr.ToPointer();
         return handle;
     }
 
