@@ -277,18 +277,18 @@ public partial class Annotation : IComparable, IDisposable
 	/// </summary>
 	public virtual unsafe int CompareTo(object other)
 	{
-		CPdfAnnotation* ptr = null;
+		CPdfAnnotation* otherAnnotation = null;
 		// A null or non-annotation argument compares as a null pointer, so any live annotation
 		// sorts after it.
 		if (other != null && typeof(Annotation).IsInstanceOfType(other))
 		{
-			ptr = ((Annotation)other).m_pAnnotation;
+			otherAnnotation = ((Annotation)other).m_pAnnotation;
 		}
-		if (m_pAnnotation < ptr)
+		if (m_pAnnotation < otherAnnotation)
 		{
 			return -1;
 		}
-		if (m_pAnnotation > ptr)
+		if (m_pAnnotation > otherAnnotation)
 		{
 			return 1;
 		}
