@@ -200,8 +200,8 @@ internal partial class Module1
     internal static unsafe PDF.IXpsResources GetXpsResourcesTarget(adm* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        return (PDF.IXpsResources)gCHandle.Target;
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        return (PDF.IXpsResources)gcHandle.Target;
     }
 
     [System.Security.SecurityCritical]
@@ -209,8 +209,8 @@ internal partial class Module1
     internal static unsafe void FreeXpsResourcesHandle(adm* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        gCHandle.Free();
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        gcHandle.Free();
         *(ulong*)handle = 0uL;
     }
 
@@ -229,8 +229,8 @@ internal partial class Module1
     internal static unsafe global::System.Xml.XmlWriter GetXmlWriterTarget(adn* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        return (global::System.Xml.XmlWriter)gCHandle.Target;
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        return (global::System.Xml.XmlWriter)gcHandle.Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -238,8 +238,8 @@ internal partial class Module1
     internal static unsafe void FreeXmlWriterHandle(adn* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        gCHandle.Free();
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        gcHandle.Free();
         *(ulong*)handle = 0uL;
     }
 
@@ -361,8 +361,8 @@ internal partial class Module1
     internal static unsafe void FreeStringBuilderHandle(ads* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        gCHandle.Free();
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        gcHandle.Free();
         *(ulong*)handle = 0uL;
     }
 
@@ -471,16 +471,16 @@ internal partial class Module1
     internal static unsafe global::System.Text.StringBuilder GetStringBuilderTarget(ads* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        return (global::System.Text.StringBuilder)gCHandle.Target;
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        return (global::System.Text.StringBuilder)gcHandle.Target;
     }
 
     [System.Security.SecuritySafeCritical]
     internal static unsafe global::System.Text.StringBuilder GetStringBuilderTargetCopy(ads* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        return (global::System.Text.StringBuilder)gCHandle.Target;
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        return (global::System.Text.StringBuilder)gcHandle.Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -488,8 +488,8 @@ internal partial class Module1
     internal static unsafe ads* SetStringBuilderTarget(ads* handle, global::System.Text.StringBuilder t)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        gCHandle.Target = t;
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        gcHandle.Target = t;
         return handle;
     }
 
@@ -823,8 +823,8 @@ internal partial class Module1
     internal static unsafe string GetLoadErrorMessage(ErrorMessageHandle* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        return (string)gCHandle.Target;
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        return (string)gcHandle.Target;
     }
 
     [System.Security.SecurityCritical]
@@ -832,8 +832,8 @@ internal partial class Module1
     internal static unsafe ErrorMessageHandle* SetLoadErrorMessage(ErrorMessageHandle* handle, string t)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        gCHandle.Target = t;
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        gcHandle.Target = t;
         return handle;
     }
 
@@ -846,8 +846,8 @@ internal partial class Module1
     internal static unsafe void FreeErrorMessageHandle(ErrorMessageHandle* handle)
     {
         global::System.IntPtr intPtr = new global::System.IntPtr(*(long*)handle);
-        global::System.Runtime.InteropServices.GCHandle gCHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
-        gCHandle.Free();
+        global::System.Runtime.InteropServices.GCHandle gcHandle = (global::System.Runtime.InteropServices.GCHandle)intPtr;
+        gcHandle.Free();
         *(ulong*)handle = 0uL;
     }
 
