@@ -731,12 +731,12 @@ internal partial class Module1
     internal static unsafe int OpenDocumentFromPath(CEventHandlerJSPlugin* this_, di* path, CPdfDocument** result)
     {
         // Always fails with -997. result is never written, so callers must not read it.
-        return (int) -997;
+        return -997;
     }
     internal static unsafe int CreateDocumentWithSize(CEventHandlerJSPlugin* this_, double width, double height, CPdfDocument** result)
     {
         // Always fails with -997. Width, height and result are ignored.
-        return (int) -997;
+        return -997;
     }
     internal static unsafe CPdfActionNamed* ReadNamedActionHandle(NativeCppBlock003* this_)
     {
