@@ -1075,7 +1075,7 @@ namespace PDF
         /// </summary>
         public static void ThrowIfError(int error)
         {
-            if (error != 0 && error != -984)
+            if (error != 0 && error != (int)ErrorCode.OperationCanceled)
             {
                 throw new Error(error);
             }
@@ -1083,7 +1083,7 @@ namespace PDF
 
         public static void ThrowIfCancelled(int error)
         {
-            if (error != 0 && error == -984)
+            if (error != 0 && error == (int)ErrorCode.OperationCanceled)
             {
                 throw new OperationCanceledException();
             }
