@@ -679,22 +679,22 @@ internal partial class Module1
 	{
 		// -989 is the fixed result shared by every unsupported temp, signing and layout callback
 		// in this class.
-		return -989;
+		return (int)ErrorCode.NotSupported;
 	}
 
 	internal unsafe static int WriteTempStringNotSupported(CPdfTempEnvironment* environment, CPdfStringBuffer* value)
 	{
-		return -989;
+		return (int)ErrorCode.NotSupported;
 	}
 
 	internal unsafe static int OpenTempRequestNotSupported(CPdfTempEnvironment* environment, PathString* url, sbyte* method, CPdfHttpRequest** result)
 	{
-		return -989;
+		return (int)ErrorCode.NotSupported;
 	}
 
 	internal unsafe static int CreateTempTaskNotSupported(CPdfTempEnvironment* environment, IPdfAsyncTaskInternal* task, IPdfRefObject** taskHandle)
 	{
-		return -989;
+		return (int)ErrorCode.NotSupported;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -706,7 +706,7 @@ internal partial class Module1
 
 	internal unsafe static int GetTempEventHandlerNotSupported(CPdfTempEnvironment* environment, CPdfDocument* document, CPdfEventHandlerBase** result)
 	{
-		return -989;
+		return (int)ErrorCode.NotSupported;
 	}
 
 	internal static ulong GetMaxTempBufferSize()
@@ -886,7 +886,7 @@ internal partial class Module1
 
 	internal unsafe static int SignDocumentNotSupported(CPdfPrivateKeyImpl* privateKey, ByteBuffer* data, CPdfSignatureCapabilities.TDigestAlgorithm digestAlgorithm, CPdfHash* signedHash, IPdfCancellationSignal* cancellationSignal)
 	{
-		return -989;
+		return (int)ErrorCode.NotSupported;
 	}
 
 	internal unsafe static CPdfRemoteIdentityStore* GetRemoteIdentityStore(NativeCppBlock099* holder)
@@ -1116,7 +1116,7 @@ internal partial class Module1
 
 	internal unsafe static int SetPageLayoutNotSupported(CPdfReadOnlyPageLayoutHost* host, sbyte* data, ulong length)
 	{
-		return -989;
+		return (int)ErrorCode.NotSupported;
 	}
 
 	internal unsafe static void ReleasePageLayoutHost(CPdfReadOnlyPageLayoutHost* host)

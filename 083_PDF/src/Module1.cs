@@ -40,7 +40,7 @@ internal partial class Module1
     internal static unsafe int GetColorSpacePatternError(CPdfColorSpace* this_, CPdfPattern* pattern)
     {
         // Always returns the fixed code -989, and the pattern is never examined.
-        return -989;
+        return (int)PDF.ErrorCode.NotSupported;
     }
     internal static unsafe ulong GetGrayComponentCount(CPdfDeviceGray* this_)
     {

@@ -11,7 +11,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int ReadPageLayout(CPdfReadOnlyPageLayoutHost* host, sbyte* data, ulong len)
     {
-        return -989;
+        return (int)PDF.ErrorCode.NotSupported;
     }
 
     internal static unsafe void ReleasePageLayout(CPdfReadOnlyPageLayoutHost* host)
