@@ -417,7 +417,7 @@ public class FieldsViewModel : INotifyPropertyChanged
         original_build_data.RowFields = convert(RowsViewModel.ActualFields, clear_values_field);
         original_build_data.ColFields = convert(ColumnsViewModel.ActualFields, clear_values_field);
         original_build_data.PageFields = convert(FiltersViewModel.ActualFields, clear_values_field);
-        original_build_data.DataFields = convert1(ValuesViewModel.ActualFields);
+        original_build_data.DataFields = convertDataFields(ValuesViewModel.ActualFields);
         if (!clear_values_field)
         {
             // Position comes from rows if the placeholder is there, otherwise from columns. It can
@@ -448,7 +448,7 @@ public class FieldsViewModel : INotifyPropertyChanged
     /// Index strings are parsed as uint, so a non-numeric index throws FormatException. A field
     /// without a subtotal kind is sent as a sum.
     /// </summary>
-    private List<PivotDataFieldUIData> convert1(List<AxisField> fields)
+    private List<PivotDataFieldUIData> convertDataFields(List<AxisField> fields)
     {
         List<PivotDataFieldUIData> result = new List<PivotDataFieldUIData>();
         foreach (var f in fields)
