@@ -455,7 +455,7 @@ public class FieldsViewModel : INotifyPropertyChanged
         {
             result.Add(new PivotDataFieldUIData() { 
                 Index = uint.Parse(f.Index), 
-                SubtotalKind = (SubtotalType)(f.SubtotalKind ?? SubtotalType.xlSum),
+                SubtotalKind = f.SubtotalKind ?? SubtotalType.xlSum,
                 NumberFormat = f.NumberFormat,
                 CustomName = f.CustomName
             });
