@@ -16,13 +16,13 @@ namespace quarefen.excel
 	internal struct NumberFormatUIData
 	{
 		[SpecialName]
-		public static unsafe void CopyFrom(NumberFormatUIData* A_0, NumberFormatUIData* A_1)
+		public static unsafe void CopyFrom(NumberFormatUIData* destination, NumberFormatUIData* source)
 		{
 			// A null destination skips the copy; the source pointer is not checked here.
-			if (A_0 != null)
+			if (destination != null)
 			{
-				// Native copy from A_1 into A_0; both must point to full 48-byte records.
-				Module1.cmm(A_0, A_1);
+				// Native copy from source into destination; both must point to full 48-byte records.
+				Module1.cmm(destination, source);
 			}
 		}
 
