@@ -92,7 +92,7 @@ namespace Spreadsheet.Views
                     // The tooltip appears 500 ms after the last hover update; each call stops and
                     // restarts the timer, so it shows only once the cursor settles.
                     _hyperlinkTimer.Interval = new TimeSpan(0, 0, 0, 0, 500);
-                    _hyperlinkTimer.Tick += hyperlinkTimer_Thick;
+                    _hyperlinkTimer.Tick += hyperlinkTimer_Tick;
                 }
 
                 if (for_cell)
@@ -113,7 +113,7 @@ namespace Spreadsheet.Views
             }
         }
 
-        private void hyperlinkTimer_Thick(object sender, EventArgs e)
+        private void hyperlinkTimer_Tick(object sender, EventArgs e)
         {
             // One-shot: the timer is stopped so the tooltip is built once per arming.
             _hyperlinkTimer.Stop();
