@@ -13,7 +13,7 @@ namespace WordApp
         {
             // Offers the print choices with export-specific labels; the entries are resource names
             // resolved when shown.
-            List<PrintWhatItemViewModel> list = new List<PrintWhatItemViewModel>()
+            PrintWhatList = new List<PrintWhatItemViewModel>()
             {
                 new PrintWhatItemViewModel(PrintWhatEnum.AllPages,
                     "ExportWhatAllPages", null),
@@ -23,7 +23,6 @@ namespace WordApp
                     "ExportWhatCustomPrint", null),
 
             };
-            PrintWhatList = list;
         }
         /// <summary>
         /// Returns the selected pages and the markup flag as the parameter for the PDF export.
