@@ -150,15 +150,15 @@ namespace PDF.Controls.Annotations {
 			var start = Math.Min(CaretOffset, AnchorOffset);
 			var end = Math.Max(CaretOffset, AnchorOffset);
 
-			var obj = new DataObject();
+			var dataObject = new DataObject();
 			// Both a plain-text and an HTML form are put on the clipboard, so rich targets keep
 			// the formatting.
 			var text = TextPresenter.ExtractText(start, end - start);
-			obj.SetData(DataFormats.UnicodeText, text);
+			dataObject.SetData(DataFormats.UnicodeText, text);
 
 			text = TextPresenter.ExtractClipboardHtml(start, end - start);
-			obj.SetData(DataFormats.Html, text);
-			ClipboardSafe.SetDataObject(obj, true);
+			dataObject.SetData(DataFormats.Html, text);
+			ClipboardSafe.SetDataObject(dataObject, true);
 			e.Handled = true;
 		}
 
