@@ -333,9 +333,9 @@ namespace PDF.Controls
 		private PagePresentationView GetCaretPageAndOffset(PagesContainer container, Point point, bool approximate, out int offset)
 		{
 			PagePresentationView view = null;
-			for (var obj = container.InputHitTest(point) as DependencyObject; obj != null && obj != container; obj = VisualTreeHelper.GetParent(obj))
+			for (var element = container.InputHitTest(point) as DependencyObject; element != null && element != container; element = VisualTreeHelper.GetParent(element))
 			{
-				view = obj as PagePresentationView;
+				view = element as PagePresentationView;
 				if (view != null)
 					break;
 			}
