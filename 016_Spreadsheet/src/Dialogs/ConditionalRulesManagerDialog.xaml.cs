@@ -162,7 +162,7 @@ namespace Spreadsheet.Dialogs
             // The rule data is cloned so that cancelling the editor leaves the listed rule
             // unchanged; the clone replaces Data only on a true result. This throws if no row is
             // selected.
-            var edit_dialog_data_context = new Spreadsheet.ViewModels.Dialogs.EditConditionalRuleDialogViewModel((ExcelLibInterop.ConditionalFormatData)previous_rule.Data.Clone(), false);
+            var edit_dialog_data_context = new Spreadsheet.ViewModels.Dialogs.EditConditionalRuleDialogViewModel(previous_rule.Data.Clone(), false);
             edit_dialog.DataContext = edit_dialog_data_context;
 
             // 3) Bind commands on the editor window
