@@ -427,7 +427,7 @@ namespace Spreadsheet {
             FlowDirection = ExcelLib.IsActiveSheetRtl ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
 
             if (p.X != 0 || p.Y != 0)
-                _excelTransormation.Children.Add(new TranslateTransform(p.X * (long)zoomScale / 100.0, p.Y * (long)zoomScale / 100.0));
+                _excelTransormation.Children.Add(new TranslateTransform(p.X * zoomScale / 100.0, p.Y * zoomScale / 100.0));
 
             if (zoomScale != 100)
                 _excelTransormation.Children.Add(new ScaleTransform(100.0 / zoomScale, 100.0 / zoomScale));
