@@ -146,7 +146,7 @@ namespace Spreadsheet.ViewModels.Dialogs.DataValidations
             // that value as Value1, so opt itself is left unchanged.
             if (string.IsNullOrEmpty(opt.Value1) && (string.IsNullOrEmpty(opt.Value2) == false))
             {
-                DataValidationUIOptions f = (DataValidationUIOptions)opt.Clone();
+                DataValidationUIOptions f = opt.Clone();
                 f.Value1 = opt.Value2;
                 f.Value2 = null;
                 return f;
