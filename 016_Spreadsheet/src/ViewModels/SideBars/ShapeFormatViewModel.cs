@@ -199,12 +199,12 @@ namespace Spreadsheet.ViewModels.SideBars
         public R ChangeShape<R>( Func<R> changeFunc )
         {
             // The T : IShapeEditor constraint guarantees that this cast succeeds.
-            return ViewModel.BeginChangingShapeText( changeFunc, (IShapeEditor) IShapeEditor );
+            return ViewModel.BeginChangingShapeText( changeFunc, IShapeEditor );
         }
 
         public virtual void CommitChange()
         {
-            ViewModel.TextEditor.CommitTextChanges( (IShapeEditor) IShapeEditor );
+            ViewModel.TextEditor.CommitTextChanges( IShapeEditor );
         }
 
     }
