@@ -621,7 +621,7 @@ namespace Spreadsheet.Views
                     excelView.Zoom = ViewModelsFactory.ZoomViewModel.Zoom;
                     // The zoom alone does not rebuild the layout; the view size is set again so
                     // the visible cell range is recomputed at the new scale.
-                    excelView.SetViewSize((Size)new Size(this.ActualWidth, this.ActualHeight));
+                    excelView.SetViewSize(new Size(this.ActualWidth, this.ActualHeight));
                     UpdateDisplay(RenderReason.WindowSizeChanged);
 
                     Spreadsheet.EventSources.GlobalControlEvents.OnZoomChanged(this, EventArgs.Empty);
@@ -681,7 +681,7 @@ namespace Spreadsheet.Views
                 Point pos;
                 if (ViewModelsFactory.SelectionViewModel.ShapeEditorVisible == Visibility.Visible)
                 {
-                    var bbox = (Rect)ExcelLib.SelectedDrawingBoundingBox(false);
+                    var bbox = ExcelLib.SelectedDrawingBoundingBox(false);
                     pos = bbox.TopLeft;
                 }
                 else
