@@ -401,12 +401,12 @@ namespace PDF.Controls.Converters
                 {
                     case XpsPixelFormat.RGB:
                         bitmapEncoder = new PngBitmapEncoder();
-                        bitmapSource = BitmapSource.Create(bitmap.Width, bitmap.Height, dpiX, dpiY, System.Windows.Media.PixelFormats.Bgr32, null, (IntPtr)bitmap.Pixels, bitmap.Height * bitmap.Width * 4, bitmap.Width * 4);
+                        bitmapSource = BitmapSource.Create(bitmap.Width, bitmap.Height, dpiX, dpiY, System.Windows.Media.PixelFormats.Bgr32, null, bitmap.Pixels, bitmap.Height * bitmap.Width * 4, bitmap.Width * 4);
                         break;
 
                     case XpsPixelFormat.RGBA:
                         bitmapEncoder = new PngBitmapEncoder();
-                        bitmapSource = BitmapSource.Create(bitmap.Width, bitmap.Height, dpiX, dpiY, System.Windows.Media.PixelFormats.Bgra32, null, (IntPtr)bitmap.Pixels, bitmap.Height * bitmap.Width * 4, bitmap.Width * 4);
+                        bitmapSource = BitmapSource.Create(bitmap.Width, bitmap.Height, dpiX, dpiY, System.Windows.Media.PixelFormats.Bgra32, null, bitmap.Pixels, bitmap.Height * bitmap.Width * 4, bitmap.Width * 4);
                         break;
 
                     default:
@@ -579,7 +579,7 @@ namespace PDF.Controls.Converters
             int stride = bitmap.PixelWidth * 4;
             var coreBitmap = new PDF.Bitmap(bitmap.PixelWidth, bitmap.PixelHeight);
 
-            bitmap.CopyPixels(new Int32Rect(0, 0, bitmap.PixelWidth, bitmap.PixelHeight), (IntPtr)coreBitmap.Pixels, bitmap.PixelHeight * stride, stride);
+            bitmap.CopyPixels(new Int32Rect(0, 0, bitmap.PixelWidth, bitmap.PixelHeight), coreBitmap.Pixels, bitmap.PixelHeight * stride, stride);
             return coreBitmap;
         }
 
