@@ -239,7 +239,7 @@ namespace PDF.Controls
                         dpiY,
                         PixelFormats.Bgra32,
                         null,
-                        (IntPtr)bitmap.Pixels,
+                        bitmap.Pixels,
                         bitmap.Width * bitmap.Height * 4,
                         bitmap.Width * 4);
                 }
