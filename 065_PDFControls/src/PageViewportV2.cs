@@ -787,7 +787,7 @@ namespace PDF.Controls
 
             // Bgra32 uses 4 bytes per pixel. The stride is therefore width * 4, and the buffer
             // size is width * height * 4.
-            return BitmapSource.Create(bitmap.Width, bitmap.Height, dpiX, dpiY, PixelFormats.Bgra32, null, (IntPtr)bitmap.Pixels, bitmap.Width * bitmap.Height * 4, bitmap.Width * 4);
+            return BitmapSource.Create(bitmap.Width, bitmap.Height, dpiX, dpiY, PixelFormats.Bgra32, null, bitmap.Pixels, bitmap.Width * bitmap.Height * 4, bitmap.Width * 4);
         }
 
         /// <summary>
@@ -858,7 +858,7 @@ namespace PDF.Controls
                             // Each slice points into the shared bitmap at its top-left pixel and
                             // keeps the full bitmap stride. The size passed is the number of bytes
                             // from that offset to the end of the buffer.
-                            var src = BitmapSource.Create(imgWidth, imgHeight, dpiX, dpiY, PixelFormats.Bgra32, null, IntPtr.Add((IntPtr)bmp.Pixels, (imgRow * bmpWidth + imgColumn) * 4), (bmpWidth * bmpHeight - (imgRow * bmpWidth + imgColumn)) * 4, bmpWidth * 4);
+                            var src = BitmapSource.Create(imgWidth, imgHeight, dpiX, dpiY, PixelFormats.Bgra32, null, IntPtr.Add(bmp.Pixels, (imgRow * bmpWidth + imgColumn) * 4), (bmpWidth * bmpHeight - (imgRow * bmpWidth + imgColumn)) * 4, bmpWidth * 4);
                             // Freezing lets an image created on a worker thread be used by the UI
                             // thread.
                             src.Freeze();
