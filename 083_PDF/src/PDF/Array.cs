@@ -43,7 +43,7 @@ namespace PDF
         {
             get
             {
-                return (int)UnsafeNativeMethods.GetPdfArraySize(m_pArray);
+                return UnsafeNativeMethods.GetPdfArraySize(m_pArray);
             }
         }
 
