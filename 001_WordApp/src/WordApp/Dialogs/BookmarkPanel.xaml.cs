@@ -19,7 +19,7 @@ namespace WordApp.Dialogs
         {
             get
             {
-                return (object)_pagesViewModel;
+                return _pagesViewModel;
             }
             set
             {
