@@ -66,7 +66,7 @@ namespace Spreadsheet.Controls
 
         public Object WatermarkContent
         {
-            get { return (Object)GetValue(WatermarkContentProperty); }
+            get { return GetValue(WatermarkContentProperty); }
             set { SetValue(WatermarkContentProperty, value); }
         }
 
