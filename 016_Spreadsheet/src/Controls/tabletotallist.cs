@@ -98,7 +98,7 @@ namespace Spreadsheet.Controls
 			// The active cell's current function code is cached here. When the drop-down opens,
 			// the matching row is preselected. If no row matches, nothing is selected.
 			_cellFunc = ExcelLib.GetActiveCellTableTotalFunc();
-			((ToggleButton)drop_down).IsChecked = false;
+			drop_down.IsChecked = false;
 		}
 
 		protected override Point AdjustAnchorPoint(Point point)
@@ -132,7 +132,7 @@ namespace Spreadsheet.Controls
 			{
 				_listPopup.IsOpen = false;
 			}
-			((ToggleButton)drop_down).IsChecked = false;
+			drop_down.IsChecked = false;
 		}
 
 		private void CancelSelection()
@@ -223,11 +223,11 @@ namespace Spreadsheet.Controls
 			// open is reflected.
 			_totalsList.Background = System.Windows.Application.Current.Resources["InputControlBackgroundBrush"] as System.Windows.Media.SolidColorBrush;
 			(_listPopup.Child as Border).BorderBrush = System.Windows.Application.Current.Resources["DefaultBorderBrush"] as System.Windows.Media.SolidColorBrush;
-			if (((ToggleButton)drop_down).IsChecked == true)
+			if (drop_down.IsChecked == true)
 			{
 				_totalsList.SelectedItem = _items.Find((TotalsListItem item) => item.FuncNum == _cellFunc);
 			}
-			_listPopup.IsOpen = ((ToggleButton)drop_down).IsChecked == true;
+			_listPopup.IsOpen = drop_down.IsChecked == true;
 			Keyboard.Focus(_totalsList);
 			// The container exists only after the list has been generated, so the selected row is
 			// focused only when it already has one.
