@@ -40,7 +40,7 @@ internal partial class Module1
     internal static unsafe int GetColorSpacePatternError(CPdfColorSpace* this_, CPdfPattern* pattern)
     {
         // Always returns the fixed code -989, and the pattern is never examined.
-        return -989;
+        return (int)PDF.ErrorCode.NotSupported;
     }
     internal static unsafe ulong GetGrayComponentCount(CPdfDeviceGray* this_)
     {
@@ -731,12 +731,12 @@ internal partial class Module1
     internal static unsafe int OpenDocumentFromPath(CEventHandlerJSPlugin* this_, di* path, CPdfDocument** result)
     {
         // Always fails with -997. result is never written, so callers must not read it.
-        return (int) -997;
+        return -997;
     }
     internal static unsafe int CreateDocumentWithSize(CEventHandlerJSPlugin* this_, double width, double height, CPdfDocument** result)
     {
         // Always fails with -997. Width, height and result are ignored.
-        return (int) -997;
+        return -997;
     }
     internal static unsafe CPdfActionNamed* ReadNamedActionHandle(NativeCppBlock003* this_)
     {

@@ -310,13 +310,13 @@ namespace PDF
 		/// </summary>
 		protected unsafe void OnStateRestored(CPdfDictionary* userData, bool backward)
 		{
-			Dictionary userData2;
+			Dictionary userDataDictionary;
 			if (userData != null)
-				userData2 = new Dictionary(userData);
+				userDataDictionary = new Dictionary(userData);
 			else
-				userData2 = null;
+				userDataDictionary = null;
 
-			RaiseStateRestored(new StateChangeEventArgs(userData2, backward));
+			RaiseStateRestored(new StateChangeEventArgs(userDataDictionary, backward));
 		}
 
 		public void PushState(bool disableUndo)
@@ -344,7 +344,7 @@ namespace PDF
 		{
 			get
 			{
-				int ret = (int)m_pDocument->GetCurrentStateId();
+				int ret = m_pDocument->GetCurrentStateId();
 				GC.KeepAlive(this);
 				return ret;
 			}
@@ -798,7 +798,7 @@ namespace PDF
 				var cacheSize = 100000000L;
 				var pEnvironment = mEnvironment;
 				if (pEnvironment != null)
-					cacheSize = (long)pEnvironment.Environment.XObjectCacheSize + 100000000L;
+					cacheSize = pEnvironment.Environment.XObjectCacheSize + 100000000L;
 				GC.KeepAlive(this);
 				return (ulong)cacheSize;
 			}
@@ -808,7 +808,7 @@ namespace PDF
 		{
 			get
 			{
-				int ret = (int)m_pDocument->GetPageCount();
+				int ret = m_pDocument->GetPageCount();
 				GC.KeepAlive(this);
 				return ret;
 			}

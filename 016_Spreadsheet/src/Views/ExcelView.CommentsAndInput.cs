@@ -92,7 +92,7 @@ namespace Spreadsheet.Views
                     // The tooltip appears 500 ms after the last hover update; each call stops and
                     // restarts the timer, so it shows only once the cursor settles.
                     _hyperlinkTimer.Interval = new TimeSpan(0, 0, 0, 0, 500);
-                    _hyperlinkTimer.Tick += hyperlinkTimer_Thick;
+                    _hyperlinkTimer.Tick += hyperlinkTimer_Tick;
                 }
 
                 if (for_cell)
@@ -113,7 +113,7 @@ namespace Spreadsheet.Views
             }
         }
 
-        private void hyperlinkTimer_Thick(object sender, EventArgs e)
+        private void hyperlinkTimer_Tick(object sender, EventArgs e)
         {
             // One-shot: the timer is stopped so the tooltip is built once per arming.
             _hyperlinkTimer.Stop();
@@ -288,7 +288,6 @@ namespace Spreadsheet.Views
                     RepositionComment(_commentPopup, this, r);
                 }
 
-                // EXCEL-13603
                 if (_commentPopup != null)
                 {
                     var tvm = ViewModelsFactory.DocumentViewModel.ThreadedCommentsViewModel;
@@ -364,7 +363,6 @@ namespace Spreadsheet.Views
             base.OnIsKeyboardFocusWithinChanged(e);
             if (!IsKeyboardFocusWithin)
             {
-                // EXCEL-13603
                 if ((Keyboard.FocusedElement as FrameworkElement)?.FindParent<ThreadedCommentsControl>(false) == null)
                 {
                     HidePopups(true);
@@ -374,7 +372,6 @@ namespace Spreadsheet.Views
 
         private void startCommentTimer(ExcelLibInterop.CellAddress addr)
         {
-            // EXCEL-13696
             if (addr == null && _commentPopup == null)
             {
                 commentTimer_Tick(null, null);
@@ -388,7 +385,6 @@ namespace Spreadsheet.Views
                 return;
             }
 
-            // EXCEL-13696
             if (_commentPopup != null && (_commentPopup.DataContext as SheetsRootThreadedCommentsViewModel).ActiveFloatingModel.IsFocused)
             {
                 commentTimer_Tick(null, null);
@@ -625,7 +621,7 @@ namespace Spreadsheet.Views
                     excelView.Zoom = ViewModelsFactory.ZoomViewModel.Zoom;
                     // The zoom alone does not rebuild the layout; the view size is set again so
                     // the visible cell range is recomputed at the new scale.
-                    excelView.SetViewSize((Size)new Size(this.ActualWidth, this.ActualHeight));
+                    excelView.SetViewSize(new Size(this.ActualWidth, this.ActualHeight));
                     UpdateDisplay(RenderReason.WindowSizeChanged);
 
                     Spreadsheet.EventSources.GlobalControlEvents.OnZoomChanged(this, EventArgs.Empty);
@@ -685,7 +681,7 @@ namespace Spreadsheet.Views
                 Point pos;
                 if (ViewModelsFactory.SelectionViewModel.ShapeEditorVisible == Visibility.Visible)
                 {
-                    var bbox = (Rect)ExcelLib.SelectedDrawingBoundingBox(false);
+                    var bbox = ExcelLib.SelectedDrawingBoundingBox(false);
                     pos = bbox.TopLeft;
                 }
                 else
