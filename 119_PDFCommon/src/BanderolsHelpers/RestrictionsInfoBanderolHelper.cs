@@ -57,32 +57,32 @@ namespace PDFCommon.BanderolsHelpers
         
         private string GetDescription()
         {
-            string empty = string.Empty;
+            string description = string.Empty;
             if (this.document.IsSigned)
             {
                 switch (this.document.SignaturesStatus)
                 {
                     case SignatureStatus.NotVerified:
-                        empty = LocalizersRegistry.Localize("DigitalSignatures_status_description_NotValidated");
+                        description = LocalizersRegistry.Localize("DigitalSignatures_status_description_NotValidated");
                         break;
                     case SignatureStatus.Valid:
-                        empty = LocalizersRegistry.Localize("DigitalSignatures_status_description_Valid");
+                        description = LocalizersRegistry.Localize("DigitalSignatures_status_description_Valid");
                         break;
                     case SignatureStatus.NotValid:
-                        empty = LocalizersRegistry.Localize("DigitalSignatures_status_description_Invalid");
+                        description = LocalizersRegistry.Localize("DigitalSignatures_status_description_Invalid");
                         break;
                     case SignatureStatus.UnCertified:
-                        empty = LocalizersRegistry.Localize("DigitalSignatures_status_description_NotTrusted");
+                        description = LocalizersRegistry.Localize("DigitalSignatures_status_description_NotTrusted");
                         break;
                     default:
                         // Unlocalized fallback for any status without its own text.
-                        empty = string.Format("The document contains digital signatures [{0}]", (object)this.document.SignaturesStatus);
+                        description = string.Format("The document contains digital signatures [{0}]", this.document.SignaturesStatus);
                         break;
                 }
             }
             else
-                empty = LocalizersRegistry.Localize("RestrictionText");
-            return empty;
+                description = LocalizersRegistry.Localize("RestrictionText");
+            return description;
         }
 
         private BitmapImage GetIcon()
