@@ -148,15 +148,15 @@ namespace PDFEditorApp
             // Does nothing for a null sidebar or while Organize Pages is visible. Otherwise it
             // uncollapses the pane on the sidebar's side before selecting it, so the selected
             // sidebar lands in an open pane.
-            if (sideBar != null && !((PdfExtraWindowViewModel)(object)PDFApplication.WindowViewModel).IsOrganizePagesVisible)
+            if (sideBar != null && !((PdfExtraWindowViewModel)PDFApplication.WindowViewModel).IsOrganizePagesVisible)
             {
                 if (sideBar.Position == SideBarPosition.Left)
                 {
-                    ((PdfExtraWindowViewModel)(object)windowViewModel).IsLeftPaneCollapsed = false;
+                    ((PdfExtraWindowViewModel)windowViewModel).IsLeftPaneCollapsed = false;
                 }
                 else
                 {
-                    ((PdfExtraWindowViewModel)(object)windowViewModel).IsRightPaneCollapsed = false;
+                    ((PdfExtraWindowViewModel)windowViewModel).IsRightPaneCollapsed = false;
                 }
 
                 sideBar.Select();
@@ -266,7 +266,7 @@ namespace PDFEditorApp
             // another DataContext leave it unchanged.
             if (((FrameworkElement)args.View).DataContext is AnnotationEditorViewModel annotationEditorViewModel)
             {
-                ((PdfExtraDocumentViewModel)(object)Model).AnnotationPropertiesViewModel = annotationEditorViewModel;
+                ((PdfExtraDocumentViewModel)Model).AnnotationPropertiesViewModel = annotationEditorViewModel;
             }
 
             if (args.View is LinkAnnotationView)
@@ -903,7 +903,7 @@ namespace PDFEditorApp
         {
             // Collapsed panes are left alone. The left pane prefers bookmarks, then layers, then
             // pages for a non-default PageMode, then the base choice.
-            if (!((PdfExtraWindowViewModel)(object)windowViewModel).IsLeftPaneCollapsed)
+            if (!((PdfExtraWindowViewModel)windowViewModel).IsLeftPaneCollapsed)
             {
                 if (Document?.Outline?.ChildCount > 0)
                 {
@@ -923,7 +923,7 @@ namespace PDFEditorApp
                 }
             }
 
-            if (!((PdfExtraWindowViewModel)(object)windowViewModel).IsRightPaneCollapsed)
+            if (!((PdfExtraWindowViewModel)windowViewModel).IsRightPaneCollapsed)
             {
                 CommentsViewSideBar?.Select();
             }
@@ -1408,11 +1408,11 @@ namespace PDFEditorApp
 
         private void OnShowObjectProperties(object sender, ExecutedRoutedEventArgs e)
         {
-            ((PdfExtraWindowViewModel)(object)PDFApplication.WindowViewModel).IsOrganizePagesVisible = false;
+            ((PdfExtraWindowViewModel)PDFApplication.WindowViewModel).IsOrganizePagesVisible = false;
 
-            if (((PdfExtraDocumentViewModel)(object)Model).AnnotationPropertiesViewModel is DocumentPropertiesViewModel)
+            if (((PdfExtraDocumentViewModel)Model).AnnotationPropertiesViewModel is DocumentPropertiesViewModel)
             {
-                ((PdfExtraDocumentViewModel)(object)Model).AnnotationPropertiesViewModel =
+                ((PdfExtraDocumentViewModel)Model).AnnotationPropertiesViewModel =
                     new NoSelectionEditorViewModel(Document.Document);
             }
 
@@ -1753,7 +1753,7 @@ namespace PDFEditorApp
             // properties model.
             ShowSideBarInCorrespondingPanel(PageObjectPropertiesSideBar);
 
-            ((PdfExtraDocumentViewModel)(object)Model).AnnotationPropertiesViewModel = ServiceLocator.Current.GetInstance<DocumentPropertiesViewModel>();
+            ((PdfExtraDocumentViewModel)Model).AnnotationPropertiesViewModel = ServiceLocator.Current.GetInstance<DocumentPropertiesViewModel>();
         }
 
         protected override void OnDocumentViewPaste(object sender, ExecutedRoutedEventArgs e)
@@ -1926,7 +1926,7 @@ namespace PDFEditorApp
             messenger.GetEvent<DialogHiddenEvent>().Publish();
 
             FileDialogStore store = EldaNix.Current.LastUsedDocumentStore;
-            string extensions = ((PdfExtraWindowViewModel)(object)PDFApplication.WindowViewModel).GetFileOpenExtensions();
+            string extensions = ((PdfExtraWindowViewModel)PDFApplication.WindowViewModel).GetFileOpenExtensions();
             var fileSelector = new OpenFileSelector(store);
             if (fileSelector.TryGetFileNamesFromInitialDirectory(extensions, store.LastUsedFilePath, out string[] filenames))
             {
