@@ -78,7 +78,7 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
 
             BitmapSource image = DragAndDropManager.ConvertUIElementToImage(pagePreview);
             // The selected index is carried in the drag data, not the item under the pointer.
-            DataObject data = new DataObject(c_dragDataName, (object)lstBox.SelectedIndex);
+            DataObject data = new DataObject(c_dragDataName, lstBox.SelectedIndex);
             DragAndDropManager.DoDragDrop(lstBox, data, DragDropEffects.Move, image);
 
             // This runs after DoDragDrop returns, assuming that call blocks like the WPF one, and
