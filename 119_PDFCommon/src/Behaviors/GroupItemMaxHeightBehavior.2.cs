@@ -42,7 +42,7 @@ namespace PDFCommon.Behaviors
                                            select setr).FirstOrDefault()?.Value ?? DefaultItemHeight);
 
             // Example: 48 per item gives a maximum of 384.
-            groupItem.MaxHeight = (double)fakeItemHeight * 8;
+            groupItem.MaxHeight = fakeItemHeight * 8;
         }
     }
 
