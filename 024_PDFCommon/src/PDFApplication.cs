@@ -68,7 +68,7 @@ namespace PDFCommon
                 OfficeSuite.Localization.LocalizersRegistry.Localize("ErrorTitle"),
                 MiraLor.GaldeTixButton.OK,
                 MiraLor.GaldeTixImage.Error,
-                (string)null);
+                null);
         }
 
         /// <summary>
