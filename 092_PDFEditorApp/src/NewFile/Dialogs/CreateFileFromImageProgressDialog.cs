@@ -3,7 +3,6 @@ using MiraLor.Controls.Dialogs;
 
 namespace PDFEditorApp.NewFile.Dialogs;
 
-//Fix BOT-3221
 class CreateFileFromImageProgressDialog : IndeterminateProgressDialog
 {
     /// <summary>
