@@ -90,13 +90,13 @@ namespace PDFCommon
                 Properties.Add(editorType, new PropertyPairs());
             }
 
-            object temp;
+            object cachedValue;
             // A stored value of another type counts as missing, so the caller's default is used.
-            if (Properties[editorType].TryGetValue(propertyName, out temp)
+            if (Properties[editorType].TryGetValue(propertyName, out cachedValue)
                 // and has the wanted type
-                && temp is T)
+                && cachedValue is T)
             {
-                return (T)temp; // Return in the cached value
+                return (T)cachedValue; // Return in the cached value
             }
             else // The cached value is missing or wrong
             {
