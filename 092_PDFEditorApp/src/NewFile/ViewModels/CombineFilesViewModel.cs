@@ -697,9 +697,9 @@ namespace PDFEditorApp.NewFile.ViewModels
                 expandCount = removeIndex - firstPageExpand;
                 for (; firstPageExpand < removeIndex; firstPageExpand++)
                 {
-                    var temp = mPageRanges[firstPageExpand];
-                    temp.ExpandablePagesCount = expandCount;
-                    temp.ExpandableFirstPage = firstPage;
+                    var groupRange = mPageRanges[firstPageExpand];
+                    groupRange.ExpandablePagesCount = expandCount;
+                    groupRange.ExpandableFirstPage = firstPage;
                 }
             }
             // update expand size for items after delete of current item from expand group
@@ -780,9 +780,9 @@ namespace PDFEditorApp.NewFile.ViewModels
             int expandCount = firstRangeIndex - firstPageIndex + 1;
             for (; firstPageIndex < lastRangeIndex; firstPageIndex++)
             {
-                var temp = mPageRanges[firstPageIndex];
-                temp.ExpandablePagesCount = expandCount;
-                temp.ExpandableFirstPage = firstPage;
+                var groupRange = mPageRanges[firstPageIndex];
+                groupRange.ExpandablePagesCount = expandCount;
+                groupRange.ExpandableFirstPage = firstPage;
             }
             // update expand size for items after inserted item from expand group
             int expandOffset = lastRange.ExpandablePagesCount - expandCount;
