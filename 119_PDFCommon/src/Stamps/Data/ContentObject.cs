@@ -69,11 +69,11 @@ namespace PDFCommon.Stamps.Data
             get 
             {
                 // Only the low 24 bits are read, e.g. "0x00FF8000" gives R 255, G 128, B 0.
-                var val = this.UIntValue;
+                var rgb = this.UIntValue;
                 return System.Windows.Media.Color.FromRgb(
-                    (byte)((val & 0xFF0000) >> 16), 
-                    (byte)((val & 0xFF00) >> 8), 
-                    (byte)((val & 0xFF)));
+                    (byte)((rgb & 0xFF0000) >> 16), 
+                    (byte)((rgb & 0xFF00) >> 8), 
+                    (byte)((rgb & 0xFF)));
             }
 
             set
