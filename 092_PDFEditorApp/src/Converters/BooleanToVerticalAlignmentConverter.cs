@@ -15,9 +15,9 @@ namespace PDFEditorApp.Converters
     {
       if (value is bool)
       {
-        bool val = (bool)value;
+        bool alignTop = (bool)value;
 
-        if (val)
+        if (alignTop)
           return VerticalAlignment.Top;
         else
           return VerticalAlignment.Bottom;
