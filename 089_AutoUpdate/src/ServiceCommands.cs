@@ -103,12 +103,12 @@ namespace AutoUpdate
 			{
 				// Path relative to the working directory; reading this property throws if
 				// ServiceCommands.cs is not found there.
-				string tmp = "../../../ServiceCommands";
-				if (!File.Exists(tmp + ".cs"))
+				string codeFilePrefix = "../../../ServiceCommands";
+				if (!File.Exists(codeFilePrefix + ".cs"))
 				{
 					throw new System.Exception("File path has been changed. Adjust path for code generation");
 				}
-				return tmp;
+				return codeFilePrefix;
 			}
 		}
 		
