@@ -263,10 +263,10 @@ internal class CompressDialogViewModel : DialogAware
             // the baseline is raised to the current computed size before comparing.
             if (pdfDocumentViewModel.IsModified)
             {
-                long num = await pdfDocumentViewModel.Document.CalcSizeAsync(pdfDocumentViewModel.TempDir, cancellationTokenSource.Token, null, null);
-                if (num > FileSize)
+                long length = await pdfDocumentViewModel.Document.CalcSizeAsync(pdfDocumentViewModel.TempDir, cancellationTokenSource.Token, null, null);
+                if (length > FileSize)
                 {
-                    FileSize = num;
+                    FileSize = length;
                     ShowModifiedDocumentText = true;
                 }
             }
@@ -277,8 +277,8 @@ internal class CompressDialogViewModel : DialogAware
             });
             // Estimates the compressed size by computing the save size with the chosen options;
             // progress arrives as a fraction in 0..1 and is shown as a rounded-up percentage.
-            long num2 = await pdfDocumentViewModel.Document.CalcSizeAsync(pdfDocumentViewModel.TempDir, cancellationTokenSource.Token, progress, compressionOptions);
-            CompressedSize = num2;
+            long size = await pdfDocumentViewModel.Document.CalcSizeAsync(pdfDocumentViewModel.TempDir, cancellationTokenSource.Token, progress, compressionOptions);
+            CompressedSize = size;
             // Clamp so the dialog never reports growth; the modified-document note is hidden
             // because no reduction is shown.
             if (CompressedSize >= FileSize)
