@@ -97,8 +97,8 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
         Point mousePos = e.GetPosition(null);
         // Distances are measured in window coordinates, from the press position saved in the
         // preview mouse-down handler.
-        if (Math.Abs((double)(mousePos.Y - origPos.Y)) > SystemParameters.MinimumVerticalDragDistance ||
-            Math.Abs((double)(mousePos.X - origPos.X)) > SystemParameters.MinimumHorizontalDragDistance)
+        if (Math.Abs(mousePos.Y - origPos.Y) > SystemParameters.MinimumVerticalDragDistance ||
+            Math.Abs(mousePos.X - origPos.X) > SystemParameters.MinimumHorizontalDragDistance)
         {
             return true;
         }
