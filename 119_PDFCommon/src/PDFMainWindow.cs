@@ -521,19 +521,19 @@ namespace PDFCommon
       // A double click is detected manually: the same annotation view, by hash code, clicked again
       // within the system double-click time. The time and hash are then updated for the next
       // click.
-      bool flag = args.View.GetHashCode() == this.mLastAnnotationHashCode && (DateTime.Now - this.mLastAnnotationClickTime).TotalMilliseconds <= (double) System.Windows.Forms.SystemInformation.DoubleClickTime;
+      bool doubleClicked = args.View.GetHashCode() == this.mLastAnnotationHashCode && (DateTime.Now - this.mLastAnnotationClickTime).TotalMilliseconds <= (double) System.Windows.Forms.SystemInformation.DoubleClickTime;
       this.mLastAnnotationClickTime = DateTime.Now;
       this.mLastAnnotationHashCode = args.View.GetHashCode();
       // Double-clicking a file attachment opens the embedded file. A single click falls through to
       // nothing because the next branch excludes only free text, not attachments.
-      if (flag && args.View is PDF.Controls.Annotations.FileAttachmentView view1)
+      if (doubleClicked && args.View is PDF.Controls.Annotations.FileAttachmentView view1)
       {
         Attachment attachment = new Attachment(view1.FileSpecification, this.Document);
         attachment.Open();
       }
       else if (args.View is MarkupAnnotationView && !(args.View.AnnotationType == typeof (FreeTextAnnotation)))
       {
-        if (flag)
+        if (doubleClicked)
           this.ShowPopout(args.View as MarkupAnnotationView);
         else if (!this.Model.IsCommentsViewExpanded && (args.View.AnnotationType == typeof (TextAnnotation) || !string.IsNullOrEmpty(args.View.AnnotationContents)))
           this.ShowPopout(args.View as MarkupAnnotationView);
@@ -555,7 +555,7 @@ namespace PDFCommon
           this.Sign(signatureWidget);
           return;
         }
-        if (!(args.View is WidgetEditView editView) || !flag)
+        if (!(args.View is WidgetEditView editView) || !doubleClicked)
           return;
         this.ShowWidgetProperties(editView);
       }
@@ -959,7 +959,7 @@ namespace PDFCommon
 
     private bool TryHighlightArea()
     {
-      bool flag = false;
+      bool highlighted = false;
       if (this.Model.SelectedAnnotation != Annotation.HighlightArea)
       {
         this.TrySetTouchMode(this.mPreferredViewMode);
@@ -967,9 +967,9 @@ namespace PDFCommon
         this.SetTouchHandler((UIElement) new InsertHighlightAreaAnnotationHandler(this.DocumentView));
         this.Model.SelectedAnnotation = Annotation.HighlightArea;
         this.Model.IsInsertingAnnotation = true;
-        flag = true;
+        highlighted = true;
       }
-      return flag;
+      return highlighted;
     }
 
     protected void OnHighlight(object sender, ExecutedRoutedEventArgs e)
@@ -1009,15 +1009,15 @@ namespace PDFCommon
 
     private bool TryHighght()
     {
-      bool flag = false;
+      bool highlighted = false;
       // Any pending insertion is stopped before highlighting so the two do not compete.
       this.StopInsertingAnnotation();
       if (this.DocumentView.HasSelection)
       {
         this.Highlight();
-        flag = true;
+        highlighted = true;
       }
-      return flag;
+      return highlighted;
     }
 
     private void Highlight()
@@ -1292,23 +1292,23 @@ namespace PDFCommon
 
     private void InitializeEditingElements()
     {
-      Brush resource1 = (Brush) System.Windows.Application.Current.FindResource((object) "ShapeEditFrameFillColor");
-      Brush resource2 = (Brush) System.Windows.Application.Current.FindResource((object) "ShapeEditFrameStrokeColor");
-      Brush resource3 = (Brush) System.Windows.Application.Current.FindResource((object) "ShapeEditResizerBorderColor");
-      double num1 = (double) System.Windows.Application.Current.FindResource((object) "Thumb_Size") / 2.0;
-      float num2 = 1f;
-      float num3 = 1f;
-      double num4 = num1 + (double) num3;
-      ElementSelection.PrimaryPen = new System.Windows.Media.Pen(resource1, (double) num2);
-      ElementSelection.SecondaryPen = new System.Windows.Media.Pen(resource2, (double) num2);
-      ElementSelection.HighlightPen = new System.Windows.Media.Pen(resource1, (double) num2);
-      EllipseGeometry geometry1 = new EllipseGeometry(new Point(0.0, 0.0), num1, num1);
-      EllipseGeometry geometry2 = new EllipseGeometry(new Point(0.0, 0.0), num4, num4);
+      Brush fillColor = (Brush) System.Windows.Application.Current.FindResource((object) "ShapeEditFrameFillColor");
+      Brush lineColor = (Brush) System.Windows.Application.Current.FindResource((object) "ShapeEditFrameStrokeColor");
+      Brush resizerBorderColor = (Brush) System.Windows.Application.Current.FindResource((object) "ShapeEditResizerBorderColor");
+      double elementOffset = (double) System.Windows.Application.Current.FindResource((object) "Thumb_Size") / 2.0;
+      float lineWidth = 1f;
+      float borderWidth = 1f;
+      double offset = elementOffset + (double) borderWidth;
+      ElementSelection.PrimaryPen = new System.Windows.Media.Pen(fillColor, (double) lineWidth);
+      ElementSelection.SecondaryPen = new System.Windows.Media.Pen(lineColor, (double) lineWidth);
+      ElementSelection.HighlightPen = new System.Windows.Media.Pen(fillColor, (double) lineWidth);
+      EllipseGeometry geometry1 = new EllipseGeometry(new Point(0.0, 0.0), elementOffset, elementOffset);
+      EllipseGeometry geometry2 = new EllipseGeometry(new Point(0.0, 0.0), offset, offset);
       ElementSelection.ResizingHandle = (Drawing) new DrawingGroup()
       {
         Children = {
-          (Drawing) new GeometryDrawing((System.Windows.Media.Brush) null, new System.Windows.Media.Pen(resource3, 1.0), (Geometry) geometry2),
-          (Drawing) new GeometryDrawing(resource1, new System.Windows.Media.Pen(resource2, 2.0), (Geometry) geometry1)
+          (Drawing) new GeometryDrawing((System.Windows.Media.Brush) null, new System.Windows.Media.Pen(resizerBorderColor, 1.0), (Geometry) geometry2),
+          (Drawing) new GeometryDrawing(fillColor, new System.Windows.Media.Pen(lineColor, 2.0), (Geometry) geometry1)
         }
       };
       ImageSource imageSource = DpiAwareImageTools.LoadImage("RotationHandle", "png");
@@ -1780,17 +1780,17 @@ namespace PDFCommon
         if (context?.StampId != null)
         {
           Size annotationSize;
-          bool flag = true;
+          bool editorValid = true;
           try
           {
             annotationSize = args.View.AnnotationSize;
           }
           catch
           {
-            flag = false;
+            editorValid = false;
             annotationSize = new Size(0.0, 0.0);
           }
-          if (flag)
+          if (editorValid)
             StampEditorViewModel.SetStampDefaultSize(context.StampId, annotationSize, this.Model.Zoom);
         }
         args.View.SizeChanged -= new SizeChangedEventHandler(this.OnStampSizeChanged);
@@ -2647,12 +2647,12 @@ namespace PDFCommon
         return;
       // Clicking the same signature again while quick sign is active stops the insertion. A
       // different signature restarts it.
-      bool flag = this.CustomStamp?.Id == (e.Parameter as DrawingsStorageItem)?.Id;
+      bool isSameStamp = this.CustomStamp?.Id == (e.Parameter as DrawingsStorageItem)?.Id;
       this.CustomStamp = e.Parameter as DrawingsStorageItem;
       if (this.CustomStamp == null)
         return;
       this.StampName = (string) null;
-      if (this.Model.SelectedAnnotation != Annotation.QuickSign || !flag)
+      if (this.Model.SelectedAnnotation != Annotation.QuickSign || !isSameStamp)
       {
         AnnotationInsertionFlags mode = AnnotationInsertionFlags.Reusable | AnnotationInsertionFlags.FormEmbedded | AnnotationInsertionFlags.Repeatable;
         this.InsertAnnotation<StampAnnotation>(mode);
@@ -2664,12 +2664,12 @@ namespace PDFCommon
 
     private bool IsQuickSignLocked()
     {
-      bool flag = false;
+      bool quickSignLocked = false;
       // After 3 quick signatures are counted, the locked-feature dialog may show. Quick sign is
       // blocked only if that dialog was actually displayed.
       if (this.GetUsedSignaturesCount() >= 3)
-        flag = EldaNix.Current.LockedFeaturesDialogService.ShowLockedFeatureDialogIfNeeded("Quick Sign", (Window) null, TriggeredBySource.Ribbon).IsDisplayed;
-      return flag;
+        quickSignLocked = EldaNix.Current.LockedFeaturesDialogService.ShowLockedFeatureDialogIfNeeded("Quick Sign", (Window) null, TriggeredBySource.Ribbon).IsDisplayed;
+      return quickSignLocked;
     }
 
     private int GetUsedSignaturesCount()
@@ -2916,14 +2916,14 @@ namespace PDFCommon
       BitmapSource source = System.Windows.Clipboard.GetImage();
       // Freezing the clipboard bitmap allows it to be shared with the drawing used by the stamp.
       source.Freeze();
-      double num = 1.0;
+      double scale = 1.0;
       // Scale is 1 unless the image exceeds the visible page area. It is first fitted to width and
       // then to height, so a 2000×1000 image in an 800×800 area gets 0.4.
       if (source.Width > rect.Width)
-        num = rect.Width / source.Width;
-      if (source.Height * num > rect.Height)
-        num = rect.Height / source.Height;
-      return (source, num);
+        scale = rect.Width / source.Width;
+      if (source.Height * scale > rect.Height)
+        scale = rect.Height / source.Height;
+      return (source, scale);
     }
 
     protected (System.Windows.Point pt, Rect rect) CalculatePointAndRectWhenPastingFromClipboard()
@@ -2949,11 +2949,11 @@ namespace PDFCommon
         // Each repeated paste without scrolling moves 10 units further down and to the right, so
         // pastes do not stack exactly. The offset stops growing once it would leave the page.
         // Scrolling resets the counter.
-        double num = (double) (this.mPasteCount * 10);
-        if (rect.Contains(pt.X + num, pt.Y + num))
+        double offset = (double) (this.mPasteCount * 10);
+        if (rect.Contains(pt.X + offset, pt.Y + offset))
         {
-          pt.X += num;
-          pt.Y += num;
+          pt.X += offset;
+          pt.Y += offset;
           ++this.mPasteCount;
         }
       }
