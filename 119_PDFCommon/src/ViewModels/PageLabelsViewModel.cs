@@ -255,7 +255,7 @@ namespace PDFCommon.ViewModels
             }
         }
 
-        private void Ok(object obj)
+        private void Ok(object dialog)
         {
             // Validation shows its own messages, and on failure the dialog stays open.
             if (ValidatePages() == false)
@@ -282,15 +282,15 @@ namespace PDFCommon.ViewModels
                 _model.Document.Pages.ExtendPrecedingPageLabelRange(_startIndex, _endIndex);
             }
 
-            (obj as DialogWindow).DialogResult = true;
+            (dialog as DialogWindow).DialogResult = true;
         }
 
         /// <summary>
         /// Closes without setting DialogResult.
         /// </summary>
-        private void Cancel(object obj)
+        private void Cancel(object dialog)
         {
-            var window = (obj as DialogWindow);
+            var window = (dialog as DialogWindow);
             window?.Close();
         }
 
