@@ -159,7 +159,7 @@ namespace PDFCommon.ViewModels
 
         #region Command Methods
         //the ok
-        private void Ok(object obj)
+        private void Ok(object dialog)
         {
             // Clear any earlier error mark before validating again.
             IsCustomRangeInvalid = false;
@@ -214,13 +214,13 @@ namespace PDFCommon.ViewModels
             }
 
             //all seems fine, close with true
-            (obj as DialogWindow).DialogResult = true;
+            (dialog as DialogWindow).DialogResult = true;
         }
 
         //the cancel method
-        private void Cancel(object obj)
+        private void Cancel(object dialog)
         {
-            (obj as DialogWindow).Close();
+            (dialog as DialogWindow).Close();
         }
 
         /// <summary>
