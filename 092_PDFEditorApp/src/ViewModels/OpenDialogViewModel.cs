@@ -126,7 +126,7 @@ public class OpenDialogViewModel : DialogAware
         IsVisible = false;
     }
 
-    private void Close(bool obj)
+    private void Close(bool closeFileMenu)
     {
         bool isCanceled = true; 
         messenger.GetEvent<OpenDialogClosedEvent>().Unsubscribe(Close);
@@ -135,7 +135,7 @@ public class OpenDialogViewModel : DialogAware
 
         // isCanceled is always true, so the file menu closes exactly when the published value is
         // true.
-        if (isCanceled && obj)
+        if (isCanceled && closeFileMenu)
         {
             fileMenu.Close();
         }
