@@ -298,9 +298,9 @@ namespace PDFEditorApp.ViewModels
             get;
         }
 
-        private void ExecuteFillColor(object obj)
+        private void ExecuteFillColor(object color)
         {
-            FillColor = (Color)obj;
+            FillColor = (Color)color;
         }
 
         public ObservableCollection<MiraLor.FontListItemViewModel> ThemeFontsVM
