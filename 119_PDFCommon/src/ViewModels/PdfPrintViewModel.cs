@@ -478,9 +478,9 @@ namespace PDFCommon.ViewModels
             return null;
         }
 
-        private void OnSetCustomScale(object obj)
+        private void OnSetCustomScale(object textBox)
         {
-            (obj as TextBox).GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            (textBox as TextBox).GetBindingExpression(TextBox.TextProperty).UpdateSource();
         }
 
         private void PdfPrintViewModel_Activated(object sender, EventArgs e)
