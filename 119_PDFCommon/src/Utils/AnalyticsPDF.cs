@@ -29,9 +29,9 @@ namespace PDFCommon.Utils
         /// Stores the result even when it is null, so SelectProperty reports nothing until a
         /// non-null object is selected again.
         /// </summary>
-        public static void SelectObject(object obj)
+        public static void SelectObject(object selectedObject)
         {
-            ContentType = GetContentType(obj);
+            ContentType = GetContentType(selectedObject);
 
             if (ContentType == null)
                 return;
@@ -161,18 +161,18 @@ namespace PDFCommon.Utils
         /// "FillForm/Text", "Markup/" plus the annotation type name, "Edit/Image", or the bare type
         /// name.
         /// </summary>
-        private static string GetContentType(object obj)
+        private static string GetContentType(object selectedObject)
         {
-            if (obj == null)
+            if (selectedObject == null)
                 return null;
 
             string contentType = string.Empty;
 
             // Annotations
-            if (obj is AnnotationView annotationView)
+            if (selectedObject is AnnotationView annotationView)
             {
                 // Fill Form
-                if (obj is WidgetEditView editView)
+                if (selectedObject is WidgetEditView editView)
                 {
                     // Edit views are tested first, so they never take the FillForm branch below.
                     var editViewType = GetWidgetEditViewType(editView);
@@ -180,21 +180,21 @@ namespace PDFCommon.Utils
                     return contentType;
                 }
 
-                if (obj is WidgetView)
+                if (selectedObject is WidgetView)
                 {
                     contentType = "FillForm/";
 
-                    if (obj is ComboWidget) { contentType += "Combo"; return contentType; }
+                    if (selectedObject is ComboWidget) { contentType += "Combo"; return contentType; }
 
-                    if (obj is ListWidget) { contentType += "List"; return contentType; }
+                    if (selectedObject is ListWidget) { contentType += "List"; return contentType; }
 
-                    if (obj is TextWidget) { contentType += "Text"; return contentType; }
+                    if (selectedObject is TextWidget) { contentType += "Text"; return contentType; }
 
-                    if (obj is SignatureWidget) { contentType += "Signature"; return contentType; }
+                    if (selectedObject is SignatureWidget) { contentType += "Signature"; return contentType; }
 
-                    if (obj is ButtonWidget) { contentType += "Button"; return contentType; }
+                    if (selectedObject is ButtonWidget) { contentType += "Button"; return contentType; }
                 }
-                else if (obj is MarkupAnnotationView)
+                else if (selectedObject is MarkupAnnotationView)
                     contentType = "Markup/";
 
                 // A WidgetView of an unlisted widget type keeps the "FillForm/" prefix. A plain
@@ -204,17 +204,17 @@ namespace PDFCommon.Utils
             }
 
             // Editing
-            if (obj is PageElementEditor)
+            if (selectedObject is PageElementEditor)
             {
                 contentType = "Edit/";
-                if (obj is ImageEditor) { contentType += "Image"; return contentType; }
-                if (obj is TextBlockEditor) { contentType += "Text"; return contentType; }
-                if (obj is PathEditor) { contentType += "Path"; return contentType; }
+                if (selectedObject is ImageEditor) { contentType += "Image"; return contentType; }
+                if (selectedObject is TextBlockEditor) { contentType += "Text"; return contentType; }
+                if (selectedObject is PathEditor) { contentType += "Path"; return contentType; }
                 contentType += "Element";
                 return contentType;
             }
 
-            contentType += obj.GetType().Name;
+            contentType += selectedObject.GetType().Name;
             return contentType;
         }
     }
