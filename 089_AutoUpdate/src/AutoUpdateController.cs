@@ -366,20 +366,20 @@ namespace AutoUpdate
 
         private void ToastDismissed(ToastNotification sender, ToastDismissedEventArgs e)
         {
-            string text = "";
+            string message = "";
             switch (e.Reason)
             {
                 case ToastDismissalReason.ApplicationHidden:
-                    text = "The app hid the toast using ToastNotifier.Hide";
+                    message = "The app hid the toast using ToastNotifier.Hide";
                     break;
                 case ToastDismissalReason.UserCanceled:
-                    text = "The user dismissed the toast";
+                    message = "The user dismissed the toast";
                     break;
                 case ToastDismissalReason.TimedOut:
-                    text = "The toast has timed out";
+                    message = "The toast has timed out";
                     break;
             }
-            Log.WriteDebug(TAG, text);            
+            Log.WriteDebug(TAG, message);            
         }
 
         private void ToastFailed(ToastNotification sender, ToastFailedEventArgs e)
