@@ -277,9 +277,9 @@ namespace PDFCommon.ViewModels
             // When the tested permission bit is clear, the document is treated as secured and
             // output is capped at 150 DPI, with rasterization forced whenever either axis exceeded
             // that cap.
-            bool mIsDocumentSecured = ((long)PDFApplication.ActivePdfDocumentViewModel.Document.Permissions &
-                           16777216L) == 0;
-            if (mIsDocumentSecured)
+            bool isDocumentSecured = ((long)PDFApplication.ActivePdfDocumentViewModel.Document.Permissions &
+                           (long)PDF.Controls.Permissions.PrintHighQuality) == 0;
+            if (isDocumentSecured)
             {
                 if (encoder.HorizontalDpi > maxPrintingDPIWithoutRasterization ||
                     encoder.VerticalDpi > maxPrintingDPIWithoutRasterization)
