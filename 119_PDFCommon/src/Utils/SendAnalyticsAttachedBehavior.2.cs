@@ -35,12 +35,12 @@ namespace PDFCommon.Utils
                 button.Click -= ButtonClick;
                 button.Click += ButtonClick;
             }
-            else if (d is Fluent.DropDownButton dropnDownButton)
+            else if (d is Fluent.DropDownButton dropDownButton)
             {
                 // This branch is reached only when the element is neither a Fluent.MenuItem nor a
                 // ButtonBase.
-                dropnDownButton.PreviewMouseLeftButtonDown -= ButtonClick;
-                dropnDownButton.PreviewMouseLeftButtonDown += ButtonClick;
+                dropDownButton.PreviewMouseLeftButtonDown -= ButtonClick;
+                dropDownButton.PreviewMouseLeftButtonDown += ButtonClick;
             }
         }
 
