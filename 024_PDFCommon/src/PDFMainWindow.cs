@@ -1132,7 +1132,7 @@ namespace PDFCommon
 
         private bool TryHighlightArea()
         {
-            bool hightlighted = false;
+            bool highlighted = false;
             // Selecting the area-highlight tool again reports false, and OnHighlightArea then
             // stops the tool, which makes it a toggle.
             if (Model.SelectedAnnotation != Annotation.HighlightArea)
@@ -1147,10 +1147,10 @@ namespace PDFCommon
 
                 Model.SelectedAnnotation = Annotation.HighlightArea;
                 Model.IsInsertingAnnotation = true;
-                hightlighted = true;
+                highlighted = true;
             }
 
-            return hightlighted;
+            return highlighted;
         }
 
         protected void OnHighlight(object sender, ExecutedRoutedEventArgs e)
@@ -1196,15 +1196,15 @@ namespace PDFCommon
         /// </summary>
         private bool TryHighght()
         {
-            bool hightlighted = false;
+            bool highlighted = false;
             StopInsertingAnnotation();
             if (DocumentView.HasSelection)
             {
                 Highlight();
-                hightlighted = true;
+                highlighted = true;
             }
 
-            return hightlighted;
+            return highlighted;
         }
 
         private void Highlight()
