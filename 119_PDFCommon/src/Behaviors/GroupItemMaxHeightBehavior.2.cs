@@ -36,13 +36,13 @@ namespace PDFCommon.Behaviors
 
             // Uses the first setter whose property name starts with "Height", falling back to 48
             // when none exists or no style is set.
-            var fakeItemHeight = (double)((from s in (groupItem.ItemContainerStyle ?? new Style()).Setters.Where(s => s is Setter)
-                                           let setr = s as Setter
-                                           where setr.Property.Name.StartsWith("Height")
-                                           select setr).FirstOrDefault()?.Value ?? DefaultItemHeight);
+            var itemHeight = (double)((from s in (groupItem.ItemContainerStyle ?? new Style()).Setters.Where(s => s is Setter)
+                                       let setter = s as Setter
+                                       where setter.Property.Name.StartsWith("Height")
+                                       select setter).FirstOrDefault()?.Value ?? DefaultItemHeight);
 
             // Example: 48 per item gives a maximum of 384.
-            groupItem.MaxHeight = fakeItemHeight * 8;
+            groupItem.MaxHeight = itemHeight * 8;
         }
     }
 
