@@ -598,12 +598,12 @@ namespace PDFEditorApp.NewFile.ViewModels
             int rangeIndex = mPageRanges.IndexOf(range);
             while (mPageRanges.Count > rangeIndex + 1)
             {
-                var tempRange = mPageRanges[rangeIndex + 1];
-                if (range.Document != tempRange.Document || tempRange.FirstPage != lastPage + 1)
+                var nextRange = mPageRanges[rangeIndex + 1];
+                if (range.Document != nextRange.Document || nextRange.FirstPage != lastPage + 1)
                     break;
-                lastPage = tempRange.FirstPage;
+                lastPage = nextRange.FirstPage;
                 range.PagesCount++;
-                mPageRanges.Remove(tempRange);
+                mPageRanges.Remove(nextRange);
             }
             SelectedRange = -1;
         }
