@@ -78,7 +78,7 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
 
             BitmapSource image = DragAndDropManager.ConvertUIElementToImage(pagePreview);
             // The selected index is carried in the drag data, not the item under the pointer.
-            DataObject data = new DataObject(c_dragDataName, (object)lstBox.SelectedIndex);
+            DataObject data = new DataObject(c_dragDataName, lstBox.SelectedIndex);
             DragAndDropManager.DoDragDrop(lstBox, data, DragDropEffects.Move, image);
 
             // This runs after DoDragDrop returns, assuming that call blocks like the WPF one, and
@@ -97,8 +97,8 @@ public partial class CombineFilesDialog : TileWindow, IDialogWindow
         Point mousePos = e.GetPosition(null);
         // Distances are measured in window coordinates, from the press position saved in the
         // preview mouse-down handler.
-        if (Math.Abs((double)(mousePos.Y - origPos.Y)) > SystemParameters.MinimumVerticalDragDistance ||
-            Math.Abs((double)(mousePos.X - origPos.X)) > SystemParameters.MinimumHorizontalDragDistance)
+        if (Math.Abs(mousePos.Y - origPos.Y) > SystemParameters.MinimumVerticalDragDistance ||
+            Math.Abs(mousePos.X - origPos.X) > SystemParameters.MinimumHorizontalDragDistance)
         {
             return true;
         }

@@ -598,12 +598,12 @@ namespace PDFEditorApp.NewFile.ViewModels
             int rangeIndex = mPageRanges.IndexOf(range);
             while (mPageRanges.Count > rangeIndex + 1)
             {
-                var tempRange = mPageRanges[rangeIndex + 1];
-                if (range.Document != tempRange.Document || tempRange.FirstPage != lastPage + 1)
+                var nextRange = mPageRanges[rangeIndex + 1];
+                if (range.Document != nextRange.Document || nextRange.FirstPage != lastPage + 1)
                     break;
-                lastPage = tempRange.FirstPage;
+                lastPage = nextRange.FirstPage;
                 range.PagesCount++;
-                mPageRanges.Remove(tempRange);
+                mPageRanges.Remove(nextRange);
             }
             SelectedRange = -1;
         }
@@ -697,9 +697,9 @@ namespace PDFEditorApp.NewFile.ViewModels
                 expandCount = removeIndex - firstPageExpand;
                 for (; firstPageExpand < removeIndex; firstPageExpand++)
                 {
-                    var temp = mPageRanges[firstPageExpand];
-                    temp.ExpandablePagesCount = expandCount;
-                    temp.ExpandableFirstPage = firstPage;
+                    var groupRange = mPageRanges[firstPageExpand];
+                    groupRange.ExpandablePagesCount = expandCount;
+                    groupRange.ExpandableFirstPage = firstPage;
                 }
             }
             // update expand size for items after delete of current item from expand group
@@ -780,9 +780,9 @@ namespace PDFEditorApp.NewFile.ViewModels
             int expandCount = firstRangeIndex - firstPageIndex + 1;
             for (; firstPageIndex < lastRangeIndex; firstPageIndex++)
             {
-                var temp = mPageRanges[firstPageIndex];
-                temp.ExpandablePagesCount = expandCount;
-                temp.ExpandableFirstPage = firstPage;
+                var groupRange = mPageRanges[firstPageIndex];
+                groupRange.ExpandablePagesCount = expandCount;
+                groupRange.ExpandableFirstPage = firstPage;
             }
             // update expand size for items after inserted item from expand group
             int expandOffset = lastRange.ExpandablePagesCount - expandCount;
