@@ -74,14 +74,14 @@ public class CalendarEventReminderMetadata : DataItem
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(2UL);
+            var isLoaded = this.IsPropertyLoaded(2UL);
             // A same-value write is skipped only when the property is already loaded; an unloaded
             // property is always written and marked modified.
-            if (value == this.componentIdentifier && flag)
+            if (value == this.componentIdentifier && isLoaded)
                 return;
             this.modificationBits |= 2UL;
             this.componentIdentifier = value;
-            if (flag)
+            if (isLoaded)
                 return;
             // A property written before loading now holds a value of its own, so it is no longer
             // treated as partially read.
@@ -99,12 +99,12 @@ public class CalendarEventReminderMetadata : DataItem
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(4UL);
-            if (value == this.snoozedReminders && flag)
+            var isLoaded = this.IsPropertyLoaded(4UL);
+            if (value == this.snoozedReminders && isLoaded)
                 return;
             this.modificationBits |= 4UL;
             this.snoozedReminders = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(4UL);
         }
@@ -120,17 +120,17 @@ public class CalendarEventReminderMetadata : DataItem
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(8UL);
+            var isLoaded = this.IsPropertyLoaded(8UL);
             var nullable1 = value;
             var lastReminder = this.lastReminder;
             // Compares value and presence together so null and zero are different: null to 0 is a
             // change.
             if (nullable1.GetValueOrDefault() == lastReminder.GetValueOrDefault() &&
-                nullable1.HasValue == lastReminder.HasValue && flag)
+                nullable1.HasValue == lastReminder.HasValue && isLoaded)
                 return;
             this.modificationBits |= 8UL;
             this.lastReminder = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(8UL);
         }
@@ -146,15 +146,15 @@ public class CalendarEventReminderMetadata : DataItem
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(16UL);
+            var isLoaded = this.IsPropertyLoaded(16UL);
             var nullable1 = value;
             var occurrence = this.lastReminderEventOccurrence;
             if (nullable1.GetValueOrDefault() == occurrence.GetValueOrDefault() &&
-                nullable1.HasValue == occurrence.HasValue && flag)
+                nullable1.HasValue == occurrence.HasValue && isLoaded)
                 return;
             this.modificationBits |= 16UL;
             this.lastReminderEventOccurrence = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(16UL);
         }
@@ -170,15 +170,15 @@ public class CalendarEventReminderMetadata : DataItem
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(32UL);
+            var isLoaded = this.IsPropertyLoaded(32UL);
             var nullable1 = value;
             var nextReminder = this.nextReminder;
             if (nullable1.GetValueOrDefault() == nextReminder.GetValueOrDefault() &&
-                nullable1.HasValue == nextReminder.HasValue && flag)
+                nullable1.HasValue == nextReminder.HasValue && isLoaded)
                 return;
             this.modificationBits |= 32UL;
             this.nextReminder = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(32UL);
         }
@@ -194,15 +194,15 @@ public class CalendarEventReminderMetadata : DataItem
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(64UL);
+            var isLoaded = this.IsPropertyLoaded(64UL);
             var nullable1 = value;
             var reminderEventOccurrence = this.nextReminderEventOccurrence;
             if (nullable1.GetValueOrDefault() == reminderEventOccurrence.GetValueOrDefault() &&
-                nullable1.HasValue == reminderEventOccurrence.HasValue && flag)
+                nullable1.HasValue == reminderEventOccurrence.HasValue && isLoaded)
                 return;
             this.modificationBits |= 64UL;
             this.nextReminderEventOccurrence = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(64UL);
         }

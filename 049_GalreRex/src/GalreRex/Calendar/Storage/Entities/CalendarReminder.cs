@@ -104,14 +104,14 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(2UL);
+            var isLoaded = this.IsPropertyLoaded(2UL);
             // Compared as long for equality only; the same bit pattern gives the same result as a
             // ulong comparison.
-            if ((long)value == (long)this.eventId && flag)
+            if ((long)value == (long)this.eventId && isLoaded)
                 return;
             this.modificationBits |= 2UL;
             this.eventId = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(2UL);
         }
@@ -127,12 +127,12 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(4UL);
-            if (value == this.syncFlag && flag)
+            var isLoaded = this.IsPropertyLoaded(4UL);
+            if (value == this.syncFlag && isLoaded)
                 return;
             this.modificationBits |= 4UL;
             this.syncFlag = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(4UL);
         }
@@ -148,12 +148,12 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(8UL);
-            if ((long)value == (long)this.localVersion && flag)
+            var isLoaded = this.IsPropertyLoaded(8UL);
+            if ((long)value == (long)this.localVersion && isLoaded)
                 return;
             this.modificationBits |= 8UL;
             this.localVersion = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(8UL);
         }
@@ -169,12 +169,12 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(16UL);
-            if (value == this.action && flag)
+            var isLoaded = this.IsPropertyLoaded(16UL);
+            if (value == this.action && isLoaded)
                 return;
             this.modificationBits |= 16UL;
             this.action = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(16UL);
         }
@@ -190,11 +190,11 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(32UL);
+            var isLoaded = this.IsPropertyLoaded(32UL);
             var nullable1 = value;
             var triggerDate = this.triggerDate;
             if (nullable1.GetValueOrDefault() == triggerDate.GetValueOrDefault() &&
-                nullable1.HasValue == triggerDate.HasValue && flag)
+                nullable1.HasValue == triggerDate.HasValue && isLoaded)
                 return;
             this.modificationBits |= 32UL;
             // Old value is captured before the field is overwritten so the change handler receives
@@ -203,7 +203,7 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
             this.triggerDate = value;
             // Runs after the field update so the derived TriggerDateTime reads the new ticks.
             this.OnTriggerDatePropertyChanged(nullable2);
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(32UL);
         }
@@ -219,11 +219,11 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(64UL);
+            var isLoaded = this.IsPropertyLoaded(64UL);
             var nullable1 = value;
             var triggerDuration = this.triggerDuration;
             if (nullable1.GetValueOrDefault() == triggerDuration.GetValueOrDefault() &&
-                nullable1.HasValue == triggerDuration.HasValue && flag)
+                nullable1.HasValue == triggerDuration.HasValue && isLoaded)
                 return;
             this.modificationBits |= 64UL;
             var nullable2 = this.triggerDuration;
@@ -231,7 +231,7 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
             // Updates the derived TimeSpan; skipping this would leave TriggerDurationTimeSpan
             // stale.
             this.OnTriggerDurationPropertyChanged(nullable2);
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(64UL);
         }
@@ -247,12 +247,12 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(128UL);
-            if (value == this.repeat && flag)
+            var isLoaded = this.IsPropertyLoaded(128UL);
+            if (value == this.repeat && isLoaded)
                 return;
             this.modificationBits |= 128UL;
             this.repeat = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(128UL);
         }
@@ -268,12 +268,12 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(256UL);
-            if (value == this.description && flag)
+            var isLoaded = this.IsPropertyLoaded(256UL);
+            if (value == this.description && isLoaded)
                 return;
             this.modificationBits |= 256UL;
             this.description = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(256UL);
         }

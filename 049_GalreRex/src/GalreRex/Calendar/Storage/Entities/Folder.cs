@@ -136,14 +136,14 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(2UL);
+            var isLoaded = this.IsPropertyLoaded(2UL);
             // Unchanged values are skipped only once the property is loaded, so writing the
             // default value to an unloaded property still marks it modified.
-            if (value == this.syncStatus && flag)
+            if (value == this.syncStatus && isLoaded)
                 return;
             this.modificationBits |= 2UL;
             this.syncStatus = value;
-            if (flag)
+            if (isLoaded)
                 return;
             // After a write, the property counts as loaded even if it was never read from storage.
             this.ClearPartialReadFlag(2UL);
@@ -160,17 +160,17 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(4UL);
+            var isLoaded = this.IsPropertyLoaded(4UL);
             var nullable1 = value;
             var parentFolderId = this.parentFolderId;
             // null and 0 are different values here: moving a folder from root (null) to id 0
             // counts as a change.
             if (nullable1.GetValueOrDefault() == parentFolderId.GetValueOrDefault() &&
-                nullable1.HasValue == parentFolderId.HasValue && flag)
+                nullable1.HasValue == parentFolderId.HasValue && isLoaded)
                 return;
             this.modificationBits |= 4UL;
             this.parentFolderId = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(4UL);
         }
@@ -186,17 +186,17 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(8UL);
+            var isLoaded = this.IsPropertyLoaded(8UL);
             var nullable1 = value;
             var isChecked = this.isChecked;
             // Three states: null, false and true are all distinct, so null to false is recorded as
             // a change.
             if (nullable1.GetValueOrDefault() == isChecked.GetValueOrDefault() &&
-                nullable1.HasValue == isChecked.HasValue && flag)
+                nullable1.HasValue == isChecked.HasValue && isLoaded)
                 return;
             this.modificationBits |= 8UL;
             this.isChecked = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(8UL);
         }
@@ -212,12 +212,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(16UL);
-            if (value == this.isExpanded && flag)
+            var isLoaded = this.IsPropertyLoaded(16UL);
+            if (value == this.isExpanded && isLoaded)
                 return;
             this.modificationBits |= 16UL;
             this.isExpanded = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(16UL);
         }
@@ -233,12 +233,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(32UL);
-            if (value == this.local && flag)
+            var isLoaded = this.IsPropertyLoaded(32UL);
+            if (value == this.local && isLoaded)
                 return;
             this.modificationBits |= 32UL;
             this.local = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(32UL);
         }
@@ -254,12 +254,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(64UL);
-            if (value == this.remoteId && flag)
+            var isLoaded = this.IsPropertyLoaded(64UL);
+            if (value == this.remoteId && isLoaded)
                 return;
             this.modificationBits |= 64UL;
             this.remoteId = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(64UL);
         }
@@ -275,12 +275,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(128UL);
-            if (value == this.remoteVersionId && flag)
+            var isLoaded = this.IsPropertyLoaded(128UL);
+            if (value == this.remoteVersionId && isLoaded)
                 return;
             this.modificationBits |= 128UL;
             this.remoteVersionId = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(128UL);
         }
@@ -296,12 +296,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(256UL);
-            if (value == this.name && flag)
+            var isLoaded = this.IsPropertyLoaded(256UL);
+            if (value == this.name && isLoaded)
                 return;
             this.modificationBits |= 256UL;
             this.name = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(256UL);
         }
@@ -317,12 +317,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(512UL);
-            if (value == this.components && flag)
+            var isLoaded = this.IsPropertyLoaded(512UL);
+            if (value == this.components && isLoaded)
                 return;
             this.modificationBits |= 512UL;
             this.components = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(512UL);
         }
@@ -338,12 +338,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(1024UL);
-            if (value == this.resourceTypes && flag)
+            var isLoaded = this.IsPropertyLoaded(1024UL);
+            if (value == this.resourceTypes && isLoaded)
                 return;
             this.modificationBits |= 1024UL;
             this.resourceTypes = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(1024UL);
         }
@@ -359,12 +359,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(2048UL);
-            if (value == this.folderFlags && flag)
+            var isLoaded = this.IsPropertyLoaded(2048UL);
+            if (value == this.folderFlags && isLoaded)
                 return;
             this.modificationBits |= 2048UL;
             this.folderFlags = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(2048UL);
         }
@@ -380,12 +380,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(4096UL);
-            if (value == this.resourceClass && flag)
+            var isLoaded = this.IsPropertyLoaded(4096UL);
+            if (value == this.resourceClass && isLoaded)
                 return;
             this.modificationBits |= 4096UL;
             this.resourceClass = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(4096UL);
         }
@@ -401,12 +401,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(8192UL);
-            if (value == this.supportedReportSet && flag)
+            var isLoaded = this.IsPropertyLoaded(8192UL);
+            if (value == this.supportedReportSet && isLoaded)
                 return;
             this.modificationBits |= 8192UL;
             this.supportedReportSet = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(8192UL);
         }
@@ -422,12 +422,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(16384UL);
-            if (value == this.color && flag)
+            var isLoaded = this.IsPropertyLoaded(16384UL);
+            if (value == this.color && isLoaded)
                 return;
             this.modificationBits |= 16384UL;
             this.color = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(16384UL);
         }
@@ -443,12 +443,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(32768UL);
-            if (value == this.description && flag)
+            var isLoaded = this.IsPropertyLoaded(32768UL);
+            if (value == this.description && isLoaded)
                 return;
             this.modificationBits |= 32768UL;
             this.description = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(32768UL);
         }
@@ -464,12 +464,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(65536UL);
-            if (value == this.calendarTimeZone && flag)
+            var isLoaded = this.IsPropertyLoaded(65536UL);
+            if (value == this.calendarTimeZone && isLoaded)
                 return;
             this.modificationBits |= 65536UL;
             this.calendarTimeZone = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(65536UL);
         }
@@ -485,15 +485,15 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(131072UL);
+            var isLoaded = this.IsPropertyLoaded(131072UL);
             var nullable1 = value;
             var defaultCalendar = this.defaultCalendar;
             if (nullable1.GetValueOrDefault() == defaultCalendar.GetValueOrDefault() &&
-                nullable1.HasValue == defaultCalendar.HasValue && flag)
+                nullable1.HasValue == defaultCalendar.HasValue && isLoaded)
                 return;
             this.modificationBits |= 131072UL;
             this.defaultCalendar = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(131072UL);
         }
@@ -509,16 +509,16 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(262144UL);
+            var isLoaded = this.IsPropertyLoaded(262144UL);
             var nullable1 = value;
             var orderIndex = this.orderIndex;
             // A null OrderIndex is different from 0, so null to 0 marks bit 262144 modified.
             if (nullable1.GetValueOrDefault() == orderIndex.GetValueOrDefault() &&
-                nullable1.HasValue == orderIndex.HasValue && flag)
+                nullable1.HasValue == orderIndex.HasValue && isLoaded)
                 return;
             this.modificationBits |= 262144UL;
             this.orderIndex = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(262144UL);
         }
@@ -534,12 +534,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(524288UL);
-            if (value == this.scheduleTransparency && flag)
+            var isLoaded = this.IsPropertyLoaded(524288UL);
+            if (value == this.scheduleTransparency && isLoaded)
                 return;
             this.modificationBits |= 524288UL;
             this.scheduleTransparency = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(524288UL);
         }
@@ -555,12 +555,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(1048576UL);
-            if (value == this.userPrincipal && flag)
+            var isLoaded = this.IsPropertyLoaded(1048576UL);
+            if (value == this.userPrincipal && isLoaded)
                 return;
             this.modificationBits |= 1048576UL;
             this.userPrincipal = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(1048576UL);
         }
@@ -576,12 +576,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(2097152UL);
-            if (value == this.userPrivileges && flag)
+            var isLoaded = this.IsPropertyLoaded(2097152UL);
+            if (value == this.userPrivileges && isLoaded)
                 return;
             this.modificationBits |= 2097152UL;
             this.userPrivileges = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(2097152UL);
         }
@@ -597,12 +597,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(4194304UL);
-            if (value == this.principalRoot && flag)
+            var isLoaded = this.IsPropertyLoaded(4194304UL);
+            if (value == this.principalRoot && isLoaded)
                 return;
             this.modificationBits |= 4194304UL;
             this.principalRoot = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(4194304UL);
         }
@@ -618,12 +618,12 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(8388608UL);
-            if (value == this.isCurrentPrincipal && flag)
+            var isLoaded = this.IsPropertyLoaded(8388608UL);
+            if (value == this.isCurrentPrincipal && isLoaded)
                 return;
             this.modificationBits |= 8388608UL;
             this.isCurrentPrincipal = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(8388608UL);
         }
@@ -639,14 +639,14 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         set
         {
             this.OnBeforeSetterInvoked();
-            var flag = this.IsPropertyLoaded(16777216UL);
+            var isLoaded = this.IsPropertyLoaded(16777216UL);
             // Compared as long for equality only; the same bit pattern gives the same result as a
             // ulong comparison.
-            if ((long)value == (long)this.subfoldersCount && flag)
+            if ((long)value == (long)this.subfoldersCount && isLoaded)
                 return;
             this.modificationBits |= 16777216UL;
             this.subfoldersCount = value;
-            if (flag)
+            if (isLoaded)
                 return;
             this.ClearPartialReadFlag(16777216UL);
         }

@@ -33,14 +33,14 @@ public class OperationQueueItem : DataItem
 		set
 		{
 			base.OnBeforeSetterInvoked();
-			bool flag = base.IsPropertyLoaded(2UL);
+			bool isLoaded = base.IsPropertyLoaded(2UL);
 			// An unchanged value still counts as modified when the property was not loaded, so
 			// assigning it also marks it loaded.
-			if (value != this.entityId || !flag)
+			if (value != this.entityId || !isLoaded)
 			{
 				this.modificationBits |= 2UL;
 				this.entityId = value;
-				if (!flag)
+				if (!isLoaded)
 				{
 					base.ClearPartialReadFlag(2UL);
 				}
@@ -58,12 +58,12 @@ public class OperationQueueItem : DataItem
 		set
 		{
 			base.OnBeforeSetterInvoked();
-			bool flag = base.IsPropertyLoaded(4UL);
-			if (value != this.key || !flag)
+			bool isLoaded = base.IsPropertyLoaded(4UL);
+			if (value != this.key || !isLoaded)
 			{
 				this.modificationBits |= 4UL;
 				this.key = value;
-				if (!flag)
+				if (!isLoaded)
 				{
 					base.ClearPartialReadFlag(4UL);
 				}
@@ -81,12 +81,12 @@ public class OperationQueueItem : DataItem
 		set
 		{
 			base.OnBeforeSetterInvoked();
-			bool flag = base.IsPropertyLoaded(8UL);
-			if (value != this.value || !flag)
+			bool isLoaded = base.IsPropertyLoaded(8UL);
+			if (value != this.value || !isLoaded)
 			{
 				this.modificationBits |= 8UL;
 				this.value = value;
-				if (!flag)
+				if (!isLoaded)
 				{
 					base.ClearPartialReadFlag(8UL);
 				}
