@@ -64,7 +64,7 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     /// <summary>
     /// Depends only on the stored count, not on any loaded children.
     /// </summary>
-    public bool HasSubfolders => (long)this.SubfoldersCount != 0L;
+    public bool HasSubfolders => this.SubfoldersCount != 0UL;
 
     /// <summary>
     /// Loads stored values directly into the fields, bypassing setters, so a new instance starts
@@ -161,12 +161,11 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(4UL);
-            var nullable1 = value;
             var parentFolderId = this.parentFolderId;
             // null and 0 are different values here: moving a folder from root (null) to id 0
             // counts as a change.
-            if (nullable1.GetValueOrDefault() == parentFolderId.GetValueOrDefault() &&
-                nullable1.HasValue == parentFolderId.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == parentFolderId.GetValueOrDefault() &&
+                value.HasValue == parentFolderId.HasValue && isLoaded)
                 return;
             this.modificationBits |= 4UL;
             this.parentFolderId = value;
@@ -187,12 +186,11 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(8UL);
-            var nullable1 = value;
             var isChecked = this.isChecked;
             // Three states: null, false and true are all distinct, so null to false is recorded as
             // a change.
-            if (nullable1.GetValueOrDefault() == isChecked.GetValueOrDefault() &&
-                nullable1.HasValue == isChecked.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == isChecked.GetValueOrDefault() &&
+                value.HasValue == isChecked.HasValue && isLoaded)
                 return;
             this.modificationBits |= 8UL;
             this.isChecked = value;
@@ -486,10 +484,9 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(131072UL);
-            var nullable1 = value;
             var defaultCalendar = this.defaultCalendar;
-            if (nullable1.GetValueOrDefault() == defaultCalendar.GetValueOrDefault() &&
-                nullable1.HasValue == defaultCalendar.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == defaultCalendar.GetValueOrDefault() &&
+                value.HasValue == defaultCalendar.HasValue && isLoaded)
                 return;
             this.modificationBits |= 131072UL;
             this.defaultCalendar = value;
@@ -510,11 +507,10 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(262144UL);
-            var nullable1 = value;
             var orderIndex = this.orderIndex;
             // A null OrderIndex is different from 0, so null to 0 marks bit 262144 modified.
-            if (nullable1.GetValueOrDefault() == orderIndex.GetValueOrDefault() &&
-                nullable1.HasValue == orderIndex.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == orderIndex.GetValueOrDefault() &&
+                value.HasValue == orderIndex.HasValue && isLoaded)
                 return;
             this.modificationBits |= 262144UL;
             this.orderIndex = value;
@@ -640,9 +636,7 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(16777216UL);
-            // Compared as long for equality only; the same bit pattern gives the same result as a
-            // ulong comparison.
-            if ((long)value == (long)this.subfoldersCount && isLoaded)
+            if (value == this.subfoldersCount && isLoaded)
                 return;
             this.modificationBits |= 16777216UL;
             this.subfoldersCount = value;
