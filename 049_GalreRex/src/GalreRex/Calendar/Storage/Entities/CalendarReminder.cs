@@ -105,9 +105,7 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(2UL);
-            // Compared as long for equality only; the same bit pattern gives the same result as a
-            // ulong comparison.
-            if ((long)value == (long)this.eventId && isLoaded)
+            if (value == this.eventId && isLoaded)
                 return;
             this.modificationBits |= 2UL;
             this.eventId = value;
@@ -149,7 +147,7 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(8UL);
-            if ((long)value == (long)this.localVersion && isLoaded)
+            if (value == this.localVersion && isLoaded)
                 return;
             this.modificationBits |= 8UL;
             this.localVersion = value;
@@ -191,18 +189,17 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(32UL);
-            var nullable1 = value;
             var triggerDate = this.triggerDate;
-            if (nullable1.GetValueOrDefault() == triggerDate.GetValueOrDefault() &&
-                nullable1.HasValue == triggerDate.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == triggerDate.GetValueOrDefault() &&
+                value.HasValue == triggerDate.HasValue && isLoaded)
                 return;
             this.modificationBits |= 32UL;
             // Old value is captured before the field is overwritten so the change handler receives
             // it.
-            var nullable2 = this.triggerDate;
+            var oldTriggerDate = this.triggerDate;
             this.triggerDate = value;
             // Runs after the field update so the derived TriggerDateTime reads the new ticks.
-            this.OnTriggerDatePropertyChanged(nullable2);
+            this.OnTriggerDatePropertyChanged(oldTriggerDate);
             if (isLoaded)
                 return;
             this.ClearPartialReadFlag(32UL);
@@ -220,17 +217,16 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(64UL);
-            var nullable1 = value;
             var triggerDuration = this.triggerDuration;
-            if (nullable1.GetValueOrDefault() == triggerDuration.GetValueOrDefault() &&
-                nullable1.HasValue == triggerDuration.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == triggerDuration.GetValueOrDefault() &&
+                value.HasValue == triggerDuration.HasValue && isLoaded)
                 return;
             this.modificationBits |= 64UL;
-            var nullable2 = this.triggerDuration;
+            var oldTriggerDuration = this.triggerDuration;
             this.triggerDuration = value;
             // Updates the derived TimeSpan; skipping this would leave TriggerDurationTimeSpan
             // stale.
-            this.OnTriggerDurationPropertyChanged(nullable2);
+            this.OnTriggerDurationPropertyChanged(oldTriggerDuration);
             if (isLoaded)
                 return;
             this.ClearPartialReadFlag(64UL);
