@@ -121,12 +121,11 @@ public class CalendarEventReminderMetadata : DataItem
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(8UL);
-            var nullable1 = value;
             var lastReminder = this.lastReminder;
             // Compares value and presence together so null and zero are different: null to 0 is a
             // change.
-            if (nullable1.GetValueOrDefault() == lastReminder.GetValueOrDefault() &&
-                nullable1.HasValue == lastReminder.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == lastReminder.GetValueOrDefault() &&
+                value.HasValue == lastReminder.HasValue && isLoaded)
                 return;
             this.modificationBits |= 8UL;
             this.lastReminder = value;
@@ -147,10 +146,9 @@ public class CalendarEventReminderMetadata : DataItem
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(16UL);
-            var nullable1 = value;
             var occurrence = this.lastReminderEventOccurrence;
-            if (nullable1.GetValueOrDefault() == occurrence.GetValueOrDefault() &&
-                nullable1.HasValue == occurrence.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == occurrence.GetValueOrDefault() &&
+                value.HasValue == occurrence.HasValue && isLoaded)
                 return;
             this.modificationBits |= 16UL;
             this.lastReminderEventOccurrence = value;
@@ -171,10 +169,9 @@ public class CalendarEventReminderMetadata : DataItem
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(32UL);
-            var nullable1 = value;
             var nextReminder = this.nextReminder;
-            if (nullable1.GetValueOrDefault() == nextReminder.GetValueOrDefault() &&
-                nullable1.HasValue == nextReminder.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == nextReminder.GetValueOrDefault() &&
+                value.HasValue == nextReminder.HasValue && isLoaded)
                 return;
             this.modificationBits |= 32UL;
             this.nextReminder = value;
@@ -195,10 +192,9 @@ public class CalendarEventReminderMetadata : DataItem
         {
             this.OnBeforeSetterInvoked();
             var isLoaded = this.IsPropertyLoaded(64UL);
-            var nullable1 = value;
             var reminderEventOccurrence = this.nextReminderEventOccurrence;
-            if (nullable1.GetValueOrDefault() == reminderEventOccurrence.GetValueOrDefault() &&
-                nullable1.HasValue == reminderEventOccurrence.HasValue && isLoaded)
+            if (value.GetValueOrDefault() == reminderEventOccurrence.GetValueOrDefault() &&
+                value.HasValue == reminderEventOccurrence.HasValue && isLoaded)
                 return;
             this.modificationBits |= 64UL;
             this.nextReminderEventOccurrence = value;
