@@ -130,23 +130,23 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(2UL);
+            this.VerifyPartialRead((ulong)FolderColumn.SyncStatus);
             return this.syncStatus;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(2UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.SyncStatus);
             // Unchanged values are skipped only once the property is loaded, so writing the
             // default value to an unloaded property still marks it modified.
             if (value == this.syncStatus && isLoaded)
                 return;
-            this.modificationBits |= 2UL;
+            this.modificationBits |= (ulong)FolderColumn.SyncStatus;
             this.syncStatus = value;
             if (isLoaded)
                 return;
             // After a write, the property counts as loaded even if it was never read from storage.
-            this.ClearPartialReadFlag(2UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.SyncStatus);
         }
     }
 
@@ -154,24 +154,24 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(4UL);
+            this.VerifyPartialRead((ulong)FolderColumn.ParentFolderId);
             return this.parentFolderId;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(4UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.ParentFolderId);
             var parentFolderId = this.parentFolderId;
             // null and 0 are different values here: moving a folder from root (null) to id 0
             // counts as a change.
             if (value.GetValueOrDefault() == parentFolderId.GetValueOrDefault() &&
                 value.HasValue == parentFolderId.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 4UL;
+            this.modificationBits |= (ulong)FolderColumn.ParentFolderId;
             this.parentFolderId = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(4UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.ParentFolderId);
         }
     }
 
@@ -179,24 +179,24 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(8UL);
+            this.VerifyPartialRead((ulong)FolderColumn.IsChecked);
             return this.isChecked;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(8UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.IsChecked);
             var isChecked = this.isChecked;
             // Three states: null, false and true are all distinct, so null to false is recorded as
             // a change.
             if (value.GetValueOrDefault() == isChecked.GetValueOrDefault() &&
                 value.HasValue == isChecked.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 8UL;
+            this.modificationBits |= (ulong)FolderColumn.IsChecked;
             this.isChecked = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(8UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.IsChecked);
         }
     }
 
@@ -204,20 +204,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(16UL);
+            this.VerifyPartialRead((ulong)FolderColumn.IsExpanded);
             return this.isExpanded;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(16UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.IsExpanded);
             if (value == this.isExpanded && isLoaded)
                 return;
-            this.modificationBits |= 16UL;
+            this.modificationBits |= (ulong)FolderColumn.IsExpanded;
             this.isExpanded = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(16UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.IsExpanded);
         }
     }
 
@@ -225,20 +225,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(32UL);
+            this.VerifyPartialRead((ulong)FolderColumn.Local);
             return this.local;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(32UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.Local);
             if (value == this.local && isLoaded)
                 return;
-            this.modificationBits |= 32UL;
+            this.modificationBits |= (ulong)FolderColumn.Local;
             this.local = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(32UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.Local);
         }
     }
 
@@ -246,20 +246,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(64UL);
+            this.VerifyPartialRead((ulong)FolderColumn.RemoteId);
             return this.remoteId;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(64UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.RemoteId);
             if (value == this.remoteId && isLoaded)
                 return;
-            this.modificationBits |= 64UL;
+            this.modificationBits |= (ulong)FolderColumn.RemoteId;
             this.remoteId = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(64UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.RemoteId);
         }
     }
 
@@ -267,20 +267,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(128UL);
+            this.VerifyPartialRead((ulong)FolderColumn.RemoteVersionId);
             return this.remoteVersionId;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(128UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.RemoteVersionId);
             if (value == this.remoteVersionId && isLoaded)
                 return;
-            this.modificationBits |= 128UL;
+            this.modificationBits |= (ulong)FolderColumn.RemoteVersionId;
             this.remoteVersionId = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(128UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.RemoteVersionId);
         }
     }
 
@@ -288,20 +288,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(256UL);
+            this.VerifyPartialRead((ulong)FolderColumn.Name);
             return this.name;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(256UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.Name);
             if (value == this.name && isLoaded)
                 return;
-            this.modificationBits |= 256UL;
+            this.modificationBits |= (ulong)FolderColumn.Name;
             this.name = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(256UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.Name);
         }
     }
 
@@ -309,20 +309,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(512UL);
+            this.VerifyPartialRead((ulong)FolderColumn.Components);
             return this.components;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(512UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.Components);
             if (value == this.components && isLoaded)
                 return;
-            this.modificationBits |= 512UL;
+            this.modificationBits |= (ulong)FolderColumn.Components;
             this.components = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(512UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.Components);
         }
     }
 
@@ -330,20 +330,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(1024UL);
+            this.VerifyPartialRead((ulong)FolderColumn.ResourceTypes);
             return this.resourceTypes;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(1024UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.ResourceTypes);
             if (value == this.resourceTypes && isLoaded)
                 return;
-            this.modificationBits |= 1024UL;
+            this.modificationBits |= (ulong)FolderColumn.ResourceTypes;
             this.resourceTypes = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(1024UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.ResourceTypes);
         }
     }
 
@@ -351,20 +351,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(2048UL);
+            this.VerifyPartialRead((ulong)FolderColumn.FolderFlags);
             return this.folderFlags;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(2048UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.FolderFlags);
             if (value == this.folderFlags && isLoaded)
                 return;
-            this.modificationBits |= 2048UL;
+            this.modificationBits |= (ulong)FolderColumn.FolderFlags;
             this.folderFlags = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(2048UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.FolderFlags);
         }
     }
 
@@ -372,20 +372,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(4096UL);
+            this.VerifyPartialRead((ulong)FolderColumn.ResourceClass);
             return this.resourceClass;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(4096UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.ResourceClass);
             if (value == this.resourceClass && isLoaded)
                 return;
-            this.modificationBits |= 4096UL;
+            this.modificationBits |= (ulong)FolderColumn.ResourceClass;
             this.resourceClass = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(4096UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.ResourceClass);
         }
     }
 
@@ -393,20 +393,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(8192UL);
+            this.VerifyPartialRead((ulong)FolderColumn.SupportedReportSet);
             return this.supportedReportSet;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(8192UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.SupportedReportSet);
             if (value == this.supportedReportSet && isLoaded)
                 return;
-            this.modificationBits |= 8192UL;
+            this.modificationBits |= (ulong)FolderColumn.SupportedReportSet;
             this.supportedReportSet = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(8192UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.SupportedReportSet);
         }
     }
 
@@ -414,20 +414,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(16384UL);
+            this.VerifyPartialRead((ulong)FolderColumn.Color);
             return this.color;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(16384UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.Color);
             if (value == this.color && isLoaded)
                 return;
-            this.modificationBits |= 16384UL;
+            this.modificationBits |= (ulong)FolderColumn.Color;
             this.color = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(16384UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.Color);
         }
     }
 
@@ -435,20 +435,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(32768UL);
+            this.VerifyPartialRead((ulong)FolderColumn.Description);
             return this.description;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(32768UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.Description);
             if (value == this.description && isLoaded)
                 return;
-            this.modificationBits |= 32768UL;
+            this.modificationBits |= (ulong)FolderColumn.Description;
             this.description = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(32768UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.Description);
         }
     }
 
@@ -456,20 +456,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(65536UL);
+            this.VerifyPartialRead((ulong)FolderColumn.CalendarTimeZone);
             return this.calendarTimeZone;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(65536UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.CalendarTimeZone);
             if (value == this.calendarTimeZone && isLoaded)
                 return;
-            this.modificationBits |= 65536UL;
+            this.modificationBits |= (ulong)FolderColumn.CalendarTimeZone;
             this.calendarTimeZone = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(65536UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.CalendarTimeZone);
         }
     }
 
@@ -477,22 +477,22 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(131072UL);
+            this.VerifyPartialRead((ulong)FolderColumn.DefaultCalendar);
             return this.defaultCalendar;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(131072UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.DefaultCalendar);
             var defaultCalendar = this.defaultCalendar;
             if (value.GetValueOrDefault() == defaultCalendar.GetValueOrDefault() &&
                 value.HasValue == defaultCalendar.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 131072UL;
+            this.modificationBits |= (ulong)FolderColumn.DefaultCalendar;
             this.defaultCalendar = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(131072UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.DefaultCalendar);
         }
     }
 
@@ -500,23 +500,23 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(262144UL);
+            this.VerifyPartialRead((ulong)FolderColumn.OrderIndex);
             return this.orderIndex;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(262144UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.OrderIndex);
             var orderIndex = this.orderIndex;
             // A null OrderIndex is different from 0, so null to 0 marks bit 262144 modified.
             if (value.GetValueOrDefault() == orderIndex.GetValueOrDefault() &&
                 value.HasValue == orderIndex.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 262144UL;
+            this.modificationBits |= (ulong)FolderColumn.OrderIndex;
             this.orderIndex = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(262144UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.OrderIndex);
         }
     }
 
@@ -524,20 +524,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(524288UL);
+            this.VerifyPartialRead((ulong)FolderColumn.ScheduleTransparency);
             return this.scheduleTransparency;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(524288UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.ScheduleTransparency);
             if (value == this.scheduleTransparency && isLoaded)
                 return;
-            this.modificationBits |= 524288UL;
+            this.modificationBits |= (ulong)FolderColumn.ScheduleTransparency;
             this.scheduleTransparency = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(524288UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.ScheduleTransparency);
         }
     }
 
@@ -545,20 +545,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(1048576UL);
+            this.VerifyPartialRead((ulong)FolderColumn.UserPrincipal);
             return this.userPrincipal;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(1048576UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.UserPrincipal);
             if (value == this.userPrincipal && isLoaded)
                 return;
-            this.modificationBits |= 1048576UL;
+            this.modificationBits |= (ulong)FolderColumn.UserPrincipal;
             this.userPrincipal = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(1048576UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.UserPrincipal);
         }
     }
 
@@ -566,20 +566,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(2097152UL);
+            this.VerifyPartialRead((ulong)FolderColumn.UserPrivileges);
             return this.userPrivileges;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(2097152UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.UserPrivileges);
             if (value == this.userPrivileges && isLoaded)
                 return;
-            this.modificationBits |= 2097152UL;
+            this.modificationBits |= (ulong)FolderColumn.UserPrivileges;
             this.userPrivileges = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(2097152UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.UserPrivileges);
         }
     }
 
@@ -587,20 +587,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(4194304UL);
+            this.VerifyPartialRead((ulong)FolderColumn.PrincipalRoot);
             return this.principalRoot;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(4194304UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.PrincipalRoot);
             if (value == this.principalRoot && isLoaded)
                 return;
-            this.modificationBits |= 4194304UL;
+            this.modificationBits |= (ulong)FolderColumn.PrincipalRoot;
             this.principalRoot = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(4194304UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.PrincipalRoot);
         }
     }
 
@@ -608,20 +608,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(8388608UL);
+            this.VerifyPartialRead((ulong)FolderColumn.IsCurrentPrincipal);
             return this.isCurrentPrincipal;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(8388608UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.IsCurrentPrincipal);
             if (value == this.isCurrentPrincipal && isLoaded)
                 return;
-            this.modificationBits |= 8388608UL;
+            this.modificationBits |= (ulong)FolderColumn.IsCurrentPrincipal;
             this.isCurrentPrincipal = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(8388608UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.IsCurrentPrincipal);
         }
     }
 
@@ -629,20 +629,20 @@ public class Folder : DataItem, INamedObject, IFolder, IHasParentFolderId, IHasR
     {
         get
         {
-            this.VerifyPartialRead(16777216UL);
+            this.VerifyPartialRead((ulong)FolderColumn.SubfoldersCount);
             return this.subfoldersCount;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(16777216UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)FolderColumn.SubfoldersCount);
             if (value == this.subfoldersCount && isLoaded)
                 return;
-            this.modificationBits |= 16777216UL;
+            this.modificationBits |= (ulong)FolderColumn.SubfoldersCount;
             this.subfoldersCount = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(16777216UL);
+            this.ClearPartialReadFlag((ulong)FolderColumn.SubfoldersCount);
         }
     }
 }
