@@ -11,11 +11,11 @@ namespace OfficeSuite.Calendar.Storage.Entities;
 public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
 {
     /// <summary>
-    /// 96 is 32 plus 64, the TriggerDate and TriggerDuration bits, so only changes to the trigger
-    /// count as synchronization changes.
+    /// Only changes to the trigger (the TriggerDate and TriggerDuration bits) count as
+    /// synchronization changes.
     /// </summary>
     public bool HasSynchronizationChanges =>
-        (this.modificationBits & 96UL) != 0UL;
+        (this.modificationBits & (ulong)SynchronizableProperties) != 0UL;
 
     private const CalendarReminderColumn SynchronizableProperties =
         CalendarReminderColumn.TriggerDate |
@@ -98,20 +98,20 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
     {
         get
         {
-            this.VerifyPartialRead(2UL);
+            this.VerifyPartialRead((ulong)CalendarReminderColumn.EventId);
             return this.eventId;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(2UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarReminderColumn.EventId);
             if (value == this.eventId && isLoaded)
                 return;
-            this.modificationBits |= 2UL;
+            this.modificationBits |= (ulong)CalendarReminderColumn.EventId;
             this.eventId = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(2UL);
+            this.ClearPartialReadFlag((ulong)CalendarReminderColumn.EventId);
         }
     }
 
@@ -119,20 +119,20 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
     {
         get
         {
-            this.VerifyPartialRead(4UL);
+            this.VerifyPartialRead((ulong)CalendarReminderColumn.SyncFlag);
             return this.syncFlag;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(4UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarReminderColumn.SyncFlag);
             if (value == this.syncFlag && isLoaded)
                 return;
-            this.modificationBits |= 4UL;
+            this.modificationBits |= (ulong)CalendarReminderColumn.SyncFlag;
             this.syncFlag = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(4UL);
+            this.ClearPartialReadFlag((ulong)CalendarReminderColumn.SyncFlag);
         }
     }
 
@@ -140,20 +140,20 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
     {
         get
         {
-            this.VerifyPartialRead(8UL);
+            this.VerifyPartialRead((ulong)CalendarReminderColumn.LocalVersion);
             return this.localVersion;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(8UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarReminderColumn.LocalVersion);
             if (value == this.localVersion && isLoaded)
                 return;
-            this.modificationBits |= 8UL;
+            this.modificationBits |= (ulong)CalendarReminderColumn.LocalVersion;
             this.localVersion = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(8UL);
+            this.ClearPartialReadFlag((ulong)CalendarReminderColumn.LocalVersion);
         }
     }
 
@@ -161,20 +161,20 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
     {
         get
         {
-            this.VerifyPartialRead(16UL);
+            this.VerifyPartialRead((ulong)CalendarReminderColumn.Action);
             return this.action;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(16UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarReminderColumn.Action);
             if (value == this.action && isLoaded)
                 return;
-            this.modificationBits |= 16UL;
+            this.modificationBits |= (ulong)CalendarReminderColumn.Action;
             this.action = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(16UL);
+            this.ClearPartialReadFlag((ulong)CalendarReminderColumn.Action);
         }
     }
 
@@ -182,18 +182,18 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
     {
         get
         {
-            this.VerifyPartialRead(32UL);
+            this.VerifyPartialRead((ulong)CalendarReminderColumn.TriggerDate);
             return this.triggerDate;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(32UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarReminderColumn.TriggerDate);
             var triggerDate = this.triggerDate;
             if (value.GetValueOrDefault() == triggerDate.GetValueOrDefault() &&
                 value.HasValue == triggerDate.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 32UL;
+            this.modificationBits |= (ulong)CalendarReminderColumn.TriggerDate;
             // Old value is captured before the field is overwritten so the change handler receives
             // it.
             var oldTriggerDate = this.triggerDate;
@@ -202,7 +202,7 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
             this.OnTriggerDatePropertyChanged(oldTriggerDate);
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(32UL);
+            this.ClearPartialReadFlag((ulong)CalendarReminderColumn.TriggerDate);
         }
     }
 
@@ -210,18 +210,18 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
     {
         get
         {
-            this.VerifyPartialRead(64UL);
+            this.VerifyPartialRead((ulong)CalendarReminderColumn.TriggerDuration);
             return this.triggerDuration;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(64UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarReminderColumn.TriggerDuration);
             var triggerDuration = this.triggerDuration;
             if (value.GetValueOrDefault() == triggerDuration.GetValueOrDefault() &&
                 value.HasValue == triggerDuration.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 64UL;
+            this.modificationBits |= (ulong)CalendarReminderColumn.TriggerDuration;
             var oldTriggerDuration = this.triggerDuration;
             this.triggerDuration = value;
             // Updates the derived TimeSpan; skipping this would leave TriggerDurationTimeSpan
@@ -229,7 +229,7 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
             this.OnTriggerDurationPropertyChanged(oldTriggerDuration);
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(64UL);
+            this.ClearPartialReadFlag((ulong)CalendarReminderColumn.TriggerDuration);
         }
     }
 
@@ -237,20 +237,20 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
     {
         get
         {
-            this.VerifyPartialRead(128UL);
+            this.VerifyPartialRead((ulong)CalendarReminderColumn.Repeat);
             return this.repeat;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(128UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarReminderColumn.Repeat);
             if (value == this.repeat && isLoaded)
                 return;
-            this.modificationBits |= 128UL;
+            this.modificationBits |= (ulong)CalendarReminderColumn.Repeat;
             this.repeat = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(128UL);
+            this.ClearPartialReadFlag((ulong)CalendarReminderColumn.Repeat);
         }
     }
 
@@ -258,20 +258,20 @@ public class CalendarReminder : DataItem, ISynchronizableEntity, IHasEventId
     {
         get
         {
-            this.VerifyPartialRead(256UL);
+            this.VerifyPartialRead((ulong)CalendarReminderColumn.Description);
             return this.description;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(256UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarReminderColumn.Description);
             if (value == this.description && isLoaded)
                 return;
-            this.modificationBits |= 256UL;
+            this.modificationBits |= (ulong)CalendarReminderColumn.Description;
             this.description = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(256UL);
+            this.ClearPartialReadFlag((ulong)CalendarReminderColumn.Description);
         }
     }
 }
