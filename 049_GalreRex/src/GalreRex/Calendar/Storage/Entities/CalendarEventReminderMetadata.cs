@@ -68,24 +68,24 @@ public class CalendarEventReminderMetadata : DataItem
         get
         {
             // Checks the property's bit against the partial-read state before returning the field.
-            this.VerifyPartialRead(2UL);
+            this.VerifyPartialRead((ulong)CalendarEventReminderMetadataColumn.ComponentIdentifier);
             return this.componentIdentifier;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(2UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarEventReminderMetadataColumn.ComponentIdentifier);
             // A same-value write is skipped only when the property is already loaded; an unloaded
             // property is always written and marked modified.
             if (value == this.componentIdentifier && isLoaded)
                 return;
-            this.modificationBits |= 2UL;
+            this.modificationBits |= (ulong)CalendarEventReminderMetadataColumn.ComponentIdentifier;
             this.componentIdentifier = value;
             if (isLoaded)
                 return;
             // A property written before loading now holds a value of its own, so it is no longer
             // treated as partially read.
-            this.ClearPartialReadFlag(2UL);
+            this.ClearPartialReadFlag((ulong)CalendarEventReminderMetadataColumn.ComponentIdentifier);
         }
     }
 
@@ -93,20 +93,20 @@ public class CalendarEventReminderMetadata : DataItem
     {
         get
         {
-            this.VerifyPartialRead(4UL);
+            this.VerifyPartialRead((ulong)CalendarEventReminderMetadataColumn.SnoozedReminders);
             return this.snoozedReminders;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(4UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarEventReminderMetadataColumn.SnoozedReminders);
             if (value == this.snoozedReminders && isLoaded)
                 return;
-            this.modificationBits |= 4UL;
+            this.modificationBits |= (ulong)CalendarEventReminderMetadataColumn.SnoozedReminders;
             this.snoozedReminders = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(4UL);
+            this.ClearPartialReadFlag((ulong)CalendarEventReminderMetadataColumn.SnoozedReminders);
         }
     }
 
@@ -114,24 +114,24 @@ public class CalendarEventReminderMetadata : DataItem
     {
         get
         {
-            this.VerifyPartialRead(8UL);
+            this.VerifyPartialRead((ulong)CalendarEventReminderMetadataColumn.LastReminder);
             return this.lastReminder;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(8UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarEventReminderMetadataColumn.LastReminder);
             var lastReminder = this.lastReminder;
             // Compares value and presence together so null and zero are different: null to 0 is a
             // change.
             if (value.GetValueOrDefault() == lastReminder.GetValueOrDefault() &&
                 value.HasValue == lastReminder.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 8UL;
+            this.modificationBits |= (ulong)CalendarEventReminderMetadataColumn.LastReminder;
             this.lastReminder = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(8UL);
+            this.ClearPartialReadFlag((ulong)CalendarEventReminderMetadataColumn.LastReminder);
         }
     }
 
@@ -139,22 +139,22 @@ public class CalendarEventReminderMetadata : DataItem
     {
         get
         {
-            this.VerifyPartialRead(16UL);
+            this.VerifyPartialRead((ulong)CalendarEventReminderMetadataColumn.LastReminderEventOccurrence);
             return this.lastReminderEventOccurrence;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(16UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarEventReminderMetadataColumn.LastReminderEventOccurrence);
             var occurrence = this.lastReminderEventOccurrence;
             if (value.GetValueOrDefault() == occurrence.GetValueOrDefault() &&
                 value.HasValue == occurrence.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 16UL;
+            this.modificationBits |= (ulong)CalendarEventReminderMetadataColumn.LastReminderEventOccurrence;
             this.lastReminderEventOccurrence = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(16UL);
+            this.ClearPartialReadFlag((ulong)CalendarEventReminderMetadataColumn.LastReminderEventOccurrence);
         }
     }
 
@@ -162,22 +162,22 @@ public class CalendarEventReminderMetadata : DataItem
     {
         get
         {
-            this.VerifyPartialRead(32UL);
+            this.VerifyPartialRead((ulong)CalendarEventReminderMetadataColumn.NextReminder);
             return this.nextReminder;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(32UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarEventReminderMetadataColumn.NextReminder);
             var nextReminder = this.nextReminder;
             if (value.GetValueOrDefault() == nextReminder.GetValueOrDefault() &&
                 value.HasValue == nextReminder.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 32UL;
+            this.modificationBits |= (ulong)CalendarEventReminderMetadataColumn.NextReminder;
             this.nextReminder = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(32UL);
+            this.ClearPartialReadFlag((ulong)CalendarEventReminderMetadataColumn.NextReminder);
         }
     }
 
@@ -185,22 +185,22 @@ public class CalendarEventReminderMetadata : DataItem
     {
         get
         {
-            this.VerifyPartialRead(64UL);
+            this.VerifyPartialRead((ulong)CalendarEventReminderMetadataColumn.NextReminderEventOccurrence);
             return this.nextReminderEventOccurrence;
         }
         set
         {
             this.OnBeforeSetterInvoked();
-            var isLoaded = this.IsPropertyLoaded(64UL);
+            var isLoaded = this.IsPropertyLoaded((ulong)CalendarEventReminderMetadataColumn.NextReminderEventOccurrence);
             var reminderEventOccurrence = this.nextReminderEventOccurrence;
             if (value.GetValueOrDefault() == reminderEventOccurrence.GetValueOrDefault() &&
                 value.HasValue == reminderEventOccurrence.HasValue && isLoaded)
                 return;
-            this.modificationBits |= 64UL;
+            this.modificationBits |= (ulong)CalendarEventReminderMetadataColumn.NextReminderEventOccurrence;
             this.nextReminderEventOccurrence = value;
             if (isLoaded)
                 return;
-            this.ClearPartialReadFlag(64UL);
+            this.ClearPartialReadFlag((ulong)CalendarEventReminderMetadataColumn.NextReminderEventOccurrence);
         }
     }
 }
