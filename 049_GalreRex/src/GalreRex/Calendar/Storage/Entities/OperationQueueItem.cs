@@ -27,22 +27,22 @@ public class OperationQueueItem : DataItem
 	{
 		get
 		{
-			this.VerifyPartialRead(2UL);
+			this.VerifyPartialRead((ulong)OperationQueueItemColumn.EntityId);
 			return this.entityId;
 		}
 		set
 		{
 			base.OnBeforeSetterInvoked();
-			bool isLoaded = base.IsPropertyLoaded(2UL);
+			bool isLoaded = base.IsPropertyLoaded((ulong)OperationQueueItemColumn.EntityId);
 			// An unchanged value still counts as modified when the property was not loaded, so
 			// assigning it also marks it loaded.
 			if (value != this.entityId || !isLoaded)
 			{
-				this.modificationBits |= 2UL;
+				this.modificationBits |= (ulong)OperationQueueItemColumn.EntityId;
 				this.entityId = value;
 				if (!isLoaded)
 				{
-					base.ClearPartialReadFlag(2UL);
+					base.ClearPartialReadFlag((ulong)OperationQueueItemColumn.EntityId);
 				}
 			}
 		}
@@ -52,20 +52,20 @@ public class OperationQueueItem : DataItem
 	{
 		get
 		{
-			this.VerifyPartialRead(4UL);
+			this.VerifyPartialRead((ulong)OperationQueueItemColumn.Key);
 			return this.key;
 		}
 		set
 		{
 			base.OnBeforeSetterInvoked();
-			bool isLoaded = base.IsPropertyLoaded(4UL);
+			bool isLoaded = base.IsPropertyLoaded((ulong)OperationQueueItemColumn.Key);
 			if (value != this.key || !isLoaded)
 			{
-				this.modificationBits |= 4UL;
+				this.modificationBits |= (ulong)OperationQueueItemColumn.Key;
 				this.key = value;
 				if (!isLoaded)
 				{
-					base.ClearPartialReadFlag(4UL);
+					base.ClearPartialReadFlag((ulong)OperationQueueItemColumn.Key);
 				}
 			}
 		}
@@ -75,20 +75,20 @@ public class OperationQueueItem : DataItem
 	{
 		get
 		{
-			this.VerifyPartialRead(8UL);
+			this.VerifyPartialRead((ulong)OperationQueueItemColumn.Value);
 			return this.value;
 		}
 		set
 		{
 			base.OnBeforeSetterInvoked();
-			bool isLoaded = base.IsPropertyLoaded(8UL);
+			bool isLoaded = base.IsPropertyLoaded((ulong)OperationQueueItemColumn.Value);
 			if (value != this.value || !isLoaded)
 			{
-				this.modificationBits |= 8UL;
+				this.modificationBits |= (ulong)OperationQueueItemColumn.Value;
 				this.value = value;
 				if (!isLoaded)
 				{
-					base.ClearPartialReadFlag(8UL);
+					base.ClearPartialReadFlag((ulong)OperationQueueItemColumn.Value);
 				}
 			}
 		}
