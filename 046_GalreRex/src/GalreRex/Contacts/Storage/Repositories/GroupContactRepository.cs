@@ -108,28 +108,24 @@ public class GroupContactRepository : DataRepository<GroupContact, GroupContactC
 	protected override GroupContact CreateItem<TDataReader>(ulong id, TDataReader dataReader)
 	{
 		long groupId = dataReader.GetInt64(1);
-		ulong? num;
+		ulong? contactId;
 		if (!dataReader.IsDBNull(2))
 		{
-			num = (ulong)dataReader.GetInt64(2);
+			contactId = (ulong)dataReader.GetInt64(2);
 		}
 		else
 		{
-			ulong? num2 = null;
-			num = num2;
+			contactId = null;
 		}
-		ulong? contactId = num;
-		int? num3;
+		int? contactAccountId;
 		if (!dataReader.IsDBNull(3))
 		{
-			num3 = dataReader.GetInt32(3);
+			contactAccountId = dataReader.GetInt32(3);
 		}
 		else
 		{
-			int? num2 = null;
-			num3 = num2;
+			contactAccountId = null;
 		}
-		int? contactAccountId = num3;
 		string contactEmail = (!dataReader.IsDBNull(4)) ? dataReader.GetString(4) : null;
 		string contactDisplayName = (!dataReader.IsDBNull(5)) ? dataReader.GetString(5) : null;
 		string contactOrganization = (!dataReader.IsDBNull(6)) ? dataReader.GetString(6) : null;
