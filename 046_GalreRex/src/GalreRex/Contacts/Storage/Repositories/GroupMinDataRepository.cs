@@ -74,7 +74,7 @@ public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepositor
 		StringBuilder stringBuilder = new StringBuilder();
 		foreach (SortProperty sortProperty in sortProperties)
 		{
-			bool flag = false;
+			bool hasNoColumn = false;
 			switch (sortProperty.Type)
 			{
 				case SortPropertyType.Id:
@@ -87,41 +87,41 @@ public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepositor
 					stringBuilder.Append("g.Name");
 					break;
 				default:
-					flag = true;
+					hasNoColumn = true;
 					break;
 			}
-			if (!flag && sortProperty != sortProperties.Last())
+			if (!hasNoColumn && sortProperty != sortProperties.Last())
 			{
 				stringBuilder.Append(",");
 			}
 		}
-		string text = stringBuilder.ToString().TrimEnd(',');
-		return (text.Length > 0) ? text : "g.Id";
+		string sortColumns = stringBuilder.ToString().TrimEnd(',');
+		return (sortColumns.Length > 0) ? sortColumns : "g.Id";
 	}
 
 	private IComparable[] ReadSortProperties(IDataReader reader, Account account, SortProperty[] sortProperties)
 	{
-		IComparable[] array = new IComparable[sortProperties.Length];
-		int num = 0;
+		IComparable[] sortValues = new IComparable[sortProperties.Length];
+		int columnlessCount = 0;
 		for (int i = 0; i < sortProperties.Length; i++)
 		{
 			switch (sortProperties[i].Type)
 			{
 				case SortPropertyType.Id:
 				case SortPropertyType.Date:
-					array[i] = new ListItemId(account, reader.GetInt32(i - num), 1);
+					sortValues[i] = new ListItemId(account, reader.GetInt32(i - columnlessCount), 1);
 					break;
 				case SortPropertyType.DisplayName:
 				case SortPropertyType.ContactName:
 				case SortPropertyType.ContactGroupName:
-					array[i] = (reader.GetValue(i - num) as string ?? string.Empty);
+					sortValues[i] = (reader.GetValue(i - columnlessCount) as string ?? string.Empty);
 					break;
 				case SortPropertyType.AlphabetGrouping:
-					array[i] = string.Empty;
-					num++;
+					sortValues[i] = string.Empty;
+					columnlessCount++;
 					break;
 			}
 		}
-		return array;
+		return sortValues;
 	}
 }
