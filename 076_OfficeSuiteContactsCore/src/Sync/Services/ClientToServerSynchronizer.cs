@@ -51,9 +51,9 @@ internal class ClientToServerSynchronizer : IClientToServerSynchronizer
 
         foreach (var folder in folders)
         {
-            var flag = folder.FolderFlags;
+            var folderFlags = folder.FolderFlags;
 
-            await folderSynchronizer.Synchronize(folder.Id, flag, cancellationToken);
+            await folderSynchronizer.Synchronize(folder.Id, folderFlags, cancellationToken);
         }
     }
 
