@@ -104,7 +104,7 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 			this.OnBeforeSetterInvoked();
 			// A property that was not loaded is always written and marked as modified, even when
 			// the new value equals the default field value.
-			bool isPropertyLoaded = IsPropertyLoaded(2ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.ParentFolderId);
 			var newValue = value;
 			ulong? currentValue = this.parentFolderId;
 			// A nullable value is compared on both its value and HasValue, so a change from null
@@ -112,14 +112,14 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 			if (newValue.GetValueOrDefault() != currentValue.GetValueOrDefault() || newValue.HasValue != currentValue.HasValue || !isPropertyLoaded)
 			{
 				// Marks the column so that a save writes it.
-				this.modificationBits |= 2ul;
+				this.modificationBits |= (ulong)FolderColumn.ParentFolderId;
 				this.parentFolderId = value;
 
 				if (!isPropertyLoaded)
 				{
 				  	// After the write the value is known, so later reads no longer fail the
 				  	// partial-read check.
-				  	this.ClearPartialReadFlag(2ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.ParentFolderId);
 				}
 			}
 		}
@@ -135,15 +135,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(4ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.Name);
 			if (value != this.name || !isPropertyLoaded)
 			{
-				this.modificationBits |= 4ul;
+				this.modificationBits |= (ulong)FolderColumn.Name;
 				this.name = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(4ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.Name);
 				}
 			}
 		}
@@ -159,15 +159,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(8ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.UidValidity);
 			if (value != this.uidValidity || !isPropertyLoaded)
 			{
-				this.modificationBits |= 8ul;
+				this.modificationBits |= (ulong)FolderColumn.UidValidity;
 				this.uidValidity = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(8ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.UidValidity);
 				}
 			}
 		}
@@ -183,15 +183,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(16ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.Local);
 			if (value != this.local || !isPropertyLoaded)
 			{
-				this.modificationBits |= 16ul;
+				this.modificationBits |= (ulong)FolderColumn.Local;
 				this.local = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(16ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.Local);
 				}
 			}
 		}
@@ -207,15 +207,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(32ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.FolderAttributes);
 			if (value != this.folderAttributes || !isPropertyLoaded)
 			{
-				this.modificationBits |= 32ul;
+				this.modificationBits |= (ulong)FolderColumn.FolderAttributes;
 				this.folderAttributes = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(32ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.FolderAttributes);
 				}
 			}
 		}
@@ -231,15 +231,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(64ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.FolderFlags);
 			if (value != this.folderFlags || !isPropertyLoaded)
 			{
-				this.modificationBits |= 64ul;
+				this.modificationBits |= (ulong)FolderColumn.FolderFlags;
 				this.folderFlags = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(64ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.FolderFlags);
 				}
 			}
 		}
@@ -255,15 +255,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(128ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.HighestModSeq);
 			if (value != this.highestModSeq || !isPropertyLoaded)
 			{
-				this.modificationBits |= 128ul;
+				this.modificationBits |= (ulong)FolderColumn.HighestModSeq;
 				this.highestModSeq = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(128ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.HighestModSeq);
 				}
 			}
 		}
@@ -279,15 +279,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(256ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.RemoteName);
 			if (value != this.remoteName || !isPropertyLoaded)
 			{
-				this.modificationBits |= 256ul;
+				this.modificationBits |= (ulong)FolderColumn.RemoteName;
 				this.remoteName = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(256ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.RemoteName);
 				}
 			}
 		}
@@ -303,15 +303,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(512ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.IsNamespace);
 			if (value != this.isNamespace || !isPropertyLoaded)
 			{
-				this.modificationBits |= 512ul;
+				this.modificationBits |= (ulong)FolderColumn.IsNamespace;
 				this.isNamespace = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(512ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.IsNamespace);
 				}
 			}
 		}
@@ -327,15 +327,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			bool isPropertyLoaded = IsPropertyLoaded(1024ul);
+			bool isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.IsExpanded);
 			if (value != this.isExpanded || !isPropertyLoaded)
 			{
-				this.modificationBits |= 1024ul;
+				this.modificationBits |= (ulong)FolderColumn.IsExpanded;
 				this.isExpanded = value;
 
 				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(1024ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.IsExpanded);
 				}
 			}
 		}
@@ -351,19 +351,19 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			this.OnBeforeSetterInvoked();
-			var isPropertyLoaded = IsPropertyLoaded(2048ul);
+			var isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.LastSyncDateUtc);
 			var newValue = value;
 			DateTime? currentValue = this.lastSyncDateUtc;
 			// The value is compared only when both sides have one; otherwise a difference in
 			// HasValue alone marks the change.
 			if (newValue.HasValue != currentValue.HasValue || (newValue.HasValue && newValue.GetValueOrDefault() != currentValue.GetValueOrDefault()) || !isPropertyLoaded)
 			{
-				this.modificationBits |= 2048ul;
+				this.modificationBits |= (ulong)FolderColumn.LastSyncDateUtc;
 				this.lastSyncDateUtc = value;
  
  				if (!isPropertyLoaded)
 				{
-				  	this.ClearPartialReadFlag(2048ul);
+				  	this.ClearPartialReadFlag((ulong)FolderColumn.LastSyncDateUtc);
 				}
 			}
 		}
@@ -379,15 +379,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			OnBeforeSetterInvoked();
-			var isPropertyLoaded = IsPropertyLoaded(4096ul);
+			var isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.RemoteId);
 			if (value != remoteId || !isPropertyLoaded)
 			{
-				modificationBits |= 4096ul;
+				modificationBits |= (ulong)FolderColumn.RemoteId;
 				remoteId = value;
 
 				if (!isPropertyLoaded)
 				{
-				    ClearPartialReadFlag(4096ul);
+				    ClearPartialReadFlag((ulong)FolderColumn.RemoteId);
 				}
 			}
 		}
@@ -403,15 +403,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			OnBeforeSetterInvoked();
-			var isPropertyLoaded = IsPropertyLoaded(8192ul);
+			var isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.RemoteVersionId);
 			if (value != remoteVersionId || !isPropertyLoaded)
 			{
-				modificationBits |= 8192ul;
+				modificationBits |= (ulong)FolderColumn.RemoteVersionId;
 				remoteVersionId = value;
 
 				if (!isPropertyLoaded)
 				{
-				    ClearPartialReadFlag(8192ul);
+				    ClearPartialReadFlag((ulong)FolderColumn.RemoteVersionId);
 				}
 			}
 		}
@@ -427,15 +427,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			OnBeforeSetterInvoked();
-			var isPropertyLoaded = IsPropertyLoaded(16384ul);
+			var isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.SubfoldersCount);
 			if (value != subfoldersCount || !isPropertyLoaded)
 			{
-				modificationBits |= 16384ul;
+				modificationBits |= (ulong)FolderColumn.SubfoldersCount;
 				subfoldersCount = value;
 
 				if (!isPropertyLoaded)
 				{
-				    ClearPartialReadFlag(16384ul);
+				    ClearPartialReadFlag((ulong)FolderColumn.SubfoldersCount);
 				}
 			}
 		}
@@ -451,15 +451,15 @@ public class Folder : DataItem, IHasRemoteId, IHasReadOnlyRemoteId, IHasRemoteVe
 		set
 		{
 			OnBeforeSetterInvoked();
-			var isPropertyLoaded = IsPropertyLoaded(32768ul);
+			var isPropertyLoaded = IsPropertyLoaded((ulong)FolderColumn.UnreadCount);
 			if (value != unreadCount || !isPropertyLoaded)
 			{
-				modificationBits |= 32768ul;
+				modificationBits |= (ulong)FolderColumn.UnreadCount;
 				unreadCount = value;
 
 				if (!isPropertyLoaded)
 				{
-				    ClearPartialReadFlag(32768ul);
+				    ClearPartialReadFlag((ulong)FolderColumn.UnreadCount);
 				}
 			}
 		}
