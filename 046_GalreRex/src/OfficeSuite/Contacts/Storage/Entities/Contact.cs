@@ -134,7 +134,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 // Throws or refuses through VerifyPartialRead when bit 2 was not part of a partial
                 // load, so a caller never reads a default that only looks like stored data.
-                this.VerifyPartialRead(2ul);
+                this.VerifyPartialRead((ulong)ContactColumn.FolderId);
                 return this.folderId;
             }
 
@@ -144,19 +144,19 @@ namespace OfficeSuite.Contacts.Storage.Entities
                 // be unchanged.
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(2ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.FolderId);
                 // A field that was never loaded is always written and marked modified, even when
                 // the new value equals the default in the field. Without this, setting FolderId to
                 // 0 on a partly loaded contact would be dropped, and the field would stay
                 // unreadable.
                 if (value != this.folderId || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 2ul;
+                    this.modificationBits |= (ulong)ContactColumn.FolderId;
                     this.folderId = value;
                     // Assigning a value makes the field readable from then on, so the partial-read
                     // flag for this bit is cleared only on that first write.
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(2ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.FolderId);
                 }
             }
         }
@@ -165,7 +165,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(4ul);
+                this.VerifyPartialRead((ulong)ContactColumn.RemoteId);
                 return this.remoteId;
             }
 
@@ -173,13 +173,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(4ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.RemoteId);
                 if (value != this.remoteId || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 4ul;
+                    this.modificationBits |= (ulong)ContactColumn.RemoteId;
                     this.remoteId = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(4ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.RemoteId);
                 }
             }
         }
@@ -188,7 +188,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(8ul);
+                this.VerifyPartialRead((ulong)ContactColumn.ComponentIdentifier);
                 return this.componentIdentifier;
             }
 
@@ -196,13 +196,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(8ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.ComponentIdentifier);
                 if (value != this.componentIdentifier || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 8ul;
+                    this.modificationBits |= (ulong)ContactColumn.ComponentIdentifier;
                     this.componentIdentifier = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(8ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.ComponentIdentifier);
                 }
             }
         }
@@ -211,7 +211,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(16ul);
+                this.VerifyPartialRead((ulong)ContactColumn.RemoteVersionId);
                 return this.remoteVersionId;
             }
 
@@ -219,13 +219,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(16ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.RemoteVersionId);
                 if (value != this.remoteVersionId || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 16ul;
+                    this.modificationBits |= (ulong)ContactColumn.RemoteVersionId;
                     this.remoteVersionId = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(16ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.RemoteVersionId);
                 }
             }
         }
@@ -234,7 +234,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(32ul);
+                this.VerifyPartialRead((ulong)ContactColumn.SyncFlag);
                 return this.syncFlag;
             }
 
@@ -242,13 +242,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(32ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.SyncFlag);
                 if (value != this.syncFlag || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 32ul;
+                    this.modificationBits |= (ulong)ContactColumn.SyncFlag;
                     this.syncFlag = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(32ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.SyncFlag);
                 }
             }
         }
@@ -257,7 +257,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(64ul);
+                this.VerifyPartialRead((ulong)ContactColumn.LocalVersion);
                 return this.localVersion;
             }
 
@@ -265,13 +265,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(64ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.LocalVersion);
                 if (value != this.localVersion || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 64ul;
+                    this.modificationBits |= (ulong)ContactColumn.LocalVersion;
                     this.localVersion = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(64ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.LocalVersion);
                 }
             }
         }
@@ -280,7 +280,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(128ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Type);
                 return this.type;
             }
 
@@ -288,13 +288,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(128ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Type);
                 if (value != this.type || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 128ul;
+                    this.modificationBits |= (ulong)ContactColumn.Type;
                     this.type = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(128ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Type);
                 }
             }
         }
@@ -303,7 +303,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(256ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Class);
                 return this.@class;
             }
 
@@ -311,13 +311,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(256ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Class);
                 if (value != this.@class || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 256ul;
+                    this.modificationBits |= (ulong)ContactColumn.Class;
                     this.@class = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(256ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Class);
                 }
             }
         }
@@ -326,7 +326,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(512ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Prefix);
                 return this.prefix;
             }
 
@@ -334,13 +334,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(512ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Prefix);
                 if (value != this.prefix || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 512ul;
+                    this.modificationBits |= (ulong)ContactColumn.Prefix;
                     this.prefix = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(512ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Prefix);
                 }
             }
         }
@@ -349,7 +349,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(1024ul);
+                this.VerifyPartialRead((ulong)ContactColumn.FirstName);
                 return this.firstName;
             }
 
@@ -357,13 +357,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(1024ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.FirstName);
                 if (value != this.firstName || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 1024ul;
+                    this.modificationBits |= (ulong)ContactColumn.FirstName;
                     this.firstName = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(1024ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.FirstName);
                 }
             }
         }
@@ -372,7 +372,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(2048ul);
+                this.VerifyPartialRead((ulong)ContactColumn.MiddleName);
                 return this.middleName;
             }
 
@@ -380,13 +380,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(2048ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.MiddleName);
                 if (value != this.middleName || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 2048ul;
+                    this.modificationBits |= (ulong)ContactColumn.MiddleName;
                     this.middleName = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(2048ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.MiddleName);
                 }
             }
         }
@@ -395,7 +395,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(4096ul);
+                this.VerifyPartialRead((ulong)ContactColumn.LastName);
                 return this.lastName;
             }
 
@@ -403,13 +403,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(4096ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.LastName);
                 if (value != this.lastName || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 4096ul;
+                    this.modificationBits |= (ulong)ContactColumn.LastName;
                     this.lastName = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(4096ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.LastName);
                 }
             }
         }
@@ -418,7 +418,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(8192ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Suffix);
                 return this.suffix;
             }
 
@@ -426,13 +426,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(8192ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Suffix);
                 if (value != this.suffix || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 8192ul;
+                    this.modificationBits |= (ulong)ContactColumn.Suffix;
                     this.suffix = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(8192ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Suffix);
                 }
             }
         }
@@ -441,7 +441,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(16384ul);
+                this.VerifyPartialRead((ulong)ContactColumn.DisplayName);
                 return this.displayName;
             }
 
@@ -449,13 +449,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(16384ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.DisplayName);
                 if (value != this.displayName || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 16384ul;
+                    this.modificationBits |= (ulong)ContactColumn.DisplayName;
                     this.displayName = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(16384ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.DisplayName);
                 }
             }
         }
@@ -464,7 +464,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(32768ul);
+                this.VerifyPartialRead((ulong)ContactColumn.NickName);
                 return this.nickName;
             }
 
@@ -472,13 +472,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(32768ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.NickName);
                 if (value != this.nickName || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 32768ul;
+                    this.modificationBits |= (ulong)ContactColumn.NickName;
                     this.nickName = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(32768ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.NickName);
                 }
             }
         }
@@ -487,7 +487,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(65536ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Birthday);
                 return this.birthday;
             }
 
@@ -495,15 +495,15 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(65536ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Birthday);
                 // Nullable comparison treats null and a value as different, so clearing a birthday
                 // to null counts as a change. Two nulls count as equal.
                 if (value != this.birthday || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 65536ul;
+                    this.modificationBits |= (ulong)ContactColumn.Birthday;
                     this.birthday = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(65536ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Birthday);
                 }
             }
         }
@@ -512,7 +512,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(131072ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Gender);
                 return this.gender;
             }
 
@@ -520,13 +520,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(131072ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Gender);
                 if (value != this.gender || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 131072ul;
+                    this.modificationBits |= (ulong)ContactColumn.Gender;
                     this.gender = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(131072ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Gender);
                 }
             }
         }
@@ -535,7 +535,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(262144ul);
+                this.VerifyPartialRead((ulong)ContactColumn.FileAs);
                 return this.fileAs;
             }
 
@@ -543,13 +543,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(262144ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.FileAs);
                 if (value != this.fileAs || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 262144ul;
+                    this.modificationBits |= (ulong)ContactColumn.FileAs;
                     this.fileAs = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(262144ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.FileAs);
                 }
             }
         }
@@ -558,7 +558,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(524288ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Comment);
                 return this.comment;
             }
 
@@ -566,13 +566,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(524288ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Comment);
                 if (value != this.comment || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 524288ul;
+                    this.modificationBits |= (ulong)ContactColumn.Comment;
                     this.comment = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(524288ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Comment);
                 }
             }
         }
@@ -581,7 +581,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(1048576ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Description);
                 return this.description;
             }
 
@@ -589,13 +589,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(1048576ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Description);
                 if (value != this.description || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 1048576ul;
+                    this.modificationBits |= (ulong)ContactColumn.Description;
                     this.description = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(1048576ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Description);
                 }
             }
         }
@@ -604,7 +604,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(2097152ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Organization);
                 return this.organization;
             }
 
@@ -612,13 +612,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(2097152ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Organization);
                 if (value != this.organization || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 2097152ul;
+                    this.modificationBits |= (ulong)ContactColumn.Organization;
                     this.organization = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(2097152ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Organization);
                 }
             }
         }
@@ -627,7 +627,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(4194304ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Title);
                 return this.title;
             }
 
@@ -635,13 +635,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(4194304ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Title);
                 if (value != this.title || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 4194304ul;
+                    this.modificationBits |= (ulong)ContactColumn.Title;
                     this.title = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(4194304ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Title);
                 }
             }
         }
@@ -650,7 +650,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(8388608ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Anniversary);
                 return this.anniversary;
             }
 
@@ -658,13 +658,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(8388608ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Anniversary);
                 if (value != this.anniversary || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 8388608ul;
+                    this.modificationBits |= (ulong)ContactColumn.Anniversary;
                     this.anniversary = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(8388608ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Anniversary);
                 }
             }
         }
@@ -673,7 +673,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(16777216ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Department);
                 return this.department;
             }
 
@@ -681,13 +681,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(16777216ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Department);
                 if (value != this.department || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 16777216ul;
+                    this.modificationBits |= (ulong)ContactColumn.Department;
                     this.department = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(16777216ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Department);
                 }
             }
         }
@@ -696,7 +696,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(33554432ul);
+                this.VerifyPartialRead((ulong)ContactColumn.TimeZone);
                 return this.timeZone;
             }
 
@@ -704,13 +704,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(33554432ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.TimeZone);
                 if (value != this.timeZone || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 33554432ul;
+                    this.modificationBits |= (ulong)ContactColumn.TimeZone;
                     this.timeZone = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(33554432ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.TimeZone);
                 }
             }
         }
@@ -719,7 +719,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(67108864ul);
+                this.VerifyPartialRead((ulong)ContactColumn.FbUrl);
                 return this.fbUrl;
             }
 
@@ -727,13 +727,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(67108864ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.FbUrl);
                 if (value != this.fbUrl || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 67108864ul;
+                    this.modificationBits |= (ulong)ContactColumn.FbUrl;
                     this.fbUrl = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(67108864ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.FbUrl);
                 }
             }
         }
@@ -742,7 +742,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(134217728ul);
+                this.VerifyPartialRead((ulong)ContactColumn.Categories);
                 return this.categories;
             }
 
@@ -750,13 +750,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(134217728ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactColumn.Categories);
                 if (value != this.categories || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 134217728ul;
+                    this.modificationBits |= (ulong)ContactColumn.Categories;
                     this.categories = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(134217728ul);
+                        this.ClearPartialReadFlag((ulong)ContactColumn.Categories);
                 }
             }
         }
