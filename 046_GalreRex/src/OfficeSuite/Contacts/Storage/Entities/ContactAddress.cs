@@ -38,7 +38,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(2ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.ContactId);
                 return this.contactId;
             }
 
@@ -46,16 +46,16 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(2ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.ContactId);
                 // The address is written and flagged when it was not loaded yet, even if it
                 // matches the field, so the link to the contact can be established on a partly
                 // read row.
                 if (value != this.contactId || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 2ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.ContactId;
                     this.contactId = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(2ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.ContactId);
                 }
             }
         }
@@ -64,7 +64,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(4ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.MailingName);
                 return this.mailingName;
             }
 
@@ -72,13 +72,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(4ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.MailingName);
                 if (value != this.mailingName || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 4ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.MailingName;
                     this.mailingName = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(4ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.MailingName);
                 }
             }
         }
@@ -87,7 +87,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(8ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.Street);
                 return this.street;
             }
 
@@ -95,13 +95,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(8ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.Street);
                 if (value != this.street || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 8ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.Street;
                     this.street = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(8ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.Street);
                 }
             }
         }
@@ -110,7 +110,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(16ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.City);
                 return this.city;
             }
 
@@ -118,13 +118,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(16ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.City);
                 if (value != this.city || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 16ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.City;
                     this.city = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(16ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.City);
                 }
             }
         }
@@ -133,7 +133,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(32ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.County);
                 return this.county;
             }
 
@@ -141,13 +141,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(32ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.County);
                 if (value != this.county || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 32ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.County;
                     this.county = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(32ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.County);
                 }
             }
         }
@@ -156,7 +156,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(64ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.Country);
                 return this.country;
             }
 
@@ -164,13 +164,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(64ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.Country);
                 if (value != this.country || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 64ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.Country;
                     this.country = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(64ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.Country);
                 }
             }
         }
@@ -179,7 +179,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(128ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.Zip);
                 return this.zip;
             }
 
@@ -187,13 +187,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(128ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.Zip);
                 if (value != this.zip || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 128ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.Zip;
                     this.zip = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(128ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.Zip);
                 }
             }
         }
@@ -202,7 +202,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(256ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.Purpose);
                 return this.purpose;
             }
 
@@ -210,13 +210,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(256ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.Purpose);
                 if (value != this.purpose || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 256ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.Purpose;
                     this.purpose = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(256ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.Purpose);
                 }
             }
         }
@@ -225,7 +225,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(512ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.ExtendedAddress);
                 return this.extendedAddress;
             }
 
@@ -233,13 +233,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(512ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.ExtendedAddress);
                 if (value != this.extendedAddress || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 512ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.ExtendedAddress;
                     this.extendedAddress = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(512ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.ExtendedAddress);
                 }
             }
         }
@@ -248,7 +248,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(1024ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.GEO);
                 return this.gEO;
             }
 
@@ -256,13 +256,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(1024ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.GEO);
                 if (value != this.gEO || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 1024ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.GEO;
                     this.gEO = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(1024ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.GEO);
                 }
             }
         }
@@ -271,7 +271,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(2048ul);
+                this.VerifyPartialRead((ulong)ContactAddressColumn.Preference);
                 return this.preference;
             }
 
@@ -279,13 +279,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(2048ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactAddressColumn.Preference);
                 if (value != this.preference || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 2048ul;
+                    this.modificationBits |= (ulong)ContactAddressColumn.Preference;
                     this.preference = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(2048ul);
+                        this.ClearPartialReadFlag((ulong)ContactAddressColumn.Preference);
                 }
             }
         }
