@@ -18,7 +18,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(2ul);
+                this.VerifyPartialRead((ulong)ContactCardColumn.ContactId);
                 return this.contactId;
             }
 
@@ -26,13 +26,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(2ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactCardColumn.ContactId);
                 if (value != this.contactId || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 2ul;
+                    this.modificationBits |= (ulong)ContactCardColumn.ContactId;
                     this.contactId = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(2ul);
+                        this.ClearPartialReadFlag((ulong)ContactCardColumn.ContactId);
                 }
             }
         }
@@ -41,7 +41,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(4ul);
+                this.VerifyPartialRead((ulong)ContactCardColumn.Content);
                 return this.content;
             }
 
@@ -49,15 +49,15 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(4ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactCardColumn.Content);
                 // String comparison here is by value with !=, so assigning an equal but separate
                 // string is not a change once Content is loaded.
                 if (value != this.content || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 4ul;
+                    this.modificationBits |= (ulong)ContactCardColumn.Content;
                     this.content = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(4ul);
+                        this.ClearPartialReadFlag((ulong)ContactCardColumn.Content);
                 }
             }
         }
@@ -66,7 +66,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(8ul);
+                this.VerifyPartialRead((ulong)ContactCardColumn.Version);
                 return this.version;
             }
 
@@ -74,13 +74,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(8ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactCardColumn.Version);
                 if (value != this.version || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 8ul;
+                    this.modificationBits |= (ulong)ContactCardColumn.Version;
                     this.version = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(8ul);
+                        this.ClearPartialReadFlag((ulong)ContactCardColumn.Version);
                 }
             }
         }
