@@ -16,7 +16,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(2ul);
+                this.VerifyPartialRead((ulong)ContactCustomExtensionColumn.ContactId);
                 return this.contactId;
             }
 
@@ -24,13 +24,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(2ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactCustomExtensionColumn.ContactId);
                 if (value != this.contactId || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 2ul;
+                    this.modificationBits |= (ulong)ContactCustomExtensionColumn.ContactId;
                     this.contactId = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(2ul);
+                        this.ClearPartialReadFlag((ulong)ContactCustomExtensionColumn.ContactId);
                 }
             }
         }
@@ -39,7 +39,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(4ul);
+                this.VerifyPartialRead((ulong)ContactCustomExtensionColumn.CustomExtension);
                 return this.customExtension;
             }
 
@@ -47,15 +47,15 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(4ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactCustomExtensionColumn.CustomExtension);
                 // A null value on a loaded row that already holds null is ignored. The same null
                 // on an unloaded row is recorded as a change.
                 if (value != this.customExtension || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 4ul;
+                    this.modificationBits |= (ulong)ContactCustomExtensionColumn.CustomExtension;
                     this.customExtension = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(4ul);
+                        this.ClearPartialReadFlag((ulong)ContactCustomExtensionColumn.CustomExtension);
                 }
             }
         }
