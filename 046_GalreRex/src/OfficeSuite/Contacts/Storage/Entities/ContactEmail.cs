@@ -17,7 +17,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(2ul);
+                this.VerifyPartialRead((ulong)ContactEmailColumn.ContactId);
                 return this.contactId;
             }
 
@@ -25,13 +25,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(2ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactEmailColumn.ContactId);
                 if (value != this.contactId || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 2ul;
+                    this.modificationBits |= (ulong)ContactEmailColumn.ContactId;
                     this.contactId = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(2ul);
+                        this.ClearPartialReadFlag((ulong)ContactEmailColumn.ContactId);
                 }
             }
         }
@@ -40,7 +40,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(4ul);
+                this.VerifyPartialRead((ulong)ContactEmailColumn.Email);
                 return this.email;
             }
 
@@ -48,13 +48,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(4ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactEmailColumn.Email);
                 if (value != this.email || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 4ul;
+                    this.modificationBits |= (ulong)ContactEmailColumn.Email;
                     this.email = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(4ul);
+                        this.ClearPartialReadFlag((ulong)ContactEmailColumn.Email);
                 }
             }
         }
@@ -63,7 +63,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(8ul);
+                this.VerifyPartialRead((ulong)ContactEmailColumn.Purpose);
                 return this.purpose;
             }
 
@@ -71,13 +71,13 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(8ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactEmailColumn.Purpose);
                 if (value != this.purpose || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 8ul;
+                    this.modificationBits |= (ulong)ContactEmailColumn.Purpose;
                     this.purpose = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(8ul);
+                        this.ClearPartialReadFlag((ulong)ContactEmailColumn.Purpose);
                 }
             }
         }
@@ -86,7 +86,7 @@ namespace OfficeSuite.Contacts.Storage.Entities
         {
             get
             {
-                this.VerifyPartialRead(16ul);
+                this.VerifyPartialRead((ulong)ContactEmailColumn.Preference);
                 return this.preference;
             }
 
@@ -94,15 +94,15 @@ namespace OfficeSuite.Contacts.Storage.Entities
             {
                 this.OnBeforeSetterInvoked();
 
-                var isPropertyAlreadyLoaded = this.IsPropertyLoaded(16ul);
+                var isPropertyAlreadyLoaded = this.IsPropertyLoaded((ulong)ContactEmailColumn.Preference);
                 // Preference is only flagged when it differs or was never loaded. Rewriting the
                 // same rank on a loaded row leaves the row unmodified.
                 if (value != this.preference || !isPropertyAlreadyLoaded)
                 {
-                    this.modificationBits |= 16ul;
+                    this.modificationBits |= (ulong)ContactEmailColumn.Preference;
                     this.preference = value;
                     if (!isPropertyAlreadyLoaded)
-                        this.ClearPartialReadFlag(16ul);
+                        this.ClearPartialReadFlag((ulong)ContactEmailColumn.Preference);
                 }
             }
         }
