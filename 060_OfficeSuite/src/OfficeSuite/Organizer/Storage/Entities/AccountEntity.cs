@@ -59,19 +59,19 @@ namespace OfficeSuite.Organizer.Storage.Entities
         /// </summary>
         public string Guid
         {
-            get { VerifyPartialRead(2ul); return guid; }
+            get { VerifyPartialRead((ulong)AccountEntityColumn.Guid); return guid; }
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded(2ul);
+                bool __propertyInitialized = IsPropertyLoaded((ulong)AccountEntityColumn.Guid);
                 // Also writes when the property was never loaded, even with an equal value, so the
                 // first assignment always counts as a change and clears the partial-read flag.
                 if (value != guid || !__propertyInitialized)
                 {
-                    modificationBits |= 2ul;
+                    modificationBits |= (ulong)AccountEntityColumn.Guid;
                     guid = value;
                     if (!__propertyInitialized)
-                        ClearPartialReadFlag(2ul);
+                        ClearPartialReadFlag((ulong)AccountEntityColumn.Guid);
                 }
             }
         }
