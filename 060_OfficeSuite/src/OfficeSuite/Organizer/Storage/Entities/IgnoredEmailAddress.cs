@@ -25,35 +25,35 @@ namespace OfficeSuite.Organizer.Storage.Entities
         /// </summary>
         public string DisplayName
         {
-            get { VerifyPartialRead(2ul); return displayName; }
+            get { VerifyPartialRead((ulong)IgnoredEmailAddressColumn.DisplayName); return displayName; }
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded(2ul);
+                bool __propertyInitialized = IsPropertyLoaded((ulong)IgnoredEmailAddressColumn.DisplayName);
                 // An equal value on a property not yet loaded still marks it modified and loaded.
                 if (value != displayName || !__propertyInitialized)
                 {
-                    modificationBits |= 2ul;
+                    modificationBits |= (ulong)IgnoredEmailAddressColumn.DisplayName;
                     displayName = value;
                     if (!__propertyInitialized)
-                        ClearPartialReadFlag(2ul);
+                        ClearPartialReadFlag((ulong)IgnoredEmailAddressColumn.DisplayName);
                 }
             }
         }
 
         public string Email
         {
-            get { VerifyPartialRead(4ul); return email; }
+            get { VerifyPartialRead((ulong)IgnoredEmailAddressColumn.Email); return email; }
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded(4ul);
+                bool __propertyInitialized = IsPropertyLoaded((ulong)IgnoredEmailAddressColumn.Email);
                 if (value != email || !__propertyInitialized)
                 {
-                    modificationBits |= 4ul;
+                    modificationBits |= (ulong)IgnoredEmailAddressColumn.Email;
                     email = value;
                     if (!__propertyInitialized)
-                        ClearPartialReadFlag(4ul);
+                        ClearPartialReadFlag((ulong)IgnoredEmailAddressColumn.Email);
                 }
             }
         }
