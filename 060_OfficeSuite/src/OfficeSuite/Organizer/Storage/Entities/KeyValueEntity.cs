@@ -1,4 +1,5 @@
 using OfficeSuite.Organizer.Data;
+using OfficeSuite.Organizer.Storage.Enums;
 
 namespace OfficeSuite.Organizer.Storage.Entities
 {
@@ -18,21 +19,21 @@ namespace OfficeSuite.Organizer.Storage.Entities
         {
             get
             {
-                VerifyPartialRead(2ul);
+                VerifyPartialRead((ulong)SettingColumn.Key);
                 return key;
             }
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded(2ul);
+                bool __propertyInitialized = IsPropertyLoaded((ulong)SettingColumn.Key);
                 // A null assignment is ignored silently: no modification bit is set and the old
                 // key stays.
                 if (value != null && (value != key || !__propertyInitialized))
                 {
-                    modificationBits |= 2ul;
+                    modificationBits |= (ulong)SettingColumn.Key;
                     key = value;
                     if (!__propertyInitialized)
-                        ClearPartialReadFlag(2ul);
+                        ClearPartialReadFlag((ulong)SettingColumn.Key);
                 }
             }
         }
@@ -41,21 +42,21 @@ namespace OfficeSuite.Organizer.Storage.Entities
         {
             get
             {
-                VerifyPartialRead(4ul);
+                VerifyPartialRead((ulong)SettingColumn.Value);
                 return value;
             }
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded(4ul);
+                bool __propertyInitialized = IsPropertyLoaded((ulong)SettingColumn.Value);
                 // "value" is the setter argument here and "this.value" is the field; null is
                 // ignored as with Key.
                 if (value != null && (value != this.value || !__propertyInitialized))
                 {
-                    modificationBits |= 4ul;
+                    modificationBits |= (ulong)SettingColumn.Value;
                     this.value = value;
                     if (!__propertyInitialized)
-                        ClearPartialReadFlag(4ul);
+                        ClearPartialReadFlag((ulong)SettingColumn.Value);
                 }
             }
         }
