@@ -34,7 +34,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(2UL);
+				VerifyPartialRead((ulong)SignatureColumn.Name);
 				return (name);
 			}
 
@@ -42,7 +42,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 			{
 				OnBeforeSetterInvoked();
 
-				const UInt64 propertyBits = 2UL;
+				const UInt64 propertyBits = (ulong)SignatureColumn.Name;
 				bool propertyIsGood = IsPropertyLoaded(propertyBits);
 				// An unloaded property counts as modified even when the values match. Its
 				// partial-read flag is then cleared.
@@ -60,7 +60,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(4UL);
+				VerifyPartialRead((ulong)SignatureColumn.Type);
 				return (type);
 			}
 
@@ -68,7 +68,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 			{
 				OnBeforeSetterInvoked();
 
-				const UInt64 propertyBits = 4UL;
+				const UInt64 propertyBits = (ulong)SignatureColumn.Type;
 				bool propertyIsGood = IsPropertyLoaded(propertyBits);
 				if (value != type || !propertyIsGood)
 				{
@@ -84,7 +84,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(8UL);
+				VerifyPartialRead((ulong)SignatureColumn.Content);
 				return (content);
 			}
 
@@ -92,7 +92,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 			{
 				OnBeforeSetterInvoked();
 
-				const UInt64 propertyBits = 8UL;
+				const UInt64 propertyBits = (ulong)SignatureColumn.Content;
 				bool propertyIsGood = IsPropertyLoaded(propertyBits);
 				if (value != content || !propertyIsGood)
 				{
