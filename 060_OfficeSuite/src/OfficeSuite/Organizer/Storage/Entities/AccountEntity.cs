@@ -63,14 +63,14 @@ namespace OfficeSuite.Organizer.Storage.Entities
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded((ulong)AccountEntityColumn.Guid);
+                bool isLoaded = IsPropertyLoaded((ulong)AccountEntityColumn.Guid);
                 // Also writes when the property was never loaded, even with an equal value, so the
                 // first assignment always counts as a change and clears the partial-read flag.
-                if (value != guid || !__propertyInitialized)
+                if (value != guid || !isLoaded)
                 {
                     modificationBits |= (ulong)AccountEntityColumn.Guid;
                     guid = value;
-                    if (!__propertyInitialized)
+                    if (!isLoaded)
                         ClearPartialReadFlag((ulong)AccountEntityColumn.Guid);
                 }
             }

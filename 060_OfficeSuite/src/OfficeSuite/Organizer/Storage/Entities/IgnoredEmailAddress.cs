@@ -29,13 +29,13 @@ namespace OfficeSuite.Organizer.Storage.Entities
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded((ulong)IgnoredEmailAddressColumn.DisplayName);
+                bool isLoaded = IsPropertyLoaded((ulong)IgnoredEmailAddressColumn.DisplayName);
                 // An equal value on a property not yet loaded still marks it modified and loaded.
-                if (value != displayName || !__propertyInitialized)
+                if (value != displayName || !isLoaded)
                 {
                     modificationBits |= (ulong)IgnoredEmailAddressColumn.DisplayName;
                     displayName = value;
-                    if (!__propertyInitialized)
+                    if (!isLoaded)
                         ClearPartialReadFlag((ulong)IgnoredEmailAddressColumn.DisplayName);
                 }
             }
@@ -47,12 +47,12 @@ namespace OfficeSuite.Organizer.Storage.Entities
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded((ulong)IgnoredEmailAddressColumn.Email);
-                if (value != email || !__propertyInitialized)
+                bool isLoaded = IsPropertyLoaded((ulong)IgnoredEmailAddressColumn.Email);
+                if (value != email || !isLoaded)
                 {
                     modificationBits |= (ulong)IgnoredEmailAddressColumn.Email;
                     email = value;
-                    if (!__propertyInitialized)
+                    if (!isLoaded)
                         ClearPartialReadFlag((ulong)IgnoredEmailAddressColumn.Email);
                 }
             }

@@ -25,14 +25,14 @@ namespace OfficeSuite.Organizer.Storage.Entities
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded((ulong)SettingColumn.Key);
+                bool isLoaded = IsPropertyLoaded((ulong)SettingColumn.Key);
                 // A null assignment is ignored silently: no modification bit is set and the old
                 // key stays.
-                if (value != null && (value != key || !__propertyInitialized))
+                if (value != null && (value != key || !isLoaded))
                 {
                     modificationBits |= (ulong)SettingColumn.Key;
                     key = value;
-                    if (!__propertyInitialized)
+                    if (!isLoaded)
                         ClearPartialReadFlag((ulong)SettingColumn.Key);
                 }
             }
@@ -48,14 +48,14 @@ namespace OfficeSuite.Organizer.Storage.Entities
             set
             {
                 OnBeforeSetterInvoked();
-                bool __propertyInitialized = IsPropertyLoaded((ulong)SettingColumn.Value);
+                bool isLoaded = IsPropertyLoaded((ulong)SettingColumn.Value);
                 // "value" is the setter argument here and "this.value" is the field; null is
                 // ignored as with Key.
-                if (value != null && (value != this.value || !__propertyInitialized))
+                if (value != null && (value != this.value || !isLoaded))
                 {
                     modificationBits |= (ulong)SettingColumn.Value;
                     this.value = value;
-                    if (!__propertyInitialized)
+                    if (!isLoaded)
                         ClearPartialReadFlag((ulong)SettingColumn.Value);
                 }
             }

@@ -43,14 +43,14 @@ namespace OfficeSuite.Organizer.Storage.Entities
 				OnBeforeSetterInvoked();
 
 				const UInt64 propertyBits = (ulong)SignatureColumn.Name;
-				bool propertyIsGood = IsPropertyLoaded(propertyBits);
+				bool isLoaded = IsPropertyLoaded(propertyBits);
 				// An unloaded property counts as modified even when the values match. Its
 				// partial-read flag is then cleared.
-				if (value != name || !propertyIsGood)
+				if (value != name || !isLoaded)
 				{
 					modificationBits |= propertyBits;
 					name = value;
-					if (!propertyIsGood)
+					if (!isLoaded)
 						ClearPartialReadFlag(propertyBits);
 				}
 			}
@@ -69,12 +69,12 @@ namespace OfficeSuite.Organizer.Storage.Entities
 				OnBeforeSetterInvoked();
 
 				const UInt64 propertyBits = (ulong)SignatureColumn.Type;
-				bool propertyIsGood = IsPropertyLoaded(propertyBits);
-				if (value != type || !propertyIsGood)
+				bool isLoaded = IsPropertyLoaded(propertyBits);
+				if (value != type || !isLoaded)
 				{
 					modificationBits |= propertyBits;
 					type = value;
-					if (!propertyIsGood)
+					if (!isLoaded)
 						ClearPartialReadFlag(propertyBits);
 				}
 			}
@@ -93,12 +93,12 @@ namespace OfficeSuite.Organizer.Storage.Entities
 				OnBeforeSetterInvoked();
 
 				const UInt64 propertyBits = (ulong)SignatureColumn.Content;
-				bool propertyIsGood = IsPropertyLoaded(propertyBits);
-				if (value != content || !propertyIsGood)
+				bool isLoaded = IsPropertyLoaded(propertyBits);
+				if (value != content || !isLoaded)
 				{
 					modificationBits |= propertyBits;
 					content = value;
-					if (!propertyIsGood)
+					if (!isLoaded)
 						ClearPartialReadFlag(propertyBits);
 				}
 			}
