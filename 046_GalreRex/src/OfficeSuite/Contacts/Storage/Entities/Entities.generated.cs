@@ -36,26 +36,26 @@ public class ContactImage : DataItem, IHasContactId
         {
             // Reading goes through VerifyPartialRead with the same bit the setter uses. If the two
             // constants differ, a read checks one column while a write marks another.
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)ContactImageColumn.ContactId);
             return contactId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactImageColumn.ContactId);
             // The write counts as a change when the value differs, or when the property is not
             // marked as loaded yet. On a fresh instance, setting ContactId to 0 still raises bit 2
             // even though the field already holds 0.
             if(value != contactId || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)ContactImageColumn.ContactId;
                 contactId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactImageColumn.ContactId);
             }
         }
     }
@@ -67,26 +67,26 @@ public class ContactImage : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)ContactImageColumn.Content);
             return content;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactImageColumn.Content);
             // String != compares contents, so assigning an equal but separate string to a loaded
             // property raises no bit. Null equals only null here, so going from null to "" is a
             // change.
             if(value != content || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)ContactImageColumn.Content;
                 content = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactImageColumn.Content);
             }
         }
     }
@@ -98,23 +98,23 @@ public class ContactImage : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)ContactImageColumn.Extension);
             return extension;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactImageColumn.Extension);
             if(value != extension || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)ContactImageColumn.Extension;
                 extension = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactImageColumn.Extension);
             }
         }
     }
@@ -126,24 +126,24 @@ public class ContactImage : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(16ul);
+            VerifyPartialRead((ulong)ContactImageColumn.IsEmbedded);
             return isEmbedded;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(16ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactImageColumn.IsEmbedded);
             // For a bool, only a real flip, or a first write while unloaded, marks bit 16.
             if(value != isEmbedded || !wasLoaded)
             {
-                modificationBits |= 16ul;
+                modificationBits |= (ulong)ContactImageColumn.IsEmbedded;
                 isEmbedded = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(16ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactImageColumn.IsEmbedded);
             }
         }
     }
@@ -177,23 +177,23 @@ public class ContactInstantMessenger : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)ContactInstantMessengerColumn.ContactId);
             return contactId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactInstantMessengerColumn.ContactId);
             if(value != contactId || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)ContactInstantMessengerColumn.ContactId;
                 contactId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactInstantMessengerColumn.ContactId);
             }
         }
     }
@@ -205,23 +205,23 @@ public class ContactInstantMessenger : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)ContactInstantMessengerColumn.DisplayName);
             return displayName;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactInstantMessengerColumn.DisplayName);
             if(value != displayName || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)ContactInstantMessengerColumn.DisplayName;
                 displayName = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactInstantMessengerColumn.DisplayName);
             }
         }
     }
@@ -233,23 +233,23 @@ public class ContactInstantMessenger : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)ContactInstantMessengerColumn.Uin);
             return uin;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactInstantMessengerColumn.Uin);
             if(value != uin || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)ContactInstantMessengerColumn.Uin;
                 uin = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactInstantMessengerColumn.Uin);
             }
         }
     }
@@ -262,23 +262,23 @@ public class ContactInstantMessenger : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(16ul);
+            VerifyPartialRead((ulong)ContactInstantMessengerColumn.Purpose);
             return purpose;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(16ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactInstantMessengerColumn.Purpose);
             if(value != purpose || !wasLoaded)
             {
-                modificationBits |= 16ul;
+                modificationBits |= (ulong)ContactInstantMessengerColumn.Purpose;
                 purpose = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(16ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactInstantMessengerColumn.Purpose);
             }
         }
     }
@@ -311,23 +311,23 @@ public class ContactTelephone : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)ContactTelephoneColumn.ContactId);
             return contactId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactTelephoneColumn.ContactId);
             if(value != contactId || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)ContactTelephoneColumn.ContactId;
                 contactId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactTelephoneColumn.ContactId);
             }
         }
     }
@@ -336,23 +336,23 @@ public class ContactTelephone : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)ContactTelephoneColumn.Telephone);
             return telephone;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactTelephoneColumn.Telephone);
             if(value != telephone || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)ContactTelephoneColumn.Telephone;
                 telephone = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactTelephoneColumn.Telephone);
             }
         }
     }
@@ -361,23 +361,23 @@ public class ContactTelephone : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)ContactTelephoneColumn.Purpose);
             return purpose;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactTelephoneColumn.Purpose);
             if(value != purpose || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)ContactTelephoneColumn.Purpose;
                 purpose = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactTelephoneColumn.Purpose);
             }
         }
     }
@@ -389,24 +389,24 @@ public class ContactTelephone : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(16ul);
+            VerifyPartialRead((ulong)ContactTelephoneColumn.Preference);
             return preference;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(16ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactTelephoneColumn.Preference);
             // Int comparison: writing the current value to a loaded property raises nothing.
             if(value != preference || !wasLoaded)
             {
-                modificationBits |= 16ul;
+                modificationBits |= (ulong)ContactTelephoneColumn.Preference;
                 preference = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(16ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactTelephoneColumn.Preference);
             }
         }
     }
@@ -437,23 +437,23 @@ public class ContactUrl : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)ContactUrlColumn.ContactId);
             return contactId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactUrlColumn.ContactId);
             if(value != contactId || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)ContactUrlColumn.ContactId;
                 contactId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactUrlColumn.ContactId);
             }
         }
     }
@@ -462,23 +462,23 @@ public class ContactUrl : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)ContactUrlColumn.Url);
             return url;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactUrlColumn.Url);
             if(value != url || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)ContactUrlColumn.Url;
                 url = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactUrlColumn.Url);
             }
         }
     }
@@ -487,23 +487,23 @@ public class ContactUrl : DataItem, IHasContactId
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)ContactUrlColumn.Purpose);
             return purpose;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)ContactUrlColumn.Purpose);
             if(value != purpose || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)ContactUrlColumn.Purpose;
                 purpose = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)ContactUrlColumn.Purpose);
             }
         }
     }
@@ -626,24 +626,24 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)FolderColumn.UserPrincipalId);
             return userPrincipalId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.UserPrincipalId);
             // Nullable comparison: null to null is no change, and null to 0 is a change.
             if(value != userPrincipalId || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)FolderColumn.UserPrincipalId;
                 userPrincipalId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.UserPrincipalId);
             }
         }
     }
@@ -652,23 +652,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)FolderColumn.SyncStatus);
             return syncStatus;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.SyncStatus);
             if(value != syncStatus || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)FolderColumn.SyncStatus;
                 syncStatus = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.SyncStatus);
             }
         }
     }
@@ -677,23 +677,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)FolderColumn.ParentFolderId);
             return parentFolderId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.ParentFolderId);
             if(value != parentFolderId || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)FolderColumn.ParentFolderId;
                 parentFolderId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.ParentFolderId);
             }
         }
     }
@@ -705,23 +705,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(16ul);
+            VerifyPartialRead((ulong)FolderColumn.IsReadOnly);
             return isReadOnly;
         }
         internal set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(16ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.IsReadOnly);
             if(value != isReadOnly || !wasLoaded)
             {
-                modificationBits |= 16ul;
+                modificationBits |= (ulong)FolderColumn.IsReadOnly;
                 isReadOnly = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(16ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.IsReadOnly);
             }
         }
     }
@@ -734,23 +734,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(32ul);
+            VerifyPartialRead((ulong)FolderColumn.IsChecked);
             return isChecked;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(32ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.IsChecked);
             if(value != isChecked || !wasLoaded)
             {
-                modificationBits |= 32ul;
+                modificationBits |= (ulong)FolderColumn.IsChecked;
                 isChecked = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(32ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.IsChecked);
             }
         }
     }
@@ -759,23 +759,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(64ul);
+            VerifyPartialRead((ulong)FolderColumn.IsExpanded);
             return isExpanded;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(64ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.IsExpanded);
             if(value != isExpanded || !wasLoaded)
             {
-                modificationBits |= 64ul;
+                modificationBits |= (ulong)FolderColumn.IsExpanded;
                 isExpanded = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(64ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.IsExpanded);
             }
         }
     }
@@ -787,23 +787,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(128ul);
+            VerifyPartialRead((ulong)FolderColumn.Local);
             return local;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(128ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.Local);
             if(value != local || !wasLoaded)
             {
-                modificationBits |= 128ul;
+                modificationBits |= (ulong)FolderColumn.Local;
                 local = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(128ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.Local);
             }
         }
     }
@@ -812,23 +812,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(256ul);
+            VerifyPartialRead((ulong)FolderColumn.RemoteId);
             return remoteId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(256ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.RemoteId);
             if(value != remoteId || !wasLoaded)
             {
-                modificationBits |= 256ul;
+                modificationBits |= (ulong)FolderColumn.RemoteId;
                 remoteId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(256ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.RemoteId);
             }
         }
     }
@@ -837,23 +837,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(512ul);
+            VerifyPartialRead((ulong)FolderColumn.RemoteVersionId);
             return remoteVersionId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(512ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.RemoteVersionId);
             if(value != remoteVersionId || !wasLoaded)
             {
-                modificationBits |= 512ul;
+                modificationBits |= (ulong)FolderColumn.RemoteVersionId;
                 remoteVersionId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(512ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.RemoteVersionId);
             }
         }
     }
@@ -862,23 +862,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(1024ul);
+            VerifyPartialRead((ulong)FolderColumn.CardVersion);
             return cardVersion;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(1024ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.CardVersion);
             if(value != cardVersion || !wasLoaded)
             {
-                modificationBits |= 1024ul;
+                modificationBits |= (ulong)FolderColumn.CardVersion;
                 cardVersion = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(1024ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.CardVersion);
             }
         }
     }
@@ -887,23 +887,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(2048ul);
+            VerifyPartialRead((ulong)FolderColumn.Name);
             return name;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2048ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.Name);
             if(value != name || !wasLoaded)
             {
-                modificationBits |= 2048ul;
+                modificationBits |= (ulong)FolderColumn.Name;
                 name = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2048ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.Name);
             }
         }
     }
@@ -916,23 +916,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(4096ul);
+            VerifyPartialRead((ulong)FolderColumn.ResourceTypes);
             return resourceTypes;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4096ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.ResourceTypes);
             if(value != resourceTypes || !wasLoaded)
             {
-                modificationBits |= 4096ul;
+                modificationBits |= (ulong)FolderColumn.ResourceTypes;
                 resourceTypes = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4096ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.ResourceTypes);
             }
         }
     }
@@ -945,23 +945,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(8192ul);
+            VerifyPartialRead((ulong)FolderColumn.FolderFlags);
             return folderFlags;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8192ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.FolderFlags);
             if(value != folderFlags || !wasLoaded)
             {
-                modificationBits |= 8192ul;
+                modificationBits |= (ulong)FolderColumn.FolderFlags;
                 folderFlags = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8192ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.FolderFlags);
             }
         }
     }
@@ -970,23 +970,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(16384ul);
+            VerifyPartialRead((ulong)FolderColumn.ResourceClass);
             return resourceClass;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(16384ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.ResourceClass);
             if(value != resourceClass || !wasLoaded)
             {
-                modificationBits |= 16384ul;
+                modificationBits |= (ulong)FolderColumn.ResourceClass;
                 resourceClass = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(16384ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.ResourceClass);
             }
         }
     }
@@ -995,23 +995,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(32768ul);
+            VerifyPartialRead((ulong)FolderColumn.SupportedReportSet);
             return supportedReportSet;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(32768ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.SupportedReportSet);
             if(value != supportedReportSet || !wasLoaded)
             {
-                modificationBits |= 32768ul;
+                modificationBits |= (ulong)FolderColumn.SupportedReportSet;
                 supportedReportSet = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(32768ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.SupportedReportSet);
             }
         }
     }
@@ -1020,23 +1020,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(65536ul);
+            VerifyPartialRead((ulong)FolderColumn.UserPrivileges);
             return userPrivileges;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(65536ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.UserPrivileges);
             if(value != userPrivileges || !wasLoaded)
             {
-                modificationBits |= 65536ul;
+                modificationBits |= (ulong)FolderColumn.UserPrivileges;
                 userPrivileges = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(65536ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.UserPrivileges);
             }
         }
     }
@@ -1048,23 +1048,23 @@ public class Folder : DataItem, OfficeSuite.Organizer.Common.Interfaces.IFolder,
     {
         get
         {
-            VerifyPartialRead(131072ul);
+            VerifyPartialRead((ulong)FolderColumn.SubfoldersCount);
             return subfoldersCount;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(131072ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)FolderColumn.SubfoldersCount);
             if(value != subfoldersCount || !wasLoaded)
             {
-                modificationBits |= 131072ul;
+                modificationBits |= (ulong)FolderColumn.SubfoldersCount;
                 subfoldersCount = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(131072ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)FolderColumn.SubfoldersCount);
             }
         }
     }
@@ -1108,26 +1108,26 @@ public class Group : DataItem
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)GroupColumn.Name);
             return name;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupColumn.Name);
             // Null is stored as an empty string, so Name never holds null after a write. Setting
             // null on a loaded group whose name is already "" raises no bit.
             string newValue = value ?? string.Empty;
             if(newValue != name || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)GroupColumn.Name;
                 name = newValue;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupColumn.Name);
             }
         }
     }
@@ -1148,23 +1148,23 @@ public class Group : DataItem
     {
         get
         {
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)GroupColumn.FolderId);
             return folderId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupColumn.FolderId);
             if(value != folderId || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)GroupColumn.FolderId;
                 folderId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupColumn.FolderId);
             }
         }
     }
@@ -1173,24 +1173,24 @@ public class Group : DataItem
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)GroupColumn.Notes);
             return notes;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupColumn.Notes);
             // Unlike Name, Notes keeps null as given.
             if(value != notes || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)GroupColumn.Notes;
                 notes = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupColumn.Notes);
             }
         }
     }
@@ -1242,23 +1242,23 @@ public class GroupContact : DataItem, IHasGroupId
     {
         get
         {
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)GroupContactColumn.GroupId);
             return groupId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupContactColumn.GroupId);
             if(value != groupId || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)GroupContactColumn.GroupId;
                 groupId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupContactColumn.GroupId);
             }
         }
     }
@@ -1271,23 +1271,23 @@ public class GroupContact : DataItem, IHasGroupId
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)GroupContactColumn.ContactId);
             return contactId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupContactColumn.ContactId);
             if(value != contactId || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)GroupContactColumn.ContactId;
                 contactId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupContactColumn.ContactId);
             }
         }
     }
@@ -1299,23 +1299,23 @@ public class GroupContact : DataItem, IHasGroupId
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)GroupContactColumn.ContactAccountId);
             return contactAccountId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupContactColumn.ContactAccountId);
             if(value != contactAccountId || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)GroupContactColumn.ContactAccountId;
                 contactAccountId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupContactColumn.ContactAccountId);
             }
         }
     }
@@ -1324,23 +1324,23 @@ public class GroupContact : DataItem, IHasGroupId
     {
         get
         {
-            VerifyPartialRead(16ul);
+            VerifyPartialRead((ulong)GroupContactColumn.ContactEmail);
             return contactEmail;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(16ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupContactColumn.ContactEmail);
             if(value != contactEmail || !wasLoaded)
             {
-                modificationBits |= 16ul;
+                modificationBits |= (ulong)GroupContactColumn.ContactEmail;
                 contactEmail = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(16ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupContactColumn.ContactEmail);
             }
         }
     }
@@ -1349,23 +1349,23 @@ public class GroupContact : DataItem, IHasGroupId
     {
         get
         {
-            VerifyPartialRead(32ul);
+            VerifyPartialRead((ulong)GroupContactColumn.ContactDisplayName);
             return contactDisplayName;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(32ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupContactColumn.ContactDisplayName);
             if(value != contactDisplayName || !wasLoaded)
             {
-                modificationBits |= 32ul;
+                modificationBits |= (ulong)GroupContactColumn.ContactDisplayName;
                 contactDisplayName = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(32ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupContactColumn.ContactDisplayName);
             }
         }
     }
@@ -1374,23 +1374,23 @@ public class GroupContact : DataItem, IHasGroupId
     {
         get
         {
-            VerifyPartialRead(64ul);
+            VerifyPartialRead((ulong)GroupContactColumn.ContactOrganization);
             return contactOrganization;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(64ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupContactColumn.ContactOrganization);
             if(value != contactOrganization || !wasLoaded)
             {
-                modificationBits |= 64ul;
+                modificationBits |= (ulong)GroupContactColumn.ContactOrganization;
                 contactOrganization = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(64ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupContactColumn.ContactOrganization);
             }
         }
     }
@@ -1399,23 +1399,23 @@ public class GroupContact : DataItem, IHasGroupId
     {
         get
         {
-            VerifyPartialRead(128ul);
+            VerifyPartialRead((ulong)GroupContactColumn.ContactTitle);
             return contactTitle;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(128ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)GroupContactColumn.ContactTitle);
             if(value != contactTitle || !wasLoaded)
             {
-                modificationBits |= 128ul;
+                modificationBits |= (ulong)GroupContactColumn.ContactTitle;
                 contactTitle = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(128ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)GroupContactColumn.ContactTitle);
             }
         }
     }
@@ -1461,23 +1461,23 @@ public class OperationQueueItem : DataItem
     {
         get
         {
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)OperationQueueItemColumn.EntityId);
             return entityId;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)OperationQueueItemColumn.EntityId);
             if(value != entityId || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)OperationQueueItemColumn.EntityId;
                 entityId = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)OperationQueueItemColumn.EntityId);
             }
         }
     }
@@ -1486,23 +1486,23 @@ public class OperationQueueItem : DataItem
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)OperationQueueItemColumn.ItemType);
             return itemType;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)OperationQueueItemColumn.ItemType);
             if(value != itemType || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)OperationQueueItemColumn.ItemType;
                 itemType = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)OperationQueueItemColumn.ItemType);
             }
         }
     }
@@ -1511,23 +1511,23 @@ public class OperationQueueItem : DataItem
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)OperationQueueItemColumn.Key);
             return key;
         }
         set
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)OperationQueueItemColumn.Key);
             if(value != key || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)OperationQueueItemColumn.Key;
                 key = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)OperationQueueItemColumn.Key);
             }
         }
     }
@@ -1536,7 +1536,7 @@ public class OperationQueueItem : DataItem
     {
         get
         {
-            VerifyPartialRead(16ul);
+            VerifyPartialRead((ulong)OperationQueueItemColumn.Value);
             // Here value means the field, because a getter has no implicit parameter.
             return value;
         }
@@ -1544,19 +1544,19 @@ public class OperationQueueItem : DataItem
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(16ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)OperationQueueItemColumn.Value);
             // Inside the setter, value is the incoming argument, so the field must be written as
             // this.value. Dropping the qualifier would compare and assign the argument with
             // itself.
             if(value != this.value || !wasLoaded)
             {
-                modificationBits |= 16ul;
+                modificationBits |= (ulong)OperationQueueItemColumn.Value;
                 this.value = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(16ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)OperationQueueItemColumn.Value);
             }
         }
     }
@@ -1589,7 +1589,7 @@ public class UserPrincipal : DataItem
     {
         get
         {
-            VerifyPartialRead(2ul);
+            VerifyPartialRead((ulong)UserPrincipalColumn.Principal);
             return principal;
         }
 
@@ -1599,16 +1599,16 @@ public class UserPrincipal : DataItem
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(2ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)UserPrincipalColumn.Principal);
             if(value != principal || !wasLoaded)
             {
-                modificationBits |= 2ul;
+                modificationBits |= (ulong)UserPrincipalColumn.Principal;
                 principal = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(2ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)UserPrincipalColumn.Principal);
             }
         }
     }
@@ -1617,7 +1617,7 @@ public class UserPrincipal : DataItem
     {
         get
         {
-            VerifyPartialRead(4ul);
+            VerifyPartialRead((ulong)UserPrincipalColumn.PrincipalRoot);
             return principalRoot;
         }
 
@@ -1625,16 +1625,16 @@ public class UserPrincipal : DataItem
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(4ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)UserPrincipalColumn.PrincipalRoot);
             if(value != principalRoot || !wasLoaded)
             {
-                modificationBits |= 4ul;
+                modificationBits |= (ulong)UserPrincipalColumn.PrincipalRoot;
                 principalRoot = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(4ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)UserPrincipalColumn.PrincipalRoot);
             }
         }
     }
@@ -1643,7 +1643,7 @@ public class UserPrincipal : DataItem
     {
         get
         {
-            VerifyPartialRead(8ul);
+            VerifyPartialRead((ulong)UserPrincipalColumn.IsCurrentPrincipal);
             return isCurrentPrincipal;
         }
 
@@ -1651,18 +1651,18 @@ public class UserPrincipal : DataItem
         {
             OnBeforeSetterInvoked();
 
-            bool wasLoaded = IsPropertyLoaded(8ul);
+            bool wasLoaded = IsPropertyLoaded((ulong)UserPrincipalColumn.IsCurrentPrincipal);
             // Assigning false in an initializer still raises bit 8 on a fresh instance, because
             // the property is not yet loaded.
             if(value != isCurrentPrincipal || !wasLoaded)
             {
-                modificationBits |= 8ul;
+                modificationBits |= (ulong)UserPrincipalColumn.IsCurrentPrincipal;
                 isCurrentPrincipal = value;
 
                 // if the property was put to a non-loaded state before, we don't want to put
                 // it in loaded state in order not to pollute the modification bits with default
                 // values.
-                if(!wasLoaded) ClearPartialReadFlag(8ul);
+                if(!wasLoaded) ClearPartialReadFlag((ulong)UserPrincipalColumn.IsCurrentPrincipal);
             }
         }
     }
