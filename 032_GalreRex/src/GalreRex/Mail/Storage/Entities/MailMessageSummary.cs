@@ -79,18 +79,18 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(1024);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.Subject);
 				return subject;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(1024);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.Subject);
 				// A write to a field that was never loaded is always recorded, even when the value
 				// matches the default, so the loaded value is replaced rather than silently kept.
 				if (value != subject || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 1024;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.Subject;
 					// Null is stored as an empty string, so the getter never returns null; writing
 					// null over an empty subject still counts as a change because the comparison
 					// sees null against empty.
@@ -98,7 +98,7 @@ namespace OfficeSuite.Mail.Storage.Entities
 					// Once written, the field counts as loaded and later reads no longer fail the
 					// partial-read check.
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(1024);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.Subject);
 				}
 			}
 		}
@@ -106,19 +106,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(2048);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.SenderCache);
 				return senderCache;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(2048);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.SenderCache);
 				if (value != senderCache || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 2048;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.SenderCache;
 					senderCache = value ?? string.Empty;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(2048);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.SenderCache);
 				}
 			}
 		}
@@ -126,19 +126,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(4096);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.ToCache);
 				return toCache;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(4096);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.ToCache);
 				if (value != toCache || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 4096;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.ToCache;
 					toCache = value ?? string.Empty;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(4096);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.ToCache);
 				}
 			}
 		}
@@ -254,19 +254,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(2);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.Append);
 				return append;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(2);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.Append);
 				if (value != append || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 2;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.Append;
 					append = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(2);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.Append);
 				}
 			}
 		}
@@ -275,21 +275,21 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(4);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.CopyOf);
 				return copyOf;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(4);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.CopyOf);
 				// Comparing nullable values treats null and a value as different, so clearing
 				// CopyOf is recorded as a change.
 				if ((value != copyOf) || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 4;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.CopyOf;
 					copyOf = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(4);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.CopyOf);
 				}
 			}
 		}
@@ -298,20 +298,20 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(8);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.RemoteId);
 				return remoteId;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(8);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.RemoteId);
 				if (value != remoteId || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 8;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.RemoteId;
 					// Unlike Subject, null is stored as is here.
 					remoteId = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(8);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.RemoteId);
 				}
 			}
 		}
@@ -320,19 +320,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(16);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.MessageId);
 				return messageId;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(16);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.MessageId);
 				if (value != messageId || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 16;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.MessageId;
 					messageId = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(16);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.MessageId);
 				}
 			}
 		}
@@ -341,19 +341,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(32);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.References);
 				return references;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(32);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.References);
 				if (value != references || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 32;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.References;
 					references = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(32);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.References);
 				}
 			}
 		}
@@ -362,19 +362,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(64);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.InReplyTo);
 				return inReplyTo;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(64);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.InReplyTo);
 				if (value != inReplyTo || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 64;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.InReplyTo;
 					inReplyTo = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(64);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.InReplyTo);
 				}
 			}
 		}
@@ -383,19 +383,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(128);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.ContentPreview);
 				return contentPreview;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(128);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.ContentPreview);
 				if (value != contentPreview || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 128;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.ContentPreview;
 					contentPreview = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(128);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.ContentPreview);
 				}
 			}
 		}
@@ -404,19 +404,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(256);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.FolderId);
 				return folderId;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(256);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.FolderId);
 				if (value != folderId || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 256;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.FolderId;
 					folderId = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(256);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.FolderId);
 				}
 			}
 		}
@@ -425,19 +425,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(512);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.RemoteFolderId);
 				return remoteFolderId;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(512);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.RemoteFolderId);
 				if (value != remoteFolderId || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 512;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.RemoteFolderId;
 					remoteFolderId = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(512);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.RemoteFolderId);
 				}
 			}
 		}
@@ -446,19 +446,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(8192);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.UtcDate);
 				return utcDate;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(8192);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.UtcDate);
 				if (value != utcDate || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 8192;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.UtcDate;
 					utcDate = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(8192);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.UtcDate);
 				}
 			}
 		}
@@ -467,19 +467,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(16384);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.UtcDeliveryDate);
 				return utcDeliveryDate;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(16384);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.UtcDeliveryDate);
 				if (value != utcDeliveryDate || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 16384;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.UtcDeliveryDate;
 					utcDeliveryDate = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(16384);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.UtcDeliveryDate);
 				}
 			}
 		}
@@ -488,19 +488,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(32768);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.Importance);
 				return importance;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(32768);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.Importance);
 				if (value != importance || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 32768;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.Importance;
 					importance = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(32768);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.Importance);
 				}
 			}
 		}
@@ -509,19 +509,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(65536);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.Size);
 				return size;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(65536);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.Size);
 				if (value != size || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 65536;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.Size;
 					size = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(65536);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.Size);
 				}
 			}
 		}
@@ -530,19 +530,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(131072);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.OriginalFlags);
 				return originalFlags;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(131072);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.OriginalFlags);
 				if (value != originalFlags || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 131072;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.OriginalFlags;
 					originalFlags = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(131072);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.OriginalFlags);
 				}
 			}
 		}
@@ -554,19 +554,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(262144);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.ModifiedFlagsBits);
 				return modifiedFlagsBits;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(262144);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.ModifiedFlagsBits);
 				if (value != modifiedFlagsBits || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 262144;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.ModifiedFlagsBits;
 					modifiedFlagsBits = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(262144);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.ModifiedFlagsBits);
 				}
 			}
 		}
@@ -575,19 +575,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(524288);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.AttachmentsCount);
 				return attachmentsCount;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(524288);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.AttachmentsCount);
 				if (value != attachmentsCount || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 524288;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.AttachmentsCount;
 					attachmentsCount = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(524288);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.AttachmentsCount);
 				}
 			}
 		}
@@ -596,19 +596,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(1048576);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.ClientFlags);
 				return clientFlags;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(1048576);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.ClientFlags);
 				if (value != clientFlags || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 1048576;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.ClientFlags;
 					clientFlags = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(1048576);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.ClientFlags);
 				}
 			}
 		}
@@ -617,19 +617,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(2097152);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.ThreadUid);
 				return threadUid;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(2097152);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.ThreadUid);
 				if (value != threadUid || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 2097152;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.ThreadUid;
 					threadUid = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(2097152);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.ThreadUid);
 				}
 			}
 		}
@@ -638,19 +638,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(4194304);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.GmailMessageId);
 				return gmailMessageId;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(4194304);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.GmailMessageId);
 				if ((value != gmailMessageId) || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 4194304;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.GmailMessageId;
 					gmailMessageId = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(4194304);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.GmailMessageId);
 				}
 			}
 		}
@@ -659,19 +659,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(8388608);
+				VerifyPartialRead((ulong)MailMessageSummaryColumn.RemoteVersionId);
 				return remoteVersionId;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(8388608);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryColumn.RemoteVersionId);
 				if (value != remoteVersionId || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 8388608;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryColumn.RemoteVersionId;
 					remoteVersionId = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(8388608);
+						ClearPartialReadFlag((ulong)MailMessageSummaryColumn.RemoteVersionId);
 				}
 			}
 		}
