@@ -21,20 +21,20 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(4);
+				VerifyPartialRead((ulong)MailMessageSummaryAddressColumn.Address);
 				return address;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(4);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryAddressColumn.Address);
 				if (value != address || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 4;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryAddressColumn.Address;
 					// Null becomes an empty string, so ToString never sees a null address.
 					address = value ?? string.Empty;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(4);
+						ClearPartialReadFlag((ulong)MailMessageSummaryAddressColumn.Address);
 				}
 			}
 		}
@@ -42,19 +42,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(8);
+				VerifyPartialRead((ulong)MailMessageSummaryAddressColumn.Name);
 				return name;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(8);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryAddressColumn.Name);
 				if (value != name || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 8;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryAddressColumn.Name;
 					name = value ?? string.Empty;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(8);
+						ClearPartialReadFlag((ulong)MailMessageSummaryAddressColumn.Name);
 				}
 			}
 		}
@@ -81,19 +81,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(2);
+				VerifyPartialRead((ulong)MailMessageSummaryAddressColumn.Type);
 				return type;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(2);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryAddressColumn.Type);
 				if (value != type || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 2;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryAddressColumn.Type;
 					type = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(2);
+						ClearPartialReadFlag((ulong)MailMessageSummaryAddressColumn.Type);
 				}
 			}
 		}
@@ -102,19 +102,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(16);
+				VerifyPartialRead((ulong)MailMessageSummaryAddressColumn.SummaryId);
 				return summaryId;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(16);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryAddressColumn.SummaryId);
 				if (value != summaryId || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 16;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryAddressColumn.SummaryId;
 					summaryId = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(16);
+						ClearPartialReadFlag((ulong)MailMessageSummaryAddressColumn.SummaryId);
 				}
 			}
 		}
