@@ -18,23 +18,23 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(2);
+				VerifyPartialRead((ulong)MailMessageSummaryMetadataColumn.Key);
 				return key;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				bool isPropertyLoaded = IsPropertyLoaded(2);
+				bool isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryMetadataColumn.Key);
 				// A null key is ignored: the old value stays and no change is recorded, so Key
 				// never becomes null through this setter.
 				if (value != null)
 				{
 					if (value != key || !isPropertyLoaded)
 					{
-						modificationBits = modificationBits | 2;
+						modificationBits = modificationBits | (ulong)MailMessageSummaryMetadataColumn.Key;
 						key = value;
 						if (!isPropertyLoaded)
-							ClearPartialReadFlag(2);
+							ClearPartialReadFlag((ulong)MailMessageSummaryMetadataColumn.Key);
 					}
 				}
 			}
@@ -43,23 +43,23 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(4);
+				VerifyPartialRead((ulong)MailMessageSummaryMetadataColumn.Value);
 				return value;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(4);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryMetadataColumn.Value);
 				// Within this setter, plain "value" is the argument and "this.value" is the field;
 				// a null argument is ignored, just as for Key.
 				if (value != null)
 				{
 					if (value != this.value || !isPropertyLoaded)
 					{
-						modificationBits = modificationBits | 4;
+						modificationBits = modificationBits | (ulong)MailMessageSummaryMetadataColumn.Value;
 						this.value = value;
 						if (!isPropertyLoaded)
-							ClearPartialReadFlag(4);
+							ClearPartialReadFlag((ulong)MailMessageSummaryMetadataColumn.Value);
 					}
 				}
 			}
@@ -80,19 +80,19 @@ namespace OfficeSuite.Mail.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(8);
+				VerifyPartialRead((ulong)MailMessageSummaryMetadataColumn.EntityId);
 				return entityId;
 			}
 			set
 			{
 				OnBeforeSetterInvoked();
-				var isPropertyLoaded = IsPropertyLoaded(8);
+				var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageSummaryMetadataColumn.EntityId);
 				if (value != entityId || !isPropertyLoaded)
 				{
-					modificationBits = modificationBits | 8;
+					modificationBits = modificationBits | (ulong)MailMessageSummaryMetadataColumn.EntityId;
 					entityId = value;
 					if (!isPropertyLoaded)
-						ClearPartialReadFlag(8);
+						ClearPartialReadFlag((ulong)MailMessageSummaryMetadataColumn.EntityId);
 				}
 			}
 		}
