@@ -20,7 +20,7 @@ public class MailAddress : DataItem
 		set
 		{
 			OnBeforeSetterInvoked();
-			var isPropertyLoaded = IsPropertyLoaded(2);
+			var isPropertyLoaded = IsPropertyLoaded((ulong)MailAddressColumn.Address);
 			// Compares against the getter's normalised value, so writing null over an empty value
 			// does not count as a change.
 			var currentValue = Address;
@@ -32,7 +32,7 @@ public class MailAddress : DataItem
 
 				if (!isPropertyLoaded)
 				{
-				    this.ClearPartialReadFlag(2);
+				    this.ClearPartialReadFlag((ulong)MailAddressColumn.Address);
 				}
 			}
 		}
@@ -48,7 +48,7 @@ public class MailAddress : DataItem
 		set
 		{
 			OnBeforeSetterInvoked();
-			var isPropertyLoaded = IsPropertyLoaded(4);
+			var isPropertyLoaded = IsPropertyLoaded((ulong)MailAddressColumn.Name);
 			var currentValue = Name;
 			var newValue = value ?? string.Empty;
 			if (currentValue != newValue || !isPropertyLoaded)
@@ -58,7 +58,7 @@ public class MailAddress : DataItem
 
 				if (!isPropertyLoaded)
 				{
-				    this.ClearPartialReadFlag(4);
+				    this.ClearPartialReadFlag((ulong)MailAddressColumn.Name);
 				}
 			}
 		}
@@ -88,7 +88,7 @@ public class MailAddress : DataItem
 		set
 		{
 			OnBeforeSetterInvoked();
-			var isPropertyLoaded = IsPropertyLoaded(8);
+			var isPropertyLoaded = IsPropertyLoaded((ulong)MailAddressColumn.IsDeleted);
 			if (value != isDeleted || !isPropertyLoaded)
 			{
 				modificationBits |= 0x8ul;
@@ -96,7 +96,7 @@ public class MailAddress : DataItem
 
 				if (!isPropertyLoaded)
 				{
-				    ClearPartialReadFlag(8);
+				    ClearPartialReadFlag((ulong)MailAddressColumn.IsDeleted);
 				}
 			}
 		}
