@@ -44,7 +44,7 @@ public class MailMessageContentTranslation2 : DataItem
         set
         {
             OnBeforeSetterInvoked();
-            var isPropertyLoaded = IsPropertyLoaded(2);
+            var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageContentTranslationColumn.SummaryId);
             if (value != summaryId || !isPropertyLoaded)
             {
                 modificationBits |= 0x2ul;
@@ -66,7 +66,7 @@ public class MailMessageContentTranslation2 : DataItem
         set
         {
             OnBeforeSetterInvoked();
-            var isPropertyLoaded = IsPropertyLoaded(4);
+            var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageContentTranslationColumn.Language);
             if (value != language || !isPropertyLoaded)
             {
                 modificationBits |= 0x4ul;
@@ -88,7 +88,7 @@ public class MailMessageContentTranslation2 : DataItem
         set
         {
             OnBeforeSetterInvoked();
-            var isPropertyLoaded = IsPropertyLoaded(8);
+            var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageContentTranslationColumn.IsActive);
             if (value != isActive || !isPropertyLoaded)
             {
                 modificationBits |= 0x8ul;
@@ -110,7 +110,7 @@ public class MailMessageContentTranslation2 : DataItem
         set
         {
             OnBeforeSetterInvoked();
-            var isPropertyLoaded = IsPropertyLoaded(16);
+            var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageContentTranslationColumn.Subject);
             // Strings are compared by value, so assigning an equal string does not mark the
             // property as modified.
             if (value != subject || !isPropertyLoaded)
@@ -134,7 +134,7 @@ public class MailMessageContentTranslation2 : DataItem
         set
         {
             OnBeforeSetterInvoked();
-            var isPropertyLoaded = IsPropertyLoaded(32);
+            var isPropertyLoaded = IsPropertyLoaded((ulong)MailMessageContentTranslationColumn.Content);
             // Arrays are compared by reference, so an equal array in a new instance is still
             // marked as modified, and changes made inside the same array are not detected.
             if (value != content || !isPropertyLoaded)
