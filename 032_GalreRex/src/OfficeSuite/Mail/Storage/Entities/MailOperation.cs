@@ -46,23 +46,23 @@ public class MailOperation : DataItem
         {
             // Throws or loads if this column was left out of a partial read, so a caller never
             // sees a default that was not stored.
-            VerifyPartialRead(2);
+            VerifyPartialRead((ulong)MailOperationColumn.FolderId);
             return folderId;
         }
         set
         {
             OnBeforeSetterInvoked();
-            bool isLoaded = IsPropertyLoaded(2);
+            bool isLoaded = IsPropertyLoaded((ulong)MailOperationColumn.FolderId);
             // A property that was never loaded is marked modified even when the new value equals
             // the default field value, so the write is not skipped as a no-op.
             if (value != folderId || !isLoaded)
             {
-                modificationBits |= 2;
+                modificationBits |= (ulong)MailOperationColumn.FolderId;
                 folderId = value;
                 // Once assigned, the value is known, so a later get must not treat it as unread.
                 if (!isLoaded)
                 {
-                    ClearPartialReadFlag(2);
+                    ClearPartialReadFlag((ulong)MailOperationColumn.FolderId);
                 }
             }
         }
@@ -76,20 +76,20 @@ public class MailOperation : DataItem
     {
         get
         {
-            VerifyPartialRead(4);
+            VerifyPartialRead((ulong)MailOperationColumn.MessageIds);
             return messageIds;
         }
         set
         {
             OnBeforeSetterInvoked();
-            bool isLoaded = IsPropertyLoaded(4);
+            bool isLoaded = IsPropertyLoaded((ulong)MailOperationColumn.MessageIds);
             if (value != messageIds || !isLoaded)
             {
-                modificationBits |= 4;
+                modificationBits |= (ulong)MailOperationColumn.MessageIds;
                 messageIds = value;
                 if (!isLoaded)
                 {
-                    ClearPartialReadFlag(4);
+                    ClearPartialReadFlag((ulong)MailOperationColumn.MessageIds);
                 }
             }
         }
@@ -99,20 +99,20 @@ public class MailOperation : DataItem
     {
         get
         {
-            VerifyPartialRead(8);
+            VerifyPartialRead((ulong)MailOperationColumn.OperationType);
             return operationType;
         }
         set
         {
             OnBeforeSetterInvoked();
-            bool isLoaded = IsPropertyLoaded(8);
+            bool isLoaded = IsPropertyLoaded((ulong)MailOperationColumn.OperationType);
             if (value != operationType || !isLoaded)
             {
-                modificationBits |= 8;
+                modificationBits |= (ulong)MailOperationColumn.OperationType;
                 operationType = value;
                 if (!isLoaded)
                 {
-                    ClearPartialReadFlag(8);
+                    ClearPartialReadFlag((ulong)MailOperationColumn.OperationType);
                 }
             }
         }
@@ -125,20 +125,20 @@ public class MailOperation : DataItem
     {
         get
         {
-            VerifyPartialRead(16);
+            VerifyPartialRead((ulong)MailOperationColumn.SourceFolderId);
             return sourceFolderId;
         }
         set
         {
             OnBeforeSetterInvoked();
-            bool isLoaded = IsPropertyLoaded(16);
+            bool isLoaded = IsPropertyLoaded((ulong)MailOperationColumn.SourceFolderId);
             if (value != sourceFolderId || !isLoaded)
             {
-                modificationBits |= 16;
+                modificationBits |= (ulong)MailOperationColumn.SourceFolderId;
                 sourceFolderId = value;
                 if (!isLoaded)
                 {
-                    ClearPartialReadFlag(16);
+                    ClearPartialReadFlag((ulong)MailOperationColumn.SourceFolderId);
                 }
             }
         }
@@ -148,20 +148,20 @@ public class MailOperation : DataItem
     {
         get
         {
-            VerifyPartialRead(32);
+            VerifyPartialRead((ulong)MailOperationColumn.DestinationFolderId);
             return destinationFolderId;
         }
         set
         {
             OnBeforeSetterInvoked();
-            bool isLoaded = IsPropertyLoaded(32);
+            bool isLoaded = IsPropertyLoaded((ulong)MailOperationColumn.DestinationFolderId);
             if (value != destinationFolderId || !isLoaded)
             {
-                modificationBits |= 32;
+                modificationBits |= (ulong)MailOperationColumn.DestinationFolderId;
                 destinationFolderId = value;
                 if (!isLoaded)
                 {
-                    ClearPartialReadFlag(32);
+                    ClearPartialReadFlag((ulong)MailOperationColumn.DestinationFolderId);
                 }
             }
         }
@@ -171,20 +171,20 @@ public class MailOperation : DataItem
     {
         get
         {
-            VerifyPartialRead(64);
+            VerifyPartialRead((ulong)MailOperationColumn.Name);
             return name;
         }
         set
         {
             OnBeforeSetterInvoked();
-            bool isLoaded = IsPropertyLoaded(64);
+            bool isLoaded = IsPropertyLoaded((ulong)MailOperationColumn.Name);
             if (value != name || !isLoaded)
             {
-                modificationBits |= 64;
+                modificationBits |= (ulong)MailOperationColumn.Name;
                 name = value;
                 if (!isLoaded)
                 {
-                    ClearPartialReadFlag(64);
+                    ClearPartialReadFlag((ulong)MailOperationColumn.Name);
                 }
             }
         }
@@ -197,20 +197,20 @@ public class MailOperation : DataItem
     {
         get
         {
-            VerifyPartialRead(128);
+            VerifyPartialRead((ulong)MailOperationColumn.OldName);
             return oldName;
         }
         set
         {
             OnBeforeSetterInvoked();
-            bool isLoaded = IsPropertyLoaded(128);
+            bool isLoaded = IsPropertyLoaded((ulong)MailOperationColumn.OldName);
             if (value != oldName || !isLoaded)
             {
-                modificationBits |= 128;
+                modificationBits |= (ulong)MailOperationColumn.OldName;
                 oldName = value;
                 if (!isLoaded)
                 {
-                    ClearPartialReadFlag(128);
+                    ClearPartialReadFlag((ulong)MailOperationColumn.OldName);
                 }
             }
         }
@@ -220,20 +220,20 @@ public class MailOperation : DataItem
     {
         get
         {
-            VerifyPartialRead(256);
+            VerifyPartialRead((ulong)MailOperationColumn.OldParentId);
             return oldParentId;
         }
         set
         {
             OnBeforeSetterInvoked();
-            bool isLoaded = IsPropertyLoaded(256);
+            bool isLoaded = IsPropertyLoaded((ulong)MailOperationColumn.OldParentId);
             if (value != oldParentId || !isLoaded)
             {
-                modificationBits |= 256;
+                modificationBits |= (ulong)MailOperationColumn.OldParentId;
                 oldParentId = value;
                 if (!isLoaded)
                 {
-                    ClearPartialReadFlag(256);
+                    ClearPartialReadFlag((ulong)MailOperationColumn.OldParentId);
                 }
             }
         }
