@@ -11,7 +11,7 @@ internal class WeakDictionary<TKey, TItem> where TItem : class
 {
 	private Dictionary<TKey, WeakReference<TItem>> dictionary;
 
-	private int purgeThreshhold = 20;
+	private int purgeThreshhold = PurgeThreshholdBase;
 
 	private const int PurgeThreshholdBase = 20;
 
@@ -51,7 +51,7 @@ internal class WeakDictionary<TKey, TItem> where TItem : class
 	/// <summary>
 	/// Adding over a dead entry replaces it, while adding over a live entry throws.
 	/// </summary>
-	public void Add(TKey key, TItem obj)
+	public void Add(TKey key, TItem item)
 	{
 		CheckMemory();
 		if (dictionary.TryGetValue(key, out var value))
@@ -65,7 +65,7 @@ internal class WeakDictionary<TKey, TItem> where TItem : class
 				throw new InvalidOperationException("Items with that key already exists");
 			}
 		}
-		dictionary.Add(key, new WeakReference<TItem>(obj));
+		dictionary.Add(key, new WeakReference<TItem>(item));
 	}
 
 	/// <summary>
@@ -91,26 +91,26 @@ internal class WeakDictionary<TKey, TItem> where TItem : class
 	{
 		if (dictionary.Count >= purgeThreshhold)
 		{
-			Dictionary<TKey, WeakReference<TItem>> dictionary = new Dictionary<TKey, WeakReference<TItem>>(this.dictionary.Count);
-			foreach (KeyValuePair<TKey, WeakReference<TItem>> item in this.dictionary)
+			Dictionary<TKey, WeakReference<TItem>> liveEntries = new Dictionary<TKey, WeakReference<TItem>>(dictionary.Count);
+			foreach (KeyValuePair<TKey, WeakReference<TItem>> item in dictionary)
 			{
 				if (item.Value.TryGetTarget(out var _))
 				{
-					dictionary.Add(item.Key, item.Value);
+					liveEntries.Add(item.Key, item.Value);
 				}
 			}
-			purgeThreshhold += (int)Math.Floor(((double)dictionary.Count * 4.0 - (double)purgeThreshhold) * 0.5);
-			if (purgeThreshhold < 20)
+			purgeThreshhold += (int)Math.Floor((liveEntries.Count * ValidReciprocal - purgeThreshhold) * MU);
+			if (purgeThreshhold < PurgeThreshholdBase)
 			{
-				purgeThreshhold = 20;
+				purgeThreshhold = PurgeThreshholdBase;
 			}
 			// The dictionary is swapped only when something was actually purged.
-			if (dictionary.Count != this.dictionary.Count)
+			if (liveEntries.Count != dictionary.Count)
 			{
-				this.dictionary = dictionary;
+				dictionary = liveEntries;
 			}
 		}
-		else if (purgeThreshhold > 20)
+		else if (purgeThreshhold > PurgeThreshholdBase)
 		{
 			purgeThreshhold--;
 		}
