@@ -423,10 +423,10 @@ namespace OfficeSuite.Controls.Wpf.FontControls
                 // Below the smallest listed size, values step to the next integer: 3 gives 4 and
                 // 3.4 gives 4, capped at the smallest size. With a smallest size of 8, 7.5 gives
                 // 8.
-                if (currentValue % 1 == 0)
-                    nextValue = currentValue + 1;
+                if (currentValue % stepBelowLowestValue == 0)
+                    nextValue = currentValue + stepBelowLowestValue;
                 else
-                    nextValue = currentValue + 1 - (currentValue % 1);
+                    nextValue = currentValue + stepBelowLowestValue - (currentValue % stepBelowLowestValue);
 
                 if (nextValue > GetValues().Min())
                     nextValue = GetValues().Min();
@@ -436,10 +436,10 @@ namespace OfficeSuite.Controls.Wpf.FontControls
             {
                 // At or above the largest listed size, values round up to the next multiple of 10:
                 // 72 gives 80, 80 gives 90, capped at 120.
-                if (currentValue % 10 == 0)
-                    nextValue = currentValue + 10;
+                if (currentValue % stepAboveHighestValue == 0)
+                    nextValue = currentValue + stepAboveHighestValue;
                 else
-                    nextValue = currentValue + 10 - (currentValue % 10);
+                    nextValue = currentValue + stepAboveHighestValue - (currentValue % stepAboveHighestValue);
 
                 if (nextValue > maxValue)
                     nextValue = maxValue;
@@ -470,22 +470,22 @@ namespace OfficeSuite.Controls.Wpf.FontControls
             {
                 // Exactly the smallest size lands here too, so 8 gives 7. Likewise 4.6 gives 4,
                 // never below 1.
-                if (currentValue % 1 == 0f)
-                    nextValue = currentValue - 1;
+                if (currentValue % stepBelowLowestValue == 0f)
+                    nextValue = currentValue - stepBelowLowestValue;
                 else
-                    nextValue = currentValue - (currentValue % 1);
+                    nextValue = currentValue - (currentValue % stepBelowLowestValue);
 
-                if (nextValue < 1f)
-                    nextValue = 1;
+                if (nextValue < minValue)
+                    nextValue = minValue;
             }
             // values greater than the maximum font size are decremented with a step of 10
             else
             {
                 // 80 gives 70 and 75 gives 70, but never below the largest listed size.
-                if (currentValue % 10 == 0)
-                    nextValue = currentValue - 10;
+                if (currentValue % stepAboveHighestValue == 0)
+                    nextValue = currentValue - stepAboveHighestValue;
                 else
-                    nextValue = currentValue - (currentValue % 10);
+                    nextValue = currentValue - (currentValue % stepAboveHighestValue);
 
                 if (nextValue < GetValues().Max())
                     nextValue = GetValues().Max();
