@@ -149,10 +149,10 @@ namespace OfficeSuite.Mail.QueryLanguage.Mail
             {
                 { MessageSizeEnum.Tiny, 10240 }, // 10 KB
                 { MessageSizeEnum.Small, 25600 }, // 25 KB
-                { MessageSizeEnum.Medium, 1024 * 1024 }, // 1MB
-                { MessageSizeEnum.Large, 1024 * 1024 * 5 }, // 5MB
-                { MessageSizeEnum.VeryLarge, 1024 * 1024 * 10 },  // 10MB
-                { MessageSizeEnum.Huge, 1024 * 1024 * 25 }, // 25MB
+                { MessageSizeEnum.Medium, mbBytes }, // 1MB
+                { MessageSizeEnum.Large, mbBytes * 5 }, // 5MB
+                { MessageSizeEnum.VeryLarge, mbBytes * 10 },  // 10MB
+                { MessageSizeEnum.Huge, mbBytes * 25 }, // 25MB
                 { MessageSizeEnum.Enormous, ulong.MaxValue }  // > 25MB infinite
             };
 
