@@ -27,7 +27,7 @@ public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepositor
 	{
 		return Read((IExecutionContext executionContext) =>
 		{
-			Dictionary<ListItemId, GroupMinData> dictionary = new Dictionary<ListItemId, GroupMinData>();
+			Dictionary<ListItemId, GroupMinData> groupsById = new Dictionary<ListItemId, GroupMinData>();
 			using (DataCommand cmd = CreateCommand(executionContext, $"SELECT\r\ng.Id,\r\ng.FolderId,\r\ng.Name,\r\n(SELECT COUNT(Id) FROM GroupContact WHERE GroupId = g.Id)\r\nFROM \"{TableName}\" g\r\nWHERE g.Id IN({string.Join(",", uniqueItemIds)});"))
 			{
 				using IDataReader dataReader = executionContext.ExecuteReader(cmd);
@@ -41,9 +41,9 @@ public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepositor
 						DisplayName = (dataReader.GetValue(2) as string),
 						ContactsCount = (ulong)dataReader.GetInt64(3)
 					};
-					dictionary.Add(new ListItemId(groupMinData.Account, (int)groupMinData.Id, 1), groupMinData);
+					groupsById.Add(new ListItemId(groupMinData.Account, (int)groupMinData.Id, 1), groupMinData);
 				}
-				return dictionary;
+				return groupsById;
 			}
 		});
 	}
@@ -55,16 +55,16 @@ public class GroupMinDataRepository : BaseDataRepository, IGroupMinDataRepositor
 		{
 			using (DataCommand cmd = CreateCommand(executionContext, $"\r\n                    SELECT {sortPropertiesString} FROM [{TableName}] g WHERE {@where};"))
 			{
-				List<IComparable[]> list = new List<IComparable[]>();
+				List<IComparable[]> groups = new List<IComparable[]>();
 				using (IDataReader dataReader = executionContext.ExecuteReader(cmd))
 				{
 					while (dataReader.Read())
 					{
-						IComparable[] item = ReadSortProperties(dataReader, account, sortProperties);
-						list.Add(item);
+						IComparable[] sortValues = ReadSortProperties(dataReader, account, sortProperties);
+						groups.Add(sortValues);
 					}
 				}
-				return list;
+				return groups;
 			}
 		});
 	}
