@@ -74,15 +74,15 @@ internal class CardDavFolderServerToClientSynchronizer : IFolderServerToClientSy
 			// from the server listing is removed.
 			if (contactsFolder.RemoteId != null)
 			{
-				List<ulong> list = (from c in contactsInDatabase
+				List<ulong> removedContactIds = (from c in contactsInDatabase
 					where !serverContacts.ContainsKey(c.Key)
 					select c.Value.Id).ToList();
-				contactsDataService.Delete(list);
+				contactsDataService.Delete(removedContactIds);
 			}
 			// A contact is requested when it is new locally, or when its stored version differs
 			// from the server ETag.
 			List<string> contactsToRequest = (from c in serverContacts
-				where !contactsInDatabase.TryGetValue(c.Key, out var value) || value.RemoteVersionId != c.Value.ETag
+				where !contactsInDatabase.TryGetValue(c.Key, out var storedContact) || storedContact.RemoteVersionId != c.Value.ETag
 				select c.Key).ToList();
 			if (contactsToRequest.Any())
 			{
@@ -92,11 +92,11 @@ internal class CardDavFolderServerToClientSynchronizer : IFolderServerToClientSy
 				const int maxBatchSize = 100;
 				await new Batch(maxBatchSize, contactsToRequest.Count).ExecuteBatchAsync(async delegate(int startIndex, int batchSize)
 				{
-					IEnumerable<string> enumerable = contactsToRequest.Skip(startIndex).Take(batchSize);
+					IEnumerable<string> batchUris = contactsToRequest.Skip(startIndex).Take(batchSize);
 					// The total is rounded up, so 250 contacts log 1/3, 2/3, 3/3.
 					logger.LogInfo($"Synchronizing batch of contacts: {startIndex / maxBatchSize + 1}/{(contactsToRequest.Count + maxBatchSize - 1) / maxBatchSize}");
-					IEnumerable<ContactData> enumerable2 = await requestExecutor.ExecuteAsync(new ContactDataRequest(new Uri(baseUri, contactsFolder.RemoteId), enumerable), cancellationToken);
-					foreach (ContactData item in enumerable2.Where((ContactData e) => e.AddressData != null))
+					IEnumerable<ContactData> batchContacts = await requestExecutor.ExecuteAsync(new ContactDataRequest(new Uri(baseUri, contactsFolder.RemoteId), batchUris), cancellationToken);
+					foreach (ContactData item in batchContacts.Where((ContactData e) => e.AddressData != null))
 					{
 						try
 						{
@@ -109,12 +109,12 @@ internal class CardDavFolderServerToClientSynchronizer : IFolderServerToClientSy
 							// The match uses the dictionary built before the deletions. Only keys
 							// still present on the server can match here, so a deleted entry is
 							// never updated.
-							if (contactsInDatabase.TryGetValue(item.Uri, out var value2))
+							if (contactsInDatabase.TryGetValue(item.Uri, out var storedContact))
 							{
 								// Local-only properties are copied onto the parsed contact, so the
 								// update keeps them.
-								CardDavHelper.CopyNonSynchronizableProperties(value2, contact);
-								contactsDataService.UpdateIfUnchanged(value2, contact, out var _);
+								CardDavHelper.CopyNonSynchronizableProperties(storedContact, contact);
+								contactsDataService.UpdateIfUnchanged(storedContact, contact, out var _);
 							}
 							else
 							{
