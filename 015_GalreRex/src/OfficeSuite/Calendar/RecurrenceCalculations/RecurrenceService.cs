@@ -105,9 +105,9 @@ public class RecurrenceService : IRecurrenceService
     public IEnumerable<ConflictingDistance> GetConflictingDistances(RecurringPattern event1, RecurringPattern event2, DateTime2 endDate)
     {
         var startTimeZone1 = event1.GetStartDateTimeZone();
-        var endTimeZone1 = event2.GetStartDateTimeZone();
+        var startTimeZone2 = event2.GetStartDateTimeZone();
         long offset1 = startTimeZone1.GetUtcOffsetTicks(event1.Start.Ticks);
-        long offset2 = endTimeZone1.GetUtcOffsetTicks(event2.Start.Ticks);
+        long offset2 = startTimeZone2.GetUtcOffsetTicks(event2.Start.Ticks);
         // Only the size of the offset gap is kept; it widens the overlap tolerance in both
         // directions below.
         long timeZoneOffset = Math.Abs(offset1 - offset2);
