@@ -16,16 +16,16 @@ public static class ListExtension
 		{
 			for (var j = 1; j <= i; j++)
 			{
-				var o1 = list[j - 1];
-				var o2 = list[j];
-				// A null item at o1 throws here, because the cast succeeds but the call then has
+				var previous = list[j - 1];
+				var current = list[j];
+				// A null item at j-1 throws here, because the cast succeeds but the call then has
 				// nothing to run on.
-				if (((IComparable) o1).CompareTo(o2) > 0)
+				if (((IComparable) previous).CompareTo(current) > 0)
 				{
-					// Remove deletes the first item equal to o1. With duplicates this can delete
+					// Remove deletes the first item equal to previous. With duplicates this can delete
 					// an earlier copy instead of the one at j-1.
-					list.Remove(o1);
-					list.Insert(j, o1);
+					list.Remove(previous);
+					list.Insert(j, previous);
 				}
 			}
 		}
