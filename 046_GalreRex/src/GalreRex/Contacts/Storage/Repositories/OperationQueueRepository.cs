@@ -18,14 +18,14 @@ internal class OperationQueueRepository : DataRepository<OperationQueueItem, Ope
 	{
 		// Parameters bind in the order they appear: Key first, then Id. The argument array in
 		// FindByKeyAndAboveId must keep that order.
-		var command1 = new QueryBuilder<OperationQueueItemColumn>()
+		var command = new QueryBuilder<OperationQueueItemColumn>()
 			.Select(SelectPreparedCommandFields)
 			.Where(OperationQueueItemColumn.Key, MatchOperator.Equal, SqlParameter.Next)
 			.And()
 			.Where(OperationQueueItemColumn.Id, MatchOperator.GreaterThan, SqlParameter.Next)
 			.Build();
 
-		AddPreparedCommand(nameof(FindByKeyAndAboveId), command1);
+		AddPreparedCommand(nameof(FindByKeyAndAboveId), command);
 	}
 
 	public IReadOnlyList<OperationQueueItem> FindByKeyAndAboveId(string key, ulong id)
