@@ -21,12 +21,12 @@ public class UserPrincipalRepository : DataRepository<UserPrincipal, UserPrincip
 	private void CreatePrepareCommands()
 	{
 		// The single parameter is the principal URI, matched exactly against the Principal column.
-		var command1 = new QueryBuilder<UserPrincipalColumn>()
+		var command = new QueryBuilder<UserPrincipalColumn>()
 			.Select(AllFields)
 			.Where(UserPrincipalColumn.Principal, MatchOperator.Equal, SqlParameter.Next)
 			.Build();
 
-		AddPreparedCommand(nameof(FindUserPrincipalByPrincipalUri), command1);
+		AddPreparedCommand(nameof(FindUserPrincipalByPrincipalUri), command);
 	}
 
 	public UserPrincipal FindUserPrincipalByPrincipalUri(string principalUri)
