@@ -57,16 +57,16 @@ public static class RegistrationExtensions
             var repositoryFile = storageFileProvider.GetAccountStoreFileName(account, DbContextType.ContactsIndex,
                 repositoryStoreEntry);
 
-            var repositoryFile2 = storageFileProvider.GetAccountStoreFileName(account, DbContextType.Contacts,
+            var repositoryFileToAttach = storageFileProvider.GetAccountStoreFileName(account, DbContextType.Contacts,
                 repositoryStoreEntry);
             var dataSource = new DataSource(repositoryFile, "ContactsAccountIndexStore");
-            var dataSource2 = new DataSource(repositoryFile2, "ContactsAccountStore");
+            var dataSourceToAttach = new DataSource(repositoryFileToAttach, "ContactsAccountStore");
 
             // The overrides are matched by constructor parameter name, so renaming "dataSource" or
             // "dataSourceToAttach" in the context's constructor would break this resolution.
             var repository = provider.GetService<ContactsAccountIndexDbContext>(ConstructorParameterOverride
                     .With("dataSource",
-                        dataSource), ConstructorParameterOverride.With("dataSourceToAttach", dataSource2),
+                        dataSource), ConstructorParameterOverride.With("dataSourceToAttach", dataSourceToAttach),
                 DependencyOverride.With<DataConnectionOptions>(DataConnectionOptions.AttachDataSource));
 
             return repository;
