@@ -31,10 +31,10 @@ internal class LoggerFactory
                 AsyncWrites = true
             };
 
-            var logger2 = new Log4NetLogger(loggerSettings);
-            logger2.Init();
+            var fileLogger = new Log4NetLogger(loggerSettings);
+            fileLogger.Init();
 
-            logger = logger2;
+            logger = fileLogger;
         }
         catch (Exception)
         {
