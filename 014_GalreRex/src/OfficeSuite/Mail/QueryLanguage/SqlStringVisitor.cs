@@ -662,17 +662,17 @@ public class SqlStringVisitor : MailQueryLanguageParserBaseVisitor<string>
         // Full day names are tried first, then abbreviations. If neither matches, IndexOf returns
         // -1 and the cast produces an invalid DayOfWeek.
         var str = CultureInfo.InvariantCulture.DateTimeFormat.DayNames.FirstOrDefault(x => x.Equals(stringValue, StringComparison.InvariantCultureIgnoreCase));
-        int num;
+        int dayIndex;
         if (!string.IsNullOrEmpty(str))
         {
-            num = CultureInfo.InvariantCulture.DateTimeFormat.DayNames.ToList().IndexOf(str);
+            dayIndex = CultureInfo.InvariantCulture.DateTimeFormat.DayNames.ToList().IndexOf(str);
         }
         else
         {
             str = CultureInfo.InvariantCulture.DateTimeFormat.AbbreviatedDayNames.FirstOrDefault(x => x.Equals(stringValue, StringComparison.InvariantCultureIgnoreCase));
-            num = CultureInfo.InvariantCulture.DateTimeFormat.AbbreviatedDayNames.ToList().IndexOf(str);
+            dayIndex = CultureInfo.InvariantCulture.DateTimeFormat.AbbreviatedDayNames.ToList().IndexOf(str);
         }
-        var dayOfWeek = (DayOfWeek)num;
+        var dayOfWeek = (DayOfWeek)dayIndex;
         // The named day is resolved within the current week, as set by the culture's first day, so
         // it can fall in the future.
         var universalTime = DateUtils.DayOfWeek(DateTime.Today, dayOfWeek).ToUniversalTime();
@@ -801,8 +801,8 @@ public class SqlStringVisitor : MailQueryLanguageParserBaseVisitor<string>
             var strt = StartOfWeek(dt, firstDayOfWeek);
             // The offset is the number of days from the week's first day to the target day. For
             // example, with Monday first and Friday as the target, (7 + 5 − 1) % 7 = 4.
-            var num = (7 + (dayOfWeek - firstDayOfWeek)) % 7;
-            return strt.AddDays(num);
+            var daysFromWeekStart = (7 + (dayOfWeek - firstDayOfWeek)) % 7;
+            return strt.AddDays(daysFromWeekStart);
         }
 
         public static DateTime StartOfWeek(DateTime dt)
@@ -816,8 +816,8 @@ public class SqlStringVisitor : MailQueryLanguageParserBaseVisitor<string>
             // The added 7 keeps the offset non-negative when the start day comes later in the
             // enum. For example, with Monday first and a Sunday date, (7 + 0 − 1) % 7 = 6 days
             // back.
-            var num = (7 + (dt.DayOfWeek - startOfWeek)) % 7;
-            return dt.AddDays(-1 * num).Date;
+            var daysFromWeekStart = (7 + (dt.DayOfWeek - startOfWeek)) % 7;
+            return dt.AddDays(-1 * daysFromWeekStart).Date;
         }
     }
 }
