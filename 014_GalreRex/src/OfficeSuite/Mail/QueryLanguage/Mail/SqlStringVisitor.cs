@@ -375,39 +375,39 @@ namespace OfficeSuite.Mail.QueryLanguage.Mail
             // characters and expects the number to come directly before them.
             if (StringUtils.ContainsIgnoreCase(stringValue, "kb"))
             {
-                if (int.TryParse(stringValue.Substring(0, stringValue.Length - 2), out var val))
+                if (int.TryParse(stringValue.Substring(0, stringValue.Length - 2), out var kilobytes))
                 {
                     // This multiplies as long, like the mb and gb branches. For example 5mb gives
                     // 5 × 1048576 = 5242880.
-                    exprContext.Value = (long)val * kbBytes;
+                    exprContext.Value = (long)kilobytes * kbBytes;
                 }
             }
             else if (StringUtils.ContainsIgnoreCase(stringValue, "mb"))
             {
-                if (int.TryParse(stringValue.Substring(0, stringValue.Length - 2), out var val))
+                if (int.TryParse(stringValue.Substring(0, stringValue.Length - 2), out var megabytes))
                 {
-                    exprContext.Value = (long)val * mbBytes;
+                    exprContext.Value = (long)megabytes * mbBytes;
                 }
             }
             else if (StringUtils.ContainsIgnoreCase(stringValue, "gb"))
             {
-                if (int.TryParse(stringValue.Substring(0, stringValue.Length - 2), out var val))
+                if (int.TryParse(stringValue.Substring(0, stringValue.Length - 2), out var gigabytes))
                 {
-                    exprContext.Value = (long)val * gbBytes;
+                    exprContext.Value = (long)gigabytes * gbBytes;
                 }
             }
             else if (StringUtils.ContainsIgnoreCase(stringValue, "b"))
             {
-                if (int.TryParse(stringValue.Substring(0, stringValue.Length - 1), out var val))
+                if (int.TryParse(stringValue.Substring(0, stringValue.Length - 1), out var bytes))
                 {
-                    exprContext.Value = val;
+                    exprContext.Value = bytes;
                 }
             }
             else
             {
-                if (int.TryParse(stringValue, out var val))
+                if (int.TryParse(stringValue, out var bytes))
                 {
-                    exprContext.Value = val;
+                    exprContext.Value = bytes;
                 }
             }
 
