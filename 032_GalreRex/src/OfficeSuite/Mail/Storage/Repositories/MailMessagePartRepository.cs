@@ -335,31 +335,31 @@ class MailMessagePartRepository : ObservableDataRepository<MailMessagePart, Mail
     {
         // Each mask is 2 raised to the column's index in ColumnToIndexMap: PartName at 1 gives 2,
         // and SummaryId at 13 gives 8192. Id, at index 0 with mask 1, is not checked here.
-        if (IsModified(item, 2ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.PartName))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.PartName, item.PartName);
-        if (IsModified(item, 4ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentDisposition))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentDisposition, item.ContentDisposition);
-        if (IsModified(item, 8ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.FileName))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.FileName, item.FileName);
-        if (IsModified(item, 16ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentMd5))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentMd5, item.ContentMd5);
-        if (IsModified(item, 32ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentTransferEncoding))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentTransferEncoding, item.ContentTransferEncoding);
-        if (IsModified(item, 64ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentCharset))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentCharset, item.ContentCharset);
-        if (IsModified(item, 128ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentMediaType))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentMediaType, item.ContentMediaType);
-        if (IsModified(item, 256ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentMediaSubType))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentMediaSubType, item.ContentMediaSubType);
-        if (IsModified(item, 512ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentId))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentId, item.ContentId);
-        if (IsModified(item, 1024ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentLength))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentLength, item.ContentLength);
-        if (IsModified(item, 2048ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.Types))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.Types, item.Types);
-        if (IsModified(item, 4096ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.ContentLocation))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.ContentLocation, item.ContentLocation);
-        if (IsModified(item, 8192ul))
+        if (IsModified(item, (ulong)MailMessagePartColumn.SummaryId))
             modificationGrouping.Add(item.Id, MailMessagePartColumn.SummaryId, item.SummaryId);
     }
 
