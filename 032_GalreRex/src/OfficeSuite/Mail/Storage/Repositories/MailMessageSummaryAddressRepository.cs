@@ -131,19 +131,19 @@ namespace OfficeSuite.Mail.Storage.Repositories
         // Adds values to modification groups
         protected override void AddToModificationGroups(MailMessageSummaryAddress item, ModificationGrouping<MailMessageSummaryAddressColumn> modificationGrouping)
         {
-            if (IsModified(item, 2))
+            if (IsModified(item, (ulong)MailMessageSummaryAddressColumn.Type))
             {
                 modificationGrouping.Add(item.Id, MailMessageSummaryAddressColumn.Type, item.Type);
             }
-            if (IsModified(item, 4))
+            if (IsModified(item, (ulong)MailMessageSummaryAddressColumn.Address))
             {
                 modificationGrouping.Add(item.Id, MailMessageSummaryAddressColumn.Address, item.Address);
             }
-            if (IsModified(item, 8))
+            if (IsModified(item, (ulong)MailMessageSummaryAddressColumn.Name))
             {
                 modificationGrouping.Add(item.Id, MailMessageSummaryAddressColumn.Name, item.Name);
             }
-            if (IsModified(item, 16))
+            if (IsModified(item, (ulong)MailMessageSummaryAddressColumn.SummaryId))
             {
                 modificationGrouping.Add(item.Id, MailMessageSummaryAddressColumn.SummaryId, item.SummaryId);
             }
