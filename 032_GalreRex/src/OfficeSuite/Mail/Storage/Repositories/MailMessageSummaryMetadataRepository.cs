@@ -99,15 +99,15 @@ namespace OfficeSuite.Mail.Storage.Repositories
         // Adds values to modification groups
         protected override void AddToModificationGroups(MailMessageSummaryMetadata item, ModificationGrouping<MailMessageSummaryMetadataColumn> modificationGrouping)
         {
-            if (IsModified(item, 2))
+            if (IsModified(item, (ulong)MailMessageSummaryMetadataColumn.Key))
             {
                 modificationGrouping.Add(item.Id, MailMessageSummaryMetadataColumn.Key, item.Key);
             }
-            if (IsModified(item, 4))
+            if (IsModified(item, (ulong)MailMessageSummaryMetadataColumn.Value))
             {
                 modificationGrouping.Add(item.Id, MailMessageSummaryMetadataColumn.Value, item.Value);
             }
-            if (IsModified(item, 8))
+            if (IsModified(item, (ulong)MailMessageSummaryMetadataColumn.EntityId))
             {
                 modificationGrouping.Add(item.Id, MailMessageSummaryMetadataColumn.EntityId, item.EntityId);
             }
