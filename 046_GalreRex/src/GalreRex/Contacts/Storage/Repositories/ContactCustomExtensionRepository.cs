@@ -71,12 +71,12 @@ namespace OfficeSuite.Contacts.Storage.Repositories
         {
             // Flag 2 is ContactId and flag 4 is CustomExtension, following column order. Only
             // flagged fields are saved.
-            if (IsModified(item, 2ul))
+            if (IsModified(item, (ulong)ContactCustomExtensionColumn.ContactId))
             {
                 modificationGrouping.Add(item.Id, ContactCustomExtensionColumn.ContactId, item.ContactId);
             }
 
-            if (IsModified(item, 4ul))
+            if (IsModified(item, (ulong)ContactCustomExtensionColumn.CustomExtension))
             {
                 modificationGrouping.Add(item.Id, ContactCustomExtensionColumn.CustomExtension, item.CustomExtension);
             }
