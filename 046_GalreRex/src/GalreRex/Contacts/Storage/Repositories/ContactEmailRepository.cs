@@ -120,22 +120,22 @@ namespace OfficeSuite.Contacts.Storage.Repositories
         {
             // Each flag follows column order: 2 is ContactId, 4 is Email, 8 is Purpose, 16 is
             // Preference. Only flagged fields go into the update.
-            if (IsModified(item, 2ul))
+            if (IsModified(item, (ulong)ContactEmailColumn.ContactId))
             {
                 modificationGrouping.Add(item.Id, ContactEmailColumn.ContactId, item.ContactId);
             }
 
-            if (IsModified(item, 4ul))
+            if (IsModified(item, (ulong)ContactEmailColumn.Email))
             {
                 modificationGrouping.Add(item.Id, ContactEmailColumn.Email, item.Email);
             }
 
-            if (IsModified(item, 8ul))
+            if (IsModified(item, (ulong)ContactEmailColumn.Purpose))
             {
                 modificationGrouping.Add(item.Id, ContactEmailColumn.Purpose, item.Purpose);
             }
 
-            if (IsModified(item, 16ul))
+            if (IsModified(item, (ulong)ContactEmailColumn.Preference))
             {
                 modificationGrouping.Add(item.Id, ContactEmailColumn.Preference, item.Preference);
             }
