@@ -78,22 +78,22 @@ namespace OfficeSuite.Contacts.Storage.Repositories
         {
             // Each flag follows column order: 2 is ContactId, 4 is Content, 8 is Extension, 16 is
             // IsEmbedded.
-            if (IsModified(item, 2ul))
+            if (IsModified(item, (ulong)ContactImageColumn.ContactId))
             {
                 modificationGrouping.Add(item.Id, ContactImageColumn.ContactId, item.ContactId);
             }
 
-            if (IsModified(item, 4ul))
+            if (IsModified(item, (ulong)ContactImageColumn.Content))
             {
                 modificationGrouping.Add(item.Id, ContactImageColumn.Content, item.Content);
             }
 
-            if (IsModified(item, 8ul))
+            if (IsModified(item, (ulong)ContactImageColumn.Extension))
             {
                 modificationGrouping.Add(item.Id, ContactImageColumn.Extension, item.Extension);
             }
 
-            if (IsModified(item, 16ul))
+            if (IsModified(item, (ulong)ContactImageColumn.IsEmbedded))
             {
                 modificationGrouping.Add(item.Id, ContactImageColumn.IsEmbedded, item.IsEmbedded);
             }
