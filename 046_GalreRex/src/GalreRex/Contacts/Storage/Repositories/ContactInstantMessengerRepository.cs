@@ -86,22 +86,22 @@ namespace OfficeSuite.Contacts.Storage.Repositories
         {
             // Each flag follows column order: 2 is ContactId, 4 is DisplayName, 8 is Uin, 16 is
             // Purpose. Unflagged fields are left out of the update.
-            if (IsModified(item, 2ul))
+            if (IsModified(item, (ulong)ContactInstantMessengerColumn.ContactId))
             {
                 modificationGrouping.Add(item.Id, ContactInstantMessengerColumn.ContactId, item.ContactId);
             }
 
-            if (IsModified(item, 4ul))
+            if (IsModified(item, (ulong)ContactInstantMessengerColumn.DisplayName))
             {
                 modificationGrouping.Add(item.Id, ContactInstantMessengerColumn.DisplayName, item.DisplayName);
             }
 
-            if (IsModified(item, 8ul))
+            if (IsModified(item, (ulong)ContactInstantMessengerColumn.Uin))
             {
                 modificationGrouping.Add(item.Id, ContactInstantMessengerColumn.Uin, item.Uin);
             }
 
-            if (IsModified(item, 16ul))
+            if (IsModified(item, (ulong)ContactInstantMessengerColumn.Purpose))
             {
                 modificationGrouping.Add(item.Id, ContactInstantMessengerColumn.Purpose, item.Purpose);
             }
