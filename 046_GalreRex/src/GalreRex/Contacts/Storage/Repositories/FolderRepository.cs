@@ -219,71 +219,71 @@ namespace OfficeSuite.Contacts.Storage.Repositories
             // UserPrincipalId at index 1 gives 2, and SubfoldersCount at index 17 gives 131072. Id
             // (bit 1) is never added as a modification. Adding a column means extending this chain
             // with the next power of two.
-            if (IsModified(item, 2ul))
+            if (IsModified(item, (ulong)FolderColumn.UserPrincipalId))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.UserPrincipalId, item.UserPrincipalId);
             }
-            if (IsModified(item, 4ul))
+            if (IsModified(item, (ulong)FolderColumn.SyncStatus))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.SyncStatus, item.SyncStatus);
             }
-            if (IsModified(item, 8ul))
+            if (IsModified(item, (ulong)FolderColumn.ParentFolderId))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.ParentFolderId, item.ParentFolderId);
             }
-            if (IsModified(item, 16ul))
+            if (IsModified(item, (ulong)FolderColumn.IsReadOnly))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.IsReadOnly, item.IsReadOnly);
             }
-            if (IsModified(item, 32ul))
+            if (IsModified(item, (ulong)FolderColumn.IsChecked))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.IsChecked, item.IsChecked);
             }
-            if (IsModified(item, 64ul))
+            if (IsModified(item, (ulong)FolderColumn.IsExpanded))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.IsExpanded, item.IsExpanded);
             }
-            if (IsModified(item, 128ul))
+            if (IsModified(item, (ulong)FolderColumn.Local))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.Local, item.Local);
             }
-            if (IsModified(item, 256ul))
+            if (IsModified(item, (ulong)FolderColumn.RemoteId))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.RemoteId, item.RemoteId);
             }
-            if (IsModified(item, 512ul))
+            if (IsModified(item, (ulong)FolderColumn.RemoteVersionId))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.RemoteVersionId, item.RemoteVersionId);
             }
-            if (IsModified(item, 1024ul))
+            if (IsModified(item, (ulong)FolderColumn.CardVersion))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.CardVersion, item.CardVersion);
             }
-            if (IsModified(item, 2048ul))
+            if (IsModified(item, (ulong)FolderColumn.Name))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.Name, item.Name);
             }
-            if (IsModified(item, 4096ul))
+            if (IsModified(item, (ulong)FolderColumn.ResourceTypes))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.ResourceTypes, item.ResourceTypes);
             }
-            if (IsModified(item, 8192ul))
+            if (IsModified(item, (ulong)FolderColumn.FolderFlags))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.FolderFlags, item.FolderFlags);
             }
-            if (IsModified(item, 16384ul))
+            if (IsModified(item, (ulong)FolderColumn.ResourceClass))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.ResourceClass, item.ResourceClass);
             }
-            if (IsModified(item, 32768ul))
+            if (IsModified(item, (ulong)FolderColumn.SupportedReportSet))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.SupportedReportSet, item.SupportedReportSet);
             }
-            if (IsModified(item, 65536ul))
+            if (IsModified(item, (ulong)FolderColumn.UserPrivileges))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.UserPrivileges, item.UserPrivileges);
             }
-            if (IsModified(item, 131072ul))
+            if (IsModified(item, (ulong)FolderColumn.SubfoldersCount))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.SubfoldersCount, item.SubfoldersCount);
             }
