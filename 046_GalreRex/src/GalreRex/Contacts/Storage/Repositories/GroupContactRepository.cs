@@ -173,31 +173,31 @@ public class GroupContactRepository : DataRepository<GroupContact, GroupContactC
 
 	protected override void AddToModificationGroups(GroupContact item, ModificationGrouping<GroupContactColumn> modificationGrouping)
 	{
-		if (IsModified(item, 2ul))
+		if (IsModified(item, (ulong)GroupContactColumn.GroupId))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.GroupId, item.GroupId);
 		}
-		if (IsModified(item, 4ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactId))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactId, item.ContactId);
 		}
-		if (IsModified(item, 8ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactAccountId))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactAccountId, item.ContactAccountId);
 		}
-		if (IsModified(item, 16ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactEmail))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactEmail, item.ContactEmail);
 		}
-		if (IsModified(item, 32ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactDisplayName))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactDisplayName, item.ContactDisplayName);
 		}
-		if (IsModified(item, 64ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactOrganization))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactOrganization, item.ContactOrganization);
 		}
-		if (IsModified(item, 128ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactTitle))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactTitle, item.ContactTitle);
 		}
