@@ -275,9 +275,9 @@ public class GroupRepository : DataRepository<Group, GroupColumn>, IGroupReposit
     {
         // Only columns flagged as modified are queued for update. FolderId uses bit 2, Name bit 4
         // and Notes bit 8.
-        if (IsModified(item, 2ul)) modificationGrouping.Add(item.Id, GroupColumn.FolderId, item.FolderId);
-        if (IsModified(item, 4ul)) modificationGrouping.Add(item.Id, GroupColumn.Name, item.Name);
-        if (IsModified(item, 8ul)) modificationGrouping.Add(item.Id, GroupColumn.Notes, item.Notes);
+        if (IsModified(item, (ulong)GroupColumn.FolderId)) modificationGrouping.Add(item.Id, GroupColumn.FolderId, item.FolderId);
+        if (IsModified(item, (ulong)GroupColumn.Name)) modificationGrouping.Add(item.Id, GroupColumn.Name, item.Name);
+        if (IsModified(item, (ulong)GroupColumn.Notes)) modificationGrouping.Add(item.Id, GroupColumn.Notes, item.Notes);
     }
 
     /// <summary>
