@@ -154,19 +154,19 @@ protected override Dictionary<OperationQueueItemColumn, int> ColumnToIndexMap
 	{
 		// Each flag pairs with one column: 2 EntityId, 4 ItemType, 8 Key, 16 Value. No flag is
 		// checked for Id, so Id is never added as a modification.
-		if (IsModified(item, 2ul))
+		if (IsModified(item, (ulong)OperationQueueItemColumn.EntityId))
 		{
 			modificationGrouping.Add(item.Id, OperationQueueItemColumn.EntityId, item.EntityId);
 		}
-		if (IsModified(item, 4ul))
+		if (IsModified(item, (ulong)OperationQueueItemColumn.ItemType))
 		{
 			modificationGrouping.Add(item.Id, OperationQueueItemColumn.ItemType, item.ItemType);
 		}
-		if (IsModified(item, 8ul))
+		if (IsModified(item, (ulong)OperationQueueItemColumn.Key))
 		{
 			modificationGrouping.Add(item.Id, OperationQueueItemColumn.Key, item.Key);
 		}
-		if (IsModified(item, 16ul))
+		if (IsModified(item, (ulong)OperationQueueItemColumn.Value))
 		{
 			modificationGrouping.Add(item.Id, OperationQueueItemColumn.Value, item.Value);
 		}
