@@ -129,15 +129,15 @@ protected override Dictionary<UserPrincipalColumn, int> ColumnToIndexMap
 	{
 		// Flags pair with columns: 2 Principal, 4 PrincipalRoot, 8 IsCurrentPrincipal. Id has no
 		// flag, so it is never added as a modification.
-		if (IsModified(item, 2ul))
+		if (IsModified(item, (ulong)UserPrincipalColumn.Principal))
 		{
 			modificationGrouping.Add(item.Id, UserPrincipalColumn.Principal, item.Principal);
 		}
-		if (IsModified(item, 4ul))
+		if (IsModified(item, (ulong)UserPrincipalColumn.PrincipalRoot))
 		{
 			modificationGrouping.Add(item.Id, UserPrincipalColumn.PrincipalRoot, item.PrincipalRoot);
 		}
-		if (IsModified(item, 8ul))
+		if (IsModified(item, (ulong)UserPrincipalColumn.IsCurrentPrincipal))
 		{
 			modificationGrouping.Add(item.Id, UserPrincipalColumn.IsCurrentPrincipal, item.IsCurrentPrincipal);
 		}
