@@ -159,57 +159,57 @@ internal class ContactAddressRepository :
     protected override void AddToModificationGroups(ContactAddress item,
         ModificationGrouping<ContactAddressColumn> modificationGrouping)
     {
-        if (IsModified(item, 2))
+        if (IsModified(item, (ulong)ContactAddressColumn.ContactId))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.ContactId, item.ContactId);
         }
 
-        if (IsModified(item, 4))
+        if (IsModified(item, (ulong)ContactAddressColumn.MailingName))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.MailingName, item.MailingName);
         }
 
-        if (IsModified(item, 8))
+        if (IsModified(item, (ulong)ContactAddressColumn.Street))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.Street, item.Street);
         }
 
-        if (IsModified(item, 16))
+        if (IsModified(item, (ulong)ContactAddressColumn.City))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.City, item.City);
         }
 
-        if (IsModified(item, 32))
+        if (IsModified(item, (ulong)ContactAddressColumn.County))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.County, item.County);
         }
 
-        if (IsModified(item, 64))
+        if (IsModified(item, (ulong)ContactAddressColumn.Country))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.Country, item.Country);
         }
 
-        if (IsModified(item, 128))
+        if (IsModified(item, (ulong)ContactAddressColumn.Zip))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.Zip, item.Zip);
         }
 
-        if (IsModified(item, 256))
+        if (IsModified(item, (ulong)ContactAddressColumn.Purpose))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.Purpose, item.Purpose);
         }
 
-        if (IsModified(item, 512))
+        if (IsModified(item, (ulong)ContactAddressColumn.ExtendedAddress))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.ExtendedAddress, item.ExtendedAddress);
         }
 
-        if (IsModified(item, 1024))
+        if (IsModified(item, (ulong)ContactAddressColumn.GEO))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.GEO, item.GEO);
         }
 
-        if (IsModified(item, 2048))
+        if (IsModified(item, (ulong)ContactAddressColumn.Preference))
         {
             modificationGrouping.Add(item.Id, ContactAddressColumn.Preference, item.Preference);
         }
