@@ -109,17 +109,17 @@ internal class ContactCardRepository : DataRepository<ContactCard, ContactCardCo
     protected override void AddToModificationGroups(ContactCard item,
         ModificationGrouping<ContactCardColumn> modificationGrouping)
     {
-        if (IsModified(item, 2))
+        if (IsModified(item, (ulong)ContactCardColumn.ContactId))
         {
             modificationGrouping.Add(item.Id, ContactCardColumn.ContactId, item.ContactId);
         }
 
-        if (IsModified(item, 4))
+        if (IsModified(item, (ulong)ContactCardColumn.Content))
         {
             modificationGrouping.Add(item.Id, ContactCardColumn.Content, item.Content);
         }
 
-        if (IsModified(item, 8))
+        if (IsModified(item, (ulong)ContactCardColumn.Version))
         {
             modificationGrouping.Add(item.Id, ContactCardColumn.Version, item.Version);
         }
