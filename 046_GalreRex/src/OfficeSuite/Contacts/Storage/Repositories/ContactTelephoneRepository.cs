@@ -117,13 +117,13 @@ namespace OfficeSuite.Contacts.Storage.Repositories
 
 		protected override void AddToModificationGroups(OfficeSuite.Contacts.Storage.Entities.ContactTelephone item, ModificationGrouping<ContactTelephoneColumn> modificationGrouping)
 		{
-			if (IsModified(item, 2ul))
+			if (IsModified(item, (ulong)ContactTelephoneColumn.ContactId))
 				modificationGrouping.Add(item.Id, ContactTelephoneColumn.ContactId, item.ContactId);
-			if (IsModified(item, 4ul))
+			if (IsModified(item, (ulong)ContactTelephoneColumn.Telephone))
 				modificationGrouping.Add(item.Id, ContactTelephoneColumn.Telephone, item.Telephone);
-			if (IsModified(item, 8ul))
+			if (IsModified(item, (ulong)ContactTelephoneColumn.Purpose))
 				modificationGrouping.Add(item.Id, ContactTelephoneColumn.Purpose, item.Purpose);
-			if (IsModified(item, 16ul))
+			if (IsModified(item, (ulong)ContactTelephoneColumn.Preference))
 				modificationGrouping.Add(item.Id, ContactTelephoneColumn.Preference, item.Preference);
 		}
 		#region Do Not Modify Below
