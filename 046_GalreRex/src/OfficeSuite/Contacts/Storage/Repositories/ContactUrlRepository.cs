@@ -99,11 +99,11 @@ namespace OfficeSuite.Contacts.Storage.Repositories
 
 		protected override void AddToModificationGroups(OfficeSuite.Contacts.Storage.Entities.ContactUrl item, ModificationGrouping<ContactUrlColumn> modificationGrouping)
 		{
-			if (IsModified(item, 2ul))
+			if (IsModified(item, (ulong)ContactUrlColumn.ContactId))
 				modificationGrouping.Add(item.Id, ContactUrlColumn.ContactId, item.ContactId);
-			if (IsModified(item, 4ul))
+			if (IsModified(item, (ulong)ContactUrlColumn.Url))
 				modificationGrouping.Add(item.Id, ContactUrlColumn.Url, item.Url);
-			if (IsModified(item, 8ul))
+			if (IsModified(item, (ulong)ContactUrlColumn.Purpose))
 				modificationGrouping.Add(item.Id, ContactUrlColumn.Purpose, item.Purpose);
 		}
 		#region Do Not Modify Below
