@@ -127,35 +127,35 @@ public class CalendarReminderRepository
         // Each column has its own change bit, and these bit values (2, 4, 8 … 256) must match the
         // bits the entity sets when a field changes. Bit 1 is never checked here, so Id is never
         // written back as a modified column.
-        if (IsModified(item, 2))
+        if (IsModified(item, (ulong)CalendarReminderColumn.EventId))
         {
             modificationGrouping.Add(item.Id, CalendarReminderColumn.EventId, item.EventId);
         }
-        if (IsModified(item, 4))
+        if (IsModified(item, (ulong)CalendarReminderColumn.SyncFlag))
         {
             modificationGrouping.Add(item.Id, CalendarReminderColumn.SyncFlag, item.SyncFlag);
         }
-        if (IsModified(item, 8))
+        if (IsModified(item, (ulong)CalendarReminderColumn.LocalVersion))
         {
             modificationGrouping.Add(item.Id, CalendarReminderColumn.LocalVersion, item.LocalVersion);
         }
-        if (IsModified(item, 16))
+        if (IsModified(item, (ulong)CalendarReminderColumn.Action))
         {
             modificationGrouping.Add(item.Id, CalendarReminderColumn.Action, item.Action);
         }
-        if (IsModified(item, 32))
+        if (IsModified(item, (ulong)CalendarReminderColumn.TriggerDate))
         {
             modificationGrouping.Add(item.Id, CalendarReminderColumn.TriggerDate, item.TriggerDate);
         }
-        if (IsModified(item, 64))
+        if (IsModified(item, (ulong)CalendarReminderColumn.TriggerDuration))
         {
             modificationGrouping.Add(item.Id, CalendarReminderColumn.TriggerDuration, item.TriggerDuration);
         }
-        if (IsModified(item, 128))
+        if (IsModified(item, (ulong)CalendarReminderColumn.Repeat))
         {
             modificationGrouping.Add(item.Id, CalendarReminderColumn.Repeat, item.Repeat);
         }
-        if (IsModified(item, 256))
+        if (IsModified(item, (ulong)CalendarReminderColumn.Description))
         {
             modificationGrouping.Add(item.Id, CalendarReminderColumn.Description, item.Description);
         }
