@@ -265,122 +265,122 @@ namespace OfficeSuite.Calendar.Storage.Repositories
             // check's mask must match the numeric value of the column it writes. For example 2 is
             // SyncStatus and 16777216 (2^24) is SubfoldersCount. Reordering or renumbering
             // FolderColumn without updating these masks would write the wrong column.
-            if (IsModified(item, 2ul))
+            if (IsModified(item, (ulong)FolderColumn.SyncStatus))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.SyncStatus, item.SyncStatus);
             }
 
-            if (IsModified(item, 4ul))
+            if (IsModified(item, (ulong)FolderColumn.ParentFolderId))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.ParentFolderId, item.ParentFolderId);
             }
 
-            if (IsModified(item, 8ul))
+            if (IsModified(item, (ulong)FolderColumn.IsChecked))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.IsChecked, item.IsChecked);
             }
 
-            if (IsModified(item, 16ul))
+            if (IsModified(item, (ulong)FolderColumn.IsExpanded))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.IsExpanded, item.IsExpanded);
             }
 
-            if (IsModified(item, 32ul))
+            if (IsModified(item, (ulong)FolderColumn.Local))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.Local, item.Local);
             }
 
-            if (IsModified(item, 64ul))
+            if (IsModified(item, (ulong)FolderColumn.RemoteId))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.RemoteId, item.RemoteId);
             }
 
-            if (IsModified(item, 128ul))
+            if (IsModified(item, (ulong)FolderColumn.RemoteVersionId))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.RemoteVersionId, item.RemoteVersionId);
             }
 
-            if (IsModified(item, 256ul))
+            if (IsModified(item, (ulong)FolderColumn.Name))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.Name, item.Name);
             }
 
-            if (IsModified(item, 512ul))
+            if (IsModified(item, (ulong)FolderColumn.Components))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.Components, item.Components);
             }
 
-            if (IsModified(item, 1024ul))
+            if (IsModified(item, (ulong)FolderColumn.ResourceTypes))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.ResourceTypes, item.ResourceTypes);
             }
 
-            if (IsModified(item, 2048ul))
+            if (IsModified(item, (ulong)FolderColumn.FolderFlags))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.FolderFlags, item.FolderFlags);
             }
 
-            if (IsModified(item, 4096ul))
+            if (IsModified(item, (ulong)FolderColumn.ResourceClass))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.ResourceClass, item.ResourceClass);
             }
 
-            if (IsModified(item, 8192ul))
+            if (IsModified(item, (ulong)FolderColumn.SupportedReportSet))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.SupportedReportSet, item.SupportedReportSet);
             }
 
-            if (IsModified(item, 16384ul))
+            if (IsModified(item, (ulong)FolderColumn.Color))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.Color, item.Color);
             }
 
-            if (IsModified(item, 32768ul))
+            if (IsModified(item, (ulong)FolderColumn.Description))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.Description, item.Description);
             }
 
-            if (IsModified(item, 65536ul))
+            if (IsModified(item, (ulong)FolderColumn.CalendarTimeZone))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.CalendarTimeZone, item.CalendarTimeZone);
             }
 
-            if (IsModified(item, 131072ul))
+            if (IsModified(item, (ulong)FolderColumn.DefaultCalendar))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.DefaultCalendar, item.DefaultCalendar);
             }
 
-            if (IsModified(item, 262144ul))
+            if (IsModified(item, (ulong)FolderColumn.OrderIndex))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.OrderIndex, item.OrderIndex);
             }
 
-            if (IsModified(item, 524288ul))
+            if (IsModified(item, (ulong)FolderColumn.ScheduleTransparency))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.ScheduleTransparency, item.ScheduleTransparency);
             }
 
-            if (IsModified(item, 1048576ul))
+            if (IsModified(item, (ulong)FolderColumn.UserPrincipal))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.UserPrincipal, item.UserPrincipal);
             }
 
-            if (IsModified(item, 2097152ul))
+            if (IsModified(item, (ulong)FolderColumn.UserPrivileges))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.UserPrivileges, item.UserPrivileges);
             }
 
-            if (IsModified(item, 4194304ul))
+            if (IsModified(item, (ulong)FolderColumn.PrincipalRoot))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.PrincipalRoot, item.PrincipalRoot);
             }
 
-            if (IsModified(item, 8388608ul))
+            if (IsModified(item, (ulong)FolderColumn.IsCurrentPrincipal))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.IsCurrentPrincipal, item.IsCurrentPrincipal);
             }
 
-            if (IsModified(item, 16777216ul))
+            if (IsModified(item, (ulong)FolderColumn.SubfoldersCount))
             {
                 modificationGrouping.Add(item.Id, FolderColumn.SubfoldersCount, item.SubfoldersCount);
             }
