@@ -162,9 +162,9 @@ public class OperationQueueRepository : DataRepository<OperationQueueItem, Opera
     {
         // The masks 2, 4 and 8 must equal the OperationQueueItemColumn values of EntityId, Key and
         // Value.
-        if (IsModified(item, 2ul)) modificationGrouping.Add(item.Id, OperationQueueItemColumn.EntityId, item.EntityId);
-        if (IsModified(item, 4ul)) modificationGrouping.Add(item.Id, OperationQueueItemColumn.Key, item.Key);
-        if (IsModified(item, 8ul)) modificationGrouping.Add(item.Id, OperationQueueItemColumn.Value, item.Value);
+        if (IsModified(item, (ulong)OperationQueueItemColumn.EntityId)) modificationGrouping.Add(item.Id, OperationQueueItemColumn.EntityId, item.EntityId);
+        if (IsModified(item, (ulong)OperationQueueItemColumn.Key)) modificationGrouping.Add(item.Id, OperationQueueItemColumn.Key, item.Key);
+        if (IsModified(item, (ulong)OperationQueueItemColumn.Value)) modificationGrouping.Add(item.Id, OperationQueueItemColumn.Value, item.Value);
     }
 
     protected override IDataReader CreateDataReader<TDataReader>(TDataReader dbDataReader, params OperationQueueItemColumn[] columnsToRead)
