@@ -237,35 +237,35 @@ public class CalendarAttendeeRepository : DataRepository<CalendarAttendee, Calen
         // Each column has its own bit, 2^(column index), and the index matches ColumnToIndexMap.
         // Id, at index 0, is bit 1 and is never added, so an Id change is never written out. A new
         // column at index 16 would need bit 65536 and a matching check here.
-        if (IsModified(item, 2ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.EventId))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.EventId, item.EventId);
-        if (IsModified(item, 4ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.SyncFlag))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.SyncFlag, item.SyncFlag);
-        if (IsModified(item, 8ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.LocalVersion))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.LocalVersion, item.LocalVersion);
-        if (IsModified(item, 16ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.DisplayName))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.DisplayName, item.DisplayName);
-        if (IsModified(item, 32ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.Address))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.Address, item.Address);
-        if (IsModified(item, 64ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.Type))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.Type, item.Type);
-        if (IsModified(item, 128ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.Role))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.Role, item.Role);
-        if (IsModified(item, 256ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.ParticipationStatus))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.ParticipationStatus, item.ParticipationStatus);
-        if (IsModified(item, 512ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.DelegatedTo))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.DelegatedTo, item.DelegatedTo);
-        if (IsModified(item, 1024ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.DelegatedFrom))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.DelegatedFrom, item.DelegatedFrom);
-        if (IsModified(item, 2048ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.Rsvp))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.Rsvp, item.Rsvp);
-        if (IsModified(item, 4096ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.SentBy))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.SentBy, item.SentBy);
-        if (IsModified(item, 8192ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.SchedulingStatus))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.SchedulingStatus, item.SchedulingStatus);
-        if (IsModified(item, 16384ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.SchedulerType))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.SchedulerType, item.SchedulerType);
-        if (IsModified(item, 32768ul))
+        if (IsModified(item, (ulong)CalendarAttendeeColumn.AttendeeOrder))
             modificationGrouping.Add(item.Id, CalendarAttendeeColumn.AttendeeOrder, item.AttendeeOrder);
     }
     
