@@ -84,7 +84,7 @@ internal class AccountRepository :
             ModificationGrouping<AccountEntityColumn> modificationGrouping)
     {
         // Only the Guid change is grouped; Id is never added to an update group.
-        if (IsModified(item, 2ul))
+        if (IsModified(item, (ulong)AccountEntityColumn.Guid))
         {
             modificationGrouping.Add(item.Id, AccountEntityColumn.Guid, item.Guid);
         }
