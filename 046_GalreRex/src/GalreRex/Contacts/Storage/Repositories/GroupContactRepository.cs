@@ -108,28 +108,24 @@ public class GroupContactRepository : DataRepository<GroupContact, GroupContactC
 	protected override GroupContact CreateItem<TDataReader>(ulong id, TDataReader dataReader)
 	{
 		long groupId = dataReader.GetInt64(1);
-		ulong? num;
+		ulong? contactId;
 		if (!dataReader.IsDBNull(2))
 		{
-			num = (ulong)dataReader.GetInt64(2);
+			contactId = (ulong)dataReader.GetInt64(2);
 		}
 		else
 		{
-			ulong? num2 = null;
-			num = num2;
+			contactId = null;
 		}
-		ulong? contactId = num;
-		int? num3;
+		int? contactAccountId;
 		if (!dataReader.IsDBNull(3))
 		{
-			num3 = dataReader.GetInt32(3);
+			contactAccountId = dataReader.GetInt32(3);
 		}
 		else
 		{
-			int? num2 = null;
-			num3 = num2;
+			contactAccountId = null;
 		}
-		int? contactAccountId = num3;
 		string contactEmail = (!dataReader.IsDBNull(4)) ? dataReader.GetString(4) : null;
 		string contactDisplayName = (!dataReader.IsDBNull(5)) ? dataReader.GetString(5) : null;
 		string contactOrganization = (!dataReader.IsDBNull(6)) ? dataReader.GetString(6) : null;
@@ -177,31 +173,31 @@ public class GroupContactRepository : DataRepository<GroupContact, GroupContactC
 
 	protected override void AddToModificationGroups(GroupContact item, ModificationGrouping<GroupContactColumn> modificationGrouping)
 	{
-		if (IsModified(item, 2ul))
+		if (IsModified(item, (ulong)GroupContactColumn.GroupId))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.GroupId, item.GroupId);
 		}
-		if (IsModified(item, 4ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactId))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactId, item.ContactId);
 		}
-		if (IsModified(item, 8ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactAccountId))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactAccountId, item.ContactAccountId);
 		}
-		if (IsModified(item, 16ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactEmail))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactEmail, item.ContactEmail);
 		}
-		if (IsModified(item, 32ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactDisplayName))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactDisplayName, item.ContactDisplayName);
 		}
-		if (IsModified(item, 64ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactOrganization))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactOrganization, item.ContactOrganization);
 		}
-		if (IsModified(item, 128ul))
+		if (IsModified(item, (ulong)GroupContactColumn.ContactTitle))
 		{
 			modificationGrouping.Add(item.Id, GroupContactColumn.ContactTitle, item.ContactTitle);
 		}

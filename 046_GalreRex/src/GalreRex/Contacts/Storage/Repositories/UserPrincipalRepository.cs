@@ -21,12 +21,12 @@ public class UserPrincipalRepository : DataRepository<UserPrincipal, UserPrincip
 	private void CreatePrepareCommands()
 	{
 		// The single parameter is the principal URI, matched exactly against the Principal column.
-		var command1 = new QueryBuilder<UserPrincipalColumn>()
+		var command = new QueryBuilder<UserPrincipalColumn>()
 			.Select(AllFields)
 			.Where(UserPrincipalColumn.Principal, MatchOperator.Equal, SqlParameter.Next)
 			.Build();
 
-		AddPreparedCommand(nameof(FindUserPrincipalByPrincipalUri), command1);
+		AddPreparedCommand(nameof(FindUserPrincipalByPrincipalUri), command);
 	}
 
 	public UserPrincipal FindUserPrincipalByPrincipalUri(string principalUri)
@@ -129,15 +129,15 @@ protected override Dictionary<UserPrincipalColumn, int> ColumnToIndexMap
 	{
 		// Flags pair with columns: 2 Principal, 4 PrincipalRoot, 8 IsCurrentPrincipal. Id has no
 		// flag, so it is never added as a modification.
-		if (IsModified(item, 2ul))
+		if (IsModified(item, (ulong)UserPrincipalColumn.Principal))
 		{
 			modificationGrouping.Add(item.Id, UserPrincipalColumn.Principal, item.Principal);
 		}
-		if (IsModified(item, 4ul))
+		if (IsModified(item, (ulong)UserPrincipalColumn.PrincipalRoot))
 		{
 			modificationGrouping.Add(item.Id, UserPrincipalColumn.PrincipalRoot, item.PrincipalRoot);
 		}
-		if (IsModified(item, 8ul))
+		if (IsModified(item, (ulong)UserPrincipalColumn.IsCurrentPrincipal))
 		{
 			modificationGrouping.Add(item.Id, UserPrincipalColumn.IsCurrentPrincipal, item.IsCurrentPrincipal);
 		}

@@ -34,7 +34,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(2UL);
+				VerifyPartialRead((ulong)SignatureColumn.Name);
 				return (name);
 			}
 
@@ -42,15 +42,15 @@ namespace OfficeSuite.Organizer.Storage.Entities
 			{
 				OnBeforeSetterInvoked();
 
-				const UInt64 propertyBits = 2UL;
-				bool propertyIsGood = IsPropertyLoaded(propertyBits);
+				const UInt64 propertyBits = (ulong)SignatureColumn.Name;
+				bool isLoaded = IsPropertyLoaded(propertyBits);
 				// An unloaded property counts as modified even when the values match. Its
 				// partial-read flag is then cleared.
-				if (value != name || !propertyIsGood)
+				if (value != name || !isLoaded)
 				{
 					modificationBits |= propertyBits;
 					name = value;
-					if (!propertyIsGood)
+					if (!isLoaded)
 						ClearPartialReadFlag(propertyBits);
 				}
 			}
@@ -60,7 +60,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(4UL);
+				VerifyPartialRead((ulong)SignatureColumn.Type);
 				return (type);
 			}
 
@@ -68,13 +68,13 @@ namespace OfficeSuite.Organizer.Storage.Entities
 			{
 				OnBeforeSetterInvoked();
 
-				const UInt64 propertyBits = 4UL;
-				bool propertyIsGood = IsPropertyLoaded(propertyBits);
-				if (value != type || !propertyIsGood)
+				const UInt64 propertyBits = (ulong)SignatureColumn.Type;
+				bool isLoaded = IsPropertyLoaded(propertyBits);
+				if (value != type || !isLoaded)
 				{
 					modificationBits |= propertyBits;
 					type = value;
-					if (!propertyIsGood)
+					if (!isLoaded)
 						ClearPartialReadFlag(propertyBits);
 				}
 			}
@@ -84,7 +84,7 @@ namespace OfficeSuite.Organizer.Storage.Entities
 		{
 			get
 			{
-				VerifyPartialRead(8UL);
+				VerifyPartialRead((ulong)SignatureColumn.Content);
 				return (content);
 			}
 
@@ -92,13 +92,13 @@ namespace OfficeSuite.Organizer.Storage.Entities
 			{
 				OnBeforeSetterInvoked();
 
-				const UInt64 propertyBits = 8UL;
-				bool propertyIsGood = IsPropertyLoaded(propertyBits);
-				if (value != content || !propertyIsGood)
+				const UInt64 propertyBits = (ulong)SignatureColumn.Content;
+				bool isLoaded = IsPropertyLoaded(propertyBits);
+				if (value != content || !isLoaded)
 				{
 					modificationBits |= propertyBits;
 					content = value;
-					if (!propertyIsGood)
+					if (!isLoaded)
 						ClearPartialReadFlag(propertyBits);
 				}
 			}
