@@ -1,17 +1,20 @@
-using OfficeSuite.Organizer.Core.Interfaces;
-using OfficeSuite.Organizer.Wpf.ViewModels;
-using System.Collections.Generic;
-using System.Threading.Tasks;
-
-namespace OfficeSuite.Organizer.Wpf.Interfaces;
-
-/// <summary>
-/// TViewModel must derive from RecipientViewModel, and ExpandGroupAsync returns the group's members
-/// as that same type.
-/// </summary>
-public interface IMailAddressesBoxViewModel<TViewModel> where TViewModel : RecipientViewModel
+namespace OfficeSuite.Organizer.Wpf.Interfaces
 {
-    TViewModel GetRecipientViewModel(IEmailAddress emailAddress);
+    using System.Collections.Generic;
+    using System.Threading.Tasks;
+    using OfficeSuite.Organizer.Core.Interfaces;
+    using OfficeSuite.Organizer.Wpf.ViewModels;
 
-    Task<IEnumerable<TViewModel>> ExpandGroupAsync(TViewModel recipientGroup);
+    /// <summary>
+    /// Resolves and expands recipients in an address box.
+    /// </summary>
+    public interface IMailAddressesBoxViewModel
+    {
+        RecipientViewModel GetRecipientViewModel(IEmailAddress emailAddress);
+
+        /// <summary>
+        /// Runs asynchronously and returns the members of a recipient group.
+        /// </summary>
+        Task<IEnumerable<RecipientViewModel>> ExpandGroupAsync(RecipientViewModel recipientGroup);
+    }
 }
