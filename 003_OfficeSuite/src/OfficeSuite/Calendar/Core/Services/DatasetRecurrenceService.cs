@@ -31,21 +31,21 @@ namespace OfficeSuite.Calendar.Core.Services
 		/// </summary>
 		public bool RecurrenceBelongsTo(EventDataset dataset, long recurrenceId)
 		{
-			bool flag = false;
-			ValueTuple<IEnumerable<Occurrence2>, RecurringPattern> valueTuple = this.eventToRecurrenceFactory.CreateOccurrences(dataset);
-			IEnumerable<Occurrence2> item = valueTuple.Item1;
-			RecurringPattern item2 = valueTuple.Item2;
-			DateTime2 dateTime = new DateTime2(recurrenceId);
-			DateTime2 dateTime2 = dateTime + TimeSpan.FromMilliseconds(1.0);
-			if (item2 != null)
+			bool belongsTo = false;
+			ValueTuple<IEnumerable<Occurrence2>, RecurringPattern> occurrencesAndPattern = this.eventToRecurrenceFactory.CreateOccurrences(dataset);
+			IEnumerable<Occurrence2> occurrences = occurrencesAndPattern.Item1;
+			RecurringPattern pattern = occurrencesAndPattern.Item2;
+			DateTime2 windowStart = new DateTime2(recurrenceId);
+			DateTime2 windowEnd = windowStart + TimeSpan.FromMilliseconds(1.0);
+			if (pattern != null)
 			{
-				flag = this.recurrenceService.GetConflicts(item2, dateTime, dateTime2).Any<Conflict>();
+				belongsTo = this.recurrenceService.GetConflicts(pattern, windowStart, windowEnd).Any<Conflict>();
 			}
 			else
 			{
-				flag = this.recurrenceService.GetConflicts(item, dateTime, dateTime2).Any<Conflict>();
+				belongsTo = this.recurrenceService.GetConflicts(occurrences, windowStart, windowEnd).Any<Conflict>();
 			}
-			return flag;
+			return belongsTo;
 		}
 
 		/// <summary>
@@ -102,19 +102,19 @@ namespace OfficeSuite.Calendar.Core.Services
 			CalendarEvent calendarEvent = invitationDataset.FirstOrDefault<CalendarEvent>();
 			if (calendarEvent != null)
 			{
-				bool flag = true;
-				EventDataset byComponentIdAndFolder = this.datasetProvider.GetByComponentIdAndFolder(calendarEvent.ComponentIdentifier, calendarEvent.FolderId);
+				bool prefilterByTimeOfDay = true;
+				EventDataset storedDataset = this.datasetProvider.GetByComponentIdAndFolder(calendarEvent.ComponentIdentifier, calendarEvent.FolderId);
 				// For an occurrence of a series, the stored root supplies the time zones; with no
 				// root the time-of-day prefilter is skipped.
 				if (calendarEvent.RecurrenceId != 0L)
 				{
-					if (byComponentIdAndFolder?.Root != null)
+					if (storedDataset?.Root != null)
 					{
-						calendarEvent = byComponentIdAndFolder.Root;
+						calendarEvent = storedDataset.Root;
 					}
 					else
 					{
-						flag = false;
+						prefilterByTimeOfDay = false;
 					}
 				}
 				DateTimeZone invitationStartTimeZone = calendarEvent.StartDateTimeZoneId.GetDateTimeZoneFromId();
@@ -147,7 +147,7 @@ namespace OfficeSuite.Calendar.Core.Services
 				{
 					return d.ComponentIdentifier != invitationDataset.ComponentIdentifier;
 				});
-				if (flag)
+				if (prefilterByTimeOfDay)
 				{
 					// Keeps datasets with an all-day event or an event whose time of day overlaps
 					// an invitation event after offsetting zones; dates are not compared here, and
@@ -155,94 +155,94 @@ namespace OfficeSuite.Calendar.Core.Services
 					datasetsToProcess = (from dataset in datasetsToProcess
 					where dataset.Any((CalendarEvent e) => e.IsAllDay || startTimes.Any(startTime =>
 					{
-						string text = e.StartDateTimeZoneId;
-						string text2 = e.EndDateTimeZoneId;
+						string eventStartTimeZoneId = e.StartDateTimeZoneId;
+						string eventEndTimeZoneId = e.EndDateTimeZoneId;
 						// Events stored in UTC or without a zone borrow the root's zones so the
 						// offset reflects local wall time.
-						if (text == null || text == "UTC")
+						if (eventStartTimeZoneId == null || eventStartTimeZoneId == "UTC")
 						{
 							CalendarEvent root = dataset.Root;
 							if (root != null)
 							{
-								text = root.StartDateTimeZoneId;
-								text2 = dataset.Root.EndDateTimeZoneId;
+								eventStartTimeZoneId = root.StartDateTimeZoneId;
+								eventEndTimeZoneId = dataset.Root.EndDateTimeZoneId;
 							}
 						}
-						DateTimeZone dateTimeZone = text.GetDateTimeZoneFromId();
-						DateTimeZone dateTimeZone2 = dateTimeZone;
-						if (text != text2)
+						DateTimeZone eventStartTimeZone = eventStartTimeZoneId.GetDateTimeZoneFromId();
+						DateTimeZone eventEndTimeZone = eventStartTimeZone;
+						if (eventStartTimeZoneId != eventEndTimeZoneId)
 						{
-							dateTimeZone2 = text2.GetDateTimeZoneFromId();
+							eventEndTimeZone = eventEndTimeZoneId.GetDateTimeZoneFromId();
 						}
-						long utcOffsetTicks = dateTimeZone.GetUtcOffsetTicks(e.StartDate);
-						long utcOffsetTicks2 = dateTimeZone2.GetUtcOffsetTicks(e.EndDate);
+						long eventStartOffset = eventStartTimeZone.GetUtcOffsetTicks(e.StartDate);
+						long eventEndOffset = eventEndTimeZone.GetUtcOffsetTicks(e.EndDate);
 						// Shifts the event's clock time into the invitation's zone; e.g. offsets
 						// +2h versus +1h move 10:00 to 11:00.
-						TimeSpan timeSpan = TimeSpan.FromTicks(utcOffsetTicks - startTime.StartOffset);
-						TimeSpan timeSpan2 = TimeSpan.FromTicks(utcOffsetTicks2 - startTime.EndOffset);
-						TimeSpan timeSpan3 = e.StartDateTime.TimeOfDay.Add(timeSpan);
-						TimeSpan timeSpan4 = e.EndDateTime.TimeOfDay.Add(timeSpan2);
+						TimeSpan startShift = TimeSpan.FromTicks(eventStartOffset - startTime.StartOffset);
+						TimeSpan endShift = TimeSpan.FromTicks(eventEndOffset - startTime.EndOffset);
+						TimeSpan shiftedStart = e.StartDateTime.TimeOfDay.Add(startShift);
+						TimeSpan shiftedEnd = e.EndDateTime.TimeOfDay.Add(endShift);
 						// Ranges lasting a day or more, or crossing midnight on either side, are
 						// always kept for the full check.
 						if (e.EndDateTime - e.StartDateTime >= TimeSpan.FromDays(1) || startTime.Duration >= TimeSpan.FromDays(1)
-							|| timeSpan3 < TimeSpan.Zero || timeSpan4 > TimeSpan.FromDays(1) || timeSpan4 <= timeSpan3 || startTime.End <= startTime.Start)
+							|| shiftedStart < TimeSpan.Zero || shiftedEnd > TimeSpan.FromDays(1) || shiftedEnd <= shiftedStart || startTime.End <= startTime.Start)
 						{
 							return true;
 						}
 						// Strict comparisons, so back-to-back times do not overlap.
-						return timeSpan3 < startTime.End && timeSpan4 > startTime.Start;
+						return shiftedStart < startTime.End && shiftedEnd > startTime.Start;
 					}))
 					select dataset).ToList<EventDataset>();
 				}
-				ValueTuple<IEnumerable<Occurrence2>, RecurringPattern> valueTuple = this.eventToRecurrenceFactory.CreateOccurrences(invitationDataset);
-				IEnumerable<Occurrence2> item = valueTuple.Item1;
-				RecurringPattern item2 = valueTuple.Item2;
-				List<EventConflict> list = new List<EventConflict>();
-				foreach (EventDataset dataset2 in datasetsToProcess)
+				ValueTuple<IEnumerable<Occurrence2>, RecurringPattern> invitationOccurrencesAndPattern = this.eventToRecurrenceFactory.CreateOccurrences(invitationDataset);
+				IEnumerable<Occurrence2> invitationOccurrences = invitationOccurrencesAndPattern.Item1;
+				RecurringPattern invitationPattern = invitationOccurrencesAndPattern.Item2;
+				List<EventConflict> foundConflicts = new List<EventConflict>();
+				foreach (EventDataset otherDataset in datasetsToProcess)
 				{
-					ValueTuple<IEnumerable<Occurrence2>, RecurringPattern> valueTuple2 = this.eventToRecurrenceFactory.CreateOccurrences(dataset2);
-					IEnumerable<Occurrence2> item3 = valueTuple2.Item1;
-					RecurringPattern item4 = valueTuple2.Item2;
-					IEnumerable<Conflict> enumerable;
+					ValueTuple<IEnumerable<Occurrence2>, RecurringPattern> otherOccurrencesAndPattern = this.eventToRecurrenceFactory.CreateOccurrences(otherDataset);
+					IEnumerable<Occurrence2> otherOccurrences = otherOccurrencesAndPattern.Item1;
+					RecurringPattern otherPattern = otherOccurrencesAndPattern.Item2;
+					IEnumerable<Conflict> datasetConflicts;
 					// Chooses the overload by whether each side has a pattern or only explicit
 					// occurrences.
-					if (item2 != null)
+					if (invitationPattern != null)
 					{
-						if (item4 != null)
+						if (otherPattern != null)
 						{
-							enumerable = this.recurrenceService.GetConflicts(item2, item4);
+							datasetConflicts = this.recurrenceService.GetConflicts(invitationPattern, otherPattern);
 						}
 						else
 						{
-							enumerable = this.recurrenceService.GetConflicts(item2, item3);
+							datasetConflicts = this.recurrenceService.GetConflicts(invitationPattern, otherOccurrences);
 						}
 					}
-					else if (item4 != null)
+					else if (otherPattern != null)
 					{
-						enumerable = this.recurrenceService.GetConflicts(item, item4);
+						datasetConflicts = this.recurrenceService.GetConflicts(invitationOccurrences, otherPattern);
 					}
 					else
 					{
-						enumerable = this.recurrenceService.GetConflicts(item, item3);
+						datasetConflicts = this.recurrenceService.GetConflicts(invitationOccurrences, otherOccurrences);
 					}
-					IEnumerable<EventConflict> collection = from c in enumerable.Take(maxConflicts)
+					IEnumerable<EventConflict> eventConflicts = from c in datasetConflicts.Take(maxConflicts)
 					select new EventConflict
 					{
 						ReservationRequestDate = (DateTime)c.Occurrence1StartTime,
 						IsReservationRequestAllDay = (invitationDataset.FirstOrDefault<CalendarEvent>() != null && invitationDataset.FirstOrDefault<CalendarEvent>().IsAllDay),
-						ConflictingDataset = dataset2,
+						ConflictingDataset = otherDataset,
 						ConflictingReservationDate = (DateTime)c.Occurrence2StartTime,
-						IsConflictingReservationAllDay = (dataset2.FirstOrDefault<CalendarEvent>() != null && dataset2.FirstOrDefault<CalendarEvent>().IsAllDay)
+						IsConflictingReservationAllDay = (otherDataset.FirstOrDefault<CalendarEvent>() != null && otherDataset.FirstOrDefault<CalendarEvent>().IsAllDay)
 					};
-					list.AddRange(collection);
+					foundConflicts.AddRange(eventConflicts);
 					// Each dataset adds up to maxConflicts, so the list can reach nearly twice
 					// that before the loop stops.
-					if (list.Count >= maxConflicts)
+					if (foundConflicts.Count >= maxConflicts)
 					{
 						break;
 					}
 				}
-				conflicts = list;
+				conflicts = foundConflicts;
 				// Sorted by conflicting date only after collection, so which conflicts are kept
 				// depends on dataset order.
 				conflicts.Sort((EventConflict e1, EventConflict e2) => e1.ConflictingReservationDate.CompareTo(e2.ConflictingReservationDate));
