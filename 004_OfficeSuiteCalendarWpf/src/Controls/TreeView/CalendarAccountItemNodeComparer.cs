@@ -25,14 +25,14 @@ namespace OfficeSuite.Calendar.Wpf.Controls.TreeView
 
         int CompareSingleCondition(CalendarAccountItemNode left, CalendarAccountItemNode right, System.Predicate<CalendarAccountItemViewModel> selector)
         {
-            bool flag = selector(left.ViewModel);
-            bool flag2 = selector(right.ViewModel);
+            bool leftMatches = selector(left.ViewModel);
+            bool rightMatches = selector(right.ViewModel);
 
             // An entry that meets the condition sorts before one that does not. When both or
             // neither meet it, the next rule decides.
-            if (flag == flag2)
+            if (leftMatches == rightMatches)
                 return 0;
-            else if (flag2)
+            else if (rightMatches)
                 return 1;
             else
                 return -1;
