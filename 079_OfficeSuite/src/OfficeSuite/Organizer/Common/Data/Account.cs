@@ -32,20 +32,20 @@ namespace OfficeSuite.Organizer.Common.Data
         /// Both null is equal and one null is unequal. Equals runs only when both are non-null, so
         /// the operator never throws.
         /// </summary>
-        public static bool operator ==(Account obj1, Account obj2)
+        public static bool operator ==(Account left, Account right)
         {
-            if (obj1 is not null && obj2 is not null)
-                return obj1.Equals(obj2);
+            if (left is not null && right is not null)
+                return left.Equals(right);
 
-            if (obj1 is null && obj2 is null)
+            if (left is null && right is null)
                 return true;
 
             return false;
         }
 
-        public static bool operator !=(Account obj1, Account obj2)
+        public static bool operator !=(Account left, Account right)
         {
-            return !(obj1 == obj2);
+            return !(left == right);
         }
 
         public override int GetHashCode()
