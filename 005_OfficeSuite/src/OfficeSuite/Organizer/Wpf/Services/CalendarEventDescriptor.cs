@@ -46,11 +46,11 @@ internal class CalendarEventDescriptor : ICalendarEventDescriptor
     /// Ordinal suffix for week positions 1 to 4 only. 11, 12 and 13 would get "st", "nd", "rd", but
     /// callers pass only values below 5. Zero returns an empty suffix.
     /// </summary>
-    private string GetSuffix(int num)
+    private string GetSuffix(int weekPosition)
     {
         string suffix = string.Empty;
 
-        switch (num)
+        switch (weekPosition)
         {
             case 1:
                 suffix = "st";
