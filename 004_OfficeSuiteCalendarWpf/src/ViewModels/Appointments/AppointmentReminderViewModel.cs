@@ -93,18 +93,18 @@ public class AppointmentReminderViewModel : BindableBase, IEquatable<Appointment
     {
         collection.Clear();
 
-        TimeSpan dateTime = timeSpan;
+        TimeSpan clockItem = timeSpan;
         // Steps back to the earliest time in the first quarter hour, from 00:00 to under 00:15,
         // that shares the given time's offset.
-        while (dateTime.TotalMinutes >= 15)
+        while (clockItem.TotalMinutes >= 15)
         {
-            dateTime = dateTime.Subtract(new TimeSpan(0, 0, 15, 0));
+            clockItem = clockItem.Subtract(new TimeSpan(0, 0, 15, 0));
         }
         // Fills forward until just before 24:00, so the list never runs past one day.
-        while (dateTime.TotalDays < 1)
+        while (clockItem.TotalDays < 1)
         {
-            collection.Add(dateTime);
-            dateTime = dateTime.Add(new TimeSpan(0, 0, 15, 0));
+            collection.Add(clockItem);
+            clockItem = clockItem.Add(new TimeSpan(0, 0, 15, 0));
         }
     }
 
