@@ -528,9 +528,9 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
             FirstVisibleDay = newDate;
         }
 
-        void GoToDate(DateOnly dateTime)
+        void GoToDate(DateOnly date)
         {
-            var firstVisibleDate = dateTime.RoundDateToFirstDayOfWeek(FirstDayOfWeek);
+            var firstVisibleDate = date.RoundDateToFirstDayOfWeek(FirstDayOfWeek);
 
             var firstVisibleDays = CalculateVisibleDays(firstVisibleDate);
             MonthsViewInternalProperties.SetVisibleDays(this, firstVisibleDays);
