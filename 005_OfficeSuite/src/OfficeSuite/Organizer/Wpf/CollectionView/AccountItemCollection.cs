@@ -16,7 +16,7 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
         /// <summary>
         /// Not thread-safe; callers must not use one instance from several threads at once.
         /// </summary>
-        private Dictionary<Account, Dictionary<int, TItem>> dictionary = new Dictionary<Account, Dictionary<int, TItem>>();
+        private Dictionary<Account, Dictionary<int, TItem>> itemsByAccount = new Dictionary<Account, Dictionary<int, TItem>>();
 
         public bool Add(TItem item)
         {
@@ -24,18 +24,18 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
 
             Account itemAccount = item.Account;
 
-            if (!dictionary.ContainsKey(itemAccount))
+            if (!itemsByAccount.ContainsKey(itemAccount))
             {
-                dictionary.Add(itemAccount, new Dictionary<int, TItem>());
+                itemsByAccount.Add(itemAccount, new Dictionary<int, TItem>());
             }
 
             // A duplicate id within one account is not stored again; the first item stays and Add
             // returns false.
-            if (!dictionary[itemAccount].ContainsKey(item.Id))
+            if (!itemsByAccount[itemAccount].ContainsKey(item.Id))
             {
                 result = true;
 
-                dictionary[itemAccount].Add(item.Id, item);
+                itemsByAccount[itemAccount].Add(item.Id, item);
             }
 
             return result;
@@ -44,9 +44,9 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
         public bool TryGetValue(Account account, int messageId, out TItem result)
         {
             result = default;
-            if (account != null && dictionary.ContainsKey(account) && dictionary[account].ContainsKey(messageId))
+            if (account != null && itemsByAccount.ContainsKey(account) && itemsByAccount[account].ContainsKey(messageId))
             {
-                result = dictionary[account][messageId];
+                result = itemsByAccount[account][messageId];
             }
 
             // Success is judged by a non-null result; a null account gives false.
@@ -63,7 +63,7 @@ namespace OfficeSuite.Organizer.Wpf.CollectionView
 
             if (this.TryGetValue(account, messageId, out result))
             {
-                dictionary[account].Remove(messageId);
+                itemsByAccount[account].Remove(messageId);
             }
 
             return result;
