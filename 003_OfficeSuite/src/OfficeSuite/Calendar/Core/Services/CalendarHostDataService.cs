@@ -34,14 +34,14 @@ public class CalendarHostDataService : ICalendarHostDataService
 			{
 				// XNode.ReadFrom advances the reader past the element onto the next sibling, so
 				// only other nodes need a Read to move on.
-				if (reader.NodeType == XmlNodeType.Element && reader.Name == "AutoSetupAccount" && XNode.ReadFrom(reader) is XElement xelement)
+				if (reader.NodeType == XmlNodeType.Element && reader.Name == "AutoSetupAccount" && XNode.ReadFrom(reader) is XElement accountElement)
 				{
-					XAttribute xattribute = xelement.Attribute("autoSetupDomainPattern");
-					if (!string.IsNullOrEmpty(xattribute?.Value))
+					XAttribute domainPatternAttribute = accountElement.Attribute("autoSetupDomainPattern");
+					if (!string.IsNullOrEmpty(domainPatternAttribute?.Value))
 					{
-						if (new Regex(xattribute.Value).IsMatch(host) && xelement.Element("caldav") != null)
+						if (new Regex(domainPatternAttribute.Value).IsMatch(host) && accountElement.Element("caldav") != null)
 						{
-							yield return new CalendarHostDataXml(xelement);
+							yield return new CalendarHostDataXml(accountElement);
 						}
 					}
 				}
