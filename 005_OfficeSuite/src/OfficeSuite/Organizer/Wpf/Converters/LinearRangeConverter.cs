@@ -37,23 +37,23 @@ namespace OfficeSuite.Organizer.Wpf.Converters
 
 		public virtual object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			double val = System.Convert.ToDouble(value);
+			double input = System.Convert.ToDouble(value);
 
-			// Maps val from the input range onto the output range, e.g. input 0..10 onto output
+			// Maps input from the input range onto the output range, e.g. input 0..10 onto output
 			// 0..100 turns 2.5 into 25.
-			double newVal = this.MinOutput + ((val - this.MinInput) * (this.MaxOutput - this.MinOutput) / (this.MaxInput - this.MinInput));
+			double output = this.MinOutput + ((input - this.MinInput) * (this.MaxOutput - this.MinOutput) / (this.MaxInput - this.MinInput));
 
-			return newVal;
+			return output;
 		}
 
 		public virtual object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			double val = System.Convert.ToDouble(value);
+			double output = System.Convert.ToDouble(value);
 
 			// Inverse of Convert; equal output bounds likewise produce infinity or NaN.
-			double oldVal = this.MinInput + ((val - this.MinOutput) * (this.MaxInput - this.MinInput) / (this.MaxOutput - this.MinOutput));
+			double input = this.MinInput + ((output - this.MinOutput) * (this.MaxInput - this.MinInput) / (this.MaxOutput - this.MinOutput));
 
-			return oldVal;
+			return input;
 		}
 	}
 }
