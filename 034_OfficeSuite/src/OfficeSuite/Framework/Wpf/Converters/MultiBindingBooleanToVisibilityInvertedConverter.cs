@@ -15,13 +15,13 @@ public class MultiBindingBooleanToVisibilityInvertedConverter : IMultiValueConve
         var booleans = values.OfType<bool>().ToList();
         // Visible only when every value is a bool and at least one is false; an empty array gives
         // Collapsed.
-        bool val = (booleans.Count == values.Length) && booleans.Any(b => !b);
-        Visibility res = Visibility.Collapsed;
-        if (val)
+        bool anyFalse = (booleans.Count == values.Length) && booleans.Any(b => !b);
+        Visibility visibility = Visibility.Collapsed;
+        if (anyFalse)
         {
-            res = Visibility.Visible;
+            visibility = Visibility.Visible;
         }
-        return res;
+        return visibility;
     }
 
     public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
