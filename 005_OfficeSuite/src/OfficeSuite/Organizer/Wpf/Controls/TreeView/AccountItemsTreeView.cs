@@ -347,13 +347,13 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
         /// </summary>
         private static bool AllParentNodesAreLast(SharpTreeNode node)
         {
-            var ret = node.IsLast;
-            while (ret && node.Parent is not RootTreeNode)
+            var allAreLast = node.IsLast;
+            while (allAreLast && node.Parent is not RootTreeNode)
             {
                 node = node.Parent!;
-                ret = node.IsLast;
+                allAreLast = node.IsLast;
             }
-            return ret;
+            return allAreLast;
         }
 
         /// <summary>
