@@ -8,8 +8,7 @@ namespace MiraLor.Localization
         public string Localize(string resName)
         {
             // A key that is not found anywhere gives null, not the key itself.
-            string ret = Application.Current.Resources.LStr(resName);
-            return ret;
+            return Application.Current.Resources.LStr(resName);
         }
     }
 }
