@@ -77,7 +77,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
             foreach (var childViewModel in this.ViewModel.LoadChildren())
             {
                 AccountItemNode childNode = CreateAccountItemNode(this.TreeObserver, childViewModel);
-                ((IList<OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode>)this.Children).InsertSorted(childNode, Comparer);
+                this.Children.InsertSorted(childNode, Comparer);
             }
         }
 
@@ -171,7 +171,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                     // The parent is expanded before insertion, and EditNode is raised last, so the
                     // observer receives a node that is already in the tree.
                     this.IsExpanded = true;
-                    ((IList<OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode>)this.Children).InsertSorted(node, this.Comparer);
+                    this.Children.InsertSorted(node, this.Comparer);
                     TreeObserver.OnNext(new TreeEventArgs() { EventType = TreeEventType.EditNode, Data = node });
                 }
             }
@@ -268,7 +268,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                                 // empty name.
                                 this.ViewModel = this.CreateViewModel(parentAccountItemNode.ViewModel.Account, folder);
                                 parentAccountItemNode.Children.Remove(this);
-                                ((IList<OfficeSuite.Controls.Wpf.SharpTreeView.SharpTreeNode>)parentAccountItemNode.Children).InsertSorted(this, this.Comparer);
+                                parentAccountItemNode.Children.InsertSorted(this, this.Comparer);
                                 this.IsCurrent = true;
                             }
                             catch (DuplicateNameException)
