@@ -126,7 +126,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
 
                     // Only an item that is a SharpTreeViewItem with a node starts a drag; holding
                     // over empty space does nothing.
-                    var item = TreeView.GetItemContainerAt(e.GetPosition(TreeView)) as SharpTreeViewItem;
+                    var item = TreeView.GetItemContainerAt(e.GetPosition(TreeView));
                     item?.Node?.StartDrag(item, new[] { item.Node });
                 }
             }
