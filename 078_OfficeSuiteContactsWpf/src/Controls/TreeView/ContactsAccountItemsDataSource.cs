@@ -56,7 +56,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
         /// setting.
         /// </summary>
         protected override AccountItemNode CreateNode(IFolder folder) =>
-                accountItemNodeFactory(treeObserver, (ContactsAccountItemViewModel)contactsFolderViewModelFactory(ContactsAccount, folder as Folder, IsTreeObserverEnabled));
+                accountItemNodeFactory(treeObserver, contactsFolderViewModelFactory(ContactsAccount, folder as Folder, IsTreeObserverEnabled));
 
         protected override AccountItemNode CreateComparerNode(IFolder folder)
         {
