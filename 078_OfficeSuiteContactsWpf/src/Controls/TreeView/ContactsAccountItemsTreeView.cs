@@ -339,7 +339,7 @@ public class ContactsAccountItemsTreeView : AccountItemsTreeView
 
                 break;
             default:
-                base.OnTreeEvent(args as OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs);
+                base.OnTreeEvent(args);
                 break;
         }
     }
