@@ -85,7 +85,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 						else
 						{
 							//default to the first account
-							ContactsAccountItemsDataSource firstAccountNode = (ContactsAccountItemsDataSource)accountDataSources.OfType<ContactsAccountItemsDataSource>().FirstOrDefault();
+							ContactsAccountItemsDataSource firstAccountNode = accountDataSources.OfType<ContactsAccountItemsDataSource>().FirstOrDefault();
 							// With no contacts account at all, the selection is left unchanged.
 							if (firstAccountNode != null)
 							{
@@ -107,7 +107,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 		public ContactsAccountItemViewModel GetFolder(Account account, ulong folderId)
 		{
 			ContactsAccountItemViewModel folder = null;
-			ContactsAccountItemsDataSource dataSource = (ContactsAccountItemsDataSource)accountDataSources.OfType<ContactsAccountItemsDataSource>().FirstOrDefault(ds => ds.Account.Account == account);
+			ContactsAccountItemsDataSource dataSource = accountDataSources.OfType<ContactsAccountItemsDataSource>().FirstOrDefault(ds => ds.Account.Account == account);
 			if (dataSource != null)
 			{
 				folder = dataSource.FindNode(folderId)?.ViewModel as ContactsAccountItemViewModel;   
@@ -118,7 +118,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 		public ContactsFolderViewModel GetFirstCheckedFolder(Account account)
 		{
 			ContactsFolderViewModel folder = null;
-			ContactsAccountItemsDataSource dataSource = (ContactsAccountItemsDataSource)accountDataSources.OfType<ContactsAccountItemsDataSource>().FirstOrDefault(ds => ds.Account.Account == account);
+			ContactsAccountItemsDataSource dataSource = accountDataSources.OfType<ContactsAccountItemsDataSource>().FirstOrDefault(ds => ds.Account.Account == account);
 			if (dataSource != null)
 			{
 				// Only folder nodes count; checked nodes of other view model types are skipped.
@@ -128,7 +128,7 @@ namespace OfficeSuite.Contacts.Wpf.Controls.TreeView
 		}
 		public ContactsAccountItemViewModel GetRoot(Account account)
 		{
-			ContactsAccountItemsDataSource dataSource = (ContactsAccountItemsDataSource)accountDataSources.OfType<ContactsAccountItemsDataSource>().FirstOrDefault(ds => ds.Account.Account == account);
+			ContactsAccountItemsDataSource dataSource = accountDataSources.OfType<ContactsAccountItemsDataSource>().FirstOrDefault(ds => ds.Account.Account == account);
 
 			// Null when the account has no contacts data source or its root is not an account item
 			// node.
