@@ -222,7 +222,7 @@ namespace OfficeSuite.Calendar.Wpf.Services
 		{
 			// Tracks events per account so later series deletions can skip their remaining
 			// occurrences.
-			Dictionary<Account, List<EventNotificationData>> processedData = ((EventNotification)notification).Events
+			Dictionary<Account, List<EventNotificationData>> processedData = notification.Events
 				.GroupBy(e => e.Account)
 				.ToDictionary(g => g.Key, g => g.ToList());
 
