@@ -707,7 +707,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
                         {
                             ("action", "meet_now_with_teams")
                         });
-                        this.analyticsTracker.TrackEvent(analytic.EventName, (Dictionary<string, object>)analytic.EventParameters);
+                        this.analyticsTracker.TrackEvent(analytic.EventName, analytic.EventParameters);
                     }
                 }
             }
