@@ -275,7 +275,7 @@ namespace OfficeSuite.Calendar.Wpf.Windows.Appointments
 
 			// If the main window has no WindowCommands resource of this type, the command does
 			// nothing.
-			var windowCommands = ((FrameworkElement)Application.Current.MainWindow).Resources["WindowCommands"] as IMainWindowCommands;
+			var windowCommands = Application.Current.MainWindow.Resources["WindowCommands"] as IMainWindowCommands;
 			windowCommands?.NewMail.Execute(account);
 		}
 	}
