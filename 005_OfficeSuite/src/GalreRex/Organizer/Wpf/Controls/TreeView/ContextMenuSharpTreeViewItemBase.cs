@@ -44,7 +44,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.TreeView
                             contextMenu.IsOpen = false;
                             // Clears only if this menu is still attached; a later opening may have
                             // replaced it.
-                            if (((FrameworkElement)this).ContextMenu == localContext)
+                            if (this.ContextMenu == localContext)
                             {
                                 contextMenu.PlacementTarget = null;
                                 ContextMenu = null;
