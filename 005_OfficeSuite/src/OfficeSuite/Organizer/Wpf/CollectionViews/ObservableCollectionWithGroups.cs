@@ -97,12 +97,12 @@ namespace OfficeSuite.Organizer.Wpf.CollectionViews
         {
             // Nothing happens if the header is not shown, so expanding a group with no header on
             // view has no effect.
-            int index = viewData.BinarySearch((TItem)e.Group, comparer);
+            int index = viewData.BinarySearch(e.Group, comparer);
             if (index >= 0)
             {
                 // A group that is not itself in data gives a negative result; its complement is
                 // the first slot at or after the header, which is where its items begin.
-                int dataIndex = data.BinarySearch((TItem)e.Group, comparer);
+                int dataIndex = data.BinarySearch(e.Group, comparer);
                 if (dataIndex < 0)
                 {
                     dataIndex = ~dataIndex;
