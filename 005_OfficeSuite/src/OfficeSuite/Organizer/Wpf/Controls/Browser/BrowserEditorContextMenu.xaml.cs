@@ -100,7 +100,7 @@ public partial class BrowserEditorContextMenu
 
             menuItem.Header = s;
             menuItem.CommandParameter = s;
-            menuItem.CommandTarget = (IInputElement)this.Owner;
+            menuItem.CommandTarget = this.Owner;
             // Each new suggestion is inserted at index 0, so added words end up above kept ones,
             // in reverse order of the list.
             this.Items.Insert(0, menuItem);
