@@ -148,7 +148,7 @@ public class OrganizerListView2 : ListView, IOrganizerListView, IGroupItemsConta
 
                 if (skipGroupsIndex > -1)
                 {
-                    ((System.Windows.Data.CollectionView)Items).MoveCurrentToPosition(skipGroupsIndex);
+                    Items.MoveCurrentToPosition(skipGroupsIndex);
                 }
             }
         }
