@@ -36,5 +36,5 @@ public sealed class TypedParameterOverride : IObjectOverride
     /// The parameter type comes from TParameter, not from the runtime type of value. This form
     /// skips the null check, since typeof never yields null.
     /// </summary>
-    public static TypedParameterOverride On<TTarget, TParameter>(TParameter value) => new TypedParameterOverride(typeof (TTarget), typeof (TParameter), (object)value);
+    public static TypedParameterOverride On<TTarget, TParameter>(TParameter value) => new TypedParameterOverride(typeof (TTarget), typeof (TParameter), value);
 }
