@@ -299,7 +299,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
             var touchedPanel = TimePanelHitTest?.GetPanel(x => e.GetTouchPoint(x).Position);
             if (touchedPanel != null)
             {
-                var touchLocation = touchedPanel == (TimePanel)this ? TouchLocation.DaysView : TouchLocation.MonthsViewDayHeader;
+                var touchLocation = touchedPanel == this ? TouchLocation.DaysView : TouchLocation.MonthsViewDayHeader;
                 var touchPosition = e.GetTouchPoint(SelectionSurface).Position;
                 var touchedTimeSpan = AppointmentsPanel.TimeSpanHitTest.GetTimeSpanAtPosition(touchPosition);
                 if (touchedTimeSpan != DateTimeSpan.Null)
