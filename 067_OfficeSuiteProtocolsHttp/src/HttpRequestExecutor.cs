@@ -74,7 +74,7 @@ namespace OfficeSuite.Protocols.Http
                 throw new InvalidOperationException($"No HTTP Request handler registration found for HTTP Request {request.GetType().Name}.");
             }
 
-            var requestHandler = ((System.IServiceProvider)serviceProvider).GetService(requestHandlerType) as IHttpRequestHandler<TResponse>;
+            var requestHandler = serviceProvider.GetService(requestHandlerType) as IHttpRequestHandler<TResponse>;
             // Disposed when the method exits, including when it throws.
             using var httpRequestMessage = new HttpRequestMessage();
 
