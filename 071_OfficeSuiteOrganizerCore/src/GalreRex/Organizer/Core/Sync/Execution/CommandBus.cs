@@ -88,7 +88,7 @@ public class CommandBus : ICommandBus
     // The 'as' cast turns two cases into null: the provider returns nothing, or it returns an
     // object that does not implement the requested handler interface. An example of the second is
     // a result-returning command mapped to a handler without a result.
-    var commandHandler = ((IServiceProvider)this.serviceProvider).GetService(commandHandlerType) as TCommandHandler;
+    var commandHandler = this.serviceProvider.GetService(commandHandlerType) as TCommandHandler;
     if (commandHandler == null)
     {
       logger.LogError($"The command handler registration for command {typeof(TCommand)} could not be casted. The requested command handler type is {typeof(TCommandHandler)}. The command handler type is {commandHandlerType}.");
