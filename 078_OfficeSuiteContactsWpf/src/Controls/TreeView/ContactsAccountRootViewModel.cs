@@ -35,7 +35,7 @@ public class ContactsAccountRootViewModel : ContactsAccountItemViewModel, IAccou
         isObserverEnabled, 
         folder)
     {
-        this.Name = ((OfficeSuite.Organizer.Core.IAccount)contactsAccount).DisplayName;
+        this.Name = contactsAccount.DisplayName;
         this.contactsFolderViewModelFactory = contactsFolderViewModelFactory;
         connectionStatusOffline = OfficeStrings.OSM_ConnectionStatusOffline;
         connectionStatusConnecting = OfficeStrings.OSM_ConnectionStatusConnecting;
