@@ -66,7 +66,7 @@ namespace GalreRex.Mail.Wpf.Controls.TreeView
                     // force the binding by changing the selection mode
                     // to multiple first and back to single afterwards
                     listBox.SelectionMode = SelectionMode.Multiple;
-                    Keyboard.Focus((IInputElement)frameworkElement);
+                    Keyboard.Focus(frameworkElement);
                 }
                 finally
                 {
