@@ -26,9 +26,9 @@ public abstract class ContactsAccountItemViewModel : AccountItemViewModel
     protected ContactsAccountItemViewModel(ILogger logger, IContactsApplication application,
         IContactsAccount contactsAccount,
         System.IObserver<OfficeSuite.Organizer.Wpf.Controls.TreeView.TreeEventArgs> treeObserver,
-        bool isTreeObserverEnabled, Folder folder) : base((OfficeSuite.Framework.ILogger)logger,
-        (OfficeSuite.Organizer.Core.IApplication)application, (OfficeSuite.Organizer.Core.IAccount)contactsAccount,
-        treeObserver, (OfficeSuite.Organizer.Common.Interfaces.IFolder)folder)
+        bool isTreeObserverEnabled, Folder folder) : base(logger,
+        application, contactsAccount,
+        treeObserver, folder)
     {
         this.Application = application;
         this.Logger = logger;
@@ -36,7 +36,7 @@ public abstract class ContactsAccountItemViewModel : AccountItemViewModel
         ContactsAccount = contactsAccount;
         ParentFolderId = folder.ParentFolderId;
         this.isTreeObserverEnabled = isTreeObserverEnabled;
-        IsLocalAccount = ((OfficeSuite.Organizer.Core.IAccount)ContactsAccount).IsLocal;
+        IsLocalAccount = ContactsAccount.IsLocal;
     }
 
     public bool IsLocalAccount
