@@ -20,7 +20,7 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 
 			// An end already at midnight stays. A later end rounds up to the next midnight,
 			// clamped at MaxValue.
-			long endTicks = dateTimeSpan.End == endDate ? endDate.Ticks : (long)(endDate.Ticks + TimeSpan.TicksPerDay);
+			long endTicks = dateTimeSpan.End == endDate ? endDate.Ticks : endDate.Ticks + TimeSpan.TicksPerDay;
 			var end = new DateTime(Math.Min(endTicks, DateTime.MaxValue.Ticks));
 
 			return new Common.DateTimeSpan(dateTimeSpan.Start.Date, end);
