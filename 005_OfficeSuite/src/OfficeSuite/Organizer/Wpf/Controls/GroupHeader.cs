@@ -73,8 +73,7 @@ public class GroupHeader : Control
         var fe = sender as FrameworkElement;
         if (fe?.FindParent<ListView>(false) is IOrganizerListView lb)
         {
-            var fe2 = sender as FrameworkElement;
-            if (fe2?.FindParent<ListBoxItem>(false) is ListBoxItem lbItem)
+            if (fe?.FindParent<ListBoxItem>(false) is ListBoxItem lbItem)
             {
                 lb.MakeSingleSelection(lbItem);
             }
