@@ -11,7 +11,7 @@ namespace OfficeSuite.Contacts.Wpf
     /// </summary>
     internal class ContactsQueryExpressionBuilder : QueryExpressionBuilder<ContactMinData>
     {
-        public ContactsQueryExpressionBuilder() : base(0)
+        public ContactsQueryExpressionBuilder() : base((int)OfficeSuite.Contacts.Core.Enums.ContactListItemIdType.Contact)
         {
         }
 
@@ -20,7 +20,7 @@ namespace OfficeSuite.Contacts.Wpf
             var expressions = base.BuildFilterExpressionsInternal(options, includeFilterColumns);
             // Added after the base conditions on every query, so contacts with this sync flag stay
             // hidden even when chosen by id.
-            expressions.Add(m => m.SyncFlag.HasFlag((SyncFlag)4) == false);
+            expressions.Add(m => m.SyncFlag.HasFlag(SyncFlag.Deleted) == false);
             return expressions;
         }
     }
