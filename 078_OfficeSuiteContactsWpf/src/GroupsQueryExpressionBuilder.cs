@@ -10,7 +10,7 @@ namespace OfficeSuite.Contacts.Wpf
     /// </summary>
     internal class GroupsQueryExpressionBuilder : QueryExpressionBuilder<GroupMinData>
     {
-        public GroupsQueryExpressionBuilder() : base(1)
+        public GroupsQueryExpressionBuilder() : base((int)OfficeSuite.Contacts.Core.Enums.ContactListItemIdType.Group)
         {
         }
     }
