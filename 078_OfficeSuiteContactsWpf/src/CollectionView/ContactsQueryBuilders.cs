@@ -53,7 +53,7 @@ namespace OfficeSuite.Contacts.Wpf.CollectionView
 
     internal class ContactsQueryBuilder : ContactsListQueryBuilder, IContactsQueryBuilder
     {
-        public ContactsQueryBuilder() : base("c", 0)
+        public ContactsQueryBuilder() : base("c", (int)OfficeSuite.Contacts.Core.Enums.ContactListItemIdType.Contact)
         {
         }
 
@@ -62,7 +62,7 @@ namespace OfficeSuite.Contacts.Wpf.CollectionView
 
     internal class GroupsQueryBuilder : ContactsListQueryBuilder, IGroupsQueryBuilder
     {
-        public GroupsQueryBuilder() : base("g", 1)
+        public GroupsQueryBuilder() : base("g", (int)OfficeSuite.Contacts.Core.Enums.ContactListItemIdType.Group)
         {
         }
 
