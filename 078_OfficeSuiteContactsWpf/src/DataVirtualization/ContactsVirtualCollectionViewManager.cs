@@ -1,4 +1,5 @@
 using OfficeSuite.Contacts.Core;
+using OfficeSuite.Contacts.Core.Enums;
 using OfficeSuite.Contacts.Core.EventArguments;
 using OfficeSuite.Contacts.Core.Services;
 using OfficeSuite.Contacts.Storage.Entities;
@@ -545,11 +546,11 @@ namespace OfficeSuite.Contacts.Wpf.DataVirtualization
         {
             List<ListItemId> result = [];
 
-            if (itemIds.Any(x => x.Type == 0))
+            if (itemIds.Any(x => x.Type == (int)ContactListItemIdType.Contact))
             {
                 var contactsSearchQuery = options.SearchQueries.FirstOrDefault()?.SqlQuery ?? string.Empty;
                 result.AddRange(account.Search.SatisfiesSearch(
-                    itemIds.Where(x => x.Type == 0).ToList(),
+                    itemIds.Where(x => x.Type == (int)ContactListItemIdType.Contact).ToList(),
                     new(
                         options.SearchText,
                         contactsSearchQuery,
@@ -559,11 +560,11 @@ namespace OfficeSuite.Contacts.Wpf.DataVirtualization
                     CreateContactListItemId));
             }
 
-            if (itemIds.Any(x => x.Type == 1) && options.SearchQueries.Count > 1)
+            if (itemIds.Any(x => x.Type == (int)ContactListItemIdType.Group) && options.SearchQueries.Count > 1)
             {
                 var groupsSearchQuery = options.SearchQueries[1]?.SqlQuery ?? string.Empty;
                 result.AddRange(account.Search.SatisfiesSearch(
-                    itemIds.Where(x => x.Type == 1).ToList(),
+                    itemIds.Where(x => x.Type == (int)ContactListItemIdType.Group).ToList(),
                     new(
                         options.SearchText,
                         groupsSearchQuery,
@@ -660,10 +661,10 @@ namespace OfficeSuite.Contacts.Wpf.DataVirtualization
 
                 foreach (var accountGroup in group.GroupBy(g => g.ListItemId.Account))
                 {
-                    var contactIds = accountGroup.Where(a => a.ListItemId.Type == 0)
+                    var contactIds = accountGroup.Where(a => a.ListItemId.Type == (int)ContactListItemIdType.Contact)
                                 .Select(a => (ulong)a.ListItemId.Id).ToList();
 
-                    var groupIds = accountGroup.Where(a => a.ListItemId.Type == 1)
+                    var groupIds = accountGroup.Where(a => a.ListItemId.Type == (int)ContactListItemIdType.Group)
                                 .Select(a => (ulong)a.ListItemId.Id).ToList();
 
                     if (contactIds.Count > 0)
@@ -712,7 +713,7 @@ namespace OfficeSuite.Contacts.Wpf.DataVirtualization
 
                 foreach (var item in group)
                 {
-                    if (item.ListItemId.Type == 0)
+                    if (item.ListItemId.Type == (int)ContactListItemIdType.Contact)
                     {
                         // An id with no stored data has disappeared since the list was built. It
                         // is removed through the dispatcher so that the list change happens on the
@@ -727,7 +728,7 @@ namespace OfficeSuite.Contacts.Wpf.DataVirtualization
                             dispatcher.InvokeAsync(() => RaiseItemDeleted(this, item));
                         }
                     }
-                    else if (item.ListItemId.Type == 1)
+                    else if (item.ListItemId.Type == (int)ContactListItemIdType.Group)
                     {
                         if (groupDataResults.ContainsKey(item.ListItemId))
                         {
