@@ -52,7 +52,7 @@ namespace OfficeSuite.Calendar.Core
                 this.AlarmTriggered = false;
             }
 
-            var list = new List<CalendarSnoozedReminderCacheItem>();
+            var updatedSnoozedReminders = new List<CalendarSnoozedReminderCacheItem>();
             foreach (var newSnoozedReminder in newSnoozedReminders)
             {
                 // Matching is by exact time, so a snooze that is kept survives with its flag and
@@ -61,15 +61,15 @@ namespace OfficeSuite.Calendar.Core
                 if (existingReminder != null)
                 {
                     // preserve the already triggered alarm
-                    list.Add(existingReminder);
+                    updatedSnoozedReminders.Add(existingReminder);
                 }
                 else
                 {
-                    list.Add(new CalendarSnoozedReminderCacheItem(newSnoozedReminder));
+                    updatedSnoozedReminders.Add(new CalendarSnoozedReminderCacheItem(newSnoozedReminder));
                 }
             }
 
-            this.SnoozedReminders = list;
+            this.SnoozedReminders = updatedSnoozedReminders;
         }
 
         /// <summary>
@@ -79,22 +79,22 @@ namespace OfficeSuite.Calendar.Core
         {
             // Both the main alarm and the snoozes that are due and untriggered are collected, and
             // the earliest of them is returned.
-            var list = new List<DateTime>();
+            var dueAlarmTimes = new List<DateTime>();
 
             if (!this.AlarmTriggered && this.AlarmTime != null && this.AlarmTime.Value <= now)
             {
-                list.Add(this.AlarmTime.Value);
+                dueAlarmTimes.Add(this.AlarmTime.Value);
             }
 
-            list.AddRange(this.SnoozedReminders.Where(sr => !sr.AlarmTriggered && sr.AlarmTime <= now)
+            dueAlarmTimes.AddRange(this.SnoozedReminders.Where(sr => !sr.AlarmTriggered && sr.AlarmTime <= now)
                 .Select(sr => sr.AlarmTime));
 
-            var result = list.OrderBy(x => x).FirstOrDefault();
+            var firstDueAlarm = dueAlarmTimes.OrderBy(x => x).FirstOrDefault();
             // An empty list gives default(DateTime), which is MinValue, so MinValue is mapped to
             // null. A real alarm at MinValue would also read as none.
-            return result == DateTime.MinValue
+            return firstDueAlarm == DateTime.MinValue
                 ? (DateTime?)null
-                : (DateTime?)result;
+                : (DateTime?)firstDueAlarm;
         }
 
         /// <summary>
