@@ -416,7 +416,7 @@ public class ListViewLayoutManager
     /// </summary>
     private IEnumerable<GridViewColumn> GetColumnsForResizeOnTheRightSide(GridViewColumn columnUserResize)
     {
-        var list = new List<GridViewColumn>();
+        var columnsToResize = new List<GridViewColumn>();
         bool found = false;
         var gridView = listView.View as GridView;
         if (gridView != null && gridView.Columns.Count != 0)
@@ -429,7 +429,7 @@ public class ListViewLayoutManager
                 {
                     if (ResizeableColumn.IsResizableColumn(column))
                     {
-                        list.Add(column);
+                        columnsToResize.Add(column);
                     }
                 }
 
@@ -440,7 +440,7 @@ public class ListViewLayoutManager
             }
         }
 
-        return list;
+        return columnsToResize;
     }
 
     private void GridColumnWidthChanged(object sender, EventArgs e)
