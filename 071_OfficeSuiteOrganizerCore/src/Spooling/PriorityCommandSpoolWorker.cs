@@ -281,19 +281,19 @@ namespace OfficeSuite.Organizer.Core.Spooling
         {
             await base.OnDeactivatedAsync(cancellationToken).ConfigureAwait(false);
 
-            IList<ICommandTask> list = null;
+            IList<ICommandTask> queuedTasks = null;
 
             lock (syncRoot)
             {
                 this.numCommandsQueuedAfterCancellationRequest.Reset();
 
-                list = this.priorityQueue.ToList();
+                queuedTasks = this.priorityQueue.ToList();
                 this.priorityQueue.Clear();
             }
 
             // Tasks are canceled outside the lock so continuations on them cannot run while
             // syncRoot is held.
-            foreach (ICommandTask commandTask in list)
+            foreach (ICommandTask commandTask in queuedTasks)
             {
                 commandTask.TrySetCanceled();
                 commandTask.Dispose();
