@@ -65,8 +65,8 @@ namespace OfficeSuite.Organizer.Core.Sync.Priority
 
       lock (syncRoot)
       {
-        var list = this.queues[item.Priority];
-        list.Insert(0, item);
+        var queueForPriority = this.queues[item.Priority];
+        queueForPriority.Insert(0, item);
       }
     }
 
@@ -125,16 +125,16 @@ namespace OfficeSuite.Organizer.Core.Sync.Priority
       {
         // The list is chosen by the item's own priority. The parameter only decides the insert
         // index.
-        var list = this.queues[item.Priority];
+        var queueForPriority = this.queues[item.Priority];
 
         // insert at 1 (second task) so the first task will remain the same and swap its ProgressCallback properly
         // otherwise, the active side progress will not be notified for the proccessed full size of the task when the
         // other task is deactivated and runs last
         // Math.Min() is needed because the list maybe empty.
-        int insertIndex = item.Priority == priority ? Math.Min(1, list.Count) : 0;
+        int insertIndex = item.Priority == priority ? Math.Min(1, queueForPriority.Count) : 0;
         // Example: list [A, B] with a matching priority gives [A, item, B]. An empty list gives
         // [item]. A differing priority gives [item, A, B].
-        list.Insert(insertIndex, item);
+        queueForPriority.Insert(insertIndex, item);
       }
     }
 
