@@ -35,13 +35,13 @@ public class ContactNameViewModel : BindableBase, IPersonName
     /// </summary>
     private static IEnumerable<string> GenerateItems(ICollection<string> staticItems, string? item)
     {
-        var list = staticItems.ToList();
+        var items = staticItems.ToList();
         if (!staticItems.Contains(item) && !string.IsNullOrWhiteSpace(item))
         {
-            list.Insert(0, item);
+            items.Insert(0, item);
         }
 
-        return list;
+        return items;
     }
 
     public bool HasChanged { get; private set; }
