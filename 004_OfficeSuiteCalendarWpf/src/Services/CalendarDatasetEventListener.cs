@@ -75,8 +75,8 @@ namespace OfficeSuite.Calendar.Wpf.Services
                     {
                     // Folder colour or visibility changes are not dataset actions and are filtered
                     // out here, so a batch of only folder changes yields an empty list.
-                    var list = events.OfType<EventPattern<EventArgs>>().Select(e => e.EventArgs).OfType<CalendarEventDatasetAction>().ToList();
-                    DatasetEvent?.Invoke(this, list);
+                    var datasetActions = events.OfType<EventPattern<EventArgs>>().Select(e => e.EventArgs).OfType<CalendarEventDatasetAction>().ToList();
+                    DatasetEvent?.Invoke(this, datasetActions);
                     });
         }
 
