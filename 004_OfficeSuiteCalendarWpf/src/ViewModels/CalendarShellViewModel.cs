@@ -267,9 +267,9 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
             }
         }
 
-        private void OnVisibleDaysChanged(IReadOnlyList<DateOnly> list)
+        private void OnVisibleDaysChanged(IReadOnlyList<DateOnly> visibleDays)
         {
-            var dateSpan = DateOnlyListToDateSpan(list);
+            var dateSpan = DateOnlyListToDateSpan(visibleDays);
 
             var selectionStart = this.CalendarScheduleViewModel2.SelectedPeriodFirstDay.ToDateTime(TimeOnly.MinValue);
             // A default value means the schedule has no selected period, so the folder pane's
