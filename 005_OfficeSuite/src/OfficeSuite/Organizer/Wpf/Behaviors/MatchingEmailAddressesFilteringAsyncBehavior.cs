@@ -54,14 +54,14 @@ namespace OfficeSuite.Organizer.Wpf.Behaviors
         /// Hiding a suggestion stores its address with no name in the ignored list and then removes
         /// the matching entry from Items. Failures are logged, never thrown.
         /// </summary>
-        private void OnRemoveItemCommandExecuted(IEmailAddress obj)
+        private void OnRemoveItemCommandExecuted(IEmailAddress emailAddress)
         {
             try
             {
-                if (obj != null)
+                if (emailAddress != null)
                 {
-                    application.AddIgnoredEmailAddresses(new[] { new EmailAddress { Name = null, Address = obj.Address } });
-                    RemoveMailAddressViewModel(obj);
+                    application.AddIgnoredEmailAddresses(new[] { new EmailAddress { Name = null, Address = emailAddress.Address } });
+                    RemoveMailAddressViewModel(emailAddress);
                 }
             }
             catch (Exception e)
