@@ -129,9 +129,9 @@ public class CalendarFoldersViewModel : CalendarBaseViewModel
         set { SetProperty(ref lastSelectedFolder, value); }
     }
 
-    private void OnColorChanged(object obj)
+    private void OnColorChanged(object colorChange)
     {
-        var dataToChange = obj as ChangeCalendarColorModel;
+        var dataToChange = colorChange as ChangeCalendarColorModel;
         var calendarFolderViewModel = dataToChange.CalendarFolderViewModel;
         var colorCode = dataToChange.CalendarFolderColor;
 
