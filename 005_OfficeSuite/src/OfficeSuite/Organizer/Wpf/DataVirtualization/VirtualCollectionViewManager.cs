@@ -813,7 +813,7 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
             {
                 updateItem = true;
 
-                var evt = new VirtualItemUpdated
+                var itemUpdated = new VirtualItemUpdated
                 {
                     Level = level,
                     OldPrimaryKeys = oldPrimary,
@@ -824,10 +824,10 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
                     CanAddItem = canAddItem
                 };
 
-                ItemUpdated?.Invoke(this, evt);
+                ItemUpdated?.Invoke(this, itemUpdated);
             }
 
-            var evt2 = new VirtualItemDataUpdated
+            var itemDataUpdated = new VirtualItemDataUpdated
             {
                 Level = level,
                 PrimaryKeys = updateItem ? newPrimary : oldPrimary,
@@ -836,7 +836,7 @@ namespace OfficeSuite.Organizer.Wpf.DataVirtualization
                 CanAddItem = canAddItem
             };
 
-            ItemDataUpdated?.Invoke(this, evt2);
+            ItemDataUpdated?.Invoke(this, itemDataUpdated);
         }
 
         /// <summary>
