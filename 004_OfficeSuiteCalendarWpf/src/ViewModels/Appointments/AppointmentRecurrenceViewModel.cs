@@ -480,9 +480,9 @@ public class AppointmentRecurrenceViewModel : BindableBase, IEquatable<Appointme
                 return true;
             case AppointmentRecurrenceType.Weekly:
             {
-                var sel1 = other.WeeklyRecurrence.Select(x => x.IsSelected);
-                var sel2 = WeeklyRecurrence.Select(x => x.IsSelected);
-                return sel1.SequenceEqual(sel2);
+                var otherSelectedDays = other.WeeklyRecurrence.Select(x => x.IsSelected);
+                var selectedDays = WeeklyRecurrence.Select(x => x.IsSelected);
+                return otherSelectedDays.SequenceEqual(selectedDays);
             }
             case AppointmentRecurrenceType.Monthly:
                 return other.OccursMonthly.Equals(OccursMonthly);
