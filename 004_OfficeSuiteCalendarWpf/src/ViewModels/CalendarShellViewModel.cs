@@ -267,9 +267,9 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
             }
         }
 
-        private void OnVisibleDaysChanged(IReadOnlyList<DateOnly> list)
+        private void OnVisibleDaysChanged(IReadOnlyList<DateOnly> visibleDays)
         {
-            var dateSpan = DateOnlyListToDateSpan(list);
+            var dateSpan = DateOnlyListToDateSpan(visibleDays);
 
             var selectionStart = this.CalendarScheduleViewModel2.SelectedPeriodFirstDay.ToDateTime(TimeOnly.MinValue);
             // A default value means the schedule has no selected period, so the folder pane's
@@ -707,7 +707,7 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
                         {
                             ("action", "meet_now_with_teams")
                         });
-                        this.analyticsTracker.TrackEvent(analytic.EventName, (Dictionary<string, object>)analytic.EventParameters);
+                        this.analyticsTracker.TrackEvent(analytic.EventName, analytic.EventParameters);
                     }
                 }
             }
