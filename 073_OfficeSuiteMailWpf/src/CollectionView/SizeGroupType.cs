@@ -1,5 +1,8 @@
 namespace OfficeSuite.Mail.Wpf.CollectionView
 {
+    /// <summary>
+    /// Each value needs a matching entry in SizeGroupToTextConverter's header map.
+    /// </summary>
     public enum SizeGroupType
     {
         /// <summary>
@@ -12,6 +15,6 @@ namespace OfficeSuite.Mail.Wpf.CollectionView
         Large,
         VeryLarge,
         Huge,
-        Enormous,
+        Enormous
     }
 }
