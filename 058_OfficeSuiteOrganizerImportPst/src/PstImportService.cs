@@ -194,16 +194,16 @@ namespace OfficeSuite.Organizer.Import.Pst
 
 		public bool OpenPstFile()
 		{
-			bool flag = pstFile != null;
-			if (!flag)
+			bool isOpen = pstFile != null;
+			if (!isOpen)
 			{
 				pstFile = new XstFile(fileName);
 				pstRootFolder = pstFile.ReadFolderTree(fileName.EndsWith(".ost", StringComparison.OrdinalIgnoreCase));
 				root = pstRootFolder.MailFolder ?? pstRootFolder.Root;
 				rootPstImportFolder = new PstImportFolder(root);
-				flag = true;
+				isOpen = true;
 			}
-			return flag;
+			return isOpen;
 		}
 
 		private void ClosePstFile()
@@ -239,26 +239,26 @@ namespace OfficeSuite.Organizer.Import.Pst
 		private uint GetFolderItemsCount(PstImportContext context, PstImportFolder importFolder, string sourcePath, CancellationToken cancellationToken)
 		{
 			cancellationToken.ThrowIfCancellationRequested();
-			uint num = 0u;
+			uint itemsCount = 0u;
 			if (CanImport(context, importFolder))
 			{
 				ulong? accountFolderIdIfPresent = GetAccountFolderIdIfPresent(importFolder, sourcePath, context);
-				num = CountFolderItems(context, importFolder.Folder, accountFolderIdIfPresent, cancellationToken);
+				itemsCount = CountFolderItems(context, importFolder.Folder, accountFolderIdIfPresent, cancellationToken);
 			}
 			if (importFolder.HasSubfolders())
 			{
 				foreach (PstImportFolder subfolder in importFolder.GetSubfolders())
 				{
-					string sourcePath2 = BuildSourcePath(context, sourcePath, subfolder);
-					num += GetFolderItemsCount(context, subfolder, sourcePath2, cancellationToken);
+					string subfolderSourcePath = BuildSourcePath(context, sourcePath, subfolder);
+					itemsCount += GetFolderItemsCount(context, subfolder, subfolderSourcePath, cancellationToken);
 				}
 			}
-			return num;
+			return itemsCount;
 		}
 
 		private uint CountFolderItems(PstImportContext context, global::XstReader.Folder folder, ulong? accountFolderId, CancellationToken cancellationToken)
 		{
-			uint num = 0u;
+			uint itemsCount = 0u;
 			List<MapiItem> list = ReadItems(folder);
 			if (list != null && list.Any())
 			{
@@ -271,23 +271,23 @@ namespace OfficeSuite.Organizer.Import.Pst
 					{
 						if (CanImportMessage(context, item, accountFolderId))
 						{
-							num++;
+							itemsCount++;
 						}
 					}
 					else if (importType == MapiItemImportType.Appointment)
 					{
 						if (CanImportAppointment(context, item, accountFolderId))
 						{
-							num++;
+							itemsCount++;
 						}
 					}
 					else if (importType == MapiItemImportType.Contact && CanImportContact(context, item, accountFolderId))
 					{
-						num++;
+						itemsCount++;
 					}
 				}
 			}
-			return num;
+			return itemsCount;
 		}
 
 		private void ImportInternal(PstImportContext context, IProgressReportObserver progressReportObserver, CancellationToken cancellationToken)
@@ -325,8 +325,8 @@ namespace OfficeSuite.Organizer.Import.Pst
 			{
 				foreach (PstImportFolder subfolder in source.GetSubfolders())
 				{
-					string sourcePath2 = BuildSourcePath(context, sourcePath, subfolder);
-					ImportFolder(context, sourcePath2, subfolder, progressReportObserver, cancellationToken);
+					string subfolderSourcePath = BuildSourcePath(context, sourcePath, subfolder);
+					ImportFolder(context, subfolderSourcePath, subfolder, progressReportObserver, cancellationToken);
 				}
 			}
 		}
@@ -355,8 +355,8 @@ namespace OfficeSuite.Organizer.Import.Pst
 		private bool CanImport(PstImportContext context, PstImportFolder source)
 		{
 			bool result = false;
-			bool flag = IsImportableFolder(context, source.FolderType);
-			if ((source.Import && !source.IsHidden) && flag)
+			bool isImportableFolder = IsImportableFolder(context, source.FolderType);
+			if ((source.Import && !source.IsHidden) && isImportableFolder)
 			{
 				result = true;
 			}
@@ -484,17 +484,17 @@ namespace OfficeSuite.Organizer.Import.Pst
 				{
 					if (context.ImportContacts && context.ContactsAccount != null)
 					{
-						IFolder folder2 = accountFolder;
+						IFolder contactFolder = accountFolder;
 						if (context.ImportAllCalendarsAndContactsIntoDefaultFolder && context.ContactsAccount.ProtocolType == global::OfficeSuite.Organizer.Common.Enums.ProtocolType.CardDav)
 						{
-							folder2 = context.ContactsAccount.Folders.GetDefaultFolder();
+							contactFolder = context.ContactsAccount.Folders.GetDefaultFolder();
 						}
-						if (CanImportContact(context, item, folder2.Id))
+						if (CanImportContact(context, item, contactFolder.Id))
 						{
 							global::XstReader.PstContact contact = new global::XstReader.PstContact(item, pstFile);
 							pstFile.ReadItemDetails(contact, global::XstReader.PstContact.Mappers, null);
-							global::OfficeSuite.Contacts.Storage.Entities.Contact item2 = importPstContactFactory.Create(contact);
-							context.ContactsAccount.Contacts.ImportContacts(new global::OfficeSuite.Contacts.Storage.Entities.Contact[1] { item2 }, folder2.Id, ImportOptions.ReplaceDuplicates, progressReportObserver, false);
+							global::OfficeSuite.Contacts.Storage.Entities.Contact importedContact = importPstContactFactory.Create(contact);
+							context.ContactsAccount.Contacts.ImportContacts(new global::OfficeSuite.Contacts.Storage.Entities.Contact[1] { importedContact }, contactFolder.Id, ImportOptions.ReplaceDuplicates, progressReportObserver, false);
 							context.ContactsImported = true;
 						}
 					}
@@ -527,14 +527,14 @@ namespace OfficeSuite.Organizer.Import.Pst
 				{
 					global::XstReader.PstMessage message = new global::XstReader.PstMessage(item, pstFile, false, true);
 					pstFile.ReadItemDetails(message, global::XstReader.PstMessage.MessageIdMappers, null);
-					string text = message.InternetMessageId?.TrimStart('<')?.TrimEnd('>');
-					if (!string.IsNullOrEmpty(text))
+					string internetMessageId = message.InternetMessageId?.TrimStart('<')?.TrimEnd('>');
+					if (!string.IsNullOrEmpty(internetMessageId))
 					{
 						HashSet<string> uids = cache.GetUids(MapiItemImportType.Message, accountFolderId.Value);
-						if (context.MailAccount.MailMessages.GetMessageIdsForImport(uids, new List<string> { text }, accountFolderId.Value).Contains(text))
+						if (context.MailAccount.MailMessages.GetMessageIdsForImport(uids, new List<string> { internetMessageId }, accountFolderId.Value).Contains(internetMessageId))
 						{
 							result = true;
-							uids.Add(text);
+							uids.Add(internetMessageId);
 						}
 					}
 					else
@@ -555,8 +555,8 @@ namespace OfficeSuite.Organizer.Import.Pst
 		{
 			global::XstReader.PstMessage message = new global::XstReader.PstMessage(item, pstFile, false, true);
 			pstFile.ReadItemDetails(message, global::XstReader.PstMessage.Mappers, null);
-			global::OfficeSuite.Mail.Storage.Entities.MailMessageSummary item2 = importPstMailMessageFactory.Create(message);
-			context.MailAccount!.MailMessages.ImportMessages(new List<global::OfficeSuite.Mail.Storage.Entities.MailMessageSummary> { item2 }, accountFolder.Id, progressReportObserver);
+			global::OfficeSuite.Mail.Storage.Entities.MailMessageSummary mailMessageSummary = importPstMailMessageFactory.Create(message);
+			context.MailAccount!.MailMessages.ImportMessages(new List<global::OfficeSuite.Mail.Storage.Entities.MailMessageSummary> { mailMessageSummary }, accountFolder.Id, progressReportObserver);
 			context.MessagesImported = true;
 		}
 
@@ -725,22 +725,22 @@ namespace OfficeSuite.Organizer.Import.Pst
 				IMailAccount mailAccount = context.MailAccount;
 				if (mailAccount != null)
 				{
-					List<global::OfficeSuite.Mail.Storage.Entities.Folder> list = mailAccount.Folders.GetAllFolders().ToList();
-					IFolder iFolder = ((context.StartMailFolderId == 0) ? list.Where((global::OfficeSuite.Mail.Storage.Entities.Folder f) => f.IsRoot).FirstOrDefault() : list.Where((global::OfficeSuite.Mail.Storage.Entities.Folder f) => f.Id == context.StartMailFolderId).FirstOrDefault());
-					result = GetAccountFolderByPath(iFolder, list, path);
+					List<global::OfficeSuite.Mail.Storage.Entities.Folder> mailFolders = mailAccount.Folders.GetAllFolders().ToList();
+					IFolder startFolder = ((context.StartMailFolderId == 0) ? mailFolders.Where((global::OfficeSuite.Mail.Storage.Entities.Folder f) => f.IsRoot).FirstOrDefault() : mailFolders.Where((global::OfficeSuite.Mail.Storage.Entities.Folder f) => f.Id == context.StartMailFolderId).FirstOrDefault());
+					result = GetAccountFolderByPath(startFolder, mailFolders, path);
 					if (result != null && IsReadOnlyFolder(result))
 					{
-						FindAndUpdatePathWithAvailableFolderName(result.Name, iFolder, list, path);
+						FindAndUpdatePathWithAvailableFolderName(result.Name, startFolder, mailFolders, path);
 						result = null;
 					}
 					if (result == null && createFolderSubTreeIfNeeded)
 					{
-						if (CreateFolderSubTreeIfNeeded(iFolder, path, folderType, context))
+						if (CreateFolderSubTreeIfNeeded(startFolder, path, folderType, context))
 						{
 							context.MessagesImported = true;
 						}
-						list = mailAccount.Folders.GetAllFolders().ToList();
-						result = GetAccountFolderByPath(iFolder, list, path);
+						mailFolders = mailAccount.Folders.GetAllFolders().ToList();
+						result = GetAccountFolderByPath(startFolder, mailFolders, path);
 					}
 				}
 			}
@@ -755,22 +755,22 @@ namespace OfficeSuite.Organizer.Import.Pst
 					}
 					else
 					{
-						List<global::OfficeSuite.Contacts.Storage.Entities.Folder> list2 = contactsAccount.Folders.GetAllFolders().ToList();
-						IFolder iFolder2 = list2.Where((global::OfficeSuite.Contacts.Storage.Entities.Folder f) => f.IsRoot).FirstOrDefault();
-						result = GetAccountFolderByPath(iFolder2, list2, path);
+						List<global::OfficeSuite.Contacts.Storage.Entities.Folder> contactFolders = contactsAccount.Folders.GetAllFolders().ToList();
+						IFolder contactsRootFolder = contactFolders.Where((global::OfficeSuite.Contacts.Storage.Entities.Folder f) => f.IsRoot).FirstOrDefault();
+						result = GetAccountFolderByPath(contactsRootFolder, contactFolders, path);
 						if (result != null && IsReadOnlyFolder(result))
 						{
-							FindAndUpdatePathWithAvailableFolderName(result.Name, iFolder2, list2, path);
+							FindAndUpdatePathWithAvailableFolderName(result.Name, contactsRootFolder, contactFolders, path);
 							result = null;
 						}
 						if (result == null && createFolderSubTreeIfNeeded)
 						{
-							if (CreateFolderSubTreeIfNeeded(iFolder2, path, folderType, context))
+							if (CreateFolderSubTreeIfNeeded(contactsRootFolder, path, folderType, context))
 							{
 								context.ContactsImported = true;
 							}
-							list2 = contactsAccount.Folders.GetAllFolders().ToList();
-							result = GetAccountFolderByPath(iFolder2, list2, path);
+							contactFolders = contactsAccount.Folders.GetAllFolders().ToList();
+							result = GetAccountFolderByPath(contactsRootFolder, contactFolders, path);
 						}
 					}
 				}
@@ -787,21 +787,21 @@ namespace OfficeSuite.Organizer.Import.Pst
 					else
 					{
 						IReadOnlyList<global::OfficeSuite.Calendar.Storage.Entities.Folder> folders = calendarAccount.Folders.GetFolders();
-						IFolder iFolder3 = folders.Where((global::OfficeSuite.Calendar.Storage.Entities.Folder f) => f.IsRoot).FirstOrDefault();
-						result = GetAccountFolderByPath(iFolder3, folders, path);
+						IFolder calendarRootFolder = folders.Where((global::OfficeSuite.Calendar.Storage.Entities.Folder f) => f.IsRoot).FirstOrDefault();
+						result = GetAccountFolderByPath(calendarRootFolder, folders, path);
 						if (result != null && IsReadOnlyFolder(result))
 						{
-							FindAndUpdatePathWithAvailableFolderName(result.Name, iFolder3, folders, path);
+							FindAndUpdatePathWithAvailableFolderName(result.Name, calendarRootFolder, folders, path);
 							result = null;
 						}
 						if (result == null && createFolderSubTreeIfNeeded)
 						{
-							if (CreateFolderSubTreeIfNeeded(iFolder3, path, folderType, context))
+							if (CreateFolderSubTreeIfNeeded(calendarRootFolder, path, folderType, context))
 							{
 								context.EventsImported = true;
 							}
 							folders = calendarAccount.Folders.GetFolders();
-							result = GetAccountFolderByPath(iFolder3, folders, path);
+							result = GetAccountFolderByPath(calendarRootFolder, folders, path);
 						}
 					}
 				}
@@ -843,14 +843,14 @@ namespace OfficeSuite.Organizer.Import.Pst
 					{
 						continue;
 					}
-					global::OfficeSuite.Calendar.Storage.Entities.Folder folder2 = calendarAccount.Folders.GetFolders().Where((global::OfficeSuite.Calendar.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
-					if (folder2 == null)
+					global::OfficeSuite.Calendar.Storage.Entities.Folder calendarFolder = calendarAccount.Folders.GetFolders().Where((global::OfficeSuite.Calendar.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
+					if (calendarFolder == null)
 					{
-						global::OfficeSuite.Calendar.Storage.Entities.Folder folder3 = calendarAccount.Folders.CreateNewFolder(folderName, currentFolder.Id, AppealingColors.NextColor);
-						folder2 = calendarAccount.Folders.GetFolder(folder3.Id);
+						global::OfficeSuite.Calendar.Storage.Entities.Folder newCalendarFolder = calendarAccount.Folders.CreateNewFolder(folderName, currentFolder.Id, AppealingColors.NextColor);
+						calendarFolder = calendarAccount.Folders.GetFolder(newCalendarFolder.Id);
 						result = true;
 					}
-					currentFolder = folder2;
+					currentFolder = calendarFolder;
 				}
 				else
 				{
@@ -863,14 +863,14 @@ namespace OfficeSuite.Organizer.Import.Pst
 					{
 						continue;
 					}
-					global::OfficeSuite.Mail.Storage.Entities.Folder folder4 = mailAccount.Folders.GetAllFolders().Where((global::OfficeSuite.Mail.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
-					if (folder4 == null)
+					global::OfficeSuite.Mail.Storage.Entities.Folder mailFolder = mailAccount.Folders.GetAllFolders().Where((global::OfficeSuite.Mail.Storage.Entities.Folder f) => f.ParentFolderId == currentFolder.Id && string.Compare(f.Name, folderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
+					if (mailFolder == null)
 					{
-						ulong folderId2 = mailAccount.Folders.CreateNewFolder(folderName, currentFolder.Id);
-						folder4 = mailAccount.Folders.GetFolder(folderId2);
+						ulong newMailFolderId = mailAccount.Folders.CreateNewFolder(folderName, currentFolder.Id);
+						mailFolder = mailAccount.Folders.GetFolder(newMailFolderId);
 						result = true;
 					}
-					currentFolder = folder4;
+					currentFolder = mailFolder;
 				}
 			}
 			return result;
@@ -878,31 +878,31 @@ namespace OfficeSuite.Organizer.Import.Pst
 
 		private void FindAndUpdatePathWithAvailableFolderName(string folderName, IFolder root, IReadOnlyList<IFolder> folders, string[] path)
 		{
-			int num = 1;
-			IFolder iFolder;
+			int suffixNumber = 1;
+			IFolder existingFolder;
 			do
 			{
-				path[path.Length - 1] = $"{folderName} ({num})";
-				iFolder = GetAccountFolderByPath(root, folders, path);
-				num++;
+				path[path.Length - 1] = $"{folderName} ({suffixNumber})";
+				existingFolder = GetAccountFolderByPath(root, folders, path);
+				suffixNumber++;
 			}
-			while (iFolder != null);
+			while (existingFolder != null);
 		}
 
 		private bool IsReadOnlyFolder(IFolder folder)
 		{
 			bool result = false;
-			if (folder is global::OfficeSuite.Calendar.Storage.Entities.Folder folder2)
+			if (folder is global::OfficeSuite.Calendar.Storage.Entities.Folder calendarFolder)
 			{
-				result = !folder2.CanCreateEvents();
+				result = !calendarFolder.CanCreateEvents();
 			}
-			else if (folder is global::OfficeSuite.Mail.Storage.Entities.Folder folder3)
+			else if (folder is global::OfficeSuite.Mail.Storage.Entities.Folder mailFolder)
 			{
-				result = folder3.FolderAttributes.HasFlag(MailFolderAttributes.NoSelect) || folder3.FolderAttributes.HasFlag(MailFolderAttributes.NonExistent);
+				result = mailFolder.FolderAttributes.HasFlag(MailFolderAttributes.NoSelect) || mailFolder.FolderAttributes.HasFlag(MailFolderAttributes.NonExistent);
 			}
-			else if (folder is global::OfficeSuite.Contacts.Storage.Entities.Folder folder4)
+			else if (folder is global::OfficeSuite.Contacts.Storage.Entities.Folder contactFolder)
 			{
-				result = folder4.IsReadOnly;
+				result = contactFolder.IsReadOnly;
 			}
 			return result;
 		}
@@ -925,11 +925,10 @@ namespace OfficeSuite.Organizer.Import.Pst
 
 		private Task RunMailSynchronizationAsync(IMailAccount mailAccount, ExecutionPriority executionPriority, CancellationToken cancellationToken)
 		{
-			List<Task> list = new List<Task>();
-			Task item = mailAccount.ExecuteCommandsQueueAsync(executionPriority, cancellationToken);
-			list.Add(item);
-			list.Add(mailAccount.SyncDirtyFoldersClientToServerAsync(executionPriority, cancellationToken));
-			return Task.WhenAll(list);
+			List<Task> tasks = new List<Task>();
+			tasks.Add(mailAccount.ExecuteCommandsQueueAsync(executionPriority, cancellationToken));
+			tasks.Add(mailAccount.SyncDirtyFoldersClientToServerAsync(executionPriority, cancellationToken));
+			return Task.WhenAll(tasks);
 		}
 
 		private IFolder? GetAccountFolderByPath(IFolder root, IReadOnlyList<IFolder> folders, string[] path)
@@ -945,18 +944,18 @@ namespace OfficeSuite.Organizer.Import.Pst
 				for (int i = 0; i < path.Length; i++)
 				{
 					string currentFolderName = path[i];
-					IFolder iFolder = folders.Where((IFolder f) => f.ParentFolderId == parentFolder.Id && string.Compare(f.Name, currentFolderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
-					if (iFolder == null)
+					IFolder childFolder = folders.Where((IFolder f) => f.ParentFolderId == parentFolder.Id && string.Compare(f.Name, currentFolderName, StringComparison.InvariantCultureIgnoreCase) == 0 && !f.FolderFlags.HasFlag(FolderFlags.Hidden)).FirstOrDefault();
+					if (childFolder == null)
 					{
 						break;
 					}
 					if (i == path.Length - 1)
 					{
-						result = iFolder;
+						result = childFolder;
 					}
 					else
 					{
-						parentFolder = iFolder;
+						parentFolder = childFolder;
 					}
 				}
 			}
