@@ -333,10 +333,10 @@ internal class Pop3Spooler : IInboundSpooler, IMailSpooler
         if (activated.Value && !IsIgnoredCommand<TCommand>(command))
         {
             // The command is canceled either by the caller's token or by deactivation.
-            var task2 = new CommandTask<TCommand, TResult>(command, priority, cancellationToken, DeactivationToken);
-            PostInternal(task2);
+            var commandTask = new CommandTask<TCommand, TResult>(command, priority, cancellationToken, DeactivationToken);
+            PostInternal(commandTask);
 
-            task = task2.Task;
+            task = commandTask.Task;
         }
         else
         {
@@ -353,10 +353,10 @@ internal class Pop3Spooler : IInboundSpooler, IMailSpooler
 
         if (activated.Value && !this.IsIgnoredCommand<TCommand>(command))
         {
-            var task2 = new CommandTask<TCommand>(command, priority, cancellationToken, this.DeactivationToken);
-            PostInternal(task2);
+            var commandTask = new CommandTask<TCommand>(command, priority, cancellationToken, this.DeactivationToken);
+            PostInternal(commandTask);
 
-            task = task2.Task;
+            task = commandTask.Task;
         }
         else
         {
