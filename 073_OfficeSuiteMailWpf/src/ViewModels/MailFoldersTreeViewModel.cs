@@ -253,24 +253,24 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
                 AccountName = newAccount.MailAddress;
 
                 // Started without awaiting so it runs alongside reopening the old account's inbox.
-                var task1 = OpenFolder(accountItem);
+                var openFolderTask = OpenFolder(accountItem);
 
                 // Usually if a message is open in an external window,
                 // the previously selected account should be kept open
                 var oldAccount = oldAccountItem?.MailAccount;
-                Task task2 = null;
+                Task openInboxTask = null;
                 // Switching accounts sends the previous account back to its inbox. A reselection
                 // within the same account does not.
                 if (oldAccount != null  && oldAccount != newAccount)
                 {
-                    task2 = oldAccountItem?.MailAccount?.OpenInbox();
+                    openInboxTask = oldAccountItem?.MailAccount?.OpenInbox();
                 }
 
                 try
                 {
-                    // A null task2 is replaced by a completed task because WhenAll does not accept
+                    // A null openInboxTask is replaced by a completed task because WhenAll does not accept
                     // null entries.
-                    await Task.WhenAll(task1, task2 ?? Task.CompletedTask);
+                    await Task.WhenAll(openFolderTask, openInboxTask ?? Task.CompletedTask);
                 }
                 catch (Exception ex)
                 {
