@@ -100,10 +100,10 @@ internal class ImapClientImpl : ImapClient, IImapClient
 			base.ServerCertificateValidationCallback = certificateValidator.ServerCertificateValidationCallback;
 			try
 			{
-				string text = accountSettingsService.GetValue<string>(MailAccountSettingsDefinitions.IncomingServerAddress);
-				int value = accountSettingsService.GetValue<int>(MailAccountSettingsDefinitions.IncomingServerPort);
-				MailSecureSocketOptions value2 = accountSettingsService.GetValue<MailSecureSocketOptions>(MailAccountSettingsDefinitions.IncomingSecureConnection);
-				Connect(text, value, MailSecureSocketOptionsConverter.ToSecureSocketOptions(value2), shutdownToken);
+				string serverAddress = accountSettingsService.GetValue<string>(MailAccountSettingsDefinitions.IncomingServerAddress);
+				int serverPort = accountSettingsService.GetValue<int>(MailAccountSettingsDefinitions.IncomingServerPort);
+				MailSecureSocketOptions secureConnection = accountSettingsService.GetValue<MailSecureSocketOptions>(MailAccountSettingsDefinitions.IncomingSecureConnection);
+				Connect(serverAddress, serverPort, MailSecureSocketOptionsConverter.ToSecureSocketOptions(secureConnection), shutdownToken);
 				logger.LogInfo("OsmImapClient: connected");
 			}
 			catch (SslHandshakeException ex) when (ex.InnerException is System.Security.Authentication.AuthenticationException)
