@@ -265,8 +265,8 @@ namespace OfficeSuite.Mail.Cef.Commands
                         FileExtensions images = FileExtensions.Images;
                         // The dialog's filter index is 1-based, so position 0 becomes 1. A result
                         // below 1 passes null.
-                        int? num = images.IndexOf(extension) + 1;
-                        string path = dialogService.SaveFileDialog(suggestedFileName, images, num >= 1 ? num : null);
+                        int? filterIndex = images.IndexOf(extension) + 1;
+                        string path = dialogService.SaveFileDialog(suggestedFileName, images, filterIndex >= 1 ? filterIndex : null);
                         // Data is fetched only after a path is returned, so nothing is downloaded
                         // when the dialog gives null.
                         if (path != null)
