@@ -78,8 +78,8 @@ internal class ImportPstCalendarEventFactory : IImportPstCalendarEventFactory
 
         if (pstAppointment.Categories != null)
         {
-            var list = pstAppointment.Categories.ToList();
-            SingleColumnStringCollection collection = (SingleColumnStringCollection)list;
+            var categories = pstAppointment.Categories.ToList();
+            SingleColumnStringCollection collection = (SingleColumnStringCollection)categories;
             calendarEvent.Categories = collection?.SerializedValue;
         }
 
