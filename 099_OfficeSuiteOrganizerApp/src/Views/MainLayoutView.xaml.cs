@@ -236,27 +236,27 @@ namespace OfficeSuite.Organizer.App.Views
 						// The list's permanent delete and its actions on selected groups ask first (OK goes on, the tick stops
 						// the asking), a sent message's Edit opens it in its own viewer window, and the list's print prints the
 						// message that the details show.
-						var list = mailViewModel.MainLayoutMailListViewModel;
-						if (list != null)
+						var mailListViewModel = mailViewModel.MainLayoutMailListViewModel;
+						if (mailListViewModel != null)
 						{
-							this.AttachInteraction(list.ConfirmationPermanentDeleteInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
+							this.AttachInteraction(mailListViewModel.ConfirmationPermanentDeleteInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
 							{
 								MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OKCancel,
 								CheckBoxText = QuareFen.Localization.Resources.SharedStrings.DontAskAgain,
 							});
-							this.AttachInteraction(list.ConfirmGroupItemCommandInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
+							this.AttachInteraction(mailListViewModel.ConfirmGroupItemCommandInteraction, new OfficeSuite.Organizer.Wpf.Actions.ShowCheckBoxMessageBoxDialogAction
 							{
 								MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.OKCancel,
 								Text = "The command runs on every message of the selected groups.",
 								CheckBoxText = QuareFen.Localization.Resources.SharedStrings.DontAskAgain,
 							});
-							this.AttachInteraction(list.OpenMailViewerWindowInteraction, new OfficeSuite.Mail.Wpf.Core.OpenMailViewerWindowAction
+							this.AttachInteraction(mailListViewModel.OpenMailViewerWindowInteraction, new OfficeSuite.Mail.Wpf.Core.OpenMailViewerWindowAction
 							{
 								MailViewerWindowService = ServiceLocator.Current.GetInstance<OfficeSuite.Mail.Wpf.Windows.Services.IMailViewerWindowService>()
 							});
 							// Its notices (a message that could not be saved) show in a message box.
-							this.AttachInteraction(list.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
-							list.PrintInteractionRequest.Raised += (sender, args) =>
+							this.AttachInteraction(mailListViewModel.NotificationDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+							mailListViewModel.PrintInteractionRequest.Raised += (sender, args) =>
 							{
 								_ = mailViewModel.MailDetailsViewModel?.PrintInteractionRequest.RaiseAsync();
 								args.Callback(null);
