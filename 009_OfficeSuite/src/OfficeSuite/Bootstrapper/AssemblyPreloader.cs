@@ -146,8 +146,8 @@ namespace OfficeSuite.Bootstrapper
             "Microsoft.VisualStudio.DesignTools.WpfTap", // Can cause exception if not loaded while a debbuger is attached.
             "Microsoft.VisualStudio.Debugger.Runtime.Desktop",
             "Anonymously Hosted DynamicMethods Assembly",
-            "Windows.Security", // Can cause deadlock or yet another hard to figure out bug and probably cause high memory load, see WIN-65087
-            "Windows.Foundation" // may cause deadlock, see WIN-71376
+            "Windows.Security", // Can cause deadlock or yet another hard to figure out bug and probably cause high memory load
+            "Windows.Foundation" // may cause deadlock
         };
 
         private readonly Lazy<string> lazyProfileFileFullPath;
