@@ -50,7 +50,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 
 			public ImportCacheBase(PstImportContext context)
 			{
-				this.@context = context;
+				this.context = context;
 			}
 
 			public bool? GetCanImportNid(uint nid)
