@@ -85,8 +85,8 @@ namespace OfficeSuite.Organizer.Import.Pst
 			{
 				if (!folderIdToUidsMap.ContainsKey(folderId))
 				{
-					HashSet<string> hashSet = new HashSet<string>(base.context.MailAccount.MailMessages.GetMessageIds(folderId));
-					folderIdToUidsMap.Add(folderId, hashSet);
+					HashSet<string> uids = new HashSet<string>(base.context.MailAccount.MailMessages.GetMessageIds(folderId));
+					folderIdToUidsMap.Add(folderId, uids);
 				}
 				return folderIdToUidsMap[folderId];
 			}
@@ -103,8 +103,8 @@ namespace OfficeSuite.Organizer.Import.Pst
 			{
 				if (!folderIdToUidsMap.ContainsKey(folderId))
 				{
-					HashSet<string> hashSet = new HashSet<string>(base.context.CalendarAccount.Events.GetComponentIds(folderId));
-					folderIdToUidsMap.Add(folderId, hashSet);
+					HashSet<string> uids = new HashSet<string>(base.context.CalendarAccount.Events.GetComponentIds(folderId));
+					folderIdToUidsMap.Add(folderId, uids);
 				}
 				return folderIdToUidsMap[folderId];
 			}
@@ -121,8 +121,8 @@ namespace OfficeSuite.Organizer.Import.Pst
 			{
 				if (!folderIdToUidsMap.ContainsKey(folderId))
 				{
-					HashSet<string> hashSet = new HashSet<string>(base.context.ContactsAccount.Contacts.GetByFolderId(folderId).Select((global::OfficeSuite.Contacts.Storage.Entities.Contact c) => c.ComponentIdentifier));
-					folderIdToUidsMap.Add(folderId, hashSet);
+					HashSet<string> uids = new HashSet<string>(base.context.ContactsAccount.Contacts.GetByFolderId(folderId).Select((global::OfficeSuite.Contacts.Storage.Entities.Contact c) => c.ComponentIdentifier));
+					folderIdToUidsMap.Add(folderId, uids);
 				}
 				return folderIdToUidsMap[folderId];
 			}
@@ -365,29 +365,29 @@ namespace OfficeSuite.Organizer.Import.Pst
 
 		private IFolder? GetOrCreateAccountFolder(PstImportContext context, string sourcePath, PstImportFolder source, bool createFolderSubTreeIfNeeded = true)
 		{
-			IFolder? iFolder = null;
+			IFolder? accountFolder = null;
 			FolderType folderType = source.FolderType;
-			SpecialFolderType? value = DetermineSpecialFolderType(source.Folder);
-			if (value.HasValue)
+			SpecialFolderType? specialFolderType = DetermineSpecialFolderType(source.Folder);
+			if (specialFolderType.HasValue)
 			{
-				iFolder = GetAccountFolder(context, value.Value);
+				accountFolder = GetAccountFolder(context, specialFolderType.Value);
 			}
 			if (folderType == FolderType.Mail && string.IsNullOrEmpty(sourcePath))
 			{
-				iFolder = GetAccountFolder(context, SpecialFolderType.Inbox);
+				accountFolder = GetAccountFolder(context, SpecialFolderType.Inbox);
 			}
-			if (iFolder == null)
+			if (accountFolder == null)
 			{
-				iFolder = GetAccountFolder(context, folderType, sourcePath.Split(new[] { "\\" }, StringSplitOptions.RemoveEmptyEntries), createFolderSubTreeIfNeeded);
+				accountFolder = GetAccountFolder(context, folderType, sourcePath.Split(new[] { "\\" }, StringSplitOptions.RemoveEmptyEntries), createFolderSubTreeIfNeeded);
 			}
 			if (!string.IsNullOrEmpty(source.Folder.ContainerClass) || folderType == FolderType.Mail)
 			{
 				if (!string.IsNullOrEmpty(source.Folder.ContainerClass) && (source.Folder.ContainerClass.Equals("IPF.Configuration", StringComparison.OrdinalIgnoreCase) || source.Folder.ContainerClass.Equals("IPF.Note.OutlookHomepage", StringComparison.OrdinalIgnoreCase) || source.Folder.ContainerClass.Equals("IPF.Journal", StringComparison.OrdinalIgnoreCase)))
 				{
-					iFolder = null;
+					accountFolder = null;
 				}
 			}
-			return iFolder;
+			return accountFolder;
 		}
 
 		private List<MapiItem>? ReadItems(global::XstReader.Folder folder)
