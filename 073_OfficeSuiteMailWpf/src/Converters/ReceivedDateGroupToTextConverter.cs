@@ -42,18 +42,18 @@ namespace OfficeSuite.Mail.Wpf.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            ReceivedDateGroup obj = value as ReceivedDateGroup;
+            ReceivedDateGroup receivedDateGroup = value as ReceivedDateGroup;
 
             // Day-of-week groups have no fixed text. They show the weekday name of the group's
             // date in the localization service's culture, not in the binding's culture.
-            if (obj.Type == DateGroupType.DayOfWeek)
+            if (receivedDateGroup.Type == DateGroupType.DayOfWeek)
             {
-                return localization.CultureInfo.DateTimeFormat.GetDayName(obj.UtcDeliveryDate.DayOfWeek);
+                return localization.CultureInfo.DateTimeFormat.GetDayName(receivedDateGroup.UtcDeliveryDate.DayOfWeek);
             }
 
             // Types without an entry, such as MonthRange and Year, get empty header text.
-            string text;
-            return groupTypeToString.TryGetValue(obj.Type, out text) ? text : string.Empty;
+            string groupText;
+            return groupTypeToString.TryGetValue(receivedDateGroup.Type, out groupText) ? groupText : string.Empty;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
