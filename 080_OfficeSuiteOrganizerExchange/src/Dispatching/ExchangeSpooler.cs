@@ -178,7 +178,7 @@ internal abstract class ExchangeSpooler<TContext> : StatefullSpoolWorker<Operati
             this.logger.Log(LogType.Warning, "Delegate user not specified, probably access token prolem", exchangeCoonectionClosedException);
             throw new AuthenticationException("Authentication error (4)", exchangeCoonectionClosedException);
         }
-        catch (System.IO.IOException iOException) when (iOException.InnerException is Exchange.ServiceResponseException serviceResponseException && ServiceExceptionHelper.IsSubscriptionError(serviceResponseException))
+        catch (System.IO.IOException ioException) when (ioException.InnerException is Exchange.ServiceResponseException serviceResponseException && ServiceExceptionHelper.IsSubscriptionError(serviceResponseException))
         {
             RequestNotificationSubscriptionRefresh();
             // Continue execution - the streaming notifications class will handle the reconnect
