@@ -67,7 +67,7 @@ internal class ImapClientImpl : ImapClient, IImapClient
 	protected override ImapFolder CreateImapFolder(ImapFolderConstructorArgs args)
 	{
 		RemoteFolder remoteFolder = mailFolderFactory(args) as RemoteFolder;
-		((MailFolder)remoteFolder).Renamed += Folder_Renamed;
+		remoteFolder.Renamed += Folder_Renamed;
 		return remoteFolder;
 	}
 
@@ -150,13 +150,13 @@ internal class ImapClientImpl : ImapClient, IImapClient
 
 	private void OverrideImapCapabilities()
 	{
-		base.Capabilities &= ~(ImapCapabilities)0x40000000L;
+		base.Capabilities &= ~ImapCapabilities.Annotate;
 	}
 
 	private void SetClientCapabilities()
 	{
-		MailCapabilities mailCapabilities = (MailCapabilities)0;
-		if (base.Capabilities.HasFlag((ImapCapabilities)2305843009213693952L))
+		MailCapabilities mailCapabilities = MailCapabilities.None;
+		if (base.Capabilities.HasFlag(ImapCapabilities.GMailExt1))
 		{
 			mailCapabilities |= MailCapabilities.UnSelectCapability;
 		}
@@ -165,7 +165,7 @@ internal class ImapClientImpl : ImapClient, IImapClient
 
 	private void ResetClientCapabilities()
 	{
-		ServerCapabilities = (MailCapabilities)0;
+		ServerCapabilities = MailCapabilities.None;
 	}
 
 	private void Folder_Renamed(object? sender, FolderRenamedEventArgs e)
@@ -175,15 +175,15 @@ internal class ImapClientImpl : ImapClient, IImapClient
 		string oldName = e.OldName;
 		// The local folder name is the last path segment, e.g. "Archive/2023" with separator '/'
 		// gives "2023".
-		string newName2 = newName.Split(((MailFolder)remoteFolder).DirectorySeparator).Last();
+		string newLocalName = newName.Split(remoteFolder.DirectorySeparator).Last();
 		// Matches the stored folder by UIDVALIDITY and old remote name; no match leaves storage
 		// unchanged, and more than one match throws.
-		Folder folder = (from f in mailDbContext.Folders.Find(FolderColumn.UidValidity, ((MailFolder)remoteFolder).UidValidity)
+		Folder folder = (from f in mailDbContext.Folders.Find(FolderColumn.UidValidity, remoteFolder.UidValidity)
 			where f.RemoteName == oldName
 			select f).SingleOrDefault();
 		if (folder != null)
 		{
-			folder.Name = newName2;
+			folder.Name = newLocalName;
 			folder.RemoteName = newName;
 			mailDbContext.Folders.Update(folder);
 		}
