@@ -157,11 +157,11 @@ public static class ICalendarSettingsExtensions
             // on the first day of the year.
             defaultValues = new Dictionary<string, object>
             {
-                [nameof(FirstDayOfWeek)] = (int) -1,
-                [nameof(WorkTimeStartTicks)] = (long) 288000000000,
-                [nameof(WorkTimeEndTicks)] = (long) 612000000000,
+                [nameof(FirstDayOfWeek)] = -1,
+                [nameof(WorkTimeStartTicks)] = 288000000000,
+                [nameof(WorkTimeEndTicks)] = 612000000000,
                 [nameof(FirstWeekOfYear)] = System.Globalization.CalendarWeekRule.FirstDay,
-                [nameof(DefaultEventDurationTicks)] = (long) 18000000000,
+                [nameof(DefaultEventDurationTicks)] = 18000000000,
             };
 
             keyNameToPropertyName = new Dictionary<string, string>();
