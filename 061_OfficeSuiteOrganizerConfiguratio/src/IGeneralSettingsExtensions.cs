@@ -155,8 +155,8 @@ public static class IGeneralSettingsExtensions
 
             defaultValues = new Dictionary<string, object>
             {
-                [nameof(PerformIsDefaultMailClientCheckOnStartup)] = (bool) true,
-                [nameof(PromptForConfirmPermanentDeleteOfMessage)] = (bool) true,
+                [nameof(PerformIsDefaultMailClientCheckOnStartup)] = true,
+                [nameof(PromptForConfirmPermanentDeleteOfMessage)] = true,
             };
 
             keyNameToPropertyName = new Dictionary<string, string>();
