@@ -12,19 +12,19 @@ namespace OfficeSuite.Organizer.Configuration
         /// <summary>
         /// Time of day in TimeSpan ticks; the 8 h default is 288,000,000,000 ticks.
         /// </summary>
-        [DefaultValue((long)(8 * TimeSpan.TicksPerHour))]
+        [DefaultValue(8 * TimeSpan.TicksPerHour)]
         public long WorkTimeStartTicks { get; set; }
 
         /// <summary>
         /// The 17 h default is 612,000,000,000 ticks.
         /// </summary>
-        [DefaultValue((long)(17 * TimeSpan.TicksPerHour))]
+        [DefaultValue(17 * TimeSpan.TicksPerHour)]
         public long WorkTimeEndTicks { get; set; }
 
         /// <summary>
         /// A length in ticks; 30 minutes is 18,000,000,000.
         /// </summary>
-        [DefaultValue((long)(30 * TimeSpan.TicksPerMinute))]
+        [DefaultValue(30 * TimeSpan.TicksPerMinute)]
         public long DefaultEventDurationTicks { get; set; }
 
         /// <summary>
