@@ -108,7 +108,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.TreeView
             mailFolderViewModelFactory(MailAccount, folder as Folder);
 
         private ulong[] GetMessageIds() =>
-            MailAccount.MailMessages.GetMailMessageSummariesByFolderId(Id).Select(m => ((IHasUid)m).Id).ToArray();
+            MailAccount.MailMessages.GetMailMessageSummariesByFolderId(Id).Select(m => m.Id).ToArray();
 
         private async Task ChangeAndSync(Action change)
         {
