@@ -38,7 +38,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         /// </summary>
         public int Compare(T x, T y)
         {
-            ((IThreadIdentity)dispatcher).VerifyAccess();
+            dispatcher.VerifyAccess();
 
             ListDataManagerHelper.GetComparables(messageSort.SortProperties, left, x);
             ListDataManagerHelper.GetComparables(messageSort.SortProperties, right, y);
