@@ -805,7 +805,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         {
             try
             {
-                await MailMessageCreatedHandler(((IAccount)(sender as IMailAccount)).Account, e.Messages);
+                await MailMessageCreatedHandler((sender as IMailAccount).Account, e.Messages);
             }
             catch (OperationCanceledException)
             {
@@ -836,7 +836,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                 UpdateLoadedThreadsMapOnMessageCreated(message, dependency: true);
 
                 var comparables = ListDataManagerHelper.GetComparables(PrimarySort.SortProperties, message);
-                RaiseItemCreated(this, (2, comparables, (IComparable[])null, (object)null));
+                RaiseItemCreated(this, (2, comparables, null, null));
             }
 
             var deletedMessagesToRemove = filteredMessages.Where(m =>
@@ -890,7 +890,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
         {
             try
             {
-                await MailMessageUpdatedHandler(((IAccount)(sender as IMailAccount)).Account, e.Items,
+                await MailMessageUpdatedHandler((sender as IMailAccount).Account, e.Items,
                     e.AnyHasColumn(MailMessageSummaryColumn.ModifiedFlagsBits));
             }
             catch (OperationCanceledException)
@@ -1041,7 +1041,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
 
             try
             {
-                await MailMessageCreatedHandler(((IAccount)(sender as IMailAccount)).Account, e.Messages);
+                await MailMessageCreatedHandler((sender as IMailAccount).Account, e.Messages);
             }
             catch (OperationCanceledException)
             {
@@ -1090,7 +1090,7 @@ namespace OfficeSuite.Mail.Wpf.DataVirtualization
                             new List<(int threadId, IMailMessageSummaryLight message)> { (threadId, message) });
                     }
 
-                    await MailMessageUpdatedHandler(((IAccount)(sender as IMailAccount)).Account, new[] { message }, false);
+                    await MailMessageUpdatedHandler((sender as IMailAccount).Account, new[] { message }, false);
                 }
                 catch (Exception ex)
                 {
