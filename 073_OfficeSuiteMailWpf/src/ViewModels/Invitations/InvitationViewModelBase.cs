@@ -105,7 +105,7 @@ public abstract class InvitationViewModelBase : BindableBase
         application.MeetingCreated += ApplicationOnMeetingCreated;
         application.MeetingUpdated += ApplicationOnMeetingUpdated;
         application.MeetingDeleted += ApplicationOnMeetingDeleted;
-        ((BindableBase)Message).PropertyChanged += MessageOnPropertyChanged;
+        Message.PropertyChanged += MessageOnPropertyChanged;
 
         // The sender comes from the first From address, or the first Sender address when From is
         // empty. If neither can be found, Address stays null and Name becomes an empty string.
