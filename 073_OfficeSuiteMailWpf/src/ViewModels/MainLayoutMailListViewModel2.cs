@@ -743,7 +743,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                     // instead of the group.
                     if (mailComposeType == MailComposeType.Forward && virtualItem.IsGroup())
                     {
-                        mailListItemViewModel = GetSelectedItems().FirstOrDefault(x => x is MailMessageListItemViewModel) as MailListItemViewModel;
+                        mailListItemViewModel = GetSelectedItems().FirstOrDefault(x => x is MailMessageListItemViewModel);
                     }
                     if (mailListItemViewModel != null)
                     {
