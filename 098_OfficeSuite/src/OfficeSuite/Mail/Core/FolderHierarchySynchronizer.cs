@@ -323,14 +323,14 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
                 // When several cached rows share the path, the first one with the current
                 // UidValidity is kept and the rest are deleted. If none match, all of them are
                 // deleted and a new folder is created.
-                ccRezultat = possibleFolders.Where(f => f.UidValidity == (long)remoteFolder.UidValidity || uidValidityUnknown).FirstOrDefault(); //get the first valid
+                ccRezultat = possibleFolders.Where(f => f.UidValidity == remoteFolder.UidValidity || uidValidityUnknown).FirstOrDefault(); //get the first valid
                 foldersForDelete.AddRange(possibleFolders.Except(new[] { ccRezultat })); //add the other to be removed
             }
             else
             {
                 var cached = possibleFolders.First();
                 //has changed the uidvalidity then it is recreated. This is due to the fact that one folder path could have multiple uidvalidty on different moments in time.
-                if (cached.UidValidity == (long)remoteFolder.UidValidity || uidValidityUnknown)
+                if (cached.UidValidity == remoteFolder.UidValidity || uidValidityUnknown)
                 {
                     ccRezultat = cached;
                 }
@@ -370,7 +370,7 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
             specialFolders);
         if (!uidValidityUnknown)
         {
-            ccRezultat.UidValidity = (long)remoteFolder.UidValidity;
+            ccRezultat.UidValidity = remoteFolder.UidValidity;
         }
         ccRezultat.RemoteName = remoteFolder.FullName;
         ccRezultat.IsNamespace = remoteFolder.IsNamespace;
