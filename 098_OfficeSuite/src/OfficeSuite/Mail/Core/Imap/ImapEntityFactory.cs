@@ -61,7 +61,7 @@ public class ImapEntityFactory
 		}
 		// Flags and keywords are converted together into the stored flag set.
 		mailMessage.OriginalFlags = (imapMessage?.Flags).ConvertToOsmFlags(imapMessage?.Keywords);
-		mailMessage.Size = (ulong)(imapMessage.Size ?? 0);
+		mailMessage.Size = imapMessage.Size ?? 0;
 		// A server thread id wins over the Gmail thread id; both missing leaves the thread id
 		// null.
 		mailMessage.ThreadUid = imapMessage.ThreadId ?? imapMessage.GMailThreadId?.ToString();
