@@ -128,7 +128,7 @@ namespace OfficeSuite.Mail.Core
                         // queued before any is awaited.
                         foreach (var folderId in result.FolderIdsForSync)
                         {
-                            tasks.Add(this.imapSpooler.ExecuteCommandAsync(new Commands.SyncFolderServerToClientCommand((int)folderId, true), Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken));
+                            tasks.Add(this.imapSpooler.ExecuteCommandAsync(new Commands.SyncFolderServerToClientCommand(folderId, true), Organizer.Core.Enums.ExecutionPriority.HighUI, cancellationToken));
                         }
 
                         using (var tokenTaskSource = new QuareFen.Threading.Tasks.CancellationTokenTaskSource(cancellationToken))
