@@ -30,7 +30,7 @@ public class MailCompositionPart : AccountMessagePartId
         bool recalculateBase64Size = true)
         : this(
             account,
-            ((DataItem)messagePart).Id,
+            messagePart.Id,
             messagePart.ContentId,
             recalculateBase64Size ? messagePart.CalculateContentLength() : messagePart.ContentLength ?? 0,
             $"{messagePart.ContentMediaType}/{messagePart.ContentMediaSubType}",
