@@ -90,7 +90,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
             {
                 if (this.SetProperty(ref this.selectedContactsFolder, value))
                 {
-                    ((DelegateCommandBase)this.NextCommand).RaiseCanExecuteChanged();
+                    this.NextCommand.RaiseCanExecuteChanged();
                 }
             }
         }
@@ -230,7 +230,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                         // The progress total is increased by the number of identifiers returned
                         // for this import. ImportContacts is expected to report progress against
                         // that total.
-                        progressReportObserver.IncreaseTotal((int)alreadyExistingComponentIdentifiers.Count);
+                        progressReportObserver.IncreaseTotal(alreadyExistingComponentIdentifiers.Count);
 
                         contactsAccount.Contacts.ImportContacts(contacts, this.SelectedContactsFolder.Id,
                             this.SelectedImportOptions, progressReportObserver, true);
