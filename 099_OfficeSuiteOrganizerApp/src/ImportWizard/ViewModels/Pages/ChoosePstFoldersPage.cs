@@ -106,7 +106,7 @@ namespace OfficeSuite.Organizer.App.ImportWizard.ViewModels.Pages
                                                  .Cast<ViewModelSharpTreeNode<PstImportFolderViewModel>>()
                                                  .Any(x => x.ViewModel.HasCheckedChildrenRecursive());
 
-            ((DelegateCommandBase)this.NextCommand).RaiseCanExecuteChanged();
+            this.NextCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
