@@ -372,7 +372,7 @@ namespace OfficeSuite.Organizer.App.Controls.MainLayout
                     var displayMode = (DisplayMode)(parameter);
                     // The command source, which is the element that raised the command, is passed
                     // on so the layout can tell which part to change.
-                    mainLayoutPanel.ChangeState(((RoutedEventArgs)e).Source, displayMode);
+                    mainLayoutPanel.ChangeState(e.Source, displayMode);
                 }
             }
         }
