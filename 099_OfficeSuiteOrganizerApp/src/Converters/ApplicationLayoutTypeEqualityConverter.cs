@@ -21,8 +21,8 @@ namespace OfficeSuite.Organizer.App.Converters
                 .ToList();
             if (newValues == null || newValues.Count < 2)
                 return false;
-            var currentLayoutType = (MainLayoutType)newValues[0];
-            var layoutTypeOption = (MainLayoutType)newValues[1];
+            var currentLayoutType = newValues[0];
+            var layoutTypeOption = newValues[1];
 
             return currentLayoutType.HasFlag(layoutTypeOption);
         }
