@@ -86,7 +86,7 @@ namespace OfficeSuite.Organizer.App.ViewModels.AccountSettings
         {
             // The command does not await the test; Forget lets faults go to the logger instead of
             // being lost on the UI thread.
-            TestConnectionAsync().Forget((ILogger)logger);
+            TestConnectionAsync().Forget(logger);
         }
 
         private async Task<ConnectionTestResult> TestConnectionAsync()
