@@ -133,7 +133,7 @@ namespace OfficeSuite.Calendar.Meetings.Teams.Settings
                 logger.LogDebug($"TMASettingsJsonContainer.ApplySettings: Applying settings for desktop_config => {config.desktopConfig.ToString()}");
 
                 // Update Settings
-                var desktopConfig = config.desktopConfig as DesktopConfig;
+                var desktopConfig = config.desktopConfig;
 
                 this.TrackDesktopConfigChanges(desktopConfig);
             }
