@@ -30,13 +30,13 @@ internal class ImapPriorityQueue : IDisposable
 	{
 		// Dictionary order follows insertion, so the priorities are inserted in reverse enum order
 		// and Dequeue scans the highest enum value first.
-		foreach (ExecutionPriority value in Enum.GetValues(typeof(ExecutionPriority)).Cast<ExecutionPriority>().Reverse())
+		foreach (ExecutionPriority priority in Enum.GetValues(typeof(ExecutionPriority)).Cast<ExecutionPriority>().Reverse())
 		{
-			queues.Add(value, new List<IBaseCommandTask<ICommand>>());
+			queues.Add(priority, new List<IBaseCommandTask<ICommand>>());
 		}
-		foreach (ImapCommandTypes value2 in Enum.GetValues(typeof(ImapCommandTypes)).Cast<ImapCommandTypes>().Reverse())
+		foreach (ImapCommandTypes commandType in Enum.GetValues(typeof(ImapCommandTypes)).Cast<ImapCommandTypes>().Reverse())
 		{
-			counts.Add(value2, 0);
+			counts.Add(commandType, 0);
 		}
 		this.imapCommandMetadata = imapCommandMetadata;
 	}
