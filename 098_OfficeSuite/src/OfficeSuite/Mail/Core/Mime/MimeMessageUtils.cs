@@ -96,12 +96,12 @@ namespace OfficeSuite.Mail.Core.Mime
                 // A name that is not an integer compares equal to anything, which leaves such
                 // nodes where they were.
                 int result;
-                int int1, int2;
-                if (Int32.TryParse(node1.PartName, out int1) && Int32.TryParse(node2.PartName, out int2))
+                int partNumber1, partNumber2;
+                if (Int32.TryParse(node1.PartName, out partNumber1) && Int32.TryParse(node2.PartName, out partNumber2))
                 {
-                    if (int1 > int2)
+                    if (partNumber1 > partNumber2)
                         result = 1;
-                    else if (int1 < int2)
+                    else if (partNumber1 < partNumber2)
                         result = -1;
                     else
                         result = 0;
@@ -254,16 +254,16 @@ namespace OfficeSuite.Mail.Core.Mime
                             // Sort ascending for 1,2,3, and so on, not lexicographical.
                             currList.Sort((treeNode1, treeNode2) =>
                             {
-                                int int1;
-                                int int2;
-                                if (!Int32.TryParse(treeNode1.PartName, out int1) || !Int32.TryParse(treeNode2.PartName, out int2))
+                                int partNumber1;
+                                int partNumber2;
+                                if (!Int32.TryParse(treeNode1.PartName, out partNumber1) || !Int32.TryParse(treeNode2.PartName, out partNumber2))
                                 {
                                     return 0;
                                 }
 
-                                if (int1 > int2)
+                                if (partNumber1 > partNumber2)
                                     return 1;
-                                else if (int1 < int2)
+                                else if (partNumber1 < partNumber2)
                                     return -1;
                                 else
                                     return 0;
