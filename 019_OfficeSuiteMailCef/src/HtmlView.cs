@@ -823,14 +823,14 @@ namespace OfficeSuite.Mail.Cef
                 bool handled = false;
                 // Shift+Tab moves WPF focus to the previous element and is not passed on as a WPF key
                 // event.
-                if ((int)e.WindowsKeyCode == (int)System.Windows.Forms.Keys.Tab && ((int)e.Modifiers & (int)CefSharp.CefEventFlags.ShiftDown) == (int)CefSharp.CefEventFlags.ShiftDown)
+                if (e.WindowsKeyCode == (int)System.Windows.Forms.Keys.Tab && ((int)e.Modifiers & (int)CefSharp.CefEventFlags.ShiftDown) == (int)CefSharp.CefEventFlags.ShiftDown)
                 {
                     WindowsFormsHost.MoveFocus(new TraversalRequest(FocusNavigationDirection.Previous));
                     handled = true;
                 }
                 else if (e.WindowsKeyCode < 20
-                    && (int)e.WindowsKeyCode != (int)System.Windows.Forms.Keys.Enter
-                    && (int)e.WindowsKeyCode != (int)System.Windows.Forms.Keys.Tab
+                    && e.WindowsKeyCode != (int)System.Windows.Forms.Keys.Enter
+                    && e.WindowsKeyCode != (int)System.Windows.Forms.Keys.Tab
                     && (int)e.Modifiers != (int)CefSharp.CefEventFlags.ControlDown)
                 {
                     handled = true;
