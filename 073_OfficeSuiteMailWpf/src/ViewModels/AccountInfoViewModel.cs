@@ -76,8 +76,8 @@ public class AccountInfoViewModel : BindableBase
         // With no quota, the previous sizes and texts are kept rather than cleared.
         if (mailAccount.Quota is not null)
         {
-            StorageSize = (ulong?)mailAccount.Quota.StorageSize;
-            StorageLimit = (ulong?)mailAccount.Quota.StorageLimit;
+            StorageSize = mailAccount.Quota.StorageSize;
+            StorageLimit = mailAccount.Quota.StorageLimit;
             // Quota values are multiplied by 1024 before formatting, so a StorageSize of 2048 is
             // passed as 2,097,152.
             UsedSizeText = StorageSize is not null ? FileSizeUtils.GetHumanReadableFileSize(StorageSize.Value * 1024, 2) : null;
