@@ -161,7 +161,7 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
             ICalendarAccount calendarAccount = application.GetAccount<ICalendarAccount>(account);
             if (calendarAccount != null && Event != null)
             {
-                currentPrincipalFolderIds = ((IEnumerable<Folder>)calendarAccount.Folders.GetFolders())
+                currentPrincipalFolderIds = calendarAccount.Folders.GetFolders()
                     .Where(f => f.IsCurrentPrincipal)
                     .Select(f => f.Id)
                     .ToHashSet();
@@ -183,7 +183,7 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
             IEnumerable<EventDataset> datasets = calendarAccount.Events.GetEventDatasets(componentId);
             // A dataset matches if any of its events has either the computed recurrence id or the
             // invitation's raw one.
-            IEnumerable<EventDataset> matchingDatasets = datasets.Where(x => ((IEnumerable<CalendarEvent>)x)
+            IEnumerable<EventDataset> matchingDatasets = datasets.Where(x => x
                 .Any(y => y.RecurrenceId == recurrenceIdUtc || y.RecurrenceId == Event.RecurrenceId));
 
             // Fallback order: matching dataset in one of the user's own folders, any matching
@@ -194,13 +194,13 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
                 ?? datasets.FirstOrDefault();
 
             CalendarEvent calendarEvent = dataset != null
-                ? ((IEnumerable<CalendarEvent>)dataset).FirstOrDefault(x => x.RecurrenceId == recurrenceIdUtc || x.RecurrenceId == Event.RecurrenceId)
+                ? dataset.FirstOrDefault(x => x.RecurrenceId == recurrenceIdUtc || x.RecurrenceId == Event.RecurrenceId)
                 : null;
             // If no event in the chosen dataset matches the recurrence id, its first event is
             // used, so a series master can stand in for an instance.
             if (calendarEvent == null)
             {
-                calendarEvent = dataset != null ? ((IEnumerable<CalendarEvent>)dataset).FirstOrDefault() : null;
+                calendarEvent = dataset != null ? dataset.FirstOrDefault() : null;
             }
             return calendarEvent;
         }
@@ -215,7 +215,7 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
             ICalendarAccount calendarAccount = application.GetAccount<ICalendarAccount>(account);
             if (calendarAccount != null)
             {
-                currentPrincipalFolderIds = ((IEnumerable<Folder>)calendarAccount.Folders.GetFolders())
+                currentPrincipalFolderIds = calendarAccount.Folders.GetFolders()
                     .Where(f => f.IsCurrentPrincipal)
                     .Select(f => f.Id)
                     .ToHashSet();
@@ -236,7 +236,7 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
 
         private Occurrence GetOccurrenceInternal(string componentId, long recurrenceId, HashSet<ulong> currentPrincipalFolderIds)
         {
-            IEnumerable<Occurrence> matchingOccurrences = ((IEnumerable<Occurrence>)Items).Where(x =>
+            IEnumerable<Occurrence> matchingOccurrences = Items.Where(x =>
                 x.Id.Account == account &&
                 x.ComponentId == componentId &&
                 (x.Id.RecurrenceId == recurrenceId || x.Id.RecurrenceId == Event.RecurrenceId));
@@ -249,7 +249,7 @@ namespace OfficeSuite.Mail.Wpf.ScheduleView.ViewModels
                 occurrence = matchingOccurrences.FirstOrDefault();
                 if (occurrence == null)
                 {
-                    IEnumerable<Occurrence> componentOccurrences = ((IEnumerable<Occurrence>)Items).Where(x =>
+                    IEnumerable<Occurrence> componentOccurrences = Items.Where(x =>
                         x.Id.Account == account && x.ComponentId == componentId);
                     occurrence = componentOccurrences.FirstOrDefault(x => currentPrincipalFolderIds.Contains(x.FolderId));
                     if (occurrence == null)
