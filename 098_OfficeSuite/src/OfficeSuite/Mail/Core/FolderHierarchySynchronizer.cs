@@ -98,22 +98,22 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
         // "INBOX/Work/Reports" with "/" gives "INBOX/Work". A path with no separator is linked to
         // the account root.
         var lastDirSeparatorExclusive = remotePath.LastIndexOf(directorySeparator);
-        Folder ccRezultat = root;
+        Folder parentFolder = root;
         if (lastDirSeparatorExclusive >= 0)
         {
             var parentPath = remotePath[..lastDirSeparatorExclusive];
             remotePathToCacheFolder.TryGetValue(parentPath, out var cachedFolder);
             if (cachedFolder is not null)
             {
-                ccRezultat = cachedFolder;
+                parentFolder = cachedFolder;
             }
             else
             {
-                ccRezultat = allFolders
+                parentFolder = allFolders
                     .Where(f => f.RemoteName == parentPath)
                     .SingleOrDefault();
 
-                if (ccRezultat == null)
+                if (parentFolder == null)
                 {
                     var lastSepInParentPath = parentPath.LastIndexOf(directorySeparator);
                     // A placeholder is created for any missing, non-empty parent path. For
@@ -121,26 +121,26 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
                     // "A".
                     if (parentPath.Length > 0)
                     {
-                        ccRezultat = new Folder();
-                        ccRezultat.Name = parentPath[(lastSepInParentPath + 1)..];
-                        ccRezultat.RemoteName = parentPath;
-                        ccRezultat.FolderAttributes = MailFolderAttributes.NonExistent;
+                        parentFolder = new Folder();
+                        parentFolder.Name = parentPath[(lastSepInParentPath + 1)..];
+                        parentFolder.RemoteName = parentPath;
+                        parentFolder.FolderAttributes = MailFolderAttributes.NonExistent;
 
                         // The placeholder's own parent is resolved before it is inserted, so its
                         // row is written with ParentFolderId already set.
-                        AssignParent(allFolders, root, ccRezultat, parentPath, directorySeparator);
+                        AssignParent(allFolders, root, parentFolder, parentPath, directorySeparator);
 
                         // we need to insert the new folder in the database before to know its id
-                        accountDbContext.Folders.Insert(ccRezultat);
+                        accountDbContext.Folders.Insert(parentFolder);
                     }
                 }
 
-                remotePathToCacheFolder.Add(ccRezultat.RemoteName, ccRezultat);
+                remotePathToCacheFolder.Add(parentFolder.RemoteName, parentFolder);
             }
         }
 
 
-        cacheFolder.ParentFolderId = ccRezultat.Id;
+        cacheFolder.ParentFolderId = parentFolder.Id;
     }
 
     private IList<IMailFolder> FilterFolders(IList<IMailFolder> remoteFolders, MailProviderData? mailProviderData)
@@ -285,7 +285,7 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
 
     bool TryAssignParentForSpecialFolder(Folder root, Folder folder)
     {
-        var ccRezultat = false;
+        var isAssigned = false;
         if (((int)folder.FolderAttributes & (int)(MailFolderAttributes.Sent |
                                                   MailFolderAttributes.Inbox |
                                                   MailFolderAttributes.Trash |
@@ -294,9 +294,9 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
                                                   MailFolderAttributes.Junk)) > 0)
         {
             folder.ParentFolderId = root.Id;
-            ccRezultat = true;
+            isAssigned = true;
         }
-        return ccRezultat;
+        return isAssigned;
     }
 
     /// <summary>
@@ -309,7 +309,7 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
                           IMailFolder remoteFolder,
                           FolderHierarchySynchronizer.SpecialFolders specialFolders)
     {
-        Folder ccRezultat = null;
+        Folder cacheFolder = null;
         var foldersForDelete = new List<Folder>();
         var uidValidityUnknown = remoteFolder.UidValidity == 0 && !IsPlaceholder(remoteFolder);
 
@@ -323,8 +323,8 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
                 // When several cached rows share the path, the first one with the current
                 // UidValidity is kept and the rest are deleted. If none match, all of them are
                 // deleted and a new folder is created.
-                ccRezultat = possibleFolders.Where(f => f.UidValidity == remoteFolder.UidValidity || uidValidityUnknown).FirstOrDefault(); //get the first valid
-                foldersForDelete.AddRange(possibleFolders.Except(new[] { ccRezultat })); //add the other to be removed
+                cacheFolder = possibleFolders.Where(f => f.UidValidity == remoteFolder.UidValidity || uidValidityUnknown).FirstOrDefault(); //get the first valid
+                foldersForDelete.AddRange(possibleFolders.Except(new[] { cacheFolder })); //add the other to be removed
             }
             else
             {
@@ -332,7 +332,7 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
                 //has changed the uidvalidity then it is recreated. This is due to the fact that one folder path could have multiple uidvalidty on different moments in time.
                 if (cached.UidValidity == remoteFolder.UidValidity || uidValidityUnknown)
                 {
-                    ccRezultat = cached;
+                    cacheFolder = cached;
                 }
             }
 
@@ -342,7 +342,7 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
         {
             var foldersForDeleteIds = foldersForDelete.Select(d => d.Id);
             // Zero stands for "no reused folder", so no row is excluded from deletion.
-            var cacheFolderId = ccRezultat?.Id ?? 0;
+            var cacheFolderId = cacheFolder?.Id ?? 0;
             var foldersForDeleteInCache = allFolders.Where(f => f.Id != cacheFolderId && foldersForDeleteIds.Contains(f.Id)).ToArray();
             accountDbContext.Folders.Delete(foldersForDeleteInCache);
 
@@ -354,37 +354,37 @@ internal class FolderHierarchySynchronizer : IFolderHierarchySynchronizer<Folder
             }
         }
 
-        if (ccRezultat == null)
+        if (cacheFolder == null)
         {
-            ccRezultat = new Folder();
+            cacheFolder = new Folder();
             // Only a newly created Inbox starts expanded. Existing folders keep their stored
             // state.
-            ccRezultat.IsExpanded = remoteFolder.Attributes.HasFlag(MailKit.FolderAttributes.Inbox);
+            cacheFolder.IsExpanded = remoteFolder.Attributes.HasFlag(MailKit.FolderAttributes.Inbox);
         }
 
-        ccRezultat.Local = false;
-        ccRezultat.Name = remoteFolder.Name;
-        ccRezultat.FolderAttributes = ComputeMailFolderAttributes(
-            ccRezultat.FolderAttributes,
+        cacheFolder.Local = false;
+        cacheFolder.Name = remoteFolder.Name;
+        cacheFolder.FolderAttributes = ComputeMailFolderAttributes(
+            cacheFolder.FolderAttributes,
             remoteFolder,
             specialFolders);
         if (!uidValidityUnknown)
         {
-            ccRezultat.UidValidity = remoteFolder.UidValidity;
+            cacheFolder.UidValidity = remoteFolder.UidValidity;
         }
-        ccRezultat.RemoteName = remoteFolder.FullName;
-        ccRezultat.IsNamespace = remoteFolder.IsNamespace;
+        cacheFolder.RemoteName = remoteFolder.FullName;
+        cacheFolder.IsNamespace = remoteFolder.IsNamespace;
         // A successful listing clears an earlier SyncFailed mark.
-        ccRezultat.ClearFolderFlags(FolderFlags.SyncFailed);
+        cacheFolder.ClearFolderFlags(FolderFlags.SyncFailed);
 
         // The first folder registered for a path wins. A parent already added while linking
         // another folder is not replaced.
         if (!remotePathToCacheFolder.ContainsKey(remoteFolder.FullName))
         {
-            remotePathToCacheFolder.Add(remoteFolder.FullName, ccRezultat);
+            remotePathToCacheFolder.Add(remoteFolder.FullName, cacheFolder);
         }
 
-        return ccRezultat;
+        return cacheFolder;
     }
 
     private MailFolderAttributes ComputeMailFolderAttributes(MailFolderAttributes existing,
