@@ -259,13 +259,13 @@ namespace OfficeSuite.Organizer.Import.Pst
 		private uint CountFolderItems(PstImportContext context, global::XstReader.Folder folder, ulong? accountFolderId, CancellationToken cancellationToken)
 		{
 			uint itemsCount = 0u;
-			List<MapiItem> list = ReadItems(folder);
-			if (list != null && list.Any())
+			List<MapiItem> items = ReadItems(folder);
+			if (items != null && items.Any())
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < items.Count; i++)
 				{
 					cancellationToken.ThrowIfCancellationRequested();
-					MapiItem item = list[i];
+					MapiItem item = items[i];
 					MapiItemImportType importType = GetImportType(item);
 					if (importType == MapiItemImportType.Message)
 					{
@@ -310,13 +310,13 @@ namespace OfficeSuite.Organizer.Import.Pst
 			{
 				cancellationToken.ThrowIfCancellationRequested();
 				logger.LogInfo($"PstImportService.ImportFolder: importing from folder '{source.DisplayName}', items: {source.Folder.ContentCount}");
-				List<MapiItem> list = ReadItems(source.Folder);
-				if (list?.Count > 0)
+				List<MapiItem> items = ReadItems(source.Folder);
+				if (items?.Count > 0)
 				{
-					for (int i = 0; i < list.Count; i++)
+					for (int i = 0; i < items.Count; i++)
 					{
 						cancellationToken.ThrowIfCancellationRequested();
-						ImportItem(context, accountFolder, list[i], progressReportObserver, cancellationToken);
+						ImportItem(context, accountFolder, items[i], progressReportObserver, cancellationToken);
 					}
 				}
 			}
@@ -392,7 +392,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 
 		private List<MapiItem>? ReadItems(global::XstReader.Folder folder)
 		{
-			List<MapiItem> list = null;
+			List<MapiItem> items = null;
 			try
 			{
 				return pstFile.ReadItems(folder);
@@ -400,7 +400,7 @@ namespace OfficeSuite.Organizer.Import.Pst
 			catch (OutOfMemoryException exception)
 			{
 				logger.LogError(exception);
-				return list;
+				return items;
 			}
 		}
 
