@@ -223,8 +223,7 @@ internal static class Helper
                 {
                     // Null characters are stripped before parsing.
                     var formatter = new RtfToHtml.PstRtfToHtmlConverter(new NullLogger(), rtf?.Replace("\0", ""), htmlHeader);
-                    var formatresult = formatter.Convert();
-                    htmlBody = formatresult;
+                    htmlBody = formatter.Convert();
                 }
                 catch (RtfException)
                 {
