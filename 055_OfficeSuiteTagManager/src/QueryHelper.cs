@@ -64,32 +64,32 @@ namespace OfficeSuite.TagManager
 			}
 			// Everything from the first '#' is kept aside and appended last, so parameters land
 			// before the fragment.
-			int num = uri.IndexOf('#');
-			string text = uri;
-			string text2 = string.Empty;
+			int fragmentIndex = uri.IndexOf('#');
+			string uriWithoutFragment = uri;
+			string fragment = string.Empty;
 			// For "a?x=1#top" plus ("b","c"), the result is "a?x=1&b=c#top".
-			if (num != -1)
+			if (fragmentIndex != -1)
 			{
-				text2 = uri[num..];
-				text = uri[..num];
+				fragment = uri[fragmentIndex..];
+				uriWithoutFragment = uri[..fragmentIndex];
 			}
 			// A '?' already in the part before the fragment means the first new pair is joined
 			// with '&' instead.
-			bool flag = text.IndexOf('?') != -1;
+			bool hasQuery = uriWithoutFragment.IndexOf('?') != -1;
 			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append(text);
+			stringBuilder.Append(uriWithoutFragment);
 			// An empty collection returns the uri unchanged, fragment included.
 			foreach (KeyValuePair<string, string> item in queryString)
 			{
-				stringBuilder.Append(flag ? '&' : '?');
+				stringBuilder.Append(hasQuery ? '&' : '?');
 				// Keys and values are percent-escaped, so '&', '=' and spaces cannot break the
 				// query.
 				stringBuilder.Append(Uri.EscapeDataString(item.Key));
 				stringBuilder.Append('=');
 				stringBuilder.Append(Uri.EscapeDataString(item.Value));
-				flag = true;
+				hasQuery = true;
 			}
-			stringBuilder.Append(text2);
+			stringBuilder.Append(fragment);
 			return stringBuilder.ToString();
 		}
 	}
