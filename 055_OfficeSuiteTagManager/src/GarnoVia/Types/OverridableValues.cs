@@ -25,7 +25,7 @@ internal class OverridableValues
 	{
 		// A present key with unparsable text, such as "abc" or "-1" for the unsigned getter,
 		// returns false with the default value.
-		if (values.TryGetValue(key, out var value2) && int.TryParse(value2, out var result))
+		if (values.TryGetValue(key, out var storedValue) && int.TryParse(storedValue, out var result))
 		{
 			value = result;
 			return true;
@@ -37,7 +37,7 @@ internal class OverridableValues
 
 	public bool TryGetUInt(string key, out uint value)
 	{
-		if (values.TryGetValue(key, out var value2) && uint.TryParse(value2, out var result))
+		if (values.TryGetValue(key, out var storedValue) && uint.TryParse(storedValue, out var result))
 		{
 			value = result;
 			return true;
@@ -49,7 +49,7 @@ internal class OverridableValues
 
 	public bool TryGetBool(string key, out bool value)
 	{
-		if (values.TryGetValue(key, out var value2) && bool.TryParse(value2, out var result))
+		if (values.TryGetValue(key, out var storedValue) && bool.TryParse(storedValue, out var result))
 		{
 			value = result;
 			return true;
@@ -61,9 +61,9 @@ internal class OverridableValues
 
 	public bool TryGetString(string key, out string value)
 	{
-		if (values.TryGetValue(key, out var value2))
+		if (values.TryGetValue(key, out var storedValue))
 		{
-			value = value2;
+			value = storedValue;
 			return true;
 		}
 
