@@ -190,8 +190,8 @@ public class WindowsMessageLoop : IWindowsMessageLoop
 
         if (RegisterClassExW(ref wc) == 0)
         {
-            var debugMessage = Marshal.GetLastWin32Error();
-            var exception = new InvalidOperationException($"RegisterClassEx failed with ErrorCode: {debugMessage}");
+            var errorCode = Marshal.GetLastWin32Error();
+            var exception = new InvalidOperationException($"RegisterClassEx failed with ErrorCode: {errorCode}");
             this.UnhandledException?.Invoke(this, exception);
             return IntPtr.Zero;
         }
@@ -211,9 +211,9 @@ public class WindowsMessageLoop : IWindowsMessageLoop
 
         if (hWnd == IntPtr.Zero)
         {
-            var debugMessage2 = Marshal.GetLastWin32Error();
+            var errorCode = Marshal.GetLastWin32Error();
             this.UnhandledException?.Invoke(this, new InvalidOperationException(
-                $"CreateWindowEx failed with ErrorCode: {debugMessage2}"));
+                $"CreateWindowEx failed with ErrorCode: {errorCode}"));
         }
 
         return hWnd;
@@ -273,8 +273,8 @@ public class WindowsMessageLoop : IWindowsMessageLoop
             // Handle potential errors
             if (result == -1)
             {
-                var debugMessage = Marshal.GetLastWin32Error();
-                this.UnhandledException?.Invoke(this, new InvalidOperationException($"GetMessage returned an error. ErrorCode: {debugMessage}"));
+                var errorCode = Marshal.GetLastWin32Error();
+                this.UnhandledException?.Invoke(this, new InvalidOperationException($"GetMessage returned an error. ErrorCode: {errorCode}"));
                 
                 break;
             }
