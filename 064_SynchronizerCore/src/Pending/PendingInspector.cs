@@ -310,10 +310,9 @@ public class PendingInspector : IPendingInspector
         foreach (var (item, size) in this.ProcessAndSortPendingUploads(pendingUploadFiles))
         {
             SyncedNode syncedNode = null;
-            var item1 = item;
-            if (item1.LocalIndexNode.HasValue)
+            if (item.LocalIndexNode.HasValue)
             {
-                syncedNode = this.syncedNodeRepository.GetNode(item1.LocalIndexNode.Value);
+                syncedNode = this.syncedNodeRepository.GetNode(item.LocalIndexNode.Value);
             }
 
             var requiredSpace = size;
@@ -327,8 +326,8 @@ public class PendingInspector : IPendingInspector
             if (spaceLeft > requiredSpace)
             {
                 spaceLeft -= requiredSpace;
-                item1.IsErrorResolved = true;
-                this.pendingNodeRepository.Update(item1);
+                item.IsErrorResolved = true;
+                this.pendingNodeRepository.Update(item);
                 hasResolved = true;
             }
         }
