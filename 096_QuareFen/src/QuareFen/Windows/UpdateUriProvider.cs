@@ -58,9 +58,9 @@ public class UpdateUriProvider : IUpdateUriProvider
         string baseUrl = selectedBaseUrl.TrimEnd('/');
         // With base ".../installs" and relative path "/package.appinstaller", the result is
         // ".../installs/app/package.appinstaller".
-        string relativePath1 = relativePath.TrimStart('/');
+        string trimmedRelativePath = relativePath.TrimStart('/');
         
-        var url = $"{baseUrl}/{applicationName}/{relativePath1}";
+        var url = $"{baseUrl}/{applicationName}/{trimmedRelativePath}";
 
         var queryParams = new Dictionary<string, string>
         {
