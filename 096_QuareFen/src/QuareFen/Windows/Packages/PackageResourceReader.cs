@@ -19,15 +19,14 @@ public class PackageResourceReader
         {
 
             IRandomAccessStreamWithContentType stream = await file.OpenReadAsync();
-            using Stream stream2 = stream.AsStreamForRead();
+            using Stream readStream = stream.AsStreamForRead();
             // The whole file is copied into memory, so the returned stream stays usable after the
             // package stream is disposed.
             MemoryStream memoryStream = new MemoryStream();
-            await stream2.CopyToAsync(memoryStream);
+            await readStream.CopyToAsync(memoryStream);
             // Rewind so callers read from the start; the copy leaves the position at the end.
             memoryStream.Position = 0L;
-            MemoryStream result = memoryStream;
-            return result;
+            return memoryStream;
         }
         return null;
     }
