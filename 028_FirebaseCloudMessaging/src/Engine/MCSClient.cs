@@ -475,8 +475,8 @@ namespace Firebase.Cloud.Messaging.Engine
                         break;
                     }
 
-                    var temp = new MCSMessage(tag!.Value, protobuf);
-                    taskRunner.Post(() => messageReceivedCallback(temp));
+                    var receivedMessage = new MCSMessage(tag!.Value, protobuf);
+                    taskRunner.Post(() => messageReceivedCallback(receivedMessage));
                     break;
 
                 default:
