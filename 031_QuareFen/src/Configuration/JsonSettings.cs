@@ -53,8 +53,8 @@ public abstract class JsonSettings<T> : IJsonSettings<T>, IJsonStore, IProxyFact
     public Task OpenAsync(Action<T> action)
     {
         action(ReadOnly);
-        string text = TakeChanges();
-        return Task.Run(() => Write(text));
+        string changes = TakeChanges();
+        return Task.Run(() => Write(changes));
     }
 
     public void Dispose()
