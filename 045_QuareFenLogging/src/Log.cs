@@ -23,8 +23,8 @@ namespace QuareFen.Logging
         private static void Write(LogLevel level, string tag, string format, object[] args)
         {
             // Without arguments the text is written as it is, so braces in it need no escaping.
-            string text = args == null || args.Length == 0 ? format : string.Format(format, args);
-            string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} [{tag}] {text}";
+            string message = args == null || args.Length == 0 ? format : string.Format(format, args);
+            string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} [{tag}] {message}";
             output(line);
             LoggersRegistry.Write(level, line);
         }
