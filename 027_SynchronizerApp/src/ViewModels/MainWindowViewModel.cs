@@ -962,8 +962,8 @@ namespace SynchronizerApp.ViewModels
             {
                 await mover.Move(currentSyncUser.RootPath, newPath, ct);
 
-                string text = string.Format(OfficeSuite.Localization.LocalizersRegistry.Localize("OSS_MovedSuccessfully"), newPath);
-                dialogService.ShowInfoNotification(text, OfficeSuite.Localization.LocalizersRegistry.Localize("OSS_MessageBoxTitle"));
+                string movedMessage = string.Format(OfficeSuite.Localization.LocalizersRegistry.Localize("OSS_MovedSuccessfully"), newPath);
+                dialogService.ShowInfoNotification(movedMessage, OfficeSuite.Localization.LocalizersRegistry.Localize("OSS_MessageBoxTitle"));
                 // After a successful move, and after a move that only failed to delete the old
                 // folder, the user is rebuilt with the new path. On any other failure the old path
                 // is kept and sync restarts there.
