@@ -156,7 +156,7 @@ namespace Synchronizer.ShellExtensions.ContextMenu
                 {
                     serviceClient.Close();
                 }
-                catch (Exception ex2)
+                catch (Exception)
                 {
                     serviceClient.Abort();
                 }
