@@ -192,11 +192,8 @@ namespace QuareFen
             {
                 lock (syncRoot)
                 {
-                    foreach (var (key, value) in queues)
+                    foreach (var (priority, queue) in queues)
                     {
-                        var priority = key;
-                        var queue = value;
-
                         foreach (var item in queue)
                         {
                             items.Add((priority, item));
@@ -206,11 +203,8 @@ namespace QuareFen
             }
             else
             {
-                foreach (var (key, value) in queues)
+                foreach (var (priority, queue) in queues)
                 {
-                    var priority = key;
-                    var queue = value;
-
                     foreach (var item in queue)
                     {
                         items.Add((priority, item));
