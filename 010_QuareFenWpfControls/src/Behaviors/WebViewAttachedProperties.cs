@@ -59,12 +59,11 @@ namespace QuareFen.Wpf.Controls.Behaviors
 			}
 		}
 
-		private static void Sv_SizeChanged(object sender, SizeChangedEventArgs e, WebView webView2)
+		private static void Sv_SizeChanged(object sender, SizeChangedEventArgs e, WebView webView)
 		{
-			var item = webView2;
 			// Collapses only on a width change that leaves horizontal overflow; any other resize
 			// shows it again.
-			item.Visibility = e.WidthChanged && sender is ScrollViewer { ScrollableWidth: > 0 }
+			webView.Visibility = e.WidthChanged && sender is ScrollViewer { ScrollableWidth: > 0 }
 				? Visibility.Collapsed
 				: Visibility.Visible;
 		}
