@@ -8,7 +8,7 @@ namespace QuareFen.Wpf.Controls.Behaviors
     public class FileMenuItemHelper
     {
         public static readonly DependencyProperty DisabledOpacityProperty =
-            DependencyProperty.RegisterAttached("DisabledOpacity", typeof(double), typeof(FileMenuItemHelper), new PropertyMetadata((double)0.5));
+            DependencyProperty.RegisterAttached("DisabledOpacity", typeof(double), typeof(FileMenuItemHelper), new PropertyMetadata(0.5));
         public static double GetDisabledOpacity(DependencyObject obj)
         {
             return (double)obj.GetValue(DisabledOpacityProperty);
