@@ -1109,7 +1109,7 @@ namespace QuareFen.Wpf.Controls.Popups
 				Visual rootVisual = GetRootVisual(visual);
 				GeneralTransform generalTransform = TransformToClient(visual, rootVisual);
 				PopupSecurityHelperWrapper secHelper = _secHelper;
-				Vector placementTargetOffset2 = GetPlacementTargetOffset(probingPlacement);
+				Vector placementTargetOffset = GetPlacementTargetOffset(probingPlacement);
 				if (OpenAtMouse)
 				{
 					generalTransform.TryTransform(rect.TopLeft, out var targetTopLeft);
@@ -1127,9 +1127,9 @@ namespace QuareFen.Wpf.Controls.Popups
 					double offsetX = _positionInfo.MouseRect.X - targetScreenPoint.X;
 					offsetX /= scaleFactorX;
 					offsetY /= scaleFactorY;
-					placementTargetOffset2 = GetPlacementOffset(offsetX * 2.0, offsetY * 2.0, probingPlacement);
+					placementTargetOffset = GetPlacementOffset(offsetX * 2.0, offsetY * 2.0, probingPlacement);
 				}
-				rect.Offset(placementTargetOffset2);
+				rect.Offset(placementTargetOffset);
 				points = InterestPointsFromRect(rect);
 				for (int i = 0; i < 5; i++)
 				{
