@@ -19,11 +19,11 @@ namespace OfficeSuite.TagManager.GarnoVia.Serialization
 				using (var stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
 				using (var reader = new StreamReader(stream))
 				{
-					var text = reader.ReadToEnd();
+					var json = reader.ReadToEnd();
 
 					// Returns null rather than throwing when the file holds only "null" or is
 					// empty.
-					return JsonConvert.DeserializeObject<TagManagerConfigJson>(text);
+					return JsonConvert.DeserializeObject<TagManagerConfigJson>(json);
 				}
 			}
 			catch (Exception ex)
