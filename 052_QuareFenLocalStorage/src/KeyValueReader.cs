@@ -151,8 +151,8 @@ namespace QuareFen.LocalStorage
                 IReadOnlyList<StorageKey> result = null;
                 if (reader.HasRows)
                 {
-                    var list = new List<StorageKey>();
-                    result = list;
+                    var keys = new List<StorageKey>();
+                    result = keys;
 
                     while (reader.Read())
                     {
@@ -160,7 +160,7 @@ namespace QuareFen.LocalStorage
                         long categoryId = reader.GetInt64(1);
                         string name = reader.GetString(2);
 
-                        list.Add(new StorageKey(id, categoryId, name));
+                        keys.Add(new StorageKey(id, categoryId, name));
                     }
                 }
 
