@@ -488,7 +488,7 @@ internal sealed partial class ConfigurationView
         return null;
     }
 
-    private static readonly ImmutableArray<long> AlwaysEnabled = ImmutableArray.Create<long>(2147479555);
+    private static readonly ImmutableArray<long> AlwaysEnabled = ImmutableArray.Create(RulesSnapshot.AlwaysTriggerId);
 
     private sealed record VariableAnswer(string Value, int Height, ImmutableArray<string> Conflicts, string? ConflictWarning)
     {
