@@ -19,9 +19,9 @@ namespace Firebase.Cloud.Messaging.EventArguments
 
 	public class ProtoMessageEventArgs : EventArgs
 	{
-		public ProtoMessageEventArgs(IMessage protobug)
+		public ProtoMessageEventArgs(IMessage protobuf)
 		{
-			Protobuf = protobug;
+			Protobuf = protobuf;
 		}
 
 		public IMessage Protobuf { get; }
