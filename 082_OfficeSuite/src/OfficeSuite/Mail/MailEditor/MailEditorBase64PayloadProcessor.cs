@@ -54,7 +54,7 @@ internal class MailEditorBase64PayloadProcessor : IBase64PayloadProcessor
         {
             // The hash covers the payload before line breaks are added, so the same image pasted
             // twice finds the existing attachment.
-            var inputHash = Crc32CAlgorithm.Compute((byte[])input, (long)offset);
+            var inputHash = Crc32CAlgorithm.Compute(input, offset);
 #pragma warning disable CS8601 // Possible null reference assignment.
             // The composition is touched only on the main thread.
             cid = await mainThreadDispatcher.InvokeAsync(async () =>
