@@ -89,17 +89,17 @@ namespace Synchronizer.Drive
             var result = new List<CloudNode>();
 
             // Copied into a List so SplitList can index into it with GetRange.
-            var list = new List<string>(keys);
+            var keyList = new List<string>(keys);
 
-            foreach (var items in SplitList(list))
+            foreach (var items in SplitList(keyList))
             {
-                var fileArr = new List<FileId>(items.Select(x => new FileId
+                var fileIds = new List<FileId>(items.Select(x => new FileId
                 {
                     Account = user.Account,
                     Key = x
                 }));
 
-                var res = await filesSyncFeed.MultiFileDetails(user.Account, user.Token, fileArr.ToArray(), ct);
+                var res = await filesSyncFeed.MultiFileDetails(user.Account, user.Token, fileIds.ToArray(), ct);
 
                 foreach (var fileResult in res.Result)
                 {
