@@ -84,9 +84,9 @@ public class DriveFacade : IDriveFacade
     {
         List<CloudNode> result = new();
         // Copied once so the keys are enumerated a single time and can be sliced by index.
-        List<string>    keysL  = new(keys);
+        List<string>    keyList = new(keys);
 
-        foreach (List<string> subKeys in SplitList(keysL))
+        foreach (List<string> subKeys in SplitList(keyList))
         {
             List<FileId> fileIds = new(subKeys.Select(x => new FileId { Account = user.Account, Key = x }));
 
