@@ -199,7 +199,7 @@ namespace Spreadsheet.ViewModels.SideBars
         public R ChangeShape<R>( Func<R> changeFunc )
         {
             // The T : IShapeEditor constraint guarantees that this cast succeeds.
-            return ViewModel.BeginChangingShapeText( changeFunc, IShapeEditor );
+            return ViewModel.BeginChangingShapeText( changeFunc, (IShapeEditor) IShapeEditor );
         }
 
         public virtual void CommitChange()
