@@ -402,7 +402,7 @@ public partial class WidgetAnnotation : Annotation
 		get
 		{
 			// The native length is narrowed to int, so a value above int.MaxValue would wrap.
-			int result = Module1.isa((CPdfWidgetAnnotation*)m_pAnnotation);
+			int result = (int)Module1.isa((CPdfWidgetAnnotation*)m_pAnnotation);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -452,7 +452,7 @@ public partial class WidgetAnnotation : Annotation
 	{
 		get
 		{
-			int result = Module1.iwx((CPdfWidgetAnnotation*)m_pAnnotation);
+			int result = (int)Module1.iwx((CPdfWidgetAnnotation*)m_pAnnotation);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -503,7 +503,7 @@ public partial class WidgetAnnotation : Annotation
 	{
 		get
 		{
-			int result = Module1.irh((CPdfWidgetAnnotation*)m_pAnnotation);
+			int result = (int)Module1.irh((CPdfWidgetAnnotation*)m_pAnnotation);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -513,7 +513,7 @@ public partial class WidgetAnnotation : Annotation
 	{
 		get
 		{
-			int result = Module1.irg((CPdfWidgetAnnotation*)m_pAnnotation);
+			int result = (int)Module1.irg((CPdfWidgetAnnotation*)m_pAnnotation);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -675,7 +675,7 @@ public partial class FreeTextAnnotation : MarkupAnnotation
 	{
 		get
 		{
-			int result = Module1.isy((CPdfFreeTextAnnotation*)m_pAnnotation);
+			int result = (int)Module1.isy((CPdfFreeTextAnnotation*)m_pAnnotation);
 			GC.KeepAlive(this);
 			return result;
 		}

@@ -43,7 +43,7 @@ namespace PDF
         {
             get
             {
-                return UnsafeNativeMethods.GetPdfArraySize(m_pArray);
+                return (int)UnsafeNativeMethods.GetPdfArraySize(m_pArray);
             }
         }
 

@@ -37,7 +37,7 @@ namespace PDF
 		/// <summary>
 		/// The number of entries.
 		/// </summary>
-		public unsafe int Size => UnsafeNativeMethods.GetPdfDictionarySize(m_pDictionary);
+		public unsafe int Size => (int)UnsafeNativeMethods.GetPdfDictionarySize(m_pDictionary);
 
 		public unsafe void SetValue(string key, int value) => Set(key, k => UnsafeNativeMethods.SetPdfDictionaryValue(m_pDictionary, k, value));
 

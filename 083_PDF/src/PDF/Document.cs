@@ -344,7 +344,7 @@ namespace PDF
 		{
 			get
 			{
-				int ret = m_pDocument->GetCurrentStateId();
+				int ret = (int)m_pDocument->GetCurrentStateId();
 				GC.KeepAlive(this);
 				return ret;
 			}
@@ -798,7 +798,7 @@ namespace PDF
 				var cacheSize = 100000000L;
 				var pEnvironment = mEnvironment;
 				if (pEnvironment != null)
-					cacheSize = pEnvironment.Environment.XObjectCacheSize + 100000000L;
+					cacheSize = (long)pEnvironment.Environment.XObjectCacheSize + 100000000L;
 				GC.KeepAlive(this);
 				return (ulong)cacheSize;
 			}
@@ -808,7 +808,7 @@ namespace PDF
 		{
 			get
 			{
-				int ret = m_pDocument->GetPageCount();
+				int ret = (int)m_pDocument->GetPageCount();
 				GC.KeepAlive(this);
 				return ret;
 			}

@@ -30,7 +30,7 @@ namespace PDF
                 Error.ThrowIfError(-999);
             }
 
-            Error.ThrowIfError(Module1.jgo((CPdfLayoutRoot*) PdfLayoutElement, element.PdfLayoutElement));
+            Error.ThrowIfError(Module1.jgo((CPdfLayoutRoot*) PdfLayoutElement, (CPdfLayoutElement*) element.PdfLayoutElement));
 			GC.KeepAlive(this);
 		}
 
@@ -109,39 +109,39 @@ namespace PDF
         /// </summary>
         public unsafe bool CanBringForward(LayoutElement element)
         {
-            var result = Module1.jgh((CPdfLayoutRoot*) PdfLayoutElement, element.PdfLayoutElement);
+            var result = (bool) Module1.jgh((CPdfLayoutRoot*) PdfLayoutElement, (CPdfLayoutElement*) element.PdfLayoutElement);
 			GC.KeepAlive(this);
 			return result;
         }
 
         public unsafe bool CanSendBackward(LayoutElement element)
         {
-            var result = Module1.jgg((CPdfLayoutRoot*) PdfLayoutElement, element.PdfLayoutElement);
+            var result = (bool) Module1.jgg((CPdfLayoutRoot*) PdfLayoutElement, (CPdfLayoutElement*) element.PdfLayoutElement);
 			GC.KeepAlive(this);
 			return result;
         }
 
         public unsafe void BringToFront(LayoutElement element)
         {
-            Error.ThrowIfError(Module1.jgf((CPdfLayoutRoot*) PdfLayoutElement, element.PdfLayoutElement));
+            Error.ThrowIfError(Module1.jgf((CPdfLayoutRoot*) PdfLayoutElement, (CPdfLayoutElement*) element.PdfLayoutElement));
 			GC.KeepAlive(this);
 		}
 
         public unsafe void SendToBack(LayoutElement element)
         {
-            Error.ThrowIfError(Module1.jge((CPdfLayoutRoot*) PdfLayoutElement, element.PdfLayoutElement));
+            Error.ThrowIfError(Module1.jge((CPdfLayoutRoot*) PdfLayoutElement, (CPdfLayoutElement*) element.PdfLayoutElement));
 			GC.KeepAlive(this);
 		}
 
         public unsafe void BringForward(LayoutElement element)
         {
-            Error.ThrowIfError(Module1.jgd((CPdfLayoutRoot*) PdfLayoutElement, element.PdfLayoutElement));
+            Error.ThrowIfError(Module1.jgd((CPdfLayoutRoot*) PdfLayoutElement, (CPdfLayoutElement*) element.PdfLayoutElement));
 			GC.KeepAlive(this);
 		}
 
         public unsafe void SendBackward(LayoutElement element)
         {
-            Error.ThrowIfError(Module1.jgc((CPdfLayoutRoot*) PdfLayoutElement, element.PdfLayoutElement));
+            Error.ThrowIfError(Module1.jgc((CPdfLayoutRoot*) PdfLayoutElement, (CPdfLayoutElement*) element.PdfLayoutElement));
 			GC.KeepAlive(this);
 		}
 

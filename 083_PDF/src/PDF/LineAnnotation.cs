@@ -100,7 +100,7 @@ namespace PDF
         public unsafe bool ShowCaption
         {
             get {
-                var result = Module1.ivl((CPdfLineAnnotation*) m_pAnnotation);
+                var result = (bool) Module1.ivl((CPdfLineAnnotation*) m_pAnnotation);
 				GC.KeepAlive(this);
 				return result;
             }

@@ -82,7 +82,7 @@ namespace PDF
         public unsafe int ContentLength
         {
             get {
-                var result = Module1.jhq(m_text);
+                var result = (int) Module1.jhq(m_text);
 				GC.KeepAlive(this);
 				return result;
             }

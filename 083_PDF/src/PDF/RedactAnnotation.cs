@@ -64,7 +64,7 @@ namespace PDF
         public unsafe bool Repeat
         {
             get {
-                var result = Module1.iux((CPdfRedactAnnotation*) m_pAnnotation);
+                var result = (bool) Module1.iux((CPdfRedactAnnotation*) m_pAnnotation);
 				GC.KeepAlive(this);
 				return result;
             }

@@ -50,7 +50,7 @@ namespace PDF
         {
             get
             {
-                int length = Module1.ihe(m_pText);
+                int length = (int)Module1.ihe(m_pText);
                 // Keeps this wrapper reachable until the native call returns, so a finalizer
                 // cannot release m_pText while the call is still reading it.
                 GC.KeepAlive(this);

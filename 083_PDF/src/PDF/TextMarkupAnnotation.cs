@@ -25,7 +25,7 @@ namespace PDF
         public unsafe bool ContainsQuadrilaterals
         {
             get {
-                var result = Module1.ith((CPdfTextMarkupAnnotation*) m_pAnnotation);
+                var result = (bool) Module1.ith((CPdfTextMarkupAnnotation*) m_pAnnotation);
 				GC.KeepAlive(this);
 				return result;
             }
