@@ -72,7 +72,7 @@ public class CalendarAccountItemsDataSource : AccountItemsDataSource
         // The folder factory's result is cast to the item view model type, so it must return one
         // or the cast throws.
         return accountItemNodeFactory.Invoke(treeObserver,
-            calendarFolderViewModelFactory.Invoke(CalendarAccount, folder as Folder, IsTreeObserverEnabled));
+            (CalendarAccountItemViewModel)calendarFolderViewModelFactory.Invoke(CalendarAccount, folder as Folder, IsTreeObserverEnabled));
     }
 
     protected override AccountItemNode CreateComparerNode(IFolder folder)
