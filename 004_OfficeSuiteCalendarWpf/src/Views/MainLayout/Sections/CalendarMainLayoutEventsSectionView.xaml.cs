@@ -91,13 +91,13 @@ namespace OfficeSuite.Calendar.Wpf.Views.MainLayout.Sections
             // commands twice.
             CompositeCommandBindings.Clear(this);
             // The cast requires each view-model command to be a DelegateCommand.
-            CompositeCommandBindings.Bind(this, commands.SetDayView, () => ViewModel.SetDayViewCommand, ViewModel.SetDayViewCommand);
-            CompositeCommandBindings.Bind(this, commands.SetWorkWeekView, () => ViewModel.SetWorkWeekViewCommand, ViewModel.SetWorkWeekViewCommand);
-            CompositeCommandBindings.Bind(this, commands.SetWeekView, () => ViewModel.SetWeekViewCommand, ViewModel.SetWeekViewCommand);
-            CompositeCommandBindings.Bind(this, commands.SetMonthView, () => ViewModel.SetMonthViewCommand, ViewModel.SetMonthViewCommand);
-            CompositeCommandBindings.Bind(this, commands.SetTodayView, () => ViewModel.SetTodayViewCommand, ViewModel.SetTodayViewCommand);
-            CompositeCommandBindings.Bind(this, commands.SetNextSevenDaysView, () => ViewModel.SetNextSevenDaysViewCommand, ViewModel.SetNextSevenDaysViewCommand);
-            CompositeCommandBindings.Bind(this, commands.MeetNowCommand, () => ViewModel.MeetNowCommand, ViewModel.MeetNowCommand);
+            CompositeCommandBindings.Bind(this, commands.SetDayView, () => ViewModel.SetDayViewCommand, (DelegateCommand) ViewModel.SetDayViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetWorkWeekView, () => ViewModel.SetWorkWeekViewCommand, (DelegateCommand) ViewModel.SetWorkWeekViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetWeekView, () => ViewModel.SetWeekViewCommand, (DelegateCommand) ViewModel.SetWeekViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetMonthView, () => ViewModel.SetMonthViewCommand, (DelegateCommand) ViewModel.SetMonthViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetTodayView, () => ViewModel.SetTodayViewCommand, (DelegateCommand) ViewModel.SetTodayViewCommand);
+            CompositeCommandBindings.Bind(this, commands.SetNextSevenDaysView, () => ViewModel.SetNextSevenDaysViewCommand, (DelegateCommand) ViewModel.SetNextSevenDaysViewCommand);
+            CompositeCommandBindings.Bind(this, commands.MeetNowCommand, () => ViewModel.MeetNowCommand, (DelegateCommand) ViewModel.MeetNowCommand);
             CompositeCommandBindings.Bind(this, commands.Print, () => ViewModel.PrintCommand, ViewModel.PrintCommand);
 
             // The shell's event requests open their windows over this view's window, and a forwarded event its
