@@ -23,8 +23,8 @@ public class IsFlaggedComparer : IComparer<IMailMessageSummaryLight>
     {
         // Both arguments must also implement IHasCombinedFlags, otherwise the cast throws
         // InvalidCastException.
-        bool xFlagged = x.CombinedFlags.HasFlag(MailMessageFlags.Flagged);
-        bool yFlagged = y.CombinedFlags.HasFlag(MailMessageFlags.Flagged);
+        bool xFlagged = ((IHasCombinedFlags)x).CombinedFlags.HasFlag(MailMessageFlags.Flagged);
+        bool yFlagged = ((IHasCombinedFlags)y).CombinedFlags.HasFlag(MailMessageFlags.Flagged);
         var result = xFlagged == yFlagged ? 0 : xFlagged ? 1 : -1;
         if (sortDirection != SortDirection.Ascending)
         {
