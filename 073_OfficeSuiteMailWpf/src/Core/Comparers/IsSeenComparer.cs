@@ -21,8 +21,8 @@ public class IsSeenComparer : IComparer<IMailMessageSummaryLight>
     public int Compare(IMailMessageSummaryLight x, IMailMessageSummaryLight y)
     {
         // Both arguments must implement IHasCombinedFlags or the cast throws.
-        bool xSeen = x.CombinedFlags.HasFlag(MailMessageFlags.Seen);
-        bool ySeen = y.CombinedFlags.HasFlag(MailMessageFlags.Seen);
+        bool xSeen = ((IHasCombinedFlags)x).CombinedFlags.HasFlag(MailMessageFlags.Seen);
+        bool ySeen = ((IHasCombinedFlags)y).CombinedFlags.HasFlag(MailMessageFlags.Seen);
         var result = xSeen == ySeen ? 0 : xSeen ? 1 : -1;
         if (sortDirection != SortDirection.Ascending)
         {
