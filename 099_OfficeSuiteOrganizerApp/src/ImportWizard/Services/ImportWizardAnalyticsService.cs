@@ -98,7 +98,7 @@ internal class ImportWizardAnalyticsService(IAnalyticsTracker analyticsTracker) 
         {
             // The cast throws if EventParameters is not a Dictionary, and that exception is
             // swallowed here too.
-            this.analyticsTracker.TrackEvent(analytic.EventName, analytic.EventParameters);
+            this.analyticsTracker.TrackEvent(analytic.EventName, (Dictionary<string, object>)analytic.EventParameters);
         }
         catch
         {
