@@ -119,7 +119,7 @@ internal class AccountWizardAnalyticsService : IAccountWizardAnalyticsService
 			// The cast requires EventParameters to hold a Dictionary instance, or an
 			// InvalidCastException is raised here; that exception and any tracker error are
 			// swallowed.
-			analyticsTracker.TrackEvent(analytic.EventName, analytic.EventParameters);
+			analyticsTracker.TrackEvent(analytic.EventName, (Dictionary<string, object>)analytic.EventParameters);
 		}
 		catch
 		{
