@@ -19,7 +19,7 @@ namespace MiraLor
 {
     /// <summary>
     /// The registrations that the Microsoft Store and desktop editions' common dependencies
-    /// (DIRegistrationExtensions.4.cs) hand to helpers.
+    /// (DIRegistrationExtensions.StoreAndDesktop.cs) hand to helpers.
     /// </summary>
     public static partial class DIRegistrationExtensions
     {
