@@ -12,24 +12,24 @@ namespace OfficeSuite.Organizer.App.Wizard.Actions
 		/// </summary>
 		protected override WizardManualSetupRetryDialog CreateDialog(InteractionRequestedEventArgs<WizardManualSetupRetryDialogResult> args)
 		{
-			string text = base.Title;
-			string text2 = base.Text;
+			string title = base.Title;
+			string content = base.Text;
 			Notification notification;
 			if ((notification = args.Context as Notification) != null)
 			{
 				if (!string.IsNullOrEmpty(notification.Title))
 				{
-					text = notification.Title;
+					title = notification.Title;
 				}
 				if (!string.IsNullOrEmpty(notification.Content))
 				{
-					text2 = notification.Content;
+					content = notification.Content;
 				}
 			}
 			return new WizardManualSetupRetryDialog
 			{
-				Title = text,
-				Text = text2,
+				Title = title,
+				Text = content,
 				MessageBoxImage = (base.MessageBoxImage ?? default(QuareFen.Wpf.Dialogs.MessageBoxImage))
 			};
 		}
