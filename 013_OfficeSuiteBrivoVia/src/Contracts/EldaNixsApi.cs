@@ -224,9 +224,9 @@ namespace OfficeSuite.BrivoVia.Contracts
 			CancellationToken cancelationToken,
 			IReadOnlyDictionary<string, string> headers = null)
 		{
-			// Only a WebException is mapped to the service's exception types here; an
-			// HttpRequestException or TaskCanceledException from HttpClient passes through
-			// unchanged.
+			// Only an HttpRequestException, which HttpClient throws for a network failure, is
+			// mapped to the service's exception types here; a TaskCanceledException from
+			// HttpClient passes through unchanged.
 			try
 			{
 				using var httpClient = new HttpClient();
@@ -256,11 +256,11 @@ namespace OfficeSuite.BrivoVia.Contracts
 					throw new BadResponseException(responseStr, e);
 				}
 			}
-			catch (WebException e)
+			catch (HttpRequestException e)
 			{
 				// A canceled request surfaces as OperationCanceledException; every other web
 				// failure is reported as the server being unavailable.
-				if (e.Status == WebExceptionStatus.RequestCanceled)
+				if ((e.InnerException as WebException)?.Status == WebExceptionStatus.RequestCanceled)
 				{
 					throw new OperationCanceledException("Operation was canceled!", e);
 				}

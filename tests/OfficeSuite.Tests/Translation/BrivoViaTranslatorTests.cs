@@ -91,5 +91,11 @@ namespace OfficeSuite.Tests.Translation
             Assert.True(TranslationFailure.IsTransient(new TranslationErrorException(TranslationErrorReason.Other, unreachable)));
             Assert.False(TranslationFailure.IsTransient(new TranslationErrorException(TranslationErrorReason.DocumentExceedsTheFileSizeLimit, "large")));
         }
+
+        [Fact]
+        public async Task AServiceThatCannotBeReachedIsReportedAsUnavailable()
+        {
+            await Assert.ThrowsAsync<ServerUnavailableException>(() => new EldaNixsApi("app", "device", "http://127.0.0.1:1").GetStatus("t1", CancellationToken.None));
+        }
     }
 }
