@@ -14,7 +14,7 @@ namespace PDF.Controls.Annotations
 
         public BitmapSource GetIcon(string name, Color color, int maxWidth, int maxHeight)
         {
-            var bitmap = PagePresentationView.Page.Document.GetAnnotationIcon(IconCategory, IconName, new PDF.Rgb(color.R, color.G, color.B), maxWidth, maxHeight);
+            var bitmap = PagePresentationView.Page.Document.GetAnnotationIcon(IconCategory, name, new PDF.Rgb(color.R, color.G, color.B), maxWidth, maxHeight);
             // A zero pixel pointer means no icon could be produced, and the method then returns
             // null.
             if (bitmap.Pixels != System.IntPtr.Zero)
