@@ -203,6 +203,21 @@ namespace OfficeSuite.Tests.Calendar.Storage
         }
 
         [Fact]
+        public void OperationQueue_ItemsAboveAnId_LeaveOutTheItemOfThatId()
+        {
+            // The indexer asks again from the id of the last item it took; that item must not come back.
+            Folder folder = AddFolder("Calendar");
+            store.Events.Insert(NewEvent(folder, "uid-first", Monday));
+            ulong lastTaken = store.OperationQueue.FindByKeyAndAboveId("INDEX", 0).Last().Id;
+            store.Events.Insert(NewEvent(folder, "uid-second", Monday.AddHours(1)));
+
+            var next = store.OperationQueue.FindByKeyAndAboveId("INDEX", lastTaken);
+
+            Assert.DoesNotContain(next, item => item.Id == lastTaken);
+            Assert.NotEmpty(next);
+        }
+
+        [Fact]
         public void Folders_CountTheirSubfoldersAndLetThemGoWhenDeleted()
         {
             Folder root = AddFolder("Account");

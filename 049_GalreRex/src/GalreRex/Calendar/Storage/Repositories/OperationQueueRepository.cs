@@ -26,14 +26,14 @@ public class OperationQueueRepository : DataRepository<OperationQueueItem, Opera
             .Select(base.SelectPreparedCommandFields)
             .Where(OperationQueueItemColumn.Key, MatchOperator.Equals, SqlParameter.Next)
             .And()
-            .Where(OperationQueueItemColumn.Id, MatchOperator.GreaterThanOrEquals, SqlParameter.Next)
+            .Where(OperationQueueItemColumn.Id, MatchOperator.GreaterThan, SqlParameter.Next)
             .Build();
 
         base.AddPreparedCommand("FindByKeyAndAboveId", findByKeyAndAboveIdQuery);
     }
 
     /// <summary>
-    /// Returns every item with this key whose Id is at least id, through the command prepared in
+    /// Returns every item with this key whose Id is above id, through the command prepared in
     /// the constructor.
     /// </summary>
     public IReadOnlyList<OperationQueueItem> FindByKeyAndAboveId(string key, ulong id)
