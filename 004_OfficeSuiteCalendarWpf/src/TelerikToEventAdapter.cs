@@ -167,11 +167,11 @@ class TelerikToEventAdapter : CalendarEvent
 
     /// <summary>
     /// Prefixes "mailto:" unless already present in any case, so "MAILTO:a@b" is left unchanged and
-    /// "a@b" becomes "mailto:a@b". A null address throws here.
+    /// "a@b" becomes "mailto:a@b". A null address is returned as null.
     /// </summary>
     private string FilterEmail(string email)
     {
-        if (!email.ToLower().StartsWith("mailto:", StringComparison.InvariantCultureIgnoreCase))
+        if (email != null && !email.ToLower().StartsWith("mailto:", StringComparison.InvariantCultureIgnoreCase))
         {
             return $"mailto:{email}";
         }

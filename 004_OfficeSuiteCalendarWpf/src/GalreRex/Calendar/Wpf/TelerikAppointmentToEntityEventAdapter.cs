@@ -99,11 +99,11 @@ namespace GalreRex.Calendar.Wpf
 
         /// <summary>
         /// The prefix check ignores case. For example, "bob@host" becomes "mailto:bob@host", while
-        /// "MAILTO:bob@host" is kept unchanged.
+        /// "MAILTO:bob@host" is kept unchanged. A null address is returned as null.
         /// </summary>
         string FilterEmail(string email)
         {
-            if (!email.ToLower().StartsWith("mailto:"))
+            if (email != null && !email.ToLower().StartsWith("mailto:"))
             {
                 return $"mailto:{email}";
             }
