@@ -409,11 +409,12 @@ namespace OfficeSuite.Calendar.Wpf.ViewModels
                     string id = statusValues.First();
 
                     // The parsed status is looked up by exact key in MeetingStatusAliasMap before
-                    // it is matched to a list entry. A value with no alias entry leaves
+                    // it is matched to a list entry; a status key that TryBuildQuery writes, such
+                    // as "organizer", is matched as it is. Any other value leaves
                     // SelectedMeetingStatus unchanged.
-                    if (MeetingStatusAliasMap.TryGetValue(id,out string? meetingStatusKey))
+                    if (MeetingStatusAliasMap.TryGetValue(id,out string? meetingStatusKey) || MeetingStatusAliasMap.ContainsValue(id))
                     {
-                        var pair = MeetingStatusValues.FirstOrDefault(x => x.Key == meetingStatusKey);
+                        var pair = MeetingStatusValues.FirstOrDefault(x => x.Key == (meetingStatusKey ?? id));
                         if (!pair.Equals(default(KeyValuePair<string, string>)))
                         {
                             this.SelectedMeetingStatus = pair;
