@@ -49,7 +49,7 @@ namespace OfficeSuite.Calendar.Wpf.Controls.MailEditor
          DependencyProperty.RegisterAttached("ControlStateChangedHandler", typeof(object),
              typeof(MailEditorUI), null);
 
-        public static void SetHtmlEditorCommand(UIElement element, bool value)
+        public static void SetHtmlEditorCommand(UIElement element, CommandBase value)
         {
             element.SetValue(HtmlEditorCommandProperty, value);
         }
