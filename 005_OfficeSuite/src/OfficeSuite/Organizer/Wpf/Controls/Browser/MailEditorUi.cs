@@ -40,7 +40,7 @@ namespace OfficeSuite.Organizer.Wpf.Controls.Browser
 
         #region Methods
 
-        public static void SetHtmlEditorCommand(UIElement element, bool value)
+        public static void SetHtmlEditorCommand(UIElement element, CommandBase value)
         {
             element.SetValue(HtmlEditorCommandProperty, value);
         }
