@@ -63,7 +63,7 @@ namespace OfficeSuite.Mail.Wpf.Controls.MailEditor
         /// </summary>
         /// <param name="element"></param>
         /// <param name="value"></param>
-        public static void SetHtmlEditorCommand(UIElement element, bool value)
+        public static void SetHtmlEditorCommand(UIElement element, CommandBase value)
         {
             element.SetValue(HtmlEditorCommandProperty, value);
         }
