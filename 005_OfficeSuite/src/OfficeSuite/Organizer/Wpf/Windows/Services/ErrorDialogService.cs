@@ -25,7 +25,7 @@ public class ErrorDialogService : IErrorDialogService
     public async Task ShowDialog(string errorTitle, string errorMessage)
     {
         var mainWindow = windowsManager.Value.MainWindow;
-        ActivateAndFocusWindow(mainWindow);
+        await dispatcher.InvokeAsync(() => ActivateAndFocusWindow(mainWindow));
 
         // The main window is read again inside the dispatcher call, since it may have changed
         // before this runs; no box is shown when there is none.

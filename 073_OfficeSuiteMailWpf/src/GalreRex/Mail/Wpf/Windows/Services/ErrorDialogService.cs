@@ -32,7 +32,7 @@ namespace GalreRex.Mail.Wpf.Windows.Services
         public async Task ShowDialog(string errorTitleKey, string errorMessageKey)
         {
             var mainWindow = windowsManager.Value.MainWindow;
-            ActivateAndFocusWindow(mainWindow);
+            await dispatcher.InvokeAsync(() => ActivateAndFocusWindow(mainWindow));
 
             await dispatcher.InvokeAsync(() =>
             {
