@@ -115,15 +115,14 @@ namespace QuareFen.Wpf.Controls.Behaviors
         }
 
         /// <summary>
-        /// Reads MaxDropDownWidthProperty despite the accessor name, so XAML using "MinWidth" on
-        /// this class sets the maximum drop-down width.
+        /// Reads MaxDropDownWidthProperty, the maximum drop-down width.
         /// </summary>
-        public static double GetMinWidth(DependencyObject obj)
+        public static double GetMaxDropDownWidth(DependencyObject obj)
         {
             return (double)obj.GetValue(MaxDropDownWidthProperty);
         }
 
-        public static void SetMinWidth(DependencyObject obj, double value)
+        public static void SetMaxDropDownWidth(DependencyObject obj, double value)
         {
             obj.SetValue(MaxDropDownWidthProperty, value);
         }
