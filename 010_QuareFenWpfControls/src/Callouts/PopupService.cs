@@ -51,12 +51,12 @@ namespace QuareFen.Wpf.Controls.Callouts
 
         public void CloseAll()
         {
-            foreach (var popup in activePopups)
+            foreach (var popup in activePopups.ToList())
             {
                 popup.IsOpen = false;
             }
 
-            // Popups closed here are removed without PopupClosed being raised by this service.
+            // Popups closed here raise PopupClosed from their Closed handler, as any other close does.
             activePopups.Clear();
         }
 
@@ -75,6 +75,15 @@ namespace QuareFen.Wpf.Controls.Callouts
         {
             var calloutPopup = settings.CreatePopup();
             calloutPopup.PlacementTarget = placementTarget;
+            calloutPopup.Closed += (_, e) =>
+            {
+                activePopups.Remove(calloutPopup);
+                PopupClosed?.Invoke(calloutPopup, new CalloutPopupClosedEventArgs
+                {
+                    CalloutViewModel = settings.CalloutViewModel,
+                    IsGraceful = e.IsGraceful
+                });
+            };
 
             return calloutPopup;
         }
