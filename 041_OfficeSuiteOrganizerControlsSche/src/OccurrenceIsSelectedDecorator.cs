@@ -113,6 +113,9 @@ namespace OfficeSuite.Organizer.Controls.ScheduleView
 
 			// These one-way bindings keep the existing adorner in step with later property
 			// changes, so it need not be recreated.
+			BindingOperations.SetBinding(adorner, OccurrenceIsSelectedDecoratorAdorner.ResizeHandleFillBrushProperty,
+				new Binding() { Source = this, Path = new PropertyPath(ResizeHandleFillBrushProperty), Mode = BindingMode.OneWay });
+
 			BindingOperations.SetBinding(adorner, OccurrenceIsSelectedDecoratorAdorner.ContainerTypeProperty,
 				new Binding() { Source = this, Path = new PropertyPath(ContainerTypeProperty), Mode = BindingMode.OneWay });
 
