@@ -394,7 +394,7 @@ namespace BrivoViaServer
             string from = FullPath(entry);
             var source = Id(entry.Parent);
             entry.Parent = parent;
-            Relocate(from, entry, "move", new JObject { ["srcParent"] = source, ["dstParent "] = Id(parent) });
+            Relocate(from, entry, "move", new JObject { ["srcParent"] = source, ["dstParent"] = Id(parent) });
             return Node(entry);
         }
 

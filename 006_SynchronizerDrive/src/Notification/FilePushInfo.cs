@@ -20,11 +20,7 @@ namespace Synchronizer.Drive.Notification
         [JsonProperty(PropertyName = "srcParent")]
         public FileId SrcParent { get; set; }
         
-        /// <summary>
-        /// The JSON name includes a trailing space, so only a key spelled exactly "dstParent "
-        /// binds to this property.
-        /// </summary>
-        [JsonProperty(PropertyName = "dstParent ")]
+        [JsonProperty(PropertyName = "dstParent")]
         public FileId DstParent { get; set; }
         
         [JsonProperty(PropertyName = "date")]

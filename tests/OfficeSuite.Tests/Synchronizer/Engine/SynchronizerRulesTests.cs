@@ -120,6 +120,22 @@ namespace OfficeSuite.Tests.Synchronizer.Engine
         }
 
         [Fact]
+        public void AMovePushCarriesItsDestinationParent()
+        {
+            var listener = new Listener();
+            var received = new List<PushInfoEventArg>();
+            listener.NotificationReceived += (sender, e) => received.Add(e);
+
+            listener.Receive("{\"data\":{\"type\":\"filesystem\",\"payload\":\"{\\\"action\\\":\\\"move\\\",\\\"file\\\":true,"
+                + "\\\"entry\\\":{\\\"account\\\":\\\"a\\\",\\\"key\\\":\\\"k1\\\"},\\\"srcParent\\\":{\\\"account\\\":\\\"a\\\",\\\"key\\\":\\\"p1\\\"},"
+                + "\\\"dstParent\\\":{\\\"account\\\":\\\"a\\\",\\\"key\\\":\\\"p2\\\"},\\\"metadata\\\":{}}\"}}");
+
+            Assert.Equal(NotificationAction.FileMoved, Assert.Single(received).Action);
+            Assert.Equal("p1", received[0].SourceParent.Key);
+            Assert.Equal("p2", received[0].DestinationParent?.Key);
+        }
+
+        [Fact]
         public void OnlyDriveAndSharePathsTakeTheDosDevicePrefix()
         {
             Assert.Equal(@"\\?\C:\a\b.txt", @"C:\a\b.txt".ToDosDevicePath());
