@@ -54,7 +54,7 @@ public class BindableFontFormatBase : IFontFormat, INotifyPropertyChanged
         get => data.Color.Value;
         set
         {
-            if (data.Color.Value != value)
+            if (data.Color != value)
             {
                 // The derived ColorOrDefault depends on this field, so both names are raised.
                 data.Color = value;
@@ -103,7 +103,7 @@ public class BindableFontFormatBase : IFontFormat, INotifyPropertyChanged
         get => (int)data.UnderlineKind.Value;
         set
         {
-            if ((int)data.UnderlineKind.Value != value)
+            if ((int?)data.UnderlineKind != value)
             {
                 data.UnderlineKind = (EFontUnderline)value;
                 OnInternalDataChanged();
