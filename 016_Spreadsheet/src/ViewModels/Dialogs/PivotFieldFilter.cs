@@ -136,10 +136,10 @@ namespace Spreadsheet.ViewModels.Dialogs
         {
             if (value != _isChecked)
             {
+                var old = _isChecked;
                 _isChecked = value;
                 RaisePropertyChanged("IsChecked");
                 PivotFieldFilterViewModel model;
-                var old = _isChecked;
                 if (_vm.TryGetTarget(out model))
                 {
                     model.SetCheckState(this, old, value);

@@ -151,10 +151,10 @@ internal class SelectAllPivotPageFilter : PivotPageFilter
     {
         if (value != _isChecked)
         {
+            bool? oldValue = _isChecked;
             _isChecked = value;
             RaisePropertyChanged("IsChecked");
             PivotPageFilterViewModel vm;
-            bool? oldValue = _isChecked;
             if (_vm.TryGetTarget(out vm) && (vm != null))
             {
                 vm.SetCheckState(this, oldValue, value);
