@@ -378,11 +378,11 @@ namespace SynchronizerApp.ViewModels
                     {
                         return DriveStrings.OSS_ReasonPermissions;
                     }
-                case PendingLocalReason.NoFreeSpace:
+                case PendingLocalReason.PathTooLong:
                     {
                         return DriveStrings.OSS_ReasonPermissions;
                     }
-                case PendingLocalReason.PathTooLong:
+                case PendingLocalReason.NoFreeSpace:
                     {
                         return DriveStrings.OSS_ReasonNoLocalSpaceForCopy;
                     }
