@@ -44,13 +44,12 @@ namespace OfficeSuite.Organizer.Storage.Migrations
         }
 
         /// <summary>
-        /// The schema is ignored, so every mail schema must reach the highest target of any mail
-        /// step or the chain lookup throws.
+        /// Each mail schema is upgraded to the highest target of its own steps.
         /// </summary>
         protected override int GetLatestVersion(string schema)
         {
             return MigrationDefinitions.Migrations
-                .Where(m => m.ContextType == DbContextType.MailAccountStore)
+                .Where(m => m.ContextType == DbContextType.MailAccountStore && m.Schema == schema)
                 .Max(m => m.TargetVersion);
         }
     }
