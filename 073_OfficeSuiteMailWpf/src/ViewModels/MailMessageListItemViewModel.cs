@@ -24,12 +24,11 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         {
             this.mailApplication = mailApplication;
 
-            // UpdateFlags runs before the fields are assigned, so it compares the new flags
-            // against the default ones. Any set flag counts as a change and raises
-            // RaiseMessageFlagChanged during construction.
-            UpdateFlags(originalFlags, modifiedFlagsBits);
+            // The fields are assigned before UpdateFlags runs, so the starting flags count as no
+            // change and nothing is reported to the application during construction.
             this.originalFlags = originalFlags;
             this.modifiedFlagsBits = modifiedFlagsBits;
+            UpdateFlags(originalFlags, modifiedFlagsBits);
 
             this.mailApplication = mailApplication;
         }

@@ -85,6 +85,34 @@ namespace OfficeSuite.Tests.Mail
             Assert.Equal(1, thread.UnreadCount);
         }
 
+        /// <summary>
+        /// A read message loaded into the list: its flags are what the store already holds, so the application is not told
+        /// of a change.
+        /// </summary>
+        [Fact]
+        public void ARowMadeForAReadMessageDoesNotReportAFlagChange()
+        {
+            var reported = new List<string>();
+            var application = new CalendarDatasetEventListenerTests.Events<IMailApplication>(call =>
+            {
+                reported.Add(call.MethodName);
+                return null;
+            }).Object;
+
+            var row = new MailMessageListItemViewModelFactory(new TestLogger(), application, TitleDisplayMode.Senders).Create(new MailMessageSummary
+            {
+                Account = Work,
+                Id = 4,
+                Subject = "Plans",
+                SenderCache = "Ann <ann@example.org>",
+                OriginalFlags = OfficeSuite.Mail.Common.Enums.MailMessageFlags.Seen,
+                FolderId = 7,
+            });
+
+            Assert.False(row.Unread);
+            Assert.DoesNotContain(nameof(IMailApplication.RaiseMessageFlagChanged), reported);
+        }
+
         [Fact]
         public void AMessageOutsideTheQueryCountsOnlyAsAMessageOfTheThread()
         {
