@@ -140,7 +140,7 @@ namespace GalreRex.Calendar.Wpf
 
         private string FilterEmail(string email)
         {
-            return email.ToLower().StartsWith("mailto:") ? email.Substring(7) : email;
+            return email != null && email.ToLower().StartsWith("mailto:") ? email.Substring(7) : email;
         }
     }
 }
