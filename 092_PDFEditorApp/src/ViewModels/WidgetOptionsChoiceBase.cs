@@ -136,8 +136,8 @@ namespace PDFEditorApp.ViewModels
                     if (value)
                     {
                         RefreshOptions();
-                        SaveChanges();
                     }
+                    SaveChanges();
                 }
             }
         }
