@@ -46,8 +46,8 @@ namespace PDFEditorApp.ViewModels
                     if (value && widgetEditView.IsChecked == false)
                     {
                         widgetEditView.IsChecked = true;
-                        SaveChanges();
                     }
+                    SaveChanges();
                 }
             }
         }
