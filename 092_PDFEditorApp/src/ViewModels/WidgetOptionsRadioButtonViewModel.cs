@@ -21,8 +21,8 @@ namespace PDFEditorApp.ViewModels
             {
                 if (SetProperty(ref isSelectSameButton, value))
                 {
-                    // Written to the widget without saving, unlike the other options.
                     widgetEditView.IsRadiosInUnison = value;
+                    SaveChanges();
                 }
             }
         }
