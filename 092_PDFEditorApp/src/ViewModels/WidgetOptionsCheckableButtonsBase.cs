@@ -59,9 +59,9 @@ namespace PDFEditorApp.ViewModels
             {
                 if (SetProperty(ref exportValue, value))
                 {
-                    // Changing the export value does not save, and does not update an existing
-                    // default value.
+                    // Changing the export value does not update an existing default value.
                     widgetEditView.AppearanceStateOn = value;
+                    SaveChanges();
                 }
             }
         }
