@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace PDFEditorApp.ViewModels
 {
@@ -68,16 +69,14 @@ namespace PDFEditorApp.ViewModels
             LoadProperties();
         }
 
-        private void LoadProperties()
+        private async void LoadProperties()
         {
             var props = new BindingList<FileMenuInfoPropertyViewModel>();
 
             // The author value is a single string joined with ';'.
             GetAuthors();
 
-            // Async void and not awaited: location is usually still the previous value (null on
-            // first load), so a newly fetched one shows only on a later reload.
-            GetLocationProperty();
+            await GetLocationProperty();
 
             if (!(location is null))
             {
@@ -104,7 +103,7 @@ namespace PDFEditorApp.ViewModels
         /// <summary>
         /// Errors are swallowed and location keeps its previous value.
         /// </summary>
-        private async void GetLocationProperty()
+        private async Task GetLocationProperty()
         {
             try
             {
