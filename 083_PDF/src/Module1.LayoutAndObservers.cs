@@ -781,7 +781,11 @@ internal partial class Module1
 	internal static unsafe CPdfFilter* ReadFilter(NativeCppBlock040* pointer) => *(CPdfFilter**)pointer;
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool IsIdentityMatrix(CPdfMatrix* matrix) => MatrixEquals(matrix, matrix);
+	internal static unsafe bool IsIdentityMatrix(CPdfMatrix* matrix)
+	{
+		PDF.Matrix identity = PDF.Matrix.Identity;
+		return MatrixEquals(matrix, (CPdfMatrix*)&identity);
+	}
 
 	internal static uint PackBytesH(byte b0, byte b1, byte b2, byte b3) => (((uint)b0 << 8 | b1) << 8 | b2) << 8 | b3;
 
