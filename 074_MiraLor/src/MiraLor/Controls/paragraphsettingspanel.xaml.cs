@@ -262,6 +262,12 @@ namespace MiraLor.Controls
                 AlignmentTypeToButton[ViewModel.AlignmentType].IsChecked = true;
             }
 
+            decimal minIndent = (decimal)ViewModel.MinIndent;
+            decimal maxIndent = (decimal)ViewModel.MaxIndent;
+            // The special indent shares the left indent's limits, which come from the view model
+            // as floats.
+            SetMinMax(minIndent, maxIndent, IndentationBeforeNumeric, SpecialIndentNumeric);
+
             if (ViewModel.IsSameIndentation)
             {
                 IndentationBeforeNumeric.Value = (decimal)ViewModel.Indentation;
@@ -274,12 +280,6 @@ namespace MiraLor.Controls
             }
             else
                 UpdateSpecIndentEnabled();
-
-            decimal minIndent = (decimal)ViewModel.MinIndent;
-            decimal maxIndent = (decimal)ViewModel.MaxIndent;
-            // The special indent shares the left indent's limits, which come from the view model
-            // as floats.
-            SetMinMax(minIndent, maxIndent, IndentationBeforeNumeric, SpecialIndentNumeric);
 
             decimal minSpacePoints = (decimal)ViewModel.MinSpacingPoints;
             decimal maxSpacePoints = (decimal)ViewModel.MaxSpacingPoints;
