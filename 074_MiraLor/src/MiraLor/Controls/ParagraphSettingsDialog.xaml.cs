@@ -241,6 +241,10 @@ namespace MiraLor.Controls
 			if (ViewModel.IsSameAlignment)
 				AlignmentTypeToButton[ViewModel.AlignmentType].IsChecked = true;
 
+			decimal minIndent = (decimal)ViewModel.MinIndent;
+			decimal maxIndent = (decimal)ViewModel.MaxIndent;
+			SetMinMax(minIndent, maxIndent, IndentationBeforeNumeric, SpecialIndentNumeric);
+
 			if (ViewModel.IsSameIndentation)
 				IndentationBeforeNumeric.Value = (decimal)ViewModel.Indentation;
 
@@ -251,10 +255,6 @@ namespace MiraLor.Controls
 			}
 			else
 				OnSpecialIndentationChanged();
-
-			decimal minIndent = (decimal)ViewModel.MinIndent;
-			decimal maxIndent = (decimal)ViewModel.MaxIndent;
-			SetMinMax(minIndent, maxIndent, IndentationBeforeNumeric, SpecialIndentNumeric);
 
 			decimal minSpacingPoints = (decimal)ViewModel.MinSpacingPoints;
 			decimal maxSpacingPoints = (decimal)ViewModel.MaxSpacingPoints;
