@@ -23,8 +23,8 @@ public static class AutoUpdateConfiguration
             // build a store.
             if (!moduleInitialized)
             {
-                moduleInitialized = true;
                 settings = new AutoUpdateJsonSettings(new Logger(), RenriNia.JsonModuleSettingsPath);
+                moduleInitialized = true;
             }
 
             return settings;
