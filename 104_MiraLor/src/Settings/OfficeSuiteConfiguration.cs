@@ -60,8 +60,8 @@ namespace MiraLor.Settings
                 // and we still don't want to re-initialize it.
                 if (!moduleInitialized)
                 {
-                    moduleInitialized = true;
                     module = new ModuleSettings(new Logger(), RenriNia.JsonModuleSettingsPath);
+                    moduleInitialized = true;
                 }
                 return module;
             }
