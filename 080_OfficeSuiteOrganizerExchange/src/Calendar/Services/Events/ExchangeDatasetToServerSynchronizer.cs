@@ -614,7 +614,7 @@ internal class ExchangeDatasetToServerSynchronizer : IDatasetToServerProtocolSyn
 					{
 						Microsoft.Exchange.WebServices.Data.Appointment appointment =
 							Microsoft.Exchange.WebServices.Data.Appointment.Bind(exchangeService,
-								new Microsoft.Exchange.WebServices.Data.ItemId(dataset.RemoteId),
+								new Microsoft.Exchange.WebServices.Data.ItemId(overridenOccurrence.RemoteId),
 								ExchangeHelper.CalendarAppointmentPropertySet, cancellationToken);
 
 						bool sendEmail = dataset.HasSyncFlag(SyncFlag.SendEmail);
