@@ -805,7 +805,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         /// The account with its contacts on the given radicale, online, its folder tree synchronised after an address book
         /// "Friends" was made on the server for the user.
         /// </summary>
-        private (IDisposable Container, IContactsAccount Contacts) CardDavAccountWithFriends(RadicaleServer dav)
+        private (OfficeSuite.DependencyInjection.IServiceProvider Provider, IDisposable Container, IContactsAccount Contacts) CardDavAccountWithFriends(RadicaleServer dav)
         {
             using (var http = new System.Net.Http.HttpClient())
             {
@@ -819,7 +819,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
                 Assert.Equal(System.Net.HttpStatusCode.Created, http.SendAsync(mkcol).Result.StatusCode);
             }
 
-            var (_, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts, contactsServer: dav.Url + "ann/");
+            var (provider, container, application) = AddedAccount(kinds: AccountType.Mail | AccountType.Contacts, contactsServer: dav.Url + "ann/");
             var contacts = application.GetAccount<IContactsAccount>(account);
             mainThread.Factory.StartNew(() => contacts.GoOnlineAsync(CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
             // The status is read where it is kept, on the main thread, until it is online: an event handler that reads it
@@ -833,7 +833,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
             contacts.EnsureLocalFolders();
             Assert.True(mainThread.Factory.StartNew(() => contacts.SyncFolderTreeAsync()).Unwrap().Wait(TimeSpan.FromSeconds(60)));
 
-            return (container, contacts);
+            return (provider, container, contacts);
         }
 
         /// <summary>
@@ -844,7 +844,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         public void A_carddav_address_book_on_the_server_becomes_a_folder_of_the_account_after_its_folder_tree_sync()
         {
             using var dav = new RadicaleServer();
-            var (container, contacts) = CardDavAccountWithFriends(dav);
+            var (_, container, contacts) = CardDavAccountWithFriends(dav);
             using var _ = container;
             var folders = contacts.Folders.GetAllFolders();
             var root = Assert.Single(folders, f => f.ParentFolderId == null);
@@ -862,7 +862,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         public void A_card_on_the_server_lands_in_the_carddav_address_book_when_it_is_opened()
         {
             using var dav = new RadicaleServer();
-            var (container, contacts) = CardDavAccountWithFriends(dav);
+            var (_, container, contacts) = CardDavAccountWithFriends(dav);
             using var _ = container;
             var book = Assert.Single(contacts.Folders.GetAllFolders(), f => f.Name == "Friends");
             using (var http = new System.Net.Http.HttpClient())
@@ -882,6 +882,36 @@ namespace OfficeSuite.Tests.Organizer.Shell
         }
 
         /// <summary>
+        /// A contact of the address book that has not reached the server yet (it has no remote id) stays, and does not stop
+        /// the address book's server-to-client pass: a card put on the server by another client still lands beside it.
+        /// </summary>
+        [Fact]
+        public void A_card_on_the_server_lands_beside_a_contact_not_yet_sent_when_the_carddav_address_book_is_opened()
+        {
+            using var dav = new RadicaleServer();
+            var (provider, container, contacts) = CardDavAccountWithFriends(dav);
+            using var _ = container;
+            var book = Assert.Single(contacts.Folders.GetAllFolders(), f => f.Name == "Friends");
+            var contactsServices = provider.GetService<OfficeSuite.Organizer.Shell.Data.ServiceProviderMap<Account>>()[account]
+                .GetService<OfficeSuite.Organizer.Shell.Data.ServiceProviderMap<AccountType>>()[AccountType.Contacts];
+            Assert.True(mainThread.Factory.StartNew(() => contactsServices.GetService<OfficeSuite.Contacts.Core.Sync.Services.ClientToServer.IClientContactsDataService>().Insert(
+                new OfficeSuite.Contacts.Storage.Entities.Contact { FolderId = book.Id, ComponentIdentifier = "bob-uid", FirstName = "Bob", DisplayName = "Bob", Type = OfficeSuite.Contacts.VCardParser.Types.Kind.Contact })).Result);
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                http.DefaultRequestHeaders.Add("Authorization", AnnLogin);
+                var card = new System.Net.Http.StringContent("BEGIN:VCARD\r\nVERSION:3.0\r\nUID:carol-1\r\nFN:Carol Jones\r\nN:Jones;Carol;;;\r\nEND:VCARD\r\n",
+                    System.Text.Encoding.UTF8, "text/vcard");
+                Assert.Equal(System.Net.HttpStatusCode.Created, http.PutAsync(dav.Url + "ann/friends/carol-1.vcf", card).Result.StatusCode);
+            }
+
+            Assert.True(mainThread.Factory.StartNew(() => contacts.OpenFolder(book.Id)).Unwrap().Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(100); return contacts.Contacts.GetByFolderId(book.Id).Any(c => c.RemoteId == "/ann/friends/carol-1.vcf"); }, TimeSpan.FromSeconds(30)));
+            Assert.Contains(contacts.Contacts.GetByFolderId(book.Id), c => c.FirstName == "Bob");
+            mainThread.Factory.StartNew(() => contacts.GoOfflineAsync(OfflineReason.UserRequested, CancellationToken.None)).Unwrap().Wait(TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
         /// A contact made in the account's CardDAV address book reaches the server, and so does a change made to it once it
         /// is there (the account's client-to-server pass, which the contacts service queues after each change, sends it
         /// as a change of the server's card) and its deletion.
@@ -890,7 +920,7 @@ namespace OfficeSuite.Tests.Organizer.Shell
         public void A_contact_made_changed_and_deleted_in_a_carddav_address_book_reaches_the_server()
         {
             using var dav = new RadicaleServer();
-            var (container, contacts) = CardDavAccountWithFriends(dav);
+            var (_, container, contacts) = CardDavAccountWithFriends(dav);
             using var _ = container;
             var book = Assert.Single(contacts.Folders.GetAllFolders(), f => f.Name == "Friends");
             string Cards()

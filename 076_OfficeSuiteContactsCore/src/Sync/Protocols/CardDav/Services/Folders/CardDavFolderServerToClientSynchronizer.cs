@@ -67,11 +67,11 @@ internal class CardDavFolderServerToClientSynchronizer : IFolderServerToClientSy
 			Dictionary<string, ContactMetaData> serverContacts = (from x in contactsMetaData.DistinctBy((ContactMetaData x) => x.Uri)
 				where x.Uri != contactsFolder.RemoteId
 				select x).ToDictionary((ContactMetaData c) => c.Uri);
-			// Contacts already marked Removed are left out. ToDictionary throws if two
-			// remaining contacts share a RemoteId.
-			IDictionary<string, Contact> contactsInDatabase = dbContext.Contacts.FindContactsByFolderIdAndNotSyncFlag(folderId, SyncFlag.Removed).ToDictionary((Contact c) => c.RemoteId, (Contact c) => c);
-			// Local deletions only run when the folder has a RemoteId. Every local contact missing
-			// from the server listing is removed.
+			// Contacts already marked Removed, and those never uploaded (no RemoteId), are left out.
+			// ToDictionary throws if two remaining contacts share a RemoteId.
+			IDictionary<string, Contact> contactsInDatabase = dbContext.Contacts.FindContactsByFolderIdAndNotSyncFlag(folderId, SyncFlag.Removed).Where((Contact c) => !string.IsNullOrEmpty(c.RemoteId)).ToDictionary((Contact c) => c.RemoteId, (Contact c) => c);
+			// Local deletions only run when the folder has a RemoteId. Every uploaded local contact
+			// missing from the server listing is removed.
 			if (contactsFolder.RemoteId != null)
 			{
 				List<ulong> removedContactIds = (from c in contactsInDatabase
