@@ -601,9 +601,11 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                     // Retry loop for name clashes. CreateNew throws IOException when the file
                     // already exists, for example when another task of this save wrote the same
                     // subject first. The name is then generated again and the write retried. Any
-                    // other IOException is rethrown and ends the whole save.
+                    // other IOException, also one after this write created the file, is rethrown
+                    // and ends the whole save.
                     while (true)
                     {
+                        var created = false;
                         try
                         {
 
@@ -614,6 +616,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                                 using (var mimeMessageStream = currentAccount.MailMessages.GetMimeMessageStream(message.Id))
                                 using (FileStream fileStream = new FileStream(fullpath, FileMode.CreateNew))
                                 {
+                                    created = true;
                                     mimeMessageStream.CopyTo(fileStream);
                                 }
                             }
@@ -626,7 +629,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
                         }
                         catch (IOException)
                         {
-                            if (!File.Exists(fullPath))
+                            if (created || !File.Exists(fullPath))
                             {
                                 throw;
                             }

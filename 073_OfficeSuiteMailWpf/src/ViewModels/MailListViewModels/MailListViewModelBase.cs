@@ -142,6 +142,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
                         do
                         {
                             success = false;
+                            var created = false;
                             try
                             {
                                 string fullpath = Path.Combine(destinationDirectory, newFileName.Name);
@@ -150,6 +151,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
                                     using (Stream source = mailAccount.MailMessages.GetMimeMessageStream(message.Id))
                                     using (var destination = new FileStream(fullpath, FileMode.CreateNew))
                                     {
+                                        created = true;
                                         source.CopyTo(destination);
                                     }
                                 }
@@ -163,9 +165,10 @@ namespace OfficeSuite.Mail.Wpf.ViewModels.MailListViewModels
                             }
                             catch (IOException)
                             {
-                                // An IOException when the file is absent is a real write failure,
-                                // so it is rethrown instead of retried.
-                                if(!File.Exists(fullPath))
+                                // An IOException when the file is absent, or after this write
+                                // created it, is a real write failure, so it is rethrown instead
+                                // of retried.
+                                if(created || !File.Exists(fullPath))
                                 {
                                     throw;
                                 }
