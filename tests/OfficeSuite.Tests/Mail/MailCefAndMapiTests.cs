@@ -76,5 +76,19 @@ namespace OfficeSuite.Tests.Mail
             Assert.Equal("mapi-test-attachment.txt", attachment.FileName);
             Assert.Equal("text/plain", attachment.ContentType.MimeType);
         }
+
+        [Fact]
+        public void InvitationWithAForwardedMessage_CarriesTheMessageAsItsAttachment()
+        {
+            var emailData = new OfficeSuite.Organizer.Core.EmailData { Subject = "Stand-up", Body = "<body>Agenda attached</body>" };
+            emailData.AddPart(new OfficeSuite.Organizer.Core.EmailAttachment("message", "rfc822", "agenda.eml")
+            {
+                Content = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("Subject: Agenda\r\n\r\nItems\r\n")),
+            });
+
+            var data = new OfficeSuite.Mail.Core.Mime.MimeEntityData.CalendarAppointmentMailMessageData(emailData, null, new OfficeSuite.Mail.Core.MailGroupExpander(null));
+
+            Assert.Equal("Agenda", ((MessagePart)data.Attachments.Single()).Message.Subject);
+        }
     }
 }

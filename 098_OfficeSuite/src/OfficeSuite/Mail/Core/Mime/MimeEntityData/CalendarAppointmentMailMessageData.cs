@@ -88,7 +88,7 @@ namespace OfficeSuite.Mail.Core.Mime.MimeEntityData
         {
             var result = MimeEntityFactory.CreateAttachmentMimeEntity(emailAttachment.MimeType, emailAttachment.MimeSubType, emailAttachment.FileName, "base64", null);
 
-            if (emailAttachment.MimeType != "message" || emailAttachment.MimeType != "rfc822")
+            if (emailAttachment.MimeType != "message" || emailAttachment.MimeSubType != "rfc822")
             {
                 (result as MimePart).Content = emailAttachment.Content == null ? null : new MimeContent(emailAttachment.Content);
             }
