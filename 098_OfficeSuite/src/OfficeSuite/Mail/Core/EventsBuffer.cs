@@ -93,10 +93,11 @@ namespace OfficeSuite.Mail.Core
 
         private void OnEventTimerTick(object state)
         {
-            // Cleared before the data is taken. An add arriving while handlers run then opens a
-            // new window instead of waiting for the next one.
-            this.isTimerRunning.SetValue(false);
+            // Cleared before the data is taken, and after the timer is stopped, so that an add
+            // that arms the timer in between is not cancelled. An add arriving while handlers run
+            // then opens a new window instead of waiting for the next one.
             eventTimer.Change(Timeout.Infinite, Timeout.Infinite);
+            this.isTimerRunning.SetValue(false);
 
             EventHandler<EventsBufferDataAvailableEventArgs> ev = null;
             IEnumerable<object> accData = null;
