@@ -612,6 +612,29 @@ namespace OfficeSuite.Tests.Mail
         }
 
         [Fact]
+        public void Pop3Synchronize_CalledAgainWhileTheOutboxIsBeingSent_SendsItOnce()
+        {
+            var sending = new TaskCompletionSource<bool>();
+            int sends = 0;
+            var remote = new OfficeSuite.Tests.Calendar.CalendarDatasetEventListenerTests.Events<OfficeSuite.Mail.Core.ServiceInterfaces.IRemoteService>(call =>
+            {
+                if (call.MethodName != "SendOutboxMessagesAsync")
+                    return Task.CompletedTask;
+                sends++;
+                return sending.Task;
+            });
+            var folders = new OfficeSuite.Tests.Calendar.CalendarDatasetEventListenerTests.Events<IMailFolderStructure>(call => null);
+            var synchronizator = new OfficeSuite.Mail.Core.Pop3.Pop3Synchronizator(fixture.Logger, null, folders.Object, remote.Object, null, null);
+
+            var first = synchronizator.SynchronizeAsync();
+            var second = synchronizator.SynchronizeAsync();
+            sending.SetResult(true);
+
+            Assert.True(Task.WhenAll(first, second).Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(1, sends);
+        }
+
+        [Fact]
         public void Pop3Sync_DownloadsTheServersMessagesIntoTheInboxWithTheirParts_AndOnlyOnce()
         {
             using var mail = new DovecotServer();

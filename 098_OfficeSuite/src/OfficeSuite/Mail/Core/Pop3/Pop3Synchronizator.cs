@@ -40,11 +40,9 @@ internal class Pop3Synchronizator : IMailSynchronizator
         {
             try
             {
+                isSynchronizing = true;
                 await remoteService.SendOutboxMessagesAsync(cancellationToken);
 
-                // The flag is set only after the outbox has been sent, so a second call made
-                // during the send step is not blocked.
-                isSynchronizing = true;
                 folderStructure.EnsureLocalFolders();
 
                 // If no folder is the inbox, this is null and the next line throws; the catch logs
