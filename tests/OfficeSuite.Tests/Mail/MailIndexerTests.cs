@@ -132,5 +132,17 @@ namespace OfficeSuite.Tests.Mail
             Assert.Equal("Lunch at noon", new HtmlTidy().HtmlToText("Lunch at noon"));
             Assert.Equal("Lunch on Tuesday", new HtmlTidy().HtmlToText("<div>Lunch on Tuesday</div>"));
         }
+
+        [Fact]
+        public void AnHtmlHeaderAndFooterWithoutABodyTagAreWrittenAroundTheText()
+        {
+            var converter = new OfficeSuite.Mail.Core.Mime.HtmlToTextConverter
+            {
+                Header = "<b>Forwarded:</b> ", HeaderFormat = MimeKit.Text.HeaderFooterFormat.Html,
+                Footer = " <i>Sent from work</i>", FooterFormat = MimeKit.Text.HeaderFooterFormat.Html,
+            };
+
+            Assert.Equal("Forwarded: Lunch at noon. Sent from work", converter.Convert("<body>Lunch at noon.</body>"));
+        }
     }
 }

@@ -100,11 +100,11 @@ namespace OfficeSuite.Mail.Core.Mime
 			{
 				if (HeaderFormat == HeaderFooterFormat.Html)
 				{
-					// The nested converter has no header or footer of its own. Its text appears
-					// only if the HTML contains a body tag.
+					// The nested converter has no header or footer of its own. It writes only what
+					// follows a body tag, so a fragment without one is wrapped in one.
 					var converter = new HtmlToTextConverter();
 
-					using (var content = new StringReader(Header))
+					using (var content = new StringReader(Header.IndexOf("<body", StringComparison.OrdinalIgnoreCase) < 0 ? "<body>" + Header + "</body>" : Header))
 						converter.Convert(content, writer);
 				}
 				else
@@ -184,7 +184,7 @@ namespace OfficeSuite.Mail.Core.Mime
 				{
 					var converter = new HtmlToTextConverter();
 
-					using (var content = new StringReader(Footer))
+					using (var content = new StringReader(Footer.IndexOf("<body", StringComparison.OrdinalIgnoreCase) < 0 ? "<body>" + Footer + "</body>" : Footer))
 						converter.Convert(content, writer);
 				}
 				else
