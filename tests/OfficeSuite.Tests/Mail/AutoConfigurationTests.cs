@@ -278,6 +278,19 @@ namespace OfficeSuite.Tests.Mail
         }
 
         [Fact]
+        public async Task WizardIterator_PassesOverASourceThatFails()
+        {
+            var executor = new AutoConfigurationSourceExecutor(new TestLogger(), new Tester(_ => Task.FromResult(true)));
+            var failing = new Source(() => throw new HttpRequestException("down"));
+            var working = new Source(() => new[] { new ServerConfiguration(ServerType.Imap, "imap.example.org", 993, SocketType.SSL) });
+            var iterator = new OfficeSuite.Organizer.App.Wizard.Services.MailConnectionSettingsIterator(executor, Ann, null, new[] { failing, working }, null);
+
+            Assert.True(await iterator.TryGetNextConnectionSettingsAsync(CancellationToken.None));
+            Assert.Equal("imap.example.org", Assert.Single(iterator.Current.ImapSettings).ServerSettings.ServerAddress);
+            Assert.Equal((1, 1), (failing.Calls, working.Calls));
+        }
+
+        [Fact]
         public async Task DnsSources_WhenTheLookupFails_GiveNoCandidates()
         {
             int port = ClosedPort();

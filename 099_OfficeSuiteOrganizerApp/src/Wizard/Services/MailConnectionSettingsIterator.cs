@@ -65,9 +65,9 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
     }
 
     /// <summary>
-    /// Returns true only when Current was replaced. A source that fails leaves currentSourceIndex
-    /// unchanged, so the next call runs that same source again and this call returns false. After
-    /// all sources, the defaults get one tested attempt. After that every call returns false.
+    /// Returns true only when Current was replaced. A source that fails is passed over for the next
+    /// one in the same call. After all sources, the defaults get one tested attempt. After that
+    /// every call returns false.
     /// </summary>
     public async Task<bool> TryGetNextConnectionSettingsAsync(CancellationToken cancellationToken)
     {
@@ -92,6 +92,12 @@ public class MailConnectionSettingsIterator : IMailConnectionSettingsIterator
                     this.currentSourceIndex++;
 
                     result = true;
+                }
+                else if (!autoconfigurationResult.IsCancelled)
+                {
+                    this.currentSourceIndex++;
+
+                    result = await this.TryGetNextConnectionSettingsAsync(cancellationToken);
                 }
             }
             else if (!this.defaultSettingsIterated)

@@ -68,8 +68,8 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
         }
 
         /// <summary>
-        /// Returns false once cancellation is requested or all options are used up. False also
-        /// comes back when one source fails; the caller may call again.
+        /// Returns false once cancellation is requested or all options are used up. A source that
+        /// fails is passed over for the next one in the same call.
         /// </summary>
         public async Task<bool> TryGetNextConnectionSettingsAsync(CancellationToken cancellationToken)
         {
@@ -92,11 +92,15 @@ namespace OfficeSuite.Organizer.App.Wizard.Services
                 {
                     SetCurrentFromExecutionResult(executionResult);
 
-                    // The index only moves forward on success, so a source that fails is asked
-                    // again on the next call and the default settings are never reached.
                     ++this.currentSourceIndex;
 
                     result = true;
+                }
+                else if (!executionResult.IsCancelled)
+                {
+                    ++this.currentSourceIndex;
+
+                    result = await this.TryGetNextConnectionSettingsAsync(cancellationToken);
                 }
             }
             else if (!this.defaultSettingsIterated)
