@@ -34,6 +34,16 @@ namespace OfficeSuite.Tests.Organizer
         }
 
         [Fact]
+        public void AnExchangeServerPickedFromTheListGoesBackToTheList()
+        {
+            // What ChooseKnownServer leaves for an on-premises Exchange that the Welcome page did not detect.
+            var context = new AccountWizardContext { IsServerManuallySelected = true, IsKnownServer = true, ServerProviderType = ServerProviderType.OnPremiseExchange };
+
+            Assert.Equal(AccountWizardPage.ExchangeSetup, strategy.GetNextPage(AccountWizardPage.ChooseKnownServer, context));
+            Assert.Equal(AccountWizardPage.ChooseKnownServer, strategy.GetPreviousPage(AccountWizardPage.ExchangeSetup, context));
+        }
+
+        [Fact]
         public void AnExplicitCalendarAccountKeepsTheWizardGoingAfterFinish()
         {
             var context = new AccountWizardContext { AddExplicitCalendarAccount = true };

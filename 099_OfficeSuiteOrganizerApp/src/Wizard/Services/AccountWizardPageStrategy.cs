@@ -149,8 +149,8 @@ public class AccountWizardPageStrategy : IWizardPageStrategy<AccountWizardPage, 
 			break;
 		case AccountWizardPage.ExchangeSetup:
 			// Mirrors GetNextPage: only a detected Exchange provider without manual setup reaches
-			// ExchangeSetup directly from Welcome.
-			if (context.ManualSetup || context.ServerProviderType != ServerProviderType.OnPremiseExchange)
+			// ExchangeSetup directly from Welcome; one picked on ChooseKnownServer goes back there.
+			if (context.ManualSetup || context.IsServerManuallySelected)
 			{
 				result = AccountWizardPage.ChooseKnownServer;
 			}
