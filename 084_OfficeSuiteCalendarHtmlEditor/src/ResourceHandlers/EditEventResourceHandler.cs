@@ -61,13 +61,14 @@ namespace OfficeSuite.Calendar.HtmlEditor.ResourceHandlers
     }
 
     /// <summary>
-    /// The description is sent as HTML; a missing event gives an empty string.
+    /// The description is sent as HTML without its metadata block; a missing event gives an empty
+    /// string.
     /// </summary>
     private string GenerateContext(CalendarEvent calendarEvent, EventEditorContext calendarEditorContext)
     {
       var context = new
                     {
-                      htmlData = calendarEvent?.Description ?? string.Empty,
+                      htmlData = this.eventDescriptionMetadataFilter.FilterEventDescription(calendarEvent?.Description) ?? string.Empty,
                       currentAccount = calendarEditorContext?.Account?.Guid ?? string.Empty,
                       calendarOperation = CalendarOperationType.Edit.ToString(),
                       isRtl = calendarEditorContext.IsRightToLeft,
