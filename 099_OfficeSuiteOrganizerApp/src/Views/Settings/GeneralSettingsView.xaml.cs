@@ -2,7 +2,9 @@ namespace OfficeSuite.Organizer.App.Views.Settings;
 
 using System.Windows;
 using System.Windows.Controls;
+using OfficeSuite.Organizer.App.ViewModels.ApplicationSettings;
 using OfficeSuite.Organizer.App.Windows;
+using OfficeSuite.Organizer.Wpf.Actions;
 
 /// <summary>
 /// Interaction logic for GeneralSettingsView.xaml.
@@ -16,6 +18,15 @@ public partial class GeneralSettingsView : UserControl
     public GeneralSettingsView()
     {
         this.InitializeComponent();
+        // The default mail program check tells its result, or asks to become the default, in a dialog over this page.
+        this.DataContextChanged += (sender, e) =>
+        {
+            if (e.NewValue is GeneralSettingsViewModel viewModel)
+            {
+                this.AttachInteraction(viewModel.DefaultMailDialogInteraction, new ShowSimpleMessageBoxDialogAction());
+                this.AttachInteraction(viewModel.PromptForDefaultMailClientDialogInteraction, new ShowSimpleMessageBoxDialogAction { MessageBoxButton = QuareFen.Wpf.Dialogs.MessageBoxButton.YesNo });
+            }
+        };
     }
 
     private void ShortcutsButton_Click(object sender, RoutedEventArgs e)
