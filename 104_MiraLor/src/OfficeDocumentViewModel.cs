@@ -826,13 +826,15 @@ namespace MiraLor
             try
             {
                 // The held lock stream is reused when it is on the current file. Otherwise a new
-                // handle with the same share mode is opened.
+                // handle with the same share mode is opened, and closed after the copy.
                 FileStream tempStream = lockStream;
+                FileStream openedStream = null;
 
                 if (tempStream == null || tempStream.Name != CurrentFile.FilePath)
-                    tempStream = new FileStream(CurrentFile.FilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
+                    tempStream = openedStream = new FileStream(CurrentFile.FilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
 
-                await ReplaceFileContent(tempStream, filePath);
+                using (openedStream)
+                    await ReplaceFileContent(tempStream, filePath);
             }
             catch (Exception ex)
             {
