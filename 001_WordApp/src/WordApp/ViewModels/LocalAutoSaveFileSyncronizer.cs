@@ -49,7 +49,14 @@ namespace WordApp.ViewModels
             }
 
             _syncTask = Task.Run((System.Func<System.Threading.Tasks.Task>)SyncImpl);
-            await _syncTask;
+            try
+            {
+                await _syncTask;
+            }
+            catch (System.Exception ex)
+            {
+                QuareFen.Logging.Log.WriteRelease(nameof(LocalAutoSaveFileSyncronizer), $"Sync failed with exception: {ex}");
+            }
             _syncTask = null;
         }
 
