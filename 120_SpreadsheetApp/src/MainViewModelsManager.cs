@@ -39,9 +39,9 @@ namespace SpreadsheetApp
                         this.activeViewModel.Deactivate();
                     }
 
+                    this.activeViewModel = value;
                     if (value != null)
                     {
-                        this.activeViewModel = value;
                         this.activeViewModel.Activate();
                     }
                 }
