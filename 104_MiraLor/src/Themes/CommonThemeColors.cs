@@ -369,6 +369,7 @@ namespace MiraLor.Themes
             new KeyValuePair<string, uint>("HorizontalSeparator", 4291217094),
 
             
+            new KeyValuePair<string, uint>("CommentsBackground", 4280163870),
             new KeyValuePair<string, uint>("SelectedCommentThread", 864911748),
             new KeyValuePair<string, uint>("UnselectedCommentThread", 16777215),
             new KeyValuePair<string, uint>("CommentVerticalIndicatorNotHovered", 4284177243),
