@@ -86,6 +86,9 @@ namespace PDFCommon.Bookmarks.ViewModels
 
         public GoToActionViewModel Action { get; private set; }
 
+        // The zoom that a Custom choice keeps: that of the custom destination being edited.
+        public double? CustomZoom { get; set; }
+
         public int PagesCount { get; private set; }
 
         public bool IsPageInvalid
@@ -196,8 +199,11 @@ namespace PDFCommon.Bookmarks.ViewModels
                 case PageZoom.Inherited:
                     actionGoTo = PDF.ActionGoTo.CreateXYZ(_model.Document.Document, page.Id, pt.x, pt.y, null);
                     break;
+                case PageZoom.Custom:
+                    actionGoTo = PDF.ActionGoTo.CreateXYZ(_model.Document.Document, page.Id, pt.x, pt.y, CustomZoom);
+                    break;
                 default:
-                    // Custom and any other values have no branch and throw.
+                    // Values outside the enum have no branch and throw.
                     throw new NotSupportedException("The Zoom Level is not defined! " + SelectedZoomLevel.ToString());
             }
 

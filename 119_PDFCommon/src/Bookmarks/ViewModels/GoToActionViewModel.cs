@@ -51,7 +51,7 @@ namespace PDFCommon.Bookmarks.ViewModels
 
         public override bool TryEdit()
         {
-            CreateGoToActionViewModel actionViewModel = new CreateGoToActionViewModel(_useLogicalPages, ZoomType) { DestinationPage = DestinationPage };
+            CreateGoToActionViewModel actionViewModel = new CreateGoToActionViewModel(_useLogicalPages, ZoomType) { DestinationPage = DestinationPage, CustomZoom = ZoomType == PageZoom.Custom ? PdfAction.Destination.Zoom : null };
             CreateGoToActionDialog createActionDialog = new CreateGoToActionDialog();
             createActionDialog.DataContext = actionViewModel;
             bool result = createActionDialog.ShowDialog().GetValueOrDefault();

@@ -83,6 +83,9 @@ namespace PDFApp.Bookmarks.ViewModels
 
         public GoToActionViewModel Action { get; private set; }
 
+        // The zoom that a Custom choice keeps: that of the custom destination being edited.
+        public double? CustomZoom { get; set; }
+
         public int PagesCount { get; private set; }
 
         public bool IsPageInvalid
@@ -188,6 +191,8 @@ namespace PDFApp.Bookmarks.ViewModels
                 case PageZoom.Inherited:
                     // A null zoom keeps the viewer's current zoom.
                     return PDF.ActionGoTo.CreateXYZ(page.Id, pt.x, pt.y, null);
+                case PageZoom.Custom:
+                    return PDF.ActionGoTo.CreateXYZ(page.Id, pt.x, pt.y, CustomZoom);
                 default:
                     throw new NotSupportedException("The Zoom Level is not defined! " + SelectedZoomLevel);
             }

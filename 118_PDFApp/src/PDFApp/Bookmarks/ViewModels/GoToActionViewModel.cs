@@ -56,6 +56,7 @@ namespace PDFApp.Bookmarks.ViewModels
             var editAction = new CreateGoToActionViewModel(_useLogicalPages, ZoomType)
             {
                 DestinationPage = DestinationPage,
+                CustomZoom = ZoomType == PageZoom.Custom ? PdfAction.Destination.Zoom : null,
             };
 
             bool? res = new Dialogs.CreateGoToActionDialog() { DataContext = editAction }.ShowDialog();
