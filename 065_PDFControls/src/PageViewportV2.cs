@@ -840,7 +840,9 @@ namespace PDF.Controls
                 }
                 else
                 {
-                    await Page.LoadBitmapAsync(t, bmp, PDF.LoadContentFlags.Background | PDF.LoadContentFlags.OptionalContents | PDF.LoadContentFlags.AnnotHidden | PDF.LoadContentFlags.AnnotForms);
+                    // Page is read here, on the UI thread; the synchronous render runs on the pool.
+                    PDF.Page page = Page;
+                    await Task.Run(() => { page.LoadBitmap(t, bmp, PDF.LoadContentFlags.Background | PDF.LoadContentFlags.OptionalContents | PDF.LoadContentFlags.AnnotHidden | PDF.LoadContentFlags.AnnotForms); });
                 }
 
                 await Task.Run(() =>
