@@ -130,14 +130,15 @@ namespace MiraLor.Controls
         }
 
         /// <summary>
-        /// Input that does not parse, is negative or equals the remembered value is ignored; for
-        /// example "-2" or "abc" leaves both the field and the chart unchanged. Zero is accepted.
+        /// Input that does not parse, is negative or equals both the remembered and the live value
+        /// is ignored; for example "-2" or "abc" leaves both the field and the chart unchanged.
+        /// Zero is accepted.
         /// </summary>
         private void UpdateValue( string input, ref double backingField, string propertyName)
         {
             if (double.TryParse(input, out double newValue))
             {
-                if (newValue >= 0.0 && newValue != backingField)
+                if (newValue >= 0.0 && (newValue != backingField || newValue != ErrorBarValue))
                 {
                     backingField = newValue;
                     // Writes to the chart whatever the active type, so editing an inactive type's
