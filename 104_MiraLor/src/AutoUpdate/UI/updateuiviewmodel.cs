@@ -163,8 +163,9 @@ namespace MiraLor.AutoUpdate.UI
 
         public void ForceClose()
         {
-            _dialog.Close();
-            _dialog.DataContext = null;
+            var dialog = _dialog;
+            dialog.Close();
+            dialog.DataContext = null;
             _dialog = null;
         }
 
