@@ -150,6 +150,10 @@ namespace MiraLor.BrivoVia.UI
         private void OnPasswordChanged(object sender, RoutedEventArgs e)
         {
             var viewModel = DataContext as ViewModelWithError;
+            if (viewModel != null)
+            {
+                viewModel.Error = null;
+            }
 
             var bIsConfirmed = true;
             var oldp = OldPassword.PasswordBox.Password;
@@ -170,11 +174,6 @@ namespace MiraLor.BrivoVia.UI
             {
                 bIsConfirmed = false;
                 SetError(new ArgumentException(EldaNix.Current.Resources["SamePassword"] as string));
-            }
-
-            if (viewModel != null)
-            {
-                viewModel.Error = null;
             }
 
             SaveButton.IsEnabled = bIsConfirmed;
