@@ -286,11 +286,11 @@ namespace MiraLor.TagManager.Providers
             if (tagManager.TryGetBool("advertisementsEnabled", out bool advertisementsEnabled) &&
                 tagManager.TryGetInt("adsCount", out int advertisementsCount))
             {
-                // A negative adsCount makes this capacity throw; the catch below then turns that
-                // into the default config.
-                var advertisements = new List<Advertisement>(advertisementsCount);
                 try
                 {
+                    // A negative adsCount makes this capacity throw; the catch below then turns that
+                    // into the default config.
+                    var advertisements = new List<Advertisement>(advertisementsCount);
                     for (int i = 0; i < advertisementsCount; i++)
                     {
                         if (tagManager.TryGetString($"ad{i}OpenLink", out string openLink) &&
