@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using BrivoViaServer;
@@ -9,6 +10,7 @@ using MiraLor.BrivoVia;
 using MiraLor.BrivoVia.Errors;
 using MiraLor.BrivoVia.Features;
 using MiraLor.EventArguments;
+using MiraLor.Referral.Cello;
 using OfficeSuite.BrivoVia.Data;
 using OfficeSuite.Tests.AppMode;
 using OfficeSuite.Tests.Helpers;
@@ -98,6 +100,20 @@ namespace OfficeSuite.Tests.BrivoVia
             string request = Uri.UnescapeDataString(server.Requests.Single());
             Assert.Contains("command=save-device-info", request);
             Assert.Contains("payload={\"firebaseToken\":\"push-token\"}", request);
+        }
+
+        [Fact]
+        public async Task TheReferralSandboxTokenForTheSignedInAccountIsNotExpiredWhenIssued()
+        {
+            var service = new BrivoViaService(null, null, null, ApplicationModeTests.Mode(), new ProductFeatures(), new NoActivationKey(), "device");
+            await service.HandleLoginData(new LoginData { AccountId = "account", Token = "token" }, Features(FeaturesResultStatuses.No),
+                LoginKind.email, false, false, new List<ChannelProductActivation>());
+
+            var credentials = await new CelloSandboxCredentialsProvider(new CelloSandboxConfiguration("product", "secret"), service).GetCredentialsAsync();
+
+            string payload = credentials.Token.Split('.')[1].Replace('-', '+').Replace('_', '/');
+            using var claims = JsonDocument.Parse(Convert.FromBase64String(payload.PadRight((payload.Length + 3) / 4 * 4, '=')));
+            Assert.False(claims.RootElement.TryGetProperty("exp", out JsonElement exp) && exp.GetInt64() <= DateTimeOffset.UtcNow.ToUnixTimeSeconds());
         }
 
         internal sealed class ProductFeatures : IProductRelevantFeatures

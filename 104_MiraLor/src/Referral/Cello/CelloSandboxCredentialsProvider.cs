@@ -34,7 +34,7 @@ public class CelloSandboxCredentialsProvider(
         {
             prodId = configuration.ProductId,
             prodUserId = productUserId,
-            exp = DateTimeOffset.UtcNow.ToUnixTimeSeconds()
+            iat = DateTimeOffset.UtcNow.ToUnixTimeSeconds()
         }));
 
         string unsignedToken = header + "." + payload;
