@@ -28,6 +28,8 @@ namespace OfficeSuite.Calendar.Core.CalDav.Polling
 
         private CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
 
+        private readonly SemaphoreSlim pollLock = new SemaphoreSlim(1, 1);
+
         public CalDavPollingService(ICalendarSynchronizator synchronizator)
         {
             this.synchronizator = synchronizator;
@@ -76,9 +78,20 @@ namespace OfficeSuite.Calendar.Core.CalDav.Polling
             }
         }
 
+        /// <summary>
+        /// One sync at a time: a poll waits for a cancelled one still running to end.
+        /// </summary>
         private async Task Poll()
         {
-            await this.synchronizator.Sync(this.cancellationTokenSource.Token);
+            await this.pollLock.WaitAsync();
+            try
+            {
+                await this.synchronizator.Sync(this.cancellationTokenSource.Token);
+            }
+            finally
+            {
+                this.pollLock.Release();
+            }
         }
 
         /// <summary>
