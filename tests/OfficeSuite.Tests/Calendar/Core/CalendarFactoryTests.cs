@@ -50,6 +50,19 @@ END:VEVENT
 END:VCALENDAR
 ";
 
+        private const string AllDayWithDuration = @"BEGIN:VCALENDAR
+VERSION:2.0
+PRODID:-//test//EN
+BEGIN:VEVENT
+UID:uid-offsite
+DTSTAMP:20260301T080000Z
+DTSTART;VALUE=DATE:20260302
+DURATION:P1D
+SUMMARY:Offsite
+END:VEVENT
+END:VCALENDAR
+";
+
         private static ICalendar Load(CalendarAccountType calendarAccountType, string text)
         {
             var scope = ServiceScope.CreateApplicationScope();
@@ -87,6 +100,20 @@ END:VCALENDAR
         {
             Assert.True(Assert.Single(Load(CalendarAccountType.Exchange, MidnightToMidnight).Events).IsAllDay);
             Assert.False(Assert.Single(Load(CalendarAccountType.CalDav, MidnightToMidnight).Events).IsAllDay);
+        }
+
+        /// <summary>
+        /// An event that gives its length as DURATION has no DTEND: its end values read as null.
+        /// </summary>
+        [Fact]
+        public void An_all_day_event_with_a_duration_reads_no_end()
+        {
+            var offsite = Assert.Single(Load(CalendarAccountType.CalDav, AllDayWithDuration).Events);
+
+            Assert.True(offsite.IsAllDay);
+            Assert.Null(offsite.DtEnd);
+            Assert.Null(offsite.EndTimeZone);
+            Assert.Null(offsite.DtEndUtc);
         }
     }
 }

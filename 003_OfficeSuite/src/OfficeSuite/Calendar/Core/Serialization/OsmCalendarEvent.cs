@@ -245,14 +245,14 @@ public class OsmCalendarEvent : CalendarEvent, ICalendarEvent
     /// when DTEND is absent.
     /// </summary>
     public DateTime? DtEndLocal =>
-        IsAllDay ? base.DtEnd.Value : base.DtEnd?.AsUtc.ToLocalTime();
+        IsAllDay ? base.DtEnd?.Value : base.DtEnd?.AsUtc.ToLocalTime();
 
     public DateTime? DtEndUtc =>
-        IsAllDay ? base.DtEnd.Value : base.DtEnd?.AsUtc;
+        IsAllDay ? base.DtEnd?.Value : base.DtEnd?.AsUtc;
 
-    DateTime? ICalendarEvent.DtEnd => base.DtEnd.Value;
+    DateTime? ICalendarEvent.DtEnd => base.DtEnd?.Value;
 
-    string ICalendarEvent.EndTimeZone => base.DtEnd.TzId;
+    string ICalendarEvent.EndTimeZone => base.DtEnd?.TzId;
 
     public DateTime LastModifiedLocal
     {
