@@ -100,7 +100,7 @@ public class BindableFontFormatBase : IFontFormat, INotifyPropertyChanged
     {
         // Same field as UnderlineKind exposed as an int for an index-bound list; each setter
         // raises both names so the two views stay in step.
-        get => (int)data.UnderlineKind.Value;
+        get => (int)(data.UnderlineKind ?? 0);
         set
         {
             if ((int?)data.UnderlineKind != value)
