@@ -90,5 +90,37 @@ namespace OfficeSuite.Tests.Mail
 
             Assert.Equal("Agenda", ((MessagePart)data.Attachments.Single()).Message.Subject);
         }
+
+        private sealed class Callback : ICallback
+        {
+            public System.Threading.ManualResetEventSlim Continued { get; } = new System.Threading.ManualResetEventSlim();
+
+            public void Continue() => Continued.Set();
+
+            public void Cancel() { }
+
+            public void Dispose() { }
+        }
+
+        /// <summary>
+        /// The mail viewer's page for a message that its store fails to load: the browser's request goes on, with an error.
+        /// </summary>
+        [Fact]
+        public void MailViewerPage_WhoseMessageFailsToLoad_ContinuesTheRequestWithAnError()
+        {
+            var loader = new Calendar.CalendarDatasetEventListenerTests.Events<OfficeSuite.Mail.Core.IMailMessageLoader>(call =>
+                System.Threading.Tasks.Task.FromException<OfficeSuite.Mail.Storage.Entities.MailMessageSummary>(new IOException("The store is locked."))).Object;
+            var mailAccount = new Calendar.CalendarDatasetEventListenerTests.Events<OfficeSuite.Mail.Core.IMailAccount>(call => loader).Object;
+            var application = new Calendar.CalendarDatasetEventListenerTests.Events<OfficeSuite.Mail.Core.IMailApplication>(call => mailAccount).Object;
+            var settings = new Calendar.CalendarDatasetEventListenerTests.Events<OfficeSuite.Organizer.Configuration.IGlobalSettings>(call => "http://localhost").Object;
+            var context = new OfficeSuite.Mail.MailViewer.MailViewerContext { Message = new OfficeSuite.Organizer.Common.Data.AccountItem(new OfficeSuite.Organizer.Common.Data.Account(1, "work"), 7) };
+            var handler = new OfficeSuite.Mail.MailViewer.MailViewerMessageResourceHandler(application, new Helpers.TestLogger(), null, settings, context, null, null);
+            var callback = new Callback();
+
+            Assert.Equal(CefReturnValue.ContinueAsync, handler.ProcessRequestAsync(null, callback));
+
+            Assert.True(callback.Continued.Wait(System.TimeSpan.FromSeconds(10)));
+            Assert.Equal(500, handler.StatusCode);
+        }
     }
 }

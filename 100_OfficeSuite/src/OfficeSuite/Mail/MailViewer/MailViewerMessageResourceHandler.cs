@@ -134,41 +134,41 @@ public sealed class MailViewerMessageResourceHandler : ResourceHandler, IMailMes
 
                 Task.Run(async () =>
                 {
-                    var mailMessageSummary = await mailAccount.MailMessageLoader.LoadAsync((ulong)mailViewerContext.Message.Id);
-                    var translatedContent = string.Empty;
-                    // Translated HTML is loaded only for Premium users with an active
-                    // translation for this message; otherwise it stays empty, which the page
-                    // script reads as no translation.
-                    if (userManager.User.SubscriptionType == Organizer.Common.Interfaces.SubscriptionType.Premium && mailAccount.Translations.HasActiveTranslation((ulong)mailViewerContext.Message.Id))
-                    {
-                        translatedContent = mailAccount.MailMessageLoader.LoadTranslatedHtmlBody(mailMessageSummary);
-                    }
-                    var mailContextJson = GenerateMailContextJson(mailMessageSummary, mailViewerContext, translatedContent);
-                    var stringBuilder = new StringBuilder();
-
-                    // Order matters: initializationData must exist before the inline script that
-                    // reads translatedContent, and jQuery must load before that script calls $.
-                    stringBuilder.AppendLine($"<script nonce='{scriptNonce}' class='_osm-remove'> window.initializationData=JSON.parse('{mailContextJson}')</script>");
-                    stringBuilder.AppendLine($"<style id='_osm_style'>{SharedResources.Styles}</style>");
-                    stringBuilder.AppendLine($"<style class='_osm-remove'>{SharedResources.LocalStyles}</style>");
-                    stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/jquery.js'></script>");
-                    // Hides the document while a translation is pending so the original body is
-                    // not shown first.
-                    stringBuilder.AppendLine($"<script nonce='{scriptNonce}' class='_osm-remove'>var translatedContent = window.initializationData.translatedContent;if (translatedContent !== '') {{$(document.documentElement).addClass('osm-hidden');}}</script>");
-                    stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/linkify.min.js'></script>");
-                    stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/linkify-element.min.js'></script>");
-                    stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/application.js'></script>");
-                    stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/html-view.js'></script>");
-                    stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/mail-viewer-application.js'></script>");
-                    stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/xregexp-all.js'></script>");
-                    stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/mark.min.js'></script>");
-
-                    // Scrollbar size follows the zoom level so it keeps a steady on-screen width.
-                    var zoomScaling = ZoomUtil.CalculateScrollBarCollapsedLength(browserContext.ZoomLevel);
-                    stringBuilder.AppendLine($"<style id='scroll-style' class='_osm-remove'>::-webkit-scrollbar {{ width: {zoomScaling}px !important; height: {zoomScaling}px !important; }}</style>");        
-
                     try
                     {
+                        var mailMessageSummary = await mailAccount.MailMessageLoader.LoadAsync((ulong)mailViewerContext.Message.Id);
+                        var translatedContent = string.Empty;
+                        // Translated HTML is loaded only for Premium users with an active
+                        // translation for this message; otherwise it stays empty, which the page
+                        // script reads as no translation.
+                        if (userManager.User.SubscriptionType == Organizer.Common.Interfaces.SubscriptionType.Premium && mailAccount.Translations.HasActiveTranslation((ulong)mailViewerContext.Message.Id))
+                        {
+                            translatedContent = mailAccount.MailMessageLoader.LoadTranslatedHtmlBody(mailMessageSummary);
+                        }
+                        var mailContextJson = GenerateMailContextJson(mailMessageSummary, mailViewerContext, translatedContent);
+                        var stringBuilder = new StringBuilder();
+
+                        // Order matters: initializationData must exist before the inline script that
+                        // reads translatedContent, and jQuery must load before that script calls $.
+                        stringBuilder.AppendLine($"<script nonce='{scriptNonce}' class='_osm-remove'> window.initializationData=JSON.parse('{mailContextJson}')</script>");
+                        stringBuilder.AppendLine($"<style id='_osm_style'>{SharedResources.Styles}</style>");
+                        stringBuilder.AppendLine($"<style class='_osm-remove'>{SharedResources.LocalStyles}</style>");
+                        stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/jquery.js'></script>");
+                        // Hides the document while a translation is pending so the original body is
+                        // not shown first.
+                        stringBuilder.AppendLine($"<script nonce='{scriptNonce}' class='_osm-remove'>var translatedContent = window.initializationData.translatedContent;if (translatedContent !== '') {{$(document.documentElement).addClass('osm-hidden');}}</script>");
+                        stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/linkify.min.js'></script>");
+                        stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/linkify-element.min.js'></script>");
+                        stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/application.js'></script>");
+                        stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/html-view.js'></script>");
+                        stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/mail-viewer-application.js'></script>");
+                        stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/xregexp-all.js'></script>");
+                        stringBuilder.AppendLine($"<script class='_osm-remove' src='{settings.EmbeddedResourceUrl}/mark.min.js'></script>");
+
+                        // Scrollbar size follows the zoom level so it keeps a steady on-screen width.
+                        var zoomScaling = ZoomUtil.CalculateScrollBarCollapsedLength(browserContext.ZoomLevel);
+                        stringBuilder.AppendLine($"<style id='scroll-style' class='_osm-remove'>::-webkit-scrollbar {{ width: {zoomScaling}px !important; height: {zoomScaling}px !important; }}</style>");        
+
                         // The injected head markup is placed ahead of the message body in one
                         // stream.
                         Stream = GetContentStream(Encoding.UTF8,
