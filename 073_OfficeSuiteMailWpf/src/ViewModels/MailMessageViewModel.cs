@@ -425,6 +425,8 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
         if (await CheckMessageExistsAndFullyDownloaded(true))
         {
             var messageId = Id;
+            // The update event that follows the move changes FolderId to the junk folder.
+            var folderId = FolderId;
             var mailAccount = application.GetAccount<IMailAccount>(Account);
 
             if (mailAccount != null)
@@ -447,7 +449,7 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
                         var tasks = new List<Task>();
 
                         tasks.Add(mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.Foreground));
-                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(FolderId, ExecutionPriority.Foreground));
+                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(folderId, ExecutionPriority.Foreground));
                         if (junkFolder != null)
                         {
                             tasks.Add(mailAccount.SyncFolderClientToServerAsync(junkFolder.Id, ExecutionPriority.Foreground));
@@ -591,6 +593,8 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
         if (await CheckMessageExistsAndFullyDownloaded(true).ConfigureAwait(true))
         {
             var messageId = Id;
+            // The update event that follows the move changes FolderId to the archive folder.
+            var folderId = FolderId;
             var mailAccount = application.GetAccount<IMailAccount>(Account);
 
             if (mailAccount != null)
@@ -613,7 +617,7 @@ public class MailMessageViewModel : BindableBase, IMailMessageSummaryLight, IHas
                         var tasks = new List<Task>();
 
                         tasks.Add(mailAccount.ExecuteCommandsQueueAsync(ExecutionPriority.Foreground));
-                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(FolderId, ExecutionPriority.Foreground));
+                        tasks.Add(mailAccount.SyncFolderClientToServerAsync(folderId, ExecutionPriority.Foreground));
                         if (archiveFolder != null)
                         {
                             tasks.Add(mailAccount.SyncFolderClientToServerAsync(archiveFolder.Id, ExecutionPriority.Foreground));
