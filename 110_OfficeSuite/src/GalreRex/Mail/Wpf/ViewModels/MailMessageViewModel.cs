@@ -392,6 +392,8 @@ namespace GalreRex.Mail.Wpf.ViewModels
         return;
 
       int messageId = this.Id;
+      // UpdateFolder changes FolderId to the archive folder once the move is stored.
+      int folderId = this.FolderId;
 
       if (!this.FolderAttributes.HasFlag(MailFolderAttributes.Archive))
       {
@@ -402,7 +404,7 @@ namespace GalreRex.Mail.Wpf.ViewModels
 
       await this.exceptionHelper.HandleExceptionsWithActionAsync(async () =>
       {
-        await this.MailAccount.Commands.SyncClientToServerAsync(this.FolderId, CancellationToken.None);
+        await this.MailAccount.Commands.SyncClientToServerAsync(folderId, CancellationToken.None);
       }, (exc, op) =>
       {
         // Suppress exceptions
