@@ -575,8 +575,8 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
         }
 
         /// <summary>
-        /// The Delete All, Archive All and Mark All Read commands and permanent delete are not
-        /// raised here. They are refreshed on list or account changes.
+        /// The Delete All, Archive All and Mark All Read commands are not raised here. They are
+        /// refreshed on list or account changes.
         /// </summary>
         protected override void RaiseCanExecuteChanged()
         {
@@ -585,6 +585,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             ToggleReadCommand!.RaiseCanExecuteChanged();
             FlaggedChangedCommand!.RaiseCanExecuteChanged();
             MailMessageDeleteCommand!.RaiseCanExecuteChanged();
+            MailMessagePermanentDeleteCommand!.RaiseCanExecuteChanged();
             MailMessageArchivedCommand!.RaiseCanExecuteChanged();
             MailMessageSendCommand!.RaiseCanExecuteChanged();
             MailMessageReplyCommand!.RaiseCanExecuteChanged();
@@ -598,6 +599,7 @@ namespace OfficeSuite.Mail.Wpf.ViewModels
             ChangeSortDirectionCommand!.RaiseCanExecuteChanged();
             PrintCommand!.RaiseCanExecuteChanged();
             SaveMessagesCommand!.RaiseCanExecuteChanged();
+            DownloadAndSaveCommand!.RaiseCanExecuteChanged();
         }
 
         public void Load(MailFolder mailFolder)

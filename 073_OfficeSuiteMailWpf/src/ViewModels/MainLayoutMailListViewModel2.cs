@@ -1017,6 +1017,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
         ToggleReadCommand.RaiseCanExecuteChanged();
         FlaggedChangedCommand.RaiseCanExecuteChanged();
         MailMessageDeleteCommand.RaiseCanExecuteChanged();
+        MailMessagePermanentDeleteCommand.RaiseCanExecuteChanged();
         MailMessageArchivedCommand.RaiseCanExecuteChanged();
         MailMessageSendCommand.RaiseCanExecuteChanged();
         MailMessageReplyCommand.RaiseCanExecuteChanged();
@@ -1030,6 +1031,7 @@ public class MainLayoutMailListViewModel2 : LayoutViewModelBase2, IConfirmable, 
         ChangeSortDirectionCommand.RaiseCanExecuteChanged();
         PrintCommand.RaiseCanExecuteChanged();
         SaveMessagesCommand.RaiseCanExecuteChanged();
+        DownloadAndSaveCommand.RaiseCanExecuteChanged();
     }
 
     public Account CurrentAccount { get; private set; }

@@ -61,5 +61,24 @@ namespace OfficeSuite.Tests.Mail
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ASelectionChangeRequeriesDownloadAndSaveAndPermanentDelete()
+        {
+            var dispatcher = new CalendarDatasetEventListenerTests.Events<IDispatcher>(call =>
+            {
+                ((Action)call.Args[0])();
+                return Task.CompletedTask;
+            });
+            var timeChanged = new CalendarDatasetEventListenerTests.Events<ITimeChangedService>(call => null);
+            var viewModel = new MainLayoutMailListViewModel2(null, dispatcher.Object, new TestLogger(), timeChanged.Object, null, null, null, null, null, null);
+            int raised = 0;
+            viewModel.DownloadAndSaveCommand.CanExecuteChanged += (s, e) => raised++;
+            viewModel.MailMessagePermanentDeleteCommand.CanExecuteChanged += (s, e) => raised++;
+
+            viewModel.Selection.NotifyForSelectionChanged();
+
+            Assert.Equal(2, raised);
+        }
     }
 }
