@@ -8,11 +8,11 @@ namespace OfficeSuite.Calendar.Core.Extensions;
 public static class CoreColorExtensions
 {
 	/// <summary>
-	/// True when "ff" first appears at index 7, so "#112233ff" matches but "#ff2233ff" does not.
+	/// True when the last two characters are "ff", so "#112233ff" and "#ff2233ff" both match.
 	/// </summary>
 	public static bool IsRGBAColor(this string hex)
 	{
-		return hex.Length == 9 && hex.IndexOf("ff", StringComparison.OrdinalIgnoreCase) == 7;
+		return hex.Length == 9 && hex.EndsWith("ff", StringComparison.OrdinalIgnoreCase);
 	}
 
 	public static bool IsARGBColor(this string hex)
