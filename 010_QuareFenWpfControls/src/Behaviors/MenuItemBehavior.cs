@@ -151,12 +151,12 @@ namespace QuareFen.Wpf.Controls.Behaviors
 
 		private static void Item_PreviewMouseUp(object sender, MouseButtonEventArgs e)
 		{
-			// The event is marked handled even when no DropDownButton ancestor exists. In that
-			// case the command is not run.
-			e.Handled = true;
+			// Outside a DropDownButton the event is left unhandled, so the item's own click
+			// runs its command.
 			if (sender is MenuItem menuItem &&
 				menuItem.FindParent<DropDownButton>() is { } button)
 			{
+				e.Handled = true;
 				// The command runs here directly, and its CanExecute is not checked.
 				menuItem.Command?.Execute(menuItem.CommandParameter);
 				// The close is deferred at Input priority so it runs after the current mouse-up

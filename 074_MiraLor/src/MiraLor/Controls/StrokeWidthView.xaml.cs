@@ -75,7 +75,7 @@ namespace MiraLor.Controls
             result.Header = f;
             result.CommandParameter = f;
             MenuItemBehavior.SetIconColumnWidth(result, 24);
-            // Keeps the parent context menu open after a preset is picked.
+            // Inside a drop-down button, a picked preset runs its command and closes the drop-down.
             MenuItemBehavior.SetDisableParentContextMenuClosing(result, true);
             result.SetBinding(System.Windows.Controls.MenuItem.IsCheckedProperty,
                 new Binding(nameof(StrokeWidth)) { Converter = LineWidthConverter, ConverterParameter = f });
