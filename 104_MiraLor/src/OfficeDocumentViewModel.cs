@@ -2456,6 +2456,7 @@ namespace MiraLor
             {
                 recoveryFilesManager.Remove(CurrentFile.FileKey);
                 IsEmpty = true;
+                throw;
             }
             finally
             {
