@@ -186,7 +186,14 @@ abstract partial class PagePreviewDialogViewModelBase(ILogger logger) : DialogAw
     {
     }
 
-    private async Task UpdateSelectedPdfPage() => SelectedPdfPage = await GetPdfPage(PreviewPageIdx);
+    private async Task UpdateSelectedPdfPage()
+    {
+        var pageIndex = PreviewPageIdx;
+        var pdfPage = await GetPdfPage(pageIndex);
+        // A page that loads after the user has moved on to another one is dropped.
+        if (pageIndex == PreviewPageIdx)
+            SelectedPdfPage = pdfPage;
+    }
 
     protected static Task<PDF.Page?> GetPdfPage(int pageIndex)
     {
