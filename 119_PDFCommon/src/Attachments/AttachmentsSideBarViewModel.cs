@@ -91,11 +91,12 @@ namespace PDFCommon.Attachments
                 if (this.selectedFile != value)
                 {
                     // Refreshes state tied to the selection: the annotation flag, the keyboard
-                    // delete target and Open/Delete availability.
+                    // delete target and Open/Save/Delete availability.
                     this.SetProperty(ref selectedFile, value);
                     this.RaisePropertyChanged("IsSelectedFileAnnotation");
                     this.RaisePropertyChanged("DeleteAttachmentWithKeyboardCommand");
                     this.openEmbeddedFileCommand.RaiseCanExecuteChanged();
+                    this.saveEmbeddedFileCommand.RaiseCanExecuteChanged();
                     this.deleteEmbeddedFileCommand.RaiseCanExecuteChanged();
                     
                     if (this.selectedFile != null)
