@@ -185,12 +185,12 @@ namespace MiraLor.AutoUpdate.UI
         /// </summary>
         public void ShowDialog()
         {
+            ReadyToInstall = false;
+            ProgressVisible = Visibility.Visible;
             if (_dialog == null)
             {
                 ShowInstallDialog();
             }
-            ReadyToInstall = false;
-            ProgressVisible = Visibility.Visible;
         }
 
         /// <summary>
