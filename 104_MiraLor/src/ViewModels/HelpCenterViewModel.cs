@@ -64,9 +64,8 @@ public class HelpCenterViewModel : ViewModelBase
         RecordFeedbackCommand = new DelegateCommand<string>(
             entryPoint => recordFeedbackDialogService.ShowRecordFeedbackDialog(entryPoint ?? "send-feedback-menu"));
         SendDiagnosticLogsCommand = new DelegateCommand(() => issueReportDialogService.ShowSendDiagnosticLogsDialog(IssueReportEntryPoint.HelpMenu));
-        // The can-execute check reads IsUserResearchInviteAvailable, but nothing here raises
-        // CanExecuteChanged when that value changes.
-        JoinUserResearchCommand = new DelegateCommand(() => userResearchService.AcceptInvite(), () => IsUserResearchInviteAvailable);
+        JoinUserResearchCommand = new DelegateCommand(() => userResearchService.AcceptInvite(), () => IsUserResearchInviteAvailable)
+            .ObservesProperty(() => IsUserResearchInviteAvailable);
 
         // Initial values are read before the Changed handlers are attached, so a change in between
         // is not seen until the next event.
