@@ -782,6 +782,28 @@ namespace OfficeSuite.Tests.Mail
         }
 
         [Fact]
+        public void DependentQueue_CancelledAsTheAccountShutsDown_KeepsTheLocalMoveQueued()
+        {
+            using var mail = new DovecotServer();
+            using var other = Deliver(mail, "Minutes of Monday");
+            other.GetFolder(other.PersonalNamespaces[0]).Create("Archive", true);
+            var (provider, client, inbox) = SyncServices(mail, DependentQueueServices);
+            Run<SyncFolderServerToClientCommandHandler, SyncFolderServerToClientCommand>(provider, client, new SyncFolderServerToClientCommand((int)inbox.Id, true));
+            var store = provider.GetService<IMailAccountDbContext>();
+            var archive = new Folder { Name = "Archive", RemoteName = "Archive" };
+            store.Folders.Insert(archive);
+            var message = store.MailMessageSummaries.Find(MailMessageSummaryColumn.RemoteFolderId, inbox.Id).Single();
+            provider.GetService<OfficeSuite.Mail.Core.Services.MailMessageDataService>().MoveMessagesTo(inbox.Id, archive.Id, new[] { message.Id });
+
+            var shutdown = new CancellationToken(true);
+            Assert.ThrowsAny<OperationCanceledException>(() => provider.GetService<ExecuteDependentQueueCommandHandler>()
+                .Execute(new ExecuteDependentQueueCommand(), new ImapCommandExecutionContext(client), CancellationToken.None, shutdown).GetAwaiter().GetResult());
+
+            Assert.Single(store.MailOperations.AsEnumerable());
+            client.Disconnect(true);
+        }
+
+        [Fact]
         public void DependentQueue_CarriesAMessageCopiedLocallyToTheServersFolder_AndTheCopyKeepsItsServerIdentifier()
         {
             using var mail = new DovecotServer();

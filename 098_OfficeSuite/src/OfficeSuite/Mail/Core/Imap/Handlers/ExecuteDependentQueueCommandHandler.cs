@@ -104,6 +104,12 @@ internal class ExecuteDependentQueueCommandHandler : ICommandHandler<ExecuteDepe
 				activityObserver?.OnNext(new ActivityInfo(Activity.OperationFailedBecauseOfNetworkError, ActivityType.Error, e.Message));
 				throw;
 			}
+			// A cancelled replay keeps its operation queued, to be replayed on the next run.
+			catch (OperationCanceledException)
+			{
+				operationException = true;
+				throw;
+			}
 			catch (Exception e)
 			{
 				logger.LogError(e);
