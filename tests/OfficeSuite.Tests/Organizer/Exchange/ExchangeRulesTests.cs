@@ -93,6 +93,22 @@ namespace OfficeSuite.Tests.Organizer.Exchange
         }
 
         /// <summary>
+        /// A weekly rule with no first day of week counts as starting on Monday, and comparing it leaves it unset.
+        /// </summary>
+        [Fact]
+        public void A_weekly_rule_with_no_first_day_of_week_compares_as_Monday_each_time()
+        {
+            var start = new DateTime(2026, 1, 5);
+            var unset = new Recurrence.WeeklyPattern(start, 1, DayOfTheWeek.Monday);
+            var monday = new Recurrence.WeeklyPattern(start, 1, DayOfTheWeek.Monday) { FirstDayOfWeek = DayOfWeek.Monday };
+            var comparer = new RecurrenceComparer();
+
+            Assert.True(comparer.Equals(unset, monday));
+            Assert.True(comparer.Equals(unset, monday));
+            Assert.False(unset.HasFirstDayOfWeek);
+        }
+
+        /// <summary>
         /// A yearly event whose rule names no month (as a PST import writes it) goes to the server on its start's month and day.
         /// </summary>
         [Fact]

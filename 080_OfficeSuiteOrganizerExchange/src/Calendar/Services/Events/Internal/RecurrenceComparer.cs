@@ -18,17 +18,25 @@ namespace OfficeSuite.Organizer.Exchange.Calendar.Services.Events.Internal
 
             defaultFirstDayOfWeek = null;
             defaultFirstDayOfWeek2 = null;
-            // The default is applied only for the comparison and restored afterwards, so the
+            // A written first day of week cannot be unset again, so an unset pattern is left as it
+            // is: a pattern with its own first day of week must be Monday to match it, takes the
+            // unset pattern's value for the comparison and gets Monday back afterwards, so the
             // caller's patterns keep their original state.
-            if ((weeklyR1 = recurrence as Recurrence.WeeklyPattern) is not null && !weeklyR1.HasFirstDayOfWeek)
+            if ((weeklyR1 = recurrence as Recurrence.WeeklyPattern) is not null && weeklyR1.HasFirstDayOfWeek
+                && (weeklyR2 = recurrence2 as Recurrence.WeeklyPattern) is not null && !weeklyR2.HasFirstDayOfWeek)
             {
+                if (weeklyR1.FirstDayOfWeek != DayOfWeek.Monday)
+                    return false;
                 defaultFirstDayOfWeek = weeklyR1.FirstDayOfWeek;
-                weeklyR1.FirstDayOfWeek = DayOfWeek.Monday;
+                weeklyR1.FirstDayOfWeek = weeklyR2.FirstDayOfWeek;
             }
-            if ((weeklyR2 = recurrence2 as Recurrence.WeeklyPattern) is not null && !weeklyR2.HasFirstDayOfWeek)
+            if ((weeklyR2 = recurrence2 as Recurrence.WeeklyPattern) is not null && weeklyR2.HasFirstDayOfWeek
+                && (weeklyR1 = recurrence as Recurrence.WeeklyPattern) is not null && !weeklyR1.HasFirstDayOfWeek)
             {
+                if (weeklyR2.FirstDayOfWeek != DayOfWeek.Monday)
+                    return false;
                 defaultFirstDayOfWeek2 = weeklyR2.FirstDayOfWeek;
-                weeklyR2.FirstDayOfWeek = DayOfWeek.Monday;
+                weeklyR2.FirstDayOfWeek = weeklyR1.FirstDayOfWeek;
             }
             var result = recurrence.IsSame(recurrence2);
 
