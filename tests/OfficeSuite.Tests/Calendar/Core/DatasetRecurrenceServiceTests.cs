@@ -110,5 +110,16 @@ namespace OfficeSuite.Tests.Calendar.Core
 
             Assert.True(service.TryCreateException(review, new DateTime(2026, 4, 14, 9, 0, 0, DateTimeKind.Utc).Ticks, out _));
         }
+
+        [Fact]
+        public void TryCreateException_OnTheFirstMondayOfAMonthlySeriesOnFirstAndThirdMondays_GivesAnException()
+        {
+            global::RegistrationExtensions.AddCalendarStorageDataServices(null);
+            var meeting = Daily("uid-meeting", Monday, 3);
+            meeting.Root.Frequency = RecurrenceFrequency.Monthly;
+            meeting.Root.ByDay = new WeekDay(DayOfWeek.Monday, 1) + "|" + new WeekDay(DayOfWeek.Monday, 3);
+
+            Assert.True(service.TryCreateException(meeting, new DateTime(2026, 4, 6, 9, 0, 0, DateTimeKind.Utc).Ticks, out _));
+        }
     }
 }

@@ -19,17 +19,17 @@ namespace OfficeSuite.Calendar.Core.Extensions
 		}
 
 		/// <summary>
-		/// Only the count of days is checked: any five days map to Workdays and any two to
-		/// WeekendDays, whichever days they are.
+		/// Seven days map to Day, Monday to Friday to Weekday and Saturday with Sunday to
+		/// WeekendDay; any other set of days takes its first day.
 		/// </summary>
 		private static WeekDay GetWeekDay(ICollection<OfficeSuite.Calendar.Domain.WeekDay> weekDays)
 		{
 			WeekDay day;
 			if (weekDays.Count == 7)
 				day = WeekDay.Day;
-			else if (weekDays.Count == 5)
+			else if (weekDays.Count == 5 && weekDays.Select(d => d.DayOfWeek).Distinct().Count(d => d != DayOfWeek.Saturday && d != DayOfWeek.Sunday) == 5)
 				day = WeekDay.Weekday;
-			else if (weekDays.Count == 2)
+			else if (weekDays.Count == 2 && weekDays.Any(d => d.DayOfWeek == DayOfWeek.Saturday) && weekDays.Any(d => d.DayOfWeek == DayOfWeek.Sunday))
 				day = WeekDay.WeekendDay;
 			else
 				day = (WeekDay)weekDays.First().DayOfWeek;
